@@ -1,0 +1,39 @@
+using Siemens.Automation.Basics.DataBinding;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities;
+
+using Siemens.Welrator.HwConfiguration.PNFunctions.Common.AspectBase._Interface;
+using Siemens.Welrator.HwConfiguration.PNFunctions.Common.AspectBase;
+
+namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Aspect
+{
+    /// <summary>
+    /// Reads and writes the Name attribute of a sync domain; reads give an empty string when it
+    /// cannot be read.
+    /// </summary>
+    internal class SyncDomainNameBLAspect : IGetSetHandlerBLAspect
+    {
+        IConfigBase m_SyncDomain;
+
+        public SyncDomainNameBLAspect(IConfigBase syncDomain)
+        {
+            m_SyncDomain = syncDomain;
+        }
+
+        public object GetHandler(IPropertyAdapter adapter)
+        {
+            return m_SyncDomain.AttributeAccess.GetAnyAttribute<string>("Name", new AttributeAccessCode(), string.Empty);
+        }
+
+        public void SetHandler(IPropertyAdapter adapter, object propertyValue)
+        {
+            // A null or non-string value is ignored, so the stored name is never cleared through
+            // this setter.
+            string name = propertyValue as string;
+            if (name != null)
+            {
+                m_SyncDomain.AttributeAccess.SetAnyAttribute<string>("Name", name);
+            }
+        }
+    }
+}

@@ -1,0 +1,156 @@
+using System;
+
+namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy
+{
+  /// <summary>
+  /// Static helpers for big-endian fields and bit fields inside caller-owned byte arrays. Offsets
+  /// are not checked here, so an offset past the end throws from array indexing.
+  /// </summary>
+  internal static class BufferManager
+  {
+    /// <summary>
+    /// Keeps only the lowest bit of val and leaves the other bits of the byte unchanged. For
+    /// example, val 3 at bit 2 sets bit 2 only.
+    /// </summary>
+    public static void WriteBit( byte[] arr, int byteOffset, int bitOffset, int val )
+    {
+      int num = 1 << bitOffset;
+      val <<= bitOffset;
+      val &= num;
+      arr[ byteOffset ] &= ( byte )~num;
+      arr[ byteOffset ] |= ( byte )val;
+    }
+
+    public static void WriteBool( byte[] arr, int byteOffset, int bitOffset, bool val )
+    {
+      BufferManager.WriteBit( arr, byteOffset, bitOffset, val ? 1 : 0 );
+    }
+
+    public static void WriteBitfieldBased8( byte[] arr, int byteOffset, int bitOffset, int bitLength, int val )
+    {
+      // Example: bitLength 4 at bitOffset 0 gives mask 0x0F. Bits of val beyond the field are
+      // dropped, not rejected.
+      int num = ( 1 << bitLength ) - 1;
+      int mask = num << bitOffset;
+      val <<= bitOffset;
+      val &= mask;
+      arr[ byteOffset ] &= ( byte )~mask;
+      arr[ byteOffset ] |= ( byte )val;
+    }
+
+    /// <summary>
+    /// Bit offsets count from the least significant bit of the big-endian word. Bit 13 therefore
+    /// lands in bit 5 of the first byte.
+    /// </summary>
+    public static void WriteBitfieldBased16( byte[] arr, int byteOffset, int bitOffset, int bitLength, int val )
+    {
+      int num = ( 1 << bitLength ) - 1;
+      int mask = num << bitOffset;
+      val <<= bitOffset;
+      val &= mask;
+      int val1 = BufferManager.Read16( arr, byteOffset ) & ~mask | val;
+      Write16( arr, byteOffset, val1 );
+    }
+
+    public static void Write8( byte[] arr, int ByteOffset, int val )
+    {
+      arr[ ByteOffset ] = ( byte )val;
+    }
+
+    /// <summary>
+    /// Writes the most significant byte first, so 352 becomes 0x01 0x60. Bits above 16 are dropped.
+    /// </summary>
+    public static void Write16( byte[] arr, int ByteOffset, int val )
+    {
+      byte num1 = ( byte )( val & (int) byte.MaxValue );
+      int num2 = ( int ) ( byte )( ( val & 65280 ) >> 8 );
+      arr[ ByteOffset ] = ( byte )num2;
+      arr[ ByteOffset + 1 ] = num1;
+    }
+
+    /// <summary>
+    /// Writes the most significant byte first, so 0x11223344 becomes 0x11 0x22 0x33 0x44.
+    /// </summary>
+    public static void Write32( byte[] arr, int ByteOffset, uint val )
+    {
+      byte num1 = ( byte )( ( val & 16711680U ) >> 16 );
+      byte num2 = ( byte )( ( val & 4278190080U ) >> 24 );
+      byte num3 = ( byte )( val & (uint) byte.MaxValue );
+      byte num4 = ( byte )( ( val & 65280U ) >> 8 );
+      arr[ ByteOffset ] = ( byte )num2;
+      arr[ ByteOffset + 1 ] = ( byte )num1;
+      arr[ ByteOffset + 2 ] = ( byte )num4;
+      arr[ ByteOffset + 3 ] = ( byte )num3;
+    }
+
+    public static void WriteBuffer( byte[] arr, int ByteOffset, byte[] val )
+    {
+      System.Array.Copy( ( System.Array )val, 0, ( System.Array )arr, ByteOffset, val.Length );
+    }
+
+    public static int ReadBit( byte[] arr, int ByteOffset, int BitOffset )
+    {
+      return ( int )arr[ ByteOffset ] >> BitOffset & 1;
+    }
+
+    public static int ReadBitfieldBased8( byte[] arr, int ByteOffset, int BitOffset, int BitLength )
+    {
+      int num = 1 << BitLength;
+      int mask = num - 1 << BitOffset;
+      return ( ( int )arr[ ByteOffset ] & mask ) >> BitOffset;
+    }
+
+    public static int ReadBitfieldBased16( byte[] arr, int ByteOffset, int BitOffset, int BitLength )
+    {
+      int num = 1 << BitLength;
+      int mask = num - 1 << BitOffset;
+      int int32 = BufferManager.Read16( arr, ByteOffset );
+      return ( int32 & mask ) >> BitOffset;
+    }
+
+    public static int Read8( byte[] arr, int ByteOffset )
+    {
+      return ( int )arr[ ByteOffset ];
+    }
+
+    public static int Read16( byte[] arr, int ByteOffset )
+    {
+      int num1 = ( int ) arr[ ByteOffset ];
+      byte num2 = arr[ ByteOffset + 1 ];
+      int num3 = ( int )num2;
+      return ( num1 << 8 ) + num3;
+    }
+
+    public static uint Read32( byte[] arr, int ByteOffset )
+    {
+      uint num1 = ( uint ) arr[ ByteOffset ];
+      byte num2 = arr[ ByteOffset + 1 ];
+      uint num3 = ( uint )num2;
+      byte num4 = arr[ ByteOffset + 2 ];
+      uint num5 = ( uint )num4;
+      byte num6 = arr[ ByteOffset + 3 ];
+      uint num7 = ( uint )num6;
+      // Addition binds tighter than shift, so the first two bytes form the upper word. The result
+      // is big-endian, matching Write32.
+      return ( uint ) ( ( int ) ( num1 << 8 ) + ( int )num3 << 16 ) + ( uint ) ( ( int )num5 << 8 | ( int )num7 );
+    }
+
+    public static byte[] ReadBuffer( byte[] arr, int ByteOffset, int Length )
+    {
+      byte[] destinationArray = new byte[ Length ];
+      Array.Copy( ( System.Array )arr, ByteOffset, ( System.Array )destinationArray, 0, Length );
+      return destinationArray;
+    }
+
+    /// <summary>
+    /// Returns the padding needed to reach the next multiple. For example, 30 with alignment 4
+    /// gives 2, and 32 gives 0. An alignment of 0 throws DivideByZeroException.
+    /// </summary>
+    public static int Alignment( int blocklength, int alignment )
+    {
+      if ( blocklength % alignment == 0 )
+        return 0;
+      return alignment - blocklength % alignment;
+    }
+  }
+}

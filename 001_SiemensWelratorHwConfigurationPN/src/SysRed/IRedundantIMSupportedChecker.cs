@@ -1,0 +1,7 @@
+namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed
+{
+    internal interface IRedundantIMSupportedChecker
+    {
+        bool RedundantIMSupported();
+    }
+}

@@ -1,0 +1,13 @@
+namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
+{
+    using Automation.ObjectFrame;
+    using Automation.ObjectFrame.DomainServices;
+    using BusinessLogic.Constants.AttributeValues;
+    using Basics.Basics;
+    using Simatic.HwConfiguration.Constants;
+
+    /// <summary>
+    /// Raised when the transfer module changes.
+    /// </summary>
+    internal delegate void TransferModuleChanged();
+}

@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+
+namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DataAccess
+{
+    /// <summary>
+    /// Server list; the bool results report whether each change was made.
+    /// </summary>
+    interface ISysLogServerRole
+    {
+        IEnumerable<ISysLogServer> SysLogServers { get; }
+        bool AddSysLogServer(ISysLogServer sysLogServer);
+        bool UpdateSysLogServer(ISysLogServer sysLogServer);
+        bool DeleteSysLogServer(ISysLogServer sysLogServer);
+    }
+}

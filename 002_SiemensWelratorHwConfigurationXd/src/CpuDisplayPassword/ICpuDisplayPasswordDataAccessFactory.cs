@@ -1,0 +1,15 @@
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.Basics.Meta;
+
+namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.CpuDisplayPassword
+{
+    /// <summary>
+    /// Provides password data access either for a configured submodule or for its type info.
+    /// </summary>
+    internal interface ICpuDisplayPasswordDataAccessFactory
+    {
+        ICpuDisplayPasswordConfigObjectDataAccess Create(IConfigObject displaySubModule);
+
+        ICpuDisplayPasswordConfigObjectTypeDataAccess Create(IConfigObjectTypeInfo displaySubModuleTypeInfo);
+    }
+}

@@ -1,0 +1,13 @@
+namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.AdminSetUp
+{
+    /// <summary>
+    /// Each call returns a new, empty container.
+    /// </summary>
+    internal class DeviceUserBrowsablePropertyContainerFactory : IDeviceUserBrowsablePropertyContainerFactory
+    {
+        IDeviceUserBrowsablePropertyContainer IDeviceUserBrowsablePropertyContainerFactory.CreateDeviceUserBrowsablePropertyContainer()
+        {
+            return new DeviceUserBrowsablePropertyContainer();
+        }
+    }
+}

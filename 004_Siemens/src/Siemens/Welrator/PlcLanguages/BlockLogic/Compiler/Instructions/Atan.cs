@@ -1,0 +1,14 @@
+using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
+
+namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
+{
+	/// <summary>
+	/// All code generation is inherited. The operator is chosen by this type.
+	/// </summary>
+	internal class Atan : FloatInstruction
+	{
+		internal Atan(BaseInstructionDependency dependency) : base(dependency)
+		{
+		}
+	}
+}

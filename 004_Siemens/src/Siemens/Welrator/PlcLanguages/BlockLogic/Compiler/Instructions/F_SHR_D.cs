@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+using GEqualsP = Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator;
+using SPALType = Siemens.Welrator.Lang.Types.DOLInternal.SpalTypes.SpalType;
+
+namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
+{
+    /// <summary>
+    /// instruction: F_SHR_D
+    /// F_SHL_D
+    /// F_ROR_D
+    /// F_ROL_D
+    /// </summary>
+    internal class F_SHR_D : BaseInstruction
+    {
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        /// <param name="dependency"></param>
+        internal F_SHR_D(BaseInstructionDependency dependency)
+            : base(dependency)
+        {
+            CheckConstArrayPointerReferenceCreatorExists();
+        }
+
+        /// <summary>
+        /// Make one MC7+ call
+        /// </summary>
+        /// <param name="instructionCompilerStatementList">Add generated statements to this list</param>
+        protected override void GenerateMC7p(IList<IInstructionCompilerStatement> instructionCompilerStatementList)
+        {
+            // The actual values from 1 to 4 are packed into a constant DINT array.
+            IList<IReference> elements = ActualValues.GetRange(1, 4);
+
+            INativeAreaAccess nativeArrayAccess = ConstArrayPointerReferenceCreator.CreateConstArrayPointerReference(TypeClass.DINT, elements);
+            InstructionCompilerReference arrayRef = new InstructionCompilerReference(0, nativeArrayAccess);
+
+            IInstructionCompilerStatement exportStatement =
+                PlusStatementsGenerator.CreateInstructionCompilerStatement(GEqualsP.F_SHR_D);
+
+            exportStatement.Types = new TypeClass[] { TypeClass.DINT };
+
+            // CIN
+            exportStatement.AddReference(ActualValues[5]);
+            // EN
+            exportStatement.AddReference(ActualValues[0]);
+            exportStatement.AddReference(arrayRef);
+
+            instructionCompilerStatementList.Add(exportStatement);
+
+            AddSET_RLO(instructionCompilerStatementList);
+
+            GenMC7pToJumpOverSequnceIfGenerateEN(instructionCompilerStatementList);
+
+            // The array temp is freed only after the call that references it.
+            CompilerTempIdentProvider.AddIdentToBeFreed(nativeArrayAccess);
+        }
+    }
+}

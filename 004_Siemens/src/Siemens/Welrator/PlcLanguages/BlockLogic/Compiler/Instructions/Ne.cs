@@ -1,0 +1,136 @@
+namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
+{
+  using System.Collections.Generic;
+
+  using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+
+  using CodeGenPlus.DebugInfo;
+  using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
+  using Compiler.Internal;
+  using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+  using MC7plus.External;
+  using PLInterface;
+
+  /// <summary>
+  /// Compiles an NE instruction. 
+  /// RLO = 1 if operand1 != operand2 
+  /// Otherwise RLO = 0
+  /// </summary>
+  internal class Ne : CompareInstruction
+  {
+    /// <summary>
+    /// Initializes a new instance of the <see cref="Ne"/> class.
+    /// </summary>
+    /// <param name="dependency">The dependency.</param>
+    internal Ne(BaseInstructionDependency dependency) : base(dependency)
+    {
+    }
+
+    /// <summary>
+    /// Generates MC7p code for specified instruction.
+    /// </summary>
+    /// <param name="instructionCompilerStatementList">The instruction compiler statement list.</param>
+    protected override void GenerateMC7p(IList<IInstructionCompilerStatement> instructionCompilerStatementList)
+    {
+      if ((this.InstructionTemplates.TemplateValueCount != 1)
+        || (this.InstructionTemplates.OperandTypeDict.ContainsKey("SrcType") == false))
+      {
+        throw new System.InvalidOperationException("Incorrect template parameters");
+      }
+
+      // Holds the template's source type; the pointer-to-NULL path later passes it on.
+      var type = this.InstructionTemplates.OperandTypeDict["SrcType"];
+      // The switch follows the comparison type, not SrcType, so the two may differ.
+      var comparisonType = this.GetComparisonType();
+
+      switch (comparisonType)
+      {
+        // S5TIME operands are compared by their value only: operand 0 is loaded as a word and
+        // compared not-equal against operand 1 as a word.
+        case TypeClass.s5time:
+          // As per Bug 21309, need only value of S5TIMEs to be used while comparison
+          // Hence converting S5TIMEs to WORDs to get only value.
+          var instructionStatement = PlusStatementsGenerator
+                  .CreateInstructionCompilerStatement(PlusOperator.L_SpO);
+          // The load must come before the compare, because the compare works on what this load
+          // leaves behind.
+          instructionStatement.AddReference(this.ActualValues[0]);
+          instructionCompilerStatementList.Add(instructionStatement);
+
+          instructionStatement = PlusStatementsGenerator
+                  .CreateInstructionCompilerStatement(PlusOperator.CompareNe_WToWWord);
+          instructionStatement.AddReference(this.ActualValues[1]);
+          instructionCompilerStatementList.Add(instructionStatement);
+
+          // A third actual value is optional; when it is present and not null, it is ANDed in as
+          // the ENO-relevant operand after the comparison.
+          if (this.ActualValues.Count > 2 && this.ActualValues[2] != null)
+          {
+            instructionStatement = PlusStatementsGenerator
+                      .CreateInstructionCompilerStatement(PlusOperator.A_ENORelevant);
+            instructionStatement.AddReference(this.ActualValues[2]);
+            instructionCompilerStatementList.Add(instructionStatement);
+          }
+
+          break;
+
+        // For these types, if either operand is a constant, the code compares the non-constant
+        // side against NULL using NEQ.
+        case TypeClass.String:
+        case TypeClass.UInt:
+        case TypeClass.dint:
+        case TypeClass.any:
+        case TypeClass.pointer:
+        case TypeClass.variant:
+          // If any operand is constant, need to generate optimized code, to avoid loading+comparing non-reqd bytes that result in unnecessary load address in DB 
+          // and inconsistency with V15 SP1
+          // Bug[17855]
+          // Also, one more optimization identified to take advantage of always-NULL last 2 bytes of Pointer to compare pointers in optimal way
+          if ((this.ActualValues[0].Operand is IConstant) || (this.ActualValues[1].Operand is IConstant))
+          {
+            // Checks whether any of the operand is pointer as well one of them is constant.
+            if ((this.ActualValues[0].Operand as IOperand).Type.TypeClass ==
+                  TypeClass.dint || (this.ActualValues[0].Operand as IOperand).Type.TypeClass ==
+                  TypeClass.String || (this.ActualValues[0].Operand as IOperand).Type.TypeClass ==
+                  TypeClass.UInt || (this.ActualValues[0].Operand as IOperand).Type.TypeClass ==
+                  TypeClass.any ||
+                  (this.ActualValues[0].Operand as IOperand).Type.TypeClass ==
+                  TypeClass.variant || (this.ActualValues[0].Operand as IOperand).Type.TypeClass ==
+                  TypeClass.pointer)
+            {
+              // Compares if one operand is pointer - whether it is NULL or not.
+              this.GenerateComparePointerWithNULL(
+                      instructionCompilerStatementList, this.ActualValues[0], type, Condition.NEQ);
+            }
+            else
+            {
+              // Operand 0 is not of a listed type, so operand 1 is taken as the side to test
+              // against NULL.
+              this.GenerateComparePointerWithNULL(
+                      instructionCompilerStatementList, this.ActualValues[1], type, Condition.NEQ);
+            }
+          }
+          else
+          {
+            // If neither operand is a constant, the general comparison in the base class is used.
+            base.GenerateMC7p(instructionCompilerStatementList);
+          }
+
+          break;
+        // Composite-array and identifier operands use a separate identifier comparison with the
+        // NEQ condition.
+        case TypeClass.adt_comp_arr:
+        case TypeClass.aom_identifier:
+          this.GenerateCompareAOMAndTypeIDIdents(instructionCompilerStatementList, Condition.NEQ);
+          break;
+
+        default:
+          base.GenerateMC7p(instructionCompilerStatementList);
+          break;
+      }
+
+      // This runs after every branch, so the enable-output jump sequence is always appended last.
+      this.GenMC7pToJumpOverSequnceIfGenerateEN(instructionCompilerStatementList);
+    }
+  }
+}

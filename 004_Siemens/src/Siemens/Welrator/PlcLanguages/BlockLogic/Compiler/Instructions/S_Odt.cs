@@ -1,0 +1,25 @@
+#region Using Directives
+
+using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
+
+
+#endregion
+
+namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
+{
+  /// <summary>
+  /// Instruction set S_Odt
+  /// </summary>
+  internal class S_Odt : FenroViaimer
+  {
+    #region Construction
+
+    /// <summary>
+    /// Selects PlusOperator.Odt in FenroViaimer.GenerateMC7p through its type check.
+    /// </summary>
+    internal S_Odt(BaseInstructionDependency dependency) : base(dependency)
+    { }
+
+    #endregion
+  }
+}

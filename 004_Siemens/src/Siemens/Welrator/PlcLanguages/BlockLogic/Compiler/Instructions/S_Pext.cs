@@ -1,0 +1,24 @@
+#region Using Directives
+
+using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
+
+#endregion
+
+namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
+{
+  /// <summary>
+  /// Instruction set S_Pext
+  /// </summary>
+  internal class S_Pext : FenroViaimer
+  {
+    #region Construction
+
+    /// <summary>
+    /// Selects PlusOperator.Pext in FenroViaimer.GenerateMC7p through its type check.
+    /// </summary>
+    internal S_Pext(BaseInstructionDependency dependency) : base(dependency)
+    { }
+
+    #endregion
+  }
+}

@@ -1,0 +1,13 @@
+namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.Base
+{
+    internal enum AnalyzeTarget
+    {
+        /// <summary>
+        /// Undef is the zero value, so an unset target reads as Undef.
+        /// </summary>
+        Undef,
+        Plus,
+        Classic300,
+        Classic400
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+
+namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.Instructions
+{
+    /// <summary>
+    /// One bit per register, so sets combine with OR; ACCU1 | RLO is 0x2001. Every value must fit
+    /// the ushort base.
+    /// </summary>
+    [Flags]
+    internal enum Mc7RegisterSet : ushort
+    {
+        Empty   = 0,
+        ACCU1   = 0x0001,
+        ACCU2   = 0x0002,
+        ACCU3   = 0x0004,
+        ACCU4   = 0x0008,
+        BR      = 0x0010,
+        A1      = 0x0020,
+        A0      = 0x0040,
+        OV      = 0x0080,
+        OS      = 0x0100,
+        AR1     = 0x0200,
+        AR2     = 0x0400,
+        DB      = 0x0800,
+        DI      = 0x1000,
+        RLO     = 0x2000
+    }
+}

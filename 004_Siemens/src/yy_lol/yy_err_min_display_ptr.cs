@@ -1,0 +1,11 @@
+using System.CodeDom.Compiler;
+namespace yy_lol {
+[GeneratedCodeAttribute("Yacc++", "2.5.18.0")]
+public interface yy_err_min_display_ptr {
+int yy_err_min_severity_to_display();
+int yy_err_min_severity_to_display(int yy_new_err_min_severity_to_display);
+bool yy_err_severity_too_low_to_display(int yy_err_severity);
+} /* public interface yy_err_min_display_ptr */
+
+
+} /* namespace yy_lol */

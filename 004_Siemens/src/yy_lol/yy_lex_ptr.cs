@@ -1,0 +1,87 @@
+namespace yy_lol {
+    using System.CodeDom.Compiler;
+
+    // Interface yy_lex_ptr
+    [GeneratedCodeAttribute("Yacc++", "2.5.18.0")]
+    public interface yy_lex_ptr: yy_buf_ptr, yy_buf_loc_ptr, yy_loc_ptr, yy_loc_print_ptr {
+        void yy_lex();
+        void yy_lex_abort();
+        yy_err_ptr yy_lex_cur_err();
+        yy_inp_ptr yy_lex_cur_inp();
+        yy_inp_ptr yy_lex_cur_inp(yy_inp_ptr yy_new_inp_ptr);
+        yy_lex_ptr yy_lex_cur_obj();
+        yy_psr_ptr yy_lex_cur_psr();
+        yy_psr_ptr yy_lex_cur_psr(yy_psr_ptr yy_new_lex_cur_psr);
+        yy_ref_obj yy_lex_cur_rslt();
+        yy_buf_ptr yy_lex_cur_buf();
+        yy_buf_ptr yy_lex_cur_buf(yy_buf_ptr yy_new_lex_cur_buf);
+        yy_ref_obj yy_lex_new_rslt();
+        yy_ref_obj yy_lex_new_rslt1();
+        yy_symtab_ptr yy_lex_cur_symtab();
+        int yy_lex_cur_tkn_count();
+        void yy_lex_discard();
+        void yy_lex_dmp(yy_err_ptr yy_this_err_obj, string yy_dmp_title);
+        void yy_lex_dmp(string yy_dmp_title);
+        void yy_lex_dmp();
+        void yy_lex_do_action(int yy_lex_action_index);
+        void yy_lex_engine();
+        int yy_lex_get_opnd(int yy_ix);
+        void yy_lex_ins(string yy_lex_array_to_insert, int yy_lex_array_length);
+        bool yy_lex_is_done();
+        void yy_lex_pause();
+        void yy_lex_quit();
+        int yy_lex_rdc();
+        void yy_lex_resume();
+        void yy_lex_rewind();
+        yy_ref_obj yy_lex_rslt();
+        void yy_lex_start(int yy_lex_class);
+        int yy_lex_rslt_init();
+        bool yy_lex_valid_obj();
+        void yy_lex_chg_prim(int yy_new_state);
+        void yy_lex_chg_macro(int yy_ix);
+        void yy_lex_discard_macro();
+        void yy_lex_epops_prim(int yy_new_num);
+        void yy_lex_epops_macro(int yy_ix);
+        void yy_lex_err_macro();
+        void yy_lex_pop_prim(int yy_new_num);
+        void yy_lex_pop_macro(int yy_ix);
+        void yy_lex_push_macro();
+        void yy_lex_valid_rdc_ix();
+        void yy_lex_quick_rdc_macro();
+        void yy_lex_rdc_macro();
+        void yy_lex_rdc_nterm_macro();
+        void yy_lex_shf_nterm_macro();
+        void yy_lex_type_prim(int yy_new_type);
+        void yy_lex_type_macro(int yy_ix);
+        int yy_lex_min_type();
+        int yy_lex_max_type();
+        int yy_lex_max_class();
+        int[] yy_lex_cmd();
+        int[] yy_lex_start_state();
+        string[] yy_lex_opc_tbl();
+        bool yy_lex_error_flag();
+        int yy_lex_state();
+        int yy_lex_class();
+        int yy_lex_cur_start_state();
+        int yy_lex_this_cmd();
+        bool yy_lex_valid_type(int yy_type);
+        object yy_restore_data(object yy_data_ptr);
+        object yy_save_data(object yy_data_ptr);
+        int yy_sizeof_data();
+        bool yy_err_report(int yy_err_num, params object[] yy_err_args);
+        bool yy_inp_attached();
+        bool yy_inp_close(bool yy_free_it);
+        string yy_inp_filename();
+        bool yy_inp_not_attached();
+        yy_inp_ptr yy_inp_prev_ptr();
+        void yy_inp_rewind();
+        void yy_psr_dmp(yy_err_ptr yy_this_err_obj, string yy_dmp_title);
+        void yy_psr_dmp(string yy_dmp_title);
+        void yy_psr_dmp();
+        yy_sym_ptr yy_symtab_lookup_kw(string yy_text_ptr, int yy_len, int yy_type);
+        yy_sym_ptr yy_symtab_lookup(string yy_text_ptr, int yy_len, int yy_type);
+        yy_sym_ptr yy_symtab_lookup_only_kw(string yy_text_ptr, int yy_len, int yy_type);
+        yy_sym_ptr yy_symtab_lookup_only(string yy_text_ptr, int yy_len, int yy_type);
+        bool yy_symtab_remove_sym(yy_sym_ptr sy_ptr);
+    } // interface yy_lex_ptr
+} // namespace yy_lol

@@ -1,0 +1,22 @@
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// Internal functionality of the STL statement compiler.
+    /// </summary>
+    public interface IAwlStatementCompilerInternal : IAwlStatementCompiler, IBaseStatementListCompiler, IBaseStatementListCompilerInternal
+    {
+        /// <summary>
+        /// Updates the call info of a call statement so the call can be generated again.
+        /// </summary>
+        void PatchCallInfoForRegeneration(IStatement callStatement);
+
+        string DebugOnlySyntacticalTextAbsolute { get; }
+
+        /// <summary>
+        /// With onlySetWhenDifferent the XML is only written when it changed.
+        /// </summary>
+        bool GetXmlToCompileUnit(bool onlySetWhenDifferent = false);
+
+        void UpdateXRefLocations();
+    }
+}

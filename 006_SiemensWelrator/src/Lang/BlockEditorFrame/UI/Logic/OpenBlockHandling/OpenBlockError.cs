@@ -1,0 +1,23 @@
+namespace Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.OpenBlockHandling
+{
+    /// <summary>
+    /// None is the default value and means opening succeeded; every other value names the step that
+    /// failed.
+    /// </summary>
+    internal enum OpenBlockError
+    {
+        None,
+        ControllerTargetMissing,
+        ControllerTargetNotResolvable,
+        ContainingBlockMissing,
+        ContainingBlockNotResolvable,
+        OperandNotResolvable,
+        CalledBlockNotResolvable,
+        StepNumberIsNotNumeric,
+        ContainingBlockHasUnsupportedLanguage,
+        ContainingBlockNotOpenable,
+        OperandMissing,
+        WriteAccessNotResolvable,
+        InstanceDBNotResolvable
+    }
+}

@@ -1,0 +1,12 @@
+using System.Resources;
+
+namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Resources
+{
+    public class InstructionProfileResources
+    {
+		public InstructionProfileResources()
+		{
+
+		}
+	}
+}

@@ -1,0 +1,12 @@
+namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion.Framework
+{
+    /// <summary>
+    /// Whether input is a local symbol, an absolute address, or neither.
+    /// </summary>
+    internal enum InputScope
+    {
+        None,
+        Local,
+        Absolute
+    }
+}

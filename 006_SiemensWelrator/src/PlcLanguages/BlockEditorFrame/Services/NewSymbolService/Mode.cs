@@ -1,0 +1,12 @@
+namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolService
+{
+    /// <summary>
+    /// Whether the dialog defines, renames or rewires a tag.
+    /// </summary>
+    public enum Mode
+    {
+        Define,
+        Rename,
+        Rewire
+    }
+}

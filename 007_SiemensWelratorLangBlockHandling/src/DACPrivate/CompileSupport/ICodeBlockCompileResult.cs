@@ -1,0 +1,24 @@
+namespace Siemens.Welrator.Lang.BlockHandling.DACPrivate.CompileSupport
+{
+    /// <summary>
+    /// This is the contract that a compiler plugin fills in. The engineering system reads the
+    /// outcome back through ICodeBlockCompileResultReader.
+    /// </summary>
+    public interface ICodeBlockCompileResult
+    {
+        /// <summary>
+        /// Creates a payload that can be sent to S7 as a serialized object.
+        /// </summary>
+        /// <returns>The payload that can be sent to S7.</returns>
+        object CreateCompileResultPayload();
+
+        /// <summary>
+        /// Logs a compile error mesage so it can be displayed to the user who initiated the compile process.
+        /// </summary>
+        /// <param name="compileMessage">The compile message to log</param>
+        void LogErrorMessage(string compileMessage);
+
+        /// <returns>Indicates if errors were logged via <see cref="LogErrorMessage"/>.</returns>
+        bool HasErrors { get; }
+    }
+}

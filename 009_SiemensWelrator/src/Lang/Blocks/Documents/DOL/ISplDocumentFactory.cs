@@ -1,0 +1,13 @@
+using Siemens.Welrator.Lang.Blocks.Documents.DOL;
+using Siemens.Welrator.PlcLanguages.BlockLogic;
+namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
+{
+    internal interface ISplDocumentFactory
+    {
+        /// <summary>
+        /// Gives the SPL-specific builders for a block.
+        /// </summary>
+        IMemberAttributeContentBuilder GetMemberAttributeBuilder(IIECPLObject businessLogicObject);
+        ISplInterfaceMemberContentBuilder GetSplInterfaceMemberContentBuilder(IIECPLObject businessLogicObject);
+    }
+}

@@ -1,0 +1,34 @@
+namespace Siemens.Welrator.Lang.BlockInterface
+{
+    /// <summary>
+    /// Undef is 0, the default for an unset family.
+    /// </summary>
+    internal enum PlcFamily : byte
+    {
+        Undef,
+        Classic,
+        Plc1200,
+        Plc1500,
+        Plc1200G2
+    }
+
+    /// <summary>
+    /// NonPersistent is removed after accessibility is calculated, so it must not be stored as a
+    /// lasting reference.
+    /// </summary>
+    internal enum ReferenceKind : byte
+    {
+        None,
+        /// <summary>
+        /// The reference injected into all types, which are not adressable inside an instance DB and are, therefore deleted
+        /// after accessibility calculation.
+        /// </summary>
+        NonPersistent,
+        RefToOne,
+        RefToOneArray,
+        RefToTwo,
+        RefToTwoArray,
+        RefToThree,
+        RefToThreeArray
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+using Siemens.Automation.Basics;
+using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
+
+namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
+{
+  /// <summary>
+  /// Deferred install step: the breakpoint service is required, while the breakpoint array is
+  /// stored unchecked.
+  /// </summary>
+  internal class InstallBreakpointsAction : IActionFunctor
+  {
+    private readonly IBreakPoint[] m_Breakpoints;
+    private readonly IBreakpointServiceInternal m_BreakpointService;
+
+    public InstallBreakpointsAction(
+      IBreakPoint[] breakPoints,
+      IBreakpointServiceInternal breakpointService)
+    {
+      switch (breakpointService)
+      {
+        case null:
+          throw new ArgumentNullException(nameof (breakpointService));
+        default:
+          this.m_Breakpoints = breakPoints;
+          this.m_BreakpointService = breakpointService;
+          break;
+      }
+    }
+
+    IBreakpointResultInternal IActionFunctor.DoAction(
+      IWorkingContext viewWorkingContext)
+    {
+      // The service result is cast with "as", so any value that is not an
+      // IBreakpointResultInternal becomes null.
+      return this.m_BreakpointService.InstallBreakPoints(this.m_Breakpoints) as IBreakpointResultInternal;
+    }
+
+    /// <summary>
+    /// Declining does nothing and returns no further result.
+    /// </summary>
+    IBreakpointResultInternal IActionFunctor.DoNegativeAction(
+      IWorkingContext viewWorkingContext)
+    {
+      return null;
+    }
+  }
+}

@@ -1,0 +1,52 @@
+using Siemens.Automation.Basics;
+using Siemens.Automation.CommonServices;
+using Siemens.Welrator.Lang.Debug.Component;
+using Siemens.Welrator.Lang.DocumentsToUiChannelTransfer;
+
+namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
+{
+  /// <summary>
+  /// Message result for a warning: acknowledging with OK lets the request go on, while Yes or No
+  /// cancel it.
+  /// </summary>
+  internal class Warning : BreakpointResult
+  {
+    public Warning(IMessageCell messageCell)
+      : base(messageCell)
+    {
+    }
+
+    public Warning(
+      IFeedbackService feedbackService,
+      string messageId,
+      string titleId,
+      object[] titleParameters,
+      MessageCellParameters messageCellParameters)
+      : base(feedbackService, messageId, titleId, titleParameters, messageCellParameters)
+    {
+    }
+
+    /// <summary>
+    /// Yes and No cancel, so a warning shown with those buttons stops the request.
+    /// </summary>
+    protected override IBreakpointResultInternal.Result ProcessYes(
+      IWorkingContext viewWorkingContext)
+    {
+      return IBreakpointResultInternal.Result.Cancel;
+    }
+
+    protected override IBreakpointResultInternal.Result ProcessNo(
+      IWorkingContext viewWorkingContext)
+    {
+      return IBreakpointResultInternal.Result.Cancel;
+    }
+
+    protected override IBreakpointResultInternal.Result ProcessOk(
+      IWorkingContext viewWorkingContext)
+    {
+      // True is the only non-cancel outcome here, so dismissing the warning with OK continues the
+      // operation.
+      return IBreakpointResultInternal.Result.True;
+    }
+  }
+}

@@ -1,0 +1,25 @@
+namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
+{
+    using Automation.CommonServices.Library;
+    using Automation.ObjectFrame;
+    using Welrator.PlcLanguages.Utilities;
+    using Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
+
+    /// <summary>
+    /// Represents the business logic object factory for user data type <see cref="IECPLObject"/> with a <see cref="ILibraryVersionObject"/>.
+    /// </summary>
+    public class UserDataTypeVersionLogicFactory : Automation.CommonServices.Library.BusinessLogic.ByCopyVersionLogicFactory
+    {
+        /// <summary>
+        /// Creates a object with a <see cref="ILibraryVersionObject"/>.
+        /// </summary>
+        /// <param name="coreObject">The core object.</param>
+        /// <returns>The library object.</returns>
+        protected override IByCopyVersionObject CreateVersionLogic(ICoreObject coreObject)
+        {
+            // A version logic object is always created with the shared singletons, whether or not
+            // the object type is enabled.
+            return new UserDataTypeVersionLogicObject(coreObject, IecplUtilitiesFacade.Instance, ConsistencyCheckHelper.Instance, CoreExtensionFacade.Instance, LibraryTypeHelperFacade.Instance);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlcMigration.MigrationConfiguration {
+    /// <summary>
+    /// Values are explicit and have gaps, so persisted or compared numbers must not be renumbered.
+    /// </summary>
+    public enum InstructionCategory {
+        Central = 0,
+        Decentral = 1,
+        V14 = 4,
+        NotOnRH = 5
+    }
+}

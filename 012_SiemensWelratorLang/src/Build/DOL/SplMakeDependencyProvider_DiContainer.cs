@@ -1,0 +1,134 @@
+using System;
+using Siemens.Automation.DomainObject;
+using Siemens.Automation.DomainObject.ObjectFrameLegacy;
+using Siemens.Welrator.Lang.Build.DOLInternal;
+
+namespace Siemens.Welrator.Lang.Build.DOL
+{
+	/// <summary>
+	/// Functional module to provide dependency information in a SPL Make.
+	/// </summary>
+	//
+	// This is a DI-Container class for creating a DI-Container object. It offers access to different services (instances) and does its own injection.
+	//
+	//
+	// The name "SplMakeDependencyProvider_DiContainer" and the namespace derive from:
+	// - DomainObjectProvider "SplMakeDependencyProvider" used as the starting point for constructing the DI-Container in C#-code.
+	//       DomainObjectProviders typically offer access to DomainObjects (here of type ISplMakeDependency).
+	//       DomainObjectProviders represents the data layer of our architecture when using DomainObject.
+	internal class SplMakeDependencyProvider_DiContainer : ISplMakeDependencyProvider_DiContainer, SplMakeDependencyProvider.IServices, SplDomainToCoreObjectSupport.IServices
+    {
+        #region Members
+
+        /// <summary>
+        /// Access to this object is provided by the property SplMakeDependencyProvider, where it will also be created on demand.
+        ///
+        /// This instance is also the starting point of this DI-Container because this object is of the type named in the comment of this class.
+        /// This instance is what users of the DI-Container are interested in.
+        /// It is the entry point for all processing - they get all other instances as needed out of this one (constructor injection).
+        ///
+        /// The instance uses internally the offered services of the DI-Container to work.
+        /// </summary>
+        private IDomainObjectProvider m_SplMakeDependencyProvider;
+        private IDomainToCoreObjectSupport m_SplDomainToCoreObjectSupport;
+
+        /// <summary>
+        /// Access to services the DI-Container requires. Needs to be injected before the DI-Container can be used.
+        /// </summary>
+        private readonly IServices m_Services;
+        #endregion
+
+
+        #region Properties and Methods
+
+        /// <summary>
+        /// Possibility to get the instance from the outside using a property.
+        /// </summary>
+        IDomainObjectProvider ISplMakeDependencyProvider_DiContainer.SplMakeDependencyProvider
+        {
+            get
+            {
+                if( m_SplMakeDependencyProvider == null )
+                {
+                    // Created once on first access and reused. It receives this container as its
+                    // IServices, so it reads its repository through the forwarding property below.
+                    m_SplMakeDependencyProvider = new SplMakeDependencyProvider(this);
+                }
+                return m_SplMakeDependencyProvider;
+            }
+        }
+
+		IDomainToCoreObjectSupport ISplMakeDependencyProvider_DiContainer.SplDomainToCoreObjectSupport {
+            get
+            {
+                if( m_SplDomainToCoreObjectSupport == null )
+                {
+                    // Created once on first access and reused, with this container as its
+                    // IServices for core object access.
+                    m_SplDomainToCoreObjectSupport = new SplDomainToCoreObjectSupport(this);
+                }
+                return m_SplDomainToCoreObjectSupport;
+            }
+        }
+
+        ISplMakeDependencyRepository SplMakeDependencyProvider.IServices.SplMakeDependencyRepository
+        {
+            get
+            {
+                // Not cached here; every access goes to the injected services.
+                return m_Services.SplMakeDependencyRepository;
+            }
+        }
+
+        ICoreObjectSupport SplDomainToCoreObjectSupport.IServices.CoreObjectSupport
+        {
+            get
+            {
+                // Forwards to the injected services on every access.
+                return m_Services.CoreObjectSupport;
+            }
+        }
+
+        /// <summary>
+        /// Provide (create) this module DI-Container using other existing services. Some services need to be injected via this method ("external dependencies").
+        /// </summary>
+        // This is a static factory method to create an instance of this type.
+		public static SplMakeDependencyProvider_DiContainer Create( IServices services )
+        {
+            return new SplMakeDependencyProvider_DiContainer(services);
+        }
+
+        #endregion
+
+
+        #region Constructor
+
+        /// <summary>
+        /// Constructor only for use by Create().
+        /// </summary>
+        /// <param name="services">Service instance to be injected. This service will be used to access all required services of this DI-Container.</param>
+        private SplMakeDependencyProvider_DiContainer( IServices services )
+        {
+            // Fails at construction, so a container never exists without its services.
+            m_Services = services ?? throw new ArgumentNullException("services");
+            // Does nothing more than injecting the service instance.
+        }
+        #endregion
+
+
+        #region DI-Container-Services
+
+        /// <summary>
+        /// Service interface from the DI-Container module perspective which has to be provided by the creator of the DI-Container.
+        /// </summary>
+        public interface IServices
+        {
+           Lang.Build.DOLInternal.ISplMakeDependencyRepository SplMakeDependencyRepository { get; }
+
+            Lang.Build.DOLInternal.ICoreObjectSupport CoreObjectSupport{ get; }
+
+        }
+
+        #endregion
+    }
+}

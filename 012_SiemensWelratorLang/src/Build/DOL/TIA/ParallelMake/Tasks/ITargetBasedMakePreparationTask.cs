@@ -1,0 +1,32 @@
+using AppGlobal_5;
+using Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.DataCollection;
+using Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Scheduling;
+using Siemens.Welrator.PlcLanguages.BlockLogic;
+
+namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks;
+
+/// <summary>
+/// Interface for old make scheduling tasks.
+/// </summary>
+internal interface ITargetBasedMakePreparationTask
+{
+    /// <summary>
+    /// Gets the priority of the make task. A lower value means this task is executed first.
+    /// </summary>
+    int Priority { get; }
+
+    /// <summary>
+    /// Initializes the task with the make context before any call to Execute and returns the result
+    /// of that step.
+    /// </summary>
+    MakeTaskResult Init(IMakeContext context);
+
+    /// <summary>
+    /// Executes the given task to prepare OpenIxrorio run(s).
+    /// </summary>
+    /// <param name="blockContainer">The block container holding all blocks of the target to process. All blocks to process are valid at this point.
+    /// This mainly includes removed blocks, which are not present anymore. Also contains all deps which need a remake.</param>
+    /// <param name="context">The make context to work with.</param>
+    /// <returns>The result of the make task.</returns>
+    MakeTaskResult Execute(IBlockContainer blockContainer, IMakeContext context);
+}

@@ -1,0 +1,35 @@
+namespace Siemens.Welrator.Lang.Make.DOL
+{
+    using Siemens.Welrator.Lang.Build.DOLExternal;
+    using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
+    using Siemens.Welrator.PlcLanguages.BlockLogic;
+    using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+    using System;
+    using System.Collections.Generic;
+
+    sealed class BlockPatcherDLC : DlcBase, IBlockPatcher, IBlockPatcherCheck
+    {
+        bool IBlockPatcher.PatchBlock(IBlock block, IMakeContext makeContext, ref IList<IdentCheckResult> identsToCheck)
+        {
+            return global::Siemens.Welrator.Lang.Make.Support.BlockPatcher.BlockPatcher.PatchBlock(block, makeContext, ref identsToCheck);
+        }
+
+        Func<bool> IBlockPatcher.TryAdaptInterface(IBlock block, IMakeContext makeContext)
+        {
+            return global::Siemens.Welrator.Lang.Make.Support.BlockPatcher.BlockPatcher.TryAdaptInterface(block, makeContext);
+        }
+
+        public bool TryAdaptInterface(IBlock block)
+        {
+            // Without a make context the adaptation either needs no follow-up step, which counts
+            // as success, or returns a step that is run at once and whose result is returned.
+            var postPatch = global::Siemens.Welrator.Lang.Make.Support.BlockPatcher.BlockPatcher.TryAdaptInterface(block, null);
+            if (postPatch == null)
+            {
+                return true;
+            }
+
+            return postPatch();
+        }
+    }
+}

@@ -1,0 +1,68 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Siemens.Welrator.Lang.Documents.DOLInternal;
+
+namespace Siemens.Welrator.Lang.Documents.DOL;
+
+internal class GroupValidator : IGroupValidator
+{
+	private bool ValidateGroupSyntax(string cfgContent)
+	{
+		// Only the last non-empty line is tested, so earlier lines may hold anything.
+		string pattern = "(?i)\\s*{\\s*S7_Group\\s*:\\s*\"(.*)\"\\s*}\\s*$";
+		return Regex.IsMatch(cfgContent, pattern);
+	}
+
+	private string GetGroupInformation(string cfgContent)
+	{
+		// Takes the text between the first and last quote, so inner quotes stay in the group path.
+		int num = cfgContent.IndexOf("\"", StringComparison.Ordinal) + 1;
+		int num2 = cfgContent.LastIndexOf("\"", StringComparison.Ordinal) - num;
+		return cfgContent.Substring(num, num2);
+	}
+
+	/// <summary>
+	/// Returns false with an empty feedbackId when the file does not exist.
+	/// </summary>
+	public bool ValidateGroupFile(string cfgFilePath, out string groupInfo, out string feedbackId)
+	{
+		groupInfo = string.Empty;
+		feedbackId = string.Empty;
+		if (File.Exists(cfgFilePath))
+		{
+			try
+			{
+				string text = File.ReadAllLines(cfgFilePath).LastOrDefault((string x) => !string.IsNullOrEmpty(x));
+				if (string.IsNullOrEmpty(text))
+				{
+					feedbackId = "GroupFileContentEmptyMessage";
+					return false;
+				}
+				if (ValidateGroupSyntax(text))
+				{
+					groupInfo = GetGroupInformation(text);
+					if (string.IsNullOrEmpty(groupInfo))
+					{
+						feedbackId = "GroupInformationEmptyMessage";
+						return false;
+					}
+				}
+				else
+				{
+					feedbackId = "SyntaxErrorInGroupMessage";
+					return false;
+				}
+			}
+			catch (UnauthorizedAccessException ex)
+			{
+				// The message is appended straight onto the id, with no separator.
+				feedbackId = "FileAccessDeniedMessage" + ex.Message;
+				return false;
+			}
+			return true;
+		}
+		return false;
+	}
+}

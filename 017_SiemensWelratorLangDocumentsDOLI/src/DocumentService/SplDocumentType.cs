@@ -1,0 +1,23 @@
+using System;
+
+namespace Siemens.Welrator.Lang.Documents.DOLInternal.DocumentService
+{
+	/// <summary>
+	/// Defines document type values.
+	/// </summary>
+	public enum SplDocumentType
+	{
+		/// <summary>
+		/// An "Any" type that defines an invalid type.
+		///	With this document type the documents are stored in the management type folder.
+		///	This enum value is intended for test purpose only.
+		/// </summary>
+		[Obsolete("Usage permitted only in test environment. Warning: With this document type the document type specific sub-folder is omitted.", false)]
+		Any = 0,
+
+		/// <summary>
+		/// A "Types" document.
+		/// </summary>
+		Types = 1
+	}
+}

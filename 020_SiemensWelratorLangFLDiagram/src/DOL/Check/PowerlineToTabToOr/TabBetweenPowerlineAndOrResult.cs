@@ -1,0 +1,21 @@
+namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.PowerlineToTabToOr
+{
+  /// <summary>
+  /// Result of the check of a Tab between powerline and Or
+  /// </summary>
+  internal enum TabBetweenPowerlineAndOrResult
+  {
+    /// <summary>
+    /// Test of the corresponding connection failed.
+    /// </summary>
+    Failed,
+    /// <summary>
+    /// Test of the corresponding connection passed.
+    /// </summary>
+    Passed,
+    /// <summary>
+    /// Test of the corresponding connection failed and has been repaired.
+    /// </summary>
+    Repaired,
+  };
+}

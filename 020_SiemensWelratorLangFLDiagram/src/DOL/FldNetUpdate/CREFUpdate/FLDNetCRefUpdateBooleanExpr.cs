@@ -1,0 +1,3 @@
+namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.CREFUpdate
+{
+}

@@ -1,0 +1,12 @@
+using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Dependency;
+
+namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.XmlReader.V11.Dependency
+{
+    internal interface IDependencyV11 : IBaseDependency
+    {
+        /// <summary>
+        /// Gives access to the XML being read.
+        /// </summary>
+        XmlReaderAccessV11 XmlReaderAccess { get; }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Xml;
+
+namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.XmlWriter.V12.Connection
+{
+    /// <summary>
+    /// The interface to write connection information.
+    /// </summary>
+    interface IConnectionWriterV12
+    {
+        /// <summary>
+        /// Method to write connection attributes.
+        /// </summary>
+        /// <param name="xmlWriter">Managed writer for connection data.</param>
+        /// <returns></returns>
+        bool WriteAttributes(XmlWriter xmlWriter);
+    }
+}

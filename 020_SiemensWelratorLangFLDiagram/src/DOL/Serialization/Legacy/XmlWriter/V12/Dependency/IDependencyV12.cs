@@ -1,0 +1,13 @@
+using System.Xml;
+using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Dependency;
+
+namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.XmlWriter.V12.Dependency
+{
+    internal interface IDependencyV12 : IBaseDependency
+    {
+        /// <summary>
+        /// The writer output goes to. The caller owns it.
+        /// </summary>
+        XmlWriter XmlWriter { get; }
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.Current.Impl;
+using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.ExchangeInterface.Current;
+
+namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.PartSymbolToAssignmentAttempt.Current.Impl
+{
+    /// <summary>
+    /// Factory that replaces only plain parts with the gate-renaming part. References, call parts,
+    /// instruction parts and wires stay as base types.
+    /// </summary>
+    internal class FactoryPartSymbolToAssignmentAttempt : FactoryCurrent
+    {
+        #region public Methodes
+        public FactoryPartSymbolToAssignmentAttempt()
+        { }
+
+        public override ReferenceBaseCurrent GetNewReferenceBase(NetBaseCurrent netBase,
+                                         Func<IExchangeReferenceCurrent> createReferenceExchangeToDecorate)
+        {
+            return new ReferenceBaseCurrent(netBase, createReferenceExchangeToDecorate);
+        }
+
+        public override PartBaseCurrent GetNewPartBase(NetBaseCurrent netBase,
+                                          Func<IExchangePartCurrent> createPartExchangeToDecorate)
+        {
+            return new PartPartSymbolToAssignmentAttempt(netBase, createPartExchangeToDecorate);
+        }
+
+        public override CallPartBaseCurrent GetNewCallPartBase(NetBaseCurrent netBase,
+                                              Func<IExchangeCallPartCurrent> createPartExchangeToDecorate)
+        {
+            return new CallPartBaseCurrent(netBase, createPartExchangeToDecorate);
+        }
+
+        public override InstructionPartBaseCurrent GetNewInstructionPartBase(NetBaseCurrent netBase,
+                                                          Func<IExchangeInstructionPartCurrent> createInstructionPartExchangeToDecorate)
+        {
+            return new InstructionPartBaseCurrent(netBase, createInstructionPartExchangeToDecorate);
+        }
+
+        public override WireBaseCurrent GetNewWireBase(NetBaseCurrent netBase,
+                                      Func<IExchangeWireCurrent> crateWireExchangeToDecorate)
+        {
+            return new WireBaseCurrent(netBase, crateWireExchangeToDecorate);
+        }
+        #endregion
+    }
+}

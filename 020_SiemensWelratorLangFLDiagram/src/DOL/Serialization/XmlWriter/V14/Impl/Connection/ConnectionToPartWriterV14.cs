@@ -1,0 +1,37 @@
+using System.Xml;
+using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.DataContainer.V14.Connection;
+
+namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlWriter.V14.Impl.Connection
+{
+	internal class ConnectionToPartWriterV14 : ConnectionToPartDataV14, IConnectionWriterV14
+	{
+		public bool WriteAttributes(System.Xml.XmlWriter xmlWriter)
+		{
+			bool result = true;
+			if (this.PartUId != null)
+			{
+				xmlWriter.WriteAttributeString("UId", base.PartUId.Value.ToString());
+			}
+			xmlWriter.WriteAttributeString("PinName", base.ConnectionName);
+			ConnectionToPartWriterV14.WriteCommentAttributes(xmlWriter, this);
+			return result;
+		}
+
+		internal static bool WriteCommentAttributes(System.Xml.XmlWriter xmlWriter, ConnectionToPartDataV14 connectionToPartData)
+		{
+			bool result = true;
+			bool flag = connectionToPartData.CommentString != null;
+			// A comment string forces DictId to be written as well, so a connection with a string
+			// but no CommentId throws here.
+			if ((connectionToPartData.CommentId != null && connectionToPartData.CommentId.Value > 0) || flag)
+			{
+				xmlWriter.WriteAttributeString("DictId", connectionToPartData.CommentId.Value.ToString());
+			}
+			if (flag)
+			{
+				xmlWriter.WriteAttributeString("DictString", connectionToPartData.CommentString);
+			}
+			return result;
+		}
+	}
+}

@@ -1,0 +1,13 @@
+namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLadContent.PartToTextLadCall.InputModel.DataInterface
+{
+    /// <summary>
+    /// Cardinality of a template variable.
+    /// </summary>
+    internal interface ITemplateCardinalityData : ITemplateBaseData
+    {
+        /// <summary>
+        ///  gets the cardinality of the variable
+        /// </summary>
+        int Cardinality { get; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Siemens.Welrator.Lang.Documents.DOLInternal
+{
+    using Simatic.Lang.Blocks.Importer.DOLInternal;
+
+    internal interface INetworkPragma
+    {
+        DocumentPragma DocumentPragma { get; set; }
+        string NetworkPragmaName { get; set; }
+        string NetworkPragmaValue { get; set; }
+    }
+}

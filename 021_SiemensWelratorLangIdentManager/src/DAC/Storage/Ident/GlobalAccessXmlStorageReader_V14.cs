@@ -1,0 +1,41 @@
+using System.Xml;
+using Siemens.Welrator.Lang.IdentManager.DAC.Storage.Interfaces;
+using Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.Enums;
+using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl;
+using Siemens.Welrator.Lang.IdentManager.DOL.Workflow.Interfaces;
+
+namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
+{
+    /// <summary>
+    /// singleton storage reader class
+    /// </summary>
+    internal class GlobalAccessXmlStorageReader_V14 : BlockAccessXmlStorageReader_V14
+    {
+
+        static public readonly GlobalAccessXmlStorageReader_V14 Instance = new GlobalAccessXmlStorageReader_V14();
+
+        private GlobalAccessXmlStorageReader_V14()
+        { }
+
+        /// <summary>
+        /// loads current ident instance data from the current xml content
+        /// </summary>
+        /// <param name="requirements">required data and services see: <see cref="IRequiredDataAndServicesForLoad" /></param>
+        /// <returns>ident instance</returns>
+        public override IIdent LoadData(IRequiredDataAndServicesForLoad requirements)
+        {
+            // Steps must follow the written order: ident, operand, storage, Welrator storage,
+            // block access; this version passes no type string serializer.
+            TempIdentData identData = this.LoadTempIdentData(requirements.XmlReader);
+            TempOperandData operandData = this.LoadTempOperandData(requirements.XmlReader, identData);
+            TempStorageData tempStorageData = this.LoadTempStorageData(requirements.XmlReader, operandData);
+            TempWelratorStorageData tempWelratorStorageData = this.LoadTempWelratorStorageData(requirements.XmlReader, tempStorageData);
+            // Block access data is the last element read and becomes the global access.
+            TempBlockAccessData tempBlockAccessData = this.LoadBlockAccessData(requirements.XmlReader, tempWelratorStorageData);
+
+            return new GlobalAccess(tempBlockAccessData);
+        }
+    }
+}

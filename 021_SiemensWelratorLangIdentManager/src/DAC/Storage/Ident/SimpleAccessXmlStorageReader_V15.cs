@@ -1,0 +1,77 @@
+using System.Xml;
+using Siemens.Welrator.Lang.IdentManager.DAC.Storage.Interfaces;
+
+using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.TypeSystem;
+using Siemens.Welrator.Lang.IdentManager.DOL.Workflow.Interfaces;
+using Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction;
+
+using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+
+namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
+{
+    internal class SimpleAccessXmlStorageReader_V15 : SimaticStorageXmlStorageReader_V15
+    {
+        #region fields
+        public static readonly SimpleAccessXmlStorageReader_V15 Instance
+            = new SimpleAccessXmlStorageReader_V15();
+        #endregion
+
+        #region ctor
+
+        protected SimpleAccessXmlStorageReader_V15()
+        {
+        }
+
+        #endregion
+
+        #region methods
+
+        /// <summary>
+        /// The loaders are called in the order the writers emit the elements; V15 also passes the
+        /// type serializer to the operand and Simatic storage loaders.
+        /// </summary>
+        public override IIdent LoadData(IRequiredDataAndServicesForLoad requirements)
+        {
+            var tempKeyIdentData = LoadTempIdentData(requirements.XmlReader);
+            var tempOperandData = LoadTempOperandData(requirements.XmlReader, tempKeyIdentData, requirements.ImTypeStringSerializer);
+            var tempStorageData = LoadTempStorageData(requirements.XmlReader, tempOperandData);
+            var tempSimaticStorageData = LoadTempSimaticStorageData(requirements.XmlReader, tempStorageData, requirements.ImTypeStringSerializer);
+            var tempSimpleAccessData = LoadTempSimpleAccessData(requirements.XmlReader, tempSimaticStorageData, requirements.FixedIndexLinkCollectionService);
+
+            return new SimpleAccess(tempSimpleAccessData);
+        }
+        
+        protected TempSimpleAccessData LoadTempSimpleAccessData(XmlReader reader, TempSimaticStorageData tempSimaticStorageData, IFixedIndexLinkCollectionService fixedIndexLinkCollectionService)
+        {
+            // The reader has to be on the SAD element here, otherwise the element order does not
+            // match.
+            if (reader.Name != "SAD")
+            {
+                throw new IdentStorageManagerException("SimpleAccessData: reader not on SimpleAccessData element");
+            }
+
+            var range = reader.ParseEnum("R", default(OperandRange));
+            var modificationTime = ParseAttribute_DateTime(reader, "MT");
+            var simAccModifierStr = reader.GetStringAttribute("SAM");
+            // A missing, empty or unknown SAM value becomes None.
+            var simAccModifier = SimpleAccessModifierXmlValueConvert.FromXmlValue(simAccModifierStr);
+
+            // Moves the reader past the SAD element, which has attributes and no children.
+            reader.Read();
+            
+            // The tag is found through the Tags link of the ident's RefId, and when no external
+            // object is found the tag reference is null.
+            FixedIndex fixedIndex = fixedIndexLinkCollectionService.GetIndexForIdent(tempSimaticStorageData.RefId, RelationIdentifier.Tags);
+            IExternalObject externalObject = fixedIndexLinkCollectionService.GetExternalDependencyForIndex(fixedIndex);
+
+            return new TempSimpleAccessData(range, modificationTime, simAccModifier, externalObject?.Get(), tempSimaticStorageData)
+            {
+                StorageId = { ExternalLinkId = fixedIndex },
+            };
+        }
+        #endregion
+    }
+}

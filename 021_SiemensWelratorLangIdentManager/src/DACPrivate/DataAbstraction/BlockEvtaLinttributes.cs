@@ -1,0 +1,16 @@
+using System;
+
+namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
+{
+   [Flags]
+   internal enum BlockEvtaLinttributes : byte
+   {
+      None = 0x00,
+      BlockAccess_BlockIdentRefID = 0x01,
+
+      /// <summary>
+      /// Equals 0x01.
+      /// </summary>
+      BlockAccess_Attributes = BlockAccess_BlockIdentRefID
+   }
+}

@@ -1,0 +1,20 @@
+using System;
+
+namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
+{
+   [Flags]
+   internal enum CodeBlockOperandAttributes : byte
+   {
+      None = 0x00,
+      CodeBlockOperand_ImplicitRegisterPassing = 0x01,
+      CodeBlockOperand_SymbolInformationRequested = 0x02,
+      CodeBlockOperand_SymbolInformationPathRequested = 0x04,
+      CodeBlockOperand_ParameterModified = 0x08,
+
+      /// <summary>
+      /// 0x01 | 0x02 | 0x04 | 0x08 = 0x0F; four bits of the byte are left.
+      /// </summary>
+      CodeBlockOperand_Attributes = CodeBlockOperand_ImplicitRegisterPassing | CodeBlockOperand_SymbolInformationRequested |
+                                     CodeBlockOperand_SymbolInformationPathRequested | CodeBlockOperand_ParameterModified
+   }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
+{
+   [Flags]
+   internal enum DataTypeBlockAttributes : byte
+   {
+      None = 0x00,
+      DataTypeBlock_InterfaceModified = 0x01,
+
+      /// <summary>
+      /// Equals 0x01.
+      /// </summary>
+      DataTypeBlock_Attributes = DataTypeBlock_InterfaceModified
+   }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
+{
+   [Flags]
+   internal enum DirectTypeAttributes : byte
+   {
+      None = 0x00,
+      DirectType_TypeRId = 0x01,
+
+      /// <summary>
+      /// Equals 0x01.
+      /// </summary>
+      DirectType_Attributes = DirectType_TypeRId
+   }
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
+{
+   [Flags]
+   internal enum InterfaceEvtaLinttributes : byte
+   {
+      None = 0x00,
+      InterfaceAccess_RelOffset = 0x01,
+      InterfaceAccess_ParaNum = 0x02,
+
+      /// <summary>
+      /// 0x01 | 0x02 = 0x03.
+      /// </summary>
+      InterfaceAccess_Attributes = InterfaceAccess_RelOffset | InterfaceAccess_ParaNum
+   }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
+{
+   [Flags]
+   internal enum LabelAttributes : byte
+   {
+      None = 0x00,
+      Label_Id = 0x01,
+
+      /// <summary>
+      /// Equals 0x01.
+      /// </summary>
+      Label_Attributes = Label_Id
+   }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
+{
+   [Flags]
+   internal enum NamedValueIdentAttributes : byte
+   {
+      /// <summary>
+      /// No composite value is defined here, unlike most of these enums.
+      /// </summary>
+      None = 0x00,
+      NamedValueTypeName = 0x01,
+      NamedValueTypeRefId = 0x02
+   }
+}

@@ -1,0 +1,20 @@
+using System;
+
+namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
+{
+   [Flags]
+   internal enum OperandAttributes : byte
+   {
+      None = 0x00,
+      Operand_TypeName = 0x01,
+      Operand_Type = 0x02,
+      Operand_DataTypeReference = 0x04,
+      Operand_BitSize = 0x08,
+
+
+      /// <summary>
+      /// 0x01 | 0x02 | 0x04 | 0x08 = 0x0F.
+      /// </summary>
+      Operand_Attributes = Operand_TypeName | Operand_Type | Operand_DataTypeReference | Operand_BitSize
+   }
+}

@@ -1,0 +1,18 @@
+using System;
+
+namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
+{
+   [Flags]
+   internal enum SimpleEvtaLinttributes : byte
+   {
+      None = 0x00,
+      SimpleAccess_Range = 0x01,
+      SimpleAccess_ModificationTime = 0x02,
+      SimpleAccess_Modifier = 0x04,
+
+      /// <summary>
+      /// 0x01 | 0x02 | 0x04 = 0x07.
+      /// </summary>
+      SimpleAccess_Attributes = SimpleAccess_Range | SimpleAccess_ModificationTime | SimpleAccess_Modifier
+   }
+}

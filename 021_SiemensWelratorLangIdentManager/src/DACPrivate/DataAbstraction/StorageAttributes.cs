@@ -1,0 +1,17 @@
+using System;
+
+namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
+{
+   [Flags]
+   internal enum StorageAttributes : byte
+   {
+      None = 0x00,
+      Storage_ParentSpecificStatement = 0x01,
+      Storage_IsByteBool = 0x02,
+
+      /// <summary>
+      /// 0x02 | 0x01 = 0x03.
+      /// </summary>
+      Storage_Attributes = Storage_IsByteBool | Storage_ParentSpecificStatement
+   }
+}

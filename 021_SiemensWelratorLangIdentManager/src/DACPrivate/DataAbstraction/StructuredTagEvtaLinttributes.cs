@@ -1,0 +1,16 @@
+using System;
+
+namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
+{
+   [Flags]
+   internal enum StructuredTagEvtaLinttributes : byte
+   {
+      None = 0x00,
+      StructuredTagAccess_TypeIdentRefId = 0x01,
+
+      /// <summary>
+      /// Equals 0x01.
+      /// </summary>
+      StructuredTagAccess_Attributes = StructuredTagAccess_TypeIdentRefId
+   }
+}

@@ -1,0 +1,5 @@
+namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration.Interfaces {
+    interface ISymbolKeyProvider {
+        ISymbolicDictionaryKey GetSymbolKey();
+    }
+}

@@ -1,0 +1,13 @@
+namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
+{
+    /// <exclude/>
+    public enum IdentCheckTypes
+    {
+        /// <exclude/>
+        PlFrameCheck,
+        /// <exclude/>
+        PlFrameOnReadOnly,
+        /// <exclude/>
+        MakeCheck,
+    }
+}

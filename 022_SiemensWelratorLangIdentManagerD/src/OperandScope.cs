@@ -1,0 +1,101 @@
+using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
+
+namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
+{
+	/// <summary>
+	/// Specify the scope of an operand.
+	/// </summary>
+	[PublicUse]
+	public enum OperandScope
+	{
+		/// <summary>
+		/// Unspecified.
+		/// </summary>
+		Undef = 0,
+
+		/// <summary>
+		/// Scope is global, e.g. a global variable or a PLC I/O address.
+		/// </summary>
+		Global,
+
+		/// <summary>
+		/// Scope is local, e.g. a formal block parameter or a method local variable.
+		/// </summary>
+		Local,
+
+		/// <summary>
+		/// Scope is constant.
+		/// </summary>
+		Number,
+
+		/// <summary>
+		/// Label used by LAD/FBD.
+		/// </summary>
+		Label,
+
+		/// <summary>
+		/// Native context local variable.
+		/// </summary>
+		NativeLocal,
+
+		/// <summary>
+		/// Native context global variable.
+		/// </summary>
+		NativeGlobal,
+
+		/// <summary>
+		/// Native context call.
+		/// </summary>
+		NativeCall,
+
+		/// <summary>
+		/// Native context block, which acts as a workspace memory for call execution.
+		/// </summary>
+		NativeBlock,
+
+		/// <summary>
+		/// Native context system working space.
+		/// </summary>
+		NativeSystem = 10,
+
+		/// <summary>
+		/// Constant.
+		/// </summary>
+		Constant,
+
+		/// <summary>
+		/// Block interface info.
+		/// </summary>
+		BlockInterfaceInfo,
+
+		/// <summary>
+		/// Expression.
+		/// </summary>
+		Expression,
+
+		/// <summary>
+		/// Constant, but only relevant for structures.
+		/// </summary>
+		StructureRelevantConstant,
+
+		/// <summary>
+		/// Scope is constant AWL instruction.
+		/// </summary>
+		Instruction,
+
+		/// <summary>
+		/// Type.
+		/// </summary>
+		Type,
+
+		/// <summary>
+		/// Native context virtual variable.
+		/// </summary>
+		NativeVirtual,
+
+		/// <summary>
+		/// Procedure.
+		/// </summary>
+		Procedure
+	}
+}

@@ -1,0 +1,56 @@
+using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
+
+namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
+{
+	/// <summary>
+	/// Specify the width of an operand.
+	/// </summary>
+	[PublicUse]
+	public enum OperandWidth
+	{
+		/// <summary>
+		/// Unspecified.
+		/// </summary>
+		None = 0,
+
+		/// <summary>
+		/// Width is a bit.
+		/// </summary>
+		Bit,
+
+		/// <summary>
+		/// Width is a byte.
+		/// </summary>
+		Byte,
+
+		/// <summary>
+		/// Width is a word.
+		/// </summary>
+		Word,
+
+		/// <summary>
+		/// Width is a double word.
+		/// </summary>
+		DWord,
+
+		/// <summary>
+		/// Width is a whole block.
+		/// </summary>
+		Block,
+
+		/// <summary>
+		/// Width is a pointer.
+		/// </summary>
+		Pointer,
+
+		/// <summary>
+		/// Highest level width CPU can do.
+		/// </summary>
+		Any,
+
+		/// <summary>
+		/// Width is a quad word.
+		/// </summary>
+		LWord
+	}
+}

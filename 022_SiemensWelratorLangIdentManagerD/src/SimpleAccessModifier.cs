@@ -1,0 +1,21 @@
+using System;
+
+using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
+
+namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
+{
+  /// <summary>
+  /// Access modifier bitfield.
+  /// </summary>
+  [PublicUse]
+  [Flags]
+  public enum SimpleAccessModifier
+  {
+    /// <summary>modifier none</summary>
+    None = 0,
+    /// <summary>modifier periphery</summary>
+    Periphery = 1,
+    /// <summary>modifier quality</summary>
+    Quality = 2
+  }
+}

@@ -1,0 +1,21 @@
+using System;
+
+namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
+{
+    /// <summary>
+    /// One bit per changed member property, combinable. Everything is 0x3F, and the byte base type
+    /// leaves room for two more flags.
+    /// </summary>
+    [Flags]
+    public enum ChangeReason : byte
+    {
+        None = 0,
+        Name = 1 << 0,
+        Type = 1 << 1,
+        HmiAccessible = 1 << 2,
+        HmiVisible = 1 << 3,
+        HmiReadonly = 1 << 4,
+        Comment = 1 << 5,
+        Everything = Name | Type | HmiAccessible | HmiVisible | HmiReadonly | Comment
+    }
+}

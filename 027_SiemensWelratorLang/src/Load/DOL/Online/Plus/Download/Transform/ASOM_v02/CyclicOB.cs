@@ -1,0 +1,41 @@
+using System;
+using Siemens.Welrator.Lang;
+using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transformator;
+using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate;
+using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v01;
+using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v02;
+using Siemens.Welrator.Lang.Utilities;
+using Siemens.Welrator.PlcLanguages.BlockLogic;
+using Siemens.Welrator.PlcLanguages.PLInterface;
+using Siemens.Welrator.PlcLanguages.SwTarget.Itf;
+using Siemens.Welrator.PlcLanguages.SwTarget.Itf.Prim;
+using Global = Siemens.Welrator.System.OOC.OOCKernel.Global;
+using OmsDataAccessFactory = Siemens.Welrator.Lang.Loader.AsomWriter.DACPublic.AsomDataAccessFactory;
+using VersionInfo = Siemens.Welrator.Lang.Version;
+using Siemens.Welrator.Lang.Compiler.Msg.Interface.Internal;
+using Siemens.Welrator.System.OOC.OOCKernel;
+using Siemens.Welrator.System.OOC.OOCKernel.Compiler;
+using Siemens.Automation.ObjectFrame.Meta;
+using Siemens.Automation.ObjectFrame.Meta.Interface;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.Fingerprint.Internal;
+
+namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v02
+{
+    /// <summary>
+    /// Defines a transformer for specialized AS nodes.
+    /// The transformation is special because the node present in the generation of AS must be accessed.
+    /// See base class for its usage.
+    /// </summary>
+    internal class CyclicOB : Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v01.CyclicOB
+    {
+        /// <summary>
+        /// Cyclic blocks take the version 2 OB transformer as parent, so the PIP and block data are
+        /// written for them.
+        /// </summary>
+        public CyclicOB()
+        {
+            Parent = new OB();
+        }
+    }
+}

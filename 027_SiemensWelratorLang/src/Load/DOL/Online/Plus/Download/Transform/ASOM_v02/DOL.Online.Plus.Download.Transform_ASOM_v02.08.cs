@@ -1,0 +1,17 @@
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transformator;
+using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate;
+
+namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v02
+{
+    /// <summary>
+    /// Version 02 synchronous cycle OB, chained to the version 02 OB.
+    /// </summary>
+    internal class SynchronousCycleOB : ASOM_v01.SynchronousCycleOB
+    {
+        public SynchronousCycleOB()
+        {
+            Parent = new OB();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transformator;
+using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate;
+
+namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v02
+{
+    /// <summary>
+    /// Version 02 startup OB, chained to the version 02 OB.
+    /// </summary>
+    internal class StartupOB : ASOM_v01.StartupOB
+    {
+        public StartupOB()
+        {
+            Parent = new OB();
+        }
+    }
+}

@@ -1,0 +1,46 @@
+using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.OMSPlus.Managed;
+using Siemens.Welrator.Lang.BlockInterface.Adapter.SplOmsPlus;
+using Siemens.Welrator.Lang.BlockInterface.Adapter.SplOmsPlus.Assignments;
+using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download;
+using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.SPLOMSPlus;
+using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.SPLOMSPlus.Assignments;
+using Siemens.Welrator.Lang.Documents.DocumentService.TIA;
+using Siemens.Welrator.Lang.Documents.DocumentService.TIA.Internal;
+using Siemens.Welrator.Lang.IdentManager;
+using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transformator;
+using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate;
+using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v02;
+using Siemens.Welrator.Lang.Loader.PlcContent.Providers;
+using Siemens.Welrator.Lang.Loader.PlcContent.Tags;
+using Siemens.Welrator.Lang.Loader.PlcContent.Tags.TagAttributes;
+using Siemens.Welrator.Lang.Model;
+using Siemens.Welrator.Lang.Model.Extensions;
+using Siemens.Welrator.Lang.Model.Utilities;
+using Siemens.Welrator.Lang.Online.UDT;
+using Siemens.Welrator.Lang.Platform;
+using Siemens.Welrator.Lang.Toolbox.Tia.Download;
+using Siemens.Welrator.Lang.Utilities;
+using Siemens.Welrator.Lang.Toolbox.Tia;
+using Siemens.Welrator.Lang.Toolbox.Tia.Infrastructure;
+using Siemens.Welrator.PlcLanguages.BlockLogic;
+using Siemens.Welrator.PlcLanguages.Online;
+using Global = Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.SPLOMSPlus.Assignments.Global;
+using PLCComplexObject = Siemens.Welrator.Lang.Model.ComplexData.PLCComplexObject;
+using S7Labels = Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.SPLOMSPlus.Assignments.S7Labels;
+
+namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v02
+{
+    /// <summary>
+    /// The timer area, like the counter area, writes only what its ASObjectSimple parent provides.
+    /// </summary>
+    internal class S7Timers : Transformer<ASObjectSimple>
+    {
+        public S7Timers()
+        {
+            // There is no override here, so changing the parent changes everything that is written
+            // for timers.
+            Parent = new ASObjectSimple();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Out = Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v04;
+
+using In = Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v03;
+
+namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v04
+{
+    /// <summary>
+    /// DB context; the parent is the version 4 Block.
+    /// </summary>
+    internal class DB : In.DB
+    {
+        public DB()
+        {
+            this.Parent = new Block();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Out = Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v04;
+
+using In = Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v03;
+
+namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v04
+{
+    /// <summary>
+    /// Time-of-day event context; the parent is SWEventDefinition.
+    /// </summary>
+    internal class TimeOfDayEvent : In.TimeOfDayEvent
+    {
+        public TimeOfDayEvent()
+        {
+            this.Parent = new SWEventDefinition();
+        }
+    }
+}

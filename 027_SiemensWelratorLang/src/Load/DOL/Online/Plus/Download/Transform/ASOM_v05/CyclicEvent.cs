@@ -1,0 +1,16 @@
+using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v04;
+
+namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v05
+{
+    /// <summary>
+    /// Version 5 event; the parent is the version 5 software event definition, keeping the chain
+    /// within this version.
+    /// </summary>
+    internal class CyclicEvent : Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v04.CyclicEvent
+    {
+        public CyclicEvent()
+        {
+            Parent = new SWEventDefinition();
+        }
+    }
+}

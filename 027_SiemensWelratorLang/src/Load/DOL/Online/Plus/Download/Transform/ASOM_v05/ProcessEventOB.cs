@@ -1,0 +1,15 @@
+using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v04;
+
+namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v05
+{
+    /// <summary>
+    /// Version 5 OB type chained to the version 5 OB.
+    /// </summary>
+    internal class ProcessEventOB : Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v04.ProcessEventOB
+    {
+        public ProcessEventOB()
+        {
+            Parent = new OB();
+        }
+    }
+}

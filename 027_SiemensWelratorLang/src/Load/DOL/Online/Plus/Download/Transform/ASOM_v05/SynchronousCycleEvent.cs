@@ -1,0 +1,15 @@
+using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v04;
+
+namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v05
+{
+    /// <summary>
+    /// Version 5 synchronous cycle event; the parent is the version 5 software event definition.
+    /// </summary>
+    internal class SynchronousCycleEvent : Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v04.SynchronousCycleEvent
+    {
+        public SynchronousCycleEvent()
+        {
+            Parent = new SWEventDefinition();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v04;
+
+namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v05
+{
+    /// <summary>
+    /// Version 5 OB type; the parent is the version 5 OB, so inherited attributes come from this
+    /// version.
+    /// </summary>
+    internal class TechnologyEventOB : Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v04.TechnologyEventOB
+    {
+        public TechnologyEventOB()
+        {
+            Parent = new OB();
+        }
+    }
+}

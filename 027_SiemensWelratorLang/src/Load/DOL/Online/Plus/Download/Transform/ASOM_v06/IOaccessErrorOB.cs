@@ -1,0 +1,13 @@
+namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v06
+{
+	/// <summary>
+	/// Sixth-version variant; its parent is the sixth-version OB transformer.
+	/// </summary>
+	internal class IOaccessErrorOB : ASOM_v05.IOaccessErrorOB
+	{
+		public IOaccessErrorOB()
+		{
+			this.Parent = new OB();
+		}
+	}
+}

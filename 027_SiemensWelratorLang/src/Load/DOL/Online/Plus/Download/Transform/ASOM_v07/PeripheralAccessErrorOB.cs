@@ -1,0 +1,11 @@
+namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v07
+{
+    internal class PeripheralAccessErrorOB : ASOM_v06.PeripheralAccessErrorOB
+    {
+        public PeripheralAccessErrorOB()
+        {
+            // Keeps the v06 behaviour, with the parent moved to the v07 OB.
+            Parent = new OB();
+        }
+    }
+}

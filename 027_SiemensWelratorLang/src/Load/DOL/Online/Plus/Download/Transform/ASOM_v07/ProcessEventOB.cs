@@ -1,0 +1,11 @@
+namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v07
+{
+    internal class ProcessEventOB : ASOM_v06.ProcessEventOB
+    {
+        public ProcessEventOB()
+        {
+            // Keeps the v06 behaviour, with the parent moved to the v07 OB.
+            Parent = new OB();
+        }
+    }
+}

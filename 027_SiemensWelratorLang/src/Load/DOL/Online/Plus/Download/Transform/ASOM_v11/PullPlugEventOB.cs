@@ -1,0 +1,17 @@
+using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v10;
+using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.LoadableCreation;
+
+namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v11
+{
+    /// <summary>
+    /// v11 variant of the pull or plug event block; only the parent changes.
+    /// </summary>
+    class PullPlugEventOB : Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v10.PullPlugEventOB
+    {
+        public PullPlugEventOB() : base()
+        {
+            // Uses the v11 block class as parent, replacing the one set by v10.
+            Parent = new OB();
+        }
+    }
+}

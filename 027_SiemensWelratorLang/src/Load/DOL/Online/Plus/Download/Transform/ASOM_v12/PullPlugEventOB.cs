@@ -1,0 +1,11 @@
+using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v11;
+namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v12 {
+    internal class PullPlugEventOB : ASOM_v11.PullPlugEventOB {
+        /// <summary>
+        /// Sets the v12 OB as the parent type of this organization block.
+        /// </summary>
+        public PullPlugEventOB() {
+            Parent = new OB();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v11;
+namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v12 {
+    internal class TransformationEvent : ASOM_v11.TransformationEvent {
+        /// <summary>
+        /// Makes this event's parent the v12 SWEventDefinition, replacing what the v11 base set.
+        /// </summary>
+        public TransformationEvent() {
+            Parent = new SWEventDefinition();
+        }
+    }
+}

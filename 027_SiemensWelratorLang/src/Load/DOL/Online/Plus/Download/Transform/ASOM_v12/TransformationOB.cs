@@ -1,0 +1,14 @@
+using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v11;
+namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v12
+{
+    internal class TransformationOB : ASOM_v11.TransformationOB
+    {
+        /// <summary>
+        /// Sets the v12 OB as the parent type of this organization block.
+        /// </summary>
+        public TransformationOB()
+        {
+            Parent = new OB();
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.SPLOMSPlus;
+using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v01;
+using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate;
+using Siemens.Welrator.Lang.Loader.AsomWriter.DAC.Omsp;
+using Siemens.Automation.ObjectFrame;
+
+namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transformator.Adapters
+{
+	/// <summary>
+	/// Maps the ES transformer to the writer for class RID 2578.
+	/// </summary>
+	internal class FBAdapter : AbstractAdapter
+	{
+		public FBAdapter(FB transformer)
+			: base(transformer, 2578u)
+		{
+		}
+
+
+		protected override ASObjectSimpleWriter CreateWriter(IAsDataMapper asObject)
+		{
+			return new FBWriter(asObject);
+		}
+	}
+}

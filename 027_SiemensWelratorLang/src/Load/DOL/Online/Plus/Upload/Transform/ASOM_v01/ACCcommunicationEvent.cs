@@ -1,0 +1,15 @@
+using Siemens.Automation.OMSPlus.Managed;
+
+namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v01
+{
+    /// <summary>
+    /// The event definition converter does all the work for this object.
+    /// </summary>
+    class ACCcommunicationEvent : Transformer<SWEventDefinition>
+    {
+        public ACCcommunicationEvent()
+        {
+            Parent = new SWEventDefinition();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Siemens.Automation.OMSPlus.Managed;
+
+namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v02
+{
+    /// <summary>
+    /// This is the first version's converter, chained to the second version's event definition
+    /// converter.
+    /// </summary>
+    class TimeError : ASOM_v01.TimeError
+    {
+        public TimeError()
+        {
+            Parent = new ASOM_v02.SWEventDefinition();
+        }
+    }
+}

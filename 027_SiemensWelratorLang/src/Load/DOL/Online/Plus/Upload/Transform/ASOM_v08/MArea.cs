@@ -1,0 +1,18 @@
+using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v07;
+
+namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v08
+{
+	/// <summary>
+	/// Version 8 converter for the memory area, with the version 8 ControllerArea converter as
+	/// parent.
+	/// </summary>
+	internal class MArea : ASOM_v07.MArea
+	{
+		#region Constructors
+		public MArea()
+		{
+			Parent = new ControllerArea();
+		}// MArea
+		#endregion
+	}// class MArea
+}// namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v08

@@ -1,0 +1,22 @@
+using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate;
+using Siemens.Welrator.Lang.Loader.AsomWriter.DAC;
+using Siemens.Automation.OMSPlus.Managed;
+using Siemens.Welrator.PlcLanguages.PLInterface;
+using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.SPLOMSPlus;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Online;
+using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transformator;
+
+namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v12
+{
+	/// <summary>
+	/// Same as the v11 data type, but it is chained to the v12 DataInterface transformation.
+	/// </summary>
+	internal class DataType : ASOM_v11.DataType
+	{
+
+		public DataType()
+		{
+			this.Parent = new DataInterface();
+		}
+	} // end DataType
+}

@@ -1,0 +1,20 @@
+using Siemens.Automation.OMSPlus.Managed;
+using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate;
+using Siemens.Welrator.PlcLanguages.PLInterface;
+using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.SPLOMSPlus;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Online;
+using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transformator;
+
+namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v12
+{
+	/// <summary>
+	/// Same as the v11 program change, but it is chained to the v12 ASObjectSimple transformation.
+	/// </summary>
+	internal class PlcProgramChange : ASOM_v11.PlcProgramChange
+	{
+		public PlcProgramChange()
+		{
+			this.Parent = new ASObjectSimple();
+		}
+	} // end PlcProgramChange
+}

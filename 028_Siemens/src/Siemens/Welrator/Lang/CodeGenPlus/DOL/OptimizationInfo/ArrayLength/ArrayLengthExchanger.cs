@@ -1,0 +1,18 @@
+using Siemens.Welrator.Lang.CodeGenPlus.DOL.MC7plus;
+
+namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.OptimizationInfo.ArrayLength
+{
+    /// <summary>
+    /// Managed wrapper that holds a native array-length exchanger pointer; it neither allocates nor
+    /// frees that pointer.
+    /// </summary>
+    internal class ArrayLengthExchanger : DOLInternal.MC7plus.ArrayLength.IExchanger
+    {
+        unsafe UmArrayLengthExchanger* m_Impl;
+
+        public unsafe ArrayLengthExchanger(UmArrayLengthExchanger* impl)
+        {
+            m_Impl = impl;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace vc.cppcli.attributes.g
+{
+    using System;
+
+    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple=true)]
+    internal class CppInlineNamespaceAttribute : Attribute
+    {
+        public CppInlineNamespaceAttribute(string A_0) {}
+    }
+}

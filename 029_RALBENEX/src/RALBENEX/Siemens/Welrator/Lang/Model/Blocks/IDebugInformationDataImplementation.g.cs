@@ -1,0 +1,44 @@
+namespace RALBENEX.Siemens.Welrator.Lang.Model.Blocks
+{
+    #pragma warning disable 618
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
+    internal sealed class IDebugInformationDataImplementation : global::Siemens.Automation.ObjectFrame.Private.FixedAttributeSet, global::Siemens.Welrator.Lang.Model.Blocks.IDebugInformationData
+    {
+        internal IDebugInformationDataImplementation(global::Siemens.Automation.ObjectFrame.ICoreObject myCoreObject) : base(myCoreObject, (global::Siemens.Automation.ObjectFrame.Meta.AttributeSetId)(2240532))
+        {
+        }
+
+        public global::Siemens.Automation.ObjectFrame.CoreXmlBlob Data
+        {
+            get
+            {
+                using (base.StateEnterForRead())
+                {
+                    return (global::Siemens.Automation.ObjectFrame.CoreXmlBlob)base.ProtectedGetAttribute(0); /* AttributeProxyGenerator: ReadAttributeMethodCode */ 
+                }
+            }
+            set
+            {
+                base.ProtectedSetAttributeWithStateHandling(0, value, /* IgnoreEqualValue = */ true, /* RaiseAttributeEvents = */ true, /* Normal = */ true); /* AttributeProxyGenerator: WriteAttributeMethodCode */ 
+            }
+        }
+
+        public long DataVersion
+        {
+            get
+            {
+                using (base.StateEnterForRead())
+                {
+                    return base.ProtectedGetAttributeInt64(1); /* AttributeProxyGenerator: ReadAttributeMethodCode */ 
+                }
+            }
+            set
+            {
+                base.ProtectedSetAttributeWithStateHandling(1, value, /* IgnoreEqualValue = */ true, /* RaiseAttributeEvents = */ true, /* Normal = */ true); /* AttributeProxyGenerator: WriteAttributeMethodCode */ 
+            }
+        }
+    }
+
+    #pragma warning restore 618
+}

@@ -1,0 +1,59 @@
+using System;
+using System.Security;
+using System.Security.Permissions;
+using System.CodeDom.Compiler;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.Private;
+using Siemens.Automation.ObjectFrame.Meta;
+using Siemens.Welrator.Lang.Model.Blocks;
+
+namespace RALBENEX.Siemens.Welrator.Lang.Model.Blocks
+{
+	[GeneratedCode("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
+	internal sealed class IObjectOriginInfoDataImplementation : FixedAttributeSet, IObjectOriginInfoData
+	{
+		internal IObjectOriginInfoDataImplementation(global::Siemens.Automation.ObjectFrame.ICoreObject myCoreObject): base(myCoreObject, (AttributeSetId)2240528) {}
+		public Guid ClientId
+		{
+			get
+			{
+				using (this.StateEnterForRead())
+				{
+					return this.ProtectedGetAttributeGuid(0);
+				}
+			}
+			set
+			{
+				this.ProtectedSetAttributeWithStateHandling(0, value, true, true, true);
+			}
+		}
+		public global::Siemens.Automation.ObjectFrame.CoreBlob DetailsData
+		{
+			get
+			{
+				using (this.StateEnterForRead())
+				{
+					return (global::Siemens.Automation.ObjectFrame.CoreBlob)this.ProtectedGetAttribute(1);
+				}
+			}
+			set
+			{
+				this.ProtectedSetAttributeWithStateHandling(1, value, true, true, true);
+			}
+		}
+		public UInt64 DetailsId
+		{
+			get
+			{
+				using (this.StateEnterForRead())
+				{
+					return this.ProtectedGetAttributeUInt64(2);
+				}
+			}
+			set
+			{
+				this.ProtectedSetAttributeWithStateHandling(2, value, true, true, true);
+			}
+		}
+	}
+}

@@ -1,0 +1,18 @@
+using Siemens.Automation.Base;
+using Siemens.Automation.Base.Utilities;
+using Siemens.Automation.API;
+using Siemens.Automation.Tracer;
+using C = Siemens.Automation.ObjectFrame;
+using Siemens.Automation.CommonServices.ObjectFrame;
+using Siemens.Welrator.Lang.Model.Idents;
+namespace RALBENEX.Siemens.Welrator.Lang.Model.Idents
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
+    internal sealed class PayLoadBoolFactory : C.Private.IStructureFactory
+    {
+        public object CreateStructure()
+        {
+            return new PayLoadBool();
+        }
+    }
+}

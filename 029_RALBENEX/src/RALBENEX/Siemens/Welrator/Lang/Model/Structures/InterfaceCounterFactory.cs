@@ -1,0 +1,13 @@
+namespace RALBENEX.Siemens.Welrator.Lang.Model.Structures
+{
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
+    internal sealed class InterfaceCounterFactory : global::Siemens.Automation.ObjectFrame.Private.IStructureFactory
+    {
+        public object CreateStructure()
+        {
+            // Returns a fresh default InterfaceCounter on every call, so callers never share one
+            // instance.
+            return new global::Siemens.Welrator.Lang.Model.Structures.InterfaceCounter();
+        }
+    }
+}

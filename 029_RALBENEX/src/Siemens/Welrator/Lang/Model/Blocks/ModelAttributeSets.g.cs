@@ -1,0 +1,137 @@
+#pragma warning disable CS0034
+#pragma warning disable CS0108
+#pragma warning disable CS0109
+#pragma warning disable CS0114
+
+namespace Siemens.Welrator.Lang.Model.Blocks
+{
+    using System;
+    using System.CodeDom.Compiler;
+    using Siemens.Automation.ObjectFrame;
+    using MonikaSortKey=Siemens.Automation.ObjectFrame.CoreCompatibilitySortKey;
+    [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
+    public enum LoadableSourceUsage
+    {
+        Undef = 0,
+        Interface = 1,
+        Body = 2,
+    }
+
+    [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
+    public enum ProgrammingContext
+    {
+        Plain = 0,
+        Actions = 1,
+        Interlock = 2,
+        PreOperation = 3,
+        PostOperation = 4,
+        Supervision = 5,
+        Transition = 6,
+        AddInfos = 7,
+        RuntimeUnit = 8,
+        StartTransition = 9,
+        StartStep = 10,
+    }
+
+    [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
+    [FlagsAttribute]
+    public enum ResourceType
+    {
+        None = 0,
+        NotCounted = 1,
+        LowLatency = 2,
+        NativeBlobs = 4,
+    }
+
+    [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
+    public enum TargetGroup
+    {
+        Undef = 0,
+        Classic = 1,
+        Plus = 2,
+    }
+
+    [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
+    public enum UnitSubtype
+    {
+        Undef = 0,
+        Visible = 1,
+        Invisible = 2,
+    }
+
+    [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
+    public interface IPeripheralAccessErrorEventData : IAttributeSet
+    {
+        int AccessErrorMode { get; set; }
+    }
+
+    [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
+    public interface VelvoTroHeaderData : IAttributeSet
+    {
+        string HeaderAuthor { get; set; }
+        string HeaderFamily { get; set; }
+        string HeaderName { get; set; }
+        string HeaderVersion { get; set; }
+    }
+
+    [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
+    public interface IProgramInformationResultData : IAttributeSet
+    {
+        long HWCNChecksum { get; set; }
+        System.DateTime LastMakeRun { get; set; }
+        string LastProjectLanguage { get; set; }
+        string MDD { get; set; }
+        long ProgramChecksum { get; set; }
+    }
+
+    [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
+    public interface IProgramInformationSourceData : IAttributeSet
+    {
+        CoreXmlBlob ElementTaskCardSettings { get; set; }
+        CoreXmlBlob ElementTaskCardSettingsCurrent { get; set; }
+        System.DateTime LastTaskCardSettingsModification { get; set; }
+        CoreXmlBlob LibraryTaskCardSettings { get; set; }
+        CoreXmlBlob LibraryTaskCardSettingsCurrent { get; set; }
+    }
+
+    [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
+    [CLSCompliantAttribute(false)]
+    public interface ISynchronousCycleEventData : IAttributeSet
+    {
+        bool AutomaticMinimum { get; set; }
+        [CLSCompliantAttribute(false)]
+        uint DataCycleFactor { get; set; }
+        [CLSCompliantAttribute(false)]
+        uint IOsystemNumber { get; set; }
+        [CLSCompliantAttribute(false)]
+        uint TCA_Start { get; set; }
+        [CLSCompliantAttribute(false)]
+        uint TCA_Valid { get; set; }
+    }
+
+    [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
+    public interface ITOProxyData : IAttributeSet
+    {
+        CoreBlob Data { get; set; }
+    }
+
+    [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
+    public interface ITimeOfDayEventData : IAttributeSet
+    {
+        int Execution { get; set; }
+        bool LocalTime { get; set; }
+        OBStarttime Start { get; set; }
+        int State { get; set; }
+        int Threshold { get; set; }
+        int Weekday { get; set; }
+    }
+
+    [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
+    [CLSCompliantAttribute(false)]
+    public interface ITransformationEventData : IAttributeSet
+    {
+        [CLSCompliantAttribute(false)]
+        ushort TrafoDBNumber { get; set; }
+    }
+
+}

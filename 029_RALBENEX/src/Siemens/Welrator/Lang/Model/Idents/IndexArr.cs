@@ -1,0 +1,399 @@
+using System;
+using System.Collections;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.Meta;
+using Siemens.Automation.ObjectFrame.Private;
+using System.Collections.Generic;
+
+namespace Siemens.Welrator.Lang.Model.Idents {
+	/// <summary>IndexArr is an immutable implementation of the IList interface. Other than IndexArr, CoreArray objects can be serialized and deserialized together with the enclosing CoreDataEntity object or using the CLI serialization mechanism.</summary>
+	[Serializable]
+	[System.CodeDom.Compiler.GeneratedCode("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
+	public sealed class IndexArr : CoreArray, IList, ICollection, IEnumerable, IList<int>, ICollection<int>, IEnumerable<int>, ICoreArrayInternal, IComparable {
+		private IndexArrBuffer m_ArrayBuffer;
+
+		/// <summary>
+		/// Builds a new IndexArr with a default initial capacity.
+		/// </summary>
+		public IndexArr() {
+			m_ArrayBuffer = new IndexArrBuffer(0x10);
+		}
+  		
+		/// <summary>
+		/// Builds a new IndexArr with the specified initial capacity.
+		/// </summary>
+		/// <param name="capacity">The number of elements that the new IndexArr is initially capable of storing before it needs to dynamically extend the internal buffer size.</param>
+		public IndexArr(int capacity) {
+			if( capacity < 0 ) {
+				throw new System.ArgumentOutOfRangeException("capacity", capacity, "capacity must be 0 or larger");
+			}
+			m_ArrayBuffer = new IndexArrBuffer(capacity);
+		}
+  		
+		/// <summary>
+		/// Builds a new IndexArr that contains all values in the specified array.
+		/// The initial capacity and Count of the new IndexArr will be equal to the number of elements in the specified array.
+		/// </summary>
+		public IndexArr(int[] initialData) {
+			if ( initialData != null) {
+				m_ArrayBuffer = new IndexArrBuffer(initialData);
+			} else {
+				m_ArrayBuffer = new IndexArrBuffer(16);
+			}
+		}
+  		
+		///<summary>
+		///The constructor is used internally during creation of the object.
+		/// </summary>
+		internal IndexArr(IndexArrBuffer buffer) {
+			m_ArrayBuffer = buffer;
+		}
+		#region IList Members
+  		
+		public bool IsFixedSize {
+			get { return false; }
+		}
+  		
+		public bool IsReadOnly {
+			get { return false;  }
+		}
+  		
+		object IList.this[int index] {
+			get { 
+				return this[index];
+			}
+			set { 
+				this[index] = (int)value; 
+			}
+		}
+  		
+		/// <summary>
+		/// Gets or sets the element at the specified index.
+		/// </summary>
+		/// <param name="index">The zero-based index of the element to get.</param>
+		/// <returns>
+		/// The element at the specified index.
+		/// </returns>
+		/// <exception cref="T:System.ArgumentOutOfRangeException">
+		/// 	<paramref name="index"/> is less than 0. -or-<paramref name="index"/> is equal to or greater than <see cref="P:Siemens.Automation.DomainServices.IndexArr.CoreArray.Count"/>.
+		///   </exception>
+		public int this[int index] {
+			get  {
+				if( index < 0 ) {
+					throw new System.ArgumentOutOfRangeException("index", "Index is less than zero.");
+				}
+				else if( index >= m_ArrayBuffer.Count ) {
+					throw new System.ArgumentOutOfRangeException("index", "Index is greater than Count.");
+				}
+				// copy avoidance
+				return m_ArrayBuffer.GetItem(index);
+			}
+			set  {
+				if( index < 0 ) {
+					throw new System.ArgumentOutOfRangeException("index", "Index is less than zero.");
+				}
+				else if( index >= m_ArrayBuffer.Count ) {
+					throw new System.ArgumentOutOfRangeException("index", "Index is equal to or greater than Count.");
+				}
+				m_ArrayBuffer = m_ArrayBuffer.SetItem(index, value);
+			}
+		}
+  		
+		int IList.Add(object value) {
+			return this.Add((int)value);
+		}
+  		
+		/// <summary>
+		/// Adds an object value to the end of the IndexArr.
+		/// </summary>
+		/// <param name="value">The object to be added to the end of the IndexArr. The object must not be null.</param>
+		/// <returns>The IndexArr index at which the value has been added.</returns>
+		public int Add(int value) {
+			int retindex;
+			m_ArrayBuffer = m_ArrayBuffer.AddItem(value, out retindex);
+			return retindex;
+		}
+  		
+		/// <summary>
+		/// Removes all elements from the IndexArr.
+		/// </summary>
+		public void Clear() {
+			m_ArrayBuffer = m_ArrayBuffer.Clear();
+		}
+  		
+		bool IList.Contains(object value) {
+			return this.Contains((int)value);
+		}
+  		
+		/// <summary>
+		/// Determines whether an element is in the IndexArr.
+		/// </summary>
+		/// <param name="value">The object to locate in the IndexArr.</param>
+		/// <returns>true if <paramref name="value"/> is found in the IndexArr; otherwise, false.</returns>
+		public bool Contains(int item) {
+			return (IndexOf(item) >= 0);
+		}
+  		
+		int IList.IndexOf(object value) {
+			return this.IndexOf((int)value);
+		}
+  		
+		/// <summary>
+		/// Determines the index of a specific item in the IndexArr.
+		/// </summary>
+		/// <param name="value">The object to locate in the IndexArr. The object must not be null.</param>
+		/// <returns>The index of <paramref name="value"/> if found in the IndexArr; otherwise, -1.</returns>
+		public int IndexOf(int value) { 
+			// Always do start at the end
+			// It is a heuristic assumption that this method has been called by remove
+			// and the item to remove is more likely at the end
+			// Since due to IMutableDataTransaction.Remove semantics remove
+			// the index shifts in case multiple items are removed current
+			// complexity overally is smaller than use of std IndexOf
+			for( int i = m_ArrayBuffer.Count - 1; i >= 0; --i ) {
+				if(value.Equals(m_ArrayBuffer.GetItem(i))) {
+					return i;
+				}
+			}
+			return -1;
+		}
+  		
+		void IList.Insert(int index, object value) {
+			this.Insert(index, (int)value);
+		}
+  		
+		/// <summary>
+		/// Inserts an object value into the IndexArr at the specified index.
+		/// </summary>
+		/// <param name="index">The zero-based index at which <paramref name="value"/> should be inserted.</param>
+		/// <param name="value">The object to be inserted. The object must not be null.</param>
+		///<exception cref="T:System.ArgumentOutOfRangeException">
+		/// 	<paramref name="index"/> is less than zero. -or-<paramref name="index"/> is greater than <see cref="P:Siemens.Automation.DomainServices.IndexArr.CoreArray.Count"/>.
+		///   </exception>
+		public void Insert(int index, int value) { 
+			if( index < 0 ) {
+				throw new System.ArgumentOutOfRangeException("index", "Index is less than zero.");
+			}
+			else if( index > m_ArrayBuffer.Count ) {
+				throw new System.ArgumentOutOfRangeException("index", "Index is greater than Count.");
+			}
+			m_ArrayBuffer = m_ArrayBuffer.InsertItem(index, value);
+		}
+  		
+		void IList.Remove(object value) {
+			((ICollection<int>)this).Remove((int)value);
+		}
+  		
+		/// <summary>
+		/// Removes the first occurrence of a specific object from the IndexArr.
+		/// </summary>
+		/// <param name="value">The object to remove from the IndexArr. The object must not be null.</param>
+		public void Remove(int value) {
+			((ICollection<int>)this).Remove(value);
+		}
+  		
+		/// <summary>
+		/// Removes the element at the specified index.
+		/// </summary>
+		/// <param name="index">The zero-based index of the element to remove.</param>
+		///<exception cref="T:System.ArgumentOutOfRangeException">
+		/// 	<paramref name="index"/> is less than zero. -or-<paramref name="index"/> is greater than <see cref="P:Siemens.Automation.DomainServices.IndexArr.CoreArray.Count"/>.
+		///   </exception>
+		public void RemoveAt(int index) {
+			if( index < 0 ) {
+				throw new System.ArgumentOutOfRangeException("index", "Index is less than zero.");
+			}
+			else if( index >= m_ArrayBuffer.Count ) {
+				throw new System.ArgumentOutOfRangeException("index", "Index is greater or equal than Count.");
+			}
+			m_ArrayBuffer = m_ArrayBuffer.RemoveItemAt(index);
+		}
+		#endregion
+		#region IList<int> Members
+		int IList<int>.IndexOf(int item) {
+			return this.IndexOf(item);
+		}
+  		
+		void IList<int>.Insert(int index, int item) {
+			this.Insert(index, item);
+		}
+		#endregion
+		#region ICollection Members
+		/// <summary>
+		/// Gets the number of elements in the IndexArr.
+		/// </summary>
+		/// <value>The number of elements in the IndexArr.</value>
+		public override int Count {
+			get { return m_ArrayBuffer.Count; }
+		}
+  		
+		/// <summary>
+		/// Gets a value indicating whether the IndexArr is synchronized (thread-safe).
+		/// </summary>
+		/// <value>Returns false because internally synchronization of the IndexArr
+		/// is realized by copying the internal buffer memory and therefore
+		/// any synchronization is irrelevant because a copy is used for all write operations.
+		/// <para/>
+		/// If a read-modify-write operation needs to be performed on an IndexArr,
+		/// the external code must block read accesses with a lock during the write-operation 
+        /// and then perform an atomic synchronized compare-and-exchange (SetDataChecked) operation</value>.
+		public override bool IsSynchronized {
+			get { return false; }
+		}
+  		
+		/// <summary>
+		/// Gets the object that can be used to synchronize access to the IndexArr.
+		/// </summary>
+		/// <value>returns the reference to the IndexArr itself,
+		/// this is not functional since internally synchronization of the IndexArr
+		/// is realized by copying the internal buffer memory and therefore
+		/// any synchronization is irrelevant because a copy is used for all write operations.
+		/// <para/>
+		/// If a read-modify-write operation needs to be performed on an IndexArr,
+		/// the external code must block read accesses with a lock during the write-operation 
+        /// and then perform an atomic synchronized compare-and-exchange (SetDataChecked) operation</value>.
+		public override object SyncRoot {
+			get { return this; }
+		}
+  		
+		/// <summary>
+		/// Copies the elements of the IndexArr to an Array, starting at a particular index.
+		/// </summary>
+		/// <param name="array">The one-dimensional Array that is the destination of the elements copied from IndexArr. The Array must have zero-based indexing</param>
+		/// <param name="index">The zero-based index in array at which copying begins.</param>
+		///<exception cref="T:System.ArgumentNullException">
+		///	<paramref name="array"/> is a null reference (Nothing in Visual Basic).
+		///   </exception>
+		///<exception cref="T:System.ArgumentOutOfRangeException">
+		/// 	<paramref name="index"/> is less than zero. -or-The number of elements in the source IndexArr is greater than the available space from index to the end of the destination array.
+		///	-or- The element type of this CoreArray is not assignable to the element type of the target array.
+		///   </exception>
+		public override void CopyTo(Array array, int index) { 
+			// Use the internal implementation to avoid the copy operation
+			// Use custom implementation to check arguments in the same order as BCL
+			if( null == array ) {
+				throw new System.ArgumentNullException("array");
+			}
+			if( index < 0 ) { 
+				throw new System.ArgumentOutOfRangeException("index", "Index is less than zero.");
+			}
+			// Explicit index + count computation to avoid an overflow in rare case
+			else if( index + m_ArrayBuffer.Count > array.Length ) { 
+				throw new System.ArgumentOutOfRangeException("index", "Index is greater or equal than Count.");
+			}
+			// Element type assignability will be checked internally by the Array
+			m_ArrayBuffer.CopyTo(array, index);
+		}
+  		
+		#endregion
+		#region ICollection<int> Members
+		void ICollection<int>.Add(int value) {
+			this.Add(value);
+		}
+  		
+		bool ICollection<int>.Remove(int value) {
+			int index = this.IndexOf(value);
+			if( 0 <= index ) {
+				RemoveAt(index);
+				return true;
+			}
+			return false;
+		}
+  		
+		void ICollection<int>.CopyTo(int[] array, int index) {
+			if( array == null ) {
+				throw new System.ArgumentNullException("array");
+			}
+			CopyTo (array, index);
+		}
+		#endregion
+		#region IEnumerable Members
+		public override IEnumerator GetEnumerator() {
+			return new CoreArrayEnumerator<int>(this);
+		}
+  		
+		IEnumerator<int> IEnumerable<int>.GetEnumerator() {
+			return new CoreArrayEnumerator<int>(this);
+		}
+		#endregion
+		#region ICoreArrayInternal Members
+		CoreArrayBuffer ICoreArrayInternal.Buffer {
+			get { return m_ArrayBuffer; }
+		}
+		#endregion
+		#region IComparable Members
+		/// <summary>
+		/// This function is rarely used in normal applications.
+		/// It is used to sort the content of CoreDataEntities
+		/// in a deterministic way e.g. in ChangeSets.
+		/// It defines a strict total order.
+		/// It does not recursively compare the content.
+		/// </summary>
+		public int CompareTo(object obj) {
+			if (obj == null)
+				return 1;
+			IndexArr other = obj as IndexArr;
+			return m_ArrayBuffer.CompareTo(other.m_ArrayBuffer);
+		}
+		#endregion
+		#region CDM Member
+  		
+		/// <summary>
+		/// Returns the type code of the elements of this CoreArray.
+		/// The type code is stable across sessions.
+		/// </summary>
+		public override ArrayId TypeId {
+			get { return s_TypeId; }
+		}
+		#endregion
+		#region Object Member
+		/// <summary>
+		/// Returns a value indicating whether this instance is equal
+		/// to the specified Object. 
+		/// <para />
+		/// Deep-equality semantics is used. Two IndexArr references
+		/// are regarded to be equal if the objects they are referencing
+		/// have the same size and the elements are comparable with Equals().
+		/// </summary>
+		/// <param name="obj">An object to compare with this instance. </param>
+		/// <returns>
+		/// true if <paramref name="obj"/> is an instance of IndexArr and equals the value of this instance.
+		/// </returns>
+		public override bool Equals(object obj) {
+			var handled = obj != null && obj.GetType() == GetType();
+			if (handled)
+			{
+				var other = obj as IndexArr;
+				handled = m_ArrayBuffer.Equals(other.m_ArrayBuffer);
+			}
+			return handled;
+		}
+  		
+		/// <summary>
+		/// Returns the hash code for this IndexArr.
+		/// </summary>
+		/// <returns>A 32-bit signed integer hash code</returns>
+		/// <remarks>GetHashCode returns an Int32 value for an IndexArr object. 
+		/// Hashing algorithms and data structures, such as a hash table, require this value.
+		/// <para />
+		/// The GetHashCode method can be overridden by a descendant class that implements
+		/// a hashing algorithm in order to create a hashing data structure such as a Hashtable.
+		/// In order for the algorithm to be successful, the implementation must meet the following
+		/// requirements:
+		/// <para />
+		/// If two objects of the same type represent the same value, the GetHashCode method
+		/// must return the same value for both objects. For example, if Cat is a class
+		/// that implements hashing and overrides the Object.Equals method so that two Cat
+		/// objects with the same value are considered equal, then the GetHashCode
+		/// method must return the same value for both Cat objects. 
+		/// <para/>
+		/// For the best performance, a hash function must generate as several different hash values.
+		/// This is important for efficient retrieval from a hash table.
+		/// </remarks>
+		public override int GetHashCode() {
+			return m_ArrayBuffer.GetHashCode();
+		}
+		#endregion
+		private static readonly ArrayId s_TypeId = GeneratedCodeHelper.CreateArrayId((uint)2245131);
+	}
+}

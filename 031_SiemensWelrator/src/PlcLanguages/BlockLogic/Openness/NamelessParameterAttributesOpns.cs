@@ -1,0 +1,39 @@
+using Siemens.Welrator.PlcLanguages.BlockLogic;
+using System.Xml;
+using Siemens.Automation.Basics;
+
+namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
+{
+    /// <summary>
+    /// Attributes of a nameless parameter; only the UId from the base class is used.
+    /// </summary>
+    public class NamelessParameterAttributesOpns : GeneralAttributesOpns
+    {
+        public override object Clone()
+        {
+            return new NamelessParameterAttributesOpns(this);
+        }
+
+        public override void Export(XmlWriter xmlWriter, CompileUnitExportFlags flags)
+        {            
+            base.Export(xmlWriter, flags);
+        }
+        
+        public NamelessParameterAttributesOpns() { }
+
+        /// <summary>
+        /// Marks the UId as defined, which ImportBRIVOBEX requires on import.
+        /// </summary>
+        public NamelessParameterAttributesOpns(int uid)
+        {
+            UId = uid;
+            IsUIdDefined = true;
+        }
+
+        // Clone Constructor
+        protected NamelessParameterAttributesOpns(NamelessParameterAttributesOpns namelessParameterAttributesOpns)
+          : base(namelessParameterAttributesOpns)
+        {
+        }
+    }
+}

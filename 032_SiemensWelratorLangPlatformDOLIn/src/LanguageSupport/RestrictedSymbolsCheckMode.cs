@@ -1,0 +1,15 @@
+using System;
+
+namespace Siemens.Welrator.Lang.Platform.DOLInternal.LanguageSupport
+{
+	/// <summary>
+	/// Flags, so All is Local and Global together; there is no zero member.
+	/// </summary>
+	[Flags]
+	public enum RestrictedSymbolsCheckMode
+	{
+		Local = 1,
+		Global = 2,
+		All = Local | Global,
+	}
+}

@@ -1,0 +1,21 @@
+namespace Siemens.Welrator.Lang.Platform.DOLInternal.Tasks
+{
+    /// <summary>
+    /// This is the interface of internal tasks, which started after updating the dependencies.
+    /// The tasks are executed individually per symbol dependant on the partial models.
+    /// </summary>
+    public interface ITaskFactory
+    {
+        /// <summary>
+        /// This method allows to start a new task.
+        /// The task is an instance of an implementation the <see ="ITaskProcessing"/> interface and performs a task
+        /// defined by this interface instance.
+        /// Generic typing is used to avoid passing of a context reference to this method.
+        /// </summary>
+        /// <typeparam name="T">the type of the context</typeparam>
+        /// <param name="processing">Reference to a task processing object.</param>
+        /// <param name="context">Reference to a context object, which should be passed to the task.</param>
+        /// <returns></returns>
+        ITask StartNew<T>(ITaskProcessing<T> processing, T context = default);
+    }
+}

@@ -1,0 +1,12 @@
+namespace Siemens.Welrator.Lang.Platform.DOLInternal.Tasks
+{
+	/// <summary>
+	/// Skip is 0, the default, so a task that does not set this never runs Prepare.
+	/// </summary>
+	public enum PrepareOption
+	{
+		Skip = 0,
+		Run = 1,
+		RunOutsideTransaction = 2
+	}
+}

@@ -1,0 +1,43 @@
+using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
+
+namespace Siemens.Welrator.Lang.Build.DOLExternal
+{
+    /// <summary>
+    /// Scope of a make, from a single editor compile up to the whole PLC. Undef is zero, the
+    /// default of an uninitialized value. Values are set explicitly, so they stay stable even if
+    /// members are added.
+    /// </summary>
+    [PublicUse]
+    public enum MakeScope
+    {
+        /// <summary>
+        /// The undef
+        /// </summary>
+        Undef = 0,
+        
+        /// <summary>
+        /// The editor compile
+        /// </summary>
+        EditorCompile = 1,
+
+        /// <summary>
+        /// The selected block
+        /// </summary>
+        Blocks = 2,
+
+        /// <summary>
+        /// The selected unit
+        /// </summary>
+        Units = 3,
+
+        /// <summary>
+        /// The project
+        /// </summary>
+        BuildInUnit = 4,
+        
+        /// <summary>
+        /// Compile everything.
+        /// </summary>
+        WholePLC = 5
+    }
+}

@@ -1,0 +1,25 @@
+using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
+
+namespace Siemens.Welrator.Lang.Compare.DOLExternal.HighLevelCompare
+{
+    /// <summary>
+    /// Returned by a sync extension point. NotInDomain means this client does not govern the block,
+    /// as distinct from an explicit Enabled or Disabled.
+    /// </summary>
+    [PublicUse]
+    public enum ClientSyncActionState
+    {
+        /// <summary>
+        /// The block is not governed by the controlling client
+        /// </summary>
+        NotInDomain,
+        /// <summary>
+        /// The synchronization action should be enabled
+        /// </summary>
+        Enabled,
+        /// <summary>
+        /// The synchronization action should be disabled
+        /// </summary>
+        Disabled
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
+
+namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
+{
+    /// <summary>
+    /// Lookup option bits to use.
+    /// </summary>
+    [Flags]
+    [PublicUse]
+    public enum LookupOption
+    {
+        /// <summary>
+        /// No option.
+        /// </summary>
+        None = 0x00,
+        /// <summary>
+        /// Only lookup public and download allowed instruction blocks.
+        /// Ignore internal blocks.
+        /// </summary>
+        OnlyInstancablePart = 0x01,
+
+        /// <summary>
+        /// Only lookup in Library.
+        /// Lookup also in loaded libraries.
+        /// </summary>
+        OnlyLibrary = 0x02,
+
+        /// <summary>
+        /// Validate the plc library element.
+        /// </summary>
+        Validate = 0x04,
+
+        /// <summary>
+        /// Exact Version found or not found.
+        /// </summary>
+        ExactPartName = 0x08,
+
+        /// <summary>
+        /// Switch to current version.
+        /// </summary>
+        SwitchToCurrentVersion = 0x10,
+
+        /// <summary>
+        /// Lookup in safety context
+        /// </summary>
+        LookupInSafetyContext = 0x20
+    }
+}

@@ -1,0 +1,28 @@
+using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
+
+namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
+{
+    /// <summary>
+    /// Result of validation.
+    /// </summary>
+    [PublicUse]
+    public enum ValidationResult
+    {
+        /// <summary>
+        /// Valid
+        /// </summary>
+        Valid,
+        /// <summary>
+        /// Compatible, but some changes will be done.
+        /// </summary>
+        Compatible,
+        /// <summary>
+        /// Unsupported old elements.
+        /// </summary>
+        Unsupported,
+        /// <summary>
+        /// Requires updated target.
+        /// </summary>
+        UnsupportedDependance
+    }
+}

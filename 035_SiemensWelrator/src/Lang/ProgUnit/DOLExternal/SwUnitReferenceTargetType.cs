@@ -1,0 +1,35 @@
+using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
+using System;
+
+namespace Siemens.Welrator.Lang.ProgUnit.DOLExternal
+{
+    /// <summary>
+    /// An enum that represents the type of the referenced object.
+    /// </summary>
+    [PublicUse]
+    [Flags]
+    [Serializable]
+    public enum SwUnitReferenceTargetType
+    {
+        /// <summary>
+        /// The None.
+        /// </summary>
+        None = 0,
+        /// <summary>
+        /// The ProgUnit.
+        /// </summary>
+        ProgUnit = 1,
+        /// <summary>
+        /// The TechnologyObject.
+        /// </summary>
+        TechnologyObject = 1 << 1,
+        /// <summary>
+        /// The GlobalDb.
+        /// </summary>
+        GlobalDb = 1 << 2,
+        /// <summary>
+        /// The Default.
+        /// </summary>
+        Default = ProgUnit | TechnologyObject | GlobalDb
+    }
+}

@@ -1,0 +1,1213 @@
+using System;
+using JetBrains.Annotations;
+using Siemens.Automation.Basics;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
+using System.Diagnostics.CodeAnalysis;
+
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// Utilities for Blocks
+    /// </summary>
+    [PublicUse]
+    public static class IecplUtilitiesConstants
+    {
+        /// <summary>
+        /// Maximum length for path name
+        /// </summary>
+        public const int c_MaximumNameLength = 125;
+
+        /// <summary>
+        /// The online projects scope
+        /// </summary>
+        public const string OnlineProjectScope = "OnlineProject";
+
+        /// <summary>
+        /// The life list scope
+        /// </summary>
+        public const string LifeListScope = "LifeList";
+
+        /// <summary>
+        /// The card reader scope
+        /// </summary>
+        public const string CardReaderScope = "CardReader";
+
+        /// <summary>
+        /// The library scope
+        /// </summary>
+        public const string LibraryScope = "Library";
+    }
+
+    /// <summary>
+    /// How can an operand be converted implicitly?
+    /// </summary>
+    [PublicUse]
+    public enum ImplicitOperandConvertType
+    {
+        /// <summary>
+        /// The operand cannot be converted by an implicit function
+        /// </summary>
+        NotImplicitlyConverted,
+
+        /// <summary>
+        /// Implicit convert possible, but will not throw an error if something goes wrong
+        /// </summary>
+        ImplicitConvertWithoutErrorPossible,
+
+        /// <summary>
+        /// Implicit convert possible, which will throw an error if something goes wrong
+        /// </summary>
+        ImplicitConvertWithErrorPossible,
+    }
+
+    /// <summary>
+    /// Filter for entries returned by <see cref="PLCInfo.IsSupported"/> and similar methods
+    /// </summary>
+    [PublicUse]
+    public enum IsSupportedFilter
+    {
+        /// <summary>
+        /// Get entries that are meant to be visible to the user
+        /// </summary>
+        UserAccessible,
+
+        /// <summary>
+        /// Get entries that are meant to be used internally
+        /// </summary>
+        SystemInternal,
+
+        /// <summary>
+        /// Get entries that may be system internal and user accessible
+        /// </summary>
+        Unfiltered
+    }
+
+    /// <summary>
+    /// LCS filter results
+    /// </summary>
+    [PublicUse]
+    public enum LCSFilterResults
+    {
+        /// <summary>
+        /// Show the entry
+        /// </summary>
+        Show,
+
+        /// <summary>
+        /// Grayed
+        /// </summary>
+        Grayed,
+
+        /// <summary>
+        /// Invisible
+        /// </summary>
+        Invisible
+    }
+
+    /// <summary>
+    /// Namespace of library elements
+    /// </summary>
+    [PublicUse]
+    public enum LibraryElementNamespace : byte
+    {
+        /// <summary>
+        /// Default text from list element library
+        /// </summary>
+        Default = 0,
+
+        /// <summary>
+        /// Text from failsafe library
+        /// </summary>
+        Failsafe,
+
+        /// <summary>
+        /// Guid text
+        /// </summary>
+        Guid
+    }
+
+    /// <summary>
+    /// Result of <see cref="MDDDirectAccess"/>
+    /// </summary>
+    [PublicUse]
+    public enum MDDDirectAccessResult
+    {
+        /// <summary>
+        /// Content found and read successfully
+        /// </summary>
+        Successful,
+
+        /// <summary>
+        /// Content was found but there was an error reading it
+        /// </summary>
+        Readerror,
+    }
+
+    /// <summary>
+    /// Used for min-max-properties
+    /// </summary>
+    [PublicUse]
+    public struct MinMax
+    {
+        [SuppressMessage("Microsoft.Design", "CA1051:DoNotDeclareVisibleInstanceFields", Justification = "Issue 1610295")]
+        public long minimum;
+
+        [SuppressMessage("Microsoft.Design", "CA1051:DoNotDeclareVisibleInstanceFields", Justification = "Issue 1610295")]
+        public long maximum;
+    }
+
+    /// <summary>
+    /// Parameter modes
+    /// </summary>
+    [PublicUse]
+    public enum Mode
+    {
+        /// <summary>
+        /// Undefined
+        /// </summary>
+        undef = 0,
+
+        /// <summary>
+        /// Standard Input Parameter Mode
+        /// </summary>
+        src = 1,
+
+        /// <summary>
+        /// Array
+        /// </summary>
+        array = 2,
+
+        /// <summary>
+        /// Standard Output Parameter Mode
+        /// </summary>
+        dest = 3,
+
+        /// <summary>
+        /// special TIMER, CT-Format (p15 id area crossing)
+        /// </summary>
+        id = 4,
+
+        /// <summary>
+        /// ID with length information
+        /// </summary>
+        len = 5,
+
+        /// <summary>
+        /// direct mode for WITH construct
+        /// </summary>
+        direct = 6,
+
+        /// <summary>
+        /// Input/output parameter mode
+        /// </summary>
+        local = 7,
+
+        /// <summary>
+        /// combines nena data blocks and simple variables in an structure
+        /// </summary>
+        iecstruct = 8,
+
+        /// <summary>
+        /// Pointer parameter mode
+        /// </summary>
+        pointer = 9,
+
+        /// <summary>
+        /// system pointer
+        /// </summary>
+        sysptr = 10,
+
+        /// <summary>
+        /// For D-types, to decide wether they have to be copied or not.
+        /// </summary>
+        local32 = 11
+    }
+
+    /// <summary>
+    /// A OBProperyAttribute for ob settings
+    /// </summary>
+    [PublicUse]
+    public struct OBAttribute
+    {
+        /// <summary>
+        /// Name of the attribute
+        /// </summary>
+        [SuppressMessage("Microsoft.Design", "CA1051:DoNotDeclareVisibleInstanceFields", Justification = "Issue 1610301")]
+        public string name;
+
+        /// <summary>
+        /// Default value of the attribute. Use name to indicate of this attribtue is available and use interval/minmax or minref/maxref.
+        /// </summary>
+        [SuppressMessage("Microsoft.Design", "CA1051:DoNotDeclareVisibleInstanceFields", Justification = "Issue 1610301")]
+        public long defaultvalue;
+
+        /// <summary>
+        /// Steps concerning the minmax-property
+        /// </summary>
+        [SuppressMessage("Microsoft.Design", "CA1051:DoNotDeclareVisibleInstanceFields", Justification = "Issue 1610301")]
+        public long interval;
+
+        /// <summary>
+        /// Predefined values. Use defaultvalue to indicate of this attribtue is available and use interval/minmax or minref/maxref.
+        /// </summary>
+        [SuppressMessage("Microsoft.Design", "CA1051:DoNotDeclareVisibleInstanceFields", Justification = "Issue 1610301")]
+        public MinMax minmax;
+
+        /// <summary>
+        /// Id of configuration value which hold the minimum. Use defaultvalue to indicate of this attribtue is available and use interval/minmax or minref/maxref.
+        /// </summary>
+        [SuppressMessage("Microsoft.Design", "CA1051:DoNotDeclareVisibleInstanceFields", Justification = "Issue 1610301")]
+        public string minref;
+
+        /// <summary>
+        /// Id of configuration value which hold the maximum. Use defaultvalue to indicate of this attribtue is available and use interval/minmax or minref/maxref.
+        /// </summary>
+        [SuppressMessage("Microsoft.Design", "CA1051:DoNotDeclareVisibleInstanceFields", Justification = "Issue 1610301")]
+        public string maxref;
+    }
+
+    /// <summary>
+    /// Datbaexchange mode of an ob
+    /// </summary>
+    [PublicUse]
+    public enum OBDataExchangeMode
+    {
+        /// <summary>
+        /// none
+        /// </summary>
+        None = 0,
+
+        Cyclic,
+
+        Synchronous,
+    }
+
+    /// <summary>
+    /// OB-execution
+    /// </summary>
+    /// <remarks>Changes to this enum need to be in sync with Siemens.Automation.AgOb.Model.Types.OBExecution</remarks>
+    [PublicUse]
+    public enum OBExecution
+    {
+        /// <summary>
+        /// as startup: never
+        /// </summary>
+        Never,
+
+        /// <summary>
+        /// as startup: once
+        /// </summary>
+        Once,
+
+        /// <summary>
+        /// as time error: every minute
+        /// </summary>
+        Every_minute,
+
+        /// <summary>
+        /// as time error: hourly
+        /// </summary>
+        Hourly,
+
+        /// <summary>
+        /// as time error: daily
+        /// </summary>
+        Daily,
+
+        /// <summary>
+        /// as time error: weekly
+        /// </summary>
+        Weekly,
+
+        /// <summary>
+        /// as time error: monthly
+        /// </summary>
+        Monthly,
+
+        /// <summary>
+        /// as time error: yearly
+        /// </summary>
+        Yearly,
+
+        /// <summary>
+        /// as time error: end of month
+        /// </summary>
+        End_of_month,
+    }
+
+    /// <summary>
+    /// Possible types of an ob...
+    /// </summary>
+    [PublicUse]
+    public struct OBInterfaceType
+    {
+        /// <summary>
+        /// This value is only relevant for 'classic' interfaces, e.g. OB_Temp_with_ebp_array.
+        /// For user-defined orgmans (magic DBs) this value always needs to be empty.
+        /// </summary>
+        [SuppressMessage("Microsoft.Design", "CA1051:DoNotDeclareVisibleInstanceFields", Justification = "Issue 1610343")]
+        public string typename;
+
+        /// <summary>
+        /// Library where company library migth be found as type (win-plc 21)
+        /// </summary>
+        [SuppressMessage("Microsoft.Design", "CA1051:DoNotDeclareVisibleInstanceFields", Justification = "Issue 1610343")]
+        public int librarynumber;
+
+        /// <summary>
+        /// Name and type are independent from each other. Several types may exist with the same name in different libraries.
+        /// </summary>
+        [SuppressMessage("Microsoft.Design", "CA1051:DoNotDeclareVisibleInstanceFields", Justification = "Issue 1610343")]
+        public MultiLanguageString displayname;
+    }
+
+    /// <summary>
+    /// ob-library-type ("orgman" usable at deployment ( 1 / 2 ) or currently available but unusable ( 3 )
+    /// </summary>
+    [PublicUse]
+    public enum OBInterfaceTypeOpns
+    {
+        /// <summary>
+        /// Invalid / nothing
+        /// </summary>
+        Empty,
+
+        /// <summary>
+        /// Classic ORGMAN
+        /// </summary>
+        Classic,
+
+        /// <summary>
+        /// Improved ORGMAN
+        /// </summary>
+        Improved,
+
+        /// <summary>
+        /// ORGMAN cannot be used currently e.g. because the SDB / SFB, the "powers-up" the ORGMAN, is missing
+        /// </summary>
+        NotAvailable,
+    }
+
+    /// <summary>
+    /// Time error mode of an ob
+    /// </summary>
+    [PublicUse]
+    public enum OBTimeMode
+    {
+        /// <summary>
+        /// no type
+        /// </summary>
+        None,
+
+        /// <summary>
+        ///RTC type
+        /// </summary>
+        Local,
+
+        /// <summary>
+        /// Current time type
+        /// </summary>
+        System
+    }
+
+    /// <summary>
+    /// This specifies how a block should be opened.
+    /// </summary>
+    [PublicUse]
+    public enum OpenMode
+    {
+        /// <summary>
+        /// Open/Edit - the block is protected also contain 4711 but has been fired up
+        /// </summary>
+        OpenEditable,
+
+        /// <summary>
+        /// OpenRO - the block has Open/Edit protection but not 4711, so we are allowed to view it
+        /// </summary>
+        OpenReadOnly,
+
+        /// <summary>
+        /// Viewonly - the block contains 4711 so it will not be shown to us
+        /// </summary>
+        OpenProtected,
+
+        /// <summary>
+        /// Denied - this should not happen, but if it does we are not allowed near this block
+        /// </summary>
+        OpenDenied,
+    }
+
+    /// <summary>
+    /// Optimization types for Data- and Instance-data-blocks
+    /// </summary>
+    [PublicUse]
+    public enum Optimization
+    {
+        /// <summary>
+        /// Fully structured addressing, e.g. data.struct.element[index].subelement
+        /// </summary>
+        Standard,
+
+        /// <summary>
+        /// Absolute or direct addressing, e.g. data.offset.bit, no longer possible to have structure
+        /// </summary>
+        Optimized
+    }
+
+    /// <summary>
+    /// a bitfield to select what scope the image has (also used in fileformat.hpp)
+    /// </summary>
+    [PublicUse]
+    public enum PlcScope : byte
+    {
+        /// <summary>
+        /// PLC scope not defined
+        /// </summary>
+        Unknown = 0,
+
+        /// <summary>
+        /// PLC scope S7-300
+        /// </summary>
+        S7300,
+
+        /// <summary>
+        /// PLC scope S7-400
+        /// </summary>
+        S7400,
+
+        /// <summary>
+        /// PLC scope S71200
+        /// </summary>
+        S71200,
+
+        /// <summary>
+        /// PLC scope S71500
+        /// </summary>
+        S71500,
+
+        /// <summary>
+        /// PLC scope S71200G2
+        /// </summary>
+        S71200G2
+    }
+
+    /// <summary>
+    /// Display format for plc watch-/force-tables symbols
+    /// </summary>
+    /// <remarks>
+    /// Do not edit this enum: If you chage anything you are most likely out of sync with Pure WATCH_FORCE::DISPLAY_FORMAT)
+    /// </remarks>
+    [PublicUse]
+    public enum PlcWatchAndForceTableDisplayFormat
+    {
+        Undef = 0,
+
+        /// <summary>
+        /// Engineering-Type ANY-Pointer
+        /// </summary>
+        Any_pointer = 1,
+
+        BCD = 2,
+
+        Bin = 3,
+
+        Bool = 4,
+
+        Character = 5,
+
+        Character_sequence = 6,
+
+        Date = 7,
+
+        DATE_AND_TIME = 8,
+
+        DEC_sequence = 9,
+
+        DEC_signed = 10,
+
+        DEC_unsigned = 11,
+
+        Hex = 12,
+
+        Block_number = 13,
+
+        Octal = 14,
+
+        /// <summary>
+        /// Engineering-Type ANY-Pointer
+        /// </summary>
+        Pointer = 15,
+
+        Float = 16,
+
+        Counter = 17,
+
+        WELRATOR_Time = 18,
+
+        String = 19, // Visu: STRING
+
+        Time = 20,
+
+        TIME_OF_DAY = 21,
+
+        Unicode_character = 22,
+
+        /// <summary>
+        /// Visu: WSTRING
+        /// </summary>
+        Unicode_character_sequence = 23,
+
+        /// <summary>
+        /// Visu: WSTRING
+        /// </summary>
+        Unicode_string = 24,
+
+        Symbolic = 25,
+    }
+
+
+    /// <summary>
+    /// Pre Defined Trigger codes for watch and force table
+    /// </summary>
+    [PublicUse]
+    public enum PlcWatchAndForceTablePreDefinedTrigger
+    {
+        /// <summary>
+        /// Undefined
+        /// </summary>
+        Undef = 0,
+
+        /// <summary>
+        /// Permanent
+        /// </summary>
+        Permanent = 1,
+
+        /// <summary>
+        /// Permanent at start
+        /// </summary>
+        PermanentAtStart = 2,
+
+        /// <summary>
+        /// Once only at start
+        /// </summary>
+        OnceOnlyAtStart = 3,
+
+        /// <summary>
+        /// Permanent at end
+        /// </summary>
+        PermanentAtEnd = 4,
+
+        /// <summary>
+        /// Once only at end
+        /// </summary>
+        OnceOnlyAtEnd = 5,
+
+        /// <summary>
+        /// Permanent at stop
+        /// </summary>
+        PermanentAtStop = 6,
+
+        /// <summary>
+        /// Once only at stop
+        /// </summary>
+        OnceOnlyAtStop = 7,
+    }
+
+    /// <summary>
+    /// Type of a plus-binary
+    /// </summary>
+    [PublicUse]
+    public enum PlusBinaryType
+    {
+        /// <summary>
+        /// The binary is undefined
+        /// </summary>
+        Undefined = 0,
+
+        /// <summary>
+        /// The binary is the PLC variant
+        /// </summary>
+        Plc,
+
+        /// <summary>
+        /// The binary is the Simulation variant
+        /// </summary>
+        Simulation,
+
+        /// <summary>
+        /// The binary is the plc variant when using project.vplc
+        /// </summary>
+        VPlc
+    }
+
+    /// <summary>
+    /// Action to perform when downloading a PLUS program
+    /// </summary>
+    [PublicUse]
+    public enum PlusDownloadAction
+    {
+        /// <summary>
+        /// Nothing to do
+        /// </summary>
+        None,
+
+        /// <summary>
+        /// ProgramBlock should be erased on target
+        /// </summary>
+        Ignore,
+
+        /// <summary>
+        /// ProgramBlock should be new created on target
+        /// </summary>
+        Create,
+
+        /// <summary>
+        /// ProgramBlock should be overwritten on target
+        /// </summary>
+        Overwrite,
+
+        /// <summary>
+        /// ProgramBlock should be deleted on target and new downloaded to target
+        /// </summary>
+        Replace,
+
+        /// <summary>
+        /// ProgramBlock should be deleted on target
+        /// </summary>
+        Delete
+    }
+
+    /// <summary>
+    /// Download command
+    /// </summary>
+    [PublicUse]
+    public enum PlusDownloadCommand
+    {
+        /// <summary>
+        /// ignore
+        /// </summary>
+        Ignore = 0,
+
+        /// <summary>
+        /// Try to transmit the program block in one telegram. If the size of the program to to big, then complete computing of all binaries is needed.
+        /// </summary>
+        Complete,
+
+        /// <summary>
+        /// Try to transmit the program block in several telegrams. If the size of the program to to big, then complete computing of all binaries is needed.
+        /// </summary>
+        Delta,
+    }
+
+    /// <summary>
+    /// Code comparision description
+    /// </summary>
+    [PublicUse]
+    public enum PlusDownloadCompareDescription
+    {
+        /// <summary>
+        /// No description available
+        /// </summary>
+        None = 0,
+
+        /// <summary>
+        /// Timestamp changed
+        /// </summary>
+        TimestampChange,
+
+        /// <summary>
+        /// The timestamp and the block data block is different
+        /// </summary>
+        TimestampChangeWriteDbl,
+
+        /// <summary>
+        /// Interface changed
+        /// </summary>
+        InterfaceChange,
+
+        /// <summary>
+        /// Interface changed but missing variables are replaced
+        /// </summary>
+        InterfaceChangeUnlinked,
+
+        /// <summary>
+        /// Interface changed compatible
+        /// </summary>
+        CompatibleInterfaceChange,
+
+        /// <summary>
+        /// Something with DB related compare (Probably CpuDBs)
+        /// </summary>
+        CpuDB,
+
+        /// <summary>
+        /// Many changes in interface, probably low latency state changed
+        /// </summary>
+        LowLatencyChanged,
+
+        /// <summary>
+        /// In order to ensure project consistency we need to download this block (e.g. call child blocks)
+        /// </summary>
+        RequiredForConsistency,
+
+        /// <summary>
+        /// Culture changed
+        /// </summary>
+        CultureChange,
+
+        /// <summary>
+        /// Initial value of a DB has been changed
+        /// </summary>
+        InitialChangedDB
+    }
+
+    /// <summary>
+    /// State of the program blocks comparison
+    /// </summary>
+    [PublicUse]
+    public enum PlusDownloadCompareState
+    {
+        None = 0,
+
+        /// <summary>
+        /// Blocks are equal
+        /// </summary>
+        Equal,
+
+        /// <summary>
+        /// Block only available offline
+        /// </summary>
+        OfflineOnly,
+
+        /// <summary>
+        /// Block only available online
+        /// </summary>
+        OnlineOnly,
+
+        /// <summary>
+        /// Blocks are different
+        /// </summary>
+        Different
+    }
+
+    /// <summary>
+    /// Code synchronisation description
+    /// </summary>
+    [PublicUse]
+    public enum PlusDownloadSyncDescription
+    {
+        /// <summary>
+        /// No description available
+        /// </summary>
+        None = 0,
+
+        /// <summary>
+        /// Choose the latest version of download
+        /// </summary>
+        GetLatest,
+
+        /// <summary>
+        /// Try to merge both sources
+        /// </summary>
+        Merge
+    }
+
+    /// <summary>
+    /// What actions have been prohibited
+    /// </summary>
+    [PublicUse]
+    [Flags]
+    public enum ProhibitedActions : byte
+    {
+        /// <summary>
+        /// none
+        /// </summary>
+        None = 0,
+
+        /// <summary>
+        /// Download
+        /// </summary>
+        Download = 1,
+
+        /// <summary>
+        /// Upload
+        /// </summary>
+        Upload = 2,
+
+        /// <summary>
+        /// Edit
+        /// </summary>
+        Edit = 4,
+
+        /// <summary>
+        /// Usage in program
+        /// </summary>
+        UseInProgram = 8,
+
+        /// <summary>
+        /// All
+        /// </summary>
+        All = Download | Upload | Edit | UseInProgram
+    }
+
+    /// <summary>
+    /// Project versions
+    /// </summary>
+    [PublicUse]
+    public enum ProjectVersion : uint
+    {
+        /// <summary>
+        /// No Version defined - project timestamps are not touched
+        /// </summary>
+        None = 0,
+
+        /// <summary>
+        /// Old DBs are used (storage), but no timestamps-information is available. All blocks get a new timestamp
+        /// </summary>
+        Undefined = 0xFFFFFEFF,
+
+        /// <summary>
+        /// PROJECT 5.4 / PL 4.5
+        /// </summary>
+        V13_01 = 0x0D000100,
+
+        /// <summary>
+        /// PROJECT 5.5 / PL 4.6
+        /// </summary>
+        V14_00 = 0x0E000000,
+
+        /// <summary>
+        /// PROJECT 5.5+SP2 / PL 4.6+SP2
+        /// </summary>
+        V14_01 = 0x0E000100,
+
+        /// <summary>
+        /// PROJECT 5.6 / PL 4.6
+        /// </summary>
+        V15_00 = 0x0F000000,
+
+        /// <summary>
+        /// PROJECT 5.6.1 / PL 4.6.1
+        /// </summary>
+        V15_10 = 0x0F010000,
+
+        /// <summary>
+        /// PROJECT 5.7 / PL 4.7
+        /// </summary>
+        V16_00 = 0x10000000,
+
+        V17_00 = 0x11000000,
+
+        V18_00 = 0x12000000,
+
+        V18_01 = 0x12000100,
+
+        V19_00 = 0x13000000,
+
+        V20_00 = 0x14000000,
+
+        V21_00 = 0x15000000,
+
+        /// <summary>
+        /// The current version
+        /// </summary>
+        Current = 0x15000000
+    }
+
+
+    /// <summary>
+    /// A delegated which holds the name and the new value
+    /// </summary>
+    [PublicUse]
+    public delegate void PropertyChanged([NotNull] string property);
+
+    /// <summary>
+    /// A delegated which holds the name and the new value
+    /// </summary>
+    [PublicUse]
+    public delegate void PropertyChanging([NotNull] string property);
+
+    /// <summary>
+    /// Protection level of a block
+    /// </summary>
+    [PublicUse]
+    public enum ProtectionLevel : byte
+    {
+        /// <summary>
+        /// none
+        /// </summary>
+        None = 0,
+
+        /// <summary>
+        /// Password for write Protection
+        /// </summary>
+        WriteProtected = 1,
+
+        /// <summary>
+        /// System_Knowhow_Protection (+4570)
+        /// </summary>
+        SystemKnowHowProtected = 2,
+
+        /// <summary>
+        /// generated block
+        /// </summary>
+        GeneratedBlock = 3,
+
+        /// <summary>
+        /// Block's source code will not be written to the target
+        /// </summary>
+        UserKnowHowProtected = 4
+    }
+
+    internal enum Role
+    {
+        Step7 = 0,//no SDT inside of UDTs
+
+        Step7SDTInUDT = 5,
+
+        SafetyCodedBlock = 6
+    }
+
+    /// <summary>
+    /// Import options
+    /// </summary>
+    [PublicUse]
+    [Flags]
+    public enum SWImportOptions
+    {
+        /// <summary>
+        /// No options
+        /// </summary>
+        None = 0,
+
+        /// <summary>
+        /// Ignore structural changes
+        /// </summary>
+        IgnoreStructuralChanges = 1,
+
+        /// <summary>
+        /// Do not check referenced objects (epp)
+        /// </summary>
+        IgnoreMissingReferencedObjects = 2,
+
+        /// <summary>
+        /// Ignore user attributes which may not exist deut to different versions
+        /// </summary>
+        IgnoreUnitAttributes = 4
+    }
+
+    /// <summary>
+    /// Setting options
+    /// </summary>
+    [PublicUse]
+    public enum SettingsTypeBlockLogic
+    {
+        /// <summary>
+        /// The setting is not defined
+        /// </summary>
+        TargetDefault = 0
+    }
+
+    /// <summary>
+    /// Identifies the content of the streamID supplied with <see cref="Sections"/>
+    /// </summary>
+    [PublicUse]
+    public enum StorageChangedKind
+    {
+        /// <summary>
+        /// StreamId is an ID GUIDCHANGED_ELEMENT_xxx
+        /// </summary>
+        LIBRARY = 0,
+
+        /// <summary>
+        /// StreamId is an ID GUIDCHANGED_ELEMENT_xxx
+        /// </summary>
+        ELEMENT = 1
+    }
+
+    /// <summary>
+    /// Timestamp changed
+    /// </summary>
+    [PublicUse]
+    public delegate void TimestampChanged(ICoreObject coreBlock);
+
+    /// <summary>
+    /// Influence of this change on compiling
+    /// </summary>
+    [PublicUse]
+    public enum TimestampRelevance
+    {
+        /// <summary>
+        /// no element found
+        /// </summary>
+        None,
+
+        /// <summary>
+        /// most changes
+        /// </summary>
+        Modified,
+
+        /// <summary>
+        /// code modification (text-change)
+        /// </summary>
+        Code = 4,
+
+        /// <summary>
+        /// a change in the interface
+        /// </summary>
+        Interface = 6,
+
+        /// <summary>
+        /// either a code or an interface modification
+        /// </summary>
+        LoadRelevant = 2
+    }
+
+    /// <summary>
+    /// Types of timestamps to be supplied for <see cref="Automation.CommonServices.IBuildSetting.SetSystemDefinedTimeStamp"/>
+    /// </summary>
+    [PublicUse]
+    public enum TimestampType
+    {
+        /// <summary>
+        /// invalid Timestamp, for debugging only.
+        /// </summary>
+        Undef = 0,
+
+        /// <summary>
+        /// This property should _never_ be used for actual building.
+        /// </summary>
+        Modification = 1,
+
+        /// <summary>
+        /// This property should _never_ be used for actual building.
+        /// in this case more timestamps are invalid for this element!
+        /// </summary>
+        LoadRelevantModification = 2,
+
+        /// <summary>
+        /// the block should be loaded on the PLC.
+        /// </summary>
+        LoadRelevantModificationOnly = 3,
+
+        /// <summary>
+        /// modification of the block code.
+        /// </summary>
+        CodeModification = 4,
+
+        /// <summary>
+        /// modification of the interface of the block.
+        /// </summary>
+        InterfaceModification = 5,
+
+        /// <summary>
+        /// modification of the datstructure of an UDT
+        /// </summary>
+        StructureModification = 6,
+
+        /// <summary>
+        /// modification of the datstructure of an DB
+        /// </summary>
+        ParameterModification = 7,
+
+        /// <summary>
+        /// last compiled time.
+        /// </summary>
+        LastCompile = 8
+    }
+
+    /// <summary>
+    /// Set of timestamps
+    /// </summary>
+    [PublicUse]
+    [Flags]
+    public enum Timestamps : ushort
+    {
+        /// <summary>
+        /// none
+        /// </summary>
+        None = 0,
+
+        /// <summary>
+        /// modified
+        /// </summary>
+        Modified = 0x001,
+
+        /// <summary>
+        /// load relevant
+        /// </summary>
+        LoadRelevant = 0x002,
+
+        /// <summary>
+        /// Modification of code
+        /// </summary>
+        CodeModified = 0x004,
+
+        /// <summary>
+        /// Modification of interface
+        /// </summary>
+        InterfaceModified = 0x008,
+
+        /// <summary>
+        /// Modification of parameter
+        /// </summary>
+        ParameterModified = 0x010,
+
+        /// <summary>
+        /// Modification of structure
+        /// </summary>
+        StructureModified = 0x020,
+
+        /// <summary>
+        /// om4ic: modification needed to allow migration of cyclic timestamps of binaries (don't use)
+        /// </summary>
+        OMSpTypeModified = 0x040,
+
+        /// <summary>
+        /// om4ic: modification needed to implement handling of OPN-based addressing
+        /// </summary>
+        OffsetRelevantModified = 0x080,
+
+        /// <summary>
+        /// om4ic: indication whether s7 offsets of symbolic data addresses can be expected to be valid
+        /// </summary>
+        OffsetsValid = 0x100,
+
+        /// <summary>
+        /// om4ic: This bit is used by the PLUS compiler
+        /// </summary>
+        TempSectionModified = 0x4000,
+
+        /// <summary>
+        /// all
+        /// </summary>
+        All = Modified | LoadRelevant | CodeModified | InterfaceModified |
+              ParameterModified | StructureModified | OMSpTypeModified |
+              OffsetRelevantModified | OffsetsValid
+    }
+
+    /// <summary>
+    /// A delegated which holds the name and the new value
+    /// </summary>
+    [PublicUse]
+    public delegate void TitleChanged(EventArgs e);
+
+    /// <summary>
+    /// Options for generating datablocks for webservers
+    /// </summary>
+    [PublicUse]
+    [Flags]
+    public enum WebDBGenerateOptions
+    {
+        /// <summary>
+        /// Used for changing PLC scope
+        /// </summary>
+        None = 0,
+
+        /// <summary>
+        /// Used for changing web server configuration
+        /// </summary>
+        Override = 0x0001,
+    }
+}

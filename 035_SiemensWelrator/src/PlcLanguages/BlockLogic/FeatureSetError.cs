@@ -1,0 +1,19 @@
+using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
+using System;
+
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// Bit flags, so one check can report several feature-set problems at once; None means the
+    /// check passed.
+    /// </summary>
+    [PublicUse]
+    [Flags]
+    public enum FeatureSetError
+    {
+        None = 0,
+        Library = 1,
+        Convert = 2,
+        WrongEdition = 4,
+    }
+}

@@ -1,0 +1,105 @@
+using System;
+using System.Runtime.Serialization;
+using System.Security.Permissions;
+using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
+
+namespace Siemens.Welrator.PlcLanguages.Fingerprints
+{
+	/// <summary>
+	/// Base class for all exceptions of the namespace.
+	/// </summary>
+	[Serializable]
+	[PublicUse]
+	public abstract class DataSinkException
+		:
+			Exception
+	{
+		// serialization key of the try later information
+		private const string c_TryLaterSerializationID = "TryLater";
+
+		// the try later information
+		private readonly bool m_TryLater;
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="DataSinkException" /> class.
+		/// </summary>
+		/// <param name="tryLater">if set to <c>true</c> the operation should be tried later.</param>
+		protected DataSinkException(bool tryLater)
+		{
+			// Only the retry flag is stored; no message is passed, so Message holds the default
+			// text of Exception.
+			m_TryLater = tryLater;
+		}
+
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="DataSinkException" /> class.
+		/// </summary>
+		/// <param name="message">The error message that explains the reason for the exception.</param>
+		/// <param name="tryLater">if set to <c>true</c> the operation should be tried later.</param>
+		protected DataSinkException(string message, bool tryLater)
+			: base(message)
+		{
+			m_TryLater = tryLater;
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="DataSinkException" /> class.
+		/// </summary>
+		/// <param name="message">The error message that explains the reason for the exception.</param>
+		/// <param name="tryLater">if set to <c>true</c> the operation should be tried later.</param>
+		/// <param name="innerException">The exception that is the cause of the current exception. If the <paramref name="innerException" /> parameter
+		/// is not null, the current exception is raised in a catch block that handles the inner exception.</param>
+		protected DataSinkException(string message, bool tryLater, Exception innerException)
+			: base(message, innerException)
+		{
+			m_TryLater = tryLater;
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="DataSinkException" /> class
+		/// with serialized data.
+		/// </summary>
+		/// <param name="info">The <see cref="SerializationInfo" /> that holds the serialized object data about the exception being thrown.</param>
+		/// <param name="context">The <see cref="StreamingContext" /> that contains contextual information about the source or destination.</param>
+		protected DataSinkException(SerializationInfo info, StreamingContext context)
+			: base(info, context)
+		{
+			// Reads the value GetObjectData writes under c_TryLaterSerializationID. GetBoolean
+			// throws SerializationException when the key is absent, so the key must not change
+			// once data has been serialized.
+			m_TryLater = info.GetBoolean(c_TryLaterSerializationID);
+		}
+
+
+		/// <summary>
+		/// Sets the <see cref="SerializationInfo" /> with information about the exception.
+		/// </summary>
+		/// <param name="info">The <see cref="SerializationInfo" /> that holds the serialized object data about the exception being thrown.</param>
+		/// <param name="context">The <see cref="StreamingContext" /> that contains contextual information about the source or destination.</param>
+		[SecurityPermission(SecurityAction.Demand, SerializationFormatter = true)]
+		public override void GetObjectData(SerializationInfo info, StreamingContext context)
+		{
+			// Checked before the base call so that a null info fails here with this message.
+			if (info == null)
+			{
+				throw new ArgumentNullException("info",
+					"The parameter must not be NULL!");
+			}
+
+			// the base must get the data
+			base.GetObjectData(info, context);
+			// this class must add its members
+			info.AddValue(c_TryLaterSerializationID, m_TryLater);
+		}
+
+		/// <summary>
+		/// Gets the try later information.
+		/// </summary>
+		/// <value>The try later information.</value>
+		public bool TryLater
+		{
+			get { return m_TryLater; }
+		}
+	}
+}

@@ -1,0 +1,172 @@
+using System;
+using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
+using Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal;
+
+namespace Siemens.Welrator.PlcLanguages.Online
+{
+  /// <summary>
+  /// Defines the id of an running object in the instance tree
+  /// </summary>
+  [PublicUse]
+  public abstract class OnlineID : IEquatable<OnlineID>, IComparable<OnlineID>
+  {
+    /// <summary>
+    /// Subclasses define equality, ordering and hashing; the operators and Equals(object) here
+    /// route to them.
+    /// </summary>
+    public abstract bool Equals(OnlineID other);
+
+    public abstract int CompareTo(OnlineID other);
+
+    public abstract override int GetHashCode();
+
+    public override bool Equals(object other)
+    {
+      if (other == null) { return false; }
+
+      var onlineId = other as OnlineID;
+      if (onlineId == null) { return false; }
+
+      return Equals(onlineId);
+    }
+
+    /// <summary>
+    /// The object casts avoid calling this operator recursively. Two nulls are equal, and null
+    /// never equals an instance.
+    /// </summary>
+    public static bool operator==(OnlineID id1, OnlineID id2)
+    {
+      // If one is null, but not both, return false.
+      if (((object)id1 == null) || ((object)id2 == null))
+      {
+        return Object.Equals(id1, id2);
+      }
+
+      // Return true if the ids are equal
+      return (id1.Equals(id2));
+    }
+
+    public static bool operator!=(OnlineID id1, OnlineID id2)
+    {
+      // If one is null, but not both, return true.
+      if (((object)id1 == null) || ((object)id2 == null))
+      {
+        return Object.Equals(id1, id2) == false;
+      }
+
+      // Return true if the ids are not equal
+      return (id1.Equals(id2) == false);
+    }
+
+    /// <summary>
+    /// Returns null unless a subclass supplies a conversion.
+    /// </summary>
+    public virtual EntityInstanceId ToEntityInstanceId()
+    {
+      return null;
+    }
+  }
+
+  /// <summary>
+  /// Defines a rid as running object id
+  /// </summary>
+  [PublicUse]
+  public class OnlineRid : OnlineID
+  {
+    private readonly uint m_Rid;
+
+    private OnlineRid()
+    {
+    }
+
+    /// <summary>Creates an instance of an OmsObject with a specified Rid.</summary>
+    /// <param name="rid">The Rid.</param>
+    public OnlineRid(uint rid)
+    {
+      m_Rid = rid;
+    }
+
+    /// <summary>Creates an instance of an OmsObject with a specified Rid.</summary>
+    /// <param name="rid">The Rid.</param>
+    public OnlineRid(EntityInstanceRid rid)
+    {
+      m_Rid = (uint) rid;
+    }
+
+    /// <summary>Creates an instance of an OmsObject with a specified Rid.</summary>
+    /// <param name="rid">The Rid.</param>
+    public OnlineRid(Siemens.Automation.OMSPlus.Managed.Rid rid)
+    {
+      m_Rid = rid.RID;
+    }
+
+    public override bool Equals(OnlineID other)
+    {
+      var onlineRid = other as OnlineRid;
+      // Only another OnlineRid with the same rid value is equal; a different OnlineID subtype
+      // never is.
+      return (object)onlineRid != null && m_Rid == onlineRid.m_Rid;
+    }
+
+    public override int CompareTo(OnlineID other)
+    {
+      // Null sorts first.
+      if (other == null) { return 1; }
+
+      var onlineRid = other as OnlineRid;
+
+      // An OnlineID that is not a rid sorts before any rid.
+      if (onlineRid == null) { return -1; }
+
+      // Explicit comparisons avoid the overflow that subtracting unsigned values could cause.
+      if (m_Rid > onlineRid.m_Rid) { return 1; }
+      if (m_Rid < onlineRid.m_Rid) { return -1; }
+      return 0;
+    }
+
+    public override int GetHashCode()
+    {
+      // The fixed string hash is the same for every instance, so only the rid changes the result.
+      int h = m_UniqueId.GetHashCode();
+      // The cast does not overflow-check; rids above int.MaxValue become negative. For example,
+      // 0x80000000 becomes int.MinValue.
+      var key = (int)m_Rid;
+      // (h << 5) + h is h * 33.
+      return ((h << 5) + h) ^ key;
+    }
+
+    public static explicit operator OnlineRid(uint rid)
+    {
+      return new OnlineRid(rid);
+    }
+
+    public static explicit operator OnlineRid(Siemens.Automation.OMSPlus.Managed.Rid rid)
+    {
+      return new OnlineRid(rid);
+    }
+
+    public static implicit operator uint(OnlineRid rid)
+    {
+      // A null rid converts to 0, so a null reference and rid 0 become the same uint.
+      return rid == null ? 0 : rid.m_Rid;
+    }
+
+    public static implicit operator Siemens.Automation.OMSPlus.Managed.Rid(OnlineRid rid)
+    {
+        // This goes through the uint conversion above, so a null rid becomes Rid(0).
+        return new Siemens.Automation.OMSPlus.Managed.Rid((uint)rid);
+    }
+
+    public override string ToString()
+    {
+      return m_Rid.ToString();
+    }
+
+    public override EntityInstanceId ToEntityInstanceId()
+    {
+      return new EntityInstanceRid(m_Rid);
+    }
+
+    private static readonly string m_UniqueId = "6C8BA690-780F-4986-B4EA-E8FF3DEE11E5";
+  }
+}

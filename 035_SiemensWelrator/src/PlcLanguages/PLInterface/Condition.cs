@@ -1,0 +1,52 @@
+using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
+
+namespace Siemens.Welrator.PlcLanguages.PLInterface
+{
+    /// <summary>
+    /// Condition of a jump statement.
+    /// </summary>
+    [PublicUse]
+    public enum Condition
+    {
+        /// <summary>
+        /// UNDEF is 0 and is therefore the default of an uninitialized field.
+        /// </summary>
+        UNDEF,
+        RLO,
+        NOT_RLO,
+        BR,
+        NOT_BR,
+        OV,
+        NOT_OV,
+        OS,
+        NOT_OS,
+        /// <summary>
+        /// The negated forms from NOT_EQ onward come after the plain ones, so their values are not
+        /// the plain value plus one.
+        /// </summary>
+        EQ,
+        NE,
+        GT,
+        LT,
+        GE,
+        LE,
+        UO,
+        NU,
+        A1,
+        A0,
+        OR,
+        NOT_OR,
+        STA,
+        NOT_STA,
+        NFL,
+        NOT_NFL,
+        NOT_EQ,
+        NOT_NE,
+        NOT_GT,
+        NOT_LT,
+        NOT_GE,
+        NOT_LE,
+        NOT_UO,
+        NOT_NU,
+    }
+}

@@ -1,0 +1,234 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+using Siemens.Welrator.Lang.Debug.DOLExternal;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
+
+namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
+
+/// <summary>
+/// Trace job configured by samples, triggers and displacement before it is installed.
+/// </summary>
+[PublicUse()]
+public interface IDebugTraceJob : IDebugJob, IDebugCommonTraceJob
+{
+    uint TraceNumber { get; set; }
+    /// <summary>
+    /// Must not exceed MaxSamples, which depends on the device.
+    /// </summary>
+    uint Samples { get; set; }
+
+    uint MaxSamples { get; }
+    IDebugTrigger StartTrigger { get; set; }
+
+    IDebugTrigger EndTrigger { get; set; }
+
+    /// <summary>
+    /// Moves the recording window relative to the start trigger.
+    /// </summary>
+    uint Displacement { get; set; }
+    /// <summary>
+    /// Number of samples still recorded after the end trigger fires.
+    /// </summary>
+    uint PostEndSamples { get; set; }
+
+    bool IsContinuing { get; set; }
+}
+
+/// <summary>
+/// Identifies one stored measurement; ActivationTime and SavingTime are raw device counts.
+/// </summary>
+[PublicUse()]
+public interface IDebugTraceMeasurementHeader
+{
+    uint Rid { get; }
+    string JobName { get; }
+    uint Number { get; }
+    ulong ActivationTime { get; }
+
+    ulong SavingTime { get; }
+};
+
+[PublicUse()]
+public interface IDebugTraceMeasurement : IDebugTraceMeasurementHeader
+{
+    TraceState TraceState { get; }
+
+    /// <summary>
+    /// Returns the internal array itself, so changes made by the caller change the measurement.
+    /// </summary>
+    [SuppressMessage("Microsoft.Performance", "CA1819:PropertiesShouldNotReturnArrays",
+        Justification = "Property to get or set the data, for serialization. The array is not copied.")]
+    byte[] ClientData { get; }
+
+    ITraceResultBuffer LargeBuffer { get; }
+
+    /// <summary>
+    /// Binds an address to this measurement so its samples can be read from LargeBuffer.
+    /// </summary>
+    AppendJobResult Bind(IDebugDataAddress dataAddress, out IDebugTraceValue debugTraceValue);
+}
+
+/// <summary>
+/// All operations run asynchronously and report through their callback; the returned token can
+/// cancel them.
+/// </summary>
+[PublicUse()]
+public interface IDebugTraceMeasurementsManager
+{
+    event DebugTraceMeasurementsChangedHandler MeasurementsChanged;
+
+    IDebugTraceAsyncOperationToken GetMeasurements(DebugTraceGetMeasurementsCallbackHandler callback);
+
+    IDebugTraceAsyncOperationToken Read(IDebugTraceMeasurementHeader header,
+        DebugTraceReadMeasurementCallbackHandler callback);
+
+    /// <summary>
+    /// Overloads taking an operationID attach the call to an operation that is already running.
+    /// </summary>
+    IDebugTraceAsyncOperationToken Read(IDebugTraceMeasurementHeader header, int operationID,
+        DebugTraceReadMeasurementCallbackHandler callback);
+
+    IDebugTraceAsyncOperationToken Delete(IEnumerable<IDebugTraceMeasurementHeader> header,
+        DebugTraceDeleteMeasurementsCallbackHandler callback);
+
+    IDebugTraceAsyncOperationToken Delete(IEnumerable<IDebugTraceMeasurementHeader> header, int operationID,
+        DebugTraceDeleteMeasurementsCallbackHandler callback);
+}
+
+/// <summary>
+/// Values 5 and 6 are set explicitly, so 4 is not used; do not rely on the order.
+/// </summary>
+[PublicUse()]
+public enum TriggerMode
+{
+    Cyclic,
+    Once,
+    CyclicAutonom,
+    OnceAutonom,
+    OnceKeeping = 5,
+    OnceAutonomKeeping = 6
+}
+
+/// <summary>
+/// Flag set that describes which trigger features a device supports; combine values with OR.
+/// </summary>
+[Flags]
+[PublicUse()]
+public enum TrickyTriggerLevel
+{
+    None = 0x00,
+    OBNumber = 0x01,
+    CoreNumber = 0x02,
+    EventNumber = 0x04,
+    Simple = 0x08,
+    Edges = 0x10,
+    Signatures = 0x20
+}
+
+/// <summary>
+/// ReadWrite is 3, which is Write | Read.
+/// </summary>
+[PublicUse()]
+public enum TriggerAccess
+{
+    None = 0x0000,
+    Write = 0x0001,
+    Read = 0x0002,
+    ReadWrite = 0x0003
+}
+
+[PublicUse()]
+public enum TriggerConditionType
+{
+    NoCondition,
+    RisingEdge,
+    FallingEdge,
+    RisingSignal,
+    FallingSignal,
+    TagInRange,
+    TagOutOfRange,
+    TagEqualsValue,
+    TagNotEqualsValue,
+    TagMatchesPattern,
+    TagNotMatchesPattern,
+    ValueChange,
+    Never
+}
+
+/// <summary>
+/// Trigger settings; only the members that fit the chosen Event are used.
+/// </summary>
+[PublicUse()]
+public interface IDebugTrigger
+{
+    /// <summary>
+    /// Wait time is read and written together with the mode through out and argument, not as a
+    /// property.
+    /// </summary>
+    TriggerMode GetMode(out int waitTime);
+    void SetMode(TriggerMode triggerMode, int waitTime);
+    TriggerEvent Event { get; set; }
+    uint OBContext { get; set; }
+
+    uint OBEventRID { get; set; }
+
+    IDebugCodeAddress CodeAddress { get; set; }
+    IDebugDataAddress DataAddress { get; set; }
+
+    int BlockDB { get; set; }
+
+    int InstanceDB { get; set; }
+    CallPathQuality PathQuality { get; set; }
+
+    CallPathEntry[] CallPath { get; set; }
+    TriggerAccess Access { get; set; }
+
+    /// <summary>
+    /// Returns false when the condition type does not fit the tag or the number of comparison
+    /// values.
+    /// </summary>
+    bool SetSimpleComparisonCondition(TriggerConditionType conditionType,
+        IIdent identTag,
+        List<IIdent> comparisonValues);
+
+    ulong TimeInterval { get; set; }
+    DateTime StartTime { get; set; }
+}
+
+[PublicUse()]
+public enum TraceTimestamps
+{
+    None,
+    Realtime,
+    PROFINETCycleBegin,
+    PROFINETContinuous
+}
+
+/// <summary>
+/// Smart jumps to 16, so the members after it follow on from 17.
+/// </summary>
+[PublicUse()]
+public enum TriggerEvent
+{
+    Now,
+    System,
+    Begin,
+    End,
+    Stop,
+    BehindCodeAddress,
+    CodeAddressArea,
+    DataAddress,
+    DataAddressArea,
+    LocalDataAddress,
+    LocalDataAddressArea,
+    AreaTrigger,
+    BeforeCodeAddress,
+    Smart = 16,
+    Halt,
+    Time,
+    TimeChange,
+    StartTime,
+    TimeInterval
+};

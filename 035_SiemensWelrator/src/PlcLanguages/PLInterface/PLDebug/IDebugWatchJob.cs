@@ -1,0 +1,112 @@
+using System;
+using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
+using Siemens.Welrator.PlcLanguages.BlockLogic;
+
+namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
+
+/// <summary>
+/// Register bits come first and status bits start at 0x10000, so both kinds can be combined in one
+/// mask.
+/// </summary>
+[Flags]
+[PublicUse()]
+public enum RegisterMask
+{
+    None = 0x00000,
+    Stw = 0x00001,
+    Accu1 = 0x00002,
+    Accu2 = 0x00004,
+    Ar1 = 0x00008,
+    Ar2 = 0x00010,
+    Db1 = 0x00100,
+    Db2 = 0x00200,
+    ER = 0x10000,
+    RLO = 0x20000,
+    STA = 0x40000,
+    OR = 0x80000,
+    OS = 0x100000,
+    OV = 0x200000,
+    A0 = 0x400000,
+    A1 = 0x800000,
+    BR = 0x1000000
+}
+
+/// <summary>
+/// Job that stops or records at code positions and reads registers and values there.
+/// </summary>
+[PublicUse()]
+public interface IDebugWatchJob : IDebugJob
+{
+    /// <summary> Appends a watchpoint (eg. position in the program) to a watchpoint job.
+    /// When breaking programs before appending a watchpoint is not allowed to
+    /// install the job or activate a new watchpoint. To show the instruction add a
+    /// codeblock with <see cref="SetCodeBlock"/>.
+    /// </summary>
+    /// <param name="codeAddress">Position in the program.</param>
+    /// <param name="registerMask">See <see cref="RegisterMask"/></param>
+    /// <param name="watchPoint">Returns the watchpoint that has been appended</param>
+    /// <returns>
+    /// Returns the status of the operation. <see cref="AppendJobResult"/>
+    /// </returns>
+    [Obsolete("will be removed in V14, use IDebugWatchPoint.AppendDataAddress instead, with data address created from register operand")]
+    AppendJobResult AppendWatchPoint(IDebugCodeAddress codeAddress, RegisterMask registerMask,
+        out IDebugWatchPoint watchPoint);
+
+    /// <summary> Appends a watchpoint or a list of watchpoints (eg. position in the program) to a watchpoint job.
+    /// Watchpoint has to have a codeaddress.
+    /// When breaking programs before appending a watchpoint is not allowed to
+    /// install the job or activate a new watchpoint. To show the instruction add a
+    /// codeblock with <see cref="SetCodeBlock"/>.
+    /// WatchPoint's mask will be removed in V14
+    /// </summary>
+    /// <param name="codeAddress">Position in the program.</param>
+    /// <param name="watchPoint">Returns the watchpoint that has been appended</param>
+    /// <returns>
+    /// Returns the status of the operation. <see cref="AppendJobResult"/>
+    /// </returns>
+    AppendJobResult AppendWatchPoint(IDebugCodeAddress codeAddress,
+        out IDebugWatchPoint watchPoint);
+
+    /// <summary>
+    /// Add information about the position at a Monitor/Modify Job with the event
+    /// </summary>
+    /// <remarks>only valid with MONITOR or MODIFY</remarks>
+    AppendJobResult AppendEmbeddedMonitor(
+        IDebugDataAddress dataAddress, //eg empty, "a10.0", "i17", operand
+        TriggerEvent location,
+        out IDebugValue debugValue);
+
+    /// <summary>
+    /// Add information about the position at a Monitor/Modify Job with the event
+    /// </summary>
+    /// <remarks>only valid with MONITOR or MODIFY</remarks>
+    AppendJobResult AppendEmbeddedModify(
+        IDebugDataAddress dataAddress, //eg empty, "a10.0", "i17", or operand
+        TriggerEvent location,
+        IDebugValue debugValue);
+
+    /// <summary>
+    /// Tells which protocol the job runs with, since not every append is valid for every protocol.
+    /// </summary>
+    JobType Protocol { get; }
+    IDebugWatchPoint EntryPoint { get; }
+
+    /// <summary>
+    /// Get call stack for a specific WatcHJob.
+    /// </summary>
+    IDebugStackList GetCallstack(out int obNumber, out int coreNumber);
+
+    void SetCodeBlock(ICodeBlock codeBlock);
+
+    /// <summary>
+    /// Instruction range of the code block set with SetCodeBlock.
+    /// </summary>
+    long FirstInstruction { get; }
+    long LastInstruction { get; }
+    IgnoreCycleTimeViolation IgnoreCycleTimeViolation { get; set; }
+
+    /// <summary>
+    /// When true, the watchpoint keeps recording on every hit instead of only once.
+    /// </summary>
+    bool MultipleRecording { get; set; }
+}

@@ -1,0 +1,60 @@
+namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
+{
+	using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
+
+	/// <summary>
+	/// Connection state constants.
+	/// </summary>
+	[PublicUse]
+	public enum ConnectionState
+	{
+		/// <summary>
+		/// Offline connection state.
+		/// </summary>
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1027:MarkEnumsWithFlags")]
+		Offline = 0, 
+
+		/// <summary>
+		/// Connecting connection state.
+		/// </summary>
+		Connecting = 1, 
+
+		/// <summary>
+		/// Online connection state.
+		/// </summary>
+		Online = 2, 
+
+		/// <summary>
+		/// Disconnecting connection state.
+		/// </summary>
+		Disconnecting = 3, 
+
+		/// <summary>
+		/// Used connection state.
+		/// </summary>
+		Used = 4, 
+
+		/// <summary>
+		/// For PG Routing channel objects
+		/// </summary>
+		Reused = Used + 2
+	}
+
+	/// <summary>
+	/// Job handling constants.
+	/// </summary>
+	[PublicUse]
+	public enum JobCut
+	{
+		/// <summary>
+		/// Cut job.
+		/// </summary>
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1027:MarkEnumsWithFlags")]
+		Cut,
+
+		/// <summary>
+		/// Allow job termination.
+		/// </summary>
+		AllowTermination
+	}
+}

@@ -1,0 +1,29 @@
+using System;
+using System.Diagnostics.CodeAnalysis;
+using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
+
+namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
+
+/// <summary>
+/// Flag values but with New as 0; a job is in one state at a time, so compare with equality.
+/// </summary>
+[PublicUse()]
+[SuppressMessage("Microsoft.Design", "CA1008:EnumsShouldHaveZeroValue")]
+[Flags]
+public enum JobState
+{
+    New = 0,
+    Created = 1 << 0,
+    Installing = 1 << 1,
+    Installed = 1 << 2,
+    Starting = 1 << 3,
+    Started = 1 << 4,
+    Stopping = 1 << 5,
+    Modified = 1 << 6,
+    Deleting = 1 << 7,
+    Deleted = 1 << 8,
+    Occupied = 1 << 9,
+    Replacing = 1 << 10,
+    Suspended = 1 << 11,
+    Aborted = 1 << 12
+}

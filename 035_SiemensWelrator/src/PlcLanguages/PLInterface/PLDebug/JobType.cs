@@ -1,0 +1,117 @@
+using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
+
+namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
+
+/// <summary>
+/// Numbers are given to the controller protocol, so keep every explicit value as it stands.
+/// </summary>
+[PublicUse()]
+public enum JobType
+{
+    Undef,
+    ///<summary>
+    ///Watchpoints
+    ///</summary>
+    Watcharea,
+    Monitor,
+    ///<summary>
+    ///InterruptStack
+    ///</summary>
+    InterruptStack,
+    ///<summary>
+    ///BlockStack
+    ///</summary>
+    BlockStack,
+    ///<summary>
+    ///Local Data Stack (content of the L-Stack)
+    ///</summary>
+    LocaldataStack,
+    ///<summary>
+    ///Times of the actual PLC
+    ///</summary>
+    Time,
+    ///<summary>
+    ///Job enables the outputs
+    ///</summary>
+    EnableOutputs,
+    ///<summary>
+    ///A Modify Jon contains all the modify requests
+    ///</summary>
+    Modify,
+    ///<summary>
+    ///(Single) Force Job
+    ///</summary>
+    Force,
+    ///<summary>
+    ///Breakpoint Jon contains all the Breakpoints
+    ///</summary>
+    Breakpoint,
+    ///<summary>
+    ///Runs the Plc
+    ///</summary>
+    Run,
+    ///<summary>
+    ///Stop the PLC
+    ///</summary>
+    Stop = 13,
+    ///<summary>
+    ///Start the PLC
+    ///</summary>
+    Start,
+    ///<summary>
+    ///Delete a job
+    ///</summary>
+    Delete,
+    ///<summary>
+    ///Returns a list of Jobs currently installed in the PLC
+    ///</summary>
+    List,
+    ///<summary>
+    ///Watchpoint jon 
+    ///</summary>
+    Read,
+    /// <summary>
+    /// Replace is 19 and Watchpoint is 20; TODiagnostics then jumps to 26.
+    /// </summary>
+    Replace,
+    ///<summary>
+    /// Contains all watchpoints.
+    ///</summary>
+    Watchpoint,
+    ///<summary>
+    /// Job for TO diagnostic trace reading
+    /// </summary>
+    TODiagnostics = 26,
+    ///<summary>
+    ///These jobs are internally used
+    ///</summary>
+    Condition = 128,
+    Led,
+    Key,
+    Mark,
+    Sponge,
+    /// <summary>
+    /// Limit follows at 225, and WatchRecursive is fixed at 226.
+    /// </summary>
+    SmallForce = 224,
+    Limit,
+    ///<summary>
+    ///This job contains positions in the program
+    ///</summary>
+    CodeAddress = 240,
+    Watch,
+    Trend,
+    MonitorBuB,
+    ModifyBuB,
+    Step,
+    RunTo,
+    UnSyncModify = 248,
+    Trace,
+    /// <summary>
+    /// LongTermTrace is 251 and ListTraceMeasurements is 250, so the order here does not follow the
+    /// values.
+    /// </summary>
+    LongTermTrace = 251,
+    ListTraceMeasurements = 250,
+    WatchRecursive = 226
+};

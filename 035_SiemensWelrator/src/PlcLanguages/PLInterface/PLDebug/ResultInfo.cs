@@ -1,0 +1,125 @@
+namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
+{
+	using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
+	using Siemens.Automation.CommonServices;
+
+	/// <summary>
+	/// Debug trace get measurements result event arguments.
+	/// </summary>
+	[PublicUse]
+	public enum DebugTraceGetMeasurementsResult
+	{
+		/// <summary>
+		/// All headers could be received from the PLC without any problem.
+		/// </summary>
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1027:MarkEnumsWithFlags")]
+		Success,
+
+		/// <summary>
+		/// Failed to get all headers.
+		/// </summary>
+		GettingHeadersFailed
+	}
+
+	/// <summary>
+	/// Result of the connect request from the debug trace manager.
+	/// </summary>
+	[PublicUse]
+	public enum DebugTraceMeasurementsChangeResult
+	{
+		/// <summary>
+		/// At least one new measurement is present on the PLC.
+		/// </summary>
+		ChangeDetected,
+
+		/// <summary>
+		/// Subscribing to the event failed at the specified session state.
+		/// </summary>
+		SubscribingToEventFailed,
+
+		/// <summary>
+		/// Detecting changes of the current trace state failed.
+		/// </summary>
+		DetectingChangesFailed
+	}
+
+	/// <summary>
+	/// Debug trace delete measurements result event arguments.
+	/// </summary>
+	[PublicUse]
+	public enum DebugTraceDeleteMeasurementsResult
+	{
+		/// <summary>
+		/// All completed measurements have been successfully removed.
+		/// </summary>
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1027:MarkEnumsWithFlags")]
+		Success,
+
+		/// <summary>
+		/// Some measurements could not have been deleted.
+		/// </summary>
+		DeletionFailed
+	}
+
+	/// <summary>
+	/// Debug trace read measurement result event arguments.
+	/// </summary>
+	[PublicUse]
+	public enum DebugTraceReadMeasurementResult
+	{
+		/// <summary>
+		/// The trace-data has been read successfully.
+		/// </summary>
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1027:MarkEnumsWithFlags")]
+		Success,
+
+		/// <summary>
+		/// The trace-data could not have been read successfully.
+		/// </summary>
+		ReadFailed
+	}
+
+	/// <summary>
+	/// Defines flags inform debug value info or error.
+	/// </summary>
+	[PublicUse]
+	[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1008:EnumsShouldHaveZeroValue")]
+	[System.Flags]
+	[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Usage", "CA2217:DoNotMarkEnumsWithFlags")] // Mark enums with FlagsAttribute - this is a bug in FXCop
+	public enum DebugValueJobFlags
+	{
+		/// <summary>
+		/// None.
+		/// </summary>
+		None = 0,
+
+		#pragma warning disable CS1591
+		/// <summary>
+		/// Bits 0 to 2 (Valid, Changed, Modified) sit in the low byte, and bits 3 to 7 are unused.
+		/// The rest start at Ok = 1 &lt;&lt; 8 = 256, so Ok | Replaced = 256 + 512 = 768. The
+		/// highest, Signature = 1 &lt;&lt; 17 = 131072, leaves room in an int for further bits up
+		/// to 1 &lt;&lt; 30. A value can hold several bits, so test each with a mask or HasFlag
+		/// rather than ==.
+		/// </summary>
+		Valid = (1 << 0),
+		Changed = (1 << 1),
+		Modified = (1 << 2),
+		Ok = (1 << 8),
+		Replaced = (1 << 9),
+		Timeout = (1 << 10),
+		Access = (1 << 11),
+		Range = (1 << 12),
+		ReadOnly = (1 << 13),
+		Partial = (1 << 14),
+		NoModule = (1 << 15),
+		ValueRange = (1 << 16),
+		Signature = (1 << 17)
+		#pragma warning restore CS1591
+	}
+
+	/// <summary>
+	/// Debug trace read measurement result event handler.
+	/// </summary>
+	[PublicUse]
+	public delegate void DebugTraceReadMeasurementCallbackHandler(DebugTraceReadMeasurementResult result, IMessageCell feedbackEntry, IDebugTraceMeasurement measurement);
+}

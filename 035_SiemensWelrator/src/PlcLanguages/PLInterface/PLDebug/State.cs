@@ -1,0 +1,178 @@
+namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
+{
+	using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
+
+	/// <summary>
+	/// Address collision constants.
+	/// </summary>
+	[PublicUse]
+	public enum AddressCollision
+	{
+		/// <summary>
+		/// Compare result - no vollision.
+		/// </summary>
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1027:MarkEnumsWithFlags")]
+		None = 0,
+
+		/// <summary>
+		/// Compare result - same address.
+		/// </summary>
+		Equal,
+
+		/// <summary>
+		/// Compare result - first covered by second.
+		/// </summary>
+		Fully,
+
+		/// <summary>
+		/// Compare result - part of first covered by second.
+		/// </summary>
+		Partly
+	}
+
+	/// <summary>
+	/// Append job result constants.
+	/// </summary>
+	[PublicUse]
+	public enum AppendJobResult
+	{
+		/// <summary>
+		/// Append job result state - success.
+		/// </summary>
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1027:MarkEnumsWithFlags")]
+		Ok = 0, 
+
+		/// <summary>
+		/// Append job result state - Bulky.
+		/// </summary>
+		Bulky, 
+
+		/// <summary>
+		/// Append job result state - SDB space full.
+		/// </summary>
+		Full, 
+
+		/// <summary>
+		/// Append job result state - invalid operand.
+		/// </summary>
+		Invalid, 
+
+		/// <summary>
+		/// Append job result state - operand collision.
+		/// </summary>
+		Collision
+	}
+
+	/// <summary>
+	/// There is no code documentation yet.
+	/// </summary>
+	[PublicUse]
+	public enum CallPathQuality
+	{
+		/// <summary>
+		/// There is no code documentation yet.
+		/// </summary>
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1027:MarkEnumsWithFlags")]
+		Simple = 0, 
+
+		/// <summary>
+		/// There is no code documentation yet.
+		/// </summary>
+		Extended
+	}
+	
+	/// <summary>
+	/// There is no code documentation yet.
+	/// </summary>
+	[PublicUse]
+	public enum CanJobResult
+	{
+		/// <summary>
+		/// There is no code documentation yet.
+		/// </summary>
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1027:MarkEnumsWithFlags")]
+		Allowed = 0, 
+
+		/// <summary>
+		/// There is no code documentation yet.
+		/// </summary>
+		Forbidden, 
+
+		/// <summary>
+		/// There is no code documentation yet.
+		/// </summary>
+		Details
+	}
+
+	/// <summary>
+	/// There is no code documentation yet.
+	/// </summary>
+	[PublicUse]
+	public enum CodeAddressNumber
+	{
+		/// <summary>
+		/// There is no code documentation yet.
+		/// </summary>
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1027:MarkEnumsWithFlags")]
+		Current = 0, 
+
+		/// <summary>
+		/// There is no code documentation yet.
+		/// </summary>
+		Next
+	}
+
+	/// <summary>
+	/// There is no code documentation yet.
+	/// </summary>
+	[PublicUse]
+	public enum Condition
+	{
+		/// <summary>
+		/// There is no code documentation yet.
+		/// </summary>
+		#pragma warning disable CS1591
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1027:MarkEnumsWithFlags")]
+		Undef = 0, 
+		/// <summary>
+		/// Plain codes, not flags, and not grouped by meaning: Run is 3 while RunMsg and RunTis are
+		/// 9 and 10. Halt is 4 while HaltData to HaltTis are 6 to 8, with Defect = 5 between them.
+		/// So a range test such as value &gt;= Halt also catches Defect, RunMsg and RunTis; match
+		/// the members explicitly.
+		/// </summary>
+		Stop = 1, 
+		Start = 2, 
+		Run = 3, 
+		Halt = 4, 
+		Defect = 5, 
+		HaltData = 6, 
+		HaltMsg = 7, 
+		HaltTis = 8, 
+		RunMsg = 9, 
+		RunTis = 10
+		#pragma warning restore CS1591
+	}
+
+	/// <summary>
+	/// There is no code documentation yet.
+	/// </summary>
+	[PublicUse]
+	public enum EnableOutput
+	{
+		/// <summary>
+		/// There is no code documentation yet.
+		/// </summary>
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1027:MarkEnumsWithFlags")]
+		Disabled = 0,
+
+		/// <summary>
+		/// There is no code documentation yet.
+		/// </summary>
+		Enabled,
+
+		/// <summary>
+		/// There is no code documentation yet.
+		/// </summary>
+		Automatic
+	}
+}

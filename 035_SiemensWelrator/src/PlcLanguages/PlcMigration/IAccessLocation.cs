@@ -1,0 +1,25 @@
+using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
+
+namespace Siemens.Welrator.PlcLanguages.PlcMigration;
+
+/// <summary>
+/// Default leaves the choice to the caller; Ignore skips the item.
+/// </summary>
+[PublicUse()]
+public enum CopyBehaviour
+{
+    Default,
+    CopyAnyway,
+    Ignore
+}
+
+[PublicUse()]
+public interface IAccessLocation
+{
+    /// <summary>
+    /// Cross-reference location for the access; Symbol can be changed separately.
+    /// </summary>
+    Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation Location { get; }
+
+    string Symbol { get; set; }
+}

@@ -1,0 +1,36 @@
+using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
+
+namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
+{
+   /// <summary>
+   /// Specifies the memory area an absolute access is targeted at.
+   /// </summary>
+   [PublicUse]
+   public enum AbsoluteAccessTarget : byte
+   {
+      /// <summary>
+      /// The classic memory area.
+      /// </summary>
+      ClassicRealm = 0,
+
+      /// <summary>
+      /// The retain memory area.
+      /// </summary>
+      RetainRealm = 1,
+
+      /// <summary>
+      /// The volatile memory area.
+      /// </summary>
+      VolatileRealm = 2,
+
+      /// <summary>
+      /// A parameter of the block.
+      /// </summary>
+      Parameter = 3,
+
+      /// <summary>
+      /// A local variable of the block.
+      /// </summary>
+      Local = 4,
+   }
+}

@@ -1,0 +1,20 @@
+using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
+
+namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout
+{
+    /// <summary>
+    /// Defines a block's memory layout to use for calculating member's layout.
+    /// </summary>
+    [PublicUse]
+    public enum MemoryLayoutKind : byte
+    {
+        /// <summary>Optimized layout.</summary>
+        Optimized = 0,
+
+        /// <summary>Standard layout.</summary>
+        Standard = 1,
+
+        /// <summary>Current layout.</summary>
+        Current = 2,
+    }
+}

@@ -1,0 +1,113 @@
+namespace Siemens.Welrator.Safety.Interfaces
+{
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using System.Security;
+using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
+
+    /// <summary>
+    /// Decides whether objects belong to a domain and reads domain properties. It returns a
+    /// four-state ClassifierResult rather than bool, so callers must handle the non-True/False
+    /// cases.
+    /// </summary>
+    [PublicUse]
+    public interface IClassifier
+    {
+        /// <summary>
+        /// Overloads cover core objects, object IDs with or without a core context, blocks, idents,
+        /// graphic editor objects, tags, online blocks and OMS objects.
+        /// </summary>
+        ClassifierResult IsInDomain(Siemens.Automation.ObjectFrame.ICoreObject subject);
+        ClassifierResult IsInDomain(Siemens.Automation.ObjectFrame.ObjectId objId);
+        ClassifierResult IsInDomain(Siemens.Automation.ObjectFrame.ObjectId objId, Siemens.Automation.ObjectFrame.ICoreContext coreCtx);
+        ClassifierResult IsInDomain(Siemens.Welrator.PlcLanguages.BlockLogic.IBlock blockObj);
+        ClassifierResult IsInDomain(Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent ident);
+        ClassifierResult IsInDomain(Siemens.Welrator.PlcLanguages.FLGraphicEditor.IFLGObject flgObject);
+        ClassifierResult IsInDomain(Siemens.Automation.DomainServices.IBLTag tagObject);
+        ClassifierResult IsInDomain(Siemens.Automation.OnlineAccess.OnlineInterface.IOamBlock subject);
+        ClassifierResult IsInDomain(Siemens.Automation.OMSPlus.Managed.Object omsObject);
+        /// <summary>
+        /// propertyID is a plain string key. The overloads take the same subject kinds as
+        /// IsInDomain, plus an ident manager, but without the graphic editor, tag and OMS forms.
+        /// </summary>
+        ClassifierResult HasDomainProperty(Siemens.Automation.ObjectFrame.ICoreObject subject, string propertyID);
+        ClassifierResult HasDomainProperty(Siemens.Automation.ObjectFrame.ObjectId subject, string propertyID);
+        ClassifierResult HasDomainProperty(Siemens.Automation.ObjectFrame.ObjectId subject, Siemens.Automation.ObjectFrame.ICoreContext coreCtx, string propertyID);
+        ClassifierResult HasDomainProperty(Siemens.Welrator.PlcLanguages.BlockLogic.IBlock blockObj, string propertyID);
+        ClassifierResult HasDomainProperty(Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.IIdentManagerExternal blockIdentManager, string propertyID);
+        ClassifierResult HasDomainProperty(Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent ident, string propertyID);
+        ClassifierResult HasDomainProperty(Siemens.Automation.OnlineAccess.OnlineInterface.IOamBlock subject, string propertyID);
+        /// <summary>
+        /// Tri-state answer for whether the caller block may call the callee block.
+        /// </summary>
+        ClassifierResult HasCallerAuthorizationToCall(Siemens.Welrator.PlcLanguages.BlockLogic.IBlock caller, Siemens.Welrator.PlcLanguages.BlockLogic.IBlock callee);
+        /// <summary>
+        /// Returns an untyped object, so callers must cast the result.
+        /// </summary>
+        object GetDomainPropertyValue(Siemens.Automation.ObjectFrame.ICoreObject subject, string propertyID);
+        object GetDomainPropertyValue(Siemens.Welrator.PlcLanguages.BlockLogic.IBlock block, string propertyID);
+        object GetDomainPropertyValue(Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent ident, string propertyID);
+    }
+
+    /// <summary>
+    /// NotDeterminable and Unhandled are distinct from False. Treating them as False changes the
+    /// outcome of a check.
+    /// </summary>
+    [PublicUse]
+    public enum ClassifierResult
+    {
+        True,
+        False,
+        NotDeterminable,
+        Unhandled
+    }
+
+    /// <summary>
+    /// Locks a block, or unlocks it with a password. Unlock reports success as bool.
+    /// </summary>
+    [PublicUse]
+    public interface IKhpLockUnlockClientExtension
+    {
+        void Lock(Siemens.Welrator.PlcLanguages.BlockLogic.IBlock block);
+        bool Unlock(System.Security.SecureString password, Siemens.Welrator.PlcLanguages.BlockLogic.IBlock block);
+    }
+
+    /// <summary>
+    /// Extension hooks around know-how protection of program blocks. The invoke type tells which
+    /// operation the Pre and Post hooks surround.
+    /// </summary>
+    [PublicUse]
+    public interface IKnowHowProtectionClientExtension
+    {
+        /// <summary>
+        /// Returns bool, which the caller can use to decide whether the operation proceeds. It
+        /// receives the whole set of blocks together with a feedback context.
+        /// </summary>
+        bool PreExecution(System.Collections.Generic.IEnumerable<Siemens.Welrator.PlcLanguages.BlockLogic.IBlock> blocks, Siemens.Automation.CommonServices.IFeedbackContext feedbackContext, KnowHowProtectionInvokeType knowHowProtectionInvokeType);
+        void PostExecution(System.Collections.Generic.IEnumerable<Siemens.Welrator.PlcLanguages.BlockLogic.IBlock> blocks, KnowHowProtectionInvokeType knowHowProtectionInvokeType);
+        void Protect(System.Security.SecureString password, Siemens.Welrator.PlcLanguages.BlockLogic.IBlock block);
+        /// <summary>
+        /// Only Unprotect reports success. Protect and ChangePassword return nothing.
+        /// </summary>
+        bool Unprotect(System.Security.SecureString password, Siemens.Welrator.PlcLanguages.BlockLogic.IBlock block);
+        /// <summary>
+        /// Takes both the old and the new password for the block.
+        /// </summary>
+        void ChangePassword(System.Security.SecureString oldPassword, System.Security.SecureString newPassword, Siemens.Welrator.PlcLanguages.BlockLogic.IBlock block);
+    }
+
+    [PublicUse]
+    public enum KnowHowProtectionInvokeType
+    {
+        Protect,
+        Unprotect,
+        ChangePassword
+    }
+
+    [PublicUse]
+    public interface IStep7CompileResult
+    {
+        void Report(Siemens.Automation.DomainServices.CompileReturnValue compileResult);
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace Siemens.Welrator.Lang.BlockInterface.Services.XmlExportImport
+{
+    /// <summary>
+    /// Bit flags; options combine with bitwise OR, and None means no leniency.
+    /// </summary>
+    [Flags]
+    public enum BlockInterfaceImportOptions : byte
+    {
+        None = 0,
+        IgnoreStructuralChanges = 1,
+        IgnoreMissingReferencedObjects = 2,
+        IgnoreUnitAttributes = 4
+    }
+}

@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.Lang.CEM.Logic.DOLInternal.Common
+{
+    /// <summary>
+    /// Reports whether an element is connected.
+    /// </summary>
+    public interface IConnected
+    {
+        bool IsConnected { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.Lang.CrossReference.DOLInternal.XRefLocationManager.CompatibilityApi
+{
+    public interface IIdentCompatibleXRefLocationManagerFactory
+    {
+        /// <summary>
+        /// Returns the ident-compatible location manager.
+        /// </summary>
+        IIdentCompatibleXRefLocationManager GetXRefLocationManager();
+    }
+}

@@ -1,0 +1,12 @@
+namespace Siemens.Welrator.Lang.GraphBlockLogic.DOLInternal.SyntaxCheck
+{
+    /// <summary>
+    /// A jump from its start element to its end element.
+    /// </summary>
+    public interface IJumpToCheck : ISequenceElementToCheck
+    {
+        ISequenceElementToCheck GetStartElement();
+
+        ISequenceElementToCheck GetEndElement();
+    }
+}

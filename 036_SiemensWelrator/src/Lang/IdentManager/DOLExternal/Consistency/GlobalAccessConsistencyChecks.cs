@@ -1,0 +1,17 @@
+using System;
+
+namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Consistency
+{
+    /// <summary>
+    /// All must equal the OR of every check, so update it when a flag is added.
+    /// </summary>
+    [Flags]
+    public enum GlobalAccessConsistencyChecks
+    {
+        None = 0,
+        ByteBool = 0x0001,
+        Rid = 0x0002,
+        AccessModifierBitSize = 0x0004,
+        All = 0x0007,
+    }
+}

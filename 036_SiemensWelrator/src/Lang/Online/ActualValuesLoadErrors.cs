@@ -1,0 +1,22 @@
+namespace Siemens.Welrator.Lang.Online
+{
+    /// <summary>
+    /// The values are explicit, so they stay stable when members are reordered; NoError is 0 and is
+    /// the default.
+    /// </summary>
+    public enum ActualValuesLoadErrors
+    {
+        NoError = 0,
+        InstanceDbHasNoSourceDeclaration = 1,
+        OnlineBinaryCantProvided = 2,
+        OnlineBinaryIsNull = 3,
+        /// <summary>
+        /// Reported when confirmation was requested but not given; see the askForConfirmation
+        /// parameter of IActualValuesLoader.
+        /// </summary>
+        ConfirmationWasNotGiven = 4,
+        WrongOnlineState = 5,
+        OnlineTokenForSoftwareDownloadCantBeAquired = 6,
+        RemoteDataWritingError = 7
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace Siemens.Welrator.Lang.ProgUnit.DOLInternal
+{
+	/// <summary>
+	/// Flags, so that one filter can select several kinds of code element.
+	/// </summary>
+	[Flags]
+	public enum SplUnitCodeElementType
+	{
+		None = 0x0,
+		Block = 0x1,
+		UserDefinedType = 0x2,
+		TagTable = 0x4
+	}
+}

@@ -1,0 +1,11 @@
+namespace Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo
+{
+    public enum ParameterDirection
+    {
+        /// <summary>
+        /// InValue is zero and is therefore the default.
+        /// </summary>
+        InValue,
+        OutValue
+    }
+}

@@ -1,0 +1,19 @@
+using Siemens.Automation.ObjectFrame;
+using ClassicMDD = Siemens.Welrator.Lang.Platform.MDDClassicDetailInterface;
+using DLIBlocks_PG = Siemens.Welrator.Lang.Randys.NativeWrapper;
+
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// Compiling part of classic MDD information.
+    /// </summary>
+    public interface IMDDClassicServiceCompile: IMDDServiceCompile
+    {
+        /// <summary>
+        /// Gets a value indicating whether this <see cref="IMDDClassicServiceCompile" /> supports block privacy.
+        /// </summary>
+        /// <value><c>true</c> if [block privacy support]; otherwise, <c>false</c>.</value>
+        bool BlockPrivacySupport { get; }
+
+    }
+} 

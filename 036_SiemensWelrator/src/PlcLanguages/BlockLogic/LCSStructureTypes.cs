@@ -1,0 +1,14 @@
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// Name of the structures, which may hold more children folders and categories.
+    /// </summary>
+    public enum LCSStructureTypes
+    {
+        /// <summary>
+        /// Folder is zero, so it is the default for an unset field.
+        /// </summary>
+        Folder = 0,
+        Category = 1
+    }
+}

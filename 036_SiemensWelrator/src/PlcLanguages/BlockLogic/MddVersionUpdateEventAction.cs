@@ -1,0 +1,33 @@
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// Enum that represents the reason for updating an mdd file of a hardware project.
+    /// </summary>
+    public enum MddVersionUpdateEventAction
+    {
+        /// <summary>
+        /// Updated on ControllerExchanged event (OnlinePlc changed) in hardware editor.
+        /// </summary>
+        PlcExchange = 1,
+        /// <summary>
+        /// Updated on Second handler exchange
+        /// </summary>
+        CardReaderExchange = 2,
+        /// <summary>
+        /// Updated on download
+        /// </summary>
+        Download = 3,
+        /// <summary>
+        /// Updated on Online state changed
+        /// </summary>
+        OnlineStateChanged = 4,
+        /// <summary>
+        /// Updated on undo/redo plc exchanged
+        /// </summary>
+        PlcExchangeUndoRedo = 5,
+        /// <summary>
+        /// Internal plc exchange fired by SPL.
+        /// </summary>
+        PlcExchangeInternal = 6
+    }
+}

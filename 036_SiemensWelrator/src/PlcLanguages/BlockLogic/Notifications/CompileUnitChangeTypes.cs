@@ -1,0 +1,71 @@
+using System;
+
+namespace Siemens.Welrator.PlcLanguages.BlockLogic.Notifications
+{
+    /// <summary>
+    /// Change type flags indicating the changes between the changes of the pair of objects.
+    /// </summary>
+    [Flags()]
+    public enum CompileUnitChangeTypes
+    {
+        /// <summary>
+        /// Indicates that there is no notification.
+        /// </summary>
+        None = 0,
+
+        /// <summary>
+        /// Indicates that the object was created or added.
+        /// </summary>
+        ObjectCreated = 0x00000001,
+
+        /// <summary>
+        /// Indicates that the object was deleted or removed.
+        /// </summary>
+        ObjectDeleted = 0x00000002,
+        
+        /// <summary>
+        /// Indicates that the object's title has changed.
+        /// </summary>
+        TitelChanged = 0x00000010,
+
+        /// <summary>
+        /// Indicates that the underlying data of the underlying object has changed.
+        /// </summary>
+        DataChanged = 0x00000020,
+
+        /// <summary>
+        /// Indicates that the comment of the underlying object has changed.
+        /// </summary>
+        CommentChanged = 0x00000040,
+
+        /// <summary>
+        /// Indicates that the programming language of the block has changed.
+        /// </summary>
+        LanguageChanged = 0x00000080,
+        
+        /// <summary>
+        /// Indicates that AdditionalData (StatementList content) has changed.
+        /// </summary>
+        AdditionalDataChanged = 0x00000100,
+
+        /// <summary>
+        /// Indicates that ElementComment has changed.
+        /// </summary>
+        ElementCommentChanged = 0x00000200,
+        
+        /// <summary>
+        /// Attribute change notification where it is not specified expressively
+        /// </summary>
+        OtherAttributeChanged = 0x0010000,
+
+        /// <summary>
+        /// Indicates that some attribute was added, removed or changed exclusive the types: LanguageChanged, CommentChanged, DataChanged and TitelChanged
+        /// </summary>
+        AttributeChanged = 0x00ffff0,
+    }
+
+    /// <summary>
+    /// Notification handler for change notification for CompileUnits.
+    /// </summary>
+    public delegate void CompileUnitNotificationHandler(Siemens.Automation.ObjectFrame.Notification.NotificationType notificationType, CompileUnitChangeTypes compileUnitChangeTypes, ICompileUnitChanges compileUnitChanges);
+}

@@ -1,0 +1,15 @@
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// OOP specific feature levels of block (bitwise OR required as flags enum not used)
+    /// </summary>
+    public enum OOPFeatureLevel
+    {
+        /// <summary>No features.</summary>
+        None = 0,
+        /// <summary>Valid for instance DB.</summary>
+        PLC1500 = 0x0002,
+        /// <summary>Valid for FB and UDT. Must not be used for instance DB, as an instance DB has no inheritance.</summary>
+        InheritanceEnabled = 0x0004
+    }
+}

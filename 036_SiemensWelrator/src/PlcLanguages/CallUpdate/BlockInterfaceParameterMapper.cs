@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using Siemens.Automation.Basics;
+using Siemens.Welrator.PlcLanguages.BlockLogic;
+using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
+using Siemens.Welrator.PlcLanguages.Utilities;
+using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+
+namespace Siemens.Welrator.PlcLanguages.CallUpdate
+{
+	public class BlockInterfaceParameterMapper : IParameterMapper
+	{
+		private readonly IBlockInterfaceInfoInternal m_OldBlockInterfaceInfo;
+
+		private readonly IBlockInterfaceInfoInternal m_NewBlockInterfaceInfo;
+
+		public BlockInterfaceParameterMapper(IBlockInterfaceInfoInternal oldBlockInterfaceInfo, IBlockInterfaceInfoInternal newBlockInterfaceInfo)
+		{
+			if (oldBlockInterfaceInfo == null)
+			{
+				throw new ArgumentNullException("oldBlockInterfaceInfo");
+			}
+			if (newBlockInterfaceInfo == null)
+			{
+				throw new ArgumentNullException("newBlockInterfaceInfo");
+			}
+			this.m_OldBlockInterfaceInfo = oldBlockInterfaceInfo;
+			this.m_NewBlockInterfaceInfo = newBlockInterfaceInfo;
+		}
+
+		/// <summary>
+		/// Returns the new index of an old parameter, or -1. Each new parameter is tried in order:
+		/// same first id when the creation ids match, then any InOut slot for an InOut parameter,
+		/// then an exact name.
+		/// </summary>
+		public int Map(int oldParameterPosition, out GetNewParaNumMatchType matchType)
+		{
+			matchType = GetNewParaNumMatchType.Undef;
+			// The constructor already rejects nulls, so this branch cannot be reached from a
+			// constructed object.
+			if (this.m_OldBlockInterfaceInfo == null || this.m_NewBlockInterfaceInfo == null)
+			{
+				matchType = GetNewParaNumMatchType.Error;
+				return -1;
+			}
+			IList<IBlockParameterInfo> blockParameterInfos = this.m_OldBlockInterfaceInfo.BlockParameterInfos;
+			if (oldParameterPosition < 0 || blockParameterInfos == null || blockParameterInfos.Count <= oldParameterPosition)
+			{
+				matchType = GetNewParaNumMatchType.Error;
+				return -1;
+			}
+			IBlockParameterInfo blockParameterInfo = blockParameterInfos[oldParameterPosition];
+			bool flag = this.m_OldBlockInterfaceInfo.CreationId == this.m_NewBlockInterfaceInfo.CreationId;
+			bool flag2 = blockParameterInfo.Section == Section.InOut;
+			int num = -1;
+			int num2 = (this.m_NewBlockInterfaceInfo.BlockParameterInfos == null) ? 0 : this.m_NewBlockInterfaceInfo.BlockParameterInfos.Count;
+			for (int i = 0; i < num2; i++)
+			{
+				IBlockParameterInfo blockParameterInfo2 = this.m_NewBlockInterfaceInfo.BlockParameterInfos[i];
+				if (flag && blockParameterInfo.IdPath != null && blockParameterInfo2.IdPath != null && blockParameterInfo.IdPath.Length != 0 && blockParameterInfo2.IdPath.Length != 0 && blockParameterInfo.IdPath[0] == blockParameterInfo2.IdPath[0])
+				{
+					matchType = GetNewParaNumMatchType.IdPath;
+					return i;
+				}
+				// The first InOut slot in the new interface wins, even if its name differs.
+				if (flag2 && blockParameterInfo2.Section == Section.InOut)
+				{
+					matchType = GetNewParaNumMatchType.Section;
+					return i;
+				}
+				// The first name match is only kept; a later id or InOut match still takes
+				// priority.
+				if (num == -1 && string.CompareOrdinal(blockParameterInfo2.Name, blockParameterInfo.Name) == 0)
+				{
+					matchType = GetNewParaNumMatchType.Name;
+					num = i;
+				}
+			}
+			// If nothing matched, the match type stays Undef and the result is -1.
+			return num;
+		}
+	}
+}

@@ -1,0 +1,52 @@
+using System;
+
+namespace Siemens.Welrator.PlcLanguages.EnvironmentKind
+{
+    /// <summary>
+    /// Flags enum: an environment combines bits, such as a storage kind and a library kind, for
+    /// example Online | Project = 0x12.
+    /// </summary>
+    [Flags]
+    public enum SPLCoreObjectEnvironmentType
+    {
+        None = 0,
+
+        Offline = 0x00000001,
+
+        Online = 0x00000002,
+
+        CardReader = 0x00000004,
+
+        LifeList = 0x00000008,
+
+        Project = 0x00000010,
+
+        Library = 0x00000020,
+
+        MemoryCard = 0x00000040,
+
+        MemoryCardFile = 0x00000080,
+
+        SDCard = 0x00000100,
+
+        MicroMemoryCard = 0x00000200,
+
+        StandardBlock = 0x00000400,
+
+        InstanceOfUserLibraryType = 0x00000800,
+
+        InstanceOfSystemLibraryType = 0x00001000,
+
+        ProjectLibrary = 0x00002000,
+
+        GlobalLibrary = 0x00004000,
+
+        SystemLibrary = 0x00008000,
+
+        UserLibraryType = 0x00010000,
+
+        MasterCopy = 0x00020000,
+
+        SystemLibraryType = 0x00040000,
+    }
+}

@@ -1,0 +1,12 @@
+namespace Siemens.Welrator.PlcLanguages.GraphBlockLogic.DomainModelElements
+{
+    /// <summary>
+    /// Network language; Undetermined is the default.
+    /// </summary>
+    public enum NetworkLanguageType
+    {
+        Undetermined,
+        LAD,
+        FBD
+    }
+}

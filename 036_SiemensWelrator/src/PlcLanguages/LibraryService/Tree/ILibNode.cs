@@ -1,0 +1,7 @@
+namespace Siemens.Welrator.PlcLanguages.LibraryService.Tree
+{
+    public interface ILibNode
+    {
+        LibNodeType Type { get; }
+    }
+}

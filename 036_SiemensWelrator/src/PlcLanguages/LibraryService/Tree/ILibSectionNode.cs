@@ -1,0 +1,7 @@
+namespace Siemens.Welrator.PlcLanguages.LibraryService.Tree
+{
+    public interface ILibSectionNode : ILibNodeCollection
+    {
+        LibSection Section { get; }
+    }
+}

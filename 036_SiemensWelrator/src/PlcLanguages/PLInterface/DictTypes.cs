@@ -1,0 +1,69 @@
+namespace Siemens.Welrator.PlcLanguages.PLInterface
+{
+    /// <summary>
+    /// The different dictionaries used in PlcLanguages
+    /// </summary>
+    public enum DictTypes
+    {
+        /// <summary>Dictionary type undefined</summary>
+        DICT_UNDEF = 0,
+        /// <summary>Offset dictionary for the program body for networks (line based)</summary>
+        DICT_BODYDESC,
+        /// <summary>Program code comments (zipped) for networks</summary>
+        DICT_NWC,
+        /// <summary>Program network titles (zipped)</summary>
+        DICT_NWT,
+        /// <summary>Dictionary for the callee list</summary>
+        DICT_CALLEELIST,
+        /// <summary>Dictionary for code data</summary>
+        DICT_CODEDATA,
+        /// <summary>Dictionary for debug data</summary>
+        DICT_DEBUGINFO,
+        /// <summary>Dictionary for the interface signature</summary>
+        DICT_INTFSIGN,
+        /// <summary>Dictionary for the optimize information</summary>
+        DICT_OPTIMIZEINFO,
+        /// <summary>Dictionary for preconnected external references</summary>
+        DICT_EXTREFDATA,
+        /// <summary>Dictionary for internal reference data</summary>
+        DICT_INTREFDATA,
+        /// <summary>Offset dictionary for tag based interface comments, Type and InitValue</summary>
+        /// <remarks>This tag dictionary is built by the linker at the end of the porting pass
+        /// and is set as interface description in code block (DICT_INTFDESC).
+        /// The content will not be compressed because the header will not be exported.
+        /// UDTs only use this dictionary.
+        /// </remarks>
+        DICT_TAGINTFDESC,
+        /// <summary>Offset dictionary for interface comments, Type and InitValue</summary>
+        /// <remarks>For block this dictionary will be stored in header file (.hdr). UDTs stores the merged
+        /// dictionaries DICT_TAGINTFDESC and DICT_INTFDESC
+        /// </remarks>
+        DICT_INTFDESC,
+        /// <summary>Offset dictionary for tag based comments</summary>
+        DICT_TAGLINECOMM,
+        /// <summary>Dictionary container for line comments</summary>
+        DICT_BODYLINECOMM,
+        /// <summary>Line based offset dictionary for interface comments</summary>
+        DICT_INTFLINECOMM,
+        /// <summary>Dictionary of identifier information for STX - DBs</summary>
+        DICT_IDENTES,
+        /// <summary>Compiler settings</summary>
+        /// <remarks>Language independant dictionary</remarks>
+        DICT_COMPSETTINGS
+    }
+
+    /// <summary>
+    /// Version of used dictionaries
+    /// </summary>
+    public enum DictionaryVersionType
+    {
+        /// <summary>
+        /// Version 1.0 with cr16LF
+        /// </summary>
+        V11Compatible = 1,
+        /// <summary>
+        /// Version 1.2 supporting also LF - needed for project language
+        /// </summary>
+        V12Compatible = 2,
+    }
+}

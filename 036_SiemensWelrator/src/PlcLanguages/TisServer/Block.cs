@@ -1,0 +1,19 @@
+namespace Siemens.Welrator.PlcLanguages.TisServer {
+
+    /// <summary>
+    /// The block types known by the TiS Server.
+    /// </summary>
+    public enum Block {
+        /// <summary>
+        /// Values are explicit and not contiguous; keep each number as it is.
+        /// </summary>
+        Undef = 0,
+        Ob = 8,
+        Db = 10,
+        Sdb = 11,
+        Fc = 12,
+        Sfc = 13,
+        Fb = 14,
+        Sfb = 15,
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+
+namespace Siemens.Welrator.PlcLanguages.Utilities
+{
+  /// <summary>
+  /// Determines the aspects relevant for comparing software types.
+  /// </summary>
+  /// The values are bit flags (Powers of 2), so they can be combined, e.g. Type | Number.
+  [Flags]  
+  public enum OperandSoftwareTypeEqualityAspects
+  {
+    /// <summary>
+    /// No aspects relevant
+    /// </summary>
+    None = 0,
+    /// <summary>
+    /// The software type has to be identical
+    /// </summary>
+    Type = 1,
+    /// <summary>
+    /// The type name has to be identical
+    /// </summary>
+    TypeName = 2,
+    /// <summary>
+    /// The numbers have to be identical
+    /// </summary>
+    Number = 4     
+  }  
+}

@@ -1,0 +1,21 @@
+namespace Siemens.Welrator.Lang.Tags.DOLExternal.GlobalConst
+{
+    using System;
+
+    /// <summary>
+    /// Flags: a constant can be invalid in several ways at once; Valid means no bits are set.
+    /// </summary>
+    [Flags]
+    public enum GlobalConstantStates
+    {
+        Valid = 0,
+        NameInvalid = 1,
+        TypeInvalid = 2,
+        ValueInvalid = 4,
+        TypeNotSupportedOnTarget = 8,
+        /// <summary>
+        /// All combines every failure bit, 15 in total. A new flag has to be added here as well.
+        /// </summary>
+        All = NameInvalid | TypeInvalid | ValueInvalid | TypeNotSupportedOnTarget
+    }
+}

@@ -1,0 +1,38 @@
+namespace Siemens.Welrator.Lang.Tags.DOLExternal.GlobalConst
+{
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// Name allocation for global constants within a program unit.
+    /// </summary>
+    public interface IGlobalConstantNameService
+    {
+        /// <summary>
+        /// Returns a single name that is not yet in use.
+        /// </summary>
+        string GetUniqueName();
+
+        /// <summary>
+        /// ReservedNames lets a caller exclude names that are planned but not yet created. Null
+        /// means no reservations.
+        /// </summary>
+        IList<string> GetUniqueNames(int numberOfNames, IList<string> reservedNames = null);
+
+        /// <summary>
+        /// Checks whether a new name is available within the program unit.
+        /// </summary>
+        /// <param name="name"></param>
+        /// <returns>True: Name is available, False: name already used.</returns>
+        bool IsNameUsed(string name);
+
+        /// <summary>
+        /// Makes a name unique as far as the program unit is concerned. This is only necessary if
+        /// you use variables with different casing, e. g. Value1, Value2 and VALUE2. 
+        /// For PLCs all will be written as VALUE1, VALUE2 and VALUE2_1.
+        /// This method would produce VALUE2_1.
+        /// </summary>
+        /// <param name="name">To make unique</param>
+        /// <returns>Unique name.</returns>
+        string MakeNameUnique(string name);
+    }
+}

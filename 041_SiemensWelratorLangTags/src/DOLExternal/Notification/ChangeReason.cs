@@ -1,0 +1,12 @@
+namespace Siemens.Welrator.Lang.Tags.DOLExternal.Notification
+{
+    /// <summary>
+    /// Undef is zero. Do and Undo tell normal edits apart from reverted ones.
+    /// </summary>
+    public enum ChangeReason
+    {
+        Undef = 0,
+        Do,
+        Undo
+    }
+}

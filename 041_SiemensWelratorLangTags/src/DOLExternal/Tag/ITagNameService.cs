@@ -1,0 +1,34 @@
+namespace Siemens.Welrator.Lang.Tags.DOLExternal.Tag
+{
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// Name allocation for tags within a program unit.
+    /// </summary>
+    public interface ITagNameService
+    {
+        string GetUniqueName();
+
+        /// <summary>
+        /// ReservedNames excludes names that are planned but not yet created. Null means none.
+        /// </summary>
+        IList<string> GetUniqueNames(int numberOfNames, IList<string> reservedNames = null);
+
+        /// <summary>
+        /// Checks whether a new name is available within the program unit.
+        /// </summary>
+        /// <param name="name"></param>
+        /// <returns>True: Name is available, False: name already used.</returns>
+        bool IsNameUsed(string name);
+
+        /// <summary>
+        /// Makes a name unique as far as the program unit is concerned. This is only necessary if
+        /// you use variables with different casing, e. g. Value1, Value2 and VALUE2. 
+        /// For PLCs all will be written as VALUE1, VALUE2 and VALUE2_1.
+        /// This method would produce VALUE2_1.
+        /// </summary>
+        /// <param name="name">To make unique</param>
+        /// <returns>Unique name.</returns>
+        string MakeNameUnique(string name);
+    }
+}

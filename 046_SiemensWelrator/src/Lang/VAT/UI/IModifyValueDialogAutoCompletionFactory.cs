@@ -1,0 +1,16 @@
+using Siemens.Automation.Basics.DataBinding;
+using Siemens.Automation.UI.Controls;
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+
+namespace Siemens.Welrator.Lang.VAT.UI
+{
+    /// <summary>
+    /// Wires auto-completion into the text box of the modify value dialog.
+    /// </summary>
+    public interface IModifyValueDialogAutoCompletionFactory
+    {
+        (IAutoCompletionSolutionProvider, IAutoCompletionSelectedSolution) Create(
+            ISymbolicTypeInfo symbolicTypeInfo,
+            TextBox textBox);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.Lang.VatService.Businesslogic
+{
+    /// <summary>
+    /// Reports whether expert mode is on.
+    /// </summary>
+    internal interface IExpertModeProvider
+    {
+        bool IsExpertModeActive { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
+{
+    /// <summary>
+    /// Holds no members, so it carries no state or behaviour.
+    /// </summary>
+    internal class VarLineTransImpl
+    {
+    }
+}

@@ -1,0 +1,163 @@
+using Siemens.Automation.Basics;
+using Siemens.Welrator.PlcLanguages.VatService.Businesslogic;
+using Siemens.Welrator.PlcLanguages.VatService.Exceptions;
+using Siemens.Welrator.PlcLanguages.VatService.Layout;
+using System;
+using System.Collections.Generic;
+namespace Siemens.Welrator.PlcLanguages.VatService.Commands {
+	/// <summary>
+	/// Command that shows or hides table columns and switches expert mode, with one argument per
+	/// column name holding a bool.
+	/// </summary>
+	internal class CmdSetColumnVisibility : CommandBase {
+		internal CmdSetColumnVisibility(IVatService service) : base(service) {
+		}
+		/// <summary>
+		/// A read-only table is left unchanged and the result stays Ok rather than Executed.
+		/// </summary>
+		public override Siemens.Automation.CommonServices.CommandResult Execute(Siemens.Automation.CommonServices.ICommand command) {
+			if (command == null) {
+				throw new global::System.ArgumentNullException("command");
+			}
+			CmdSetColumnVisibility.CheckCommand(command);
+			Siemens.Automation.CommonServices.CommandResult commandResult = new Siemens.Automation.CommonServices.CommandResult(Siemens.Automation.CommonServices.CommandReturnCodes.Ok);
+			VarTable varTable = (VarTable)command.CommandObjects[0];
+			if (varTable.IsReadOnly) {
+				return commandResult;
+			}
+			// Keys that are not supported columns are skipped, except "ExpertMode", which sets the
+			// mode instead. A value that is not a bool throws on the cast.
+			for (int i = 0; i < command.Arguments.AllKeys.Length; i++) {
+				string text = command.Arguments.AllKeys[i];
+				if (VarTableLayoutDefinitions.IsColumnSupported(text)) {
+					varTable.SetColumnVisibility(text, (bool)command.Arguments[text]);
+				}
+				if ("ExpertMode" == text) {
+					varTable.ExpertMode = (bool)command.Arguments[text];
+				}
+			}
+			commandResult.ReturnCode = Siemens.Automation.CommonServices.CommandReturnCodes.Executed;
+			return commandResult;
+		}
+		/// <summary>
+		/// Builds a text such as "Show Format, Comment" from the column keys; unknown keys add no
+		/// name.
+		/// </summary>
+		public override void GetDescription(Siemens.Automation.CommonServices.ICommand command, out Siemens.Automation.Basics.MultiLanguageString simpleDescription, out Siemens.Automation.Basics.MultiLanguageString detailedDescription, out Siemens.Automation.Basics.MultiLanguageString tooltipText) {
+			if (command == null) {
+				throw new global::System.ArgumentNullException("command");
+			}
+			CmdSetColumnVisibility.CheckCommand(command);
+			List<string> list = new List<string>();
+			bool flag = false;
+			for (int i = 0; i < command.Arguments.AllKeys.Length; i++) {
+				string text = command.Arguments.AllKeys[i];
+				switch (text) {
+				case "Format":
+					list.Add("Heading.ColDisplayName.DisplayFormat");
+					// A single true value makes the whole description a "Show" text; only when
+					// every listed column is false is it "Hide".
+					flag |= (bool)command.Arguments[text];
+					break;
+				case "ModifyValue":
+					list.Add("Heading.ColDisplayName.ModifyValue");
+					flag |= (bool)command.Arguments[text];
+					break;
+				case "MonitorValue":
+					list.Add("Heading.ColDisplayName.MonitorValue");
+					flag |= (bool)command.Arguments[text];
+					break;
+				case "ModifyTrigger":
+					list.Add("Heading.ColDisplayName.ModifyTrigger");
+					flag |= (bool)command.Arguments[text];
+					break;
+				case "MonitorTrigger":
+					list.Add("Heading.ColDisplayName.MonitorTrigger");
+					flag |= (bool)command.Arguments[text];
+					break;
+				case "TagComment":
+					list.Add("Heading.ColDisplayName.TagComment");
+					flag |= (bool)command.Arguments[text];
+					break;
+				}
+			}
+			// The resource string takes one argument; with no listed column it stays an empty
+			// string.
+			object[] array = new object[1];
+			array[0] = string.Empty;
+			if (list.Count > 0) {
+				array[0] = new Siemens.Automation.Basics.MultiLanguageString(list[0], "Siemens.Simatic.Lang.VATViewer.dll", "Siemens.Simatic.PlcLanguages.VATViewer.VATViewerView");
+				for (int j = 1; j < list.Count; j++) {
+					// Each further name is appended to the text already built, with ", " in
+					// between, giving for example "A, B, C" for three columns.
+					array[0] = (Siemens.Automation.Basics.MultiLanguageString)(array[0]?.ToString() + ", ") + new Siemens.Automation.Basics.MultiLanguageString(list[j], "Siemens.Simatic.Lang.VATViewer.dll", "Siemens.Simatic.PlcLanguages.VATViewer.VATViewerView");
+				}
+			}
+			if (flag) {
+				simpleDescription = new Siemens.Automation.Basics.MultiLanguageString("DescriptionSetColumnVisibilityShow", "Siemens.Simatic.Lang.VatService.dll", "Siemens.Simatic.PlcLanguages.VatService.Resource.VatService", array);
+				detailedDescription = new Siemens.Automation.Basics.MultiLanguageString("DescriptionSetColumnVisibilityShow", "Siemens.Simatic.Lang.VatService.dll", "Siemens.Simatic.PlcLanguages.VatService.Resource.VatService", array);
+				tooltipText = new Siemens.Automation.Basics.MultiLanguageString("DescriptionSetColumnVisibilityShow", "Siemens.Simatic.Lang.VatService.dll", "Siemens.Simatic.PlcLanguages.VatService.Resource.VatService", array);
+				return;
+			}
+			simpleDescription = new Siemens.Automation.Basics.MultiLanguageString("DescriptionSetColumnVisibilityHide", "Siemens.Simatic.Lang.VatService.dll", "Siemens.Simatic.PlcLanguages.VatService.Resource.VatService", array);
+			detailedDescription = new Siemens.Automation.Basics.MultiLanguageString("DescriptionSetColumnVisibilityHide", "Siemens.Simatic.Lang.VatService.dll", "Siemens.Simatic.PlcLanguages.VatService.Resource.VatService", array);
+			tooltipText = new Siemens.Automation.Basics.MultiLanguageString("DescriptionSetColumnVisibilityHide", "Siemens.Simatic.Lang.VatService.dll", "Siemens.Simatic.PlcLanguages.VatService.Resource.VatService", array);
+		}
+		/// <summary>
+		/// Visibility is stored as a parameter of the table, so undo restores the previous
+		/// parameter value.
+		/// </summary>
+		public override Siemens.Automation.CommonServices.TargetUndoBehavior GetUndoBehavior(Siemens.Automation.CommonServices.ICommand command) {
+			CmdSetColumnVisibility.CheckCommand(command);
+			return Siemens.Automation.CommonServices.TargetUndoBehavior.ParameterChange;
+		}
+		/// <summary>
+		/// Throws for a foreign command ID; object and argument checks are left to CheckCommand.
+		/// </summary>
+		public override bool IsResponsible(Siemens.Automation.CommonServices.ICommand command) {
+			if (command == null) {
+				throw new global::System.ArgumentNullException("command");
+			}
+			if ("IECPL.VatService.SetColumnVisibility" != command.CommandID) {
+				throw new VatServiceInvalidOperationException("The execution of commands with the CommandId " + command.CommandID + " is not supported.");
+			}
+			return true;
+		}
+		public override bool UpdateCommandUI(Siemens.Automation.CommonServices.ICommand command, Siemens.Automation.CommonServices.ICommandUIUpdate updateUi) {
+			if (command == null) {
+				throw new global::System.ArgumentNullException("command");
+			}
+			if (updateUi == null) {
+				throw new global::System.ArgumentNullException("updateUi");
+			}
+			CmdSetColumnVisibility.CheckCommand(command);
+			VarTable varTable = (VarTable)command.CommandObjects[0];
+			if (varTable.IsReadOnly) {
+				return true;
+			}
+			updateUi.Enabled = true;
+			return true;
+		}
+		/// <summary>
+		/// Shared precondition for every method here: the right ID, a VarTable as first object, and
+		/// at least one argument.
+		/// </summary>
+		private static void CheckCommand(Siemens.Automation.CommonServices.ICommand command) {
+			if (command == null) {
+				throw new global::System.ArgumentNullException("command");
+			}
+			if ("IECPL.VatService.SetColumnVisibility" != command.CommandID) {
+				throw new VatServiceInvalidOperationException("The execution of commands with the CommandId " + command.CommandID + " is not supported.");
+			}
+			if (command.CommandObjects == null || command.CommandObjects.Count == 0) {
+				throw new VatServiceInvalidOperationException("The execution of command " + command.CommandID + " without command objects is not supported.");
+			}
+			if (!(command.CommandObjects[0] is VarTable)) {
+				throw new VatServiceInvalidOperationException("The execution of command " + command.CommandID + " for the command object " + command.CommandObjects[0].GetType().ToString() + " is not supported.");
+			}
+			if (command.Arguments == null || command.Arguments.Count == 0) {
+				throw new VatServiceInvalidOperationException("The execution of command " + command.CommandID + " without command arguments is not supported.");
+			}
+		}
+	}
+}

@@ -1,0 +1,12 @@
+namespace Siemens.Welrator.PlcLanguages.VatService.DataExchange.Import
+{
+    /// <summary>
+    /// How an imported force table is merged with an existing one.
+    /// </summary>
+    enum ForceTableImportMode
+    {
+        None,
+        Override,
+        AppendTo
+    }
+}

@@ -1,0 +1,20 @@
+using Siemens.Automation.DomainServices;
+
+namespace Siemens.Welrator.Rse.Interfaces.Logic.Services
+{
+    /// <summary>
+    /// Defines the interface to the PLC object
+    /// </summary>
+    public interface ICompileLogic : ICompile
+    {
+        /// <summary>
+        /// Creates and returns messagepath objects with the given context
+        /// </summary>
+        IMessagePathFactory MessagePathFactory { get; }
+
+        /// <summary>
+        /// Compile process state
+        /// </summary>
+        IDomainServiceProcessState CompileProcessState { get; }
+    }
+}

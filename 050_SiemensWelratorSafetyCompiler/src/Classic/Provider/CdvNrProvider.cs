@@ -1,0 +1,28 @@
+using Siemens.Welrator.Safety.Interface;
+using Siemens.Welrator.Safety.Interface.KnowHow;
+using Siemens.Welrator.Safety.Interface.KnowHow.ModuleAddressMapping;
+
+namespace Siemens.Welrator.Safety.Compiler.Classic.Provider
+{
+    /// <summary>
+    /// Provider for generating CDV-PAD-Parameters
+    /// </summary>
+    internal class CdvNrProvider : ModuleAttributeProviderBase
+    {
+        public CdvNrProvider(IFailsafeLibBlkParamDescr paramDescr, IFailsafeModuledataInfo bgObj, bool isComplem)
+            : base(paramDescr, bgObj, isComplem)
+        {
+        }
+
+        /// <summary>
+        /// Value is the channel driver data block number of the module, cast to uint.
+        /// </summary>
+        protected override uint Attribute => (uint)BgObj.ChanneldriverDatablockNumber;
+
+        protected override void HandleMissingModuleInfo()
+        {
+            // A missing module info marks the parameter ignored instead of producing a value.
+            IsIgnore = true;
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using Siemens.Welrator.Safety.Compiler.Classic.Provider;
+using Siemens.Welrator.Safety.Interface.KnowHow;
+using Siemens.Welrator.Safety.Interface.KnowHow.ModuleAddressMapping;
+
+namespace Siemens.Welrator.Safety.Compiler.Classic.Provider
+{
+    /// <summary>
+    /// Supplies the number of BOOL input channels; missing module data marks the parameter ignored.
+    /// </summary>
+    internal class DriverBoolChannelsInProvider : ModuleAttributeProviderBase
+    {
+        public DriverBoolChannelsInProvider(IFailsafeLibBlkParamDescr paramDescr, IFailsafeModuledataInfo bgObj,
+          bool isComplem)
+          : base(paramDescr, bgObj, isComplem)
+        {
+        }
+
+        protected override uint Attribute => BgObj.AnzChannelBoolIn;
+
+        protected override void HandleMissingModuleInfo()
+        {
+            IsIgnore = true;
+        }
+    }
+}

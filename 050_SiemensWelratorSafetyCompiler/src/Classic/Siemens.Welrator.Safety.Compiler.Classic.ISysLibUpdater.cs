@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.Safety.Compiler.Classic
+{
+  internal interface ISysLibUpdater
+  {
+    /// <summary>
+    /// Reports through the bool whether the update happened.
+    /// </summary>
+    bool Update();
+  }
+}

@@ -1,0 +1,18 @@
+namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake
+{
+    using Interface.Trees.Coded;
+
+    /// <summary>
+    /// It is responsible to register blocks on the coded tree for non compiler blocks.
+    /// </summary>
+    /// <seealso cref="Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.WithNonCompilerCodedFunctions.RegisterOnCodedTreeWithNonCompilerCodedFunctions" />
+    /// <seealso cref="Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.WithNonCompilerCodedFunctions.RegisterOnCodedTreeWithNonCompilerCodedFunctionsForBackUp" />
+    internal interface IRegisterOfNonCompilerBlocksOnCodedTree
+    {
+        /// <summary>
+        /// Registers the on coded tree.
+        /// </summary>
+        /// <param name="codedTree">The coded tree.</param>
+        void RegisterOnCodedTree(ICodedTree codedTree);
+    }
+}

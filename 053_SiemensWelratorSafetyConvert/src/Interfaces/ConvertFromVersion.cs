@@ -1,0 +1,19 @@
+namespace Siemens.Welrator.Safety.Convert.Interfaces
+{
+    /// <summary>
+    /// The values rise with each release, so ordering checks such as &gt;= V15 rely on new members
+    /// being appended in order.
+    /// </summary>
+    public enum ConvertFromVersion
+    {
+        Undefined = 0,
+        V14SPx = 1,
+        V15 = 2,
+        V15_1 = 3,
+        V16 = 4,
+        V17 = 5,
+        V18Spx = 6,
+        V19 = 7,
+        V20 = 8
+    }
+}

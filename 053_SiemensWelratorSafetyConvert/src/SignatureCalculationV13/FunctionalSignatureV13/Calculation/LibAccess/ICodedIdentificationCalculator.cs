@@ -1,0 +1,12 @@
+using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities.Components;
+using Siemens.Welrator.Safety.Interface.FOM;
+
+namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Calculation.LibAccess
+{
+    internal interface ICodedIdentificationCalculator
+    {
+        IFSignatureValue GetCodedIdentification(ISimpleAccessIdentDataAccess identDataAccess);
+        bool IsFPeriphery(ISimpleAccessIdentDataAccess identDataAccess);
+        IFModule FindModule(ISimpleAccessIdentDataAccess identDataAccess);
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities;
+
+namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.ElementCreation
+{
+    internal interface IBlockParser
+    {
+        void ParseInstructions(ICodeBlockFunctionalElement blockFunctionalElement, IEnumerable<ISourceElement> instructions);
+    }
+}

@@ -1,0 +1,9 @@
+using Siemens.Welrator.Safety.Interface.FOM;
+
+namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.ElementCreation
+{
+    internal interface IFunctionalSignatureSystemConcept
+    {
+        bool IsAccessToSystemConcept(IFDataBlock dataBlock);
+    }
+}

@@ -1,0 +1,10 @@
+using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities;
+
+
+namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.ElementCreation
+{
+    internal interface ISourceAnalyzer
+    {
+        IFProgramFETree AnalyzeAndTransformSource();
+    }
+}

@@ -1,0 +1,11 @@
+using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities.Components;
+
+namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities
+{
+    internal interface IIdentOwner
+    {
+        bool HasIdent { get; }
+
+        IIdentDataAccess IdentDataAccess { get; }
+    }
+}

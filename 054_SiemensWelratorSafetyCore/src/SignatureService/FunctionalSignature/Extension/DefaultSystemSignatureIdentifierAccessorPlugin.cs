@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+
+namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Extension
+{
+    /// <summary>
+    /// Provides all default identifieraccessors
+    /// </summary>
+    internal class DefaultSystemSignatureIdentifierAccessorPlugin : ISystemSignatureIdentifierAccessorPlugin
+    {
+        private IEnumerable<IIdentifierAccessor> m_IdentifierAccessors;
+
+        public IEnumerable<IIdentifierAccessor> GetIdentifierAccessors()
+        {
+            // The list is built on the first call and the same instance is returned afterwards.
+            // This lazy initialisation has no locking.
+            if (m_IdentifierAccessors == null)
+            {
+                m_IdentifierAccessors = new List<IIdentifierAccessor>()
+                {
+                    new FobIdentifierAccessor(),
+                    new FLinkCoverIdentifierAccessor(),
+                    new IoCoverIdentifierAccessor()
+                };
+            }
+            return m_IdentifierAccessors;
+        }
+    }
+}

@@ -1,0 +1,58 @@
+namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature
+{
+    internal enum FSignaturePartType
+    {
+        /// <summary>
+        /// No explicit values, so each value is its position. Add new members at the end, since
+        /// inserting one shifts every later value.
+        /// </summary>
+        DataType,
+        ElementType,
+        NegationProperty,
+        SignatureList,
+        ImpactList,
+        LocalRefPosition,
+        ParentRefPosition,
+        IdentityValue,
+        Interface,
+        ReferenceResolution,
+        ConcreteSignature,
+        SystemIdentityValue,
+        RuntimegroupProperties,
+        RuntimegroupSystemProperties,
+        FOBProperties,
+        JumpProperties,
+        LabelAssignedElements,
+        PropagationSignature,
+        CompileSignatureStartValue,
+        CompileSignatureExpectationData,
+        UdtInterface,
+        LibBlockIdentifier,
+        ModuleDriverHWData,
+        CalleeParameterIdentity,
+        OperandData,
+        Operator,
+        SystemHardwareSignature,
+        IdentIdentity,
+        SystemIdentity,
+        MacroVersionGuid,
+        MacroFunctionalSignature,
+        LibBlockVersionGuid,
+        LibBlockFunctionalSignature,
+        LibBlockFunctionalSignatureByDisplayName,
+        BlockName,
+        PlainBlockName,
+        FElementName,
+        RestoredIdentity,
+        RestoredSystemIdentity,
+        CommunicationAddressData,
+        CommunicationPropertiesData,
+        CommunicationSystemPropertiesData,
+        OpcUaProviderProperties,
+        OpcUaConsumerProperties,
+        /// <summary>
+        /// Last member. New part types go after this one.
+        /// </summary>
+        ModuleDriverInitData
+    }
+}

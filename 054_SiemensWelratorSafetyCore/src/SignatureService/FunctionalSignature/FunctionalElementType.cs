@@ -1,0 +1,43 @@
+namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature
+{
+    internal enum FunctionalElementType
+    {
+        /// <summary>
+        /// No explicit values, so members are numbered by position. Insert new kinds before
+        /// Undefined.
+        /// </summary>
+        FProgram, Runtimegroup, FOB, GlobalReference, DedicatedReference,
+        SystemBlocks, CodeBlock, DataBlock,
+
+        LibCodeBlock, CodedLibrarySourceBlock, SystemCodeBlock, SystemDataBlock,
+        InputLocal, InputRef, DBReadAccess,
+
+        Macro, InvokeLib, InvokeBlock, InvokeLibCommBlock, DBState, Label, Jump, Flow,
+
+        ImpactData, DBStateImpact, OutputLocal, OutputRef, TabOperand, ReferenceObject, DBStateReferenceObject,
+        ProxyObject, CalledBlock, Neutral, CompileSignatureCodeBlock,
+
+        InvokeSystemBlock,
+
+        IoWirings, Group,
+        Operation,
+        Operator,
+        Operand,
+        UserKnowHowProtectionBlock,
+        RestoredReferenceObject,
+        FCommunicationsContainer,
+        FCommunication,
+        FOpcUaRootContainer,
+        FOpcUaProviderContainer,
+        FOpcUaProvider,
+        FOpcUaConsumerContainer,
+        FOpcUaConsumer,
+		FModuleInitDataContainer,
+		FModuleInitData,
+
+		/// <summary>
+		/// Stays last, as the fallback for an unknown element type.
+		/// </summary>
+		Undefined
+    }
+}

@@ -1,0 +1,12 @@
+using Siemens.Welrator.Safety.Interface.FOM;
+
+namespace Siemens.Welrator.Safety.Core.SignatureService.OverallSignature
+{
+    /// <summary>
+    /// Returns the signature calculator that belongs to the given CPU.
+    /// </summary>
+    public interface IOverallSignatureCalculatorManager
+    {
+        ISignatureCalculator GetSignatureCalculator(ICpuBase cpu);
+    }
+}

@@ -1,0 +1,44 @@
+namespace Siemens.Welrator.Safety.FPlugin.CodedTreeExport.Html
+{
+    /// <summary>
+    /// Root html element with head and body; the head holds the title and date and generator meta
+    /// tags.
+    /// </summary>
+    internal class HtmlDocument : HtmlTag, IHtmlDocument
+    {
+        public IHtmlContainer Head { get; }
+        public IHtmlContainer Body { get; }
+
+        public HtmlDocument(string title)
+            : base("html", true)
+        {
+            Head = new HtmlTag("head", true);
+            Body = new HtmlTag("body", true);
+
+            Add(Head);
+            Add(Body);
+
+            HtmlText htmlTitleText = new HtmlText()
+            {
+                Text = title
+            };
+
+            IHtmlTag htmlTitle = new HtmlTag("title", true);
+            htmlTitle.Add(htmlTitleText);
+
+            Head.Add(htmlTitle);
+
+            HtmlTag dateMeta = new HtmlTag("meta", true);
+            dateMeta.Attributes["name"] = "date";
+            // Only the UTC time of day is written, not the date.
+            dateMeta.Attributes["content"] = System.DateTime.UtcNow.ToLongTimeString();
+            Head.Add(dateMeta);
+
+            IHtmlTag generatorMeta = new HtmlTag("meta", true);
+            generatorMeta.Attributes["name"] = "generator";
+            // The generator meta names this document type.
+            generatorMeta.Attributes["content"] = GetType().FullName;
+            Head.Add(generatorMeta);
+        }
+    }
+}

@@ -1,0 +1,18 @@
+namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
+{
+    /// <summary>
+    /// ValueInitial is fixed at 0, so a default-initialized field selects the initial value.
+    /// </summary>
+    public enum ActValueType
+    {
+        ValueInitial = 0,
+        ValueActual,
+    }
+    /// <summary>
+    /// Time units from hours down to milliseconds, in that order.
+    /// </summary>
+    public enum TimeType
+    {
+        H, M, S, MS
+    }
+}

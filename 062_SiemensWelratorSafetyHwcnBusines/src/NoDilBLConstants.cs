@@ -1,0 +1,23 @@
+namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic
+{
+    public static class FailsafeNoDilConstants
+    {
+        public const string FailsafeNoDilServiceDlc = "Siemens.Simatic.Safety.Hwcn.BusinessLogic.Dlc.FailsafeNoDilService";
+        public const string NoDilFactoryProvider = "Siemens.Simatic.Safety.Hwcn.BusinessLogic.Dlc.NoDilFactoryProvider";
+        /// <summary>
+        /// Upper bound in bytes for one dataset.
+        /// </summary>
+        public const int MaxDataSetLength = 238;
+        public const string FeedbackServiceID = "Simatic-Safety-Hwcn-BusinessLogic-Feedback";
+    }
+
+    /// <summary>
+    /// none is the default value before any connect or disconnect.
+    /// </summary>
+    public enum FailsafeNoDilOnlineState
+    {
+        none,
+        connected,
+        disconnected
+    }
+}

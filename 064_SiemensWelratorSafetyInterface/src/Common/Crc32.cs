@@ -1,0 +1,152 @@
+using System;
+
+namespace Siemens.Welrator.Safety.Interface.Common
+{
+	/// <summary>
+	/// 32-bit table-driven checksum, most significant byte first, with no final inversion.
+	/// </summary>
+	public static class Crc32
+	{
+		/// <summary>
+		/// A start value of 0 is used; a null buffer is not checked on this path.
+		/// </summary>
+		public static uint Calc(byte[] buffer)
+		{
+			return Calculate(buffer);
+		}
+
+		/// <summary>
+		/// Chars must be 0..255 because they are converted by Crc.ToByteArray, which throws
+		/// otherwise.
+		/// </summary>
+		public static uint Calc(char[] buffer)
+		{
+			return Calculate(buffer);
+		}
+
+		public static uint Calc(byte[] buffer, uint startValue)
+		{
+			if (buffer == null) { throw new ArgumentNullException("buffer"); }
+
+			return Calculate(buffer, startValue);
+		}
+
+		private static uint Calculate(byte[] buffer)
+		{
+			return Calculate(buffer, 0);
+		}
+
+		private static uint Calculate(char[] buffer)
+		{
+			return Calculate(Common.Crc.ToByteArray(buffer));
+		}
+
+		private static uint Calculate(byte[] buffer, uint startValue)
+		{
+			uint crc32 = startValue;
+			for(int i = 0; i < buffer.Length; i++)
+			{
+				// The table index is the top byte XOR the data byte; the mask keeps the index
+				// within 0..255.
+				crc32 = s_Table[((int)(crc32 >> 24) ^ buffer[i]) & 0xff] ^ (crc32 << 8);
+			}
+
+			return crc32;
+		}
+
+		/// <summary>
+		/// value is fed big-endian, so the result does not depend on host byte order; e.g. 1 is fed
+		/// as 00 00 00 01.
+		/// </summary>
+		public static uint Calc(int value, uint startSignature)
+		{
+			return CalcWithEndianess(startSignature, BitConverter.GetBytes(value));
+		}
+
+		public static uint Calc(uint value, uint startSignature)
+		{
+			return CalcWithEndianess(startSignature, BitConverter.GetBytes(value));
+		}
+
+		/// <summary>
+		/// data is reversed in place, so callers must pass a fresh array, as GetBytes does.
+		/// </summary>
+		private static uint CalcWithEndianess(uint startSignature, byte[] data)
+		{
+			if(BitConverter.IsLittleEndian)
+			{
+				Array.Reverse(data);
+			}
+
+			return Calc(data, startSignature);
+		}
+
+		private static readonly uint[] s_Table = new uint[]
+		{
+			0u, 4104977171u, 502598965u, 3914987046u,
+			1005197930u, 3477528953u, 639571807u, 3535006796u,
+			2010395860u, 2205732807u, 1780562401u, 2660090610u,
+			1279143614u, 3096630701u, 1372267403u, 2775046296u,
+			4020791720u, 453284539u, 4066206877u, 116498318u,
+			3561124802u, 552503505u, 3384246007u, 1025213924u,
+			2558287228u, 1825613423u, 2240368713u, 1898294106u,
+			2744534806u, 1463467013u, 3194178083u, 1255125296u,
+			737945667u, 3746616144u, 906569078u, 3265650277u,
+			269890089u, 3837446458u, 232996636u, 4182754319u,
+			1546132631u, 2827282308u, 1105007010u, 3044141745u,
+			1740769021u, 2473524718u, 2050427848u, 2392584411u,
+			3293856235u, 821607160u, 3651226846u, 755873741u,
+			4290665345u, 185770130u, 3796588212u, 384282023u,
+			3011540287u, 1194102316u, 2926934026u, 1524204313u,
+			2288676693u, 2093388870u, 2510250592u, 1630771571u,
+			1475891334u, 2740235157u, 1242389939u, 3198264992u,
+			1813138156u, 2562634239u, 1910982617u, 2236333258u,
+			539780178u, 3565199169u, 1037658471u, 3379925620u,
+			465993272u, 4016735531u, 104035085u, 4070541342u,
+			3092265262u, 1291633213u, 2779067419u, 1359597320u,
+			2210014020u, 1997985879u, 2655989361u, 1793316194u,
+			3481538042u, 992540393u, 3530621135u, 652082140u,
+			4100855696u, 12774531u, 3919256229u, 490201526u,
+			2080667845u, 2292745174u, 1643214320u, 2505936611u,
+			1206805167u, 3007486396u, 1511747482u, 2931266697u,
+			198200337u, 4286363394u, 371540260u, 3800676919u,
+			809129595u, 3298209128u, 768564046u, 3647184989u,
+			2477527405u, 1728113278u, 2388204632u, 2062935883u,
+			2823162631u, 1558900756u, 3048408626u, 1092615457u,
+			3833079225u, 282386090u, 4186777740u, 220320671u,
+			3750903763u, 725533888u, 3261543142u, 919325173u,
+			2951782668u, 1532779039u, 2986716217u, 1185503018u,
+			2484779878u, 1622556789u, 2314188371u, 2101562688u,
+			3626276312u, 747138763u, 3318847725u, 830301182u,
+			3821965234u, 392328353u, 4265312903u, 177699220u,
+			1079560356u, 3035902903u, 1571669393u, 2835431042u,
+			2075316942u, 2401118685u, 1715986427u, 2464883944u,
+			931986544u, 3273656163u, 712634693u, 3738503766u,
+			208070170u, 4173995273u, 294906671u, 3846115388u,
+			2215414095u, 1889563228u, 2583266426u, 1834319721u,
+			3219559205u, 1263167542u, 2719194640u, 1455383811u,
+			4091067803u, 125060744u, 3995971758u, 444681149u,
+			3358762993u, 1017011426u, 3586632388u, 560681431u,
+			1805967591u, 2668108788u, 1985080786u, 2197624513u,
+			1347353229u, 2766274974u, 1304164280u, 3105295531u,
+			477156403u, 3906744096u, 25549062u, 4113113621u,
+			664456793u, 3543545162u, 980403052u, 3468900479u,
+			4161335690u, 212077209u, 3858627775u, 290523052u,
+			3286428640u, 927863027u, 3726108373u, 716905926u,
+			2413610334u, 2070953549u, 2452211819u, 1720005496u,
+			3023494964u, 1083843623u, 2848182785u, 1567566098u,
+			396400674u, 3809239857u, 173380887u, 4277759492u,
+			743080520u, 3638983003u, 834637693u, 3306386542u,
+			1618259190u, 2497206245u, 2105647555u, 2301450960u,
+			1537128092u, 2939309455u, 1181465513u, 2999402682u,
+			3556039113u, 660087514u, 3456226556u, 984428527u,
+			3894330275u, 481441968u, 4125871766u, 21443973u,
+			2753621277u, 1351357966u, 3117801512u, 1299782459u,
+			2680878967u, 1801849956u, 2185230914u, 1989345617u,
+			1012707425u, 3371191154u, 564772180u, 3573892679u,
+			129411595u, 4078588184u, 440641342u, 4008664109u,
+			1267238069u, 3206840230u, 1451067776u, 2731635347u,
+			1885511391u, 2228118988u, 1838650346u, 2570807545u
+		};
+	}
+}

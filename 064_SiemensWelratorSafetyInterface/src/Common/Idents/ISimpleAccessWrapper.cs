@@ -1,0 +1,59 @@
+using Siemens.Welrator.Lang.CrossReference.DOLExternal;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using System;
+using Siemens.Automation.DomainServices;
+using Siemens.Welrator.Safety.Interface.FOM;
+using Siemens.Welrator.Safety.Interface.Utilities;
+
+namespace Siemens.Welrator.Safety.Interface.Common.Idents
+{
+	/// <summary>
+	/// Describes a simple, absolute access.
+	/// </summary>
+	public interface ISimpleAccessWrapper : IIdentWrapper, IAccessObjectsInfo
+	{
+		uint AbsOffset { get; }
+
+		OperandRange Range { get; }
+
+		string AbsDispString { get; }
+
+		bool IsBlTag { get; }
+		
+		IBLTag BlTag { get; }
+		
+		/// <summary>
+		/// Option holds no value when no tag is found.
+		/// </summary>
+		Option<ITag> Tag { get; }
+
+		SimpleAccessModifier SimAccModifier { get; }
+	}
+
+	/// <summary>
+	/// Every value is a separate bit, so kinds can be combined; AufDbBlockAccess is out of numeric
+	/// order but still its own bit.
+	/// </summary>
+	[Flags]
+	public enum IdentKind
+	{
+		/// <summary>
+		/// Zero means no kind, so HasFlag(Unknown) is always true and cannot be used as a test.
+		/// </summary>
+		Unknown = 0,
+		InterfaceAccess = 1,
+		GlobalAccess = 2,
+		DBBlockAccess = 4,
+		AufDbBlockAccess = 4096,
+		CodeBlockAccess = 8,
+		SimpleAccess = 16,
+		Constant = 32,
+		DataAccess = 64,
+		MultiInstanceAccess = 128,
+		InstanceDataBlockCall = 256,
+		Label = 512,
+
+		LibraryBlockCall = 1024,
+		IsFCCall = 2048,
+	}
+}

@@ -1,0 +1,15 @@
+namespace Siemens.Welrator.Safety.Interface.Compiler.Plus.CodedProtection;
+
+/// <summary>
+/// The explicit values may be stored, so keep them stable.
+/// </summary>
+public enum FailsafeBSignatureType
+{
+    InterfaceItem = 0,
+    Instance = 1,
+    MultiInstance = 2,
+    NotExistingPlainVariable = 3,
+    Array = 4,
+    IfStructure = 5,
+    PropagationExpectation = 6,
+}

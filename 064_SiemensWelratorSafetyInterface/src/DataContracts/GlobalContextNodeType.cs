@@ -1,0 +1,11 @@
+namespace Siemens.Welrator.Safety.Interface.DataContracts;
+
+public enum GlobalContextNodeType
+{
+    /// <summary>
+    /// Implicit values.
+    /// </summary>
+    Read,
+    Write,
+    Ref,
+}

@@ -1,0 +1,118 @@
+namespace Siemens.Welrator.Safety.Interface
+{
+    using Siemens.Welrator.Safety.Interface.Attributes;
+    using System;
+
+    /// <summary>
+    /// Every member is a distinct power of two, so members can be combined with | and tested with
+    /// HasFlag. No member is 0. A default or unset value therefore matches no named filter, and
+    /// NoFilter is a flag bit of its own (1) rather than the empty set.
+    /// </summary>
+    [Flags]
+    public enum AttributesFilter
+    {
+        NoFilter = 1,
+        DefaultAttributes = 2,
+        CRC = 4,
+        FunctionalSignature = 8,
+        /// <summary>
+        /// The hex values continue the doubling: 0x10 = 16, 0x20 = 32, up to 0x100 = 256.
+        /// </summary>
+        FccConfig = 0x10,
+        FailsafeBlockInfo = 0x20,
+        FailsafeProgramInfo = 0x40,
+        OverallSignature = 0x80,
+        DetermineSpecificFailsafeBlocks = 0x100
+    }
+
+    /// <summary>
+    /// The numbers are explicit, so reordering the members does not change their values. None = 0
+    /// is also the default of an uninitialized field.
+    /// </summary>
+    public enum Category
+    {
+        None = 0,
+        Compile = 1,
+        Download = 2,
+        Settings = 3,
+        FActivation = 4,
+        Upgrade = 5,
+        Upload = 6,
+        SerialNumberChange = 7
+    }
+
+    /// <summary>
+    /// Explicit values 0 through 7 with no gaps. Each member keeps its number regardless of
+    /// declaration order.
+    /// </summary>
+    public enum CodedIdentificationContentValue
+    {
+        SendConstant = 0,
+        RcvConstant = 1,
+        InOutSendConstant = 2,
+        CRC2 = 3,
+        ParentStartValue = 4,
+        ChannelPassivation = 5,
+        CrcSeedSupported = 6,
+        AddressRange = 7
+    }
+
+    public enum CodedIdentificationContext
+    {
+        Schema = 0,
+        Instance = 1
+    }
+
+    public enum CodedIdentificationType
+    {
+        CodedIdentification = 0,
+        CodedIdentificationChannel = 1,
+        CodedIdentificationChannelValue = 2
+    }
+
+    /// <summary>
+    /// None = 0, so a default-initialized field reads as None.
+    /// </summary>
+    public enum CreationConditionEnum
+    {
+        None = 0,
+        NotPROFIsafe2XP = 1,
+        NotPROFIsafe2LP = 2
+    }
+
+    /// <summary>
+    /// Backed by short. Declaration order differs from numeric order: IgnoreIndexIdentsForRule8 is
+    /// 0, so default(CustomerSpecificSettings) is that member, not the first one listed. Each
+    /// member carries a category and two resource keys (name, then information) in its attribute.
+    /// </summary>
+    public enum CustomerSpecificSettings : short
+    {
+        /// <summary>
+        /// The only member filed under SignatureIncompatibility; all the others are SemanticCheck.
+        /// </summary>
+        [CustomerSpecificSettingsCategory(CustomerSpecificSettingsCategoryId.SignatureIncompatibility, "CustomerSpecificSettings_IndependentFromLanguageCulture_Name", "CustomerSpecificSettings_IndependentFromLanguageCulture_Information")]
+        GetIndependentFromLanguageCulture = 1,
+        [CustomerSpecificSettingsCategory(CustomerSpecificSettingsCategoryId.SemanticCheck, "CustomerSpecificSettings_AllowIdbOfUncalledFbAccess_Name", "CustomerSpecificSettings_AllowIdbOfUncalledFbAccess_Information")]
+        AllowIdbOfUncalledFbAccess = 2,
+        [CustomerSpecificSettingsCategory(CustomerSpecificSettingsCategoryId.SemanticCheck, "CustomerSpecificSettings_WriteAccessFromStandardBlockAsWarning_Name", "CustomerSpecificSettings_WriteAccessFromStandardBlockAsWarning_Information")]
+        WriteAccessFromStandardBlockAsWarning = 3,
+        /// <summary>
+        /// Value 0 is declared out of sequence; reading the list top to bottom does not give the
+        /// numbers in order.
+        /// </summary>
+        [CustomerSpecificSettingsCategory(CustomerSpecificSettingsCategoryId.SemanticCheck, "CustomerSpecificSettings_Rule8Index_Name", "CustomerSpecificSettings_Rule8Index_Information")]
+        IgnoreIndexIdentsForRule8 = 0,
+        [CustomerSpecificSettingsCategory(CustomerSpecificSettingsCategoryId.SemanticCheck, "CustomerSpecificSettings_AllowOutputVariableOnSetResetInstructionInFC_Name", "CustomerSpecificSettings_AllowOutputVariableOnSetResetInstructionInFC_Information")]
+        AllowOutputVariableOnSetResetInstructionInFC = 4
+    }
+
+    /// <summary>
+    /// No explicit values, so SemanticCheck = 0 and SignatureIncompatibility = 1. Inserting or
+    /// reordering members shifts these numbers.
+    /// </summary>
+    public enum CustomerSpecificSettingsCategoryId
+    {
+        SemanticCheck,
+        SignatureIncompatibility
+    }
+}

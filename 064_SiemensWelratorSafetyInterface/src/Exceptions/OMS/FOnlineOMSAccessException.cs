@@ -1,0 +1,48 @@
+using System;
+
+namespace Siemens.Welrator.Safety.Interface.Exceptions.OMS
+{
+    /// <summary>
+    /// Safety OMS Access Exception
+    /// </summary>
+    public class FOnlineOmsAccessException : FOnlineOmsException
+    {
+        /// <summary>
+        /// Raw OMS result value.
+        /// </summary>
+        public int OmsResult { get; }
+
+        /// <summary>
+        /// Full safety error code.
+        /// </summary>
+        public long CompleteErrorCode { get; }
+
+        /// <summary>
+        /// Safety OMS Access Exception
+        /// </summary>
+        /// <param name="omsResult">OMS result value.</param>
+        /// <param name="completeErrorCode">Safety error code.</param>
+        public FOnlineOmsAccessException(int omsResult, long completeErrorCode)
+        {
+            OmsResult = omsResult;
+            CompleteErrorCode = completeErrorCode;
+        }
+
+        /// <summary>
+        /// Message of the exception and its derived classes.
+        /// </summary>
+        public override string Message
+        {
+            get
+            {
+                // Adds the connection type, the error code and the OMS result to the base message
+                // for diagnostics.
+                return base.Message + " " + Environment.NewLine +
+                    "FOnlineOmsAccessException internal state: " + Environment.NewLine +
+                    $"{nameof(ConnectionType)} = {ConnectionType} {Environment.NewLine}" +
+                    $"{nameof(ErrorCode)} = {ErrorCode} {Environment.NewLine}" +
+                    $"{nameof(OmsResult)} = {OmsResult} {Environment.NewLine}";
+            }
+        }
+    }
+}

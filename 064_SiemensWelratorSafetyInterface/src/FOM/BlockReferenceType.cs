@@ -1,0 +1,31 @@
+using System;
+
+namespace Siemens.Welrator.Safety.Interface.FOM
+{
+    /// <summary>
+    /// Specifies which kind and which layer of link is followed
+    /// </summary>
+    [Flags]
+    public enum BlockReferenceType
+    {
+        /// <summary>
+        /// Functions, Function blocks, Data blocks (CPU programs only)
+        /// </summary>
+        Block = 0x0001,
+
+        /// <summary>
+        /// User data types (CPU programs only)
+        /// </summary>
+        Udt = 0x0002,
+
+        /// <summary>
+        /// Callable idents like library instructions, esp data/event block ident 
+        /// </summary>
+        CallableIdents = 0x0004,
+
+        /// <summary>
+        /// Global accesses
+        /// </summary>
+        GlobalAccesses = 0x0008,
+    }
+}

@@ -1,0 +1,78 @@
+namespace Siemens.Welrator.Safety.Interface.FOM
+{
+    /// <summary>
+    /// Data member context
+    /// </summary>
+    /// <remarks>
+    /// Only used in case of elementary members.
+    /// </remarks>
+    [System.Flags]
+    public enum DataMemberContext
+    {
+        /// <summary>
+        /// No other context information available
+        /// </summary>
+        Normal = 0x00000000,
+
+        /// <summary>
+        /// Data member is a combined type <see cref="Siemens.Welrator.Safety.Interface.FOM.ICombinedTypeMember"/>
+        /// </summary>
+        CombinedType = 0x00000001,
+
+        /// <summary>
+        /// Data member is a combined type member <see cref="DataMemberType.ElementaryCombinedType"/>
+        /// </summary>
+        MemberOfCombinedType = 0x00000002,
+
+        /// <summary>
+        /// Data member is a udt <see cref="Siemens.Welrator.Safety.Interface.FOM.IUdtDataMember"/>
+        /// </summary>
+        Udt = 0x00000005,
+
+        /// <summary>
+        /// Data member is a udt member <see cref="DataMemberType.ElementaryUdt"/>
+        /// </summary>
+        MemberOfUdt = 0x0000000A,
+
+        /// <summary>
+        /// Data member is a struct <see cref="Siemens.Welrator.Safety.Interface.FOM.IStructuredDataMember"/>
+        /// </summary>
+        Struct = 0x00000011,
+
+        /// <summary>
+        /// Data member is a struct <see cref="DataMemberType.ElementaryStruct"/>
+        /// </summary>
+        MemberOfStruct = 0x00000022,
+
+        /// <summary>
+        /// Data member is a array <see cref="Siemens.Welrator.Safety.Interface.FOM.IArrayDataMember"/>
+        /// </summary>
+        Array = 0x00000041,
+
+        /// <summary>
+        /// Data member is a array <see cref="DataMemberType.ElementaryArray"/>
+        /// </summary>
+        MemberOfArray = 0x00000082,
+
+        /// <summary>
+        /// Data member is a multiinstance <see cref="DataMemberType.MultiInstance"/>
+        /// </summary>
+        MultiInstance = 0x00000101,
+
+        /// <summary>
+        /// Data member is a udt member <see cref="DataMemberType.ElementaryMultiInstance"/>
+        /// </summary>
+        MemberOfMultiInstance = 0x00000202,
+
+
+        /// <summary>
+        /// Data member is a GenericArray
+        /// </summary>
+        GenericArray = 0x00000441,
+
+        /// <summary>
+        /// Data member is a GenericArray
+        /// </summary>
+        MemberOfGenericArray = 0x00000882,
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace Siemens.Welrator.Safety.Interface.FOM.KnowHowProtection;
+
+/// <summary>
+///   Storage interface for a reference to a failsafe module for a peripheral access.
+/// </summary>
+public interface IModifiableFModuleReferenceStorage : IEquatable<IFModuleReferenceStorage>
+{
+  /// <summary>
+  ///   Gets or sets the object id of the failsafe module which is accessed by the peripheral access.
+  /// </summary>
+  new string ObjectId { get; set; }
+}

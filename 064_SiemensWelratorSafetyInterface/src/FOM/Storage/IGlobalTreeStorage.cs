@@ -1,0 +1,13 @@
+using Siemens.Welrator.Safety.Interface.Common;
+
+namespace Siemens.Welrator.Safety.Interface.FOM.Storage
+{
+  /// <summary>
+  /// Interface to store global trees
+  /// </summary>
+  internal interface IGlobalTreeStorage
+  {
+    /// <summary/>
+    IStorage<IGlobalEvtaLinndCallTreeStorage> GlobalEvtaLinndCallTreeStorage { get; }
+  }
+}

@@ -1,0 +1,52 @@
+namespace Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER;
+
+/// <summary>
+/// Logical assembler level of F_Cover.
+/// </summary>
+public enum CoverSchemaType
+{
+  /// <summary>
+  /// Abstract schema for moduledriver compiled out of multiple blocks.
+  /// </summary>
+  ModuleDriver,
+
+  /// <summary>
+  /// Abstract schema for channeldriver compiled out of multiple blocks.
+  /// </summary>
+  ChannelDriver,
+
+  /// <summary>
+  /// Schema of a CoverSchema.
+  /// </summary>
+  DriverCover,
+
+  /// <summary>
+  /// Schema of a QAnalogConvertSchema.
+  /// </summary>
+  QAnalogConvert,
+
+  /// <summary>
+  /// Schema of a Cover in CommunicationMode.
+  /// </summary>
+  CommunicationCover,
+
+  /// <summary>
+  /// Schema of a Cover in ProviderOpCMode.
+  /// </summary>
+  OpcProviderCover,
+
+  /// <summary>
+  /// Schema of a Cover in ProviderOpCMode with Diagnostics activated.
+  /// </summary>
+  OpcProviderDiagnosticsCover = 7,
+
+  /// <summary>
+  /// Schema of a Cover in ConsumerOpCMode with Pro-response.
+  /// </summary>
+  OpcConsumerResponseCover,
+
+  /// <summary>
+  /// Schema of a Cover in ConsumerOpCMode with Pro-request.
+  /// </summary>
+  OpcConsumerRequestCover
+}

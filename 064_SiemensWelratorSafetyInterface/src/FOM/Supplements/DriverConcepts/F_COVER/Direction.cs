@@ -1,0 +1,17 @@
+namespace Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER;
+
+/// <summary>
+/// Describes in which direction the in / out data can go.
+/// </summary>
+public enum Direction
+{
+  /// <summary>
+  /// Input data
+  /// </summary>
+  Input,
+
+  /// <summary>
+  /// Output data
+  /// </summary>
+  Output
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER.Implementation
+{
+	/// <summary>
+	/// Type of Schema blocks in cover
+	/// </summary>
+	public enum SchemaType
+	{
+		/// <summary>
+		/// Explicit values start at 1, so a default (zero) SchemaType is neither Receive nor Send.
+		/// </summary>
+		Receive = 1,
+
+		Send = 2
+	}
+}

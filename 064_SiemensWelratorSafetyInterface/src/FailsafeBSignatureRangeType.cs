@@ -1,0 +1,21 @@
+namespace Siemens.Welrator.Safety.Interface
+{
+    /// <summary>
+    /// Range type of a block signature
+    /// </summary>
+    public enum FailsafeBSignatureRangeType
+    {
+        /// <summary>
+        /// No range
+        /// </summary>
+        None = 0,
+        /// <summary>
+        /// Common range
+        /// </summary>
+        Common = 1,
+        /// <summary>
+        /// 14 bit range
+        /// </summary>
+        _14BITA = 2
+    }
+}

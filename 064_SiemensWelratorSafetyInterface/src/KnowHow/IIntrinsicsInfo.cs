@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+
+namespace Siemens.Welrator.Safety.Interface.KnowHow
+{
+    public enum SelectorNameEnum
+    {
+        TRACER, NONE,
+    };
+
+    public enum SelectorBuildInTypeEnum
+    {
+        SSCVERSION_DOT_BTF, NONE,
+    };
+    
+    public enum SelectorTypeEnum
+    {
+        BTF, BTFMODE, BSIGNATURE, STATIC, NONE,
+    };
+
+    public enum RelatedGateTypeEnum
+    {
+        FlexibleRun, Mapped, NONE,
+    };
+
+    /// <summary>
+    /// A selector can chain to a further selector through SubSelector, so consumers walk it as a
+    /// linked sequence rather than a single value.
+    /// </summary>
+    public interface ISelector
+    {
+        SelectorTypeEnum SelectorType { get; }
+        SelectorNameEnum SelectorName { get; }
+        string SelectorValue { get; }
+        SelectorBuildInTypeEnum SelectorBuildInType { get; }
+        ISelector SubSelector { get; }
+    }
+
+    public interface IRelatedGate
+    {
+        RelatedGateTypeEnum RelatedGateType { get; }
+        string RelatedGateName { get; }
+    }
+
+    public interface IIntrinsicInfo
+    {
+        string GateName { get; }
+        string ImplementationName { get; }
+        List<string> SafetySystemVersions { get; }
+        string VersionGuid { get; }
+        List<string> TargetNames { get; }
+        List<ISelector> Selectors { get; }
+        List<IRelatedGate> RelatedGates { get; }
+
+        /// <summary>
+        /// The overflow flag picks which set of selectors is returned.
+        /// </summary>
+        List<ISelector> GetSelectors(bool overflow);
+    }
+}

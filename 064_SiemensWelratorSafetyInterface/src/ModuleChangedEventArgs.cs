@@ -1,0 +1,11 @@
+using System;
+
+namespace Siemens.Welrator.Safety.Interface
+{
+    /// <summary>
+    /// Marker args with no data.
+    /// </summary>
+    public class ModuleChangedEventArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace Siemens.Welrator.Safety.Interface.Trees.Coded
+{
+    /// <summary>
+    /// Source and destination of one reference wiring.
+    /// </summary>
+    internal interface IReferenceWiringContext
+    {
+        IInterfaceValue ReferenceValueSource { get; }
+        IInterfaceValue ReferenceValueDestination { get; }
+    }
+}

@@ -1,0 +1,54 @@
+using OpcUa.Itf.Interfaces.PublicDomainObjects;
+using Siemens.Welrator.Safety.OpcUa.Base;
+using Siemens.Welrator.Safety.OpcUa.Base.ConsistencyCheck;
+using Siemens.Welrator.Safety.OpcUa.Base.Feedback;
+
+namespace Siemens.Welrator.Safety.OpcUa.Client.ConsistencyCheck
+{
+    /// <summary>
+    /// Checker class for the DiagnosticSafetyDataMustEqualSafetyData check.
+    /// </summary>
+    /// <remarks>
+    /// Implements the ICheck interface.
+    /// </remarks>
+    class DiagnosticSafetyDataTypeCheck : FOpcCheck
+    {
+        #region Construction
+        /// <summary>
+        /// The constructor.
+        /// </summary>
+        /// <param name="input">The input data.</param>
+        public DiagnosticSafetyDataTypeCheck(ICheckInput input) : base(input)
+        {
+        }
+        #endregion
+
+        #region FOpcCheck implementation
+        /// <summary>
+        /// Shortcut to the consumer data; the provider status below comes from the same object.
+        /// </summary>
+        private IConsumerData ConsumerData => Input.ConsumerData;
+        private IProviderStatus ProviderStatus => Input.ConsumerData.OriginStatus;
+
+        /// <summary>
+        /// The feedback message for the check.
+        /// </summary>
+        protected override OpcFeedbackMessage FeedbackMessage =>
+             OpcFeedbackMessage.S7FOPC_Consumer_SafetyDataDoesNotMatchDiagnosticSafetyData;
+
+        /// <summary>
+        ///  The SafetyData and DiagnosticSafetyData are not the same.
+        /// </summary>
+        /// <returns>True if SafetyData and DiagnosticSafetyData are not the same.</returns>
+        protected override bool TriggerCondition()
+        {
+            // Both methods must report Ok before the safety data type and the diagnostic safety
+            // data type are compared; object.Equals treats two null IDs as equal.
+            return ProviderStatus.ReadSafetyDataMethodStatus == OpcUaNodeAccessStatus.Ok &&
+                ProviderStatus.ReadSafetyDiagnosticsMethodStatus == OpcUaNodeAccessStatus.Ok &&
+                !object.Equals(ConsumerData.OriginSafetyDataType.ConfiguredTypeId,
+                    ConsumerData.OriginDiagnosticSafetyDataType.ConfiguredTypeId);
+        }
+        #endregion
+    }
+}

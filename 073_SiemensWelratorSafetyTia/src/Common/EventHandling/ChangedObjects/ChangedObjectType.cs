@@ -1,0 +1,11 @@
+namespace Siemens.Welrator.Safety.Tia.Common.EventHandling.ChangedObjects
+{
+    /// <summary>
+    /// Type of object a change refers to.
+    /// </summary>
+    public enum ChangedObjectType
+    {
+        CoreObject,
+        BlObject,
+    }
+}

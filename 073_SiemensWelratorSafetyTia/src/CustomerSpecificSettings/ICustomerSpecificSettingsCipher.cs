@@ -1,0 +1,11 @@
+namespace Siemens.Welrator.Safety.Tia.CustomerSpecificSettings
+{
+	/// <summary>
+	/// Symmetric pair: Decrypt is expected to reverse Encrypt.
+	/// </summary>
+	internal interface ICustomerSpecificSettingsCipher
+	{
+		byte[] Encrypt(string content);
+		string Decrypt(byte[] content);
+	}
+}

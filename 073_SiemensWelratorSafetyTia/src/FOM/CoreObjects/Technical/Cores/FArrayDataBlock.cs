@@ -1,0 +1,18 @@
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Safety.Interface.FOM;
+
+namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
+{
+    /// <summary>
+    /// Declares no members; whatever IHasUnspecificCpu and IHasFcpu require must come from
+    /// FDataBlock.
+    /// </summary>
+    internal class FArrayDataBlock : FDataBlock, IHasUnspecificCpu, IHasFcpu
+    {
+        public FArrayDataBlock(
+            ICoreObject iecplBlock,
+            BlockData blockData) : base(iecplBlock, blockData)
+        {
+        }
+    }
+}

@@ -1,0 +1,54 @@
+using Siemens.Automation.CommonServices;
+using Siemens.Welrator.Safety.Interface;
+using Siemens.Welrator.Safety.Interface.FOM;
+using Siemens.Welrator.Safety.Tia.AccessControl.UMAC;
+using Siemens.Welrator.Safety.Tia.LoadService.Factories;
+using Siemens.Welrator.Safety.Interfaces;
+
+namespace Siemens.Welrator.Safety.Tia.LoadService
+{
+    //Class just used to create our DTO
+    //Needed to circumvent SonarQube Constructor way to complex warning
+    internal class DtoLoadServiceBase : IDtoLoadServiceBase
+    {
+        public IFailsafeDevSetting FDevSetting { get; }
+        public IFOnlineDlc FOnlineDlc { get; }
+        public ILoadServiceBLFactory LoadServiceBlFactory { get; }
+        public IFailsafeObjectFactory FObjectFactory { get; }
+        public IClassifier Classifier { get; }
+        public ICommandProcessor CommandProcessor { get; }
+        public IDataRegeneratorFactory DataRegeneratorFactory { get; }
+        public LoadPreviewMessageDisplay LoadPreviewMessageDisplay { get; }
+        public ISafetyUmacAuthorization UmacAuthorization { get; }
+        public ISafetyUmacAction UmacAction { get; }
+        public IOpennessDownloadProhibitionService OpennessDownloadProhibitionService { get; }
+
+        /// <summary>
+        /// Values are stored as given, with no null checks.
+        /// </summary>
+        internal DtoLoadServiceBase(IFailsafeDevSetting fDevSetting, 
+                                    IFOnlineDlc fOnlineDlc,
+                                    ILoadServiceBLFactory loadServiceBlFactory,
+                                    IFailsafeObjectFactory fObjectFactory, 
+                                    IClassifier classifier,
+                                    ICommandProcessor commandProcessor, 
+                                    IDataRegeneratorFactory dataRegeneratorFactory, 
+                                    LoadPreviewMessageDisplay loadPreviewMessageDisplay, 
+                                    ISafetyUmacAuthorization umacAuthorization, 
+                                    ISafetyUmacAction umacAction, 
+                                    IOpennessDownloadProhibitionService opennessDownloadProhibitionService)
+        {
+            FDevSetting = fDevSetting;
+            FOnlineDlc = fOnlineDlc;
+            LoadServiceBlFactory = loadServiceBlFactory;
+            FObjectFactory = fObjectFactory;
+            Classifier = classifier;
+            CommandProcessor = commandProcessor;
+            DataRegeneratorFactory = dataRegeneratorFactory;
+            LoadPreviewMessageDisplay = loadPreviewMessageDisplay;
+            UmacAuthorization = umacAuthorization;
+            UmacAction = umacAction;
+            OpennessDownloadProhibitionService = opennessDownloadProhibitionService;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Siemens.Welrator.Safety.Tia.LoadService
+{
+    /// <summary>
+    /// Adds nothing to FailsafeUploadBase, so station uploads use its default steps.
+    /// </summary>
+    internal abstract class FailsafeStationUpload : FailsafeUploadBase
+    {
+        internal FailsafeStationUpload(ILoadServiceData loadServiceData, IDtoLoadServiceBase dtoLoadServiceBase)
+          : base(loadServiceData, dtoLoadServiceBase)
+        {
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using Siemens.Automation.ObjectFrame.Core;
+using Siemens.Automation.DomainServices;
+using Siemens.Automation.DomainObject;
+
+using Siemens.Welrator.Safety.Interfaces;
+
+namespace Siemens.Welrator.Safety.Tia.LoadService
+{
+	/// <summary>
+	/// Base class for downloading standard or failsafe targets, with hwcn.
+	/// </summary>
+	internal abstract class StandardToFailsafeHwcnDownloadBase : StandardToFailsafeDownloadBase
+	{
+        /// <summary>
+        /// CTor
+        /// </summary>
+		protected StandardToFailsafeHwcnDownloadBase(ILoadServiceData loadServiceData, DtoSwDownloadBase dtoSwDownloadBase, IDtoLoadServiceBase dtoLoadServiceBase)
+			: base(loadServiceData, dtoSwDownloadBase, dtoLoadServiceBase) {}
+    }
+}

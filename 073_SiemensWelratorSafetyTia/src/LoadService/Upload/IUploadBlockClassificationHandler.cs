@@ -1,0 +1,14 @@
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Safety.Interface;
+using Siemens.Welrator.Safety.Interface.FOM;
+
+namespace Siemens.Welrator.Safety.Tia.LoadService.Upload
+{
+    /// <summary>
+    /// Registers uploaded blocks so F-blocks can be created for them.
+    /// </summary>
+    internal interface IUploadBlockClassificationHandler : IFBlockCreationClassificationHandler
+    {
+        void RegisterBlockForCreation(ICoreObject coreObject, FBlockExtensions.FBlockIdentity fBlockIdentity);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Siemens.Welrator.Safety.UI
+{
+	internal interface IWarningProvider
+	{
+		bool Confirmed { get; }
+	}
+}

@@ -1,0 +1,12 @@
+namespace Siemens.Welrator.Safety.UI.WebUsers
+{
+	public enum WebAdminAccessRight
+	{
+		None,
+		FAdmin,
+		/// <summary>
+		/// A separate value, so "no right" and "right not known while offline" are not mixed up.
+		/// </summary>
+		NoOnlineConnection	// No online connection, no online acees rights.
+	}
+}

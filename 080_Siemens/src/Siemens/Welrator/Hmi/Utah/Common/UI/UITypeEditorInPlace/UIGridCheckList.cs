@@ -1,0 +1,91 @@
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
+using System.Drawing.Design;
+
+using Siemens.Welrator.Hmi.Utah.Common.Base;
+using Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl;
+using Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary;
+
+namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
+{
+	/// <summary>
+	/// UIGridCheckList
+	/// </summary>
+	public class UIGridCheckList : UIInPlaceControlBase
+	{
+		#region Construction and Destruction
+
+		/// <summary>
+		/// constructor
+		/// </summary>
+		public UIGridCheckList()
+		{
+			// The editor draws no border of its own.
+			borderStyle = BorderStyle.None;
+		}
+		#endregion
+
+		#region Public and Internals methods
+		/// <summary>
+		/// Copy
+		/// </summary>
+		/// <returns></returns>
+		public override Control Copy()
+		{
+			IHmiUITypeEditorControl checklist = null;
+
+
+			// Without a context no check list is created, and Copy returns null.
+			if (UtahContext != null)
+			{
+				checklist = new GridCheckList(UtahContext);
+
+			}
+
+			return (checklist as Control);
+		}
+		#endregion
+
+	}
+
+	/// <summary>
+	/// UIGridCheckListText
+	/// </summary>
+	public class UIGridCheckListText : UIInPlaceControlBase
+	{
+		#region Construction and Destruction
+
+		/// <summary>
+		/// constructor
+		/// </summary>
+		public UIGridCheckListText()
+		{
+			// The editor draws no border of its own.
+			borderStyle = BorderStyle.None;
+		}
+		#endregion
+
+		#region Public and Internals methods
+		/// <summary>
+		/// Copy
+		/// </summary>
+		/// <returns></returns>
+		public override Control Copy()
+		{
+			IHmiUITypeEditorControl checklist = null;
+
+
+			// Without a context no check list is created, and Copy returns null.
+			if (UtahContext != null)
+			{
+				checklist = new GridCheckListText(UtahContext);
+
+			}
+
+			return (checklist as Control);
+		}
+		#endregion
+
+	}
+
+}

@@ -1,0 +1,23 @@
+namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
+{
+    #region InputMode enum
+    /// <summary>
+    /// The two ways a value can be chosen in an editor.
+    /// </summary>
+    public enum InputMode
+    {
+        DropdownList,
+        ObjectPicker
+    }
+    #endregion
+
+    /// <summary>
+    /// Member names are lower case, so their text form comes out lower case.
+    /// </summary>
+    public enum ZAxis
+    {
+        red,
+        blue,
+        green
+    }
+}

@@ -1,0 +1,21 @@
+using System.Resources;
+using System.Windows.Forms;
+using Siemens.Welrator.Hmi.Utah.Common.UI;
+using Siemens.Welrator.Hmi.Utah.Common.UI.ControlDesigner;
+using Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditor;
+using Siemens.Welrator.Hmi.Utah.Common.Base;
+using Siemens.Welrator.Hmi.Utah.Common.Services;
+using IWindowsFormsEditorService = Siemens.Welrator.Hmi.Utah.Common.Services.IWindowsFormsEditorService;
+
+namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
+{
+	/// <summary>
+	/// Placeholder with no fields, properties or behaviour; its constructor does nothing.
+	/// </summary>
+	public class ObjectPickerBaseControl
+	{
+        public ObjectPickerBaseControl()
+		{
+		}
+    }
+}

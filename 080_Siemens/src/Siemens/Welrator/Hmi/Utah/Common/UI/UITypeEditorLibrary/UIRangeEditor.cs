@@ -1,0 +1,21 @@
+using System.Drawing.Design;
+using System.Windows.Forms;
+
+using Siemens.Welrator.Hmi.Utah.Common.Base;
+using Siemens.Welrator.Hmi.Utah.Common.UI.Dialogs;
+using Siemens.Welrator.Hmi.Utah.Common.UI.DAHelper;
+
+namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
+{
+    /// <summary>
+    /// Uses RangeControl as the drop-down editor control.
+    /// </summary>
+    public class UIRangeEditor : HmiUITypeEditor
+    {
+        protected override IHmiUITypeEditorControl CreateEditorControl()
+        {
+            return new RangeControl();
+        }
+
+    }
+}

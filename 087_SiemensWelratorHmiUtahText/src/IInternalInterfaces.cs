@@ -1,0 +1,12 @@
+namespace Siemens.Welrator.Hmi.Utah.Text
+{
+	/// <summary>
+	/// Lets a font setting drop its cached data.
+	/// </summary>
+	interface IInternalHmiDeviceLanguageFontSetting
+	{
+		void CleanUpCache();
+	}
+
+  internal delegate void IndexLockedChangedHandler(object sender, IndexLockedEventArgs args);
+}
