@@ -123,7 +123,7 @@ namespace Siemens.Welrator.Hmi.Utah
                             string mainFile = regKey.GetValue("MainFile")?.ToString();
 
                             if (!string.IsNullOrEmpty(propertyValue) &&
-                                System.IO.Path.Exists(path) &&
+                                System.IO.Directory.Exists(path) &&
                                 System.IO.File.Exists(mainFile))
                             {
                                 return propertyValue;
@@ -252,9 +252,7 @@ namespace Siemens.Welrator.Hmi.Utah
             }
 
             Match pattern = Regex.Match(copyrightString, @"(\d\d\d\d)\s*-\s*(\d\d\d\d)");
-            // Groups.Count is 3 whether or not the match succeeded, so without a range this branch
-            // returns "-" instead of reaching the throw below.
-            if (pattern.Groups.Count == 3)
+            if (pattern.Success)
             {
                 return pattern.Groups[1].Value + "-" + pattern.Groups[2].Value;
             }

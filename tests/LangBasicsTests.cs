@@ -1,0 +1,51 @@
+using System;
+using Siemens.Welrator.Lang.CrossReference.DOLExternal;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using Start;
+using Xunit;
+
+namespace Tests
+{
+    public class LangBasicsTests
+    {
+        [Fact]
+        public void ContractsJobCountsThePublicUseTypesOfEachPart()
+        {
+            string result = Host.Run("contracts");
+
+            Assert.Contains("015_SiemensWelratorLangCrossReferenc: 2 public, 0 internal", result);
+            Assert.Contains("022_SiemensWelratorLangIdentManagerD: 9 public, 0 internal", result);
+        }
+
+        [Fact]
+        public void CrossReferenceLocationsAreSameOnlyWithTheSameFieldsAndOrdinalName()
+        {
+            Assert.Equal("same", Host.Run("crossref-same", "Read,3,Tag,1,2,7,false", "read,3,Tag,1,2,7,false"));
+            Assert.Equal("different", Host.Run("crossref-same", "Read,3,Tag,1,2,7,false", "Read,3,tag,1,2,7,false"));
+            Assert.Equal("different", Host.Run("crossref-same", "Read,3,Tag,1,2,7,false", "Read,3,Tag,1,2,7,true"));
+        }
+
+        [Fact]
+        public void CrossReferenceLocationNameIsLimitedTo16384Characters()
+        {
+            var location = new CrossRefLocation(CrossRefAccessKind.Write, 1, new string('a', 16384), 0, 0, 0, false);
+
+            Assert.Throws<ArgumentOutOfRangeException>(() => location.Name = new string('a', 16385));
+            Assert.Equal(16384, location.Name.Length);
+        }
+
+        [Fact]
+        public void TemplateParametersAreSameOnlyWithTheSameFields()
+        {
+            Assert.Equal("same", Host.Run("template-same", "4,1,IN,Source,Type,true", "4,1,IN,source,type,true"));
+            Assert.Equal("different", Host.Run("template-same", "4,1,IN,Source,Type,true", "4,1,IN,Dest,Type,true"));
+        }
+
+        [Fact]
+        public void TemplateParameterNameIsLimitedTo128Characters()
+        {
+            Assert.Throws<ArgumentOutOfRangeException>(() =>
+                new TemplateParameter(1, 0, new string('n', 129), TemplatePos.Source, TemplateType.Type, true));
+        }
+    }
+}
