@@ -46,6 +46,15 @@ namespace Start
 
         public static void Load()
         {
+            // Tests run jobs from several threads: one loads, the others wait for it.
+            lock (Parts)
+            {
+                LoadOnce();
+            }
+        }
+
+        static void LoadOnce()
+        {
             if (Parts.Count > 0)
             {
                 return;

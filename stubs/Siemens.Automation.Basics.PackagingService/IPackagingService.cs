@@ -1,0 +1,15 @@
+// Stands in for the host framework's packaging service: read access to the files of one package.
+using System;
+using Siemens.Automation.Basics.IO;
+
+namespace Siemens.Automation.Basics.PackagingService
+{
+    public interface IPackagingService : IDisposable
+    {
+        /// <summary>The names of the files in the package.</summary>
+        string[] GetFiles();
+
+        /// <summary>Opens a file of the package by its name, as GetFiles gives it.</summary>
+        PlatformStream OpenStream(string file);
+    }
+}

@@ -1,0 +1,110 @@
+// Stands in for the framework's DLC manager: creates the DlcServiceId classes of the parts the way the
+// framework loads a DLC. One instance per service id; a constructor's parameters are served by the
+// DLCs whose service id their type carries (a DLC of the parts or a framework stand-in in stubs/),
+// loaded first where needed.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Siemens.Automation.Basics;
+
+namespace Start.Entries
+{
+    public static class Dlc
+    {
+        static readonly Dictionary<string, object> s_Loaded = new Dictionary<string, object>(StringComparer.Ordinal);
+        static readonly HashSet<string> s_Loading = new HashSet<string>(StringComparer.Ordinal);
+        static readonly object s_Lock = new object();
+
+        /// <summary>The DLC loaded under <paramref name="serviceId"/>, created on first use; null when no class carries the id or its constructor can't be served.</summary>
+        public static object Load(string serviceId)
+        {
+            Host.Load();
+            if (serviceId == null)
+            {
+                return null;
+            }
+            lock (s_Lock)
+            {
+                if (s_Loaded.TryGetValue(serviceId, out object dlc))
+                {
+                    return dlc;
+                }
+                return Classes().Where(t => ServiceId(t) == serviceId).Select(t => Create(t, serviceId)).FirstOrDefault(d => d != null);
+            }
+        }
+
+        /// <summary>The DLC that serves <typeparamref name="T"/>, an interface or class that carries a DlcServiceId.</summary>
+        public static T Load<T>() where T : class
+        {
+            return Load(ServiceId(typeof(T))) as T;
+        }
+
+        [EntryKind]
+        static object Create(Type type)
+        {
+            string id = ServiceId(type);
+            if (id == null || !type.IsClass || type.IsAbstract || type.ContainsGenericParameters)
+            {
+                return null;
+            }
+            lock (s_Lock)
+            {
+                return Create(type, id);
+            }
+        }
+
+        static object Create(Type type, string id)
+        {
+            if (s_Loaded.TryGetValue(id, out object loaded))
+            {
+                return type.IsInstanceOfType(loaded) ? loaded : null;
+            }
+            if (!s_Loading.Add(id))
+            {
+                return null;
+            }
+            try
+            {
+                foreach (ConstructorInfo constructor in type.GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .OrderByDescending(c => c.GetParameters().Length))
+                {
+                    ParameterInfo[] parameters = constructor.GetParameters();
+                    object[] args = parameters.Select(p => Load(ServiceId(p.ParameterType))).ToArray();
+                    if (args.Select((a, i) => parameters[i].ParameterType.IsInstanceOfType(a)).All(served => served))
+                    {
+                        object dlc = constructor.Invoke(args);
+                        s_Loaded[id] = dlc;
+                        return dlc;
+                    }
+                }
+                return null;
+            }
+            finally
+            {
+                s_Loading.Remove(id);
+            }
+        }
+
+        static string ServiceId(Type type)
+        {
+            return type.GetCustomAttribute<DlcServiceIdAttribute>(false)?.ServiceId;
+        }
+
+        /// <summary>The classes that can be loaded: those of the parts and of the framework stand-ins.</summary>
+        static IEnumerable<Type> Classes()
+        {
+            return Host.Parts.Concat(new[] { typeof(DlcServiceIdAttribute).Assembly }).SelectMany(a =>
+            {
+                try
+                {
+                    return a.GetTypes();
+                }
+                catch (ReflectionTypeLoadException e)
+                {
+                    return e.Types.Where(t => t != null);
+                }
+            }).Where(t => t.IsClass && !t.IsAbstract);
+        }
+    }
+}
