@@ -84,6 +84,14 @@ namespace TransferClientLib
         /// </summary>
         BACK_TRANSFER_SUCCESSFUL,
         /// <summary>
+        /// Update OS has been successful.
+        /// </summary>
+        UPDATE_OS_END,
+        /// <summary>
+        /// Backup has been successful.
+        /// </summary>
+        BACKUP_END,
+        /// <summary>
         /// Transfer error.
         /// </summary>
         TRANSFER_ERROR = 1200,

@@ -250,6 +250,12 @@ namespace TransferClientLib
 
         public SynchronizationContext SynchronizationContext { get; set; }
 
+        /// <summary>
+        /// The scheme of the device's transfer service: https on a panel; a stand-in panel on this
+        /// machine answers on http.
+        /// </summary>
+        public string Scheme { get; set; } = "https";
+
 
         #region Operate device
         /// <summary>
@@ -313,7 +319,7 @@ namespace TransferClientLib
         public async Task<Progress> GetProgressAsync(string ip, string progressId, CancellationToken? cancellationToken = null, bool tryLogin = false)
         {
             Progress progress = null;
-            string url = $"https://{BuildServerAddr(ip)}/progress?X-Progress-ID={progressId}";
+            string url = $"{Scheme}://{BuildServerAddr(ip)}/progress?X-Progress-ID={progressId}";
             var queryResult = new HttpResult<Progress>();
             if (tryLogin)
             {
@@ -400,7 +406,7 @@ namespace TransferClientLib
         /// <returns>True/False</returns>
         public async Task<Tuple<bool, DeviceInfo>> GetDeviceInformationAsync(string ip, string progressId = PROGRESS_ID, CancellationToken? cancellationToken = null)
         {
-            string url = $"https://{BuildServerAddr(ip)}/deviceinfo";
+            string url = $"{Scheme}://{BuildServerAddr(ip)}/deviceinfo";
             DeviceInfo deviceInfo = null;
             var loginResult = await RunWithLoginAsync(url, () => GetAsync<DeviceInfo>(url));
             if (loginResult.Success)
@@ -424,7 +430,7 @@ namespace TransferClientLib
             // Starts progress polling before the download, so progress is reported while the
             // transfer runs. StopGettingProgress must run before the final event, or the timer
             // could send a stale progress after it.
-            string url = $"https://{BuildServerAddr(ip)}/backup?type={backupType}&X-Progress-ID={progressId}";
+            string url = $"{Scheme}://{BuildServerAddr(ip)}/backup?type={backupType}&X-Progress-ID={progressId}";
             this.GetProgressPeriodically(ip, progressId, cancellationToken);
             var downloadResult = await RunWithLoginAsync(url, () => DownloadFileAsync(url, backupFile, cancellationToken));
             Progress progress;
@@ -472,7 +478,7 @@ namespace TransferClientLib
                 this.TransferFinishedEvent?.Invoke(this, MessageCodes.DOWNLOAD_PROJECT_FAILED);
                 return false;
             }
-            string url = $"https://{BuildServerAddr(ip)}/project?coverRecipe={overwriteReceip}&coverUserData={overwriteUserData}&X-Progress-ID={progressId}";
+            string url = $"{Scheme}://{BuildServerAddr(ip)}/project?coverRecipe={overwriteReceip}&coverUserData={overwriteUserData}&X-Progress-ID={progressId}";
             this.GetProgressPeriodically(ip, progressId, cancellationToken);
             // Both paths are posted in a single multipart request. An empty source path is
             // skipped, and fields are named "file", "file2" and so on by list index.
@@ -481,7 +487,7 @@ namespace TransferClientLib
             Progress progress;
             if (uploadResult.Success)
             {
-                progress = new Progress { Code = (int)MessageCodes.DOWNLOAD_PROJECT_END, Percent = PROGRESSBAR_UPDATE_DELAY_INTERVAL };
+                progress = new Progress { Code = (int)MessageCodes.DOWNLOAD_PROJECT_SUCCESSFUL, Percent = PROGRESSBAR_UPDATE_DELAY_INTERVAL };
             }
             else if (RequestCanceled || uploadResult.Status == HttpStatusCodeEX.RequestCanceled)
             {
@@ -521,7 +527,7 @@ namespace TransferClientLib
                 this.TransferFinishedEvent?.Invoke(this, MessageCodes.UPDATE_OS_FAILED);
                 return false;
             }
-            string url = @"https://" + BuildServerAddr(ip) + @"/updateOS?reset=" + isBoot.ToString().ToLower() + @"&X-Progress-ID=" + progressId;
+            string url = Scheme + "://" + BuildServerAddr(ip) + @"/updateOS?reset=" + isBoot.ToString().ToLower() + @"&X-Progress-ID=" + progressId;
             this.GetProgressPeriodically(ip, progressId, cancellationToken);
             var uploadResult = await RunWithLoginAsync(url, () => UploadFileAsync(url, filePath, cancellationToken));
             Progress progress;
@@ -561,7 +567,7 @@ namespace TransferClientLib
                 this.TransferFinishedEvent?.Invoke(this, MessageCodes.RESTORE_FAILED);
                 return false;
             }
-            string url = @"https://" + BuildServerAddr(ip) + @"/restore?X-Progress-ID=" + progressId;
+            string url = Scheme + "://" + BuildServerAddr(ip) + @"/restore?X-Progress-ID=" + progressId;
 
             this.GetProgressPeriodically(ip, progressId, cancellationToken);
             var uploadResult = await RunWithLoginAsync(url, () => UploadFileAsync(url, filePath, cancellationToken));
@@ -569,7 +575,7 @@ namespace TransferClientLib
             // endpoint. If the second upload fails, the whole restore is reported as failed.
             if (uploadResult.Success && !string.IsNullOrEmpty(projectSourceFilePath))
             {
-                url = $"https://{BuildServerAddr(ip)}/projectsource";
+                url = $"{Scheme}://{BuildServerAddr(ip)}/projectsource";
                 uploadResult = await RunWithLoginAsync(url,  () => UploadFileAsync(url, projectSourceFilePath, cancellationToken));
             }
             Progress progress;
@@ -578,11 +584,11 @@ namespace TransferClientLib
                 // Any restore type other than "fullbackup" is reported as a setting backup.
                 if (restoreType == "fullbackup")
                 {
-                    progress = new Progress { Code = (int)MessageCodes.RESTORE_FULLBACKUP_END, Percent = PROGRESSBAR_UPDATE_DELAY_INTERVAL };
+                    progress = new Progress { Code = (int)MessageCodes.DATA_RESTORED_SUCCESSFULLY, Percent = PROGRESSBAR_UPDATE_DELAY_INTERVAL };
                 }
                 else
                 {
-                    progress = new Progress { Code = (int)MessageCodes.RESTORE_SETTINGBACKUP_END, Percent = PROGRESSBAR_UPDATE_DELAY_INTERVAL };
+                    progress = new Progress { Code = (int)MessageCodes.RESTORED_SUCCESSFULLY, Percent = PROGRESSBAR_UPDATE_DELAY_INTERVAL };
                 }
             }
             else if (RequestCanceled || uploadResult.Status == HttpStatusCodeEX.RequestCanceled)
@@ -607,7 +613,7 @@ namespace TransferClientLib
         /// <returns>True/False</returns>
         public async Task<SettingInfo> GetSettingAsync(string ip)
         {
-            var url = $"https://{BuildServerAddr(ip)}/setting";
+            var url = $"{Scheme}://{BuildServerAddr(ip)}/setting";
             var loginResult = await RunWithLoginAsync(url, () => GetAsync<SettingInfo>(url));
             if (loginResult.Success)
             {
@@ -618,14 +624,14 @@ namespace TransferClientLib
 
         public async Task<bool> SaveSettingAsync(string ip, string json)
         {
-            string url = $"https://{BuildServerAddr(ip)}/setting";
+            string url = $"{Scheme}://{BuildServerAddr(ip)}/setting";
             var result = await RunWithLoginAsync(url, ()=>PostAsync<Progress>(url, json));
             return result.Success;
         }
 
         public async Task<bool> GetBootScreenAsync(string ip, string tempfilePath)
         {
-            string url = $"https://{BuildServerAddr(ip)}/bootscreen";
+            string url = $"{Scheme}://{BuildServerAddr(ip)}/bootscreen";
             // Boot-screen transfers are bounded by HTTP_TIMEOUT (120 s), because the HttpClient
             // itself has no timeout.
             using (var cts = new CancellationTokenSource(TimeSpan.FromSeconds(HTTP_TIMEOUT)))
@@ -637,7 +643,7 @@ namespace TransferClientLib
 
         public async Task<bool> SetBootScreenAsync(string ip, string filePath)
         {
-            string url = $"https://{BuildServerAddr(ip)}/bootscreen";
+            string url = $"{Scheme}://{BuildServerAddr(ip)}/bootscreen";
             using (var cts = new CancellationTokenSource(TimeSpan.FromSeconds(HTTP_TIMEOUT)))
             {
                 var result = await RunWithLoginAsync(url, () => UploadFileAsync(url, filePath, cts.Token));
@@ -647,7 +653,7 @@ namespace TransferClientLib
 
         public async Task<bool> ResetBootScreenAsync(string ip)
         {
-            string url = $"https://{BuildServerAddr(ip)}/bootscreen";
+            string url = $"{Scheme}://{BuildServerAddr(ip)}/bootscreen";
             var result = await RunWithLoginAsync(url, () => DeleteAsync<Progress>(url));
             return result.Success;
         }
@@ -661,7 +667,7 @@ namespace TransferClientLib
         /// <returns>True/False</returns>
         public async Task<bool> PostWirelessWifiSettingAsync(string ip, string interfaceName, string json)
         {
-            var url = $"https://{BuildServerAddr(ip)}/{interfaceName}";
+            var url = $"{Scheme}://{BuildServerAddr(ip)}/{interfaceName}";
             var result = await RunWithLoginAsync(url, () => PostAsync<Progress>(url, json));
             return result.Success;
         }
@@ -674,7 +680,7 @@ namespace TransferClientLib
         /// <returns>True/False</returns>
         public async Task<bool> SetVNCServerSettingAsync(string ip, string json)
         {
-            var url = $"https://{BuildServerAddr(ip)}/vncserversetting";
+            var url = $"{Scheme}://{BuildServerAddr(ip)}/vncserversetting";
             var result = await RunWithLoginAsync(url, () => PostAsync<Progress>(url, json));
             return result.Success;
         }
@@ -687,7 +693,7 @@ namespace TransferClientLib
         /// <returns>True/False</returns>
         public async Task<bool> SetNTPSettingAsync(string ip, string json)
         {
-            var url = $"https://{BuildServerAddr(ip)}/NTPsettings";
+            var url = $"{Scheme}://{BuildServerAddr(ip)}/NTPsettings";
             var result = await RunWithLoginAsync(url, () => PostAsync<Progress>(url, json));
             return result.Success;
         }
@@ -700,7 +706,7 @@ namespace TransferClientLib
         /// <returns>True/False</returns>
         public async Task<Tuple<bool, long>> TestNTPServerNameAsync(string ip, string json)
         {
-            var url = $"https://{BuildServerAddr(ip)}/NTPsettings";
+            var url = $"{Scheme}://{BuildServerAddr(ip)}/NTPsettings";
             var loginResult = await RunWithLoginAsync(url, () => PostAsync<NTPSyncInfo>(url, json));
             // If the response does not deserialize, the sync time is reported as 0 next to the
             // success flag.
@@ -1049,7 +1055,7 @@ namespace TransferClientLib
         {
             // Step 1. Get the loginId
             HttpResult<bool> loginResult = new HttpResult<bool>();
-            string url = $"https://{BuildServerAddr(ip)}/login";
+            string url = $"{Scheme}://{BuildServerAddr(ip)}/login";
             HttpResult<LoginModel> result = await GetAsync<LoginModel>(url);
             loginResult.Status = result.Status;
             // If the challenge request fails, only its status is returned and ResponseMessage
@@ -1144,7 +1150,7 @@ namespace TransferClientLib
             {
                 // Reports the size-limit message code for an HTTP 413 response. The result itself
                 // is returned unchanged.
-                TransferInProgressEvent?.Invoke(this, new TransferInProgressEventArgs((int)MessageCodes.PUT_ITEM_FILE_REACH_LIMIT, "", 0));
+                TransferInProgressEvent?.Invoke(this, new TransferInProgressEventArgs((int)MessageCodes.REQUESTENTITYTOOLARGE, "", 0));
             }
             else if (taskResult.Status == HttpStatusCodeEX.Forbidden) // 403
             {
@@ -1166,12 +1172,12 @@ namespace TransferClientLib
             }
             else if (taskResult.Status == HttpStatusCodeEX.CertInvalid)
             {
-                TransferInProgressEvent?.Invoke(this, new TransferInProgressEventArgs((int)MessageCodes.CERTIFICATION_INVALID, "", 0));
+                TransferInProgressEvent?.Invoke(this, new TransferInProgressEventArgs((int)MessageCodes.CERT_INVALID, "", 0));
             }
             else if (taskResult.Status == HttpStatusCodeEX.IOException) // Cannot close file because PC would shutdown it automatically when writing to it over the limit.
             {
                 // Set only by DownloadFileAsync when writing the local file fails.
-                TransferInProgressEvent?.Invoke(this, new TransferInProgressEventArgs((int)MessageCodes.IO_EXCEPITON, "", 0));
+                TransferInProgressEvent?.Invoke(this, new TransferInProgressEventArgs((int)MessageCodes.IO_EXCEPTION, "", 0));
             }
             return taskResult;
         }

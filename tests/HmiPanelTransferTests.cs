@@ -1,0 +1,84 @@
+using System;
+using System.IO;
+using Start;
+using Stubs.Devices;
+using Xunit;
+
+namespace Tests
+{
+    public class HmiPanelTransferTests
+    {
+        // The password of the stand-in panel the start runs.
+        const string Password = "panel";
+
+        static readonly string NL = Environment.NewLine;
+
+        static string File(int bytes)
+        {
+            string path = Path.GetTempFileName();
+            System.IO.File.WriteAllBytes(path, new byte[bytes]);
+            return path;
+        }
+
+        [Fact]
+        public void InfoJobReadsTheDeviceInformation()
+        {
+            string result = Host.Run("panel-info", Password);
+
+            Assert.Contains("port: Online", result);
+            Assert.Contains("Device Name: HMI panel (stand-in)", result);
+        }
+
+        [Fact]
+        public void LoginJobAsksAgainAfterAWrongPasswordAndCancelsOnceThePasswordsAreUsedUp()
+        {
+            Assert.EndsWith($"after LOGIN_ERROR wrong user or password{NL}logged in", Host.Run("panel-login", "wrong", Password));
+            Assert.EndsWith($"after LOGIN_ERROR wrong user or password{NL}not logged in", Host.Run("panel-login", "wrong"));
+        }
+
+        [Fact]
+        public void TransferJobFollowsTheInstallationToItsEnd()
+        {
+            string result = Host.Run("panel-transfer", Password, File(100000));
+
+            Assert.Contains("INSTALLING_PROJECT", result);
+            Assert.EndsWith($"DOWNLOAD_PROJECT_SUCCESSFUL 100%{NL}finished: DOWNLOAD_PROJECT_SUCCESSFUL{NL}transferred", result);
+        }
+
+        [Fact]
+        public void ProjectTooLargeForThePanelIsReportedAndFails()
+        {
+            using (HmiPanel panel = new HmiPanel(Password, capacity: 1000).Start())
+            {
+                string result = Host.Run("panel-transfer", "--panel", "http://" + panel.Address, Password, File(2000));
+
+                Assert.Contains("REQUESTENTITYTOOLARGE", result);
+                Assert.EndsWith($"finished: DOWNLOAD_PROJECT_FAILED{NL}not transferred", result);
+            }
+        }
+
+        [Fact]
+        public void BackupOfOnePanelRestoresItsSettingOnAnother()
+        {
+            string backup = Path.GetTempFileName();
+            using (HmiPanel panel = new HmiPanel(Password).Start())
+            {
+                string address = "http://" + panel.Address;
+                Assert.Contains($"saved{NL}NetworkDiscovery=True", Host.Run("panel-setting", "--panel", address, Password, "NetworkDiscovery=true"));
+                Assert.Contains("finished: BACKUP_END", Host.Run("panel-backup", "--panel", address, Password, "settingbackup", backup));
+            }
+
+            string result = Host.Run("panel-restore", Password, backup, "settingbackup");
+
+            Assert.Contains($"finished: RESTORED_SUCCESSFULLY{NL}restored{NL}NetworkDiscovery=True", result);
+        }
+
+        [Fact]
+        public void RestoreOfAFileThatIsNoBackupFails()
+        {
+            string result = Host.Run("panel-restore", Password, File(100), "fullbackup");
+
+            Assert.Contains($"finished: RESTORE_FAILED{NL}not restored{NL}NetworkDiscovery=False", result);
+        }
+    }
+}
