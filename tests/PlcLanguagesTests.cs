@@ -1,0 +1,46 @@
+using System;
+using Siemens.Welrator.PlcLanguages;
+using System.Text.RegularExpressions;
+using Start;
+using Xunit;
+
+namespace Tests
+{
+    public class PlcLanguagesTests
+    {
+        [Theory]
+        [InlineData("Date_Year_Month_Day", "D#2024-1-5", "\"D#2024-1-5\" at 0 Date=D Year=2024 Month=1 Day=5")]
+        [InlineData("Date_Year_Month_Day", "D#2024-1-5-", "no match")]
+        [InlineData("LTime_Sign_Days_Hours_Minutes_Seconds_Milliseconds", "LT#-1D2H3M4.5S", "\"LT#-1D2H3M4.5S\" at 0 LTime=LT Sign=- Days=1 Hours=2 Minutes=3 Seconds=4 SFrac=5")]
+        [InlineData("LTime_Sign_Days_Hours_Minutes_Seconds_Milliseconds", "LT#2M3H", "no match")]
+        [InlineData("HexType_SixteenHash", "W#16#1F", "\"W#16#\" at 0 HexType=W SixteenHash=16#")]
+        [InlineData("HexType_SixteenHash", "W#8#17", "no match")]
+        [InlineData("GermanAbsOperand", "MW 1_0", "\"MW 1_0\" at 0 AbsoluteOperand=MW 1_0 Byte=1_0 GermanRangeWord=MW")]
+        [InlineData("GermanAbsOperand", "MW 1__0", "no match")]
+        [InlineData("InternationalToken", "A I0.1 (* x *)", "\"A\" at 0 Identifier=A Ident=A\n\" \" at 1 Whitespace= \n\"I0.1\" at 2 AbsoluteOperand=I0.1 Byte=0 InternationalRangeBit=I Bit=1\n\" \" at 6 Whitespace= \n\"(* x *)\" at 7 CommentBlock=(* x *) NESTED= x ")]
+        [InlineData("GermanToken", "(* a (* b *)", "\"(\" at 0 Operation=(\n\"*\" at 1 Operation=*\n\" \" at 2 Whitespace= \n\"a\" at 3 Identifier=a Ident=a\n\" \" at 4 Whitespace= \n\"(* b *)\" at 5 CommentBlock=(* b *) NESTED= b ")]
+        public void RegexJobPrintsEachMatchWithItsNamedGroups(string regex, string text, string expected)
+        {
+            Assert.Equal(expected.Replace("\n", Environment.NewLine), Host.Run("regex", regex, text));
+        }
+
+        [Fact]
+        public void RegexJobNeedsAClassOfThePartAndOneText()
+        {
+            Assert.Throws<ArgumentException>(() => Host.Run("regex", "Regex", "x"));
+            Assert.Throws<ArgumentException>(() => Host.Run("regex", "GermanToken"));
+        }
+
+        [Fact]
+        public void InterpretedRunnerKeepsToTheSearchedRange()
+        {
+            var operand = new GermanAbsOperand();
+            Match inRange = operand.Match("x MW10 y", 2, 4);
+
+            Assert.Equal(new[] { 2, 4 }, new[] { inRange.Index, inRange.Groups["Byte"].Index });
+            Assert.False(operand.Match("x MW10 y", 2, 5).Success);
+            Match next = new GermanToken().Match("L MW10").NextMatch().NextMatch();
+            Assert.Equal("10@4", next.Groups["Byte"].Value + "@" + next.Groups["Byte"].Index);
+        }
+    }
+}
