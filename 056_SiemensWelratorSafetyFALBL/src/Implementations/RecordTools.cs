@@ -19,7 +19,7 @@ namespace Siemens.Welrator.Safety.F_AL.BL.Implementations
         /// <param name="byteIndex">The index of the byte in the data record, where the value starts or in case of WORD, DWORD or QWORD
         /// where the most significant byte is stored</param>
         /// <returns>The read value of the given type</returns>
-        public static T GetNumericValueFromDataRecord<T>(List<byte> dataRecord, int byteIndex)
+        public static T GetNumericValueFromDataRecord<T>(this List<byte> dataRecord, int byteIndex)
           where T : struct
         {
             // Each branch takes the big-endian bytes, reverses them and hands them to

@@ -36,6 +36,10 @@ namespace Siemens.Welrator.Safety.F_AL.BL.DataRecords.FAddrStartTimerDataRecords
                 dataRecord.Add(0);
                 List<byte> bytes = RecordTools.GetDataRecordFromNumericValue<uint>(_fAddrStartTimerData.SessionId);
                 dataRecord.AddRange(bytes);
+                if (dataRecord.Count != _header.BlockLength + 4) // + 4 for commandId and blocklen
+                {
+                    throw new FAL_Exception("size of header is incorrect");
+                }
                 return dataRecord;
             }
         }

@@ -41,6 +41,10 @@ namespace Siemens.Welrator.Safety.F_AL.BL.DataRecords.FAddrStartTimerDataRecords
                 dataRecord.AddRange(bytes_for_baseId);
                 List<byte> bytes_for_sessionId = RecordTools.GetDataRecordFromNumericValue<uint>(_fAddrStartTimerData.SessionId);
                 dataRecord.AddRange(bytes_for_sessionId);
+                if (dataRecord.Count != _header.BlockLength + 4) // + 4 for commandId and blocklen
+                {
+                    throw new FAL_Exception("size of header is incorrect");
+                }
                 return dataRecord;
             }
         }

@@ -8,17 +8,10 @@ namespace Siemens.Welrator.Safety.F_AL.BL.DataRecords.FBaseIdParameterDataRecord
     /// Reads the F-base-ID parameter record. The CRC is always the last 4 bytes, wherever the
     /// record ends.
     /// </summary>
-    public abstract class FBaseIdParameterDataRecordParser : IFBaseIdParameterDataRecordParser
+    // The record field, the constructor and the virtual properties that the versions below
+    // override stand in FBaseIdParameterDataRecordParser.cs.
+    public partial class FBaseIdParameterDataRecordParser : IFBaseIdParameterDataRecordParser
     {
-        protected List<byte> _dataRecord;
-
-        public abstract Int64 OnlineFBaseId { get; }
-        public abstract UInt32 OnlineFBaseIdCrc { get; }
-
-        public FBaseIdParameterDataRecordParser(List<byte> dataRecord)
-        {
-            _dataRecord = dataRecord;
-        }
     }
 
     /// <summary>

@@ -8,16 +8,16 @@ namespace Siemens.Welrator.Safety.F_AL.BL.DataRecords.FBaseIdParameterDataRecord
     /// <summary>
     /// Record layout: an 8-byte signed F-base ID at offset 0, followed by a 4-byte CRC at offset 8.
     /// </summary>
-    public class FBaseIdParameterDataRecordParser : IFBaseIdParameterDataRecordParser
+    public partial class FBaseIdParameterDataRecordParser : IFBaseIdParameterDataRecordParser
     {
-        private List<byte> _dataRecord;
+        protected List<byte> _dataRecord;
 
         public FBaseIdParameterDataRecordParser(List<byte> dataRecord)
         {
             _dataRecord = dataRecord;
         }
 
-        public long OnlineFBaseId
+        public virtual long OnlineFBaseId
         {
             get
             {
@@ -33,7 +33,7 @@ namespace Siemens.Welrator.Safety.F_AL.BL.DataRecords.FBaseIdParameterDataRecord
             }
         }
 
-        public uint OnlineFBaseIdCrc
+        public virtual uint OnlineFBaseIdCrc
         {
             get
             {

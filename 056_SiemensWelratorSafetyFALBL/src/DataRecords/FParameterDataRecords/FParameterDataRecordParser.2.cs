@@ -9,17 +9,10 @@ namespace Siemens.Welrator.Safety.F_AL.BL.DataRecords.FParameterDataRecords
     /// CV2 has 50 bytes length
     /// CV3 has 50 bytes length
     /// </summary>
-    public abstract class FParameterDataRecordParser : IFParameterDataRecordParser 
+    // The record field, the constructor and the virtual properties that the versions below
+    // override stand in FParameterDataRecordParser.cs.
+    public partial class FParameterDataRecordParser : IFParameterDataRecordParser 
     {
-        protected List<byte> _dataRecord;
-        public abstract UInt16 OnlineFSourceAddress { get; }
-        public abstract UInt16 OnlineFDestinationAddress { get; }
-        public abstract UInt32 OnlineFParCrc { get; }
-
-        public FParameterDataRecordParser(List<byte> dataRecord)
-        {
-            _dataRecord = dataRecord;
-        }
     }
 
     /// <summary>

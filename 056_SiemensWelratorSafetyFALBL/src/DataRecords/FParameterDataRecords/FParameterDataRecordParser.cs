@@ -9,9 +9,9 @@ namespace Siemens.Welrator.Safety.F_AL.BL.DataRecords.FParameterDataRecords
     /// Reads fields from a big-endian F-parameter record. Each getter checks the length first and
     /// throws FAL_Exception for a short record.
     /// </summary>
-    public class FParameterDataRecordParser : IFParameterDataRecordParser
+    public partial class FParameterDataRecordParser : IFParameterDataRecordParser
     {
-        private List<byte> _dataRecord;
+        protected List<byte> _dataRecord;
 
         public FParameterDataRecordParser(List<byte> dataRecord)
         {
@@ -21,7 +21,7 @@ namespace Siemens.Welrator.Safety.F_AL.BL.DataRecords.FParameterDataRecords
         /// <summary>
         /// The source address occupies bytes 2 and 3, so at least 4 bytes are required.
         /// </summary>
-        public ushort OnlineFSourceAddress
+        public virtual ushort OnlineFSourceAddress
         {
             get
             {
@@ -40,7 +40,7 @@ namespace Siemens.Welrator.Safety.F_AL.BL.DataRecords.FParameterDataRecords
         /// <summary>
         /// The destination address occupies bytes 4 and 5, so at least 6 bytes are required.
         /// </summary>
-        public ushort OnlineFDestinationAddress
+        public virtual ushort OnlineFDestinationAddress
         {
             get
             {
@@ -56,7 +56,7 @@ namespace Siemens.Welrator.Safety.F_AL.BL.DataRecords.FParameterDataRecords
             }
         }
 
-        public uint OnlineFParCrc
+        public virtual uint OnlineFParCrc
         {
             get
             {
