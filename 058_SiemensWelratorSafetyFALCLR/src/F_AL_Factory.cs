@@ -1,6 +1,8 @@
 using System;
 using System.Runtime.InteropServices;
 
+using Siemens.Welrator.Safety.F_AL.BL.Implementations;
+using Siemens.Welrator.Safety.F_AL.BL.Interfaces;
 using Siemens.Welrator.Safety.FAL.CLR.Internal;
 
 namespace Siemens.Welrator.Safety.FAL.CLR
@@ -12,23 +14,23 @@ namespace Siemens.Welrator.Safety.FAL.CLR
 	{
 		#region data members
 
-		unsafe private IFactory* m_factory;
-		unsafe private IDeviceOnlineAccess* m_DeviceOnlineAccess;
-		unsafe private Siemens.Welrator.Safety.FAL.CLR.Internal.TerminationRequest_Wrapper* m_TerminationRequest_Wrapper;
+		unsafe private IFactory m_factory;
+		unsafe private IDeviceOnlineAccess m_DeviceOnlineAccess;
+		unsafe private TerminationRequest m_TerminationRequest_Wrapper;
 		private ICyclicLedFlashManager m_cyclicLedFlashManager;
 		
 		#endregion
 
 		#region ctor and dtor
 
-        unsafe public F_AL_Factory( ICyclicLedFlashManager cyclicLedFlashManager, IDeviceOnlineAccess_Wrapper deviceOnlineAccess,
-            ITerminationRequest_Wrapper terminationRequestWrapper )
+        unsafe public F_AL_Factory( ICyclicLedFlashManager cyclicLedFlashManager, IDeviceOnlineAccess deviceOnlineAccess,
+            ITerminationRequest terminationRequestWrapper )
         {
 			m_cyclicLedFlashManager = cyclicLedFlashManager;
 			m_DeviceOnlineAccess = CreateDeviceOnlineAccess_Wrapper( deviceOnlineAccess );
 			m_TerminationRequest_Wrapper = CreateTermination_Wrapper( terminationRequestWrapper );
-			// Order matters: both native wrappers must exist before WrapOpen receives them.
-			m_factory = Externals.WrapOpen( m_DeviceOnlineAccess, m_TerminationRequest_Wrapper );
+			// Order matters: both wrappers must exist before the factory of the layer receives them.
+			m_factory = new Factory( m_DeviceOnlineAccess, m_TerminationRequest_Wrapper );
 			// Stops the GC from finalizing this instance while the native calls in the constructor
 			// are still running.
 			System.GC.KeepAlive(this);
@@ -39,18 +41,18 @@ namespace Siemens.Welrator.Safety.FAL.CLR
             ReleaseAllObjects();
         }
 
-		public virtual unsafe IModuleInformation_Wrapper CreateModuleInformation_Wrapper( IModulInformation* moduleInformation )
+		public virtual unsafe IModuleInformation_Wrapper CreateModuleInformation_Wrapper( IModuleInformation moduleInformation )
 		{
 			// Each call creates a new wrapper around the same pointer, and none of them frees it.
 			return new Siemens.Welrator.Safety.FAL.CLR.Internal.ModuleInformation_Wrapper( moduleInformation );
 		}
 
-		public virtual unsafe IOnlineOfflineComparisonResult_Wrapper CreateOnlineOfflineAddressesComparisonResult_Wrapper( IOnlineOfflineComparisonResult* onlineOfflineComparisonResult )
+		public virtual unsafe IOnlineOfflineComparisonResult_Wrapper CreateOnlineOfflineAddressesComparisonResult_Wrapper( IOnlineOfflineComparisonResult onlineOfflineComparisonResult )
 		{
 			return new Siemens.Welrator.Safety.FAL.CLR.Internal.OnlineOfflineComparisonResult_Wrapper( onlineOfflineComparisonResult );
 		}
 
-		public virtual unsafe IBackplaneBusMasterInformation_Wrapper CreateBackplaneBusMasterInformation_Wrapper( IBackplaneBusMasterInformation* backplaneBusMasterInformation )
+		public virtual unsafe IBackplaneBusMasterInformation_Wrapper CreateBackplaneBusMasterInformation_Wrapper( IBackplaneBusMasterInformation backplaneBusMasterInformation )
 		{
 			return new Siemens.Welrator.Safety.FAL.CLR.Internal.BackplaneBusMasterInformation_Wrapper( backplaneBusMasterInformation );
 		}
@@ -59,39 +61,19 @@ namespace Siemens.Welrator.Safety.FAL.CLR
 		/// Neither the factory nor the flash manager given here is checked against this factory's
 		/// own fields.
 		/// </summary>
-		public unsafe IBackplaneBusMaster_Wrapper CreateNewBackplaneBusMaster_Wrapper( IF_AL_Factory factory, IBackplaneBusMaster* backplaneBusMaster,
+		public unsafe IBackplaneBusMaster_Wrapper CreateNewBackplaneBusMaster_Wrapper( IF_AL_Factory factory, IBackplaneBusMaster backplaneBusMaster,
 			ICyclicLedFlashManager cyclicLedFlashManager )
 		{
 			return new Siemens.Welrator.Safety.FAL.CLR.Internal.BackplaneBusMaster_Wrapper( factory, backplaneBusMaster, cyclicLedFlashManager );
 		}
 
-		public unsafe IDeviceOnlineAccess* CreateDeviceOnlineAccess_Wrapper( IDeviceOnlineAccess_Wrapper deviceOnlineAccess )
+		/// <summary>
+		/// Wraps the caller's device access so that an exception it throws reaches the layer as a
+		/// failed read or write.
+		/// </summary>
+		public unsafe IDeviceOnlineAccess CreateDeviceOnlineAccess_Wrapper( IDeviceOnlineAccess deviceOnlineAccess )
 		{
-			Siemens.Welrator.Safety.FAL.CLR.Internal.DeviceOnlineAccess_Wrapper* memory =
-				(Siemens.Welrator.Safety.FAL.CLR.Internal.DeviceOnlineAccess_Wrapper*)Externals.NativeNew( 24 );
-			bool constructed = false;
-			Siemens.Welrator.Safety.FAL.CLR.Internal.DeviceOnlineAccess_Wrapper* deviceOnlineAccessWrapper;
-
-			try
-			{
-				// When allocation fails, this returns null instead of throwing, so callers must
-				// check for a null pointer.
-				if( memory != null )
-					deviceOnlineAccessWrapper = Externals.ConstructDeviceOnlineAccess_Wrapper( memory, deviceOnlineAccess );
-				else
-					deviceOnlineAccessWrapper = null;
-
-				// This point is reached only when the constructor call did not throw; if it threw,
-				// finally frees the raw memory so it does not leak.
-				constructed = true;
-			}
-			finally
-			{
-				if( !constructed )
-					Externals.NativeDelete( memory, 24 );
-			}
-
-			return (IDeviceOnlineAccess*)deviceOnlineAccessWrapper;
+			return new DeviceOnlineAccess( deviceOnlineAccess );
 		}
 
 		[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]

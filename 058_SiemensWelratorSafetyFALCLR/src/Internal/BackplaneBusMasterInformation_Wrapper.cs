@@ -1,5 +1,6 @@
 using System;
 
+using Siemens.Welrator.Safety.F_AL.BL.Interfaces;
 using Siemens.Welrator.Safety.FAL.CLR.Internal;
 
 namespace Siemens.Welrator.Safety.FAL.CLR.Internal
@@ -17,9 +18,9 @@ namespace Siemens.Welrator.Safety.FAL.CLR.Internal
 		/// Raw pointer into the native layer; this wrapper only stores it and never frees it, so
 		/// the native side must outlive every use of this object.
 		/// </summary>
-		unsafe private IBackplaneBusMasterInformation* m_BackplaneBusMasterInformation;
+		unsafe private IBackplaneBusMasterInformation m_BackplaneBusMasterInformation;
 		/// <summary>
-		/// Never assigned in the shown code, so it stays null.
+		/// Read from the native bus master information on first use, then kept.
 		/// </summary>
 		private string m_SerialNumber;
 
@@ -32,7 +33,7 @@ namespace Siemens.Welrator.Safety.FAL.CLR.Internal
 		/// Argument "backplaneBusMasterInformation" is the pointer to the 
 		/// backplane bus master information of the native c++ wrapper.
 		/// </summary>
-		unsafe public BackplaneBusMasterInformation_Wrapper( IBackplaneBusMasterInformation* backplaneBusMasterInformation )
+		unsafe public BackplaneBusMasterInformation_Wrapper( IBackplaneBusMasterInformation backplaneBusMasterInformation )
 		{
 			m_BackplaneBusMasterInformation = backplaneBusMasterInformation;
 		}
@@ -64,6 +65,20 @@ namespace Siemens.Welrator.Safety.FAL.CLR.Internal
 
 		
 		#endregion
+
+		/// <summary>
+		/// The serial number of the backplane bus master (station serial number).
+		/// </summary>
+		public virtual string SerialNumber
+		{
+			get
+			{
+				if( Object.ReferenceEquals( m_SerialNumber, null ) )
+					m_SerialNumber = m_BackplaneBusMasterInformation.SerialNumber;
+
+				return m_SerialNumber;
+			}
+		}
 	};
 
 

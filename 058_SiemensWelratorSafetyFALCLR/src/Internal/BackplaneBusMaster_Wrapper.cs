@@ -1,5 +1,6 @@
 using System;
 
+using Siemens.Welrator.Safety.F_AL.BL.Interfaces;
 using Siemens.Welrator.Safety.FAL.CLR.Internal;
 
 namespace Siemens.Welrator.Safety.FAL.CLR.Internal
@@ -14,7 +15,7 @@ namespace Siemens.Welrator.Safety.FAL.CLR.Internal
 		/// Native pointer handed on to every module created by this bus master; its lifetime is
 		/// owned by the native side.
 		/// </summary>
-		unsafe private IBackplaneBusMaster* m_backplaneBusMaster;
+		unsafe private IBackplaneBusMaster m_backplaneBusMaster;
 		unsafe private ICyclicLedFlashManager m_cyclicLedFlashManager;
         /// <summary>
         /// Module wrappers are built through the factory interface, so the factory decides which
@@ -26,7 +27,7 @@ namespace Siemens.Welrator.Safety.FAL.CLR.Internal
 		/// The constructor of the BackplaneBusMaster_Wrapper class. Argument "backplaneBusMaster" is the
 		/// pointer to the backplane bus master of the native c++ wrapper.
 		/// </summary>
-		unsafe public BackplaneBusMaster_Wrapper( IF_AL_Factory factory, IBackplaneBusMaster* backplaneBusMaster,  ICyclicLedFlashManager cyclicLedFlashManager )
+		unsafe public BackplaneBusMaster_Wrapper( IF_AL_Factory factory, IBackplaneBusMaster backplaneBusMaster,  ICyclicLedFlashManager cyclicLedFlashManager )
 		{
             m_factory = factory;
             m_backplaneBusMaster = backplaneBusMaster;
@@ -39,6 +40,14 @@ namespace Siemens.Welrator.Safety.FAL.CLR.Internal
 
 		unsafe void BeforeDestruct( )
 		{
+		}
+
+		/// <summary>
+		/// Reads the information of the backplane bus master, its serial number.
+		/// </summary>
+		public virtual IBackplaneBusMasterInformation_Wrapper LoadBackplaneBusMasterInformation( )
+		{
+			return m_factory.CreateBackplaneBusMasterInformation_Wrapper( m_backplaneBusMaster.LoadBackplaneBusMasterInformation() );
 		}
 
 		/// <summary>

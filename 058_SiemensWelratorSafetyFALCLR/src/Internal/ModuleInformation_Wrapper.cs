@@ -1,6 +1,8 @@
 using System;
 using System.Runtime.InteropServices;
 
+using Siemens.Welrator.Safety.F_AL.BL.Implementations;
+using Siemens.Welrator.Safety.F_AL.BL.Interfaces;
 using Siemens.Welrator.Safety.FAL.CLR.Internal;
 
 namespace Siemens.Welrator.Safety.FAL.CLR.Internal
@@ -15,15 +17,33 @@ namespace Siemens.Welrator.Safety.FAL.CLR.Internal
         /// <summary>
         /// Stored pointer only; no path shown ever frees it.
         /// </summary>
-        unsafe private IModulInformation* m_moduleInformation;
+        unsafe private IModuleInformation m_moduleInformation;
 
 		/// <summary>
 		/// Creates the wrapper for the given native module information.
 		/// </summary>
-        unsafe public ModuleInformation_Wrapper( IModulInformation* moduleInformation )
+        unsafe public ModuleInformation_Wrapper( IModuleInformation moduleInformation )
 		{
 			m_moduleInformation = moduleInformation;
 		}
+
+        /// <summary>
+        /// The command version the F-Module supports; all commands later sent to it use it.
+        /// </summary>
+        public virtual System.UInt16 CommandVersion
+        {
+            get { return m_moduleInformation.CommandVersion; }
+        }
+
+        public virtual System.UInt32 SessionId
+        {
+            get { return m_moduleInformation.SessionId; }
+        }
+
+        public virtual ModuleStatus ModuleStatus
+        {
+            get { return m_moduleInformation.ModuleStatus; }
+        }
 
         private void BeforeDestruct()
         {

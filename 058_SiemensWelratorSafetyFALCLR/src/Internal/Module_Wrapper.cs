@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
+using Siemens.Welrator.Safety.F_AL.BL.Interfaces;
 using Siemens.Welrator.Safety.FAL.CLR.Internal;
 
 namespace Siemens.Welrator.Safety.FAL.CLR.Internal
@@ -16,7 +17,7 @@ namespace Siemens.Welrator.Safety.FAL.CLR.Internal
         /// <summary>
         /// Native module pointer; never freed by this wrapper.
         /// </summary>
-        unsafe private IModule* m_module;
+        unsafe private IModule m_module;
 		unsafe private ICyclicLedFlashManager m_cyclicLedFlashManager;
 
 		#endregion
@@ -26,7 +27,7 @@ namespace Siemens.Welrator.Safety.FAL.CLR.Internal
 		/// <summary>
 		/// Holds an F-Module.
 		/// </summary>
-		unsafe public Module_Wrapper( IF_AL_Factory factory, IModule* module, ICyclicLedFlashManager cyclicLedFlashManager)
+		unsafe public Module_Wrapper( IF_AL_Factory factory, IModule module, ICyclicLedFlashManager cyclicLedFlashManager)
 		{
             m_factory = factory;
             m_module = module;
@@ -35,6 +36,53 @@ namespace Siemens.Welrator.Safety.FAL.CLR.Internal
 
 		private void BeforeDestruct( )
 		{
+		}
+
+		public virtual IModuleInformation_Wrapper LoadModuleInformation( )
+		{
+			return m_factory.CreateModuleInformation_Wrapper( m_module.LoadModuleInformation() );
+		}
+
+		/// <summary>
+		/// Reads the F-parameter record of the F-Module from the given record index and compares it
+		/// with the addresses of this module and the given CRC.
+		/// </summary>
+		public virtual IOnlineOfflineComparisonResult_Wrapper CompareOnlineOfflineParameters( System.UInt32 fParameterDataRecordIndex, System.UInt32 fParCrc )
+		{
+			return m_factory.CreateOnlineOfflineAddressesComparisonResult_Wrapper(
+				m_module.CompareOnlineOfflineParameters( fParameterDataRecordIndex, fParCrc ) );
+		}
+
+		[return: MarshalAs(UnmanagedType.U1)]
+		public virtual bool LedFlash( )
+		{
+			return m_module.LedFlash();
+		}
+
+		/// <summary>
+		/// Flashes the LED once and, when that worked, hands this module to the cyclic LED flash
+		/// manager.
+		/// </summary>
+		[return: MarshalAs(UnmanagedType.U1)]
+		public virtual bool Blink( )
+		{
+			bool isSuccessful = LedFlash();
+
+			if( isSuccessful )
+				m_cyclicLedFlashManager.AddModule( this );
+
+			return isSuccessful;
+		}
+
+		/// <summary>
+		/// Stops the cyclic flashing first, then cancels the address assignment on the F-Module.
+		/// </summary>
+		[return: MarshalAs(UnmanagedType.U1)]
+		public virtual bool Cancel( )
+		{
+			m_cyclicLedFlashManager.RemoveModule( this );
+
+			return m_module.Cancel();
 		}
 
 		/// <summary>

@@ -1,4 +1,5 @@
 using System;
+using Siemens.Welrator.Safety.F_AL.BL.Interfaces;
 
 namespace Siemens.Welrator.Safety.FAL.CLR.Internal
 {
@@ -8,10 +9,31 @@ namespace Siemens.Welrator.Safety.FAL.CLR.Internal
 	/// </summary>
 	public class OnlineOfflineComparisonResult_Wrapper : IOnlineOfflineComparisonResult_Wrapper, IDisposable
 	{
+		unsafe private IOnlineOfflineComparisonResult m_onlineOfflineComparisonResult;
+
 		/// <summary>
-		/// No constructor sets this field in this type, so it is always null here.
+		/// Wraps the comparison result of the layer.
 		/// </summary>
-		unsafe private IOnlineOfflineComparisonResult* m_onlineOfflineComparisonResult;
+		unsafe public OnlineOfflineComparisonResult_Wrapper( IOnlineOfflineComparisonResult onlineOfflineComparisonResult )
+		{
+			m_onlineOfflineComparisonResult = onlineOfflineComparisonResult;
+		}
+
+		public virtual System.UInt16 OnlineFSourceAddress { get { return m_onlineOfflineComparisonResult.OnlineFSourceAddress; } }
+
+		public virtual System.UInt16 OfflineFSourceAddress { get { return m_onlineOfflineComparisonResult.OfflineFSourceAddress; } }
+
+		public virtual System.UInt16 OnlineFDestinationAddress { get { return m_onlineOfflineComparisonResult.OnlineFDestinationAddress; } }
+
+		public virtual System.UInt16 OfflineFDestinationAddress { get { return m_onlineOfflineComparisonResult.OfflineFDestinationAddress; } }
+
+		public virtual System.UInt32 OnlineFParCrc { get { return m_onlineOfflineComparisonResult.OnlineFParCrc; } }
+
+		public virtual System.UInt32 OfflineFParCrc { get { return m_onlineOfflineComparisonResult.OfflineFParCrc; } }
+
+		public virtual bool OnlineOfflineAddressesEquality { get { return m_onlineOfflineComparisonResult.OnlineOfflineAddressesEquality; } }
+
+		public virtual bool OnlineOfflineCrcEquality { get { return m_onlineOfflineComparisonResult.OnlineOfflineCrcEquality; } }
 
         private void BeforeDestruct()
         {
