@@ -94,6 +94,14 @@ namespace Syncfusion.Windows.Forms.Tools
 		private ArrayList childControls;
 		#endregion
 
+		/// <summary>
+		/// Initializes a new instance of the <see cref="TabControlAdv"/> class.
+		/// </summary>
+		public TabControlAdv()
+		{
+			Init();
+		}
+
 		#region Events
 		
 		/// <summary>

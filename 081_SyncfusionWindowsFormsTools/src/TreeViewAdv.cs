@@ -543,8 +543,9 @@ namespace Syncfusion.Windows.Forms.Tools
 				BorderStyle bsStyle = this.borderStyle;
 				// With an active theme and a themed border, a 3D border is requested from the
 				// window as a single-line border so the non-client area stays one pixel wide,
-				// matching NonClientPaint.
-				if (bsStyle == BorderStyle.Fixed3D  && this.ThemesEnabled && XPThemes.IsThemedOS && XPThemes.IsThemeActive && XPThemes.IsAppThemed && this.themedBorder)
+				// matching NonClientPaint. Mono's Control constructor asks for CreateParams before
+				// this constructor has made the styles, so the theme tests come first.
+				if (bsStyle == BorderStyle.Fixed3D && XPThemes.IsThemedOS && XPThemes.IsThemeActive && XPThemes.IsAppThemed && this.ThemesEnabled && this.themedBorder)
 				{
 					bsStyle = BorderStyle.FixedSingle;
 				}

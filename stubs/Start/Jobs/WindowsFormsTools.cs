@@ -1,0 +1,261 @@
+// Jobs of the Windows Forms controls (part 081): a form that shows them, and what each control
+// does on its own (tabs added and selected, a font chosen, tree nodes expanded, a combo item found).
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Syncfusion.Windows.Forms.Tools;
+
+namespace Start.Jobs
+{
+    static class WindowsFormsTools
+    {
+        [Job("controls-form", "[MILLISECONDS] - shows a form with every control of the part for a while (1500 ms), closes it and prints what it showed")]
+        static string ControlsForm(string[] args)
+        {
+            int milliseconds = args.Length > 0 ? int.Parse(args[0]) : 1500;
+            return OnUiThread(() =>
+            {
+                using (Form form = new Form { Text = "Controls", ClientSize = new Size(640, 420), StartPosition = FormStartPosition.Manual, Location = new Point(10, 10) })
+                {
+                    TabControlAdv tabs = new TabControlAdv { Bounds = new Rectangle(8, 8, 300, 140) };
+                    foreach (string name in new[] { "General", "Tags", "Alarms" })
+                    {
+                        tabs.TabPages.Add(new TabPageAdv(name));
+                    }
+                    tabs.SelectedIndex = 1;
+                    AHTabControlBase autoHide = new AHTabControlBase { Bounds = new Rectangle(8, 156, 300, 30) };
+                    autoHide.TabPages.Add(new AHTabPage(null, "Output", -1));
+                    autoHide.TabPages.Add(new AHTabPage(null, "Errors", -1));
+                    TreeViewAdv tree = BuildTree(new[] { "Project/PLC_1/Program blocks", "Project/PLC_1/Tags", "Project/HMI_1/Screens" });
+                    tree.Bounds = new Rectangle(8, 194, 300, 200);
+                    tree.GetNodeFromPath("Project").Expand();
+                    tree.GetNodeFromPath("Project/PLC_1").Expand();
+                    tree.SelectedNode = tree.GetNodeFromPath("Project/PLC_1/Tags");
+                    ComboBoxAdv combo = new ComboBoxAdv { Bounds = new Rectangle(320, 8, 200, 20) };
+                    combo.Items.AddRange(new object[] { "Bool", "Int", "Real" });
+                    combo.SelectedIndex = 2;
+                    FontComboBox fontCombo = new FontComboBox { Bounds = new Rectangle(320, 40, 200, 24) };
+                    fontCombo.SelectedIndex = 0;
+                    FontListBox fontList = new FontListBox { Bounds = new Rectangle(320, 72, 200, 150) };
+                    fontList.SelectedIndex = fontList.Items.Count - 1;
+
+                    Control[] controls = { tabs, autoHide, tree, combo, fontCombo, fontList };
+                    Dictionary<Control, int> paints = controls.ToDictionary(c => c, c => 0);
+                    foreach (Control control in controls)
+                    {
+                        CountPaints(control, control, paints);
+                    }
+                    form.Controls.AddRange(controls);
+
+                    Exception failure = null;
+                    ThreadExceptionEventHandler failed = (s, e) =>
+                    {
+                        failure = failure ?? e.Exception;
+                        form.Close();
+                    };
+                    System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = Math.Max(1, milliseconds) };
+                    string shown = null;
+                    string Painted(Control c) => paints[c] > 0 ? "painted" : "not painted";
+                    timer.Tick += (s, e) =>
+                    {
+                        timer.Stop();
+                        shown = string.Join(Environment.NewLine,
+                            $"form '{form.Text}' shown for {milliseconds} ms",
+                            $"TabControlAdv: {TabNames(tabs)}; selected {tabs.SelectedTab.Text}; {Painted(tabs)}",
+                            $"AHTabControlBase: {TabNames(autoHide)}; {Painted(autoHide)}",
+                            $"TreeViewAdv: rows {string.Join(", ", Rows(tree).Select(n => n.Text))}; selected {tree.SelectedNode.Text}; {Painted(tree)}",
+                            $"ComboBoxAdv: {combo.Items.Count} items; selected {combo.Text}; {Painted(combo)}",
+                            $"FontComboBox: {fontCombo.Items.Count} fonts; selected {fontCombo.Text}; {Painted(fontCombo)}",
+                            $"FontListBox: {fontList.Items.Count} fonts; selected {fontList.Text}; {Painted(fontList)}");
+                        form.Close();
+                    };
+                    form.Shown += (s, e) => timer.Start();
+                    Application.ThreadException += failed;
+                    try
+                    {
+                        Application.Run(form);
+                    }
+                    finally
+                    {
+                        Application.ThreadException -= failed;
+                        timer.Dispose();
+                    }
+                    if (failure != null)
+                    {
+                        throw new InvalidOperationException("the form failed while shown: " + failure.Message, failure);
+                    }
+                    return shown;
+                }
+            });
+        }
+
+        [Job("tabs-select", "NAME,NAME,... INDEX - adds tabs (a name starting with '-' is a disabled tab), selects one and keeps the selection on a selectable tab")]
+        static string TabsSelect(string[] args)
+        {
+            string[] names = args[0].Split(',');
+            int index = int.Parse(args[1]);
+            return OnUiThread(() =>
+            {
+                using (TabControlAdv tabs = new TabControlAdv())
+                {
+                    List<string> events = new List<string>();
+                    tabs.CreateControl();
+                    foreach (string name in names)
+                    {
+                        tabs.TabPages.Add(new TabPageAdv(name.TrimStart('-')) { TabEnabled = !name.StartsWith("-") });
+                    }
+                    tabs.SelectedIndexChanging += (s, e) => events.Add($"changing to {e.NewSelectedIndex}");
+                    tabs.SelectedIndexChanged += (s, e) => events.Add($"changed to {tabs.SelectedIndex}");
+                    tabs.SelectedIndex = index;
+                    tabs.ValidateSelectedIndex();
+                    return string.Join(Environment.NewLine,
+                        $"tabs: {TabNames(tabs)}",
+                        $"selected: {tabs.SelectedIndex} {tabs.SelectedTab.Text}",
+                        $"events: {string.Join(", ", events)}");
+                }
+            });
+        }
+
+        [Job("font-choose", "FAMILY - chooses an installed font family in a FontComboBox and a FontListBox")]
+        static string FontChoose(string[] args)
+        {
+            string family = args[0];
+            return OnUiThread(() =>
+            {
+                using (FontComboBox combo = new FontComboBox())
+                using (FontListBox list = new FontListBox())
+                {
+                    int comboIndex = combo.FindStringExact(family), listIndex = list.FindStringExact(family);
+                    if (comboIndex < 0 || listIndex < 0)
+                    {
+                        throw new ArgumentException($"no installed font family '{family}'");
+                    }
+                    combo.SelectedIndex = comboIndex;
+                    list.SelectedIndex = listIndex;
+                    return string.Join(Environment.NewLine,
+                        $"FontComboBox: {combo.SelectedItem} ({comboIndex + 1} of {combo.Items.Count})",
+                        $"FontListBox: {list.SelectedItem} ({listIndex + 1} of {list.Items.Count})");
+                }
+            });
+        }
+
+        [Job("tree-expand", "PATH,PATH,... [PATH...] - builds a tree from '/'-separated node paths, expands the nodes named after it and prints the rows shown")]
+        static string TreeExpand(string[] args)
+        {
+            return OnUiThread(() =>
+            {
+                using (TreeViewAdv tree = BuildTree(args[0].Split(',')))
+                {
+                    List<string> events = new List<string>();
+                    tree.BeforeExpand += (s, e) => events.Add("expanding " + e.Node.Text);
+                    tree.AfterExpand += (s, e) => events.Add("expanded " + e.Node.Text);
+                    foreach (string path in args.Skip(1))
+                    {
+                        TreeNodeAdv node = tree.GetNodeFromPath(path) ?? throw new ArgumentException($"no node '{path}'");
+                        node.Expand();
+                    }
+                    IEnumerable<string> rows = Rows(tree).Select(n =>
+                        new string(' ', 2 * (n.Level - 1)) + (n.HasChildren ? n.Expanded ? "- " : "+ " : "  ") + n.Text);
+                    return string.Join(Environment.NewLine, rows.Concat(new[] { "events: " + string.Join(", ", events) }));
+                }
+            });
+        }
+
+        [Job("combo-select", "ITEM,ITEM,... TEXT - selects the item TEXT names in a ComboBoxAdv (exactly, else the first that starts with it)")]
+        static string ComboSelect(string[] args)
+        {
+            return OnUiThread(() =>
+            {
+                using (ComboBoxAdv combo = new ComboBoxAdv())
+                {
+                    combo.Items.AddRange(args[0].Split(','));
+                    int index = combo.FindStringExact(args[1]);
+                    if (index < 0)
+                    {
+                        index = combo.FindString(args[1]);
+                    }
+                    if (index < 0)
+                    {
+                        throw new ArgumentException($"no item '{args[1]}'");
+                    }
+                    combo.SelectedIndex = index;
+                    return $"selected {combo.SelectedIndex}: {combo.Text}";
+                }
+            });
+        }
+
+        /// <summary>Counts the paints of a control and of the controls inside it.</summary>
+        static void CountPaints(Control control, Control counted, Dictionary<Control, int> paints)
+        {
+            control.Paint += (s, e) => paints[counted]++;
+            foreach (Control child in control.Controls)
+            {
+                CountPaints(child, counted, paints);
+            }
+        }
+
+        static TreeViewAdv BuildTree(IEnumerable<string> paths)
+        {
+            TreeViewAdv tree = new TreeViewAdv { PathSeparator = "/" };
+            foreach (string path in paths)
+            {
+                TreeNodeAdv parent = tree.Root;
+                string sofar = null;
+                foreach (string text in path.Split('/'))
+                {
+                    sofar = sofar == null ? text : sofar + "/" + text;
+                    TreeNodeAdv node = tree.GetNodeFromPath(sofar);
+                    if (node == null)
+                    {
+                        node = new TreeNodeAdv(text);
+                        parent.Nodes.Add(node);
+                    }
+                    parent = node;
+                }
+            }
+            return tree;
+        }
+
+        static IEnumerable<TreeNodeAdv> Rows(TreeViewAdv tree)
+        {
+            for (int row = 1; tree.RowIndexToNode(row) is TreeNodeAdv node; row++)
+            {
+                yield return node;
+            }
+        }
+
+        static string TabNames(TabControlAdv tabs)
+        {
+            return string.Join(", ", tabs.TabPages.Cast<TabPageAdv>().Select(p => p.TabEnabled ? p.Text : p.Text + " (disabled)"));
+        }
+
+        /// <summary>Runs window work on a thread of its own, as a program's UI thread.</summary>
+        static string OnUiThread(Func<string> work)
+        {
+            string result = null;
+            Exception error = null;
+            Thread thread = new Thread(() =>
+            {
+                try
+                {
+                    result = work();
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            thread.Join();
+            if (error != null)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
+            }
+            return result;
+        }
+    }
+}
