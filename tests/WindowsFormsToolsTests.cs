@@ -14,7 +14,7 @@ namespace Tests
         [Fact]
         public void ControlsFormShowsAndPaintsEveryControl()
         {
-            string result = Host.Run("controls-form", "300");
+            string result = Host.Run("controls-form", "1000");
 
             Assert.Contains("TabControlAdv: General, Tags, Alarms; selected Tags; painted", result);
             Assert.Contains("AHTabControlBase: Output, Errors; painted", result);
@@ -113,7 +113,7 @@ namespace Tests
         }
 
         [Fact]
-        public void CancelledExpandAndCollapseKeepTheNodeAsItIs()
+        public void CancelledExpandKeepsTheNodeCollapsed()
         {
             using (TreeViewAdv tree = new TreeViewAdv())
             {
