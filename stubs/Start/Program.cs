@@ -46,6 +46,15 @@ namespace Start
 
         public static void Load()
         {
+            // Tests run in parallel: one of them loads, the others wait for it.
+            lock (Parts)
+            {
+                LoadOnce();
+            }
+        }
+
+        static void LoadOnce()
+        {
             if (Parts.Count > 0)
             {
                 return;

@@ -1,0 +1,7 @@
+// Stands in for the host framework's object frame: a data type of the meta model.
+namespace Siemens.Automation.ObjectFrame.Meta
+{
+    public interface IDataTypeInfo
+    {
+    }
+}

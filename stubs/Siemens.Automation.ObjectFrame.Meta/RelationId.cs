@@ -1,0 +1,37 @@
+// Stands in for the host framework's object frame: the id of a relation of the meta model.
+using System;
+using System.Globalization;
+
+namespace Siemens.Automation.ObjectFrame.Meta
+{
+    [Serializable]
+    public struct RelationId : IEquatable<RelationId>
+    {
+        readonly int m_Id;
+
+        internal RelationId(int id)
+        {
+            m_Id = id;
+        }
+
+        public bool Equals(RelationId other)
+        {
+            return m_Id == other.m_Id;
+        }
+
+        public override bool Equals(object obj)
+        {
+            return obj is RelationId other && Equals(other);
+        }
+
+        public override int GetHashCode()
+        {
+            return m_Id;
+        }
+
+        public override string ToString()
+        {
+            return m_Id.ToString(CultureInfo.InvariantCulture);
+        }
+    }
+}

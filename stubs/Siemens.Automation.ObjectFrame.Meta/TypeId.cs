@@ -1,0 +1,37 @@
+// Stands in for the host framework's object frame: the id of an object type of the meta model.
+using System;
+using System.Globalization;
+
+namespace Siemens.Automation.ObjectFrame.Meta
+{
+    [Serializable]
+    public struct TypeId : IEquatable<TypeId>
+    {
+        readonly int m_Id;
+
+        internal TypeId(int id)
+        {
+            m_Id = id;
+        }
+
+        public bool Equals(TypeId other)
+        {
+            return m_Id == other.m_Id;
+        }
+
+        public override bool Equals(object obj)
+        {
+            return obj is TypeId other && Equals(other);
+        }
+
+        public override int GetHashCode()
+        {
+            return m_Id;
+        }
+
+        public override string ToString()
+        {
+            return m_Id.ToString(CultureInfo.InvariantCulture);
+        }
+    }
+}

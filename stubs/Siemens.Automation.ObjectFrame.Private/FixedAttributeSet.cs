@@ -1,0 +1,64 @@
+// Stands in for the host framework's object frame: the base of the generated attribute sets. Each
+// attribute is a numbered slot of the set, kept on the object, so every set over one object sees the
+// same values.
+using System;
+using Siemens.Automation.ObjectFrame.Meta;
+
+namespace Siemens.Automation.ObjectFrame.Private
+{
+    public abstract class FixedAttributeSet : IAttributeSet
+    {
+        readonly CoreObjectInMemory m_CoreObject;
+        readonly AttributeSetId m_AttributeSetId;
+
+        protected FixedAttributeSet(ICoreObject coreObject, AttributeSetId attributeSetId)
+        {
+            m_CoreObject = (CoreObjectInMemory)coreObject;
+            m_AttributeSetId = attributeSetId;
+        }
+
+        /// <summary>Objects in memory have no state to enter; the null result is a valid using target.</summary>
+        protected IDisposable StateEnterForRead()
+        {
+            return null;
+        }
+
+        protected object ProtectedGetAttribute(int index)
+        {
+            return m_CoreObject.GetValue(m_AttributeSetId, index);
+        }
+
+        protected bool ProtectedGetAttributeBool(int index) => Get<bool>(index);
+
+        protected byte ProtectedGetAttributeByte(int index) => Get<byte>(index);
+
+        protected short ProtectedGetAttributeInt16(int index) => Get<short>(index);
+
+        protected ushort ProtectedGetAttributeUInt16(int index) => Get<ushort>(index);
+
+        protected int ProtectedGetAttributeInt32(int index) => Get<int>(index);
+
+        protected uint ProtectedGetAttributeUInt32(int index) => Get<uint>(index);
+
+        protected long ProtectedGetAttributeInt64(int index) => Get<long>(index);
+
+        protected ulong ProtectedGetAttributeUInt64(int index) => Get<ulong>(index);
+
+        protected string ProtectedGetAttributeString(int index) => Get<string>(index);
+
+        protected DateTime ProtectedGetAttributeDateTime(int index) => Get<DateTime>(index);
+
+        protected Guid ProtectedGetAttributeGuid(int index) => Get<Guid>(index);
+
+        protected void ProtectedSetAttributeWithStateHandling(int index, object value, bool ignoreEqualValue, bool raiseAttributeEvents, bool normal)
+        {
+            m_CoreObject.SetValue(m_AttributeSetId, index, value);
+        }
+
+        T Get<T>(int index)
+        {
+            object value = ProtectedGetAttribute(index);
+            return value == null ? default(T) : (T)value;
+        }
+    }
+}

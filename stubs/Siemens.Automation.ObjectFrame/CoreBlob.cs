@@ -1,0 +1,36 @@
+// Stands in for the host framework's object frame: a block of bytes as an attribute value, stored and
+// handed out as a copy.
+using System;
+
+namespace Siemens.Automation.ObjectFrame
+{
+    [Serializable]
+    public class CoreBlob : ICloneable
+    {
+        byte[] m_Data;
+
+        public CoreBlob()
+            : this(new byte[0])
+        {
+        }
+
+        public CoreBlob(byte[] data)
+        {
+            m_Data = (byte[])data.Clone();
+        }
+
+        public long Length => m_Data.Length;
+
+        public byte[] ReadToArray()
+        {
+            return (byte[])m_Data.Clone();
+        }
+
+        public object Clone()
+        {
+            var copy = (CoreBlob)MemberwiseClone();
+            copy.m_Data = ReadToArray();
+            return copy;
+        }
+    }
+}

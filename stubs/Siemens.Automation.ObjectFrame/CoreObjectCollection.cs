@@ -1,0 +1,9 @@
+// Stands in for the host framework's object frame: the plain list behind ICoreObjectCollection.
+using System.Collections.Generic;
+
+namespace Siemens.Automation.ObjectFrame
+{
+    internal sealed class CoreObjectCollection : List<ICoreObject>, ICoreObjectCollection
+    {
+    }
+}
