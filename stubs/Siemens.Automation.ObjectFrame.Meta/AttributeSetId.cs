@@ -7,14 +7,26 @@ namespace Siemens.Automation.ObjectFrame.Meta
     [Serializable]
     public struct AttributeSetId : IEquatable<AttributeSetId>
     {
-        readonly int m_Id;
+        readonly uint m_Id;
 
-        internal AttributeSetId(int id)
+        internal AttributeSetId(uint id)
         {
             m_Id = id;
         }
 
-        public static explicit operator AttributeSetId(int id)
+        // Attribute sets whose ids the framework's meta model predefines. Their numbers are not in this
+        // tree; in memory any ids apart from the generated ones (which are positive) will do.
+        public static readonly AttributeSetId Siemens_Simatic_Lang_Model_Idents_IMfbUdtData = new AttributeSetId(uint.MaxValue);
+        public static readonly AttributeSetId Siemens_Simatic_Lang_Model_Idents_IMultInstAccessData = new AttributeSetId(uint.MaxValue - 1);
+        public static readonly AttributeSetId Siemens_Simatic_Lang_Model_Idents_IOperandData = new AttributeSetId(uint.MaxValue - 2);
+        public static readonly AttributeSetId Siemens_Simatic_Lang_Model_Idents_ISimaticStorageData = new AttributeSetId(uint.MaxValue - 3);
+        public static readonly AttributeSetId Siemens_Simatic_Lang_Model_Idents_ISimpleAccessData = new AttributeSetId(uint.MaxValue - 4);
+        public static readonly AttributeSetId Siemens_Simatic_Lang_Model_Idents_IStorageData = new AttributeSetId(uint.MaxValue - 5);
+        public static readonly AttributeSetId Siemens_Simatic_Lang_Model_Idents_ITypeOperandData = new AttributeSetId(uint.MaxValue - 6);
+        public static readonly AttributeSetId Siemens_Simatic_Lang_Model_Structures_IInterfaceLibraryData = new AttributeSetId(uint.MaxValue - 7);
+        public static readonly AttributeSetId Siemens_Simatic_Lang_Model_Structures_IInterfacePartData = new AttributeSetId(uint.MaxValue - 8);
+
+        public static explicit operator AttributeSetId(uint id)
         {
             return new AttributeSetId(id);
         }
@@ -31,7 +43,7 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         public override int GetHashCode()
         {
-            return m_Id;
+            return (int)m_Id;
         }
 
         public override string ToString()

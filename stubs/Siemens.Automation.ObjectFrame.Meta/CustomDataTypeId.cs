@@ -7,9 +7,9 @@ namespace Siemens.Automation.ObjectFrame.Meta
     [Serializable]
     public struct CustomDataTypeId : IEquatable<CustomDataTypeId>
     {
-        readonly int m_Id;
+        readonly uint m_Id;
 
-        internal CustomDataTypeId(int id)
+        internal CustomDataTypeId(uint id)
         {
             m_Id = id;
         }
@@ -26,7 +26,7 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         public override int GetHashCode()
         {
-            return m_Id;
+            return (int)m_Id;
         }
 
         public override string ToString()

@@ -7,9 +7,9 @@ namespace Siemens.Automation.ObjectFrame.Meta
     [Serializable]
     public struct RelationId : IEquatable<RelationId>
     {
-        readonly int m_Id;
+        readonly uint m_Id;
 
-        internal RelationId(int id)
+        internal RelationId(uint id)
         {
             m_Id = id;
         }
@@ -26,7 +26,7 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         public override int GetHashCode()
         {
-            return m_Id;
+            return (int)m_Id;
         }
 
         public override string ToString()

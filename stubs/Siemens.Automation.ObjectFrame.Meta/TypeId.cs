@@ -7,11 +7,24 @@ namespace Siemens.Automation.ObjectFrame.Meta
     [Serializable]
     public struct TypeId : IEquatable<TypeId>
     {
-        readonly int m_Id;
+        /// <summary>The id of no type (0).</summary>
+        public static readonly TypeId InvalidId = default(TypeId);
 
-        internal TypeId(int id)
+        readonly uint m_Id;
+
+        internal TypeId(uint id)
         {
             m_Id = id;
+        }
+
+        public static bool operator ==(TypeId left, TypeId right)
+        {
+            return left.Equals(right);
+        }
+
+        public static bool operator !=(TypeId left, TypeId right)
+        {
+            return !left.Equals(right);
         }
 
         public bool Equals(TypeId other)
@@ -26,7 +39,7 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         public override int GetHashCode()
         {
-            return m_Id;
+            return (int)m_Id;
         }
 
         public override string ToString()

@@ -13,7 +13,7 @@ namespace Siemens.Automation.ObjectFrame.Private
         /// <summary>Registers a factory for each attribute set interface that the sets it creates implement.</summary>
         public static void Register(IAttributeSetFactory factory)
         {
-            IAttributeSet probe = factory.CreateAttributeSet(new CoreObjectInMemory());
+            IAttributeSet probe = factory.CreateAttributeSet(new CoreObjectInMemory(null, default(Meta.TypeId), true));
             foreach (Type type in probe.GetType().GetInterfaces().Where(t => t != typeof(IAttributeSet) && typeof(IAttributeSet).IsAssignableFrom(t)))
             {
                 s_Factories[type] = factory;

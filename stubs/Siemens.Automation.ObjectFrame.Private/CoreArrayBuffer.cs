@@ -8,8 +8,11 @@ using Siemens.Automation.ObjectFrame.Meta;
 namespace Siemens.Automation.ObjectFrame.Private
 {
     [Serializable]
-    public abstract class CoreArrayBuffer : ISerializable
+    public abstract class CoreArrayBuffer : ISerializable, ICopyOnModifySupport, IComparable
     {
+        /// <summary>The capacity a new buffer starts with.</summary>
+        protected const int DefaultCapacity = 16;
+
         protected CoreArrayBuffer()
         {
             UsageCount = 1;
@@ -49,6 +52,8 @@ namespace Siemens.Automation.ObjectFrame.Private
         public abstract void SetData(Array data);
 
         public abstract void GetObjectData(SerializationInfo info, StreamingContext context);
+
+        internal int EstimatedSize => GetEstimatedSize();
 
         /// <summary>The buffer object itself: header, method table and the usage count.</summary>
         protected virtual int GetEstimatedSize()

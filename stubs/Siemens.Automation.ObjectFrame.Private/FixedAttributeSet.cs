@@ -25,7 +25,7 @@ namespace Siemens.Automation.ObjectFrame.Private
 
         protected object ProtectedGetAttribute(int index)
         {
-            return m_CoreObject.GetValue(m_AttributeSetId, index);
+            return m_CoreObject.GetValue((m_AttributeSetId, index));
         }
 
         protected bool ProtectedGetAttributeBool(int index) => Get<bool>(index);
@@ -50,9 +50,19 @@ namespace Siemens.Automation.ObjectFrame.Private
 
         protected Guid ProtectedGetAttributeGuid(int index) => Get<Guid>(index);
 
+        /// <summary>An enumeration's value as its underlying number (the generated code casts it back).</summary>
+        protected int ProtectedGetAttributeEnumInt32(int index) => Convert.ToInt32(ProtectedGetAttribute(index));
+
+        protected short ProtectedGetAttributeEnumInt16(int index) => Convert.ToInt16(ProtectedGetAttribute(index));
+
+        protected byte ProtectedGetAttributeEnumByte(int index) => Convert.ToByte(ProtectedGetAttribute(index));
+
+        /// <summary>An attribute that links to another object (a text, a referenced object).</summary>
+        protected ICoreObject GetPropertyLink(int index) => (ICoreObject)ProtectedGetAttribute(index);
+
         protected void ProtectedSetAttributeWithStateHandling(int index, object value, bool ignoreEqualValue, bool raiseAttributeEvents, bool normal)
         {
-            m_CoreObject.SetValue(m_AttributeSetId, index, value);
+            m_CoreObject.SetValue((m_AttributeSetId, index), value);
         }
 
         T Get<T>(int index)

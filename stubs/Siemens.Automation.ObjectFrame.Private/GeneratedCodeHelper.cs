@@ -11,13 +11,28 @@ namespace Siemens.Automation.ObjectFrame.Private
         /// <summary>The header of an array of values: object header, method table and length.</summary>
         public static int ValueTypeArrayOverhead => 3 * IntPtr.Size;
 
-        public static ArrayId CreateArrayId(int id) => new ArrayId(id);
+        public static ArrayId CreateArrayId(uint id) => new ArrayId(id);
 
-        public static TypeId CreateTypeId(int id) => new TypeId(id);
+        public static TypeId CreateTypeId(uint id) => new TypeId(id);
 
-        public static RelationId CreateRelationId(int id) => new RelationId(id);
+        public static RelationId CreateRelationId(uint id) => new RelationId(id);
 
-        public static CustomDataTypeId CreateCustomDataTypeId(int id) => new CustomDataTypeId(id);
+        public static CustomDataTypeId CreateCustomDataTypeId(uint id) => new CustomDataTypeId(id);
+
+        public static ICoreObject CreateInstance(ICoreContext context, TypeId typeId)
+        {
+            return CreateInstance(context, typeId, null, null);
+        }
+
+        public static ICoreObject CreateInstance(ICoreContext context, TypeId typeId, ICoreObject parent)
+        {
+            return CreateInstance(context, typeId, parent, null);
+        }
+
+        public static ICoreObjectCollection CreateInstances(ICoreContext context, TypeId typeId, ICoreObject parent, int count)
+        {
+            return CreateInstances(context, typeId, parent, count, null);
+        }
 
         public static ICoreObject CreateInstance(ICoreContext context, TypeId typeId, ICoreObject parent, ICreateParams createParams)
         {
@@ -34,6 +49,37 @@ namespace Siemens.Automation.ObjectFrame.Private
             return objects;
         }
 
+        /// <summary>Creates a text object; its category and default text are not kept in memory.</summary>
+        public static ICoreText CreateInstanceCoreText(ICoreContext context, TypeId typeId, ICoreObject parent, ICoreObject category, string defaultText)
+        {
+            return ((CoreContext)context).CreateText(typeId, parent, null);
+        }
+
+        public static ICoreText CreateInstanceCoreTextWithCategoryString(ICoreContext context, TypeId typeId, ICoreObject parent, string category, string defaultText)
+        {
+            return ((CoreContext)context).CreateText(typeId, parent, null);
+        }
+
+        public static ICoreObjectCollection CreateInstancesCoreText(ICoreContext context, TypeId typeId, ICoreObject parent, int count, ICoreObject category)
+        {
+            var texts = new CoreObjectCollection();
+            for (int i = 0; i < count; i++)
+            {
+                texts.Add(CreateInstanceCoreText(context, typeId, parent, category, null));
+            }
+            return texts;
+        }
+
+        public static ICoreObjectCollection CreateInstancesCoreTextWithCategoryString(ICoreContext context, TypeId typeId, ICoreObject parent, int count, string category)
+        {
+            var texts = new CoreObjectCollection();
+            for (int i = 0; i < count; i++)
+            {
+                texts.Add(CreateInstanceCoreTextWithCategoryString(context, typeId, parent, category, null));
+            }
+            return texts;
+        }
+
         /// <summary>Rounds a size up to whole pointers.</summary>
         public static int AlignedSize(int size)
         {
@@ -43,6 +89,34 @@ namespace Siemens.Automation.ObjectFrame.Private
         public static int EstimateSizeOfString(string value)
         {
             return value == null ? 0 : AlignedSize(3 * IntPtr.Size + 2 * (value.Length + 1));
+        }
+
+        public static int EstimateSizeOfStringArray(string[] data)
+        {
+            if (data == null)
+            {
+                return 0;
+            }
+            int size = ValueTypeArrayOverhead;
+            foreach (string element in data)
+            {
+                size += IntPtr.Size + EstimateSizeOfString(element);
+            }
+            return AlignedSize(size);
+        }
+
+        /// <summary>The size of a member of variable length: a structure that knows its size, or an array's buffer.</summary>
+        public static int EstimateSizeOfVariableLengthCustomDataType(object value)
+        {
+            switch (value)
+            {
+                case IManagedMemoryInfo info:
+                    return info.GetEstimatedSize();
+                case CoreArrayBuffer buffer:
+                    return buffer.EstimatedSize;
+                default:
+                    return 0;
+            }
         }
 
         /// <summary>The array's header and elements; an element that knows its size adds that.</summary>
@@ -62,10 +136,31 @@ namespace Siemens.Automation.ObjectFrame.Private
         }
 
         /// <summary>Releases the element that is replaced and gives the one that replaces it.</summary>
-        public static object PrepareCoreStructure(ICopyOnModifySupport oldValue, ICopyOnModifySupport newValue)
+        public static object PrepareCoreStructure(ICopyOnModifySupport oldValue, object newValue)
         {
             oldValue?.RemoveFromMemory();
             return newValue;
+        }
+
+        /// <summary>Releases the array buffer that is replaced and gives the one that replaces it.</summary>
+        public static CoreArrayBuffer PrepareCoreArray(CoreArrayBuffer oldValue, CoreArrayBuffer newValue)
+        {
+            oldValue?.RemoveFromMemory();
+            return newValue;
+        }
+
+        /// <summary>Carries an earlier member's decision; else compares the members, null first.</summary>
+        public static int CompareStructureMembers<T>(int compare, T left, T right)
+        {
+            if (compare != 0)
+            {
+                return compare;
+            }
+            if (left == null || right == null)
+            {
+                return left == null ? (right == null ? 0 : -1) : 1;
+            }
+            return Comparer<T>.Default.Compare(left, right);
         }
 
         /// <summary>Carries an earlier member's decision; else compares the texts ordinally, null first.</summary>
@@ -96,6 +191,24 @@ namespace Siemens.Automation.ObjectFrame.Private
                 }
             }
             return leftCount.CompareTo(rightCount);
+        }
+
+        public static int CompareStringArrays(string[] left, string[] right, int leftCount, int rightCount)
+        {
+            for (int i = 0; i < leftCount && i < rightCount; i++)
+            {
+                int compare = string.CompareOrdinal(left[i], right[i]);
+                if (compare != 0)
+                {
+                    return compare;
+                }
+            }
+            return leftCount.CompareTo(rightCount);
+        }
+
+        public static bool EquateStringArrays(string[] left, string[] right, int leftCount, int rightCount)
+        {
+            return CompareStringArrays(left, right, leftCount, rightCount) == 0;
         }
 
         public static bool EquateArrays<T>(T[] left, T[] right, int leftCount, int rightCount)

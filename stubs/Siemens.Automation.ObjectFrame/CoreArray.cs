@@ -10,6 +10,9 @@ namespace Siemens.Automation.ObjectFrame
     [Serializable]
     public abstract class CoreArray : ICollection
     {
+        /// <summary>The capacity a new array starts with.</summary>
+        protected const int DefaultCapacity = 16;
+
         public abstract int Count { get; }
 
         public abstract bool IsSynchronized { get; }

@@ -5,5 +5,18 @@ namespace Siemens.Automation.ObjectFrame
 {
     internal sealed class CoreObjectCollection : List<ICoreObject>, ICoreObjectCollection
     {
+        public CoreObjectCollection()
+        {
+        }
+
+        public CoreObjectCollection(IEnumerable<ICoreObject> objects)
+            : base(objects)
+        {
+        }
+
+        /// <summary>A list in memory holds nothing to release.</summary>
+        public void Dispose()
+        {
+        }
     }
 }

@@ -26,7 +26,7 @@ namespace Siemens.Welrator.Lang.Model.ModelAccess
         {
             // Undefined parts were stored as 0, so they come back as 0 rather than -1: an encoded
             // 1.2 decodes as 1.2.0.0.
-            return new Version((Int32)((codedVersion & Major) >> 48),
+            return new Version((Int32)((ulong)(codedVersion & Major) >> 48),
                                  (Int32)((codedVersion & Minor) >> 32),
                                  (Int32)((codedVersion & Build) >> 16),
                                  (Int32)((codedVersion & Revision)));

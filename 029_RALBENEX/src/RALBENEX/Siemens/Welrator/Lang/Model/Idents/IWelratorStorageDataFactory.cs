@@ -11,7 +11,7 @@ namespace RALBENEX.Siemens.Welrator.Lang.Model.Idents
     {
         public C.IAttributeSet CreateAttributeSet(C.ICoreObject obj)
         {
-            return new IWelratorStorageDataImplementation(obj);
+            return new ISimaticStorageDataImplementation(obj);
         }
     }
 }

@@ -1,5 +1,7 @@
 // Stands in for the host framework's object frame: the meta model's lookup of custom data types.
-namespace Siemens.Automation.ObjectFrame.Meta
+using Siemens.Automation.ObjectFrame.Meta;
+
+namespace Siemens.Automation.ObjectFrame.Private
 {
     public interface IMetaInfoSupport
     {

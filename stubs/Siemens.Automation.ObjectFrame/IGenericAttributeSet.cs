@@ -1,0 +1,13 @@
+// Stands in for the host framework's object frame: an attribute set whose attributes are found by name
+// (expando attributes).
+namespace Siemens.Automation.ObjectFrame
+{
+    public interface IGenericAttributeSet : IAttributeSet
+    {
+        /// <summary>The attribute's value, or null when the set holds no attribute of that name.</summary>
+        object GetAttribute(string name);
+
+        /// <summary>Sets the attribute; null removes it.</summary>
+        void SetAttribute(string name, object value);
+    }
+}
