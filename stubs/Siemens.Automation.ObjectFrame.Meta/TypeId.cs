@@ -1,0 +1,50 @@
+// Stands in for the host framework's object frame: the id of an object type of the meta model.
+using System;
+using System.Globalization;
+
+namespace Siemens.Automation.ObjectFrame.Meta
+{
+    [Serializable]
+    public struct TypeId : IEquatable<TypeId>
+    {
+        /// <summary>The id of no type (0).</summary>
+        public static readonly TypeId InvalidId = default(TypeId);
+
+        readonly uint m_Id;
+
+        internal TypeId(uint id)
+        {
+            m_Id = id;
+        }
+
+        public static bool operator ==(TypeId left, TypeId right)
+        {
+            return left.Equals(right);
+        }
+
+        public static bool operator !=(TypeId left, TypeId right)
+        {
+            return !left.Equals(right);
+        }
+
+        public bool Equals(TypeId other)
+        {
+            return m_Id == other.m_Id;
+        }
+
+        public override bool Equals(object obj)
+        {
+            return obj is TypeId other && Equals(other);
+        }
+
+        public override int GetHashCode()
+        {
+            return (int)m_Id;
+        }
+
+        public override string ToString()
+        {
+            return m_Id.ToString(CultureInfo.InvariantCulture);
+        }
+    }
+}
