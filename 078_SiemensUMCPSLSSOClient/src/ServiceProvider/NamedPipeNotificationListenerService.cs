@@ -57,12 +57,13 @@ namespace Siemens.UMC.PSLSSO.Client.ServiceProvider
         }
 
         /// <summary>
-        /// True when the pipe still reports connected but nothing was read, so no NoConnection
-        /// event is raised for it.
+        /// True when the pipe still reports connected and an empty message was read, so no
+        /// NoConnection event is raised for it. The end of the stream (null) is always a lost
+        /// connection, even where the pipe goes on reporting connected after it.
         /// </summary>
         protected bool NeedToSkipTheNoConnectionNotification(string jsonResponse)
         {
-            return m_NetworkCommunicationServiceProvider.IsConnected && string.IsNullOrEmpty(jsonResponse);
+            return m_NetworkCommunicationServiceProvider.IsConnected && jsonResponse == string.Empty;
         }
 
         protected virtual void OnSuccessfulRegistration()
@@ -72,7 +73,8 @@ namespace Siemens.UMC.PSLSSO.Client.ServiceProvider
 
         /// <summary>
         /// After Dispose the provider field is null; reading then yields an empty string instead of
-        /// throwing.
+        /// throwing. A pipe that breaks, also under a read that Dispose or Stop cuts off, reads as the
+        /// end of the stream.
         /// </summary>
         protected string Read()
         {
@@ -83,6 +85,10 @@ namespace Siemens.UMC.PSLSSO.Client.ServiceProvider
             catch (NullReferenceException)
             {
                 return string.Empty;
+            }
+            catch (DesktopSsoPipeBrokenException)
+            {
+                return null;
             }
         }
 
