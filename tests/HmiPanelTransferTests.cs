@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using Start;
-using Stubs.Devices;
+using Devices;
 using Xunit;
 
 namespace Tests

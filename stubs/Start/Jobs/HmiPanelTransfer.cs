@@ -1,13 +1,13 @@
 // Jobs of the transfer client to an HMI panel (part 091). Each talks to the panel at
 // --panel [SCHEME://]ADDRESS (https unless a scheme is given); with no --panel the start runs a
-// stand-in panel (stubs/Stubs.Devices/HmiPanel) on a loopback address of this machine for the job,
+// stand-in panel (stubs/Devices/HmiPanel) on a loopback address of this machine for the job,
 // with the password StandInPassword. The passwords given are answered in turn each time the panel
 // asks to log in; once they are used up the login is cancelled.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Stubs.Devices;
+using Devices;
 using TransferClientLib;
 
 namespace Start.Jobs

@@ -19,7 +19,7 @@ using System.Threading.Tasks;
 using System.Xml;
 using System.Xml.Linq;
 
-namespace Stubs.Devices
+namespace Devices
 {
     public sealed class HmiPanel : IDisposable
     {
