@@ -23,9 +23,9 @@ namespace Tests
         [Fact]
         public void LangAccessJobCreatesThePlcLoadableOnceAndANewAccessFindsItThroughItsRelation()
         {
-            string result = Host.Run("lang-access", "LoadableDependentDataAccess.PlcLoadableFromCodeBlock", "PlcFamily=S7-1500", "LanguageLevel=3", "FamilyKey=0a0b");
+            string result = Host.Run("lang-access", "LoadableDependentDataAccess.PlcLoadableFromCodeBlock", "PlcFamily=PLC_FAMILY_A", "LanguageLevel=3", "FamilyKey=0a0b");
 
-            Assert.Equal(string.Join(Environment.NewLine, "PlcFamily=S7-1500", "LanguageLevel=3", "FamilyKey=0a0b"), result);
+            Assert.Equal(string.Join(Environment.NewLine, "PlcFamily=PLC_FAMILY_A", "LanguageLevel=3", "FamilyKey=0a0b"), result);
         }
 
         [Fact]

@@ -24,12 +24,12 @@ namespace Tests
         {
             string id = Host.Run("safety-project-id", "projects/Line1.ap");
 
-            string result = Host.Run("safety-telemetry", "projects/Line1.ap", "GroupsWithGroupSignaturesWrittenToSystemInfoDb", "S7-1500", "1:3,2:4,6:1,9:7");
+            string result = Host.Run("safety-telemetry", "projects/Line1.ap", "GroupsWithGroupSignaturesWrittenToSystemInfoDb", "PLC_FAMILY_A", "1:3,2:4,6:1,9:7");
 
             Assert.StartsWith($"GroupsWithGroupSignaturesWrittenToSystemInfoDb of project {id}", result);
-            Assert.Contains("PlcInformation { PlcFamily=S7-1500, Product=Safety }", result);
+            Assert.Contains("PlcInformation { PlcFamily=PLC_FAMILY_A, Product=Safety }", result);
             Assert.Contains("GroupCountAll=8, GroupCountOnRootLevel=3, GroupCountOnLevel1=4, GroupCountOnLevel2=0, GroupCountOnLevel3=0, GroupCountOnLevel4=0, GroupCountOnLevel5=1", result);
-            Assert.Throws<ArgumentException>(() => Host.Run("safety-telemetry", "projects/Line1.ap", "NoSuchEvent", "S7-1500"));
+            Assert.Throws<ArgumentException>(() => Host.Run("safety-telemetry", "projects/Line1.ap", "NoSuchEvent", "PLC_FAMILY_A"));
         }
 
         [Fact]
