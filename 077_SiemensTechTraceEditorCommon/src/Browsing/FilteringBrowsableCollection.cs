@@ -14,7 +14,7 @@ namespace Siemens.TechTrace.Editor.Common.Browsing
     /// <remarks>
     /// Please note: Due to performance issues the collection should not modify elements that are currently contained in the collection!
     /// </remarks>
-    public class FilteringBrowsableCollection : BrowsableCollection, IBrowsableCollection
+    public class FilteringBrowsableCollection : Siemens.Automation.Basics.Browsing.BrowsableCollection, IBrowsableCollection
     {
         /// <summary>
         /// A read only empty collection to init the base class.

@@ -1,0 +1,6 @@
+namespace Siemens.TechTrace.Editor.Interfaces.Presentation
+{
+    public static class DateTimePropertyAdapterNames
+    {
+    }
+}

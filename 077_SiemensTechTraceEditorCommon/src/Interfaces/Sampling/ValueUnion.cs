@@ -1,0 +1,6 @@
+namespace Siemens.TechTrace.Editor.Interfaces.Sampling
+{
+    public struct ValueUnion
+    {
+    }
+}

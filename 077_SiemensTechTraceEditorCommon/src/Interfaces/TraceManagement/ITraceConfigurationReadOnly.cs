@@ -1,0 +1,6 @@
+namespace Siemens.TechTrace.Editor.Interfaces.TraceManagement
+{
+    public interface ITraceConfigurationReadOnly
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.TechTrace.Editor.Model
+{
+    public interface ILttDistributedTraceData
+    {
+    }
+}

@@ -1,0 +1,117 @@
+// Stands in for the host framework's Siemens.Automation.Basics.Browsing.BrowsableCollection: a list of
+// browsables, kept filtered and sorted, that reports its changes.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Siemens.Automation.Basics.Browsing
+{
+    public class BrowsableCollection : IBrowsableCollection, IBrowsableCollectionEvents, IEnumerable<IBrowsable>
+    {
+        private readonly List<IBrowsable> m_Items = new List<IBrowsable>();
+        private IBrowsingFilter m_Filter;
+        private IBrowsingSorter m_Sorter;
+
+        public BrowsableCollection(BrowsableCollectionBehavior behavior) : this(null, null, null, behavior) { }
+
+        public BrowsableCollection(ICollection collection, BrowsableCollectionBehavior behavior) : this(collection, null, null, behavior) { }
+
+        public BrowsableCollection(ICollection collection, IBrowsingSorter sorter, IBrowsingFilter filter, BrowsableCollectionBehavior behavior)
+        {
+            Behavior = behavior;
+            m_Sorter = sorter;
+            m_Filter = filter;
+            if (collection != null)
+                foreach (IBrowsable item in collection)
+                    if (filter == null || filter.MatchesFilter(item))
+                        m_Items.Add(item);
+            Sort();
+        }
+
+        public event BrowsableCollectionChangedEventHandler CollectionChangedEvent;
+
+        public BrowsableCollectionBehavior Behavior { get; }
+        public int Count => m_Items.Count;
+        public object SyncRoot => m_Items;
+        public bool IsSynchronized => false;
+        public IBrowsable this[int index] => m_Items[index];
+
+        public bool Contains(IBrowsable item) => m_Items.Contains(item);
+        public int IndexOf(IBrowsable item) => m_Items.IndexOf(item);
+        public void CopyTo(Array array, int index) => ((ICollection)m_Items).CopyTo(array, index);
+        public IEnumerator GetEnumerator() => m_Items.GetEnumerator();
+        IEnumerator<IBrowsable> IEnumerable<IBrowsable>.GetEnumerator() => m_Items.GetEnumerator();
+
+        public bool Add(IBrowsable item)
+        {
+            if (item == null || m_Items.Contains(item))
+                return false;
+            int index = m_Items.Count;
+            if (m_Sorter != null)
+                while (index > 0 && m_Sorter.Compare(m_Items[index - 1], item) > 0)
+                    index--;
+            m_Items.Insert(index, item);
+            InvokeCollectionChangedEvent(new BrowsableCollectionChangedEventArgs(new[] { new BrowsableCollectionEventArgs(item, -1, index) }));
+            return true;
+        }
+
+        public bool Remove(IBrowsable item)
+        {
+            int index = m_Items.IndexOf(item);
+            if (index < 0)
+                return false;
+            m_Items.RemoveAt(index);
+            InvokeCollectionChangedEvent(new BrowsableCollectionChangedEventArgs(new[] { new BrowsableCollectionEventArgs(item, index, -1) }));
+            return true;
+        }
+
+        public bool ApplyFilter(IBrowsingFilter filter)
+        {
+            m_Filter = filter;
+            var removed = m_Items.Where(i => filter != null && !filter.MatchesFilter(i)).ToList();
+            removed.ForEach(i => Remove(i));
+            return removed.Count > 0;
+        }
+
+        public bool ApplySorter(IBrowsingSorter sorter)
+        {
+            m_Sorter = sorter;
+            Sort();
+            ForceRebuildCollection();
+            return true;
+        }
+
+        public IBrowsingFilter Filter => m_Filter;
+        public IBrowsingSorter Sorter => m_Sorter;
+
+        /// <summary>Tells the listeners that the whole collection may have changed.</summary>
+        protected void ForceRebuildCollection()
+        {
+            InvokeCollectionChangedEvent(new BrowsableCollectionChangedEventArgs(new BrowsableCollectionEventArgs[0]));
+        }
+
+        protected void InvokeCollectionChangedEvent(BrowsableCollectionChangedEventArgs args)
+        {
+            CollectionChangedEvent?.Invoke(this, args);
+        }
+
+        private void Sort()
+        {
+            if (m_Sorter != null)
+                m_Items.Sort((a, b) => m_Sorter.Compare(a, b));
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            m_Items.Clear();
+            CollectionChangedEvent = null;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's Siemens.Automation.Basics.Browsing.BrowsableCollectionBehavior.
+namespace Siemens.Automation.Basics.Browsing
+{
+    [System.Flags]
+    public enum BrowsableCollectionBehavior
+    {
+        None = 0, INeedsSorting = 1, LazyLoading = 2, FillCollectionAsynchronous = 4
+    }
+}

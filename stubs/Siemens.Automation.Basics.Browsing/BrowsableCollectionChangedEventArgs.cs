@@ -1,0 +1,16 @@
+// Stands in for the host framework's Siemens.Automation.Basics.Browsing.BrowsableCollectionChangedEventArgs:
+// the changes of a browsable collection (none: rebuild all).
+using System.Collections.Generic;
+
+namespace Siemens.Automation.Basics.Browsing
+{
+    public class BrowsableCollectionChangedEventArgs : System.EventArgs
+    {
+        public BrowsableCollectionChangedEventArgs(IList<BrowsableCollectionEventArgs> hints)
+        {
+            Hints = hints;
+        }
+
+        public IList<BrowsableCollectionEventArgs> Hints { get; }
+    }
+}

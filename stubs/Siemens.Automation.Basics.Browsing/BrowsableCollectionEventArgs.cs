@@ -1,0 +1,18 @@
+// Stands in for the host framework's Siemens.Automation.Basics.Browsing.BrowsableCollectionEventArgs:
+// one element of a browsable collection that moved from one index to another (-1: not in it).
+namespace Siemens.Automation.Basics.Browsing
+{
+    public class BrowsableCollectionEventArgs : System.EventArgs
+    {
+        public BrowsableCollectionEventArgs(IBrowsable browsable, int oldIndex, int newIndex)
+        {
+            Browsable = browsable;
+            OldIndex = oldIndex;
+            NewIndex = newIndex;
+        }
+
+        public IBrowsable Browsable { get; }
+        public int OldIndex { get; }
+        public int NewIndex { get; }
+    }
+}

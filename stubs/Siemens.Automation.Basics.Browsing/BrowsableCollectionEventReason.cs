@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.Basics.Browsing.BrowsableCollectionEventReason.
+namespace Siemens.Automation.Basics.Browsing
+{
+    public enum BrowsableCollectionEventReason
+    {
+    }
+}

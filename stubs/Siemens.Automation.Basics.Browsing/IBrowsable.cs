@@ -1,0 +1,12 @@
+// Stands in for the host framework's Siemens.Automation.Basics.Browsing.IBrowsable.
+namespace Siemens.Automation.Basics.Browsing
+{
+    public interface IBrowsable : Siemens.Automation.Basics.DataBinding.IPropertyContainer
+    {
+        bool IsDeleted { get; }
+        bool IsLink { get; }
+        bool SupportsMultiRelationQuery { get; }
+        IBrowsableTypeInfo GetBrowsableType();
+        IBrowsableCollection GetRelatedObjects(string[] relationNames, IBrowsingFilter filter, IBrowsingSorter sorter, string[] preloadAttributes, BrowsableCollectionBehavior collectionBehavior);
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.Basics.DataBinding.AutoCompletionFilterInfo.
+namespace Siemens.Automation.Basics.DataBinding
+{
+    public class AutoCompletionFilterInfo
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.Basics.DataBinding.AutoCompletionFilterReason.
+namespace Siemens.Automation.Basics.DataBinding
+{
+    public enum AutoCompletionFilterReason
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.Basics.Xml.SecureXmlDocument.
+namespace Siemens.Automation.Basics.Xml
+{
+    public class SecureXmlDocument : System.Xml.XmlDocument
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.Basics.IProvideCompareObjects.
+namespace Siemens.Automation.Basics
+{
+    public interface IProvideCompareObjects
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.Basics.ImageResource.
+namespace Siemens.Automation.Basics
+{
+    public class ImageResource
+    {
+    }
+}

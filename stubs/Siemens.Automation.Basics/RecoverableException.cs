@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.Basics.RecoverableException.
+namespace Siemens.Automation.Basics
+{
+    public class RecoverableException : System.Exception
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.CommonServices.AccessControl.AccessRight.
+namespace Siemens.Automation.CommonServices.AccessControl
+{
+    public enum AccessRight
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.CommonServices.AccessControl.AcpOperation.
+namespace Siemens.Automation.CommonServices.AccessControl
+{
+    public class AcpOperation
+    {
+    }
+}

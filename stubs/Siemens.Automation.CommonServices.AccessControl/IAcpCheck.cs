@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.CommonServices.AccessControl.IAcpCheck.
+namespace Siemens.Automation.CommonServices.AccessControl
+{
+    public interface IAcpCheck
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.CommonServices.ReleaseManagement.IPackageContainerSupport.
+namespace Siemens.Automation.CommonServices.ReleaseManagement
+{
+    public interface IPackageContainerSupport
+    {
+    }
+}

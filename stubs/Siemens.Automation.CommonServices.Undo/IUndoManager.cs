@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.CommonServices.Undo.IUndoManager.
+namespace Siemens.Automation.CommonServices.Undo
+{
+    public interface IUndoManager
+    {
+    }
+}

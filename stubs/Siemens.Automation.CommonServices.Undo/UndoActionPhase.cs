@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.CommonServices.Undo.UndoActionPhase.
+namespace Siemens.Automation.CommonServices.Undo
+{
+    public enum UndoActionPhase
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.CommonServices.ICommand.
+namespace Siemens.Automation.CommonServices
+{
+    public interface ICommand
+    {
+    }
+}

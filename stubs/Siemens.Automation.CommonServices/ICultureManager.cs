@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.CommonServices.ICultureManager.
+namespace Siemens.Automation.CommonServices
+{
+    public interface ICultureManager
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.CommonServices.IFeedbackService.
+namespace Siemens.Automation.CommonServices
+{
+    public interface IFeedbackService
+    {
+    }
+}

@@ -1,0 +1,8 @@
+// Stands in for the host framework's Siemens.Automation.DomainServices.OnlineTreeService.ToolTipStyle.
+namespace Siemens.Automation.DomainServices.OnlineTreeService
+{
+    public enum ToolTipStyle
+    {
+        None
+    }
+}

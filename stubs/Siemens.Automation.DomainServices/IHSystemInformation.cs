@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.DomainServices.IHSystemInformation.
+namespace Siemens.Automation.DomainServices
+{
+    public interface IHSystemInformation
+    {
+    }
+}

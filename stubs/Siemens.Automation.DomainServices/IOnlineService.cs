@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.DomainServices.IOnlineService.
+namespace Siemens.Automation.DomainServices
+{
+    public interface IOnlineService
+    {
+    }
+}

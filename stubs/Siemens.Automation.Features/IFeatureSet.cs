@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.Features.IFeatureSet.
+namespace Siemens.Automation.Features
+{
+    public interface IFeatureSet
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.FrameApplication.BrowsableGridSupport.CopyPaste.IBrowsableGridTextualCopyPasteHandler.
+namespace Siemens.Automation.FrameApplication.BrowsableGridSupport.CopyPaste
+{
+    public interface IBrowsableGridTextualCopyPasteHandler
+    {
+    }
+}

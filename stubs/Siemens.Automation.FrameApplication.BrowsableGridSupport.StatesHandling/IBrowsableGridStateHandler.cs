@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.FrameApplication.BrowsableGridSupport.StatesHandling.IBrowsableGridStateHandler.
+namespace Siemens.Automation.FrameApplication.BrowsableGridSupport.StatesHandling
+{
+    public interface IBrowsableGridStateHandler
+    {
+    }
+}

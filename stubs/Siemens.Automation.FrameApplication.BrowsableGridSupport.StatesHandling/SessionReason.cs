@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.FrameApplication.BrowsableGridSupport.StatesHandling.SessionReason.
+namespace Siemens.Automation.FrameApplication.BrowsableGridSupport.StatesHandling
+{
+    public enum SessionReason
+    {
+    }
+}

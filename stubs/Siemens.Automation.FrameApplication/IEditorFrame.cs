@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.FrameApplication.IEditorFrame.
+namespace Siemens.Automation.FrameApplication
+{
+    public interface IEditorFrame
+    {
+    }
+}

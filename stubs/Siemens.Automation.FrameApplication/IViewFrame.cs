@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.FrameApplication.IViewFrame.
+namespace Siemens.Automation.FrameApplication
+{
+    public interface IViewFrame
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.FrameApplication.PropertyViewInfoFactory.
+namespace Siemens.Automation.FrameApplication
+{
+    public static class PropertyViewInfoFactory
+    {
+    }
+}

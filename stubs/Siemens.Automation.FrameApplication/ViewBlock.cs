@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.FrameApplication.ViewBlock.
+namespace Siemens.Automation.FrameApplication
+{
+    public class ViewBlock
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.ObjectFrame.BusinessLogic.IBusinessLogicFlush.
+namespace Siemens.Automation.ObjectFrame.BusinessLogic
+{
+    public interface IBusinessLogicFlush
+    {
+    }
+}

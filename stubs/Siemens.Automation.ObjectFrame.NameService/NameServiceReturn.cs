@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.ObjectFrame.NameService.NameServiceReturn.
+namespace Siemens.Automation.ObjectFrame.NameService
+{
+    public enum NameServiceReturn
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.ProjectManager.ITiaProject.
+namespace Siemens.Automation.ProjectManager
+{
+    public interface ITiaProject
+    {
+    }
+}

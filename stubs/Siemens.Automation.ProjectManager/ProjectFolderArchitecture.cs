@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.ProjectManager.ProjectFolderArchitecture.
+namespace Siemens.Automation.ProjectManager
+{
+    public static class ProjectFolderArchitecture
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.UI.Controls.Grid.EditModes.
+namespace Siemens.Automation.UI.Controls.Grid
+{
+    public enum EditModes
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.UI.Controls.ILinkClick.
+namespace Siemens.Automation.UI.Controls
+{
+    public interface ILinkClick
+    {
+    }
+}

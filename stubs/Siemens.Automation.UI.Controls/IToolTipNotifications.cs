@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.UI.Controls.IToolTipNotifications.
+namespace Siemens.Automation.UI.Controls
+{
+    public interface IToolTipNotifications<T>
+    {
+    }
+}

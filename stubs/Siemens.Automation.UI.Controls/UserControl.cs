@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.UI.Controls.UserControl.
+namespace Siemens.Automation.UI.Controls
+{
+    public class UserControl : System.Windows.Forms.UserControl
+    {
+    }
+}
