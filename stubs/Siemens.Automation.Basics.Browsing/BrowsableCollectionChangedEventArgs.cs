@@ -12,5 +12,6 @@ namespace Siemens.Automation.Basics.Browsing
         }
 
         public IList<BrowsableCollectionEventArgs> Hints { get; }
+        public bool HasHints => Hints != null && Hints.Count > 0;
     }
 }

@@ -14,5 +14,7 @@ namespace Siemens.Automation.Basics.Browsing
         public IBrowsable Browsable { get; }
         public int OldIndex { get; }
         public int NewIndex { get; }
+        public IBrowsable Object => Browsable;
+        public BrowsableCollectionEventReason Reason => OldIndex < 0 ? BrowsableCollectionEventReason.ObjectAdded : NewIndex < 0 ? BrowsableCollectionEventReason.ObjectRemoved : BrowsableCollectionEventReason.ObjectMoved;
     }
 }

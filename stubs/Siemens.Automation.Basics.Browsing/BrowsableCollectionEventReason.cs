@@ -3,5 +3,6 @@ namespace Siemens.Automation.Basics.Browsing
 {
     public enum BrowsableCollectionEventReason
     {
+        Reset, ObjectAdded, ObjectRemoved, ObjectDeleted, ObjectMoved
     }
 }

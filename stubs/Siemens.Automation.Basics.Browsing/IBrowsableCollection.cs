@@ -5,5 +5,6 @@ namespace Siemens.Automation.Basics.Browsing
     {
         bool ApplyFilter(IBrowsingFilter filter);
         BrowsableCollectionBehavior Behavior { get; }
+        bool Contains(IBrowsable browsable);
     }
 }

@@ -4,5 +4,6 @@ namespace Siemens.Automation.Basics.Browsing
     public interface IBrowsingSorter
     {
         int Compare(IBrowsable x, IBrowsable y);
+        IBrowsingSorter Clone();
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.Basics.Browsing
 {
     public enum SortDirection
     {
+        Undefinded, Ascending, Descending
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.Basics.DataBinding
 {
     public class AutoCompletionFilterInfo
     {
+        public AutoCompletionFilterReason FilterReason { get; set; }
+        public string FilterText { get; set; }
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.Basics.DataBinding
 {
     public interface IErrorInfo
     {
+        Siemens.Automation.Basics.MultiLanguageString ErrorDescription { get; set; }
+        ErrorState ErrorState { get; set; }
     }
 }

@@ -1,7 +1,7 @@
 // Stands in for the host framework's Siemens.Automation.Basics.DataBinding.IPropertyAdapter.
 namespace Siemens.Automation.Basics.DataBinding
 {
-    public interface IPropertyAdapter
+    public interface IPropertyAdapter : System.IServiceProvider
     {
         string PropertyName { get; }
         object PropertyOwner { get; }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.Basics.DataBinding
 {
     public enum InputType
     {
+        Generic, Decimal, Plc, IECStandardInput, UILanguageInput
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.Basics.Xml
 {
     public class SecureXmlDocument : System.Xml.XmlDocument
     {
+        public SecureXmlDocument() { XmlResolver = null; }
     }
 }

@@ -1,7 +1,9 @@
 // Stands in for the host framework's Siemens.Automation.Basics.Xml.SecureXmlTextReader.
 namespace Siemens.Automation.Basics.Xml
 {
-    public class SecureXmlTextReader
+    public static class SecureXmlTextReader
     {
+        /// <summary>A text reader that resolves no DTDs or external entities.</summary>
+        public static System.Xml.XmlTextReader Create(System.IO.Stream stream) => new System.Xml.XmlTextReader(stream) { DtdProcessing = System.Xml.DtdProcessing.Prohibit, XmlResolver = null };
     }
 }

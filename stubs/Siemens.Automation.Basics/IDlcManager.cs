@@ -3,5 +3,7 @@ namespace Siemens.Automation.Basics
 {
     public interface IDlcManager
     {
+        IDlc Load(string serviceId, bool throwOnError = false);
+        void Unload(object dlc);
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.Basics
 {
     public interface IDomainContext
     {
+        object ModelParent { get; }
+        object ModelRepresentation { get; }
     }
 }

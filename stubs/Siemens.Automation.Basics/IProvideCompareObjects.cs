@@ -3,5 +3,6 @@ namespace Siemens.Automation.Basics
 {
     public interface IProvideCompareObjects
     {
+        object Left { get; }
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.Basics
 {
     public class ImageResource
     {
+        public bool IsValid => Image != null;
+        public System.Drawing.Image Image { get; set; }
     }
 }

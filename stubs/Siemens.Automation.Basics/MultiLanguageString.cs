@@ -1,7 +1,56 @@
-// Stands in for the host framework's Siemens.Automation.Basics.MultiLanguageString.
+// Stands in for the host framework's Siemens.Automation.Basics.MultiLanguageString: a text given as
+// is, or by a resource id looked up in a resource type's resources in the UI culture.
+using System;
+using System.Globalization;
+using System.Reflection;
+using System.Resources;
+
 namespace Siemens.Automation.Basics
 {
     public class MultiLanguageString
     {
+        private readonly string m_Text;
+
+        public MultiLanguageString(string text)
+        {
+            m_Text = text;
+        }
+
+        public MultiLanguageString(string resourceId, Type resourceType)
+        {
+            ResourceId = resourceId;
+            ResourceType = resourceType;
+        }
+
+        public string ResourceId { get; }
+        public Type ResourceType { get; }
+
+        /// <summary>Whether the text is given, or its resource is found.</summary>
+        public bool IsValid => m_Text != null || Lookup(CultureInfo.CurrentUICulture) != null;
+
+        /// <summary>Looks the resource up now; true when the text can be given.</summary>
+        public bool ForceValidation() => IsValid;
+
+        public string ToString(CultureInfo culture) => m_Text ?? Lookup(culture) ?? ResourceId ?? string.Empty;
+
+        public override string ToString() => ToString(CultureInfo.CurrentUICulture);
+
+        private string Lookup(CultureInfo culture)
+        {
+            if (ResourceId == null || ResourceType == null)
+                return null;
+            try
+            {
+                var manager = ResourceType.GetProperty("ResourceManager", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(null) as ResourceManager
+                    ?? new ResourceManager(ResourceType);
+                return manager.GetString(ResourceId, culture);
+            }
+            catch (MissingManifestResourceException)
+            {
+                return null;
+            }
+        }
+
+        public static implicit operator MultiLanguageString(string text) => text == null ? null : new MultiLanguageString(text);
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.CommonServices.AccessControl
 {
     public enum AccessRight
     {
+        None, Read, Write
     }
 }

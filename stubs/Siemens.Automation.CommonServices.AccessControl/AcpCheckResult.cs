@@ -3,5 +3,6 @@ namespace Siemens.Automation.CommonServices.AccessControl
 {
     public class AcpCheckResult
     {
+        public AccessRight AccessRight { get; set; }
     }
 }

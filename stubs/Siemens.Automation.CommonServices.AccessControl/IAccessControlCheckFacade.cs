@@ -3,5 +3,6 @@ namespace Siemens.Automation.CommonServices.AccessControl
 {
     public interface IAccessControlCheckFacade
     {
+        void CheckAndThrow(string operation);
     }
 }

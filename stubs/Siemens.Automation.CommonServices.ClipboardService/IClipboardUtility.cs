@@ -3,5 +3,6 @@ namespace Siemens.Automation.CommonServices.ClipboardService
 {
     public interface IClipboardUtility
     {
+        IFormatterCache FormatterCache { get; }
     }
 }

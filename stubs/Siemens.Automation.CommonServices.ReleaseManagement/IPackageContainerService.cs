@@ -3,5 +3,7 @@ namespace Siemens.Automation.CommonServices.ReleaseManagement
 {
     public interface IPackageContainerService
     {
+        object GetPackageContainer(string packageName, PackageVersion version);
+        bool PackageContainerExists(string packageName);
     }
 }

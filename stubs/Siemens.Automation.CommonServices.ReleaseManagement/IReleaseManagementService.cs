@@ -3,5 +3,6 @@ namespace Siemens.Automation.CommonServices.ReleaseManagement
 {
     public interface IReleaseManagementService
     {
+        void UpdateProductVersions(System.Collections.Generic.IEnumerable<Siemens.Automation.ObjectFrame.ICoreObject> coreObjects);
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.CommonServices.ReleaseManagement
 {
     public class PackageVersion
     {
+        public PackageVersion(string version) { Version = System.Version.Parse(version); }
+        public System.Version Version { get; }
     }
 }

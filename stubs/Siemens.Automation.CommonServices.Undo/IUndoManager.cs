@@ -3,5 +3,7 @@ namespace Siemens.Automation.CommonServices.Undo
 {
     public interface IUndoManager
     {
+        bool ModelChangesAllowed { get; }
+        UndoActionPhase UndoActionPhase { get; }
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.CommonServices.Undo
 {
     public enum UndoActionPhase
     {
+        Idle, GlobalUndoExecuting
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.CommonServices
 {
     public enum CommandReturnCodes
     {
+        Successful, Unsuccessful, NotSupported
     }
 }

@@ -3,5 +3,8 @@ namespace Siemens.Automation.CommonServices
 {
     public interface ICommand
     {
+        string CommandID { get; }
+        Siemens.Automation.Basics.NameObjectCollection Arguments { get; }
+        object CommandObjects { get; }
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.CommonServices
 {
     public interface ICommandDefinitionProvider
     {
+        ICommandDefinition GetCommandDefinition(string commandId);
     }
 }

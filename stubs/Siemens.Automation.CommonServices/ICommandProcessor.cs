@@ -3,5 +3,9 @@ namespace Siemens.Automation.CommonServices
 {
     public interface ICommandProcessor
     {
+        ICommand CreateCommand(string commandId);
+        ICommand CreateCommand(string commandId, object commandObjects);
+        ICommandExecutionResult Execute(ICommand command);
+        void UpdateUI(ICommandUIUpdate updateUi, ICommand command);
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.CommonServices
 {
     public interface ICommandUIUpdate
     {
+        bool Enabled { get; set; }
     }
 }

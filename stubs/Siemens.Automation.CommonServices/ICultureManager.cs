@@ -3,5 +3,6 @@ namespace Siemens.Automation.CommonServices
 {
     public interface ICultureManager
     {
+        System.Globalization.CultureInfo EditingCulture { get; }
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.CommonServices
 {
     public interface IProjectCompatibilityService
     {
+        System.Version ProjectVersion { get; }
     }
 }

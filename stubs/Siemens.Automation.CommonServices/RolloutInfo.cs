@@ -3,5 +3,7 @@ namespace Siemens.Automation.CommonServices
 {
     public class RolloutInfo
     {
+        public string ErrorDescription { get; set; }
+        public Siemens.Automation.Basics.DataBinding.ErrorState ErrorState { get; set; }
     }
 }

@@ -1,7 +1,8 @@
 // Stands in for the host framework's Siemens.Automation.DomainModel.ControllerTargetData.
 namespace Siemens.Automation.DomainModel
 {
-    public class ControllerTargetData
+    public static class ControllerTargetData
     {
+        public static readonly Siemens.Automation.ObjectFrame.Meta.TypeId TypeId = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateTypeId(7700004);
     }
 }

@@ -1,7 +1,10 @@
 // Stands in for the host framework's Siemens.Automation.DomainModel.FolderData.
 namespace Siemens.Automation.DomainModel
 {
-    public class FolderData
+    public static class FolderData
     {
+        public static readonly Siemens.Automation.ObjectFrame.Meta.TypeId TypeId = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateTypeId(7700001);
+        public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId AggregatedElements = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateRelationId(7700002);
+        public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId AggregatingFolder = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateRelationId(7700003);
     }
 }

@@ -1,7 +1,8 @@
 // Stands in for the host framework's Siemens.Automation.DomainModel.OnlineControllerTargetData.
 namespace Siemens.Automation.DomainModel
 {
-    public class OnlineControllerTargetData
+    public static class OnlineControllerTargetData
     {
+        public static readonly Siemens.Automation.ObjectFrame.Meta.TypeId TypeId = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateTypeId(7700005);
     }
 }

@@ -3,5 +3,8 @@ namespace Siemens.Automation.DomainServices.OnlineTreeService
 {
     public interface IOnlineStateChangedProvider
     {
+        TargetDetailedOnlineState GetTargetDetailedOnlineState(Siemens.Automation.ObjectFrame.ICoreObject target);
+        void RegisterForOnlineStateChanged(IOnlineStateChangedObserver observer);
+        void UnRegisterForOnlineStateChanged(IOnlineStateChangedObserver observer);
     }
 }

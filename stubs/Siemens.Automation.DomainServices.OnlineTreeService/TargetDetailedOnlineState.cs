@@ -3,5 +3,6 @@ namespace Siemens.Automation.DomainServices.OnlineTreeService
 {
     public enum TargetDetailedOnlineState
     {
+        Offline, OnlineUpDevice, OnlingDown
     }
 }

@@ -3,5 +3,8 @@ namespace Siemens.Automation.DomainServices
 {
     public interface IHSystemInformation
     {
+        bool IsHSystem(Siemens.Automation.ObjectFrame.ICoreObject target);
+        Siemens.Automation.ObjectFrame.ICoreObject GetPLC1(Siemens.Automation.ObjectFrame.ICoreObject target);
+        Siemens.Automation.ObjectFrame.ICoreObject GetPLC2(Siemens.Automation.ObjectFrame.ICoreObject target);
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.DomainServices
 {
     public interface ISWTargetResolver
     {
+        Siemens.Automation.ObjectFrame.ICoreObject GetSWTarget(Siemens.Automation.ObjectFrame.ICoreObject target);
     }
 }

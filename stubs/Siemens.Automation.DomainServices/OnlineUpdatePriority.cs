@@ -3,5 +3,6 @@ namespace Siemens.Automation.DomainServices
 {
     public enum OnlineUpdatePriority
     {
+        LowPriority
     }
 }

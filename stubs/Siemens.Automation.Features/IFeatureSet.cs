@@ -3,5 +3,6 @@ namespace Siemens.Automation.Features
 {
     public interface IFeatureSet
     {
+        bool IsEnabled(string featureName);
     }
 }

@@ -3,5 +3,8 @@ namespace Siemens.Automation.FrameApplication.BrowsableGridSupport.CopyPaste
 {
     public interface IBrowsableGridTextualCopyPasteHandler
     {
+        bool ProvideCopyData(Siemens.Automation.CommonServices.ClipboardService.IFormatterCache formatterCache);
+        void ShowCannotProvideCopyDataMessageBox();
+        bool CanProvideCopyData();
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.FrameApplication.BrowsableGridSupport.StatesHandlin
 {
     public interface IBrowsableGridStateHandler
     {
+        object CreateLayoutState();
+        void ApplyLayoutState(object layoutState, BrowsableGridStates states);
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.FrameApplication.BrowsableGridSupport.StatesHandlin
 {
     public enum SessionReason
     {
+        Persistence, Transportation
     }
 }

@@ -3,5 +3,9 @@ namespace Siemens.Automation.FrameApplication
 {
     public interface IEditorFrame
     {
+        IViewFrame ActiveViewFrame { get; }
+        System.Windows.Forms.Control FrameControl { get; }
+        bool Visible { get; }
+        System.Collections.Generic.IEnumerable<T> GetChildFramesRecursive<T>();
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.FrameApplication
 {
     public interface IViewFrame
     {
+        string ViewId { get; }
+        void Activate(bool setFocus);
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.ObjectFrame.BusinessLogic
 {
     public enum FlushAction
     {
+        Unknown
     }
 }

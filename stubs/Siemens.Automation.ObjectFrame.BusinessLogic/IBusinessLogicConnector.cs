@@ -3,5 +3,7 @@ namespace Siemens.Automation.ObjectFrame.BusinessLogic
 {
     public interface IBusinessLogicConnector
     {
+        object GetBusinessLogic(int serviceId);
+        void SetBusinessLogic(int serviceId, IBusinessLogicObject businessLogic);
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.ObjectFrame.BusinessLogic
 {
     public interface IBusinessLogicFlush
     {
+        bool IsFlushFlagSet(int serviceCookie);
+        void SetFlushFlag(int serviceCookie);
     }
 }

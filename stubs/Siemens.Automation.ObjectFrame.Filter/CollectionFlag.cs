@@ -1,9 +1,11 @@
-// Stands in for the host framework's Siemens.Automation.ObjectFrame.Filter.CollectionFlag.
+// Stands in for the host framework's object frame queries: how a query's collection is filled.
 namespace Siemens.Automation.ObjectFrame.Filter
 {
     [System.Flags]
     public enum CollectionFlag
     {
-        None = 0, LazyLoading = 1, FillCollectionAsynchronous = 2
+        None = 0,
+        LazyLoading = 1,
+        FillCollectionAsynchronous = 2
     }
 }

@@ -1,7 +1,10 @@
-// Stands in for the host framework's Siemens.Automation.ObjectFrame.Filter.IQueryEnumerator.
+// Stands in for the host framework's object frame queries: the objects a query found, one after another.
 namespace Siemens.Automation.ObjectFrame.Filter
 {
-    public interface IQueryEnumerator
+    public interface IQueryEnumerator : System.IDisposable
     {
+        ICoreObject Current { get; }
+
+        bool MoveNext();
     }
 }

@@ -1,4 +1,4 @@
-// Stands in for the host framework's Siemens.Automation.ObjectFrame.Filter.IQueryExpression.
+// Stands in for the host framework's object frame queries: a query, run over a context with start objects.
 namespace Siemens.Automation.ObjectFrame.Filter
 {
     public interface IQueryExpression

@@ -1,7 +1,20 @@
-// Stands in for the host framework's Siemens.Automation.ObjectFrame.Filter.ParameterExpression.
+// Stands in for the host framework's object frame queries: the value of a query parameter.
+using System.Collections.Generic;
+
 namespace Siemens.Automation.ObjectFrame.Filter
 {
     public class ParameterExpression : FilterExpression
     {
+        readonly QueryParameter m_Parameter;
+
+        public ParameterExpression(QueryParameter parameter)
+        {
+            m_Parameter = parameter;
+        }
+
+        internal override object Evaluate(ICoreObject coreObject, IDictionary<string, object> parameters)
+        {
+            return parameters != null && parameters.TryGetValue(m_Parameter.Name, out object value) ? value : null;
+        }
     }
 }

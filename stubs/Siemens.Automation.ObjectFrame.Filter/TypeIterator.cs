@@ -1,7 +1,24 @@
-// Stands in for the host framework's Siemens.Automation.ObjectFrame.Filter.TypeIterator.
+// Stands in for the host framework's object frame queries: the start objects of a type (with no start objects: every
+// object of the context of that type).
+using System.Collections.Generic;
+using System.Linq;
+using Siemens.Automation.ObjectFrame.Meta;
+
 namespace Siemens.Automation.ObjectFrame.Filter
 {
     public class TypeIterator : Iterator
     {
+        readonly IObjectTypeInfo m_Type;
+
+        public TypeIterator(IObjectTypeInfo type, bool includeDerived, bool includeStartObjects)
+        {
+            m_Type = type;
+        }
+
+        internal override IEnumerable<ICoreObject> Evaluate(CoreContext context, ICoreObject[] startObjects)
+        {
+            IEnumerable<ICoreObject> source = startObjects != null && startObjects.Length > 0 ? startObjects : context.Objects;
+            return source.Where(o => m_Type == null || o.GetObjectType().Id == m_Type.Id);
+        }
     }
 }

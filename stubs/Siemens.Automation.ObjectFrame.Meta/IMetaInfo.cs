@@ -3,5 +3,14 @@ namespace Siemens.Automation.ObjectFrame.Meta
 {
     public interface IMetaInfo
     {
+        IObjectTypeInfo GetObjectType(TypeId typeId);
+
+        IObjectTypeInfo GetObjectType(string className);
+
+        IRelationInfo GetRelation(RelationId relationId);
+
+        IRelationInfo GetRelation(string relationName);
+
+        IAttributeSetInfo GetAttributeSet(string attributeSetName);
     }
 }

@@ -4,5 +4,11 @@ namespace Siemens.Automation.ObjectFrame.Meta
     public interface IObjectTypeInfo
     {
         TypeId Id { get; }
+
+        /// <summary>Whether the type is the one of the model class given.</summary>
+        bool IsTypeOf(System.Type modelClass);
+
+        /// <summary>Whether the type is the one of the model class of that name.</summary>
+        bool IsTypeOf(string modelClassName);
     }
 }

@@ -9,5 +9,16 @@ namespace Siemens.Automation.ObjectFrame.Meta
         }
 
         public TypeId Id { get; }
+
+        public bool IsTypeOf(System.Type modelClass)
+        {
+            return MetaInfo.ModelTypeId(modelClass) == Id;
+        }
+
+        public bool IsTypeOf(string modelClassName)
+        {
+            var type = MetaInfo.FindModelType(Id);
+            return type != null && (type.FullName == modelClassName || type.Name == modelClassName);
+        }
     }
 }

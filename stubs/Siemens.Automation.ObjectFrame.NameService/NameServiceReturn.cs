@@ -3,5 +3,6 @@ namespace Siemens.Automation.ObjectFrame.NameService
 {
     public enum NameServiceReturn
     {
+        Unchanged, ReplacedByUniqueVersion
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.ObjectFrame.Notification
 {
     public interface IModelChanges
     {
+        System.Collections.Generic.IEnumerable<Siemens.Automation.ObjectFrame.ObjectId> GetChangedObjects(NotificationId notificationId);
+        IObjectChanges GetObjectChanges(Siemens.Automation.ObjectFrame.ObjectId objectId);
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.ObjectFrame.Notification
 {
     public interface IObjectChanges
     {
+        System.Collections.Generic.IList<IAttributeChange> GetChangedAttributes();
+        System.Collections.Generic.IList<ILinkChange> GetChangedLinks();
     }
 }

@@ -4,5 +4,6 @@ namespace Siemens.Automation.ObjectFrame.Notification
     [System.Flags]
     public enum ModelChangeTypes
     {
+        None = 0, ObjectAdded = 1, ObjectRemoved = 2, AttributeChanged = 4, LinkAdded = 8, LinkRemoved = 16
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.ObjectFrame.Notification
 {
     public enum NotificationType
     {
+        Read, Write, Update, BeforeModifyCollections
     }
 }

@@ -32,6 +32,10 @@ namespace Siemens.Automation.ObjectFrame
         /// </summary>
         public IAttributeSet GetAttributeSet(Type attributeSetType, bool create)
         {
+            if (attributeSetType == typeof(ICoreAttributes))
+            {
+                return new CoreAttributesInMemory(this);
+            }
             return AttributeSetRegistry.Create(attributeSetType, this) ?? new GenericAttributeSetInMemory(this, attributeSetType);
         }
 
@@ -89,5 +93,51 @@ namespace Siemens.Automation.ObjectFrame
             }
             m_Values[key] = value is ICoreArrayInternal array ? array.Buffer.Clone() : value is ICloneable copyable ? copyable.Clone() : value;
         }
+
+        internal ICoreObject Parent { get; set; }
+
+        /// <summary>Whether the object counts as a device (target) for GetTarget.</summary>
+        internal bool IsTarget { get; set; }
+
+        public bool IsDeleted { get; internal set; }
+
+        public bool IsDeleting => false;
+
+        public ICoreObject GetParent() => Parent;
+
+        public ICoreObject GetEnvironment()
+        {
+            ICoreObject current = this;
+            while (current.GetParent() != null)
+            {
+                current = current.GetParent();
+            }
+            return current;
+        }
+
+        public ICoreObject GetTarget()
+        {
+            for (ICoreObject current = this; current != null; current = current.GetParent())
+            {
+                if ((current as CoreObjectInMemory)?.IsTarget == true)
+                {
+                    return current;
+                }
+            }
+            return null;
+        }
+
+        public bool IsTypeOf(Type modelClass) => GetObjectType().IsTypeOf(modelClass);
+
+        public bool IsTypeOf(string modelClassName) => GetObjectType().IsTypeOf(modelClassName);
+
+        void ICoreObject.AddLink(RelationId relation, ICoreObject target) => AddLink(relation, target);
+
+        public string GetName() => new CoreAttributesInMemory(this).Name;
+
+        /// <summary>The objects this object links to, through every relation.</summary>
+        internal IEnumerable<ICoreObject> LinkedObjects => m_Links.Values.SelectMany(l => l);
+
+        internal ObjectId Id { get; set; }
     }
 }

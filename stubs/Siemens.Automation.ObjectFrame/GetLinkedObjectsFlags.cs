@@ -9,5 +9,6 @@ namespace Siemens.Automation.ObjectFrame
     {
         GetDestObjects = 1,
         GetLinkedObjectsFromDropletManager = 2,
+        Childs = 4,
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.ObjectFrame
 {
     public interface ICoreBlob
     {
+        byte[] Data { get; set; }
     }
 }

@@ -7,5 +7,27 @@ namespace Siemens.Automation.ObjectFrame
     public interface ICoreContext
     {
         ICoreObject CreateObject(TypeId typeId, ICoreObject parent, ICreateParams createParams);
+
+        Meta.IMetaInfo Meta { get; }
+
+        /// <summary>The store behind the context; it offers the context's services (e.g. notifications).</summary>
+        ICoreContext Persistence { get; }
+
+        System.Globalization.CultureInfo DefaultLanguage { get; }
+
+        /// <summary>The first object created without a parent (the project).</summary>
+        ICoreObject EnvironmentRootObject { get; }
+
+        bool IsReadOnly { get; }
+
+        ICoreObject LookupInstance(ObjectId objectId, LoadParams loadParams);
+
+        Filter.IQueryExpression CreateObjectQuery(Filter.ObjectReferenceExpression select, Filter.Iterator iterator, Filter.FilterCondition filter, Filter.SortCondition sort);
+
+        Filter.IQueryExpression CreateObjectQuery(Filter.ObjectReferenceExpression select, Filter.Iterator[] iterators, Filter.FilterCondition filter, Filter.SortCondition sort);
+
+        ICoreObjectCollection GetCoreObjectCollection(Filter.IQueryExpression query, ICoreObject[] startObjects, Filter.CollectionFlag flags);
+
+        Filter.IQueryEnumerator GetQueryEnumerator(Filter.IQueryExpression query, params ICoreObject[] startObjects);
     }
 }

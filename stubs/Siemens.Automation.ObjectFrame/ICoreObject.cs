@@ -24,5 +24,30 @@ namespace Siemens.Automation.ObjectFrame
         ICoreObject GetLinkedObject(RelationId relation, GetLinkedObjectsFlags flags);
 
         ICoreObjectCollection GetLinkedObjects(RelationId relation, GetLinkedObjectsFlags flags);
+
+        /// <summary>Whether the object was deleted, or is being deleted.</summary>
+        bool IsDeleted { get; }
+
+        bool IsDeleting { get; }
+
+        /// <summary>The object this object was created under, or null.</summary>
+        ICoreObject GetParent();
+
+        /// <summary>The root of the objects this object was created under (the project).</summary>
+        ICoreObject GetEnvironment();
+
+        /// <summary>The device (target) this object belongs to: the nearest object above it, or itself, that is a target; null when none is.</summary>
+        ICoreObject GetTarget();
+
+        /// <summary>Whether the object's type is the one of the model class given.</summary>
+        bool IsTypeOf(Type modelClass);
+
+        bool IsTypeOf(string modelClassName);
+
+        /// <summary>Links the object to another through the relation.</summary>
+        void AddLink(RelationId relation, ICoreObject target);
+
+        /// <summary>The object's name (its core attribute Name).</summary>
+        string GetName();
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.ObjectFrame
 {
     public class LoadParams
     {
+        public bool ReturnDeletedObjects { get; set; }
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.ProjectManager
 {
     public interface ITiaProject
     {
+        string DirectoryPath { get; }
+        string Name { get; }
     }
 }

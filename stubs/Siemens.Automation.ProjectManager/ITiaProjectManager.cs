@@ -3,5 +3,6 @@ namespace Siemens.Automation.ProjectManager
 {
     public interface ITiaProjectManager
     {
+        System.Collections.Generic.IEnumerable<ITiaProject> OpenedProjects { get; }
     }
 }

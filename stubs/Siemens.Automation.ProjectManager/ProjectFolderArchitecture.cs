@@ -3,5 +3,6 @@ namespace Siemens.Automation.ProjectManager
 {
     public static class ProjectFolderArchitecture
     {
+        public const string UserFolder = "UserFiles";
     }
 }

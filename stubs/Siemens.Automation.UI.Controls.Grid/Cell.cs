@@ -3,5 +3,8 @@ namespace Siemens.Automation.UI.Controls.Grid
 {
     public class Cell
     {
+        public Column AssociatedColumn { get; set; }
+        public Row AssociatedRow { get; set; }
+        public CellDescription CellData { get; set; }
     }
 }

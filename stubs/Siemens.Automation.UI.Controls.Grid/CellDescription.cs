@@ -3,5 +3,6 @@ namespace Siemens.Automation.UI.Controls.Grid
 {
     public class CellDescription
     {
+        public CellContent Content { get; set; }
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.UI.Controls.Grid
 {
     public enum EditModes
     {
+        SelectAll
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.UI.Controls
 {
     public interface IToolTipNotifications<T>
     {
+        event System.EventHandler<LinkClickedEventArgs> LinkClicked;
+        event System.EventHandler<T> ToolTipInfoRequest;
     }
 }

@@ -14,7 +14,7 @@ namespace Siemens.TechTrace.Editor.Common.DisplayFormatter
         /// <summary>
         /// True only for the eight integer codes; Bool, Real, LReal and Undefined give false.
         /// </summary>
-        public static bool IsInteger(TraceConfigurationSignalTypeCode typeCode)
+        public static bool IsInteger(this TraceConfigurationSignalTypeCode typeCode)
         {
             return typeCode == TraceConfigurationSignalTypeCode.Byte
                 || typeCode == TraceConfigurationSignalTypeCode.Char
@@ -30,7 +30,7 @@ namespace Siemens.TechTrace.Editor.Common.DisplayFormatter
         /// Width in bits of a numeric type code; Bool, Undefined and any other code throw
         /// NotSupportedException.
         /// </summary>
-        public static UInt32 GetTypeBitsCount(TraceConfigurationSignalTypeCode typeCode)
+        public static UInt32 GetTypeBitsCount(this TraceConfigurationSignalTypeCode typeCode)
         {
             if (typeCode == TraceConfigurationSignalTypeCode.Byte
                 || typeCode == TraceConfigurationSignalTypeCode.Char)

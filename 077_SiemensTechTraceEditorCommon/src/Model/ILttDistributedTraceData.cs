@@ -2,5 +2,6 @@ namespace Siemens.TechTrace.Editor.Model
 {
     public interface ILttDistributedTraceData
     {
+        string LttDistributedTraceId { get; set; }
     }
 }

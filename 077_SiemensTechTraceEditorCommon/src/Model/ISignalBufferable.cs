@@ -2,5 +2,14 @@ namespace Siemens.TechTrace.Editor.Model
 {
     public interface ISignalBufferable
     {
+        bool AutoScale { get; }
+        System.Drawing.Color DisplayColor { get; }
+        Siemens.TechTrace.Editor.Interfaces.TraceManagement.TraceDisplayFormat DisplayFormat { get; }
+        ISignalBufferable ExpandedSignal { get; }
+        int Group { get; }
+        bool IsExpandable { get; }
+        bool IsSelected { get; }
+        string SignalId { get; }
+        Siemens.TechTrace.Editor.Interfaces.Presentation.MinMax VisibleYMinMax { get; }
     }
 }

@@ -2,5 +2,9 @@ namespace Siemens.TechTrace.Editor.Model
 {
     public interface ITraceCombinedRecordData
     {
+        Siemens.Automation.ObjectFrame.CoreXmlBlob CombinationBlob { get; set; }
+        Siemens.Automation.ObjectFrame.CoreXmlBlob ElementAlignment { get; set; }
+        Siemens.Automation.ObjectFrame.CoreXmlBlob PresentationBlob { get; set; }
+        Siemens.Automation.ObjectFrame.CoreXmlBlob SignalBlob { get; set; }
     }
 }

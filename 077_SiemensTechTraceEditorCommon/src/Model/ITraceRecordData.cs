@@ -2,5 +2,6 @@ namespace Siemens.TechTrace.Editor.Model
 {
     public interface ITraceRecordData
     {
+        Siemens.Automation.ObjectFrame.CoreBlob RecordBlob { get; set; }
     }
 }

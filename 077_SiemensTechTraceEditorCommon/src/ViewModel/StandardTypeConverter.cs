@@ -266,7 +266,7 @@ namespace Siemens.TechTrace.Editor.Common.ViewModel
 
                     // Hex, then binary, then octal is tried. The first parser that accepts the
                     // text wins, so text valid in more than one radix gets the earliest one.
-                    IDisplayFormatter parser = new HexParser();
+                    ParserBase parser = new HexParser();
                     if (parser.TryParse(strValue, out doubleResult))
                     {
                         return doubleResult;

@@ -33,6 +33,7 @@ namespace Siemens.TechTrace.Editor.Interfaces.TraceManagement
         REAL = FLOAT,
         LReal = DOUBLE,
         LREAL = DOUBLE,
-        Double = DOUBLE
+        Double = DOUBLE,
+        @bool = Bool
     }
 }

@@ -1,0 +1,9 @@
+namespace Siemens.TechTrace.Editor.Interfaces.Presentation
+{
+    public struct MinMax
+    {
+        public MinMax(double minimum, double maximum) { Minimum = minimum; Maximum = maximum; }
+        public double Minimum { get; }
+        public double Maximum { get; }
+    }
+}

@@ -1,0 +1,24 @@
+// Stands in for the host framework's object frame queries: the objects of the selected iterator that meet the filter.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Siemens.Automation.ObjectFrame.Filter
+{
+    internal sealed class QueryExpression : IQueryExpression
+    {
+        readonly ObjectReferenceExpression m_Select;
+        readonly FilterCondition m_Filter;
+
+        internal QueryExpression(ObjectReferenceExpression select, FilterCondition filter)
+        {
+            m_Select = select;
+            m_Filter = filter;
+        }
+
+        internal List<ICoreObject> Evaluate(CoreContext context, ICoreObject[] startObjects, IDictionary<string, object> parameters = null)
+        {
+            return m_Select.Iterator.Evaluate(context, startObjects).Distinct()
+                .Where(o => !o.IsDeleted && (m_Filter == null || Equals(m_Filter.Expression.Evaluate(o, parameters), true))).ToList();
+        }
+    }
+}

@@ -1,0 +1,97 @@
+// Stands in for the host framework's object frame: the meta model. Types and relations are the
+// generated model classes' static TypeId and RelationId fields (a relation is named by its field);
+// an attribute set is the interface of that full name, its attributes are the interface's properties.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace Siemens.Automation.ObjectFrame.Meta
+{
+    internal sealed class MetaInfo : IMetaInfo
+    {
+        internal static readonly MetaInfo Instance = new MetaInfo();
+
+        static IEnumerable<Type> LoadedTypes => AppDomain.CurrentDomain.GetAssemblies().SelectMany(a =>
+        {
+            try { return a.GetTypes(); }
+            catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); }
+        });
+
+        /// <summary>The model class whose static TypeId is the id, or null.</summary>
+        internal static Type FindModelType(TypeId id) => LoadedTypes.FirstOrDefault(t => ModelTypeId(t) == id);
+
+        internal static TypeId? ModelTypeId(Type type)
+        {
+            var field = type.GetField("TypeId", BindingFlags.Public | BindingFlags.Static);
+            return field != null && field.FieldType == typeof(TypeId) ? (TypeId?)field.GetValue(null) : null;
+        }
+
+        public IObjectTypeInfo GetObjectType(TypeId typeId) => new ObjectTypeInfo(typeId);
+
+        public IObjectTypeInfo GetObjectType(string className)
+        {
+            var type = LoadedTypes.FirstOrDefault(t => t.FullName == className || t.Name == className);
+            var id = type == null ? null : ModelTypeId(type);
+            return id.HasValue ? new ObjectTypeInfo(id.Value) : null;
+        }
+
+        public IRelationInfo GetRelation(RelationId relationId)
+        {
+            var field = RelationFields().FirstOrDefault(f => relationId.Equals(f.GetValue(null)));
+            return new RelationInfo(relationId, field?.Name);
+        }
+
+        public IRelationInfo GetRelation(string relationName)
+        {
+            var field = RelationFields().FirstOrDefault(f => f.Name == relationName || f.DeclaringType.FullName + "." + f.Name == relationName);
+            return field == null ? null : new RelationInfo((RelationId)field.GetValue(null), field.Name);
+        }
+
+        public IAttributeSetInfo GetAttributeSet(string attributeSetName)
+        {
+            var type = LoadedTypes.FirstOrDefault(t => t.IsInterface && t.FullName == attributeSetName);
+            var names = type == null ? new string[0] : type.GetProperties().Select(p => p.Name);
+            return new AttributeSetInfo(attributeSetName, names);
+        }
+
+        static IEnumerable<FieldInfo> RelationFields() => LoadedTypes.Where(t => t.IsAbstract && t.IsSealed)
+            .SelectMany(t => t.GetFields(BindingFlags.Public | BindingFlags.Static)).Where(f => f.FieldType == typeof(RelationId));
+
+        sealed class RelationInfo : IRelationInfo
+        {
+            internal RelationInfo(RelationId id, string name)
+            {
+                Id = id;
+                Name = name;
+            }
+
+            public RelationId Id { get; }
+            public string Name { get; }
+        }
+
+        sealed class AttributeSetInfo : IAttributeSetInfo
+        {
+            internal AttributeSetInfo(string name, IEnumerable<string> attributes)
+            {
+                Name = name;
+                Attributes = attributes.ToDictionary(a => a, a => (IAttributeInfo)new AttributeInfo(name, a));
+            }
+
+            public string Name { get; }
+            public IReadOnlyDictionary<string, IAttributeInfo> Attributes { get; }
+        }
+
+        sealed class AttributeInfo : IAttributeInfo
+        {
+            internal AttributeInfo(string setName, string name)
+            {
+                AttributeSetName = setName;
+                Name = name;
+            }
+
+            public string AttributeSetName { get; }
+            public string Name { get; }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+// Stands in for the host framework's Siemens.Automation.UI.Controls.Grid.Row.
+namespace Siemens.Automation.UI.Controls.Grid
+{
+    public class Row
+    {
+        public object Identifier { get; set; }
+    }
+}
