@@ -1078,7 +1078,7 @@ namespace Siemens.TechTrace.Editor.Common
             IFeedbackService feedbackService = dlcManager.LoadDlc<IFeedbackService>("Siemens.Automation.CommonServices.FeedbackService", true);
             try
             {
-                DisposeHelper.CallDispose(ShowEditorMessageBox(feedbackService, "VersionConflictWarning", new MultiLanguageString("VersionConflictWarningHeader", typeof(Resources)), new MessageCellParameters()));
+                DisposeHelper.CallDispose(ShowEditorMessageBox(feedbackService, "VersionConflictWarning", new MultiLanguageString("VersionConflictWarningHeader", typeof(CommonResource)), new MessageCellParameters()));
             }
             finally
             {

@@ -447,7 +447,7 @@ namespace Siemens.TechTrace.Editor.Common
         public void ReplaceList(IObservableList<TElement> newList)
         {
             this.OnClear();
-            if (newList != null && newList.Count > 0)
+            if (newList != null && ((ICollection<TElement>)newList).Count > 0)
             {
                 this.OnAddRange(newList);
             }

@@ -68,20 +68,20 @@ namespace Siemens.TechTrace.Editor.Common
     void IList<TElement>.RemoveAt(int index)
     {
       // Indices are shared with the source, since no element is ever stored separately.
-      this.Source.RemoveAt(index);
+      ((IList<TSource>)this.Source).RemoveAt(index);
     }
 
     TElement IList<TElement>.this[int index]
     {
       get
       {
-        TSource sourceItem = this.Source[index];
+        TSource sourceItem = ((IList<TSource>)this.Source)[index];
         return this.GetElement(sourceItem);
       }
       set
       {
         TSource sourceItem = this.GetSource(value);
-        this.Source[index] = sourceItem;
+        ((IList<TSource>)this.Source)[index] = sourceItem;
       }
     }
 
@@ -208,7 +208,7 @@ namespace Siemens.TechTrace.Editor.Common
 		  if (array.Rank != 1)
 			  throw new ArgumentException("array.Rank");
 		  // For example, Count 5 at arrayIndex 3 needs a Length of at least 8.
-		  if (arrayIndex + this.Source.Count > array.Length)
+		  if (arrayIndex + ((IList<TSource>)this.Source).Count > array.Length)
 			  throw new ArgumentException("array.Length");
 
 		  foreach (TElement item in this)
@@ -222,7 +222,7 @@ namespace Siemens.TechTrace.Editor.Common
 	  {
 		  get
 		  {
-			  return this.Source.Count;
+			  return ((IList<TSource>)this.Source).Count;
 		  }
 	  }
 
@@ -230,7 +230,7 @@ namespace Siemens.TechTrace.Editor.Common
 	  {
 		  get
 		  {
-			  return this.Source.IsReadOnly;
+			  return ((IList<TSource>)this.Source).IsReadOnly;
 		  }
 	  }
 
@@ -251,7 +251,7 @@ namespace Siemens.TechTrace.Editor.Common
 			  throw new ArgumentOutOfRangeException("arrayIndex");
 		  if (array.Rank != 1)
 			  throw new ArgumentException("array.Rank");
-		  if (arrayIndex + this.Source.Count > array.Length)
+		  if (arrayIndex + ((IList<TSource>)this.Source).Count > array.Length)
 			  throw new ArgumentException("array.Length");
 
 		  foreach (TElement item in this)
@@ -361,7 +361,7 @@ namespace Siemens.TechTrace.Editor.Common
 
     protected virtual void OnClear()
     {
-      this.Source.Clear();
+      ((IList<TSource>)this.Source).Clear();
     }
 
     protected virtual TSource GetSource(TElement element)

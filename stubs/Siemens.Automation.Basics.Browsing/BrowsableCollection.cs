@@ -56,6 +56,11 @@ namespace Siemens.Automation.Basics.Browsing
             return true;
         }
 
+        public bool RemoveAt(int index)
+        {
+            return index >= 0 && index < m_Items.Count && Remove(m_Items[index]);
+        }
+
         public bool Remove(IBrowsable item)
         {
             int index = m_Items.IndexOf(item);
@@ -93,7 +98,34 @@ namespace Siemens.Automation.Basics.Browsing
 
         protected void InvokeCollectionChangedEvent(BrowsableCollectionChangedEventArgs args)
         {
+            if (m_Suspended > 0)
+            {
+                m_Pending.AddRange(args.Hints ?? new BrowsableCollectionEventArgs[0]);
+                m_PendingRebuild |= args.Hints == null || args.Hints.Count == 0;
+                return;
+            }
             CollectionChangedEvent?.Invoke(this, args);
+        }
+
+        int m_Suspended;
+        bool m_PendingRebuild;
+        readonly List<BrowsableCollectionEventArgs> m_Pending = new List<BrowsableCollectionEventArgs>();
+
+        /// <summary>Holds the change events back until ResumeEvents.</summary>
+        protected void SuspendEvents()
+        {
+            m_Suspended++;
+        }
+
+        /// <summary>Raises the changes held back as one event (a rebuild if any asked for one).</summary>
+        protected void ResumeEvents()
+        {
+            if (m_Suspended == 0 || --m_Suspended > 0 || (m_Pending.Count == 0 && !m_PendingRebuild))
+                return;
+            var hints = m_PendingRebuild ? new BrowsableCollectionEventArgs[0] : m_Pending.ToArray();
+            m_Pending.Clear();
+            m_PendingRebuild = false;
+            CollectionChangedEvent?.Invoke(this, new BrowsableCollectionChangedEventArgs(hints));
         }
 
         private void Sort()

@@ -57,6 +57,8 @@ namespace Siemens.Automation.Basics.Browsing
         public IEnumerator GetEnumerator() => Items.GetEnumerator();
         public void CopyTo(Array array, int index) => Items.ToArray().CopyTo(array, index);
 
+        public IBrowsable this[int index] => (IBrowsable)Items.ElementAt(index);
+
         public bool Contains(IBrowsable browsable) => m_Collections.Any(c => c.Contains(browsable));
 
         public bool ApplyFilter(IBrowsingFilter filter)

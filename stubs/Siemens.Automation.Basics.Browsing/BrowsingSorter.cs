@@ -1,7 +1,32 @@
-// Stands in for the host framework's Siemens.Automation.Basics.Browsing.BrowsingSorter.
+// Stands in for the host framework's Siemens.Automation.Basics.Browsing.BrowsingSorter: sorts
+// browsables by the property values its orders name (the last part of a dotted name), as text;
+// Undefinded sorts ascending.
+using System;
+using System.Linq;
+
 namespace Siemens.Automation.Basics.Browsing
 {
-    public class BrowsingSorter
+    public class BrowsingSorter : IBrowsingSorter
     {
+        readonly SortOrder[] m_Orders;
+
+        public BrowsingSorter(SortOrder[] orders)
+        {
+            m_Orders = orders;
+        }
+
+        public int Compare(IBrowsable x, IBrowsable y)
+        {
+            foreach (var order in m_Orders)
+            {
+                string name = order.AttributeName.Split('.').Last();
+                int result = string.Compare(x?[name]?.PropertyValue?.ToString(), y?[name]?.PropertyValue?.ToString(), StringComparison.CurrentCultureIgnoreCase);
+                if (result != 0)
+                    return order.Direction == SortDirection.Descending ? -result : result;
+            }
+            return 0;
+        }
+
+        public IBrowsingSorter Clone() => new BrowsingSorter(m_Orders.ToArray());
     }
 }

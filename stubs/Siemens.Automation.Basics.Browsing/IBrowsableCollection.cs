@@ -6,5 +6,6 @@ namespace Siemens.Automation.Basics.Browsing
         bool ApplyFilter(IBrowsingFilter filter);
         BrowsableCollectionBehavior Behavior { get; }
         bool Contains(IBrowsable browsable);
+        IBrowsable this[int index] { get; }
     }
 }

@@ -1,7 +1,9 @@
-// Stands in for the host framework's Siemens.Automation.Basics.Collections.Generic.PEArray.
+// Stands in for the host framework's Siemens.Automation.Basics.Collections.Generic.PEArray: a growing array.
+using System.Collections.Generic;
+
 namespace Siemens.Automation.Basics.Collections.Generic
 {
-    public class PEArray<T> : System.Collections.Generic.List<T>
+    public class PEArray<T> : List<T>
     {
     }
 }

@@ -1,7 +1,12 @@
-// Stands in for the host framework's Siemens.Automation.Basics.Collections.Generic.PEDictionary.
+// Stands in for the host framework's Siemens.Automation.Basics.Collections.Generic.PEDictionary: a dictionary.
+using System.Collections.Generic;
+
 namespace Siemens.Automation.Basics.Collections.Generic
 {
-    public class PEDictionary<TKey, TValue> : System.Collections.Generic.Dictionary<TKey, TValue>
+    public class PEDictionary<TKey, TValue> : Dictionary<TKey, TValue>
     {
+        public PEDictionary() { }
+        public PEDictionary(int capacity) : base(capacity) { }
+        public PEDictionary(IDictionary<TKey, TValue> items) : base(items) { }
     }
 }

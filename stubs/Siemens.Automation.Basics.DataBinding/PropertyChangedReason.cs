@@ -3,5 +3,7 @@ namespace Siemens.Automation.Basics.DataBinding
 {
     public enum PropertyChangedReason
     {
+        ValueChanged,
+        ErrorChanged
     }
 }

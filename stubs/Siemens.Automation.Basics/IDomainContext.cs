@@ -3,7 +3,7 @@ namespace Siemens.Automation.Basics
 {
     public interface IDomainContext
     {
-        object ModelParent { get; }
-        object ModelRepresentation { get; }
+        Siemens.Automation.Basics.Browsing.IBrowsable ModelParent { get; }
+        Siemens.Automation.Basics.Browsing.IBrowsable ModelRepresentation { get; }
     }
 }

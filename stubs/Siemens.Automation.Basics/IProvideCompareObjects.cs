@@ -3,6 +3,6 @@ namespace Siemens.Automation.Basics
 {
     public interface IProvideCompareObjects
     {
-        object Left { get; }
+        Siemens.Automation.Basics.Browsing.IBrowsable Left { get; }
     }
 }

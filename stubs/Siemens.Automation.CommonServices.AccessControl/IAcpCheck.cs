@@ -3,5 +3,6 @@ namespace Siemens.Automation.CommonServices.AccessControl
 {
     public interface IAcpCheck
     {
+        AcpCheckResult CheckOperation(AcpOperationInfo operationInfo);
     }
 }

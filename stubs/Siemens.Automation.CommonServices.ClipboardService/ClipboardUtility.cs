@@ -1,7 +1,60 @@
-// Stands in for the host framework's Siemens.Automation.CommonServices.ClipboardService.ClipboardUtility.
+// Stands in for the host framework's Siemens.Automation.CommonServices.ClipboardService.ClipboardUtility:
+// the program's clipboard as seen from where data is copied (source site: an empty cache to fill,
+// then put on the clipboard) or pasted (destination site: the clipboard's cache).
+using System;
+using System.Collections.Generic;
+using Siemens.Automation.Basics;
+
 namespace Siemens.Automation.CommonServices.ClipboardService
 {
-    public class ClipboardUtility
+    public sealed class ClipboardUtility : IClipboardUtility, IDisposable
     {
+        static readonly Clipboard s_Clipboard = new Clipboard();
+
+        ClipboardUtility(IWorkingContext workingContext, IFormatterCache formatterCache)
+        {
+            WorkingContext = workingContext;
+            FormatterCache = formatterCache;
+        }
+
+        public IWorkingContext WorkingContext { get; }
+
+        public IFormatterCache FormatterCache { get; }
+
+        public IClipboardService ClipboardService => s_Clipboard;
+
+        public static ClipboardUtility CreateSourceSiteUtility(IWorkingContext workingContext) => new ClipboardUtility(workingContext, new Formatters());
+
+        public static ClipboardUtility CreateDestinationSiteUtility(IWorkingContext workingContext) => new ClipboardUtility(workingContext, s_Clipboard.ClipboardData ?? new Formatters());
+
+        public void Dispose()
+        {
+        }
+
+        sealed class Clipboard : IClipboardService
+        {
+            public IFormatterCache ClipboardData { get; private set; }
+
+            public void SetClipboardData(IFormatterCache data) => ClipboardData = data;
+        }
+
+        /// <summary>The formatters of one copy, by the type they are asked for.</summary>
+        sealed class Formatters : IFormatterCache
+        {
+            readonly Dictionary<Type, object> m_Formatters = new Dictionary<Type, object>();
+
+            public object GetReadOnlyFormatter(Type formatterType) => m_Formatters.TryGetValue(formatterType, out object formatter) ? formatter : null;
+
+            public void SetFormatter(Type formatterType, object formatter) => m_Formatters[formatterType] = formatter;
+
+            public IFormatterCache Detach()
+            {
+                var detached = new Formatters();
+                foreach (var pair in m_Formatters)
+                    detached.m_Formatters.Add(pair.Key, pair.Value);
+                m_Formatters.Clear();
+                return detached;
+            }
+        }
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.CommonServices.ClipboardService
 {
     public interface IIndependentFormatter
     {
+        System.Collections.Generic.IEnumerable<IClipboardObject> GetClipboardObjects();
     }
 }

@@ -4,7 +4,7 @@ namespace Siemens.Automation.CommonServices
     public interface ICommand
     {
         string CommandID { get; }
-        Siemens.Automation.Basics.NameObjectCollection Arguments { get; }
-        object CommandObjects { get; }
+        Siemens.Automation.Basics.NameObjectCollection Arguments { get; set; }
+        System.Collections.IList CommandObjects { get; set; }
     }
 }

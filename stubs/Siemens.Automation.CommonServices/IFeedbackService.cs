@@ -3,6 +3,6 @@ namespace Siemens.Automation.CommonServices
 {
     public interface IFeedbackService
     {
-        object DefaultContext { get; }
+        IFeedbackContext DefaultContext { get; }
     }
 }

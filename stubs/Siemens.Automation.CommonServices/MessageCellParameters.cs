@@ -1,7 +1,22 @@
-// Stands in for the host framework's Siemens.Automation.CommonServices.MessageCellParameters.
+// Stands in for the host framework's Siemens.Automation.CommonServices.MessageCellParameters: the
+// parameters of a message shown to the user.
 namespace Siemens.Automation.CommonServices
 {
     public class MessageCellParameters
     {
+        public MessageCellParameters() : this(null, string.Empty, false) { }
+
+        public MessageCellParameters(object owner, string text, bool showDetails, params object[] arguments)
+        {
+            Owner = owner;
+            Text = text;
+            ShowDetails = showDetails;
+            Arguments = arguments;
+        }
+
+        public object Owner { get; }
+        public string Text { get; }
+        public bool ShowDetails { get; }
+        public object[] Arguments { get; }
     }
 }

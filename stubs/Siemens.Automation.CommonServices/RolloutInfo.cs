@@ -1,9 +1,19 @@
-// Stands in for the host framework's Siemens.Automation.CommonServices.RolloutInfo.
+// Stands in for the host framework's Siemens.Automation.CommonServices.RolloutInfo: the result of a
+// validation (its error state and description).
+using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.DataBinding;
+
 namespace Siemens.Automation.CommonServices
 {
-    public class RolloutInfo
+    public class RolloutInfo : IErrorInfo
     {
         public string ErrorDescription { get; set; }
-        public Siemens.Automation.Basics.DataBinding.ErrorState ErrorState { get; set; }
+        public ErrorState ErrorState { get; set; }
+
+        MultiLanguageString IErrorInfo.ErrorDescription
+        {
+            get => ErrorDescription == null ? null : new MultiLanguageString(ErrorDescription);
+            set => ErrorDescription = value?.ToString();
+        }
     }
 }

@@ -6,5 +6,7 @@ namespace Siemens.Automation.FrameApplication.BrowsableGridSupport.CopyPaste
         bool ProvideCopyData(Siemens.Automation.CommonServices.ClipboardService.IFormatterCache formatterCache);
         void ShowCannotProvideCopyDataMessageBox();
         bool CanProvideCopyData();
+        bool CanPaste(Siemens.Automation.CommonServices.ClipboardService.IFormatterCache formatterCache);
+        bool Paste(Siemens.Automation.CommonServices.ClipboardService.IFormatterCache formatterCache);
     }
 }

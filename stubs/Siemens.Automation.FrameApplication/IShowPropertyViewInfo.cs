@@ -3,5 +3,6 @@ namespace Siemens.Automation.FrameApplication
 {
     public interface IShowPropertyViewInfo
     {
+        ShowPropertyViewInfoParams Parameters { get; }
     }
 }

@@ -5,5 +5,6 @@ namespace Siemens.Automation.FrameApplication
     {
         string ViewId { get; }
         void Activate(bool setFocus);
+        void UpdateToolbar();
     }
 }

@@ -3,7 +3,7 @@ namespace Siemens.Automation.ObjectFrame.BusinessLogic
 {
     public interface IBusinessLogicConnector
     {
-        object GetBusinessLogic(int serviceId);
+        object GetBusinessLogic(string serviceId);
         void SetBusinessLogic(int serviceId, IBusinessLogicObject businessLogic);
     }
 }

@@ -21,6 +21,18 @@ namespace Siemens.Automation.ObjectFrame
 
         public long Length => m_Data.Length;
 
+        /// <summary>A stream that reads the blob's data.</summary>
+        public System.IO.Stream GetStream()
+        {
+            return new System.IO.MemoryStream(ReadToArray(), false);
+        }
+
+        /// <summary>Replaces the blob's data.</summary>
+        protected void SetData(byte[] data)
+        {
+            m_Data = (byte[])data.Clone();
+        }
+
         public byte[] ReadToArray()
         {
             return (byte[])m_Data.Clone();

@@ -96,6 +96,10 @@ namespace Siemens.Automation.ObjectFrame
 
         internal ICoreObject Parent { get; set; }
 
+        public ICoreObject GetLinkedObject(RelationId relation) => GetLinkedObject(relation, GetLinkedObjectsFlags.GetDestObjects);
+
+        public ICoreObjectCollection GetLinkedObjects(RelationId relation) => GetLinkedObjects(relation, GetLinkedObjectsFlags.GetDestObjects);
+
         /// <summary>Whether the object counts as a device (target) for GetTarget.</summary>
         internal bool IsTarget { get; set; }
 

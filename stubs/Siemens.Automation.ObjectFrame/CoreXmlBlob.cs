@@ -18,6 +18,37 @@ namespace Siemens.Automation.ObjectFrame
         {
         }
 
+        /// <summary>A writer whose XML (UTF-8) becomes the blob's data when it is closed.</summary>
+        public XmlTextWriter GetXmlWriter()
+        {
+            return new BlobWriter(this);
+        }
+
+        sealed class BlobWriter : XmlTextWriter
+        {
+            readonly CoreXmlBlob m_Blob;
+            readonly MemoryStream m_Stream;
+
+            internal BlobWriter(CoreXmlBlob blob)
+                : this(blob, new MemoryStream())
+            {
+            }
+
+            BlobWriter(CoreXmlBlob blob, MemoryStream stream)
+                : base(stream, new UTF8Encoding(false))
+            {
+                m_Blob = blob;
+                m_Stream = stream;
+            }
+
+            public override void Close()
+            {
+                Flush();
+                m_Blob.SetData(m_Stream.ToArray());
+                base.Close();
+            }
+        }
+
         public XmlTextReader GetXmlReader()
         {
             return new XmlTextReader(new MemoryStream(ReadToArray()));

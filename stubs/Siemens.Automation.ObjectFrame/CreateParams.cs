@@ -9,5 +9,11 @@ namespace Siemens.Automation.ObjectFrame
         public bool Transient { get; set; }
 
         public RelationId? ChildRelationId { get; set; }
+
+        /// <summary>Whether a name already taken under the parent is made unique.</summary>
+        public bool MakeUnique { get; set; }
+
+        /// <summary>The attribute values the object is created with, by attribute set (full name) and attribute.</summary>
+        public System.Collections.Generic.IDictionary<string, System.Collections.Generic.IDictionary<string, object>> Initializer { get; set; }
     }
 }

@@ -25,6 +25,11 @@ namespace Siemens.Automation.ObjectFrame
 
         ICoreObjectCollection GetLinkedObjects(RelationId relation, GetLinkedObjectsFlags flags);
 
+        /// <summary>The first object this object links to through the relation, or null.</summary>
+        ICoreObject GetLinkedObject(RelationId relation);
+
+        ICoreObjectCollection GetLinkedObjects(RelationId relation);
+
         /// <summary>Whether the object was deleted, or is being deleted.</summary>
         bool IsDeleted { get; }
 

@@ -1,7 +1,7 @@
-// Stands in for the host framework's Siemens.Automation.UI.Controls.Grid.IColumnAccess.
+// Stands in for the host framework's Siemens.Automation.UI.Controls.Grid.IColumnAccess: the columns of a grid.
 namespace Siemens.Automation.UI.Controls.Grid
 {
-    public interface IColumnAccess
+    public interface IColumnAccess : System.Collections.Generic.IEnumerable<Column>
     {
     }
 }

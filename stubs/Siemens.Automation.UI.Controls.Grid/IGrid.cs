@@ -3,7 +3,7 @@ namespace Siemens.Automation.UI.Controls.Grid
 {
     public interface IGrid
     {
-        System.Collections.Generic.IList<Column> Columns { get; }
+        IColumnAccess Columns { get; }
         SelectionManager SelectionManager { get; }
         Cell ReferenceCell { get; }
         void EditCell(object columnIdentifier, object rowIdentifier, EditModes editMode, char key = '\0');

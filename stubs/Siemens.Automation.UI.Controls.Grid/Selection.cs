@@ -1,10 +1,20 @@
-// Stands in for the host framework's Siemens.Automation.UI.Controls.Grid.Selection.
+// Stands in for the host framework's Siemens.Automation.UI.Controls.Grid.Selection: the selected areas
+// of a grid.
+using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
+
 namespace Siemens.Automation.UI.Controls.Grid
 {
-    public class Selection
+    public class Selection : IEnumerable<AreaDescription>
     {
-        public System.Collections.Generic.List<AreaDescription> Areas { get; } = new System.Collections.Generic.List<AreaDescription>();
-        public bool CheckRowSelected(System.Collections.Generic.IList<object> columnIdentifiers, System.Collections.Generic.IList<Column> columns) => columns.All(c => columnIdentifiers.Contains(c.Identifier));
+        public List<AreaDescription> Areas { get; } = new List<AreaDescription>();
+
+        /// <summary>Whether the columns selected are all the columns of the grid (whole rows).</summary>
+        public bool CheckRowSelected(IList<object> columnIdentifiers, IColumnAccess columns) => columns.All(c => columnIdentifiers.Contains(c.Identifier));
+
+        public IEnumerator<AreaDescription> GetEnumerator() => Areas.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 }

@@ -1,6 +1,13 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+
 namespace Siemens.TechTrace.Editor.Interfaces
 {
-    public interface IObservableList<T> : System.Collections.Generic.IList<T>, System.Collections.IList, System.Collections.Specialized.INotifyCollectionChanged
+    /// <summary>
+    /// A list that reports its changes and can move an element to another index.
+    /// </summary>
+    public interface IObservableList<T> : IList<T>, IList, INotifyCollectionChanged
     {
         bool Move(T item, int index);
     }

@@ -1,8 +1,8 @@
 namespace Siemens.TechTrace.Editor.Model
 {
-    public interface IDistributedTraceData
+    public interface IDistributedTraceData : Siemens.Automation.ObjectFrame.IAttributeSet
     {
-        string DistributedTraceId { get; set; }
-        int Port { get; set; }
+        System.Guid DistributedTraceId { get; set; }
+        ushort Port { get; set; }
     }
 }

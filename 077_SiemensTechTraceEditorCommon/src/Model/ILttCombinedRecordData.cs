@@ -1,6 +1,6 @@
 namespace Siemens.TechTrace.Editor.Model
 {
-    public interface ILttCombinedRecordData
+    public interface ILttCombinedRecordData : Siemens.Automation.ObjectFrame.IAttributeSet
     {
         Siemens.Automation.ObjectFrame.CoreXmlBlob ElementAlignment { get; set; }
         Siemens.Automation.ObjectFrame.CoreXmlBlob PresentationBlob { get; set; }

@@ -1,7 +1,7 @@
 namespace Siemens.TechTrace.Editor.Model
 {
-    public interface ILttDistributedTraceData
+    public interface ILttDistributedTraceData : Siemens.Automation.ObjectFrame.IAttributeSet
     {
-        string LttDistributedTraceId { get; set; }
+        System.Guid LttDistributedTraceId { get; set; }
     }
 }

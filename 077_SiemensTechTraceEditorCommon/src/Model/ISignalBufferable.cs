@@ -5,7 +5,7 @@ namespace Siemens.TechTrace.Editor.Model
         bool AutoScale { get; }
         System.Drawing.Color DisplayColor { get; }
         Siemens.TechTrace.Editor.Interfaces.TraceManagement.TraceDisplayFormat DisplayFormat { get; }
-        ISignalBufferable ExpandedSignal { get; }
+        System.Collections.Generic.IEnumerable<ISignalBufferable> ExpandedSignal { get; }
         int Group { get; }
         bool IsExpandable { get; }
         bool IsSelected { get; }

@@ -1,6 +1,6 @@
 namespace Siemens.TechTrace.Editor.Model
 {
-    public interface ITraceCombinedRecordData
+    public interface ITraceCombinedRecordData : Siemens.Automation.ObjectFrame.IAttributeSet
     {
         Siemens.Automation.ObjectFrame.CoreXmlBlob CombinationBlob { get; set; }
         Siemens.Automation.ObjectFrame.CoreXmlBlob ElementAlignment { get; set; }

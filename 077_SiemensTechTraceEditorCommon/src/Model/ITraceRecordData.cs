@@ -1,6 +1,6 @@
 namespace Siemens.TechTrace.Editor.Model
 {
-    public interface ITraceRecordData
+    public interface ITraceRecordData : Siemens.Automation.ObjectFrame.IAttributeSet
     {
         Siemens.Automation.ObjectFrame.CoreBlob RecordBlob { get; set; }
     }

@@ -1,6 +1,6 @@
 namespace Siemens.TechTrace.Editor.Model
 {
-    public interface ITraceSampleData
+    public interface ITraceSampleData : Siemens.Automation.ObjectFrame.IAttributeSet
     {
     }
 }

@@ -10,5 +10,7 @@ namespace Siemens.TechTrace.Editor.Interfaces.Presentation
         bool IsSelected { get; set; }
         string SignalId { get; }
         MinMax VisibleYMinMax { get; set; }
+        /// <summary>The signals this signal is expanded into (e.g. the bits of a word).</summary>
+        System.Collections.Generic.IEnumerable<ISignal> ExpandedSignal();
     }
 }

@@ -1,5 +1,0 @@
-// Stands in for the host framework's Siemens.Automation.Basics.Browsing.void BrowsableChangedEventHandler(object sender, System.EventArgs e).
-namespace Siemens.Automation.Basics.Browsing
-{
-    public delegate void BrowsableChangedEventHandler(object sender, System.EventArgs e);
-}

@@ -1,5 +1,0 @@
-// Stands in for the host framework's Siemens.Automation.Basics.Browsing.void BrowsableCollectionChangedEventHandler(object sender, BrowsableCollectionChangedEventArgs e).
-namespace Siemens.Automation.Basics.Browsing
-{
-    public delegate void BrowsableCollectionChangedEventHandler(object sender, BrowsableCollectionChangedEventArgs e);
-}
