@@ -1,0 +1,113 @@
+// Jobs of the trace editor's common part (077): the display formatters and parsers of signal values,
+// the PLC time types, named values.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Siemens.TechTrace.Editor.Common.DataTypes;
+using Siemens.TechTrace.Editor.Common.DisplayFormatter;
+using Siemens.TechTrace.Editor.Interfaces.Sampling;
+using Siemens.TechTrace.Editor.Interfaces.TraceManagement;
+
+namespace Start.Jobs
+{
+    static class TraceEditorCommon
+    {
+        [Job("trace-format", "FORMAT TYPE VALUE [DATETIMETYPE] - shows VALUE of a signal of TYPE (Bool, Byte, Char, Int16, Word, Int32, Dword, Int64, Lword, FLOAT, DOUBLE, or a PLC name: SInt, Int, DInt, LInt, UInt, UDInt, ULInt, Real, LReal …) "
+            + "in FORMAT (Default, DecimalSigned, DecimalUnsigned, Hex, Oct, Bin, DecimalFloat, Bool, Time, LTime, TimeOfDay, LTimeOfDay, Date, LDateAndTime); Default picks the format from TYPE and DATETIMETYPE (Dt, Time, Tod …)")]
+        static string Format(string[] args)
+        {
+            if (args.Length < 3 || args.Length > 4)
+            {
+                throw new ArgumentException("usage: trace-format FORMAT TYPE VALUE [DATETIMETYPE]");
+            }
+            var format = Enum<TraceDisplayFormat>(args[0]);
+            var type = Enum<TraceConfigurationSignalTypeCode>(args[1]);
+            var dateTimeType = args.Length > 3 ? Enum<DateTimeSignalTypeCode>(args[3]) : DateTimeSignalTypeCode.None;
+            var formatter = DisplayFormatterFactory.Instance.GetDisplayFormatter(format, type, dateTimeType);
+            return $"{formatter.GetType().Name}: {formatter.Format(Number(args[2]))}";
+        }
+
+        [Job("trace-named", "FORMAT TYPE VALUE NAME=NUMBER... - shows VALUE of a named-value signal of TYPE in FORMAT: the name of a matching value with the number (e.g. trace-named Hex Int On=1 Off=0 1 gives On (16#0001))")]
+        static string Named(string[] args)
+        {
+            if (args.Length < 3)
+            {
+                throw new ArgumentException("usage: trace-named FORMAT TYPE VALUE NAME=NUMBER...");
+            }
+            var type = Enum<TraceConfigurationSignalTypeCode>(args[1]);
+            var namedValues = new Dictionary<string, ValueUnion>();
+            foreach (string pair in args.Skip(3))
+            {
+                string[] parts = pair.Split(new[] { '=' }, 2);
+                if (parts.Length != 2)
+                {
+                    throw new ArgumentException($"'{pair}' is no NAME=NUMBER");
+                }
+                namedValues.Add(parts[0], parts[1].StartsWith("-", StringComparison.Ordinal)
+                    ? new ValueUnion(long.Parse(parts[1], CultureInfo.InvariantCulture))
+                    : new ValueUnion(ulong.Parse(parts[1], CultureInfo.InvariantCulture)));
+            }
+            var formatter = DisplayFormatterFactory.Instance.GetNvtDisplayFormatter(Enum<TraceDisplayFormat>(args[0]), type, namedValues);
+            return formatter.Format(Number(args[2]));
+        }
+
+        [Job("trace-parse", "KIND TEXT [NUMBER=NAME...] - reads TEXT as a value of KIND: hex, oct, bin (as the formatters write them, e.g. 16#00_FF), date (D#…), time (T#…), ltime (LT#…), tod (TOD#…), ltod (LTOD#…), ldt (LDT#…), "
+            + "or named (a name, NAME (NUMBER) or a number, of the named values given); prints the number and the value shown again, or that the text is refused")]
+        static string Parse(string[] args)
+        {
+            if (args.Length < 2)
+            {
+                throw new ArgumentException("usage: trace-parse KIND TEXT [NUMBER=NAME...]");
+            }
+            string text = args[1];
+            switch (args[0].ToLowerInvariant())
+            {
+                case "hex":
+                    return Radix(new HexParser(), text);
+                case "oct":
+                    return Radix(new OctParser(), text);
+                case "bin":
+                    return Radix(new BinParser(), text);
+                case "date":
+                    return Date.TryParse(text, out Date date) ? $"{date.TotalDays} days: {date.GetInFormatYearMonthDay()}" : Refused(text, "date");
+                case "time":
+                    return Time.TryParse(text, out Time time) ? $"{time.TotalMilliseconds} ms: {time.GetInFormatSignedDuration()}" : Refused(text, "time");
+                case "ltime":
+                    return LTime.TryParse(text, out LTime ltime) ? $"{ltime.TotalNanoseconds} ns: {ltime.GetInFormatSignedDuration()}" : Refused(text, "ltime");
+                case "tod":
+                    return TimeOfDay.TryParse(text, out TimeOfDay tod) ? $"{tod.TotalMilliseconds} ms: {tod.GetInFormatTimeOfDay()}" : Refused(text, "time of day");
+                case "ltod":
+                    return LTOD.TryParse(text, out LTOD ltod) ? $"{ltod.TotalNanoseconds} ns: {ltod.GetInFormatTimeOfDay()}" : Refused(text, "long time of day");
+                case "ldt":
+                    return LDT.TryParse(text, out LDT ldt) ? $"{ldt.TotalNanoseconds} ns: {ldt.GetInFormatDateAndTime()}" : Refused(text, "long date and time");
+                case "named":
+                    var names = args.Skip(2).Select(p => p.Split(new[] { '=' }, 2)).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : string.Empty);
+                    return new NamedValueParser(names).TryParse(text, out long named) ? named.ToString(CultureInfo.InvariantCulture) : Refused(text, "named value");
+                default:
+                    throw new ArgumentException($"no kind '{args[0]}'; one of hex, oct, bin, date, time, ltime, tod, ltod, ldt, named");
+            }
+        }
+
+        static string Radix(ParserBase parser, string text)
+        {
+            return parser.TryParse(text, out double value) ? value.ToString("R", CultureInfo.InvariantCulture) : Refused(text, parser.GetType().Name.Replace("Parser", string.Empty).ToLowerInvariant());
+        }
+
+        static string Refused(string text, string kind) => $"refused: '{text}' is no {kind} value";
+
+        static double Number(string text)
+        {
+            return double.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture);
+        }
+
+        static T Enum<T>(string name) where T : struct
+        {
+            if (!System.Enum.TryParse(name, true, out T value) || !System.Enum.IsDefined(typeof(T), value))
+            {
+                throw new ArgumentException($"no {typeof(T).Name} '{name}'; one of {string.Join(", ", System.Enum.GetNames(typeof(T)))}");
+            }
+            return value;
+        }
+    }
+}
