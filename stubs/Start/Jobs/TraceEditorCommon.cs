@@ -83,7 +83,7 @@ namespace Start.Jobs
                     return LDT.TryParse(text, out LDT ldt) ? $"{ldt.TotalNanoseconds} ns: {ldt.GetInFormatDateAndTime()}" : Refused(text, "long date and time");
                 case "named":
                     var names = args.Skip(2).Select(p => p.Split(new[] { '=' }, 2)).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : string.Empty);
-                    return new NamedValueParser(names).TryParse(text, out long named) ? named.ToString(CultureInfo.InvariantCulture) : Refused(text, "named value");
+                    return new NamedValueParser(names).TryParse(text, out long named) ? named.ToString(CultureInfo.InvariantCulture) : Refused(text, "named");
                 default:
                     throw new ArgumentException($"no kind '{args[0]}'; one of hex, oct, bin, date, time, ltime, tod, ltod, ldt, named");
             }

@@ -1,0 +1,72 @@
+using System;
+using Start;
+using Xunit;
+
+namespace Tests
+{
+    public class TraceEditorCommonTests
+    {
+        [Theory]
+        [InlineData("Hex", "Int16", "-255", "HexFormatter: -16#00FF")]
+        [InlineData("Default", "Int16", "-255", "DecimalSignedFormatter: -255")]
+        [InlineData("Default", "Byte", "200", "DecimalUnsignedFormatter: 200")]
+        [InlineData("Oct", "Word", "8", "OctFormatter: 8#00_0010")]
+        [InlineData("Hex", "FLOAT", "1", "HexFormatter: 16#3F80_0000")]
+        [InlineData("LTime", "Int64", "1500", "LTimeFormatter: LT#1us_500ns")]
+        [InlineData("LDateAndTime", "Lword", "1700000000000000000", "LDTFormatter: LDT#2023-11-14-22:13:20")]
+        [InlineData("Date", "Word", "70000", "DateFormatter: 16#0000_0000_0001_1170")]
+        public void FormatJobShowsAValueInTheFormatOfItsType(string format, string type, string value, string expected)
+        {
+            Assert.Equal(expected, Host.Run("trace-format", format, type, value));
+        }
+
+        [Fact]
+        public void DefaultFormatFollowsTheDateTimeTypeBeforeThePlainType()
+        {
+            Assert.Equal("TimeFormatter: T#1h_2m_3s_4ms", Host.Run("trace-format", "Default", "Int32", "3723004", "Time"));
+            Assert.Equal("TimeOfDayFormatter: TOD#01:02:03.004", Host.Run("trace-format", "Default", "Int32", "3723004", "Tod"));
+        }
+
+        [Fact]
+        public void FormattersRefuseTypesTheyCannotShow()
+        {
+            Assert.Throws<ArgumentException>(() => Host.Run("trace-format", "DecimalFloat", "Int16", "1"));
+            Assert.Throws<ArgumentException>(() => Host.Run("trace-format", "Bool", "Int16", "1"));
+            Assert.Throws<ArgumentException>(() => Host.Run("trace-format", "DecimalSigned", "FLOAT", "1"));
+            Assert.Throws<ArgumentException>(() => Host.Run("trace-format", "Default", "Undefined", "1"));
+        }
+
+        [Fact]
+        public void NamedJobNamesOnlyMatchingValues()
+        {
+            Assert.Equal("On (16#0001)", Host.Run("trace-named", "Hex", "Int", "1", "On=1", "Off=0"));
+            Assert.Equal("2", Host.Run("trace-named", "Default", "Int", "2", "On=1", "Off=0"));
+            Assert.Equal("Neg (-1)", Host.Run("trace-named", "Default", "Int", "-1", "Neg=-1"));
+        }
+
+        [Theory]
+        [InlineData("hex", "16#00_FF", "255")]
+        [InlineData("hex", "16#GG", "refused: '16#GG' is no hex value")]
+        [InlineData("bin", "2#1012", "refused: '2#1012' is no bin value")]
+        [InlineData("date", "D#2022-12-31", "12052 days: D#2022-12-31")]
+        [InlineData("date", "D#1989-12-31", "refused: 'D#1989-12-31' is no date value")]
+        [InlineData("time", "T#-1h", "-3600000 ms: T#-1h")]
+        [InlineData("time", "T#25d", "refused: 'T#25d' is no time value")]
+        [InlineData("tod", "TOD#24:00:00", "refused: 'TOD#24:00:00' is no time of day value")]
+        [InlineData("ltod", "LTOD#10:00:00.000000001", "36000000000001 ns: LTOD#10:00:00.000000001")]
+        [InlineData("ldt", "LDT#2024-02-29-12:00:00.5", "1709208000500000000 ns: LDT#2024-02-29-12:00:00.500")]
+        [InlineData("ltime", "LT#1s5ns", "1000000005 ns: LT#1s_5ns")]
+        public void ParseJobReadsOrRefusesTheText(string kind, string text, string expected)
+        {
+            Assert.Equal(expected, Host.Run("trace-parse", kind, text));
+        }
+
+        [Fact]
+        public void NamedValuesParseByNameOrByNameAndNumber()
+        {
+            Assert.Equal("1", Host.Run("trace-parse", "named", "On", "1=On", "0=Off"));
+            Assert.Equal("0", Host.Run("trace-parse", "named", "Off (0)", "1=On", "0=Off"));
+            Assert.Equal("refused: 'Off (1)' is no named value", Host.Run("trace-parse", "named", "Off (1)", "1=On", "0=Off"));
+        }
+    }
+}
