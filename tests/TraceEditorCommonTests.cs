@@ -68,5 +68,33 @@ namespace Tests
             Assert.Equal("0", Host.Run("trace-parse", "named", "Off (0)", "1=On", "0=Off"));
             Assert.Equal("refused: 'Off (1)' is no named value", Host.Run("trace-parse", "named", "Off (1)", "1=On", "0=Off"));
         }
+
+        [Fact]
+        public void FoldersJobFindsTheFoldersOfTheFirstTraceRoot()
+        {
+            string[] found = Host.Run("trace-folders", "TraceFolderData/TraceRecordFolderData/TraceRecordFolderData.Subfolder", "TraceFolderData/LttFolderData", "Other/TraceMeasurementFolderData")
+                .Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+
+            Assert.Equal(new[]
+            {
+                "root folder: TraceFolderData",
+                "measurement folder: none",
+                "record folder: TraceFolderData/TraceRecordFolderData",
+                "combined record folder: none",
+                "distributed trace folder: none",
+                "long-term trace folder: TraceFolderData/LttFolderData",
+                "up from TraceFolderData/TraceRecordFolderData/TraceRecordFolderData.Subfolder to the root: TraceFolderData",
+            }, found);
+            Assert.StartsWith("root folder: none", Host.Run("trace-folders", "Other/TraceRecordFolderData"));
+        }
+
+        [Fact]
+        public void ProjectJobGivesTheFoldersOfAnOpenProjectOnly()
+        {
+            string folder = System.IO.Path.Combine("home", "P1");
+            Assert.Equal($"project folder: '{folder}'{Environment.NewLine}user files: '{System.IO.Path.Combine(folder, "UserFiles")}'",
+                Host.Run("trace-project", "P1", "P0=other", "P1=" + folder));
+            Assert.Equal($"project folder: ''{Environment.NewLine}user files: ''", Host.Run("trace-project", "P2", "P1=" + folder));
+        }
     }
 }

@@ -45,6 +45,15 @@ namespace Siemens.Automation.ObjectFrame
 
         public bool IsReadOnly { get; set; }
 
+        /// <summary>The working context the context's objects belong to.</summary>
+        public Siemens.Automation.Basics.IWorkingContext WorkingContext { get; set; }
+
+        /// <summary>Marks the object as a device (target), the object GetTarget gives for it and the objects below it.</summary>
+        public void SetTarget(ICoreObject coreObject)
+        {
+            ((CoreObjectInMemory)coreObject).IsTarget = true;
+        }
+
         /// <summary>The context's services: the notification service.</summary>
         public Notification.INotificationService NotificationService { get; set; }
 

@@ -8,7 +8,7 @@ using Siemens.Automation.ObjectFrame.Private;
 
 namespace Siemens.Automation.ObjectFrame
 {
-    internal class CoreObjectInMemory : ICoreObject
+    internal class CoreObjectInMemory : ICoreObject, Siemens.Automation.Basics.IWorkingContextProvider
     {
         // The attribute values: by attribute set and slot, or by expando set and name.
         readonly Dictionary<object, object> m_Values = new Dictionary<object, object>();
@@ -143,5 +143,7 @@ namespace Siemens.Automation.ObjectFrame
         internal IEnumerable<ICoreObject> LinkedObjects => m_Links.Values.SelectMany(l => l);
 
         internal ObjectId Id { get; set; }
+
+        public Siemens.Automation.Basics.IWorkingContext WorkingContext => (Context as CoreContext)?.WorkingContext;
     }
 }

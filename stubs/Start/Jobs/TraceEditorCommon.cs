@@ -1,10 +1,18 @@
 // Jobs of the trace editor's common part (077): the display formatters and parsers of signal values,
-// the PLC time types, named values.
+// the PLC time types, named values, the trace folders of a device, the project service; and the
+// part's DLCs, created and attached to the project's working context as the framework does.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
+using Siemens.Automation.Basics;
+using Siemens.Automation.DomainModel;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ProjectManager;
+using Siemens.TechTrace.Editor.Common;
 using Siemens.TechTrace.Editor.Common.DataTypes;
+using Siemens.TechTrace.Editor.Common.Service;
 using Siemens.TechTrace.Editor.Common.DisplayFormatter;
 using Siemens.TechTrace.Editor.Interfaces.Sampling;
 using Siemens.TechTrace.Editor.Interfaces.TraceManagement;
@@ -13,6 +21,106 @@ namespace Start.Jobs
 {
     static class TraceEditorCommon
     {
+        /// <summary>The working context of the project, that the part's DLCs are attached to.</summary>
+        internal static readonly WorkingContext Project = new WorkingContext("Project");
+
+        /// <summary>
+        /// The DLCs of part 077 (its IDlc classes): created, attached and post-attached to the project's
+        /// working context under their service id (the DlcServiceId constant that names the class, else
+        /// the class name).
+        /// </summary>
+        [EntryKind]
+        static object AttachDlc(Type type)
+        {
+            if (type.Assembly != typeof(EventBlocker).Assembly || !typeof(IDlc).IsAssignableFrom(type) || type.IsAbstract
+                || type.ContainsGenericParameters || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+            {
+                return null;
+            }
+            string serviceId = typeof(EventBlocker).Assembly.GetType("Siemens.TechTrace.Editor.Common.DlcServiceId")
+                .GetFields(BindingFlags.Static | BindingFlags.Public).Select(f => f.GetValue(null) as string)
+                .FirstOrDefault(id => id == type.FullName) ?? type.FullName;
+            var dlc = (IDlc)Activator.CreateInstance(type, true);
+            dlc.Attach(Project);
+            dlc.PostAttach();
+            Project.Register(serviceId, dlc);
+            return dlc;
+        }
+
+        [Job("trace-folders", "PATH... - builds a device whose trace folders are the PATHs of folder subtypes (e.g. TraceFolderData/TraceRecordFolderData/TraceRecordFolderData.Subfolder) and prints the folders "
+            + "the trace folder helper finds: the first trace root folder (by a query on the subtype), the measurement, record, combined record, distributed and long-term trace folders in it, and from the last folder of the first PATH up to the root")]
+        static string Folders(string[] args)
+        {
+            if (args.Length == 0)
+            {
+                throw new ArgumentException("usage: trace-folders PATH...");
+            }
+            var context = new CoreContext();
+            ICoreObject device = context.CreateObject(ControllerTargetData.TypeId, null, null);
+            context.SetTarget(device);
+            var folders = new Dictionary<string, ICoreObject>();
+            ICoreObject deepest = null;
+            foreach (string path in args)
+            {
+                ICoreObject parent = device;
+                string[] subtypes = path.Split('/');
+                for (int i = 0; i < subtypes.Length; i++)
+                {
+                    string key = string.Join("/", subtypes.Take(i + 1));
+                    if (!folders.TryGetValue(key, out ICoreObject folder))
+                    {
+                        folder = context.CreateObject(FolderData.TypeId, parent, new CreateParams { ChildRelationId = parent == device ? (Siemens.Automation.ObjectFrame.Meta.RelationId?)null : FolderData.AggregatedElements });
+                        if (parent != device)
+                        {
+                            folder.AddLink(FolderData.AggregatingFolder, parent);
+                        }
+                        ((ICoreAttributes)folder.GetAttributeSet(typeof(ICoreAttributes))).Subtype = subtypes[i];
+                        folders.Add(key, folder);
+                    }
+                    parent = folder;
+                }
+                deepest = deepest ?? parent;
+            }
+            string Name(ICoreObject folder) => folder == null ? "none" : folders.First(f => f.Value == folder).Key;
+            return string.Join(Environment.NewLine,
+                "root folder: " + Name(TraceFolderHelper.GetFirstTraceFolderData(device)),
+                "measurement folder: " + Name(TraceFolderHelper.GetFirstTraceMeasurementFolder(device)),
+                "record folder: " + Name(TraceFolderHelper.GetFirstTraceRecordFolder(device)),
+                "combined record folder: " + Name(TraceFolderHelper.GetFirstTraceCombinedRecordFolder(device)),
+                "distributed trace folder: " + Name(TraceFolderHelper.GetFirstDistributedTraceFolder(device)),
+                "long-term trace folder: " + Name(TraceFolderHelper.GetFirstLttFolder(device)),
+                $"up from {Name(deepest)} to the root: " + Name(TraceFolderHelper.GetTypeFolderUpwards(deepest, TraceFolderHelper.TraceFolderData)));
+        }
+
+        [Job("trace-project", "PROJECT [NAME=FOLDER...] - opens the projects NAME in FOLDER and asks the project service (a DLC of the part) for the folder and user files folder of a device in project PROJECT (empty when PROJECT is not open)")]
+        static string ProjectFolders(string[] args)
+        {
+            if (args.Length == 0)
+            {
+                throw new ArgumentException("usage: trace-project PROJECT [NAME=FOLDER...]");
+            }
+            var workingContext = new WorkingContext("Project");
+            var projectManager = new TiaProjectManager();
+            foreach (string[] opened in args.Skip(1).Select(a => a.Split(new[] { '=' }, 2)))
+            {
+                projectManager.Open(opened[0], opened.Length > 1 ? opened[1] : string.Empty);
+            }
+            workingContext.AddService(projectManager);
+            workingContext.Register(Siemens.TechTrace.Editor.Common.DlcServiceId.ProjectService, () => new ProjectService());
+            var context = new CoreContext { WorkingContext = workingContext };
+            ICoreObject project = context.CreateObject(ControllerTargetData.TypeId, null, null);
+            ((ICoreAttributes)project.GetAttributeSet(typeof(ICoreAttributes))).Name = args[0];
+            ICoreObject device = context.CreateObject(ControllerTargetData.TypeId, project, null);
+            var service = (IProjectService)workingContext.DlcManager.Load(Siemens.TechTrace.Editor.Common.DlcServiceId.ProjectService, true);
+            try
+            {
+                return $"project folder: '{service.GetProjectDirectoryPath(device)}'{Environment.NewLine}user files: '{service.GetUserFilesDirectory(device)}'";
+            }
+            finally
+            {
+                workingContext.DlcManager.Unload(service);
+            }
+        }
         [Job("trace-format", "FORMAT TYPE VALUE [DATETIMETYPE] - shows VALUE of a signal of TYPE (Bool, Byte, Char, Int16, Word, Int32, Dword, Int64, Lword, FLOAT, DOUBLE, or a PLC name: SInt, Int, DInt, LInt, UInt, UDInt, ULInt, Real, LReal …) "
             + "in FORMAT (Default, DecimalSigned, DecimalUnsigned, Hex, Oct, Bin, DecimalFloat, Bool, Time, LTime, TimeOfDay, LTimeOfDay, Date, LDateAndTime); Default picks the format from TYPE and DATETIMETYPE (Dt, Time, Tod …)")]
         static string Format(string[] args)
@@ -28,7 +136,7 @@ namespace Start.Jobs
             return $"{formatter.GetType().Name}: {formatter.Format(Number(args[2]))}";
         }
 
-        [Job("trace-named", "FORMAT TYPE VALUE NAME=NUMBER... - shows VALUE of a named-value signal of TYPE in FORMAT: the name of a matching value with the number (e.g. trace-named Hex Int On=1 Off=0 1 gives On (16#0001))")]
+        [Job("trace-named", "FORMAT TYPE VALUE NAME=NUMBER... - shows VALUE of a named-value signal of TYPE in FORMAT: the name of a matching value with the number (e.g. trace-named Hex Int 1 On=1 Off=0 gives On (16#0001))")]
         static string Named(string[] args)
         {
             if (args.Length < 3)

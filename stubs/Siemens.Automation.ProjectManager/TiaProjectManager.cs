@@ -1,0 +1,32 @@
+// Stands in for the host framework's project manager: the projects opened, each with its name and
+// folder.
+using System.Collections.Generic;
+
+namespace Siemens.Automation.ProjectManager
+{
+    public class TiaProjectManager : ITiaProjectManager
+    {
+        readonly List<ITiaProject> m_Opened = new List<ITiaProject>();
+
+        public IEnumerable<ITiaProject> OpenedProjects => m_Opened;
+
+        public ITiaProject Open(string name, string directoryPath)
+        {
+            var project = new TiaProject(name, directoryPath);
+            m_Opened.Add(project);
+            return project;
+        }
+
+        sealed class TiaProject : ITiaProject
+        {
+            internal TiaProject(string name, string directoryPath)
+            {
+                Name = name;
+                DirectoryPath = directoryPath;
+            }
+
+            public string Name { get; }
+            public string DirectoryPath { get; }
+        }
+    }
+}
