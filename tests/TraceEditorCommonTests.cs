@@ -96,5 +96,14 @@ namespace Tests
                 Host.Run("trace-project", "P1", "P0=other", "P1=" + folder));
             Assert.Equal($"project folder: ''{Environment.NewLine}user files: ''", Host.Run("trace-project", "P2", "P1=" + folder));
         }
+
+        [Fact]
+        public void EventBlockerHoldsChangesBackAndMergesThemPerProperty()
+        {
+            string nl = Environment.NewLine;
+            Assert.Equal($"set A=1{nl}  changed A{nl}  object changed{nl}set A=1{nl}A = 1", Host.Run("trace-events", "A=1", "A=1"));
+            Assert.Equal($"blocked{nl}set A=1{nl}set B=2{nl}set A=3{nl}resumed{nl}  changed A{nl}  changed B{nl}  object changed{nl}A = 3{nl}B = 2",
+                Host.Run("trace-events", "--block", "A=1", "B=2", "A=3"));
+        }
     }
 }

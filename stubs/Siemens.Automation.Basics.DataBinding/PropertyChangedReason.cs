@@ -1,9 +1,11 @@
 // Stands in for the host framework's Siemens.Automation.Basics.DataBinding.PropertyChangedReason.
 namespace Siemens.Automation.Basics.DataBinding
 {
+    [System.Flags]
     public enum PropertyChangedReason
     {
-        ValueChanged,
-        ErrorChanged
+        None = 0,
+        ValueChanged = 1,
+        ErrorChanged = 2
     }
 }

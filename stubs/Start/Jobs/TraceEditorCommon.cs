@@ -11,6 +11,8 @@ using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ProjectManager;
 using Siemens.TechTrace.Editor.Common;
+using Siemens.Automation.Basics.DataBinding;
+using Siemens.TechTrace.Editor.Common.DataBinding;
 using Siemens.TechTrace.Editor.Common.DataTypes;
 using Siemens.TechTrace.Editor.Common.Service;
 using Siemens.TechTrace.Editor.Common.DisplayFormatter;
@@ -90,6 +92,40 @@ namespace Start.Jobs
                 "distributed trace folder: " + Name(TraceFolderHelper.GetFirstDistributedTraceFolder(device)),
                 "long-term trace folder: " + Name(TraceFolderHelper.GetFirstLttFolder(device)),
                 $"up from {Name(deepest)} to the root: " + Name(TraceFolderHelper.GetTypeFolderUpwards(deepest, TraceFolderHelper.TraceFolderData)));
+        }
+
+        [Job("trace-events", "[--block] NAME=VALUE... - sets text properties of a property container (the client side of a trace's data binding) one after another and prints the change events it raises; "
+            + "with --block the sets run inside an event blocker, which holds the events back and raises one per property (and one object change) when it is disposed")]
+        static string Events(string[] args)
+        {
+            bool block = args.Length > 0 && args[0] == "--block";
+            string[][] sets = args.Skip(block ? 1 : 0).Select(a => a.Split(new[] { '=' }, 2)).ToArray();
+            if (sets.Length == 0 || sets.Any(s => s.Length != 2))
+            {
+                throw new ArgumentException("usage: trace-events [--block] NAME=VALUE...");
+            }
+            var container = new PropertyContainer(sets.Select(s => s[0]).Distinct()
+                .Select(name => new HostedPropertyDescriptor(name, new MultiLanguageString(name), typeof(string))));
+            var log = new List<string>();
+            ((IPropertyAdapterHost)container).HostedPropertyChanged += (sender, e) => log.Add($"  changed {e.PropertyName}");
+            ((IPropertyContainer)container).ObjectChanged += (sender, e) => log.Add("  object changed");
+            IEventBlocker blocker = block ? EventBlocker.CreateEventBlocker() : null;
+            if (block)
+            {
+                ((IEventBlockable)container).SuppressEvents(blocker);
+                log.Add("blocked");
+            }
+            foreach (string[] set in sets)
+            {
+                log.Add($"set {set[0]}={set[1]}");
+                ((IPropertyContainer)container)[set[0]].SetValueWithoutCommand(set[1]);
+            }
+            if (block)
+            {
+                log.Add("resumed");
+                blocker.Dispose();
+            }
+            return string.Join(Environment.NewLine, log.Concat(((IPropertyContainer)container).Properties.Select(n => $"{n} = {((IPropertyContainer)container)[n].PropertyValue}")));
         }
 
         [Job("trace-project", "PROJECT [NAME=FOLDER...] - opens the projects NAME in FOLDER and asks the project service (a DLC of the part) for the folder and user files folder of a device in project PROJECT (empty when PROJECT is not open)")]
