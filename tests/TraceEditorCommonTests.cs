@@ -105,5 +105,22 @@ namespace Tests
             Assert.Equal($"blocked{nl}set A=1{nl}set B=2{nl}set A=3{nl}resumed{nl}  changed A{nl}  changed B{nl}  object changed{nl}A = 3{nl}B = 2",
                 Host.Run("trace-events", "--block", "A=1", "B=2", "A=3"));
         }
+
+        [Fact]
+        public void NotificationsReachTheNotifiersOfTheTypesTheyWatch()
+        {
+            string[] log = Host.Run("trace-notify", "create:TraceConfigurationData:C", "name:C=T1", "create:TraceCombinedRecordData:R", "link:R>C", "delete:C")
+                .Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+
+            Assert.Equal(new[]
+            {
+                "create:TraceConfigurationData:C", "  notifier of C: created", "  notifications: created C",
+                "name:C=T1", "  notifier of C: changed Name", "  notifications: attribute changed C",
+                "create:TraceCombinedRecordData:R",
+                "link:R>C", "  notifier of R: link added", "  notifications: link changed R",
+                "delete:C", "  notifier of C: deleting", "  notifications: deleted C",
+            }, log);
+            Assert.Throws<ArgumentException>(() => Host.Run("trace-notify", "name:X=1"));
+        }
     }
 }

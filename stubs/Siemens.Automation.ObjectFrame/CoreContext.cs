@@ -5,7 +5,7 @@ using Siemens.Automation.ObjectFrame.Meta;
 
 namespace Siemens.Automation.ObjectFrame
 {
-    public sealed class CoreContext : ICoreContext, System.IServiceProvider
+    public sealed class CoreContext : ICoreContext, System.IServiceProvider, Siemens.Automation.Basics.IDlc
     {
         readonly System.Collections.Generic.List<CoreObjectInMemory> m_Objects = new System.Collections.Generic.List<CoreObjectInMemory>();
 
@@ -21,10 +21,20 @@ namespace Siemens.Automation.ObjectFrame
 
         T Link<T>(T child, ICoreObject parent, ICreateParams createParams) where T : CoreObjectInMemory
         {
+            RelationId? relation = (createParams as CreateParams)?.ChildRelationId;
             child.Parent = parent;
             child.Id = new ObjectId(m_Objects.Count + 1);
             m_Objects.Add(child);
-            RelationId? relation = (createParams as CreateParams)?.ChildRelationId;
+            foreach (var factory in BusinessLogicFactories)
+            {
+                factory.Value.CreateBusinessLogicObject(child, factory.Key);
+            }
+            (NotificationService as Notification.NotificationService)?.Notify(Notification.ModelChangeTypes.ObjectAdded, child, child.Id);
+            if (parent != null && relation.HasValue)
+            {
+                (NotificationService as Notification.NotificationService)?.Notify(Notification.ModelChangeTypes.LinkAdded, parent, ((CoreObjectInMemory)parent).Id,
+                    link: new Notification.LinkChange(relation.Value, child.Id, true));
+            }
             if (parent != null && relation.HasValue)
             {
                 ((CoreObjectInMemory)parent).AddLink(relation.Value, child);
@@ -84,5 +94,52 @@ namespace Siemens.Automation.ObjectFrame
         {
             return new Filter.QueryEnumerator(((Filter.QueryExpression)query).Evaluate(this, startObjects).GetEnumerator());
         }
+
+        /// <summary>The cookie of a business logic service: a hash of its id that does not change between runs.</summary>
+        public static int BusinessLogicCookie(string serviceId) => System.Linq.Enumerable.Aggregate(serviceId, 17, (h, c) => unchecked(h * 31 + c));
+
+        /// <summary>The business logic factories (a DLC per service) whose objects every object created gets, by service cookie.</summary>
+        public System.Collections.Generic.IDictionary<int, BusinessLogic.IBusinessLogicObjectFactory> BusinessLogicFactories { get; } =
+            new System.Collections.Generic.Dictionary<int, BusinessLogic.IBusinessLogicObjectFactory>();
+
+        /// <summary>Ends the transaction: its changes are notified.</summary>
+        public void Commit()
+        {
+            (NotificationService as Notification.NotificationService)?.DeliverPending();
+        }
+
+        /// <summary>Deletes the object: it stays found by id only when deleted objects are asked for.</summary>
+        public void Delete(ICoreObject coreObject)
+        {
+            var deleted = (CoreObjectInMemory)coreObject;
+            deleted.IsDeleted = true;
+            (NotificationService as Notification.NotificationService)?.Notify(Notification.ModelChangeTypes.ObjectRemoved, deleted, deleted.Id);
+        }
+
+        /// <summary>Reports a link added to an object.</summary>
+        internal void LinkAdded(CoreObjectInMemory coreObject, RelationId relation, ICoreObject target)
+        {
+            (NotificationService as Notification.NotificationService)?.Notify(Notification.ModelChangeTypes.LinkAdded, coreObject, coreObject.Id,
+                link: new Notification.LinkChange(relation, ((CoreObjectInMemory)target).Id, true));
+        }
+
+        /// <summary>Reports a changed attribute of an object.</summary>
+        internal void AttributeChanged(CoreObjectInMemory coreObject, object key)
+        {
+            if (key is System.ValueTuple<System.Type, string> attribute)
+            {
+                (NotificationService as Notification.NotificationService)?.Notify(Notification.ModelChangeTypes.AttributeChanged, coreObject, coreObject.Id,
+                    new Notification.AttributeChange(attribute.Item1.FullName, attribute.Item2));
+            }
+        }
+
+        Siemens.Automation.Basics.IWorkingContext Siemens.Automation.Basics.IDlc.WorkingContext => WorkingContext;
+        Siemens.Automation.Basics.PreDetachResults Siemens.Automation.Basics.IDlc.CanUnload => Siemens.Automation.Basics.PreDetachResults.OK;
+        string Siemens.Automation.Basics.IDlc.ClassName => GetType().FullName;
+        bool Siemens.Automation.Basics.IDlc.Attach(Siemens.Automation.Basics.IWorkingContext workingContext) { WorkingContext = workingContext; return true; }
+        void Siemens.Automation.Basics.IDlc.PostAttach() { }
+        void Siemens.Automation.Basics.IDlc.PreDetach() { }
+        void Siemens.Automation.Basics.IDlc.Detach() { }
+        Siemens.Automation.Basics.IDlc Siemens.Automation.Basics.IDlc.Clone(Siemens.Automation.Basics.IWorkingContext workingContext) => new CoreContext { WorkingContext = workingContext };
     }
 }

@@ -8,7 +8,7 @@ using Siemens.Automation.ObjectFrame.Private;
 
 namespace Siemens.Automation.ObjectFrame
 {
-    internal class CoreObjectInMemory : ICoreObject, Siemens.Automation.Basics.IWorkingContextProvider
+    internal class CoreObjectInMemory : ICoreObject, Siemens.Automation.Basics.IWorkingContextProvider, BusinessLogic.IBusinessLogicConnector
     {
         // The attribute values: by attribute set and slot, or by expando set and name.
         readonly Dictionary<object, object> m_Values = new Dictionary<object, object>();
@@ -92,6 +92,7 @@ namespace Siemens.Automation.ObjectFrame
                 return;
             }
             m_Values[key] = value is ICoreArrayInternal array ? array.Buffer.Clone() : value is ICloneable copyable ? copyable.Clone() : value;
+            (Context as CoreContext)?.AttributeChanged(this, key);
         }
 
         internal ICoreObject Parent { get; set; }
@@ -135,7 +136,11 @@ namespace Siemens.Automation.ObjectFrame
 
         public bool IsTypeOf(string modelClassName) => GetObjectType().IsTypeOf(modelClassName);
 
-        void ICoreObject.AddLink(RelationId relation, ICoreObject target) => AddLink(relation, target);
+        void ICoreObject.AddLink(RelationId relation, ICoreObject target)
+        {
+            AddLink(relation, target);
+            (Context as CoreContext)?.LinkAdded(this, relation, target);
+        }
 
         public string GetName() => new CoreAttributesInMemory(this).Name;
 
@@ -145,5 +150,12 @@ namespace Siemens.Automation.ObjectFrame
         internal ObjectId Id { get; set; }
 
         public Siemens.Automation.Basics.IWorkingContext WorkingContext => (Context as CoreContext)?.WorkingContext;
+
+        readonly Dictionary<int, BusinessLogic.IBusinessLogicObject> m_BusinessLogic = new Dictionary<int, BusinessLogic.IBusinessLogicObject>();
+
+        /// <summary>The business logic of the service (found by the service's cookie, CoreContext.BusinessLogicCookie).</summary>
+        public object GetBusinessLogic(string serviceId) => m_BusinessLogic.TryGetValue(CoreContext.BusinessLogicCookie(serviceId), out var logic) ? logic : null;
+
+        public void SetBusinessLogic(int serviceCookie, BusinessLogic.IBusinessLogicObject businessLogic) => m_BusinessLogic[serviceCookie] = businessLogic;
     }
 }

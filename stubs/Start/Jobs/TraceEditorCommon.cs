@@ -13,8 +13,13 @@ using Siemens.Automation.ProjectManager;
 using Siemens.TechTrace.Editor.Common;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.TechTrace.Editor.Common.DataBinding;
+using Siemens.Automation.ObjectFrame.BusinessLogic;
+using Siemens.Automation.ObjectFrame.Notification;
 using Siemens.TechTrace.Editor.Common.DataTypes;
+using Siemens.TechTrace.Editor.Common.ObjectFrame;
+using Siemens.TechTrace.Editor.Common.ObjectFrame.NotificationService;
 using Siemens.TechTrace.Editor.Common.Service;
+using Siemens.TechTrace.Editor.Model;
 using Siemens.TechTrace.Editor.Common.DisplayFormatter;
 using Siemens.TechTrace.Editor.Interfaces.Sampling;
 using Siemens.TechTrace.Editor.Interfaces.TraceManagement;
@@ -126,6 +131,98 @@ namespace Start.Jobs
                 blocker.Dispose();
             }
             return string.Join(Environment.NewLine, log.Concat(((IPropertyContainer)container).Properties.Select(n => $"{n} = {((IPropertyContainer)container)[n].PropertyValue}")));
+        }
+
+        [Job("trace-notify", "STEP... - changes trace objects of a project and prints what the part's core notifications (the offline notifications DLC) and the core-object notifiers of the objects report; "
+            + "STEP is create:TYPE:KEY (TYPE a trace model type, e.g. TraceConfigurationData, TraceRecordData, TraceCombinedRecordData, DistributedTraceData), name:KEY=TEXT, link:KEY>KEY or delete:KEY")]
+        static string Notify(string[] args)
+        {
+            if (args.Length == 0)
+            {
+                throw new ArgumentException("usage: trace-notify STEP...");
+            }
+            var log = new List<string>();
+            var workingContext = new WorkingContext("Project");
+            var context = new CoreContext { WorkingContext = workingContext, NotificationService = new NotificationService() };
+            workingContext.Register(Siemens.TechTrace.Editor.Common.DlcServiceId.CoreContext, context);
+            // The trace objects' business logic service is served by the part's core-object notifier factory.
+            var factory = (IBusinessLogicObjectFactory)new CoreObjectNotifierFactory();
+            ((IDlc)factory).Attach(workingContext);
+            ((IDlc)factory).PostAttach();
+            context.BusinessLogicFactories.Add(CoreContext.BusinessLogicCookie(Siemens.TechTrace.Editor.Common.DlcServiceId.DlcCoreTrace), factory);
+            var objects = new Dictionary<string, ICoreObject>();
+            string Key(ICoreObject o) => objects.FirstOrDefault(p => p.Value == o).Key ?? "?";
+            var notifications = new CoreNotificationsOffline();
+            ((IDlc)notifications).Attach(workingContext);
+            ((IDlc)notifications).PostAttach();
+            notifications.ObjectCreated += (s, e) => log.Add($"  notifications: created {Key(e.ChangedCoreObject)}");
+            notifications.ObjectDeleted += (s, e) => log.Add($"  notifications: deleted {Key(e.ChangedCoreObject)}");
+            notifications.ObjectAttributeChanged += (s, e) => log.Add($"  notifications: attribute changed {Key(e.ChangedCoreObject)}");
+            notifications.ObjectLinkChanged += (s, e) => log.Add($"  notifications: link changed {Key(e.ChangedCoreObject)}");
+            ICoreObject project = context.CreateObject(ControllerTargetData.TypeId, null, null);
+            context.Commit();
+            try
+            {
+                foreach (string step in args)
+                {
+                    log.Add(step);
+                    string[] parts = step.Split(new[] { ':' }, 2);
+                    string operand = parts.Length > 1 ? parts[1] : string.Empty;
+                    switch (parts[0])
+                    {
+                        case "create":
+                            string[] typeAndKey = operand.Split(':');
+                            Type modelType = typeof(TraceConfigurationData).Assembly.GetType("Siemens.TechTrace.Editor.Model." + typeAndKey[0]);
+                            if (modelType?.GetField("TypeId") == null || typeAndKey.Length != 2)
+                            {
+                                throw new ArgumentException($"'{operand}' is no TYPE:KEY of a trace model type");
+                            }
+                            var typeId = (Siemens.Automation.ObjectFrame.Meta.TypeId)modelType.GetField("TypeId").GetValue(null);
+                            ICoreObject created = context.CreateObject(typeId, project, null);
+                            objects[typeAndKey[1]] = created;
+                            Watch(log, created, typeAndKey[1]);
+                            break;
+                        case "name":
+                            string[] keyAndText = operand.Split(new[] { '=' }, 2);
+                            ((ICoreAttributes)Find(objects, keyAndText[0]).GetAttributeSet(typeof(ICoreAttributes))).Name = keyAndText.Length > 1 ? keyAndText[1] : string.Empty;
+                            break;
+                        case "link":
+                            string[] ends = operand.Split('>');
+                            Find(objects, ends[0]).AddLink(FolderData.AggregatedElements, Find(objects, ends.Length > 1 ? ends[1] : string.Empty));
+                            break;
+                        case "delete":
+                            context.Delete(Find(objects, operand));
+                            break;
+                        default:
+                            throw new ArgumentException($"no step '{step}'; create:TYPE:KEY, name:KEY=TEXT, link:KEY>KEY or delete:KEY");
+                    }
+                    context.Commit();
+                }
+            }
+            finally
+            {
+                ((IDlc)notifications).PreDetach();
+                ((IDlc)notifications).Detach();
+            }
+            return string.Join(Environment.NewLine, log);
+        }
+
+        static ICoreObject Find(Dictionary<string, ICoreObject> objects, string key)
+        {
+            return objects.TryGetValue(key, out ICoreObject found) ? found : throw new ArgumentException($"no object '{key}' created");
+        }
+
+        /// <summary>Logs the events of the object's core-object notifier (its business logic of the trace service).</summary>
+        static void Watch(List<string> log, ICoreObject coreObject, string key)
+        {
+            if (!(((IBusinessLogicConnector)coreObject).GetBusinessLogic(Siemens.TechTrace.Editor.Common.DlcServiceId.DlcCoreTrace) is ICoreObjectNotifier notifier))
+            {
+                return;
+            }
+            notifier.AfterObjectCreated += (s, e) => log.Add($"  notifier of {key}: created");
+            notifier.BeforeObjectDeleted += (s, e) => log.Add($"  notifier of {key}: deleting");
+            notifier.AfterAttributeChanged += (s, changes) => log.Add($"  notifier of {key}: changed {string.Join(", ", changes.Select(c => c.AttributeName))}");
+            notifier.AfterLinkChanged += (s, changes) => log.Add($"  notifier of {key}: {string.Join(", ", changes.Select(c => c.Added ? "link added" : "link removed"))}");
         }
 
         [Job("trace-project", "PROJECT [NAME=FOLDER...] - opens the projects NAME in FOLDER and asks the project service (a DLC of the part) for the folder and user files folder of a device in project PROJECT (empty when PROJECT is not open)")]
