@@ -122,5 +122,11 @@ namespace Tests
             }, log);
             Assert.Throws<ArgumentException>(() => Host.Run("trace-notify", "name:X=1"));
         }
+
+        [Fact]
+        public void ControlJobShowsTheDpiAwareControl()
+        {
+            Assert.EndsWith("DpiAwareUserControl: visible True, auto scale mode Dpi, dimensions 96x96", Host.Run("trace-control", "200"));
+        }
     }
 }

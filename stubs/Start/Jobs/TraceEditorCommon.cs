@@ -19,6 +19,7 @@ using Siemens.TechTrace.Editor.Common.DataTypes;
 using Siemens.TechTrace.Editor.Common.ObjectFrame;
 using Siemens.TechTrace.Editor.Common.ObjectFrame.NotificationService;
 using Siemens.TechTrace.Editor.Common.Service;
+using Siemens.TechTrace.Editor.Common.UI.Control;
 using Siemens.TechTrace.Editor.Model;
 using Siemens.TechTrace.Editor.Common.DisplayFormatter;
 using Siemens.TechTrace.Editor.Interfaces.Sampling;
@@ -223,6 +224,48 @@ namespace Start.Jobs
             notifier.BeforeObjectDeleted += (s, e) => log.Add($"  notifier of {key}: deleting");
             notifier.AfterAttributeChanged += (s, changes) => log.Add($"  notifier of {key}: changed {string.Join(", ", changes.Select(c => c.AttributeName))}");
             notifier.AfterLinkChanged += (s, changes) => log.Add($"  notifier of {key}: {string.Join(", ", changes.Select(c => c.Added ? "link added" : "link removed"))}");
+        }
+
+        [Job("trace-control", "[MS] - shows a window with the part's DPI-aware user control (the base of the trace editor's views) for MS ms (default 500; under xvfb-run -a) and prints how the control scales")]
+        static string Control(string[] args)
+        {
+            int milliseconds = args.Length > 0 ? int.Parse(args[0], CultureInfo.InvariantCulture) : 500;
+            string result = null;
+            Exception error = null;
+            var thread = new System.Threading.Thread(() =>
+            {
+                try
+                {
+                    using (var form = new System.Windows.Forms.Form { Text = "Trace editor control", Width = 320, Height = 200 })
+                    using (var timer = new System.Windows.Forms.Timer { Interval = Math.Max(1, milliseconds) })
+                    {
+                        var control = (DpiAwareUserControl)Activator.CreateInstance(typeof(DpiAwareUserControl), true);
+                        control.Dock = System.Windows.Forms.DockStyle.Fill;
+                        form.Controls.Add(control);
+                        timer.Tick += (s, e) =>
+                        {
+                            timer.Stop();
+                            result = $"form '{form.Text}' shown for {milliseconds} ms{Environment.NewLine}"
+                                + $"DpiAwareUserControl: visible {control.Visible}, auto scale mode {control.AutoScaleMode}, dimensions {control.AutoScaleDimensions.Width}x{control.AutoScaleDimensions.Height}";
+                            form.Close();
+                        };
+                        form.Shown += (s, e) => timer.Start();
+                        System.Windows.Forms.Application.Run(form);
+                    }
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
+            });
+            thread.SetApartmentState(System.Threading.ApartmentState.STA);
+            thread.Start();
+            thread.Join();
+            if (error != null)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
+            }
+            return result;
         }
 
         [Job("trace-project", "PROJECT [NAME=FOLDER...] - opens the projects NAME in FOLDER and asks the project service (a DLC of the part) for the folder and user files folder of a device in project PROJECT (empty when PROJECT is not open)")]
