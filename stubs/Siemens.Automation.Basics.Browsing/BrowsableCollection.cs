@@ -79,17 +79,6 @@ namespace Siemens.Automation.Basics.Browsing
             return removed.Count > 0;
         }
 
-        public bool ApplySorter(IBrowsingSorter sorter)
-        {
-            m_Sorter = sorter;
-            Sort();
-            ForceRebuildCollection();
-            return true;
-        }
-
-        public IBrowsingFilter Filter => m_Filter;
-        public IBrowsingSorter Sorter => m_Sorter;
-
         /// <summary>Tells the listeners that the whole collection may have changed.</summary>
         protected void ForceRebuildCollection()
         {

@@ -15,7 +15,6 @@ namespace Siemens.Automation.Basics
 
         public object this[string name] { get => m_Values[name]; set => m_Values[name] = value; }
         public string[] AllKeys => m_Values.Keys.Cast<string>().ToArray();
-        public int Count => m_Values.Count;
 
         public void Add(string name, object value) => m_Values.Add(name, value);
 

@@ -23,8 +23,8 @@ namespace Siemens.Automation.Basics
         public string Scope { get; }
         public IDlcManager DlcManager => this;
         public IDlcResolver DlcResolver => this;
-        public bool IsDetached { get; private set; }
-        public bool IsDetaching { get; private set; }
+        public bool IsDetached => false;
+        public bool IsDetaching => false;
         public bool IsViewContext => Scope == "View";
 
         /// <summary>Registers the DLC created under a service id.</summary>
@@ -79,20 +79,5 @@ namespace Siemens.Automation.Basics
         public T Get<T>() where T : class => m_Services.OfType<T>().FirstOrDefault() ?? m_Loaded.Values.OfType<T>().FirstOrDefault();
 
         public T Get<T>(string serviceId) where T : class => Load(serviceId) as T ?? Get<T>();
-
-        /// <summary>Detaches every DLC still loaded.</summary>
-        public void Detach()
-        {
-            IsDetaching = true;
-            foreach (var dlc in m_Loaded.Values.Distinct().ToList())
-            {
-                dlc.PreDetach();
-                dlc.Detach();
-            }
-            m_Loaded.Clear();
-            m_LoadCounts.Clear();
-            IsDetaching = false;
-            IsDetached = true;
-        }
     }
 }

@@ -45,8 +45,6 @@ namespace Siemens.Automation.CommonServices.ClipboardService
 
             public object GetReadOnlyFormatter(Type formatterType) => m_Formatters.TryGetValue(formatterType, out object formatter) ? formatter : null;
 
-            public void SetFormatter(Type formatterType, object formatter) => m_Formatters[formatterType] = formatter;
-
             public IFormatterCache Detach()
             {
                 var detached = new Formatters();

@@ -1,11 +1,15 @@
-// Stands in for the host framework's Siemens.Automation.Features.FeatureSet.
-using System.Linq;
+// Stands in for the host framework's Siemens.Automation.Features.FeatureSet: the features switched on
+// in this installation (none here).
+using System.Collections.Generic;
+
 namespace Siemens.Automation.Features
 {
     public class FeatureSet : IFeatureSet
     {
+        readonly HashSet<string> m_Enabled = new HashSet<string>();
+
         public static IFeatureSet Current { get; } = new FeatureSet();
-        /// <summary>Features are switched on in the environment variable FEATURES (names separated by ';').</summary>
-        public bool IsEnabled(string featureName) => (System.Environment.GetEnvironmentVariable("FEATURES") ?? string.Empty).Split(';').Contains(featureName);
+
+        public bool IsEnabled(string featureName) => m_Enabled.Contains(featureName);
     }
 }
