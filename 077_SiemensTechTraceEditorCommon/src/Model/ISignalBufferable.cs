@@ -1,5 +1,6 @@
 namespace Siemens.TechTrace.Editor.Model
 {
+    /// <summary>How a signal was shown, kept to be given back to the signal (e.g. after a reload).</summary>
     public interface ISignalBufferable
     {
         bool AutoScale { get; }

@@ -1,5 +1,6 @@
 namespace Siemens.TechTrace.Editor.Model
 {
+    /// <summary>The attributes of a combination of trace recordings.</summary>
     public interface ITraceCombinedRecordData : Siemens.Automation.ObjectFrame.IAttributeSet
     {
         Siemens.Automation.ObjectFrame.CoreXmlBlob CombinationBlob { get; set; }

@@ -1,5 +1,6 @@
 namespace Siemens.TechTrace.Editor.Interfaces.Presentation
 {
+    /// <summary>A range: its least and greatest value.</summary>
     public struct MinMax
     {
         public MinMax(double minimum, double maximum) { Minimum = minimum; Maximum = maximum; }

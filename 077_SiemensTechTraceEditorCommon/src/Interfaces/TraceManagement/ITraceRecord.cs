@@ -1,5 +1,6 @@
 namespace Siemens.TechTrace.Editor.Interfaces.TraceManagement
 {
+    /// <summary>A recording of a trace: when it was activated, on which device, of which trace.</summary>
     public interface ITraceRecord
     {
         System.DateTime ActivationTime { get; }
