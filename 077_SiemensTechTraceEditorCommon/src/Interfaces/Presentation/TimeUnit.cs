@@ -10,6 +10,9 @@ namespace Siemens.TechTrace.Editor.Interfaces.Presentation
         Seconds,
         Minutes,
         Hours,
-        Days
+        Days,
+        Cycle,
+        Millisecond = MilliSeconds,
+        Second = Seconds
     }
 }

@@ -13,6 +13,12 @@ namespace Siemens.TechTrace.Editor.Interfaces.TraceManagement
         DigitalOutputSignalIcon,
         FailSafeIcon,
         GraphRecordSignalIcon,
-        NamedValueSignalIcon
+        NamedValueSignalIcon,
+        StatelessSafetyGlobal,
+        StatelessStandardGlobal,
+        TimeVarSafetyLocal,
+        TimeVarStandardLocal,
+        NvtType,
+        Default = DefaultSignalIcon
     }
 }

@@ -19,6 +19,7 @@ namespace Siemens.TechTrace.Editor.Interfaces.TraceManagement
         LTime,
         Time_of_Day,
         LTime_of_Day,
+        Bit,
         NONE = Undefined,
         SInt = Char,
         Int = Int16,
@@ -34,6 +35,14 @@ namespace Siemens.TechTrace.Editor.Interfaces.TraceManagement
         LReal = DOUBLE,
         LREAL = DOUBLE,
         Double = DOUBLE,
-        @bool = Bool
+        @bool = Bool,
+        Sint = Char,
+        Dint = Int32,
+        Lint = Int64,
+        Usint = Byte,
+        Uint = Word,
+        Udint = Dword,
+        Ulint = Lword,
+        NoType = Undefined
     }
 }

@@ -32,6 +32,7 @@ namespace Siemens.TechTrace.Editor.Interfaces.TraceManagement
         Octal = Oct,
         Binary = Bin,
         Float = DecimalFloat,
-        Boolean = Bool
+        Boolean = Bool,
+        Dec = DecimalSigned
     }
 }
