@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
+{
+    /// <summary>
+    /// The predefined types of the type system.
+    /// </summary>
+    public interface ISplCommonTypes
+    {
+    }
+}

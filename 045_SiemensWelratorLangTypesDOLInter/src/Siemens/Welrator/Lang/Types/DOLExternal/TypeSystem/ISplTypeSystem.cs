@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
+{
+    /// <summary>
+    /// The PLC languages' type system.
+    /// </summary>
+    public interface ISplTypeSystem
+    {
+    }
+}
