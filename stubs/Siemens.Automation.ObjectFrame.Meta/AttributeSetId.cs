@@ -31,6 +31,22 @@ namespace Siemens.Automation.ObjectFrame.Meta
             return new AttributeSetId(id);
         }
 
+        /// <summary>A signed number as the id of the same bits (marker ids such as -1 of the callers).</summary>
+        public static implicit operator AttributeSetId(int id)
+        {
+            return new AttributeSetId(unchecked((uint)id));
+        }
+
+        public static bool operator ==(AttributeSetId left, AttributeSetId right)
+        {
+            return left.Equals(right);
+        }
+
+        public static bool operator !=(AttributeSetId left, AttributeSetId right)
+        {
+            return !left.Equals(right);
+        }
+
         public bool Equals(AttributeSetId other)
         {
             return m_Id == other.m_Id;

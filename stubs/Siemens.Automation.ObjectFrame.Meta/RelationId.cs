@@ -7,11 +7,24 @@ namespace Siemens.Automation.ObjectFrame.Meta
     [Serializable]
     public struct RelationId : IEquatable<RelationId>
     {
+        /// <summary>The id of no relation (0).</summary>
+        public static readonly RelationId InvalidId = default(RelationId);
+
         readonly uint m_Id;
 
         internal RelationId(uint id)
         {
             m_Id = id;
+        }
+
+        public static bool operator ==(RelationId left, RelationId right)
+        {
+            return left.Equals(right);
+        }
+
+        public static bool operator !=(RelationId left, RelationId right)
+        {
+            return !left.Equals(right);
         }
 
         public bool Equals(RelationId other)

@@ -2,7 +2,9 @@
 // attribute is a numbered slot of the set, kept on the object, so every set over one object sees the
 // same values.
 using System;
+using System.Runtime.CompilerServices;
 using Siemens.Automation.ObjectFrame.Meta;
+using Siemens.Automation.ObjectFrame.Notification;
 
 namespace Siemens.Automation.ObjectFrame.Private
 {
@@ -60,9 +62,11 @@ namespace Siemens.Automation.ObjectFrame.Private
         /// <summary>An attribute that links to another object (a text, a referenced object).</summary>
         protected ICoreObject GetPropertyLink(int index) => (ICoreObject)ProtectedGetAttribute(index);
 
-        protected void ProtectedSetAttributeWithStateHandling(int index, object value, bool ignoreEqualValue, bool raiseAttributeEvents, bool normal)
+        /// <summary>Writes a slot; the change is reported under the name of the generated property that writes it.</summary>
+        protected void ProtectedSetAttributeWithStateHandling(int index, object value, bool ignoreEqualValue, bool raiseAttributeEvents, bool normal, [CallerMemberName] string attributeName = null)
         {
-            m_CoreObject.SetValue((m_AttributeSetId, index), value);
+            var attributeSet = new AttributeSetInfo(m_AttributeSetId, false);
+            m_CoreObject.SetValue((m_AttributeSetId, index), value, new AttributeChange(attributeSet, new AttributeInfo(attributeSet, index, attributeName), attributeName));
         }
 
         T Get<T>(int index)

@@ -52,7 +52,7 @@ namespace Siemens.Automation.ObjectFrame.Private
         /// <summary>Creates a text object; its category and default text are not kept in memory.</summary>
         public static ICoreText CreateInstanceCoreText(ICoreContext context, TypeId typeId, ICoreObject parent, ICoreObject category, string defaultText)
         {
-            return ((CoreContext)context).CreateText(typeId, parent, null);
+            return ((CoreContext)context).CreateText(typeId, parent, null, category);
         }
 
         public static ICoreText CreateInstanceCoreTextWithCategoryString(ICoreContext context, TypeId typeId, ICoreObject parent, string category, string defaultText)

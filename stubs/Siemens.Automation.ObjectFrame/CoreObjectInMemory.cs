@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.ObjectFrame.Meta;
+using Siemens.Automation.ObjectFrame.Notification;
 using Siemens.Automation.ObjectFrame.Private;
 
 namespace Siemens.Automation.ObjectFrame
@@ -23,6 +24,16 @@ namespace Siemens.Automation.ObjectFrame
         }
 
         public ICoreContext Context { get; }
+
+        /// <summary>Given by the context when it adds the object (null for an object outside any context).</summary>
+        public ObjectId Id { get; internal set; }
+
+        public bool IsTRef => false;
+
+        public void Delete()
+        {
+            (Context as CoreContext)?.Delete(this);
+        }
 
         public bool IsTransient { get; }
 
@@ -45,6 +56,11 @@ namespace Siemens.Automation.ObjectFrame
             return new ObjectTypeInfo(m_TypeId);
         }
 
+        public ICoreObject GetLinkedObject(RelationId relation)
+        {
+            return GetLinkedObject(relation, GetLinkedObjectsFlags.GetDestObjects);
+        }
+
         public ICoreObject GetLinkedObject(RelationId relation, GetLinkedObjectsFlags flags)
         {
             return m_Links.TryGetValue(relation, out List<ICoreObject> linked) ? linked.FirstOrDefault() : null;
@@ -62,6 +78,19 @@ namespace Siemens.Automation.ObjectFrame
                 m_Links[relation] = linked = new List<ICoreObject>();
             }
             linked.Add(target);
+            (Context as CoreContext)?.Changed(this, ObjectChanges.Link(new LinkChange(relation, target, true)));
+        }
+
+        /// <summary>Removes the links to <paramref name="target"/> (deleted), reporting each.</summary>
+        internal void RemoveLinks(ICoreObject target)
+        {
+            foreach (KeyValuePair<RelationId, List<ICoreObject>> links in m_Links)
+            {
+                while (links.Value.Remove(target))
+                {
+                    (Context as CoreContext)?.Changed(this, ObjectChanges.Link(new LinkChange(links.Key, target, false)));
+                }
+            }
         }
 
         /// <summary>
@@ -75,19 +104,26 @@ namespace Siemens.Automation.ObjectFrame
             return value is CoreArrayBuffer buffer ? buffer.CreateCoreArray() : value is ICloneable copyable ? copyable.Clone() : value;
         }
 
-        /// <summary>Sets a slot; null empties it.</summary>
-        internal void SetValue(object key, object value)
+        /// <summary>Sets a slot; null empties it. A value that differs from the one held is reported as <paramref name="change"/>.</summary>
+        internal void SetValue(object key, object value, IAttributeChange change)
         {
-            if (m_Values.TryGetValue(key, out object old) && old is CoreArrayBuffer oldBuffer)
+            bool held = m_Values.TryGetValue(key, out object old);
+            if (held && old is CoreArrayBuffer oldBuffer)
             {
                 oldBuffer.RemoveFromMemory();
             }
             if (value == null)
             {
                 m_Values.Remove(key);
-                return;
             }
-            m_Values[key] = value is ICoreArrayInternal array ? array.Buffer.Clone() : value is ICloneable copyable ? copyable.Clone() : value;
+            else
+            {
+                m_Values[key] = value is ICoreArrayInternal array ? array.Buffer.Clone() : value is ICloneable copyable ? copyable.Clone() : value;
+            }
+            if (!Equals(old, value))
+            {
+                (Context as CoreContext)?.Changed(this, ObjectChanges.Attribute(change));
+            }
         }
     }
 }

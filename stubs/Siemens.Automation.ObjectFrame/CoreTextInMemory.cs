@@ -5,9 +5,12 @@ namespace Siemens.Automation.ObjectFrame
 {
     internal sealed class CoreTextInMemory : CoreObjectInMemory, ICoreText
     {
-        internal CoreTextInMemory(ICoreContext context, TypeId typeId)
+        internal CoreTextInMemory(ICoreContext context, TypeId typeId, ICoreObject category)
             : base(context, typeId, false)
         {
+            Category = category;
         }
+
+        public ICoreObject Category { get; }
     }
 }

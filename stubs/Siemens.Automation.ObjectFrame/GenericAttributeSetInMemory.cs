@@ -1,6 +1,8 @@
 // Stands in for the host framework's object frame: an attribute set that the model declares without
 // generated code (an expando set), its attributes kept on the object by name.
 using System;
+using Siemens.Automation.ObjectFrame.Meta;
+using Siemens.Automation.ObjectFrame.Notification;
 
 namespace Siemens.Automation.ObjectFrame
 {
@@ -22,7 +24,7 @@ namespace Siemens.Automation.ObjectFrame
 
         public void SetAttribute(string name, object value)
         {
-            m_CoreObject.SetValue((m_AttributeSetType, name), value);
+            m_CoreObject.SetValue((m_AttributeSetType, name), value, new AttributeChange(AttributeSetInfo.Expando(m_AttributeSetType), null, name));
         }
     }
 }

@@ -7,5 +7,10 @@ namespace Siemens.Automation.ObjectFrame
     public interface ICoreContext
     {
         ICoreObject CreateObject(TypeId typeId, ICoreObject parent, ICreateParams createParams);
+
+        /// <summary>The object of the id, or null when the context holds none (or it was deleted).</summary>
+        ICoreObject LookupInstance(ObjectId id);
+
+        ICoreObject LookupInstance(ObjectId id, ILoadParams loadParams);
     }
 }

@@ -9,6 +9,15 @@ namespace Siemens.Automation.ObjectFrame
     {
         ICoreContext Context { get; }
 
+        /// <summary>The object's id in its context.</summary>
+        ObjectId Id { get; }
+
+        /// <summary>Whether the object stands for a type reference (objects in memory never do).</summary>
+        bool IsTRef { get; }
+
+        /// <summary>Deletes the object from its context; the links to it are removed.</summary>
+        void Delete();
+
         /// <summary>Whether the object lives only in memory and is never stored with the project.</summary>
         bool IsTransient { get; }
 
@@ -21,6 +30,8 @@ namespace Siemens.Automation.ObjectFrame
         IObjectTypeInfo GetObjectType();
 
         /// <summary>The first object this object links to through the relation, or null.</summary>
+        ICoreObject GetLinkedObject(RelationId relation);
+
         ICoreObject GetLinkedObject(RelationId relation, GetLinkedObjectsFlags flags);
 
         ICoreObjectCollection GetLinkedObjects(RelationId relation, GetLinkedObjectsFlags flags);

@@ -58,7 +58,7 @@ namespace Siemens.Welrator.Lang.Common.Notification
 
         private ICoreObjectLifetimeNotificationService CreateCoreObjectLifetimeNotificationService(IEnumerable<TypeId> typeIds)
         {
-            CorePersistence corePersistence = WorkingContext.GetCorePersistence();
+            ICorePersistence corePersistence = WorkingContext.GetCorePersistence();
             // Both overloads of the project context's LookupInstance are passed, so lookups of
             // deleted objects go through the same context.
             var lookup = CoreObjectLookup.Create(corePersistence.ProjectContext.LookupInstance, corePersistence.ProjectContext.LookupInstance);

@@ -1,7 +1,9 @@
 // Stands in for the framework's DLC manager: creates the DlcServiceId classes of the parts the way the
 // framework loads a DLC. One instance per service id; a constructor's parameters are served by the
 // DLCs whose service id their type carries (a DLC of the parts or a framework stand-in in stubs/),
-// loaded first where needed.
+// loaded first where needed. A class that implements IDlc is known by its full name too, and by the
+// id a part's DlcIds class gives under the class's name; it is attached to the project's working
+// context and post-attached when created, and pre-detached and detached when unloaded.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,6 +17,9 @@ namespace Start.Entries
         static readonly Dictionary<string, object> s_Loaded = new Dictionary<string, object>(StringComparer.Ordinal);
         static readonly HashSet<string> s_Loading = new HashSet<string>(StringComparer.Ordinal);
         static readonly object s_Lock = new object();
+
+        /// <summary>The working context of the open project, whose DLC manager this is.</summary>
+        public static IWorkingContext WorkingContext { get; } = new ProjectWorkingContext();
 
         /// <summary>The DLC loaded under <paramref name="serviceId"/>, created on first use; null when no class carries the id or its constructor can't be served.</summary>
         public static object Load(string serviceId)
@@ -30,7 +35,29 @@ namespace Start.Entries
                 {
                     return dlc;
                 }
-                return Classes().Where(t => ServiceId(t) == serviceId).Select(t => Create(t, serviceId)).FirstOrDefault(d => d != null);
+                dlc = Classes().Where(t => Ids(t).Contains(serviceId)).Select(t => Create(t, ServiceId(t) ?? t.FullName)).FirstOrDefault(d => d != null);
+                if (dlc != null)
+                {
+                    s_Loaded[serviceId] = dlc;
+                }
+                return dlc;
+            }
+        }
+
+        /// <summary>Unloads a DLC: it is pre-detached and detached, and a later load creates it anew.</summary>
+        public static void Unload(object dlc)
+        {
+            lock (s_Lock)
+            {
+                foreach (string id in s_Loaded.Where(l => ReferenceEquals(l.Value, dlc)).Select(l => l.Key).ToArray())
+                {
+                    s_Loaded.Remove(id);
+                }
+            }
+            if (dlc is IDlc attached)
+            {
+                attached.PreDetach();
+                attached.Detach();
             }
         }
 
@@ -43,7 +70,7 @@ namespace Start.Entries
         [EntryKind]
         static object Create(Type type)
         {
-            string id = ServiceId(type);
+            string id = ServiceId(type) ?? (typeof(IDlc).IsAssignableFrom(type) ? type.FullName : null);
             if (id == null || !type.IsClass || type.IsAbstract || type.ContainsGenericParameters)
             {
                 return null;
@@ -74,6 +101,14 @@ namespace Start.Entries
                     if (args.Select((a, i) => parameters[i].ParameterType.IsInstanceOfType(a)).All(served => served))
                     {
                         object dlc = constructor.Invoke(args);
+                        if (dlc is IDlc attached)
+                        {
+                            if (!attached.Attach(WorkingContext))
+                            {
+                                return null;
+                            }
+                            attached.PostAttach();
+                        }
                         s_Loaded[id] = dlc;
                         return dlc;
                     }
@@ -89,6 +124,43 @@ namespace Start.Entries
         static string ServiceId(Type type)
         {
             return type.GetCustomAttribute<DlcServiceIdAttribute>(false)?.ServiceId;
+        }
+
+        /// <summary>The ids a class is loaded under.</summary>
+        static IEnumerable<string> Ids(Type type)
+        {
+            string serviceId = ServiceId(type);
+            if (serviceId != null)
+            {
+                yield return serviceId;
+            }
+            if (!typeof(IDlc).IsAssignableFrom(type))
+            {
+                yield break;
+            }
+            yield return type.FullName;
+            foreach (Type ids in type.Assembly.GetTypes().Where(t => t.Name == "DlcIds" && t.IsAbstract && t.IsSealed))
+            {
+                if (ids.GetField(type.Name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)?.GetValue(null) is string id)
+                {
+                    yield return id;
+                }
+            }
+        }
+
+        sealed class ProjectWorkingContext : IWorkingContext, IDlcManager
+        {
+            public IDlcManager DlcManager => this;
+
+            public bool IsDetached => false;
+
+            public bool IsDetaching => false;
+
+            public bool IsViewContext => false;
+
+            object IDlcManager.Load(string dlcId) => Dlc.Load(dlcId);
+
+            void IDlcManager.Unload(object dlc) => Dlc.Unload(dlc);
         }
 
         /// <summary>The classes that can be loaded: those of the parts and of the framework stand-ins.</summary>

@@ -39,7 +39,7 @@ namespace Siemens.Welrator.Lang.Common.Notification.MetaDescription
 		static IEnumerable<Tuple<ObjectId, ILinkChange>> GetMatchingLinkChangesUnchecked(
 			IMetaDescription metaDescription, ICoreObjectChange coreObjectChange)
 		{
-			foreach (var linkChange in coreObjectChange.LinksChanged)
+			foreach (var linkChange in coreObjectChange.GetChangedLinks())
 			{
 				if (metaDescription.MatchesLinkChange(linkChange))
 					yield return Tuple.Create(coreObjectChange.ObjectId, linkChange);
@@ -80,7 +80,7 @@ namespace Siemens.Welrator.Lang.Common.Notification.MetaDescription
 		private static IEnumerable<Tuple<ObjectId, IAttributeChange>>
 			GetMatchingAttributeChangesUnchecked(this IMetaDescription metaDescription, ICoreObjectChange coreObjectChange)
 		{
-			foreach (var attributeChange in coreObjectChange.AttributesChanged)
+			foreach (var attributeChange in coreObjectChange.GetChangedAttributes())
 			{
 				if (metaDescription.MatchesAttributeChange(attributeChange))
 					yield return Tuple.Create(coreObjectChange.ObjectId, attributeChange);

@@ -1,0 +1,16 @@
+// Stands in for the host framework's working context: the scope (e.g. an open project) whose DLC
+// manager loads the DLCs, and its state.
+namespace Siemens.Automation.Basics
+{
+    public interface IWorkingContext
+    {
+        IDlcManager DlcManager { get; }
+
+        bool IsDetached { get; }
+
+        bool IsDetaching { get; }
+
+        /// <summary>Whether the context is a view on another one (a view delivers no notifications).</summary>
+        bool IsViewContext { get; }
+    }
+}

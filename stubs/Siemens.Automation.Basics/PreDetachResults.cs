@@ -1,0 +1,9 @@
+// Stands in for the host framework's answer of a DLC to whether it may be unloaded.
+namespace Siemens.Automation.Basics
+{
+    public enum PreDetachResults
+    {
+        Allow,
+        Forbidden,
+    }
+}

@@ -1,0 +1,14 @@
+// Stands in for the host framework's command: a command with its id, as the framework's command
+// processor hands it to the targets.
+namespace Siemens.Automation.CommonServices
+{
+    public class Command : ICommand
+    {
+        public Command(string commandId)
+        {
+            CommandID = commandId;
+        }
+
+        public string CommandID { get; }
+    }
+}

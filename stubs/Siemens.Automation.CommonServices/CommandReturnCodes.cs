@@ -1,0 +1,10 @@
+// Stands in for the host framework's return codes of a command.
+namespace Siemens.Automation.CommonServices
+{
+    public enum CommandReturnCodes
+    {
+        Ok,
+        NotHandled,
+        ErrorRollback,
+    }
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's UI state of a command, as the command processor hands it to the
+// targets; a command starts disabled until a target enables it.
+namespace Siemens.Automation.CommonServices
+{
+    public class CommandUIUpdate : ICommandUIUpdate
+    {
+        public bool Enabled { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+// Stands in for the host framework's undo behaviour of a command target.
+namespace Siemens.Automation.CommonServices
+{
+    public enum TargetUndoBehavior
+    {
+        None,
+    }
+}

@@ -1,0 +1,36 @@
+// Stands in for the host framework's object frame: an attribute set as the objects in memory know it,
+// by its id. An expando set (IGenericAttributeSet) takes the id its interface type is given here.
+using System;
+using System.Collections.Generic;
+
+namespace Siemens.Automation.ObjectFrame.Meta
+{
+    public sealed class AttributeSetInfo : IAttributeSetInfo
+    {
+        // Expando sets get ids counted down from below those that AttributeSetId predefines.
+        static readonly Dictionary<Type, AttributeSetId> s_ExpandoIds = new Dictionary<Type, AttributeSetId>();
+
+        internal AttributeSetInfo(AttributeSetId id, bool isExpando)
+        {
+            Id = id;
+            IsExpando = isExpando;
+        }
+
+        public AttributeSetId Id { get; }
+
+        public bool IsExpando { get; }
+
+        /// <summary>The expando set of the interface type <paramref name="attributeSetType"/>.</summary>
+        public static AttributeSetInfo Expando(Type attributeSetType)
+        {
+            lock (s_ExpandoIds)
+            {
+                if (!s_ExpandoIds.TryGetValue(attributeSetType, out AttributeSetId id))
+                {
+                    s_ExpandoIds[attributeSetType] = id = new AttributeSetId(uint.MaxValue - 16 - (uint)s_ExpandoIds.Count);
+                }
+                return new AttributeSetInfo(id, true);
+            }
+        }
+    }
+}

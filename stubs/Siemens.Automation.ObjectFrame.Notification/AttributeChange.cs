@@ -1,0 +1,21 @@
+// Stands in for the host framework's object frame: an attribute written on an object in memory.
+using Siemens.Automation.ObjectFrame.Meta;
+
+namespace Siemens.Automation.ObjectFrame.Notification
+{
+    internal sealed class AttributeChange : IAttributeChange
+    {
+        internal AttributeChange(IAttributeSetInfo attributeSetInfo, IAttributeInfo attributeInfo, string attributeName)
+        {
+            AttributeSetInfo = attributeSetInfo;
+            AttributeInfo = attributeInfo;
+            AttributeName = attributeName;
+        }
+
+        public IAttributeSetInfo AttributeSetInfo { get; }
+
+        public IAttributeInfo AttributeInfo { get; }
+
+        public string AttributeName { get; }
+    }
+}

@@ -1,0 +1,8 @@
+// Stands in for the host framework's object frame: a link at a fixed index that moved (objects in
+// memory have no such links).
+namespace Siemens.Automation.ObjectFrame.Notification
+{
+    public interface IFixedIndexLinkChange
+    {
+    }
+}

@@ -1,0 +1,31 @@
+// Stands in for the host framework's object frame: the change of one object that the notification
+// service reports to one subscription.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Siemens.Automation.ObjectFrame.Notification
+{
+    internal sealed class ModelChanges : IModelChanges
+    {
+        readonly NotificationId m_NotificationId;
+        readonly ObjectId m_ObjectId;
+        readonly IObjectChanges m_Changes;
+
+        internal ModelChanges(NotificationId notificationId, ObjectId objectId, IObjectChanges changes)
+        {
+            m_NotificationId = notificationId;
+            m_ObjectId = objectId;
+            m_Changes = changes;
+        }
+
+        public IEnumerable<ObjectId> GetChangedObjects(NotificationId notificationId)
+        {
+            return notificationId == m_NotificationId ? new[] { m_ObjectId } : Enumerable.Empty<ObjectId>();
+        }
+
+        public IObjectChanges GetObjectChanges(ObjectId objectId)
+        {
+            return objectId == m_ObjectId ? m_Changes : null;
+        }
+    }
+}

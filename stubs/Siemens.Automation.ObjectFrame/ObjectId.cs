@@ -1,0 +1,51 @@
+// Stands in for the host framework's object frame: the id of an object of a context, given when the
+// object is created and kept after it is deleted.
+using System;
+using System.Globalization;
+
+namespace Siemens.Automation.ObjectFrame
+{
+    [Serializable]
+    public struct ObjectId : IEquatable<ObjectId>
+    {
+        /// <summary>The id of no object (0).</summary>
+        public static readonly ObjectId Null = default(ObjectId);
+
+        readonly ulong m_Id;
+
+        internal ObjectId(ulong id)
+        {
+            m_Id = id;
+        }
+
+        public static bool operator ==(ObjectId left, ObjectId right)
+        {
+            return left.Equals(right);
+        }
+
+        public static bool operator !=(ObjectId left, ObjectId right)
+        {
+            return !left.Equals(right);
+        }
+
+        public bool Equals(ObjectId other)
+        {
+            return m_Id == other.m_Id;
+        }
+
+        public override bool Equals(object obj)
+        {
+            return obj is ObjectId other && Equals(other);
+        }
+
+        public override int GetHashCode()
+        {
+            return m_Id.GetHashCode();
+        }
+
+        public override string ToString()
+        {
+            return m_Id.ToString(CultureInfo.InvariantCulture);
+        }
+    }
+}
