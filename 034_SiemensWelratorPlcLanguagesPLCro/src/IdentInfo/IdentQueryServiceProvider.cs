@@ -72,7 +72,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.IdentInfo
       // & binds tighter than |, so this selects inputs that match the input filter or outputs that
       // match the output filter.
       IList<global::Siemens.Welrator.Lang.Tags.DOLExternal.Tag.ITag> tagList = tagService.GetTags()
-        .FilterBy(filterFactory.Area(TagAddressArea.InputImageTable) & filterFactory.Address(inputAddressFilter) | filterFactory.Area(TagAddressArea.OutputImageTable) & filterFactory.Address(outputAddressFilter))
+        .FilterBy(filterFactory.Area(TagAddressArea.Input) & filterFactory.Address(inputAddressFilter) | filterFactory.Area(TagAddressArea.Output) & filterFactory.Address(outputAddressFilter))
         .FilterByTagIsUsed()
         .OrderBy(
             tag => tag, Comparer<Siemens.Welrator.Lang.Tags.DOLExternal.Tag.ITag>.Create((Siemens.Welrator.Lang.Tags.DOLExternal.Tag.ITag a, Siemens.Welrator.Lang.Tags.DOLExternal.Tag.ITag b) => LegacyTagComparison(a, b)))

@@ -33,6 +33,43 @@ namespace Siemens.Welrator.Lang.Tags.LegacySupport
             DataSourceType = dataSourceType;
         }
         #endregion
+        #region Static
+
+        /// <summary>
+        /// Gives the unit manager of a target to the scopes the factories create; it is set by the
+        /// service that manages the units. Unset, or giving null, a scope holds its target alone.
+        /// </summary>
+        public static GetUnitManager UnitManagerProvider { get; set; }
+
+        /// <summary>
+        /// Creates an instance based on <see cref="ICoreObject"/> without using caches.
+        /// </summary>
+        /// <exception cref="ArgumentNullException">
+        /// <paramref name="targetCoreObject"/> is <c>null</c>.
+        /// </exception>
+        public static TargetScope CreateCoreObjectBasedScope(ICoreObject targetCoreObject)
+            => Create(targetCoreObject, DataSourceType.ObjectFrameObjects);
+
+        /// <summary>
+        /// Creates an instance based on <see cref="ICoreObject"/> using caches.
+        /// </summary>
+        /// <exception cref="ArgumentNullException">
+        /// <paramref name="targetCoreObject"/> is <c>null</c>.
+        /// </exception>
+        public static TargetScope CreateCachingScope(ICoreObject targetCoreObject)
+            => Create(targetCoreObject, DataSourceType.ObjectFrameCache);
+
+        private static TargetScope Create(ICoreObject targetCoreObject, DataSourceType dataSourceType)
+        {
+            if (targetCoreObject == null)
+            {
+                throw new ArgumentNullException(nameof(targetCoreObject));
+            }
+
+            return new TargetScope(targetCoreObject, target => UnitManagerProvider?.Invoke(target), dataSourceType);
+        }
+
+        #endregion
         #region ITagServiceScope
 
         /// <inheritdoc/>

@@ -10,6 +10,10 @@ namespace Siemens.Welrator.Lang.Tags.DOLExternal.Address
         Output,
         Memory,
         Timer,
-        Counter
+        Counter,
+        DataBlock,
+        InstanceDB,
+        LabelReference,
+        LabelConstant
     }
 }

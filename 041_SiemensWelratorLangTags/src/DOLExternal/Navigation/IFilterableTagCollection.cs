@@ -41,7 +41,7 @@ namespace Siemens.Welrator.Lang.Tags.DOLExternal.Navigation
         /// </summary>
         IFilterableTagCollection OrderBy(
             TagAspect aspect,
-            bool ascending = true,
+            bool isAscending = true,
             OrderType orderType = OrderType.Default);
 
         /// <summary>

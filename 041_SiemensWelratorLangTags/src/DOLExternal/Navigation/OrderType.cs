@@ -13,5 +13,9 @@ namespace Siemens.Welrator.Lang.Tags.DOLExternal.Navigation
         ConservativeNatural = 2,
         /* => check for numeric values in string and empty values first*/
         Ordinal = 3, /* => case sensitive */
+        /// <summary>
+        /// By address as the cross references list tags: byte, then bit, then the wider operand first.
+        /// </summary>
+        Legacy = 4,
     }
 }

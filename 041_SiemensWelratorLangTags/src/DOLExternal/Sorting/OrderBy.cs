@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using Siemens.Welrator.Lang.Tags.DOLExternal.Tag;
 
 namespace Siemens.Welrator.Lang.Tags.DOLExternal.Sorting
@@ -23,6 +26,30 @@ namespace Siemens.Welrator.Lang.Tags.DOLExternal.Sorting
         /// Ascending is the only state; the subclass type decides which key is sorted on.
         /// </summary>
         internal bool Ascending { get; private set; }
+        #endregion
+        #region Internal Methods
+
+        /// <summary>
+        /// The key the tags are sorted on.
+        /// </summary>
+        internal abstract uint GetKey(ITag tag);
+
+        /// <summary>
+        /// Sorts the tags by the orderings in turn: the first gives the order, each next one orders
+        /// the tags that all before it hold equal. No ordering keeps the tags as they are.
+        /// </summary>
+        internal static IEnumerable<ITag> Sort(IEnumerable<ITag> tags, IEnumerable<OrderBy> orderings)
+        {
+            IOrderedEnumerable<ITag> sorted = null;
+            foreach (OrderBy ordering in orderings)
+            {
+                Func<ITag, uint> key = ordering.GetKey;
+                sorted = sorted == null
+                    ? (ordering.Ascending ? tags.OrderBy(key) : tags.OrderByDescending(key))
+                    : (ordering.Ascending ? sorted.ThenBy(key) : sorted.ThenByDescending(key));
+            }
+            return sorted ?? tags;
+        }
         #endregion
     }
 }

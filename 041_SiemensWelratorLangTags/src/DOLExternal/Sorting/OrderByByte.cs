@@ -1,3 +1,5 @@
+using Siemens.Welrator.Lang.Tags.DOLExternal.Tag;
+
 namespace Siemens.Welrator.Lang.Tags.DOLExternal.Sorting
 {
     /// <summary>
@@ -11,5 +13,7 @@ namespace Siemens.Welrator.Lang.Tags.DOLExternal.Sorting
         /// </summary>
         public OrderByByte(bool ascending) : base(ascending) { }
         #endregion
+
+        internal override uint GetKey(ITag tag) => tag.Address.ByteAddress;
     }
 }

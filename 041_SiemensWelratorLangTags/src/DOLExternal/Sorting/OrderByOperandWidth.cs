@@ -13,5 +13,7 @@ namespace Siemens.Welrator.Lang.Tags.DOLExternal.Sorting
         /// </summary>
         public OrderByOperandWidth(bool ascending) : base(ascending) { }
         #endregion
+
+        internal override uint GetKey(ITag tag) => (uint)tag.DataType.SizeInBits;
     }
 }
