@@ -32,6 +32,7 @@ namespace Tests
             Assert.Throws<ArgumentException>(() => Filter("address=%MX10"));
             Assert.Throws<ArgumentException>(() => Filter("number=T5"));
             Assert.Throws<NotSupportedException>(() => Filter("system"));
+            Assert.Throws<ArgumentException>(() => Host.Run("tag-filter", "-", "-", "NoAddress::Bool"));
         }
 
         [Fact]

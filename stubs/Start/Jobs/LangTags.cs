@@ -120,8 +120,7 @@ namespace Start.Jobs
             {
                 throw new ArgumentException($"a tag is NAME:ADDRESS:TYPE[:TABLE]: {text}");
             }
-            var address = new TagAddress(fields[1]);
-            var tag = new CommandLineTag(fields[0], address, new CommandLineTagType(ParseTypeClass(fields[2]), address.SizeInBits), fields.Length > 3 ? fields[3] : null);
+            var tag = new CommandLineTag(new TagData(fields[1]) { Name = fields[0], Type = new SwType(ParseTypeClass(fields[2])) }, fields.Length > 3 ? fields[3] : null);
             if (text.StartsWith("*", StringComparison.Ordinal))
             {
                 used.Add(tag);
@@ -152,11 +151,11 @@ namespace Start.Jobs
         /// <summary>The type of a tag given on the command line: its size is the width of the tag's address.</summary>
         sealed class CommandLineTagType : ITagType
         {
-            readonly SwType m_Type;
+            readonly ISplSwType m_Type;
 
-            public CommandLineTagType(TypeClass typeClass, int sizeInBits)
+            public CommandLineTagType(ISplSwType type, int sizeInBits)
             {
-                m_Type = new SwType(typeClass);
+                m_Type = type;
                 SizeInBits = sizeInBits;
             }
 
@@ -179,14 +178,15 @@ namespace Start.Jobs
             public ISplType SplType => null;
         }
 
-        /// <summary>A tag given on the command line, as the tag service would hand it out.</summary>
+        /// <summary>A tag given on the command line, made from its data as the tag service would make it.</summary>
         sealed class CommandLineTag : ITag
         {
-            public CommandLineTag(string name, ITagAddress address, ITagType dataType, string tagTable)
+            public CommandLineTag(TagData data, string tagTable)
             {
-                Name = name;
+                var address = new TagAddress(data.LogicalAddress);
+                Name = data.Name;
                 Address = address;
-                DataType = dataType;
+                DataType = new CommandLineTagType(data.Type, address.SizeInBits);
                 TagTable = tagTable;
             }
 
