@@ -20,10 +20,10 @@ namespace Tests
             string result = Host.Run("doc-filter", "Unit1", "Unit1/TYPES/A,Unit1/TYPES/B,Unit2/TYPES/C",
                 "write:Unit1/TYPES/A", "write:Unit2/TYPES/C", "rename:Unit1/TYPES/B=Unit2/TYPES/B",
                 "rename:Unit2/TYPES/C=Unit1/TYPES/C", "rename:Unit1/TYPES/C=UNIT1/TYPES/C", "rename:UNIT1/TYPES/C=Unit1/TYPES/D",
-                "delete:Unit1/TYPES/A", "delete:Unit2/TYPES/B");
+                "delete:Unit1/TYPES/A", "delete:Unit2/TYPES/B", "create:Unit1/TYPES/E");
 
             Assert.Equal(Lines("before: TYPES/A, TYPES/B", "DataModified TYPES/A", "Delete Unit2/TYPES/B", "Create TYPES/C",
-                "Rename TYPES/D", "Delete TYPES/A", "after: TYPES/D"), result);
+                "Rename TYPES/D", "Delete TYPES/A", "Create TYPES/E", "after: TYPES/D, TYPES/E"), result);
         }
 
         [Fact]
@@ -77,6 +77,7 @@ namespace Tests
             Assert.True(matcher.MatchesPlcName(new string('a', 128)));
             Assert.False(matcher.MatchesPlcName(new string('a', 129)));
             Assert.False(matcher.MatchesPlcName(""));
+            Assert.False(matcher.MatchesPlcName("a\n"));
             Assert.False(matcher.MatchesPlcName(null));
             Assert.False(matcher.MatchesUnitName("Unit.A"));
             Assert.False(matcher.MatchesUnitName("Äpfel"));

@@ -8,7 +8,7 @@ namespace Siemens.Welrator.Lang.Documents.DOLInternal.DocumentService
 	/// </summary>
 	public sealed class NameMatcher : INameMatcher
 	{
-		private static readonly Regex s_Name = new Regex("^[A-Za-z_][A-Za-z0-9_]{0,127}$", RegexOptions.CultureInvariant);
+		private static readonly Regex s_Name = new Regex("^[A-Za-z_][A-Za-z0-9_]{0,127}\\z", RegexOptions.CultureInvariant);
 
 		/// <inheritdoc/>
 		public bool MatchesPlcName(string name)

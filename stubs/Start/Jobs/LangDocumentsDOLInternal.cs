@@ -30,13 +30,13 @@ namespace Start.Jobs
             {
                 string[] kind = op.Split(new[] { ':' }, 2);
                 string[] docs = kind[1].Split('=');
-                SplDocumentId id = global.GetDocuments().First(d => Show(d) == docs[0]).Id;
+                Func<SplDocumentId> id = () => global.GetDocuments().First(d => Show(d) == docs[0]).Id;
                 switch (kind[0])
                 {
                     case "create": global.CreateDocument(Name(docs[0]), Folder(docs[0])); break;
-                    case "delete": global.DeleteDocument(id); break;
-                    case "rename": global.RenameDocument(id, Name(docs[1]), Folder(docs[1])); break;
-                    case "write": global.WriteContent(id, new MemoryStream(Encoding.UTF8.GetBytes(op))); break;
+                    case "delete": global.DeleteDocument(id()); break;
+                    case "rename": global.RenameDocument(id(), Name(docs[1]), Folder(docs[1])); break;
+                    case "write": global.WriteContent(id(), new MemoryStream(Encoding.UTF8.GetBytes(op))); break;
                     default: throw new ArgumentException($"unknown change '{kind[0]}'");
                 }
             }
