@@ -19,7 +19,7 @@ namespace Syncfusion.Windows.Forms
             switch (borderStyle)
             {
                 case BorderStyle.Fixed3D:
-                    ControlPaint.DrawBorder3D(g, rect, border3DStyle, sides);
+                    ControlPaint.DrawBorder3D(g, rect, border3DStyle, sides & ~Border3DSide.Middle);
                     break;
                 case BorderStyle.FixedSingle:
                     ControlPaint.DrawBorder(g, rect,

@@ -43,11 +43,6 @@ namespace Start.Jobs
                     fontList.SelectedIndex = fontList.Items.Count - 1;
 
                     Control[] controls = { tabs, autoHide, tree, combo, fontCombo, fontList };
-                    Dictionary<Control, int> paints = controls.ToDictionary(c => c, c => 0);
-                    foreach (Control control in controls)
-                    {
-                        CountPaints(control, control, paints);
-                    }
                     form.Controls.AddRange(controls);
 
                     Exception failure = null;
@@ -58,7 +53,7 @@ namespace Start.Jobs
                     };
                     System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = Math.Max(1, milliseconds) };
                     string shown = null;
-                    string Painted(Control c) => paints[c] > 0 ? "painted" : "not painted";
+                    string Painted(Control c) => Shows(c) ? "painted" : "not painted";
                     timer.Tick += (s, e) =>
                     {
                         timer.Stop();
@@ -187,13 +182,18 @@ namespace Start.Jobs
             });
         }
 
-        /// <summary>Counts the paints of a control and of the controls inside it.</summary>
-        static void CountPaints(Control control, Control counted, Dictionary<Control, int> paints)
+        /// <summary>Whether the screen shows more than one colour inside the control's client area.</summary>
+        static bool Shows(Control control)
         {
-            control.Paint += (s, e) => paints[counted]++;
-            foreach (Control child in control.Controls)
+            Rectangle area = control.RectangleToScreen(control.ClientRectangle);
+            using (Bitmap shot = new Bitmap(area.Width, area.Height))
             {
-                CountPaints(child, counted, paints);
+                using (Graphics g = Graphics.FromImage(shot))
+                {
+                    g.CopyFromScreen(area.Location, Point.Empty, area.Size);
+                }
+                Color first = shot.GetPixel(0, 0);
+                return Enumerable.Range(0, area.Width * area.Height).Any(i => shot.GetPixel(i % area.Width, i / area.Width) != first);
             }
         }
 
