@@ -65,6 +65,7 @@ namespace Tests
             {
                 string address = "http://" + panel.Address;
                 Assert.Contains($"saved{NL}NetworkDiscovery=True", Host.Run("panel-setting", "--panel", address, Password, "NetworkDiscovery=true"));
+                Assert.Contains($"not saved{NL}NetworkDiscovery=True", Host.Run("panel-setting", "--panel", address, Password, "NetworkDiscovery=maybe"));
                 Assert.Contains("finished: BACKUP_END", Host.Run("panel-backup", "--panel", address, Password, "settingbackup", backup));
             }
 

@@ -237,7 +237,11 @@ namespace Devices
                         return;
                     }
                     // The settings of the panel, of its network interfaces, its remote view and its time.
-                    Save(route, Json(body));
+                    if (!Save(route, Json(body)))
+                    {
+                        Reply(response, 400, Message(WrongParameter, "a setting of the wrong type", 0));
+                        return;
+                    }
                     break;
             }
             m_Progress[progressId] = Message(Successful, "", 100);
@@ -276,13 +280,18 @@ namespace Devices
             Reply(response, 200, Message(LoginSuccessful, "", 0));
         }
 
-        void Save(string section, XElement values)
+        /// <summary>Saves the values of a section; none, where one has another JSON type than the value it replaces.</summary>
+        bool Save(string section, XElement values)
         {
             lock (m_Lock)
             {
                 if (!m_Sections.TryGetValue(section, out XElement stored))
                 {
                     m_Sections[section] = stored = Object();
+                }
+                if (values.Elements().Any(v => stored.Element(v.Name) is XElement old && old.Attribute("type")?.Value != v.Attribute("type")?.Value))
+                {
+                    return false;
                 }
                 foreach (XElement value in values.Elements())
                 {
@@ -294,6 +303,7 @@ namespace Devices
                     stored.Elements(value.Name).Remove();
                     stored.Add(new XElement(value));
                 }
+                return true;
             }
         }
 
