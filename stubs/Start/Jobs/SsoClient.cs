@@ -13,10 +13,11 @@ using Siemens.UMC.PSLSSO.Client;
 using Siemens.UMC.PSLSSO.Client.Converters;
 using Siemens.UMC.PSLSSO.Client.Exception;
 using Siemens.UMC.PSLSSO.Client.Interfaces;
+using Siemens.UMC.PSLSSO.Client.Internal.Interfaces;
 using Siemens.UMC.PSLSSO.Client.JsonObjects.Common;
-using Siemens.UMC.PSLSSO.Client.JsonObjects.Request;
 using Siemens.UMC.PSLSSO.Client.JsonObjects.Response;
 using Siemens.UMC.PSLSSO.Client.JsonObjects.SessionDetails;
+using Siemens.UMC.PSLSSO.Client.ServiceProvider.Interfaces;
 using Stubs.DesktopSso;
 
 namespace Start.Jobs
@@ -101,39 +102,64 @@ namespace Start.Jobs
             });
         }
 
-        [Job("sso-to-json", "logon USER PASSWORD | change-user CULTURE [USER] | register-abort | ACTION - prints the request the client writes for it")]
+        [Job("sso-to-json", "logon USER PASSWORD | change-user CULTURE [USER] | register-abort | GetCurrentUser | Logout | RegisterForUserChange - prints the request the client writes for it")]
         static string ToJson(string[] args)
         {
-            var converter = new ObjectToJsonConverter();
-            string id = Guid.NewGuid().ToString();
-            switch (args[0].ToLowerInvariant())
+            var factory = new RecordingServiceFactory();
+            using (IDesktopSsoApplication app = ((IDesktopSsoApplicationCreatorInternal)new DesktopSsoApplicationCreator()).Create(factory))
             {
-                case "logon":
-                    return converter.ConvertToLogInServiceRequest(new LogInServiceRequest
+                try
+                {
+                    switch (args[0].ToLowerInvariant())
                     {
-                        UserName = args[1], Password = args[2], RequestType = RequestTypes.CreateSessionByCredentials, RequestId = id
-                    });
-                case "change-user":
-                    TriggerChangeUserServiceRequest change = args.Length > 2
-                        ? new TriggerChangeUserWithUserNameServiceRequest { UserName = args[2] }
-                        : new TriggerChangeUserServiceRequest();
-                    change.Language = new CultureInfo(args[1]).ToString();
-                    change.AuthenticationMethod = AuthenticationMethod.Password;
-                    change.Override = true;
-                    change.RequestType = RequestTypes.TriggerChangeUser;
-                    change.RequestId = id;
-                    return converter.ConvertToTriggerChangeUserServiceRequest(change);
-                case "register-abort":
-                    return converter.ConvertToLogonAbortedServiceRequest(new LogonAbortedNotificationServiceRequest
-                    {
-                        RequestType = RequestTypes.RegisterForUserChange, RequestId = id, Notifications = new List<NotificationType> { NotificationType.logonAborted }
-                    });
-                default:
-                    return converter.ConvertToServiceRequest(new ServiceRequest
-                    {
-                        RequestType = (RequestTypes)Enum.Parse(typeof(RequestTypes), args[0], true), RequestId = id
-                    });
+                        case "logon":
+                            var password = new SecureString();
+                            Array.ForEach(args[2].ToCharArray(), password.AppendChar);
+                            ((IDesktopSsoApplicationTest)app).CreateSessionByCredentials(args[1], password);
+                            break;
+                        case "change-user" when args.Length > 2: app.TriggerChangeUser(new CultureInfo(args[1]), args[2]); break;
+                        case "change-user": app.TriggerChangeUser(new CultureInfo(args[1])); break;
+                        case "register-abort": app.ChangeUserUiAborted += (sender, e) => { }; break;
+                        case "getcurrentuser": app.GetCurrentUser(); break;
+                        case "logout": app.Logout(); break;
+                        case "registerforuserchange": app.SessionUserChanged += (sender, e) => { }; break;
+                        default: throw new ArgumentException($"no request '{args[0]}'");
+                    }
+                }
+                catch (Exception) when (factory.Posted.Count > 0)
+                {
+                    // Nothing answers the request on the recording pipe, so the client fails after writing it.
+                }
+                return string.Join(Environment.NewLine, factory.Posted);
             }
+        }
+
+        /// <summary>The client's own services, over a pipe that keeps what the client writes and has nothing at its other end.</summary>
+        sealed class RecordingServiceFactory : ServiceFactory, IServiceFactory
+        {
+            public List<string> Posted { get; } = new List<string>();
+
+            INetworkCommunicationServiceProvider IServiceFactory.CreateNamedPipeServiceProvider() => new RecordingPipe(Posted);
+        }
+
+        sealed class RecordingPipe : INetworkCommunicationServiceProvider
+        {
+            readonly List<string> m_Posted;
+
+            public RecordingPipe(List<string> posted) => m_Posted = posted;
+
+            public bool IsConnected => false;
+
+            public void CreateConnection() { }
+
+            public void CloseConnection() { }
+
+            /// <summary>The end of the stream: no service answers.</summary>
+            public string Get() => null;
+
+            public void Post(string postMsg) => m_Posted.Add(postMsg);
+
+            public void Dispose() { }
         }
 
         [Job("sso-from-json", "response|session|abort|notification JSON - reads a payload of the sign-on service as the client does and prints it")]
