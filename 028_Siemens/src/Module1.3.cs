@@ -1,7 +1,6 @@
 internal partial class Module1
 {
-    private const int FirstMappedOperator = 0;
-    private const int LastMappedOperator = 456;
+    // FirstMappedOperator and LastMappedOperator (0 and 456) stand in Module1.cs.
     private const int SharedSourceOperator = 68;
     private const int SharedTargetOperator = 67;
 

@@ -32,7 +32,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.PlusOptimizer
    /// Owns one native exchanger object through m_Impl; callers must call Dispose to free it,
    /// because no finalizer is declared and the native memory is not reclaimed by the GC.
    /// </summary>
-   public class MC7PlusExchangerIN: IMC7plusExchange2, IDisposable
+   public partial class MC7PlusExchangerIN: IMC7plusExchange2, IDisposable
    {
       private unsafe MC7PlusExchangerINUm* m_Impl;
 

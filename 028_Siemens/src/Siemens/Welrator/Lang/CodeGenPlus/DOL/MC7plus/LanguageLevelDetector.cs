@@ -12,6 +12,12 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.MC7plus
     {
 
         private unsafe UmLanguageLevelDetector* m_Impl;
+
+        public unsafe LanguageLevelDetector()
+        {
+            this.m_Impl = Module1.ResetLanguageLevel((UmLanguageLevelDetector*)Module1.@new(4ul));
+        }
+
         private unsafe void ReleaseImpl()
         {
             // Frees the native detector and clears the pointer, so any later member access

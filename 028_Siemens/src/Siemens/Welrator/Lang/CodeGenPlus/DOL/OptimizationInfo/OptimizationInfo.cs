@@ -8,7 +8,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.OptimizationInfo
     using System;
     using System.Runtime.InteropServices;
 
-    unsafe internal class OptimizationInfo : IOptimizationInfo
+    unsafe internal partial class OptimizationInfo : IOptimizationInfo
     {
         // Access to nested exchangers
 

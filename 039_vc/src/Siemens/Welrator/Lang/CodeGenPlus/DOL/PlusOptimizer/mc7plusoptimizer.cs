@@ -15,7 +15,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.PlusOptimizer
    /// Collects named settings in m_Properties and pushes them into a native optimizer through the
    /// Init methods; it owns the input exchanger and disposes it with itself.
    /// </summary>
-   public class MC7PlusOptimizer: IMC7PlusOptimizer
+   public partial class MC7PlusOptimizer: IMC7PlusOptimizer
    {
       string m_Outpath;
       int m_MaxUId;

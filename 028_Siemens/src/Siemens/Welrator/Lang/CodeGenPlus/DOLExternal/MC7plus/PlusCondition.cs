@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus
+{
+    /// <summary>
+    /// The condition of an MC7plus instruction, by its code (0 to 32; see Module1.ToUmCondition).
+    /// </summary>
+    public enum PlusCondition
+    {
+    }
+}

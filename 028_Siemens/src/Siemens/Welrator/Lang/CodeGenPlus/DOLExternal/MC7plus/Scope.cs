@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus
+{
+    /// <summary>
+    /// The scope of a native or indirect operand, by its code.
+    /// </summary>
+    public enum Scope
+    {
+    }
+}

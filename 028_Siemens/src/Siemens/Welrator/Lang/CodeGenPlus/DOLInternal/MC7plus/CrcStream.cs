@@ -1,0 +1,12 @@
+using System.IO;
+
+namespace Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.MC7plus
+{
+    /// <summary>
+    /// A write-only stream that passes what is written to it on and keeps its CRC-32.
+    /// </summary>
+    public abstract class CrcStream : Stream
+    {
+        public abstract uint Crc { get; }
+    }
+}

@@ -1,0 +1,94 @@
+using System;
+using System.IO;
+using Siemens.Welrator.Lang.CodeGenPlus.DOL.MC7plus;
+using Siemens.Welrator.Lang.CodeGenPlus.DOL.PlusOptimizer;
+using Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.MC7plus;
+using Start;
+using Xunit;
+
+namespace Tests
+{
+    public class MC7plusCodeGeneratorTests
+    {
+        [Fact]
+        public void FactoryJobCreatesEachObjectOfTheCodeGenerator()
+        {
+            string result = Host.Run("mc7-factory");
+
+            Assert.Contains("CreateOptimizationInfo: OptimizationInfo", result);
+            Assert.Contains("CreateCrcStream: CrcStreamImpl", result);
+            Assert.Contains("CreateMc7PlusUsedLanguageLevelDetector: LanguageLevelDetector", result);
+            Assert.Contains("CreateMacCalculator: MacCalculator", result);
+            Assert.Contains("key keeper: KeyKeeper", result);
+        }
+
+        [Fact]
+        public void CrcJobPassesTheBytesOnAndContinuesTheCrcFromItsStartValue()
+        {
+            Assert.Equal("9 bytes, CRC CBF43926", Host.Run("mc7-crc", "0", "313233343536373839"));
+            string first = Host.Run("mc7-crc", "0", "3132333435").Substring("5 bytes, CRC ".Length);
+            Assert.Equal("4 bytes, CRC CBF43926", Host.Run("mc7-crc", first, "36373839"));
+        }
+
+        [Fact]
+        public void LevelJobTakesOperatorCodesFrom0To456Only()
+        {
+            Assert.Equal("3 instructions, highest language level 0", Host.Run("mc7-level", "0", "68", "456"));
+            Assert.Throws<MC7plusException>(() => Host.Run("mc7-level", "457"));
+            Assert.Throws<MC7plusException>(() => Host.Run("mc7-level", "-1"));
+        }
+
+        [Fact]
+        public void TisJobGivesANewEncoderForTimerAndCounterOnly()
+        {
+            Assert.Equal("TIMER: DataAddressEncoder, a new encoder: True", Host.Run("mc7-tis", "TIMER"));
+            Assert.StartsWith("counter:", Host.Run("mc7-tis", "counter"));
+            Assert.Throws<ArgumentException>(() => Host.Run("mc7-tis", "2"));
+        }
+
+        [Fact]
+        public void OptInfoJobRecordsTheExchangersCallsAndTruncatesSlotNumbersToAByte()
+        {
+            string result = Host.Run("mc7-optinfo", "1.2.3.4", "slot:Global:Bit:300", "range:Final:Pointer:7:10:20", "sequence:2:1:9", "int:8:-3");
+
+            Assert.Equal(string.Join(Environment.NewLine, "version 1.2.3.4", "LifeTimes.Slot Global Bit 44",
+                "LifeTimes.AddressRange Final Pointer 7 10..20", "IndependentFragments.BeginSequence 2 1..9", "SingleAttributes.Int 8 = -3"), result);
+            Assert.Throws<MC7plusException>(() => Host.Run("mc7-optinfo", "1.0.0.0", "slot:4:Bit:1"));
+        }
+
+        [Fact]
+        public void OptimizeJobHandsTheInstructionsOnInOrderAndNamesUnknownProperties()
+        {
+            string result = Host.Run("mc7-optimize", "Registers/Slot8=4", "x.instructions/subset=3", "Foo=1", "1", "68");
+
+            Assert.Equal(string.Join(Environment.NewLine, "unknown property Foo", "instruction 1: operator 1", "instruction 2: operator 68"), result);
+        }
+
+        [Fact]
+        public void OptimizerRefusesAHalfDbRangeAndValuesThatAreNoUInt32()
+        {
+            Assert.Throws<InvalidOperationException>(() => Host.Run("mc7-optimize", "DBNumberDynRange/Max=9", "1"));
+            Assert.Throws<OverflowException>(() => Host.Run("mc7-optimize", "registers/pointer=-1"));
+            using (var optimizer = new MC7PlusOptimizerFactory().CreateMC7PlusOptimizer())
+            {
+                Assert.Throws<ArgumentNullException>(() => optimizer.SetProperty("registers/slot8", null));
+                optimizer.Dispose();
+                Assert.Null(optimizer.GetInputExchanger());
+            }
+        }
+
+        [Fact]
+        public void FactoryChecksItsStreamsAndTakesOnlyItsOwnImmediateLongTable()
+        {
+            var factory = new Factory();
+
+            Assert.Throws<ArgumentNullException>(() => factory.CreateCsiStream(null, null, null, 1, null));
+            Assert.Throws<ArgumentNullException>(() => factory.CreateMC7plusBinaryWriter(new MemoryStream(), null));
+            Assert.Throws<ArgumentException>(() => factory.CreateMC7plusBinaryWriter(new MemoryStream(), new ForeignTable()));
+        }
+
+        class ForeignTable : IImmediateLongTable
+        {
+        }
+    }
+}
