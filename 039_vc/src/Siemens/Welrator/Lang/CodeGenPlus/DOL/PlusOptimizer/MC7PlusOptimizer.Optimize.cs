@@ -14,10 +14,6 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.PlusOptimizer
       /// </summary>
       public virtual unsafe void Optimize(IMC7plusExchange2 output, IEnumerable<MC7PlusOptimization> optimizations, string outpath)
       {
-         if (null == output)
-            throw new ArgumentNullException("output");
-         if (null == m_Exchanger)
-            throw new ObjectDisposedException("MC7PlusOptimizer");
          m_Outpath = outpath;
          MC7PlusOptimizerUm* opti = Module1.NewOptimizer();
          try
