@@ -14,5 +14,23 @@ namespace Siemens.Automation.ObjectFrame.Extensions
         {
             return coreObject.GetLinkedObject(relation, GetLinkedObjectsFlags.GetDestObjects);
         }
+
+        /// <summary>The object this one was created below, or null.</summary>
+        public static ICoreObject GetParent(this ICoreObject coreObject)
+        {
+            return (coreObject as CoreObjectInMemory)?.Parent;
+        }
+
+        /// <summary>The object's name: its expando attribute "Name".</summary>
+        public static string GetName(this ICoreObject coreObject)
+        {
+            return (coreObject.GetAttributeSet(typeof(ICoreExpandoAttributes)) as IGenericAttributeSet)?.GetAttribute("Name") as string;
+        }
+
+        /// <summary>The object's subtype (e.g. of a system folder): its expando attribute "Subtype".</summary>
+        public static string GetCoreSubtype(this ICoreObject coreObject)
+        {
+            return (coreObject.GetAttributeSet(typeof(ICoreExpandoAttributes)) as IGenericAttributeSet)?.GetAttribute("Subtype") as string;
+        }
     }
 }

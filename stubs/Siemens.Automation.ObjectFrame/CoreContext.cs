@@ -20,6 +20,7 @@ namespace Siemens.Automation.ObjectFrame
         static T Link<T>(T child, ICoreObject parent, ICreateParams createParams) where T : CoreObjectInMemory
         {
             RelationId? relation = (createParams as CreateParams)?.ChildRelationId;
+            child.Parent = parent;
             if (parent != null && relation.HasValue)
             {
                 ((CoreObjectInMemory)parent).AddLink(relation.Value, child);

@@ -26,6 +26,9 @@ namespace Siemens.Automation.ObjectFrame
 
         public bool IsTransient { get; }
 
+        /// <summary>The object it was created below, or null.</summary>
+        internal ICoreObject Parent { get; set; }
+
         /// <summary>
         /// Every attribute set is offered, so nothing has to be created: a set with a registered factory
         /// as that factory creates it, any other as an expando set.

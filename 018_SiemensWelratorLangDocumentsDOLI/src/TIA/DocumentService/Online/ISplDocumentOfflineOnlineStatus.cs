@@ -6,7 +6,7 @@ namespace Siemens.Welrator.Lang.Documents.DOLInternal.TIA.DocumentService.Online
 	/// <summary>
 	/// Provides access to the document's offline/online status.
 	/// </summary>
-	public interface ISplDocumentOfflineOnlineStatus : Simatic.PlcLanguages.Online.IOfflineOnlineStatus
+	public interface ISplDocumentOfflineOnlineStatus : Welrator.PlcLanguages.Online.IOfflineOnlineStatus
 	{
 		/// <summary>
 		/// Gets the unique document id.

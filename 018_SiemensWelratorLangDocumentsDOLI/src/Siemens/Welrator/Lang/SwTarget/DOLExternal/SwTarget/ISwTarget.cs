@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.Lang.SwTarget.DOLExternal.SwTarget
+{
+	/// <summary>
+	/// A software target: the software part of a PLC (or of a software device) that holds the units
+	/// and their documents.
+	/// </summary>
+	public interface ISwTarget
+	{
+	}
+}

@@ -1,0 +1,8 @@
+// Stands in for the host framework's library service: a version of a library type whose instances
+// are copies of it.
+namespace Siemens.Automation.CommonServices.Library
+{
+    public interface IByCopyVersionObject
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's object frame: an object of business logic over a core object.
+namespace Siemens.Automation.ObjectFrame.BusinessLogic
+{
+    public interface IBusinessLogicObject
+    {
+    }
+}
