@@ -11,16 +11,16 @@ namespace Siemens.Welrator.Lang.Documents.DOLInternal.TIA.DocumentService
 	/// Creates the document services of a project's documents, by predicate or by
 	/// <see cref="ISplDocumentScope">scope</see>, over one document service factory.
 	/// </summary>
-	public sealed class SplDocumentServiceTiaFactory : ISplDocumentServiceTiaFactory
+	public sealed class SplDocumentServiceScopeFactory : ISplDocumentServiceTiaFactory
 	{
 		private readonly ISplDocumentServiceFactory m_Factory;
 		private readonly IPredicateFactory m_Predicates = new PredicateFactory();
 
 		/// <summary>
-		/// Initializes a new instance of the <see cref="SplDocumentServiceTiaFactory" /> class.
+		/// Initializes a new instance of the <see cref="SplDocumentServiceScopeFactory" /> class.
 		/// </summary>
 		/// <param name="factory">The factory of the project's document services.</param>
-		public SplDocumentServiceTiaFactory(ISplDocumentServiceFactory factory)
+		public SplDocumentServiceScopeFactory(ISplDocumentServiceFactory factory)
 		{
 			m_Factory = factory ?? throw new ArgumentNullException(nameof(factory));
 		}

@@ -12,7 +12,7 @@ using Siemens.Welrator.Lang.Documents.DOLInternal.TIA.DocumentService.Scope;
 
 namespace Start.Jobs
 {
-    static class LangDocumentsDOLInternalTia
+    static class LangDocumentsScopes
     {
         [Job("doc-scope", "DEVICE[:UNIT...],... DOC,... project|target|units|units-nomap|unit [DEVICE[/UNIT] [TYPE]] - the documents (DEVICE/UNIT/TYPE/Name) a service created for the scope passes on; a device without units has no program units folder; TYPE Any or Types (default)")]
         static string Scope(string[] args)
@@ -33,7 +33,7 @@ namespace Start.Jobs
                 }
             }
 
-            var factory = new SplDocumentServiceTiaFactory(new SplDocumentServiceFactory());
+            var factory = new SplDocumentServiceScopeFactory(new SplDocumentServiceFactory());
             ISplDocumentService project = factory.CreateGlobalService();
             foreach (string[] doc in args[1].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(d => d.Split('/')))
             {

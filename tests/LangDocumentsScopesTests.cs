@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Tests
 {
-    public class LangDocumentsDOLInternalTiaTests
+    public class LangDocumentsScopesTests
     {
         const string Devices = "PLC_1:Unit1:Unit2,PLC_2";
         const string Docs = "PLC_1/Unit1/Types/A,PLC_1/Unit1/Any/B,PLC_1/Unit2/Types/C,PLC_1/Lib/Types/D,PLC_2/Unit1/Types/E,Old/U/Types/F";
@@ -46,7 +46,7 @@ namespace Tests
             Assert.NotEqual(SplDocumentScope.Unit(plc, SplDocumentType.Types), SplDocumentScope.Unit(other, SplDocumentType.Types));
             Assert.Same(SplDocumentScope.AllDocumentsInProject, SplDocumentScope.AllDocumentsInProject);
             Assert.Throws<ArgumentNullException>(() => SplDocumentScope.Unit(null, SplDocumentType.Types));
-            Assert.Throws<ArgumentNullException>(() => new SplDocumentServiceTiaFactory(new SplDocumentServiceFactory()).Create((ISplDocumentScope)null));
+            Assert.Throws<ArgumentNullException>(() => new SplDocumentServiceScopeFactory(new SplDocumentServiceFactory()).Create((ISplDocumentScope)null));
         }
 
         [Fact]
