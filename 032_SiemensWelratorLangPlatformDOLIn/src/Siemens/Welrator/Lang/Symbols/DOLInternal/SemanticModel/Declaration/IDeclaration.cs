@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration
+{
+	/// <summary>
+	/// A declaration of the semantic model (block, type, tag, member, named value ...), of one
+	/// <see cref="DeclarationKind"/>. Implemented by the PLC languages.
+	/// </summary>
+	public interface IDeclaration
+	{
+	}
+}
