@@ -20,6 +20,13 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         public bool IsExpando { get; }
 
+        /// <summary>The attribute set of the interface type <paramref name="attributeSetType"/>: one with generated code, else an expando set.</summary>
+        public static IAttributeSetInfo Of(Type attributeSetType)
+        {
+            return Private.AttributeSetRegistry.Create(attributeSetType, new CoreObjectInMemory(null, default(TypeId), true)) is Private.FixedAttributeSet fixedSet
+                ? new AttributeSetInfo(fixedSet.AttributeSetId, false) : Expando(attributeSetType);
+        }
+
         /// <summary>The expando set of the interface type <paramref name="attributeSetType"/>.</summary>
         public static AttributeSetInfo Expando(Type attributeSetType)
         {

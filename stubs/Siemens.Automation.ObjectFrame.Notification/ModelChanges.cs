@@ -9,14 +9,16 @@ namespace Siemens.Automation.ObjectFrame.Notification
     {
         readonly NotificationId m_NotificationId;
         readonly ObjectId m_ObjectId;
-        readonly IObjectChanges m_Changes;
+        readonly ObjectChanges m_Changes;
 
-        internal ModelChanges(NotificationId notificationId, ObjectId objectId, IObjectChanges changes)
+        internal ModelChanges(NotificationId notificationId, ObjectId objectId, ObjectChanges changes)
         {
             m_NotificationId = notificationId;
             m_ObjectId = objectId;
             m_Changes = changes;
         }
+
+        internal ModelChangeTypes Kinds => m_Changes.Kinds;
 
         public IEnumerable<ObjectId> GetChangedObjects(NotificationId notificationId)
         {

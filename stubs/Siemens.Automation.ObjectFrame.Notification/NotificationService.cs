@@ -1,6 +1,7 @@
 // Stands in for the host framework's object frame: the notification service of a context in memory.
 // The context reports each change of an object as it is made; the service hands it on to every
-// subscription that asked for the object's type and for one of the kinds of the change.
+// subscription that asked for the object's type and for one of the kinds of the change: at once to
+// those that asked for writes, to those that asked for updates when the context's operation is done.
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.ObjectFrame.Meta;
@@ -10,6 +11,7 @@ namespace Siemens.Automation.ObjectFrame.Notification
     internal sealed class NotificationService : INotificationService
     {
         readonly Dictionary<NotificationId, Subscription> m_Subscriptions = new Dictionary<NotificationId, Subscription>();
+        readonly Queue<KeyValuePair<NotificationId, ModelChanges>> m_Updates = new Queue<KeyValuePair<NotificationId, ModelChanges>>();
         int m_LastId;
 
         public NotificationId SubscribeNotification(NotificationType notificationType, ModelChangeTypes changesOfInterest, IEnumerable<TypeId> typeIds, ModelChangedNotificationHandler handler)
@@ -43,7 +45,28 @@ namespace Siemens.Automation.ObjectFrame.Notification
                 {
                     continue;
                 }
-                subscription.Handler(subscription.NotificationType, kinds, new ModelChanges(entry.Key, coreObject.Id, changes));
+                var modelChanges = new ModelChanges(entry.Key, coreObject.Id, changes);
+                if (subscription.NotificationType == NotificationType.Updates)
+                {
+                    m_Updates.Enqueue(new KeyValuePair<NotificationId, ModelChanges>(entry.Key, modelChanges));
+                }
+                else
+                {
+                    subscription.Handler(subscription.NotificationType, kinds, modelChanges);
+                }
+            }
+        }
+
+        /// <summary>Reports the updates held back to the subscriptions that still stand.</summary>
+        internal void DeliverUpdates()
+        {
+            while (m_Updates.Count > 0)
+            {
+                KeyValuePair<NotificationId, ModelChanges> update = m_Updates.Dequeue();
+                if (m_Subscriptions.TryGetValue(update.Key, out Subscription subscription))
+                {
+                    subscription.Handler(subscription.NotificationType, update.Value.Kinds & subscription.ChangesOfInterest, update.Value);
+                }
             }
         }
 

@@ -19,6 +19,9 @@ namespace Siemens.Automation.ObjectFrame.Private
             m_AttributeSetId = attributeSetId;
         }
 
+        /// <summary>The set's id in the meta model.</summary>
+        internal AttributeSetId AttributeSetId => m_AttributeSetId;
+
         /// <summary>Objects in memory have no state to enter; the null result is a valid using target.</summary>
         protected IDisposable StateEnterForRead()
         {

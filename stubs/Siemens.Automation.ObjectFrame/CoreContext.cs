@@ -3,6 +3,7 @@
 // in memory; a child created with a ChildRelationId is linked from its parent through that relation.
 // It gives each object an id, finds it by that id, and reports each change of its objects (created,
 // deleted, attribute written, link added or removed) to its notification service as it is made.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.ObjectFrame.Meta;
@@ -15,17 +16,19 @@ namespace Siemens.Automation.ObjectFrame
         readonly Dictionary<ObjectId, CoreObjectInMemory> m_Objects = new Dictionary<ObjectId, CoreObjectInMemory>();
         readonly Dictionary<ObjectId, CoreObjectInMemory> m_Deleted = new Dictionary<ObjectId, CoreObjectInMemory>();
         ulong m_LastId;
+        // How deep operations that change several things (creating with a link, deleting) are nested.
+        int m_Operations;
 
         internal NotificationService NotificationService { get; } = new NotificationService();
 
         public ICoreObject CreateObject(TypeId typeId, ICoreObject parent, ICreateParams createParams)
         {
-            return Link(Add(new CoreObjectInMemory(this, typeId, (createParams as CreateParams)?.Transient ?? false)), parent, createParams);
+            return Operation(() => Link(Add(new CoreObjectInMemory(this, typeId, (createParams as CreateParams)?.Transient ?? false)), parent, createParams));
         }
 
         internal ICoreText CreateText(TypeId typeId, ICoreObject parent, ICreateParams createParams, ICoreObject category = null)
         {
-            return Link(Add(new CoreTextInMemory(this, typeId, category)), parent, createParams);
+            return Operation(() => Link(Add(new CoreTextInMemory(this, typeId, category)), parent, createParams));
         }
 
         public ICoreObject LookupInstance(ObjectId id)
@@ -45,19 +48,44 @@ namespace Siemens.Automation.ObjectFrame
                 return;
             }
             m_Deleted[coreObject.Id] = coreObject;
-            foreach (CoreObjectInMemory linking in m_Objects.Values.ToArray())
+            Operation(() =>
             {
-                linking.RemoveLinks(coreObject);
-            }
-            Changed(coreObject, ObjectChanges.Deleted());
+                foreach (CoreObjectInMemory linking in m_Objects.Values.ToArray())
+                {
+                    linking.RemoveLinks(coreObject);
+                }
+                Changed(coreObject, ObjectChanges.Deleted());
+                return coreObject;
+            });
         }
 
-        /// <summary>Reports a change of an object of this context (not of a transient one).</summary>
+        /// <summary>Reports a change of an object of this context (not of a transient one); outside an operation it is one.</summary>
         internal void Changed(CoreObjectInMemory coreObject, ObjectChanges changes)
         {
             if (!coreObject.IsTransient && (m_Objects.ContainsKey(coreObject.Id) || changes.IsDeleted))
             {
-                NotificationService.Raise(coreObject, changes);
+                Operation(() =>
+                {
+                    NotificationService.Raise(coreObject, changes);
+                    return coreObject;
+                });
+            }
+        }
+
+        /// <summary>Runs an operation; when the outermost one is done, the updates it made are reported.</summary>
+        T Operation<T>(Func<T> operation)
+        {
+            m_Operations++;
+            try
+            {
+                return operation();
+            }
+            finally
+            {
+                if (--m_Operations == 0)
+                {
+                    NotificationService.DeliverUpdates();
+                }
             }
         }
 

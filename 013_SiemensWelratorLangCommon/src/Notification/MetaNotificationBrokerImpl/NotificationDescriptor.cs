@@ -32,13 +32,18 @@ namespace Siemens.Welrator.Lang.Common.Notification.MetaNotificationBrokerImpl
             return new NotificationDescriptor(metaDescription.TypeOfNotification, new HashSet<TypeId>(metaDescription.ValidTypes));
         }
 
-        /// <summary>
-        /// GetHashCode is not overridden here, so the default struct hash is what the dictionary
-        /// sees.
-        /// </summary>
         public bool Equals(NotificationDescriptor other)
         {
             return TypeOfNotification == other.TypeOfNotification && ValidTypes.SetEquals(other.ValidTypes);
+        }
+
+        /// <summary>
+        /// Equal descriptors hold different sets, so the hash is taken from the notification type
+        /// alone (a runtime's default struct hash may take in the set's reference).
+        /// </summary>
+        public override int GetHashCode()
+        {
+            return (int)TypeOfNotification;
         }
     }
 }
