@@ -139,7 +139,16 @@ namespace Start.Entries
                 yield break;
             }
             yield return type.FullName;
-            foreach (Type ids in type.Assembly.GetTypes().Where(t => t.Name == "DlcIds" && t.IsAbstract && t.IsSealed))
+            Type[] types;
+            try
+            {
+                types = type.Assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                types = e.Types.Where(t => t != null).ToArray();
+            }
+            foreach (Type ids in types.Where(t => t.Name == "DlcIds" && t.IsAbstract && t.IsSealed))
             {
                 if (ids.GetField(type.Name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)?.GetValue(null) is string id)
                 {
