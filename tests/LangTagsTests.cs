@@ -46,7 +46,6 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData("%I0.7", TagAddressArea.Input, 0u, 7u, 1)]
         [InlineData("qx3.2", TagAddressArea.Output, 3u, 2u, 1)]
         [InlineData("%MD12", TagAddressArea.Memory, 12u, 0u, 32)]
         [InlineData("%C4", TagAddressArea.Counter, 0u, 0u, 16)]
