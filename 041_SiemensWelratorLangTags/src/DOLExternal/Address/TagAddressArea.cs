@@ -14,6 +14,7 @@ namespace Siemens.Welrator.Lang.Tags.DOLExternal.Address
         DataBlock,
         InstanceDB,
         LabelReference,
-        LabelConstant
+        LabelConstant,
+        Local
     }
 }

@@ -273,7 +273,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.SplTags
                     }
                     return new IecplTagAddress(ToOperandRange(tagAddress.Area), operandWidth, (int)tagAddress.Number, 0);
                 
-                case TagAddressArea.Undefined:
+                case TagAddressArea.Undef:
                 case TagAddressArea.Local: //"No address"
                 default:
                     return new IecplTagAddress(OperandRange.Undefinded, OperandWidth.Undefined, 0, 0);
