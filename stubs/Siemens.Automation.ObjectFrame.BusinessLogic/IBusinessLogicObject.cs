@@ -3,5 +3,6 @@ namespace Siemens.Automation.ObjectFrame.BusinessLogic
 {
     public interface IBusinessLogicObject
     {
+        Siemens.Automation.ObjectFrame.ICoreObject CoreObject { get; set; }
     }
 }
