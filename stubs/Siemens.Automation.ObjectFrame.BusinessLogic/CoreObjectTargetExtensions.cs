@@ -1,6 +1,6 @@
 // Stands in for the host framework's business logic over the object frame: the controller target (the
-// PLC software) that an object lies below. The stand-in's objects keep no parent and no object here is
-// a controller target, so no object lies below one: GetTarget gives null, as for an object outside
+// PLC software) that an object lies below. The stand-in marks no object as a controller target, so no
+// object lies below one: GetTarget gives null, as for an object outside
 // every target, and callers take the object itself.
 namespace Siemens.Automation.ObjectFrame.BusinessLogic
 {
