@@ -114,11 +114,13 @@ namespace Tests
 
             Assert.Equal(new[]
             {
+                // Creations are watched as updates (at the commit), the rest as writes (at once) and updates.
                 "create:TraceConfigurationData:C", "  notifier of C: created", "  notifications: created C",
-                "name:C=T1", "  notifier of C: changed Name", "  notifications: attribute changed C",
+                "name:C=T1", "  notifier of C: changed Name", "  notifications: attribute changed C", "  notifier of C: changed Name", "  notifications: attribute changed C",
                 "create:TraceCombinedRecordData:R",
-                "link:R>C", "  notifier of R: link added", "  notifications: link changed R",
-                "delete:C", "  notifier of C: deleting", "  notifications: deleted C",
+                "link:R>C", "  notifier of R: link added", "  notifications: link changed R", "  notifier of R: link added", "  notifications: link changed R",
+                "delete:C", "  notifier of R: link removed", "  notifications: link changed R", "  notifier of C: deleting", "  notifications: deleted C",
+                "  notifier of R: link removed", "  notifications: link changed R", "  notifier of C: deleting", "  notifications: deleted C",
             }, log);
             Assert.Throws<ArgumentException>(() => Host.Run("trace-notify", "name:X=1"));
         }

@@ -13,6 +13,8 @@ namespace Siemens.Automation.Basics.Browsing
         private IBrowsingFilter m_Filter;
         private IBrowsingSorter m_Sorter;
 
+        public BrowsableCollection() : this(null, null, null, BrowsableCollectionBehavior.None) { }
+
         public BrowsableCollection(BrowsableCollectionBehavior behavior) : this(null, null, null, behavior) { }
 
         public BrowsableCollection(ICollection collection, BrowsableCollectionBehavior behavior) : this(collection, null, null, behavior) { }

@@ -1,9 +1,15 @@
-// Stands in for the host framework's Siemens.Automation.Basics.IDlcManager.
+// Stands in for the host framework's DLC manager of a working context: loads a DLC by its id (one
+// instance per id) and unloads it.
 namespace Siemens.Automation.Basics
 {
     public interface IDlcManager
     {
-        IDlc Load(string serviceId, bool throwOnError = false);
+        /// <summary>The DLC loaded under <paramref name="dlcId"/>, attached on first load; null when no DLC has the id.</summary>
+        object Load(string dlcId);
+
+        /// <summary>The DLC loaded under <paramref name="serviceId"/>; when none is, null, or with <paramref name="throwOnError"/> an exception.</summary>
+        IDlc Load(string serviceId, bool throwOnError);
+
         void Unload(object dlc);
     }
 }

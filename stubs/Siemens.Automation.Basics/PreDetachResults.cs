@@ -1,8 +1,11 @@
-// Stands in for the host framework's Siemens.Automation.Basics.PreDetachResults.
+// Stands in for the host framework's answer of a DLC to whether it may be unloaded.
 namespace Siemens.Automation.Basics
 {
     public enum PreDetachResults
     {
-        OK, Cancel
+        Allow,
+        Forbidden,
+        OK,
+        Cancel,
     }
 }

@@ -1,4 +1,4 @@
-// Stands in for the host framework's Siemens.Automation.CommonServices.CommandResult: how a command ended.
+// Stands in for the host framework's result of executing a command.
 namespace Siemens.Automation.CommonServices
 {
     public class CommandResult

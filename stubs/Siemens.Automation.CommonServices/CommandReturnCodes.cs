@@ -1,8 +1,13 @@
-// Stands in for the host framework's Siemens.Automation.CommonServices.CommandReturnCodes.
+// Stands in for the host framework's return codes of a command.
 namespace Siemens.Automation.CommonServices
 {
     public enum CommandReturnCodes
     {
-        Successful, Unsuccessful, NotSupported
+        Ok,
+        NotHandled,
+        ErrorRollback,
+        Successful,
+        Unsuccessful,
+        NotSupported,
     }
 }

@@ -1,4 +1,4 @@
-// Stands in for the host framework's Siemens.Automation.CommonServices.ICommandUIUpdate.
+// Stands in for the host framework's UI state of a command (menu entry, button) that a target updates.
 namespace Siemens.Automation.CommonServices
 {
     public interface ICommandUIUpdate

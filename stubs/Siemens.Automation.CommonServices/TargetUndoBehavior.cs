@@ -1,8 +1,9 @@
-// Stands in for the host framework's Siemens.Automation.CommonServices.TargetUndoBehavior.
+// Stands in for the host framework's undo behaviour of a command target.
 namespace Siemens.Automation.CommonServices
 {
     public enum TargetUndoBehavior
     {
-        NotUndoable
+        None,
+        NotUndoable,
     }
 }

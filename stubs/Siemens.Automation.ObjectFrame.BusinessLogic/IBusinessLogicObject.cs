@@ -1,4 +1,4 @@
-// Stands in for the host framework's Siemens.Automation.ObjectFrame.BusinessLogic.IBusinessLogicObject.
+// Stands in for the host framework's object frame: an object of business logic over a core object.
 namespace Siemens.Automation.ObjectFrame.BusinessLogic
 {
     public interface IBusinessLogicObject

@@ -1,4 +1,4 @@
-// Stands in for the host framework's object frame: the meta information of an attribute set: its
+// Stands in for the host framework's object frame: an attribute set of the meta model, with its
 // attributes by name.
 using System.Collections.Generic;
 
@@ -6,6 +6,11 @@ namespace Siemens.Automation.ObjectFrame.Meta
 {
     public interface IAttributeSetInfo
     {
+        AttributeSetId Id { get; }
+
+        /// <summary>Whether the set is an expando set, whose attributes are known by name only.</summary>
+        bool IsExpando { get; }
+
         string Name { get; }
 
         IReadOnlyDictionary<string, IAttributeInfo> Attributes { get; }

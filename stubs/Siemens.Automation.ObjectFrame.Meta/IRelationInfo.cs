@@ -1,4 +1,4 @@
-// Stands in for the host framework's object frame: the meta information of a relation.
+// Stands in for the host framework's object frame: a relation of the meta model.
 namespace Siemens.Automation.ObjectFrame.Meta
 {
     public interface IRelationInfo

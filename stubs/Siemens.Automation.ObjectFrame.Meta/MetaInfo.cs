@@ -52,46 +52,11 @@ namespace Siemens.Automation.ObjectFrame.Meta
         {
             var type = LoadedTypes.FirstOrDefault(t => t.IsInterface && t.FullName == attributeSetName);
             var names = type == null ? new string[0] : type.GetProperties().Select(p => p.Name);
-            return new AttributeSetInfo(attributeSetName, names);
+            IAttributeSetInfo known = type == null ? null : AttributeSetInfo.Of(type);
+            return new AttributeSetInfo(known?.Id ?? default(AttributeSetId), known?.IsExpando ?? true, attributeSetName, names);
         }
 
         static IEnumerable<FieldInfo> RelationFields() => LoadedTypes.Where(t => t.IsAbstract && t.IsSealed)
             .SelectMany(t => t.GetFields(BindingFlags.Public | BindingFlags.Static)).Where(f => f.FieldType == typeof(RelationId));
-
-        sealed class RelationInfo : IRelationInfo
-        {
-            internal RelationInfo(RelationId id, string name)
-            {
-                Id = id;
-                Name = name;
-            }
-
-            public RelationId Id { get; }
-            public string Name { get; }
-        }
-
-        sealed class AttributeSetInfo : IAttributeSetInfo
-        {
-            internal AttributeSetInfo(string name, IEnumerable<string> attributes)
-            {
-                Name = name;
-                Attributes = attributes.ToDictionary(a => a, a => (IAttributeInfo)new AttributeInfo(name, a));
-            }
-
-            public string Name { get; }
-            public IReadOnlyDictionary<string, IAttributeInfo> Attributes { get; }
-        }
-
-        sealed class AttributeInfo : IAttributeInfo
-        {
-            internal AttributeInfo(string setName, string name)
-            {
-                AttributeSetName = setName;
-                Name = name;
-            }
-
-            public string AttributeSetName { get; }
-            public string Name { get; }
-        }
     }
 }

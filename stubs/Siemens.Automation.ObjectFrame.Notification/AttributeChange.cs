@@ -1,15 +1,21 @@
-// Stands in for the host framework's Siemens.Automation.ObjectFrame.Notification attribute change.
+// Stands in for the host framework's object frame: an attribute written on an object in memory.
+using Siemens.Automation.ObjectFrame.Meta;
+
 namespace Siemens.Automation.ObjectFrame.Notification
 {
     internal sealed class AttributeChange : IAttributeChange
     {
-        internal AttributeChange(string attributeSetName, string attributeName)
+        internal AttributeChange(IAttributeSetInfo attributeSetInfo, IAttributeInfo attributeInfo, string attributeName)
         {
-            AttributeSetName = attributeSetName;
+            AttributeSetInfo = attributeSetInfo;
+            AttributeInfo = attributeInfo;
             AttributeName = attributeName;
         }
 
-        public string AttributeSetName { get; }
+        public IAttributeSetInfo AttributeSetInfo { get; }
+
+        public IAttributeInfo AttributeInfo { get; }
+
         public string AttributeName { get; }
     }
 }

@@ -1,15 +1,17 @@
-// Stands in for the host framework's Siemens.Automation.ObjectFrame.Notification.ILinkChange:
-// a link of an object that was added or removed.
+// Stands in for the host framework's object frame: a link of an object through a relation that was
+// added or removed.
 using Siemens.Automation.ObjectFrame.Meta;
 
 namespace Siemens.Automation.ObjectFrame.Notification
 {
     public interface ILinkChange
     {
-        RelationId Relation { get; }
+        IRelationInfo Relation { get; }
 
-        ObjectId Target { get; }
+        ICoreObject LinkDestination { get; }
 
-        bool Added { get; }
+        bool IsAdded { get; }
+
+        bool IsRemoved { get; }
     }
 }

@@ -1,19 +1,23 @@
-// Stands in for the host framework's Siemens.Automation.ObjectFrame.Notification link change.
+// Stands in for the host framework's object frame: a link of an object in memory added or removed.
 using Siemens.Automation.ObjectFrame.Meta;
 
 namespace Siemens.Automation.ObjectFrame.Notification
 {
     internal sealed class LinkChange : ILinkChange
     {
-        internal LinkChange(RelationId relation, ObjectId target, bool added)
+        internal LinkChange(RelationId relation, ICoreObject linkDestination, bool isAdded)
         {
-            Relation = relation;
-            Target = target;
-            Added = added;
+            Relation = new RelationInfo(relation);
+            LinkDestination = linkDestination;
+            IsAdded = isAdded;
         }
 
-        public RelationId Relation { get; }
-        public ObjectId Target { get; }
-        public bool Added { get; }
+        public IRelationInfo Relation { get; }
+
+        public ICoreObject LinkDestination { get; }
+
+        public bool IsAdded { get; }
+
+        public bool IsRemoved => !IsAdded;
     }
 }

@@ -1,9 +1,26 @@
-// Stands in for the host framework's Siemens.Automation.ObjectFrame.Notification.ModelChangeTypes.
+// Stands in for the host framework's object frame: the kinds of change of an object, one flag each, in
+// the order IObjectChanges tells them. ObjectAdded, ObjectRemoved, AttributeChanged, LinkAdded and
+// LinkRemoved are the names other callers give the same flags (a link added or removed is a change of
+// the links).
+using System;
+
 namespace Siemens.Automation.ObjectFrame.Notification
 {
-    [System.Flags]
+    [Flags]
     public enum ModelChangeTypes
     {
-        None = 0, ObjectAdded = 1, ObjectRemoved = 2, AttributeChanged = 4, LinkAdded = 8, LinkRemoved = 16
+        None = 0,
+        Created = 1,
+        Deleted = 2,
+        AttributesChanged = 4,
+        LinksChanged = 8,
+        LinkSequenceChanged = 16,
+        FixedIndexLinksPositionChanged = 32,
+        Changed = 64,
+        ObjectAdded = Created,
+        ObjectRemoved = Deleted,
+        AttributeChanged = AttributesChanged,
+        LinkAdded = LinksChanged,
+        LinkRemoved = LinksChanged,
     }
 }

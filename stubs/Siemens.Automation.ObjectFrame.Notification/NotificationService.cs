@@ -1,7 +1,8 @@
-// Stands in for the host framework's object frame notifications: the subscriptions to changes of the
-// model (of objects of given types, of given objects) and their delivery. The changes of a
-// transaction are delivered when it is committed, each as an Update notification to the
-// subscriptions of its kind.
+// Stands in for the host framework's object frame: the notification service of a context in memory.
+// The context reports each change of an object as it is made; the service hands it on to every
+// subscription that asked for the object (by its type, or the object itself) and for one of the kinds
+// of the change: at once to those that asked for writes, to those that asked for updates when the
+// context's operation (or the transaction opened around it) is done. Reads are not reported.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,101 +10,100 @@ using Siemens.Automation.ObjectFrame.Meta;
 
 namespace Siemens.Automation.ObjectFrame.Notification
 {
-    public sealed class NotificationService : INotificationService
+    internal sealed class NotificationService : INotificationService
     {
-        readonly List<Subscription> m_Subscriptions = new List<Subscription>();
+        readonly Dictionary<NotificationId, Subscription> m_Subscriptions = new Dictionary<NotificationId, Subscription>();
+        readonly Queue<KeyValuePair<NotificationId, ModelChanges>> m_Updates = new Queue<KeyValuePair<NotificationId, ModelChanges>>();
         int m_LastId;
-
-        public NotificationId SubscribeNotification(NotificationType notificationType, ModelChangeTypes changesOfInterest, ICoreObject coreObject, ModelChangedNotificationHandler handler)
-            => Subscribe(notificationType, changesOfInterest, o => o == coreObject, handler);
-
-        public NotificationId SubscribeNotification(NotificationType notificationType, ModelChangeTypes changesOfInterest, ICoreObjectCollection coreObjects, ModelChangedNotificationHandler handler)
-            => Subscribe(notificationType, changesOfInterest, o => coreObjects.Contains(o), handler);
-
-        public NotificationId SubscribeNotification(NotificationType notificationType, ModelChangeTypes changesOfInterest, TypeId typeId, ModelChangedNotificationHandler handler)
-            => Subscribe(notificationType, changesOfInterest, o => o.GetObjectType().Id == typeId, handler);
 
         public NotificationId SubscribeNotification(NotificationType notificationType, ModelChangeTypes changesOfInterest, IEnumerable<TypeId> typeIds, ModelChangedNotificationHandler handler)
         {
-            var types = typeIds.ToList();
-            return Subscribe(notificationType, changesOfInterest, o => types.Contains(o.GetObjectType().Id), handler);
+            var types = new HashSet<TypeId>(typeIds);
+            // A text is of the text type as well as its own.
+            return Subscribe(notificationType, changesOfInterest, o => types.Contains(o.GetObjectType().Id) || o is ICoreText && types.Contains(CoreText.TypeId), handler);
         }
 
-        public void UnsubscribeNotification(NotificationId notificationId) => m_Subscriptions.RemoveAll(s => s.Id == notificationId);
+        public NotificationId SubscribeNotification(NotificationType notificationType, ModelChangeTypes changesOfInterest, TypeId typeId, ModelChangedNotificationHandler handler)
+        {
+            return SubscribeNotification(notificationType, changesOfInterest, new[] { typeId }, handler);
+        }
 
-        NotificationId Subscribe(NotificationType type, ModelChangeTypes changes, Func<ICoreObject, bool> matches, ModelChangedNotificationHandler handler)
+        public NotificationId SubscribeNotification(NotificationType notificationType, ModelChangeTypes changesOfInterest, ICoreObject coreObject, ModelChangedNotificationHandler handler)
+        {
+            return Subscribe(notificationType, changesOfInterest, o => o == coreObject, handler);
+        }
+
+        public NotificationId SubscribeNotification(NotificationType notificationType, ModelChangeTypes changesOfInterest, ICoreObjectCollection coreObjects, ModelChangedNotificationHandler handler)
+        {
+            return Subscribe(notificationType, changesOfInterest, o => coreObjects.Contains(o), handler);
+        }
+
+        public void UnsubscribeNotification(NotificationId notificationId)
+        {
+            m_Subscriptions.Remove(notificationId);
+        }
+
+        NotificationId Subscribe(NotificationType notificationType, ModelChangeTypes changesOfInterest, Func<ICoreObject, bool> matches, ModelChangedNotificationHandler handler)
         {
             var id = new NotificationId(++m_LastId);
-            m_Subscriptions.Add(new Subscription { Id = id, Type = type, Changes = changes, Matches = matches, Handler = handler });
+            m_Subscriptions.Add(id, new Subscription(notificationType, changesOfInterest, matches, handler));
             return id;
         }
 
-        readonly List<Action> m_Pending = new List<Action>();
-
-        /// <summary>Keeps one change of an object for delivery at the commit.</summary>
-        internal void Notify(ModelChangeTypes change, ICoreObject coreObject, ObjectId objectId, IAttributeChange attribute = null, ILinkChange link = null)
+        /// <summary>Reports a change of <paramref name="coreObject"/>.</summary>
+        internal void Raise(ICoreObject coreObject, ObjectChanges changes)
         {
-            m_Pending.Add(() => Deliver(change, coreObject, objectId, attribute, link));
-        }
-
-        /// <summary>Delivers the changes kept, in order.</summary>
-        internal void DeliverPending()
-        {
-            var pending = m_Pending.ToList();
-            m_Pending.Clear();
-            pending.ForEach(deliver => deliver());
-        }
-
-        void Deliver(ModelChangeTypes change, ICoreObject coreObject, ObjectId objectId, IAttributeChange attribute, ILinkChange link)
-        {
-            foreach (var subscription in m_Subscriptions.Where(s => s.Type == NotificationType.Update && (s.Changes & change) != 0 && s.Matches(coreObject)).ToList())
+            foreach (KeyValuePair<NotificationId, Subscription> entry in m_Subscriptions.ToArray())
             {
-                var changes = new ObjectChanges(attribute, link);
-                subscription.Handler(NotificationType.Update, change, new ModelChanges(subscription.Id, objectId, changes));
+                Subscription subscription = entry.Value;
+                ModelChangeTypes kinds = changes.Kinds & subscription.ChangesOfInterest;
+                // A handler may have ended a later subscription meanwhile.
+                if (kinds == 0 || !m_Subscriptions.ContainsKey(entry.Key) || !subscription.Matches(coreObject))
+                {
+                    continue;
+                }
+                var modelChanges = new ModelChanges(entry.Key, coreObject.Id, changes);
+                if (subscription.NotificationType == NotificationType.Updates)
+                {
+                    m_Updates.Enqueue(new KeyValuePair<NotificationId, ModelChanges>(entry.Key, modelChanges));
+                }
+                else if (subscription.NotificationType == NotificationType.Writes)
+                {
+                    subscription.Handler(subscription.NotificationType, kinds, modelChanges);
+                }
+            }
+        }
+
+        /// <summary>Reports the updates held back to the subscriptions that still stand.</summary>
+        internal void DeliverUpdates()
+        {
+            while (m_Updates.Count > 0)
+            {
+                KeyValuePair<NotificationId, ModelChanges> update = m_Updates.Dequeue();
+                if (m_Subscriptions.TryGetValue(update.Key, out Subscription subscription))
+                {
+                    subscription.Handler(subscription.NotificationType, update.Value.Kinds & subscription.ChangesOfInterest, update.Value);
+                }
             }
         }
 
         sealed class Subscription
         {
-            internal NotificationId Id;
-            internal NotificationType Type;
-            internal ModelChangeTypes Changes;
-            internal Func<ICoreObject, bool> Matches;
-            internal ModelChangedNotificationHandler Handler;
-        }
-
-        sealed class ModelChanges : IModelChanges
-        {
-            readonly NotificationId m_Id;
-            readonly ObjectId m_Object;
-            readonly IObjectChanges m_Changes;
-
-            internal ModelChanges(NotificationId id, ObjectId objectId, IObjectChanges changes)
+            internal Subscription(NotificationType notificationType, ModelChangeTypes changesOfInterest, Func<ICoreObject, bool> matches, ModelChangedNotificationHandler handler)
             {
-                m_Id = id;
-                m_Object = objectId;
-                m_Changes = changes;
+                NotificationType = notificationType;
+                ChangesOfInterest = changesOfInterest;
+                Matches = matches;
+                Handler = handler;
             }
 
-            public IEnumerable<ObjectId> GetChangedObjects(NotificationId notificationId) => notificationId == m_Id ? new[] { m_Object } : new ObjectId[0];
+            internal NotificationType NotificationType { get; }
 
-            public IObjectChanges GetObjectChanges(ObjectId objectId) => objectId.Id == m_Object.Id ? m_Changes : null;
-        }
+            internal ModelChangeTypes ChangesOfInterest { get; }
 
-        sealed class ObjectChanges : IObjectChanges
-        {
-            readonly IAttributeChange m_Attribute;
-            readonly ILinkChange m_Link;
+            internal Func<ICoreObject, bool> Matches { get; }
 
-            internal ObjectChanges(IAttributeChange attribute, ILinkChange link)
-            {
-                m_Attribute = attribute;
-                m_Link = link;
-            }
-
-            public IList<IAttributeChange> GetChangedAttributes() => m_Attribute == null ? new IAttributeChange[0] : new[] { m_Attribute };
-
-            public IList<ILinkChange> GetChangedLinks() => m_Link == null ? new ILinkChange[0] : new[] { m_Link };
+            internal ModelChangedNotificationHandler Handler { get; }
         }
     }
 }

@@ -1,8 +1,17 @@
-// Stands in for the host framework's Siemens.Automation.ObjectFrame.Notification.NotificationType.
+// Stands in for the host framework's object frame: the kind of notification a subscriber asks for. The
+// context in memory reports writes as each change is made, updates once the operation that made them
+// (creating an object, deleting it, writing an attribute) or the transaction opened around it is done;
+// it reports no reads and nothing before collections are modified. Write and Update are the names
+// other callers give Writes and Updates.
 namespace Siemens.Automation.ObjectFrame.Notification
 {
     public enum NotificationType
     {
-        Read, Write, Update, BeforeModifyCollections
+        Writes,
+        Updates,
+        Read,
+        BeforeModifyCollections,
+        Write = Writes,
+        Update = Updates,
     }
 }

@@ -1,5 +1,6 @@
 // Stands in for the host framework's object frame: the core attributes (name, author, comment,
-// subtype) of an object in memory; the parent is the object it was created under.
+// subtype) of an object in memory, kept as its expando attributes of those names (what GetName and
+// GetCoreSubtype read); the parent is the object it was created under.
 namespace Siemens.Automation.ObjectFrame
 {
     internal sealed class CoreAttributesInMemory : ICoreAttributes, IGenericAttributeSet
@@ -10,7 +11,7 @@ namespace Siemens.Automation.ObjectFrame
         internal CoreAttributesInMemory(CoreObjectInMemory coreObject)
         {
             m_CoreObject = coreObject;
-            m_Values = new GenericAttributeSetInMemory(coreObject, typeof(ICoreAttributes));
+            m_Values = new GenericAttributeSetInMemory(coreObject, typeof(ICoreExpandoAttributes));
         }
 
         public string Name { get => (string)m_Values.GetAttribute(nameof(Name)); set => m_Values.SetAttribute(nameof(Name), value); }

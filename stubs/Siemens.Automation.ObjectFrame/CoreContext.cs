@@ -1,40 +1,137 @@
 // Stands in for the host framework's object frame: the core context service
 // ("Siemens.Automation.ObjectFrame.CoreContext"). The objects it creates hold their attributes and links
 // in memory; a child created with a ChildRelationId is linked from its parent through that relation.
+// It gives each object an id, finds it by that id, and reports each change of its objects (created,
+// deleted, attribute written, link added or removed) to its notification service as it is made; an
+// object gets the business logic of each factory registered before its creation is reported. It is a
+// DLC of the project's working context, and offers its notification service as a service.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Siemens.Automation.Basics;
 using Siemens.Automation.ObjectFrame.Meta;
+using Siemens.Automation.ObjectFrame.Notification;
 
 namespace Siemens.Automation.ObjectFrame
 {
-    public sealed class CoreContext : ICoreContext, System.IServiceProvider, Siemens.Automation.Basics.IDlc
+    [DlcServiceId("Siemens.Automation.ObjectFrame.CoreContext")]
+    public sealed class CoreContext : ICoreContext, IServiceProvider, IDlc
     {
-        readonly System.Collections.Generic.List<CoreObjectInMemory> m_Objects = new System.Collections.Generic.List<CoreObjectInMemory>();
+        readonly Dictionary<ObjectId, CoreObjectInMemory> m_Objects = new Dictionary<ObjectId, CoreObjectInMemory>();
+        // Every object created, in order.
+        readonly List<CoreObjectInMemory> m_Created = new List<CoreObjectInMemory>();
+        readonly Dictionary<ObjectId, CoreObjectInMemory> m_Deleted = new Dictionary<ObjectId, CoreObjectInMemory>();
+        ulong m_LastId;
+        // How deep operations that change several things (creating with a link, deleting) are nested.
+        int m_Operations;
+
+        readonly NotificationService m_NotificationService = new NotificationService();
+
+        /// <summary>The context's notification service.</summary>
+        public INotificationService NotificationService => m_NotificationService;
 
         public ICoreObject CreateObject(TypeId typeId, ICoreObject parent, ICreateParams createParams)
         {
-            return Link(new CoreObjectInMemory(this, typeId, (createParams as CreateParams)?.Transient ?? false), parent, createParams);
+            return Operation(() => Link(Add(new CoreObjectInMemory(this, typeId, (createParams as CreateParams)?.Transient ?? false)), parent, createParams));
         }
 
-        internal ICoreText CreateText(TypeId typeId, ICoreObject parent, ICreateParams createParams)
+        internal ICoreText CreateText(TypeId typeId, ICoreObject parent, ICreateParams createParams, ICoreObject category = null)
         {
-            return Link(new CoreTextInMemory(this, typeId), parent, createParams);
+            return Operation(() => Link(Add(new CoreTextInMemory(this, typeId, category)), parent, createParams));
+        }
+
+        public ICoreObject LookupInstance(ObjectId id)
+        {
+            return m_Objects.TryGetValue(id, out CoreObjectInMemory coreObject) ? coreObject : null;
+        }
+
+        public ICoreObject LookupInstance(ObjectId id, ILoadParams loadParams)
+        {
+            return LookupInstance(id) ?? (loadParams?.ReturnDeletedObjects == true && m_Deleted.TryGetValue(id, out CoreObjectInMemory deleted) ? deleted : null);
+        }
+
+        /// <summary>Deletes the object: it stays found by id only when deleted objects are asked for.</summary>
+        internal void Delete(CoreObjectInMemory coreObject)
+        {
+            if (!m_Objects.Remove(coreObject.Id))
+            {
+                return;
+            }
+            coreObject.IsDeleted = true;
+            m_Deleted[coreObject.Id] = coreObject;
+            Operation(() =>
+            {
+                foreach (CoreObjectInMemory linking in m_Objects.Values.ToArray())
+                {
+                    linking.RemoveLinks(coreObject);
+                }
+                Changed(coreObject, ObjectChanges.Deleted());
+                return coreObject;
+            });
+        }
+
+        /// <summary>Reports a change of an object of this context (not of a transient one); outside an operation it is one.</summary>
+        internal void Changed(CoreObjectInMemory coreObject, ObjectChanges changes)
+        {
+            if (!coreObject.IsTransient && (m_Objects.ContainsKey(coreObject.Id) || changes.IsDeleted))
+            {
+                Operation(() =>
+                {
+                    m_NotificationService.Raise(coreObject, changes);
+                    return coreObject;
+                });
+            }
+        }
+
+        /// <summary>Runs an operation; when the outermost one is done, the updates it made are reported.</summary>
+        T Operation<T>(Func<T> operation)
+        {
+            m_Operations++;
+            try
+            {
+                return operation();
+            }
+            finally
+            {
+                if (--m_Operations == 0)
+                {
+                    m_NotificationService.DeliverUpdates();
+                }
+            }
+        }
+
+        /// <summary>Opens a transaction: the updates of the operations in it are reported when it is committed.</summary>
+        public void StartTransaction()
+        {
+            m_Operations++;
+        }
+
+        /// <summary>Ends the transaction opened: its updates are reported (outside one, nothing is held back).</summary>
+        public void Commit()
+        {
+            if (m_Operations > 0 && --m_Operations == 0)
+            {
+                m_NotificationService.DeliverUpdates();
+            }
+        }
+
+        T Add<T>(T coreObject) where T : CoreObjectInMemory
+        {
+            coreObject.Id = new ObjectId(++m_LastId);
+            m_Objects.Add(coreObject.Id, coreObject);
+            m_Created.Add(coreObject);
+            foreach (KeyValuePair<int, BusinessLogic.IBusinessLogicObjectFactory> factory in BusinessLogicFactories.ToArray())
+            {
+                factory.Value.CreateBusinessLogicObject(coreObject, factory.Key);
+            }
+            Changed(coreObject, ObjectChanges.Created());
+            return coreObject;
         }
 
         T Link<T>(T child, ICoreObject parent, ICreateParams createParams) where T : CoreObjectInMemory
         {
             RelationId? relation = (createParams as CreateParams)?.ChildRelationId;
             child.Parent = parent;
-            child.Id = new ObjectId(m_Objects.Count + 1);
-            m_Objects.Add(child);
-            foreach (var factory in BusinessLogicFactories)
-            {
-                factory.Value.CreateBusinessLogicObject(child, factory.Key);
-            }
-            (NotificationService as Notification.NotificationService)?.Notify(Notification.ModelChangeTypes.ObjectAdded, child, child.Id);
-            if (parent != null && relation.HasValue)
-            {
-                (NotificationService as Notification.NotificationService)?.Notify(Notification.ModelChangeTypes.LinkAdded, parent, ((CoreObjectInMemory)parent).Id,
-                    link: new Notification.LinkChange(relation.Value, child.Id, true));
-            }
             if (parent != null && relation.HasValue)
             {
                 ((CoreObjectInMemory)parent).AddLink(relation.Value, child);
@@ -42,21 +139,21 @@ namespace Siemens.Automation.ObjectFrame
             return child;
         }
 
-        /// <summary>Every object created in the context, in order.</summary>
-        internal System.Collections.Generic.IReadOnlyList<CoreObjectInMemory> Objects => m_Objects;
+        /// <summary>The objects of the context not deleted, in the order they were created.</summary>
+        internal IEnumerable<CoreObjectInMemory> Objects => m_Created.Where(o => !o.IsDeleted);
 
-        public Meta.IMetaInfo Meta => Siemens.Automation.ObjectFrame.Meta.MetaInfo.Instance;
+        public IMetaInfo Meta => MetaInfo.Instance;
 
         public ICoreContext Persistence => this;
 
         public System.Globalization.CultureInfo DefaultLanguage { get; set; } = System.Globalization.CultureInfo.GetCultureInfo("en-US");
 
-        public ICoreObject EnvironmentRootObject => m_Objects.Find(o => o.Parent == null);
+        public ICoreObject EnvironmentRootObject => Objects.FirstOrDefault(o => o.Parent == null);
 
         public bool IsReadOnly { get; set; }
 
-        /// <summary>The working context the context's objects belong to.</summary>
-        public Siemens.Automation.Basics.IWorkingContext WorkingContext { get; set; }
+        /// <summary>The working context the context's objects belong to (the one it is attached to).</summary>
+        public IWorkingContext WorkingContext { get; set; }
 
         /// <summary>Marks the object as a device (target), the object GetTarget gives for it and the objects below it.</summary>
         public void SetTarget(ICoreObject coreObject)
@@ -64,16 +161,7 @@ namespace Siemens.Automation.ObjectFrame
             ((CoreObjectInMemory)coreObject).IsTarget = true;
         }
 
-        /// <summary>The context's services: the notification service.</summary>
-        public Notification.INotificationService NotificationService { get; set; }
-
-        public object GetService(System.Type serviceType) => serviceType.IsInstanceOfType(NotificationService) ? NotificationService : serviceType.IsInstanceOfType(this) ? this : null;
-
-        public ICoreObject LookupInstance(ObjectId objectId, LoadParams loadParams)
-        {
-            var found = m_Objects.Find(o => o.Id.Id == objectId.Id);
-            return found == null || (found.IsDeleted && loadParams?.ReturnDeletedObjects != true) ? null : found;
-        }
+        public object GetService(Type serviceType) => serviceType.IsInstanceOfType(m_NotificationService) ? m_NotificationService : serviceType.IsInstanceOfType(this) ? this : null;
 
         public Filter.IQueryExpression CreateObjectQuery(Filter.ObjectReferenceExpression select, Filter.Iterator iterator, Filter.FilterCondition filter, Filter.SortCondition sort)
         {
@@ -96,50 +184,27 @@ namespace Siemens.Automation.ObjectFrame
         }
 
         /// <summary>The cookie of a business logic service: a hash of its id that does not change between runs.</summary>
-        public static int BusinessLogicCookie(string serviceId) => System.Linq.Enumerable.Aggregate(serviceId, 17, (h, c) => unchecked(h * 31 + c));
+        public static int BusinessLogicCookie(string serviceId) => serviceId.Aggregate(17, (h, c) => unchecked(h * 31 + c));
 
         /// <summary>The business logic factories (a DLC per service) whose objects every object created gets, by service cookie.</summary>
-        public System.Collections.Generic.IDictionary<int, BusinessLogic.IBusinessLogicObjectFactory> BusinessLogicFactories { get; } =
-            new System.Collections.Generic.Dictionary<int, BusinessLogic.IBusinessLogicObjectFactory>();
+        public IDictionary<int, BusinessLogic.IBusinessLogicObjectFactory> BusinessLogicFactories { get; } = new Dictionary<int, BusinessLogic.IBusinessLogicObjectFactory>();
 
-        /// <summary>Ends the transaction: its changes are notified.</summary>
-        public void Commit()
+        PreDetachResults IDlc.CanUnload => PreDetachResults.Allow;
+
+        string IDlc.ClassName => GetType().FullName;
+
+        bool IDlc.Attach(IWorkingContext workingContext)
         {
-            (NotificationService as Notification.NotificationService)?.DeliverPending();
+            WorkingContext = workingContext;
+            return true;
         }
 
-        /// <summary>Deletes the object: it stays found by id only when deleted objects are asked for.</summary>
-        public void Delete(ICoreObject coreObject)
-        {
-            var deleted = (CoreObjectInMemory)coreObject;
-            deleted.IsDeleted = true;
-            (NotificationService as Notification.NotificationService)?.Notify(Notification.ModelChangeTypes.ObjectRemoved, deleted, deleted.Id);
-        }
+        void IDlc.PostAttach() { }
 
-        /// <summary>Reports a link added to an object.</summary>
-        internal void LinkAdded(CoreObjectInMemory coreObject, RelationId relation, ICoreObject target)
-        {
-            (NotificationService as Notification.NotificationService)?.Notify(Notification.ModelChangeTypes.LinkAdded, coreObject, coreObject.Id,
-                link: new Notification.LinkChange(relation, ((CoreObjectInMemory)target).Id, true));
-        }
+        void IDlc.PreDetach() { }
 
-        /// <summary>Reports a changed attribute of an object.</summary>
-        internal void AttributeChanged(CoreObjectInMemory coreObject, object key)
-        {
-            if (key is System.ValueTuple<System.Type, string> attribute)
-            {
-                (NotificationService as Notification.NotificationService)?.Notify(Notification.ModelChangeTypes.AttributeChanged, coreObject, coreObject.Id,
-                    new Notification.AttributeChange(attribute.Item1.FullName, attribute.Item2));
-            }
-        }
+        void IDlc.Detach() { }
 
-        Siemens.Automation.Basics.IWorkingContext Siemens.Automation.Basics.IDlc.WorkingContext => WorkingContext;
-        Siemens.Automation.Basics.PreDetachResults Siemens.Automation.Basics.IDlc.CanUnload => Siemens.Automation.Basics.PreDetachResults.OK;
-        string Siemens.Automation.Basics.IDlc.ClassName => GetType().FullName;
-        bool Siemens.Automation.Basics.IDlc.Attach(Siemens.Automation.Basics.IWorkingContext workingContext) { WorkingContext = workingContext; return true; }
-        void Siemens.Automation.Basics.IDlc.PostAttach() { }
-        void Siemens.Automation.Basics.IDlc.PreDetach() { }
-        void Siemens.Automation.Basics.IDlc.Detach() { }
-        Siemens.Automation.Basics.IDlc Siemens.Automation.Basics.IDlc.Clone(Siemens.Automation.Basics.IWorkingContext workingContext) => new CoreContext { WorkingContext = workingContext };
+        IDlc IDlc.Clone(IWorkingContext workingContext) => new CoreContext { WorkingContext = workingContext };
     }
 }

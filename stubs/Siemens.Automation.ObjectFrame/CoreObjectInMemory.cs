@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.ObjectFrame.Meta;
+using Siemens.Automation.ObjectFrame.Notification;
 using Siemens.Automation.ObjectFrame.Private;
 
 namespace Siemens.Automation.ObjectFrame
@@ -24,7 +25,20 @@ namespace Siemens.Automation.ObjectFrame
 
         public ICoreContext Context { get; }
 
+        /// <summary>Given by the context when it adds the object (null for an object outside any context).</summary>
+        public ObjectId Id { get; internal set; }
+
+        public bool IsTRef => false;
+
+        public void Delete()
+        {
+            (Context as CoreContext)?.Delete(this);
+        }
+
         public bool IsTransient { get; }
+
+        /// <summary>The object it was created below, or null.</summary>
+        internal ICoreObject Parent { get; set; }
 
         /// <summary>
         /// Every attribute set is offered, so nothing has to be created: a set with a registered factory
@@ -49,6 +63,11 @@ namespace Siemens.Automation.ObjectFrame
             return new ObjectTypeInfo(m_TypeId);
         }
 
+        public ICoreObject GetLinkedObject(RelationId relation)
+        {
+            return GetLinkedObject(relation, GetLinkedObjectsFlags.GetDestObjects);
+        }
+
         public ICoreObject GetLinkedObject(RelationId relation, GetLinkedObjectsFlags flags)
         {
             return m_Links.TryGetValue(relation, out List<ICoreObject> linked) ? linked.FirstOrDefault() : null;
@@ -66,6 +85,19 @@ namespace Siemens.Automation.ObjectFrame
                 m_Links[relation] = linked = new List<ICoreObject>();
             }
             linked.Add(target);
+            (Context as CoreContext)?.Changed(this, ObjectChanges.Link(new LinkChange(relation, target, true)));
+        }
+
+        /// <summary>Removes the links to <paramref name="target"/> (deleted), reporting each.</summary>
+        internal void RemoveLinks(ICoreObject target)
+        {
+            foreach (KeyValuePair<RelationId, List<ICoreObject>> links in m_Links)
+            {
+                while (links.Value.Remove(target))
+                {
+                    (Context as CoreContext)?.Changed(this, ObjectChanges.Link(new LinkChange(links.Key, target, false)));
+                }
+            }
         }
 
         /// <summary>
@@ -79,25 +111,27 @@ namespace Siemens.Automation.ObjectFrame
             return value is CoreArrayBuffer buffer ? buffer.CreateCoreArray() : value is ICloneable copyable ? copyable.Clone() : value;
         }
 
-        /// <summary>Sets a slot; null empties it.</summary>
-        internal void SetValue(object key, object value)
+        /// <summary>Sets a slot; null empties it. A value that differs from the one held is reported as <paramref name="change"/>.</summary>
+        internal void SetValue(object key, object value, IAttributeChange change)
         {
-            if (m_Values.TryGetValue(key, out object old) && old is CoreArrayBuffer oldBuffer)
+            bool held = m_Values.TryGetValue(key, out object old);
+            if (held && old is CoreArrayBuffer oldBuffer)
             {
                 oldBuffer.RemoveFromMemory();
             }
             if (value == null)
             {
                 m_Values.Remove(key);
-                return;
             }
-            m_Values[key] = value is ICoreArrayInternal array ? array.Buffer.Clone() : value is ICloneable copyable ? copyable.Clone() : value;
-            (Context as CoreContext)?.AttributeChanged(this, key);
+            else
+            {
+                m_Values[key] = value is ICoreArrayInternal array ? array.Buffer.Clone() : value is ICloneable copyable ? copyable.Clone() : value;
+            }
+            if (!Equals(old, value))
+            {
+                (Context as CoreContext)?.Changed(this, ObjectChanges.Attribute(change));
+            }
         }
-
-        internal ICoreObject Parent { get; set; }
-
-        public ICoreObject GetLinkedObject(RelationId relation) => GetLinkedObject(relation, GetLinkedObjectsFlags.GetDestObjects);
 
         public ICoreObjectCollection GetLinkedObjects(RelationId relation) => GetLinkedObjects(relation, GetLinkedObjectsFlags.GetDestObjects);
 
@@ -136,18 +170,12 @@ namespace Siemens.Automation.ObjectFrame
 
         public bool IsTypeOf(string modelClassName) => GetObjectType().IsTypeOf(modelClassName);
 
-        void ICoreObject.AddLink(RelationId relation, ICoreObject target)
-        {
-            AddLink(relation, target);
-            (Context as CoreContext)?.LinkAdded(this, relation, target);
-        }
+        void ICoreObject.AddLink(RelationId relation, ICoreObject target) => AddLink(relation, target);
 
         public string GetName() => new CoreAttributesInMemory(this).Name;
 
         /// <summary>The objects this object links to, through every relation.</summary>
         internal IEnumerable<ICoreObject> LinkedObjects => m_Links.Values.SelectMany(l => l);
-
-        internal ObjectId Id { get; set; }
 
         public Siemens.Automation.Basics.IWorkingContext WorkingContext => (Context as CoreContext)?.WorkingContext;
 

@@ -20,7 +20,10 @@ namespace Siemens.Automation.ObjectFrame
 
         bool IsReadOnly { get; }
 
-        ICoreObject LookupInstance(ObjectId objectId, LoadParams loadParams);
+        /// <summary>The object of the id, or null when the context holds none (or it was deleted).</summary>
+        ICoreObject LookupInstance(ObjectId id);
+
+        ICoreObject LookupInstance(ObjectId id, ILoadParams loadParams);
 
         Filter.IQueryExpression CreateObjectQuery(Filter.ObjectReferenceExpression select, Filter.Iterator iterator, Filter.FilterCondition filter, Filter.SortCondition sort);
 

@@ -1,7 +1,7 @@
-// Stands in for the host framework's Siemens.Automation.ObjectFrame.LoadParams.
+// Stands in for the host framework's object frame: the parameters of looking up an object by its id.
 namespace Siemens.Automation.ObjectFrame
 {
-    public class LoadParams
+    public class LoadParams : ILoadParams
     {
         public bool ReturnDeletedObjects { get; set; }
     }

@@ -1,7 +1,10 @@
 // Stands in for the framework's DLC manager: creates the DlcServiceId classes of the parts the way the
 // framework loads a DLC. One instance per service id; a constructor's parameters are served by the
 // DLCs whose service id their type carries (a DLC of the parts or a framework stand-in in stubs/),
-// loaded first where needed.
+// loaded first where needed. A class that implements IDlc is known by its full name too, and by the
+// id a part's DlcIds class gives under the class's name; it is attached to the project's working
+// context and post-attached when created, and pre-detached and detached when unloaded. The context's
+// resolver finds the services the start hands in, and the DLCs loaded, by their type.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,6 +18,10 @@ namespace Start.Entries
         static readonly Dictionary<string, object> s_Loaded = new Dictionary<string, object>(StringComparer.Ordinal);
         static readonly HashSet<string> s_Loading = new HashSet<string>(StringComparer.Ordinal);
         static readonly object s_Lock = new object();
+        static readonly List<object> s_Services = new List<object>();
+
+        /// <summary>The working context of the open project, whose DLC manager this is.</summary>
+        public static IWorkingContext WorkingContext { get; } = new ProjectWorkingContext();
 
         /// <summary>The DLC loaded under <paramref name="serviceId"/>, created on first use; null when no class carries the id or its constructor can't be served.</summary>
         public static object Load(string serviceId)
@@ -30,7 +37,38 @@ namespace Start.Entries
                 {
                     return dlc;
                 }
-                return Classes().Where(t => ServiceId(t) == serviceId).Select(t => Create(t, serviceId)).FirstOrDefault(d => d != null);
+                dlc = Classes().Where(t => Ids(t).Contains(serviceId)).Select(t => Create(t, ServiceId(t) ?? t.FullName)).FirstOrDefault(d => d != null);
+                if (dlc != null)
+                {
+                    s_Loaded[serviceId] = dlc;
+                }
+                return dlc;
+            }
+        }
+
+        /// <summary>Unloads a DLC: it is pre-detached and detached, and a later load creates it anew.</summary>
+        public static void Unload(object dlc)
+        {
+            lock (s_Lock)
+            {
+                foreach (string id in s_Loaded.Where(l => ReferenceEquals(l.Value, dlc)).Select(l => l.Key).ToArray())
+                {
+                    s_Loaded.Remove(id);
+                }
+            }
+            if (dlc is IDlc attached)
+            {
+                attached.PreDetach();
+                attached.Detach();
+            }
+        }
+
+        /// <summary>Hands a service of the framework (e.g. the project manager) to the project's working context.</summary>
+        public static void AddService(object service)
+        {
+            lock (s_Lock)
+            {
+                s_Services.Add(service);
             }
         }
 
@@ -43,7 +81,7 @@ namespace Start.Entries
         [EntryKind]
         static object Create(Type type)
         {
-            string id = ServiceId(type);
+            string id = ServiceId(type) ?? (typeof(IDlc).IsAssignableFrom(type) ? type.FullName : null);
             if (id == null || !type.IsClass || type.IsAbstract || type.ContainsGenericParameters)
             {
                 return null;
@@ -74,6 +112,14 @@ namespace Start.Entries
                     if (args.Select((a, i) => parameters[i].ParameterType.IsInstanceOfType(a)).All(served => served))
                     {
                         object dlc = constructor.Invoke(args);
+                        if (dlc is IDlc attached)
+                        {
+                            if (!attached.Attach(WorkingContext))
+                            {
+                                return null;
+                            }
+                            attached.PostAttach();
+                        }
                         s_Loaded[id] = dlc;
                         return dlc;
                     }
@@ -89,6 +135,71 @@ namespace Start.Entries
         static string ServiceId(Type type)
         {
             return type.GetCustomAttribute<DlcServiceIdAttribute>(false)?.ServiceId;
+        }
+
+        /// <summary>The ids a class is loaded under.</summary>
+        static IEnumerable<string> Ids(Type type)
+        {
+            string serviceId = ServiceId(type);
+            if (serviceId != null)
+            {
+                yield return serviceId;
+            }
+            if (!typeof(IDlc).IsAssignableFrom(type))
+            {
+                yield break;
+            }
+            yield return type.FullName;
+            Type[] types;
+            try
+            {
+                types = type.Assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                types = e.Types.Where(t => t != null).ToArray();
+            }
+            foreach (Type ids in types.Where(t => t.Name == "DlcIds" && t.IsAbstract && t.IsSealed))
+            {
+                if (ids.GetField(type.Name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)?.GetValue(null) is string id)
+                {
+                    yield return id;
+                }
+            }
+        }
+
+        sealed class ProjectWorkingContext : IWorkingContext, IDlcManager, IDlcResolver
+        {
+            public IDlcManager DlcManager => this;
+
+            public IDlcResolver DlcResolver => this;
+
+            public bool IsDetached => false;
+
+            public bool IsDetaching => false;
+
+            public bool IsViewContext => false;
+
+            public string Scope => "Project";
+
+            object IDlcManager.Load(string dlcId) => Dlc.Load(dlcId);
+
+            IDlc IDlcManager.Load(string serviceId, bool throwOnError)
+            {
+                return Dlc.Load(serviceId) as IDlc ?? (throwOnError ? throw new InvalidOperationException($"no DLC '{serviceId}' in the {Scope} context") : (IDlc)null);
+            }
+
+            void IDlcManager.Unload(object dlc) => Dlc.Unload(dlc);
+
+            public T Get<T>() where T : class
+            {
+                lock (s_Lock)
+                {
+                    return s_Services.OfType<T>().FirstOrDefault() ?? s_Loaded.Values.OfType<T>().FirstOrDefault();
+                }
+            }
+
+            public T Get<T>(string serviceId) where T : class => Dlc.Load(serviceId) as T ?? Get<T>();
         }
 
         /// <summary>The classes that can be loaded: those of the parts and of the framework stand-ins.</summary>

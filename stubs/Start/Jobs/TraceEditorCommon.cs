@@ -1,6 +1,6 @@
 // Jobs of the trace editor's common part (077): the display formatters and parsers of signal values,
-// the PLC time types, named values, the trace folders of a device, the project service; and the
-// part's DLCs, created and attached to the project's working context as the framework does.
+// the PLC time types, named values, the trace folders of a device, the project service, the core
+// notifications. The part's DLCs are created and attached by the start's DLC manager (Entries/Dlc.cs).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -10,6 +10,7 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ProjectManager;
+using Start.Entries;
 using Siemens.TechTrace.Editor.Common;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.TechTrace.Editor.Common.DataBinding;
@@ -29,32 +30,6 @@ namespace Start.Jobs
 {
     static class TraceEditorCommon
     {
-        /// <summary>The working context of the project, that the part's DLCs are attached to.</summary>
-        internal static readonly WorkingContext Project = new WorkingContext("Project");
-
-        /// <summary>
-        /// The DLCs of part 077 (its IDlc classes): created, attached and post-attached to the project's
-        /// working context under their service id (the DlcServiceId constant that names the class, else
-        /// the class name).
-        /// </summary>
-        [EntryKind]
-        static object AttachDlc(Type type)
-        {
-            if (type.Assembly != typeof(EventBlocker).Assembly || !typeof(IDlc).IsAssignableFrom(type) || type.IsAbstract
-                || type.ContainsGenericParameters || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
-            {
-                return null;
-            }
-            string serviceId = typeof(EventBlocker).Assembly.GetType("Siemens.TechTrace.Editor.Common.DlcServiceId")
-                .GetFields(BindingFlags.Static | BindingFlags.Public).Select(f => f.GetValue(null) as string)
-                .FirstOrDefault(id => id == type.FullName) ?? type.FullName;
-            var dlc = (IDlc)Activator.CreateInstance(type, true);
-            dlc.Attach(Project);
-            dlc.PostAttach();
-            Project.Register(serviceId, dlc);
-            return dlc;
-        }
-
         [Job("trace-folders", "PATH... - builds a device whose trace folders are the PATHs of folder subtypes (e.g. TraceFolderData/TraceRecordFolderData/TraceRecordFolderData.Subfolder) and prints the folders "
             + "the trace folder helper finds: the first trace root folder (by a query on the subtype), the measurement, record, combined record, distributed and long-term trace folders in it, and from the last folder of the first PATH up to the root")]
         static string Folders(string[] args)
@@ -143,67 +118,75 @@ namespace Start.Jobs
                 throw new ArgumentException("usage: trace-notify STEP...");
             }
             var log = new List<string>();
-            var workingContext = new WorkingContext("Project");
-            var context = new CoreContext { WorkingContext = workingContext, NotificationService = new NotificationService() };
-            workingContext.Register(Siemens.TechTrace.Editor.Common.DlcServiceId.CoreContext, context);
+            // The project's context (the core context DLC) and the part's DLCs the start attached to it.
+            var context = (CoreContext)Dlc.Load(Siemens.TechTrace.Editor.Common.DlcServiceId.CoreContext);
             // The trace objects' business logic service is served by the part's core-object notifier factory.
-            var factory = (IBusinessLogicObjectFactory)new CoreObjectNotifierFactory();
-            ((IDlc)factory).Attach(workingContext);
-            ((IDlc)factory).PostAttach();
-            context.BusinessLogicFactories.Add(CoreContext.BusinessLogicCookie(Siemens.TechTrace.Editor.Common.DlcServiceId.DlcCoreTrace), factory);
+            context.BusinessLogicFactories[CoreContext.BusinessLogicCookie(Siemens.TechTrace.Editor.Common.DlcServiceId.DlcCoreTrace)] =
+                (IBusinessLogicObjectFactory)Dlc.Load(typeof(CoreObjectNotifierFactory).FullName);
             var objects = new Dictionary<string, ICoreObject>();
             string Key(ICoreObject o) => objects.FirstOrDefault(p => p.Value == o).Key ?? "?";
-            var notifications = new CoreNotificationsOffline();
-            ((IDlc)notifications).Attach(workingContext);
-            ((IDlc)notifications).PostAttach();
-            notifications.ObjectCreated += (s, e) => log.Add($"  notifications: created {Key(e.ChangedCoreObject)}");
-            notifications.ObjectDeleted += (s, e) => log.Add($"  notifications: deleted {Key(e.ChangedCoreObject)}");
-            notifications.ObjectAttributeChanged += (s, e) => log.Add($"  notifications: attribute changed {Key(e.ChangedCoreObject)}");
-            notifications.ObjectLinkChanged += (s, e) => log.Add($"  notifications: link changed {Key(e.ChangedCoreObject)}");
+            var notifications = (CoreNotificationsOffline)Dlc.Load(typeof(CoreNotificationsOffline).FullName);
+            EventHandler<CoreNotificationsObjectChangedEventArgs> onCreated = (s, e) => log.Add($"  notifications: created {Key(e.ChangedCoreObject)}");
+            EventHandler<CoreNotificationsObjectChangedEventArgs> onDeleted = (s, e) => log.Add($"  notifications: deleted {Key(e.ChangedCoreObject)}");
+            EventHandler<CoreNotificationsObjectChangedEventArgs> onAttributeChanged = (s, e) => log.Add($"  notifications: attribute changed {Key(e.ChangedCoreObject)}");
+            EventHandler<CoreNotificationsObjectChangedEventArgs> onLinkChanged = (s, e) => log.Add($"  notifications: link changed {Key(e.ChangedCoreObject)}");
+            notifications.ObjectCreated += onCreated;
+            notifications.ObjectDeleted += onDeleted;
+            notifications.ObjectAttributeChanged += onAttributeChanged;
+            notifications.ObjectLinkChanged += onLinkChanged;
             ICoreObject project = context.CreateObject(ControllerTargetData.TypeId, null, null);
-            context.Commit();
             try
             {
                 foreach (string step in args)
                 {
                     log.Add(step);
-                    string[] parts = step.Split(new[] { ':' }, 2);
-                    string operand = parts.Length > 1 ? parts[1] : string.Empty;
-                    switch (parts[0])
+                    // Each step is one transaction: its updates are reported when it is committed.
+                    context.StartTransaction();
+                    try
                     {
-                        case "create":
-                            string[] typeAndKey = operand.Split(':');
-                            Type modelType = typeof(TraceConfigurationData).Assembly.GetType("Siemens.TechTrace.Editor.Model." + typeAndKey[0]);
-                            if (modelType?.GetField("TypeId") == null || typeAndKey.Length != 2)
-                            {
-                                throw new ArgumentException($"'{operand}' is no TYPE:KEY of a trace model type");
-                            }
-                            var typeId = (Siemens.Automation.ObjectFrame.Meta.TypeId)modelType.GetField("TypeId").GetValue(null);
-                            ICoreObject created = context.CreateObject(typeId, project, null);
-                            objects[typeAndKey[1]] = created;
-                            Watch(log, created, typeAndKey[1]);
-                            break;
-                        case "name":
-                            string[] keyAndText = operand.Split(new[] { '=' }, 2);
-                            ((ICoreAttributes)Find(objects, keyAndText[0]).GetAttributeSet(typeof(ICoreAttributes))).Name = keyAndText.Length > 1 ? keyAndText[1] : string.Empty;
-                            break;
-                        case "link":
-                            string[] ends = operand.Split('>');
-                            Find(objects, ends[0]).AddLink(FolderData.AggregatedElements, Find(objects, ends.Length > 1 ? ends[1] : string.Empty));
-                            break;
-                        case "delete":
-                            context.Delete(Find(objects, operand));
-                            break;
-                        default:
-                            throw new ArgumentException($"no step '{step}'; create:TYPE:KEY, name:KEY=TEXT, link:KEY>KEY or delete:KEY");
+                        string[] parts = step.Split(new[] { ':' }, 2);
+                        string operand = parts.Length > 1 ? parts[1] : string.Empty;
+                        switch (parts[0])
+                        {
+                            case "create":
+                                string[] typeAndKey = operand.Split(':');
+                                Type modelType = typeof(TraceConfigurationData).Assembly.GetType("Siemens.TechTrace.Editor.Model." + typeAndKey[0]);
+                                if (modelType?.GetField("TypeId") == null || typeAndKey.Length != 2)
+                                {
+                                    throw new ArgumentException($"'{operand}' is no TYPE:KEY of a trace model type");
+                                }
+                                var typeId = (Siemens.Automation.ObjectFrame.Meta.TypeId)modelType.GetField("TypeId").GetValue(null);
+                                ICoreObject created = context.CreateObject(typeId, project, null);
+                                objects[typeAndKey[1]] = created;
+                                Watch(log, created, typeAndKey[1]);
+                                break;
+                            case "name":
+                                string[] keyAndText = operand.Split(new[] { '=' }, 2);
+                                ((ICoreAttributes)Find(objects, keyAndText[0]).GetAttributeSet(typeof(ICoreAttributes))).Name = keyAndText.Length > 1 ? keyAndText[1] : string.Empty;
+                                break;
+                            case "link":
+                                string[] ends = operand.Split('>');
+                                Find(objects, ends[0]).AddLink(FolderData.AggregatedElements, Find(objects, ends.Length > 1 ? ends[1] : string.Empty));
+                                break;
+                            case "delete":
+                                Find(objects, operand).Delete();
+                                break;
+                            default:
+                                throw new ArgumentException($"no step '{step}'; create:TYPE:KEY, name:KEY=TEXT, link:KEY>KEY or delete:KEY");
+                        }
                     }
-                    context.Commit();
+                    finally
+                    {
+                        context.Commit();
+                    }
                 }
             }
             finally
             {
-                ((IDlc)notifications).PreDetach();
-                ((IDlc)notifications).Detach();
+                notifications.ObjectCreated -= onCreated;
+                notifications.ObjectDeleted -= onDeleted;
+                notifications.ObjectAttributeChanged -= onAttributeChanged;
+                notifications.ObjectLinkChanged -= onLinkChanged;
             }
             return string.Join(Environment.NewLine, log);
         }
@@ -223,7 +206,7 @@ namespace Start.Jobs
             notifier.AfterObjectCreated += (s, e) => log.Add($"  notifier of {key}: created");
             notifier.BeforeObjectDeleted += (s, e) => log.Add($"  notifier of {key}: deleting");
             notifier.AfterAttributeChanged += (s, changes) => log.Add($"  notifier of {key}: changed {string.Join(", ", changes.Select(c => c.AttributeName))}");
-            notifier.AfterLinkChanged += (s, changes) => log.Add($"  notifier of {key}: {string.Join(", ", changes.Select(c => c.Added ? "link added" : "link removed"))}");
+            notifier.AfterLinkChanged += (s, changes) => log.Add($"  notifier of {key}: {string.Join(", ", changes.Select(c => c.IsAdded ? "link added" : "link removed"))}");
         }
 
         [Job("trace-control", "[MS] - shows a window with the part's DPI-aware user control (the base of the trace editor's views) for MS ms (default 500; under xvfb-run -a) and prints how the control scales")]
@@ -275,14 +258,15 @@ namespace Start.Jobs
             {
                 throw new ArgumentException("usage: trace-project PROJECT [NAME=FOLDER...]");
             }
-            var workingContext = new WorkingContext("Project");
-            var projectManager = new TiaProjectManager();
+            IWorkingContext workingContext = Dlc.WorkingContext;
+            if (!(workingContext.DlcResolver.Get<ITiaProjectManager>() is TiaProjectManager projectManager))
+            {
+                Dlc.AddService(projectManager = new TiaProjectManager());
+            }
             foreach (string[] opened in args.Skip(1).Select(a => a.Split(new[] { '=' }, 2)))
             {
                 projectManager.Open(opened[0], opened.Length > 1 ? opened[1] : string.Empty);
             }
-            workingContext.AddService(projectManager);
-            workingContext.Register(Siemens.TechTrace.Editor.Common.DlcServiceId.ProjectService, () => new ProjectService());
             var context = new CoreContext { WorkingContext = workingContext };
             ICoreObject project = context.CreateObject(ControllerTargetData.TypeId, null, null);
             ((ICoreAttributes)project.GetAttributeSet(typeof(ICoreAttributes))).Name = args[0];
