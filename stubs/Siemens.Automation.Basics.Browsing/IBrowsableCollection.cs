@@ -1,10 +1,11 @@
-// Stands in for the host framework's browsing: a collection of browsable items.
-using System.Collections;
-
+// Stands in for the host framework's Siemens.Automation.Basics.Browsing.IBrowsableCollection.
 namespace Siemens.Automation.Basics.Browsing
 {
-    public interface IBrowsableCollection : IEnumerable
+    public interface IBrowsableCollection : System.Collections.ICollection, System.IDisposable
     {
-        int Count { get; }
+        bool ApplyFilter(IBrowsingFilter filter);
+        BrowsableCollectionBehavior Behavior { get; }
+        bool Contains(IBrowsable browsable);
+        IBrowsable this[int index] { get; }
     }
 }

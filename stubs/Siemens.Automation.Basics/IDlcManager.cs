@@ -7,6 +7,9 @@ namespace Siemens.Automation.Basics
         /// <summary>The DLC loaded under <paramref name="dlcId"/>, attached on first load; null when no DLC has the id.</summary>
         object Load(string dlcId);
 
+        /// <summary>The DLC loaded under <paramref name="serviceId"/>; when none is, null, or with <paramref name="throwOnError"/> an exception.</summary>
+        IDlc Load(string serviceId, bool throwOnError);
+
         void Unload(object dlc);
     }
 }

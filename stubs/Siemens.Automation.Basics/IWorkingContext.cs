@@ -1,10 +1,12 @@
 // Stands in for the host framework's working context: the scope (e.g. an open project) whose DLC
-// manager loads the DLCs, and its state.
+// manager loads the DLCs, whose resolver finds its services, and its state.
 namespace Siemens.Automation.Basics
 {
     public interface IWorkingContext
     {
         IDlcManager DlcManager { get; }
+
+        IDlcResolver DlcResolver { get; }
 
         bool IsDetached { get; }
 
@@ -12,5 +14,8 @@ namespace Siemens.Automation.Basics
 
         /// <summary>Whether the context is a view on another one (a view delivers no notifications).</summary>
         bool IsViewContext { get; }
+
+        /// <summary>The context's scope, e.g. "Project".</summary>
+        string Scope { get; }
     }
 }

@@ -5,5 +5,7 @@ namespace Siemens.Automation.Basics
     {
         Allow,
         Forbidden,
+        OK,
+        Cancel,
     }
 }

@@ -1,5 +1,5 @@
-// Stands in for the host framework's command: a command with its id, as the framework's command
-// processor hands it to the targets.
+// Stands in for the host framework's command: a command with its id, its arguments and the objects it
+// acts on, as the framework's command processor hands it to the targets.
 namespace Siemens.Automation.CommonServices
 {
     public class Command : ICommand
@@ -10,5 +10,9 @@ namespace Siemens.Automation.CommonServices
         }
 
         public string CommandID { get; }
+
+        public Siemens.Automation.Basics.NameObjectCollection Arguments { get; set; }
+
+        public System.Collections.IList CommandObjects { get; set; }
     }
 }

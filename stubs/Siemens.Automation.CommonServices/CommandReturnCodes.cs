@@ -6,5 +6,8 @@ namespace Siemens.Automation.CommonServices
         Ok,
         NotHandled,
         ErrorRollback,
+        Successful,
+        Unsuccessful,
+        NotSupported,
     }
 }

@@ -1,9 +1,10 @@
-// Stands in for the host framework's command: what a menu entry, button or script asks the command
-// targets to do, known by its id.
+// Stands in for the host framework's Siemens.Automation.CommonServices.ICommand.
 namespace Siemens.Automation.CommonServices
 {
     public interface ICommand
     {
         string CommandID { get; }
+        Siemens.Automation.Basics.NameObjectCollection Arguments { get; set; }
+        System.Collections.IList CommandObjects { get; set; }
     }
 }

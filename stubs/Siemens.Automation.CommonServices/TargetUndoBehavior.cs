@@ -4,5 +4,6 @@ namespace Siemens.Automation.CommonServices
     public enum TargetUndoBehavior
     {
         None,
+        NotUndoable,
     }
 }

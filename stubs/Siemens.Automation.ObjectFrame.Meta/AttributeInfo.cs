@@ -13,6 +13,8 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         public IAttributeSetInfo AttributeSet { get; }
 
+        public string AttributeSetName => AttributeSet?.Name;
+
         public int Index { get; }
 
         public string Name { get; }

@@ -2,6 +2,7 @@
 // by its id. An expando set (IGenericAttributeSet) takes the id its interface type is given here.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Siemens.Automation.ObjectFrame.Meta
 {
@@ -10,15 +11,22 @@ namespace Siemens.Automation.ObjectFrame.Meta
         // Expando sets get ids counted down from below those that AttributeSetId predefines.
         static readonly Dictionary<Type, AttributeSetId> s_ExpandoIds = new Dictionary<Type, AttributeSetId>();
 
-        internal AttributeSetInfo(AttributeSetId id, bool isExpando)
+        internal AttributeSetInfo(AttributeSetId id, bool isExpando, string name = null, IEnumerable<string> attributes = null)
         {
             Id = id;
             IsExpando = isExpando;
+            Name = name;
+            Attributes = (attributes ?? Enumerable.Empty<string>()).Select((a, i) => (IAttributeInfo)new AttributeInfo(this, i, a)).ToDictionary(a => a.Name);
         }
 
         public AttributeSetId Id { get; }
 
         public bool IsExpando { get; }
+
+        /// <summary>The full name of the set's interface, where the meta model looked it up by name.</summary>
+        public string Name { get; }
+
+        public IReadOnlyDictionary<string, IAttributeInfo> Attributes { get; }
 
         /// <summary>The attribute set of the interface type <paramref name="attributeSetType"/>: one with generated code, else an expando set.</summary>
         public static IAttributeSetInfo Of(Type attributeSetType)

@@ -5,6 +5,9 @@ namespace Siemens.Automation.ObjectFrame.Meta
     {
         IAttributeSetInfo AttributeSet { get; }
 
+        /// <summary>The full name of the attribute's set (its interface).</summary>
+        string AttributeSetName { get; }
+
         /// <summary>The attribute's slot in its set.</summary>
         int Index { get; }
 

@@ -1,4 +1,7 @@
-// Stands in for the host framework's object frame: an attribute set of the meta model.
+// Stands in for the host framework's object frame: an attribute set of the meta model, with its
+// attributes by name.
+using System.Collections.Generic;
+
 namespace Siemens.Automation.ObjectFrame.Meta
 {
     public interface IAttributeSetInfo
@@ -7,5 +10,9 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         /// <summary>Whether the set is an expando set, whose attributes are known by name only.</summary>
         bool IsExpando { get; }
+
+        string Name { get; }
+
+        IReadOnlyDictionary<string, IAttributeInfo> Attributes { get; }
     }
 }

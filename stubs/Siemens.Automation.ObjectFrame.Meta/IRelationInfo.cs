@@ -4,5 +4,7 @@ namespace Siemens.Automation.ObjectFrame.Meta
     public interface IRelationInfo
     {
         RelationId Id { get; }
+
+        string Name { get; }
     }
 }

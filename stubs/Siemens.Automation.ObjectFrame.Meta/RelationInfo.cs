@@ -1,13 +1,17 @@
-// Stands in for the host framework's object frame: a relation as the objects in memory know it, by its id.
+// Stands in for the host framework's object frame: a relation as the objects in memory know it, by its
+// id (and the name of the model's field that holds it, where the meta model looked it up).
 namespace Siemens.Automation.ObjectFrame.Meta
 {
     internal sealed class RelationInfo : IRelationInfo
     {
-        internal RelationInfo(RelationId id)
+        internal RelationInfo(RelationId id, string name = null)
         {
             Id = id;
+            Name = name;
         }
 
         public RelationId Id { get; }
+
+        public string Name { get; }
     }
 }

@@ -1,5 +1,7 @@
 // Stands in for the host framework's object frame: the kinds of change of an object, one flag each, in
-// the order IObjectChanges tells them.
+// the order IObjectChanges tells them. ObjectAdded, ObjectRemoved, AttributeChanged, LinkAdded and
+// LinkRemoved are the names other callers give the same flags (a link added or removed is a change of
+// the links).
 using System;
 
 namespace Siemens.Automation.ObjectFrame.Notification
@@ -7,6 +9,7 @@ namespace Siemens.Automation.ObjectFrame.Notification
     [Flags]
     public enum ModelChangeTypes
     {
+        None = 0,
         Created = 1,
         Deleted = 2,
         AttributesChanged = 4,
@@ -14,5 +17,10 @@ namespace Siemens.Automation.ObjectFrame.Notification
         LinkSequenceChanged = 16,
         FixedIndexLinksPositionChanged = 32,
         Changed = 64,
+        ObjectAdded = Created,
+        ObjectRemoved = Deleted,
+        AttributeChanged = AttributesChanged,
+        LinkAdded = LinksChanged,
+        LinkRemoved = LinksChanged,
     }
 }

@@ -1,7 +1,9 @@
 // Stands in for the host framework's object frame: the notification service of a context in memory.
 // The context reports each change of an object as it is made; the service hands it on to every
-// subscription that asked for the object's type and for one of the kinds of the change: at once to
-// those that asked for writes, to those that asked for updates when the context's operation is done.
+// subscription that asked for the object (by its type, or the object itself) and for one of the kinds
+// of the change: at once to those that asked for writes, to those that asked for updates when the
+// context's operation (or the transaction opened around it) is done. Reads are not reported.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.ObjectFrame.Meta;
@@ -16,9 +18,9 @@ namespace Siemens.Automation.ObjectFrame.Notification
 
         public NotificationId SubscribeNotification(NotificationType notificationType, ModelChangeTypes changesOfInterest, IEnumerable<TypeId> typeIds, ModelChangedNotificationHandler handler)
         {
-            var id = new NotificationId(++m_LastId);
-            m_Subscriptions.Add(id, new Subscription(notificationType, changesOfInterest, new HashSet<TypeId>(typeIds), handler));
-            return id;
+            var types = new HashSet<TypeId>(typeIds);
+            // A text is of the text type as well as its own.
+            return Subscribe(notificationType, changesOfInterest, o => types.Contains(o.GetObjectType().Id) || o is ICoreText && types.Contains(CoreText.TypeId), handler);
         }
 
         public NotificationId SubscribeNotification(NotificationType notificationType, ModelChangeTypes changesOfInterest, TypeId typeId, ModelChangedNotificationHandler handler)
@@ -26,22 +28,37 @@ namespace Siemens.Automation.ObjectFrame.Notification
             return SubscribeNotification(notificationType, changesOfInterest, new[] { typeId }, handler);
         }
 
+        public NotificationId SubscribeNotification(NotificationType notificationType, ModelChangeTypes changesOfInterest, ICoreObject coreObject, ModelChangedNotificationHandler handler)
+        {
+            return Subscribe(notificationType, changesOfInterest, o => o == coreObject, handler);
+        }
+
+        public NotificationId SubscribeNotification(NotificationType notificationType, ModelChangeTypes changesOfInterest, ICoreObjectCollection coreObjects, ModelChangedNotificationHandler handler)
+        {
+            return Subscribe(notificationType, changesOfInterest, o => coreObjects.Contains(o), handler);
+        }
+
         public void UnsubscribeNotification(NotificationId notificationId)
         {
             m_Subscriptions.Remove(notificationId);
         }
 
-        /// <summary>Reports a change of <paramref name="coreObject"/>; a text is of the text type as well as its own.</summary>
+        NotificationId Subscribe(NotificationType notificationType, ModelChangeTypes changesOfInterest, Func<ICoreObject, bool> matches, ModelChangedNotificationHandler handler)
+        {
+            var id = new NotificationId(++m_LastId);
+            m_Subscriptions.Add(id, new Subscription(notificationType, changesOfInterest, matches, handler));
+            return id;
+        }
+
+        /// <summary>Reports a change of <paramref name="coreObject"/>.</summary>
         internal void Raise(ICoreObject coreObject, ObjectChanges changes)
         {
-            TypeId typeId = coreObject.GetObjectType().Id;
             foreach (KeyValuePair<NotificationId, Subscription> entry in m_Subscriptions.ToArray())
             {
                 Subscription subscription = entry.Value;
                 ModelChangeTypes kinds = changes.Kinds & subscription.ChangesOfInterest;
                 // A handler may have ended a later subscription meanwhile.
-                if (kinds == 0 || !m_Subscriptions.ContainsKey(entry.Key)
-                    || !(subscription.TypeIds.Contains(typeId) || coreObject is ICoreText && subscription.TypeIds.Contains(CoreText.TypeId)))
+                if (kinds == 0 || !m_Subscriptions.ContainsKey(entry.Key) || !subscription.Matches(coreObject))
                 {
                     continue;
                 }
@@ -50,7 +67,7 @@ namespace Siemens.Automation.ObjectFrame.Notification
                 {
                     m_Updates.Enqueue(new KeyValuePair<NotificationId, ModelChanges>(entry.Key, modelChanges));
                 }
-                else
+                else if (subscription.NotificationType == NotificationType.Writes)
                 {
                     subscription.Handler(subscription.NotificationType, kinds, modelChanges);
                 }
@@ -72,11 +89,11 @@ namespace Siemens.Automation.ObjectFrame.Notification
 
         sealed class Subscription
         {
-            internal Subscription(NotificationType notificationType, ModelChangeTypes changesOfInterest, HashSet<TypeId> typeIds, ModelChangedNotificationHandler handler)
+            internal Subscription(NotificationType notificationType, ModelChangeTypes changesOfInterest, Func<ICoreObject, bool> matches, ModelChangedNotificationHandler handler)
             {
                 NotificationType = notificationType;
                 ChangesOfInterest = changesOfInterest;
-                TypeIds = typeIds;
+                Matches = matches;
                 Handler = handler;
             }
 
@@ -84,7 +101,7 @@ namespace Siemens.Automation.ObjectFrame.Notification
 
             internal ModelChangeTypes ChangesOfInterest { get; }
 
-            internal HashSet<TypeId> TypeIds { get; }
+            internal Func<ICoreObject, bool> Matches { get; }
 
             internal ModelChangedNotificationHandler Handler { get; }
         }

@@ -2,24 +2,33 @@
 // ("Siemens.Automation.ObjectFrame.CoreContext"). The objects it creates hold their attributes and links
 // in memory; a child created with a ChildRelationId is linked from its parent through that relation.
 // It gives each object an id, finds it by that id, and reports each change of its objects (created,
-// deleted, attribute written, link added or removed) to its notification service as it is made.
+// deleted, attribute written, link added or removed) to its notification service as it is made; an
+// object gets the business logic of each factory registered before its creation is reported. It is a
+// DLC of the project's working context, and offers its notification service as a service.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Siemens.Automation.Basics;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Automation.ObjectFrame.Notification;
 
 namespace Siemens.Automation.ObjectFrame
 {
-    public sealed class CoreContext : ICoreContext
+    [DlcServiceId("Siemens.Automation.ObjectFrame.CoreContext")]
+    public sealed class CoreContext : ICoreContext, IServiceProvider, IDlc
     {
         readonly Dictionary<ObjectId, CoreObjectInMemory> m_Objects = new Dictionary<ObjectId, CoreObjectInMemory>();
+        // Every object created, in order.
+        readonly List<CoreObjectInMemory> m_Created = new List<CoreObjectInMemory>();
         readonly Dictionary<ObjectId, CoreObjectInMemory> m_Deleted = new Dictionary<ObjectId, CoreObjectInMemory>();
         ulong m_LastId;
         // How deep operations that change several things (creating with a link, deleting) are nested.
         int m_Operations;
 
-        internal NotificationService NotificationService { get; } = new NotificationService();
+        readonly NotificationService m_NotificationService = new NotificationService();
+
+        /// <summary>The context's notification service.</summary>
+        public INotificationService NotificationService => m_NotificationService;
 
         public ICoreObject CreateObject(TypeId typeId, ICoreObject parent, ICreateParams createParams)
         {
@@ -41,12 +50,14 @@ namespace Siemens.Automation.ObjectFrame
             return LookupInstance(id) ?? (loadParams?.ReturnDeletedObjects == true && m_Deleted.TryGetValue(id, out CoreObjectInMemory deleted) ? deleted : null);
         }
 
+        /// <summary>Deletes the object: it stays found by id only when deleted objects are asked for.</summary>
         internal void Delete(CoreObjectInMemory coreObject)
         {
             if (!m_Objects.Remove(coreObject.Id))
             {
                 return;
             }
+            coreObject.IsDeleted = true;
             m_Deleted[coreObject.Id] = coreObject;
             Operation(() =>
             {
@@ -66,7 +77,7 @@ namespace Siemens.Automation.ObjectFrame
             {
                 Operation(() =>
                 {
-                    NotificationService.Raise(coreObject, changes);
+                    m_NotificationService.Raise(coreObject, changes);
                     return coreObject;
                 });
             }
@@ -84,8 +95,23 @@ namespace Siemens.Automation.ObjectFrame
             {
                 if (--m_Operations == 0)
                 {
-                    NotificationService.DeliverUpdates();
+                    m_NotificationService.DeliverUpdates();
                 }
+            }
+        }
+
+        /// <summary>Opens a transaction: the updates of the operations in it are reported when it is committed.</summary>
+        public void StartTransaction()
+        {
+            m_Operations++;
+        }
+
+        /// <summary>Ends the transaction opened: its updates are reported (outside one, nothing is held back).</summary>
+        public void Commit()
+        {
+            if (m_Operations > 0 && --m_Operations == 0)
+            {
+                m_NotificationService.DeliverUpdates();
             }
         }
 
@@ -93,11 +119,16 @@ namespace Siemens.Automation.ObjectFrame
         {
             coreObject.Id = new ObjectId(++m_LastId);
             m_Objects.Add(coreObject.Id, coreObject);
+            m_Created.Add(coreObject);
+            foreach (KeyValuePair<int, BusinessLogic.IBusinessLogicObjectFactory> factory in BusinessLogicFactories.ToArray())
+            {
+                factory.Value.CreateBusinessLogicObject(coreObject, factory.Key);
+            }
             Changed(coreObject, ObjectChanges.Created());
             return coreObject;
         }
 
-        static T Link<T>(T child, ICoreObject parent, ICreateParams createParams) where T : CoreObjectInMemory
+        T Link<T>(T child, ICoreObject parent, ICreateParams createParams) where T : CoreObjectInMemory
         {
             RelationId? relation = (createParams as CreateParams)?.ChildRelationId;
             child.Parent = parent;
@@ -107,5 +138,73 @@ namespace Siemens.Automation.ObjectFrame
             }
             return child;
         }
+
+        /// <summary>The objects of the context not deleted, in the order they were created.</summary>
+        internal IEnumerable<CoreObjectInMemory> Objects => m_Created.Where(o => !o.IsDeleted);
+
+        public IMetaInfo Meta => MetaInfo.Instance;
+
+        public ICoreContext Persistence => this;
+
+        public System.Globalization.CultureInfo DefaultLanguage { get; set; } = System.Globalization.CultureInfo.GetCultureInfo("en-US");
+
+        public ICoreObject EnvironmentRootObject => Objects.FirstOrDefault(o => o.Parent == null);
+
+        public bool IsReadOnly { get; set; }
+
+        /// <summary>The working context the context's objects belong to (the one it is attached to).</summary>
+        public IWorkingContext WorkingContext { get; set; }
+
+        /// <summary>Marks the object as a device (target), the object GetTarget gives for it and the objects below it.</summary>
+        public void SetTarget(ICoreObject coreObject)
+        {
+            ((CoreObjectInMemory)coreObject).IsTarget = true;
+        }
+
+        public object GetService(Type serviceType) => serviceType.IsInstanceOfType(m_NotificationService) ? m_NotificationService : serviceType.IsInstanceOfType(this) ? this : null;
+
+        public Filter.IQueryExpression CreateObjectQuery(Filter.ObjectReferenceExpression select, Filter.Iterator iterator, Filter.FilterCondition filter, Filter.SortCondition sort)
+        {
+            return new Filter.QueryExpression(select, filter);
+        }
+
+        public Filter.IQueryExpression CreateObjectQuery(Filter.ObjectReferenceExpression select, Filter.Iterator[] iterators, Filter.FilterCondition filter, Filter.SortCondition sort)
+        {
+            return new Filter.QueryExpression(select, filter);
+        }
+
+        public ICoreObjectCollection GetCoreObjectCollection(Filter.IQueryExpression query, ICoreObject[] startObjects, Filter.CollectionFlag flags)
+        {
+            return new CoreObjectCollection(((Filter.QueryExpression)query).Evaluate(this, startObjects));
+        }
+
+        public Filter.IQueryEnumerator GetQueryEnumerator(Filter.IQueryExpression query, params ICoreObject[] startObjects)
+        {
+            return new Filter.QueryEnumerator(((Filter.QueryExpression)query).Evaluate(this, startObjects).GetEnumerator());
+        }
+
+        /// <summary>The cookie of a business logic service: a hash of its id that does not change between runs.</summary>
+        public static int BusinessLogicCookie(string serviceId) => serviceId.Aggregate(17, (h, c) => unchecked(h * 31 + c));
+
+        /// <summary>The business logic factories (a DLC per service) whose objects every object created gets, by service cookie.</summary>
+        public IDictionary<int, BusinessLogic.IBusinessLogicObjectFactory> BusinessLogicFactories { get; } = new Dictionary<int, BusinessLogic.IBusinessLogicObjectFactory>();
+
+        PreDetachResults IDlc.CanUnload => PreDetachResults.Allow;
+
+        string IDlc.ClassName => GetType().FullName;
+
+        bool IDlc.Attach(IWorkingContext workingContext)
+        {
+            WorkingContext = workingContext;
+            return true;
+        }
+
+        void IDlc.PostAttach() { }
+
+        void IDlc.PreDetach() { }
+
+        void IDlc.Detach() { }
+
+        IDlc IDlc.Clone(IWorkingContext workingContext) => new CoreContext { WorkingContext = workingContext };
     }
 }

@@ -9,7 +9,7 @@ using Siemens.Automation.ObjectFrame.Private;
 
 namespace Siemens.Automation.ObjectFrame
 {
-    internal class CoreObjectInMemory : ICoreObject
+    internal class CoreObjectInMemory : ICoreObject, Siemens.Automation.Basics.IWorkingContextProvider, BusinessLogic.IBusinessLogicConnector
     {
         // The attribute values: by attribute set and slot, or by expando set and name.
         readonly Dictionary<object, object> m_Values = new Dictionary<object, object>();
@@ -46,6 +46,10 @@ namespace Siemens.Automation.ObjectFrame
         /// </summary>
         public IAttributeSet GetAttributeSet(Type attributeSetType, bool create)
         {
+            if (attributeSetType == typeof(ICoreAttributes))
+            {
+                return new CoreAttributesInMemory(this);
+            }
             return AttributeSetRegistry.Create(attributeSetType, this) ?? new GenericAttributeSetInMemory(this, attributeSetType);
         }
 
@@ -128,5 +132,58 @@ namespace Siemens.Automation.ObjectFrame
                 (Context as CoreContext)?.Changed(this, ObjectChanges.Attribute(change));
             }
         }
+
+        public ICoreObjectCollection GetLinkedObjects(RelationId relation) => GetLinkedObjects(relation, GetLinkedObjectsFlags.GetDestObjects);
+
+        /// <summary>Whether the object counts as a device (target) for GetTarget.</summary>
+        internal bool IsTarget { get; set; }
+
+        public bool IsDeleted { get; internal set; }
+
+        public bool IsDeleting => false;
+
+        public ICoreObject GetParent() => Parent;
+
+        public ICoreObject GetEnvironment()
+        {
+            ICoreObject current = this;
+            while (current.GetParent() != null)
+            {
+                current = current.GetParent();
+            }
+            return current;
+        }
+
+        public ICoreObject GetTarget()
+        {
+            for (ICoreObject current = this; current != null; current = current.GetParent())
+            {
+                if ((current as CoreObjectInMemory)?.IsTarget == true)
+                {
+                    return current;
+                }
+            }
+            return null;
+        }
+
+        public bool IsTypeOf(Type modelClass) => GetObjectType().IsTypeOf(modelClass);
+
+        public bool IsTypeOf(string modelClassName) => GetObjectType().IsTypeOf(modelClassName);
+
+        void ICoreObject.AddLink(RelationId relation, ICoreObject target) => AddLink(relation, target);
+
+        public string GetName() => new CoreAttributesInMemory(this).Name;
+
+        /// <summary>The objects this object links to, through every relation.</summary>
+        internal IEnumerable<ICoreObject> LinkedObjects => m_Links.Values.SelectMany(l => l);
+
+        public Siemens.Automation.Basics.IWorkingContext WorkingContext => (Context as CoreContext)?.WorkingContext;
+
+        readonly Dictionary<int, BusinessLogic.IBusinessLogicObject> m_BusinessLogic = new Dictionary<int, BusinessLogic.IBusinessLogicObject>();
+
+        /// <summary>The business logic of the service (found by the service's cookie, CoreContext.BusinessLogicCookie).</summary>
+        public object GetBusinessLogic(string serviceId) => m_BusinessLogic.TryGetValue(CoreContext.BusinessLogicCookie(serviceId), out var logic) ? logic : null;
+
+        public void SetBusinessLogic(int serviceCookie, BusinessLogic.IBusinessLogicObject businessLogic) => m_BusinessLogic[serviceCookie] = businessLogic;
     }
 }

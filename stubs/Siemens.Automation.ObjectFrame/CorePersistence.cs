@@ -1,6 +1,6 @@
 // Stands in for the host framework's object frame: the DLC "Siemens.Automation.ObjectFrame.CorePersistence"
-// of a working context, the persistence of the open project: a context in memory and its notification
-// service, which reports the changes made in that context.
+// of a working context, the persistence of the open project: a context in memory (the core context DLC
+// of the working context) and its notification service, which reports the changes made in that context.
 using Siemens.Automation.Basics;
 
 namespace Siemens.Automation.ObjectFrame
@@ -8,7 +8,17 @@ namespace Siemens.Automation.ObjectFrame
     [DlcServiceId("Siemens.Automation.ObjectFrame.CorePersistence")]
     public sealed class CorePersistence : ICorePersistence
     {
-        readonly CoreContext m_ProjectContext = new CoreContext();
+        readonly CoreContext m_ProjectContext;
+
+        public CorePersistence() : this(new CoreContext())
+        {
+        }
+
+        /// <summary>The persistence of the context the working context loaded as its core context DLC.</summary>
+        public CorePersistence(CoreContext projectContext)
+        {
+            m_ProjectContext = projectContext;
+        }
 
         public ICoreContext ProjectContext => m_ProjectContext;
 

@@ -3,7 +3,8 @@
 // DLCs whose service id their type carries (a DLC of the parts or a framework stand-in in stubs/),
 // loaded first where needed. A class that implements IDlc is known by its full name too, and by the
 // id a part's DlcIds class gives under the class's name; it is attached to the project's working
-// context and post-attached when created, and pre-detached and detached when unloaded.
+// context and post-attached when created, and pre-detached and detached when unloaded. The context's
+// resolver finds the services the start hands in, and the DLCs loaded, by their type.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,6 +18,7 @@ namespace Start.Entries
         static readonly Dictionary<string, object> s_Loaded = new Dictionary<string, object>(StringComparer.Ordinal);
         static readonly HashSet<string> s_Loading = new HashSet<string>(StringComparer.Ordinal);
         static readonly object s_Lock = new object();
+        static readonly List<object> s_Services = new List<object>();
 
         /// <summary>The working context of the open project, whose DLC manager this is.</summary>
         public static IWorkingContext WorkingContext { get; } = new ProjectWorkingContext();
@@ -58,6 +60,15 @@ namespace Start.Entries
             {
                 attached.PreDetach();
                 attached.Detach();
+            }
+        }
+
+        /// <summary>Hands a service of the framework (e.g. the project manager) to the project's working context.</summary>
+        public static void AddService(object service)
+        {
+            lock (s_Lock)
+            {
+                s_Services.Add(service);
             }
         }
 
@@ -157,9 +168,11 @@ namespace Start.Entries
             }
         }
 
-        sealed class ProjectWorkingContext : IWorkingContext, IDlcManager
+        sealed class ProjectWorkingContext : IWorkingContext, IDlcManager, IDlcResolver
         {
             public IDlcManager DlcManager => this;
+
+            public IDlcResolver DlcResolver => this;
 
             public bool IsDetached => false;
 
@@ -167,9 +180,26 @@ namespace Start.Entries
 
             public bool IsViewContext => false;
 
+            public string Scope => "Project";
+
             object IDlcManager.Load(string dlcId) => Dlc.Load(dlcId);
 
+            IDlc IDlcManager.Load(string serviceId, bool throwOnError)
+            {
+                return Dlc.Load(serviceId) as IDlc ?? (throwOnError ? throw new InvalidOperationException($"no DLC '{serviceId}' in the {Scope} context") : (IDlc)null);
+            }
+
             void IDlcManager.Unload(object dlc) => Dlc.Unload(dlc);
+
+            public T Get<T>() where T : class
+            {
+                lock (s_Lock)
+                {
+                    return s_Services.OfType<T>().FirstOrDefault() ?? s_Loaded.Values.OfType<T>().FirstOrDefault();
+                }
+            }
+
+            public T Get<T>(string serviceId) where T : class => Dlc.Load(serviceId) as T ?? Get<T>();
         }
 
         /// <summary>The classes that can be loaded: those of the parts and of the framework stand-ins.</summary>

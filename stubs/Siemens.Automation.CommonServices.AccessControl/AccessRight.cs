@@ -1,0 +1,8 @@
+// Stands in for the host framework's Siemens.Automation.CommonServices.AccessControl.AccessRight.
+namespace Siemens.Automation.CommonServices.AccessControl
+{
+    public enum AccessRight
+    {
+        None, Read, Write
+    }
+}

@@ -1,0 +1,8 @@
+// Stands in for the host framework's Siemens.Automation.CommonServices.ICommandDefinitionProvider.
+namespace Siemens.Automation.CommonServices
+{
+    public interface ICommandDefinitionProvider
+    {
+        ICommandDefinition GetCommandDefinition(string commandId);
+    }
+}

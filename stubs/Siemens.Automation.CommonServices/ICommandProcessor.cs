@@ -1,0 +1,11 @@
+// Stands in for the host framework's Siemens.Automation.CommonServices.ICommandProcessor.
+namespace Siemens.Automation.CommonServices
+{
+    public interface ICommandProcessor
+    {
+        ICommand CreateCommand(string commandId);
+        ICommand CreateCommand(string commandId, object commandObjects);
+        ICommandExecutionResult Execute(ICommand command);
+        void UpdateUI(ICommandUIUpdate updateUi, ICommand command);
+    }
+}

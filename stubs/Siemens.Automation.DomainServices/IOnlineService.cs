@@ -1,0 +1,12 @@
+// Stands in for the host framework's Siemens.Automation.DomainServices.IOnlineService.
+namespace Siemens.Automation.DomainServices
+{
+    public interface IOnlineService
+    {
+        bool IsOnline { get; }
+        Siemens.Automation.ObjectFrame.ICoreObject FindOfflineTarget(Siemens.Automation.ObjectFrame.ICoreObject onlineTarget);
+        Siemens.Automation.ObjectFrame.ICoreObject FindOnlineTarget(Siemens.Automation.ObjectFrame.ICoreObject offlineTarget);
+        TargetOnlineState GetOnlineState(Siemens.Automation.ObjectFrame.ICoreObject target);
+        bool IsOfflineTarget(Siemens.Automation.ObjectFrame.ICoreObject target);
+    }
+}

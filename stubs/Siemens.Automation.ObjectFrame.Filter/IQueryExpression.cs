@@ -1,0 +1,7 @@
+// Stands in for the host framework's object frame queries: a query, run over a context with start objects.
+namespace Siemens.Automation.ObjectFrame.Filter
+{
+    public interface IQueryExpression
+    {
+    }
+}

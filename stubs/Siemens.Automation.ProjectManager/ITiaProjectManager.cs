@@ -1,0 +1,8 @@
+// Stands in for the host framework's Siemens.Automation.ProjectManager.ITiaProjectManager.
+namespace Siemens.Automation.ProjectManager
+{
+    public interface ITiaProjectManager
+    {
+        System.Collections.Generic.IEnumerable<ITiaProject> OpenedProjects { get; }
+    }
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's Siemens.Automation.UI.Controls.IToolTipNotifications.
+namespace Siemens.Automation.UI.Controls
+{
+    public interface IToolTipNotifications<T>
+    {
+        event System.EventHandler<LinkClickedEventArgs> LinkClicked;
+        event System.EventHandler<T> ToolTipInfoRequest;
+    }
+}
