@@ -1369,7 +1369,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 			bool ret = true;
 
 			IMCOEM_WBServer oemWbServer = null;
-			IPropertyBag propertyBag = null;
+			object propertyBag = null;
 			OEM_UMCWorkbenchProperties umcWorkbenchProperties;
 			object value = null;
 			IntPtr intPtr = new System.IntPtr(0);

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 
 using Siemens.Welrator.Hmi.Utah.Common.Base;
-using MCOEMS7AutToolUtahIntegrationLib;
 
 namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 {
@@ -158,7 +157,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 			{
 				System.Object i = this.simotion.OEMSnapInHost as MCOEMWorkbenchLib.IMCOEM_WBServer;
 				((MCOEMWorkbenchLib.IMCOEM_WBServer)i).OpenReadIStreamEx(
-					((ISimotionPersistence)this).StreamName, out stream,
+					((ISimotionPersistence)this).StreamName, ref stream,
 					((ISimotionPersistence)this).Version, 0);
 			}
 			catch (System.Runtime.InteropServices.COMException)
@@ -174,7 +173,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 				// read persistant header length
 				uint dummy = 0;
 				byte[] headerBytes = new byte[HEADERLENGTH];
-				stream.RemoteRead(out headerBytes[0], HEADERLENGTH, out dummy);
+				stream.RemoteRead(ref headerBytes[0], HEADERLENGTH, ref dummy);
 				// A short header read stops the load. The finally block still commits and releases
 				// the stream.
 				if (dummy != HEADERLENGTH)
@@ -196,7 +195,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 
 				uint dummy2 = 0;
 				headerBytes = new byte[dataLengthToRead];
-				stream.RemoteRead(out headerBytes[0], (uint)dataLengthToRead, out dummy2);
+				stream.RemoteRead(ref headerBytes[0], (uint)dataLengthToRead, ref dummy2);
 				// A short data read stops before parsing, so the list never receives part of an
 				// entry.
 				if (dummy2 != dataLengthToRead)
@@ -244,7 +243,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 			{
 				i = this.simotion.OEMSnapInHost as MCOEMWorkbenchLib.IMCOEM_WBServer;
 				((MCOEMWorkbenchLib.IMCOEM_WBServer)i).OpenWriteIStreamEx(
-					((ISimotionPersistence)this).StreamName, out stream,
+					((ISimotionPersistence)this).StreamName, ref stream,
 					((ISimotionPersistence)this).Version, 0);
 			}
 			catch (System.NullReferenceException)
@@ -277,7 +276,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 
 				// The header and the data are written in two separate calls. If the header write
 				// is short, the data is not written.
-				stream.RemoteWrite(out byteString[0], HEADERLENGTH, out i1);
+				stream.RemoteWrite(ref byteString[0], HEADERLENGTH, ref i1);
 				if (i1 != HEADERLENGTH)
 				{
 					return;
@@ -287,7 +286,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 				uint writeLen = 0;
 				if (byteString.Length > 0)
 				{
-					stream.RemoteWrite(out byteString[0], (uint)typesRegistered.Length, out writeLen);
+					stream.RemoteWrite(ref byteString[0], (uint)typesRegistered.Length, ref writeLen);
 					if (writeLen != typesRegistered.Length)
 					{
 						return;

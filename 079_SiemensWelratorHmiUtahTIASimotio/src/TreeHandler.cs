@@ -2331,7 +2331,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion {
                             if (null != newItem)
                             {
                                 uint state = 0;
-                                this.simotion.OEMSnapInHost.GetProjectOnlineState(out state);
+                                this.simotion.OEMSnapInHost.GetProjectOnlineState(ref state);
                                 // Loading to the target is enabled only while the host reports its
                                 // project online state as ON.
                                 if (state == (uint)UtahMenuFlags.ON)

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Siemens.Welrator.Hmi.Utah.Common.Base;
-using MCOEMS7AutToolUtahIntegrationLib;
 
 namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 {
