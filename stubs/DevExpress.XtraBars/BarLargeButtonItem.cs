@@ -1,0 +1,8 @@
+// Stands in for the DevExpress control library (no registry serves it): a bar item shown as a large button
+// with its caption below the glyph.
+namespace DevExpress.XtraBars
+{
+    public class BarLargeButtonItem : BarButtonItem
+    {
+    }
+}

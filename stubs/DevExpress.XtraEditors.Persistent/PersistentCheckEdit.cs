@@ -1,0 +1,7 @@
+// Stands in for the DevExpress control library (no registry serves it): the settings of a check box editor.
+namespace DevExpress.XtraEditors.Persistent
+{
+    public class PersistentCheckEdit : PersistentBaseEdit
+    {
+    }
+}

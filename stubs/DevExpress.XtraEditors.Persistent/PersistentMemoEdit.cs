@@ -1,0 +1,8 @@
+// Stands in for the DevExpress control library (no registry serves it): the settings of a multi-line text
+// editor.
+namespace DevExpress.XtraEditors.Persistent
+{
+    public class PersistentMemoEdit : PersistentTextEdit
+    {
+    }
+}

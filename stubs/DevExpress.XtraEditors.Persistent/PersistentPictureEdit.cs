@@ -1,0 +1,7 @@
+// Stands in for the DevExpress control library (no registry serves it): the settings of a picture editor.
+namespace DevExpress.XtraEditors.Persistent
+{
+    public class PersistentPictureEdit : PersistentBaseEdit
+    {
+    }
+}

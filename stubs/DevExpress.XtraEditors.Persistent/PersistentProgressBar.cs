@@ -1,0 +1,7 @@
+// Stands in for the DevExpress control library (no registry serves it): the settings of a progress bar.
+namespace DevExpress.XtraEditors.Persistent
+{
+    public class PersistentProgressBar : PersistentBaseEdit
+    {
+    }
+}

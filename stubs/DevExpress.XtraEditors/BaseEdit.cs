@@ -1,0 +1,138 @@
+// Stands in for the DevExpress control library (no registry serves it): the base of the editors: a control
+// that holds an edit value and the editor settings (its properties object).
+using System;
+using System.Windows.Forms;
+using DevExpress.XtraEditors.Persistent;
+namespace DevExpress.XtraEditors
+{
+    public class BaseEdit : Control
+    {
+        private PersistentBaseEdit properties;
+        private object editValue;
+
+        public BaseEdit() : this(null)
+        {
+        }
+
+        public BaseEdit(PersistentBaseEdit properties)
+        {
+            if (properties == null)
+            {
+                CreateProperties();
+            }
+            else
+            {
+                PropertiesCore = properties;
+            }
+            InitializeComponent();
+            SetupDefaultProperties();
+        }
+
+        public event EventHandler EditValueChanged;
+
+        // The settings of the editor; the derived editors narrow the type.
+        public PersistentBaseEdit Properties
+        {
+            get { return properties; }
+            set { PropertiesCore = value; }
+        }
+
+        protected PersistentBaseEdit PropertiesCore
+        {
+            get { return properties; }
+            set { properties = value; }
+        }
+
+        public object EditValue
+        {
+            get { return EditValueCore; }
+            set { EditValueCore = value; }
+        }
+
+        public virtual object EditValueCore
+        {
+            get { return editValue; }
+            set
+            {
+                if (Equals(editValue, value))
+                {
+                    return;
+                }
+                editValue = value;
+                OnValueChanged();
+            }
+        }
+
+        public virtual bool IsNeedFocus
+        {
+            get { return true; }
+        }
+
+        protected virtual void CreateProperties()
+        {
+            PropertiesCore = new PersistentBaseEdit();
+        }
+
+        protected virtual void InitializeComponent()
+        {
+        }
+
+        protected virtual void SetupDefaultProperties()
+        {
+        }
+
+        protected virtual void SetupViewInfo()
+        {
+        }
+
+        protected virtual void SyncEditValueToViewInfo()
+        {
+        }
+
+        protected virtual void OnValueChanged()
+        {
+            SyncEditValueToViewInfo();
+            EditValueChanged?.Invoke(this, EventArgs.Empty);
+            Invalidate();
+        }
+
+        // The text form of the value back to a value; the derived editors parse their own types.
+        protected virtual object ConvertDisplayTextToEditValue(string text)
+        {
+            return text;
+        }
+
+        protected virtual bool CheckResize()
+        {
+            return false;
+        }
+
+        protected virtual void BeginInitCore()
+        {
+        }
+
+        protected virtual void EndInitCore()
+        {
+        }
+
+        // Whether the editor itself uses the key rather than the form.
+        public virtual bool IsNeededKey(KeyEventArgs e)
+        {
+            return false;
+        }
+
+        public virtual void SendKey(KeyPressEventArgs e)
+        {
+            OnKeyPress(e);
+        }
+
+        public virtual void SelectAll()
+        {
+        }
+
+        public virtual void Reset()
+        {
+            EditValue = null;
+        }
+    }
+}
