@@ -1,0 +1,15 @@
+// Stands in for the DevExpress control library (no registry serves it): which settings of an appearance
+// are used.
+namespace DevExpress.Utils
+{
+    public class AppearanceOptions
+    {
+        public bool UseForeColor { get; set; }
+
+        public bool UseBackColor { get; set; }
+
+        public bool UseFont { get; set; }
+
+        public bool UseTextOptions { get; set; }
+    }
+}

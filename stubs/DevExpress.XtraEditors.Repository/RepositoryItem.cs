@@ -1,0 +1,61 @@
+// Stands in for the DevExpress control library (no registry serves it): the settings of an editor, kept
+// apart from the control so that they can be shared (e.g. by a grid column or a bar edit item).
+using System;
+using System.ComponentModel;
+using DevExpress.XtraEditors.Controls;
+namespace DevExpress.XtraEditors.Repository
+{
+    public class RepositoryItem : Component, ISupportInitialize
+    {
+        private int initCount;
+
+        public event EventHandler EditValueChanged;
+
+        public bool ReadOnly { get; set; }
+
+        public BorderStyles BorderStyle { get; set; }
+
+        // The name of the editor these settings belong to.
+        public virtual string EditorTypeName
+        {
+            get { return "BaseEdit"; }
+        }
+
+        public bool IsLoading
+        {
+            get { return initCount > 0; }
+        }
+
+        public void BeginInit()
+        {
+            initCount++;
+        }
+
+        public void EndInit()
+        {
+            if (initCount > 0)
+            {
+                initCount--;
+            }
+        }
+
+        // A new item of the same kind, with these settings.
+        public virtual RepositoryItem CreateRepositoryItem()
+        {
+            RepositoryItem item = (RepositoryItem)Activator.CreateInstance(GetType());
+            item.Assign(this);
+            return item;
+        }
+
+        public virtual void Assign(RepositoryItem item)
+        {
+            ReadOnly = item.ReadOnly;
+            BorderStyle = item.BorderStyle;
+        }
+
+        public void RaiseEditValueChanged(EventArgs e)
+        {
+            EditValueChanged?.Invoke(this, e);
+        }
+    }
+}

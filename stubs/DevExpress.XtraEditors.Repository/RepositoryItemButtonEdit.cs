@@ -1,0 +1,15 @@
+// Stands in for the DevExpress control library (no registry serves it): the settings of a text editor with
+// buttons.
+using DevExpress.XtraEditors.Controls;
+namespace DevExpress.XtraEditors.Repository
+{
+    public class RepositoryItemButtonEdit : RepositoryItemTextEdit
+    {
+        public override string EditorTypeName
+        {
+            get { return "ButtonEdit"; }
+        }
+
+        public BorderStyles ButtonsStyle { get; set; }
+    }
+}

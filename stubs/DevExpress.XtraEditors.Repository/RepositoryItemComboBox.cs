@@ -1,0 +1,29 @@
+// Stands in for the DevExpress control library (no registry serves it): the settings of a combo box
+// editor: its items.
+using DevExpress.XtraEditors.Controls;
+namespace DevExpress.XtraEditors.Repository
+{
+    public class RepositoryItemComboBox : RepositoryItemPopupBase
+    {
+        public override string EditorTypeName
+        {
+            get { return "ComboBoxEdit"; }
+        }
+
+        public ComboBoxItemCollection Items { get; } = new ComboBoxItemCollection();
+
+        public override void Assign(RepositoryItem item)
+        {
+            base.Assign(item);
+            RepositoryItemComboBox source = item as RepositoryItemComboBox;
+            if (source != null)
+            {
+                Items.Clear();
+                foreach (object each in source.Items)
+                {
+                    Items.Add(each);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,22 @@
+// Stands in for the DevExpress control library (no registry serves it): the settings of a time editor.
+using DevExpress.XtraEditors.Controls;
+namespace DevExpress.XtraEditors.Repository
+{
+    public class RepositoryItemTimeEdit : RepositoryItemButtonEdit
+    {
+        public override string EditorTypeName
+        {
+            get { return "TimeEdit"; }
+        }
+
+        public ShowDropDown ShowDropDown { get; set; }
+
+        public TimeEditStyle TimeEditStyle { get; set; }
+
+        public bool UseMaskAsDisplayFormat
+        {
+            get { return Mask.UseMaskAsDisplayFormat; }
+            set { Mask.UseMaskAsDisplayFormat = value; }
+        }
+    }
+}
