@@ -6,7 +6,7 @@ namespace DevExpress.XtraBars
 {
     public class Bar : Component
     {
-        private readonly BarItemLinkCollection itemLinks = new BarItemLinkCollection();
+        private readonly BarItemLinkCollection itemLinks;
         private BarManager manager;
         private bool visible = true;
 

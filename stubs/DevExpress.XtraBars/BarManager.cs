@@ -2,6 +2,7 @@
 // bars and the items their links show.
 using System.Collections;
 using System.ComponentModel;
+using DevExpress.XtraBars.ViewInfo;
 namespace DevExpress.XtraBars
 {
     public class BarManager : Component
