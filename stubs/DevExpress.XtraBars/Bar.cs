@@ -2,6 +2,7 @@
 // manager, holding links to the manager's items.
 using System;
 using System.ComponentModel;
+using DevExpress.Utils.Serializing;
 namespace DevExpress.XtraBars
 {
     public class Bar : Component
@@ -12,9 +13,10 @@ namespace DevExpress.XtraBars
 
         public Bar()
         {
+            itemLinks = new BarItemLinkCollection(this);
         }
 
-        public Bar(BarManager manager)
+        public Bar(BarManager manager) : this()
         {
             Manager = manager;
         }
@@ -42,8 +44,10 @@ namespace DevExpress.XtraBars
             }
         }
 
+        [XtraSerializableProperty]
         public string BarName { get; set; }
 
+        [XtraSerializableProperty]
         public string Text { get; set; }
 
         public BarItemLinkCollection ItemLinks
@@ -51,6 +55,7 @@ namespace DevExpress.XtraBars
             get { return itemLinks; }
         }
 
+        [XtraSerializableProperty]
         public virtual bool Visible
         {
             get { return visible; }
@@ -68,10 +73,7 @@ namespace DevExpress.XtraBars
 
         public BarItemLink AddItem(BarItem item)
         {
-            BarItemLink link = item.CreateLinkCore(itemLinks, this);
-            item.Links.InternalAdd(link);
-            itemLinks.Add(link);
-            return link;
+            return itemLinks.Add(item);
         }
 
         public void RemoveLink(BarItemLink link)

@@ -2,6 +2,8 @@
 // bars and the items their links show.
 using System.Collections;
 using System.ComponentModel;
+using System.Windows.Forms;
+using DevExpress.Utils.Serializing;
 using DevExpress.XtraBars.ViewInfo;
 namespace DevExpress.XtraBars
 {
@@ -9,6 +11,7 @@ namespace DevExpress.XtraBars
     {
         private readonly ArrayList items = new ArrayList();
         private readonly ArrayList bars = new ArrayList();
+        private readonly Hashtable popupContextMenus = new Hashtable();
 
         public BarManager()
         {
@@ -25,34 +28,78 @@ namespace DevExpress.XtraBars
             get { return items; }
         }
 
+        [XtraSerializableProperty]
         public ArrayList Bars
         {
             get { return bars; }
         }
 
-        public virtual System.Windows.Forms.Control Form { get; set; }
+        public virtual Control Form { get; set; }
 
         public object DockManager { get; set; }
 
-        // Writes the manager's bars and the captions of their links as XML.
+        public BarAndDockingController Controller { get; set; }
+
+        // The dock controls (top, bottom, left, right areas) that the bars sit in.
+        public ArrayList DockControls { get; } = new ArrayList();
+
+        public bool DockingEnabled { get; set; } = true;
+
+        // The largest item id given out; a new item gets the next one.
+        public int MaxItemId { get; set; }
+
+        public BarSelectionInfo SelectionInfo { get; } = new BarSelectionInfo();
+
+        public int GetNewItemId()
+        {
+            return ++MaxItemId;
+        }
+
+        // The popup menu that right-clicking the control shows; null shows none.
+        public void SetPopupContextMenu(Control control, object menu)
+        {
+            if (menu == null)
+            {
+                popupContextMenus.Remove(control);
+            }
+            else
+            {
+                popupContextMenus[control] = menu;
+            }
+        }
+
+        public object GetPopupContextMenu(Control control)
+        {
+            return popupContextMenus[control];
+        }
+
+        // Runs the item whose caption has the key as its accelerator (the letter after '&'); returns
+        // whether one did.
+        public bool ProcessLinkAccelerator(Keys keyCode)
+        {
+            char key = char.ToUpperInvariant((char)(keyCode & Keys.KeyCode));
+            foreach (BarItem item in items)
+            {
+                string caption = item.Caption;
+                int amp = caption == null ? -1 : caption.IndexOf('&');
+                if (amp >= 0 && amp + 1 < caption.Length && char.ToUpperInvariant(caption[amp + 1]) == key && item.Enabled)
+                {
+                    item.PerformClick();
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        // Writes the manager's layout (its bars and their links) as XML.
         public virtual void SaveLayoutToXml(string xmlFile)
         {
-            using (System.Xml.XmlWriter writer = System.Xml.XmlWriter.Create(xmlFile, new System.Xml.XmlWriterSettings { Indent = true }))
-            {
-                writer.WriteStartElement("Bars");
-                foreach (Bar bar in bars)
-                {
-                    writer.WriteStartElement("Bar");
-                    writer.WriteAttributeString("Name", bar.BarName ?? "");
-                    writer.WriteAttributeString("Visible", bar.Visible.ToString());
-                    foreach (BarItemLink link in bar.ItemLinks)
-                    {
-                        writer.WriteElementString("Link", link.Item == null ? "" : link.Item.Caption);
-                    }
-                    writer.WriteEndElement();
-                }
-                writer.WriteEndElement();
-            }
+            SaveLayoutCore(new XmlXtraSerializer(), xmlFile);
+        }
+
+        protected void SaveLayoutCore(XtraSerializer serializer, object path)
+        {
+            serializer.SerializeObject(this, path, "BarManager");
         }
     }
 }
