@@ -1,8 +1,41 @@
 // Stands in for the DevExpress control library (no registry serves it): a bar item that shows an in-place
-// editor.
+// editor, made from its repository item.
+using System;
+using DevExpress.XtraEditors.Repository;
 namespace DevExpress.XtraBars
 {
     public class BarEditItem : BarItem
     {
+        private object editValue;
+
+        public BarEditItem()
+        {
+        }
+
+        public BarEditItem(BarManager manager, RepositoryItem edit) : base(manager)
+        {
+            Edit = edit;
+        }
+
+        public event EventHandler EditValueChanged;
+
+        // The settings of the editor the links show.
+        public RepositoryItem Edit { get; set; }
+
+        public int EditWidth { get; set; } = 100;
+
+        public virtual object EditValue
+        {
+            get { return editValue; }
+            set
+            {
+                if (Equals(editValue, value))
+                {
+                    return;
+                }
+                editValue = value;
+                EditValueChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
     }
 }

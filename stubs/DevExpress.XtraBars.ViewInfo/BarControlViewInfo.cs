@@ -1,0 +1,36 @@
+// Stands in for the DevExpress control library (no registry serves it): the layout of a bar control: the
+// rectangles of its links.
+using System.Collections;
+using System.Drawing;
+namespace DevExpress.XtraBars.ViewInfo
+{
+    public class BarControlViewInfo
+    {
+        public BarControlViewInfo(BarDrawParameters parameters, Controls.CustomControl barControl)
+        {
+            DrawParameters = parameters;
+            BarControl = barControl;
+        }
+
+        public BarDrawParameters DrawParameters { get; }
+
+        public Controls.CustomControl BarControl { get; }
+
+        public ArrayList Links { get; } = new ArrayList();
+
+        public Rectangle Bounds { get; set; }
+
+        // Lays the link infos out left to right inside the rectangle.
+        public virtual void CalcViewInfo(Graphics g, object sourceObject, Rectangle r)
+        {
+            Bounds = r;
+            int x = r.X;
+            foreach (BarLinkViewInfo link in Links)
+            {
+                Size size = link.CalcLinkSize(g, sourceObject);
+                link.CalcViewInfo(g, sourceObject, new Rectangle(x, r.Y, size.Width, r.Height));
+                x += size.Width;
+            }
+        }
+    }
+}
