@@ -20,6 +20,12 @@ namespace DevExpress.XtraBars.ViewInfo
 
         public Rectangle Bounds { get; set; }
 
+        // The space between the bar's bounds and its links on that side.
+        protected virtual int CalcContentIndent(BarIndent indent)
+        {
+            return 2;
+        }
+
         // Lays the link infos out left to right inside the rectangle.
         public virtual void CalcViewInfo(Graphics g, object sourceObject, Rectangle r)
         {

@@ -17,6 +17,12 @@ namespace DevExpress.XtraBars.ViewInfo
 
         public Rectangle Bounds { get; set; }
 
+        // The space between the link's bounds and its content on that side.
+        protected virtual int CalcLinkIndent(BarIndent indent)
+        {
+            return 2;
+        }
+
         public virtual Size GlyphSize
         {
             get { return new Size(16, 16); }

@@ -1,0 +1,13 @@
+// Stands in for the DevExpress control library (no registry serves it): the side of a link on which it
+// draws no border.
+namespace DevExpress.XtraBars.ViewInfo
+{
+    public enum BarLinkEmptyBorder
+    {
+        None,
+        Up,
+        Down,
+        Left,
+        Right
+    }
+}
