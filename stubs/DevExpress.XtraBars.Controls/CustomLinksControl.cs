@@ -9,5 +9,8 @@ namespace DevExpress.XtraBars.Controls
         }
 
         public BarItemLinks Links { get; }
+
+        // The state links are drawn in when nothing else applies.
+        public BarLinkState DefaultLinkState { get; set; }
     }
 }

@@ -1,0 +1,11 @@
+// Stands in for the DevExpress control library (no registry serves it): a link of the quick customization
+// menu.
+namespace DevExpress.XtraBars.InternalItems
+{
+    public class BarQMenuCustomizationItemLink : DevExpress.XtraBars.BarButtonItemLink
+    {
+        public BarQMenuCustomizationItemLink(DevExpress.XtraBars.BarItemLinks links, DevExpress.XtraBars.BarItem item, object linkedObject) : base(links, item, linkedObject)
+        {
+        }
+    }
+}

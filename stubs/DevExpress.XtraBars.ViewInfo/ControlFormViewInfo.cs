@@ -1,0 +1,62 @@
+// Stands in for the DevExpress control library (no registry serves it): the layout of a control form:
+// border, title bar and the contained control.
+using System.Drawing;
+using DevExpress.XtraBars.Forms;
+using DevExpress.XtraBars.Objects;
+namespace DevExpress.XtraBars.ViewInfo
+{
+    public class ControlFormViewInfo
+    {
+        private TitleBarEl titleBar;
+
+        public ControlFormViewInfo(BarDrawParameters parameters, ControlForm controlForm)
+        {
+            DrawParameters = parameters;
+            ControlForm = controlForm;
+        }
+
+        public BarDrawParameters DrawParameters { get; }
+
+        public ControlForm ControlForm { get; }
+
+        public BarManager Manager
+        {
+            get { return ControlForm == null ? null : ControlForm.Manager; }
+        }
+
+        public virtual bool IsShowCaption
+        {
+            get { return false; }
+        }
+
+        public TitleBarEl TitleBar
+        {
+            get { return titleBar ?? (titleBar = CreateTitleBarInstance()); }
+        }
+
+        public virtual TitleBarEl CreateTitleBarInstance()
+        {
+            return new TitleBarEl(Manager);
+        }
+
+        protected virtual Size CalcBorderSize()
+        {
+            return new Size(1, 1);
+        }
+
+        protected virtual int CalcContentIndent(BarIndent indent)
+        {
+            return 0;
+        }
+
+        // The least size: the borders, the caption when shown, and the indents.
+        public virtual Size CalcMinSize()
+        {
+            Size border = CalcBorderSize();
+            int caption = IsShowCaption ? TitleBar.Font.Height + 4 : 0;
+            return new Size(
+                2 * border.Width + CalcContentIndent(BarIndent.Left) + CalcContentIndent(BarIndent.Right),
+                2 * border.Height + caption + CalcContentIndent(BarIndent.Top) + CalcContentIndent(BarIndent.Bottom));
+        }
+    }
+}
