@@ -16,6 +16,128 @@ namespace DevExpress.XtraBars.Controls
 
         public BarManager Manager { get; set; }
 
+        public virtual bool IsVertical
+        {
+            get { return false; }
+        }
+
+        public virtual bool IsMultiLine
+        {
+            get { return false; }
+        }
+
+        public virtual bool IsSubMenu
+        {
+            get { return false; }
+        }
+
+        // The link whose sub-menu or popup this control shows; null for a bar.
+        public virtual BarItemLink OwnerLink
+        {
+            get { return null; }
+            set { }
+        }
+
+        public virtual object PopupCreator
+        {
+            get { return null; }
+            set { }
+        }
+
+        public virtual System.Drawing.Rectangle PopupOwnerRectangle
+        {
+            get { return System.Drawing.Rectangle.Empty; }
+        }
+
+        public virtual int MenuBarWidth
+        {
+            get { return 0; }
+            set { }
+        }
+
+        public virtual bool CanCloseByTimer
+        {
+            get { return false; }
+        }
+
+        protected virtual bool CanUseBackImage
+        {
+            get { return false; }
+        }
+
+        protected virtual bool IsAllowShowMenusOnRightClick
+        {
+            get { return true; }
+        }
+
+        protected virtual void Init()
+        {
+        }
+
+        public virtual bool IsNeededKey(KeyEventArgs e)
+        {
+            return false;
+        }
+
+        public virtual bool CanHighlight(BarItemLink link)
+        {
+            return link != null && link.Item != null && link.Item.Enabled;
+        }
+
+        // Whether the highlight must stay on the current link instead of moving to the new one.
+        public virtual bool LockHighlight(BarItemLink newLink)
+        {
+            return false;
+        }
+
+        public virtual bool ShouldCloseOnLostFocus(Control newFocus)
+        {
+            return newFocus != this;
+        }
+
+        public virtual bool ShouldCloseOnOuterClick(MouseInfoArgs e)
+        {
+            return true;
+        }
+
+        public virtual System.Drawing.Size CalcMinWidth()
+        {
+            return new System.Drawing.Size(MinimumSize.Width, Height);
+        }
+
+        public virtual System.Drawing.Size CalcSize(int width)
+        {
+            return new System.Drawing.Size(width, Height);
+        }
+
+        public virtual void DoSetVisible(bool newVisible)
+        {
+            Visible = newVisible;
+        }
+
+        public virtual void RaisePaintMenuBar(BarCustomDrawEventArgs e)
+        {
+        }
+
+        protected virtual void RaiseSchemeChanged()
+        {
+            UpdateBackground();
+        }
+
+        protected virtual void UpdateVisibleLinks()
+        {
+        }
+
+        public virtual void UpdateBackground()
+        {
+            Invalidate();
+        }
+
+        public virtual void UpdateViewInfo()
+        {
+            Invalidate();
+        }
+
         public virtual void LayoutChanged()
         {
             PerformLayout();

@@ -1,14 +1,16 @@
-// Stands in for the DevExpress control library (no registry serves it): the parts of a link that a point
-// can hit.
+// Stands in for the DevExpress control library (no registry serves it): the parts of a link (bounds,
+// glyph, caption, selection, drop-down arrow); a link draws a set of them.
+using System;
 namespace DevExpress.XtraBars.ViewInfo
 {
+    [Flags]
     public enum BarLinkParts
     {
-        None,
-        Bounds,
-        Glyph,
-        Caption,
-        Select,
-        OpenArrow
+        None = 0,
+        Bounds = 1,
+        Glyph = 2,
+        Caption = 4,
+        Select = 8,
+        OpenArrow = 16
     }
 }

@@ -1,10 +1,13 @@
-// Stands in for the DevExpress control library (no registry serves it): the layout of one link: its
-// bounds, glyph and caption.
+// Stands in for the DevExpress control library (no registry serves it): the layout of one link: its state,
+// the parts it draws, its size in a bar (horizontal or vertical) or in a menu.
 using System.Drawing;
+using System.Windows.Forms;
 namespace DevExpress.XtraBars.ViewInfo
 {
     public class BarLinkViewInfo
     {
+        protected BarLinkParts drawParts;
+
         public BarLinkViewInfo(BarDrawParameters parameters, BarItemLink link)
         {
             DrawParameters = parameters;
@@ -17,21 +20,34 @@ namespace DevExpress.XtraBars.ViewInfo
 
         public Rectangle Bounds { get; set; }
 
-        // The space between the link's bounds and its content on that side.
-        protected virtual int CalcLinkIndent(BarIndent indent)
-        {
-            return 2;
-        }
+        public BarLinkState LinkState { get; private set; }
+
+        // Whether the link stands in a menu (drawn as a menu row) rather than in a bar.
+        public bool IsLinkInMenu { get; set; }
+
+        public bool IsVertical { get; set; }
+
+        // The point the mouse is at, in the bar's coordinates.
+        public Point MousePosition { get; private set; }
 
         public virtual Size GlyphSize
         {
             get { return new Size(16, 16); }
         }
 
-        // Whether the link's glyph is drawn lighter when it is not highlighted.
         public virtual bool AllowDrawLighter
         {
             get { return true; }
+        }
+
+        public virtual bool IsDrawAnyGlyph
+        {
+            get { return Link != null && Link.Item != null && Link.Item.Glyph != null; }
+        }
+
+        public bool IsDrawPart(BarLinkParts part)
+        {
+            return (drawParts & part) != 0;
         }
 
         public virtual Image GetLinkImage(BarLinkState state)
@@ -39,18 +55,148 @@ namespace DevExpress.XtraBars.ViewInfo
             return Link == null || Link.Item == null ? null : Link.Item.Glyph;
         }
 
-        // The size of the glyph and caption side by side, with a small margin.
+        public virtual bool CanDrawAs(BarLinkState state)
+        {
+            return true;
+        }
+
+        protected virtual int CalcLinkIndent(BarIndent indent)
+        {
+            return 2;
+        }
+
+        // Normal, or Disabled for a disabled item, or Highlighted under the manager's highlighted link.
+        protected virtual BarLinkState CalcLinkState()
+        {
+            if (Link == null || Link.Item == null)
+            {
+                return BarLinkState.Normal;
+            }
+            if (!Link.Item.Enabled)
+            {
+                return BarLinkState.Disabled;
+            }
+            BarManager manager = Link.Manager;
+            if (manager != null && manager.SelectionInfo.HighlightedLink == Link)
+            {
+                return BarLinkState.Highlighted;
+            }
+            return BarLinkState.Normal;
+        }
+
+        // The state the link is drawn in.
+        public virtual BarLinkState CalcRealPaintState()
+        {
+            return CanDrawAs(LinkState) ? LinkState : BarLinkState.Normal;
+        }
+
+        // Recomputes the state and the parts to draw.
+        public virtual void UpdateLinkInfo(object sourceObject)
+        {
+            LinkState = CalcLinkState();
+            drawParts = BarLinkParts.Bounds | BarLinkParts.Select;
+            if (IsDrawAnyGlyph)
+            {
+                drawParts |= BarLinkParts.Glyph;
+            }
+            if (!string.IsNullOrEmpty(Link == null ? null : Link.Caption))
+            {
+                drawParts |= BarLinkParts.Caption;
+            }
+        }
+
+        public virtual void UpdateViewInfo(Point mousePosition)
+        {
+            MousePosition = mousePosition;
+            UpdateLinkInfo(null);
+        }
+
+        protected virtual Size CalcCaptionSize(Graphics g)
+        {
+            string caption = Link == null ? null : Link.Caption;
+            return string.IsNullOrEmpty(caption) ? Size.Empty : TextRenderer.MeasureText(g, caption, Control.DefaultFont);
+        }
+
+        protected virtual Size CalcRealCaptionSize(Graphics g)
+        {
+            return IsDrawPart(BarLinkParts.Caption) ? CalcCaptionSize(g) : Size.Empty;
+        }
+
+        protected virtual int CalcLinkContentsHeight(Graphics g)
+        {
+            return System.Math.Max(IsDrawPart(BarLinkParts.Glyph) ? GlyphSize.Height : 0, CalcRealCaptionSize(g).Height);
+        }
+
+        protected virtual Size CalcLinkHorizontalSize(Graphics g, object sourceObject)
+        {
+            int glyph = IsDrawPart(BarLinkParts.Glyph) ? GlyphSize.Width : 0;
+            Size caption = CalcRealCaptionSize(g);
+            int gap = glyph > 0 && caption.Width > 0 ? 2 : 0;
+            return new Size(
+                CalcLinkIndent(BarIndent.Left) + glyph + gap + caption.Width + CalcLinkIndent(BarIndent.Right),
+                CalcLinkIndent(BarIndent.Top) + CalcLinkContentsHeight(g) + CalcLinkIndent(BarIndent.Bottom));
+        }
+
+        // A vertical bar turns the caption away: a link is as wide as the bar and as high as its glyph.
+        protected virtual Size CalcLinkVerticalSize(Graphics g, object sourceObject)
+        {
+            int glyph = IsDrawPart(BarLinkParts.Glyph) ? GlyphSize.Height : CalcRealCaptionSize(g).Width;
+            return new Size(
+                CalcLinkIndent(BarIndent.Left) + GlyphSize.Width + CalcLinkIndent(BarIndent.Right),
+                CalcLinkIndent(BarIndent.Top) + glyph + CalcLinkIndent(BarIndent.Bottom));
+        }
+
+        protected virtual int CalcLinkInMenuHeight(Graphics g, object sourceObject)
+        {
+            return CalcLinkIndent(BarIndent.Top) + System.Math.Max(GlyphSize.Height, CalcRealCaptionSize(g).Height) + CalcLinkIndent(BarIndent.Bottom);
+        }
+
         public virtual Size CalcLinkSize(Graphics g, object sourceObject)
         {
-            Size glyph = GlyphSize;
-            string caption = Link == null ? null : Link.Caption;
-            Size text = string.IsNullOrEmpty(caption) ? Size.Empty : System.Windows.Forms.TextRenderer.MeasureText(g, caption, System.Windows.Forms.Control.DefaultFont);
-            return new Size(glyph.Width + text.Width + 6, System.Math.Max(glyph.Height, text.Height) + 6);
+            UpdateLinkInfo(sourceObject);
+            if (IsLinkInMenu)
+            {
+                Size caption = CalcRealCaptionSize(g);
+                return new Size(GlyphSize.Width + caption.Width + 4 * CalcLinkIndent(BarIndent.Left), CalcLinkInMenuHeight(g, sourceObject));
+            }
+            return IsVertical ? CalcLinkVerticalSize(g, sourceObject) : CalcLinkHorizontalSize(g, sourceObject);
+        }
+
+        protected virtual void CalcHorizontalViewInfo(Graphics g, object sourceObject, Rectangle r)
+        {
+            Bounds = r;
+        }
+
+        protected virtual void CalcVerticalViewInfo(Graphics g, object sourceObject, Rectangle r)
+        {
+            Bounds = r;
+        }
+
+        protected virtual void CalcInMenuViewInfo(Graphics g, object sourceObject, Rectangle r)
+        {
+            Bounds = r;
         }
 
         public virtual void CalcViewInfo(Graphics g, object sourceObject, Rectangle r)
         {
-            Bounds = r;
+            if (IsLinkInMenu)
+            {
+                CalcInMenuViewInfo(g, sourceObject, r);
+            }
+            else if (IsVertical)
+            {
+                CalcVerticalViewInfo(g, sourceObject, r);
+            }
+            else
+            {
+                CalcHorizontalViewInfo(g, sourceObject, r);
+            }
+        }
+
+        // Widens the link to the menu's width.
+        public virtual void UpdateLinkWidthInSubMenu(int linkWidth)
+        {
+            Bounds = new Rectangle(Bounds.X, Bounds.Y, linkWidth, Bounds.Height);
         }
     }
 }

@@ -29,6 +29,30 @@ namespace DevExpress.XtraBars.ViewInfo
             get { return false; }
         }
 
+        public virtual bool IsShowShadow
+        {
+            get { return false; }
+        }
+
+        public Rectangle Bounds { get; private set; }
+
+        // The caption of the title bar: the text of the form.
+        protected virtual string GetCaptionText()
+        {
+            return ControlForm == null ? "" : ControlForm.Text;
+        }
+
+        public virtual void CalcViewInfo(Graphics g, object sourceObject, Rectangle r)
+        {
+            Bounds = r;
+            if (IsShowCaption)
+            {
+                TitleBar.Text = GetCaptionText();
+                Size border = CalcBorderSize();
+                TitleBar.Bounds = new Rectangle(r.X + border.Width, r.Y + border.Height, r.Width - 2 * border.Width, TitleBar.Font.Height + 4);
+            }
+        }
+
         public TitleBarEl TitleBar
         {
             get { return titleBar ?? (titleBar = CreateTitleBarInstance()); }
