@@ -1,5 +1,6 @@
 // Stands in for the DevExpress control library (no registry serves it): one appearance of a bar item in a
 // bar or menu.
+using System.Drawing;
 namespace DevExpress.XtraBars
 {
     public class BarItemLink
@@ -28,9 +29,39 @@ namespace DevExpress.XtraBars
 
         public bool Visible { get; set; } = true;
 
+        // Whether the link's sub-menu or popup is open.
+        public bool Opened { get; set; }
+
         public virtual string Caption
         {
             get { return Item == null ? null : Item.Caption; }
+        }
+
+        public bool IsImageExist
+        {
+            get { return Item != null && Item.Glyph != null; }
+        }
+
+        public virtual bool IsLargeImageExist
+        {
+            get { return false; }
+        }
+
+        // Whether a separator is drawn before the link.
+        protected virtual bool IsStartGroup
+        {
+            get { return BeginGroup; }
+        }
+
+        protected virtual StringAlignment Alignment
+        {
+            get { return StringAlignment.Near; }
+        }
+
+        // The rectangle a popup of the link opens beside, from the link's screen rectangle.
+        protected virtual Rectangle CalcLinkOwnerRect(Rectangle sourceRect)
+        {
+            return sourceRect;
         }
 
         public virtual void AssignCore(LinkPersistInfo info)

@@ -10,6 +10,18 @@ namespace DevExpress.XtraBars
             get { return (LinkPersistInfo)List[index]; }
         }
 
+        // Forgets the saved state of the link's item.
+        public void RemoveLink(BarItemLink link)
+        {
+            for (int i = List.Count - 1; i >= 0; i--)
+            {
+                if (((LinkPersistInfo)List[i]).Item == link.Item)
+                {
+                    List.RemoveAt(i);
+                }
+            }
+        }
+
         public int Add(LinkPersistInfo info)
         {
             return List.Add(info);
