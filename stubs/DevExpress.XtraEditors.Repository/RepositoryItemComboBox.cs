@@ -12,13 +12,17 @@ namespace DevExpress.XtraEditors.Repository
 
         public ComboBoxItemCollection Items { get; } = new ComboBoxItemCollection();
 
+        // Whether typing completes the text from the items.
+        public bool AutoComplete { get; set; } = true;
+
         public override void Assign(RepositoryItem item)
         {
             base.Assign(item);
             RepositoryItemComboBox source = item as RepositoryItemComboBox;
             if (source != null)
             {
-                Items.Clear();
+                AutoComplete = source.AutoComplete;
+            Items.Clear();
                 foreach (object each in source.Items)
                 {
                     Items.Add(each);
