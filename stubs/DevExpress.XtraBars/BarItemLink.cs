@@ -3,7 +3,7 @@
 using System.Drawing;
 namespace DevExpress.XtraBars
 {
-    public class BarItemLink
+    public class BarItemLink : System.IDisposable
     {
         public BarItemLink(BarItemLinks links, BarItem item, object linkedObject)
         {
@@ -62,6 +62,19 @@ namespace DevExpress.XtraBars
         protected virtual Rectangle CalcLinkOwnerRect(Rectangle sourceRect)
         {
             return sourceRect;
+        }
+
+        // Takes the link out of its collection and out of its item's links.
+        public void Dispose()
+        {
+            if (Links != null)
+            {
+                Links.Remove(this);
+            }
+            if (Item != null)
+            {
+                Item.Links.Remove(this);
+            }
         }
 
         public virtual void AssignCore(LinkPersistInfo info)

@@ -91,6 +91,65 @@ namespace DevExpress.XtraBars
             return false;
         }
 
+        private BarItemLink pressedLink;
+        private int updateCount;
+
+        public event ShortcutItemClickEventHandler ShortcutItemClick;
+
+        public event HighlightedLinkChangedEventHandler PressedLinkChanged;
+
+        public DevExpress.Utils.ToolTipController ToolTipController { get; set; }
+
+        // Whether the user may change the bars (add, remove, move links).
+        public bool AllowCustomization { get; set; } = true;
+
+        public bool IsUpdateLocked
+        {
+            get { return updateCount > 0; }
+        }
+
+        public void BeginUpdate()
+        {
+            updateCount++;
+        }
+
+        public void EndUpdate()
+        {
+            if (updateCount > 0)
+            {
+                updateCount--;
+            }
+        }
+
+        // The link being pressed; a change tells the PressedLinkChanged handlers.
+        public BarItemLink PressedLink
+        {
+            get { return pressedLink; }
+            set
+            {
+                if (pressedLink == value)
+                {
+                    return;
+                }
+                BarItemLink prev = pressedLink;
+                pressedLink = value;
+                PressedLinkChanged?.Invoke(this, new HighlightedLinkChangedEventArgs(value, prev));
+            }
+        }
+
+        // Runs the item of a shortcut unless a ShortcutItemClick handler cancels; returns whether it ran.
+        public bool RunShortcut(BarItem item, object shortcut)
+        {
+            ShortcutItemClickEventArgs e = new ShortcutItemClickEventArgs(item, item.Links.Count > 0 ? item.Links[0] : null, shortcut);
+            ShortcutItemClick?.Invoke(this, e);
+            if (e.Cancel || !item.Enabled)
+            {
+                return false;
+            }
+            item.PerformClick();
+            return true;
+        }
+
         // Writes the manager's layout (its bars and their links) as XML.
         public virtual void SaveLayoutToXml(string xmlFile)
         {
