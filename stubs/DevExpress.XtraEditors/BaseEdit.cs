@@ -63,6 +63,8 @@ namespace DevExpress.XtraEditors
             }
         }
 
+        public InplaceType InplaceType { get; set; }
+
         public virtual bool IsNeedFocus
         {
             get { return true; }
