@@ -10,10 +10,17 @@ namespace DevExpress.XtraEditors.Repository
             get { return "ComboBoxEdit"; }
         }
 
+        public event System.EventHandler SelectedItemChanged;
+
         public ComboBoxItemCollection Items { get; } = new ComboBoxItemCollection();
 
         // Whether typing completes the text from the items.
         public bool AutoComplete { get; set; } = true;
+
+        public void RaiseSelectedItemChanged()
+        {
+            SelectedItemChanged?.Invoke(this, System.EventArgs.Empty);
+        }
 
         public override void Assign(RepositoryItem item)
         {

@@ -15,6 +15,7 @@ namespace DevExpress.XtraEditors
             box.SelectedIndexChanged += (s, e) =>
             {
                 EditValueCore = box.SelectedItem;
+            Properties.RaiseSelectedItemChanged();
                 SelectedIndexChanged?.Invoke(this, EventArgs.Empty);
             };
         }
