@@ -26,6 +26,50 @@ namespace DevExpress.Utils.Serializing
             }
         }
 
+        protected override IXtraPropertyCollection DeserializeCore(object path, string appName)
+        {
+            XmlDocument document = new XmlDocument();
+            Stream stream = path as Stream;
+            if (stream != null)
+            {
+                document.Load(stream);
+            }
+            else if (File.Exists(path.ToString()))
+            {
+                document.Load(path.ToString());
+            }
+            else
+            {
+                return null;
+            }
+            return document.DocumentElement == null ? null : ReadLevel(document.DocumentElement);
+        }
+
+        // Reads the property elements of one level, with the items nested in them.
+        private static XtraPropertyCollection ReadLevel(XmlElement parent)
+        {
+            XtraPropertyCollection result = new XtraPropertyCollection();
+            foreach (XmlNode node in parent.ChildNodes)
+            {
+                XmlElement element = node as XmlElement;
+                if (element == null || element.Name != "property")
+                {
+                    continue;
+                }
+                bool isKey = element.GetAttribute("iskey") == "true";
+                XtraPropertyInfo info = new XtraPropertyInfo(element.GetAttribute("name"), typeof(string), isKey ? null : element.InnerText);
+                if (isKey)
+                {
+                    foreach (XtraPropertyInfo child in ReadLevel(element))
+                    {
+                        info.ChildProperties.Add(child);
+                    }
+                }
+                result.Add(info);
+            }
+            return result;
+        }
+
         // Writes one level: a property element per property, its items nested inside.
         protected virtual void SerializeLevelCore(XmlWriter tw, IXtraPropertyCollection props)
         {

@@ -22,6 +22,58 @@ namespace DevExpress.Utils.Serializing
 
         protected abstract void SerializeCore(object path, string appName, IXtraPropertyCollection props);
 
+        // Reads the properties saved at the path back into the object; false when nothing was read.
+        public bool DeserializeObject(object obj, object path, string appName)
+        {
+            if (obj == null || path == null)
+            {
+                return false;
+            }
+            IXtraPropertyCollection props = DeserializeCore(path, appName);
+            if (props == null)
+            {
+                return false;
+            }
+            ApplyProperties(obj, props);
+            return true;
+        }
+
+        protected abstract IXtraPropertyCollection DeserializeCore(object path, string appName);
+
+        // Sets the marked, writable properties from their saved text; the items of a saved
+        // collection go to the object's items in the same order.
+        public static void ApplyProperties(object obj, IXtraPropertyCollection props)
+        {
+            foreach (XtraPropertyInfo info in props)
+            {
+                PropertyInfo property = obj.GetType().GetProperty(info.Name, BindingFlags.Public | BindingFlags.Instance);
+                if (property == null || property.GetIndexParameters().Length > 0 || Attribute.GetCustomAttribute(property, typeof(XtraSerializablePropertyAttribute)) == null)
+                {
+                    continue;
+                }
+                if (info.HasChildren)
+                {
+                    IList items = property.GetValue(obj, null) as IList;
+                    if (items == null)
+                    {
+                        continue;
+                    }
+                    for (int i = 0; i < info.ChildProperties.Count && i < items.Count; i++)
+                    {
+                        if (items[i] != null)
+                        {
+                            ApplyProperties(items[i], info.ChildProperties[i].ChildProperties);
+                        }
+                    }
+                }
+                else if (property.CanWrite && info.Value is string)
+                {
+                    TypeConverter converter = TypeDescriptor.GetConverter(property.PropertyType);
+                    property.SetValue(obj, converter.ConvertFromInvariantString((string)info.Value), null);
+                }
+            }
+        }
+
         // The marked, visible properties of the object; a collection property gets one child per item.
         public static XtraPropertyCollection GetProperties(object obj)
         {

@@ -45,6 +45,12 @@ namespace DevExpress.XtraBars
 
         public bool DockingEnabled { get; set; } = true;
 
+        // The images of the items (an ImageList).
+        public object Images { get; set; }
+
+        // Whether menus show all their items at once rather than the recently used ones first.
+        public bool ShowFullMenus { get; set; }
+
         // The largest item id given out; a new item gets the next one.
         public int MaxItemId { get; set; }
 
@@ -154,6 +160,27 @@ namespace DevExpress.XtraBars
         public virtual void SaveLayoutToXml(string xmlFile)
         {
             SaveLayoutCore(new XmlXtraSerializer(), xmlFile);
+        }
+
+        public void SaveToStream(System.IO.Stream stream)
+        {
+            SaveLayoutCore(new XmlXtraSerializer(), stream);
+        }
+
+        // Reads a layout saved by SaveLayoutToXml back into the bars.
+        public virtual void RestoreLayoutFromXml(string xmlFile)
+        {
+            RestoreLayoutCore(new XmlXtraSerializer(), xmlFile);
+        }
+
+        public void RestoreFromStream(System.IO.Stream stream)
+        {
+            RestoreLayoutCore(new XmlXtraSerializer(), stream);
+        }
+
+        protected void RestoreLayoutCore(XtraSerializer serializer, object path)
+        {
+            serializer.DeserializeObject(this, path, "BarManager");
         }
 
         protected void SaveLayoutCore(XtraSerializer serializer, object path)
