@@ -1,0 +1,89 @@
+// Stands in for the DevExpress control library (no registry serves it): one appearance of a bar item in a
+// bar or menu.
+using System.Drawing;
+namespace DevExpress.XtraBars
+{
+    public class BarItemLink : System.IDisposable
+    {
+        public BarItemLink(BarItemLinks links, BarItem item, object linkedObject)
+        {
+            Links = links;
+            Item = item;
+            LinkedObject = linkedObject;
+        }
+
+        public BarItem Item { get; }
+
+        // The collection the link stands in.
+        public BarItemLinks Links { get; }
+
+        // The bar, menu or container item that holds the link.
+        public object LinkedObject { get; }
+
+        public BarManager Manager
+        {
+            get { return Item == null ? null : Item.Manager; }
+        }
+
+        public bool BeginGroup { get; set; }
+
+        public bool Visible { get; set; } = true;
+
+        // Whether the link's sub-menu or popup is open.
+        public bool Opened { get; set; }
+
+        public virtual string Caption
+        {
+            get { return Item == null ? null : Item.Caption; }
+        }
+
+        public bool IsImageExist
+        {
+            get { return Item != null && Item.Glyph != null; }
+        }
+
+        public virtual bool IsLargeImageExist
+        {
+            get { return false; }
+        }
+
+        // Whether a separator is drawn before the link.
+        protected virtual bool IsStartGroup
+        {
+            get { return BeginGroup; }
+        }
+
+        protected virtual StringAlignment Alignment
+        {
+            get { return StringAlignment.Near; }
+        }
+
+        // The rectangle a popup of the link opens beside, from the link's screen rectangle.
+        protected virtual Rectangle CalcLinkOwnerRect(Rectangle sourceRect)
+        {
+            return sourceRect;
+        }
+
+        // Takes the link out of its collection and out of its item's links.
+        public void Dispose()
+        {
+            if (Links != null)
+            {
+                Links.Remove(this);
+            }
+            if (Item != null)
+            {
+                Item.Links.Remove(this);
+            }
+        }
+
+        public virtual void AssignCore(LinkPersistInfo info)
+        {
+            if (info != null)
+            {
+                BeginGroup = info.BeginGroup;
+                Visible = info.Visible;
+            }
+        }
+    }
+}

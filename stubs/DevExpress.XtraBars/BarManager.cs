@@ -1,0 +1,191 @@
+// Stands in for the DevExpress control library (no registry serves it): the component that owns a form's
+// bars and the items their links show.
+using System.Collections;
+using System.ComponentModel;
+using System.Windows.Forms;
+using DevExpress.Utils.Serializing;
+using DevExpress.XtraBars.ViewInfo;
+namespace DevExpress.XtraBars
+{
+    public class BarManager : Component
+    {
+        private readonly ArrayList items = new ArrayList();
+        private readonly ArrayList bars = new ArrayList();
+        private readonly Hashtable popupContextMenus = new Hashtable();
+
+        public BarManager()
+        {
+        }
+
+        public BarManager(IContainer container)
+        {
+            container.Add(this);
+        }
+
+        // Every item of the manager, in the order it was added.
+        public ArrayList Items
+        {
+            get { return items; }
+        }
+
+        [XtraSerializableProperty]
+        public ArrayList Bars
+        {
+            get { return bars; }
+        }
+
+        public virtual Control Form { get; set; }
+
+        public object DockManager { get; set; }
+
+        public BarAndDockingController Controller { get; set; }
+
+        // The dock controls (top, bottom, left, right areas) that the bars sit in.
+        public ArrayList DockControls { get; } = new ArrayList();
+
+        public bool DockingEnabled { get; set; } = true;
+
+        // The images of the items (an ImageList).
+        public object Images { get; set; }
+
+        // Whether menus show all their items at once rather than the recently used ones first.
+        public bool ShowFullMenus { get; set; }
+
+        // The largest item id given out; a new item gets the next one.
+        public int MaxItemId { get; set; }
+
+        public BarSelectionInfo SelectionInfo { get; } = new BarSelectionInfo();
+
+        public int GetNewItemId()
+        {
+            return ++MaxItemId;
+        }
+
+        // The popup menu that right-clicking the control shows; null shows none.
+        public void SetPopupContextMenu(Control control, object menu)
+        {
+            if (menu == null)
+            {
+                popupContextMenus.Remove(control);
+            }
+            else
+            {
+                popupContextMenus[control] = menu;
+            }
+        }
+
+        public object GetPopupContextMenu(Control control)
+        {
+            return popupContextMenus[control];
+        }
+
+        // Runs the item whose caption has the key as its accelerator (the letter after '&'); returns
+        // whether one did.
+        public bool ProcessLinkAccelerator(Keys keyCode)
+        {
+            char key = char.ToUpperInvariant((char)(keyCode & Keys.KeyCode));
+            foreach (BarItem item in items)
+            {
+                string caption = item.Caption;
+                int amp = caption == null ? -1 : caption.IndexOf('&');
+                if (amp >= 0 && amp + 1 < caption.Length && char.ToUpperInvariant(caption[amp + 1]) == key && item.Enabled)
+                {
+                    item.PerformClick();
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        private BarItemLink pressedLink;
+        private int updateCount;
+
+        public event ShortcutItemClickEventHandler ShortcutItemClick;
+
+        public event HighlightedLinkChangedEventHandler PressedLinkChanged;
+
+        public DevExpress.Utils.ToolTipController ToolTipController { get; set; }
+
+        // Whether the user may change the bars (add, remove, move links).
+        public bool AllowCustomization { get; set; } = true;
+
+        public bool IsUpdateLocked
+        {
+            get { return updateCount > 0; }
+        }
+
+        public void BeginUpdate()
+        {
+            updateCount++;
+        }
+
+        public void EndUpdate()
+        {
+            if (updateCount > 0)
+            {
+                updateCount--;
+            }
+        }
+
+        // The link being pressed; a change tells the PressedLinkChanged handlers.
+        public BarItemLink PressedLink
+        {
+            get { return pressedLink; }
+            set
+            {
+                if (pressedLink == value)
+                {
+                    return;
+                }
+                BarItemLink prev = pressedLink;
+                pressedLink = value;
+                PressedLinkChanged?.Invoke(this, new HighlightedLinkChangedEventArgs(value, prev));
+            }
+        }
+
+        // Runs the item of a shortcut unless a ShortcutItemClick handler cancels; returns whether it ran.
+        public bool RunShortcut(BarItem item, object shortcut)
+        {
+            ShortcutItemClickEventArgs e = new ShortcutItemClickEventArgs(item, item.Links.Count > 0 ? item.Links[0] : null, shortcut);
+            ShortcutItemClick?.Invoke(this, e);
+            if (e.Cancel || !item.Enabled)
+            {
+                return false;
+            }
+            item.PerformClick();
+            return true;
+        }
+
+        // Writes the manager's layout (its bars and their links) as XML.
+        public virtual void SaveLayoutToXml(string xmlFile)
+        {
+            SaveLayoutCore(new XmlXtraSerializer(), xmlFile);
+        }
+
+        public void SaveToStream(System.IO.Stream stream)
+        {
+            SaveLayoutCore(new XmlXtraSerializer(), stream);
+        }
+
+        // Reads a layout saved by SaveLayoutToXml back into the bars.
+        public virtual void RestoreLayoutFromXml(string xmlFile)
+        {
+            RestoreLayoutCore(new XmlXtraSerializer(), xmlFile);
+        }
+
+        public void RestoreFromStream(System.IO.Stream stream)
+        {
+            RestoreLayoutCore(new XmlXtraSerializer(), stream);
+        }
+
+        protected void RestoreLayoutCore(XtraSerializer serializer, object path)
+        {
+            serializer.DeserializeObject(this, path, "BarManager");
+        }
+
+        protected void SaveLayoutCore(XtraSerializer serializer, object path)
+        {
+            serializer.SerializeObject(this, path, "BarManager");
+        }
+    }
+}
