@@ -1,0 +1,57 @@
+using System;
+
+
+namespace Siemens.Welrator.Hmi.Utah.Common.Base
+{
+	/// <summary>
+	/// Names the HMI object types a property may refer to (';'-separated), with the editor and
+	/// type converter that pick them, the data a new object is initialised with and how a value is
+	/// validated.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Property, AllowMultiple = true, Inherited = true)]
+	public class ApplicableTypes : Attribute
+	{
+		public ApplicableTypes(string types)
+			: this(types, "", "", "", false)
+		{
+		}
+
+		public ApplicableTypes(string types, string editor, string typeConverter, string initData, bool isDefaultType)
+			: this(types, editor, typeConverter, initData, isDefaultType, false, ValidationStyle.Default)
+		{
+		}
+
+		public ApplicableTypes(string types, string editor, string typeConverter, string initData, bool isDefaultType, int propertyMode)
+			: this(types, editor, typeConverter, initData, isDefaultType, false, ValidationStyle.Default, propertyMode)
+		{
+		}
+
+		public ApplicableTypes(string types, string editor, string typeConverter, string initData, bool isDefaultType, bool createAllowed, ValidationStyle validationStyle)
+			: this(types, editor, typeConverter, initData, isDefaultType, createAllowed, validationStyle, 0)
+		{
+		}
+
+		public ApplicableTypes(string types, string editor, string typeConverter, string initData, bool isDefaultType, bool createAllowed, ValidationStyle validationStyle, int propertyMode)
+		{
+			this.Types = (types ?? "").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+			this.Editor = editor;
+			this.TypeConverter = typeConverter;
+			this.InitData = initData;
+			this.IsDefaultType = isDefaultType;
+			this.CreateAllowed = createAllowed;
+			this.ValidationStyle = validationStyle;
+			this.PropertyMode = propertyMode;
+		}
+
+		public string[] Types { get; }
+		public string Editor { get; }
+		public string TypeConverter { get; }
+		public string InitData { get; }
+		public bool IsDefaultType { get; }
+		public bool CreateAllowed { get; }
+		public ValidationStyle ValidationStyle { get; }
+		public int PropertyMode { get; }
+		public string InitialFilter { get; set; }
+		public string CustomDefinedPropertyName { get; set; }
+	}
+}

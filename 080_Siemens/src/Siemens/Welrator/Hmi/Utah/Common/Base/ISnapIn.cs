@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Hmi.Utah.Common.Base
+{
+	/// <summary>
+	/// A snap-in of the engineering: an editor or tool plugged into the frame.
+	/// </summary>
+	public interface ISnapIn
+	{
+	}
+}

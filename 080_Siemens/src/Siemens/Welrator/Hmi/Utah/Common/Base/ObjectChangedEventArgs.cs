@@ -1,0 +1,22 @@
+using System;
+
+
+namespace Siemens.Welrator.Hmi.Utah.Common.Base
+{
+	/// <summary>
+	/// A property of an object changed: the object, the property's name and its former value.
+	/// </summary>
+	public class ObjectChangedEventArgs : EventArgs
+	{
+		public ObjectChangedEventArgs(object changedObject, string propertyName, object oldValue)
+		{
+			this.Object = changedObject;
+			this.PropertyName = propertyName;
+			this.OldValue = oldValue;
+		}
+
+		public object Object { get; }
+		public string PropertyName { get; }
+		public object OldValue { get; }
+	}
+}
