@@ -1,0 +1,34 @@
+using System;
+using System.Windows.Forms;
+
+using Siemens.Welrator.Hmi.Utah.Common.Base;
+using Siemens.Welrator.Hmi.Utah.Framework.Resources;
+
+
+namespace Siemens.Welrator.Hmi.Utah.Framework
+{
+	/// <summary>
+	/// Creates, finds and releases the frame's resources (menus, tool bars, views) and the
+	/// context menus of snap-ins.
+	/// </summary>
+	public interface IResourceManager : ILoadable
+	{
+		IContext Context { get; }
+		IContext ProjectContext { get; }
+		Form MainFrame { get; }
+		IResource CreateResource(IContext commandContext, object caller);
+		IResource GetCommandResource(string commandID);
+		IResource GetResource(IResource resSet, string resourceName);
+		IResource GetResourceSet(Type destinationID);
+		Type GetResourceType(string resourceName, Type destinationID);
+		IContextMenuResource CreateContextMenuForInstance(Type snapInType);
+		IContextMenuResource CreateContextMenuForType(Type snapInType);
+		IContextMenuResource CreateEmptyContextMenu();
+		bool IsGlobalCommand(string intName);
+		void ReleaseAllResources();
+		void ReleaseResource(string iD);
+		bool RemoveFromResourcesDictionary(string key, string name);
+		void RemoveResource(string resourceName, Type destinationID);
+		void SaveLayout(string fileName);
+	}
+}
