@@ -1,0 +1,34 @@
+using System.Collections;
+using System.ComponentModel;
+
+using Siemens.Welrator.Hmi.Utah.Common.Utils.Serialization;
+
+
+namespace Siemens.Welrator.Hmi.Utah.Common.Base
+{
+	/// <summary>
+	/// The configuration the engineering runs with: its directories, mode, limits and version.
+	/// </summary>
+	public interface IConfiguration
+	{
+		IVersionInfo VersionInfo { get; }
+		ApplicationModes ApplicationMode { get; }
+		string BaseDirectory { get; }
+		bool SilentMode { get; }
+		bool IsRestrictedExecutionMode { get; }
+		bool IsExportImport { get; }
+		bool ConversionActive { get; }
+		bool TemplateCreation { get; }
+		bool ProjectWizardDisabled { get; }
+		bool IsProjectWizardRunning { get; }
+		int MaxPathLength { get; }
+		int MaxFileNameLength { get; }
+		int NumberOfAttachTries { get; }
+		IDictionary OtherArgs { get; }
+		ISynchronizeInvoke SynchronizeInvoke { get; }
+		bool IsFeatureSupported(string feature);
+		string GetSubdirectory(string baseDirectory, string id);
+		string GetFilename(string baseDirectory, string id, string name);
+		bool CreateDirIfNotExist(string dir);
+	}
+}
