@@ -1,0 +1,17 @@
+using Siemens.Welrator.Hmi.Utah.Common.Base;
+
+
+namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
+{
+	/// <summary>
+	/// A tabbed frame of the editing area: the folder it shows, its view type and its tab.
+	/// </summary>
+	public interface IEditFrame
+	{
+		IHmiObject FolderFrame { get; }
+		string ViewTypeFrame { get; }
+		void SelectTab();
+		void RefreshTabImage();
+		void CloseEditFrame(IView selPage);
+	}
+}
