@@ -1,9 +1,28 @@
+using System;
+
+
 namespace Siemens.Welrator.Hmi.Utah.Common.Base
 {
 	/// <summary>
-	/// Selects the members of an HMI object that are shown or edited.
+	/// Selects the objects of a manager that a collection or query holds: a set of filters, the
+	/// object type and device, whether deleted or internal objects are left out, and the sort
+	/// order.
 	/// </summary>
-	public interface IHmiObjectMemberSelector
+	public interface IHmiObjectMemberSelector : ICloneable
 	{
+		Type HmiType { get; set; }
+		IHmiObject Device { get; set; }
+		bool ExcludeDeleted { get; set; }
+		bool ExcludeInternal { get; set; }
+		string Sorter { get; set; }
+		string SorterString { get; set; }
+		string FilterString { get; }
+		event MemberSelectorChangedEventHandler MemberSelectorChanged;
+		void AddFilter(IMemberSelectorFilter filter);
+		void RemoveFilter(IMemberSelectorFilter filter);
+		void RemoveFilterOfType(Type filterType);
+		IMemberSelectorFilter GetFilter(string filterTypeFullName);
+		bool MatchesFilter(IHmiObject hmiObject);
+		string GetFilterAsString();
 	}
 }
