@@ -1,13 +1,31 @@
 using System;
+using System.Collections;
 
 
 namespace Siemens.Welrator.Hmi.Utah.Common.Base
 {
 	/// <summary>
-	/// The manager of the HMI objects of one type in a project.
+	/// The manager of the HMI objects of one type in a project: finds, creates and copies them,
+	/// hands out their prototype, system folders and filters.
 	/// </summary>
 	public interface IHmiObjects
 	{
+		IContext Context { get; }
+		Type HmiType { get; }
 		IHmiObject GetHmiObject(Guid id);
+		IHmiObject CreateHmiObject(HmiObjectHandle parent);
+		IHmiObject CreateHmiObject(HmiObjectHandle parent, string name);
+		IHmiObject CreateHmiObject(HmiObjectHandle parent, string name, IDictionary initData);
+		IHmiObject CreateHmiObject(HmiObjectHandle parent, string name, IDictionary initData, CopyOptions options, Guid id, Type subType);
+		IHmiObject CopyHmiObject(IHmiObject source, HmiObjectHandle parent);
+		IHmiObject CopyHmiObject(IHmiObject source, HmiObjectHandle parent, string name, IDictionary initData);
+		IHmiObject CopyHmiObject(IHmiObject source, HmiObjectHandle parent, string name, CopyOptions options, IDictionary initData, Guid id, ICopier copier);
+		IHmiObject GetHmiPrototype();
+		IHmiObject GetHmiPrototype(IHmiObject device, Type subType, IDictionary initData);
+		IHmiObject GetHmiPrototypeProxy(HmiObjectHandle refHandle);
+		IHmiObject GetDefaultSystemFolder(HmiObjectHandle handle);
+		IList GetSystemFolders(HmiObjectHandle handle);
+		IList GetAllSystemFolders();
+		IMemberSelectorFilter GetMemberSelectorFilter(string type, params object[] parameters);
 	}
 }
