@@ -1,0 +1,16 @@
+using System.ComponentModel.Design;
+
+using Siemens.Welrator.Hmi.Utah.Framework.Resources;
+
+
+namespace Siemens.Welrator.Hmi.Utah.Common.Services
+{
+	/// <summary>
+	/// The selection of the whole engineering: the selected objects and the active view.
+	/// </summary>
+	public interface IGlobalSelectionService : ISelectionService
+	{
+		IView ActiveView { get; }
+		void SetActiveView(object view, ViewSelectedEventArgs args);
+	}
+}
