@@ -16,6 +16,7 @@ using Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary;
 using Siemens.Welrator.Hmi.Utah.Framework;
 using Siemens.Welrator.Hmi.Utah.GraphX;
 using Siemens.Welrator.Hmi.Utah.Framework.Resources;
+using Button = Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Button;
 
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 {

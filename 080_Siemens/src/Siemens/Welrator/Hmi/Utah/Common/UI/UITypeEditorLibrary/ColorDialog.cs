@@ -19,6 +19,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
     using System.Reflection;
     using System.Windows.Forms;
     using System.Linq;
+    using Panel = System.Windows.Forms.Panel;
+    using TabControl = System.Windows.Forms.TabControl;
 
     public class ColorDialog : UTAHForm
     {
