@@ -196,7 +196,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
         private void InitializeComponent()
         {
             ComponentResourceManager resources = new ComponentResourceManager(typeof(ProjectUploadControl));
-            Siemens.Welrator.Hmi.Utah.S7DosWrapper.DeviceOnlineAccess deviceOnlineAccess1 = new Siemens.Welrator.Hmi.Utah.S7DosWrapper.DeviceOnlineAccess();
+            Siemens.Welrator.Hmi.Utah.Transfer.DeviceOnlineAccess deviceOnlineAccess1 = new Siemens.Welrator.Hmi.Utah.Transfer.DeviceOnlineAccess();
             this.splitContainer = new System.Windows.Forms.SplitContainer();
             this.deviceCommunicationControl = new Siemens.Welrator.Hmi.Utah.Transfer.DeviceCommunicationControl();
             this.SuspendLayout();

@@ -1,0 +1,32 @@
+using System;
+using System.Globalization;
+
+namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
+{
+	/// <summary>
+	/// The snap-in as the motion link's parts see it: the workbench host, its project and objects, and
+	/// the selection and language of its project navigator.
+	/// </summary>
+	public interface IOEMSimotion
+	{
+		/// <summary>The workbench that hosts the snap-in.</summary>
+		MCOEMWorkbenchLib.IMCOEM_SnapInHost OEMSnapInHost { get; }
+
+		/// <summary>The workbench project (a COM pointer).</summary>
+		object ProjectPtr { get; }
+
+		CultureInfo CurrentSimotionLanguage { get; }
+
+		bool HasProjectNavigatorFocus { get; }
+
+		/// <summary>The ids of the workbench objects of one kind (e.g. 2 technology objects, 3 S7 devices, 5 programs).</summary>
+		Guid[] GetBasisESInstances(uint kind);
+
+		string GetObjectName(Guid id);
+
+		MCOEMBasisESLib.S7OD GetS7OD(Guid id);
+
+		/// <summary>The project and the manager of the object selected in the project navigator.</summary>
+		void GetSelectedObjectRaw(out Guid projectId, out Guid managerId);
+	}
+}

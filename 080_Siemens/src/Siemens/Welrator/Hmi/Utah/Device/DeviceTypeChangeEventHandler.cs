@@ -1,0 +1,6 @@
+using System;
+
+namespace Siemens.Welrator.Hmi.Utah.Device
+{
+	public delegate void DeviceTypeChangeEventHandler(object sender, DeviceTypeChangeEventArgs e);
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Drawing;
+
+namespace Siemens.Welrator.Hmi.Utah.Device
+{
+	/// <summary>
+	/// What a device type is: its class, internal and official names and versions, and its picture.
+	/// </summary>
+	public interface IDeviceTypeInfo
+	{
+		Type DeviceType { get; }
+
+		string InternalName { get; }
+
+		/// <summary>Internal name and version together, as the runtime names the device.</summary>
+		string InternalVersionAndName { get; }
+
+		string OfficialDeviceName { get; }
+
+		string OfficialDisplayDeviceName { get; }
+
+		string OfficialVersion { get; }
+
+		string DeliveryVersion { get; }
+
+		Image DeviceImagePreview { get; }
+	}
+}
