@@ -1,0 +1,16 @@
+using System;
+
+namespace Siemens.Welrator.Hmi.Utah.Text
+{
+	/// <summary>
+	/// The fingerprint of a text's contents in all its languages, by which identical texts are found
+	/// (it serves as the key of their group).
+	/// </summary>
+	public interface IDactylogram
+	{
+		/// <summary>Clears the fingerprint, so that it is computed anew.</summary>
+		void Reset();
+
+		object Clone();
+	}
+}
