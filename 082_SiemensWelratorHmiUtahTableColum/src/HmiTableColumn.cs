@@ -1636,7 +1636,7 @@ namespace Siemens.Welrator.Hmi.Utah.TableColumn
 				IDataTypeInfoService dataTypeInfoService = serviceProvider.GetService( typeof( IDataTypeInfoService ) ) as IDataTypeInfoService;
 				if (dataTypeInfoService != null)
 				{
-					InternalDataTypes type = dataTypeInfoService.InternalDataType;
+					InternalDataTypes type = (InternalDataTypes)dataTypeInfoService.InternalDataType;
 					if ((type == InternalDataTypes.Float) ||
 						(type == InternalDataTypes.Double))
 					{
@@ -1684,7 +1684,7 @@ namespace Siemens.Welrator.Hmi.Utah.TableColumn
 
 			// The data type is taken from the base tag object, so the tag must not be null here.
 			IDataTypeInfoService dataTypeInfoService = GetDataTypeInfoService( (IHmiTag)hmiTag.BaseHmiObject );
-            if (dataTypeInfoService != null && ValidDataTypes.Contains(dataTypeInfoService.InternalDataType))
+            if (dataTypeInfoService != null && ValidDataTypes.Contains((InternalDataTypes)dataTypeInfoService.InternalDataType))
 			{
 				return (true);
 			}

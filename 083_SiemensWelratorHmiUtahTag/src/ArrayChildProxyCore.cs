@@ -134,7 +134,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                                 // are string types, so a string-to-string change keeps the length.
                                 // This dereferences the new info and throws if it cannot be
                                 // resolved.
-                                enforceLength = (dataTypeInfoService.InternalDataType == InternalDataTypes.Wstring || dataTypeInfoService.InternalDataType == InternalDataTypes.String || dataTypeInfoService.InternalDataType == InternalDataTypes.Lstring) && (oldDataTypeInfoService.InternalDataType == InternalDataTypes.Wstring || oldDataTypeInfoService.InternalDataType == InternalDataTypes.String || oldDataTypeInfoService.InternalDataType == InternalDataTypes.Lstring);
+                                enforceLength = ((InternalDataTypes)dataTypeInfoService.InternalDataType == InternalDataTypes.Wstring || (InternalDataTypes)dataTypeInfoService.InternalDataType == InternalDataTypes.String || (InternalDataTypes)dataTypeInfoService.InternalDataType == InternalDataTypes.Lstring) && ((InternalDataTypes)oldDataTypeInfoService.InternalDataType == InternalDataTypes.Wstring || (InternalDataTypes)oldDataTypeInfoService.InternalDataType == InternalDataTypes.String || (InternalDataTypes)oldDataTypeInfoService.InternalDataType == InternalDataTypes.Lstring);
                             }
                         }
 
@@ -212,7 +212,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                         // returned, rather than the base filter.
                         if (IsTag(applicableType) && DataTypeInfoService != null && hmiTag.Manager != null)
                         {
-                            additionalSelector = hmiTag.Manager.BuildDataTypeSelector(DataTypeInfoService.InternalDataType, null);
+                            additionalSelector = hmiTag.Manager.BuildDataTypeSelector((InternalDataTypes)DataTypeInfoService.InternalDataType, null);
                         }
                         break;
                     default:

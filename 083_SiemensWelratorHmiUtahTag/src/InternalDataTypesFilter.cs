@@ -68,7 +68,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 
                 if (dataType != null)
                 {
-                    InternalDataTypes me = dataType.InternalDataType;
+                    InternalDataTypes me = (InternalDataTypes)dataType.InternalDataType;
                     result = dataTypes.Contains(me);
 
                     // The controller check runs only after the data type has matched, so the two

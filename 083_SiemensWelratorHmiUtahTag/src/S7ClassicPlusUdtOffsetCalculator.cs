@@ -41,7 +41,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
             int offsetAlignment = this.GetOffsetAlignment(targetEntry);
 
             if ((baseEntry.ArrayCount > 1) ||
-                (baseEntry.DataTypeInfoService.InternalDataType == InternalDataTypes.Udt))
+                ((InternalDataTypes)baseEntry.DataTypeInfoService.InternalDataType == InternalDataTypes.Udt))
             {
                 // Math.Max(2, ...) means that even a following Bool starts on an even byte here.
                 offsetAlignment = Math.Max(2, offsetAlignment); ;

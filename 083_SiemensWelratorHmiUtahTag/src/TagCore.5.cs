@@ -36,7 +36,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
             }
             // Byte and bit counts are written only in the branches that set them. Otherwise the
             // caller's ref values stay as passed in.
-            switch (dataTypeInfoService.InternalDataType)
+            switch ((InternalDataTypes)dataTypeInfoService.InternalDataType)
             {
                 // Every string branch divides by refTag.ArrayCount for array children, so
                 // ArrayCount must be nonzero there or a DivideByZeroException follows.

@@ -45,6 +45,9 @@ namespace Siemens.Welrator.Hmi.Utah.Project
 		/// <summary>The types of the objects under the folder.</summary>
 		IEnumerator GetSubHmiTypes();
 
+		/// <summary>How the editor of the system folder's objects shows in the project tree.</summary>
+		FolderEditorTypes GetSystemFoldersEditorType();
+
 		/// <summary>The system folder the folder stands in (itself for a system folder).</summary>
 		IHmiFolder GetSystemFolder();
 	}
