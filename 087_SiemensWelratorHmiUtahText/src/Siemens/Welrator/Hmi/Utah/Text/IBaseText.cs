@@ -16,6 +16,12 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 		/// <summary>The text in the editing language.</summary>
 		string Text { get; set; }
 
+		/// <summary>The text in the language of the given name.</summary>
+		string this[string languageName] { get; set; }
+
+		/// <summary>The text in the language of the given name as it is stored (formatted texts with their fields).</summary>
+		string GetContent(string languageName);
+
 		/// <summary>The texts by language name.</summary>
 		IDictionary TextTable { get; }
 

@@ -1,0 +1,28 @@
+using System;
+
+using Siemens.Welrator.Hmi.Utah.Device;
+
+namespace Siemens.Welrator.Hmi.Utah.ES2RT.Interfaces
+{
+	/// <summary>
+	/// Compiles a device's configuration into its runtime data, telling of its progress and of the
+	/// runtime objects' saving when it is done.
+	/// </summary>
+	public interface IEs2rtService
+	{
+		/// <summary>Progress of the compilation, in percent.</summary>
+		event Es2rtStatusEventHandler Es2rtServiceStatus;
+
+		/// <summary>The runtime objects are saved (with whether they linked).</summary>
+		event Es2rtSaveFinishedEventHandler Es2rtSaveFinished;
+
+		/// <summary>Compiles what changed on the device (on the current one, where it is null).</summary>
+		void FinalizeTargetDevice(IHmiDevice targetDevice);
+
+		/// <summary>Compiles all of the device (of the current one, where it is null).</summary>
+		void RebuildTargetDevice(IHmiDevice targetDevice);
+
+		/// <summary>Stops the running compilation.</summary>
+		void Aborted();
+	}
+}
