@@ -46,6 +46,9 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 
 		HmiObjectHandle AcquisitionCycle { get; set; }
 
+		/// <summary>When the tag's value is read.</summary>
+		AcquisitionModes AcquisitionTriggerMode { get; set; }
+
 		HmiObjectHandle DataLog { get; set; }
 
 		bool UseMultiplexing { get; set; }
