@@ -347,13 +347,13 @@ namespace Siemens.Welrator.Hmi.Utah.TableColumn
             // kindOfColumn is set in Start, so this must run after Start has read the column.
             switch(kindOfColumn)
             {
-                case TableColumnType.TRIGGERED_REAL_TIME:
+                case TableColumnType.PulseTriggeredRealTime:
                     {
                         this.Size = SetPulseTriggeredRealTimeControl(resources);
                     }
                     break;
 
-                case TableColumnType.ARCHIVE:
+                case TableColumnType.Archive:
                     {
                         this.Size = SetArchiveControl(resources);
                     }
