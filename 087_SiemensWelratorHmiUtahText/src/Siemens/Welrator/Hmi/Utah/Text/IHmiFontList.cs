@@ -1,0 +1,22 @@
+using System;
+using System.Drawing;
+
+using Siemens.Welrator.Hmi.Utah.Common.Base;
+
+namespace Siemens.Welrator.Hmi.Utah.Text
+{
+	/// <summary>A font list of a device: its font in each language.</summary>
+	public interface IHmiFontList : IHmiObject
+	{
+		IFontResource FontResource { get; }
+
+		/// <summary>The font in the editing language.</summary>
+		Font Font { get; }
+
+		/// <summary>Sets the font of the editing language.</summary>
+		void SetFont(Font newFont);
+
+		/// <summary>Sets the font of the language of the given name (null removes it).</summary>
+		void SetFont(string languageName, Font newFont);
+	}
+}
