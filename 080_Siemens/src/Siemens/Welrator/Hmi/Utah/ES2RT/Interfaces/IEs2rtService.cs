@@ -16,6 +16,15 @@ namespace Siemens.Welrator.Hmi.Utah.ES2RT.Interfaces
 		/// <summary>The runtime objects are saved (with whether they linked).</summary>
 		event Es2rtSaveFinishedEventHandler Es2rtSaveFinished;
 
+		/// <summary>The compilation started by FinalizeTargetDevice(bool, Guid[]) is done (with its result).</summary>
+		event Es2rtServiceEventHandler Es2rtServiceComplete;
+
+		/// <summary>Compiles the devices of the given ids (all of each where rebuild is set); Es2rtServiceComplete tells the end.</summary>
+		void FinalizeTargetDevice(bool rebuild, Guid[] deviceIds);
+
+		/// <summary>Empties the compiler's output.</summary>
+		void ClearOutput();
+
 		/// <summary>Compiles what changed on the device (on the current one, where it is null).</summary>
 		void FinalizeTargetDevice(IHmiDevice targetDevice);
 

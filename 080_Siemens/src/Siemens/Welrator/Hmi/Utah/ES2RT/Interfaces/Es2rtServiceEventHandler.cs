@@ -1,0 +1,6 @@
+using System;
+
+namespace Siemens.Welrator.Hmi.Utah.ES2RT.Interfaces
+{
+	public delegate void Es2rtServiceEventHandler(object sender, Es2rtServiceEventArgs e);
+}
