@@ -1,0 +1,29 @@
+using Siemens.Automation.Basics;
+
+namespace Siemens.Welrator.HwConfiguration.Basics.Acf
+{
+    /// <summary>
+    /// An ACF of which one instance serves all objects of a working context: each call gets the manager of
+    /// the object it is for; it keeps only the working context.
+    /// </summary>
+    public abstract class AcfSingletonBase : IAcf
+    {
+        protected IWorkingContext WorkingContext { get; private set; }
+
+        public virtual void InitAcf(IAcfManager mgr)
+        {
+            if (WorkingContext == null)
+            {
+                WorkingContext = mgr.HwcnBasicsFacade.WorkingContext;
+            }
+        }
+
+        public virtual void PostInitAcf(IAcfManager mgr, OperationalModes operationalMode)
+        {
+        }
+
+        public virtual void PrepareRemove(IAcfManager mgr)
+        {
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Siemens.Welrator.HwConfiguration.Basics.Acf
+{
+    public class AcfsLoadedEventArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,4 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Acf
+{
+    public delegate void AcfsLoadedEventHandler(object sender, AcfsLoadedEventArgs eventArgs);
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
+
+namespace Siemens.Welrator.HwConfiguration.Basics.Acf
+{
+    /// <summary>The ACFs of one configuration object; it stands for the object towards them.</summary>
+    public interface IAcfManager : IConfigBase
+    {
+        /// <summary>Raised once all ACFs of the object are loaded and initialised.</summary>
+        event AcfsLoadedEventHandler AcfsLoaded;
+
+        /// <summary>The ACF registered under the name, or null.</summary>
+        IAcf GetAcfByName(string name);
+
+        /// <summary>The one ACF that implements the interface, or null.</summary>
+        IAcf GetSingleAcfByInterface(Type acfInterface);
+
+        IList<IAcf> GetAcfsByInterface(Type acfInterface);
+    }
+}

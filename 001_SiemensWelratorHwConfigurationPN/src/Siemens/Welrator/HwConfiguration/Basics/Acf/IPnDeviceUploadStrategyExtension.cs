@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Acf
+{
+    public interface IPnDeviceUploadStrategyExtension
+    {
+    }
+}

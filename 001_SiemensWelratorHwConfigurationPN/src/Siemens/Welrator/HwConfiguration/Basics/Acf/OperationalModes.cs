@@ -1,0 +1,19 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Acf
+{
+        [System.Flags]
+    public enum OperationalModes : long
+    {
+        CheckConsiForwarderOutside = 1L << 0,
+        ConfigContextBeingClosed = 1L << 1,
+        CopyOrCutPublic = 1L << 2,
+        DeserializeCompleted = 1L << 3,
+        DeviceModelUpdated = 1L << 4,
+        InsideCreate = 1L << 5,
+        IsConvertOperation = 1L << 6,
+        ModeLess = 1L << 7,
+        NewConfigContextBeingCreated = 1L << 8,
+        NotProcessSubnetRemovedEvent = 1L << 9,
+        Offline = 1L << 10,
+        Slave = 1L << 11
+    }
+}

@@ -1,0 +1,7 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Acf
+{
+        public enum SubslotDataCreator
+    {
+        ISubslotDataCreatorHelper
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.BasicServices.ToolFrameServices
+{
+    public class BidirectionalAddressMappingController
+    {
+    }
+}

@@ -1,0 +1,38 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
+{
+    /// <summary>
+    /// The actions of a configuration object: named methods that its ACFs register and others call, and the
+    /// events raised when the object takes part in an action (create, copy, move, exchange, edit, delete).
+    /// </summary>
+    public interface IBaseActions
+    {
+        event ActionInitEventHandler CreateInit;
+
+        event ActionInitEventHandler CopyInit;
+
+        event ActionInitEventHandler MoveInit;
+
+        event ActionInitEventHandler ExchangeInit;
+
+        event ActionInitEventHandler DeleteInit;
+
+        event ActionInitEventHandler FinalizeInit;
+
+        /// <summary>Registers the one handler of the named method.</summary>
+        void RegisterMethod(string name, MethodCallback method);
+
+        void UnregisterMethod(string name, MethodCallback method);
+
+        /// <summary>Registers one of several handlers of the named method; they are called by ascending priority.</summary>
+        void RegisterMulticastMethod(string name, int priority, MethodCallback method);
+
+        void UnregisterMulticastMethod(string name, int priority, MethodCallback method);
+
+        /// <summary>Calls the method named in <paramref name="methodData"/>; false when the object has no handler for it.</summary>
+        bool CallMethod(IMethodData methodData);
+
+        void RegisterForEditAction(string[] editModes, ActionInitEventHandler handler);
+
+        void UnregisterForEditAction(string[] editModes, ActionInitEventHandler handler);
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
+{
+    public class TemporaryObjectCreatedEventArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,49 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics
+{
+    /// <summary>
+    /// The result of an attribute access. Callers pass one in (usually through <see cref="GetNew"/>) and read
+    /// <see cref="IsOkay"/> or <see cref="Code"/> afterwards.
+    /// </summary>
+    public class AttributeAccessCode
+    {
+        /// <summary>What an attribute access came to. Several callers name the same outcome differently.</summary>
+        public enum AccessCode
+        {
+            Okay,
+            Ok = Okay,
+            AC_OK = Okay,
+            Noerror = Okay,
+            NotExisting,
+            DoesNotExist = NotExisting,
+            AC_ATTRIBUTE_NOT_FOUND = NotExisting,
+            NotAvailable = NotExisting,
+            DataTypeMismatch,
+            TypeMismatch = DataTypeMismatch,
+            SpecifiedTypeNotEqual = DataTypeMismatch,
+            ValueNotSet,
+            DefaultUnset = ValueNotSet,
+            DeletedObject,
+            InvalidAccess,
+            READ_PROHIBITED,
+            E1,
+            E7
+        }
+
+        public AccessCode Code { get; private set; }
+
+        public bool IsOkay => Code == AccessCode.Okay;
+
+        /// <summary>Resets the code to <see cref="AccessCode.Okay"/> and returns this instance, ready for the next access.</summary>
+        public AttributeAccessCode GetNew()
+        {
+            Reset();
+            return this;
+        }
+
+        public void Reset() => Code = AccessCode.Okay;
+
+        public void Set(AccessCode code) => Code = code;
+
+        public override string ToString() => Code.ToString();
+    }
+}

@@ -1,0 +1,43 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics
+{
+    /// <summary>
+    /// The attributes of a configuration object: the persistent ones of its core object and the ones its
+    /// ACFs add at run time (with a stored value or with get and set callbacks).
+    /// </summary>
+    public interface IAttributeAccess
+    {
+        /// <summary>The attribute's value, or <paramref name="defaultValue"/> when it can't be read; the outcome goes to <paramref name="accessCode"/>.</summary>
+        T GetAnyAttribute<T>(string name, AttributeAccessCode accessCode, T defaultValue);
+
+        AttributeAccessCode SetAnyAttribute<T>(string name, T value);
+
+        object GetGenericAttribute(string name, AttributeAccessCode accessCode);
+
+        object GetGenericAttribute(string name, AttributeAccessCode accessCode, object defaultValue);
+
+        AttributeAccessCode SetGenericAttribute(string name, object value);
+
+        /// <summary>Adds an attribute that holds its own value.</summary>
+        void AddAnyAttribute<T>(string name, string persistentName, T defaultValue, bool isPersistent, bool isWritable);
+
+        /// <summary>Adds an attribute whose value comes from, and goes to, the given callbacks.</summary>
+        void AddAnyAttribute<T>(string name, GetAnyAttributeCallback<T> getCallback, SetAnyAttributeCallback<T> setCallback);
+
+        void RegisterForGetAnyAttribute<T>(string name, GetAnyAttributeCallback<T> getCallback);
+
+        void RegisterForSetAnyAttribute<T>(string name, SetAnyAttributeCallback<T> setCallback, bool checkOnly);
+
+        /// <summary>The properties of the attribute, or null when the object has no such attribute.</summary>
+        IAttributeProperties GetAttributeProperties(string name);
+
+        void RemoveAttribute(string name);
+
+        IArrayAccess<T> GetArrayAttribute<T>(string name, AttributeAccessCode accessCode, IArrayAccess<T> defaultValue);
+
+        IArrayAccess<T> CreateEmptyArray<T>();
+
+        void AddArrayAttribute<T>(string name, GetArrayAttributeCallback<T> getCallback, SetArrayAttributeCallback<T> setCallback);
+
+        void AddArrayAttribute<T>(string name, IArrayAccess<T> defaultValue, bool isPersistent, string attributeSet);
+    }
+}

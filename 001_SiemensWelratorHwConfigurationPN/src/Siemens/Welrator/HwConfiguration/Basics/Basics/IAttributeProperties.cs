@@ -1,0 +1,14 @@
+using System;
+
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics
+{
+    /// <summary>What an attribute of a configuration object is: its name, its value type, whether it can be written.</summary>
+    public interface IAttributeProperties
+    {
+        string Name { get; }
+
+        Type Type { get; }
+
+        bool IsReadOnly { get; }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics
+{
+    /// <summary>A list of configuration objects.</summary>
+    public interface IBaseConfigObjectCollection : IList<IConfigObject>
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using Siemens.Automation.ObjectFrame;
+
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics
+{
+    /// <summary>A list of configuration objects that also takes core objects (as their configuration objects).</summary>
+    public interface IConfigObjectCollection : IBaseConfigObjectCollection
+    {
+        void AddCoreObject(ICoreObject coreObject);
+    }
+}

@@ -1,0 +1,27 @@
+using Siemens.Welrator.HwConfiguration.Basics.Meta;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities;
+
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics
+{
+    /// <summary>The relations of a configuration object; relations are named by their id in the object's data (e.g. <c>(int)DeviceItemData.Parent</c>).</summary>
+    public interface ILinkAccess
+    {
+        IConfigObject ParentObject { get; }
+
+        IConfigObjectEvents Events { get; }
+
+        /// <summary>The first object linked through the relation, or null.</summary>
+        IConfigObject GetLinkedObject(int relation);
+
+        IConfigObjectCollection GetLinkedObjects(int relation, IConfigObjectTypeInfo objectType);
+
+        IConfigObjectCollection GetObjectCollection(int relation);
+
+        IConfigLinkCollection GetLinkCollection(int relation);
+
+        IObjectLink GetObjectLink(int relation);
+
+        /// <summary>The objects a navigator (an ACF of the object, by name) finds with the named method.</summary>
+        IConfigObjectCollection GetObjects(string navigator, string method);
+    }
+}

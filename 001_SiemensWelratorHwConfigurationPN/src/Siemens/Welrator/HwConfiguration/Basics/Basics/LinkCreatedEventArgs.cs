@@ -1,0 +1,8 @@
+using System;
+
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics
+{
+    public class LinkCreatedEventArgs : EventArgs
+    {
+    }
+}

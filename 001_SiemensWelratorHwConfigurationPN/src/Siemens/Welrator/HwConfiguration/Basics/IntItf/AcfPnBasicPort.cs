@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.IntItf
+{
+    public class AcfPnBasicPort
+    {
+    }
+}

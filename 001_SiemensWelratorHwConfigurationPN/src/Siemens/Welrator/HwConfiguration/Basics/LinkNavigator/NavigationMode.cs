@@ -1,0 +1,8 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.LinkNavigator
+{
+        public enum NavigationMode
+    {
+        BackwardConsistencySearchOnly,
+        LinksOut
+    }
+}

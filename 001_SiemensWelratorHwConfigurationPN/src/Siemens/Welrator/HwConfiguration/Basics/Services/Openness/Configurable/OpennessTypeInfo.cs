@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Services.Openness.Configurable
+{
+    public class OpennessTypeInfo
+    {
+    }
+}

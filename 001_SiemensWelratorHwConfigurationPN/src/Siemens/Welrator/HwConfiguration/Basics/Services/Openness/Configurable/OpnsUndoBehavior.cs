@@ -1,0 +1,7 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Services.Openness.Configurable
+{
+        public enum OpnsUndoBehavior
+    {
+        Context
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Services.Openness
+{
+    public interface IPriorityProvider
+    {
+    }
+}

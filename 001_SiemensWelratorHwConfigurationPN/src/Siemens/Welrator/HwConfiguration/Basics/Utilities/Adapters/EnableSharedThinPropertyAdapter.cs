@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Adapters
+{
+    public class EnableSharedThinPropertyAdapter
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Adapters.Interfaces
+{
+    public abstract class SimpleAdapterBase
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Isochron
+{
+    public interface IIsoCentralCpu
+    {
+    }
+}

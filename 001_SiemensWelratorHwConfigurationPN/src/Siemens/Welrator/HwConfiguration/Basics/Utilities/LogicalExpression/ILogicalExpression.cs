@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.LogicalExpression
+{
+    public interface ILogicalExpression
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.NavigationUtilitiesFacade
+{
+    public interface INavigationUtilitiesFacade
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Networks.Openness
+{
+    public interface IOpenness
+    {
+    }
+}

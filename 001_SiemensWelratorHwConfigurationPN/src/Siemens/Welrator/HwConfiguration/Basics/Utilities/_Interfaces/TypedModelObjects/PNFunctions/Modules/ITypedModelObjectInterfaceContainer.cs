@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.Modules
+{
+    public interface ITypedModelObjectInterfaceContainer
+    {
+    }
+}
