@@ -31,7 +31,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Cir
         /// If in any case couldn't retrieve the corresponding values from the controller,
         /// [-1, -1, -1] would be returned by default
         /// </returns>
-        public static long[] GetFixedValuesFromSavedFrames(IPnFrameData frameData, IConfigBase controllerInterfaceSubmodule)
+        public static long[] GetFixedValuesFromSavedFrames(this IPnFrameData frameData, IConfigBase controllerInterfaceSubmodule)
         {
             // Every early exit returns [-1, -1, -1]. Index 0 is the phase, index 1 the frame id
             // and index 2 the reduction ratio, and -1 means no saved value to reuse.

@@ -1,6 +1,68 @@
+using System;
+using System.Collections.Generic;
+using Siemens.Automation.Basics;
+using Siemens.Automation.CommonServices;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
+using Siemens.Welrator.HwConfiguration.Basics.LinkNavigator;
+using Siemens.Welrator.HwConfiguration.Basics.Meta;
+using Siemens.Welrator.HwConfiguration.Basics.SystemData;
+
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 {
+    /// <summary>
+    /// The hardware configuration's services for one working context: configuration objects for core
+    /// objects, method and action data and their managers, and the services the objects share.
+    /// </summary>
     public interface IHwcnBasicsFacade
     {
+        IWorkingContext WorkingContext { get; }
+
+        /// <summary>Whether the context is a temporary one (e.g. of a catalog or a compare), not the project's.</summary>
+        bool IsTemporaryContext { get; }
+
+        EngineeringSystemStates EngineeringSystemState { get; }
+
+        IHwcnMetaService HwcnMetaService { get; }
+
+        ICacheService CacheService { get; }
+
+        IFeedbackService FeedbackService { get; }
+
+        ILinkNavigator LinkNavigator { get; }
+
+        /// <summary>The configuration object of the core object (with its ACFs loaded).</summary>
+        IConfigObject GetConfigObject(ICoreObject coreObject);
+
+        /// <summary>The configuration object of the core object without loading its ACFs.</summary>
+        ILeanConfigObject GetLeanConfigObject(ICoreObject coreObject);
+
+        /// <summary>The object as the given smart-config interface, or null when it offers none.</summary>
+        object GetSmartConfigObject(ICoreObject coreObject, Type smartConfigType);
+
+        object GetSmartConfigObject(IConfigBase configObject, Type smartConfigType);
+
+        /// <summary>The type of the given name (e.g. <c>IDevice\MDD_Virtual_PnSubmodule_1.0</c>) in the version this project works with.</summary>
+        IConfigObjectTypeInfo GetCompatibleConfigObjectType(string typeName);
+
+        IMethodData CreateMethodData();
+
+        IConfigObjectCollection CreateConfigObjectCollection();
+
+        IConfigObjectCollection CreateConfigObjectCollection(IEnumerable<ICoreObject> coreObjects, bool isReadOnly);
+
+        ILocationNavigator CreateLocationNavigator(object location, string section, string view);
+
+        IActionData CreateActionData();
+
+        ICreateActionData CreateCreateActionData();
+
+        IActionManager CreateCreateActionManager();
+
+        IActionManager CreateEditActionManager();
+
+        IActionManager CreateDeleteActionManager();
+
+        IActionManager CreateExchangeActionManager();
     }
 }

@@ -1,6 +1,9 @@
+using System;
+
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 {
     public interface IHwcnIOSystemConnectionManager
     {
+        IIOSystemConnectionCreator ConnectionCreator { get; }
     }
 }

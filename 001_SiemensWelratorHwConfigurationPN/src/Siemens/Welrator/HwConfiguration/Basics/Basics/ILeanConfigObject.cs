@@ -1,6 +1,13 @@
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
+
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 {
-    public interface ILeanConfigObject
+    /// <summary>A configuration object reached without loading its ACFs: attributes and methods are read and called lean.</summary>
+    public interface ILeanConfigObject : IConfigBase
     {
+        T GetAttributeLean<T>(string name, AttributeAccessCode accessCode, T defaultValue);
+
+        bool CallMethodLean(IMethodData methodData);
     }
 }

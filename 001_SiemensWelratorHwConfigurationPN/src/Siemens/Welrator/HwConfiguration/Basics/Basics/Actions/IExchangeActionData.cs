@@ -1,6 +1,19 @@
+using System.Collections.Generic;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Basics.Meta;
+
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 {
-    public interface IExchangeActionData
+    /// <summary>The data of an exchange: objects are replaced by objects of another type.</summary>
+    public interface IExchangeActionData : IItemizedActionData
     {
+        /// <summary>The core objects the exchange acts on.</summary>
+        IEnumerable<ICoreObject> ActionObjects { get; }
+
+        /// <summary>Adds the object to the exchange, to become an object of the given type.</summary>
+        IActionDataExchangeItem AddItemToExchange(IConfigBase configObject, IConfigObjectTypeInfo newType);
+
+        /// <summary>Adds an object of the given type that the exchange creates below the parent.</summary>
+        IActionDataItem AddItemToCreate(IConfigObjectTypeInfo objectType, IConfigBase parent);
     }
 }

@@ -1,6 +1,8 @@
+using Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.Domains;
+
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.Domains
 {
-    public interface ITypedModelObjectSyncDomain
+    public interface ITypedModelObjectSyncDomain : ITypedModelObjectDomain
     {
     }
 }

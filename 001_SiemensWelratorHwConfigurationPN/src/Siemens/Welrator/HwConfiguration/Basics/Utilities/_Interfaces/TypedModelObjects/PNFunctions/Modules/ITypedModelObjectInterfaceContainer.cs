@@ -1,6 +1,8 @@
+using Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.Modules;
+
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.Modules
 {
-    public interface ITypedModelObjectInterfaceContainer
+    public interface ITypedModelObjectInterfaceContainer : ITypedModelObjectModule
     {
     }
 }

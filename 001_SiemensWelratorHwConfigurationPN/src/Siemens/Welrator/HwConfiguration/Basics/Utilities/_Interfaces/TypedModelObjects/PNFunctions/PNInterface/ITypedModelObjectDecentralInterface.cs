@@ -1,6 +1,25 @@
+using Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.Base;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper;
+using System.Collections.Generic;
+
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.PNInterface
 {
-    public interface ITypedModelObjectDecentralInterface
+    public interface ITypedModelObjectDecentralInterface : ITypedModelObjectBase
     {
+        int PnIoMaxDeviceOutputNettoDataLength { get; }
+
+        int PnIoMaxDeviceOutputDataLength { get; }
+
+        int PnIoMaxDeviceNettoDataLength { get; }
+
+        int PnIoMaxDeviceInputNettoDataLength { get; }
+
+        int PnIoMaxDeviceInputDataLength { get; }
+
+        int PnIoMaxDeviceDataLength { get; }
+
+        bool PnIoGsdLegacyDataLengthConsistencyCheck { get; }
     }
 }

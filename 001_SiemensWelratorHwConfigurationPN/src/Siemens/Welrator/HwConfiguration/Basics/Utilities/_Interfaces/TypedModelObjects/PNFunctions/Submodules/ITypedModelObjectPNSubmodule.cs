@@ -1,6 +1,14 @@
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.Base;
+using System.Collections.Generic;
+
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.Submodules
 {
-    public interface ITypedModelObjectPNSubmodule
+    public interface ITypedModelObjectPNSubmodule : ITypedModelObjectBase
     {
+        IEnumerable<ITypedModelObjectPNSubmodule> SubSubmodules { get; }
     }
 }

@@ -1,6 +1,8 @@
+using Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.Base;
+
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.Subnet
 {
-    public interface ITypedModelObjectSubnetIE
+    public interface ITypedModelObjectSubnetIE : ITypedModelObjectBase
     {
     }
 }

@@ -1,0 +1,10 @@
+using Siemens.Welrator.HwConfiguration.Basics.Meta;
+
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
+{
+    /// <summary>The data of a create action: each item is an object of a type to be created below a parent.</summary>
+    public interface ICreateActionData : IItemizedActionData
+    {
+        IActionDataItem AddItem(IConfigObjectTypeInfo objectType, IConfigBase parent);
+    }
+}

@@ -1,0 +1,4 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
+{
+    public delegate void TemporaryObjectCreatedEventHandler(object sender, TemporaryObjectCreatedEventArgs e);
+}

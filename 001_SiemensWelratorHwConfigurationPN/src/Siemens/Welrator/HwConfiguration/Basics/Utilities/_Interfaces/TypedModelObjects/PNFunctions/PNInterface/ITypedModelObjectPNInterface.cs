@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.PNInterface
+{
+    public interface ITypedModelObjectPNInterface
+    {
+    }
+}
