@@ -1,6 +1,130 @@
+using System;
+using System.Collections.Generic;
+
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 {
+    /// <summary>
+    /// Writes and reads the binary blocks of the configuration data: numbers of a given width in big-endian
+    /// (the default) or little-endian order, and byte arrays, at <see cref="Index"/>, which each call moves on.
+    /// Writing past the end makes the blob longer; writing inside it overwrites.
+    /// </summary>
     public class BlobCreator
     {
+        private readonly List<byte> m_Buffer;
+
+        public BlobCreator()
+        {
+            m_Buffer = new List<byte>();
+        }
+
+        /// <summary>An empty blob with room for <paramref name="capacity"/> bytes.</summary>
+        public BlobCreator(int capacity)
+        {
+            m_Buffer = new List<byte>(capacity);
+        }
+
+        /// <summary>A blob over a copy of <paramref name="data"/>, to read from its start (or to write over).</summary>
+        public BlobCreator(byte[] data)
+        {
+            m_Buffer = new List<byte>(data ?? throw new ArgumentNullException(nameof(data)));
+        }
+
+        /// <summary>Where the next value is written or read.</summary>
+        public int Index { get; set; }
+
+        /// <summary>Whether numbers are in big-endian order (most significant byte first).</summary>
+        public bool BigEndian { get; set; } = true;
+
+        public int CurrentBufferSize => m_Buffer.Count;
+
+        public byte[] ToByteArray() => m_Buffer.ToArray();
+
+        public void SerializeByte(byte value) => Write(value, 1);
+
+        public void SerializeUShort(ushort value) => Write(value, 2);
+
+        public void SerializeInt(int value) => Write(unchecked((uint)value), 4);
+
+        /// <summary>Writes the lowest <paramref name="length"/> bytes (1 to 8) of the value.</summary>
+        public void SerializeIntExt(long value, int length)
+        {
+            if (length < 1 || length > 8)
+            {
+                throw new ArgumentOutOfRangeException(nameof(length));
+            }
+            Write(unchecked((ulong)value), length);
+        }
+
+        public void SerializeByteArray(byte[] value)
+        {
+            foreach (byte b in value)
+            {
+                Put(b);
+            }
+        }
+
+        public byte DeSerializeByte() => (byte)Read(1);
+
+        public short DeSerializeShort() => unchecked((short)Read(2));
+
+        public int DeSerializeInt() => unchecked((int)Read(4));
+
+        public long DeSerializeLong() => unchecked((long)Read(8));
+
+        public byte[] DeSerializeByteArrayOfKnownSize(int size)
+        {
+            CheckRead(size);
+            byte[] result = m_Buffer.GetRange(Index, size).ToArray();
+            Index += size;
+            return result;
+        }
+
+        private void Write(ulong value, int length)
+        {
+            for (int i = 0; i < length; i++)
+            {
+                int shift = BigEndian ? 8 * (length - 1 - i) : 8 * i;
+                Put((byte)(value >> shift));
+            }
+        }
+
+        private ulong Read(int length)
+        {
+            CheckRead(length);
+            ulong value = 0;
+            for (int i = 0; i < length; i++)
+            {
+                int shift = BigEndian ? 8 * (length - 1 - i) : 8 * i;
+                value |= (ulong)m_Buffer[Index + i] << shift;
+            }
+            Index += length;
+            return value;
+        }
+
+        private void Put(byte value)
+        {
+            while (m_Buffer.Count < Index)
+            {
+                m_Buffer.Add(0);
+            }
+            if (Index < m_Buffer.Count)
+            {
+                m_Buffer[Index] = value;
+            }
+            else
+            {
+                m_Buffer.Add(value);
+            }
+            Index++;
+        }
+
+        private void CheckRead(int length)
+        {
+            if (Index < 0 || length < 0 || Index + length > m_Buffer.Count)
+            {
+                throw new InvalidOperationException(
+                    "Reading " + length + " bytes at " + Index + " goes past the end of the blob (" + m_Buffer.Count + " bytes).");
+            }
+        }
     }
 }

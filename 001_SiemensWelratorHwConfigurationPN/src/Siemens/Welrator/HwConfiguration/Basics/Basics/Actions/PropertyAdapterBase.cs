@@ -1,6 +1,96 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using Siemens.Automation.Basics.DataBinding;
+using Siemens.Automation.ObjectFrame;
+
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 {
-    public abstract class PropertyAdapterBase
+    /// <summary>
+    /// The hardware configuration's property adapters: a view binds through one to a property of an object.
+    /// The base keeps what is set on it; derived adapters supply the value.
+    /// </summary>
+    public abstract class PropertyAdapterBase : IPropertyAdapter
     {
+        private object m_PropertyValue;
+
+        protected PropertyAdapterBase(object propertyOwner, ICoreObject coreObject)
+        {
+            PropertyOwner = propertyOwner;
+            CoreObject = coreObject;
+        }
+
+        /// <summary>The object that created the adapter (a view controller, an ACF ...).</summary>
+        public virtual object PropertyOwner { get; }
+
+        /// <summary>The object whose property the adapter shows.</summary>
+        public ICoreObject CoreObject { get; }
+
+        public virtual string PropertyName { get; set; }
+
+        public virtual Type PropertyType { get; set; }
+
+        public virtual object PropertyValue
+        {
+            get { return m_PropertyValue; }
+            set { m_PropertyValue = value; }
+        }
+
+        public virtual bool ReadOnly { get; set; }
+
+        public virtual bool Enable { get; set; } = true;
+
+        public virtual bool Browsable { get; set; } = true;
+
+        public virtual TypeConverter TypeConverter { get; set; }
+
+        public virtual object TypeEditor { get; set; }
+
+        /// <summary>Gives the texts (description, tooltip) shown for the property.</summary>
+        public DescriptionProviderCallback DescriptionProvider { get; set; }
+
+        /// <summary>The values to choose from, with their display names; null when the value is free.</summary>
+        public List<NamedValue> NamedValues { get; set; }
+
+        public virtual event EventHandler<PropertyAdapterUpdateEventArgs> PropertyChanged;
+
+        /// <summary>Takes the value as the view's input, without a command of its own.</summary>
+        public virtual void SetValueWithoutCommand(object value)
+        {
+            PropertyValue = value;
+        }
+
+        /// <summary>The adapter when it is of the service type, else null.</summary>
+        public virtual object GetService(Type serviceType)
+        {
+            return serviceType != null && serviceType.IsInstanceOfType(this) ? this : null;
+        }
+
+        /// <summary>Tells the views that the property changed.</summary>
+        public virtual void Refresh(PropertyChangedReason reason, bool updateVisualProperties)
+        {
+            OnPropertyChanged(new PropertyAdapterUpdateEventArgs(reason, updateVisualProperties, false));
+        }
+
+        public virtual void Refresh(PropertyChangedReason reason, bool updateVisualProperties, IErrorInfo errorInfo)
+        {
+            Refresh(reason, updateVisualProperties);
+        }
+
+        public void Refresh()
+        {
+            Refresh(PropertyChangedReason.All, true);
+        }
+
+        /// <summary>Has the views check the current value again.</summary>
+        public virtual void ReValidate()
+        {
+            Refresh(PropertyChangedReason.Validation, true);
+        }
+
+        protected virtual void OnPropertyChanged(PropertyAdapterUpdateEventArgs eventArgs)
+        {
+            PropertyChanged?.Invoke(this, eventArgs);
+        }
     }
 }
