@@ -232,7 +232,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
         private T GetIoConnectorBLPropertyValue<T>(string propertyName)
         {
             T ret;
-            using (var service = (m_CurrentObject.EvvazaBasicsFacade.WorkingContext.DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper.BLServiceFactory") as IBLServiceFactory).GetBLService<IBaseBehavior>(m_CurrentObject, "ITypedModelObjectIOConnector"))
+            using (var service = (m_CurrentObject.HwcnBasicsFacade.WorkingContext.DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper.BLServiceFactory") as IBLServiceFactory).GetBLService<IBaseBehavior>(m_CurrentObject, "ITypedModelObjectIOConnector"))
             {
                 ret = service.GetBLProperty<T>(propertyName).PropertyValue;
             }
@@ -245,7 +245,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
         private T GetInterfaceBLPropertyValue<T>(string propertyname)
         {
             T ret;
-            using (var service = (m_CurrentObject.EvvazaBasicsFacade.WorkingContext.DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper.BLServiceFactory") as IBLServiceFactory).GetBLService<IBaseBehavior>(m_ParentInterface, "PnIrtIFDecentralBL"))
+            using (var service = (m_CurrentObject.HwcnBasicsFacade.WorkingContext.DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper.BLServiceFactory") as IBLServiceFactory).GetBLService<IBaseBehavior>(m_ParentInterface, "PnIrtIFDecentralBL"))
             {
                 ret = service.GetBLProperty<T>(propertyname).PropertyValue;
             }
@@ -254,7 +254,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
 
         private void SetInterfaceBLPropertyValue<T>(string propertyName, T value)
         {
-            using (var service = (m_CurrentObject.EvvazaBasicsFacade.WorkingContext.DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper.BLServiceFactory") as IBLServiceFactory).GetBLService<IBaseBehavior>(m_ParentInterface, "PnIrtIFDecentralBL"))
+            using (var service = (m_CurrentObject.HwcnBasicsFacade.WorkingContext.DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper.BLServiceFactory") as IBLServiceFactory).GetBLService<IBaseBehavior>(m_ParentInterface, "PnIrtIFDecentralBL"))
             {
                 service.GetBLProperty<T>(propertyName).PropertyValue = (T)value;
             }

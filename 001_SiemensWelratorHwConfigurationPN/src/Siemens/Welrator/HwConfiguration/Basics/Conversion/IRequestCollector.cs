@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Conversion
+{
+    public interface IRequestCollector
+    {
+    }
+}

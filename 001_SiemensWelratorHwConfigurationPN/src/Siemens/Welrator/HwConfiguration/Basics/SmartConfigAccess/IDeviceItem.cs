@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.SmartConfigAccess
+{
+    public interface IDeviceItem
+    {
+    }
+}

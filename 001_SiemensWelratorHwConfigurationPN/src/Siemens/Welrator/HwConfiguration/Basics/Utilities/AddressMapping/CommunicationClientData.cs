@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressMapping
+{
+    public class CommunicationClientData
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses
+{
+    public static class AddressUtility
+    {
+    }
+}

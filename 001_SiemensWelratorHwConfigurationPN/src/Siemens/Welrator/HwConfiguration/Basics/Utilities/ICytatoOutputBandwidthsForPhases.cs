@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
+{
+    public interface ICytatoOutputBandwidthsForPhases
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.MachineTailor
+{
+    public static class MachineTailorUtility
+    {
+    }
+}

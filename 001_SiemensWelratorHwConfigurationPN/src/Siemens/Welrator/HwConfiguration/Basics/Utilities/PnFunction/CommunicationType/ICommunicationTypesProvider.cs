@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.PnFunction.CommunicationType
+{
+    public interface ICommunicationTypesProvider
+    {
+    }
+}
