@@ -1,6 +1,16 @@
+using System.Xml;
+using Siemens.Automation.Basics;
+
 namespace Siemens.Welrator.HwConfiguration.Basics.Meta
 {
+    /// <summary>The hardware configuration's meta data: object types by name and version, dialogs and other data its parts ship.</summary>
     public interface IHwcnMetaService
     {
+        IConfigObjectTypeInfo GetConfigObjectTypeInfo(string typeName, DlcVersion version);
+
+        /// <summary>The description of the dialog of the name, or null.</summary>
+        XmlNode GetDialog(string dialogName);
+
+        XmlNode GetGenericData(string category, string name);
     }
 }

@@ -1,6 +1,10 @@
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 {
-    public interface IActionDataCreateItem
+    /// <summary>An object to be created: its parent and the initial values of its attributes.</summary>
+    public interface IActionDataCreateItem : IActionDataItem
     {
+        IConfigBase ParentObject { get; }
+
+        void SetInitialData(string attributeSet, string attributeName, object value);
     }
 }

@@ -1,6 +1,17 @@
+using System.Collections.Generic;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.PNInterface;
+using Siemens.Automation.Basics.DataBinding;
+
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 {
-    public interface IActionDataEditItem
+    /// <summary>An object of an edit, with the property adapters asked for.</summary>
+    public interface IActionDataEditItem : IActionDataItem
     {
+        IList<string> AdapterNames { get; }
+
+        /// <summary>Asks for the adapter of the property under the name.</summary>
+        void AddPropertyAdapterRequest(string adapterName, string propertyName);
+
+        bool TryAddPropertyAdapter(IPropertyAdapter propertyAdapter, int priority);
     }
 }

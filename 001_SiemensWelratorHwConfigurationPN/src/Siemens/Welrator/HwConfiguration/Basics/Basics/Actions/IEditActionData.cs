@@ -1,6 +1,22 @@
+using System.Collections.Generic;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.PNInterface;
+
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 {
-    public interface IEditActionData
+    /// <summary>The data of an edit: an object's ACFs offer property adapters for the view in the edit mode.</summary>
+    public interface IEditActionData : IItemizedActionData
     {
+        /// <summary>The edit mode (see <see cref="EditModeValue"/>).</summary>
+        string EditMode { get; }
+
+        /// <summary>Where the adapters go (a <see cref="ConfigPropertyContainer"/>).</summary>
+        IConfigPropertyContainer PropertyContainer { get; }
+
+        /// <summary>Set by the ACF that handled the edit.</summary>
+        bool Handled { get; set; }
+
+        IActionDataEditItem AddItemToEdit(IConfigBase configObject);
+
+        IEnumerable<IActionDataItem> GetItems(IConfigBase configObject, ActionObjectRoles role);
     }
 }

@@ -1,6 +1,7 @@
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 {
-    public interface IFinalizeActionData
+    /// <summary>The data of the step that finishes an action on all its objects.</summary>
+    public interface IFinalizeActionData : IItemizedActionData
     {
     }
 }

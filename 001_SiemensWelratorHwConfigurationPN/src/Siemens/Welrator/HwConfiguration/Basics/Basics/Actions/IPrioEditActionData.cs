@@ -1,6 +1,7 @@
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 {
-    public interface IPrioEditActionData
+    /// <summary>An edit whose items take property adapters by priority.</summary>
+    public interface IPrioEditActionData : IEditActionData
     {
     }
 }

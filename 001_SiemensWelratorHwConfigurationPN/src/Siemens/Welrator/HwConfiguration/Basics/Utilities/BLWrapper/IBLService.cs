@@ -1,6 +1,27 @@
+using System;
+using System.Collections.Generic;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.PNInterface;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
+
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
 {
-    public interface IBLService
+    /// <summary>
+    /// The business logic of one object of the model as named properties (BL properties) and linked
+    /// services of the objects it relates to.
+    /// </summary>
+    public interface IBLService : IDisposable
     {
+        ICoreObject CoreObject { get; }
+
+        /// <summary>The BL property of the name, registered on first use.</summary>
+        IBLProperty<T> GetBLProperty<T>(string name);
+
+        /// <summary>The services of the linked objects registered under the key.</summary>
+        IList<T> GetLinkedBLServiceList<T>(string linkedBLServiceKey, string linkedBLServiceName = null, bool create = true) where T : class;
+
+        void AddAttributeChangedEventListener(string attributeName, ConfigObjectEventHandler callback);
+
+        void RemoveAttributeChangedEventListener(string attributeName, ConfigObjectEventHandler callback);
     }
 }

@@ -10,5 +10,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedMod
     public interface ITypedModelObjectPNSubmodule : ITypedModelObjectBase
     {
         IEnumerable<ITypedModelObjectPNSubmodule> SubSubmodules { get; }
+
+        void Accept(ITypedObjectModelVisitor visitor);
     }
 }

@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
+{
+    public enum ActionDataItemType
+    {
+        CreateItem,
+        EditItem,
+        ExchangeItem,
+        PasteItem
+    }
+}

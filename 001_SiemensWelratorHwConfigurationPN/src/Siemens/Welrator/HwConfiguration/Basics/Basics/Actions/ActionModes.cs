@@ -1,0 +1,19 @@
+using System;
+
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
+{
+    /// <summary>What kind of action an action data belongs to.</summary>
+    [Flags]
+    public enum ActionModes : long
+    {
+        None = 0,
+        Load = 1L << 0,
+        Import = 1L << 1,
+        ComponentImport = 1L << 2,
+        ComponentCopy = 1L << 3,
+        Paste = 1L << 4,
+        CreatePaste = 1L << 5,
+        Replace = 1L << 6,
+        ModuleInit = 1L << 7
+    }
+}

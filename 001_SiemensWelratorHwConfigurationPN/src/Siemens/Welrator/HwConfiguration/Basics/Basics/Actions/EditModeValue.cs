@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
+{
+    /// <summary>The edit modes (<see cref="IEditActionData.EditMode"/>) in which a property view asks for property adapters.</summary>
+    public static class EditModeValue
+    {
+        public const string PropertyPage = "PropertyPage";
+
+        public const string EmbeddedPropertyPage = "EmbeddedPropertyPage";
+    }
+}
