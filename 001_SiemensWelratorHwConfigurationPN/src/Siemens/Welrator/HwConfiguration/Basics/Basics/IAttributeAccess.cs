@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using Siemens.Welrator.HwConfiguration.Basics.Meta;
+
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 {
     /// <summary>
@@ -6,6 +9,15 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
     /// </summary>
     public interface IAttributeAccess
     {
+        /// <summary>The object the attributes belong to.</summary>
+        IConfigObject ConfigObject { get; }
+
+        /// <summary>The names of the attributes the object has.</summary>
+        ICollection<string> Attributes { get; }
+
+        /// <summary>The attribute of the object's type, or null.</summary>
+        ITypeAttributeInfo GetTypeAttribute(string name);
+
         /// <summary>The attribute's value, or <paramref name="defaultValue"/> when it can't be read; the outcome goes to <paramref name="accessCode"/>.</summary>
         T GetAnyAttribute<T>(string name, AttributeAccessCode accessCode, T defaultValue);
 

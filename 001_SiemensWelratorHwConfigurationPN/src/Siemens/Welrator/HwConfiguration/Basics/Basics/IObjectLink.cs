@@ -2,9 +2,16 @@ using System;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 {
-    /// <summary>A relation of a configuration object that links it to at most one object.</summary>
+    /// <summary>A relation of a configuration object, watched: it tells when an object is linked or unlinked through it.</summary>
     public interface IObjectLink : IDisposable
     {
         IConfigObject LinkedObject { get; }
+
+        event ConfigObjectEventHandler ObjectAdded;
+
+        event ConfigObjectEventHandler ObjectRemoved;
+
+        /// <summary>The link is disposed together with the object it belongs to.</summary>
+        void RegisterForAutoDispose();
     }
 }

@@ -4,7 +4,5 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
     public interface IActionDataCreateItem : IActionDataItem
     {
         IConfigBase ParentObject { get; }
-
-        void SetInitialData(string attributeSet, string attributeName, object value);
     }
 }
