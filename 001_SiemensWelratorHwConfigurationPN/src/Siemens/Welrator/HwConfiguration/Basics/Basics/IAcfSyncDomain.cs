@@ -1,19 +1,5 @@
-using Siemens.Automation.Basics.DataBinding;
-using Siemens.Automation.ObjectFrame;
-using Siemens.Welrator.HwConfiguration.Basics.Acf;
-using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
-using Siemens.Welrator.HwConfiguration.Basics.Meta;
-using Siemens.Welrator.HwConfiguration.Basics.SystemData;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
-using Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper;
-using Siemens.Welrator.HwConfiguration.Basics.Utilities.Networks;
-using Siemens.Welrator.HwConfiguration.Basics.Utilities.Networks.Openness;
-using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
-using System.Linq;
-using System.Text;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 {

@@ -1,6 +1,5 @@
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
-using Siemens.Automation.Basics;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 {

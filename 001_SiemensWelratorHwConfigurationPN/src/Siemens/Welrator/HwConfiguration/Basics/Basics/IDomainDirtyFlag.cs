@@ -1,8 +1,5 @@
-using Siemens.Automation.Basics;
 using Siemens.Automation.ObjectFrame;
-using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Siemens.Automation.Basics;
-using Siemens.Automation.CommonServices;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.LinkNavigator;

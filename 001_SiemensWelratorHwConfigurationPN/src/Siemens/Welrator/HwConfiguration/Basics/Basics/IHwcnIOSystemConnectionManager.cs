@@ -1,5 +1,3 @@
-using System;
-
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 {
     public interface IHwcnIOSystemConnectionManager

@@ -1,4 +1,3 @@
-using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics

@@ -1,5 +1,4 @@
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
-using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 {

@@ -1,7 +1,4 @@
-using Siemens.Automation.Basics;
 using Siemens.Automation.ObjectFrame;
-using Siemens.Welrator.HwConfiguration.Basics.Utilities;
-using System;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 {

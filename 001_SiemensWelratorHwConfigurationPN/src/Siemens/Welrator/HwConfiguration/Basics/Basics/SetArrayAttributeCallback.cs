@@ -1,5 +1,3 @@
-using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
-
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 {
     /// <summary>Takes a new value of an array attribute that an ACF added with callbacks.</summary>

@@ -1,5 +1,4 @@
 using System.Xml;
-using Siemens.Automation.Basics;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Meta
 {

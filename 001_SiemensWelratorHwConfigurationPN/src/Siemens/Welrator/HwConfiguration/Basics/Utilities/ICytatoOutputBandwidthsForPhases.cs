@@ -1,9 +1,5 @@
-using Siemens.Welrator.HwConfiguration.Basics.Basics;
-using System;
-using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
-using System.Xml;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 {

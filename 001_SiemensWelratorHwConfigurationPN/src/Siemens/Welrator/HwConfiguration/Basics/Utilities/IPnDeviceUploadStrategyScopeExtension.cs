@@ -1,25 +1,5 @@
-using Siemens.Automation.Basics.DataBinding;
-using Siemens.Automation.CommonServices;
-using Siemens.Automation.DomainModel;
-using Siemens.Automation.FrameApplication;
-using Siemens.Automation.ObjectFrame;
-using Siemens.Automation.ObjectFrame.Meta;
-using Siemens.Welrator.HwConfiguration.Basics.Acf;
-using Siemens.Welrator.HwConfiguration.Basics.Basics;
-using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
-using Siemens.Welrator.HwConfiguration.Basics.Constants;
-using Siemens.Welrator.HwConfiguration.Basics.LinkNavigator;
-using Siemens.Welrator.HwConfiguration.Basics.Meta;
-using Siemens.Welrator.HwConfiguration.Basics.SmartConfigAccess;
-using Siemens.Welrator.HwConfiguration.Basics.Structs;
-using Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses;
-using Siemens.Welrator.HwConfiguration.Basics.Utilities.Networks;
-using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
-using System.Linq;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 {

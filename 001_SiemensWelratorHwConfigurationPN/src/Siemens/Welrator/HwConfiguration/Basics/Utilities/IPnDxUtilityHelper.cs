@@ -1,5 +1,4 @@
 using Siemens.Automation.ObjectFrame;
-using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using System.Collections.Generic;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities

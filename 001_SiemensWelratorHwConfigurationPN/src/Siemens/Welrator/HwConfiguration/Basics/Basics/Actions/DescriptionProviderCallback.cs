@@ -1,6 +1,3 @@
-using System;
-using System.ComponentModel;
-using System.Globalization;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.CommonServices;

@@ -1,5 +1,3 @@
-using Siemens.Automation.Basics;
-using Siemens.Automation.CommonServices;
 using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions

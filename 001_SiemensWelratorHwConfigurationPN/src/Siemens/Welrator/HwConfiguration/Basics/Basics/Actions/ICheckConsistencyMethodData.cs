@@ -1,5 +1,4 @@
 using System.Collections;
-using Siemens.Automation.CommonServices;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 {

@@ -1,9 +1,3 @@
-using System;
-using System.ComponentModel;
-using System.Globalization;
-using Siemens.Automation.Basics;
-using Siemens.Automation.Basics.DataBinding;
-
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 {
     public delegate void SetPropertyCallback(PropertyAdapterBase info, object value);

@@ -1,7 +1,5 @@
-using System;
 using System.ComponentModel;
 using System.Globalization;
-using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.DataBinding;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions

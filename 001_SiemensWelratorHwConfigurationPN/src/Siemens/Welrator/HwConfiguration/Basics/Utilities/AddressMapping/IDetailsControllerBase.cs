@@ -1,20 +1,8 @@
-using Siemens.Automation.Basics;
-using Siemens.Automation.Basics.DataBinding;
-using Siemens.Automation.Basics.Extensions;
-using Siemens.Automation.CommonServices;
-using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
-using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
-using Siemens.Welrator.HwConfiguration.Basics.Utilities;
-using Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses;
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
-using System.Globalization;
-using System.Linq;
 using System.Resources;
-using System.Xml;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressMapping
 {
