@@ -1,3 +1,4 @@
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.Base;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.IOConnectors
@@ -7,5 +8,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedMod
         byte PnIrtSyncRole { get; }
 
         Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.PNInterface.ITypedModelObjectPNInterface PNInterface { get; }
+
+        PnUpdateTimeMode PnUpdateTimeMode { get; }
+
+        long PnIoUserAdjustedUpdTime { get; }
     }
 }

@@ -1,7 +1,0 @@
-namespace Siemens.Welrator.HwConfiguration.Basics.Acf
-{
-        public enum SubslotDataCreator
-    {
-        ISubslotDataCreatorHelper
-    }
-}
