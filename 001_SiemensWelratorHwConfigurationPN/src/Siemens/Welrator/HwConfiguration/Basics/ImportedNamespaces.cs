@@ -58,13 +58,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.BusinessLogic.Commands { }
 namespace Siemens.Welrator.HwConfiguration.Basics.Catalog { }
 namespace Siemens.Welrator.HwConfiguration.Basics.CatalogData { }
 namespace Siemens.Welrator.HwConfiguration.Basics.CfgDataAccess { }
-namespace Siemens.Welrator.HwConfiguration.Basics.Cir { }
 namespace Siemens.Welrator.HwConfiguration.Basics.Cmd { }
 namespace Siemens.Welrator.HwConfiguration.Basics.Collections { }
 namespace Siemens.Welrator.HwConfiguration.Basics.Common.Check { }
 namespace Siemens.Welrator.HwConfiguration.Basics.CommonInterface { }
 namespace Siemens.Welrator.HwConfiguration.Basics.ComponentModel { }
 namespace Siemens.Welrator.HwConfiguration.Basics.ConfigModel { }
+namespace Siemens.Welrator.HwConfiguration.Basics.Constants { }
 namespace Siemens.Welrator.HwConfiguration.Basics.Context { }
 namespace Siemens.Welrator.HwConfiguration.Basics.Contexts.ChangeTracking { }
 namespace Siemens.Welrator.HwConfiguration.Basics.Contracts.ModuleCommand { }
@@ -154,6 +154,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.UserLogging { }
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Actions { }
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.AutonomousElements { }
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BackgroundDataCollection { }
+namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Cir { }
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.ConfigEntities { }
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Conversion { }
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.CoreFacade { }
@@ -170,8 +171,6 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Location { }
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Log { }
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Navigation { }
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Networks.Asynchronous { }
-namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.PnFunction { }
-namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.PnFunction.CommunicationType { }
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Relations { }
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.SDB { }
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.TypedModelObjects.PNFunctions.PNInterface { }

@@ -1,3 +1,4 @@
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Automation.Basics;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Acf

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.PNInterface;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Siemens.Automation.ObjectFrame;
-using Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.PNInterface;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 {

@@ -1,4 +1,4 @@
-namespace Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.PNInterface
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 {
         [System.Flags]
     public enum ActionObjectRoles : long

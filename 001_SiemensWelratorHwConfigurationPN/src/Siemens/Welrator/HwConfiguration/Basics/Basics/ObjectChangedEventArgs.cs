@@ -1,6 +1,6 @@
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 
-namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 {
     /// <summary>An attribute of a configuration object changed; the value it had before comes with it.</summary>
     public class ObjectChangedEventArgs : ConfigObjectEventArgs

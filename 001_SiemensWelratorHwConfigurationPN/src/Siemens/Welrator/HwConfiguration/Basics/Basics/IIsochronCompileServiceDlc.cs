@@ -1,4 +1,4 @@
-namespace Siemens.Welrator.HwConfiguration.Basics.Structs
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 {
     public interface IIsochronCompileServiceDlc
     {

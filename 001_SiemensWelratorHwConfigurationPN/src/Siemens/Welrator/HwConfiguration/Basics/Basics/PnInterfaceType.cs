@@ -1,4 +1,4 @@
-namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 {
         public enum PnInterfaceType
     {

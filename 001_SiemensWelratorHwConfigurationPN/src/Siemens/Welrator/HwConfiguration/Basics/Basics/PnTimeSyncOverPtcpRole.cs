@@ -1,4 +1,4 @@
-namespace Siemens.Welrator.HwConfiguration.Basics.Constants
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 {
         public enum PnTimeSyncOverPtcpRole
     {

@@ -1,6 +1,6 @@
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 
-namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 {
     public interface IAcfDomain
     {

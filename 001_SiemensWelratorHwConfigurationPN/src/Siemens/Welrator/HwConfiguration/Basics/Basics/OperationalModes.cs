@@ -1,4 +1,4 @@
-namespace Siemens.Welrator.HwConfiguration.Basics.Acf
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 {
         [System.Flags]
     public enum OperationalModes : long

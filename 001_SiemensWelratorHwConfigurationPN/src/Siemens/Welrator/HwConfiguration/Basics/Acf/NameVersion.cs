@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.HwConfiguration.Basics.Acf
-{
-    public class NameVersion
-    {
-    }
-}

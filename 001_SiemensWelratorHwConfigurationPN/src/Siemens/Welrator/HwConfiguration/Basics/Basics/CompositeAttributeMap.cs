@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics
+{
+    public class CompositeAttributeMap
+    {
+    }
+}

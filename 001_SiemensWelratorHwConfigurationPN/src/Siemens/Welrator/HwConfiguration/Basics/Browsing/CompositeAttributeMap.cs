@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.HwConfiguration.Basics.Browsing
-{
-    public class CompositeAttributeMap
-    {
-    }
-}

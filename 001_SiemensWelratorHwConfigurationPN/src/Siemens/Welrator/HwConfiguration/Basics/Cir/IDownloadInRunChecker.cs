@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Cir
+{
+    public interface IDownloadInRunChecker
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Meta
+{
+    public class NameVersion
+    {
+    }
+}

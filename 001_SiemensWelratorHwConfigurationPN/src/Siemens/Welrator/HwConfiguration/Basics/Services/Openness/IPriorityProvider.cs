@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.HwConfiguration.Basics.Services.Openness
-{
-    public interface IPriorityProvider
-    {
-    }
-}

@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Adapters.Interfaces
-{
-    public interface IDescriptionProvider
-    {
-    }
-}

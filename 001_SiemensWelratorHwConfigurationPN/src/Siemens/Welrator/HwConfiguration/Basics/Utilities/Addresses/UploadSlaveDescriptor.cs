@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses
-{
-    public class UploadSlaveDescriptor
-    {
-    }
-}
