@@ -1,6 +1,6 @@
 using System;
 
-namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy
+namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 {
   /// <summary>
   /// Static helpers for big-endian fields and bit fields inside caller-owned byte arrays. Offsets
@@ -86,6 +86,39 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy
     public static void WriteBuffer( byte[] arr, int ByteOffset, byte[] val )
     {
       System.Array.Copy( ( System.Array )val, 0, ( System.Array )arr, ByteOffset, val.Length );
+    }
+
+    public static void WriteBitfieldBased32( byte[] arr, int byteOffset, int bitOffset, int bitLength, int val )
+    {
+      long mask = ( ( 1L << bitLength ) - 1 ) << bitOffset;
+      long value = ( ( long )( uint )val << bitOffset ) & mask;
+      long word = ( BufferManager.Read32( arr, byteOffset ) & ~mask ) | value;
+      Write32( arr, byteOffset, ( uint )word );
+    }
+
+    /// <summary>
+    /// Writes the most significant byte first, as Write32 does for each half.
+    /// </summary>
+    public static void Write64( byte[] arr, int ByteOffset, ulong val )
+    {
+      Write32( arr, ByteOffset, ( uint )( val >> 32 ) );
+      Write32( arr, ByteOffset + 4, ( uint )val );
+    }
+
+    public static bool ReadBool( byte[] arr, int ByteOffset, int BitOffset )
+    {
+      return BufferManager.ReadBit( arr, ByteOffset, BitOffset ) != 0;
+    }
+
+    public static int ReadBitfieldBased32( byte[] arr, int ByteOffset, int BitOffset, int BitLength )
+    {
+      long mask = ( ( 1L << BitLength ) - 1 ) << BitOffset;
+      return ( int )( ( BufferManager.Read32( arr, ByteOffset ) & mask ) >> BitOffset );
+    }
+
+    public static ulong Read64( byte[] arr, int ByteOffset )
+    {
+      return ( ( ulong )BufferManager.Read32( arr, ByteOffset ) << 32 ) | BufferManager.Read32( arr, ByteOffset + 4 );
     }
 
     public static int ReadBit( byte[] arr, int ByteOffset, int BitOffset )

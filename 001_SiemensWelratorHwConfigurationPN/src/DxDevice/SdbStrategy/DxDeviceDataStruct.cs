@@ -1,4 +1,5 @@
 using System.Text;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy
 {

@@ -1,3 +1,5 @@
+using Siemens.Welrator.HwConfiguration.Basics.Utilities;
+
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy
 {
   /// <summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy
 {

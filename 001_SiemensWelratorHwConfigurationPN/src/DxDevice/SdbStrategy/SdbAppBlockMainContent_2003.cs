@@ -1,4 +1,5 @@
 using System;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy
 {
