@@ -1,0 +1,4 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics
+{
+    public delegate void ConfigObjectEventHandler(object sender, ConfigObjectEventArgs e);
+}

@@ -1,0 +1,7 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics
+{
+    public interface IHwcnIOSystemConnectionManager
+    {
+        IIOSystemConnectionCreator ConnectionCreator { get; }
+    }
+}

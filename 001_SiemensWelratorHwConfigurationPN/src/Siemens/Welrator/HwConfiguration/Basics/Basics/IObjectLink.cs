@@ -1,0 +1,17 @@
+using System;
+
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics
+{
+    /// <summary>A relation of a configuration object, watched: it tells when an object is linked or unlinked through it.</summary>
+    public interface IObjectLink : IDisposable
+    {
+        IConfigObject LinkedObject { get; }
+
+        event ConfigObjectEventHandler ObjectAdded;
+
+        event ConfigObjectEventHandler ObjectRemoved;
+
+        /// <summary>The link is disposed together with the object it belongs to.</summary>
+        void RegisterForAutoDispose();
+    }
+}

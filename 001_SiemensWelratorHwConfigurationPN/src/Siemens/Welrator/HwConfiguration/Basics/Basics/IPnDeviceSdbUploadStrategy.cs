@@ -1,0 +1,11 @@
+using System.Diagnostics.CodeAnalysis;
+
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics
+{
+    public interface IPnDeviceSdbUploadStrategy
+    {
+        void InterpretConfigurationData(byte[] data);
+
+        void InterpretCommunicationData(byte[] data);
+    }
+}

@@ -1,0 +1,11 @@
+using Siemens.Automation.ObjectFrame;
+
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics
+{
+    public interface ISyncDomainAssignmentChecker
+    {
+        ISyncDomainAssignmentCheckResult GetResult(ICoreObject objectToCheckRepair);
+
+        bool TryAddPnInterfaceToSyncDomain(ICoreObject hwObject);
+    }
+}

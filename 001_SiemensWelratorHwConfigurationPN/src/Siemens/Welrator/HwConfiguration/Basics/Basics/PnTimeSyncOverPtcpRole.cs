@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics
+{
+        public enum PnTimeSyncOverPtcpRole
+    {
+        Master,
+        Off,
+        Slave,
+        Undefined
+    }
+}

@@ -1,0 +1,4 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
+{
+    public delegate bool ValidateBLPropertyCallback<T, V>(T value, V context);
+}

@@ -1,0 +1,9 @@
+using Siemens.Automation.ObjectFrame;
+
+namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
+{
+    public interface ICcdxTransferAreaDtoBuilder
+    {
+        ICcdxTransferAreaDTO CreateDtoWithPartners(ICoreObject transferArea);
+    }
+}

@@ -1,0 +1,11 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
+{
+    public interface IDecentralInterfaceSystemRedundancy
+    {
+        RedundancyLevel RedundancyLevel();
+
+        ISysRedInfoCalculator SysRedInfoCalculator { get; }
+
+        T GetSRInfoData<T>(int? stationNumber = null);
+    }
+}
