@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Aspect._Interface
+{
+    public interface IBLAspect
+    {
+    }
+}

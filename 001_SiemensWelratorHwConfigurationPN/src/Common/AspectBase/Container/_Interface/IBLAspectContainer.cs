@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.AspectBase.Container._Interface
+{
+    public interface IBLAspectContainer
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultiAssignment
+{
+    public interface IMultiAssignmentChecker
+    {
+    }
+}

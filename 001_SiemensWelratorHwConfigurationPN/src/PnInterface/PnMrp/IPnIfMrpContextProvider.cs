@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.PNFunctions.PnInterface.PnMrp
+{
+    public interface IPnIfMrpContextProvider
+    {
+    }
+}

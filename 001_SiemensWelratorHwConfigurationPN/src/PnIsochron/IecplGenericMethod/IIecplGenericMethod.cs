@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.PNFunctions.PnIsochron.IecplGenericMethod
+{
+    public interface IIecplGenericMethod
+    {
+    }
+}

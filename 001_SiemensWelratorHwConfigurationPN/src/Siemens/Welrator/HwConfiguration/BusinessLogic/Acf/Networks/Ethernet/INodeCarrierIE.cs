@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Acf.Networks.Ethernet
+{
+    public interface INodeCarrierIE
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.BusinessLogic.AdapterFramework
+{
+    public interface IAdapterObject
+    {
+    }
+}

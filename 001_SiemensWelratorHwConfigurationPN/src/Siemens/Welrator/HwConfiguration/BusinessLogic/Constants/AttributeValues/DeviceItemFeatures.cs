@@ -1,0 +1,11 @@
+namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues
+{
+    /// <summary>Values of the Device Item Features attribute.</summary>
+    public enum DeviceItemFeatures
+    {
+        ESObjectOnly = 0,
+        EsObjectOnly = 1,
+        IsPartOfRedundancy = 2,
+        IsRedundancyCPU = 3
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues
+{
+    public enum DnsNameConvertStatus
+    {
+    }
+}

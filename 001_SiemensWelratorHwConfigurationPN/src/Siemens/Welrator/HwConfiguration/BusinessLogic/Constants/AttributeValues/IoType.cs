@@ -1,0 +1,62 @@
+namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues
+{
+    using System;
+
+    /// <summary>Direction of the process data of a module or submodule: input, output or both (bit flags).</summary>
+    [Flags]
+    public enum IoType
+    {
+        None = 0,
+        Undefined = 0,
+        undefined = 0,
+        none = 0,
+        NoData = 0,
+        NoIo = 0,
+        Unknown = 0,
+        UNKNOWN = 0,
+        IoTypeUnknown = 0,
+        Input = 1,
+        Inputs = 1,
+        In = 1,
+        INPUT = 1,
+        input = 1,
+        IoTypeInput = 1,
+        ISInput = 1,
+        ProcessImageInput = 1,
+        Output = 2,
+        Outputs = 2,
+        Out = 2,
+        OUTPUT = 2,
+        output = 2,
+        IoTypeOutput = 2,
+        ISOutput = 2,
+        ProcessImageOutput = 2,
+        InputOutput = 3,
+        InOutput = 3,
+        Inout = 3,
+        Both = 3,
+        InAndOut = 3,
+        IoTypeInputOutput = 3,
+        Diagnosis = 4,
+        Diagnostics = 4,
+        ISDiagnosis = 4,
+        InputDiagnostics = 5,
+        OutputDiagnostics = 6,
+        InputOutputDiagnostics = 7,
+        OutputInputDiagnostic = 7,
+        NoRTData = 8,
+        Arbitrary = 16,
+        CsiPqi = 32,
+        Device = 64,
+        IOMRelation = 128,
+        InputRelation = 256,
+        OutputRelation = 512,
+        NoFurtherDevice = 1024,
+        NotVisible = 2048,
+        PackedModule = 4096,
+        ProcessImagePartition = 8192,
+        ProcessImageTransitionCounter = 16384,
+        System = 32768,
+        Transparent = 65536
+    }
+}

@@ -1,0 +1,46 @@
+namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues
+{
+    /// <summary>Values of the Pn Mrp Role attribute.</summary>
+    public enum PnMrpRole
+    {
+        NONE = 0,
+        None = 0,
+        Undefined = 0,
+        Auto = 1,
+        AutoManager = 2,
+        AutomaticMrpManager = 3,
+        AutonomousManager = 4,
+        CLIENT_MANAGER = 5,
+        Client = 6,
+        ClientRole = 7,
+        Empty = 8,
+        MANAGER = 9,
+        Manager = 10,
+        ManagerAndAutoMrpOperation = 11,
+        ManagerAuthOrClient = 12,
+        ManagerAuto = 13,
+        ManagerAutoRole = 14,
+        ManagerAutoWithoutClientRole = 15,
+        ManagerAutomatic = 16,
+        ManagerReadBack = 17,
+        ManagerRedundancyExtension = 18,
+        ManagerRole = 19,
+        ManagerWithAutoManager = 20,
+        MrpManagerAutoSupported = 21,
+        MrpNormManagerAutoSupported = 22,
+        NormManagerAuto = 23,
+        NotInRing = 24,
+        NotSelected = 25,
+        Off = 26,
+        REDUNDANT_CLIENT_MANAGER = 27,
+        REDUNDANT_MANAGER = 28,
+        Redundancy = 29,
+        RingClosed = 30,
+        VirtualClient = 31,
+        client = 32,
+        manager = 33,
+        managerAutoConfig = 34,
+        managerAutoRing = 35,
+        notInRing = 36
+    }
+}

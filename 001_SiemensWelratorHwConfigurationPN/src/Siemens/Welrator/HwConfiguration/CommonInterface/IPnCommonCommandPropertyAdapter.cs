@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.CommonInterface
+{
+    public interface IPnCommonCommandPropertyAdapter
+    {
+    }
+}

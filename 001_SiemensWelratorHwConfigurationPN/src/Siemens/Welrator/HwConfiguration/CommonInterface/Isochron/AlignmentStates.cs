@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.CommonInterface.Isochron
+{
+    public enum AlignmentStates
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.Isochron
+{
+    public interface IIsoIOSystem
+    {
+    }
+}

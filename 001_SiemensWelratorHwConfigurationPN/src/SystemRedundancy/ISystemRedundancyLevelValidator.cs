@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.PNFunctions.SystemRedundancy
+{
+    public interface ISystemRedundancyLevelValidator
+    {
+    }
+}
