@@ -12,6 +12,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
    using Siemens.Welrator.HwConfiguration.Basics.Meta;
    using Siemens.Welrator.HwConfiguration.Basics.Utilities;
    using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
+   using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
    using Siemens.Welrator.HwConfiguration.Model;
    using Siemens.Welrator.HwConfiguration.Model.Helper;
    using Siemens.Welrator.HwConfiguration.PNFunctions.Common;

@@ -6,6 +6,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Aspect._Interface;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Aspect
 {
    using Automation = Siemens.Automation.ObjectFrame;

@@ -12,6 +12,8 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Aspect._Inte
 using Siemens.Welrator.HwConfiguration.Model;
 
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
+
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Validator;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Aspect

@@ -8,6 +8,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.Basics.Acf.LogicAspects;
 using Siemens.Welrator.HwConfiguration.Model;

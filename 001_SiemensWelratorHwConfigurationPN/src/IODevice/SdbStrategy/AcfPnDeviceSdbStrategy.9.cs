@@ -7,6 +7,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
     using Siemens.Welrator.HwConfiguration.Basics.Utilities;
     using Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses;
     using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
+    using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
     using Siemens.Welrator.HwConfiguration.Model;
     using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
     using Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies.SubslotDataCreator;

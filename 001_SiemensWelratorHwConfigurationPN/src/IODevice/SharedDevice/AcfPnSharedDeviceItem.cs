@@ -10,6 +10,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Addresses;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice.PISD.ActionHandlers.CopyFinalize.Aspect;
 using LinkCreatedEventArgs = Siemens.Welrator.HwConfiguration.Basics.Basics.LinkCreatedEventArgs;
 using Siemens.Automation.CommonServices;

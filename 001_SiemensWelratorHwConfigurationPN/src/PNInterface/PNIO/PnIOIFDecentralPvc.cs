@@ -23,6 +23,7 @@ using Siemens.Welrator.HwConfiguration.Basics.LinkNavigator;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.Adapters;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IDevice;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice;

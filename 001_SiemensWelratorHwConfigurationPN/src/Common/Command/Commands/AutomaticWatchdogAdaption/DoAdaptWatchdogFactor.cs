@@ -5,6 +5,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.A
 
     using Siemens.Automation.ObjectFrame;
     using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
+    using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
     using Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.AutomaticWatchdogAdaption.Factories;
     using Siemens.Welrator.HwConfiguration.PNFunctions.SysRed;
     using Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.Roles;

@@ -1,0 +1,14 @@
+namespace Siemens.Welrator.HwConfiguration.Model
+{
+    using Siemens.Automation.ObjectFrame.Meta;
+    using Siemens.Automation.ObjectFrame.Private;
+
+    /// <summary>Type name and the relations of a configurable non-programmable target.</summary>
+    public static class ConfigNonProgrammableTargetData
+    {
+        /// <summary>Name of the object type.</summary>
+        public const string FullName = "Siemens.Welrator.HwConfiguration.Model.ConfigNonProgrammableTargetData";
+
+        public static readonly RelationId AccessedTags = GeneratedCodeHelper.CreateRelationId(221219);
+    }
+}

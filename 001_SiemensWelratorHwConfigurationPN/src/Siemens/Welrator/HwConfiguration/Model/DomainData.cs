@@ -1,0 +1,16 @@
+namespace Siemens.Welrator.HwConfiguration.Model
+{
+    using Siemens.Automation.ObjectFrame.Meta;
+    using Siemens.Automation.ObjectFrame.Private;
+
+    /// <summary>Type name and the relations of a domain (sync, MRP) of a subnet.</summary>
+    public static class DomainData
+    {
+        /// <summary>Name of the object type.</summary>
+        public const string FullName = "Siemens.Welrator.HwConfiguration.Model.DomainData";
+
+        public static readonly RelationId InterfaceSubmodules = GeneratedCodeHelper.CreateRelationId(221214);
+
+        public static readonly RelationId Subnet = GeneratedCodeHelper.CreateRelationId(221215);
+    }
+}

@@ -1,0 +1,8 @@
+namespace Siemens.Welrator.HwConfiguration.Model
+{
+    /// <summary>The attribute set of a device item: its type name that does not depend on the language.</summary>
+    public interface IDeviceItemData
+    {
+        string InvariantTypeName { get; }
+    }
+}

@@ -1,0 +1,16 @@
+namespace Siemens.Welrator.HwConfiguration.Model
+{
+    using Siemens.Automation.ObjectFrame.Meta;
+    using Siemens.Automation.ObjectFrame.Private;
+
+    /// <summary>Type name and the relations of a master system (IO system).</summary>
+    public static class MastersystemData
+    {
+        /// <summary>Name of the object type.</summary>
+        public const string FullName = "Siemens.Welrator.HwConfiguration.Model.MastersystemData";
+
+        public static readonly RelationId HeadModules = GeneratedCodeHelper.CreateRelationId(221205);
+
+        public static readonly RelationId Master = GeneratedCodeHelper.CreateRelationId(221206);
+    }
+}

@@ -1,0 +1,14 @@
+namespace Siemens.Welrator.HwConfiguration.Model
+{
+    using Siemens.Automation.ObjectFrame.Meta;
+    using Siemens.Automation.ObjectFrame.Private;
+
+    /// <summary>Type name and the relations of a network node.</summary>
+    public static class NodeData
+    {
+        /// <summary>Name of the object type.</summary>
+        public const string FullName = "Siemens.Welrator.HwConfiguration.Model.NodeData";
+
+        public static readonly RelationId Subnet = GeneratedCodeHelper.CreateRelationId(221213);
+    }
+}
