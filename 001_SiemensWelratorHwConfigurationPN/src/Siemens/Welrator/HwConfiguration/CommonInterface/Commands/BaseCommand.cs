@@ -4,6 +4,7 @@ namespace Siemens.Welrator.HwConfiguration.CommonInterface.Commands
     using System.Collections.Generic;
     using Siemens.Automation.Basics;
     using Siemens.Automation.CommonServices;
+    using Siemens.Welrator.HwConfiguration.Basics.Basics;
     using Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command;
 
     /// <summary>
@@ -21,6 +22,12 @@ namespace Siemens.Welrator.HwConfiguration.CommonInterface.Commands
         public ICommonCommandParameter CommonCommandParameter { get; set; }
 
         public IList<IBaseCommandItem> Items { get; }
+
+        /// <summary>The working context the command was created in.</summary>
+        public IWorkingContext WorkingContext => this.CommonCommandParameter?.WorkingContext;
+
+        /// <summary>The hardware-configuration facade of the working context.</summary>
+        public IHwcnBasicsFacade HwcnBasicsFacade => this.WorkingContext?.DlcResolver.Get<IHwcnBasicsFacade>();
 
         public abstract string CommandId { get; }
 

@@ -6,12 +6,15 @@ namespace Siemens.Welrator.HwConfiguration.CommonInterface.Commands
     /// <summary>Base of the items of the common commands: the work on one object, and its macro text.</summary>
     internal abstract class BaseCommandItem : IPNBaseCommandItem
     {
+        private readonly IBaseCommand m_BaseCommand;
+
         protected BaseCommandItem(IBaseCommand baseCommand)
         {
-            this.BaseCommand = baseCommand;
+            this.m_BaseCommand = baseCommand;
         }
 
-        public IBaseCommand BaseCommand { get; }
+        /// <summary>The command the item belongs to.</summary>
+        public BaseCommand Command => this.m_BaseCommand as BaseCommand;
 
         protected abstract ICommandMacroItemSupport MacroSupport { get; }
 

@@ -2,13 +2,16 @@ namespace Siemens.Welrator.HwConfiguration.CommonInterface.Commands
 {
     using System;
     using System.IO;
+    using Siemens.Automation.Basics;
 
     /// <summary>
-    /// What the common command factory hands to every command it creates: the writer that records
-    /// the commands as macro text.
+    /// What the common command factory hands to every command it creates: the working context the
+    /// commands work in and the writer that records them as macro text.
     /// </summary>
     public interface ICommonCommandParameter
     {
+        IWorkingContext WorkingContext { get; }
+
         StreamWriter StreamWriter { get; }
 
         /// <summary>

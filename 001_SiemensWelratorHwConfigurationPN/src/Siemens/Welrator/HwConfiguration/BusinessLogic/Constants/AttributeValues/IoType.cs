@@ -57,6 +57,8 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         ProcessImagePartition = 8192,
         ProcessImageTransitionCounter = 16384,
         System = 32768,
-        Transparent = 65536
+        Transparent = 65536,
+        Receiver = 1,
+        Sender = 2
     }
 }

@@ -1,0 +1,7 @@
+namespace Siemens.Welrator.HwConfiguration.CommonInterface.Commands
+{
+    /// <summary>Connects one decentral interface to an IO system.</summary>
+    public interface IConnectInterfaceToIoSystemCommandItem : IBaseCommandItem
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Siemens.Welrator.HwConfiguration.CommonInterface.Commands
+{
+    /// <summary>Deletes one transfer area on one CPU.</summary>
+    public interface IDeleteTransferAreasForCCDXCommandItem : IBaseCommandItem
+    {
+    }
+}
