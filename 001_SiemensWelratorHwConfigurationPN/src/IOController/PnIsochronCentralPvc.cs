@@ -18,7 +18,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.Isochron;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common.IsochronBase;
-using Siemens.Welrator.HwConfiguration.PNFunctions.Constants.BLWrappers.PnIsochronBaseBLC;
+using static Siemens.Welrator.HwConfiguration.PNFunctions.Constants.BLWrappers.PnIsochronBaseBLC;
 using GraphicsContainer = Siemens.Automation.UI.Controls.GraphicsContainer;
 using HWObjectData = Siemens.Automation.DomainModel.HWObjectData;
 using NumericUpDown = Siemens.Automation.UI.Controls.NumericUpDown;

@@ -14,7 +14,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelOb
 using Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.IOSystem;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Constants;
-using Siemens.Welrator.HwConfiguration.PNFunctions.Constants.BLWrappers.TypedModelObjects.IOSystemBLC;
+using static Siemens.Welrator.HwConfiguration.PNFunctions.Constants.BLWrappers.TypedModelObjects.IOSystemBLC;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Openness;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Attributes;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedAttribute;
@@ -28,7 +28,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities.IsochroneCalculation.Use
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.IsochroneCalculation.UserFriendly.Validation;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressTailor;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Constants;
-using Siemens.Welrator.HwConfiguration.PNFunctions.Constants.BLWrappers.TypedModelObjects.IOSystemBLC;
+using static Siemens.Welrator.HwConfiguration.PNFunctions.Constants.BLWrappers.TypedModelObjects.IOSystemBLC;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOSystem

@@ -8,7 +8,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.IsochronBase
     using Siemens.Welrator.HwConfiguration.Basics.Basics;
     using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
     using Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper;
-    using Siemens.Welrator.HwConfiguration.PNFunctions.Constants.BLWrappers.PnIsochronBaseBLC;
+    using static Siemens.Welrator.HwConfiguration.PNFunctions.Constants.BLWrappers.PnIsochronBaseBLC;
 
     /// <summary>
     /// Abstract class for isochronous common interface  business logic service.

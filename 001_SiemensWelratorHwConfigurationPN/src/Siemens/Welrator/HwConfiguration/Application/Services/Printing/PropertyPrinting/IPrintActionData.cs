@@ -1,0 +1,11 @@
+namespace Siemens.Welrator.HwConfiguration.Application.Services.Printing.PropertyPrinting
+{
+    using System.Globalization;
+    using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
+
+    /// <summary>The data of a print action: what every action has, and the culture the texts are printed in.</summary>
+    public interface IPrintActionData : IActionData
+    {
+        CultureInfo Culture { get; }
+    }
+}

@@ -1,0 +1,33 @@
+namespace Siemens.Welrator.HwConfiguration.Application.Services.Printing.PropertyPrinting
+{
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// A section of the printed property pages of an object: it holds named properties (label,
+    /// value, unit) and sub-sections, ordered by their sort index.
+    /// </summary>
+    public interface IPrintingSection
+    {
+        string SectionId { get; }
+
+        string Name { get; }
+
+        int SortIndex { get; }
+
+        IPrintingSection ParentSection { get; }
+
+        IEnumerable<object> Properties { get; }
+
+        /// <summary>The property of that name, or null.</summary>
+        object GetProperty(string name);
+
+        void AddProperty(string name, string displayName, string value, string unit, int sortIndex, bool isHeading, int width, IActionDataPrintItem printItem);
+
+        /// <summary>The sub-section of that id, or null.</summary>
+        IPrintingSection GetSubSection(string sectionId);
+
+        IPrintingSection AddSubSection(string sectionId, string name, int sortIndex, PrintingSectionStyle style, int width, IActionDataPrintItem printItem);
+
+        void SetSectionValues(string name, int sortIndex, PrintingSectionStyle style, int width);
+    }
+}

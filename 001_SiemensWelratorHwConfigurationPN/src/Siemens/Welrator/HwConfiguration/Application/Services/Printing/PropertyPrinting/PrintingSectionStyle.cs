@@ -1,0 +1,17 @@
+namespace Siemens.Welrator.HwConfiguration.Application.Services.Printing.PropertyPrinting
+{
+    /// <summary>How a section of the printed property pages is laid out.</summary>
+    public enum PrintingSectionStyle
+    {
+        Normal = 0,
+        General = 1,
+        Section = 2,
+        GeneratedSection = 3,
+        Header1 = 4,
+        Heading1 = 5,
+        HeadingWithValue = 6,
+        Inline = 7,
+        Plain = 8,
+        Table = 9
+    }
+}
