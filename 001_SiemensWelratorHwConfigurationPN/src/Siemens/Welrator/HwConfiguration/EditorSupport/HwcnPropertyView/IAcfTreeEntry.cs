@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.HwConfiguration.EditorSupport.HwcnPropertyView
+{
+    /// <summary>An entry of the property view's navigation tree whose page content is requested: its id and the id of the client section.</summary>
+    public interface IAcfTreeEntry
+    {
+        string Id { get; }
+
+        string ClientId { get; }
+    }
+}
