@@ -1,14 +1,14 @@
 namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues
 {
-    /// <summary>Values of the Pn Time Sync Over Ptcp Role attribute.</summary>
+    /// <summary>Role of an interface in the time synchronization over PTCP; a device is synchronized by its controller.</summary>
     public enum PnTimeSyncOverPtcpRole
     {
-        Undefined = 0,
+        NotSynchronized = 0,
+        Off = 0,
+        SyncMaster = 1,
         Master = 1,
-        NotSynchronized = 2,
-        Off = 3,
-        Slave = 4,
-        SyncDevice = 5,
-        SyncMaster = 6
+        SyncDevice = 2,
+        Slave = 2,
+        Undefined = 255
     }
 }

@@ -1,0 +1,11 @@
+namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice._Interfaces
+{
+    using Siemens.Welrator.HwConfiguration.Basics.Basics;
+    using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+
+    /// <summary>Updates the constant tags of a module when its shared assignment changes.</summary>
+    internal interface IUpdateConstantTagProvider
+    {
+        void FireUpdateConsantTagCommand(IConfigObject module, IConfigObject deviceInterface, SharedIoAssignment assignmentValue);
+    }
+}
