@@ -10,6 +10,7 @@ using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.ObjectAttributeID
 using Siemens.Welrator.HwConfiguration.BusinessLogic.BusinessLogicUtilities;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+using PnInterfaceType = Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.PortCommon;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.PortProfinet;

@@ -12,6 +12,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressTailor;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.MachineTailor;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+using PnInterfaceType = Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common.DTO;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.PNInterface;

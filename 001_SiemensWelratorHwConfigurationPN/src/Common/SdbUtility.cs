@@ -4,6 +4,7 @@ using Siemens.Automation.DomainServices;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+using PnInterfaceType = Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.SystemData;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;

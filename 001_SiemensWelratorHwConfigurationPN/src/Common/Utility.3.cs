@@ -10,6 +10,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+using PnInterfaceType = Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.PNFunctions._Helper;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice;

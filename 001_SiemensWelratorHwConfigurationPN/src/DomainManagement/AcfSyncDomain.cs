@@ -20,6 +20,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
     using Siemens.Welrator.HwConfiguration.Basics.Utilities.Networks.Openness;
     using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
     using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+    using PnInterfaceType = Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType;
     using Siemens.Welrator.HwConfiguration.PNFunctions.Cir;
     using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
     using Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Cytato;

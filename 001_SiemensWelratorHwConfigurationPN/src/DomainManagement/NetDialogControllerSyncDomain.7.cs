@@ -21,6 +21,7 @@ using Siemens.Automation.UI.Controls.Grid;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Utilities;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+using PnInterfaceType = Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Resources;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.SafetyDevice;
 

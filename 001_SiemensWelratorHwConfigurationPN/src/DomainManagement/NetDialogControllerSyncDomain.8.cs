@@ -21,6 +21,7 @@ using Siemens.Welrator.HwConfiguration.Basics.RecentlyUsedObjectsNavigation;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+using PnInterfaceType = Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.NetDatabaseUtilities.DataAccess;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Utilities;
 using Siemens.Welrator.HwConfiguration.Model;

@@ -13,6 +13,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy
 	using Siemens.Welrator.HwConfiguration.Basics.Meta;
 	using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 	using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+	using PnInterfaceType = Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType;
 	using Siemens.Welrator.HwConfiguration.Model;
 	using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics;
 	using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics.Interfaces;

@@ -22,6 +22,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
     using Siemens.Welrator.HwConfiguration.Basics.Utilities.MachineTailor;
     using Siemens.Welrator.HwConfiguration.BusinessLogic.Addresses;
     using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+    using PnInterfaceType = Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType;
     using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Methods;
     using Siemens.Welrator.HwConfiguration.Model;
     using Siemens.Welrator.HwConfiguration.PNFunctions.Cir.PnCirARUUID;

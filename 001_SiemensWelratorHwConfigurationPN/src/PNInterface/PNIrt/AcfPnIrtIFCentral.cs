@@ -9,6 +9,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
     using Siemens.Welrator.HwConfiguration.Application.Services;
     using Siemens.Welrator.HwConfiguration.Application.Services.Printing.PropertyPrinting;
     using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+    using PnInterfaceType = Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType;
     using Siemens.Welrator.HwConfiguration.Basics.Acf;
     using Siemens.Welrator.HwConfiguration.Basics.Basics;
     using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;

@@ -14,6 +14,7 @@ using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ProjectManager;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+using PnInterfaceType = Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;

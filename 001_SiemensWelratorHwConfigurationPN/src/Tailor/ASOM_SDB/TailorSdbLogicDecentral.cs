@@ -2,6 +2,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.MachineTailor;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+using PnInterfaceType = Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.RSI;

@@ -11,6 +11,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TimeSyncOverPTCP.Logic
     using Siemens.Welrator.HwConfiguration.Basics.Meta;
     using Siemens.Welrator.HwConfiguration.Basics.Utilities;
     using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+    using PnInterfaceType = Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType;
     using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
     using Siemens.Welrator.HwConfiguration.PNFunctions.TimeSyncOverPTCP.ASOM_SDB;
     using Siemens.Welrator.HwConfiguration.PNFunctions.TimeSyncOverPTCP.UI;

@@ -16,6 +16,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.DirectKeysProcessing;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.Logging;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+using PnInterfaceType = Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt.BLServices
 {

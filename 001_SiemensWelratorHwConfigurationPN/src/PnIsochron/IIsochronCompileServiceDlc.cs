@@ -1,4 +1,4 @@
-namespace Siemens.Welrator.HwConfiguration.Isochron
+namespace Siemens.Welrator.HwConfiguration.PNFunctions.PnIsochron
 {
     using Siemens.Automation.ObjectFrame;
     using Siemens.Welrator.HwConfiguration.Basics.Basics;
