@@ -5,6 +5,24 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice.Constan
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
 {
     /// <summary>
+    /// What a device offers for sharing: whether it is an integrated shareable device, an
+    /// integrated shared IO device or I-device (also as drive), and the access information of its
+    /// submodules.
+    /// </summary>
+    internal interface ISharedDeviceInfo
+    {
+        bool IsIntegratedShareableDevice { get; }
+
+        bool IsIntegratedSharedIODeviceCapable { get; }
+
+        bool IsIntegratedSharedIDeviceCapable { get; }
+
+        bool IsIntegratedSharedIDeviceCapableDrive { get; }
+
+        ISharedAccessInfo CreateSharedAccessInfo(ICoreObject submoduleWithinDevice);
+    }
+
+    /// <summary>
     /// Shared-device capabilities and queries for one device.
     /// </summary>
     internal interface ISharedDeviceInfoImpl
