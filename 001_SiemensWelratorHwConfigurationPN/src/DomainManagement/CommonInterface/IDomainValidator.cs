@@ -1,0 +1,13 @@
+namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.CommonInterface
+{
+    using Siemens.Automation.ObjectFrame;
+    using Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Aspect;
+
+    /// <summary>Checks names and assignments of domains.</summary>
+    public interface IDomainValidator
+    {
+        bool ValidateMrpDomainName(ICoreObject subnet, string name);
+
+        bool ValidateSyncDomainName(ICoreObject subnet, string name);
+    }
+}
