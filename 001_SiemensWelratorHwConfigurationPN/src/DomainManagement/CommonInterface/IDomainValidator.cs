@@ -1,7 +1,6 @@
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.CommonInterface
 {
     using Siemens.Automation.ObjectFrame;
-    using Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Aspect;
 
     /// <summary>Checks names and assignments of domains.</summary>
     public interface IDomainValidator

@@ -2,7 +2,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.CommonIn
 {
     using System.Collections.Generic;
     using Siemens.Automation.ObjectFrame;
-    using Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Aspect;
 
     /// <summary>Finds the domains of a subnet.</summary>
     public interface ISubnetToDomainNavigator

@@ -2,7 +2,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOSystem.CommonInterface
 {
     using System.Collections.Generic;
     using Siemens.Automation.ObjectFrame;
-    using Siemens.Welrator.HwConfiguration.PNFunctions.IOSystem.Aspect;
 
     /// <summary>Connects a decentral interface to one of the given controller interfaces' IO systems, or tells whether it can.</summary>
     internal interface IIOSystemConnectionCreator

@@ -1,0 +1,8 @@
+namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Cleaner.DomainObject
+{
+    /// <summary>A virtual submodule of direct data exchange as the cleaner of obsolete DX objects sees it.</summary>
+    internal interface IDxVirtualSubmoduleDomainObject
+    {
+        void Delete();
+    }
+}
