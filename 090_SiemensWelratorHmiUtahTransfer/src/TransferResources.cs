@@ -1,5 +1,6 @@
 namespace Siemens.Welrator.Hmi.Utah.Transfer
 {
+    using System.CodeDom.Compiler;
     using System.ComponentModel;
     using System.Diagnostics;
     using System.Diagnostics.CodeAnalysis;
