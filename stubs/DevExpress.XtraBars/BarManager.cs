@@ -45,6 +45,15 @@ namespace DevExpress.XtraBars
 
         public bool DockingEnabled { get; set; } = true;
 
+        // The paint styles the bars can be drawn in.
+        public ArrayList PaintStyles { get; } = new ArrayList
+        {
+            new Styles.BarManagerPaintStyle("Default"),
+            new Styles.BarManagerPaintStyle("Office2000"),
+            new Styles.BarManagerPaintStyle("WindowsXP"),
+            new Styles.BarManagerPaintStyle("Skin")
+        };
+
         // The images of the items (an ImageList).
         public object Images { get; set; }
 
