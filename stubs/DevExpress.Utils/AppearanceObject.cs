@@ -11,6 +11,8 @@ namespace DevExpress.Utils
 
         public AppearanceOptions Options { get; } = new AppearanceOptions();
 
+        public TextOptions TextOptions { get; } = new TextOptions();
+
         // Setting a value also turns on its use.
         public Color ForeColor
         {
@@ -22,6 +24,12 @@ namespace DevExpress.Utils
         {
             get { return backColor; }
             set { backColor = value; Options.UseBackColor = true; }
+        }
+
+        // The font in use: the appearance's own when set, else the default control font.
+        public Font GetFont()
+        {
+            return Options.UseFont && font != null ? font : System.Windows.Forms.Control.DefaultFont;
         }
 
         public Font Font

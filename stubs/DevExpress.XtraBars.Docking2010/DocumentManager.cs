@@ -43,6 +43,17 @@ namespace DevExpress.XtraBars.Docking2010
 
         public RibbonAndBarsMergeStyle RibbonAndBarsMergeStyle { get; set; }
 
+        // Holds back the view's layout while documents are added or removed.
+        public void BeginUpdate()
+        {
+            view?.BeginUpdate();
+        }
+
+        public void EndUpdate()
+        {
+            view?.EndUpdate();
+        }
+
         public Point ScreenToClient(Point point)
         {
             return MdiParent == null ? point : MdiParent.PointToClient(point);

@@ -76,6 +76,19 @@ namespace DevExpress.XtraBars
             return itemLinks.Add(item);
         }
 
+        public BarItemLink InsertItem(BarItemLink before, BarItem item)
+        {
+            return itemLinks.Insert(before, item);
+        }
+
+        public void ClearLinks()
+        {
+            foreach (BarItemLink link in new System.Collections.ArrayList(itemLinks))
+            {
+                RemoveLink(link);
+            }
+        }
+
         public void RemoveLink(BarItemLink link)
         {
             itemLinks.Remove(link);

@@ -59,6 +59,8 @@ namespace DevExpress.XtraBars
 
         public BarItemPaintStyle PaintStyle { get; set; }
 
+        public StateAppearances ItemAppearance { get; } = new StateAppearances();
+
         public virtual int Width
         {
             get { return width; }
