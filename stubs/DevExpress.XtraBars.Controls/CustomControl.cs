@@ -55,6 +55,12 @@ namespace DevExpress.XtraBars.Controls
             set { }
         }
 
+        // Whether the popup may open as a child of this control (a sub-menu of a menu).
+        public virtual bool CanOpenAsChild(IPopup popup)
+        {
+            return false;
+        }
+
         public virtual bool CanCloseByTimer
         {
             get { return false; }

@@ -1,0 +1,8 @@
+// Stands in for the DevExpress control library (no registry serves it): a popup of the bars (menu,
+// sub-menu, popup container).
+namespace DevExpress.XtraBars
+{
+    public interface IPopup
+    {
+    }
+}
