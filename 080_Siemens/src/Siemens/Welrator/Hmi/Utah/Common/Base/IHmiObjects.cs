@@ -13,6 +13,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		IContext Context { get; }
 		Type HmiType { get; }
 		IHmiObject GetHmiObject(Guid id);
+		/// <summary>The object with the path (its full name); its proxy unless the base object is asked for.</summary>
+		IHmiObject GetHmiObject(string path, bool returnBase);
 		IHmiObject CreateHmiObject(HmiObjectHandle parent);
 		IHmiObject CreateHmiObject(HmiObjectHandle parent, string name);
 		IHmiObject CreateHmiObject(HmiObjectHandle parent, string name, IDictionary initData);
