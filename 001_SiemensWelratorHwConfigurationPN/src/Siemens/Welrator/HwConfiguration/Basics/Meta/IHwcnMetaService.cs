@@ -1,4 +1,5 @@
 using System.Xml;
+using Siemens.Automation.Basics;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Meta
 {

@@ -1,3 +1,4 @@
+using Siemens.Automation.DomainModel;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities

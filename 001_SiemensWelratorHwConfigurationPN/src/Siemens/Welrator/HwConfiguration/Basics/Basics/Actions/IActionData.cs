@@ -1,4 +1,8 @@
+using System.Collections.Generic;
+using Siemens.Automation.Basics;
+using Siemens.Automation.CommonServices;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Basics.Meta;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 {
@@ -13,6 +17,14 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         NameObjectCollection CustomArguments { get; }
 
         ActionReturnCode ReturnCode { get; set; }
+
+        ActionModes ActionMode { get; set; }
+
+        /// <summary>The core objects the action acts on.</summary>
+        IEnumerable<ICoreObject> ActionObjects { get; }
+
+        /// <summary>Has the ACF finish the imported or migrated object once the import or migration is done.</summary>
+        void FinalizeImportOrMigration(IFinalizeImportOrMigration acf);
 
         void Init(IFeedbackContext feedbackContext);
 

@@ -1,3 +1,5 @@
+using Siemens.Automation.Basics;
+
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 {
     /// <summary>One object of an itemized action; the items of an action form a chain (<see cref="Next"/>).</summary>

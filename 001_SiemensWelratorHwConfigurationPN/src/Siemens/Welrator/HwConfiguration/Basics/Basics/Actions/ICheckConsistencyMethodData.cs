@@ -1,4 +1,5 @@
 using System.Collections;
+using Siemens.Automation.CommonServices;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 {

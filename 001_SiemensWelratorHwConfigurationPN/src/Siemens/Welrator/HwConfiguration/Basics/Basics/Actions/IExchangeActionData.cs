@@ -7,9 +7,6 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
     /// <summary>The data of an exchange: objects are replaced by objects of another type.</summary>
     public interface IExchangeActionData : IItemizedActionData
     {
-        /// <summary>The core objects the exchange acts on.</summary>
-        IEnumerable<ICoreObject> ActionObjects { get; }
-
         /// <summary>Adds the object to the exchange, to become an object of the given type.</summary>
         IActionDataExchangeItem AddItemToExchange(IConfigBase configObject, IConfigObjectTypeInfo newType);
 

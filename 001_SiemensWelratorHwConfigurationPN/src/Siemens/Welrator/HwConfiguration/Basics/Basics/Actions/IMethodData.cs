@@ -1,3 +1,5 @@
+using Siemens.Automation.Basics;
+
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 {
     /// <summary>A call of a named method of a configuration object: its arguments in, its return value out.</summary>

@@ -1,8 +1,9 @@
-using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Resources;
+using Siemens.Automation.Basics.DataBinding;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressMapping
 {
