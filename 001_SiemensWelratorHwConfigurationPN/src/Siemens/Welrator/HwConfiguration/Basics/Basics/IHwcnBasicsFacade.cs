@@ -31,6 +31,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         ILinkNavigator LinkNavigator { get; }
 
+        /// <summary>The settings service of the engineering system (callers cast it to the interface they need).</summary>
+        object SettingsServiceV11 { get; }
+
         /// <summary>The configuration object of the core object (with its ACFs loaded).</summary>
         IConfigObject GetConfigObject(ICoreObject coreObject);
 
@@ -54,6 +57,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         ILocationNavigator CreateLocationNavigator(object location, string section, string view);
 
         IActionData CreateActionData();
+
+        IEditActionData CreateEditActionData();
+
+        IExchangeActionData CreateExchangeActionData();
+
+        /// <summary>Creates an object of the type below the parent, in the named aggregation, with the creation parameters given.</summary>
+        IConfigObject CreateObject(IConfigObjectTypeInfo objectType, IConfigBase parent, string aggregation, NameObjectCollection parameters, IFeedbackContext feedbackContext);
 
         ICreateActionData CreateCreateActionData();
 
