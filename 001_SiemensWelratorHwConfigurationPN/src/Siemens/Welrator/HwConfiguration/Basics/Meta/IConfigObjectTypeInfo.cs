@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Meta
 {
@@ -8,5 +9,15 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Meta
         string Name { get; }
 
         Version Version { get; }
+
+        /// <summary>The full name of the object's data interface (e.g. of the mastersystem data).</summary>
+        string ObjectType { get; }
+
+        /// <summary>The attributes of the type (<see cref="ITypeAttributeInfo"/>).</summary>
+        IEnumerable TypeAttributeInfos { get; }
+
+        bool GetTypeAttributeAsInt32(string name, out int value);
+
+        bool GetTypeAttributeAsInt64(string name, out long value);
     }
 }
