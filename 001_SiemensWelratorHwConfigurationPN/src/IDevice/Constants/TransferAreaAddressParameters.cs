@@ -1,6 +1,6 @@
-using Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Constants;
+using Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.TransferAreas;
 
-namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.TransferAreas
+namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Constants
 {
     /// <summary>The values of one address of an I-device transfer area, stored as given.</summary>
     internal class TransferAreaAddressParameters : IIDeviceTransferAreaAddressParameters
