@@ -7,5 +7,81 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
     /// the parts that tell them apart.
     /// </summary>
     public enum ProgrammingLanguage {
+        
+        NotSet,
+        
+        NotSpecified,
+        
+        DontCare,
+        
+        NONE,
+        
+        UNDEFINED,
+        
+        Awl,
+        
+        BRIVOBEX,
+        
+        Brivobex,
+        
+        CPU_DB,
+        
+        DATA_BLOCK,
+        
+        DB,
+        
+        ENO,
+        
+        FBD,
+        
+        FBD_IEC,
+        
+        FLD,
+        
+        FUP,
+        
+        F_FBD,
+        
+        F_LAD,
+        
+        GRAPH,
+        
+        GRAPH500,
+        
+        GRAPH_ADDINFOS,
+        
+        Graph,
+        
+        HiGraph,
+        
+        LAD,
+        
+        LADCFC,
+        
+        LAD_IEC,
+        
+        Ladder,
+        
+        Lit,
+        
+        PLCDataType,
+        
+        PRODIAG_FB,
+        
+        RESOURCE,
+        
+        RGRAPH_608,
+        
+        SAFETY_DB,
+        
+        ST,
+        
+        STEP7Graphic,
+        
+        STL,
+        
+        Stl,
+        
+        Uni
     }
 }

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.BlockLogic.Notification
+{
+    /// <summary>
+    /// The compile unit notification description, as its users call it.
+    /// </summary>
+    public interface ICompileUnitNotificationDescription
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.Notification
+{
+    /// <summary>
+    /// The iecpl notification, as its users call it.
+    /// </summary>
+    public interface IIecplNotification
+    {
+    }
+}

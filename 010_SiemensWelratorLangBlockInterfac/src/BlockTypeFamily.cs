@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.BlockInterface
+{
+    /// <summary>
+    /// The block type family values its users tell apart.
+    /// </summary>
+    public enum BlockTypeFamily
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
+{
+    /// <summary>
+    /// The section values its users tell apart.
+    /// </summary>
+    public enum Section
+    {
+    }
+}

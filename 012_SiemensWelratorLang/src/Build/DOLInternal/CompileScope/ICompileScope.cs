@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.Build.DOLInternal.CompileScope
+{
+    /// <summary>
+    /// The compile scope, as its users call it.
+    /// </summary>
+    public interface ICompileScope
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.Build.DOLInternal
+{
+    /// <summary>
+    /// The make system, as its users call it.
+    /// </summary>
+    public interface IMakeSystem
+    {
+    }
+}

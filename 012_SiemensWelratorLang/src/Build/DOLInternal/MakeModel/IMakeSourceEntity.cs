@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.Build.DOLInternal.MakeModel
+{
+    /// <summary>
+    /// The make source entity, as its users call it.
+    /// </summary>
+    public interface IMakeSourceEntity
+    {
+    }
+}

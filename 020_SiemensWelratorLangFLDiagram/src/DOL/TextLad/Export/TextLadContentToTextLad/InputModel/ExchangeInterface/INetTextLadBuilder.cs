@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.TextLadContentToTextLad.InputModel.ExchangeInterface
+{
+    /// <summary>
+    /// The net text lad builder, as its users call it.
+    /// </summary>
+    public interface INetTextLadBuilder
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.TextLadContentToTextLad.RungModel
+{
+    /// <summary>
+    /// The powerrail, as its users call it.
+    /// </summary>
+    public interface IPowerrail
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData
+{
+    /// <summary>
+    /// The user type data eom, as its users call it.
+    /// </summary>
+    public interface IUserTypeDataEOM
+    {
+    }
+}

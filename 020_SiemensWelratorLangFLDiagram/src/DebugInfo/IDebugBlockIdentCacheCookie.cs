@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
+{
+    /// <summary>
+    /// The debug block ident cache cookie, as its users call it.
+    /// </summary>
+    public interface IDebugBlockIdentCacheCookie
+    {
+    }
+}

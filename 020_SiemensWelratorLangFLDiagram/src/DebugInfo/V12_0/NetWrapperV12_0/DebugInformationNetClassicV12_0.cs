@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.NetWrapperV12_0
+{
+    /// <summary>
+    /// The debug information net classic v12 0, as its users build and read it.
+    /// </summary>
+    public class DebugInformationNetClassicV12_0
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.IdentManager.DAC
+{
+    /// <summary>
+    /// The ident xml part, as its users build and read it.
+    /// </summary>
+    public class IdentXmlPart
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.IPI.BL
+{
+    /// <summary>
+    /// The ipi business logic object, as its users call it.
+    /// </summary>
+    public interface IIpiBusinessLogicObject
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.IPI.Target.BL
+{
+    /// <summary>
+    /// The ipi target instance proxy, as its users call it.
+    /// </summary>
+    public interface IIpiTargetInstanceProxy
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.DocumentBased
+{
+    /// <summary>
+    /// The library version changed event args, as its users build and read it.
+    /// </summary>
+    public class LibraryVersionChangedEventArgs
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.Online.RequiredServices
+{
+    /// <summary>
+    /// The sw controller plus target, as its users call it.
+    /// </summary>
+    public interface ISwControllerPlusTarget
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ImportSupport
+{
+    /// <summary>
+    /// The document handler factory, as its users call it.
+    /// </summary>
+    public interface IDocumentHandlerFactory
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.SwTarget.DOLExternal.SwTarget
+{
+    /// <summary>
+    /// The library version provider, as its users call it.
+    /// </summary>
+    public interface ILibraryVersionProvider
+    {
+    }
+}

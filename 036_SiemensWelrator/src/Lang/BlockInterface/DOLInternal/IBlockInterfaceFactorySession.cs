@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.BlockInterface.DOLInternal
+{
+    /// <summary>
+    /// The block interface factory session, as its users call it.
+    /// </summary>
+    public interface IBlockInterfaceFactorySession
+    {
+    }
+}

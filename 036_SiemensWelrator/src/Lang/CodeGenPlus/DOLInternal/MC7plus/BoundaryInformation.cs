@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.MC7plus
+{
+    /// <summary>
+    /// The boundary information, as its users build and read it.
+    /// </summary>
+    public class BoundaryInformation
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Feedback
+{
+    /// <summary>
+    /// The text lad message, as its users call it.
+    /// </summary>
+    public interface ITextLadMessage
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.FLD.TextLad.DOLInternal
+{
+    /// <summary>
+    /// The text lad document importer, as its users call it.
+    /// </summary>
+    public interface ITextLadDocumentImporter
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.Library
+{
+    /// <summary>
+    /// The library changed action values its users tell apart.
+    /// </summary>
+    public enum LibraryChangedAction
+    {
+    }
+}

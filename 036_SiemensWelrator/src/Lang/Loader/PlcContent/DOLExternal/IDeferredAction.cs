@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal
+{
+    /// <summary>
+    /// The deferred action, as its users call it.
+    /// </summary>
+    public interface IDeferredAction
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.DataProvider
+{
+    /// <summary>
+    /// The declaration data provider, as its users call it.
+    /// </summary>
+    public interface IDeclarationDataProvider
+    {
+    }
+}

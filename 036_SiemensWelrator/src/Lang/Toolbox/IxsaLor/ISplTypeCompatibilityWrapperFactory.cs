@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.Toolbox.IxsaLor
+{
+    /// <summary>
+    /// The spl type compatibility wrapper factory, as its users call it.
+    /// </summary>
+    public interface ISplTypeCompatibilityWrapperFactory
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
+{
+    /// <summary>
+    /// The spl type info, as its users call it.
+    /// </summary>
+    public interface ISplTypeInfo
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.VatService.Helpers
+{
+    /// <summary>
+    /// The async singleshot timer, as its users call it.
+    /// </summary>
+    public interface IAsyncSingleshotTimer
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
+{
+    /// <summary>
+    /// The var line collection storage notifications, as its users call it.
+    /// </summary>
+    public interface IVarLineCollectionStorageNotifications
+    {
+    }
+}

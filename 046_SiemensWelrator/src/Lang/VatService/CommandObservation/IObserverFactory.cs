@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.VatService.CommandObservation
+{
+    /// <summary>
+    /// The observer factory, as its users call it.
+    /// </summary>
+    public interface IObserverFactory
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.VatService.Consistency.Repairer
+{
+    /// <summary>
+    /// The vat repairer factory, as its users call it.
+    /// </summary>
+    public interface IVatRepairerFactory
+    {
+    }
+}

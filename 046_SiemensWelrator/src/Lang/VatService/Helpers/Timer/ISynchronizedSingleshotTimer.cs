@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.VatService.Helpers.Timer
+{
+    /// <summary>
+    /// The synchronized singleshot timer, as its users call it.
+    /// </summary>
+    public interface ISynchronizedSingleshotTimer
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.VatService.Jobs
+{
+    /// <summary>
+    /// The job terminator, as its users call it.
+    /// </summary>
+    public interface IJobTerminator
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.VatService.VatMonitoring
+{
+    /// <summary>
+    /// The vat operand internal, as its users call it.
+    /// </summary>
+    public interface IVatOperandInternal
+    {
+    }
+}
