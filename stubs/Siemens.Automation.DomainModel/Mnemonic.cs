@@ -1,8 +1,49 @@
 // Stands in for the host framework's domain model: the mnemonic (language of operand names) of a
-// program. The parts handle it only as a value.
+// program. The parts handle it as a value; the PLC languages name its members under the spellings of
+// their versions (German/DE/GERMAN, International/US/ENGLISH ...).
 namespace Siemens.Automation.DomainModel
 {
     public enum Mnemonic
     {
+        German,
+        International,
+        Siemens,
+        Undefined,
+        Default,
+        DE,
+        AWL,
+        IEC,
+        GLOBAL,
+        ENGLISH,
+        GERMAN,
+        IL,
+        None,
+        ASSIGNMENT,
+        INTERNATIONAL,
+        STL,
+        Read,
+        Unknown,
+        DOL,
+        UNDEFINED,
+        ISO,
+        Write,
+        Int,
+        Ger,
+        CC,
+        UNDEF,
+        US,
+        WELRATOR,
+        UserLanguage,
+        StandardAny,
+        DEFAULT,
+        NONE,
+        P,
+        E,
+        Invalid,
+        Uninitialized,
+        UserDefined,
+        Absolute,
+        English,
+        CONTACT,
     }
 }

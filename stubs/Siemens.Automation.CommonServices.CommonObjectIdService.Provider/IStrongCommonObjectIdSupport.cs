@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.CommonServices.CommonObjectIdService.Provider interface IStrongCommonObjectIdSupport, as the PLC languages name it.
+namespace Siemens.Automation.CommonServices.CommonObjectIdService.Provider
+{
+    public interface IStrongCommonObjectIdSupport
+    {
+    }
+}

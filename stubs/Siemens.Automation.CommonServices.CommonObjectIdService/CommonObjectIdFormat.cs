@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.CommonServices.CommonObjectIdService class CommonObjectIdFormat, as the PLC languages name it.
+namespace Siemens.Automation.CommonServices.CommonObjectIdService
+{
+    public class CommonObjectIdFormat
+    {
+    }
+}

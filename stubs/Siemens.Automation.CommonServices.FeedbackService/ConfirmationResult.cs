@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.CommonServices.FeedbackService class ConfirmationResult, as the PLC languages name it.
+namespace Siemens.Automation.CommonServices.FeedbackService
+{
+    public class ConfirmationResult
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.CommonServices.ProgressService interface IOPCUAProgessSupport, as the PLC languages name it.
+namespace Siemens.Automation.CommonServices.ProgressService
+{
+    public interface IOPCUAProgessSupport
+    {
+    }
+}

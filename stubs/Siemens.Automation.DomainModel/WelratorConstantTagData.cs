@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.DomainModel class WelratorConstantTagData, as the PLC languages name it.
+namespace Siemens.Automation.DomainModel
+{
+    public class WelratorConstantTagData
+    {
+    }
+}

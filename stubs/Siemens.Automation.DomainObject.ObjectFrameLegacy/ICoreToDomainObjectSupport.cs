@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.DomainObject.ObjectFrameLegacy interface ICoreToDomainObjectSupport, as the PLC languages name it.
+namespace Siemens.Automation.DomainObject.ObjectFrameLegacy
+{
+    public interface ICoreToDomainObjectSupport
+    {
+    }
+}

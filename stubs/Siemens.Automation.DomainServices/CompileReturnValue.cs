@@ -1,0 +1,18 @@
+// Stands in for the host framework's Siemens.Automation.DomainServices enum CompileReturnValue, as the PLC languages name it.
+namespace Siemens.Automation.DomainServices
+{
+    public enum CompileReturnValue
+    {
+        Success,
+        Canceled,
+        Failed,
+        ReturnWithError,
+        NotUsed,
+        SuccessWithWarnings,
+        ClientCheckedFailed,
+        ServerCheckedFailed,
+        Nothing,
+        CompileCompletedOk,
+        CompileFailed,
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.FrameApplication.BrowsableGridSupport interface IColumnSupport, as the PLC languages name it.
+namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
+{
+    public interface IColumnSupport
+    {
+    }
+}

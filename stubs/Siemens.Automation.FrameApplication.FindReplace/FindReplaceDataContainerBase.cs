@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.FrameApplication.FindReplace class FindReplaceDataContainerBase, as the PLC languages name it.
+namespace Siemens.Automation.FrameApplication.FindReplace
+{
+    public class FindReplaceDataContainerBase
+    {
+    }
+}

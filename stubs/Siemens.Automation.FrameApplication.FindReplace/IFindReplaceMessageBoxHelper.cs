@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.FrameApplication.FindReplace interface IFindReplaceMessageBoxHelper, as the PLC languages name it.
+namespace Siemens.Automation.FrameApplication.FindReplace
+{
+    public interface IFindReplaceMessageBoxHelper
+    {
+    }
+}

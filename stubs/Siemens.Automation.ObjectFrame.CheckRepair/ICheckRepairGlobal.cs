@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.ObjectFrame.CheckRepair interface ICheckRepairGlobal, as the PLC languages name it.
+namespace Siemens.Automation.ObjectFrame.CheckRepair
+{
+    public interface ICheckRepairGlobal
+    {
+    }
+}

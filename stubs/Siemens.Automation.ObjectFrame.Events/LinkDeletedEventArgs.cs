@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.ObjectFrame.Events event data LinkDeletedEventArgs, as the PLC languages name it.
+namespace Siemens.Automation.ObjectFrame.Events
+{
+    public class LinkDeletedEventArgs : System.EventArgs
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.ObjectFrame.Meta interface IObjectTypeInfoCollection, as the PLC languages name it.
+namespace Siemens.Automation.ObjectFrame.Meta
+{
+    public interface IObjectTypeInfoCollection
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.OnlineHelp class TipInfoProviderFactory, as the PLC languages name it.
+namespace Siemens.Automation.OnlineHelp
+{
+    public class TipInfoProviderFactory
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.Openness.Mapper.ObjectIdentifier interface IEngineeringObjectIdentifier, as the PLC languages name it.
+namespace Siemens.Automation.Openness.Mapper.ObjectIdentifier
+{
+    public interface IEngineeringObjectIdentifier
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.Openness.ObjectModel.DataExchange interface ICreateParameterDataExchangeService, as the PLC languages name it.
+namespace Siemens.Automation.Openness.ObjectModel.DataExchange
+{
+    public interface ICreateParameterDataExchangeService
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.Openness.ObjectModel interface IAttributeProvider, as the PLC languages name it.
+namespace Siemens.Automation.Openness.ObjectModel
+{
+    public interface IAttributeProvider
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.Openness.State interface IEngineeringMode, as the PLC languages name it.
+namespace Siemens.Automation.Openness.State
+{
+    public interface IEngineeringMode
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.ProjectManager event data TiaProjectEventArgs, as the PLC languages name it.
+namespace Siemens.Automation.ProjectManager
+{
+    public class TiaProjectEventArgs : System.EventArgs
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.Security.AccessControl interface IAccessCheck, as the PLC languages name it.
+namespace Siemens.Automation.Security.AccessControl
+{
+    public interface IAccessCheck
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.UI.Theming class ThemeManager, as the PLC languages name it.
+namespace Siemens.Automation.UI.Theming
+{
+    public class ThemeManager
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.UserProjectManagement.BL.PrimaryProject interface IPrimaryProjectManager, as the PLC languages name it.
+namespace Siemens.Automation.UserProjectManagement.BL.PrimaryProject
+{
+    public interface IPrimaryProjectManager
+    {
+    }
+}
