@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.DomainObject interface IDomainMessageBroker, as the PLC languages name it.
+namespace Siemens.Automation.DomainObject
+{
+    public interface IDomainMessageBroker
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.OMSPlus.Managed class TypeInfo, as the PLC languages name it.
+namespace Siemens.Automation.OMSPlus.Managed
+{
+    public class TypeInfo
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.ObjectFrame.BusinessLogic interface IFolderBusinessLogicSnapIn, as the PLC languages name it.
+namespace Siemens.Automation.ObjectFrame.BusinessLogic
+{
+    public interface IFolderBusinessLogicSnapIn
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.Umac.BL.UserManagement.Authentication event data CurrentUserChangedEventArgs, as the PLC languages name it.
+namespace Siemens.Automation.Umac.BL.UserManagement.Authentication
+{
+    public class CurrentUserChangedEventArgs : System.EventArgs
+    {
+    }
+}
