@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.Basics.DataBinding interface INumericInputServiceProvider, as the PLC languages name it.
+namespace Siemens.Automation.Basics.DataBinding
+{
+    public interface INumericInputServiceProvider
+    {
+    }
+}

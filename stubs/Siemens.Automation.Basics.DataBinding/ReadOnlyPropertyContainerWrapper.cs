@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.Basics.DataBinding class ReadOnlyPropertyContainerWrapper, as the PLC languages name it.
+namespace Siemens.Automation.Basics.DataBinding
+{
+    public class ReadOnlyPropertyContainerWrapper
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.CommonServices.TextEditor.Accessibility class AbstractEditorContentAreaSegmentAccObj, as the PLC languages name it.
+namespace Siemens.Automation.CommonServices.TextEditor.Accessibility
+{
+    public class AbstractEditorContentAreaSegmentAccObj
+    {
+    }
+}

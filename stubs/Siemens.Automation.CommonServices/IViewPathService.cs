@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.CommonServices interface IViewPathService, as the PLC languages name it.
+namespace Siemens.Automation.CommonServices
+{
+    public interface IViewPathService
+    {
+    }
+}

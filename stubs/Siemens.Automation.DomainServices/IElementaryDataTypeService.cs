@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.DomainServices interface IElementaryDataTypeService, as the PLC languages name it.
+namespace Siemens.Automation.DomainServices
+{
+    public interface IElementaryDataTypeService
+    {
+    }
+}

@@ -1,0 +1,24 @@
+// Stands in for the host framework's Siemens.Automation.DomainServices enum SetConditionStatus, as the PLC languages name it.
+namespace Siemens.Automation.DomainServices
+{
+    public enum SetConditionStatus
+    {
+        UnknownCondition,
+        InternalError,
+        ConditionSet,
+        ConditionSetNoAction,
+        ERROR,
+        CHANGE_LEVEL_NOT_FOUND,
+        Enabled,
+        Hide,
+        Disabled,
+        NotSet,
+        TIAUpgrade,
+        TIADowngrade,
+        Blocked,
+        ExecutionBlockingDisabled,
+        MustBeExecutedManually,
+        StartOnlineCopyOverAndOffline,
+        StartOnlineCopyOver,
+    }
+}

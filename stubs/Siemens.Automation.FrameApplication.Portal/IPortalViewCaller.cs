@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.FrameApplication.Portal interface IPortalViewCaller, as the PLC languages name it.
+namespace Siemens.Automation.FrameApplication.Portal
+{
+    public interface IPortalViewCaller
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.FrameApplication.ViewManager interface IEditorSelectionListener, as the PLC languages name it.
+namespace Siemens.Automation.FrameApplication.ViewManager
+{
+    public interface IEditorSelectionListener
+    {
+    }
+}

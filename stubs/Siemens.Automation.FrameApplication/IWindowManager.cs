@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.FrameApplication interface IWindowManager, as the PLC languages name it.
+namespace Siemens.Automation.FrameApplication
+{
+    public interface IWindowManager
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.ObjectFrame interface ITextBrowsableFactory, as the PLC languages name it.
+namespace Siemens.Automation.ObjectFrame
+{
+    public interface ITextBrowsableFactory
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.OnlineAccess.OnlineInterface interface IOamBlockDirectory, as the PLC languages name it.
+namespace Siemens.Automation.OnlineAccess.OnlineInterface
+{
+    public interface IOamBlockDirectory
+    {
+    }
+}
