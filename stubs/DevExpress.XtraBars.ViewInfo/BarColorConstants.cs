@@ -1,25 +1,27 @@
 // Stands in for the DevExpress control library (no registry serves it): the colour scheme of the bars of a
 // manager, with a cached brush per colour.
+using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 namespace DevExpress.XtraBars.ViewInfo
 {
     public class BarColorConstants
     {
-        private readonly Dictionary<BarColor, Color> colors = new Dictionary<BarColor, Color>();
+        // The colours by BarColor, and by the further keys a scheme adds (e.g. BarXPColor).
+        protected readonly Hashtable colors = new Hashtable();
         private readonly Dictionary<BarColor, Brush> brushes = new Dictionary<BarColor, Brush>();
 
         public BarColorConstants(BarManager manager)
         {
             Manager = manager;
-            Init();
+            InitColors();
         }
 
         public BarManager Manager { get; }
 
         public Color this[BarColor color]
         {
-            get { Color value; return colors.TryGetValue(color, out value) ? value : SystemColors.Control; }
+            get { object value = colors[color]; return value is Color ? (Color)value : SystemColors.Control; }
             set
             {
                 colors[color] = value;
@@ -30,6 +32,11 @@ namespace DevExpress.XtraBars.ViewInfo
                     brushes.Remove(color);
                 }
             }
+        }
+
+        public Color Colors(BarColor color)
+        {
+            return this[color];
         }
 
         // The brush of the colour; it belongs to this scheme and must not be disposed by callers.
@@ -45,7 +52,7 @@ namespace DevExpress.XtraBars.ViewInfo
         }
 
         // The system colours of the classic look; schemes override.
-        protected virtual void Init()
+        protected virtual void InitColors()
         {
             this[BarColor.BarBackColor] = SystemColors.Control;
             this[BarColor.MainMenuBackColor] = SystemColors.Control;

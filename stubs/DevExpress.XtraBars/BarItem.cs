@@ -51,6 +51,15 @@ namespace DevExpress.XtraBars
 
         public virtual Image Glyph { get; set; }
 
+        // The glyphs of the item when shown as a large button: normal, hot (under the mouse) and disabled.
+        public virtual Image LargeGlyph { get; set; }
+
+        public virtual Image LargeGlyphHot { get; set; }
+
+        public virtual Image LargeGlyphDisabled { get; set; }
+
+        public event ItemClickEventHandler ItemClick;
+
         public virtual bool Enabled { get; set; } = true;
 
         public BarItemVisibility Visibility { get; set; }
@@ -126,9 +135,17 @@ namespace DevExpress.XtraBars
         {
         }
 
+        // A click the item doesn't handle itself goes to its ItemClick handlers.
         public void PerformClick()
         {
-            OnClick(links.Count > 0 ? links[0] : null);
+            BarItemLink link = links.Count > 0 ? links[0] : null;
+            if (!OnClick(link)) RaiseItemClick(link);
+        }
+
+        protected virtual void RaiseItemClick(BarItemLink link)
+        {
+            ItemClickEventHandler handler = ItemClick;
+            if (handler != null) handler(this, new ItemClickEventArgs(this, link));
         }
 
         protected override void Dispose(bool disposing)

@@ -65,7 +65,7 @@ namespace DevExpress.XtraBars.ViewInfo {
 	/// </summary>
 	public class BarOffice2000DrawParameters : BarDrawParameters {
 		public BarOffice2000DrawParameters(BarManager manager) : base(manager) { }
-		protected override DevExpress.XtraBars.BarConstants CreateConstants() { return new BarOffice2000Constants(); }
+		protected override DevExpress.XtraBars.ViewInfo.BarConstants CreateConstants() { return new BarOffice2000Constants(); }
 		protected override BarColorConstants CreateColors() { return new BarOffice2000ColorConstants(Manager); }
 	}
 }
