@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 
 using Siemens.Welrator.Hmi.Utah.Common.Base;
+using Siemens.Welrator.Hmi.Utah.TIA.Telnerex;
 
 namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 {

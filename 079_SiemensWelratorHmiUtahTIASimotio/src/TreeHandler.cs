@@ -2061,7 +2061,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion {
 			try
 			{
 				IHmiObjects m_folderManager = this.AllProjects.FolderManager;
-                Guid folderId = this.AllProjects.ActiveHmiProject.Project.GuidofStartFolder;
+                Guid folderId = this.AllProjects.ActiveHmiProject.Project.GuidOfStartFolder;
 
 				IHmiFolder retVal = m_folderManager.GetHmiObject(folderId) as IHmiFolder;
 				return retVal;

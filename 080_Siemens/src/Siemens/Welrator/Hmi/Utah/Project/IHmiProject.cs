@@ -20,6 +20,8 @@ namespace Siemens.Welrator.Hmi.Utah.Project
 
 		ProjectTargets ProjectTarget { get; }
 
+		ProjectTypes ProjectType { get; }
+
 		/// <summary>What the project serves (e.g. "ScreenModule").</summary>
 		string ProjectPurpose { get; }
 

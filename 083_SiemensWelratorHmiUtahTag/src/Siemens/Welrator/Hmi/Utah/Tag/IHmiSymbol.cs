@@ -13,6 +13,14 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 		/// <summary>The id of the drive parameter (empty for other symbols).</summary>
 		string DriveParamIdStr { get; set; }
 
+		string DriveParamDataType { get; set; }
+
+		int DriveParamCount { get; set; }
+
+		int DriveParamIndex { get; set; }
+
+		DriveParamUsage DriveParamUsageFlag { get; set; }
+
 		/// <summary>Whether the symbol still fits the object (tag) bound to it.</summary>
 		bool IsSymbolValid(IHmiObject parentObject);
 

@@ -12,6 +12,9 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 		/// <summary>The workbench that hosts the snap-in.</summary>
 		MCOEMWorkbenchLib.IMCOEM_SnapInHost OEMSnapInHost { get; }
 
+		/// <summary>The workbench's install face (object types the snap-in is responsible for).</summary>
+		MCOEMWorkbenchLib.IMCOEM_SnapInHostInstall OEMSnapInHostInstall { get; }
+
 		/// <summary>The workbench project (a COM pointer).</summary>
 		object ProjectPtr { get; }
 

@@ -1,0 +1,12 @@
+using System;
+
+namespace Simotion.UtahSnapIn
+{
+	/// <summary>
+	/// The workbench host of the HMI snap-in, as the list of integrated projects hands it to the online
+	/// manager.
+	/// </summary>
+	public interface IOEMSnapInHost
+	{
+	}
+}
