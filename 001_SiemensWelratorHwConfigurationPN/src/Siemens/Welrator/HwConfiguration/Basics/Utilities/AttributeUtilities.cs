@@ -1,4 +1,5 @@
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 {
@@ -15,6 +16,18 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         public static int GetPositionNumber(this IConfigBase configObject)
         {
             return configObject.AttributeAccess.GetAnyAttribute("PositionNumber", new AttributeAccessCode(), -1);
+        }
+
+        /// <summary>How the PROFINET interface works (IO controller, IO device ...), as its attribute holds it.</summary>
+        public static PnIoOperatingMode GetOperatingMode(this IConfigBase configObject)
+        {
+            return (PnIoOperatingMode)configObject.AttributeAccess.GetAnyAttribute("PnIoOperatingMode", new AttributeAccessCode(), 0U);
+        }
+
+        /// <summary>The PROFINET subslot number of the submodule; 0 when it has none.</summary>
+        public static int GetPnSubslotNumber(this IConfigBase configObject)
+        {
+            return configObject.AttributeAccess.GetAnyAttribute("PnSubslotNumber", new AttributeAccessCode(), 0);
         }
 
         public static T GetAnyAttribute<T>(this IConfigBase configObject, string name, T defaultValue)
