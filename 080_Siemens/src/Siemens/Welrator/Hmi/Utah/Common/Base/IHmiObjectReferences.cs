@@ -1,9 +1,14 @@
+using System.Collections;
+
+
 namespace Siemens.Welrator.Hmi.Utah.Common.Base
 {
 	/// <summary>
-	/// The references an HMI object holds to others, or others to it.
+	/// The references an HMI object holds to others, or others hold to it: the handles of the
+	/// objects on the other side.
 	/// </summary>
-	public interface IHmiObjectReferences
+	public interface IHmiObjectReferences : IEnumerable
 	{
+		int Count { get; }
 	}
 }

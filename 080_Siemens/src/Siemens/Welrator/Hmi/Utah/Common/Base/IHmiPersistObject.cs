@@ -1,9 +1,12 @@
 namespace Siemens.Welrator.Hmi.Utah.Common.Base
 {
 	/// <summary>
-	/// The persistence of an HMI object.
+	/// The persisted properties of an HMI object.
 	/// </summary>
 	public interface IHmiPersistObject
 	{
+		string Name { get; set; }
+		/// <summary>Drops the properties kept beyond the persisted ones.</summary>
+		void FreeAdditionalProperties();
 	}
 }
