@@ -1,0 +1,24 @@
+using System;
+using System.Collections.Generic;
+
+using Siemens.Welrator.Hmi.Utah.Common.Base;
+
+namespace Siemens.Welrator.Hmi.Utah.Common.Services
+{
+	/// <summary>The texts chosen for an export or import, as managers and the filters on their texts.</summary>
+	public class TextExportImportCollection : ITextExportImportCollection
+	{
+		private readonly List<KeyValuePair<IHmiObjects, IMemberSelectorFilter[]>> entries =
+			new List<KeyValuePair<IHmiObjects, IMemberSelectorFilter[]>>();
+
+		public int Count
+		{
+			get { return this.entries.Count; }
+		}
+
+		public void AddToCollection(IMemberSelectorFilter[] filters, IHmiObjects textManager)
+		{
+			this.entries.Add(new KeyValuePair<IHmiObjects, IMemberSelectorFilter[]>(textManager, filters));
+		}
+	}
+}
