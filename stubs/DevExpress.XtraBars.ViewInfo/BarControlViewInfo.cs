@@ -4,21 +4,13 @@ using System.Collections;
 using System.Drawing;
 namespace DevExpress.XtraBars.ViewInfo
 {
-    public class BarControlViewInfo
+    public class BarControlViewInfo : CustomLinksControlViewInfo
     {
-        public BarControlViewInfo(BarDrawParameters parameters, Controls.CustomControl barControl)
+        public BarControlViewInfo(BarDrawParameters parameters, Controls.CustomControl barControl) : base(parameters, barControl)
         {
-            DrawParameters = parameters;
-            BarControl = barControl;
         }
 
-        public BarDrawParameters DrawParameters { get; }
-
-        public Controls.CustomControl BarControl { get; }
-
         public ArrayList Links { get; } = new ArrayList();
-
-        public Rectangle Bounds { get; set; }
 
         // The space between the bar's bounds and its links on that side.
         protected virtual int CalcContentIndent(BarIndent indent)
@@ -27,9 +19,9 @@ namespace DevExpress.XtraBars.ViewInfo
         }
 
         // Lays the link infos out left to right inside the rectangle.
-        public virtual void CalcViewInfo(Graphics g, object sourceObject, Rectangle r)
+        public override void CalcViewInfo(Graphics g, object sourceObject, Rectangle r)
         {
-            Bounds = r;
+            bounds = r;
             int x = r.X;
             foreach (BarLinkViewInfo link in Links)
             {

@@ -4,17 +4,27 @@ using System.Drawing;
 using System.Windows.Forms;
 namespace DevExpress.XtraBars.ViewInfo
 {
-    public class BarLinkViewInfo
+    public class BarLinkViewInfo : CustomViewInfo
     {
         protected BarLinkParts drawParts;
 
-        public BarLinkViewInfo(BarDrawParameters parameters, BarItemLink link)
+        private Painters.BarLinkPainter painter;
+
+        public BarLinkViewInfo(BarDrawParameters parameters, BarItemLink link) : base(parameters)
         {
-            DrawParameters = parameters;
             Link = link;
         }
 
-        public BarDrawParameters DrawParameters { get; }
+        // The painter that draws the link; the kinds of link bring their own.
+        public virtual Painters.BarLinkPainter Painter
+        {
+            get { return painter ?? (painter = CreatePainter()); }
+        }
+
+        protected virtual Painters.BarLinkPainter CreatePainter()
+        {
+            return new Painters.BarLinkPainter(Link == null ? null : Link.Manager);
+        }
 
         public BarItemLink Link { get; }
 
@@ -177,7 +187,7 @@ namespace DevExpress.XtraBars.ViewInfo
             Bounds = r;
         }
 
-        public virtual void CalcViewInfo(Graphics g, object sourceObject, Rectangle r)
+        public override void CalcViewInfo(Graphics g, object sourceObject, Rectangle r)
         {
             if (IsLinkInMenu)
             {

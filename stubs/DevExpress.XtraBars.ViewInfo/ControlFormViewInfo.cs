@@ -5,17 +5,14 @@ using DevExpress.XtraBars.Forms;
 using DevExpress.XtraBars.Objects;
 namespace DevExpress.XtraBars.ViewInfo
 {
-    public class ControlFormViewInfo
+    public class ControlFormViewInfo : CustomViewInfo
     {
         private TitleBarEl titleBar;
 
-        public ControlFormViewInfo(BarDrawParameters parameters, ControlForm controlForm)
+        public ControlFormViewInfo(BarDrawParameters parameters, ControlForm controlForm) : base(parameters)
         {
-            DrawParameters = parameters;
             ControlForm = controlForm;
         }
-
-        public BarDrawParameters DrawParameters { get; }
 
         public ControlForm ControlForm { get; }
 
@@ -42,7 +39,7 @@ namespace DevExpress.XtraBars.ViewInfo
             return ControlForm == null ? "" : ControlForm.Text;
         }
 
-        public virtual void CalcViewInfo(Graphics g, object sourceObject, Rectangle r)
+        public override void CalcViewInfo(Graphics g, object sourceObject, Rectangle r)
         {
             Bounds = r;
             if (IsShowCaption)

@@ -11,7 +11,7 @@ namespace DevExpress.XtraBars.ViewInfo
 
         public override void CalcViewInfo(Graphics g, object sourceObject, Rectangle r)
         {
-            Bounds = r;
+            bounds = r;
             int y = r.Y;
             foreach (BarLinkViewInfo link in Links)
             {

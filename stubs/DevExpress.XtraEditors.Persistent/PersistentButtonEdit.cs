@@ -4,5 +4,9 @@ namespace DevExpress.XtraEditors.Persistent
 {
     public class PersistentButtonEdit : PersistentTextEdit
     {
+        public override DevExpress.XtraEditors.ViewInfo.BaseEditViewInfo CreateViewInfo()
+        {
+            return new DevExpress.XtraEditors.ViewInfo.ButtonEditViewInfo(this);
+        }
     }
 }

@@ -4,5 +4,9 @@ namespace DevExpress.XtraEditors.Persistent
 {
     public class PersistentMemoExEdit : PersistentPopupBase
     {
+        public override DevExpress.XtraEditors.ViewInfo.BaseEditViewInfo CreateViewInfo()
+        {
+            return new DevExpress.XtraEditors.ViewInfo.MemoExEditViewInfo(this);
+        }
     }
 }

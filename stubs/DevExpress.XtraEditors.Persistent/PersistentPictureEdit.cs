@@ -3,5 +3,9 @@ namespace DevExpress.XtraEditors.Persistent
 {
     public class PersistentPictureEdit : PersistentBaseEdit
     {
+        public override DevExpress.XtraEditors.ViewInfo.BaseEditViewInfo CreateViewInfo()
+        {
+            return new DevExpress.XtraEditors.ViewInfo.PictureEditViewInfo(this);
+        }
     }
 }

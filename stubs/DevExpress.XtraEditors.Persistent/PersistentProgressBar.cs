@@ -3,5 +3,9 @@ namespace DevExpress.XtraEditors.Persistent
 {
     public class PersistentProgressBar : PersistentBaseEdit
     {
+        public override DevExpress.XtraEditors.ViewInfo.BaseEditViewInfo CreateViewInfo()
+        {
+            return new DevExpress.XtraEditors.ViewInfo.ProgressBarViewInfo(this);
+        }
     }
 }

@@ -13,5 +13,10 @@ namespace DevExpress.XtraEditors.Persistent
         public System.Windows.Forms.CharacterCasing CharacterCasing { get; set; }
 
         public bool HideSelection { get; set; } = true;
+
+        public override DevExpress.XtraEditors.ViewInfo.BaseEditViewInfo CreateViewInfo()
+        {
+            return new DevExpress.XtraEditors.ViewInfo.TextEditViewInfo(this);
+        }
     }
 }

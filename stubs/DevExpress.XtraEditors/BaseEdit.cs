@@ -2,7 +2,9 @@
 // that holds an edit value and the editor settings (its properties object).
 using System;
 using System.Windows.Forms;
+using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Persistent;
+using DevExpress.XtraEditors.ViewInfo;
 namespace DevExpress.XtraEditors
 {
     public class BaseEdit : Control
@@ -40,7 +42,38 @@ namespace DevExpress.XtraEditors
         protected PersistentBaseEdit PropertiesCore
         {
             get { return properties; }
-            set { properties = value; }
+            set
+            {
+                if (properties != null) properties.Changed -= OnPropertiesChanged;
+                properties = value;
+                viewInfo = properties == null ? null : properties.CreateViewInfo();
+                if (properties != null) properties.Changed += OnPropertiesChanged;
+            }
+        }
+
+        // The layout and state the editor is drawn from, made by its settings.
+        protected BaseEditViewInfo viewInfo;
+
+        public BaseEditViewInfo ViewInfo
+        {
+            get { return viewInfo; }
+        }
+
+        private void OnPropertiesChanged(object sender, PropertiesChangedEventArgs e)
+        {
+            PropertiesChanged(sender, e);
+        }
+
+        // A change to the settings redraws the editor.
+        protected virtual void PropertiesChanged(object sender, PropertiesChangedEventArgs e)
+        {
+            RefreshViewInfo(true);
+        }
+
+        public virtual void RefreshViewInfo(bool invalidate)
+        {
+            if (viewInfo != null) SetupViewInfo();
+            if (invalidate) Invalidate();
         }
 
         public object EditValue
