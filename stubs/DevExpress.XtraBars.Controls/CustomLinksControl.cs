@@ -3,12 +3,25 @@ namespace DevExpress.XtraBars.Controls
 {
     public class CustomLinksControl : CustomControl
     {
+        private LinksNavigation navigator;
+
         public CustomLinksControl(BarManager manager, BarItemLinks links) : base(manager)
         {
             Links = links ?? new BarItemLinks();
         }
 
         public BarItemLinks Links { get; }
+
+        // How the keyboard moves between the links; the kinds of control bring their own.
+        protected LinksNavigation Navigator
+        {
+            get { return navigator ?? (navigator = CreateLinksNavigator()); }
+        }
+
+        protected virtual LinksNavigation CreateLinksNavigator()
+        {
+            return new LinksNavigation(this);
+        }
 
         // The state links are drawn in when nothing else applies.
         public BarLinkState DefaultLinkState { get; set; }

@@ -33,6 +33,12 @@ namespace DevExpress.XtraBars.Forms
 
         public Control ContainedControl { get; }
 
+        // Gives the form its new bounds while it is sized by an edge.
+        protected virtual void SetFormBounds(System.Drawing.Rectangle newBounds, SizingModeEnum smode)
+        {
+            Bounds = newBounds;
+        }
+
         protected virtual bool AllowMouseActivate
         {
             get { return false; }

@@ -5,6 +5,15 @@ namespace DevExpress.XtraBars.Objects
 {
     public class BorderEl
     {
+        // The sides of a docked window that get an outer border.
+        [System.Flags]
+        public enum BorderElSides
+        {
+            None = 0,
+            Left = 1,
+            Right = 2
+        }
+
         public Color Color { get; set; } = SystemColors.ControlDark;
 
         public int Width { get; set; } = 1;

@@ -12,6 +12,24 @@ namespace DevExpress.XtraBars.ViewInfo
 
         public ArrayList Links { get; } = new ArrayList();
 
+        // Whether links are laid out at their own bounds rather than on a grid.
+        public virtual bool LinksUseRealBounds
+        {
+            get { return false; }
+        }
+
+        // Whether the bar is its manager's status bar.
+        public virtual bool IsStatusBar
+        {
+            get { return Manager != null && BarControl is Controls.CustomBarControl && ((Controls.CustomBarControl)BarControl).Bar != null && ((Controls.CustomBarControl)BarControl).Bar == Manager.StatusBar; }
+        }
+
+        // The space above and below the links.
+        protected virtual int VertIndent
+        {
+            get { return DrawParameters == null ? 2 : DrawParameters.Constants.BarDockedIndent; }
+        }
+
         // The space between the bar's bounds and its links on that side.
         protected virtual int CalcContentIndent(BarIndent indent)
         {

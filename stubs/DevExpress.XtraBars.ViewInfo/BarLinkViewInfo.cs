@@ -28,6 +28,11 @@ namespace DevExpress.XtraBars.ViewInfo
 
         public BarItemLink Link { get; }
 
+        public virtual BarItemCaptionAlignment CaptionAlignment
+        {
+            get { return Link == null || Link.Item == null ? default(BarItemCaptionAlignment) : Link.Item.CaptionAlignment; }
+        }
+
         public Rectangle Bounds { get; set; }
 
         public BarLinkState LinkState { get; private set; }

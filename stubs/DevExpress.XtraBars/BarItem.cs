@@ -60,6 +60,11 @@ namespace DevExpress.XtraBars
 
         public event ItemClickEventHandler ItemClick;
 
+        public virtual BarItemBorderStyle BorderStyle { get; set; }
+
+        // Where the caption stands against the glyph of a large button.
+        public virtual BarItemCaptionAlignment CaptionAlignment { get; set; }
+
         public virtual bool Enabled { get; set; } = true;
 
         public BarItemVisibility Visibility { get; set; }

@@ -12,6 +12,9 @@ namespace DevExpress.XtraBars
         private readonly ArrayList items = new ArrayList();
         private readonly ArrayList bars = new ArrayList();
         private readonly Hashtable popupContextMenus = new Hashtable();
+        private Helpers.BarManagerHelpers helpers;
+        private BarDrawParameters drawParameters;
+        private Painters.PrimitivesPainter primitivesPainter;
 
         public BarManager()
         {
@@ -35,6 +38,55 @@ namespace DevExpress.XtraBars
         }
 
         public virtual Control Form { get; set; }
+
+        public Bar StatusBar { get; set; }
+
+        // The colours the manager sets for its bars; Color.Empty leaves the paint style's colour.
+        public System.Drawing.Color BarBackColor { get; set; } = System.Drawing.Color.Empty;
+
+        public System.Drawing.Color SubMenuBackColor { get; set; } = System.Drawing.Color.Empty;
+
+        public System.Drawing.Color MainMenuBarBackColor { get; set; } = System.Drawing.Color.Empty;
+
+        public System.Drawing.Color StatusBarBackColor { get; set; } = System.Drawing.Color.Empty;
+
+        // Whether a bar can be moved along its row; when not, the bars keep no offsets.
+        public bool AllowMoveBarOnToolbar { get; set; } = true;
+
+        public bool IsDesignMode
+        {
+            get { return DesignMode; }
+        }
+
+        public virtual Helpers.BarManagerHelpers HelperCore
+        {
+            get { return helpers ?? (helpers = new Helpers.BarManagerHelpers(this)); }
+        }
+
+        // What the bars are drawn with: sizes and colours.
+        public virtual BarDrawParameters DrawParametersCore
+        {
+            get { return drawParameters ?? (drawParameters = new BarDrawParameters(this)); }
+        }
+
+        public virtual Painters.PrimitivesPainter PPainterCore
+        {
+            get { return primitivesPainter ?? (primitivesPainter = new Painters.PrimitivesPainter(this)); }
+        }
+
+        // The bars that dock into the rows of the dock controls.
+        public virtual ArrayList DockableObjects
+        {
+            get
+            {
+                ArrayList list = new ArrayList();
+                foreach (object bar in Bars)
+                {
+                    if (bar is Utils.IDockableObject) list.Add(bar);
+                }
+                return list;
+            }
+        }
 
         public object DockManager { get; set; }
 
