@@ -12,6 +12,9 @@ namespace DevExpress.XtraEditors
         private PersistentBaseEdit properties;
         private object editValue;
 
+        // The keys the editor uses itself rather than leaving to the form, by key.
+        protected System.Collections.Hashtable neededKeys = new System.Collections.Hashtable();
+
         public BaseEdit() : this(null)
         {
         }
@@ -91,7 +94,13 @@ namespace DevExpress.XtraEditors
                 {
                     return;
                 }
-                editValue = value;
+                ChangingEventArgs changing = new ChangingEventArgs(value);
+                OnValueChanging(changing);
+                if (changing.Cancel)
+                {
+                    return;
+                }
+                editValue = changing.NewValue;
                 OnValueChanged();
             }
         }
@@ -124,6 +133,11 @@ namespace DevExpress.XtraEditors
         {
         }
 
+        // A handler can refuse the new value (Cancel) or replace it (NewValue).
+        protected virtual void OnValueChanging(ChangingEventArgs e)
+        {
+        }
+
         protected virtual void OnValueChanged()
         {
             SyncEditValueToViewInfo();
@@ -153,7 +167,7 @@ namespace DevExpress.XtraEditors
         // Whether the editor itself uses the key rather than the form.
         public virtual bool IsNeededKey(KeyEventArgs e)
         {
-            return false;
+            return neededKeys.ContainsKey(e.KeyCode);
         }
 
         public virtual void SendKey(KeyPressEventArgs e)
