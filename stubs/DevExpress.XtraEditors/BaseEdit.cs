@@ -2,13 +2,18 @@
 // that holds an edit value and the editor settings (its properties object).
 using System;
 using System.Windows.Forms;
+using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Persistent;
+using DevExpress.XtraEditors.ViewInfo;
 namespace DevExpress.XtraEditors
 {
     public class BaseEdit : Control
     {
         private PersistentBaseEdit properties;
         private object editValue;
+
+        // The keys the editor uses itself rather than leaving to the form, by key.
+        protected System.Collections.Hashtable neededKeys = new System.Collections.Hashtable();
 
         public BaseEdit() : this(null)
         {
@@ -40,7 +45,38 @@ namespace DevExpress.XtraEditors
         protected PersistentBaseEdit PropertiesCore
         {
             get { return properties; }
-            set { properties = value; }
+            set
+            {
+                if (properties != null) properties.Changed -= OnPropertiesChanged;
+                properties = value;
+                viewInfo = properties == null ? null : properties.CreateViewInfo();
+                if (properties != null) properties.Changed += OnPropertiesChanged;
+            }
+        }
+
+        // The layout and state the editor is drawn from, made by its settings.
+        protected BaseEditViewInfo viewInfo;
+
+        public BaseEditViewInfo ViewInfo
+        {
+            get { return viewInfo; }
+        }
+
+        private void OnPropertiesChanged(object sender, PropertiesChangedEventArgs e)
+        {
+            PropertiesChanged(sender, e);
+        }
+
+        // A change to the settings redraws the editor.
+        protected virtual void PropertiesChanged(object sender, PropertiesChangedEventArgs e)
+        {
+            RefreshViewInfo(true);
+        }
+
+        public virtual void RefreshViewInfo(bool invalidate)
+        {
+            if (viewInfo != null) SetupViewInfo();
+            if (invalidate) Invalidate();
         }
 
         public object EditValue
@@ -58,7 +94,13 @@ namespace DevExpress.XtraEditors
                 {
                     return;
                 }
-                editValue = value;
+                ChangingEventArgs changing = new ChangingEventArgs(value);
+                OnValueChanging(changing);
+                if (changing.Cancel)
+                {
+                    return;
+                }
+                editValue = changing.NewValue;
                 OnValueChanged();
             }
         }
@@ -91,6 +133,11 @@ namespace DevExpress.XtraEditors
         {
         }
 
+        // A handler can refuse the new value (Cancel) or replace it (NewValue).
+        protected virtual void OnValueChanging(ChangingEventArgs e)
+        {
+        }
+
         protected virtual void OnValueChanged()
         {
             SyncEditValueToViewInfo();
@@ -120,7 +167,7 @@ namespace DevExpress.XtraEditors
         // Whether the editor itself uses the key rather than the form.
         public virtual bool IsNeededKey(KeyEventArgs e)
         {
-            return false;
+            return neededKeys.ContainsKey(e.KeyCode);
         }
 
         public virtual void SendKey(KeyPressEventArgs e)
