@@ -1,0 +1,39 @@
+using System;
+using Siemens.Automation.Basics;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services;
+using Siemens.Welrator.PlcLanguages.BlockLogic;
+using Siemens.Welrator.PlcLanguages.PLInterface;
+
+namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic
+{
+    /// <summary>
+    /// An open editor of the PLC languages: the object it edits, its context, capabilities and mode.
+    /// </summary>
+    public interface IEditor
+    {
+        EditorCapabilities Capabilities { get; }
+
+        bool CompileTimestampUndone { get; }
+
+        ICoreObject CoreObject { get; }
+
+        CoreObjectOrigin CoreObjectOrigin { get; }
+
+        IEditorFrameGroup FrameGroup { get; }
+
+        EditorMode Mode { get; }
+
+        IEditorTrigger Trigger { get; }
+
+        IWorkingContext WorkingContext { get; }
+
+        void Close();
+
+        event EventHandler BlockDeleted;
+
+        ILanguageServiceContainer LanguageServiceContainer { get; }
+
+        string Id { get; }
+    }
+}

@@ -1,0 +1,21 @@
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using Siemens.Welrator.PlcLanguages.PLInterface;
+
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// A statement of the statement list (STL/AWL) language.
+    /// </summary>
+    public interface IAwlStatement : IStatement
+    {
+        bool BreakpointEnabled { get; set; }
+
+        bool SetOperand(int operandNumber, int uid, IIdent ident);
+
+        bool SetOperand(IReference operand, ICompileUnit compileUnit);
+
+        IReference IndirectIdent { get; set; }
+
+        ICallInfo AddCallInfo();
+    }
+}

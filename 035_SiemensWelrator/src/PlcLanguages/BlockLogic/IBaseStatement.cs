@@ -1,0 +1,19 @@
+using Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo;
+using Siemens.Welrator.PlcLanguages.PLInterface;
+
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// A statement of a compile unit, in any of the languages.
+    /// </summary>
+    public interface IBaseStatement
+    {
+        IReference[] Operands { get; set; }
+
+        int UId { get; set; }
+
+        ICallInfo CallInfo { get; set; }
+
+        Condition StatementCondition { get; set; }
+    }
+}

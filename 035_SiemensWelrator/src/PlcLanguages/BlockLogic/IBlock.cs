@@ -1,0 +1,32 @@
+using Siemens.Welrator.PlcLanguages.BlockLogic;
+
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// A block of a PLC program: its number, type, language, interface and compile units.
+    /// </summary>
+    public interface IBlock : IBlockBase
+    {
+        event BlockDownloaded BlockDownloaded;
+
+        ICompileUnitCollection CompileUnits { get; }
+
+        void Flush();
+
+        bool FlushFlag { get; }
+
+        ICompilerSettings GetCompilerSettings();
+
+        ICompilerSettingsBlockLogic GetCompilerSettingsBlockLogic();
+
+        bool HasCompileUnits { get; }
+
+        bool IsBasicTOBlock { get; }
+
+        void ResetFlushFlag();
+
+        void SetAbsoluteName(string absoluteName);
+
+        void SetFlushFlag(TimestampRelevance timestampRelevance);
+    }
+}

@@ -1,0 +1,39 @@
+using System.Collections;
+using System.Collections.Generic;
+using Siemens.Automation.Basics;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.Model.Blocks;
+using Siemens.Welrator.Lang.ProgUnit.DOLExternal;
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+using Siemens.Welrator.PlcLanguages.Utilities;
+
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// The service that finds, creates and watches the blocks of a PLC.
+    /// </summary>
+    public interface IBlockService
+    {
+        ICoreObject FindBlockByName(ICoreObject parent, BlockClass type, string name);
+
+        int GetNextFreeBlockNumber(ICoreObject parent, BlockClass type, int fromNumber);
+
+        IDataBlock CreateDatablock(ICoreObject parent, string name, int number, ICoreObject ofBlock, ProgrammingLanguage language, NameObjectCollection initialValues);
+
+        IDataBlock CreateDatablock(ICoreObject parent, string name, int number, DatablockTypeStructure datablockType, ProgrammingLanguage language, NameObjectCollection initialValues);
+
+        bool IsNameUnique(ICoreObject scopeObject, string proposedName, ExtendedBlockType trefType, TRefBehaviour trefBehaviour);
+
+        int GetPreviousFreeBlockNumber(ICoreObject parent, BlockClass type, int fromNumber);
+
+        IList GetBlocksByTypeAndLanguage(ISwUnit scope, BlockClass type, ProgrammingLanguage language);
+
+        IList GetBlocksByTypeAndLanguage(ICoreObject parent, BlockClass type, ProgrammingLanguage language);
+
+        ICodeBlock CreateCodeblock(ICoreObject parent, string name, BlockClass type, int number, ProgrammingLanguage language, NameObjectCollection initialValues);
+
+        IUserDataType CreateUserDataType(ICoreObject parent, string name, NameObjectCollection initialValues);
+
+        IDataBlock CreateSharedTechnologicalDatablock(ICoreObject parent, string name, int number, ProgrammingLanguage language, NameObjectCollection initialValues);
+    }
+}

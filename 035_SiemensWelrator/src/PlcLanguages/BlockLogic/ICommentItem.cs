@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// A comment token of a statement (implemented by CommentItem).
+    /// </summary>
+    public interface ICommentItem
+    {
+        int CommentPosition { get; set; }
+    }
+}

@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.Xml;
+using Siemens.Automation.Basics;
+using Siemens.Automation.DomainModel;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.FLDiagram.DebugInfo;
+using Siemens.Welrator.Lang.Model.Blocks;
+using Siemens.Welrator.PlcLanguages.Utilities;
+
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// One compile unit (network) of a code block: its language, statements, title and comment.
+    /// </summary>
+    public interface ICompileUnit
+    {
+        IUnitCompiler GetUnitCompiler();
+
+        IUnitCompiler TryGetUnitCompiler();
+
+        IBlock Parent { get; }
+
+        int RefID { get; }
+
+        ProgrammingLanguage ProgrammingLanguage { get; set; }
+
+        ICoreObject CoreObject { get; }
+
+        IDebugUnitInformation DebugUnitInformation { get; }
+
+        bool IsEmpty { get; }
+
+        string Xml { get; set; }
+
+        XmlDocument XmlDocument { get; set; }
+
+        string ProgrammingContext { get; set; }
+
+        string Title { get; set; }
+
+        IAwlStatementCompiler GetAwlCompiler();
+
+        IDebugUnitInformation GetDebugUnitInformation(bool create);
+
+        IPlusStatementCompiler GetPlusCompiler();
+
+        IDictionary<CultureInfo, string> TitleDictionary { get; set; }
+
+        byte[] Compilation { get; set; }
+
+        XmlReader XmlReader { get; }
+
+        IDictionary<CultureInfo, string> CommentDictionary { get; set; }
+
+        void SetTitle(string title);
+
+        void SetTitle(CultureInfo culture, string title);
+
+        void SetComment(string comment);
+
+        void SetComment(CultureInfo culture, string comment);
+
+        void Dispose();
+
+        Siemens.Automation.DomainModel.Mnemonic Mnemonic { get; }
+
+        bool GetAdditionalData(out string additionalData);
+
+        bool GetAdditionalData(string elementNode, out string elementContent);
+
+        bool GetAdditionalData(string elementNode, out XmlReader elementContentReader);
+
+        XmlWriter XmlWriter { get; set; }
+
+        IDictionary<CultureInfo, string> GetCommentDictionaryForCultures(IEnumerable<CultureInfo> requestedCultures);
+
+        IBaseStatementListCompiler GetCompiler();
+
+        bool ConvertTo(ProgrammingLanguage language, bool sendEvents);
+
+        bool SetAdditionalData(string elementContent, TimestampRelevance timestamp);
+
+        MultiLanguageString ProgrammingLanguageString { get; }
+    }
+}

@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using Siemens.Welrator.Lang.Model.Blocks;
+using Siemens.Welrator.PlcLanguages.Utilities;
+
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// The compile units (networks) of a code block, in their order.
+    /// </summary>
+    public interface ICompileUnitCollection : IEnumerable<ICompileUnit>
+    {
+        int Count { get; }
+
+        IBlock Parent { get; }
+
+        int IndexOf(ICompileUnit unit);
+
+        ICompileUnit InsertNewCompileUnitAt(int index, ProgrammingLanguage language);
+
+        ICompileUnit TryGetCompileUnit(int netID);
+
+        bool InsertCompileUnitAt(int index, ICompileUnit compileUnit);
+
+        bool DeleteAll();
+
+        ICompileUnit GetCompileUnit(int netID);
+
+        bool DeleteCompileUnitAt(int index);
+    }
+}
