@@ -5,5 +5,12 @@ namespace Siemens.Welrator.Lang.BlockInterface
     /// </summary>
     public enum OMSPTypeSubstituteSpecification
     {
+        NoSubstitution,
+        Substitute_Classic,
+        Substitute_Retain,
+        Substitute_Volatile,
+        Classic,
+        Retain,
+        Volatile
     }
 }

@@ -5,5 +5,9 @@ namespace Siemens.Welrator.Lang.Library
     /// </summary>
     public enum LibraryChangedAction
     {
+        ReplaceCompletely,
+        Create,
+        Delete,
+        UpdateToLatestLastVersion
     }
 }

@@ -5,5 +5,8 @@ namespace Siemens.Welrator.Lang.IPI.File
     /// </summary>
     public enum ProgrammingLanguageEnum
     {
+        None,
+        GRAPH,
+        GRAPH_PLUS
     }
 }

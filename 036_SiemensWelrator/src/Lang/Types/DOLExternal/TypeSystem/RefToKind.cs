@@ -5,5 +5,21 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
     /// </summary>
     public enum RefToKind
     {
+        None,
+        Any,
+        Regular,
+        NoRef,
+        RK_Rid,
+        NONE,
+        VALUE,
+        ExportedFromDoltams,
+        RidWild,
+        Instance,
+        NamedValueType,
+        ExternalStructure,
+        PointerTo,
+        ReferenceTo,
+        NotYetDetermined,
+        REF_TO_FIXED_ARRAY
     }
 }

@@ -5,5 +5,9 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Services.HwcnSupport
     /// </summary>
     public enum SelectedOBAttribute
     {
+        ApplicationCycle,
+        ApplicationIOsystem,
+        ApplicationDelayTime,
+        Name
     }
 }

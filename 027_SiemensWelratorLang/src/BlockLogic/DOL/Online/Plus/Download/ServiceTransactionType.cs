@@ -5,5 +5,14 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
     /// </summary>
     public enum ServiceTransactionType
     {
+        SERVICE_TRANSACTION_SEQUENCE,
+        PartialDownload,
+        ModifyObject,
+        SERVICE_TRANSACTION_DELETE_SEQUENCE,
+        SERVICE_TRANSACTION_TRANSACTION,
+        SerialSequenceVoidObject,
+        ConnectionDeleteOffline,
+        DeleteObject,
+        DownloadObject
     }
 }
