@@ -1,9 +1,0 @@
-namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
-{
-    /// <summary>
-    /// The compiler settings block logic, as its users call it.
-    /// </summary>
-    public interface ICompilerSettingsBlockLogic
-    {
-    }
-}
