@@ -2,7 +2,7 @@ using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Welrator.Lang.BlockInterface.Common;
 using Siemens.Welrator.Lang.BlockInterface.Common.Output.AsSSB;
 using Siemens.Welrator.Lang.BlockInterface.Compile.OMSp;
-using Siemens.Welrator.Lang.BlockInterface.Compile.OMSp.ConfiguredTypes;
+using static Siemens.Welrator.Lang.BlockInterface.Compile.OMSp.ConfiguredTypes;
 using Siemens.Welrator.Lang.BlockInterface.Core;
 using Siemens.Welrator.Lang.BlockInterface.Core.Offsets.MemoryLayout;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;

@@ -35,7 +35,7 @@ using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Members;
 using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Online;
 using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Types;
 using Siemens.Welrator.Lang.BlockInterface.Online;
-using Siemens.Welrator.Lang.BlockInterface.Utilities;
+using static Siemens.Welrator.Lang.BlockInterface.Utilities;
 using Siemens.Welrator.Lang.Blocks.DOLExternal;
 using Siemens.Welrator.Lang.Common.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.ExportImport;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Siemens.Welrator.Lang.BlockInterface.Services.BrowsableInterface;
 using Siemens.Welrator.Lang.Common.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
-using Siemens.Welrator.Lang.BlockInterface.Utilities;
+using static Siemens.Welrator.Lang.BlockInterface.Utilities;
 
 namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
 {

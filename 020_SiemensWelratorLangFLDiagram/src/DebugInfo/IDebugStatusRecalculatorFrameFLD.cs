@@ -1,6 +1,6 @@
 namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
 {
-    using DebugStatusRecalculatorFacade;
+    using static DebugStatusRecalculatorFacade;
 
     /// <summary>
     /// Recalculates the status values of one whole network at a time.

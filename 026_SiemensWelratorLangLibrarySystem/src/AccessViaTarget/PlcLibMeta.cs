@@ -5,7 +5,7 @@ using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Automation.UserProjectManagement.BL;
 using Siemens.Welrator.Lang.Blocks.DOLExternal;
 using Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService;
-using Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService.LcsResourceManager;
+using static Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService.LcsResourceManager;
 using Siemens.Welrator.Lang.PlcLibrary.DOLExternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem;

@@ -10,7 +10,7 @@ using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Block;
 using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Types;
 using Siemens.Welrator.Lang.BlockInterface.Interfaces;
 using Siemens.Welrator.Lang.BlockInterface.StateException;
-using Siemens.Welrator.Lang.BlockInterface.Utilities;
+using static Siemens.Welrator.Lang.BlockInterface.Utilities;
 using Siemens.Welrator.Lang.Blocks.DOLExternal;
 using Siemens.Welrator.Lang.PLInternal.Block;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;

@@ -1,4 +1,4 @@
-using Siemens.Welrator.Lang.Make.DOL.MakeContext;
+using static Siemens.Welrator.Lang.Make.DOL.MakeContext;
 using Siemens.Welrator.Lang.Toolbox;
 using Siemens.Welrator.Lang.Build.DOLExternal;
 using Siemens.Welrator.PlcLanguages.BlockLogic;

@@ -8,7 +8,7 @@ using Siemens.Welrator.Lang.Build.DOLExternal;
 using Siemens.Welrator.Lang.CrossReferenceService;
 using Siemens.Welrator.Lang.DAT.Build;
 using Siemens.Welrator.Lang.Make.DOL;
-using Siemens.Welrator.Lang.Make.DOL.MakeContext;
+using static Siemens.Welrator.Lang.Make.DOL.MakeContext;
 using Siemens.Welrator.Lang.Make.DOLPrivate;
 
 using Siemens.Welrator.Lang.Model.Structures;

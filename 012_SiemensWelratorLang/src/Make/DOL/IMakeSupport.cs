@@ -2,7 +2,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.PLInterface.Blocks;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.Lang.Build.DOLExternal;
-using Siemens.Welrator.Lang.Make.DOL.MakeContext;
+using static Siemens.Welrator.Lang.Make.DOL.MakeContext;
 
 namespace Siemens.Welrator.Lang.Make.DOL
 {

@@ -5,7 +5,7 @@ using Siemens.Welrator.Lang.IdentManager.DAC.Storage.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Block;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Block.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Target.Interfaces;
-using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag.TagServiceEncapsulatingModule;
+using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag.TagServiceEncapsulatingModule;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Unit.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Utilities.ArgumentChecking;
 using Siemens.Welrator.Lang.IdentManager.DOL.Context.Enums;

@@ -4,7 +4,7 @@ using Siemens.Welrator.Lang.IdentManager.DAC.Storage.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Context.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Block;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Block.Interfaces;
-using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag.TagServiceEncapsulatingModule;
+using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag.TagServiceEncapsulatingModule;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Target;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Target.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Unit;

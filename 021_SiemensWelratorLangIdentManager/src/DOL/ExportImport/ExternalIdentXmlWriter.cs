@@ -3,7 +3,7 @@ using System.Globalization;
 using System.Xml;
 using Siemens.Welrator.Lang.IdentManager.DOL.ComSystem;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag.Interfaces;
-using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag.TagServiceEncapsulatingModule;
+using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag.TagServiceEncapsulatingModule;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.ValueParser;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.IdentIR;

@@ -13,7 +13,7 @@ using Siemens.Welrator.Lang.CrossReference.DOLExternal;
 using Siemens.Welrator.Lang.IdentManager.DAC.Storage;
 using Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction;
 using Siemens.Welrator.Lang.IdentManager.DOL.Administration.Interfaces;
-using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Safety.SafetySubsystem;
+using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Safety.SafetySubsystem;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.SplTags;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag.Interfaces;

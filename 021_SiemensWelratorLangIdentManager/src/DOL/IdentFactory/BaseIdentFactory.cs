@@ -11,7 +11,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory {
   using IdentManager.DOL.Workflow;
 
   using DOL.DependencyAbstraction;
-  using DOL.DependencyAbstraction.Alarming.AlarmSubsystem;
+  using static DOL.DependencyAbstraction.Alarming.AlarmSubsystem;
   using DOL.DependencyAbstraction.Block;
   using DOL.DependencyAbstraction.Safety;
   using static DOL.DependencyAbstraction.Safety.SafetySubsystem;

@@ -1,7 +1,7 @@
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
 {
     using global::Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
-    using global::Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Alarming.AlarmSubsystem;
+    using static global::Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Alarming.AlarmSubsystem;
     using global::Siemens.Welrator.Lang.IdentManager.DOL.Workflow;
     using global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
     using global::Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;

@@ -1,7 +1,7 @@
 using System;
 using Siemens.Welrator.Lang.CrossReference.DOLExternal;
 using Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction;
-using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
+using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentRepository.Interfaces;

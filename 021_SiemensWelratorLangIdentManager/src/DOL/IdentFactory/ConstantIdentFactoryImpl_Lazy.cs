@@ -1,6 +1,6 @@
 using System;
 using Siemens.Welrator.Lang.CrossReference.DOLExternal;
-using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
+using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.PlcLanguages.PLInterface;

@@ -1,8 +1,8 @@
 using System;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Siemens.Welrator.Lang.IdentManager.DOL.Administration.Interfaces;
-using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantDataExtractor;
-using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Safety.SafetySubsystem;
+using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantDataExtractor;
+using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Safety.SafetySubsystem;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Unit.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl;

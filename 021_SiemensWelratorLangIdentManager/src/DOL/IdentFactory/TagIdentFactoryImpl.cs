@@ -8,7 +8,7 @@ using Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.SimpleAccess;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Constant;
-using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
+using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.TagChecksum.ChecksumSubsystem;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.SplTags;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;

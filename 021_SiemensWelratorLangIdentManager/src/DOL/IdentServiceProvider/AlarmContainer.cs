@@ -1,7 +1,7 @@
 using System;
 using Siemens.Automation.Basics;
 using Siemens.Welrator.AlarmServices.Interfaces;
-using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Alarming.AlarmSubsystem;
+using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Alarming.AlarmSubsystem;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentServiceProvider
 {

@@ -1,6 +1,6 @@
 using System;
 using Siemens.Automation.Basics;
-using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Block.BlockSubsystem;
+using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Block.BlockSubsystem;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Target.Interfaces;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;

@@ -1,5 +1,5 @@
 using System;
-using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
+using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
 using Siemens.Automation.Basics;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using Siemens.Welrator.Lang.Tags.LegacySupport;

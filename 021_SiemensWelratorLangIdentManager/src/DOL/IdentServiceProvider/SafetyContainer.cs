@@ -1,6 +1,6 @@
 using System;
 using Siemens.Automation.Basics;
-using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Safety.SafetySubsystem;
+using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Safety.SafetySubsystem;
 using Siemens.Welrator.Safety.Interfaces;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentServiceProvider

@@ -23,7 +23,7 @@ using Siemens.Welrator.Lang.IdentManager.DACPrivate.Storage.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Administration;
 using Siemens.Welrator.Lang.IdentManager.DOL.Administration.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Context.Interfaces;
-using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Alarming.AlarmSubsystem;
+using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Alarming.AlarmSubsystem;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Member;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Enums;

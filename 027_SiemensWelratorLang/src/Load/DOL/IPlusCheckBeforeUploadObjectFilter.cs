@@ -1,5 +1,5 @@
 using Siemens.Automation.ObjectFrame;
-using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Upload.PlusBlockConsistencyService;
+using static Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Upload.PlusBlockConsistencyService;
 using System.Collections.Generic;
 
 namespace Siemens.Welrator.Lang.Load.DOL

@@ -8,7 +8,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.Gates.ExtensibleGates;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Gates.VariantGates;
 using Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.DebugInfo;
 using Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.Extension;
-using Siemens.Welrator.Lang.FLDiagram.DOL.Tree.Node;
+using static Siemens.Welrator.Lang.FLDiagram.DOL.Tree.Node;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Tree.SanityCheck.Impl.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;

@@ -2,7 +2,7 @@ using System;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.ExchangeInterface.Current;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Feedback.Interface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.ErrorLogger;
-using Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.TextLadExportManager;
+using static Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.TextLadExportManager;
 using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;

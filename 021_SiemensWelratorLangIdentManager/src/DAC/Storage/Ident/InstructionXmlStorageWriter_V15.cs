@@ -12,7 +12,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
     using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
     using System;
     using System.Xml;
-    using XRefConvert;
+    using static XRefConvert;
     using XRefConvert.Serialization;
     using XRefIdents.Data;
     using TypeConverter = Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.TypeConverter;

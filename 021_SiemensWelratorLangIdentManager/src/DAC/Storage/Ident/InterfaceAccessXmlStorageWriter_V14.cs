@@ -20,7 +20,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
     using Shared;
     using global::System.Collections;
 
-    using XRefConvert;
+    using static XRefConvert;
 
     /// <summary>
     /// Defines the writer for ident data.

@@ -6,7 +6,7 @@ using Siemens.Welrator.Lang.Tags.DOLExternal.Tag;
 using Siemens.Welrator.Lang.Tags.LegacySupport;
 using Siemens.Welrator.AlarmServices.Helper;
 using Siemens.Welrator.Lang.Tags.DOLExternal.GlobalConst;
-using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
+using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
 using Siemens.Welrator.Lang.IdentManager.DOL.Utilities;
 using Siemens.Welrator.PlcLanguages.Extensions;
 using Siemens.Automation.DomainServices;

@@ -5,7 +5,7 @@ using Siemens.Welrator.Lang.Tags.DOLExternal.GlobalConst;
 using Siemens.Welrator.Lang.Tags.LegacySupport;
 using Siemens.Welrator.Lang.IdentManager.DAC.Storage.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DAC.Storage;
-using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
+using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.SplTags;
 using Siemens.Welrator.Lang.IdentManager.DOL.TypeSystem;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;

@@ -1,7 +1,7 @@
 using System;
 using Siemens.Welrator.Lang.IdentManager.DAC.Storage;
 using Siemens.Welrator.Lang.IdentManager.DAC.Storage.Interfaces;
-using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
+using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
 using Siemens.Welrator.Lang.IdentManager.DOL.TypeSystem;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Automation.ObjectFrame;

@@ -1,7 +1,7 @@
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Interfaces
 {
     using Siemens.Welrator.Lang.CrossReference.DOLExternal;
-    using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
+    using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
     using Siemens.Welrator.Lang.IdentManager.DOL.Enum;
     using Siemens.Welrator.Lang.IdentManager.DOL.IdentModel;
     using Siemens.Welrator.Lang.IdentManager.DOL.Tools;

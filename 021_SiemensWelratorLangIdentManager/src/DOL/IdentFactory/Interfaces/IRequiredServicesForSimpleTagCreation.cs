@@ -4,10 +4,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Interfaces
     using DOL.Administration.Interfaces;
     using DOL.DependencyAbstraction;
     using DOL.DependencyAbstraction.Block.Interfaces;
-    using DOL.DependencyAbstraction.Safety.SafetySubsystem;
+    using static DOL.DependencyAbstraction.Safety.SafetySubsystem;
     using DOL.DependencyAbstraction.Tag;
     using DOL.DependencyAbstraction.Tag.Interfaces;
-    using DOL.DependencyAbstraction.Tag.TagServiceEncapsulatingModule;
+    using static DOL.DependencyAbstraction.Tag.TagServiceEncapsulatingModule;
     using DOL.DependencyAbstraction.Unit.Interfaces;
     using DOL.IdentBl.Interfaces;
     using DOL.Notification.Manager.Interfaces;

@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Interfaces
     using System;
     using DOL.Administration.Interfaces;
     using DOL.DependencyAbstraction.Block.Interfaces;
-    using DOL.DependencyAbstraction.Safety.SafetySubsystem;
+    using static DOL.DependencyAbstraction.Safety.SafetySubsystem;
     using DOL.DependencyAbstraction.Tag;
     using DOL.DependencyAbstraction.Target.Interfaces;
     using DOL.DependencyAbstraction.Tag.Interfaces;

@@ -2,10 +2,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Interfaces
 {
     using System;
     using DOL.Administration.Interfaces;
-    using DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
-    using DOL.DependencyAbstraction.Safety.SafetySubsystem;
+    using static DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
+    using static DOL.DependencyAbstraction.Safety.SafetySubsystem;
     using DOL.DependencyAbstraction.Tag.Interfaces;
-    using DOL.DependencyAbstraction.Tag.TagServiceEncapsulatingModule;
+    using static DOL.DependencyAbstraction.Tag.TagServiceEncapsulatingModule;
     using DOL.DependencyAbstraction.Target.Interfaces;
     using DOL.DependencyAbstraction.Unit.Interfaces;
     using Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities;

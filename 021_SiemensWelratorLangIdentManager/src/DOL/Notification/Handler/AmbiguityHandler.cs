@@ -3,7 +3,7 @@ using System.Linq;
 
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Extensions;
-using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
+using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker;
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager;

@@ -7,7 +7,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager
 
 	using Siemens.Automation.Basics.Collections.Generic;
 	using DependencyAbstraction;
-	using DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
+	using static DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
 	using DependencyAbstraction.SplGlobalConstants;
 	using DependencyAbstraction.Tag;
 	using Manager.Interfaces;

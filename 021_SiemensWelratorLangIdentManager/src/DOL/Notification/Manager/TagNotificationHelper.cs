@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager
 	using DependencyAbstraction.Tag;
 	using DependencyAbstraction.Tag.Interfaces;
 	using DependencyAbstraction;
-	using DependencyAbstraction.Tag.TagServiceEncapsulatingModule;
+	using static DependencyAbstraction.Tag.TagServiceEncapsulatingModule;
 	using Siemens.Automation.ObjectFrame;
 
 	internal static class TagNotificationHelper

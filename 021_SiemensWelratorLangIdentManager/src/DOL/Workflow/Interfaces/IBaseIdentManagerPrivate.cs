@@ -16,7 +16,7 @@ using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.TypeSystem;
 using Siemens.Welrator.Lang.IdentManager.DOL.Administration;
 using Siemens.Welrator.Lang.IdentManager.DOL.Administration.Interfaces;
-using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Alarming.AlarmSubsystem;
+using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Alarming.AlarmSubsystem;
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;

@@ -1,7 +1,7 @@
 using Siemens.Welrator.Lang.IdentManager.DOL.Context.Interfaces;
-using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag.TagServiceEncapsulatingModule;
+using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag.TagServiceEncapsulatingModule;
 using Siemens.Automation.Basics;
-using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Alarming.AlarmSubsystem;
+using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Alarming.AlarmSubsystem;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow.Interfaces
 {

@@ -6,7 +6,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.EOM.Interfaces.ExchangeInterface.Excha
 using Siemens.Welrator.Lang.FLDiagram.DOL.EOM.Interfaces.FLDEOM;
 using Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.FromEOM;
 using Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.FromEOM.Dep;
-using Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.FromEOM.FLDFromEOM;
+using static Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.FromEOM.FLDFromEOM;
 using Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.FromEOM.Implementation;
 using Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.ToEOM;
 using Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.ToEOM.Dep;

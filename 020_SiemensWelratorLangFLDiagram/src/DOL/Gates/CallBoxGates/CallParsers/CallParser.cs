@@ -9,7 +9,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.ExtensionClasses;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates.InvokementParsers;
 using Siemens.Welrator.Lang.FLDiagram.DOL.NetElement;
-using Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.Reference;
+using static Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.Reference;
 using Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator;
 using Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.DebugInfo;
 using Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.Extension;

@@ -17,7 +17,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.InstructionLi
     using Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import.FLDTextLad;
     using Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLadContent.PartLibData.Interface;
     using Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLadContent.PartLibData.Impl;
-    using Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLadContent.PartLibData.Impl.FldGateLibEvtaLindapter;
+    using static Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLadContent.PartLibData.Impl.FldGateLibEvtaLindapter;
     using Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLadContent.PartLibData.InternalInterface;
     using Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLadContent.PartToTextLadCall.OutputModel.DataImpl;
     using Siemens.Welrator.Lang.Model.Idents;

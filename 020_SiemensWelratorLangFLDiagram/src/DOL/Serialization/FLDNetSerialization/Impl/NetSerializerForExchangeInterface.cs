@@ -29,7 +29,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLDNetSerialization.
     using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14;
     using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14.Dependency;
     using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14.Impl;
-    using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlStrings.XmlStringsV14;
+    using static Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlStrings.XmlStringsV14;
     using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlWriter.V14;
     using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlWriter.V14.Dependency;
     using Siemens.Welrator.Lang.FLDiagram.FLDStubs;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
+using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag.Interfaces;
 using Siemens.Welrator.Lang.Tags.DOLExternal.GlobalConst;

@@ -1,6 +1,6 @@
 using System;
 using Siemens.Automation.ObjectFrame;
-using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
+using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Ident.Interface;
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker;

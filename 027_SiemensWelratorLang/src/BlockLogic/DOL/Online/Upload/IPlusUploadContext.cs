@@ -10,7 +10,7 @@ using Siemens.Welrator.Lang.Load.UILInternal;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Online.RidService;
 using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download;
-using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Upload.PlusBlockConsistencyService;
+using static Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Upload.PlusBlockConsistencyService;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload
 {

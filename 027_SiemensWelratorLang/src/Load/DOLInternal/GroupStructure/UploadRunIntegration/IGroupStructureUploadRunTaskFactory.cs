@@ -1,4 +1,4 @@
-using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Upload.PlusBlockConsistencyService;
+using static Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Upload.PlusBlockConsistencyService;
 using Siemens.Welrator.PlcLanguages.Online;
 using System.Collections.Generic;
 

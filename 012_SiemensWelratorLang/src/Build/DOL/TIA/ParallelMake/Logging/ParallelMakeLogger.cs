@@ -12,7 +12,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Blocks.DOLExternal;
 using Siemens.Welrator.Lang.Build.DOL.LogicUtility;
 using Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.MakeScope;
-using Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Notification.LegacyEventingAdapters.LoggerForEventing;
+using static Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Notification.LegacyEventingAdapters.LoggerForEventing;
 using Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Selection;
 using Siemens.Welrator.Lang.Build.DOLInternal.MakeWorkflow.Logging;
 using Siemens.Welrator.Lang.Build.DOLInternal.TIA.MakeWorkflow.Logging;

@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow.Config
     using System;
     using System.Linq;
     using System.Collections.Generic;
-    using ParallelMake;
+    using static ParallelMake;
     using ParallelMake.Compile;
     using ParallelMake.Logging;
     using Make;

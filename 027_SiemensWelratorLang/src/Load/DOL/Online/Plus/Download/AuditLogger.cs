@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download
     using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download;
     using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model;
     using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v05;
-    using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.PlusLoadContextData;
+    using static Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.PlusLoadContextData;
     using Siemens.Welrator.PlcLanguages.BlockLogic;
     using Siemens.Welrator.PlcLanguages.BlockLogic.Online;
     using Siemens.Welrator.PlcLanguages.LanguageManagement;

@@ -8,7 +8,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Fingerprint.Source.Impl.NetBased.S
     using Siemens.Welrator.Lang.FLDiagram.DOL.Fingerprint.Source.Impl.Common.SemanticAwareNetReader;
     using Siemens.Welrator.Lang.FLDiagram.DOL.Fingerprint.Source.Impl.NetBased.ElementProvider;
     using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.SwitchBox.Common;
-    using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlStrings.XmlStringsV14.Values;
+    using static Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlStrings.XmlStringsV14.Values;
     using Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.Internal;
 
     internal class SemanticAwareCallbackXmlWalker : ISemanticAwareNetElementCallback, ISemanticAwarePinCallback

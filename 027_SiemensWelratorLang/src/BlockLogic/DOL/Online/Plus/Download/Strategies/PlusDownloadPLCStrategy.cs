@@ -7,7 +7,7 @@ using System;
 using System.Linq;
 using Siemens.Welrator.PlcLanguages.Online;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
-using Siemens.Welrator.Lang.BlockLogic.DOL.Online.TransformatorFactory;
+using static Siemens.Welrator.Lang.BlockLogic.DOL.Online.TransformatorFactory;
 
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies

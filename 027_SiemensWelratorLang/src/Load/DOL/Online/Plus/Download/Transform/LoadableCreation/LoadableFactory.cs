@@ -1,7 +1,7 @@
 using System;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download;
-using Siemens.Welrator.Lang.BlockLogic.DOL.Online.TransformatorFactory;
+using static Siemens.Welrator.Lang.BlockLogic.DOL.Online.TransformatorFactory;
 using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transformator;
 using Siemens.Welrator.Lang.Loader.AsomWriter.DAC.IfrHash;
 using Siemens.Welrator.PlcLanguages.BlockLogic;

@@ -5,7 +5,7 @@ using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus;
 using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download;
 using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo;
 using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.SPLOMSPlus;
-using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Upload.PlusBlockConsistencyService;
+using static Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Upload.PlusBlockConsistencyService;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Online;

@@ -1,0 +1,38 @@
+namespace Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling
+{
+	/// <summary>
+	/// Options for reading and writing a constant value (type prefix or qualification, numeral type,
+	/// raw value, 32-bit real ...); they combine, and every "none" spelling is zero.
+	/// </summary>
+	[System.Flags]
+	public enum FormatFlags
+	{
+		None = 0,
+		NoFormatOptionSet = 0,
+		NoFlags = 0,
+		NoFlag = 0,
+		NoneSpecified = 0,
+		Null = 0,
+		Empty = 0,
+		NoError = 0,
+		Default = 0,
+		NumeralType = 1 << 0,
+		CreateStorageNo = 1 << 1,
+		RawValue = 1 << 2,
+		WithTypePrefix = 1 << 3,
+		LIMITED_STRING = 1 << 4,
+		WithTypeQualification = 1 << 5,
+		Real32Format = 1 << 6,
+		ForceExactType = 1 << 7,
+		PARTIAL_INITIALIZABLE_OPERAND = 1 << 8,
+		ThousandsSeparator = 1 << 9,
+		StringIsAddressSymbolDeclaration = 1 << 10,
+		IecNotation = 1 << 11,
+		PrefixedType = 1 << 12,
+		DontForceNegativeInterpretation = 1 << 13,
+		ShowTypeReference = 1 << 14,
+		ExplicitType = 1 << 15,
+		GlobalConstant = 1 << 16,
+		TypeQualified = 1 << 17
+	}
+}
