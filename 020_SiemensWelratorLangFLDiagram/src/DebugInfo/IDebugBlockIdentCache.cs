@@ -1,3 +1,7 @@
+using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.Collections.Generic;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+
 namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
 {
     /// <summary>
@@ -5,5 +9,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
     /// </summary>
     public interface IDebugBlockIdentCache
     {
+        IIdent GetIdentFromRefId(int refId);
+
+        int GetRefIdForIdent(IIdent ident);
+
+        string IdentXml { get; set; }
+
+        void Reset();
     }
 }

@@ -1,3 +1,5 @@
+using Siemens.Automation.Basics.Extensions;
+
 namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryInfo
 {
     /// <summary>
@@ -5,5 +7,8 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryInfo
     /// </summary>
     public interface INamedValueTypesSource
     {
+        void Load();
+
+        void Shutdown();
     }
 }

@@ -1,3 +1,8 @@
+using System.Collections.Generic;
+using Siemens.Automation.Basics.Extensions;
+using Siemens.Welrator.Lang.Documents.DOLInternal.DocumentService;
+using Siemens.Welrator.Lang.NamedValueTypes.DOLExternal.DomainObjects;
+
 namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.NamedValueTypes
 {
     /// <summary>
@@ -5,5 +10,12 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.NamedValueTypes
     /// </summary>
     public interface INamedValueTypesLookup
     {
+        IList<INamedValueType> GetNamedValueTypes(SplDocumentId splDocumentId);
+
+        IList<INamedValueType> GetNamedValueTypes();
+
+        IList<INamedValueType> GetNamedValueTypes(string fqn);
+
+        IList<INamedValueType> GetNamedValueTypes(string entityName, string @namespace);
     }
 }

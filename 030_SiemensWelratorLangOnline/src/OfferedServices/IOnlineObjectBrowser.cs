@@ -1,3 +1,8 @@
+using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.Browsing;
+using Siemens.Automation.CommonServices.ReleaseManagement;
+using Siemens.Welrator.Lang.Online.DomainModel;
+
 namespace Siemens.Welrator.Lang.Online.OfferedServices
 {
     /// <summary>
@@ -5,5 +10,14 @@ namespace Siemens.Welrator.Lang.Online.OfferedServices
     /// </summary>
     public interface IOnlineObjectBrowser
     {
+        IBrowsableCollection GetForceDataFolder(ISwControllerTarget onlineTarget, IBrowsable parentElement);
+
+        IBrowsableCollection GetSystemDataFolder(ISwControllerTarget onlineTarget, IBrowsable parentElement);
+
+        void RequestSystemFoldersUpdate(ISwControllerTarget onlineTarget, IBrowsable parentElement);
+
+        void RequestOnlineBlocksUpdate(ISwControllerTarget onlineTarget, IBrowsable parentElement);
+
+        void RequestOnlineTagTablesUpdate(ISwControllerTarget onlineTarget, IBrowsable parentElement);
     }
 }

@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using Siemens.Automation.Basics;
+
 namespace Siemens.Welrator.Lang.Build.DOLInternal
 {
     /// <summary>
@@ -5,5 +8,10 @@ namespace Siemens.Welrator.Lang.Build.DOLInternal
     /// </summary>
     public interface IMakeLivePropagation
     {
+        void Stop();
+
+        void ForceMakeRunDueToChangesInFileSystemOnStart(IEnumerable<string> plcsWithChangesInFileSystemWhileProjectClosed);
+
+        void Start();
     }
 }

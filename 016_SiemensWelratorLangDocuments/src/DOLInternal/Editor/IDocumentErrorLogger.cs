@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using Siemens.Welrator.Lang.Documents.DOLInternal.DocumentService;
+
 namespace Siemens.Welrator.Lang.Documents.DOLInternal.Editor
 {
     /// <summary>
@@ -5,5 +8,6 @@ namespace Siemens.Welrator.Lang.Documents.DOLInternal.Editor
     /// </summary>
     public interface IDocumentErrorLogger
     {
+        void Log(SplDocument document, IList<IDocumentErrorInfo> errorInfoList);
     }
 }

@@ -1,3 +1,7 @@
+using Siemens.Automation.DomainServices;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.Meta;
+
 namespace Siemens.Welrator.Lang.Online.Adapters.OfferedServices
 {
     /// <summary>
@@ -5,5 +9,8 @@ namespace Siemens.Welrator.Lang.Online.Adapters.OfferedServices
     /// </summary>
     public interface IOnlineObjectMirrorService
     {
+        ICoreObject CreateOnlineObjectGroup( ICoreObject offlinePartner, ICoreObject onlineParent);
+
+        void DeleteOnlineObjectGroup(ICoreObject offlinePartner);
     }
 }

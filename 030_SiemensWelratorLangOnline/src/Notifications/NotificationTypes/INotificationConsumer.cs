@@ -1,9 +1,13 @@
 namespace Siemens.Welrator.Lang.Online.Notifications.NotificationTypes
 {
     /// <summary>
-    /// The notification consumer, as its users call it.
+    /// Receives the notifications of one type that a notification broker hands out.
     /// </summary>
     public interface INotificationConsumer<TNotification>
     {
+        /// <summary>
+        /// Called with each notification the consumer subscribed to.
+        /// </summary>
+        void OnNotify(TNotification notification);
     }
 }

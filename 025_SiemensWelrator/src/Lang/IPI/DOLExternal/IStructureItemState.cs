@@ -1,3 +1,9 @@
+using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.DataBinding;
+using Siemens.Automation.DomainServices;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.BusinessLogic;
+
 namespace Siemens.Welrator.Lang.IPI.DOLExternal
 {
     /// <summary>
@@ -5,5 +11,8 @@ namespace Siemens.Welrator.Lang.IPI.DOLExternal
     /// </summary>
     public interface IStructureItemState
     {
+        bool IsConsistentAndCompiled();
+
+        bool IsFeatureEnabled { get; }
     }
 }

@@ -1,3 +1,9 @@
+using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.DataBinding;
+using Siemens.Automation.DomainServices;
+using Siemens.Automation.DomainServices.StructureProvider;
+using Siemens.Automation.ObjectFrame;
+
 namespace Siemens.Welrator.Lang.IPI.DOLExternal
 {
     /// <summary>
@@ -5,5 +11,6 @@ namespace Siemens.Welrator.Lang.IPI.DOLExternal
     /// </summary>
     public interface IStructureItemStateProvider
     {
+        IStructureItemState GetStructureItemState(IStructureItem structureItem);
     }
 }

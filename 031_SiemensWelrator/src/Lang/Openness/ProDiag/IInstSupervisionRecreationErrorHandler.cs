@@ -1,3 +1,9 @@
+using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.DataBinding;
+using Siemens.Automation.Basics.Xml;
+using Siemens.Automation.CommonServices;
+using Siemens.Automation.ObjectFrame;
+
 namespace Siemens.Welrator.Lang.Openness.ProDiag
 {
     /// <summary>
@@ -5,5 +11,8 @@ namespace Siemens.Welrator.Lang.Openness.ProDiag
     /// </summary>
     public interface IInstSupervisionRecreationErrorHandler
     {
+        void MissingUniqueTypeSupervision(string typeName, string supervisedOperand, string supervisionName);
+
+        void NonUniqueRecreationInfo(string instancePath, string supervisedOperand, string supervisionName);
     }
 }

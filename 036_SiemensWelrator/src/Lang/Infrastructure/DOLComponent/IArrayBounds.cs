@@ -1,3 +1,8 @@
+using System.ComponentModel;
+using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.DataBinding;
+using Siemens.Automation.DomainServices;
+
 namespace Siemens.Welrator.Lang.Infrastructure.DOLComponent
 {
     /// <summary>
@@ -5,5 +10,10 @@ namespace Siemens.Welrator.Lang.Infrastructure.DOLComponent
     /// </summary>
     public interface IArrayBounds
     {
+        int Count { get; }
+
+        int Dimension { get; }
+
+        TypeConverter TypeConverter { get; }
     }
 }

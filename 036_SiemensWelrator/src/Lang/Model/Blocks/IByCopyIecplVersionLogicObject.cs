@@ -1,3 +1,7 @@
+using Siemens.Automation.CommonServices.Library;
+using Siemens.Automation.ObjectFrame;
+using System.Collections.Generic;
+
 namespace Siemens.Welrator.Lang.Model.Blocks
 {
     /// <summary>
@@ -5,5 +9,12 @@ namespace Siemens.Welrator.Lang.Model.Blocks
     /// </summary>
     public interface IByCopyIecplVersionLogicObject
     {
+        IEnumerable<ICoreObject> GetDependenciesIndependentOfState();
+
+        IEnumerable<ICoreObject> GetDependentsForUpgrade();
+
+        bool HasDependenciesForUpgrade();
+
+        void AddDependency(IVersionObject dependencyVersionObject);
     }
 }

@@ -1,3 +1,17 @@
+using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.Browsing;
+using Siemens.Automation.Basics.Collections.Generic;
+using Siemens.Automation.CommonServices;
+using Siemens.Automation.CommonServices.Library;
+using Siemens.Automation.DomainModel;
+using Siemens.Automation.DomainServices;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.BusinessLogic;
+using Siemens.Automation.ObjectFrame.Extensions;
+using Siemens.Automation.ObjectFrame.Filter;
+using Siemens.Automation.ObjectFrame.Meta;
+using Siemens.Automation.ObjectFrame.NameService;
+
 namespace Siemens.Welrator.Lang.Platform.Implementation
 {
     /// <summary>
@@ -5,5 +19,12 @@ namespace Siemens.Welrator.Lang.Platform.Implementation
     /// </summary>
     public interface IPreDownload
     {
+        void Init(int id, ICommand command, IMessagePathFactory messagePathFactory, ILoadMessageHeadline loadMessageHeadline, ILoadConnection loadConnection, IDomainServiceProcessState domainServiceProcessState, ILoadData loadData, ILoadCommonData loadCommonData);
+
+        void PreDeviceDownload(int id);
+
+        void PreTargetDownload(int id);
+
+        void Dispose();
     }
 }

@@ -5,5 +5,6 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
     /// </summary>
     public interface ICompileResultSynchronizer
     {
+        void Synchronize();
     }
 }

@@ -1,3 +1,7 @@
+using Siemens.Welrator.Lang.BlockHandling.DOL.Compile;
+using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
+using Siemens.Welrator.Lang.Build.DOLInternal.TIA.MakeWorkflow.CompilerRunner;
+
 namespace Siemens.Welrator.Lang.Build.DOLInternal.MakeWorkflow.CompilerRunner
 {
     /// <summary>
@@ -5,5 +9,8 @@ namespace Siemens.Welrator.Lang.Build.DOLInternal.MakeWorkflow.CompilerRunner
     /// </summary>
     public interface ICompilerHandle
     {
+        IEntityCompiler Compiler { get; }
+
+        ICompileResultSynchronizer CreateSynchronizer(Build.DOLInternal.MakeWorkflow.Logging.ICompileLogger logger, CompileResult compileResult);
     }
 }

@@ -1,3 +1,9 @@
+using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.Browsing;
+using Siemens.Automation.CommonServices;
+using Siemens.Automation.CommonServices.Library;
+using Siemens.Automation.ObjectFrame;
+
 namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary
 {
     /// <summary>
@@ -5,5 +11,6 @@ namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary
     /// </summary>
     public interface ITypeObjectCreator
     {
+        bool TryCreateTypeObjects(IBrowsable targetFolder, out IBrowsable createdType);
     }
 }

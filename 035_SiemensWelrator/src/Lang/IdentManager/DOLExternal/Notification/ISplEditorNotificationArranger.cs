@@ -1,3 +1,14 @@
+using System;
+using System.Collections.Generic;
+using Siemens.Automation.CommonServices;
+using Siemens.Automation.FrameApplication;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.Notification;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
+using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
+using Siemens.Welrator.PlcLanguages.BlockLogic.OpenModeProvider;
+
 namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification
 {
     /// <summary>
@@ -5,5 +16,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification
     /// </summary>
     public interface ISplEditorNotificationArranger
     {
+        void UnsubscribeFromOpenModeProviderNotification(ICoreObject coreObject);
+
+        void SubscribeForOpenModeChangeNotification(ICoreObject coreObject, IOpenModeProvider openModeProvider, Action<object, EventArgs> openModeProviderOpenModeChanged);
+
+        IIdentManagerCookie SubscribeForIdentNotification(IIdentManager identManager, NotificationType notificationType, IdentChangeTypes identChangeType, Action<NotificationType, IdentChangeTypes, Dictionary<IIdent, ExtendedIdentChangeTypes>> notificationHandler);
+
+        void TryUnsubscribeFromIdentNotifications(ICoreObject coreObject);
     }
 }

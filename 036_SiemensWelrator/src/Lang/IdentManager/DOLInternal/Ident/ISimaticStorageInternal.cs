@@ -1,3 +1,8 @@
+using Siemens.Automation.Basics.Collections.Generic;
+using Siemens.Automation.Basics.Extensions;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.Notification;
+
 namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
 {
     /// <summary>
@@ -5,5 +10,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
     /// </summary>
     public interface ISimaticStorageInternal
     {
+        bool HasStructureInformation();
+
+        int[][] GetIndexArray();
     }
 }

@@ -1,3 +1,5 @@
+using Siemens.Welrator.PlcLanguages.BlockLogic;
+
 namespace Siemens.Welrator.Lang.BlockHandling.DOL.Services.HwcnSupport
 {
     /// <summary>
@@ -5,5 +7,18 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Services.HwcnSupport
     /// </summary>
     public interface IOBInfo
     {
+        string OBName { get; }
+
+        string AbsoluteName { get; }
+
+        ushort OBNumber { get; }
+
+        OBType OBType { get; }
+
+        ushort Pip { get; set; }
+
+        IHwcnIsoInfo HwcnIsoInfo { get; }
+
+        T AsBrowsable<T>();
     }
 }

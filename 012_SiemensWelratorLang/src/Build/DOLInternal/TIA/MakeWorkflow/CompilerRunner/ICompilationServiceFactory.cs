@@ -1,3 +1,5 @@
+using Siemens.Welrator.Lang.Build.DOLInternal.MakeWorkflow.CompilerRunner;
+
 namespace Siemens.Welrator.Lang.Build.DOLInternal.TIA.MakeWorkflow.CompilerRunner
 {
     /// <summary>
@@ -5,5 +7,6 @@ namespace Siemens.Welrator.Lang.Build.DOLInternal.TIA.MakeWorkflow.CompilerRunne
     /// </summary>
     public interface ICompilationServiceFactory
     {
+        ICompilerHandle CreateEntityCompiler(ICompileEntity compileEntity, ICompileSession compileSession);
     }
 }

@@ -1,3 +1,6 @@
+using Siemens.Automation.Basics;
+using Siemens.Automation.DomainServices;
+
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 {
     /// <summary>
@@ -5,5 +8,10 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
     /// </summary>
     public interface ILoadCondition
     {
+        DoActionStatus DoAction(string conditionName, Automation.DomainServices.ILoadConnection loadConnection, NameObjectCollection args);
+
+        SetConditionStatus SetCondition(string conditionName, Automation.DomainServices.ILoadConnection loadConnection, ILoadConditionHelper loadConditionHelper, NameObjectCollection args);
+
+        void Dispose();
     }
 }

@@ -1,3 +1,7 @@
+using System;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.Toolbox;
+
 namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.DataProvider
 {
     /// <summary>
@@ -5,5 +9,8 @@ namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.DataProvider
     /// </summary>
     public interface IDeclarationDataProvider
     {
+        Guid Id { get; }
+
+        T GetService<T>();
     }
 }

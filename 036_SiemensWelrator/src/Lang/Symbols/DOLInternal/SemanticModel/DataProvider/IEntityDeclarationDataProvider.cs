@@ -1,3 +1,9 @@
+using System.Collections.Generic;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.BusinessLogic;
+using Siemens.Automation.ObjectFrame.Notification;
+using Siemens.Welrator.Lang.SwTarget.DOLExternal.SwTarget;
+
 namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.DataProvider
 {
     /// <summary>
@@ -5,5 +11,6 @@ namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.DataProvider
     /// </summary>
     public interface IEntityDeclarationDataProvider
     {
+        IEnumerable<DeclarationData> GetDeclarationData(ISwTarget swTarget);
     }
 }

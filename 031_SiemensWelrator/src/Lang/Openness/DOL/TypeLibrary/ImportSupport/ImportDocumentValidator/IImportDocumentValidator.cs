@@ -1,3 +1,6 @@
+using System.IO;
+using Siemens.Automation.Basics;
+
 namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ImportSupport.ImportDocumentValidator
 {
     /// <summary>
@@ -5,5 +8,8 @@ namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ImportSupport.ImportDoc
     /// </summary>
     public interface IImportDocumentValidator
     {
+        bool CanGetImportSupportedFile(DirectoryInfo directoryPath, string fileName);
+
+        FileInfo GetImportSupportedFile(DirectoryInfo directoryPath, string fileName);
     }
 }

@@ -5,5 +5,6 @@ namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ImportSupport.ImportPar
     /// </summary>
     public interface IImportParser
     {
+        string Parse(string fullFilePath);
     }
 }
