@@ -3,5 +3,6 @@ namespace Siemens.Automation.Basics.Browsing
 {
     public interface IBrowsableExtender
     {
+        IBrowsableCollection GetRelatedObjects(string relationName, IBrowsingFilter filter, IBrowsingSorter sorter, string[] preloadAttributes, BrowsableCollectionBehavior collectionBehavior);
     }
 }

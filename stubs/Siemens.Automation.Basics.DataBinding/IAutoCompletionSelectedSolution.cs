@@ -3,5 +3,6 @@ namespace Siemens.Automation.Basics.DataBinding
 {
     public interface IAutoCompletionSelectedSolution
     {
+        void SetSolution(object value);
     }
 }

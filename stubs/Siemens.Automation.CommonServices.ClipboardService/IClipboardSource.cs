@@ -3,5 +3,9 @@ namespace Siemens.Automation.CommonServices.ClipboardService
 {
     public interface IClipboardSource
     {
+        bool CanCut { get; }
+        bool CanCopy { get; }
+        void ProvideCopyData(IFormatterCache formatterCache, bool byRef);
+        void ProvideCutData(IFormatterCache formatterCache, bool byRef);
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.CommonServices.CommonObjectIdService.Provider
 {
     public interface IStrongCommonObjectIdResolver
     {
+        object Resolve(ICommonObjectIdReader reader, object parent);
     }
 }

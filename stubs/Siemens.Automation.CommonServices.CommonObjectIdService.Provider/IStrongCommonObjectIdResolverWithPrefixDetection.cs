@@ -3,5 +3,6 @@ namespace Siemens.Automation.CommonServices.CommonObjectIdService.Provider
 {
     public interface IStrongCommonObjectIdResolverWithPrefixDetection
     {
+        bool IsPrefix(ICommonObjectIdReader shortElement, ICommonObjectIdReader longElement, object baseObject);
     }
 }

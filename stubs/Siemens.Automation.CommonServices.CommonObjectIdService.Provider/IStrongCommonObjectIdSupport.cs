@@ -3,5 +3,8 @@ namespace Siemens.Automation.CommonServices.CommonObjectIdService.Provider
 {
     public interface IStrongCommonObjectIdSupport
     {
+        string ResolverDlcId { get; }
+        object WriteId( object commonObject, ICommonObjectIdWriter writer);
+        object WriteRelativeId( object commonObject, ICommonObjectIdWriter writer, object baseObject);
     }
 }

@@ -3,5 +3,16 @@ namespace Siemens.Automation.CommonServices
 {
     public interface IMessageList
     {
+        int Count { get; }
+        int NumberOfListViewsAttached { get; }
+        int NumberOfMessagesNotDisplayedYet { get; }
+        int Add(IMessageCell item);
+        void Clear();
+        bool Contains(IMessageCell item);
+        int IndexOf(IMessageCell messageCell);
+        int Insert(int index, IMessageCell item);
+        void LanguageHasBeenSwitched();
+        void Remove(IMessageCell messageCell);
+        IMessageCell RemoveAt(int index);
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.DomainServices.FolderService
 {
     public interface IFolderBLImplementationFactory
     {
+        IFolderBL getInstance();
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.DomainServices.StructureProvider.TypeSystem
 {
     public interface ICtsDataType
     {
+        string Name { get; }
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.DomainServices.StructureProvider.TypeSystem
 {
     public interface IRelativeAddress
     {
+        bool IsValidGenericAddress { get; }
+        bool IsValidTypeSafeAddress { get; }
     }
 }

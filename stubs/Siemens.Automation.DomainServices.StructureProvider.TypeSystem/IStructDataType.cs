@@ -3,5 +3,10 @@ namespace Siemens.Automation.DomainServices.StructureProvider.TypeSystem
 {
     public interface IStructDataType
     {
+        string Name { get; }
+        bool IsDerivedFromCtsDataType { get; }
+        ICtsDataType DerivedFromCtsDataType { get; }
+        bool IsDerivedFromLibraryType { get; }
+        ILibraryType DerivedFromLibraryType { get; }
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.DomainServices.StructureProvider
 {
     public interface IStructureItemFeature
     {
+        bool HasFeature(string feature);
     }
 }

@@ -1,7 +1,9 @@
 // Stands in for the host framework's Siemens.Automation.DomainServices.StructureProvider interface IStructureRoot, as the PLC languages name it.
+using System.Collections.Generic;
 namespace Siemens.Automation.DomainServices.StructureProvider
 {
     public interface IStructureRoot
     {
+        bool TryResolveRelativeNamePath(IEnumerable<string> namePath, out IStructureItem item);
     }
 }

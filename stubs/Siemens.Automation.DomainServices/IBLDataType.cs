@@ -3,5 +3,11 @@ namespace Siemens.Automation.DomainServices
 {
     public interface IBLDataType
     {
+        bool IsSystemDefined { get; }
+        string DisplayName { get; }
+        int Length { get; }
+        string DefaultValue { get; }
+        long Id { get; }
+        string GetVendorDataValue(string key);
     }
 }

@@ -1,7 +1,10 @@
 // Stands in for the host framework's Siemens.Automation.ObjectFrame.BusinessLogic interface ICopyHook, as the PLC languages name it.
+using Siemens.Automation.ObjectFrame;
+using System;
 namespace Siemens.Automation.ObjectFrame.BusinessLogic
 {
     public interface ICopyHook
     {
+        void OnCopy(Action action, ICoreObject sourceObject, ICoreObject targetObject, ICopyContext copyContext);
     }
 }

@@ -1,7 +1,10 @@
 // Stands in for the host framework's Siemens.Automation.ObjectFrame.CheckRepair interface ICoreObjectCheck, as the PLC languages name it.
+using Siemens.Automation.ObjectFrame.Meta;
+using System.Collections.Generic;
 namespace Siemens.Automation.ObjectFrame.CheckRepair
 {
     public interface ICoreObjectCheck
     {
+        IEnumerable<TypeId> ConsideredObjectTypes { get; }
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.ObjectFrame.Conversion
 {
     public interface IConvertPhaseHook
     {
+        bool OnConvert(IConvertInfo conversionInfo);
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.ObjectFrame.Notification
 {
     public interface IBusinessLogicNotification
     {
+        void OnModelChanged(NotificationType notificationType, ModelChangeTypes modelChangeTypes, IModelChanges modelChanges);
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.UI.Controls
 {
     public interface IControlFacade
     {
+        string Tag { get; set; }
     }
 }
