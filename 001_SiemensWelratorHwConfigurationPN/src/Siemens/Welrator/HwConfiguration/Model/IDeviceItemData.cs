@@ -4,5 +4,8 @@ namespace Siemens.Welrator.HwConfiguration.Model
     public interface IDeviceItemData
     {
         string InvariantTypeName { get; }
+
+        /// <summary>The kind of the device item, a bit mask (see the basics' DeviceItemType).</summary>
+        long DeviceItemType { get; }
     }
 }

@@ -1,11 +1,31 @@
-using Siemens.Automation.DomainModel;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.Model;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 {
-    /// <summary>Finds the objects of the hardware model related to a configuration object.</summary>
+    /// <summary>
+    /// Finds the objects of the hardware model related to a configuration object. A device holds racks, a
+    /// rack modules, a module submodules (interface submodules among them), an interface submodule its ports
+    /// and IO connectors (<see cref="DeviceItemType"/> tells them apart). The IO controller's connector
+    /// carries the IO system (master system); the IO devices' connectors are its heads. An interface's nodes
+    /// link it to subnets; its domains are the sync and media redundancy domains it belongs to.
+    /// </summary>
     public static class NavigationUtilities
     {
+        /// <summary>How many containers up <see cref="GetNode(IConfigBase, TraverseUplevel)"/> looks for a node.</summary>
+        public enum TraverseUplevel
+        {
+            NONE = 0,
+            MODULE = 1,
+            RACK = 2,
+            VIRTUAL_SUBNET = 3
+        }
+
         /// <summary>The object the configuration object is aggregated in (its parent), or null.</summary>
         public static IConfigObject GetParent(this IConfigBase configObject)
         {
@@ -15,7 +35,806 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         /// <summary>The device item that contains the object (e.g. the module of a submodule), or null.</summary>
         public static IConfigObject GetContainer(this IConfigBase configObject)
         {
-            return configObject?.LinkAccess.GetLinkedObject((int)DeviceItemData.Container);
+            return ToConfig(configObject, ContainerOf(configObject?.CoreObject));
+        }
+
+        public static ICoreObject GetContainer(ICoreObject coreObject)
+        {
+            return ContainerOf(coreObject);
+        }
+
+        /// <summary>The first object linked through the relation, as a configuration object; null when none is.</summary>
+        public static IConfigObject GetFirstLinkedObject(IConfigBase configObject, RelationId relation)
+        {
+            return ToConfig(configObject, configObject?.CoreObject?.GetLinkedObject(relation));
+        }
+
+        // ---- device, rack, module -------------------------------------------------------------------
+
+        /// <summary>The device (station) the object belongs to, or null.</summary>
+        public static IConfigObject GetDevice(IConfigBase configObject)
+        {
+            return ToConfig(configObject, GetDeviceFromDeviceItem(configObject?.CoreObject));
+        }
+
+        public static ICoreObject GetDevice(ICoreObject coreObject)
+        {
+            return GetDeviceFromDeviceItem(coreObject);
+        }
+
+        public static ICoreObject GetDeviceFromDeviceItem(ICoreObject coreObject)
+        {
+            return Up(coreObject, DeviceItemType.IsDevice);
+        }
+
+        public static IConfigObject GetDeviceFromDeviceItem(IConfigBase configObject)
+        {
+            return GetDevice(configObject);
+        }
+
+        public static IConfigObject GetRack(IConfigBase configObject)
+        {
+            return ToConfig(configObject, GetRack(configObject?.CoreObject));
+        }
+
+        public static ICoreObject GetRack(ICoreObject coreObject)
+        {
+            return Up(coreObject, DeviceItemType.IsRack);
+        }
+
+        /// <summary>The racks of the device.</summary>
+        public static IConfigObjectCollection GetRacksOfStation(IConfigBase device)
+        {
+            return ToCollection(device, Elements(device?.CoreObject).Where(DeviceItemType.IsRack));
+        }
+
+        /// <summary>The module the object is or lies in, or null.</summary>
+        public static IConfigObject GetModule(IConfigBase configObject)
+        {
+            return ToConfig(configObject, GetModule(configObject?.CoreObject));
+        }
+
+        public static ICoreObject GetModule(ICoreObject coreObject)
+        {
+            return Up(coreObject, DeviceItemType.IsModule);
+        }
+
+        /// <summary>The module that contains the object (not the object itself), or null.</summary>
+        public static IConfigObject GetParentModule(IConfigBase configObject)
+        {
+            return ToConfig(configObject, Up(ContainerOf(configObject?.CoreObject), DeviceItemType.IsModule));
+        }
+
+        /// <summary>The head module the object is or lies in; for a device, its first head module.</summary>
+        public static IConfigObject GetHeadmodule(IConfigBase configObject)
+        {
+            return ToConfig(configObject, GetHeadmodule(configObject?.CoreObject));
+        }
+
+        public static ICoreObject GetHeadmodule(ICoreObject coreObject)
+        {
+            if (coreObject != null && DeviceItemType.IsDevice(coreObject))
+            {
+                return AllDeviceItems(coreObject).FirstOrDefault(DeviceItemType.IsHeadmodule);
+            }
+            return Up(coreObject, DeviceItemType.IsHeadmodule);
+        }
+
+        public static IConfigObjectCollection GetHeadModules(IConfigBase device)
+        {
+            return ToCollection(device, AllDeviceItems(device?.CoreObject).Where(DeviceItemType.IsHeadmodule));
+        }
+
+        /// <summary>The CPU of the object's station: the CPU the object is or lies in, else the first one beside it.</summary>
+        public static IConfigObject GetCpu(IConfigBase configObject)
+        {
+            return ToConfig(configObject, GetCpu(configObject?.CoreObject));
+        }
+
+        public static ICoreObject GetCpu(ICoreObject coreObject)
+        {
+            ICoreObject cpu = Up(coreObject, DeviceItemType.IsCpu);
+            if (cpu != null || coreObject == null)
+            {
+                return cpu;
+            }
+            ICoreObject scope = GetDeviceFromDeviceItem(coreObject) ?? GetRack(coreObject);
+            return AllDeviceItems(scope).FirstOrDefault(DeviceItemType.IsCpu);
+        }
+
+        public static IConfigObject GetCpuOfModule(IConfigBase configObject)
+        {
+            return GetCpu(configObject);
+        }
+
+        public static ICoreObject GetCpuOfModule(ICoreObject coreObject)
+        {
+            return GetCpu(coreObject);
+        }
+
+        /// <summary>All CPUs of the device.</summary>
+        public static IConfigObjectCollection GetCpus(IConfigBase device)
+        {
+            return ToCollection(device, AllDeviceItems(device?.CoreObject).Where(DeviceItemType.IsCpu));
+        }
+
+        /// <summary>The CP the object is or lies in, or null.</summary>
+        public static IConfigObject GetCPFromSubDeviceItem(IConfigBase configObject)
+        {
+            return ToConfig(configObject, Up(configObject?.CoreObject, DeviceItemType.IsCp));
+        }
+
+        public static IConfigObjectCollection GetCPsOfRack(IConfigBase rack)
+        {
+            return ToCollection(rack, Elements(rack?.CoreObject).Where(DeviceItemType.IsCp));
+        }
+
+        /// <summary>The device items aggregated in the object (modules of a rack, submodules of a module ...).</summary>
+        public static IConfigObjectCollection GetElements(IConfigBase configObject)
+        {
+            return ToCollection(configObject, Elements(configObject?.CoreObject));
+        }
+
+        /// <summary>The element at the given position (slot, subslot), or null.</summary>
+        public static IConfigObject GetElementByPositionNumber(IConfigBase configObject, int positionNumber)
+        {
+            return GetElements(configObject)?.FirstOrDefault(element => element.GetPositionNumber() == positionNumber);
+        }
+
+        public static IConfigObject GetDeviceItemWithPositionNumber(IConfigBase configObject, int positionNumber)
+        {
+            return GetElementByPositionNumber(configObject, positionNumber);
+        }
+
+        public static IConfigObject GetModuleByRackSlot(IConfigBase device, int rackNumber, int slotNumber)
+        {
+            return GetElementByPositionNumber(GetElementByPositionNumber(device, rackNumber), slotNumber);
+        }
+
+        public static IConfigObjectCollection GetModulesOfRack(IConfigBase rack)
+        {
+            return GetModulesOfRack(rack, false);
+        }
+
+        /// <summary>The modules in the rack; with <paramref name="sorted"/>, in the order of their slots.</summary>
+        public static IConfigObjectCollection GetModulesOfRack(IConfigBase rack, bool sorted)
+        {
+            IEnumerable<ICoreObject> modules = Elements(rack?.CoreObject).Where(DeviceItemType.IsModule);
+            IConfigObjectCollection collection = ToCollection(rack, modules);
+            return sorted ? ToCollection(rack, collection.OrderBy(AttributeUtilities.GetPositionNumber).Select(m => m.CoreObject)) : collection;
+        }
+
+        /// <summary>The modules of all racks of the device.</summary>
+        public static IConfigObjectCollection GetModulesOfDevice(IConfigBase device)
+        {
+            return ToCollection(device, GetModulesOfDevice(device?.CoreObject, false));
+        }
+
+        /// <summary>The modules of all racks of the device; with <paramref name="withSubmodules"/>, their submodules as well.</summary>
+        public static IList<ICoreObject> GetModulesOfDevice(ICoreObject device, bool withSubmodules)
+        {
+            return withSubmodules
+                ? AllDeviceItems(device).Where(item => !DeviceItemType.IsRack(item)).ToList()
+                : Elements(device).Where(DeviceItemType.IsRack).SelectMany(Elements).Where(DeviceItemType.IsModule).ToList();
+        }
+
+        /// <summary>The submodules (interfaces and ports among them) of the module.</summary>
+        public static IConfigObjectCollection GetSubModules(IConfigBase module)
+        {
+            return ToCollection(module, Elements(module?.CoreObject).Where(IsSubmoduleKind));
+        }
+
+        public static IConfigObjectCollection GetSubModulesSorted(IConfigBase module)
+        {
+            return ToCollection(module, GetSubModules(module).OrderBy(AttributeUtilities.GetPositionNumber).Select(s => s.CoreObject));
+        }
+
+        // ---- interfaces, ports, nodes, subnets --------------------------------------------------------
+
+        /// <summary>The interface submodules of the module (or of the device item's module).</summary>
+        public static IConfigObjectCollection GetInterfaceSubmodules(IConfigBase configObject)
+        {
+            return ToCollection(configObject, GetInterfaceSubmodules(configObject?.CoreObject));
+        }
+
+        public static ICoreObjectCollection GetInterfaceSubmodules(ICoreObject coreObject)
+        {
+            return new CoreObjectList(AllDeviceItems(coreObject).Where(DeviceItemType.IsInterfaceSubmodule).ToList());
+        }
+
+        /// <summary>The first interface submodule of the module, or the object itself when it is one.</summary>
+        public static IConfigObject GetInterfaceSubmodule(IConfigBase configObject)
+        {
+            if (configObject != null && DeviceItemType.IsInterfaceSubmodule(configObject))
+            {
+                return configObject.ConfigObject;
+            }
+            return GetInterfaceSubmodules(configObject)?.FirstOrDefault();
+        }
+
+        public static IConfigObject GetPnioInterfaceSubmodule(IConfigBase configObject)
+        {
+            return GetInterfaceSubmodule(configObject);
+        }
+
+        /// <summary>The interface submodule of the port (or of another item below an interface), or null.</summary>
+        public static IConfigObject GetInterfaceOfPort(IConfigBase port)
+        {
+            return ToConfig(port, GetInterfaceOfPort(port?.CoreObject));
+        }
+
+        public static ICoreObject GetInterfaceOfPort(ICoreObject port)
+        {
+            return port?.GetLinkedObject(DeviceItemData.Interface) ?? Up(ContainerOf(port), DeviceItemType.IsInterfaceSubmodule);
+        }
+
+        public static IConfigObject GetInterfaceFromPort(IConfigBase port)
+        {
+            return GetInterfaceOfPort(port);
+        }
+
+        public static IConfigObject GetInterfaceFromSubDeviceItem(IConfigBase configObject)
+        {
+            return ToConfig(configObject, Up(configObject?.CoreObject, DeviceItemType.IsInterfaceSubmodule));
+        }
+
+        /// <summary>The module that owns the interface submodule.</summary>
+        public static IConfigObject GetOwnerOfInterface(IConfigBase interfaceSubmodule)
+        {
+            return GetContainer(interfaceSubmodule);
+        }
+
+        /// <summary>The port submodules of the interface.</summary>
+        public static IConfigObjectCollection GetPortModules(IConfigBase interfaceSubmodule)
+        {
+            return ToCollection(interfaceSubmodule, GetPortModulesCore(interfaceSubmodule?.CoreObject));
+        }
+
+        public static ICoreObjectCollection GetPortModulesCore(ICoreObject interfaceSubmodule)
+        {
+            return new CoreObjectList(Elements(interfaceSubmodule).Where(DeviceItemType.IsPort).ToList());
+        }
+
+        public static IConfigObjectCollection GetPortModulesSorted(IConfigBase interfaceSubmodule)
+        {
+            return ToCollection(interfaceSubmodule, GetPortModules(interfaceSubmodule).OrderBy(AttributeUtilities.GetPositionNumber).Select(p => p.CoreObject));
+        }
+
+        public static IConfigObject GetPortModule(IConfigBase interfaceSubmodule, int positionNumber)
+        {
+            return GetPortModules(interfaceSubmodule)?.FirstOrDefault(port => port.GetPositionNumber() == positionNumber);
+        }
+
+        /// <summary>The ports ordered by their subslot (position) number.</summary>
+        public static List<IConfigObject> SortPortObjects(IEnumerable<IConfigObject> ports)
+        {
+            return ports.OrderBy(AttributeUtilities.GetPositionNumber).ToList();
+        }
+
+        /// <summary>The first node of the object, or of its containers up to <paramref name="levels"/> levels above it.</summary>
+        public static IConfigObject GetNode(IConfigBase configObject, int levels)
+        {
+            ICoreObject current = configObject?.CoreObject;
+            for (int level = 0; current != null && level <= levels; level++)
+            {
+                ICoreObject node = current.GetLinkedObject(DeviceItemData.DeviceItemNodes);
+                if (node != null)
+                {
+                    return ToConfig(configObject, node);
+                }
+                current = ContainerOf(current);
+            }
+            return null;
+        }
+
+        public static IConfigObject GetNode(IConfigBase configObject, TraverseUplevel levels)
+        {
+            return GetNode(configObject, (int)levels);
+        }
+
+        public static IConfigObject GetFirstNode(IConfigBase configObject)
+        {
+            return GetNode(configObject, TraverseUplevel.NONE);
+        }
+
+        public static IConfigObjectCollection GetNodes(IConfigBase configObject)
+        {
+            return ToCollection(configObject, Linked(configObject?.CoreObject, DeviceItemData.DeviceItemNodes));
+        }
+
+        /// <summary>The device item (interface) the node belongs to.</summary>
+        public static IConfigObject GetDeviceItemFromNode(IConfigBase node)
+        {
+            return GetParent(node);
+        }
+
+        /// <summary>The subnet of the node; for an interface, the subnet of its first node.</summary>
+        public static IConfigObject GetSubnet(IConfigBase nodeOrInterface)
+        {
+            if (nodeOrInterface == null)
+            {
+                return null;
+            }
+            ICoreObject node = DeviceItemType.IsNode(nodeOrInterface)
+                ? nodeOrInterface.CoreObject
+                : nodeOrInterface.CoreObject.GetLinkedObject(DeviceItemData.DeviceItemNodes);
+            return ToConfig(nodeOrInterface, node?.GetLinkedObject(NodeData.Subnet));
+        }
+
+        public static IConfigObject GetSubnetOfInterface(IConfigBase interfaceSubmodule)
+        {
+            return GetSubnet(interfaceSubmodule);
+        }
+
+        /// <summary>The nodes connected to the subnet.</summary>
+        public static IConfigObjectCollection GetSubnetNodes(IConfigBase subnet)
+        {
+            return ToCollection(subnet, SubnetNodes(subnet));
+        }
+
+        /// <summary>The interfaces whose nodes are connected to the subnet.</summary>
+        public static IConfigObjectCollection GetInterfacesOfSubnet(IConfigBase subnet)
+        {
+            return ToCollection(subnet, SubnetNodes(subnet).Select(node => node.GetParent()).Where(item => item != null).Distinct());
+        }
+
+        /// <summary>The other interfaces on the interface's subnet.</summary>
+        public static IConfigObjectCollection GetConnectedInterfaces(IConfigBase interfaceSubmodule)
+        {
+            IConfigObject subnet = GetSubnet(interfaceSubmodule);
+            return ToCollection(interfaceSubmodule, GetInterfacesOfSubnet(subnet)?.Select(i => i.CoreObject).Where(i => !Equals(i, interfaceSubmodule.CoreObject)) ?? Enumerable.Empty<ICoreObject>());
+        }
+
+        /// <summary>The subnet both interfaces are connected to, or null.</summary>
+        public static IConfigObject GetCommonSubnet(IConfigBase first, IConfigBase second)
+        {
+            IConfigObject subnet = GetSubnet(first);
+            return subnet != null && Equals(subnet.CoreObject, GetSubnet(second)?.CoreObject) ? subnet : null;
+        }
+
+        // ---- domains ---------------------------------------------------------------------------------
+
+        /// <summary>The sync domain the interface belongs to, or null.</summary>
+        public static IConfigObject GetSyncDomainOfInterface(IConfigBase interfaceSubmodule)
+        {
+            return DomainOfInterface(interfaceSubmodule, "AcfSyncDomain");
+        }
+
+        /// <summary>The media redundancy (MRP) domain the interface belongs to, or null.</summary>
+        public static IConfigObject GetMediaRedundancyDomainOfInterface(IConfigBase interfaceSubmodule)
+        {
+            return DomainOfInterface(interfaceSubmodule, "AcfMediaRedDomain");
+        }
+
+        /// <summary>The MRP interconnection domain of the port's interface, or null.</summary>
+        public static IConfigObject GetMRPIDomainOfPort(IConfigBase port)
+        {
+            return DomainOfInterface(GetInterfaceOfPort(port), "AcfMediaRedInterconnectionDomain");
+        }
+
+        /// <summary>The controller interfaces among the interfaces of the sync domain.</summary>
+        public static IConfigObjectCollection GetControllerInterfacesOfSyncDomain(IConfigBase syncDomain)
+        {
+            IEnumerable<ICoreObject> interfaces = Linked(syncDomain?.CoreObject, DomainData.InterfaceSubmodules)
+                .Where(i => ControllerConnector(i) != null);
+            return ToCollection(syncDomain, interfaces);
+        }
+
+        // ---- IO systems and their connectors -----------------------------------------------------------
+
+        /// <summary>The IO connectors (of the controller and of the IO devices) of the interface.</summary>
+        public static List<IConfigObject> GetIOConnectors(IConfigBase interfaceSubmodule)
+        {
+            return GetIOConnectors(interfaceSubmodule?.CoreObject).Select(c => ToConfig(interfaceSubmodule, c)).ToList();
+        }
+
+        public static List<ICoreObject> GetIOConnectors(ICoreObject interfaceSubmodule)
+        {
+            return Elements(interfaceSubmodule).Where(DeviceItemType.IsIOControllerConnector).ToList();
+        }
+
+        /// <summary>The IO controller connector (the carrier of the IO system) of the interface, or null.</summary>
+        public static IConfigObject GetIOController(IConfigBase interfaceSubmodule)
+        {
+            return ToConfig(interfaceSubmodule, ControllerConnector(interfaceSubmodule?.CoreObject));
+        }
+
+        public static ICoreObject GetIOController(ICoreObject interfaceSubmodule)
+        {
+            return ControllerConnector(interfaceSubmodule);
+        }
+
+        public static IConfigObject GetIOControllerIOSystemCarrier(IConfigBase interfaceSubmodule)
+        {
+            return GetIOController(interfaceSubmodule);
+        }
+
+        /// <summary>The IO device connector of the interface; with an IO system, the one assigned to it.</summary>
+        public static IConfigObject GetIODevice(IConfigBase interfaceSubmodule, ICoreObject ioSystem)
+        {
+            return ToConfig(interfaceSubmodule, GetIODevice(interfaceSubmodule?.CoreObject, ioSystem));
+        }
+
+        public static IConfigObject GetIODevice(IConfigBase interfaceSubmodule)
+        {
+            return GetIODevice(interfaceSubmodule, null);
+        }
+
+        public static ICoreObject GetIODevice(ICoreObject interfaceSubmodule, ICoreObject ioSystem)
+        {
+            IEnumerable<ICoreObject> connectors = DeviceConnectors(interfaceSubmodule);
+            return ioSystem == null
+                ? connectors.FirstOrDefault()
+                : connectors.FirstOrDefault(c => Equals(c.GetLinkedObject(DeviceItemData.HeadModuleToMastersystem), ioSystem));
+        }
+
+        public static IConfigObject GetIODeviceIOSystemConnector(IConfigBase interfaceSubmodule)
+        {
+            return GetIODevice(interfaceSubmodule, null);
+        }
+
+        /// <summary>All IO device connectors of the interface.</summary>
+        public static IConfigObjectCollection GetIODevices(IConfigBase interfaceSubmodule)
+        {
+            return ToCollection(interfaceSubmodule, DeviceConnectors(interfaceSubmodule?.CoreObject));
+        }
+
+        public static IList<ICoreObject> GetIODevices(ICoreObject interfaceSubmodule)
+        {
+            return DeviceConnectors(interfaceSubmodule).ToList();
+        }
+
+        /// <summary>The first of the IO device connectors that is assigned to an IO system, or null.</summary>
+        public static IConfigObject GetAssignedIODeviceConnector(IEnumerable<IConfigObject> connectors)
+        {
+            return connectors?.FirstOrDefault(c => c.CoreObject.GetLinkedObject(DeviceItemData.HeadModuleToMastersystem) != null);
+        }
+
+        /// <summary>The first of the IO device connectors that is not assigned to an IO system, or null.</summary>
+        public static IConfigObject GetNotAssignedIODeviceConnector(IEnumerable<IConfigObject> connectors)
+        {
+            return connectors?.FirstOrDefault(c => c.CoreObject.GetLinkedObject(DeviceItemData.HeadModuleToMastersystem) == null);
+        }
+
+        /// <summary>The IO system the controller interface carries, or null.</summary>
+        public static IConfigObject GetIOSystemFromIOContollerInterfaceSubmodule(IConfigBase interfaceSubmodule)
+        {
+            return ToConfig(interfaceSubmodule, GetIOSystemFromIOContollerInterfaceSubmodule(interfaceSubmodule?.CoreObject));
+        }
+
+        public static ICoreObject GetIOSystemFromIOContollerInterfaceSubmodule(ICoreObject interfaceSubmodule)
+        {
+            return ControllerConnector(interfaceSubmodule)?.GetLinkedObject(DeviceItemData.MasterToMastersystem);
+        }
+
+        /// <summary>The IO system the device interface is assigned to, or null.</summary>
+        public static IConfigObject GetIOSystemFromIODeviceInterfaceSubmodule(IConfigBase interfaceSubmodule)
+        {
+            return ToConfig(interfaceSubmodule, GetIOSystemFromIODeviceInterfaceSubmodule(interfaceSubmodule?.CoreObject));
+        }
+
+        public static ICoreObject GetIOSystemFromIODeviceInterfaceSubmodule(ICoreObject interfaceSubmodule)
+        {
+            return DeviceConnectors(interfaceSubmodule)
+                .Select(c => c.GetLinkedObject(DeviceItemData.HeadModuleToMastersystem))
+                .FirstOrDefault(ioSystem => ioSystem != null);
+        }
+
+        /// <summary>Every IO system the device interface is assigned to (a shared device has several).</summary>
+        public static IConfigObjectCollection GetIOSystemsFromIODeviceInterfaceSubmodule(IConfigBase interfaceSubmodule)
+        {
+            return ToCollection(interfaceSubmodule, DeviceConnectors(interfaceSubmodule?.CoreObject)
+                .Select(c => c.GetLinkedObject(DeviceItemData.HeadModuleToMastersystem))
+                .Where(ioSystem => ioSystem != null));
+        }
+
+        /// <summary>The IO system (master system) an IO device connector is assigned to, or null.</summary>
+        public static ICoreObject GetMastersystemFromIODevice(ICoreObject ioDeviceConnector)
+        {
+            return ioDeviceConnector?.GetLinkedObject(DeviceItemData.HeadModuleToMastersystem);
+        }
+
+        public static ICoreObject GetMastersystemFromIODevice(IConfigBase ioDeviceConnector)
+        {
+            return GetMastersystemFromIODevice(ioDeviceConnector?.CoreObject);
+        }
+
+        /// <summary>The master system of the master (or of the controller connector of an interface), or null.</summary>
+        public static IConfigObject GetMasterSystem(IConfigBase master)
+        {
+            return ToConfig(master, GetMasterSystem(master?.CoreObject));
+        }
+
+        public static ICoreObject GetMasterSystem(ICoreObject master)
+        {
+            return master?.GetLinkedObject(DeviceItemData.MasterToMastersystem)
+                   ?? ControllerConnector(master)?.GetLinkedObject(DeviceItemData.MasterToMastersystem);
+        }
+
+        /// <summary>The master system a slave (head module or IO device connector) is assigned to, or null.</summary>
+        public static IConfigObject GetSlaveMasterSystem(IConfigBase slave)
+        {
+            ICoreObject core = slave?.CoreObject;
+            ICoreObject masterSystem = core?.GetLinkedObject(DeviceItemData.HeadModuleToMastersystem) ?? GetIOSystemFromIODeviceInterfaceSubmodule(core);
+            return ToConfig(slave, masterSystem);
+        }
+
+        /// <summary>The master (the controller's connector) of the master system, or null.</summary>
+        public static IConfigObject GetMasterOfMasterSystem(IConfigBase masterSystem)
+        {
+            return ToConfig(masterSystem, masterSystem?.CoreObject?.GetLinkedObject(MastersystemData.Master));
+        }
+
+        /// <summary>The master of the master system the slave is assigned to, or null.</summary>
+        public static IConfigObject GetMaster(IConfigBase slave)
+        {
+            return GetMasterOfMasterSystem(GetSlaveMasterSystem(slave));
+        }
+
+        /// <summary>The controller's interface submodule of the IO system, or null.</summary>
+        public static IConfigObject GetControllerOfIOSystem(IConfigBase ioSystem)
+        {
+            ICoreObject master = ioSystem?.CoreObject?.GetLinkedObject(MastersystemData.Master);
+            return ToConfig(ioSystem, InterfaceOfConnector(master));
+        }
+
+        /// <summary>The controller of the IO device's IO system: the connector the IO device connector is assigned to.</summary>
+        public static IConfigObject GetIOControllerFromIODevice(IConfigBase ioDeviceConnector)
+        {
+            ICoreObject masterSystem = GetMastersystemFromIODevice(ioDeviceConnector);
+            return ToConfig(ioDeviceConnector, masterSystem?.GetLinkedObject(MastersystemData.Master));
+        }
+
+        /// <summary>The controller connector the IO device connector is assigned to, or null.</summary>
+        public static IConfigObject GetIOControllerConnectorFromIODeviceConnector(IConfigBase ioDeviceConnector)
+        {
+            return GetIOControllerFromIODevice(ioDeviceConnector);
+        }
+
+        /// <summary>The controller interface submodule of the IO system the device interface is assigned to, or null.</summary>
+        public static IConfigObject GetControllerOfDevice(IConfigBase deviceInterfaceSubmodule)
+        {
+            return ToConfig(deviceInterfaceSubmodule, ControllerInterfaceOfDevice(deviceInterfaceSubmodule?.CoreObject));
+        }
+
+        public static ICoreObject GetControllerOfDevice(ICoreObject deviceInterfaceSubmodule)
+        {
+            return ControllerInterfaceOfDevice(deviceInterfaceSubmodule);
+        }
+
+        public static IConfigObject GetControllerInterfaceOfDeviceInterface(IConfigBase deviceInterfaceSubmodule)
+        {
+            return GetControllerOfDevice(deviceInterfaceSubmodule);
+        }
+
+        public static IConfigObject GetControllerInterfaceOfIODevice(IConfigBase ioDeviceConnector)
+        {
+            return ToConfig(ioDeviceConnector, InterfaceOfConnector(GetIOControllerFromIODevice(ioDeviceConnector)?.CoreObject));
+        }
+
+        /// <summary>The controller interfaces of every IO system the device interface is assigned to.</summary>
+        public static IConfigObjectCollection GetControllerInterfacesOfDeviceInterface(IConfigBase deviceInterfaceSubmodule)
+        {
+            IEnumerable<ICoreObject> controllers = DeviceConnectors(deviceInterfaceSubmodule?.CoreObject)
+                .Select(c => InterfaceOfConnector(GetMastersystemFromIODevice(c)?.GetLinkedObject(MastersystemData.Master)))
+                .Where(c => c != null).Distinct();
+            return ToCollection(deviceInterfaceSubmodule, controllers);
+        }
+
+        public static IConfigObjectCollection GetIOControllersFromIODeviceInterface(IConfigBase deviceInterfaceSubmodule)
+        {
+            return GetControllerInterfacesOfDeviceInterface(deviceInterfaceSubmodule);
+        }
+
+        /// <summary>The IO device connectors of the IO system the controller (connector or interface) carries.</summary>
+        public static IConfigObjectCollection GetIoDevicesOfIoController(IConfigBase ioController)
+        {
+            return ToCollection(ioController, GetIoDevicesOfIoController(ioController?.CoreObject));
+        }
+
+        public static ICoreObjectCollection GetIoDevicesOfIoController(ICoreObject ioController)
+        {
+            ICoreObject masterSystem = GetMasterSystem(ioController);
+            return new CoreObjectList(Linked(masterSystem, MastersystemData.HeadModules).ToList());
+        }
+
+        /// <summary>The device interfaces of the IO system the controller interface carries.</summary>
+        public static IConfigObjectCollection GetDevicesOfController(IConfigBase controllerInterfaceSubmodule)
+        {
+            return ToCollection(controllerInterfaceSubmodule, GetDevicesOfController(controllerInterfaceSubmodule?.CoreObject));
+        }
+
+        public static ICoreObjectCollection GetDevicesOfController(ICoreObject controllerInterfaceSubmodule)
+        {
+            return new CoreObjectList(GetIoDevicesOfIoController(controllerInterfaceSubmodule)
+                .Select(InterfaceOfConnector).Where(i => i != null).Distinct().ToList());
+        }
+
+        // ---- virtual devices (I-device) ------------------------------------------------------------------
+
+        /// <summary>
+        /// The virtual device (virtual slave) of the I-device interface: with <paramref name="local"/>, the one in
+        /// the interface's own station; else the one that represents it in another station; null when none is.
+        /// </summary>
+        public static IConfigObject GetVirtualIDevice(IConfigBase interfaceSubmodule, bool local)
+        {
+            ICoreObject core = interfaceSubmodule?.CoreObject;
+            if (core == null)
+            {
+                return null;
+            }
+            ICoreObject device = GetDeviceFromDeviceItem(core);
+            ICoreObject virtualDevice = Linked(core, DeviceItemData.VirtualSlave)
+                .FirstOrDefault(v => Equals(GetDeviceFromDeviceItem(v), device) == local);
+            return ToConfig(interfaceSubmodule, virtualDevice);
+        }
+
+        public static IConfigObjectCollection GetVirtualIDevices(IConfigBase interfaceSubmodule)
+        {
+            return ToCollection(interfaceSubmodule, Linked(interfaceSubmodule?.CoreObject, DeviceItemData.VirtualSlave));
+        }
+
+        public static IConfigObject GetVirtualSlave(IConfigBase interfaceSubmodule)
+        {
+            return GetFirstLinkedObject(interfaceSubmodule, DeviceItemData.VirtualSlave);
+        }
+
+        /// <summary>The virtual modules of the virtual device.</summary>
+        public static IConfigObjectCollection GetVirtualModules(IConfigBase virtualDevice)
+        {
+            return ToCollection(virtualDevice, GetVirtualModules(virtualDevice?.CoreObject, false));
+        }
+
+        /// <summary>The virtual modules of the virtual device; with <paramref name="withSubmodules"/>, all virtual items below it.</summary>
+        public static ICoreObject[] GetVirtualModules(ICoreObject virtualDevice, bool withSubmodules)
+        {
+            IEnumerable<ICoreObject> items = withSubmodules ? AllDeviceItems(virtualDevice) : Elements(virtualDevice);
+            return items.Where(DeviceItemType.IsVirtual).ToArray();
+        }
+
+        /// <summary>The virtual submodules below the virtual device (or below the virtual module).</summary>
+        public static IConfigObjectCollection GetVirtualSubmodules(IConfigBase virtualDeviceOrModule)
+        {
+            return ToCollection(virtualDeviceOrModule, AllDeviceItems(virtualDeviceOrModule?.CoreObject)
+                .Where(item => DeviceItemType.IsVirtual(item) && IsSubmoduleKind(item)));
+        }
+
+        public static IConfigObject GetVirtualSubmodule(IConfigBase virtualDeviceOrModule, int positionNumber)
+        {
+            return GetVirtualSubmodules(virtualDeviceOrModule)?.FirstOrDefault(s => s.GetPositionNumber() == positionNumber);
+        }
+
+        // ---- redundancy ------------------------------------------------------------------------------
+
+        /// <summary>The redundant partner of the device item (e.g. of an R/H system's CPU), or null.</summary>
+        public static IConfigObject GetRedundantPartner(IConfigBase deviceItem)
+        {
+            return GetFirstLinkedObject(deviceItem, DeviceItemBaseData.RedundantPartner);
+        }
+
+        // ---- helpers --------------------------------------------------------------------------------
+
+        /// <summary>A list of core objects handed out as a collection; it holds nothing to release.</summary>
+        private sealed class CoreObjectList : List<ICoreObject>, ICoreObjectCollection
+        {
+            public CoreObjectList(IEnumerable<ICoreObject> objects) : base(objects)
+            {
+            }
+
+            public void Dispose()
+            {
+            }
+        }
+
+        private static IConfigObject ToConfig(IConfigBase context, ICoreObject coreObject)
+        {
+            return coreObject == null || context == null ? null : context.HwcnBasicsFacade.GetConfigObject(coreObject);
+        }
+
+        private static IConfigObjectCollection ToCollection(IConfigBase context, IEnumerable<ICoreObject> coreObjects)
+        {
+            return context?.HwcnBasicsFacade.CreateConfigObjectCollection(coreObjects.ToList(), false);
+        }
+
+        private static IEnumerable<ICoreObject> Linked(ICoreObject coreObject, RelationId relation)
+        {
+            if (coreObject == null)
+            {
+                return Enumerable.Empty<ICoreObject>();
+            }
+            using (ICoreObjectCollection linked = coreObject.GetLinkedObjects(relation))
+            {
+                return linked == null ? new List<ICoreObject>() : linked.Where(o => o != null).ToList();
+            }
+        }
+
+        private static IEnumerable<ICoreObject> Elements(ICoreObject coreObject)
+        {
+            return Linked(coreObject, DeviceItemData.Elements);
+        }
+
+        /// <summary>The object's device items and, below them, theirs (depth first).</summary>
+        private static IEnumerable<ICoreObject> AllDeviceItems(ICoreObject coreObject)
+        {
+            foreach (ICoreObject element in Elements(coreObject))
+            {
+                yield return element;
+                foreach (ICoreObject below in AllDeviceItems(element))
+                {
+                    yield return below;
+                }
+            }
+        }
+
+        private static ICoreObject ContainerOf(ICoreObject coreObject)
+        {
+            return coreObject?.GetLinkedObject(DeviceItemData.Container) ?? coreObject?.GetParent();
+        }
+
+        /// <summary>The object itself or the first of its containers that matches.</summary>
+        private static ICoreObject Up(ICoreObject coreObject, Func<ICoreObject, bool> matches)
+        {
+            for (ICoreObject current = coreObject; current != null; current = ContainerOf(current))
+            {
+                if (matches(current))
+                {
+                    return current;
+                }
+            }
+            return null;
+        }
+
+        private static bool IsSubmoduleKind(ICoreObject item)
+        {
+            DeviceItemType type = DeviceItemType.Get(item);
+            return type.Submodule || type.InterfaceSubmodule || type.Port || type.SubSubmodule;
+        }
+
+        private static ICoreObject ControllerConnector(ICoreObject interfaceSubmodule)
+        {
+            if (interfaceSubmodule != null && DeviceItemType.IsMastersystemCarrier(interfaceSubmodule))
+            {
+                return interfaceSubmodule;
+            }
+            return Elements(interfaceSubmodule).FirstOrDefault(c => DeviceItemType.Get(c).IOControllerDevice && DeviceItemType.Get(c).MasterSystemCarrier);
+        }
+
+        private static IEnumerable<ICoreObject> DeviceConnectors(ICoreObject interfaceSubmodule)
+        {
+            return Elements(interfaceSubmodule).Where(c => DeviceItemType.Get(c).IOControllerDevice && !DeviceItemType.Get(c).MasterSystemCarrier);
+        }
+
+        /// <summary>The interface submodule an IO connector lies in.</summary>
+        private static ICoreObject InterfaceOfConnector(ICoreObject connector)
+        {
+            return Up(ContainerOf(connector), DeviceItemType.IsInterfaceSubmodule);
+        }
+
+        private static ICoreObject ControllerInterfaceOfDevice(ICoreObject deviceInterfaceSubmodule)
+        {
+            ICoreObject ioSystem = GetIOSystemFromIODeviceInterfaceSubmodule(deviceInterfaceSubmodule);
+            return InterfaceOfConnector(ioSystem?.GetLinkedObject(MastersystemData.Master));
+        }
+
+        private static IEnumerable<ICoreObject> SubnetNodes(IConfigBase subnet)
+        {
+            ICoreObject core = subnet?.CoreObject;
+            if (core == null)
+            {
+                return Enumerable.Empty<ICoreObject>();
+            }
+            return Linked(core, SubnetData.Domains)
+                .SelectMany(domain => Linked(domain, DomainData.InterfaceSubmodules))
+                .SelectMany(i => Linked(i, DeviceItemData.DeviceItemNodes))
+                .Where(node => Equals(node.GetLinkedObject(NodeData.Subnet), core))
+                .Distinct();
+        }
+
+        private static IConfigObject DomainOfInterface(IConfigBase interfaceSubmodule, string acfName)
+        {
+            return Linked(interfaceSubmodule?.CoreObject, DeviceItemData.Domains)
+                .Select(domain => ToConfig(interfaceSubmodule, domain))
+                .FirstOrDefault(domain => domain?.AcfManager?.GetAcfByName(acfName) != null);
         }
     }
 }
