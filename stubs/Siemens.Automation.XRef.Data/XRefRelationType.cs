@@ -3,5 +3,18 @@ namespace Siemens.Automation.XRef.Data
 {
     public enum XRefRelationType
     {
+        Use,
+        Uses,
+        UsedBy,
+        Call,
+        Direct,
+        Instantiation,
+        Method,
+        ObjectStructure,
+        HW,
+        SW,
+        Iecpl,
+        AComponent,
+        UsedByRelation,
     }
 }
