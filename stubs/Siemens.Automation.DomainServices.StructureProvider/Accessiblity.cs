@@ -1,7 +1,20 @@
-// Stands in for the host framework's Siemens.Automation.DomainServices.StructureProvider value type Accessiblity, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.DomainServices.StructureProvider enum Accessiblity, as the PLC languages name it
+// (flags: callers test members with HasFlag).
 namespace Siemens.Automation.DomainServices.StructureProvider
 {
-    public struct Accessiblity
+    [System.Flags]
+    public enum Accessiblity
     {
+        None = 0,
+        Invisible = 1 << 0,
+        Visibility = 1 << 1,
+        Accessibility = 1 << 2,
+        PlcProgram = 1 << 3,
+        HmiMonReadOnly = 1 << 4,
+        HmiVisible = 1 << 5,
+        HmiReadOnly = 1 << 6,
+        HmiAccessible = 1 << 7,
+        UserHidden = 1 << 8,
+        GetAddressBookValue = 1 << 9,
     }
 }

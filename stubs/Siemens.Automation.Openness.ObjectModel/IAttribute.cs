@@ -1,7 +1,7 @@
-// Stands in for the host framework's Siemens.Automation.Openness.ObjectModel attribute IAttribute, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.Openness.ObjectModel interface IAttribute, as the PLC languages name it.
 namespace Siemens.Automation.Openness.ObjectModel
 {
-    public class IAttribute : System.Attribute
+    public interface IAttribute
     {
     }
 }
