@@ -3,5 +3,8 @@ namespace Siemens.Automation.Basics.DataBinding
 {
     public interface IAutoCompleteSolution
     {
+        IPropertyContainer DisplayData { get; }
+        bool IsIntermediate { get; }
+        object Solution { get; }
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.Basics.DataBinding
 {
     public interface IAutoCompletionDisplayInfo
     {
+        AutoCompleteSolutionColumn GetColumn(string virtualColumnName);
+        string GetRealAttributeName(string virtualColumnName);
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.CommonServices.IPI.BL
 {
     public interface IIpiInitializer
     {
+        void Initialize(IIpiInitializationContext initializationContext);
+        bool CanInitialize(IIpiInitializationContext initializationContext);
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.CommonServices.TextEditor
 {
     public interface ISelectedTextProvider
     {
+        string SelectedText { get; set; }
     }
 }

@@ -14,5 +14,9 @@ namespace Siemens.Automation.CommonServices
         public Siemens.Automation.Basics.NameObjectCollection Arguments { get; set; }
 
         public System.Collections.IList CommandObjects { get; set; }
+
+        public CommandResult CommandResult { get; set; }
+
+        public object ContextObject { get; set; }
     }
 }

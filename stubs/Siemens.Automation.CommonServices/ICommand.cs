@@ -3,6 +3,8 @@ namespace Siemens.Automation.CommonServices
 {
     public interface ICommand
     {
+        CommandResult CommandResult { get; set; }
+        object ContextObject { get; set; }
         string CommandID { get; }
         Siemens.Automation.Basics.NameObjectCollection Arguments { get; set; }
         System.Collections.IList CommandObjects { get; set; }

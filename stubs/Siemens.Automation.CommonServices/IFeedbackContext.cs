@@ -1,11 +1,34 @@
 // Stands in for the host framework's Siemens.Automation.CommonServices.IFeedbackContext: where
 // messages are shown, under a title.
+using System;
 using Siemens.Automation.Basics;
 
 namespace Siemens.Automation.CommonServices
 {
     public interface IFeedbackContext
     {
+        IMessageList ActiveMessageList { get; set; }
+        IMessageCell LastMessage { get; }
+        string Name { get; set; }
+        bool SilentMode { get; set; }
+        string Title { get; set; }
+        IMessageList CreateMessageList();
+        void FlushDelayed(IMessageCell messageCell, DisplayStrategy displayStrategy);
+        void FlushDelayed(DisplayStrategy displayStrategy);
+        bool GetShallAddToMessageList(MessageClass messageClass);
+        bool GetShallDisplayMessageBox(MessageClass messageClass);
+        IMessageList InitActiveMessageList();
+        IFeedbackContext CreateSubcontext();
+        void LanguageHasBeenSwitched();
+        void SetShallAddToMessageList(bool newValue);
+        void SetShallAddToMessageList(MessageClass messageClass, bool newValue);
+        void SetShallDisplayMessageBox(bool newValue);
+        void SetShallDisplayMessageBox(MessageClass messageClass, bool newValue);
+        void SetTitle(string id, Type resourceClass, params object[] parameters);
+        void EndMassLog();
+        void FlushMassLog();
+        void StartMassLog();
+        void MakeMessageListViewsVisible();
         MultiLanguageString TitleMultiLanguageString { get; set; }
 
         IMessageCell Log(string feedbackServiceId, string messageId, DisplayStrategy displayStrategy, MessageCellParameters parameters);

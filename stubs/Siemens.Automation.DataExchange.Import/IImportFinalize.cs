@@ -3,5 +3,7 @@ namespace Siemens.Automation.DataExchange.Import
 {
     public interface IImportFinalize
     {
+        int Priority { get; }
+        void Process();
     }
 }

@@ -3,5 +3,8 @@ namespace Siemens.Automation.DomainServices.FolderService.Meta
 {
     public interface IFolder
     {
+        string Description { get; }
+        bool IsSystemfolder { get; }
+        void CreateAutomaticFolders();
     }
 }

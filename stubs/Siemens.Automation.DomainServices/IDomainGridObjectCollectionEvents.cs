@@ -3,5 +3,9 @@ namespace Siemens.Automation.DomainServices
 {
     public interface IDomainGridObjectCollectionEvents
     {
+        event DomainGridObjectCollectionEventHandler ObjectAddedToCollectionEvent;
+        event DomainGridObjectCollectionEventHandler ObjectRemovedFromCollectionEvent;
+        void ResumeEvents();
+        void SuspendEvents();
     }
 }

@@ -3,5 +3,9 @@ namespace Siemens.Automation.DomainServices
 {
     public interface IDomainGridObjectEvents
     {
+        event DomainGridObjectEventHandler ObjectChangedEvent;
+        event DomainGridObjectEventHandler ObjectDeletedEvent;
+        void SuspendEvents();
+        void ResumeEvents();
     }
 }

@@ -1,7 +1,13 @@
 // Stands in for the host framework's view (an editor or tool window) that shows a domain logic's data.
+using System.Windows.Forms;
 namespace Siemens.Automation.FrameApplication
 {
     public interface IView
     {
+        bool CanClose();
+        void Close();
+        void SetPayload(object payload);
+        void SetDomainLogic(IViewDomainLogic domainLogic);
+        Control Control { get; }
     }
 }
