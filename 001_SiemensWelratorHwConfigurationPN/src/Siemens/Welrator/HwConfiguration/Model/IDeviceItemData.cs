@@ -7,5 +7,8 @@ namespace Siemens.Welrator.HwConfiguration.Model
 
         /// <summary>The kind of the device item, a bit mask (see the basics' DeviceItemType).</summary>
         long DeviceItemType { get; }
+
+        /// <summary>The slot or subslot of the device item in its container.</summary>
+        int PositionNumber { get; }
     }
 }
