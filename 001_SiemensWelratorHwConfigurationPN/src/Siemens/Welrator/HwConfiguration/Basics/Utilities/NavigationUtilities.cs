@@ -704,6 +704,56 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return GetVirtualSubmodules(virtualDeviceOrModule)?.FirstOrDefault(s => s.GetPositionNumber() == positionNumber);
         }
 
+        // ---- project, DP masters -------------------------------------------------------------------
+
+        /// <summary>The project: the topmost object above the configuration object.</summary>
+        public static IConfigObject GetProject(IConfigBase configObject)
+        {
+            ICoreObject current = configObject?.CoreObject;
+            while (current?.GetParent() != null)
+            {
+                current = current.GetParent();
+            }
+            return ToConfig(configObject, current);
+        }
+
+        /// <summary>The DP master submodule of the module (or the object itself when it is a master), or null.</summary>
+        public static IConfigObject GetDpMasterSubmodule(IConfigBase module)
+        {
+            if (module != null && DeviceItemType.IsMaster(module))
+            {
+                return module.ConfigObject;
+            }
+            return ToConfig(module, AllDeviceItems(module?.CoreObject).FirstOrDefault(DeviceItemType.IsMaster));
+        }
+
+        /// <summary>The slaves (head modules) of the master's master system.</summary>
+        public static IConfigObjectCollection GetSlavesOfDpMaster(IConfigBase master)
+        {
+            return ToCollection(master, Linked(GetMasterSystem(master?.CoreObject), MastersystemData.HeadModules));
+        }
+
+        /// <summary>The first interface submodule of the head module, or null.</summary>
+        public static ICoreObject GetIeSubmodule(ICoreObject headModule, IHwcnBasicsFacade facade)
+        {
+            return AllDeviceItems(headModule).FirstOrDefault(DeviceItemType.IsInterfaceSubmodule);
+        }
+
+        /// <summary>The interface submodules below the object whose node is of the given node type.</summary>
+        public static ICoreObjectCollection GetInterfaceSubmodulesByNodeType(IHwcnBasicsFacade facade, ICoreObject coreObject, int nodeType)
+        {
+            return new CoreObjectList(AllDeviceItems(coreObject).Where(DeviceItemType.IsInterfaceSubmodule)
+                .Where(i => Linked(i, DeviceItemData.DeviceItemNodes).Any(node =>
+                    facade.GetConfigObject(node).AttributeAccess.GetAnyAttribute("NodeType", new AttributeAccessCode(), -1) == nodeType)).ToList());
+        }
+
+        /// <summary>The controller interfaces on the subnet whose controller carries no IO system yet.</summary>
+        public static ICoreObjectCollection GetControllerInterfacesOfSubnetWithoutIoSystem(ICoreObject subnet)
+        {
+            return new CoreObjectList(SubnetNodes(subnet).Select(node => node.GetParent()).Where(i => i != null).Distinct()
+                .Where(i => ControllerConnector(i) != null && GetIOSystemFromIOContollerInterfaceSubmodule(i) == null).ToList());
+        }
+
         // ---- redundancy ------------------------------------------------------------------------------
 
         /// <summary>The redundant partner of the device item (e.g. of an R/H system's CPU), or null.</summary>
@@ -818,7 +868,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         private static IEnumerable<ICoreObject> SubnetNodes(IConfigBase subnet)
         {
-            ICoreObject core = subnet?.CoreObject;
+            return SubnetNodes(subnet?.CoreObject);
+        }
+
+        private static IEnumerable<ICoreObject> SubnetNodes(ICoreObject core)
+        {
             if (core == null)
             {
                 return Enumerable.Empty<ICoreObject>();
