@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -225,6 +226,71 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             ICoreObject rack = NavigationUtilities.GetRack(deviceItem);
             Siemens.Welrator.HwConfiguration.Model.IDeviceItemData position = rack?.GetAttributeSet(typeof(Siemens.Welrator.HwConfiguration.Model.IDeviceItemData), false) as Siemens.Welrator.HwConfiguration.Model.IDeviceItemData;
             return position?.PositionNumber ?? -1;
+        }
+
+        /// <summary>The slots the rack offers, from its "AvailablePositionNumbers" (e.g. "1;3;5;7-9;").</summary>
+        public static IList<int> GetAvailablePositionNumbers(IConfigBase rack)
+        {
+            return ParsePositionNumbers(rack?.AttributeAccess.GetAnyAttribute("AvailablePositionNumbers", new AttributeAccessCode(), string.Empty));
+        }
+
+        /// <summary>The slots of the rack that are not shown, from its "InvisiblePositionNumbers" (e.g. "1-32;4096").</summary>
+        public static IList<int> GetInvisiblePositionNumbers(IConfigBase rack)
+        {
+            return ParsePositionNumbers(rack?.AttributeAccess.GetAnyAttribute("InvisiblePositionNumbers", new AttributeAccessCode(), string.Empty));
+        }
+
+        public static IList<int> GetVisibleAndAvailablePositionNumbers(IConfigBase rack)
+        {
+            IList<int> invisible = GetInvisiblePositionNumbers(rack);
+            return GetAvailablePositionNumbers(rack).Where(position => !invisible.Contains(position)).ToList();
+        }
+
+        /// <summary>The lowest slot the rack offers; -1 when it offers none.</summary>
+        public static int GetLowestAvailablePositionNumber(IConfigBase rack)
+        {
+            IList<int> positions = GetAvailablePositionNumbers(rack);
+            return positions.Count == 0 ? -1 : positions.Min();
+        }
+
+        /// <summary>The highest slot the rack offers; -1 when it offers none.</summary>
+        public static int GetHighestAvailablePositionNumber(IConfigBase rack)
+        {
+            IList<int> positions = GetAvailablePositionNumbers(rack);
+            return positions.Count == 0 ? -1 : positions.Max();
+        }
+
+        /// <summary>The PROFINET station (device) number of the IO device; -1 when it has none.</summary>
+        public static int GetFirstPnStationNumber(IConfigBase ioDevice)
+        {
+            return ioDevice == null ? -1 : ioDevice.AttributeAccess.GetAnyAttribute("PnStationNumber", new AttributeAccessCode(), -1);
+        }
+
+        /// <summary>Reads a list of positions such as "1;3;5;7-9;" (single numbers and ranges, separated by ';').</summary>
+        private static IList<int> ParsePositionNumbers(string text)
+        {
+            List<int> positions = new List<int>();
+            if (string.IsNullOrEmpty(text))
+            {
+                return positions;
+            }
+            foreach (string part in text.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] range = part.Split('-');
+                if (int.TryParse(range[0].Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out int first))
+                {
+                    int last = first;
+                    if (range.Length > 1 && !int.TryParse(range[1].Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out last))
+                    {
+                        last = first;
+                    }
+                    for (int position = first; position <= last; position++)
+                    {
+                        positions.Add(position);
+                    }
+                }
+            }
+            return positions;
         }
 
         private static Type FindType(string fullName)
