@@ -266,6 +266,29 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return ioDevice == null ? -1 : ioDevice.AttributeAccess.GetAnyAttribute("PnStationNumber", new AttributeAccessCode(), -1);
         }
 
+        /// <summary>The kind of the node (its "NodeType"); -1 when it has none.</summary>
+        public static int GetNodeType(IConfigBase node)
+        {
+            return node == null ? -1 : node.AttributeAccess.GetAnyAttribute("NodeType", new AttributeAccessCode(), -1);
+        }
+
+        /// <summary>The PDEV model the interface supports ("PnPdevSupportedModel"); 0 when it supports none.</summary>
+        public static uint GetPnPdevSupportedModel(IConfigBase interfaceSubmodule)
+        {
+            return interfaceSubmodule == null ? 0U : interfaceSubmodule.AttributeAccess.GetAnyAttribute("PnPdevSupportedModel", new AttributeAccessCode(), 0U);
+        }
+
+        /// <summary>The name of the project the object belongs to; empty when there is none.</summary>
+        public static string GetProjectName(ICoreObject coreObject)
+        {
+            ICoreObject project = coreObject;
+            while (project?.GetParent() != null)
+            {
+                project = project.GetParent();
+            }
+            return GetName(project);
+        }
+
         /// <summary>Reads a list of positions such as "1;3;5;7-9;" (single numbers and ranges, separated by ';').</summary>
         private static IList<int> ParsePositionNumbers(string text)
         {
