@@ -218,6 +218,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
                 : Elements(device).Where(DeviceItemType.IsRack).SelectMany(Elements).Where(DeviceItemType.IsModule).ToList();
         }
 
+        public static IList<ICoreObject> GetModulesOfDevice(IConfigBase device, bool withSubmodules)
+        {
+            return GetModulesOfDevice(device?.CoreObject, withSubmodules);
+        }
+
         /// <summary>The submodules (interfaces and ports among them) of the module.</summary>
         public static IConfigObjectCollection GetSubModules(IConfigBase module)
         {
