@@ -3,6 +3,7 @@ using System.Text;
 using System.Xml;
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
+using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 
@@ -89,6 +90,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             }
             string[] entry = mapping.Split('|').Select(e => e.Split(';')).FirstOrDefault(parts => parts.Length > 1 && parts[0] == position);
             return entry == null ? position : entry[1];
+        }
+        /// <summary>The configuration object of the object with the id in the context; null when the context holds none.</summary>
+        public static IConfigObject GetConfigObjectForCoreId(ObjectId coreId, IHwcnBasicsFacade facade, ICoreContext context)
+        {
+            ICoreObject coreObject = context?.LookupInstance(coreId);
+            return coreObject == null ? null : facade.GetConfigObject(coreObject);
         }
     }
 }
