@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using Siemens.Automation.Basics;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
@@ -287,6 +288,21 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
                 project = project.GetParent();
             }
             return GetName(project);
+        }
+
+        /// <summary>The isochronous synchronization mode of the interface ("PnIsoSynchronizationMode"); 0 when it has none.</summary>
+        public static int GetPnIsoSynchronizationMode(ICoreObject interfaceSubmodule)
+        {
+            IConfigObject configObject = ConfigObjectOf(interfaceSubmodule);
+            return configObject == null ? 0 : configObject.AttributeAccess.GetAnyAttribute("PnIsoSynchronizationMode", new AttributeAccessCode(), 0);
+        }
+
+        /// <summary>The configuration object of the core object, through the facade its working context loads; null without one.</summary>
+        private static IConfigObject ConfigObjectOf(ICoreObject coreObject)
+        {
+            IWorkingContext workingContext = (coreObject?.Context as IDlc)?.WorkingContext;
+            IHwcnBasicsFacade facade = workingContext?.DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.Basics.HwcnBasicsFacade") as IHwcnBasicsFacade;
+            return facade?.GetConfigObject(coreObject);
         }
 
         /// <summary>Reads a list of positions such as "1;3;5;7-9;" (single numbers and ranges, separated by ';').</summary>
