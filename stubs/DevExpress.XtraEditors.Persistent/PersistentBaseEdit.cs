@@ -21,6 +21,57 @@ namespace DevExpress.XtraEditors.Persistent
             }
         }
 
+        private BorderStyles borderStyle = BorderStyles.Default;
+
+        public BorderStyles BorderStyle
+        {
+            get { return borderStyle; }
+            set
+            {
+                if (borderStyle == value) return;
+                borderStyle = value;
+                OnChanged("BorderStyle");
+            }
+        }
+
+        // The border actually drawn: Default stands for the flat border of the editors.
+        public Borders BorderStyleTranslated
+        {
+            get { return new Borders(BorderStyle == BorderStyles.Default ? BorderStyles.Flat : BorderStyle); }
+        }
+
+        // The colours of the editor's area, enabled and disabled, and of its disabled text.
+        public System.Drawing.Color LayerColor { get; set; } = System.Drawing.SystemColors.Window;
+
+        public System.Drawing.Color DisabledBackColor { get; set; } = System.Drawing.SystemColors.Control;
+
+        public System.Drawing.Color DisabledForeColor { get; set; } = System.Drawing.SystemColors.GrayText;
+
+        // The look of the editor's text (font, colours, alignment).
+        public DevExpress.Utils.ViewStyle Style { get; set; } = new DevExpress.Utils.ViewStyle();
+
+        public DevExpress.Utils.AppearanceObject Appearance { get; } = new DevExpress.Utils.AppearanceObject();
+
+        public bool AllowFocused { get; set; } = true;
+
+        // Whether the editor's height follows its font.
+        public bool AutoHeight { get; set; } = true;
+
+        // How the value is turned into the text shown.
+        public IFormatProvider Format { get; set; }
+
+        public IFormatProvider CustomFormat { get; set; }
+
+        public string FormatString { get; set; } = "";
+
+        public virtual string GetDisplayText(object editValue, IFormatProvider format, IFormatProvider customFormat, string formatString)
+        {
+            if (editValue == null || editValue is DBNull) return "";
+            IFormattable formattable = editValue as IFormattable;
+            if (formattable != null && !string.IsNullOrEmpty(formatString)) return formattable.ToString(formatString, customFormat ?? format);
+            return Convert.ToString(editValue, format);
+        }
+
         // Raised with the name of each setting that changes; the editor redraws from it.
         public event PropertiesChangedEventHandler Changed;
 

@@ -14,6 +14,14 @@ namespace DevExpress.XtraEditors.Persistent
 
         public bool HideSelection { get; set; } = true;
 
+        // The text shown in grey while the editor is empty.
+        public string NullValuePrompt { get; set; } = "";
+
+        public System.Windows.Forms.ContextMenu ContextMenu { get; set; }
+
+        // Whether the editor edits in a mask box (a text box that keeps to the edit mask).
+        public bool UseMaskBox { get; set; }
+
         public override DevExpress.XtraEditors.ViewInfo.BaseEditViewInfo CreateViewInfo()
         {
             return new DevExpress.XtraEditors.ViewInfo.TextEditViewInfo(this);
