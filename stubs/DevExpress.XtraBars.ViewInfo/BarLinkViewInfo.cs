@@ -28,6 +28,41 @@ namespace DevExpress.XtraBars.ViewInfo
 
         public BarItemLink Link { get; }
 
+        // The rectangles of the link's parts (glyph, caption, open arrow, selection), Empty where unset.
+        public BarLinkRects Rects { get; } = new BarLinkRects();
+
+        public Rectangle GlyphRect
+        {
+            get { return Rects[BarLinkParts.Glyph]; }
+        }
+
+        // The frame of the link when selected in customization: its selection part, else its bounds.
+        public Rectangle SelectRect
+        {
+            get { Rectangle r = Rects[BarLinkParts.Select]; return r.IsEmpty ? Bounds : r; }
+        }
+
+        public bool AllowDrawBackground { get; set; } = true;
+
+        // Set for a link drawn inside another (a container's inner link): it looks as in a menu, with its glyph.
+        public bool AlwaysDrawAsInMenu { get; set; }
+
+        public bool AlwaysDrawGlyph { get; set; }
+
+        // The brush of the bar behind the link; null for the scheme's bar colour.
+        public Brush BarBackBrush { get; set; }
+
+        // A link in a vertical bar is drawn turned, unless it stands in a menu.
+        public bool IsDrawVerticalRotated
+        {
+            get { return IsVertical && !IsLinkInMenu; }
+        }
+
+        public BarLinkDrawMode DrawMode
+        {
+            get { return IsVertical ? BarLinkDrawMode.Vertical : 0; }
+        }
+
         public virtual BarItemCaptionAlignment CaptionAlignment
         {
             get { return Link == null || Link.Item == null ? default(BarItemCaptionAlignment) : Link.Item.CaptionAlignment; }

@@ -62,6 +62,46 @@ namespace DevExpress.XtraBars
 
         public virtual BarItemBorderStyle BorderStyle { get; set; }
 
+        // The space added left and right of the item's contents on a bar.
+        public int LeftIndent { get; set; }
+
+        public int RightIndent { get; set; }
+
+        public StringAlignment TextAlignment { get; set; } = StringAlignment.Near;
+
+        public virtual BarButtonStyle ButtonStyle { get; set; }
+
+        // Whether a drop-down button opens its menu from the whole button rather than its arrow.
+        public bool ActAsDropDown { get; set; }
+
+        // The large images of the item in the manager's large image list, by state; -1 for none.
+        public int LargeImageIndex { get; set; } = -1;
+
+        public int LargeImageIndexHot { get; set; } = -1;
+
+        public int LargeImageIndexDisabled { get; set; } = -1;
+
+        // The name the program looks the item up by, apart from the designer's name.
+        public string InternalName { get; set; } = "";
+
+        private int updateCount;
+
+        public bool IsUpdateLocked
+        {
+            get { return updateCount > 0; }
+        }
+
+        public void BeginUpdate()
+        {
+            updateCount++;
+        }
+
+        // The item's links are redrawn once the last update ends.
+        public void EndUpdate()
+        {
+            if (updateCount > 0 && --updateCount == 0 && Manager != null && Manager.Form != null) Manager.Form.Invalidate(true);
+        }
+
         // Where the caption stands against the glyph of a large button.
         public virtual BarItemCaptionAlignment CaptionAlignment { get; set; }
 

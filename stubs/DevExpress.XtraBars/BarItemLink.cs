@@ -27,6 +27,17 @@ namespace DevExpress.XtraBars
 
         public bool BeginGroup { get; set; }
 
+        // The space around the link's contents, from the bar constants of its manager.
+        public virtual int RealLinkHorzIndent
+        {
+            get { return Manager == null ? 0 : Manager.DrawParametersCore.Constants.BarItemHorzIndent; }
+        }
+
+        public virtual int RealLinkVertIndent
+        {
+            get { return Manager == null ? 0 : Manager.DrawParametersCore.Constants.BarItemVertIndent; }
+        }
+
         public bool Visible { get; set; } = true;
 
         // Whether the link's sub-menu or popup is open.

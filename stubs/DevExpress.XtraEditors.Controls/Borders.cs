@@ -40,6 +40,25 @@ namespace DevExpress.XtraEditors.Controls
             get { return IsHotTracked; }
         }
 
+        // The gap kept between the border and the content: one pixel inside any border.
+        public int RectIndent
+        {
+            get { return Value == BorderStyles.NoBorder ? 0 : 1; }
+        }
+
+        // The content area of a bounds: inside the border and the given indent.
+        public Rectangle TransformRectangle(Rectangle bounds, int indent)
+        {
+            bounds.Inflate(-(Width + indent), -(Width + indent));
+            return bounds;
+        }
+
+        // The outer size for a content size: the border and the indent on both sides.
+        public Size TransformSize(Size size, int indent)
+        {
+            return new Size(size.Width + 2 * (Width + indent), size.Height + 2 * (Width + indent));
+        }
+
         public Rectangle ClientRectangle(Rectangle bounds)
         {
             bounds.Inflate(-Width, -Width);

@@ -1,0 +1,22 @@
+// Stands in for the DevExpress control library (no registry serves it): the rectangles of the parts of a
+// link, by part; a part without one gives an empty rectangle.
+using System.Collections.Generic;
+using System.Drawing;
+namespace DevExpress.XtraBars.ViewInfo
+{
+    public class BarLinkRects
+    {
+        private readonly Dictionary<BarLinkParts, Rectangle> rects = new Dictionary<BarLinkParts, Rectangle>();
+
+        public Rectangle this[BarLinkParts part]
+        {
+            get { Rectangle r; return rects.TryGetValue(part, out r) ? r : Rectangle.Empty; }
+            set { rects[part] = value; }
+        }
+
+        public void Clear()
+        {
+            rects.Clear();
+        }
+    }
+}
