@@ -9,6 +9,8 @@ namespace DevExpress.Utils
     public class ViewStyle
     {
         private StringFormat stringFormat;
+        private Brush backBrush;
+        private Brush foreBrush;
 
         public ViewStyle() : this("", "")
         {
@@ -68,6 +70,22 @@ namespace DevExpress.Utils
             style.WordWrap = WordWrap;
         }
 
+        // The brushes of the colours, made with the resources; they belong to the style.
+        public Brush BackBrush
+        {
+            get { return backBrush ?? (backBrush = new SolidBrush(BackColor)); }
+        }
+
+        public Brush ForeBrush
+        {
+            get { return foreBrush ?? (foreBrush = new SolidBrush(ForeColor)); }
+        }
+
+        public StringFormat StrFormat
+        {
+            get { return StringFormat; }
+        }
+
         public virtual void CreateResources()
         {
             if (stringFormat == null) stringFormat = CreateStringFormat();
@@ -75,6 +93,9 @@ namespace DevExpress.Utils
 
         public virtual void ReleaseResources()
         {
+            if (backBrush != null) backBrush.Dispose();
+            if (foreBrush != null) foreBrush.Dispose();
+            backBrush = foreBrush = null;
             if (stringFormat == null) return;
             stringFormat.Dispose();
             stringFormat = null;

@@ -27,6 +27,19 @@ namespace DevExpress.XtraBars
 
         public bool BeginGroup { get; set; }
 
+        // How often the link was clicked, and its place among the recently used; menus show those first.
+        public int ClickCount { get; set; }
+
+        public int RecentIndex { get; set; } = -1;
+
+        public bool MostRecentlyUsed { get; set; } = true;
+
+        // Whether the link stands in a menu rather than on a bar.
+        public bool IsLinkInMenu
+        {
+            get { return LinkedObject is Controls.CustomPopupBarControl || LinkedObject is PopupMenu || LinkedObject is BarSubItem; }
+        }
+
         // The space around the link's contents, from the bar constants of its manager.
         public virtual int RealLinkHorzIndent
         {

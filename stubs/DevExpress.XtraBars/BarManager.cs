@@ -41,6 +41,24 @@ namespace DevExpress.XtraBars
 
         public Bar StatusBar { get; set; }
 
+        // The images of large buttons.
+        public ImageList LargeImages { get; set; }
+
+        public System.Drawing.Image SubMenuBackgroundImage { get; set; }
+
+        // While the layout is read, and while the user customizes the bars.
+        public bool IsLoading { get; protected set; }
+
+        public bool IsCustomizing { get; protected set; }
+
+        // Whether menus can show the items not recently used, and the share of clicks that makes an item recent.
+        public bool CanShowNonRecentItems
+        {
+            get { return !ShowFullMenus; }
+        }
+
+        public int MostRecentItemsPercent { get; set; } = 95;
+
         // The colours the manager sets for its bars; Color.Empty leaves the paint style's colour.
         public System.Drawing.Color BarBackColor { get; set; } = System.Drawing.Color.Empty;
 
