@@ -47,6 +47,13 @@ namespace DevExpress.XtraBars
         [XtraSerializableProperty]
         public string BarName { get; set; }
 
+        public BarOptionFlags Options { get; set; }
+
+        public bool IsOption(BarOptionFlags option)
+        {
+            return (Options & option) != 0;
+        }
+
         [XtraSerializableProperty]
         public string Text { get; set; }
 

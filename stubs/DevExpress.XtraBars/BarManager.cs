@@ -59,6 +59,17 @@ namespace DevExpress.XtraBars
 
         public int MostRecentItemsPercent { get; set; } = 95;
 
+        // The text of one of the bars' own items.
+        public virtual string GetString(BarString id)
+        {
+            switch (id)
+            {
+                case BarString.CustomizeButton: return "&Customize...";
+                case BarString.ResetButton: return "&Reset Toolbar";
+                default: return id.ToString();
+            }
+        }
+
         // The colours the manager sets for its bars; Color.Empty leaves the paint style's colour.
         public System.Drawing.Color BarBackColor { get; set; } = System.Drawing.Color.Empty;
 

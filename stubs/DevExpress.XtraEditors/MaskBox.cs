@@ -14,10 +14,19 @@ namespace DevExpress.XtraEditors
         // Whether the last key began an IME composition; the editor then does not see the key.
         public bool IsIMECharActive { get; private set; }
 
+        // Raised before a value is set: a handler can refuse it (Cancel) or replace it (NewValue).
+        public event DevExpress.XtraEditors.Controls.ChangingEventHandler EditValueChanging;
+
         public object EditValue
         {
             get { return Text; }
-            set { Text = value == null ? "" : value.ToString(); }
+            set
+            {
+                DevExpress.XtraEditors.Controls.ChangingEventArgs e = new DevExpress.XtraEditors.Controls.ChangingEventArgs(value);
+                EditValueChanging?.Invoke(this, e);
+                if (e.Cancel) return;
+                Text = e.NewValue == null ? "" : e.NewValue.ToString();
+            }
         }
 
         protected override void OnTextChanged(EventArgs e)
