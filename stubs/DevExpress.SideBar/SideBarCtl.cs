@@ -13,6 +13,9 @@ namespace DevExpress.SideBar
     {
         private Group activeGroup;
         private Link stuckLink;
+        private Link pressedLink;
+        private Link activeLink;
+        private bool hideGroupCaption;
         private ImageList largeImageList;
         private ImageList smallImageList;
         private int updateCount;
@@ -73,6 +76,26 @@ namespace DevExpress.SideBar
                 StuckLinkChanged?.Invoke(this, new SideBarLinkEvent(value));
                 Changed();
             }
+        }
+
+        // The link drawn pressed (sunken), and the one drawn hot (raised).
+        public Link PressedLink
+        {
+            get { return pressedLink; }
+            set { if (pressedLink != value) { pressedLink = value; Changed(); } }
+        }
+
+        public Link ActiveLink
+        {
+            get { return activeLink; }
+            set { if (activeLink != value) { activeLink = value; Changed(); } }
+        }
+
+        // Whether the group caption bars are hidden (a side bar of one group shows only its links).
+        public bool HideGroupCaption
+        {
+            get { return hideGroupCaption; }
+            set { if (hideGroupCaption != value) { hideGroupCaption = value; Changed(); } }
         }
 
         public Group ActiveGroup
@@ -161,7 +184,7 @@ namespace DevExpress.SideBar
         // A caption bar: the group font's height and a margin.
         public int GetMinGroupHeight(Group group)
         {
-            return group.Font.Height + 8;
+            return HideGroupCaption ? 0 : group.Font.Height + 8;
         }
 
         // A link row: the image (when the group has images), the caption and the interval.
@@ -192,7 +215,7 @@ namespace DevExpress.SideBar
         {
             base.OnPaint(e);
             CalcDrawInfo();
-            for (int i = 0; i < Groups.Count; i++)
+            for (int i = 0; i < Groups.Count && !HideGroupCaption; i++)
             {
                 Group group = Groups[i];
                 Rectangle r = drawInfo.GetGroupRect(i);
@@ -210,7 +233,8 @@ namespace DevExpress.SideBar
                     int index = images == SmallImageList ? link.Item.SmallImageIndex : link.Item.LargeImageIndex;
                     if (index >= 0 && index < images.Images.Count) e.Graphics.DrawImage(images.Images[index], info.ImageRect);
                 }
-                if (link == StuckLink) ControlPaint.DrawBorder3D(e.Graphics, info.ImageRect, Border3DStyle.SunkenOuter);
+                if (link == StuckLink || link == PressedLink) ControlPaint.DrawBorder3D(e.Graphics, info.ImageRect, Border3DStyle.SunkenOuter);
+                else if (link == ActiveLink) ControlPaint.DrawBorder3D(e.Graphics, info.ImageRect, Border3DStyle.RaisedInner);
                 TextRenderer.DrawText(e.Graphics, link.Item == null ? "" : link.Item.Caption, ActiveGroup.ItemsFont, info.TextRect, SystemColors.ControlText);
             }
         }
@@ -244,27 +268,56 @@ namespace DevExpress.SideBar
             drawInfo.ready = true;
         }
 
+        // What stands at a point of the control: a group bar, a link, the links' area, or nothing.
+        public HitInfo GetHitInfo(int x, int y)
+        {
+            CalcDrawInfo();
+            HitInfo info = new HitInfo();
+            Point p = new Point(x, y);
+            for (int i = 0; i < drawInfo.GroupRectsCount && !HideGroupCaption; i++)
+            {
+                if (!drawInfo.GetGroupRect(i).Contains(p)) continue;
+                info.hitTest = SideBarHitTest.Group;
+                info.group = Groups[i];
+                return info;
+            }
+            for (int i = 0; i < drawInfo.ItemInfoCount; i++)
+            {
+                if (!drawInfo.GetItemInfo(i).ItemRect.Contains(p)) continue;
+                info.hitTest = SideBarHitTest.Link;
+                info.group = ActiveGroup;
+                info.link = ActiveGroup.Links[ActiveGroup.TopLinkIndex + i] as Link;
+                info.visibleLinkIndex = i;
+                return info;
+            }
+            if (drawInfo.ItemsRect.Contains(p))
+            {
+                info.hitTest = SideBarHitTest.Links;
+                info.group = ActiveGroup;
+            }
+            return info;
+        }
+
         // A click on a group bar opens the group; on a link, sticks it.
         protected override void OnMouseUp(MouseEventArgs e)
         {
             base.OnMouseUp(e);
-            CalcDrawInfo();
-            for (int i = 0; i < drawInfo.GroupRectsCount; i++)
-            {
-                if (drawInfo.GetGroupRect(i).Contains(e.Location))
-                {
-                    ActiveGroup = Groups[i];
-                    return;
-                }
-            }
-            for (int i = 0; i < drawInfo.ItemInfoCount; i++)
-            {
-                if (drawInfo.GetItemInfo(i).ItemRect.Contains(e.Location))
-                {
-                    StuckLink = ActiveGroup.Links[ActiveGroup.TopLinkIndex + i] as Link;
-                    return;
-                }
-            }
+            HitInfo info = GetHitInfo(e.X, e.Y);
+            PressedLink = null;
+            if (info.HitTest == SideBarHitTest.Group) ActiveGroup = info.Group;
+            else if (info.HitTest == SideBarHitTest.Link) StuckLink = info.Link;
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            base.OnMouseDown(e);
+            PressedLink = GetHitInfo(e.X, e.Y).Link;
+        }
+
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+            ActiveLink = GetHitInfo(e.X, e.Y).Link;
         }
     }
 }
