@@ -5,7 +5,7 @@ using System.ComponentModel;
 using DevExpress.Utils.Serializing;
 namespace DevExpress.XtraBars
 {
-    public class Bar : Component
+    public class Bar : Component, Utils.IDockableObject
     {
         private readonly BarItemLinkCollection itemLinks;
         private BarManager manager;
@@ -48,6 +48,97 @@ namespace DevExpress.XtraBars
         public string BarName { get; set; }
 
         public BarOptionFlags Options { get; set; }
+
+        // Where the bar docks: the side, its row and column there, and its distance along the row.
+        public BarDockStyle DockStyle { get; set; } = BarDockStyle.Top;
+
+        public int DockRow { get; set; } = -1;
+
+        public int DockCol { get; set; } = -1;
+
+        public int Offset { get; set; }
+
+        // Where and how large the bar is while it floats.
+        public System.Drawing.Point FloatLocation { get; set; }
+
+        public System.Drawing.Size FloatSize { get; set; }
+
+        public System.Drawing.Color BackColor { get; set; } = System.Drawing.Color.Empty;
+
+        public System.Drawing.Image BackgroundImage { get; set; }
+
+        // The indents of the bar's items; 0 leaves the bar constants'.
+        public int BarItemHorzIndent { get; set; }
+
+        public int BarItemVertIndent { get; set; }
+
+        public bool IsMainMenu
+        {
+            get { return Manager != null && Manager.MainMenu == this; }
+        }
+
+        public bool IsStatusBar
+        {
+            get { return Manager != null && Manager.StatusBar == this; }
+        }
+
+        // The dock control at the bar's side, or null while it floats.
+        public BarDockControl DockControl
+        {
+            get
+            {
+                if (Manager == null || DockStyle == BarDockStyle.None) return null;
+                foreach (object control in Manager.DockControls)
+                {
+                    BarDockControl dockControl = control as BarDockControl;
+                    if (dockControl != null && dockControl.DockStyle == DockStyle) return dockControl;
+                }
+                return null;
+            }
+        }
+
+        public bool IsVisible
+        {
+            get { return Visible; }
+        }
+
+        // The main menu and the status bar take their rows alone.
+        public bool UseWholeRow
+        {
+            get { return IsMainMenu || IsStatusBar; }
+        }
+
+        public bool CanUseSameRowAs(Utils.IDockableObject dockObject)
+        {
+            return !UseWholeRow && !dockObject.UseWholeRow;
+        }
+
+        public void MakeDocking(BarDockControl dockControl, bool updateLayout)
+        {
+            if (dockControl == null) return;
+            DockStyle = dockControl.DockStyle;
+            dockControl.AddDockable(this, DockRow, DockCol);
+            if (updateLayout) dockControl.DockRowChanged(dockControl.RowByDockable(this));
+        }
+
+        // Records the row and column the bar ended up in.
+        public void ApplyDockRowCol()
+        {
+            BarDockControl dockControl = DockControl;
+            Docking.DockRow row = dockControl == null ? null : dockControl.RowByDockable(this);
+            if (row == null) return;
+            DockRow = dockControl.Rows.IndexOf(row);
+            DockCol = row.IndexOf(this);
+        }
+
+        // Docks a bar that became visible; undocks one that was hidden.
+        void Utils.IDockableObject.VisibleChanged()
+        {
+            BarDockControl dockControl = DockControl;
+            if (dockControl == null) return;
+            if (Visible) MakeDocking(dockControl, true);
+            else dockControl.RemoveDockable(this, true, false);
+        }
 
         public bool IsOption(BarOptionFlags option)
         {

@@ -41,6 +41,8 @@ namespace DevExpress.XtraBars
 
         public Bar StatusBar { get; set; }
 
+        public Bar MainMenu { get; set; }
+
         // The images of large buttons.
         public ImageList LargeImages { get; set; }
 
