@@ -1,8 +1,40 @@
 // Stands in for the DevExpress control library (no registry serves it): the settings of an editor with a
-// drop-down calendar.
+// drop-down calendar: the range of dates, the formats the date is shown and edited in, and the edit mask.
+using System;
+using System.Globalization;
+using DevExpress.Utils;
+using DevExpress.XtraEditors.Mask;
 namespace DevExpress.XtraEditors.Persistent
 {
     public class PersistentDateEdit : PersistentPopupBase
     {
+        public DateTime MinValue { get; set; } = DateTime.MinValue;
+
+        public DateTime MaxValue { get; set; } = DateTime.MaxValue;
+
+        // Whether the calendar has a button that clears the date.
+        public bool ShowClear { get; set; } = true;
+
+        public FormatInfo DisplayFormat { get; } = new FormatInfo { FormatType = FormatType.DateTime, FormatString = "d" };
+
+        public FormatInfo EditFormat { get; } = new FormatInfo { FormatType = FormatType.DateTime, FormatString = "d" };
+
+        // The date format of the current culture, used when no other is set.
+        public IFormatProvider DefaultFormat
+        {
+            get { return CultureInfo.CurrentCulture.DateTimeFormat; }
+        }
+
+        public MaskProperties Mask { get; } = new MaskProperties();
+
+        // Whether the text edit style stays as set rather than following the mask.
+        public bool LockTextEditStyle { get; set; }
+
+        public event EventHandler EditValueChanged;
+
+        public void RaiseEditValueChanged(object sender)
+        {
+            EditValueChanged?.Invoke(sender, EventArgs.Empty);
+        }
     }
 }
