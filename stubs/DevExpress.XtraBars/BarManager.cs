@@ -41,6 +41,37 @@ namespace DevExpress.XtraBars
 
         public Bar StatusBar { get; set; }
 
+        public Bar MainMenu { get; set; }
+
+        // The images of large buttons.
+        public ImageList LargeImages { get; set; }
+
+        public System.Drawing.Image SubMenuBackgroundImage { get; set; }
+
+        // While the layout is read, and while the user customizes the bars.
+        public bool IsLoading { get; protected set; }
+
+        public bool IsCustomizing { get; protected set; }
+
+        // Whether menus can show the items not recently used, and the share of clicks that makes an item recent.
+        public bool CanShowNonRecentItems
+        {
+            get { return !ShowFullMenus; }
+        }
+
+        public int MostRecentItemsPercent { get; set; } = 95;
+
+        // The text of one of the bars' own items.
+        public virtual string GetString(BarString id)
+        {
+            switch (id)
+            {
+                case BarString.CustomizeButton: return "&Customize...";
+                case BarString.ResetButton: return "&Reset Toolbar";
+                default: return id.ToString();
+            }
+        }
+
         // The colours the manager sets for its bars; Color.Empty leaves the paint style's colour.
         public System.Drawing.Color BarBackColor { get; set; } = System.Drawing.Color.Empty;
 
