@@ -191,6 +191,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOSystem
         /// </summary>
         void GetDeviceLoggingData(ICoreObject connector, ICoreObject deviceInterfaceSubModule, out string projectId, out string plcMlfb, out string plcObjectId, out string deviceHeadmoduleMlfb, out string deviceHeadmoduleObjectId);
 
+        string GetProjectId(ICoreObject coreObject);
+
     }
 
 }

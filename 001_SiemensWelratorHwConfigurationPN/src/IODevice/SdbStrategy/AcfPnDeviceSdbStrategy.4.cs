@@ -25,7 +25,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies.SubslotDataCreator;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common.Transfer;
-using Siemens.Welrator.HwConfiguration.PNFunctions.Common.Utility;
+using static Siemens.Welrator.HwConfiguration.PNFunctions.Common.Utility;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Core;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.AccessPoint_core.Interpreter;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.IOCRs_core.Interpreter;

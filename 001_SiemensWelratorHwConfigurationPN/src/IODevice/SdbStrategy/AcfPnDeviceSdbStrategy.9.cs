@@ -127,12 +127,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
         /// Numbers for input and output differ between these enums: CrReference uses 1/2, DataType
         /// uses 1/0, and IoIdentifier uses 0/1. Do not mix them up when encoding.
         /// </summary>
-        private enum CrReference
-        {
-            Input = 1,
-            Output = 2,
-        }
-
+        // CrReference and DataItemTypes (same values) are declared in AcfPnDeviceSdbStrategy.8.cs.
         private enum DataType
         {
             Input = 1,
@@ -159,15 +154,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
         {
             Input = 0,
             Output = 1,
-        }
-
-        private enum DataItemTypes
-        {
-            Overall = 0,//overall data
-            DIT8 = 1,//8-Bit
-            DIT16 = 2,//16-Bit
-            DIT32 = 3,//32-Bit
-            DIT64 = 4//64-Bit
         }
 
         /// <summary>

@@ -6,7 +6,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.BenderBusiness;
-using Siemens.Welrator.HwConfiguration.PNFunctions.PNFunctions;
+using static Siemens.Welrator.HwConfiguration.PNFunctions.PNFunctions;
 using Siemens.Welrator.HwConfiguration.Itf.ObjectModel;
 using Siemens.Welrator.HwConfiguration.Itf.ValueObjects;
 using Siemens.Welrator.HwConfiguration.NetworkApiCommon.Bo;

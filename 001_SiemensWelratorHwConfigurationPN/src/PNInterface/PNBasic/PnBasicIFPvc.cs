@@ -20,6 +20,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNBasic
 	using Basics.Basics;
 	using Model;
 	using Siemens.Automation.UI.Controls;
+using Button = Siemens.Automation.UI.Controls.Button;
 	using Siemens.Automation.UI.Controls.Grid;
 	using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.MRPDomainConsistencyChecker;
 	using Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement;

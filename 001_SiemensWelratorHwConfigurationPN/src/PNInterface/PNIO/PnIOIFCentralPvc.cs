@@ -14,6 +14,7 @@ using Siemens.Automation.CommonServices;
 using Siemens.Automation.Features;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.UI.Controls;
+using Button = Siemens.Automation.UI.Controls.Button;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;

@@ -16,6 +16,7 @@ using Siemens.Automation.CommonServices;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Automation.UI.Controls;
+using Button = Siemens.Automation.UI.Controls.Button;
 using Siemens.Automation.UI.Controls.Grid.GridView;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;

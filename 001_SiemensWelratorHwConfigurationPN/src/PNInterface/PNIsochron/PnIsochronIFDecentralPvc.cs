@@ -14,6 +14,7 @@ using Siemens.Automation.Features;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Automation.UI.Controls;
+using NumericUpDown = Siemens.Automation.UI.Controls.NumericUpDown;
 using Siemens.Automation.UI.Controls.Textbox;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;

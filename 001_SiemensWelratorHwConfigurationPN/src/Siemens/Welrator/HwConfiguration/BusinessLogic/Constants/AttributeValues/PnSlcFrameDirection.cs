@@ -12,6 +12,8 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         Receive = 6,
         Send = 7,
         ToController = 8,
-        ToDevice = 9
+        ToDevice = 9,
+        FrameSourceI = IoFrameData_FrameToController,
+        FrameSourceQ = IoFrameData_FrameToDevice
     }
 }

@@ -9,6 +9,7 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         Master = 1,
         SyncDevice = 2,
         Slave = 2,
-        Undefined = 255
+        Undefined = 255,
+        NA = 255
     }
 }
