@@ -8,6 +8,6 @@ namespace Siemens.Automation.CommonServices
             ReturnCode = returnCode;
         }
 
-        public CommandReturnCodes ReturnCode { get; }
+        public CommandReturnCodes ReturnCode { get; set; }
     }
 }

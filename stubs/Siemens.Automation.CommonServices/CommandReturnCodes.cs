@@ -9,5 +9,8 @@ namespace Siemens.Automation.CommonServices
         Successful,
         Unsuccessful,
         NotSupported,
+        Success,
+        Failure,
+        Fault,
     }
 }

@@ -14,6 +14,9 @@ namespace Siemens.Automation.CommonServices
             Arguments = arguments;
         }
 
+        public MessageCellParameters(ILocationNavigator locationNavigator, object[] arguments)
+            : this(locationNavigator, string.Empty, false, arguments) { }
+
         public object Owner { get; }
         public string Text { get; }
         public bool ShowDetails { get; }

@@ -17,6 +17,11 @@ namespace Siemens.Automation.ObjectFrame.Meta
             m_Id = id;
         }
 
+        public static explicit operator int(RelationId relationId)
+        {
+            return (int)relationId.m_Id;
+        }
+
         public static bool operator ==(RelationId left, RelationId right)
         {
             return left.Equals(right);

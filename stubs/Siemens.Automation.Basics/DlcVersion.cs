@@ -1,0 +1,24 @@
+// Stands in for the host framework's Siemens.Automation.Basics.DlcVersion: the version of a DLC or an
+// object type, four parts, -1 where a part is left open.
+namespace Siemens.Automation.Basics
+{
+    public class DlcVersion
+    {
+        public DlcVersion() : this(-1, -1, -1, -1) { }
+
+        public DlcVersion(int major, int minor, int build, int revision)
+        {
+            Major = major;
+            Minor = minor;
+            Build = build;
+            Revision = revision;
+        }
+
+        public int Major { get; }
+        public int Minor { get; }
+        public int Build { get; }
+        public int Revision { get; }
+
+        public override string ToString() => $"{Major}.{Minor}.{Build}.{Revision}";
+    }
+}
