@@ -1,3 +1,4 @@
+using Siemens.Automation.Basics;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Nav;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;

@@ -1,3 +1,5 @@
+using Siemens.Automation.CommonServices;
+
 namespace Siemens.Welrator.HwConfiguration.Application.UserInterface.Basics.TopologicalDetection
 {
     using System.Collections.Generic;
