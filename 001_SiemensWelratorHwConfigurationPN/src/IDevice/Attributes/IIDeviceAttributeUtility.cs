@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Enums = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
-using Automation = Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Attributes
 {
@@ -14,13 +14,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Attributes
         /// Gets the list of all PnIoOperatingModes supported for interfacesubmodule devices.
         /// </summary>
         /// <param name="interfaceSubmodule">The interfacesubmodule.</param>
-        IList<Enums.PnIoOperatingMode> GetPnIoOperatingModesSupported(Automation.ICoreObject interfaceSubmodule);
+        IList<Enums.PnIoOperatingMode> GetPnIoOperatingModesSupported(ICoreObject interfaceSubmodule);
 
         /// <summary>
         /// Returns true if PN device system supervision is enabled or if it is a PROFINET IO Controller or device or if it is a CPU.
         /// </summary>
         /// <param name="interfaceSubmodule">The interfacesubmodule.</param>
-        bool IsPdevEnabled(Automation.ICoreObject interfaceSubmodule);
+        bool IsPdevEnabled(ICoreObject interfaceSubmodule);
 
         /// <summary>
         /// Determines whether the specified coreObject is I O device operating mode.
@@ -29,7 +29,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Attributes
         /// <returns>
         /// 	<c>true</c> if the specified coreObject is I O device operating mode; otherwise, <c>false</c>.
         /// </returns>
-        bool IsIODeviceOperatingMode(Automation.ICoreObject interfaceSubmodule);
+        bool IsIODeviceOperatingMode(ICoreObject interfaceSubmodule);
 
         /// <summary>
         /// Determines whether the specified coreObject is I device operating mode.
@@ -38,7 +38,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Attributes
         /// <returns>
         /// 	<c>true</c> if the specified coreObject is I device operating mode; otherwise, <c>false</c>.
         /// </returns>
-        bool IsIDeviceOperatingMode(Automation.ICoreObject interfaceSubmodule);
+        bool IsIDeviceOperatingMode(ICoreObject interfaceSubmodule);
 
         /// <summary>
         /// Determines whether the specified coreObject is I O controller operating mode.
@@ -47,7 +47,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Attributes
         /// <returns>
         /// 	<c>true</c> if the specified coreObject is I O controller operating mode; otherwise, <c>false</c>.
         /// </returns>
-        bool IsIOControllerOperatingMode(Automation.ICoreObject interfaceSubmodule);
+        bool IsIOControllerOperatingMode(ICoreObject interfaceSubmodule);
 
         /// <summary>
         /// Gets the SNM pconfiguration source of HeadModule.
@@ -56,7 +56,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Attributes
         /// <returns>
         /// The source of SNMP configuration from attribute values.
         /// </returns>
-        uint GetSnmpConfigurationSource(Automation.ICoreObject headModule);
+        uint GetSnmpConfigurationSource(ICoreObject headModule);
 
         /// <summary>
         /// Gets a value indicating whether this pn io interface supports the security class 1 feature.
@@ -65,7 +65,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Attributes
         /// <value>
         /// 	<c>true</c> if this instance is security class 1 supported; otherwise, <c>false</c>.
         /// </value>
-        bool IsSecurityClass1Supported(Automation.ICoreObject headModule);
+        bool IsSecurityClass1Supported(ICoreObject headModule);
 
         /// <summary>
         /// Gets a value indicating whether this pn io interface supports the security class 1 synce feature.
@@ -73,14 +73,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Attributes
         /// <value>
         /// 	<c>true</c> if this instance is security class 1 sync supported; otherwise, <c>false</c>.
         /// </value>
-        bool IsSecurityClass1SyncSupported(Automation.ICoreObject headModule);
+        bool IsSecurityClass1SyncSupported(ICoreObject headModule);
 
         /// <summary>
         /// Gets the interface number for the head module.
         /// </summary>
         /// <param name="interfaceSubmodule">The individual module.</param>
         /// <returns>The interface number.</returns>
-        int GetInterfaceNumber(Automation.ICoreObject interfaceSubmodule);
+        int GetInterfaceNumber(ICoreObject interfaceSubmodule);
 
         /// <summary>
         /// Gets a value indicating whether [is dcp synchronize settings active].
@@ -95,6 +95,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Attributes
         /// Determines whether the interface supports SNMP by checking the GSD flag InterfaceObjects.
         /// </summary>
         /// <param name="controllerModule">The controller module.</param>
-        bool IsSNMPSupported(Automation.ICoreObject controllerModule);
+        bool IsSNMPSupported(ICoreObject controllerModule);
     }
 }

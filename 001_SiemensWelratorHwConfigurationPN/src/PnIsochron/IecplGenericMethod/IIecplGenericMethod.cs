@@ -1,6 +1,7 @@
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PnIsochron.IecplGenericMethod
 {
     using Siemens.Welrator.HwConfiguration.Basics.Basics;
+    using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
     using Siemens.Welrator.HwConfiguration.Isochron;
 
     /// <summary>

@@ -2,6 +2,7 @@ namespace Siemens.Welrator.HwConfiguration.Isochron
 {
     using System.Collections.Generic;
     using Siemens.Welrator.HwConfiguration.Basics.Basics;
+    using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
     using Siemens.Welrator.HwConfiguration.CommonInterface.Isochron;
 
     /// <summary>
