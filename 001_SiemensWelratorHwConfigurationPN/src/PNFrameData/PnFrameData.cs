@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNFrameData
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using System.Linq;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PNFrameData;
 

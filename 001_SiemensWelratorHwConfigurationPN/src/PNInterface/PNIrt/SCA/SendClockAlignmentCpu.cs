@@ -10,6 +10,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt.SCA
 {
+    using Constants = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
     /// <summary>
     /// PnSendClockAlignment class for the CPU case.
     /// </summary>

@@ -15,6 +15,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.Utilities;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt.SCA
 {
+    using Constants = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
     /// <summary>
     /// PnSendClockAlignment class for the Interface case.
     /// </summary>

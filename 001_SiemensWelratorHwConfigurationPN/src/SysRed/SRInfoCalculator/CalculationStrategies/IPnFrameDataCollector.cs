@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.SRInfoCalculator.CalculationStrategies
