@@ -1,3 +1,4 @@
+using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO;
 using System;
 using Siemens.Automation.CommonServices;
 

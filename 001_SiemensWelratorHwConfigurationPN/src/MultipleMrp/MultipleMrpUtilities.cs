@@ -1,3 +1,4 @@
+using Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.PNInterface;
 using System;
 using System.Collections.Generic;
 using System.Linq;

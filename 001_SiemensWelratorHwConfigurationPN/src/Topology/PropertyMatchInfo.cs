@@ -1,3 +1,4 @@
+using Siemens.Welrator.HwConfiguration.Application.UserInterface.Basics.TopologicalDetection;
 using Siemens.Automation.Basics.DataBinding;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Topology

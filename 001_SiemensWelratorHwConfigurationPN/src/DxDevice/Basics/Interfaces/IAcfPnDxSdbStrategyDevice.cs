@@ -1,3 +1,4 @@
+using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using System.Collections.Generic;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics.Interfaces

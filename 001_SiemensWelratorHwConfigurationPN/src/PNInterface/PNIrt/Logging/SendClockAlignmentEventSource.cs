@@ -1,3 +1,4 @@
+using Siemens.Automation.ObjectFrame;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Diagnostics.Tracing;

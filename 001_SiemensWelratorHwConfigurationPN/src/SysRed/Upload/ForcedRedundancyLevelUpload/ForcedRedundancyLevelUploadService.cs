@@ -1,3 +1,4 @@
+using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using System;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.Upload.ForcedRedundancyLevelUpload

@@ -1,3 +1,4 @@
+using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice;
 using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities

@@ -1,3 +1,5 @@
+using Siemens.Welrator.HwConfiguration.PNFunctions;
+using Siemens.Welrator.HwConfiguration.PNFunctions.SystemRedundancy;
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 {
     public interface IDecentralInterfaceSystemRedundancy
