@@ -5,5 +5,75 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Acf
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public sealed class AcfAttribute : Attribute
     {
+        public AcfAttribute()
+        {
+        }
+
+        public AcfAttribute(string name)
+        {
+            Name = name;
+        }
+
+        public AcfAttribute(string name, int baseVersion, int majorVersion)
+            : this(name)
+        {
+            BaseVersion = baseVersion;
+            MajorVersion = majorVersion;
+        }
+
+        public AcfAttribute(string name, int baseVersion, int majorVersion, int minorVersion)
+            : this(name, baseVersion, majorVersion)
+        {
+            MinorVersion = minorVersion;
+        }
+
+        public AcfAttribute(string name, int baseVersion, int majorVersion, int minorVersion, int index)
+            : this(name, baseVersion, majorVersion, minorVersion)
+        {
+            Index = index;
+        }
+
+        public AcfAttribute(string name, int baseVersion, int majorVersion, int minorVersion, AcfActivators activators)
+            : this(name, baseVersion, majorVersion, minorVersion)
+        {
+            Activators = activators;
+        }
+
+        public AcfAttribute(string name, int baseVersion, AcfOptions options)
+            : this(name)
+        {
+            BaseVersion = baseVersion;
+            Options = options;
+        }
+
+        public AcfAttribute(string name, ComponentType componentType)
+            : this(name)
+        {
+            ComponentType = componentType;
+        }
+
+        /// <summary>The name the ACF is loaded and found by.</summary>
+        public string Name { get; set; }
+
+        public int BaseVersion { get; set; }
+
+        public int MajorVersion { get; set; }
+
+        public int MinorVersion { get; set; }
+
+        public int Index { get; set; }
+
+        public AcfActivators Activators { get; set; }
+
+        public AcfOptions Options { get; set; }
+
+        public ComponentType ComponentType { get; set; }
+
+        /// <summary>The name of the ACF this one must be loaded with.</summary>
+        public string TypeRequired { get; set; }
+
+        public int Version { get; set; }
+
+        public int CompatibilityVersion { get; set; }
     }
 }
