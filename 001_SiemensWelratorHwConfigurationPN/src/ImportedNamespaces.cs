@@ -115,7 +115,6 @@ namespace Siemens.Automation.UI.Controls.Grid.Internal { }
 namespace Siemens.Automation.UI.Controls.Grid.Scheme { }
 namespace Siemens.Automation.UI.Controls.GridView { }
 namespace Siemens.Automation.UI.Controls.GridView.Suitcase.Highbay { }
-namespace Siemens.Automation.UI.Controls.PortalKit { }
 namespace Siemens.Automation.UI.Controls.Sobject.Valueblock { }
 namespace Siemens.Automation.UI.Controls.Textbox { }
 namespace Siemens.Automation.UI.Controls.XDS.BasicTypes { }
@@ -398,7 +397,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.ModuleModel.IPar { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.MrpiDevice { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.NCM.PnUtilities { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.OnlineAccess.NortaVel { }
-namespace Siemens.Welrator.HwConfiguration.PNFunctions.OnlineAccess.STEP7 { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PLCProcess { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNAcfs.IO_Projecting { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.AddressMapping { }
@@ -489,4 +487,3 @@ namespace Siemens.Welrator.LinkTopModel { }
 namespace Siemens.Welrator.PN.HwConfiguration.Network.Device { }
 namespace Siemens.Welrator.PortConfiguration.Utils.PnDp.Controller { }
 namespace Siemens.Welrator.ProgrammingModel.BasicsM { }
-namespace Siemens.Welrator.S7.Connector.Model { }
