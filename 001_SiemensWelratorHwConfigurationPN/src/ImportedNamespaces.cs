@@ -1,6 +1,8 @@
 // Files of the hardware configuration (001) import these namespaces of the program and of the framework,
 // and no type they name from them is known: they are declared empty so that the imports resolve. A type
 // written into one of them (or a stand-in added in stubs/) makes its line here unneeded.
+namespace Automation.Basis.Localizer { }
+namespace LibPNExport.DlcImplementation { }
 namespace Siemens.Automation.BaseServices { }
 namespace Siemens.Automation.Basics.Actions { }
 namespace Siemens.Automation.Basics.CommonServices.Globalization { }
