@@ -867,7 +867,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
 					{
 						if (this.Ident is IGlobalAccess)
 						{
-							IWelratorStorageExtended extended = this.Ident as IWelratorStorageExtended;
+							ISimaticStorageExtended extended = this.Ident as ISimaticStorageExtended;
 							// AbsOffset is divided by 8 to get the DB number, for example 80 gives
 							// DB10. CreateAddressFromIdent uses the same rule.
 							m_Name = "DB" + (extended.AbsOffset / 8).ToString() + " ???";
@@ -1019,7 +1019,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
 		{
 			if (this.Ident is IGlobalAccess)
 			{
-				IWelratorStorageExtended extended = this.Ident as IWelratorStorageExtended;
+				ISimaticStorageExtended extended = this.Ident as ISimaticStorageExtended;
 				m_Address = "DB" + (extended.AbsOffset / 8).ToString();
 			}
 			else

@@ -185,7 +185,7 @@ namespace Siemens.Welrator.Safety.Core
                 {
                     // This is a direct cast, so any global access that is not also welrator
                     // storage throws InvalidCastException.
-                    var member = ((DOLIdent.IWelratorStorage)access).GetMember();
+                    var member = ((DOLIdent.ISimaticStorage)access).GetMember();
                     if (member?.TypeData != null)
                     {
                         // An array with a variable bound counts as NVT usage even when its element

@@ -194,7 +194,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
             return XRefBrowsableUtil.GetTagMemberBrowsable(controllerTag, new ArrayOfUInt(idPath), indexInfo);
         }
 
-        internal static IBrowsable GetMemberBrowsableFromIdent(IWelratorStorage welratorStorageIdent, ICoreObject coreBlock)
+        internal static IBrowsable GetMemberBrowsableFromIdent(ISimaticStorage welratorStorageIdent, ICoreObject coreBlock)
         {
             IMember member;
             var iecplObject = GetIECPLObject(coreBlock);

@@ -1115,7 +1115,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
             // Offsets here are in bits: the module's logical byte address is scaled by 8 to
             // compare with AbsOffset.
             int stdbyteadr = bgInfo.LogicalAdress * 8;
-            int tmpInput = (int)(((IWelratorStorageExtended)ident).AbsOffset - stdbyteadr);
+            int tmpInput = (int)(((ISimaticStorageExtended)ident).AbsOffset - stdbyteadr);
             int sumMemberInpRealBit = bgInfo.AnzChannelRealIn * 4;
             int sumBitIn = bgInfo.AnzBoolByteIn;
             int sumInpIntBit = bgInfo.AnzChannelIntIn * 2;

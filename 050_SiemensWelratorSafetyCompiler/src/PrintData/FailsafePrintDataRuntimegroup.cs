@@ -208,7 +208,7 @@ namespace Siemens.Welrator.Safety.Compiler.PrintData
                          {
                              IFBBlock fbCall = wrapper.IecplIdent as IFBBlock;
                              IFCBlock fcCall = wrapper.IecplIdent as IFCBlock;
-                             IWelratorStorage storage = wrapper.IecplIdent as IWelratorStorage;
+                             ISimaticStorage storage = wrapper.IecplIdent as ISimaticStorage;
 
                              // Interface accesses are checked first because the else-if chain
                              // takes only the first match. An ident that matches several cases is

@@ -32,7 +32,7 @@ namespace Siemens.Welrator.Safety.Compiler.PrintData
             if (ident != null)
             {
                 SymbolicName = ident.Display();
-                var opIdent = ident as IWelratorStorage;
+                var opIdent = ident as ISimaticStorage;
                 if(opIdent!=null)
                 {
                     // AbsolutName is set only for storage idents. Other idents keep an empty

@@ -269,10 +269,10 @@ namespace Siemens.Welrator.Safety.Core.DebugWriteAccess
                     return null;
                 // The operand's AbsOffset is in bits. For example, offset 83 gives byte 10 and bit
                 // 3. m_Operand must implement IWelratorStorageExtended, or this cast throws.
-                simNames[i].BitAddr = Convert.ToInt32(((IWelratorStorageExtended)m_Operand).AbsOffset % 0x8);
+                simNames[i].BitAddr = Convert.ToInt32(((ISimaticStorageExtended)m_Operand).AbsOffset % 0x8);
                 // Every name gets the operand's own byte and bit before the channel suffix is
                 // appended.
-                simNames[i].ByteAddr = Convert.ToInt32(((IWelratorStorageExtended)m_Operand).AbsOffset / 0x8);
+                simNames[i].ByteAddr = Convert.ToInt32(((ISimaticStorageExtended)m_Operand).AbsOffset / 0x8);
                 simNames[i].AppendAbsAddressToAddrSymName(channelNo);
             }
              // ReSharper disable once PossibleNullReferenceException

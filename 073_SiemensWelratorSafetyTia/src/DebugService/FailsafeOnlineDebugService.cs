@@ -338,8 +338,8 @@ namespace Siemens.Welrator.Safety.Tia.DebugService
                 if (moduleInfo.GetChannelAtAddr(
                     this.FailsafeDebugBlFactory.CreateFailsafeAddress(
                         simpleOperand.Range,
-                        (int)((IWelratorStorageExtended)simpleOperand).AbsOffset / 8,
-                        (int)((IWelratorStorageExtended)simpleOperand).AbsOffset % 8),
+                        (int)((ISimaticStorageExtended)simpleOperand).AbsOffset / 8,
+                        (int)((ISimaticStorageExtended)simpleOperand).AbsOffset % 8),
                     simpleOperand.Range == OperandRange.InPQA,
                     out FailsafeDriverChannelType chType,
                     out IFailsafeAddress _))
@@ -351,7 +351,7 @@ namespace Siemens.Welrator.Safety.Tia.DebugService
                     {
                         string msgId = "S7FDO_WARN_MODIFYING_NOT_ALLOWED";
                         string[] msgParams = new String[1];
-                        msgParams[0] = simpleOperand.Range + " " + (((IWelratorStorageExtended)(ISimpleAccess)entry.Address).AbsOffset / 8).ToString(CultureInfo.InvariantCulture) + "." + ((IWelratorStorageExtended)(ISimpleAccess)entry.Address).AbsOffset % 8;
+                        msgParams[0] = simpleOperand.Range + " " + (((ISimaticStorageExtended)(ISimpleAccess)entry.Address).AbsOffset / 8).ToString(CultureInfo.InvariantCulture) + "." + ((ISimaticStorageExtended)(ISimpleAccess)entry.Address).AbsOffset % 8;
 
                         return LogMessageCellFromMessageId(msgId, msgParams, false, "FeedbackFDebugService");
                     }
@@ -797,8 +797,8 @@ namespace Siemens.Welrator.Safety.Tia.DebugService
             {
                 var firstAdr = FailsafeKnowHowFactory.FailsafeKnowHow.CreateFailsafeAddress(
                     ((ISimpleAccess)address).Range,
-                    (int)((IWelratorStorageExtended)(ISimpleAccess)address).AbsOffset / 8,
-                    (int)((IWelratorStorageExtended)(ISimpleAccess)address).AbsOffset % 8,
+                    (int)((ISimaticStorageExtended)(ISimpleAccess)address).AbsOffset / 8,
+                    (int)((ISimaticStorageExtended)(ISimpleAccess)address).AbsOffset % 8,
                     (ICoreObject)null);
 
                 // A module with no Bool channels in this direction still accepts a Bool when its

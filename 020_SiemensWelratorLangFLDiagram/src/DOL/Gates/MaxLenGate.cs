@@ -93,7 +93,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates {
             // The cast assumes any non-constant InIdent is an IWelratorStorageExtended; other
             // idents fail with a null reference here.
             var isTypeSafe = con.Net.Dependency.PlusExpandUtilities.IsTypeSafe(
-                (InIdent as IWelratorStorageExtended).AccessedArea);
+                (InIdent as ISimaticStorageExtended).AccessedArea);
 
             var directIdent = CompilerTempIdentProvider.IdentManager.
                 IdentFactory.CreateNativeIndirect(

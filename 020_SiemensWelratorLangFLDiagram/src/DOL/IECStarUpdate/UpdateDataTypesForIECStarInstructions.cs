@@ -190,7 +190,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IECStarUpdate
 
       // The ident is fetched again and cast to IWelratorStorage. A storage that is neither an
       // interface nor a global access leaves res at true.
-      var interfaceDataType = IdentManager.Get(instanceToUpdateInfo.InstanceIdentRefId) as IWelratorStorage;
+      var interfaceDataType = IdentManager.Get(instanceToUpdateInfo.InstanceIdentRefId) as ISimaticStorage;
 
       if (interfaceDataType is IInterfaceAccess || interfaceDataType is IGlobalAccess)
       {
@@ -718,7 +718,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IECStarUpdate
           {
             // we have a multi instance operand etc. within the interface and need the type name of structure type/SDT
             IInterfaceAccess multiInstance = instanceIdent as IInterfaceAccess;
-            var member = ((IWelratorStorage)multiInstance)?.GetMember();
+            var member = ((ISimaticStorage)multiInstance)?.GetMember();
             operandSDTName = member?.TypeName;
             
             if (!string.IsNullOrWhiteSpace(operandSDTName))

@@ -91,13 +91,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 
         private static bool IsTOAccess(IIdent src, IIdent dest)
         {
-            var accessSrc = src as IWelratorStorageExtended;
+            var accessSrc = src as ISimaticStorageExtended;
             // True when either side accesses the TO area; the source is checked first.
             if (accessSrc != null && accessSrc.AccessedArea == ParameterArea.TO)
             {
                 return true;
             }
-            var accessDest = dest as IWelratorStorageExtended;
+            var accessDest = dest as ISimaticStorageExtended;
             return accessDest != null && accessDest.AccessedArea == ParameterArea.TO;
         }
 
@@ -123,9 +123,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
             ParameterArea ret = ParameterArea.Classic;
             // Operands without extended storage report the Classic area and a rid of 0.
             rid = 0;
-            if (operand is IWelratorStorageExtended)
+            if (operand is ISimaticStorageExtended)
             {
-                var storageExt = operand as IWelratorStorageExtended;
+                var storageExt = operand as ISimaticStorageExtended;
                 int ridAsInt = (int)storageExt.Type.Rid;
                 ret = storageExt.AccessedArea;
                 rid = (uint)ridAsInt;
@@ -133,7 +133,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
             return ret;
         }
 
-        private static IIdent GetParentIdent(IWelratorStorage complexAccess, IFLDNet net)
+        private static IIdent GetParentIdent(ISimaticStorage complexAccess, IFLDNet net)
         {
             return net.Dependency.IdentFactoryExtensions.GetTempParentIdent(complexAccess);
         }

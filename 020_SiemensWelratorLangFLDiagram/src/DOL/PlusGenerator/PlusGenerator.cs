@@ -230,7 +230,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
             // The bound check runs only for a storage operand with a constant index; for example
             // bounds 1..10 with index 12 give 12 + 1 = 13 > 10 and throw. Dynamic indices are not
             // checked here.
-            if (d is IWelratorStorage && e is IConstant)
+            if (d is ISimaticStorage && e is IConstant)
             {
                 int lowIndex;
                 int highIndex;

@@ -52,15 +52,15 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
             var varToGetCharFrom = inOperandReference.Operand;
             // For a string element like var1[x], the read must use the parent string var1 instead
             // of the element itself.
-            if ((varToGetCharFrom is IWelratorStorage) && (varToGetCharFrom as IWelratorStorage).IsStringChar)
+            if ((varToGetCharFrom is ISimaticStorage) && (varToGetCharFrom as ISimaticStorage).IsStringChar)
             {
                 //变量是string[x]，获取var1的parent var1
-                varToGetCharFrom = con.Net.Dependency.IdentFactoryExtensions.GetTempParentIdent(varToGetCharFrom as IWelratorStorage);
+                varToGetCharFrom = con.Net.Dependency.IdentFactoryExtensions.GetTempParentIdent(varToGetCharFrom as ISimaticStorage);
             }
 
             // The position comes from the original element operand, not from the parent found
             // above.
-            var inOperandPos = PlusGenerator.GetStringCharPos(inOperandReference.Operand as IWelratorStorage, con.Net);
+            var inOperandPos = PlusGenerator.GetStringCharPos(inOperandReference.Operand as ISimaticStorage, con.Net);
             // The position slot is Int only when the result type is DInt; every other result type
             // gets DInt.
             TypeClass posTypeClass = (Type == TypeClass.DInt) ? TypeClass.Int : TypeClass.DInt;

@@ -90,7 +90,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
                 {
                     m_InterfaceAccessNamePathDictionary.Add(identAdministrationItem);
                 }
-                else if (identAdministrationItem.IdentType == typeof(IWelratorStorage))
+                else if (identAdministrationItem.IdentType == typeof(ISimaticStorage))
                 {
                     m_WelratorStorageNamePathDictionary.Add(identAdministrationItem);
                 }
@@ -239,7 +239,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
                 {
                     m_InterfaceAccessNamePathDictionary.Remove(item);
                 }
-                else if (item.IdentType == typeof(IWelratorStorage))
+                else if (item.IdentType == typeof(ISimaticStorage))
                 {
                     m_WelratorStorageNamePathDictionary.Remove(item);
                 }

@@ -72,11 +72,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
             return items.Select(item =>  ((IIdentAdministrationItemPrivate)item).Ident).Cast<IInterfaceAccess>().ToList();
         }
 
-        public IList<IWelratorStorage> GetPersistentWelratorStorages(string key, IdentTreeAccessMode mode)
+        public IList<ISimaticStorage> GetPersistentWelratorStorages(string key, IdentTreeAccessMode mode)
         {
             var keyList = new List<string> { key };
             var items = m_PersIdentAdministration.GetWelratorStorageItemsByPath(keyList, mode);
-            return items.Select(item => ((IIdentAdministrationItemPrivate)item).Ident).Cast<IWelratorStorage>().ToList();
+            return items.Select(item => ((IIdentAdministrationItemPrivate)item).Ident).Cast<ISimaticStorage>().ToList();
         }
 
         public void Add(IIdent ident)

@@ -482,7 +482,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
 			// temporary key already serves as the persistent key.
 			if (tempIdent is ISimaticStorage && ((ISimaticStorage)tempIdent).HasIndex != HasIndex.NotUsed)
 			{
-				ISimaticStoragePrivate tempSimTagAcc = (ISimaticStoragePrivate)tempIdent;
+				IWelratorStoragePrivate tempSimTagAcc = (IWelratorStoragePrivate)tempIdent;
 				//transform the access objects from temporary idents to persistent ones
 				IAccessObject[] oldPersAccObjs = tempSimTagAcc.AccessObjects;
 				// The temporary ident is changed for a moment so that its own key builder produces

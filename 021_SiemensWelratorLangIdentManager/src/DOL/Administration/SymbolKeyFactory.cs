@@ -82,7 +82,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
 
                 case IdentBusinessLogics.DataTypeAccess:
                     {
-                        var si = (ISimaticStoragePrivate)ident;
+                        var si = (IWelratorStoragePrivate)ident;
 
                         if (si.AccessObjects == null || si.AccessObjects.Length == 0)
                         {
@@ -101,7 +101,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
                 case IdentBusinessLogics.GlobalAccess:
                     // Only missing access objects are checked here. An empty array goes on to
                     // CreateFromSimaticStorageIdent, which then returns null.
-                    return ((ISimaticStoragePrivate)ident).AccessObjects == null
+                    return ((IWelratorStoragePrivate)ident).AccessObjects == null
                         ? null
                         : CreateFromSimaticStorageIdent((SimaticStorage)ident);
 
@@ -120,7 +120,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
                 case IdentBusinessLogics.InterfaceAccess:
                 case IdentBusinessLogics.MultInstAccess:
                     {
-                        var si = (ISimaticStoragePrivate)ident;
+                        var si = (IWelratorStoragePrivate)ident;
 
                         // Null is returned only when the access objects are missing and the
                         // section is StNo. In every other case the storage helper decides.
@@ -158,7 +158,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
 
                 case IdentBusinessLogics.StructuredTagAccess:
                     {
-                        var sti = (ISimaticStoragePrivate)ident;
+                        var sti = (IWelratorStoragePrivate)ident;
 
                         return sti.AccessObjects == null || sti.AccessObjects.Length == 0
                             ? null

@@ -10,7 +10,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
-using IWelratorStorage = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IWelratorStorage;
+using ISimaticStorage = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimaticStorage;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
 {
@@ -50,7 +50,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
 
         public bool Check(bool logErrors = true)
         {
-            IDictionary<IWelratorStorage, ParameterArea> result = CheckInternal(logErrors);
+            IDictionary<ISimaticStorage, ParameterArea> result = CheckInternal(logErrors);
 
             // The check passes only when no global or interface access has a wrong accessed area.
             return result.Count == 0;
@@ -60,9 +60,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
         /// Maps each access whose accessed area is wrong to the area it should hold; an empty map
         /// means nothing to repair.
         /// </summary>
-        private IDictionary<IWelratorStorage, ParameterArea> CheckInternal(bool logErrors)
+        private IDictionary<ISimaticStorage, ParameterArea> CheckInternal(bool logErrors)
         {
-            var identsWithWrongAccessedArea = new PEDictionary<IWelratorStorage, ParameterArea>();
+            var identsWithWrongAccessedArea = new PEDictionary<ISimaticStorage, ParameterArea>();
 
             // global accesses
 
@@ -96,7 +96,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
                 {
                     // The cast to WelratorStorage assumes every collected access derives from it;
                     // an access that does not would throw here.
-                    m_ConsistencyLogger.LogCheckError_AccessedArea(errorEntry.Key.RefId, errorEntry.Key.GetType().Name, ((WelratorStorage)errorEntry.Key).AccessedArea.ToString(), errorEntry.Value.ToString());
+                    m_ConsistencyLogger.LogCheckError_AccessedArea(errorEntry.Key.RefId, errorEntry.Key.GetType().Name, ((SimaticStorage)errorEntry.Key).AccessedArea.ToString(), errorEntry.Value.ToString());
                 }
             }
 
@@ -107,7 +107,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
         {
             // The check runs again without logging, so the repair acts on the current state rather
             // than on an earlier check's result.
-            IDictionary<IWelratorStorage, ParameterArea> identsWithWrongAccessedArea = CheckInternal(false);
+            IDictionary<ISimaticStorage, ParameterArea> identsWithWrongAccessedArea = CheckInternal(false);
             if (identsWithWrongAccessedArea.Count == 0)
             {
                 return true;
@@ -119,7 +119,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
             {
                 foreach (var wrongIdent in identsWithWrongAccessedArea)
                 {
-                    var identToRepair = (WelratorStorage) wrongIdent.Key;
+                    var identToRepair = (SimaticStorage) wrongIdent.Key;
 
                     // The old area is read before it is overwritten so that the log can report
                     // both the new and the previous value.
@@ -214,7 +214,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
                    (accessObjects == null || !accessObjects.Any()); // All absolute addresses
         }
 
-        private bool IdentCanBeChecked(IWelratorStorage welratorStorage) // Checks if the AccessedArea of that IWelratorStorage was not set or wrongly by a run BEFORE the Fix for PCRO8-12438: IWelratorStorage.AccessedArea Should Not Be Set By CSI AnyVarReader Run
+        private bool IdentCanBeChecked(ISimaticStorage welratorStorage) // Checks if the AccessedArea of that IWelratorStorage was not set or wrongly by a run BEFORE the Fix for PCRO8-12438: IWelratorStorage.AccessedArea Should Not Be Set By CSI AnyVarReader Run
         {
             // Idents listed in m_CheckResult are excluded from the global check and from the
             // member-based interface check.

@@ -264,7 +264,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
 			var memberByName = ((InterfaceAccess) interfaceAccess).GetMemberByName();
 			if (memberByName != null)
 			{
-				((WelratorStorage) interfaceAccess).IdPath = memberByName.MemberID.IdPath.ToArray();
+				((SimaticStorage) interfaceAccess).IdPath = memberByName.MemberID.IdPath.ToArray();
 				m_ConsistencyLogger.LogRepairSuccess_InterfaceAccessOfTypeLibraryWithWrongIdPath(interfaceAccess.RefId, GetIdPathString(interfaceAccess.IdPath), interfaceAccess.Display());
 				return true;
 			}

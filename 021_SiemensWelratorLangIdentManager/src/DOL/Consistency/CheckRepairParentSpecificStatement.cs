@@ -41,7 +41,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
         /// Rebuilt on every Check call, so Repair only sees the idents found by its own preceding
         /// Check.
         /// </summary>
-        private IDictionary<IWelratorStorage, ParentSpecificStatement> m_WelratorStoragesToRepair;
+        private IDictionary<ISimaticStorage, ParentSpecificStatement> m_WelratorStoragesToRepair;
 
         // constructors
 
@@ -63,27 +63,27 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
         {
             // A fresh dictionary per run; Add would throw on a storage already present, so each
             // ident must be reached by only one of the loops below.
-            m_WelratorStoragesToRepair = new PEDictionary<IWelratorStorage, ParentSpecificStatement>();
+            m_WelratorStoragesToRepair = new PEDictionary<ISimaticStorage, ParentSpecificStatement>();
             bool identsAreConsistent = true;
 
             // The &= accumulation visits every ident even after a mismatch, so the repair list is
             // complete rather than stopping at the first error.
-            foreach (WelratorStorage access in ((IIdentManagerExternal)m_IdentManager).GetIdentsByType(typeof(IDataTypeAccess)))
+            foreach (SimaticStorage access in ((IIdentManagerExternal)m_IdentManager).GetIdentsByType(typeof(IDataTypeAccess)))
             {
                 identsAreConsistent &= CheckForMemberRelatedAccess(access);
             }
 
-            foreach (WelratorStorage access in ((IIdentManagerExternal)m_IdentManager).GetIdentsByType(typeof(IGlobalAccess)))
+            foreach (SimaticStorage access in ((IIdentManagerExternal)m_IdentManager).GetIdentsByType(typeof(IGlobalAccess)))
             {
                 identsAreConsistent &= CheckForMemberRelatedAccess(access);
             }
 
-            foreach (WelratorStorage access in ((IIdentManagerExternal)m_IdentManager).GetIdentsByType(typeof(IInterfaceAccess)))
+            foreach (SimaticStorage access in ((IIdentManagerExternal)m_IdentManager).GetIdentsByType(typeof(IInterfaceAccess)))
             {
                 identsAreConsistent &= CheckForMemberRelatedAccess(access);
             }
 
-            foreach (WelratorStorage access in ((IIdentManagerExternal)m_IdentManager).GetIdentsByType(typeof(IStructuredTagAccess)))
+            foreach (SimaticStorage access in ((IIdentManagerExternal)m_IdentManager).GetIdentsByType(typeof(IStructuredTagAccess)))
             {
                 identsAreConsistent &= CheckForMemberRelatedAccess(access);
             }
@@ -99,7 +99,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
             // currently stored and the expected one.
             if (logErrors)
             {
-                foreach(KeyValuePair<IWelratorStorage, ParentSpecificStatement> welratorStorage in m_WelratorStoragesToRepair)
+                foreach(KeyValuePair<ISimaticStorage, ParentSpecificStatement> welratorStorage in m_WelratorStoragesToRepair)
                 {
                     int refId = ((IIdent)welratorStorage.Key).RefId;
                     string identCategory = welratorStorage.Key.GetType().Name;
@@ -117,7 +117,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
         /// Idents that cannot be checked or whose member no longer resolves count as consistent and
         /// are never queued for repair.
         /// </summary>
-        private bool CheckForMemberRelatedAccess(WelratorStorage welratorStorage)
+        private bool CheckForMemberRelatedAccess(SimaticStorage welratorStorage)
         {
             if (!CanIdentBeChecked(welratorStorage))
             {
@@ -354,7 +354,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
         /// <summary>
         /// RefIds absent from the check result are always checked.
         /// </summary>
-        bool CanIdentBeChecked(WelratorStorage welratorStorage)
+        bool CanIdentBeChecked(SimaticStorage welratorStorage)
         {
             if (!m_CheckResult.ContainsKey(welratorStorage.RefId))
             {
@@ -369,7 +369,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
         /// <summary>
         /// Throws if the same storage is queued twice in one run.
         /// </summary>
-        void AddIdentToRepairList(WelratorStorage welratorStorage, ParentSpecificStatement newValue)
+        void AddIdentToRepairList(SimaticStorage welratorStorage, ParentSpecificStatement newValue)
         {
             m_WelratorStoragesToRepair.Add(welratorStorage, newValue);
         }
@@ -405,9 +405,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
             // All corrections are applied inside one transaction.
             using (((IIdentManagerExternal)m_IdentManager).OpenTransaction())
             {
-                foreach (KeyValuePair<IWelratorStorage, ParentSpecificStatement> pair in m_WelratorStoragesToRepair)
+                foreach (KeyValuePair<ISimaticStorage, ParentSpecificStatement> pair in m_WelratorStoragesToRepair)
                 {
-                    WelratorStorage welratorStorage = (WelratorStorage)pair.Key;
+                    SimaticStorage welratorStorage = (SimaticStorage)pair.Key;
 
                     int refId = welratorStorage.RefId;
                     string identCategory = welratorStorage.GetType().Name;

@@ -58,7 +58,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
         /// </summary>
         private bool IdentContainsWrongRid(IGlobalAccess globalAccessIdent, IMember member)
         {
-            return (((IWelratorStorage)globalAccessIdent).AccessModifier == IEC_Modifier.NONE) &&
+            return (((ISimaticStorage)globalAccessIdent).AccessModifier == IEC_Modifier.NONE) &&
                    ((TypeDataUtilities.OperandSoftwareType(member.TypeData).Rid) !=
                     (((IOperand)globalAccessIdent).Type.Rid));
         }
@@ -67,7 +67,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
         {
             // Idents that are not WelratorStorage are left untouched, yet Repair still logs
             // nothing for them and returns true.
-            WelratorStorage welratorStorage =  globalAccessIdent as WelratorStorage;
+            SimaticStorage welratorStorage =  globalAccessIdent as SimaticStorage;
             if (welratorStorage != null) 
             {
                 welratorStorage.Type = TypeDataUtilities.OperandSoftwareType(member.TypeData);
@@ -76,7 +76,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
 
         private void LogError(IGlobalAccess globalAccessIdent, IMember member)
         {
-            WelratorStorage welratorStorage = globalAccessIdent as WelratorStorage;
+            SimaticStorage welratorStorage = globalAccessIdent as SimaticStorage;
             if (welratorStorage != null)
             {
                 m_ConsistencyLogger.LogCheckError_WelratorStorageRid(welratorStorage.RefId,
@@ -87,7 +87,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
 
         private void LogRepair(IGlobalAccess globalAccessIdent, IMember member)
         {
-            WelratorStorage welratorStorage = globalAccessIdent as WelratorStorage;
+            SimaticStorage welratorStorage = globalAccessIdent as SimaticStorage;
             if (welratorStorage != null)
             {
                 m_ConsistencyLogger.LogRepairSuccess_WelratorStorageRid(welratorStorage.RefId,

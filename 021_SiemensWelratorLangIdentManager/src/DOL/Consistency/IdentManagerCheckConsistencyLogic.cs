@@ -1135,7 +1135,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
         /// <param name="repair">Repairs errors found</param>
         /// <returns><c>true</c> if the ByteBool data of a container current member read at hardware compare time from the state internal database are consistent, otherwise <c>false</c></returns>
         private bool CheckAndRepairByteBoolData(
-            WelratorStorage welratorStorage,
+            SimaticStorage welratorStorage,
             IMember member,
             bool repair)
         {

@@ -124,8 +124,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
             var trees = new List<IdentTreeForAccessKindUpdate>();
             using (m_IdentManager.Register(IdentManagerRegisterMode.ReadOnlyUnlocked))
             {
-                foreach (IWelratorStorage welratorStorage in m_IdentManager.GetIdentsByType(typeof(IWelratorStorage))
-                                                                         .Cast<IWelratorStorage>())
+                foreach (ISimaticStorage welratorStorage in m_IdentManager.GetIdentsByType(typeof(ISimaticStorage))
+                                                                         .Cast<ISimaticStorage>())
                 {
                     trees.Add(SingleIdent(welratorStorage));
                 }
@@ -150,9 +150,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
         {
             IList<IdentTreeForAccessKindUpdate> indexIdentTrees = null;
             IList<IdentTreeForAccessKindUpdate> typeOperandTrees = null;
-            if (ident is IWelratorStorage)
+            if (ident is ISimaticStorage)
             {
-                var welratorStorage = (IWelratorStorage)ident;
+                var welratorStorage = (ISimaticStorage)ident;
                 // When BaseAccessObjects is null, indexIdentTrees stays null rather than becoming
                 // an empty list.
                 IEnumerable<int> refIdIndices = welratorStorage.BaseAccessObjects?.SelectMany(bao => bao.RefIdIndices);

@@ -214,9 +214,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
             i.XmlExportImport.GetXmlForIdent(m_Writer, ident.InstanceRefID, -1);
             m_Writer.WriteEndElement();
         }
-        public override void Visit_WelratorStorage(IWelratorStorage ident2)
+        public override void Visit_WelratorStorage(ISimaticStorage ident2)
         {
-            WelratorStorage ident = (WelratorStorage)ident2;
+            SimaticStorage ident = (SimaticStorage)ident2;
             m_Writer.WriteStartElement("WelratorStorage");
             m_Writer.WriteAttributeString("AccessModifier", ident.AccessModifier.ToString());
             WriteXmlAccessObjects(ident.AccessObjects, ident);

@@ -32,7 +32,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
         MigrationInstruction = 13,
         Alarm = 14,
         Address = 15,
-        WelratorStorage = 16,
+        SimaticStorage = 16,
         SimpleAccess = 17,
         GlobalAccess = 18,
         InterfaceAccess = 19,

@@ -413,7 +413,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 
 				case "WelratorStorage":
 					accessData.Item = ReadWelratorStorageData(reader);
-					accessData.ItemBL = IdentXmlTypes.WelratorStorage;
+					accessData.ItemBL = IdentXmlTypes.SimaticStorage;
 					break;
 
 				case "MultiInstanceAccess":

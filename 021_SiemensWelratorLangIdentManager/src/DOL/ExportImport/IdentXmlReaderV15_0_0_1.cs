@@ -439,7 +439,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 
                 case "WelratorStorage":
                     accessData.Item = this.ReadWelratorStorageData(reader);
-                    accessData.ItemBL = IdentXmlTypes.WelratorStorage;
+                    accessData.ItemBL = IdentXmlTypes.SimaticStorage;
                     break;
 
                 case "MultiInstanceAccess":

@@ -39,19 +39,19 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 
         internal TempAddressData AddressData => (TempAddressData)ConstantData;
 
-        public IWelratorStorageExtended GetWelratorStorage()
+        public ISimaticStorageExtended GetWelratorStorage()
         {
             // A RefId of 0 stands for a NULL pointer, and null is returned without any lookup.
-            return WelratorStorageRefID == 0 ? null : BaseIdentManagerPrivate.Get(WelratorStorageRefID) as IWelratorStorageExtended;
+            return WelratorStorageRefID == 0 ? null : BaseIdentManagerPrivate.Get(WelratorStorageRefID) as ISimaticStorageExtended;
         }
 
         public OperandScope GetScopeOfPointerDestination()
         {
-            IWelratorStorage welratorStorage = GetWelratorStorage();
+            ISimaticStorage welratorStorage = GetWelratorStorage();
             return welratorStorage?.Scope ?? OperandScope.None;
         }
 
-        internal bool UpdateOffsets(IWelratorStorageExtended welratorStorage)
+        internal bool UpdateOffsets(ISimaticStorageExtended welratorStorage)
         {
             IInitInfo value = IdentManagerInternalHelper.GetAddressConstantValue(welratorStorage, ExtractionInterface);
             // The value, the format and the format flags are all compared. A change in any one of
@@ -69,7 +69,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         /// This makes the same comparison as UpdateOffsets but leaves ConstantValue untouched. The
         /// consistency check uses it, so that checking does not modify the constant.
         /// </summary>
-        private bool OffsetUpdateNeeded(IWelratorStorageExtended welratorStorage)
+        private bool OffsetUpdateNeeded(ISimaticStorageExtended welratorStorage)
         {
             IInitInfo value = IdentManagerInternalHelper.GetAddressConstantValue(welratorStorage, ExtractionInterface);
             if (value.Value64 != ConstantValue.Value64 || value.ConstantFormat != ConstantValue.ConstantFormat || value.ConstantFormatFlags != ConstantValue.ConstantFormatFlags)
@@ -94,7 +94,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 return;
             }
 
-            WelratorStorage welratorStorage = ident as WelratorStorage;
+            SimaticStorage welratorStorage = ident as SimaticStorage;
             if (welratorStorage != null)
             {
                 IdentModifiedState = welratorStorage.IdentModifiedState;
@@ -112,7 +112,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 
             if (checkDeep)
             {
-                IWelratorStorageExtended welratorStorage = ident as IWelratorStorageExtended;
+                ISimaticStorageExtended welratorStorage = ident as ISimaticStorageExtended;
                 // A recomputed offset that differs from the stored value is reported only as a
                 // warning here. Storages that carry modification flags are not warned about.
                 if (!ident.IdentModifiedState.HasAnyFlag() && OffsetUpdateNeeded(welratorStorage))
@@ -304,7 +304,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         {
             EnsureNotInReadOnlyMode();
 
-            IWelratorStorage welratorStorage = BaseIdentManagerPrivate.Get(WelratorStorageRefID) as IWelratorStorage;
+            ISimaticStorage welratorStorage = BaseIdentManagerPrivate.Get(WelratorStorageRefID) as ISimaticStorage;
 
             return welratorStorage != null ? welratorStorage.DefinitionComment : String.Empty;
         }
@@ -337,7 +337,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         {
             // ANY pointers keep their parsed value. Other addresses recompute it from the current
             // storage, so that the offsets are up to date.
-            return Type.TypeClass == TypeClass.Any ? base.ReparseValue() : IdentManagerInternalHelper.GetAddressConstantValue(BaseIdentManagerPrivate.Get(WelratorStorageRefID) as IWelratorStorageExtended, ExtractionInterface);
+            return Type.TypeClass == TypeClass.Any ? base.ReparseValue() : IdentManagerInternalHelper.GetAddressConstantValue(BaseIdentManagerPrivate.Get(WelratorStorageRefID) as ISimaticStorageExtended, ExtractionInterface);
         }
 
         /// <summary>
@@ -422,17 +422,17 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 
             if (welratorStorage.IsValid())
             {
-                var iStorage = welratorStorage as WelratorStorage;
+                var iStorage = welratorStorage as SimaticStorage;
                 // Storages without the extended interface cannot supply an offset, so the Address
                 // is treated as unreachable.
-                if (iStorage == null || !(iStorage is IWelratorStorageExtended))
+                if (iStorage == null || !(iStorage is ISimaticStorageExtended))
                 {
                     TempIdentState = IdentStates.Unreachable;
                     return;
                 }
 
                 TempIdentState = CheckWelratorStorageType(iStorage);
-                if (UpdateOffsets(iStorage as IWelratorStorageExtended))
+                if (UpdateOffsets(iStorage as ISimaticStorageExtended))
                 {
                     ChangeTypes |= IdentChangeTypes.RefIdFromUpdateOffset;
                 }
@@ -500,7 +500,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             IdentStates newState;
             if (welratorStorage.IsValid())
             {
-                IWelratorStorageExtended extendedStorage = welratorStorage as IWelratorStorageExtended;
+                ISimaticStorageExtended extendedStorage = welratorStorage as ISimaticStorageExtended;
                 if (extendedStorage == null)
                 {
                     newState = IdentStates.Unreachable;
@@ -554,14 +554,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             }
             else
             {
-                WelratorStorage welratorStorage = ident as WelratorStorage;
+                SimaticStorage welratorStorage = ident as SimaticStorage;
                 identState = welratorStorage == null ? IdentStates.Unreachable : CheckWelratorStorageType(welratorStorage);
             }
 
             return identState;
         }
 
-        private static IdentStates CheckWelratorStorageType(IWelratorStorage welratorStorage)
+        private static IdentStates CheckWelratorStorageType(ISimaticStorage welratorStorage)
         {
             bool isValidType = false;
 

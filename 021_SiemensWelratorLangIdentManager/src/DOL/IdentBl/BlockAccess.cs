@@ -28,7 +28,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Resources;
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 {
     internal abstract class BlockAccess : 
-        WelratorStorage, 
+        SimaticStorage, 
         Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident.IBlockAccess,
         IBlockAccessImpl
     {
@@ -462,7 +462,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 
         protected override object GetTempData()
         {
-            return new TempBlockAccessData( BlockIdentRefID, base.GetTempData() as TempWelratorStorageData );
+            return new TempBlockAccessData( BlockIdentRefID, base.GetTempData() as TempSimaticStorageData );
         }
 
         internal override void UpdateInternalReferencesToThisIdent(int oldRefId, int newRefId)

@@ -21,11 +21,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
       get { return this.CurrentIdent as SimaticStorage; }
     }
 
-    Interfaces.ISimaticStoragePrivate SimaticStorageIdent
+    Interfaces.IWelratorStoragePrivate SimaticStorageIdent
     {
       get
       {
-        return this.CurrentIdent as Interfaces.ISimaticStoragePrivate;
+        return this.CurrentIdent as Interfaces.IWelratorStoragePrivate;
       }
     }
 

@@ -93,7 +93,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
       return ((Workflow.IdentManager)BaseIdentManagerPrivate).FindDataTypeAccess(structurePath, false, AccessModifier);
     }
 
-    protected override ISimaticStorageInternal ToTemp()
+    protected override IWelratorStorageInternal ToTemp()
     {
       DataTypeAccess at = new DataTypeAccess(GetTempData() as TempBlockAccessData);
       // The temporary copy does not get the ident manager from its data, so it is set here.

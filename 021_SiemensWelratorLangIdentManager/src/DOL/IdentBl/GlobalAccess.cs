@@ -430,7 +430,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl {
     #endregion
 
     #region Private
-    protected override ISimaticStorageInternal ToTemp() {
+    protected override IWelratorStorageInternal ToTemp() {
       var tempIdent = new GlobalAccess(GetTempData() as TempBlockAccessData);
       tempIdent.SetIdentManager(BaseIdentManagerPrivate);
       return tempIdent;

@@ -29,7 +29,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         /// call, and those without a configuration argument use a fresh default
         /// IdentStringConfiguration.
         /// </summary>
-        public string GetDisplayStringForComplexIdent(IWelratorStorage ident, OperandScope scope, AccessModifier modifier)
+        public string GetDisplayStringForComplexIdent(ISimaticStorage ident, OperandScope scope, AccessModifier modifier)
         {
             var displayString = LexicalIdentString.GetComplexLexicalIdent(ident, scope, modifier, m_MnemonicConstantsProvider.GetMnemonicConstants(),
                 new IdentStringConfiguration(), m_DisplayStringStrategy);
@@ -37,7 +37,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             return displayString;
         }
 
-        public string GetDisplayStringForComplexIdent(IWelratorStorage ident, IMnemonicConstants mnemonic, OperandScope scope, AccessModifier modifier)
+        public string GetDisplayStringForComplexIdent(ISimaticStorage ident, IMnemonicConstants mnemonic, OperandScope scope, AccessModifier modifier)
         {
             var displayString = LexicalIdentString.GetComplexLexicalIdent(ident, scope, modifier, mnemonic, new IdentStringConfiguration(), m_DisplayStringStrategy);
 

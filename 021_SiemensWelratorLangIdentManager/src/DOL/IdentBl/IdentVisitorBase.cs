@@ -81,7 +81,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         {
         }
 
-        public virtual void Visit_SimaticStorage(ISimaticStorage ident)
+        public virtual void Visit_WelratorStorage(ISimaticStorage ident)
         {
         }
 

@@ -180,7 +180,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
     }
 
     [DebuggerDisplay("[IndirectDBAccess] {Name}  refId={RefId}  state={IdentState}")]
-    internal sealed class IndirectDBAccess : WelratorStorage, IIndirectDBAccess
+    internal sealed class IndirectDBAccess : SimaticStorage, IIndirectDBAccess
     {
         #region Constructors
 
@@ -342,7 +342,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 
         #endregion
 
-        #region IWelratorStorage Members
+        #region ISimaticStorage Members
 
         public override string GetDisplay(IdentDisplayStringStrategies strategy)
         {
@@ -504,7 +504,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 
          protected override object GetTempData()
         {
-            return new TempIndirectDBAccessData(InterfaceAcesssRefId, base.GetTempData() as TempWelratorStorageData);
+            return new TempIndirectDBAccessData(InterfaceAcesssRefId, base.GetTempData() as TempSimaticStorageData);
         }
 
         internal override void UndoTriggeredByEventInternal(IIdent ident, IIdentEventDispatcher refEventDispatcher, IIdentEventDispatcher myEventDispatcher)
@@ -518,7 +518,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 
             // Exact type compare: subclasses of WelratorStorage or InterfaceAccess do not trigger
             // an undo notification here.
-            if (refType == typeof(WelratorStorage) || refType == typeof(InterfaceAccess))
+            if (refType == typeof(SimaticStorage) || refType == typeof(InterfaceAccess))
             {
                 if (refEventDispatcher.ChangedIdents.ContainsKey(ident))
                 {

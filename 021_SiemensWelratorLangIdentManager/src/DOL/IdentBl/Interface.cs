@@ -324,7 +324,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         /// Builds a fresh instance from a snapshot of the current data and hands it the same ident
         /// manager.
         /// </summary>
-        protected override ISimaticStorageInternal ToTemp () {
+        protected override IWelratorStorageInternal ToTemp () {
             var create = new MultInstAccess (GetTempData () as TempMultInstAccessData);
             create.SetIdentManager (BaseIdentManagerPrivate);
             return create;

@@ -47,7 +47,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
     /// by offset and size alone.
     /// </summary>
     [DebuggerDisplay("[InterfaceAccess] {Name}  refId={RefId}  state={IdentState}")]
-    internal class InterfaceAccess : WelratorStorage, IInterfaceAccessPrivate
+    internal class InterfaceAccess : SimaticStorage, IInterfaceAccessPrivate
     {
         /// <summary>
         /// Result of the last absolute lookup made in CheckInternal. AdaptInternal reuses it when
@@ -1264,7 +1264,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                                                                                                                   OperandScope.AUTOMATION,
                                                                                                                   AccessModifier,
                                                                                                                   SimpleAccessModifier.NONE,
-                                                                                                                  true) as WelratorStorage;
+                                                                                                                  true) as SimaticStorage;
                         if (newIdent != null)
                         {
                             ExternalXRefLocationManager.AddLocation(newIdent, location);
@@ -1292,7 +1292,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 
         protected override object GetTempData()
         {
-            return new Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.TempInterfaceAccessData(RelOffset, ParaNum, base.GetTempData() as Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.TempWelratorStorageData);
+            return new Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.TempInterfaceAccessData(RelOffset, ParaNum, base.GetTempData() as Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.TempSimaticStorageData);
         }
 
         /// <summary>

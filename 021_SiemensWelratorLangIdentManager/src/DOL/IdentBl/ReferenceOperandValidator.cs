@@ -175,7 +175,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         /// <summary>
         /// An unset area (default) or the PA area counts as not optimized.
         /// </summary>
-        private bool IsOptimizedMemory(IWelratorStorageExtended welratorStorage) => welratorStorage.AccessedArea != default(ParameterArea)
+        private bool IsOptimizedMemory(ISimaticStorageExtended welratorStorage) => welratorStorage.AccessedArea != default(ParameterArea)
                                                                                && welratorStorage.AccessedArea != ParameterArea.PA;
 
         /// <summary>

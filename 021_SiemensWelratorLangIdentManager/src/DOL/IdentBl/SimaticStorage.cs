@@ -44,7 +44,7 @@ using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces;
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 {
     [DebuggerDisplay("[SimaticStorage] {Name}  refId={RefId}  state={IdentState}")]
-    internal class SimaticStorage : Storage, ISimaticStoragePrivate, ISimaticStorageInternal
+    internal class SimaticStorage : Storage, IWelratorStoragePrivate, IWelratorStorageInternal
     {
         /// <summary>
         /// Cached copy of the access objects held by the data record; the AccessObjects getter
@@ -1200,7 +1200,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             };
         }
 
-        bool ISimaticStorageInternal.HasStructureInformation()
+        bool IWelratorStorageInternal.HasStructureInformation()
         {
             return IdPath != null && IdPath.Length != 0;
         }
@@ -1299,7 +1299,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         /// </summary>
         /// <param name="refIdIndices">The new refIds of the indories.</param>
         /// <returns>The clone with exchanged indory refIds.</returns>
-        public ISimaticStorageInternal ToTempWithIndexExchange(IList<int> refIdIndices)
+        public IWelratorStorageInternal ToTempWithIndexExchange(IList<int> refIdIndices)
         {
             EnsureNotInReadOnlyMode();
 
@@ -1319,12 +1319,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             return ident.ExchangeIndexIdents(refIdIndices);
         }
 
-        int[][] ISimaticStorageInternal.GetIndexArray()
+        int[][] IWelratorStorageInternal.GetIndexArray()
         {
             return GetIndexArrayInternal().Indices;
         }
 
-        protected virtual ISimaticStorageInternal ToTemp()
+        protected virtual IWelratorStorageInternal ToTemp()
         {
             var ident = new SimaticStorage(GetTempData() as TempSimaticStorageData);
             ident.SetIdentManager(BaseIdentManagerPrivate);
@@ -1362,7 +1362,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         /// an ident with the resulting symbolic key already exists, that ident is returned instead
         /// of this one. Otherwise this one is registered.
         /// </summary>
-        internal ISimaticStorageInternal ExchangeIndexIdents(IList<int> refIdIndices)
+        internal IWelratorStorageInternal ExchangeIndexIdents(IList<int> refIdIndices)
         {
             if (AccessObjects != null && refIdIndices != null && refIdIndices.Count > 0)
             {
@@ -1389,7 +1389,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             var aoIdent = BaseIdentManagerPrivate.IdentDictionaryFacade.GetFromSymbolicDictionary(BaseIdentManagerPrivate.SymbolKeyFactory.CreateFromIdent(this), IdentSearchMode.GLOBAL_CURRENT_BLOCK);
             if (aoIdent != null)
             {
-                return aoIdent as ISimaticStorageInternal;
+                return aoIdent as IWelratorStorageInternal;
             }
             if (IdentDictionaryFacade != null)
             {
@@ -2253,7 +2253,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         /// <param name="tdv"></param>
         public override void Accept(IIdentVisitor tdv)
         {
-            tdv.Visit_SimaticStorage(this);
+            tdv.Visit_WelratorStorage(this);
         }
         #endregion //IIdentObject implementation
 

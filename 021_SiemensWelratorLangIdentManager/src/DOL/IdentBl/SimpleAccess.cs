@@ -1158,7 +1158,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
            ModificationTime = imTag.ModifiedTime;
         }
 
-        protected override ISimaticStorageInternal ToTemp()
+        protected override IWelratorStorageInternal ToTemp()
         {
             var ident = new SimpleAccess(GetTempData() as TempSimpleAccessData);
             ident.SetIdentManager(BaseIdentManagerPrivate);

@@ -742,7 +742,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
 			TempOperandData operandData = new TempOperandData(swType, subDataTypeBlockInternalToUse == null ? 0 : subDataTypeBlockInternalToUse.DataTypeReference?.RefId ?? 0, structuredTagAccess.BitSize, identData);
 			TempStorageData storageData = new TempStorageData(structuredTagAccess.ParentSpecificStatement,
 				structuredTagAccess.IsByteBool, operandData);
-			TempWelratorStorageData welratorStorageData = new TempWelratorStorageData(structuredTagAccess.AbsOffset,
+			TempSimaticStorageData welratorStorageData = new TempSimaticStorageData(structuredTagAccess.AbsOffset,
 				structuredTagAccess.IdPath, structuredTagAccess.Section, structuredTagAccess.AccessedArea,
 				structuredTagAccess.AccessModifier,
 				new IAccessObject[]{ new AccessObject(string.Empty,
@@ -760,7 +760,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
 			return DepositStructuredTagAccess(structuredTagAccessData, structuredTagAccess);
 		}
 
-		internal IStructuredTagAccessInternal DepositStructuredTagAccess(TempStructuredTagAccessData data, IWelratorStorage originalIdent = null)
+		internal IStructuredTagAccessInternal DepositStructuredTagAccess(TempStructuredTagAccessData data, ISimaticStorage originalIdent = null)
 		{
 			IdentBl.StructuredTagAccess internalStructuredTagAccess = new IdentBl.StructuredTagAccess(data);
 			internalStructuredTagAccess.SetIdentManager(this);
@@ -786,7 +786,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
 			TempIdentData identData = new TempIdentData(string.Empty, OperandScope.globalOp, refIdTemp, false, 0);
 			TempOperandData operandData = new TempOperandData(swType, 0, bitSize, identData);
             TempStorageData storageData = new TempStorageData(0, false, operandData);
-            TempWelratorStorageData welratorStorageData = new TempWelratorStorageData(absOffset, (string)null,
+            TempSimaticStorageData welratorStorageData = new TempSimaticStorageData(absOffset, (string)null,
                 Section.Code, ParameterArea.iDB, modifier,
                 new IAccessObject[]{ new AccessObject(string.Empty,
                                 null,
@@ -877,7 +877,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
 			TempStorageData storageData = new TempStorageData(globalAccess.ParentSpecificStatement,
 				globalAccess.IsByteBool, operandData);
 
-			TempWelratorStorageData welratorStorageData = new TempWelratorStorageData(globalAccess.AbsOffset,
+			TempSimaticStorageData welratorStorageData = new TempSimaticStorageData(globalAccess.AbsOffset,
 				globalAccess.IdPath, globalAccess.Section, globalAccess.AccessedArea, globalAccess.AccessModifier, null,
 				globalAccess.IsSymbolicOnly,
 				globalAccess.IsReadOnly, globalAccess.Accessibility, storageData);
@@ -1031,7 +1031,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
 			if (ident.GetType() == typeof(IdentBl.Ident))
 				return DepositUnspecifiedIdent(ident);
 
-			if (ident.GetType() == typeof(IdentBl.WelratorStorage))
+			if (ident.GetType() == typeof(IdentBl.SimaticStorage))
 				return DepositWelratorStorage(ident as IWelratorStoragePrivate);
 
 			throw new IdentManagerException("CreateIdent not offered for this type:" + ident.GetType());
@@ -1132,7 +1132,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
             TempStorageData storageData = new TempStorageData(simAccAttr.BaseAttributes.ParentSpecificStatement, false, operandData);
 
             // IWelratorStorage attributes
-            TempWelratorStorageData welratorStorageData = new TempWelratorStorageData(address,
+            TempSimaticStorageData welratorStorageData = new TempSimaticStorageData(address,
                 (string)null,
                 Section.Code,
                 IdentManagerInternalHelper.SimpleAccessRange2ParameterArea(range),
@@ -1369,7 +1369,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
         /// instead of ids from the source manager. Returns null when the original is null or has no
         /// access objects.
         /// </summary>
-        private IAccessObject[] CloneAccessObjects(IWelratorStorage originalWelratorStorage, IWelratorStorage clonedWelratorStorage)
+        private IAccessObject[] CloneAccessObjects(ISimaticStorage originalWelratorStorage, ISimaticStorage clonedWelratorStorage)
         {
             if (originalWelratorStorage?.BaseAccessObjects == null)
                 return null;
@@ -1419,7 +1419,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
             TempIdentData identData = new TempIdentData(interfaceAccAttr.BaseAttributes.Name, OperandScope.bData, RefIdProviderTemp.GetNewRefId(), interfaceAccAttr.BaseAttributes.FailSafe, 0);
             TempOperandData operandData = new TempOperandData(interfaceAccAttr.BaseAttributes.SwType, 0, interfaceAccAttr.BaseAttributes.BitSize, identData);
             TempStorageData storageData = new TempStorageData(interfaceAccAttr.BaseAttributes.ParentSpecificStatement, interfaceAccAttr.BaseAttributes.IsByteBool, operandData);
-            TempWelratorStorageData welratorStorageData = new TempWelratorStorageData(interfaceAccAttr.BaseAttributes.AbsOffset, interfaceAccAttr.IdPath, 
+            TempSimaticStorageData welratorStorageData = new TempSimaticStorageData(interfaceAccAttr.BaseAttributes.AbsOffset, interfaceAccAttr.IdPath, 
                                                         interfaceAccAttr.Section, interfaceAccAttr.AccessedArea, AccessModifier.None, null, false,
                                                         interfaceAccAttr.IsReadOnly, interfaceAccAttr.BaseAttributes.Accessibility, storageData);
             
@@ -1556,7 +1556,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
             TempIdentData identData = new TempIdentData(string.Empty, OperandScope.globalOp, refIdTemp, false, identState);
             TempOperandData operandData = new TempOperandData(accessedType, 0, bitSize, identData);
             TempStorageData storageData = new TempStorageData(0, isByteBool, operandData);
-            TempWelratorStorageData welratorStorageData = new TempWelratorStorageData(
+            TempSimaticStorageData welratorStorageData = new TempSimaticStorageData(
                         absOffset,
                         (string)null,
                         Section.Code,
@@ -1624,10 +1624,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
             TempIdentData identData = new TempIdentData(ident.Name, ident.Scope, refIdTemp, ident.FailSafe, 0);
             TempOperandData operandData = new TempOperandData(swType, 0, ident.BitSize, identData);
             TempStorageData storageData = new TempStorageData(ident.ParentSpecificStatement, ident.IsByteBool, operandData);
-            TempWelratorStorageData welratorStorageData = new TempWelratorStorageData(ident.AbsOffset, ident.IdPath, ident.Section, ident.AccessedArea,
+            TempSimaticStorageData welratorStorageData = new TempSimaticStorageData(ident.AbsOffset, ident.IdPath, ident.Section, ident.AccessedArea,
                                                          ident.AccessModifier, null, ident.IsSymbolicOnly, ident.IsReadOnly, ident.Accessibility, storageData);
 
-            IdentBl.WelratorStorage internalWelratorStorage = new IdentBl.WelratorStorage(welratorStorageData);
+            IdentBl.SimaticStorage internalWelratorStorage = new IdentBl.SimaticStorage(welratorStorageData);
             internalWelratorStorage.SetIdentManager(this);
             internalWelratorStorage.AccessObjects = CloneAccessObjects(ident, internalWelratorStorage);
 

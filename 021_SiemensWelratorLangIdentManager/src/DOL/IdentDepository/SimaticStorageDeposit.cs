@@ -80,16 +80,16 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
         /// </summary>
         public uint AbsOffset
         { 
-            get { return ((ISimaticStorageInternal)MySimaticStorage).AbsOffset; } 
+            get { return ((IWelratorStorageInternal)MySimaticStorage).AbsOffset; } 
         }
 
         public IAccessObject[] AccessObjects
         {
-            get { return ((ISimaticStoragePrivate)MySimaticStorage).AccessObjects; }
+            get { return ((IWelratorStoragePrivate)MySimaticStorage).AccessObjects; }
         }
         public ParameterArea AccessedArea
         {
-            get { return ((ISimaticStoragePrivate)MySimaticStorage).AccessedArea; }
+            get { return ((IWelratorStoragePrivate)MySimaticStorage).AccessedArea; }
         }
     }
 }

@@ -44,10 +44,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Services
                     if (depDbBlock == null)
                         return false;
 
-                    IList<IWelratorStorage> welratorStoragesInDb = new List<IWelratorStorage>();
+                    IList<ISimaticStorage> welratorStoragesInDb = new List<ISimaticStorage>();
                     foreach (var tds in depDbBlock.IdentRefIDs_ThatAreDependendOn_ThisIdent)
                     {
-                        var welratorStorage = IdentManager.Get(tds) as IWelratorStorage;
+                        var welratorStorage = IdentManager.Get(tds) as ISimaticStorage;
                         if (welratorStorage != null)
                             welratorStoragesInDb.Add(welratorStorage);
 
@@ -63,13 +63,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Services
                     if (persistentInterfaceAccesses == null)
                         return true;
 
-                    return ChangeStructureOfWelratorStorages(persistentInterfaceAccesses.Cast<IWelratorStorage>().ToList(), matchingStructures);
+                    return ChangeStructureOfWelratorStorages(persistentInterfaceAccesses.Cast<ISimaticStorage>().ToList(), matchingStructures);
             }
 
             return false;
         }
 
-        private bool ChangeStructureOfWelratorStorages(IList<IWelratorStorage> identList, IDictionary<AccessPath, AccessPath> matchingStructures)
+        private bool ChangeStructureOfWelratorStorages(IList<ISimaticStorage> identList, IDictionary<AccessPath, AccessPath> matchingStructures)
         {
             // An empty list yields false even though nothing failed; the database branch relies on
             // this when no dependent storage exists.
@@ -78,10 +78,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Services
 
             // Non-short-circuit & makes every storage get processed even after one fails, while
             // the result still reports any failure.
-            return identList.Aggregate(true, (current, welratorStorage) => current & ChangeStructureOfWelratorStorage(welratorStorage as WelratorStorage , matchingStructures));
+            return identList.Aggregate(true, (current, welratorStorage) => current & ChangeStructureOfWelratorStorage(welratorStorage as SimaticStorage , matchingStructures));
         }
 
-        private bool ChangeStructureOfWelratorStorage(WelratorStorage welratorStorage, IDictionary<AccessPath, AccessPath> matchingStructures)
+        private bool ChangeStructureOfWelratorStorage(SimaticStorage welratorStorage, IDictionary<AccessPath, AccessPath> matchingStructures)
         {
             if (welratorStorage == null)
                 return false;
@@ -98,7 +98,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Services
             return ExchangeAccessObjectsOfIdent(welratorStorage, matchingStructure);
         }
 
-        private bool ExchangeAccessObjectsOfIdent(WelratorStorage welratorStorage, AccessPath accessPath)
+        private bool ExchangeAccessObjectsOfIdent(SimaticStorage welratorStorage, AccessPath accessPath)
         {
             var member = GetNewMember(welratorStorage, accessPath);
             if (member == null)
@@ -162,7 +162,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Services
             }
         }
 
-        private NewIdentAttributes GetNewIdentAttributes(WelratorStorage welratorStorage, IMember blockInterfaceMember, PathElement[] structurePath)
+        private NewIdentAttributes GetNewIdentAttributes(SimaticStorage welratorStorage, IMember blockInterfaceMember, PathElement[] structurePath)
         {
             var newIdentAttributes = new NewIdentAttributes { IdPath = blockInterfaceMember.MemberID.IdPathArray };
 
@@ -199,7 +199,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Services
             return structurePath;
         }
 
-        private IMember GetNewMember(WelratorStorage welratorStorage, AccessPath navigationPathPart)
+        private IMember GetNewMember(SimaticStorage welratorStorage, AccessPath navigationPathPart)
         {
             if (welratorStorage is BlockAccess)
                 return GetNewGlobalAccessMember((BlockAccess)welratorStorage, navigationPathPart);
@@ -247,7 +247,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Services
             return lookupResult.Member;
         }
 
-        private AccessPath GetMatchingStructure(WelratorStorage welratorStorage, IDictionary<AccessPath, AccessPath> matchingStructures)
+        private AccessPath GetMatchingStructure(SimaticStorage welratorStorage, IDictionary<AccessPath, AccessPath> matchingStructures)
         {
             bool dummy;
             var accessPath = IdentManagerInternalHelper.AccessObjects2AccessPath(welratorStorage.AccessObjects, true, out dummy, IdentManager)

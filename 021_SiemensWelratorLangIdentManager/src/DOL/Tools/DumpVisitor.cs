@@ -375,7 +375,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Tools
 			}
 		}
 
-		public override void Visit_WelratorStorage(IWelratorStorage ident)
+		public override void Visit_WelratorStorage(ISimaticStorage ident)
 		{
 			m_IdentData.AppendLine();
 			m_IdentData.AppendLine("===  IWelratorStorage  ===");
@@ -398,9 +398,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Tools
 			}
 			// The extended offsets are written only for storages that implement the extended
 			// interface. They still appear under the IWelratorStorage header.
-			if (ident is IWelratorStorageExtended)
+			if (ident is ISimaticStorageExtended)
 			{
-				var welratorStorageExtended = (IWelratorStorageExtended)ident;
+				var welratorStorageExtended = (ISimaticStorageExtended)ident;
 				m_IdentData.AppendLine("\tAbsOffset: " + (welratorStorageExtended.AbsOffset.ToString() ?? string.Empty));
 				m_IdentData.AppendLine("\tAccessedArea: " + (welratorStorageExtended.AccessedArea.ToString() ?? string.Empty));
 			}

@@ -1184,7 +1184,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
             IdentSearchMode searchMode = searchForTemp ? IdentSearchMode.All : IdentSearchMode.Persistent;
             // Keys are built without initial values. Indexing is included only when some path
             // element carries indices.
-            IdentStringConfiguration configuration = new IdentStringConfiguration(isShowInitial: false, hasIndexing: WelratorStorage.HasIndices(indicesList));
+            IdentStringConfiguration configuration = new IdentStringConfiguration(isShowInitial: false, hasIndexing: SimaticStorage.HasIndices(indicesList));
 
             ISymbolicDictionaryKey key;
             IMnemonicConstants mnemonicConstants = ExtractionInterface.MNemonicConstants;

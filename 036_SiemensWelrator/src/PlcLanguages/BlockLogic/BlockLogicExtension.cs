@@ -374,7 +374,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
 					// && binds tighter than ||, so the BaseAccessObjects null test applies only to
 					// ModILocationInvalid, while IsValid applies to both cases.
-					if ((result.IdentState.Has(IdentStates.ModIUndefinedGlobal) || result.IdentState.Has(IdentStates.ModILocationInvalid) && ((IWelratorStorage)ident).BaseAccessObjects == null) && ident.IsValid())
+					if ((result.IdentState.Has(IdentStates.ModIUndefinedGlobal) || result.IdentState.Has(IdentStates.ModILocationInvalid) && ((ISimaticStorage)ident).BaseAccessObjects == null) && ident.IsValid())
 					{
 						continue;
 					}

@@ -10,7 +10,7 @@ namespace Siemens.Welrator.PlcLanguages.CrossReference
       /// Returns empty indices when ident is null or has no index, and empty references when no
       /// reference info is present.
       /// </summary>
-      public static XRefIndexInformation GetXRefIndexInformation(IWelratorStorageExtended ident, int startIndex)
+      public static XRefIndexInformation GetXRefIndexInformation(ISimaticStorageExtended ident, int startIndex)
       {
           int[][] indices = new int[][] { };
           IList<IecplXRefSupportUtil.RefSign> referenceInformation = null;

@@ -617,7 +617,7 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
                                 if (node.IsLibraryCall)
                                 {
                                     pNode.Nodes[nIndex].ImageIndex = 4;
-                                    dbCallee = ((IMemberBase)((IWelratorStorage)node.Connections.CalledInstanceInfo.MultiInstanceAccess).GetMember()).Name;
+                                    dbCallee = ((IMemberBase)((ISimaticStorage)node.Connections.CalledInstanceInfo.MultiInstanceAccess).GetMember()).Name;
                                     fbCallee = "F_" + fbCallee;
                                 }
                                 

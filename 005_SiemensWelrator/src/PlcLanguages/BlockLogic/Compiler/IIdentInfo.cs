@@ -77,7 +77,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler {
 
         DOLExternalIdent.INativeIdent GetBlockPtr(IdentManagerWorkflow.IIdentManager identManager, int ptrNumber);
 
-        DOLExternalIdent.IWelratorStorage GetTempMemberAccess(DOLExternalIdent.IIdent ident, string member);
+        DOLExternalIdent.ISimaticStorage GetTempMemberAccess(DOLExternalIdent.IIdent ident, string member);
 
         /// <summary>
         /// One overload picks a local slot by operand type and the other by a fixed native

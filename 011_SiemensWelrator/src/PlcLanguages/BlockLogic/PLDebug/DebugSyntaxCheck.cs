@@ -389,7 +389,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
             }
 
             // Symbolische Zugriffe sind bei CFC und CM-Projekten nicht moeglich
-            if (((operand.IdentState & IdentStates.SymbolicAccess) > 0) && (operand is IGlobalAccess) && ((IWelratorStorage)operand).IsSymbolicOnly)
+            if (((operand.IdentState & IdentStates.SymbolicAccess) > 0) && (operand is IGlobalAccess) && ((ISimaticStorage)operand).IsSymbolicOnly)
                 return false;
 
             // Check type

@@ -82,7 +82,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
             // counting across statements instead of restarting at zero.
             int op = 0;
 
-            IWelratorStorage tagOp = tag as IWelratorStorage;
+            ISimaticStorage tagOp = tag as ISimaticStorage;
             // Only boolean tags reached through a global or simple access get an edge trigger; any
             // other tag returns null rather than throwing, so callers must treat null as "trigger
             // not possible". tagOp is used before any null check, so the tag must implement
@@ -743,7 +743,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
             ///
 
             // BBOOL showed some errors. instead copy to temporary variable (byte) to compare with data var word
-            IWelratorStorage tagOp = (IWelratorStorage)tag;
+            ISimaticStorage tagOp = (ISimaticStorage)tag;
             TypeClass plusType;
             // The copy type follows the tag width, and a 1-bit byte-bool is copied as a whole
             // Byte. An unsupported width returns null after earlier statements have been built,
@@ -791,7 +791,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
             plusStatement.SetOperand(0, op++, indir);
             // Operand 0 is the stored value and operand 1 is the live tag, so this statement
             // writes the current tag value into the backup.
-            plusStatement.SetOperand(1, op++, (IWelratorStorage)tag);
+            plusStatement.SetOperand(1, op++, (ISimaticStorage)tag);
             statementList.Add(plusStatement);
             // Bool tags are compared by edge on the stored bit; every other type is compared for
             // inequality against the stored old value.

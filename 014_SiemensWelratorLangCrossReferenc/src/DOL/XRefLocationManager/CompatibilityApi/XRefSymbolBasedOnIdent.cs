@@ -84,7 +84,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DOL.XRefLocationManager.Compatibi
             get
             {
                 // Only storage idents report index dependencies, which UsedBy also checks.
-                if (m_Ident is IWelratorStorage)
+                if (m_Ident is ISimaticStorage)
                 {
                     return from i in m_Ident.GetIdentsThisIdentUsesAsIndexDependency()
                            where i != null

@@ -93,7 +93,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 
                     // Only the first reference on the wire is examined, and only when it is an
                     // indexed storage access; other idents have no index constants to check.
-                    if (reference?.Ident is Lang.IdentManager.DOLExternal.Ident.IWelratorStorage symbolicAccess &&
+                    if (reference?.Ident is Lang.IdentManager.DOLExternal.Ident.ISimaticStorage symbolicAccess &&
                         symbolicAccess.HasIndex == Lang.IdentManager.DOLExternal.Ident.HasIndex.TRUE)
                     {
                         var accessObjects = symbolicAccess.BaseAccessObjects;

@@ -290,7 +290,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
             // Otherwise they would be lost.
             NetCheckErrorLogger.GenerateError(errorInfos);
 
-            IWelratorStorage simAccessToIndexBase = ident as IWelratorStorage;
+            ISimaticStorage simAccessToIndexBase = ident as ISimaticStorage;
             // The index check runs only for storage accesses that actually have an index. It runs
             // even when the main check already failed.
             if ((simAccessToIndexBase != null) &&

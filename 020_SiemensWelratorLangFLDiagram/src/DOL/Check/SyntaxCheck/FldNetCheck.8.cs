@@ -166,7 +166,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
             // For idents that are not storage, a result exists only on a plus target. Even then it
             // is returned only for a global or instance DB with a live member view, and it is that
             // view's STAT section. Everything else yields null.
-            if(!(ident is IWelratorStorage))
+            if(!(ident is ISimaticStorage))
             {
                 if(isPlusTarget)
                 {

@@ -40,7 +40,7 @@ internal abstract class PreGate : ContactGate, IFLDPreGate, IFLDContactGate, IFL
 		// A missing first node or tree reference passes null, which OperandGeneratesLoads treats
 		// as no load.
 		IFLDNode first = node.First;
-		return OperandGeneratesLoads((first != null && first.TreeReference != null) ? (first.TreeReference.Ident as IWelratorStorage) : null);
+		return OperandGeneratesLoads((first != null && first.TreeReference != null) ? (first.TreeReference.Ident as ISimaticStorage) : null);
 	}
 
 	public virtual bool CanBeCalculatedByDebugInfo(TypeClass srcType)
@@ -74,7 +74,7 @@ internal abstract class PreGate : ContactGate, IFLDPreGate, IFLDContactGate, IFL
 	{
 		// True for a storage whose parent statement is a load, or any storage of the ClassAnyTypeA
 		// class; anything else, null included, is false.
-		if (operand is IWelratorStorage welratorStorage && (welratorStorage.ParentSpecificStatement == ParentSpecificStatement.Load || welratorStorage.Type.TypeClass == TypeClass.ClassAnyTypeA))
+		if (operand is ISimaticStorage welratorStorage && (welratorStorage.ParentSpecificStatement == ParentSpecificStatement.Load || welratorStorage.Type.TypeClass == TypeClass.ClassAnyTypeA))
 		{
 			return true;
 		}

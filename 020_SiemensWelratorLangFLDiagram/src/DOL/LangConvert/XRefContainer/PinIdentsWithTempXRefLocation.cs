@@ -165,11 +165,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.XRefContainer
         {
             var identManager = (IIdentManager)ident?.IdentManager;
 
-            if (ident is IWelratorStorage)
+            if (ident is ISimaticStorage)
             {
-                if ((ident as IWelratorStorage).BaseAccessObjects?.Length > 0)
+                if ((ident as ISimaticStorage).BaseAccessObjects?.Length > 0)
                 {
-                    foreach (var baseAccessObject in (ident as IWelratorStorage).BaseAccessObjects)
+                    foreach (var baseAccessObject in (ident as ISimaticStorage).BaseAccessObjects)
                     {
                         if (baseAccessObject != null && baseAccessObject.RefIdIndices?.Length > 0)
                         {

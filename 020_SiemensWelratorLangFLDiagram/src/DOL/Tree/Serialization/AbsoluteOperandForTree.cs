@@ -46,9 +46,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.Serialization
                         if ((operand as ISimpleAccess).Range == OperandRange.Timer || (operand as ISimpleAccess).Range == OperandRange.Counter)
                         {
                             if ((operand as ISimpleAccess).Range == OperandRange.Timer)
-                                symbolicDisplay = "%T" + (operand as IWelratorStorageExtended).AbsOffset.ToString();
+                                symbolicDisplay = "%T" + (operand as ISimaticStorageExtended).AbsOffset.ToString();
                             else if ((operand as ISimpleAccess).Range == OperandRange.Counter)
-                                symbolicDisplay = "%Z" + (operand as IWelratorStorageExtended).AbsOffset.ToString();
+                                symbolicDisplay = "%Z" + (operand as ISimaticStorageExtended).AbsOffset.ToString();
                         }
                     }
 

@@ -419,7 +419,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.XRefCheck.Base
         {
             StoreXRefLocation(knownXRefLocations, ident.RefId, new CrossRefLocation(CrossRefAccessKind.Read, 0, null, CompileUnitRefId, 0, uId, false));
 
-            if (ident is IWelratorStorage identWelratorStorage)
+            if (ident is ISimaticStorage identWelratorStorage)
             {
                 if (identWelratorStorage.HasIndex != HasIndex.None)
                 {

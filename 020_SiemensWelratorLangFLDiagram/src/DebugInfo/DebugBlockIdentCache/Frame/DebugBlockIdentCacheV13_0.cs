@@ -715,7 +715,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.DebugBlockIdentCache.Frame
 				
 				if (ident is IStorage)
 				{
-					if (ident is IWelratorStorage)
+					if (ident is ISimaticStorage)
 					{
 						if (ident is ISimpleAccess)
 						{
@@ -874,7 +874,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.DebugBlockIdentCache.Frame
 					{
 						if (!(ident is IGlobalAccess) || ((IGlobalAccess)ident).AccessObjects != null && ((IGlobalAccess)ident).AccessObjects.Length != 0)
 						{
-							var member = ((IWelratorStorage)ident).GetMember();
+							var member = ((ISimaticStorage)ident).GetMember();
 							if (member == null)
 							{
 								return;
@@ -888,7 +888,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.DebugBlockIdentCache.Frame
 				}
 			}
 
-			if (ident is IWelratorStorage && ((IWelratorStorage)ident).HasIndex == HasIndex.Variable)
+			if (ident is ISimaticStorage && ((ISimaticStorage)ident).HasIndex == HasIndex.Variable)
 			{
 				return;
 			}

@@ -15,7 +15,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
 		{
 		}
 
-		protected TempBlockAccessData LoadBlockAccessData(XmlReader reader, TempWelratorStorageData tssd)
+		protected TempBlockAccessData LoadBlockAccessData(XmlReader reader, TempSimaticStorageData tssd)
 		{
 			if (reader.Name != "BAD")
 			{

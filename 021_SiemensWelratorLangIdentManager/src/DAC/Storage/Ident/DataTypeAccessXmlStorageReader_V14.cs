@@ -25,7 +25,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
       TempIdentData identData = LoadTempIdentData(requirements.XmlReader);
       TempOperandData operandData = LoadTempOperandData(requirements.XmlReader, identData);
       TempStorageData storageData = LoadTempStorageData(requirements.XmlReader, operandData);
-      TempWelratorStorageData welratorStorageData = LoadTempWelratorStorageData(requirements.XmlReader, storageData);
+      TempSimaticStorageData welratorStorageData = LoadTempWelratorStorageData(requirements.XmlReader, storageData);
 
       TempBlockAccessData blockAccessData = LoadBlockAccessData(requirements.XmlReader, welratorStorageData);
 

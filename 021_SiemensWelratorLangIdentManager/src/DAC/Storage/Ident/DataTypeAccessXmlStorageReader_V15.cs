@@ -26,7 +26,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
       // Only the V15 format passes the type string serializer to the operand and storage loaders.
       TempOperandData operandData = LoadTempOperandData(requirements.XmlReader, identData, requirements.ImTypeStringSerializer);
       TempStorageData storageData = LoadTempStorageData(requirements.XmlReader, operandData);
-      TempWelratorStorageData welratorStorageData = LoadTempWelratorStorageData(requirements.XmlReader, storageData, requirements.ImTypeStringSerializer);
+      TempSimaticStorageData welratorStorageData = LoadTempWelratorStorageData(requirements.XmlReader, storageData, requirements.ImTypeStringSerializer);
 
       TempBlockAccessData blockAccessData = LoadBlockAccessData(requirements.XmlReader, welratorStorageData);
 

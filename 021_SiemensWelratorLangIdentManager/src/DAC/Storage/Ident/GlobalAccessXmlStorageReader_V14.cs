@@ -31,7 +31,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
             TempIdentData identData = this.LoadTempIdentData(requirements.XmlReader);
             TempOperandData operandData = this.LoadTempOperandData(requirements.XmlReader, identData);
             TempStorageData tempStorageData = this.LoadTempStorageData(requirements.XmlReader, operandData);
-            TempWelratorStorageData tempWelratorStorageData = this.LoadTempWelratorStorageData(requirements.XmlReader, tempStorageData);
+            TempSimaticStorageData tempWelratorStorageData = this.LoadTempWelratorStorageData(requirements.XmlReader, tempStorageData);
             // Block access data is the last element read and becomes the global access.
             TempBlockAccessData tempBlockAccessData = this.LoadBlockAccessData(requirements.XmlReader, tempWelratorStorageData);
 

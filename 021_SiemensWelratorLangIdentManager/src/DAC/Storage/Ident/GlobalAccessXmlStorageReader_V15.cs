@@ -33,7 +33,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
             TempStorageData tempStorageData = this.LoadTempStorageData(requirements.XmlReader, operandData);
             // In this version the Welrator storage step also takes the type string serializer, as
             // the operand step does.
-            TempWelratorStorageData tempWelratorStorageData = this.LoadTempWelratorStorageData(requirements.XmlReader, tempStorageData, requirements.ImTypeStringSerializer);
+            TempSimaticStorageData tempWelratorStorageData = this.LoadTempWelratorStorageData(requirements.XmlReader, tempStorageData, requirements.ImTypeStringSerializer);
             TempBlockAccessData tempBlockAccessData = this.LoadBlockAccessData(requirements.XmlReader, tempWelratorStorageData);
 
             return new GlobalAccess(tempBlockAccessData);

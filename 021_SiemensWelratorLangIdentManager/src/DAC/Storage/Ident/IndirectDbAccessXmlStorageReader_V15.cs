@@ -38,14 +38,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
             // so the order cannot change.
             TempOperandData tempOperandData = this.LoadTempOperandData(reader, tempIdentData: tempIdentData, imTypeStringSerializer: requirements.ImTypeStringSerializer);
             TempStorageData tempStorageData = this.LoadTempStorageData(reader, tempOperandData);
-            TempWelratorStorageData tempWelratorStorageData = this.LoadTempWelratorStorageData(reader, tempStorageData, imTypeStringSerializer: requirements.ImTypeStringSerializer);
+            TempSimaticStorageData tempWelratorStorageData = this.LoadTempWelratorStorageData(reader, tempStorageData, imTypeStringSerializer: requirements.ImTypeStringSerializer);
 
             var result = new IndirectDBAccess(this.LoadTempIndirectDBAccessData(reader, tempWelratorStorageData));
 
             return result;
         }
 
-        protected TempIndirectDBAccessData LoadTempIndirectDBAccessData(XmlReader reader, TempWelratorStorageData tempWelratorStorageData)
+        protected TempIndirectDBAccessData LoadTempIndirectDBAccessData(XmlReader reader, TempSimaticStorageData tempWelratorStorageData)
         {
             // The base stages must leave the reader on IDBD, or loading stops with an exception.
             if (reader.Name != "IDBD")

@@ -32,14 +32,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
             TempIdentData               tempIdentData              = LoadTempIdentData(requirements.XmlReader);
             TempOperandData             tempOperandData            = LoadTempOperandData(requirements.XmlReader, tempIdentData);
             TempStorageData             tempStorageData            = LoadTempStorageData(requirements.XmlReader, tempOperandData);
-            TempWelratorStorageData      tempWelratorStorageData     = LoadTempWelratorStorageData(requirements.XmlReader, tempStorageData);
+            TempSimaticStorageData      tempWelratorStorageData     = LoadTempWelratorStorageData(requirements.XmlReader, tempStorageData);
             TempInterfaceAccessData     tempInterfaceAccessData    = LoadTempInterfaceAccessData(requirements.XmlReader, tempWelratorStorageData);
 
             return new InterfaceAccess(tempInterfaceAccessData);
         }
 
 
-        protected TempInterfaceAccessData LoadTempInterfaceAccessData(XmlReader reader, TempWelratorStorageData tempWelratorStorageData)
+        protected TempInterfaceAccessData LoadTempInterfaceAccessData(XmlReader reader, TempSimaticStorageData tempWelratorStorageData)
         {
             // The reader is expected to be positioned on the IAD element left by the preceding
             // layer; anything else is treated as corrupt data.
@@ -83,14 +83,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
             TempIdentData               tempIdentData              = LoadTempIdentData(requirements.XmlReader);
             TempOperandData             tempOperandData            = LoadTempOperandData(requirements.XmlReader, tempIdentData, requirements.ImTypeStringSerializer);
             TempStorageData             tempStorageData            = LoadTempStorageData(requirements.XmlReader, tempOperandData);
-            TempWelratorStorageData      tempWelratorStorageData     = LoadTempWelratorStorageData(requirements.XmlReader, tempStorageData, requirements.ImTypeStringSerializer);
+            TempSimaticStorageData      tempWelratorStorageData     = LoadTempWelratorStorageData(requirements.XmlReader, tempStorageData, requirements.ImTypeStringSerializer);
             TempInterfaceAccessData     tempInterfaceAccessData    = LoadTempInterfaceAccessData(requirements.XmlReader, tempWelratorStorageData);
             
             return new InterfaceAccess(tempInterfaceAccessData);
         }
 
 
-        protected TempInterfaceAccessData LoadTempInterfaceAccessData(XmlReader reader, TempWelratorStorageData tempWelratorStorageData)
+        protected TempInterfaceAccessData LoadTempInterfaceAccessData(XmlReader reader, TempSimaticStorageData tempWelratorStorageData)
         {
             if (reader.Name != "IAD")
                 throw new IdentStorageManagerException("InterfaceAccess: reader not on IAD element");

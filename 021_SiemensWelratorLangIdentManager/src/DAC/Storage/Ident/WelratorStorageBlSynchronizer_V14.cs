@@ -29,8 +29,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
 
             // Both idents must expose TempWelratorStorageData, or the casts throw
             // InvalidCastException.
-            var newData = (TempWelratorStorageData)((IIdentPrivate)newIdent).IdentData;
-            var oldData = (TempWelratorStorageData)((IIdentPrivate)oldIdent).IdentData;
+            var newData = (TempSimaticStorageData)((IIdentPrivate)newIdent).IdentData;
+            var oldData = (TempSimaticStorageData)((IIdentPrivate)oldIdent).IdentData;
 
             if (oldData.AbsOffset != newData.AbsOffset)
             {

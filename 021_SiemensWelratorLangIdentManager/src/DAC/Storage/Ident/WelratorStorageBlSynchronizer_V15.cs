@@ -28,8 +28,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
 
             // Both idents must carry TempWelratorStorageData, otherwise the cast throws
             // InvalidCastException.
-            var newWelratorData = (TempWelratorStorageData) ((IIdentPrivate) newIdent).IdentData;
-            var oldWelratorData = (TempWelratorStorageData) ((IIdentPrivate) oldIdent).IdentData;
+            var newWelratorData = (TempSimaticStorageData) ((IIdentPrivate) newIdent).IdentData;
+            var oldWelratorData = (TempSimaticStorageData) ((IIdentPrivate) oldIdent).IdentData;
 
             // Storage Data
             if (oldWelratorData.AbsOffset != newWelratorData.AbsOffset)

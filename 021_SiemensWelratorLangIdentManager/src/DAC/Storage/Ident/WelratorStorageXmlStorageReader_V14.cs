@@ -27,7 +27,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
         /// <summary>
         /// Expects the reader positioned on the SSD element and leaves it past the AOS element.
         /// </summary>
-        protected TempWelratorStorageData LoadTempWelratorStorageData(XmlReader reader, TempStorageData tempStorageData)
+        protected TempSimaticStorageData LoadTempWelratorStorageData(XmlReader reader, TempStorageData tempStorageData)
         {
             if (reader.Name != @"SSD")
             {
@@ -56,7 +56,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
 
             var accessObjects = Read_AccessObjects(reader);
 
-            return new TempWelratorStorageData(absOffset, idPath, section, pa, accessModifier, accessObjects?.ToArray(),
+            return new TempSimaticStorageData(absOffset, idPath, section, pa, accessModifier, accessObjects?.ToArray(),
                 isSymbolicOnly, isReadOnly, accessibility, tempStorageData);
         }
 

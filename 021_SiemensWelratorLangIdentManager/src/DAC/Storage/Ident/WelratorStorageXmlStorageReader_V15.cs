@@ -34,12 +34,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
             var identData = LoadTempIdentData(requirements.XmlReader);
             var operandData = LoadTempOperandData(requirements.XmlReader, identData, requirements.ImTypeStringSerializer);
             var storageData = LoadTempStorageData(requirements.XmlReader, operandData);
-            var welratorStorage = new WelratorStorage(LoadTempWelratorStorageData(requirements.XmlReader, storageData, requirements.ImTypeStringSerializer));
+            var welratorStorage = new SimaticStorage(LoadTempWelratorStorageData(requirements.XmlReader, storageData, requirements.ImTypeStringSerializer));
 
             return welratorStorage;
         }
 
-        protected TempWelratorStorageData LoadTempWelratorStorageData(XmlReader reader,
+        protected TempSimaticStorageData LoadTempWelratorStorageData(XmlReader reader,
             TempStorageData tempStorageData, IImTypeStringSerializer serializer)
         {
             if (reader.Name != @"SSD")
@@ -68,7 +68,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
             // attributes.
             var accessObjects = Read_AccessObjects(reader, serializer);
 
-            return new TempWelratorStorageData(absOffset, idPath, section, pa, accessModifier, accessObjects?.ToArray(),
+            return new TempSimaticStorageData(absOffset, idPath, section, pa, accessModifier, accessObjects?.ToArray(),
                 isSymbolicOnly, isReadOnly, accessibility, tempStorageData);
         }
 

@@ -27,7 +27,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
 
             var storageHelper = WelratorStorageXmlStorageHelper.Instance;
 
-            var welratorStorageData = (TempWelratorStorageData) requirements.IdentData;
+            var welratorStorageData = (TempSimaticStorageData) requirements.IdentData;
 
             requirements.XmlWriter.WriteStartElement("SSD");
 
@@ -65,7 +65,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
         /// <summary>
         /// AOS is always written, even when empty, because the reader jumps to it unconditionally.
         /// </summary>
-        private void Write_AccessObjects(XmlWriter writer, TempWelratorStorageData welratorStorageData)
+        private void Write_AccessObjects(XmlWriter writer, TempSimaticStorageData welratorStorageData)
         {
             writer.WriteStartElement("AOS");
             if (welratorStorageData.AccessObjects != null)

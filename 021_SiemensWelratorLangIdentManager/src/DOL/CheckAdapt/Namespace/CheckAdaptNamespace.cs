@@ -123,7 +123,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.CheckAdapt.Namespace
                 .Where(i => i.Scope == OperandScope.Public));
             allIdents.AddRange(IdentManager.GetIdentsByType<IGlobalConstant>());
             allIdents.AddRange(IdentManager.GetIdentsByType<ITypeOperand>(true));
-            allIdents.AddRange(IdentManager.GetIdentsByType<IWelratorStorage>()
+            allIdents.AddRange(IdentManager.GetIdentsByType<ISimaticStorage>()
                 .Where(i => ((IIdent)i).Scope == OperandScope.Public));
             allIdents.AddRange(IdentManager.GetIdentsByType<ISimpleAccess>(true));
             allIdents.AddRange(IdentManager.GetIdentsByType<INamedValueTypeIdent>());

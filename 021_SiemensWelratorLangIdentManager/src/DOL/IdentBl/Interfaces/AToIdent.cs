@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces
         void Visit_LocalConstant(DOLInternal.Ident.ILocalConstant ident);
         void Visit_GlobalConstant(DOLInternal.Ident.IGlobalConstant ident);
         void Visit_Alarm(IAlarm ident);
-        void Visit_WelratorStorage(IWelratorStorage ident);
+        void Visit_WelratorStorage(ISimaticStorage ident);
         void Visit_TriggerGlobalBytes(DOLInternal.Ident.ITriggerGlobalBytes ident);
         void Visit_InterfaceAccess(IInterfaceAccess ident);
         void Visit_MultInstAccess(IMultInstAccess ident);

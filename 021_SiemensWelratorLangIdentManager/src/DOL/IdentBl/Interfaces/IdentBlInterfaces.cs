@@ -17,10 +17,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces
     {
         IImType ImType { set; }
 
-        IWelratorStorage WelratorStorageIdent { get; }
+        ISimaticStorage WelratorStorageIdent { get; }
     }
 
-    internal interface IBlockAccessImpl : IWelratorStorage, IStorage, IOperand, IIdent, IIdentXRefInfo, IDebugMark
+    internal interface IBlockAccessImpl : ISimaticStorage, IStorage, IOperand, IIdent, IIdentXRefInfo, IDebugMark
     {
         ITypeOperand GetBlockIdent();
 

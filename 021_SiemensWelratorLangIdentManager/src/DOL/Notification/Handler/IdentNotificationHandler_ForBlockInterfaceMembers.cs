@@ -146,7 +146,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
                     }
 
                     //check for child welrator storages that are not (yet) in the ident dictionary
-                    foreach (IWelratorStorage foundStorage in IdentDictionaryFacade.GetPersistentWelratorStorages(welratorStorageKey, IdentTreeAccessMode.NodeAndChilds))
+                    foreach (ISimaticStorage foundStorage in IdentDictionaryFacade.GetPersistentWelratorStorages(welratorStorageKey, IdentTreeAccessMode.NodeAndChilds))
                     {
                         // The storage is taken out of the dictionary first so that the new
                         // interface ident for the same path does not collide with it. If no
@@ -466,7 +466,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
         /// <param name="eventDispatcher">The event dispatcher.</param>
         private void HandleChangeNotificationForWelratorStorages(string newPath, IIdentEventDispatcher eventDispatcher)
         {
-            foreach (IWelratorStorage ident in this.IdentDictionaryFacade.GetPersistentWelratorStorages(newPath, IdentTreeAccessMode.NodeAndChilds))
+            foreach (ISimaticStorage ident in this.IdentDictionaryFacade.GetPersistentWelratorStorages(newPath, IdentTreeAccessMode.NodeAndChilds))
             {
                 // Storages are merged into an interface access with the same length, access
                 // modifier and ref id indices, if there is one. Otherwise they are recreated as
@@ -601,7 +601,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
         /// </summary>
         /// <param name="ident">The ident.</param>
         /// <returns></returns>
-        private IInterfaceAccess GetInterfaceAccessForMerge(IWelratorStorage ident)
+        private IInterfaceAccess GetInterfaceAccessForMerge(ISimaticStorage ident)
         {
             IInterfaceAccess foundIdent = null;
             // A null key means there is nothing to compare against, so no merge target exists.

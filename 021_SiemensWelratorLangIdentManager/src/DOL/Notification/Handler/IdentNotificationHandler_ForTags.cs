@@ -344,9 +344,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
                             var type = potentialIdent.GetType();
                             // The exact runtime type is compared, so subclasses of WelratorStorage
                             // or Ident fall through to the relink branch.
-                            if (type == typeof(WelratorStorage))
+                            if (type == typeof(SimaticStorage))
                             {
-                                var potentialSimStorage = potentialIdent as WelratorStorage;
+                                var potentialSimStorage = potentialIdent as SimaticStorage;
                                 // The storage is removed from the dictionary before a simple
                                 // access is created from its path; if creation returns null it is
                                 // added back below.

@@ -231,7 +231,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
         private void TryMergeWelratorStorages(IdentDOL.Utilities.SymbolLookup symbolLookup)
         {
             string[] contextObjectNamespaceParts = GetContextObjectNamespaceParts();
-            foreach (IWelratorStorage ident in MyIdentManager.GetIdentsByType<IWelratorStorage>())
+            foreach (ISimaticStorage ident in MyIdentManager.GetIdentsByType<ISimaticStorage>())
             {
                 // Storages with any external access modifier are skipped and never merged.
                 if (ident.AccessModifier != ExternalAccessModifier.None)

@@ -249,7 +249,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
 
       // Storage idents are added explicitly alongside the general ident list.
       var unlinkedIdents = m_IdentManager.GetIdentsByType<IIdent>(false).ToList();
-      unlinkedIdents.AddRange(m_IdentManager.GetIdentsByType<IWelratorStorage>(false));
+      unlinkedIdents.AddRange(m_IdentManager.GetIdentsByType<ISimaticStorage>(false));
 
       foreach (var unlinkedIdent in unlinkedIdents)
       {

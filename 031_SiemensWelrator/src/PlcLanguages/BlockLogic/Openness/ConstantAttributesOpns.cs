@@ -312,11 +312,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                         // The local variable is checked first, so if both storages were present
                         // the scope would be local. With neither, Scope stays null and no Scope
                         // attribute is exported.
-                        if (constantBusinessLogic.WelratorStorage?.LocalVariable != null)
+                        if (constantBusinessLogic.SimaticStorage?.LocalVariable != null)
                         {
                             attributes.Scope = c_LocalScope;
                         }
-                        else if (constantBusinessLogic.WelratorStorage?.GlobalVariable != null)
+                        else if (constantBusinessLogic.SimaticStorage?.GlobalVariable != null)
                         {
                             attributes.Scope = c_GlobalScope;
                         }

@@ -62,7 +62,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.SplTypeInfo
                 return nvIdent.GetNamedValue().NamedValueType;
             }
 
-            var simStorageIdent = ident as IWelratorStorage;
+            var simStorageIdent = ident as ISimaticStorage;
             if (simStorageIdent != null)
             {
                 return simStorageIdent.GetMember()?.TypeData.TryGetNamedValueType();

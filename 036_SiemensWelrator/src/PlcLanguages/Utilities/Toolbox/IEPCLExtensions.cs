@@ -379,7 +379,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
          var type = typeof(T);
          // Only these four broad ident types are queried deep. Every other T is queried non-deep,
          // so a maintainer adding a base ident type here changes which idents are returned.
-         var deep = type == typeof(ITypeOperand) || type == typeof(IWelratorStorage) || type == typeof(IOperand) || type == typeof(IIdent);
+         var deep = type == typeof(ITypeOperand) || type == typeof(ISimaticStorage) || type == typeof(IOperand) || type == typeof(IIdent);
          return identManager.GetIdentsByType(type, deep).Cast<T>();
       }
       #endregion

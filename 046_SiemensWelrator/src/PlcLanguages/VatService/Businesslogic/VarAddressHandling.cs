@@ -223,12 +223,12 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
         {
             get
             {
-                IWelratorStorage operand;
+                ISimaticStorage operand;
                 // An operand from the debug data takes precedence over the row's own operand when
                 // reading the access modifier.
-                if (this.VarAddress.DebugDataAddress != null && this.VarAddress.DebugDataAddress.Operand is IWelratorStorage)
+                if (this.VarAddress.DebugDataAddress != null && this.VarAddress.DebugDataAddress.Operand is ISimaticStorage)
                 {
-                    operand = (IWelratorStorage)this.VarAddress.DebugDataAddress.Operand;
+                    operand = (ISimaticStorage)this.VarAddress.DebugDataAddress.Operand;
                 }
                 else
                 {

@@ -26,7 +26,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
     /// <param name="str">The force tag/address.</param>
     /// <param name="operand">The operand.</param>
     /// <returns>Force tag/address with appended :p or not.</returns>
-    internal static string AppendSuffixForPeripheryAccess(string str, IWelratorStorage operand)
+    internal static string AppendSuffixForPeripheryAccess(string str, ISimaticStorage operand)
     {
       if (!string.IsNullOrEmpty(str) && operand is ISimpleAccess)
       {

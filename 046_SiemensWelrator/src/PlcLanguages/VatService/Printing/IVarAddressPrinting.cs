@@ -11,7 +11,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Printing
 		string Address { get; }
 		string Symbol { get; }
 		IDebugDataAddress DebugDataAddress { get; }
-		IWelratorStorage Operand { get; }
+		ISimaticStorage Operand { get; }
 
 		bool IsMemberWithoutMemoryInDB();
 	}

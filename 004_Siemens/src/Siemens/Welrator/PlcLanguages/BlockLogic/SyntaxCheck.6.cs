@@ -99,9 +99,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				});
 				return false;
 			}
-			if (ident is IWelratorStorage)
+			if (ident is ISimaticStorage)
 			{
-				IWelratorStorage welratorStorage = (IWelratorStorage)ident;
+				ISimaticStorage welratorStorage = (ISimaticStorage)ident;
 				if (welratorStorage.AccessModifier != 0)
 				{
 					errorInfo = new ErrorInfo(uid, BlockLogicError.ASTCannotHaveEFBParam, new object[0]);
@@ -421,9 +421,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				if (flag && ident is IIndirectDBAccess)
 				{
 					IIdent interfaceAccessIdent = ((IIndirectDBAccess)ident).GetInterfaceAccessIdent();
-					if (interfaceAccessIdent != null && interfaceAccessIdent is IWelratorStorage)
+					if (interfaceAccessIdent != null && interfaceAccessIdent is ISimaticStorage)
 					{
-						TypeClass topType = ((IWelratorStorage)interfaceAccessIdent).TopType;
+						TypeClass topType = ((ISimaticStorage)interfaceAccessIdent).TopType;
 						// The unsigned subtraction is true only for TypeClass.DB and the two enum
 						// values that follow it. Values below DB wrap to a large number and fail
 						// the test.
@@ -454,7 +454,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			}
 			// This runs whether or not the num block ran. A read-only operand fails unless the
 			// gate or the conditions allow it.
-			IWelratorStorage welratorStorage = ident as IWelratorStorage;
+			ISimaticStorage welratorStorage = ident as ISimaticStorage;
 			if (welratorStorage != null && welratorStorage.IsReadOnly && !IdentInfo.IsReadOnlyAllowed(gateException, dataTypeConditionsList))
 			{
 				errorInfo = new ErrorInfo(uid, BlockLogicError.ASTErrorWriteIoOutOfBoundFormalParam, new object[0]);

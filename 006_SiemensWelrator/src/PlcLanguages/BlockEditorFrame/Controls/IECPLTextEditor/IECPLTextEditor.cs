@@ -316,7 +316,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
             {
                 return string.Empty;
             }
-            if (!(ident is IWelratorStorage) || ((IWelratorStorage)ident).BaseAccessObjects == null || ((IWelratorStorage)ident).BaseAccessObjects.Length == 0)
+            if (!(ident is ISimaticStorage) || ((ISimaticStorage)ident).BaseAccessObjects == null || ((ISimaticStorage)ident).BaseAccessObjects.Length == 0)
             {
                 return ident.Display();
             }
@@ -324,7 +324,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
             string text = ident.Display();
             string text2 = string.Empty;
             List<IndicesPath> list = new List<IndicesPath>();
-            IBaseAccessObject[] baseAccessObjects = ((IWelratorStorage)ident).BaseAccessObjects;
+            IBaseAccessObject[] baseAccessObjects = ((ISimaticStorage)ident).BaseAccessObjects;
             foreach (IBaseAccessObject baseAccessObject in baseAccessObjects)
             {
                 if (text.IndexOf(baseAccessObject.Name, num) > -1)
@@ -480,7 +480,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                 while (visibleLineNumber == num2 && !iPLINode.IsEoT)
                 {
                     ITEAbsolutInfoNode iTEAbsolutInfoNode = iPLINode as ITEAbsolutInfoNode;
-                    if (iTEAbsolutInfoNode != null && iTEAbsolutInfoNode.Ident != null && iTEAbsolutInfoNode.Ident is IWelratorStorage && (iTEAbsolutInfoNode.Ident as IWelratorStorage).Section != Section.Temp)
+                    if (iTEAbsolutInfoNode != null && iTEAbsolutInfoNode.Ident != null && iTEAbsolutInfoNode.Ident is ISimaticStorage && (iTEAbsolutInfoNode.Ident as ISimaticStorage).Section != Section.Temp)
                     {
                         List<ITEDebugInfo> list = new List<ITEDebugInfo>();
                         IEnumerable<DebugInfoAccessMode> debugInfoAccessModes = GetDebugInfoAccessModes(iPLINode.UId);
@@ -520,7 +520,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                 while (true)
                 {
                     ITEAbsolutInfoNode iTEAbsolutInfoNode = iPLINode as ITEAbsolutInfoNode;
-                    if (iTEAbsolutInfoNode != null && iTEAbsolutInfoNode.Ident != null && iTEAbsolutInfoNode.Ident is IWelratorStorage && (iTEAbsolutInfoNode.Ident as IWelratorStorage).Section != Section.Temp)
+                    if (iTEAbsolutInfoNode != null && iTEAbsolutInfoNode.Ident != null && iTEAbsolutInfoNode.Ident is ISimaticStorage && (iTEAbsolutInfoNode.Ident as ISimaticStorage).Section != Section.Temp)
                     {
                         List<ITEDebugInfo> list2 = new List<ITEDebugInfo>();
                         IEnumerable<DebugInfoAccessMode> debugInfoAccessModes = GetDebugInfoAccessModes(iPLINode.UId);

@@ -190,9 +190,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Commands
             return (ISimpleAccess)ident;
           }
 
-          if (ident is IWelratorStorage)
+          if (ident is ISimaticStorage)
           {
-            return (IWelratorStorage)ident;
+            return (ISimaticStorage)ident;
           }
 
           if (ident is IInterfaceAccess && ((IInterfaceAccess)ident).Section == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Static)

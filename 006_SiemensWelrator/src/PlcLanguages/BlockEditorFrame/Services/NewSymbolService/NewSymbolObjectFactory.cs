@@ -80,7 +80,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolServi
          // type is offered.
          m_ChangableSections = changableSections;
          var existingAccess = ident as ISimpleAccess;
-         var existingComplexAccess = ident as IWelratorStorage;
+         var existingComplexAccess = ident as ISimaticStorage;
          var existingLocalConst = ident as ILocalConstant;
          INewSymbolObject newSymbolObject = CreateNewSymbolObjectFunc(m_NewSymbolService, ident);
          // Tag tables and types must be set before any ReadDataFor method runs.
@@ -137,7 +137,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolServi
                 simpleAccess.Range == OperandRange.Seconds;
       }
 
-      private void ReadDataForExistingLocalSymbol(INewSymbolObject newSymbolObject, IWelratorStorage complexAccess)
+      private void ReadDataForExistingLocalSymbol(INewSymbolObject newSymbolObject, ISimaticStorage complexAccess)
       {
          if (complexAccess.BaseAccessObjects == null)
             throw new InvalidOperationException("AccessObjects is null, we are at a global access. The dialog should not be enabled!");
@@ -262,7 +262,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolServi
 
       private static void ReadNameForNewSymbol(INewSymbolObject newSymbolObject, IIdent ident)
       {
-         var complexAccess = ident as IWelratorStorage;
+         var complexAccess = ident as ISimaticStorage;
          // For a local access path, the name comes from its last element. Otherwise the ident's
          // own name is used.
          string name = complexAccess?.BaseAccessObjects != null ? complexAccess.BaseAccessObjects.Last().Name : ident.Name;

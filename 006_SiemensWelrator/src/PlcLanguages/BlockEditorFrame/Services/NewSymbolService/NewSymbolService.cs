@@ -357,7 +357,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolServi
             if (ident is IGlobalAccess || ident is IAufDBBlock)
                 return false;
 
-            var welratorStorage = ident as IWelratorStorage;
+            var welratorStorage = ident as ISimaticStorage;
             if (welratorStorage != null)
             {
                 if (welratorStorage.BaseAccessObjects.Length != 1 || welratorStorage.BaseAccessObjects[0].RefIdIndices.Length != 0)

@@ -27,18 +27,18 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.PairConve
 		{
 			// The source is the string character being read, so its position is taken from the
 			// source.
-			return SXetCharInStringPair.GetStringCharPos(srcIdent as IWelratorStorage);
+			return SXetCharInStringPair.GetStringCharPos(srcIdent as ISimaticStorage);
 		}
 
 		protected override IPlusStatement GenerateStatement(IInstructionGenerator helper, IIdentManager identManager, IIdent srcIdent, IIdent dstIdent, IIdent posOperand)
 		{
 			IIdent realSrcIdent = srcIdent;
-			IWelratorStorage welratorStorage = realSrcIdent as IWelratorStorage;
+			ISimaticStorage welratorStorage = realSrcIdent as ISimaticStorage;
 			// When the source names a single character of a string, the load must address the
 			// parent string, with the character selected by the position operand.
 			if (null != welratorStorage && welratorStorage.IsStringChar)
 			{
-				realSrcIdent = (realSrcIdent as IWelratorStorage).GetTempParentIdent();
+				realSrcIdent = (realSrcIdent as ISimaticStorage).GetTempParentIdent();
 			}
 			return helper.Generates(m_Operator, dstIdent, realSrcIdent, posOperand);
 		}

@@ -32,12 +32,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.PairConve
 		protected override IPlusStatement GenerateStatement(IInstructionGenerator helper, IIdentManager identManager, IIdent srcIdent, IIdent dstIdent, IIdent posOperand)
 		{
 			IIdent realSrcIdent = srcIdent;
-			IWelratorStorage welratorStorage = realSrcIdent as IWelratorStorage;
+			ISimaticStorage welratorStorage = realSrcIdent as ISimaticStorage;
 			// A character-of-string source is replaced by its parent string so that the position
 			// operand indexes into it.
 			if (null != welratorStorage && welratorStorage.IsStringChar)
 			{
-				realSrcIdent = (realSrcIdent as IWelratorStorage).GetTempParentIdent();
+				realSrcIdent = (realSrcIdent as ISimaticStorage).GetTempParentIdent();
 			}
 			return helper.Generates(m_Operator, dstIdent, realSrcIdent, posOperand);
 		}

@@ -28,18 +28,18 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.PairConve
 		{
 			// The destination is the character being written, so its position is taken from the
 			// destination.
-			return SXetCharInStringPair.GetStringCharPos(dstIdent as IWelratorStorage);
+			return SXetCharInStringPair.GetStringCharPos(dstIdent as ISimaticStorage);
 		}
 
 		protected override IPlusStatement GenerateStatement(IInstructionGenerator helper, IIdentManager identManager, IIdent srcIdent, IIdent dstIdent, IIdent posOperand)
 		{
 			IIdent realDstIdent = dstIdent;
-			IWelratorStorage welratorStorage = realDstIdent as IWelratorStorage;
+			ISimaticStorage welratorStorage = realDstIdent as ISimaticStorage;
 			// A character-of-string destination is replaced by its parent string; the store then
 			// writes at the position operand.
 			if (null != welratorStorage && welratorStorage.IsStringChar)
 			{
-				realDstIdent = (dstIdent as IWelratorStorage).GetTempParentIdent();
+				realDstIdent = (dstIdent as ISimaticStorage).GetTempParentIdent();
 			}
 			return helper.Generates(m_Operator, realDstIdent, srcIdent, posOperand);
 		}

@@ -35,10 +35,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.PairConve
 		protected override IPlusStatement GenerateStatement(IInstructionGenerator helper, IIdentManager identManager, IIdent srcIdent, IIdent dstIdent, IIdent posOperand)
 		{
 			IIdent realDestIdent = dstIdent;
-			IWelratorStorage welratorStorage = realDestIdent as IWelratorStorage;
+			ISimaticStorage welratorStorage = realDestIdent as ISimaticStorage;
 			if (null != welratorStorage && welratorStorage.IsStringChar)
 			{
-				realDestIdent = (dstIdent as IWelratorStorage).GetTempParentIdent();
+				realDestIdent = (dstIdent as ISimaticStorage).GetTempParentIdent();
 			}
 			return helper.Generates(m_Operator, realDestIdent, srcIdent, posOperand);
 		}
@@ -107,9 +107,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.PairConve
 			if (null != nativeIndirect && nativeIndirect.SlotOffsetIdentRefId == 0)
 			{
 				bool isTypeSafe = false;
-				if (InIdent is IWelratorStorageExtended)
+				if (InIdent is ISimaticStorageExtended)
 				{
-					isTypeSafe = ((IBaseIdentManagerInternal)InIdent).WorkingContext.DlcResolver.Get<Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities.IBlockLogicExtractionInterface>().CreatePlusExpandUtilities().IsTypeSafe((InIdent as IWelratorStorageExtended).AccessedArea);
+					isTypeSafe = ((IBaseIdentManagerInternal)InIdent).WorkingContext.DlcResolver.Get<Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities.IBlockLogicExtractionInterface>().CreatePlusExpandUtilities().IsTypeSafe((InIdent as ISimaticStorageExtended).AccessedArea);
 				}
 				bool hasFixedAddressRef = false;
 				int refId = InIdent.RefId;

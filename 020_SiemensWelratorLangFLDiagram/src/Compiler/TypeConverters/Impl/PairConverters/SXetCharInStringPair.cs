@@ -15,7 +15,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.PairConve
         /// Returns null for a null operand. Otherwise the position is the last reference id on the
         /// last base access object, resolved through the operand's ident manager.
         /// </summary>
-        internal static IIdent GetStringCharPos(IWelratorStorage stringCharOperand)
+        internal static IIdent GetStringCharPos(ISimaticStorage stringCharOperand)
         {
             IIdent posRef = null;
             if (stringCharOperand != null)

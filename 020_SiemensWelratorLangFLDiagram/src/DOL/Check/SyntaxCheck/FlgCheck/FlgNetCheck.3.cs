@@ -755,9 +755,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
                         else if (ident is IAddress && Parent.PLC.PlcScope != PlcScope.S7_1500)
                         {
                             var storageIdent = IdentManager.Get(((IAddress)ident).WelratorStorageRefID);
-                            if (storageIdent != null && storageIdent is IWelratorStorage)
+                            if (storageIdent != null && storageIdent is ISimaticStorage)
                             {
-                                absoluteName = ((IWelratorStorage)storageIdent).AbsDispString;
+                                absoluteName = ((ISimaticStorage)storageIdent).AbsDispString;
                             }
                         }
                     }

@@ -298,7 +298,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler.Blocks
 					{
 						this.BaseHandlerInstance.AdaptIdentsToBlockNameChange(bobj, eventDispatcher, list, handleUnrelatedIdentsResult);
 					}
-					List<IWelratorStorage> list2 = this.BaseHandlerInstance.FindUnlinkedWelratorStoragesForBlock(bobj);
+					List<ISimaticStorage> list2 = this.BaseHandlerInstance.FindUnlinkedWelratorStoragesForBlock(bobj);
 					if (list2.Count > 0)
 					{
 						this.HandleUnrelatedWelratorStorageIdents(list2, eventDispatcher, handleUnrelatedIdentsResult);
@@ -332,9 +332,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler.Blocks
 			}
 		}
 
-		private void HandleUnrelatedWelratorStorageIdents(IList<IWelratorStorage> welratorStorageIdents, IIdentEventDispatcher eventDispatcher, HandleUnrelatedIdentsResult result)
+		private void HandleUnrelatedWelratorStorageIdents(IList<ISimaticStorage> welratorStorageIdents, IIdentEventDispatcher eventDispatcher, HandleUnrelatedIdentsResult result)
 		{
-			foreach (WelratorStorage welratorStorage in welratorStorageIdents)
+			foreach (SimaticStorage welratorStorage in welratorStorageIdents)
 			{
 				// The storage ident is removed before a typed ident is created from its access
 				// path; if creation yields nothing the storage ident is put back, so the

@@ -22,7 +22,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
   /// Component that provides an access to a DB.
   /// </summary>
   [PublicUse]
-  public interface IGlobalAccess : IWelratorStorageExtended, IDebugMark
+  public interface IGlobalAccess : ISimaticStorageExtended, IDebugMark
   {
     /// <summary>
     /// Gets the reference identification number of the global access.

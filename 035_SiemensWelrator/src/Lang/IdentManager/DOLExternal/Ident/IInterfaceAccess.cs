@@ -16,7 +16,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     [SuppressMessage("Microsoft.StyleCop.CSharp.DocumentationRules", "SA1200:UsingDirectivesMustBePlacedWithinNamespace", Justification = "Dotnet format favorised this.")]
     [PublicUse]
     public partial interface IInterfaceAccess
-        : IWelratorStorageExtended, IDebugMark
+        : ISimaticStorageExtended, IDebugMark
     {
         #region Properties
         /// <summary>

@@ -35,7 +35,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Factory
         /// The return type is the storage base, so the result may be a data type access or some
         /// other storage ident.
         /// </summary>
-        IWelratorStorage CreateDataTypeAccessOrStorage(PathElement[] structurePath, OperandScope scope, AccessModifier slice = AccessModifier.NONE);
+        ISimaticStorage CreateDataTypeAccessOrStorage(PathElement[] structurePath, OperandScope scope, AccessModifier slice = AccessModifier.NONE);
 
         // interface accesses
         IInterfaceAccess CreateInterfaceAccess(AccessResult accessResult);

@@ -8,7 +8,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
     /// <summary>
     /// Storage ident that points at a block, identified by the block ident's reference id.
     /// </summary>
-    public interface IBlockAccess : IWelratorStorage
+    public interface IBlockAccess : ISimaticStorage
     {
         /// <summary>
         /// The reference id of the accessed block's ident.

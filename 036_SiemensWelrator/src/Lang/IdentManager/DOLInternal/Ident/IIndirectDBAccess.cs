@@ -4,7 +4,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Tools;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
 {
-    public interface IIndirectDBAccess : IWelratorStorageExtended
+    public interface IIndirectDBAccess : ISimaticStorageExtended
     {
         /// <summary>
         /// Getter for the IInterfaceAccess, which presents the LStack force assignment

@@ -7,7 +7,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
     /// <summary>
     /// Internal storage ident with its structure path, absolute offset and index exchange.
     /// </summary>
-    public interface IWelratorStorageInternal : IWelratorStorage
+    public interface IWelratorStorageInternal : ISimaticStorage
     {
         /// <summary>
         /// Marked NoEvtaLinllowed, so it must not be called in reader mode.

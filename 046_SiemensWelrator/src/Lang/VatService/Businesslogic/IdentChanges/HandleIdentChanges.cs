@@ -163,10 +163,10 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.IdentChanges
 
                     // Each access kind chooses between the tag string and the address string in
                     // its own way; non-IWelratorStorage idents only get Display().
-                    if (ident is IWelratorStorage)
+                    if (ident is ISimaticStorage)
                     {
                         // Update display
-                        IWelratorStorage welratorStorage = (IWelratorStorage)ident;
+                        ISimaticStorage welratorStorage = (ISimaticStorage)ident;
 
                         if (welratorStorage is IStructuredTagAccess)
                         {

@@ -241,9 +241,9 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.IdentChanges
             string identDisplayString = string.Empty;
             // Only a storage target gives an absolute text and a display text. For other targets
             // both stay empty and only the structured-tag test can match.
-            if (targetIdent is IWelratorStorage)
+            if (targetIdent is ISimaticStorage)
             {
-                absoluteAddress = (targetIdent as IWelratorStorage).AbsDispString.ToLower(CultureInfo.InvariantCulture);
+                absoluteAddress = (targetIdent as ISimaticStorage).AbsDispString.ToLower(CultureInfo.InvariantCulture);
                 identDisplayString = targetIdent.Display().ToLower(CultureInfo.InvariantCulture);
             }
 

@@ -48,7 +48,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Instructio
       }
 
       IInterfaceAccessWrapper multiInstanceInterfaceAccess;
-      IWelratorStorageExtended multiInstanceCall;
+      ISimaticStorageExtended multiInstanceCall;
       // A global access is tested first and returns after one warning, so it never also yields
       // M_10163/M_10164.
       if (IsMultiInstanceGlobalAccess(ident))
@@ -142,7 +142,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Instructio
       return interfaceAccess != null && ident.IsAnyKindContaining(IdentKind.InterfaceAccess) && (interfaceAccess.ParentOperandType == TypeClass.BLOCK_FB || ident.IsAnyKindContaining(IdentKind.MultiInstanceAccess));
     }
 
-    private static bool IsMultiInstanceCall(IIdentWrapper ident, out IWelratorStorageExtended multiInstanceAccess)
+    private static bool IsMultiInstanceCall(IIdentWrapper ident, out ISimaticStorageExtended multiInstanceAccess)
     {
       multiInstanceAccess = null;
       ICalledInstanceInfo calledInstance = ident as ICalledInstanceInfo;

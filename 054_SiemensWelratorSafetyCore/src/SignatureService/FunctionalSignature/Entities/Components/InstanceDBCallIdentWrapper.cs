@@ -324,7 +324,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
         /// Gets the multi instance access.
         /// </summary>
         /// <value>The multi instance access.</value>
-        public IWelratorStorageExtended MultiInstanceAccess
+        public ISimaticStorageExtended MultiInstanceAccess
             => null;
 
         /// <summary>

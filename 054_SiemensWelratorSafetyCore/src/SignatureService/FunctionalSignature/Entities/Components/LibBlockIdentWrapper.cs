@@ -259,7 +259,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
             get
             {
                 // IecplIdent is always null, so this always reports no slice access.
-                var operand = this.IecplIdent as IWelratorStorage;
+                var operand = this.IecplIdent as ISimaticStorage;
                 return operand != null && operand.AccessModifier != BytePointerType.None;
             }
         }

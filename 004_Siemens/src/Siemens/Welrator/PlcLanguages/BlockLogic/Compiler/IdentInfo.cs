@@ -474,16 +474,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
 
 
             // For references the member argument is replaced by the member of the access itself.
-            if (IsRefToAccess(iid) && iid is IWelratorStorage)
+            if (IsRefToAccess(iid) && iid is ISimaticStorage)
             {
-                member = ((IWelratorStorage)iid).GetMember();
+                member = ((ISimaticStorage)iid).GetMember();
             }
 
             // Without a member, a dereferenced access uses its own type name; string types use the
             // type class name instead, which drops their length.
-            if (member == null && iid is IWelratorStorage && ((IWelratorStorage)iid).ContainsDereference())
+            if (member == null && iid is ISimaticStorage && ((ISimaticStorage)iid).ContainsDereference())
             {
-                var si = (IWelratorStorage)iid;
+                var si = (ISimaticStorage)iid;
                 typeName = si.Type.Name;
                 if (OperandTypeUtilites.IsStringType(si.Type.TypeClass))
                     typeName = si.Type.TypeClass.ToString();
@@ -688,7 +688,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
         public static uint ByteLengthFromUserTypeIdent(IIdent ident)
         {
             uint result = 0;
-            IWelratorStorage simStorage = ident as IWelratorStorage;
+            ISimaticStorage simStorage = ident as ISimaticStorage;
             if (simStorage != null)
             {
                 // Integer division drops partial bytes. For example, 12 bits give 1 byte. The cast
@@ -1049,18 +1049,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
         }
 
         [Pa_Internal, Pa_Pure]
-        public static IWelratorStorage GetTempMemberAccess(IIdent ident, string member)
+        public static ISimaticStorage GetTempMemberAccess(IIdent ident, string member)
         {
             if (ident == null) { throw new ArgumentNullException("ident"); }
             // Both null and empty member names throw ArgumentNullException.
             if (string.IsNullOrEmpty(member)) { throw new ArgumentNullException("member"); }
 
-            IWelratorStorage result;
+            ISimaticStorage result;
 
-            if (ident is IWelratorStorage)
+            if (ident is ISimaticStorage)
             {
                 var identManager = (IIdentManager)ident.IdentManager;
-                result = identManager.IdentFactory.GetTempMemberAccess(identManager, (IWelratorStorage)ident, member, null);
+                result = identManager.IdentFactory.GetTempMemberAccess(identManager, (ISimaticStorage)ident, member, null);
             }
             else if (ident is IDBBlock)
             {
@@ -1277,7 +1277,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
             arrayBitSize = -1;
             lowerbound = -1;
 
-            IWelratorStorage ss = ident as IWelratorStorage;
+            ISimaticStorage ss = ident as ISimaticStorage;
 
             if (identmanager == null || ss == null)
             {
@@ -1522,7 +1522,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
         [Pa_Internal, Pa_Pure]
         public static bool IsIECTimerElapsed(IIdent ident)
         {
-            IWelratorStorage symAccess = ident as IWelratorStorage;
+            ISimaticStorage symAccess = ident as ISimaticStorage;
             if (symAccess == null)
                 return false;
 
@@ -1540,7 +1540,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
         [Pa_Pure]
         public static bool IsCharInString(IIdent ident)
         {
-            IWelratorStorage symbolic = ident as IWelratorStorage;
+            ISimaticStorage symbolic = ident as ISimaticStorage;
             return symbolic != null && symbolic.IsStringChar;
         }
 
@@ -2132,9 +2132,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
         {
             var expectedSectionType = Section.Empty;
 
-            if (ident is IWelratorStorage)
+            if (ident is ISimaticStorage)
             {
-                expectedSectionType = ((IWelratorStorage)ident).Section;              // We are looking for the section of IWelratorStorage iids.
+                expectedSectionType = ((ISimaticStorage)ident).Section;              // We are looking for the section of IWelratorStorage iids.
 
                 var isAccessExternalOrInouts = ident as IInterfaceAccess;
 
@@ -2249,7 +2249,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
         [Pa_Internal, Pa_Pure]
         public static bool IsTimerMemberReadOnly(IIdent ident)
         {
-            IWelratorStorage simStorage = ident as IWelratorStorage;
+            ISimaticStorage simStorage = ident as ISimaticStorage;
             if (simStorage == null)
                 return false;
 
@@ -2485,7 +2485,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
             {
                 if (ident is IInterfaceAccess || ident is IGlobalAccess)
                 {
-                    var member = ((IWelratorStorage)ident).GetMember();
+                    var member = ((ISimaticStorage)ident).GetMember();
                     externalBlock = member?.TypeData.GetExternalBlockLogic();
                 }
             }
@@ -2595,7 +2595,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
         [Pa_Internal, Pa_Pure]
         public static bool IsClassicAccess(IIdent ident)
         {
-            if (ident is IWelratorStorage)
+            if (ident is ISimaticStorage)
             {
                 ParameterArea parameterArea = ParameterArea.Empty;
                 if (ident is IInterfaceAccess)
@@ -2662,7 +2662,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
         [Pa_Internal, Pa_Pure]
         public static bool IsTypeSafeAreaAccess(IIdent ident)
         {
-            if (ident is IWelratorStorage)
+            if (ident is ISimaticStorage)
             {
                 ParameterArea parameterArea = ParameterArea.Empty;
                 if (ident is IInterfaceAccess)
@@ -2794,9 +2794,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
         public static bool CheckIsStringChar(IIdent ident)
         {
             bool isChar = false;
-            if (ident is IWelratorStorage)
+            if (ident is ISimaticStorage)
             {
-                isChar = ((IWelratorStorage)ident).IsStringChar;
+                isChar = ((ISimaticStorage)ident).IsStringChar;
             }
             return isChar;
         }
@@ -2880,9 +2880,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
         public static PlcLibElementVersionId GetVersionGuidFromIdent(IIdent ident)
         {
             VelvoTroLibraryInfo plcLibraryInfo = null;
-            if (ident is IWelratorStorage)
+            if (ident is ISimaticStorage)
             {
-                IMember member = ((IWelratorStorage)ident).GetMember();
+                IMember member = ((ISimaticStorage)ident).GetMember();
                 IIECPLObject externalTypeObject = member?.TypeData.GetExternalBlockLogic();
                 plcLibraryInfo = externalTypeObject?.PlcLibraryInfo;
             }
@@ -3220,7 +3220,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
             ISimpleAccess simAccess = ident as ISimpleAccess;
             if (simAccess != null)
             {
-                interfaceMember = ((IWelratorStorage)simAccess).GetMember();
+                interfaceMember = ((ISimaticStorage)simAccess).GetMember();
                 // For classic call box pin types we can meet a macro, so we have to take a look at block interface, to get
                 // internal member.
                 if (interfaceMember == null)
@@ -3251,9 +3251,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
 
                 }
             }
-            else if (ident is IWelratorStorage)
+            else if (ident is ISimaticStorage)
             {
-                interfaceMember = ((IWelratorStorage)ident).GetMember();
+                interfaceMember = ((ISimaticStorage)ident).GetMember();
             }
             else if (isPlusTarget && ident is IDBBlock)
             {
@@ -3452,19 +3452,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
         {
             errorInfo = new ErrorInfo();
 
-            if (!(ident is IWelratorStorage))
+            if (!(ident is ISimaticStorage))
             {
                 return true;
             }
 
-            if (((IWelratorStorage)ident).AccessModifier == AccessModifier.Empty)
+            if (((ISimaticStorage)ident).AccessModifier == AccessModifier.Empty)
             {
                 return true;
             }
             
             if (gateException == GateCheckExceptionRule.IORuleForTaSyntaxRule || gateException == GateCheckExceptionRule.IORulesForCheckedRead)
             {
-                errorInfo = new ErrorInfo(uid, BlockLogicError.NAVI_WRITE_ACCESS_DENIED, ((IWelratorStorage)ident).AccessModifier.ToString(), GetIdentDisplay(ident, identDisplayOverwrite));
+                errorInfo = new ErrorInfo(uid, BlockLogicError.NAVI_WRITE_ACCESS_DENIED, ((ISimaticStorage)ident).AccessModifier.ToString(), GetIdentDisplay(ident, identDisplayOverwrite));
                 return false;
             }
 
@@ -3565,7 +3565,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
         public static int InDereferencedAccess(IIdent ident)
         {
             int result = 0;
-            if (!(ident is IWelratorStorage))
+            if (!(ident is ISimaticStorage))
             {
                 return result;
             }

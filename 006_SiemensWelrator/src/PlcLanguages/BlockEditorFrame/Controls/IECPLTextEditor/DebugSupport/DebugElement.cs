@@ -84,7 +84,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
             {
                 // Marks come only from storage idents; everything else, including a null ident,
                 // reports Marks.None.
-                return m_Ident is IWelratorStorage ? ((IWelratorStorage)m_Ident).MarkFlag : Marks.None;
+                return m_Ident is ISimaticStorage ? ((ISimaticStorage)m_Ident).MarkFlag : Marks.None;
             }
         }
 

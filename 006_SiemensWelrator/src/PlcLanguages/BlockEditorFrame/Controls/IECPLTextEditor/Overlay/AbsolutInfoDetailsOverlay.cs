@@ -101,7 +101,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
       var dispString = drawNode.Ident is IOperand ? ((IOperand)drawNode.Ident).AbsDispString : string.Empty;
 
       // draw forceIcon
-      if (drawNode.Ident is IWelratorStorage marked)
+      if (drawNode.Ident is ISimaticStorage marked)
       {
         var forceIconType = ForceIconTypeEvaluator.GetForceIconType(((IDebugMark)marked).MarkFlag, marked);
         if (forceIconType != OverlayIcons.NONE)

@@ -264,7 +264,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.LocationDetailsCheck.Impl.Tr
                     indexIdents.Add(identToCheckForIndexIdents);
                 }
 
-                if (identToCheckForIndexIdents is Ident::DOLExternal.Ident.IWelratorStorage welratorStorageIdent
+                if (identToCheckForIndexIdents is Ident::DOLExternal.Ident.ISimaticStorage welratorStorageIdent
                 && welratorStorageIdent?.BaseAccessObjects != null)
                 {
                     foreach (Ident::DOLExternal.Ident.IBaseAccessObject baseAccessObject in welratorStorageIdent.BaseAccessObjects)

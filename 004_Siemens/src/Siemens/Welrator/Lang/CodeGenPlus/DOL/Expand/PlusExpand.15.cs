@@ -181,7 +181,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             ExpandedLinkList.AddPStmntCopyIn(CreateMOVE(formalParameter.Type, interfaceTemp, NewBlockSlot(actualParameter.NativeRange, actualParameter.NativeLocation)));
             // The temp is addressed again by its absolute offset as a parent-relative ident, so
             // that MREF takes the address of the copy and not of its interface access.
-            IIdent refTemp = NewTempParentOffset(((IOperand)interfaceTemp).Type.TypeClass, ((IWelratorStorageExtended)interfaceTemp).AbsOffset);
+            IIdent refTemp = NewTempParentOffset(((IOperand)interfaceTemp).Type.TypeClass, ((ISimaticStorageExtended)interfaceTemp).AbsOffset);
             ExpandedLinkList.AddPStmntCopyIn(CreateMREF(NewLocalPtrCallInstIndirectConstOffset(formalParameter.ParameterArea, formalParameter.Offset, formalParameter.IsByteBool), refTemp));
             // Without DoCopyOut the callee's writes to the temp are dropped, which is only correct
             // for formals that are never copied back.
@@ -486,7 +486,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 // The pointer part of the Any temp sits 32 past the temp's own offset, after the
                 // header written below. For example, a temp at AbsOffset 96 takes its pointer at
                 // 128. The int cast limits the result to the int range.
-                IIdent destParamTempPtrOffset = NewTempLocalOffset(TypeClass.POINTER, (int)((IWelratorStorageExtended)destParamTempPtr).AbsOffset + 32, false);
+                IIdent destParamTempPtrOffset = NewTempLocalOffset(TypeClass.POINTER, (int)((ISimaticStorageExtended)destParamTempPtr).AbsOffset + 32, false);
                 // The same header constant is used for both kinds of formal area; only the way it
                 // is written differs.
                 IConstant header_area_offset = NewNativeConstant(TypeClass.DWORD, OperandWidth.FULL_WORD, PlusExpandUtilities.GetAnyHeaderConstant(actualParameter, GetProgrammingLanguage()));
@@ -548,7 +548,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 // The pointer part of the Any is written 32 past the start of anyTemp, the same
                 // layout ExpSequence47's first branch uses with destParamTempPtrOffset; the header
                 // was written at offset 0 just above.
-                ExpandedLinkList.AddPStmntCopyIn(CreateMOVE_MREF(NewTempLocalOffset(TypeClass.POINTER, (int)((IWelratorStorageExtended)anyTemp).AbsOffset + 32, false), structPtr));
+                ExpandedLinkList.AddPStmntCopyIn(CreateMOVE_MREF(NewTempLocalOffset(TypeClass.POINTER, (int)((ISimaticStorageExtended)anyTemp).AbsOffset + 32, false), structPtr));
                 ExpandedLinkList.AddPStmntCopyIn(
                     CreateNADDR_DIRECT_GRANT(true, 10,
                                                                         NewCallPointer(formalParameter.NativeLocation), anyTemp));

@@ -387,7 +387,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             INativeIdent formalNative = NewCallPointer(formalParameter.NativeLocation);
             INativeIdent actualNative = null;
             INativeIdent localPointer = null;
-            IWelratorStorageExtended storage = actualParameter.Operand as IWelratorStorageExtended;
+            ISimaticStorageExtended storage = actualParameter.Operand as ISimaticStorageExtended;
 
             // strings reached through an ANY or VARIANT get their type determined at runtime
             bool isDynamicType = (actualParameter.Type == TypeClass.TypeString ||

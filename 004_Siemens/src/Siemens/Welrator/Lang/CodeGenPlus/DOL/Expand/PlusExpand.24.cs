@@ -227,7 +227,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                                     if (actualParameter.AccessIdent is IGlobalAccess)
                                     {
                                         // TEST TestGlobalParamOutFB
-                                        StoreToGlobal(formalIdent, actualParameter.AccessIdent, ((IWelratorStorage)actualParameter).GetMember(), InsertPos.CopyIn, false);
+                                        StoreToGlobal(formalIdent, actualParameter.AccessIdent, ((ISimaticStorage)actualParameter).GetMember(), InsertPos.CopyIn, false);
                                     }
                                     else
                                     {
@@ -323,7 +323,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                         // Read source value and write to destination.
                         // Expand to:
                         // MOVE_NADDR(DRef(actualParameter), formalIdent);
-                        GenerateMc7ForSimpleToRef(formalIdent, actualParameter.Operand, ((IWelratorStorage)actualParameter.AccessIdent).GetMember(), InsertPos.CopyIn);
+                        GenerateMc7ForSimpleToRef(formalIdent, actualParameter.Operand, ((ISimaticStorage)actualParameter.AccessIdent).GetMember(), InsertPos.CopyIn);
                     }
                     else
                     {
@@ -599,7 +599,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                             if (actualParameter.AccessIdent is IGlobalAccess)
                             {
                                 // Store to Global with bounds
-                                StoreToGlobal(formalIdent, actualParameter.AccessIdent, ((IWelratorStorage)actualParameter).GetMember(), InsertPos.CopyIn, true);
+                                StoreToGlobal(formalIdent, actualParameter.AccessIdent, ((ISimaticStorage)actualParameter).GetMember(), InsertPos.CopyIn, true);
                                 return;
                             }
                             else
@@ -887,7 +887,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         private void VariantToRefForMove(IIdent destIdent, IIdent srcIdent, InsertPos insertPos)
         {
             // Persistent blocks are anly used at the destination side
-            IMember destMember = (destIdent as IInterfaceAccess)?.GetMember() ?? (destIdent as IWelratorStorage)?.GetMember();
+            IMember destMember = (destIdent as IInterfaceAccess)?.GetMember() ?? (destIdent as ISimaticStorage)?.GetMember();
             //variant are only allowed to be local idents on the move statement
             Func<IIdent, IIdent, IMember, InsertPos,
               INativeIdent> GenerateMc7ForFromVariant = this.GenerateMc7ForFromVariant(destMember.TypeData);

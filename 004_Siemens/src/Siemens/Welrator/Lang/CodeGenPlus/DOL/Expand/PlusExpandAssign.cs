@@ -143,7 +143,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 
             // The operand is taken as IWelratorStorage without a check, and HasIndex is read at
             // once, so any other operand type fails here.
-            IWelratorStorage llStorage = actualInfo.Operand as IWelratorStorage;
+            ISimaticStorage llStorage = actualInfo.Operand as ISimaticStorage;
             INativeIdent nativePointer;
             // An actual parameter indexed with a constant takes the multi-instance index path. In
             // that case the volatile area is resolved into a local pointer first, and the call
@@ -222,7 +222,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             {
                 // Case for non-indirect parameter
                 // due to simple access and no indirect in ParPool
-                IWelratorStorageExtended welratorStorageActualParameter = actualParameter.Operand as IWelratorStorageExtended;
+                ISimaticStorageExtended welratorStorageActualParameter = actualParameter.Operand as ISimaticStorageExtended;
 
                 // The offset sums collect the nested multi-instance offsets for each memory area.
                 // They are cast to int, so a sum that does not fit in an int would be truncated.

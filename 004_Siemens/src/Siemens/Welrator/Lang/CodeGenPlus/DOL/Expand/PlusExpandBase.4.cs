@@ -346,7 +346,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             bool destTypeSafe = true;
             bool sourceByteBool = false;
             bool destByteBool = false;
-            if (src is IWelratorStorageExtended welratorStorageExtended)
+            if (src is ISimaticStorageExtended welratorStorageExtended)
             {
                 sourceTypeSafe = PlusExpandUtilities.IsTypeSafe(welratorStorageExtended.AccessedArea);
                 sourceByteBool = welratorStorageExtended.IsByteBool;
@@ -356,7 +356,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 sourceTypeSafe = nativeIndirect.TypeSafe;
                 sourceByteBool = nativeIndirect.IsByteBool;
             }
-            if (dest is IWelratorStorageExtended welratorStorageExtended2)
+            if (dest is ISimaticStorageExtended welratorStorageExtended2)
             {
                 destTypeSafe = PlusExpandUtilities.IsTypeSafe(welratorStorageExtended2.AccessedArea);
                 destByteBool = welratorStorageExtended2.IsByteBool;
@@ -464,7 +464,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             bool destTypeSafe = true;
             bool sourceByteBool = false;
             bool destByteBool = false;
-            if (src is IWelratorStorageExtended welratorStorageExtended)
+            if (src is ISimaticStorageExtended welratorStorageExtended)
             {
                 sourceTypeSafe = PlusExpandUtilities.IsTypeSafe(welratorStorageExtended.AccessedArea);
                 sourceByteBool = welratorStorageExtended.IsByteBool;
@@ -474,7 +474,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 sourceTypeSafe = nativeIndirect.TypeSafe;
                 sourceByteBool = nativeIndirect.IsByteBool;
             }
-            if (dest is IWelratorStorageExtended welratorStorageExtended2)
+            if (dest is ISimaticStorageExtended welratorStorageExtended2)
             {
                 destTypeSafe = PlusExpandUtilities.IsTypeSafe(welratorStorageExtended2.AccessedArea);
                 destByteBool = welratorStorageExtended2.IsByteBool;

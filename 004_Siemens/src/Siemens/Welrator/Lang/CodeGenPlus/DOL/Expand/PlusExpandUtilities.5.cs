@@ -256,7 +256,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 
             // An operand that is not storage, or has no member, gives false rather than an
             // exception.
-            IMember actMember = (actualParameter.Operand as IWelratorStorage)?.GetMember();
+            IMember actMember = (actualParameter.Operand as ISimaticStorage)?.GetMember();
 
             if (actMember == null)
             {
@@ -295,13 +295,13 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 return false;
             }
 
-            IWelratorStorage actual = actualParameter.Operand as IWelratorStorage;
+            ISimaticStorage actual = actualParameter.Operand as ISimaticStorage;
 
             if (actual == null)
             {
                 return false;
             }
-            IMember actMember = (actualParameter.Operand as IWelratorStorage)?.GetMember();
+            IMember actMember = (actualParameter.Operand as ISimaticStorage)?.GetMember();
 
             if (actMember == null)
             {
@@ -390,7 +390,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         /// Returns the bit size of the instance block's area for this memory area, converted to
         /// bytes by CalcSizeInBytes. A null access or a null member is reported as a null argument.
         /// </summary>
-        internal static int GetMultiInstAreaByteSize(IWelratorStorage multiinstAccess, MemoryArea area)
+        internal static int GetMultiInstAreaByteSize(ISimaticStorage multiinstAccess, MemoryArea area)
         {
             IMember member = multiinstAccess?.GetMember();
             if (member == null)
@@ -476,13 +476,13 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             // 0.
             if (accessInfo.IsInNative)
             {
-                var level = ((IWelratorStorageExtended)accessInfo.Operand).AccessObjects[0];
+                var level = ((ISimaticStorageExtended)accessInfo.Operand).AccessObjects[0];
                 if (level.RefIdIndices != null && level.RefIdIndices.Length > 0
                     && !LevelHasVarIndex(level, accessInfo.Operand.IdentManager)
                     && !NeedsVariableLengthArrayAccessSequence(accessInfo.Operand)
                     && level.Type.TypeClass != TypeClass.STRING && level.Type.TypeClass != TypeClass.WSTRING)
                 {
-                    IMember onlyLevelMember = ((IWelratorStorageExtended)accessInfo.Operand).AccessObjects[0].GetMember();
+                    IMember onlyLevelMember = ((ISimaticStorageExtended)accessInfo.Operand).AccessObjects[0].GetMember();
                     offset = onlyLevelMember.MemoryLayout.Member.Relative;
                 }
             }
@@ -490,7 +490,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             {
                 // Non-native operands are expected to be IWelratorStorageExtended. Any other
                 // operand gives null here, and the call then throws.
-                offset = (int)(accessInfo.Operand as IWelratorStorageExtended).GetBaseOffset(area);
+                offset = (int)(accessInfo.Operand as ISimaticStorageExtended).GetBaseOffset(area);
             }
             return offset;
         }
@@ -514,7 +514,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         /// Starts at index 1, so the first access object never adds an offset. Every later level is
         /// expected to have a MultiFB layout. For a null or empty array the sum is 0.
         /// </summary>
-        internal static uint GetOffsetSumForMultiFB(MemoryArea area, IWelratorStorageExtended welratorStorage)
+        internal static uint GetOffsetSumForMultiFB(MemoryArea area, ISimaticStorageExtended welratorStorage)
         {
             uint offset = 0;
             if (welratorStorage.AccessObjects != null && welratorStorage.AccessObjects.Length > 0)
@@ -549,7 +549,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         /// </summary>
         /// <param name="ident">The ident.</param>
         /// <returns></returns>
-        internal static int GetParentSize(IWelratorStorageExtended ident)
+        internal static int GetParentSize(ISimaticStorageExtended ident)
         {
             IMemberContainer parentContainer = ident.GetMember().Parent;
             // A parent that is a section is replaced by its member view before its size is taken.

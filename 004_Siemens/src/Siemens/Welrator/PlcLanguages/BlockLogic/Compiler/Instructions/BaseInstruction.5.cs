@@ -55,7 +55,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 (variantOrPointerOrReference.Operand.Type.TypeClass == TypeClass.VARIANT || variantOrPointerOrReference.Operand.Type.TypeClass == TypeClass.HW_POINTER)
                 )
             {
-                IWelratorStorage welratorStorage = variantOrPointerOrReference.Operand as IWelratorStorage;
+                ISimaticStorage welratorStorage = variantOrPointerOrReference.Operand as ISimaticStorage;
                 IMember member = welratorStorage?.GetMember();
                 // -1 is passed on as the slot number when the operand is not a storage or has no
                 // member.
@@ -268,7 +268,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 else
                 {
                     //Check if the interface on this layer or from the previous layer
-                    var storage = ifAccOp as IWelratorStorage;
+                    var storage = ifAccOp as ISimaticStorage;
                     var member = storage.GetMember();
                     var memoryLayout = member.MemoryLayout;
                     // A header member holds a pointer to its data, so the address is taken from
@@ -328,7 +328,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                         var memSpace =
                             ifAccOp.AccessedArea.ToLocalStackStorage();
                         var tempAccCopy =
-                            (IWelratorStorageExtended) CompilerTempIdentProvider.GetTempLocal(ifAccOp.Type,
+                            (ISimaticStorageExtended) CompilerTempIdentProvider.GetTempLocal(ifAccOp.Type,
                                 (uint) ifAccOp.BitSize, memSpace, true);
                         IReference tempAccCopyReference = new InstructionCompilerReference(varOrArray.UId, tempAccCopy);
                         // The value is copied into the temp before the pointer is built, so the

@@ -50,7 +50,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             }
             else
             {   // RLO_OTHER, FP_OTHER, TEMP or Multiinstance - storage by ISimaticStorageInternal
-                var operandSimaticStorageInternal = (this.Instance.Operand as ISimaticStorageInternal);
+                var operandSimaticStorageInternal = (this.Instance.Operand as IWelratorStorageInternal);
                 if (operandSimaticStorageInternal == null)
                 {
                     throw new InvalidOperationException(

@@ -60,7 +60,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             }
             else
             {   // RLO_OTHER, FP_OTHER, TEMP or Multiinstance - storage by ISimaticStorageInternal
-                var operandSimaticStorageInternal = (timerInstance.Operand as ISimaticStorageInternal);
+                var operandSimaticStorageInternal = (timerInstance.Operand as IWelratorStorageInternal);
                 if (operandSimaticStorageInternal == null)
                 {
                     throw new InvalidOperationException(

@@ -138,7 +138,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             IMemberList memberList = ((IMemberContainer)iMember).Children;
             IMember dataTypeMember = memberList["dataType"];
             IReference variantValueRef = CompilerTempIdentProvider.GetTempReferenceForMember(ActualValues[0].UId, dataTypeMember,
-                                                                                             (ISimaticStorageInternal)simaticStorage);
+                                                                                             (IWelratorStorageInternal)simaticStorage);
             IInstructionCompilerStatement localInstruction = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.GET_VARIANT_TYPE);
             // The Bool type class marks this GET_VARIANT_TYPE as producing the flag consumed by
             // the array check.

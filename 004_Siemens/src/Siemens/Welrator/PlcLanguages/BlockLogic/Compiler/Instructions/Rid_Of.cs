@@ -43,7 +43,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
       // dereferences it, so callers must pass an interface member.
       if (operand != null)
       {
-        member = ((IWelratorStorage) operand).GetMember();
+        member = ((ISimaticStorage) operand).GetMember();
         // Only a DTL output parameter takes its RID from runtime data; every other case uses the
         // compile-time RID.
         if (member.TypeData.OperandType == TypeClass.DTL && member.ParameterAccess == ParameterAccess.Output)

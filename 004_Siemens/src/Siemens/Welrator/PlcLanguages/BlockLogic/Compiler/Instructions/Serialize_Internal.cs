@@ -109,7 +109,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
       if ((this.ActualValues[0].Operand as IOperand).Type.TypeClass != TypeClass.DTL)
       {
         IReference tempRef3 = this.GetTempNativePointerRef(this.ActualValues[0].UId, OperandScope.LocalWhole, -1);
-        uint operandBitSize = (uint) Math.Ceiling((double) this.GetOperandBitSize(this.ActualValues[0].Operand as IWelratorStorage) / 8.0);
+        uint operandBitSize = (uint) Math.Ceiling((double) this.GetOperandBitSize(this.ActualValues[0].Operand as ISimaticStorage) / 8.0);
         IConstant constant2 = this.CompilerTempIdentProvider.CreateTempConstant((ulong) operandBitSize, TypeClass.DWORD);
         IReference operandRef6 = (IReference) new InstructionCompilerReference(this.ActualValues[0].UId, (IIdent) constant2);
         flag = this.SetNativePointerToVarOrArray(instructionCompilerStatementList, tempRef3, this.ActualValues[0], operandRef6, true, true);

@@ -70,7 +70,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         {
           member = (IMember) null;
           storage = this.ActualValues[0].Operand as IWelratorStorageInternal;
-          children = storage != null ? ((IMemberContainer) ((IWelratorStorage) storage).GetMember())?.Children : null;
+          children = storage != null ? ((IMemberContainer) ((ISimaticStorage) storage).GetMember())?.Children : null;
           if (children != null)
             member = children["dataType"];
           if (member != null)

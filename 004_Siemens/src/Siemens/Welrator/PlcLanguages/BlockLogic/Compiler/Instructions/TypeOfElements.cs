@@ -96,7 +96,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 return;
             }
 
-            IWelratorStorage welratorStorage;
+            ISimaticStorage welratorStorage;
 
             // A struct of the ResolvedSymbol system type carries its type in a member at runtime,
             // so the type cannot come from the static type.
@@ -143,7 +143,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         /// immediate type, maps BBool to Bool, then writes the result to operand 1. Each step reads
         /// what the one before it wrote, so the order matters.
         /// </summary>
-        private void GenerateInstructionsForResolvedSymbolType(IWelratorStorage welratorStorage,
+        private void GenerateInstructionsForResolvedSymbolType(ISimaticStorage welratorStorage,
             InstructionCompilerReference variantTypeReference, IList<IInstructionCompilerStatement> instructionCompilerStatementList)
         {
             IMember member = welratorStorage.GetMember();
@@ -185,15 +185,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         /// the result is false.
         /// </summary>
         private bool CheckIfTheSourceTypeIsSdtResolvedSymbol(IIdent ident, TypeClass srcType,
-            out IWelratorStorage welratorStorage)
+            out ISimaticStorage welratorStorage)
         {
-            if (srcType != TypeClass.Struct || !(ident is IWelratorStorage))
+            if (srcType != TypeClass.Struct || !(ident is ISimaticStorage))
             {
                 welratorStorage = null;
                 return false;
             }
 
-            welratorStorage = ident as IWelratorStorage;
+            welratorStorage = ident as ISimaticStorage;
             // A member without a type block reference gives null here, so the method returns false
             // instead of throwing.
             LibBlockRef sdtDataTypMember = ((IMemberBase)welratorStorage.GetMember())?.TypeData.LibBlockRef;

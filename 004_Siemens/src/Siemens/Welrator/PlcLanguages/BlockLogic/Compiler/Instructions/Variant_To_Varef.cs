@@ -37,12 +37,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
       if (reference1.Operand is IInterfaceAccess operand && operand.GetMember().TypeData.OperandType != TypeClass.VARIANT && operand.GetMember().ParameterAccess == ParameterAccess.Write)
         reference1 = this.CompilerTempIdentProvider.GetTempPtrRef(reference1.UId, OperandScope.LocalIec, operand.GetMember().MemoryLayout.Member.SlotNumber);
       IIdentManager identManager = this.CompileUnit.Parent.IdentManager as IIdentManager;
-      IWelratorStorageExtended operand1 = this.ActualValues[1].Operand as IWelratorStorageExtended;
-      IWelratorStorage idWelratorStorage1 = identManager.IdentFactory.GetTempMemberAccess(identManager, operand1, "RID", null);
-      IWelratorStorage idWelratorStorage2 = identManager.IdentFactory.GetTempMemberAccess(identManager, operand1, "DB_NUMBER", null);
-      IWelratorStorage idWelratorStorage3 = identManager.IdentFactory.GetTempMemberAccess(identManager, operand1, "AREA", null);
-      IWelratorStorage idWelratorStorage4 = identManager.IdentFactory.GetTempMemberAccess(identManager, operand1, "OFFSET", null);
-      IWelratorStorage idWelratorStorage5 = identManager.IdentFactory.GetTempMemberAccess(identManager, operand1, "LENGTH", null);
+      ISimaticStorageExtended operand1 = this.ActualValues[1].Operand as ISimaticStorageExtended;
+      ISimaticStorage idWelratorStorage1 = identManager.IdentFactory.GetTempMemberAccess(identManager, operand1, "RID", null);
+      ISimaticStorage idWelratorStorage2 = identManager.IdentFactory.GetTempMemberAccess(identManager, operand1, "DB_NUMBER", null);
+      ISimaticStorage idWelratorStorage3 = identManager.IdentFactory.GetTempMemberAccess(identManager, operand1, "AREA", null);
+      ISimaticStorage idWelratorStorage4 = identManager.IdentFactory.GetTempMemberAccess(identManager, operand1, "OFFSET", null);
+      ISimaticStorage idWelratorStorage5 = identManager.IdentFactory.GetTempMemberAccess(identManager, operand1, "LENGTH", null);
       InstructionCompilerReference compilerReference1 = new InstructionCompilerReference(this.ActualValues[1].UId, (IIdent) idWelratorStorage1);
       // Each member reference copies the array indices of the record reference, so an element of a
       // record array yields members of that same element.

@@ -273,7 +273,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Util
                 throw new ArgumentNullException(nameof(operand));
             }
 
-            var welratorStorageExtended = operand as IWelratorStorageExtended;
+            var welratorStorageExtended = operand as ISimaticStorageExtended;
             // A null AccessObjects array makes the pattern test fail, so the result is false,
             // while an empty array counts as level 0.
             if (welratorStorageExtended != null && welratorStorageExtended.AccessObjects?.Length is 0 or 1)
@@ -296,7 +296,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Util
                 throw new ArgumentNullException(nameof(operand));
             }
 
-            var welratorStorageExtended = operand as IWelratorStorageExtended;
+            var welratorStorageExtended = operand as ISimaticStorageExtended;
 
             // This only inspects the immediate parent's type; an operand that does not implement
             // IWelratorStorageExtended is never treated as an array member.

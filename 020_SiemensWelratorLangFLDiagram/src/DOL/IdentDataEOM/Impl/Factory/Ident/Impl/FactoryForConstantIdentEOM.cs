@@ -177,12 +177,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
 					scope = OperandScope.LocalVar;
 					break;
 				case ConstantKindEOM.AddressConstant:
-					if (source.WelratorStorage?.GlobalVariable != null)
+					if (source.SimaticStorage?.GlobalVariable != null)
 					{
 						scope = OperandScope.GlobalVar;
 					}
 
-					if (source.WelratorStorage?.LocalVariable != null)
+					if (source.SimaticStorage?.LocalVariable != null)
 					{
 						scope = OperandScope.LocalVar;
 					}

@@ -106,7 +106,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
                     {
                         // An ident that does not expose AbsOffset cannot confirm a requested bit
                         // offset, so a given offset is treated as unsupported rather than ignored.
-                        if (!(result.Ident is IWelratorStorageExtended welratorExt))
+                        if (!(result.Ident is ISimaticStorageExtended welratorExt))
                         {
                             result.ErrorKind = ErrorKindIdentData.SimpleAccessBitOffsetNotSupported;
                         }
@@ -248,7 +248,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
                     // Now we need to check if the ident matches all the additional parameter
 
                     if (globalSource.BitOffset != null &&
-                        ((IWelratorStorageExtended)result.Ident).AbsOffset != globalSource.BitOffset.Value)
+                        ((ISimaticStorageExtended)result.Ident).AbsOffset != globalSource.BitOffset.Value)
                     {
                         result.ErrorKind = ErrorKindIdentData.GlobalAccessBitOffsetCanNotBeUsed;
                     }

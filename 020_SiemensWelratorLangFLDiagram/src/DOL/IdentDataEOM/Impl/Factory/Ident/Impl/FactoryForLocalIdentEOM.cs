@@ -114,11 +114,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
                {
                   // Only extended storage carries an absolute offset, so any other identifier
                   // cannot honour a requested bit offset.
-                  if (result.Ident is Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IWelratorStorageExtended)
+                  if (result.Ident is Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimaticStorageExtended)
                   {
                      if
                         (
-                        ((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IWelratorStorageExtended)result.Ident)
+                        ((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimaticStorageExtended)result.Ident)
                         .AbsOffset
                         != localData.BitOffset.Value
                         )

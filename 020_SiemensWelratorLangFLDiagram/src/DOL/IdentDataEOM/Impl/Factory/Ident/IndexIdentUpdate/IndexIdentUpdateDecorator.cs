@@ -60,7 +60,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.In
                   IConstantDataEOM oldConstantData = oldIdentData.Constant;
                   // Every field is copied from the old constant except the type, which becomes the
                   // DInt name; if creation fails the result stays null and the original is kept.
-                  m_IdentDataFactory.TryCreateConstantData( oldConstantData.Kind, oldConstantData.ConstantFormat, oldConstantData.ConstantFormatFlags, oldConstantData.Value, TypeClass.DInt.ToString(), oldConstantData.WelratorStorageName, oldConstantData.Symbol, oldConstantData.BitOffset, oldConstantData.WelratorStorage, out updatedIdentData );
+                  m_IdentDataFactory.TryCreateConstantData( oldConstantData.Kind, oldConstantData.ConstantFormat, oldConstantData.ConstantFormatFlags, oldConstantData.Value, TypeClass.DInt.ToString(), oldConstantData.WelratorStorageName, oldConstantData.Symbol, oldConstantData.BitOffset, oldConstantData.SimaticStorage, out updatedIdentData );
                }
                else // try to fix in other ways
                {
@@ -69,12 +69,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.In
                   updatedIdentData = UpdateIndexIdentIfRequired( oldIdentData, isIndex: false );
                }
             }
-            else if( oldIdentData.Constant?.WelratorStorage != null )
+            else if( oldIdentData.Constant?.SimaticStorage != null )
             {
                IConstantDataEOM oldConstantData = oldIdentData.Constant;
                // The storage is searched as a non-index, so only indexes nested inside it are
                // retyped, never the storage itself.
-               IIdentDataEOM updatedIndexIdentData = UpdateIndexIdentIfRequired( oldConstantData.WelratorStorage, isIndex: false );
+               IIdentDataEOM updatedIndexIdentData = UpdateIndexIdentIfRequired( oldConstantData.SimaticStorage, isIndex: false );
 
                if( updatedIndexIdentData != null )
                   m_IdentDataFactory.TryCreateConstantData( oldConstantData.Kind, oldConstantData.ConstantFormat, oldConstantData.ConstantFormatFlags, oldConstantData.Value, oldConstantData.Type, oldConstantData.WelratorStorageName, oldConstantData.Symbol, oldConstantData.BitOffset, updatedIndexIdentData, out updatedIdentData );

@@ -53,8 +53,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.PlusExpandService.Ex
 
             // Indexed accesses are rejected before dispatch. The interface overload checks this
             // again, because it reads HasIndex from IInterfaceAccess.
-            if (access is IWelratorStorage &&
-                (access as IWelratorStorage).HasIndex != default(HasIndex))
+            if (access is ISimaticStorage &&
+                (access as ISimaticStorage).HasIndex != default(HasIndex))
             {
                 throw new ArgumentException(
                     "It is not possible to build a pointer to access with index yet");

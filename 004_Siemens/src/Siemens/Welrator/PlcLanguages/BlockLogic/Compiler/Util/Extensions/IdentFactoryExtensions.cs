@@ -26,7 +26,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Util.Extensions
     /// Creates a storage from the access objects of the specified storage, up to the first
     /// dereferencing access object. Index idents are copied.
     /// </summary>
-    internal static IIdent GetIdentToFirstREF_TO(this IIdentFactory identFactory, IWelratorStorage simStorIdent)
+    internal static IIdent GetIdentToFirstREF_TO(this IIdentFactory identFactory, ISimaticStorage simStorIdent)
     {
       if (identFactory == null)
       {
@@ -93,7 +93,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Util.Extensions
       }
 
       // The result keeps the scope of the source and is always created read-write.
-      IWelratorStorage identStorage = identFactory.CreateStorageFromStructurePath(null, pathList.ToArray(), simStorIdent.Scope, AccessModifier.RW);
+      ISimaticStorage identStorage = identFactory.CreateStorageFromStructurePath(null, pathList.ToArray(), simStorIdent.Scope, AccessModifier.RW);
       return identStorage;
     }
 
@@ -103,7 +103,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Util.Extensions
     /// <param name="identFactory">The ident factory.</param>
     /// <param name="simStorIdent">The given IWelratorStorage.</param>
     /// <returns>The parent IIdent.</returns>
-    internal static Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent GetTempParentIdent(this IIdentFactory identFactory, IWelratorStorage simStorIdent)
+    internal static Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent GetTempParentIdent(this IIdentFactory identFactory, ISimaticStorage simStorIdent)
     {
       if (identFactory == null)
       {
@@ -177,7 +177,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Util.Extensions
               pathElems[pathElems.Length - 1].Indices = null;
             }
 
-            IWelratorStorage simStorParent = identFactory.CreateStorageFromStructurePath(null, pathElems, simStorIdent.Scope, AccessModifier.RW);
+            ISimaticStorage simStorParent = identFactory.CreateStorageFromStructurePath(null, pathElems, simStorIdent.Scope, AccessModifier.RW);
 
             return simStorParent;
           }
@@ -215,7 +215,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Util.Extensions
               }
             }
 
-            IWelratorStorage simStorParent = identFactory.CreateStorageFromStructurePath(null, pathElems, simStorIdent.Scope, AccessModifier.RW);
+            ISimaticStorage simStorParent = identFactory.CreateStorageFromStructurePath(null, pathElems, simStorIdent.Scope, AccessModifier.RW);
             return simStorParent;
           }
         }
@@ -292,7 +292,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Util.Extensions
     /// multi-instance layout. Any other access returns the relative bit offset of its first
     /// element.
     /// </summary>
-    internal static uint GetBaseOffset(IWelratorStorageExtended storage, MemoryArea area = MemoryArea.Undef)
+    internal static uint GetBaseOffset(ISimaticStorageExtended storage, MemoryArea area = MemoryArea.Undef)
     {
       if (storage.AccessObjects == null)
         return 0u;
@@ -352,10 +352,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Util.Extensions
     /// <returns>IIdent.</returns>
     /// <exception cref="System.ArgumentNullException">identFactory or simStorIdent</exception>
     /// <exception cref="System.InvalidOperationException">type member {memberName} found of DTL</exception>
-    internal static IWelratorStorage GetTempMemberAccess(
+    internal static ISimaticStorage GetTempMemberAccess(
           this IIdentFactory identFactory,
           IIdentManager identManager,
-          IWelratorStorage simStorIdent,
+          ISimaticStorage simStorIdent,
           string memberName,
           int[] indexArray)
     {
@@ -423,7 +423,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Util.Extensions
           pathElems[aos.Length] = new PathElement(memberName, null, DerefFlags.NonIndirect);
         }
 
-        IWelratorStorage simStorParent = identFactory.CreateStorageFromStructurePath(null, pathElems, simStorIdent.Scope, AccessModifier.RW);
+        ISimaticStorage simStorParent = identFactory.CreateStorageFromStructurePath(null, pathElems, simStorIdent.Scope, AccessModifier.RW);
 
         return simStorParent;
       }
