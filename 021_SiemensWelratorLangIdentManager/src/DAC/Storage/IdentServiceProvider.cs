@@ -609,7 +609,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
                                                          { IdentBusinessLogics.SimpleAccess, SimpleAccessXmlStorageWriter_V15.Instance },
                                                          { IdentBusinessLogics.InterfaceAccess, InterfaceAccessXmlStorageWriter_V15.Instance },
                                                          { IdentBusinessLogics.MultInstAccess, MultInstAccessXmlStorageWriter_V15.Instance },
-                                                         { IdentBusinessLogics.SimaticStorage, WelratorStorageXmlStorageWriter_V15.Instance },
+                                                         { IdentBusinessLogics.SimaticStorage, SimaticStorageXmlStorageWriter_V15.Instance },
                                                          { IdentBusinessLogics.StructuredTagAccess, StructuredTagAccessXmlStorageWriter_V15.Instance },
                                                          { IdentBusinessLogics.IndirectDBAccess, IndirectDbAccessXmlStorageWriter_V15.Instance },
                                                          { IdentBusinessLogics.ReferenceOperand, ReferenceXmlStorageWriter_V15.Instance },

@@ -3,7 +3,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Exporter
     using System;
     using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
     using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
-    using Siemens.Welrator.PlcLanguages.Public.TypeSystem;
     using Siemens.Welrator.Lang.BlockInterface.ExportImport.ExportImportXmlConstants;
     using Siemens.Welrator.Lang.BlockInterface.Services.XmlExportImport;
     using Siemens.Welrator.PlcLanguages.Public.BlockInterface;

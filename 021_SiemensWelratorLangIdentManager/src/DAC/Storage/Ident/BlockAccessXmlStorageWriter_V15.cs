@@ -7,7 +7,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
 	/// Writes storage data, then BAD with the type operand reference id as BIRID, in the V15
 	/// layout.
 	/// </summary>
-	internal class BlockAccessXmlStorageWriter_V15 : WelratorStorageXmlStorageWriter_V15
+	internal class BlockAccessXmlStorageWriter_V15 : SimaticStorageXmlStorageWriter_V15
 	{
 		protected BlockAccessXmlStorageWriter_V15()
 		{

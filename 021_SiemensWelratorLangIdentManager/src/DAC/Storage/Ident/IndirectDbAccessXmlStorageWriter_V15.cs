@@ -8,7 +8,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
     /// Writes the base storage data and then an IDBD element that holds the interface access
     /// reference id.
     /// </summary>
-    class IndirectDbAccessXmlStorageWriter_V15 : WelratorStorageXmlStorageWriter_V15
+    class IndirectDbAccessXmlStorageWriter_V15 : SimaticStorageXmlStorageWriter_V15
     {
         #region Constructor
 

@@ -8,7 +8,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
     /// <summary>
     /// Defines the writer for ident data.
     /// </summary>
-    internal class InterfaceAccessXmlStorageWriter_V15 : WelratorStorageXmlStorageWriter_V15
+    internal class InterfaceAccessXmlStorageWriter_V15 : SimaticStorageXmlStorageWriter_V15
     {
         public static readonly InterfaceAccessXmlStorageWriter_V15 Instance = new InterfaceAccessXmlStorageWriter_V15();
 

@@ -11,7 +11,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
     /// For the V14 format, this class links a simple access to its tag and reports which simple
     /// access attributes differ between an old and a new ident.
     /// </summary>
-    internal class SimpleAccessBlSynchronizer_V14 : SimaticStorageBlSynchronizer_V14
+    internal class SimpleAccessBlSynchronizer_V14 : WelratorStorageBlSynchronizer_V14
     {
         public static readonly SimpleAccessBlSynchronizer_V14 Instance 
             = new SimpleAccessBlSynchronizer_V14();

@@ -11,7 +11,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
     /// For the V15 format, this class links a simple access to its tag and reports which simple
     /// access attributes differ between an old and a new ident.
     /// </summary>
-    internal class SimpleAccessBlSynchronizer_V15 : SimaticStorageBlSynchronizer_V15
+    internal class SimpleAccessBlSynchronizer_V15 : WelratorStorageBlSynchronizer_V15
     {
         public static readonly SimpleAccessBlSynchronizer_V15 Instance 
             = new SimpleAccessBlSynchronizer_V15();

@@ -12,7 +12,7 @@ using Siemens.Welrator.Lang.Types.Interfaces;
 
 namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
 {
-    internal class SimpleAccessXmlStorageReader_V14 : SimaticStorageXmlStorageReader_V14
+    internal class SimpleAccessXmlStorageReader_V14 : WelratorStorageXmlStorageReader_V14
     {
         
 

@@ -12,7 +12,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 
 namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
 {
-    internal class SimpleAccessXmlStorageReader_V15 : SimaticStorageXmlStorageReader_V15
+    internal class SimpleAccessXmlStorageReader_V15 : WelratorStorageXmlStorageReader_V15
     {
         #region fields
         public static readonly SimpleAccessXmlStorageReader_V15 Instance

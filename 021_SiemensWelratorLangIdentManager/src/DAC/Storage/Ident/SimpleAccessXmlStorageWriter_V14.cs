@@ -8,7 +8,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 
 namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
 {
-    internal class SimpleAccessXmlStorageWriter_V14 : SimaticStorageXmlStorageWriter_V14
+    internal class SimpleAccessXmlStorageWriter_V14 : WelratorStorageXmlStorageWriter_V14
     {
         public static readonly SimpleAccessXmlStorageWriter_V14 Instance = new SimpleAccessXmlStorageWriter_V14();
 

@@ -9,8 +9,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Exporter.Pr
     /// </summary>
     internal class ArrayDataBlockProjectExporter : ArrayDataBlockOfficialExporter
     {
-        public ArrayDataBlockProjectExporter(IDeclaration blockDeclaration, XmlExportImport.XmlExportInfo exportInfo)
-            : base(blockDeclaration, exportInfo, XmlExportImport.OfficialXmlDialect.IxsaLor11)
+        public ArrayDataBlockProjectExporter(IDeclaration blockDeclaration, Services.XmlExportImport.XmlExportInfo exportInfo)
+            : base(blockDeclaration, exportInfo, Services.XmlExportImport.OfficialXmlDialect.IxsaLor11)
         {
         }
 

@@ -15,7 +15,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Exporter.Pr
         /// The base class is built from the member's declaration, while m_Member keeps the member
         /// itself, which supplies both the children and the layout.
         /// </summary>
-        public DataTypeMemberProjectExporter(IMember member, XmlExportImport.XmlExportInfo exportInfo)
+        public DataTypeMemberProjectExporter(IMember member, Services.XmlExportImport.XmlExportInfo exportInfo)
             : base(Utilities.GetDeclaration(member), exportInfo)
         {
             m_Member = member;

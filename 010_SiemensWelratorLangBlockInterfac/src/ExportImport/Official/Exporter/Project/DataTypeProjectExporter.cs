@@ -9,8 +9,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Exporter.Pr
     /// </summary>
     internal class DataTypeProjectExporter : DatatypeOfficialExporter
     {
-        public DataTypeProjectExporter(IDeclaration blockDeclaration, XmlExportImport.XmlExportInfo exportInfo)
-            : base(blockDeclaration, exportInfo, XmlExportImport.OfficialXmlDialect.IxsaLor11)
+        public DataTypeProjectExporter(IDeclaration blockDeclaration, Services.XmlExportImport.XmlExportInfo exportInfo)
+            : base(blockDeclaration, exportInfo, Services.XmlExportImport.OfficialXmlDialect.IxsaLor11)
         {
         }
 

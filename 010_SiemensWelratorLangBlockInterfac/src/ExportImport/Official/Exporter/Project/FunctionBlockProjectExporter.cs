@@ -9,8 +9,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Exporter.Pr
     /// </summary>
     internal class FunctionBlockProjectExporter: FunctionBlockOfficialExporter
     {
-        public FunctionBlockProjectExporter(IDeclaration blockDeclaration, XmlExportImport.XmlExportInfo exportInfo)
-            : base(blockDeclaration, exportInfo, XmlExportImport.OfficialXmlDialect.IxsaLor11)
+        public FunctionBlockProjectExporter(IDeclaration blockDeclaration, Services.XmlExportImport.XmlExportInfo exportInfo)
+            : base(blockDeclaration, exportInfo, Services.XmlExportImport.OfficialXmlDialect.IxsaLor11)
         {
         }
 

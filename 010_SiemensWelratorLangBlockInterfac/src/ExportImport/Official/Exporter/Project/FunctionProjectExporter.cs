@@ -9,8 +9,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Exporter.Pr
     /// </summary>
     internal class FunctionProjectExporter : FunctionOfficialExporter
     {
-        public FunctionProjectExporter(IDeclaration blockDeclaration, XmlExportImport.XmlExportInfo exportInfo)
-            : base(blockDeclaration, exportInfo, XmlExportImport.OfficialXmlDialect.IxsaLor11)
+        public FunctionProjectExporter(IDeclaration blockDeclaration, Services.XmlExportImport.XmlExportInfo exportInfo)
+            : base(blockDeclaration, exportInfo, Services.XmlExportImport.OfficialXmlDialect.IxsaLor11)
         {
         }
 

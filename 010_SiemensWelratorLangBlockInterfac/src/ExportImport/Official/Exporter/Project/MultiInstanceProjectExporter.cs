@@ -14,7 +14,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Exporter.Pr
         /// The base is built from the declaration of the instance's type, while m_Member supplies
         /// the children and the MultiFB layout.
         /// </summary>
-        public MultiInstanceProjectExporter(Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember member, XmlExportImport.XmlExportInfo exportInfo)
+        public MultiInstanceProjectExporter(Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember member, Services.XmlExportImport.XmlExportInfo exportInfo)
             : base(Utilities.GetDeclaration (member), exportInfo)
         {
             m_Member = member;
