@@ -524,6 +524,27 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model
             return null;
         }
 
+        /// <summary>
+        /// The configured type of the given id as this model holds it; null when it holds none.
+        /// Models that can ask the device override this.
+        /// </summary>
+        public virtual TypeInfo GetTypeInfoWithMembers(uint rid)
+        {
+            Siemens.Automation.OMSPlus.Managed.Object currentObject = null;
+            if (ConfiguredTypes == null || !ConfiguredTypes.ObjectGuarded.GetObjectFromID(rid, ref currentObject).Succeeded)
+            {
+                return null;
+            }
+            var typeInfo = new TypeInfo();
+            typeInfo.SetObject(currentObject);
+            return typeInfo;
+        }
+
+        public virtual TypeInfo GetTypeInfoWithMembersNames(uint rid)
+        {
+            return GetTypeInfoWithMembers(rid);
+        }
+
 
         /// <summary>
         /// Fills blocks, constants, program-change and events in one pass each; calling it twice

@@ -39,6 +39,15 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
 		}
 
 		/// <summary>
+		/// Reads the online content into the model of the parameters; a strategy without an
+		/// upload of its own reads nothing and reports no error.
+		/// </summary>
+		internal virtual Error UploadOnlineModel( UploadParams param )
+		{
+			return new Error();
+		}
+
+		/// <summary>
 		/// The model is only disposed when it was pre-created and not yet consumed by a create,
 		/// since the create resets the flag.
 		/// </summary>
