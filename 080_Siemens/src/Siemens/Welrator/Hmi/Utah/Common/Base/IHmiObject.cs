@@ -19,6 +19,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		Guid Id { get; }
 		HmiObjectHandle Handle { get; }
 		IHmiObject Proxy { get; }
+		/// <summary>The object as it is stored, behind any proxy.</summary>
+		IHmiObject BaseHmiObject { get; }
 		IHmiObject GetProxy(Type deviceType);
 		IHmiObject InstanceProxy { get; }
 		IHmiObject Device { get; }

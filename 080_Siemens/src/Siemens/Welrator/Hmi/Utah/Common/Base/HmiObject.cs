@@ -1,0 +1,1040 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+
+
+namespace Siemens.Welrator.Hmi.Utah.Common.Base
+{
+	/// <summary>
+	/// The base of the HMI objects: name, id, parent, manager and context, the object's state
+	/// (created, deleted, destroyed, modified ...), its persisted properties, its references and
+	/// the events it raises when it changes. The Do... methods and the virtual members are the
+	/// places a derived object hooks in.
+	/// </summary>
+	public abstract class HmiObject : IInternalHmiObject, IHmiObjectEvents, IPropertyTable, ICustomTypeDescriptor
+	{
+		private IHmiObjects manager;
+		private Guid id;
+		private string name;
+		private string originalName;
+		private HmiObjectHandle parent = HmiObjectHandle.Empty;
+		private Type subType;
+		private bool created;
+		private bool creating;
+		private bool deleted;
+		private bool destroyed;
+		private bool modified;
+		private bool locked;
+		private bool prototype;
+		private bool flushed = true;
+		private DateTime createTime = DateTime.Now;
+		private DateTime lastModified = DateTime.Now;
+		private readonly HandleReferences backReferences = new HandleReferences();
+		private readonly HandleReferences forwardReferences = new HandleReferences();
+
+		protected HmiObject()
+		{
+		}
+
+		#region events
+		public event HmiObjectEventHandler ObjectCreatedEvent;
+		public event ObjectChangedEventHandler ObjectChangedEvent;
+		public event ObjectRenamedEventHandler ObjectRenamedEvent;
+		public event HmiObjectEventHandler ObjectDeletedEvent;
+		public event HmiObjectEventHandler ObjectUnDeletedEvent;
+		public event HmiObjectEventHandler ObjectAddedEvent;
+		public event HmiObjectEventHandler ObjectRemovedEvent;
+		#endregion
+
+		#region identity
+		[Browsable(false)]
+		public virtual IContext Context
+		{
+			get { return this.manager?.Context; }
+		}
+
+		[Browsable(false)]
+		public IManagerHost ManagerHost
+		{
+			get { return this.Context?.GetService(typeof(IManagerHost)) as IManagerHost; }
+		}
+
+		[Browsable(false)]
+		public IHmiObjects Manager
+		{
+			get { return this.manager; }
+		}
+
+		[Browsable(false)]
+		public virtual Type HmiType
+		{
+			get { return this.manager?.HmiType ?? this.GetType(); }
+		}
+
+		[Browsable(false)]
+		public Type SubType
+		{
+			get { return this.subType; }
+		}
+
+		[Browsable(false)]
+		public virtual HmiObjectHandle Parent
+		{
+			get { return this.parent; }
+			set { this.parent = value; }
+		}
+
+		[Browsable(false)]
+		public Guid Id
+		{
+			get { return this.id; }
+		}
+
+		[Browsable(false)]
+		public HmiObjectHandle Handle
+		{
+			get { return new HmiObjectHandle(this.HmiType, this.id); }
+		}
+
+		/// <summary>The object as it is stored: an object without a proxy is its own base object.</summary>
+		[Browsable(false)]
+		public IHmiObject BaseHmiObject
+		{
+			get { return this; }
+		}
+
+		[Browsable(false)]
+		public IHmiObject Proxy
+		{
+			get { return this; }
+		}
+
+		public IHmiObject GetProxy(Type deviceType)
+		{
+			return this;
+		}
+
+		[Browsable(false)]
+		public IHmiObject InstanceProxy
+		{
+			get { return this; }
+		}
+
+		/// <summary>The device of the parent chain.</summary>
+		[Browsable(false)]
+		public virtual IHmiObject Device
+		{
+			get { return this.ParentObject?.Device; }
+		}
+
+		public Type GetDeviceType()
+		{
+			return this.Device?.GetType();
+		}
+
+		[Browsable(false)]
+		public int DeviceNumber
+		{
+			get { return 0; }
+		}
+
+		/// <summary>The parent object, found through the context.</summary>
+		protected IHmiObject ParentObject
+		{
+			get { return this.Parent.IsEmpty ? null : this.Parent.GetHmiBaseObject(this.Context); }
+		}
+		#endregion
+
+		#region names
+		public virtual string Name
+		{
+			get { return this.name; }
+			set { this.Rename(value, false); }
+		}
+
+		[Browsable(false)]
+		public virtual string InternalName
+		{
+			get { return this.Name; }
+		}
+
+		[Browsable(false)]
+		public virtual string UserFriendlyName
+		{
+			get { return this.Name; }
+		}
+
+		[Browsable(false)]
+		public virtual string TechnologicalName
+		{
+			get { return this.Name; }
+		}
+
+		/// <summary>The names of the parent chain and this object's name, joined by '\'.</summary>
+		[Browsable(false)]
+		public string FullName
+		{
+			get
+			{
+				IHmiObject parentObject = this.ParentObject;
+				return parentObject == null ? this.Name : parentObject.FullName + "\\" + this.Name;
+			}
+		}
+
+		[Browsable(false)]
+		public string DisplayNameLocalized { get; set; }
+
+		/// <summary>Whether the names under one parent must differ.</summary>
+		[Browsable(false)]
+		public virtual bool HasUniqueNames
+		{
+			get { return true; }
+		}
+
+		public string Rename(string newName, bool modifyName)
+		{
+			return this.Rename(newName, modifyName, false);
+		}
+
+		/// <summary>
+		/// Renames the object; with modifyName, a number is appended until the name is free under
+		/// the parent. Raises the rename event and returns the name the object got.
+		/// </summary>
+		public virtual string Rename(string newName, bool modifyName, bool takeOverOpenReferences)
+		{
+			if (newName == this.name)
+			{
+				return this.name;
+			}
+			if (modifyName && this.HasUniqueNames)
+			{
+				string baseName = newName;
+				for (int i = 1; this.NameIsTaken(newName); i++)
+				{
+					newName = baseName + "_" + i;
+				}
+			}
+			string oldName = this.name;
+			this.PrepareModification();
+			this.SetNameCore(newName);
+			if (oldName != null)
+			{
+				this.OnObjectRenamed(oldName);
+			}
+			if (takeOverOpenReferences)
+			{
+				this.TakeOverOpenReference(newName, false);
+			}
+			return this.name;
+		}
+
+		public string SetNameCore(string newName)
+		{
+			this.name = newName;
+			return this.name;
+		}
+
+		private bool NameIsTaken(string candidate)
+		{
+			if (this.manager == null)
+			{
+				return false;
+			}
+			IHmiObjectCollection siblings = this.ParentObject is HmiObject parentObject
+				? parentObject.GetChildCollection(null, this.HmiType)
+				: null;
+			if (siblings == null)
+			{
+				return false;
+			}
+			foreach (IHmiObject sibling in siblings)
+			{
+				if (sibling != null && sibling.Id != this.id && string.Equals(sibling.Name, candidate, StringComparison.OrdinalIgnoreCase))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>SYSTEM: called before the object gets marked as deleted; frees its name.</summary>
+		protected virtual void SetDeletedName()
+		{
+			this.originalName = this.name;
+			this.name = this.id.ToString();
+		}
+
+		/// <summary>SYSTEM: called after an object gets undeleted; restores its name.</summary>
+		protected virtual void SetOriginalName()
+		{
+			if (this.originalName != null)
+			{
+				this.name = this.originalName;
+				this.originalName = null;
+			}
+		}
+
+		protected virtual bool WouldHaveUniqueNames(HmiObjectHandle newParent)
+		{
+			return true;
+		}
+
+		public virtual void TakeOverOpenReference(string newName, bool ignoreUniqueNames)
+		{
+		}
+
+		public virtual void TakeOverOpenReference(IHmiObject deletedObject, bool ignoreUniqueNames)
+		{
+		}
+
+		protected virtual IList GetOpenReferenceMatchesByName(string newName)
+		{
+			return new ArrayList();
+		}
+		#endregion
+
+		#region state
+		[Browsable(false)] public bool Undeletable { get; set; }
+		[Browsable(false)] public bool Constant { get; set; }
+		[Browsable(false)] public bool Internal { get; set; }
+		[Browsable(false)] public int CreatorId { get; set; }
+
+		[Browsable(false)]
+		public DateTime CreateTime
+		{
+			get { return this.createTime; }
+		}
+
+		[Browsable(false)]
+		public DateTime LastModified
+		{
+			get { return this.lastModified; }
+		}
+
+		[Browsable(false)] public virtual bool Created { get { return this.created; } }
+		[Browsable(false)] public virtual bool Creating { get { return this.creating; } }
+		[Browsable(false)] public virtual bool Deleted { get { return this.deleted; } }
+		[Browsable(false)] public virtual bool Destroyed { get { return this.destroyed; } }
+		[Browsable(false)] public virtual bool Modified { get { return this.modified; } }
+		[Browsable(false)] public virtual bool Locked { get { return this.locked; } }
+		[Browsable(false)] public virtual bool Prototype { get { return this.prototype; } }
+		[Browsable(false)] public virtual bool Flushed { get { return this.flushed; } }
+		[Browsable(false)] public virtual bool ReadOnly { get { return this.Constant; } }
+		[Browsable(false)] public virtual bool Removable { get { return !this.Undeletable; } }
+		[Browsable(false)] public virtual bool AddToParent { get { return true; } }
+		[Browsable(false)] public virtual bool CanCut { get { return this.CanDelete; } }
+		[Browsable(false)] public virtual bool CanDelete { get { return this.Removable && !this.ReadOnly; } }
+		[Browsable(false)] public virtual bool CanPaste { get { return !this.ReadOnly; } }
+		[Browsable(false)] public virtual bool CanReplace { get { return !this.ReadOnly; } }
+		[Browsable(false)] public virtual DragDropEffects AllowedDragDropEffects { get { return DragDropEffects.Copy | DragDropEffects.Move; } }
+		[Browsable(false)] public virtual InstanceIconUsages InstanceIconUsage { get { return InstanceIconUsages.None; } }
+		[Browsable(false)] public bool IsUnflushed { get { return !this.Flushed; } }
+		[Browsable(false)] public bool IsContainer { get { return false; } }
+		[Browsable(false)] public IList GeneratorAssemblies { get { return new ArrayList(); } }
+
+		public void ObjectFlushed()
+		{
+			this.flushed = true;
+		}
+
+		/// <summary>
+		/// Prepares the object for a change: locks it on the first change. Returns whether the lock
+		/// was taken now.
+		/// </summary>
+		protected virtual LockTypes PrepareModification(bool internalModification)
+		{
+			if (this.locked || this.creating || this.prototype)
+			{
+				return LockTypes.UnChanged;
+			}
+			this.locked = true;
+			(this.manager as IInternalHmiObjectManager)?.ObjectLocked(this, new ObjectLockedEventArgsCreator(() => new HmiObjectEventArgs(this)));
+			return LockTypes.Locked;
+		}
+
+		protected LockTypes PrepareModification()
+		{
+			return this.PrepareModification(false);
+		}
+
+		protected virtual void InternalSetDeleted(bool set)
+		{
+			this.deleted = set;
+		}
+		#endregion
+
+		#region life cycle
+		/// <summary>SYSTEM: the manager creates the object under the parent, with its id and name.</summary>
+		public virtual void Create(IHmiObjects manager, HmiObjectHandle parent, Guid id, string name, Type subType)
+		{
+			this.manager = manager;
+			this.parent = parent;
+			this.id = id == Guid.Empty ? Guid.NewGuid() : id;
+			this.subType = subType;
+			this.creating = true;
+			this.name = name;
+			this.DoCreate();
+			this.creating = false;
+			this.created = true;
+			this.modified = true;
+			this.flushed = false;
+		}
+
+		/// <summary>SYSTEM: the manager creates the type's prototype (for a device or device type).</summary>
+		public virtual void CreatePrototype(IInternalHmiObjectManager manager, HmiObjectHandle parent, Guid id, object deviceOrDeviceType, Type subType)
+		{
+			this.manager = manager;
+			this.parent = parent;
+			this.id = id == Guid.Empty ? Guid.NewGuid() : id;
+			this.subType = subType;
+			this.prototype = true;
+			this.DoCreatePrototype();
+			Type deviceType = deviceOrDeviceType as Type ?? deviceOrDeviceType?.GetType();
+			if (deviceType != null)
+			{
+				this.SetDeviceDefaults(deviceType, subType);
+			}
+		}
+
+		protected virtual void DoCreate()
+		{
+		}
+
+		protected virtual void DoCreatePrototype()
+		{
+		}
+
+		public virtual void SetDeviceDefaults(Type deviceType, Type subType)
+		{
+		}
+
+		/// <summary>SYSTEM: called when the object is created; raises the created event.</summary>
+		public virtual void ObjectCreated()
+		{
+			this.ObjectCreatedEvent?.Invoke(this, new HmiObjectEventArgs(this));
+		}
+
+		/// <summary>SYSTEM: called when the object was loaded from the store.</summary>
+		public virtual void ObjectLoaded(bool firstTime)
+		{
+			this.modified = false;
+			this.flushed = true;
+		}
+
+		public void Delete()
+		{
+			this.Delete(true);
+		}
+
+		public virtual void Delete(bool root)
+		{
+			if (this.deleted)
+			{
+				return;
+			}
+			this.PrepareModification();
+			this.SetDeletedName();
+			this.InternalSetDeleted(true);
+			this.OnObjectDeleted(root);
+		}
+
+		public void UnDelete()
+		{
+			this.UnDelete(true);
+		}
+
+		public virtual void UnDelete(bool root)
+		{
+			if (!this.deleted)
+			{
+				return;
+			}
+			this.PrepareModification();
+			this.InternalSetDeleted(false);
+			this.SetOriginalName();
+			this.OnObjectUnDeleted(root);
+		}
+
+		public virtual void Destroy()
+		{
+			this.Destroy(true, true);
+		}
+
+		public virtual void Destroy(bool destroyReferences, bool root)
+		{
+			if (this.destroyed)
+			{
+				return;
+			}
+			this.DoDestroy();
+			this.destroyed = true;
+			(this.manager as IInternalHmiObjectManager)?.ObjectDestroyed(this);
+		}
+
+		protected virtual void DoDestroy()
+		{
+		}
+
+		public virtual void Move(HmiObjectHandle newParent)
+		{
+			if (newParent == this.Parent)
+			{
+				return;
+			}
+			HmiObjectHandle oldParent = this.Parent;
+			this.PrepareModification();
+			this.Parent = newParent;
+			this.OnObjectChanged("Parent", oldParent);
+		}
+
+		public void Move(string path)
+		{
+			IHmiObject newParent = this.manager?.GetHmiObject(path, true);
+			if (newParent != null)
+			{
+				this.Move(newParent.Handle);
+			}
+		}
+
+		public void Replace(IHmiObject source, IReplacer copier)
+		{
+			this.CopyProperties(source, null, null);
+		}
+
+		protected virtual PreDetachResult DoPreDetach(bool canCloseQuery)
+		{
+			return PreDetachResult.OK;
+		}
+
+		protected virtual void DoInitializeDataAccess()
+		{
+		}
+		#endregion
+
+		#region notifications
+		protected virtual void OnObjectChanged(string propertyName, object oldValue)
+		{
+			this.OnObjectModified(propertyName, oldValue);
+			(this.manager as IInternalHmiObjectManager)?.ObjectChanged(AffectedCategories.Property, this,
+				new ObjectChangedEventArgsCreator(() => new ObjectChangedEventArgs(this, propertyName, oldValue)), true);
+		}
+
+		/// <summary>Marks the object modified and raises its change event, without telling the manager.</summary>
+		protected void OnObjectModified(string propertyName, object oldValue)
+		{
+			this.modified = true;
+			this.flushed = false;
+			this.lastModified = DateTime.Now;
+			this.ObjectChangedEvent?.Invoke(this, new ObjectChangedEventArgs(this, propertyName, oldValue));
+		}
+
+		/// <summary>A change of the object's internal state (e.g. its deleted flag): raised like a change.</summary>
+		protected void OnInternalObjectChanged(string propertyName, object oldValue)
+		{
+			this.OnObjectChanged(propertyName, oldValue);
+		}
+
+		protected virtual void OnObjectRenamed(string oldName)
+		{
+			this.OnObjectModified("Name", oldName);
+			ObjectRenamedEventArgs args = new ObjectRenamedEventArgs(this, oldName, this.name);
+			this.ObjectRenamedEvent?.Invoke(this, args);
+			(this.manager as IInternalHmiObjectManager)?.ObjectRenamed(this, new ObjectRenamedEventArgsCreator(() => args), true);
+		}
+
+		protected virtual void OnObjectDeleted(bool root)
+		{
+			this.OnObjectModified("Deleted", false);
+			this.ObjectDeletedEvent?.Invoke(this, new HmiObjectEventArgs(this));
+			(this.manager as IInternalHmiObjectManager)?.ObjectDeleted(this, new HmiObjectEventArgsCreator(() => new HmiObjectEventArgs(this)), root);
+		}
+
+		protected virtual void OnObjectUnDeleted(bool root)
+		{
+			this.OnObjectModified("Deleted", true);
+			this.ObjectUnDeletedEvent?.Invoke(this, new HmiObjectEventArgs(this));
+		}
+
+		/// <summary>Raises the added or removed event for a child of this object.</summary>
+		protected void OnChildAddedOrRemoved(IHmiObject child, bool added)
+		{
+			(added ? this.ObjectAddedEvent : this.ObjectRemovedEvent)?.Invoke(this, new HmiObjectEventArgs(child));
+		}
+
+		/// <summary>A child of this object changed.</summary>
+		public void OnChildObjectChanged(object child, ObjectChangedEventArgs args, int pendingNotifications)
+		{
+			this.DoOnChildObjectChanged(child, args, pendingNotifications);
+		}
+
+		/// <summary>An object this one refers to changed.</summary>
+		public void OnReferredObjectChanged(object sender, ObjectChangedEventArgs args, int pendingNotifications)
+		{
+			this.DoOnReferredObjectChanged(sender, args, pendingNotifications);
+		}
+
+		protected virtual void DoOnChildObjectChanged(object child, ObjectChangedEventArgs args, int pendingNotifications)
+		{
+		}
+
+		protected virtual void DoOnReferredObjectChanged(object sender, ObjectChangedEventArgs args, int pendingNotifications)
+		{
+		}
+
+		protected virtual void StateHasChanged(IDictionary oldState, IDictionary newState)
+		{
+		}
+		#endregion
+
+		#region references
+		[Browsable(false)]
+		public IHmiObjectReferences BackReferences
+		{
+			get { return this.backReferences; }
+		}
+
+		[Browsable(false)]
+		public IHmiObjectReferences ForwardReferences
+		{
+			get { return this.forwardReferences; }
+		}
+
+		public void AddBackReference(HmiObjectHandle handle)
+		{
+			if (this.backReferences.Add(handle))
+			{
+				this.BackReferenceAdded(handle);
+			}
+		}
+
+		public void RemoveBackReference(HmiObjectHandle handle)
+		{
+			if (this.backReferences.Remove(handle))
+			{
+				this.BackReferenceRemoved(handle);
+			}
+		}
+
+		public void AddForwardReference(HmiObjectHandle handle)
+		{
+			if (this.forwardReferences.Add(handle))
+			{
+				this.ForwardReferenceAdded(handle);
+			}
+		}
+
+		protected virtual void BackReferenceAdded(HmiObjectHandle handle)
+		{
+		}
+
+		protected virtual void BackReferenceRemoved(HmiObjectHandle handle)
+		{
+		}
+
+		protected virtual void ForwardReferenceAdded(HmiObjectHandle handle)
+		{
+		}
+
+		protected virtual HmiObjectIterator Iterator
+		{
+			get { return new HmiObjectIterator(this); }
+		}
+
+		protected virtual bool ForceCopyReference(ObjectIteratorState state)
+		{
+			return false;
+		}
+
+		protected virtual ObjectIteratorResults DeleteReference(ObjectIteratorState state)
+		{
+			return ObjectIteratorResults.Default;
+		}
+
+		protected virtual bool IsReusableReference(IHmiObject source, ObjectIteratorState state)
+		{
+			return false;
+		}
+
+		protected virtual bool IsChildLoadNecessary(Type currentChildType)
+		{
+			return true;
+		}
+
+		protected virtual bool IsReferenceLoadNecessary(Type currentChildType)
+		{
+			return true;
+		}
+
+		protected virtual HmiObjectHandle[] FilterForwardReferencesForCompare(HmiObjectHandle[] handleList, IContext context)
+		{
+			return handleList;
+		}
+		#endregion
+
+		#region children
+		/// <summary>The objects of the type whose parent is this object, chosen by the selector.</summary>
+		public virtual IHmiObjectCollection GetChildCollection(IHmiObjectMemberSelector selector, Type hmiType)
+		{
+			IHmiObjectManagerDataAccess childManager = this.ManagerHost?[hmiType] as IHmiObjectManagerDataAccess;
+			return childManager == null ? null : new HmiObjectCollection(childManager, null, new MemberSelector(selector, new ParentFilter(this.Handle)), false);
+		}
+
+		public virtual bool HasChildren(Type hmiType)
+		{
+			using (IHmiObjectCollection children = this.GetChildCollection(null, hmiType))
+			{
+				return children != null && children.Count > 0;
+			}
+		}
+
+		public virtual IHmiObjectHandleList GetCustomChildren()
+		{
+			return null;
+		}
+
+		public void LoadChildren()
+		{
+		}
+
+		public void LoadChildren(Type[] childTypes)
+		{
+		}
+
+		public void UnloadChildren()
+		{
+		}
+
+		public void UnloadChildren(IList childTypes)
+		{
+		}
+		#endregion
+
+		#region properties
+		/// <summary>The persisted properties of the object; set, they are read back into it.</summary>
+		[Browsable(false)]
+		public virtual IHmiPersistObject Properties
+		{
+			get
+			{
+				HmiObjectPersistObject properties = this.GetHmiObjectPersistObject();
+				properties.Name = this.name;
+				properties["Id"] = this.id;
+				properties["Parent"] = this.parent;
+				return properties;
+			}
+			set
+			{
+				IDictionary table = value as IDictionary;
+				if (table == null)
+				{
+					return;
+				}
+				this.name = value.Name;
+				if (table["Id"] is Guid newId)
+				{
+					this.id = newId;
+				}
+				if (table["Parent"] is HmiObjectHandle newParent)
+				{
+					this.parent = newParent;
+				}
+			}
+		}
+
+		[Browsable(false)]
+		public IHmiPersistObject PersistObject
+		{
+			get { return this.Properties; }
+		}
+
+		protected virtual HmiObjectPersistObject GetHmiObjectPersistObject()
+		{
+			return new HmiObjectPersistObject(this.HmiType);
+		}
+
+		/// <summary>The object's properties now (a copy of its persisted properties).</summary>
+		public IDictionary GetCurrentState()
+		{
+			return new Hashtable((IDictionary)this.Properties);
+		}
+
+		/// <summary>Sets the object's state; returns the state it had before.</summary>
+		protected virtual IDictionary SetCurrentState(IDictionary newState, ICopier copier, bool fireStateHasChanged, bool updateBackRefs, bool calledFromReplace)
+		{
+			IDictionary oldState = this.GetCurrentState();
+			HmiObjectPersistObject state = this.GetHmiObjectPersistObject();
+			foreach (DictionaryEntry entry in newState)
+			{
+				state[entry.Key] = entry.Value;
+			}
+			this.Properties = state;
+			if (fireStateHasChanged)
+			{
+				this.StateHasChanged(oldState, newState);
+			}
+			return oldState;
+		}
+
+		public object this[string propertyName]
+		{
+			get { return this.GetProperty(propertyName); }
+			set { this.SetProperty(propertyName, value); }
+		}
+
+		public object GetProperty(string propertyName)
+		{
+			return this.DoGetProperty(propertyName, out PropertyResults result, false, false);
+		}
+
+		public PropertyResults SetProperty(string propertyName, object propertyValue)
+		{
+			return this.DoSetProperty(propertyName, propertyValue, false);
+		}
+
+		/// <summary>Reads the public property of the name.</summary>
+		protected virtual object DoGetProperty(string propertyName, out PropertyResults propertyResult, bool cloneReference, bool raw)
+		{
+			PropertyInfo info = this.GetType().GetProperty(propertyName, BindingFlags.Public | BindingFlags.Instance);
+			if (info == null || !info.CanRead || info.GetIndexParameters().Length > 0)
+			{
+				propertyResult = PropertyResults.PropertyNotFound;
+				return null;
+			}
+			propertyResult = PropertyResults.OK;
+			return info.GetValue(this, null);
+		}
+
+		/// <summary>Writes the public property of the name.</summary>
+		protected virtual PropertyResults DoSetProperty(string propertyName, object propertyValue, bool cloneReference)
+		{
+			PropertyInfo info = this.GetType().GetProperty(propertyName, BindingFlags.Public | BindingFlags.Instance);
+			if (info == null || !info.CanWrite || info.GetIndexParameters().Length > 0)
+			{
+				return PropertyResults.PropertyNotFound;
+			}
+			if (this.IsReadonly(propertyName))
+			{
+				return PropertyResults.Denied;
+			}
+			info.SetValue(this, propertyValue, null);
+			return PropertyResults.OK;
+		}
+
+		public bool IsReadonly(string propertyName)
+		{
+			return this.ReadOnly || this.DoIsReadonly(propertyName);
+		}
+
+		protected virtual bool DoIsReadonly(string propertyName)
+		{
+			return false;
+		}
+
+		public bool IsValid(string propertyName, object valueToValidate, out MultiLanguageStringData invalidReason, ValidationScenario reason)
+		{
+			return this.DoIsValid(propertyName, valueToValidate, out invalidReason, reason);
+		}
+
+		public bool IsValid(string propertyName, bool raw, bool bReasonRequested, out MultiLanguageStringData invalidReason)
+		{
+			return this.DoIsValid(propertyName, raw, bReasonRequested, out invalidReason);
+		}
+
+		protected virtual bool DoIsValid(string propertyName, object valueToValidate, out MultiLanguageStringData invalidReason, ValidationScenario reason)
+		{
+			invalidReason = null;
+			return true;
+		}
+
+		protected virtual bool DoIsValid(string propertyName, bool raw, bool bReasonRequested, out MultiLanguageStringData invalidReason)
+		{
+			invalidReason = null;
+			return true;
+		}
+
+		public IUserInputConstraints GetUserInputConstraints(string propertyName)
+		{
+			return this.DoGetUserInputConstraints(propertyName);
+		}
+
+		protected virtual IUserInputConstraints DoGetUserInputConstraints(string propertyName)
+		{
+			return null;
+		}
+
+		public IHmiObjectMemberSelector AdditionalFilterEx(string propertyName, Type applicableType)
+		{
+			return this.DoAdditionalFilterEx(propertyName, applicableType);
+		}
+
+		protected virtual IHmiObjectMemberSelector DoAdditionalFilterEx(string propertyName, Type applicableType)
+		{
+			return null;
+		}
+
+		public IDictionary InitData(Type typeToCreate, string propertyName, string filter)
+		{
+			return this.DoInitData(typeToCreate, propertyName, filter);
+		}
+
+		protected virtual IDictionary DoInitData(Type typeToCreate, string propertyName, string filter)
+		{
+			return null;
+		}
+
+		protected virtual void FillAttributes(IList attributeList)
+		{
+		}
+
+		public virtual object GetData()
+		{
+			return this.id + " " + (this.name ?? "-");
+		}
+
+		public virtual string GetInfoText()
+		{
+			return this.FullName;
+		}
+
+		public virtual Icon GetIcon(string name)
+		{
+			return null;
+		}
+		#endregion
+
+		#region copy and compare
+		/// <summary>Takes the source's properties (not its id, name or parent), then its references.</summary>
+		public virtual void CopyProperties(IHmiObject source, IDictionary initData, ICopier copier)
+		{
+			this.DoCopyProperties(source, initData);
+			this.DoCopyReferences(source, initData, copier);
+		}
+
+		protected virtual void DoCopyProperties(IHmiObject source, IDictionary initData)
+		{
+			if (source is HmiObject sourceObject)
+			{
+				HmiObjectPersistObject state = this.GetHmiObjectPersistObject();
+				foreach (DictionaryEntry entry in (IDictionary)sourceObject.Properties)
+				{
+					state[entry.Key] = entry.Value;
+				}
+				state.Name = this.name;
+				state["Id"] = this.id;
+				state["Parent"] = this.parent;
+				this.Properties = state;
+			}
+			if (initData != null)
+			{
+				foreach (DictionaryEntry entry in initData)
+				{
+					this.SetProperty(entry.Key as string, entry.Value);
+				}
+			}
+		}
+
+		protected virtual bool DoCopyReferences(IHmiObject source, IDictionary initData, ICopier copier)
+		{
+			return true;
+		}
+
+		protected virtual bool DoCopyReference(ICopier copier, IHmiObject source, IReferenceInfo info, IHmiObject sourceReference, CopyModes copyMode, bool forceCopy)
+		{
+			return copier?.CopyReference(sourceReference, copyMode, forceCopy) != null;
+		}
+
+		public virtual bool FixReferences(ICopier copier, CopyTypes copyType, IHmiObject source)
+		{
+			return true;
+		}
+
+		public virtual bool CompareObject(ICopier copier, IHmiObject source, CopyModes copyMode)
+		{
+			return source != null && this.DoCompareAttributes(source);
+		}
+
+		protected virtual bool DoCompareAttributes(IHmiObject hmiObject)
+		{
+			return string.Equals(this.Name, hmiObject.Name, StringComparison.Ordinal);
+		}
+		#endregion
+
+		#region ICustomTypeDescriptor
+		public virtual PropertyDescriptorCollection GetPropertyCollection(Attribute[] attributes)
+		{
+			return TypeDescriptor.GetProperties(this, attributes, true);
+		}
+
+		public virtual EventDescriptorCollection EventFilter(Attribute[] attributes, EventDescriptorCollection proxyEvents)
+		{
+			return proxyEvents;
+		}
+
+		public virtual PropertyDescriptorCollection GetProperties()
+		{
+			return this.GetPropertyCollection(null);
+		}
+
+		public virtual PropertyDescriptorCollection GetProperties(Attribute[] attributes)
+		{
+			return this.GetPropertyCollection(attributes);
+		}
+
+		AttributeCollection ICustomTypeDescriptor.GetAttributes() { return TypeDescriptor.GetAttributes(this, true); }
+		string ICustomTypeDescriptor.GetClassName() { return TypeDescriptor.GetClassName(this, true); }
+		string ICustomTypeDescriptor.GetComponentName() { return this.Name; }
+		TypeConverter ICustomTypeDescriptor.GetConverter() { return TypeDescriptor.GetConverter(this, true); }
+		EventDescriptor ICustomTypeDescriptor.GetDefaultEvent() { return TypeDescriptor.GetDefaultEvent(this, true); }
+		PropertyDescriptor ICustomTypeDescriptor.GetDefaultProperty() { return TypeDescriptor.GetDefaultProperty(this, true); }
+		object ICustomTypeDescriptor.GetEditor(Type editorBaseType) { return TypeDescriptor.GetEditor(this, editorBaseType, true); }
+		EventDescriptorCollection ICustomTypeDescriptor.GetEvents() { return this.EventFilter(null, TypeDescriptor.GetEvents(this, true)); }
+		EventDescriptorCollection ICustomTypeDescriptor.GetEvents(Attribute[] attributes) { return this.EventFilter(attributes, TypeDescriptor.GetEvents(this, attributes, true)); }
+		object ICustomTypeDescriptor.GetPropertyOwner(PropertyDescriptor pd) { return this; }
+		#endregion
+
+		public override string ToString()
+		{
+			return this.Name ?? base.ToString();
+		}
+
+		/// <summary>The handles an object refers to, or that refer to it.</summary>
+		private sealed class HandleReferences : IHmiObjectReferences
+		{
+			private readonly ArrayList handles = new ArrayList();
+
+			public int Count
+			{
+				get { return this.handles.Count; }
+			}
+
+			public bool Add(HmiObjectHandle handle)
+			{
+				if (this.handles.Contains(handle))
+				{
+					return false;
+				}
+				this.handles.Add(handle);
+				return true;
+			}
+
+			public bool Remove(HmiObjectHandle handle)
+			{
+				int index = this.handles.IndexOf(handle);
+				if (index < 0)
+				{
+					return false;
+				}
+				this.handles.RemoveAt(index);
+				return true;
+			}
+
+			public IEnumerator GetEnumerator()
+			{
+				return this.handles.GetEnumerator();
+			}
+		}
+	}
+}

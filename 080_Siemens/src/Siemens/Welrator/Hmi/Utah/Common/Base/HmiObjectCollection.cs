@@ -1,0 +1,245 @@
+using System;
+using System.Collections;
+
+
+namespace Siemens.Welrator.Hmi.Utah.Common.Base
+{
+	/// <summary>
+	/// The objects of a manager that a member selector chooses, loaded a page at a time. A dynamic
+	/// collection follows the manager's events: objects created or added that match come in,
+	/// deleted or removed ones go out.
+	/// </summary>
+	public class HmiObjectCollection : IHmiObjectCollection
+	{
+		private readonly IHmiObjectManagerDataAccess dataAccess;
+		private readonly ArrayList items = new ArrayList();
+		private IHmiObjectMemberSelector memberSelector;
+		private bool loaded;
+		private bool disposed;
+
+		public HmiObjectCollection(IHmiObjectManagerDataAccess manager, IHmiObjectCollectionEventFilter eventFilter, IHmiObjectMemberSelector memberSelector, bool dynamic)
+		{
+			this.dataAccess = manager;
+			this.EventFilter = eventFilter;
+			this.memberSelector = memberSelector;
+			this.Dynamic = dynamic;
+			this.PageSize = -1;
+			if (dynamic && manager is IHmiObjectEvents events)
+			{
+				events.ObjectCreatedEvent += this.HandleObjectAdded;
+				events.ObjectAddedEvent += this.HandleObjectAdded;
+				events.ObjectUnDeletedEvent += this.HandleObjectAdded;
+				events.ObjectDeletedEvent += this.HandleObjectRemoved;
+				events.ObjectRemovedEvent += this.HandleObjectRemoved;
+			}
+		}
+
+		/// <summary>The event filter a dynamic collection applies; null follows every event.</summary>
+		public IHmiObjectCollectionEventFilter EventFilter { get; set; }
+
+		public IHmiObjects Manager
+		{
+			get { return this.dataAccess as IHmiObjects; }
+		}
+
+		public Type HmiType
+		{
+			get { return this.memberSelector?.HmiType ?? this.Manager?.HmiType; }
+		}
+
+		public virtual IHmiObjectMemberSelector MemberSelector
+		{
+			get { return this.memberSelector; }
+			set
+			{
+				this.memberSelector = value;
+				this.Reload();
+			}
+		}
+
+		public bool Dynamic { get; }
+
+		public bool LoadContainedChildren { get; set; }
+
+		/// <summary>How many objects a page loads; -1 loads all at once.</summary>
+		public int PageSize { get; set; }
+
+		public int Count
+		{
+			get
+			{
+				this.EnsureLoaded();
+				return this.items.Count;
+			}
+		}
+
+		public IHmiObject this[int index]
+		{
+			get
+			{
+				this.EnsureLoaded();
+				return (IHmiObject)this.items[index];
+			}
+		}
+
+		/// <summary>Loads the page (all objects when the page size is -1) into the collection.</summary>
+		public void LoadPage(int page)
+		{
+			int start = this.PageSize < 0 ? 0 : page * this.PageSize;
+			if (start == 0)
+			{
+				this.items.Clear();
+			}
+			IList loadedObjects = this.dataAccess?.GetObjects(this.memberSelector, null, start, this.PageSize, true, true);
+			if (loadedObjects != null)
+			{
+				foreach (IHmiObject each in loadedObjects)
+				{
+					if (this.IndexOf(each.Id, false) < 0)
+					{
+						this.items.Add(each);
+					}
+				}
+			}
+			this.loaded = true;
+		}
+
+		public void Reload()
+		{
+			this.loaded = false;
+		}
+
+		private void EnsureLoaded()
+		{
+			if (!this.loaded)
+			{
+				this.LoadPage(0);
+			}
+		}
+
+		public int Add(IHmiObject hmiObject)
+		{
+			this.EnsureLoaded();
+			int index = this.IndexOf(hmiObject.Id);
+			return index >= 0 ? index : this.items.Add(hmiObject);
+		}
+
+		public void Insert(int index, IHmiObject hmiObject)
+		{
+			this.EnsureLoaded();
+			if (this.IndexOf(hmiObject.Id) < 0)
+			{
+				this.items.Insert(index, hmiObject);
+			}
+		}
+
+		public void Remove(IHmiObject hmiObject)
+		{
+			int index = this.IndexOf(hmiObject.Id);
+			if (index >= 0)
+			{
+				this.items.RemoveAt(index);
+			}
+		}
+
+		public int IndexOf(Guid id)
+		{
+			return this.IndexOf(id, true);
+		}
+
+		private int IndexOf(Guid id, bool load)
+		{
+			if (load)
+			{
+				this.EnsureLoaded();
+			}
+			for (int i = 0; i < this.items.Count; i++)
+			{
+				if (((IHmiObject)this.items[i]).Id == id)
+				{
+					return i;
+				}
+			}
+			return -1;
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			this.EnsureLoaded();
+			return new ArrayList(this.items).GetEnumerator();
+		}
+
+		private void HandleObjectAdded(object sender, HmiObjectEventArgs args)
+		{
+			IHmiObject hmiObject = args.Object;
+			if (hmiObject != null && this.Follows(sender, args) && (this.memberSelector == null || this.memberSelector.MatchesFilter(hmiObject))
+				&& this.IndexOf(hmiObject.Id, false) < 0)
+			{
+				if (this.loaded)
+				{
+					this.items.Add(hmiObject);
+				}
+				this.OnObjectAdded(args);
+			}
+		}
+
+		private void HandleObjectRemoved(object sender, HmiObjectEventArgs args)
+		{
+			IHmiObject hmiObject = args.Object;
+			if (hmiObject != null && this.Follows(sender, args))
+			{
+				int index = this.IndexOf(hmiObject.Id, false);
+				if (index >= 0)
+				{
+					this.items.RemoveAt(index);
+					this.OnObjectRemoved(args);
+				}
+			}
+		}
+
+		private bool Follows(object sender, HmiObjectEventArgs args)
+		{
+			return !this.disposed && (this.EventFilter == null || this.EventFilter.Matches(sender, args));
+		}
+
+		public event HmiObjectEventHandler ObjectAddedEvent;
+		public event HmiObjectEventHandler ObjectRemovedEvent;
+
+		protected virtual void OnObjectAdded(HmiObjectEventArgs args)
+		{
+			this.ObjectAddedEvent?.Invoke(this, args);
+		}
+
+		protected virtual void OnObjectRemoved(HmiObjectEventArgs args)
+		{
+			this.ObjectRemovedEvent?.Invoke(this, args);
+		}
+
+		public void DisposeIfNoListener()
+		{
+			if (this.ObjectAddedEvent == null && this.ObjectRemovedEvent == null)
+			{
+				this.Dispose();
+			}
+		}
+
+		/// <summary>Stops following the manager's events and drops the objects.</summary>
+		public virtual void Dispose()
+		{
+			if (this.disposed)
+			{
+				return;
+			}
+			this.disposed = true;
+			if (this.Dynamic && this.dataAccess is IHmiObjectEvents events)
+			{
+				events.ObjectCreatedEvent -= this.HandleObjectAdded;
+				events.ObjectAddedEvent -= this.HandleObjectAdded;
+				events.ObjectUnDeletedEvent -= this.HandleObjectAdded;
+				events.ObjectDeletedEvent -= this.HandleObjectRemoved;
+				events.ObjectRemovedEvent -= this.HandleObjectRemoved;
+			}
+			this.items.Clear();
+		}
+	}
+}

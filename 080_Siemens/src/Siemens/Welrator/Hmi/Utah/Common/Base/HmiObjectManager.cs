@@ -1,0 +1,599 @@
+using System;
+using System.Collections;
+using Siemens.Welrator.Hmi.Utah.Project;
+
+
+namespace Siemens.Welrator.Hmi.Utah.Common.Base
+{
+	/// <summary>
+	/// The base of the object managers: holds the objects of one HMI type in a project, creates,
+	/// finds, copies and lists them, keeps the type's prototype, and hands the objects' events on
+	/// to its listeners. A manager is attached to its context like a service.
+	/// </summary>
+	public class HmiObjectManager : IInternalHmiObjectManager, IHmiObjectManagerDataAccess, IHmiObjectEvents, ISnapIn
+	{
+		private readonly Type hmiType;
+		private readonly Hashtable objects = new Hashtable();
+		private readonly ArrayList order = new ArrayList();
+		private IContext context;
+		private IHmiObject prototype;
+		private int suspendCount;
+
+		public HmiObjectManager(Type hmiType)
+		{
+			this.hmiType = hmiType;
+		}
+
+		#region events
+		public event HmiObjectEventHandler ObjectCreatingEvent;
+		public event HmiObjectEventHandler ObjectCreatedEvent;
+		public event ObjectChangedEventHandler ObjectChangedEvent;
+		public event ObjectRenamedEventHandler ObjectRenamedEvent;
+		public event HmiObjectEventHandler ObjectDeletedEvent;
+		public event HmiObjectEventHandler ObjectUnDeletedEvent;
+		public event HmiObjectEventHandler ObjectAddedEvent;
+		public event HmiObjectEventHandler ObjectRemovedEvent;
+		public event HmiObjectEventHandler ObjectModifiedEvent;
+		public event HmiObjectEventHandler ObjectLoadedEvent;
+
+		/// <summary>Holds the manager's events back until <see cref="ResumeEvents"/>.</summary>
+		public void SuspendEvents()
+		{
+			this.suspendCount++;
+		}
+
+		public void ResumeEvents()
+		{
+			if (this.suspendCount > 0)
+			{
+				this.suspendCount--;
+			}
+		}
+
+		protected bool EventsSuspended
+		{
+			get { return this.suspendCount > 0; }
+		}
+		#endregion
+
+		#region attach and detach
+		public virtual IContext Context
+		{
+			get { return this.context; }
+		}
+
+		public Type HmiType
+		{
+			get { return this.hmiType; }
+		}
+
+		[System.ComponentModel.Browsable(false)]
+		public virtual InstanceIconUsages InstanceIconUsage
+		{
+			get { return InstanceIconUsages.None; }
+		}
+
+		public bool Attach(IContext context)
+		{
+			this.context = context;
+			this.InitializeDataAccess();
+			return true;
+		}
+
+		public void PostAttach()
+		{
+			this.DoPostAttach();
+		}
+
+		public PreDetachResult PreDetach(bool canCloseQuery)
+		{
+			return this.DoPreDetach(canCloseQuery);
+		}
+
+		public void Detach()
+		{
+			this.DoDetach();
+			this.context = null;
+		}
+
+		protected virtual void DoPostAttach()
+		{
+		}
+
+		protected virtual PreDetachResult DoPreDetach(bool canCloseQuery)
+		{
+			return PreDetachResult.OK;
+		}
+
+		protected virtual void DoDetach()
+		{
+		}
+
+		protected virtual void InitializeDataAccess()
+		{
+			this.DoInitializeDataAccess();
+		}
+
+		protected virtual void DoInitializeDataAccess()
+		{
+		}
+
+		protected virtual void LoadFromDatabaseFinished()
+		{
+		}
+
+		/// <summary>Prepares the objects for a save; the state tells whether it has finished.</summary>
+		public AsyncState PrepareSave()
+		{
+			return this.DoPrepareSave();
+		}
+
+		protected virtual AsyncState DoPrepareSave()
+		{
+			return AsyncState.Completed;
+		}
+
+		public virtual bool MemoryIsLow(int level)
+		{
+			return false;
+		}
+		#endregion
+
+		#region folders and types
+		public virtual void AddFolderInformation(IFolderInfo folderInfo)
+		{
+			folderInfo?.AddType(this.hmiType);
+		}
+
+		public virtual ArrayList AddForAllAllowedHmiTypes(ArrayList forAllAllowedHmiTypes)
+		{
+			return forAllAllowedHmiTypes;
+		}
+
+		public virtual Type AllowHmiTypeForAllOtherHmiTypesAsParent()
+		{
+			return null;
+		}
+
+		protected virtual void OnSystemFolderCreated(IHmiFolder newSystemFolder)
+		{
+		}
+
+		public IHmiObject GetDefaultSystemFolder(HmiObjectHandle handle)
+		{
+			return null;
+		}
+
+		public IList GetSystemFolders(HmiObjectHandle handle)
+		{
+			return new ArrayList();
+		}
+
+		public IList GetAllSystemFolders()
+		{
+			return new ArrayList();
+		}
+
+		public virtual IMemberSelectorFilter GetMemberSelectorFilter(string type, params object[] parameters)
+		{
+			return null;
+		}
+		#endregion
+
+		#region find
+		public IHmiObject GetHmiObject(Guid id)
+		{
+			return this.GetHmiObject(id, false, true, false);
+		}
+
+		public virtual IHmiObject GetHmiObject(Guid id, bool returnBase, bool performDBLoad, bool loadChildren)
+		{
+			IHmiObject found = this.objects[id] as IHmiObject;
+			return found == null || returnBase ? found : (found.Proxy ?? found);
+		}
+
+		/// <summary>The object whose full name (or, failing that, name) is the path.</summary>
+		public virtual IHmiObject GetHmiObject(string path, bool returnBase)
+		{
+			if (string.IsNullOrEmpty(path))
+			{
+				return null;
+			}
+			IHmiObject byName = null;
+			foreach (IHmiObject each in this.order)
+			{
+				if (string.Equals(each.FullName, path, StringComparison.OrdinalIgnoreCase))
+				{
+					return returnBase ? each : (each.Proxy ?? each);
+				}
+				if (byName == null && string.Equals(each.Name, path, StringComparison.OrdinalIgnoreCase))
+				{
+					byName = each;
+				}
+			}
+			return byName == null || returnBase ? byName : (byName.Proxy ?? byName);
+		}
+
+		public virtual Guid GetGuid(IHmiObject hmiObject)
+		{
+			return hmiObject == null ? Guid.Empty : hmiObject.Id;
+		}
+
+		/// <summary>The live objects the selector chooses, in the order they were created.</summary>
+		protected IList Select(IHmiObjectMemberSelector memberSelector)
+		{
+			ArrayList result = new ArrayList();
+			foreach (IHmiObject each in this.order)
+			{
+				HmiObject hmiObject = each as HmiObject;
+				if (hmiObject != null && hmiObject.Destroyed)
+				{
+					continue;
+				}
+				if (memberSelector == null
+					|| ((!memberSelector.ExcludeDeleted || hmiObject == null || !hmiObject.Deleted)
+						&& (!memberSelector.ExcludeInternal || !each.Internal)
+						&& memberSelector.MatchesFilter(each)))
+				{
+					result.Add(each);
+				}
+			}
+			return result;
+		}
+
+		public virtual IList LoadHandles(int startIndex, int count, IHmiObjectMemberSelector memberSelector, bool storeToResultsCache)
+		{
+			ArrayList handles = new ArrayList();
+			foreach (IHmiObject each in Page(this.Select(memberSelector), startIndex, count))
+			{
+				handles.Add(each.Handle);
+			}
+			return handles;
+		}
+
+		public virtual IList GetObjects(IHmiObjectMemberSelector memberSelector, IList ids, int startIndex, int count, bool returnBase, ContainerLoadOptions loadOptions)
+		{
+			ArrayList result = new ArrayList();
+			IList source = ids == null ? this.Select(memberSelector) : this.ById(ids);
+			foreach (IHmiObject each in Page(source, startIndex, count))
+			{
+				result.Add(returnBase ? each : (each.Proxy ?? each));
+			}
+			return result;
+		}
+
+		private IList ById(IList ids)
+		{
+			ArrayList result = new ArrayList();
+			foreach (object id in ids)
+			{
+				object key = id is HmiObjectHandle handle ? handle.Id : id;
+				if (this.objects[key] is IHmiObject found)
+				{
+					result.Add(found);
+				}
+			}
+			return result;
+		}
+
+		private static IList Page(IList list, int startIndex, int count)
+		{
+			if (startIndex <= 0 && (count < 0 || count >= list.Count))
+			{
+				return list;
+			}
+			ArrayList page = new ArrayList();
+			for (int i = Math.Max(0, startIndex); i < list.Count && (count < 0 || page.Count < count); i++)
+			{
+				page.Add(list[i]);
+			}
+			return page;
+		}
+
+		int IHmiObjectManagerDataAccess.GetObjectCount(IHmiObjectMemberSelector selector)
+		{
+			return this.Select(selector).Count;
+		}
+
+		int IHmiObjectManagerDataAccess.IndexOfObject(IHmiObjectMemberSelector selector, Guid id)
+		{
+			IList selected = this.Select(selector);
+			for (int i = 0; i < selected.Count; i++)
+			{
+				if (((IHmiObject)selected[i]).Id == id)
+				{
+					return i;
+				}
+			}
+			return -1;
+		}
+
+		IList IHmiObjectManagerDataAccess.LoadIds(int start, int count, IHmiObjectMemberSelector selector, bool sorted)
+		{
+			ArrayList ids = new ArrayList();
+			foreach (IHmiObject each in Page(this.Select(selector), start, count))
+			{
+				ids.Add(each.Id);
+			}
+			return ids;
+		}
+
+		IList IHmiObjectManagerDataAccess.GetObjects(IHmiObjectMemberSelector selector, IList ids, int start, int count, bool load, bool sorted)
+		{
+			return this.GetObjects(selector, ids, start, count, true, ContainerLoadOptions.None);
+		}
+
+		/// <summary>How many objects refer to the object.</summary>
+		public virtual int GetUserObjectCount(IHmiObject refObject)
+		{
+			return refObject?.BackReferences.Count ?? 0;
+		}
+
+		public virtual IList FindMatchingObjects(ICopier copier, IHmiObject source, CopyModes copyMode)
+		{
+			ArrayList matches = new ArrayList();
+			IHmiObject byName = source == null ? null : this.GetHmiObject(source.FullName, true);
+			if (byName != null && byName.Id != source.Id)
+			{
+				matches.Add(byName);
+			}
+			return matches;
+		}
+
+		public virtual IList FindMatchingObjectsForReplace(IReplacer replacer, IHmiObject source)
+		{
+			return this.FindMatchingObjects(null, source, CopyModes.Clone);
+		}
+
+		protected virtual IList DoCreateReferenceInfos(IList list)
+		{
+			return list;
+		}
+		#endregion
+
+		#region collections
+		public IHmiObjectCollection GetHmiObjectCollection(IHmiObjectMemberSelector memberSelector)
+		{
+			return new HmiObjectCollection(this, null, memberSelector, true);
+		}
+
+		public IHmiObjectCollection GetHmiObjectCollection(IHmiObjectCollectionEventFilter eventFilter, HmiObjectHandle parent, string sorter)
+		{
+			MemberSelector selector = new MemberSelector(new ParentFilter(parent), sorter) { ExcludeDeleted = true };
+			return new HmiObjectCollection(this, eventFilter, selector, true);
+		}
+
+		public IHmiObjectCollection GetStaticCollection(IHmiObjectCollectionEventFilter eventFilter, IHmiObjectMemberSelector memberSelector)
+		{
+			return new HmiObjectCollection(this, eventFilter, memberSelector, false);
+		}
+
+		protected virtual IHmiObjectCollectionAdapter CreateCollectionAdapter(IHmiObjectCollectionEventFilter eventFilter, IHmiObjectMemberSelector memberSelector)
+		{
+			return null;
+		}
+		#endregion
+
+		#region create and copy
+		public IHmiObject CreateHmiObject(HmiObjectHandle parent)
+		{
+			return this.CreateHmiObject(parent, null, null, CopyOptions.Default, Guid.Empty, null);
+		}
+
+		public IHmiObject CreateHmiObject(HmiObjectHandle parent, string name)
+		{
+			return this.CreateHmiObject(parent, name, null, CopyOptions.Default, Guid.Empty, null);
+		}
+
+		public IHmiObject CreateHmiObject(HmiObjectHandle parent, string name, IDictionary initData)
+		{
+			return this.CreateHmiObject(parent, name, initData, CopyOptions.Default, Guid.Empty, null);
+		}
+
+		/// <summary>
+		/// Creates an object of the manager's type under the parent: named as given, or by the type
+		/// name and a number that is free; the init data set as its properties.
+		/// </summary>
+		public virtual IHmiObject CreateHmiObject(HmiObjectHandle parent, string name, IDictionary initData, CopyOptions options, Guid id, Type subType)
+		{
+			PropertyTable data = new PropertyTable();
+			data["Name"] = name;
+			data["ParentHmiType"] = this.TypeOf(parent);
+			data["SubType"] = subType;
+			this.Fire(this.ObjectCreatingEvent, null);
+			IInternalHmiObject created = this.DoCreateHmiObject(data);
+			HmiObject hmiObject = created as HmiObject;
+			if (hmiObject == null)
+			{
+				return created;
+			}
+			hmiObject.Create(this, parent, id, name ?? this.FreeName(this.hmiType.Name), subType);
+			if (initData != null)
+			{
+				foreach (DictionaryEntry entry in initData)
+				{
+					hmiObject.SetProperty((string)entry.Key, entry.Value);
+				}
+			}
+			this.Add(hmiObject);
+			this.OnObjectCreated(hmiObject);
+			hmiObject.ObjectCreated();
+			this.Fire(this.ObjectCreatedEvent, hmiObject);
+			return hmiObject;
+		}
+
+		/// <summary>Creates the object for the data (its name, parent type and subtype): an instance of the manager's type.</summary>
+		protected virtual IInternalHmiObject DoCreateHmiObject(IPropertyTable data)
+		{
+			return Activator.CreateInstance(this.hmiType, true) as IInternalHmiObject;
+		}
+
+		protected virtual void OnObjectCreated(IInternalHmiObject obj)
+		{
+		}
+
+		/// <summary>Takes an object into the manager (created or loaded).</summary>
+		protected void Add(IHmiObject hmiObject)
+		{
+			if (!this.objects.ContainsKey(hmiObject.Id))
+			{
+				this.order.Add(hmiObject);
+			}
+			this.objects[hmiObject.Id] = hmiObject;
+			if (!this.EventsSuspended)
+			{
+				this.ObjectAddedEvent?.Invoke(this, new HmiObjectEventArgs(hmiObject));
+			}
+		}
+
+		private Type TypeOf(HmiObjectHandle handle)
+		{
+			return handle.IsEmpty || handle.HmiType == null ? null : (this.context?.GetService(typeof(IManagerHost)) as IManagerHost)?[handle.HmiType]?.HmiType;
+		}
+
+		private string FreeName(string baseName)
+		{
+			for (int i = 1; ; i++)
+			{
+				string candidate = baseName + "_" + i;
+				if (this.GetHmiObject(candidate, true) == null)
+				{
+					return candidate;
+				}
+			}
+		}
+
+		public IHmiObject CopyHmiObject(IHmiObject source, HmiObjectHandle parent)
+		{
+			return this.CopyHmiObject(source, parent, null, CopyOptions.Default, null, Guid.Empty, null);
+		}
+
+		public IHmiObject CopyHmiObject(IHmiObject source, HmiObjectHandle parent, string name, IDictionary initData)
+		{
+			return this.CopyHmiObject(source, parent, name, CopyOptions.Default, initData, Guid.Empty, null);
+		}
+
+		/// <summary>Creates an object under the parent that takes the source's properties.</summary>
+		public virtual IHmiObject CopyHmiObject(IHmiObject source, HmiObjectHandle parent, string name, CopyOptions options, IDictionary initData, Guid id, ICopier copier)
+		{
+			if (source == null)
+			{
+				return null;
+			}
+			HmiObjectHandle parentHandle = parent;
+			IHmiObject copied = this.BeforeCopying(copier, source, ref parentHandle, ref options);
+			if (copied != null)
+			{
+				return copied;
+			}
+			string newName = name ?? (this.GetHmiObject(source.Name, true) == null ? source.Name : this.FreeName(source.Name));
+			IHmiObject target = this.CreateHmiObject(parentHandle, newName, null, options, id, source.SubType);
+			if (target is HmiObject hmiObject)
+			{
+				hmiObject.CopyProperties(source.BaseHmiObject ?? source, initData, copier);
+			}
+			return target;
+		}
+
+		/// <summary>Lets a manager copy an object its own way; null copies as usual.</summary>
+		public virtual IHmiObject BeforeCopying(ICopier copier, IHmiObject source, ref HmiObjectHandle parentHandle, ref CopyOptions options)
+		{
+			return null;
+		}
+
+		public virtual IHmiObject ReplaceHmiObject(IHmiObject source, IHmiObject target, IReplacer copier)
+		{
+			target?.Replace(source, copier);
+			return target;
+		}
+
+		public IHmiObject GetHmiPrototype()
+		{
+			return this.GetHmiPrototype(null, null, null);
+		}
+
+		/// <summary>The type's prototype, created on first use.</summary>
+		public virtual IHmiObject GetHmiPrototype(IHmiObject device, Type subType, IDictionary initData)
+		{
+			if (this.prototype == null && Activator.CreateInstance(this.hmiType, true) is HmiObject created)
+			{
+				created.CreatePrototype(this, HmiObjectHandle.Empty, Guid.Empty, device, subType);
+				this.prototype = created;
+			}
+			return this.prototype;
+		}
+
+		public virtual IHmiObject GetHmiPrototypeProxy(HmiObjectHandle refHandle)
+		{
+			return this.GetHmiPrototype();
+		}
+
+		public virtual IHmiPersistObject GetHmiPersistObject(PersistObjectCreateContext context)
+		{
+			return new HmiObjectPersistObject(this.hmiType);
+		}
+		#endregion
+
+		#region notifications from the objects
+		public virtual void ObjectChanged(AffectedCategories affectedCategory, IInternalHmiObject o, ObjectChangedEventArgsCreator creator, bool sendManagerEvents)
+		{
+			if (sendManagerEvents && !this.EventsSuspended && creator?.EventArgs is ObjectChangedEventArgs args)
+			{
+				this.ObjectChangedEvent?.Invoke(o, args);
+				this.Fire(this.ObjectModifiedEvent, o);
+			}
+		}
+
+		public virtual void ObjectRenamed(IInternalHmiObject o, ObjectRenamedEventArgsCreator creator, bool sendManagerEvents)
+		{
+			if (sendManagerEvents && !this.EventsSuspended && creator?.EventArgs is ObjectRenamedEventArgs args)
+			{
+				this.ObjectRenamedEvent?.Invoke(o, args);
+			}
+		}
+
+		public virtual void ObjectDeleted(IInternalHmiObject o, HmiObjectEventArgsCreator creator, bool sendManagerEvents)
+		{
+			if (sendManagerEvents && !this.EventsSuspended)
+			{
+				this.ObjectDeletedEvent?.Invoke(o, creator?.EventArgs as HmiObjectEventArgs ?? new HmiObjectEventArgs(o));
+			}
+		}
+
+		public virtual void ObjectDestroyed(IInternalHmiObject o)
+		{
+			if (o != null && this.objects.ContainsKey(o.Id))
+			{
+				this.objects.Remove(o.Id);
+				this.order.Remove(o);
+				this.Fire(this.ObjectRemovedEvent, o);
+			}
+		}
+
+		public virtual void ObjectLocked(IInternalHmiObject o, ObjectLockedEventArgsCreator creator)
+		{
+		}
+
+		/// <summary>Raises an object event of the manager unless its events are held back.</summary>
+		private void Fire(HmiObjectEventHandler handler, IHmiObject hmiObject)
+		{
+			if (!this.EventsSuspended)
+			{
+				handler?.Invoke(this, new HmiObjectEventArgs(hmiObject));
+			}
+		}
+		#endregion
+
+		/// <summary>The data an object is created from, by name.</summary>
+		private sealed class PropertyTable : IPropertyTable
+		{
+			private readonly Hashtable values = new Hashtable();
+
+			public object this[string propertyName]
+			{
+				get { return this.values[propertyName]; }
+				set { this.values[propertyName] = value; }
+			}
+		}
+	}
+}

@@ -1,0 +1,47 @@
+using System;
+using System.Collections;
+
+
+namespace Siemens.Welrator.Hmi.Utah.Common.Base
+{
+	/// <summary>
+	/// The persisted properties of an HMI object, by name. The base keys (type, name, id, parent)
+	/// stay when the additional properties are freed.
+	/// </summary>
+	[Serializable]
+	public class HmiObjectPersistObject : Hashtable, IHmiPersistObject
+	{
+		private static readonly string[] BaseKeys = { "HmiType", "Name", "Id", "Parent" };
+
+		public HmiObjectPersistObject()
+		{
+		}
+
+		public HmiObjectPersistObject(Type hmiType)
+		{
+			this["HmiType"] = hmiType;
+		}
+
+		public Type HmiType
+		{
+			get { return this["HmiType"] as Type; }
+		}
+
+		public string Name
+		{
+			get { return this["Name"] as string; }
+			set { this["Name"] = value; }
+		}
+
+		public void FreeAdditionalProperties()
+		{
+			foreach (object key in new ArrayList(this.Keys))
+			{
+				if (Array.IndexOf(BaseKeys, key as string) < 0)
+				{
+					this.Remove(key);
+				}
+			}
+		}
+	}
+}

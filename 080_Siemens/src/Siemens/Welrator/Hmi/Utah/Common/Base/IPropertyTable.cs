@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.Hmi.Utah.Common.Base
+{
+	/// <summary>
+	/// Properties read and written by name.
+	/// </summary>
+	public interface IPropertyTable
+	{
+		object this[string propertyName] { get; set; }
+	}
+}
