@@ -663,6 +663,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			return true;
 		}
 
+		/// <summary>Whether the children of the type must be loaded for this object.</summary>
+		protected bool ChildLoadNecessary(Type currentChildType)
+		{
+			return this.IsChildLoadNecessary(currentChildType);
+		}
+
 		protected virtual bool IsReferenceLoadNecessary(Type currentChildType)
 		{
 			return true;
@@ -713,33 +719,45 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		#endregion
 
 		#region properties
-		/// <summary>The persisted properties of the object; set, they are read back into it.</summary>
+		/// <summary>The object's persisted properties; the derived objects keep their values in it.</summary>
+		protected IHmiPersistObject persistObject;
+
+		/// <summary>The persisted properties of the object; set, the object takes them as its state.</summary>
 		[Browsable(false)]
 		public virtual IHmiPersistObject Properties
 		{
 			get
 			{
-				HmiObjectPersistObject properties = this.GetHmiObjectPersistObject();
-				properties.Name = this.name;
-				properties["Id"] = this.id;
-				properties["Parent"] = this.parent;
-				return properties;
+				if (this.persistObject == null)
+				{
+					this.persistObject = this.GetHmiObjectPersistObject();
+				}
+				this.persistObject.Name = this.name;
+				if (this.persistObject is IDictionary table)
+				{
+					table["Id"] = this.id;
+					table["Parent"] = this.parent;
+				}
+				return this.persistObject;
 			}
 			set
 			{
-				IDictionary table = value as IDictionary;
-				if (table == null)
+				if (value == null)
 				{
 					return;
 				}
+				this.persistObject = value;
 				this.name = value.Name;
-				if (table["Id"] is Guid newId)
+				if (value is IDictionary table)
 				{
-					this.id = newId;
-				}
-				if (table["Parent"] is HmiObjectHandle newParent)
-				{
-					this.parent = newParent;
+					if (table["Id"] is Guid newId)
+					{
+						this.id = newId;
+					}
+					if (table["Parent"] is HmiObjectHandle newParent)
+					{
+						this.parent = newParent;
+					}
 				}
 			}
 		}
@@ -758,7 +776,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		/// <summary>The object's properties now (a copy of its persisted properties).</summary>
 		public IDictionary GetCurrentState()
 		{
-			return new Hashtable((IDictionary)this.Properties);
+			IDictionary properties = this.Properties as IDictionary;
+			return properties == null ? new Hashtable() : new Hashtable(properties);
 		}
 
 		/// <summary>Sets the object's state; returns the state it had before.</summary>
@@ -915,10 +934,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 
 		protected virtual void DoCopyProperties(IHmiObject source, IDictionary initData)
 		{
-			if (source is HmiObject sourceObject)
+			if (source is HmiObject sourceObject && sourceObject.Properties is IDictionary sourceProperties)
 			{
 				HmiObjectPersistObject state = this.GetHmiObjectPersistObject();
-				foreach (DictionaryEntry entry in (IDictionary)sourceObject.Properties)
+				foreach (DictionaryEntry entry in sourceProperties)
 				{
 					state[entry.Key] = entry.Value;
 				}
@@ -952,6 +971,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		}
 
 		public virtual bool CompareObject(ICopier copier, IHmiObject source, CopyModes copyMode)
+		{
+			return source != null && this.DoCompareAttributes(source);
+		}
+
+		/// <summary>Compares the object's own attributes (not its properties and references) with the source's.</summary>
+		protected bool CompareAttributes(IHmiObject source, CopyModes copyMode)
 		{
 			return source != null && this.DoCompareAttributes(source);
 		}

@@ -67,6 +67,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			get { return this.hmiType; }
 		}
 
+		protected IManagerHost ManagerHost
+		{
+			get { return this.Context?.GetService(typeof(IManagerHost)) as IManagerHost; }
+		}
+
 		[System.ComponentModel.Browsable(false)]
 		public virtual InstanceIconUsages InstanceIconUsage
 		{
@@ -251,6 +256,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			return handles;
 		}
 
+		/// <summary>The objects the selector chooses, a page of them.</summary>
+		protected IList LoadObjects(int startIndex, int count, IHmiObjectMemberSelector memberSelector, bool returnBase, bool sorted, bool storeToResultsCache)
+		{
+			return this.GetObjects(memberSelector, null, startIndex, count, returnBase, ContainerLoadOptions.None);
+		}
+
 		public virtual IList GetObjects(IHmiObjectMemberSelector memberSelector, IList ids, int startIndex, int count, bool returnBase, ContainerLoadOptions loadOptions)
 		{
 			ArrayList result = new ArrayList();
@@ -343,6 +354,15 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		public virtual IList FindMatchingObjectsForReplace(IReplacer replacer, IHmiObject source)
 		{
 			return this.FindMatchingObjects(null, source, CopyModes.Clone);
+		}
+
+		/// <summary>Adds the attributes of the manager's type to the list.</summary>
+		protected virtual void FillAttributes(IList attributeList)
+		{
+			foreach (Attribute each in Attribute.GetCustomAttributes(this.hmiType, true))
+			{
+				attributeList.Add(each);
+			}
 		}
 
 		protected virtual IList DoCreateReferenceInfos(IList list)

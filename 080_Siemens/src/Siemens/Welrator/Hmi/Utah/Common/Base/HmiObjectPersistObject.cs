@@ -11,7 +11,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	[Serializable]
 	public class HmiObjectPersistObject : Hashtable, IHmiPersistObject
 	{
-		private static readonly string[] BaseKeys = { "HmiType", "Name", "Id", "Parent" };
+		private static readonly string[] BaseKeys = { "HmiType", "Name", "Id", "Parent", "BackReferences", "ForwardReferences" };
 
 		public HmiObjectPersistObject()
 		{
@@ -25,6 +25,19 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		public Type HmiType
 		{
 			get { return this["HmiType"] as Type; }
+			set { this["HmiType"] = value; }
+		}
+
+		public IHmiObjectHandleList BackReferences
+		{
+			get { return this["BackReferences"] as IHmiObjectHandleList; }
+			set { this["BackReferences"] = value; }
+		}
+
+		public IHmiObjectHandleList ForwardReferences
+		{
+			get { return this["ForwardReferences"] as IHmiObjectHandleList; }
+			set { this["ForwardReferences"] = value; }
 		}
 
 		public string Name
