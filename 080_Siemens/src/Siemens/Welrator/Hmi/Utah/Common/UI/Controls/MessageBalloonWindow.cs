@@ -1,4 +1,5 @@
 using Siemens.Welrator.Hmi.Utah.Common.Utils.Win32;
+using CommCtrl = Siemens.Welrator.Hmi.Utah.Common.Utils.Win32.CommCtrl;
 using System;
 using System.Drawing;
 using System.Windows.Forms;

@@ -819,7 +819,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.ObjectPicker
 
                             // TV_FIRST + 17 is the tree view hit test message; it fills the flags
                             // in the unmanaged buffer, which is read back below.
-                            int treeitem = Siemens.Welrator.Hmi.Utah.Common.Utils.Win32.User32.SendMessage(this.Handle, (Siemens.Welrator.Hmi.Utah.Common.Utils.Win32.WindowsMessages)(TV_FIRST + 17), 0, tvhitinfoPtr);
+                            int treeitem = (int)Siemens.Welrator.Hmi.Utah.Common.Utils.Win32.User32.SendMessage(this.Handle, (Siemens.Welrator.Hmi.Utah.Common.Utils.Win32.WindowsMessages)(TV_FIRST + 17), 0, tvhitinfoPtr);
 
                             tvhitinfo = (TV_HITTESTINFO)Marshal.PtrToStructure(tvhitinfoPtr, tvhitinfo.GetType());
 
