@@ -1,0 +1,127 @@
+using System;
+using System.Drawing;
+using Siemens.Welrator.Hmi.Utah.Framework;
+
+
+namespace Siemens.Welrator.Hmi.Utah.Common.Base
+{
+	/// <summary>
+	/// The base of the snap-ins: attached to a context, a snap-in registers the types it is
+	/// responsible for, creates its resources (menus, tool bars, frames), hooks its events and then
+	/// handles the commands routed to it. Names, icons and visibility of its types can be given by
+	/// overriding.
+	/// </summary>
+	public abstract class SnapInBase : ISnapIn
+	{
+		protected SnapInBase()
+		{
+		}
+
+		public IContext Context { get; private set; }
+
+		protected ISnapInHost SnapInHost
+		{
+			get { return this.Context?.GetService(typeof(ISnapInHost)) as ISnapInHost; }
+		}
+
+		protected IResourceManager ResourceManager
+		{
+			get { return this.Context?.GetService(typeof(IResourceManager)) as IResourceManager; }
+		}
+
+		public bool Attach(IContext context)
+		{
+			this.Context = context;
+			if (!this.DoAttach())
+			{
+				return false;
+			}
+			this.DoSetTypeResponsibility();
+			this.DoCreateResources();
+			this.DoHookEvents();
+			return true;
+		}
+
+		public void PostAttach()
+		{
+			this.DoPostAttach();
+		}
+
+		public PreDetachResult PreDetach(bool canCloseQuery)
+		{
+			return this.DoPreDetach(canCloseQuery);
+		}
+
+		public void Detach()
+		{
+			this.DoDetach();
+			this.Context = null;
+		}
+
+		/// <summary>Handles a command routed to the snap-in; true when it was handled.</summary>
+		public bool OnCommand(object sender, CommandArgs args)
+		{
+			return this.DoCommand(sender, args);
+		}
+
+		protected virtual bool DoAttach()
+		{
+			return true;
+		}
+
+		protected virtual void DoSetTypeResponsibility()
+		{
+		}
+
+		protected virtual void DoCreateResources()
+		{
+		}
+
+		protected virtual void DoHookEvents()
+		{
+		}
+
+		protected virtual void DoPostAttach()
+		{
+		}
+
+		protected virtual PreDetachResult DoPreDetach(bool canCloseQuery)
+		{
+			return PreDetachResult.OK;
+		}
+
+		protected virtual void DoDetach()
+		{
+		}
+
+		protected virtual bool DoCommand(object sender, CommandArgs commandArgs)
+		{
+			return false;
+		}
+
+		public virtual string GetInternationalName(Type hmiType, NameCases requestedCase)
+		{
+			return hmiType?.Name;
+		}
+
+		public virtual int GetTreeLevel(IHmiObject requestedHmiObject)
+		{
+			return 0;
+		}
+
+		public virtual bool IsVisible(Type hmiType, VisibleCases requestedCase)
+		{
+			return true;
+		}
+
+		public virtual Icon GetIcon(IconTypes requestedIcon, Type hmiType)
+		{
+			return null;
+		}
+
+		public virtual Icon GetIcon(IconTypes requestedIcon, IHmiObject requestedHmiObject)
+		{
+			return this.GetIcon(requestedIcon, requestedHmiObject?.HmiType);
+		}
+	}
+}
