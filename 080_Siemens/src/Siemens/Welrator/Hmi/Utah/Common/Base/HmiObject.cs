@@ -248,7 +248,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 				: null;
 			if (siblings == null)
 			{
-				return false;
+				// Without a parent (or its children's manager) the names are unique in the manager.
+				IHmiObject other = this.Parent.IsEmpty ? this.manager.GetHmiObject(candidate, true) : null;
+				return other != null && other.Id != this.id;
 			}
 			foreach (IHmiObject sibling in siblings)
 			{

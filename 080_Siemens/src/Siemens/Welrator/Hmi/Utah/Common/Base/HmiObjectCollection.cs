@@ -9,7 +9,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// collection follows the manager's events: objects created or added that match come in,
 	/// deleted or removed ones go out.
 	/// </summary>
-	public class HmiObjectCollection : IHmiObjectCollection
+	public class HmiObjectCollection : IHmiObjectCollection, IHmiObjectCollectionEvents
 	{
 		private readonly IHmiObjectManagerDataAccess dataAccess;
 		private readonly ArrayList items = new ArrayList();
@@ -26,10 +26,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			this.PageSize = -1;
 			if (dynamic && manager is IHmiObjectEvents events)
 			{
-				events.ObjectCreatedEvent += this.HandleObjectAdded;
+				events.ObjectCreatedEvent += this.HandleObjectCreated;
 				events.ObjectAddedEvent += this.HandleObjectAdded;
 				events.ObjectUnDeletedEvent += this.HandleObjectAdded;
-				events.ObjectDeletedEvent += this.HandleObjectRemoved;
+				events.ObjectDeletedEvent += this.HandleObjectDeleted;
 				events.ObjectRemovedEvent += this.HandleObjectRemoved;
 			}
 		}
@@ -124,12 +124,21 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			return index >= 0 ? index : this.items.Add(hmiObject);
 		}
 
+		/// <summary>Puts the object at the index; an object already in the collection moves there.</summary>
 		public void Insert(int index, IHmiObject hmiObject)
 		{
 			this.EnsureLoaded();
-			if (this.IndexOf(hmiObject.Id) < 0)
+			int oldIndex = this.IndexOf(hmiObject.Id);
+			if (oldIndex < 0)
 			{
 				this.items.Insert(index, hmiObject);
+				return;
+			}
+			if (oldIndex != index)
+			{
+				this.items.RemoveAt(oldIndex);
+				this.items.Insert(Math.Min(index, this.items.Count), hmiObject);
+				this.ObjectPositionChangedEvent?.Invoke(this, new HmiObjectEventArgs(hmiObject));
 			}
 		}
 
@@ -169,10 +178,42 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			return new ArrayList(this.items).GetEnumerator();
 		}
 
+		private void HandleObjectCreated(object sender, HmiObjectEventArgs args)
+		{
+			if (this.Follows(EventTypes.ObjectCreated))
+			{
+				this.TakeIn(args);
+			}
+		}
+
 		private void HandleObjectAdded(object sender, HmiObjectEventArgs args)
 		{
+			if (this.Follows(EventTypes.ObjectAdded))
+			{
+				this.TakeIn(args);
+			}
+		}
+
+		private void HandleObjectDeleted(object sender, HmiObjectEventArgs args)
+		{
+			if (this.Follows(EventTypes.ObjectDeleted))
+			{
+				this.TakeOut(args);
+			}
+		}
+
+		private void HandleObjectRemoved(object sender, HmiObjectEventArgs args)
+		{
+			if (this.Follows(EventTypes.ObjectDeleted))
+			{
+				this.TakeOut(args);
+			}
+		}
+
+		private void TakeIn(HmiObjectEventArgs args)
+		{
 			IHmiObject hmiObject = args.Object;
-			if (hmiObject != null && this.Follows(sender, args) && (this.memberSelector == null || this.memberSelector.MatchesFilter(hmiObject))
+			if (hmiObject != null && (this.memberSelector == null || this.memberSelector.MatchesFilter(hmiObject))
 				&& this.IndexOf(hmiObject.Id, false) < 0)
 			{
 				if (this.loaded)
@@ -183,10 +224,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			}
 		}
 
-		private void HandleObjectRemoved(object sender, HmiObjectEventArgs args)
+		private void TakeOut(HmiObjectEventArgs args)
 		{
 			IHmiObject hmiObject = args.Object;
-			if (hmiObject != null && this.Follows(sender, args))
+			if (hmiObject != null)
 			{
 				int index = this.IndexOf(hmiObject.Id, false);
 				if (index >= 0)
@@ -197,13 +238,15 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			}
 		}
 
-		private bool Follows(object sender, HmiObjectEventArgs args)
+		/// <summary>Whether the collection follows the event: always without a filter, else as the filter says.</summary>
+		private bool Follows(EventTypes eventType)
 		{
-			return !this.disposed && (this.EventFilter == null || this.EventFilter.Matches(sender, args));
+			return !this.disposed && (this.EventFilter == null || this.EventFilter.Follows(eventType));
 		}
 
 		public event HmiObjectEventHandler ObjectAddedEvent;
 		public event HmiObjectEventHandler ObjectRemovedEvent;
+		public event HmiObjectEventHandler ObjectPositionChangedEvent;
 
 		protected virtual void OnObjectAdded(HmiObjectEventArgs args)
 		{
@@ -217,7 +260,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 
 		public void DisposeIfNoListener()
 		{
-			if (this.ObjectAddedEvent == null && this.ObjectRemovedEvent == null)
+			if (this.ObjectAddedEvent == null && this.ObjectRemovedEvent == null && this.ObjectPositionChangedEvent == null)
 			{
 				this.Dispose();
 			}
@@ -233,10 +276,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			this.disposed = true;
 			if (this.Dynamic && this.dataAccess is IHmiObjectEvents events)
 			{
-				events.ObjectCreatedEvent -= this.HandleObjectAdded;
+				events.ObjectCreatedEvent -= this.HandleObjectCreated;
 				events.ObjectAddedEvent -= this.HandleObjectAdded;
 				events.ObjectUnDeletedEvent -= this.HandleObjectAdded;
-				events.ObjectDeletedEvent -= this.HandleObjectRemoved;
+				events.ObjectDeletedEvent -= this.HandleObjectDeleted;
 				events.ObjectRemovedEvent -= this.HandleObjectRemoved;
 			}
 			this.items.Clear();

@@ -385,7 +385,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 
 		public IHmiObjectCollection GetStaticCollection(IHmiObjectCollectionEventFilter eventFilter, IHmiObjectMemberSelector memberSelector)
 		{
-			return new HmiObjectCollection(this, eventFilter, memberSelector, false);
+			return this.GetStaticCollection(eventFilter, memberSelector, false);
+		}
+
+		/// <summary>The objects the selector chooses now; the collection does not follow later changes.</summary>
+		public IHmiObjectCollection GetStaticCollection(IHmiObjectCollectionEventFilter eventFilter, IHmiObjectMemberSelector memberSelector, bool loadContainedChildren)
+		{
+			return new HmiObjectCollection(this, eventFilter, memberSelector, false) { LoadContainedChildren = loadContainedChildren };
 		}
 
 		protected virtual IHmiObjectCollectionAdapter CreateCollectionAdapter(IHmiObjectCollectionEventFilter eventFilter, IHmiObjectMemberSelector memberSelector)
