@@ -396,7 +396,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 
 		protected virtual IHmiObjectCollectionAdapter CreateCollectionAdapter(IHmiObjectCollectionEventFilter eventFilter, IHmiObjectMemberSelector memberSelector)
 		{
-			return null;
+			return new HmiObjectCollectionAdapter(this, eventFilter, memberSelector);
 		}
 		#endregion
 
