@@ -185,7 +185,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		}
 
 		[Browsable(false)]
-		public string DisplayNameLocalized { get; set; }
+		public virtual string DisplayNameLocalized { get; set; }
 
 		/// <summary>Whether the names under one parent must differ.</summary>
 		[Browsable(false)]
@@ -409,6 +409,19 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		{
 		}
 
+		/// <summary>Sets the prototype's properties from the init data.</summary>
+		public virtual void InitializePrototype(IDictionary initData)
+		{
+			if (initData == null)
+			{
+				return;
+			}
+			foreach (DictionaryEntry entry in initData)
+			{
+				this.SetProperty(entry.Key as string, entry.Value);
+			}
+		}
+
 		public virtual void SetDeviceDefaults(Type deviceType, Type subType)
 		{
 		}
@@ -583,6 +596,16 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		}
 
 		protected virtual void DoOnReferredObjectChanged(object sender, ObjectChangedEventArgs args, int pendingNotifications)
+		{
+		}
+
+		/// <summary>An object this one refers to was renamed.</summary>
+		public void OnReferredObjectRenamed(object sender, ObjectRenamedEventArgs args, int pendingNotifications)
+		{
+			this.DoOnReferredObjectRenamed(sender, args, pendingNotifications);
+		}
+
+		protected virtual void DoOnReferredObjectRenamed(object sender, ObjectRenamedEventArgs args, int pendingNotifications)
 		{
 		}
 
@@ -924,6 +947,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		{
 			return null;
 		}
+
+		/// <summary>The icon of the object.</summary>
+		[Browsable(false)]
+		public virtual Icon Icon
+		{
+			get { return this.GetIcon(null); }
+		}
 		#endregion
 
 		#region copy and compare
@@ -932,6 +962,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		{
 			this.DoCopyProperties(source, initData);
 			this.DoCopyReferences(source, initData, copier);
+		}
+
+		/// <summary>Takes the source's properties for an object that stands in for an open reference.</summary>
+		public virtual void CopyPropertiesForOpenReference(IHmiObject source, IDictionary initData)
+		{
+			this.DoCopyProperties(source, initData);
 		}
 
 		protected virtual void DoCopyProperties(IHmiObject source, IDictionary initData)

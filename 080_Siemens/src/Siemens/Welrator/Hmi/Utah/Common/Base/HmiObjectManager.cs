@@ -85,7 +85,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			return true;
 		}
 
-		public void PostAttach()
+		public virtual void PostAttach()
 		{
 			this.DoPostAttach();
 		}
@@ -148,6 +148,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		public virtual void AddFolderInformation(IFolderInfo folderInfo)
 		{
 			folderInfo?.AddType(this.hmiType);
+		}
+
+		/// <summary>Whether the names of the manager's objects must differ under one parent.</summary>
+		public virtual bool HasUniqueNames
+		{
+			get { return true; }
 		}
 
 		public virtual ArrayList AddForAllAllowedHmiTypes(ArrayList forAllAllowedHmiTypes)

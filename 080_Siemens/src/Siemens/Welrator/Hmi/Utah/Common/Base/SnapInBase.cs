@@ -104,6 +104,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			return hmiType?.Name;
 		}
 
+		/// <summary>The name of the type, given its system name: the system name unless a snap-in names it otherwise.</summary>
+		public virtual string GetInternationalName(string systemName, Type hmiType, NameCases requestedCase)
+		{
+			return string.IsNullOrEmpty(systemName) ? this.GetInternationalName(hmiType, requestedCase) : systemName;
+		}
+
 		public virtual int GetTreeLevel(IHmiObject requestedHmiObject)
 		{
 			return 0;
