@@ -713,6 +713,15 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			return childManager == null ? null : new HmiObjectCollection(childManager, null, new MemberSelector(selector, new ParentFilter(this.Handle)), false);
 		}
 
+		/// <summary>
+		/// Where the object goes among its siblings in a tree, given the position it would get;
+		/// objects that sort themselves (e.g. by kind and name) override it.
+		/// </summary>
+		public virtual int GetSortedIndex(int preIndex, int? firstPosition = null)
+		{
+			return preIndex;
+		}
+
 		public virtual bool HasChildren(Type hmiType)
 		{
 			using (IHmiObjectCollection children = this.GetChildCollection(null, hmiType))
