@@ -137,8 +137,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			if (oldIndex != index)
 			{
 				this.items.RemoveAt(oldIndex);
-				this.items.Insert(Math.Min(index, this.items.Count), hmiObject);
-				this.ObjectPositionChangedEvent?.Invoke(this, new HmiObjectEventArgs(hmiObject));
+				int newIndex = Math.Min(index, this.items.Count);
+				this.items.Insert(newIndex, hmiObject);
+				this.ObjectPositionChangedEvent?.Invoke(this, new HmiObjectCollectionEventArgs(hmiObject, newIndex, oldIndex));
 			}
 		}
 
@@ -216,11 +217,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			if (hmiObject != null && (this.memberSelector == null || this.memberSelector.MatchesFilter(hmiObject))
 				&& this.IndexOf(hmiObject.Id, false) < 0)
 			{
+				int position = -1;
 				if (this.loaded)
 				{
-					this.items.Add(hmiObject);
+					position = this.items.Add(hmiObject);
 				}
-				this.OnObjectAdded(args);
+				this.OnObjectAdded(new HmiObjectCollectionEventArgs(hmiObject, position, -1));
 			}
 		}
 
@@ -233,7 +235,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 				if (index >= 0)
 				{
 					this.items.RemoveAt(index);
-					this.OnObjectRemoved(args);
+					this.OnObjectRemoved(new HmiObjectCollectionEventArgs(hmiObject, -1, index));
 				}
 			}
 		}
