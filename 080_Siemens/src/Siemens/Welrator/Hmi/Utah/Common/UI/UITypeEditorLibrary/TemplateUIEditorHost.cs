@@ -379,7 +379,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                     String tag = c.Tag as string;
 
                     // get the valid text property controlasttype control
-                    UITypeControl.UITypeControl uiTemp = c as UITypeControl.UITypeControl;
+                    UITypeControl uiTemp = c as UITypeControl;
                     if(uiTemp != null)
                     {
                         // the control should fill up the layout cell
@@ -411,7 +411,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                 //fill dynamic controls
                 foreach (Control c in dynamicsControls)
                 {
-                    UITypeControl.UITypeControl uiTemp = c as UITypeControl.UITypeControl;
+                    UITypeControl uiTemp = c as UITypeControl;
                     if (uiTemp != null)
                     {
                         this.SetUITypeControlForDynamics(uiTemp);
@@ -435,7 +435,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
             }
         }
 
-        private bool SetUITypeControlForDynamics(UITypeControl.UITypeControl dynamicControl)
+        private bool SetUITypeControlForDynamics(UITypeControl dynamicControl)
         {
             bool isDynamicsControl = false;
             if (dynamicControl != null && dynamicControl.Tag != null)
@@ -653,7 +653,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
             {
                 foreach (Control c in layoutControls)
                 {
-                    UITypeControl.UITypeControl uiTemp = c as UITypeControl.UITypeControl;
+                    UITypeControl uiTemp = c as UITypeControl;
                     if (uiTemp != null)
                     {
                         uiTemp.DropDownHolderOpened -= OnDropDownHolderOpened;
@@ -666,7 +666,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
             {
                 foreach (Control c in dynamicsControls)
                 {
-                    UITypeControl.UITypeControl uiTemp = c as UITypeControl.UITypeControl;
+                    UITypeControl uiTemp = c as UITypeControl;
                     if (uiTemp != null)
                     {
                         uiTemp.DropDownHolderOpened -= OnDropDownHolderOpened;
@@ -713,7 +713,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                 {
                     foreach (Control c in dynamicsControls)
                     {
-                        UITypeControl.UITypeControl uiTemp = c as UITypeControl.UITypeControl;
+                        UITypeControl uiTemp = c as UITypeControl;
                         if (uiTemp != null)
                         {
                             uiTemp.EnableControls();
@@ -726,7 +726,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                 {
                     foreach (Control c in layoutControls)
                     {
-                        UITypeControl.UITypeControl uiTemp = c as UITypeControl.UITypeControl;
+                        UITypeControl uiTemp = c as UITypeControl;
                         if (uiTemp != null)
                         {
                             uiTemp.EnableControls();
@@ -761,7 +761,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                     // update dynamic controls
                     foreach (Control c in dynamicsControls)
                     {
-                        UITypeControl.UITypeControl uiTemp = c as UITypeControl.UITypeControl;
+                        UITypeControl uiTemp = c as UITypeControl;
                         if (uiTemp != null)
                         {
                             SetUITypeControlForDynamics(uiTemp);
@@ -771,7 +771,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                     //update normal static controls
                     foreach (Control c in layoutControls)
                     {
-                        UITypeControl.UITypeControl uiTemp = c as UITypeControl.UITypeControl;
+                        UITypeControl uiTemp = c as UITypeControl;
                         if (uiTemp != null)
                         {
                             uiTemp.RefreshContent(selectedObject, selectedObjects);
@@ -806,7 +806,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                 // update normal static controls
                 foreach (Control c in layoutControls)
                 {
-                    UITypeControl.UITypeControl uiTemp = c as UITypeControl.UITypeControl;
+                    UITypeControl uiTemp = c as UITypeControl;
                     if (uiTemp != null)
                     {
                         // don't dynamics controls twice
@@ -909,7 +909,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                     // hidden ones, so they show current values when they become visible.
                     foreach (Control c in taggedControls)
                     {
-                        UITypeControl.UITypeControl uiTemp = c as UITypeControl.UITypeControl;
+                        UITypeControl uiTemp = c as UITypeControl;
                         if (uiTemp != null)
                         {
                             // don't dynamics controls twice
@@ -1688,7 +1688,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                                         {
                                             for (int i = 0; i < dynamicsControls.Count; i++)
                                             {
-                                                UITypeControl.UITypeControl uiTemp = dynamicsControls[i] as UITypeControl.UITypeControl;
+                                                UITypeControl uiTemp = dynamicsControls[i] as UITypeControl;
                                                 if (uiTemp != null)
                                                 {
                                                     SetUITypeControlForDynamics(uiTemp);
