@@ -1,5 +1,3 @@
-using Siemens.Welrator.PlcLanguages.BlockLogic;
-
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     /// <summary>

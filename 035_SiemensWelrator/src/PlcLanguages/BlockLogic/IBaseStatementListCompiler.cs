@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Xml;
-using Siemens.Welrator.PlcLanguages.BlockLogic;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -4,7 +4,6 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Welrator.Lang.Model.Blocks;
-using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
 

@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.PlusExpandService
+{
+    /// <summary>
+    /// The expander base of the PLC languages (implemented by ICommonAccess, IGrantedPointerFromComponents, ILocalPointerToConsecutiveMembers).
+    /// </summary>
+    public interface IExpanderBase
+    {
+
+    }
+}

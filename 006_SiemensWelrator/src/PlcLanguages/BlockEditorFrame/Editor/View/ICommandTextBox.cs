@@ -1,0 +1,38 @@
+using System.Drawing;
+using Siemens.Automation.Basics;
+using Siemens.Automation.UI.Controls.WindowlessFramework;
+
+namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
+{
+    /// <summary>
+    /// The command text box of the PLC languages (implemented by CollapsableTextBoxElement, CommandTextBoxElement).
+    /// </summary>
+    public interface ICommandTextBox
+    {
+        string AccessibleName { get; set; }
+
+        void Activate();
+
+        Color BorderColor { get; set; }
+
+        MultiLanguageString PromptText { get; set; }
+
+        bool SelectNextUIElement(UIElement uiElt, bool forward);
+
+        string SelectedText { get; set; }
+
+        bool ShowPromptText { get; set; }
+
+        string Text { get; set; }
+
+        BorderWidth BorderWidth { get; set; }
+
+        bool Multiline { get; set; }
+
+        bool ReadOnly { get; set; }
+
+        int SelectionStart { get; set; }
+
+        int SelectionLength { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
+{
+    /// <summary>
+    /// The gui element node line of the PLC languages (implemented by GuiElementNodeLine).
+    /// </summary>
+    public interface IGuiElementNodeLine
+    {
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
+{
+    /// <summary>
+    /// The frmanager online of the PLC languages.
+    /// </summary>
+    public interface IFRManagerOnline
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.PlcLanguages.DataModelExtension
+{
+    /// <summary>
+    /// The data block data bag host of the PLC languages (implemented by DataBlockDataBagHost, IECPLDataBlockDataBagManager).
+    /// </summary>
+    public interface IDataBlockDataBagHost
+    {
+
+    }
+}

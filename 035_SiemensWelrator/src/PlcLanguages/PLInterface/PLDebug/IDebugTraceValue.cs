@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
+{
+    /// <summary>
+    /// The debug trace value of the PLC languages (implemented by AddressValueTuple, DebugValue, IInternalDebugTraceValue).
+    /// </summary>
+    public interface IDebugTraceValue
+    {
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout
+{
+    /// <summary>
+    /// The function slot information of the PLC languages (implemented by FCBlockMemoryLayout, ISlotUsage, SlotUsageData).
+    /// </summary>
+    public interface IFunctionSlotInformation
+    {
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// The batch logger of the PLC languages.
+    /// </summary>
+    public interface IBatchLogger
+    {
+    }
+}

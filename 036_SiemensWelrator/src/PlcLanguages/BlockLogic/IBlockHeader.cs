@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// The block header of the PLC languages (implemented by IBlockHeaderInternal).
+    /// </summary>
+    public interface IBlockHeader
+    {
+
+    }
+}

@@ -1,0 +1,14 @@
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.Model.Blocks;
+using Siemens.Welrator.PlcLanguages.Utilities;
+
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// The block lookup legacy of the PLC languages (implemented by BlockFactory).
+    /// </summary>
+    public interface IBlockLookupLegacy
+    {
+        ICoreObject[] FindBlockByRID(ICoreObject parent, uint rid);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// The compile unit data bag of the PLC languages (implemented by CompileUnitDataBagBusinessLogic, CompileUnitDataBagHostBusinessLogic, IECPLCompileUnitDataBagManager).
+    /// </summary>
+    public interface ICompileUnitDataBag
+    {
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// The compiler ident of the PLC languages (implemented by CompilerIdent, ICompilerConstant, ICompilerInterfaceAccess).
+    /// </summary>
+    public interface ICompilerIdent
+    {
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// The data block data bag of the PLC languages (implemented by DataBlockDataBagBusinessLogic, DataBlockDataBagHost, IECPLDataBlockDataBagManager).
+    /// </summary>
+    public interface IDataBlockDataBag
+    {
+
+    }
+}

@@ -1,0 +1,18 @@
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// The debug block ident cache of the PLC languages (implemented by IDebugBlockIdentCacheInternal).
+    /// </summary>
+    public interface IDebugBlockIdentCache
+    {
+        IIdent GetIdentFromRefId(int refId);
+
+        int GetRefIdForIdent(IIdent ident);
+
+        string IdentXml { get; set; }
+
+        void Reset();
+    }
+}

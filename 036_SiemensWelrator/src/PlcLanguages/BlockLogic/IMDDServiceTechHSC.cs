@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// The mddservice tech hsc of the PLC languages (implemented by IMDDPlusServiceTechHSC, MddServiceTechHsc).
+    /// </summary>
+    public interface IMDDServiceTechHSC
+    {
+
+    }
+}

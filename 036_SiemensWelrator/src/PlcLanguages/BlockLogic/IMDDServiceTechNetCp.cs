@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// The mddservice tech net cp of the PLC languages (implemented by IMDDPlusServiceTechNetCp, MddServiceTechNetCp).
+    /// </summary>
+    public interface IMDDServiceTechNetCp
+    {
+
+    }
+}

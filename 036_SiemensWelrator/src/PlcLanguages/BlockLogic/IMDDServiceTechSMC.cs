@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// The mddservice tech smc of the PLC languages (implemented by IMDDPlusServiceTechSMC, MddServiceTechSmc).
+    /// </summary>
+    public interface IMDDServiceTechSMC
+    {
+
+    }
+}

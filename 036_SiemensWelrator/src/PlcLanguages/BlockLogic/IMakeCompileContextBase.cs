@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// The make compile context base of the PLC languages (implemented by IIdentManagerCacheContext, IMakeCacheContext, IMakeContext).
+    /// </summary>
+    public interface IMakeCompileContextBase
+    {
+
+    }
+}

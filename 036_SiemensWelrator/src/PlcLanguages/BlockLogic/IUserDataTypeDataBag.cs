@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// The user data type data bag of the PLC languages (implemented by IECPLUdtDatabagManager, UserDataTypeDataBagBusinessLogic, UserDataTypeDataBagHost).
+    /// </summary>
+    public interface IUserDataTypeDataBag
+    {
+
+    }
+}

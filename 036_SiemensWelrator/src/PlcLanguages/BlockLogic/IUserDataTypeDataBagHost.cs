@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// The user data type data bag host of the PLC languages (implemented by IECPLUdtDatabagManager, UserDataTypeDataBagHost).
+    /// </summary>
+    public interface IUserDataTypeDataBagHost
+    {
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.PlcLanguages
+{
+    /// <summary>
+    /// The target clipboard object list of the PLC languages (implemented by ClipboardObjectListPasteHandler).
+    /// </summary>
+    public interface ITargetClipboardObjectList
+    {
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.PlcLanguages.TisServer
+{
+    /// <summary>
+    /// The tis stack list of the PLC languages (implemented by ITisClassicStackList).
+    /// </summary>
+    public interface ITisStackList
+    {
+
+    }
+}

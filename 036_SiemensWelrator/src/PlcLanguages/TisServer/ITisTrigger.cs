@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.PlcLanguages.TisServer
+{
+    /// <summary>
+    /// The tis trigger of the PLC languages (implemented by ITisClassicTrigger).
+    /// </summary>
+    public interface ITisTrigger
+    {
+
+    }
+}

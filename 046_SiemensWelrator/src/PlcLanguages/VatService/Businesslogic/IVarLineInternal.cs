@@ -1,0 +1,65 @@
+using Siemens.Welrator.Lang.VatService.Businesslogic.OperandMarks;
+using Siemens.Welrator.PlcLanguages.VatService.Businesslogic.PropertyAdapters.Line;
+
+namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
+{
+    /// <summary>
+    /// The var line internal of the PLC languages (implemented by VarLine).
+    /// </summary>
+    internal interface IVarLineInternal
+    {
+        OldVarLineData OldData { get; set; }
+
+        IVarLineViewInternal VarLineView { get; }
+
+        bool IsDeleting { get; set; }
+
+        IVarLinePropertyContainer Properties { get; }
+
+        bool IsDeleted { get; }
+
+        void TryToLinkToForceStatusTable();
+
+        bool IsCommentLine { get; set; }
+
+        bool CheckValuesImplicitelyForJob { get; set; }
+
+        string DisplayTagString { get; set; }
+
+        void UpdateSymbolicTypeInfo(INamedValueType newNamedValueType = null);
+
+        bool IsLastEmptyRow();
+
+        void ForceCreationOfUnderlayingObjects();
+
+        void EnsureLastEmptyRow();
+
+        bool CanMonitorAddress();
+
+        string OperandAddress { get; }
+
+        string DisplayAddressString { get; set; }
+
+        void RemoveVarLineReferences();
+
+        void RememberOldVarLineData();
+
+        void FireLineChange();
+
+        bool IsReadOnly { get; }
+
+        bool LockedAgainstDeletion { get; }
+
+        bool WasModifiedOnce();
+
+        IOperandMarkNotification OperandMarkNotification { get; }
+
+        bool KeepUserCheckedIntention { get; set; }
+
+        bool CanModifyAddress();
+
+        bool CanForceAddress();
+
+        bool IsEmpty { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.PlcLanguages.VatService.Navigator
+{
+    /// <summary>
+    /// The line info of the PLC languages (implemented by VarLineInfo).
+    /// </summary>
+    public interface ILineInfo
+    {
+
+    }
+}

@@ -1,0 +1,14 @@
+using Siemens.Welrator.Lang.Model.Blocks;
+
+namespace Siemens.Welrator.PlcLanguages.VatService.Navigator
+{
+    /// <summary>
+    /// The var table info of the PLC languages (implemented by ITableInfo, VarTableInfo, VarTableInfoAdapter).
+    /// </summary>
+    public interface IVarTableInfo
+    {
+        IVarLineInfo[] Lines { get; }
+
+        DomainEntityId EntityId { get; }
+    }
+}
