@@ -8,7 +8,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
     /// </summary>
     internal interface IVarLineInternal
     {
-        OldVarLineData OldData { get; set; }
+        VarLine.OldVarLineData OldData { get; set; }
 
         IVarLineViewInternal VarLineView { get; }
 

@@ -1,0 +1,14 @@
+using System;
+
+namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.TagComments
+{
+    /// <summary>
+    /// The tag comment logic of the PLC languages (implemented by TagCommentLogic).
+    /// </summary>
+    public interface ITagCommentLogic
+    {
+        event EventHandler TagsChanged;
+
+        int Count { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.PlcLanguages.GraphBlockLogic.DomainModelElements
+{
+    /// <summary>
+    /// The end element of the PLC languages.
+    /// </summary>
+    public interface IEndElement
+    {
+    }
+}

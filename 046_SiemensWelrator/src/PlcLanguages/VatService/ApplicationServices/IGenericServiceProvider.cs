@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.PlcLanguages.VatService.ApplicationServices
+{
+    /// <summary>
+    /// The generic service provider of the PLC languages (implemented by GenericServiceProvider).
+    /// </summary>
+    public interface IGenericServiceProvider
+    {
+    }
+}
