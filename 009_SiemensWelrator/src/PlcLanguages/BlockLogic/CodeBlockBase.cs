@@ -113,10 +113,8 @@ using ILibraryTypeHelper = Siemens.Welrator.PlcLanguages.LibraryTypes.ILibraryTy
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic;
 
-interface ICodeBlockInternal : ICodeBlock
-{
-    ILibraryConformanceProvider LibraryConformanceProvider { get; }
-}
+// ICodeBlockInternal stands in 036's PlcLanguages/BlockLogic/ICodeBlockInternal.cs, which also
+// holds LibraryConformanceProvider.
 
 [SuppressMessage("Meta.GUI.Rules.XmlEntryDlcPublishedInterface.Rules",
     "DlcCodeAnalysis0010:XmlEntryDlc - Not published as XmlEntryDlcAttribute")]

@@ -20,65 +20,8 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
-    /// <summary>
-    /// Internal interface for BlockSyntaxCheck in order to provide some
-    /// internal functionality marked as internal by IXNOVEX.
-    /// 
-    /// This interface must not be used outside PlcLanguages.
-    /// </summary>
-    internal interface IBlockSyntaxCheckInternal
-    {
-        Siemens.Automation.ObjectFrame.ICoreObject CoreObject { get; }
-
-        IIECPLObject IECPLObject { get; }
-
-        //
-        // Summary:
-        //     This method gets an Index CharacterRange to highlight.
-        //
-        // Parameters:
-        //   inputText:
-        //     Complete text to search the findText for, e.g. "DBW[123]"
-        //
-        //   findText:
-        //     Index Part to find, e.g. "123"
-        //
-        //   highlightList:
-        //     List of CharacterRanges, that must not be highlighted. e.g. Breakpoint highlight
-        //
-        // Returns:
-        //     CharacterRange defining the indices to highlight.
-        System.Drawing.CharacterRange VariableIndexHighlight(string inputText, string findText, System.Collections.Generic.IList<System.Drawing.CharacterRange> highlightList);
-
-        //
-        // Summary:
-        //     Marks all matching Errors with help IDs
-        //
-        // Parameters:
-        //   errorInfoList:
-        //     List of ErrorInfo which will be marked with help IDs
-        //
-        //   feedbackNumber:
-        //     Feedback Number, which will be added as help ID.
-        //
-        // Returns:
-        //     true, if there was at least one matching ErrorInfo.
-        bool FindHelpId(System.Collections.Generic.IList<global::Siemens.Welrator.PlcLanguages.PLInterface.ErrorInfo> errorInfoList, BlockLogicError feedbackNumber);
-
-        //
-        // Summary:
-        //     Determines if the given data type is supported on the target CPU.
-        //
-        // Parameters:
-        //   type:
-        //     A string representing the name of the data type
-        //
-        // Returns:
-        //     True if the type is supported by the selected controller.
-        bool IsTypeOnCPUSupported(string type);
-
-        IParserInternal GetParser(ICompileUnit compileUnit, Siemens.Automation.DomainModel.Mnemonic mnemonic, PLInterface.IUIdProvider uidProvider);
-    }
+    // IBlockSyntaxCheckInternal stands in 005's PlcLanguages/BlockLogic/IBlockSyntaxCheckInternal.cs,
+    // which holds all of its members and GetTypesForVariantCompare besides.
 
     /// <summary>
     /// Syntax check of a block, including the insertion of calls to other blocks.
