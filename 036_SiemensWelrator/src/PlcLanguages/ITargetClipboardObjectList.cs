@@ -5,6 +5,5 @@ namespace Siemens.Welrator.PlcLanguages
     /// </summary>
     public interface ITargetClipboardObjectList
     {
-
     }
 }

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Siemens.Automation.Basics;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.NameService;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.ProgUnit.DOLExternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;

@@ -1,10 +1,9 @@
 namespace Siemens.Welrator.PlcLanguages.Compiler
 {
     /// <summary>
-    /// The plus statements generator base of the PLC languages (implemented by IPlusStatementsGenerator, PlusStatementsGeneratorBase).
+    /// The plus statements generator base of the PLC languages (implemented or extended by IPlusStatementsGenerator, PlusStatementsGeneratorBase).
     /// </summary>
     public interface IPlusStatementsGeneratorBase
     {
-
     }
 }

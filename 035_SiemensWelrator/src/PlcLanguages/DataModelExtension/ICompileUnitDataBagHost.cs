@@ -1,10 +1,9 @@
 namespace Siemens.Welrator.PlcLanguages.DataModelExtension
 {
     /// <summary>
-    /// The compile unit data bag host of the PLC languages (implemented by CompileUnitDataBagHostBusinessLogic, IECPLCompileUnitDataBagManager).
+    /// The compile unit data bag host of the PLC languages (implemented or extended by CompileUnitDataBagHostBusinessLogic, IECPLCompileUnitDataBagManager).
     /// </summary>
     public interface ICompileUnitDataBagHost
     {
-
     }
 }

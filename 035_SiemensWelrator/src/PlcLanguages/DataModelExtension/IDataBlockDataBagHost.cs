@@ -1,10 +1,9 @@
 namespace Siemens.Welrator.PlcLanguages.DataModelExtension
 {
     /// <summary>
-    /// The data block data bag host of the PLC languages (implemented by DataBlockDataBagHost, IECPLDataBlockDataBagManager).
+    /// The data block data bag host of the PLC languages (implemented or extended by DataBlockDataBagHost, IECPLDataBlockDataBagManager).
     /// </summary>
     public interface IDataBlockDataBagHost
     {
-
     }
 }

@@ -5,6 +5,5 @@ namespace Siemens.Welrator.PlcLanguages.DataModelExtension
     /// </summary>
     public interface IExtensionDataBagHostServices
     {
-
     }
 }

@@ -5,6 +5,5 @@ namespace Siemens.Welrator.PlcLanguages.Fingerprints
     /// </summary>
     public interface IFingerprintDataSourceVersionProvider
     {
-
     }
 }

@@ -1,10 +1,9 @@
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     /// <summary>
-    /// The batch of the PLC languages (implemented by Batch, IBatchInternal, IBatchPrivate).
+    /// The batch of the PLC languages (implemented or extended by Batch, IBatchInternal, IBatchPrivate).
     /// </summary>
     public interface IBatch
     {
-
     }
 }

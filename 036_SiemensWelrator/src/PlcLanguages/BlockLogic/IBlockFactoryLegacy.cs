@@ -5,6 +5,5 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// </summary>
     public interface IBlockFactoryLegacy
     {
-
     }
 }

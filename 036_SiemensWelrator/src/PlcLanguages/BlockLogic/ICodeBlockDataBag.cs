@@ -1,10 +1,9 @@
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     /// <summary>
-    /// The code block data bag of the PLC languages (implemented by CodeBlockDataBagBusinessLogic, CodeBlockDataBagContainer, IECPLCodeBlockDataBagManager).
+    /// The code block data bag of the PLC languages (implemented or extended by CodeBlockDataBagBusinessLogic, CodeBlockDataBagContainer, IECPLCodeBlockDataBagManager).
     /// </summary>
     public interface ICodeBlockDataBag
     {
-
     }
 }

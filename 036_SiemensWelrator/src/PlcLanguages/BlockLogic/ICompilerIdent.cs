@@ -1,10 +1,9 @@
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     /// <summary>
-    /// The compiler ident of the PLC languages (implemented by CompilerIdent, ICompilerConstant, ICompilerInterfaceAccess).
+    /// The compiler ident of the PLC languages (implemented or extended by CompilerIdent, ICompilerConstant, ICompilerInterfaceAccess).
     /// </summary>
     public interface ICompilerIdent
     {
-
     }
 }

@@ -1,10 +1,9 @@
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     /// <summary>
-    /// The data block data bag of the PLC languages (implemented by DataBlockDataBagBusinessLogic, DataBlockDataBagHost, IECPLDataBlockDataBagManager).
+    /// The data block data bag of the PLC languages (implemented or extended by DataBlockDataBagBusinessLogic, DataBlockDataBagHost, IECPLDataBlockDataBagManager).
     /// </summary>
     public interface IDataBlockDataBag
     {
-
     }
 }

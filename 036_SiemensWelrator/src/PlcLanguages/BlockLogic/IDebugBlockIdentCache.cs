@@ -3,7 +3,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     /// <summary>
-    /// The debug block ident cache of the PLC languages (implemented by IDebugBlockIdentCacheInternal).
+    /// The debug block ident cache of the PLC languages (implemented or extended by IDebugBlockIdentCacheInternal).
     /// </summary>
     public interface IDebugBlockIdentCache
     {

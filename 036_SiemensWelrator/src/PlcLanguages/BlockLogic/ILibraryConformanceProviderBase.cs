@@ -3,7 +3,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes;
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     /// <summary>
-    /// The library conformance provider base of the PLC languages (implemented by ILibraryConformanceProvider, UserDataTypeLibraryConformanceProvider).
+    /// The library conformance provider base of the PLC languages (implemented or extended by ILibraryConformanceProvider, UserDataTypeLibraryConformanceProvider).
     /// </summary>
     public interface ILibraryConformanceProviderBase
     {

@@ -1,10 +1,9 @@
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     /// <summary>
-    /// The mddservice optimize of the PLC languages (implemented by IMDDPlusServiceOptimize, MddServiceOptimize).
+    /// The mddservice optimize of the PLC languages (implemented or extended by IMDDPlusServiceOptimize, MddServiceOptimize).
     /// </summary>
     public interface IMDDServiceOptimize
     {
-
     }
 }

@@ -1,10 +1,9 @@
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     /// <summary>
-    /// The mddservice tech hsc of the PLC languages (implemented by IMDDPlusServiceTechHSC, MddServiceTechHsc).
+    /// The mddservice tech hsc of the PLC languages (implemented or extended by IMDDPlusServiceTechHSC, MddServiceTechHsc).
     /// </summary>
     public interface IMDDServiceTechHSC
     {
-
     }
 }

@@ -1,10 +1,9 @@
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     /// <summary>
-    /// The mddservice tech smc of the PLC languages (implemented by IMDDPlusServiceTechSMC, MddServiceTechSmc).
+    /// The mddservice tech smc of the PLC languages (implemented or extended by IMDDPlusServiceTechSMC, MddServiceTechSmc).
     /// </summary>
     public interface IMDDServiceTechSMC
     {
-
     }
 }

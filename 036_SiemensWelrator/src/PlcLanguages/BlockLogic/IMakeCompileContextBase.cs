@@ -1,10 +1,9 @@
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     /// <summary>
-    /// The make compile context base of the PLC languages (implemented by IIdentManagerCacheContext, IMakeCacheContext, IMakeContext).
+    /// The make compile context base of the PLC languages (implemented or extended by IIdentManagerCacheContext, IMakeCacheContext, IMakeContext).
     /// </summary>
     public interface IMakeCompileContextBase
     {
-
     }
 }

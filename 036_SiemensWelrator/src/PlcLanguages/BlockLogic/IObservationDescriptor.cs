@@ -1,10 +1,10 @@
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     /// <summary>
-    /// The observation descriptor of the PLC languages (implemented by IInstanceObservationService, ILifetimeObservationDescriptor, ILinkObservationDescriptor).
+    /// A descriptor of what an observation watches; T is the descriptor type itself, so descriptor
+    /// builders can chain (extended by ILifetimeObservationDescriptor and ILinkObservationDescriptor).
     /// </summary>
-    public interface IObservationDescriptor
+    public interface IObservationDescriptor<out T>
     {
-
     }
 }

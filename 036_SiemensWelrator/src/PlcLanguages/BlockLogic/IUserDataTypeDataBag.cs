@@ -1,10 +1,9 @@
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     /// <summary>
-    /// The user data type data bag of the PLC languages (implemented by IECPLUdtDatabagManager, UserDataTypeDataBagBusinessLogic, UserDataTypeDataBagHost).
+    /// The user data type data bag of the PLC languages (implemented or extended by IECPLUdtDatabagManager, UserDataTypeDataBagBusinessLogic, UserDataTypeDataBagHost).
     /// </summary>
     public interface IUserDataTypeDataBag
     {
-
     }
 }

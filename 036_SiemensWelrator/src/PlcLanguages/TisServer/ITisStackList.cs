@@ -1,10 +1,9 @@
 namespace Siemens.Welrator.PlcLanguages.TisServer
 {
     /// <summary>
-    /// The tis stack list of the PLC languages (implemented by ITisClassicStackList).
+    /// The tis stack list of the PLC languages (implemented or extended by ITisClassicStackList).
     /// </summary>
     public interface ITisStackList
     {
-
     }
 }

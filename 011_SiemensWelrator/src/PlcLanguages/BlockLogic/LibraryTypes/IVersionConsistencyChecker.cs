@@ -5,6 +5,5 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
     /// </summary>
     public interface IVersionConsistencyChecker
     {
-
     }
 }

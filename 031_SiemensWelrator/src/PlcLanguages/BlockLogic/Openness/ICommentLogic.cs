@@ -5,6 +5,5 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
     /// </summary>
     public interface ICommentLogic
     {
-
     }
 }

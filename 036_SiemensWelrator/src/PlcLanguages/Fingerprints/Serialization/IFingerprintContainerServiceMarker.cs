@@ -5,6 +5,5 @@ namespace Siemens.Welrator.PlcLanguages.Fingerprints.Serialization
     /// </summary>
     public interface IFingerprintContainerServiceMarker
     {
-
     }
 }

@@ -5,6 +5,5 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
     /// </summary>
     public interface ISwitchStateNotifcation
     {
-
     }
 }

@@ -5,6 +5,5 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Navigator
     /// </summary>
     public interface ILineInfo
     {
-
     }
 }

@@ -3,7 +3,7 @@ using Siemens.Welrator.Lang.Model.Blocks;
 namespace Siemens.Welrator.PlcLanguages.VatService.Navigator
 {
     /// <summary>
-    /// The var table info of the PLC languages (implemented by ITableInfo, VarTableInfo, VarTableInfoAdapter).
+    /// The var table info of the PLC languages (implemented or extended by ITableInfo, VarTableInfo, VarTableInfoAdapter).
     /// </summary>
     public interface IVarTableInfo
     {

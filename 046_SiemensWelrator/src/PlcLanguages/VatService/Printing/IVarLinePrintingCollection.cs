@@ -5,6 +5,5 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Printing
     /// </summary>
     public interface IVarLinePrintingCollection
     {
-
     }
 }

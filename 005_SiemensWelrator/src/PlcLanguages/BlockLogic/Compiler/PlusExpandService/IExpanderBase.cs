@@ -1,10 +1,9 @@
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.PlusExpandService
 {
     /// <summary>
-    /// The expander base of the PLC languages (implemented by ICommonAccess, IGrantedPointerFromComponents, ILocalPointerToConsecutiveMembers).
+    /// The expander base of the PLC languages (implemented or extended by ICommonAccess, IGrantedPointerFromComponents, ILocalPointerToConsecutiveMembers).
     /// </summary>
     public interface IExpanderBase
     {
-
     }
 }

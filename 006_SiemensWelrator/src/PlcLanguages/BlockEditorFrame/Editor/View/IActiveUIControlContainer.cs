@@ -4,7 +4,7 @@ using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic;
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
 {
     /// <summary>
-    /// The active uicontrol container of the PLC languages (implemented by BlockEditorControlBase, CollapsableTextBoxElement, IControlContainerVertical).
+    /// The active uicontrol container of the PLC languages (implemented or extended by BlockEditorControlBase, CollapsableTextBoxElement, IControlContainerVertical).
     /// </summary>
     public interface IActiveUIControlContainer
     {

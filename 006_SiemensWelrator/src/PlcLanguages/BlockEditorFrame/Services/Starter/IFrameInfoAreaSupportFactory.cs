@@ -5,6 +5,5 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter
     /// </summary>
     public interface IFrameInfoAreaSupportFactory
     {
-
     }
 }

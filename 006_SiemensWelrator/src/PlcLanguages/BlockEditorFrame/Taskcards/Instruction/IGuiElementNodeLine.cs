@@ -5,6 +5,5 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
     /// </summary>
     public interface IGuiElementNodeLine
     {
-
     }
 }

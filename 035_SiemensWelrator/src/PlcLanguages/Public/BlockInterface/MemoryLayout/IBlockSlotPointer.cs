@@ -5,6 +5,5 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout
     /// </summary>
     public interface IBlockSlotPointer
     {
-
     }
 }

@@ -1,10 +1,9 @@
 namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout
 {
     /// <summary>
-    /// The function slot information of the PLC languages (implemented by FCBlockMemoryLayout, ISlotUsage, SlotUsageData).
+    /// The function slot information of the PLC languages (implemented or extended by FCBlockMemoryLayout, ISlotUsage, SlotUsageData).
     /// </summary>
     public interface IFunctionSlotInformation
     {
-
     }
 }

@@ -5,6 +5,5 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions
     /// </summary>
     public interface IWorkingContextExtensionFacade
     {
-
     }
 }

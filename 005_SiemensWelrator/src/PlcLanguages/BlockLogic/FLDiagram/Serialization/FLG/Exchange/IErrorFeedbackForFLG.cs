@@ -5,6 +5,5 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.Serialization.FLG.E
     /// </summary>
     public interface IErrorFeedbackForFLG
     {
-
     }
 }

@@ -5,6 +5,5 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.ValueConvert.Impl
     /// </summary>
     public interface ICheckResult
     {
-
     }
 }
