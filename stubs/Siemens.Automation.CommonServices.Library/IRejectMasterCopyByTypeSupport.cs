@@ -3,7 +3,7 @@ namespace Siemens.Automation.CommonServices.Library
 {
     public interface IRejectMasterCopyByTypeSupport
     {
-        bool RejectExecute(System.Collections.Generic.IEnumerable<string> sourceObjectTypes, out MultilingualText rejectionRationale);
+        bool RejectExecute(System.Collections.Generic.IEnumerable<string> sourceObjectTypes, out Siemens.Automation.Basics.MultilingualText rejectionRationale);
         bool RejectUpdateUi(System.Collections.Generic.IEnumerable<string> sourceObjectTypes);
     }
 }

@@ -1,4 +1,5 @@
 // Stands in for the host framework's Siemens.Automation.DomainServices.IOnlineService.
+using Siemens.Automation.DomainModel;
 namespace Siemens.Automation.DomainServices
 {
     public interface IOnlineService

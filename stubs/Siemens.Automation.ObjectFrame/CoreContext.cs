@@ -173,7 +173,7 @@ namespace Siemens.Automation.ObjectFrame
             return new Filter.QueryExpression(select, filter);
         }
 
-        public ICoreObjectCollection GetCoreObjectCollection(Filter.IQueryExpression query, ICoreObject[] startObjects, Filter.CollectionFlag flags)
+        public ICoreObjectCollection GetCoreObjectCollection(Filter.IQueryExpression query, ICoreObject[] startObjects, CollectionFlag flags)
         {
             return new CoreObjectCollection(((Filter.QueryExpression)query).Evaluate(this, startObjects));
         }

@@ -89,7 +89,7 @@ namespace Start.Jobs
             readonly Dictionary<string, ICoreObject> m_Objects = new Dictionary<string, ICoreObject>();
             readonly Dictionary<RelationId, string> m_Relations = new Dictionary<RelationId, string>();
             readonly List<string> m_Received = new List<string>();
-            readonly List<Action> m_Ends = new List<Action>();
+            readonly List<System.Action> m_Ends = new List<System.Action>();
             int m_Subscriptions;
             // The object being created: its notifications come before it has its name.
             string m_Creating;
@@ -108,7 +108,7 @@ namespace Start.Jobs
                 }
                 finally
                 {
-                    foreach (Action end in m_Ends.AsEnumerable().Reverse())
+                    foreach (System.Action end in m_Ends.AsEnumerable().Reverse())
                     {
                         end();
                     }

@@ -1,5 +1,5 @@
-// Stands in for the host framework's Siemens.Automation.Basics.IDomainContext.
-namespace Siemens.Automation.Basics
+// Stands in for the host framework's Siemens.Automation.Basics.Browsing.IDomainContext.
+namespace Siemens.Automation.Basics.Browsing
 {
     public interface IDomainContext
     {

@@ -1,6 +1,7 @@
-// Stands in for the host framework's Siemens.Automation.CommonServices.AccessControl.AcpOperationInfo:
+// Stands in for the host framework's Siemens.Automation.Umac.BL.AccessControl.Authorization.AccessControlProvider.AcpOperationInfo:
 // an operation on a root object that access control checks.
-namespace Siemens.Automation.CommonServices.AccessControl
+using Siemens.Automation.CommonServices.AccessControl;
+namespace Siemens.Automation.Umac.BL.AccessControl.Authorization.AccessControlProvider
 {
     public class AcpOperationInfo
     {

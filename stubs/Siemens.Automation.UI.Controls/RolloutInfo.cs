@@ -1,9 +1,11 @@
-// Stands in for the host framework's Siemens.Automation.CommonServices.RolloutInfo: the result of a
+// Stands in for the host framework's Siemens.Automation.UI.Controls.RolloutInfo: the result of a
 // validation (its error state and description).
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.DataBinding;
 
-namespace Siemens.Automation.CommonServices
+using Siemens.Automation.CommonServices;
+
+namespace Siemens.Automation.UI.Controls
 {
     public class RolloutInfo : IErrorInfo
     {

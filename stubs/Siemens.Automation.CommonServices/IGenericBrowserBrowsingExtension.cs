@@ -1,5 +1,6 @@
-// Stands in for the host framework's Siemens.Automation.Basics.Browsing.IGenericBrowserBrowsingExtension.
-namespace Siemens.Automation.Basics.Browsing
+// Stands in for the host framework's Siemens.Automation.CommonServices.IGenericBrowserBrowsingExtension.
+using Siemens.Automation.Basics.Browsing;
+namespace Siemens.Automation.CommonServices
 {
     public interface IGenericBrowserBrowsingExtension
     {

@@ -1,5 +1,5 @@
 // Stands in for the host framework's object frame queries: how a query's collection is filled.
-namespace Siemens.Automation.ObjectFrame.Filter
+namespace Siemens.Automation.ObjectFrame
 {
     [System.Flags]
     public enum CollectionFlag

@@ -1,0 +1,8 @@
+// Stands in for the host framework's Siemens.Automation.DomainModel.TargetOnlineState.
+namespace Siemens.Automation.DomainModel
+{
+    public enum TargetOnlineState
+    {
+        Offline, Online, OnlineMaster, ConnectionBroken
+    }
+}

@@ -1,0 +1,8 @@
+// Stands in for the host framework's Siemens.Automation.FrameApplication.WindowManager.SessionReason.
+namespace Siemens.Automation.FrameApplication.WindowManager
+{
+    public enum SessionReason
+    {
+        Persistence, Transportation
+    }
+}

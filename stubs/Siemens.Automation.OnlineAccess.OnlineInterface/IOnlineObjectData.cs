@@ -1,7 +1,0 @@
-// Stands in for the host framework's Siemens.Automation.OnlineAccess.OnlineInterface interface IOnlineObjectData, as the PLC languages name it.
-namespace Siemens.Automation.OnlineAccess.OnlineInterface
-{
-    public interface IOnlineObjectData
-    {
-    }
-}

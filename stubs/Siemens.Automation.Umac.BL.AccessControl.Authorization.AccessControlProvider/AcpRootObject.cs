@@ -1,0 +1,15 @@
+// Stands in for the host framework's Siemens.Automation.Umac.BL.AccessControl.Authorization.AccessControlProvider.AcpRootObject: the kind of object an operation acts on.
+namespace Siemens.Automation.Umac.BL.AccessControl.Authorization.AccessControlProvider
+{
+    public class AcpRootObject
+    {
+        public AcpRootObject(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; }
+
+        public override string ToString() => Name;
+    }
+}
