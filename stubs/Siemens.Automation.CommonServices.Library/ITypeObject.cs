@@ -3,5 +3,6 @@ namespace Siemens.Automation.CommonServices.Library
 {
     public interface ITypeObject
     {
+        Siemens.Automation.ObjectFrame.ICoreObject CoreObject { get; }
     }
 }

@@ -1,7 +1,109 @@
-// Stands in for the host framework's Siemens.Automation.FrameApplication.ViewManager class AbstractViewDlc, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.FrameApplication.ViewManager class AbstractViewDlc, as the PLC languages name it:
+// the base of a view, which attaches to a working context, creates its control on first use and disposes it.
+using System;
+using Siemens.Automation.Basics;
+using Siemens.Automation.FrameApplication.WindowManager;
+using Siemens.Automation.UI.Controls;
+
 namespace Siemens.Automation.FrameApplication.ViewManager
 {
-    public class AbstractViewDlc<T>
+    public class AbstractViewDlc<T> : IDisposable
     {
+        T m_Control;
+        bool m_ControlCreated;
+
+        public IWorkingContext WorkingContext { get; private set; }
+
+        public virtual string ClassName => GetType().FullName;
+
+        public IViewFrame ViewFrame { get; private set; }
+
+        /// <summary>The view's control, created by <see cref="CreateViewControl"/> on first use.</summary>
+        public T Control
+        {
+            get
+            {
+                if (!m_ControlCreated)
+                {
+                    m_Control = CreateViewControl();
+                    m_ControlCreated = true;
+                }
+                return m_Control;
+            }
+        }
+
+        public virtual bool Attach(IWorkingContext workingContext)
+        {
+            WorkingContext = workingContext;
+            return true;
+        }
+
+        public virtual void PostAttach()
+        {
+        }
+
+        public virtual void PreDetach()
+        {
+        }
+
+        public virtual void SetPayload(object payload)
+        {
+        }
+
+        public virtual void Close()
+        {
+            Dispose();
+        }
+
+        protected virtual T CreateViewControl()
+        {
+            return Activator.CreateInstance<T>();
+        }
+
+        protected virtual object GetService(Type serviceType)
+        {
+            return serviceType.IsInstanceOfType(this) ? this : null;
+        }
+
+        /// <summary>A view keeps no session state of its own.</summary>
+        protected virtual object OnGetSessionState(SessionReason sessionReason)
+        {
+            return null;
+        }
+
+        protected virtual void OnRestoreSessionState(object session, SessionReason sessionReason)
+        {
+        }
+
+        protected virtual void OnToolTipInfoRequested(ToolTipInfoEventArgs e)
+        {
+        }
+
+        protected virtual void OnToolTipLinkClicked(LinkClickedEventArgs e)
+        {
+        }
+
+        protected virtual void OnViewFrameChanged(IViewFrame currentViewFrame, IViewFrame previousViewFrame)
+        {
+        }
+
+        protected virtual void OnVisibleChanged()
+        {
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposing && m_ControlCreated)
+            {
+                (m_Control as IDisposable)?.Dispose();
+                m_ControlCreated = false;
+            }
+        }
     }
 }

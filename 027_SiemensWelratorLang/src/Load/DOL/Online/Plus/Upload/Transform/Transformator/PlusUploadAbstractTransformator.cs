@@ -1635,7 +1635,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transforma
             if (!blockAttributesHash.SequenceEqual(storedHash))
             {
                 Siemens.Welrator.PlcLanguages.Utilities.IFeedback feedback = new Siemens.Welrator.PlcLanguages.Utilities.FeedbackBuilder().SetServiceId("FeedbackBlocklogic").SetMessageId("BL_SECURITY_CORRUPTED_BLOCK").SetDisplayStrategy(Siemens.Automation.CommonServices.DisplayStrategy.FeedbackAndDialog).SetArguments(new object[1] { splAsObject.Name }).Build();
-                feedback.Log((Siemens.Automation.CommonServices.IWorkingContext)this.LoadContext.WorkingContext);
+                feedback.Log((Siemens.Automation.Basics.IWorkingContext)this.LoadContext.WorkingContext);
             }
             // Success here means the stored hash could be read, whether or not it matched.
             return dataAccessResult.ToOmspError();
