@@ -7,7 +7,7 @@ using Siemens.Automation.UI.Controls;
 
 namespace Siemens.Automation.FrameApplication.ViewManager
 {
-    public class AbstractViewDlc<T> : IDisposable
+    public class AbstractViewDlc<T> : IView, IDisposable
     {
         T m_Control;
         bool m_ControlCreated;
@@ -30,6 +30,17 @@ namespace Siemens.Automation.FrameApplication.ViewManager
                 }
                 return m_Control;
             }
+        }
+
+        System.Windows.Forms.Control IView.Control => Control as System.Windows.Forms.Control;
+
+        public virtual bool CanClose()
+        {
+            return true;
+        }
+
+        public virtual void SetDomainLogic(IViewDomainLogic domainLogic)
+        {
         }
 
         public virtual bool Attach(IWorkingContext workingContext)

@@ -23,6 +23,7 @@ using BlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass
 using CrossRefLocation = Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation;
 using xRefLocationManager = Siemens.Welrator.Lang.CrossReference.DOLInternal.XRefLocationManager.CompatibilityApi;
 using Siemens.Automation.ObjectFrame.Meta;
+using Action = System.Action;
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker;
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Workflow.Enums;

@@ -11,6 +11,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Automation.ObjectFrame.Meta;
+using Action = System.Action;
 using Siemens.Automation.ObjectFrame.Notification;
 using Siemens.Welrator.Lang.Blocks.DOLInternal;
 using Siemens.Welrator.Lang.BlockHandling.DOLExternal;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.ObjectFrame.Meta;
+using Action = System.Action;
 using Siemens.Automation.ObjectFrame.Notification;
 
 namespace Siemens.Welrator.PlcLanguages.Fingerprints.Invalidation

@@ -16,6 +16,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.CommonServices;
 using Siemens.Welrator.PlcLanguages.Platform.Internal;
 using Siemens.Automation.ObjectFrame.Meta;
+using Action = System.Action;
 using System.Runtime.CompilerServices;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Internal.Networks.BL.BlockDriver;

@@ -1,6 +1,7 @@
 using System;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Meta;
+using Action = System.Action;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Model.ModelAccess.Blocks;
 

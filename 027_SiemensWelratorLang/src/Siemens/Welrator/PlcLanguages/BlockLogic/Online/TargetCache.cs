@@ -23,6 +23,7 @@ using Siemens.Automation.DomainServices.Util.BL;
 using Siemens.Automation.Features;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Meta;
+using Action = System.Action;
 using Siemens.Automation.OnlineAccess.OnlineInterface;
 using Siemens.Welrator.Lang.Documents.DOLInternal.DocumentService;
 using Siemens.Welrator.Lang.Load.DOL.Online.Plus;
