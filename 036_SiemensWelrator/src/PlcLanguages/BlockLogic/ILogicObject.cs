@@ -1,9 +1,0 @@
-namespace Siemens.Welrator.PlcLanguages.BlockLogic
-{
-    /// <summary>
-    /// The logic object of the PLC languages.
-    /// </summary>
-    public interface ILogicObject
-    {
-    }
-}
