@@ -1,6 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+using Siemens.Automation.ObjectFrame.Meta;
+using Siemens.Welrator.HwConfiguration.EditorSupport.HwcnPropertyView;
+
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 {
+    /// <summary>
+    /// Controls the property view of one configuration object: builds the XML of its dialog, creates the property
+    /// adapters of its pages and hears of the dialog's life. Derived controllers fill the pages they show.
+    /// </summary>
     public abstract class PropertyViewControllerBase
     {
+        protected PropertyViewControllerBase(IConfigBase configObject)
+            : this(configObject, string.Empty, string.Empty, null)
+        {
+        }
+
+        protected PropertyViewControllerBase(IConfigBase configObject, string controlPrefix, string dialogId)
+            : this(configObject, controlPrefix, dialogId, null)
+        {
+        }
+
+        protected PropertyViewControllerBase(IConfigBase configObject, string controlPrefix, string dialogId, IList<string> treeAnchors)
+        {
+            ConfigObject = configObject;
+            ControlPrefix = controlPrefix ?? string.Empty;
+            DialogId = dialogId;
+            TreeAnchors = treeAnchors ?? new List<string>();
+        }
+
+        protected PropertyViewControllerBase(IConfigBase configObject, string coreId, IList<string> treeAnchors)
+            : this(configObject, string.Empty, coreId, treeAnchors)
+        {
+        }
+
+        /// <summary>The object whose properties are shown.</summary>
+        public IConfigBase ConfigObject { get; }
+
+        /// <summary>Put before the ids of the dialog's controls, to keep them apart from other controllers'.</summary>
+        protected string ControlPrefix { get; }
+
+        protected string DialogId { get; }
+
+        /// <summary>The tree nodes the controller's pages hang under.</summary>
+        protected IList<string> TreeAnchors { get; }
+
+        /// <summary>The view that shows the dialog; set while it is open.</summary>
+        public IPropertyViewControlWrapper PvcWrapper { get; set; }
+
+        /// <summary>A property adapter that reads and writes through the handlers, named by the control's id.</summary>
+        protected PropertyAdapterBase CreateThinPropertyAdapter(string controlId, Type propertyType, GetPropertyCallback getHandler,
+            SetPropertyCallback setHandler, List<NamedValue> namedValues = null)
+        {
+            return new ThinPropertyAdapter(this, ConfigObject?.CoreObject)
+            {
+                PropertyName = ControlPrefix + controlId,
+                PropertyType = propertyType,
+                GetHandler = getHandler,
+                SetHandler = setHandler,
+                NamedValues = namedValues
+            };
+        }
+
+        /// <summary>Takes the control of the id (with or without the prefix) out of the dialog's template.</summary>
+        protected void RemoveControl(XmlNode targetNode, string controlId)
+        {
+            if (targetNode == null || string.IsNullOrEmpty(controlId))
+                return;
+            List<XmlNode> found = new List<XmlNode>();
+            foreach (XmlNode node in targetNode.SelectNodes(".//*[@Id]"))
+            {
+                string id = node.Attributes["Id"].Value;
+                if (id == controlId || id == ControlPrefix + controlId)
+                    found.Add(node);
+            }
+            foreach (XmlNode node in found)
+                node.ParentNode.RemoveChild(node);
+        }
+
+        /// <summary>The callbacks the dialog's script calls, by name.</summary>
+        protected virtual IDictionary<string, object> GetClientCallbacks()
+        {
+            return new Dictionary<string, object>();
+        }
+
+        /// <summary>The node of the tree below the anchor; null where the controller has none there.</summary>
+        protected virtual IRequestedNodeInfo FillNodeInfo(string anchorId, string parentNodeId, string parentNodeText, string parentNodeAccName)
+        {
+            return null;
+        }
+
+        /// <summary>A node that holds the dialog of the page.</summary>
+        protected virtual XmlNode ConstructXmlDialogContainingNode(string pageName)
+        {
+            XmlDocument document = new XmlDocument();
+            XmlElement node = document.CreateElement("Dialog");
+            node.SetAttribute("Id", ControlPrefix + pageName);
+            document.AppendChild(node);
+            PrepareXmlTemplate(node);
+            return node;
+        }
+
+        protected virtual XmlNode GetXmlDialogContainingNode()
+        {
+            return ConstructXmlDialogContainingNode(DialogId);
+        }
+
+        /// <summary>Fills the dialog's template (ids, texts) before it is shown.</summary>
+        protected virtual void PrepareXmlTemplate(XmlNode targetNode)
+        {
+        }
+
+        protected virtual void CreatePropertyAdapters(ConfigPropertyContainer propertyContainer)
+        {
+        }
+
+        protected virtual void CreatePropertyAdaptersForPage(IConfigPropertyContainer propertyContainer, string nodeId, string pageId)
+        {
+        }
+
+        protected virtual void OnRequestPropertyPageContent(IAcfTreeEntry requestingTreeEntry, IConfigPropertyContainer propertyContainer)
+        {
+        }
+
+        protected virtual void OnDialogInitialized()
+        {
+        }
+
+        protected virtual void OnDialogShow()
+        {
+        }
+
+        protected virtual void OnDialogDestroy()
+        {
+            PvcWrapper = null;
+        }
+
+        protected virtual void OnSectionChanged(string oldSection, string newSection)
+        {
+        }
+
+        protected virtual void OnLinkChanged(IRelationInfo rel, bool created, ConfigObjectEventArgs args)
+        {
+        }
+
+        protected virtual void OnObjectChanged(ObjectChangedEventArgs args)
+        {
+        }
     }
 }
