@@ -1,4 +1,5 @@
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.Basics.Meta;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Acf
 {
@@ -8,6 +9,19 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Acf
     /// </summary>
     public abstract class AcfBase : IAcf
     {
+        protected AcfBase()
+        {
+        }
+
+        /// <summary>An ACF created by the ACF manager from the DLC's metadata.</summary>
+        protected AcfBase(IAcfInfo acfInfo)
+        {
+            AcfInfo = acfInfo;
+        }
+
+        /// <summary>The ACF's metadata; null where it was created without.</summary>
+        protected IAcfInfo AcfInfo { get; }
+
         protected IAcfManager AcfManager { get; private set; }
 
         /// <summary>The object this ACF belongs to.</summary>
@@ -25,12 +39,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Acf
         public virtual void PrepareRemove(IAcfManager mgr)
         {
             PrepareRemove();
+            AcfManager = null;
         }
 
         /// <summary>Called by <see cref="PrepareRemove(IAcfManager)"/>; the manager is released afterwards.</summary>
         public virtual void PrepareRemove()
         {
-            AcfManager = null;
         }
     }
 }

@@ -1,6 +1,121 @@
+using Siemens.Welrator.HwConfiguration.Basics.Acf;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
+using Siemens.Welrator.HwConfiguration.Basics.Meta;
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Acf.Networks.Ethernet;
+using Siemens.Welrator.HwConfiguration.PNFunctions.Openness;
+
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Isochron
 {
-    public abstract class AcfPnIsochronBase
+    /// <summary>
+    /// The ACF of the isochronous mode of a controller or an interface: on init it registers its actions, methods
+    /// and attributes and hears of "PnIsochron" changing; on remove it takes them back in the reverse order.
+    /// </summary>
+    public abstract class AcfPnIsochronBase : AcfBase
     {
+        private const string NetworkDlcContainerId = "Siemens.Welrator.HwConfiguration.BusinessLogic.Acf.Networks.Ethernet.NetworkDlcContainer";
+
+        private static readonly string[] s_EditModes = { "PropertyPage" };
+
+        protected AcfPnIsochronBase(IAcfInfo acfInfo)
+            : base(acfInfo)
+        {
+        }
+
+        /// <summary>The network's cache of Ti/To values; null where the network container isn't loaded.</summary>
+        protected IGlobalTiToCache GlobalTiToCache { get; private set; }
+
+        public override void InitAcf(IAcfManager acfManager)
+        {
+            base.InitAcf(acfManager);
+            GlobalTiToCache = acfManager.GetWorkingContext()?.DlcManager.Load(NetworkDlcContainerId) as IGlobalTiToCache;
+            InitActions();
+            RegisterAttributes();
+            acfManager.Events.RegisterAttributeChanged("PnIsochron", OnPnIsochronChanged);
+        }
+
+        public override void PrepareRemove()
+        {
+            if (AcfManager != null)
+            {
+                AcfManager.Events.UnregisterAttributeChanged("PnIsochron", OnPnIsochronChanged);
+                UnregisterAttributes();
+                UnregisterGenericMethods(AcfManager.BaseActions);
+                CloseActions();
+            }
+            base.PrepareRemove();
+        }
+
+        /// <summary>Registers the edit of the property page and the consistency check and print methods.</summary>
+        protected virtual void InitActions()
+        {
+            IBaseActions actions = AcfManager.BaseActions;
+            if (actions == null)
+                return;
+            actions.RegisterForEditAction(s_EditModes, OnEditInit);
+            actions.RegisterMulticastMethod("CheckConsistency", 5000, MethodConsistencyCheck);
+            actions.RegisterMulticastMethod("ProcessPrintAnchor", 5000, ProcessPrintAnchorMethod);
+        }
+
+        protected virtual void CloseActions()
+        {
+            IBaseActions actions = AcfManager.BaseActions;
+            if (actions == null)
+                return;
+            actions.UnregisterForEditAction(s_EditModes, OnEditInit);
+        }
+
+        /// <summary>Takes back the generic methods registered in <see cref="InitActions"/>.</summary>
+        protected virtual void UnregisterGenericMethods(IBaseActions baseActions)
+        {
+            if (baseActions == null)
+                return;
+            baseActions.UnregisterMulticastMethod("CheckConsistency", 5000, MethodConsistencyCheck);
+            baseActions.UnregisterMulticastMethod("ProcessPrintAnchor", 5000, ProcessPrintAnchorMethod);
+        }
+
+        protected virtual void RegisterAttributes()
+        {
+        }
+
+        protected virtual void UnregisterAttributes()
+        {
+        }
+
+        /// <summary>Runs the object's steps of the finalize action (upload, import, migration).</summary>
+        protected virtual void FinalizeInit(object sender, ActionInitEventArgs args)
+        {
+        }
+
+        /// <summary>Opens the isochronous page of the property view.</summary>
+        protected virtual void EditPrepare(int sequenceNumber, IActionData data)
+        {
+        }
+
+        protected abstract void MethodConsistencyCheck(IMethodData methodData);
+
+        protected abstract void OnPnIsochronChanged(object sender, ConfigObjectEventArgs e);
+
+        /// <summary>The adapters of the isochronous mode's properties for the object model.</summary>
+        protected abstract IEomPropertyAdapterFactory GetIsochronEomPropertyAdapterFactory(IConfigBase configBase);
+
+        /// <summary>The Ti or To value of the isochronous OB (the attribute named by the properties).</summary>
+        protected abstract long GetOBPnIsoTiTo(IInternalAttributeAccess configAttributes, IAttributeProperties attributeProperties, AttributeAccessCode accessCode, long defaultValue);
+
+        internal abstract void ProcessPrintAnchor(IMethodData methodData);
+
+        internal abstract void EnableAndClearGlobalTiToCache();
+
+        internal abstract void DisableGlobalTiToCache();
+
+        private void OnEditInit(object sender, ActionInitEventArgs eventArgs)
+        {
+            eventArgs.ActionManager.RegisterForStep(1000, EditPrepare);
+        }
+
+        private void ProcessPrintAnchorMethod(IMethodData methodData)
+        {
+            ProcessPrintAnchor(methodData);
+        }
     }
 }
