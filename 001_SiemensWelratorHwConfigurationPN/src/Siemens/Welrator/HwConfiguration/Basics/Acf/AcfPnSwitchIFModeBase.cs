@@ -1,6 +1,95 @@
+using System.Collections.Generic;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
+using Siemens.Welrator.HwConfiguration.Basics.Meta;
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+
 namespace Siemens.Welrator.HwConfiguration.Basics.Acf
 {
-    public abstract class AcfPnSwitchIFModeBase
+    /// <summary>
+    /// The ACF that switches the operating mode of a PROFINET interface (IO controller, I-device, coupler ...):
+    /// it hands the edit of the property page, the finalize of an upload, import or migration and the exchange of
+    /// the object to the derived ACF, and lets it load the ACFs of the mode once the object's ACFs are loaded.
+    /// </summary>
+    public abstract class AcfPnSwitchIFModeBase : AcfBase
     {
+        private static readonly string[] s_EditModes = { "PropertyPage", "EmbeddedPropertyPage", "SelectedProperties" };
+
+        private const EngineeringSystemStates s_FinalizeStates =
+            EngineeringSystemStates.Upload | EngineeringSystemStates.Import | EngineeringSystemStates.Migration;
+
+        protected AcfPnSwitchIFModeBase(IAcfInfo acfInfo)
+            : base(acfInfo)
+        {
+        }
+
+        public override void InitAcf(IAcfManager mgr)
+        {
+            base.InitAcf(mgr);
+            IBaseActions actions = mgr.BaseActions;
+            if (actions != null)
+            {
+                actions.RegisterForEditAction(s_EditModes, OnEditInit);
+                actions.FinalizeInit += OnFinalizeInit;
+                actions.ExchangeInit += OnExchangeInit;
+            }
+            RegisterAcfsLoaded(mgr);
+        }
+
+        public override void PrepareRemove(IAcfManager mgr)
+        {
+            IBaseActions actions = mgr?.BaseActions;
+            if (actions != null)
+            {
+                actions.UnregisterForEditAction(s_EditModes, OnEditInit);
+                actions.FinalizeInit -= OnFinalizeInit;
+                actions.ExchangeInit -= OnExchangeInit;
+            }
+            base.PrepareRemove(mgr);
+        }
+
+        /// <summary>Has the derived ACF hear of the loaded ACFs where its mode needs them.</summary>
+        protected abstract void RegisterAcfsLoaded(IAcfManager mgr);
+
+        /// <summary>Loads what the interface's current operating mode needs.</summary>
+        protected virtual void RefreshOperatingMode(IConfigBase interfaceSubmodule)
+        {
+        }
+
+        protected abstract void ChangeOperatingMode(PnIoOperatingMode newOperatingMode, PnIoOperatingMode oldOperatingMode,
+            List<PnIoOperatingMode> supportedOperatingModes, IConfigBase interfaceSubmodule, bool createdDuringUndo);
+
+        /// <summary>Step 1000 of an edit of the interface's property page.</summary>
+        protected abstract void EditPrepare(int sequenceNumber, IActionData data);
+
+        /// <summary>Step 9000 of the finalize of an upload, import or migration.</summary>
+        protected virtual void FinalizeUploadImportMigration(int step, IActionData data)
+        {
+        }
+
+        protected virtual void PrintMain(int step, IActionData data)
+        {
+        }
+
+        protected abstract void ProcessExchangeAction(IExchangeActionData exchangeActionData, IActionManager exchangeActionManager);
+
+        private void OnEditInit(object sender, ActionInitEventArgs eventArgs)
+        {
+            eventArgs.ActionManager.RegisterForStep(1000, EditPrepare);
+        }
+
+        private void OnFinalizeInit(object sender, ActionInitEventArgs eventArgs)
+        {
+            IHwcnBasicsFacade facade = eventArgs.ActionData?.CurrentObject?.HwcnBasicsFacade;
+            if (facade != null && (facade.EngineeringSystemState & s_FinalizeStates) != 0)
+            {
+                eventArgs.ActionManager.RegisterForStep(9000, FinalizeUploadImportMigration);
+            }
+        }
+
+        private void OnExchangeInit(object sender, ActionInitEventArgs eventArgs)
+        {
+            ProcessExchangeAction(eventArgs.ActionData as IExchangeActionData, eventArgs.ActionManager);
+        }
     }
 }
