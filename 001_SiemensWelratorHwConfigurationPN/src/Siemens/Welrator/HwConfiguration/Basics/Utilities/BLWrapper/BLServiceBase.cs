@@ -1,6 +1,229 @@
+using System;
+using System.Collections.Generic;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
+
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
 {
-    public abstract class BLServiceBase
+    /// <summary>
+    /// The business logic of one object as BL properties and linked BL services. Both are registered on first
+    /// use: a property through <see cref="OnBLPropertyRegistrationRequest"/>, the services of a key through
+    /// <see cref="OnLinkedBLServiceRegistrationRequest"/>. The event handlers are registered with the first property.
+    /// </summary>
+    public abstract class BLServiceBase : IBLService
     {
+        private const string BLServiceFactoryId = "Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper.BLServiceFactory";
+
+        private readonly Dictionary<string, IBLProperty> m_Properties = new Dictionary<string, IBLProperty>();
+        private readonly Dictionary<string, List<IBLService>> m_LinkedServices = new Dictionary<string, List<IBLService>>();
+        private readonly List<Action> m_DependencyUnsubscribers = new List<Action>();
+        private bool m_EventHandlersRegistered;
+        private bool m_IsDisposed;
+
+        protected BLServiceBase(string blServiceName, IConfigBase configObject)
+            : this(blServiceName, configObject?.CoreObject)
+        {
+            ConfigObject = configObject;
+        }
+
+        protected BLServiceBase(string blServiceName, ICoreObject coreObject)
+        {
+            BLServiceName = blServiceName;
+            CoreObject = coreObject;
+            BehaviorManager = new Manager(this);
+        }
+
+        public string BLServiceName { get; }
+
+        public ICoreObject CoreObject { get; }
+
+        /// <summary>The configuration object; null where the service was made for a core object only.</summary>
+        public IConfigBase ConfigObject { get; }
+
+        public IHwcnBasicsFacade HwcnBasicsFacade => ConfigObject?.HwcnBasicsFacade;
+
+        protected IBehaviorManager BehaviorManager { get; }
+
+        /// <summary>The behavior interface the properties are registered for.</summary>
+        protected Type BaseBehaviorInterfaceType { get; set; } = typeof(IBaseBehavior);
+
+        public IBLProperty<T> GetBLProperty<T>(string name)
+        {
+            if (!m_EventHandlersRegistered)
+            {
+                m_EventHandlersRegistered = true;
+                RegisterEventHandlers();
+            }
+            IBLProperty property;
+            if (!m_Properties.TryGetValue(name, out property))
+            {
+                OnBLPropertyRegistrationRequest(name);
+                if (!m_Properties.TryGetValue(name, out property))
+                    throw new ArgumentException("The BL service " + BLServiceName + " has no BL property " + name + ".", nameof(name));
+            }
+            return (IBLProperty<T>)property;
+        }
+
+        public IList<T> GetLinkedBLServiceList<T>(string linkedBLServiceKey, string linkedBLServiceName = null, bool create = true) where T : class
+        {
+            List<IBLService> services;
+            if (!m_LinkedServices.TryGetValue(linkedBLServiceKey, out services) && create)
+            {
+                OnLinkedBLServiceRegistrationRequest(linkedBLServiceKey, linkedBLServiceName);
+                m_LinkedServices.TryGetValue(linkedBLServiceKey, out services);
+            }
+            List<T> result = new List<T>();
+            if (services != null)
+            {
+                foreach (IBLService service in services)
+                {
+                    if (service is T typed)
+                        result.Add(typed);
+                }
+            }
+            return result;
+        }
+
+        /// <summary>The first linked service of the key, or null.</summary>
+        public T GetLinkedBLService<T>(string linkedBLServiceKey, string linkedBLServiceName = null) where T : class
+        {
+            IList<T> services = GetLinkedBLServiceList<T>(linkedBLServiceKey, linkedBLServiceName);
+            return services.Count > 0 ? services[0] : null;
+        }
+
+        public virtual void AddAttributeChangedEventListener(string attributeName, ConfigObjectEventHandler callback)
+        {
+            ConfigObject?.Events.RegisterAttributeChanged(attributeName, callback);
+        }
+
+        public virtual void RemoveAttributeChangedEventListener(string attributeName, ConfigObjectEventHandler callback)
+        {
+            ConfigObject?.Events.UnregisterAttributeChanged(attributeName, callback);
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        /// <summary>
+        /// Creates the BL service of the linked object through the BL service factory and keeps it under the key;
+        /// null where the object or the factory is missing.
+        /// </summary>
+        protected IBLService RegisterLinkedBLService(ICoreObject linkedObject, string linkedBLServiceKey, string linkedBLServiceName)
+        {
+            IHwcnBasicsFacade facade = HwcnBasicsFacade;
+            if (linkedObject == null || facade == null)
+                return null;
+            IBLServiceFactory factory = facade.WorkingContext?.DlcManager.Load(BLServiceFactoryId) as IBLServiceFactory;
+            if (factory == null)
+                return null;
+            string serviceName = GetSpecificLinkedBLServiceName(linkedObject, linkedBLServiceName);
+            IBLService service = factory.GetBLService<IStatefulBehavior>(facade.GetConfigObject(linkedObject), serviceName);
+            if (service == null)
+                return null;
+            List<IBLService> services;
+            if (!m_LinkedServices.TryGetValue(linkedBLServiceKey, out services))
+            {
+                services = new List<IBLService>();
+                m_LinkedServices.Add(linkedBLServiceKey, services);
+            }
+            services.Add(service);
+            return service;
+        }
+
+        /// <summary>The dependent property tells its listeners of a change whenever the source property changes.</summary>
+        protected void RegisterBLPropertyDependency<TDependent, TSource>(IBLProperty<TDependent> dependent, IBLProperty<TSource> source)
+        {
+            BLProperty<TDependent> target = dependent as BLProperty<TDependent>;
+            if (target == null || source == null)
+                return;
+            BLPropertyChangedEventHandler<TSource> handler = (sender, e) => target.RaiseChanged(target.PropertyValue);
+            source.PropertyChanged += handler;
+            m_DependencyUnsubscribers.Add(() => source.PropertyChanged -= handler);
+        }
+
+        /// <summary>The name of the linked object's BL service; derived services pick one by the object's type.</summary>
+        protected virtual string GetSpecificLinkedBLServiceName(ICoreObject linkedObject, string baseLinkedBLServiceName)
+        {
+            return baseLinkedBLServiceName;
+        }
+
+        /// <summary>Adds the names of the properties that any behavior offers.</summary>
+        protected virtual void CollectGenericBehavioralPropertyNames(IList<string> behavioralPropertyNames)
+        {
+        }
+
+        /// <summary>Registers the property of the name with <see cref="BehaviorManager"/>, where the service has it.</summary>
+        protected virtual void OnBLPropertyRegistrationRequest(string blPropertyName)
+        {
+        }
+
+        /// <summary>Registers the linked services of the key (see <see cref="RegisterLinkedBLService"/>).</summary>
+        protected virtual void OnLinkedBLServiceRegistrationRequest(string linkedBLServiceKey, string linkedBLServiceName)
+        {
+        }
+
+        protected virtual void RegisterEventHandlers()
+        {
+        }
+
+        protected virtual void UnregisterEventHandlers()
+        {
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (m_IsDisposed)
+                return;
+            m_IsDisposed = true;
+            if (!disposing)
+                return;
+            if (m_EventHandlersRegistered)
+                UnregisterEventHandlers();
+            foreach (Action unsubscribe in m_DependencyUnsubscribers)
+                unsubscribe();
+            m_DependencyUnsubscribers.Clear();
+            foreach (List<IBLService> services in m_LinkedServices.Values)
+            {
+                foreach (IBLService service in services)
+                    service.Dispose();
+            }
+            m_LinkedServices.Clear();
+            m_Properties.Clear();
+        }
+
+        private sealed class Manager : IBehaviorManager
+        {
+            private readonly BLServiceBase m_Service;
+
+            internal Manager(BLServiceBase service)
+            {
+                m_Service = service;
+            }
+
+            public IBLProperty RegisterBLProperty<T>(string name, GetBLPropertyCallback<T> getCallback, SetBLPropertyCallback<T> setCallback,
+                bool activateFirstEvtaLinction, bool isAccessCodeStored, Type behaviorInterfaceType)
+            {
+                return Add(new BLProperty<T>(name, getCallback, setCallback, null));
+            }
+
+            /// <summary>A value is taken only where the check gives its default result (the first, "valid" one).</summary>
+            public IBLProperty RegisterBLProperty<T, V>(string name, ValidateBLPropertyCallback<T, V> validationCallback, GetBLPropertyCallback<T> getCallback,
+                SetBLPropertyCallback<T> setCallback, bool activateFirstEvtaLinction, bool isAccessCodeStored, Type behaviorInterfaceType)
+            {
+                Func<T, bool> validate = null;
+                if (validationCallback != null)
+                    validate = value => EqualityComparer<V>.Default.Equals(validationCallback(value), default(V));
+                return Add(new BLProperty<T>(name, getCallback, setCallback, validate));
+            }
+
+            private IBLProperty Add(IBLProperty property)
+            {
+                m_Service.m_Properties[property.Name] = property;
+                return property;
+            }
+        }
     }
 }

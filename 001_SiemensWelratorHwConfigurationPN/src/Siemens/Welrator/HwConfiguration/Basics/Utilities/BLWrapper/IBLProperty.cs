@@ -11,7 +11,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
     /// <summary>A named property of a business logic service; its value is read through the service's getter.</summary>
     public interface IBLProperty<T> : IBLProperty
     {
-        T PropertyValue { get; }
+        T PropertyValue { get; set; }
 
         event BLPropertyChangedEventHandler<T> PropertyChanged;
 

@@ -1,6 +1,14 @@
+using System;
+
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
 {
+    /// <summary>Registers the BL properties of a BL service: how each is read, written and checked.</summary>
     public interface IBehaviorManager
     {
+        IBLProperty RegisterBLProperty<T>(string name, GetBLPropertyCallback<T> getCallback, SetBLPropertyCallback<T> setCallback,
+            bool activateFirstEvtaLinction, bool isAccessCodeStored, Type behaviorInterfaceType);
+
+        IBLProperty RegisterBLProperty<T, V>(string name, ValidateBLPropertyCallback<T, V> validationCallback, GetBLPropertyCallback<T> getCallback,
+            SetBLPropertyCallback<T> setCallback, bool activateFirstEvtaLinction, bool isAccessCodeStored, Type behaviorInterfaceType);
     }
 }

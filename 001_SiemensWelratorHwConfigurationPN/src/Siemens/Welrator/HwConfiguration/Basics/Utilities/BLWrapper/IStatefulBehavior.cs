@@ -1,6 +1,6 @@
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
 {
-    public interface IStatefulBehavior
+    public interface IStatefulBehavior : IBaseBehavior
     {
     }
 }

@@ -1,4 +1,5 @@
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
 {
-    public delegate bool ValidateBLPropertyCallback<T, V>(T value, V context);
+    /// <summary>Checks a value before a BL property takes it; the result tells whether (and why not).</summary>
+    public delegate V ValidateBLPropertyCallback<T, V>(T value);
 }
