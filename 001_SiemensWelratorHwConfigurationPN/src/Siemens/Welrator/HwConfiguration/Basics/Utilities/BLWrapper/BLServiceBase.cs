@@ -23,7 +23,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
         protected BLServiceBase(string blServiceName, IConfigBase configObject)
             : this(blServiceName, configObject?.CoreObject)
         {
-            ConfigObject = configObject;
+            ConfigObject = configObject?.ConfigObject;
         }
 
         protected BLServiceBase(string blServiceName, ICoreObject coreObject)
@@ -38,7 +38,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
         public ICoreObject CoreObject { get; }
 
         /// <summary>The configuration object; null where the service was made for a core object only.</summary>
-        public IConfigBase ConfigObject { get; }
+        public IConfigObject ConfigObject { get; }
+
+        /// <summary>The object's name.</summary>
+        public string Name => CoreObject != null ? AttributeUtilities.GetName(CoreObject) : null;
+
+        public ObjectId CoreID => CoreObject.Id;
 
         public IHwcnBasicsFacade HwcnBasicsFacade => ConfigObject?.HwcnBasicsFacade;
 
