@@ -21,7 +21,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         }
 
         /// <summary>The object that created the adapter (a view controller, an ACF ...).</summary>
-        public virtual object PropertyOwner { get; }
+        public virtual object PropertyOwner { get; set; }
 
         /// <summary>The object whose property the adapter shows.</summary>
         public ICoreObject CoreObject { get; }
@@ -47,7 +47,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         public virtual object TypeEditor { get; set; }
 
         /// <summary>Gives the texts (description, tooltip) shown for the property.</summary>
-        public DescriptionProviderCallback DescriptionProvider { get; set; }
+        public virtual DescriptionProviderCallback DescriptionProvider { get; set; }
 
         /// <summary>The values to choose from, with their display names; null when the value is free.</summary>
         public List<NamedValue> NamedValues { get; set; }
