@@ -8,6 +8,9 @@ using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
 {
+    // Repeats the interface built from IIdentDebugValueRecalculationContainerInternal.cs beside this
+    // file, which also declares GetStoredIdents (implemented below).
+#if RECALCULATION_INTERFACE_OF_THIS_FILE
     #region interface IIdentDebugValueRecalculationContainerInternal
 
     /// <summary>
@@ -88,6 +91,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
     }
 
     #endregion interface IIdentDebugValueRecalculationContainerInternal
+#endif
 
     #region class IdentDebugValueRecalculationContainerInternal
     /// <summary>

@@ -28,7 +28,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
     /// Builds simple tag access idents, either from a known tag or by name, and registers every new
     /// ident through AnnounceIdentCreation before handing it out.
     /// </summary>
-    internal sealed class SimpleTagAccessIdentFactoryImpl : ISimpleTagIdentFactory
+    internal sealed partial class SimpleTagAccessIdentFactoryImpl : ISimpleTagIdentFactory
     {
         #region Instance
 

@@ -30,21 +30,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
         }
     }
 
+    // The simple tag factory's FindOrCreateTag (ISimpleTagIdentFactory), on the services only its
+    // requirements hold (tag system, repository, features); the rest of the class stands in
+    // SimpleTagAccessIdentFactoryImpl.cs.
     /// <summary>
     /// Finds tags by address, falling back to a structured lookup, and creates missing tags only
     /// when the block is neither online nor transient.
     /// </summary>
-    internal sealed class StructuredTagIdentFactoryImpl : IStructuredTagIdentFactory
+    internal sealed partial class SimpleTagAccessIdentFactoryImpl
     {
-        #region Instance
-
-        internal StructuredTagIdentFactoryImpl(IRequiredServicesForStructuredTagCreation requiredServices)
-        {
-            m_RequiredServices = requiredServices;
-        }
-
-        #endregion
-
         /// <summary>
         /// Online or transient blocks return the lookup result as found; they are never checked and
         /// a tag is never created for them.
@@ -138,7 +132,5 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
             // the two flags set.
             return result.Tag == null || !m_RequiredServices.GetMunichMode() || ((identState & IdentStates.SIMPLE_ACCESS_STRUCTURED_NO_TAG) == 0 && (identState & IdentStates.SIMPLE_ACCESS_OLD_TYPE_NO_THIS_PARALLEL_VARIABLE) == 0);
         }
-
-        private readonly IRequiredServicesForStructuredTagCreation m_RequiredServices;
     }
 }

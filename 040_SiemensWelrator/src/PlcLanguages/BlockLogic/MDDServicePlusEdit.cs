@@ -14,7 +14,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// lists, slot tables and DB range are read lazily on first access and kept until
     /// ReadProperties clears them.
     /// </summary>
-    internal class MddServicePlusEdit : MddServiceEdit, IMDDPlusServiceEdit
+    internal partial class MddServicePlusEdit : MddServiceEdit, IMDDPlusServiceEdit
     {
         #region MDD properties
 

@@ -8,14 +8,10 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
-    internal sealed class MddServicePlusEdit : 
+    internal sealed partial class MddServicePlusEdit : 
         MddServiceEdit,
         IMDDPlusServiceEdit
     {
-        internal MddServicePlusEdit(IMddProperties mddProperties, ICoreObject controller)
-            : base(mddProperties, controller)
-        {}
-
         #region IMDDPlusServiceEdit
 
         public bool NewScope

@@ -8,6 +8,9 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 
 namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 
+// A second JobCut; the one built stands in JobCut.cs beside this file. Callers name members of
+// neither (Running, Immediate, OB1).
+#if JOBCUT_OF_IDEBUGVALUE
 /// <summary>
 /// HasSurvived is 129, far apart from the other two members, so do not compare these values by
 /// order.
@@ -19,6 +22,7 @@ public enum JobCut
     Surviving, //the job will not be thrown out
     HasSurvived = 129 //the job will still be thrown out if a patterned job is added
 }
+#endif
 
 /// <summary>
 /// A single value read or written by a job; it holds the raw data plus its formatting.

@@ -42,6 +42,10 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 	/// </summary>
 	/// <param name="sender">Contains a reference to the sender of the event.</param>
 	/// <param name="args">Local and shared (between managed and unmanaged) result event arguments.</param>
+	// A second JobResultHandler; the one built stands in IFailSafeModify.cs and takes JobResultArgs,
+	// which every handler takes (JobResultEventArgs stands nowhere).
+#if JOBRESULTHANDLER_OF_RESULTHANDLER
 	[PublicUse]
 	public delegate void JobResultHandler(object sender, JobResultEventArgs args);
+#endif
 }

@@ -331,6 +331,9 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
     }
 
 
+    // A second EnableOutput in this namespace; the one built stands in 035's PLInterface/PLDebug/State.cs
+    // (Disabled, Enabled, Automatic, the values the device job takes as TisServer.EnableOutput).
+#if ENABLEOUTPUT_OF_IBREAKPOINTSERVICE
     /// <summary>
     /// Values are stored as 0, 1 and 2, so renumbering changes saved or exchanged settings.
     /// </summary>
@@ -356,4 +359,5 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
         /// </summary>
         EnableOnBreakpoint = 2
     }
+#endif
 }

@@ -301,6 +301,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller
       }
    }
 
+   // The five ReopenEditorWhen* classes below repeat those built from their own files beside this one
+   // (ReopenEditorWhenBlockIsUploaded.cs and the others), which take what EditorControllerDlc hands in
+   // (INotification.NotifyUpload, IMDDServiceFactoryInternal, ISourceImportNotification.Notify).
+#if REOPEN_EVENTS_OF_EDITOREVENTS
    /// <summary>
    /// Closes offline editors when the block is uploaded from offline projects.
    /// </summary>
@@ -527,6 +531,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller
          LoadAndRestoreSession(m_SourceImportNotification);
       }
    }
+#endif
 
    /// <summary>
    /// Closes editors of blocks which cannot be synchronized to the external change.
