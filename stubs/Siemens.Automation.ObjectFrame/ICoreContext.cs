@@ -20,6 +20,9 @@ namespace Siemens.Automation.ObjectFrame
 
         bool IsReadOnly { get; }
 
+        /// <summary>The working context the context's objects belong to (the one it is attached to).</summary>
+        Siemens.Automation.Basics.IWorkingContext WorkingContext { get; }
+
         /// <summary>The object of the id, or null when the context holds none (or it was deleted).</summary>
         ICoreObject LookupInstance(ObjectId id);
 

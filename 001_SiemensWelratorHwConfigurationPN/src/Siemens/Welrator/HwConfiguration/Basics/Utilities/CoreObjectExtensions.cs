@@ -1,0 +1,24 @@
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
+
+namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
+{
+    /// <summary>The hardware configuration reached from a core object of the object frame.</summary>
+    public static class CoreObjectExtensions
+    {
+        /// <summary>The id the facade is loaded by from a working context's DLC manager.</summary>
+        public const string HwcnBasicsFacadeDlcId = "Siemens.Welrator.HwConfiguration.Basics.Basics.HwcnBasicsFacade";
+
+        /// <summary>The facade of the working context the core object belongs to; null when it has none.</summary>
+        public static IHwcnBasicsFacade LoadHwcnBasicsFacadeDlc(this ICoreObject coreObject)
+        {
+            return coreObject?.Context?.WorkingContext?.DlcManager.Load(HwcnBasicsFacadeDlcId) as IHwcnBasicsFacade;
+        }
+
+        /// <summary>The configuration object of the core object, from the facade of its working context; null for no object or no facade.</summary>
+        public static IConfigObject GetConfigObject(this ICoreObject coreObject)
+        {
+            return coreObject == null ? null : coreObject.LoadHwcnBasicsFacadeDlc()?.GetConfigObject(coreObject);
+        }
+    }
+}
