@@ -1,0 +1,26 @@
+using System;
+using System.Collections;
+
+using Siemens.Welrator.Hmi.Utah.Common.Base;
+
+namespace Siemens.Welrator.Hmi.Utah.Common.Services
+{
+	/// <summary>
+	/// The project's service of names and types: which types of objects a folder can hold, the
+	/// display path of an object and the files the project can open.
+	/// </summary>
+	public interface INameService
+	{
+		/// <summary>The types (System.Type) of the objects that can be created under the parent.</summary>
+		IEnumerator GetValidHmiTypes(HmiObjectHandle parent);
+
+		/// <summary>Whether an object of the type can be created under the parent.</summary>
+		bool CheckIfTypeIsValid4Parent(HmiObjectHandle parent, Type hmiType);
+
+		/// <summary>The path of folder names, as displayed, from the project down to the object.</summary>
+		string GetFullDisplayPath(IHmiObject hmiObject);
+
+		/// <summary>Whether the file's extension is one the project can open.</summary>
+		bool CheckFileExtension(string fileName);
+	}
+}
