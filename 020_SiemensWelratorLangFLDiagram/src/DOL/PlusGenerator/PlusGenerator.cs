@@ -40,10 +40,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
         /// reset.
         /// </summary>
         private static bool m_tryIC = false;
+        // Repeats m_TempCompilerNatives built from PlusGenerator.FDL.cs, which creates the same empty shared
+        // list through TypedVector<INativeIdent>.Create(); the FLDList named here stands nowhere in the program.
+#if TEMPCOMPILERNATIVES_OF_PLUSGENERATOR
         /// <summary>
         /// Shared static list; entries added by one compile remain visible to the next.
         /// </summary>
         private static readonly IFLDList<INativeIdent> m_TempCompilerNatives = new FLDList<INativeIdent>();
+#endif
 
 
         /// <summary>

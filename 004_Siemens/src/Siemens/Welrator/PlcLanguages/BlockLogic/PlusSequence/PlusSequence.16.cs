@@ -400,6 +400,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
 
 
 
+        // DebugInfo repeats the property built from PlusSequence.11.cs (same type, IDebugValueSource);
+        // RLO_INFO, OPERAND_INFO and EXTRA_INFO repeat the fields built from PlusSequence.2.cs, which
+        // also fill them from the DebugInfoColumn names (these three stand without a value).
+#if DEBUGINFO_MEMBERS_OF_PLUSSEQUENCE_16
         /// <summary>
         /// Every sequence reads its debug values through this source; it must be set before any
         /// sequence runs, or the Read calls have nothing to read from.
@@ -413,6 +417,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
         readonly string RLO_INFO;
         readonly string OPERAND_INFO;
         readonly string EXTRA_INFO;
+#endif
     }
 
     #endregion

@@ -70,7 +70,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
         private bool m_EnableTCS;
 
         private readonly DebugSwitch m_CodeBlockDebugSwitch;
+        // Repeats the DebugInfo property built from PlusSequence.11.cs (same type and accessors).
+#if DEBUGINFO_OF_PLUSSEQUENCE
         private IDebugValueSource DebugInfo { get; set; }
+#endif
 
         private readonly IStlBlockInformation m_StlBlockInformation;
         

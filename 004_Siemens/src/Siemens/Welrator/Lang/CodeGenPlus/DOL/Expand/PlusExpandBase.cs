@@ -99,6 +99,10 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         /// </summary>
         protected IDictionary<KeyValuePair<int, int>, IdentContainer> ReplacementIdents { get; set; } = new Dictionary<KeyValuePair<int, int>, IdentContainer>(new StmtIDPairComparer());
 
+        // Repeats IdentContainer built from PlusExpandBase.7.cs, which is the shape the callers use
+        // (ReplacedIdent, SliceAccess, OriginalIdent, three-argument constructor, as in PlusExpand.4.cs);
+        // this copy holds Ident and RefCount instead.
+#if IDENTCONTAINER_OF_PLUSEXPANDBASE
         /// <summary>
         /// The container for the ident replacement.
         /// Verifies the reference count for replacementin this ident.
@@ -123,6 +127,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 return RefCount.ToString() + " replacements for '" + Ident.ToString() + "'.";
             }
         }
+#endif
 
         /// <summary>
         /// Stack of contigous uids from innerst to outermost (these uids are the uids of the loop ending rep/nop statements) 

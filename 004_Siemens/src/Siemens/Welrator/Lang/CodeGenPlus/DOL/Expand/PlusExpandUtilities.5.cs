@@ -75,6 +75,9 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             }
         }
 
+        // Repeats s_NativeRangeForTypeFC declared in PlusExpandUtilities.2.cs, which is built: its static
+        // constructor fills the table (this copy holds five nr_D* entries only).
+#if NATIVERANGE_OF_PLUSEXPANDUTILITIES_5
         private static readonly Dictionary<TypeClass, Location> s_NativeRangeForTypeFC = new Dictionary<TypeClass, Location>
         {
             {TypeClass.BOOL, Location.nr_D      },
@@ -83,6 +86,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             {TypeClass.REAL, Location.nr_D_DWORD},
             {TypeClass.WORD, Location.nr_D_WORD }
         };
+#endif
 
         internal static Location NativeRangeForTypeFC(TypeClass type)
         {

@@ -380,6 +380,9 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             }
             throw new Siemens.Welrator.PlcLanguages.BlockLogic.PlusExpandException("No Basic Type there for: " + operandType.ToString());
         }
+        // Repeats s_BasicTypes declared in PlusExpandUtilities.2.cs, which is built: its static constructor
+        // fills the table (this copy names fewer pairs; that constructor would replace it anyway).
+#if BASICTYPES_OF_PLUSEXPANDUTILITIES_7
         /// <summary>
         /// Keys are base types, after the hardware mapping has been applied. A type that is missing
         /// here makes GetBasicType throw.
@@ -491,6 +494,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.LWORD
         }
     };
+#endif
 
         internal static int SimpleTypeToRid(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass simpleType, bool isArray)
         {

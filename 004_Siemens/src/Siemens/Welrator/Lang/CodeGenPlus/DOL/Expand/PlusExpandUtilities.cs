@@ -36,6 +36,10 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
     /// </summary>
     private const int c_BlockPtrOwnInstNRtTypeSafe = 4;
 
+    // s_BasicTypes and s_NativeRangeForTypeFC repeat the two tables declared in PlusExpandUtilities.2.cs,
+    // which are built: its static constructor fills them (these copies name WellKnownTypeClass coercion
+    // pairs and ExternalMemory/RegisterGroup ranges of another version).
+#if COERCION_TABLES_OF_PLUSEXPANDUTILITIES
     /// <summary>
     /// This dictionary holds the LHS and RHS types of the combinations of the coercions that can be expanded
     /// </summary>
@@ -96,5 +100,6 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
       { WellKnownTypeClass.REAL , Location.RegisterGroup3 },
       { WellKnownTypeClass.LREAL , Location.ExternalMemory },
     };
+#endif
   }
 }

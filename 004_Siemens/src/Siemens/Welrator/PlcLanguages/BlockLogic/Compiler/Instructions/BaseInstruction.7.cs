@@ -31,6 +31,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 {
     internal abstract partial class BaseInstruction
     {
+        // These five repeat the properties built from BaseInstruction.cs, which read them from the
+        // BaseInstructionDependency handed to the constructor (CompilerTempIdentProvider is created there on
+        // first use); these copies are get-only and nothing sets them.
+#if DEPENDENCY_PROPERTIES_OF_BASEINSTRUCTION_7
         /// <summary>Gets the plus statements generator.</summary>
         protected IPlusStatementsGenerator PlusStatementsGenerator { get; }
 
@@ -45,6 +49,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 
         /// <summary>Gets the library param infos.</summary>
         protected ILibraryParameterInfo[] LibParamInfos { get; }
+#endif
 
         /// <summary>
         /// Returns the bit size used for classic memory layout, padded where the layout requires

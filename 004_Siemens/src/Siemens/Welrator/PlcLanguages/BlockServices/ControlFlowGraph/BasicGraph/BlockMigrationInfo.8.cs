@@ -102,12 +102,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.BasicGrap
                 return updated;
             }
 
+            // Repeats the OpenDbBlockType enum built from BlockMigrationInfo.7.cs (same members, same order).
+#if OPENDBBLOCKTYPE_OF_BLOCKMIGRATIONINFO_8
             public enum OpenDbBlockType
             {
                 Normal,
                 Label,
                 Call
             }
+#endif
         }
 
         /// <summary>
