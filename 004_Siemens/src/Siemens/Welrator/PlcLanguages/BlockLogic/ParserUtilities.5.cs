@@ -52,6 +52,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         public static Encoding ProjectEncoding { get; private set; }
 = Encoding.Default;
 
+        // Repeats Section2AccessKind built from ParserUtilities.cs, which its only caller GetParameterAccessKind
+        // indexes by Section (four entries: undefined, read, write, read and write); this copy has eight
+        // entries by accu index.
+#if SECTION2ACCESSKIND_OF_PARSERUTILITIES_5
         // Map accu index to read access / write acces
         private static readonly CrossRefAccessKind[] Section2AccessKind =
         {
@@ -64,6 +68,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             CrossRefAccessKind.CrossRefReadAndWrite,
             CrossRefAccessKind.CrossRefRead
         };
+#endif
 
         #region logic table infrastructure for range and width calculation
 

@@ -206,6 +206,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
     #endregion
 
     #region Regex and Pattern for Parser ANTLR Begin
+    // Repeats Range2BitPtr built from ParserUtilities.5.cs (nothing reads either; that copy maps
+    // ParserOperandRange to bit-pointer codes, this one range positions to bit numbers 0..7).
+#if RANGE2BITPTR_OF_PARSERUTILITIES
     /// <summary>
     /// Maps 16 range positions onto bit numbers 0 to 7, repeating once, so positions 8 to 15 give
     /// the same bit numbers as 0 to 7.
@@ -227,6 +230,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
                                            5,
                                            6,
                                            7 };
+#endif
 
     /// <summary>
     /// </summary>
@@ -559,6 +563,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
       return srcType;
     }
 
+    // structuringKeyword and s_reservedWord repeat the lists built from ParserUtilities.5.cs, whose static
+    // constructor fills and sorts them for the BinarySearch calls in ParserUtilities.4.cs (these copies hold
+    // other keywords: the AwlKeywords block headers and footers, and the function and type names).
+#if KEYWORD_LISTS_OF_PARSERUTILITIES
     private static readonly string[] structuringKeyword = {
       AwlKeywords.FUNCTION_BLOCK_HEADER,
       AwlKeywords.FUNCTION_BLOCK_FOOTER,
@@ -1040,7 +1048,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
       "_INSTR",
       "__INSTR"
     };
+#endif
 
+    // These lists repeat the ones built from ParserUtilities.5.cs, whose static constructor sorts the partial
+    // keywords and standard functions, clones the s_mnemonicChange* lists and fills the language operators
+    // from AwlTables; its GermanChangeKeyword/InternationalChangeKeyword are the operand-area lists that
+    // ChangeMnemonicKeyword there is written for (these copies hold jump and operation names instead).
+    // s_SettingMnemonic repeats the same constant in ParserUtilities.6.cs, which is built.
+#if MNEMONIC_LISTS_OF_PARSERUTILITIES
     /// <summary>
     /// The German and international lists are parallel arrays: the entry at each index is the same
     /// operation in the other mnemonic, so insertions must be made at the same position in both.
@@ -1076,6 +1091,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
     private static readonly List<string> internLanguageOperator = new List<string>() { "O(", "A(", "ON(", "AN(", "X(", "XN(", ")", "(", "NOP 0", "NOP 1" };
 
     private const string s_SettingMnemonic = "General/Application/Mnemonic";
+#endif
 
     #region Scaling from IEC types to base offset
     /// <summary>
@@ -1208,8 +1224,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
     private static readonly int s_ixSliceModifier = 24;
     #endregion
 
+    // Repeats s_ForbiddenLables in ParserUtilities.5.cs (same type), whose static constructor fills it.
+#if FORBIDDENLABELS_OF_PARSERUTILITIES
     private static readonly string[] s_ForbiddenLables;
+#endif
 
+    // Repeats s_AllowedTypesForOperations built from ParserUtilities.5.cs, whose static constructor creates
+    // and fills it by the ParserOperandClass members the enum holds (BIT, DIG, TIM, COUNT, CBLOCK, DBLOCK,
+    // SBLOCK); this table names operand classes (A_BIT_ARR ... Z_IO_ANNO_ID) that the enum lacks.
+#if ALLOWEDTYPES_OF_PARSERUTILITIES
     /// <summary>
     /// Maps each parser operand class to the data types an operand of that class may have. A null
     /// entry adds no types in TypesForAwlOperation.
@@ -1327,5 +1350,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
       { ParserOperandClass.Z_DYN,new TypeClass[]{TypeClass.Word}},
       { ParserOperandClass.Z_IO_ANNO_ID,new TypeClass[]{TypeClass.Word}},
     };
+#endif
   }
 }
