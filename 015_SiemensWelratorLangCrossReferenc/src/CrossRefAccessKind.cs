@@ -10,5 +10,9 @@ namespace Siemens.Welrator.Lang.CrossReference.DOLExternal
         Read,
         Write,
         ReadWrite,
+        NOA_UNDEFINED = None,
+        NOA_READ = Read,
+        NOA_WRITE = Write,
+        NOA_READWRITE = ReadWrite,
     }
 }
