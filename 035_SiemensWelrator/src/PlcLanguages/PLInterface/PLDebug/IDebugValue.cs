@@ -8,8 +8,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 
 namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 
-// A second JobCut; the one built stands in JobCut.cs beside this file. Callers name members of
-// neither (Running, Immediate, OB1).
+// A second JobCut; the one built stands in JobCut.cs beside this file.
 #if JOBCUT_OF_IDEBUGVALUE
 /// <summary>
 /// HasSurvived is 129, far apart from the other two members, so do not compare these values by

@@ -55,6 +55,21 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		/// <summary>
 		/// Allow job termination.
 		/// </summary>
-		AllowTermination
+		AllowTermination,
+
+		/// <summary>
+		/// The job runs.
+		/// </summary>
+		Running,
+
+		/// <summary>
+		/// The job takes effect at once.
+		/// </summary>
+		Immediate,
+
+		/// <summary>
+		/// The job is cut at OB1.
+		/// </summary>
+		OB1
 	}
 }
