@@ -173,6 +173,20 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		/// <summary>
 		/// There is no code documentation yet.
 		/// </summary>
-		Automatic
+		Automatic,
+
+		/// <summary>
+		/// Outputs are not enabled automatically.
+		/// </summary>
+		NoAutomaticEnable,
+
+		/// <summary>
+		/// Outputs are enabled for the run.
+		/// </summary>
+		Yes,
+
+		ENABLE = Enabled,
+		DISABLE = Disabled,
+		AutomaticEnable = Automatic
 	}
 }
