@@ -260,6 +260,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram
         /// <summary>
         /// Max enum
         /// </summary>
-        pn_MaxEnum
+        pn_MaxEnum,
+        /// <summary>
+        /// No pin name (Undef)
+        /// </summary>
+        None = Undef
     }
 }
