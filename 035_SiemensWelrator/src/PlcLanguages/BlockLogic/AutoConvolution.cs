@@ -675,7 +675,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// ProgramBlock should be deleted on target
         /// </summary>
-        Delete
+        Delete,
+
+        /// <summary>
+        /// The action is not decided yet.
+        /// </summary>
+        Unknown
     }
 
     /// <summary>
@@ -788,7 +793,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// Blocks are different
         /// </summary>
-        Different
+        Different,
+
+        /// <summary>
+        /// Not compared yet.
+        /// </summary>
+        Unchecked
     }
 
     /// <summary>
@@ -810,7 +820,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// Try to merge both sources
         /// </summary>
-        Merge
+        Merge,
+
+        /// <summary>
+        /// No synchronisation.
+        /// </summary>
+        NoSync
     }
 
     /// <summary>
