@@ -22,5 +22,14 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
 
         /// <summary>The type default value.</summary>
         TypeDefault = 4,
+
+        /// <summary>The snapshot value.</summary>
+        Snapshot = 8,
+
+        /// <summary>The documentary value.</summary>
+        Documentary = 16,
+
+        /// <summary>All sources.</summary>
+        ALL = Any | Snapshot | Documentary,
     }
 }
