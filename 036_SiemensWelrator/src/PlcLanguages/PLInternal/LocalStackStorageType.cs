@@ -16,6 +16,11 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
 		/// <summary>
 		/// Use memory in the optimized area of the L-Stack.
 		/// </summary>
-		Optimized = 2
+		Optimized = 2,
+		NotDefined,
+		Automatic,
+		Temporary,
+		InLocalStack,
+		L_64bit
 	}
 }
