@@ -13,6 +13,24 @@ namespace DevExpress.XtraEditors.Repository
 
         public bool ReadOnly { get; set; }
 
+        // The item's name in its repository.
+        public string Id { get; set; }
+
+        // The name of the editor the item is for.
+        public string Type
+        {
+            get { return EditorTypeName; }
+        }
+
+        // How many editors use these settings; an item still in use is not removed from the repository.
+        public int Links { get; set; }
+
+        // The settings shown in a designer's property grid: the item itself.
+        public object Properties
+        {
+            get { return this; }
+        }
+
         public BorderStyles BorderStyle { get; set; }
 
         // The name of the editor these settings belong to.

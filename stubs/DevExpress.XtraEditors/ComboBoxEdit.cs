@@ -7,7 +7,7 @@ namespace DevExpress.XtraEditors
 {
     public class ComboBoxEdit : BaseEdit
     {
-        private readonly ComboBox box = new ComboBox { Dock = DockStyle.Fill };
+        private readonly System.Windows.Forms.ComboBox box = new System.Windows.Forms.ComboBox { Dock = DockStyle.Fill };
 
         public ComboBoxEdit()
         {
