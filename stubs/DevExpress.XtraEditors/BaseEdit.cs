@@ -10,7 +10,7 @@ namespace DevExpress.XtraEditors
     public class BaseEdit : Control
     {
         private PersistentBaseEdit properties;
-        private object editValue;
+        protected object editValue;
 
         // The keys the editor uses itself rather than leaving to the form, by key.
         protected System.Collections.Hashtable neededKeys = new System.Collections.Hashtable();
