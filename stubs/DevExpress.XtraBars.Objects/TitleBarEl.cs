@@ -2,9 +2,10 @@
 // dock window: caption, colours and buttons.
 using System.Drawing;
 using DevExpress.XtraBars.Controls;
+using DevExpress.XtraBars.Painters;
 namespace DevExpress.XtraBars.Objects
 {
-    public class TitleBarEl
+    public class TitleBarEl : ObjectEl
     {
         public TitleBarEl(BarManager manager)
         {
@@ -20,6 +21,37 @@ namespace DevExpress.XtraBars.Objects
         public BorderEl Border { get; } = new BorderEl();
 
         public string Text { get; set; }
+
+        // Raised when the close button of the bar is clicked.
+        public event System.EventHandler CloseItemClick;
+
+        public string Caption
+        {
+            get { return Text; }
+            set
+            {
+                if (Text == value) return;
+                Text = value;
+                OnChanged();
+            }
+        }
+
+        // The caption's height with a margin of two pixels above and below.
+        public virtual int CalcHeight(Graphics g, int width)
+        {
+            return Font.Height + 4;
+        }
+
+        protected virtual void OnCloseItemClick()
+        {
+            CloseItemClick?.Invoke(this, System.EventArgs.Empty);
+        }
+
+        public override void DoDraw(DrawArgs e)
+        {
+            Bounds = ElementRectangle;
+            if (Bounds.Width > 0 && Bounds.Height > 0) Draw(e.Graphics);
+        }
 
         public Font Font { get; set; } = SystemFonts.CaptionFont;
 

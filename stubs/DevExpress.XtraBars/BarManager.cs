@@ -124,7 +124,7 @@ namespace DevExpress.XtraBars
         public BarAndDockingController Controller { get; set; }
 
         // The dock controls (top, bottom, left, right areas) that the bars sit in.
-        public ArrayList DockControls { get; } = new ArrayList();
+        public BarDockControls DockControls { get; } = new BarDockControls();
 
         public bool DockingEnabled { get; set; } = true;
 
