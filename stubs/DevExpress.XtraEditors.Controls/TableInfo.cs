@@ -14,6 +14,8 @@ namespace DevExpress.XtraEditors.Controls
 
         public int ValueIndex { get; set; } = -1;
 
+        public SearchInfo SearchInfo { get; } = new SearchInfo();
+
         public void Clear()
         {
             Columns.Clear();

@@ -75,6 +75,22 @@ namespace DevExpress.XtraEditors.Persistent
         // Raised with the name of each setting that changes; the editor redraws from it.
         public event PropertiesChangedEventHandler Changed;
 
+        private MessageCenter messageCenter;
+
+        // Where editors and settings tell of a change; its messages reach Changed.
+        public MessageCenter MessageCenter
+        {
+            get
+            {
+                if (messageCenter == null)
+                {
+                    messageCenter = new MessageCenter();
+                    messageCenter.Changed += (sender, e) => Changed?.Invoke(sender, e);
+                }
+                return messageCenter;
+            }
+        }
+
         protected virtual void OnChanged(string name)
         {
             PropertiesChangedEventHandler handler = Changed;

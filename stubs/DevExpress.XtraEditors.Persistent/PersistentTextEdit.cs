@@ -22,6 +22,8 @@ namespace DevExpress.XtraEditors.Persistent
         // Whether the editor edits in a mask box (a text box that keeps to the edit mask).
         public bool UseMaskBox { get; set; }
 
+        public DevExpress.XtraEditors.Mask.MaskData MaskData { get; } = new DevExpress.XtraEditors.Mask.MaskData();
+
         public override DevExpress.XtraEditors.ViewInfo.BaseEditViewInfo CreateViewInfo()
         {
             return new DevExpress.XtraEditors.ViewInfo.TextEditViewInfo(this);

@@ -15,6 +15,17 @@ namespace DevExpress.XtraEditors
         // The keys the editor uses itself rather than leaving to the form, by key.
         protected System.Collections.Hashtable neededKeys = new System.Collections.Hashtable();
 
+        // Set where the mouse's presses reach the editor instead of its inner box, which then gets them
+        // passed on; noMouseCapture is set while a press is passed on from the inner box.
+        protected bool defectiveMouse;
+        protected bool noMouseCapture;
+
+        // The binding manager of the editor's first data binding, or null.
+        protected BindingManagerBase BindingManager
+        {
+            get { return DataBindings.Count > 0 ? DataBindings[0].BindingManagerBase : null; }
+        }
+
         public BaseEdit() : this(null)
         {
         }
@@ -182,6 +193,23 @@ namespace DevExpress.XtraEditors
         public virtual void Reset()
         {
             EditValue = null;
+        }
+
+        // The value as the settings format it for display.
+        public virtual string GetDisplayText()
+        {
+            if (Properties == null) return editValue == null ? "" : editValue.ToString();
+            return Properties.GetDisplayText(EditValue, Properties.Format, Properties.CustomFormat, Properties.FormatString);
+        }
+
+        protected void RaiseValueChanging(ChangingEventArgs e)
+        {
+            OnValueChanging(e);
+        }
+
+        protected void RaiseValueChanged()
+        {
+            OnValueChanged();
         }
     }
 }

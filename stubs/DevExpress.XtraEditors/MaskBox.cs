@@ -11,13 +11,16 @@ namespace DevExpress.XtraEditors
 
         public bool ShowValidatingForm { get; set; }
 
+        // The mask the box keeps its text to.
+        public DevExpress.XtraEditors.Mask.MaskData MaskData { get; } = new DevExpress.XtraEditors.Mask.MaskData();
+
         // Whether the last key began an IME composition; the editor then does not see the key.
         public bool IsIMECharActive { get; private set; }
 
         // Raised before a value is set: a handler can refuse it (Cancel) or replace it (NewValue).
         public event DevExpress.XtraEditors.Controls.ChangingEventHandler EditValueChanging;
 
-        public object EditValue
+        public string EditValue
         {
             get { return Text; }
             set

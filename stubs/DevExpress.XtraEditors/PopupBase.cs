@@ -23,6 +23,9 @@ namespace DevExpress.XtraEditors
             set { base.Properties = value; }
         }
 
+        // Whether the popup keeps the size the user gave it the next time it opens.
+        protected bool savePopupSize;
+
         // The open popup form, or null before the popup is first shown.
         protected PopupBaseForm Popup { get; set; }
 
