@@ -89,6 +89,11 @@ namespace DevExpress.Utils.Paint
             ControlPaint.DrawRadioButton(g, r, state);
         }
 
+        public virtual void DrawString(System.Drawing.Graphics g, string text, Font font, Brush brush, Rectangle r, StringFormat format)
+        {
+            g.DrawString(text ?? "", font ?? Control.DefaultFont, brush, r, format ?? StringFormat.GenericDefault);
+        }
+
         // Draws the text run by run, each on its own background, left to right from the bounds.
         public virtual void MultiColorDrawString(System.Drawing.Graphics g, MultiColorDrawStringParams p)
         {

@@ -106,6 +106,11 @@ namespace DevExpress.Utils
             return g.MeasureString(text ?? "", Font, maxWidth <= 0 ? int.MaxValue : maxWidth, StringFormat);
         }
 
+        public void DrawString(Graphics g, string text, Rectangle bounds, Brush brush)
+        {
+            DrawString(g, text, bounds, Font, brush, StringFormat);
+        }
+
         public void DrawString(Graphics g, string text, Rectangle bounds, Font font, Brush brush, StringFormat format)
         {
             g.DrawString(text ?? "", font ?? Font, brush, bounds, format ?? StringFormat);

@@ -97,6 +97,22 @@ namespace DevExpress.XtraEditors.Persistent
             if (handler != null) handler(this, new PropertiesChangedEventArgs(this, name));
         }
 
+        // Whether the editor follows the system's visual style (Default: when the application uses one).
+        public DevExpress.Utils.XPThemeSupport XPThemeSupport { get; set; } = DevExpress.Utils.XPThemeSupport.Default;
+
+        public PaintUsingXPTheme RaiseQueryXPThemeSupport()
+        {
+            switch (XPThemeSupport)
+            {
+                case DevExpress.Utils.XPThemeSupport.Enabled: return PaintUsingXPTheme.Allow;
+                case DevExpress.Utils.XPThemeSupport.Disabled: return PaintUsingXPTheme.Deny;
+                default: return System.Windows.Forms.Application.RenderWithVisualStyles ? PaintUsingXPTheme.Allow : PaintUsingXPTheme.Deny;
+            }
+        }
+
+        // The sides of the editor whose edges are drawn.
+        public DevExpress.XtraPrinting.BorderSide BorderSides { get; set; } = DevExpress.XtraPrinting.BorderSide.All;
+
         // The layout and state an editor with these settings is drawn from.
         public virtual DevExpress.XtraEditors.ViewInfo.BaseEditViewInfo CreateViewInfo()
         {

@@ -1026,7 +1026,7 @@ namespace DevExpress.XtraEditors.Controls {
 
                 // Disabled buttons draw their border in the normal state, whatever the current
                 // state is.
-                Borders.DrawBorder3D(g, bounds, BorderSide.All, realBorderStyle.Value, 
+                Borders.DrawBorder3D(g, bounds, DevExpress.XtraPrinting.BorderSide.All, realBorderStyle.Value, 
                     Enabled ? state : ButtonStates.None , 
                     arrowColor);
                 // The fill is inset by the border width so it does not paint over the border.

@@ -100,11 +100,11 @@ namespace DevExpress.XtraEditors.Painters {
                 // them, so hot or pressed buttons are painted on top of neighbours that overlap
                 // them.
                 for(int i = 0; i < bvi.Buttons.Length; i++) {
-                    if(bvi.Buttons[i] != null && bvi.Buttons[i].State == DevExpress.XtraEditors.Controls.ObjectState.Normal)
+                    if(bvi.Buttons[i] != null && bvi.Buttons[i].State == DevExpress.XtraEditors.Controls.ButtonStates.None)
                         this.PaintButton(g, bvi, i);
                 }
                 for(int i = 0; i < bvi.Buttons.Length; i++) {
-                    if(bvi.Buttons[i] != null && bvi.Buttons[i].State != DevExpress.XtraEditors.Controls.ObjectState.Normal)
+                    if(bvi.Buttons[i] != null && bvi.Buttons[i].State != DevExpress.XtraEditors.Controls.ButtonStates.None)
                         this.PaintButton(g, bvi, i);
                 }
             }

@@ -34,10 +34,10 @@ namespace DevExpress.XtraEditors.ViewInfo {
                     // first arrow.
                     if(ManualPressedButton >= 0) return ManualPressedButton - firstSpinButton;
 
-                    if(this.Buttons[firstSpinButton].State != ObjectState.Normal) {
+                    if(this.Buttons[firstSpinButton].State != ButtonStates.None) {
                         return 0;
                     }
-                    if(this.Buttons[firstSpinButton + 1].State != ObjectState.Normal) {
+                    if(this.Buttons[firstSpinButton + 1].State != ButtonStates.None) {
                         return 1;
                     }
                 }
