@@ -7,10 +7,21 @@ namespace DevExpress.XtraEditors.Controls
     public class XtraArrayList : ArrayList
     {
         private MessageCenter messageCenter;
+        private readonly bool noMessageCenter;
+
+        public XtraArrayList()
+        {
+        }
+
+        // A list that tells of no changes (e.g. the list of the change messages themselves).
+        public XtraArrayList(bool noMessageCenter)
+        {
+            this.noMessageCenter = noMessageCenter;
+        }
 
         public MessageCenter MessageCenter
         {
-            get { return messageCenter ?? (messageCenter = new MessageCenter()); }
+            get { return noMessageCenter ? null : messageCenter ?? (messageCenter = new MessageCenter()); }
         }
 
         public override int Add(object item)

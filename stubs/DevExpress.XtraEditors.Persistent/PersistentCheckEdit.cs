@@ -42,6 +42,23 @@ namespace DevExpress.XtraEditors.Persistent
             set { Set(ref checkStyle, value, "CheckStyle"); }
         }
 
+        private DevExpress.XtraEditors.Controls.CheckAlignStyles checkAlign = DevExpress.XtraEditors.Controls.CheckAlignStyles.LeftText;
+        private DevExpress.XtraEditors.Controls.StyleIndeterminate nullStyle = DevExpress.XtraEditors.Controls.StyleIndeterminate.Inactive;
+
+        // Where the caption stands beside the box.
+        public DevExpress.XtraEditors.Controls.CheckAlignStyles CheckAlign
+        {
+            get { return checkAlign; }
+            set { Set(ref checkAlign, value, "CheckAlign"); }
+        }
+
+        // How the undetermined state is shown.
+        public DevExpress.XtraEditors.Controls.StyleIndeterminate NullStyle
+        {
+            get { return nullStyle; }
+            set { Set(ref nullStyle, value, "NullStyle"); }
+        }
+
         // Check editors of one group index (other than -1) act as radio buttons.
         public int RadioGroupIndex { get; set; } = -1;
 

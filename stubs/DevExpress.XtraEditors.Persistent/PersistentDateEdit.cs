@@ -8,6 +8,9 @@ namespace DevExpress.XtraEditors.Persistent
 {
     public class PersistentDateEdit : PersistentPopupBase
     {
+        // What the editor takes when its text is no date.
+        public DevExpress.XtraEditors.Controls.DateOnError DateOnError { get; set; } = DevExpress.XtraEditors.Controls.DateOnError.Previous;
+
         public DateTime MinValue { get; set; } = DateTime.MinValue;
 
         public DateTime MaxValue { get; set; } = DateTime.MaxValue;

@@ -11,6 +11,9 @@ namespace DevExpress.XtraEditors.Persistent
 
         public DevExpress.XtraEditors.Controls.PictureSizeMode SizeMode { get; set; }
 
+        // Where a picture smaller than the editor stands in it.
+        public System.Drawing.ContentAlignment PictureAlignment { get; set; } = System.Drawing.ContentAlignment.MiddleCenter;
+
         // A fixed height for the editor; 0 or less keeps the picture's.
         public int CustomHeight { get; set; }
 

@@ -20,6 +20,36 @@ namespace DevExpress.XtraEditors
         protected bool defectiveMouse;
         protected bool noMouseCapture;
 
+        // The clicks counted toward a double click; the number of open BeginInit calls.
+        protected int mouseClicks;
+        protected int beginInitCount;
+
+        // Whether the text was changed since the value was last taken from it.
+        protected bool IsModified { get; set; }
+
+        public bool IsFocused
+        {
+            get { return ContainsFocus; }
+        }
+
+        public void BeginInit()
+        {
+            beginInitCount++;
+            BeginInitCore();
+        }
+
+        public void EndInit()
+        {
+            if (beginInitCount == 0) return;
+            beginInitCount--;
+            if (beginInitCount == 0) EndInitCore();
+        }
+
+        public void RefreshViewInfo()
+        {
+            RefreshViewInfo(true);
+        }
+
         // The binding manager of the editor's first data binding, or null.
         protected BindingManagerBase BindingManager
         {

@@ -869,7 +869,7 @@ namespace DevExpress.XtraEditors.ViewInfo
                 {
                     // A value that is not an Image is turned into a byte array and back again to
                     // get an image.
-                    this.image = DevExpress.XtraEditors.Controls.ImageConverter.FromByteArray(DevExpress.XtraEditors.Controls.ImageConverter.ToByteArray(this.EditValue));
+                    this.image = DevExpress.XtraEditors.ImageConverter.FromByteArray(DevExpress.XtraEditors.ImageConverter.ToByteArray(this.EditValue));
                 }
                 else
                 {
