@@ -12,6 +12,12 @@ namespace DevExpress.XtraBars.Controls
 
         public BarItemLinks Links { get; }
 
+        // Whether links whose items spring (e.g. status bar texts) share out the control's free width.
+        public virtual bool IsCanSpringLinks
+        {
+            get { return false; }
+        }
+
         // How the keyboard moves between the links; the kinds of control bring their own.
         protected LinksNavigation Navigator
         {

@@ -28,6 +28,49 @@ namespace DevExpress.XtraBars.ViewInfo
 
         public BarItemLink Link { get; }
 
+        public BarManager Manager
+        {
+            get { return Link == null ? null : Link.Manager; }
+        }
+
+        // The control the link is shown in, as the last layout was given it.
+        public Controls.CustomLinksControl BarControl { get; set; }
+
+        // A static item that springs, in a control that shares out its width.
+        public bool IsSpringLink
+        {
+            get
+            {
+                BarStaticItem item = Link == null ? null : Link.Item as BarStaticItem;
+                return item != null && item.AutoSize == BarStaticItemSize.Spring && BarControl != null && BarControl.IsCanSpringLinks;
+            }
+        }
+
+        public BarItemLink SpringLink
+        {
+            get { return IsSpringLink ? Link : null; }
+        }
+
+        // The graphics the link measures with.
+        public BarGraphicsInfo BarGraphics { get; } = new BarGraphicsInfo();
+
+        // The format of the caption: one line, centred vertically, ellipsis where it is cut; a link kind
+        // that aligns its caption otherwise keeps its own copy here.
+        protected StringFormat linkCaptionStringFormat;
+
+        public virtual StringFormat LinkCaptionStringFormat
+        {
+            get { return DefaultCaptionFormat; }
+        }
+
+        private static readonly StringFormat DefaultCaptionFormat = new StringFormat(StringFormatFlags.NoWrap) { LineAlignment = StringAlignment.Center, Trimming = StringTrimming.EllipsisCharacter };
+
+        // The glyph size the link asks for; no handler changes it here.
+        protected virtual Size RaiseGlyphSizeEvent(Size size)
+        {
+            return size;
+        }
+
         // The rectangles of the link's parts (glyph, caption, open arrow, selection), Empty where unset.
         public BarLinkRects Rects { get; } = new BarLinkRects();
 
@@ -143,6 +186,8 @@ namespace DevExpress.XtraBars.ViewInfo
         // Recomputes the state and the parts to draw.
         public virtual void UpdateLinkInfo(object sourceObject)
         {
+            Controls.CustomLinksControl control = sourceObject as Controls.CustomLinksControl;
+            if (control != null) BarControl = control;
             LinkState = CalcLinkState();
             drawParts = BarLinkParts.Bounds | BarLinkParts.Select;
             if (IsDrawAnyGlyph)

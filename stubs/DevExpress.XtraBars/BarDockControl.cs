@@ -94,6 +94,28 @@ namespace DevExpress.XtraBars
             if (updateCount > 0 && --updateCount == 0) DockRowChanged(null);
         }
 
+        // Places the area at its side of the manager's form.
+        public void InitDockControl(BarManager manager, BarDockStyle dockStyle)
+        {
+            Manager = manager;
+            DockStyle = dockStyle;
+            switch (dockStyle)
+            {
+                case BarDockStyle.Top: Dock = System.Windows.Forms.DockStyle.Top; break;
+                case BarDockStyle.Bottom: Dock = System.Windows.Forms.DockStyle.Bottom; break;
+                case BarDockStyle.Left: Dock = System.Windows.Forms.DockStyle.Left; break;
+                case BarDockStyle.Right: Dock = System.Windows.Forms.DockStyle.Right; break;
+            }
+            if (manager != null && manager.Form != null && Parent != manager.Form) manager.Form.Controls.Add(this);
+        }
+
+        // Brings the area to the front of its form, so that areas updated later dock outside it.
+        public void UpdateDocking()
+        {
+            if (Parent != null) BringToFront();
+            DockRowChanged(null);
+        }
+
         // A row changed: the area lays its bars out again, unless an update is under way.
         public virtual void DockRowChanged(DockRow row)
         {

@@ -5,6 +5,12 @@ namespace DevExpress.XtraBars
 {
     public class BarDockControls : ArrayList
     {
+        public new BarDockControl this[int index]
+        {
+            get { return (BarDockControl)base[index]; }
+            set { base[index] = value; }
+        }
+
         // The dock control at this side, or null.
         public BarDockControl this[BarDockStyle dockStyle]
         {

@@ -27,6 +27,14 @@ namespace DevExpress.XtraBars
 
         public bool BeginGroup { get; set; }
 
+        // A springing link's share of its bar's free width, the part of it already given out, and the
+        // least it takes; set by the bar that lays the link out.
+        public int SpringWidth { get; set; }
+
+        public int SpringTempWidth { get; set; }
+
+        public int SpringMinWidth { get; set; }
+
         // How often the link was clicked, and its place among the recently used; menus show those first.
         public int ClickCount { get; set; }
 

@@ -5,5 +5,7 @@ namespace DevExpress.XtraBars
     public interface BarLinksHolder
     {
         BarItemLink AddItem(BarItem item, LinkPersistInfo info);
+
+        BarItemLink AddItem(BarItem item);
     }
 }

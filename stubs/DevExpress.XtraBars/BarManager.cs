@@ -126,6 +126,68 @@ namespace DevExpress.XtraBars
         // The dock controls (top, bottom, left, right areas) that the bars sit in.
         public BarDockControls DockControls { get; } = new BarDockControls();
 
+        // A point outside every bar: where the mouse is taken to be when it is nowhere.
+        public static readonly System.Drawing.Point zeroPoint = new System.Drawing.Point(-10000, -10000);
+
+        // Open initializations and loads; while a load is open no change is told.
+        internal int initCount;
+        internal int lockFireChanged;
+
+        // The form the manager's bars are on.
+        public Form OForm
+        {
+            get { return Form == null ? null : Form.FindForm(); }
+        }
+
+        public Form RealFormCore
+        {
+            get { return OForm; }
+        }
+
+        // The bars and menus that hold links of the manager's items.
+        public ArrayList ItemHolders { get; } = new ArrayList();
+
+        private DevExpress.XtraEditors.Repository.PersistentRepository editorsRepository;
+
+        // The repository whose items the manager's edit items share.
+        public DevExpress.XtraEditors.Repository.PersistentRepository EditorsRepository
+        {
+            get { return editorsRepository ?? (editorsRepository = new DevExpress.XtraEditors.Repository.PersistentRepository()); }
+        }
+
+        // Starts customizing the bars.
+        public void Customize()
+        {
+            IsCustomizing = true;
+        }
+
+        // Builds the holder's links from the saved links.
+        public void CreateLinks(BarLinksHolder holder, LinksInfo links)
+        {
+            if (holder == null || links == null) return;
+            foreach (LinkPersistInfo info in links)
+            {
+                if (info.Item != null && Items.Contains(info.Item)) holder.AddItem(info.Item, info);
+            }
+        }
+
+        // Makes the target hold what the source holds, link by link.
+        public void SynchronizeLinksInfo(LinksInfo target, LinksInfo source)
+        {
+            if (target == null || source == null) return;
+            target.Clear();
+            foreach (LinkPersistInfo info in source)
+            {
+                target.Add(info);
+            }
+        }
+
+        // Whether the mouse pointer is over the control, so that the pointer is hidden while it paints.
+        public static bool NeedHideCursor(Control control)
+        {
+            return control != null && control.IsHandleCreated && control.ClientRectangle.Contains(control.PointToClient(Cursor.Position));
+        }
+
         public bool DockingEnabled { get; set; } = true;
 
         // The paint styles the bars can be drawn in.

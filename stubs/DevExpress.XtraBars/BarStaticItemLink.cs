@@ -6,5 +6,21 @@ namespace DevExpress.XtraBars
         public BarStaticItemLink(BarItemLinks links, BarItem item, object linkedObject) : base(links, item, linkedObject)
         {
         }
+
+        public new BarStaticItem Item
+        {
+            get { return base.Item as BarStaticItem; }
+        }
+
+        public int Width
+        {
+            get { return base.Item == null ? 0 : base.Item.Width; }
+        }
+
+        // The caption the link shows.
+        public string DisplayCaption
+        {
+            get { return Caption; }
+        }
     }
 }
