@@ -16,6 +16,12 @@ namespace DevExpress.XtraBars.Controls
 
         public BarManager Manager { get; set; }
 
+        // The form the control is shown on (its own popup or floating form, or the manager's form).
+        public virtual Form Form
+        {
+            get { return FindForm(); }
+        }
+
         public virtual bool IsVertical
         {
             get { return false; }

@@ -7,5 +7,11 @@ namespace DevExpress.XtraBars.InternalItems
         public BarQMenuCustomizationItemLink(DevExpress.XtraBars.BarItemLinks links, DevExpress.XtraBars.BarItem item, object linkedObject) : base(links, item, linkedObject)
         {
         }
+
+        // The link this customization entry shows and hides.
+        public DevExpress.XtraBars.BarItemLink InnerLink
+        {
+            get { BarQMenuCustomizationItem item = Item as BarQMenuCustomizationItem; return item == null ? null : item.InnerLink; }
+        }
     }
 }

@@ -15,7 +15,7 @@ namespace DevExpress.XtraBars.Utils
         // The distance from the start of its row.
         int Offset { get; set; }
 
-        bool IsVisible { get; }
+        bool IsVisible { get; set; }
 
         // Whether the object takes its row alone.
         bool UseWholeRow { get; }

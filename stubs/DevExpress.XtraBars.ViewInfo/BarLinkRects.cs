@@ -14,6 +14,24 @@ namespace DevExpress.XtraBars.ViewInfo
             set { rects[part] = value; }
         }
 
+        public void SetWidth(BarLinkParts part, int width)
+        {
+            Rectangle r = this[part];
+            r.Width = width;
+            this[part] = r;
+        }
+
+        // Moves every part by the distance.
+        public void Offset(int x, int y)
+        {
+            foreach (BarLinkParts part in new List<BarLinkParts>(rects.Keys))
+            {
+                Rectangle r = rects[part];
+                r.Offset(x, y);
+                rects[part] = r;
+            }
+        }
+
         public void Clear()
         {
             rects.Clear();

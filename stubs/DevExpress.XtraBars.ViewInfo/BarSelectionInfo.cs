@@ -8,6 +8,20 @@ namespace DevExpress.XtraBars.ViewInfo
 
         public BarItemLink CustomizeSelectedLink { get; set; }
 
+        // The link pressed with the mouse, the edit link whose editor is open, and the link the keyboard
+        // moved to.
+        public BarItemLink PressedLink { get; set; }
+
+        public BarItemLink EditingLink { get; set; }
+
+        public BarItemLink KeyboardHighlightedLink { get; set; }
+
+        // While an editor is open, only its own link is drawn highlighted.
+        public bool AllowPaintHighlightWhenEditing(BarItemLink link)
+        {
+            return EditingLink != null && link == EditingLink;
+        }
+
         public object OpenedPopup { get; set; }
 
         // Closes the popup if it is the open one.

@@ -100,6 +100,47 @@ namespace DevExpress.XtraBars
         public bool IsVisible
         {
             get { return Visible; }
+            set { Visible = value; }
+        }
+
+        // Whether the user set the bar's visibility by hand (from the list of toolbars).
+        public bool IsPinned { get; private set; }
+
+        public void Pinned(bool pinned)
+        {
+            IsPinned = pinned;
+        }
+
+        // The saved links of the bar, from which its links are built once the layout is read back.
+        public LinksInfo LinksPersistInfo { get; set; } = new LinksInfo();
+
+        public BarCanDockStyle CanDockStyle { get; set; } = BarCanDockStyle.All;
+
+        // The brush of the bar's background.
+        public System.Drawing.Brush RealBackBrush
+        {
+            get { return new System.Drawing.SolidBrush(BackColor.IsEmpty ? System.Drawing.SystemColors.Control : BackColor); }
+        }
+
+        public void CreateLinksFormLinksInfoCore()
+        {
+            if (LinksPersistInfo == null || LinksPersistInfo.Count == 0) return;
+            ItemLinks.Clear();
+            foreach (LinkPersistInfo info in LinksPersistInfo)
+            {
+                if (info.Item == null) continue;
+                BarItemLink link = AddItem(info.Item);
+                link.BeginGroup = info.BeginGroup;
+                link.Visible = info.Visible;
+            }
+        }
+
+        // Asks the user whether to take the bar back to its saved links, and does so on yes.
+        public void AskReset()
+        {
+            string name = string.IsNullOrEmpty(Text) ? BarName : Text;
+            if (System.Windows.Forms.MessageBox.Show("Reset the toolbar '" + name + "'?", "Reset", System.Windows.Forms.MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes)
+                CreateLinksFormLinksInfoCore();
         }
 
         // The main menu and the status bar take their rows alone.

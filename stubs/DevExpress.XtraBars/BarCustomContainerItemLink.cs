@@ -7,5 +7,14 @@ namespace DevExpress.XtraBars
         public BarCustomContainerItemLink(BarItemLinks links, BarItem item, object linkedObject) : base(links, item, linkedObject)
         {
         }
+
+        // The open menu of the link's links, or null while it is closed.
+        public DevExpress.XtraBars.Controls.CustomPopupBarControl SubControl { get; set; }
+
+        // The open menu shows the links again after the item's links changed.
+        public void UpdateVisibleLinksCore()
+        {
+            if (SubControl != null) SubControl.UpdateViewInfo();
+        }
     }
 }

@@ -44,6 +44,7 @@ namespace DevExpress.XtraBars
         // Closed by the user: left out of the bar manager's lists until shown again.
         public bool Hidden { get; private set; }
 
+
         public bool IsDesignMode
         {
             get { return Site != null && Site.DesignMode; }
@@ -113,6 +114,11 @@ namespace DevExpress.XtraBars
         public bool IsVisible
         {
             get { return Visible && !Hidden; }
+            set
+            {
+                Hidden = !value;
+                Visible = value;
+            }
         }
 
         // A dock window shares its row with others.

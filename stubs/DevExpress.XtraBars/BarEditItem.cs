@@ -19,6 +19,9 @@ namespace DevExpress.XtraBars
 
         public event EventHandler EditValueChanged;
 
+        // The least height of the editor in its bar; 0: the editor's own.
+        public int EditHeight { get; set; }
+
         // The settings of the editor the links show.
         public RepositoryItem Edit { get; set; }
 

@@ -7,6 +7,11 @@ namespace DevExpress.XtraBars
         {
         }
 
+        public new BarEditItem Item
+        {
+            get { return base.Item as BarEditItem; }
+        }
+
         // The settings of the item's editor, where they are editor settings (a repository item of the
         // newer kind holds its own and gives none).
         public DevExpress.XtraEditors.Persistent.PersistentBaseEdit EditProperties

@@ -84,22 +84,23 @@ namespace DevExpress.XtraBars
         // The name the program looks the item up by, apart from the designer's name.
         public string InternalName { get; set; } = "";
 
-        private int updateCount;
+        // Open updates; items that hold links count their own rebuilds here too.
+        protected internal int lockUpdate;
 
         public bool IsUpdateLocked
         {
-            get { return updateCount > 0; }
+            get { return lockUpdate > 0; }
         }
 
         public void BeginUpdate()
         {
-            updateCount++;
+            lockUpdate++;
         }
 
         // The item's links are redrawn once the last update ends.
         public void EndUpdate()
         {
-            if (updateCount > 0 && --updateCount == 0 && Manager != null && Manager.Form != null) Manager.Form.Invalidate(true);
+            if (lockUpdate > 0 && --lockUpdate == 0 && Manager != null && Manager.Form != null) Manager.Form.Invalidate(true);
         }
 
         // Where the caption stands against the glyph of a large button.
@@ -132,9 +133,27 @@ namespace DevExpress.XtraBars
             get { return true; }
         }
 
+        // Set for the manager's own items (customization, lists), which the user does not see in the
+        // item lists.
+        protected internal bool isPrivateItem;
+
         protected virtual bool IsPrivateItem
         {
-            get { return false; }
+            get { return isPrivateItem; }
+        }
+
+        // Whether a check button is pressed in.
+        public virtual bool Down { get; set; }
+
+        // Finishes the item once the manager's layout is read back.
+        public void AfterLoadCore()
+        {
+            AfterLoad();
+        }
+
+        // Called before the item's links are shown, for items that fill them on demand.
+        public virtual void OnGetItemDataCore()
+        {
         }
 
         protected virtual bool CanKeyboardSelect

@@ -27,6 +27,44 @@ namespace DevExpress.XtraBars
 
         public bool BeginGroup { get; set; }
 
+        // A group start the recent-items view puts before the link (between recent and other links).
+        internal bool internalBeginGroup;
+
+        // The bar the link stands on, or null in a menu.
+        public Bar Bar
+        {
+            get { return LinkedObject as Bar; }
+        }
+
+        // The link's rectangle on the screen, as its bar or menu last laid it out.
+        public virtual Rectangle SourceRectangleCore { get; set; }
+
+        // How deep the link stands in open menus: 0 in a bar, one more in each sub-menu.
+        public virtual int LiveLinkLevelCore
+        {
+            get
+            {
+                DevExpress.XtraBars.Controls.CustomControl control = LinkedObject as DevExpress.XtraBars.Controls.CustomControl;
+                return control == null || control.OwnerLink == null || control.OwnerLink == this ? 0 : control.OwnerLink.LiveLinkLevelCore + 1;
+            }
+        }
+
+        // Whether the link uses the key itself while it is active, and handles its release.
+        public virtual bool IsNeededKeyCore(System.Windows.Forms.KeyEventArgs e)
+        {
+            return false;
+        }
+
+        public virtual void ProcessKeyUpCore(System.Windows.Forms.KeyEventArgs e)
+        {
+        }
+
+        // The layout of the link, with the manager's draw parameters.
+        public virtual DevExpress.XtraBars.ViewInfo.BarLinkViewInfo CreateViewInfoCore()
+        {
+            return new DevExpress.XtraBars.ViewInfo.BarLinkViewInfo(Manager == null ? null : Manager.DrawParametersCore, this);
+        }
+
         // A springing link's share of its bar's free width, the part of it already given out, and the
         // least it takes; set by the bar that lays the link out.
         public int SpringWidth { get; set; }

@@ -1,4 +1,5 @@
-// Stands in for the DevExpress control library (no registry serves it): a list of bar item links.
+// Stands in for the DevExpress control library (no registry serves it): a list of bar item links, with the
+// order of recent use of a menu's links (RecentIndex 0: the most recently used).
 using System.Collections;
 namespace DevExpress.XtraBars
 {
@@ -35,6 +36,66 @@ namespace DevExpress.XtraBars
         public int IndexOf(BarItemLink link)
         {
             return List.IndexOf(link);
+        }
+
+        // Forgets the item's links shown in the given bar or menu.
+        public void InternalRemove(object linkedObject)
+        {
+            for (int i = List.Count - 1; i >= 0; i--)
+            {
+                if (this[i].LinkedObject == linkedObject) List.RemoveAt(i);
+            }
+        }
+
+        // The recent order becomes the order of the list.
+        public void ResetRecentIndexes()
+        {
+            for (int i = 0; i < Count; i++) this[i].RecentIndex = i;
+        }
+
+        // Forgets how often the links were used.
+        public void ClearRecentIndexes()
+        {
+            for (int i = 0; i < Count; i++)
+            {
+                this[i].ClickCount = 0;
+                this[i].MostRecentlyUsed = true;
+            }
+        }
+
+        // The link was used: it becomes the most recent one (and, when counted, one more use).
+        public void UpdateMostRecentlyUsed(BarItemLink link, bool count)
+        {
+            if (!Contains(link)) return;
+            if (count) link.ClickCount++;
+            UpdateRecentIndex(link, 0, false, false);
+            link.MostRecentlyUsed = true;
+        }
+
+        // Puts the link at the place in the recent order; the links between move by one.
+        public void UpdateRecentIndex(BarItemLink link, int index, bool count, bool mostRecentlyUsed)
+        {
+            if (!Contains(link)) return;
+            int old = link.RecentIndex < 0 ? Count : link.RecentIndex;
+            for (int i = 0; i < Count; i++)
+            {
+                BarItemLink other = this[i];
+                if (other == link || other.RecentIndex < 0) continue;
+                if (index <= other.RecentIndex && other.RecentIndex < old) other.RecentIndex++;
+                else if (old < other.RecentIndex && other.RecentIndex <= index) other.RecentIndex--;
+            }
+            link.RecentIndex = index;
+            if (count) link.ClickCount++;
+            if (mostRecentlyUsed) link.MostRecentlyUsed = true;
+        }
+
+        // Numbers the recent order 0, 1, 2 ... without gaps, links without a place last.
+        public void UpdateRecentIndexes()
+        {
+            System.Collections.Generic.List<BarItemLink> links = new System.Collections.Generic.List<BarItemLink>();
+            for (int i = 0; i < Count; i++) links.Add(this[i]);
+            links.Sort((a, b) => (a.RecentIndex < 0 ? int.MaxValue : a.RecentIndex).CompareTo(b.RecentIndex < 0 ? int.MaxValue : b.RecentIndex));
+            for (int i = 0; i < links.Count; i++) links[i].RecentIndex = i;
         }
 
         // Adds a link of the item's own list, where the item is told of a link shown elsewhere.

@@ -7,6 +7,7 @@ namespace DevExpress.XtraBars
     public enum BarLinkState
     {
         Normal = 0,
+        Regular = Normal,
         Highlighted = 1,
         Pressed = 2,
         Checked = 4,
