@@ -16,6 +16,32 @@ namespace DevExpress.XtraBars.Controls
 
         public BarManager Manager { get; set; }
 
+        private DevExpress.XtraBars.ViewInfo.CustomControlViewInfo viewInfo;
+
+        // The layout of the control, made for its kind by the manager on first use.
+        public DevExpress.XtraBars.ViewInfo.CustomControlViewInfo ViewInfo
+        {
+            get { return viewInfo ?? (viewInfo = Manager == null ? null : Manager.HelperCore.CreateControlViewInfo(this)); }
+        }
+
+        // Whether the control may be disposed (a form's own bars are kept and hidden instead).
+        protected virtual bool CanDispose
+        {
+            get { return true; }
+        }
+
+        // Whether the control has what it needs to set itself up (a manager, not yet disposed).
+        protected virtual bool CanInit
+        {
+            get { return Manager != null && !IsDisposed; }
+        }
+
+        // Set while the control is being disposed, when it no longer lays itself out.
+        protected bool Destroying
+        {
+            get { return Disposing || IsDisposed; }
+        }
+
         // The form the control is shown on (its own popup or floating form, or the manager's form).
         public virtual Form Form
         {

@@ -47,6 +47,14 @@ namespace DevExpress.XtraBars.Helpers
             return new CustomPainter(Manager);
         }
 
+        // The layout of a bar control, by its kind.
+        public virtual DevExpress.XtraBars.ViewInfo.CustomControlViewInfo CreateControlViewInfo(CustomControl control)
+        {
+            if (control is DockedDockWindowControl) return new DockedDockWindowControlViewInfo(Manager.DrawParametersCore, control);
+            if (control is CustomLinksControl) return new DevExpress.XtraBars.ViewInfo.CustomLinksControlViewInfo(Manager.DrawParametersCore, control);
+            return new DevExpress.XtraBars.ViewInfo.CustomControlViewInfo(Manager.DrawParametersCore, control);
+        }
+
         // The painter of the editor that a link shows, by the kind of its settings.
         public virtual PainterBaseEdit GetLinkEditorPainter(PersistentBaseEdit properties)
         {

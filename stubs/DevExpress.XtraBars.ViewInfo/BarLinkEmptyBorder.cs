@@ -8,6 +8,8 @@ namespace DevExpress.XtraBars.ViewInfo
         Up,
         Down,
         Left,
-        Right
+        Right,
+        // Every side left open: no frame at all.
+        All
     }
 }

@@ -9,8 +9,11 @@ namespace DevExpress.XtraBars
         {
             Links = links;
             Item = item;
-            LinkedObject = linkedObject;
+            this.linkedObject = linkedObject;
         }
+
+        // The bar, menu or control that shows the link; a menu control takes over the links it shows.
+        internal object linkedObject;
 
         public BarItem Item { get; }
 
@@ -18,7 +21,10 @@ namespace DevExpress.XtraBars
         public BarItemLinks Links { get; }
 
         // The bar, menu or container item that holds the link.
-        public object LinkedObject { get; }
+        public object LinkedObject
+        {
+            get { return linkedObject; }
+        }
 
         public BarManager Manager
         {
