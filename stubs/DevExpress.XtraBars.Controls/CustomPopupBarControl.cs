@@ -2,7 +2,7 @@
 // sub-menu).
 namespace DevExpress.XtraBars.Controls
 {
-    public class CustomPopupBarControl : CustomLinksControl
+    public class CustomPopupBarControl : CustomLinksControl, IPopup
     {
         public CustomPopupBarControl(BarManager manager, BarItemLinks links) : base(manager, links)
         {

@@ -7,5 +7,19 @@ namespace DevExpress.XtraBars.InternalItems
         public BarQBarCustomizationItemLink(DevExpress.XtraBars.BarItemLinks links, DevExpress.XtraBars.BarItem item, object linkedObject) : base(links, item, linkedObject)
         {
         }
+
+        // The links the customization menu lists: those of the bar it stands on.
+        public System.Collections.ArrayList VisibleLinks
+        {
+            get
+            {
+                System.Collections.ArrayList links = new System.Collections.ArrayList();
+                if (Bar != null) foreach (DevExpress.XtraBars.BarItemLink link in Bar.ItemLinks) if (link != this) links.Add(link);
+                return links;
+            }
+        }
+
+        // The links the menu really shows (e.g. the recent ones), as its control chose them.
+        public System.Collections.ArrayList ReallyVisibleLinksCore { get; set; }
     }
 }

@@ -57,6 +57,59 @@ namespace DevExpress.XtraBars.Painters
             return DrawParameters.Colors.Brushes(color);
         }
 
+        protected Brush CalcLinkHighlightedBrush(BarLinkPaintArgs e, BarLinkState state)
+        {
+            return CalcLinkHighlightedBrush(e, state, BarLinkParts.Bounds);
+        }
+
+        // The glyph in its normal look (the pressed look shifted by a pixel).
+        protected virtual void DrawLinkNormalGlyph(BarLinkPaintArgs e, bool pressed)
+        {
+            Image image = e.LinkInfo.GetLinkImage(BarLinkState.Normal);
+            if (image == null) return;
+            Rectangle r = e.LinkInfo.GlyphRect.IsEmpty ? e.LinkInfo.Bounds : e.LinkInfo.GlyphRect;
+            int shift = pressed ? 1 : 0;
+            e.Graphics.DrawImage(image, r.X + (r.Width - image.Width) / 2 + shift, r.Y + (r.Height - image.Height) / 2 + shift, image.Width, image.Height);
+        }
+
+        // The frame around the whole link.
+        protected virtual void DrawBorder(BarLinkPaintArgs e)
+        {
+            Rectangle r = e.LinkInfo.Bounds;
+            if (r.Width > 0 && r.Height > 0) e.Graphics.DrawRectangle(SystemPens.ControlDark, r.X, r.Y, r.Width - 1, r.Height - 1);
+        }
+
+        // Clears the rectangles of the link's parts with the bar's back colour before they are drawn.
+        protected virtual void DrawLinkRectangles(BarLinkPaintArgs e)
+        {
+            Brush back = e.LinkInfo.BarBackBrush ?? DrawParameters.Colors.Brushes(BarColor.BarBackColor);
+            foreach (BarLinkParts part in new[] { BarLinkParts.Glyph, BarLinkParts.Caption })
+            {
+                Rectangle r = e.LinkInfo.Rects[part];
+                if (!r.IsEmpty) e.Graphics.FillRectangle(back, r);
+            }
+        }
+
+        protected virtual void DrawLinkHighlightedBackground(BarLinkPaintArgs e, BarLinkState state)
+        {
+            e.Graphics.FillRectangle(CalcLinkHighlightedBrush(e, state, BarLinkParts.Select), e.LinkInfo.SelectRect);
+        }
+
+        // The shortcut of the link's item, right-aligned in a menu row.
+        protected virtual void DrawLinkShortcut(BarLinkPaintArgs e, BarLinkState state)
+        {
+            BarShortcut itemShortcut = e.LinkInfo.Link == null || e.LinkInfo.Link.Item == null ? null : e.LinkInfo.Link.Item.ItemShortcut;
+            string shortcut = itemShortcut == null ? null : itemShortcut.ToString();
+            if (string.IsNullOrEmpty(shortcut) || !e.LinkInfo.IsLinkInMenu) return;
+            BarColor color = (state & BarLinkState.Disabled) != 0 ? BarColor.LinkDisabledForeColor : BarColor.LinkForeColor;
+            using (StringFormat format = new StringFormat(DrawParameters.SingleLineStringFormat) { Alignment = StringAlignment.Far })
+            {
+                Rectangle r = e.LinkInfo.Bounds;
+                r.Width -= 16;
+                e.Graphics.DrawString(shortcut, Control.DefaultFont, DrawParameters.Colors.Brushes(color), r, format);
+            }
+        }
+
         protected virtual void DrawLinkBackground(BarLinkPaintArgs e, BarLinkState state)
         {
             if (IsActive(state)) e.Graphics.FillRectangle(CalcLinkHighlightedBrush(e, state, BarLinkParts.Bounds), e.LinkInfo.Bounds);

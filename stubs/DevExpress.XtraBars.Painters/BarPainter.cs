@@ -42,6 +42,12 @@ namespace DevExpress.XtraBars.Painters
             ControlPaint.DrawBorder3D(e.Graphics, handle, Border3DStyle.RaisedInner);
         }
 
+        // The grip in the corner of a status bar that sizes its form.
+        protected virtual void DrawSizeGrip(DrawArgs e, BarControlViewInfo info)
+        {
+            if (!info.SizeGrip.IsEmpty) ControlPaint.DrawSizeGrip(e.Graphics, SystemColors.Control, info.SizeGrip);
+        }
+
         public virtual Color ControlBackColor
         {
             get { return SystemColors.Control; }

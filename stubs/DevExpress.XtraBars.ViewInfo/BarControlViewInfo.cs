@@ -12,6 +12,17 @@ namespace DevExpress.XtraBars.ViewInfo
 
         public ArrayList Links { get; } = new ArrayList();
 
+        // The bar the control shows, or null.
+        public Bar Bar
+        {
+            get { Controls.CustomBarControl control = BarControl as Controls.CustomBarControl; return control == null ? null : control.Bar; }
+        }
+
+        // The handle the bar is dragged by, and the size grip of a status bar, as the layout set them.
+        public Rectangle DragBorder { get; set; }
+
+        public Rectangle SizeGrip { get; set; }
+
         // Whether links are laid out at their own bounds rather than on a grid.
         public virtual bool LinksUseRealBounds
         {

@@ -33,6 +33,15 @@ namespace DevExpress.XtraBars.ViewInfo
 
         public Rectangle Bounds { get; private set; }
 
+        // The whole window, and the part of it left for the contained control (inside the border and
+        // the caption).
+        public Rectangle WindowRect
+        {
+            get { return Bounds; }
+        }
+
+        public Rectangle ControlRect { get; protected set; }
+
         // The caption of the title bar: the text of the form.
         protected virtual string GetCaptionText()
         {
@@ -42,6 +51,9 @@ namespace DevExpress.XtraBars.ViewInfo
         public override void CalcViewInfo(Graphics g, object sourceObject, Rectangle r)
         {
             Bounds = r;
+            Size frame = CalcBorderSize();
+            int captionHeight = IsShowCaption ? TitleBar.Font.Height + 4 : 0;
+            ControlRect = new Rectangle(r.X + frame.Width, r.Y + frame.Height + captionHeight, System.Math.Max(0, r.Width - 2 * frame.Width), System.Math.Max(0, r.Height - 2 * frame.Height - captionHeight));
             if (IsShowCaption)
             {
                 TitleBar.Text = GetCaptionText();

@@ -9,6 +9,19 @@ namespace DevExpress.XtraBars.ViewInfo
         {
         }
 
+        // The links of the menu with their row heights, as the layout set them.
+        public System.Collections.ArrayList BarLinksViewInfo { get; } = new System.Collections.ArrayList();
+
+        // The strip at the menu's left side (empty: none).
+        public Rectangle MenuBar
+        {
+            get
+            {
+                int width = BarControl == null ? 0 : BarControl.MenuBarWidth;
+                return width <= 0 ? Rectangle.Empty : new Rectangle(Bounds.X, Bounds.Y, width, Bounds.Height);
+            }
+        }
+
         public override void CalcViewInfo(Graphics g, object sourceObject, Rectangle r)
         {
             bounds = r;

@@ -13,6 +13,13 @@ namespace DevExpress.XtraBars
             Caption = caption;
         }
 
-        public virtual bool Down { get; set; }
+        // An item of the manager's own (customization, lists), which the user does not see in the lists.
+        public BarButtonItem(BarManager manager, bool privateItem) : base(manager)
+        {
+            isPrivateItem = privateItem;
+        }
+
+        // Whether a check button of a group may be released, leaving none of the group pressed.
+        public bool AllowAllUp { get; set; } = true;
     }
 }

@@ -60,7 +60,13 @@ namespace DevExpress.XtraBars
 
         public event ItemClickEventHandler ItemClick;
 
-        public virtual BarItemBorderStyle BorderStyle { get; set; }
+        protected internal BarItemBorderStyle borderStyle;
+
+        public virtual BarItemBorderStyle BorderStyle
+        {
+            get { return borderStyle; }
+            set { borderStyle = value; }
+        }
 
         // The space added left and right of the item's contents on a bar.
         public int LeftIndent { get; set; }
@@ -143,7 +149,37 @@ namespace DevExpress.XtraBars
         }
 
         // Whether a check button is pressed in.
-        public virtual bool Down { get; set; }
+        protected internal bool down;
+
+        public virtual bool Down
+        {
+            get { return down; }
+            set
+            {
+                if (down == value) return;
+                down = value;
+                OnItemChanged();
+            }
+        }
+
+        public int ImageIndex { get; set; } = -1;
+
+        // The keys that run the item.
+        public BarShortcut ItemShortcut { get; set; }
+
+        // The item changed: its links are drawn again (once the update ends, while one is open).
+        protected void OnItemChanged()
+        {
+            if (IsUpdateLocked || Manager == null || Manager.Form == null) return;
+            Manager.Form.Invalidate(true);
+        }
+
+        // A property of the item's links changed (e.g. their width): they are laid out again.
+        protected void UpdateLinkProperty(BarLinkProperty property)
+        {
+            if (IsUpdateLocked || Manager == null || Manager.Form == null) return;
+            Manager.Form.PerformLayout();
+        }
 
         // Finishes the item once the manager's layout is read back.
         public void AfterLoadCore()

@@ -108,9 +108,13 @@ namespace DevExpress.XtraBars
         // Whether the link's sub-menu or popup is open.
         public bool Opened { get; set; }
 
+        private string caption;
+
+        // The link's own caption where one is set, else the item's.
         public virtual string Caption
         {
-            get { return Item == null ? null : Item.Caption; }
+            get { return caption ?? (Item == null ? null : Item.Caption); }
+            set { caption = value; }
         }
 
         public bool IsImageExist

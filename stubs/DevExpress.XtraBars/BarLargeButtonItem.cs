@@ -4,5 +4,8 @@ namespace DevExpress.XtraBars
 {
     public class BarLargeButtonItem : BarButtonItem
     {
+        // Whether the caption is shown under the glyph when the button stands on a bar.
+        public bool ShowCaptionOnBar { get; set; } = true;
+
     }
 }

@@ -3,6 +3,9 @@ namespace DevExpress.XtraBars
 {
     public class BarSubItemLink : BarCustomContainerItemLink
     {
+        // Whether the sub-menu opens when it has no links (showing an empty entry).
+        public bool AllowOpenEmpty { get; set; }
+
         public BarSubItemLink(BarItemLinks links, BarItem item, object linkedObject) : base(links, item, linkedObject)
         {
         }

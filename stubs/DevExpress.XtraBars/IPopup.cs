@@ -4,5 +4,7 @@ namespace DevExpress.XtraBars
 {
     public interface IPopup
     {
+        // The link whose popup this is, or null.
+        BarItemLink OwnerLink { get; }
     }
 }

@@ -22,6 +22,11 @@ namespace DevExpress.XtraBars
             }
         }
 
+        public void Insert(int index, LinkPersistInfo info)
+        {
+            List.Insert(index, info);
+        }
+
         public int Add(LinkPersistInfo info)
         {
             return List.Add(info);

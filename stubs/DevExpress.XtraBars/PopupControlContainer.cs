@@ -5,8 +5,16 @@ using System.Drawing;
 using System.Windows.Forms;
 namespace DevExpress.XtraBars
 {
-    public class PopupControlContainer : Panel
+    public class PopupControlContainer : Panel, PopupControl
     {
+        // What opened the popup last (a link or a control), or null.
+        public object Activator { get; set; }
+
+        // Whether the popup closes when the focus leaves it, or on a click outside it.
+        public bool CloseOnLostFocus { get; set; } = true;
+
+        public bool CloseOnOuterMouseClick { get; set; } = true;
+
         public PopupControlContainer()
         {
             Visible = false;

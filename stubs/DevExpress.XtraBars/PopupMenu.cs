@@ -6,8 +6,50 @@ using System.Drawing;
 using DevExpress.XtraBars.Controls;
 namespace DevExpress.XtraBars
 {
-    public class PopupMenu : Component
+    public class PopupMenu : Component, PopupControl, BarLinksHolder
     {
+        // What opened the menu last (a link or a control), or null.
+        public object Activator { get; set; }
+
+        // The width of the strip at the menu's left side (0: none), and its painting.
+        public int MenuBarWidth { get; set; }
+
+        public event BarCustomDrawEventHandler PaintMenuBar;
+
+        internal void RaisePaintMenuBarCore(BarCustomDrawEventArgs e)
+        {
+            PaintMenuBar?.Invoke(this, e);
+        }
+
+        // The saved links of the menu, from which its links are built once the layout is read back.
+        public LinksInfo LinksPersistInfo { get; set; } = new LinksInfo();
+
+        public void CreateLinksFormLinksInfoCore()
+        {
+            if (LinksPersistInfo == null || LinksPersistInfo.Count == 0) return;
+            ClearLinks();
+            foreach (LinkPersistInfo info in LinksPersistInfo)
+            {
+                if (info.Item != null) ((BarLinksHolder)this).AddItem(info.Item, info);
+            }
+        }
+
+        BarItemLink BarLinksHolder.AddItem(BarItem item, LinkPersistInfo info)
+        {
+            BarItemLink link = AddItem(item);
+            if (info != null)
+            {
+                link.BeginGroup = info.BeginGroup;
+                link.Visible = info.Visible;
+            }
+            return link;
+        }
+
+        // Starts customizing the manager's bars, this menu among them.
+        public void Customize()
+        {
+            if (Manager != null) Manager.Customize();
+        }
         private readonly BarItemLinkCollection itemLinks;
         private CustomPopupBarControl subControl;
         private int updateCount;
