@@ -1,7 +1,7 @@
 // Stands in for the DevExpress control library (no registry serves it): the side bar control: a stack of
 // group caption bars, the active group's links (image and caption) shown below its bar, a link that can stay
 // pressed (stuck). Part 080 holds its groups, items, links and layout records; builds in the HMI group with
-// them (see Stubs.csproj).
+// them (see Stubs.csproj). For UI automation it is the root of its items.
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing;
@@ -9,7 +9,7 @@ using System.Windows.Forms;
 using DevExpress.SideBar.Objects;
 namespace DevExpress.SideBar
 {
-    public class SideBarCtl : Control
+    public class SideBarCtl : Control, System.Windows.Automation.Provider.IRawElementProviderFragmentRoot
     {
         private Group activeGroup;
         private Link stuckLink;
@@ -318,6 +318,82 @@ namespace DevExpress.SideBar
         {
             base.OnMouseMove(e);
             ActiveLink = GetHitInfo(e.X, e.Y).Link;
+        }
+
+        System.Windows.Automation.Provider.ProviderOptions System.Windows.Automation.Provider.IRawElementProviderSimple.ProviderOptions
+        {
+            get { return System.Windows.Automation.Provider.ProviderOptions.ServerSideProvider; }
+        }
+
+        // The window's own provider gives what the side bar does not (e.g. its runtime id).
+        System.Windows.Automation.Provider.IRawElementProviderSimple System.Windows.Automation.Provider.IRawElementProviderSimple.HostRawElementProvider
+        {
+            get { return IsHandleCreated ? System.Windows.Automation.Provider.AutomationInteropProvider.HostProviderFromHandle(Handle) : null; }
+        }
+
+        object System.Windows.Automation.Provider.IRawElementProviderSimple.GetPatternProvider(int patternId)
+        {
+            return null;
+        }
+
+        object System.Windows.Automation.Provider.IRawElementProviderSimple.GetPropertyValue(int propertyId)
+        {
+            if (propertyId == System.Windows.Automation.AutomationElementIdentifiers.ControlTypeProperty.Id) return System.Windows.Automation.ControlType.List.Id;
+            if (propertyId == System.Windows.Automation.AutomationElementIdentifiers.NameProperty.Id) return Text;
+            if (propertyId == System.Windows.Automation.AutomationElementIdentifiers.AutomationIdProperty.Id) return Name;
+            return null;
+        }
+
+        System.Windows.Rect System.Windows.Automation.Provider.IRawElementProviderFragment.BoundingRectangle
+        {
+            get
+            {
+                Rectangle r = RectangleToScreen(ClientRectangle);
+                return new System.Windows.Rect(r.X, r.Y, r.Width, r.Height);
+            }
+        }
+
+        System.Windows.Automation.Provider.IRawElementProviderFragmentRoot System.Windows.Automation.Provider.IRawElementProviderFragment.FragmentRoot
+        {
+            get { return this; }
+        }
+
+        System.Windows.Automation.Provider.IRawElementProviderSimple[] System.Windows.Automation.Provider.IRawElementProviderFragment.GetEmbeddedFragmentRoots()
+        {
+            return null;
+        }
+
+        int[] System.Windows.Automation.Provider.IRawElementProviderFragment.GetRuntimeId()
+        {
+            return null;
+        }
+
+        // The items are the side bar's children, first to last.
+        System.Windows.Automation.Provider.IRawElementProviderFragment System.Windows.Automation.Provider.IRawElementProviderFragment.Navigate(System.Windows.Automation.Provider.NavigateDirection direction)
+        {
+            if (Items.Count == 0) return null;
+            if (direction == System.Windows.Automation.Provider.NavigateDirection.FirstChild) return Items[0];
+            if (direction == System.Windows.Automation.Provider.NavigateDirection.LastChild) return Items[Items.Count - 1];
+            return null;
+        }
+
+        void System.Windows.Automation.Provider.IRawElementProviderFragment.SetFocus()
+        {
+            Focus();
+        }
+
+        // The item of the link under the screen point, or the side bar itself.
+        System.Windows.Automation.Provider.IRawElementProviderFragment System.Windows.Automation.Provider.IRawElementProviderFragmentRoot.ElementProviderFromPoint(double x, double y)
+        {
+            Point p = PointToClient(new Point((int)x, (int)y));
+            Link link = GetHitInfo(p.X, p.Y).Link;
+            return link != null && link.Item != null ? (System.Windows.Automation.Provider.IRawElementProviderFragment)link.Item : this;
+        }
+
+        // The item of the stuck link has the focus, if any.
+        System.Windows.Automation.Provider.IRawElementProviderFragment System.Windows.Automation.Provider.IRawElementProviderFragmentRoot.GetFocus()
+        {
+            return StuckLink != null ? StuckLink.Item : null;
         }
     }
 }

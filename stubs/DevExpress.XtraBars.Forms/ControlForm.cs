@@ -31,6 +31,82 @@ namespace DevExpress.XtraBars.Forms
 
         public BarManager Manager { get; }
 
+        private DevExpress.XtraBars.Objects.TitleBarEl titleBar;
+        private SizingModeEnum sizingMode;
+        private bool isFormDragging;
+
+        // Where the mouse was when sizing began.
+        protected System.Drawing.Point lastCursorPos;
+
+        // The caption bar of the form.
+        public DevExpress.XtraBars.Objects.TitleBarEl TitleBar
+        {
+            get
+            {
+                if (titleBar == null)
+                {
+                    titleBar = new DevExpress.XtraBars.Objects.TitleBarEl(Manager);
+                    titleBar.Control = this;
+                }
+                return titleBar;
+            }
+        }
+
+        // The edge being dragged to size the form; the mouse stays captured meanwhile.
+        protected SizingModeEnum SizingMode
+        {
+            get { return sizingMode; }
+            set
+            {
+                sizingMode = value;
+                Capture = value != SizingModeEnum.None;
+            }
+        }
+
+        protected bool IsFormDragging
+        {
+            get { return isFormDragging; }
+            set
+            {
+                if (isFormDragging == value) return;
+                isFormDragging = value;
+                DraggingChanged();
+            }
+        }
+
+        // The edge under the screen point that sizes the form (within four pixels of it), if it may be sized.
+        protected SizingModeEnum CheckCanSize(System.Drawing.Point screenPoint)
+        {
+            if (!CanSized) return SizingModeEnum.None;
+            System.Drawing.Point p = PointToClient(screenPoint);
+            if (p.X >= 0 && p.X < 4) return SizingModeEnum.Left;
+            if (p.Y >= 0 && p.Y < 4) return SizingModeEnum.Top;
+            return SizingModeEnum.None;
+        }
+
+        // Turns the size of the contained control into the form's (toForm) or back: the form adds its
+        // one-pixel border and, where it has one, its caption bar.
+        protected void CalcFormSize(ref System.Drawing.Size size, bool toForm)
+        {
+            int caption = IsNeedTitleBar ? TitleBar.CalcHeight(null, 0) : 0;
+            int width = 2, height = 2 + caption;
+            if (toForm) size = new System.Drawing.Size(size.Width + width, size.Height + height);
+            else size = new System.Drawing.Size(size.Width - width, size.Height - height);
+        }
+
+        public void LayoutChanged()
+        {
+            PerformLayout();
+            Invalidate();
+        }
+
+        // The look changed: the form and its caption are drawn anew.
+        public void UpdateSchemeCore()
+        {
+            RaiseSchemeChanged();
+            UpdateTitleBar();
+        }
+
         public Control ContainedControl { get; }
 
         // Gives the form its new bounds while it is sized by an edge.

@@ -51,6 +51,21 @@ namespace DevExpress.XtraBars.ViewInfo
             return brush;
         }
 
+        private readonly Dictionary<BarXPColor, Brush> xpBrushes = new Dictionary<BarXPColor, Brush>();
+
+        // The brush of a colour the XP scheme adds; the control colour where the scheme set none.
+        public Brush Brushes(BarXPColor color)
+        {
+            Brush brush;
+            if (!xpBrushes.TryGetValue(color, out brush))
+            {
+                object value = colors[color];
+                brush = new SolidBrush(value is Color ? (Color)value : SystemColors.Control);
+                xpBrushes.Add(color, brush);
+            }
+            return brush;
+        }
+
         // The system colours of the classic look; schemes override.
         protected virtual void InitColors()
         {

@@ -32,6 +32,15 @@ namespace DevExpress.XtraBars.ViewInfo
             }
         }
 
+        // Moves one part by the distance.
+        public void Offset(BarLinkParts part, int x, int y)
+        {
+            Rectangle r = this[part];
+            if (r.IsEmpty) return;
+            r.Offset(x, y);
+            this[part] = r;
+        }
+
         public void Clear()
         {
             rects.Clear();

@@ -6,12 +6,10 @@ using DevExpress.XtraBars.Docking;
 using DevExpress.XtraBars.Utils;
 namespace DevExpress.XtraBars
 {
-    public class BarDockControl : Control
+    public class BarDockControl : Controls.CustomControl
     {
         private readonly ArrayList rows = new ArrayList();
         private int updateCount;
-
-        public BarManager Manager { get; set; }
 
         // The bar controls docked here, in row order.
         public bool IsEmpty
@@ -22,7 +20,7 @@ namespace DevExpress.XtraBars
         // The side of the form this area stands at.
         public BarDockStyle DockStyle { get; set; }
 
-        public bool IsVertical
+        public override bool IsVertical
         {
             get { return DockStyle == BarDockStyle.Left || DockStyle == BarDockStyle.Right; }
         }

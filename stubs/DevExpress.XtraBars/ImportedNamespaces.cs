@@ -26,7 +26,6 @@ namespace DevExpress.XtraBars.Alerter { }
 namespace DevExpress.XtraBars.Commands { }
 namespace DevExpress.XtraBars.Docking2010.Views.Widget { }
 namespace DevExpress.XtraBars.Docking2010.Views.WindowsUI { }
-namespace DevExpress.XtraBars.Editors { }
 namespace DevExpress.XtraBars.Internal { }
 namespace DevExpress.XtraBars.Main { }
 namespace DevExpress.XtraBars.Ribbon { }

@@ -103,7 +103,7 @@ namespace DevExpress.XtraBars.Controls {
     public override void LayoutChanged() {
       // The cached view data is dropped before relayout, and the hosting form relays out
       // afterwards so it fits the new size.
-      if(ViewInfo != null) ViewInfo.ClearHash();
+      if(ViewInfo != null) ViewInfo.Clear();
       base.LayoutChanged();
       if(Form != null) Form.LayoutChanged();
     }

@@ -118,7 +118,7 @@ namespace DevExpress.XtraBars.TypeConverters {
 				ConstructorInfo ci;
 				// The two-key constructor is used only when a second key is set. Otherwise the
 				// single-key form is used.
-				if(shortcut.SecondKey != Shortcut.None) {
+				if(shortcut.SecondKey != Keys.None) {
 					ci = typeof(BarShortcut).GetConstructor(new Type[] { typeof(BarShortcut), typeof(BarShortcut) });
 					if(ci != null) {
 						return new InstanceDescriptor(ci, new object[] { shortcut.Key, shortcut.SecondKey } );
