@@ -11,6 +11,8 @@ namespace DevExpress.Utils
 
         public AppearanceOptions Options { get; } = new AppearanceOptions();
 
+        public Color BorderColor { get; set; } = Color.Empty;
+
         public TextOptions TextOptions { get; } = new TextOptions();
 
         // Setting a value also turns on its use.

@@ -8,6 +8,8 @@ namespace DevExpress.Utils
 
         public bool UseBackColor { get; set; }
 
+        public bool UseBorderColor { get; set; }
+
         public bool UseFont { get; set; }
 
         public bool UseTextOptions { get; set; }

@@ -19,5 +19,8 @@ namespace DevExpress.Utils
         public string Text { get; set; }
 
         public string Title { get; set; }
+
+        // Whether the tip shows at once, without the usual delay.
+        public bool ImmediateToolTip { get; set; }
     }
 }

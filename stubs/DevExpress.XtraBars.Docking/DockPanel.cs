@@ -34,6 +34,9 @@ namespace DevExpress.XtraBars.Docking
 
         public DockPanel ParentPanel { get; set; }
 
+        // Of a panel of tabs: the tab in front.
+        public DockPanel ActiveChild { get; set; }
+
         public bool IsTab
         {
             get { return ParentPanel != null; }

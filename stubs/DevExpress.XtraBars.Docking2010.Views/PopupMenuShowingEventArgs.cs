@@ -14,5 +14,8 @@ namespace DevExpress.XtraBars.Docking2010.Views
         public BaseViewControllerMenu Menu { get; }
 
         public BaseViewHitInfo HitInfo { get; }
+
+        // Set by a handler to show no menu.
+        public bool Cancel { get; set; }
     }
 }

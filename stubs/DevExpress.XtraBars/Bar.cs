@@ -58,6 +58,19 @@ namespace DevExpress.XtraBars
 
         public int Offset { get; set; }
 
+        // The row and column the bar was docked at, as the layout keeps them.
+        public int CustomDockRow
+        {
+            get { return DockRow; }
+            set { DockRow = value; }
+        }
+
+        public int CustomDockCol
+        {
+            get { return DockCol; }
+            set { DockCol = value; }
+        }
+
         // Where and how large the bar is while it floats.
         public System.Drawing.Point FloatLocation { get; set; }
 
@@ -106,9 +119,60 @@ namespace DevExpress.XtraBars
         // Whether the user set the bar's visibility by hand (from the list of toolbars).
         public bool IsPinned { get; private set; }
 
-        public void Pinned(bool pinned)
+        public virtual void Pinned(bool pinned)
         {
             IsPinned = pinned;
+        }
+
+        private Controls.CustomBarControl barControl;
+
+        // The control that shows the bar; the bar is told once it has one (BarCreated).
+        public Controls.CustomBarControl BarControl
+        {
+            get { return barControl; }
+            internal set
+            {
+                barControl = value;
+                if (value != null) BarCreated();
+            }
+        }
+
+        protected virtual void BarCreated()
+        {
+        }
+
+        // Brings the bar's control up to date with its links.
+        public virtual void UpdateUI()
+        {
+            if (BarControl != null) BarControl.LayoutChanged();
+        }
+
+        // Takes the bar back to its saved links.
+        public virtual void Reset()
+        {
+            CreateLinksFormLinksInfoCore();
+            UpdateUI();
+        }
+
+        // Fills the quick customization menu of the bar: one entry for each link, checked while the link
+        // is shown.
+        protected virtual void CreateQuickCustomizationLinksCore(BarSubItem item, bool addCustomizeButton)
+        {
+            if (item == null) return;
+            foreach (BarItemLink link in ItemLinks)
+            {
+                item.AddItem(CreateQMenuItem(this, link, link.Caption));
+            }
+        }
+
+        // An entry of the quick customization menu that shows or hides the link.
+        protected BarItem CreateQMenuItem(Bar bar, BarItemLink link, string caption)
+        {
+            InternalItems.BarQMenuCustomizationItem item = new InternalItems.BarQMenuCustomizationItem(bar, Manager, true);
+            item.Tag = link;
+            item.Caption = caption;
+            item.down = link.Visible;
+            return item;
         }
 
         // The saved links of the bar, from which its links are built once the layout is read back.

@@ -164,6 +164,22 @@ namespace DevExpress.XtraBars
 
         public int ImageIndex { get; set; } = -1;
 
+        // The widest the item's links get (0: no limit), and the name screen readers give the item.
+        public int MaxWidth { get; set; }
+
+        public string AccessibleName { get; set; }
+
+        // Takes the item's links out of the bars and menus that show them.
+        public void ResetLinks()
+        {
+            for (int i = Links.Count - 1; i >= 0; i--)
+            {
+                BarItemLink link = Links[i];
+                if (link.Links != null) link.Links.Remove(link);
+            }
+            Links.Clear();
+        }
+
         // The keys that run the item.
         public BarShortcut ItemShortcut { get; set; }
 

@@ -33,6 +33,25 @@ namespace DevExpress.XtraBars
 
         public bool BeginGroup { get; set; }
 
+        // The name of the gallery item the link stands for, where it stands in a gallery.
+        public string GalleryBarItemName { get; set; }
+
+        // The hint the link shows: the item's.
+        public string DisplayHint
+        {
+            get { return Item == null ? null : Item.Hint; }
+        }
+
+        // The link's rectangle in the control that shows it, and a point of it on the screen.
+        public Rectangle Bounds { get; set; }
+
+        public Point LinkPointToScreen(Point p)
+        {
+            System.Windows.Forms.Control control = LinkedObject as System.Windows.Forms.Control;
+            Point inControl = new Point(Bounds.X + p.X, Bounds.Y + p.Y);
+            return control == null ? inControl : control.PointToScreen(inControl);
+        }
+
         // A group start the recent-items view puts before the link (between recent and other links).
         internal bool internalBeginGroup;
 

@@ -190,6 +190,9 @@ namespace DevExpress.XtraBars
 
         public bool DockingEnabled { get; set; } = true;
 
+        // Whether a right click on the bars shows the list of toolbars.
+        public bool AllowShowToolbarsPopup { get; set; } = true;
+
         // The paint styles the bars can be drawn in.
         public ArrayList PaintStyles { get; } = new ArrayList
         {

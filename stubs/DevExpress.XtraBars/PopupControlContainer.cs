@@ -15,6 +15,9 @@ namespace DevExpress.XtraBars
 
         public bool CloseOnOuterMouseClick { get; set; } = true;
 
+        // The least size of the form the popup shows in.
+        public Size FormMinimumSize { get; set; }
+
         public PopupControlContainer()
         {
             Visible = false;

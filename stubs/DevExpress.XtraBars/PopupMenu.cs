@@ -150,9 +150,10 @@ namespace DevExpress.XtraBars
             }
         }
 
-        protected virtual CustomPopupBarControl CreateSubControl(BarManager manager)
+        // The menu control that shows the menu's links.
+        protected virtual PopupMenuBarControl CreateSubControl(BarManager manager)
         {
-            return new CustomPopupBarControl(manager, itemLinks);
+            return new PopupMenuBarControl(manager, this);
         }
 
         protected override void Dispose(bool disposing)

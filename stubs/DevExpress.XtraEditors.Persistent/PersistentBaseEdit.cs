@@ -110,6 +110,15 @@ namespace DevExpress.XtraEditors.Persistent
             }
         }
 
+        // A repository item with these settings, for an editor that is shown elsewhere (e.g. in a bar).
+        public virtual DevExpress.XtraEditors.Repository.RepositoryItem CreateRepositoryItem()
+        {
+            DevExpress.XtraEditors.Repository.RepositoryItem item = new DevExpress.XtraEditors.Repository.RepositoryItem();
+            item.ReadOnly = ReadOnly;
+            item.BorderStyle = BorderStyle;
+            return item;
+        }
+
         // The sides of the editor whose edges are drawn.
         public DevExpress.XtraPrinting.BorderSide BorderSides { get; set; } = DevExpress.XtraPrinting.BorderSide.All;
 

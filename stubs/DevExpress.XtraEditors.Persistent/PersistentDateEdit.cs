@@ -13,6 +13,13 @@ namespace DevExpress.XtraEditors.Persistent
 
         public DateTime MinValue { get; set; } = DateTime.MinValue;
 
+        // The calendar's OK button, whether it edits the time too, and the settings of its time editor.
+        public DefaultBoolean ShowOk { get; set; } = DefaultBoolean.Default;
+
+        public DefaultBoolean CalendarTimeEditing { get; set; } = DefaultBoolean.Default;
+
+        public DevExpress.XtraEditors.Repository.RepositoryItemTimeEdit CalendarTimeProperties { get; } = new DevExpress.XtraEditors.Repository.RepositoryItemTimeEdit();
+
         public DateTime MaxValue { get; set; } = DateTime.MaxValue;
 
         // Whether the calendar has a button that clears the date.

@@ -24,6 +24,9 @@ namespace DevExpress.XtraEditors.Persistent
 
         public DevExpress.XtraEditors.Mask.MaskData MaskData { get; } = new DevExpress.XtraEditors.Mask.MaskData();
 
+        // The mask by its named settings (mask, its manager, placeholder ...).
+        public DevExpress.XtraEditors.Mask.MaskSettings MaskSettings { get; } = new DevExpress.XtraEditors.Mask.MaskSettings();
+
         public override DevExpress.XtraEditors.ViewInfo.BaseEditViewInfo CreateViewInfo()
         {
             return new DevExpress.XtraEditors.ViewInfo.TextEditViewInfo(this);

@@ -13,6 +13,11 @@ namespace DevExpress.XtraEditors.Repository
 
         public bool ReadOnly { get; set; }
 
+        // The look of the editor, and whether its height follows its font.
+        public DevExpress.Utils.AppearanceObject Appearance { get; } = new DevExpress.Utils.AppearanceObject();
+
+        public bool AutoHeight { get; set; } = true;
+
         // The item's name in its repository.
         public string Id { get; set; }
 

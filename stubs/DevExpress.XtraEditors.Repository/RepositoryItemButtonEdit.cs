@@ -11,5 +11,13 @@ namespace DevExpress.XtraEditors.Repository
         }
 
         public BorderStyles ButtonsStyle { get; set; }
+
+        public Buttons Buttons { get; } = new Buttons();
+
+        // The settings, as a button editor's.
+        public new RepositoryItemButtonEdit Properties
+        {
+            get { return this; }
+        }
     }
 }

@@ -17,6 +17,11 @@ namespace DevExpress.XtraEditors.Repository
         // Whether typing completes the text from the items.
         public bool AutoComplete { get; set; } = true;
 
+        // How many rows the drop-down list shows, and its look.
+        public int DropDownRows { get; set; } = 7;
+
+        public DevExpress.Utils.AppearanceObject AppearanceDropDown { get; } = new DevExpress.Utils.AppearanceObject();
+
         public void RaiseSelectedItemChanged()
         {
             SelectedItemChanged?.Invoke(this, System.EventArgs.Empty);

@@ -9,6 +9,12 @@ namespace DevExpress.XtraEditors.Repository
             get { return "SpinEdit"; }
         }
 
+        // The settings, as a spin editor's.
+        public new RepositoryItemSpinEdit Properties
+        {
+            get { return this; }
+        }
+
         public decimal MinValue { get; set; }
 
         public decimal MaxValue { get; set; }

@@ -13,6 +13,12 @@ namespace DevExpress.XtraEditors.Repository
 
         public TimeEditStyle TimeEditStyle { get; set; }
 
+        public string EditMask
+        {
+            get { return Mask.EditMask; }
+            set { Mask.EditMask = value; }
+        }
+
         public bool UseMaskAsDisplayFormat
         {
             get { return Mask.UseMaskAsDisplayFormat; }

@@ -50,6 +50,18 @@ namespace DevExpress.XtraEditors
             RefreshViewInfo(true);
         }
 
+        // The look the editor shares with others, and the look-and-feel it follows.
+        public DevExpress.Utils.IStyleController StyleController { get; set; }
+
+        public DevExpress.LookAndFeel.UserLookAndFeel LookAndFeel { get; } = new DevExpress.LookAndFeel.UserLookAndFeel(DevExpress.LookAndFeel.UserLookAndFeel.Default);
+
+        // The border of the editor, as its settings hold it.
+        public DevExpress.XtraEditors.Controls.BorderStyles BorderStyle
+        {
+            get { return Properties == null ? default(DevExpress.XtraEditors.Controls.BorderStyles) : Properties.BorderStyle; }
+            set { if (Properties != null) Properties.BorderStyle = value; }
+        }
+
         // The binding manager of the editor's first data binding, or null.
         protected BindingManagerBase BindingManager
         {

@@ -16,6 +16,20 @@ namespace DevExpress.XtraEditors
 
         public new RepositoryItemTimeEdit Properties { get; } = new RepositoryItemTimeEdit();
 
+        // Raised when one of the editor's buttons is clicked.
+        public event DevExpress.XtraEditors.Controls.ButtonPressedEventHandler ButtonClick;
+
+        // The time is spun in place: the editor has no drop-down, so showing it puts the focus in the spinner.
+        public bool IsPopupOpen
+        {
+            get { return false; }
+        }
+
+        public void ShowPopup()
+        {
+            picker.Select();
+        }
+
         public DateTime Time
         {
             get { return EditValue is DateTime ? (DateTime)EditValue : DateTime.MinValue; }

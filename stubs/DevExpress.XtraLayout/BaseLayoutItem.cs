@@ -12,6 +12,18 @@ namespace DevExpress.XtraLayout
 
         public Size Size { get; set; }
 
+        public int Width
+        {
+            get { return Size.Width; }
+            set { Size = new Size(value, Size.Height); }
+        }
+
+        public int Height
+        {
+            get { return Size.Height; }
+            set { Size = new Size(Size.Width, value); }
+        }
+
         public Utils.Padding Padding { get; set; }
 
         public Size TextSize { get; set; }

@@ -1,12 +1,14 @@
 // Stands in for the DevExpress control library (no registry serves it): a control that places its child
-// controls by the items of its root group.
+// controls by the items of its root group; the editors on it take its look (a style controller).
 using System.ComponentModel;
 using System.Windows.Forms;
 namespace DevExpress.XtraLayout
 {
-    public class LayoutControl : Control, ISupportInitialize
+    public class LayoutControl : Control, ISupportInitialize, DevExpress.Utils.IStyleController
     {
         private int initCount;
+
+        public DevExpress.Utils.AppearanceObject Appearance { get; } = new DevExpress.Utils.AppearanceObject();
 
         public LayoutControlGroup Root { get; set; }
 

@@ -24,7 +24,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
   /// BarManager's Bars collection, that opereate as an item
   /// container.
   /// </summary>
-  public class ToolBarX : Bar, IToolBarResource
+  public class ToolBarX : DevExpress.XtraBars.Bar, IToolBarResource
   {
 
     /// <summary>
@@ -1206,7 +1206,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 
       // Every visible bar in the manager is placed, not only this one, so each call lays out all
       // toolbars again.
-      foreach (Bar bar in barManager.Bars)
+      foreach (DevExpress.XtraBars.Bar bar in barManager.Bars)
       {
         // Just add visible bars to the hashtable. Invisible bars have no position.
         if (bar.Visible)
@@ -1224,7 +1224,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
           int pos = 0;
           ArrayList arList = (ArrayList)dockRowHashTable[bar.CustomDockRow];
 
-          foreach (Bar arBar in arList)
+          foreach (DevExpress.XtraBars.Bar arBar in arList)
           {
             if (arBar.CustomDockCol < bar.CustomDockCol)
             {
@@ -1251,7 +1251,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
             // Columns are renumbered from 0 in sorted order, so gaps in CustomDockCol are closed
             // before ApplyDockRowCol is called.
             int dockCol = 0;
-            foreach (Bar bar in ar)
+            foreach (DevExpress.XtraBars.Bar bar in ar)
             {
               bar.DockRow = dockRow;
               bar.DockCol = dockCol++;
