@@ -16,7 +16,7 @@ namespace DevExpress.XtraBars
         public object Owner { get; }
 
         // Shows the item here through a new link, at the end.
-        public BarItemLink Add(BarItem item)
+        public override BarItemLink Add(BarItem item)
         {
             BarItemLink link = item.CreateLinkCore(this, Owner);
             item.Links.InternalAdd(link);

@@ -15,6 +15,21 @@ namespace DevExpress.XtraBars
             return List.Add(link);
         }
 
+        // Shows the item here through a new link, at the end.
+        public virtual BarItemLink Add(BarItem item)
+        {
+            BarItemLink link = item.CreateLinkCore(this, null);
+            item.Links.InternalAdd(link);
+            Add(link);
+            return link;
+        }
+
+        // The links as a list that is only read.
+        public static implicit operator BarItemLinkReadOnlyCollection(BarItemLinks links)
+        {
+            return links == null ? null : new BarItemLinkReadOnlyCollection(links);
+        }
+
         public void Insert(int index, BarItemLink link)
         {
             List.Insert(index, link);
