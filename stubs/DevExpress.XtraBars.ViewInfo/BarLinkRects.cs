@@ -14,6 +14,33 @@ namespace DevExpress.XtraBars.ViewInfo
             set { rects[part] = value; }
         }
 
+        public void SetWidth(BarLinkParts part, int width)
+        {
+            Rectangle r = this[part];
+            r.Width = width;
+            this[part] = r;
+        }
+
+        // Moves every part by the distance.
+        public void Offset(int x, int y)
+        {
+            foreach (BarLinkParts part in new List<BarLinkParts>(rects.Keys))
+            {
+                Rectangle r = rects[part];
+                r.Offset(x, y);
+                rects[part] = r;
+            }
+        }
+
+        // Moves one part by the distance.
+        public void Offset(BarLinkParts part, int x, int y)
+        {
+            Rectangle r = this[part];
+            if (r.IsEmpty) return;
+            r.Offset(x, y);
+            this[part] = r;
+        }
+
         public void Clear()
         {
             rects.Clear();

@@ -6,12 +6,10 @@ using DevExpress.XtraBars.Docking;
 using DevExpress.XtraBars.Utils;
 namespace DevExpress.XtraBars
 {
-    public class BarDockControl : Control
+    public class BarDockControl : Controls.CustomControl
     {
         private readonly ArrayList rows = new ArrayList();
         private int updateCount;
-
-        public BarManager Manager { get; set; }
 
         // The bar controls docked here, in row order.
         public bool IsEmpty
@@ -22,7 +20,7 @@ namespace DevExpress.XtraBars
         // The side of the form this area stands at.
         public BarDockStyle DockStyle { get; set; }
 
-        public bool IsVertical
+        public override bool IsVertical
         {
             get { return DockStyle == BarDockStyle.Left || DockStyle == BarDockStyle.Right; }
         }
@@ -92,6 +90,28 @@ namespace DevExpress.XtraBars
         public void EndUpdate()
         {
             if (updateCount > 0 && --updateCount == 0) DockRowChanged(null);
+        }
+
+        // Places the area at its side of the manager's form.
+        public void InitDockControl(BarManager manager, BarDockStyle dockStyle)
+        {
+            Manager = manager;
+            DockStyle = dockStyle;
+            switch (dockStyle)
+            {
+                case BarDockStyle.Top: Dock = System.Windows.Forms.DockStyle.Top; break;
+                case BarDockStyle.Bottom: Dock = System.Windows.Forms.DockStyle.Bottom; break;
+                case BarDockStyle.Left: Dock = System.Windows.Forms.DockStyle.Left; break;
+                case BarDockStyle.Right: Dock = System.Windows.Forms.DockStyle.Right; break;
+            }
+            if (manager != null && manager.Form != null && Parent != manager.Form) manager.Form.Controls.Add(this);
+        }
+
+        // Brings the area to the front of its form, so that areas updated later dock outside it.
+        public void UpdateDocking()
+        {
+            if (Parent != null) BringToFront();
+            DockRowChanged(null);
         }
 
         // A row changed: the area lays its bars out again, unless an update is under way.

@@ -60,7 +60,13 @@ namespace DevExpress.XtraBars
 
         public event ItemClickEventHandler ItemClick;
 
-        public virtual BarItemBorderStyle BorderStyle { get; set; }
+        protected internal BarItemBorderStyle borderStyle;
+
+        public virtual BarItemBorderStyle BorderStyle
+        {
+            get { return borderStyle; }
+            set { borderStyle = value; }
+        }
 
         // The space added left and right of the item's contents on a bar.
         public int LeftIndent { get; set; }
@@ -84,22 +90,23 @@ namespace DevExpress.XtraBars
         // The name the program looks the item up by, apart from the designer's name.
         public string InternalName { get; set; } = "";
 
-        private int updateCount;
+        // Open updates; items that hold links count their own rebuilds here too.
+        protected internal int lockUpdate;
 
         public bool IsUpdateLocked
         {
-            get { return updateCount > 0; }
+            get { return lockUpdate > 0; }
         }
 
         public void BeginUpdate()
         {
-            updateCount++;
+            lockUpdate++;
         }
 
         // The item's links are redrawn once the last update ends.
         public void EndUpdate()
         {
-            if (updateCount > 0 && --updateCount == 0 && Manager != null && Manager.Form != null) Manager.Form.Invalidate(true);
+            if (lockUpdate > 0 && --lockUpdate == 0 && Manager != null && Manager.Form != null) Manager.Form.Invalidate(true);
         }
 
         // Where the caption stands against the glyph of a large button.
@@ -132,9 +139,73 @@ namespace DevExpress.XtraBars
             get { return true; }
         }
 
+        // Set for the manager's own items (customization, lists), which the user does not see in the
+        // item lists.
+        protected internal bool isPrivateItem;
+
         protected virtual bool IsPrivateItem
         {
-            get { return false; }
+            get { return isPrivateItem; }
+        }
+
+        // Whether a check button is pressed in.
+        protected internal bool down;
+
+        public virtual bool Down
+        {
+            get { return down; }
+            set
+            {
+                if (down == value) return;
+                down = value;
+                OnItemChanged();
+            }
+        }
+
+        public int ImageIndex { get; set; } = -1;
+
+        // The widest the item's links get (0: no limit), and the name screen readers give the item.
+        public int MaxWidth { get; set; }
+
+        public string AccessibleName { get; set; }
+
+        // Takes the item's links out of the bars and menus that show them.
+        public void ResetLinks()
+        {
+            for (int i = Links.Count - 1; i >= 0; i--)
+            {
+                BarItemLink link = Links[i];
+                if (link.Links != null) link.Links.Remove(link);
+            }
+            Links.Clear();
+        }
+
+        // The keys that run the item.
+        public BarShortcut ItemShortcut { get; set; }
+
+        // The item changed: its links are drawn again (once the update ends, while one is open).
+        protected void OnItemChanged()
+        {
+            if (IsUpdateLocked || Manager == null || Manager.Form == null) return;
+            Manager.Form.Invalidate(true);
+        }
+
+        // A property of the item's links changed (e.g. their width): they are laid out again.
+        protected void UpdateLinkProperty(BarLinkProperty property)
+        {
+            if (IsUpdateLocked || Manager == null || Manager.Form == null) return;
+            Manager.Form.PerformLayout();
+        }
+
+        // Finishes the item once the manager's layout is read back.
+        public void AfterLoadCore()
+        {
+            AfterLoad();
+        }
+
+        // Called before the item's links are shown, for items that fill them on demand.
+        public virtual void OnGetItemDataCore()
+        {
         }
 
         protected virtual bool CanKeyboardSelect

@@ -9,8 +9,11 @@ namespace DevExpress.XtraBars
         {
             Links = links;
             Item = item;
-            LinkedObject = linkedObject;
+            this.linkedObject = linkedObject;
         }
+
+        // The bar, menu or control that shows the link; a menu control takes over the links it shows.
+        internal object linkedObject;
 
         public BarItem Item { get; }
 
@@ -18,7 +21,10 @@ namespace DevExpress.XtraBars
         public BarItemLinks Links { get; }
 
         // The bar, menu or container item that holds the link.
-        public object LinkedObject { get; }
+        public object LinkedObject
+        {
+            get { return linkedObject; }
+        }
 
         public BarManager Manager
         {
@@ -26,6 +32,71 @@ namespace DevExpress.XtraBars
         }
 
         public bool BeginGroup { get; set; }
+
+        // The name of the gallery item the link stands for, where it stands in a gallery.
+        public string GalleryBarItemName { get; set; }
+
+        // The hint the link shows: the item's.
+        public string DisplayHint
+        {
+            get { return Item == null ? null : Item.Hint; }
+        }
+
+        // The link's rectangle in the control that shows it, and a point of it on the screen.
+        public Rectangle Bounds { get; set; }
+
+        public Point LinkPointToScreen(Point p)
+        {
+            System.Windows.Forms.Control control = LinkedObject as System.Windows.Forms.Control;
+            Point inControl = new Point(Bounds.X + p.X, Bounds.Y + p.Y);
+            return control == null ? inControl : control.PointToScreen(inControl);
+        }
+
+        // A group start the recent-items view puts before the link (between recent and other links).
+        internal bool internalBeginGroup;
+
+        // The bar the link stands on, or null in a menu.
+        public Bar Bar
+        {
+            get { return LinkedObject as Bar; }
+        }
+
+        // The link's rectangle on the screen, as its bar or menu last laid it out.
+        public virtual Rectangle SourceRectangleCore { get; set; }
+
+        // How deep the link stands in open menus: 0 in a bar, one more in each sub-menu.
+        public virtual int LiveLinkLevelCore
+        {
+            get
+            {
+                DevExpress.XtraBars.Controls.CustomControl control = LinkedObject as DevExpress.XtraBars.Controls.CustomControl;
+                return control == null || control.OwnerLink == null || control.OwnerLink == this ? 0 : control.OwnerLink.LiveLinkLevelCore + 1;
+            }
+        }
+
+        // Whether the link uses the key itself while it is active, and handles its release.
+        public virtual bool IsNeededKeyCore(System.Windows.Forms.KeyEventArgs e)
+        {
+            return false;
+        }
+
+        public virtual void ProcessKeyUpCore(System.Windows.Forms.KeyEventArgs e)
+        {
+        }
+
+        // The layout of the link, with the manager's draw parameters.
+        public virtual DevExpress.XtraBars.ViewInfo.BarLinkViewInfo CreateViewInfoCore()
+        {
+            return new DevExpress.XtraBars.ViewInfo.BarLinkViewInfo(Manager == null ? null : Manager.DrawParametersCore, this);
+        }
+
+        // A springing link's share of its bar's free width, the part of it already given out, and the
+        // least it takes; set by the bar that lays the link out.
+        public int SpringWidth { get; set; }
+
+        public int SpringTempWidth { get; set; }
+
+        public int SpringMinWidth { get; set; }
 
         // How often the link was clicked, and its place among the recently used; menus show those first.
         public int ClickCount { get; set; }
@@ -56,9 +127,13 @@ namespace DevExpress.XtraBars
         // Whether the link's sub-menu or popup is open.
         public bool Opened { get; set; }
 
+        private string caption;
+
+        // The link's own caption where one is set, else the item's.
         public virtual string Caption
         {
-            get { return Item == null ? null : Item.Caption; }
+            get { return caption ?? (Item == null ? null : Item.Caption); }
+            set { caption = value; }
         }
 
         public bool IsImageExist

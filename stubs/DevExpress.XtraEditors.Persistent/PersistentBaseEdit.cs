@@ -75,11 +75,52 @@ namespace DevExpress.XtraEditors.Persistent
         // Raised with the name of each setting that changes; the editor redraws from it.
         public event PropertiesChangedEventHandler Changed;
 
+        private MessageCenter messageCenter;
+
+        // Where editors and settings tell of a change; its messages reach Changed.
+        public MessageCenter MessageCenter
+        {
+            get
+            {
+                if (messageCenter == null)
+                {
+                    messageCenter = new MessageCenter();
+                    messageCenter.Changed += (sender, e) => Changed?.Invoke(sender, e);
+                }
+                return messageCenter;
+            }
+        }
+
         protected virtual void OnChanged(string name)
         {
             PropertiesChangedEventHandler handler = Changed;
             if (handler != null) handler(this, new PropertiesChangedEventArgs(this, name));
         }
+
+        // Whether the editor follows the system's visual style (Default: when the application uses one).
+        public DevExpress.Utils.XPThemeSupport XPThemeSupport { get; set; } = DevExpress.Utils.XPThemeSupport.Default;
+
+        public PaintUsingXPTheme RaiseQueryXPThemeSupport()
+        {
+            switch (XPThemeSupport)
+            {
+                case DevExpress.Utils.XPThemeSupport.Enabled: return PaintUsingXPTheme.Allow;
+                case DevExpress.Utils.XPThemeSupport.Disabled: return PaintUsingXPTheme.Deny;
+                default: return System.Windows.Forms.Application.RenderWithVisualStyles ? PaintUsingXPTheme.Allow : PaintUsingXPTheme.Deny;
+            }
+        }
+
+        // A repository item with these settings, for an editor that is shown elsewhere (e.g. in a bar).
+        public virtual DevExpress.XtraEditors.Repository.RepositoryItem CreateRepositoryItem()
+        {
+            DevExpress.XtraEditors.Repository.RepositoryItem item = new DevExpress.XtraEditors.Repository.RepositoryItem();
+            item.ReadOnly = ReadOnly;
+            item.BorderStyle = BorderStyle;
+            return item;
+        }
+
+        // The sides of the editor whose edges are drawn.
+        public DevExpress.XtraPrinting.BorderSide BorderSides { get; set; } = DevExpress.XtraPrinting.BorderSide.All;
 
         // The layout and state an editor with these settings is drawn from.
         public virtual DevExpress.XtraEditors.ViewInfo.BaseEditViewInfo CreateViewInfo()

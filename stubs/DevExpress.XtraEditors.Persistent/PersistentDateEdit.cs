@@ -8,7 +8,17 @@ namespace DevExpress.XtraEditors.Persistent
 {
     public class PersistentDateEdit : PersistentPopupBase
     {
+        // What the editor takes when its text is no date.
+        public DevExpress.XtraEditors.Controls.DateOnError DateOnError { get; set; } = DevExpress.XtraEditors.Controls.DateOnError.Previous;
+
         public DateTime MinValue { get; set; } = DateTime.MinValue;
+
+        // The calendar's OK button, whether it edits the time too, and the settings of its time editor.
+        public DefaultBoolean ShowOk { get; set; } = DefaultBoolean.Default;
+
+        public DefaultBoolean CalendarTimeEditing { get; set; } = DefaultBoolean.Default;
+
+        public DevExpress.XtraEditors.Repository.RepositoryItemTimeEdit CalendarTimeProperties { get; } = new DevExpress.XtraEditors.Repository.RepositoryItemTimeEdit();
 
         public DateTime MaxValue { get; set; } = DateTime.MaxValue;
 

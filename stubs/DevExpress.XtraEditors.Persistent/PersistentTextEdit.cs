@@ -22,6 +22,11 @@ namespace DevExpress.XtraEditors.Persistent
         // Whether the editor edits in a mask box (a text box that keeps to the edit mask).
         public bool UseMaskBox { get; set; }
 
+        public DevExpress.XtraEditors.Mask.MaskData MaskData { get; } = new DevExpress.XtraEditors.Mask.MaskData();
+
+        // The mask by its named settings (mask, its manager, placeholder ...).
+        public DevExpress.XtraEditors.Mask.MaskSettings MaskSettings { get; } = new DevExpress.XtraEditors.Mask.MaskSettings();
+
         public override DevExpress.XtraEditors.ViewInfo.BaseEditViewInfo CreateViewInfo()
         {
             return new DevExpress.XtraEditors.ViewInfo.TextEditViewInfo(this);

@@ -10,10 +10,63 @@ namespace DevExpress.XtraEditors
     public class BaseEdit : Control
     {
         private PersistentBaseEdit properties;
-        private object editValue;
+        protected object editValue;
 
         // The keys the editor uses itself rather than leaving to the form, by key.
         protected System.Collections.Hashtable neededKeys = new System.Collections.Hashtable();
+
+        // Set where the mouse's presses reach the editor instead of its inner box, which then gets them
+        // passed on; noMouseCapture is set while a press is passed on from the inner box.
+        protected bool defectiveMouse;
+        protected bool noMouseCapture;
+
+        // The clicks counted toward a double click; the number of open BeginInit calls.
+        protected int mouseClicks;
+        protected int beginInitCount;
+
+        // Whether the text was changed since the value was last taken from it.
+        protected bool IsModified { get; set; }
+
+        public bool IsFocused
+        {
+            get { return ContainsFocus; }
+        }
+
+        public void BeginInit()
+        {
+            beginInitCount++;
+            BeginInitCore();
+        }
+
+        public void EndInit()
+        {
+            if (beginInitCount == 0) return;
+            beginInitCount--;
+            if (beginInitCount == 0) EndInitCore();
+        }
+
+        public void RefreshViewInfo()
+        {
+            RefreshViewInfo(true);
+        }
+
+        // The look the editor shares with others, and the look-and-feel it follows.
+        public DevExpress.Utils.IStyleController StyleController { get; set; }
+
+        public DevExpress.LookAndFeel.UserLookAndFeel LookAndFeel { get; } = new DevExpress.LookAndFeel.UserLookAndFeel(DevExpress.LookAndFeel.UserLookAndFeel.Default);
+
+        // The border of the editor, as its settings hold it.
+        public DevExpress.XtraEditors.Controls.BorderStyles BorderStyle
+        {
+            get { return Properties == null ? default(DevExpress.XtraEditors.Controls.BorderStyles) : Properties.BorderStyle; }
+            set { if (Properties != null) Properties.BorderStyle = value; }
+        }
+
+        // The binding manager of the editor's first data binding, or null.
+        protected BindingManagerBase BindingManager
+        {
+            get { return DataBindings.Count > 0 ? DataBindings[0].BindingManagerBase : null; }
+        }
 
         public BaseEdit() : this(null)
         {
@@ -182,6 +235,23 @@ namespace DevExpress.XtraEditors
         public virtual void Reset()
         {
             EditValue = null;
+        }
+
+        // The value as the settings format it for display.
+        public virtual string GetDisplayText()
+        {
+            if (Properties == null) return editValue == null ? "" : editValue.ToString();
+            return Properties.GetDisplayText(EditValue, Properties.Format, Properties.CustomFormat, Properties.FormatString);
+        }
+
+        protected void RaiseValueChanging(ChangingEventArgs e)
+        {
+            OnValueChanging(e);
+        }
+
+        protected void RaiseValueChanged()
+        {
+            OnValueChanged();
         }
     }
 }
