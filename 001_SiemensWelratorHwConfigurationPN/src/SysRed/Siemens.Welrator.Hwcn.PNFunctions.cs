@@ -10,8 +10,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed
   using Siemens.Welrator.HwConfiguration.Model;
   using Automation.DomainModel;
   using Basics.Utilities;
-  using PNFunctions.Common;
-  using PNFunctions.SysRed.RedundancyLevelDetection;
+  using Common;
+  using RedundancyLevelDetection;
 
   internal static class RedundancyLevelHelper
   {

@@ -12,7 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using static Siemens.Welrator.HwConfiguration.PNFunctions.Common.DiagAddressData;
-using static Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies.SubslotDataCreator;
+using Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies.SubslotDataCreator;
 using static Siemens.Welrator.HwConfiguration.PNFunctions.Errors;
 using static Siemens.Welrator.HwConfiguration.PNFunctions.Common.PnNavigationUtility;
 

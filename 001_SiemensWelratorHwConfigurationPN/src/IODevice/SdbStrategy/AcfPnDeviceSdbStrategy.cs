@@ -10,7 +10,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using StrategyTypeTe = System.Collections.Generic.IDictionary<
         Siemens.Automation.ObjectFrame.ObjectId,
-        System.Collections.Generic.List<Siemens.Welrator.HwConfiguration.PNFunctions.Common.SubmodulePropertiesSubslotStruct>>;
+        System.Collections.Generic.List<Siemens.Welrator.HwConfiguration.Common.SubmodulePropertiesSubslotStruct>>;
 using System.Collections.Generic;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Automation.UI.Controls.Grid.Converter;
@@ -40,15 +40,15 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy {
         private IList<ICoreObject> m_Modules;
         private ISet<uint> m_APIs;
 
-        private PNFunctions.Common.ToolChangerConnection m_tcc;
+        private Common.ToolChangerConnection m_tcc;
 
         private bool? m_isPDevRequiredForSdb2003;
 
         private IDictionary<int, IList<IConfigBase>> m_Submodules;
         private IDictionary<int, int> m_PnSubslotNumberSubmodules;
         private ICoreObject m_CompileTarget;
-        private IDictionary<ObjectId, List<PNFunctions.Common.ARConfigSubslotStruct>> m_ConfigData;
-        private IDictionary<IConfigObject, PNFunctions.Common.ParameterDataBlockStruct> m_Parameters;
+        private IDictionary<ObjectId, List<Common.ARConfigSubslotStruct>> m_ConfigData;
+        private IDictionary<IConfigObject, Common.ParameterDataBlockStruct> m_Parameters;
         private int m_offsetVGAInput;
         private int m_offsetVGAOutput;
 
@@ -152,7 +152,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy {
         /// <summary>
         /// All subslots and their assigned SpeciallConfiguration data
         /// </summary>
-        protected virtual IDictionary<ObjectId, List<PNFunctions.Common.SubmodulePropertiesSubslotStruct>>
+        protected virtual IDictionary<ObjectId, List<Common.SubmodulePropertiesSubslotStruct>>
             SubmodulePropertiesData {
             get { return m_SubmodulePropertiesData; }
             set { this.m_SubmodulePropertiesData = value; }
@@ -165,7 +165,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy {
             // The key check is made against the config data dictionary, but the lookup reads the
             // properties dictionary, so both must hold the same module ids.
             if (this.configData.ContainsKey(confMod.CoreObject.Id)) {
-                foreach (PNFunctions.Common.SubmodulePropertiesSubslotStruct subslotData in this.SubmodulePropertiesData[confMod.CoreObject.Id]) {
+                foreach (Common.SubmodulePropertiesSubslotStruct subslotData in this.SubmodulePropertiesData[confMod.CoreObject.Id]) {
                     if (subslotData.SubslotNumber == subslotNumber && subslotData.api == api) {
                         return subslotData.ToByteArray;
                     }
@@ -191,7 +191,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy {
             // The dictionary object is reused when present, so anyone holding a reference sees the
             // refreshed contents.
             if (this.SubmodulePropertiesData == null) {
-                this.SubmodulePropertiesData = new Dictionary<ObjectId, List<PNFunctions.Common.SubmodulePropertiesSubslotStruct>>();
+                this.SubmodulePropertiesData = new Dictionary<ObjectId, List<Common.SubmodulePropertiesSubslotStruct>>();
             } else {
                 this.SubmodulePropertiesData.Clear();
             }
@@ -203,10 +203,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy {
 
                 IConfigBase confModule = interfaceSubmodule.HwcnBasicsFacade.GetConfigObject(module);
 
-                List<PNFunctions.Common.SubmodulePropertiesSubslotStruct> submodulePropertiesList = new List<PNFunctions.Common.SubmodulePropertiesSubslotStruct>();
+                List<Common.SubmodulePropertiesSubslotStruct> submodulePropertiesList = new List<Common.SubmodulePropertiesSubslotStruct>();
                 foreach (IConfigBase submodule in GetSubmodulesInternalFromCache(confModule)) {
 
-                    PNFunctions.Common.SubmodulePropertiesSubslotStruct submodulePropertiesStruct = CreateSPSubslotStruct(submodule);
+                    Common.SubmodulePropertiesSubslotStruct submodulePropertiesStruct = CreateSPSubslotStruct(submodule);
 
                     // Subslots left at group number 0, meaning neither an interface nor a port or
                     // without combined-object support, are not listed.
@@ -227,9 +227,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy {
         /// </summary>
         /// <param name="submodule"></param>
         /// <returns></returns>
-        protected virtual PNFunctions.Common.SubmodulePropertiesSubslotStruct CreateSPSubslotStruct(IConfigObject submodule) {
+        protected virtual Common.SubmodulePropertiesSubslotStruct CreateSPSubslotStruct(IConfigObject submodule) {
 
-            PNFunctions.Common.SubmodulePropertiesSubslotStruct subslotStruct = new PNFunctions.Common.SubmodulePropertiesSubslotStruct();
+            Common.SubmodulePropertiesSubslotStruct subslotStruct = new Common.SubmodulePropertiesSubslotStruct();
             Siemens.Welrator.HwConfiguration.Basics.Basics.AttributeAccessCode attrCode = new Siemens.Welrator.HwConfiguration.Basics.Basics.AttributeAccessCode();
 
             int subslotNumber = GetSubmodulesPnSubslotNumberFromCache(submodule.ConfigObject);
@@ -340,7 +340,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy {
                 byte[] relatedIoObjects;
                 if (withApi) {
 
-                    PNFunctions.Common.IOCRSubblockStruct iocrSubblock = new PNFunctions.Common.IOCRSubblockStruct {
+                    Common.IOCRSubblockStruct iocrSubblock = new Common.IOCRSubblockStruct {
                         APICount = this.APIs.Count
                     };
                     // One API subblock is added per known API, in the set's enumeration order, and
@@ -401,7 +401,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy {
                 byte[] relatedIoObjects;
                 if (withApi) {
 
-                    PNFunctions.Common.IOCRSubblockStruct iocrSubblock = new PNFunctions.Common.IOCRSubblockStruct {
+                    Common.IOCRSubblockStruct iocrSubblock = new Common.IOCRSubblockStruct {
                         APICount = this.APIs.Count
                     };
                     foreach (uint api in this.APIs) {
@@ -428,7 +428,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy {
         /// <param name="ioRelatedObjects"></param>
         /// <param name="api"></param>
         protected virtual void CreateRelatedIOEntriesForNIOCR(IPnFrameData pnFrameData, out byte[] ioRelatedObjects, uint api, bool isAPDU) {
-            PNFunctions.Common.IOCRAPISubblockStruct iocrApi = new PNFunctions.Common.IOCRAPISubblockStruct {
+            Common.IOCRAPISubblockStruct iocrApi = new Common.IOCRAPISubblockStruct {
                 API = api
             };
 
@@ -484,7 +484,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy {
         /// <param name="pnFrameData"></param>
         /// <param name="ioRelatedObjects"></param>
         protected virtual void CreateRelatedIOEntriesForNIOCRNoApi(IPnFrameData pnFrameData, out byte[] ioRelatedObjects, bool isAPDU) {
-            PNFunctions.Common.IOCRRelatedSubblockStructV1_0 iocrV1 = new PNFunctions.Common.IOCRRelatedSubblockStructV1_0();
+            Common.IOCRRelatedSubblockStructV1_0 iocrV1 = new Common.IOCRRelatedSubblockStructV1_0();
 
             IEnumerable<ICoreObject> iocrModules;
             iocrModules = SubmoduleGranularUtility.GetFrameModulesFromCoreIds(pnFrameData.CoreIds, this.Modules);
@@ -533,15 +533,15 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy {
         /// <param name="subslotNumber"></param>
         /// <param name="pnFrameData"></param>
         /// <param name="iocrApi"></param>
-        public virtual void CreateRelatedEntriesForNIOCR(IConfigObject module, int slotNumber, int subslotNumber, IPnFrameData pnFrameData, PNFunctions.Common.IOCRAPISubblockStruct iocrApi, bool bAPDUController) {
+        public virtual void CreateRelatedEntriesForNIOCR(IConfigObject module, int slotNumber, int subslotNumber, IPnFrameData pnFrameData, Common.IOCRAPISubblockStruct iocrApi, bool bAPDUController) {
             // Controllers with the APDU feature take address objects in forward order, others in
             // reverse.
-            PNFunctions.Common.SortOrder sortOrder = bAPDUController ? PNFunctions.Common.SortOrder.forward : PNFunctions.Common.SortOrder.reverse;
+            Common.SortOrder sortOrder = bAPDUController ? Common.SortOrder.forward : Common.SortOrder.reverse;
 
             Siemens.Welrator.HwConfiguration.Basics.Basics.AttributeAccessCode attrCode = new Siemens.Welrator.HwConfiguration.Basics.Basics.AttributeAccessCode();
             bool IsAsomActive = interfaceSubmodule.AttributeAccess.GetAnyAttribute<uint>("PnPdevParametrizationDecentral", attrCode, 0) == 1;
 
-            var addressObjects = PNFunctions.Common.SdbUtility.GetAddressObjectsSorted(module, sortOrder, IsAsomActive && !this.IsControllerAsomBased);
+            var addressObjects = Common.SdbUtility.GetAddressObjectsSorted(module, sortOrder, IsAsomActive && !this.IsControllerAsomBased);
 
             IoType iOType;
             int lengthOfDataIocs;
@@ -552,7 +552,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy {
 
                 // Input data for this relation carries data plus status bytes; the other direction
                 // carries only the status bytes.
-                lengthOfDataIocs = PNFunctions.Common.Utility.GetIOXSLength(this.interfaceSubmodule, iOType, 1);
+                lengthOfDataIocs = Common.Utility.GetIOXSLength(this.interfaceSubmodule, iOType, 1);
                 if (pnFrameData.FrameDirection == 0) {
                     if (iOType.HasFlag(IoType.Arbitrary) || iOType.HasFlag(IoType.Input)) {
                         CreateRelatedIOEntryForNIOCR(slotNumber, subslotNumber, lengthInByte + lengthOfDataIocs, iocrApi, iOType, pnFrameData);
@@ -575,7 +575,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy {
                     return;
                 }
                 iOType = (IoType)module.AttributeAccess.GetAnyAttribute<int>("IoType", new Siemens.Welrator.HwConfiguration.Basics.Basics.AttributeAccessCode(), 0);
-                lengthOfDataIocs = PNFunctions.Common.Utility.GetIOXSLength(this.interfaceSubmodule, iOType, 1);
+                lengthOfDataIocs = Common.Utility.GetIOXSLength(this.interfaceSubmodule, iOType, 1);
                 CreateRelatedIOEntryForNIOCR(slotNumber, subslotNumber, lengthOfDataIocs, iocrApi, IoType.Input, pnFrameData);
             }
         }
@@ -588,10 +588,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy {
         /// <param name="subslotNumber"></param>
         /// <param name="pnFrameData"></param>
         /// <param name="iocrApi"></param>
-        public virtual void CreateRelatedEntriesForNIOCRNoApi(IConfigObject module, int slotNumber, int subslotNumber, IPnFrameData pnFrameData, PNFunctions.Common.IOCRRelatedSubblockStructV1_0 iocrApi, bool bAPDUController) {
-            PNFunctions.Common.SortOrder sortOrder = bAPDUController ? PNFunctions.Common.SortOrder.forward : PNFunctions.Common.SortOrder.reverse;
+        public virtual void CreateRelatedEntriesForNIOCRNoApi(IConfigObject module, int slotNumber, int subslotNumber, IPnFrameData pnFrameData, Common.IOCRRelatedSubblockStructV1_0 iocrApi, bool bAPDUController) {
+            Common.SortOrder sortOrder = bAPDUController ? Common.SortOrder.forward : Common.SortOrder.reverse;
 
-            var addressObjects = PNFunctions.Common.SdbUtility.GetAddressObjectsSorted(module, sortOrder, false);
+            var addressObjects = Common.SdbUtility.GetAddressObjectsSorted(module, sortOrder, false);
 
             foreach (IPropertyContainer addrCore in addressObjects) {
                 IoType ioType = addrCore.GetIoType();

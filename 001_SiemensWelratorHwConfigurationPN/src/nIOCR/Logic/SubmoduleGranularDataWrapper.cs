@@ -83,7 +83,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.Logic
         /// <param name="controllerInterfaceSubmodule">The controller interface submodule </param>
         /// <param name="frameType">The IOCR frame type</param>
         /// <returns>The List of Pn Frame Data</returns>
-        internal List<PnFrameData.PnFrameData> AssignPnFrameDatas(PnFrameDataSubmoduleGroup submoduleFramePackGroup, IConfigObject ioDevice, IConfigBase deviceInterfaceSubmodule, IConfigObject controllerInterfaceSubmodule, PnSlcFrameType frameType)
+        internal List<PNFrameData.PnFrameData> AssignPnFrameDatas(PnFrameDataSubmoduleGroup submoduleFramePackGroup, IConfigObject ioDevice, IConfigBase deviceInterfaceSubmodule, IConfigObject controllerInterfaceSubmodule, PnSlcFrameType frameType)
         {
             AttributeAccessCode accessMode = new AttributeAccessCode();
             PnIoFrameClass pnIoFrameClass = (PnIoFrameClass)ioDevice.AttributeAccess.GetAnyAttribute<long>(AttributeNames.PnIoFrameClass, accessMode, 0);
@@ -141,7 +141,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.Logic
             accessMode.Reset();
             int subSlotNumber = deviceInterfaceSubmodule.AttributeAccess.GetAnyAttribute<int>(AttributeNames.PnSubslotNumber, accessMode, 0);
             int defaultRRForUnsyncFrames = Utility.GetDefaultRRForUnsyncFrames(controllerInterfaceSubmodule);
-            List<PnFrameData.PnFrameData> frameGroupLengthProperties = GetFrameGroupLengthProperties(submoduleFramePackGroup, deviceInterfaceSubmodule);
+            List<PNFrameData.PnFrameData> frameGroupLengthProperties = GetFrameGroupLengthProperties(submoduleFramePackGroup, deviceInterfaceSubmodule);
             foreach (var data in frameGroupLengthProperties)
             {
                 data.FrameClass = (int)pnIoFrameClass;
@@ -448,9 +448,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.Logic
         /// <param name="frameGroup"> The Frame Group</param>
         /// <param name="deviceInterfaceSubmodule">The device interface submodule</param>
         /// <returns>The pn frame datas</returns>
-        private List<PnFrameData.PnFrameData> GetFrameGroupLengthProperties(PnFrameDataSubmoduleGroup frameGroup, IConfigBase deviceInterfaceSubmodule)
+        private List<PNFrameData.PnFrameData> GetFrameGroupLengthProperties(PnFrameDataSubmoduleGroup frameGroup, IConfigBase deviceInterfaceSubmodule)
         {
-            var pnFrameDatas = new List<PnFrameData.PnFrameData>();
+            var pnFrameDatas = new List<PNFrameData.PnFrameData>();
             // The maximum lengths are stored in fields so that CreateNewCr, which has no interface
             // parameter, can size new CRs.
             frameGroup.FrameGroupInterfaceSubmodule = deviceInterfaceSubmodule.CoreObject;

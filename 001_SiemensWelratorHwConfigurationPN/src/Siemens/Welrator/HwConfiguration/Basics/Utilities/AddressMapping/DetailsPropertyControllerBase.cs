@@ -18,11 +18,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressMapping
         {
             Prefix = prefix;
             Suffix = suffix;
+            Key = addressKey;
         }
 
         protected DetailsPropertyControllerBase(string name, Type type, IDetailsControllerBase detailsController)
         {
             Name = name;
+            Key = name;
             Type = type;
             DetailsController = detailsController;
         }
@@ -33,6 +35,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressMapping
         protected string Prefix { get; }
 
         protected string Suffix { get; }
+
+        /// <summary>The key of the control without side and direction (e.g. <c>Address</c>), by which the details leave it out.</summary>
+        public string Key { get; }
 
         /// <summary>The type of the control's value.</summary>
         public Type Type { get; }
@@ -55,6 +60,32 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressMapping
                     out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText) =>
                     DescriptionProvider(adapter as PropertyAdapterBase, command, out simpleDescription, out detailedDescription, out tooltipText)
             };
+        }
+
+        /// <summary>The value the control shows; none by default (a placeholder holds no value).</summary>
+        protected virtual object GetHandler(PropertyAdapterBase adapter)
+        {
+            return null;
+        }
+
+        /// <summary>Takes the value the user entered; ignored by default.</summary>
+        protected virtual void SetHandler(PropertyAdapterBase adapter, object propertyValue)
+        {
+        }
+
+        /// <summary>The adapter of the control's name and type on the owner, reading and writing through <see cref="GetHandler"/> and <see cref="SetHandler"/>.</summary>
+        protected ThinPropertyAdapter CreateHandledPropertyAdapter(object propertyOwner)
+        {
+            ThinPropertyAdapter adapter = CreateThinPropertyAdapter(propertyOwner);
+            adapter.GetHandler = GetHandler;
+            adapter.SetHandler = SetHandler;
+            return adapter;
+        }
+
+        /// <summary>Lets the control read its value again after the configuration changed.</summary>
+        public virtual void Refresh()
+        {
+            (PropertyAdapterInternal as PropertyAdapterBase)?.Refresh();
         }
 
         /// <summary>The texts of the control; none by default.</summary>
