@@ -1,5 +1,5 @@
 // Stands in for the host framework's Siemens.Automation.Basics.Browsing.BrowsingSorter: sorts
-// browsables by the property values its orders name (the last part of a dotted name), as text;
+// browsables (as property containers) by the property values its orders name (the last part of a dotted name), as text;
 // Undefinded sorts ascending.
 using System;
 using System.Linq;
@@ -20,7 +20,7 @@ namespace Siemens.Automation.Basics.Browsing
             foreach (var order in m_Orders)
             {
                 string name = order.AttributeName.Split('.').Last();
-                int result = string.Compare(x?[name]?.PropertyValue?.ToString(), y?[name]?.PropertyValue?.ToString(), StringComparison.CurrentCultureIgnoreCase);
+                int result = string.Compare((x as DataBinding.IPropertyContainer)?[name]?.PropertyValue?.ToString(), (y as DataBinding.IPropertyContainer)?[name]?.PropertyValue?.ToString(), StringComparison.CurrentCultureIgnoreCase);
                 if (result != 0)
                     return order.Direction == SortDirection.Descending ? -result : result;
             }

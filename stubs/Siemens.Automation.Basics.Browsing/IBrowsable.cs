@@ -1,7 +1,7 @@
 // Stands in for the host framework's Siemens.Automation.Basics.Browsing.IBrowsable.
 namespace Siemens.Automation.Basics.Browsing
 {
-    public interface IBrowsable : Siemens.Automation.Basics.DataBinding.IPropertyContainer
+    public interface IBrowsable
     {
         bool IsDeleted { get; }
         bool IsLink { get; }

@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 namespace Siemens.Automation.DomainServices
 {
-    public interface IDomainGridObjectCollection
+    public interface IDomainGridObjectCollection : IList
     {
         object Context { get; set; }
         object Filter { get; set; }

@@ -282,6 +282,27 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.GSDExport
         #region IGsdObject Members
 
         /// <summary>
+        /// The ID the VirtualSubmoduleItem is written with (VSM_slot_subslot).
+        /// </summary>
+        public string Id
+        {
+            get { return m_Id; }
+        }
+
+        /// <summary>
+        /// A virtual submodule is a leaf of the export tree: it takes no children.
+        /// </summary>
+        public void AddChild(IGsdObject obj, ChildType type)
+        {
+            throw new NotSupportedException();
+        }
+
+        public ICollection<IGsdObject> Children(ChildType type)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
         /// Returns the location of the submodule (slot number for a device
         /// and a slot number cross a module number for a module )
         /// </summary>

@@ -1,7 +1,7 @@
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SyncDomainAssignment
 {
     /// <summary>Whether an IO device is in the sync domain of its IO controller, and the device's name for the message.</summary>
-    internal interface ISyncDomainAssignmentCheckResult
+    public interface ISyncDomainAssignmentCheckResult
     {
         bool IsConsistent { get; }
 

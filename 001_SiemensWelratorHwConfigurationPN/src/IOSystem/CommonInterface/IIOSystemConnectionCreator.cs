@@ -4,7 +4,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOSystem.CommonInterface
     using Siemens.Automation.ObjectFrame;
 
     /// <summary>Connects a decentral interface to one of the given controller interfaces' IO systems, or tells whether it can.</summary>
-    internal interface IIOSystemConnectionCreator
+    public interface IIOSystemConnectionCreator
     {
         bool ConnectInterfaceToControllerInterfaces(ICoreObject decentralInterface, IEnumerable<ICoreObject> controllerInterfaceCollection);
 

@@ -15,7 +15,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
     /// collections, defaults, false or null, and commands do nothing, so no device state is read or
     /// changed.
     /// </summary>
-    internal class PnIOIFDecentralNullBlWrapper : IPnIOIFDecentralBLWrapper
+    internal class PnIOIFDecentralNullBlWrapper : IPnIOIFDecentralBLWrapper, INewPnIOIFDecentralBLWrapper
     {
         #region IDisposable Support
         /// <summary>

@@ -11,7 +11,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.MultiAss
         /// Returns whether any IO system uses the name extension and hands back the pairs of object
         /// and config that do.
         /// </summary>
-        bool IsNameExtensionUsed(out IEnumerable<(ICoreObject, IConfigBase)> PlcIoSystemUsingNameExtension);
+        bool IsNameExtensionUsed(out IEnumerable<(ICoreObject plcIoSystemCo, IConfigBase plcIoControllerBo)> PlcIoSystemUsingNameExtension);
         /// <summary>
         /// Groups send clock values by key, so a group count above one means differing send clocks.
         /// </summary>

@@ -33,6 +33,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Acf
             Index = index;
         }
 
+        /// <summary>The versions as unsigned numbers, as some ACFs give them.</summary>
+        public AcfAttribute(string name, uint baseVersion, uint majorVersion, uint minorVersion, uint index)
+            : this(name, (int)baseVersion, (int)majorVersion, (int)minorVersion, (int)index)
+        {
+        }
+
         public AcfAttribute(string name, int baseVersion, int majorVersion, int minorVersion, AcfActivators activators)
             : this(name, baseVersion, majorVersion, minorVersion)
         {

@@ -56,6 +56,30 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Acf
         {
         }
 
+        /// <summary>The ACFs the interface loads as client extensions in its operating mode; none by default.</summary>
+        protected virtual List<AcfAttribute> AcfIDeviceClientExtensions(IConfigBase pnInterface)
+        {
+            return new List<AcfAttribute>();
+        }
+
+        /// <summary>Loads the client extension ACFs of <see cref="AcfIDeviceClientExtensions"/> on the interface.</summary>
+        protected void LoadAcfClientExtensions(IConfigBase interfaceSubmodule)
+        {
+            foreach (AcfAttribute acf in AcfIDeviceClientExtensions(interfaceSubmodule))
+            {
+                AcfUtility.AddAcf(interfaceSubmodule, acf);
+            }
+        }
+
+        /// <summary>Removes the client extension ACFs of <see cref="AcfIDeviceClientExtensions"/> from the interface.</summary>
+        protected void UnLoadAcfClientExtensions(IConfigBase interfaceSubmodule)
+        {
+            foreach (AcfAttribute acf in AcfIDeviceClientExtensions(interfaceSubmodule))
+            {
+                AcfUtility.RemoveAcf(interfaceSubmodule, acf);
+            }
+        }
+
         protected abstract void ChangeOperatingMode(PnIoOperatingMode newOperatingMode, PnIoOperatingMode oldOperatingMode,
             List<PnIoOperatingMode> supportedOperatingModes, IConfigBase interfaceSubmodule, bool createdDuringUndo);
 

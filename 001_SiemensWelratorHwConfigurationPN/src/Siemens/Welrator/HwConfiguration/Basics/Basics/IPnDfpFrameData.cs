@@ -5,7 +5,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
     /// <summary>A dynamic frame packing frame: a frame that carries subframes (implemented by PnDfpFrameData).</summary>
     public interface IPnDfpFrameData : IPnFrameData
     {
-        SortedList<int, IPnSubframeData> Subframes { get; set; }
+        SortedList<int, IPnSubframeData> Subframes { get; }
 
         bool SfCrc16 { get; set; }
 

@@ -8,6 +8,6 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         ISysRedInfoCalculator SysRedInfoCalculator { get; }
 
-        T GetSRInfoData<T>(int? stationNumber = null);
+        T GetSRInfoData<T>(int? stationNumber = null) where T : class;
     }
 }

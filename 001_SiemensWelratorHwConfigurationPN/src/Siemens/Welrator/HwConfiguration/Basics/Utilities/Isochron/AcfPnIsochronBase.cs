@@ -55,6 +55,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Isochron
             actions.RegisterForEditAction(s_EditModes, OnEditInit);
             actions.RegisterMulticastMethod("CheckConsistency", 5000, MethodConsistencyCheck);
             actions.RegisterMulticastMethod("ProcessPrintAnchor", 5000, ProcessPrintAnchorMethod);
+            actions.RegisterMethod("CalculatePnIsoToValid", GenericMethodCalculatePnIsoToValid);
         }
 
         protected virtual void CloseActions()
@@ -72,6 +73,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Isochron
                 return;
             baseActions.UnregisterMulticastMethod("CheckConsistency", 5000, MethodConsistencyCheck);
             baseActions.UnregisterMulticastMethod("ProcessPrintAnchor", 5000, ProcessPrintAnchorMethod);
+            baseActions.UnregisterMethod("CalculatePnIsoToValid", GenericMethodCalculatePnIsoToValid);
+        }
+
+        /// <summary>Method "CalculatePnIsoToValid": the time from which the outputs are valid (To); the object answers it where it has one.</summary>
+        protected virtual void GenericMethodCalculatePnIsoToValid(IMethodData methodData)
+        {
         }
 
         protected virtual void RegisterAttributes()
