@@ -161,6 +161,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             return 0x5DC;
         }
 
+        /// <summary>An I-device is no proxy (device type 2): its proxy station number is its own.</summary>
+        public int GetProxyStationNumber()
+        {
+            return GetStationNr();
+        }
+
         public ushort GetIOSystemNr()
         {
             IConfigObject ioSystem = NavigationUtilities.GetIOSystemFromIOContollerInterfaceSubmodule(interfaceSubmodule);
