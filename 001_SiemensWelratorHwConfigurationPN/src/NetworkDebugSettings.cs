@@ -125,7 +125,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
 			}
 
 			var hwcnBasicsFacade =
-				idlc.WorkingContext.DlcManager.Load("Siemens.Simatic.HwConfiguration.Basics.Basics.HwcnBasicsFacade") as
+				idlc.WorkingContext.DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.Basics.HwcnBasicsFacade") as
 					IHwcnBasicsFacade;
 			if (hwcnBasicsFacade == null)
 			{
@@ -167,7 +167,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
 			}
 
 			var hwcnBasicsFacade =
-				idlc.WorkingContext.DlcManager.Load("Siemens.Simatic.HwConfiguration.Basics.Basics.HwcnBasicsFacade") as
+				idlc.WorkingContext.DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.Basics.HwcnBasicsFacade") as
 					IHwcnBasicsFacade;
 			if (hwcnBasicsFacade == null)
 			{

@@ -22,6 +22,12 @@ namespace Siemens.Automation.ObjectFrame.Meta
             return (int)relationId.m_Id;
         }
 
+        /// <summary>The relation of the number a caller keeps (as the hardware configuration's link access takes it).</summary>
+        public static explicit operator RelationId(int relationId)
+        {
+            return new RelationId((uint)relationId);
+        }
+
         public static bool operator ==(RelationId left, RelationId right)
         {
             return left.Equals(right);

@@ -152,7 +152,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Cir
       private bool InitializeWorkingContext(ICoreObject controllerTarget)
       {
          // Get working context by Controller CoreObject
-         IHwcnBasicsFacade hwcnBasicsFacade = ((IDlc)controllerTarget.Context).WorkingContext.DlcManager.Load("Siemens.Simatic.HwConfiguration.Basics.Basics.HwcnBasicsFacade") as IHwcnBasicsFacade;
+         IHwcnBasicsFacade hwcnBasicsFacade = ((IDlc)controllerTarget.Context).WorkingContext.DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.Basics.HwcnBasicsFacade") as IHwcnBasicsFacade;
          m_workingContext = hwcnBasicsFacade != null ? hwcnBasicsFacade.WorkingContext : null;
          bool initializeSuccess = m_workingContext != null;
          return initializeSuccess;

@@ -1500,7 +1500,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                         {
                             // The facade is loaded from the partner port's own context, so the
                             // config object comes from the model that holds that port.
-                            var facade = (((IDlc)ports[0].Context).WorkingContext.DlcManager.Load("Siemens.Simatic.HwConfiguration.Basics.Basics.HwcnBasicsFacade") as IHwcnBasicsFacade);
+                            var facade = (((IDlc)ports[0].Context).WorkingContext.DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.Basics.HwcnBasicsFacade") as IHwcnBasicsFacade);
                             if (facade != null)
                             {
                                 deviceInterfaceSubmodule = facade.GetConfigObject(ports[0]);

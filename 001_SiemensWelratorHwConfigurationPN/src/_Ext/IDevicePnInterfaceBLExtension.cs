@@ -32,7 +32,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions._Ext
             var runtimeElements = new List<ICoreObject>();
             // The facade is loaded from the element's working context; the element's Context must
             // be an IDlc.
-            var bsAccess = ((interfaceSubmodule.Context as IDlc).WorkingContext.DlcManager.Load("Siemens.Simatic.HwConfiguration.Basics.Basics.HwcnBasicsFacade")) as IHwcnBasicsFacade;
+            var bsAccess = ((interfaceSubmodule.Context as IDlc).WorkingContext.DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.Basics.HwcnBasicsFacade")) as IHwcnBasicsFacade;
             using (var objects = interfaceSubmodule.GetLinkedObjects(DeviceItemBaseData.VirtualSlave, GetLinkedObjectsFlags.UseFilter))
             {
                 foreach (ICoreObject objfrmVirtualSlave in objects)

@@ -38,7 +38,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Hook
             bool result = base.Attach(workingContext);
             if (result)
             {
-                m_HwcnBasicsFacade = (IHwcnBasicsFacade)WorkingContext.DlcManager.Load("Siemens.Simatic.HwConfiguration.Basics.Basics.HwcnBasicsFacade");
+                m_HwcnBasicsFacade = (IHwcnBasicsFacade)WorkingContext.DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.Basics.HwcnBasicsFacade");
             }
 
             return result;

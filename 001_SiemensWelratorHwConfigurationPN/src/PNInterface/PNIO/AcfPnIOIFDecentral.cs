@@ -1492,7 +1492,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
         /// </summary>
         private void GenericMethodSharedIoAssignmentChanged(IMethodData methodData)
         {
-            var eomFacade = methodData.ConfigObject.HwcnBasicsFacade.WorkingContext.DlcManager.Load("Siemens.Simatic.HwConfiguration.Basics.Basics.HwcnBasicsFacade") as IHwcnBasicsFacade;
+            var eomFacade = methodData.ConfigObject.HwcnBasicsFacade.WorkingContext.DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.Basics.HwcnBasicsFacade") as IHwcnBasicsFacade;
             var systemState = eomFacade.EngineeringSystemState;
             // The facade is unloaded right after its state is read, so only the captured flags are
             // used afterwards.

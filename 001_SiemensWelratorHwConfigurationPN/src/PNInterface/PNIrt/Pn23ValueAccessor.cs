@@ -18,7 +18,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
         /// <summary>
         /// The facade
         /// </summary>
-        private IHwcnBasicsFacade HwcnBasicsFacade => ((Siemens.Automation.Basics.IDlc)m_CoreObject.Context).WorkingContext?.DlcManager.Load("Siemens.Simatic.HwConfiguration.Basics.Basics.HwcnBasicsFacade") as IHwcnBasicsFacade;
+        private IHwcnBasicsFacade HwcnBasicsFacade => ((Siemens.Automation.Basics.IDlc)m_CoreObject.Context).WorkingContext?.DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.Basics.HwcnBasicsFacade") as IHwcnBasicsFacade;
 
 
 

@@ -76,7 +76,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions._Ext.LogicalFilters
             // The first object checked decides the cache for every later call on this instance.
             if (!m_IsIXVIVANCompactInterfaceSubmodule.HasValue)
             {
-                var bsAccess = (((objectToCheck.Context as IDlc).WorkingContext.DlcManager.Load("Siemens.Simatic.HwConfiguration.Basics.Basics.HwcnBasicsFacade")) as IHwcnBasicsFacade);
+                var bsAccess = (((objectToCheck.Context as IDlc).WorkingContext.DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.Basics.HwcnBasicsFacade")) as IHwcnBasicsFacade);
                 IHwcnCoreObjectCollection interfaceSubmodules = 
                     bsAccess.LinkNavigator.GetObjects(objectToCheck, "LinkNavigator", "GetInterfacesLocalExt");
                 // With no local interface found, the object counts as not belonging to a compact

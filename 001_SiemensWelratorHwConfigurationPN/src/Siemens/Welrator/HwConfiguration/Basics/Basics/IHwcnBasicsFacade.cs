@@ -31,6 +31,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         ILinkNavigator LinkNavigator { get; }
 
+        /// <summary>The release management of the working context (e.g. the version the project is compatible with).</summary>
+        Siemens.Automation.CommonServices.ReleaseManagement.IReleaseManagementService ReleaseManagementService { get; }
+
         /// <summary>The settings service of the engineering system (callers cast it to the interface they need).</summary>
         object SettingsServiceV11 { get; }
 

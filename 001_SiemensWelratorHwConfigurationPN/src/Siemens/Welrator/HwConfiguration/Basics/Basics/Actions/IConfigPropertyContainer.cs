@@ -1,13 +1,13 @@
+using System;
 using Siemens.Automation.Basics.DataBinding;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 {
-    /// <summary>The property adapters of an object's view, by property name.</summary>
-    public interface IConfigPropertyContainer
+    /// <summary>The property adapters an edit of configuration objects gathers, by property name; released after use.</summary>
+    public interface IConfigPropertyContainer : IPropertyContainer, IDisposable
     {
         void AddPropertyAdapter(string propertyName, IPropertyAdapter value);
 
-        /// <summary>Adds the adapter unless the property already has one; false then.</summary>
         bool TryAddPropertyAdapter(string propertyName, IPropertyAdapter value);
     }
 }

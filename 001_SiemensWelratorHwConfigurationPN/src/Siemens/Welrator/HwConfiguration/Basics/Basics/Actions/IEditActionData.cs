@@ -14,6 +14,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         /// <summary>Set by the ACF that handled the edit.</summary>
         bool Handled { get; set; }
 
+        /// <summary>Starts the edit in the given mode (e.g. <c>PropertyPage</c>) with the feedback context.</summary>
+        void Init(Siemens.Automation.CommonServices.IFeedbackContext feedbackContext, string editMode);
+
         IActionDataEditItem AddItemToEdit(IConfigBase configObject);
 
         IEnumerable<IActionDataItem> GetItems(IConfigBase configObject, ActionObjectRoles role);

@@ -1,0 +1,96 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Basics.Meta;
+using Siemens.Welrator.HwConfiguration.Model;
+
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics
+{
+    /// <summary>
+    /// The type of a configuration object: its name (e.g. <c>IDevice\MDD_Virtual_PnSubmodule_1.0</c>), the version
+    /// the name ends with, the model class of its objects and its type attributes.
+    /// </summary>
+    public sealed class ConfigObjectTypeInfo : IConfigObjectTypeInfo
+    {
+        private readonly Dictionary<string, object> m_TypeAttributes;
+
+        public ConfigObjectTypeInfo(string name, string objectType, IDictionary<string, object> typeAttributes)
+        {
+            Name = name ?? string.Empty;
+            ObjectType = objectType;
+            m_TypeAttributes = new Dictionary<string, object>(typeAttributes ?? new Dictionary<string, object>(), StringComparer.Ordinal);
+            Version = VersionOf(Name);
+        }
+
+        public string Name { get; }
+
+        /// <summary>The version the name ends with (<c>_1.0</c>); 0.0 where it names none.</summary>
+        public Version Version { get; }
+
+        public string ObjectType { get; }
+
+        public IEnumerable TypeAttributeInfos => m_TypeAttributes.Select(a => (ITypeAttributeInfo)new TypeAttributeInfo(a.Key, a.Value)).ToList();
+
+        public bool GetTypeAttributeAsInt32(string name, out int value)
+        {
+            return new TypeAttributeInfo(name, m_TypeAttributes.TryGetValue(name, out object raw) ? raw : null).GetValueAsInt32(out value);
+        }
+
+        public bool GetTypeAttributeAsInt64(string name, out long value)
+        {
+            value = 0;
+            return m_TypeAttributes.TryGetValue(name, out object raw) && long.TryParse(Convert.ToString(raw, System.Globalization.CultureInfo.InvariantCulture), out value);
+        }
+
+        public override bool Equals(object obj) => obj is IConfigObjectTypeInfo other && other.Name == Name;
+
+        public override int GetHashCode() => Name.GetHashCode();
+
+        public override string ToString() => Name;
+
+        /// <summary>The type of the core object: the configuration type name it keeps.</summary>
+        internal static ConfigObjectTypeInfo Of(ICoreObject coreObject)
+        {
+            string objectType = null;
+            string name = (coreObject.GetAttributeSet(typeof(IConfigBaseData), false) as IConfigBaseData)?.ConfigObjectTypeName;
+            if (string.IsNullOrEmpty(name))
+            {
+                CoreAttributeAccess.GetAttribute(coreObject, "ConfigObjectTypeName", null, out name, objectType, false);
+            }
+            return new ConfigObjectTypeInfo(name, objectType, null);
+        }
+
+        private static Version VersionOf(string name)
+        {
+            int separator = name.LastIndexOf('_');
+            return separator >= 0 && Version.TryParse(name.Substring(separator + 1), out Version version) ? version : new Version(0, 0);
+        }
+
+        private sealed class TypeAttributeInfo : ITypeAttributeInfo
+        {
+            private readonly object m_Value;
+
+            internal TypeAttributeInfo(string name, object value)
+            {
+                Name = name;
+                m_Value = value;
+            }
+
+            public string Name { get; }
+
+            public bool GetValueAsInt32(out int value)
+            {
+                value = 0;
+                return m_Value != null && int.TryParse(Convert.ToString(m_Value, System.Globalization.CultureInfo.InvariantCulture), out value);
+            }
+
+            public bool GetValueAsString(out string value)
+            {
+                value = m_Value == null ? null : Convert.ToString(m_Value, System.Globalization.CultureInfo.InvariantCulture);
+                return value != null;
+            }
+        }
+    }
+}
