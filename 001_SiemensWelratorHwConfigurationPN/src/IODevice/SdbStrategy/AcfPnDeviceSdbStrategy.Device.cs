@@ -5,6 +5,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Acf;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies;
 
@@ -106,6 +107,64 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
                 m_PnSubslotNumberSubmodules[key] = subslotNumber;
             }
             return subslotNumber;
+        }
+
+        /// <summary>
+        /// The submodules of the module for the IOCRs of the submodules' own assignment: those assigned where the
+        /// device assigns any, else all; <paramref name="skipModule"/> where the module has submodules but none is
+        /// assigned, so the module is not entered itself either.
+        /// </summary>
+        protected IList<IConfigBase> GetSubmodulesInternalFromCacheNIOCR(IConfigBase module, IList<ICoreObject> assignedSubModules, out bool skipModule)
+        {
+            IList<IConfigBase> submodules = GetSubmodulesInternalFromCache(module);
+            IList<IConfigBase> assigned = assignedSubModules == null || assignedSubModules.Count == 0
+                ? submodules
+                : submodules.Where(s => assignedSubModules.Contains(s.CoreObject)).ToList();
+            skipModule = submodules.Count > 0 && assigned.Count == 0;
+            return assigned;
+        }
+
+        /// <summary>The device's own interface submodule carries no IO data of an IOCR unless the device has port diagnostics (PDEV).</summary>
+        protected bool InterfaceSubmoduleShouldBeSkipped(IConfigBase submodule)
+        {
+            return submodule.CoreObject.Equals(interfaceSubmodule.CoreObject) && !interfaceSubmodule.IsPDEVDevice();
+        }
+
+        /// <summary>A transfer area (virtual submodule) of the module that is not assigned to the compiled controller has no entry.</summary>
+        protected bool TransferAreaShouldBeSkipped(IConfigBase module, IConfigBase containerMember)
+        {
+            return containerMember.IsVirtual() && CompileTarget != null && !IntegratedSharedIAndIoDeviceService.IsAssignedToPlc(containerMember.CoreObject, CompileTarget);
+        }
+
+        /// <summary>
+        /// The related IO entry of a submodule in an IOCR of its own (one frame, one direction): input frames take the
+        /// data of input submodules and the status of output ones, output frames the other way round; each entry
+        /// reserves <paramref name="length"/> bytes of the frame.
+        /// </summary>
+        protected void CreateRelatedIOEntryForNIOCR(int slotNumber, int subslotNumber, int length, IOCRRelatedSubblockStruct api, IoType ioType, IPnFrameData pnFrameData)
+        {
+            var relatedIo = new RelatedIOBlockStruct();
+            relatedIo.SetSlotNumber(slotNumber);
+            relatedIo.SetSubslotNumber(subslotNumber);
+            bool outputSubmodule = ioType == IoType.Output;
+            if (pnFrameData.FrameDirection == (int)PnSlcFrameDirection.IoFrameData_FrameToController || pnFrameData.FrameDirection == (int)PnSlcFrameDirection.PnInput)
+            {
+                relatedIo.SetFrameOffset(m_OffsetnIOData);
+                m_OffsetnIOData += length;
+                if (outputSubmodule)
+                    api.SetRelatedIOCS(relatedIo);
+                else
+                    api.SetRelatedIOData(relatedIo);
+            }
+            else
+            {
+                relatedIo.SetFrameOffset(m_OffsetnIOCR);
+                m_OffsetnIOCR += length;
+                if (outputSubmodule)
+                    api.SetRelatedIOData(relatedIo);
+                else
+                    api.SetRelatedIOCS(relatedIo);
+            }
         }
 
         #region Identity of the device
