@@ -11,6 +11,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Acf
         event AcfsLoadedEventHandler AcfsLoaded;
 
         /// <summary>The ACF registered under the name, or null.</summary>
+        /// <summary>The object's ACFs.</summary>
+        System.Collections.IEnumerable Acfs { get; }
+
+        /// <summary>Loads the ACFs the object's type is given that it does not have yet.</summary>
+        void LoadAcfs();
+
         IAcf GetAcfByName(string name);
 
         /// <summary>The one ACF that implements the interface, or null.</summary>

@@ -111,6 +111,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             return true;
         }
 
+        public System.Collections.IEnumerable Acfs => m_Acfs.Select(a => a.Value).ToList();
+
+        public void LoadAcfs()
+        {
+            m_Facade.LoadAcfs(this);
+        }
+
         public IAcf GetAcfByName(string name)
         {
             return m_Acfs.FirstOrDefault(a => a.Key == name).Value;
@@ -202,6 +209,17 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         public void AddAnyAttribute<T>(string name, GetAnyAttributeCallback<T> getCallback, SetAnyAttributeCallback<T> setCallback)
         {
             m_Attributes[name] = new AttributeEntry(name, typeof(T), setCallback == null) { Getter = getCallback, Setter = setCallback };
+        }
+
+        public void AddAnyAttribute<T>(string name, string persistentName)
+        {
+            AddAnyAttribute(name, persistentName, GetCoreAttribute(persistentName ?? name, new AttributeAccessCode(), default(T)), true, true);
+        }
+
+        /// <summary>As an attribute of the ACF with its default; a persistent one is kept with the core object.</summary>
+        public void AddAnyAttribute<T>(string name, string persistentName, T defaultValue, bool isPersistent, string attributeSet)
+        {
+            AddAnyAttribute(name, persistentName, defaultValue, isPersistent, true);
         }
 
         /// <summary>The attribute is read through the callback from now on.</summary>
@@ -519,6 +537,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             {
                 m_Methods.Remove(name);
             }
+        }
+
+        public void UnregisterMethod(string name)
+        {
+            m_Methods.Remove(name);
         }
 
         public void RegisterMulticastMethod(string name, int priority, MethodCallback method)

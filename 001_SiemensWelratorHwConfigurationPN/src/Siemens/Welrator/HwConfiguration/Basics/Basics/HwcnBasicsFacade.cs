@@ -86,7 +86,14 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
                 configObject = new ConfigObject(this, coreObject);
                 m_ConfigObjects.Add(coreObject, configObject);
             }
-            foreach (string acfName in AcfNamesOf(configObject.ConfigObjectType.Name))
+            LoadAcfs(configObject);
+            return configObject;
+        }
+
+        /// <summary>Gives the object the ACFs of its type it does not have yet.</summary>
+        internal void LoadAcfs(ConfigObject configObject)
+        {
+            foreach (string acfName in AcfNamesOf(configObject.ConfigObjectType.Name).Where(n => configObject.GetAcfByName(n) == null))
             {
                 IAcf acf = CreateAcf(acfName);
                 if (acf != null)
@@ -94,7 +101,6 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
                     configObject.AddAcf(acfName, acf);
                 }
             }
-            return configObject;
         }
 
         public ILeanConfigObject GetLeanConfigObject(ICoreObject coreObject)

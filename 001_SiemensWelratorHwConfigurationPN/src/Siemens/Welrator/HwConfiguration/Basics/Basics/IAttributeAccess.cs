@@ -35,6 +35,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         /// <summary>Adds an attribute whose value comes from, and goes to, the given callbacks.</summary>
         void AddAnyAttribute<T>(string name, GetAnyAttributeCallback<T> getCallback, SetAnyAttributeCallback<T> setCallback);
 
+        /// <summary>Adds an attribute kept with the core object under the persistent name.</summary>
+        void AddAnyAttribute<T>(string name, string persistentName);
+
+        /// <summary>Adds an attribute with its default value, kept in the named attribute set (the core object's own where it is persistent).</summary>
+        void AddAnyAttribute<T>(string name, string persistentName, T defaultValue, bool isPersistent, string attributeSet);
+
         void RegisterForGetAnyAttribute<T>(string name, GetAnyAttributeCallback<T> getCallback);
 
         void RegisterForSetAnyAttribute<T>(string name, SetAnyAttributeCallback<T> setCallback, bool checkOnly);

@@ -23,6 +23,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 
         void UnregisterMethod(string name, MethodCallback method);
 
+        /// <summary>Takes back the method registered under the name, whichever it is.</summary>
+        void UnregisterMethod(string name);
+
         /// <summary>Registers one of several handlers of the named method; they are called by ascending priority.</summary>
         void RegisterMulticastMethod(string name, int priority, MethodCallback method);
 
