@@ -40,7 +40,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Notification
         }
 
         /// <summary>The value the view set: kept, then written to the hardware object.</summary>
-        public virtual void SetValue(object value)
+        protected virtual void SetValue(object value)
         {
             PropertyValue = value;
             SetValueWithoutCommand(value);
