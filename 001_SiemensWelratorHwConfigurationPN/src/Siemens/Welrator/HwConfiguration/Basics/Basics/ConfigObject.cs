@@ -171,6 +171,16 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             return GetCoreAttribute(name, accessCode, defaultValue);
         }
 
+        public T GetAnyAttribute<T>(string name)
+        {
+            return GetAnyAttribute(name, new AttributeAccessCode(), default(T));
+        }
+
+        public T GetAnyAttribute<T>(string name, AttributeAccessCode accessCode)
+        {
+            return GetAnyAttribute(name, accessCode, default(T));
+        }
+
         public AttributeAccessCode SetAnyAttribute<T>(string name, T value)
         {
             return SetAttribute(name, value, typeof(T));
@@ -214,6 +224,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         public void AddAnyAttribute<T>(string name, string persistentName)
         {
             AddAnyAttribute(name, persistentName, GetCoreAttribute(persistentName ?? name, new AttributeAccessCode(), default(T)), true, true);
+        }
+
+        public void AddAnyAttribute<T>(string name, string persistentName, T defaultValue, bool isPersistent)
+        {
+            AddAnyAttribute(name, persistentName, defaultValue, isPersistent, true);
         }
 
         /// <summary>As an attribute of the ACF with its default; a persistent one is kept with the core object.</summary>
@@ -385,6 +400,23 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         {
             return new ObjectLink(this, relation);
         }
+
+        public IConfigObjectCollection GetLinkedObjects(int relation)
+        {
+            return GetLinkedObjects(relation, null);
+        }
+
+        public IConfigObject GetLinkedObject(RelationId relation) => GetLinkedObject((int)relation);
+
+        public IConfigObjectCollection GetLinkedObjects(RelationId relation) => GetLinkedObjects((int)relation, null);
+
+        public IConfigObjectCollection GetLinkedObjects(RelationId relation, IConfigObjectTypeInfo objectType) => GetLinkedObjects((int)relation, objectType);
+
+        public IConfigObjectCollection GetObjectCollection(RelationId relation) => GetObjectCollection((int)relation);
+
+        public IConfigLinkCollection GetLinkCollection(RelationId relation) => GetLinkCollection((int)relation);
+
+        public IObjectLink GetObjectLink(RelationId relation) => GetObjectLink((int)relation);
 
         /// <summary>The objects the link navigator of the working context finds from this one; none without a navigator.</summary>
         public IConfigObjectCollection GetObjects(string navigator, string method)

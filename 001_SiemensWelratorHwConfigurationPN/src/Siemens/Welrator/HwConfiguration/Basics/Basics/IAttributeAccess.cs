@@ -21,6 +21,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         /// <summary>The attribute's value, or <paramref name="defaultValue"/> when it can't be read; the outcome goes to <paramref name="accessCode"/>.</summary>
         T GetAnyAttribute<T>(string name, AttributeAccessCode accessCode, T defaultValue);
 
+        /// <summary>The attribute's value; the type's default where it can't be read.</summary>
+        T GetAnyAttribute<T>(string name);
+
+        T GetAnyAttribute<T>(string name, AttributeAccessCode accessCode);
+
         AttributeAccessCode SetAnyAttribute<T>(string name, T value);
 
         object GetGenericAttribute(string name, AttributeAccessCode accessCode);
@@ -37,6 +42,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         /// <summary>Adds an attribute kept with the core object under the persistent name.</summary>
         void AddAnyAttribute<T>(string name, string persistentName);
+
+        /// <summary>Adds a writable attribute with its default value (kept with the core object where it is persistent).</summary>
+        void AddAnyAttribute<T>(string name, string persistentName, T defaultValue, bool isPersistent);
 
         /// <summary>Adds an attribute with its default value, kept in the named attribute set (the core object's own where it is persistent).</summary>
         void AddAnyAttribute<T>(string name, string persistentName, T defaultValue, bool isPersistent, string attributeSet);

@@ -22,5 +22,22 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         /// <summary>The objects a navigator (an ACF of the object, by name) finds with the named method.</summary>
         IConfigObjectCollection GetObjects(string navigator, string method);
+
+        /// <summary>All objects linked through the relation.</summary>
+        IConfigObjectCollection GetLinkedObjects(int relation);
+
+        // The relation as the meta model names it (a model class's RelationId field).
+
+        IConfigObject GetLinkedObject(Siemens.Automation.ObjectFrame.Meta.RelationId relation);
+
+        IConfigObjectCollection GetLinkedObjects(Siemens.Automation.ObjectFrame.Meta.RelationId relation);
+
+        IConfigObjectCollection GetLinkedObjects(Siemens.Automation.ObjectFrame.Meta.RelationId relation, IConfigObjectTypeInfo objectType);
+
+        IConfigObjectCollection GetObjectCollection(Siemens.Automation.ObjectFrame.Meta.RelationId relation);
+
+        IConfigLinkCollection GetLinkCollection(Siemens.Automation.ObjectFrame.Meta.RelationId relation);
+
+        IObjectLink GetObjectLink(Siemens.Automation.ObjectFrame.Meta.RelationId relation);
     }
 }

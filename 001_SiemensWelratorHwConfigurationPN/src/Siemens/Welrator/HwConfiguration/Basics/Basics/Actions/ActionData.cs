@@ -240,6 +240,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
             return propertyAdapter != null && (ActionData as IEditActionData)?.PropertyContainer.TryAddPropertyAdapter(propertyAdapter.PropertyName, propertyAdapter) == true;
         }
 
+        public bool TryAddPropertyAdapter(Siemens.Automation.Basics.DataBinding.IPropertyAdapter propertyAdapter)
+        {
+            return TryAddPropertyAdapter(propertyAdapter, 0);
+        }
+
         public void KeepAttribute(string attribute)
         {
             m_KeptAttributes.Add(attribute);

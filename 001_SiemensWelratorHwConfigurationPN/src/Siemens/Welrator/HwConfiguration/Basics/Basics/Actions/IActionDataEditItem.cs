@@ -12,5 +12,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         void AddPropertyAdapterRequest(string adapterName, string propertyName);
 
         bool TryAddPropertyAdapter(IPropertyAdapter propertyAdapter, int priority);
+
+        /// <summary>Adds the adapter at the default priority.</summary>
+        bool TryAddPropertyAdapter(IPropertyAdapter propertyAdapter);
     }
 }

@@ -18,5 +18,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         void SetReturnCode(IConfigBase configObject, ActionReturnCode returnCode);
 
         void Log(IConfigBase configObject, string feedbackServiceId, string messageId, MessageCellParameters parameters, string attribute);
+
+        /// <summary>Logs a message about the object as a whole.</summary>
+        void Log(IConfigBase configObject, string feedbackServiceId, string messageId, MessageCellParameters parameters);
     }
 }

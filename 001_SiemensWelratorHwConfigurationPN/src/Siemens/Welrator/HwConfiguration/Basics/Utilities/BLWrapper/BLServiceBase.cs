@@ -210,6 +210,17 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
 
             public BLServiceBase BLService => m_Service;
 
+            public IBLProperty RegisterBLProperty<T>(string name, GetBLPropertyCallback<T> getCallback)
+            {
+                return RegisterBLProperty(name, getCallback, null, false, false);
+            }
+
+            public IBLProperty RegisterBLProperty<T>(string name, GetBLPropertyCallback<T> getCallback, SetBLPropertyCallback<T> setCallback,
+                bool activateFirstEvtaLinction, bool isAccessCodeStored)
+            {
+                return RegisterBLProperty(name, getCallback, setCallback, activateFirstEvtaLinction, isAccessCodeStored, m_Service.BaseBehaviorInterfaceType);
+            }
+
             public IBLProperty RegisterBLProperty<T>(string name, GetBLPropertyCallback<T> getCallback, SetBLPropertyCallback<T> setCallback,
                 bool activateFirstEvtaLinction, bool isAccessCodeStored, Type behaviorInterfaceType)
             {

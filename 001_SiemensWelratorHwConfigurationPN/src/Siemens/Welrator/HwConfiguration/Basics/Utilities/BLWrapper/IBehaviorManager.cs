@@ -11,6 +11,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
         IBLProperty RegisterBLProperty<T>(string name, GetBLPropertyCallback<T> getCallback, SetBLPropertyCallback<T> setCallback,
             bool activateFirstEvtaLinction, bool isAccessCodeStored, Type behaviorInterfaceType);
 
+        /// <summary>A read-only property of the base behavior.</summary>
+        IBLProperty RegisterBLProperty<T>(string name, GetBLPropertyCallback<T> getCallback);
+
+        /// <summary>A property of the base behavior.</summary>
+        IBLProperty RegisterBLProperty<T>(string name, GetBLPropertyCallback<T> getCallback, SetBLPropertyCallback<T> setCallback,
+            bool activateFirstEvtaLinction, bool isAccessCodeStored);
+
         IBLProperty RegisterBLProperty<T, V>(string name, ValidateBLPropertyCallback<T, V> validationCallback, GetBLPropertyCallback<T> getCallback,
             SetBLPropertyCallback<T> setCallback, bool activateFirstEvtaLinction, bool isAccessCodeStored, Type behaviorInterfaceType);
     }
