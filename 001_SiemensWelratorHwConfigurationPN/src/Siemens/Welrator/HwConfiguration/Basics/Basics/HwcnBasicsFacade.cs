@@ -6,6 +6,8 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.CommonServices.ReleaseManagement;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.Notification;
+using Siemens.Welrator.HwConfiguration.Basics.Basics.Notification;
 using Siemens.Welrator.HwConfiguration.Basics.Acf;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.LinkNavigator;
@@ -22,6 +24,16 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
     /// </summary>
     public class HwcnBasicsFacade : DlcBase, IHwcnBasicsFacade
     {
+        /// <summary>The id the facade is loaded by (its class name), as the model's loader too.</summary>
+        public const string ModelLoaderId = "Siemens.Welrator.HwConfiguration.Basics.Basics.HwcnBasicsFacade";
+
+        /// <summary>The flags of an object's operational mode, by the names the ACFs test them under.</summary>
+        public static class OperationalModeFlags
+        {
+            /// <summary>A check that only adds messages of its own: the ACFs' own checks are left out.</summary>
+            public const OperationalModes AdditionalMessages = OperationalModes.AdditionalMessages;
+        }
+
         private readonly Dictionary<ICoreObject, ConfigObject> m_ConfigObjects = new Dictionary<ICoreObject, ConfigObject>();
         private readonly Dictionary<string, List<string>> m_AcfsByType = new Dictionary<string, List<string>>(StringComparer.Ordinal);
         private readonly object m_Lock = new object();
@@ -227,6 +239,16 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         public IActionManager CreateExchangeActionManager()
         {
             return new ActionManager(this, ActionKind.Exchange);
+        }
+
+        /// <summary>
+        /// Subscribes the handler to the changes of the hardware object at the notification service of its context;
+        /// null where the context has none.
+        /// </summary>
+        public IHwcnNotification SubscribeHwcnNotification(NotificationType notificationType, ModelChangeTypes changesOfInterest, ICoreObject hardwareObject, HwcnNotificationHandler handler)
+        {
+            var service = (hardwareObject?.Context as IServiceProvider)?.GetService(typeof(INotificationService)) as INotificationService;
+            return service == null || handler == null ? null : new HwcnNotification(service, notificationType, changesOfInterest, hardwareObject, handler);
         }
 
         /// <summary>Forgets the configuration object of a deleted core object.</summary>

@@ -77,5 +77,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         IActionManager CreateDeleteActionManager();
 
         IActionManager CreateExchangeActionManager();
+
+        /// <summary>Subscribes the handler to the changes of the hardware object; null where its context reports none.</summary>
+        Notification.IHwcnNotification SubscribeHwcnNotification(Siemens.Automation.ObjectFrame.Notification.NotificationType notificationType,
+            Siemens.Automation.ObjectFrame.Notification.ModelChangeTypes changesOfInterest, ICoreObject hardwareObject, Notification.HwcnNotificationHandler handler);
     }
 }

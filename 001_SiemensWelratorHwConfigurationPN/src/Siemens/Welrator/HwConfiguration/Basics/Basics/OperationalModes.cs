@@ -14,6 +14,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         NewConfigContextBeingCreated = 1L << 8,
         NotProcessSubnetRemovedEvent = 1L << 9,
         Offline = 1L << 10,
-        Slave = 1L << 11
+        Slave = 1L << 11,
+        AdditionalMessages = 1L << 12
     }
 }
