@@ -54,6 +54,22 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         public IReleaseManagementService ReleaseManagementService => Service<IReleaseManagementService>();
 
+        /// <summary>The context of the configuration the facade works on: the one the host set, else that of the first object it handed out.</summary>
+        public ConfigCoreContext CurrentConfigCoreContext { get; set; }
+
+        /// <summary>The context the core object belongs to.</summary>
+        public ConfigCoreContext GetConfigCoreContext(ICoreObject coreObject)
+        {
+            ICoreContext context = coreObject?.Context;
+            if (context == null)
+            {
+                return null;
+            }
+            return CurrentConfigCoreContext != null && ReferenceEquals(CurrentConfigCoreContext.CoreContext, context)
+                ? CurrentConfigCoreContext
+                : new ConfigCoreContext(context, LogicalNetContext.Project);
+        }
+
         public object SettingsServiceV11 => WorkingContext?.DlcManager.Load("Siemens.Automation.CommonServices.SettingsServiceV11");
 
         public override void Detach()
@@ -97,6 +113,10 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
                 }
                 configObject = new ConfigObject(this, coreObject);
                 m_ConfigObjects.Add(coreObject, configObject);
+                if (CurrentConfigCoreContext == null && coreObject.Context != null)
+                {
+                    CurrentConfigCoreContext = new ConfigCoreContext(coreObject.Context, LogicalNetContext.Project);
+                }
             }
             LoadAcfs(configObject);
             return configObject;

@@ -23,6 +23,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         EngineeringSystemStates EngineeringSystemState { get; }
 
+        /// <summary>The context of the configuration the facade works on; null before there is one.</summary>
+        ConfigCoreContext CurrentConfigCoreContext { get; }
+
+        /// <summary>The context the core object belongs to.</summary>
+        ConfigCoreContext GetConfigCoreContext(ICoreObject coreObject);
+
         IHwcnMetaService HwcnMetaService { get; }
 
         ICacheService CacheService { get; }
