@@ -23,6 +23,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Acf
         {
         }
 
+        /// <summary>The facade of the interface's configuration.</summary>
+        protected IHwcnBasicsFacade HwcnBasicsFacade => ConfigObject?.HwcnBasicsFacade;
+
         public override void InitAcf(IAcfManager mgr)
         {
             base.InitAcf(mgr);
@@ -95,7 +98,10 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Acf
         {
         }
 
-        protected abstract void ProcessExchangeAction(IExchangeActionData exchangeActionData, IActionManager exchangeActionManager);
+        /// <summary>The exchange of the interface; the derived ACF handles its modes, the base has nothing to add.</summary>
+        protected virtual void ProcessExchangeAction(IExchangeActionData exchangeActionData, IActionManager exchangeActionManager)
+        {
+        }
 
         private void OnEditInit(object sender, ActionInitEventArgs eventArgs)
         {

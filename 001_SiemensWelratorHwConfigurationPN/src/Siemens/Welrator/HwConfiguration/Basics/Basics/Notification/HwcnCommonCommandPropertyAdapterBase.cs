@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
@@ -6,16 +8,19 @@ using Siemens.Welrator.HwConfiguration.CommonInterface;
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Notification
 {
     /// <summary>
-    /// The adapter of one property of a common-command container for one hardware object: a new value is kept,
+    /// The adapter of one property of a common-command container for one hardware object (or of none, for a
+    /// property the container shows only), with its label, tooltip, styles and checks: a new value is kept,
     /// handed to <see cref="PropertyValueChanged"/> with the one it replaced, and written to the hardware object by
     /// <see cref="PropertyAdapterBase.SetValueWithoutCommand"/> of the derived adapter when the view sets it; the
     /// container tells the adapter when its hardware object changed.
     /// </summary>
-    public abstract class HwcnCommonCommandPropertyAdapterBase : PropertyAdapterBase
+    public class HwcnCommonCommandPropertyAdapterBase : PropertyAdapterBase, IHwcnCommonCommandPropertyAdapter
     {
         private object m_Value;
 
-        protected HwcnCommonCommandPropertyAdapterBase(IHwcnCommonCommandPropertyContainer owner, string propertyName, ICoreObject hardwareObject)
+        private readonly List<IPropertyValidateValue> m_Validations = new List<IPropertyValidateValue>();
+
+        public HwcnCommonCommandPropertyAdapterBase(IHwcnCommonCommandPropertyContainer owner, string propertyName, ICoreObject hardwareObject)
             : base(owner, hardwareObject)
         {
             PropertyName = propertyName;
@@ -24,6 +29,44 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Notification
 
         /// <summary>The hardware object whose property the adapter shows.</summary>
         public ICoreObject HardwareObject { get; }
+
+        /// <summary>The text shown beside the property.</summary>
+        public MultiLanguageString Label { get; private set; }
+
+        public MultiLanguageString Tooltip { get; private set; }
+
+        /// <summary>The help topic the tooltip leads to.</summary>
+        public string HelpId { get; private set; }
+
+        public HwcnCommonCommandStyles Styles { get; private set; }
+
+        /// <summary>The checks a value the user enters must pass.</summary>
+        public IEnumerable<IPropertyValidateValue> Validations => m_Validations;
+
+        public void AddLabel(MultiLanguageString label)
+        {
+            Label = label;
+        }
+
+        public void AddTooltip(MultiLanguageString tooltip, string helpId)
+        {
+            Tooltip = tooltip;
+            HelpId = helpId;
+        }
+
+        /// <summary>Adds the styles to those the property has.</summary>
+        public void AddStyle(HwcnCommonCommandStyles styles)
+        {
+            Styles |= styles;
+        }
+
+        public void AddValidation(IPropertyValidateValue validation)
+        {
+            if (validation != null && !m_Validations.Contains(validation))
+            {
+                m_Validations.Add(validation);
+            }
+        }
 
         public override object PropertyValue
         {
