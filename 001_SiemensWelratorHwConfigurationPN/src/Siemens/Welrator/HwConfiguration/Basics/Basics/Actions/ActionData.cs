@@ -112,7 +112,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
             return GetItems(configObject, role).FirstOrDefault();
         }
 
-        public IEnumerable<IActionDataItem> GetItems(IConfigBase configObject, ActionObjectRoles role)
+        public IEnumerable<IActionDataPrioEditItem> GetItems(IConfigBase configObject, ActionObjectRoles role)
         {
             return m_Items.Where(i => SameObject(i.Target, configObject) && (role == ActionObjectRoles.None || role == ActionObjectRoles.Any || (i.Role & role) != 0)).ToList();
         }
@@ -135,7 +135,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
             return roots;
         }
 
-        public IActionDataItem AddItem(IConfigObjectTypeInfo objectType, IConfigBase parent)
+        public IActionDataCreateItem AddItem(IConfigObjectTypeInfo objectType, IConfigBase parent)
         {
             return Add(new ActionDataItem(this, ActionDataItemType.CreateItem, ActionObjectRoles.Create) { ObjectType = objectType, Parent = parent });
         }
@@ -177,7 +177,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
     /// One item of an itemized action: the object it is about (created by the action for a create item), its
     /// arguments and the values the object is to start with.
     /// </summary>
-    public class ActionDataItem : IActionDataEditItem, IActionDataExchangeItem
+    public class ActionDataItem : IActionDataEditItem, IActionDataPrioEditItem, IActionDataExchangeItem, IActionDataCreateItem
     {
         private readonly List<Tuple<string, string, object>> m_InitialData = new List<Tuple<string, string, object>>();
         private readonly List<Tuple<string, string>> m_AdapterRequests = new List<Tuple<string, string>>();
@@ -208,6 +208,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         internal IConfigObjectTypeInfo ObjectType { get; set; }
 
         internal IConfigBase Parent { get; set; }
+
+        /// <summary>The object a create item's object is made below.</summary>
+        public IConfigBase ParentObject => Parent;
 
         public IConfigBase Source { get; internal set; }
 

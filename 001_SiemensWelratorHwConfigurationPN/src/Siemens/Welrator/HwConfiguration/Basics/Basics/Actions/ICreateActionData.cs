@@ -5,6 +5,6 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
     /// <summary>The data of a create action: each item is an object of a type to be created below a parent.</summary>
     public interface ICreateActionData : IItemizedActionData
     {
-        IActionDataItem AddItem(IConfigObjectTypeInfo objectType, IConfigBase parent);
+        IActionDataCreateItem AddItem(IConfigObjectTypeInfo objectType, IConfigBase parent);
     }
 }

@@ -19,6 +19,6 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 
         IActionDataEditItem AddItemToEdit(IConfigBase configObject);
 
-        IEnumerable<IActionDataItem> GetItems(IConfigBase configObject, ActionObjectRoles role);
+        IEnumerable<IActionDataPrioEditItem> GetItems(IConfigBase configObject, ActionObjectRoles role);
     }
 }
