@@ -23,6 +23,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Acf
         {
         }
 
+        /// <summary>The facade of the interface's configuration.</summary>
+        protected IHwcnBasicsFacade HwcnBasicsFacade => ConfigObject?.HwcnBasicsFacade;
+
         public override void InitAcf(IAcfManager mgr)
         {
             base.InitAcf(mgr);
@@ -56,6 +59,30 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Acf
         {
         }
 
+        /// <summary>The ACFs the interface loads as client extensions in its operating mode; none by default.</summary>
+        protected virtual List<AcfAttribute> AcfIDeviceClientExtensions(IConfigBase pnInterface)
+        {
+            return new List<AcfAttribute>();
+        }
+
+        /// <summary>Loads the client extension ACFs of <see cref="AcfIDeviceClientExtensions"/> on the interface.</summary>
+        protected void LoadAcfClientExtensions(IConfigBase interfaceSubmodule)
+        {
+            foreach (AcfAttribute acf in AcfIDeviceClientExtensions(interfaceSubmodule))
+            {
+                AcfUtility.AddAcf(interfaceSubmodule, acf);
+            }
+        }
+
+        /// <summary>Removes the client extension ACFs of <see cref="AcfIDeviceClientExtensions"/> from the interface.</summary>
+        protected void UnLoadAcfClientExtensions(IConfigBase interfaceSubmodule)
+        {
+            foreach (AcfAttribute acf in AcfIDeviceClientExtensions(interfaceSubmodule))
+            {
+                AcfUtility.RemoveAcf(interfaceSubmodule, acf);
+            }
+        }
+
         protected abstract void ChangeOperatingMode(PnIoOperatingMode newOperatingMode, PnIoOperatingMode oldOperatingMode,
             List<PnIoOperatingMode> supportedOperatingModes, IConfigBase interfaceSubmodule, bool createdDuringUndo);
 
@@ -71,7 +98,10 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Acf
         {
         }
 
-        protected abstract void ProcessExchangeAction(IExchangeActionData exchangeActionData, IActionManager exchangeActionManager);
+        /// <summary>The exchange of the interface; the derived ACF handles its modes, the base has nothing to add.</summary>
+        protected virtual void ProcessExchangeAction(IExchangeActionData exchangeActionData, IActionManager exchangeActionManager)
+        {
+        }
 
         private void OnEditInit(object sender, ActionInitEventArgs eventArgs)
         {

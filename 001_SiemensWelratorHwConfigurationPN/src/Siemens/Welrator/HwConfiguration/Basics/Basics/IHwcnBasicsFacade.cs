@@ -23,6 +23,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         EngineeringSystemStates EngineeringSystemState { get; }
 
+        /// <summary>The context of the configuration the facade works on; null before there is one.</summary>
+        ConfigCoreContext CurrentConfigCoreContext { get; }
+
+        /// <summary>The context the core object belongs to.</summary>
+        ConfigCoreContext GetConfigCoreContext(ICoreObject coreObject);
+
         IHwcnMetaService HwcnMetaService { get; }
 
         ICacheService CacheService { get; }
@@ -30,6 +36,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         IFeedbackService FeedbackService { get; }
 
         ILinkNavigator LinkNavigator { get; }
+
+        /// <summary>The release management of the working context (e.g. the version the project is compatible with).</summary>
+        Siemens.Automation.CommonServices.ReleaseManagement.IReleaseManagementService ReleaseManagementService { get; }
 
         /// <summary>The settings service of the engineering system (callers cast it to the interface they need).</summary>
         object SettingsServiceV11 { get; }
@@ -74,5 +83,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         IActionManager CreateDeleteActionManager();
 
         IActionManager CreateExchangeActionManager();
+
+        /// <summary>Subscribes the handler to the changes of the hardware object; null where its context reports none.</summary>
+        Notification.IHwcnNotification SubscribeHwcnNotification(Siemens.Automation.ObjectFrame.Notification.NotificationType notificationType,
+            Siemens.Automation.ObjectFrame.Notification.ModelChangeTypes changesOfInterest, ICoreObject hardwareObject, Notification.HwcnNotificationHandler handler);
     }
 }
