@@ -309,6 +309,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.DiagnosticAddress 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Dialog { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Dialogs { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Domain { }
+namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.GsdExport.Profisafe { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Sdb { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies.ApduSubslotDataCreator { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies.NameOfStationAlias { }
@@ -369,6 +370,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController.PNEom { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController.PNPns { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.AccessPoint_core.Interpreter { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.FrameData { }
+namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.IELink { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.IOCRs_core.Interpreter { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.IODeviceManager.ApplicationService.ParameterClasses { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.PortData { }

@@ -6,5 +6,8 @@ namespace Siemens.Automation.UI.Controls.Grid
         public Column AssociatedColumn { get; set; }
         public Row AssociatedRow { get; set; }
         public CellDescription CellData { get; set; }
+        public CellPainter Painter { get; set; }
+        public CellEditor Editor { get; set; }
+        public GridCellStyles CellStyle { get; set; }
     }
 }

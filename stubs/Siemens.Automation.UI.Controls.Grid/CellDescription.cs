@@ -4,5 +4,6 @@ namespace Siemens.Automation.UI.Controls.Grid
     public class CellDescription
     {
         public CellContent Content { get; set; }
+        public CellRestrictions CellRestriction { get; set; }
     }
 }

@@ -3,6 +3,9 @@ namespace Siemens.Automation.UI.Controls.Grid
 {
     public enum EditModes
     {
-        SelectAll
+        SelectAll,
+        BeginEdit,
+        PropertyPage,
+        EmbeddedPropertyPage
     }
 }

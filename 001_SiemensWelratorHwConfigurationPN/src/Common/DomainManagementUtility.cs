@@ -11,7 +11,6 @@ using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.PNFunctions;
 using Siemens.Welrator.HwConfiguration.PNFunctions.AttributeMembers;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement;
-using Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Cytato;
 using Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp;
 

@@ -187,7 +187,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port">The port for which to get the ACC name</param>
         /// <returns></returns>
-        internal static string GetACCName(Simatic.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.Port.ITypedModelObjectPNPort port)
+        internal static string GetACCName(Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.Port.ITypedModelObjectPNPort port)
         {
             if (port == null)
             {
@@ -219,7 +219,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 // The stored length is divided by 6 for display, using integer division. Example:
                 // 600 shows as 100. A negative length shows dashes instead.
                 cableData = new MultiLanguageString("LineLength",
-                                                    typeof(Simatic.HwConfiguration.PNFunctions.PNFunctions), cableLength/6).ToString();
+                                                    typeof(Welrator.HwConfiguration.PNFunctions.PNFunctions), cableLength/6).ToString();
             }
 
             return cableData;
@@ -333,7 +333,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="port1"></param>
         /// <param name="port2"></param>
         /// <returns></returns>
-        internal static bool CheckMediumIdentity(Simatic.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.Port.ITypedModelObjectPNPort port1, Simatic.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.Port.ITypedModelObjectPNPort port2)
+        internal static bool CheckMediumIdentity(Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.Port.ITypedModelObjectPNPort port1, Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.Port.ITypedModelObjectPNPort port2)
         {
             bool port1IsFiberOptic = port1.IsFiberOptic;
             bool port2IsFiberOptic = port2.IsFiberOptic;
@@ -911,7 +911,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return port.AttributeAccess.GetAnyAttribute<uint>("PnLinkStateDiagnosisCapability", error) != (uint)PnIlkLinkStateDiagnosisCapability.NotSupported;
         }
 
-        internal static string GetPortNameWithoutDeviceNameAndInterfaceName(Simatic.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.Port.ITypedModelObjectPNPort port)
+        internal static string GetPortNameWithoutDeviceNameAndInterfaceName(Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.Port.ITypedModelObjectPNPort port)
         {
             if (port == null)
             {
@@ -925,7 +925,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return sb.ToString();
         }
 
-        internal static string GetPortSuffix(Simatic.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.Port.ITypedModelObjectPNPort portSubmodule)
+        internal static string GetPortSuffix(Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.Port.ITypedModelObjectPNPort portSubmodule)
         {
             string suffix = portSubmodule.PnNameExtension;
             return @"[" + suffix + @"]";

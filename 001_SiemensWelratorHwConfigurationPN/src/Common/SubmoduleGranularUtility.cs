@@ -9,7 +9,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
    using Siemens.Welrator.HwConfiguration.Basics.Basics;
    using Siemens.Welrator.HwConfiguration.Basics.Utilities;
    using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
-   using nIOCR_If=Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.If;
+   using nIOCR_If=Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
    using Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.PNInterface;
    using Siemens.Welrator.HwConfiguration.Model;
    using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice;

@@ -35,7 +35,6 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.SLCClient.PnFrameGeneration;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SDBGeneration;
 
-using Siemens.Welrator.HwConfiguration.PNFunctions.OnlineAccess.STEP7;
 using Siemens.Welrator.HwConfiguration.PNFunctions.OnlineAccess.NortaVel;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common.DiagnosticAddress;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PLCProcess;

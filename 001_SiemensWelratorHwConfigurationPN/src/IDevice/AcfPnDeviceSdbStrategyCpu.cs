@@ -6,7 +6,6 @@ using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using ICoreObject = Siemens.Automation.ObjectFrame.ICoreObject;
 
-using Siemens.Welrator.HwConfiguration.PNFunctions.Basics;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy;
 

@@ -5,10 +5,8 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 
-using Siemens.Welrator.HwConfiguration.PNFunctions.Basics;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice;
-using Siemens.Welrator.HwConfiguration.PNFunctions.Basics.Units;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.Services;
 
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;

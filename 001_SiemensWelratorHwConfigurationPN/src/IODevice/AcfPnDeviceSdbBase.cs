@@ -13,7 +13,7 @@ using Siemens.Welrator.Hwcn.BasicsTypes.Enums;
 using Siemens.Welrator.Hwcn.BasicsTypes.Grid.DynamicMetaCommand;
 using Siemens.Welrator.Hwcn.BasicsTypes.HardwareCatalog.Meta;
 using Siemens.Welrator.Hwcn.Hardware.ConstantEnums;
-using Simatic.Hwcn;
+using Siemens.Welrator.Hwcn;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.PNFunctions;
 using Siemens.Welrator.Hwcn.BasicCommunicationCommon;

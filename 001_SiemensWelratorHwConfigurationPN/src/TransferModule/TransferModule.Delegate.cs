@@ -4,7 +4,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
     using Automation.ObjectFrame.DomainServices;
     using BusinessLogic.Constants.AttributeValues;
     using Basics.Basics;
-    using Simatic.HwConfiguration.Constants;
+    using Welrator.HwConfiguration.Constants;
 
     /// <summary>
     /// Raised when the transfer module changes.

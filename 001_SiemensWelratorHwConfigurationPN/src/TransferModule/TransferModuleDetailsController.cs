@@ -13,7 +13,6 @@ using Siemens.Automation.Basics.Units;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.UI.Controls;
 using Siemens.Automation.UI.Controls.Grid;
-using Siemens.Automation.UI.Controls.PortalKit;
 using Siemens.Automation.UI.Controls.PropertyViewControl;
 using Siemens.Automation.OnlineHelp;
 using Siemens.Automation.Utilities;

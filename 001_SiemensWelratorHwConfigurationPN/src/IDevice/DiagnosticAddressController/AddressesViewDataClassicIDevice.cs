@@ -10,7 +10,6 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.Adapters;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Properties;
-using Siemens.Welrator.S7.Connector.Model;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -9,7 +9,6 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities.Adapters;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.Adapters.Interfaces;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Properties;
-using Siemens.Welrator.S7.Connector.Model;
 using System;
 using System.ComponentModel;
 using System.Globalization;

@@ -51,7 +51,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.LinkChangeHandle
         /// </summary>
         private void LinkCreated(ILinkChangedEvent linkCreated)
         {
-            if (linkCreated.Relation.Id != Simatic.HwConfiguration.Model.DeviceItemData.HeadModuleToMastersystem)
+            if (linkCreated.Relation.Id != Welrator.HwConfiguration.Model.DeviceItemData.HeadModuleToMastersystem)
             {
                 return;
             }
@@ -112,7 +112,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.LinkChangeHandle
         /// </summary>
         private void LinkDeleted(ILinkChangedEvent linkDeleted)
         {
-            if (linkDeleted.Relation.Id != Simatic.HwConfiguration.Model.DeviceItemData.HeadModuleToMastersystem)
+            if (linkDeleted.Relation.Id != Welrator.HwConfiguration.Model.DeviceItemData.HeadModuleToMastersystem)
             {
                 return;
             }

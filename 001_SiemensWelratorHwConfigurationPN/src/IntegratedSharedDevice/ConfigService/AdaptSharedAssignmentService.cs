@@ -15,7 +15,6 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.ApplicationService;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Infrastructure.Repository;
-using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.Basics;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 

@@ -13,7 +13,6 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice.PISD.Common;
 using ICoreObject = Siemens.Automation.ObjectFrame.ICoreObject;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice;
-using Siemens.Welrator.HwConfiguration.PNFunctions.Basics.SharedIDevice;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice.Asi
 {

@@ -1,4 +1,4 @@
-namespace Siemens.Welrator.HwConfiguration.Basics.Basics
+namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 {
         public enum PnInterfaceType
     {

@@ -5,7 +5,6 @@ using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.ActionHandlers.Initialize;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice.PISD.Common;
-using Siemens.Welrator.HwConfiguration.PNFunctions.Basics.SharedIDevice;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using ICoreObject = Siemens.Automation.ObjectFrame.ICoreObject;
 using Siemens.Automation.ObjectFrame;

@@ -1,4 +1,4 @@
-namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Notification
+namespace Siemens.Welrator.HwConfiguration.CommonInterface
 {
     public interface IHwcnCommonCommandPropertyAdapter
     {

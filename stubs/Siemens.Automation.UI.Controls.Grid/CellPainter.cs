@@ -1,0 +1,52 @@
+// Stands in for the host framework's Siemens.Automation.UI.Controls.Grid.CellPainter: paints one cell of a
+// grid; a derived painter sets the cell's restrictions and draws its centre.
+using System.Drawing;
+
+namespace Siemens.Automation.UI.Controls.Grid
+{
+    public class CellPainter
+    {
+        public Cell AssociatedCell { get; set; }
+        public Grid AssociatedGrid { get; set; }
+        public Editable Editable { get; set; } = Editable.Yes;
+        public Alignment TextAlignment { get; set; } = Alignment.Left;
+        public Color BackColor { get; set; } = SystemColors.Window;
+        public Color ForeColor { get; set; } = SystemColors.WindowText;
+        public bool CellTip { get; set; }
+
+        /// <summary>The graphics of the paint in progress.</summary>
+        protected Graphics Graphics { get; private set; }
+
+        /// <summary>The bounds of the paint in progress.</summary>
+        protected Rectangle Bounds { get; private set; }
+
+        public virtual Graphics OnPaint(object sender, CellPaintEventArgs e)
+        {
+            Graphics = e?.Graphics;
+            Bounds = e?.Bounds ?? Rectangle.Empty;
+            HandleCellRestrictions();
+            if (Graphics != null)
+                DrawCenterArea();
+            return Graphics;
+        }
+
+        /// <summary>Gives the cell's tip text when the painted text did not fit.</summary>
+        public virtual bool CellTipText(ref string cellText) => CellTip;
+
+        protected virtual void HandleCellRestrictions()
+        {
+        }
+
+        protected void HandleBackColor()
+        {
+            if (AssociatedCell?.CellData?.CellRestriction == CellRestrictions.NotEditable || Editable == Editable.ReadOnly)
+                BackColor = SystemColors.Control;
+        }
+
+        protected virtual void DrawCenterArea()
+        {
+            using (var brush = new SolidBrush(BackColor))
+                Graphics.FillRectangle(brush, Bounds);
+        }
+    }
+}

@@ -1,0 +1,16 @@
+// Stands in for the host framework's Siemens.Automation.UI.Controls.Grid.CheckBoxCellPainter: paints a
+// cell's boolean value as a check box.
+using System.Windows.Forms;
+
+namespace Siemens.Automation.UI.Controls.Grid
+{
+    public class CheckBoxCellPainter : CellPainter
+    {
+        protected override void DrawCenterArea()
+        {
+            base.DrawCenterArea();
+            bool isChecked = AssociatedCell?.CellData?.Content?.ReadValue() is bool value && value;
+            ControlPaint.DrawCheckBox(Graphics, Bounds.X, Bounds.Y, System.Math.Min(Bounds.Width, 13), System.Math.Min(Bounds.Height, 13), isChecked ? ButtonState.Checked : ButtonState.Normal);
+        }
+    }
+}

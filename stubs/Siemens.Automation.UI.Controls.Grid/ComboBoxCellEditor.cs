@@ -1,0 +1,22 @@
+// Stands in for the host framework's Siemens.Automation.UI.Controls.Grid.ComboBoxCellEditor: edits a cell's
+// value by choosing from a drop-down.
+using System.Windows.Forms;
+
+namespace Siemens.Automation.UI.Controls.Grid
+{
+    public class ComboBoxCellEditor : CellEditor
+    {
+        private System.Windows.Forms.ComboBox m_ComboBox;
+
+        protected override Control CreateEditorControl()
+        {
+            if (m_ComboBox == null || m_ComboBox.IsDisposed)
+                m_ComboBox = new System.Windows.Forms.ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
+            return m_ComboBox;
+        }
+
+        protected override Control GetEditorControl() => m_ComboBox;
+
+        protected override object GetEditedValue() => m_ComboBox?.SelectedItem;
+    }
+}

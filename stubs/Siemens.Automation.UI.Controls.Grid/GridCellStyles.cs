@@ -1,0 +1,10 @@
+// Stands in for the host framework's Siemens.Automation.UI.Controls.Grid.GridCellStyles: the look of a cell.
+namespace Siemens.Automation.UI.Controls.Grid
+{
+    [System.Flags]
+    public enum GridCellStyles
+    {
+        None = 0,
+        Combo = 1
+    }
+}

@@ -1,0 +1,10 @@
+// Stands in for the host framework's Siemens.Automation.UI.Controls.Grid.IAreaData: the rows and columns
+// of a view data that an operation (e.g. an inserted row) touched.
+namespace Siemens.Automation.UI.Controls.Grid
+{
+    public interface IAreaData
+    {
+        object[] RowIdents { get; }
+        string[] ColumnIdents { get; }
+    }
+}

@@ -1,0 +1,21 @@
+// Stands in for the host framework's Siemens.Automation.UI.Controls.Grid.InitializationEventArgs: the grid's
+// handlers an editor control is hooked to while it edits a cell.
+using System;
+using System.Windows.Forms;
+
+namespace Siemens.Automation.UI.Controls.Grid
+{
+    public class InitializationEventArgs : EventArgs
+    {
+        public InitializationEventArgs(KeyEventHandler keyHandler, MouseEventHandler mouseHandler, EventHandler gotFocusHandler)
+        {
+            KeyHandler = keyHandler;
+            MouseHandler = mouseHandler;
+            GotFocusHandler = gotFocusHandler;
+        }
+
+        public KeyEventHandler KeyHandler { get; }
+        public MouseEventHandler MouseHandler { get; }
+        public EventHandler GotFocusHandler { get; }
+    }
+}

@@ -1,0 +1,12 @@
+// Stands in for the host framework's Siemens.Automation.UI.Controls.Grid.SelectionMode.
+namespace Siemens.Automation.UI.Controls.Grid
+{
+    public enum SelectionMode
+    {
+        None,
+        Single,
+        SingleCell,
+        Cell,
+        MultipleCells
+    }
+}

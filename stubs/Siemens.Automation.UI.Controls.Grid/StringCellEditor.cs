@@ -1,0 +1,21 @@
+// Stands in for the host framework's Siemens.Automation.UI.Controls.Grid.StringCellEditor: edits a cell's
+// value in a text box.
+using System.Windows.Forms;
+
+namespace Siemens.Automation.UI.Controls.Grid
+{
+    public class StringCellEditor : CellEditor
+    {
+        private Control m_TextBox;
+
+        protected override Control CreateEditorControl()
+        {
+            if (m_TextBox == null || m_TextBox.IsDisposed)
+                m_TextBox = new Siemens.Automation.UI.Controls.TextBox();
+            m_TextBox.Text = AssociatedCell?.CellData?.Content?.ReadValue()?.ToString() ?? string.Empty;
+            return m_TextBox;
+        }
+
+        protected override Control GetEditorControl() => m_TextBox;
+    }
+}

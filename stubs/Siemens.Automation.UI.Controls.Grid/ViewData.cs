@@ -1,0 +1,104 @@
+// Stands in for the host framework's Siemens.Automation.UI.Controls.Grid.ViewData: the rows (by their
+// identifier, in order, each with its list of cell objects) and columns a grid shows.
+using System;
+using System.Collections;
+
+namespace Siemens.Automation.UI.Controls.Grid
+{
+    public class ViewData : IViewData, IDisposable
+    {
+        private readonly ArrayList m_RowIdentOrder = new ArrayList();
+        private readonly ArrayList m_ColumnIdentOrder = new ArrayList();
+
+        /// <summary>Row identifier to the list of the row's cell objects.</summary>
+        public Hashtable RowCellAssoc { get; } = new Hashtable();
+
+        /// <summary>Column identifier to the member the column shows.</summary>
+        public Hashtable ColumnCellAssoc { get; } = new Hashtable();
+
+        public IList RowIdentOrder => m_RowIdentOrder;
+
+        public virtual bool ContainsHierarchyData => false;
+
+        public int GetRowCount() => m_RowIdentOrder.Count;
+
+        public virtual void AddColumn(string columnIdent, string memberName, ItemHashtable comboHash, int index)
+        {
+            ColumnCellAssoc[columnIdent] = memberName;
+            if (index < 0 || index > m_ColumnIdentOrder.Count)
+                m_ColumnIdentOrder.Add(columnIdent);
+            else
+                m_ColumnIdentOrder.Insert(index, columnIdent);
+        }
+
+        public virtual bool ContainsColumn(string columnIdent) => ColumnCellAssoc.ContainsKey(columnIdent);
+
+        /// <summary>Adds a row after (directionFlag) or before the starting row; at the end when there is none.</summary>
+        public virtual IAreaData InsertRow(object startingRowIdent, bool directionFlag, object newRowIdent, IList unaffectedColumns)
+        {
+            if (newRowIdent == null)
+                return null;
+            if (m_RowIdentOrder.Contains(newRowIdent))
+                throw new ArgumentException("The view data holds that row already.", nameof(newRowIdent));
+            int index = startingRowIdent == null ? -1 : m_RowIdentOrder.IndexOf(startingRowIdent);
+            if (index < 0)
+                m_RowIdentOrder.Add(newRowIdent);
+            else
+                m_RowIdentOrder.Insert(directionFlag ? index + 1 : index, newRowIdent);
+            RowCellAssoc[newRowIdent] = new ArrayList();
+            return new AreaData(new[] { newRowIdent }, (string[])m_ColumnIdentOrder.ToArray(typeof(string)));
+        }
+
+        public virtual void DeleteRows(object[] rowIdents)
+        {
+            if (rowIdents == null)
+                return;
+            foreach (object rowIdent in rowIdents)
+            {
+                m_RowIdentOrder.Remove(rowIdent);
+                RowCellAssoc.Remove(rowIdent);
+            }
+        }
+
+        public int IndexFromRow(object rowIdent) => m_RowIdentOrder.IndexOf(rowIdent);
+
+        public object RowFromIndex(int index) => index >= 0 && index < m_RowIdentOrder.Count ? m_RowIdentOrder[index] : null;
+
+        public virtual ObjectAttribute ObjectAttributeFactory(object referredObject, string member) => new ObjectAttribute(referredObject, member);
+
+        public virtual int GetHierarchyLevel(object rowIdent) => 0;
+
+        public virtual object GetParent(object rowIdent) => null;
+
+        public virtual bool HasChildRow(object rowIdent) => false;
+
+        public virtual int ExpandRow(object rowIdent) => 0;
+
+        public virtual int CollapseRow(object rowIdent) => 0;
+
+        public virtual bool IsRowCollapsed(object rowIdent) => false;
+
+        public virtual void ExpandAllRows()
+        {
+        }
+
+        public virtual void CollapseAllRows()
+        {
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                m_RowIdentOrder.Clear();
+                RowCellAssoc.Clear();
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// Stands in for the host framework's Siemens.Automation.UI.Controls.MessageBoxIcon.
+namespace Siemens.Automation.UI.Controls
+{
+    public enum MessageBoxIcon
+    {
+        None,
+        Information,
+        Warning,
+        Error,
+        Question
+    }
+}
