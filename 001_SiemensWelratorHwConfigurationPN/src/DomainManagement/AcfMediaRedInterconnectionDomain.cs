@@ -18,7 +18,6 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp;
 using Siemens.Welrator.HwConfiguration.PNFunctions.SubModules;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.Location;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Compatibility;
-using AttributeDefinitions = Siemens.Welrator.HwConfiguration.PNFunctions.Compatibility.AttributeDefinitions;
 using Siemens.Automation.Features;
 using Siemens.Welrator.HwConfiguration.Basics.Acf;
 using Siemens.Automation.Opns.ObjectModel;

@@ -22,7 +22,7 @@ using static Siemens.Welrator.HwConfiguration.PNFunctions.Constants.BLWrappers.P
 using GraphicsContainer = Siemens.Automation.UI.Controls.GraphicsContainer;
 using HWObjectData = Siemens.Automation.DomainModel.HWObjectData;
 using NumericUpDown = Siemens.Automation.UI.Controls.NumericUpDown;
-using PNFunctionsResources = PNFunctions;
+using PNFunctionsResources = Siemens.Welrator.HwConfiguration.PNFunctions.PNFunctions;
 
 #endregion
 

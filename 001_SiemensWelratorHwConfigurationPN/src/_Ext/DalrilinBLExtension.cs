@@ -5,6 +5,7 @@ using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Itf.Subtypes;
 using Siemens.Welrator.HwConfiguration.Model;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.LogicalExpression;
 using Siemens.Welrator.HwConfiguration.Core;

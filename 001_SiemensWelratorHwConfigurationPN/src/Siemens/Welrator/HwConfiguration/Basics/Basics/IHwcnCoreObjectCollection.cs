@@ -4,7 +4,7 @@ using Siemens.Automation.ObjectFrame;
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 {
     /// <summary>A list of core objects of the hardware configuration.</summary>
-    public interface IHwcnCoreObjectCollection : IList<ICoreObject>
+    public interface IHwcnCoreObjectCollection : IBaseHwcnCoreObjectCollection
     {
     }
 }

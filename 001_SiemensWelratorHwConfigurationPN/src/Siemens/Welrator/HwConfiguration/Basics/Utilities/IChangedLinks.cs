@@ -1,6 +1,9 @@
+using System.Collections.Generic;
+
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 {
-    public interface IChangedLinks
+    /// <summary>The links a change of the model added or removed, as a link handler is told of them.</summary>
+    public interface IChangedLinks : IEnumerable<IChangedLink>
     {
     }
 }

@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.HwConfiguration.CommonInterface.Commands
+{
+    using Siemens.Automation.ObjectFrame;
+
+    /// <summary>Deletes objects of the hardware configuration (e.g. an MRP domain of a subnet).</summary>
+    public interface IDeleteCommand : IBaseCommand
+    {
+        IDeleteMrpDomainCommandItem AddDeleteMrpDomainCommandItem(ICoreObject mrpDomain);
+    }
+}

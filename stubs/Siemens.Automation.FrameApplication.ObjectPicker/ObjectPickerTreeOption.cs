@@ -1,0 +1,13 @@
+// Stands in for the host framework's Siemens.Automation.FrameApplication.ObjectPicker.ObjectPickerTreeOption:
+// whether an object picker shows its tree, and whether the tree can be used.
+namespace Siemens.Automation.FrameApplication.ObjectPicker
+{
+    [System.Flags]
+    public enum ObjectPickerTreeOption
+    {
+        None = 0,
+        Visible = 1,
+        Enabled = 2,
+        AllEnabled = Visible | Enabled
+    }
+}

@@ -1,0 +1,15 @@
+// Stands in for the host framework's object frame: walks the attributes of an attribute set, giving each
+// one's name, its index in the set and its value.
+namespace Siemens.Automation.ObjectFrame
+{
+    public interface IGenericAttributeSetEnumerator
+    {
+        bool MoveNext();
+
+        string Name { get; }
+
+        int Index { get; }
+
+        object Value { get; }
+    }
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's Siemens.Automation.UI.Abstraction.Grid.DisplayStyle.
+namespace Siemens.Automation.UI.Abstraction.Grid
+{
+    public enum DisplayStyle
+    {
+        List,
+        Grid
+    }
+}
