@@ -54,7 +54,6 @@ namespace Siemens.Automation.DomainServices.Interfaces { }
 namespace Siemens.Automation.DomainServices.Interfaces.DomainGrid { }
 namespace Siemens.Automation.DomainServices.Interfaces.Metadata { }
 namespace Siemens.Automation.DomainServices.Persistence { }
-namespace Siemens.Automation.DomainServices.PnNameOfStationConverter { }
 namespace Siemens.Automation.FrameApplication.ApplicationFramework { }
 namespace Siemens.Automation.FrameApplication.DataBinding { }
 namespace Siemens.Automation.FrameApplication.DomainGrid { }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.Openness.ObjectModel.DataExchange
 {
     public class DataExchangeAttributeAccess
     {
+        /// <summary>An attribute that can be read whatever the state of the object.</summary>
+        public static readonly DataExchangeAttributeAccess AlwaysReadable = new DataExchangeAttributeAccess();
     }
 }

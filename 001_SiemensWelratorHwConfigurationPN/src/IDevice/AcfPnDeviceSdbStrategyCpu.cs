@@ -11,7 +11,6 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy;
 
 using Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
-using ModuleInformation = Siemens.Welrator.HwConfiguration.Basics.Utilities.ModuleInformation;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice{
 /// <summary>

@@ -18,7 +18,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 {
 
 [Acf("AcfPnDeviceSdbStrategyPnPnCoupler", 10, 5, 0, 0)]
-internal class AcfPnDeviceSdbStrategyPnPnCoupler : Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy.AcfPnDeviceSdbStrategyCP
+internal class AcfPnDeviceSdbStrategyPnPnCoupler : Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.AcfPnDeviceSdbStrategyCP
 {
 /// <summary>
     /// True if it is the first module.

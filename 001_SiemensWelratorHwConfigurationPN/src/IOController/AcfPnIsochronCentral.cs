@@ -28,8 +28,6 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.Common.Addresses;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Openness;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron;
 using Siemens.Welrator.HwConfiguration.Application.Services.Printing.PropertyPrinting;
-using PropertyPrintingUtilities = Siemens.Welrator.HwConfiguration.Basics.Utilities.Printing.PropertyPrinting.PropertyPrintingUtilities;
-using PrintingUtilities = Siemens.Welrator.HwConfiguration.Basics.Utilities.Printing.PrintingUtilities;
 using Siemens.Automation.Basics.Services;
 
 using Siemens.Automation.ObjectFrame;

@@ -11,7 +11,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Helper
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
-using static Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Helpers.PropertyAdapters.SharedDevicePropertyAdapterHelper;
+using static Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Helpers.SharedDevicePropertyAdapterHelper;
 using Siemens.Automation.ObjectFrame;
 using DeviceItemFeatures = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.DeviceItemFeatures;
 

@@ -6,7 +6,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.BLServices
 	using System.Linq;
 
 	using Siemens.Automation.DomainModel;
-	using Siemens.Automation.DomainServices.PnNameOfStationConverter;
 	using Siemens.Automation.ObjectFrame;
 	using Siemens.Welrator.HwConfiguration.Basics.Basics;
 	using Siemens.Welrator.HwConfiguration.Basics.Utilities;

@@ -30,11 +30,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Details
     using Siemens.Welrator.HwConfiguration.PNFunctions.View;
     using Siemens.Welrator.HwConfiguration.Services;
     using Siemens.Welrator.HwConfiguration.UI.API;
-    using PropertyAdapter = Siemens.Welrator.HwConfiguration.BusinessLogic.DataBinding.PropertyAdapter;
-    using BlDefaultAttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.DefaultAttributeValues;
-    using Utilities = Siemens.Welrator.HwConfiguration.BusinessLogic.UploadProxy.Utilities;
     using Siemens.Automation.UI.WorkingContext.Contracts;
-    using Siemens.Welrator.HwConfiguration.BusinessLogic.DataBinding;
     using Siemens.Shared.Contracts.Utilities;
     using Siemens.Welrator.HwConfiguration.Basics.Basics;
     using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
@@ -47,8 +43,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Details
     using Siemens.Welrator.HwConfiguration.BusinessLogic.Interpretation.Service;
     using Siemens.Welrator.HwConfiguration.PNFunctions.Common.Strategy;
     using Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.PlugAndPlay.Details;
-    using SimaticAddress = Siemens.Welrator.HwConfiguration.BusinessLogic.UploadProxy.Address;
-    using CommonAddressRules = Siemens.Welrator.HwConfiguration.BusinessLogic.DomainModel.AddressRules.CommonAddressRules;
     using Siemens.Welrator.HwConfiguration.Common.Configuration;
     using Siemens.Welrator.HwConfiguration.Basics.Services;
     using Siemens.Welrator.HwConfiguration.BusinessLogic.DomainModel.Accessors;

@@ -9,7 +9,6 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.PNFunctions.EngineeringObjects.Device.IODevice;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice;
 using Siemens.Welrator.HwConfiguration.PNFunctions.LegacyAccess;
-using Res = Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Resources.Resources;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.PnSecurityClass

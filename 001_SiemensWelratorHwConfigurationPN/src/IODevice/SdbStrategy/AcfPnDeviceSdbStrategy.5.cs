@@ -11,14 +11,12 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.ASOM_SDB;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static Siemens.Welrator.HwConfiguration.PNFunctions.Common.DiagAddressData;
-using static Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies.SubslotDataCreator;
-using static Siemens.Welrator.HwConfiguration.PNFunctions.Errors;
+using Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies.SubslotDataCreator;
 using static Siemens.Welrator.HwConfiguration.PNFunctions.Common.PnNavigationUtility;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 {
-    internal partial class AcfPnDeviceSdbStrategy : AcfBase, IPnDeviceUploadStrategyScopeExtension, IPnDeviceSdbStrategy, IPnDeviceSdbStrategyBase, IPnDeviceSdbUploadStrategy, IPnDeviceUploadStrategyExtension, SubslotDataCreator.ISubslotDataCreatorHelper
+    internal partial class AcfPnDeviceSdbStrategy : AcfBase, IPnDeviceUploadStrategyScopeExtension, IPnDeviceSdbStrategy, IPnDeviceSdbStrategyBase, IPnDeviceSdbUploadStrategy, IPnDeviceUploadStrategyExtension, Common.SdbStrategies.SubslotDataCreator.ISubslotDataCreatorHelper
     {
         // allows to get access to the port that corresponds to the given stationNumber and subslotNumber
         private static IConfigBase GetPort(int stationNumber, int subslotNumber, int slotNumber, IConfigObject pnInterface)

@@ -21,7 +21,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 {
     internal partial class AcfPnDeviceSdbStrategy : AcfBase, IPnDeviceUploadStrategyScopeExtension, IPnDeviceSdbStrategy,
         IPnDeviceSdbStrategyBase, IPnDeviceSdbUploadStrategy, IPnDeviceUploadStrategyExtension,
-        SubslotDataCreator.ISubslotDataCreatorHelper
+        Common.SdbStrategies.SubslotDataCreator.ISubslotDataCreatorHelper
     {
         protected virtual void CreateRelatedIOEntriesNoApi(IPnFrameData inputPnFrameData, IPnFrameData outputPnFrameData, out byte[] inputRelatedObjects,
             out byte[] outputRelatedObjects, bool isAPDU)

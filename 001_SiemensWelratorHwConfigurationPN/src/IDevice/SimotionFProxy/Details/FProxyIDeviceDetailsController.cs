@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Xml;
 using Siemens.Automation.OnlineHelp;
-using HelpTopic = Siemens.Automation.OnlineHelp.HelpTopic;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SimotionFProxy.Details
 {

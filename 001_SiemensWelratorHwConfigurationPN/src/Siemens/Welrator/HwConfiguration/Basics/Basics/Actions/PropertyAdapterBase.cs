@@ -24,7 +24,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         public virtual object PropertyOwner { get; set; }
 
         /// <summary>The object whose property the adapter shows.</summary>
-        public ICoreObject CoreObject { get; }
+        public ICoreObject CoreObject { get; set; }
 
         public virtual string PropertyName { get; set; }
 

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using Siemens.Automation.Basics.DataBinding;
 
-namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions.Openness
 {
     /// <summary>
     /// A property adapter that gives another adapter a priority (the order in which the adapters of one

@@ -1,0 +1,35 @@
+using System;
+using Siemens.Automation.Basics.DataBinding;
+
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
+{
+    /// <summary>
+    /// A property adapter that holds its value itself (set by its owner), of a name and type given; a value
+    /// set through the adapter is checked by its validation service first, and each change is reported.
+    /// </summary>
+    public class SimplePropertyAdapter : PropertyAdapterBase
+    {
+        public SimplePropertyAdapter(string propertyName, Type propertyType)
+            : base(null, null)
+        {
+            PropertyName = propertyName;
+            PropertyType = propertyType;
+        }
+
+        /// <summary>Checks a value before it is taken; null takes every value.</summary>
+        public IPropertyValidateValue PropertyValidateValueService { get; set; }
+
+        public override void SetValueWithoutCommand(object value)
+        {
+            base.SetValueWithoutCommand(value);
+            OnPropertyChanged(new PropertyAdapterUpdateEventArgs(PropertyChangedReason.ValueChanged, true, false));
+        }
+
+        public override object GetService(Type serviceType)
+        {
+            if (serviceType == typeof(IPropertyValidateValue) && PropertyValidateValueService != null)
+                return PropertyValidateValueService;
+            return base.GetService(serviceType);
+        }
+    }
+}

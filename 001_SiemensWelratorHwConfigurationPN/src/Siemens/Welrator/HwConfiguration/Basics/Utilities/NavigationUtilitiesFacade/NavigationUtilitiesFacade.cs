@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using System.Linq;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
+
+namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.NavigationUtilitiesFacade
+{
+    /// <summary>The navigation of the hardware model through <see cref="NavigationUtilities"/>.</summary>
+    public class NavigationUtilitiesFacade : INavigationUtilitiesFacade
+    {
+        public ICoreObjectCollection GetInterfaceSubmodules(ICoreObject deviceItem)
+        {
+            return NavigationUtilities.GetInterfaceSubmodules(deviceItem);
+        }
+
+        public ICoreObjectCollection GetInterfacesOfSubnet(ICoreObject subnet)
+        {
+            return new CoreObjects(NavigationUtilities.GetInterfacesOfSubnet(subnet.GetConfigObject()).Select(i => i.CoreObject));
+        }
+
+        public ICoreObject GetControllerOfDevice(ICoreObject deviceInterfaceSubmodule, IHwcnBasicsFacade facade)
+        {
+            return NavigationUtilities.GetControllerOfDevice(deviceInterfaceSubmodule);
+        }
+
+        public ICoreObject GetCoreObjectById(ICoreObject contextObject, ObjectId id)
+        {
+            return contextObject?.Context?.LookupInstance(id);
+        }
+
+        private sealed class CoreObjects : List<ICoreObject>, ICoreObjectCollection
+        {
+            public CoreObjects(IEnumerable<ICoreObject> objects) : base(objects)
+            {
+            }
+
+            public void Dispose()
+            {
+            }
+        }
+    }
+}

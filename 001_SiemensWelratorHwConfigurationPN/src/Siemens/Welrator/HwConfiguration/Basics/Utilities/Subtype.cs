@@ -1,0 +1,86 @@
+using System;
+using System.Linq;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
+
+namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
+{
+    /// <summary>
+    /// The subtype of an object of the hardware configuration: its "Subtype" attribute, a dotted path from the
+    /// general to the special (e.g. "BusSystem.IOSystem", "Link.IePb.Interface.PB", "System.ASi.Slave.Digital").
+    /// Each property tells whether the path starts with (or holds) the parts it names.
+    /// </summary>
+    public sealed class Subtype
+    {
+        private const string s_AttributeName = "Subtype";
+        private readonly string[] m_Parts;
+
+        private Subtype(string subtype)
+        {
+            SubType = subtype ?? string.Empty;
+            m_Parts = SubType.Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries);
+        }
+
+        /// <summary>The whole subtype path.</summary>
+        public string SubType { get; }
+
+        public static Subtype Get(string subtype) => subtype == null ? null : new Subtype(subtype);
+
+        public static Subtype Get(IConfigBase configObject) =>
+            configObject == null ? null : new Subtype(((IConfigObject)configObject).AttributeAccess.GetAnyAttribute(s_AttributeName, new AttributeAccessCode(), string.Empty));
+
+        public static Subtype Get(ICoreObject coreObject) => Get(coreObject?.GetConfigObject());
+
+        /// <summary>The part at the index (0: the first), or an empty text.</summary>
+        public string GetPart(int index) => index >= 0 && index < m_Parts.Length ? m_Parts[index] : string.Empty;
+
+        public bool System => StartsWith("System");
+        public bool System300 => StartsWith("System", "300");
+        public bool SystemASiSlaveDigital => StartsWith("System", "ASi", "Slave", "Digital");
+        public bool SystemASiSlaveAnalog => StartsWith("System", "ASi", "Slave", "Analog");
+        public bool SystemASiSlaveTransparent => StartsWith("System", "ASi", "Slave", "Transparent");
+        public bool SystemASiIeAsiMaster => StartsWith("System", "ASi", "IeAsiMaster");
+        public bool SystemASiInterfaceMaster => StartsWith("System", "ASi", "InterfaceMaster");
+        public bool BusSystem => StartsWith("BusSystem");
+        public bool IOSystem => Has("IOSystem");
+        public bool IODevice => Has("IODevice");
+        public bool IM => Has("IM");
+        public bool PnPnCoupler => Has("PnPnCoupler");
+        public bool GSD => StartsWith("GSD");
+        public bool GSDML => StartsWith("GSDML");
+        public bool IWLAN => Has("IWLAN");
+        public bool IePbLink => StartsWith("Link", "IePb");
+        public bool DpPaLink => StartsWith("Link", "DpPa");
+        public bool HSync => Has("HSync");
+        public bool CpuHSync => Has("Cpu") && Has("HSync");
+        public bool CP => StartsWith("CP");
+        public bool Profinet => Has("Profinet");
+        public bool UploadProxy => Has("UploadProxy");
+        public bool Internal => Has("Internal");
+
+        public static bool IsSystemHMI(IConfigBase configObject) => Get(configObject)?.StartsWith("System", "HMI") == true;
+        public static bool IsSystemPC(IConfigBase configObject) => Get(configObject)?.StartsWith("System", "PC") == true;
+        public static bool IsSystem300(IConfigBase configObject) => Get(configObject)?.System300 == true;
+        public static bool IsSystem1500(IConfigBase configObject) => Get(configObject)?.StartsWith("System", "1500") == true;
+        public static bool IsPnPnCoupler(IConfigBase configObject) => Get(configObject)?.PnPnCoupler == true;
+        public static bool IsUploadProxy(IConfigBase configObject) => Get(configObject)?.UploadProxy == true;
+        public static bool IsLink(IConfigBase configObject) => Get(configObject)?.StartsWith("Link") == true;
+        public static bool IsInternal(IConfigBase configObject) => Get(configObject)?.Internal == true;
+
+        public static bool IsSystemHMI(ICoreObject coreObject) => IsSystemHMI(coreObject?.GetConfigObject());
+        public static bool IsSystemPC(ICoreObject coreObject) => IsSystemPC(coreObject?.GetConfigObject());
+        public static bool IsSystem300(ICoreObject coreObject) => IsSystem300(coreObject?.GetConfigObject());
+        public static bool IsSystem1500(ICoreObject coreObject) => IsSystem1500(coreObject?.GetConfigObject());
+        public static bool IsPnPnCoupler(ICoreObject coreObject) => IsPnPnCoupler(coreObject?.GetConfigObject());
+        public static bool IsUploadProxy(ICoreObject coreObject) => IsUploadProxy(coreObject?.GetConfigObject());
+        public static bool IsLink(ICoreObject coreObject) => IsLink(coreObject?.GetConfigObject());
+        public static bool IsInternal(ICoreObject coreObject) => IsInternal(coreObject?.GetConfigObject());
+
+        public override string ToString() => SubType;
+
+        private bool StartsWith(params string[] parts) =>
+            parts.Length <= m_Parts.Length && parts.Select((p, i) => string.Equals(p, m_Parts[i], StringComparison.OrdinalIgnoreCase)).All(x => x);
+
+        private bool Has(string part) => m_Parts.Any(p => string.Equals(p, part, StringComparison.OrdinalIgnoreCase));
+    }
+}

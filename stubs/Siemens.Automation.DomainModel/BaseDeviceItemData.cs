@@ -1,0 +1,15 @@
+// Stands in for the host framework's Siemens.Automation.DomainModel.BaseDeviceItemData: the type name and the
+// relations of the base of device items (its container, as DeviceItemData's, and its logical container).
+using Siemens.Automation.ObjectFrame.Meta;
+using Siemens.Automation.ObjectFrame.Private;
+
+namespace Siemens.Automation.DomainModel
+{
+    public static class BaseDeviceItemData
+    {
+        public const string FullName = "Siemens.Automation.DomainModel.BaseDeviceItemData";
+
+        public static readonly RelationId Container = DeviceItemData.Container;
+        public static readonly RelationId LogicalContainer = GeneratedCodeHelper.CreateRelationId(221249);
+    }
+}

@@ -1,0 +1,10 @@
+// Stands in for the host framework's Siemens.Automation.Openness.ObjectModel.PublicationLevel: to whom the
+// automation interface shows an attribute.
+namespace Siemens.Automation.Openness.ObjectModel
+{
+    public enum PublicationLevel
+    {
+        Private,
+        Public
+    }
+}
