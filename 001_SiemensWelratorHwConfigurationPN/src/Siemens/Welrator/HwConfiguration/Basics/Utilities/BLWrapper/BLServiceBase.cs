@@ -208,8 +208,6 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
                 m_Service = service;
             }
 
-            public BLServiceBase BLService => m_Service;
-
             public IBLProperty RegisterBLProperty<T>(string name, GetBLPropertyCallback<T> getCallback, SetBLPropertyCallback<T> setCallback,
                 bool activateFirstEvtaLinction, bool isAccessCodeStored, Type behaviorInterfaceType)
             {

@@ -5,9 +5,6 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
     /// <summary>Registers the BL properties of a BL service: how each is read, written and checked.</summary>
     public interface IBehaviorManager
     {
-        /// <summary>The BL service whose properties are registered.</summary>
-        BLServiceBase BLService { get; }
-
         IBLProperty RegisterBLProperty<T>(string name, GetBLPropertyCallback<T> getCallback, SetBLPropertyCallback<T> setCallback,
             bool activateFirstEvtaLinction, bool isAccessCodeStored, Type behaviorInterfaceType);
 
