@@ -18,7 +18,8 @@ namespace Siemens.Automation.UI.Controls.Grid
 
         public IList RowIdentOrder => m_RowIdentOrder;
 
-        public virtual bool ContainsHierarchyData => false;
+        /// <summary>Whether rows have child rows (a tree); set by the view data that shows one.</summary>
+        public virtual bool ContainsHierarchyData { get; protected set; }
 
         public int GetRowCount() => m_RowIdentOrder.Count;
 

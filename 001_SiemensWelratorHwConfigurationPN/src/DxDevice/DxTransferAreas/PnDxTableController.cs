@@ -63,7 +63,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
                 IWorkingContext workingContext = GeneralUtilities.GetWorkingContext(m_ConfigObject);
 
                 m_AddressMappingFactory =
-                    workingContext.DlcManager.Load("Siemens.Simatic.HwConfiguration.PNFunctions.DxDevice.DxAddressMapping.PnDxAddressMappingFactory") as PnDxAddressMappingFactory;
+                    workingContext.DlcManager.Load("Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxAddressMapping.PnDxAddressMappingFactory") as PnDxAddressMappingFactory;
                 return m_AddressMappingFactory;
             }
         }

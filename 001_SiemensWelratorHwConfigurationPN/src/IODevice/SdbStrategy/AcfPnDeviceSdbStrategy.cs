@@ -10,7 +10,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using StrategyTypeTe = System.Collections.Generic.IDictionary<
         Siemens.Automation.ObjectFrame.ObjectId,
-        System.Collections.Generic.List<Siemens.Welrator.HwConfiguration.Common.SubmodulePropertiesSubslotStruct>>;
+        System.Collections.Generic.List<Siemens.Welrator.HwConfiguration.PNFunctions.Common.SubmodulePropertiesSubslotStruct>>;
 using System.Collections.Generic;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Automation.UI.Controls.Grid.Converter;

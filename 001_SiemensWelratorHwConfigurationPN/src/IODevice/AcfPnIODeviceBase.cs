@@ -1,0 +1,35 @@
+namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
+{
+    using Siemens.Welrator.HwConfiguration.Basics.Acf;
+    using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
+    using Siemens.Welrator.HwConfiguration.Basics.Meta;
+
+    /// <summary>
+    /// The base of the ACFs of an IO device: it answers the device's "RefreshSLCInputData" method, by which the
+    /// frame generation asks the device to bring its frames (the SLC's input data) up to date.
+    /// </summary>
+    public abstract class AcfPnIODeviceBase : AcfBase
+    {
+        private const string s_RefreshSlcInputDataMethod = "RefreshSLCInputData";
+
+        protected AcfPnIODeviceBase(IAcfInfo acfInfo)
+            : base(acfInfo)
+        {
+        }
+
+        public override void InitAcf(IAcfManager mgr)
+        {
+            base.InitAcf(mgr);
+            mgr?.BaseActions?.RegisterMethod(s_RefreshSlcInputDataMethod, GenericMethodRefreshSLCInputData);
+        }
+
+        public override void PrepareRemove(IAcfManager mgr)
+        {
+            mgr?.BaseActions?.UnregisterMethod(s_RefreshSlcInputDataMethod, GenericMethodRefreshSLCInputData);
+            base.PrepareRemove(mgr);
+        }
+
+        /// <summary>Brings the frames of the device (the IO controller in the arguments, if any) up to date.</summary>
+        protected abstract void GenericMethodRefreshSLCInputData(IMethodData methodData);
+    }
+}

@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
+using Siemens.Welrator.HwConfiguration.Model;
+
+namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
+{
+    /// <summary>
+    /// The controller of a port's interconnection page: the partner port it is linked to, the control that
+    /// picks the partner, and the page's control ids, which carry the port's core id.
+    /// </summary>
+    public class PnBasicPortInterconnectionPVC : PropertyViewControllerBase, IDisposable
+    {
+        private const string s_DialogId = "PN_Port_Interconnection_Dialog";
+
+        public PnBasicPortInterconnectionPVC(IServiceProvider viewContext, IConfigBase configObject, string coreId, IList<string> treeAnchors)
+            : base(configObject, coreId, s_DialogId, treeAnchors)
+        {
+            ViewContext = viewContext;
+            CoreId = coreId ?? string.Empty;
+        }
+
+        /// <summary>Raised after a link of the port to a partner was made or removed.</summary>
+        public event EventHandler PortLinkChanged;
+
+        protected IServiceProvider ViewContext { get; }
+
+        internal string CoreId { get; }
+
+        public bool IsReadOnly { get; set; }
+
+        /// <summary>The control that picks the partner port, once the page added it.</summary>
+        protected Control PartnerPortControl { get; private set; }
+
+        /// <summary>Whether the partner selection starts from the cable data of the local port.</summary>
+        public virtual bool InitPartnerPortSelFromLocalCableGet => true;
+
+        private IConfigBase m_SelectedPartnerPort;
+
+        /// <summary>The partner port chosen on the page; until one is chosen, the port the local port is linked to (or null).</summary>
+        protected virtual IConfigBase SelectedPartnerPort
+        {
+            get => m_SelectedPartnerPort ?? ConfigObject.ConfigObject.LinkAccess.GetLinkedObject((int)DeviceItemData.PortToPorts);
+            set => m_SelectedPartnerPort = value;
+        }
+
+        /// <summary>The id of the section of the page that shows the interconnection.</summary>
+        protected virtual string PortInterconnectionSection => "sec_PortInterconnectionWithoutPDEVHeader";
+
+        /// <summary>
+        /// Gives the page's control ids the core id of the port (so several ports' pages can be open), each
+        /// once.
+        /// </summary>
+        public static void PrepareXml(XmlNode targetNode, string coreId)
+        {
+            if (targetNode == null || string.IsNullOrEmpty(coreId))
+                return;
+            foreach (XmlAttribute id in targetNode.SelectNodes(".//*[@Id]").Cast<XmlNode>().Select(n => n.Attributes["Id"]))
+            {
+                if (!id.Value.StartsWith(coreId, StringComparison.Ordinal))
+                    id.Value = coreId + id.Value;
+            }
+        }
+
+        /// <summary>Whether the property adapters of the page are made for the selected node.</summary>
+        protected virtual bool CreatePropertyAdaptersOrNot(string selectedNodeId)
+        {
+            return !string.IsNullOrEmpty(selectedNodeId) && selectedNodeId.Contains(PortInterconnectionSection);
+        }
+
+        protected virtual void AddPartnerPortControl(Control userCtrl)
+        {
+            PartnerPortControl = userCtrl;
+        }
+
+        protected virtual void InitializePartnerPortSelection()
+        {
+            if (PartnerPortControl != null)
+            {
+                PartnerPortControl.Enabled = !IsReadOnly;
+            }
+        }
+
+        /// <summary>Called after a link of the port changed (also while an undo runs).</summary>
+        protected virtual void ProcessPortLinkChangeAction(bool isActionDuringUndo)
+        {
+            PortLinkChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected override void OnDialogDestroy()
+        {
+            PartnerPortControl = null;
+            base.OnDialogDestroy();
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                PartnerPortControl = null;
+            }
+        }
+    }
+}
