@@ -3,6 +3,6 @@ namespace Siemens.Automation.Basics.DataBinding
 {
     public enum InputType
     {
-        Generic, Decimal, Plc, IECStandardInput, UILanguageInput
+        Generic, Decimal, Plc, IECStandardInput, UILanguageInput, Float, NonNegative, Unsigned
     }
 }

@@ -9,5 +9,8 @@ namespace Siemens.Automation.CommonServices
         }
 
         public CommandReturnCodes ReturnCode { get; set; }
+
+        /// <summary>What the command gave (e.g. the object it created), or null.</summary>
+        public object ReturnValue { get; set; }
     }
 }

@@ -12,5 +12,6 @@ namespace Siemens.Automation.CommonServices
         Success,
         Failure,
         Fault,
+        Done,
     }
 }

@@ -8,5 +8,7 @@ namespace Siemens.Automation.CommonServices
         string CommandID { get; }
         Siemens.Automation.Basics.NameObjectCollection Arguments { get; set; }
         System.Collections.IList CommandObjects { get; set; }
+        /// <summary>The target the command is meant for, or null.</summary>
+        ICommandTarget CommandTarget { get; set; }
     }
 }

@@ -21,10 +21,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
         private const string DomainTypeAttribute = "PnDomainType";
         private const string IsDefaultAttribute = "PnIsDefaultDomain";
 
-        // The domains of each type read so far, by name.
-        private readonly Dictionary<PnDomainType, IDictionary<string, IConfigBase>> m_DomainsByType =
-            new Dictionary<PnDomainType, IDictionary<string, IConfigBase>>();
-
         public AcfDomainManagement(IAcfInfo acfInfo)
             : base(acfInfo)
         {
@@ -33,14 +29,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
         /// <summary>The subnet whose domains are managed.</summary>
         public new IConfigObject ConfigObject => base.ConfigObject;
 
+        /// <summary>The domains of the type linked to the subnet, by name, as they are now.</summary>
         public IDictionary<string, IConfigBase> GetDomainsOfType(PnDomainType domainType)
         {
-            if (!m_DomainsByType.TryGetValue(domainType, out IDictionary<string, IConfigBase> domains))
-            {
-                domains = ReadDomainsOfType(domainType);
-                m_DomainsByType[domainType] = domains;
-            }
-            return domains;
+            return ReadDomainsOfType(domainType);
         }
 
         public IConfigBase GetDomain(string domainName, PnDomainType domainType)
@@ -71,7 +63,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
             if (domain == null)
                 throw new PNFunctionsException("AcfDomainManagement.AddDomain(): the domain " + domainName + " could not be created.");
 
-            ReloadDomainsOfType(domainType);
             if (becomesDefault)
                 AssignAsDefaultDomain(domain, domainType);
         }
@@ -107,17 +98,19 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
             return domain != null && GetDomainsOfType(domainType).Values.Contains(domain) && IsDefault(domain);
         }
 
-        /// <summary>Reads the domains of the type from the subnet again (after domains were added, renamed or deleted).</summary>
+        /// <summary>Raised when the domains of a type changed, so that lists and trees showing them are built anew.</summary>
+        public event EventHandler<DomainsChangedEventArgs> DomainsChanged;
+
+        /// <summary>Tells that the domains of the type changed (added, renamed or deleted); they are read anew on each request.</summary>
         public void ReloadDomainsOfType(PnDomainType domainType)
         {
-            m_DomainsByType[domainType] = ReadDomainsOfType(domainType);
+            DomainsChanged?.Invoke(this, new DomainsChangedEventArgs(domainType));
         }
 
-        /// <summary>Reads again the domains of every type read so far, so that what the tree shows is current.</summary>
+        /// <summary>Tells that the domains of every type may have changed.</summary>
         public void RefreshTree()
         {
-            foreach (PnDomainType domainType in m_DomainsByType.Keys.ToList())
-                ReloadDomainsOfType(domainType);
+            DomainsChanged?.Invoke(this, new DomainsChangedEventArgs(PnDomainType.None));
         }
 
         private IDictionary<string, IConfigBase> ReadDomainsOfType(PnDomainType domainType)

@@ -43,7 +43,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SLCClient
             BreakExecution = false;
 
             IConfigBase controllerInterfaceSubmodule = ControllerInterfaceSubmodule.ConfigObject;
-            List<IPnFrameData> frames = NavigationUtilities.GetPnFrameDataListOfController(controllerInterfaceSubmodule) ?? new List<IPnFrameData>();
+            List<IPnFrameData> frames = FramesOfController(controllerInterfaceSubmodule);
             string inputXml = CreateInput(controllerInterfaceSubmodule, frames);
 
             StringBuilder resultsXml;
@@ -54,7 +54,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SLCClient
 
             if ((filesToGenerate & 2) != 0 && (SyncDomain != null && NetworkDebugSettings.IsCytatoSlcDiagnosticsEnabled(SyncDomain.ConfigObject.CoreObject) || !string.IsNullOrEmpty(exportPathForANP)))
             {
-                string projectName = AttributeUtilities.GetName(controllerInterfaceSubmodule.GetOwnerOfInterface());
+                string projectName = AttributeUtilities.GetName(NavigationUtilities.GetOwnerOfInterface(controllerInterfaceSubmodule));
                 GenerateXmlFiles(projectName, cytatoAndSlcRunMode.ToString(CultureInfo.InvariantCulture), inputXml, resultsXml, "CalcRP", exportPathForANP);
             }
 
@@ -67,34 +67,34 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SLCClient
             using (var writer = new XmlTextWriter(text))
             {
                 writer.WriteStartDocument();
-                writer.WriteStartElement(SlcXmlStrings.SLCInputDataText);
+                writer.WriteStartElement(SLCXmlStrings.SLCInputDataText);
 
-                writer.WriteStartElement(SlcXmlStrings.ControllerText);
-                writer.WriteAttributeString(SlcXmlStrings.SendClockFactorText, Number(AttributeUtilities.GetTransientPnSendClockFactor(controllerInterfaceSubmodule, 0)));
-                writer.WriteAttributeString(SlcXmlStrings.IoRatioText, Number(controllerInterfaceSubmodule.AttributeAccess.GetAnyAttribute<long>("PnIoRatio", new AttributeAccessCode(), 0)));
+                writer.WriteStartElement(SLCXmlStrings.ControllerText);
+                writer.WriteAttributeString(SLCXmlStrings.SendClockFactorText, Number(AttributeUtilities.GetTransientPnSendClockFactor(controllerInterfaceSubmodule, 0)));
+                writer.WriteAttributeString(SLCXmlStrings.IoRatioText, Number(controllerInterfaceSubmodule.AttributeAccess.GetAnyAttribute<long>("PnIoRatio", new AttributeAccessCode(), 0)));
                 writer.WriteEndElement();
 
-                writer.WriteStartElement(SlcXmlStrings.FramesText);
+                writer.WriteStartElement(SLCXmlStrings.FramesText);
                 foreach (IPnFrameData frame in frames)
                 {
-                    writer.WriteStartElement(SlcXmlStrings.FrameText);
-                    writer.WriteAttributeString(SlcXmlStrings.FrameIDText, Number(frame.FrameID));
-                    writer.WriteAttributeString(SlcXmlStrings.FrameTypeText, Number(frame.FrameType));
-                    writer.WriteAttributeString(SlcXmlStrings.FrameDirectionText, Number(frame.FrameDirection));
-                    writer.WriteAttributeString(SlcXmlStrings.FrameClassText, Number(frame.FrameClass));
-                    writer.WriteAttributeString(SlcXmlStrings.FrameLengthText, Number(frame.DataLength));
-                    writer.WriteAttributeString(SlcXmlStrings.StationNoText, Number(frame.StationNumber));
-                    writer.WriteAttributeString(SlcXmlStrings.SlotNoText, Number(frame.SlotNumber));
-                    writer.WriteAttributeString(SlcXmlStrings.SubSlotNoText, Number(frame.SubSlotNumber));
-                    writer.WriteAttributeString(SlcXmlStrings.UpdateTimeModeText, Number(frame.UpdateTimeMode));
-                    writer.WriteAttributeString(SlcXmlStrings.WatchdogFactorText, Number(frame.WatchdogFactor));
-                    writer.WriteAttributeString(SlcXmlStrings.DataHoldFactorText, Number(frame.DataHoldFactor));
-                    writer.WriteAttributeString(SlcXmlStrings.FrameMultiplierText, Number(frame.FrameMultiplier));
-                    writer.WriteAttributeString(SlcXmlStrings.ProxyNumberText, Number(frame.ProxyNumber));
-                    writer.WriteAttributeString(SlcXmlStrings.FixedPhaseNumberText, Number(frame.FixedPhaseNumber));
-                    writer.WriteAttributeString(SlcXmlStrings.DeviceLocalReductionRatioText, Number(frame.DeviceLocalReductionRatio));
-                    writer.WriteAttributeString(SlcXmlStrings.ControllerLocalReductionRatioText, Number(frame.ControllerLocalReductionRatio));
-                    writer.WriteStartAttribute(SlcXmlStrings.PossibleReductionRatiosText);
+                    writer.WriteStartElement(SLCXmlStrings.FrameText);
+                    writer.WriteAttributeString(SLCXmlStrings.FrameIDText, Number(frame.FrameID));
+                    writer.WriteAttributeString(SLCXmlStrings.FrameTypeText, Number(frame.FrameType));
+                    writer.WriteAttributeString(SLCXmlStrings.FrameDirectionText, Number(frame.FrameDirection));
+                    writer.WriteAttributeString(SLCXmlStrings.FrameClassText, Number(frame.FrameClass));
+                    writer.WriteAttributeString(SLCXmlStrings.FrameLengthText, Number(frame.DataLength));
+                    writer.WriteAttributeString(SLCXmlStrings.StationNoText, Number(frame.StationNumber));
+                    writer.WriteAttributeString(SLCXmlStrings.SlotNoText, Number(frame.SlotNumber));
+                    writer.WriteAttributeString(SLCXmlStrings.SubSlotNoText, Number(frame.SubSlotNumber));
+                    writer.WriteAttributeString(SLCXmlStrings.UpdateTimeModeText, Number(frame.UpdateTimeMode));
+                    writer.WriteAttributeString(SLCXmlStrings.WatchdogFactorText, Number(frame.WatchdogFactor));
+                    writer.WriteAttributeString(SLCXmlStrings.DataHoldFactorText, Number(frame.DataHoldFactor));
+                    writer.WriteAttributeString(SLCXmlStrings.FrameMultiplierText, Number(frame.FrameMultiplier));
+                    writer.WriteAttributeString(SLCXmlStrings.ProxyNumberText, Number(frame.ProxyNumber));
+                    writer.WriteAttributeString(SLCXmlStrings.FixedPhaseNumberText, Number(frame.FixedPhaseNumber));
+                    writer.WriteAttributeString(SLCXmlStrings.DeviceLocalReductionRatioText, Number(frame.DeviceLocalReductionRatio));
+                    writer.WriteAttributeString(SLCXmlStrings.ControllerLocalReductionRatioText, Number(frame.ControllerLocalReductionRatio));
+                    writer.WriteStartAttribute(SLCXmlStrings.PossibleReductionRatiosText);
                     WriteComplexXmlAttribute((frame.PossibleReductionRatios ?? new List<long>()).Select(r => (int)r).ToList(), writer);
                     writer.WriteEndAttribute();
                     writer.WriteEndElement();
@@ -121,30 +121,38 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SLCClient
                     {
                         continue;
                     }
-                    if (reader.Name == SlcXmlStrings.ExceptionText)
+                    if (reader.Name == SLCXmlStrings.ExceptionText)
                     {
                         BreakExecution = true;
                     }
-                    else if (reader.Name == SlcXmlStrings.ControllerText)
+                    else if (reader.Name == SLCXmlStrings.ControllerText)
                     {
-                        CalculatedIrtBandwidth = ReadLong(reader, SlcXmlStrings.IRTBandwidthText, CalculatedIrtBandwidth);
-                        CalculatedRtBandwidth = ReadLong(reader, SlcXmlStrings.RTBandwidthText, CalculatedRtBandwidth);
+                        CalculatedIrtBandwidth = ReadLong(reader, SLCXmlStrings.IRTBandwidthText, CalculatedIrtBandwidth);
+                        CalculatedRtBandwidth = ReadLong(reader, SLCXmlStrings.RTBandwidthText, CalculatedRtBandwidth);
                     }
-                    else if (reader.Name == SlcXmlStrings.FrameText)
+                    else if (reader.Name == SLCXmlStrings.FrameText)
                     {
-                        long frameId = ReadLong(reader, SlcXmlStrings.FrameIDText, -1);
+                        long frameId = ReadLong(reader, SLCXmlStrings.FrameIDText, -1);
                         IPnFrameData frame = frames.FirstOrDefault(f => f.FrameID == frameId);
                         if (frame != null)
                         {
-                            frame.DeviceLocalReductionRatio = ReadLong(reader, SlcXmlStrings.DeviceLocalReductionRatioText, frame.DeviceLocalReductionRatio);
-                            frame.ControllerLocalReductionRatio = ReadLong(reader, SlcXmlStrings.ControllerLocalReductionRatioText, frame.ControllerLocalReductionRatio);
-                            frame.DeviceLocalPhase = ReadLong(reader, SlcXmlStrings.DeviceLocalPhaseText, frame.DeviceLocalPhase);
-                            frame.ControllerLocalPhase = ReadLong(reader, SlcXmlStrings.ControllerLocalPhaseText, frame.ControllerLocalPhase);
-                            frame.Sequence = ReadLong(reader, SlcXmlStrings.SequenceText, frame.Sequence);
+                            frame.DeviceLocalReductionRatio = ReadLong(reader, SLCXmlStrings.DeviceLocalReductionRatioText, frame.DeviceLocalReductionRatio);
+                            frame.ControllerLocalReductionRatio = ReadLong(reader, SLCXmlStrings.ControllerLocalReductionRatioText, frame.ControllerLocalReductionRatio);
+                            frame.DeviceLocalPhase = ReadLong(reader, SLCXmlStrings.DeviceLocalPhaseText, frame.DeviceLocalPhase);
+                            frame.ControllerLocalPhase = ReadLong(reader, SLCXmlStrings.ControllerLocalPhaseText, frame.ControllerLocalPhase);
+                            frame.Sequence = ReadLong(reader, SLCXmlStrings.SequenceText, frame.Sequence);
                         }
                     }
                 }
             }
+        }
+
+        /// <summary>The frames of the interface's IO controller, as the frame generation prepares them for the SLC.</summary>
+        private static List<IPnFrameData> FramesOfController(IConfigBase controllerInterfaceSubmodule)
+        {
+            var generation = new PnFrameGeneration.FrameGeneration(controllerInterfaceSubmodule);
+            generation.MethodPrepareForSLCScf(false, null);
+            return generation.PnFrameDataList ?? new List<IPnFrameData>();
         }
 
         private static long ReadLong(XmlReader reader, string attributeName, long defaultValue)

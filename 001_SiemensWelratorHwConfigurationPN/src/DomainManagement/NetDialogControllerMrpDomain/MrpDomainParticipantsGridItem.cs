@@ -138,7 +138,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.NetDialo
                 ReadOnly = IsReadOnly,
                 GetHandler = getHandler,
                 SetHandler = setHandler,
-                DescriptionProvider = (adapter, command, out MultiLanguageString simple, out MultiLanguageString detailed, out MultiLanguageString tooltip) =>
+                DescriptionProvider = (IPropertyAdapter adapter, ICommand command, out MultiLanguageString simple, out MultiLanguageString detailed, out MultiLanguageString tooltip) =>
                     ParticipantsGridDescriptionProvider((PropertyAdapterBase)adapter, command, out simple, out detailed, out tooltip)
             };
         }
