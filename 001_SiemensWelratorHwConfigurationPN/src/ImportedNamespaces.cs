@@ -395,7 +395,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Localization { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.LogicalAddressBlock { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.MRPInterconnection.ASOM_SDB { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Manager { }
-namespace Siemens.Welrator.HwConfiguration.PNFunctions.Model { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.ModuleModel.IPar { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.MrpiDevice { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.NCM.PnUtilities { }
@@ -403,7 +402,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.OnlineAccess.NortaVel { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PLCProcess { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNAcfs.IO_Projecting { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.AddressMapping { }
-namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.Common { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.Compatibility { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.LowLevel { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNConstants { }

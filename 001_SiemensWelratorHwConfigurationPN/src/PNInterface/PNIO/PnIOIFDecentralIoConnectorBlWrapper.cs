@@ -23,7 +23,6 @@ using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR;
 using Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.UI;
-using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.LowLevel;
 using Siemens.Welrator.HwConfiguration.PNFunctions.SysRed;
 using Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.Roles;

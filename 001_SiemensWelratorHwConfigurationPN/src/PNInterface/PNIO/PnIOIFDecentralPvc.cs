@@ -29,7 +29,6 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IDevice;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice;
-using Siemens.Welrator.HwConfiguration.PNFunctions.Model;
 using Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Mrp.Logging;
 using Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.UI;

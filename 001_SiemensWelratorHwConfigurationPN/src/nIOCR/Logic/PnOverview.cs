@@ -1,6 +1,5 @@
 using Siemens.Automation.ObjectFrame;
 using System.Collections.Generic;
-using Siemens.Welrator.HwConfiguration.PNFunctions.Model;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Utilites;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
