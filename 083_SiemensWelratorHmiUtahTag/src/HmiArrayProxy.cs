@@ -6,8 +6,18 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
     /// <summary>
     /// Represents an array proxy.
     /// </summary>
-    public partial class HmiArrayProxy : IHmiDataTypeInternal
+    public partial class HmiArrayProxy : IHmiDataTypeInternal, IHmiObject, ICachedObject, IHmiDataType, IServiceProvider, IDataTypeInfoService, IDataTypeBitInfoService, ISortedObject, IUserInputConstraints
     {
+        /// <summary>
+        /// Stays null when the wrapped object does not implement IHmiDataTypeInternal. Every
+        /// forwarding member then throws NullReferenceException on first use.
+        /// </summary>
+        private IHmiDataTypeInternal baseHmiObject;
+        /// <summary>
+        /// Supplies the element count. Address also casts it to IHmiTag to read the tag's address.
+        /// </summary>
+        private IHmiArray baseArrayObject;
+
         /// <summary>
         /// Initializes a new instance of the <see cref="HmiArrayProxy"/> class.
         /// </summary>

@@ -10,7 +10,12 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 		CreateNotPossible,                  // The specific language cannot be created.
 		DeleteNotPossible,                  // The specific language cannot be deleted.
 		LanguageSettingChangeNotPossible,   // The language setting cannot be changed.
-		MaximumLanguagesCreated             // The maximum number of allowable languages have been created.
+		MaximumLanguagesCreated,            // The maximum number of allowable languages have been created.
+		LanguagebeyondLimit,
+		CanNotDeleteEditingOrReferenceLanguage,
+		PropertyProhibitsOperation,
+		ThisLanguageIsNotInstalledOnTheSystem,
+		NoResult
 	}
 
 	/// <summary>

@@ -7,6 +7,4 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 	{
 		void CleanUpCache();
 	}
-
-  internal delegate void IndexLockedChangedHandler(object sender, IndexLockedEventArgs args);
 }

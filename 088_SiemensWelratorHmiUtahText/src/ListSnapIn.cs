@@ -56,6 +56,43 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 
         #region IProvideXml Members
 
+        /// <summary>
+        /// Writes the report XML of the lists and folders given: General, Locale, then the
+        /// elements, inside a root named after the list type. A failure while writing is logged
+        /// and gives false.
+        /// </summary>
+        public bool ProvideXml(string fileName, IList hmiObjects)
+        {
+            XmlTextWriter writer = new XmlTextWriter(fileName, null);
+            string imagePath = System.IO.Path.GetDirectoryName(fileName);
+            // The folder the report was asked for: the first object when it is a folder.
+            IHmiObject first = hmiObjects.Count > 0 ? hmiObjects[0] as IHmiObject : null;
+            string folderName = (first != null && first.HmiType == TypeResolver.Folder) ? first.Name : string.Empty;
+            bool isResultOK = true;
+            try
+            {
+                writer.Formatting = Formatting.Indented;
+                writer.WriteStartDocument(false);
+                writer.WriteComment("Report created for " + hmiType.Name);
+                writer.WriteStartElement(hmiType.Name);
+                WriteXmlGeneral(writer, imagePath);
+                WriteXmlLocale(writer, folderName);
+                WriteXmlElements(writer, imagePath, hmiObjects);
+                writer.WriteEndElement();
+            }
+            catch (Exception e)
+            {
+                ErrorService.AddMessageToLogFile(this, e);
+                isResultOK = false;
+            }
+            finally
+            {
+                writer.Flush();
+                writer.Close();
+            }
+            return isResultOK;
+        }
+
         public string DatasetPattern
         {
             get { return string.Empty; }

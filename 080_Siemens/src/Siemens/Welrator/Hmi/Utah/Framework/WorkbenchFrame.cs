@@ -26,7 +26,7 @@ using DevExpress.XtraBars;
 namespace Siemens.Welrator.Hmi.Utah.Framework
 {
     [UtahSnapInService(), UtahGlobalAttribute()]
-    public class WorkbenchFrame : UTAHToolBarForm, IWorkbenchFrame
+    public class WorkbenchFrame : UTAHToolBarForm, IWorkbenchFrame, IControl
     {
         #region Member attributes
         private const int WM_UTAHDOCOMMANDS = 0x0400 /* WM_USER */;

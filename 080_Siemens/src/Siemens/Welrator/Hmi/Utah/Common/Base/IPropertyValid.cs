@@ -6,6 +6,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	public interface IPropertyValid
 	{
 		bool IsValid(string propertyName);
+		bool IsValid(string propertyName, out MultiLanguageStringData invalidReason);
+		bool IsValid(string propertyName, object valueToValidate);
+		bool IsValid(string propertyName, object valueToValidate, out MultiLanguageStringData invalidReason);
+		bool IsValid(string propertyName, object valueToValidate, out MultiLanguageStringData invalidReason, ValidationScenario reason);
 		IUserInputConstraints GetUserInputConstraints(string propertyName);
 	}
 }

@@ -185,7 +185,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
          }
       }
 
-      public IResource[] Generate(IContext commandContext, ResourceManager rm, DataSet dataSet)
+      public IResource[] Generate(IContext commandContext, System.Resources.ResourceManager rm, DataSet dataSet)
       {
          if (dataSet == null)
          {

@@ -89,12 +89,12 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 			return tmp;
 		}
 
-		public IResource[] Generate(IContext commandContext, ResourceManager rm, DataSet dataSet)
+		public IResource[] Generate(IContext commandContext, System.Resources.ResourceManager rm, DataSet dataSet)
 		{
 			return null;
 		}
 
-		public object Generate(string resourceName, string parentName, Siemens.Welrator.Hmi.Utah.Common.UI.CommandEventHandler handler, string descriptionFile)
+		public object Generate(string resourceName, string parentName, CommandEventHandler handler, string descriptionFile)
 		{
 			return null;
 		}

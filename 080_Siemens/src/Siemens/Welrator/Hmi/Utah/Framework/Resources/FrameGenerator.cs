@@ -60,12 +60,12 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 		}
 
 		
-		IResource[] IResourceGenerator.Generate(IContext commandContext, ResourceManager rm, DataSet dataSet)
+		IResource[] IResourceGenerator.Generate(IContext commandContext, System.Resources.ResourceManager rm, DataSet dataSet)
 		{
 			return null;
 		}
 
-		object IResourceGenerator.Generate(string resourceName, string parentName, Siemens.Welrator.Hmi.Utah.Common.UI.CommandEventHandler handler, string descriptionFile)
+		object IResourceGenerator.Generate(string resourceName, string parentName, CommandEventHandler handler, string descriptionFile)
 		{
 			return null;
 

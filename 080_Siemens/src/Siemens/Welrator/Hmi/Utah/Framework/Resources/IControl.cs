@@ -1,3 +1,7 @@
+using System;
+using System.Windows.Forms;
+
+
 namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 {
 	/// <summary>
@@ -5,7 +9,11 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 	/// </summary>
 	public interface IControl
 	{
-		IControl Parent { get; }
+		IControl Parent { get; set; }
 		bool Visible { get; set; }
+		DockStyle Dock { get; set; }
+		event EventHandler VisibleChanged;
+		event EventHandler DockChanged;
+		event EventHandler ParentChanged;
 	}
 }

@@ -8,8 +8,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 	/// </summary>
 	public interface IEditFrame
 	{
-		IHmiObject FolderFrame { get; }
-		string ViewTypeFrame { get; }
+		IHmiObject FolderFrame { get; set; }
+		string ViewTypeFrame { get; set; }
 		void SelectTab();
 		void RefreshTabImage();
 		void CloseEditFrame(IView selPage);

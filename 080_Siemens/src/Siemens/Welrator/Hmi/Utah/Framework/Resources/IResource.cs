@@ -12,7 +12,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 		ResourceType Type { get; }
 		string Text { get; set; }
 		bool Enabled { get; set; }
-		Type SnapInType { get; }
+		Type SnapInType { get; set; }
 		void Release();
 	}
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Data;
+using Siemens.Welrator.Hmi.Utah.Common.Base;
 
 
 namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
@@ -11,6 +13,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 	{
 		object Generate(string descriptionFile);
 		object Generate(string resourceName, string descriptionFile);
+		IResource[] Generate(IContext commandContext, System.Resources.ResourceManager rm, DataSet dataSet);
+		object Generate(string resourceName, string parentName, CommandEventHandler handler, string descriptionFile);
 		void Remove(IResource target);
 		void Remove(string resourceName, Type destinationID);
 	}

@@ -206,7 +206,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
         /// <summary>
         /// Generate menu handles loading XML
         /// </summary>
-        public IResource[] Generate(IContext commandContext, ResourceManager rm, DataSet dataSet)
+        public IResource[] Generate(IContext commandContext, System.Resources.ResourceManager rm, DataSet dataSet)
         {
             // A non-null data set makes this return null without generating anything; only a null
             // data set lets the XML description file drive generation.

@@ -7,6 +7,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 	{
 		bool ButtonSupport { get; }
 		bool SupportUserResize { get; }
+		System.Drawing.Size MinSize { get; }
+		System.Drawing.Size MaxSize { get; }
 		void OnOK();
 		void OnCancel();
 	}
