@@ -17,6 +17,7 @@ using Siemens.Welrator.Hmi.Utah.Framework.Resources;
 using Siemens.Welrator.Hmi.Utah.Common.Services;
 using Siemens.Welrator.Hmi.Utah.Device;
 using Siemens.Welrator.Hmi.Utah.Tag;
+using ResourceManager = System.Resources.ResourceManager;
 
 namespace Siemens.Welrator.Hmi.Utah.TableColumn
 {

@@ -9,6 +9,7 @@ using DevExpress.XtraEditors;
 using Siemens.Welrator.Hmi.Utah.Common.UI.Controls;
 using Siemens.Welrator.Hmi.Utah.Common;
 using System.Collections;
+using UserControl = Siemens.Welrator.Hmi.Utah.Common.UI.Controls.UserControl;
 
 //<summary>
 //Helper functions for Language and FontSnapIn

@@ -20,6 +20,7 @@ using System.Resources;
 using System.Windows.Forms;
 using Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary;
 using SelectionMode = Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.SelectionMode;
+using ResourceManager = System.Resources.ResourceManager;
 
 namespace Siemens.Welrator.Hmi.Utah.ValueAxis
 {

@@ -170,6 +170,15 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		{
 		}
 
+		/// <summary>
+		/// Told by the system folder handler (through INameServiceSupport) that a system folder
+		/// of this manager's objects was created; passes it to OnSystemFolderCreated.
+		/// </summary>
+		public void DoSystemFolderCreated(IHmiObject systemFolder)
+		{
+			this.OnSystemFolderCreated(systemFolder as IHmiFolder);
+		}
+
 		public IHmiObject GetDefaultSystemFolder(HmiObjectHandle handle)
 		{
 			return null;

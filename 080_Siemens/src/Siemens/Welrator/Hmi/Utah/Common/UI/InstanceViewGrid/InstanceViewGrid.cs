@@ -19,6 +19,7 @@ using Siemens.Welrator.Hmi.Utah.Framework;
 using Siemens.Welrator.Hmi.Utah.Framework.Resources;
 using Siemens.Welrator.Hmi.Utah.Common.Utils.Win32;
 using Siemens.Welrator.Hmi.Utah.Common.Utils.Serialization;
+using ServiceContainer = System.ComponentModel.Design.ServiceContainer;
 
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.InstanceViewGrid
 {

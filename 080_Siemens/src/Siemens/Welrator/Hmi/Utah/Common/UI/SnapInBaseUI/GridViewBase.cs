@@ -22,6 +22,7 @@ using Siemens.Welrator.Hmi.Utah.Framework;
 using Siemens.Welrator.Hmi.Utah.Framework.Resources;
 using Siemens.Welrator.Hmi.Utah.SystemDiagnosis;
 using Siemens.Welrator.Hmi.Utah.Text;
+using ServiceContainer = System.ComponentModel.Design.ServiceContainer;
 
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.SnapInBaseUI;
 

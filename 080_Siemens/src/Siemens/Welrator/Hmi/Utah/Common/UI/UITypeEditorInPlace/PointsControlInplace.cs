@@ -17,6 +17,7 @@ using Siemens.Welrator.Hmi.Utah.Framework;
 using Siemens.Welrator.Hmi.Utah.GraphX;
 using Siemens.Welrator.Hmi.Utah.Framework.Resources;
 using Button = Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Button;
+using ResourceManager = System.Resources.ResourceManager;
 
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 {

@@ -21,6 +21,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
     using Siemens.Welrator.Hmi.Utah.SystemDiagnosis;
     using Siemens.Welrator.Hmi.Utah.Tag;
     using Siemens.Welrator.Hmi.Utah.Text;
+    using ResourceManager = System.Resources.ResourceManager;
 
     /// <summary>
     /// Handles the Copy and Paste support for a grid. 

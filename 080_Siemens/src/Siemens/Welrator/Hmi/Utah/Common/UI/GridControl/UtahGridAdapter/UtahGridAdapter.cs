@@ -30,6 +30,7 @@ using Siemens.Welrator.Hmi.Utah.Common.Utils.Helpers;
 using System.Drawing.Design;
 using Siemens.Welrator.Hmi.Utah.Common.Utils.Serialization;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter;
+using ResourceManager = System.Resources.ResourceManager;
 
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
 {
