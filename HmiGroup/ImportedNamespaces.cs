@@ -27,7 +27,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.ColorParser { }
 namespace Siemens.Welrator.Hmi.Utah.Common.CopyConvert { }
 namespace Siemens.Welrator.Hmi.Utah.Common.CrossReference { }
 namespace Siemens.Welrator.Hmi.Utah.Common.Daex { }
+namespace Siemens.Welrator.Hmi.Utah.Common.Data { }
 namespace Siemens.Welrator.Hmi.Utah.Common.DataValue { }
+namespace Siemens.Welrator.Hmi.Utah.Common.Enumerators { }
 namespace Siemens.Welrator.Hmi.Utah.Common.EssentialGroup { }
 namespace Siemens.Welrator.Hmi.Utah.Common.Extensability { }
 namespace Siemens.Welrator.Hmi.Utah.Common.Globalization.FontFileInfo { }
@@ -37,6 +39,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.ManagerServices { }
 namespace Siemens.Welrator.Hmi.Utah.Common.ObjectManager { }
 namespace Siemens.Welrator.Hmi.Utah.Common.PropertyServices { }
 namespace Siemens.Welrator.Hmi.Utah.Common.Resources { }
+namespace Siemens.Welrator.Hmi.Utah.Common.Runtime { }
 namespace Siemens.Welrator.Hmi.Utah.Common.Services.APIHandle { }
 namespace Siemens.Welrator.Hmi.Utah.Common.Services.Enum { }
 namespace Siemens.Welrator.Hmi.Utah.Common.Services.FormatterService { }
@@ -57,6 +60,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Implementations { }
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.UITypeEditor { }
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.WizardBase { }
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.Dialogs { }
+namespace Siemens.Welrator.Hmi.Utah.Common.UI.DropDown { }
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.Extensions { }
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.Forms { }
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Commanding { }
@@ -70,12 +74,15 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Resizing { }
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Utils { }
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.HelpPlugin { }
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.HelpProvider { }
+namespace Siemens.Welrator.Hmi.Utah.Common.UI.Helpers { }
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.ImageControls { }
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.Interfaces { }
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.Localization { }
+namespace Siemens.Welrator.Hmi.Utah.Common.UI.Preview { }
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.ResManager { }
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.Resources { }
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.Spin { }
+namespace Siemens.Welrator.Hmi.Utah.Common.UI.Support { }
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.TextManagement { }
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.ThemeInterfaces { }
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.ToolTips { }
@@ -103,9 +110,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils.ObjectModels { }
 namespace Siemens.Welrator.Hmi.Utah.Common.Utils.Signature { }
 namespace Siemens.Welrator.Hmi.Utah.Common.Utils.UIHelper { }
 namespace Siemens.Welrator.Hmi.Utah.Communication.Interfaces { }
+namespace Siemens.Welrator.Hmi.Utah.Complete.UIIntegration.Browsables.Components { }
 namespace Siemens.Welrator.Hmi.Utah.Curve.Interfaces { }
 namespace Siemens.Welrator.Hmi.Utah.CycleInterfaces { }
 namespace Siemens.Welrator.Hmi.Utah.Cycles.Interfaces { }
+namespace Siemens.Welrator.Hmi.Utah.DataTypes { }
 namespace Siemens.Welrator.Hmi.Utah.Database.Base { }
 namespace Siemens.Welrator.Hmi.Utah.Database.Helpers { }
 namespace Siemens.Welrator.Hmi.Utah.Database.Interfaces { }
@@ -119,8 +128,10 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Base { }
 namespace Siemens.Welrator.Hmi.Utah.Framework.Core { }
 namespace Siemens.Welrator.Hmi.Utah.Framework.CrossReference { }
 namespace Siemens.Welrator.Hmi.Utah.Framework.GraphicsObjects { }
+namespace Siemens.Welrator.Hmi.Utah.Framework.Help { }
 namespace Siemens.Welrator.Hmi.Utah.Framework.Interfaces { }
 namespace Siemens.Welrator.Hmi.Utah.Framework.InterfacesUI.ItemAttributes { }
+namespace Siemens.Welrator.Hmi.Utah.Framework.Properties { }
 namespace Siemens.Welrator.Hmi.Utah.Framework.ReferenceTexts { }
 namespace Siemens.Welrator.Hmi.Utah.Framework.Resources.Serialization { }
 namespace Siemens.Welrator.Hmi.Utah.Framework.ScriptingMMR { }
@@ -131,9 +142,12 @@ namespace Siemens.Welrator.Hmi.Utah.GraphX.Design.Services { }
 namespace Siemens.Welrator.Hmi.Utah.GraphX.GraphXDevices { }
 namespace Siemens.Welrator.Hmi.Utah.GraphX.Types { }
 namespace Siemens.Welrator.Hmi.Utah.GraphXWeb { }
+namespace Siemens.Welrator.Hmi.Utah.Helpers { }
 namespace Siemens.Welrator.Hmi.Utah.Interfaces { }
+namespace Siemens.Welrator.Hmi.Utah.Library { }
 namespace Siemens.Welrator.Hmi.Utah.Localize { }
 namespace Siemens.Welrator.Hmi.Utah.LocalizerDirectory { }
+namespace Siemens.Welrator.Hmi.Utah.Memory { }
 namespace Siemens.Welrator.Hmi.Utah.Modules.ScreenItems { }
 namespace Siemens.Welrator.Hmi.Utah.Nortavel { }
 namespace Siemens.Welrator.Hmi.Utah.OS.TextList { }
@@ -143,6 +157,7 @@ namespace Siemens.Welrator.Hmi.Utah.Project.ProjectServices { }
 namespace Siemens.Welrator.Hmi.Utah.ProjectInterfaces { }
 namespace Siemens.Welrator.Hmi.Utah.ProjectServices { }
 namespace Siemens.Welrator.Hmi.Utah.Recipe.Interfaces { }
+namespace Siemens.Welrator.Hmi.Utah.Report.Interfaces { }
 namespace Siemens.Welrator.Hmi.Utah.Resources.Global { }
 namespace Siemens.Welrator.Hmi.Utah.ScreenItemRTModules { }
 namespace Siemens.Welrator.Hmi.Utah.ScreenModules.Interfaces { }
@@ -153,10 +168,12 @@ namespace Siemens.Welrator.Hmi.Utah.SystemDiagnosis.DiagnosisClasses { }
 namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion.Framework.Resources { }
 namespace Siemens.Welrator.Hmi.Utah.TIA.Synchronizer.ISynchronizer { }
 namespace Siemens.Welrator.Hmi.Utah.TIA.Synchronizer.Symbol { }
+namespace Siemens.Welrator.Hmi.Utah.Table { }
 namespace Siemens.Welrator.Hmi.Utah.TableColumn.Interfaces { }
 namespace Siemens.Welrator.Hmi.Utah.Tag.Interfaces { }
 namespace Siemens.Welrator.Hmi.Utah.Tag.Xml { }
 namespace Siemens.Welrator.Hmi.Utah.Text.CommonUtils { }
+namespace Siemens.Welrator.Hmi.Utah.Text.Helper { }
 namespace Siemens.Welrator.Hmi.Utah.Text.Interfaces { }
 namespace Siemens.Welrator.Hmi.Utah.Text.Localization { }
 namespace Siemens.Welrator.Hmi.Utah.Text.Managers { }
@@ -172,6 +189,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer.Interfaces { }
 namespace Siemens.Welrator.Hmi.Utah.Transfer.Runtime { }
 namespace Siemens.Welrator.Hmi.Utah.Transfer.Ui { }
 namespace Siemens.Welrator.Hmi.Utah.Usertext { }
+namespace Siemens.Welrator.Hmi.Utah.Variable { }
 namespace Siemens.Welrator.Hmi.Utah.XYCurve.Interfaces { }
 namespace Siemens.Welrator.Hmi.Utah.XYCurves { }
 namespace Siemens.Welrator.HmiUtah.Commands { }

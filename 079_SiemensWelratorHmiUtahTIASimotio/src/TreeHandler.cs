@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
-using Siemens.Welrator.Hmi.Utah.Style;
 
 using Siemens.Welrator.Hmi.Utah.SystemDiagnosis;
 using Siemens.Welrator.Hmi.Utah.Common.ManagerServices;
@@ -28,7 +27,6 @@ using System.Resources;
 using System.ComponentModel.Design;
 using System.Diagnostics;
 
-using Siemens.Welrator.Hmi.Utah.SnapIns.ScreenModules.TIA.Framework;
 
 using Siemens.Welrator.Hmi.Utah.TIA.Step7;
 

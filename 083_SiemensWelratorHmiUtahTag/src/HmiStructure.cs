@@ -10,7 +10,6 @@ using Siemens.Welrator.Hmi.Utah.Common;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.Services;
 using Siemens.Welrator.Hmi.Utah.Common.UI;
-using Siemens.Welrator.Hmi.Utah.Common.Description;
 using Siemens.Welrator.Hmi.Utah.Common.EssentialGroup;
 using Siemens.Welrator.Hmi.Utah.Communication;
 using Siemens.Welrator.Hmi.Utah.ProjectInterfaces;

@@ -27,7 +27,6 @@ using Siemens.Welrator.Hmi.Utah.CycleInterfaces;
 using Siemens.Welrator.Hmi.Utah.DeviceInterfaces;
 using Siemens.Welrator.Hmi.Utah.Framework;
 using Siemens.Welrator.Hmi.Utah.Memory;
-using Siemens.Welrator.Hmi.Utah.Message;
 using Siemens.Welrator.Hmi.Utah.Project.ProjectServices;
 using Siemens.Welrator.Hmi.Utah.Recipe;
 using Siemens.Welrator.Hmi.Utah.ScreenModulesInterfaces;

@@ -17,10 +17,8 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
     using Siemens.Welrator.Hmi.Utah.Cycles.Interfaces;
     using Siemens.Welrator.Hmi.Utah.Database.Interfaces;
     using Siemens.Welrator.Hmi.Utah.Device.Interfaces;
-    using Siemens.Welrator.Hmi.Utah.Message.Interfaces;
     using Siemens.Welrator.Hmi.Utah.Recipe.Interfaces;
     using Siemens.Welrator.Hmi.Utah.ScreenModules.Interfaces;
-    using Siemens.Welrator.Hmi.Utah.Startup;
     using Siemens.Welrator.Hmi.Utah.Tag.Interfaces;
     using Siemens.Welrator.Hmi.Utah.Text.Interfaces;
     using Siemens.Welrator.Hmi.Utah.TableColumn.Interfaces;

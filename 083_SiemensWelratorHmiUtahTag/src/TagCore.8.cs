@@ -20,7 +20,6 @@ using Siemens.Welrator.Hmi.Utah.Device;
 using Siemens.Welrator.Hmi.Utah.Project;
 using Siemens.Welrator.Hmi.Utah.Recipe;
 using Siemens.Welrator.Hmi.Utah.ScreenModules;
-using Siemens.Welrator.Hmi.Utah.Startup;
 using Siemens.Welrator.Hmi.Utah.SystemDiagnosis;
 using Siemens.Welrator.Hmi.Utah.SystemDiagnosis.DiagnosisClasses;
 using Siemens.Welrator.Hmi.Utah.Tag;

@@ -8,7 +8,6 @@ using Siemens.Welrator.Hmi.Utah.Common.Base.TypeConverters;
 using Siemens.Welrator.Hmi.Utah.Common.Utils.Helpers;
 using Siemens.Welrator.Hmi.Utah.Common.Utils.Serialization;
 using Siemens.Welrator.Hmi.Utah.Communication;
-using Siemens.Welrator.Hmi.Utah.Message;
 using Siemens.Welrator.Hmi.Utah.Recipe;
 
 namespace Siemens.Welrator.Hmi.Utah.Tag

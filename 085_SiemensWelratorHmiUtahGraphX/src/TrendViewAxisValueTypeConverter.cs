@@ -10,7 +10,6 @@ namespace Siemens.Welrator.Hmi.Utah.GraphX
 
     // Reference files
     using Siemens.Welrator.Hmi.Utah.Common.Base;
-    using Siemens.Welrator.Hmi.Utah.Graphics.Impl;
     using Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditors;
     using Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace;
     using Siemens.Welrator.Hmi.Utah.GraphX.Render;

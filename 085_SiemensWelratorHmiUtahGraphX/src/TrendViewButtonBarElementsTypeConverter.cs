@@ -7,7 +7,6 @@ namespace Siemens.Welrator.Hmi.Utah.GraphX
     using System.Resources;
 
     // Reference files
-    using Siemens.Welrator.Hmi.Utah.Graphics.Impl;
     using Siemens.Welrator.Hmi.Utah.GraphX.Render;
     using Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace;
 

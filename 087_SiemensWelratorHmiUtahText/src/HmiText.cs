@@ -12,7 +12,6 @@ using Siemens.Welrator.Hmi.Utah.Common.Globalization;
 using Siemens.Welrator.Hmi.Utah.Common.Utils.Serialization;
 using Siemens.Welrator.Hmi.Utah.Device;
 using Siemens.Welrator.Hmi.Utah.GraphX;
-using Siemens.Welrator.Hmi.Utah.Message;
 using Siemens.Welrator.Hmi.Utah.SystemDiagnosis;
 using Siemens.Welrator.Hmi.Utah.Usertext;
 

@@ -9,7 +9,6 @@ namespace Siemens.Welrator.Hmi.Utah.Text
     using Siemens.Welrator.Hmi.Utah.Common.Base;
     using Siemens.Welrator.Hmi.Utah.GraphX;
     using Siemens.Welrator.Hmi.Utah.Project;
-    using Siemens.Welrator.Hmi.Utah.Message;
 
     #endregion
 

@@ -1,6 +1,5 @@
 using System.Collections;
 using DevExpress.Data.Filtering;
-using Siemens.Welrator.Hmi.Utah.Base;
 using Siemens.Welrator.Hmi.Utah.Common;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.Base.Typeconverter;

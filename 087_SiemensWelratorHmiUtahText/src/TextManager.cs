@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using Siemens.Welrator.Hmi.Utah.Base;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.Base.BaseImplementations;
 using Siemens.Welrator.Hmi.Utah.Database.Base;

@@ -12,7 +12,6 @@ using Siemens.Welrator.Hmi.Utah.Common.UI.Theme;
 using Siemens.Welrator.Hmi.Utah.Common.Utils;
 using Siemens.Welrator.Hmi.Utah.Common.Utils.Helpers;
 using Siemens.Welrator.Hmi.Utah.Common.Utils.UIHelper;
-using Siemens.Welrator.Hmi.Utah.Dictionary;
 using Siemens.Welrator.Hmi.Utah.Framework;
 using Siemens.Welrator.Hmi.Utah.Framework.Resources;
 using Siemens.Welrator.Hmi.Utah.Project;

@@ -15,7 +15,6 @@ using Siemens.Welrator.HmiEditor.Controller.Events;
 using Siemens.Welrator.HmiEditor.DeviceFramework.PublicInterface.DesignModel.Manager;
 using Siemens.Welrator.HmiEditor.UI.Resources;
 using Siemens.Welrator.HmiUtah.Commands;
-using Siemens.Welrator.Resource;
 using Siemens.Utah.Text.Framework.ManagerServices;
 using Siemens.Utah.Text.Framework.Types;
 

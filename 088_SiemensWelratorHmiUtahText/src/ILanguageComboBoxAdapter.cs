@@ -1,7 +1,6 @@
 using System;
 using System.Resources;
 using Siemens.Welrator.Hmi.Utah.Common.Utils;
-using Siemens.Welrator.Resource;
 
 namespace Siemens.Welrator.Hmi.Utah.Text;
 /// <summary>

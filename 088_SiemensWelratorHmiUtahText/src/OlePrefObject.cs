@@ -9,7 +9,6 @@ using System.Windows.Forms;
 
 using Microsoft.Win32;
 
-using Siemens.Welrator.Hmi.Utah.Text.Properties;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.UI;
 using Siemens.Welrator.Hmi.Utah.Framework;

@@ -13,7 +13,6 @@ using Siemens.Welrator.Hmi.Utah.Framework;
 using Siemens.Welrator.Hmi.Utah.Project;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.InterfacesUI;
-using Siemens.Welrator.Hmi.Utah.Utils;
 using Siemens.Welrator.Hmi.Utah.Common.Services;
 using Siemens.Welrator.Hmi.Utah.Framework.InterfacesUI;
 using Siemens.Welrator.Hmi.Utah.Text;

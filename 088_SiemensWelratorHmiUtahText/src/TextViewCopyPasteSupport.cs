@@ -31,7 +31,6 @@ using Siemens.Welrator.Hmi.Utah.Nortavel;
 using Siemens.Welrator.Hmi.Utah.Framework.Resources;
 using Siemens.Welrator.Hmi.Utah.Common.Utils.Win32;
 using Siemens.Welrator.Hmi.Utah.Project.Interfaces;
-using Siemens.Welrator.Hmi.Utah.Text.Dictionary.Interfaces;
 using Siemens.Welrator.Hmi.Utah.Report.Interfaces;
 using DevExpress.Utils;
 using Siemens.Engineering.HmiUnified.Import;

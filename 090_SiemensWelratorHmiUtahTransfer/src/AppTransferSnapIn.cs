@@ -16,7 +16,6 @@ using Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Dialog;
 //
 // Startup Headers
 //
-using Siemens.Welrator.Hmi.Utah.Startup;
 using Siemens.Welrator.Hmi.Utah.Framework;
 using Siemens.Welrator.Hmi.Utah.Framework.Resources;
 

@@ -9,7 +9,6 @@ using Siemens.Welrator.Hmi.Utah.Common.UI.Controls;
 using Siemens.Welrator.Hmi.Utah.Device;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Dialog;
-using Siemens.Welrator.Hmi.Utah.Context.Resources;
 using Siemens.Welrator.Hmi.Utah.S7DosWrapper;
 
 namespace Siemens.Welrator.Hmi.Utah.Transfer

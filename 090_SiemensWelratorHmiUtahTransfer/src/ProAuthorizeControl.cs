@@ -11,7 +11,6 @@ using Siemens.Welrator.Hmi.Utah.Common.UI.Controls;
 using Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Dialog;
 using Siemens.Welrator.Hmi.Utah.Common.UI.YCSBox;
 using Siemens.Welrator.Hmi.Utah.Common.UI.UIUtilities;
-using Siemens.Welrator.Hmi.Utah.Common.UI.YCSPin16;
 using Siemens.Welrator.Hmi.Utah.Common.Services;
 using ControlLabel = Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Label;
 

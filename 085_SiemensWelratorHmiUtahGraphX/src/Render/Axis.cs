@@ -6,8 +6,6 @@ namespace Siemens.Welrator.Hmi.Utah.GraphX.Render
 
     using Siemens.Welrator.Hmi.Utah.Common.Base;
     using Siemens.Welrator.Hmi.Utah.Common.Utils.Win32;
-    using Siemens.Welrator.Hmi.Utah.Graphics.Impl;
-    using Siemens.Welrator.Hmi.Utah.Graphics.Structures;
 
     /// <summary>
     /// Axis

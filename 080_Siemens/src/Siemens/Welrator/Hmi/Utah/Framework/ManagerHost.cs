@@ -3,7 +3,6 @@ using System;
 using System.Threading;
 using System.ComponentModel.Design;
 using System.Collections;
-using Siemens.Welrator.Hmi.Utah.Common.TypeResolver;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.Services;
 using Siemens.Welrator.Hmi.Utah.Common.Utils.ErrorHandling;

@@ -3,7 +3,6 @@ using System.ComponentModel.Design;
 
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.Services;
-using Siemens.Welrator.Hmi.Utah.Common.Theme;
 using Siemens.Welrator.Hmi.Utah.SystemDiagnosis;
 
 using Siemens.Welrator.Hmi.Utah.Framework.Resources;

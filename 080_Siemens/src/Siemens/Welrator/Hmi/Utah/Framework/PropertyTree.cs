@@ -8,7 +8,6 @@ using Siemens.Welrator.Hmi.Utah.Common.UI.ControlID;
 using Siemens.Welrator.Hmi.Utah.Text;
 using Siemens.Welrator.Hmi.Utah.Common.UI.Controls;
 using Siemens.Welrator.Hmi.Utah.Common.UI.Theme;
-using Siemens.Welrator.Hmi.Utah.Framework.UI.Controls;
 using Siemens.Welrator.Hmi.Utah.SystemDiagnosis;
 using Siemens.Welrator.Hmi.Utah.Common.Utils.Helpers;
 using Siemens.Welrator.Hmi.Utah.Common.Base;

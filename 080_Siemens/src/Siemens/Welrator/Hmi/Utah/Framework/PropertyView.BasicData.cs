@@ -30,10 +30,8 @@ using Siemens.Welrator.Hmi.Utah.Device;
 using Siemens.Welrator.Hmi.Utah.Dynamics;
 
 using Siemens.Welrator.Hmi.Utah.Framework.CrossReference;
-using Siemens.Welrator.Hmi.Utah.Framework.Project;
 using Siemens.Welrator.Hmi.Utah.Framework.Resources;
 using Siemens.Welrator.Hmi.Utah.Framework.Tag;
-using Siemens.Welrator.Hmi.Utah.Framework.Text;
 
 using DevExpress.XtraEditors;
 #nullable disable

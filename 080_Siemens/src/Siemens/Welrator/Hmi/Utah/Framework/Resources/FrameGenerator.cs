@@ -8,7 +8,6 @@ using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.Services;
 using Siemens.Welrator.Hmi.Utah.Common.UI;
 using Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Docking;
-using Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Windows;
 using Siemens.Welrator.Hmi.Utah.Common.UIInterfaces;
 using Siemens.Welrator.Hmi.Utah.SystemDiagnosis;
 using System.Collections.Generic;

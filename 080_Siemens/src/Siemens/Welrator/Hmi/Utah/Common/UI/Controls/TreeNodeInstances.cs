@@ -8,8 +8,6 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 
 using Siemens.Welrator.Hmi.Utah.Common.Base;
-using Siemens.Welrator.Hmi.Utah.Common.Base.Project;
-using Siemens.Welrator.Hmi.Utah.Common.Base.Project.UIControls;
 using Siemens.Welrator.Hmi.Utah.SystemDiagnosis;
 using Siemens.Welrator.Hmi.Utah.Common.Base.Collections;
 using Siemens.Welrator.Hmi.Utah.Common.Services;

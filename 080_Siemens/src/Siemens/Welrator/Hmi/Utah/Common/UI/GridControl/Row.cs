@@ -1,4 +1,3 @@
-using Siemens.Welrator.Hmi.Utah.Common.UI.Grid.GridAccessibleObjects;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding;
 using System.Windows.Forms;
 

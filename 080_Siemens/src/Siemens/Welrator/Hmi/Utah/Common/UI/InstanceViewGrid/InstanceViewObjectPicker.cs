@@ -18,7 +18,6 @@ using Siemens.Welrator.Hmi.Utah.Framework.InterfacesUI;
 using Siemens.Welrator.Hmi.Utah.Project;
 using Siemens.Welrator.Hmi.Utah.Tag;
 using Siemens.Welrator.Hmi.Utah.Text;
-using Siemens.Welrator.Hmi.Utah.Theme;
 
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.InstanceViewGrid
 {

@@ -2,7 +2,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
-using Siemens.Welrator.Hmi.Utah.Common.UI.ColorPickerDropDown;
 
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 {

@@ -16,7 +16,6 @@ using Siemens.Welrator.Hmi.Utah.Device;
 using Siemens.Welrator.Hmi.Utah.Framework;
 using Siemens.Welrator.Hmi.Utah.GraphX;
 using Siemens.Welrator.Hmi.Utah.SystemDiagnosis;
-using Siemens.Welrator.Hmi.Utah.Theme;
 
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 {

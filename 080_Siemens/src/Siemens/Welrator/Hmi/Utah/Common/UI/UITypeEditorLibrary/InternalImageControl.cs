@@ -13,7 +13,6 @@ using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.UI;
 using Siemens.Welrator.Hmi.Utah.Common.UI.Controls;
 using Siemens.Welrator.Hmi.Utah.Common.UI.TypeConverters;
-using Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditor;
 using Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary;
 using Siemens.Welrator.Hmi.Utah.Common.UI.UITypeAdapter;
 using Siemens.Welrator.Hmi.Utah.Common.Resources;

@@ -1,8 +1,6 @@
 using System.Resources;
 using System.Windows.Forms;
 using Siemens.Welrator.Hmi.Utah.Common.UI;
-using Siemens.Welrator.Hmi.Utah.Common.UI.ControlDesigner;
-using Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditor;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.Services;
 using IWindowsFormsEditorService = Siemens.Welrator.Hmi.Utah.Common.Services.IWindowsFormsEditorService;

@@ -6,8 +6,6 @@ using System.Windows.Forms;
 using System.Resources;
 using Siemens.Welrator.Hmi.Utah;
 using Siemens.Welrator.Hmi.Utah.Common.UI;
-using Siemens.Welrator.Hmi.Utah.Common.UI.ControlDesigner;
-using Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditor;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.UI.Controls;
 using Siemens.Welrator.Hmi.Utah.Text;

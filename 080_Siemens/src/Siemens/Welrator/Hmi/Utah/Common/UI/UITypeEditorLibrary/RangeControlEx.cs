@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using Siemens.Welrator.Hmi.Utah;
 using Siemens.Welrator.Hmi.Utah.Common.UI;
-using Siemens.Welrator.Hmi.Utah.Common.UI.ControlDesigner;
-using Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditor;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.UI.Controls;    
 

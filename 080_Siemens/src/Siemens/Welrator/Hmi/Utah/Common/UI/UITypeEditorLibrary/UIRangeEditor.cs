@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.UI.Dialogs;
-using Siemens.Welrator.Hmi.Utah.Common.UI.DAHelper;
 
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 {

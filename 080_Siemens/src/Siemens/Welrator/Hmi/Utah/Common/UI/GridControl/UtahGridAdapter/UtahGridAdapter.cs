@@ -21,7 +21,6 @@ using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Plugins;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding;
 using Siemens.Welrator.Hmi.Utah.Common.UI.Theme;
-using Siemens.Welrator.Hmi.Utah.Common.Utils.HmiSimplifier;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Plugins.UtahDependencies;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.UtahDependencies;
 using Siemens.Welrator.Hmi.Utah.Common.UI.ControlID;
