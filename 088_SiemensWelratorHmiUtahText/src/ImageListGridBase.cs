@@ -5,6 +5,7 @@ using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding;
 using Siemens.Welrator.Hmi.Utah.Common.UI.ScrollControl;
 using Siemens.Welrator.Hmi.Utah.Project;
+using ListGridBase = Siemens.Welrator.Hmi.Utah.Text.UI.ListGridBase;
 
 namespace Siemens.Welrator.Hmi.Utah.Text;
 

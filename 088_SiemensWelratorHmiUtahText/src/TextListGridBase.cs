@@ -1,6 +1,7 @@
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding;
 using System.Resources;
+using ListGridBase = Siemens.Welrator.Hmi.Utah.Text.UI.ListGridBase;
 
 namespace Siemens.Welrator.Hmi.Utah.Text
 {

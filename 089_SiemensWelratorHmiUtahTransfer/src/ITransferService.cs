@@ -407,9 +407,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
         /// </summary>
         /// <param name="device">The target device.</param>
         /// <param name="imagePath">The image path.</param>
-        public void GenerateProjectCharacteristics(IHmiDevice device, string imagePath)
-        {
-        }
+        void GenerateProjectCharacteristics(IHmiDevice device, string imagePath);
     }
 
     /// <summary>

@@ -6,6 +6,7 @@ using Siemens.Welrator.Hmi.Utah.Common.UIInterfaces;
 using Siemens.Welrator.Hmi.Utah.SystemDiagnosis;
 using Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar;
 using System.Collections;
+using ContextMenuX = Siemens.Welrator.Hmi.Utah.Common.UI.Controls.ContextMenuX;
 
 namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 {

@@ -11,6 +11,7 @@ using Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar;
 using Siemens.Welrator.Hmi.Utah.SystemDiagnosis;
 using System.Windows.Forms;
 using System.Data;
+using ContextMenuX = Siemens.Welrator.Hmi.Utah.Common.UI.Controls.ContextMenuX;
 
 namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 {

@@ -18,6 +18,7 @@ using Siemens.Welrator.Hmi.Utah.SystemDiagnosis;
 using Siemens.Welrator.Hmi.Utah.Framework;
 using DevExpress.XtraBars.ToolbarForm;
 using DevExpress.XtraBars;
+using ContextMenuX = Siemens.Welrator.Hmi.Utah.Common.UI.Controls.ContextMenuX;
 
 namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 {

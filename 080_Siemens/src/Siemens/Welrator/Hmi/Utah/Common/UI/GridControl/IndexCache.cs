@@ -3,6 +3,7 @@ using System.Collections;
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl;
 
 using DataBinding;
+using System.Collections.Generic;
 
 /// <summary>
 /// Summary description for IndexCache.
