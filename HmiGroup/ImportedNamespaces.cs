@@ -32,7 +32,6 @@ namespace Siemens.Welrator.Hmi.Utah.Common.DataValue { }
 namespace Siemens.Welrator.Hmi.Utah.Common.Enumerators { }
 namespace Siemens.Welrator.Hmi.Utah.Common.EssentialGroup { }
 namespace Siemens.Welrator.Hmi.Utah.Common.Extensability { }
-namespace Siemens.Welrator.Hmi.Utah.Common.Globalization.FontFileInfo { }
 namespace Siemens.Welrator.Hmi.Utah.Common.Interfaces.UI { }
 namespace Siemens.Welrator.Hmi.Utah.Common.InterfacesUI { }
 namespace Siemens.Welrator.Hmi.Utah.Common.ManagerServices { }
@@ -144,7 +143,6 @@ namespace Siemens.Welrator.Hmi.Utah.GraphX.Types { }
 namespace Siemens.Welrator.Hmi.Utah.GraphXWeb { }
 namespace Siemens.Welrator.Hmi.Utah.Helpers { }
 namespace Siemens.Welrator.Hmi.Utah.Interfaces { }
-namespace Siemens.Welrator.Hmi.Utah.Library { }
 namespace Siemens.Welrator.Hmi.Utah.Localize { }
 namespace Siemens.Welrator.Hmi.Utah.LocalizerDirectory { }
 namespace Siemens.Welrator.Hmi.Utah.Memory { }

@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.Hmi.Utah.Common.Services
+{
+	/// <summary>
+	/// The log of an import: messages with their level.
+	/// </summary>
+	public interface ILogging
+	{
+		void WriteLine(string message, LogLevel level);
+	}
+}
