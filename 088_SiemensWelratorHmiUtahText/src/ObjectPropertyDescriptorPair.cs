@@ -20,6 +20,47 @@ namespace Siemens.Welrator.Hmi.Utah.Text
         private IComponentChangeService changeService;
         private IHmiObjectEvents hmiObjectEvents;
 
+        /// <summary>
+        /// Couples the object with the descriptors found for it (by property name) and watches it
+        /// for changes: through its object events, or through the component change service of its
+        /// site.
+        /// </summary>
+        public ObjectPropertyDescriptorPair(IDictionary dictionary, object obj)
+        {
+            this.dictionary = dictionary;
+            this.obj = obj;
+            this.hmiObjectEvents = obj as IHmiObjectEvents;
+            if (this.hmiObjectEvents != null)
+            {
+                this.objChangedHandler = new ObjectChangedEventHandler(this.OnPropertyChanged);
+                this.hmiObjectEvents.ObjectChangedEvent += this.objChangedHandler;
+            }
+            IComponent component = obj as IComponent;
+            this.changeService = component?.Site?.GetService(typeof(IComponentChangeService)) as IComponentChangeService;
+            if (this.changeService != null)
+            {
+                this.compChangedHandler = new ComponentChangedEventHandler(this.OnComponentChanged);
+                this.changeService.ComponentChanged += this.compChangedHandler;
+            }
+        }
+
+        /// <summary>
+        /// Stops watching the object.
+        /// </summary>
+        public void Dispose()
+        {
+            if (this.hmiObjectEvents != null && this.objChangedHandler != null)
+            {
+                this.hmiObjectEvents.ObjectChangedEvent -= this.objChangedHandler;
+            }
+            if (this.changeService != null && this.compChangedHandler != null)
+            {
+                this.changeService.ComponentChanged -= this.compChangedHandler;
+            }
+            this.hmiObjectEvents = null;
+            this.changeService = null;
+        }
+
         public PropertyDescriptor this[string Name]
         {
             get

@@ -609,6 +609,46 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		{
 		}
 
+		/// <summary>A child of this object was deleted.</summary>
+		public void OnChildObjectDeleted(object child, ObjectDeletedEventArgs args, int pendingNotifications)
+		{
+			this.DoOnChildObjectDeleted(child, args, pendingNotifications);
+		}
+
+		/// <summary>A deleted child of this object was restored.</summary>
+		public void OnChildObjectUnDeleted(object child, ObjectUnDeletedEventArgs args, int pendingNotifications)
+		{
+			this.DoOnChildObjectUnDeleted(child, args, pendingNotifications);
+		}
+
+		/// <summary>An object this one refers to was deleted.</summary>
+		public void OnReferredObjectDeleted(object sender, ObjectDeletedEventArgs args, int pendingNotifications)
+		{
+			this.DoOnReferredObjectDeleted(sender, args, pendingNotifications);
+		}
+
+		/// <summary>A deleted object this one refers to was restored.</summary>
+		public void OnReferredObjectUnDeleted(object sender, ObjectUnDeletedEventArgs args, int pendingNotifications)
+		{
+			this.DoOnReferredObjectUnDeleted(sender, args, pendingNotifications);
+		}
+
+		protected virtual void DoOnChildObjectDeleted(object child, ObjectDeletedEventArgs args, int pendingNotifications)
+		{
+		}
+
+		protected virtual void DoOnChildObjectUnDeleted(object child, ObjectUnDeletedEventArgs args, int pendingNotifications)
+		{
+		}
+
+		protected virtual void DoOnReferredObjectDeleted(object sender, ObjectDeletedEventArgs args, int pendingNotifications)
+		{
+		}
+
+		protected virtual void DoOnReferredObjectUnDeleted(object sender, ObjectUnDeletedEventArgs args, int pendingNotifications)
+		{
+		}
+
 		protected virtual void StateHasChanged(IDictionary oldState, IDictionary newState)
 		{
 		}

@@ -1,0 +1,25 @@
+using System;
+
+
+namespace Siemens.Welrator.Hmi.Utah.Common.Base
+{
+	/// <summary>
+	/// A copy starts ("CopyPaste.CopyingStarts"): the copier, and how many objects and root
+	/// objects it will copy (a negative number: not known).
+	/// </summary>
+	public class CopyingStartsEventArgs : EventArgs
+	{
+		public CopyingStartsEventArgs(ICopier copier, int numberOfObjects, int numberOfRootObjects)
+		{
+			this.Copier = copier;
+			this.NumberOfObjects = numberOfObjects;
+			this.NumberOfRootObjects = numberOfRootObjects;
+		}
+
+		public ICopier Copier { get; }
+
+		public int NumberOfObjects { get; }
+
+		public int NumberOfRootObjects { get; }
+	}
+}

@@ -1,0 +1,4 @@
+namespace Siemens.Welrator.Hmi.Utah.Common.UI.SnapInBaseUI
+{
+	public delegate void StringSetEventHandler(object sender, StringSetEventArgs e);
+}

@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.Hmi.Utah.Library
+{
+	/// <summary>
+	/// The kinds of libraries.
+	/// </summary>
+	public enum LibraryTypes
+	{
+		TypeSystem
+	}
+}
