@@ -8,7 +8,6 @@ using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.Services;
 using Siemens.Welrator.Hmi.Utah.Common.UI;
 using Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Docking;
-using Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Windows;
 using Siemens.Welrator.Hmi.Utah.Common.UIInterfaces;
 using Siemens.Welrator.Hmi.Utah.SystemDiagnosis;
 using System.Collections.Generic;
@@ -60,12 +59,12 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 		}
 
 		
-		IResource[] IResourceGenerator.Generate(IContext commandContext, ResourceManager rm, DataSet dataSet)
+		IResource[] IResourceGenerator.Generate(IContext commandContext, System.Resources.ResourceManager rm, DataSet dataSet)
 		{
 			return null;
 		}
 
-		object IResourceGenerator.Generate(string resourceName, string parentName, Siemens.Welrator.Hmi.Utah.Common.UI.CommandEventHandler handler, string descriptionFile)
+		object IResourceGenerator.Generate(string resourceName, string parentName, CommandEventHandler handler, string descriptionFile)
 		{
 			return null;
 
