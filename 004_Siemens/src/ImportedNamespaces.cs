@@ -518,7 +518,6 @@ namespace Siemens.Automation.ObjectFrame.Logic { }
 namespace Siemens.Automation.ObjectFrame.Merge { }
 namespace Siemens.Automation.ObjectFrame.MessageSystem { }
 namespace Siemens.Automation.ObjectFrame.Meta.Constraint { }
-namespace Siemens.Automation.ObjectFrame.Meta.Contracts.Annotations { }
 namespace Siemens.Automation.ObjectFrame.Meta.Core { }
 namespace Siemens.Automation.ObjectFrame.Meta.DataPolicy { }
 namespace Siemens.Automation.ObjectFrame.Meta.DataType { }

@@ -1,9 +1,12 @@
+using Siemens.Welrator.Lang.Library.SystemLibrary.DOLExternal.LibraryModel;
+
 namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.DocumentBased
 {
     /// <summary>
-    /// The library element predicate, as its users build and read it.
+    /// A condition on a version of a system library element (e.g. its display version).
     /// </summary>
-    public class LibraryElementPredicate
+    public abstract class LibraryElementPredicate
     {
+        public abstract bool Matches(ISystemLibraryElement element, ISystemLibraryVersion version);
     }
 }

@@ -25,7 +25,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
     /// Routes each compile id to its own parallel or phased implementation and answers dependency,
     /// library, duplicate and numbering checks per controller.
     /// </summary>
-    internal sealed class Make : DlcBase, IMakePrivate
+    internal sealed class Make : DlcBase, IMakePrivate, ICompile
     {
         private const string MakeServiceDlc = "Siemens.Simatic.PlcLanguages.PLCrossRef.MakeService";
 

@@ -1,4 +1,4 @@
-namespace Siemens.Welrator.Lang.Openness.Protection
+namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness.FromFLD
 {
     /// <summary>
     /// The base connection, as its users call it.

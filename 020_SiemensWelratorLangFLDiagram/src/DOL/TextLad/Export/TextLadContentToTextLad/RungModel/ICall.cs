@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.TextLadContentToTextLad.RungModel
+{
+    /// <summary>
+    /// A call element of a rung.
+    /// </summary>
+    public interface ICall
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.TextLadContentToTextLad.RungModel
+{
+    /// <summary>
+    /// A wire element of a rung.
+    /// </summary>
+    public interface IWire
+    {
+    }
+}

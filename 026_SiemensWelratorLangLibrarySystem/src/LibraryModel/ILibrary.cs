@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryModel
+{
+    /// <summary>
+    /// A library of the system library, as library predicates test it.
+    /// </summary>
+    public interface ILibrary
+    {
+    }
+}

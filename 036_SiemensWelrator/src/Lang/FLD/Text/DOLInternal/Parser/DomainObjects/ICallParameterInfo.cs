@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser.DomainObjects
+{
+    /// <summary>
+    /// A parameter of a call in a parsed text network.
+    /// </summary>
+    public interface ICallParameterInfo
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser.DomainObjects
+{
+    /// <summary>
+    /// A wire of a parsed text network.
+    /// </summary>
+    public interface IWire : INetworkElement
+    {
+    }
+}

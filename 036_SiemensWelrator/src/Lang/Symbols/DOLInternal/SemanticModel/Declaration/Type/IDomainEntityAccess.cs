@@ -1,9 +1,0 @@
-namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration.Type
-{
-    /// <summary>
-    /// The domain entity access, as its users call it.
-    /// </summary>
-    public interface IDomainEntityAccess
-    {
-    }
-}
