@@ -14,7 +14,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.TreeWrapper
     /// </summary>
     internal abstract class StatementsVector
     {
-        private DOL.IFLDNode m_Node = null;
+        private DOL.DOLPrivate.FLDInterface.IFLDNode m_Node = null;
 
         /// <summary>
         /// Called once per Add call, so every replacement gets a fresh SACInfo from the concrete
@@ -84,7 +84,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.TreeWrapper
         private StatementsVector()
         { }
 
-        public StatementsVector(DOL.IFLDNode node)
+        public StatementsVector(DOL.DOLPrivate.FLDInterface.IFLDNode node)
         {
             this.m_Node = node;
         }
@@ -291,7 +291,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.TreeWrapper
             get { return m_StatementList; }
         }
 
-        public DOL.IFLDNode Node
+        public DOL.DOLPrivate.FLDInterface.IFLDNode Node
         {
             get { return m_Node; }
             set { m_Node = value; }

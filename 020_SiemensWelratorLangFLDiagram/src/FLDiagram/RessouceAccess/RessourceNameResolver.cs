@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Siemens.Welrator.Lang.FLDiagram.FLDiagram.RessouceAccess
+namespace Siemens.Welrator.Lang.FLDiagram.RessouceAccess
 {
   /// <summary>
   /// Finds embedded XSD resources by schema name; the cache and the list of resource names are

@@ -21,6 +21,7 @@ using Siemens.Welrator.Lang.SwTarget.DOLExternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.PLInterface;
+using ConstantValueHandling = Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Siemens.Automation.Basics.PackagingService;
-using Siemens.Welrator.Lang.FLDiagram.FLDiagram.RessouceAccess;
+using Siemens.Welrator.Lang.FLDiagram.RessouceAccess;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element
 {

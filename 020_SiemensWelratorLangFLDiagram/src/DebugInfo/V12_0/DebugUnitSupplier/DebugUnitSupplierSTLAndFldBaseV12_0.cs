@@ -12,7 +12,7 @@ using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using DebugInformationSTLClassicV12_0 =
     Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugInformation.DebugInformationSTLClassicV12_0;
-using IDebugValueDependencyResolver = Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugValue.IDebugValueDependencyResolver;
+using IDebugValueDependencyResolver = Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugValueDependencyResolver;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugUnitSupplier
 {

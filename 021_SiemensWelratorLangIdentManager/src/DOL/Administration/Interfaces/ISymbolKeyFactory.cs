@@ -5,6 +5,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities;
 using Siemens.Welrator.Lang.Platform.DOLExternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using IIdent = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent;
+using ConstantValueHandling = Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration.Interfaces {
     /// <summary>

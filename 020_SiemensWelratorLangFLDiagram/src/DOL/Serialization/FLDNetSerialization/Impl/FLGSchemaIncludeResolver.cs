@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 using System.Xml;
-using Siemens.Welrator.Lang.FLDiagram.FLDiagram.RessouceAccess;
+using Siemens.Welrator.Lang.FLDiagram.RessouceAccess;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLDNetSerialization.Impl
 {

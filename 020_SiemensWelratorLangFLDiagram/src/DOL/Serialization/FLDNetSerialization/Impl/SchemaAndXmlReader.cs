@@ -4,7 +4,7 @@ using System.Text;
 using System.Xml;
 using System.Xml.Schema;
 using System.IO;
-using Siemens.Welrator.Lang.FLDiagram.FLDiagram.RessouceAccess;
+using Siemens.Welrator.Lang.FLDiagram.RessouceAccess;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLDNetSerialization.Interface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Feedback.Interface;
 using Siemens.Automation.Basics.Xml;

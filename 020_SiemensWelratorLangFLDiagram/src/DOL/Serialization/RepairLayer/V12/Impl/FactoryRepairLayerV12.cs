@@ -1,9 +1,11 @@
 using System;
-using ExchangeInterface = Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.ExchangeInterface.V12;
 using V12Impl = Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.Decorator.Base.V12.Impl;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.RepairLayer.V12.Impl
 {
+    // Inside the namespace, so that it is found before the namespace ...Serialization.ExchangeInterface.
+    using ExchangeInterface = Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.ExchangeInterface.V12;
+
     /// <summary>
     /// Decorate Net with layer information, which is not in AS exchange
     /// </summary>

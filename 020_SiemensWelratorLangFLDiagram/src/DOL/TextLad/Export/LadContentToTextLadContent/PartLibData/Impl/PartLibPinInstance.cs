@@ -69,7 +69,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
     /// <summary>
     /// Gets or sets the source pin direction.
     /// </summary>
-    public DO.TextLad.Export.LadContentToTextLadContent.ORefToOperandString.InputModel.ParameterDirection Direction { get; set; }
+    public DO.TextLad.Export.ParameterDirection Direction { get; set; }
 
     /// <summary>
     /// Gets or sets the reference cardinality of the pin.
@@ -90,29 +90,29 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
     /// </summary>
     /// <param name="pinSection">Pin section, which is a member of <see cref="BlockInterface.Section"/>.</param>
     /// <param name="pinDirection">Pin direction, which is a member of <see cref="DO.NetElement.PinDirection"/>.</param>
-    private DO.TextLad.Export.LadContentToTextLadContent.ORefToOperandString.InputModel.ParameterDirection GetPinDirection(BlockInterface.Section pinSection, DO.NetElement.PinDirection pinDirection)
+    private DO.TextLad.Export.ParameterDirection GetPinDirection(BlockInterface.Section pinSection, DO.NetElement.PinDirection pinDirection)
     {
       switch (pinSection)
       {
         // InOut pins are exported as inputs, the same as plain input pins.
         case BlockInterface.Section.Input:
         case BlockInterface.Section.InOut:
-          return DO.TextLad.Export.LadContentToTextLadContent.ORefToOperandString.InputModel.ParameterDirection.Input;
+          return DO.TextLad.Export.ParameterDirection.Input;
         // A Return section pin is treated as an output.
         case BlockInterface.Section.Output:
         case BlockInterface.Section.Return:
-          return DO.TextLad.Export.LadContentToTextLadContent.ORefToOperandString.InputModel.ParameterDirection.Output;
+          return DO.TextLad.Export.ParameterDirection.Output;
         default:
           {
             // Outside the known sections, only an input direction maps to Input; output or any
             // other direction becomes Undef rather than Output.
             if (pinDirection == DO.NetElement.PinDirection.Input)
             {
-              return DO.TextLad.Export.LadContentToTextLadContent.ORefToOperandString.InputModel.ParameterDirection.Input;
+              return DO.TextLad.Export.ParameterDirection.Input;
             }
             else
             {
-              return DO.TextLad.Export.LadContentToTextLadContent.ORefToOperandString.InputModel.ParameterDirection.Undef;
+              return DO.TextLad.Export.ParameterDirection.Undef;
             }
           }
       }

@@ -92,7 +92,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
         /// <param name="operand">gives the call operand.</param>
         /// <param name="negated">flags if the call parameter is negated.</param>
         /// <returns>flags success on adding a call parameter.</returns>
-        public bool AddCallParameter(Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLadContent.PartToTextLadCall.OutputModel.DataInterface.ParameterKind kind, Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLadContent.PartToTextLadCall.OutputModel.DataInterface.ParameterDirection direction, string operand, bool negated) {
+        public bool AddCallParameter(Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.ParameterKind kind, Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.ParameterDirection direction, string operand, bool negated) {
             // An unnamed parameter is stored with an empty name rather than null, so consumers can
             // tell positional parameters from named ones by the kind passed in, not by a null
             // check on the name.
@@ -107,10 +107,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
         /// <param name="operand">gives the call operand.</param>
         /// <param name="negated">flags if the call parameter is negated.</param>
         /// <returns>flags success on adding a call parameter.</returns>
-        public bool AddNamedCallParameter(string name, Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLadContent.PartToTextLadCall.OutputModel.DataInterface.ParameterDirection direction, string operand, bool negated) {
+        public bool AddNamedCallParameter(string name, Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.ParameterDirection direction, string operand, bool negated) {
             // The kind is fixed to ParameterKind.Name here, so a named parameter can never carry
             // another kind, while the unnamed overload leaves the kind to the caller.
-            return this.AddCallParameter(name, Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLadContent.PartToTextLadCall.OutputModel.DataInterface.ParameterKind.Name, direction, operand, negated);
+            return this.AddCallParameter(name, Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.ParameterKind.Name, direction, operand, negated);
         }
         #endregion
 
@@ -139,7 +139,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
         /// <param name="operand">gives the call operand.</param>
         /// <param name="negated">flags if the call parameter is negated.</param>
         /// <returns>flags success on adding a call parameter.</returns>
-        private bool AddCallParameter(string name, Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLadContent.PartToTextLadCall.OutputModel.DataInterface.ParameterKind parameterKind, Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLadContent.PartToTextLadCall.OutputModel.DataInterface.ParameterDirection parameterDirection, string operand, bool negated) {
+        private bool AddCallParameter(string name, Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.ParameterKind parameterKind, Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.ParameterDirection parameterDirection, string operand, bool negated) {
             // Parameters are appended in call order and never deduplicated or checked, so adding
             // the same name twice yields two entries. The result is always true, which callers
             // cannot use to detect a rejected parameter.

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.FLD.Text.DOLInternal.FeatureToggleInfo
+{
+    /// <summary>
+    /// The instructions (parts) that the text network parser knows, with their pins.
+    /// </summary>
+    public interface ITextFldPartInfo
+    {
+    }
+}

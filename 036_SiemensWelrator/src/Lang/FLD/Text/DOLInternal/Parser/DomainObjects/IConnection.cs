@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser.DomainObjects
+{
+    /// <summary>
+    /// A connection of a wire of a parsed text network (to a pin of a part or to a reference).
+    /// </summary>
+    public interface IConnection
+    {
+    }
+}

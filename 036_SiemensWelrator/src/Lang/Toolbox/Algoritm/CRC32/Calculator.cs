@@ -1,0 +1,23 @@
+namespace Siemens.Welrator.Lang.Toolbox.Algoritm.CRC32
+{
+    /// <summary>
+    /// Accumulates a CRC-32 over numbers and texts, through the compiler's CRC-32 accumulator
+    /// (numbers little-endian, texts as UTF-8).
+    /// </summary>
+    public sealed class Calculator
+    {
+        private readonly Compiler.DOLInternal.CRC32 m_Crc = new Compiler.DOLInternal.CRC32(0);
+
+        public uint CRC => m_Crc.crc32;
+
+        public void Compute(uint value)
+        {
+            m_Crc.add(value);
+        }
+
+        public void Compute(string text)
+        {
+            m_Crc.adds(text ?? string.Empty);
+        }
+    }
+}
