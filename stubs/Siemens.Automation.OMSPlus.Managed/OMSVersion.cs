@@ -1,7 +1,10 @@
 // Stands in for the host framework's Siemens.Automation.OMSPlus.Managed class OMSVersion, as the PLC languages name it.
 namespace Siemens.Automation.OMSPlus.Managed
 {
-    public class OMSVersion
+    public class OMSVersion : IOMSVersion
     {
+        public uint ProjectOMS { get; set; }
+
+        public uint ProjectVersion { get; set; }
     }
 }

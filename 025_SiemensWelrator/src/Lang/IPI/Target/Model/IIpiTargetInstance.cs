@@ -1,0 +1,19 @@
+using Siemens.Automation.ObjectFrame;
+
+namespace Siemens.Welrator.Lang.IPI.Target.Model
+{
+    /// <summary>
+    /// The attribute set IIpiTargetInstance of the object frame, as the generated implementation beside it holds it.
+    /// </summary>
+    public interface IIpiTargetInstance : IAttributeSet
+    {
+        CoreArrayByte CommentModified { get; set; }
+        string InstanceType { get; set; }
+        System.DateTime InterfaceModified { get; set; }
+        System.Guid IpiInstanceId { get; set; }
+        System.Guid IpiTypeId { get; set; }
+        System.DateTime Modified { get; set; }
+        int Number { get; set; }
+        uint RId { get; set; }
+    }
+}

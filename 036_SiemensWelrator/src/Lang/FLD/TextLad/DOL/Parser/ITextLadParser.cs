@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser
+{
+    /// <summary>
+    /// Parses the text of a ladder network with the parts (instructions) it knows.
+    /// </summary>
+    public interface ITextLadParser
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace Siemens.Welrator.Lang.NamedValueTypes.DOLExternal.Service.Eventing
+{
+    /// <summary>
+    /// Why named value types changed: added, changed, or their file changed (e.g. a system library went away).
+    /// </summary>
+    public enum ChangeReason
+    {
+        Add,
+        Changed,
+        FileChange,
+    }
+}
