@@ -1,6 +1,9 @@
 // Files of the PLC-languages group (built as one project, LangGroup) import these namespaces of the
 // framework, and no type they name from them is known: they are declared empty so that the imports
 // resolve. A stand-in added to one of them in stubs/ makes its line here unneeded.
+namespace LadLib.BL.Elements.Comment { }
+namespace Omt { }
+namespace SMT_LADV2 { }
 namespace Siemens.Automation.AbstractBase { }
 namespace Siemens.Automation.AccessService.LinkedDownload.Data.Serialization { }
 namespace Siemens.Automation.AccessService.LinkedDownload.Data.UserInterface { }
@@ -740,3 +743,5 @@ namespace Siemens.Automation.XRef.BL.XM { }
 namespace Siemens.Automation.XRef.Extensions { }
 namespace Siemens.Automation.XRefBackendProxyIec.Interfaces.IO { }
 namespace Siemens.AutomationCore { }
+namespace TechnicalServices.Referencing { }
+namespace TechnicalServices.Referencing.Reference { }

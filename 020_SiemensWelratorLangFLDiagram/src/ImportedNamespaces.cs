@@ -71,7 +71,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.ClassicGenerator.GateExecutorInter
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.CodeModelGeneration.GenericGate { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Common { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Compile { }
-namespace Siemens.Welrator.Lang.FLDiagram.DOL.CompileCache.Base { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.CompileUnit { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Compiler { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Config { }
@@ -343,7 +342,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOLExternal.GateInterface { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.BlockLogic.Errors { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.CommonEOM { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.ConverterEOM.Common { }
-namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.EOM.Dlc { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.EOM.FLDEOM { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.Gate { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IUserInfoEOM { }

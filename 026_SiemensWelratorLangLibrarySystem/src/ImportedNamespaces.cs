@@ -12,7 +12,6 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.Api { }
 namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.AccessViaTarget.SystemFunctions { }
 namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LcsResources { }
 namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryServices { }
-namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOLExternal.LibraryInfo { }
 namespace Siemens.Welrator.Lang.Library.SystemLibrary.Impl { }
 namespace Siemens.Welrator.Lang.Library.SystemLibrary.Interfaces { }
 namespace Siemens.Welrator.Lang.Library.SystemLibrary.Interfaces.Model { }

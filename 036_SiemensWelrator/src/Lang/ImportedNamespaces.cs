@@ -19,14 +19,12 @@ namespace Siemens.Welrator.Lang.FLD.LADText.Parser { }
 namespace Siemens.Welrator.Lang.FLD.LADText.Utils { }
 namespace Siemens.Welrator.Lang.FLD.LADText.Utils.Interface { }
 namespace Siemens.Welrator.Lang.FLD.NFP { }
-namespace Siemens.Welrator.Lang.FLD.Serialization.FromFLD { }
 namespace Siemens.Welrator.Lang.FLD.Serialization.ToFLG.XmlReader.V2.Dependency { }
 namespace Siemens.Welrator.Lang.FLD.Text.DOL.Parser { }
 namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser { }
 namespace Siemens.Welrator.Lang.FLD.TextLad.DOLExternal { }
 namespace Siemens.Welrator.Lang.FLD.TextLad.DOLExternal.Operation { }
 namespace Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Logger { }
-namespace Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Parser.DomainObjects.Verification { }
 namespace Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Parser.SPL { }
 namespace Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Serialization.Interface { }
 namespace Siemens.Welrator.Lang.FLD.TextLad.External { }
@@ -165,3 +163,4 @@ namespace Siemens.Welrator.Lang.Toolbox.Workspace { }
 namespace Siemens.Welrator.Lang.Toolbox.Workspace.TargetSpecific { }
 namespace Siemens.Welrator.Lang.Toolbox.Xml { }
 namespace Siemens.Welrator.Lang.Toolbox.XmlSerializer { }
+namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser { }

@@ -9,6 +9,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.Tree.SanityCheck.Impl.Gates.Boxes;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Tree.SanityCheck.Impl.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+using GateTypeInternal = Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface.GateTypeInternal;
 using System;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates

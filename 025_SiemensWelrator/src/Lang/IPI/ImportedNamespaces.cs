@@ -8,7 +8,6 @@ namespace Siemens.Welrator.Lang.IPI.DOLExternal.Types { }
 namespace Siemens.Welrator.Lang.IPI.DOLInternal { }
 namespace Siemens.Welrator.Lang.IPI.DOLInternal.Notifications { }
 namespace Siemens.Welrator.Lang.IPI.DOLInternal.Services { }
-namespace Siemens.Welrator.Lang.IPI.DOLInternal.StructureTypeInfoProvider { }
 namespace Siemens.Welrator.Lang.IPI.External.Utilities { }
 namespace Siemens.Welrator.Lang.IPI.File.Names { }
 namespace Siemens.Welrator.Lang.IPI.IECPLInternal { }
@@ -22,7 +21,6 @@ namespace Siemens.Welrator.Lang.IPI.Target.OL.IPI { }
 namespace Siemens.Welrator.Lang.IPI.Types { }
 namespace Siemens.Welrator.Lang.IPI.UserType { }
 namespace Siemens.Welrator.Lang.IPI.Utilities { }
-namespace Siemens.Welrator.Lang.IPI.Utilities.DeviceModelView { }
 namespace Siemens.Welrator.Lang.IPI.Utilities.IpiModelView { }
 namespace Siemens.Welrator.Lang.IPI.Utilities.Multiplex { }
 namespace Siemens.Welrator.Lang.IPI.Utilities.Toggles { }

@@ -18,6 +18,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.TypedLists;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDWrapper;
 using PLI=Siemens.Welrator.PlcLanguages.PLInterface;
+using PinNames = Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames;
 
 
 

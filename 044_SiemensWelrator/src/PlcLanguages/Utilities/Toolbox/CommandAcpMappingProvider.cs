@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.Umac.BL.AccessControl.Authorization.AccessControlProvider;
+using AccessControlProvider = Siemens.Automation.Umac.BL.AccessControl.Authorization.AccessControlProvider;
 
 namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
 {

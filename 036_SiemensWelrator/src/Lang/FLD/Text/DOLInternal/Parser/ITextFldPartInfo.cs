@@ -1,4 +1,4 @@
-namespace Siemens.Welrator.Lang.FLD.Text.DOLInternal.FeatureToggleInfo
+namespace Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser
 {
     /// <summary>
     /// The instructions (parts) that the text network parser knows, with their pins.

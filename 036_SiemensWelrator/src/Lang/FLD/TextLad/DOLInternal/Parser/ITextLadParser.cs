@@ -1,4 +1,4 @@
-namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser
+namespace Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Parser
 {
     /// <summary>
     /// Parses the text of a ladder network with the parts (instructions) it knows.
