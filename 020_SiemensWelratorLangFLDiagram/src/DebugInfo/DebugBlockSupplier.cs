@@ -128,12 +128,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
         #region IDebugBlockSupplier Members
 
 
-        public virtual void CleanUp(Simatic.PlcLanguages.PLInterface.PLDebug.IDebugJob debugJob)
+        public virtual void CleanUp(Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.IDebugJob debugJob)
         {
             throw new NotImplementedException("The method or operation hast to be overloaded by derived classes.");
         }
 
-        public virtual void Recalculate(Simatic.PlcLanguages.PLInterface.PLDebug.IDebugJob debugJob)
+        public virtual void Recalculate(Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.IDebugJob debugJob)
         {
             throw new NotImplementedException("The method or operation hast to be overloaded by derived classes.");            
         }

@@ -362,7 +362,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             return base.GetLanguageService(serviceName);
         }
 
-        public override Simatic.Lang.Types.DOLExternal.RuntimeId.RId2 RId
+        public override Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId.RId2 RId
         {
             get
             {
@@ -1863,7 +1863,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         #endregion
 
-        private Simatic.Lang.Platform.DOLInternal.Namespaces.NameConstraint.IUniquenessValidator GetUniquenessValidator()
+        private Siemens.Welrator.Lang.Platform.DOLInternal.Namespaces.NameConstraint.IUniquenessValidator GetUniquenessValidator()
         {
             var nameService = BlockWorkingContext.GetCommonService<INameService>();
 

@@ -46,7 +46,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
     /// </summary>
     internal TempSimaticStorageData(
       uint absOffset, uint[] idPath, Section section,
-      Simatic.Lang.BlockInterface.DOLExternal.ParameterArea accessedArea,
+      Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea accessedArea,
       AccessModifier accessModifier, IAccessObject[] accessObjects,
       bool isSymbolicOnly, bool isReadOnly, Siemens.Welrator.Lang.BlockInterface.DOLExternal.Accessibility accessibility,
       TempStorageData tempStorageData)

@@ -29,7 +29,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
       }
     }
 
-    internal bool UpdateOffsets(Simatic.PlcLanguages.Public.BlockInterface.IMember member)
+    internal bool UpdateOffsets(Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember member)
     {
       if (member == null)
         return false;
@@ -593,7 +593,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 
     internal bool CompleteIdentCheckIsRequired(bool checkDeep,
                                               PlcLanguages.BlockLogic.IIECPLTimeStamps iecplTimestamps,
-                                              Simatic.Lang.IdentManager.DOL.IdentBl.Interfaces.ITypeOperandPrivate typeOperand,
+                                              Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces.ITypeOperandPrivate typeOperand,
                                               bool isStillTheSameBlock)
     {
       // check if a complete check is necessary
@@ -654,7 +654,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
       return !isStillTheSameBlock;
     }
 
-    private bool TypeOperandGotOffsets(Simatic.Lang.IdentManager.DOL.IdentBl.Interfaces.ITypeOperandPrivate typeOperand)
+    private bool TypeOperandGotOffsets(Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces.ITypeOperandPrivate typeOperand)
     {
       // True only when the committed state has invalid offsets and the temporary state no longer
       // does, so offsets just became available.
@@ -985,7 +985,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
       this.StorageIdent.TempIdentState |= dereferenceValidator.ValidateDerefFlagsForAccessObjects(this.StorageIdent.BaseAccessObjects, member);
     }
 
-    internal Simatic.PlcLanguages.Public.BlockInterface.IMemberDataView GetMemberRoot()
+    internal Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMemberDataView GetMemberRoot()
     {
       return this.CurrentIdent.GetBlockIdent()?.GetMemberDataView();
     }
@@ -995,7 +995,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
       return this.CurrentIdent.GetBlockIdent()?.GetBlock();
     }
 
-    uint GetBitSize(Simatic.PlcLanguages.Public.BlockInterface.IMember member)
+    uint GetBitSize(Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember member)
     {
       if (!this.StorageIdent.AccessModifier.IsSet())
         return Utilities.IdentManagerInternalHelper.GetBitSizeFromMember(member, this.StorageIdent.AccessedArea);

@@ -414,7 +414,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
         /// The parameter area (input, output, static ...).
         /// </param>
         /// <returns>The identity of the interface access.</returns>
-        public IInterfaceAccess CreateInterfaceAccess(CrossRefLocation? xrefLocation, uint absOffset, OperandWidth width, Simatic.Lang.BlockInterface.DOLExternal.ParameterArea parameterArea)
+        public IInterfaceAccess CreateInterfaceAccess(CrossRefLocation? xrefLocation, uint absOffset, OperandWidth width, Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea parameterArea)
         {
             using (((IBaseIdentManagerPrivate)MyIdentManager).Transaction())
             {
@@ -432,7 +432,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
             }
         }
 
-        public IInterfaceAccess CreateInterfaceAccess(CrossRefLocation? xrefLocation, uint absOffset, uint bitSize, Simatic.Lang.BlockInterface.DOLExternal.ParameterArea parameterArea)
+        public IInterfaceAccess CreateInterfaceAccess(CrossRefLocation? xrefLocation, uint absOffset, uint bitSize, Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea parameterArea)
         {
             using (((IBaseIdentManagerPrivate)MyIdentManager).Transaction())
             {
@@ -579,7 +579,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
         /// <returns>IIdent of the indirect dynamic operand</returns>
         public IdentManagerInternal.IIndirectDBAccess CreateIndirectDBAccess(
             CrossRefLocation? xrefLocation,
-            Simatic.Lang.IdentManager.DOLExternal.Factory.PathElement[] namePath,
+            Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory.PathElement[] namePath,
             uint absOffset,
             OperandWidth width)
         {
@@ -686,7 +686,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
         /// <returns>If accessResult is null -> null otherwise the created interface operand.</returns>
         public IInterfaceAccess CreateInterfaceAccess(
             CrossRefLocation? xrefLocation,
-            Simatic.PlcLanguages.Public.BlockInterface.AccessResult accessResult)
+            Siemens.Welrator.PlcLanguages.Public.BlockInterface.AccessResult accessResult)
         {
             using (((IBaseIdentManagerPrivate)MyIdentManager).Transaction())
             {
@@ -704,7 +704,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
             }
         }
 
-        public IInterfaceAccess CreateInterfaceAccess(CrossRefLocation? xrefLocation, Simatic.PlcLanguages.Public.BlockInterface.IMember member)
+        public IInterfaceAccess CreateInterfaceAccess(CrossRefLocation? xrefLocation, Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember member)
         {
             using (((IBaseIdentManagerPrivate)MyIdentManager).Transaction())
             {
@@ -750,7 +750,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
             }
         }
 
-        public ISimaticStorage CreateSimaticStorage(CrossRefLocation? xrefLocation, Simatic.PlcLanguages.Public.BlockInterface.IMember member)
+        public ISimaticStorage CreateSimaticStorage(CrossRefLocation? xrefLocation, Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember member)
         {
             using (((IBaseIdentManagerPrivate)MyIdentManager).Transaction())
             {

@@ -24,7 +24,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
         /// <summary>
         /// Gets the programming language of coil.
         /// </summary>
-        Simatic.Lang.BlockHandling.DOLExternal.ProgrammingLanguage ProgrammingLanguage { get; }
+        Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage ProgrammingLanguage { get; }
 
         /// <summary>
         /// Gives the serializer access to the compile unit's core object, content and XML streams.

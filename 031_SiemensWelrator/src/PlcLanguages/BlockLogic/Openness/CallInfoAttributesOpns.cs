@@ -66,7 +66,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             }
         }
 
-        internal static CallInfoAttributesOpns Fill(Simatic.PlcLanguages.BlockLogic.STL.EOM.ISTLCallInfoDataEOM callInfo)
+        internal static CallInfoAttributesOpns Fill(Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.ISTLCallInfoDataEOM callInfo)
         {
             if (callInfo == null) throw new ArgumentNullException("callInfo");
 
@@ -86,7 +86,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             return attributes;
         }
 
-        internal static CallInfoAttributesOpns Fill(Simatic.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData.IIdentDataEOM callInfoData)
+        internal static CallInfoAttributesOpns Fill(Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData.IIdentDataEOM callInfoData)
         {
             CallInfoAttributesOpns attributes = new CallInfoAttributesOpns();
 

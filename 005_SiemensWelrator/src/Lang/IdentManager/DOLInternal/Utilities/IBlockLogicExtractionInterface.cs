@@ -146,7 +146,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities
         /// <summary>
         /// Adapts the original cross-reference access kind to whether a symbol path was requested.
         /// </summary>
-        Simatic.Lang.CrossReference.DOLExternal.CrossRefAccessKind GetBasicOrAndSymbolAccessKind(Simatic.Lang.CrossReference.DOLExternal.CrossRefAccessKind origAccessKind, bool isSymbolPathRequested);
+        Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefAccessKind GetBasicOrAndSymbolAccessKind(Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefAccessKind origAccessKind, bool isSymbolPathRequested);
         #endregion
 
         #region From Simatic.Lang.IdentManager.Extract.Internal.MasterCopy.MasterCopyCheck.LanguageLevelChecker

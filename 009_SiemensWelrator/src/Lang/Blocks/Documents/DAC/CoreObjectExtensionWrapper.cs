@@ -8,22 +8,22 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DAC
     /// </summary>
     internal class CoreObjectExtensionWrapper : DACPrivate.ICoreObjectExtensionWrapper
     {
-        public string GetName(Simatic.PlcLanguages.BlockLogic.IIECPLObject businessLogicObject)
+        public string GetName(Siemens.Welrator.PlcLanguages.BlockLogic.IIECPLObject businessLogicObject)
         {
             return businessLogicObject.CoreObject.GetName();
         }
 
-        public bool IsFailSafeUDT(Simatic.PlcLanguages.BlockLogic.IIECPLObject businessLogicObject)
+        public bool IsFailSafeUDT(Siemens.Welrator.PlcLanguages.BlockLogic.IIECPLObject businessLogicObject)
         {
             return Simatic.PlcLanguages.BlockLogic.InternalUtilities.IsFailSafeUDT(businessLogicObject.CoreObject);
         }
 
-        public string GetFolderPath(Simatic.PlcLanguages.BlockLogic.IIECPLObject businessLogicObject)
+        public string GetFolderPath(Siemens.Welrator.PlcLanguages.BlockLogic.IIECPLObject businessLogicObject)
         {
             return AppendFolderPath(businessLogicObject.CoreObject);
         }
 
-        public Simatic.Lang.PLInternal.BlockInterface.IBLBlockInterfaceInternal GetBlockInterfaceInternal(Simatic.PlcLanguages.BlockLogic.IIECPLObject businessLogicObject)
+        public Siemens.Welrator.Lang.PLInternal.BlockInterface.IBLBlockInterfaceInternal GetBlockInterfaceInternal(Siemens.Welrator.PlcLanguages.BlockLogic.IIECPLObject businessLogicObject)
         {
             return Simatic.PlcLanguages.BlockLogic.BlockUtil.GetBusinessLogicBlockInterfacePlus(businessLogicObject.CoreObject);
         }

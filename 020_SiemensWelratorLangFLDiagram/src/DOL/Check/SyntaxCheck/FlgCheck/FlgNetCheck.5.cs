@@ -21,7 +21,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
         /// DB block nor typed as DB_ANY or ANYDB. Otherwise result and errorInfo stay unchanged, so
         /// callers must seed result before the call.
         /// </summary>
-        private void CheckDbAnyOnMove(IIdent ident, ISplSwType[] pinTypeArray, int uid, TypeClass identType, ISplSwType originalPinType, ref bool result, out Simatic.PlcLanguages.PLInterface.ErrorInfo errorInfo)
+        private void CheckDbAnyOnMove(IIdent ident, ISplSwType[] pinTypeArray, int uid, TypeClass identType, ISplSwType originalPinType, ref bool result, out Siemens.Welrator.PlcLanguages.PLInterface.ErrorInfo errorInfo)
         {
             errorInfo = default(Simatic.PlcLanguages.PLInterface.ErrorInfo);
 

@@ -3,10 +3,10 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
   using System.Linq;
   using Automation.ObjectFrame;
   using Download.Model;
-  using Simatic.Lang.Loader.PlcContent.DOLInternal;
-  using Simatic.PlcLanguages.SplTagService;
-  using Simatic.Lang.SplTagService.DOLInternal;
-  using DOLExternal = Simatic.Lang.Loader.PlcContent.DOLExternal;
+  using Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal;
+  using Siemens.Welrator.PlcLanguages.SplTagService;
+  using Siemens.Welrator.Lang.SplTagService.DOLInternal;
+  using DOLExternal = Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal;
 
   // Quite some unnecessary complexity. We don't expect ambiguous areas for open items. (Open items tags are not backuped and not considered in PlcContent.)
   // Similar database tags are possible and not ambiguous, though but we don't expect SPL blocks accessing DB tags.

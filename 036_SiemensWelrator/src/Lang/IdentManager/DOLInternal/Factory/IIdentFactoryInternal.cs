@@ -20,19 +20,19 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Factory {
     public interface IIdentFactoryInternal : IIdentFactory, IBaseIdentFactory, INativeIdentFactory, IBaseIdentFactoryInternal, INativeIdentFactoryInternal {
 
         //IMC expects IIdent to be returned by creation methods, so that it could be handled or enhanced in other methods before it is registered (add locations, replacements, ...), or update locations..?
-        IIdent CreateIdent( Simatic.Lang.CrossReference.DOLExternal.CrossRefLocation? xRefLocation, PathElement[] structurePath, OperandScope scope, AccessModifier slice = AccessModifier.NoSlice );
+        IIdent CreateIdent( Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation? xRefLocation, PathElement[] structurePath, OperandScope scope, AccessModifier slice = AccessModifier.NoSlice );
         
         /// <summary>
         /// The location is nullable, so an expression can be created without a cross reference
         /// location.
         /// </summary>
-        IExpression CreateExpression( Simatic.Lang.CrossReference.DOLExternal.CrossRefLocation? xrefLocation, int BRIVOBEX_UID );
+        IExpression CreateExpression( Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation? xrefLocation, int BRIVOBEX_UID );
 
         /// <summary>
         /// Takes an absolute offset and width alongside the name path.
         /// </summary>
         IIndirectDBAccess CreateIndirectDBAccess
-        ( Simatic.Lang.CrossReference.DOLExternal.CrossRefLocation? xrefLocation,
+        ( Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation? xrefLocation,
             PathElement[] namePath,
             uint absOffset,
             OperandWidth width );
@@ -40,29 +40,29 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Factory {
         /// <summary>
         /// Create dtb or storage idents for datatypeblock;
         /// </summary>
-        IIdent CreateDataTypeBlockOrIdent(Simatic.Lang.CrossReference.DOLExternal.CrossRefLocation? xrefLocation, PathElement[] structurePath, OperandScope scope);
+        IIdent CreateDataTypeBlockOrIdent(Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation? xrefLocation, PathElement[] structurePath, OperandScope scope);
 
         /// <summary>
         /// Slice defaults to NoSlice, meaning the whole element is accessed.
         /// </summary>
-        IDataTypeAccess CreateDataTypeAccess(Simatic.Lang.CrossReference.DOLExternal.CrossRefLocation? xrefLocation, PathElement[] structurePath, AccessModifier slice = AccessModifier.NoSlice );
+        IDataTypeAccess CreateDataTypeAccess(Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation? xrefLocation, PathElement[] structurePath, AccessModifier slice = AccessModifier.NoSlice );
 
         /// <summary>
         /// Returns a storage ident in either case, so callers see one return type.
         /// </summary>
-        ISimaticStorage CreateDataTypeAccessOrStorage(Simatic.Lang.CrossReference.DOLExternal.CrossRefLocation? xrefLocation, PathElement[] structurePath, OperandScope scope, AccessModifier slice = AccessModifier.NoSlice);
+        ISimaticStorage CreateDataTypeAccessOrStorage(Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation? xrefLocation, PathElement[] structurePath, OperandScope scope, AccessModifier slice = AccessModifier.NoSlice);
 
         /// <summary>
         /// Both overloads are obsolete; new code should call CreateSimaticStorage.
         /// </summary>
         [Obsolete("Please use CreateSimaticStorage(CrossRefLocation, IMember) instead.")]
         IInterfaceAccess CreateInterfaceAccess
-        ( Simatic.Lang.CrossReference.DOLExternal.CrossRefLocation? xrefLocation,
+        ( Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation? xrefLocation,
             AccessResult accessResult );
 
         [Obsolete("Please use CreateSimaticStorage(CrossRefLocation, IMember) instead.")]
         IInterfaceAccess CreateInterfaceAccess
-        ( Simatic.Lang.CrossReference.DOLExternal.CrossRefLocation? xrefLocation,
+        ( Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation? xrefLocation,
             IMember member );
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Factory {
         /// </param>
         /// <returns>Simatic storage created.</returns>
         ISimaticStorage CreateSimaticStorage(
-            Simatic.Lang.CrossReference.DOLExternal.CrossRefLocation? xrefLocation,
+            Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation? xrefLocation,
             IMember member
             );
 
@@ -84,19 +84,19 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Factory {
         /// Returns a general IIdent for the given tag.
         /// </summary>
         IIdent CreateTagIdent
-        ( Simatic.Lang.CrossReference.DOLExternal.CrossRefLocation? xrefLocation,
+        ( Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation? xrefLocation,
             Automation.DomainServices.IBLTag tag );
 
         /// <summary>
         /// The simple access modifier is separate from slice, which again defaults to NoSlice.
         /// </summary>
-        ISimaticStorage CreateStorageFromStructurePath(Simatic.Lang.CrossReference.DOLExternal.CrossRefLocation? xrefLocation, PathElement[] structurePath, SimpleAccessModifier simpleAccessModifier, AccessModifier slice = AccessModifier.NoSlice );
+        ISimaticStorage CreateStorageFromStructurePath(Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation? xrefLocation, PathElement[] structurePath, SimpleAccessModifier simpleAccessModifier, AccessModifier slice = AccessModifier.NoSlice );
 
         /// <summary>
         /// Creates a reference operand from a structure path and scope at the given location.
         /// </summary>
         IReferenceOperand CreateReferenceOperand
-        ( Simatic.Lang.CrossReference.DOLExternal.CrossRefLocation? xRefLocation,
+        ( Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation? xRefLocation,
             PathElement[] structurePath,
             OperandScope scope );
 
@@ -104,7 +104,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Factory {
         /// The path names the structure holding the named value, and namedValue selects the entry.
         /// </summary>
         INamedValueIdent CreateNamedValueIdent
-        ( Simatic.Lang.CrossReference.DOLExternal.CrossRefLocation? xRefLocation,
+        ( Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation? xRefLocation,
             PathElement[] nvtStructurePath,
             string namedValue,
             OperandScope scope );
@@ -121,7 +121,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Factory {
         /// </summary>
         /// <param name="operandType">The data type of the virtual resource ident that is to be created.</param>
         /// <returns>The created virtual resource ident.</returns>
-        IVirtualResource CreateVirtualResource( Simatic.Lang.Types.DOLExternal.TypeSystem.TypeClass operandType );
+        IVirtualResource CreateVirtualResource( Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass operandType );
         
         /// <summary>
         /// Create a virtual resource ident based on the given type and size

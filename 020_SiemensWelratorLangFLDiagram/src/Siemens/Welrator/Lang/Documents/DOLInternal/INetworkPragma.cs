@@ -1,6 +1,6 @@
 namespace Siemens.Welrator.Lang.Documents.DOLInternal
 {
-    using Simatic.Lang.Blocks.Importer.DOLInternal;
+    using Siemens.Welrator.Lang.Blocks.Importer.DOLInternal;
 
     internal interface INetworkPragma
     {

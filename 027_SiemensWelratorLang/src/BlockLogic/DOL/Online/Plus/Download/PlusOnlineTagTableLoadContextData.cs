@@ -117,7 +117,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
       }
     }
 
-    public Simatic.Lang.PLInternal.BlockInterface.IConfiguredTypesComparer ConfiguredTypesComparer
+    public Siemens.Welrator.Lang.PLInternal.BlockInterface.IConfiguredTypesComparer ConfiguredTypesComparer
     {
       get
       {

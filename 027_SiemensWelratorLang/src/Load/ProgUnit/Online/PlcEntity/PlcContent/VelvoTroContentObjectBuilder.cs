@@ -27,7 +27,7 @@ namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity.PlcContent
             VelvoTroUnitBlockInfo unitBlockInfo);
         VelvoTroUnitReferenceContainer BuildPlcUnitReferenceContainer(ISplSwUnit unit, ISplSwUnitReferenceAnalyzer unitReferenceService);
         IFingerprintInfo BuildPublishedInterfaceFingerprint(ISplSwUnit swUnit);
-        IEnumerable<IFingerprintInfo> BuildUnitFingerprints(ISplSwUnit swUnit, Simatic.PlcLanguages.BlockLogic.IHwcnMethodFacade hwcnMethodFacade);
+        IEnumerable<IFingerprintInfo> BuildUnitFingerprints(ISplSwUnit swUnit, Siemens.Welrator.PlcLanguages.BlockLogic.IHwcnMethodFacade hwcnMethodFacade);
         /// <summary>
         /// hasUnits tells whether the program contains units, which changes how the system block is
         /// described.

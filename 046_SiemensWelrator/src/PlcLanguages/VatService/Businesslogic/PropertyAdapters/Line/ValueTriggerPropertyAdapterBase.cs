@@ -38,7 +38,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.PropertyAdapter
     /// <returns>Error description string or null if there is no error</returns>
     public override IVatErrorInfo DetermineErrorDescription(
       string strVal,
-      Simatic.Lang.IdentManager.DOLExternal.Ident.IIdent ident)
+      Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent ident)
     {
 
       ErrorState errorState = ErrorState.NoError;

@@ -13,7 +13,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.PropertyAdapter
   using Siemens.Automation.Basics.DataBinding;
   using Siemens.Automation.CommonServices;
   using Siemens.Automation.DomainServices;
-  using Simatic.PlcLanguages.VatService.Resource;
+  using Siemens.Welrator.PlcLanguages.VatService.Resource;
   using Siemens.Welrator.Lang.VatService.Businesslogic.FitForJob;
 
   /// <summary>

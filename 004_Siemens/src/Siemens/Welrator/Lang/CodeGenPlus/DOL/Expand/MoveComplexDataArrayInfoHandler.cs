@@ -68,7 +68,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 
         private static void AddArrayInfoToCompileContextService(int statementUid, 
             int countDest, 
-            Simatic.PlcLanguages.BlockLogic.ICompileContext compileContext, 
+            Siemens.Welrator.PlcLanguages.BlockLogic.ICompileContext compileContext, 
             ICompileContextServiceFactory compileContextServiceFactory)
         {
             // The service is created and registered lazily on first use; with no factory and no

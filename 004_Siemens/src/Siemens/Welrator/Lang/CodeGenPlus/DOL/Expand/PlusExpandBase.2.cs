@@ -537,7 +537,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             int len,
             IIdent ptr,
             IIdent dbNo,
-            Simatic.Lang.CodeGenPlus.DOLExternal.MC7plus.Area area,
+            Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Area area,
             IIdent offset)
         {
             switch (area)

@@ -139,7 +139,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence.DebugInfo
 
         private IPlusStatement TcsStatement { get; }
 
-        public IDebugValue Attach(int compileUnitId, int languageElementUid, string key, Simatic.Lang.Types.DOLExternal.TypeSystem.ISplType operandType)
+        public IDebugValue Attach(int compileUnitId, int languageElementUid, string key, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.ISplType operandType)
         {
             return this.Decorated.Attach(compileUnitId, languageElementUid, key, operandType);
         }

@@ -304,7 +304,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
             return AwlTables.WidthString(m);
         }
 
-        public Simatic.Lang.ValueFormatting.IValueFormatter GetValueFormatter()
+        public Siemens.Welrator.Lang.ValueFormatting.IValueFormatter GetValueFormatter()
         {
             // A new formatter is returned per call, tied to the mnemonic captured at construction.
             return new ValueFormatter(this.m_Mnemonic);

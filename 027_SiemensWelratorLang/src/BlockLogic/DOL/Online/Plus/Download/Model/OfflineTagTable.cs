@@ -9,7 +9,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model
     /// </summary>
     internal class OfflineTagTable : BaseTagTable
     {
-        public OfflineTagTable(Simatic.Lang.Loader.PlcContent.DOLInternal.VelvoTroTagTable tagTable) : base(tagTable)
+        public OfflineTagTable(Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal.VelvoTroTagTable tagTable) : base(tagTable)
         {
         }
     }

@@ -16,8 +16,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
         private Automation.Basics.IWorkingContext m_WorkingContext;
         private Automation.ObjectFrame.ICoreObject m_ControllerTarget;
         private IFRManagerOnline m_IFRManager;
-        private Simatic.Lang.BlockLogic.DOL.Online.Plus.OmspErrorHandling m_ErrorHandling;
-        private Simatic.Lang.BlockLogic.DOL.Online.Plus.OmsPlusTrimmerList m_TrimmerList;
+        private Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.OmspErrorHandling m_ErrorHandling;
+        private Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.OmsPlusTrimmerList m_TrimmerList;
         private PlcLanguages.BlockLogic.Online.OnlineReader.IOnlinePlusBlockAccess m_OnlineBlockAccess;
         private PlcLanguages.Online.RidService.IGlobalRidService m_GlobalRidService;
 
@@ -90,10 +90,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
         internal bool IsDisposed { get { return this.m_IsDisposed; } set { this.m_IsDisposed = value; } }
         internal bool IsSDCard { get { return this.m_SDCard; } }
         internal IFRManagerOnline IFRManager { get { return this.m_IFRManager; } }
-        internal Simatic.Lang.BlockLogic.DOL.Online.Plus.OmspErrorHandling ErrorHandling { get { return this.m_ErrorHandling; } }
+        internal Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.OmspErrorHandling ErrorHandling { get { return this.m_ErrorHandling; } }
 
-        internal Simatic.Lang.Loader.PlcContent.DOLInternal.VelvoTroContentInfo PlcContentInfo { get; private set; }
-        private Simatic.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo.VelvoTroContentFactory PlcContentFactory { get; set; }
+        internal Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal.VelvoTroContentInfo PlcContentInfo { get; private set; }
+        private Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo.VelvoTroContentFactory PlcContentFactory { get; set; }
         private bool m_IsInitialized = false;
 
         internal PlcLanguages.Online.RidService.IGlobalRidService GlobalRidService
@@ -166,7 +166,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
             // byte order unset.
             SetEndianess();
         }       
-        internal Simatic.Lang.BlockLogic.DOL.Online.Plus.OmspBlock CreateOmspBlockWrapper(Automation.OMSPlus.Managed.Rid rid, Simatic.Lang.Loader.PlcContent.DOLExternal.VelvoTroEntityInfo plcEntity = null)
+        internal Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.OmspBlock CreateOmspBlockWrapper(Automation.OMSPlus.Managed.Rid rid, Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal.VelvoTroEntityInfo plcEntity = null)
         {
             if (IsDisposed || IsDisposing)
             {
@@ -346,7 +346,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
         /// loaded PlcContentInfos
         /// </summary>
         /// <returns>collection of OmsPlusBlocks</returns>
-        internal OMSpCollection GetPlcContentOnlineBlocks(out Simatic.Lang.Loader.PlcContent.DOLExternal.VelvoTroEntityInfo plcTargetEntityInfo)
+        internal OMSpCollection GetPlcContentOnlineBlocks(out Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal.VelvoTroEntityInfo plcTargetEntityInfo)
         {
             plcTargetEntityInfo = null;
 
@@ -520,7 +520,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
         /// </summary>
         /// <param name="plcGuarded">PLCProgram object</param>
         /// <returns>PlcContentInfo</returns>
-        private Simatic.Lang.Loader.PlcContent.DOLInternal.VelvoTroContentInfo GetPlcContentInfo(Automation.OMSPlus.Managed.GuardedObject plcGuarded)
+        private Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal.VelvoTroContentInfo GetPlcContentInfo(Automation.OMSPlus.Managed.GuardedObject plcGuarded)
         {
             if (!m_IsInitialized)
             {
@@ -560,7 +560,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
         /// <param name="omspBlock"></param>
         /// <param name="readFlag"></param>
         /// <returns></returns>
-        internal bool ReadBlock(OnlineRid rid, ref Simatic.Lang.BlockLogic.DOL.Online.Plus.OmspBlock omspBlock, Automation.OnlineAccess.OnlineInterface.OamBlockReadFlags readFlag)
+        internal bool ReadBlock(OnlineRid rid, ref Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.OmspBlock omspBlock, Automation.OnlineAccess.OnlineInterface.OamBlockReadFlags readFlag)
         {
             if (!IsInitialized)
             {

@@ -9,6 +9,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic.Transform
 		/// <summary>
 		/// Classic variant: reads from a block object instead of a data mapper.
 		/// </summary>
-		Error AStoES(IOamBlock asObject, Simatic.PlcLanguages.BlockLogic.Online.IInitializationData esInitializer);
+		Error AStoES(IOamBlock asObject, Siemens.Welrator.PlcLanguages.BlockLogic.Online.IInitializationData esInitializer);
 	}
 }

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.PlcLanguages.PLInterface
+{
+    /// <summary>
+    /// The date time extensions of the PLC languages (named by PlusDownloadProvider).
+    /// </summary>
+    public class DateTimeExtensions
+    {
+    }
+}

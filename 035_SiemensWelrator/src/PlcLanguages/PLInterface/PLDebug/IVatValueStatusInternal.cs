@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
+{
+    /// <summary>
+    /// The vat value status internal of the PLC languages (named by VatMonitorItem, VatValueStatus).
+    /// </summary>
+    public interface IVatValueStatusInternal
+    {
+    }
+}

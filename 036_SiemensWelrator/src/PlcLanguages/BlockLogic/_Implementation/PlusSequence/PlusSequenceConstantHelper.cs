@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.PlcLanguages.BlockLogic._Implementation.PlusSequence
+{
+    /// <summary>
+    /// The plus sequence constant helper of the PLC languages (named by PlusSequence.9).
+    /// </summary>
+    public class PlusSequenceConstantHelper
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.PlcLanguages.Online
+{
+    /// <summary>
+    /// The addressed data format content of the PLC languages (named by IOpcUaCheckDataBlockDataProvider).
+    /// </summary>
+    public class AddressedDataFormatContent
+    {
+    }
+}

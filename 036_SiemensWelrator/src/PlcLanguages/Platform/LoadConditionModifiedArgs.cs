@@ -1,0 +1,11 @@
+using System;
+
+namespace Siemens.Welrator.PlcLanguages.Platform
+{
+    /// <summary>
+    /// The data of a load condition modified event of the PLC languages (named by DataBlockValueHandlingSettings).
+    /// </summary>
+    public class LoadConditionModifiedArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.PlcLanguages.Utilities.Clipboard
+{
+    /// <summary>
+    /// The target clipboard object of the PLC languages (named by ClipboardExtensions).
+    /// </summary>
+    public interface ITargetClipboardObject
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.PlcLanguages.Utilities
+{
+    /// <summary>
+    /// The errors of the PLC languages (named by BlockInterfaceFactory).
+    /// </summary>
+    public class Errors
+    {
+    }
+}

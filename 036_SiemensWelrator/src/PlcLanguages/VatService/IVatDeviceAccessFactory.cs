@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.PlcLanguages.VatService
+{
+    /// <summary>
+    /// The vat device access factory of the PLC languages (named by VatDeviceAccessFactory).
+    /// </summary>
+    public interface IVatDeviceAccessFactory
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.PlcLanguages.VatService.ApplicationServices.TagComments
+{
+    /// <summary>
+    /// The property loader of the PLC languages (named by PropertyLoader, TagCommentAccess).
+    /// </summary>
+    public interface IPropertyLoader
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.Adapters
+{
+    /// <summary>
+    /// The update var value storage of the PLC languages (named by VarValueStorage).
+    /// </summary>
+    public interface IUpdateVarValueStorage
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
+{
+    /// <summary>
+    /// The store checked collisions of the PLC languages (named by StoreCheckedCollisions).
+    /// </summary>
+    public interface IStoreCheckedCollisions
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
+{
+    /// <summary>
+    /// The switch of the PLC languages (named by Monitoring, Switch).
+    /// </summary>
+    public interface ISwitch
+    {
+    }
+}

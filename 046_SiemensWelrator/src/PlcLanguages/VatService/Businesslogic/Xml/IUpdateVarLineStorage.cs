@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.Xml
+{
+    /// <summary>
+    /// The update var line storage of the PLC languages (named by VarLineStorage).
+    /// </summary>
+    public interface IUpdateVarLineStorage
+    {
+    }
+}
