@@ -22,6 +22,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 using Siemens.Welrator.Lang.CrossReference.DOLExternal;
 using Siemens.Welrator.Lang.Blocks.DOLExternal;
+using IDomainGridObjectCollection = Siemens.Automation.DomainServices.IDomainGridObjectCollection;
 
 namespace Siemens.Welrator.PlcLanguages.PLCrossRef
 {

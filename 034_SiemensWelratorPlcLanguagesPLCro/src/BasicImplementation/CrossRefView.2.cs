@@ -5,6 +5,7 @@ using Siemens.Welrator.PlcLanguages.PLCrossRef.AssignmentView;
 using Siemens.Welrator.PlcLanguages.PLCrossRef.CallStructureView;
 using Siemens.Welrator.PlcLanguages.PLCrossRef.DependencyStructureView;
 using Siemens.Welrator.PlcLanguages.PLCrossRef.ResourcesView;
+using ICommandTarget = Siemens.Automation.CommonServices.ICommandTarget;
 
 namespace Siemens.Welrator.PlcLanguages.PLCrossRef.BasicImplementation {
     /// <summary>

@@ -1,3 +1,7 @@
+using IRefIdProvider = Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Interfaces.IRefIdProvider;
+using IIdentFactoryImplPrivate = Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Interfaces.IIdentFactoryImplPrivate;
+using IBaseIdentFactoryPrivate = Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Interfaces.IBaseIdentFactoryPrivate;
+using IConstantIdentFactory = Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Interfaces.IConstantIdentFactory;
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory {
   using PLInterface;
   using IdentBl;

@@ -19,6 +19,7 @@ using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Global
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Unit.Interfaces;
+using Ident = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentServiceProvider
 {

@@ -1,4 +1,5 @@
 using System;
+using ILocationNavigator = Siemens.Automation.CommonServices.ILocationNavigator;
 
 namespace Siemens.Welrator.PlcLanguages.Consistency
 {

@@ -17,6 +17,7 @@ using Siemens.Welrator.PlcLanguages.Crossreference;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Automation.Basics.Extensions;
+using IWorkingContext = Siemens.Automation.Basics.IWorkingContext;
 
 namespace Siemens.Welrator.PlcLanguages.CrossReference
 {

@@ -1,3 +1,4 @@
+using RefToKind = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.RefToKind;
 namespace Siemens.Welrator.PlcLanguages.FwData
 {
   using System;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
+using Ident = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 
 namespace Siemens.Welrator.PlcLanguages.GraphBlockLogic
 {

@@ -1,3 +1,4 @@
+using RegisterMask = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.RegisterMask;
 namespace Siemens.Welrator.PlcLanguages.TisServer {
 
     using System;

@@ -1,3 +1,5 @@
+using RegisterMask = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.RegisterMask;
+using TriggerAccess = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.TriggerAccess;
 namespace Siemens.Welrator.PlcLanguages.TisServer {
     using System;
 

@@ -10,6 +10,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Automation.Openness.ObjectModel;
+using IFeatureSet = Siemens.Automation.Features.IFeatureSet;
 
 
 namespace Siemens.Welrator.Lang.BlockLogic.Openness

@@ -5,6 +5,7 @@ using System.Xml;
 using Siemens.Automation.CommonServices;
 using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
 using Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM;
+using IdentData = Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 {

@@ -3,6 +3,7 @@ using System.Xml;
 using Siemens.Automation.CommonServices;
 using Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using IdentData = Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 {

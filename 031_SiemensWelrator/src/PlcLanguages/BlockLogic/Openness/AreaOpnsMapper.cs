@@ -4,6 +4,7 @@ using System.Linq;
 using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Automation.Openness;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal;
+using Ident = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 {

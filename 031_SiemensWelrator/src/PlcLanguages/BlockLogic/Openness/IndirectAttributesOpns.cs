@@ -8,6 +8,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.BRIVOBEX.OpennessSupport;
 using Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM;
 using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
+using Ident = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 {

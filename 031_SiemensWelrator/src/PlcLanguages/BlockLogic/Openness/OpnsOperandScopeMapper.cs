@@ -1,3 +1,4 @@
+using IdentData = Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData;
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 {
    using System.Collections.Generic;

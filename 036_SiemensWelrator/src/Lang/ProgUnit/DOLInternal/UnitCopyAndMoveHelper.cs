@@ -6,6 +6,7 @@ using Siemens.Welrator.Lang.ProgUnit.DOLExternal;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
+using IBLTag = Siemens.Automation.DomainServices.IBLTag;
 
 namespace Siemens.Welrator.Lang.ProgUnit.DOLInternal
 {

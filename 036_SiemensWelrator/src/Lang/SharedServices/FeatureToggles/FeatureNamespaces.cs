@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using Siemens.Welrator.Lang.Platform.DOLInternal;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using DisplayStringProvider = Siemens.Welrator.Lang.Platform.DOLInternal.DisplayStringProvider;
 
 
 namespace Siemens.Welrator.Lang.SharedServices.FeatureToggles

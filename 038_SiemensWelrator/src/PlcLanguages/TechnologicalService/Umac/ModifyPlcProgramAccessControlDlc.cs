@@ -4,6 +4,7 @@ using Siemens.Automation.Openness.ServerAdapter;
 using Siemens.Automation.ProjectManager;
 using Siemens.Automation.Umac.BL.AccessControl.Authorization;
 using Siemens.Automation.Umac.BL.UserManagement.Authentication;
+using IAccessControlCheckFacade = Siemens.Automation.CommonServices.AccessControl.IAccessControlCheckFacade;
 
 namespace Siemens.Welrator.PlcLanguages.TechnologicalService.Umac
 {

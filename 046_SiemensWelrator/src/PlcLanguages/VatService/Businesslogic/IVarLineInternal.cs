@@ -1,5 +1,6 @@
 using Siemens.Welrator.Lang.VatService.Businesslogic.OperandMarks;
 using Siemens.Welrator.PlcLanguages.VatService.Businesslogic.PropertyAdapters.Line;
+using INamedValueType = Siemens.Welrator.Lang.NamedValueTypes.DOLExternal.DomainObjects.INamedValueType;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 {

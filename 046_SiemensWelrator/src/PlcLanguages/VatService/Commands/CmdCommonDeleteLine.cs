@@ -7,6 +7,7 @@ using Siemens.Welrator.PlcLanguages.VatService.Businesslogic;
 using Siemens.Welrator.PlcLanguages.VatService.Exceptions;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.DataBinding;
+using IFlushable = Siemens.Welrator.PlcLanguages.BlockEditorFrame.IFlushable;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Commands
 {

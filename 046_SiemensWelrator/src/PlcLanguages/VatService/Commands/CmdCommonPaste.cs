@@ -13,6 +13,7 @@ using Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling;
 using Siemens.Welrator.PlcLanguages.VatService.Businesslogic;
 using Siemens.Welrator.PlcLanguages.VatService.Exceptions;
 using Siemens.Welrator.PlcLanguages.VatService.Paste;
+using IFlushable = Siemens.Welrator.PlcLanguages.BlockEditorFrame.IFlushable;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Commands
 {

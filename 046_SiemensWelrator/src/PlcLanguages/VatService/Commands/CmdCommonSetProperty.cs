@@ -1,3 +1,4 @@
+using IFlushable = Siemens.Welrator.PlcLanguages.BlockEditorFrame.IFlushable;
 namespace Siemens.Welrator.PlcLanguages.VatService.Commands
 {
     using System;

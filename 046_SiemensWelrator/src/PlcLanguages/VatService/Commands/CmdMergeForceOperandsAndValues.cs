@@ -11,6 +11,7 @@ using Siemens.Welrator.Lang.VatService.Resource;
 using VatServiceRes = Siemens.Welrator.PlcLanguages.VatService.Resource.VatService;
 using Arguments = System.Collections.Generic.IDictionary<string, object>;
 using Siemens.Welrator.PlcLanguages.VatService.Resource;
+using IFlushable = Siemens.Welrator.PlcLanguages.BlockEditorFrame.IFlushable;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Commands
 {

@@ -1,5 +1,6 @@
 using Siemens.Automation.CommonServices;
 using Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling;
+using IFlushable = Siemens.Welrator.PlcLanguages.BlockEditorFrame.IFlushable;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Commands
 {

@@ -3,6 +3,7 @@ using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling;
 using Siemens.Welrator.PlcLanguages.VatService.Businesslogic;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using IFlushable = Siemens.Welrator.PlcLanguages.BlockEditorFrame.IFlushable;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Commands
 {

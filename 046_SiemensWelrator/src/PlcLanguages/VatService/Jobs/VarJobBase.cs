@@ -12,6 +12,7 @@ using Siemens.Welrator.PlcLanguages.VatService.Exceptions;
 using Siemens.Welrator.PlcLanguages.VatService.S7DOS;
 using Siemens.Welrator.Lang.VatService.Businesslogic.Device;
 using Siemens.Welrator.Lang.VatService.Businesslogic.Device.S7DOS;
+using PLDebug = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
 {

@@ -1,3 +1,4 @@
+using ICommandProcessor = Siemens.Automation.CommonServices.ICommandProcessor;
 namespace Siemens.Welrator.PlcLanguages.VatService.Paste
 {
   using System;

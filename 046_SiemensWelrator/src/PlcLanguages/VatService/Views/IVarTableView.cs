@@ -10,6 +10,7 @@ using Siemens.Welrator.PlcLanguages.VatService.Businesslogic;
 using Siemens.Welrator.PlcLanguages.VatService.Jobs;
 using System;
 using System.Collections.Generic;
+using IWorkingContext = Siemens.Automation.Basics.IWorkingContext;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Views
 {

@@ -42,6 +42,7 @@ using Siemens.Welrator.Lang.VatService.Helpers.Grid;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.VatService.Businesslogic;
 using VatHelpers = Siemens.Welrator.Lang.VatService.Helpers;
+using PLDebug = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Views
 {

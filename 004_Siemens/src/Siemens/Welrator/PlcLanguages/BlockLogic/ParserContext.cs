@@ -64,6 +64,7 @@ using TypeClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass;
 using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
 using ParameterArea = Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea;
 using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
+using ICoreExtensionServiceFacade = Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions.ICoreExtensionServiceFacade;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -5,6 +5,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Ecad;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
+using IDacLibrary = Siemens.Welrator.Lang.Infrastructure.DACPrivate.EntityNames.IDacLibrary;
 
 namespace Siemens.Welrator.Lang.Infrastructure.DAC.EntityNames
 {

@@ -1,6 +1,7 @@
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using ICallPathTokenVisitor = Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online.ICallPathTokenVisitor;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.BlockDebugger.Breakpoints
 {

@@ -1,3 +1,4 @@
+using ICallPathTokenVisitor = Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online.ICallPathTokenVisitor;
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.BlockDebugger.Breakpoints
 {
     internal abstract class CallPathToken

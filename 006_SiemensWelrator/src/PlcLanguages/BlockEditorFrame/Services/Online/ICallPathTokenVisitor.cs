@@ -8,6 +8,7 @@ using Siemens.Automation.Basics;
 using Siemens.Welrator.Lang;
 using Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using Siemens.Welrator.PlcLanguages.BlockEditorFrame.BlockDebugger.Breakpoints;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
 {

@@ -1,9 +1,9 @@
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
 {
     /// <summary>
-    /// The gui node line of the PLC languages (named by BrowserLine, BrowserLineCollection, GuiElementNodeLine).
+    /// The base of the lines of the instruction task card tree (GuiElementNodeLine, GuiStructureNodeLine).
     /// </summary>
-    public static class GuiNodeLine
+    internal abstract class GuiNodeLine
     {
     }
 }

@@ -1,6 +1,7 @@
 using Siemens.Welrator.Lang.IdentManager.DOLExternal;
 using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PartLibProxy;
 using System.Collections.Generic;
+using Ident = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.Family
 {

@@ -36,6 +36,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using VelvoTroUnit = Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity.PlcContent.VelvoTroUnit;
 
 namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.OnlineServices
 {

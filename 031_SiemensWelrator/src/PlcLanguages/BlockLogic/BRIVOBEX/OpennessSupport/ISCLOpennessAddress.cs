@@ -1,5 +1,6 @@
 using Siemens.Welrator.Lang.IdentManager.DOLExternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+using Ident = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.BRIVOBEX.OpennessSupport
 {

@@ -4,6 +4,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.Implementation;
 using Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.Implementation.Interface;
 using System;
 using System.Collections.Generic;
+using Ident = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM
 {

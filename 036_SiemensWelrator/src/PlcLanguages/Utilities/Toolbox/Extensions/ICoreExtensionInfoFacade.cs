@@ -1,6 +1,7 @@
 using Siemens.Automation.CommonServices.ReleaseManagement;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Meta;
+using IWorkingContext = Siemens.Automation.Basics.IWorkingContext;
 
 namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions
 {

@@ -10,6 +10,7 @@ using Siemens.Welrator.Lang.Model.Debugging;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.VatService.Businesslogic.StorageHandling;
 using Siemens.Welrator.PlcLanguages.VatService.Exceptions;
+using IFlushable = Siemens.Welrator.PlcLanguages.BlockEditorFrame.IFlushable;
 
 namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
 {

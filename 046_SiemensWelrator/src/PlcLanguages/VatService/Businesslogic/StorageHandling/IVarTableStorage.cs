@@ -6,6 +6,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.PlcLanguages.VatService.Layout;
 using Siemens.Welrator.Lang.Model.Debugging;
 using Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling;
+using IFlushable = Siemens.Welrator.PlcLanguages.BlockEditorFrame.IFlushable;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.StorageHandling
 {

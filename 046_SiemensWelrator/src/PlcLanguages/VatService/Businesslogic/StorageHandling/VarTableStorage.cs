@@ -13,6 +13,7 @@ using Siemens.Welrator.Lang.VatService.Businesslogic.IdentAccess;
 using Siemens.Welrator.PlcLanguages.VatService.Layout;
 using Siemens.Automation.ObjectFrame.Data;
 using System.Globalization;
+using IFlushable = Siemens.Welrator.PlcLanguages.BlockEditorFrame.IFlushable;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.StorageHandling
 {

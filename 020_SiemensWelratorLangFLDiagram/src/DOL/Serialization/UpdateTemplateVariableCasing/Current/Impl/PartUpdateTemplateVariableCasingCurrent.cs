@@ -5,6 +5,7 @@ using System;
 using System.Linq;
 using FLDInterface = Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
 using TemplateVariable = Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.DataContainer.Current.TemplateVariable;
+using Ident = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.UpdateTemplateVariableCasing.Current.Impl

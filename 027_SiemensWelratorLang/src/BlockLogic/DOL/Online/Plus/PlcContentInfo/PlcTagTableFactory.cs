@@ -16,6 +16,7 @@ using Siemens.Welrator.PlcLanguages.Interfaces;
 using Siemens.Welrator.PlcLanguages.SplTagService;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using PlcContentFingerprintInfo = Siemens.Welrator.Lang.Infrastructure.Fingerprints.DOLInternal.Serialization.PlcContentFingerprintInfo;
+using ICoreExtensionServiceFacade = Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions.ICoreExtensionServiceFacade;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo
 {

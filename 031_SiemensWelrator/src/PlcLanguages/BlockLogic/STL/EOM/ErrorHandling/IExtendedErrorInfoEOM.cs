@@ -1,6 +1,7 @@
 using Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory;
 using Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal;
+using Ident = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.ErrorHandling
 {
