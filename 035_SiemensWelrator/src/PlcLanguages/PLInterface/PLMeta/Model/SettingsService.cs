@@ -1,9 +1,0 @@
-namespace Siemens.Welrator.PlcLanguages.PLInterface.PLMeta.Model
-{
-    /// <summary>
-    /// The settings service of the PLC languages (named by BreakpointLogic).
-    /// </summary>
-    public class SettingsService
-    {
-    }
-}
