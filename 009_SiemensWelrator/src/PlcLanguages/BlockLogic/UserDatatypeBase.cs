@@ -88,7 +88,7 @@ using IExpandoAttributeAccess = Siemens.Welrator.Lang.Blocks.DOL.IExpandoAttribu
 using TargetGroup = Siemens.Welrator.Lang.Model.Blocks.TargetGroup;
 using StandardLocationNavigator = Siemens.Welrator.Lang.Blocks.DOL.StandardLocationNavigator;
 using TargetContextUtilities = Siemens.Welrator.Lang.TargetContextUtilities;
-using ExpandoAttributeSet = Siemens.Welrator.PlcLanguages.Base.AttributeSet.ExpandoAttributeSet;
+using ExpandoAttributeSet = Siemens.Welrator.PlcLanguages.BlockLogic.ExpandoAttributeSet;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -317,7 +317,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       /// <summary>
       /// Before any button is active, this falls back to OB.
       /// </summary>
-      private TypeSystem.BlockClass GetTRefTypeToCheck()
+      private Lang.Types.DOLExternal.TypeSystem.BlockClass GetTRefTypeToCheck()
       {
          if (m_ActiveButton == iconicButtonMth)
          {
@@ -615,7 +615,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
          paletteDetails.TextBoxVersion.Text = value;
       }
 
-      TypeSystem.BlockClass IParentControl.GetTRefTypeToCheck()
+      Lang.Types.DOLExternal.TypeSystem.BlockClass IParentControl.GetTRefTypeToCheck()
       {
          return GetTRefTypeToCheck();
       }

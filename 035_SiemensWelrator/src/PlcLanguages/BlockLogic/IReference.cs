@@ -36,12 +36,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// Request for additinal debug info
         /// </summary>
-        Compiler.DebugRequestFlags DebugRequest { get; set; }
+        PlcLanguages.Compiler.DebugRequestFlags DebugRequest { get; set; }
 
         /// <summary>
         /// Returned additinal debug info
         /// </summary>
-        ICollection<Compiler.IDebugResponse> DebugResponse { get; }
+        ICollection<PlcLanguages.Compiler.IDebugResponse> DebugResponse { get; }
 
         /// <summary>
         /// Compiler related info of operand

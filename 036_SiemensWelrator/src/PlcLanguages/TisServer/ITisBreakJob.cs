@@ -1,5 +1,7 @@
 using RegisterMask = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.RegisterMask;
 using TriggerAccess = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.TriggerAccess;
+using TriggerMode = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.TriggerMode;
+using TriggerEvent = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.TriggerEvent;
 namespace Siemens.Welrator.PlcLanguages.TisServer {
     using System;
 

@@ -41,9 +41,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// Returns the setting of 'Know-how protection' alias 'Encryption' from the MDD.
         /// </summary>
-        KnowHowProtection.EncryptionModes IInternalFeatureSet.GetKnowHowProtectionLevel()
+        EncryptionModes IInternalFeatureSet.GetKnowHowProtectionLevel()
         {
-            return (KnowHowProtection.EncryptionModes)this.Context.GetIecplFeatureLevel(MddFeature.KHPLevel);
+            return (EncryptionModes)this.Context.GetIecplFeatureLevel(MddFeature.KHPLevel);
         }
 
         /// <summary>

@@ -16,7 +16,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// the type classes that operand accepts. A null inner array means the operand's type is not
     /// restricted here.
     /// </summary>
-    private readonly static Dictionary<S7Enums.PlusOperator, TypeSystem.TypeClass[][]> s_AllowedTypes =
+    private readonly static Dictionary<S7Enums.PlusOperator, Lang.Types.DOLExternal.TypeSystem.TypeClass[][]> s_AllowedTypes =
     new Dictionary<S7Enums.PlusOperator, TypeSystem.TypeClass[][]>
     {
       { S7Enums.PlusOperator.D_TO_S5TIME, new TypeSystem.TypeClass[][]{
@@ -78,7 +78,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       return statementInfo;
     }
 
-    public static List<TypeSystem.TypeClass> GetAllowedTypes(S7Enums.PlusOperator plusOperation, int typeOpdNumber)
+    public static List<Lang.Types.DOLExternal.TypeSystem.TypeClass> GetAllowedTypes(S7Enums.PlusOperator plusOperation, int typeOpdNumber)
     {
       // Throws KeyNotFoundException for an operator not in the table, and IndexOutOfRangeException
       // when typeOpdNumber is outside its operand list (for example 2 for DT_TO_DATE, which has
@@ -97,7 +97,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     }
 
     #region IInstructionInfoManagerInternal
-    IList<TypeSystem.TypeClass> IInstructionInfoManagerInternal.GetAllowedTypes(S7Enums.PlusOperator plusOperation, int typeOpdNumber)
+    IList<Lang.Types.DOLExternal.TypeSystem.TypeClass> IInstructionInfoManagerInternal.GetAllowedTypes(S7Enums.PlusOperator plusOperation, int typeOpdNumber)
     {
       return GetAllowedTypes(plusOperation, typeOpdNumber);
     }

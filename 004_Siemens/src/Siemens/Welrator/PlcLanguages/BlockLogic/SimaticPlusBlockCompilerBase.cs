@@ -45,22 +45,22 @@ using ISplittable = Siemens.Welrator.PlcLanguages.MC7plus.CodeGenerator.ISplitta
 using InstructionDetector = Siemens.Welrator.Lang.CodeGenPlus.DOL.InstructionDetector;
 using LanguageChangeableCheck = Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.LanguageChangeableCheck;
 using LifeTimesExchanger = Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.MC7plus.LifeTimes.IExchanger;
-using LibraryConformant = Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.LibraryConformant;
+using LibraryConformant = Siemens.Welrator.PlcLanguages.BlockLogic.LibraryConformant;
 using MC7plusDistributor = Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.MC7plusDistributor;
 using OffsetCheck = Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.OffsetCheck;
 using PenaltyBytesCollector = Siemens.Welrator.Lang.CodeGenPlus.DOL.PenaltyBytesCollector;
 using PlusOperator = Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator;
-using PSTLReader = Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.PSTLReader;
-using PSTLVirtualToTsl = Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.PSTLVirtualToTsl;
+using PSTLReader = Siemens.Welrator.PlcLanguages.BlockLogic.PSTLReader;
+using PSTLVirtualToTsl = Siemens.Welrator.PlcLanguages.BlockLogic.PSTLVirtualToTsl;
 using RealLRealSwitcher = Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.RealLRealSwitcher;
 using Siemens.Automation.CommonServices.SettingsService;
 using Siemens.Welrator.Lang.BlockLogic.DebugInfo;
 using Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo;
 using Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler;
-using TimerCounterToImmediateSwitcher = Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.TimerCounterToImmediateSwitcher;
+using TimerCounterToImmediateSwitcher = Siemens.Welrator.PlcLanguages.BlockLogic.TimerCounterToImmediateSwitcher;
 using TISHintCollector = Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.TISHintCollector;
 using TISHintCollectorOnTcs = Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.TISHintCollectorOnTcs;
-using UnrenumberableBlocksDetector = Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.UnrenumberableBlocksDetector;
+using UnrenumberableBlocksDetector = Siemens.Welrator.PlcLanguages.BlockLogic.UnrenumberableBlocksDetector;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.AssemblyVersion;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic

@@ -33,7 +33,7 @@ using Siemens.Welrator.Lang.PLInternal.PLRegEx;
 using Siemens.Welrator.PlcLanguages.PLInternal.PLRegEx;
 using Siemens.Welrator.Lang.BlockLogic.DOLExternal.BlockLogic;
 using PinDirection = Siemens.Welrator.Lang.FLDiagram.PinDirection;
-using InternalUtilities = Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.InternalInterfaces.InternalUtilities;
+using InternalUtilities = Siemens.Welrator.PlcLanguages.BlockLogic.InternalUtilities;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -194,7 +194,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.BlockDebugger.Breakpoin
             return " -> ";
         }
 
-        internal static string GetCallPathRepresentation(ICoreObject block, Utilities.IIecplFacade iecplFacade)
+        internal static string GetCallPathRepresentation(ICoreObject block, PlcLanguages.Utilities.IIecplFacade iecplFacade)
         {
             var iecObject = iecplFacade.GetIECPLObject(block);
             string symbolicName = iecplFacade.GetNameWithUnit(iecObject);

@@ -14,14 +14,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
         /// </summary>
         private readonly OnlineManagerBase m_OnlineManager;
 
-        private readonly Controls.WaitingForOnlineDataIndicator m_WaitingForOnlyDataIndicator;
+        private readonly WaitingForOnlineDataIndicator m_WaitingForOnlyDataIndicator;
         private bool m_IsIndicatorVisible;
 
         public IndicatorBasedDebugWatchJobObserver(OnlineManagerBase onlineManager)
         {
             m_OnlineManager = onlineManager;
 
-            m_WaitingForOnlyDataIndicator = new Controls.WaitingForOnlineDataIndicator
+            m_WaitingForOnlyDataIndicator = new WaitingForOnlineDataIndicator
             {
                 Dock = DockStyle.Top,
             };

@@ -72,7 +72,7 @@ using Siemens.Welrator.PlcLanguages.FLGraphicEditor.ElementModel;
 using Siemens.Welrator.PlcLanguages.FLGraphicEditor.ElementModel.Operands;
 using Siemens.Welrator.PlcLanguages.FLGraphicEditor.ModelBase;
 using Siemens.Welrator.PlcLanguages.FLGraphicEditor.GraphicNetworks.Model.Graphic.FbDocument;
-using FlgSyntaxCheckReason = Siemens.Welrator.PlcLanguages.FLGraphicEditor.FlgSyntaxCheckReason;
+using FlgSyntaxCheckReason = Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgSyntaxCheckReason;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
 {

@@ -1,9 +1,13 @@
+using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic;
+
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic.RestoreEditorState
 {
     /// <summary>
-    /// The context provider of the PLC languages (named by ContextProvider, EditorStateStore, EditorStateStoreFactory).
+    /// Provides the context under which the state of an editor is stored and restored (implemented by
+    /// ContextProvider).
     /// </summary>
     public interface IContextProvider
     {
+        object ProvideFor(IEditor editor);
     }
 }

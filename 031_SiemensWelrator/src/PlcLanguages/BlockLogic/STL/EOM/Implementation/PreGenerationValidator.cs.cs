@@ -5,7 +5,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.ErrorHandling;
 using Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.Implementation.ErrorHandling;
 using Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.Implementation.Interface;
-using STLAccessEOM = Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.Implementation.Interface.STLAccessEOM;
+using STLAccessEOM = Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.STLAccessEOM;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.Implementation
 {

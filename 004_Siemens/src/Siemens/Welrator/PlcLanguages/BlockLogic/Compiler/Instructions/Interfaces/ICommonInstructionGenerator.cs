@@ -1,9 +1,18 @@
+using System.Collections.Generic;
+using Siemens.Welrator.PlcLanguages.BlockLogic;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
+
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions.Interfaces
 {
     /// <summary>
-    /// The common instruction generator of the PLC languages (named by BaseInstruction, CommonInstructionGenerator, ResolvedSymbolErrorCheck).
+    /// Generates the statements common to many instructions (implemented by CommonInstructionGenerator).
     /// </summary>
     public interface ICommonInstructionGenerator
     {
+        void GenerateIS_NIL(IList<IInstructionCompilerStatement> instructionCompilerStatementList, IReference ptr);
+
+        void GenerateJMP(IList<IInstructionCompilerStatement> instructionCompilerStatementList, IReference labelRef, bool cond, bool negated);
+
+        void GenerateLabel(IList<IInstructionCompilerStatement> instructionCompilerStatementList, IReference labelRef);
     }
 }
