@@ -28,6 +28,7 @@ using Siemens.Welrator.PlcLanguages.KnowHowProtection.Impl;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.BlockLogic._BusinessLogic._OOP.Interfaces;
 using Siemens.Welrator.PlcLanguages.KnowHowProtection;
+using BlockCryptSession = Siemens.Welrator.PlcLanguages.BlockLogic.KnowHowProtection.BlockCryptSession;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -2,6 +2,7 @@ using Led = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.Led;
 using LedState = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.LedState;
 using SzlName = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.SzlName;
 using TisCapabilities = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.TisCapabilities;
+using Key = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.KeyState;
 namespace Siemens.Welrator.PlcLanguages.TisServer {
 
     using System;
