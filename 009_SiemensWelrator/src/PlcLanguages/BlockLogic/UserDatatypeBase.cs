@@ -88,7 +88,7 @@ using IExpandoAttributeAccess = Siemens.Welrator.Lang.Blocks.DOL.IExpandoAttribu
 using TargetGroup = Siemens.Welrator.Lang.Model.Blocks.TargetGroup;
 using StandardLocationNavigator = Siemens.Welrator.Lang.Blocks.DOL.StandardLocationNavigator;
 using TargetContextUtilities = Siemens.Welrator.Lang.TargetContextUtilities;
-using ExpandoAttributeSet = Siemens.Welrator.PlcLanguages.Base.AttributeSet.ExpandoAttributeSet;
+using ExpandoAttributeSet = Siemens.Welrator.PlcLanguages.BlockLogic.ExpandoAttributeSet;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
@@ -362,7 +362,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             return base.GetLanguageService(serviceName);
         }
 
-        public override Simatic.Lang.Types.DOLExternal.RuntimeId.RId2 RId
+        public override Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId.RId2 RId
         {
             get
             {
@@ -1863,7 +1863,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         #endregion
 
-        private Simatic.Lang.Platform.DOLInternal.Namespaces.NameConstraint.IUniquenessValidator GetUniquenessValidator()
+        private Siemens.Welrator.Lang.Platform.DOLInternal.Namespaces.NameConstraint.IUniquenessValidator GetUniquenessValidator()
         {
             var nameService = BlockWorkingContext.GetCommonService<INameService>();
 
