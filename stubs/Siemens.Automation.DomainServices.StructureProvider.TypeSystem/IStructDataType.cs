@@ -8,5 +8,6 @@ namespace Siemens.Automation.DomainServices.StructureProvider.TypeSystem
         ICtsDataType DerivedFromCtsDataType { get; }
         bool IsDerivedFromLibraryType { get; }
         ILibraryType DerivedFromLibraryType { get; }
+        System.Collections.Generic.IReadOnlyList<IStructMember> Member { get; }
     }
 }

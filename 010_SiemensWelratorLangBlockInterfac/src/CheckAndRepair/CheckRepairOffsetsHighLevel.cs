@@ -21,6 +21,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Welrator.Lang.BlockInterface.Core.Structural;
+using Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair;
 
 namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair
 {

@@ -12,6 +12,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair;
 namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair;
 
 internal class CheckRepairStructDepth

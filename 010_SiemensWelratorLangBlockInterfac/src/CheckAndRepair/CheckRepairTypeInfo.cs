@@ -14,6 +14,7 @@ using System;
 using System.Collections.Generic;
 using static Siemens.Welrator.Lang.BlockInterface.Compile.OMSp.ConfiguredTypes;
 using OMSPlus = Siemens.Automation.OMSPlus;
+using Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair;
 
 namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair;
 

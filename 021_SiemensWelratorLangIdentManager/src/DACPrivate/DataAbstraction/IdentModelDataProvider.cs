@@ -17,6 +17,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.StatementInformation;
 using Siemens.Welrator.Lang.CrossReference.DOLExternal;
+using Siemens.Automation.DomainModel;
 
 namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
 {

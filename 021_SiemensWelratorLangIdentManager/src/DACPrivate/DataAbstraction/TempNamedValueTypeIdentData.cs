@@ -6,6 +6,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.Lang.NamedValueTypes.DOLInternal.DomainObjects;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using Siemens.Automation.DomainModel;
 
 namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
 {

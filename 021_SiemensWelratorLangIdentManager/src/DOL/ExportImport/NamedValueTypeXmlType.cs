@@ -2,6 +2,7 @@ using System.Xml.Serialization;
 using Siemens.Welrator.Lang.NamedValueTypes.DOLInternal.DomainObjects;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.PLInterface;
+using Siemens.Automation.DomainModel;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 {

@@ -23,6 +23,7 @@ using Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration.NamedV
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
+using Siemens.Automation.DomainModel;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 {

@@ -13,6 +13,7 @@ using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Automation.OnlineHelp;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls;
+using Siemens.Welrator.Lang.Blocks.DOLExternal;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Debugging
 {

@@ -1,5 +1,6 @@
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.NamedValueTypes.DOLInternal.DomainObjects;
+using Siemens.Automation.DomainModel;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
 {

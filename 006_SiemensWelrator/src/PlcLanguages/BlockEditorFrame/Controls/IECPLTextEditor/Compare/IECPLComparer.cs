@@ -8,6 +8,7 @@ using Siemens.Automation.CommonServices.TextEditor.Compare;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.BlockCompare;
+using Siemens.Welrator.Lang.Blocks.DOLExternal;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEditor.Compare
 {

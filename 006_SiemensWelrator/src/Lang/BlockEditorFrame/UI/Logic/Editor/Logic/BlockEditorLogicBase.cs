@@ -67,6 +67,7 @@ using Siemens.Welrator.PlcLanguages.Services.AutoCompletion;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.VatService;
+using Siemens.Welrator.Lang.Blocks.DOLExternal;
 
 namespace Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.Editor.Logic
 {

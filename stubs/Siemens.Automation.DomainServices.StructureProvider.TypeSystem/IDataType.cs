@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.DomainServices.StructureProvider.TypeSystem interface IDataType, as the PLC languages name it: the data type of a structure item (array, structure, string ... data types are read through their own interfaces).
+namespace Siemens.Automation.DomainServices.StructureProvider.TypeSystem
+{
+    public interface IDataType
+    {
+    }
+}
