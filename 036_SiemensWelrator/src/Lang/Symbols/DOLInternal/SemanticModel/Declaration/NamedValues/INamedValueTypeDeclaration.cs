@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration.NamedValues
+{
+    /// <summary>The declaration of a named value type (a type whose values have names) in the semantic model.</summary>
+    public interface INamedValueTypeDeclaration : IDeclaration
+    {
+        /// <summary>The type's name with its namespace.</summary>
+        string FullyQualifiedName { get; }
+    }
+}
