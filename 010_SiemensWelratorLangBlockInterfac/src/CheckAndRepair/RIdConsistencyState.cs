@@ -10,6 +10,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair
     internal enum ExternalBlockSizeState
     {
         Ok = 0,
+        Valid = Ok,
         InvalidBlockSize = 1 << 0,
         InvalidTComSize = 1 << 1
     }
