@@ -10,7 +10,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic
     /// <summary>
     /// An open editor of the PLC languages: the object it edits, its context, capabilities and mode.
     /// </summary>
-    public interface IEditor
+    public interface IEditor : IEditorViewFrameProvider, IEditorEvents
     {
         EditorCapabilities Capabilities { get; }
 
@@ -27,10 +27,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic
         IEditorTrigger Trigger { get; }
 
         IWorkingContext WorkingContext { get; }
-
-        void Close();
-
-        event EventHandler BlockDeleted;
 
         ILanguageServiceContainer LanguageServiceContainer { get; }
 

@@ -1,0 +1,16 @@
+// Stands in for the host framework's Siemens.Automation.CommonServices.TextEditor.PLLogic class PLLBookmark, as the PLC languages name it: a mark on a node of a text view (by the node's uid and its line's uid).
+namespace Siemens.Automation.CommonServices.TextEditor.PLLogic
+{
+    public class PLLBookmark
+    {
+        public PLLBookmark(int uId, int uIdOfLine)
+        {
+            UId = uId;
+            UIdOfLine = uIdOfLine;
+        }
+
+        public int UId { get; }
+
+        public int UIdOfLine { get; }
+    }
+}
