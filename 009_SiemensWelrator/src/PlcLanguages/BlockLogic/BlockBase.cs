@@ -110,6 +110,7 @@ using NamespaceDataAccess = Siemens.Welrator.Lang.Blocks.DAC.Namespaces.Namespac
 using NamespaceDataAccessTypeLibrary = Siemens.Welrator.Lang.Blocks.DAC.Namespaces.NamespaceDataAccessTypeLibrary;
 using NamespaceNotificationStrategyDefault = Siemens.Welrator.Lang.Blocks.DOL.Namespaces.NamespaceNotificationStrategyDefault;
 using NamespaceNotificationStrategyOnlineCodeBlock = Siemens.Welrator.Lang.Blocks.DOL.Namespaces.NamespaceNotificationStrategyOnlineCodeBlock;
+using BlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -39,6 +39,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     using Siemens.Welrator.PlcLanguages.StringDefs;
     using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
     using static Siemens.Welrator.PlcLanguages.Utilities.Toolbox.CoreExtensions;
+    using BlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass;
 
     /// <summary>
     /// Compiler Description Service class for all PLC families.

@@ -25,6 +25,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SemanticDeclaration = Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration.IDeclaration;
 using Thread = System.Threading.Thread;
+using BlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass;
 
 namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding
 {

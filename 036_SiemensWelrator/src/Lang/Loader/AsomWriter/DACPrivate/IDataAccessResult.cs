@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate
     /// </summary>
     public interface IDataAccessResult
     {
+        /// <summary>Whether the write failed; the transformations then hand the result on unchanged.</summary>
+        bool Failed { get; }
     }
 }

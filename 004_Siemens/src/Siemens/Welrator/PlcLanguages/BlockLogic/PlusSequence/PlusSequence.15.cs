@@ -7,7 +7,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
         /// the statement's area, the offset is masked into a local slot, and the element is loaded
         /// into ACCU1. The returned delegate points back at this method.
         /// </summary>
-        private Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence.PlusSequence.Sequence S23(Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.StatementGenerator.IAwlStatement Statement)
+        private Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence.PlusSequence.Sequence S23(IAwlStatement Statement)
         {
             // The break instruction comes before every generated statement, so a breakpoint stops
             // before the pointer or the offset changes.
@@ -114,7 +114,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
         /// This is the same as the previous local-pointer load, except that the address operand of
         /// AUF1 also carries a debug uid. This statement therefore draws three uids instead of two.
         /// </summary>
-        private Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence.PlusSequence.Sequence S24(Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.StatementGenerator.IAwlStatement Statement)
+        private Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence.PlusSequence.Sequence S24(IAwlStatement Statement)
         {
             if (Statement.BreakpointEnabled)
             {
@@ -201,7 +201,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
         /// with the 32-bit address register offset, and no mask is applied. The display adds the
         /// 8-bit area range to the offset.
         /// </summary>
-        private Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence.PlusSequence.Sequence S26(Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.StatementGenerator.IAwlStatement Statement)
+        private Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence.PlusSequence.Sequence S26(IAwlStatement Statement)
         {
             if (Statement.BreakpointEnabled)
             {
@@ -299,7 +299,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
         /// instead of the local pointer register. Because no area has to be set, there is no
         /// MOVPTR, and only the element carries a debug uid.
         /// </summary>
-        private Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence.PlusSequence.Sequence S28(Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.StatementGenerator.IAwlStatement Statement)
+        private Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence.PlusSequence.Sequence S28(IAwlStatement Statement)
         {
             if (Statement.BreakpointEnabled)
             {
@@ -371,7 +371,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
         /// This matches the DB/DI masked load, except that the address operand also gets a debug
         /// uid. The address uid is drawn before the element uid.
         /// </summary>
-        private Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence.PlusSequence.Sequence S29(Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.StatementGenerator.IAwlStatement Statement)
+        private Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence.PlusSequence.Sequence S29(IAwlStatement Statement)
         {
             if (Statement.BreakpointEnabled)
             {
@@ -440,7 +440,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
         /// comes from LAR2P on the address register offset, and the range is read for the display
         /// only.
         /// </summary>
-        private Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence.PlusSequence.Sequence S31(Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.StatementGenerator.IAwlStatement Statement)
+        private Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence.PlusSequence.Sequence S31(IAwlStatement Statement)
         {
             if (Statement.BreakpointEnabled)
             {
@@ -512,7 +512,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
         /// register slots. The constant address is then combined with the 32-bit offset, and the
         /// element is loaded into ACCU1.
         /// </summary>
-        private Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence.PlusSequence.Sequence S37(Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.StatementGenerator.IAwlStatement Statement)
+        private Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence.PlusSequence.Sequence S37(IAwlStatement Statement)
         {
             if (Statement.BreakpointEnabled)
             {
@@ -625,7 +625,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
         /// Translates a LAR2 of the operand into ACCU1 as a DWORD. The operand's own debug value is
         /// linked to the generated statement, which keeps that operand alive for the display.
         /// </summary>
-        private Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence.PlusSequence.Sequence S39(Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.StatementGenerator.IAwlStatement Statement)
+        private Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence.PlusSequence.Sequence S39(IAwlStatement Statement)
         {
             if (Statement.BreakpointEnabled)
             {

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v03
+{
+    /// <summary>
+    /// Writes the maximum-cycle-time error event of the AS object model (version 3).
+    /// </summary>
+    public interface IMaxCycleTimeErrorWriter : IEventDefinitionWriter
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v03
+{
+    /// <summary>
+    /// The S7CountersWriter of the AS object model (version 3), as its users name it.
+    /// </summary>
+    public interface IS7CountersWriter : ASOM_v01.IASObjectSimpleWriter
+    {
+    }
+}

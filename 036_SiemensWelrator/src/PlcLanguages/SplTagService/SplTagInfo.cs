@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using Siemens.Automation.DomainServices;
+using Siemens.Automation.ObjectFrame;
+
+namespace Siemens.Welrator.PlcLanguages.SplTagService
+{
+    /// <summary>
+    /// A tag or global constant read from a device (upload, online tag tables) that is not an object of the project: its name, value, local identifier, tag table, data type, address, comments and HMI settings.
+    /// </summary>
+    public class SplTagInfo : IBLTag
+    {
+        /// <summary>The object type the tag stands for (e.g. a constant or a PLC tag).</summary>
+        public string Target { get; set; }
+
+        public string Name { get; set; }
+
+        public string Value { get; set; }
+
+        public uint LocalIdentifier { get; set; }
+
+        public bool LocalIdentifierIsValid { get; set; }
+
+        public string TagTableName { get; set; }
+
+        /// <summary>The offline tag table of that name, or null.</summary>
+        public ICoreObject TagTable { get; set; }
+
+        public string DataTypeName { get; set; }
+
+        public IBLDataType DataType { get; set; }
+
+        public bool IsStructured { get; set; }
+
+        public IAddressDescriptor LogicalAddressDescriptor { get; set; }
+
+        public DateTime LoadRelevantModifiedTime { get; set; }
+
+        public CoreTextAttribute CommentObject { get; set; }
+
+        public IDictionary<CultureInfo, string> MultiLanguageComments { get; set; }
+
+        public bool HmiVisible { get; set; }
+
+        public bool HmiStructureTypeRelevant { get; set; }
+
+        public bool HmiReadOnly { get; set; }
+    }
+}
