@@ -23,6 +23,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
 {

@@ -2,6 +2,7 @@ using Siemens.Welrator.Lang.Attributes;
 using Siemens.Welrator.Lang.DBInterface;
 using Siemens.Welrator.Lang.DBInterface.Internal.CTS;
 using Siemens.Welrator.Lang.DBInterface.Internal.StructureProviders.Blocks;
+using Siemens.Automation.DomainServices.StructureProvider;
 namespace Siemens.Welrator.OPC
 {
   public static class ExportContextHelper

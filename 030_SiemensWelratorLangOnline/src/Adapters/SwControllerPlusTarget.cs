@@ -1,5 +1,6 @@
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Online.DomainModel;
+using ISwControllerPlusTarget = Siemens.Welrator.Lang.Online.RequiredServices.ISwControllerPlusTarget;
 
 namespace Siemens.Welrator.Lang.Online.Adapters
 {

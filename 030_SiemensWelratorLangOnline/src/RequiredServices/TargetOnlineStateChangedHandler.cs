@@ -1,4 +1,5 @@
 using Siemens.Welrator.Lang.Online.DomainModel;
+using Siemens.Automation.DomainServices;
 
 namespace Siemens.Welrator.Lang.Online.RequiredServices
 {

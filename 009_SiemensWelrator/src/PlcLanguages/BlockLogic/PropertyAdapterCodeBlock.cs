@@ -34,6 +34,7 @@ using Siemens.Welrator.Lang.BlockAttributes;
 using Siemens.Automation.FrameApplication.PropertyEditor;
 using Siemens.Welrator.Lang.Restricts;
 using LdtWrapperAppControl = Siemens.Welrator.OnlineMgr.LdtWrapperApp.LdtWrapperAppControl;
+using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -1,6 +1,7 @@
 using System;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Welrator.Lang.Execution;
+using Siemens.Automation.Basics.DataBinding;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

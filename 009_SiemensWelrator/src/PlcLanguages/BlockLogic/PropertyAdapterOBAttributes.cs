@@ -15,6 +15,7 @@ using Siemens.Welrator.Lang.Blocks.DOLExternal;
 using Siemens.Welrator.PlcLanguages.StringDefs;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using ICoreObject = Siemens.Automation.ObjectFrame.ICoreObject;
+using Siemens.Welrator.Lang.SwTarget;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -89,6 +89,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOL.Tools;
 using Siemens.Welrator.Lang.IdentManager.DOL.Services;
 using Siemens.Welrator.PlcLanguages.SharedServices;
+using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Enums;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Siemens.Automation.DomainServices;
 using Siemens.Welrator.Lang.Online.Adapters.CardReaders.FileSystemWatcher;
 using Siemens.Welrator.Lang.Online.DomainModel;
+using ISwControllerPlusTarget = Siemens.Welrator.Lang.Online.RequiredServices.ISwControllerPlusTarget;
 
 namespace Siemens.Welrator.Lang.Online.Adapters.CardReaders
 {

@@ -2,6 +2,7 @@ using System;
 using Siemens.Welrator.Lang.Online.DomainModel;
 using Siemens.Welrator.Lang.Online.Notifications.NotificationTypes;
 using Siemens.Welrator.Lang.Online.RequiredServices;
+using Siemens.Automation.DomainServices;
 
 namespace Siemens.Welrator.Lang.Online.Notifications.Publishers
 {

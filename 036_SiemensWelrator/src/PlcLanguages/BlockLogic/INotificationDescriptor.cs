@@ -6,7 +6,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// <summary>
     /// Describes which changes of an IECPL object a subscriber is notified of: the notification type, creation and deletion, the instance type, and the properties and links to watch. Each Add/Set call returns the descriptor for chaining.
     /// </summary>
-    public interface INotificationDescriptor
+    public interface INotificationDescriptor : IObservationDescriptor<INotificationDescriptor>
     {
         NotificationType NotificationType { get; }
 

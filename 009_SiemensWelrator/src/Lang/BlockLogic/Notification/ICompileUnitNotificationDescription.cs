@@ -1,9 +1,11 @@
+using Siemens.Welrator.Lang.Common.Notification;
+
 namespace Siemens.Welrator.Lang.BlockLogic.Notification
 {
     /// <summary>
     /// The compile unit notification description, as its users call it.
     /// </summary>
-    public interface ICompileUnitNotificationDescription
+    public interface ICompileUnitNotificationDescription : INotificationDescription
     {
     }
 }

@@ -11,10 +11,12 @@ using Siemens.Welrator.PlcLanguages.KnowHowProtection;
 using Siemens.Welrator.PlcLanguages.PLInterface.OMS.UMAC;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using PLDebug = OMSp_core_managed.Constants.PLDebug;
-using TisServer = Siemens.Welrator.PlcLanguages.TisServer;
 
 namespace Siemens.Welrator.Lang.Debug.DOL
 {
+  // Inside the namespace, so that it is found before the namespace Siemens.Welrator.Lang.TisServer.
+  using TisServer = Siemens.Welrator.PlcLanguages.TisServer;
+
   /// <summary>
   /// an instance of this class is created and registered on client side,
   /// always on TriggerOnEvent

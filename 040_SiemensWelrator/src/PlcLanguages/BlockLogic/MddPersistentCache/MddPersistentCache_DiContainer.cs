@@ -3,6 +3,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using System;
+using Siemens.Automation.Basics;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.MddPersistentCache
 {

@@ -15,6 +15,7 @@ using Siemens.Welrator.PlcLanguages.VatService.Jobs;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic

@@ -2,6 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using Siemens.Welrator.Lang.CodeGenPlus.DOL;
 using Siemens.Welrator.Lang.CodeGenPlus.DOLInternal;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -77,6 +77,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using OmsPlusObject = Siemens.Automation.OMSPlus.Managed.Object;
+using Siemens.Automation.ObjectFrame.BusinessLogic;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 {

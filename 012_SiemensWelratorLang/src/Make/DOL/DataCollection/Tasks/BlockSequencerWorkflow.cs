@@ -4,6 +4,7 @@ using Siemens.Welrator.Lang.Model.Structures;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 using Siemens.Welrator.Lang.Build.DOLExternal;
 using Compilables = Siemens.Automation.Basics.Collections.Generic.PEList<Compilable>;
+using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Welrator.Lang.Make.DOL.DataCollection.Tasks
 {

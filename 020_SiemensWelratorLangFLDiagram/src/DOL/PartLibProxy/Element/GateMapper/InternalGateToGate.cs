@@ -11,10 +11,12 @@ using PIParam = Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.Instruc
 using POLib = Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.Operand.Library;
 using PInterface = Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PartLibProxy;
 using PLInterface = Siemens.Welrator.PlcLanguages.PLInterface;
-using MC7plus = Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.GateMapper
 {
+    // Inside the namespace, so that it is found before a namespace of the same name around it.
+    using MC7plus = Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
+
     /// <summary>
     /// Class which translates a IFLDInternalGate to a IFLDGate
     /// </summary>

@@ -3,6 +3,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.Text.Import.Interface;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser.DomainObjects;
 using Siemens.Welrator.Lang.DBE;
+using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.ExchangeInterface.Current;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Text.Import.Impl
 {

@@ -21,6 +21,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Exception;
 using System.Linq;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
 using System.Globalization;
+using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.ExchangeInterface.Current;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import.FLDTextLad
 {

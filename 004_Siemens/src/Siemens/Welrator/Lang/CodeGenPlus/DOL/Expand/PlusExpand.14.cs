@@ -19,6 +19,7 @@ using Siemens.Welrator.Lang.PLInterface;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Diagnostics.Messages;
+using Siemens.Welrator.PlcLanguages.PLInterface;
 
 namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 {

@@ -23,6 +23,7 @@ using Siemens.Welrator.System.OOC.OOCKernel.Compiler;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Automation.ObjectFrame.Meta.Interface;
 using Siemens.Welrator.Lang.Fingerprint.Internal;
+using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v02
 {

@@ -26,6 +26,7 @@ using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Automation.ObjectFrame.Meta.Interface;
 using Siemens.Welrator.Lang.Fingerprint.Internal;
 using Siemens.Welrator.Lang.SwTarget.Itf.DataTypes;
+using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v02
 {
