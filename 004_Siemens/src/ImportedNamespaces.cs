@@ -1,6 +1,7 @@
 // Files of the PLC-languages group (built as one project, LangGroup) import these namespaces of the
-// framework, and no type they name from them is known: they are declared empty so that the imports
+// framework (and of the OPC UA extension, OpcUa.Itf), and no type they name from them is known: they are declared empty so that the imports
 // resolve. A stand-in added to one of them in stubs/ makes its line here unneeded.
+namespace OpcUa.Itf.Constants { }
 namespace Siemens.Automation.AbstractBase { }
 namespace Siemens.Automation.AccessService.LinkedDownload.Data.Serialization { }
 namespace Siemens.Automation.AccessService.LinkedDownload.Data.UserInterface { }
@@ -17,6 +18,7 @@ namespace Siemens.Automation.Base.Utilities { }
 namespace Siemens.Automation.BaseBuildingBlocks.ObjectFrame.Extensions { }
 namespace Siemens.Automation.BaseBuildingBlocks.UI { }
 namespace Siemens.Automation.BaseFramework { }
+namespace Siemens.Automation.BaseUtilities.Event { }
 namespace Siemens.Automation.Basics.ArrayProduct { }
 namespace Siemens.Automation.Basics.Assertion { }
 namespace Siemens.Automation.Basics.AttributeSet { }
@@ -183,6 +185,7 @@ namespace Siemens.Automation.CommonServices.Library.Log { }
 namespace Siemens.Automation.CommonServices.Library.Logging { }
 namespace Siemens.Automation.CommonServices.Library.PanelItemTypes.BaseData { }
 namespace Siemens.Automation.CommonServices.Library.ReleaseInternal { }
+namespace Siemens.Automation.CommonServices.Library.Reproduction { }
 namespace Siemens.Automation.CommonServices.Library.Selection.Interfaces { }
 namespace Siemens.Automation.CommonServices.Library.Trace { }
 namespace Siemens.Automation.CommonServices.Library.UI.EditorSupport { }
@@ -206,6 +209,7 @@ namespace Siemens.Automation.CommonServices.PropertyDescription { }
 namespace Siemens.Automation.CommonServices.Reference { }
 namespace Siemens.Automation.CommonServices.ReferenceResolution { }
 namespace Siemens.Automation.CommonServices.ReleaseManagement.Features { }
+namespace Siemens.Automation.CommonServices.Reproduction { }
 namespace Siemens.Automation.CommonServices.Resources { }
 namespace Siemens.Automation.CommonServices.SecurityServices { }
 namespace Siemens.Automation.CommonServices.Serialization { }
@@ -323,9 +327,12 @@ namespace Siemens.Automation.DomainServices.Interfaces.Data { }
 namespace Siemens.Automation.DomainServices.Interfaces.DomainResult { }
 namespace Siemens.Automation.DomainServices.Interfaces.Ids { }
 namespace Siemens.Automation.DomainServices.Interfaces.OnlineStates { }
+namespace Siemens.Automation.DomainServices.Interfaces.Platform { }
+namespace Siemens.Automation.DomainServices.Interfaces.Public.ComplexTypes { }
 namespace Siemens.Automation.DomainServices.Interfaces.Registry { }
 namespace Siemens.Automation.DomainServices.Interfaces.Transaction { }
 namespace Siemens.Automation.DomainServices.Interfaces.TransactionMgrTypes { }
+namespace Siemens.Automation.DomainServices.Interfaces.Types { }
 namespace Siemens.Automation.DomainServices.Interfaces.UserMessages { }
 namespace Siemens.Automation.DomainServices.Interfaces.Workflow { }
 namespace Siemens.Automation.DomainServices.Legitimation.Validation { }
@@ -430,6 +437,7 @@ namespace Siemens.Automation.OMSp.ConfigurationPhase.DocTextProvider { }
 namespace Siemens.Automation.ObjectFrame.AMLPackage { }
 namespace Siemens.Automation.ObjectFrame.Access.Type { }
 namespace Siemens.Automation.ObjectFrame.Actions.Check { }
+namespace Siemens.Automation.ObjectFrame.Activity { }
 namespace Siemens.Automation.ObjectFrame.Algorithms { }
 namespace Siemens.Automation.ObjectFrame.Ast { }
 namespace Siemens.Automation.ObjectFrame.AttributeData { }
@@ -462,10 +470,12 @@ namespace Siemens.Automation.ObjectFrame.Config { }
 namespace Siemens.Automation.ObjectFrame.Consistency.Public.CustomAttributes { }
 namespace Siemens.Automation.ObjectFrame.Consistency.Public.Interfaces { }
 namespace Siemens.Automation.ObjectFrame.ConsistencyService { }
+namespace Siemens.Automation.ObjectFrame.Container { }
 namespace Siemens.Automation.ObjectFrame.Containers { }
 namespace Siemens.Automation.ObjectFrame.Context { }
 namespace Siemens.Automation.ObjectFrame.Contexts { }
 namespace Siemens.Automation.ObjectFrame.Core { }
+namespace Siemens.Automation.ObjectFrame.Core.Debug.Contracts { }
 namespace Siemens.Automation.ObjectFrame.CoreCollection.Factory { }
 namespace Siemens.Automation.ObjectFrame.CoreObjectGroup { }
 namespace Siemens.Automation.ObjectFrame.CoreObjects { }
@@ -625,6 +635,7 @@ namespace Siemens.Automation.PEAPI { }
 namespace Siemens.Automation.PLC.Targets { }
 namespace Siemens.Automation.PLDomain.Language { }
 namespace Siemens.Automation.PLInterface { }
+namespace Siemens.Automation.Persistence { }
 namespace Siemens.Automation.PieuiServices { }
 namespace Siemens.Automation.Platform.DOLExternal.Interface { }
 namespace Siemens.Automation.Plc.UM.BusinessLogic.PlcUtilities.UmacExtensions { }
@@ -728,6 +739,7 @@ namespace Siemens.Automation.Utilities.Types.ExtenderMethods { }
 namespace Siemens.Automation.Utilities.Utilities { }
 namespace Siemens.Automation.Utilities.VersionInformation.External { }
 namespace Siemens.Automation.Utilities.WorkingContext { }
+namespace Siemens.Automation.Validation { }
 namespace Siemens.Automation.VatService { }
 namespace Siemens.Automation.Win32 { }
 namespace Siemens.Automation.Wizard.Services { }

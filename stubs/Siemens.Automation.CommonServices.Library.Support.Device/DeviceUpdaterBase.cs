@@ -1,7 +1,7 @@
 // Stands in for the host framework's Siemens.Automation.CommonServices.Library.Support.Device class DeviceUpdaterBase, as the PLC languages name it.
 namespace Siemens.Automation.CommonServices.Library.Support.Device
 {
-    public class DeviceUpdaterBase
+    public class DeviceUpdaterBase : IDeviceUpdater
     {
     }
 }

@@ -5,6 +5,9 @@ namespace Siemens.Welrator.Lang.Online.Notifications
     /// </summary>
     public interface INotificationConsumer<in TNotification>
     {
+        /// <summary>
+        /// Called with each notification the consumer subscribed to.
+        /// </summary>
         void OnNotify(TNotification notification);
     }
 }

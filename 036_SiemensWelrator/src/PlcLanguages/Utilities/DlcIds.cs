@@ -648,7 +648,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
                 /// <summary>
                 /// Provides the service for the content extraction of documentation
                 /// </summary>
-                public static readonly DlcId<Automation.CommonServices.Printing.Client.IDocumentationContentExtractor> FailsafeContextExtractor = new DlcId<Automation.CommonServices.Printing.Client.IDocumentationContentExtractor>("Siemens.Simatic.Safety.Printing.FailsafeContentExtractor");
+                public static readonly DlcId<Automation.CommonServices.Printing.Content.IDocumentationContentExtractor> FailsafeContextExtractor = new DlcId<Automation.CommonServices.Printing.Content.IDocumentationContentExtractor>("Siemens.Simatic.Safety.Printing.FailsafeContentExtractor");
             }
         }
 

@@ -5,7 +5,6 @@ using Siemens.Welrator.Lang.BlockHandling.DOLInternal.CompileSupport;
 using Siemens.Welrator.Lang.Make;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using System;
-using Siemens.Welrator.Lang.Build.DOLInternal.TIA.MakeWorkflow.CompilerRunner;
 
 namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 {

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.FrameApplication.TaskCards interface ITaskCardManager, as the PLC languages name it (the DLC that manages the task cards).
+namespace Siemens.Automation.FrameApplication.TaskCards
+{
+    public interface ITaskCardManager
+    {
+    }
+}
