@@ -16,6 +16,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using AlarmData = Siemens.Welrator.AlarmServices.Interfaces.Alarms.AlarmData;
 
 namespace Siemens.Welrator.Lang.BlockInterface.DAC
 {

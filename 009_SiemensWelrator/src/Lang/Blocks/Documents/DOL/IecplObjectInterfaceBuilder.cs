@@ -1,5 +1,6 @@
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
+using Siemens.Welrator.Lang.Blocks.Documents.DOLInternal;
 
 namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
 {

@@ -13,6 +13,7 @@ using Siemens.Welrator.Lang.SwTarget.DOLInternal.SymbolTable.Export;
 using Siemens.Welrator.PlcLanguages;
 using Siemens.Welrator.Lang.BlockInterface.DOLInternal;
 using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Compile.ConfiguredTypes;
+using Siemens.Welrator.PlcLanguages.Make;
 
 namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow
 {

@@ -19,6 +19,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler;
 using Siemens.Welrator.PlcLanguages.BlockServices.Common.Util;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
+using Siemens.Welrator.Lang.BlockLogic.DebugInfo;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler {
   /// <summary>

@@ -24,6 +24,7 @@ using Siemens.Welrator.Lang.Utilities.RID.BlockLogic;
 using Error = Siemens.Automation.OMSPlus.Managed.Error;
 using Object = Siemens.Automation.OMSPlus.Managed.Object;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
+using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transformator;
 
 
 

@@ -1,0 +1,8 @@
+// Stands in for the host framework's Siemens.Automation.DomainServices interface ICardReaderSlotInfo: the slot of a card
+// reader that holds the memory card of an online target, as the card reader service hands it out.
+namespace Siemens.Automation.DomainServices
+{
+    public interface ICardReaderSlotInfo
+    {
+    }
+}
