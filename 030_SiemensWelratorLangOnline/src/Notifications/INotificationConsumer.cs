@@ -1,9 +1,9 @@
-namespace Siemens.Welrator.Lang.Online.Notifications.NotificationTypes
+namespace Siemens.Welrator.Lang.Online.Notifications
 {
     /// <summary>
-    /// Receives the notifications of one type that a notification broker hands out.
+    /// Receives the online notifications of one type that it subscribed to at a notification registry.
     /// </summary>
-    public interface INotificationConsumer<TNotification>
+    public interface INotificationConsumer<in TNotification>
     {
         /// <summary>
         /// Called with each notification the consumer subscribed to.
