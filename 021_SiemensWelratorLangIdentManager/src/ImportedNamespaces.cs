@@ -17,6 +17,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Adapter { }
 namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Decoration { }
 namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Internal.ContainerTempData { }
 namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Synchronize.Interfaces { }
+namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.UpdateHandling { }
 namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Utils { }
 namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.XmlHelper { }
 namespace Siemens.Welrator.Lang.IdentManager.DAC.Tag.Repository.Interfaces { }
@@ -57,6 +58,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.SimpleAcc
 namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Symbols.Interfaces { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.TagChecksum.ChecksumSubsystem { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.TagChecksum.SaftySubsystem { }
+namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.TargetArchive.Naming { }
+namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.TargetArchive.Naming.Extensions { }
+namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.TargetArchive.Naming.Interfaces { }
+namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.TargetArchive.Naming.Naming { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.TypeInfo { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Unit.Internal { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.XRef { }

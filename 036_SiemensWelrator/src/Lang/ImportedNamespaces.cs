@@ -63,6 +63,7 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal.PlcLib { }
 namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal.Revisions { }
 namespace Siemens.Welrator.Lang.PlcLibrary.DOLInternal.CommonVersionSupport { }
 namespace Siemens.Welrator.Lang.PlcLibrary.ElementVersionMapping { }
+namespace Siemens.Welrator.Lang.PlcLibrary.Messages { }
 namespace Siemens.Welrator.Lang.PlcLibrary.PLInternal.Replaceable { }
 namespace Siemens.Welrator.Lang.ProDiagSv.DOL { }
 namespace Siemens.Welrator.Lang.ProDiagSv.DOLExternal { }
@@ -96,9 +97,11 @@ namespace Siemens.Welrator.Lang.Toolbox.DOLInternal.Support.Sequence { }
 namespace Siemens.Welrator.Lang.Toolbox.Diagnostics { }
 namespace Siemens.Welrator.Lang.Toolbox.DocHandling { }
 namespace Siemens.Welrator.Lang.Toolbox.DotLib { }
+namespace Siemens.Welrator.Lang.Toolbox.DotNet.Bool { }
 namespace Siemens.Welrator.Lang.Toolbox.DotNet.Collections { }
 namespace Siemens.Welrator.Lang.Toolbox.DotNet.Contexts { }
 namespace Siemens.Welrator.Lang.Toolbox.DotNet.DOL.Diagnostics.Checks { }
+namespace Siemens.Welrator.Lang.Toolbox.DotNet.Diagnostics { }
 namespace Siemens.Welrator.Lang.Toolbox.DotNet.Event { }
 namespace Siemens.Welrator.Lang.Toolbox.DotNet.Exceptions { }
 namespace Siemens.Welrator.Lang.Toolbox.DotNet.Ext { }
@@ -113,6 +116,7 @@ namespace Siemens.Welrator.Lang.Toolbox.ErrorHandling { }
 namespace Siemens.Welrator.Lang.Toolbox.Event.DOLInternal { }
 namespace Siemens.Welrator.Lang.Toolbox.Exceptions { }
 namespace Siemens.Welrator.Lang.Toolbox.Expressions { }
+namespace Siemens.Welrator.Lang.Toolbox.ExtensionClasses { }
 namespace Siemens.Welrator.Lang.Toolbox.Extensions { }
 namespace Siemens.Welrator.Lang.Toolbox.General.Algo { }
 namespace Siemens.Welrator.Lang.Toolbox.General.Main { }
@@ -154,6 +158,7 @@ namespace Siemens.Welrator.Lang.Toolbox.Tia.Infrastructure { }
 namespace Siemens.Welrator.Lang.Toolbox.Tia.Model.Compiler { }
 namespace Siemens.Welrator.Lang.Toolbox.Tia.Pl { }
 namespace Siemens.Welrator.Lang.Toolbox.Tia.Resources.Infrastructure { }
+namespace Siemens.Welrator.Lang.Toolbox.Tia.TagEditor { }
 namespace Siemens.Welrator.Lang.Toolbox.Tia.Versioning { }
 namespace Siemens.Welrator.Lang.Toolbox.TiaGlobal { }
 namespace Siemens.Welrator.Lang.Toolbox.TraceLog { }
@@ -163,4 +168,3 @@ namespace Siemens.Welrator.Lang.Toolbox.Workspace { }
 namespace Siemens.Welrator.Lang.Toolbox.Workspace.TargetSpecific { }
 namespace Siemens.Welrator.Lang.Toolbox.Xml { }
 namespace Siemens.Welrator.Lang.Toolbox.XmlSerializer { }
-namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser { }

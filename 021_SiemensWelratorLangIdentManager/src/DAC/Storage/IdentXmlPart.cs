@@ -1,4 +1,4 @@
-namespace Siemens.Welrator.Lang.IdentManager.DAC
+namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
 {
     /// <summary>
     /// The ident xml part, as its users build and read it.
