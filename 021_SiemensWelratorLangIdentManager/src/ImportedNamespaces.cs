@@ -123,7 +123,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow.Implementation { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow.Interfaces.Internals.Managers.SubManager { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.XRef { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Xref.Interfaces { }
-namespace Siemens.Welrator.Lang.IdentManager.DOLBl { }
 namespace Siemens.Welrator.Lang.IdentManager.DOLCommon { }
 namespace Siemens.Welrator.Lang.IdentManager.DOLDiagram.LogicalName.EOM.Interface { }
 namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.AddIdents { }
