@@ -1,10 +1,6 @@
 // Files of the PLC-languages group (LangGroup) import these namespaces of the PLC languages (Siemens.Welrator.Lang: Toolbox, FLD, ProDiagSv, PlcLibrary, Cem, LAD, STL, GRAPH ...),
 // and no type they name from them is missing: they are declared empty so that the imports resolve.
 // A namespace leaves this list when its first type is written.
-namespace Siemens.Welrator.Lang.Cem.Logic.DOLInternal.Common { }
-namespace Siemens.Welrator.Lang.Cem.Logic.DOLInternal.Logic.Meta.ModelElements { }
-namespace Siemens.Welrator.Lang.Cem.Logic.DOLInternal.Logic.Typing { }
-namespace Siemens.Welrator.Lang.Cem.Logic.DOLInternal.WhileFreeBind { }
 namespace Siemens.Welrator.Lang.FLD.Common { }
 namespace Siemens.Welrator.Lang.FLD.DOL.Parser { }
 namespace Siemens.Welrator.Lang.FLD.DOL.Parser.ParserPostActions { }
