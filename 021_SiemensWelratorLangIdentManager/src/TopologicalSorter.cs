@@ -14,24 +14,24 @@ namespace	Siemens.Welrator.Lang.IdentManager				.DOL				.Utilities
 	/// </summary>
 	internal class				TopologicalSorter
 	{
-		private						PEDictionary<int, Ident.IIdent>		m_IdentLookUpDictionary;
-		private						Stack<Ident.IIdent>					m_WorkingStack;
-		private						IList<Ident.IIdent>					m_SortedIdents;
+		private						PEDictionary<int, DOLExternal.Ident.IIdent>		m_IdentLookUpDictionary;
+		private						Stack<DOLExternal.Ident.IIdent>					m_WorkingStack;
+		private						IList<DOLExternal.Ident.IIdent>					m_SortedIdents;
 
 		internal					TopologicalSorter				()
 		{
-			m_WorkingStack											= new Stack<Ident.IIdent>();
-			m_IdentLookUpDictionary									= new PEDictionary<int, Ident.IIdent>();
-			m_SortedIdents											= new List<Ident.IIdent>();
+			m_WorkingStack											= new Stack<DOLExternal.Ident.IIdent>();
+			m_IdentLookUpDictionary									= new PEDictionary<int, DOLExternal.Ident.IIdent>();
+			m_SortedIdents											= new List<DOLExternal.Ident.IIdent>();
 		}
 
-		internal					IEnumerable<Ident.IIdent>			SortIdentsByDependencies			(IEnumerable<Ident.IIdent> unsortedIdents)
+		internal					IEnumerable<DOLExternal.Ident.IIdent>			SortIdentsByDependencies			(IEnumerable<DOLExternal.Ident.IIdent> unsortedIdents)
 		{
 			SortIdents												(unsortedIdents);
 			return					m_SortedIdents;
 		}
 
-		private						void								SortIdents							(IEnumerable<Ident.IIdent> unsortedIdents)
+		private						void								SortIdents							(IEnumerable<DOLExternal.Ident.IIdent> unsortedIdents)
 		{
 			foreach						(var				ident			  in					unsortedIdents)
 			{
@@ -63,22 +63,22 @@ namespace	Siemens.Welrator.Lang.IdentManager				.DOL				.Utilities
 			}
 		}
 
-		private						bool						IsIdentAlreadyInResult				(Ident.IIdent ident)
+		private						bool						IsIdentAlreadyInResult				(DOLExternal.Ident.IIdent ident)
 		{
 			return						m_IdentLookUpDictionary.ContainsKey	(ident.RefId);
 		}
 
-		private						bool						IsIdentAlreadyInWorkingStack		(Ident.IIdent ident)
+		private						bool						IsIdentAlreadyInWorkingStack		(DOLExternal.Ident.IIdent ident)
 		{
 			return						m_WorkingStack.Contains(ident);
 		}
 
-		private						string						GetContextObjectkName				(Ident.IIdent ident)
+		private						string						GetContextObjectkName				(DOLExternal.Ident.IIdent ident)
 		{
 			return						((IBaseIdentManagerPrivate)ident.IdentManager).Context.ContextObjectName;
 		}
 
-		private						string						WorkingStackRefIdsToString			(Stack<Ident.IIdent> workingStack)
+		private						string						WorkingStackRefIdsToString			(Stack<DOLExternal.Ident.IIdent> workingStack)
 		{
 			// Builds ", 3, 2, 1" (top of stack first), then removes the leading comma and spaces
 			// to give "3, 2, 1"; an empty stack would make Remove throw.

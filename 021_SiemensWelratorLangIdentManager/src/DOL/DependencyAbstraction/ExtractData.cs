@@ -39,7 +39,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction
             , FormatFlags formatFlags
             , IParserUtilities pu
             , MddTagInfo mddTagInfo
-            , Func<TypeClass, IInitInfo, Ident.IdentStates> checkAbsAnyPointerFunc
+            , Func<TypeClass, IInitInfo, DOLExternal.Ident.IdentStates> checkAbsAnyPointerFunc
         )
         {
             // Type, bit size and width come from the display string together with the parsed
@@ -55,7 +55,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction
 
             // Types not handled in the switch keep validValue, so only pointer, any, ARef and
             // character types can produce an error state here.
-            var state = Ident.IdentStates.validValue;
+            var state = DOLExternal.Ident.IdentStates.validValue;
             switch (type.TypeClass)
             {
                 case TypeClass.S7Pointer:
@@ -66,7 +66,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction
                     // If no error, the state is valid.
                     if (state == 0)
                     {
-                        state = Ident.IdentStates.validValue;
+                        state = DOLExternal.Ident.IdentStates.validValue;
                     }
                     break;
                 case TypeClass.ARef:
@@ -77,7 +77,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction
                     // If no error, the state is valid.
                     if (state == 0)
                     {
-                        state = Ident.IdentStates.validValue;
+                        state = DOLExternal.Ident.IdentStates.validValue;
                     }
                     break;
                 case TypeClass.WString:
@@ -132,12 +132,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction
 
             // The validity flags from the constant decide whether parsing is tried at all; parse
             // errors are OR-ed into these flags later.
-            Ident.IdentStates initError = constant.IsConstantValid();
+            DOLExternal.Ident.IdentStates initError = constant.IsConstantValid();
             IInitInfo initInfo = null;
 
             // Parse the value only if one is given and its bit value is supported.
-            if ((initError & Ident.IdentStates.noValue) == 0 
-                && (initError & Ident.IdentStates.bitConstant02NotSupported) == 0)
+            if ((initError & DOLExternal.Ident.IdentStates.noValue) == 0 
+                && (initError & DOLExternal.Ident.IdentStates.bitConstant02NotSupported) == 0)
             {
                 initInfo = parseValueFunc.Invoke(constant.Value, type.TypeClass);
             }
@@ -150,11 +150,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction
                 // The character string check is OR-ed into the existing flags, so an earlier error
                 // is never lost.
                 initError = initError | Constant.CheckParsedCharString(initInfo);
-                if (initError != Ident.IdentStates.validValue)
+                if (initError != DOLExternal.Ident.IdentStates.validValue)
                 {
                     // If any error bit is set, validValue is cleared so the state never claims
                     // valid and erroneous at the same time.
-                    initError = initError & ~Ident.IdentStates.validValue;
+                    initError = initError & ~DOLExternal.Ident.IdentStates.validValue;
                 }
                 formatFlags = initInfo.ConstantFormatFlags;
             }
@@ -162,10 +162,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction
             {
                 // An unsupported bit constant keeps its own flag; every other case without parsed
                 // data, including a parser that returns null, is reduced to noValue alone.
-                if ((initError & Ident.IdentStates.bitConstant02NotSupported) == 0)
+                if ((initError & DOLExternal.Ident.IdentStates.bitConstant02NotSupported) == 0)
                 {
                     // If no values are given then state is noValue
-                    initError = Ident.IdentStates.noValue;
+                    initError = DOLExternal.Ident.IdentStates.noValue;
                 }
                 // An empty init info is created so the constant data never holds a null init info.
                 initInfo = parseConstants.CreateInitInfo();

@@ -54,7 +54,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentServiceProvider
             Func<IStructuredTagIdentFactory> structuredTagAccessIdentFactory,
             Func<string, TypeClass, IInitInfo> parseValueFunc,
             IParserUtilities parserUtilities, 
-            Func<TypeClass, IInitInfo, Ident.IdentStates> checkAbsAnyPointerFunc, ITagDataExtractor tagDataExtractor, IEamtzTagFeatureSet tagFeatures,
+            Func<TypeClass, IInitInfo, DOLExternal.Ident.IdentStates> checkAbsAnyPointerFunc, ITagDataExtractor tagDataExtractor, IEamtzTagFeatureSet tagFeatures,
             IEamtzTagRepository tagRepository,
             IImUnitService unitService,
             IParseConstants parseConstants,
@@ -117,7 +117,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentServiceProvider
         public IRefIdProvider TempRefIdProvider { get; private set; }
         public IIdentRepository IdentRepository { get; private set; }
 
-        public Func<TypeClass, IInitInfo, Ident.IdentStates> CheckAbsAnyPointerFunc { get; private set; }
+        public Func<TypeClass, IInitInfo, DOLExternal.Ident.IdentStates> CheckAbsAnyPointerFunc { get; private set; }
 
         public IConstantDataExtractor ConstantDataExtractor { get; private set; }
         public ITagDataExtractor TagDataExtractor { get; private set; }
