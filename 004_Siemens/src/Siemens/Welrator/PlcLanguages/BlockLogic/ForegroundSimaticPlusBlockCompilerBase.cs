@@ -79,6 +79,7 @@ using Siemens.Automation.ProjectManager.DOLExternal;
 using Siemens.Welrator.Lang.NamedValueTypes.TIA.Internal;
 using System.Xml.Linq;
 using Siemens.Welrator.PlcLanguages.BlockLogic.NamedValueTypeAccess.Plus;
+using ExpectedErrorException = Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.PlusOptimizer.ExpectedErrorException;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
@@ -459,7 +460,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                     messageCellParameters);
                                 return false;
                             }
-                            catch (Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.ExpectedErrorException exc)
+                            catch (Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.ExpectedErrorException exc)
                             {
                                 MessageCellParameters messageCellParameters = new MessageCellParameters(null,
                                     new object[] {exc.Parameters});
@@ -1040,7 +1041,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     {
                         // Access violations are NOT detected by old MC7 Optimizer and TranslatePlus!
                         // But write protection will be done by the 1500 PLC hardware!
-                        throw new Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.ExpectedErrorException("BL_COMPILE");
+                        throw new Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.ExpectedErrorException("BL_COMPILE");
                     }
                 });
             }
@@ -1153,7 +1154,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// true, and throws if either is missing.
         /// </summary>
         protected static bool TryToGetUIdNetIdFromException(
-            Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.ExpectedErrorException expectedErrorException, out int uid, out int netId)
+            Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.ExpectedErrorException expectedErrorException, out int uid, out int netId)
         {
             netId = (int)expectedErrorException.Parameters.ElementAt(0);
             uid = (int)expectedErrorException.Parameters.ElementAt(1);

@@ -585,7 +585,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                 // compile with false; PostCompile then runs the final cleanup.
                                 return false;
                             }
-                            catch (Lang.CodeGenPlus.DOLInternal.ExpectedErrorException expectedErrorException)
+                            catch (Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.ExpectedErrorException expectedErrorException)
                             {
                                 var cellParameters = new MessageCellParameters(null, new object[] { expectedErrorException.Parameters });
                                 (CodeBlock as IBlockBase).FeedbackContext.Log("FeedbackBlocklogic", expectedErrorException.MessageId,
@@ -1153,7 +1153,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     {
                         // A null result from the older optimizer is reported as a generic compile
                         // error.
-                        throw new Lang.CodeGenPlus.DOLInternal.ExpectedErrorException("BL_COMPILE");
+                        throw new Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.ExpectedErrorException("BL_COMPILE");
                     }
                 });
             }
@@ -1255,7 +1255,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             return false;
         }
 
-        protected static bool TryToGetUIdNetIdFromException(Lang.CodeGenPlus.DOLInternal.ExpectedErrorException expectedErrorException, out int uid, out int netId)
+        protected static bool TryToGetUIdNetIdFromException(Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.ExpectedErrorException expectedErrorException, out int uid, out int netId)
         {
             // Assumes parameter 0 is the network id and parameter 1 the uid as boxed ints; any
             // other shape throws instead of returning false.

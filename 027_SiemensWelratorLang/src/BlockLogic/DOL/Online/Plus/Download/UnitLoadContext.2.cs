@@ -19,7 +19,7 @@ using Siemens.Welrator.PlcLanguages.Online.RidService;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.UoHw.Toolbox.SoftwareUnit;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
-using BlockClass = Siemens.Welrator.Lang.BlockLogic.DOLExternal.BlockClass;
+using BlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 {

@@ -202,7 +202,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         /// <summary>
         /// The ident manager.
         /// </summary>
-        public DOLInternal.Workflow.IIdentManager IdentManager { get; set; }
+        public Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow.IIdentManager IdentManager { get; set; }
 
         /// <summary>
         /// The block that this expander is expanding.
@@ -255,7 +255,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         /// identManager
         /// </exception>
         public PlusExpandBase(VELVOTROInfo plc,
-            DOLInternal.Workflow.IIdentManager identManager,
+            Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow.IIdentManager identManager,
             IBlock caller,
             ICompileContext compileContext)
         {
