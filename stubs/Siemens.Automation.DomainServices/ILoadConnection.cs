@@ -23,5 +23,7 @@ namespace Siemens.Automation.DomainServices
         IConnection GetConnectionOfConnectionType(string connectionType);
         IConnection GetConnectionOfLoadType(string loadType);
         bool ReConnect();
+        ReConnectStatus ReConnectInfo { get; }
+        LoadConnectionType LoadConnectionType { get; }
     }
 }

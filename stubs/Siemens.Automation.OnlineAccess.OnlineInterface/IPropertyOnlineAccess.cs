@@ -10,6 +10,7 @@ namespace Siemens.Automation.OnlineAccess.OnlineInterface
         void EndGetAttribute(object cookie);
         OnlineErrorState GetAttribute(out object value);
         void Invalidate();
+        AttributeOrigin Origin { get; }
         OnlineErrorState SetAttribute(object value);
         void StartGetAttribute(out object cookie);
     }
