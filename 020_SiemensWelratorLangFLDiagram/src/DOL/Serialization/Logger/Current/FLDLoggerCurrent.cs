@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using Siemens.Automation.Basics.Collections;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLDNetSerialization.Interface;
-using Welrator.Lang.IdentManager.DOLExternal;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.Current;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.ExchangeInterface.Current;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Feedback.Interface;

@@ -18,7 +18,7 @@ using Siemens.Welrator.PlcLanguages;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
-using Welrator.Lang.FLDiagram.DOL.TextLad.Export;
+using Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export;
 using System;
 using System.Collections.Generic;
 using System.Linq;
