@@ -18,5 +18,7 @@ namespace Siemens.Automation.CommonServices
         public CommandResult CommandResult { get; set; }
 
         public object ContextObject { get; set; }
+
+        public ICommandInfo CommandInfo { get; set; }
     }
 }

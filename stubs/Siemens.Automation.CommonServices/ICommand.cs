@@ -8,5 +8,6 @@ namespace Siemens.Automation.CommonServices
         string CommandID { get; }
         Siemens.Automation.Basics.NameObjectCollection Arguments { get; set; }
         System.Collections.IList CommandObjects { get; set; }
+        ICommandInfo CommandInfo { get; set; }
     }
 }

@@ -1,0 +1,8 @@
+// Stands in for the host framework's Siemens.Automation.CommonServices interface ICommandInfo, as the PLC languages name it
+// (what the framework knows about a command beside its id, e.g. for its UI).
+namespace Siemens.Automation.CommonServices
+{
+    public interface ICommandInfo
+    {
+    }
+}
