@@ -20,5 +20,6 @@ namespace Siemens.Automation.CommonServices
         public object ContextObject { get; set; }
 
         public ICommandTarget CommandTarget { get; set; }
+        public ICommandInfo CommandInfo { get; set; }
     }
 }

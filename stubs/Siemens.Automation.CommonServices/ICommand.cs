@@ -10,5 +10,6 @@ namespace Siemens.Automation.CommonServices
         System.Collections.IList CommandObjects { get; set; }
         /// <summary>The target the command is meant for, or null.</summary>
         ICommandTarget CommandTarget { get; set; }
+        ICommandInfo CommandInfo { get; set; }
     }
 }
