@@ -7,8 +7,10 @@ namespace Siemens.Automation.ObjectFrame
     [Flags]
     public enum GetLinkedObjectsFlags
     {
+        None = 0,
         GetDestObjects = 1,
         GetLinkedObjectsFromDropletManager = 2,
         Childs = 4,
+        Children = Childs,
     }
 }

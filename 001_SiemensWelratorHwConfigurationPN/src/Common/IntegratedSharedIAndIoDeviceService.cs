@@ -11,6 +11,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
    using Siemens.Welrator.HwConfiguration.Model.IsochronousMode;
    using Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.IsoDevice;
    using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
+   using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
    using Siemens.Welrator.HwConfiguration.IODeviceModule.Model;
    using Siemens.Welrator.HwConfiguration.Basics.ExtensionMethods;
    using Siemens.Welrator.HwConfiguration.Basics.Meta;

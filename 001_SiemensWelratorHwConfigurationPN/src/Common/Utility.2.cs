@@ -22,6 +22,7 @@ using Siemens.Welrator.HwConfiguration.Services.Utilities.Common.BusinessLogic.T
 using Siemens.Welrator.HwConfiguration.Basics.SmartConfigAccess;
 using Siemens.Welrator.HwConfiguration.Services.Functions.IDevice;
 using Siemens.Welrator.HwConfiguration.Model;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 {

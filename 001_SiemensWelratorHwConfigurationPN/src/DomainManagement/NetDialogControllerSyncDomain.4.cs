@@ -30,6 +30,7 @@ using Constants = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using PnAttributes = Siemens.Welrator.HwConfiguration.PNFunctions.Common.PnAttributes;
 using PnAttributeUtility = Siemens.Welrator.HwConfiguration.PNFunctions.Common.PnAttributeUtility;
 using PnUtility = Siemens.Welrator.HwConfiguration.PNFunctions.Common.Utility;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
 {

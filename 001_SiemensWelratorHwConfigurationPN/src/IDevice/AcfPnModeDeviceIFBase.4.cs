@@ -21,6 +21,7 @@ using Siemens.Welrator.HwConfiguration.BusinessLogic.UploadProxy;
 using Siemens.Automation.CommonServices;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressMapping;
 using Siemens.Welrator.HwConfiguration.Basics;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 {

@@ -20,6 +20,7 @@ using Siemens.Welrator.HwConfiguration.BusinessLogic.Addresses;
 using IConfigBase = Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigBase;
 using Siemens.Automation.CommonServices;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 {

@@ -24,6 +24,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.SyncIOSystem.DomainItems;
 
 using CommonPnObjectUtilities = Siemens.Welrator.HwConfiguration.PNFunctions.Common.PnObjectUtilities;
 using DriveMeterModuleUtilities = Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressTailor.AddressTailorUtility;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
 {

@@ -18,6 +18,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Openness;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice

@@ -7,6 +7,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed
   using Siemens.Welrator.HwConfiguration.Basics.Basics;
   using Siemens.Welrator.HwConfiguration.Basics.Meta;
   using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
+  using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
   using Siemens.Welrator.HwConfiguration.Model;
   using Automation.DomainModel;
   using Basics.Utilities;

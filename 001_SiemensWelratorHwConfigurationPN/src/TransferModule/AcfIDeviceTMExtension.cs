@@ -12,6 +12,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressMapping;
 using Siemens.Welrator.HwConfiguration.BusinessLogic;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IDevice;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
 {

@@ -4,6 +4,7 @@ using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common.AspectBase._Interface;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common.AspectBase;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Aspect._Interface;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Aspect
 {

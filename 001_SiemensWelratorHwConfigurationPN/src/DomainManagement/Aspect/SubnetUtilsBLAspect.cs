@@ -3,6 +3,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Aspect._Inte
 using Siemens.Welrator.HwConfiguration.Model;
 
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Aspect
 {

@@ -9,6 +9,7 @@ using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.Model.Services;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
 {

@@ -11,6 +11,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice
 {
     internal static class DomainObjectFactorySID

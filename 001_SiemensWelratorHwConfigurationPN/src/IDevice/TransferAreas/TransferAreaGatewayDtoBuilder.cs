@@ -13,6 +13,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas;
 using System;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Acf.Devices.ET200;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Acf.Devices.PnPnCoupler;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.TransferAreas
 {

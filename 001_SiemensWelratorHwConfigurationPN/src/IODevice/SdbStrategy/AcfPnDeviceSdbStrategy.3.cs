@@ -14,6 +14,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies.DcpReadO
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies.SubslotDataCreator;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy.SecurityClass1Upload;
 using Siemens.Automation.ObjectFrame;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 {

@@ -5,6 +5,7 @@ using Siemens.Welrator.HwConfiguration.BusinessLogic;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Automation.ObjectFrame;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SyncDomainAssignment
 {

@@ -40,6 +40,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt.SCA;
 using Siemens.Welrator.HwConfiguration.Application.Services.Printing.PropertyPrinting;
 using Siemens.Welrator.HwConfiguration.CommonInterface.Isochron;
 using Siemens.Welrator.HwConfiguration.PvcHelpers;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
 {

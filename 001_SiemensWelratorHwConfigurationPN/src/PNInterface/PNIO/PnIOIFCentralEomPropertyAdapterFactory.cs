@@ -14,6 +14,7 @@ using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNBasic;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt.Logging;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
 {

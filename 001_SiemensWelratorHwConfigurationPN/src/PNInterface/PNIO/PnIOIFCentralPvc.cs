@@ -23,6 +23,7 @@ using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNBasic;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
 {

@@ -1,6 +1,7 @@
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.OnlineHelp;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
 {

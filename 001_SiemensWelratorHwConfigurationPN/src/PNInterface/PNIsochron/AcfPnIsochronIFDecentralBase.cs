@@ -12,6 +12,7 @@ using System;
 using System.Collections.Generic;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using System.Linq;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron
 {

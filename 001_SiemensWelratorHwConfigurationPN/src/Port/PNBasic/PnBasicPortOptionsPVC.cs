@@ -17,6 +17,7 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using System.Xml;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
 {

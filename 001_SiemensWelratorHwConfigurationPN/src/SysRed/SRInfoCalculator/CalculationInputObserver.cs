@@ -9,6 +9,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.TimeChangeTr
 using Siemens.Welrator.HwConfiguration.PNFunctions.SystemRedundancy;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using Siemens.Welrator.HwConfiguration.Model;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.SRInfoCalculator
 {

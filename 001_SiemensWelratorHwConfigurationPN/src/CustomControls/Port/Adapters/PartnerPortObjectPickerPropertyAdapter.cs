@@ -20,6 +20,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.Port;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.MachineTailoring.UI;
 using Siemens.Automation.Basics.Browsing;
 using static Siemens.Welrator.HwConfiguration.PNFunctions.PNFunctions;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.CustomControls.Port.Adapters
 {

@@ -12,6 +12,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses;
 using Siemens.Welrator.HwConfiguration.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SimotionFProxy.Details
 {

@@ -6,6 +6,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.BusinessLogic;
 using Siemens.Welrator.HwConfiguration.CommonInterface.Isochron;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 
 

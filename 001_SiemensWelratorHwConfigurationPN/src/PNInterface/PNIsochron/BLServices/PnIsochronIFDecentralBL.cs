@@ -10,6 +10,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common.IsochronBase;
 using LE = Siemens.Welrator.HwConfiguration.Basics.Utilities.LogicalExpression;
 using PnIsoBLPC = Siemens.Welrator.HwConfiguration.PNFunctions.Constants.BLWrappers.PnIsochronBaseBLC;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron.BLServices
 {

@@ -10,6 +10,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities.MachineTailor;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.Interface;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.MachineTailoring.UI
 {

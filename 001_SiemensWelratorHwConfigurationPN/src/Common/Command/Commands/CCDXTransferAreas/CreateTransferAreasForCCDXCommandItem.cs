@@ -18,6 +18,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.CCDXT
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.CCDXTransferAreas._Interfaces;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.CCDXTransferAreas
 {
@@ -146,7 +147,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.C
 				CcdxTransferAreaUtility.Helper.DeleteVirtualSubmodule(receiverVirtualSubmodule.CoreObject);
 				return CommonCommandResult.OperationInvalid;
 			}
-			Constants.TransferAreaIoType ioType = (Constants.TransferAreaIoType)CcdxTransferAreaUtility.Helper.GetAddressIoType(senderVirtualSubmodule.CoreObject);
+			DxDevice.Constants.TransferAreaIoType ioType = (DxDevice.Constants.TransferAreaIoType)CcdxTransferAreaUtility.Helper.GetAddressIoType(senderVirtualSubmodule.CoreObject);
 			int? startAddress = CcdxTransferAreaUtility.Helper.GetAddressObject(senderVirtualSubmodule.CoreObject)?.GetStartAddress();
 			if (!startAddress.HasValue)
 			{

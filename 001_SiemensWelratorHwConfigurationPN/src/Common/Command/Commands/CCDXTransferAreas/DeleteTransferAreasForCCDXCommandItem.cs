@@ -98,7 +98,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.C
 			{
 				// Senders are keyed by their output start address and every other IO type by its
 				// input start address.
-				if (m_TransferArea.IoType != Constants.TransferAreaIoType.Sender)
+				if (m_TransferArea.IoType != DxDevice.Constants.TransferAreaIoType.Sender)
 				{
 					return m_TransferArea.InputAddressParameters.StartAddress;
 				}
@@ -136,10 +136,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.C
 			}
 			switch (m_TransferArea.IoType)
 			{
-			case Constants.TransferAreaIoType.Receiver:
+			case DxDevice.Constants.TransferAreaIoType.Receiver:
 				DeleteTransferAreaFromReceiverSide();
 				return CommonCommandResult.OK;
-			case Constants.TransferAreaIoType.Sender:
+			case DxDevice.Constants.TransferAreaIoType.Sender:
 				DeleteTransferAreaFromSenderSide();
 				return CommonCommandResult.OK;
 			// IO types other than Sender and Receiver are rejected without deleting anything.
@@ -153,7 +153,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.C
 			List<ICoreObject> list = new List<ICoreObject>();
 			// A sender area lives under the single sender virtual device, while a receiver area
 			// may sit under any of several receiver devices.
-			if (m_TransferArea.IoType == Constants.TransferAreaIoType.Sender)
+			if (m_TransferArea.IoType == DxDevice.Constants.TransferAreaIoType.Sender)
 			{
 				ICoreObject virtualDeviceSender = m_pnDxUtilityHelper.GetVirtualDeviceSender(InterfaceSubModule);
 				if (virtualDeviceSender != null)
@@ -161,7 +161,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.C
 					list.Add(virtualDeviceSender);
 				}
 			}
-			if (m_TransferArea.IoType == Constants.TransferAreaIoType.Receiver)
+			if (m_TransferArea.IoType == DxDevice.Constants.TransferAreaIoType.Receiver)
 			{
 				IEnumerable<ICoreObject> virtualDeviceReceivers = m_pnDxUtilityHelper.GetVirtualDeviceReceivers(InterfaceSubModule);
 				if (virtualDeviceReceivers != null && virtualDeviceReceivers.Count() > 0)

@@ -2,6 +2,7 @@ using System;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.IoModePropertyAdapter.Interfaces;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.PropertyAdapters.IoModePropertyAdapter.Builders
 {
