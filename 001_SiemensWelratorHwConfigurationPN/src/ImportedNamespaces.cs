@@ -161,7 +161,6 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Common { }
 namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Common.Tools { }
 namespace Siemens.Welrator.HwConfiguration.BusinessLogic.ConfigObjFacade { }
 namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeGroups { }
-namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeNames { }
 namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.ClassIdGuid { }
 namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.CoreTypes { }
 namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.DomainDataIds { }

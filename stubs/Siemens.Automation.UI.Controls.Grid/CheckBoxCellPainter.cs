@@ -10,7 +10,7 @@ namespace Siemens.Automation.UI.Controls.Grid
         {
             base.DrawCenterArea();
             bool isChecked = AssociatedCell?.CellData?.Content?.ReadValue() is bool value && value;
-            ControlPaint.DrawCheckBox(Graphics, Bounds.X, Bounds.Y, System.Math.Min(Bounds.Width, 13), System.Math.Min(Bounds.Height, 13), isChecked ? ButtonState.Checked : ButtonState.Normal);
+            ControlPaint.DrawCheckBox(Graphics, Bounds.X, Bounds.Y, System.Math.Min(Bounds.Width, 13), System.Math.Min(Bounds.Height, 13), isChecked ? System.Windows.Forms.ButtonState.Checked : System.Windows.Forms.ButtonState.Normal);
         }
     }
 }

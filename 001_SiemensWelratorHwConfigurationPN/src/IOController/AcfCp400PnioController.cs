@@ -11,6 +11,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Methods = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Methods;
 using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
+using AttributeNames = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeNames;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
 {
@@ -89,19 +90,19 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
                 // to None.
                 AttributeValues.PnIoOperatingMode operatingMode =
                     (AttributeValues.PnIoOperatingMode)(int)(((IConfigObject)cpu).AttributeAccess.GetAnyAttribute<uint>(
-                    Constants.AttributeNames.PnIoOperatingMode, attributeAccessCode,
+                    AttributeNames.PnIoOperatingMode, attributeAccessCode,
                     (uint)AttributeValues.PnIoOperatingMode.Controller));
 
                 // the CPU is no longer an IO controller
                 if (operatingMode == AttributeValues.PnIoOperatingMode.Controller)
                 {
                     ((IConfigObject)cpu).AttributeAccess.SetAnyAttribute<uint>(
-                        Constants.AttributeNames.PnIoOperatingMode, (uint)AttributeValues.PnIoOperatingMode.None);
+                        AttributeNames.PnIoOperatingMode, (uint)AttributeValues.PnIoOperatingMode.None);
                 }
                 else if (operatingMode == AttributeValues.PnIoOperatingMode.ControllerWithIODevice)
                 {
                     ((IConfigObject)cpu).AttributeAccess.SetAnyAttribute<uint>(
-                        Constants.AttributeNames.PnIoOperatingMode, (uint)AttributeValues.PnIoOperatingMode.IODevice);
+                        AttributeNames.PnIoOperatingMode, (uint)AttributeValues.PnIoOperatingMode.IODevice);
                 }
                 // Deactivation only happens on the non-check path, matching the activation above;
                 // an exception before this line leaves the cache active.
@@ -131,7 +132,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
                 // A missing attribute defaults to Controller and passes; any other mode, including
                 // ControllerWithIODevice, is logged as an error on the CPU.
                 if (((IConfigObject)cpu).AttributeAccess.GetAnyAttribute<uint>(
-                    Constants.AttributeNames.PnIoOperatingMode, attributeAccessCode,
+                    AttributeNames.PnIoOperatingMode, attributeAccessCode,
                     (uint)AttributeValues.PnIoOperatingMode.Controller) != (uint)AttributeValues.PnIoOperatingMode.Controller)
                 {
                     string[] messageParams = new string[] { AttributeUtilities.GetName((IConfigObject)cpu) };

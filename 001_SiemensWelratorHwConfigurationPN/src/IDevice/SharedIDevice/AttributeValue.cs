@@ -2,7 +2,6 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.DeviceAccess;
 using System;
-using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeNames;
 
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice

@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies.SubslotDataCreator;
 using static Siemens.Welrator.HwConfiguration.PNFunctions.Common.PnNavigationUtility;
+using AttributeNames = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeNames;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 {

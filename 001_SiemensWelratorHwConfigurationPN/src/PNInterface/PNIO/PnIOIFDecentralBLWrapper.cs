@@ -17,6 +17,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.UI;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNBasic;
 using Siemens.Welrator.HwConfiguration.PNFunctions.SysRed;
 using Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.Roles;
+using AttributeNames = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeNames;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO {
     /// <summary>

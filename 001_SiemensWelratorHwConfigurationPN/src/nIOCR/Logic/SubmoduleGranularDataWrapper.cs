@@ -10,6 +10,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.IDevice;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PNFrameData;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PnApiProvider;
+using AttributeNames = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeNames;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.Logic
 {
