@@ -23,7 +23,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController.ConsistencyC
             if (NavigationUtilities.GetVirtualIDevice((IConfigObject)deviceCounterDto.ControllerInterfaceSubmodule, true) != null)
             {
                 counter = (int)((IConfigObject)deviceCounterDto.ControllerInterfaceSubmodule).AttributeAccess.GetAnyAttribute<uint>(
-                    Constants.AttributeNames.PnIoNumberOfAR, new AttributeAccessCode(), 1);
+                    BusinessLogic.Constants.AttributeNames.PnIoNumberOfAR, new AttributeAccessCode(), 1);
 
                 if (deviceCounterDto.CheckData != null)
                 {
