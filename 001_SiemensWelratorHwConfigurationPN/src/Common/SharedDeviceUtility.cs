@@ -23,6 +23,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice.PISD.Fa
 using LinkNavigator = Siemens.Welrator.HwConfiguration.Basics.LinkNavigator;
 using RTClassBLPCheck = Siemens.Welrator.HwConfiguration.PNFunctions.Constants.BLWrappers.PnIrtIFDecentralBLC.RTClassBLPCheck;
 using IsochronActivatedBLPCheck = Siemens.Welrator.HwConfiguration.PNFunctions.Constants.BLWrappers.PnIsochronBaseBLC.IsochronActivatedBLPCheck;
+using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice._Interfaces;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 {

@@ -19,6 +19,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice.PISD.Adapter;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice;
 using SharedIoAssignment = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.SharedIoAssignment;
+using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice._Interfaces;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
 {

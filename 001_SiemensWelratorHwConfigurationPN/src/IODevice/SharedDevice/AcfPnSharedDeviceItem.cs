@@ -23,6 +23,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Action
 using Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.ActionHandlers.Initialize;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Openness;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Openness;
+using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice._Interfaces;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
 {
