@@ -52,5 +52,8 @@ namespace Siemens.Automation.Basics
         }
 
         public static implicit operator MultiLanguageString(string text) => text == null ? null : new MultiLanguageString(text);
+
+        /// <summary>The text in the UI culture, where a plain text is expected (e.g. an error description).</summary>
+        public static implicit operator string(MultiLanguageString text) => text?.ToString();
     }
 }

@@ -11,11 +11,5 @@ namespace Siemens.Automation.UI.Controls
     {
         public string ErrorDescription { get; set; }
         public ErrorState ErrorState { get; set; }
-
-        MultiLanguageString IErrorInfo.ErrorDescription
-        {
-            get => ErrorDescription == null ? null : new MultiLanguageString(ErrorDescription);
-            set => ErrorDescription = value?.ToString();
-        }
     }
 }
