@@ -54,7 +54,6 @@ namespace Siemens.Automation.DomainServices.Interfaces { }
 namespace Siemens.Automation.DomainServices.Interfaces.DomainGrid { }
 namespace Siemens.Automation.DomainServices.Interfaces.Metadata { }
 namespace Siemens.Automation.DomainServices.Persistence { }
-namespace Siemens.Automation.DomainServices.PnNameOfStationConverter { }
 namespace Siemens.Automation.FrameApplication.ApplicationFramework { }
 namespace Siemens.Automation.FrameApplication.DataBinding { }
 namespace Siemens.Automation.FrameApplication.DomainGrid { }
@@ -309,6 +308,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.DiagnosticAddress 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Dialog { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Dialogs { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Domain { }
+namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.GsdExport.Profisafe { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Sdb { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies.ApduSubslotDataCreator { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies.NameOfStationAlias { }
@@ -369,6 +369,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController.PNEom { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController.PNPns { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.AccessPoint_core.Interpreter { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.FrameData { }
+namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.IELink { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.IOCRs_core.Interpreter { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.IODeviceManager.ApplicationService.ParameterClasses { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.PortData { }
@@ -394,7 +395,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Localization { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.LogicalAddressBlock { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.MRPInterconnection.ASOM_SDB { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Manager { }
-namespace Siemens.Welrator.HwConfiguration.PNFunctions.Model { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.ModuleModel.IPar { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.MrpiDevice { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.NCM.PnUtilities { }
@@ -402,7 +402,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.OnlineAccess.NortaVel { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PLCProcess { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNAcfs.IO_Projecting { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.AddressMapping { }
-namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.Common { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.Compatibility { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.LowLevel { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNConstants { }

@@ -6,13 +6,11 @@ using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using ICoreObject = Siemens.Automation.ObjectFrame.ICoreObject;
 
-using Siemens.Welrator.HwConfiguration.PNFunctions.Basics;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy;
 
 using Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
-using ModuleInformation = Siemens.Welrator.HwConfiguration.Basics.Utilities.ModuleInformation;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice{
 /// <summary>
