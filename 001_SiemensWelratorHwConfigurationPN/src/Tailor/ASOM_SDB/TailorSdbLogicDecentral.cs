@@ -2,7 +2,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.MachineTailor;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
-using PnInterfaceType = Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType;
+using PnInterfaceType = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.PnInterfaceType;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.RSI;
@@ -76,7 +76,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.ASOM_SDB
             DeviceTailorProperties.SetBlockElement(DeviceTailorPropertiesEnum.TailorPDIRFrameData, CalculateTailorPDIRData());
         }
 
-        public override PnInterfaceType PnInterfaceType { get { return PnInterfaceType.Decentral; } }
+        public override PnInterfaceType PnInterfaceType { get { return PnInterfaceType.PnInterfaceType_IoDevice; } }
 
         public override bool IsDSHeaderMotorolaFormat { get { return true; } }
 
