@@ -1,0 +1,11 @@
+namespace Siemens.Welrator.Hmi.Utah.Framework
+{
+	/// <summary>
+	/// The lists of types a service startup file holds.
+	/// </summary>
+	public enum TypeListTypes
+	{
+		None,
+		ServiceStartupEntries
+	}
+}
