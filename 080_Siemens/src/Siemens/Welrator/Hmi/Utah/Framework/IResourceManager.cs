@@ -5,7 +5,7 @@ using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Framework.Resources;
 
 
-namespace Siemens.Welrator.Hmi.Utah.Framework
+namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 {
 	/// <summary>
 	/// Creates, finds and releases the frame's resources (menus, tool bars, views) and the

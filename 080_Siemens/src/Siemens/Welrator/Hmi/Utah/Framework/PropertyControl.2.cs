@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 		IContext Context { get; }
 		bool RunAsDialog { get; set; }
 
-		Framework.IResourceManager ResourceManager { get; }
+		Framework.Resources.IResourceManager ResourceManager { get; }
 		/// <summary>
 		/// not used
 		/// </summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using Siemens.Welrator.Hmi.Utah.Framework;
+using Siemens.Welrator.Hmi.Utah.Framework.Resources;
 
 
 namespace Siemens.Welrator.Hmi.Utah.Common.Base

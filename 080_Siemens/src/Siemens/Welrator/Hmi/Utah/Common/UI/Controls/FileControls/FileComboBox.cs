@@ -699,7 +699,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls
                 {
                     System.Resources.ResourceManager locTextManager = new System.Resources.ResourceManager(typeof(FileComboBox));
 
-                    Framework.IResourceManager iResourMan = (UtahApplication.ManagerContext.GetService(typeof(Framework.IResourceManager))) as Framework.IResourceManager;
+                    Framework.Resources.IResourceManager iResourMan = (UtahApplication.ManagerContext.GetService(typeof(Framework.Resources.IResourceManager))) as Framework.Resources.IResourceManager;
 
                     iContextMenuResource = iResourMan.CreateEmptyContextMenu();
 

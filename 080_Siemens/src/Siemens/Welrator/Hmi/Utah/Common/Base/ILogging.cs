@@ -1,4 +1,4 @@
-namespace Siemens.Welrator.Hmi.Utah.Common.Services
+namespace Siemens.Welrator.Hmi.Utah.Common.Base
 {
 	/// <summary>
 	/// The log of an import: messages with their level.

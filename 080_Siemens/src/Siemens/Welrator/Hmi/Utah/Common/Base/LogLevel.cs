@@ -1,4 +1,4 @@
-namespace Siemens.Welrator.Hmi.Utah.Common.Services
+namespace Siemens.Welrator.Hmi.Utah.Common.Base
 {
 	/// <summary>
 	/// The level of a logged message.
