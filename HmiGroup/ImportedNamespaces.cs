@@ -2,6 +2,8 @@
 // the group's files name: their types stand in assemblies of the program that are not in this tree, or the
 // imports are left over. Declared here, empty, so that the imports resolve. A namespace whose last part is also
 // a type name the group's code uses (Graphics, Message, Theme, Context ...) is not declared: it would hide that type.
+namespace Siemens.Utah.Text.Framework.ManagerServices { }
+namespace Siemens.Utah.Text.Framework.Types { }
 namespace Siemens.Welrator.Hmi.AddToNoTranslation { }
 namespace Siemens.Welrator.Hmi.Utah.Blueberry { }
 namespace Siemens.Welrator.Hmi.Utah.Cds.Project.Controls { }
@@ -137,6 +139,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.ScriptingMMR { }
 namespace Siemens.Welrator.Hmi.Utah.Framework.Serialization { }
 namespace Siemens.Welrator.Hmi.Utah.Framework.Tag { }
 namespace Siemens.Welrator.Hmi.Utah.Framework.Texts { }
+namespace Siemens.Welrator.Hmi.Utah.FrameworkInterfaces { }
 namespace Siemens.Welrator.Hmi.Utah.GraphX.Design.Services { }
 namespace Siemens.Welrator.Hmi.Utah.GraphX.GraphXDevices { }
 namespace Siemens.Welrator.Hmi.Utah.GraphX.Types { }
@@ -190,5 +193,11 @@ namespace Siemens.Welrator.Hmi.Utah.Usertext { }
 namespace Siemens.Welrator.Hmi.Utah.Variable { }
 namespace Siemens.Welrator.Hmi.Utah.XYCurve.Interfaces { }
 namespace Siemens.Welrator.Hmi.Utah.XYCurves { }
+namespace Siemens.Welrator.HmiEditor.Common.XML { }
+namespace Siemens.Welrator.HmiEditor.Controller.DataTypes.ObservableCollections { }
+namespace Siemens.Welrator.HmiEditor.Controller.Events { }
+namespace Siemens.Welrator.HmiEditor.DeviceFramework.PublicInterface.DesignModel.Manager { }
+namespace Siemens.Welrator.HmiEditor.UI.Resources { }
 namespace Siemens.Welrator.HmiUtah.Commands { }
 namespace Siemens.Welrator.Platform.Communication.DestinationProvider { }
+namespace Siemens.Welrator.Utah.Base.Serialization.NewSerializer.Legacy_Interfaces { }

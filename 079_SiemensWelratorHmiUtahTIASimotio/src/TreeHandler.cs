@@ -15,7 +15,6 @@ using Siemens.Welrator.Hmi.Utah.Common.Utils;
 using Siemens.Welrator.Hmi.Utah.Common.Utils.HmiObjectExplorer;
 using Siemens.Welrator.Hmi.Utah.Project;
 using Siemens.Welrator.Hmi.Utah.Framework.Resources;
-using ScreenModules.Task.Interfaces;
 using Siemens.Welrator.Hmi.Utah.Common.Utils.Win32;
 using Siemens.Welrator.Hmi.Utah.Device;
 

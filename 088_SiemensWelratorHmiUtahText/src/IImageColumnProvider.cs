@@ -1,6 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using Common.ManagerServices;
-using Common.Utils.Helpers;
 using Siemens.Welrator.Hmi.Utah.Common;
 using Siemens.Welrator.Hmi.Utah.Common.ManagerServices;
 using Siemens.Welrator.Hmi.Utah.Common.TypedMessageBus;

@@ -21,7 +21,6 @@ using Siemens.Welrator.Hmi.Utah.Common.Utils.Helpers;
 using Siemens.Welrator.Hmi.Utah.Common.Utils.Win32;
 using Siemens.Welrator.Hmi.Utah.LocalizerDirectory;
 
-using GraphX.Interfaces;
 using Siemens.Welrator.Hmi.Utah.FactoryDirectory;
 using System.Diagnostics.CodeAnalysis;
 using Siemens.Welrator.Hmi.Utah.SystemDiagnosis;

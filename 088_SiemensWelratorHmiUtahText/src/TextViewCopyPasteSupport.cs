@@ -8,7 +8,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using System.Resources;
-using GraphX.Logic.Models;
 using Siemens.Welrator.Hmi.Utah.Common.BaseInterfaces;
 using Siemens.Welrator.Hmi.Utah.Common.DataValue;
 using Siemens.Welrator.Hmi.Utah.Common.ObjectManager;

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 
 using Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Decorator;
 using Siemens.Welrator.Hmi.Utah.SystemDiagnosis;
-using Common.UserInterfaces.TestHelper;
 
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 {
