@@ -3,7 +3,7 @@ namespace Siemens.Welrator.PlcLanguages.TisServer
     /// <summary>
     /// The endian buffer of the PLC languages (named by BISAsSSB).
     /// </summary>
-    public static class EndianBuffer
+    public class EndianBuffer
     {
     }
 }

@@ -1,9 +1,20 @@
+using Siemens.Automation.OnlineAccess.OnlineInterface;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Online;
+
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
 {
     /// <summary>
-    /// The classic online block internal of the PLC languages (named by OnlineClassicCodeBlock, OnlineClassicDataBlock).
+    /// The internal side of an online block of a classic PLC (implemented by OnlineClassicCodeBlock and
+    /// OnlineClassicDataBlock): updating it from the PLC's block and resetting its compare state.
     /// </summary>
     public interface IClassicOnlineBlockInternal
     {
+        void UpdateLibraryInstance(IInitializationData postponedBlock);
+
+        void UpdateLibraryInstance(IOamBlock oamBlock);
+
+        void UpdateInstance(IOamBlock oamBlock);
+
+        void ResetCompareState();
     }
 }
