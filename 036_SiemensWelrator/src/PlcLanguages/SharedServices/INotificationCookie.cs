@@ -1,9 +1,13 @@
 namespace Siemens.Welrator.PlcLanguages.SharedServices
 {
     /// <summary>
-    /// The notification cookie of the PLC languages (named by CheckConsequenceNotificationService, CheckConsequenceSubscription, ICheckConsequenceNotificationService).
+    /// Identifies one subscription of a notification service: a value unique at its owner, and the owner
+    /// that handed it out (see CheckConsequenceNotificationService).
     /// </summary>
     public interface INotificationCookie
     {
+        uint CookieValue { get; }
+
+        INotificationCookieOwner CookieOwner { get; }
     }
 }

@@ -1,7 +1,8 @@
 namespace Siemens.Welrator.PlcLanguages.SharedServices
 {
     /// <summary>
-    /// The notification cookie owner of the PLC languages (named by CheckConsequenceNotificationService).
+    /// A service that hands out notification cookies and takes back only its own (implemented by
+    /// CheckConsequenceNotificationService).
     /// </summary>
     public interface INotificationCookieOwner
     {
