@@ -46,6 +46,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
     using System.Collections.Generic;
     using System.Diagnostics;
     using System.Linq;
+    using JetBrains.Annotations;
 
     [DebuggerDisplay("{m_Declaration}")]
     internal class StorageManager : StorageManagerBase, IStorageManager, IStorageManagerBase

@@ -28,6 +28,7 @@ using LinkLabel = Siemens.Automation.UI.Controls.LinkLabel;
 using Panel = Siemens.Automation.UI.Controls.Panel;
 using TextBox = Siemens.Automation.UI.Controls.TextBox;
 using UserControl = Siemens.Automation.UI.Controls.UserControl;
+using JetBrains.Annotations;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -68,6 +68,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.XmlUtilities;
+using JetBrains.Annotations;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
 {
