@@ -104,7 +104,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
         /// Reports whether numValue for this block class would collide with existing blocks;
         /// blockAlreadyCreated means the block itself is already among the blocks found.
         /// </summary>
-        public static BlockNumberError IsBlockNumberCausingError(VELVOTROInfo plc, TypeSystem.BlockClass blockClass, int numValue, bool blockAlreadyCreated)
+        public static BlockNumberError IsBlockNumberCausingError(VELVOTROInfo plc, Types.DOLExternal.TypeSystem.BlockClass blockClass, int numValue, bool blockAlreadyCreated)
         {
             var blocks = plc.Lookup.FindBlocksByAddress(blockClass, numValue);
 

@@ -220,7 +220,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
             return new DataCollection.Tasks.DuplicateNumbersResolver(plc, blockCount);
         }
 
-        BlockNumberError IMakeInternal.IsBlockNumberCausingError(VELVOTROInfo plc, TypeSystem.BlockClass blockClass, int numValue, bool blockAlreadyCreated)
+        BlockNumberError IMakeInternal.IsBlockNumberCausingError(VELVOTROInfo plc, Types.DOLExternal.TypeSystem.BlockClass blockClass, int numValue, bool blockAlreadyCreated)
         {
             if (plc == null)
                 throw new ArgumentNullException("plc");

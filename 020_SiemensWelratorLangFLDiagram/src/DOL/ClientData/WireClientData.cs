@@ -30,7 +30,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.ClientData
         /// <summary>
         /// Fallback type used only while no reference operand is attached.
         /// </summary>
-        private TypeSystem.TypeClass m_OpType = Types.DOLExternal.TypeSystem.TypeClass.None;
+        private Types.DOLExternal.TypeSystem.TypeClass m_OpType = Types.DOLExternal.TypeSystem.TypeClass.None;
         /// <summary>The power flow number</summary>
         private int m_PowerFlowNumber = -1;
         #endregion
@@ -97,7 +97,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.ClientData
         /// <summary>
         /// Type of the wire
         /// </summary>
-        TypeSystem.TypeClass PlusGenerator.IPlusGeneratorWireData.OpType
+        Types.DOLExternal.TypeSystem.TypeClass PlusGenerator.IPlusGeneratorWireData.OpType
         {
             get
             {

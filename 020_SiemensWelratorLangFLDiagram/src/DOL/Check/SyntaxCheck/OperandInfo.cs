@@ -109,7 +109,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 		/// <summary>
 		/// Gets the type of the ident.
 		/// </summary>
-		public TypeSystem.TypeClass IdentType
+		public Types.DOLExternal.TypeSystem.TypeClass IdentType
 		{
 			get
 			{

@@ -20,7 +20,7 @@ namespace Siemens.Welrator.Lang.Blocks.DACPrivate.DeclarationDataProvider
         /// <summary>
         /// Gibt an, um welche Art es sich bei der Deklaration handelt (OB, FC, FB, DB).
         /// </summary>
-        public TypeSystem.BlockClass BlockClass { get; }
+        public Types.DOLExternal.TypeSystem.BlockClass BlockClass { get; }
 
         /// <summary>
         /// Gibt an, wo die Deklaration abgelegt ist.
@@ -34,6 +34,6 @@ namespace Siemens.Welrator.Lang.Blocks.DACPrivate.DeclarationDataProvider
         /// <param name="hasNamespace">bool</param>
         /// <param name="blockClass">Blockklasse</param>
         /// <param name="location">Speicherort</param>
-        public DeclarationDataInfo(string fullyQualifiedName, bool hasNamespace, TypeSystem.BlockClass blockClass, string location) => (FullyQualifiedName, HasNamespace, BlockClass, Location) = (fullyQualifiedName, hasNamespace, blockClass, location);
+        public DeclarationDataInfo(string fullyQualifiedName, bool hasNamespace, Types.DOLExternal.TypeSystem.BlockClass blockClass, string location) => (FullyQualifiedName, HasNamespace, BlockClass, Location) = (fullyQualifiedName, hasNamespace, blockClass, location);
     }
 }

@@ -49,7 +49,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 {
     public sealed partial class PlusExpand : PlusExpandBase
     {
-        private void ExpandCallParameter(TypeSystem.BlockClass callerType, TypeSystem.BlockClass calleeType,
+        private void ExpandCallParameter(Types.DOLExternal.TypeSystem.BlockClass callerType, Types.DOLExternal.TypeSystem.BlockClass calleeType,
           List<UIdValuePair<FormalAccessInfo>> formalparameters, List<UIdValuePair<ActualAccessInfo>> actualparameters,
           ICallExpandImplicitConvertHelper convertHelper, ICallParameterConvertResultCollector callParameterConvertResultCollector,
           ICallInfo callInfo)
@@ -229,7 +229,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         /// types, the sequence chosen by caller and callee block class, copy-out conversions, and
         /// watch entries.
         /// </summary>
-        private void ExpandCallSequence(TypeSystem.BlockClass callerType, TypeSystem.BlockClass calleeType,
+        private void ExpandCallSequence(Types.DOLExternal.TypeSystem.BlockClass callerType, Types.DOLExternal.TypeSystem.BlockClass calleeType,
           UIdValuePair<FormalAccessInfo> formalParameterEx, UIdValuePair<ActualAccessInfo> actualParameter,
           ICallExpandImplicitConvertHelper impliciter, ICallInfo callInfo)
         {

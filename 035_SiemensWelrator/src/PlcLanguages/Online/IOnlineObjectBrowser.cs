@@ -1,6 +1,6 @@
 using Siemens.Automation.Basics.Browsing;
 
-namespace Siemens.Welrator.PlcLanguages.BlockLogic
+namespace Siemens.Welrator.PlcLanguages.Online
 {
     /// <summary>
     /// The online object browser as the block logic loads it (DLC "PlcLanguages.BlockLogic.OnlineObjectBrowser"):
