@@ -1,4 +1,4 @@
-namespace Siemens.Welrator.Lang.BlockInterface
+namespace Siemens.Welrator.Lang.BlockInterface.DOLInternal.Block
 {
     /// <summary>
     /// The block type family values its users tell apart.

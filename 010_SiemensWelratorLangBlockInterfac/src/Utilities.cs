@@ -30,6 +30,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
     using PlcLanguages.BlockLogic.Regenerate;
     using PlcLanguages.BlockLogic.OpenModeProvider;
     using Build.DOLExternal;
+    using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Types;
 
     internal static class Utilities
     {

@@ -4,7 +4,6 @@ using Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using _TypeDataImpl = Siemens.Welrator.Lang.BlockInterface.Common._TypeDataImpl;
-using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Common
 {

@@ -2,7 +2,6 @@ using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Types;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using System;
-using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Common
 {

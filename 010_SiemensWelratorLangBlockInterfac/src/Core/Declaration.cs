@@ -73,6 +73,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Block = Siemens.Welrator.Lang.BlockInterface.DOLInternal.Block;
+using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Block;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Core
 {

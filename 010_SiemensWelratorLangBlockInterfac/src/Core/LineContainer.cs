@@ -5,6 +5,7 @@ using Siemens.Welrator.Lang.BlockInterface.Common;
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
+using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Block;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Core
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Members;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
+using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Types;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 {

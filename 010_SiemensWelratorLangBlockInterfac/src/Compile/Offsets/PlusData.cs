@@ -3,7 +3,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
     using System.Diagnostics;
     using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
     using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Types;
-    using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 
     [DebuggerDisplay("{ToString(),nq}")]
     internal struct PlusData

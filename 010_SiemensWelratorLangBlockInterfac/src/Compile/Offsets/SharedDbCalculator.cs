@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
+using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Types;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 {

@@ -47,6 +47,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
     using System.Diagnostics;
     using System.Linq;
     using JetBrains.Annotations;
+    using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Block;
 
     [DebuggerDisplay("{m_Declaration}")]
     internal class StorageManager : StorageManagerBase, IStorageManager, IStorageManagerBase

@@ -1,4 +1,4 @@
-namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
+namespace Siemens.Welrator.Lang.BlockInterface.DOLInternal.Types
 {
     /// <summary>
     /// The type flags values its users tell apart.
@@ -9,6 +9,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         Empty = 0,
         None = 0,
         Undefined = 0,
+        All = ~0L,
         PlusOffsets = 1L << 0,
         NoPending = 1L << 1,
         StructureMember = 1L << 2,

@@ -29,6 +29,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
   using Task.DOV.Cells;
   using Types.DOLExternal.MemberService.Startvalue;
   using Types.DOLExternal.TypeSystem;
+  using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Block;
 
   /// <summary>
   /// Shared base for block description import: builds interface members, offsets, sizes, start

@@ -17,6 +17,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.Attributes;
 using Siemens.Welrator.Lang.BlockInterface.Compile;
 using Siemens.Welrator.Lang.BlockInterface.Require;
+using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Block;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Core.Offsets.MemoryLayout
 {
