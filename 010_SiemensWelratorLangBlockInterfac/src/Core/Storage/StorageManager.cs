@@ -46,6 +46,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
     using System.Collections.Generic;
     using System.Diagnostics;
     using System.Linq;
+    using JetBrains.Annotations;
+    using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Block;
 
     [DebuggerDisplay("{m_Declaration}")]
     internal class StorageManager : StorageManagerBase, IStorageManager, IStorageManagerBase
