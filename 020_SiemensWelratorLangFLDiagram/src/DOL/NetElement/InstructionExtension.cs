@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using IdentDOLExternal = Siemens.Welrator.Lang.IdentManager.DOLExternal;
 using IdentDOLInternal = Siemens.Welrator.Lang.IdentManager.DOLInternal;
-using PLInterface = Siemens.Welrator.PlcLanguages.PLInterface;
 using TypesDOLExternal = Siemens.Welrator.Lang.Types.DOLExternal;
 
 #pragma warning disable 1591
@@ -14,6 +13,7 @@ using TypesDOLExternal = Siemens.Welrator.Lang.Types.DOLExternal;
 #pragma warning disable 6250
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
 {
+    using PLInterface = Siemens.Welrator.PlcLanguages.PLInterface;
     internal static class InstructionExtension
     {
         /// <summary>

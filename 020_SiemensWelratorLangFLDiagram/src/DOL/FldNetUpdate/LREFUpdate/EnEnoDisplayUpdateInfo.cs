@@ -5,10 +5,10 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.CREFUpdate;
 using Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.NetWrapper.Interface;
 using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram;
 using IdentManagerInstruction = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IInstruction;
-using PLInterface = Siemens.Welrator.PlcLanguages.PLInterface;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
 {
+    using PLInterface = Siemens.Welrator.PlcLanguages.PLInterface;
     /// <summary>
     /// Used to update the displayed EN and ENO of an EN/ENO-enabled FLD instruction.
     /// </summary>

@@ -10,10 +10,10 @@ using PIInst = Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.Instruct
 using PIParam = Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.InstructionParameter;
 using POLib = Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.Operand.Library;
 using PInterface = Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PartLibProxy;
-using PLInterface = Siemens.Welrator.PlcLanguages.PLInterface;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.GateMapper
 {
+    using PLInterface = Siemens.Welrator.PlcLanguages.PLInterface;
     // Inside the namespace, so that it is found before a namespace of the same name around it.
     using MC7plus = Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
 
