@@ -883,7 +883,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
             }
         }
 
-        private void SetMrpDataCheck(byte[] datasetBlob, IConfigObject interfaceSubmodule)
+        private void SetMrpDataCheck(byte[] datasetBlob, IConfigBase interfaceSubmodule)
         {
             int dataCheckStructLength = 22;
             byte[] mrpDataCheckBlockData = new byte[dataCheckStructLength];
@@ -977,7 +977,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
             return offset >= 0 && length >= 0 && offset <= data.Length - length;
         }
 
-        private IConfigObject GetMrpDomainWithName(IConfigObject ifSubmodule, string requiredName)
+        private IConfigObject GetMrpDomainWithName(IConfigBase ifSubmodule, string requiredName)
         {
             IConfigBase subnet = PnNavigationUtility.GetSubnetFromInterfaceSubmodule(ifSubmodule);
 
@@ -1342,7 +1342,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
             }
         }
 
-        protected void CheckAndSetPnMrpRole(IConfigObject configObject, object attributeValue)
+        protected void CheckAndSetPnMrpRole(IConfigBase configObject, object attributeValue)
         {
             if (configObject == null)
             {
@@ -1361,7 +1361,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
             configObject.AttributeAccess.SetAnyAttribute<uint>("PnMrpRole", Convert.ToUInt32(attributeValue));
         }
 
-        protected void SetPnMrpMultipleRoles(IConfigObject interfaceSubmodule, object attributeValue)
+        protected void SetPnMrpMultipleRoles(IConfigBase interfaceSubmodule, object attributeValue)
         {
             if (interfaceSubmodule == null)
             {
@@ -1406,7 +1406,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
             MultipleMrpUtilities.AddMultipleInstanceSupportedInterface(interfaceSubmodule, domMan);
         }
 
-        protected void SetPnMrpMultipleDiagnosis(IConfigObject configObject, object attributeValue)
+        protected void SetPnMrpMultipleDiagnosis(IConfigBase configObject, object attributeValue)
         {
             if (!(attributeValue is long) || configObject == null)
             {

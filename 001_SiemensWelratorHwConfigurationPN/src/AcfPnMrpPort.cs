@@ -621,7 +621,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
       /// Returns the section id for the port interconnection section, either for a PDEV port or a device port.
       /// </summary>
       /// <returns>The section id of the port interconnection section.</returns>
-      private string GetPortInterconnectionSectionId(IConfigObject port)
+      private string GetPortInterconnectionSectionId(IConfigBase port)
       {
          // Ports without AcfPnBasicPort use the PDEV sections. Among them, ports with multiple
          // connections enabled point to the tool changer section instead.
@@ -642,7 +642,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
       /// Returns the section id for the port option section, either for a PDEV port or a device port.
       /// </summary>
       /// <returns>The section id of the port option section.</returns>
-      private string GetPortOptionsSectionId(IConfigObject port)
+      private string GetPortOptionsSectionId(IConfigBase port)
       {
          if (port.AcfManager.GetAcfByName("AcfPnBasicPort") != null)
          {
@@ -734,7 +734,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
       /// <param name="portSubmodule">The port submodule.</param>
       /// <param name="interfaceSubmodule">The interface submodule.</param>
       /// <param name="instanceObject">The instance object.</param>
-      protected void CreateDomainInstanceToDomainRelation(IConfigObject portSubmodule, IConfigObject interfaceSubmodule, ICoreObject instanceObject)
+      protected void CreateDomainInstanceToDomainRelation(IConfigBase portSubmodule, IConfigBase interfaceSubmodule, ICoreObject instanceObject)
       {
          if (portSubmodule == null)
          {
@@ -810,7 +810,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
       /// <param name="port">The port.</param>
       /// <param name="attributeName">Name of the attribut.</param>
       /// <param name="attributeValue">The attribute value.</param>
-      protected void AddVirtualAttribute(IConfigObject port, string attributeName, object attributeValue)
+      protected void AddVirtualAttribute(IConfigBase port, string attributeName, object attributeValue)
       {
          if (attributeValue == null)
          {

@@ -126,7 +126,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
 		/// <param name="objToBeExch">The object to be exchanged.</param>
 		/// <param name="objExchTo">The temporary object (what is going to become the new object).</param>
 		/// <returns>TRUE if the feature is lost, otherwise FALSE.</returns>
-		public static bool IsIsochronLost(IConfigObject objToBeExch, IConfigObject objExchTo)
+		public static bool IsIsochronLost(IConfigBase objToBeExch, IConfigObject objExchTo)
 		{
 			if (objToBeExch == null)
 			{
@@ -794,7 +794,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
 		/// </summary>
 		/// <param name="interfaceSubmodule">PN Interface or PN IO interface submodule.</param>
 		/// <returns>True is port to port interconnection exists, otherwise false.</returns>
-		public static bool IsPortInterconnected(Basics.Basics.IConfigObject interfaceSubmodule)
+		public static bool IsPortInterconnected(Basics.Basics.IConfigBase interfaceSubmodule)
 		{
 			// The method returns on the first port with any port-to-port link.
 			foreach (IConfigBase portSubmodule in interfaceSubmodule.GetPortModules())
@@ -1733,7 +1733,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
 		/// </summary>
 		/// <param name="exchangedObject">The config object exchanged.</param>
 		/// <returns> A bool value indicating whether the clicked object is optional.</returns>
-		public static bool IsOptionalDevice(IConfigObject exchangedObject)
+		public static bool IsOptionalDevice(IConfigBase exchangedObject)
 		{
 			AttributeAccessCode accessCode = new AttributeAccessCode();
 			// A missing attribute reads as false, and the access code guards against a default
@@ -1746,7 +1746,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
 		/// </summary>
 		/// <param name="targetObject">The config object exchanged to.</param>
 		/// <returns> A bool value indicating whether the object exchanged to is an IDevice.</returns>
-		public static bool TargetIsIDeviceCapable(IConfigObject targetObject)
+		public static bool TargetIsIDeviceCapable(IConfigBase targetObject)
 		{
 			// An object is I-Device capable only if it supports DeviceAndControllerMode.
 			return targetObject.GetPnIoOperatingModesSupported().Contains(PnIoOperatingMode.DeviceAndControllerMode);

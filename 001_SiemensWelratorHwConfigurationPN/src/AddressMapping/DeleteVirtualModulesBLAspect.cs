@@ -14,7 +14,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.AddressMapping
   {
     private IConfigObject m_virtualIDevice;
 
-    public DeleteVirtualModulesBLAspect(IConfigObject virtualIDevice)
+    public DeleteVirtualModulesBLAspect(IConfigBase virtualIDevice)
     {
       if (virtualIDevice == null)
         throw new ArgumentNullException(nameof (virtualIDevice));

@@ -1134,7 +1134,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Calratia
         /// For a head module the first head submodule is used.
         /// </summary>
         /// <param name="module">The current module.</param>
-        private void GetParamSlotBlockInternal(IConfigObject module)
+        private void GetParamSlotBlockInternal(IConfigBase module)
         {
             // A head module's parameters are read from its first head submodule. Without head
             // submodules the head module itself is used.

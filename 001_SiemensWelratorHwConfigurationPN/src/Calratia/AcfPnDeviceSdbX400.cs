@@ -40,7 +40,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Calratia
 		/// <summary>
 		/// Returns an empty list for a null module or missing element links, never null.
 		/// </summary>
-		private static IList<IConfigBase> GetPortTypeSubmodulesSorted(IConfigObject module)
+		private static IList<IConfigBase> GetPortTypeSubmodulesSorted(IConfigBase module)
 		{
 			var ret = new List<IConfigBase>();
 

@@ -201,7 +201,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Cir
         /// GetFixedValuesFromSavedFrames can reuse them. Non-CPUs and CPUs without CIR support are
         /// left untouched.
         /// </summary>
-        public static void SaveFrameDatas(IConfigObject controller)
+        public static void SaveFrameDatas(IConfigBase controller)
         {
             if (controller == null)
             {
@@ -480,7 +480,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Cir
         /// Always adds 1, even when no controller or no devices are found. A caller passing 0
         /// therefore gets at least 1.
         /// </summary>
-        private static int GetMaxFrameIdValueFromSavedDevicesOfController(IConfigObject controllerInterfaceSubmodule, int currentNextFrameId, IDictionary<int, int> persistedInputFrames, IDictionary<int, int> persistedOutputFrames)
+        private static int GetMaxFrameIdValueFromSavedDevicesOfController(IConfigBase controllerInterfaceSubmodule, int currentNextFrameId, IDictionary<int, int> persistedInputFrames, IDictionary<int, int> persistedOutputFrames)
         {
             var controller = NavigationUtilities.GetIOController(controllerInterfaceSubmodule);
             if (controller == null)

@@ -23,7 +23,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Cir
         /// <param name="dpSlave">Dp slave of the IePbLink.</param>
         /// <param name="frameData">The frame data for the given dp slave."</param>
         /// <returns>List of fixed values based on the saved attribute values.</returns>
-        public long[] GetFixedValuesFromSavedFrames(IConfigObject iepbLinkPnIfSubmodule, IConfigObject dpSlave, IPnFrameData frameData)
+        public long[] GetFixedValuesFromSavedFrames(IConfigBase iepbLinkPnIfSubmodule, IConfigBase dpSlave, IPnFrameData frameData)
         {
             // The array holds phase, frame ID and reduction ratio in that order; -1 in a slot
             // means no usable saved value.
@@ -155,7 +155,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Cir
         /// <param name="iepbLinkPnIFSubmodule">Pn interface submodule of the IePbLink.</param>
         /// <param name="frameData">Frame data for the station number.</param>
         /// <returns>Returns geenrated hash value.</returns>
-        private string GenerateHash(IConfigObject iepbLinkPnIFSubmodule, IPnFrameData frameData)
+        private string GenerateHash(IConfigBase iepbLinkPnIFSubmodule, IPnFrameData frameData)
         {
             int stationNumber = frameData.StationNumber;
             CoreBlob arUuid = iepbLinkPnIFSubmodule.AttributeAccess.GetAnyAttribute<CoreBlob>("PnIoArUuid", new AttributeAccessCode(), null);

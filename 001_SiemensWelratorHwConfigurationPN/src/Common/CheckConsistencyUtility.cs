@@ -385,7 +385,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="syncDomain">sync domain</param>
         /// <param name="rtBandwidth">RT bandwidth</param>
         /// <param name="irtBandwidth">IRT bandwidth</param>
-        internal static void ConsistencyCheck_CyclicBandwidth(ICheckConsistencyMethodData checkData, IConfigBase controllerInterfaceSubmodule, IConfigObject syncDomain, long rtBandwidth, long irtBandwidth)
+        internal static void ConsistencyCheck_CyclicBandwidth(ICheckConsistencyMethodData checkData, IConfigBase controllerInterfaceSubmodule, IConfigBase syncDomain, long rtBandwidth, long irtBandwidth)
         {
             // Without a sync domain, neither the maximum nor the possible bandwidth can be
             // determined, so nothing is checked.
@@ -1292,7 +1292,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 
         #region Update time handling
 
-        internal static List<float> GetPossibleUpdateTimes(IConfigObject ioDeviceObject)
+        internal static List<float> GetPossibleUpdateTimes(IConfigBase ioDeviceObject)
         {
           // get IO-device scf data
           List<float> currPossibleUpdateTimes = new List<float>();
@@ -1311,7 +1311,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
           return currPossibleUpdateTimes;
         }
 
-        internal static List<float> GetSupportedUpdateTimes(IConfigObject ioDeviceObject)
+        internal static List<float> GetSupportedUpdateTimes(IConfigBase ioDeviceObject)
         {
             var currPossibleUpdateTimes = new List<float>();
             var frameData = GetSlcFrameDataOfIODEvice(ioDeviceObject);
@@ -1360,7 +1360,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         #region Frame data
 
         [Obsolete("IN V15 IT WILL BE REMOVED BECAUSE OF MULTI AR. USE GetSlcFrameDataOfIODEvice INSTEAD")]
-        internal static IPnFrameData GetSlcFrameData(IConfigObject interfaceSubmodule)
+        internal static IPnFrameData GetSlcFrameData(IConfigBase interfaceSubmodule)
         {
             var pnFrameDatas = NavigationUtilities.GetPnFrameDataListOfDevice(interfaceSubmodule.ConfigObject, false);
 
@@ -1376,7 +1376,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// Only the first frame of the device is used, as the SLC frame. Other ARs of the same
         /// device are ignored.
         /// </summary>
-        internal static IPnFrameData GetSlcFrameDataOfIODEvice(IConfigObject ioDeviceObject)
+        internal static IPnFrameData GetSlcFrameDataOfIODEvice(IConfigBase ioDeviceObject)
         {
             var pnFrameData = NavigationUtilities.GetPnFrameDataListOfIODevice(ioDeviceObject, false, null);
 
@@ -1464,7 +1464,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="coreText">Text</param>
         /// <param name="caption">Caption</param>
         /// <returns>Returns false if central and interface do not support PNPdevModelCompatibility. Returns true otherwise.</returns>
-        internal static bool CheckPDEVModelCompatibility(IConfigObject controllerInterfaceSubmodule, IConfigObject deviceInterfaceSubmodule, IConfigBase source, string coreText, string caption)
+        internal static bool CheckPDEVModelCompatibility(IConfigBase controllerInterfaceSubmodule, IConfigBase deviceInterfaceSubmodule, IConfigBase source, string coreText, string caption)
         {
             if (null == deviceInterfaceSubmodule || null == controllerInterfaceSubmodule)
                 return false;
@@ -1500,7 +1500,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="controllerInterfaceSubmodule">Controller interface submodule</param>
         /// <param name="deviceInterfaceSubmodule">Device interface submdule</param>
         /// <returns>True-No system loopback</returns>
-        internal static bool ValidateAgainstIOSystemLoopback(IConfigObject controllerInterfaceSubmodule, IConfigObject deviceInterfaceSubmodule)
+        internal static bool ValidateAgainstIOSystemLoopback(IConfigBase controllerInterfaceSubmodule, IConfigBase deviceInterfaceSubmodule)
         {
             if (null == deviceInterfaceSubmodule || null == controllerInterfaceSubmodule)
                 return false;

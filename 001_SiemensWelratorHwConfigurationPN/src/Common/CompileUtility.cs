@@ -26,7 +26,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common {
         /// <param name="syncDomain"></param>
         /// <param name="interfaceType"></param>
         /// <returns></returns>
-        internal static bool FillPdSyncDataStruct(IMethodData methodData, IConfigBase interfaceSubmodule, IConfigObject syncDomain, PnInterfaceType interfaceType) {
+        internal static bool FillPdSyncDataStruct(IMethodData methodData, IConfigBase interfaceSubmodule, IConfigBase syncDomain, PnInterfaceType interfaceType) {
             // ReturnValue is true only when the sync data is non-empty. Null or an empty array
             // leave it false and add no argument.
             methodData.ReturnValue = false;
@@ -390,7 +390,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common {
         /// </summary>
         /// <param name="portModule"></param>
         /// <returns></returns>
-        internal static byte[] GetPdPortFoDataAdjust(IConfigObject portModule)
+        internal static byte[] GetPdPortFoDataAdjust(IConfigBase portModule)
         {
             PDPortFODataAdjustStruct PDPortFODataAdjust = new PDPortFODataAdjustStruct();
 
@@ -549,7 +549,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common {
         /// Return the byte array value of the PDPortSFPDataCheck
         /// </summary>
         /// <returns></returns>
-        internal static byte[] GetPDPortSFPDataCheck(IConfigObject port)
+        internal static byte[] GetPDPortSFPDataCheck(IConfigBase port)
         {
             // This struct is returned only when the port matches none of the three cases.
             PDPortSFPDataCheckStruct PDPortSFPDataCheck = new PDPortSFPDataCheckStruct();
@@ -575,7 +575,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common {
         /// </summary>
         /// <param name="port"></param>
         /// <returns></returns>
-        private static byte[] GetPDPortSFPDataCheckOfDevice(IConfigObject port, IConfigObject interfaceSubmodule) {
+        private static byte[] GetPDPortSFPDataCheckOfDevice(IConfigBase port, IConfigBase interfaceSubmodule) {
             PDPortSFPDataCheckStruct PDPortSFPDataCheck = new PDPortSFPDataCheckStruct();
             //only check the activated monitoring channels
             bool SFPTxFaultMonSupported = PortUtility.IsPnPortSFPTxFaultMonSupported(port) && PortUtility.IsPnPortSFPTxFaultMonActive(port)
@@ -596,7 +596,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common {
         /// </summary>
         /// <param name="port"></param>
         /// <returns></returns>
-        private static byte[] GetPDPortSFPDataCheckOfController(IConfigObject port) {
+        private static byte[] GetPDPortSFPDataCheckOfController(IConfigBase port) {
             PDPortSFPDataCheckStruct PDPortSFPDataCheck = new PDPortSFPDataCheckStruct();
 
             // A controller checks support and activation on the port only, without asking the
@@ -616,7 +616,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common {
         /// </summary>
         /// <param name="port"></param>
         /// <returns></returns>
-        private static byte[] GetPDPortSFPDataCheckOfHsyncController(IConfigObject port) {
+        private static byte[] GetPDPortSFPDataCheckOfHsyncController(IConfigBase port) {
             PDPortSFPDataCheckStruct PDPortSFPDataCheck = new PDPortSFPDataCheckStruct();
 
             // An HSync port uses support alone, so every supported channel is monitored whether or

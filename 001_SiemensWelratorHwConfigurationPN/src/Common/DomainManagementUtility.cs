@@ -64,7 +64,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="controllerInterfaceSubmodule">usually the controller interface submodule, even if it is an Mrpd frame of an IO device</param>
         /// <param name="participants">Collection of all IO devices in the subnet which have to be checked as endnodes for Mrpd</param>
         /// <returns></returns>
-        private static IEnumerable<IConfigBase> CollectSendersReceiversOfMrpdFrames(IConfigObject interfaceSubmodule, IConfigBase controllerInterfaceSubmodule, IConfigObjectCollection participants)
+        private static IEnumerable<IConfigBase> CollectSendersReceiversOfMrpdFrames(IConfigBase interfaceSubmodule, IConfigBase controllerInterfaceSubmodule, IConfigObjectCollection participants)
         {
             IEnumerable<IConfigBase> interfaceSubmodulesAsMrpdReceiver = new List<IConfigBase>();
             foreach (IPnFrameData pnFrameDataOfInterface in GetPnFrameDataListFromInterfaceSubmodule(interfaceSubmodule))
@@ -95,7 +95,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="interfaceSubmodule">The interface submodule.</param>
         /// <returns></returns>
-        private static IList<IPnFrameData> GetPnFrameDataListFromInterfaceSubmodule(IConfigObject interfaceSubmodule)
+        private static IList<IPnFrameData> GetPnFrameDataListFromInterfaceSubmodule(IConfigBase interfaceSubmodule)
         {
             List<IPnFrameData> frameDataList = new List<IPnFrameData>();
 
@@ -137,7 +137,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="participants"></param>
         /// <param name="frameData"></param>
         /// <returns></returns>
-        private static IEnumerable<IConfigBase> CollectSendersReceiversOfFrame(IConfigObject interfaceSubmodule, IConfigBase controllerInterfaceSubmodule, IConfigObjectCollection participants, IPnFrameData frameData)
+        private static IEnumerable<IConfigBase> CollectSendersReceiversOfFrame(IConfigBase interfaceSubmodule, IConfigBase controllerInterfaceSubmodule, IConfigObjectCollection participants, IPnFrameData frameData)
         {
             IConfigObject syncDomain = NavigationUtilities.GetSyncDomainOfInterface(interfaceSubmodule);
             // With no sync domain, or no AcfSyncDomain on it, the method returns an empty list.
@@ -193,7 +193,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="domain">The domain.</param>
         /// <returns>The type of the domain.</returns>
-        internal static PnDomainType GetDomainType(IConfigObject domain)
+        internal static PnDomainType GetDomainType(IConfigBase domain)
         {
             return (PnDomainType)domain.AttributeAccess.GetAnyAttribute<byte>(SmartConfigAttributes.PnDomainType, new AttributeAccessCode(), (byte)PnDomainType.None);
         }
@@ -429,7 +429,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <summary>Returns the number of sync masters of a sync domain.</summary>
         /// <param name="syncDomain">Sync domain</param>
         /// <returns>Number of sync master.</returns>
-        internal static int GetNumberOfSyncMastersInSyncDomain(IConfigObject syncDomain)
+        internal static int GetNumberOfSyncMastersInSyncDomain(IConfigBase syncDomain)
         {
             return GetNumberOfSyncMastersInSyncDomain(syncDomain, false);
         }
@@ -437,7 +437,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <summary>Returns the number of secondary sync masters of a sync domain.</summary>
         /// <param name="syncDomain">Sync domain</param>
         /// <returns>Number of secondary sync master.</returns>
-        internal static int GetNumberOfSecondarySyncMastersInSyncDomain(IConfigObject syncDomain)
+        internal static int GetNumberOfSecondarySyncMastersInSyncDomain(IConfigBase syncDomain)
         {
             return GetNumberOfSyncMastersInSyncDomain(syncDomain, true);
         }
@@ -448,7 +448,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="syncDomain">Sync domain</param>
         /// <param name="secondaryMasterNeeded">if set to <c>true</c> [secondary master needed].</param>
         /// <returns></returns>
-        private static int GetNumberOfSyncMastersInSyncDomain(IConfigObject syncDomain, bool secondaryMasterNeeded)
+        private static int GetNumberOfSyncMastersInSyncDomain(IConfigBase syncDomain, bool secondaryMasterNeeded)
         {
             if (syncDomain == null)
             {

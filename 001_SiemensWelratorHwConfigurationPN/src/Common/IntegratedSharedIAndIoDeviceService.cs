@@ -244,7 +244,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
       /// <summary>
       /// Get shared access info from config object
       /// </summary>
-      internal static ISharedAccessInfo GetSharedAccessInfo(IConfigObject deviceItem)
+      internal static ISharedAccessInfo GetSharedAccessInfo(IConfigBase deviceItem)
       {
          if (deviceItem is null)
          {

@@ -27,7 +27,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <returns>
         /// PnIrtSyncRole
         /// </returns>
-        internal static PnIrtSyncRole GetAdjustedSyncRole(IConfigObject configobject)
+        internal static PnIrtSyncRole GetAdjustedSyncRole(IConfigBase configobject)
         {
             // A null config object yields Default instead of throwing, the same as a missing
             // attribute in the core object overload.
@@ -64,7 +64,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <returns>
         /// PnTimeSyncOverPtcpRole
         /// </returns>
-        internal static PnTimeSyncOverPtcpRole GetAdjustedTimeSyncRole(IConfigObject configobject)
+        internal static PnTimeSyncOverPtcpRole GetAdjustedTimeSyncRole(IConfigBase configobject)
         {
             if (configobject == null)
                 return PnTimeSyncOverPtcpRole.Undefined;
@@ -88,7 +88,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <returns>
         /// List of long values to denote supported send clock factor
         /// </returns>
-        internal static List<long> GetSuppRRPowList(IConfigObject deviceInterfaceSubmodule, PnIoFrameClass frameClass)
+        internal static List<long> GetSuppRRPowList(IConfigBase deviceInterfaceSubmodule, PnIoFrameClass frameClass)
         {
             AttributeAccessCode accessCode = new AttributeAccessCode();
             var retList = new List<long>();
@@ -147,7 +147,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <returns>
         /// List of long values to denote supported send clock factor
         /// </returns>
-        internal static List<long> GetSuppRRNonPowList(IConfigObject deviceInterfaceSubmodule, PnIoFrameClass frameClass)
+        internal static List<long> GetSuppRRNonPowList(IConfigBase deviceInterfaceSubmodule, PnIoFrameClass frameClass)
         {
             var resultList = new List<long>();
             
@@ -222,7 +222,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="configObject">The configuration object.</param>
         /// <param name="attributeName">Name of the attribute.</param>
         /// <returns></returns>
-        internal static bool CheckAttributeReadWrite(IConfigObject configObject, string attributeName)
+        internal static bool CheckAttributeReadWrite(IConfigBase configObject, string attributeName)
         {
             IAttributeProperties attributeProperties = configObject.AttributeAccess.GetAttributeProperties(attributeName);
 
@@ -239,7 +239,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="deviceInterfaceSubmodule">The device interface submodule.</param>
         /// <param name="frameClass">The frame class.</param>
         /// <returns></returns>
-        internal static List<long> GetSupportedSendClockFactorList(IConfigObject deviceInterfaceSubmodule, PnIoFrameClass frameClass)
+        internal static List<long> GetSupportedSendClockFactorList(IConfigBase deviceInterfaceSubmodule, PnIoFrameClass frameClass)
         {
             var retList = new List<long>();
             ICompositeAttribute supportedSendClockFactor = null;
@@ -283,7 +283,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="interfaceSubmodule">The interface submodule.</param>
         /// <returns>list of supported frame class</returns>
-        internal static List<PnIoFrameClass> GetSuppFrameClasses(IConfigObject interfaceSubmodule)
+        internal static List<PnIoFrameClass> GetSuppFrameClasses(IConfigBase interfaceSubmodule)
         {
             List<PnIoFrameClass> suppFrameClasses = new List<PnIoFrameClass>();
             AttributeAccessCode accessCode = new AttributeAccessCode();
@@ -310,7 +310,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="interfaceSubmodule">The PN-Interface submodule.</param>
         /// <returns>True if the PN.IO controller/PN.IO supervisor operating mode is active, otherwise false</returns>
-        internal static bool IsPnIoControllerOperatingModeActive(IConfigObject interfaceSubmodule)
+        internal static bool IsPnIoControllerOperatingModeActive(IConfigBase interfaceSubmodule)
         {
             if (interfaceSubmodule == null)
             {
@@ -327,7 +327,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// Reports whether the interface has both the OB filter and alarm filter attributes and is
         /// not in device mode. The OB filter flag is set out even when the result is false.
         /// </summary>
-        internal static bool IsAlarmFilterSupported(IConfigObject interfaceSubmodule, out bool isObFilterActivated)
+        internal static bool IsAlarmFilterSupported(IConfigBase interfaceSubmodule, out bool isObFilterActivated)
         {
             AttributeAccessCode accessCode = new AttributeAccessCode();
 
@@ -370,7 +370,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="virtualSubmodule">The virtual submodule.</param>
         /// <param name="useSubslot">if set to <c>true</c> [use subslot].</param>
         /// <returns></returns>
-        internal static int GetAddressMappingNumber(IConfigObject virtualSubmodule, bool useSubslot)
+        internal static int GetAddressMappingNumber(IConfigBase virtualSubmodule, bool useSubslot)
         {
             AttributeAccessCode accessCode = new AttributeAccessCode();
             if (useSubslot)
@@ -385,7 +385,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             }
         }
 
-        internal static int GetAddressMappingNumber(IConfigObject virtualObject)
+        internal static int GetAddressMappingNumber(IConfigBase virtualObject)
         {
             AttributeAccessCode accessCode = new AttributeAccessCode();
             return virtualObject.AttributeAccess.GetAnyAttribute<int>(NameConstants.PnAddressMappingNumber, accessCode, 0);
@@ -396,7 +396,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="interfaceSubmodule">The Interface Submodule</param>
         /// <returns>returns the value of the PNIDeviceUseSubslot Attribute from Interface Submodule if okay else default value</returns>
-        internal static bool GetIDeviceUseSubslot(IConfigObject interfaceSubmodule)
+        internal static bool GetIDeviceUseSubslot(IConfigBase interfaceSubmodule)
         {
             AttributeAccessCode accessCode = new AttributeAccessCode();
             // A missing attribute is read as true, so subslot use is the default.
@@ -410,7 +410,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="attributeName">Name of the attribute.</param>
         /// <param name="input">The input value.</param>
         /// <returns>returns string value or empty string</returns>
-        internal static string GetCompositeAttributeStringFromMDD(IConfigObject configObject, string attributeName, uint input)
+        internal static string GetCompositeAttributeStringFromMDD(IConfigBase configObject, string attributeName, uint input)
         {
             AttributeAccessCode accessCode = new AttributeAccessCode();
             ILeanConfigObject leanConfigObject = configObject as ILeanConfigObject;
@@ -432,7 +432,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="coreInterfaceSubmodule"></param>
         /// <returns></returns>
-        internal static System.Collections.Generic.List<uint> GetDeviceRedundancyLevelsOfInterface(IConfigObject coreInterfaceSubmodule)
+        internal static System.Collections.Generic.List<uint> GetDeviceRedundancyLevelsOfInterface(IConfigBase coreInterfaceSubmodule)
         {
             if (coreInterfaceSubmodule == null)
             {

@@ -365,7 +365,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port">port</param>
         /// <returns>module / null</returns>
-        internal static IConfigBase GetMediaModuleOfPort(IConfigObject port)
+        internal static IConfigBase GetMediaModuleOfPort(IConfigBase port)
         {
             if (port == null)
             {
@@ -393,7 +393,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="interfaceSubmodule">interface submodule</param>
         /// <returns>head device / null</returns>
-        internal static IConfigBase GetHeadDeviceOfInterface(IConfigObject interfaceSubmodule)
+        internal static IConfigBase GetHeadDeviceOfInterface(IConfigBase interfaceSubmodule)
         {
             if (interfaceSubmodule == null)
             {
@@ -458,7 +458,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="deviceInterfaceSubmodule">The device interface submodule</param>
         /// <returns> sorted Modules</returns>
         internal static IList<IConfigBase> GetModulesFromCoreObjectsSorted(IList<ICoreObject> moduleCores,
-                                                                           IConfigObject deviceInterfaceSubmodule)
+                                                                           IConfigBase deviceInterfaceSubmodule)
         {
             if (null == moduleCores || null == deviceInterfaceSubmodule)
             {
@@ -585,7 +585,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="interfaceSubmodule">interface submodule</param>
         /// <returns>subnet / null</returns>
-        internal static IConfigBase GetSubnetFromInterfaceSubmodule(IConfigObject interfaceSubmodule)
+        internal static IConfigBase GetSubnetFromInterfaceSubmodule(IConfigBase interfaceSubmodule)
         {
             IConfigBase pnNode = GetPNNode(interfaceSubmodule);
             if (null == pnNode)
@@ -831,7 +831,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return connectedSubmodules;
         }
 
-        internal static List<IConfigBase> GetVirtPnSubmoduleOfVirtPnModule(IConfigObject virtualPnModule)
+        internal static List<IConfigBase> GetVirtPnSubmoduleOfVirtPnModule(IConfigBase virtualPnModule)
         {
             if (virtualPnModule == null)
             {
@@ -867,7 +867,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="virtualDevice">The virtual device which contains the virtual module</param>
         /// <param name="addressMappingNumber">The address mapping number of the virtual module that should be determined</param>
         /// <returns>If the determination succeeded the module, if not null is given back</returns>
-        internal static IConfigBase GetVirtualModule(IConfigObject virtualDevice, int addressMappingNumber, bool isReverseDirectionVirtualModule)
+        internal static IConfigBase GetVirtualModule(IConfigBase virtualDevice, int addressMappingNumber, bool isReverseDirectionVirtualModule)
         {
             IConfigBase virtualModule = GetVirtualModule(virtualDevice, addressMappingNumber);
 
@@ -906,7 +906,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="virtualModulePositionNumber">The position number of the virtual module that should be determined</param>
         /// <param name="virtualSubmodulePositionNumber">The position number of the virtual submodule that should be determined</param>
         /// <returns>If the determination succeeded the module, if not null is given back</returns>
-        internal static IConfigBase GetVirtualSubmodule(IConfigObject virtualDevice,
+        internal static IConfigBase GetVirtualSubmodule(IConfigBase virtualDevice,
                                                                int virtualModulePositionNumber,
                                                                int virtualSubmodulePositionNumber,
                                                                bool isReverseDirectionVirtualSubmodule)
@@ -1069,7 +1069,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="module">module who has the interface</param>
         /// <returns>IOpnModuleInterfacePn instance or null</returns>
-        internal static IConfigBase GetPNNode(IConfigObject module)
+        internal static IConfigBase GetPNNode(IConfigBase module)
         {
             if (module == null)
             {
@@ -1110,7 +1110,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="virtualDevice">virtual device</param>
         /// <param name="addressMappingNumber">address mapping number</param>
         /// <returns>virtual module / null</returns>
-        internal static IConfigBase GetVirtualModule(IConfigObject virtualDevice, int addressMappingNumber)
+        internal static IConfigBase GetVirtualModule(IConfigBase virtualDevice, int addressMappingNumber)
         {
             if (virtualDevice == null)
             {
@@ -1140,7 +1140,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="interfaceSubmodule">interfaceSubmodule</param>
         /// <returns>the device</returns>
-        internal static List<IConfigObject> GetDeviceObjectsOfInterfaceSubmodule(IConfigObject interfaceSubmodule)
+        internal static List<IConfigObject> GetDeviceObjectsOfInterfaceSubmodule(IConfigBase interfaceSubmodule)
         {
             List<IConfigObject> devices = new List<IConfigObject>();
 

@@ -118,7 +118,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// Update master node for IOSystem edges.
         /// </summary>
         /// <param name="interfaceSubmodule">one edge of the IOSystem topology</param>
-        internal static void UpdateMasterNode(IConfigObject interfaceSubmodule)
+        internal static void UpdateMasterNode(IConfigBase interfaceSubmodule)
         {
             var facade = interfaceSubmodule.ConfigObject.HwcnBasicsFacade;
             IConfigObject node = PnNavigationUtility.GetPNNode(interfaceSubmodule);
@@ -135,7 +135,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="interfaceSubmodule"></param>
         /// <returns></returns>
-        static string GetIOControllerConfigObjectType(IConfigObject interfaceSubmodule)
+        static string GetIOControllerConfigObjectType(IConfigBase interfaceSubmodule)
         {
             IMethodData ioControllerTypeData = interfaceSubmodule.ConfigObject.HwcnBasicsFacade.CreateMethodData();
             ioControllerTypeData.Name = "GetIOControllerConfigObjectType";
@@ -313,7 +313,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return CreateIODevice(interfaceSubmodule, typeInfoIODevice, createAsLink);
         }
 
-        private static IConfigObjectTypeInfo CreateTypeInfo(IConfigObject interfaceSubmodule, string deviceConfigObjectType = null)
+        private static IConfigObjectTypeInfo CreateTypeInfo(IConfigBase interfaceSubmodule, string deviceConfigObjectType = null)
         {
             // An explicit type wins; otherwise the type is chosen from the interface's
             // shared-device capability.
@@ -322,7 +322,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return interfaceSubmodule.ConfigObject.HwcnBasicsFacade.HwcnMetaService.GetConfigObjectTypeInfo(typeOfIODevice, new DlcVersion());
         }
 
-        private static string DetermineTypeOFIODevice(IConfigObject interfaceSubmodule)
+        private static string DetermineTypeOFIODevice(IConfigBase interfaceSubmodule)
         {
             if (IntegratedSharedIAndIoDeviceService.IsIntegratedSharedDeviceCapable(interfaceSubmodule.ConfigObject.CoreObject))
             {

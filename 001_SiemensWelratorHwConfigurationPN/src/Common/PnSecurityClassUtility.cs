@@ -24,7 +24,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <summary>
         /// Returns the serialized record, or null for an unsupported security class.
         /// </summary>
-        internal static byte[] GetARAlgorithmInfoData(IConfigObject headModule)
+        internal static byte[] GetARAlgorithmInfoData(IConfigBase headModule)
         {
             ARAlgorithmInfoDataRecordStruct arAlgorithmInfoData = new ARAlgorithmInfoDataRecordStruct();
 
@@ -63,7 +63,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <summary>
         /// Reads SelectedPnSecurityClass and reports whether it parses as a SecurityClass.
         /// </summary>
-        private static bool CheckSelectedSecurityClass(IConfigObject headModule, out SecurityClass selectedSecurityClass)
+        private static bool CheckSelectedSecurityClass(IConfigBase headModule, out SecurityClass selectedSecurityClass)
         {
             SecurityClass securityclass;
             // The numeric attribute is turned into its decimal string so Enum.TryParse can match
@@ -79,7 +79,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// Security class 2 protects cyclic data (RTC), alarms (RTA) and connection management
         /// (RPC) with authentication only, each with its own configured algorithm.
         /// </summary>
-        private static void SetSecurityClass2ArAlgorithmInfoData(ref ARAlgorithmInfoDataRecordStruct arAlgorithmInfoData, IConfigObject headModule)
+        private static void SetSecurityClass2ArAlgorithmInfoData(ref ARAlgorithmInfoDataRecordStruct arAlgorithmInfoData, IConfigBase headModule)
         {
             AttributeAccessCode accessCode = new AttributeAccessCode();
 
@@ -100,7 +100,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// Security class 3 uses the same three channels as class 2 but marks each one for
         /// authentication with encryption and reads the AuthEnc attributes.
         /// </summary>
-        private static void SetSecurityClass3ArAlgorithmInfoData(ref ARAlgorithmInfoDataRecordStruct arAlgorithmInfoData, IConfigObject headModule)
+        private static void SetSecurityClass3ArAlgorithmInfoData(ref ARAlgorithmInfoDataRecordStruct arAlgorithmInfoData, IConfigBase headModule)
         {
             AttributeAccessCode accessCode = new AttributeAccessCode();
 
@@ -120,7 +120,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <summary>
         /// Each channel's protection mode decides which algorithm attribute is read for it.
         /// </summary>
-        private static void SetSecurityClassUserDefinedArAlgorithmInfoData(ref ARAlgorithmInfoDataRecordStruct arAlgorithmInfoData, IConfigObject headModule)
+        private static void SetSecurityClassUserDefinedArAlgorithmInfoData(ref ARAlgorithmInfoDataRecordStruct arAlgorithmInfoData, IConfigBase headModule)
         {
             AttributeAccessCode accessCode = new AttributeAccessCode();
 
@@ -178,7 +178,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <summary>
         /// Fills the key-management part of the record, which is shared by all supported classes.
         /// </summary>
-        private static void SetArAlgorithmInfoData(ref ARAlgorithmInfoDataRecordStruct arAlgorithmInfoData, IConfigObject headModule)
+        private static void SetArAlgorithmInfoData(ref ARAlgorithmInfoDataRecordStruct arAlgorithmInfoData, IConfigBase headModule)
         {
             AttributeAccessCode accessCode = new AttributeAccessCode();
             arAlgorithmInfoData.DerivationAlgorithmUsage = s_DerivationUsage;

@@ -57,7 +57,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port"></param>
         /// <returns></returns>
-        internal static List<IConfigBase> GetAllPartnerPorts(IConfigObject port)
+        internal static List<IConfigBase> GetAllPartnerPorts(IConfigBase port)
         {
             List<IConfigBase> partnerPorts = new List<IConfigBase>();
 
@@ -84,7 +84,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="partnerPort">The partner port</param>
         /// <returns>The port line length</returns>
-        internal static string GetLineLength(IConfigObject partnerPort)
+        internal static string GetLineLength(IConfigBase partnerPort)
         {
             return GetCableData(partnerPort);
         }
@@ -94,7 +94,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="partnerPort">The partner port</param>
         /// <returns>The port line length</returns>
-        internal static string GetCableData(IConfigObject partnerPort)
+        internal static string GetCableData(IConfigBase partnerPort)
         {
             AttributeAccessCode error = new AttributeAccessCode();
             uint currLineLength = partnerPort.AttributeAccess.GetAnyAttribute<uint>("PnIrtLineLength", error);
@@ -107,7 +107,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="partnerPort"></param>
         /// <param name="currLineLength"></param>
         /// <returns></returns>
-        internal static bool IsCableDataValid(IConfigObject partnerPort, uint currLineLength)
+        internal static bool IsCableDataValid(IConfigBase partnerPort, uint currLineLength)
         {
             return !string.IsNullOrEmpty(PnAttributeUtility.GetCompositeAttributeStringFromMDD(partnerPort, "PnIrtLineLength", currLineLength));
         }
@@ -117,7 +117,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="partnerPort"></param>
         /// <returns></returns>
-        internal static bool IsLineLengthSpecified(IConfigObject partnerPort)
+        internal static bool IsLineLengthSpecified(IConfigBase partnerPort)
         {
             ILeanConfigObject leanPartnerPort = partnerPort as ILeanConfigObject;
             AttributeAccessCode error = new AttributeAccessCode();
@@ -134,7 +134,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="partnerPort"></param>
         /// <returns></returns>
-        internal static bool IsSignalTimeManuallySet(IConfigObject partnerPort)
+        internal static bool IsSignalTimeManuallySet(IConfigBase partnerPort)
         {
             // A null port, or a missing selection attribute (defaulting to 1), is compared with
             // ManuallyAssignedValue.
@@ -156,7 +156,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port">The port for which to get the ACC name</param>
         /// <returns></returns>
-        internal static string GetACCName(IConfigObject port)
+        internal static string GetACCName(IConfigBase port)
         {
             if (port == null)
             {
@@ -230,7 +230,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port">The port for which to get the medium</param>
         /// <returns></returns>
-        internal static string GetMedium(IConfigObject port)
+        internal static string GetMedium(IConfigBase port)
         {
             if (port == null)
             {
@@ -253,7 +253,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="partnerPort"></param>
         /// <returns></returns>
-        internal static string GetSignalDelayTime(IConfigObject partnerPort)
+        internal static string GetSignalDelayTime(IConfigBase partnerPort)
         {
             ILeanConfigObject leanPartnerPort = partnerPort as ILeanConfigObject;
             uint signalDelayTime = 0;
@@ -293,7 +293,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="port1"></param>
         /// <param name="port2"></param>
         /// <returns></returns>
-        internal static bool CheckMediumIdentity(IConfigObject port1, IConfigObject port2)
+        internal static bool CheckMediumIdentity(IConfigBase port1, IConfigBase port2)
         {
             // get medium for port 1
             string medium1 = GetMedium(port1);
@@ -373,7 +373,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port">The port for which to get the port name</param>
         /// <returns></returns>
-        internal static string GetPortName(IConfigObject port)
+        internal static string GetPortName(IConfigBase port)
         {
             if (port == null)
             {
@@ -450,7 +450,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port">The port for which to get the data for the report generation</param>
         /// <returns></returns>
-        internal static string GetDetailInfoPort(IConfigObject port, string portInterconnOrOptions)
+        internal static string GetDetailInfoPort(IConfigBase port, string portInterconnOrOptions)
         {
             AttributeAccessCode error = new AttributeAccessCode();
             int portNumber = port.AttributeAccess.GetAnyAttribute<int>("PnPortNumber", error, 1);
@@ -501,7 +501,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="port">Port for which the medium duplex name is requested</param>
         /// <param name="value">Value for which the medium duplex name is requested</param>
         /// <returns></returns>
-        internal static String GetMediumDuplexName(IConfigObject port, uint value)
+        internal static String GetMediumDuplexName(IConfigBase port, uint value)
         {
             String enumText = String.Empty;
 
@@ -549,7 +549,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="value">value</param>
         /// <param name="partnerPort">partnerPort</param>
         /// <returns></returns>
-        internal static bool IsMediumDuplexValueSupported(byte value, IConfigObject partnerPort)
+        internal static bool IsMediumDuplexValueSupported(byte value, IConfigBase partnerPort)
         {
             AttributeAccessCode tempError = new AttributeAccessCode();
             ICompositeAttribute supportedDuplexvalues = partnerPort.AttributeAccess.GetAnyAttribute<ICompositeAttribute>(Xdd + "PnEthernetMediumDuplex" + Enumerated, tempError);
@@ -580,7 +580,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port"></param>
         /// <returns></returns>
-        internal static string GetPortNameWithoutDeviceName(IConfigObject port)
+        internal static string GetPortNameWithoutDeviceName(IConfigBase port)
         {
             if (port == null)
             {
@@ -607,7 +607,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port"></param>
         /// <returns></returns>
-        internal static bool IsSfpDiagnosisSupported(IConfigObject port)
+        internal static bool IsSfpDiagnosisSupported(IConfigBase port)
         {
             // the port has to support at least one SFP attribute to show the heading of the groupbox
             if (IsSfpSupportedInPort(port.ConfigObject) == false)
@@ -659,7 +659,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="interfaceSubmodule"></param>
         /// <returns></returns>
-        internal static bool IsSFPSupportedInContoller(IConfigObject interfaceSubmodule)
+        internal static bool IsSFPSupportedInContoller(IConfigBase interfaceSubmodule)
         {
             return IsStartupModeAdvanced(interfaceSubmodule)
                     && IsCombinedObjectContainerSupported(interfaceSubmodule)
@@ -671,7 +671,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="interfaceSubmodule"></param>
         /// <returns></returns>
-        internal static bool IsSfpSupportedInDevice(IConfigObject interfaceSubmodule)
+        internal static bool IsSfpSupportedInDevice(IConfigBase interfaceSubmodule)
         {
             IConfigBase device = NavigationUtilities.GetDevice(interfaceSubmodule);
             if (device == null)
@@ -701,7 +701,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="interfaceSubmodule"></param>
         /// <returns></returns>
-        internal static bool IsStartupModeAdvanced(IConfigObject interfaceSubmodule)
+        internal static bool IsStartupModeAdvanced(IConfigBase interfaceSubmodule)
         {
             int selectStartupMode = interfaceSubmodule.AttributeAccess.GetAnyAttribute<int>("PnIoArStartupMode");
             int selectIrtStartupMode = interfaceSubmodule.AttributeAccess.GetAnyAttribute<int>("PnIrtArStartupMode");
@@ -714,7 +714,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="interfaceSubmodule"></param>
         /// <returns></returns>
-        internal static bool IsCombinedObjectContainerSupported(IConfigObject interfaceSubmodule)
+        internal static bool IsCombinedObjectContainerSupported(IConfigBase interfaceSubmodule)
         {
             if (Utility.IsProfinetControllerInterfaceSubmodule(interfaceSubmodule.ConfigObject))
             {
@@ -728,7 +728,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return false;
         }
 
-        internal static bool IsPnSfpDiagSupported(IConfigObject interfaceSubmodule)
+        internal static bool IsPnSfpDiagSupported(IConfigBase interfaceSubmodule)
         {
             IConfigObject cpu = NavigationUtilities.GetCpu(interfaceSubmodule);
             return cpu != null && cpu.AttributeAccess.GetAnyAttribute<bool>("PnSFPDiagSupported");
@@ -739,7 +739,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port"></param>
         /// <returns></returns>
-        internal static bool IsPnSfpDiagSupportedInHsync(IConfigObject port)
+        internal static bool IsPnSfpDiagSupportedInHsync(IConfigBase port)
         {
             IConfigBase cpu = NavigationUtilities.GetCpuOfModule(port.ConfigObject);
             return (cpu != null) && cpu.ConfigObject.AttributeAccess.GetAnyAttribute<bool>("PnSFPDiagSupported");
@@ -750,7 +750,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="interfaceSubmodule"></param>
         /// <returns></returns>
-        internal static bool IsPnInterfaceSFPMonSupported(IConfigObject interfaceSubmodule)
+        internal static bool IsPnInterfaceSFPMonSupported(IConfigBase interfaceSubmodule)
         {
             return Utility.IsPnInterfaceSFPThresholdMonSupported(interfaceSubmodule)
                     || Utility.IsPnInterfaceSFPTxFaultMonSupported(interfaceSubmodule)
@@ -777,7 +777,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port"></param>
         /// <returns></returns>
-        internal static bool IsHsyncPort(IConfigObject port)
+        internal static bool IsHsyncPort(IConfigBase port)
         {
             // A port is HSync exactly when it carries the AcfPortHSyncSfp ACF.
             return port.AcfManager.GetAcfByName("AcfPortHSyncSfp") != null;
@@ -807,7 +807,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="portSubmodule"></param>
         /// <returns></returns>
-        internal static string GetPortSuffix(IConfigObject portSubmodule)
+        internal static string GetPortSuffix(IConfigBase portSubmodule)
         {
             if (portSubmodule == null)
             {
@@ -839,7 +839,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port"></param>
         /// <returns></returns>
-        internal static bool IsPortInterconnected(IConfigObject port)
+        internal static bool IsPortInterconnected(IConfigBase port)
         {
             int interconnectedPorts = ToolChangerUtility.NumberOfConnectedPorts(port);
             return interconnectedPorts > 0;
@@ -850,7 +850,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port">The port for which to set the property.</param>
         /// <returns>true if the attribute PnPortDeactivated is set, otherwise false.</returns>
-        internal static bool GetPortDeactivationCapability(IConfigObject port)
+        internal static bool GetPortDeactivationCapability(IConfigBase port)
         {
             AttributeAccessCode error = new AttributeAccessCode();
             port.AttributeAccess.GetAnyAttribute<bool>("PnPortDeactivated", error);
@@ -900,7 +900,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port"></param>
         /// <returns></returns>
-        internal static bool IsLinkStateDiagnosisPossible(IConfigObject port)
+        internal static bool IsLinkStateDiagnosisPossible(IConfigBase port)
         {
             if (IsPortDeactivated(port))
             {
@@ -931,7 +931,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return @"[" + suffix + @"]";
         }
 
-        internal static bool IsPortDeactivated(IConfigObject port)
+        internal static bool IsPortDeactivated(IConfigBase port)
         {
             AttributeAccessCode error = new AttributeAccessCode();
             return port.AttributeAccess.GetAnyAttribute<bool>("PnPortDeactivated", error);
@@ -942,7 +942,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="interfaceSubmodule">The interface submodule</param>
         /// <returns>List of MRP capable ports</returns>
-        internal static List<IConfigBase> GetMrpCapablePortsOfInterface(IConfigObject interfaceSubmodule)
+        internal static List<IConfigBase> GetMrpCapablePortsOfInterface(IConfigBase interfaceSubmodule)
         {
             IConfigObjectCollection portsObjCollection = NavigationUtilities.GetPortModules(interfaceSubmodule);
             List<IConfigBase> mrpPorts = new List<IConfigBase>();
@@ -961,7 +961,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="currentPort">The current port</param>
         /// <returns>True if the port is MRP capable, and false otherwise</returns>
-        private static bool IsMrpCapablePort(IConfigObject currentPort)
+        private static bool IsMrpCapablePort(IConfigBase currentPort)
         {
             AttributeAccessCode error = new AttributeAccessCode();
             // Each read gets a fresh error code, so a failure on one attribute does not affect the
@@ -1012,7 +1012,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             FO
         }
 
-        internal static MediumType GetMediumTypeOfPort(IConfigObject port)
+        internal static MediumType GetMediumTypeOfPort(IConfigBase port)
         {
             if (port != null)
             {
@@ -1041,7 +1041,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port">The port for which to read the cable data.</param>
         /// <returns>A cable data object</returns>
-        private static CableData GetDefaultCableDataForPort(IConfigObject port)
+        private static CableData GetDefaultCableDataForPort(IConfigBase port)
         {
             switch (GetMediumTypeOfPort(port))
             {
@@ -1065,7 +1065,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="port1">The fist port of the interconnectoin</param>
         /// <param name="port2">The second port of the interconnectoin</param>
         /// <returns>A cable data object</returns>
-        internal static CableData GetDefaultCableDataForPortInterConnection(IConfigObject port1, IConfigObject port2)
+        internal static CableData GetDefaultCableDataForPortInterConnection(IConfigBase port1, IConfigBase port2)
         {
             var cableData1 = GetDefaultCableDataForPort(port1);
             var cableData2 = GetDefaultCableDataForPort(port2);
@@ -1112,7 +1112,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return false;
         }
 
-        internal static void SetCableData(IConfigObject port, CableData cableData)
+        internal static void SetCableData(IConfigBase port, CableData cableData)
         {
             if (port != null && cableData != null)
             {
@@ -1234,7 +1234,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port">The port for which to retreive the default line length</param>
         /// <returns>Default line length</returns>
-        internal static uint GetDefaultLineLength(IConfigObject port)
+        internal static uint GetDefaultLineLength(IConfigBase port)
         {
             uint defaultLineLength = 0;
             if (port != null)
@@ -1363,7 +1363,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port"></param>
         /// <returns></returns>
-        internal static bool IsPnDCPBoundarySupported(IConfigObject port)
+        internal static bool IsPnDCPBoundarySupported(IConfigBase port)
         {
             bool isPnDCPBoundarySupported = false;
             
@@ -1400,7 +1400,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port"></param>
         /// <returns></returns>
-        internal static bool IsPnDCPBoundaryPossible(IConfigObject port)
+        internal static bool IsPnDCPBoundaryPossible(IConfigBase port)
         {
             // 1. port disabled => can not set property.
             if (IsPortDeactivated(port))
@@ -1427,7 +1427,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port"></param>
         /// <returns></returns>
-        internal static bool IsPnPTPBoundarySupported(IConfigObject port)
+        internal static bool IsPnPTPBoundarySupported(IConfigBase port)
         {
             bool isPnPTPBoundarySupported = false;
             IConfigBase deviceInterfaceSubmodule = NavigationUtilities.GetInterfaceOfPort(port);
@@ -1444,7 +1444,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port"></param>
         /// <returns></returns>
-        internal static bool IsPnPTPBoundaryPossible(IConfigObject port)
+        internal static bool IsPnPTPBoundaryPossible(IConfigBase port)
         {
             if (IsPortDeactivated(port))
             {
@@ -1475,7 +1475,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port">The port of the IRT capable device</param>
         /// <returns>Is the specified port of IO device supporting the "PN sync domain boundary"?</returns>
-        internal static bool IsPnIrtPortSyncDomainBoundarySupported(IConfigObject port)
+        internal static bool IsPnIrtPortSyncDomainBoundarySupported(IConfigBase port)
         {
             IConfigBase deviceInterfaceSubmodule = NavigationUtilities.GetInterfaceOfPort(port);
             if (deviceInterfaceSubmodule == null)
@@ -1533,7 +1533,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port">The port of the IRT capable device</param>
         /// <returns>Determines whether the port of the IRT capable device supports "pn sync domain boundary"</returns>
-        internal static bool IsPnIrtPortSyncDomainBoundaryPossible(IConfigObject port)
+        internal static bool IsPnIrtPortSyncDomainBoundaryPossible(IConfigBase port)
         {
             if (IsPortDeactivated(port))
             {
@@ -1558,7 +1558,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port">check if PnPortSFPThresholdMon supported by the specified port</param>
         /// <returns>True if PnPortSFPThresholdMon is supported by the given port, false otherwise.</returns>
-        internal static bool IsPnPortSFPThresholdMonSupported(IConfigObject port)
+        internal static bool IsPnPortSFPThresholdMonSupported(IConfigBase port)
         {
             if (port == null)
             {
@@ -1588,7 +1588,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port"> check if PnPortSFPTxFaultMonSupported is supported for the specified port</param>
         /// <returns>True if PnPortSFPTxFaultMonSupported is supported on the given port, false otherwise.</returns>
-        internal static bool IsPnPortSFPTxFaultMonSupported(IConfigObject port)
+        internal static bool IsPnPortSFPTxFaultMonSupported(IConfigBase port)
         {
             if (port == null)
             {
@@ -1618,7 +1618,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port">check if PnPortSFPRxLossMon is supported for the specified port</param>
         /// <returns>True if PnPortSFPRxLossMon is supported on the given port, false otherwise.</returns>
-        internal static bool IsPnPortSFPRxLossMonSupported(IConfigObject port)
+        internal static bool IsPnPortSFPRxLossMonSupported(IConfigBase port)
         {
             if (port == null)
             {

@@ -24,7 +24,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="portSubmodule">The portSubmodule.</param>
         /// <returns>Network Domain Name</returns>
-        private static string GetDomainNameForMrpIc(IConfigObject portSubmodule, IConfigObject interfaceSubmodule)
+        private static string GetDomainNameForMrpIc(IConfigBase portSubmodule, IConfigObject interfaceSubmodule)
         {
             var mrpIdomain = string.Empty;
             var mrpInterconnDomain = NavigationUtilities.GetMRPIDomainOfPort(portSubmodule);
@@ -44,7 +44,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="portSubmodule">The portSubmodule.</param>
         /// <returns>Network Domain ID</returns>
-        private static int GetDomainIdForMrpIc(IConfigObject portSubmodule)
+        private static int GetDomainIdForMrpIc(IConfigBase portSubmodule)
         {
             var mrpIinterConnDomainId = (ushort)0;
             var mrpInterconnDomain = NavigationUtilities.GetMRPIDomainOfPort(portSubmodule);
@@ -61,7 +61,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <summary>
         /// Get the Start Delay
         /// </summary>
-        private static int GetStartDelay(IConfigObject portSubmodule)
+        private static int GetStartDelay(IConfigBase portSubmodule)
         {
             // The stored uint is cast directly to the role enum. A missing attribute reads as 0.
             var configuredRole = (Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.PnMrpInterconnectionRole)portSubmodule.AttributeAccess.GetAnyAttribute<uint>("PnMrpInterconnSelectedRole", new AttributeAccessCode(), 0);
@@ -97,7 +97,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// returnValueOk tells the caller whether the block applies. When it does not, an empty
         /// array is returned instead of null.
         /// </summary>
-        internal static byte[] GetPDPortMrpIcDataCheck(IConfigObject portSubmodule, out bool returnValueOk)
+        internal static byte[] GetPDPortMrpIcDataCheck(IConfigBase portSubmodule, out bool returnValueOk)
         {
             IConfigBase interfaceSubmodule = NavigationUtilities.GetInterfaceOfPort(portSubmodule);
 
@@ -117,7 +117,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return true;
         }
 
-        private static bool GetMIMCheck(IConfigObject portSubmodule)
+        private static bool GetMIMCheck(IConfigBase portSubmodule)
         {
             bool MIMValue = false;
 
@@ -134,7 +134,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// Returns a data ID only for devices whose first frame is class 3. A missing or empty
         /// frame list, or any other class, gives null.
         /// </summary>
-        internal static byte[] GetIRDataIDOfDevice(IConfigObject deviceInterfaceSubmodule)
+        internal static byte[] GetIRDataIDOfDevice(IConfigBase deviceInterfaceSubmodule)
         {
             List<IPnFrameData> frameDataList = NavigationUtilities.GetPnFrameDataListOfIODevice((IConfigObject)NavigationUtilities.GetIODevice(deviceInterfaceSubmodule.ConfigObject.CoreObject).GetConfigObject(), false);
             if (frameDataList == null || frameDataList.Count <= 0)
@@ -150,7 +150,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// that data. Otherwise it is the reversed hex fingerprint. It returns null without a sync
         /// domain.
         /// </summary>
-        private static byte[] GetIRDataIDOfInterface(IConfigObject interfaceSubmodule)
+        private static byte[] GetIRDataIDOfInterface(IConfigBase interfaceSubmodule)
         {
             IConfigBase syncDomainObject = NavigationUtilities.GetSyncDomainOfInterface(interfaceSubmodule);
             if (syncDomainObject == null)
@@ -243,7 +243,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return bytes;
         }
 
-        private static List<PDIRFrameDataMain> GetPDIRFrameDataMain(IConfigObject interfaceSubmodule, bool relativeTimeMode)
+        private static List<PDIRFrameDataMain> GetPDIRFrameDataMain(IConfigBase interfaceSubmodule, bool relativeTimeMode)
         {
             IConfigBase syncDomainObject = NavigationUtilities.GetSyncDomainOfInterface((IConfigObject)interfaceSubmodule.ConfigObject);
             if (syncDomainObject == null)
@@ -386,7 +386,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return numberOfTxPortGroups;
         }
 
-        internal static void GetStartEndOfReqFrameIDsList(IConfigObject interfaceSubmodule, out int startOfReqFrameID, out int endOfReqFrameID)
+        internal static void GetStartEndOfReqFrameIDsList(IConfigBase interfaceSubmodule, out int startOfReqFrameID, out int endOfReqFrameID)
         {
             if (interfaceSubmodule == null)
                 throw new System.ArgumentNullException("interfaceSubmodule");
@@ -559,7 +559,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// Only Controller and Device types are resolved. Any other type, or a missing controller
         /// or device, counts as not synchronized.
         /// </summary>
-        internal static bool IsSynchronized(IConfigObject interfaceSubmodule, AttributeValues.PnInterfaceType interfaceType)
+        internal static bool IsSynchronized(IConfigBase interfaceSubmodule, AttributeValues.PnInterfaceType interfaceType)
         {
             ICoreObject deviceRoot = null;
             if (interfaceType == AttributeValues.PnInterfaceType.Controller)
@@ -586,7 +586,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// RTClass3, any other class gives RTClass1, and an unsynchronized device or an empty list
         /// gives NonRTClass.
         /// </summary>
-        internal static AttributeValues.PnRtClass GetRtClassfromFrameDataList(IConfigObject interfaceSubmodule)
+        internal static AttributeValues.PnRtClass GetRtClassfromFrameDataList(IConfigBase interfaceSubmodule)
         {
             if (!IsSynchronized(interfaceSubmodule, AttributeValues.PnInterfaceType.Device))
             {
@@ -650,7 +650,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// Devices are checked against the common sync protocols, while controllers use their own
         /// supported protocols.
         /// </summary>
-        internal static bool IsRTSync(IConfigObject interfaceSubmodule, AttributeValues.PnInterfaceType interfaceType)
+        internal static bool IsRTSync(IConfigBase interfaceSubmodule, AttributeValues.PnInterfaceType interfaceType)
         {
             if (IsSynchronized(interfaceSubmodule, interfaceType))
             {
@@ -672,7 +672,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// The highest sync class is compared with the Master sync role value. A missing attribute
         /// reads as 0.
         /// </summary>
-        internal static bool IsControllerIrtTop(IConfigObject interfaceSubmodule)
+        internal static bool IsControllerIrtTop(IConfigBase interfaceSubmodule)
         {
             uint irtHighestSyncClass = interfaceSubmodule.AttributeAccess.GetAnyAttribute<uint>("PnIrtHighestSyncClass", new AttributeAccessCode(), 0);
             return irtHighestSyncClass == (uint)Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.PnSyncRole.Master;

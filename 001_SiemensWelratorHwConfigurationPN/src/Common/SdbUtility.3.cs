@@ -33,7 +33,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="port">The port whose name should be returned.</param>
         /// <param name="partnerPort">The port partner of the port whose name should be returned.</param>
         /// <returns>The port name for the specified port.</returns>
-        internal static string GetPortName(IConfigObject port, IConfigObject partnerPort)
+        internal static string GetPortName(IConfigBase port, IConfigBase partnerPort)
         {
             // Without a partner port there is nothing to name the port after, so an unconnected
             // port gets an empty name rather than a partial one.
@@ -470,7 +470,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="pnInterface">The interface submodule</param>
         /// <returns>Returns True if PDEV1.1 else False</returns>
-        internal static bool IsPdev1_1(IConfigObject pnInterface)
+        internal static bool IsPdev1_1(IConfigBase pnInterface)
         {
             // Only interfaces whose container is a CPU can be PDEV 1.1; every other interface
             // gives false.
@@ -491,7 +491,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="portModule">The port module</param>
         /// <returns>Returns True if a port is activated else False</returns>
-        internal static bool IsFOPortActivated(IConfigObject portModule)
+        internal static bool IsFOPortActivated(IConfigBase portModule)
         {
             AttributeAccessCode attributeAccessCode = new AttributeAccessCode();
             // Whether the fibre optic attribute exists decides if this is an FO port; its value is
@@ -521,7 +521,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="portModule">The port module</param>
         /// <returns>true if requirement found for a adjust datarecord of type DumPortDataCheckFO else returns false</returns>
-        internal static bool IsPDPortFODataCheckToGenerate(IConfigObject portModule)
+        internal static bool IsPDPortFODataCheckToGenerate(IConfigBase portModule)
         {
             if (SkipPDEVBlock(portModule.GetInterfaceOfPort(), "SkipPDPortFODataCheck"))
             {
@@ -550,7 +550,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="portModule">The port module</param>
         /// <returns>true if requirement found for a adjust datarecord of type PDPortDataCheckSFP else returns false</returns>
-        internal static bool IsPDPortSFPDataCheckToGenerate(IConfigObject portModule)
+        internal static bool IsPDPortSFPDataCheckToGenerate(IConfigBase portModule)
         {
             // A null port gives false here, while IsAdjustMauTypeSubBlockToGenerate throws for
             // null.

@@ -61,7 +61,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return false;
         }
 
-        private static string GetPeerPortID(IConfigObject connectedPortModule)
+        private static string GetPeerPortID(IConfigBase connectedPortModule)
         {
             // A missing peer gives an empty ID, not null.
             if (connectedPortModule == null)
@@ -124,7 +124,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="deviceItem">IConfigObject for child.</param>
         /// <returns>Module object found.</returns>
-        internal static IConfigObject GetModuleFromChild(IConfigObject deviceItem)
+        internal static IConfigObject GetModuleFromChild(IConfigBase deviceItem)
         {
             while (deviceItem != null)
             {
@@ -310,7 +310,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return globalData;
         }
 
-        internal static ParameterDSStruct GeneratePDIRFrameData(IConfigObject interfaceSubmodule, int version)
+        internal static ParameterDSStruct GeneratePDIRFrameData(IConfigBase interfaceSubmodule, int version)
         {
             ParameterDSStruct frameData = new ParameterDSStruct();
             //Type Id
@@ -396,7 +396,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return frameData;
         }
 
-        internal static PDIRBeginEndData GeneratePDIRBeginEndData(IConfigObject interfaceSubmodule)
+        internal static PDIRBeginEndData GeneratePDIRBeginEndData(IConfigBase interfaceSubmodule)
         {
             PDIRBeginEndData beginEndData = new PDIRBeginEndData();
             int reqStartId;
@@ -488,7 +488,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// The method generates a new arUuid for the multicast communication relation
         /// </summary>
         /// <param name="deviceInterfaceSubmodule">IConfigObject of the interface sub module of the device.</param>
-        internal static void GenerateNewPnArUuid(IConfigObject deviceInterfaceSubmodule)
+        internal static void GenerateNewPnArUuid(IConfigBase deviceInterfaceSubmodule)
         {
             // Generation is triggered for all IO devices but the generation shall be known
             // to CIR true devices only. All true CIR devices are hwcn orders.
@@ -550,7 +550,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="deviceInterfaceSubmodule">IConfigObject of the interface sub module of the device.</param>
         /// <returns>True if the controller of the device is CiR capable.</returns>
-        internal static bool IsPlusCirConfig(IConfigObject deviceInterfaceSubmodule)
+        internal static bool IsPlusCirConfig(IConfigBase deviceInterfaceSubmodule)
         {
             // When the feature switch is off, no device counts as plus CiR and both ArUuid
             // generators always write a new value.
@@ -646,7 +646,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 
         #region ASP_Interface methods
 
-        internal static List<PnIrtSupportedSyncProtocols> GetCommonSyncProtocols(IConfigObject interfaceSubmodule)
+        internal static List<PnIrtSupportedSyncProtocols> GetCommonSyncProtocols(IConfigBase interfaceSubmodule)
         {
             var commonSyncProtocols = new List<PnIrtSupportedSyncProtocols>();
             var controller = NavigationUtilities.GetControllerOfDevice(interfaceSubmodule);
@@ -678,7 +678,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return commonSyncProtocols;
         }
 
-        internal static List<PnIrtSupportedSyncProtocols> GetSuppSyncProtocols(IConfigObject interfaceSubmodule)
+        internal static List<PnIrtSupportedSyncProtocols> GetSuppSyncProtocols(IConfigBase interfaceSubmodule)
         {
             var suppSyncProtocols = new List<PnIrtSupportedSyncProtocols>();
             AttributeAccessCode attrAccessCode = new AttributeAccessCode();
@@ -703,7 +703,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="interfaceSubmodule">The interface submodule of the device</param>
         /// <param name="controllerInterfaceSubmodule">The interface submodule of the controller.</param>
         /// <returns>IRInfo block data as byte Array</returns>
-        internal static byte[] GetIrInfoBlockPlus(IConfigBase interfaceSubmodule, IConfigObject controllerInterfaceSubmodule)
+        internal static byte[] GetIrInfoBlockPlus(IConfigBase interfaceSubmodule, IConfigBase controllerInterfaceSubmodule)
         {
             IRInfoBlockStructPlus irInfoBlockStruct = new IRInfoBlockStructPlus();
             //IRData UUId
@@ -721,7 +721,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="irInfoBlockStructBody">IRInfoBlockStructBody </param>
         /// <param name="controllerInterfaceSubmodule">Interface submodule of the controller</param>
         /// <param name="interfaceSubmodule">Interface submodule of device</param>
-        internal static void GetDFPIOCREntries(IRInfoBlockStructBody irInfoBlockStructBody, IConfigObject controllerInterfaceSubmodule,IConfigBase interfaceSubmodule)
+        internal static void GetDFPIOCREntries(IRInfoBlockStructBody irInfoBlockStructBody, IConfigBase controllerInterfaceSubmodule,IConfigBase interfaceSubmodule)
         {
             //Get the DFP frame data list of controller
             IMethodData methodData = controllerInterfaceSubmodule.ConfigObject.HwcnBasicsFacade.CreateMethodData();

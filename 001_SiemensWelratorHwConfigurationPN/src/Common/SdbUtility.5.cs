@@ -27,7 +27,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
     /// value is a zero-based MRP instance, and the lookup takes the one-based number, so 0 becomes
     /// 1.
     /// </summary>
-    private static byte[] GenerateMrpUuid(IConfigObject interfaceSubmodule, int instanceNumber = -1)
+    private static byte[] GenerateMrpUuid(IConfigBase interfaceSubmodule, int instanceNumber = -1)
     {
       IConfigBase domainObj;
       if (instanceNumber == -1)
@@ -317,7 +317,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
       return pnIrtGeneratePdevInSDB2008;
     }
 
-    internal static bool GetAllConnectedInterfacesSupportLldpNoD(IConfigObject interfaceSubmodule,
+    internal static bool GetAllConnectedInterfacesSupportLldpNoD(IConfigBase interfaceSubmodule,
                                                                  ref IHwcnCoreObjectCollection allInterfaces)
     {
       if (interfaceSubmodule == null)
@@ -559,7 +559,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
     /// <param name="returnValueOk">OUT-parameter indicating if the method was used without any error</param>
     /// <param name="isoDataModel">used data model, specifiying content and structure of 'Isochronous Mode Data Block' and 'Isochronous Mode Data Modification Block''</param>
     /// <returns>isochronous mode data block or isochronous mode data modification block, when option write isochronous modification in use</returns>
-    internal static byte[] GetIsochronousModeData(IConfigObject interfaceSubmodule, IConfigObject module, out bool returnValueOk,
+    internal static byte[] GetIsochronousModeData(IConfigBase interfaceSubmodule, IConfigBase module, out bool returnValueOk,
       PnIsoDataModel isoDataModel = PnIsoDataModel.Model1)
     {
       returnValueOk = false;

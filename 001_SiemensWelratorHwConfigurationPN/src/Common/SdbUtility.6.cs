@@ -38,7 +38,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 		/// </summary>
 		/// <param name="submodule">The interface submodule for which the slot number shall be determined.</param>
 		/// <returns>The number of the calratia module. A zero is returned in case the interface submodule is not in a calratia module.</returns>
-		internal static int GetSlotNumber(IConfigObject submodule)
+		internal static int GetSlotNumber(IConfigBase submodule)
 		{
 			int slotNumber = 0;
 
@@ -158,7 +158,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 		/// <returns>
 		///   <c>true</c> if skip block; otherwise <c>false</c>.
 		/// </returns>
-		internal static bool SkipPDEVBlock(IConfigObject deviceInterface, string methodName)
+		internal static bool SkipPDEVBlock(IConfigBase deviceInterface, string methodName)
 		{
 			if (deviceInterface == null)
 			{
@@ -201,7 +201,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 		/// <param name="interfaceSubmodule">The interface submodule.</param>
 		/// <param name="ac">The ac.</param>
 		/// <returns>MrpManagerParamsSubBlockStruct.</returns>
-		private static MrpManagerParamsSubBlockStruct GenerateMrpManagerParamsSubBlock(IConfigObject interfaceSubmodule, AttributeAccessCode ac)
+		private static MrpManagerParamsSubBlockStruct GenerateMrpManagerParamsSubBlock(IConfigBase interfaceSubmodule, AttributeAccessCode ac)
 		{
 			MrpManagerParamsSubBlockStruct mrpManagerParamsSubBlock = new MrpManagerParamsSubBlockStruct();
 			mrpManagerParamsSubBlock.MrpPrio = interfaceSubmodule.AttributeAccess.GetAnyAttribute<int>(
@@ -247,8 +247,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 		/// <param name="connectedInterfaceSubmodule">The connected interface submodule.</param>
 		/// <param name="nameOfStation">The name of station.</param>
 		private static void GetPnNameOfStationWithAddressTailorCheck(
-			IConfigObject port,
-			IConfigObject connectedInterfaceSubmodule,
+			IConfigBase port,
+			IConfigBase connectedInterfaceSubmodule,
 			out string nameOfStation)
 		{
 			nameOfStation = string.Empty;
@@ -519,7 +519,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 		/// <param name="sortOrder">The sort order.</param>
 		/// <param name="isPdevParametrizationDecentral">if set to <c>true</c> [is pdev parametrization decentral].</param>
 		/// <returns>List&lt;IPropertyContainer&gt;.</returns>
-		private static List<IPropertyContainer> GetAddressObjectsSorted(IConfigObject module, SortOrder sortOrder, bool isPdevParametrizationDecentral, Func<IoType, SortOrder, SortOrder> sortingChecker)
+		private static List<IPropertyContainer> GetAddressObjectsSorted(IConfigBase module, SortOrder sortOrder, bool isPdevParametrizationDecentral, Func<IoType, SortOrder, SortOrder> sortingChecker)
 		{
 			List<IPropertyContainer> generatedAddresses = new List<IPropertyContainer>();
 			IoType ioType = (IoType)module.AttributeAccess.GetAnyAttribute<int>("IoType", new AttributeAccessCode(), (int)IoType.None);
@@ -658,7 +658,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 		/// <param name="sortOrder">The sort order.</param>
 		/// <param name="isPdevParametrizationDecentral">if set to <c>true</c> [is pdev parametrization decentral].</param>
 		/// <returns>List&lt;IPropertyContainer&gt;.</returns>
-		internal static List<IPropertyContainer> GetAddressObjectsSorted(IConfigObject module, SortOrder sortOrder, bool isPdevParametrizationDecentral)
+		internal static List<IPropertyContainer> GetAddressObjectsSorted(IConfigBase module, SortOrder sortOrder, bool isPdevParametrizationDecentral)
 		{
 			// The plain variant always uses the caller's sort order, whatever the io type is.
 			return GetAddressObjectsSorted(module, sortOrder, isPdevParametrizationDecentral, (IoType io, SortOrder order) => order);

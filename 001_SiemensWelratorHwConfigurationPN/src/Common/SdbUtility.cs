@@ -44,7 +44,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// Null gives false. Only addresses starting at bit 0 count; a missing bit offset is read
         /// as 0. One input, output or diagnostics address is enough.
         /// </summary>
-        internal static bool HasModuleInOutOrDiagAddress(IConfigObject addressee)
+        internal static bool HasModuleInOutOrDiagAddress(IConfigBase addressee)
         {
             if (addressee is null)
             {
@@ -109,7 +109,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// FixedPositionNumber. The Motorola override comes last. Returns -1 when the interface or
         /// container is missing.
         /// </summary>
-        private static int GetSlotNumberOfPortInternal(IConfigObject portSubmodule, PnInterfaceType interfaceType, bool isDSHeaderMotorolaFormat)
+        private static int GetSlotNumberOfPortInternal(IConfigBase portSubmodule, PnInterfaceType interfaceType, bool isDSHeaderMotorolaFormat)
         {
             var pnInterfaceOfPort = NavigationUtilities.GetInterfaceOfPort(portSubmodule);
             if (pnInterfaceOfPort is null)
@@ -299,7 +299,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return new byte[0];
         }
 
-        internal static bool HasPDInterfaceMrpDataAdjust(IConfigObject interfaceSubmodule)
+        internal static bool HasPDInterfaceMrpDataAdjust(IConfigBase interfaceSubmodule)
         {
             PnMrpRole role = PnMrpRole.Undefined;
             return HasPDInterfaceMrpDataAdjust(interfaceSubmodule, ref role);
@@ -309,7 +309,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// True when MRP is supported and the PnMrpRole attribute can be read, even if its value is
         /// Undefined. pnMrpRole is left unchanged when MRP is unsupported.
         /// </summary>
-        private static bool HasPDInterfaceMrpDataAdjust(IConfigObject interfaceSubmodule, ref PnMrpRole pnMrpRole)
+        private static bool HasPDInterfaceMrpDataAdjust(IConfigBase interfaceSubmodule, ref PnMrpRole pnMrpRole)
         {
             bool retValue = false;
             AttributeAccessCode attAccessCode = new AttributeAccessCode();
@@ -329,7 +329,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// instance count, a readable role other than Undefined, and an interconnection domain on
         /// the port. pnMrpIcSelectedRole can be set even when false is returned.
         /// </summary>
-        private static bool HasPDPortMrpIcDataAdjust(IConfigObject portSubmodule, IConfigObject interfaceSubmodule, ref PnMrpInterconnectionRole pnMrpIcSelectedRole)
+        private static bool HasPDPortMrpIcDataAdjust(IConfigBase portSubmodule, IConfigObject interfaceSubmodule, ref PnMrpInterconnectionRole pnMrpIcSelectedRole)
         {
             if (portSubmodule  is null)
             {
@@ -361,7 +361,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return retValue;
         }
 
-        internal static bool HasPDInterfaceMrpDataCheck(IConfigObject interfaceSubmodule)
+        internal static bool HasPDInterfaceMrpDataCheck(IConfigBase interfaceSubmodule)
         {
             PnMrpRole pnMrpRole = PnMrpRole.Undefined;
             bool mrpDiagnosis = false;
@@ -372,7 +372,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// Adds one condition to the adjust check: PnMrpDiagnosis must be readable. Its value only
         /// controls which checks are enabled.
         /// </summary>
-        private static bool HasPDInterfaceMrpDataCheck(IConfigObject interfaceSubmodule, ref PnMrpRole pnMrpRole, ref bool mrpDiagnosis)
+        private static bool HasPDInterfaceMrpDataCheck(IConfigBase interfaceSubmodule, ref PnMrpRole pnMrpRole, ref bool mrpDiagnosis)
         {
             bool retValue = HasPDInterfaceMrpDataAdjust(interfaceSubmodule, ref pnMrpRole);
             if (retValue)
@@ -494,7 +494,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// interface or zero maximum instances are not cached, so they are evaluated again on every
         /// call. Compared with the adjust check, this also requires PnMrpInterconnDiagnosis.
         /// </summary>
-        private static bool HasPDPortMrpIcDataCheck(IConfigObject portSubmodule, IConfigObject interfaceSubmodule)
+        private static bool HasPDPortMrpIcDataCheck(IConfigBase portSubmodule, IConfigBase interfaceSubmodule)
         {
             bool hasData;
             var retValue = portSubmodule.ConfigObject.HwcnBasicsFacade.CacheService.LoadData<bool>(portSubmodule.ConfigObject.CoreObject.Id, CacheKeyHasPDPortMrpIcDataCheck, out hasData);
@@ -563,7 +563,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// rejected by HasPDPortMrpIcDataAdjust. Any other role returns an empty array while
         /// returnValueOk stays true.
         /// </summary>
-        internal static byte[] GetPDPortMrpIcDataAdjust(IConfigObject portSubmodule, out bool returnValueOk)
+        internal static byte[] GetPDPortMrpIcDataAdjust(IConfigBase portSubmodule, out bool returnValueOk)
         {
             PnMrpInterconnectionRole pnMrpIcSelectedRole = PnMrpInterconnectionRole.Undefined;
             var pnInterface = NavigationUtilities.GetInterfaceOfPort(portSubmodule);

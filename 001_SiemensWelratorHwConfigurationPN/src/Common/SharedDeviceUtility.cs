@@ -332,7 +332,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// module supports shared device. In every other case it returns 0.
         /// </summary>
         internal static uint GetNumberOfARs(
-            IConfigObject controllerInterfaceSubmodule, IConfigObject deviceInterfaceSubmodule)
+            IConfigBase controllerInterfaceSubmodule, IConfigBase deviceInterfaceSubmodule)
         {
             if (controllerInterfaceSubmodule == null)
             {
@@ -385,7 +385,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// used by this interface. For example, 4 ARs give 3, and 1 AR or no shared device support
         /// gives 0.
         /// </summary>
-        internal static uint GetNumberOfARs(IConfigObject controllerInterfaceSubmodule)
+        internal static uint GetNumberOfARs(IConfigBase controllerInterfaceSubmodule)
         {
             if (controllerInterfaceSubmodule == null)
                 throw new ArgumentNullException(nameof(controllerInterfaceSubmodule));
@@ -1199,7 +1199,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// yields false.
         /// </summary>
         private static bool HasVirtualModuleWithGivenAssignment(
-            IConfigObject interfaceSubmodule, SharedIoAssignment searchedValue)
+            IConfigBase interfaceSubmodule, SharedIoAssignment searchedValue)
         {
             if (interfaceSubmodule == null)
             {
@@ -1795,7 +1795,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// other controllers.
         /// </summary>
         internal static void ConsistencyCheck_AllModulesShared(
-            ICheckConsistencyMethodData checkData, IConfigObject interfaceSubmodule,
+            ICheckConsistencyMethodData checkData, IConfigBase interfaceSubmodule,
             IHwcnBasicsFacade facade)
         {
             if (checkData == null || interfaceSubmodule == null || facade == null)

@@ -97,7 +97,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return isSubmoduleGranularActivated;
         }
 
-        internal static int GetSlotNumberForNIOCRRelatedIOEntries(IConfigObject submoduleConfig)
+        internal static int GetSlotNumberForNIOCRRelatedIOEntries(IConfigBase submoduleConfig)
         {
             if (DeviceItemType.IsModule(submoduleConfig))
             {
@@ -317,7 +317,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return FeatureSet.Current.IsEnabled("Hwcn-PnFunctions-nIOCR-UserAdjustable-Submodule-UpdateTimes");
         }
 
-        internal static bool IsMultipleIOCRsSupportedOrActivated(IConfigBase deviceInterfaceSubmodule, IConfigObject controllerInterfaceSubmodule,
+        internal static bool IsMultipleIOCRsSupportedOrActivated(IConfigBase deviceInterfaceSubmodule, IConfigBase controllerInterfaceSubmodule,
                                     long deviceIFSubmoduleInputGrossFrameLength, long deviceIFSubmoduleOutputGrossFrameLength)
         {
             // The controller and device must both support multiple IOCRs. On top of that, the
@@ -338,7 +338,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return Convert.ToInt64(Convert.ToSingle(newValue, System.Globalization.CultureInfo.InvariantCulture) / 0.03125f);
         }
 
-        internal static float GetSpecificSubmoduleFrameUpdateTime(IConfigObject interfaceSubmodule, ICoreObject submoduleCoreObject, bool updateSlc)
+        internal static float GetSpecificSubmoduleFrameUpdateTime(IConfigBase interfaceSubmodule, ICoreObject submoduleCoreObject, bool updateSlc)
         {
             // The Cytato and SLC sequence runs first so that the frame data read below reflects
             // the current configuration. Without it the times can come from stale frames.
@@ -391,7 +391,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         }
 
         // Single source of truth for the update time and local reduction ratio of the device
-        internal static void GetSpecificSubmoduleFrameAttributeValues(IConfigObject interfaceSubmodule, ICoreObject submoduleCoreObject, bool updateSlc, out float frameUpdateTime, out int frameLocalRR)
+        internal static void GetSpecificSubmoduleFrameAttributeValues(IConfigBase interfaceSubmodule, ICoreObject submoduleCoreObject, bool updateSlc, out float frameUpdateTime, out int frameLocalRR)
         {
             // These are the results when no frame is found: a reduction ratio of 1 and a time of
             // 32.
@@ -537,7 +537,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         }
 
         // Minimum data length attributes from device interface submodule
-        internal static int MinimumAllowedDeviceInputDataLength(IConfigObject deviceInterfaceSubmodule)
+        internal static int MinimumAllowedDeviceInputDataLength(IConfigBase deviceInterfaceSubmodule)
         {
             AttributeAccessCode code = new AttributeAccessCode();
             // Get Max allowed input data length that can be configured for that device
@@ -548,7 +548,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         }
 
         // Minimum data length attributes from device interface submodule
-        internal static int MinimumAllowedDeviceOutputDataLength(IConfigObject deviceInterfaceSubmodule)
+        internal static int MinimumAllowedDeviceOutputDataLength(IConfigBase deviceInterfaceSubmodule)
         {
             AttributeAccessCode code = new AttributeAccessCode();
             // Get Max allowed output data length that can be configured for that device
@@ -569,7 +569,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return submoduleObject;
         }
 
-        internal static bool IsArAdvancedStartupModeSupported(IConfigObject interfaceSubmodule)
+        internal static bool IsArAdvancedStartupModeSupported(IConfigBase interfaceSubmodule)
         {
             bool isAdvancedStartupModeSupported = false;
             using (ITypedModelObjectPNInterface tmo = TypedModelObjectUtility.GetTypedModelObject<ITypedModelObjectPNInterface>(interfaceSubmodule.ConfigObject.CoreObject, interfaceSubmodule.ConfigObject.HwcnBasicsFacade))
@@ -646,7 +646,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         // have attribute "PnIoSupportsMultipleIOCRs" with different EP enablers. To access the attribute correctly
         // attribute check is based on EP of that particular IO Device and IO Controller. If multiple IOCRs are not supported,
         // this method will not be called.
-        private static bool IsMultipleIOCRsSupportedbyIODevice(IConfigObject deviceInterfaceSubmodule)
+        private static bool IsMultipleIOCRsSupportedbyIODevice(IConfigBase deviceInterfaceSubmodule)
         {
             if (deviceInterfaceSubmodule != null)
             {
@@ -676,7 +676,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return false;
         }
 
-        private static bool IsGSDDevice(IConfigObject deviceInterfaceSubmodule)
+        private static bool IsGSDDevice(IConfigBase deviceInterfaceSubmodule)
         {
             CoreAttributeAccess.AccessCode code = CoreAttributeAccess.GetAttribute(deviceInterfaceSubmodule.ConfigObject.CoreObject, DeviceItemData.GsdName, (string)null, out string gsdName, null, true);
             // A device counts as GSD only when the GsdName attribute is read successfully and is
@@ -689,7 +689,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return false;
         }
 
-        private static bool IsMultipleIOCRsSupportedbyIOController(IConfigObject ioControllerInterface)
+        private static bool IsMultipleIOCRsSupportedbyIOController(IConfigBase ioControllerInterface)
         {
             bool isMultipleIOCRsSupported = false;
             // Controller submodule (Module) has attribute "PnIoSupportsMultipleIOCRs"
@@ -704,7 +704,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 
         #region Private methods for Submodule configured update time calculation
         // Frame data of the selected submodule; a coreId of 0 takes the first frame of the controller
-        private static IPnFrameData GetSpecificSubmoduleFrameData(IConfigObject deviceInterfaceSubmodule, int coreId)
+        private static IPnFrameData GetSpecificSubmoduleFrameData(IConfigBase deviceInterfaceSubmodule, int coreId)
         {
             if (deviceInterfaceSubmodule == null)
             {
@@ -753,7 +753,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         }
 
         // To check if the lengths of frame are exceeded than the values from device attributes.     
-        private static bool IsDataLengthExceeded(IConfigObject deviceInterfaceSubmodule, long deviceIFSubmoduleInputGrossFrameLength, long deviceIFSubmoduleOutputGrossFrameLength)
+        private static bool IsDataLengthExceeded(IConfigBase deviceInterfaceSubmodule, long deviceIFSubmoduleInputGrossFrameLength, long deviceIFSubmoduleOutputGrossFrameLength)
         {
             // Either direction alone going over its limit is enough. A length equal to the limit
             // is not exceeded.

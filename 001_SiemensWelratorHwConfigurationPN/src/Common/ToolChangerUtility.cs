@@ -491,7 +491,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="port">Port</param>
         /// <param name="partnerPortID">Partner port core id</param>
         /// <param name="ruleNumber">Rule number</param>
-        private static void SetWWInconsistencyOnPort(IConfigObject port, string partnerPortID, int ruleNumber)
+        private static void SetWWInconsistencyOnPort(IConfigBase port, string partnerPortID, int ruleNumber)
         {
             var inconsistencies = port.AttributeAccess.GetAnyAttribute<string>("PnWWInconsistencies", new AttributeAccessCode(), string.Empty);
             string newAttributeValue;
@@ -519,7 +519,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="partnerName">Partner port name</param>
         /// <param name="message">Messages</param>
         /// <returns>Returns true or false messages</returns>
-        internal static bool TryGetWWInconsistencyOnPort(IConfigObject localPort, string partnerName, out string message)
+        internal static bool TryGetWWInconsistencyOnPort(IConfigBase localPort, string partnerName, out string message)
         {
             message = string.Empty;
             System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
@@ -655,7 +655,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="localPort">Local port</param>
         /// <param name="partnerCoreId">Partner core id</param>
         /// <returns>Returns configbase</returns>
-        internal static IConfigBase GetPartnerPortBasedOnItsCoreId(IConfigObject localPort, string partnerCoreId)
+        internal static IConfigBase GetPartnerPortBasedOnItsCoreId(IConfigBase localPort, string partnerCoreId)
         {
             var partnerPorts = Utility.GetPartnerPorts(localPort);
             foreach (var partnerPort in partnerPorts)
@@ -695,7 +695,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="port">Port</param>
         /// <param name="partnerName">Partner Name</param>
         /// <returns>Returns configbase</returns>
-        internal static IConfigBase GetPartnerPortBasedOnItsFullName(IConfigObject port, string partnerName)
+        internal static IConfigBase GetPartnerPortBasedOnItsFullName(IConfigBase port, string partnerName)
         {
             var partnerPorts = Utility.GetPartnerPorts(port);
             foreach (var partnerPort in partnerPorts)
@@ -761,7 +761,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port">port</param>
         /// <returns>return bool</returns>
-        internal static bool IsConnectedToDockingPort(IConfigObject port)
+        internal static bool IsConnectedToDockingPort(IConfigBase port)
         {
             List<IConfigBase> listPartner = Utility.GetPartnerPorts(port);
             // Exactly one partner is required. A port with several partners is not treated as
@@ -786,7 +786,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="deviceInterfaceSubmodule">device interface submodule</param>
         /// <param name="dockingStation">docking station</param>
         /// <returns>return bool</returns>
-        internal static bool IsDockingHead(IConfigObject deviceInterfaceSubmodule, IConfigObject dockingStation)
+        internal static bool IsDockingHead(IConfigBase deviceInterfaceSubmodule, IConfigBase dockingStation)
         {
             //Get the port submodule of deviceInterfaceSubmodule — Does the interface have ports?
             IConfigObjectCollection ownerPorts = NavigationUtilities.GetPortModules(deviceInterfaceSubmodule);
@@ -1121,7 +1121,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="interfaceSubmodule">interface</param>
         /// <returns>list of docking ports</returns>
-        internal static List<IConfigBase> GetDockingPorts(IConfigObject interfaceSubmodule)
+        internal static List<IConfigBase> GetDockingPorts(IConfigBase interfaceSubmodule)
         {
             List<IConfigBase> dockingPorts = new List<IConfigBase>();
             IConfigObjectCollection ports = NavigationUtilities.GetPortModules(interfaceSubmodule);
@@ -1178,7 +1178,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port">port</param>
         /// <returns>port name</returns>
-        internal static string GetPortName(IConfigObject port)
+        internal static string GetPortName(IConfigBase port)
         {
             return PortUtility.GetPortName(port);
         }
@@ -1188,7 +1188,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port">port</param>
         /// <returns>port name</returns>
-        internal static string GetPortNameWithoutDeviceName(IConfigObject port)
+        internal static string GetPortNameWithoutDeviceName(IConfigBase port)
         {
             return PortUtility.GetPortNameWithoutDeviceName(port);
         }
@@ -1198,7 +1198,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port">port</param>
         /// <returns>return true</returns>
-        private static bool GetDockingSystemSupported(IConfigObject port)
+        private static bool GetDockingSystemSupported(IConfigBase port)
         {
             // Ports that cannot take multiple connections never support docking, so rule 6 fails
             // for them straight away.
@@ -1241,7 +1241,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="portSubmodule">Port submodule</param>
         /// <returns>Return port suffix</returns>
-        internal static string GetPortSuffix(IConfigObject portSubmodule)
+        internal static string GetPortSuffix(IConfigBase portSubmodule)
         {
             return PortUtility.GetPortSuffix(portSubmodule);
         }
@@ -1256,7 +1256,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return PortUtility.GetInterfaceSuffix(interfaceSubmodule);
         }
 
-        private static bool WW_Rule1OkAtConnectPort(IConfigObject port)
+        private static bool WW_Rule1OkAtConnectPort(IConfigBase port)
         {
             // A port with multiple connections enabled that already has a partner breaks rule 1
             // only if its interface belongs to a different docking station.
@@ -1293,7 +1293,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return true;
         }
 
-        private static bool WW_Rule3OkAtConnectPort(IConfigBase port, IConfigObject portToConnect)
+        private static bool WW_Rule3OkAtConnectPort(IConfigBase port, IConfigBase portToConnect)
         {
             IConfigBase partnerPortOfController;
             return WW_Rule3OkAtConnectPort(port, portToConnect, out partnerPortOfController);
@@ -1306,7 +1306,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="portToConnect">port to connect</param>
         /// <param name="partnerPortOfController">partner port of controller</param>
         /// <returns>true if rule 3 is ok, otherwise false</returns>
-        private static bool WW_Rule3OkAtConnectPort(IConfigBase port, IConfigObject portToConnect, out IConfigBase partnerPortOfController)
+        private static bool WW_Rule3OkAtConnectPort(IConfigBase port, IConfigBase portToConnect, out IConfigBase partnerPortOfController)
         {
             partnerPortOfController = null;
 
@@ -1362,7 +1362,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="port">port</param>
         /// <param name="portToConnect">portToConnect</param>
         /// <returns>true if rule #4 is ok, otherwise false</returns>
-        internal static bool WW_Rule4OkAtConnectPort(IConfigObject port, IConfigObject portToConnect)
+        internal static bool WW_Rule4OkAtConnectPort(IConfigBase port, IConfigBase portToConnect)
         {
             bool returnValue = true;
 
@@ -1578,7 +1578,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="checkData">checkdata</param>
         /// <param name="interfaceSubmodule">interface submodule</param>
-        private static void CheckWWRule5(ICheckConsistencyMethodData checkData, IConfigObject interfaceSubmodule)
+        private static void CheckWWRule5(ICheckConsistencyMethodData checkData, IConfigBase interfaceSubmodule)
         {
             foreach (IConfigBase dockingPort in ToolChangerUtility.GetDockingPorts(interfaceSubmodule))
             {
@@ -1689,7 +1689,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="configObject">Configure object</param>
         /// <returns>Number of connected ports</returns>
-        internal static int NumberOfConnectedPorts(IConfigObject configObject)
+        internal static int NumberOfConnectedPorts(IConfigBase configObject)
         {
             // Counts the partners of the given object itself, which is meant to be a port. Zero
             // when it has none.

@@ -236,7 +236,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// Returns the position number of the submodule's container, or 0 when the submodule or its
         /// container is null.
         /// </summary>
-        internal static int GetSlotNumber(IConfigObject ifsubmodule)
+        internal static int GetSlotNumber(IConfigBase ifsubmodule)
         {
             int slotnumber = 0;
             if (ifsubmodule != null)

@@ -35,7 +35,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <returns>
         /// true if IOXS is required; otherwise, false.
         /// </returns>
-        internal static bool GetIOXSRequired(IConfigObject deviceInterfaceSubmodule)
+        internal static bool GetIOXSRequired(IConfigBase deviceInterfaceSubmodule)
         {
             // Both lookups pass true as the fallback value, so a device or controller that does
             // not carry the PnIoIOXSRequired attribute is treated as requiring IOXS.
@@ -354,7 +354,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="interfaceSubmodule">The interface submodule for which the local scf adaption block is created in base compatibility representation.</param>
         /// <param name="frameData">The frame data for which the local scf adaption block is created in plus compatibility representation.</param>
         /// <returns>the local scf block, or null, if there is none</returns>
-        internal static byte[] GetLocalScfAdaptionEntry(IConfigObject interfaceSubmodule, IPnFrameData frameData)
+        internal static byte[] GetLocalScfAdaptionEntry(IConfigBase interfaceSubmodule, IPnFrameData frameData)
         {
             AttributeAccessCode attributeAccessCode = new AttributeAccessCode();
 
@@ -815,7 +815,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// This returns null for anything that is not a device interface submodule, has no
         /// container device, has no actions, fails the call or returns no value.
         /// </summary>
-        private static byte[] GetCIMSNMPAdjustBlock(IConfigObject interfaceSubModule)
+        private static byte[] GetCIMSNMPAdjustBlock(IConfigBase interfaceSubModule)
         {
             if (!AttributeUtilities.IsDeviceInterfaceSubmodule(interfaceSubModule))
                 return null;
@@ -865,7 +865,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// is stored as well, so a module without a slot block is not queried again while that
         /// cache entry remains.
         /// </summary>
-        internal static byte[] GetSlotBlock_Cached(IConfigObject module)
+        internal static byte[] GetSlotBlock_Cached(IConfigBase module)
         {
             byte[] returnValue = null;
 
@@ -888,7 +888,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="module">The module.</param>
         /// <param name="controllerInterface">The controller interface</param>
         /// <returns>Parameter Block</returns>
-        internal static ParameterDataBlockStruct GetParamDataBlock(IConfigObject module, IConfigObject controllerInterface)
+        internal static ParameterDataBlockStruct GetParamDataBlock(IConfigBase module, IConfigBase controllerInterface)
         {
             byte[] dataArray = GetSlotBlock_Cached(module);
             if (dataArray == null)

@@ -25,7 +25,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         #region "Upload utility functions (PLUS)"
 
         // This is used on both IODevice and IOController side
-        internal static byte[] GetPDIRDataPlus(IConfigObject interfaceSubmodule, IPnDeviceSdbStrategyBase sdbStrategy, IList<object> modules)
+        internal static byte[] GetPDIRDataPlus(IConfigBase interfaceSubmodule, IPnDeviceSdbStrategyBase sdbStrategy, IList<object> modules)
         {
             // The PDIR record is produced only for IRT mode 2. A missing strategy or any other
             // mode gives an empty array, never null.
@@ -45,7 +45,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// position of the first module that is not shared is used. An empty module list or an
         /// unresolved case gives 0.
         /// </summary>
-        internal static int GetSlotNumber(IConfigObject deviceItfSubmodule, IList<object> modules)
+        internal static int GetSlotNumber(IConfigBase deviceItfSubmodule, IList<object> modules)
         {
             var container = NavigationUtilities.GetContainer(deviceItfSubmodule);
             int slotNumber = 0;
@@ -94,7 +94,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return new byte[0];
         }
 
-        internal static byte[] GetPdSyncData(IConfigObject syncDomain, PnInterfaceType interfaceType, IConfigBase interfaceSubmodule)
+        internal static byte[] GetPdSyncData(IConfigBase syncDomain, PnInterfaceType interfaceType, IConfigBase interfaceSubmodule)
         {
             if (syncDomain == null)
                 return new byte[0];
@@ -252,7 +252,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// flags. Both need the interface isochron flag, ClockSyncMode, and no
         /// PnIsoRecordNotSupported.
         /// </summary>
-        private static ParameterDatasetStruct GetIsochronBlock(IConfigBase module, IConfigObject interfaceSubModule)
+        private static ParameterDatasetStruct GetIsochronBlock(IConfigBase module, IConfigBase interfaceSubModule)
         {
             ParameterDatasetStruct paraDS = null;
             var access = new AttributeAccessCode();
@@ -308,7 +308,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// method. A false return from that method throws PNFunctionsException instead of returning
         /// an empty dataset.
         /// </summary>
-        internal static ParameterDatasetStruct GetPDFSUDataAdjust(IConfigObject interfaceSubmodule)
+        internal static ParameterDatasetStruct GetPDFSUDataAdjust(IConfigBase interfaceSubmodule)
         {
             ParameterDatasetStruct paraDS = new ParameterDatasetStruct() { ParaDSNumber = 32912 };
             PDFSUDataAdjustStruct dataAdjust = new PDFSUDataAdjustStruct();
@@ -395,7 +395,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// check false. The non-short-circuit &amp; makes sure both reads always run. Interfaces in
         /// local operation are never treated as fast-startup activated.
         /// </summary>
-        private static bool DoIsFastStartupActivated(IConfigObject interfaceSubmodule, ICoreObject scope = null)
+        private static bool DoIsFastStartupActivated(IConfigBase interfaceSubmodule, ICoreObject scope = null)
         {
             var access = new AttributeAccessCode();
             bool fastStartupSupported =
@@ -411,12 +411,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 return false;
         }
 
-        internal static bool IsFastStartupActivated(IConfigObject interfaceSubmodule, ICoreObject scope)
+        internal static bool IsFastStartupActivated(IConfigBase interfaceSubmodule, ICoreObject scope)
         {
             return DoIsFastStartupActivated(interfaceSubmodule, scope);
         }
 
-        internal static bool IsTimeSyncOverPtcpActivated(IConfigObject interfaceSubmodule)
+        internal static bool IsTimeSyncOverPtcpActivated(IConfigBase interfaceSubmodule)
         {
             var access = new AttributeAccessCode();
             int role = interfaceSubmodule.AttributeAccess.GetAnyAttribute<int>(AttributeNames.PnTimeSyncOverPtcpRole, access, 0);
@@ -430,7 +430,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// checks whether the reporting system for the I Device interface can be enabled
         /// both, the I Device interface and the master/plc must support the function
         /// </summary>
-        internal static bool IsSoeSupportedBySystem(IConfigObject interfaceSubmodule, IConfigObject ioControllerInterface)
+        internal static bool IsSoeSupportedBySystem(IConfigBase interfaceSubmodule, IConfigBase ioControllerInterface)
         {
             var access = new AttributeAccessCode();
             // The master is checked first, so a null or unsupported controller interface returns
@@ -455,7 +455,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// port-MRP records are applied to module as the port. IR data, 32814 and unknown numbers
         /// are ignored without error.
         /// </summary>
-        internal static void UploadOneDataset(uint dsNumber, byte[] block, IConfigObject interfaceSubmodule, IConfigObject module)
+        internal static void UploadOneDataset(uint dsNumber, byte[] block, IConfigBase interfaceSubmodule, IConfigObject module)
         {
             switch (dsNumber)
             {
@@ -522,7 +522,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             port.BaseActions.CallMethod(method);
         }
       
-        private static void Upload_SetIsochronousModeData(IConfigObject interfaceSubmodule, byte[] block, IConfigObject module)
+        private static void Upload_SetIsochronousModeData(IConfigBase interfaceSubmodule, byte[] block, IConfigObject module)
         {
                 // ClockSyncMode is set on the module before the block is parsed, so a parse
                 // failure leaves the module with ClockSyncMode already set.
@@ -560,14 +560,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 
         }
 
-        private static void Upload_SetFSHelloBlock(byte[] block, IConfigObject interfaceSubmodule)
+        private static void Upload_SetFSHelloBlock(byte[] block, IConfigBase interfaceSubmodule)
         {
             IMethodData method = interfaceSubmodule.ConfigObject.HwcnBasicsFacade.CreateMethodData();
             method.Name = "SetFSHelloBlock";
             method.Arguments["FSHelloBlock"] = block;
             interfaceSubmodule.BaseActions.CallMethod(method);
         }
-        private static void Upload_SetPdMasterTailorDataStructBlock(byte[] block, IConfigObject interfaceSubmodule)
+        private static void Upload_SetPdMasterTailorDataStructBlock(byte[] block, IConfigBase interfaceSubmodule)
         {
             // An empty or null tailor block leaves the model unchanged.
             if (block == null || block.Length == 0)
@@ -585,7 +585,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <summary>
         /// Reports only whether the read succeeded; the value read is discarded.
         /// </summary>
-        internal static bool CheckAttributeExistence(IConfigObject configObject, string attributeName)
+        internal static bool CheckAttributeExistence(IConfigBase configObject, string attributeName)
         {
             var access = new AttributeAccessCode();
             configObject.AttributeAccess.GetGenericAttribute(attributeName, access);
@@ -596,7 +596,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// Returns false only when the port has no interface. A missing sync domain still returns
         /// true, with no counters raised.
         /// </summary>
-        internal static bool IncreaseSLCCounterByPort(IConfigObject port)
+        internal static bool IncreaseSLCCounterByPort(IConfigBase port)
         {
             var ifready = NavigationUtilities.GetInterfaceOfPort(port);
             if (ifready == null)

@@ -241,7 +241,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         configObject.AttributeAccess.RemoveAttribute(attributeName);
     }
 
-    internal static AttributeAccessCode SetAttribute<T>(this IConfigObject configObject, string attributeName, T value)
+    internal static AttributeAccessCode SetAttribute<T>(this IConfigBase configObject, string attributeName, T value)
     {
       if (configObject == null)
         throw new ArgumentNullException("configObject");
@@ -351,7 +351,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
     /// <param name="controllerInterfaceSubmodule"></param>
     /// <param name="deviceInterfaceSubmodule"></param>
     /// <returns></returns>
-    internal static List<PnIoFrameClass> GetIntersectionOfSupportedFrameClasses(IConfigObject controllerInterfaceSubmodule, IConfigObject deviceInterfaceSubmodule)
+    internal static List<PnIoFrameClass> GetIntersectionOfSupportedFrameClasses(IConfigBase controllerInterfaceSubmodule, IConfigBase deviceInterfaceSubmodule)
     {
       AttributeAccessCode ac = new AttributeAccessCode();
       List<PnIoFrameClass> IRFrameClassesOfDevice = new List<PnIoFrameClass>();

@@ -728,7 +728,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
     /// </summary>
     /// <param name="configObject">config Object</param>
     /// <returns>unsigned integer</returns>
-    internal static uint GetLAddress(IConfigObject configObject)
+    internal static uint GetLAddress(IConfigBase configObject)
     {
       var method = configObject.ConfigObject.HwcnBasicsFacade.CreateMethodData();
       method.Name = "LAddressGetAddress";
@@ -756,7 +756,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
     /// </summary>
     /// <param name="configObject">config object</param>
     /// <returns>true if name of the object is unique within submodule scope</returns>
-    internal static bool HasObjectUniqueName(IConfigObject configObject)
+    internal static bool HasObjectUniqueName(IConfigBase configObject)
     {
       string objectName = string.Empty;
 
@@ -779,7 +779,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
     /// Give a unique name to the object
     /// </summary>
     /// <param name="configObject">Config object which is passed to get unique name</param>
-    internal static void MakeNameUnique(IConfigObject configObject)
+    internal static void MakeNameUnique(IConfigBase configObject)
     {
       string objectName = string.Empty;
 

@@ -107,7 +107,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         }
 
 
-        internal static bool IsPdevInterface(IConfigObject interfaceSubmodule)
+        internal static bool IsPdevInterface(IConfigBase interfaceSubmodule)
         {
             bool isPdevInterface = false;
             if (interfaceSubmodule == null)
@@ -298,7 +298,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             }
         }
 
-        internal static void SaveCheckBoxValue(IConfigObject configObject, string attributeName, bool value)
+        internal static void SaveCheckBoxValue(IConfigBase configObject, string attributeName, bool value)
         {
             if (CheckAttributeExistence(configObject, attributeName))
             {
@@ -313,7 +313,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             }
         }
 
-        internal static bool LoadCheckBoxValue(IConfigObject configObject, string attributeName)
+        internal static bool LoadCheckBoxValue(IConfigBase configObject, string attributeName)
         {
             // Reading a missing or unreadable attribute yields the default 0, which loads as
             // unchecked.
@@ -329,7 +329,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// with the parameter updateSlc. If a drive is inserted, acyclic writings must be suppressed to the drive, hence the sendclock must not be changed and no slc is reexecuted.
         /// </summary>
         [Obsolete("IN V15 IT WILL BE REMOVED BECAUSE OF MULTI AR. USE GetUpdateTimeOfIODevice INSTEAD")]
-        internal static float GetUpdateTime(IConfigObject interfaceSubmodule, bool updateSlc)
+        internal static float GetUpdateTime(IConfigBase interfaceSubmodule, bool updateSlc)
         {
             IPnFrameData slcFrame;
 
@@ -360,7 +360,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return 0;
         }
 
-        internal static float GetUpdateTimeOfIODevice(IConfigObject ioDeviceObject, bool updateSlc)
+        internal static float GetUpdateTimeOfIODevice(IConfigBase ioDeviceObject, bool updateSlc)
         {
             if (ioDeviceObject == null)
             { return 0; }
@@ -392,7 +392,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return 0;
         }
 
-        internal static int GetDefaultRRForUnsyncFrames(IConfigObject controllerInterfaceSubmodule)
+        internal static int GetDefaultRRForUnsyncFrames(IConfigBase controllerInterfaceSubmodule)
         {
             int defaultRedRatio = 1;
             AttributeAccessCode attributeAccessCode = new AttributeAccessCode();
@@ -587,7 +587,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             }
         }
 
-        internal static void SetSendClockIosystem(IConfigObject controllerInterface, int sendClockFactor)
+        internal static void SetSendClockIosystem(IConfigBase controllerInterface, int sendClockFactor)
         {
             // The persistent attribute, the transient value and the device update times are set
             // together, so they keep the same factor.
@@ -598,7 +598,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         }
 
 
-        internal static void SetUpdateTimesOfDevices(long sendClockFactor, IConfigObject controllerInterface)
+        internal static void SetUpdateTimesOfDevices(long sendClockFactor, IConfigBase controllerInterface)
         {
             // Needed to check if the current configuration element is an I-Device.
             var controller = controllerInterface.GetIOController();

@@ -21,7 +21,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// Reports the outcome of a send clock change to the feedback context, or does nothing when
         /// there is no context.
         /// </summary>
-        private static void LogErrors(IConfigObject controllerInterface, IConfigObject ioConnector, string errorMessageId, IFeedbackContext feedbackContext)
+        private static void LogErrors(IConfigObject controllerInterface, IConfigBase ioConnector, string errorMessageId, IFeedbackContext feedbackContext)
         {
             if (feedbackContext == null)
             {
@@ -51,7 +51,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// send clock factor. The attribute is left unchanged when the result would be the same or
         /// is unsupported.
         /// </summary>
-        private static void ReductionRatioCorrection(IPnFrameData frameData, IConfigObject ioDevice, long newSendClockFactor, long currentReductionRatio)
+        private static void ReductionRatioCorrection(IPnFrameData frameData, IConfigBase ioDevice, long newSendClockFactor, long currentReductionRatio)
         {
             var attributeAccessCode = new AttributeAccessCode();
             // leads in rounded down integer division. ie, calculated = 5 / 3
@@ -83,7 +83,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// The out list is always created, and it stays empty when the attribute can't be read, so
         /// the caller may use it even on a false return.
         /// </summary>
-        internal static bool GetSupportedSendClockFactors12(IConfigObject interfaceSubmodule, out List<long> suppSCF12)
+        internal static bool GetSupportedSendClockFactors12(IConfigBase interfaceSubmodule, out List<long> suppSCF12)
         {
             suppSCF12 = new List<long>();
 
@@ -110,7 +110,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// Same contract as the SCF12 variant: an empty list on failure, otherwise the parsed
         /// children in order.
         /// </summary>
-        internal static bool GetSupportedSendClockFactors3(IConfigObject interfaceSubmodule, out List<long> suppSCF3)
+        internal static bool GetSupportedSendClockFactors3(IConfigBase interfaceSubmodule, out List<long> suppSCF3)
         {
             suppSCF3 = new List<long>();
 
@@ -129,7 +129,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return true;
         }
 
-        internal static bool GetSupportedSendClockFactors3(IConfigObject interfaceSubmodule, out ICompositeAttribute pnIoSuppSCF3)
+        internal static bool GetSupportedSendClockFactors3(IConfigBase interfaceSubmodule, out ICompositeAttribute pnIoSuppSCF3)
         {
             AttributeAccessCode attributeAccessCode = new AttributeAccessCode();
             pnIoSuppSCF3 = null;
@@ -159,7 +159,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return true;
         }
 
-        internal static List<long> GetSupportedSendClockFactors(IConfigObject interfaceSubmodule)
+        internal static List<long> GetSupportedSendClockFactors(IConfigBase interfaceSubmodule)
         {
             List<long> supp12;
             List<long> supp3;
@@ -184,7 +184,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return sendClockFactors;
         }
 
-        internal static bool IsUnevenSendclock(IConfigObject interfaceSubmodule, long sendClock)
+        internal static bool IsUnevenSendclock(IConfigBase interfaceSubmodule, long sendClock)
         {
             List<long> supp12;
             List<long> supp3;
@@ -228,7 +228,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="messageId">The id of the message to be created.</param>
         /// <param name="parameters">The additional parameters of the message (can be NULL).</param>
         /// <param name="controllerInterface">The interface submodule of the PN controller.</param>
-        internal static void CreateMessage(IConfigObject source, string messageId, string[] parameters, IConfigObject controllerInterface)
+        internal static void CreateMessage(IConfigBase source, string messageId, string[] parameters, IConfigBase controllerInterface)
         {
             IFeedbackContext ctx = controllerInterface.ConfigObject.HwcnBasicsFacade.FeedbackService.DefaultContext;
             // The name of the source's parent always comes first. Caller parameters follow it, so
@@ -536,7 +536,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return true;
         }
 
-        internal static void RegisterIoSystemDiag(IConfigObject IoCinterfaceSubmodule)
+        internal static void RegisterIoSystemDiag(IConfigBase IoCinterfaceSubmodule)
         {
             // find io system
             IConfigBase ioSystem = IoCinterfaceSubmodule.GetIOController();
@@ -557,7 +557,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             }
         }
 
-        internal static void UnregisterIoSystemDiag(IConfigObject IoCinterfaceSubmodule)
+        internal static void UnregisterIoSystemDiag(IConfigBase IoCinterfaceSubmodule)
         {
             // find io system
             IConfigBase ioSystem = IoCinterfaceSubmodule.GetIOController();

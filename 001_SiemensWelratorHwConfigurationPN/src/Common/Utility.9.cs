@@ -21,7 +21,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
     {
         #region Internals
 
-        internal static long GetMaxIoCyclicBandwidth(long sendClockFactor, IConfigObject syncDomain)
+        internal static long GetMaxIoCyclicBandwidth(long sendClockFactor, IConfigBase syncDomain)
         {
             const int defaultMaxBandwidthLevel = 0;
             int maxIoCyclicBandwidth = 500000;
@@ -88,7 +88,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// Returns the list of possible watchdog factors.
         /// </summary>
         /// <param name="updateTime">To prevent recalculations</param>
-        internal static List<NamedValue> GetWatchDogFactors(IConfigObject interfaceSubmodule, IConfigObject ioDevice = null, float updateTime = -1)
+        internal static List<NamedValue> GetWatchDogFactors(IConfigBase interfaceSubmodule, IConfigBase ioDevice = null, float updateTime = -1)
         {
             List<NamedValue> watchdogFactors = new List<NamedValue>();
             long min = 3;
@@ -183,7 +183,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return null;
         }
 
-        internal static List<PnIrtArStartupMode> GetSupportedIrtArStartupModes(IConfigObject interfaceSubmodule)
+        internal static List<PnIrtArStartupMode> GetSupportedIrtArStartupModes(IConfigBase interfaceSubmodule)
         {
             List<PnIrtArStartupMode> supportedArStartupModes = new List<PnIrtArStartupMode>(2);
             AttributeAccessCode writeableXdd = new AttributeAccessCode();
@@ -283,7 +283,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="cfgBase">configuration object</param>
         /// <param name="attributeName">name of the attribute</param>
         /// <returns>value of the attribute</returns>
-        private static bool ControlCheckTemplate(IConfigObject cfgBase, string attributeName)
+        private static bool ControlCheckTemplate(IConfigBase cfgBase, string attributeName)
         {
             if (cfgBase == null)
             {
@@ -440,7 +440,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             }
         }
 
-        public static void RemoveReadOnlyFlagFromUploadProxy(IConfigObject virtualModule)
+        public static void RemoveReadOnlyFlagFromUploadProxy(IConfigBase virtualModule)
         {
             if (virtualModule == null)
             {
@@ -451,7 +451,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             IterateSetToMakeDeviceItemsWriteable(virtualModule, hwcnBasicsFacade);
         }
 
-        private static void IterateSetToMakeDeviceItemsWriteable(IConfigObject item, IHwcnBasicsFacade hwcnBasicsFacade)
+        private static void IterateSetToMakeDeviceItemsWriteable(IConfigBase item, IHwcnBasicsFacade hwcnBasicsFacade)
         {
             // This clears IsPersistentReadOnly depth-first on every nested device item. The
             // grandchildren are also set directly before the recursion reaches them, so some items
@@ -480,7 +480,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 
         #region PNSFP
 
-        internal static bool IsPnInterfaceSFPThresholdMonSupported(IConfigObject deviceInterface)
+        internal static bool IsPnInterfaceSFPThresholdMonSupported(IConfigBase deviceInterface)
         {
             if (deviceInterface == null)
             {
@@ -492,7 +492,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return isPnInterfaceSFPThresholdMonSupported;
         }
 
-        internal static bool IsPnInterfaceSFPTxFaultMonSupported(IConfigObject deviceInterface)
+        internal static bool IsPnInterfaceSFPTxFaultMonSupported(IConfigBase deviceInterface)
         {
             if (deviceInterface == null)
             {
@@ -504,7 +504,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return isPnInterfaceSFPTxFaultMonSupported;
         }
 
-        internal static bool IsPnInterfaceSFPRxLossMonSupported(IConfigObject deviceInterface)
+        internal static bool IsPnInterfaceSFPRxLossMonSupported(IConfigBase deviceInterface)
         {
             if (deviceInterface == null)
             {
@@ -636,7 +636,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             hasDiagnosticAddresses = true;
         }
 
-        private static void SetLocalReductionRatioForGranularSubmodule(long sendClockFactor, IPnFrameData frameData, IConfigObject ioConnector)
+        private static void SetLocalReductionRatioForGranularSubmodule(long sendClockFactor, IPnFrameData frameData, IConfigBase ioConnector)
         {
             // Walks three levels up from the connector to reach the device whose modules are
             // searched.

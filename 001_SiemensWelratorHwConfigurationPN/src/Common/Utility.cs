@@ -161,7 +161,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="cfgObject">Config object to be checked</param>
         /// <returns>True if it's a IO system, otherwise False</returns>
-        internal static bool IsProfinetIOSystem(IConfigObject cfgObject)
+        internal static bool IsProfinetIOSystem(IConfigBase cfgObject)
         {
             Subtype subType = Subtype.Get(cfgObject);
             // Both the bus-system flag and the IO-system flag must be set. An object without a
@@ -174,7 +174,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="cfgObject">Config object to be checked</param>
         /// <returns>True if it's an IO-Controller, otherwise False</returns>
-        internal static bool IsIOController(IConfigObject cfgObject)
+        internal static bool IsIOController(IConfigBase cfgObject)
         {
             // Classification relies entirely on the "IsMasterType" check of ControlCheckTemplate.
             return ControlCheckTemplate(cfgObject, "IsMasterType");
@@ -185,7 +185,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="cfgObject">Config object to be checked</param>
         /// <returns>True if it's an IO-Device, otherwise False</returns>
-        internal static bool IsIODevice(IConfigObject cfgObject)
+        internal static bool IsIODevice(IConfigBase cfgObject)
         {
             // Classification relies entirely on the "IsSlaveType" check of ControlCheckTemplate.
             return ControlCheckTemplate(cfgObject, "IsSlaveType");
@@ -376,7 +376,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="attributeCarrier">Attribute carrier</param>
         /// <param name="attributeName">Attribute name</param>
         /// <returns>List with value which the type of the list is 'internalType'</returns>
-        internal static List<internalType> GetCompositeValue<internalType>(IConfigObject attributeCarrier, string attributeName)
+        internal static List<internalType> GetCompositeValue<internalType>(IConfigBase attributeCarrier, string attributeName)
         {
             List<internalType> retList = new List<internalType>();
             // Only enum types are supported. For any other type argument the result is always an
@@ -504,7 +504,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="state">the given state</param>
         /// <param name="callerRole">master or slave</param>
         /// <param name="connector">the given connector</param>
-        internal static void InformDeviceItemsMastersystemChanged(IConfigBase interfaceSubmodule, IConfigBase mastersystem, MastersystemConnectionChanged.States state, MastersystemConnectionChanged.Roles callerRole, IConfigObject connector)
+        internal static void InformDeviceItemsMastersystemChanged(IConfigBase interfaceSubmodule, IConfigBase mastersystem, MastersystemConnectionChanged.States state, MastersystemConnectionChanged.Roles callerRole, IConfigBase connector)
         {
             // With a null interface submodule no method is called at all.
             if (interfaceSubmodule != null)
@@ -578,7 +578,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// Update master node
         /// </summary>
         /// <param name="interfaceSubmodule">interface submodule</param>
-        internal static void UpdateMasterNode(IConfigObject interfaceSubmodule)
+        internal static void UpdateMasterNode(IConfigBase interfaceSubmodule)
         {
             IHwcnBasicsFacade facade = interfaceSubmodule.ConfigObject.HwcnBasicsFacade;
             IConfigObject pnNode = PnNavigationUtility.GetPNNode(interfaceSubmodule);
@@ -596,7 +596,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="interfaceSubmodule">interface submodule</param>
         /// <param name="action">action type</param>
-        internal static void UpdateHeadModuleNode(IConfigObject interfaceSubmodule, NodeUpdateSlave.ActionType action)
+        internal static void UpdateHeadModuleNode(IConfigBase interfaceSubmodule, NodeUpdateSlave.ActionType action)
         {
             IHwcnBasicsFacade facade = interfaceSubmodule.ConfigObject.HwcnBasicsFacade;
             IConfigObject pnNode = PnNavigationUtility.GetPNNode(interfaceSubmodule);

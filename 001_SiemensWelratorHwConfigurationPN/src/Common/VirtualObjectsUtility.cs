@@ -14,7 +14,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
     /// </summary>
     internal static class VirtualObjectsUtility
     {
-        internal static bool IsVirtualModule( IConfigObject module)
+        internal static bool IsVirtualModule( IConfigBase module)
         {
             DeviceItemType deviceItemType = DeviceItemType.Get(module);
             return deviceItemType.Virtual && deviceItemType.Module;
@@ -38,7 +38,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// Gives the position of the one virtual module in the subslot model: 1 when the interface
         /// has PnIDeviceModus3, else 2.
         /// </summary>
-        internal static int GetRequiredPositionNumberOfSingleVirtualModule ( IConfigObject interfaceSubmodule)
+        internal static int GetRequiredPositionNumberOfSingleVirtualModule ( IConfigBase interfaceSubmodule)
         {
             if (interfaceSubmodule == null)
             {
@@ -51,7 +51,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                        : 2;
         }
 
-        internal static IConfigBase GetReverseVirtualSubmodule( IConfigObject virtualSubmodule, bool useSubslot)
+        internal static IConfigBase GetReverseVirtualSubmodule( IConfigBase virtualSubmodule, bool useSubslot)
         {
             IConfigObject virtualModule = (IConfigObject)virtualSubmodule.LinkAccess.ParentObject;
             IConfigObject virtualDevice = virtualModule.LinkAccess.ParentObject;
@@ -73,7 +73,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                                                     : null);
         }
 
-        internal static List<IConfigBase> GetVirtualSubmodulesSortedUseSlot( IConfigObject virtualDevice, string sortCriterionAttributeName)
+        internal static List<IConfigBase> GetVirtualSubmodulesSortedUseSlot( IConfigBase virtualDevice, string sortCriterionAttributeName)
         {
             List<IConfigObject> virtualModules = NavigationUtilities.GetVirtualModules(virtualDevice);
 
@@ -104,7 +104,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return virtualSubmodulesSorted;
         }
 
-        internal static List<IConfigBase> GetVirtualSubmodulesSortedModus3( IConfigObject virtualDevice, string sortCriterionAttributeName)
+        internal static List<IConfigBase> GetVirtualSubmodulesSortedModus3( IConfigBase virtualDevice, string sortCriterionAttributeName)
         {
             List<IConfigObject> virtualModules = NavigationUtilities.GetVirtualModules(virtualDevice);
 
@@ -152,7 +152,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <summary>
         /// Liste von virtuellen Submodule eines virtuellen Modules, sortiert nach einem Sortierkriterium (useSubslot == true)
         /// </summary>
-        internal static List<IConfigBase> GetVirtualSubmodulesSortedUseSubslot(IConfigObject virtualDevice, string sortCriterionAttributeName)
+        internal static List<IConfigBase> GetVirtualSubmodulesSortedUseSubslot(IConfigBase virtualDevice, string sortCriterionAttributeName)
         {
             IConfigObject interfaceSubmodule = null;
             if (virtualDevice != null)
@@ -164,7 +164,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return GetVirtualSubmodulesOfModuleSorted(virtualModule, sortCriterionAttributeName);
         }
 
-        internal static List<IConfigBase> GetVirtualSubmodulesOfModuleSorted(IConfigObject virtualModule, string sortCriterionAttributeName)
+        internal static List<IConfigBase> GetVirtualSubmodulesOfModuleSorted(IConfigBase virtualModule, string sortCriterionAttributeName)
         {
             // Returns null, not an empty list, when the module or its items are missing.
             if (virtualModule == null)
@@ -196,7 +196,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return virtualSubmodulesSorted;
         }
 
-        internal static List<IConfigBase> GetVirtualSubmodulesSorted(IConfigObject virtualDevice, string sortCriterionAttributeName)
+        internal static List<IConfigBase> GetVirtualSubmodulesSorted(IConfigBase virtualDevice, string sortCriterionAttributeName)
         {
             switch (AddressMappingUtility.GetIDeviceModelFromInterface(virtualDevice.LinkAccess.ParentObject as IConfigObject))
             {
@@ -245,7 +245,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return multipleAddressMappingNumbers;
         }
 
-        internal static IConfigBase GetVirtualSubmodule(IConfigObject virtualDevice,
+        internal static IConfigBase GetVirtualSubmodule(IConfigBase virtualDevice,
                                                         int addressMappingNumber,
                                                         bool isReverseDirectionVirtualSubmodule,
                                                         bool useSubslot,
@@ -328,7 +328,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <summary>
         /// Erzeugt eine Liste von virtuellen Submodulen eines virtuellen Gerätes. Die Tupel enthalten (Slotnummer, Subslotnummer, virtuelles Submodul)
         /// </summary>
-        public static List<Tuple<int, int, IConfigObject>> GetVirtualSubmodules(IConfigObject virtualDevice)
+        public static List<Tuple<int, int, IConfigObject>> GetVirtualSubmodules(IConfigBase virtualDevice)
         {
             var virtualSubmodules = new List<Tuple<int, int, IConfigObject>>();
             // Modules and their submodules are both walked in ascending PositionNumber order, so
@@ -350,7 +350,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="container">Container</param>
         /// <param name="pos">Position</param>
-        private static IConfigObject GetDeviceItemWithPositionNumber(IConfigObject container, int pos)
+        private static IConfigObject GetDeviceItemWithPositionNumber(IConfigBase container, int pos)
         {
             return NavigationUtilities.GetDeviceItemWithPositionNumber(container.ConfigObject.CoreObject, pos).GetConfigObject();
         }
@@ -359,7 +359,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// Liefert ein erstes (das einzige) Baugruppenobjekt aus einem Container
         /// </summary>
         /// <param name="container">Container</param>
-        private static IConfigObject GetFirstDeviceItem(IConfigObject container)
+        private static IConfigObject GetFirstDeviceItem(IConfigBase container)
         {
             // Yields null when the container has no item collection.
             return ((IBaseConfigObjectCollection)container.LinkAccess.GetObjectCollection((int)DeviceItemData.DeviceItems))?[0];
@@ -370,7 +370,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="virtualDevice">virtuelles Device</param>
         /// <param name="slotSubslot">Slot.Subslot</param>
-        public static IConfigObject GetVirtualSubmodule(IConfigObject virtualDevice, int slotSubslot)
+        public static IConfigObject GetVirtualSubmodule(IConfigBase virtualDevice, int slotSubslot)
         {
             if (virtualDevice == null)
             {
@@ -412,7 +412,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <summary>
         /// Liefert ein virtuelles Submodul anhand eines virtuellen Devices und dessen Slotnummer und Subslotnummer
         /// </summary>
-        public static IConfigObject GetVirtualSubmodule(IConfigObject virtualDevice, int slot, int subslot)
+        public static IConfigObject GetVirtualSubmodule(IConfigBase virtualDevice, int slot, int subslot)
         {
             return NavigationUtilities.GetVirtualSubmodule(virtualDevice.ConfigObject.CoreObject, slot, subslot).GetConfigObject();
         }

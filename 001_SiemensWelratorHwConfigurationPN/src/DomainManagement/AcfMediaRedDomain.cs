@@ -493,7 +493,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
         /// <param name="interfaceSubmodule">This interface submodule which is to be checked whether it already belongs to a subnet</param>
         /// <param name="partnerInterfaceSubmodule">The partner interface submodule</param>
         /// <returns></returns>
-        private bool SyncMrpDomainRelationIfPossible(IConfigBase interfaceSubmodule, IConfigObject partnerInterfaceSubmodule)
+        private bool SyncMrpDomainRelationIfPossible(IConfigBase interfaceSubmodule, IConfigBase partnerInterfaceSubmodule)
         {
             IConfigBase domain = null;
             var domainList = partnerInterfaceSubmodule.ConfigObject.LinkAccess.GetLinkedObjects((int)DeviceItemData.Domains, ConfigObject.ConfigObjectType);

@@ -603,7 +603,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
          return true;
       }
 
-      private bool IsInterfaceActiveInAnMrpRing(IConfigObject interfaceSubmodule)
+      private bool IsInterfaceActiveInAnMrpRing(IConfigBase interfaceSubmodule)
       {
          return interfaceSubmodule.AttributeAccess.GetAnyAttribute<uint>("PnMrpRole") != (uint)PnMrpRole.NotSelected;
       }

@@ -156,7 +156,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
     /// <summary>
     /// Yields null for a null interface, which callers treat as having no domain.
     /// </summary>
-    private static IConfigBase GetMRPDomain(IConfigObject cpuInterfaceSubmodule)
+    private static IConfigBase GetMRPDomain(IConfigBase cpuInterfaceSubmodule)
     {
       IConfigBase mrpDomain = null;
 
@@ -172,7 +172,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
     /// Returns null when the domain's subnet yields no interface collection; callers then report no
     /// participants.
     /// </summary>
-    private static List<IConfigObjectCollection> GetRings(IConfigObject mrpDomain)
+    private static List<IConfigObjectCollection> GetRings(IConfigBase mrpDomain)
     {
       IConfigObjectCollection interfaceCollectionOfCar = NavigationUtilities.GetInterfacesOfSubnet(mrpDomain.LinkAccess.GetLinkedObject((int)DomainData.Subnet) as IConfigObject);
 
@@ -188,7 +188,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
     /// Returns the first ring containing the interface, or null if none does; the comparison uses
     /// the interface's ConfigObject.
     /// </summary>
-    private static IConfigObjectCollection RingContainsCPU(IConfigObject        cpuInterfaceSubmodule,
+    private static IConfigObjectCollection RingContainsCPU(IConfigBase        cpuInterfaceSubmodule,
                                                        List<IConfigObjectCollection> allRings)
     {
       foreach (IConfigObjectCollection allRing in allRings)

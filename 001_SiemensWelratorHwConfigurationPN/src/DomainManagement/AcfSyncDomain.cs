@@ -2746,7 +2746,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
         /// list, a missing role list or no None_standard entry each yield just None. Enum.Parse
         /// throws ArgumentException on an unknown value.
         /// </summary>
-        private List<PnIrtSyncRole> GetSupportedSyncRoles(IConfigObject interfaceSubmodule)
+        private List<PnIrtSyncRole> GetSupportedSyncRoles(IConfigBase interfaceSubmodule)
         {
             var returnModes = new List<PnIrtSyncRole>();
             var attrCode = new AttributeAccessCode();

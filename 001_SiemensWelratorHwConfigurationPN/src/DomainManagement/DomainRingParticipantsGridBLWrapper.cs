@@ -201,7 +201,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
         #region Reading metaData
 
 
-        internal string GetStationDeviceNames(IConfigObject interfaceSubmodule, IConfigObject headModule)
+        internal string GetStationDeviceNames(IConfigBase interfaceSubmodule, IConfigBase headModule)
         {
             if (interfaceSubmodule == null)
             {
@@ -485,7 +485,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
 
         #region Context help
 
-        internal IList<NamedValue> GetFilteredRingPortComboBoxValues(IConfigObject interfaceSubmodule, Func<ICoreObject, bool> predicate = null)
+        internal IList<NamedValue> GetFilteredRingPortComboBoxValues(IConfigBase interfaceSubmodule, Func<ICoreObject, bool> predicate = null)
         {
             if (interfaceSubmodule == null)
             {
@@ -606,7 +606,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
 
         #region Private Methods
 
-        private PnMrpRole GetMrpRole(IConfigObject interfaceSubmodule, IConfigObject instanceObject)
+        private PnMrpRole GetMrpRole(IConfigBase interfaceSubmodule, IConfigObject instanceObject)
         {
             PnMrpRole mrpRole;
             // A present instance object has its own role attribute, PnInstanceMrpRole. Without
@@ -673,7 +673,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
             return ringPorts;
         }
 
-        internal ICoreObject GetInstanceObject(IConfigObject interfaceSubmodule, int instanceNumber)
+        internal ICoreObject GetInstanceObject(IConfigBase interfaceSubmodule, int instanceNumber)
         {
             ICoreObject instanceObject = null;
             // Instance numbers of 0 or less return null, which means single MRP.

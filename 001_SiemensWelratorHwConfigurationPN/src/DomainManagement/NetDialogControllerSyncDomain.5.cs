@@ -186,7 +186,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
 			{
 			}
 
-			public SyncDomainParticipantsGridItem(IConfigBase syncDomain, IConfigBase interfaceSubmodule, string name, IConfigObject ioConnector, PnInterfaceType itemType, SyncDomainParticipantsViewData view)
+			public SyncDomainParticipantsGridItem(IConfigBase syncDomain, IConfigBase interfaceSubmodule, string name, IConfigBase ioConnector, PnInterfaceType itemType, SyncDomainParticipantsViewData view)
 			{
 				m_SyncDomain = syncDomain;
 				m_InterfaceSubmodule = interfaceSubmodule;
@@ -242,7 +242,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
 				return true;
 			}
 
-			private static IConfigObject FindConnector(IConfigObject interfaceSubmodule, PnInterfaceType itemType)
+			private static IConfigObject FindConnector(IConfigBase interfaceSubmodule, PnInterfaceType itemType)
 			{
 				AttributeAccessCode attributeAccessCode = new AttributeAccessCode();
 				List<IConfigObject> ioConnectors = NavigationUtilities.GetIOConnectors(interfaceSubmodule);

@@ -173,7 +173,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
 			/// <summary>
 			/// Check if PdevActivated for PN Device
 			/// </summary>
-			private bool IsPdevParametrizationDecentral(IConfigObject interfaceSubmodule)
+			private bool IsPdevParametrizationDecentral(IConfigBase interfaceSubmodule)
 			{
 				AttributeAccessCode handlerResult = new AttributeAccessCode();
 				uint pdevParameterMode = interfaceSubmodule.AttributeAccess.GetAnyAttribute("PnPdevParametrizationDecentral", handlerResult, 0U);

@@ -74,7 +74,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
       /// </summary>
       /// <param name="syncDomain">Sync Domain Core Object</param>
       /// <param name="syncDomainBandwidthPictureBox">PictureBox that should contain the image</param>
-      public static void Draw( IConfigObject syncDomain, PictureBox syncDomainBandwidthPictureBox )
+      public static void Draw( IConfigBase syncDomain, PictureBox syncDomainBandwidthPictureBox )
       {
          if( syncDomain == null || syncDomainBandwidthPictureBox == null )
          {

@@ -343,7 +343,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
       Siemens.Welrator.HwConfiguration.Basics.Basics.Actions.ICheckConsistencyMethodData checkData,
       IDictionary<IConfigBase, ICollection<IPnFrameData>> irtTopIsland,
       IConfigBase localPort,
-      IConfigObject partnerPort)
+      IConfigBase partnerPort)
     {
       // An error only when the port is deactivated and its partner's interface is part of the IRT
       // top island. Without check data nothing is logged, but the island is still rejected.
@@ -878,8 +878,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
       AcfSyncDomain acfSyncDomain,
       Siemens.Welrator.HwConfiguration.Basics.Basics.Actions.ICheckConsistencyMethodData checkData,
       bool synchronized,
-      IConfigObject currentPort,
-      IConfigObject previousPort,
+      IConfigBase currentPort,
+      IConfigBase previousPort,
       List<IConfigBase> visitedPort)
     {
       IConfigBase interfaceOfPort = NavigationUtilities.GetInterfaceOfPort(currentPort);

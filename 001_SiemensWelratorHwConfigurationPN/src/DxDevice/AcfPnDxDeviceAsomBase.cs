@@ -110,7 +110,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice
 			}
 		}
 
-		private void InitStrategyObject(IConfigObject interfaceSubmodule) {
+		private void InitStrategyObject(IConfigBase interfaceSubmodule) {
 			// Becomes null when the named ACF is missing or does not implement the device
 			// strategy; the caller then returns without a value.
 			m_AsomStrategy = interfaceSubmodule.AcfManager.GetAcfByName("AcfPnDxAsomStrategyDevice") as IAcfPnDxSdbStrategyDevice;

@@ -225,7 +225,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice
         /// </summary>
         /// <param name="interfaceSubmodule">Interface submodule.</param>
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
-        private void InitSdbStrategyObject(IConfigObject interfaceSubmodule)
+        private void InitSdbStrategyObject(IConfigBase interfaceSubmodule)
         {
             // If no ACF of that name exists, or it does not implement the interface, m_SdbStrategy
             // becomes null and the generator receives null.

@@ -417,7 +417,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice
         }
 
         //for device, we should handle all interfaces
-        private static bool HasAnyUnvisitedPort(ICollection<IConfigBase> visitedPorts, IConfigObject interfaceSubmodule)
+        private static bool HasAnyUnvisitedPort(ICollection<IConfigBase> visitedPorts, IConfigBase interfaceSubmodule)
         {
             // Returns true as soon as one port module of the interface is missing from
             // visitedPorts. An interface without port modules yields false.
@@ -433,7 +433,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice
         }
 
         private static void DeepSearch(AcfSyncDomain acfSyncDomain, ICheckConsistencyMethodData checkData,
-            bool synchronized, IConfigBase port, IConfigObject previousPort, List<IConfigBase> visitedPort)
+            bool synchronized, IConfigBase port, IConfigBase previousPort, List<IConfigBase> visitedPort)
         {
             // These are all ports of the interface that owns the port, including the port itself.
             IConfigObjectCollection connectedPorts = NavigationUtilities.GetInterfaceOfPort(port).GetPortModules();
@@ -723,7 +723,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice
         /// </summary>
         /// <param name="interfaceSubmodule">The interface submodule.</param>
         /// <returns>The ddx object</returns>
-        private IConfigBase GetDx(IConfigObject interfaceSubmodule)
+        private IConfigBase GetDx(IConfigBase interfaceSubmodule)
         {
             if (interfaceSubmodule != null)
             {

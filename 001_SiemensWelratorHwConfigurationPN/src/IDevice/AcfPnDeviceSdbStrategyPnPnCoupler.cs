@@ -756,7 +756,7 @@ internal class AcfPnDeviceSdbStrategyPnPnCoupler : Siemens.Welrator.HwConfigurat
     /// <param name="module">Module</param>
     /// <returns>Slot number</returns>
     [SuppressMessage("StyleCop.CSharp.NamingRules", "SA1305:FieldNamesMustNotUseHungarianNotation", Justification = "Approved exception")]
-    private int GetSlotNumber(IConfigObject module)
+    private int GetSlotNumber(IConfigBase module)
     {
         AttributeAccessCode accessCode = new AttributeAccessCode();
 

@@ -1061,7 +1061,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             return modules;
         }
 
-        private IList<IConfigBase> GetSubmodulesInternal(IConfigObject module)
+        private IList<IConfigBase> GetSubmodulesInternal(IConfigBase module)
         {
             List<IConfigBase> submodules = new List<IConfigBase>();
 
@@ -1338,7 +1338,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             }
         }
 
-        private iDeviceAddressTableEntryStruct CreateAddressEntry(IConfigObject submodule, IPropertyContainer addressObj)
+        private iDeviceAddressTableEntryStruct CreateAddressEntry(IConfigBase submodule, IPropertyContainer addressObj)
         {
             if (submodule == null || addressObj == null)
                 return null;
@@ -1423,7 +1423,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             return entry;
         }
 
-        private static List<IPropertyContainer> GetAddressObjectsPC(IConfigObject module)
+        private static List<IPropertyContainer> GetAddressObjectsPC(IConfigBase module)
         {
             AddressUtility.GetAddressObjectsOfModule(module.ConfigObject.CoreObject, out var inAddressObj, out var outAddressObj, out var virtualAddressObject);
             var addressObjects = new List<IPropertyContainer>();

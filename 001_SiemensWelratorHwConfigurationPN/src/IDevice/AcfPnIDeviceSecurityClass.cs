@@ -408,7 +408,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             attrs.Add(1091L, attrValue.ToString());
         }
 
-        private bool IsSecurityClassSyncSupported(IConfigObject interfaceSubmodule)
+        private bool IsSecurityClassSyncSupported(IConfigBase interfaceSubmodule)
         {
             AttributeAccessCode ac = new AttributeAccessCode();
             return (bool)interfaceSubmodule.AttributeAccess.GetAnyAttribute<bool>(DeviceAttributes.PnSecurityClass1SyncSupported, ac, false);

@@ -213,7 +213,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// </summary>
         /// <param name="virtualPnIDevice">the i-device that will have a virtual device to enter into an address mapping</param>
         /// <param name="ioType">the combination of transfer from IO-Controller to IO-Device (input), from IO-Device to IO-Controller (output) or both</param>
-        protected IoType GetPossiblePnVirtualSubmoduleGuiForwardIoTypeStorageValue(IConfigObject virtualPnIDevice, IoType ioType)
+        protected IoType GetPossiblePnVirtualSubmoduleGuiForwardIoTypeStorageValue(IConfigBase virtualPnIDevice, IoType ioType)
         {
             if (virtualPnIDevice == null)
             {

@@ -136,7 +136,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// </summary>
         /// <param name="virtualIDevice">Virtual IDevice whose submodules will be arranged</param>
         /// <param name="virtualSubmodulesToDelete">The virtual submodules those will be deleted</param>
-        private void DeleteVirtualSubmodules(IConfigObject virtualIDevice, ICollection<IConfigObject> virtualSubmodulesToDelete)
+        private void DeleteVirtualSubmodules(IConfigBase virtualIDevice, ICollection<IConfigObject> virtualSubmodulesToDelete)
         {
             // This keeps the parent of the last submodule deleted in the loop. It stays null when
             // nothing in the list matched, and the renumbering for PnIDeviceModus3 then skips the
@@ -210,7 +210,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// <param name="virtualIDevice"></param>
         /// <param name="virtualModule"></param>
         /// <param name="virtualSubmodules"></param>
-        private void RearrangePositonNumbers(IConfigObject virtualIDevice, IConfigObject virtualModule, IList<IConfigBase> virtualSubmodules)
+        private void RearrangePositonNumbers(IConfigBase virtualIDevice, IConfigBase virtualModule, IList<IConfigBase> virtualSubmodules)
         {
                 var confiuartionObject= virtualIDevice.LinkAccess.ParentObject;
             AttributeAccessCode attributeAccessCode = new AttributeAccessCode();
@@ -232,7 +232,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// <summary>
         /// removing submodules, modules will have no submodules
         /// </summary>
-        private void DeleteVirtualModules(IConfigObject virtualIDevice, ICollection<IConfigObject> virtualSubmodulesToDelete)
+        private void DeleteVirtualModules(IConfigBase virtualIDevice, ICollection<IConfigObject> virtualSubmodulesToDelete)
         {
             // Create shallow copy
             List<IConfigObject> remainingVirtualSubmodules = virtualIDevice.GetVirtualSubmodules();
@@ -468,7 +468,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// <param name="virtualIDevice">Virtual Idevice MC/MR</param>
         /// <param name="inputAddressLength">Input address length</param>
         /// <param name="outputAddressLength">Output address length</param>
-        private void GetAddressLengthsFromVirtualIDevice(IConfigObject virtualIDevice, out long inputAddressLength, out long outputAddressLength)
+        private void GetAddressLengthsFromVirtualIDevice(IConfigBase virtualIDevice, out long inputAddressLength, out long outputAddressLength)
         {
             // The sums are kept in long, so many large int ranges do not overflow.
             inputAddressLength = 0;
@@ -560,7 +560,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// Rearranges the position numbers of all submodules / modules of the given virtualIDevice.
         /// </summary>        
         /// <param name="virtualIDevice">Current virtualIDevice (IDevice child object)</param>        
-        protected void ReArrangePositionNumbers(IConfigObject virtualIDevice)
+        protected void ReArrangePositionNumbers(IConfigBase virtualIDevice)
         {
             if (virtualIDevice == null)
             {
@@ -577,7 +577,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// </summary>        
         /// <param name="virtualIDevice">Current virtualIDevice (IDevice child object)</param>        
         /// <param name="virtualSubmodules">All virtual submodules necessary for rearrange</param>        
-        protected void ReArrangePositionNumbers(IConfigObject virtualIDevice, IList<IConfigBase> virtualSubmodules)
+        protected void ReArrangePositionNumbers(IConfigBase virtualIDevice, IList<IConfigBase> virtualSubmodules)
         {
             if (virtualIDevice == null)
             {
@@ -630,7 +630,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// </summary>        
         /// <param name="virtualIDevice">IDevice object</param>
         /// <param name="virtualModule">Module</param>        
-        protected void ReArrangePositionNumbersOfModule(IConfigObject virtualIDevice, IConfigObject virtualModule)
+        protected void ReArrangePositionNumbersOfModule(IConfigObject virtualIDevice, IConfigBase virtualModule)
         {
             IList<IConfigBase> virtualSubmodules =
                 VirtualObjectsUtility.GetVirtualSubmodulesOfModuleSorted(virtualModule, AttributeKeys.PositionNumber);
@@ -758,7 +758,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             }
         }
 
-        private bool IsCorrectSubslotNumber(IConfigObject virtualDevice, AttributeAccessCode attibuteAccessCode)
+        private bool IsCorrectSubslotNumber(IConfigBase virtualDevice, AttributeAccessCode attibuteAccessCode)
         {
             // Projects with major compatibility version 11 or lower accept any subslot. Newer ones
             // require PnSubslotNumber to be exactly 1, and a missing attribute reads as -1, which

@@ -32,7 +32,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// Sets the attribute Persistent readonly of the devices under IO-Device to `true`
         /// </summary>
         /// <param name="interfaceSubmodule">Interface_Subm. in case of an IDevice</param>
-        public static void SetUploadProxyToReadOnly(IConfigObject interfaceSubmodule)
+        public static void SetUploadProxyToReadOnly(IConfigBase interfaceSubmodule)
         {
             if (interfaceSubmodule == null)
                 throw new ArgumentNullException("interfaceSubmodule");
@@ -97,7 +97,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// </summary>
         /// <param name="interfaceSubmodule">Interface_Subm. in case of an IDevice</param>
         /// <param name="handling">The handling.</param>
-        public static void SetPvcHandlingTransferArea(IConfigObject interfaceSubmodule, short handling)
+        public static void SetPvcHandlingTransferArea(IConfigBase interfaceSubmodule, short handling)
         {
             // Unlike SetUploadProxyToReadOnly, a null submodule is ignored here instead of raising
             // an exception.

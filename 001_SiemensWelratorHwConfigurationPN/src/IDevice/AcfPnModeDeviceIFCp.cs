@@ -924,7 +924,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// </summary>
         /// <param name="interfaceSubmodule">interface submodule</param>
         /// <returns> True if ModelType3  </returns>
-        private bool IsModelType3(IConfigObject interfaceSubmodule)
+        private bool IsModelType3(IConfigBase interfaceSubmodule)
         {
             // Reads only the interface submodule passed in; no other object is consulted.
             return interfaceSubmodule.AttributeAccess.GetAnyAttribute<bool>("PnIDeviceModus3");

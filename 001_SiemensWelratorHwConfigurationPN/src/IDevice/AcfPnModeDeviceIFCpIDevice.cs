@@ -363,7 +363,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// </summary>
         /// <param name="virtualSubmodules">the submodules to be modified.</param>
         /// <param name="virtualModule">the virtual module of the submodules.</param>
-        private void ModifyVirtualSubmodules(IList<IConfigBase> virtualSubmodules, IConfigObject virtualModule, bool isLocalIdevice)
+        private void ModifyVirtualSubmodules(IList<IConfigBase> virtualSubmodules, IConfigBase virtualModule, bool isLocalIdevice)
         {
             // Get the submodule count
             int numberOfSubmodules = virtualSubmodules.Count;

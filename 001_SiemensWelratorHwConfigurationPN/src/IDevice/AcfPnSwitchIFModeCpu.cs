@@ -405,7 +405,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 			}
 		}
 
-		protected bool IsOperatingModeIDevice(IConfigObject interfaceSubmodule)
+		protected bool IsOperatingModeIDevice(IConfigBase interfaceSubmodule)
 		{
 			if (interfaceSubmodule == null)
 			{
@@ -477,7 +477,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 			}
 		}
 
-		private void RegisterForDCPSynchronizationEvents(IConfigObject interfaceSubmodule)
+		private void RegisterForDCPSynchronizationEvents(IConfigBase interfaceSubmodule)
 		{
 			if (IDeviceDCPSynchronizer.IsSynchronizationSupported(interfaceSubmodule))
 			{

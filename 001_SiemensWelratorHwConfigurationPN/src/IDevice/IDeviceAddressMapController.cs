@@ -549,7 +549,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// present only when the local side exists, and a reverse row, present when either side has
         /// a reverse address.
         /// </summary>
-        private IList<IDeviceItem> GetIDeviceItems(IConfigObject localVirtualSubModule, IConfigObject remoteVirtualSubModule)
+        private IList<IDeviceItem> GetIDeviceItems(IConfigBase localVirtualSubModule, IConfigBase remoteVirtualSubModule)
         {
             var retList = new List<IDeviceItem>();
             if (localVirtualSubModule != null && localVirtualSubModule.AttributeAccess.GetAnyAttribute<bool>(AddressMapAttributes.AMIsInvisible, new AttributeAccessCode(), false))
@@ -590,7 +590,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             return retList;
         }
 
-        private void SetUpForwardAndReverseAddresses(IConfigObject virtualSubModule, out IPropertyContainer forwardAddress, out IPropertyContainer reverseAddress)
+        private void SetUpForwardAndReverseAddresses(IConfigBase virtualSubModule, out IPropertyContainer forwardAddress, out IPropertyContainer reverseAddress)
         {
             forwardAddress = null;
             reverseAddress = null;

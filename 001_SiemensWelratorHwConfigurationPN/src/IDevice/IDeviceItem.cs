@@ -423,7 +423,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 
 		#region constructors
 
-		public IDeviceItem(GetCustomPropertyAdapterCallback getCustomPropertyAdapterCallback, IPropertyContainer localAddressInterface, IPropertyContainer remoteAddressInterface, IDeviceAddressMapController iAddressMapController, PnIDeviceModel IDeviceModel, IConfigObject localVirtualSubmodule)
+		public IDeviceItem(GetCustomPropertyAdapterCallback getCustomPropertyAdapterCallback, IPropertyContainer localAddressInterface, IPropertyContainer remoteAddressInterface, IDeviceAddressMapController iAddressMapController, PnIDeviceModel IDeviceModel, IConfigBase localVirtualSubmodule)
 		{
 			// The length is taken from the local address when there is one, else from the remote
 			// address, else from the local submodule alone.

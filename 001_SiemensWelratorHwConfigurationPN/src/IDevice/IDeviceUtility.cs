@@ -66,7 +66,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// Gets the I/O type.
         /// </summary>
         /// <param name="virtualSubmodule">Local Virtual Submodule</param>        
-        internal static IoType GetIOType(IConfigObject virtualSubmodule)
+        internal static IoType GetIOType(IConfigBase virtualSubmodule)
         {
             return (IoType)virtualSubmodule.AttributeAccess.GetAnyAttribute<int>("IoType", new AttributeAccessCode(), 0);
         }
@@ -106,7 +106,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// Gets the byte length of module.
         /// </summary>
         /// <param name="virtualSubmodule">Local Virtual Submodule</param>        
-        internal static int GetByteLength(IConfigObject virtualSubmodule)
+        internal static int GetByteLength(IConfigBase virtualSubmodule)
         {
             int byteLength = 0;
             // Only pure Input or Output submodules have a length; Inout and Undefined give 0.
@@ -240,7 +240,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// Returns Addresses IO Types
         /// </summary>
         /// <param name="sourceObject">Interface PC</param>
-        internal static IoType GetIoType(IConfigObject sourceObject)
+        internal static IoType GetIoType(IConfigBase sourceObject)
         {
             AttributeAccessCode attributeCode = new AttributeAccessCode();
             // A missing attribute gives -1 cast to IoType, which may not be a defined member,
@@ -357,7 +357,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// which can have datasets (submodules and port submodules) of iDevice module 
         /// </summary>
         /// <param name="interfaceSubmodule">Interface Submodule</param>
-        internal static IList<IConfigBase> GetPnPDEVSubmodulesSortedOfIDeviceModule(IConfigObject interfaceSubmodule)
+        internal static IList<IConfigBase> GetPnPDEVSubmodulesSortedOfIDeviceModule(IConfigBase interfaceSubmodule)
         {
             IList<IConfigBase> subModuleList = new List<IConfigBase>();
             SortedList<int, IConfigBase> portList = new SortedList<int, IConfigBase>();
@@ -407,7 +407,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// Gets the common synchronous protocols.
         /// </summary>
         /// <param name="interfaceSubmodule">The interface submodule.</param>
-        internal static List<PnIrtSupportedSyncProtocols> GetCommonSyncProtocols(IConfigObject interfaceSubmodule)
+        internal static List<PnIrtSupportedSyncProtocols> GetCommonSyncProtocols(IConfigBase interfaceSubmodule)
         {
             List<PnIrtSupportedSyncProtocols> commonSyncProtocols = new List<PnIrtSupportedSyncProtocols>();
 
@@ -442,7 +442,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// Gets the supp sync protocols.
         /// </summary>
         /// <param name="interfaceSubmodule">The interface submodule.</param>
-        private static List<PnIrtSupportedSyncProtocols> GetSuppSyncProtocols(IConfigObject interfaceSubmodule)
+        private static List<PnIrtSupportedSyncProtocols> GetSuppSyncProtocols(IConfigBase interfaceSubmodule)
         {
             List<PnIrtSupportedSyncProtocols> syncProtocols = new List<PnIrtSupportedSyncProtocols>();
 
@@ -466,7 +466,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// Gets the supp frame classes.
         /// </summary>
         /// <param name="interfaceSubmodule">The interface submodule.</param>
-        internal static List<PnIoFrameClass> GetSuppFrameClasses(IConfigObject interfaceSubmodule)
+        internal static List<PnIoFrameClass> GetSuppFrameClasses(IConfigBase interfaceSubmodule)
         {
             List<PnIoFrameClass> frameClasses = new List<PnIoFrameClass>();
 
@@ -536,7 +536,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// <param name="subModule">The sub module.</param>
         /// <param name="propertyValue">The property value.</param>
         /// <param name="useSubSlot">if set to <c>true</c> [use sub slot].</param>
-        internal static bool SetTransferAreaName(IConfigObject subModule, object propertyValue, bool useSubSlot)
+        internal static bool SetTransferAreaName(IConfigBase subModule, object propertyValue, bool useSubSlot)
         {
             if (subModule == null)
             {
@@ -601,7 +601,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// Gets a value indicating whether [can set multiple send bus].
         /// </summary>
         /// <param name="deviceInterfaceSubmodule">The device interface submodule.</param>
-        internal static bool CanDeviceSupportMultipleSCF(IConfigObject deviceInterfaceSubmodule)
+        internal static bool CanDeviceSupportMultipleSCF(IConfigBase deviceInterfaceSubmodule)
         {
             AttributeAccessCode attCode = new AttributeAccessCode();
 
@@ -1210,7 +1210,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// Gets available virtual device.
         /// </summary>
         /// <param name="iDeviceInterfaceSubmodule">The device interface submodule.</param>
-        internal static IConfigBase GetAvailableVirtualDevice(IConfigObject iDeviceInterfaceSubmodule)
+        internal static IConfigBase GetAvailableVirtualDevice(IConfigBase iDeviceInterfaceSubmodule)
         {
             // The local layer is preferred; the remote layer is used only when no local one
             // exists.
@@ -1242,7 +1242,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// Checks whether it is proxy device or not.
         /// </summary>
         /// <param name="localVirtualSubModule">The object to check for.</param>
-        internal static bool BelongsToProxyDevice(IConfigObject localVirtualSubModule)
+        internal static bool BelongsToProxyDevice(IConfigBase localVirtualSubModule)
         {
             // A null submodule, a missing device or a subtype that is not an upload proxy all give
             // false.
@@ -1261,7 +1261,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// Returns true if IO Device should be considered outside project
         /// </summary>
         /// <param name="localVirtualSubModule">The object to check for.</param>
-        internal static bool IsAssignedOutsideProject(IConfigObject localVirtualSubModule)
+        internal static bool IsAssignedOutsideProject(IConfigBase localVirtualSubModule)
         {
             IConfigObject PnInterface = NavigationUtilities.GetInterfaceFromSubDeviceItem(localVirtualSubModule);
             // Only interfaces that can be a shared IDevice are checked; all others return false.

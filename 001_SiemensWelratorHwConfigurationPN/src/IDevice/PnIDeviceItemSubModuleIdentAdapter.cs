@@ -130,7 +130,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
                                             FirstLevelValidationService = new ModuleIdentFirstLevelValidationInput()
                                         };
         }
-        private object GetAttribute(IConfigObject configObject, String attributeName)
+        private object GetAttribute(IConfigBase configObject, String attributeName)
         {
             IAttributeProperties attributeProperties = configObject.AttributeAccess.GetAttributeProperties(attributeName);
             AttributeAccessCode attributeAccessCode = new AttributeAccessCode();
@@ -148,7 +148,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             }
             return value;
         }
-        private void SetAttribute(IConfigObject configObject, String attributeName, object value)
+        private void SetAttribute(IConfigBase configObject, String attributeName, object value)
         {
             // Retries as a 64-bit value when the attribute rejects the boxed value's type.
             if (configObject.AttributeAccess.SetAnyAttribute<object>(attributeName, value).Code == AttributeAccessCode.AccessCode.TypeMismatch)

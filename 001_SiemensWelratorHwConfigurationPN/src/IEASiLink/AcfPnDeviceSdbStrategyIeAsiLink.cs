@@ -542,7 +542,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
         }
 
         private AddressTableEntryStruct CreateAddressEntry(
-            IConfigObject submodule,
+            IConfigBase submodule,
             IPropertyContainer addressObj,
             bool vgaGenerationForIOXSDisabled,
             bool inputAddressIsTheFirstInAddressTable,
@@ -796,7 +796,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
 
             return addressBlock;
         }
-        private bool check4AsiSlaveWith2Submodules(IConfigObject SubMod)
+        private bool check4AsiSlaveWith2Submodules(IConfigBase SubMod)
         {
             bool hasTransparentHandler = false, hasAnalogHandler = false, hasDigitalHandler = false;
             IConfigBase asiSlave = NavigationUtilities.GetParent(SubMod);

@@ -346,7 +346,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
       /// <param name="localReductionRatio">Local reduction ratio (RR<sub>local-dev</sub>)</param>
       /// <param name="updateTimeMode">Update time calculation mode</param>
       /// <param name="devicesendClockFactor">Relevant send clock factor ("SendClock (device)") -> only for I devices</param>
-      private void GetUpdateTimeAttributes(IConfigObject ioDevice, IConfigObject controllerInterfaceSubmodule, AttributeValues.PnIoFrameClass frameClass,
+      private void GetUpdateTimeAttributes(IConfigBase ioDevice, IConfigBase controllerInterfaceSubmodule, AttributeValues.PnIoFrameClass frameClass,
                                               ref long localReductionRatio, out byte updateTimeMode, out long devicesendClockFactor)
       {
           AttributeAccessCode accessCode = new AttributeAccessCode();
@@ -400,7 +400,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
       /// <param name="guiltyPartsOfDevice">The guilty parts of the device</param>
       /// <param name="pnFrameDataList">The PN frame data list of the device</param>
       /// <returns><c>true</c> if the desired modification is done; <c>false</c> otherwise</returns>
-      private bool ModifyFrames(int coreId, int controllerCoreId, IConfigObject ioDevice, IConfigObject controllerInterfaceSubmodule,
+      private bool ModifyFrames(int coreId, int controllerCoreId, IConfigBase ioDevice, IConfigBase controllerInterfaceSubmodule,
                                       List<GuiltyPart> guiltyPartsOfDevice, IDictionary<int, List<IPnFrameData>> pnFrameDataList)
       {
           // A false result means nothing was patched. In that case any frames found for this

@@ -547,7 +547,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         /// <summary>
         /// Gets the Update time value in ms
         /// </summary>
-        protected float GetUpdateTimeIePbLink(IConfigObject interfaceSubmodule)
+        protected float GetUpdateTimeIePbLink(IConfigBase interfaceSubmodule)
         {
             IConfigObject deviceObject = interfaceSubmodule.LinkAccess.ParentObject;
 
@@ -1012,7 +1012,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         /// <param name="controllerInterfaceSubmodule">The CPU's interface submodule</param>
         /// <param name="ioDevice">The IO Device</param>
         /// <param name="deviceInterfaceSubmodule">The IO Device's interface submodule</param>
-        private void ValidateFrameClass(IConfigObject controllerInterfaceSubmodule, IConfigObject ioDevice, IConfigObject deviceInterfaceSubmodule)
+        private void ValidateFrameClass(IConfigObject controllerInterfaceSubmodule, IConfigBase ioDevice, IConfigBase deviceInterfaceSubmodule)
         {
             AttributeAccessCode code = new AttributeAccessCode();
             // A missing frame class attribute is treated as RT class 1.
@@ -1097,7 +1097,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         /// </summary>
         /// <param name="ioDevice">the IO device part</param>
         /// <returns>the IO system</returns>
-        private IConfigObject GetIOSystem(IConfigObject ioDevice)
+        private IConfigObject GetIOSystem(IConfigBase ioDevice)
         {
             // Both overloads follow the HeadModuleToMastersystem link and return null when the
             // device has no master system.
@@ -1118,7 +1118,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         /// Calculate the station numbers of all DP slaves in an IO system
         /// </summary>
         /// <param name="ioDevice">the IO device of this interface submodule</param>
-        private void ReOrderStationNumbers(IConfigObject ioDevice)
+        private void ReOrderStationNumbers(IConfigBase ioDevice)
         {
             IConfigObject ioSystem = this.GetIOSystem(ioDevice);
             if (ioSystem == null)
@@ -1237,7 +1237,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         /// Default value 64
         /// </summary>
         /// <param name="deviceInterfaceSubmodule">The MPs(CPU, CPM) interface module.</param>
-        private void AddMaxNumberWlanLinksPerSegmentToIoSystem(IConfigObject deviceInterfaceSubmodule)
+        private void AddMaxNumberWlanLinksPerSegmentToIoSystem(IConfigBase deviceInterfaceSubmodule)
         {
             IConfigBase ioSystem = PnNavigationUtility.GetIOSystemOfIODevice(deviceInterfaceSubmodule.GetIODevice());
             if (ioSystem == null)

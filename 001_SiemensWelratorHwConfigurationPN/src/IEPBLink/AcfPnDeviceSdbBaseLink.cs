@@ -728,7 +728,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
             return creator.ToByteArray();
         }
 
-        private static void DistributeSlaveParamsDuringUpload(IConfigObject iePbLinkPnHead, IDictionary<int, ParameterDataBlockStruct> addr2DatasetMap, IDictionary<int, ulong> addr2TpaMap)
+        private static void DistributeSlaveParamsDuringUpload(IConfigBase iePbLinkPnHead, IDictionary<int, ParameterDataBlockStruct> addr2DatasetMap, IDictionary<int, ulong> addr2TpaMap)
         {
             IConfigObject dpSlave = NavigationUtilities.GetDpMasterSubmodule(iePbLinkPnHead.LinkAccess.ParentObject);
 
@@ -849,7 +849,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         /// <returns>
         /// IO controller of IO system that has the lowest IO system number, null if not found.
         /// </returns>
-        private static IConfigObject FindControllerOfIoSystemWithLowerIoSystemNumber(IConfigObject linkInterface)
+        private static IConfigObject FindControllerOfIoSystemWithLowerIoSystemNumber(IConfigBase linkInterface)
         {
             IConfigObject lowestIoSystem = FindIoSystemWithLowerIoSystemNumber(linkInterface);
             if (lowestIoSystem == null)
@@ -869,7 +869,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         /// <returns>
         /// The IO system with lower ID
         /// </returns>
-        private static IConfigObject FindIoSystemWithLowerIoSystemNumber(IConfigObject linkInterface)
+        private static IConfigObject FindIoSystemWithLowerIoSystemNumber(IConfigBase linkInterface)
         {
             List<IConfigObject> allConnectedIoSystems = NavigationUtilities.GetIOSystemsFromIODeviceInterfaceSubmodule(linkInterface);
             if (allConnectedIoSystems == null)
@@ -908,7 +908,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
             return lowestIoSystem;
         }
 
-        internal static PnDeviceSdbStrategyLinkMaster CreateLinkStrategyMaster(IConfigObject ieInterface, IConfigObject itfController)
+        internal static PnDeviceSdbStrategyLinkMaster CreateLinkStrategyMaster(IConfigBase ieInterface, IConfigObject itfController)
         {
             // The PDEV variant is chosen only for an interface that has an owner and supports
             // PDEV.
@@ -938,7 +938,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         /// <returns>
         /// The PnDeviceSdbStrategy.
         /// </returns>
-        private static IPnDeviceSdbStrategy GetPnDeviceSdbStrategy(IConfigObject configObject, int pnStationNumber, IConfigObject itfController)
+        private static IPnDeviceSdbStrategy GetPnDeviceSdbStrategy(IConfigBase configObject, int pnStationNumber, IConfigObject itfController)
         {
             IPnDeviceSdbStrategy strategy = null;
             IConfigObject ioSystem = NavigationUtilities.GetIOSystemFromIOContollerInterfaceSubmodule(itfController);

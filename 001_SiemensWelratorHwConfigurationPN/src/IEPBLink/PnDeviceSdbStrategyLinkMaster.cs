@@ -1295,7 +1295,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         }
 
         protected void CreateRelatedEntries(
-            IConfigObject module,
+            IConfigBase module,
             int SlotNumber,
             PnSlcFrameDirection pnSlcFrameDirection,
             IOCRRelatedSubblockStruct api)
@@ -1377,7 +1377,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         }
 
         protected void CreateRelatedEntriesNoApi(
-            IConfigObject module,
+            IConfigBase module,
             int SlotNumber,
             PnSlcFrameDirection pnSlcFrameDirection,
             IOCRRelatedSubblockStruct api)
@@ -1837,7 +1837,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         /// <param name="offsetVGAOutput"></param>
         /// <param name="vgaGenerationForIOXSDisabled"></param>
         /// <returns></returns>
-        protected AddressTableEntryStruct CreateDummyAddressEntry(IConfigObject submodule, 
+        protected AddressTableEntryStruct CreateDummyAddressEntry(IConfigBase submodule, 
                                                                   ref int offsetVGAInput, 
                                                                   ref int offsetVGAOutput,
                                                                   bool vgaGenerationForIOXSDisabled)
@@ -2000,7 +2000,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         /// Returns the input and output address objects of the module.
         /// </summary>
         /// <returns></returns>
-        protected static List<IPropertyContainer> GetAddressObjects(IConfigObject module)
+        protected static List<IPropertyContainer> GetAddressObjects(IConfigBase module)
         {
             IPropertyContainer inputAddress;
             IPropertyContainer outputAddress;

@@ -42,7 +42,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         {
         }
 
-        internal void GetParamSlotBlock(IConfigObject module)
+        internal void GetParamSlotBlock(IConfigBase module)
         {
             base.GetParamSlotBlock(module);
         }

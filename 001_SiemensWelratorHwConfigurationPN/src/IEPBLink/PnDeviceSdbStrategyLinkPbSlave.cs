@@ -47,7 +47,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         /// </summary>
         /// <param name="ieSubmodule">The ie submodule.</param>
         /// <param name="itfController">The ITF controller.</param>
-        public PnDeviceSdbStrategyLinkPbSlave(IConfigObject ieSubmodule, IConfigObject itfController)
+        public PnDeviceSdbStrategyLinkPbSlave(IConfigBase ieSubmodule, IConfigObject itfController)
         {
             this.IePbLinkIeSubmodule = ieSubmodule;
             this.m_itfController = itfController.ConfigObject;

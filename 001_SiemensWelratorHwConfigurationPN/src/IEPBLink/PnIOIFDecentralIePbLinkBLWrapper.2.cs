@@ -25,7 +25,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         /// </summary>
         /// <param name="iODevice">IODevice of the IE-to-PB-Link (must be the PnIODevice where the parameterization of IELink is done).</param>
         /// <returns>A list of IPnFrameData of all IO-Slaves behind the IELink. Or null, if no slaves are connected.</returns>
-        public static List<IPnFrameData> GetFrameDataOfSlaves(IConfigObject iODevice)
+        public static List<IPnFrameData> GetFrameDataOfSlaves(IConfigBase iODevice)
         {
             if (iODevice == null)
                 return null; // invalid argument
@@ -48,7 +48,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         /// Gibt alle HeadModule der angehängten DPSlaves des IEPBLinks zurück
         /// </summary>
         /// <param name="iODevice">IODevice des IEPBLinks (Muss das IODevice sein, wo das Ankoppeln parametriert ist)</param>
-        internal static IConfigObjectCollection GetSlaveHeadmodules(IConfigObject iODevice)
+        internal static IConfigObjectCollection GetSlaveHeadmodules(IConfigBase iODevice)
         {
             // The head modules hang below the link submodule that owns the link access of this IO
             // device, so the lookup starts from its parent object.

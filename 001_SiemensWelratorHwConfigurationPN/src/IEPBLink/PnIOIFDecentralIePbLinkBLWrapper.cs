@@ -26,7 +26,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         /// <summary>
         /// Get the frame data of the first slave connected to the IE/PB-link.
         /// </summary>
-        public static List<IPnFrameData> GetFrameDataOfSlaves(IConfigObject iODevice)
+        public static List<IPnFrameData> GetFrameDataOfSlaves(IConfigBase iODevice)
         {
             // Returns null rather than an empty list when there is no device, no slave head module
             // or no frame data.
@@ -52,7 +52,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         /// <summary>
         /// Get the SlaveHeadmodule List of the IE/PB Link IO Device.
         /// </summary>
-        internal static IConfigObjectCollection GetSlaveHeadmodules(IConfigObject iODevice)
+        internal static IConfigObjectCollection GetSlaveHeadmodules(IConfigBase iODevice)
         {
             // iODevice must not be null; the head modules are looked up from its parent object.
             return AcfPnIODeviceIePbLink.GetDpSlaveHeadmodules(iODevice.LinkAccess.ParentObject);

@@ -662,7 +662,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         #endregion
 
 
-        protected float GetUpdateTimeIePbLink(IConfigObject interfaceSubmodule)
+        protected float GetUpdateTimeIePbLink(IConfigBase interfaceSubmodule)
         {
             IConfigObject ownerOfInterface = NavigationUtilities.GetOwnerOfInterface(interfaceSubmodule as IConfigBase);
             // The result is 0 when there is no owner, when the owner is in gateway-only mode, or
@@ -724,7 +724,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         /// <summary>
         /// Get the list of possible update times for the given interface submodule.
         /// </summary>
-        public List<NamedValue> GetPossibleUpdateTimes(IConfigObject interfaceSubmodule)
+        public List<NamedValue> GetPossibleUpdateTimes(IConfigBase interfaceSubmodule)
         {
             List<NamedValue> possibleUpdateTimes = new List<NamedValue>();
             // Each supported time becomes an entry whose display text and value are the same

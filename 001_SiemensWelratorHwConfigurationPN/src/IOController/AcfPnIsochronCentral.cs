@@ -632,7 +632,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
         /// </summary>
         /// <param name="module">Config object of module</param>
         /// <returns>true - if configObject is IO-Device in maintained collection</returns>
-        protected bool IsIoModule(IConfigObject module)
+        protected bool IsIoModule(IConfigBase module)
         {
             if (module != null)
             {

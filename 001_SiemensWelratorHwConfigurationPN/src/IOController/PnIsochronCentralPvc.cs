@@ -582,7 +582,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
         /// </summary>
         /// <param name="pnInterface"> interface object whose node name is read</param>
         /// <returns> Node name without its first character</returns>
-        private String GetNodeNumber(IConfigObject pnInterface)
+        private String GetNodeNumber(IConfigBase pnInterface)
         {
             var devName = pnInterface.AttributeAccess.GetAnyAttribute<string>(name: "NodeNameUI",
                                                                                deliverOriginValue: new AttributeAccessCode(),

@@ -817,7 +817,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
         /// </summary>
         /// <param name="headmodule">the affected head module</param>
         /// <param name="rack">The rack to revert from.</param>
-        private void ResetRackAttributes(IConfigObject headmodule, IConfigObject rack)
+        private void ResetRackAttributes(IConfigObject headmodule, IConfigBase rack)
         {
             IConfigBase device = headmodule.GetDevice();
             if (device is null || rack is null)
@@ -857,7 +857,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
             return true;
         }
 
-        private void SetDefaultRackAttributes(IConfigObject rack)
+        private void SetDefaultRackAttributes(IConfigBase rack)
         {
             AttributeAccessCode aac = new AttributeAccessCode();
             aac.Reset();

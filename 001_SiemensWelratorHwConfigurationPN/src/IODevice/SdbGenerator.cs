@@ -72,7 +72,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
 		// </summary>
 		// <param name="controllerInterface">Controller interface object</param>
 		// <param name="deviceItf">Device interface object</param>
-    public SdbGenerator( IConfigObject controllerInterface, IConfigObject deviceItf, IPnDeviceSdbStrategy strategy )
+    public SdbGenerator( IConfigBase controllerInterface, IConfigBase deviceItf, IPnDeviceSdbStrategy strategy )
 		{
       this.ControllerItfSubmodule = controllerInterface;
       // The device interface and the strategy are required. The controller interface may be null,

@@ -831,7 +831,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOSystem
         /// </summary>
         /// <param name="ioSystem">IO system</param>
         /// <returns>True or False</returns>
-        private bool HasIWLANProperties(IConfigObject ioSystem)
+        private bool HasIWLANProperties(IConfigBase ioSystem)
         {
             AttributeAccessCode accessCode = new AttributeAccessCode();                                                                                            // (In)Out (InOut) Parameter for navigation methods
             return ioSystem.AttributeAccess.GetAnyAttribute<bool>("PnIOSystemHasIWLANDevices", accessCode, false);

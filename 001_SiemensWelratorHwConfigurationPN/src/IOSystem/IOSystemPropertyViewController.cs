@@ -601,7 +601,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOSystem
             }
         }
 
-        private string GetNameOfControllerFromIOSystem(IConfigObject ioSystem)
+        private string GetNameOfControllerFromIOSystem(IConfigBase ioSystem)
         {
             // Empty when the IO system has no controller. Unlike ControllerName, invalid XML
             // characters are kept.

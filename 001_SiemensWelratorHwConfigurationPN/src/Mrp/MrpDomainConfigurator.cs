@@ -479,7 +479,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Mrp
         /// </summary>
         /// <param name="port">The port.</param>
         /// <param name="interfaceSubmodule">The interface submodule.</param>
-        private void SelectMmrpRingPort(BasicFacadeDll.IConfigBase port, BasicFacadeDll.IConfigObject interfaceSubmodule)
+        private void SelectMmrpRingPort(BasicFacadeDll.IConfigBase port, BasicFacadeDll.IConfigBase interfaceSubmodule)
         {
             // set "IsSelectedRingPort"
             ((BasicFacadeDll.IConfigObject)((BasicFacadeDll.IConfigObject)port).ConfigObject).AttributeAccess.SetAnyAttribute<bool>("PnMrpIsSelectedRingPort", true);
@@ -497,7 +497,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Mrp
         /// </summary>
         /// <param name="port">The port.</param>
         /// <param name="interfaceSubmodule">The interface submodule.</param>
-        private void SelectMrpRingPort(BasicFacadeDll.IConfigObject port, BasicFacadeDll.IConfigObject interfaceSubmodule)
+        private void SelectMrpRingPort(BasicFacadeDll.IConfigBase port, BasicFacadeDll.IConfigBase interfaceSubmodule)
         {
             // only io devices and devices with three ports
             if (BasicUtilitiesDll.NavigationUtilities.GetIODeviceIOSystemConnector(interfaceSubmodule) != null || PNFunctions.Common.PortUtility.GetMrpCapablePortsOfInterface(interfaceSubmodule).Count > 2)
@@ -513,7 +513,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Mrp
         /// <param name="interfaceSubmodule">The interface sub module.</param>
         /// <param name="resetSelectedRingPort">If <c>true</c> reset the <c>PnMrpIsSelectedRingPort</c> all of ports.</param>
         /// <returns>the ring ports of the interface sub module.</returns>
-        private IEnumerable<BasicFacadeDll.IConfigObject> GetRingPortsOfInterfaceSubmodule(BasicFacadeDll.IConfigObject interfaceSubmodule, bool resetSelectedRingPort)
+        private IEnumerable<BasicFacadeDll.IConfigObject> GetRingPortsOfInterfaceSubmodule(BasicFacadeDll.IConfigBase interfaceSubmodule, bool resetSelectedRingPort)
         {
             // At most two ring ports are returned for each interface. The loop is lazy, so the
             // resets happen while the caller enumerates it.
@@ -708,7 +708,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Mrp
         /// </summary>
         /// <param name="multipleMrpActiveInterface">The multiple MRP active interface.</param>
         /// <returns>List of Supported Multi subnet MRP Roles</returns>
-        private List<BusinessLogicDll.Constants.AttributeValues.PnMrpRole> GetSupportedMultipleMrpRoles(BasicFacadeDll.IConfigObject multipleMrpActiveInterface)
+        private List<BusinessLogicDll.Constants.AttributeValues.PnMrpRole> GetSupportedMultipleMrpRoles(BasicFacadeDll.IConfigBase multipleMrpActiveInterface)
         {
             BasicFacadeDll.ICompositeAttribute compositeAttribute =
                    multipleMrpActiveInterface.AttributeAccess.GetAnyAttribute<BasicFacadeDll.ICompositeAttribute>("Xdd:PnMrpSupportedMultipleRole/Enumerated", new BasicFacadeDll.AttributeAccessCode(), null);
@@ -723,7 +723,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Mrp
         /// </summary>
         /// <param name="interfaceSubmodule">The interface sub module.</param>
         /// <returns>the list of the supported mrp roles of the interface.</returns>
-        private List<BusinessLogicDll.Constants.AttributeValues.PnMrpRole> GetSupportedMrpRoles(BasicFacadeDll.IConfigObject interfaceSubmodule)
+        private List<BusinessLogicDll.Constants.AttributeValues.PnMrpRole> GetSupportedMrpRoles(BasicFacadeDll.IConfigBase interfaceSubmodule)
         {
             BasicFacadeDll.ICompositeAttribute compositeAttribute = interfaceSubmodule.AttributeAccess.GetAnyAttribute<BasicFacadeDll.ICompositeAttribute>("Xdd:PnMrpRole/Enumerated", new BasicFacadeDll.AttributeAccessCode(), null);
             // This reads the plain role attribute, not the multiple role attribute used above, so
@@ -804,7 +804,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Mrp
         /// </summary>
         /// <param name="interfaceSubmodule">The interface sub module to check</param>
         /// <returns>if the interface supports manager r1 or r2, this role will be returned. if not, then the client role will be returned.</returns>
-        private BusinessLogicDll.Constants.AttributeValues.PnMrpRole GetNewMultipleMrpRole(BasicFacadeDll.IConfigObject interfaceSubmodule)
+        private BusinessLogicDll.Constants.AttributeValues.PnMrpRole GetNewMultipleMrpRole(BasicFacadeDll.IConfigBase interfaceSubmodule)
         {
             List<BusinessLogicDll.Constants.AttributeValues.PnMrpRole> supportedRolesOfInterface = this.GetSupportedMultipleMrpRoles(interfaceSubmodule);
             if (supportedRolesOfInterface == null)
@@ -997,7 +997,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Mrp
         /// <param name="supportedMrpRoles">The supported MRP roles of the interface.</param>
         /// <param name="interfaceSubmodule">The interface to set.</param>
         /// <param name="countOfRoles">All roles of the ring with there count. This roles are manager, cluster-manager and redundancy manager.</param>
-        private void SetRoleOfInterface(ICollection<BusinessLogicDll.Constants.AttributeValues.PnMrpRole> supportedMrpRoles, BasicFacadeDll.IConfigObject interfaceSubmodule, IDictionary<BusinessLogicDll.Constants.AttributeValues.PnMrpRole, int> countOfRoles)
+        private void SetRoleOfInterface(ICollection<BusinessLogicDll.Constants.AttributeValues.PnMrpRole> supportedMrpRoles, BasicFacadeDll.IConfigBase interfaceSubmodule, IDictionary<BusinessLogicDll.Constants.AttributeValues.PnMrpRole, int> countOfRoles)
         {
             BusinessLogicDll.Constants.AttributeValues.PnMrpRole role = BusinessLogicDll.Constants.AttributeValues.PnMrpRole.NotSet;
 

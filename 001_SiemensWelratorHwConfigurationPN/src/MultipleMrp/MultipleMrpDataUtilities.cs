@@ -23,7 +23,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
         /// <param name="instanceNumber">The instance number.</param>
         /// <returns>The domain.</returns>
         /// <exception cref="System.ArgumentNullException">interfaceSubmodule.</exception>
-        public static IConfigBase GetDomainOfInstance(IConfigObject interfaceSubmodule, int instanceNumber)
+        public static IConfigBase GetDomainOfInstance(IConfigBase interfaceSubmodule, int instanceNumber)
         {
             // The domain is returned as its config object, or null when the interface has no
             // instance with this number or that instance has no linked domain.
@@ -71,7 +71,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
         /// or.
         /// interfaceSubmodule.
         /// </exception>
-        public static int GetInstanceNumberOfPort(IConfigBase port, IConfigObject interfaceSubmodule)
+        public static int GetInstanceNumberOfPort(IConfigBase port, IConfigBase interfaceSubmodule)
         {
             if (port == null)
             {
@@ -190,7 +190,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
         /// <param name="interfaceSubmodule">The interface submodule.</param>
         /// <param name="portName">Name of the port.</param>
         /// <returns>The corresponding port module.</returns>
-        public static IConfigObject GetPortByName(IConfigObject interfaceSubmodule, string portName)
+        public static IConfigObject GetPortByName(IConfigBase interfaceSubmodule, string portName)
         {
             IConfigObject foundPort = null;
             foreach (IConfigObject port in NavigationUtilities.GetPortModules(interfaceSubmodule))
@@ -219,7 +219,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
         /// <param name="portSubmodule">The port submodule.</param>
         /// <param name="interfaceSubmodule">The interface submodule.</param>
         /// <returns>The instance.</returns>
-        private static int GetDefaultInstanceOfPort(IConfigBase portSubmodule, IConfigObject interfaceSubmodule)
+        private static int GetDefaultInstanceOfPort(IConfigBase portSubmodule, IConfigBase interfaceSubmodule)
         {
             // A missing attribute reads as 0, which takes the single-instance path below.
             int maxInstanceNumber =
@@ -255,7 +255,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
         /// <returns>
         ///   <c>true</c> if device support multiple MRP instances, otherwise <c>false</c>.
         /// </returns>
-        private static bool AreMultipleInstancesAvailable(IConfigObject interfaceSubmodule)
+        private static bool AreMultipleInstancesAvailable(IConfigBase interfaceSubmodule)
         {
             uint maxInstanceNumber =
                 interfaceSubmodule.AttributeAccess.GetAnyAttribute<uint>("PnMrpMaxInstances", new Basics.Basics.AttributeAccessCode(), 0u);

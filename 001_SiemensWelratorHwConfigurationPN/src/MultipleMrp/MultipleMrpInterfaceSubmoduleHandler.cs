@@ -33,7 +33,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
         /// </summary>
         /// <param name="interfaceSubmodule">The interface submodule.</param>
         /// <exception cref="System.ArgumentNullException">interfaceSubmodule.</exception>
-        public MultipleMrpInterfaceSubmoduleHandler(IConfigObject interfaceSubmodule)
+        public MultipleMrpInterfaceSubmoduleHandler(IConfigBase interfaceSubmodule)
         {
             if (interfaceSubmodule == null)
             {

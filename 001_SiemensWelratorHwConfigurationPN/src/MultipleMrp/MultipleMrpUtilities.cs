@@ -76,14 +76,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
 
         [Obsolete("Use GetVisibleMrpMultipleRolesList instead", false)]
         public static Dictionary<PnMrpRole, string>
-            GetVisibleMrpMultipleRoles(IConfigObject interfaceSubmodule, int instance)
+            GetVisibleMrpMultipleRoles(IConfigBase interfaceSubmodule, int instance)
         {
             return GetVisibleMrpMultipleRolesList(interfaceSubmodule, instance)
                 .ToDictionary(x => x, x => RoleToText(x));
         }
 
         public static IList<PnMrpRole> GetVisibleMrpMultipleRolesList(
-            IConfigObject interfaceSubmodule, int instance)
+            IConfigBase interfaceSubmodule, int instance)
         {
             if (interfaceSubmodule == null)
             {
@@ -135,12 +135,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
         }
 
         [Obsolete("Use IList<PnMrpRole> as return value instead", false)]
-        public static Dictionary<PnMrpRole, string> GetVisibleMrpRoles(IConfigObject interfaceSubmodule)
+        public static Dictionary<PnMrpRole, string> GetVisibleMrpRoles(IConfigBase interfaceSubmodule)
         {
             return GetSupportedMrpRoles(interfaceSubmodule).ToDictionary(x => x, RoleToText);
         }
 
-        public static IList<PnMrpRole> GetSupportedMrpRoles(IConfigObject interfaceSubmodule)
+        public static IList<PnMrpRole> GetSupportedMrpRoles(IConfigBase interfaceSubmodule)
         {
             if (interfaceSubmodule == null)
             {
@@ -174,7 +174,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
             return supportedMrpRoles;
         }
 
-        public static void SetRingPortOfInstance(IConfigObject interfaceSubmodule, string oldPort, string newPort,
+        public static void SetRingPortOfInstance(IConfigBase interfaceSubmodule, string oldPort, string newPort,
             int instanceNumber)
         {
             if (interfaceSubmodule == null)
@@ -214,7 +214,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
                 selectPortObject.ConfigObject.CoreObject.Id.ToString(), instanceNumber.ToString());
         }
 
-        public static bool AreMultipleInstancesAvailable(IConfigObject interfaceSubmodule)
+        public static bool AreMultipleInstancesAvailable(IConfigBase interfaceSubmodule)
         {
             if (interfaceSubmodule == null)
             {
@@ -270,7 +270,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
             return false;
         }
 
-        public static void SetMultipleMRPRole(IConfigObject interfaceSubmodule, int instanceNumber, PnMrpRole role)
+        public static void SetMultipleMRPRole(IConfigBase interfaceSubmodule, int instanceNumber, PnMrpRole role)
         {
             if (interfaceSubmodule == null)
             {
@@ -469,7 +469,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
             return (instanceNumberOfRing != -1);
         }
 
-        public static void AssignPortToDomainInstance(IConfigObject multipleMrpCapableInterfaceSubmodule, ICoreObject portSubmodule, int instanceNumber)
+        public static void AssignPortToDomainInstance(IConfigBase multipleMrpCapableInterfaceSubmodule, ICoreObject portSubmodule, int instanceNumber)
         {
             ICoreObject instance = new MultipleMrpInterfaceSubmoduleHandler(multipleMrpCapableInterfaceSubmodule).GetInstanceOfInterface(instanceNumber);
             instance.AddLink(DomainInstanceData.DomainInstanceToPorts, portSubmodule);
@@ -482,7 +482,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
         /// <param name="interfaceSubmodule">The interface of the ring-port-Interconnection</param>
         /// <param name="numberOfInstances">The number of instances of the interface</param>
         /// <returns>The instance number on this "ring" with this "interface Module" or -1 if there is none</returns>
-        public static int GetInstanceNumberOfMultipleInterface(IConfigObjectCollection ring, IConfigObject interfaceSubmodule, int numberOfInstances)
+        public static int GetInstanceNumberOfMultipleInterface(IConfigObjectCollection ring, IConfigBase interfaceSubmodule, int numberOfInstances)
         {
             if (ring == null)
             {
@@ -525,7 +525,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
             return -1;
         }
 
-        public static bool IsThereEnoughPortInterconnection(IConfigObject interfaceSubmodule, int instanceNumber)
+        public static bool IsThereEnoughPortInterconnection(IConfigBase interfaceSubmodule, int instanceNumber)
         {
             bool result = false;
 
@@ -547,7 +547,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
             return result;
         }
 
-        public static IConfigObject GetMrpDomainOfInterface(IConfigObject interfaceSubmodule, string domainName)
+        public static IConfigObject GetMrpDomainOfInterface(IConfigBase interfaceSubmodule, string domainName)
         {
             if (interfaceSubmodule == null)
             {
@@ -576,7 +576,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
         /// </summary>
         /// <param name="interfaceSubmodule">The interface to add the mrp domain</param>
         /// <param name="acfDomainManagement">The ACF domain management as <see cref="IAcfDomainManagement"/></param>
-        internal static void AddMultipleInstanceSupportedInterface(IConfigObject interfaceSubmodule, IAcfDomainManagement acfDomainManagement)
+        internal static void AddMultipleInstanceSupportedInterface(IConfigBase interfaceSubmodule, IAcfDomainManagement acfDomainManagement)
         {
             bool instanceOfMultipleMrpAdded = false;
             int maxInstances = interfaceSubmodule.AttributeAccess.GetAnyAttribute<int>(CommonSubmoduleItemData.PnMrpMaxInstances);
@@ -663,7 +663,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
             }
         }
 
-        private static IList<PnMrpRole> GetDefaultSupportedMrpRoles(IConfigObject interfaceSubmodule)
+        private static IList<PnMrpRole> GetDefaultSupportedMrpRoles(IConfigBase interfaceSubmodule)
         {
             var role =
                 interfaceSubmodule.AttributeAccess.GetAnyAttribute<ICompositeAttribute>(
@@ -759,7 +759,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
             }
         }
 
-        private static void LinkPortsToInstance(IConfigObject interfaceSubmodule, int instanceNumber, ICoreObject instance, IConfigObject skipPort = null)
+        private static void LinkPortsToInstance(IConfigBase interfaceSubmodule, int instanceNumber, ICoreObject instance, IConfigObject skipPort = null)
         {
             var multipleMrpInterfaceSubmoduleHandler = new MultipleMrpInterfaceSubmoduleHandler(interfaceSubmodule);
             foreach (IConfigBase newSelectedPort in 
@@ -773,7 +773,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
             }
         }
 
-        private static void RemoveDomainInstanceToPortRelations(IConfigObject interfaceSubmodule,
+        private static void RemoveDomainInstanceToPortRelations(IConfigBase interfaceSubmodule,
                                                                 ICoreObject instanceObject, int instanceNumber)
         {
             var multipleMrpHandler = new MultipleMrpInterfaceSubmoduleHandler(interfaceSubmodule);
@@ -806,7 +806,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
             }
         }
 
-        private static void ReturningToMrpFromMultipleMrp(IConfigObject interfaceSubmodule,
+        private static void ReturningToMrpFromMultipleMrp(IConfigBase interfaceSubmodule,
             ICoreObject firstInstance, uint firstInstanceRole)
         {
             //workflow: instance => attribute => role
@@ -822,7 +822,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
             interfaceSubmodule.AttributeAccess.SetAnyAttribute<bool>(CommonSubmoduleItemData.PnMrpDiagnosis, firstInstanceDiagnosis);
         }
         
-        private static void SwitchingToMultipleMrpFromMrp(IConfigObject interfaceSubmodule,
+        private static void SwitchingToMultipleMrpFromMrp(IConfigBase interfaceSubmodule,
             ICoreObject firstInstance)
         {
             var role =

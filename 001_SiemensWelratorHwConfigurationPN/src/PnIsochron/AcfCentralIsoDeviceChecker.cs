@@ -263,7 +263,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PnIsochron
     /// </summary>
     /// <param name="module"> The module to check</param>
     /// <returns> True, if it's a clock sync module.</returns>
-    protected bool IsIoModule(IConfigObject module)
+    protected bool IsIoModule(IConfigBase module)
     {
       // Objects without a device item type are never counted, which avoids the module checks on
       // them.

@@ -243,7 +243,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PnIsochron
         /// Sets the cpu relevant attributes.
         /// </summary>
         /// <param name="cpu">The cpu.</param>
-        private void SetCpuRelevantAttributes(IConfigObject cpu)
+        private void SetCpuRelevantAttributes(IConfigBase cpu)
         {
             // A missing attribute gives 0 instead of failing.
             m_IsochronModeDataBlock.TI = cpu.AttributeAccess.GetAnyAttribute<uint>("PnIsoTi", new AttributeAccessCode(), 0U);
@@ -261,7 +261,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PnIsochron
         /// Sets the slot numbers. 
         /// </summary>
         /// <param name="module">The module.</param>
-        private void SetSlotNumbers(IConfigObject module)
+        private void SetSlotNumbers(IConfigBase module)
         {
             // Defaults of slot 0 and subslot 1 remain when the item is neither a submodule nor a
             // module.

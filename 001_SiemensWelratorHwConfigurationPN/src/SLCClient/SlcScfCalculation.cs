@@ -280,7 +280,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SLCClient
         /// <param name="controllerInterfaceSubmodule">The controler interface submodule</param>
         /// <param name="frameData">Frame data of controler</param>
         /// <returns>Input XML of the frame</returns>
-        private string CreateInputForPnFrameDataScf(IConfigObject controllerInterfaceSubmodule, IPnFrameData frameData)
+        private string CreateInputForPnFrameDataScf(IConfigBase controllerInterfaceSubmodule, IPnFrameData frameData)
         {
             MemoryStream formatter = new MemoryStream();
             // A null encoding writes UTF-8 with no byte order mark; since no start-document is

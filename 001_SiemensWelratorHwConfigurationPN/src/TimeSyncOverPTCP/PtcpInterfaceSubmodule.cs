@@ -34,7 +34,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TimeSyncOverPTCP
 
   static class PtcpInterfaceSubModuleBuilder
   {
-    public static IPtcpInterfaceSubModule BuildIPtcpInterfaceSubModule(IConfigObject configObject)
+    public static IPtcpInterfaceSubModule BuildIPtcpInterfaceSubModule(IConfigBase configObject)
     {
       if (configObject == null)
         return null;

@@ -24,7 +24,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
         /// </summary>
         /// <param name="transferSubModule"></param>
         /// <returns></returns>
-        internal static int GetTransferModuleLength(IConfigObject transferSubModule)
+        internal static int GetTransferModuleLength(IConfigBase transferSubModule)
         {
             // GetTransferModuleIoType returns 2 for one direction and 1 for the other; 2 reads the
             // input range, all other values the output range.
@@ -46,7 +46,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
         /// </summary>
         /// <param name="vtsm"></param>
         /// <returns></returns>
-        internal static int GetTransferModuleIoType(IConfigObject vtsm)
+        internal static int GetTransferModuleIoType(IConfigBase vtsm)
         {
             AttributeAccessCode attributeAccess = new AttributeAccessCode();
             int ioType = vtsm.AttributeAccess.GetAnyAttribute("IoType", attributeAccess, 0);
@@ -193,7 +193,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
         /// <param name="callback"></param>
         /// <param name="resId"></param>
         /// <returns></returns>
-        internal static object ExecuteCommand(IConfigObject configObject,
+        internal static object ExecuteCommand(IConfigBase configObject,
                                               string commandId,
                                               object argValue,
                                               TransferModuleCallback callback,
@@ -221,7 +221,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
             return commandProcessor.Execute(command).CommandResult.ReturnValue;
         }
 
-        internal static IConfigBase GetVirtualSubmodule(IConfigObject interfaceSubmodule, int subSlotNumber, bool useSubslots)
+        internal static IConfigBase GetVirtualSubmodule(IConfigBase interfaceSubmodule, int subSlotNumber, bool useSubslots)
         {
             if (interfaceSubmodule == null)
             {

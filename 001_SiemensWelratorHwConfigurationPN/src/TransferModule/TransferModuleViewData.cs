@@ -122,7 +122,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
         /// <param name="configObject">The configuration object.</param>
         /// <param name="interfaceSubmodule">The configuration object.</param>
         /// <exception cref="ArgumentNullException">configObject</exception>
-        public TransferModuleViewData(IConfigObject configObject, IConfigObject interfaceSubmodule)
+        public TransferModuleViewData(IConfigBase configObject, IConfigBase interfaceSubmodule)
             : base()
         {
             // Both objects are required: m_ConfigObject supplies the facade for loading the

@@ -68,7 +68,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions._Helper
         /// <summary>
         /// Get whether the module supports security class 2.
         /// </summary>
-        public static bool IsSecurityClass2Supported(IConfigObject submodule)
+        public static bool IsSecurityClass2Supported(IConfigBase submodule)
         {
             // Unlike the extension methods above, a null submodule here throws instead of
             // returning false.
@@ -82,7 +82,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions._Helper
         /// <summary>
         /// Get whether the module supports security class 3.
         /// </summary>
-        public static bool IsSecurityClass3Supported(IConfigObject submodule)
+        public static bool IsSecurityClass3Supported(IConfigBase submodule)
         {
             if (submodule == null)
                 throw new ArgumentNullException(nameof(submodule));

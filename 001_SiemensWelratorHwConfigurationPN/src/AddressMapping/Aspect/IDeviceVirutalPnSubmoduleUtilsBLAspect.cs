@@ -191,7 +191,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.AddressMapping.Aspect
         /// A bidirectional type is reduced to one direction: Input on a local virtual IDevice,
         /// Output otherwise. Other types pass through unchanged.
         /// </summary>
-        private IoType GetPossiblePnVirtualSubmoduleGuiForwardIoTypeStorageValue(IConfigObject virtualPnIDevice, IoType ioType)
+        private IoType GetPossiblePnVirtualSubmoduleGuiForwardIoTypeStorageValue(IConfigBase virtualPnIDevice, IoType ioType)
         {
             if (virtualPnIDevice == null)
                 throw new ArgumentNullException("virtualPnIDevice");

@@ -61,7 +61,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DNSConfig.UI
 
         #region Methods
 
-        public PnDnsConfigDialogController(IConfigObject configObject, string prefix, string dialogId, IWorkingContext workingContext, PnDnsAddressContainer addressContainer, bool readOnly)
+        public PnDnsConfigDialogController(IConfigBase configObject, string prefix, string dialogId, IWorkingContext workingContext, PnDnsAddressContainer addressContainer, bool readOnly)
             : base(configObject as IConfigBase, prefix, dialogId)
         {
             // The grid manager is shared with the command target below, so commands act on the

@@ -104,7 +104,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Aspect
          }
       }
       
-      private bool BuildRelationship(IConfigObject domain)
+      private bool BuildRelationship(IConfigBase domain)
       {
          using(var configLinkCollection = domain.LinkAccess.GetLinkCollection((int) DomainData.InterfaceSubmodules))
          {

@@ -76,7 +76,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Aspect
             return GetDomainOfInterface(m_interfaceSubmodule, m_pnDomainType);
         }
 
-        private IConfigBase GetDomainOfInterface(IConfigObject interfaceSubmodule, AttributeValues.PnDomainType domainType)
+        private IConfigBase GetDomainOfInterface(IConfigBase interfaceSubmodule, AttributeValues.PnDomainType domainType)
         {
             // Returns the first linked domain whose type matches; the order of the link collection
             // decides if several match.

@@ -995,7 +995,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Cytato
         /// <summary>
         /// Get switch name.
         /// </summary>
-        private static string GetSwitchName(IConfigObject interfaceSubmodule)
+        private static string GetSwitchName(IConfigBase interfaceSubmodule)
         {
             if (interfaceSubmodule != null)
             {
@@ -1007,7 +1007,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Cytato
         /// <summary>
         /// Is FFW Supported.
         /// </summary>
-        private static bool IsFFWSupported(IConfigObject interfaceSubmodule)
+        private static bool IsFFWSupported(IConfigBase interfaceSubmodule)
         {
             List<PnIrtArStartupMode> supportedIrtArStartupModes = Utility.GetSupportedIrtArStartupModes(interfaceSubmodule);
 
@@ -1146,7 +1146,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Cytato
         /// <summary>
         /// Write attributes of SecondRun for Switch.
         /// </summary>
-        private void WriteSecondRunExForSwitch(System.Xml.XmlWriter inputXmlWriter, IConfigObject interfaceSubmodule)
+        private void WriteSecondRunExForSwitch(System.Xml.XmlWriter inputXmlWriter, IConfigBase interfaceSubmodule)
         {
             if (inputXmlWriter == null || interfaceSubmodule == null) { return; }
             AttributeAccessCode attributeAccessCode = new AttributeAccessCode();
@@ -1188,7 +1188,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Cytato
             public string StartupMode { get; private set; }
             public PnIrtForwardingMode ForwardingMode { get; private set; }
             public uint MinFSO { get; private set; }
-            public SwitchType(IConfigObject submodule, AcfSyncDomain syncDomain)
+            public SwitchType(IConfigBase submodule, AcfSyncDomain syncDomain)
             {
                 Name = "";
                 if (submodule == null) { return; }

@@ -1371,7 +1371,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Cytato
         /// <param name="acfSyncDomain">The synchronized domain of the given controller interface submodule</param>
         /// <param name="itfIdIocIdMapping">a dictionary for fast mapping of interface id to io coreids</param>
         /// <returns>Offline representations of the alive interface modules</returns>
-        private static IConfigObjectCollection GetDeviceInterfacesOfIoDevices(IConfigObject controllerInterfaceSubmodule,
+        private static IConfigObjectCollection GetDeviceInterfacesOfIoDevices(IConfigBase controllerInterfaceSubmodule,
             List<int> coreIds, IAcfDomain acfSyncDomain,
                                             IDictionary<int, List<int>> itfIdIocIdMapping)
         {

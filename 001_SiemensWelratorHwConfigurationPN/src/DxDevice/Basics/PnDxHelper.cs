@@ -418,7 +418,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
         /// <param name="onlyWithAddress">boolean indicating whether addresses with or without own structures are forwanted</param>
         /// <param name="virtualSubmodules"> </param>
         /// <returns>returns Hashtable</returns>
-        public Siemens.Automation.UI.Controls.Grid.ItemHashtable GetVirtualSubmodules(IConfigObject configObject, bool sender, bool onlyWithAddress, out Siemens.Automation.UI.Controls.Grid.ItemHashtable virtualSubmodules)
+        public Siemens.Automation.UI.Controls.Grid.ItemHashtable GetVirtualSubmodules(IConfigBase configObject, bool sender, bool onlyWithAddress, out Siemens.Automation.UI.Controls.Grid.ItemHashtable virtualSubmodules)
         {
             var senderInterfaceHashSubmodule = new Siemens.Automation.UI.Controls.Grid.ItemHashtable();
             IConfigBase senderInterfaceSubmodule = null;
@@ -914,7 +914,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
         /// <param name="itemOne">Device item as IConfigObject.</param>
         /// <param name="itemTwo">Device item as IConfigBase.</param>
         /// <returns>True if both objects are belonging to the same device.</returns>
-        public bool AreTheItemsOnTheSameDevice(IConfigObject itemOne, IConfigBase itemTwo)
+        public bool AreTheItemsOnTheSameDevice(IConfigBase itemOne, IConfigBase itemTwo)
         {
             if (itemOne == null || itemTwo == null)
             {
@@ -1192,7 +1192,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
         /// <param name="attribute">attribute name</param>
         /// <param name="error">error code</param>
         /// <returns>returns the value of the attribute as int</returns>
-        public int GetInt32Attribute(IConfigObject objAttribute, string attribute, ref int error)
+        public int GetInt32Attribute(IConfigBase objAttribute, string attribute, ref int error)
         {
             int returnValue = 0;
             error = 0;
@@ -1220,7 +1220,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
         /// <param name="attribute">attribute</param>
         /// <param name="value">value</param>
         /// <returns>0 if successful</returns>
-        public long SetInt32Attribute(IConfigObject attributeObject, string attribute, int value)
+        public long SetInt32Attribute(IConfigBase attributeObject, string attribute, int value)
         {
             if (attributeObject == null)
             {
@@ -1425,7 +1425,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
         /// <param name="address">startaddress attribte of DataTag</param>
         /// <param name="outParameterSummary">new values are returned in this array</param>
         /// <returns>validation sucessful or not</returns>
-        public static bool VerifyDDXAddress(IConfigObject device, int? byteStartAddress, Int32? length, Int32? bitOffset, Int32? tag,
+        public static bool VerifyDDXAddress(IConfigBase device, int? byteStartAddress, Int32? length, Int32? bitOffset, Int32? tag,
             IEnumerable<IPropertyContainer> address, out Int32[] outParameterSummary)
         {
             IMethodData methodData = device.ConfigObject.HwcnBasicsFacade.CreateMethodData();
@@ -1738,7 +1738,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
         /// </summary>
         /// <param name="outputVirtualSubmodule">outputVirtualSubmodule</param>
         /// <param name="inputVirtualSubmodule">inputVirtualSubmodule</param>
-        public void SetName(IConfigObject outputVirtualSubmodule, IConfigObject inputVirtualSubmodule)
+        public void SetName(IConfigBase outputVirtualSubmodule, IConfigBase inputVirtualSubmodule)
         {
             if (outputVirtualSubmodule == null || inputVirtualSubmodule == null)
             {
@@ -2369,7 +2369,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
             return returnList;
         }
 
-        private void CreateNewVirtualDevice(IConfigBase outputVirtualSubmodule, IConfigBase inputVirtualSubmodule, IConfigBase senderVirtualDevice, IConfigObject receiverVirtualDevice)
+        private void CreateNewVirtualDevice(IConfigBase outputVirtualSubmodule, IConfigBase inputVirtualSubmodule, IConfigBase senderVirtualDevice, IConfigBase receiverVirtualDevice)
         {
             ICoreObject createdVirtualDeviceReceiverCoreObj = null;
 

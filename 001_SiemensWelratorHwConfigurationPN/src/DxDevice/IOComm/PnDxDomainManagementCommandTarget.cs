@@ -185,7 +185,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.IOComm
         /// <summary>
         /// Sets the frame class of IO devices (virtual sender and virtual receiver) as flag out, where one of them is abe device.
         /// </summary>
-        private void SetPnIoFrameClass(IConfigObject receiver, IConfigObject sender)
+        private void SetPnIoFrameClass(IConfigBase receiver, IConfigBase sender)
         {
             PnDxUtility.SetPnIoFrameClass(receiver);
             PnDxUtility.SetPnIoFrameClass(sender);

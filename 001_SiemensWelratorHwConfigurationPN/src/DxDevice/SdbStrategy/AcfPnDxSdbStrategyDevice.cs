@@ -1677,7 +1677,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy
         /// <param name="submodule">The submodule.</param>
         /// <param name="ioType">Type of the io.</param>
         /// <returns>The consistency unit.</returns>
-        public int GetConsistencyUnit(IConfigObject submodule, IoType ioType)
+        public int GetConsistencyUnit(IConfigBase submodule, IoType ioType)
         {
             DataItemTypes attribValue = DataItemTypes.Overall;
 

@@ -869,7 +869,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Details
         /// </summary>
         /// <param name="subModule">subModule</param>
         /// <returns>IOType</returns>
-        private static IoType GetForwardIoType(IConfigObject subModule)
+        private static IoType GetForwardIoType(IConfigBase subModule)
         {
             var access = new AttributeAccessCode();
             return (IoType)subModule.AttributeAccess.GetAnyAttribute<int>(AttributeConstants.PnVirtualSubmoduleGuiForwardIoTypeStorage, access);
@@ -1072,7 +1072,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Details
         /// </summary>
         /// <param name="interfaceSubmodule"></param>
         /// <returns></returns>
-        private IConfigBase GetVirtualPnDevice(IConfigObject interfaceSubmodule)
+        private IConfigBase GetVirtualPnDevice(IConfigBase interfaceSubmodule)
         {
             var virtualPnDevice = NavigationUtilities.GetVirtualIDevice(interfaceSubmodule, false) ??
                                     NavigationUtilities.GetVirtualIDevice(interfaceSubmodule, true);
@@ -1084,7 +1084,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Details
         /// </summary>
         /// <param name="virtualPnDevice"></param>
         /// <returns></returns>
-        private IConfigBase GetVirtualSubModule(IConfigObject virtualPnDevice)
+        private IConfigBase GetVirtualSubModule(IConfigBase virtualPnDevice)
         {
             IConfigBase virtualSubModule = null;
 

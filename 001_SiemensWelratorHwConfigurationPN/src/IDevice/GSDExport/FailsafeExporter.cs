@@ -368,7 +368,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.GSDExport
         /// </summary>
         /// <param name="module">the module containing the failsafe parameters</param>
         /// <param name="failsafeVar">the failsafe var (if it's numeric)</param>
-        private void FillNumericVariable(IConfigObject module, FailsafeVar failsafeVar)
+        private void FillNumericVariable(IConfigBase module, FailsafeVar failsafeVar)
         {
             String strAttr = "Failsafe_" + failsafeVar.Name;
             AttributeAccessCode _code = new AttributeAccessCode();
@@ -433,7 +433,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.GSDExport
             }
         }
 
-        private void FillEnumerationVariable(IConfigObject module, FailsafeVar failsafeVar)
+        private void FillEnumerationVariable(IConfigBase module, FailsafeVar failsafeVar)
         {
             String strAttr = "Failsafe_" + failsafeVar.Name;
             AttributeAccessCode _code = new AttributeAccessCode();

@@ -817,7 +817,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.GSDExport
         /// send clock factor defaults to 32. For example, a factor of 32 with a minimum of 64 gives
         /// 64.
         /// </summary>
-        private long CalculateMinDeviceInterval(IConfigObject interfaceSubmodule)
+        private long CalculateMinDeviceInterval(IConfigBase interfaceSubmodule)
         {
             var acc = new AttributeAccessCode();
             // The int is cast to ushort, so values outside 0..65535 wrap before they are compared.
@@ -859,7 +859,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.GSDExport
         /// Returns the enumerated reset modes separated by spaces, or an empty string when the
         /// attribute cannot be read. An empty result suppresses the ResetToFactoryModes attribute.
         /// </summary>
-        private string GetResetToFactoryModes(IConfigObject obj)
+        private string GetResetToFactoryModes(IConfigBase obj)
         {
             StringBuilder sb = new StringBuilder();
 
@@ -888,7 +888,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.GSDExport
         /// LLDP NoD counts as supported only if the device supports it and legacy LLDP is not
         /// enforced.
         /// </summary>
-        private bool IsLldpNodSupported(IConfigObject obj)
+        private bool IsLldpNodSupported(IConfigBase obj)
         {
             AttributeAccessCode acc = new AttributeAccessCode();
             bool NonDFPSupported = obj.AttributeAccess.GetAnyAttribute<bool>("PnLLDPNoDSupported", acc, false);
@@ -902,7 +902,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.GSDExport
         #endregion
 
         #region Getters with custom settings
-        private static string GetOrderNumber(IConfigObject cb)
+        private static string GetOrderNumber(IConfigBase cb)
         {
             string orderNumber;
             AttributeAccessCode accessCode = new AttributeAccessCode();
@@ -923,7 +923,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.GSDExport
         /// The customized software release is used only when customization and its release flag are
         /// both on and every read succeeds. Otherwise FwVersion is used.
         /// </summary>
-        private static string GetFirmwareVersion(IConfigObject configObject)
+        private static string GetFirmwareVersion(IConfigBase configObject)
         {
             string firmwareVersion;
             AttributeAccessCode accessCode = new AttributeAccessCode();
@@ -952,7 +952,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.GSDExport
         /// SoftwareRelease is left out only when customization is on and the release flag was read
         /// successfully as false. In every other case it is exported.
         /// </summary>
-        private static bool FillUpSoftwareRelease(IConfigObject configObject)
+        private static bool FillUpSoftwareRelease(IConfigBase configObject)
         {
             AttributeAccessCode accessCode = new AttributeAccessCode();
             bool isCustomized = configObject.AttributeAccess.GetAnyAttribute<bool>("PnCustomizationEnabled", accessCode.GetNew(), false);

@@ -491,7 +491,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.GSDExport
         /// <remarks>
         /// An empty string is returned if there are no writable I&amp;M records available.
         /// </remarks>
-        private string GetWriteableImRecords(IConfigObject obj)
+        private string GetWriteableImRecords(IConfigBase obj)
         {
             // A failed read leaves the code not okay, and then an empty string is returned.
             AttributeAccessCode code = new AttributeAccessCode();

@@ -423,7 +423,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.IsochronMode
 		/// </summary>
 		/// <param name="interfaceSubmodule">Parent configuaration object</param>
 		/// <param name="virtualSubmodule">Virtual sub module</param>
-		private static void AddNetworkExtensionDlcForIsochronousIDevices(IConfigObject interfaceSubmodule, IConfigBase virtualSubmodule)
+		private static void AddNetworkExtensionDlcForIsochronousIDevices(IConfigBase interfaceSubmodule, IConfigBase virtualSubmodule)
 		{
 			// All three conditions must hold: the feature switch, a created submodule, and the
 			// interface submodule reporting integrated isochronous I-Device support. Otherwise the

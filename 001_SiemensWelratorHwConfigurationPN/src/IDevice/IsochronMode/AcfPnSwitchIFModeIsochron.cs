@@ -239,7 +239,7 @@ public class AcfPnSwitchIFModeIsochron : AcfPnSwitchIFModeCpu
 		}
 	}
 
-	private static bool IsIntegratedIsochronIDeviceSupported(IConfigObject interfaceSubmodule)
+	private static bool IsIntegratedIsochronIDeviceSupported(IConfigBase interfaceSubmodule)
 	{
 		return interfaceSubmodule.AttributeAccess.GetAnyAttribute<bool>("PnIoIntegratedIsochronIDeviceSupported", new AttributeAccessCode(), false);
 	}

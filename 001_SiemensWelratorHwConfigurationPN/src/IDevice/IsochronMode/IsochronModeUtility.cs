@@ -25,7 +25,7 @@ internal static class IsochronModeUtility
 		public const string IsochronMode = "IsochronMode";
 	}
 
-	internal static IConfigObjectCollection GetVirtualSubmodules(IConfigObject interfaceSubmodule)
+	internal static IConfigObjectCollection GetVirtualSubmodules(IConfigBase interfaceSubmodule)
 	{
 		if (interfaceSubmodule != null)
 		{
@@ -44,7 +44,7 @@ internal static class IsochronModeUtility
 		return null;
 	}
 
-	internal static bool IsInterfaceSubmoduleIsochronModeEnabled(IConfigObject interfaceSubmodule)
+	internal static bool IsInterfaceSubmoduleIsochronModeEnabled(IConfigBase interfaceSubmodule)
 	{
 		return interfaceSubmodule != null && GetInterfaceSubmoduleIsochronMode(interfaceSubmodule);
 	}
@@ -62,7 +62,7 @@ internal static class IsochronModeUtility
 		}
 	}
 
-	internal static void DisableInterfaceSubmoduleIsochronMode(IConfigObject interfaceSubmodule)
+	internal static void DisableInterfaceSubmoduleIsochronMode(IConfigBase interfaceSubmodule)
 	{
 		if (interfaceSubmodule != null)
 		{
@@ -115,7 +115,7 @@ internal static class IsochronModeUtility
 		}
 	}
 
-	internal static void ResetIsochronModeAttributesOnVirtualSubmodules(IConfigObject interfaceSubmodule)
+	internal static void ResetIsochronModeAttributesOnVirtualSubmodules(IConfigBase interfaceSubmodule)
 	{
 		if (interfaceSubmodule == null)
 		{
@@ -132,12 +132,12 @@ internal static class IsochronModeUtility
 		}
 	}
 
-	private static bool GetInterfaceSubmoduleIsochronMode(IConfigObject interfaceSubmodule)
+	private static bool GetInterfaceSubmoduleIsochronMode(IConfigBase interfaceSubmodule)
 	{
 		return interfaceSubmodule.AttributeAccess.GetAnyAttribute<bool>("PnIsochron", new AttributeAccessCode(), false);
 	}
 
-	private static void SetInterfaceSubmoduleIsochronMode(IConfigObject interfaceSubmodule, bool isEnabled)
+	private static void SetInterfaceSubmoduleIsochronMode(IConfigBase interfaceSubmodule, bool isEnabled)
 	{
 		interfaceSubmodule.AttributeAccess.SetAnyAttribute("PnIsochron", isEnabled);
 	}

@@ -125,7 +125,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.PnSecurityClass
         /// <summary>
         /// Indicates if the interface submodule has the DCP synchronization attribute.
         /// </summary>
-        public static bool IsSynchronizationSupported(IConfigObject interfaceSubmodule)
+        public static bool IsSynchronizationSupported(IConfigBase interfaceSubmodule)
         {
             var code = new AttributeAccessCode();
             // The value read is ignored, because only the access code tells whether the attribute

@@ -216,7 +216,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.PnSecurityClass
 			return code.IsOkay && code2.IsOkay;
 		}
 
-		private static void CreateGeneralMessage(string messageId, string[] parameters, IConfigObject controllerInterface)
+		private static void CreateGeneralMessage(string messageId, string[] parameters, IConfigBase controllerInterface)
 		{
 			IFeedbackContext defaultContext = controllerInterface.ConfigObject.HwcnBasicsFacade.FeedbackService.DefaultContext;
 			string propertyName = string.Format(CultureInfo.InvariantCulture, "{0}", "PNOperatingModeMenu");

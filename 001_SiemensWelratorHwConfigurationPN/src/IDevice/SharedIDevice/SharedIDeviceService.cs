@@ -501,7 +501,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice
             return rmvs.GetVirtualSubmodule(positionNumber)?.ConfigObject.CoreObject;
         }
 
-        internal static ICoreObject GetLocalVirtualModuleCoreObjectFromInterfaceSubmodule(IConfigObject interfaceSubmodule, int positionNumber)
+        internal static ICoreObject GetLocalVirtualModuleCoreObjectFromInterfaceSubmodule(IConfigBase interfaceSubmodule, int positionNumber)
         {
             ILocalVirtualSlaveSID lcvs = DomainObjectFactorySID.FromInterfaceSubmodule(interfaceSubmodule.ConfigObject).LocalSlave;
             if (lcvs == null)

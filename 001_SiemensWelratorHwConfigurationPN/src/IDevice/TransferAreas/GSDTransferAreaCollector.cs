@@ -67,7 +67,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.TransferAreas
         /// transfer type and an IOXS flag. Branch order matters, because later mask tests also
         /// accept values that earlier branches already took.
         /// </summary>
-        internal static void GetPnPnGsdmlProperties(IConfigObject localTransferArea, IConfigObject localModule, out bool isIOXSGood, out TransferTypes transferType)
+        internal static void GetPnPnGsdmlProperties(IConfigObject localTransferArea, IConfigBase localModule, out bool isIOXSGood, out TransferTypes transferType)
         {
             transferType = TransferTypes.Unknown;
             isIOXSGood = false;

@@ -461,7 +461,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.Aspect
         /// <param name="bCheck">if set to <c>true</c> [b check].</param>
         /// <param name="returnValue">if set to <c>true</c> [return value].</param>
         /// <returns></returns>
-        private bool ConnectToMastersystemFromIOSystemSource(IConfigBase deviceInterfaceSubmodule, IConfigBase ioDevice, IConfigObject ioSystemOfIODevice, IConfigBase ioSystem, bool bCheck, ref bool returnValue)
+        private bool ConnectToMastersystemFromIOSystemSource(IConfigBase deviceInterfaceSubmodule, IConfigBase ioDevice, IConfigBase ioSystemOfIODevice, IConfigBase ioSystem, bool bCheck, ref bool returnValue)
         {
             // Reassigning to the IO system the device already has counts as a failure, so no links
             // are rebuilt.
@@ -524,7 +524,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.Aspect
         /// <returns>
         ///   <c>true</c> if [is IO controller attached to IO device] [the specified io system of io device]; otherwise, <c>false</c>.
         /// </returns>
-        private bool IsIOControllerAttachedToIODevice(IConfigObject ioSystemOfIODevice, IConfigObject ioSystem)
+        private bool IsIOControllerAttachedToIODevice(IConfigBase ioSystemOfIODevice, IConfigBase ioSystem)
         {
             // A device with no IO system never counts as attached, even if ioSystem is also null.
             return ioSystemOfIODevice != null && ioSystemOfIODevice == ioSystem;
@@ -538,7 +538,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.Aspect
         /// <returns>
         ///   <c>true</c> if both belong to the same device; otherwise, <c>false</c>.
         /// </returns>
-        private bool AreAtSameInterface(IConfigObject deviceInterfaceSubmodule, IConfigObject ioSystemInterfaceSubmodule)
+        private bool AreAtSameInterface(IConfigBase deviceInterfaceSubmodule, IConfigObject ioSystemInterfaceSubmodule)
         {
             IConfigObject ownerOfInterface = NavigationUtilities.GetOwnerOfInterface(deviceInterfaceSubmodule.ConfigObject);
             if (ownerOfInterface == null)
@@ -685,7 +685,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.Aspect
         /// </summary>
         /// <param name="ioSystem">IOsystem</param>
         /// <param name="deviceInterfaceSubmodule">device submodule</param>
-        private void SetPnIoInterfaceIsOptionalOnDeviceInterfaceSubmodule(IConfigObject ioSystem, IConfigObject deviceInterfaceSubmodule)
+        private void SetPnIoInterfaceIsOptionalOnDeviceInterfaceSubmodule(IConfigBase ioSystem, IConfigObject deviceInterfaceSubmodule)
         {
             bool value = false;
             // If the master or its parent cannot be found, tailoring counts as off and the flag is

@@ -125,7 +125,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.IODeviceManager
             return true;
         }
 
-        private static void SetEsObjectOnly(IConfigObject ioDevice)
+        private static void SetEsObjectOnly(IConfigBase ioDevice)
         {
             // Reads the flag set (0 when missing) and ORs in EsObjectOnly, so flags already set
             // are kept.

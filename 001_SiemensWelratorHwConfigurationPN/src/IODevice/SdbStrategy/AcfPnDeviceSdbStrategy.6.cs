@@ -330,7 +330,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             }
         }
 
-        private void BuildRsAdjustObserverData(IConfigObject submodule)
+        private void BuildRsAdjustObserverData(IConfigBase submodule)
         {
             IMethodData method = submodule.ConfigObject.HwcnBasicsFacade.CreateMethodData();
             method.Name = "GetRsAdjustObserverData";
@@ -413,7 +413,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             }
         }
 
-        private ParameterDatasetStruct CreateUpdatedIsochronBlock(IConfigObject configObject,
+        private ParameterDatasetStruct CreateUpdatedIsochronBlock(IConfigBase configObject,
             ParameterDatasetStruct isoData)
         {
             // Defaults are slot 0 and subslot 1; a module keeps subslot 1 and a submodule takes
@@ -451,7 +451,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             return newIsoData;
         }
 
-        public int ParamDataLength(IConfigObject module)
+        public int ParamDataLength(IConfigBase module)
         {
             ParameterDataBlockStruct pdpdata;
             if (Parameters.TryGetValue(module, out pdpdata))
@@ -506,7 +506,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             return method.Arguments["IsochronousModeDataBlockEntry"] as ParameterDatasetStruct;
         }
 
-        private void SetIsochronBlockFirst(IConfigObject submodule, ParameterDatasetStruct isoData)
+        private void SetIsochronBlockFirst(IConfigBase submodule, ParameterDatasetStruct isoData)
         {
             if (isoData == null)
                 return;
@@ -550,7 +550,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             GetParam_GetSlotBlock(module);
         }
 
-        protected void GetParam_GetSlotBlock(IConfigObject module)
+        protected void GetParam_GetSlotBlock(IConfigBase module)
         {
             ParameterDataBlockStruct paramBlock = Utility.GetParamDataBlock(module,
                 controllerInterfaceSubmodule);

@@ -281,7 +281,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             addressBlock.SetAPIV102(module.AttributeAccess.GetAnyAttribute<uint>("PnAPI", attrAccess.GetNew(), 0));
         }
 
-        protected AddressTableEntryStruct CreateDummyAddressEntry(IConfigObject submodule, IPropertyContainer addressObj, bool vgaGenerationForIOXSDisabled)
+        protected AddressTableEntryStruct CreateDummyAddressEntry(IConfigBase submodule, IPropertyContainer addressObj, bool vgaGenerationForIOXSDisabled)
         {
             var addressBlock = new AddressTableEntryStruct();
             // 0x7fff (32767) marks the entry as a dummy without a real IO address.
@@ -557,7 +557,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             return ExtendedConsistency;
         }
 
-        public int GetConsistencyUnit(IConfigObject submodule, IoType ioType)
+        public int GetConsistencyUnit(IConfigBase submodule, IoType ioType)
         {
             return this.GetConsistencyUnit(submodule, ioType, out bool _);
         }
@@ -565,7 +565,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
         /// <summary>
         /// Returns the consistency class of the address
         /// </summary>
-        private int GetConsistencyUnit(IConfigObject submodule, IoType ioType, out bool consistencyTableNeeded)
+        private int GetConsistencyUnit(IConfigBase submodule, IoType ioType, out bool consistencyTableNeeded)
         {
             consistencyTableNeeded = false;
 

@@ -261,7 +261,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
         /// <summary>
         /// Defaults to 1 internal AR when the attribute cannot be read.
         /// </summary>
-        private ushort NumberOfInternalARs(Basics.Basics.IConfigObject interfaceSubmodule)
+        private ushort NumberOfInternalARs(Basics.Basics.IConfigBase interfaceSubmodule)
         {
             return (ushort)interfaceSubmodule.AttributeAccess.GetAnyAttribute<int>("PnIoNumberOfInternalARs", new Basics.Basics.AttributeAccessCode(), 1);
         }

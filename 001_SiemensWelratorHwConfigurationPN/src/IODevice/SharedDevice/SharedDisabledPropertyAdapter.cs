@@ -407,7 +407,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
                 }
             }
 
-            private void RegisterEventHandlers(IConfigObject configBase)
+            private void RegisterEventHandlers(IConfigBase configBase)
             {
                 m_ConfigObject = configBase;
                 configBase.Events.ObjectChanged += OnObjectChanged;

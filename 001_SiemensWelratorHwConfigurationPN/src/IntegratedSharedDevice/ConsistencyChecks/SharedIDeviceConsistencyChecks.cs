@@ -310,7 +310,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Co
             return false;
         }
 
-        private ILocationNavigator SetupLocationNavigatorToPnIDeviceCommunication(IConfigObject targetObject)
+        private ILocationNavigator SetupLocationNavigatorToPnIDeviceCommunication(IConfigBase targetObject)
         {
             // Every variety other than StartDrive, including Unknown, gets the I-device page.
             if (GetDeviceVariety != DeviceVariety.StartDrive)
@@ -321,7 +321,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Co
             return m_Helper.GetLocationNavigator(targetObject, "CyclicDataExchange", string.Empty);
         }
 
-        private ILocationNavigator SetupLocationNavigatorToPnPdevParametrizationDecentral(IConfigObject targetObject)
+        private ILocationNavigator SetupLocationNavigatorToPnPdevParametrizationDecentral(IConfigBase targetObject)
         {
             if (GetDeviceVariety != DeviceVariety.StartDrive)
             {

@@ -18,7 +18,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Mrp.Roles
         /// </summary>
         const bool s_IsSupportedByDefault = true;
 
-        public bool IsSupported(IConfigObject interfaceSubmodule)
+        public bool IsSupported(IConfigBase interfaceSubmodule)
         {
             if (interfaceSubmodule == null)
             {

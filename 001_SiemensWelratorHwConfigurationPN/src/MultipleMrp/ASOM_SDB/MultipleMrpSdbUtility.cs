@@ -140,7 +140,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp.ASOM_SDB
         /// True when the interface declares any PnMrpMaxInstances above 0, or when one of its
         /// enumerated supported roles is Redundancy.
         /// </summary>
-        internal static bool IsMrpBlocksV11(IConfigObject interfaceSubmodule)
+        internal static bool IsMrpBlocksV11(IConfigBase interfaceSubmodule)
         {
             if (interfaceSubmodule == null)
             {
@@ -171,7 +171,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp.ASOM_SDB
         /// Instance 0 selects the interface's media redundancy domain; any other value selects that
         /// one-based instance's domain. With no domain, the default domain name is used.
         /// </summary>
-        static byte[] GenerateMrpUuid(IConfigObject interfaceSubmodule, int instanceNumber)
+        static byte[] GenerateMrpUuid(IConfigBase interfaceSubmodule, int instanceNumber)
         {
             IConfigBase mediaRedDomain;
             if (instanceNumber == 0)
@@ -322,7 +322,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp.ASOM_SDB
         }
 
         static void MrpRoleIsManager(PDInterfaceMrpDataAdjustStructV1_1 mrpDataAdjustBlock,
-                                    PDInterfaceMrpDataAdjustStruct mrpInstanceDataAdjustBlock, IConfigObject interfaceSubmodule, int roleId)
+                                    PDInterfaceMrpDataAdjustStruct mrpInstanceDataAdjustBlock, IConfigBase interfaceSubmodule, int roleId)
         {
             // roleId is the written role code: 2 for Manager and ManagerAuto, 3 for Redundancy.
             mrpInstanceDataAdjustBlock.MrpRole = roleId;
@@ -348,7 +348,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp.ASOM_SDB
             mrpDataAdjustBlock.AddSubblock(mrpInstanceDataAdjustBlock.ToByteArray);
         }
 
-        static int GetMrpPriority(IConfigObject interfaceSubmodule)
+        static int GetMrpPriority(IConfigBase interfaceSubmodule)
         {
             AttributeAccessCode attrCode = new AttributeAccessCode();
             int mrpPrio = interfaceSubmodule.AttributeAccess.GetAnyAttribute<int>("PnMrpManagerPriority", attrCode, 32768);
@@ -377,7 +377,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp.ASOM_SDB
         /// Reads the interface-level PnMrpRole, not the role of the instance being built, so every
         /// manager instance on the interface gets the same priority.
         /// </summary>
-        static int GetManufacturerSpecificPriority(IConfigObject interfaceSubmodule, int manufacturerMrpPrioManager, int manufacturerMrpPrioNormManagerAuto)
+        static int GetManufacturerSpecificPriority(IConfigBase interfaceSubmodule, int manufacturerMrpPrioManager, int manufacturerMrpPrioNormManagerAuto)
         {
             AttributeAccessCode attrCode = new AttributeAccessCode();
             int mrpPrio = manufacturerMrpPrioManager;
@@ -402,7 +402,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp.ASOM_SDB
             return mrpPrio;
         }
 
-        static bool IsManufacturerSpecificPriority(IConfigObject interfaceSubmodule, out int manufacturerMrpPrioManager, out int manufacturerMrpPrioNormManagerAuto)
+        static bool IsManufacturerSpecificPriority(IConfigBase interfaceSubmodule, out int manufacturerMrpPrioManager, out int manufacturerMrpPrioNormManagerAuto)
         {
             AttributeAccessCode attrCode = new AttributeAccessCode();
             // This means the interface module should have the attribute PnMrpManufacturerSpecificManagerPriority and PnMrpManufacturerSpecificNormManagerAutoPriority.

@@ -650,7 +650,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
         /// <param name="subnet">Subnet where the sync domain resides</param>
         /// <param name="name">Name of the sync domain to find</param>
         /// <returns>Sync domain</returns>
-        private IConfigObject GetSyncDomain(IConfigObject subnet, string name)
+        private IConfigObject GetSyncDomain(IConfigBase subnet, string name)
         {
             IConfigObject domain = null;
 

@@ -693,7 +693,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
                 return (currentDataItem.Source, currentDataItem.Target);
             }
         }
-        private static bool IsCheckPreventIDeviceExchangePreconditionMet(IConfigObject interfaceSubmodule)
+        private static bool IsCheckPreventIDeviceExchangePreconditionMet(IConfigBase interfaceSubmodule)
         {
             if (!DeviceItemType.IsInterfaceSubmodule(interfaceSubmodule))
             {
@@ -705,7 +705,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
             // the IoDevice flag.
             return accessCode.IsOkay && pnIoOperatingMode.HasFlag(AttributeValues.PnIoOperatingMode.IoDevice);
         }
-        private static bool GetAttributePnIoIDeviceSharedCapable(IConfigObject interfaceSubmodule)
+        private static bool GetAttributePnIoIDeviceSharedCapable(IConfigBase interfaceSubmodule)
         {
             AttributeAccessCode accessCode = new AttributeAccessCode();
             bool pnIoIDeviceSharedCapable = interfaceSubmodule.AttributeAccess.GetAnyAttribute<bool>("PnIoIDeviceSharedCapable", accessCode, false);
@@ -2251,7 +2251,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
                 AddPrintingSectionMediaRedundancy(self, sectionDto.Value, serviceProvider, pvc);
             }
 		}
-        protected void AddPrintingSectionMediaRedundancy(IConfigObject configObject, IPrintSectionDto printSectionDto, IServiceProvider workingCtxProvider, PnBasicIFPvc pnIOIFCentralPvc)
+        protected void AddPrintingSectionMediaRedundancy(IConfigBase configObject, IPrintSectionDto printSectionDto, IServiceProvider workingCtxProvider, PnBasicIFPvc pnIOIFCentralPvc)
         {
             if (configObject == null)
             {
@@ -2437,7 +2437,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
         /// <param name="syncDomain">
         /// This is the synchronization domain ConfigObject of the IO controller.
         /// </param>
-        private void ConsistencyCheckIOIFCentral(IMethodData methodData, IConfigBase configObject, IConfigObject syncDomain)
+        private void ConsistencyCheckIOIFCentral(IMethodData methodData, IConfigBase configObject, IConfigBase syncDomain)
         {
             if (methodData == null)
             {

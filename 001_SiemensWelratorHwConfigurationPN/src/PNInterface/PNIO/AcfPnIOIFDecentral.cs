@@ -104,7 +104,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
         /// Returns the interface's supported sync protocols. A missing attribute gives an empty
         /// list, and an unknown value makes Enum.Parse throw.
         /// </summary>
-        public static List<PnIrtSupportedSyncProtocols> GetSuppSyncProtocols(IConfigObject interfaceSubmodule)
+        public static List<PnIrtSupportedSyncProtocols> GetSuppSyncProtocols(IConfigBase interfaceSubmodule)
         {
             if (interfaceSubmodule == null)
             {
@@ -135,7 +135,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
         /// Keeps the controller's protocols that the interface also supports, in the controller's
         /// order. Without a controller the list is empty.
         /// </summary>
-        public static List<PnIrtSupportedSyncProtocols> GetCommonSyncProtocols(IConfigObject interfaceSubmodule)
+        public static List<PnIrtSupportedSyncProtocols> GetCommonSyncProtocols(IConfigBase interfaceSubmodule)
         {
             List<PnIrtSupportedSyncProtocols> commonSyncProtocols = new List<PnIrtSupportedSyncProtocols>();
             
@@ -172,7 +172,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
         /// Intersection of the controller's and the interface's frame classes, in the controller's
         /// order. Null input or no controller gives an empty list.
         /// </summary>
-        public static List<PnIoFrameClass> GetCommonFrameClasses(IConfigObject interfaceSubmodule)
+        public static List<PnIoFrameClass> GetCommonFrameClasses(IConfigBase interfaceSubmodule)
         {
             List<PnIoFrameClass> commonFrameClasses = new List<PnIoFrameClass>();
             if (interfaceSubmodule == null)
@@ -673,7 +673,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
         /// </summary>
         /// <param name="objExchTo">Object exchanges to.</param>
         /// <param name="instance">First Mrp domain created for new interface.</param>
-        private void LinkFirstInstanceToDomain(IConfigObject objExchTo, IConfigBase instance)
+        private void LinkFirstInstanceToDomain(IConfigBase objExchTo, IConfigBase instance)
         {
             if (objExchTo == null)
             {
@@ -703,7 +703,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
         /// </summary>
         /// <param name="headModule">The head module of IO device.</param>
         /// <param name="instance">First Mrp domain created for new interface.</param>
-        internal void LinkSelectedRingPortsToDomain(IConfigObject headModule, IConfigBase instance)
+        internal void LinkSelectedRingPortsToDomain(IConfigBase headModule, IConfigBase instance)
         {
             if (headModule == null)
             {
@@ -732,7 +732,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
         /// Link two-n instance and If domain corresponding to media redundancy domain.
         /// </summary>
         /// <param name="objExchTo">Object exchanges to.</param>
-        private void LinkTwoNInstanceToDomain(IConfigObject objExchTo)
+        private void LinkTwoNInstanceToDomain(IConfigBase objExchTo)
         {
             if (objExchTo == null)
             {
@@ -1706,7 +1706,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
         /// </summary>
         /// <param name="ioControllerInterface">The IO controller interface.</param>
         /// <returns>The redundant interface or null.</returns>
-        private IConfigBase GetRedundantInterfaceIfExists(IConfigObject ioControllerInterface)
+        private IConfigBase GetRedundantInterfaceIfExists(IConfigBase ioControllerInterface)
         {
             IConfigBase redundantPartner = ioControllerInterface != null
                 ? ioControllerInterface.LinkAccess.GetLinkedObject((int)DeviceItemData.Container).LinkAccess.GetLinkedObject((int)DeviceItemBaseData.LeadingRedundantPartner)

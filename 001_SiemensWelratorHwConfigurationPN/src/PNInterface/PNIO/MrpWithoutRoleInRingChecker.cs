@@ -107,7 +107,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
             return unmanagedSwitches;
         }
 
-        private bool IsMultipleMrpActive(ITypedModelObjectPNInterface pnInterface, IConfigObject configObject)
+        private bool IsMultipleMrpActive(ITypedModelObjectPNInterface pnInterface, IConfigBase configObject)
         {
             bool retVal = false;
             // Without MRP support the method query is skipped and multiple MRP counts as inactive.
@@ -122,7 +122,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
             return retVal;
         }
 
-        private bool TypedInterfaceChecks(IConfigObject interfaceSubmodule)
+        private bool TypedInterfaceChecks(IConfigBase interfaceSubmodule)
         {
             // The typed view comes from m_InterfaceSubmodule. The only caller passes that
             // submodule's own config object, so both refer to the same interface.
@@ -166,7 +166,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
         /// </summary>
         /// <param name="configObject">The configobject to check for the attribute.</param>
         /// <returns>The value indicating whether PnAlternativeRedundancy is active.</returns>
-        private bool AlternativeRedundancyActive(IConfigObject configObject)
+        private bool AlternativeRedundancyActive(IConfigBase configObject)
         {
             AttributeAccessCode code = new AttributeAccessCode();
             return configObject.AttributeAccess.GetAnyAttribute<bool>("PnAlternativeRedundancy", code, false);
@@ -209,7 +209,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
         /// <param name="interfaceSubmodule">The interface submodule.</param>
         /// <param name="ring">The ring.</param>
         /// <returns>True: at least one port in the ring is over a docking port</returns>
-        private static bool IsDockingPortInRing(IConfigObject interfaceSubmodule, IBaseConfigObjectCollection ring)
+        private static bool IsDockingPortInRing(IConfigBase interfaceSubmodule, IBaseConfigObjectCollection ring)
         {
             foreach (IConfigBase port in interfaceSubmodule.GetPortModules())
             {
@@ -262,7 +262,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
             return false;
         }
 
-        private bool DoesRingportHasPartnerInterfaceInRing(IConfigObject ringPort, IBaseConfigObjectCollection ring)
+        private bool DoesRingportHasPartnerInterfaceInRing(IConfigBase ringPort, IBaseConfigObjectCollection ring)
         {
             IConfigObjectCollection remotePortModules = ringPort.LinkAccess.GetLinkedObjects((int)DeviceItemData.PortToPorts);
             // A ring port without a linked partner port means its instance is not treated as part

@@ -216,7 +216,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
       /// Drops the first character of the UI node name, so that only the number part remains. Names
       /// of length 0 or 1 are returned unchanged.
       /// </summary>
-      private string GetNodeNumber(IConfigObject pnInterface)
+      private string GetNodeNumber(IConfigBase pnInterface)
       {
          string nodeNumber = pnInterface.AttributeAccess.GetAnyAttribute<string>(DbAttributes.NodeNameUI, new AttributeAccessCode(), string.Empty);
          if (nodeNumber.Length > 1)

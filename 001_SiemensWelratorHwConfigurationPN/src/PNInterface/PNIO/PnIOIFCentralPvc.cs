@@ -1338,7 +1338,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
         /////<param name="source">Source object.</param>
         /////<param name="messageId">Message resource key.</param>
         /////<param name="parameters">Paramters for message string.</param>
-        private void CreateMessage(IConfigObject source, string messageId, string[] parameters)
+        private void CreateMessage(IConfigBase source, string messageId, string[] parameters)
         {
             IFeedbackContext feedbackContext = ConfigObject.HwcnBasicsFacade.FeedbackService.DefaultContext;
             object[] messageParameters = new object[] { source.GetParent().GetName() };

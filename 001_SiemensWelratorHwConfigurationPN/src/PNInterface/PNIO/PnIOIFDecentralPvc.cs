@@ -2971,7 +2971,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
         private bool IsSharedIDeviceCapable => DomainObjectFactorySID.FromInterfaceSubmodule(m_Interface).IsSharedIDeviceCapable;
         #region Error Handling       
 
-        private DescriptionProviderCallback CreateDescriptionProviderCallback(IConfigObject configObject, IDictionary<string, string> propertyResourceLinker)
+        private DescriptionProviderCallback CreateDescriptionProviderCallback(IConfigBase configObject, IDictionary<string, string> propertyResourceLinker)
         {
             return (PropertyAdapterBase propertyAdapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText) =>
                 DescriptionProviderTemplate(propertyAdapter, command, () => new MultiLanguageString("Heading_ProfinetInterface", typeof(PNFunctions)), propertyResourceLinker,

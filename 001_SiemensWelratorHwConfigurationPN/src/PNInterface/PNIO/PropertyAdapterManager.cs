@@ -66,7 +66,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
             return ioSystemName;
         }
 
-        private IConfigBase GetIOSystemFromPnIOInterfaceSubmodule(IConfigObject subModule)
+        private IConfigBase GetIOSystemFromPnIOInterfaceSubmodule(IConfigBase subModule)
         {
             IConfigBase configBase = null;
 

@@ -617,7 +617,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
             }
         }
 
-        private void ConsistencyCheckIrtIFCentral(IMethodData methodData, IConfigBase controllerInterfaceSubmodule, IConfigObject syncDomain)
+        private void ConsistencyCheckIrtIFCentral(IMethodData methodData, IConfigBase controllerInterfaceSubmodule, IConfigBase syncDomain)
         {
             IAcfSyncDomain acfSyncDomain = null;
             // Without a sync domain, the send clock, synchronized IO data and IR frame data checks
@@ -943,7 +943,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
         /// <summary>
         /// Checks the SyncProtocol KC=K32 and FrameClass IRT (or IRTflex)
         /// </summary>
-        private bool HasRTSync(IConfigObject configObject)
+        private bool HasRTSync(IConfigBase configObject)
         {
             // The result is true only when KC_K32 is among the supported sync protocols and the
             // supported frame classes include IRT or IRThighPerformance. If the frame class

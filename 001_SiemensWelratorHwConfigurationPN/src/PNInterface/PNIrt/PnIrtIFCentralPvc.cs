@@ -505,7 +505,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
             }
         }
 
-        private string GetNodeNumber(IConfigObject pnInterface)
+        private string GetNodeNumber(IConfigBase pnInterface)
         {
             var nodeNameUi = pnInterface.AttributeAccess.GetAnyAttribute<string>("NodeNameUI", new AttributeAccessCode(), string.Empty);
             // Drops the first character of the node name to get the interface number shown in the
@@ -1314,7 +1314,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
             }
         }
 
-        private void CreateMessage(IConfigObject source, string messageId, string[] parameters)
+        private void CreateMessage(IConfigBase source, string messageId, string[] parameters)
         {
             IFeedbackContext feedbackContext = ConfigObject.HwcnBasicsFacade.FeedbackService.DefaultContext;
             // The source name is always the first message parameter; any caller parameters follow
@@ -1331,7 +1331,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
                    new MessageCellParameters(null, "", false, messageParameters.ToArray()));
         }
 
-        private bool IsPdevParametrizationDecentral(IConfigObject interfaceSubmodule)
+        private bool IsPdevParametrizationDecentral(IConfigBase interfaceSubmodule)
         {
             var accCode = new AttributeAccessCode();
             return interfaceSubmodule.AttributeAccess.GetAnyAttribute<uint>("PnPdevParametrizationDecentral", accCode, 0) != 0;

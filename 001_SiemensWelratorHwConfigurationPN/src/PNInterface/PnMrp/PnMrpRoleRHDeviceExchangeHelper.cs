@@ -54,7 +54,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PnMrp
             return toBeExchangedDefaultPnMrpRole != exchangedDefaultPnMrpRole;
         }
 
-        private PnMrpRole GetDefaultMrpRole(IConfigObject interfaceSubmodule, out string defaultSettingName)
+        private PnMrpRole GetDefaultMrpRole(IConfigBase interfaceSubmodule, out string defaultSettingName)
         {
             // A missing default reads as 0u; values outside the known roles get an empty display
             // name.

@@ -186,17 +186,17 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PnMrpIntercon
 
         #region Private methods
 
-        private bool IsPortSubmoduleAssignedToAnyMrpInterconnectionDomain(IConfigObject portSubmodule)
+        private bool IsPortSubmoduleAssignedToAnyMrpInterconnectionDomain(IConfigBase portSubmodule)
         {
             return portSubmodule.GetMRPIDomainOfPort() != null;
         }
 
-        private bool IsMrpInterconnectionSupported(IConfigObject interfaceSubmodule)
+        private bool IsMrpInterconnectionSupported(IConfigBase interfaceSubmodule)
         {
             return interfaceSubmodule.AttributeAccess.GetAnyAttribute<bool>("PnMrpInterconnSupported", new AttributeAccessCode(), false);
         }
 
-        private bool IsSelectedMrpInterconnectionRoleSupported(IConfigObject interfaceSubmodule, ICollection<PnMrpInterconnectionRole> mrpInterconnectionRoles)
+        private bool IsSelectedMrpInterconnectionRoleSupported(IConfigBase interfaceSubmodule, ICollection<PnMrpInterconnectionRole> mrpInterconnectionRoles)
         {
             AttributeAccessCode outCode = new AttributeAccessCode();
             ICompositeAttribute supportedMrpInterconnectionRoles =
@@ -223,14 +223,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PnMrpIntercon
             return remainingMrpInterconnectionRoles.Count() == 0;
         }
 
-        private bool IsNumberOfMaxInstancesExceeded(IConfigObject interfaceSubmodule, int numberOfActiveMrpInterconnectionPortSubmodules)
+        private bool IsNumberOfMaxInstancesExceeded(IConfigBase interfaceSubmodule, int numberOfActiveMrpInterconnectionPortSubmodules)
         {
             // A missing max-instances attribute reads as 0, so any active interconnection port
             // counts as exceeding the limit.
             return numberOfActiveMrpInterconnectionPortSubmodules > GetPnMrpInterconnMaxInstances(interfaceSubmodule);
         }
 
-        private bool IsInterfaceActiveInAnMrpRing(IConfigObject interfaceSubmodule)
+        private bool IsInterfaceActiveInAnMrpRing(IConfigBase interfaceSubmodule)
         {
             // An interface running multiple MRP instances counts as being in a ring without
             // checking its domain or role.
@@ -253,19 +253,19 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PnMrpIntercon
             return true;
         }
 
-        private uint GetPnMrpInterconnMaxInstances(IConfigObject interfaceSubmodule)
+        private uint GetPnMrpInterconnMaxInstances(IConfigBase interfaceSubmodule)
         {
             return interfaceSubmodule.AttributeAccess.GetAnyAttribute<uint>("PnMrpInterconnMaxInstances",
                 new AttributeAccessCode(), 0);
         }
 
-        private PnMrpRole GetMrpRoleOfInterface(IConfigObject interfaceSubmodule)
+        private PnMrpRole GetMrpRoleOfInterface(IConfigBase interfaceSubmodule)
         {
             return (PnMrpRole)interfaceSubmodule.AttributeAccess.GetAnyAttribute<uint>("PnMrpRole",
                 new AttributeAccessCode(), 0);
         }
 
-        private PnMrpInterconnectionRole GetSelectedMrpInterconnectionRole(IConfigObject portSubmodule)
+        private PnMrpInterconnectionRole GetSelectedMrpInterconnectionRole(IConfigBase portSubmodule)
         {
             return (PnMrpInterconnectionRole)portSubmodule.AttributeAccess.
                 GetAnyAttribute<uint>("PnMrpInterconnSelectedRole", new AttributeAccessCode(), 0);

@@ -45,7 +45,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
             }
         }
 
-        private void PreCheckSupportedMediumDuplexValue(IConfigObject currentPort, IConfigObject targetPort)
+        private void PreCheckSupportedMediumDuplexValue(IConfigObject currentPort, IConfigBase targetPort)
         {
             // The duplex value is cast to byte, so only its low eight bits are passed to the
             // support check.

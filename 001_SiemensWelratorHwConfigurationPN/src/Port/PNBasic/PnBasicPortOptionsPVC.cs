@@ -1110,7 +1110,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
             return (object)this.ConfigObject.AttributeAccess.GetAnyAttribute<bool>("PnLinkStateDiagnosis", new AttributeAccessCode(), false);
         }
 
-        private void SetBooleanAttributeHelper(IConfigObject configObject, string attributeName, bool value)
+        private void SetBooleanAttributeHelper(IConfigBase configObject, string attributeName, bool value)
         {
             AttributeAccessCode code= new AttributeAccessCode();
             // The read serves only as an existence probe. The value is written only when the read

@@ -857,7 +857,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
             Utility.IncreaseSLCCounterByPort(m_CurrentObject);
         }
 
-        private void SetHandlerTransmissionRateAndDuplexInternal(IConfigObject portConfigObject, uint internalValue)
+        private void SetHandlerTransmissionRateAndDuplexInternal(IConfigBase portConfigObject, uint internalValue)
         {
             SetPnEthernetMediumDuplexInternal(portConfigObject, internalValue);
             // Value 8 enables auto-negotiation. Every other value enables link monitoring,
@@ -1089,7 +1089,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
         /// </summary>
         /// <param name="port"></param>
         /// <returns></returns>
-        private bool RingPortSupported(IConfigObject port)
+        private bool RingPortSupported(IConfigBase port)
         {
             AttributeAccessCode code = new AttributeAccessCode();
 
@@ -1159,7 +1159,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
         /// </summary>
         /// <param name="port"></param>
         /// <param name="value"></param>
-        private void SetAutoNegotiationInternal(IConfigObject port, bool value)
+        private void SetAutoNegotiationInternal(IConfigBase port, bool value)
         {
             port.AttributeAccess.SetAnyAttribute<bool>(Constants.s_PnPortAutoNegotiation, value);
         }
@@ -1169,7 +1169,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
         /// </summary>
         /// <param name="port"></param>
         /// <param name="value"></param>
-        private void SetPnEthernetMediumDuplexInternal(IConfigObject port, uint value)
+        private void SetPnEthernetMediumDuplexInternal(IConfigBase port, uint value)
         {
             port.AttributeAccess.SetAnyAttribute<uint>(Constants.s_PnEthernetMediumDuplex, value);
         }
@@ -1179,7 +1179,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
         /// </summary>
         /// <param name="port"></param>
         /// <param name="value"></param>
-        private void SetLinkStateDiagnosisInternal(IConfigObject port, bool value)
+        private void SetLinkStateDiagnosisInternal(IConfigBase port, bool value)
         {
             AttributeAccessCode retVal = new AttributeAccessCode();
             port.AttributeAccess.GetAnyAttribute<bool>(Constants.s_PnLinkStateDiagnosis, retVal, false);

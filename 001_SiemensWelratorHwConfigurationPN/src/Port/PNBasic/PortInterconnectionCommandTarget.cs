@@ -548,7 +548,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
 		/// subnet used. It is created if missing, and each existing node is then joined to it. A
 		/// null project skips all of this.
 		/// </summary>
-		private void ConnectToSubnet(IConfigBase leadingPort, IConfigObject partnerPort)
+		private void ConnectToSubnet(IConfigBase leadingPort, IConfigBase partnerPort)
         {
             IConfigBase project = leadingPort.GetProject();
 
@@ -678,7 +678,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
         /// A missing attribute counts as false, so only an explicit read-only or session-read-only
         /// flag blocks changes.
         /// </summary>
-        private bool ModelChangeDisallowed(IConfigObject configObject)
+        private bool ModelChangeDisallowed(IConfigBase configObject)
         {
             return configObject.AttributeAccess.GetAnyAttribute<bool>("IsReadOnly", new AttributeAccessCode(), false)
                 || configObject.AttributeAccess.GetAnyAttribute<bool>("IsSessionReadOnly", new AttributeAccessCode(), false);
@@ -689,7 +689,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
         /// newPartner is handled by the link branch in Execute; only ports marked with
         /// PnIsNotInterconnectable on either side stop the command here.
         /// </summary>
-        private bool IsNotInterconnectible(IConfigObject port, IConfigObject partnerPort)
+        private bool IsNotInterconnectible(IConfigBase port, IConfigBase partnerPort)
         {
             if (port == null || partnerPort == null)
             {

@@ -441,7 +441,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNIO
         [SuppressMessage("Microsoft.Naming", "CA1704:IdentifiersShouldBeSpelledCorrectly", MessageId = "Subnet", Justification = "This is the same naming as used in the topological editor")]
         [SuppressMessage("Microsoft.Naming", "CA1704:IdentifiersShouldBeSpelledCorrectly", MessageId = "cons", Justification = "consistency check")]
         [SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods", MessageId = "0", Justification = "Callback")]
-        private static void ConsistencyCheck_Port_ProgrammablePeer(ICheckConsistencyMethodData checkData, IConfigObject port)
+        private static void ConsistencyCheck_Port_ProgrammablePeer(ICheckConsistencyMethodData checkData, IConfigBase port)
         {
             // Check ProgrammablePeer-Attribute
             ProgrammablePeerConsistencyChecker.CheckPDEVConsistency(port, checkData, "PnFunctionsInterfaceSubmodulesFeedback");

@@ -399,7 +399,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PnMrpInterconnection
         /// </summary>
         /// <param name="portSubmodule">Port submodule on which check has to be performed</param>
         /// <returns>True if port submodules is assigned to any MRP-I domain</returns>
-        private bool IsPortSubmoduleAssignedToAnyMrpInterconnectionDomain(Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigObject portSubmodule)
+        private bool IsPortSubmoduleAssignedToAnyMrpInterconnectionDomain(Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigBase portSubmodule)
         {
             // Only the first domain found by navigation matters here; counting several domains is
             // left to IsPortSubmoduleMultiAssigned.
@@ -411,14 +411,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PnMrpInterconnection
         /// </summary>
         /// <param name="portSubmodule">Port submodule on which check has to be performed</param>
         /// <returns>True if port submodules supports MRP-I</returns>
-        private bool IsMrpInterconnectionSupported(Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigObject portSubmodule)
+        private bool IsMrpInterconnectionSupported(Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigBase portSubmodule)
         {
             // A missing attribute counts as not supported, so such ports get the unsupported error
             // once they are assigned to a domain.
             return portSubmodule.AttributeAccess.GetAnyAttribute<bool>("PnPortMrpInterconnSupported", new AttributeAccessCode(), false);
         }
 
-        private bool IsRingPort(Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigObject portSubmodule)
+        private bool IsRingPort(Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigBase portSubmodule)
         {
             // A missing attribute counts as not a ring port.
             return portSubmodule.AttributeAccess.GetAnyAttribute<bool>("PnMrpIsSelectedRingPort", new AttributeAccessCode(), false);
@@ -429,7 +429,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PnMrpInterconnection
         /// </summary>
         /// <param name="portSubmodule">Port submodule on which check has to be performed</param>
         /// <returns>True if port has MRP-I role set as 'Not part of MRP I'</returns>
-        private bool IsMrpInterconnectionRoleSetToNotPartOfAnMrpInterconnection(Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigObject portSubmodule)
+        private bool IsMrpInterconnectionRoleSetToNotPartOfAnMrpInterconnection(Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigBase portSubmodule)
         {
             // A missing role attribute reads as 0 and is compared against
             // NotPartOfAnMrpInterconnection as that raw value.
@@ -444,7 +444,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PnMrpInterconnection
         /// </summary>
         /// <param name="portSubmodule">Port submodule on which check has to be performed</param>
         /// <returns>Returns true if the Start Delay value is valid if set or if not set. Returns false otherwise</returns>
-        private bool IsStartDelayValueValid(Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigObject portSubmodule)
+        private bool IsStartDelayValueValid(Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigBase portSubmodule)
         {
             // The attribute is stored in units of 100 us, so the default 2 equals the lower limit
             // of 200 us.
@@ -468,7 +468,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PnMrpInterconnection
         /// </summary>
         /// <param name="portSubmodule">Port submodule on which check has to be performed</param>
         /// <returns>True if port has Multi-Assignment for MRP-I</returns>
-        private bool IsPortSubmoduleMultiAssigned(Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigObject portSubmodule)
+        private bool IsPortSubmoduleMultiAssigned(Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigBase portSubmodule)
         {
             int numberOfAssignedDomains = 0;
             Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigObjectCollection allDomains = portSubmodule.LinkAccess.GetObjectCollection(
@@ -503,7 +503,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PnMrpInterconnection
         /// </summary>
         /// <param name="portSubmodule">The port on which validity has to be checked.</param>
         /// <returns>The selected MRP-I role of the port</returns>
-        private Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.PnMrpInterconnectionRole GetSelectedMrpInterconnectionRole(Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigObject portSubmodule)
+        private Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.PnMrpInterconnectionRole GetSelectedMrpInterconnectionRole(Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigBase portSubmodule)
         {
             return (Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.PnMrpInterconnectionRole)portSubmodule.AttributeAccess.GetAnyAttribute<uint>(
                 "PnMrpInterconnSelectedRole", new AttributeAccessCode(), 0);

@@ -225,7 +225,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SLCClient.PnFrameGenerati
             pnFrameDataList2.Add(syncPnFrameData);
         }
 
-        private bool IsRtSendclocksRequired(IConfigObject ioController, IConfigObject ioDevice)
+        private bool IsRtSendclocksRequired(IConfigBase ioController, IConfigObject ioDevice)
         {
             // If controller or device is null 
             if (ioController == null || ioDevice == null)

@@ -160,7 +160,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SLCClient.PnFrameGenerati
         /// 0 is the input frame and index 1 the output frame, so at least two frames must be
         /// present for this device.
         /// </summary>
-        private bool ModifyFrames(int coreId, int controllerCoreId, IConfigBase ioDevice, IConfigObject controllerInterfaceSubmodule, List<GuiltyPart> guiltyPartsOfDevice, IDictionary<int, List<IPnFrameData>> pnFrameDataList)
+        private bool ModifyFrames(int coreId, int controllerCoreId, IConfigBase ioDevice, IConfigBase controllerInterfaceSubmodule, List<GuiltyPart> guiltyPartsOfDevice, IDictionary<int, List<IPnFrameData>> pnFrameDataList)
         {
             bool modifySuccessful = false;
             List<IPnFrameData> iOCRFramesOfIoDevice;
@@ -308,7 +308,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SLCClient.PnFrameGenerati
         /// factor × ratio gives the update time. For example, a customized time of 128 with a ratio
         /// of 4 gives a factor of 32.
         /// </summary>
-        private void GetUpdateTimeAttributes(IConfigBase ioDevice, IConfigObject controllerInterfaceSubmodule, PnIoFrameClass frameClass,
+        private void GetUpdateTimeAttributes(IConfigBase ioDevice, IConfigBase controllerInterfaceSubmodule, PnIoFrameClass frameClass,
             ref long localReductionRatio, out byte updateTimeMode, out long devicesendClockFactor, out bool isExternalSendClock)
         {
             AttributeAccessCode attribAccessCode = new AttributeAccessCode();
@@ -456,7 +456,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SLCClient.PnFrameGenerati
         /// is one, and appends them to the controller's list.
         /// </summary>
         private void GenerateFrameDataList(IMethodData methodData, ParamObjectRefreshSlcInput paramObjectRefreshSlcInput,
-            IConfigObject controllerInterfaceSubmodule, IConfigBase deviceInterfaceSubmodule, int controllerCoreId,
+            IConfigBase controllerInterfaceSubmodule, IConfigBase deviceInterfaceSubmodule, int controllerCoreId,
             IDictionary<int, List<IPnFrameData>> pnFrameDataList, ParamObjectRefreshSlcInput paramObjectRefreshSharedSlcInput)
         {
             Dictionary<string, ParamObjectRefreshSlcInput> frameLengthCollection = null;

@@ -38,7 +38,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.ASOM_SDB
         /// </summary>
         /// <param name="port">The port.</param>
         /// <param name="tailorSdbLogicBase"></param>
-        public PortTailorSdbLogic(IConfigObject port, TailorSdbLogicBase tailorSdbLogicBase)
+        public PortTailorSdbLogic(IConfigBase port, TailorSdbLogicBase tailorSdbLogicBase)
         {
             this.m_Port = port;
             this.m_TailorSdbLogicBase = tailorSdbLogicBase;

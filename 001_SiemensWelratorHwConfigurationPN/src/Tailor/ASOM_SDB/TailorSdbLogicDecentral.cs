@@ -21,7 +21,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.ASOM_SDB
         /// </summary>
         private IConfigObject m_IoControllerInterface;
 
-        public TailorSdbLogicDecentral(IConfigObject ioControllerInterface, IConfigObject ioDeviceInterface)
+        public TailorSdbLogicDecentral(IConfigBase ioControllerInterface, IConfigBase ioDeviceInterface)
             : base(ioDeviceInterface)
         {
             m_IoControllerInterface = ioControllerInterface;

@@ -20,7 +20,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.UI
         }
 
 
-        public TailorIOSystemGUI(Basics.Basics.IConfigObject ioSystem, Basics.Basics.IConfigObject ioControllerIF)
+        public TailorIOSystemGUI(Basics.Basics.IConfigBase ioSystem, Basics.Basics.IConfigObject ioControllerIF)
             : base()
         {
             m_IOSystem = ioSystem;

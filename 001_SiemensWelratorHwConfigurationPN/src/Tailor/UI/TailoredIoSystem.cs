@@ -235,7 +235,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.UI
         /// message opens the menu where the setting is made. A PDEV device without assigned head
         /// modules returns without a report.
         /// </summary>
-        private void CheckPDEVConsistency(IConfigObject interfaceSubmodule, ICheckConsistencyMethodData checkData)
+        private void CheckPDEVConsistency(IConfigBase interfaceSubmodule, ICheckConsistencyMethodData checkData)
         {
             ILocationNavigator locationNavigator = null;
             IConfigBase interfaceSubmoduleConfigObject = interfaceSubmodule.ConfigObject as IConfigBase;
@@ -358,7 +358,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.UI
         /// </summary>
         /// <param name="interfaceSubmodule">Interface that is to be checked</param>
         /// <param name="checkData">Check Data in which the error will be stored in case of an error</param>
-        private void CheckSharedDeviceConsistency(IConfigObject interfaceSubmodule, ICheckConsistencyMethodData checkData)
+        private void CheckSharedDeviceConsistency(IConfigBase interfaceSubmodule, ICheckConsistencyMethodData checkData)
         {
             // The error is logged against the interface's own config object, not the IO system, so
             // each shared device carries its own message.
@@ -474,7 +474,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.UI
         /// queue and keeps growing while it is iterated. The starting interface's port collection
         /// doubles as the set of ports already queued.
         /// </summary>
-        private TailoredTopologicalIsland GetTopologicalIsland(IConfigObject currentInterface, IBaseConfigObjectCollection visitedIoDevices, out bool interfaceWithoutPort)
+        private TailoredTopologicalIsland GetTopologicalIsland(IConfigBase currentInterface, IBaseConfigObjectCollection visitedIoDevices, out bool interfaceWithoutPort)
         {
             IConfigBase ioDevice = currentInterface as IConfigBase;
             TailoredTopologicalIsland topologicalIsland = new TailoredTopologicalIsland();
@@ -685,7 +685,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.UI
             CheckPortsOfInterface(ioControllerInterface, controllerName, checkData);
         }
 
-        private void CheckActivatedProgrammablePeerConsistency(IConfigObject interfaceSubmodule, ICheckConsistencyMethodData checkData)
+        private void CheckActivatedProgrammablePeerConsistency(IConfigBase interfaceSubmodule, ICheckConsistencyMethodData checkData)
         {
             foreach(IConfigObject port in NavigationUtilities.GetPortModules(interfaceSubmodule))
             {
@@ -849,7 +849,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.UI
             checkData.Log(consistencyObject, m_FeedbackServiceId, errorMessage, messageCellParameters, null);
         }
 
-        private ILocationNavigator GetDomainLocationNavigator(IConfigObject domain, string sectionPrefix)
+        private ILocationNavigator GetDomainLocationNavigator(IConfigBase domain, string sectionPrefix)
         {
             string domainName = AttributeUtilities.GetName(domain.ConfigObject);
             int numberOfDomain = DomainManagementUtility.GetNumberOfDomain(domain.ConfigObject, domainName);
@@ -867,7 +867,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.UI
         /// </summary>
         /// <param name="port">Port to check</param>
         /// <returns></returns>
-        private bool IsPortDeactivated(IConfigObject port)
+        private bool IsPortDeactivated(IConfigBase port)
         {
             AttributeAccessCode attrAccessCode = new AttributeAccessCode();
             // A missing attribute falls back to false, so the port counts as active.

@@ -42,7 +42,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TimeSyncOverPTCP.ASOM_SDB
         /// <param name="methodData">Method Data</param>
         /// <param name="interfaceSubmodule">PN Interface Submodule</param>
         /// <returns>Returns true of false based on the arguments found in the Method Request.</returns>
-        internal static bool FillPdSyncTimeDataStruct(IMethodData methodData, IConfigObject interfaceSubmodule)
+        internal static bool FillPdSyncTimeDataStruct(IMethodData methodData, IConfigBase interfaceSubmodule)
         {
             methodData.ReturnValue = false;
 
@@ -63,7 +63,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TimeSyncOverPTCP.ASOM_SDB
         /// </summary>
         /// <param name="interfaceSubmodule">PN Interface Submodule</param>
         /// <returns>Returns array of Byte</returns>
-        internal static byte[] GetPdSyncTimeData(IConfigObject interfaceSubmodule)
+        internal static byte[] GetPdSyncTimeData(IConfigBase interfaceSubmodule)
         {
             // When no name is configured, the default domain is used. The same string feeds both
             // the UUID and the name bytes of the record.

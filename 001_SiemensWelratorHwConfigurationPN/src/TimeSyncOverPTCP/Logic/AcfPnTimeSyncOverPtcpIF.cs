@@ -180,7 +180,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TimeSyncOverPTCP.Logic
         /// True if only generate the record without header. False if generate with header
         /// </returns>
 
-        private bool NeedToGenerateRecordWithoutHeader(IMethodData methodData, IConfigObject interfaceSubmodule)
+        private bool NeedToGenerateRecordWithoutHeader(IMethodData methodData, IConfigBase interfaceSubmodule)
         {
             bool result = false;
             // if the caller is DoSynchronization, then return the record only

@@ -83,7 +83,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.Logic
         /// <param name="controllerInterfaceSubmodule">The controller interface submodule </param>
         /// <param name="frameType">The IOCR frame type</param>
         /// <returns>The List of Pn Frame Data</returns>
-        internal List<PNFrameData.PnFrameData> AssignPnFrameDatas(PnFrameDataSubmoduleGroup submoduleFramePackGroup, IConfigObject ioDevice, IConfigBase deviceInterfaceSubmodule, IConfigObject controllerInterfaceSubmodule, PnSlcFrameType frameType)
+        internal List<PNFrameData.PnFrameData> AssignPnFrameDatas(PnFrameDataSubmoduleGroup submoduleFramePackGroup, IConfigObject ioDevice, IConfigBase deviceInterfaceSubmodule, IConfigBase controllerInterfaceSubmodule, PnSlcFrameType frameType)
         {
             AttributeAccessCode accessMode = new AttributeAccessCode();
             PnIoFrameClass pnIoFrameClass = (PnIoFrameClass)ioDevice.AttributeAccess.GetAnyAttribute<long>(AttributeNames.PnIoFrameClass, accessMode, 0);

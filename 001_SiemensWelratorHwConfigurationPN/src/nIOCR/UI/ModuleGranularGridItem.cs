@@ -144,7 +144,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.UI
         /// <param name="adjustableUpdateTimeComboBox">Object of type <b> ModuleGranularUpdateTimePropertyAdapter </b></param>
         /// <param name="hierarchyLevel">The <b>hierarchyLevel</b> of grid</param>
         /// <param name="interfaceSubmodule">The <b>interfaceSubmodule</b> which contains the configuration data at interface module</param>
-        public ModuleGranularGridItem(ICoreObject module, ICoreObject cpu, bool isCPUSupportShared, CreateSharedIoAssignmentPropertyAdapterCallback createCustomPropertyAdapterCallback, ModuleGranularUpdateTimePropertyAdapter adjustableUpdateModeComboBox, ModuleGranularUpdateTimePropertyAdapter adjustableUpdateTimeComboBox, int hierarchyLevel, IConfigObject interfaceSubmodule)
+        public ModuleGranularGridItem(ICoreObject module, ICoreObject cpu, bool isCPUSupportShared, CreateSharedIoAssignmentPropertyAdapterCallback createCustomPropertyAdapterCallback, ModuleGranularUpdateTimePropertyAdapter adjustableUpdateModeComboBox, ModuleGranularUpdateTimePropertyAdapter adjustableUpdateTimeComboBox, int hierarchyLevel, IConfigBase interfaceSubmodule)
         {
             // Dispose walks Children only while HasChild is true, so whoever adds children must
             // also set this flag.

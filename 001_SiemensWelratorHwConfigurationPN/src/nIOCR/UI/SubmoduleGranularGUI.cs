@@ -134,7 +134,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.UI
         /// <summary>
         /// Gets the localized UpdateTimeList which can be sent to CPU.
         /// </summary>
-        internal static List<NamedValue> GetUpdateTimesModuleGranular(IConfigObject interfaceSubmodule)
+        internal static List<NamedValue> GetUpdateTimesModuleGranular(IConfigBase interfaceSubmodule)
         {
             var namedValuesList = new List<NamedValue>();
             List<float> updateTimeList = CheckConsistencyUtility.GetSupportedUpdateTimes(NavigationUtilities.GetIODevice(interfaceSubmodule, null));
@@ -193,7 +193,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.UI
         /// <param name="ioDevice">IO-Device</param>
         /// <param name="interfaceSubmodule">Interface submodule</param>
         /// <returns>Minimum update time out of all <see cref="IPnFrameData"/> of all submodules</returns>
-        internal static float GetSubmoduleGranularMinimumUpdateTime(IConfigBase ioDevice, IConfigObject interfaceSubmodule)
+        internal static float GetSubmoduleGranularMinimumUpdateTime(IConfigBase ioDevice, IConfigBase interfaceSubmodule)
         {
             // The device must have at least one module: the first one seeds the minimum and the
             // loop starts at index 1.
@@ -235,7 +235,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.UI
             return minimumUpdateTime;
         }
 
-        internal static long GetSubmoduleFrameDataScf(IConfigObject interfaceSubmodule, IConfigBase submoduleConfigObject)
+        internal static long GetSubmoduleFrameDataScf(IConfigBase interfaceSubmodule, IConfigBase submoduleConfigObject)
         {
             if (submoduleConfigObject == null)
             {
@@ -339,7 +339,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.UI
         /// </summary>
         /// <param name="headModule">THe ConfigObject</param>
         /// <returns></returns>
-        private static bool HeadmoduleHasOwnSubmodule(IConfigObject headModule)
+        private static bool HeadmoduleHasOwnSubmodule(IConfigBase headModule)
         {
             // The head module counts as owning a submodule only with exactly two children: an
             // interface submodule and one child with IoType 64.
@@ -431,7 +431,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.UI
         /// <param name="interfaceSubmodule">The current interface submodule (controller)</param>
         /// <param name="submoduleConfigObject"></param>
         /// <returns></returns>
-        private static List<IPnFrameData> GetPnFrameDataListOfSubmodule(IConfigObject interfaceSubmodule, IConfigBase submoduleConfigObject)
+        private static List<IPnFrameData> GetPnFrameDataListOfSubmodule(IConfigBase interfaceSubmodule, IConfigBase submoduleConfigObject)
         {
             // Ids are compared by hash code, matching the CoreIds held in the frame data. A hash
             // of 0 selects every frame of the controller.

@@ -15,7 +15,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies.DcpR
 
         public bool DcpEnableReadOnly => m_DcpEnableReadOnly;
 
-        public DcpReadOnlyDto(IConfigObject interfaceSubmodule)
+        public DcpReadOnlyDto(IConfigBase interfaceSubmodule)
         {
             // Without an interface, read-only DCP stays off.
             if (interfaceSubmodule == null)

@@ -18,7 +18,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DNSConfig.UI.Grid
 		/// Rows are built from the manager's stored settings when the collection is created. The
 		/// subscription to DnsAddressContainer changes is released in Dispose.
 		/// </summary>
-		public PnDnsConfigGridBrowsableCollection(IConfigObject configObject, PnDnsGridManager manager)
+		public PnDnsConfigGridBrowsableCollection(IConfigBase configObject, PnDnsGridManager manager)
 			: base(BrowsableCollectionBehavior.MultiTypeCollection)
 		{
 			m_ConfigObject = configObject;

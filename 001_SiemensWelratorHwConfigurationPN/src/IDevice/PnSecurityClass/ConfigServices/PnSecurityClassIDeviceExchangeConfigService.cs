@@ -80,7 +80,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.PnSecurityClass.C
             }
         }
 
-        private static bool IsIOControllerAndIODeviceMode(IConfigObject interfaceSubmodule)
+        private static bool IsIOControllerAndIODeviceMode(IConfigBase interfaceSubmodule)
         {
             var ioMode = interfaceSubmodule.AttributeAccess.GetAnyAttribute<uint>(
                 "PnIoOperatingMode",
@@ -136,7 +136,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.PnSecurityClass.C
             exchangeActionData.FeedbackContext.Log("PnSecurityClassFeedback", messageId, DisplayStrategy.Detailed, new MessageCellParameters(null, null));
         }
 
-        private static bool IsInterfaceSubmoduleSupportDCPReadOnly(IConfigObject configBase)
+        private static bool IsInterfaceSubmoduleSupportDCPReadOnly(IConfigBase configBase)
         {
             return configBase?.AcfManager.GetAcfByName("AcfPnIDeviceSecurityClass") is not null;
         }
@@ -144,7 +144,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.PnSecurityClass.C
         /// <summary>
         /// Only the existence of the attribute decides capability, not its stored value.
         /// </summary>
-        private static bool IsDcpSyncCapable(IConfigObject configBase)
+        private static bool IsDcpSyncCapable(IConfigBase configBase)
         {
             var code = new AttributeAccessCode();
             configBase.AttributeAccess.GetAnyAttribute<bool>(

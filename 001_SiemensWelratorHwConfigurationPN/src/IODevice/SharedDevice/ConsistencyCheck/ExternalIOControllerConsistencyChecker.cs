@@ -18,7 +18,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice.Con
         /// Returns true when there is nothing to check: no interface submodule, or no shared module
         /// on the device.
         /// </summary>
-        public bool IsConsistent(ICheckConsistencyMethodData checkData, bool hasSharedModule, IConfigObject deviceInterfaceSubmodule)
+        public bool IsConsistent(ICheckConsistencyMethodData checkData, bool hasSharedModule, IConfigBase deviceInterfaceSubmodule)
         {
             if (checkData == null)
             {

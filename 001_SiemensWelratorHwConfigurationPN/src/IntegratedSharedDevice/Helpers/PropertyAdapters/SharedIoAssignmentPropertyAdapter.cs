@@ -29,7 +29,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.He
         /// Subclasses must call this before use. Both arguments are required, and each null throws
         /// ArgumentNullException.
         /// </summary>
-        protected void Initialize(IConfigObject selectedObject, IInterfaceSubmoduleSID interfaceSubmoduleSid)
+        protected void Initialize(IConfigBase selectedObject, IInterfaceSubmoduleSID interfaceSubmoduleSid)
         {
             if (selectedObject == null)
                 throw new ArgumentNullException("selectedObject");

@@ -496,7 +496,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt.BLServi
             return GetRTClass(m_pnIOIFDecentralBL.IODevice);
         }
 
-        PnRtClass GetRTClass(IConfigObject connector)
+        PnRtClass GetRTClass(IConfigBase connector)
         {
             // Falls back to RT class 1 whenever IRT is not among the common sync protocols,
             // whatever sync role is stored. Otherwise any role except "no sync" means RT class 3.
@@ -575,7 +575,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt.BLServi
             return frameClass;
         }
 
-        List<NamedValue> GetSyncRolesList(IConfigObject interfaceSubmodule, PnRtClass rtClass)
+        List<NamedValue> GetSyncRolesList(IConfigBase interfaceSubmodule, PnRtClass rtClass)
         {
             List<NamedValue> syncRolesList = new List<NamedValue>();
             MultiLanguageString notSynchronizedName = new MultiLanguageString("Heading_NotSynchronized", typeof(PNFunctions));

@@ -137,7 +137,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt.SCA
         /// Initializes a new instance of the <see cref="SendClockAlignmentCpu"/> class.
         /// </summary>
         /// <param name="cpu">The cpu.</param>
-        public SendClockAlignmentCpu(IConfigObject cpu)
+        public SendClockAlignmentCpu(IConfigBase cpu)
             : base(cpu)
         {
             m_Cpu = cpu;

@@ -326,7 +326,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt.SCA
         /// Initializes a new instance of the <see cref="SendClockAlignmentInterface"/> class.
         /// </summary>
         /// <param name="interfaceSubmodule">The interface submodule.</param>
-        public SendClockAlignmentInterface(IConfigObject interfaceSubmodule)
+        public SendClockAlignmentInterface(IConfigBase interfaceSubmodule)
             : base(interfaceSubmodule)
         {
             m_InterfaceSubmodule = interfaceSubmodule;

@@ -13,7 +13,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt.SCA
         /// </summary>
         /// <param name="sendClockAlignmentConfigObject">The configuration object. Cpu or interface submodule.</param>
         /// <returns>An send clock alignment periphery.</returns>
-        public static ISendClockAlignmentPeriphery CreateSendClockAlignmentPeriphery(IConfigObject sendClockAlignmentConfigObject)
+        public static ISendClockAlignmentPeriphery CreateSendClockAlignmentPeriphery(IConfigBase sendClockAlignmentConfigObject)
         {
             // Null in gives null out. This lets AlignmentLeader and SyncMaster chains end cleanly.
             if (sendClockAlignmentConfigObject == null)
@@ -47,7 +47,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt.SCA
             return null;
         }
 
-        private static bool IsochronCouplingSupported(IConfigObject sendClockAlignmentConfigObject)
+        private static bool IsochronCouplingSupported(IConfigBase sendClockAlignmentConfigObject)
         {
             AttributeAccessCode attributeAccessCode = new AttributeAccessCode();
 
@@ -57,7 +57,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt.SCA
             return attributeAccessCode.IsOkay;
         }
 
-        private static bool IsSendClockAlignmentSupported(IConfigObject interfaceSubmodule)
+        private static bool IsSendClockAlignmentSupported(IConfigBase interfaceSubmodule)
         {
             AttributeAccessCode attributeAccessCode = new AttributeAccessCode();
 

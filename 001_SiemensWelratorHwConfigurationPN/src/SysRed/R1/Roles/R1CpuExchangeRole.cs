@@ -39,7 +39,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.R1.Roles
         /// A missing object, or a missing PnioRedConfigSupported attribute (default 0), counts as
         /// not supporting R1.
         /// </summary>
-        private bool IsR1Supported(IConfigObject objectToCheck)
+        private bool IsR1Supported(IConfigBase objectToCheck)
         {
             if (objectToCheck == null)
             {

@@ -121,7 +121,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.SRInfoCalculator.C
             return deviceInterface.GetConfigObject().GetSyncDomainOfInterface();
         }
 
-        private IAcfSyncDomain GetAcfSyncDomain(IConfigObject syncDomain)
+        private IAcfSyncDomain GetAcfSyncDomain(IConfigBase syncDomain)
         {
             var acfName = "AcfSyncDomain";
             return syncDomain.AcfManager.GetAcfByName(acfName) as IAcfSyncDomain;

@@ -64,7 +64,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.SwitchedS1.Roles
         /// Returns false for a null object. If the attribute cannot be read it defaults to 0, and 0
         /// has no flags set, so the result is false.
         /// </summary>
-        private bool IsSwitchedS1Supported(IConfigObject objectToCheck)
+        private bool IsSwitchedS1Supported(IConfigBase objectToCheck)
         {
             {
                 if (objectToCheck == null)

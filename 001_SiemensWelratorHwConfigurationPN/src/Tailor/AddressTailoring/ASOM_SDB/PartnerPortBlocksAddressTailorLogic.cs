@@ -32,7 +32,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.AddressTailoring.A
         /// <summary>
         /// Use the port and partner interface submodule to check for flexibility info
         /// </summary>
-        public PartnerPortBlocksAddressTailorLogic(IConfigObject port, IConfigObject partnerInterface)
+        public PartnerPortBlocksAddressTailorLogic(IConfigObject port, IConfigBase partnerInterface)
         {
             // The port is resolved to its interface once here; later changes to the port's
             // interface are not picked up by this instance.

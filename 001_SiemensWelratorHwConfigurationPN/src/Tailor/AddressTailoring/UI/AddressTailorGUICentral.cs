@@ -43,7 +43,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.AddressTailoring.U
         /// </summary>
         /// <param name="ioSystem">ConfigObject for storing the IO system object</param>
         /// <param name="ioControllerIF">ConfigObject for storing the IO controller object</param>
-        public AddressTailorGUICentral(IConfigObject ioSystem, IConfigObject ioControllerIF)
+        public AddressTailorGUICentral(IConfigBase ioSystem, IConfigBase ioControllerIF)
         {
             // A null controller is allowed here; IoControllerInterface looks it up from the IO
             // system on first use.
@@ -55,7 +55,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.AddressTailoring.U
         /// Constructor
         /// </summary>
         /// <param name="ioSystem">ConfigObject for storing the IO system object</param>
-        public AddressTailorGUICentral(IConfigObject ioSystem)
+        public AddressTailorGUICentral(IConfigBase ioSystem)
           : this(ioSystem, null)
         { }
 

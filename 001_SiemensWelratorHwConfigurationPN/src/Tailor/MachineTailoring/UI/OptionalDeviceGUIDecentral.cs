@@ -39,13 +39,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.MachineTailoring.U
             get { return MachineTailorUtility.IsMachineTailoringSupportedIoControllerInterfaceStartObject(IoControllerInterface); }
         }
 
-        public OptionalDeviceGUIDecentral(IConfigObject ioDeviceIF, IConfigObject ioControllerIF)
+        public OptionalDeviceGUIDecentral(IConfigBase ioDeviceIF, IConfigObject ioControllerIF)
         {
             m_IODevice = ioDeviceIF;
             m_IOControllerInterface = ioControllerIF;
         }
 
-        public OptionalDeviceGUIDecentral(IConfigObject ioDeviceIF) : this(ioDeviceIF, null)
+        public OptionalDeviceGUIDecentral(IConfigBase ioDeviceIF) : this(ioDeviceIF, null)
         {
         }
 

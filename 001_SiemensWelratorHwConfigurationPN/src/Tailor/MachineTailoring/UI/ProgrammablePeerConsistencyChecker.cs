@@ -18,7 +18,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.MachineTailoring.U
         /// Flags an IDevice port whose local-diagnostics interface sits in an IO system where
         /// another controller also has an optional device or a programmable peer.
         /// </summary>
-        internal static void CheckPDEVConsistency(IConfigObject port, Basics.Basics.Actions.ICheckConsistencyMethodData checkData, string feedbackID)
+        internal static void CheckPDEVConsistency(IConfigBase port, Basics.Basics.Actions.ICheckConsistencyMethodData checkData, string feedbackID)
         {
             if (null == port)
             {
@@ -85,7 +85,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.MachineTailoring.U
         /// Checks ring-port selection on a programmable-peer port whose interface has a
         /// media-redundancy role other than zero.
         /// </summary>
-        internal static void CheckProgrammablePeerDeviceMrpRole(IConfigObject port, Basics.Basics.Actions.ICheckConsistencyMethodData checkData, string feedbackID)
+        internal static void CheckProgrammablePeerDeviceMrpRole(IConfigBase port, Basics.Basics.Actions.ICheckConsistencyMethodData checkData, string feedbackID)
         {
             if (null == port)
             {

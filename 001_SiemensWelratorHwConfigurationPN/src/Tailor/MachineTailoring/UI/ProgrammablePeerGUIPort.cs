@@ -45,13 +45,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.MachineTailoring.U
             set { MachineTailorUtility.SetProgrammablePeerStatus(m_Port, MachineTailoringSupported && value); }
         }
 
-        public ProgrammablePeerGUIPort(IConfigObject port, IConfigObject ioInterface)
+        public ProgrammablePeerGUIPort(IConfigBase port, IConfigObject ioInterface)
         {
             m_Port = port;
             m_Interface = ioInterface;
         }
 
-        public ProgrammablePeerGUIPort(IConfigObject port) : this(port, null)
+        public ProgrammablePeerGUIPort(IConfigBase port) : this(port, null)
         {
         }
 

@@ -344,7 +344,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.D
             }
         }
 
-        private void GetMultipleMrpRingports(Basics.Basics.IConfigObject interfaceSubmodule, int instanceNumber, out string ringport1, out string ringport2)
+        private void GetMultipleMrpRingports(Basics.Basics.IConfigBase interfaceSubmodule, int instanceNumber, out string ringport1, out string ringport2)
         {
             // As with single MRP, port names are set only when exactly two ports are selected for
             // this instance.

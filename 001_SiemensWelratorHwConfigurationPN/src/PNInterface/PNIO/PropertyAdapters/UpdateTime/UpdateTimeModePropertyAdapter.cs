@@ -39,7 +39,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.Property
             DescriptionProvider = CreateDescriptionProviderCallback( connector.GetParent().GetConfigObject() );
         }
 
-        private DescriptionProviderCallback CreateDescriptionProviderCallback( IConfigObject configObject )
+        private DescriptionProviderCallback CreateDescriptionProviderCallback( IConfigBase configObject )
         {
             return (PropertyAdapterBase propertyAdapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText) =>
             {
