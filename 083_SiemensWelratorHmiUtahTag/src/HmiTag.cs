@@ -22,6 +22,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
     using Siemens.Welrator.Hmi.Utah.Project;
     using Siemens.Welrator.Hmi.Utah.SystemDiagnosis;
     using Siemens.Welrator.Hmi.Utah.Text;
+    using UITypeEditorLibrary = Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary;
 
     /// <summary>
     /// Class representing a tag.

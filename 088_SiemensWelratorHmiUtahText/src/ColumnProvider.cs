@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Resources;
 using System.Windows.Forms;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
-using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Column;
+using static Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Column;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Plugins;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter;

@@ -2,6 +2,8 @@ using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding;
 using Siemens.Welrator.Hmi.Utah.Common.UI.PriSecGridsViewBase;
+using UtahDependencies = Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.UtahDependencies;
+using UtahGridAdapter = Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter;
 
 namespace Siemens.Welrator.Hmi.Utah.Text
 {

@@ -10,7 +10,7 @@ using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.UI;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding;
-using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Grid;
+using static Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Grid;
 using Siemens.Welrator.Hmi.Utah.Device;
 using Siemens.Welrator.Hmi.Utah.Framework;
 

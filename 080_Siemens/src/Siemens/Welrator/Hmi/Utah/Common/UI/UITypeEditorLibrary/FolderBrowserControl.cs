@@ -11,7 +11,7 @@ using System.ComponentModel;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.Base.TypeConverters;
 using Siemens.Welrator.Hmi.Utah.Common.Utils.Win32;
-using Siemens.Welrator.Hmi.Utah.Common.Utils.Win32.Com;
+using static Siemens.Welrator.Hmi.Utah.Common.Utils.Win32.Com;
 using Siemens.Welrator.Hmi.Utah.Common.UI.Localization;
 using Siemens.Welrator.Hmi.Utah.Common.Utils.Helpers;
 using System.Runtime.Serialization.Formatters;

@@ -9,6 +9,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.UtahDepend
   public class HmiObjectColumn
   {
     /// <summary>
+    /// Where a column is used (the text view maps its columns by it); no caller names a use.
+    /// </summary>
+    public enum UsageContext
+    {
+    }
+
+    /// <summary>
     /// Column identifier, which serves as key for resource strings
     /// </summary>
     private string columnIdentifier;
