@@ -24,7 +24,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
   /// BarManager's Bars collection, that opereate as an item
   /// container.
   /// </summary>
-  public class ToolBarX : Bar, IToolBarResource
+  public class ToolBarX : DevExpress.XtraBars.Bar, IToolBarResource
   {
 
     /// <summary>

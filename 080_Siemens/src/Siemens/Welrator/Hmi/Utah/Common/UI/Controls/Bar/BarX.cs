@@ -26,7 +26,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar
     /// This class provides some supports for working with UTAH resource classes.
     /// 
     /// </remarks>
-    public class BarX : Bar, IToolBarResource
+    public class BarX : DevExpress.XtraBars.Bar, IToolBarResource
     {
         #region protected members
         /// <summary>
