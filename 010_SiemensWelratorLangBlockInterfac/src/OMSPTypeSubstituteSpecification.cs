@@ -1,4 +1,4 @@
-namespace Siemens.Welrator.Lang.BlockInterface
+namespace Siemens.Welrator.Lang.BlockInterface.DOLInternal.Compile.ConfiguredTypes
 {
     /// <summary>
     /// The omsptype substitute specification values its users tell apart.

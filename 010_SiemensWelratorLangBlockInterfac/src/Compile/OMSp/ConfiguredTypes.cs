@@ -12,7 +12,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Adapted;
-using OMSPTypeSubstituteSpecification = Siemens.Welrator.Lang.BlockInterface.OMSPTypeSubstituteSpecification;
+using OMSPTypeSubstituteSpecification = Siemens.Welrator.Lang.BlockInterface.DOLInternal.Compile.ConfiguredTypes.OMSPTypeSubstituteSpecification;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Compile.OMSp
 {
