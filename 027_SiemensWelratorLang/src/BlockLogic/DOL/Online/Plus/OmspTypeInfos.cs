@@ -43,6 +43,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
     using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
     using Siemens.Welrator.PlcLanguages.SplTagService;
     using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+    using Value = Siemens.Automation.OMSPlus.Managed.Value;
     using Object = Siemens.Automation.OMSPlus.Managed.Object;
 
     /// <summary>
