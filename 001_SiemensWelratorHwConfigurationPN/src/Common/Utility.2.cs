@@ -23,7 +23,6 @@ using Siemens.Welrator.HwConfiguration.Basics.SmartConfigAccess;
 using Siemens.Welrator.HwConfiguration.Services.Functions.IDevice;
 using Siemens.Welrator.HwConfiguration.Model;
 using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
-using Attributes = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Xml.Model.Attributes;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 {

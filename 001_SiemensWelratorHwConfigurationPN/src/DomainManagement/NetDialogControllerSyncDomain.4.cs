@@ -420,7 +420,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
         // contains the submodule.
         if (m_IoSystem == null)
         {
-          Constants.AttributeValues.PnIrtSyncRole irtSyncRole = Constants.AttributeValues.PnIrtSyncRole.None;
+          AttributeValues.PnIrtSyncRole irtSyncRole = AttributeValues.PnIrtSyncRole.None;
 
           // m_InterfaceSubmodule is dereferenced here without a check, so a non-dummy item without
           // an IO system must be built with an interface submodule.
@@ -430,15 +430,15 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
             irtSyncRole = PnAttributeUtility.GetAdjustedSyncRole(switchController);
           }
 
-          if (irtSyncRole != Constants.AttributeValues.PnIrtSyncRole.None)
+          if (irtSyncRole != AttributeValues.PnIrtSyncRole.None)
           {
             m_IsSynchronised = true;
           }
 
           IConfigBase containerToSwitch = m_InterfaceSubmodule.LinkAccess.GetLinkedObject((int)Model.DeviceItemData.Container);
 
-          if (irtSyncRole == Constants.AttributeValues.PnIrtSyncRole.SyncMaster || 
-            irtSyncRole == Constants.AttributeValues.PnIrtSyncRole.SyncMasterAndClkOut)
+          if (irtSyncRole == AttributeValues.PnIrtSyncRole.SyncMaster || 
+            irtSyncRole == AttributeValues.PnIrtSyncRole.SyncMasterAndClkOut)
           {
             m_IsSyncMaster = true;
             m_NameOfSyncMaster = AttributeUtilities.GetName(containerToSwitch);
@@ -448,14 +448,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
         {
           // The IO system's own master is checked first. Head modules are only searched when that
           // master is not a sync master.
-          Constants.AttributeValues.PnIrtSyncRole ioSystemSyncRole = PnAttributeUtility.GetAdjustedSyncRole(m_IoSystem.LinkAccess.GetLinkedObject((int)Model.MastersystemData.Master));
-          if (ioSystemSyncRole != Constants.AttributeValues.PnIrtSyncRole.None)
+          AttributeValues.PnIrtSyncRole ioSystemSyncRole = PnAttributeUtility.GetAdjustedSyncRole(m_IoSystem.LinkAccess.GetLinkedObject((int)Model.MastersystemData.Master));
+          if (ioSystemSyncRole != AttributeValues.PnIrtSyncRole.None)
           {
             m_IsSynchronised = true;
           }
 
-          if (ioSystemSyncRole == Constants.AttributeValues.PnIrtSyncRole.SyncMaster || 
-            ioSystemSyncRole == Constants.AttributeValues.PnIrtSyncRole.SyncMasterAndClkOut)
+          if (ioSystemSyncRole == AttributeValues.PnIrtSyncRole.SyncMaster || 
+            ioSystemSyncRole == AttributeValues.PnIrtSyncRole.SyncMasterAndClkOut)
           {
             // the possible sync-masters are the sync-master and the head module
             // master could not be detected -> its attributes are directly at the master object (same role as an iomodule)
@@ -471,13 +471,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
             {
               IConfigBase HeadModuleContainer = ((IConfigObject)iOModule.LinkAccess.ParentObject).LinkAccess.GetLinkedObject((int)Model.DeviceItemData.Container);
               ioSystemSyncRole = PnAttributeUtility.GetAdjustedSyncRole(iOModule);
-              if (ioSystemSyncRole != Constants.AttributeValues.PnIrtSyncRole.None)
+              if (ioSystemSyncRole != AttributeValues.PnIrtSyncRole.None)
               {
                 m_IsSynchronised = true;
               }
 
-              if (ioSystemSyncRole == Constants.AttributeValues.PnIrtSyncRole.SyncMaster || 
-                ioSystemSyncRole == Constants.AttributeValues.PnIrtSyncRole.SyncMasterAndClkOut)
+              if (ioSystemSyncRole == AttributeValues.PnIrtSyncRole.SyncMaster || 
+                ioSystemSyncRole == AttributeValues.PnIrtSyncRole.SyncMasterAndClkOut)
               {
                 m_IsSyncMaster = true;
                 m_NameOfSyncMaster = AttributeUtilities.GetName(HeadModuleContainer);

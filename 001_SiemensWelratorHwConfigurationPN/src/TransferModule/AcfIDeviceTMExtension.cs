@@ -115,7 +115,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
                 // The transfer-area type is offered only when the device's router capability has
                 // bit 0 set and the object is not already a transfer area.
                 if ((virtModOrSubmod == null ||
-                     IDeviceUtility.GetIoType(virtModOrSubmod) != Constants.AttributeValues.IoType.TransferArea)
+                     IDeviceUtility.GetIoType(virtModOrSubmod) != AttributeValues.IoType.TransferArea)
                     && (communicationTypes != null))
                 {
                     CommunicationClientData tmData = new CommunicationClientData();

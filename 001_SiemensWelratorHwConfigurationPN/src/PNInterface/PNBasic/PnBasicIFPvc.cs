@@ -21,7 +21,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNBasic
 	using Model;
 	using Siemens.Automation.UI.Controls;
 using Button = Siemens.Automation.UI.Controls.Button;
-using Attributes = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Xml.Model.Attributes;
+using Attributes = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Attributes;
 	using Siemens.Automation.UI.Controls.Grid;
 	using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.MRPDomainConsistencyChecker;
 	using Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement;

@@ -140,7 +140,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt.SCA
             }
             // The leader passes if it takes part in IRT synchronization, or if it is an I-device
             // with PDEV enabled and no higher-level controller.
-            return leadingPeriphery.IrtSynchronizationRole != Constants.AttributeValues.PnIrtSyncRole.NoSynchronization
+            return leadingPeriphery.IrtSynchronizationRole != AttributeValues.PnIrtSyncRole.NoSynchronization
                 || (leadingPeriphery.IsPdevEnabled && !leadingPeriphery.HasAssignedHigherLevelController); // IDevice with PDEV enabled and no device controller parent
         }
 
@@ -168,7 +168,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt.SCA
             // IrtSynchronizationRole throws for the CPU periphery, so this check is only valid for
             // interfaces.
             if (m_SendClockAlignmentPeriphery.AlignmentLeader != null &&
-            m_SendClockAlignmentPeriphery.IrtSynchronizationRole != Constants.AttributeValues.PnIrtSyncRole.SynchronizatdranoTor)
+            m_SendClockAlignmentPeriphery.IrtSynchronizationRole != AttributeValues.PnIrtSyncRole.SynchronizatdranoTor)
             {
                 return false;
             }
