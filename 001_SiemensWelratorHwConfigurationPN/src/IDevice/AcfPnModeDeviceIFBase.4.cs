@@ -22,6 +22,7 @@ using Siemens.Automation.CommonServices;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressMapping;
 using Siemens.Welrator.HwConfiguration.Basics;
 using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+using Methods = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Methods;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 {
