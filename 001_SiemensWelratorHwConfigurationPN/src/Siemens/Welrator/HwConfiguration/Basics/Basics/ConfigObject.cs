@@ -526,7 +526,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         /// <summary>Tells the listeners that an undo ended.</summary>
         public void RaiseUndoEnd()
         {
-            UndoEnd?.Invoke(this, new ConfigObjectEventArgs(this, null, true));
+            UndoEnd?.Invoke(this, new UndoEventArgs(this));
         }
 
         private void RaiseObjectChanged(string attribute, object oldValue)
