@@ -8,6 +8,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt;
 using Siemens.Welrator.HwConfiguration.Model;
+using Siemens.Automation.ObjectFrame;
 
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice

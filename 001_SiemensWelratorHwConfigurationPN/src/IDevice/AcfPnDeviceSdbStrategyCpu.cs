@@ -12,6 +12,8 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice{
 /// <summary>

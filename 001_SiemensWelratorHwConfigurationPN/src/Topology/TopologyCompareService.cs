@@ -26,6 +26,7 @@ using BaseDeviceItemData = Siemens.Automation.DomainModel.BaseDeviceItemData;
 using System.Diagnostics.CodeAnalysis;
 using Siemens.Automation.Basics.Diagnostics;
 using Siemens.Welrator.HwConfiguration.Basics.Diagnostics;
+using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Topology
 {

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.MultipleMrp;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities;
+using Siemens.Welrator.HwConfiguration.Common;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.CommonInterface
 {

@@ -6,6 +6,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressMapping;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Details
 {

@@ -14,6 +14,7 @@ using System;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Acf.Devices.ET200;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Acf.Devices.PnPnCoupler;
 using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+using Siemens.Automation.Basics.DataBinding;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.TransferAreas
 {

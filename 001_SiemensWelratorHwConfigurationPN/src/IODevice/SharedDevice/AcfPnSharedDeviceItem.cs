@@ -24,6 +24,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Action
 using Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Openness;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Openness;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice._Interfaces;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities.NavigationUtilitiesFacade;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
 {

@@ -19,6 +19,7 @@ using Siemens.Welrator.HwConfiguration.BusinessLogic.Commands.Module;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PortProperties;
+using Siemens.Automation.Basics;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
 {

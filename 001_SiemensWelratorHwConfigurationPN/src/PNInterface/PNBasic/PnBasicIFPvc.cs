@@ -33,6 +33,7 @@ using Attributes = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Attr
     using Siemens.Welrator.HwConfiguration.PNFunctions.IDevice;
     using Siemens.Welrator.HwConfiguration.PNFunctions.RSI;
     using Siemens.Automation.Features;
+    using Siemens.Welrator.HwConfiguration.PNFunctions.DC;
 
     /// <summary>
     /// PvcPnBasic is the property view control for PROFINET interface

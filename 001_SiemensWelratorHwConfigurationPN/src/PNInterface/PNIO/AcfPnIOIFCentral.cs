@@ -41,6 +41,7 @@ using Siemens.Welrator.HwConfiguration.Application.Services.Printing.PropertyPri
 using Siemens.Welrator.HwConfiguration.CommonInterface.Isochron;
 using Siemens.Welrator.HwConfiguration.PvcHelpers;
 using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+using Siemens.Welrator.HwConfiguration.PNFunctions.DC;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
 {

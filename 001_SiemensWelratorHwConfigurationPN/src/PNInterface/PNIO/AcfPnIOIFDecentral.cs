@@ -46,6 +46,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
     using Siemens.Welrator.HwConfiguration.PNFunctions.SysredBasics.Laddr;
     using Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.MachineTailoring.UI;
     using Siemens.Welrator.HwConfiguration.PvcHelpers;
+    using Siemens.Welrator.HwConfiguration.PNFunctions.DC;
 
     [Siemens.Welrator.HwConfiguration.Basics.Acf.Acf("AcfPnIOIFDecentral", 10U, 5U, 0U, 0U)]
     internal class AcfPnIOIFDecentral : AcfPnIOIF

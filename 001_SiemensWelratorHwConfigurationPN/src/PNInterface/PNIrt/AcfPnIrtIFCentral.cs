@@ -27,6 +27,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
     using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO;
     using Siemens.Welrator.HwConfiguration.PNFunctions.PnIsochron;
     using Siemens.Welrator.HwConfiguration.BusinessLogic.Spl;
+    using Siemens.Welrator.HwConfiguration.Isochron;
 
     /// <summary>
     /// Provides editing for interface submodules of PN IO-Controllers that support IRT

@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using System.Linq;
 using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+using Siemens.Welrator.HwConfiguration.Application.Services.Printing.PropertyPrinting;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron
 {

@@ -3,6 +3,8 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.MultipleMrp;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PnInterface.PnMrp;
 using System;
 using System.Collections.Generic;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities;
+using Siemens.Welrator.HwConfiguration.Common;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PnMrp
 {

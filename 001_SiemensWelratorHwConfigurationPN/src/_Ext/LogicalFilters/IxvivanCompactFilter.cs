@@ -2,6 +2,7 @@ using System;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.LogicalExpression;
+using Siemens.Automation.Basics;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions._Ext.LogicalFilters
 {

@@ -12,6 +12,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelOb
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities.Isochron;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.InternalObjectModel.Visitors
 {

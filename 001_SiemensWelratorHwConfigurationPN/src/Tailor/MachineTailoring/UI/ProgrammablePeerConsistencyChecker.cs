@@ -5,6 +5,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.MachineTailor;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
+using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.MachineTailoring.UI
 {
