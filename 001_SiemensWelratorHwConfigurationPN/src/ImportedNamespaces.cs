@@ -451,7 +451,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Utilities { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Utilities.WelratorActionFilters { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.View { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.XmlNodeExtender.Extender { }
-namespace Siemens.Welrator.HwConfiguration.PNFunctions._MetaData { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions._MetaData._xmlClasses { }
 namespace Siemens.Welrator.HwConfiguration.PNPR.Functions.AttributePlugins.IPar { }
 namespace Siemens.Welrator.HwConfiguration.PNPR.Functions.AttributePlugins.PROFIsafe { }
