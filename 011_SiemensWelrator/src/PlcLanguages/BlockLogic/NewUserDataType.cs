@@ -14,7 +14,7 @@ using Siemens.Welrator.Lang.Blocks.DOL.Namespaces;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Platform.DOLInternal.Namespaces;
 using Siemens.Welrator.Lang.Platform.Internal.Namespaces;
-using Siemens.Welrator.Lang.Platform.Internal.Namespaces.NameConstraint;
+using Siemens.Welrator.Lang.Platform.DOLInternal.Namespaces.NameConstraint;
 using Siemens.Welrator.Lang.ProgUnit.DOLExternal;
 using Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel;
 using Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration;

@@ -40,5 +40,6 @@ namespace Siemens.Welrator.Lang.Common.Notification.Objects { }
 namespace Siemens.Welrator.Lang.Common.PlusSequence { }
 namespace Siemens.Welrator.Lang.Common.PlusSequence.Compilation.BlockCompiler { }
 namespace Siemens.Welrator.Lang.Common.ThreadSafeInformation { }
+namespace Siemens.Welrator.Lang.Common.Tracking.Public { }
 namespace Siemens.Welrator.Lang.Common.Utilities { }
 namespace Siemens.Welrator.Lang.Common.Workflow { }

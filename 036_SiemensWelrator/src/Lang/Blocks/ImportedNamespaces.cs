@@ -30,6 +30,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.V11_0 { }
 namespace Siemens.Welrator.Lang.Blocks.DOLExternal.Load { }
 namespace Siemens.Welrator.Lang.Blocks.DOLExternal.Model { }
 namespace Siemens.Welrator.Lang.Blocks.DOLExternal.ModelAggregation { }
+namespace Siemens.Welrator.Lang.Blocks.DOLExternal.OpnsData { }
 namespace Siemens.Welrator.Lang.Blocks.DOLInternal.BlockInvoke { }
 namespace Siemens.Welrator.Lang.Blocks.DOLInternal.Blocks.IECPlus { }
 namespace Siemens.Welrator.Lang.Blocks.DOLInternal.KnowHowProtectionService { }

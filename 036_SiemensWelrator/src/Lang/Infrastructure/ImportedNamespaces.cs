@@ -8,12 +8,16 @@ namespace Siemens.Welrator.Lang.Infrastructure.Commands { }
 namespace Siemens.Welrator.Lang.Infrastructure.Commons { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.BlockHandling { }
+namespace Siemens.Welrator.Lang.Infrastructure.DI.BlockInterface { }
+namespace Siemens.Welrator.Lang.Infrastructure.DI.BlockInterface.Compile { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.ConstantValueHandling { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.IntellisenseProvider { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.LanguageSupport { }
+namespace Siemens.Welrator.Lang.Infrastructure.DI.NamedValueTypes.Rename { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.Tasks { }
 namespace Siemens.Welrator.Lang.Infrastructure.DOL.Services.CompareService { }
 namespace Siemens.Welrator.Lang.Infrastructure.DOLExternal.ProjectOptions { }
+namespace Siemens.Welrator.Lang.Infrastructure.DataBinding { }
 namespace Siemens.Welrator.Lang.Infrastructure.Diagnostic { }
 namespace Siemens.Welrator.Lang.Infrastructure.Diagnostic.Tia { }
 namespace Siemens.Welrator.Lang.Infrastructure.Exceptions { }

@@ -1,6 +1,7 @@
 // Files of the PLC-languages group (LangGroup) import these namespaces of the language model (Siemens.Welrator.Lang.Model),
 // and no type they name from them is missing: they are declared empty so that the imports resolve.
 // A namespace leaves this list when its first type is written.
+namespace Siemens.Welrator.Lang.Model.API.Workflow { }
 namespace Siemens.Welrator.Lang.Model.AS { }
 namespace Siemens.Welrator.Lang.Model.Adapter { }
 namespace Siemens.Welrator.Lang.Model.AddrManager { }
@@ -40,6 +41,7 @@ namespace Siemens.Welrator.Lang.Model.Contracts { }
 namespace Siemens.Welrator.Lang.Model.Core { }
 namespace Siemens.Welrator.Lang.Model.Core.Queries { }
 namespace Siemens.Welrator.Lang.Model.Core.Utilities { }
+namespace Siemens.Welrator.Lang.Model.Cpu { }
 namespace Siemens.Welrator.Lang.Model.CrossReference.Mapping { }
 namespace Siemens.Welrator.Lang.Model.DOLExternal.Block { }
 namespace Siemens.Welrator.Lang.Model.DOLExternal.DlcsUtilPLC { }
@@ -105,6 +107,7 @@ namespace Siemens.Welrator.Lang.Model.IECSymbol { }
 namespace Siemens.Welrator.Lang.Model.IOMode { }
 namespace Siemens.Welrator.Lang.Model.Idents.ExceptionType { }
 namespace Siemens.Welrator.Lang.Model.Idents.External { }
+namespace Siemens.Welrator.Lang.Model.Idents.Ident2.IdentInstances { }
 namespace Siemens.Welrator.Lang.Model.Idents.InterfaceElementTemplates { }
 namespace Siemens.Welrator.Lang.Model.Idents.Private { }
 namespace Siemens.Welrator.Lang.Model.InformationSheet { }
@@ -116,9 +119,11 @@ namespace Siemens.Welrator.Lang.Model.InterfaceModel.DOLExternal { }
 namespace Siemens.Welrator.Lang.Model.Interfaces { }
 namespace Siemens.Welrator.Lang.Model.Interfaces.Computables { }
 namespace Siemens.Welrator.Lang.Model.Internal { }
+namespace Siemens.Welrator.Lang.Model.Internal.OpnsBridge { }
 namespace Siemens.Welrator.Lang.Model.LAD.Internal { }
 namespace Siemens.Welrator.Lang.Model.LADPublic { }
 namespace Siemens.Welrator.Lang.Model.Library.Utilities { }
+namespace Siemens.Welrator.Lang.Model.Make { }
 namespace Siemens.Welrator.Lang.Model.Meta { }
 namespace Siemens.Welrator.Lang.Model.Misc { }
 namespace Siemens.Welrator.Lang.Model.NamedValueTypes { }
@@ -128,6 +133,8 @@ namespace Siemens.Welrator.Lang.Model.OOC { }
 namespace Siemens.Welrator.Lang.Model.OOP.Internal { }
 namespace Siemens.Welrator.Lang.Model.OPNs { }
 namespace Siemens.Welrator.Lang.Model.ObjectModel { }
+namespace Siemens.Welrator.Lang.Model.Offsets { }
+namespace Siemens.Welrator.Lang.Model.Optimization { }
 namespace Siemens.Welrator.Lang.Model.OrgBlocks { }
 namespace Siemens.Welrator.Lang.Model.OrganizationBlockInternal { }
 namespace Siemens.Welrator.Lang.Model.OrganizationBlockPublic { }
@@ -170,6 +177,7 @@ namespace Siemens.Welrator.Lang.Model.Tags { }
 namespace Siemens.Welrator.Lang.Model.Target { }
 namespace Siemens.Welrator.Lang.Model.TargetAccessInterfaces.DOLExternal { }
 namespace Siemens.Welrator.Lang.Model.TargetHardware.Feature { }
+namespace Siemens.Welrator.Lang.Model.Tasks { }
 namespace Siemens.Welrator.Lang.Model.TextLad { }
 namespace Siemens.Welrator.Lang.Model.TimingTask { }
 namespace Siemens.Welrator.Lang.Model.ToolConnector { }
@@ -177,13 +185,16 @@ namespace Siemens.Welrator.Lang.Model.Toolbox { }
 namespace Siemens.Welrator.Lang.Model.TypeData { }
 namespace Siemens.Welrator.Lang.Model.TypeRelatedAccesses { }
 namespace Siemens.Welrator.Lang.Model.TypeRelatedAccesses.Internal { }
+namespace Siemens.Welrator.Lang.Model.Types { }
 namespace Siemens.Welrator.Lang.Model.Types__ { }
 namespace Siemens.Welrator.Lang.Model.UnitTree.Interfaces { }
 namespace Siemens.Welrator.Lang.Model.Update { }
+namespace Siemens.Welrator.Lang.Model.Utilities { }
 namespace Siemens.Welrator.Lang.Model.Utils.PLInternal { }
 namespace Siemens.Welrator.Lang.Model.Variables { }
 namespace Siemens.Welrator.Lang.Model.Variables.DataType.Flexible { }
 namespace Siemens.Welrator.Lang.Model.Variables__ { }
+namespace Siemens.Welrator.Lang.Model.VersionElement { }
 namespace Siemens.Welrator.Lang.Model.Versions { }
 namespace Siemens.Welrator.Lang.Model.Workflow { }
 namespace Siemens.Welrator.Lang.Model.XmlLanguageService.Exchange { }

@@ -5,9 +5,12 @@ namespace Siemens.Welrator.Lang.PLInterface.API { }
 namespace Siemens.Welrator.Lang.PLInterface.Alarms.Internal { }
 namespace Siemens.Welrator.Lang.PLInterface.AldeDor { }
 namespace Siemens.Welrator.Lang.PLInterface.Ast.Types { }
+namespace Siemens.Welrator.Lang.PLInterface.Attributes.IECPLAttributes { }
 namespace Siemens.Welrator.Lang.PLInterface.BlockLogic { }
 namespace Siemens.Welrator.Lang.PLInterface.Blocks { }
+namespace Siemens.Welrator.Lang.PLInterface.Container { }
 namespace Siemens.Welrator.Lang.PLInterface.ContextId { }
+namespace Siemens.Welrator.Lang.PLInterface.CoreBO { }
 namespace Siemens.Welrator.Lang.PLInterface.CrossReferencePanel { }
 namespace Siemens.Welrator.Lang.PLInterface.DOLExternal { }
 namespace Siemens.Welrator.Lang.PLInterface.DOLExternal.Device { }
@@ -15,6 +18,7 @@ namespace Siemens.Welrator.Lang.PLInterface.DOLExternal.Diagnostics { }
 namespace Siemens.Welrator.Lang.PLInterface.DOLExternal.MC7plus { }
 namespace Siemens.Welrator.Lang.PLInterface.DOLExternal.UDT { }
 namespace Siemens.Welrator.Lang.PLInterface.DOLExternal.Workflow { }
+namespace Siemens.Welrator.Lang.PLInterface.DOLInternal { }
 namespace Siemens.Welrator.Lang.PLInterface.Documents { }
 namespace Siemens.Welrator.Lang.PLInterface.Enumerations { }
 namespace Siemens.Welrator.Lang.PLInterface.Extensions { }
@@ -37,3 +41,4 @@ namespace Siemens.Welrator.Lang.PLInterface.Trace { }
 namespace Siemens.Welrator.Lang.PLInterface.Utilities { }
 namespace Siemens.Welrator.Lang.PLInterface.Workflow { }
 namespace Siemens.Welrator.Lang.PLInterface.Workflow.Factory { }
+namespace Siemens.Welrator.Lang.PLInterface.XRef { }

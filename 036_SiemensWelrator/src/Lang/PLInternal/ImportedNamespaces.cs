@@ -8,6 +8,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockHandling { }
 namespace Siemens.Welrator.Lang.PLInternal.BlockIfc { }
 namespace Siemens.Welrator.Lang.PLInternal.BlockInterface.DOL { }
 namespace Siemens.Welrator.Lang.PLInternal.BlockInterface.DOL.Services.LibTypeSync { }
+namespace Siemens.Welrator.Lang.PLInternal.BlockInterface.DOLInternal { }
 namespace Siemens.Welrator.Lang.PLInternal.BlockInterface.DataVisitor { }
 namespace Siemens.Welrator.Lang.PLInternal.BlockInterface.FieldFilter { }
 namespace Siemens.Welrator.Lang.PLInternal.BlockInterface.Member { }
@@ -55,6 +56,7 @@ namespace Siemens.Welrator.Lang.PLInternal.Symbols { }
 namespace Siemens.Welrator.Lang.PLInternal.TechnologicalDataBlock { }
 namespace Siemens.Welrator.Lang.PLInternal.TypeConversion { }
 namespace Siemens.Welrator.Lang.PLInternal.TypeProcessing { }
+namespace Siemens.Welrator.Lang.PLInternal.UIBO { }
 namespace Siemens.Welrator.Lang.PLInternal.Util { }
 namespace Siemens.Welrator.Lang.PLInternal.UtilitiesPort { }
 namespace Siemens.Welrator.Lang.PLInternal.ValueParts { }

@@ -14,6 +14,7 @@ namespace Siemens.Welrator.Lang.Platform.DOLExternal.DiagService { }
 namespace Siemens.Welrator.Lang.Platform.DOLExternal.Diagnostics { }
 namespace Siemens.Welrator.Lang.Platform.DOLExternal.Event { }
 namespace Siemens.Welrator.Lang.Platform.DOLExternal.Event.Test { }
+namespace Siemens.Welrator.Lang.Platform.DOLExternal.Extensions { }
 namespace Siemens.Welrator.Lang.Platform.DOLExternal.FLDTextLad.Tia { }
 namespace Siemens.Welrator.Lang.Platform.DOLExternal.Facade { }
 namespace Siemens.Welrator.Lang.Platform.DOLExternal.Families { }
@@ -31,6 +32,7 @@ namespace Siemens.Welrator.Lang.Platform.DOLExternal.Processors.DIGeneration { }
 namespace Siemens.Welrator.Lang.Platform.DOLExternal.Processors.HelperClasses { }
 namespace Siemens.Welrator.Lang.Platform.DOLExternal.Processors.Read_At_Compile_Time { }
 namespace Siemens.Welrator.Lang.Platform.DOLExternal.QueryDef { }
+namespace Siemens.Welrator.Lang.Platform.DOLExternal.Service { }
 namespace Siemens.Welrator.Lang.Platform.DOLExternal.Services { }
 namespace Siemens.Welrator.Lang.Platform.DOLExternal.Shared { }
 namespace Siemens.Welrator.Lang.Platform.DOLExternal.Targets { }
@@ -58,11 +60,15 @@ namespace Siemens.Welrator.Lang.Platform.DOLInternal.SemanticServices { }
 namespace Siemens.Welrator.Lang.Platform.DOLInternal.Target { }
 namespace Siemens.Welrator.Lang.Platform.DOLInternal.Tool { }
 namespace Siemens.Welrator.Lang.Platform.DOLInternal.Transporters { }
+namespace Siemens.Welrator.Lang.Platform.DOLInternal.TypeSystem { }
+namespace Siemens.Welrator.Lang.Platform.DOLInternal.Types { }
 namespace Siemens.Welrator.Lang.Platform.DOLInternal.Utilities { }
 namespace Siemens.Welrator.Lang.Platform.Dataflow { }
 namespace Siemens.Welrator.Lang.Platform.ExceptionService { }
 namespace Siemens.Welrator.Lang.Platform.Exceptions { }
 namespace Siemens.Welrator.Lang.Platform.Impl { }
+namespace Siemens.Welrator.Lang.Platform.Implementation.SoftwareTarget { }
+namespace Siemens.Welrator.Lang.Platform.Infrastructure { }
 namespace Siemens.Welrator.Lang.Platform.Interface { }
 namespace Siemens.Welrator.Lang.Platform.Interface.Devices { }
 namespace Siemens.Welrator.Lang.Platform.Interfaces.ATree { }
@@ -74,10 +80,12 @@ namespace Siemens.Welrator.Lang.Platform.Interfaces.External { }
 namespace Siemens.Welrator.Lang.Platform.Interfaces.Internal { }
 namespace Siemens.Welrator.Lang.Platform.Interfaces.SPI.DLC { }
 namespace Siemens.Welrator.Lang.Platform.Interfaces.Symbols { }
+namespace Siemens.Welrator.Lang.Platform.Interfaces.SystemAttributes { }
 namespace Siemens.Welrator.Lang.Platform.Internal.DOLExternal { }
 namespace Siemens.Welrator.Lang.Platform.Internal.Engine { }
 namespace Siemens.Welrator.Lang.Platform.Internal.Ident { }
 namespace Siemens.Welrator.Lang.Platform.Internal.Internal { }
+namespace Siemens.Welrator.Lang.Platform.Internal.Namespaces { }
 namespace Siemens.Welrator.Lang.Platform.Internal.Online { }
 namespace Siemens.Welrator.Lang.Platform.Internal.Platform.BlockLogicAccess { }
 namespace Siemens.Welrator.Lang.Platform.Internal.Services { }

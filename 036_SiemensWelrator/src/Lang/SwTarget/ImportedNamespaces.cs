@@ -2,6 +2,9 @@
 // and no type they name from them is missing: they are declared empty so that the imports resolve.
 // A namespace leaves this list when its first type is written.
 namespace Siemens.Welrator.Lang.SwTarget.ClientHelper { }
+namespace Siemens.Welrator.Lang.SwTarget.Core.Controller.TargetData { }
+namespace Siemens.Welrator.Lang.SwTarget.Core.DACPrivate.EventNotification { }
+namespace Siemens.Welrator.Lang.SwTarget.Core.DOL.TargetService.DataService { }
 namespace Siemens.Welrator.Lang.SwTarget.CpuCWK { }
 namespace Siemens.Welrator.Lang.SwTarget.CpuCWK.CM { }
 namespace Siemens.Welrator.Lang.SwTarget.DOLExternal.Connections { }
@@ -9,11 +12,13 @@ namespace Siemens.Welrator.Lang.SwTarget.DOLExternal.DataType { }
 namespace Siemens.Welrator.Lang.SwTarget.DOLExternal.Family { }
 namespace Siemens.Welrator.Lang.SwTarget.DOLExternal.Ident { }
 namespace Siemens.Welrator.Lang.SwTarget.DOLExternal.Parameter { }
+namespace Siemens.Welrator.Lang.SwTarget.DOLExternal.Service.Folder { }
 namespace Siemens.Welrator.Lang.SwTarget.DOLExternal.Storage { }
 namespace Siemens.Welrator.Lang.SwTarget.DOLExternal.Target { }
 namespace Siemens.Welrator.Lang.SwTarget.DOLInternal.Facade { }
 namespace Siemens.Welrator.Lang.SwTarget.DOLInternal.Family { }
 namespace Siemens.Welrator.Lang.SwTarget.DOLInternal.IPathing { }
+namespace Siemens.Welrator.Lang.SwTarget.DOLInternal.Ident { }
 namespace Siemens.Welrator.Lang.SwTarget.DOLInternal.IxsaLor { }
 namespace Siemens.Welrator.Lang.SwTarget.DOLInternal.Parameter { }
 namespace Siemens.Welrator.Lang.SwTarget.DOLInternal.Siapi { }
@@ -29,6 +34,7 @@ namespace Siemens.Welrator.Lang.SwTarget.HwcnDataMap { }
 namespace Siemens.Welrator.Lang.SwTarget.Interfaces.AddOnProject { }
 namespace Siemens.Welrator.Lang.SwTarget.Interfaces.AddOnProject.Mdd { }
 namespace Siemens.Welrator.Lang.SwTarget.Interfaces.Address { }
+namespace Siemens.Welrator.Lang.SwTarget.Interfaces.BlockInterface { }
 namespace Siemens.Welrator.Lang.SwTarget.Interfaces.CoreObject { }
 namespace Siemens.Welrator.Lang.SwTarget.Interfaces.CpuComm.Jobs { }
 namespace Siemens.Welrator.Lang.SwTarget.Interfaces.HardwareL2.PlaceholderSysModule { }

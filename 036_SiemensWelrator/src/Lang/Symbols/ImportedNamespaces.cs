@@ -22,15 +22,18 @@ namespace Siemens.Welrator.Lang.Symbols.DOLInternal.InternalResult.Results.Types
 namespace Siemens.Welrator.Lang.Symbols.DOLInternal.MnemonicSets { }
 namespace Siemens.Welrator.Lang.Symbols.DOLInternal.Online { }
 namespace Siemens.Welrator.Lang.Symbols.DOLInternal.ReleaseSwitch { }
+namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration.Namespace { }
 namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration.Signal { }
 namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration.Structure.Typed { }
 namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration.VariableTable { }
 namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration.Variables.Infrastructure { }
+namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Framework { }
 namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Navigation { }
 namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.References { }
 namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Resolution { }
 namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.SourceLocation.FromCodeReader { }
 namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Symbolics { }
+namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Types { }
 namespace Siemens.Welrator.Lang.Symbols.DOLInternal.Solver { }
 namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SymbolCollector { }
 namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SymbolInformation { }
@@ -48,6 +51,8 @@ namespace Siemens.Welrator.Lang.Symbols.Interfaces.NameServer { }
 namespace Siemens.Welrator.Lang.Symbols.Interfaces.SymbolSet { }
 namespace Siemens.Welrator.Lang.Symbols.Internal.Adapter { }
 namespace Siemens.Welrator.Lang.Symbols.Internal.Converter { }
+namespace Siemens.Welrator.Lang.Symbols.Internal.Core { }
+namespace Siemens.Welrator.Lang.Symbols.Internal.Core.Mnemonics { }
 namespace Siemens.Welrator.Lang.Symbols.Internal.DataTypes { }
 namespace Siemens.Welrator.Lang.Symbols.Internal.EntityTypeSystem { }
 namespace Siemens.Welrator.Lang.Symbols.Internal.NamedValues { }
@@ -57,6 +62,7 @@ namespace Siemens.Welrator.Lang.Symbols.Internal.Util { }
 namespace Siemens.Welrator.Lang.Symbols.Itf { }
 namespace Siemens.Welrator.Lang.Symbols.ROR { }
 namespace Siemens.Welrator.Lang.Symbols.Symbol.Internal.IdentManager { }
+namespace Siemens.Welrator.Lang.Symbols.Symbolic { }
 namespace Siemens.Welrator.Lang.Symbols.Symbols { }
 namespace Siemens.Welrator.Lang.Symbols.TagSystem { }
 namespace Siemens.Welrator.Lang.Symbols.TypeExplorer { }

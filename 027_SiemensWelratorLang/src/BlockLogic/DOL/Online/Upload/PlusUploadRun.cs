@@ -35,6 +35,7 @@ using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload;
 using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transformator;
 using Siemens.Welrator.Lang.Load.DOLInternal.GroupStructure.UploadRunIntegration;
 using Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity;
+using Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity.PlcContent;
 using Siemens.Welrator.Lang.Load.UILInternal;
 using Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal;
 using Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal;

@@ -1,9 +1,11 @@
 using System;
+using Siemens.Welrator.Lang.BlockHandling.DOL.Compile;
 using Siemens.Welrator.Lang.BlockHandling.DOLInternal.CompileSupport;
 using Siemens.Welrator.Lang.Build.DOLInternal.Compile;
 using Siemens.Welrator.Lang.Build.DOLInternal.EntityCompiler;
 using Siemens.Welrator.Lang.Build.DOLInternal.MakeWorkflow.CompilerRunner;
 using Siemens.Welrator.Lang.Build.DOLInternal.MakeWorkflow.Logging;
+using Siemens.Welrator.Lang.Build.DOLInternal.TIA.MakeWorkflow.CompilerRunner;
 using Siemens.Welrator.Lang.Infrastructure.DI.BuildSystem;
 using Siemens.Welrator.Lang.IPI;
 using Siemens.Welrator.Lang.SharedServices.FeatureToggles;
