@@ -84,9 +84,9 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.Safety.Interfaces;
 using Siemens.Automation.OMSPlus;
 
-using IExpandoAttributeAccess = Siemens.Welrator.Lang.Blocks.DOL.IExpandoAttributeAccess;
+using IExpandoAttributeAccess = Siemens.Welrator.PlcLanguages.BlockLogic.IExpandoAttributeAccess;
 using TargetGroup = Siemens.Welrator.Lang.Model.Blocks.TargetGroup;
-using StandardLocationNavigator = Siemens.Welrator.Lang.Blocks.DOL.StandardLocationNavigator;
+using StandardLocationNavigator = Siemens.Welrator.PlcLanguages.BlockLogic.StandardLocationNavigator;
 using TargetContextUtilities = Siemens.Welrator.Lang.TargetContextUtilities;
 using ExpandoAttributeSet = Siemens.Welrator.PlcLanguages.BlockLogic.ExpandoAttributeSet;
 

@@ -6,7 +6,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree
     /// Exception class for all errors in the ast handling.
     /// </summary>
     [Serializable]
-    class NodeException : Siemens.Welrator.Lang.PLInternal.NetException
+    class NodeException : Siemens.Welrator.Lang.FLDiagram.DOL.NetException
     {
         /// <summary>
         /// Constructor.

@@ -13,6 +13,7 @@ namespace Siemens.Welrator.Lang.Common.DOLExternal.Blockchanges { }
 namespace Siemens.Welrator.Lang.Common.DOLExternal.Common { }
 namespace Siemens.Welrator.Lang.Common.DOLExternal.Diagnostics { }
 namespace Siemens.Welrator.Lang.Common.DOLExternal.Diagnostics.Exceptions { }
+namespace Siemens.Welrator.Lang.Common.DOLExternal.DynamicDispatch { }
 namespace Siemens.Welrator.Lang.Common.DOLExternal.ErrorHandling { }
 namespace Siemens.Welrator.Lang.Common.DOLExternal.Farc { }
 namespace Siemens.Welrator.Lang.Common.DOLExternal.Naming { }
@@ -28,6 +29,7 @@ namespace Siemens.Welrator.Lang.Common.Exceptions { }
 namespace Siemens.Welrator.Lang.Common.External { }
 namespace Siemens.Welrator.Lang.Common.IO { }
 namespace Siemens.Welrator.Lang.Common.Interface.Diagnostics { }
+namespace Siemens.Welrator.Lang.Common.Interfaces.Asserts { }
 namespace Siemens.Welrator.Lang.Common.Interfaces.DOLExternal { }
 namespace Siemens.Welrator.Lang.Common.Interfaces.MDD { }
 namespace Siemens.Welrator.Lang.Common.Interfaces.One { }

@@ -4,6 +4,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
 using Siemens.Welrator.Lang.Model.Make;
+using Siemens.Welrator.Lang.Build.DOLExternal;
 using Siemens.Automation.DomainServices;
 using Siemens.Automation.Basics;
 

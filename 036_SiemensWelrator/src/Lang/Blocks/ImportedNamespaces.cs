@@ -42,6 +42,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOLInternal.Variables { }
 namespace Siemens.Welrator.Lang.Blocks.DOMExternal.BlockInterface { }
 namespace Siemens.Welrator.Lang.Blocks.DOMInternal { }
 namespace Siemens.Welrator.Lang.Blocks.DOMInternal.BlockInterface { }
+namespace Siemens.Welrator.Lang.Blocks.DatavalueZeroInitialization { }
 namespace Siemens.Welrator.Lang.Blocks.Diag { }
 namespace Siemens.Welrator.Lang.Blocks.Documents.DOLExternal { }
 namespace Siemens.Welrator.Lang.Blocks.Interface { }

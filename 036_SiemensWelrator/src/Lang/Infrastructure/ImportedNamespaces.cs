@@ -17,6 +17,7 @@ namespace Siemens.Welrator.Lang.Infrastructure.DI.NamedValueTypes.Rename { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.Tasks { }
 namespace Siemens.Welrator.Lang.Infrastructure.DOL.Services.CompareService { }
 namespace Siemens.Welrator.Lang.Infrastructure.DOLExternal.ProjectOptions { }
+namespace Siemens.Welrator.Lang.Infrastructure.DOLInternal.LibraryConformance { }
 namespace Siemens.Welrator.Lang.Infrastructure.DataBinding { }
 namespace Siemens.Welrator.Lang.Infrastructure.Diagnostic { }
 namespace Siemens.Welrator.Lang.Infrastructure.Diagnostic.Tia { }

@@ -33,6 +33,7 @@ namespace Siemens.Welrator.Lang.Model.Comments { }
 namespace Siemens.Welrator.Lang.Model.Common { }
 namespace Siemens.Welrator.Lang.Model.CommonInternal { }
 namespace Siemens.Welrator.Lang.Model.CommonPublic { }
+namespace Siemens.Welrator.Lang.Model.Compile { }
 namespace Siemens.Welrator.Lang.Model.CompileUnits { }
 namespace Siemens.Welrator.Lang.Model.Constants { }
 namespace Siemens.Welrator.Lang.Model.Constants.Internal { }

@@ -40,6 +40,7 @@ namespace Siemens.Welrator.Lang.PLInternal.LangElementMapping { }
 namespace Siemens.Welrator.Lang.PLInternal.Library { }
 namespace Siemens.Welrator.Lang.PLInternal.LibraryManager { }
 namespace Siemens.Welrator.Lang.PLInternal.Mnemonics { }
+namespace Siemens.Welrator.Lang.PLInternal.OMSBased { }
 namespace Siemens.Welrator.Lang.PLInternal.OOC { }
 namespace Siemens.Welrator.Lang.PLInternal.Objects { }
 namespace Siemens.Welrator.Lang.PLInternal.Online { }

@@ -10,6 +10,7 @@ namespace Siemens.Welrator.Lang.Platform.DOLExternal.CompilerInterface { }
 namespace Siemens.Welrator.Lang.Platform.DOLExternal.Configuration { }
 namespace Siemens.Welrator.Lang.Platform.DOLExternal.Constants { }
 namespace Siemens.Welrator.Lang.Platform.DOLExternal.DataTypeHandling.BitSets { }
+namespace Siemens.Welrator.Lang.Platform.DOLExternal.Design { }
 namespace Siemens.Welrator.Lang.Platform.DOLExternal.DiagService { }
 namespace Siemens.Welrator.Lang.Platform.DOLExternal.Diagnostics { }
 namespace Siemens.Welrator.Lang.Platform.DOLExternal.Event { }

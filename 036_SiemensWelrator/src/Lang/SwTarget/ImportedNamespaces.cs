@@ -5,6 +5,7 @@ namespace Siemens.Welrator.Lang.SwTarget.ClientHelper { }
 namespace Siemens.Welrator.Lang.SwTarget.Core.Controller.TargetData { }
 namespace Siemens.Welrator.Lang.SwTarget.Core.DACPrivate.EventNotification { }
 namespace Siemens.Welrator.Lang.SwTarget.Core.DOL.TargetService.DataService { }
+namespace Siemens.Welrator.Lang.SwTarget.Core.Internal.CommonServices.Meta { }
 namespace Siemens.Welrator.Lang.SwTarget.CpuCWK { }
 namespace Siemens.Welrator.Lang.SwTarget.CpuCWK.CM { }
 namespace Siemens.Welrator.Lang.SwTarget.DOLExternal.Connections { }
@@ -22,6 +23,7 @@ namespace Siemens.Welrator.Lang.SwTarget.DOLInternal.Ident { }
 namespace Siemens.Welrator.Lang.SwTarget.DOLInternal.IxsaLor { }
 namespace Siemens.Welrator.Lang.SwTarget.DOLInternal.Parameter { }
 namespace Siemens.Welrator.Lang.SwTarget.DOLInternal.Siapi { }
+namespace Siemens.Welrator.Lang.SwTarget.DOLInternal.SymbolTable.Export { }
 namespace Siemens.Welrator.Lang.SwTarget.DOLInternal.Target { }
 namespace Siemens.Welrator.Lang.SwTarget.DOLInternal.TargetAdressing.Paths { }
 namespace Siemens.Welrator.Lang.SwTarget.DOLInternal.TargetReferences { }
@@ -44,6 +46,7 @@ namespace Siemens.Welrator.Lang.SwTarget.Interfaces.HardwareL2.SubSystems.Welrat
 namespace Siemens.Welrator.Lang.SwTarget.Interfaces.HardwareL2.SubSystems.WelratorHardware.Mapping { }
 namespace Siemens.Welrator.Lang.SwTarget.Interfaces.HardwareL2.SubSystems.WelratorHardware.Modules { }
 namespace Siemens.Welrator.Lang.SwTarget.Interfaces.Proxy { }
+namespace Siemens.Welrator.Lang.SwTarget.Interfaces.Sw { }
 namespace Siemens.Welrator.Lang.SwTarget.Internal.SwTarget { }
 namespace Siemens.Welrator.Lang.SwTarget.Itf.DataTypes { }
 namespace Siemens.Welrator.Lang.SwTarget.Library { }

@@ -47,6 +47,7 @@ namespace Siemens.Welrator.Lang.Symbols.DOLPrivate.Information { }
 namespace Siemens.Welrator.Lang.Symbols.ExpandoAttribute { }
 namespace Siemens.Welrator.Lang.Symbols.External { }
 namespace Siemens.Welrator.Lang.Symbols.Interfaces { }
+namespace Siemens.Welrator.Lang.Symbols.Interfaces.Data { }
 namespace Siemens.Welrator.Lang.Symbols.Interfaces.NameServer { }
 namespace Siemens.Welrator.Lang.Symbols.Interfaces.SymbolSet { }
 namespace Siemens.Welrator.Lang.Symbols.Internal.Adapter { }

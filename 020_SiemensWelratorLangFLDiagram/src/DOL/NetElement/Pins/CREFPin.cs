@@ -6,6 +6,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem;
 using Siemens.Welrator.Lang.PLInterface.DOLInternal;
+using Siemens.Welrator.Lang.FLDiagram.DOL.TypedLists;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
 
 using PLI = Siemens.Welrator.PlcLanguages.PLInterface;

@@ -1,7 +1,6 @@
-using Siemens.Welrator.Lang.Build.DACPrivate;
 using Siemens.Welrator.Lang.SwTarget.DOLExternal.SwTarget;
 
-namespace Siemens.Welrator.Lang.Infrastructure.DI.BuildSystem
+namespace Siemens.Welrator.Lang.Build.DACPrivate
 {
     /// <summary>
     /// Creates the reader and the writer of the make model stored for a software target.
