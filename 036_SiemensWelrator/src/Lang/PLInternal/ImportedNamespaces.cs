@@ -8,6 +8,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockHandling { }
 namespace Siemens.Welrator.Lang.PLInternal.BlockIfc { }
 namespace Siemens.Welrator.Lang.PLInternal.BlockInterface.DOL { }
 namespace Siemens.Welrator.Lang.PLInternal.BlockInterface.DOL.Services.LibTypeSync { }
+namespace Siemens.Welrator.Lang.PLInternal.BlockInterface.DOLInternal { }
 namespace Siemens.Welrator.Lang.PLInternal.BlockInterface.DataVisitor { }
 namespace Siemens.Welrator.Lang.PLInternal.BlockInterface.FieldFilter { }
 namespace Siemens.Welrator.Lang.PLInternal.BlockInterface.Member { }
@@ -39,6 +40,7 @@ namespace Siemens.Welrator.Lang.PLInternal.LangElementMapping { }
 namespace Siemens.Welrator.Lang.PLInternal.Library { }
 namespace Siemens.Welrator.Lang.PLInternal.LibraryManager { }
 namespace Siemens.Welrator.Lang.PLInternal.Mnemonics { }
+namespace Siemens.Welrator.Lang.PLInternal.OMSBased { }
 namespace Siemens.Welrator.Lang.PLInternal.OOC { }
 namespace Siemens.Welrator.Lang.PLInternal.Objects { }
 namespace Siemens.Welrator.Lang.PLInternal.Online { }
@@ -55,6 +57,7 @@ namespace Siemens.Welrator.Lang.PLInternal.Symbols { }
 namespace Siemens.Welrator.Lang.PLInternal.TechnologicalDataBlock { }
 namespace Siemens.Welrator.Lang.PLInternal.TypeConversion { }
 namespace Siemens.Welrator.Lang.PLInternal.TypeProcessing { }
+namespace Siemens.Welrator.Lang.PLInternal.UIBO { }
 namespace Siemens.Welrator.Lang.PLInternal.Util { }
 namespace Siemens.Welrator.Lang.PLInternal.UtilitiesPort { }
 namespace Siemens.Welrator.Lang.PLInternal.ValueParts { }
