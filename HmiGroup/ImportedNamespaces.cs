@@ -2,6 +2,10 @@
 // the group's files name: their types stand in assemblies of the program that are not in this tree, or the
 // imports are left over. Declared here, empty, so that the imports resolve. A namespace whose last part is also
 // a type name the group's code uses (Graphics, Message, Theme, Context ...) is not declared: it would hide that type.
+// Stands in for the host framework: namespaces of it that the group's files import and name no type from.
+namespace Siemens.Automation.CommonUtilities.Utils { }
+namespace Siemens.Engineering.HmiUnified.Import { }
+// The program's own:
 namespace Siemens.Utah.Text.Framework.ManagerServices { }
 namespace Siemens.Utah.Text.Framework.Types { }
 namespace Siemens.Welrator.Hmi.AddToNoTranslation { }

@@ -1,0 +1,6 @@
+// Stands in for the browser control library the program hosts web pages with (a wrapper of the system's
+// web browser control; no registry serves it).
+namespace Browser
+{
+    public delegate void DocumentCompleteEventHandler(object sender, DocumentCompleteEventArgs e);
+}
