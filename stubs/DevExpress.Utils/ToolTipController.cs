@@ -19,6 +19,22 @@ namespace DevExpress.Utils
 
         public Control ActiveControl { get; set; }
 
+        private readonly System.Collections.Generic.List<Control> clients = new System.Collections.Generic.List<Control>();
+
+        // Shows the hints of the control: it is the active control while the mouse is over it.
+        public void AddClientControl(Control control)
+        {
+            if (control == null || clients.Contains(control)) return;
+            clients.Add(control);
+            control.MouseEnter += (sender, e) => ActiveControl = control;
+            control.MouseLeave += (sender, e) =>
+            {
+                if (ActiveControl != control) return;
+                HideHint();
+                ActiveControl = null;
+            };
+        }
+
         public ToolTipControlInfo ActiveObjectInfo { get; private set; }
 
         // Shows the tooltip of the object on the active control.

@@ -17,5 +17,15 @@ namespace DevExpress.XtraBars.ToolbarForm
         public ToolbarForm ToolbarForm { get; set; }
 
         public BarItemLinkCollection TitleItemLinks { get; }
+
+        // Shows the hints of the title bar's links.
+        public DevExpress.Utils.ToolTipController ToolTipController { get; set; }
+
+        private ToolbarFormControlViewInfo viewInfo;
+
+        public ToolbarFormControlViewInfo ViewInfo
+        {
+            get { return viewInfo ?? (viewInfo = new ToolbarFormControlViewInfo(this)); }
+        }
     }
 }

@@ -154,6 +154,22 @@ namespace DevExpress.XtraBars
             UpdateUI();
         }
 
+        private int updateCount;
+
+        // Holds back the bar's updates until the last EndUpdate, which brings the bar up to date once.
+        public void BeginUpdate()
+        {
+            updateCount++;
+        }
+
+        public void EndUpdate()
+        {
+            if (updateCount > 0 && --updateCount == 0) UpdateUI();
+        }
+
+        // What the user may do with the bar.
+        public OptionsBar OptionsBar { get; } = new OptionsBar();
+
         // Fills the quick customization menu of the bar: one entry for each link, checked while the link
         // is shown.
         protected virtual void CreateQuickCustomizationLinksCore(BarSubItem item, bool addCustomizeButton)
