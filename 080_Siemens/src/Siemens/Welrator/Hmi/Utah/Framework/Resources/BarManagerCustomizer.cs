@@ -14,6 +14,7 @@ using Siemens.Welrator.Hmi.Utah.Common.UI.Controls;
 using Siemens.Welrator.Hmi.Utah.Common.Utils.Helpers;
 using Siemens.Welrator.Hmi.Utah.Framework;
 using Siemens.Welrator.Hmi.Utah.SystemDiagnosis;
+using Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar;
 
 namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 {

@@ -12,6 +12,7 @@ using Siemens.Welrator.Hmi.Utah.Framework.Resources;
 using Siemens.Welrator.Hmi.Utah.Common.UI.Theme;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using DevExpress.Utils.Serializing;
+using Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar;
 
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 {

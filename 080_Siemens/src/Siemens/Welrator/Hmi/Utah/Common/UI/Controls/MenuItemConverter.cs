@@ -2,6 +2,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 {
 	using System.Windows.Forms;
 	using Siemens.Welrator.Hmi.Utah.Framework.Resources;
+	using Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar;
 
 	/// <summary>
 	///  Converts menu item resources into menu items

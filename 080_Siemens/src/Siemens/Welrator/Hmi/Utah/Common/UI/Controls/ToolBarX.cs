@@ -14,6 +14,7 @@ using Siemens.Welrator.Hmi.Utah.Common.UI.ControlID;
 using Siemens.Welrator.Hmi.Utah.Common.UI.Theme;
 using Siemens.Welrator.Hmi.Utah.Framework;
 using Siemens.Welrator.Hmi.Utah.Framework.Resources;
+using Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar;
 
 
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls

@@ -12,6 +12,7 @@ using Siemens.Welrator.Hmi.Utah.Framework;
 using Siemens.Welrator.Hmi.Utah.Framework.Resources;
 using Siemens.Welrator.Hmi.Utah.SystemDiagnosis;
 using Siemens.Welrator.Hmi.Utah.Text;
+using Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar;
 
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls
 {
