@@ -1055,7 +1055,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 			}
 
 			// Get new type!
-			IHmiDataTypeInternal newDataType = Activator.CreateInstance(UtahTypeResolver.Resolve(newType)) as IHmiDataTypeInternal;
+			IHmiDataTypeInternal newDataType = Activator.CreateInstance(Common.Base.TypeResolver.Resolve(newType)) as IHmiDataTypeInternal;
 			if (newDataType != null)
 			{
 				string uniqueName = this.CreateUniqueName(newDataType.AsTypeId, newDataType.AsId);
@@ -1184,19 +1184,19 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 		/// </param>
 		private void AddInternalDataTypes(bool checkExist)
 		{
-			this.CreateInternalDataType(UtahTypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Tag.CharDataType"), checkExist, DataTypeManager.MinInternalSortIndex + 0);
-			this.CreateInternalDataType(UtahTypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Tag.ByteDataType"), checkExist, DataTypeManager.MinInternalSortIndex + 1);
-			this.CreateInternalDataType(UtahTypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Tag.IntDataType"), checkExist, DataTypeManager.MinInternalSortIndex + 2);
-			this.CreateInternalDataType(UtahTypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Tag.UIntDataType"), checkExist, DataTypeManager.MinInternalSortIndex + 3);
-			this.CreateInternalDataType(UtahTypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Tag.LongDataType"), checkExist, DataTypeManager.MinInternalSortIndex + 4);
-			this.CreateInternalDataType(UtahTypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Tag.ULongDataType"), checkExist, DataTypeManager.MinInternalSortIndex + 5);
+			this.CreateInternalDataType(Common.Base.TypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Tag.CharDataType"), checkExist, DataTypeManager.MinInternalSortIndex + 0);
+			this.CreateInternalDataType(Common.Base.TypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Tag.ByteDataType"), checkExist, DataTypeManager.MinInternalSortIndex + 1);
+			this.CreateInternalDataType(Common.Base.TypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Tag.IntDataType"), checkExist, DataTypeManager.MinInternalSortIndex + 2);
+			this.CreateInternalDataType(Common.Base.TypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Tag.UIntDataType"), checkExist, DataTypeManager.MinInternalSortIndex + 3);
+			this.CreateInternalDataType(Common.Base.TypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Tag.LongDataType"), checkExist, DataTypeManager.MinInternalSortIndex + 4);
+			this.CreateInternalDataType(Common.Base.TypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Tag.ULongDataType"), checkExist, DataTypeManager.MinInternalSortIndex + 5);
 			// Indices 6 and 7 are not used here.
-			this.CreateInternalDataType(UtahTypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Tag.FloatDataType"), checkExist, DataTypeManager.MinInternalSortIndex + 8);
-			this.CreateInternalDataType(UtahTypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Tag.DoubleDataType"), checkExist, DataTypeManager.MinInternalSortIndex + 9);
-			this.CreateInternalDataType(UtahTypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Tag.BoolDataType"), checkExist, DataTypeManager.MinInternalSortIndex + 10);
-			this.CreateInternalDataType(UtahTypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Tag.StringDataType"), checkExist, DataTypeManager.MinInternalSortIndex + 11);
-			this.CreateInternalDataType(UtahTypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Tag.DateTimeDataType"), checkExist, DataTypeManager.MinInternalSortIndex + 12);
-			this.CreateInternalDataType(UtahTypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Tag.RawDataDataType"), checkExist, DataTypeManager.MinInternalSortIndex + 13);
+			this.CreateInternalDataType(Common.Base.TypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Tag.FloatDataType"), checkExist, DataTypeManager.MinInternalSortIndex + 8);
+			this.CreateInternalDataType(Common.Base.TypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Tag.DoubleDataType"), checkExist, DataTypeManager.MinInternalSortIndex + 9);
+			this.CreateInternalDataType(Common.Base.TypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Tag.BoolDataType"), checkExist, DataTypeManager.MinInternalSortIndex + 10);
+			this.CreateInternalDataType(Common.Base.TypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Tag.StringDataType"), checkExist, DataTypeManager.MinInternalSortIndex + 11);
+			this.CreateInternalDataType(Common.Base.TypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Tag.DateTimeDataType"), checkExist, DataTypeManager.MinInternalSortIndex + 12);
+			this.CreateInternalDataType(Common.Base.TypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Tag.RawDataDataType"), checkExist, DataTypeManager.MinInternalSortIndex + 13);
 		}
 
 		/// <summary>

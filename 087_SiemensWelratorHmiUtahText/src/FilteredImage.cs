@@ -40,7 +40,7 @@ public class FilteredImage :
     /// </summary>
     private FilteredImage(UtahSerializationInfo info)
     {
-        this.deviceType = UtahTypeResolver.Resolve((string)info.GetString("DeviceType")!)!;
+        this.deviceType = Common.Base.TypeResolver.Resolve((string)info.GetString("DeviceType")!)!;
         this.deviceId = (Guid)info.GetValue("DeviceId", typeof(Guid))!;
         this.ditherMode = (DitherMode)info.GetValue("DitherMode", typeof(DitherMode))!;
         this.antiAliasFilter = info.GetBoolean("AntiAliasFilter");

@@ -350,7 +350,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                 {
                     foreach (HmiObjectHandle handle in CopyPasteSupport.AddHandleAndAlternates(null, root))
                     {
-                        if (handle.HmiType != null && handle.HmiType.FullName == UtahTypeResolver.FullName(type2Find))
+                        if (handle.HmiType != null && handle.HmiType.FullName == Common.Base.TypeResolver.FullName(type2Find))
                         {
                             found = true;
                             break;

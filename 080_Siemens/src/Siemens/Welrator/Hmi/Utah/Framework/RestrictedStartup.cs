@@ -178,7 +178,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 						{
 							// Names are normalised so they match the Type.FullName lookup done at
 							// construction time.
-							createFullTypeName = UtahTypeResolver.FullName( createFullTypeName );
+							createFullTypeName = TypeResolver.FullName( createFullTypeName );
 							if( restrictions == null )
 							{
 								restrictions = new Hashtable();

@@ -83,7 +83,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
                 return;
             }
 
-            UtahTypeResolver.RegisterType(serviceType);
+            TypeResolver.RegisterType(serviceType);
             if (promote && (null != this.parent))
             {
                 // A parent container can't redefine an already defined service.
@@ -290,7 +290,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
         public bool StartupService(string typeName)
         {
             bool startupOk = false;
-            Type serviceInstanceType = UtahTypeResolver.Resolve(typeName);
+            Type serviceInstanceType = TypeResolver.Resolve(typeName);
             if (null != serviceInstanceType)
             {
                 startupOk = this.StartupService(serviceInstanceType);
@@ -442,7 +442,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 
                 // Names given by the caller are normalised so they match the FullName keys under
                 // which AddService stores entries.
-                serviceTypeName = UtahTypeResolver.FullName(serviceTypeName);
+                serviceTypeName = TypeResolver.FullName(serviceTypeName);
             }
             else
             {
@@ -572,7 +572,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
                     // and the load-state check both need it. An unknown name returns null.
                     if (null == serviceType)
                     {
-                        serviceType = UtahTypeResolver.Resolve(serviceTypeName);
+                        serviceType = TypeResolver.Resolve(serviceTypeName);
                         if (null == serviceType)
                         {
                             return null;
@@ -2145,7 +2145,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
                     {
                         // Special check for integration test framework DLL
                         Type testCaseType =
-                            UtahTypeResolver.Resolve(".Common.Utils.UnitTesting.TestCase");
+                            TypeResolver.Resolve(".Common.Utils.UnitTesting.TestCase");
                         if (null != testCaseType)
                         {
                             // Access is accepted when a test case type is anywhere further up the

@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
             
 			if ( AllowStartup(entry, context) )
 			{
-				Type type = UtahTypeResolver.Resolve(entry.CreatorTypeName, entry.CreatorAssemblyName);
+				Type type = TypeResolver.Resolve(entry.CreatorTypeName, entry.CreatorAssemblyName);
 
 				if ( null != type )
 				{
@@ -121,7 +121,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
                 }
 			if ( null != excludedServices )
 			{
-				string serviceName = UtahTypeResolver.FullName(serviceTypeName);
+				string serviceName = TypeResolver.FullName(serviceTypeName);
 				if ( null != serviceName )
 				{
 					return excludedServices.IsMatch(serviceName);

@@ -64,7 +64,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 
 		public Type CreatorType
 		{
-			get { return UtahTypeResolver.Resolve(creatorTypeName, creatorAssemblyName); }
+			get { return TypeResolver.Resolve(creatorTypeName, creatorAssemblyName); }
 		}
 
 		public string ServiceTypeName

@@ -334,7 +334,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 				{
 					if ( type.IsAssignableTo(typeof(IHmiObject)) )
 					{
-						UtahTypeResolver.RegisterType(type);
+						TypeResolver.RegisterType(type);
 					}
 
 					int index = FindByCreatorTypeName(theServiceTypes, type.FullName);

@@ -33,7 +33,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 				if (null != managerHost)
 				{
 					IHmiObjectManagerDataAccess dataAccess =
-						managerHost[UtahTypeResolver.Resolve(".Common.Base.HmiBlob", null)]
+						managerHost[TypeResolver.Resolve(".Common.Base.HmiBlob", null)]
 						as IHmiObjectManagerDataAccess;
 					if (null != dataAccess)
 					{
@@ -196,7 +196,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 			if (null == blob)
 			{
 				IHmiObjects blobs = 
-					this.ManagerHost[UtahTypeResolver.Resolve(".Common.Base.HmiBlob", null)];
+					this.ManagerHost[TypeResolver.Resolve(".Common.Base.HmiBlob", null)];
 
 				if (null != blobs)
 				{

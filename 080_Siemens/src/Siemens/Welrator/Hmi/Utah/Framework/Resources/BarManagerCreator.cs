@@ -590,7 +590,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 						{
 							// get the instance of the snap (view) to whose all snaps (views) the resource has to know
 							// (either its snap or inherited snaps)
-							Type currType = UtahTypeResolver.Resolve(res.SnapInTypeName, null);
+							Type currType = TypeResolver.Resolve(res.SnapInTypeName, null);
 							if (null != currType)
 							{
 								// from the instance, we receive the corresponding (translated) ResXFile...

@@ -657,7 +657,7 @@ public class EditManager : IDisposable
 		}
 	}
 
-	private Type DefaultSnapinType => UtahTypeResolver.Resolve(".Framework.WorkbenchFrame", null);
+	private Type DefaultSnapinType => TypeResolver.Resolve(".Framework.WorkbenchFrame", null);
 
 	private void CheckLastViewClosed(EditFrame selectedPage)
 	{

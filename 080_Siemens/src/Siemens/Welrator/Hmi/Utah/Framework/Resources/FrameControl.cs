@@ -716,7 +716,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 				string snapInTypeName = this.SnapInTypeName;
 				if (snapInTypeName != null && snapInTypeName != string.Empty)
 				{
-					Type snapInType = UtahTypeResolver.Resolve(snapInTypeName, null);
+					Type snapInType = TypeResolver.Resolve(snapInTypeName, null);
 					if(null!=snapInType){
 						System.Resources.ResourceManager rm = new System.Resources.ResourceManager(snapInType);
 						if (rm != null)

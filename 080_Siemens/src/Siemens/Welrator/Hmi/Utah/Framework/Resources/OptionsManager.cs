@@ -166,7 +166,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
                 addToTree = false; // only UtahGlobal customizations must be shown
 
                 // get the UtahGlobalAttribute
-                object[] attributes = UtahTypeResolver.Resolve(treeNode.MultiLanguageTypeString).GetCustomAttributes(false);
+                object[] attributes = TypeResolver.Resolve(treeNode.MultiLanguageTypeString).GetCustomAttributes(false);
                 if (attributes != null)
                 {
                     for (int i = 0; i < attributes.Length; i++)
@@ -287,7 +287,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 
             // The snap-in type is registered on both paths, even when the entry is only cached or
             // is rejected later for a null argument.
-            UtahTypeResolver.RegisterType(snapInType);
+            TypeResolver.RegisterType(snapInType);
 		}
 		#endregion
 		/// <summary>

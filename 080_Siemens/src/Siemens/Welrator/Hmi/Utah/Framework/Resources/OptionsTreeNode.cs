@@ -179,7 +179,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
                 // does nothing, and the exception still reaches the caller.
                 try
                 {
-                    multiLanguageType = UtahTypeResolver.Resolve(multiLanguageTypeString);
+                    multiLanguageType = Common.Base.TypeResolver.Resolve(multiLanguageTypeString);
                 }
                 finally
                 {

@@ -167,7 +167,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 				ResourcesActivator.StoreActiveResourcesFromXml(snapInType.Name + ".xml", snapInType.FullName);
 			}
 
-			UtahTypeResolver.RegisterType(snapInType);
+			TypeResolver.RegisterType(snapInType);
 
 			if (null != currentResourceSet)
 			{
@@ -729,7 +729,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 				AssignOwnerType(resource, destinationID);
 				set = FindResourceSet(destinationID.FullName);
 				set.Add(resource);
-				UtahTypeResolver.RegisterType(destinationID);
+				TypeResolver.RegisterType(destinationID);
 			}
 			return set;
 		}
@@ -1051,7 +1051,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 		{	
 			foreach (KeyValuePair<string,ResourceSet> set in resourcesDictionary)
 			{
-				Type resType = UtahTypeResolver.Resolve(set.Key, null);
+				Type resType = TypeResolver.Resolve(set.Key, null);
 				if (null != resType)
 				{
 					System.Resources.ResourceManager rm = UtahApplication.CachedResourceManager(resType);

@@ -284,7 +284,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
             {
               // Each type's nodes go at the spot where nodes of that type start, or at the end
               // when none exist yet.
-              int position = this.SearchFirstPosition(UtahTypeResolver.Resolve(visibleHmiTypes[i] as string));
+              int position = this.SearchFirstPosition(TypeResolver.Resolve(visibleHmiTypes[i] as string));
               // maxPosition stays at the type's first index and is passed as the lower bound to
               // GetSortedIndex.
               int maxPosition = position;

@@ -123,7 +123,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.InstanceViewGrid
             {
                 // Only objects of the resolved tag type take their level from the hierarchy;
                 // others keep the base level.
-                Type tagType = UtahTypeResolver.Resolve(".Tag.HmiTag", null);
+                Type tagType = TypeResolver.Resolve(".Tag.HmiTag", null);
                 if (Collection is IHmiObjectHierarchy)
                 {
                     if (handlingObject.HmiType == tagType)

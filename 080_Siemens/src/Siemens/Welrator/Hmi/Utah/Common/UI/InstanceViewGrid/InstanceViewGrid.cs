@@ -510,7 +510,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.InstanceViewGrid
 					{
 						// get argument of context menu entry
 						string hmiTypeName = menuItem.MenuItemArgs as string;
-						Type hmiType = UtahTypeResolver.Resolve(hmiTypeName, null);
+						Type hmiType = TypeResolver.Resolve(hmiTypeName, null);
 
 						if (null != hmiType && snapInHost != null)
 						{

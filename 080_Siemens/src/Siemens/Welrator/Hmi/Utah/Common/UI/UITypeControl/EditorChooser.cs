@@ -834,7 +834,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
         {
             // The resolved converter type is not kept, so this call only triggers resolution. The
             // type-specific table built by SetConverter is not consulted.
-            UtahTypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Common.Base.MessageClassTypeConverter", null);
+            TypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Common.Base.MessageClassTypeConverter", null);
         }
 
         /// <summary>

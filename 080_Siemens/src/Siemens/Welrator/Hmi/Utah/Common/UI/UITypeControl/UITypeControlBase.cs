@@ -4083,7 +4083,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
 
             // 1st try to get the type from type hash-tables - e.g. DynamicsObjectPicker is in a different 
             //  assembly then the one we're in (Welrator.Hmi.Utah.Common.UI.dll - default for eventpropagations)
-            Type typeReference = UtahTypeResolver.Resolve(fullName, assembly);
+            Type typeReference = TypeResolver.Resolve(fullName, assembly);
 
             if(null != typeReference) {
                 IHmiUITypeEditor iObj = null;

@@ -213,7 +213,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
         public TextListEditData(IHmiObject obj)
         {
             hmiObject = obj;
-            Type type = UtahTypeResolver.Resolve(".Text.HmiTextList");
+            Type type = TypeResolver.Resolve(".Text.HmiTextList");
             try
             {
                 // Throws when the context has no manager host; the catch below then falls back to
@@ -544,7 +544,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
         public TagEditData(IHmiObject obj)
         {
             hmiObject = obj;
-            Type type = UtahTypeResolver.Resolve(".Tag.HmiTag");
+            Type type = TypeResolver.Resolve(".Tag.HmiTag");
             try
             {
                 // A null owner is allowed here, and the name falls back to the type name.

@@ -467,7 +467,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                             // NullReferenceException is thrown; as a SystemException it is caught
                             // by the outer handler and logged.
                             IDynamicSnapIn dynamicsSnapIn =  (SnapInContext.GetService(typeof(ISnapInHost)) as ISnapInHost)[
-                                UtahTypeResolver.Resolve(".Dynamics.HmiDynamic", null)] as IDynamicSnapIn;
+                                TypeResolver.Resolve(".Dynamics.HmiDynamic", null)] as IDynamicSnapIn;
 
                             ArrayList dynObjects = null;
                             ArrayList propNames = new ArrayList();

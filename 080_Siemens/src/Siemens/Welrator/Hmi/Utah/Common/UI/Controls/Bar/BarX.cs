@@ -387,7 +387,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar
         #region ICustomResource members
         public Type SnapInType
         {
-            get { return UtahTypeResolver.Resolve(SnapInTypeName); }
+            get { return TypeResolver.Resolve(SnapInTypeName); }
             set
             {
                 if (null != value)

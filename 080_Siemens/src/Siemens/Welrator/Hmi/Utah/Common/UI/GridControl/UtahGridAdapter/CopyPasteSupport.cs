@@ -2267,7 +2267,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
                         string s = item.MenuItemArgs as string;
                         if (s != null)
                         {
-                            Type t = UtahTypeResolver.Resolve(s, null);
+                            Type t = TypeResolver.Resolve(s, null);
                             if (this.manager != null && this.manager.HmiType != t)
                             {
                                 insert = false;
@@ -3843,7 +3843,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
                 {
                     // The command target is looked up by type name at run time, and it is null
                     // without a context.
-                    Type t = UtahTypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Framework.CopyPasteCommandTarget", null);
+                    Type t = TypeResolver.Resolve("Siemens.Welrator.Hmi.Utah.Framework.CopyPasteCommandTarget", null);
                     return context.GetService(t) as ICommandTarget;
                 }
                 return null;

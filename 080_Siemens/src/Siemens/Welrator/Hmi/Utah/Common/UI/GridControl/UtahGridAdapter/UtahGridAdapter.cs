@@ -1118,7 +1118,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
                     {
                         rowHeaderContextMenu.AddItem(menuItem);
                     }
-                    menuItem = ResourceManager.GetResource("ID.PropertyFrame", UtahTypeResolver.Resolve(".Framework.PropertySnapIn", null)) as IMenuItemResource;
+                    menuItem = ResourceManager.GetResource("ID.PropertyFrame", TypeResolver.Resolve(".Framework.PropertySnapIn", null)) as IMenuItemResource;
                     if (menuItem != null)
                     {
                         rowHeaderContextMenu.AddItem(menuItem);
@@ -1170,7 +1170,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
                     {
                         bodyContextMenu.AddItem(menuItem, 5);
                     }
-                    menuItem = ResourceManager.GetResource("ID.PropertyFrame", UtahTypeResolver.Resolve(".Framework.PropertySnapIn", null)) as IMenuItemResource;
+                    menuItem = ResourceManager.GetResource("ID.PropertyFrame", TypeResolver.Resolve(".Framework.PropertySnapIn", null)) as IMenuItemResource;
                     if (menuItem != null)
                     {
                         bodyContextMenu.AddItem(menuItem, 6);
