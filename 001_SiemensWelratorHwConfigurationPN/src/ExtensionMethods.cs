@@ -16,7 +16,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
         /// <param name="inputText">The input list name.</param>
         /// <param name="inputList">The list of elements to be written in the xml file.</param>
         /// <typeparam name="T">The input list element type.</typeparam>
-        public static void WriteAttributeList<T>(XmlWriter writer, string inputText, List<T> inputList)
+        public static void WriteAttributeList<T>(this XmlWriter writer, string inputText, List<T> inputList)
         {
             // Both arguments are checked before anything is written, so a null input never leaves
             // a half-written attribute behind.

@@ -51,7 +51,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
       /// <returns>
       ///   <c>true</c> if the specified <paramref name="interfaceSubmodule"/> is integrated shared i-or io device capable; otherwise, <c>false</c>.
       /// </returns>
-      public static bool IsIntegratedSharedDeviceCapable(ICoreObject interfaceSubmodule)
+      public static bool IsIntegratedSharedDeviceCapable(this ICoreObject interfaceSubmodule)
       {
          var sdInfo = GetSharedDeviceInfo(interfaceSubmodule);
          return sdInfo.IsIntegratedSharedIDeviceCapable || sdInfo.IsIntegratedSharedIODeviceCapable;
@@ -64,7 +64,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
       /// <returns>
       ///   <c>true</c> if the specified <paramref name="interfaceSubmodule"/> is integrated shareable device; otherwise, <c>false</c>.
       /// </returns>
-      public static bool IsIntegratedShareableDevice(ICoreObject interfaceSubmodule)
+      public static bool IsIntegratedShareableDevice(this ICoreObject interfaceSubmodule)
       {
          var sdInfo = GetSharedDeviceInfo(interfaceSubmodule);
          return sdInfo.IsIntegratedShareableDevice;

@@ -23,7 +23,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
         /// <param name="instanceNumber">The instance number.</param>
         /// <returns>The domain.</returns>
         /// <exception cref="System.ArgumentNullException">interfaceSubmodule.</exception>
-        public static IConfigBase GetDomainOfInstance(IConfigBase interfaceSubmodule, int instanceNumber)
+        public static IConfigBase GetDomainOfInstance(this IConfigBase interfaceSubmodule, int instanceNumber)
         {
             // The domain is returned as its config object, or null when the interface has no
             // instance with this number or that instance has no linked domain.

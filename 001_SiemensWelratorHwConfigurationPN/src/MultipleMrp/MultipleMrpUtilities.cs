@@ -28,7 +28,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
     {
         private static readonly Lazy<NotInRingHelper> m_NotInRingHelper = new Lazy<NotInRingHelper>();
 
-        public static PnMrpRole GetMultipleRole(IConfigBase interfaceSubmodule,
+        public static PnMrpRole GetMultipleRole(this IConfigBase interfaceSubmodule,
             int instance)
         {
             if (interfaceSubmodule == null)
@@ -214,7 +214,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
                 selectPortObject.ConfigObject.CoreObject.Id.ToString(), instanceNumber.ToString());
         }
 
-        public static bool AreMultipleInstancesAvailable(IConfigBase interfaceSubmodule)
+        public static bool AreMultipleInstancesAvailable(this IConfigBase interfaceSubmodule)
         {
             if (interfaceSubmodule == null)
             {

@@ -16,7 +16,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed
 
   internal static class RedundancyLevelHelper
   {
-    public static RedundancyLevel GetRedundancyLevel(ICoreObject ioDeviceInterfaceSubmodule, IHwcnBasicsFacade facade)
+    public static RedundancyLevel GetRedundancyLevel(this ICoreObject ioDeviceInterfaceSubmodule, IHwcnBasicsFacade facade)
     {
       // A missing submodule or facade yields the default level instead of running detection. The
       // facade is not passed on to the detector.

@@ -162,7 +162,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Conversion.UpgradePisdCap
             }
         }
 
-        public static bool IsEsObjectOnly(ICoreObject submodule)
+        public static bool IsEsObjectOnly(this ICoreObject submodule)
         {
             return DeviceItemFeature.Get(submodule)
                                     .EsObjectOnly;

@@ -21,12 +21,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
       arr[ byteOffset ] |= ( byte )val;
     }
 
-    public static void WriteBool( byte[] arr, int byteOffset, int bitOffset, bool val )
+    public static void WriteBool( this byte[] arr, int byteOffset, int bitOffset, bool val )
     {
       BufferManager.WriteBit( arr, byteOffset, bitOffset, val ? 1 : 0 );
     }
 
-    public static void WriteBitfieldBased8( byte[] arr, int byteOffset, int bitOffset, int bitLength, int val )
+    public static void WriteBitfieldBased8( this byte[] arr, int byteOffset, int bitOffset, int bitLength, int val )
     {
       // Example: bitLength 4 at bitOffset 0 gives mask 0x0F. Bits of val beyond the field are
       // dropped, not rejected.
@@ -60,7 +60,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
     /// <summary>
     /// Writes the most significant byte first, so 352 becomes 0x01 0x60. Bits above 16 are dropped.
     /// </summary>
-    public static void Write16( byte[] arr, int ByteOffset, int val )
+    public static void Write16( this byte[] arr, int ByteOffset, int val )
     {
       byte num1 = ( byte )( val & (int) byte.MaxValue );
       int num2 = ( int ) ( byte )( ( val & 65280 ) >> 8 );
@@ -83,12 +83,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
       arr[ ByteOffset + 3 ] = ( byte )num3;
     }
 
-    public static void WriteBuffer( byte[] arr, int ByteOffset, byte[] val )
+    public static void WriteBuffer( this byte[] arr, int ByteOffset, byte[] val )
     {
       System.Array.Copy( ( System.Array )val, 0, ( System.Array )arr, ByteOffset, val.Length );
     }
 
-    public static void WriteBitfieldBased32( byte[] arr, int byteOffset, int bitOffset, int bitLength, int val )
+    public static void WriteBitfieldBased32( this byte[] arr, int byteOffset, int bitOffset, int bitLength, int val )
     {
       long mask = ( ( 1L << bitLength ) - 1 ) << bitOffset;
       long value = ( ( long )( uint )val << bitOffset ) & mask;
@@ -105,12 +105,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
       Write32( arr, ByteOffset + 4, ( uint )val );
     }
 
-    public static bool ReadBool( byte[] arr, int ByteOffset, int BitOffset )
+    public static bool ReadBool( this byte[] arr, int ByteOffset, int BitOffset )
     {
       return BufferManager.ReadBit( arr, ByteOffset, BitOffset ) != 0;
     }
 
-    public static int ReadBitfieldBased32( byte[] arr, int ByteOffset, int BitOffset, int BitLength )
+    public static int ReadBitfieldBased32( this byte[] arr, int ByteOffset, int BitOffset, int BitLength )
     {
       long mask = ( ( 1L << BitLength ) - 1 ) << BitOffset;
       return ( int )( ( BufferManager.Read32( arr, ByteOffset ) & mask ) >> BitOffset );
@@ -126,7 +126,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
       return ( int )arr[ ByteOffset ] >> BitOffset & 1;
     }
 
-    public static int ReadBitfieldBased8( byte[] arr, int ByteOffset, int BitOffset, int BitLength )
+    public static int ReadBitfieldBased8( this byte[] arr, int ByteOffset, int BitOffset, int BitLength )
     {
       int num = 1 << BitLength;
       int mask = num - 1 << BitOffset;
@@ -146,7 +146,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
       return ( int )arr[ ByteOffset ];
     }
 
-    public static int Read16( byte[] arr, int ByteOffset )
+    public static int Read16( this byte[] arr, int ByteOffset )
     {
       int num1 = ( int ) arr[ ByteOffset ];
       byte num2 = arr[ ByteOffset + 1 ];
@@ -168,7 +168,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
       return ( uint ) ( ( int ) ( num1 << 8 ) + ( int )num3 << 16 ) + ( uint ) ( ( int )num5 << 8 | ( int )num7 );
     }
 
-    public static byte[] ReadBuffer( byte[] arr, int ByteOffset, int Length )
+    public static byte[] ReadBuffer( this byte[] arr, int ByteOffset, int Length )
     {
       byte[] destinationArray = new byte[ Length ];
       Array.Copy( ( System.Array )arr, ByteOffset, ( System.Array )destinationArray, 0, Length );

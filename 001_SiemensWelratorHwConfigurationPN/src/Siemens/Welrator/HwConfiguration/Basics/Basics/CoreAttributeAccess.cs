@@ -31,19 +31,19 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         private static readonly ConcurrentDictionary<string, Type> s_AttributeSetTypes = new ConcurrentDictionary<string, Type>();
 
-        public static AccessCode GetAttribute<T>(ICoreObject coreObject, string attributeName, string attributeSet, out T value)
+        public static AccessCode GetAttribute<T>(this ICoreObject coreObject, string attributeName, string attributeSet, out T value)
         {
             return GetAttribute(coreObject, attributeName, attributeSet, out value, default(T), false);
         }
 
         /// <summary>Reads the attribute from the set with the full name (null: the object's expando attributes).</summary>
-        public static AccessCode GetAttribute<T>(ICoreObject coreObject, string attributeName, string attributeSet, out T value, T defaultValue, bool useMeta)
+        public static AccessCode GetAttribute<T>(this ICoreObject coreObject, string attributeName, string attributeSet, out T value, T defaultValue, bool useMeta)
         {
             return GetAttributeFast(coreObject, attributeName, FindAttributeSetType(attributeSet), out value, defaultValue, useMeta);
         }
 
         /// <summary>Reads the attribute from the set of the given interface type; <paramref name="defaultValue"/> when it can't be read.</summary>
-        public static AccessCode GetAttributeFast<T>(ICoreObject coreObject, string attributeName, Type attributeSetType, out T value, T defaultValue, bool useMeta)
+        public static AccessCode GetAttributeFast<T>(this ICoreObject coreObject, string attributeName, Type attributeSetType, out T value, T defaultValue, bool useMeta)
         {
             value = defaultValue;
             IGenericAttributeSet attributes = GetAttributeSet(coreObject, attributeSetType);
@@ -59,7 +59,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             return TryConvert(raw, out value) ? AccessCode.Okay : AccessCode.TypeMismatch;
         }
 
-        public static AccessCode SetAttribute<T>(ICoreObject coreObject, string attributeName, string attributeSet, T value)
+        public static AccessCode SetAttribute<T>(this ICoreObject coreObject, string attributeName, string attributeSet, T value)
         {
             IGenericAttributeSet attributes = GetAttributeSet(coreObject, FindAttributeSetType(attributeSet));
             if (attributes == null)

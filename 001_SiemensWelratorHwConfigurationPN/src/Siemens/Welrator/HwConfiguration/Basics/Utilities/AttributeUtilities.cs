@@ -59,7 +59,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The submodule's name after the name of the module it lies in: "Module\Submodule".</summary>
-        public static string GetSubmoduleNameWithContainer(IConfigBase submodule)
+        public static string GetSubmoduleNameWithContainer(this IConfigBase submodule)
         {
             return submodule == null ? string.Empty : GetSubmoduleNameWithContainer(submodule.CoreObject);
         }
@@ -76,7 +76,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return submodule == null ? string.Empty : GetSubmoduleNameWithContainerAndStation(submodule.CoreObject);
         }
 
-        public static string GetSubmoduleNameWithContainerAndStation(ICoreObject submodule)
+        public static string GetSubmoduleNameWithContainerAndStation(this ICoreObject submodule)
         {
             ICoreObject device = NavigationUtilities.GetDeviceFromDeviceItem(submodule);
             string name = GetSubmoduleNameWithContainer(submodule);
@@ -84,7 +84,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The attribute of the named attribute set of the object; null when the object has no such set or attribute.</summary>
-        public static object GetAttribute(ICoreObject coreObject, string attributeSetName, string attributeName)
+        public static object GetAttribute(this ICoreObject coreObject, string attributeSetName, string attributeName)
         {
             Type setType = FindType(attributeSetName);
             IAttributeSet set = setType == null ? null : coreObject?.GetAttributeSet(setType, false);
@@ -100,7 +100,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return property?.GetValue(set, null);
         }
 
-        public static T GetAttribute<T>(ICoreObject coreObject, string attributeSetName, string attributeName)
+        public static T GetAttribute<T>(this ICoreObject coreObject, string attributeSetName, string attributeName)
         {
             object value = GetAttribute(coreObject, attributeSetName, attributeName);
             return value is T typed ? typed : default(T);
@@ -117,7 +117,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The attribute of the object's type (as the meta data gives it); <paramref name="defaultValue"/> when the type has none.</summary>
-        public static T GetTypeAttribute<T>(IHwcnMetaService metaService, IConfigBase configObject, string name, T defaultValue)
+        public static T GetTypeAttribute<T>(this IHwcnMetaService metaService, IConfigBase configObject, string name, T defaultValue)
         {
             ITypeAttributeInfo info = configObject?.AttributeAccess.GetTypeAttribute(name);
             if (info == null)
@@ -132,14 +132,14 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The send clock factor the interface works with now (set while the sync domain is calculated).</summary>
-        public static long GetTransientPnSendClockFactor(IConfigBase interfaceSubmodule, long defaultValue = 32)
+        public static long GetTransientPnSendClockFactor(this IConfigBase interfaceSubmodule, long defaultValue = 32)
         {
             return interfaceSubmodule == null
                 ? defaultValue
                 : interfaceSubmodule.AttributeAccess.GetAnyAttribute("PnSendClockFactorTransient", new AttributeAccessCode(), defaultValue);
         }
 
-        public static AttributeAccessCode SetTransientPnSendClockFactor(IConfigBase interfaceSubmodule, long sendClockFactor)
+        public static AttributeAccessCode SetTransientPnSendClockFactor(this IConfigBase interfaceSubmodule, long sendClockFactor)
         {
             return interfaceSubmodule.AttributeAccess.SetAnyAttribute("PnSendClockFactorTransient", sendClockFactor);
         }
@@ -156,7 +156,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return interfaceSubmodule?.AttributeAccess.GetAnyAttribute("PnIoOperatingMode", new AttributeAccessCode(), 0U) ?? 0U;
         }
 
-        public static bool IsControllerInterfaceSubmodule(IConfigBase interfaceSubmodule)
+        public static bool IsControllerInterfaceSubmodule(this IConfigBase interfaceSubmodule)
         {
             return (GetOperatingModeBits(interfaceSubmodule) & 1U) != 0;
         }
@@ -167,7 +167,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>Whether the interface of a CPU or CP works as an IO device (an I-device), not the interface of a head module.</summary>
-        public static bool IsIDevice(IConfigBase interfaceSubmodule)
+        public static bool IsIDevice(this IConfigBase interfaceSubmodule)
         {
             if (!IsDeviceInterfaceSubmodule(interfaceSubmodule))
             {
@@ -178,13 +178,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>Whether the interface's PDEV (its ports and interface submodule) is parameterised by the IO controller it is assigned to.</summary>
-        public static bool IsDecentralPDEV(IConfigBase interfaceSubmodule)
+        public static bool IsDecentralPDEV(this IConfigBase interfaceSubmodule)
         {
             return interfaceSubmodule != null && interfaceSubmodule.AttributeAccess.GetAnyAttribute("PnPdevParametrizationDecentral", new AttributeAccessCode(), 0U) != 0;
         }
 
         /// <summary>Whether the object is an interface submodule with a PROFINET operating mode.</summary>
-        public static bool IsPnInterfaceSubmodule(IConfigBase configObject)
+        public static bool IsPnInterfaceSubmodule(this IConfigBase configObject)
         {
             return DeviceItemType.IsInterfaceSubmodule(configObject) && GetOperatingModeBits(configObject) != 0;
         }
@@ -262,19 +262,19 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The PROFINET station (device) number of the IO device; -1 when it has none.</summary>
-        public static int GetFirstPnStationNumber(IConfigBase ioDevice)
+        public static int GetFirstPnStationNumber(this IConfigBase ioDevice)
         {
             return ioDevice == null ? -1 : ioDevice.AttributeAccess.GetAnyAttribute("PnStationNumber", new AttributeAccessCode(), -1);
         }
 
         /// <summary>The kind of the node (its "NodeType"); -1 when it has none.</summary>
-        public static int GetNodeType(IConfigBase node)
+        public static int GetNodeType(this IConfigBase node)
         {
             return node == null ? -1 : node.AttributeAccess.GetAnyAttribute("NodeType", new AttributeAccessCode(), -1);
         }
 
         /// <summary>The PDEV model the interface supports ("PnPdevSupportedModel"); 0 when it supports none.</summary>
-        public static uint GetPnPdevSupportedModel(IConfigBase interfaceSubmodule)
+        public static uint GetPnPdevSupportedModel(this IConfigBase interfaceSubmodule)
         {
             return interfaceSubmodule == null ? 0U : interfaceSubmodule.AttributeAccess.GetAnyAttribute("PnPdevSupportedModel", new AttributeAccessCode(), 0U);
         }
@@ -291,7 +291,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The isochronous synchronization mode of the interface ("PnIsoSynchronizationMode"); 0 when it has none.</summary>
-        public static int GetPnIsoSynchronizationMode(ICoreObject interfaceSubmodule)
+        public static int GetPnIsoSynchronizationMode(this ICoreObject interfaceSubmodule)
         {
             IConfigObject configObject = ConfigObjectOf(interfaceSubmodule);
             return configObject == null ? 0 : configObject.AttributeAccess.GetAnyAttribute("PnIsoSynchronizationMode", new AttributeAccessCode(), 0);

@@ -22,7 +22,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         /// A navigator to the object in the named view (e.g. "LogicalNet", "Topological"), opened at the section;
         /// null when there is no object.
         /// </summary>
-        public static ILocationNavigator GetLocationNavigator(IConfigBase configObject, string view, string section, string detail, string locationText = null)
+        public static ILocationNavigator GetLocationNavigator(this IConfigBase configObject, string view, string section, string detail, string locationText = null)
         {
             if (configObject == null)
             {
@@ -31,13 +31,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return configObject.HwcnBasicsFacade.CreateLocationNavigator(configObject.CoreObject, section, view);
         }
 
-        public static ILocationNavigator GetLocationNavigator(IConfigBase configObject, string view, string section)
+        public static ILocationNavigator GetLocationNavigator(this IConfigBase configObject, string view, string section)
         {
             return GetLocationNavigator(configObject, view, section, string.Empty);
         }
 
         /// <summary>The text without the characters XML does not allow.</summary>
-        public static string RemoveInvalidXmlChars(string text)
+        public static string RemoveInvalidXmlChars(this string text)
         {
             if (string.IsNullOrEmpty(text))
             {

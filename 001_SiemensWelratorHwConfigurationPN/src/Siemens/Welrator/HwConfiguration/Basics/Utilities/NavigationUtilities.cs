@@ -52,17 +52,17 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         // ---- device, rack, module -------------------------------------------------------------------
 
         /// <summary>The device (station) the object belongs to, or null.</summary>
-        public static IConfigObject GetDevice(IConfigBase configObject)
+        public static IConfigObject GetDevice(this IConfigBase configObject)
         {
             return ToConfig(configObject, GetDeviceFromDeviceItem(configObject?.CoreObject));
         }
 
-        public static ICoreObject GetDevice(ICoreObject coreObject)
+        public static ICoreObject GetDevice(this ICoreObject coreObject)
         {
             return GetDeviceFromDeviceItem(coreObject);
         }
 
-        public static ICoreObject GetDeviceFromDeviceItem(ICoreObject coreObject)
+        public static ICoreObject GetDeviceFromDeviceItem(this ICoreObject coreObject)
         {
             return Up(coreObject, DeviceItemType.IsDevice);
         }
@@ -72,7 +72,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return GetDevice(configObject);
         }
 
-        public static IConfigObject GetRack(IConfigBase configObject)
+        public static IConfigObject GetRack(this IConfigBase configObject)
         {
             return ToConfig(configObject, GetRack(configObject?.CoreObject));
         }
@@ -106,12 +106,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The head module the object is or lies in; for a device, its first head module.</summary>
-        public static IConfigObject GetHeadmodule(IConfigBase configObject)
+        public static IConfigObject GetHeadmodule(this IConfigBase configObject)
         {
             return ToConfig(configObject, GetHeadmodule(configObject?.CoreObject));
         }
 
-        public static ICoreObject GetHeadmodule(ICoreObject coreObject)
+        public static ICoreObject GetHeadmodule(this ICoreObject coreObject)
         {
             if (coreObject != null && DeviceItemType.IsDevice(coreObject))
             {
@@ -120,18 +120,18 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return Up(coreObject, DeviceItemType.IsHeadmodule);
         }
 
-        public static IConfigObjectCollection GetHeadModules(IConfigBase device)
+        public static IConfigObjectCollection GetHeadModules(this IConfigBase device)
         {
             return ToCollection(device, AllDeviceItems(device?.CoreObject).Where(DeviceItemType.IsHeadmodule));
         }
 
         /// <summary>The CPU of the object's station: the CPU the object is or lies in, else the first one beside it.</summary>
-        public static IConfigObject GetCpu(IConfigBase configObject)
+        public static IConfigObject GetCpu(this IConfigBase configObject)
         {
             return ToConfig(configObject, GetCpu(configObject?.CoreObject));
         }
 
-        public static ICoreObject GetCpu(ICoreObject coreObject)
+        public static ICoreObject GetCpu(this ICoreObject coreObject)
         {
             ICoreObject cpu = Up(coreObject, DeviceItemType.IsCpu);
             if (cpu != null || coreObject == null)
@@ -170,7 +170,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The device items aggregated in the object (modules of a rack, submodules of a module ...).</summary>
-        public static IConfigObjectCollection GetElements(IConfigBase configObject)
+        public static IConfigObjectCollection GetElements(this IConfigBase configObject)
         {
             return ToCollection(configObject, Elements(configObject?.CoreObject));
         }
@@ -191,13 +191,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return GetElementByPositionNumber(GetElementByPositionNumber(device, rackNumber), slotNumber);
         }
 
-        public static IConfigObjectCollection GetModulesOfRack(IConfigBase rack)
+        public static IConfigObjectCollection GetModulesOfRack(this IConfigBase rack)
         {
             return GetModulesOfRack(rack, false);
         }
 
         /// <summary>The modules in the rack; with <paramref name="sorted"/>, in the order of their slots.</summary>
-        public static IConfigObjectCollection GetModulesOfRack(IConfigBase rack, bool sorted)
+        public static IConfigObjectCollection GetModulesOfRack(this IConfigBase rack, bool sorted)
         {
             IEnumerable<ICoreObject> modules = Elements(rack?.CoreObject).Where(DeviceItemType.IsModule);
             IConfigObjectCollection collection = ToCollection(rack, modules);
@@ -211,7 +211,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The modules of all racks of the device; with <paramref name="withSubmodules"/>, their submodules as well.</summary>
-        public static IList<ICoreObject> GetModulesOfDevice(ICoreObject device, bool withSubmodules)
+        public static IList<ICoreObject> GetModulesOfDevice(this ICoreObject device, bool withSubmodules)
         {
             return withSubmodules
                 ? AllDeviceItems(device).Where(item => !DeviceItemType.IsRack(item)).ToList()
@@ -224,7 +224,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The submodules (interfaces and ports among them) of the module.</summary>
-        public static IConfigObjectCollection GetSubModules(IConfigBase module)
+        public static IConfigObjectCollection GetSubModules(this IConfigBase module)
         {
             return ToCollection(module, Elements(module?.CoreObject).Where(IsSubmoduleKind));
         }
@@ -242,13 +242,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return ToCollection(configObject, GetInterfaceSubmodules(configObject?.CoreObject));
         }
 
-        public static ICoreObjectCollection GetInterfaceSubmodules(ICoreObject coreObject)
+        public static ICoreObjectCollection GetInterfaceSubmodules(this ICoreObject coreObject)
         {
             return new CoreObjectList(AllDeviceItems(coreObject).Where(DeviceItemType.IsInterfaceSubmodule).ToList());
         }
 
         /// <summary>The first interface submodule of the module, or the object itself when it is one.</summary>
-        public static IConfigObject GetInterfaceSubmodule(IConfigBase configObject)
+        public static IConfigObject GetInterfaceSubmodule(this IConfigBase configObject)
         {
             if (configObject != null && DeviceItemType.IsInterfaceSubmodule(configObject))
             {
@@ -263,17 +263,17 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The interface submodule of the port (or of another item below an interface), or null.</summary>
-        public static IConfigObject GetInterfaceOfPort(IConfigBase port)
+        public static IConfigObject GetInterfaceOfPort(this IConfigBase port)
         {
             return ToConfig(port, GetInterfaceOfPort(port?.CoreObject));
         }
 
-        public static ICoreObject GetInterfaceOfPort(ICoreObject port)
+        public static ICoreObject GetInterfaceOfPort(this ICoreObject port)
         {
             return port?.GetLinkedObject(DeviceItemData.Interface) ?? Up(ContainerOf(port), DeviceItemType.IsInterfaceSubmodule);
         }
 
-        public static IConfigObject GetInterfaceFromPort(IConfigBase port)
+        public static IConfigObject GetInterfaceFromPort(this IConfigBase port)
         {
             return GetInterfaceOfPort(port);
         }
@@ -284,18 +284,18 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The module that owns the interface submodule.</summary>
-        public static IConfigObject GetOwnerOfInterface(IConfigBase interfaceSubmodule)
+        public static IConfigObject GetOwnerOfInterface(this IConfigBase interfaceSubmodule)
         {
             return GetContainer(interfaceSubmodule);
         }
 
         /// <summary>The port submodules of the interface.</summary>
-        public static IConfigObjectCollection GetPortModules(IConfigBase interfaceSubmodule)
+        public static IConfigObjectCollection GetPortModules(this IConfigBase interfaceSubmodule)
         {
             return ToCollection(interfaceSubmodule, GetPortModulesCore(interfaceSubmodule?.CoreObject));
         }
 
-        public static ICoreObjectCollection GetPortModulesCore(ICoreObject interfaceSubmodule)
+        public static ICoreObjectCollection GetPortModulesCore(this ICoreObject interfaceSubmodule)
         {
             return new CoreObjectList(Elements(interfaceSubmodule).Where(DeviceItemType.IsPort).ToList());
         }
@@ -317,7 +317,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The first node of the object, or of its containers up to <paramref name="levels"/> levels above it.</summary>
-        public static IConfigObject GetNode(IConfigBase configObject, int levels)
+        public static IConfigObject GetNode(this IConfigBase configObject, int levels)
         {
             ICoreObject current = configObject?.CoreObject;
             for (int level = 0; current != null && level <= levels; level++)
@@ -332,7 +332,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return null;
         }
 
-        public static IConfigObject GetNode(IConfigBase configObject, TraverseUplevel levels)
+        public static IConfigObject GetNode(this IConfigBase configObject, TraverseUplevel levels)
         {
             return GetNode(configObject, (int)levels);
         }
@@ -354,7 +354,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The subnet of the node; for an interface, the subnet of its first node.</summary>
-        public static IConfigObject GetSubnet(IConfigBase nodeOrInterface)
+        public static IConfigObject GetSubnet(this IConfigBase nodeOrInterface)
         {
             if (nodeOrInterface == null)
             {
@@ -378,13 +378,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The interfaces whose nodes are connected to the subnet.</summary>
-        public static IConfigObjectCollection GetInterfacesOfSubnet(IConfigBase subnet)
+        public static IConfigObjectCollection GetInterfacesOfSubnet(this IConfigBase subnet)
         {
             return ToCollection(subnet, SubnetNodes(subnet).Select(node => node.GetParent()).Where(item => item != null).Distinct());
         }
 
         /// <summary>The other interfaces on the interface's subnet.</summary>
-        public static IConfigObjectCollection GetConnectedInterfaces(IConfigBase interfaceSubmodule)
+        public static IConfigObjectCollection GetConnectedInterfaces(this IConfigBase interfaceSubmodule)
         {
             IConfigObject subnet = GetSubnet(interfaceSubmodule);
             return ToCollection(interfaceSubmodule, GetInterfacesOfSubnet(subnet)?.Select(i => i.CoreObject).Where(i => !Equals(i, interfaceSubmodule.CoreObject)) ?? Enumerable.Empty<ICoreObject>());
@@ -400,19 +400,19 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         // ---- domains ---------------------------------------------------------------------------------
 
         /// <summary>The sync domain the interface belongs to, or null.</summary>
-        public static IConfigObject GetSyncDomainOfInterface(IConfigBase interfaceSubmodule)
+        public static IConfigObject GetSyncDomainOfInterface(this IConfigBase interfaceSubmodule)
         {
             return DomainOfInterface(interfaceSubmodule, "AcfSyncDomain");
         }
 
         /// <summary>The media redundancy (MRP) domain the interface belongs to, or null.</summary>
-        public static IConfigObject GetMediaRedundancyDomainOfInterface(IConfigBase interfaceSubmodule)
+        public static IConfigObject GetMediaRedundancyDomainOfInterface(this IConfigBase interfaceSubmodule)
         {
             return DomainOfInterface(interfaceSubmodule, "AcfMediaRedDomain");
         }
 
         /// <summary>The MRP interconnection domain of the port's interface, or null.</summary>
-        public static IConfigObject GetMRPIDomainOfPort(IConfigBase port)
+        public static IConfigObject GetMRPIDomainOfPort(this IConfigBase port)
         {
             return DomainOfInterface(GetInterfaceOfPort(port), "AcfMediaRedInterconnectionDomain");
         }
@@ -428,44 +428,44 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         // ---- IO systems and their connectors -----------------------------------------------------------
 
         /// <summary>The IO connectors (of the controller and of the IO devices) of the interface.</summary>
-        public static List<IConfigObject> GetIOConnectors(IConfigBase interfaceSubmodule)
+        public static List<IConfigObject> GetIOConnectors(this IConfigBase interfaceSubmodule)
         {
             return GetIOConnectors(interfaceSubmodule?.CoreObject).Select(c => ToConfig(interfaceSubmodule, c)).ToList();
         }
 
-        public static List<ICoreObject> GetIOConnectors(ICoreObject interfaceSubmodule)
+        public static List<ICoreObject> GetIOConnectors(this ICoreObject interfaceSubmodule)
         {
             return Elements(interfaceSubmodule).Where(DeviceItemType.IsIOControllerConnector).ToList();
         }
 
         /// <summary>The IO controller connector (the carrier of the IO system) of the interface, or null.</summary>
-        public static IConfigObject GetIOController(IConfigBase interfaceSubmodule)
+        public static IConfigObject GetIOController(this IConfigBase interfaceSubmodule)
         {
             return ToConfig(interfaceSubmodule, ControllerConnector(interfaceSubmodule?.CoreObject));
         }
 
-        public static ICoreObject GetIOController(ICoreObject interfaceSubmodule)
+        public static ICoreObject GetIOController(this ICoreObject interfaceSubmodule)
         {
             return ControllerConnector(interfaceSubmodule);
         }
 
-        public static IConfigObject GetIOControllerIOSystemCarrier(IConfigBase interfaceSubmodule)
+        public static IConfigObject GetIOControllerIOSystemCarrier(this IConfigBase interfaceSubmodule)
         {
             return GetIOController(interfaceSubmodule);
         }
 
         /// <summary>The IO device connector of the interface; with an IO system, the one assigned to it.</summary>
-        public static IConfigObject GetIODevice(IConfigBase interfaceSubmodule, ICoreObject ioSystem)
+        public static IConfigObject GetIODevice(this IConfigBase interfaceSubmodule, ICoreObject ioSystem)
         {
             return ToConfig(interfaceSubmodule, GetIODevice(interfaceSubmodule?.CoreObject, ioSystem));
         }
 
-        public static IConfigObject GetIODevice(IConfigBase interfaceSubmodule)
+        public static IConfigObject GetIODevice(this IConfigBase interfaceSubmodule)
         {
             return GetIODevice(interfaceSubmodule, null);
         }
 
-        public static ICoreObject GetIODevice(ICoreObject interfaceSubmodule, ICoreObject ioSystem)
+        public static ICoreObject GetIODevice(this ICoreObject interfaceSubmodule, ICoreObject ioSystem)
         {
             IEnumerable<ICoreObject> connectors = DeviceConnectors(interfaceSubmodule);
             return ioSystem == null
@@ -473,18 +473,18 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
                 : connectors.FirstOrDefault(c => Equals(c.GetLinkedObject(DeviceItemData.HeadModuleToMastersystem), ioSystem));
         }
 
-        public static IConfigObject GetIODeviceIOSystemConnector(IConfigBase interfaceSubmodule)
+        public static IConfigObject GetIODeviceIOSystemConnector(this IConfigBase interfaceSubmodule)
         {
             return GetIODevice(interfaceSubmodule, null);
         }
 
         /// <summary>All IO device connectors of the interface.</summary>
-        public static IConfigObjectCollection GetIODevices(IConfigBase interfaceSubmodule)
+        public static IConfigObjectCollection GetIODevices(this IConfigBase interfaceSubmodule)
         {
             return ToCollection(interfaceSubmodule, DeviceConnectors(interfaceSubmodule?.CoreObject));
         }
 
-        public static IList<ICoreObject> GetIODevices(ICoreObject interfaceSubmodule)
+        public static IList<ICoreObject> GetIODevices(this ICoreObject interfaceSubmodule)
         {
             return DeviceConnectors(interfaceSubmodule).ToList();
         }
@@ -502,12 +502,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The IO system the controller interface carries, or null.</summary>
-        public static IConfigObject GetIOSystemFromIOContollerInterfaceSubmodule(IConfigBase interfaceSubmodule)
+        public static IConfigObject GetIOSystemFromIOContollerInterfaceSubmodule(this IConfigBase interfaceSubmodule)
         {
             return ToConfig(interfaceSubmodule, GetIOSystemFromIOContollerInterfaceSubmodule(interfaceSubmodule?.CoreObject));
         }
 
-        public static ICoreObject GetIOSystemFromIOContollerInterfaceSubmodule(ICoreObject interfaceSubmodule)
+        public static ICoreObject GetIOSystemFromIOContollerInterfaceSubmodule(this ICoreObject interfaceSubmodule)
         {
             return ControllerConnector(interfaceSubmodule)?.GetLinkedObject(DeviceItemData.MasterToMastersystem);
         }
@@ -577,14 +577,14 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The controller's interface submodule of the IO system, or null.</summary>
-        public static IConfigObject GetControllerOfIOSystem(IConfigBase ioSystem)
+        public static IConfigObject GetControllerOfIOSystem(this IConfigBase ioSystem)
         {
             ICoreObject master = ioSystem?.CoreObject?.GetLinkedObject(MastersystemData.Master);
             return ToConfig(ioSystem, InterfaceOfConnector(master));
         }
 
         /// <summary>The controller of the IO device's IO system: the connector the IO device connector is assigned to.</summary>
-        public static IConfigObject GetIOControllerFromIODevice(IConfigBase ioDeviceConnector)
+        public static IConfigObject GetIOControllerFromIODevice(this IConfigBase ioDeviceConnector)
         {
             ICoreObject masterSystem = GetMastersystemFromIODevice(ioDeviceConnector);
             return ToConfig(ioDeviceConnector, masterSystem?.GetLinkedObject(MastersystemData.Master));
@@ -597,17 +597,17 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The controller interface submodule of the IO system the device interface is assigned to, or null.</summary>
-        public static IConfigObject GetControllerOfDevice(IConfigBase deviceInterfaceSubmodule)
+        public static IConfigObject GetControllerOfDevice(this IConfigBase deviceInterfaceSubmodule)
         {
             return ToConfig(deviceInterfaceSubmodule, ControllerInterfaceOfDevice(deviceInterfaceSubmodule?.CoreObject));
         }
 
-        public static ICoreObject GetControllerOfDevice(ICoreObject deviceInterfaceSubmodule)
+        public static ICoreObject GetControllerOfDevice(this ICoreObject deviceInterfaceSubmodule)
         {
             return ControllerInterfaceOfDevice(deviceInterfaceSubmodule);
         }
 
-        public static IConfigObject GetControllerInterfaceOfDeviceInterface(IConfigBase deviceInterfaceSubmodule)
+        public static IConfigObject GetControllerInterfaceOfDeviceInterface(this IConfigBase deviceInterfaceSubmodule)
         {
             return GetControllerOfDevice(deviceInterfaceSubmodule);
         }
@@ -618,7 +618,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The controller interfaces of every IO system the device interface is assigned to.</summary>
-        public static IConfigObjectCollection GetControllerInterfacesOfDeviceInterface(IConfigBase deviceInterfaceSubmodule)
+        public static IConfigObjectCollection GetControllerInterfacesOfDeviceInterface(this IConfigBase deviceInterfaceSubmodule)
         {
             IEnumerable<ICoreObject> controllers = DeviceConnectors(deviceInterfaceSubmodule?.CoreObject)
                 .Select(c => InterfaceOfConnector(GetMastersystemFromIODevice(c)?.GetLinkedObject(MastersystemData.Master)))
@@ -644,12 +644,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The device interfaces of the IO system the controller interface carries.</summary>
-        public static IConfigObjectCollection GetDevicesOfController(IConfigBase controllerInterfaceSubmodule)
+        public static IConfigObjectCollection GetDevicesOfController(this IConfigBase controllerInterfaceSubmodule)
         {
             return ToCollection(controllerInterfaceSubmodule, GetDevicesOfController(controllerInterfaceSubmodule?.CoreObject));
         }
 
-        public static ICoreObjectCollection GetDevicesOfController(ICoreObject controllerInterfaceSubmodule)
+        public static ICoreObjectCollection GetDevicesOfController(this ICoreObject controllerInterfaceSubmodule)
         {
             return new CoreObjectList(GetIoDevicesOfIoController(controllerInterfaceSubmodule)
                 .Select(InterfaceOfConnector).Where(i => i != null).Distinct().ToList());
@@ -661,7 +661,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         /// The virtual device (virtual slave) of the I-device interface: with <paramref name="local"/>, the one in
         /// the interface's own station; else the one that represents it in another station; null when none is.
         /// </summary>
-        public static IConfigObject GetVirtualIDevice(IConfigBase interfaceSubmodule, bool local)
+        public static IConfigObject GetVirtualIDevice(this IConfigBase interfaceSubmodule, bool local)
         {
             ICoreObject core = interfaceSubmodule?.CoreObject;
             if (core == null)
@@ -685,7 +685,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The virtual modules of the virtual device.</summary>
-        public static IConfigObjectCollection GetVirtualModules(IConfigBase virtualDevice)
+        public static IConfigObjectCollection GetVirtualModules(this IConfigBase virtualDevice)
         {
             return ToCollection(virtualDevice, GetVirtualModules(virtualDevice?.CoreObject, false));
         }
@@ -698,7 +698,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The virtual submodules below the virtual device (or below the virtual module).</summary>
-        public static IConfigObjectCollection GetVirtualSubmodules(IConfigBase virtualDeviceOrModule)
+        public static IConfigObjectCollection GetVirtualSubmodules(this IConfigBase virtualDeviceOrModule)
         {
             return ToCollection(virtualDeviceOrModule, AllDeviceItems(virtualDeviceOrModule?.CoreObject)
                 .Where(item => DeviceItemType.IsVirtual(item) && IsSubmoduleKind(item)));
@@ -712,7 +712,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         // ---- project, DP masters -------------------------------------------------------------------
 
         /// <summary>The project: the topmost object above the configuration object.</summary>
-        public static IConfigObject GetProject(IConfigBase configObject)
+        public static IConfigObject GetProject(this IConfigBase configObject)
         {
             ICoreObject current = configObject?.CoreObject;
             while (current?.GetParent() != null)
@@ -723,7 +723,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The DP master submodule of the module (or the object itself when it is a master), or null.</summary>
-        public static IConfigObject GetDpMasterSubmodule(IConfigBase module)
+        public static IConfigObject GetDpMasterSubmodule(this IConfigBase module)
         {
             if (module != null && DeviceItemType.IsMaster(module))
             {
@@ -762,7 +762,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         // ---- redundancy ------------------------------------------------------------------------------
 
         /// <summary>The redundant partner of the device item (e.g. of an R/H system's CPU), or null.</summary>
-        public static IConfigObject GetRedundantPartner(IConfigBase deviceItem)
+        public static IConfigObject GetRedundantPartner(this IConfigBase deviceItem)
         {
             return GetFirstLinkedObject(deviceItem, DeviceItemBaseData.RedundantPartner);
         }

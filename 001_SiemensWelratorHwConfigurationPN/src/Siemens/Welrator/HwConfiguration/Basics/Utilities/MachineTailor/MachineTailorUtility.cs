@@ -23,7 +23,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.MachineTailor
             interfaceSubmodule.AttributeAccess.SetAnyAttribute(c_IsOptional, isOptional);
         }
 
-        public static bool IsProgrammablePeerEnabled(IConfigBase port)
+        public static bool IsProgrammablePeerEnabled(this IConfigBase port)
         {
             return GetFlag(port, c_ProgrammablePeer);
         }
