@@ -4,6 +4,9 @@ namespace Siemens.Automation.Basics.Browsing
     [System.Flags]
     public enum BrowsableCollectionBehavior
     {
-        None = 0, INeedsSorting = 1, LazyLoading = 2, FillCollectionAsynchronous = 4
+        None = 0, INeedsSorting = 1, LazyLoading = 2, FillCollectionAsynchronous = 4,
+        All = -1,
+        Detached = 8,
+        MultiTypeCollection = 16
     }
 }

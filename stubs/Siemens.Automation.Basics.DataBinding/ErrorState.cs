@@ -3,6 +3,21 @@ namespace Siemens.Automation.Basics.DataBinding
 {
     public enum ErrorState
     {
-        NoError, Normal, Error
+        NoError, Normal, Error,
+        ErrorLevel,
+        ErrorMustBeCorrected,
+        ErrorWarning,
+        Exclamation,
+        HardError,
+        IndividualError,
+        Info,
+        InfoLevel,
+        Information,
+        Internal,
+        NotSet,
+        Ok,
+        Raw_Errors,
+        Undefined,
+        Warning
     }
 }

@@ -7,5 +7,10 @@ namespace Siemens.Automation.Basics
         Forbidden,
         OK,
         Cancel,
+        Accepted,
+        Now,
+        Ok,
+        Released,
+        Unloadable
     }
 }

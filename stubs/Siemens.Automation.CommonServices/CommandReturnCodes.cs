@@ -13,5 +13,15 @@ namespace Siemens.Automation.CommonServices
         Failure,
         Fault,
         Done,
+        Cancelled,
+        Error,
+        Executed,
+        Failed,
+        Handled,
+        Invalid,
+        NotExecuted,
+        OK,
+        Succeeded,
+        ValidityCheckFailed
     }
 }

@@ -3,6 +3,35 @@ namespace Siemens.Automation.CommonServices
 {
     public enum DisplayStrategy
     {
-        Dialog
+        Dialog,
+        AllCells,
+        Automatic,
+        Both,
+        CommandLine,
+        Consistencycheck,
+        DataView,
+        Default,
+        Detailed,
+        DiffView,
+        DisplayInMessageBox,
+        DisplayOnDefaultContext,
+        DisplayOnLogicalNetworkContext,
+        DontClose,
+        Error,
+        ErrorOnly,
+        Hover,
+        MessageAttributes,
+        MessageBox,
+        MessageWindow,
+        ModelessDialog,
+        OutputWindow,
+        S7StatusBar,
+        Show,
+        Simple,
+        SimpleMessageBox,
+        SimpleStatusBar,
+        StatusBar,
+        Text,
+        Warning
     }
 }

@@ -5,5 +5,21 @@ namespace Siemens.Automation.CommonServices
     {
         None,
         NotUndoable,
+        CanUndo,
+        ContinueUndo,
+        Default,
+        FireTargetUndoneEventsRecursive,
+        NeverUndo,
+        NoBehavior,
+        NoUndo,
+        NoUpdateNeeded,
+        NotRequired,
+        NotRestorable,
+        NotSupported,
+        UndoAllowed,
+        UndoListCount,
+        UndoNotAllowed,
+        UndoNotSupported,
+        Undoable
     }
 }

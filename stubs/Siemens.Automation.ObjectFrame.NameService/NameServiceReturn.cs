@@ -3,6 +3,7 @@ namespace Siemens.Automation.ObjectFrame.NameService
 {
     public enum NameServiceReturn
     {
-        Unchanged, ReplacedByUniqueVersion
+        Unchanged, ReplacedByUniqueVersion,
+        Succeeded
     }
 }

@@ -22,5 +22,11 @@ namespace Siemens.Automation.ObjectFrame.Notification
         AttributeChanged = AttributesChanged,
         LinkAdded = LinksChanged,
         LinkRemoved = LinksChanged,
+        All = -1,
+        Attribute = 128,
+        ChildAdded = 256,
+        ChildRemoved = 512,
+        PreferenceDataChanged = 1024,
+        Structure = 2048
     }
 }

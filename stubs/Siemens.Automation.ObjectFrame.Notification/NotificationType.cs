@@ -13,5 +13,9 @@ namespace Siemens.Automation.ObjectFrame.Notification
         BeforeModifyCollections,
         Write = Writes,
         Update = Updates,
+        ModelChange,
+        ObjectChanged,
+        PropertyChange,
+        ValueChanged
     }
 }

@@ -6,6 +6,8 @@ namespace Siemens.Automation.ObjectFrame
     {
         None = 0,
         LazyLoading = 1,
-        FillCollectionAsynchronous = 2
+        FillCollectionAsynchronous = 2,
+        Default = 4,
+        Evaluated = 8
     }
 }

@@ -5,6 +5,10 @@ namespace Siemens.Automation.UI.Controls.Grid
     {
         None,
         Ascending,
-        Descending
+        Descending,
+        Asc,
+        Desc,
+        NoneOrOriginal,
+        Unsorted
     }
 }

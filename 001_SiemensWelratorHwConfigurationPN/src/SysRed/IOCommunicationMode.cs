@@ -9,6 +9,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed
         IODevice,
         IODeviceS1,
         IODeviceS2,
-        IODeviceR1
+        IODeviceR1,
+        IODeviceLevelH2,
+        MixedMode,
+        Unspecified
     }
 }

@@ -6,6 +6,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.TransferAreas
         Submodule = 0,
         Module = 1,
         MixedModel = 2,
-        GSDMLPnPnCoupler = 3
+        GSDMLPnPnCoupler = 3,
+        ConfigDevice = 4,
+        ConfigDeviceItem = 5,
+        ConfigModule = 6,
+        ConfigSubmodule = 7
     }
 }

@@ -22,6 +22,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.ASOM_SDB
         PDInterfaceMrpDataCheck = 5, // dcpASOM_SDB_DEVICE_INTERFC_MRP_CHK_VERID
 
         TailorPDIRFrameData = 6, // dcpASOM_SDB_DEVICE_PDIRFRAMEDATA 
+        PnEnableAddressTailoring = IPv4Suite, // the decentral device sets the address tailoring flag under this name
 
         /// <summary>
         /// 255 marks that no tailoring data is present, not an index.
@@ -40,6 +41,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.ASOM_SDB
         DeviceTailorProperties = 0,
         DeviceGroup = 1,
         NumberOfPortTailorInfos = 2,
+        __EnumCount = 3,
 
         /// <summary>
         /// 255 marks that the entry is not used.
@@ -68,6 +70,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.ASOM_SDB
         PeerStationNumber = 3, // as defined in ASOM_SDB_MASTER_PEER_STATIONNR
         PeerSlotNumber = 4, // as defined in ASOM_SDB_MASTER_PEER_SLOTNR
         PeerSubslotNumber = 5, // as defined in ASOM_SDB_MASTER_PEER_SUBSLOTNR
+        __EnumCount = 6,
 
         /// <summary>
         /// 255 marks that no tailoring data is present.
@@ -89,6 +92,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.ASOM_SDB
         NameOfPortCoding = 2,
         TailorRedPort = 3,
         TailorPDPortMrpDataAdjust = 4,
+        TailorMrpData = TailorPDPortMrpDataAdjust,
 
         /// <summary>
         /// 255 marks that the entry is not used.

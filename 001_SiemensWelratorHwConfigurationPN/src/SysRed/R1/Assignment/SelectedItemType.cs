@@ -7,6 +7,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.R1.Assignment
         HeadModule,
 
         // Node is a virtual devices node.
-        Node
+        Node,
+        InterfaceModule,
+        ModuleConnector,
+        ProfinetSubnetInterface
     }
 }

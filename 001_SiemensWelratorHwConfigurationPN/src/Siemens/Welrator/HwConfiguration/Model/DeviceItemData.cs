@@ -34,5 +34,60 @@ namespace Siemens.Welrator.HwConfiguration.Model
         public static readonly RelationId TransferredIOData = GeneratedCodeHelper.CreateRelationId(221196);
 
         public static readonly RelationId VirtualSlave = GeneratedCodeHelper.CreateRelationId(221197);
+
+        /// <summary>The object the device item is aggregated in: its container.</summary>
+        public static readonly RelationId Parent = Container;
+
+        public static readonly RelationId Controller = GeneratedCodeHelper.CreateRelationId(221250);
+
+        public static readonly RelationId DeviceItemToAssignedAr = GeneratedCodeHelper.CreateRelationId(221251);
+
+        public static readonly RelationId LogicalElements = GeneratedCodeHelper.CreateRelationId(221252);
+
+        public static readonly RelationId Ports = GeneratedCodeHelper.CreateRelationId(221253);
+
+        public static readonly RelationId DirectDataExchange = GeneratedCodeHelper.CreateRelationId(221254);
+
+        public static readonly RelationId TransferDeviceItems = GeneratedCodeHelper.CreateRelationId(221255);
+
+        public static readonly RelationId Target = GeneratedCodeHelper.CreateRelationId(221256);
+
+        public static readonly RelationId Publisher2DirectDataExchange = GeneratedCodeHelper.CreateRelationId(221257);
+
+        public static readonly RelationId Consumer2DirectDataExchange = GeneratedCodeHelper.CreateRelationId(221258);
+
+        public static readonly RelationId ISlave = GeneratedCodeHelper.CreateRelationId(221259);
+
+        public static readonly RelationId AddressManagers = GeneratedCodeHelper.CreateRelationId(221260);
+
+        public static readonly RelationId LogicalContainer = Siemens.Automation.DomainModel.BaseDeviceItemData.LogicalContainer;
+
+        public static readonly RelationId LeadingRedundantPartner = GeneratedCodeHelper.CreateRelationId(221201);
+
+        public static readonly RelationId RedundantPartner = GeneratedCodeHelper.CreateRelationId(221204);
+
+        public static readonly RelationId LogicallyDependentItems = GeneratedCodeHelper.CreateRelationId(221202);
+
+        public const string PositionNumber = "PositionNumber";
+
+        public const string PnIoOperatingMode = "PnIoOperatingMode";
+
+        public const string SharedIoAssignment = "SharedIoAssignment";
+
+        public const string PnIoSharedDeviceSupported = "PnIoSharedDeviceSupported";
+
+        public const string PnIoMaxDeviceInputDataLength = "PnIoMaxDeviceInputDataLength";
+
+        public const string PnIoMaxDeviceOutputDataLength = "PnIoMaxDeviceOutputDataLength";
+
+        public const string PnIoNumberOfAdditionalInputCR = "PnIoNumberOfAdditionalInputCR";
+
+        public const string PnIoNumberOfAdditionalOutputCR = "PnIoNumberOfAdditionalOutputCR";
+
+        public const string GsdName = "GsdName";
+
+        public const string PnIoSupportsMultipleIOCRs = "PnIoSupportsMultipleIOCRs";
+
+        public const string PnUpdateTimeMode = "PnUpdateTimeMode";
     }
 }

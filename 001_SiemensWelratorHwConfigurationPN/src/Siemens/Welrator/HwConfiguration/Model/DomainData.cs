@@ -12,5 +12,7 @@ namespace Siemens.Welrator.HwConfiguration.Model
         public static readonly RelationId InterfaceSubmodules = GeneratedCodeHelper.CreateRelationId(221214);
 
         public static readonly RelationId Subnet = GeneratedCodeHelper.CreateRelationId(221215);
+
+        public static readonly RelationId DomainToDomainInstances = GeneratedCodeHelper.CreateRelationId(221266);
     }
 }

@@ -10,5 +10,9 @@ namespace Siemens.Welrator.HwConfiguration.Model
         public const string FullName = "Siemens.Welrator.HwConfiguration.Model.DomainInstanceData";
 
         public static readonly RelationId DomainInstanceToPorts = GeneratedCodeHelper.CreateRelationId(221216);
+
+        public static readonly RelationId DomainInstanceToDomain = GeneratedCodeHelper.CreateRelationId(221267);
+
+        public static readonly RelationId DomainInstanceToInterface = GeneratedCodeHelper.CreateRelationId(221268);
     }
 }

@@ -4,6 +4,12 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Spl
     public enum OBType
     {
         DP_NORM = 0,
-        DP_ISOCHRONOUS = 1
+        DP_ISOCHRONOUS = 1,
+        BrivobexProcessing = 2,
+        CycleOb = 3,
+        HSync = 4,
+        HardwareInterrupt61 = 5,
+        Intervall = 6,
+        IsochronousOb = 7
     }
 }

@@ -14,6 +14,10 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         Rack = 8,
         Submodule = 9,
         VirtualModule = 10,
-        VirtualSubmodule = 11
+        VirtualSubmodule = 11,
+        IoDevice = 12,
+        MicchModule = 13,
+        ModularProfinetIoDevice = 14,
+        ProfinetIoDevice = 15
     }
 }

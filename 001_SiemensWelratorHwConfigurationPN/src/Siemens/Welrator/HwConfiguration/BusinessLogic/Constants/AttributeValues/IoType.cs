@@ -59,6 +59,10 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         System = 32768,
         Transparent = 65536,
         Receiver = 1,
-        Sender = 2
+        Sender = 2,
+        Null = 131072,
+        Shared = 262144,
+        VirtualAddress = 524288,
+        VirtualSubDevice = 1048576
     }
 }

@@ -6,6 +6,8 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         ADVANCED = 0,
         AdvancedConnection = 1,
         connection_oriented = 2,
-        enhanced_startup_mode = 3
+        enhanced_startup_mode = 3,
+        Advanced = 4,
+        Legacy = 5
     }
 }

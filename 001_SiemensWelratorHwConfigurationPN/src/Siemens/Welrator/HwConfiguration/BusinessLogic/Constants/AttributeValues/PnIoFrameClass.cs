@@ -51,6 +51,19 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         _16 = 45,
         _32 = 46,
         _8 = 47,
-        _None = 48
+        _None = 48,
+        AcyclicFrame = 49,
+        Class3 = 50,
+        Dfp = 51,
+        IoDeviceClass3 = 52,
+        IoDevicePeripheral = 53,
+        IoDevicee3c1 = 54,
+        Irt = 55,
+        IrtTop = 56,
+        Isoch = 57,
+        MultiDeviceUnicast = 58,
+        Rt = 59,
+        RtA = 60,
+        Unknown = 61
     }
 }

@@ -59,6 +59,12 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         iOController = 52,
         ioControllerIoDevice = 53,
         ioDevice = 54,
-        pnDeviceProxy = 55
+        pnDeviceProxy = 55,
+        FORCE_SHARED_DEVICE = 56,
+        IoControllerIoDevice = 57,
+        IoDeviceWithSharedInterface = 58,
+        IsoMode = 59,
+        Mixed = 60,
+        Switch = 61
     }
 }

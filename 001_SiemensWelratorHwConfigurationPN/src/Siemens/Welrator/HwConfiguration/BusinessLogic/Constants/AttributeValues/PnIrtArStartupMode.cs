@@ -12,6 +12,7 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         Legacy = 6,
         NonBlockingAr = 7,
         OnlineUpdateMode = 8,
-        PnIrtArStartupModeV1 = 9
+        PnIrtArStartupModeV1 = 9,
+        NWNB_strategies = 10
     }
 }

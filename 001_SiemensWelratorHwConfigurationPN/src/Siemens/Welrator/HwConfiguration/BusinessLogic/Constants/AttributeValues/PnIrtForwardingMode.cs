@@ -7,6 +7,8 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         Decentralized = 1,
         PreferentialMode = 2,
         Sf = 3,
-        StoreAndForward = 4
+        StoreAndForward = 4,
+        Absolute = 5,
+        Relative = 6
     }
 }

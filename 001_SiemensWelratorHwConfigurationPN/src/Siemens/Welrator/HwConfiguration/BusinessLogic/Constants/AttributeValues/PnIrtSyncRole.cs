@@ -44,6 +44,14 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         SyncSlave = 38,
         Syncmaster = 39,
         Syncmaster_Autosettings = 40,
-        Syncmaster_Redundancy = 41
+        Syncmaster_Redundancy = 41,
+        NoSynchronization = 42,
+        NotSupported = 43,
+        RedundantMaster = 44,
+        SyncMasterCandidate = 45,
+        SyncMasterRedundant = 46,
+        Unspecified = 47,
+        noSync = 48,
+        syncMaster = 49
     }
 }

@@ -20,6 +20,11 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         PCC = 13,
         PM = 14,
         SCC = 15,
-        TestClient = 16
+        TestClient = 16,
+        MrpInterconnectionManager = 17,
+        MrpInterconnectionPrimaryClient = 18,
+        MrpInterconnectionPrimaryCoupledClient = 19,
+        MrpInterconnectionSecondaryCoupledClient = 20,
+        NotPartOfAMrPInterconnection = 21
     }
 }

@@ -25,6 +25,10 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         RtClassOne = 19,
         RtClassTwoWithIso = 20,
         RtClassTwoWithoutIso = 21,
-        Rt_Class_3 = 22
+        Rt_Class_3 = 22,
+        Class_1_RT = 23,
+        IrtTopPort = 24,
+        NonRTClass = 25,
+        Rt = 26
     }
 }

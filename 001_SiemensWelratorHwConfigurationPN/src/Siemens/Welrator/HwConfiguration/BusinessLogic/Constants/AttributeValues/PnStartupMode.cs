@@ -18,6 +18,8 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         PnStartupModeLegacy = 12,
         PnStartupModeSystem = 13,
         the_advanced = 14,
-        the_advanced_with_hand_shake = 15
+        the_advanced_with_hand_shake = 15,
+        LegacyMode = 16,
+        OverwriteOnly = 17
     }
 }

@@ -4,6 +4,7 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
     public enum PnSyncRole
     {
         Master = 0,
-        Off = 1
+        Off = 1,
+        NoSync = 2
     }
 }

@@ -32,6 +32,14 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         Manual_2ms = 9,
         Manual_4ms = 10,
         Manual_20ms = 11,
-        Manual_40ms = 12
+        Manual_40ms = 12,
+        ClockCompensated = 13,
+        PerModuleCommon = 14,
+        PerModuleLocal = 15,
+        SubmoduleHighPerformance = 16,
+        SubmoduleHighSpeed = 17,
+        SubmoduleUnconstrained = 18,
+        TimeInCompReduced = 19,
+        TimeInRep = 20
     }
 }

@@ -34,6 +34,13 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         Slot = 28,
         UnassignedLocal = 29,
         UsedBySharedDevice = 30,
-        Yes = 31
+        Yes = 31,
+        Active = 32,
+        Empty = 33,
+        Nonlocal = 34,
+        NotEmpty = 35,
+        NotShareable = 36,
+        SingleAccess = 37,
+        WithIoSharing = 38
     }
 }
