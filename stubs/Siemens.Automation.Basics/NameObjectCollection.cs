@@ -18,6 +18,14 @@ namespace Siemens.Automation.Basics
 
         public void Add(string name, object value) => m_Values.Add(name, value);
 
+        public int Count => m_Values.Count;
+
+        public ICollection Keys => m_Values.Keys;
+
+        public void Remove(string name) => m_Values.Remove(name);
+
+        public void Clear() => m_Values.Clear();
+
         public IEnumerator GetEnumerator() => m_Values.GetEnumerator();
     }
 }

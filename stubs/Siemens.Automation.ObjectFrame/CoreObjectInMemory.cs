@@ -172,6 +172,31 @@ namespace Siemens.Automation.ObjectFrame
 
         void ICoreObject.AddLink(RelationId relation, ICoreObject target) => AddLink(relation, target);
 
+        public void RemoveLink(RelationId relation, ICoreObject target)
+        {
+            if (m_Links.TryGetValue(relation, out List<ICoreObject> linked) && linked.Remove(target))
+            {
+                (Context as CoreContext)?.Changed(this, ObjectChanges.Link(new LinkChange(relation, target, false)));
+            }
+        }
+
+        public void RemoveLinks(RelationId relation)
+        {
+            if (m_Links.TryGetValue(relation, out List<ICoreObject> linked))
+            {
+                foreach (ICoreObject target in linked.ToList())
+                {
+                    RemoveLink(relation, target);
+                }
+            }
+        }
+
+        public ICoreObjectCollection TryGetLinkedObjects(RelationId relation) => GetLinkedObjects(relation);
+
+        public ICoreObjectCollection TryGetLinkedObjects(RelationId relation, GetLinkedObjectsFlags flags) => GetLinkedObjects(relation, flags);
+
+        public IAttributeSet TryGetAttributeSet(Type attributeSetType) => GetAttributeSet(attributeSetType, false);
+
         public string GetName() => new CoreAttributesInMemory(this).Name;
 
         /// <summary>The objects this object links to, through every relation.</summary>

@@ -60,6 +60,20 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>Links the object to another through the relation.</summary>
         void AddLink(RelationId relation, ICoreObject target);
 
+        /// <summary>Removes the object's link to <paramref name="target"/> through the relation.</summary>
+        void RemoveLink(RelationId relation, ICoreObject target);
+
+        /// <summary>Removes every link of the object through the relation.</summary>
+        void RemoveLinks(RelationId relation);
+
+        /// <summary>As GetLinkedObjects: an object in memory has all its links at hand, so the try always succeeds.</summary>
+        ICoreObjectCollection TryGetLinkedObjects(RelationId relation);
+
+        ICoreObjectCollection TryGetLinkedObjects(RelationId relation, GetLinkedObjectsFlags flags);
+
+        /// <summary>The attribute set the object already offers, or null.</summary>
+        IAttributeSet TryGetAttributeSet(Type attributeSetType);
+
         /// <summary>The object's name (its core attribute Name).</summary>
         string GetName();
     }

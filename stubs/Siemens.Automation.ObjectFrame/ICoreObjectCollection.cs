@@ -1,13 +1,14 @@
-// Stands in for the host framework's object frame: a list of objects of the model, released after use.
+// Stands in for the host framework's object frame: a list of objects of the model, released after use; callers
+// add, insert and remove objects through its list members.
 using System;
 using System.Collections.Generic;
 
 namespace Siemens.Automation.ObjectFrame
 {
-    public interface ICoreObjectCollection : IEnumerable<ICoreObject>, IDisposable
+    public interface ICoreObjectCollection : IEnumerable<ICoreObject>, System.Collections.IList, IDisposable
     {
-        int Count { get; }
+        new int Count { get; }
 
-        ICoreObject this[int index] { get; }
+        new ICoreObject this[int index] { get; }
     }
 }

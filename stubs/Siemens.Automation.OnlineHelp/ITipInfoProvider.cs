@@ -1,7 +1,21 @@
-// Stands in for the host framework's Siemens.Automation.OnlineHelp interface ITipInfoProvider, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.OnlineHelp interface ITipInfoProvider, as the PLC languages name it:
+// resolves online-help links ("oh-hlp:...") to tip texts, and shows a link in the help viewer.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using Siemens.Automation.Basics.FormattedText.Model;
+
 namespace Siemens.Automation.OnlineHelp
 {
-    public interface ITipInfoProvider
+    public interface ITipInfoProvider : IDisposable
     {
+        /// <summary>The tip of the help link; false (and null) when the help holds none.</summary>
+        bool TryResolve(string helpLink, CultureInfo culture, out TipInfo tipInfo);
+
+        /// <summary>The text of the help link and the images it names; false when the help holds none.</summary>
+        bool Resolve(string helpLink, CultureInfo culture, out string text, out Dictionary<string, Stream> images);
+
+        void ShowLinkInHelpViewer(string helpLink);
     }
 }

@@ -1,7 +1,33 @@
 // Stands in for the host framework's Siemens.Automation.OnlineHelp class TipInfoProvider, as the PLC languages name it.
+// No online help is installed beside the start, so no help link resolves and there is no help viewer to show one in.
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using Siemens.Automation.Basics.FormattedText.Model;
+
 namespace Siemens.Automation.OnlineHelp
 {
-    public class TipInfoProvider
+    public class TipInfoProvider : ITipInfoProvider
     {
+        public bool TryResolve(string helpLink, CultureInfo culture, out TipInfo tipInfo)
+        {
+            tipInfo = null;
+            return false;
+        }
+
+        public bool Resolve(string helpLink, CultureInfo culture, out string text, out Dictionary<string, Stream> images)
+        {
+            text = null;
+            images = new Dictionary<string, Stream>();
+            return false;
+        }
+
+        public void ShowLinkInHelpViewer(string helpLink)
+        {
+        }
+
+        public void Dispose()
+        {
+        }
     }
 }

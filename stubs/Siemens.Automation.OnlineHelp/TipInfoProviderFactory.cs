@@ -3,5 +3,6 @@ namespace Siemens.Automation.OnlineHelp
 {
     public class TipInfoProviderFactory
     {
+        public static ITipInfoProvider Create() => new TipInfoProvider();
     }
 }

@@ -1,7 +1,74 @@
-// Stands in for the host framework's Siemens.Automation.UI.Controls class ToolTipInfo, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.UI.Controls class ToolTipInfo, as the PLC languages name it: the
+// tooltip of a control, its standard text with a description below it, and the formatted help tip cascaded from it.
+// Before it shows, its handlers may set the text anew (ToolTipInfoRequest).
+using System;
+using System.Windows.Forms;
+using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.FormattedText.Model;
+
 namespace Siemens.Automation.UI.Controls
 {
     public class ToolTipInfo
     {
+        readonly string m_Description;
+        ToolTip m_ToolTip;
+
+        public ToolTipInfo()
+        {
+        }
+
+        public ToolTipInfo(MultiLanguageString toolTipStandardText, string description)
+        {
+            ToolTipStandardText = toolTipStandardText;
+            m_Description = description;
+        }
+
+        public ToolTipInfo(MultiLanguageString toolTipStandardText, TipInfo cascadedTipInfo)
+        {
+            ToolTipStandardText = toolTipStandardText;
+            CascadedTipInfo = cascadedTipInfo;
+        }
+
+        public MultiLanguageString ToolTipStandardText { get; set; }
+
+        public TipInfo CascadedTipInfo { get; set; }
+
+        /// <summary>The online-help link the tooltip's "more" link leads to.</summary>
+        public string HelpID { get; set; }
+
+        public event EventHandler<ToolTipInfoEventArgs> ToolTipInfoRequest;
+
+        public event EventHandler<LinkClickedEventArgs> LinkClicked;
+
+        /// <summary>Shows the tooltip over the control, asking the handlers for its text each time it shows.</summary>
+        public void AutoConnect(Control control)
+        {
+            SetToolTip(control);
+            m_ToolTip.Popup += (sender, e) =>
+            {
+                var request = new ToolTipInfoEventArgs { ToolTipText = ToolTipStandardText, FixedFormattedTipInfo = CascadedTipInfo };
+                ToolTipInfoRequest?.Invoke(this, request);
+                if (request.ToolTipText != Text(ToolTipStandardText))
+                {
+                    ToolTipStandardText = request.ToolTipText;
+                    m_ToolTip.SetToolTip(control, ShownText);
+                }
+                CascadedTipInfo = request.FixedFormattedTipInfo;
+            };
+        }
+
+        /// <summary>Shows the tooltip's text over the control.</summary>
+        public void SetToolTip(Control control)
+        {
+            if (m_ToolTip == null)
+            {
+                m_ToolTip = new ToolTip();
+            }
+            m_ToolTip.SetToolTip(control, ShownText);
+        }
+
+        string ShownText => string.IsNullOrEmpty(m_Description) ? Text(ToolTipStandardText) : Text(ToolTipStandardText) + Environment.NewLine + m_Description;
+
+        static string Text(MultiLanguageString text) => text?.ToString() ?? string.Empty;
     }
 }

@@ -26,6 +26,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return configObject.AttributeAccess.GetAnyAttribute("PositionNumber", new AttributeAccessCode(), -1);
         }
 
+        public static int GetPositionNumber(this ICoreObject coreObject)
+        {
+            return GetPositionNumber(coreObject.GetConfigObject());
+        }
+
         /// <summary>How the PROFINET interface works (IO controller, IO device ...), as its attribute holds it.</summary>
         public static PnIoOperatingMode GetOperatingMode(this IConfigBase configObject)
         {
@@ -129,6 +134,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
                 return info.GetValueAsString(out string text) ? (T)(object)text : defaultValue;
             }
             return info.GetValueAsInt32(out int number) ? (T)Convert.ChangeType(number, typeof(T), CultureInfo.InvariantCulture) : defaultValue;
+        }
+
+        public static T GetTypeAttribute<T>(this IHwcnMetaService metaService, ICoreObject coreObject, string attributeName, T defaultValue)
+        {
+            return GetTypeAttribute(metaService, coreObject?.GetConfigObject(), attributeName, defaultValue);
         }
 
         /// <summary>The send clock factor the interface works with now (set while the sync domain is calculated).</summary>

@@ -12,6 +12,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
     /// <summary>Helpers of the hardware configuration that are neither attributes nor navigation.</summary>
     public static class GeneralUtilities
     {
+        /// <summary>The working context the core object lives in; null when it has none.</summary>
+        public static IWorkingContext GetWorkingContext(this ICoreObject coreObject)
+        {
+            return coreObject?.Context?.WorkingContext;
+        }
+
         /// <summary>The working context the object lives in.</summary>
         public static IWorkingContext GetWorkingContext(this IConfigBase configObject)
         {

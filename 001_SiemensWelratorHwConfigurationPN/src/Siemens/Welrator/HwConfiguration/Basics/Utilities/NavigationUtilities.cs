@@ -176,7 +176,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The element at the given position (slot, subslot), or null.</summary>
-        public static IConfigObject GetElementByPositionNumber(IConfigBase configObject, int positionNumber)
+        public static IConfigObject GetElementByPositionNumber(this IConfigBase configObject, int positionNumber)
         {
             return GetElements(configObject)?.FirstOrDefault(element => element.GetPositionNumber() == positionNumber);
         }
@@ -780,6 +780,34 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             {
             }
         }
+
+        // ---- the same, from and to core objects (through the object's configuration object) ----------------
+
+        public static ICoreObject GetParent(this ICoreObject coreObject) => GetParent(coreObject.GetConfigObject())?.CoreObject;
+
+        public static ICoreObject GetOwnerOfInterface(this ICoreObject coreObject) => GetOwnerOfInterface(coreObject.GetConfigObject())?.CoreObject;
+
+        public static ICoreObject GetDeviceItemFromNode(this ICoreObject coreObject) => GetDeviceItemFromNode(coreObject.GetConfigObject())?.CoreObject;
+
+        public static ICoreObject GetSubnet(this ICoreObject coreObject) => GetSubnet(coreObject.GetConfigObject())?.CoreObject;
+
+        public static ICoreObject GetSubnetOfInterface(this ICoreObject coreObject) => GetSubnetOfInterface(coreObject.GetConfigObject())?.CoreObject;
+
+        public static ICoreObject GetMasterOfMasterSystem(this ICoreObject coreObject) => GetMasterOfMasterSystem(coreObject.GetConfigObject())?.CoreObject;
+
+        public static ICoreObject GetIOControllerFromIODevice(this ICoreObject coreObject) => GetIOControllerFromIODevice(coreObject.GetConfigObject())?.CoreObject;
+
+        public static ICoreObject GetIOControllerConnectorFromIODeviceConnector(this ICoreObject coreObject) => GetIOControllerConnectorFromIODeviceConnector(coreObject.GetConfigObject())?.CoreObject;
+
+        public static ICoreObject GetControllerInterfaceOfDeviceInterface(this ICoreObject coreObject) => GetControllerInterfaceOfDeviceInterface(coreObject.GetConfigObject())?.CoreObject;
+
+        public static ICoreObject GetControllerInterfaceOfIODevice(this ICoreObject coreObject) => GetControllerInterfaceOfIODevice(coreObject.GetConfigObject())?.CoreObject;
+
+        public static ICoreObject GetRedundantPartner(this ICoreObject coreObject) => GetRedundantPartner(coreObject.GetConfigObject())?.CoreObject;
+
+        public static ICoreObject GetElementByPositionNumber(this ICoreObject coreObject, int positionNumber) => GetElementByPositionNumber(coreObject.GetConfigObject(), positionNumber)?.CoreObject;
+
+        public static ICoreObject GetVirtualIDevice(this ICoreObject interfaceSubmodule, bool local) => GetVirtualIDevice(interfaceSubmodule.GetConfigObject(), local)?.CoreObject;
 
         private static IConfigObject ToConfig(IConfigBase context, ICoreObject coreObject)
         {

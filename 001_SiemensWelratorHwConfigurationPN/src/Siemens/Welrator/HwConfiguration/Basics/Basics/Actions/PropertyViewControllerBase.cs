@@ -53,7 +53,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         protected PropertyAdapterBase CreateThinPropertyAdapter(string controlId, Type propertyType, GetPropertyCallback getHandler,
             SetPropertyCallback setHandler, List<NamedValue> namedValues = null)
         {
-            return new ThinPropertyAdapter(this, ConfigObject?.CoreObject)
+            var adapter = new ThinPropertyAdapter(this, ConfigObject?.CoreObject)
             {
                 PropertyName = ControlPrefix + controlId,
                 PropertyType = propertyType,
@@ -61,7 +61,15 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
                 SetHandler = setHandler,
                 NamedValues = namedValues
             };
+            m_PropertyAdapters[adapter.PropertyName] = adapter;
+            return adapter;
         }
+
+        private readonly Dictionary<string, PropertyAdapterBase> m_PropertyAdapters = new Dictionary<string, PropertyAdapterBase>(StringComparer.Ordinal);
+
+        /// <summary>The property adapter the controller made for the control of the id (with or without the prefix), or null.</summary>
+        public PropertyAdapterBase this[string controlId] =>
+            controlId != null && (m_PropertyAdapters.TryGetValue(controlId, out PropertyAdapterBase adapter) || m_PropertyAdapters.TryGetValue(ControlPrefix + controlId, out adapter)) ? adapter : null;
 
         /// <summary>Takes the control of the id (with or without the prefix) out of the dialog's template.</summary>
         protected void RemoveControl(XmlNode targetNode, string controlId)
