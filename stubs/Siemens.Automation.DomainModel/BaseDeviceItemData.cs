@@ -1,5 +1,5 @@
 // Stands in for the host framework's Siemens.Automation.DomainModel.BaseDeviceItemData: the type name and the
-// relations of the base of device items (its container, as DeviceItemData's, and its logical container).
+// relations of the base of device items (its container - its parent - as DeviceItemData's, and its logical container).
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Automation.ObjectFrame.Private;
 
@@ -10,6 +10,7 @@ namespace Siemens.Automation.DomainModel
         public const string FullName = "Siemens.Automation.DomainModel.BaseDeviceItemData";
 
         public static readonly RelationId Container = DeviceItemData.Container;
+        public static readonly RelationId Parent = DeviceItemData.Container;
         public static readonly RelationId LogicalContainer = GeneratedCodeHelper.CreateRelationId(221249);
     }
 }

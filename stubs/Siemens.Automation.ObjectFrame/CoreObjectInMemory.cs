@@ -70,6 +70,12 @@ namespace Siemens.Automation.ObjectFrame
 
         public ICoreObject GetLinkedObject(RelationId relation, GetLinkedObjectsFlags flags)
         {
+            if (relation == CoreObject.Parent)
+                return GetParent();
+            if (relation == CoreObject.Environment)
+                return GetEnvironment();
+            if (relation == CoreObject.Target)
+                return GetTarget();
             return m_Links.TryGetValue(relation, out List<ICoreObject> linked) ? linked.FirstOrDefault() : null;
         }
 

@@ -47,5 +47,18 @@ namespace Siemens.Automation.ObjectFrame
         {
             return m_Id.ToString(CultureInfo.InvariantCulture);
         }
+
+        /// <summary>The id written by <see cref="ToString"/>.</summary>
+        public static ObjectId Parse(string text)
+        {
+            return new ObjectId(ulong.Parse(text, NumberStyles.None, CultureInfo.InvariantCulture));
+        }
+
+        public static bool TryParse(string text, out ObjectId id)
+        {
+            bool parsed = ulong.TryParse(text, NumberStyles.None, CultureInfo.InvariantCulture, out ulong value);
+            id = new ObjectId(value);
+            return parsed;
+        }
     }
 }

@@ -54,6 +54,8 @@ namespace Siemens.Automation.UI.Controls.Grid
         {
             if (rowIdents == null)
                 return;
+            if (rowIdents == AreaDescription.AllRows)
+                rowIdents = m_RowIdentOrder.ToArray();
             foreach (object rowIdent in rowIdents)
             {
                 m_RowIdentOrder.Remove(rowIdent);

@@ -1,9 +1,42 @@
-// Stands in for the host framework's Siemens.Automation.UI.Dpi.DpiAwarenessHelper.
+// Stands in for the host framework's Siemens.Automation.UI.Dpi.DpiAwarenessHelper: scales logical sizes (at the 96 DPI
+// baseline) to the display's resolution. Scaling is on where the display's DPI differs from the baseline.
+using System;
+using System.Drawing;
+
 namespace Siemens.Automation.UI.Dpi
 {
     public static class DpiAwarenessHelper
     {
         public static void ApplyAutoScaleDimension(System.Windows.Forms.ContainerControl control) => control.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
         public static void ApplyAutoScaleMode(System.Windows.Forms.ContainerControl control) => control.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
+
+        /// <summary>The display's resolution (dots per inch).</summary>
+        public static float DeviceDpi
+        {
+            get
+            {
+                using (Graphics graphics = Graphics.FromHwnd(IntPtr.Zero))
+                {
+                    return graphics.DpiX;
+                }
+            }
+        }
+
+        public static bool IsDpiAwarenessEnabled => DeviceDpi != 96f;
+
+        public static int GetScaledValue(int value) => IsDpiAwarenessEnabled ? (int)Math.Round(value * DeviceDpi / 96f) : value;
+
+        public static Point GetScaledPoint(Point point) => new Point(GetScaledValue(point.X), GetScaledValue(point.Y));
+
+        /// <summary>A new bitmap of the bitmap drawn at the size.</summary>
+        public static Bitmap ScaleBitmapToSize(Bitmap bitmap, Size size)
+        {
+            var scaled = new Bitmap(size.Width, size.Height);
+            using (Graphics graphics = Graphics.FromImage(scaled))
+            {
+                graphics.DrawImage(bitmap, new Rectangle(Point.Empty, size));
+            }
+            return scaled;
+        }
     }
 }

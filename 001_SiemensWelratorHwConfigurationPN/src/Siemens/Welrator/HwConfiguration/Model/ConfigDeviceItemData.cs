@@ -16,5 +16,13 @@ namespace Siemens.Welrator.HwConfiguration.Model
         public static readonly RelationId TransferDeviceItems = GeneratedCodeHelper.CreateRelationId(221209);
 
         public static readonly RelationId TransferredIOData = GeneratedCodeHelper.CreateRelationId(221210);
+
+        public static readonly RelationId Container = GeneratedCodeHelper.CreateRelationId(221186);
+
+        public static readonly RelationId LogicalContainer = GeneratedCodeHelper.CreateRelationId(221249);
+
+        public static readonly RelationId Publisher2DirectDataExchange = GeneratedCodeHelper.CreateRelationId(221257);
+
+        public static readonly RelationId Consumer2DirectDataExchange = GeneratedCodeHelper.CreateRelationId(221258);
     }
 }

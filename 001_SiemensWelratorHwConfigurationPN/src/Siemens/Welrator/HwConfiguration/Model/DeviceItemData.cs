@@ -42,13 +42,13 @@ namespace Siemens.Welrator.HwConfiguration.Model
 
         public static readonly RelationId DeviceItemToAssignedAr = GeneratedCodeHelper.CreateRelationId(221251);
 
-        public static readonly RelationId LogicalElements = GeneratedCodeHelper.CreateRelationId(221252);
+        public static readonly RelationId LogicalElements = GeneratedCodeHelper.CreateRelationId(221217);
 
         public static readonly RelationId Ports = GeneratedCodeHelper.CreateRelationId(221253);
 
         public static readonly RelationId DirectDataExchange = GeneratedCodeHelper.CreateRelationId(221254);
 
-        public static readonly RelationId TransferDeviceItems = GeneratedCodeHelper.CreateRelationId(221255);
+        public static readonly RelationId TransferDeviceItems = GeneratedCodeHelper.CreateRelationId(221209);
 
         public static readonly RelationId Target = GeneratedCodeHelper.CreateRelationId(221256);
 
