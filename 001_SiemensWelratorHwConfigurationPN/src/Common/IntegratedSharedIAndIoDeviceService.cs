@@ -259,7 +259,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
       /// <summary>
       /// Get shared access info from deviceitem
       /// </summary>
-      internal static ISharedAccessInfo GetSharedAccessInfo(ICoreObject deviceItem)
+      internal static ISharedAccessInfo GetSharedAccessInfo(this ICoreObject deviceItem)
       {
          if (deviceItem is null)
          {
@@ -376,7 +376,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
       /// <returns>
       ///   <c>true</c> if the specified ioDeviceConnector is connected to the specified plc, otherwise, <c>false</c>
       /// </returns>
-      internal static bool IsConnectedTo(ICoreObject ioDeviceConnector, ICoreObject scope)
+      internal static bool IsConnectedTo(this ICoreObject ioDeviceConnector, ICoreObject scope)
       {
          if (ioDeviceConnector == null)
          {
@@ -682,7 +682,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
          }
       }
 
-      internal static ICoreObject GetStationFromMastersystem(ICoreObject masterSystem)
+      internal static ICoreObject GetStationFromMastersystem(this ICoreObject masterSystem)
       {
          if (masterSystem == null)
          {

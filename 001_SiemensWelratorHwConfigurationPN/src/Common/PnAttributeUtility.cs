@@ -27,7 +27,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <returns>
         /// PnIrtSyncRole
         /// </returns>
-        internal static PnIrtSyncRole GetAdjustedSyncRole(IConfigBase configobject)
+        internal static PnIrtSyncRole GetAdjustedSyncRole(this IConfigBase configobject)
         {
             // A null config object yields Default instead of throwing, the same as a missing
             // attribute in the core object overload.
@@ -39,7 +39,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="connector">The connector.</param>
         /// <returns></returns>
-        internal static PnIrtSyncRole GetAdjustedSyncRole(ICoreObject connector)
+        internal static PnIrtSyncRole GetAdjustedSyncRole(this ICoreObject connector)
         {
             if (connector == null)
                 return PnIrtSyncRole.Default;

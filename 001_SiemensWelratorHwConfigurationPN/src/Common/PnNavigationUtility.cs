@@ -310,7 +310,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="module">module</param>
         /// <param name="isSorted">specifies if the resulting list should be sorted or not</param>
         /// <returns>Sub modules in list or empty list if no sub modules.</returns>
-        internal static IList<ICoreObject> GetSubmodules(ICoreObject module, bool isSorted)
+        internal static IList<ICoreObject> GetSubmodules(this ICoreObject module, bool isSorted)
         {
             List<ICoreObject> submodules = new List<ICoreObject>();
             if (module == null)
@@ -393,7 +393,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="interfaceSubmodule">interface submodule</param>
         /// <returns>head device / null</returns>
-        internal static IConfigBase GetHeadDeviceOfInterface(IConfigBase interfaceSubmodule)
+        internal static IConfigBase GetHeadDeviceOfInterface(this IConfigBase interfaceSubmodule)
         {
             if (interfaceSubmodule == null)
             {
@@ -480,7 +480,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="module">A module of a station.</param>
         /// <returns>List of the submodules, empty list if no submodules are available</returns>
-        internal static IList<IConfigBase> GetSubmodulesSorted(IConfigBase module)
+        internal static IList<IConfigBase> GetSubmodulesSorted(this IConfigBase module)
         {
             return GetSubmodules(module, true);
         }
@@ -500,7 +500,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="module">A module of a station.</param>
         /// <returns>List of the submodules, empty list if no submodules are available</returns>
-        internal static IList<IConfigBase> GetHeadSubmodulesSorted(IConfigBase module)
+        internal static IList<IConfigBase> GetHeadSubmodulesSorted(this IConfigBase module)
         {
             List<IConfigBase> submodules = new List<IConfigBase>();
             if (module == null)
@@ -585,7 +585,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="interfaceSubmodule">interface submodule</param>
         /// <returns>subnet / null</returns>
-        internal static IConfigBase GetSubnetFromInterfaceSubmodule(IConfigBase interfaceSubmodule)
+        internal static IConfigBase GetSubnetFromInterfaceSubmodule(this IConfigBase interfaceSubmodule)
         {
             IConfigBase pnNode = GetPNNode(interfaceSubmodule);
             if (null == pnNode)
@@ -867,7 +867,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="virtualDevice">The virtual device which contains the virtual module</param>
         /// <param name="addressMappingNumber">The address mapping number of the virtual module that should be determined</param>
         /// <returns>If the determination succeeded the module, if not null is given back</returns>
-        internal static IConfigBase GetVirtualModule(IConfigBase virtualDevice, int addressMappingNumber, bool isReverseDirectionVirtualModule)
+        internal static IConfigBase GetVirtualModule(this IConfigBase virtualDevice, int addressMappingNumber, bool isReverseDirectionVirtualModule)
         {
             IConfigBase virtualModule = GetVirtualModule(virtualDevice, addressMappingNumber);
 
@@ -1110,7 +1110,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="virtualDevice">virtual device</param>
         /// <param name="addressMappingNumber">address mapping number</param>
         /// <returns>virtual module / null</returns>
-        internal static IConfigBase GetVirtualModule(IConfigBase virtualDevice, int addressMappingNumber)
+        internal static IConfigBase GetVirtualModule(this IConfigBase virtualDevice, int addressMappingNumber)
         {
             if (virtualDevice == null)
             {

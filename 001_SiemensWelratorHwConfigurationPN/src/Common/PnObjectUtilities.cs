@@ -549,7 +549,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="obj">The object to delete!</param>
         /// <returns>False only in the rare case of error - ie. because of perhaps any invalid action.Otherwise is True</returns>
-        internal static bool DeleteObject(IConfigBase obj)
+        internal static bool DeleteObject(this IConfigBase obj)
         {
             if (obj == null)
             {
@@ -568,7 +568,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return (actionData.ReturnCode != ActionReturnCode.Failed); //..just in case ActionReturnCode.Canceled (which maybe never occures) we are still returning True 
         }
 
-        internal static void PurgeIoConnectorFromConnectorsCollection(IConfigBase iterfaceDeviceItem, IConfigBase ioConnector)
+        internal static void PurgeIoConnectorFromConnectorsCollection(this IConfigBase iterfaceDeviceItem, IConfigBase ioConnector)
         {
             DeviceItemType itemType = DeviceItemType.Get(ioConnector);
             // Only connectors whose device item type is IO-controller/device are removed; other

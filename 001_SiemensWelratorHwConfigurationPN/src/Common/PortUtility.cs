@@ -57,7 +57,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port"></param>
         /// <returns></returns>
-        internal static List<IConfigBase> GetAllPartnerPorts(IConfigBase port)
+        internal static List<IConfigBase> GetAllPartnerPorts(this IConfigBase port)
         {
             List<IConfigBase> partnerPorts = new List<IConfigBase>();
 
@@ -156,7 +156,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port">The port for which to get the ACC name</param>
         /// <returns></returns>
-        internal static string GetACCName(IConfigBase port)
+        internal static string GetACCName(this IConfigBase port)
         {
             if (port == null)
             {
@@ -373,7 +373,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port">The port for which to get the port name</param>
         /// <returns></returns>
-        internal static string GetPortName(IConfigBase port)
+        internal static string GetPortName(this IConfigBase port)
         {
             if (port == null)
             {
@@ -450,7 +450,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port">The port for which to get the data for the report generation</param>
         /// <returns></returns>
-        internal static string GetDetailInfoPort(IConfigBase port, string portInterconnOrOptions)
+        internal static string GetDetailInfoPort(this IConfigBase port, string portInterconnOrOptions)
         {
             AttributeAccessCode error = new AttributeAccessCode();
             int portNumber = port.AttributeAccess.GetAnyAttribute<int>("PnPortNumber", error, 1);
@@ -580,7 +580,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port"></param>
         /// <returns></returns>
-        internal static string GetPortNameWithoutDeviceName(IConfigBase port)
+        internal static string GetPortNameWithoutDeviceName(this IConfigBase port)
         {
             if (port == null)
             {
@@ -788,7 +788,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port"></param>
         /// <returns></returns>
-        internal static string GetPortNameWithoutDeviceNameAndInterfaceName(IConfigObject port)
+        internal static string GetPortNameWithoutDeviceNameAndInterfaceName(this IConfigObject port)
         {
             if (port == null)
             {
@@ -942,7 +942,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="interfaceSubmodule">The interface submodule</param>
         /// <returns>List of MRP capable ports</returns>
-        internal static List<IConfigBase> GetMrpCapablePortsOfInterface(IConfigBase interfaceSubmodule)
+        internal static List<IConfigBase> GetMrpCapablePortsOfInterface(this IConfigBase interfaceSubmodule)
         {
             IConfigObjectCollection portsObjCollection = NavigationUtilities.GetPortModules(interfaceSubmodule);
             List<IConfigBase> mrpPorts = new List<IConfigBase>();
@@ -1234,7 +1234,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port">The port for which to retreive the default line length</param>
         /// <returns>Default line length</returns>
-        internal static uint GetDefaultLineLength(IConfigBase port)
+        internal static uint GetDefaultLineLength(this IConfigBase port)
         {
             uint defaultLineLength = 0;
             if (port != null)

@@ -33,7 +33,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="port">The port whose name should be returned.</param>
         /// <param name="partnerPort">The port partner of the port whose name should be returned.</param>
         /// <returns>The port name for the specified port.</returns>
-        internal static string GetPortName(IConfigBase port, IConfigBase partnerPort)
+        internal static string GetPortName(this IConfigBase port, IConfigBase partnerPort)
         {
             // Without a partner port there is nothing to name the port after, so an unconnected
             // port gets an empty name rather than a partial one.

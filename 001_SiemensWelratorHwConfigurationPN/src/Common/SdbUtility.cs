@@ -44,7 +44,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// Null gives false. Only addresses starting at bit 0 count; a missing bit offset is read
         /// as 0. One input, output or diagnostics address is enough.
         /// </summary>
-        internal static bool HasModuleInOutOrDiagAddress(IConfigBase addressee)
+        internal static bool HasModuleInOutOrDiagAddress(this IConfigBase addressee)
         {
             if (addressee is null)
             {
@@ -89,7 +89,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// the Motorola format can override the slot with PnIoSlotNumberForDecentralPDevDatasets. A
         /// result of -1 is cached like any other value and is returned until the entry is cleared.
         /// </summary>
-        internal static int GetSlotNumberOfPort(IConfigBase portSubmodule, PnInterfaceType interfaceType, bool isDSHeaderMotorolaFormat)
+        internal static int GetSlotNumberOfPort(this IConfigBase portSubmodule, PnInterfaceType interfaceType, bool isDSHeaderMotorolaFormat)
         {
             string cachekey = (isDSHeaderMotorolaFormat) ? SdbUtility.CacheKeyMotorolaPortSlotNumber : SdbUtility.CacheKeyNonMotorolaPortSlotNumber;
             int cachedSlotNumber = -1;

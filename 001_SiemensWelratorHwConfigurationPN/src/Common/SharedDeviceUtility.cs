@@ -412,7 +412,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// True only for a PDEV submodule whose PnParameterizationDisallowed flag is set. Non-PDEV
         /// items are never reported as disallowed, even when the flag is present.
         /// </summary>
-        internal static bool IsParametrizationDisallowed(ICoreObject sharedObject, IHwcnBasicsFacade facade)
+        internal static bool IsParametrizationDisallowed(this ICoreObject sharedObject, IHwcnBasicsFacade facade)
         {
             // Both IsPDEVSubmodule and GetConfigObject are given the facade, so a null facade
             // throws an ArgumentNullException here.
@@ -597,7 +597,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <summary>
         /// Reads the stored SharedIoAssignment values without a scope.
         /// </summary>
-        internal static SharedIoAssignment GetSharedAccess(ICoreObject sharedObject)
+        internal static SharedIoAssignment GetSharedAccess(this ICoreObject sharedObject)
         {
             if (sharedObject == null)
             {
@@ -611,7 +611,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// Judges the assignment against the given scope. For integrated shared devices this uses
         /// the device's shared device info.
         /// </summary>
-        internal static SharedIoAssignment GetSharedAccess(ICoreObject sharedObject, ICoreObject scope)
+        internal static SharedIoAssignment GetSharedAccess(this ICoreObject sharedObject, ICoreObject scope)
         {
             if (sharedObject == null)
             {

@@ -65,7 +65,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return modulesList;
         }
 
-        internal static bool IsSubmoduleGranularActivatedForDevice(ICoreObject deviceInterfaceSubmodule, IHwcnBasicsFacade hwcnBasicsFacade)
+        internal static bool IsSubmoduleGranularActivatedForDevice(this ICoreObject deviceInterfaceSubmodule, IHwcnBasicsFacade hwcnBasicsFacade)
         {
             bool isSubmoduleGranularActivated = false;
 
@@ -238,7 +238,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return assignedSubmodules;
         }
 
-        internal static List<ICoreObject> AssignedSubmodules(ICoreObject deviceInterfaceSubmodule, IHwcnBasicsFacade hwcnBasicsFacade)
+        internal static List<ICoreObject> AssignedSubmodules(this ICoreObject deviceInterfaceSubmodule, IHwcnBasicsFacade hwcnBasicsFacade)
         {
             if (deviceInterfaceSubmodule == null)
             {
@@ -249,7 +249,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         }
 
         // When we deal with user independent network - we have to specify scope otherwise it may give different results.
-        internal static List<ICoreObject> AssignedSubmodules(ICoreObject deviceInterfaceSubmodule, IHwcnBasicsFacade hwcnBasicsFacade, ICoreObject scope)
+        internal static List<ICoreObject> AssignedSubmodules(this ICoreObject deviceInterfaceSubmodule, IHwcnBasicsFacade hwcnBasicsFacade, ICoreObject scope)
         {
             if (deviceInterfaceSubmodule == null)
             {
@@ -588,7 +588,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return isAdvancedStartupModeSupported;
         }
 
-        internal static int GetSubmoduleSubslotNo(ICoreObject assignedModule, IHwcnBasicsFacade hwcnBasicsFacade, int defaultValue)
+        internal static int GetSubmoduleSubslotNo(this ICoreObject assignedModule, IHwcnBasicsFacade hwcnBasicsFacade, int defaultValue)
         {
             int submoduleSubslotNo = defaultValue;
             if (DeviceItemType.IsModule(assignedModule))

@@ -482,7 +482,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return partnerPorts;
         }
 
-        public static long GetTDC(IConfigObject controllerInterfaceSubmodule)
+        public static long GetTDC(this IConfigObject controllerInterfaceSubmodule)
         {
             long result = 0;
             if (controllerInterfaceSubmodule != null)

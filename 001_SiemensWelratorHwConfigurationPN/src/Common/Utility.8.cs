@@ -83,7 +83,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// The out list is always created, and it stays empty when the attribute can't be read, so
         /// the caller may use it even on a false return.
         /// </summary>
-        internal static bool GetSupportedSendClockFactors12(IConfigBase interfaceSubmodule, out List<long> suppSCF12)
+        internal static bool GetSupportedSendClockFactors12(this IConfigBase interfaceSubmodule, out List<long> suppSCF12)
         {
             suppSCF12 = new List<long>();
 
@@ -110,7 +110,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// Same contract as the SCF12 variant: an empty list on failure, otherwise the parsed
         /// children in order.
         /// </summary>
-        internal static bool GetSupportedSendClockFactors3(IConfigBase interfaceSubmodule, out List<long> suppSCF3)
+        internal static bool GetSupportedSendClockFactors3(this IConfigBase interfaceSubmodule, out List<long> suppSCF3)
         {
             suppSCF3 = new List<long>();
 
@@ -129,7 +129,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return true;
         }
 
-        internal static bool GetSupportedSendClockFactors3(IConfigBase interfaceSubmodule, out ICompositeAttribute pnIoSuppSCF3)
+        internal static bool GetSupportedSendClockFactors3(this IConfigBase interfaceSubmodule, out ICompositeAttribute pnIoSuppSCF3)
         {
             AttributeAccessCode attributeAccessCode = new AttributeAccessCode();
             pnIoSuppSCF3 = null;

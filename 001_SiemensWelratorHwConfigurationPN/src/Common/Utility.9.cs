@@ -183,7 +183,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return null;
         }
 
-        internal static List<PnIrtArStartupMode> GetSupportedIrtArStartupModes(IConfigBase interfaceSubmodule)
+        internal static List<PnIrtArStartupMode> GetSupportedIrtArStartupModes(this IConfigBase interfaceSubmodule)
         {
             List<PnIrtArStartupMode> supportedArStartupModes = new List<PnIrtArStartupMode>(2);
             AttributeAccessCode writeableXdd = new AttributeAccessCode();

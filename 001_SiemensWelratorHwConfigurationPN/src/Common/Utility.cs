@@ -118,7 +118,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return true;
         }
 
-        internal static bool IsProfinetDeviceInterfaceSubmodule(IConfigBase cfgBase)
+        internal static bool IsProfinetDeviceInterfaceSubmodule(this IConfigBase cfgBase)
         {
             if (cfgBase == null)
             {
@@ -196,7 +196,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="deviceInterfaceSubmodule">Device interface submodule</param>
         /// <returns>True if there are more APIs than '0', otherwise False</returns>
-        internal static bool HasDeviceModuleOrSubmoduleWithMoreAPIs(IConfigObject deviceInterfaceSubmodule)
+        internal static bool HasDeviceModuleOrSubmoduleWithMoreAPIs(this IConfigObject deviceInterfaceSubmodule)
         {
             if (deviceInterfaceSubmodule == null)
             {
@@ -323,7 +323,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="interfaceSubmodule">IConfigBase</param>
         /// <returns>Container and interface submodule name concatened with '\'</returns>
-        internal static string GetNameWithContainer(IConfigBase interfaceSubmodule)
+        internal static string GetNameWithContainer(this IConfigBase interfaceSubmodule)
         {
             IConfigBase modObj = interfaceSubmodule;
             // This walks up the Container links until it reaches a module, so a module must exist
@@ -376,7 +376,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="attributeCarrier">Attribute carrier</param>
         /// <param name="attributeName">Attribute name</param>
         /// <returns>List with value which the type of the list is 'internalType'</returns>
-        internal static List<internalType> GetCompositeValue<internalType>(IConfigBase attributeCarrier, string attributeName)
+        internal static List<internalType> GetCompositeValue<internalType>(this IConfigBase attributeCarrier, string attributeName)
         {
             List<internalType> retList = new List<internalType>();
             // Only enum types are supported. For any other type argument the result is always an

@@ -163,7 +163,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// Gets the opposite submodule.
         /// </summary>
         /// <param name="virtualSubmodule">The virtual submodule.</param>
-        internal static IConfigBase GetOppositeVirtualSubmodule(IConfigBase virtualSubmodule)
+        internal static IConfigBase GetOppositeVirtualSubmodule(this IConfigBase virtualSubmodule)
         {
             return NavigationUtilities.GetOppositeVirtualSubmodule(virtualSubmodule.CoreObject).GetConfigObject();
         }
@@ -357,7 +357,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// which can have datasets (submodules and port submodules) of iDevice module 
         /// </summary>
         /// <param name="interfaceSubmodule">Interface Submodule</param>
-        internal static IList<IConfigBase> GetPnPDEVSubmodulesSortedOfIDeviceModule(IConfigBase interfaceSubmodule)
+        internal static IList<IConfigBase> GetPnPDEVSubmodulesSortedOfIDeviceModule(this IConfigBase interfaceSubmodule)
         {
             IList<IConfigBase> subModuleList = new List<IConfigBase>();
             SortedList<int, IConfigBase> portList = new SortedList<int, IConfigBase>();
@@ -466,7 +466,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// Gets the supp frame classes.
         /// </summary>
         /// <param name="interfaceSubmodule">The interface submodule.</param>
-        internal static List<PnIoFrameClass> GetSuppFrameClasses(IConfigBase interfaceSubmodule)
+        internal static List<PnIoFrameClass> GetSuppFrameClasses(this IConfigBase interfaceSubmodule)
         {
             List<PnIoFrameClass> frameClasses = new List<PnIoFrameClass>();
 

@@ -534,7 +534,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The IO system (master system) an IO device connector is assigned to, or null.</summary>
-        public static ICoreObject GetMastersystemFromIODevice(ICoreObject ioDeviceConnector)
+        public static ICoreObject GetMastersystemFromIODevice(this ICoreObject ioDeviceConnector)
         {
             return ioDeviceConnector?.GetLinkedObject(DeviceItemData.HeadModuleToMastersystem);
         }
@@ -545,12 +545,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The master system of the master (or of the controller connector of an interface), or null.</summary>
-        public static IConfigObject GetMasterSystem(IConfigBase master)
+        public static IConfigObject GetMasterSystem(this IConfigBase master)
         {
             return ToConfig(master, GetMasterSystem(master?.CoreObject));
         }
 
-        public static ICoreObject GetMasterSystem(ICoreObject master)
+        public static ICoreObject GetMasterSystem(this ICoreObject master)
         {
             return master?.GetLinkedObject(DeviceItemData.MasterToMastersystem)
                    ?? ControllerConnector(master)?.GetLinkedObject(DeviceItemData.MasterToMastersystem);
@@ -632,12 +632,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The IO device connectors of the IO system the controller (connector or interface) carries.</summary>
-        public static IConfigObjectCollection GetIoDevicesOfIoController(IConfigBase ioController)
+        public static IConfigObjectCollection GetIoDevicesOfIoController(this IConfigBase ioController)
         {
             return ToCollection(ioController, GetIoDevicesOfIoController(ioController?.CoreObject));
         }
 
-        public static ICoreObjectCollection GetIoDevicesOfIoController(ICoreObject ioController)
+        public static ICoreObjectCollection GetIoDevicesOfIoController(this ICoreObject ioController)
         {
             ICoreObject masterSystem = GetMasterSystem(ioController);
             return new CoreObjectList(Linked(masterSystem, MastersystemData.HeadModules).ToList());
