@@ -20,5 +20,7 @@ namespace Siemens.Automation.ObjectFrame.Meta
             var type = MetaInfo.FindModelType(Id);
             return type != null && (type.FullName == modelClassName || type.Name == modelClassName);
         }
+
+        public string FullName => MetaInfo.FindModelType(Id)?.FullName;
     }
 }

@@ -12,5 +12,18 @@ namespace Siemens.Automation.UI.Controls.Grid
 
         public object[] RowIdents { get; }
         public string[] ColumnIdents { get; }
+
+        public AreaDescription ContainedArea
+        {
+            get
+            {
+                var area = new AreaDescription();
+                foreach (object rowIdent in RowIdents)
+                    area.RowIdentifiers.Add(rowIdent);
+                foreach (string columnIdent in ColumnIdents)
+                    area.ColumnIdentifiers.Add(columnIdent);
+                return area;
+            }
+        }
     }
 }

@@ -6,5 +6,8 @@ namespace Siemens.Automation.UI.Controls.Grid
     {
         object[] RowIdents { get; }
         string[] ColumnIdents { get; }
+
+        /// <summary>The area as a description of its rows and columns.</summary>
+        AreaDescription ContainedArea { get; }
     }
 }

@@ -172,7 +172,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice
         /// only when enumeration finishes or the enumerator is disposed. Items whose wrapper is not
         /// T are skipped. A null collection yields an empty sequence.
         /// </summary>
-        public static IEnumerable<T> FromCoreObjectCollection<T>(ICoreObjectCollection collection, bool disposeCollection = false)
+        public static IEnumerable<T> FromCoreObjectCollection<T>(this ICoreObjectCollection collection, bool disposeCollection = false)
             where T : class, IDomainObjectSID
         {
             if (collection == null) yield break;

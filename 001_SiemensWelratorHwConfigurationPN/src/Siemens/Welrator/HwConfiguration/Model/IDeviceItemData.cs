@@ -10,5 +10,13 @@ namespace Siemens.Welrator.HwConfiguration.Model
 
         /// <summary>The slot or subslot of the device item in its container.</summary>
         int PositionNumber { get; }
+
+        /// <summary>The order number (article number) of the device item.</summary>
+        string OrderNumber { get; }
+
+        string FwVersion { get; }
+
+        /// <summary>The features of the device item, a bit mask.</summary>
+        long DeviceItemFeatures { get; }
     }
 }

@@ -1,6 +1,82 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities.Networks;
+
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 {
-    public class PnDnsAddressContainer
+    /// <summary>
+    /// The DNS server addresses of a configuration object, kept in its blob attribute "DnsAddressContainer" (eight bytes an
+    /// address, in order). Changes stay in the container until <see cref="WriteToConfigObject"/>.
+    /// </summary>
+    public class PnDnsAddressContainer : IEnumerable<PnDnsAddress>
     {
+        private const string s_AttributeName = "DnsAddressContainer";
+        private readonly List<PnDnsAddress> m_Addresses = new List<PnDnsAddress>();
+
+        private PnDnsAddressContainer(IConfigBase configObject)
+        {
+            ConfigObject = configObject;
+        }
+
+        /// <summary>The container of the object's addresses as its attribute holds them now.</summary>
+        public static PnDnsAddressContainer CreateInstance(IConfigBase configObject)
+        {
+            var container = new PnDnsAddressContainer(configObject);
+            container.ReadFromConfigObject();
+            return container;
+        }
+
+        public IConfigBase ConfigObject { get; }
+
+        public int Count => m_Addresses.Count;
+
+        /// <summary>A new address of the container (0.0.0.0); it belongs to the list once it is added.</summary>
+        public PnDnsAddress CreateNew(bool createDefault)
+        {
+            return new PnDnsAddress(this);
+        }
+
+        public void Add(PnDnsAddress address)
+        {
+            m_Addresses.Add(address);
+        }
+
+        public void Remove(IEnumerable<PnDnsAddress> addresses)
+        {
+            foreach (PnDnsAddress address in addresses.ToList())
+            {
+                m_Addresses.Remove(address);
+            }
+        }
+
+        public bool Contains(long address)
+        {
+            return m_Addresses.Any(a => a.Value == address);
+        }
+
+        /// <summary>Replaces the container's addresses by those the attribute holds.</summary>
+        public void ReadFromConfigObject()
+        {
+            m_Addresses.Clear();
+            CoreBlob blob = ConfigObject?.AttributeAccess.GetAnyAttribute<CoreBlob>(s_AttributeName, new AttributeAccessCode(), null);
+            byte[] data = blob == null ? new byte[0] : blob.ReadToArray();
+            for (int offset = 0; offset + 8 <= data.Length; offset += 8)
+            {
+                m_Addresses.Add(new PnDnsAddress(this) { Value = BitConverter.ToInt64(data, offset) });
+            }
+        }
+
+        public void WriteToConfigObject()
+        {
+            byte[] data = m_Addresses.SelectMany(a => BitConverter.GetBytes(a.Value)).ToArray();
+            ConfigObject.AttributeAccess.SetAnyAttribute(s_AttributeName, new CoreBlob(data));
+        }
+
+        public IEnumerator<PnDnsAddress> GetEnumerator() => m_Addresses.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 }
