@@ -20,5 +20,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         {
             return coreObject == null ? null : coreObject.LoadHwcnBasicsFacadeDlc()?.GetConfigObject(coreObject);
         }
+
+        /// <summary>The full name of the object's type (its model class); empty when none is known.</summary>
+        public static string GetConfigObjectTypeName(this ICoreObject coreObject)
+        {
+            return coreObject?.GetObjectType()?.FullName ?? string.Empty;
+        }
     }
 }
