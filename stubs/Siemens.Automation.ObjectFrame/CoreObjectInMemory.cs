@@ -70,6 +70,12 @@ namespace Siemens.Automation.ObjectFrame
 
         public ICoreObject GetLinkedObject(RelationId relation, GetLinkedObjectsFlags flags)
         {
+            if (relation == CoreObject.Parent)
+                return GetParent();
+            if (relation == CoreObject.Environment)
+                return GetEnvironment();
+            if (relation == CoreObject.Target)
+                return GetTarget();
             return m_Links.TryGetValue(relation, out List<ICoreObject> linked) ? linked.FirstOrDefault() : null;
         }
 
@@ -171,6 +177,31 @@ namespace Siemens.Automation.ObjectFrame
         public bool IsTypeOf(string modelClassName) => GetObjectType().IsTypeOf(modelClassName);
 
         void ICoreObject.AddLink(RelationId relation, ICoreObject target) => AddLink(relation, target);
+
+        public void RemoveLink(RelationId relation, ICoreObject target)
+        {
+            if (m_Links.TryGetValue(relation, out List<ICoreObject> linked) && linked.Remove(target))
+            {
+                (Context as CoreContext)?.Changed(this, ObjectChanges.Link(new LinkChange(relation, target, false)));
+            }
+        }
+
+        public void RemoveLinks(RelationId relation)
+        {
+            if (m_Links.TryGetValue(relation, out List<ICoreObject> linked))
+            {
+                foreach (ICoreObject target in linked.ToList())
+                {
+                    RemoveLink(relation, target);
+                }
+            }
+        }
+
+        public ICoreObjectCollection TryGetLinkedObjects(RelationId relation) => GetLinkedObjects(relation);
+
+        public ICoreObjectCollection TryGetLinkedObjects(RelationId relation, GetLinkedObjectsFlags flags) => GetLinkedObjects(relation, flags);
+
+        public IAttributeSet TryGetAttributeSet(Type attributeSetType) => GetAttributeSet(attributeSetType, false);
 
         public string GetName() => new CoreAttributesInMemory(this).Name;
 
