@@ -471,7 +471,6 @@ namespace Siemens.Automation.ObjectFrame.Commenting { }
 namespace Siemens.Automation.ObjectFrame.Compatibility { }
 namespace Siemens.Automation.ObjectFrame.ConcreteFactories { }
 namespace Siemens.Automation.ObjectFrame.Config { }
-namespace Siemens.Automation.ObjectFrame.Consistency.Public.CustomAttributes { }
 namespace Siemens.Automation.ObjectFrame.Consistency.Public.Interfaces { }
 namespace Siemens.Automation.ObjectFrame.ConsistencyService { }
 namespace Siemens.Automation.ObjectFrame.Container { }

@@ -2160,14 +2160,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Debugging { }
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.WorkingContexts { }
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.SuppressOptimization.Context { }
-namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.UI.Host { }
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Utility { }
 namespace Siemens.Welrator.PlcLanguages.BlockHandling { }
 namespace Siemens.Welrator.PlcLanguages.BlockHandling.Block { }
 namespace Siemens.Welrator.PlcLanguages.BlockHandling.BlockInterface.Service { }
 namespace Siemens.Welrator.PlcLanguages.BlockHandling.Core.DOL.External.ProgramUnits { }
 namespace Siemens.Welrator.PlcLanguages.BlockHandling.Core.Interfaces.ABContainers { }
-namespace Siemens.Welrator.PlcLanguages.BlockHandling.DOLExternal.IdmProvider.Plus { }
 namespace Siemens.Welrator.PlcLanguages.BlockHandling.DOLInternal { }
 namespace Siemens.Welrator.PlcLanguages.BlockHandling.EventManager { }
 namespace Siemens.Welrator.PlcLanguages.BlockHandling.Generation.Helpers { }
@@ -2237,7 +2235,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Base { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Base.EOM.Utilities { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.BaseControls { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.BlockCompilation { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.BlockHandling { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.BlockInterface { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicApi { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.BlockLookup { }
@@ -2253,7 +2250,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CheckRepair { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Classes { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.CodeBlock { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.CodeBlock.Interfaces { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.CodeGenPlus { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.CodeGenerator.Awl.Assemble { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Common { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Common.DomainModel { }
@@ -2281,7 +2277,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.InstructionTemplateS
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions.Base { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions.Dto { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions.Helper { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions.MC7plus.Internal { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions.Variant { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Interfaces { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Internal { }
@@ -2303,7 +2298,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Service { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Statements { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Support.Interfaces { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Util.DOLSortedElements { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Utilities { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Utils { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompilerSupport.SplSupport.ExtendedDebug.Entities { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Config.Services.BusinessLogic { }
@@ -2322,10 +2316,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.DOL.Build { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.DOL.Download { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.DOL.Internal { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.DOL.OnlineDownload { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.DOLExternal { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.DOLExternal.CodeCoverage { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.DOLExternal.DebugInformation { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.DOLExternal.PlcContent.Extensions { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.DOLInternal { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.DOLInternal.BlockImpl.Caching { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.DOLInternal.StatementList { }
@@ -2367,7 +2357,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Diagnostics.Services.Compile 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.DloadPlc { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.DocumentObjects { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.DocumentUpdate { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.DomainModel.CodeBlock { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.EOM { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.EPCL { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.EXME.EXMEInterface { }
@@ -2533,7 +2522,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PB { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.PB.PbInterface { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLC.Blocklogic { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLCopen.XmlData { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLInterface { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLObjects.InstructionChains { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLObjects.InstructionChains.Metadata { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLObjects.ProcessDescription.Enums { }
@@ -2559,8 +2547,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.ProgramUnit.MemlDb { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Programming { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Project { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Properties { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.Public.BlockInterface { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.Public.IecplNode { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Resources { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Rtp.Statement { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Core { }
@@ -2607,7 +2593,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Topology.Common { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.TraceLibraryState { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Trc.FLDiagram { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.TreeViewObjectHandling { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.Types { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.UDAInternal { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.UI { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.UI.OMS.Private.DOLExternal { }
@@ -2791,8 +2776,6 @@ namespace Siemens.Welrator.PlcLanguages.Crossreference.Common { }
 namespace Siemens.Welrator.PlcLanguages.Customer.Interface { }
 namespace Siemens.Welrator.PlcLanguages.DOL { }
 namespace Siemens.Welrator.PlcLanguages.DOL.Block.PartLib { }
-namespace Siemens.Welrator.PlcLanguages.DOLExternal { }
-namespace Siemens.Welrator.PlcLanguages.DOLExternal.MC7plus { }
 namespace Siemens.Welrator.PlcLanguages.DOLMapper { }
 namespace Siemens.Welrator.PlcLanguages.DOLSupport.Internal { }
 namespace Siemens.Welrator.PlcLanguages.DOM { }
@@ -3139,7 +3122,6 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.ServiceInterfaces { }
 namespace Siemens.Welrator.PlcLanguages.PLCrossRef.Toolbox.DomainService { }
 namespace Siemens.Welrator.PlcLanguages.PLCrossRef.Utilities { }
 namespace Siemens.Welrator.PlcLanguages.PLCrossRef.ViewDefinition { }
-namespace Siemens.Welrator.PlcLanguages.PLDebug { }
 namespace Siemens.Welrator.PlcLanguages.PLEngine { }
 namespace Siemens.Welrator.PlcLanguages.PLExternal { }
 namespace Siemens.Welrator.PlcLanguages.PLInfrastructure { }
@@ -3491,9 +3473,6 @@ namespace Siemens.Welrator.PlcLanguages.Types.Properties { }
 namespace Siemens.Welrator.PlcLanguages.Types.TypeSafety { }
 namespace Siemens.Welrator.PlcLanguages.Types.Variables.Protection { }
 namespace Siemens.Welrator.PlcLanguages.UDTLogic { }
-namespace Siemens.Welrator.PlcLanguages.UI.BlockInterface.Service { }
-namespace Siemens.Welrator.PlcLanguages.UI.DataTypeInterface.Services { }
-namespace Siemens.Welrator.PlcLanguages.UI.Make { }
 namespace Siemens.Welrator.PlcLanguages.UM.UmacBusinessLogic.Block { }
 namespace Siemens.Welrator.PlcLanguages.UMAC { }
 namespace Siemens.Welrator.PlcLanguages.UVKernel { }
@@ -3506,14 +3485,12 @@ namespace Siemens.Welrator.PlcLanguages.Util { }
 namespace Siemens.Welrator.PlcLanguages.UtilVariables { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.AdvPr { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Alarm { }
-namespace Siemens.Welrator.PlcLanguages.Utilities.Basics { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.BlockStructure { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.CLogging { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.CheckedAccess { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Collections { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Containers { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Core { }
-namespace Siemens.Welrator.PlcLanguages.Utilities.CrossReference { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Diag { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Diagnostics { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.DlcExtensions { }

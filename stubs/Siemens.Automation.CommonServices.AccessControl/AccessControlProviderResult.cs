@@ -1,0 +1,11 @@
+// Stands in for the host framework's Siemens.Automation.CommonServices.AccessControl class
+// AccessControlProviderResult: an access-control provider's answer - the access it grants and the claim token.
+namespace Siemens.Automation.CommonServices.AccessControl
+{
+    public class AccessControlProviderResult
+    {
+        public AccessRight Access { get; set; }
+
+        public string Token { get; set; }
+    }
+}

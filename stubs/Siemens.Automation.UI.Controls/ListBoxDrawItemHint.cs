@@ -1,0 +1,8 @@
+// Stands in for the host framework's Siemens.Automation.UI.Controls class ListBoxDrawItemHint: what the owner
+// drawing of a list box item hands from one drawing step to the next (the PLC languages pass it on only).
+namespace Siemens.Automation.UI.Controls
+{
+    public class ListBoxDrawItemHint
+    {
+    }
+}
