@@ -3,5 +3,6 @@ namespace Siemens.Automation.ObjectFrame.CheckRepair
 {
     public interface ICheckRepairInfo
     {
+        void Output(MessageType type, Siemens.Automation.Basics.MultiLanguageString message);
     }
 }

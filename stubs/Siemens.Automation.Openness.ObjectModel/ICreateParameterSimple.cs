@@ -1,4 +1,4 @@
-// Stands in for the host framework's Siemens.Automation.Openness.ObjectModel interface ICreateParameterSimple: marks a create parameter whose value is of a simple type.
+// Stands in for the host framework's Siemens.Automation.Openness.ObjectModel interface ICreateParameterSimple: a create parameter whose value is of a simple type.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -6,7 +6,7 @@ using Siemens.Automation.Basics.Browsing;
 
 namespace Siemens.Automation.Openness.ObjectModel
 {
-    public interface ICreateParameterSimple
+    public interface ICreateParameterSimple : ICreateParameter
     {
     }
 }

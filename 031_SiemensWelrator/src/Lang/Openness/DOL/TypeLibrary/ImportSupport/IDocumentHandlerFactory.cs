@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ImportSupport
     /// </summary>
     public interface IDocumentHandlerFactory
     {
+        /// <summary>Null when no importer handles the document extension.</summary>
+        IDocumentImporter CreateDocumentImporter(string documentExtension);
     }
 }
