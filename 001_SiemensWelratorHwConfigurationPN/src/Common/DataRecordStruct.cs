@@ -13,6 +13,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         protected byte[] Header = new byte[8];
         protected byte[] m_DataBlock = new byte[0];
+        /// <summary>The data block, under the name the device-properties and AR-communication records use.</summary>
+        protected byte[] _data { get { return m_DataBlock; } set { m_DataBlock = value; } }
         private readonly List<byte[]> m_listSubBlocks = new List<byte[]>();
 
         public DataRecordStruct()

@@ -289,7 +289,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         }
 
         /// <summary>The ACF of the name: an instance of the loaded class whose <see cref="AcfAttribute"/> gives the name, made with its info; null where no class does.</summary>
-        private static IAcf CreateAcf(string acfName)
+        internal static IAcf CreateAcf(string acfName)
         {
             foreach (Type type in AppDomain.CurrentDomain.GetAssemblies().SelectMany(LoadableTypes))
             {

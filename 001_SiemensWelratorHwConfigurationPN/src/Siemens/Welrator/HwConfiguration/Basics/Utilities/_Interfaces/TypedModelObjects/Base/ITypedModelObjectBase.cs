@@ -4,7 +4,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.Base
 {
     /// <summary>An object of the hardware model seen through its business logic service (a typed model object).</summary>
-    public interface ITypedModelObjectBase
+    public interface ITypedModelObjectBase : System.IDisposable
     {
         string Name { get; }
 
