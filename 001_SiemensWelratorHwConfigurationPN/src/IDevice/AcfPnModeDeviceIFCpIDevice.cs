@@ -21,6 +21,7 @@ using IConfigBase = Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigBase;
 using Siemens.Automation.CommonServices;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses;
 using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+using IoTypeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.IoType;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 {

@@ -1,3 +1,4 @@
+using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Welrator.HwConfiguration.Application.UserInterface.ControlBasics;
 using Siemens.Welrator.HwConfiguration.PNFunctions.CCPN;

@@ -47,6 +47,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
 
         /// <summary>Name of anchor for Media redundancy property page</summary>
         private const string      s_ParameterMediaRedundancyMenu    = "ParameterMediaRedundancyMenu";
+
+        /// <summary>Name of the dialog the controller interface's property pages belong to</summary>
+        protected const string s_ControllerDialogName = "PN_Controller_Dialog";
         
         /// <summary>
         /// Gets the IO system property adapter manager
