@@ -24,6 +24,7 @@ using LinkNavigator = Siemens.Welrator.HwConfiguration.Basics.LinkNavigator;
 using RTClassBLPCheck = Siemens.Welrator.HwConfiguration.PNFunctions.Constants.BLWrappers.PnIrtIFDecentralBLC.RTClassBLPCheck;
 using IsochronActivatedBLPCheck = Siemens.Welrator.HwConfiguration.PNFunctions.Constants.BLWrappers.PnIsochronBaseBLC.IsochronActivatedBLPCheck;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice._Interfaces;
+using EngineeringSystemState = Siemens.Welrator.HwConfiguration.Basics.Basics.EngineeringSystemStates;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 {

@@ -21,6 +21,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice;
 
 using Addresses = Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses;
+using EngineeringSystemState = Siemens.Welrator.HwConfiguration.Basics.Basics.EngineeringSystemStates;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 {

@@ -32,6 +32,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt;
 using Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule;
 
 using Utility = Siemens.Welrator.HwConfiguration.PNFunctions.Common.Utility;
+using EngineeringSystemState = Siemens.Welrator.HwConfiguration.Basics.Basics.EngineeringSystemStates;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 {

@@ -31,6 +31,7 @@ using Siemens.Welrator.HwConfiguration.Application.Services.Printing.PropertyPri
 using Siemens.Automation.Basics.Services;
 
 using Siemens.Automation.ObjectFrame;
+using EngineeringSystemState = Siemens.Welrator.HwConfiguration.Basics.Basics.EngineeringSystemStates;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
 {

@@ -13,6 +13,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressMapping;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using Siemens.Welrator.HwConfiguration.FHwcn.Utilities;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IDevice;
+using EngineeringSystemState = Siemens.Welrator.HwConfiguration.Basics.Basics.EngineeringSystemStates;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.NCM.PROFIsafeModule
 {

@@ -15,6 +15,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Attributes;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt.SCA;
+using EngineeringSystemState = Siemens.Welrator.HwConfiguration.Basics.Basics.EngineeringSystemStates;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
 {

@@ -54,6 +54,14 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         Undefined = 0,
         UpdatingModulePDevLink = 1L << 48,
         Upload = 1L << 49,
-        WaitingForConnect = 1L << 50
+        WaitingForConnect = 1L << 50,
+        Undef = Undefined,
+        ConfigurationUpgrade = 1L << 47,
+        HWasmUploadArchiveOpen = 1L << 51,
+        MigratorProject = 1L << 52,
+        TransferingIODevice = 1L << 53,
+        TransferingLogicalNet = 1L << 54,
+        Uploading = 1L << 55,
+        V13PreBaseLoad = 1L << 56
     }
 }
