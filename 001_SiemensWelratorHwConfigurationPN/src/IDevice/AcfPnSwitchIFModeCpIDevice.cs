@@ -13,6 +13,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
   using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
   using Siemens.Welrator.HwConfiguration.Model;
   using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
+  using EngineeringSystemStateConstants = Siemens.Welrator.HwConfiguration.Basics.Basics.EngineeringSystemStates;
 
   /// <summary>
   /// ACF for Switching the OperationMode of a PROFINET IIntf

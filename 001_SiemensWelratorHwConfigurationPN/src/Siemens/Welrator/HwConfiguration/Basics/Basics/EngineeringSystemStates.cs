@@ -62,6 +62,10 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         TransferingIODevice = 1L << 53,
         TransferingLogicalNet = 1L << 54,
         Uploading = 1L << 55,
-        V13PreBaseLoad = 1L << 56
+        V13PreBaseLoad = 1L << 56,
+        UMOSwitchToIODevice = 1L << 57,
+        UMOSwitchToIOController = 1L << 58,
+        CopyUndo = 1L << 59,
+        CopyUndoExecuting = 1L << 60
     }
 }
