@@ -145,6 +145,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
         /// <summary>Whether the object is a sync domain (it carries the sync-domain ACF).</summary>
         public static bool IsSyncDomain(IConfigBase configObject) => configObject?.ConfigObject?.AcfManager.GetAcfByName("AcfSyncDomain") != null;
 
+        /// <summary>The subnet the node carrier (an interface submodule or its node) is connected to; null when it is on none.</summary>
+        public static IConfigBase GetSubnetFromNodeCarrier(IConfigBase nodeCarrier) => nodeCarrier == null ? null : NavigationUtilities.GetSubnet(nodeCarrier);
+
         /// <summary>The sync-domain ACF of the domain the interface submodule belongs to; null when it is in none.</summary>
         public static DomainManagement.AcfSyncDomain GetAcfSyncDomain(IConfigBase interfaceSubmodule)
         {
@@ -485,6 +488,27 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
         {
             long bytes = isByte ? length : 2L * length;
             return bytes > 0 && bytes <= maxLength;
+        }
+
+        /// <summary>The smallest number from 1 up that no relation's name (the default name followed by its number) holds.</summary>
+        public static int GetNextFreeIndex(IList<IConfigBase> relations, string defaultName)
+        {
+            string prefix = defaultName ?? string.Empty;
+            HashSet<int> used = new HashSet<int>();
+            foreach (IConfigBase relation in relations ?? new List<IConfigBase>())
+            {
+                string name = relation == null ? string.Empty : relation.GetName();
+                if (name.StartsWith(prefix, StringComparison.Ordinal) && int.TryParse(name.Substring(prefix.Length).Trim(), out int index))
+                {
+                    used.Add(index);
+                }
+            }
+            int next = 1;
+            while (used.Contains(next))
+            {
+                next++;
+            }
+            return next;
         }
 
         /// <summary>Whether the virtual submodule has a valid IoType (input or output).</summary>

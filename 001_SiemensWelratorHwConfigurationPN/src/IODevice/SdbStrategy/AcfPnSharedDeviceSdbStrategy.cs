@@ -24,6 +24,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 	[Acf("AcfPnSharedDeviceSdbStrategy", 11, 0, 0, 0)]
 	class AcfPnSharedDeviceSdbStrategy : AcfPnDeviceSdbStrategy
 	{
+		/// <summary>The attribute the API of a module or submodule is read from.</summary>
+		private const string PnAPI = BusinessLogic.Constants.AttributeNames.PnAPI;
+
 		/// <summary>
 		/// Initializes a new instance of the <see cref="AcfPnSharedDeviceSdbStrategy"/> class.
 		/// </summary>
