@@ -32,7 +32,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
         /// <summary>
         /// Returns the dlc locator
         /// </summary>
-        Toolbox.DlcLocater DlcLocater { get; }
+        Lang.Toolbox.DlcLocater DlcLocater { get; }
 
         /// <summary>
         /// Id of block

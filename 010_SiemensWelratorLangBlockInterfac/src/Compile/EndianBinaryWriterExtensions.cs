@@ -1,5 +1,5 @@
 using System;
-using DLOD = Siemens.Welrator.Lang.BlockInterface.DOLInternal.Compile.DataBlockBlobs;
+using DLOD = Siemens.Welrator.Lang.BlockInterface.Compile;
 using STED = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Compile

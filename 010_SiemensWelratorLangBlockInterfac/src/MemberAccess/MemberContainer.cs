@@ -25,8 +25,8 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.PLInternal;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
-using ILine = Siemens.Welrator.Lang.BlockInterface.DOLInternal.Lines.ILine;
-using ILineCollection = Siemens.Welrator.Lang.BlockInterface.DOLInternal.Lines.ILineCollection;
+using ILine = Siemens.Welrator.Lang.BlockInterface.ILine;
+using ILineCollection = Siemens.Welrator.Lang.BlockInterface.ILineCollection;
 
 #endregion
 

@@ -10,7 +10,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using BlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass;
 using BlockTypeFamily = Siemens.Welrator.Lang.BlockInterface.DOLInternal.Block.BlockTypeFamily;
-using RefToKind = Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId.RefToKind;
+using RefToKind = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.RefToKind;
 
 namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
 {

@@ -5,6 +5,8 @@ using System;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
 {
+	using BlockCompare = Siemens.Welrator.PlcLanguages.BlockLogic.BlockCompare;
+
 	/// <summary>
 	/// Adapts a comparison item to the feedback log and picks the message id from its conflict
 	/// flags.

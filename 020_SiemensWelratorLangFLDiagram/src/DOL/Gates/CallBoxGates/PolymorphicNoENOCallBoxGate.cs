@@ -7,7 +7,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.NetElement;
 using Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.Pins;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Tree.SanityCheck.Impl.Interfaces;
 using Siemens.Welrator.Lang.Internal.FLIODomain;
-using PinDirection = Siemens.Welrator.Lang.BlockInterface.DOLInternal.PinDirection;
+using PinDirection = Siemens.Welrator.Lang.FLDiagram.PinDirection;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates
 {
@@ -67,7 +67,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates
                   {
                      linePin = new Pin(new NumberedPinID(Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.Q, i), true);
                      linePin.Card = Cardinality.ZeroOrOne;
-                     linePin.Dir = Siemens.Welrator.Lang.BlockInterface.DOLInternal.PinDirection.Out;
+                     linePin.Dir = PinDirection.Out;
                      linePin.Type = Lang.Types.DOLExternal.TypeSystem.TypeClass.Void;
                      break;
                   }

@@ -250,7 +250,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 
             // Special case for system datatypes timer and counter. No versioning is supported yet for these system datatypes.
             if (element.ConcretePart is ISystemDataType && Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem.TypeSystemUtilities.IsTimerOrCounter((
-                        RIdCreationHelper.CreateRidFromBlock(element.ConcretePart, 0, false, Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId.RefToKind.NoRef)
+                        RIdCreationHelper.CreateRidFromBlock(element.ConcretePart, 0, false, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.RefToKind.NoRef)
                                 .GetExtendedOperandType())))
                 return refToText + arrayPart + type;
 

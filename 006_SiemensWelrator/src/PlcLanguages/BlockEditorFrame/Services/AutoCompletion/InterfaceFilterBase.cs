@@ -463,7 +463,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 				get { return false; }
 			}
 
-			public Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId.RefToKind RefTo
+			public Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.RefToKind RefTo
 			{
 				get { return Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId.RefToKind.Application; }
 			}
