@@ -3,5 +3,10 @@ namespace Siemens.Automation.FrameApplication.FindReplace
 {
     public interface IFindReplaceMessageBoxHelper
     {
+        void ShowSearchingFinished(Actions action);
+
+        void ShowSearchingFinishedNoItemsFound(Actions action);
+
+        bool AskKeepSearchingFromBeginning(Actions action);
     }
 }

@@ -1,0 +1,60 @@
+// Stands in for the host framework's Siemens.Automation.UI.Controls.WindowlessFramework.HostElement: the root
+// of a tree of windowless elements, drawn on one scrollable WinForms control that it adds to a container.
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Siemens.Automation.UI.Controls.WindowlessFramework
+{
+    public class HostElement : UIElement, IDisposable
+    {
+        private readonly ScrollableControl m_Control = new ScrollableControl { Dock = DockStyle.Fill, AutoScroll = true };
+        private readonly ToolTip m_CellTip = new ToolTip();
+        private float m_ScaleTransform = 1f;
+
+        public event EventHandler ZoomChanged;
+
+        public Control ParentContainer => m_Control.Parent;
+
+        public Point AutoScrollPosition
+        {
+            get { return m_Control.AutoScrollPosition; }
+            set { m_Control.AutoScrollPosition = value; }
+        }
+
+        public Rectangle ClientRectangle => m_Control.ClientRectangle;
+
+        public bool IsDisposed => m_Control.IsDisposed;
+
+        public float ScaleTransform
+        {
+            get { return m_ScaleTransform; }
+            set
+            {
+                if (m_ScaleTransform == value) return;
+                m_ScaleTransform = value;
+                ZoomChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        public void AddToContainer(Control container) => container.Controls.Add(m_Control);
+
+        public Rectangle RectangleToScreen(Rectangle rectangle) => m_Control.RectangleToScreen(rectangle);
+
+        public Point PointToClient(Point point) => m_Control.PointToClient(point);
+
+        public void Update() => m_Control.Update();
+
+        public void ShowCellTip(string text, Point screenLocation) =>
+            m_CellTip.Show(text, m_Control, m_Control.PointToClient(screenLocation));
+
+        public void HideCellTip() => m_CellTip.Hide(m_Control);
+
+        public void Dispose()
+        {
+            m_CellTip.Dispose();
+            m_Control.Parent?.Controls.Remove(m_Control);
+            m_Control.Dispose();
+        }
+    }
+}
