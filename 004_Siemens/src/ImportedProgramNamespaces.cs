@@ -1848,6 +1848,8 @@ namespace Siemens.Welrator.Lang.TypeConditions.DOL.Constraint { }
 namespace Siemens.Welrator.Lang.TypeInfrastructure { }
 namespace Siemens.Welrator.Lang.TypeSystem.DOLExternal { }
 namespace Siemens.Welrator.Lang.TypeSystem.DOLInterface.Adapters { }
+namespace Siemens.Welrator.Lang.TypeSystem.Utilities { }
+namespace Siemens.Welrator.Lang.TypeSystem.Utilities.Compare { }
 namespace Siemens.Welrator.Lang.TypeTraits.DOLExternal { }
 namespace Siemens.Welrator.Lang.Types.BasicTypes.Interfaces { }
 namespace Siemens.Welrator.Lang.Types.Conversions { }
@@ -1969,6 +1971,7 @@ namespace Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem.BaseTypeImpl { }
 namespace Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem.Comparison { }
 namespace Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem.Interfaces { }
 namespace Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem.OtherTypes { }
+namespace Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem.PLTypes { }
 namespace Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem.Specific { }
 namespace Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem.TargetSpecificTypes { }
 namespace Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem.Tia { }
