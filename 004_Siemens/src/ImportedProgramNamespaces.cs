@@ -294,6 +294,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Access { }
 namespace Siemens.Welrator.Lang.BlockInterface.Adapter.SplOmsPlus { }
 namespace Siemens.Welrator.Lang.BlockInterface.Adapter.SplOmsPlus.Assignments { }
 namespace Siemens.Welrator.Lang.BlockInterface.Annotation { }
+namespace Siemens.Welrator.Lang.BlockInterface.Annotations { }
 namespace Siemens.Welrator.Lang.BlockInterface.BLInterface { }
 namespace Siemens.Welrator.Lang.BlockInterface.Base { }
 namespace Siemens.Welrator.Lang.BlockInterface.BlockCompare { }
@@ -326,6 +327,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Extension { }
 namespace Siemens.Welrator.Lang.BlockInterface.Core.Extension.UDA { }
 namespace Siemens.Welrator.Lang.BlockInterface.Core.Impl.StorageModel { }
 namespace Siemens.Welrator.Lang.BlockInterface.Core.Ipl { }
+namespace Siemens.Welrator.Lang.BlockInterface.Core.Memberdata { }
 namespace Siemens.Welrator.Lang.BlockInterface.Core.Modification { }
 namespace Siemens.Welrator.Lang.BlockInterface.Core.Offsets.SubParts { }
 namespace Siemens.Welrator.Lang.BlockInterface.Core.Plugin { }
@@ -1466,6 +1468,7 @@ namespace Siemens.Welrator.Lang.NamedValueTypes.NamingStrategy { }
 namespace Siemens.Welrator.Lang.NamedValueTypes.PLInterface.SimaticDatatype { }
 namespace Siemens.Welrator.Lang.NamedValueTypes.PLInterface.SimaticDatatype.Const { }
 namespace Siemens.Welrator.Lang.NamedValueTypes.PLInterface.SimaticDatatype.Deref { }
+namespace Siemens.Welrator.Lang.NamedValueTypes.PublicInterfaces { }
 namespace Siemens.Welrator.Lang.NamedValueTypes.ROR.Plus { }
 namespace Siemens.Welrator.Lang.NamedValueTypes.TIA { }
 namespace Siemens.Welrator.Lang.NamedValueTypes.TIA.DOLExternal { }
