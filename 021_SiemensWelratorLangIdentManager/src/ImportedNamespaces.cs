@@ -270,6 +270,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow.LREF { }
 namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow.TaskBase { }
 namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.XRef { }
 namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.XmlMigration { }
+namespace Siemens.Welrator.Lang.IdentManager.DOLPrivate.Ident { }
 namespace Siemens.Welrator.Lang.IdentManager.DOLLocal.Types { }
 namespace Siemens.Welrator.Lang.IdentManager.DOLPublic.Workflow.Exceptions { }
 namespace Siemens.Welrator.Lang.IdentManager.DPLExternal.Notification.Events { }

@@ -1,4 +1,4 @@
-namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
+namespace Siemens.Welrator.Lang.Build.DOLInternal.MakeWorkflow.CompilerRunner
 {
     /// <summary>
     /// The compile result synchronizer, as its users call it.

@@ -1,4 +1,4 @@
-namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity.PlcContent
+namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal
 {
     /// <summary>
     /// The velvo tro system named value type, as its users build and read it.

@@ -13,6 +13,7 @@ using Siemens.Welrator.Lang.CodeGenPlus.DOL;
 using Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand;
 using Siemens.Welrator.Lang.Common.DOLExternal;
 using Siemens.Welrator.Lang.FLDiagram.Compiler;
+using TypeConverters = Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.Lang.Platform.DOLExternal.Design;
 using Siemens.Automation.UserProjectManagement.DOLExternal;
