@@ -1,5 +1,8 @@
 using System;
 using System.Collections;
+using Siemens.Welrator.Hmi.Utah.Common.Base.DataAccess;
+using Siemens.Welrator.Hmi.Utah.Common.Services;
+using Siemens.Welrator.Hmi.Utah.Device;
 using Siemens.Welrator.Hmi.Utah.Project;
 
 
@@ -10,13 +13,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// finds, copies and lists them, keeps the type's prototype, and hands the objects' events on
 	/// to its listeners. A manager is attached to its context like a service.
 	/// </summary>
-	public class HmiObjectManager : IInternalHmiObjectManager, IHmiObjectManagerDataAccess, IHmiObjectManagerEvents, ISnapIn, IManager
+	public class HmiObjectManager : IInternalHmiObjectManager, IHmiObjectManagerDataAccess, IHmiObjectManagerEvents, ISnapIn, IManager, IInternalContext, IInternalDataAccess, IHmiDataAccessController
 	{
 		private readonly Type hmiType;
 		private readonly Hashtable objects = new Hashtable();
 		private readonly ArrayList order = new ArrayList();
 		private IContext context;
 		private IHmiObject prototype;
+		private HmiDataAccess dataAccess;
 		private int suspendCount;
 
 		public HmiObjectManager(Type hmiType)
@@ -67,9 +71,21 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			get { return this.hmiType; }
 		}
 
-		protected IManagerHost ManagerHost
+		public IManagerHost ManagerHost
 		{
 			get { return this.Context?.GetService(typeof(IManagerHost)) as IManagerHost; }
+		}
+
+		public INameService NameService
+		{
+			get { return this.Context?.GetService(typeof(INameService)) as INameService; }
+		}
+
+		/// <summary>The proxy of the manager's type on the device type, from the project's device proxy service.</summary>
+		public IHmiObject GetDeviceProxy(IHmiObject hmiObject, Type deviceType)
+		{
+			IDeviceProxyService deviceProxyService = this.Context?.GetService(typeof(IDeviceProxyService)) as IDeviceProxyService;
+			return deviceProxyService?.CreateHmiDeviceProxy(this.hmiType, deviceType);
 		}
 
 		[System.ComponentModel.Browsable(false)]
@@ -116,7 +132,35 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 
 		protected virtual void InitializeDataAccess()
 		{
+			this.DataAccess.EnsureDatabaseAccessInitialized();
+		}
+
+		/// <summary>The data access of the manager's objects, created on first use.</summary>
+		public HmiDataAccess DataAccess
+		{
+			get { return this.dataAccess ?? (this.dataAccess = this.CreateDataAccess(this)); }
+		}
+
+		/// <summary>Creates the data access of the manager's objects; the controller is called back by it.</summary>
+		protected virtual HmiDataAccess CreateDataAccess(IHmiDataAccessController controller)
+		{
+			return new HmiDataAccess(controller);
+		}
+
+		void IHmiDataAccessController.InitializeDatabaseAccess()
+		{
 			this.DoInitializeDataAccess();
+		}
+
+		IList IHmiDataAccessController.SelectObjects(IHmiObjectMemberSelector selector)
+		{
+			return this.Select(selector);
+		}
+
+		/// <summary>Drops the data access's kept answers once the manager's objects have changed.</summary>
+		private void ObjectsChanged()
+		{
+			this.dataAccess?.ResetQueryCaches(null, true, true, true, true);
 		}
 
 		protected virtual void DoInitializeDataAccess()
@@ -481,6 +525,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 				this.order.Add(hmiObject);
 			}
 			this.objects[hmiObject.Id] = hmiObject;
+			this.ObjectsChanged();
 			if (!this.EventsSuspended)
 			{
 				this.ObjectAddedEvent?.Invoke(this, new HmiObjectEventArgs(hmiObject));
@@ -578,6 +623,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		#region notifications from the objects
 		public virtual void ObjectChanged(AffectedCategories affectedCategory, IInternalHmiObject o, ObjectChangedEventArgsCreator creator, bool sendManagerEvents)
 		{
+			this.ObjectsChanged();
 			if (sendManagerEvents && !this.EventsSuspended && creator?.EventArgs is ObjectChangedEventArgs args)
 			{
 				this.ObjectChangedEvent?.Invoke(o, args);
@@ -587,6 +633,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 
 		public virtual void ObjectRenamed(IInternalHmiObject o, ObjectRenamedEventArgsCreator creator, bool sendManagerEvents)
 		{
+			this.ObjectsChanged();
 			if (sendManagerEvents && !this.EventsSuspended && creator?.EventArgs is ObjectRenamedEventArgs args)
 			{
 				this.ObjectRenamedEvent?.Invoke(o, args);
@@ -595,6 +642,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 
 		public virtual void ObjectDeleted(IInternalHmiObject o, HmiObjectEventArgsCreator creator, bool sendManagerEvents)
 		{
+			this.ObjectsChanged();
 			if (sendManagerEvents && !this.EventsSuspended)
 			{
 				this.ObjectDeletedEvent?.Invoke(o, creator?.EventArgs as HmiObjectEventArgs ?? new HmiObjectEventArgs(o));
@@ -607,6 +655,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			{
 				this.objects.Remove(o.Id);
 				this.order.Remove(o);
+				this.ObjectsChanged();
 				this.Fire(this.ObjectRemovedEvent, o);
 			}
 		}

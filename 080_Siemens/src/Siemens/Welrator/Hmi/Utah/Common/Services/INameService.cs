@@ -22,5 +22,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Services
 
 		/// <summary>Whether the file's extension is one the project can open.</summary>
 		bool CheckFileExtension(string fileName);
+
+		/// <summary>Whether the name keeps the naming rules of objects of the type.</summary>
+		bool CheckNameRules(string name, Type hmiType);
 	}
 }
