@@ -34,7 +34,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			object current = context?.Instance == null ? null : context.PropertyDescriptor?.GetValue(context.Instance);
 			if (current is HmiObjectHandle handle && !handle.IsEmpty)
 			{
-				(handle.GetHmiObject(ContextOf(context)) as IPropertyAccess)?.SetProperty(TextProperty, text);
+				if (handle.GetHmiObject(ContextOf(context)) is IPropertyTable textObject)
+				{
+					textObject[TextProperty] = text;
+				}
 				return handle;
 			}
 			return HmiObjectHandle.Empty;
@@ -44,12 +47,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		{
 			if (destinationType == typeof(string) && value is HmiObjectHandle handle)
 			{
-				if (handle.IsEmpty || !(handle.GetHmiObject(ContextOf(context)) is IPropertyAccess textObject))
-				{
-					return string.Empty;
-				}
-				object text = textObject.GetProperty(TextProperty, out PropertyResults result);
-				return result == PropertyResults.Ok ? text as string ?? string.Empty : string.Empty;
+				IPropertyTable textObject = handle.IsEmpty ? null : handle.GetHmiObject(ContextOf(context)) as IPropertyTable;
+				return textObject?[TextProperty] as string ?? string.Empty;
 			}
 			return base.ConvertTo(context, culture, value, destinationType);
 		}

@@ -21,10 +21,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			{
 				IContext projectContext = (context?.Instance as IHmiObject)?.Context ?? context?.GetService(typeof(IContext)) as IContext;
 				IHmiObject hmiObject = handle.GetHmiObject(projectContext);
-				if (hmiObject is IPropertyAccess constValue && TypeResolver.IsConstValue(hmiObject.GetType()))
+				if (hmiObject is IPropertyTable constValue && TypeResolver.IsConstValue(hmiObject.GetType()))
 				{
-					object constant = constValue.GetProperty("Value", out PropertyResults result);
-					return result == PropertyResults.Ok ? Convert.ToString(constant, culture) : string.Empty;
+					return Convert.ToString(constValue["Value"], culture) ?? string.Empty;
 				}
 			}
 			return base.ConvertTo(context, culture, value, destinationType);
