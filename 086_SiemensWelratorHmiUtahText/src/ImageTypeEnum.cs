@@ -12,6 +12,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 		File = 1,
 		Ole,
 		Neutral,
-		SvgFile
+		SvgFile,
+		Oem
 	};
 }
