@@ -29,6 +29,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
         private readonly Dictionary<string, string> m_PinConversions = new Dictionary<string, string>();
         private IFLDGate m_Gate;
         private IPartGateFacade m_GateFacade;
+        private IFLDPartAccessHelper m_AccessHelper;
         private IFLDPartBuilderHelper m_PartBuilder;
         private IFLDPartClientData m_ClientData;
         private IPartSerializationHelper m_Serialization;
@@ -66,7 +67,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
 
         public IFLDPartAccessHelper AccessHelper
         {
-            get { return new PartAccessHelper(this); }
+            get { return m_AccessHelper ?? (m_AccessHelper = new PartAccessHelper(this)); }
         }
 
         /// <summary>
