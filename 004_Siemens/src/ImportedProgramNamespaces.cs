@@ -1128,7 +1128,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Model.StructApi { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.DataContainer.V14.Connection.Ident { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOLInterface { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOLInterface.FLGraphicEditor { }
-namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.BlockInterface { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Search.Escher.Query.Interface.Links.Part { }
 namespace Siemens.Welrator.Lang.FLDiagram.FLD { }
 namespace Siemens.Welrator.Lang.FailSafe.DOLInternal.Tools { }
@@ -1602,7 +1601,6 @@ namespace Siemens.Welrator.Lang.PLDocumentation.Interfaces.Core { }
 namespace Siemens.Welrator.Lang.PLExpand.DOLExternal { }
 namespace Siemens.Welrator.Lang.PLExpand.DOLInternal { }
 namespace Siemens.Welrator.Lang.PLExternal { }
-namespace Siemens.Welrator.Lang.PLI { }
 namespace Siemens.Welrator.Lang.PLInstModelHandling { }
 namespace Siemens.Welrator.Lang.PLInterface.Attributes.IECPLAttributes { }
 namespace Siemens.Welrator.Lang.PLInterface.BlockInterface { }
@@ -1612,10 +1610,7 @@ namespace Siemens.Welrator.Lang.PLInterface.DOLInternal { }
 namespace Siemens.Welrator.Lang.PLInterface.PLInternal.PLCodeObjectAdapters { }
 namespace Siemens.Welrator.Lang.PLInterface.XRef { }
 namespace Siemens.Welrator.Lang.PLInternal.BlockInterface.DOLInternal { }
-namespace Siemens.Welrator.Lang.PLInternal.BlockInterface.Types { }
 namespace Siemens.Welrator.Lang.PLInternal.MC7plus { }
-namespace Siemens.Welrator.Lang.PLInternal.Model.Blocks.OB { }
-namespace Siemens.Welrator.Lang.PLInternal.Model.Blocks.Plc { }
 namespace Siemens.Welrator.Lang.PLInternal.OMSBased { }
 namespace Siemens.Welrator.Lang.PLInternal.UIBO { }
 namespace Siemens.Welrator.Lang.PLInternalTIA.Model { }
