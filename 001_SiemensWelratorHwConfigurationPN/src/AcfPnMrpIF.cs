@@ -727,7 +727,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
                 // A missing interface or subnet gives an empty list.
                 return restoredInstances;
             }
-            IConfigBase subnet = NavigationUtilities.GetSubnet(NavigationUtilities.GetNode(interfaceSubmodule, ArtifactType.InterfaceSubnet));
+            IConfigBase subnet = NavigationUtilities.GetSubnet(NavigationUtilities.GetNode(interfaceSubmodule, NavigationUtilities.TraverseUplevel.NONE));
             IConfigBase headModule = NavigationUtilities.GetHeadmodule(interfaceSubmodule) as IConfigBase;
             MultipleMrpInterfaceSubmoduleHandler mrpHandler = new MultipleMrpInterfaceSubmoduleHandler(interfaceSubmodule);
 
@@ -1112,7 +1112,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
             }
 
             // check if the MRP secondary assignment corresponds to an existing subnet
-            IConfigBase assignedNet = NavigationUtilities.GetNode(interfaceSubmodulePnMrp, ArtifactType.InterfaceSubnet);
+            IConfigBase assignedNet = NavigationUtilities.GetNode(interfaceSubmodulePnMrp, NavigationUtilities.TraverseUplevel.NONE);
             if (assignedNet == null)
             {
                 checkData.SetReturnCode(interfaceSubmodulePnMrp, ActionReturnCode.Error);
@@ -1399,7 +1399,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
                 }
             }
 
-            IConfigBase subnet = NavigationUtilities.GetSubnet(NavigationUtilities.GetNode(interfaceSubmodule.ConfigObject, ArtifactType.InterfaceSubnet));
+            IConfigBase subnet = NavigationUtilities.GetSubnet(NavigationUtilities.GetNode(interfaceSubmodule.ConfigObject, NavigationUtilities.TraverseUplevel.NONE));
             AcfDomainManagement domMan = subnet.AcfManager.GetAcfByName("AcfDomainManagement") as AcfDomainManagement;
             // After the roles are set, the interface is registered as a multiple-instance
             // interface with the subnet's domain management.

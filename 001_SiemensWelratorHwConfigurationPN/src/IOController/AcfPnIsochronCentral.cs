@@ -249,7 +249,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
 			base.RegisterAttributes();
 
 			// Add global attributes
-            Common.PnIsochronUtilities.InitGlobalTiToAttributes(ConfigObject);
+            PnIsochronUtilities.InitGlobalTiToAttributes(ConfigObject);
 
             ConfigObject.AttributeAccess.AddArrayAttribute<uint>("AssignedPipNumbers", this.OnGetAssignedPipNumbers, null);
 		}

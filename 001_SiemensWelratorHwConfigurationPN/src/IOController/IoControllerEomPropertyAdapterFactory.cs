@@ -171,7 +171,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
             {
                 return true;
             }
-            var ioCongtrollerInterfaceObj = NavigationUtilities.GetNode(m_CurrentObject.HwcnBasicsFacade, ioCongtrollerInterface.CoreObject, (int)CoreObjectType.ObjectLevel.ObjectLevelInterface);
+            var ioCongtrollerInterfaceObj = NavigationUtilities.GetNode(m_CurrentObject.HwcnBasicsFacade, ioCongtrollerInterface.CoreObject, (int)NavigationUtilities.ConnectorClassID.I_ETHERNET);
             if (ioCongtrollerInterfaceObj == null)
             {
                 return true;

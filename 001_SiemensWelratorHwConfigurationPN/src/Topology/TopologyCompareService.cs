@@ -27,6 +27,7 @@ using System.Diagnostics.CodeAnalysis;
 using Siemens.Automation.Basics.Diagnostics;
 using Siemens.Welrator.HwConfiguration.Basics.Diagnostics;
 using Siemens.Automation.ObjectFrame;
+using Attributes = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Attributes;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Topology
 {

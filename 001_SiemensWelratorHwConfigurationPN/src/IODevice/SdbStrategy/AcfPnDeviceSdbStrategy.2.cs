@@ -1,3 +1,4 @@
+using Attributes = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Attributes;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 {

@@ -171,6 +171,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return (GetOperatingModeBits(interfaceSubmodule) & 1U) != 0;
         }
 
+        public static bool IsControllerInterfaceSubmodule(this ICoreObject interfaceSubmodule) => IsControllerInterfaceSubmodule(interfaceSubmodule?.GetConfigObject());
+
         public static bool IsDeviceInterfaceSubmodule(IConfigBase interfaceSubmodule)
         {
             return (GetOperatingModeBits(interfaceSubmodule) & 2U) != 0;
@@ -305,6 +307,330 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         {
             IConfigObject configObject = ConfigObjectOf(interfaceSubmodule);
             return configObject == null ? 0 : configObject.AttributeAccess.GetAnyAttribute("PnIsoSynchronizationMode", new AttributeAccessCode(), 0);
+        }
+
+        // ---- sync domain dirty flags -------------------------------------------------------------------
+
+        private const string c_DomainDirtyFlagDlc = "Siemens.Welrator.HwConfiguration.PNFunctions.Common.DomainDirtyFlagDlc";
+
+        /// <summary>Marks the sync domain dirty, so its frames are calculated again; a missing domain changes nothing.</summary>
+        public static void IncreaseSLCCountersOfAddressContainersInSyncDomain(this IConfigBase syncDomain)
+        {
+            if (syncDomain?.CoreObject == null)
+            {
+                return;
+            }
+            IncreaseSLCCountersOfAddressContainersInSyncDomain(syncDomain.HwcnBasicsFacade.WorkingContext.DlcManager,
+                syncDomain.CoreObject.Id.GetHashCode(), syncDomain.CoreObject.Id.GetHashCode(), GuiltyPart.Context, DirtyActionType.Default);
+        }
+
+        /// <summary>
+        /// Marks the sync domain (its key is the hash of its core id) dirty and notes the part of the object that made it
+        /// dirty, so that with guilty management only that object's frames are made again.
+        /// </summary>
+        public static void IncreaseSLCCountersOfAddressContainersInSyncDomain(this IDlcManager dlcManager, int syncDomainKey, int guiltyObjectKey, GuiltyPart guiltyPart, DirtyActionType actionType)
+        {
+            if (!(dlcManager?.Load(c_DomainDirtyFlagDlc) is IDomainDirtyFlag domainDirtyFlag))
+            {
+                return;
+            }
+            if (domainDirtyFlag.UseGuiltyManagement && domainDirtyFlag is Siemens.Welrator.HwConfiguration.PNFunctions.Common.DomainDirtyFlagDlc dlc)
+            {
+                dlc.SetGuiltyDevice(guiltyObjectKey, guiltyPart);
+            }
+            domainDirtyFlag.SetDomainDirty(syncDomainKey);
+        }
+
+        /// <summary>The frames of the working context the object lives in (key: hash of the IO controller's core id); null without the frame store.</summary>
+        public static Dictionary<int, List<IPnFrameData>> GetPnFrameList(IConfigBase interfaceSubmodule)
+        {
+            IDomainDirtyFlag domainDirtyFlag = interfaceSubmodule?.HwcnBasicsFacade.WorkingContext?.DlcManager.Load(c_DomainDirtyFlagDlc) as IDomainDirtyFlag;
+            return domainDirtyFlag?.GetPnFrameList();
+        }
+
+        // ---- property view refresh ---------------------------------------------------------------------
+
+        private const string c_PvcUpdateCounter = "PnPvcUpdateCounter";
+
+        /// <summary>Tells the property views of the object to show it again: counts up its transient update counter.</summary>
+        public static void SetDirtyFlagForPVCUpdate(IConfigBase configObject)
+        {
+            if (configObject == null)
+            {
+                return;
+            }
+            int counter = configObject.AttributeAccess.GetAnyAttribute(c_PvcUpdateCounter, new AttributeAccessCode(), 0);
+            configObject.AttributeAccess.SetAnyAttribute(c_PvcUpdateCounter, unchecked(counter + 1));
+        }
+
+        /// <summary>As <see cref="SetDirtyFlagForPVCUpdate"/>, noting the transfer area that was added.</summary>
+        public static void SetDirtyFlagForPVCAddTransferArea(IConfigBase configObject, string transferAreaName)
+        {
+            configObject?.AttributeAccess.SetAnyAttribute("PnPvcAddedTransferArea", transferAreaName ?? string.Empty);
+            SetDirtyFlagForPVCUpdate(configObject);
+        }
+
+        /// <summary>As <see cref="SetDirtyFlagForPVCUpdate"/>, noting the transfer areas that were removed (their names, ';'-separated).</summary>
+        public static void SetDirtyFlagForPVCRemovedTransferArea(IConfigBase configObject, System.Collections.IEnumerable removedTransferAreas)
+        {
+            string names = removedTransferAreas == null ? string.Empty
+                : string.Join(";", removedTransferAreas.Cast<object>().Select(area => area is IConfigBase config ? config.GetName() : Convert.ToString(area, CultureInfo.InvariantCulture)));
+            configObject?.AttributeAccess.SetAnyAttribute("PnPvcRemovedTransferArea", names);
+            SetDirtyFlagForPVCUpdate(configObject);
+        }
+
+        // ---- interface properties ------------------------------------------------------------------------
+
+        /// <summary>The operating modes the interface supports ("PnIoOperatingModesSupported", names or numbers separated by ';'); its current mode when none is given.</summary>
+        public static List<PnIoOperatingMode> GetPnIoOperatingModesSupported(IConfigBase interfaceSubmodule)
+        {
+            List<PnIoOperatingMode> modes = new List<PnIoOperatingMode>();
+            if (interfaceSubmodule == null)
+            {
+                return modes;
+            }
+            string text = interfaceSubmodule.AttributeAccess.GetAnyAttribute("PnIoOperatingModesSupported", new AttributeAccessCode(), string.Empty);
+            foreach (string part in (text ?? string.Empty).Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                if (Enum.TryParse(part.Trim(), true, out PnIoOperatingMode mode) && !modes.Contains(mode))
+                {
+                    modes.Add(mode);
+                }
+            }
+            if (modes.Count == 0 && GetOperatingMode(interfaceSubmodule) != PnIoOperatingMode.None)
+            {
+                modes.Add(GetOperatingMode(interfaceSubmodule));
+            }
+            return modes;
+        }
+
+        /// <summary>
+        /// A customizing attribute of the interface (vendor or device id, customizing on): the interface's own value;
+        /// when it has none, the value its type holds under the catalog key; else <paramref name="defaultValue"/>.
+        /// </summary>
+        public static T GetPnCustomizeAttributeFromIF<T>(this IConfigBase interfaceSubmodule, string attributeName, string catalogKey, T defaultValue)
+        {
+            if (interfaceSubmodule == null)
+            {
+                return defaultValue;
+            }
+            AttributeAccessCode code = new AttributeAccessCode();
+            T value = interfaceSubmodule.AttributeAccess.GetAnyAttribute(attributeName, code, defaultValue);
+            if (code.IsOkay)
+            {
+                return value;
+            }
+            code = new AttributeAccessCode();
+            value = interfaceSubmodule.AttributeAccess.GetAnyAttribute(catalogKey, code, defaultValue);
+            return code.IsOkay ? value : defaultValue;
+        }
+
+        /// <summary>Whether the interface includes the APDU (status bytes) in its frames ("PnIncludeAPDU").</summary>
+        public static bool IsAPDUController(IConfigBase interfaceSubmodule)
+        {
+            return interfaceSubmodule != null && interfaceSubmodule.AttributeAccess.GetAnyAttribute("PnIncludeAPDU", new AttributeAccessCode(), false);
+        }
+
+        /// <summary>Whether the IO controller of the device interface includes the APDU.</summary>
+        public static bool HasDeviceAPDUController(IConfigBase deviceInterfaceSubmodule)
+        {
+            return deviceInterfaceSubmodule != null && IsAPDUController(NavigationUtilities.GetControllerInterfaceOfDeviceInterface(deviceInterfaceSubmodule));
+        }
+
+        /// <summary>Whether the interface sends direct data exchange ("IsSender").</summary>
+        public static bool IsSender(IConfigBase interfaceSubmodule)
+        {
+            return interfaceSubmodule != null && interfaceSubmodule.AttributeAccess.GetAnyAttribute("IsSender", new AttributeAccessCode(), false);
+        }
+
+        /// <summary>Whether the interface receives direct data exchange ("IsReceiver").</summary>
+        public static bool IsReceiver(IConfigBase interfaceSubmodule)
+        {
+            return interfaceSubmodule != null && interfaceSubmodule.AttributeAccess.GetAnyAttribute("IsReceiver", new AttributeAccessCode(), false);
+        }
+
+        /// <summary>Whether the PDEV of the interface is parameterised by its own station (not by the IO controller).</summary>
+        public static bool IsCentralPDEV(IConfigBase interfaceSubmodule)
+        {
+            return interfaceSubmodule != null && !IsDecentralPDEV(interfaceSubmodule);
+        }
+
+        /// <summary>Whether the I-device works with the I-device model (its interface has a virtual I-device).</summary>
+        public static bool IsIDeviceModelUsed(IConfigBase interfaceSubmodule)
+        {
+            return IsIDevice(interfaceSubmodule) && NavigationUtilities.GetVirtualIDevice(interfaceSubmodule, true) != null;
+        }
+
+        /// <summary>Whether the interface is a PROFINET interface that is switched on: it has an operating mode and is not deactivated.</summary>
+        public static bool IsActiveProfinetInterfaceSubmodule(IConfigBase interfaceSubmodule)
+        {
+            return interfaceSubmodule != null && IsPnInterfaceSubmodule(interfaceSubmodule)
+                   && !interfaceSubmodule.AttributeAccess.GetAnyAttribute("IsDeactivated", new AttributeAccessCode(), false);
+        }
+
+        /// <summary>Whether the interface can run isochronously: its station offers isochronous mode ("PnIsochroneModeSupported") or it has a sync domain.</summary>
+        public static bool? IsIsochronSupported(IConfigBase interfaceSubmodule)
+        {
+            if (interfaceSubmodule == null)
+            {
+                return null;
+            }
+            return interfaceSubmodule.AttributeAccess.GetAnyAttribute("PnIsochroneModeSupported", new AttributeAccessCode(), false);
+        }
+
+        /// <summary>Whether the module or submodule can run clock synchronized: it holds the "ClockSyncMode" attribute.</summary>
+        public static bool SupportsClockSynchronizedMode(IConfigBase module)
+        {
+            if (module == null)
+            {
+                return false;
+            }
+            AttributeAccessCode code = new AttributeAccessCode();
+            module.AttributeAccess.GetAnyAttribute("ClockSyncMode", code, false);
+            return code.IsOkay;
+        }
+
+        /// <summary>Whether the device lies in the station of its IO controller (a central device, e.g. the station's own CPU).</summary>
+        public static bool IsCentralDevice(IConfigBase device)
+        {
+            return device != null && device.AttributeAccess.GetAnyAttribute("IsCentralDevice", new AttributeAccessCode(), false);
+        }
+
+        /// <summary>Whether the module is a fail-safe module ("Failsafe").</summary>
+        public static bool IsFailsafeCapable(IConfigBase module)
+        {
+            return module != null && module.AttributeAccess.GetAnyAttribute("Failsafe", new AttributeAccessCode(), false);
+        }
+
+        /// <summary>Whether the link only works as a gateway ("PnIoGatewayOnlyMode"), so it holds no IO data of its own.</summary>
+        public static bool IsInGatewayOnlyMode(IConfigBase owner)
+        {
+            return owner != null && owner.AttributeAccess.GetAnyAttribute("PnIoGatewayOnlyMode", new AttributeAccessCode(), false);
+        }
+
+        // ---- submodules and their data -------------------------------------------------------------------
+
+        private static int GetIoType(IConfigBase submodule)
+        {
+            AttributeAccessCode code = new AttributeAccessCode();
+            int ioType = submodule.AttributeAccess.GetAnyAttribute("IoType", code, 0);
+            return code.IsOkay ? ioType : submodule.AttributeAccess.GetAnyAttribute("IoTypeStorage", new AttributeAccessCode(), 0);
+        }
+
+        /// <summary>Whether the submodule has input data (its "IoType" holds the input bit).</summary>
+        public static bool HasInputSignals(IConfigBase submodule)
+        {
+            return submodule != null && (GetIoType(submodule) & (int)IoType.Input) != 0;
+        }
+
+        /// <summary>Whether the submodule has output data (its "IoType" holds the output bit).</summary>
+        public static bool HasOutputSignals(IConfigBase submodule)
+        {
+            return submodule != null && (GetIoType(submodule) & (int)IoType.Output) != 0;
+        }
+
+        /// <summary>Whether the virtual submodule is a transfer module: it forwards the data of a real submodule in either direction.</summary>
+        public static bool PnIoIsTransferModule(IConfigBase virtualSubmodule)
+        {
+            if (virtualSubmodule == null)
+            {
+                return false;
+            }
+            int type = virtualSubmodule.AttributeAccess.GetAnyAttribute("AMCommunicationType", new AttributeAccessCode(), -1);
+            return type == (int)AMCommunicationType.FromCapableSubmoduleToVirtualSubmodule || type == (int)AMCommunicationType.FromVirtualSubmoduleToCapableSubmodule;
+        }
+
+        /// <summary>The virtual submodule of the interface's local virtual I-device at the position (or at the subslot with <paramref name="useSubslot"/>).</summary>
+        private static IConfigObject GetTransferModule(IConfigBase interfaceSubmodule, int position, bool useSubslot)
+        {
+            IConfigObject virtualDevice = NavigationUtilities.GetVirtualIDevice(interfaceSubmodule, true);
+            IConfigObjectCollection submodules = virtualDevice == null ? null : NavigationUtilities.GetVirtualSubmodules(virtualDevice);
+            return submodules?.FirstOrDefault(s => (useSubslot ? GetPnSubslotNumber(s) : GetPositionNumber(s)) == position);
+        }
+
+        /// <summary>The routing time (ms) of the transfer module at the position ("PnIoRouterTransferModuleRoutingTime"); 0 when there is none.</summary>
+        public static int GetTransferModuleRoutingTime(IConfigBase interfaceSubmodule, int position, bool useSubslot)
+        {
+            IConfigObject transferModule = interfaceSubmodule == null ? null : GetTransferModule(interfaceSubmodule, position, useSubslot);
+            return transferModule == null ? 0 : transferModule.AttributeAccess.GetAnyAttribute("PnIoRouterTransferModuleRoutingTime", new AttributeAccessCode(), 0);
+        }
+
+        public static void SetTransferModuleRoutingTime(IConfigBase interfaceSubmodule, int position, bool useSubslot, int routingTime)
+        {
+            GetTransferModule(interfaceSubmodule, position, useSubslot)?.AttributeAccess.SetAnyAttribute("PnIoRouterTransferModuleRoutingTime", routingTime);
+        }
+
+        /// <summary>The smallest number from 1 up that no object's name (the prefix followed by its number) holds.</summary>
+        public static int GetNextFreeIndex(IEnumerable<IConfigBase> objects, string prefix)
+        {
+            return Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics.PnDxUtility.GetNextFreeIndex(objects?.ToList() ?? new List<IConfigBase>(), prefix);
+        }
+
+        // ---- PROFIBUS slaves behind a link ---------------------------------------------------------------
+
+        /// <summary>The PROFIBUS address of the slave: the "Address" of its PROFIBUS node; -1 without one.</summary>
+        public static int GetSlaveAddress(IConfigBase slave)
+        {
+            IConfigObject node = slave == null ? null : NavigationUtilities.GetNode(slave, NavigationUtilities.TraverseUplevel.MODULE);
+            return node == null ? -1 : node.AttributeAccess.GetAnyAttribute("Address", new AttributeAccessCode(), -1);
+        }
+
+        /// <summary>The PROFINET station number of a DP slave behind a link: its own "PnStationNumber", else its PROFIBUS address.</summary>
+        public static int GetPnStationNumberOfDpSlave(IConfigBase slave)
+        {
+            if (slave == null)
+            {
+                return -1;
+            }
+            AttributeAccessCode code = new AttributeAccessCode();
+            int number = slave.AttributeAccess.GetAnyAttribute("PnStationNumber", code, -1);
+            return code.IsOkay && number >= 0 ? number : GetSlaveAddress(slave);
+        }
+
+        /// <summary>The station numbers of the IO device: key 0 its own, then the slaves behind it (a link) by their PROFIBUS address.</summary>
+        public static Dictionary<int, int> GetPnStationNumbers(IConfigBase ioDevice)
+        {
+            Dictionary<int, int> numbers = new Dictionary<int, int>();
+            if (ioDevice == null)
+            {
+                return numbers;
+            }
+            numbers[0] = GetFirstPnStationNumber(ioDevice);
+            IConfigObject master = NavigationUtilities.GetDpMasterSubmodule(NavigationUtilities.GetModule(ioDevice) ?? ioDevice.ConfigObject);
+            IConfigObjectCollection slaves = master == null ? null : NavigationUtilities.GetSlavesOfDpMaster(master);
+            foreach (IConfigObject slave in slaves ?? Enumerable.Empty<IConfigObject>())
+            {
+                int address = GetSlaveAddress(slave);
+                if (address > 0)
+                {
+                    numbers[address] = GetPnStationNumberOfDpSlave(slave);
+                }
+            }
+            return numbers;
+        }
+
+        /// <summary>The function status of the DP slave ("DeviceFunctionStatus", bit 0x10: slave works in DPV1 mode); 0 without one.</summary>
+        public static int GetStationFunctionStatusOfDpSlave(IConfigBase slave)
+        {
+            return slave == null ? 0 : slave.AttributeAccess.GetAnyAttribute("DeviceFunctionStatus", new AttributeAccessCode(), 0);
+        }
+
+        /// <summary>
+        /// The two PROFIBUS watchdog factors (1..255 each) whose product, times the base of 1 ms and of 10 ms, covers the
+        /// watchdog time: <paramref name="multiplier"/> times <paramref name="timeMicroseconds"/>.
+        /// </summary>
+        public static void GetDPWatchdogFactors(byte multiplier, long timeMicroseconds, ref int factor1With1ms, ref int factor2With1ms, ref int factor1With10ms, ref int factor2With10ms)
+        {
+            long watchdogMicroseconds = Math.Max(1L, multiplier * timeMicroseconds);
+            SplitWatchdogFactor((watchdogMicroseconds + 999L) / 1000L, out factor1With1ms, out factor2With1ms);
+            SplitWatchdogFactor((watchdogMicroseconds + 9999L) / 10000L, out factor1With10ms, out factor2With10ms);
+        }
+
+        private static void SplitWatchdogFactor(long product, out int factor1, out int factor2)
+        {
+            product = Math.Min(Math.Max(product, 1L), 255L * 255L);
+            factor1 = (int)Math.Max(1L, (product + 254L) / 255L);
+            factor2 = (int)Math.Min(255L, (product + factor1 - 1) / factor1);
         }
 
         /// <summary>The configuration object of the core object, through the facade its working context loads; null without one.</summary>

@@ -15,6 +15,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return coreObject?.Context?.WorkingContext?.DlcManager.Load(HwcnBasicsFacadeDlcId) as IHwcnBasicsFacade;
         }
 
+        /// <summary>The facade of the working context; null when it has none.</summary>
+        public static IHwcnBasicsFacade LoadHwcnBasicsFacadeDlc(this Siemens.Automation.Basics.IWorkingContext workingContext)
+        {
+            return workingContext?.DlcManager.Load(HwcnBasicsFacadeDlcId) as IHwcnBasicsFacade;
+        }
+
         /// <summary>The configuration object of the core object, from the facade of its working context; null for no object or no facade.</summary>
         public static IConfigObject GetConfigObject(this ICoreObject coreObject)
         {

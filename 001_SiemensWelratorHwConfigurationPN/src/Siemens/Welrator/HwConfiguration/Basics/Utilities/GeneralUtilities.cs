@@ -2,10 +2,15 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities.LogicalExpression;
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+using Siemens.Welrator.HwConfiguration.Itf.Subtypes;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 {
@@ -102,6 +107,269 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         {
             ICoreObject coreObject = context?.LookupInstance(coreId);
             return coreObject == null ? null : facade.GetConfigObject(coreObject);
+        }
+
+        // ---- navigation in the views ----------------------------------------------------------------------
+
+        /// <summary>
+        /// Opens the section (page) of the object's properties in the named view (e.g. "LogicalNet"); nothing happens for
+        /// an object outside a working context. The element is a core or a configuration object.
+        /// </summary>
+        public static void GotoSection(object element, string pageId, string nodeId, System.IServiceProvider provider, string propertyGridWorkAreaName, string viewManagerTypeName)
+        {
+            ICoreObject coreObject = element as ICoreObject ?? (element as IConfigBase)?.CoreObject;
+            IHwcnBasicsFacade facade = coreObject.LoadHwcnBasicsFacadeDlc();
+            if (facade == null)
+            {
+                return;
+            }
+            string section = string.IsNullOrEmpty(nodeId) ? pageId : pageId + "." + nodeId;
+            ILocationNavigator navigator = facade.CreateLocationNavigator(coreObject, section, propertyGridWorkAreaName);
+            if (navigator != null && navigator.CanGoto(facade.WorkingContext))
+            {
+                navigator.Goto(facade.WorkingContext, null);
+            }
+        }
+
+        public static ILocationNavigator GetLocationNavigator(this ICoreObject coreObject, string view, string section, string detail, string locationText = null)
+        {
+            return GetLocationNavigator(coreObject?.GetConfigObject(), view, section, detail, locationText);
+        }
+
+        /// <summary>The path with its separators ('\' and '/') escaped by a backslash, so it can stand in a node id.</summary>
+        public static string EscapePath(string path)
+        {
+            return string.IsNullOrEmpty(path) ? path : path.Replace("\\", "\\\\").Replace("/", "\\/");
+        }
+
+        // ---- the action cache of a working context ------------------------------------------------------------
+
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<IWorkingContext, System.Runtime.CompilerServices.StrongBox<bool>> s_ActionCache =
+            new System.Runtime.CompilerServices.ConditionalWeakTable<IWorkingContext, System.Runtime.CompilerServices.StrongBox<bool>>();
+
+        /// <summary>Switches the working context's action cache on; returns whether it was on before (hand that to <see cref="DeactivateActionCache"/>).</summary>
+        public static bool ActivateActionCache(IWorkingContext workingContext)
+        {
+            if (workingContext == null)
+            {
+                return false;
+            }
+            System.Runtime.CompilerServices.StrongBox<bool> cache = s_ActionCache.GetOrCreateValue(workingContext);
+            bool before = cache.Value;
+            cache.Value = true;
+            return before;
+        }
+
+        /// <summary>Puts the working context's action cache back to the state <see cref="ActivateActionCache"/> found.</summary>
+        public static void DeactivateActionCache(IWorkingContext workingContext, bool stateBefore)
+        {
+            if (workingContext != null)
+            {
+                s_ActionCache.GetOrCreateValue(workingContext).Value = stateBefore;
+            }
+        }
+
+        /// <summary>Whether the working context's action cache is on.</summary>
+        public static bool IsActionCacheActive(IWorkingContext workingContext)
+        {
+            return workingContext != null && s_ActionCache.TryGetValue(workingContext, out System.Runtime.CompilerServices.StrongBox<bool> cache) && cache.Value;
+        }
+
+        // ---- edit actions -------------------------------------------------------------------------------------
+
+        /// <summary>
+        /// Hands the property adapters to one edit action on the object, run in the edit mode (e.g.
+        /// "AccessRestrictedProperties"); the action's property container then holds the adapters in effect.
+        /// </summary>
+        public static void ExecuteEditAction(IConfigBase configObject, System.Collections.Generic.IEnumerable<IPropertyAdapter> propertyAdapters, out IEditActionData editActionData, string editMode)
+        {
+            editActionData = configObject?.HwcnBasicsFacade.CreateEditActionData();
+            if (editActionData == null)
+            {
+                return;
+            }
+            editActionData.Init(null, editMode);
+            IActionDataEditItem item = editActionData.AddItemToEdit(configObject);
+            foreach (IPropertyAdapter adapter in propertyAdapters ?? Enumerable.Empty<IPropertyAdapter>())
+            {
+                if (adapter != null)
+                {
+                    item.TryAddPropertyAdapter(adapter);
+                }
+            }
+            configObject.HwcnBasicsFacade.CreateEditActionManager().Execute(editActionData);
+        }
+
+        // ---- runtime elements (with the business logic extensions of the object classes) ---------------------------
+
+        /// <summary>The id of the DLC that extends an object's business logic ("NetworksBLExtensionDlc"); empty without one.</summary>
+        private static object LoadBLExtension(ICoreObject element)
+        {
+            IConfigObject configObject = element?.GetConfigObject();
+            string dlcId = configObject?.AttributeAccess.GetAnyAttribute("NetworksBLExtensionDlc", new AttributeAccessCode(), string.Empty);
+            return string.IsNullOrEmpty(dlcId) ? null : configObject.HwcnBasicsFacade.WorkingContext?.DlcManager.Load(dlcId);
+        }
+
+        /// <summary>The related objects of the context, as the element's extension gives them (its default runtime elements) or else as the context finds them.</summary>
+        public static System.Collections.Generic.IEnumerable<ICoreObject> GetDefaultRuntimeElementsWithBLExtension(ICoreObject element, ContextRelatedObjectsBase context)
+        {
+            if (LoadBLExtension(element) is NetworksBLExtension.IDefaultRuntimeElementsBLExtension extension)
+            {
+                return (extension.GetRuntimeElements(element) ?? Enumerable.Empty<ICoreObject>()).ToList();
+            }
+            return context?.DefaultRelatedObjects().ToList() ?? new System.Collections.Generic.List<ICoreObject>();
+        }
+
+        /// <summary>
+        /// The runtime elements of the element: the default ones, plus those its extension adds, through the filter the
+        /// extension sets; with <paramref name="sorted"/>, by position number.
+        /// </summary>
+        public static System.Collections.Generic.IEnumerable<ICoreObject> GetRuntimeElementsWithBLExtension(ICoreObject element, ContextRelatedObjectsBase context, bool sorted = false)
+        {
+            System.Collections.Generic.List<ICoreObject> elements = GetDefaultRuntimeElementsWithBLExtension(element, context).ToList();
+            if (LoadBLExtension(element) is NetworksBLExtension.IRuntimeElementsBLExtension extension)
+            {
+                elements.AddRange(extension.GetAdditionalRuntimeElements(element, elements) ?? Enumerable.Empty<ICoreObject>());
+                ILogicalExpression filter = extension.GetRuntimeElementsFilter(element);
+                if (filter != null)
+                {
+                    elements = elements.Where(filter.LetsThrough).ToList();
+                }
+            }
+            elements = elements.Distinct().ToList();
+            return sorted ? elements.OrderBy(AttributeUtilities.GetPositionNumber).ToList() : elements;
+        }
+
+        /// <summary>The object that holds the element at runtime: as its extension gives it, else as the context finds it.</summary>
+        public static ICoreObject GetRuntimeContainerWithBLExtension(this ICoreObject element, ContextRelatedObjectsBase context)
+        {
+            if (LoadBLExtension(element) is NetworksBLExtension.IRuntimeContainerBLExtension extension)
+            {
+                return extension.GetRuntimeContainer(element);
+            }
+            return context?.DefaultRelatedObjects().FirstOrDefault();
+        }
+
+        // ---- kinds of objects -----------------------------------------------------------------------------------
+
+        /// <summary>Whether the interface has a PDEV (its ports and the interface itself are parameterised as submodules): it has ports or supports a PDEV model.</summary>
+        public static bool IsPDEVDevice(IConfigBase interfaceSubmodule)
+        {
+            if (interfaceSubmodule == null)
+            {
+                return false;
+            }
+            return AttributeUtilities.GetPnPdevSupportedModel(interfaceSubmodule) != 0 || (NavigationUtilities.GetPortModules(interfaceSubmodule)?.Count ?? 0) > 0;
+        }
+
+        public static bool IsPDEVDevice(ICoreObject interfaceSubmodule) => IsPDEVDevice(interfaceSubmodule?.GetConfigObject());
+
+        /// <summary>Whether the object (or the CPU it belongs to) is built on the advanced object model ("IsAsomBased").</summary>
+        public static bool IsAsomBased(IConfigBase configObject)
+        {
+            if (configObject == null)
+            {
+                return false;
+            }
+            IConfigBase owner = NavigationUtilities.GetCpu(configObject) ?? (IConfigBase)configObject;
+            return configObject.AttributeAccess.GetAnyAttribute("IsAsomBased", new AttributeAccessCode(), false)
+                   || owner.AttributeAccess.GetAnyAttribute("IsAsomBased", new AttributeAccessCode(), false);
+        }
+
+        public static bool IsAsomBased(ICoreObject coreObject) => IsAsomBased(coreObject?.GetConfigObject());
+
+        /// <summary>Whether the object that contains the object (e.g. the CPU of an interface) is built on the advanced object model.</summary>
+        public static bool IsContainerAsomBased(ICoreObject coreObject)
+        {
+            return coreObject != null && IsAsomBased(NavigationUtilities.GetContainer(coreObject));
+        }
+
+        public static bool IsContainerAsomBased(IConfigBase configObject) => IsContainerAsomBased(configObject?.CoreObject);
+
+        /// <summary>Whether the object lies at its rack's parking place: its module's slot is none the rack offers.</summary>
+        public static bool IsAtParkingPlace(ICoreObject coreObject)
+        {
+            ICoreObject module = NavigationUtilities.GetModule(coreObject) ?? coreObject;
+            IConfigObject rack = NavigationUtilities.GetRack(module)?.GetConfigObject();
+            if (rack == null || module == null || DeviceItemType.IsRack(module))
+            {
+                return false;
+            }
+            System.Collections.Generic.IList<int> positions = AttributeUtilities.GetAvailablePositionNumbers(rack);
+            return positions.Count > 0 && !positions.Contains(AttributeUtilities.GetPositionNumber(module));
+        }
+
+        public static bool IsAtParkingPlace(IConfigBase configObject) => IsAtParkingPlace(configObject?.CoreObject);
+
+        /// <summary>Whether another IO device connector of the device interface is already assigned to an IO system of the target device's controller.</summary>
+        public static bool IsHeadmoduleAlreadyConnectedToController(ICoreObject deviceInterfaceSubmodule, ICoreObject ioDevice, ICoreObject targetDevice)
+        {
+            if (deviceInterfaceSubmodule == null || targetDevice == null)
+            {
+                return false;
+            }
+            ICoreObject targetStation = NavigationUtilities.GetDeviceFromDeviceItem(targetDevice) ?? targetDevice;
+            return NavigationUtilities.GetIODevices(deviceInterfaceSubmodule)
+                .Where(connector => !Equals(connector, ioDevice))
+                .Select(NavigationUtilities.GetMastersystemFromIODevice)
+                .Where(ioSystem => ioSystem != null)
+                .Any(ioSystem => Equals(NavigationUtilities.GetDeviceFromDeviceItem(NavigationUtilities.GetMasterOfMasterSystem(ioSystem)), targetStation));
+        }
+
+        /// <summary>The kind of address manager the object is ("AddressManagerType").</summary>
+        public static AddressManagerTypes GetAddressManagerType(ICoreObject addressManager)
+        {
+            return (AddressManagerTypes)(addressManager?.GetConfigObject()?.AttributeAccess.GetAnyAttribute("AddressManagerType", new AttributeAccessCode(), 0) ?? 0);
+        }
+
+        /// <summary>The lowest PROFINET IO system number (100 and up) that no IO system of the station uses yet.</summary>
+        public static int GetLowestAvailableIOSystemNumberForStation(IConfigBase interfaceSubmodule)
+        {
+            IConfigObject device = NavigationUtilities.GetDevice(interfaceSubmodule);
+            System.Collections.Generic.HashSet<int> used = new System.Collections.Generic.HashSet<int>();
+            foreach (ICoreObject item in NavigationUtilities.GetModulesOfDevice(device?.CoreObject, true) ?? new System.Collections.Generic.List<ICoreObject>())
+            {
+                ICoreObject ioSystem = DeviceItemType.IsInterfaceSubmodule(item) ? NavigationUtilities.GetIOSystemFromIOContollerInterfaceSubmodule(item) : null;
+                if (ioSystem != null)
+                {
+                    used.Add(AttributeUtilities.GetPositionNumber(ioSystem));
+                }
+            }
+            int number = 100;
+            while (used.Contains(number))
+            {
+                number++;
+            }
+            return number;
+        }
+
+        /// <summary>The time base (ns) of the Ti/To values of the interface ("PnIsoT_IO_BASE"); 0 without one.</summary>
+        public static long GetTiToTimeBase(IConfigBase interfaceSubmodule)
+        {
+            return interfaceSubmodule == null ? 0L : interfaceSubmodule.AttributeAccess.GetAnyAttribute("PnIsoT_IO_BASE", new AttributeAccessCode(), 0L);
+        }
+
+        /// <summary>The least common multiple of the numbers (0 when one is 0; 1 for none).</summary>
+        public static int GetLCMM(System.Collections.Generic.IList<int> numbers)
+        {
+            long result = 1;
+            foreach (int number in numbers ?? new System.Collections.Generic.List<int>())
+            {
+                if (number == 0)
+                {
+                    return 0;
+                }
+                long value = System.Math.Abs((long)number);
+                long a = result, b = value;
+                while (b != 0)
+                {
+                    long t = a % b;
+                    a = b;
+                    b = t;
+                }
+                result = result / a * value;
+            }
+            return (int)result;
         }
     }
 }

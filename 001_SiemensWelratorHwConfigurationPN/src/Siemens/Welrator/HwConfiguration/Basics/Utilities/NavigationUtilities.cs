@@ -4,6 +4,7 @@ using System.Linq;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Model;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
@@ -38,7 +39,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return ToConfig(configObject, ContainerOf(configObject?.CoreObject));
         }
 
-        public static ICoreObject GetContainer(ICoreObject coreObject)
+        public static ICoreObject GetContainer(this ICoreObject coreObject)
         {
             return ContainerOf(coreObject);
         }
@@ -808,6 +809,330 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         public static ICoreObject GetElementByPositionNumber(this ICoreObject coreObject, int positionNumber) => GetElementByPositionNumber(coreObject.GetConfigObject(), positionNumber)?.CoreObject;
 
         public static ICoreObject GetVirtualIDevice(this ICoreObject interfaceSubmodule, bool local) => GetVirtualIDevice(interfaceSubmodule.GetConfigObject(), local)?.CoreObject;
+
+        // ---- frame data (the frames of the sync domain calculation, see AttributeUtilities.GetPnFrameList) --------
+
+        /// <summary>The kind of the node an interface is connected by (its "NodeType").</summary>
+        public enum ConnectorClassID
+        {
+            I_MPI = 0,
+            I_PROFIBUS = 1,
+            I_ETHERNET = 3,
+            I_PROFINET = 3
+        }
+
+        /// <summary>The frames stored for the IO controller of the interface (all its IO devices' and its own); empty when none are.</summary>
+        public static List<IPnFrameData> GetAllPnFrameDataOfController(IConfigBase controllerInterfaceSubmodule)
+        {
+            ICoreObject controller = ControllerConnector(controllerInterfaceSubmodule?.CoreObject);
+            Dictionary<int, List<IPnFrameData>> frames = AttributeUtilities.GetPnFrameList(controllerInterfaceSubmodule);
+            return controller != null && frames != null && frames.TryGetValue(controller.Id.GetHashCode(), out List<IPnFrameData> list)
+                ? list
+                : new List<IPnFrameData>();
+        }
+
+        /// <summary>The frames of the IO controller itself (those an I-device controller sends as a device).</summary>
+        public static List<IPnFrameData> GetPnFrameDataListOfController(IConfigBase controllerInterfaceSubmodule)
+        {
+            ICoreObject controller = ControllerConnector(controllerInterfaceSubmodule?.CoreObject);
+            return controller == null
+                ? new List<IPnFrameData>()
+                : GetAllPnFrameDataOfController(controllerInterfaceSubmodule).Where(f => f.CoreId == controller.Id.GetHashCode()).ToList();
+        }
+
+        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(IConfigBase ioDevice)
+        {
+            return GetPnFrameDataListOfIODevice(ioDevice, false, null);
+        }
+
+        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(IConfigBase ioDevice, bool refresh)
+        {
+            return GetPnFrameDataListOfIODevice(ioDevice, refresh, null);
+        }
+
+        /// <summary>The frames of the IO device connector (their CoreId is the hash of the connector's core id).</summary>
+        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(IConfigBase ioDevice, bool refresh, IConfigBase controllerInterfaceSubmodule)
+        {
+            return ioDevice?.CoreObject == null
+                ? new List<IPnFrameData>()
+                : GetPnFrameDataListOfIODevice(ioDevice, ioDevice.CoreObject.Id.GetHashCode(), refresh, controllerInterfaceSubmodule);
+        }
+
+        /// <summary>
+        /// The frames with the core id key (e.g. of a slave behind a link) among the frames of the IO device's controller
+        /// (the given one, else the one of the device's IO system). With <paramref name="refresh"/>, the device makes its
+        /// frames again first ("RefreshSLCInputData").
+        /// </summary>
+        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(IConfigBase ioDevice, int frameCoreId, bool refresh, IConfigBase controllerInterfaceSubmodule)
+        {
+            if (ioDevice?.CoreObject == null)
+            {
+                return new List<IPnFrameData>();
+            }
+            IConfigBase controllerInterface = controllerInterfaceSubmodule ?? GetControllerInterfaceOfIODevice(ioDevice);
+            ICoreObject controller = ControllerConnector(controllerInterface?.CoreObject);
+            Dictionary<int, List<IPnFrameData>> frames = AttributeUtilities.GetPnFrameList(ioDevice);
+            if (frames == null)
+            {
+                return new List<IPnFrameData>();
+            }
+            if (refresh)
+            {
+                IMethodData refreshData = ioDevice.HwcnBasicsFacade.CreateMethodData();
+                refreshData.Name = "RefreshSLCInputData";
+                refreshData.Arguments["PnFrameDataList"] = frames;
+                refreshData.Arguments["IOController"] = ToConfig(ioDevice, controller);
+                ioDevice.BaseActions.CallMethod(refreshData);
+            }
+            int key = controller?.Id.GetHashCode() ?? ioDevice.CoreObject.Id.GetHashCode();
+            return frames.TryGetValue(key, out List<IPnFrameData> list)
+                ? list.Where(f => f.CoreId == frameCoreId).ToList()
+                : new List<IPnFrameData>();
+        }
+
+        /// <summary>The frames of the interface's IO device connector (the one assigned to an IO system).</summary>
+        public static List<IPnFrameData> GetPnFrameDataListOfDevice(IConfigBase deviceInterfaceSubmodule, bool refresh)
+        {
+            IConfigObject ioDevice = deviceInterfaceSubmodule == null ? null
+                : GetAssignedIODeviceConnector(GetIODevices(deviceInterfaceSubmodule)?.Cast<IConfigObject>()) ?? GetIODevice(deviceInterfaceSubmodule);
+            return GetPnFrameDataListOfIODevice(ioDevice, refresh, null);
+        }
+
+        // ---- connectors ---------------------------------------------------------------------------------
+
+        /// <summary>The first of the IO device connectors that is a real one (not only an object of the engineering system, "EsObjectOnly"); else the first.</summary>
+        public static ICoreObject GetNotEsObjectOnlyConnector(this IList<ICoreObject> ioDeviceConnectors)
+        {
+            if (ioDeviceConnectors == null || ioDeviceConnectors.Count == 0)
+            {
+                return null;
+            }
+            return ioDeviceConnectors.FirstOrDefault(c => c != null && !(c.GetConfigObject()?.AttributeAccess.GetAnyAttribute("EsObjectOnly", new AttributeAccessCode(), false) ?? false))
+                   ?? ioDeviceConnectors[0];
+        }
+
+        /// <summary>The first of the IO device connectors that is a real one (see the core object overload).</summary>
+        public static IConfigObject GetNotEsObjectOnlyConnector(this IList<IConfigObject> ioDeviceConnectors)
+        {
+            ICoreObject connector = GetNotEsObjectOnlyConnector(ioDeviceConnectors?.Select(c => c.CoreObject).ToList());
+            return ioDeviceConnectors?.FirstOrDefault(c => Equals(c.CoreObject, connector));
+        }
+
+        /// <summary>The IO connector whose sync role counts for the interface: the IO controller's, else the device connector assigned to an IO system.</summary>
+        public static ICoreObject GetSyncronizationRelevantConnector(IConfigBase interfaceSubmodule)
+        {
+            ICoreObject core = interfaceSubmodule?.CoreObject;
+            if (core == null)
+            {
+                return null;
+            }
+            ICoreObject controller = ControllerConnector(core);
+            if (controller != null && GetIOSystemFromIOContollerInterfaceSubmodule(core) != null)
+            {
+                return controller;
+            }
+            return DeviceConnectors(core).FirstOrDefault(c => c.GetLinkedObject(DeviceItemData.HeadModuleToMastersystem) != null) ?? controller;
+        }
+
+        public static ICoreObject GetSyncronizationRelevantConnector(ICoreObject interfaceSubmodule)
+        {
+            return GetSyncronizationRelevantConnector(interfaceSubmodule?.GetConfigObject());
+        }
+
+        /// <summary>The IO device connector of the interface that an AR (an IO system) is assigned to, or null.</summary>
+        public static ICoreObject GetIODeviceConnectorViaAssignedArRelation(ICoreObject interfaceSubmodule)
+        {
+            return DeviceConnectors(interfaceSubmodule).FirstOrDefault(c => c.GetLinkedObject(DeviceItemData.HeadModuleToMastersystem) != null);
+        }
+
+        public static ICoreObject GetIODeviceConnectorViaAssignedArRelation(IConfigBase interfaceSubmodule)
+        {
+            return GetIODeviceConnectorViaAssignedArRelation(interfaceSubmodule?.CoreObject);
+        }
+
+        /// <summary>The interfaces (the device items) below the IO system of the connector: the IO devices' interfaces of a controller connector, the connector's own interface else.</summary>
+        public static ICoreObjectCollection GetAssignedDeviceItems(ICoreObject connector)
+        {
+            if (connector == null)
+            {
+                return new CoreObjectList(Enumerable.Empty<ICoreObject>());
+            }
+            ICoreObject ioSystem = connector.GetLinkedObject(DeviceItemData.HeadModuleToMastersystem) ?? connector.GetLinkedObject(DeviceItemData.MasterToMastersystem);
+            return new CoreObjectList(Linked(ioSystem, MastersystemData.HeadModules).Select(InterfaceOfConnector).Where(i => i != null).Distinct().ToList());
+        }
+
+        /// <summary>The IO device connectors of the controller's IO system, each with its interface submodule.</summary>
+        public static IDictionary<IConfigObject, IConfigObject> GetDevicesOfControllerExt(IConfigBase controllerInterfaceSubmodule)
+        {
+            Dictionary<IConfigObject, IConfigObject> devices = new Dictionary<IConfigObject, IConfigObject>();
+            foreach (ICoreObject connector in GetIoDevicesOfIoController(controllerInterfaceSubmodule?.CoreObject) ?? Enumerable.Empty<ICoreObject>())
+            {
+                IConfigObject key = ToConfig(controllerInterfaceSubmodule, connector);
+                IConfigObject deviceInterface = ToConfig(controllerInterfaceSubmodule, InterfaceOfConnector(connector));
+                if (key != null && deviceInterface != null && !devices.ContainsKey(key))
+                {
+                    devices.Add(key, deviceInterface);
+                }
+            }
+            return devices;
+        }
+
+        /// <summary>The IO system a link's interface carries towards the devices behind it (its virtual IO system), or null.</summary>
+        public static IConfigObject GetVirtualIoSystem(IConfigBase interfaceSubmodule)
+        {
+            ICoreObject virtualSlave = Linked(interfaceSubmodule?.CoreObject, DeviceItemData.VirtualSlave).FirstOrDefault();
+            return ToConfig(interfaceSubmodule, virtualSlave == null ? null : GetMasterSystem(virtualSlave) ?? virtualSlave.GetLinkedObject(DeviceItemData.HeadModuleToMastersystem));
+        }
+
+        public static IConfigObject GetVirtualIoSystem(ICoreObject interfaceSubmodule)
+        {
+            return GetVirtualIoSystem(interfaceSubmodule?.GetConfigObject());
+        }
+
+        // ---- nodes ----------------------------------------------------------------------------------------
+
+        /// <summary>The node of the object (or of its containers up to the rack) whose "NodeType" is of the connector class, or null.</summary>
+        public static ICoreObject GetNode(IHwcnBasicsFacade facade, ICoreObject coreObject, ConnectorClassID connectorClass)
+        {
+            return GetNode(facade, coreObject, (int)connectorClass);
+        }
+
+        /// <summary>The node of the object (or of its containers up to the rack) of the node type (3: Ethernet), or null.</summary>
+        public static ICoreObject GetNode(IHwcnBasicsFacade facade, ICoreObject coreObject, int nodeType)
+        {
+            for (ICoreObject current = coreObject; current != null; current = ContainerOf(current))
+            {
+                ICoreObject node = Linked(current, DeviceItemData.DeviceItemNodes).FirstOrDefault(n =>
+                    facade.GetConfigObject(n)?.AttributeAccess.GetAnyAttribute("NodeType", new AttributeAccessCode(), -1) == nodeType);
+                if (node != null || DeviceItemType.IsRack(current))
+                {
+                    return node;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>The node with the number (1 the first, 2 the second ...) of the master's interfaces; null when it has fewer.</summary>
+        public static IConfigBase GetExternalNode(IConfigBase master, int nodeNumber)
+        {
+            ICoreObject device = GetModule(master?.CoreObject) ?? master?.CoreObject;
+            List<ICoreObject> nodes = AllDeviceItems(device).Concat(new[] { device })
+                .SelectMany(item => Linked(item, DeviceItemData.DeviceItemNodes)).Distinct().ToList();
+            return nodeNumber >= 1 && nodeNumber <= nodes.Count ? ToConfig(master, nodes[nodeNumber - 1]) : null;
+        }
+
+        // ---- interfaces on the same subnet ------------------------------------------------------------------
+
+        public static IList<ICoreObject> GetConnectedInterfacesCore(this ICoreObject interfaceSubmodule)
+        {
+            IConfigObject configObject = interfaceSubmodule?.GetConfigObject();
+            return configObject == null ? new List<ICoreObject>() : GetConnectedInterfaces(configObject)?.Select(i => i.CoreObject).ToList() ?? new List<ICoreObject>();
+        }
+
+        public static IList<ICoreObject> GetConnectedInterfacesCore(IConfigBase interfaceSubmodule)
+        {
+            return GetConnectedInterfacesCore(interfaceSubmodule?.CoreObject);
+        }
+
+        // ---- virtual devices and transfer areas --------------------------------------------------------------
+
+        /// <summary>The local virtual devices of the interface that exchange data directly (DDX senders and receivers).</summary>
+        public static IList<ICoreObject> GetDDXLocalVirtualDevices(ICoreObject interfaceSubmodule)
+        {
+            ICoreObject device = GetDeviceFromDeviceItem(interfaceSubmodule);
+            return Linked(interfaceSubmodule, DeviceItemData.VirtualSlave)
+                .Where(v => Equals(GetDeviceFromDeviceItem(v), device))
+                .Where(v => Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics.PnDxUtility.IsVirtualDxDeviceSender(v)
+                            || Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics.PnDxUtility.IsVirtualDxDeviceReceiver(v))
+                .ToList();
+        }
+
+        public static IList<ICoreObject> GetDDXLocalVirtualDevices(IConfigBase interfaceSubmodule)
+        {
+            return GetDDXLocalVirtualDevices(interfaceSubmodule?.CoreObject);
+        }
+
+        /// <summary>The transfer areas (virtual submodules) of the virtual device, or of all virtual devices below the object.</summary>
+        public static IList<ICoreObject> GetTransferAreasOfVirtualDevices(ICoreObject virtualDeviceOrDevice)
+        {
+            if (virtualDeviceOrDevice == null)
+            {
+                return new List<ICoreObject>();
+            }
+            IEnumerable<ICoreObject> virtualItems = DeviceItemType.IsVirtual(virtualDeviceOrDevice)
+                ? AllDeviceItems(virtualDeviceOrDevice)
+                : AllDeviceItems(virtualDeviceOrDevice).Where(DeviceItemType.IsVirtual);
+            return virtualItems.Where(item => DeviceItemType.Get(item).Submodule).Distinct().ToList();
+        }
+
+        public static IList<ICoreObject> GetTransferAreasOfVirtualDevices(IConfigBase virtualDeviceOrDevice)
+        {
+            return GetTransferAreasOfVirtualDevices(virtualDeviceOrDevice?.CoreObject);
+        }
+
+        // ---- modules --------------------------------------------------------------------------------------
+
+        /// <summary>The modules and submodules of the device that have input (or, with <paramref name="includeOutputModules"/>, also output) data.</summary>
+        public static IEnumerable<IConfigObject> GetRelevantIOModulesOfDevice(IConfigBase device, bool includeOutputModules)
+        {
+            if (device?.CoreObject == null)
+            {
+                return Enumerable.Empty<IConfigObject>();
+            }
+            return AllDeviceItems(device.CoreObject)
+                .Select(item => ToConfig(device, item))
+                .Where(item => item != null && (AttributeUtilities.HasInputSignals(item) || (includeOutputModules && AttributeUtilities.HasOutputSignals(item))))
+                .ToList();
+        }
+
+        /// <summary>The modules and submodules of the station (of the central IO system's controller) that can run clock synchronized.</summary>
+        public static List<IConfigBase> GetModulesOrSubmodulesOfIsochronCentralStation(IConfigBase configObject)
+        {
+            ICoreObject device = GetDeviceFromDeviceItem(configObject?.CoreObject);
+            return AllDeviceItems(device)
+                .Where(item => { DeviceItemType type = DeviceItemType.Get(item); return type.Module || type.Submodule; })
+                .Select(item => (IConfigBase)ToConfig(configObject, item))
+                .Where(item => item != null && AttributeUtilities.SupportsClockSynchronizedMode(item))
+                .ToList();
+        }
+
+        // ---- media redundancy interconnection -----------------------------------------------------------------
+
+        /// <summary>The ports of the MRP interconnection domain (given itself, or by one of its ports) that have an interconnection role.</summary>
+        public static List<ICoreObject> GetPortSubmodulesOfMediaRedundancyInterconnectionDomain(ICoreObject domainOrPort)
+        {
+            if (domainOrPort == null)
+            {
+                return new List<ICoreObject>();
+            }
+            ICoreObject domain = domainOrPort;
+            if (DeviceItemType.Get(domainOrPort).Port)
+            {
+                domain = GetMRPIDomainOfPort(domainOrPort.GetConfigObject())?.CoreObject;
+            }
+            return Linked(domain, DomainData.InterfaceSubmodules)
+                .SelectMany(item => DeviceItemType.Get(item).Port ? new[] { item } : Linked(item, DeviceItemData.Elements).Where(p => DeviceItemType.Get(p).Port))
+                .Where(port => port.GetConfigObject()?.AttributeAccess.GetAnyAttribute("PnMrpInterconnSelectedRole", new AttributeAccessCode(), 0U) != 0U)
+                .Distinct()
+                .ToList();
+        }
+
+        // ---- the same for core objects called as extensions ------------------------------------------------
+
+        public static ICoreObject GetIODevice(this ICoreObject interfaceSubmodule) => GetIODevice(interfaceSubmodule, null);
+
+        /// <summary>The controller interface of the IO system (e.g. the one a link was changed to); without one, the device interface's.</summary>
+        public static ICoreObject GetControllerInterfaceOfDeviceInterface(ICoreObject deviceInterfaceSubmodule, ICoreObject ioSystem)
+        {
+            ICoreObject master = ioSystem?.GetLinkedObject(MastersystemData.Master);
+            return master != null ? InterfaceOfConnector(master) : ControllerInterfaceOfDevice(deviceInterfaceSubmodule);
+        }
+
+        public static IList<ICoreObject> GetControllerInterfacesOfDeviceInterface(this ICoreObject deviceInterfaceSubmodule)
+        {
+            IConfigObject configObject = deviceInterfaceSubmodule?.GetConfigObject();
+            return configObject == null ? new List<ICoreObject>() : GetControllerInterfacesOfDeviceInterface(configObject)?.Select(c => c.CoreObject).ToList() ?? new List<ICoreObject>();
+        }
 
         private static IConfigObject ToConfig(IConfigBase context, ICoreObject coreObject)
         {

@@ -24,5 +24,21 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressTailor
             return IsAddressTailoringEnabledIoControllerInterfaceStartObject(interfaceSubmodule)
                    || IsAddressTailoringEnabledIoControllerInterfaceStartObject(NavigationUtilities.GetControllerOfDevice(interfaceSubmodule));
         }
+
+        /// <summary>Whether the IO controller interface supports address tailoring ("PnIoAddressTailoring").</summary>
+        public static bool IsAddressTailoringSupportedIoControllerInterfaceStartObject(IConfigBase controllerInterfaceSubmodule)
+        {
+            return controllerInterfaceSubmodule != null
+                   && controllerInterfaceSubmodule.AttributeAccess.GetAnyAttribute("PnIoAddressTailoring", new AttributeAccessCode(), false);
+        }
+
+        /// <summary>Switches address tailoring of a CP's interface, where the CP supports it.</summary>
+        public static void SetAddressTailoringStateOnCP(IConfigBase interfaceSubmodule, bool enabled)
+        {
+            if (IsAddressTailoringSupportedIoControllerInterfaceStartObject(interfaceSubmodule))
+            {
+                SetAddressTailoringState(interfaceSubmodule, enabled);
+            }
+        }
     }
 }

@@ -60,6 +60,46 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.MachineTailor
             return NavigationUtilities.GetDevicesOfController(controllerInterfaceSubmodule).Any(IsMachineTailoringEnabledForIoDeviceInterface);
         }
 
+        /// <summary>Whether the IO controller interface supports machine tailoring ("PnIoMachineTailoring").</summary>
+        public static bool IsMachineTailoringSupportedIoControllerInterfaceStartObject(IConfigBase controllerInterfaceSubmodule)
+        {
+            return GetFlag(controllerInterfaceSubmodule, "PnIoMachineTailoring");
+        }
+
+        /// <summary>Whether the port's transmission settles itself (auto negotiation, "PnPortAutoNegotiation"), as a tailored port needs.</summary>
+        public static bool CheckMAUTypeStatus(IConfigBase port)
+        {
+            return port != null && port.AttributeAccess.GetAnyAttribute("PnPortAutoNegotiation", new AttributeAccessCode(), true);
+        }
+
+        /// <summary>
+        /// Takes the programmable peer setting of the interface's ports from a PDMasterTailorData block: after the
+        /// block header (6 bytes) and the device part (3 words), one entry of 6 words a port (local slot, local
+        /// subslot, tailor properties ...); a port has a programmable peer when peer mode bit 2 is set and bit 1 not.
+        /// </summary>
+        public static void SetProgrammablePeerAttribute(byte[] pdMasterTailorDataBlock, IConfigBase interfaceSubmodule)
+        {
+            const int portsOffset = 12;
+            const int entryLength = 12;
+            if (pdMasterTailorDataBlock == null || interfaceSubmodule == null || pdMasterTailorDataBlock.Length < portsOffset)
+            {
+                return;
+            }
+            int count = (pdMasterTailorDataBlock[10] << 8) | pdMasterTailorDataBlock[11];
+            IConfigObjectCollection ports = NavigationUtilities.GetPortModules(interfaceSubmodule);
+            for (int i = 0; i < count && portsOffset + (i + 1) * entryLength <= pdMasterTailorDataBlock.Length; i++)
+            {
+                int entry = portsOffset + i * entryLength;
+                int subslot = (pdMasterTailorDataBlock[entry + 2] << 8) | pdMasterTailorDataBlock[entry + 3];
+                int properties = (pdMasterTailorDataBlock[entry + 4] << 8) | pdMasterTailorDataBlock[entry + 5];
+                IConfigObject port = ports?.FirstOrDefault(p => AttributeUtilities.GetPnSubslotNumber(p) == subslot);
+                if (port != null)
+                {
+                    SetProgrammablePeerStatus(port, (properties & 1) == 0 && (properties & 2) != 0);
+                }
+            }
+        }
+
         private static bool GetFlag(IConfigBase configObject, string name)
         {
             return configObject != null && configObject.AttributeAccess.GetAnyAttribute(name, new AttributeAccessCode(), false);
