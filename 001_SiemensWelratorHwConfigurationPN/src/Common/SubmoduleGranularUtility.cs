@@ -588,7 +588,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return isAdvancedStartupModeSupported;
         }
 
-        internal static int GetSubmoduleSubslotNo(this ICoreObject assignedModule, IHwcnBasicsFacade hwcnBasicsFacade, int defaultValue)
+        internal static int GetSubmoduleSubslotNo(this ICoreObject assignedModule, IHwcnBasicsFacade hwcnBasicsFacade, int defaultValue = 1)
         {
             int submoduleSubslotNo = defaultValue;
             if (DeviceItemType.IsModule(assignedModule))

@@ -37,6 +37,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         private const int m_MasterPrioritySecondary = 2;
         private const int m_MasterPriority2 = 255;
 
+        /// <summary>One million.</summary>
+        internal const int OneMio = 1000000;
+
         internal static string AttributeSetICoreAttributes
         {
             get { return typeof(ICoreAttributes).FullName; }

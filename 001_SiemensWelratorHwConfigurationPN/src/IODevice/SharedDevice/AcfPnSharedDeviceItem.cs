@@ -42,7 +42,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
         /// -- interface submodule in case of IO device and module in case of I device</summary>
         private static readonly Siemens.Welrator.HwConfiguration.Basics.Utilities.NavigationUtilitiesFacade.IODeviceConnectorUtility
             m_IODeviceConnectorUtility =
-                new NavigationUtilitiesFacade.IODeviceConnectorUtility();
+                new IODeviceConnectorUtility();
 
         #region methods for handling openness' generic property access
         private DynamicEomPropertyInfra m_OpennessPropertiesProvider;

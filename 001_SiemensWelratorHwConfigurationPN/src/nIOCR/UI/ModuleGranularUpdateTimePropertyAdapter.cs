@@ -82,7 +82,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.UI
                     }
 
                     int namedValueIndex;
-                    if (m_UpdateTimeRefreshProperty == SubmoduleGranularUtility.RTUpdateTimeRefreshProperty.UpdateTime)
+                    if (m_UpdateTimeRefreshProperty == SubmoduleGranularUtility.RTUpdateTimeRefreshProperty.RefreshUpdateTime)
                     {
                         // The stored value counts steps of 1/32, so 32 gives 1.000 and 4 gives
                         // 0.125; the text uses the same invariant "0.000" format as the named
