@@ -48,7 +48,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 foreach (IConfigBase ioController in NavigationUtilities.GetControllerInterfacesOfSyncDomain(syncDomain))
                 {
                     IConfigBase cpu = NavigationUtilities.GetCpuOfModule(ioController);
-                    if (cpu != null && HSystemUtilities.FindRedundantController(cpu) != null)
+                    if (cpu != null && HSystemBasics.FindRedundantController(cpu) != null)
                     {
                         if (!GeneralUtilities.IsAsomBased(ioController))
                         {

@@ -36,6 +36,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DNSConfig
             return configObject == null ? 0 : configObject.AttributeAccess.GetAnyAttribute("PnDnsMaxAddressCount", new AttributeAccessCode(), c_DefaultMaxAddressCount);
         }
 
+        /// <summary>Whether the number is an IPv4 address (one that fits into four bytes and is not 0.0.0.0).</summary>
+        public static bool IsValidIPAddress(long address)
+        {
+            return address > 0 && address <= uint.MaxValue;
+        }
+
         /// <summary>Whether the text is a valid IPv4 address of four dotted decimal numbers 0..255.</summary>
         public static bool IsValidIPAddress(string text)
         {

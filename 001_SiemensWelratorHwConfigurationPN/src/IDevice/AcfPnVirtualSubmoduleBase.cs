@@ -436,7 +436,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             // The mask makes any one of import, offline/online compare or upload enough to
             // schedule the post-processing step.
             if ((args.ActionData.ActionMode &
-                 (ActionMode.IsImport | ActionMode.IsOfflineOnlineCompare | ActionMode.IsUpload)) > 0)
+                 (ActionModes.IsImport | ActionModes.IsOfflineOnlineCompare | ActionModes.IsUpload)) > 0)
             {
                 // Running at PostAction means the attributes are written after the imported or
                 // uploaded object is in place.

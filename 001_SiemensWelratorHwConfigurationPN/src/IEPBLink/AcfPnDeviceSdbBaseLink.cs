@@ -77,7 +77,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         private static void OnFinalizeInit(object sender, ActionInitEventArgs e)
         {
             IFinalizeActionData data = e.ActionData as IFinalizeActionData;
-            if (data != null && (data.ActionMode & ActionMode.Upload) != ActionMode.NoAction)
+            if (data != null && (data.ActionMode & ActionModes.Upload) != ActionModes.NoAction)
             {
                 if (!e.ActionManager.IsCheckOnly)
                 {

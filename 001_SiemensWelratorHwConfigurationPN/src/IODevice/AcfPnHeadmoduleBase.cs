@@ -184,7 +184,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
             {
                 throw new ArgumentNullException("editData");
             }
-            int headDeviceItemDataElements = (int)HeadDeviceItemData.Elements;
+            int headDeviceItemDataElements = (int)DeviceItemData.Elements;
             // The head port at position 0 is added to the table edit, and the head module becomes
             // the object whose addresses are shown.
             foreach (IConfigBase headPort in ((IConfigObject)editData.CurrentObject).LinkAccess.GetObjectCollection(headDeviceItemDataElements))
@@ -894,7 +894,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
         /// <param name="methodData">Method data</param>
         private void MethodProcessTreeAnchor(IMethodData methodData)
         {
-            int headDeviceItemDataElements = (int)HeadDeviceItemData.Elements;
+            int headDeviceItemDataElements = (int)DeviceItemData.Elements;
 
             // Head module has to find the head port (position 0).
             foreach (IConfigBase headPort in methodData.ConfigObject.LinkAccess.GetObjectCollection(headDeviceItemDataElements))

@@ -431,7 +431,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
 
           // Without system redundancy, CIR and SR alarm behaviour are copied only for an S2 AR.
           // Every other AR type clears them.
-          if (this.SdbStrategy.GetArType() == (int)ARType.SysRedundancyS2)
+          if (this.SdbStrategy.GetArType() == (int)ArType.SysRedundancyS2)
           {
             ioDeviceData.SRAlarmBehavior = isSRAlarmBehaviorEnabled.Value;
             ioDeviceData.SupportCiR = isCirSupported.Value;
@@ -842,7 +842,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
 
         // The config ID is derived from the same configuration, IOCR, multicast, record and SR
         // info bytes that were placed in the table. These must be final before this step.
-        if (arTypePointer == (ushort)ARType.SysRedundancyS2 && NavigationUtilities.GetNode(this.DeviceItfSubmodule.ConfigObject, 3) != null)
+        if (arTypePointer == (ushort)ArType.SysRedundancyS2 && NavigationUtilities.GetNode(this.DeviceItfSubmodule.ConfigObject, 3) != null)
         {
           ConfigIdGenerator configIdGeneator = new ConfigIdGenerator();
           configIdGeneator.SetIpAddresses(this.DeviceItfSubmodule.ConfigObject);
@@ -1042,7 +1042,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
       // For an S2 AR, bytes 14–15 of the AR UUID are replaced: byte 14 becomes 0x00 and byte 15
       // becomes 0x10, because BitArray bit 4 in the low byte is 0x10. The reads above this point
       // do not feed that value.
-      if (comData.ARType == (int)ARType.SysRedundancyS2)
+      if (comData.ARType == (int)ArType.SysRedundancyS2)
       {
         IDecentralInterfaceSystemRedundancy acfInterfaceSystemRedundancy = this.DeviceItfSubmodule.ConfigObject.AcfManager.GetSingleAcfByInterface(typeof (IDecentralInterfaceSystemRedundancy)) as IDecentralInterfaceSystemRedundancy;
 

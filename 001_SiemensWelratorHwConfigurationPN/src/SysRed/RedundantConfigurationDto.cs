@@ -270,11 +270,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed
             IList<ICoreObject> targetPLCs = new List<ICoreObject>();
             foreach (ICoreObject ioDevice in ioDevices)
             {
-                var target = ioDevice.GetLinkedObject(HeadDeviceItemData.HeadModuleToMastersystem)
+                var target = ioDevice.GetLinkedObject(DeviceItemData.HeadModuleToMastersystem)
                     ?.GetLinkedObject(CoreObject.Target);
                 if (target == null || !target.IsTypeOf(typeof(S7ControllerTargetData)))
                 {
-                    ICoreObject iFSubmodule = ioDevice.GetLinkedObject(HeadDeviceItemData.HeadModuleToMastersystem)
+                    ICoreObject iFSubmodule = ioDevice.GetLinkedObject(DeviceItemData.HeadModuleToMastersystem)
                         ?.GetLinkedObject(MastersystemData.Master);
                     if (iFSubmodule != null)
                     {

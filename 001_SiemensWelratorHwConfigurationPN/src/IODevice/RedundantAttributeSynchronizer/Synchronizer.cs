@@ -50,7 +50,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.RedundantAttribu
                 return false;
             }
             // Both connectors' controllers must be redundant devices, otherwise nothing is copied.
-            if (!(HSystemUtilities.IsDeviceRedundant(NavigationUtilities.GetIOControllerConnectorFromIODeviceConnector(source.ConfigObject.CoreObject).GetConfigObject()) && HSystemUtilities.IsDeviceRedundant(NavigationUtilities.GetIOControllerConnectorFromIODeviceConnector(destination.ConfigObject.CoreObject).GetConfigObject())))
+            if (!(HSystemBasics.IsDeviceRedundant(NavigationUtilities.GetIOControllerConnectorFromIODeviceConnector(source.ConfigObject.CoreObject).GetConfigObject()) && HSystemBasics.IsDeviceRedundant(NavigationUtilities.GetIOControllerConnectorFromIODeviceConnector(destination.ConfigObject.CoreObject).GetConfigObject())))
             {
                 return false;
             }

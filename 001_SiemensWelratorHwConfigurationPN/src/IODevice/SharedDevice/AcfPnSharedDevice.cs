@@ -400,7 +400,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
 				// search for first IO device with connector
 				foreach (ICoreObject device in ioDevices)
 				{
-					if (device.GetLinkedObject(HeadDeviceItemData.HeadModuleToMastersystem) != null)
+					if (device.GetLinkedObject(DeviceItemData.HeadModuleToMastersystem) != null)
 					{
 						return device.GetConfigObject();
 					}

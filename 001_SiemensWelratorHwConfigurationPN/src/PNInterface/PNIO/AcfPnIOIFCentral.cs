@@ -323,7 +323,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
             List<AttributeValues.PnIoOperatingMode> supportedModes = AttributeUtilities.GetPnIoOperatingModesSupported(ConfigObject);
             // An IO controller is created only on a fresh create. Copy and move bring their own
             // controller along with the copied or moved objects.
-            if (((data.ActionMode & (ActionMode.Copy | ActionMode.Move)) == 0) && (supportedModes.Contains(AttributeValues.PnIoOperatingMode.IoController) || supportedModes.Contains(AttributeValues.PnIoOperatingMode.IoSupervisor)))
+            if (((data.ActionMode & (ActionModes.Copy | ActionModes.Move)) == 0) && (supportedModes.Contains(AttributeValues.PnIoOperatingMode.IoController) || supportedModes.Contains(AttributeValues.PnIoOperatingMode.IoSupervisor)))
 			{
                 PnObjectUtilities.CreateIOController(data.CurrentObject, data.ActionMode);
 			}

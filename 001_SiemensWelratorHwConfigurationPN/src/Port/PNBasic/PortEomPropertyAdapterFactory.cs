@@ -1066,7 +1066,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
             // below applies. Once it is enabled, the flag is returned as read.
             if (isMc && !GetPortBLPropertyValue<bool>(Constants.s_PnIsMultipleConnectionEnabled))
             {
-                if (MachineTailor.MachineTailorUtility.IsProgrammablePeerEnabled(m_CurrentObject))
+                if (Siemens.Welrator.HwConfiguration.Basics.Utilities.MachineTailor.MachineTailorUtility.IsProgrammablePeerEnabled(m_CurrentObject))
                 {
                     isMc = false;
                 }

@@ -47,7 +47,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies.DcpR
         {
             // Goes from connector to master system to master to its parent; a missing link at any
             // step gives null and the connector is skipped.
-            return ioConnector.GetLinkedObject(HeadDeviceItemData.HeadModuleToMastersystem)?.GetLinkedObject(MastersystemData.Master)?.GetParent();
+            return ioConnector.GetLinkedObject(DeviceItemData.HeadModuleToMastersystem)?.GetLinkedObject(MastersystemData.Master)?.GetParent();
         }
 
         private bool IsPnSecurityClassSupportedOnController(ICoreObject plcInterface)

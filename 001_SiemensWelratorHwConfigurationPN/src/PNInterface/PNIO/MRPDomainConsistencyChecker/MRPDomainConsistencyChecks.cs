@@ -37,7 +37,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.MRPDomai
       // A null submodule or a submodule without a partner passes.
       if (interfaceSubmodule == null)
         return true;
-      ICoreObject redundantPartnerSubmodule = HSystemUtilities.GetRedundantPartnerSubmodule(interfaceSubmodule);
+      ICoreObject redundantPartnerSubmodule = HSystemBasics.GetRedundantPartnerSubmodule(interfaceSubmodule);
       return redundantPartnerSubmodule == null || this.CheckPartnerInterfaceMRPDomain(interfaceSubmodule, redundantPartnerSubmodule);
     }
 

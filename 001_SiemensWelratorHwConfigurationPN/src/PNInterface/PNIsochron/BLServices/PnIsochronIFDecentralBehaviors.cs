@@ -58,7 +58,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron.BL
 
 			// Only the Ti and To values get the ns/ms converters. The caller's setter callback is
 			// dropped for them and replaced by ConvertTiToValueBack.
-			if (name == nameof(BaseVariables.PnIsoTi) || name == nameof(BaseVariables.PnIsoTo))
+			if (name == nameof(Siemens.Welrator.HwConfiguration.PNFunctions.Common.IsochronBase.PropertyConstants.PnIsoTi) || name == nameof(Siemens.Welrator.HwConfiguration.PNFunctions.Common.IsochronBase.PropertyConstants.PnIsoTo))
 			{
 				bLProperty = CreateBLProperty(name, ConvertTiToValue, validationCallback, getBlPropertyCallback, ConvertTiToValueBack, activateFirstEvtaLinction, isAccessCodeStored);
 			}
@@ -86,7 +86,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron.BL
 
 			// The ranges and calculated minimum values are converted the same way, so every Ti/To
 			// value that is read comes out in milliseconds.
-			if (name == nameof(BaseVariables.PnIsoTiRanges) || name == nameof(BaseVariables.PnIsoTiMinCalculated) || name == nameof(BaseVariables.PnIsoToRanges) || name == nameof(BaseVariables.PnIsoToMinCalculated))
+			if (name == nameof(Siemens.Welrator.HwConfiguration.PNFunctions.Common.IsochronBase.PropertyConstants.PnIsoTiRanges) || name == nameof(Siemens.Welrator.HwConfiguration.PNFunctions.Common.IsochronBase.PropertyConstants.PnIsoTiMinCalculated) || name == nameof(Siemens.Welrator.HwConfiguration.PNFunctions.Common.IsochronBase.PropertyConstants.PnIsoToRanges) || name == nameof(Siemens.Welrator.HwConfiguration.PNFunctions.Common.IsochronBase.PropertyConstants.PnIsoToMinCalculated))
 			{
 				// This calls an overload that takes converter arguments. It does not call this
 				// method again, so there is no recursion.

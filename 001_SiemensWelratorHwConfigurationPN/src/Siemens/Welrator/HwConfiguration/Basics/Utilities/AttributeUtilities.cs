@@ -242,20 +242,20 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The slots the rack offers, from its "AvailablePositionNumbers" (e.g. "1;3;5;7-9;").</summary>
-        public static IList<int> GetAvailablePositionNumbers(IConfigBase rack)
+        public static List<int> GetAvailablePositionNumbers(IConfigBase rack)
         {
             return ParsePositionNumbers(rack?.AttributeAccess.GetAnyAttribute("AvailablePositionNumbers", new AttributeAccessCode(), string.Empty));
         }
 
         /// <summary>The slots of the rack that are not shown, from its "InvisiblePositionNumbers" (e.g. "1-32;4096").</summary>
-        public static IList<int> GetInvisiblePositionNumbers(IConfigBase rack)
+        public static List<int> GetInvisiblePositionNumbers(IConfigBase rack)
         {
             return ParsePositionNumbers(rack?.AttributeAccess.GetAnyAttribute("InvisiblePositionNumbers", new AttributeAccessCode(), string.Empty));
         }
 
-        public static IList<int> GetVisibleAndAvailablePositionNumbers(IConfigBase rack)
+        public static List<int> GetVisibleAndAvailablePositionNumbers(IConfigBase rack)
         {
-            IList<int> invisible = GetInvisiblePositionNumbers(rack);
+            List<int> invisible = GetInvisiblePositionNumbers(rack);
             return GetAvailablePositionNumbers(rack).Where(position => !invisible.Contains(position)).ToList();
         }
 
@@ -371,10 +371,10 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>As <see cref="SetDirtyFlagForPVCUpdate"/>, noting the transfer areas that were removed (their names, ';'-separated).</summary>
-        public static void SetDirtyFlagForPVCRemovedTransferArea(IConfigBase configObject, System.Collections.IEnumerable removedTransferAreas)
+        public static void SetDirtyFlagForPVCRemovedTransferArea(IConfigBase configObject, object removedTransferAreas)
         {
-            string names = removedTransferAreas == null ? string.Empty
-                : string.Join(";", removedTransferAreas.Cast<object>().Select(area => area is IConfigBase config ? config.GetName() : Convert.ToString(area, CultureInfo.InvariantCulture)));
+            string names = !(removedTransferAreas is System.Collections.IEnumerable areas) ? Convert.ToString(removedTransferAreas, CultureInfo.InvariantCulture) ?? string.Empty
+                : string.Join(";", areas.Cast<object>().Select(area => area is IConfigBase config ? config.GetName() : Convert.ToString(area, CultureInfo.InvariantCulture)));
             configObject?.AttributeAccess.SetAnyAttribute("PnPvcRemovedTransferArea", names);
             SetDirtyFlagForPVCUpdate(configObject);
         }
@@ -633,6 +633,37 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             factor2 = (int)Math.Min(255L, (product + factor1 - 1) / factor1);
         }
 
+        // ---- the forms other callers use --------------------------------------------------------------------
+
+        public static bool IsPnInterfaceSubmodule(ICoreObject deviceItem, IHwcnMetaService metaService) => IsPnInterfaceSubmodule(deviceItem?.GetConfigObject());
+
+        public static bool IsPnInterfaceSubmodule(IConfigBase deviceItem, IHwcnMetaService metaService) => IsPnInterfaceSubmodule(deviceItem);
+
+        /// <summary>The position number of the core object; <paramref name="accessCode"/> tells whether the object has one.</summary>
+        public static int GetPositionNumber(ICoreObject coreObject, out CoreAttributeAccess.AccessCode accessCode)
+        {
+            IConfigObject configObject = coreObject?.GetConfigObject();
+            AttributeAccessCode code = new AttributeAccessCode();
+            int position = configObject == null ? -1 : configObject.AttributeAccess.GetAnyAttribute("PositionNumber", code, -1);
+            accessCode = configObject != null && code.IsOkay ? CoreAttributeAccess.AccessCode.Okay : CoreAttributeAccess.AccessCode.AttributeNotFound;
+            return position;
+        }
+
+        public static bool IsFailsafeCapable(ICoreObject module) => IsFailsafeCapable(module?.GetConfigObject());
+
+        public static List<int> GetInvisiblePositionNumbers(ICoreObject rack) => GetInvisiblePositionNumbers(rack?.GetConfigObject());
+
+        public static List<int> GetVisibleAndAvailablePositionNumbers(ICoreObject rack) => GetVisibleAndAvailablePositionNumbers(rack?.GetConfigObject());
+
+        public static bool IsIDevice(Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.Base.ITypedModelObjectBase interfaceSubmodule) => IsIDevice(interfaceSubmodule?.ConfigObject);
+
+        /// <summary>The attribute of the named attribute set of a core or configuration object; null for anything else.</summary>
+        public static object GetAttribute(object coreOrConfigObject, string attributeSetName, string attributeName)
+        {
+            ICoreObject coreObject = coreOrConfigObject as ICoreObject ?? (coreOrConfigObject as IConfigBase)?.CoreObject;
+            return coreObject == null ? null : GetAttribute(coreObject, attributeSetName, attributeName);
+        }
+
         /// <summary>The configuration object of the core object, through the facade its working context loads; null without one.</summary>
         private static IConfigObject ConfigObjectOf(ICoreObject coreObject)
         {
@@ -642,7 +673,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>Reads a list of positions such as "1;3;5;7-9;" (single numbers and ranges, separated by ';').</summary>
-        private static IList<int> ParsePositionNumbers(string text)
+        private static List<int> ParsePositionNumbers(string text)
         {
             List<int> positions = new List<int>();
             if (string.IsNullOrEmpty(text))

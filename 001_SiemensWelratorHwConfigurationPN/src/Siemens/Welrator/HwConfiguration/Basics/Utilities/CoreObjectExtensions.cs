@@ -27,6 +27,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return coreObject == null ? null : coreObject.LoadHwcnBasicsFacadeDlc()?.GetConfigObject(coreObject);
         }
 
+        /// <summary>The configuration object of the core object, from the facade given; null for no object.</summary>
+        public static IConfigObject GetConfigObject(this ICoreObject coreObject, IHwcnBasicsFacade facade)
+        {
+            return coreObject == null ? null : (facade ?? coreObject.LoadHwcnBasicsFacadeDlc())?.GetConfigObject(coreObject);
+        }
+
         /// <summary>The full name of the object's type (its model class); empty when none is known.</summary>
         public static string GetConfigObjectTypeName(this ICoreObject coreObject)
         {

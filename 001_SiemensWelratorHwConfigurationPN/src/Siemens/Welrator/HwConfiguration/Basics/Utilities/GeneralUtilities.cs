@@ -47,6 +47,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return GetLocationNavigator(configObject, view, section, string.Empty);
         }
 
+        public static IWorkingContext GetWorkingContext(ICoreContext coreContext) => coreContext?.WorkingContext;
+
+        public static ILocationNavigator GetLocationNavigator(this IConfigBase configObject, string view) => GetLocationNavigator(configObject, view, string.Empty, string.Empty);
+
+        public static string GetMappedPositionNumber(ICoreObject item, int positionNumber) => GetMappedPositionNumber(item?.GetConfigObject(), positionNumber);
+
         /// <summary>The text without the characters XML does not allow.</summary>
         public static string RemoveInvalidXmlChars(this string text)
         {

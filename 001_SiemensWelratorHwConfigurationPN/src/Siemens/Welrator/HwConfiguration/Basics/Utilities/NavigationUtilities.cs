@@ -5,6 +5,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
+using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Model;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
@@ -480,12 +481,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>All IO device connectors of the interface.</summary>
-        public static IConfigObjectCollection GetIODevices(this IConfigBase interfaceSubmodule)
+        public static ConfigObjectList GetIODevices(this IConfigBase interfaceSubmodule)
         {
-            return ToCollection(interfaceSubmodule, DeviceConnectors(interfaceSubmodule?.CoreObject));
+            return ToConfigList(interfaceSubmodule, DeviceConnectors(interfaceSubmodule?.CoreObject));
         }
 
-        public static IList<ICoreObject> GetIODevices(this ICoreObject interfaceSubmodule)
+        public static List<ICoreObject> GetIODevices(this ICoreObject interfaceSubmodule)
         {
             return DeviceConnectors(interfaceSubmodule).ToList();
         }
@@ -527,9 +528,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>Every IO system the device interface is assigned to (a shared device has several).</summary>
-        public static IConfigObjectCollection GetIOSystemsFromIODeviceInterfaceSubmodule(IConfigBase interfaceSubmodule)
+        public static ConfigObjectList GetIOSystemsFromIODeviceInterfaceSubmodule(IConfigBase interfaceSubmodule)
         {
-            return ToCollection(interfaceSubmodule, DeviceConnectors(interfaceSubmodule?.CoreObject)
+            return ToConfigList(interfaceSubmodule, DeviceConnectors(interfaceSubmodule?.CoreObject)
                 .Select(c => c.GetLinkedObject(DeviceItemData.HeadModuleToMastersystem))
                 .Where(ioSystem => ioSystem != null));
         }
@@ -619,12 +620,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The controller interfaces of every IO system the device interface is assigned to.</summary>
-        public static IConfigObjectCollection GetControllerInterfacesOfDeviceInterface(this IConfigBase deviceInterfaceSubmodule)
+        public static ConfigObjectList GetControllerInterfacesOfDeviceInterface(this IConfigBase deviceInterfaceSubmodule)
         {
             IEnumerable<ICoreObject> controllers = DeviceConnectors(deviceInterfaceSubmodule?.CoreObject)
                 .Select(c => InterfaceOfConnector(GetMastersystemFromIODevice(c)?.GetLinkedObject(MastersystemData.Master)))
                 .Where(c => c != null).Distinct();
-            return ToCollection(deviceInterfaceSubmodule, controllers);
+            return ToConfigList(deviceInterfaceSubmodule, controllers);
         }
 
         public static IConfigObjectCollection GetIOControllersFromIODeviceInterface(IConfigBase deviceInterfaceSubmodule)
@@ -638,7 +639,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return ToCollection(ioController, GetIoDevicesOfIoController(ioController?.CoreObject));
         }
 
-        public static ICoreObjectCollection GetIoDevicesOfIoController(this ICoreObject ioController)
+        public static CoreObjectList GetIoDevicesOfIoController(this ICoreObject ioController)
         {
             ICoreObject masterSystem = GetMasterSystem(ioController);
             return new CoreObjectList(Linked(masterSystem, MastersystemData.HeadModules).ToList());
@@ -686,9 +687,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The virtual modules of the virtual device.</summary>
-        public static IConfigObjectCollection GetVirtualModules(this IConfigBase virtualDevice)
+        public static ConfigObjectList GetVirtualModules(this IConfigBase virtualDevice)
         {
-            return ToCollection(virtualDevice, GetVirtualModules(virtualDevice?.CoreObject, false));
+            return ToConfigList(virtualDevice, GetVirtualModules(virtualDevice?.CoreObject, false));
         }
 
         /// <summary>The virtual modules of the virtual device; with <paramref name="withSubmodules"/>, all virtual items below it.</summary>
@@ -699,9 +700,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The virtual submodules below the virtual device (or below the virtual module).</summary>
-        public static IConfigObjectCollection GetVirtualSubmodules(this IConfigBase virtualDeviceOrModule)
+        public static ConfigObjectList GetVirtualSubmodules(this IConfigBase virtualDeviceOrModule)
         {
-            return ToCollection(virtualDeviceOrModule, AllDeviceItems(virtualDeviceOrModule?.CoreObject)
+            return ToConfigList(virtualDeviceOrModule, AllDeviceItems(virtualDeviceOrModule?.CoreObject)
                 .Where(item => DeviceItemType.IsVirtual(item) && IsSubmoduleKind(item)));
         }
 
@@ -770,8 +771,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         // ---- helpers --------------------------------------------------------------------------------
 
-        /// <summary>A list of core objects handed out as a collection; it holds nothing to release.</summary>
-        private sealed class CoreObjectList : List<ICoreObject>, ICoreObjectCollection
+        /// <summary>A list of core objects handed out as a collection (callers take it as either); it holds nothing to release.</summary>
+        public sealed class CoreObjectList : List<ICoreObject>, ICoreObjectCollection
         {
             public CoreObjectList(IEnumerable<ICoreObject> objects) : base(objects)
             {
@@ -780,6 +781,28 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             public void Dispose()
             {
             }
+        }
+
+        /// <summary>A list of configuration objects that is also a configuration object collection (callers take it as either).</summary>
+        public sealed class ConfigObjectList : List<IConfigObject>, IConfigObjectCollection
+        {
+            private readonly IHwcnBasicsFacade m_Facade;
+
+            public ConfigObjectList(IHwcnBasicsFacade facade, IEnumerable<IConfigObject> objects) : base(objects)
+            {
+                m_Facade = facade;
+            }
+
+            public void AddCoreObject(ICoreObject coreObject)
+            {
+                Add(m_Facade.GetConfigObject(coreObject));
+            }
+        }
+
+        private static ConfigObjectList ToConfigList(IConfigBase context, IEnumerable<ICoreObject> coreObjects)
+        {
+            IHwcnBasicsFacade facade = context?.HwcnBasicsFacade;
+            return new ConfigObjectList(facade, facade == null ? Enumerable.Empty<IConfigObject>() : coreObjects.Select(facade.GetConfigObject).Where(o => o != null).ToList());
         }
 
         // ---- the same, from and to core objects (through the object's configuration object) ----------------
@@ -900,15 +923,14 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         // ---- connectors ---------------------------------------------------------------------------------
 
-        /// <summary>The first of the IO device connectors that is a real one (not only an object of the engineering system, "EsObjectOnly"); else the first.</summary>
+        /// <summary>The first of the IO device connectors that is a real one (not only an object of the engineering system); else the first.</summary>
         public static ICoreObject GetNotEsObjectOnlyConnector(this IList<ICoreObject> ioDeviceConnectors)
         {
             if (ioDeviceConnectors == null || ioDeviceConnectors.Count == 0)
             {
                 return null;
             }
-            return ioDeviceConnectors.FirstOrDefault(c => c != null && !(c.GetConfigObject()?.AttributeAccess.GetAnyAttribute("EsObjectOnly", new AttributeAccessCode(), false) ?? false))
-                   ?? ioDeviceConnectors[0];
+            return ioDeviceConnectors.FirstOrDefault(c => c != null && !DeviceItemFeature.IsEsObjectOnly(c)) ?? ioDeviceConnectors[0];
         }
 
         /// <summary>The first of the IO device connectors that is a real one (see the core object overload).</summary>
@@ -1132,6 +1154,88 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         {
             IConfigObject configObject = deviceInterfaceSubmodule?.GetConfigObject();
             return configObject == null ? new List<ICoreObject>() : GetControllerInterfacesOfDeviceInterface(configObject)?.Select(c => c.CoreObject).ToList() ?? new List<ICoreObject>();
+        }
+
+        // ---- the forms other callers use (core objects, a facade or meta service handed along) ------------------
+
+        public static ICoreObject GetControllerOfDevice(ICoreObject deviceInterfaceSubmodule, IHwcnBasicsFacade facade) => GetControllerOfDevice(deviceInterfaceSubmodule);
+
+        public static ICoreObject GetSyncDomainOfInterface(IHwcnBasicsFacade facade, ICoreObject interfaceSubmodule)
+        {
+            IConfigObject configObject = interfaceSubmodule == null ? null : (facade?.GetConfigObject(interfaceSubmodule) ?? interfaceSubmodule.GetConfigObject());
+            return GetSyncDomainOfInterface(configObject)?.CoreObject;
+        }
+
+        public static ICoreObject GetSyncDomainOfInterface(IHwcnBasicsFacade facade, IConfigBase interfaceSubmodule) => GetSyncDomainOfInterface(interfaceSubmodule)?.CoreObject;
+
+        /// <summary>The local virtual I-device of the interface.</summary>
+        public static IConfigObject GetVirtualIDevice(IConfigBase interfaceSubmodule) => GetVirtualIDevice(interfaceSubmodule, true);
+
+        /// <summary>The virtual slave of the interface in its own station (<paramref name="local"/>) or in another one.</summary>
+        public static ICoreObject GetVirtualSlave(ICoreObject interfaceSubmodule, bool local) => GetVirtualIDevice(interfaceSubmodule, local);
+
+        public static IConfigObject GetVirtualSlave(IConfigBase interfaceSubmodule, bool local) => GetVirtualIDevice(interfaceSubmodule, local);
+
+        public static List<ICoreObject> GetVirtualSubmodules(ICoreObject virtualDeviceOrModule)
+        {
+            return AllDeviceItems(virtualDeviceOrModule).Where(item => DeviceItemType.IsVirtual(item) && IsSubmoduleKind(item)).ToList();
+        }
+
+        /// <summary>The virtual submodule of the virtual device at the slot (module position) and subslot; null when there is none.</summary>
+        public static ICoreObject GetVirtualSubmodule(ICoreObject virtualDevice, int slot, int subslot)
+        {
+            ICoreObject module = Elements(virtualDevice).FirstOrDefault(m => AttributeUtilities.GetPositionNumber(m) == slot);
+            return GetVirtualSubmodules(module).FirstOrDefault(s => AttributeUtilities.GetPositionNumber(s) == subslot);
+        }
+
+        public static ICoreObject GetInterfaceSubmodule(ICoreObject deviceItem, IHwcnMetaService metaService) => GetInterfaceSubmodule(deviceItem?.GetConfigObject())?.CoreObject;
+
+        public static List<ICoreObject> GetSubModulesSorted(ICoreObject module) => GetSubModulesSorted(module?.GetConfigObject())?.Select(s => s.CoreObject).ToList() ?? new List<ICoreObject>();
+
+        public static ICoreObjectCollection GetSubModules(ICoreObject module) => new CoreObjectList(GetSubModules(module?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
+
+        public static ICoreObjectCollection GetCPsOfRack(ICoreObject rack) => new CoreObjectList(GetCPsOfRack(rack?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
+
+        public static CoreObjectList GetModulesOfRack(ICoreObject rack) => new CoreObjectList(GetModulesOfRack(rack?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
+
+        public static CoreObjectList GetRacksOfStation(ICoreObject device) => new CoreObjectList(GetRacksOfStation(device?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
+
+        /// <summary>The modules of the rack of the kind (the <see cref="DeviceItemType"/> flag of the same name).</summary>
+        public static IConfigObjectCollection GetModulesOfRack(IConfigBase rack, global::Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.DeviceItemTypes kind)
+        {
+            System.Reflection.PropertyInfo flag = typeof(DeviceItemType).GetProperty(kind.ToString(),
+                System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.IgnoreCase);
+            return ToCollection(rack, Elements(rack?.CoreObject).Where(m => flag != null && flag.PropertyType == typeof(bool) && (bool)flag.GetValue(DeviceItemType.Get(m), null)));
+        }
+
+        public static ICoreObject GetFirstNode(ICoreObject configObject) => GetFirstNode(configObject?.GetConfigObject())?.CoreObject;
+
+        /// <summary>The nodes of the object of the node type (3: Ethernet).</summary>
+        public static IConfigObjectCollection GetNodes(IConfigBase configObject, int nodeType)
+        {
+            return ToCollection(configObject, Linked(configObject?.CoreObject, DeviceItemData.DeviceItemNodes)
+                .Where(n => configObject.HwcnBasicsFacade.GetConfigObject(n)?.AttributeAccess.GetAnyAttribute("NodeType", new AttributeAccessCode(), -1) == nodeType));
+        }
+
+        public static ICoreObject GetParentModule(ICoreObject configObject) => GetParentModule(configObject?.GetConfigObject())?.CoreObject;
+
+        public static List<ICoreObject> GetIOControllersFromIODeviceInterface(ICoreObject deviceInterfaceSubmodule)
+        {
+            return GetIOControllersFromIODeviceInterface(deviceInterfaceSubmodule?.GetConfigObject())?.Select(c => c.CoreObject).ToList() ?? new List<ICoreObject>();
+        }
+
+        public static List<ICoreObject> GetIOSystemsFromIODeviceInterfaceSubmodule(ICoreObject interfaceSubmodule)
+        {
+            return DeviceConnectors(interfaceSubmodule).Select(c => c.GetLinkedObject(DeviceItemData.HeadModuleToMastersystem)).Where(s => s != null).ToList();
+        }
+
+        public static ICoreObject GetFirstLinkedObject(ICoreObject coreObject, RelationId relation) => coreObject?.GetLinkedObject(relation);
+
+        public static ICoreObject GetDeviceItemWithPositionNumber(ICoreObject configObject, int positionNumber) => GetDeviceItemWithPositionNumber(configObject?.GetConfigObject(), positionNumber)?.CoreObject;
+
+        public static IConfigObject GetAssignedIODeviceConnector(IEnumerable<ICoreObject> connectors)
+        {
+            return GetAssignedIODeviceConnector(connectors?.Where(c => c != null).Select(c => c.GetConfigObject()).Where(c => c != null));
         }
 
         private static IConfigObject ToConfig(IConfigBase context, ICoreObject coreObject)

@@ -14,6 +14,14 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         Paste = 1L << 4,
         CreatePaste = 1L << 5,
         Replace = 1L << 6,
-        ModuleInit = 1L << 7
+        ModuleInit = 1L << 7,
+        Copy = 1L << 8,
+        Move = 1L << 9,
+        Upload = 1L << 10,
+        OfflineOnlineCompare = 1L << 11,
+        NoAction = None,
+        IsImport = Import,
+        IsUpload = Upload,
+        IsOfflineOnlineCompare = OfflineOnlineCompare
     }
 }

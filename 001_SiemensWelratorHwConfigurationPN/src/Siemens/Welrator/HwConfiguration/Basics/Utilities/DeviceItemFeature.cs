@@ -1,0 +1,30 @@
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+
+namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
+{
+    /// <summary>The features of a device item, as its "DeviceItemFeatures" bits hold them.</summary>
+    public sealed class DeviceItemFeature
+    {
+        private DeviceItemFeature(DeviceItemFeatures features)
+        {
+            Features = features;
+        }
+
+        public DeviceItemFeatures Features { get; }
+
+        /// <summary>Whether the item exists only in the engineering system (e.g. an IO device connector no AR is built for).</summary>
+        public bool EsObjectOnly => (Features & DeviceItemFeatures.EsObjectOnly) != 0;
+
+        /// <summary>The features of the device item (none for no item).</summary>
+        public static DeviceItemFeature Get(ICoreObject deviceItem)
+        {
+            IConfigObject configObject = deviceItem?.GetConfigObject();
+            long features = configObject == null ? 0L : configObject.AttributeAccess.GetAnyAttribute("DeviceItemFeatures", new AttributeAccessCode(), 0L);
+            return new DeviceItemFeature((DeviceItemFeatures)features);
+        }
+
+        public static bool IsEsObjectOnly(ICoreObject deviceItem) => Get(deviceItem).EsObjectOnly;
+    }
+}

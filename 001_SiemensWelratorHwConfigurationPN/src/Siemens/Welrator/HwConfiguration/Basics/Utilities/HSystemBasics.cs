@@ -1,0 +1,72 @@
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.Model;
+
+namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
+{
+    /// <summary>
+    /// R/H systems: two redundant CPUs (or head modules), each the other's "RedundantPartner"; the primary one is
+    /// the one the pair's "LeadingRedundantPartner" link names (or that has none). An interface's partner is the
+    /// interface at the same position in the partner.
+    /// </summary>
+    public static class HSystemBasics
+    {
+        /// <summary>The redundant partner of the CPU or head module (of the one the object lies in); null when it has none.</summary>
+        public static ICoreObject GetRedundantPartner(ICoreObject deviceItem)
+        {
+            ICoreObject partner = deviceItem?.GetLinkedObject(DeviceItemData.RedundantPartner);
+            if (partner != null || deviceItem == null)
+            {
+                return partner;
+            }
+            ICoreObject owner = NavigationUtilities.GetCpuOfModule(deviceItem) ?? NavigationUtilities.GetHeadmodule(deviceItem);
+            return owner == null || Equals(owner, deviceItem) ? null : owner.GetLinkedObject(DeviceItemData.RedundantPartner);
+        }
+
+        public static bool IsRedundant(ICoreObject deviceItem) => GetRedundantPartner(deviceItem) != null;
+
+        /// <summary>Whether the object is the primary of its redundant pair (false outside a pair).</summary>
+        public static bool IsRedundantPrimary(ICoreObject deviceItem)
+        {
+            ICoreObject partner = GetRedundantPartner(deviceItem);
+            if (partner == null)
+            {
+                return false;
+            }
+            ICoreObject leading = deviceItem.GetLinkedObject(DeviceItemData.LeadingRedundantPartner) ?? partner.GetLinkedObject(DeviceItemData.LeadingRedundantPartner);
+            return leading == null ? deviceItem.Id.GetHashCode() <= partner.Id.GetHashCode() : Equals(leading, deviceItem);
+        }
+
+        /// <summary>The primary of the object's redundant pair; null outside a pair.</summary>
+        public static ICoreObject GetRedundantPrimary(ICoreObject deviceItem)
+        {
+            ICoreObject partner = GetRedundantPartner(deviceItem);
+            return partner == null ? null : IsRedundantPrimary(deviceItem) ? deviceItem : partner;
+        }
+
+        /// <summary>The redundant partner of the CPU the object belongs to, or null when it is no R/H CPU.</summary>
+        public static IConfigObject FindRedundantController(IConfigBase cpuOrItem)
+        {
+            IConfigBase cpu = cpuOrItem == null ? null : (IConfigBase)NavigationUtilities.GetCpuOfModule(cpuOrItem) ?? cpuOrItem;
+            return cpu == null ? null : NavigationUtilities.GetRedundantPartner(cpu);
+        }
+
+        public static bool IsDeviceRedundant(IConfigBase configObject) => FindRedundantController(configObject) != null;
+
+        /// <summary>The interface submodule of the partner at the interface's position (in the same container), or null.</summary>
+        public static ICoreObject GetRedundantPartnerSubmodule(ICoreObject interfaceSubmodule)
+        {
+            IConfigObject configObject = interfaceSubmodule?.GetConfigObject();
+            IConfigObject partnerCpu = configObject == null ? null : FindRedundantController(configObject);
+            if (partnerCpu == null)
+            {
+                return null;
+            }
+            IConfigObject container = NavigationUtilities.GetContainer(configObject);
+            IConfigObject partnerContainer = container == null || Equals(container.CoreObject, NavigationUtilities.GetCpuOfModule(configObject)?.CoreObject)
+                ? partnerCpu
+                : NavigationUtilities.GetElementByPositionNumber(partnerCpu, AttributeUtilities.GetPositionNumber(container));
+            return partnerContainer == null ? null : NavigationUtilities.GetElementByPositionNumber(partnerContainer, AttributeUtilities.GetPositionNumber(configObject))?.CoreObject;
+        }
+    }
+}

@@ -1,0 +1,14 @@
+// Stands in for the host framework's object frame: the access an attribute set is opened with (default,
+// read only, safe reading, setting, mandatory).
+namespace Siemens.Automation.ObjectFrame
+{
+    public enum GenericAccessMode
+    {
+        Default,
+        None,
+        ReadOnly,
+        Safe,
+        Set,
+        MandatoryMode
+    }
+}

@@ -1,0 +1,13 @@
+// Stands in for the host framework's object frame: how an attribute set is reached through its generic
+// interface (read and write, writeable, by name only, created when missing, generic access only).
+namespace Siemens.Automation.ObjectFrame
+{
+    public enum GenericInterfaceMode
+    {
+        ReadWrite,
+        Writeable,
+        ByName,
+        AutoCreate,
+        GenericOnly
+    }
+}
