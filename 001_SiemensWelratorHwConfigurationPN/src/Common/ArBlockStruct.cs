@@ -14,6 +14,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <summary>
         /// AR block header.
         /// </summary>
+        protected const int HEADER_LENGTH = 8;
+
         protected byte[] header = new byte[8];
         /// <summary>
         /// List with sub blocks.

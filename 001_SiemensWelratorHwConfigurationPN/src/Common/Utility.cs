@@ -630,7 +630,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             // does nothing.
             if (isRedundantSystem || isIoHost || isSharedDevice)
             {
-                IConfigBase node = controllerInterfaceSubmodule.GetNode((int)DataRecord.NodeInterfaceF);
+                IConfigBase node = controllerInterfaceSubmodule.GetNode(NavigationUtilities.TraverseUplevel.NONE);
                 if (node == null)
                 {
                     return;
@@ -644,7 +644,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 }
 
                 // The device's node is assumed to exist. Only its subnet is checked for null.
-                IConfigBase otherSubnet = deviceInterfaceSubmodule.GetNode((int)DataRecord.NodeInterfaceF).GetSubnet();
+                IConfigBase otherSubnet = deviceInterfaceSubmodule.GetNode(NavigationUtilities.TraverseUplevel.NONE).GetSubnet();
                 if (otherSubnet == null)
                 {
                     return;

@@ -9,6 +9,7 @@ using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics.Interfaces;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy;
+using BufferManager = Siemens.Welrator.HwConfiguration.Basics.Utilities.BufferManager;
 
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 

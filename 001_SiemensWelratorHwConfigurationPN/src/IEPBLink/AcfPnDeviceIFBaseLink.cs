@@ -4,6 +4,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO;
 using Siemens.Welrator.HwConfiguration.PNFunctions.UICommon;
+using IePbLinkOperatingModes = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.IePbLinkOperatingModes;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

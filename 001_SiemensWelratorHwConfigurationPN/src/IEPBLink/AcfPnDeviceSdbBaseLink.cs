@@ -16,6 +16,7 @@ using Siemens.Welrator.HwConfiguration.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Welrator.HwConfiguration.Basics.SystemData;
+using IoType = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.IoType;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
 {    

@@ -10,6 +10,7 @@ using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.Model.Services;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics;
 using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+using IoType = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.IoType;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
 {

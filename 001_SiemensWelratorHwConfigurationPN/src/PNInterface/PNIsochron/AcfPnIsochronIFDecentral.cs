@@ -162,7 +162,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron
                 var commonFrameClasses = (List<PnIoFrameClass>)data.Arguments["CommonFrameClasses"];
                 if (commonSyncProtocols.Contains(PnIrtSupportedSyncProtocols.PnIrtTiming) && commonFrameClasses.Contains(PnIoFrameClass.IrtFlex))
                 {
-                    using (var pnIrtIFDecentralBlService = BLFactoryService.GetBLService<IBaseBehavior>(ConfigObject, "PnIrtIFDecentralBL"))
+                    using (var pnIrtIFDecentralBlService = BLServiceFactory.GetBLService<IBaseBehavior>(ConfigObject, "PnIrtIFDecentralBL"))
                     {
                         var rtClass = pnIrtIFDecentralBlService.GetBLProperty<byte>("RtClass");
                         // The RT class is moved to IrtFlex only when both needed features are

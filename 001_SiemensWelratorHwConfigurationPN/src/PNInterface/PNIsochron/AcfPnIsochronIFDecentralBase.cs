@@ -55,7 +55,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron
 			if (((int)((IMethodData)checkConsistencyMethodData).ConfigObject.OperationalMode & 128) == 0)
 			{
 				bool anyAttribute = ((IMethodData)checkConsistencyMethodData).ConfigObject.AttributeAccess.GetAnyAttribute("PnIsochron", new AttributeAccessCode(), false);
-				IBLService serviceName = BLFactoryService.GetBLService<ICompileCacheBehavior>(((IMethodData)checkConsistencyMethodData).ConfigObject, "PnIsochronIFDecentralBL");
+				IBLService serviceName = BLServiceFactory.GetBLService<ICompileCacheBehavior>(((IMethodData)checkConsistencyMethodData).ConfigObject, "PnIsochronIFDecentralBL");
 				using (serviceName)
 				{
 					// The TiTo, coupling and PIP checks run only when "PnIsochron" is true; the

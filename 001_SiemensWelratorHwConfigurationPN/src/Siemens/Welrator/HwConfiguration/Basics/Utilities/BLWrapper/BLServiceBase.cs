@@ -243,5 +243,35 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
                 return property;
             }
         }
+
+        /// <summary>The access code of an attribute read from a core object, as the hardware configuration's attribute access reports it.</summary>
+        public static AttributeAccessCode.AccessCode ConvertCoreAccessCode(CoreAttributeAccess.AccessCode coreAccessCode)
+        {
+            switch (coreAccessCode)
+            {
+                case CoreAttributeAccess.AccessCode.Okay:
+                    return AttributeAccessCode.AccessCode.Okay;
+                case CoreAttributeAccess.AccessCode.ValueNotSet:
+                    return AttributeAccessCode.AccessCode.ValueNotSet;
+                case CoreAttributeAccess.AccessCode.TypeMismatch:
+                    return AttributeAccessCode.AccessCode.DataTypeMismatch;
+                default:
+                    return AttributeAccessCode.AccessCode.NotExisting;
+            }
+        }
+
+        /// <summary>
+        /// The attribute of the object's attribute set of the type; <paramref name="defaultValue"/> when it can't be read. The
+        /// outcome is set into <paramref name="accessCode"/> (when one is given).
+        /// </summary>
+        protected T GetCoreAttributeValue<T>(string attributeName, AttributeAccessCode accessCode, Type attributeSetType, T defaultValue)
+        {
+            T value = defaultValue;
+            CoreAttributeAccess.AccessCode result = CoreObject == null
+                ? CoreAttributeAccess.AccessCode.AttributeSetNotFound
+                : CoreAttributeAccess.GetAttributeFast(CoreObject, attributeName, attributeSetType, out value, defaultValue, false);
+            accessCode?.Set(ConvertCoreAccessCode(result));
+            return result == CoreAttributeAccess.AccessCode.Okay ? value : defaultValue;
+        }
     }
 }
