@@ -53,6 +53,7 @@ namespace Siemens.Automation.ObjectFrame
         SuppressTranslation = 1099511627776,
         UseFilter = 2199023255552,
         UsedInConfiguration = 4398046511104,
-        foStrucCurrent = 8796093022208
+        foStrucCurrent = 8796093022208,
+        LinksExpanded = 17592186044416
     }
 }

@@ -1,7 +1,27 @@
-// Stands in for the host framework's Siemens.Automation.Openness.ObjectModel class EngineeringVersion, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.Openness.ObjectModel class EngineeringVersion, as the PLC languages name it:
+// the version of the running engineering system (here the version the host's framework assembly carries).
+using System;
+
 namespace Siemens.Automation.Openness.ObjectModel
 {
     public class EngineeringVersion
     {
+        private EngineeringVersion(Version version)
+        {
+            Version = version;
+        }
+
+        public Version Version { get; }
+
+        /// <summary>The version of the running engineering system.</summary>
+        public static EngineeringVersion GetCurrentVersion()
+        {
+            return new EngineeringVersion(typeof(EngineeringVersion).Assembly.GetName().Version);
+        }
+
+        public int CompareTo(Version other)
+        {
+            return Version.CompareTo(other);
+        }
     }
 }

@@ -578,7 +578,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Cytato
             inputXmlWriter.WriteEndElement();
             // This overwrites whatever result the method was given. An island with neither sync
             // nor cyclic messages yields a warning instead of success.
-            result.ResultType = (messageCount == 0) ? CytatoConstants.CytatoResultType.WarnNoMessagesFound : CytatoConstants.CytatoResultType.Successful;
+            result.ResultType = (messageCount == 0) ? CytatoConstants.CytatoResultType.NoMessagesToSend : CytatoConstants.CytatoResultType.Successful;
         }
 
         /// <summary>

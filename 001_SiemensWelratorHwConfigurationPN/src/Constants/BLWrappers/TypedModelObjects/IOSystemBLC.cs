@@ -19,7 +19,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Constants.BLWrappers.Type
             OK,
             InvalidValue,
             DuplicateValue,
-            DuplicatedPositionNumber
+            DuplicatedPositionNumber,
+            PositionNumberFree = OK
         }
 
         /// <summary>Result of checking the WLAN setting.</summary>

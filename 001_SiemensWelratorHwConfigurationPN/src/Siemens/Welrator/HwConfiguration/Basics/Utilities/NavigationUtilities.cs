@@ -772,7 +772,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         // ---- helpers --------------------------------------------------------------------------------
 
         /// <summary>A list of core objects handed out as a collection (callers take it as either); it holds nothing to release.</summary>
-        public sealed class CoreObjectList : List<ICoreObject>, ICoreObjectCollection
+        public sealed class CoreObjectList : List<ICoreObject>, ICoreObjectCollection, IHwcnCoreObjectCollection
         {
             public CoreObjectList(IEnumerable<ICoreObject> objects) : base(objects)
             {
@@ -1215,6 +1215,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         {
             return ToCollection(configObject, Linked(configObject?.CoreObject, DeviceItemData.DeviceItemNodes)
                 .Where(n => configObject.HwcnBasicsFacade.GetConfigObject(n)?.AttributeAccess.GetAnyAttribute("NodeType", new AttributeAccessCode(), -1) == nodeType));
+        }
+
+        /// <summary>The nodes of the core object of the node type (3: Ethernet).</summary>
+        public static CoreObjectList GetNodes(IHwcnBasicsFacade facade, ICoreObject coreObject, int nodeType)
+        {
+            return new CoreObjectList(Linked(coreObject, DeviceItemData.DeviceItemNodes)
+                .Where(n => facade?.GetConfigObject(n)?.AttributeAccess.GetAnyAttribute("NodeType", new AttributeAccessCode(), -1) == nodeType));
         }
 
         public static ICoreObject GetParentModule(ICoreObject configObject) => GetParentModule(configObject?.GetConfigObject())?.CoreObject;

@@ -63,6 +63,7 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         Null = 131072,
         Shared = 262144,
         VirtualAddress = 524288,
-        VirtualSubDevice = 1048576
+        VirtualSubDevice = 1048576,
+        TransferArea = 2097152
     }
 }
