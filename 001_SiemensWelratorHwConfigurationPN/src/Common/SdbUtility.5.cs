@@ -184,7 +184,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 
         // Input frames list their subframes in reverse, for example ids 1,2,3 are written as
         // 3,2,1, which gives the descending order needed on reception.
-        if (Convert.ToInt32(dfpFrameData.FrameDirection) == (int)DfpFrameDirection.Input)
+        if (Convert.ToInt32(dfpFrameData.FrameDirection) == (int)Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Cytato.DFPFrameDataDirection.inbound)
         {
           subframeList = new List<IPnSubframeData>();
           for (int i = dfpFrameData.Subframes.Values.Count - 1; i >= 0; i--)

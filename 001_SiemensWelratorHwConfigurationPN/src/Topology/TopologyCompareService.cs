@@ -1619,7 +1619,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Topology
 			uint minErlaubteKabellaenge = uint.MaxValue;
 			AttributeAccessCode accessCode = new AttributeAccessCode();
 			ICompositeAttribute tMaxValues = port.GetAttributeLean<ICompositeAttribute>(
-			ExtendedPortAttributes.Port.PnIrtSignalDelayTimeMaxValues,
+			Attributes.Port.PnIrtSignalDelayTimeMaxValues,
 			accessCode, null);
 
 			if (accessCode.IsOkay)

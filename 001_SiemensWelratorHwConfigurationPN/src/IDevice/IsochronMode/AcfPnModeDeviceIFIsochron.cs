@@ -135,7 +135,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.IsochronMode
 
 			// avoid processing for versioning, import and other favorites which make use of 
 			// RevertToBDoItem.
-			if ((ifSm.HwcnBasicsFacade.EngineeringSystemState & (HwcnState2.Revert2BDo | HwcnState2.Ungroup)) == 0)
+			if ((ifSm.HwcnBasicsFacade.EngineeringSystemState & (EngineeringSystemStates.Revert2BDo | EngineeringSystemStates.Ungroup)) == 0)
 			{
 				ICoreObject ioSystem = ifSm.CoreObject.GetIOSystemFromIOContollerInterfaceSubmodule();
 				bool isIsochron = ifSm.AttributeAccess.GetAnyAttribute<bool>("PnIsochron", new AttributeAccessCode(), false);

@@ -66,6 +66,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         UMOSwitchToIODevice = 1L << 57,
         UMOSwitchToIOController = 1L << 58,
         CopyUndo = 1L << 59,
-        CopyUndoExecuting = 1L << 60
+        CopyUndoExecuting = 1L << 60,
+        Revert2BDo = 1L << 61,
+        Ungroup = 1L << 62
     }
 }

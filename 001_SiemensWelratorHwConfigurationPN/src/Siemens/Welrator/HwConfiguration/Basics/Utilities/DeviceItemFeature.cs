@@ -26,5 +26,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         public static bool IsEsObjectOnly(ICoreObject deviceItem) => Get(deviceItem).EsObjectOnly;
+
+        public static bool IsEsObjectOnly(IConfigBase deviceItem) => Get(deviceItem?.CoreObject).EsObjectOnly;
     }
 }
