@@ -37,6 +37,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         private const int m_MasterPrioritySecondary = 2;
         private const int m_MasterPriority2 = 255;
 
+        /// <summary>One million.</summary>
+        internal const int OneMio = 1000000;
+
         internal static string AttributeSetICoreAttributes
         {
             get { return typeof(ICoreAttributes).FullName; }
@@ -627,7 +630,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             // does nothing.
             if (isRedundantSystem || isIoHost || isSharedDevice)
             {
-                IConfigBase node = controllerInterfaceSubmodule.GetNode((int)DataRecord.NodeInterfaceF);
+                IConfigBase node = controllerInterfaceSubmodule.GetNode(NavigationUtilities.TraverseUplevel.NONE);
                 if (node == null)
                 {
                     return;
@@ -641,7 +644,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 }
 
                 // The device's node is assumed to exist. Only its subnet is checked for null.
-                IConfigBase otherSubnet = deviceInterfaceSubmodule.GetNode((int)DataRecord.NodeInterfaceF).GetSubnet();
+                IConfigBase otherSubnet = deviceInterfaceSubmodule.GetNode(NavigationUtilities.TraverseUplevel.NONE).GetSubnet();
                 if (otherSubnet == null)
                 {
                     return;

@@ -16,6 +16,7 @@ using Siemens.Welrator.HwConfiguration.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Welrator.HwConfiguration.Basics.SystemData;
+using IoType = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.IoType;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
 {    
@@ -77,7 +78,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         private static void OnFinalizeInit(object sender, ActionInitEventArgs e)
         {
             IFinalizeActionData data = e.ActionData as IFinalizeActionData;
-            if (data != null && (data.ActionMode & ActionMode.Upload) != ActionMode.NoAction)
+            if (data != null && (data.ActionMode & ActionModes.Upload) != ActionModes.NoAction)
             {
                 if (!e.ActionManager.IsCheckOnly)
                 {

@@ -27,6 +27,7 @@ using System.Diagnostics.CodeAnalysis;
 using Siemens.Automation.Basics.Diagnostics;
 using Siemens.Welrator.HwConfiguration.Basics.Diagnostics;
 using Siemens.Automation.ObjectFrame;
+using Attributes = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Attributes;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Topology
 {
@@ -1618,7 +1619,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Topology
 			uint minErlaubteKabellaenge = uint.MaxValue;
 			AttributeAccessCode accessCode = new AttributeAccessCode();
 			ICompositeAttribute tMaxValues = port.GetAttributeLean<ICompositeAttribute>(
-			ExtendedPortAttributes.Port.PnIrtSignalDelayTimeMaxValues,
+			Attributes.Port.PnIrtSignalDelayTimeMaxValues,
 			accessCode, null);
 
 			if (accessCode.IsOkay)
