@@ -918,5 +918,65 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions {
                 return ResourceManager.GetString("Msg_ValidationWarningMaxDisplayedvsPossibleBw", resourceCulture);
             }
         }
+        
+        internal static string Msg_ControllerErrorAlignedSendClockNotValid {
+            get {
+                return ResourceManager.GetString("Msg_ControllerErrorAlignedSendClockNotValid", resourceCulture);
+            }
+        }
+        
+        internal static string Msg_ControllerErrorChainCoupling {
+            get {
+                return ResourceManager.GetString("Msg_ControllerErrorChainCoupling", resourceCulture);
+            }
+        }
+        
+        internal static string Msg_ControllerErrorCircularAlignmentNotValid {
+            get {
+                return ResourceManager.GetString("Msg_ControllerErrorCircularAlignmentNotValid", resourceCulture);
+            }
+        }
+        
+        internal static string Msg_ControllerErrorCircularSynchronizationNotValid {
+            get {
+                return ResourceManager.GetString("Msg_ControllerErrorCircularSynchronizationNotValid", resourceCulture);
+            }
+        }
+        
+        internal static string Msg_ControllersWithAccess {
+            get {
+                return ResourceManager.GetString("Msg_ControllersWithAccess", resourceCulture);
+            }
+        }
+        
+        internal static string Msg_DnsConfig_AddressInList {
+            get {
+                return ResourceManager.GetString("Msg_DnsConfig_AddressInList", resourceCulture);
+            }
+        }
+        
+        internal static string Msg_DnsConvert_CpuNameLengthExceeded {
+            get {
+                return ResourceManager.GetString("Msg_DnsConvert_CpuNameLengthExceeded", resourceCulture);
+            }
+        }
+        
+        internal static string Msg_DnsConvert_TotalLengthExceeded {
+            get {
+                return ResourceManager.GetString("Msg_DnsConvert_TotalLengthExceeded", resourceCulture);
+            }
+        }
+        
+        internal static string Msg_ErrorAlignmentLeadingNotSynchronized {
+            get {
+                return ResourceManager.GetString("Msg_ErrorAlignmentLeadingNotSynchronized", resourceCulture);
+            }
+        }
+        
+        internal static string Msg_FastForwardingNotSupported {
+            get {
+                return ResourceManager.GetString("Msg_FastForwardingNotSupported", resourceCulture);
+            }
+        }
     }
 }

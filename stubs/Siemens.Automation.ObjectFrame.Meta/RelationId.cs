@@ -17,6 +17,9 @@ namespace Siemens.Automation.ObjectFrame.Meta
             m_Id = id;
         }
 
+        /// <summary>The relation itself, as generated model code names a relation's id (Data.Relation.Id).</summary>
+        public RelationId Id => this;
+
         public static explicit operator int(RelationId relationId)
         {
             return (int)relationId.m_Id;

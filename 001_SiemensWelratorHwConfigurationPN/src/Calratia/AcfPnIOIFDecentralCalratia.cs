@@ -38,12 +38,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Calratia
     {
       // The manager is loaded by its full type name; a failed load or cast leaves the variable
       // null and the call below would throw.
-      var iODeviceManager = GeneralUtilities.GetWorkingContext(currentObject).DlcManager.Load("Siemens.Simatic.HwConfiguration.PNFunctions.IODevice.IODeviceManager.IODeviceManager") as PNFunctions.IODevice.IODeviceManager.IIODeviceManager;
-      var context = new PNFunctions.IODevice.IODeviceManager.IODeviceManagerContext();
+      var iODeviceManager = GeneralUtilities.GetWorkingContext(currentObject).DlcManager.Load("Siemens.Simatic.HwConfiguration.PNFunctions.IODevice.IODeviceManager.IODeviceManager") as global::Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.IODeviceManager.IIODeviceManager;
+      var context = new global::Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.IODeviceManager.IODeviceManagerContext();
       // Both flags tell the manager to create the device as a link for a decentral interface
       // instead of a standalone device.
-      context.AddParameter(PNFunctions.IODevice.IODeviceManager.IODeviceManagerContextParameter.IsDecentralInterface, true);
-      context.AddParameter(PNFunctions.IODevice.IODeviceManager.IODeviceManagerContextParameter.CreateAsLink, true);
+      context.AddParameter(global::Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.IODeviceManager.IODeviceManagerContextParameter.IsDecentralInterface, true);
+      context.AddParameter(global::Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.IODeviceManager.IODeviceManagerContextParameter.CreateAsLink, true);
 
       iODeviceManager.OnIODeviceCreation(currentObject, context);
     }

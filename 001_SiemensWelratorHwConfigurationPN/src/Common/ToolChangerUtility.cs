@@ -453,16 +453,16 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             switch (number)
             {
                 case 1:
-                    message = PNFunctions.PNFunctions.Msg_PORT_TOOLCHANGER_RULE1;
+                    message = PNFunctions.Msg_PORT_TOOLCHANGER_RULE1;
                     break;
                 case 2:
-                    message = PNFunctions.PNFunctions.Msg_PORT_TOOLCHANGER_RULE2;
+                    message = PNFunctions.Msg_PORT_TOOLCHANGER_RULE2;
                     break;
                 case 3:
-                    message = PNFunctions.PNFunctions.Msg_PORT_TOOLCHANGER_RULE3;
+                    message = PNFunctions.Msg_PORT_TOOLCHANGER_RULE3;
                     break;
                 case 4:
-                    message = PNFunctions.PNFunctions.Msg_PORT_TOOLCHANGER_RULE4;
+                    message = PNFunctions.Msg_PORT_TOOLCHANGER_RULE4;
                     break;
             }
 

@@ -366,7 +366,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         {
             // The text is looked up through the PNFunctions resource type, so the id must exist in
             // that type's resources.
-            return new MultiLanguageString(id, typeof(PNFunctions.PNFunctions)).ToString();
+            return new MultiLanguageString(id, typeof(PNFunctions)).ToString();
         }
 
         /// <summary>

@@ -480,7 +480,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             createActionDataItem.SetInitialData(Utility.AttributeSetIPersistentExpandoData, Constants.PnAddressMappingUnit, (uint)unit);
             createActionDataItem.SetInitialData(Utility.AttributeSetIPersistentExpandoData, Constants.PnIsReverseDirectionVirtualSubmodule, isReverseDirectionVirtualSubmodule);
             createActionDataItem.SetInitialData(Utility.AttributeSetIPersistentExpandoData, HwcnBasicsConstants.AMCommunicationType, communicationType);
-            createActionDataItem.SetInitialData(Utility.AttributeSetIPersistentExpandoData, PNFunctions.Constants.PnIoRouterTransferModuleRoutingTime, pnIoRouterTransferModuleRoutingTime);
+            createActionDataItem.SetInitialData(Utility.AttributeSetIPersistentExpandoData, global::Siemens.Welrator.HwConfiguration.PNFunctions.Constants.PnIoRouterTransferModuleRoutingTime, pnIoRouterTransferModuleRoutingTime);
 
             // Perform create action
             localHwcnBasicsFacade.CreateCreateActionManager().Execute(localAction);
@@ -554,7 +554,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             var unit = (PnAddressMappingUnit)virtualSubmodule.AttributeAccess.GetAnyAttribute<UInt32>(Constants.PnAddressMappingUnit, new AttributeAccessCode(), 0);
             bool isReverseDirectionVirtualSubmodule = virtualSubmodule.AttributeAccess.GetAnyAttribute<bool>(Constants.PnIsReverseDirectionVirtualSubmodule, new AttributeAccessCode(), false);
             // Without a stored value the routing time defaults to 72.
-            int pnIoRouterTransferModuleRoutingTime = virtualSubmodule.AttributeAccess.GetAnyAttribute<int>(PNFunctions.Constants.PnIoRouterTransferModuleRoutingTime, new AttributeAccessCode(), 72);
+            int pnIoRouterTransferModuleRoutingTime = virtualSubmodule.AttributeAccess.GetAnyAttribute<int>(global::Siemens.Welrator.HwConfiguration.PNFunctions.Constants.PnIoRouterTransferModuleRoutingTime, new AttributeAccessCode(), 72);
 
             // In and out lengths are passed swapped on purpose: the remote copy receives what the
             // local side sends, so a local 4-byte input becomes a 4-byte output here.

@@ -282,13 +282,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Hook
                     {
                         CoreAttributeAccess.SetAttribute(interfaces[i], HwConfiguration.Model.IPersistentExpandoData.C_IsSender, typeof(HwConfiguration.Model.IPersistentExpandoData).FullName, false);
                         CoreAttributeAccess.SetAttribute(interfaces[i], HwConfiguration.Model.IPersistentExpandoData.C_IsReceiver, typeof(HwConfiguration.Model.IPersistentExpandoData).FullName, false);
-                        PNFunctions.DxDevice.Basics.PnDxUtility.UnloadDxAcfs(m_HwcnBasicsFacade.GetConfigObject(interfaces[i]));
+                        global::Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics.PnDxUtility.UnloadDxAcfs(m_HwcnBasicsFacade.GetConfigObject(interfaces[i]));
                     }
                     else if (objs != null && objs.Count < 1)
                     {
                         CoreAttributeAccess.SetAttribute(interfaces[i], HwConfiguration.Model.IPersistentExpandoData.C_IsSender, typeof(HwConfiguration.Model.IPersistentExpandoData).FullName, false);
                         CoreAttributeAccess.SetAttribute(interfaces[i], HwConfiguration.Model.IPersistentExpandoData.C_IsReceiver, typeof(HwConfiguration.Model.IPersistentExpandoData).FullName, false);
-                        PNFunctions.DxDevice.Basics.PnDxUtility.UnloadDxAcfs(m_HwcnBasicsFacade.GetConfigObject(interfaces[i]));
+                        global::Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics.PnDxUtility.UnloadDxAcfs(m_HwcnBasicsFacade.GetConfigObject(interfaces[i]));
                     }
                     else
                     {

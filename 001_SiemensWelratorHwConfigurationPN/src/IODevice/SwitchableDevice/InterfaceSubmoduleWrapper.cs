@@ -40,7 +40,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SwitchableDevice
             if (ioController == null)
             {
                 var config = m_InterfaceSubmodule.GetConfigObject();
-                PnObjectUtilities.CreateIOController(config, PNFunctions.Common.Utility.GetActionMode(config.HwcnBasicsFacade.EngineeringSystemState));
+                PnObjectUtilities.CreateIOController(config, global::Siemens.Welrator.HwConfiguration.PNFunctions.Common.Utility.GetActionMode(config.HwcnBasicsFacade.EngineeringSystemState));
             }
             else
             {

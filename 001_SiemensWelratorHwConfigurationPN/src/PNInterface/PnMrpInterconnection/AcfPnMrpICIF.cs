@@ -163,7 +163,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PnMrpIntercon
 
             // Multiple MRP instances on the interface cannot be combined with interconnection, so
             // this is reported as an error on its own.
-            if (PNFunctions.MultipleMrp.MultipleMrpUtilities.AreMultipleInstancesActive(currentObject, 0))
+            if (global::Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp.MultipleMrpUtilities.AreMultipleInstancesActive(currentObject, 0))
             {
                 checkConsistencyMethodData.Log(checkConsistencyMethodData.ConfigObject, "PnFunctionsInterfaceSubmodulesFeedback",
                     "CC_MRP_INTERCONNECTION_INTERFACE_MMRP_IS_ACTIVE",
@@ -234,7 +234,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PnMrpIntercon
         {
             // An interface running multiple MRP instances counts as being in a ring without
             // checking its domain or role.
-            if (PNFunctions.MultipleMrp.MultipleMrpUtilities.AreMultipleInstancesActive(interfaceSubmodule.ConfigObject, 0))
+            if (global::Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp.MultipleMrpUtilities.AreMultipleInstancesActive(interfaceSubmodule.ConfigObject, 0))
             {
                 return true;
             }

@@ -294,7 +294,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PnMrpInterconnection
                     else
                     {
                         Siemens.Welrator.HwConfiguration.PNFunctions.Common.ParameterDatasetStruct parameterDataset =
-                            new PNFunctions.Common.ParameterDatasetStruct(false);
+                            new global::Siemens.Welrator.HwConfiguration.PNFunctions.Common.ParameterDatasetStruct(false);
                         // Record number 32854 identifies the check record; the adjust method uses
                         // 32853, and the two must not be swapped.
                         parameterDataset.ParaDSNumber = 32854;
@@ -378,7 +378,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PnMrpInterconnection
                     else
                     {
                         Siemens.Welrator.HwConfiguration.PNFunctions.Common.ParameterDatasetStruct parameterDataset =
-                            new PNFunctions.Common.ParameterDatasetStruct(false);
+                            new global::Siemens.Welrator.HwConfiguration.PNFunctions.Common.ParameterDatasetStruct(false);
                         // Record number 32853 identifies the adjust record, next to 32854 used for
                         // the check record.
                         parameterDataset.ParaDSNumber = 32853;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.ObjectFrame;
-using Siemens.Automation.DomainModel.HWObjectData;
+using HWObjectData = Siemens.Automation.DomainModel.HWObjectData;
 using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;

@@ -5,6 +5,15 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressMapping
     /// </summary>
     public static class AddressMapColumnSetup
     {
+        /// <summary>The arrow of the direction column: which way the data of a mapping flows, seen from the remote side.</summary>
+        public enum ArrowDirection
+        {
+            Empty,
+            Left,
+            Right,
+            Bidirectional
+        }
+
         public enum ColumnIds
         {
             Name,

@@ -163,7 +163,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses
         }
 
         /// <summary>The configuration object of the core object, through the facade its working context loads; null without one.</summary>
-        private static IConfigObject ConfigObjectOf(ICoreObject coreObject)
+        internal static IConfigObject ConfigObjectOf(ICoreObject coreObject)
         {
             IWorkingContext workingContext = (coreObject?.Context as IDlc)?.WorkingContext;
             IHwcnBasicsFacade facade = workingContext?.DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.Basics.HwcnBasicsFacade") as IHwcnBasicsFacade;
