@@ -1,4 +1,5 @@
 using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Basics.Acf;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
@@ -470,6 +471,58 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
             List<ICoreObject> devices = Children(interfaceSubmodule.CoreObject);
             SetIsSender(interfaceSubmodule, devices.Any(IsVirtualDxDeviceSender));
             SetIsReceiver(interfaceSubmodule, devices.Any(IsVirtualDxDeviceReceiver));
+        }
+
+        /// <summary>The ACFs an interface submodule takes part in direct data exchange with (the DX device, its SDB and its SDB strategy).</summary>
+        private static readonly string[] s_DxInterfaceAcfs = { "AcfPnDxDeviceBase", "AcfPnDxDeviceSdbBase", "AcfPnDxSdbStrategyDevice" };
+
+        /// <summary>Gives an interface submodule marked as DX sender or receiver the DX ACFs; one marked as neither loses them.</summary>
+        public static void LoadDxAcfs(IConfigBase interfaceSubmodule)
+        {
+            if (interfaceSubmodule == null)
+            {
+                return;
+            }
+            if (!IsDxInterface(interfaceSubmodule.CoreObject))
+            {
+                UnloadDxAcfs(interfaceSubmodule);
+                return;
+            }
+            foreach (string acf in s_DxInterfaceAcfs)
+            {
+                AcfUtility.AddAcf(interfaceSubmodule, new AcfAttribute(acf));
+            }
+        }
+
+        /// <summary>Takes the DX ACFs <see cref="LoadDxAcfs"/> gives from the interface submodule.</summary>
+        public static void UnloadDxAcfs(IConfigBase interfaceSubmodule)
+        {
+            if (interfaceSubmodule == null)
+            {
+                return;
+            }
+            foreach (string acf in s_DxInterfaceAcfs)
+            {
+                AcfUtility.RemoveAcf(interfaceSubmodule, new AcfAttribute(acf));
+            }
+        }
+
+        /// <summary>
+        /// Registers the interface submodule as the sending (<paramref name="isSender"/>) or receiving end of the DX object (a DX
+        /// connection or one of its virtual submodules): the interface links to it by Publisher2DirectDataExchange or
+        /// Consumer2DirectDataExchange, once.
+        /// </summary>
+        public static void SetSenderOrReceiver(IConfigBase dxObject, IConfigBase interfaceSubmodule, bool isSender)
+        {
+            if (dxObject == null || interfaceSubmodule == null)
+            {
+                return;
+            }
+            var relation = isSender ? ConfigDeviceItemData.Publisher2DirectDataExchange : ConfigDeviceItemData.Consumer2DirectDataExchange;
+            if (!Linked(interfaceSubmodule.CoreObject, relation, GetLinkedObjectsFlags.None).Contains(dxObject.CoreObject))
+            {
+                interfaceSubmodule.CoreObject.AddLink(relation, dxObject.CoreObject);
+            }
         }
 
         #endregion

@@ -55,5 +55,36 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics.Interface
         /// </summary>
         /// <param name="addressBlock">The address block.</param>
         byte[] GenerateDapBlock(byte[] addressBlock);
+
+        /// <summary>The device data the DX SDB generator reads from the strategy (as its DX ACF serves them).</summary>
+        ushort GetIOSystemNr();
+
+        uint GetDeviceFunctionStatus();
+
+        ushort GetDeviceType();
+
+        ushort GetToolChangerStationNumber();
+
+        ushort GetToolChangerPortSlotNumber();
+
+        ushort GetToolChangerPortSubSlotNumber();
+
+        ushort GetToolId();
+
+        ushort GetDeviceId();
+
+        ushort GetVendorId();
+
+        uint GetDeviceAddressMode();
+
+        IStartupModeParams GetStartupModeEx();
+
+        ushort GetStartupMode();
+
+        bool IsExchangeWithoutMMCSupported();
+
+        IList<byte[]> GetStationNameAliases();
+
+        IList<byte[]> GetParamData();
     }
 }
