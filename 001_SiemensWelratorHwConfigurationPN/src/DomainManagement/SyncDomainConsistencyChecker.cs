@@ -190,7 +190,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
 
     public static void CheckChangesInSyncDomainUuid(
       AcfSyncDomain acfSyncDomain,
-      Siemens.Welrator.HwConfiguration.Basics.Basics.Actions.ICheckConsistencyMethodData checkData)
+      Siemens.Welrator.HwConfiguration.Basics.Basics.Actions.ICheckConsistencyMethodData checkData = null)
     {
       // Bytes are concatenated as decimal numbers with no separator, e.g. {1, 23} and {12, 3} both
       // give "123"; the stored attribute uses the same format.

@@ -141,7 +141,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice
         private void GenericMethod_ConsistencyCheck(IMethodData methodData)
         {
              //  HWCN-33917, For bulk creation requests we don't want checks to perform
-            if ((methodData.ConfigObject.OperationalMode & OperationalMode.BulkCreation) !=  0)
+            if ((methodData.ConfigObject.OperationalMode & OperationalModes.BulkCreation) !=  0)
             {
                 // During bulk creation no frame lengths are computed and no messages are logged.
                 return;

@@ -834,7 +834,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
             // checks and reports. Read-only objects never check.
             ObjectId? forwarderId = (ObjectId?)methodData.Arguments[s_CentralCheckForwarderStationId];
 
-            if ((methodData.ConfigObject.OperationalMode & OperationalMode.ReadOnly) != 0 ||
+            if ((methodData.ConfigObject.OperationalMode & OperationalModes.ReadOnly) != 0 ||
                 (forwarderId.HasValue && containerDeviceCo != null && containerDeviceCo.Id != forwarderId.Value))
             {
                 // Only station "Central checker" checks and gives errors

@@ -61,7 +61,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.AddressMapping.Aspect
 			{
 				// A null entry counts the same as a lower-level slot and ends the scan at the
 				// first match.
-				if (vsub == null || (vsub.ConfigObject.OperationalMode & OperationalMode.SlotUsedByLowerLevel) == OperationalMode.SlotUsedByLowerLevel)
+				if (vsub == null || (vsub.ConfigObject.OperationalMode & OperationalModes.SlotUsedByLowerLevel) == OperationalModes.SlotUsedByLowerLevel)
 				{
 					isThereAtLeastOneConfigObject = true;
 					break;

@@ -1,7 +1,9 @@
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Acf;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Automation.Basics.DataBinding;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 using Siemens.Welrator.HwConfiguration.Model;
 using System;
@@ -562,6 +564,21 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
                 next++;
             }
             return next;
+        }
+
+        /// <summary>
+        /// The first input and output address of the virtual submodule (see <see cref="AddressUtility.GetAddressObjectsOfModule"/>);
+        /// <paramref name="isInput"/> tells whether it is an input, i.e. not the output of a sender. False when it has no address.
+        /// </summary>
+        public static bool GetAddressObjectsOfModule(ICoreObject virtualSubmodule, out IPropertyContainer inputAddress, out IPropertyContainer outputAddress, out bool isInput)
+        {
+            isInput = virtualSubmodule != null && !IsOutput(virtualSubmodule);
+            return AddressUtility.GetAddressObjectsOfModule(virtualSubmodule, out inputAddress, out outputAddress, out bool _);
+        }
+
+        public static bool GetAddressObjectsOfModule(IConfigBase virtualSubmodule, out IPropertyContainer inputAddress, out IPropertyContainer outputAddress, out bool isInput)
+        {
+            return GetAddressObjectsOfModule(virtualSubmodule?.CoreObject, out inputAddress, out outputAddress, out isInput);
         }
 
         /// <summary>Whether the virtual submodule has a valid IoType (input or output).</summary>

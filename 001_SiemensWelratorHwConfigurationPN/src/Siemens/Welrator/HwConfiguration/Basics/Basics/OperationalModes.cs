@@ -15,6 +15,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         NotProcessSubnetRemovedEvent = 1L << 9,
         Offline = 1L << 10,
         Slave = 1L << 11,
-        AdditionalMessages = 1L << 12
+        AdditionalMessages = 1L << 12,
+        BulkCreation = 1L << 13,
+        ReadOnly = 1L << 14,
+        SlotUsedByLowerLevel = 1L << 15
     }
 }

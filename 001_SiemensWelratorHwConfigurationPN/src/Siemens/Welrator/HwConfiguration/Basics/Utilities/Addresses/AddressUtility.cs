@@ -132,6 +132,17 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses
         /// </summary>
         public static IConfigObject CreateAddress(ICoreObject module, IoType ioType, int startAddress, int length, int bitOffset, int alarmObNumber)
         {
+            return AddressDataExtension.ConfigObjectOf(CreateAddressObject(module, ioType, startAddress, length, bitOffset, alarmObNumber));
+        }
+
+        /// <summary>As <see cref="CreateAddress"/>, giving the address as its container.</summary>
+        internal static IPropertyContainer CreateAddressContainer(ICoreObject module, IoType ioType, int startAddress, int length, int bitOffset, int alarmObNumber)
+        {
+            return ContainerOf(CreateAddressObject(module, ioType, startAddress, length, bitOffset, alarmObNumber), module);
+        }
+
+        private static ICoreObject CreateAddressObject(ICoreObject module, IoType ioType, int startAddress, int length, int bitOffset, int alarmObNumber)
+        {
             if (module == null)
             {
                 throw new ArgumentNullException(nameof(module));
@@ -144,7 +155,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses
             CoreAttributeAccess.SetAttribute(address, AddressDataExtension.BitOffset, null, bitOffset);
             CoreAttributeAccess.SetAttribute(address, AddressDataExtension.AlarmObNumber, null, alarmObNumber);
             AddressSpaceOf(module).AddLink(AddressSpace, address);
-            return AddressDataExtension.ConfigObjectOf(address);
+            return address;
         }
 
         /// <summary>As below, in the strict mode.</summary>
