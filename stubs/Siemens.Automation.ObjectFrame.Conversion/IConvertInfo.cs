@@ -3,5 +3,7 @@ namespace Siemens.Automation.ObjectFrame.Conversion
 {
     public interface IConvertInfo
     {
+        /// <summary>Puts out a message of the conversion (to the host's conversion log).</summary>
+        void Output(MessageType messageType, Siemens.Automation.Basics.MultiLanguageString message);
     }
 }
