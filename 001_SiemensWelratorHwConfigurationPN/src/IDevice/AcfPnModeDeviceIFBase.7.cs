@@ -222,14 +222,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             // null is passed on to the container.
             IConfigBase transferSubmodule = methodData.Arguments["ParentTransferArea"] as IConfigBase;
 
-            TransferModuleRelationWrapper.ConsistentFlags consistentFlags;
+            TransferModuleRelationWrapper.InitializeCode consistentFlags;
             TransferModuleRelationWrapper newRel = TransferModuleRelationWrapper.CreateNewTransferModule(new TransferModuleRelationWrapperContainer(transferSubmodule), false);
 
             consistentFlags = newRel.CanBeInitializedConsistently;
 
             // The new relation is returned only when it can be initialized consistently. Otherwise
             // ReturnValue is left as it was.
-            if (consistentFlags == TransferModuleRelationWrapper.ConsistentFlags.CanBeInitialized)
+            if (consistentFlags == TransferModuleRelationWrapper.InitializeCode.InitializeOk)
             {
                 methodData.ReturnValue = newRel.TransferModuleRelation;
             }

@@ -28,6 +28,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
             /// a relation created without a consistent placement.
             /// </summary>
             InitializeOk = 0,
+            OK           = InitializeOk,
             Fail1        = 1,
             Fail2        = 2,
             Fail3        = 3,

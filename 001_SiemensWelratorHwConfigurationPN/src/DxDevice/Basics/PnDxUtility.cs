@@ -1,3 +1,4 @@
+using Siemens.Automation.CommonServices;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Acf;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
@@ -473,6 +474,55 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
             List<ICoreObject> devices = Children(interfaceSubmodule.CoreObject);
             SetIsSender(interfaceSubmodule, devices.Any(IsVirtualDxDeviceSender));
             SetIsReceiver(interfaceSubmodule, devices.Any(IsVirtualDxDeviceReceiver));
+        }
+
+        /// <summary>
+        /// Creates a virtual module with its virtual submodule of the I/O type in the virtual device (a sender's when
+        /// <paramref name="isSender"/>, else a receiver's) of the interface submodule. A <paramref name="virtualDevice"/> that
+        /// is null (or stands for no object) is created first, under the interface, and handed back; its first module is
+        /// its DDX (diagnostic) module at position 0 where <paramref name="isDiagnostic"/>, else the module takes the next
+        /// free position. <paramref name="virtualSubmodule"/> is the submodule created. <paramref name="partnerVirtualSubmodule"/> is
+        /// the sender's submodule a new receiver serves; the callers link the two. The name (or, when empty, Sender or
+        /// Receiver) names the created objects. False where the interface has no object to hold them.
+        /// </summary>
+        public static bool CreateVirtualModules(IConfigBase interfaceSubmodule, IoType ioType, bool isSender, ref IConfigBase virtualDevice,
+            out IConfigBase virtualSubmodule, IConfigBase partnerVirtualSubmodule, string name, bool isDiagnostic = true, IFeedbackContext feedbackContext = null)
+        {
+            virtualSubmodule = null;
+            ICoreObject parent = interfaceSubmodule?.CoreObject;
+            if (parent == null || parent.Context == null)
+            {
+                return false;
+            }
+            IHwcnBasicsFacade facade = interfaceSubmodule.HwcnBasicsFacade;
+            ICoreObject device = virtualDevice?.CoreObject;
+            bool newDevice = device == null;
+            if (newDevice)
+            {
+                string deviceType = isSender ? PnDxCommonStrings.VirtualDeviceSenderName : PnDxCommonStrings.VirtualDeviceReceiverName;
+                device = CreateDeviceItem(parent, deviceType, string.IsNullOrEmpty(name) ? (isSender ? PnDxCommonStrings.Sender : PnDxCommonStrings.Receiver) : name,
+                    GetNextFreePositionNumber(interfaceSubmodule, name));
+                CoreAttributeAccess.SetAttribute(device, "Subtype", typeof(ICoreAttributes).FullName, isSender ? PnDxCommonStrings.Sender : PnDxCommonStrings.Receiver);
+                virtualDevice = facade.GetConfigObject(device);
+            }
+            int position = newDevice && isDiagnostic ? 0 : GetNextFreeNumberForVirtualSubmodule(device, true, null);
+            string moduleName = (string.IsNullOrEmpty(name) ? GetName(device) : name) + "_" + position;
+            ICoreObject module = CreateDeviceItem(device, PnDxCommonStrings.VirtualModuleName, moduleName, position);
+            ICoreObject submodule = CreateDeviceItem(module, PnDxCommonStrings.VirtualSubmoduleName, moduleName, 1);
+            CoreAttributeAccess.SetAttribute(submodule, "IoTypeStorage", s_ExpandoSet, ioType == IoType.Output ? c_IoTypeOutput : c_IoTypeInput);
+            virtualSubmodule = facade.GetConfigObject(submodule);
+            return true;
+        }
+
+        /// <summary>A device item of the type under the parent (as one of its device items), with its name and position.</summary>
+        private static ICoreObject CreateDeviceItem(ICoreObject parent, string configObjectTypeName, string name, int position)
+        {
+            ICoreObject item = parent.Context.CreateObject(Automation.ObjectFrame.Meta.TypeId.InvalidId, parent, new CreateParams { ChildRelationId = ConfigDeviceItemData.DeviceItems });
+            CoreAttributeAccess.SetAttribute(item, "ConfigObjectTypeName", null, configObjectTypeName);
+            CoreAttributeAccess.SetAttribute(item, "Name", null, name);
+            CoreAttributeAccess.SetAttribute(item, "PositionNumber", null, position);
+            CoreAttributeAccess.SetAttribute(item, "PositionNumber", s_ExpandoSet, position);
+            return item;
         }
 
         /// <summary>The ACFs an interface submodule takes part in direct data exchange with (the DX device, its SDB and its SDB strategy).</summary>

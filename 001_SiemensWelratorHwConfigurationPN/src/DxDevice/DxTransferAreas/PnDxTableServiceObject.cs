@@ -20,6 +20,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
     /// </summary>
     internal class PnDxTableServiceObject : IDomainGridObject, IDomainGridObjectEvents, IServiceProvider, IPropertyContainer, IDisposable
     {
+        /// <summary>The current item that marks the table's empty row (as the table collection builds it).</summary>
+        internal const string c_EmptyRow = "EmptyRow";
+
         private int m_SuspendEventCounter;
         private PnDxAttributeSet m_DataElement;
         private PnDxTableServiceCollection m_TableServiceCollection;
