@@ -98,13 +98,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 if (DeviceItemType.IsModule(moduleInterface))
                 {
                     // Check whether the moduleInterface is a simple module
-                    ioSystemInterface = moduleInterface.AttributeAccess.GetAnyAttribute<int>(ConfigObject.Attributes.PositionNumber);
+                    ioSystemInterface = moduleInterface.AttributeAccess.GetAnyAttribute<int>(Attributes.PositionNumber);
                 }
                 else if (DeviceItemType.IsInterfaceSubmodule(moduleInterface))
                 {
                     // For an interface submodule the position of the first linked head is used. If
                     // the container is neither kind, 0 is written.
-                    ioSystemInterface = interfaces[0].AttributeAccess.GetAnyAttribute<int>(ConfigObject.Attributes.PositionNumber);
+                    ioSystemInterface = interfaces[0].AttributeAccess.GetAnyAttribute<int>(Attributes.PositionNumber);
                 }
 
                 peerPortId.Append("-");
@@ -209,21 +209,21 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 
             PDIRData sharedInterfaceSDB = new PDIRData();
             var syncDomain = ieInterface.LinkAccess.GetLinkedObject((int)DeviceItemData.Container);
-            sharedInterfaceSDB.SlotNumber = syncDomain != null ? syncDomain.AttributeAccess.GetAnyAttribute<int>(ConfigObject.Attributes.PositionNumber, attrAccessCode.GetNew()) : 0;
+            sharedInterfaceSDB.SlotNumber = syncDomain != null ? syncDomain.AttributeAccess.GetAnyAttribute<int>(Attributes.PositionNumber, attrAccessCode.GetNew()) : 0;
 
             // The data needs to be generated with the CpuRtSlotNumber for all the modules that are inserted in the expadable slots of CR2
             if (syncDomain != null)
             {
                 // A CPU RT slot number, when present, replaces the container position; otherwise
                 // the position found above is kept.
-                var cpuRTSlotNumber = syncDomain.AttributeAccess.GetAnyAttribute<int>(ConfigObject.Attributes.CpuRtSlotNumber, attrAccessCode.GetNew());
+                var cpuRTSlotNumber = syncDomain.AttributeAccess.GetAnyAttribute<int>(Attributes.CpuRtSlotNumber, attrAccessCode.GetNew());
                 if (attrAccessCode.IsOkay)
                 {
                     sharedInterfaceSDB.SlotNumber = cpuRTSlotNumber;
                 }
             }
 
-            sharedInterfaceSDB.SubSlotNumber = ieInterface.AttributeAccess.GetAnyAttribute<int>(ConfigObject.Attributes.PnSubslotNumber, attrAccessCode.GetNew());
+            sharedInterfaceSDB.SubSlotNumber = ieInterface.AttributeAccess.GetAnyAttribute<int>(Attributes.PnSubslotNumber, attrAccessCode.GetNew());
 
             // The records are appended in a fixed order: global data, frame data, then begin-end
             // data. Any record that is null is skipped.
@@ -297,7 +297,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 if (version == (int)PdevVersions.IDGlobalDataVersionFW)
                 {
                     // Get the port number
-                    var portNumber = port.AttributeAccess.GetAnyAttribute<int>(ConfigObject.Attributes.PnPortNumber, attrAccessCode.GetNew());
+                    var portNumber = port.AttributeAccess.GetAnyAttribute<int>(Attributes.PnPortNumber, attrAccessCode.GetNew());
                     // ID_AB_DS804A
                     var maxlineRxDelays = syncDomainAcf.GetSDB2008MaxLineRxDelays(interfaceSubmodule, portNumber);
                     globalData.AddPortData((uint)portTxDelay, (uint)portRxDelay, (uint)maxlineRxDelays, syncDomainYellowTime);
@@ -416,7 +416,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 
             // Sort the ports to process in ascending order of their port numbers.
             var sortedPorts = ports.Cast<IConfigBase>().OrderBy(port =>
-                port.AttributeAccess.GetAnyAttribute<int>(ConfigObject.Attributes.PnPortNumber, attrAccessCode.GetNew()));
+                port.AttributeAccess.GetAnyAttribute<int>(Attributes.PnPortNumber, attrAccessCode.GetNew()));
 
             // Also iterate the each port of the current interface and get the details.
             foreach (var port in sortedPorts)
