@@ -139,7 +139,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
          IConfigBase configObject = methodData.ConfigObject;
 
          // Consistency checks are skipped in any offline tool mode.
-         if ((configObject.OperationalMode & OperationMode.OfflineToolMask) != 0)
+         if ((configObject.OperationalMode & OperationalModes.OfflineToolMask) != 0)
          {
             return;
          }

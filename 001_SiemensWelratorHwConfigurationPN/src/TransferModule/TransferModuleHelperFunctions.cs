@@ -140,7 +140,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
                                 // interface is added once.
                                 if (!assignedModules.Contains(((IConfigObject)heads[0]).ConfigObject))
                                 {
-                                    var interfaceSubmoduleList = NavigationUtilities.GetInterfaceSubmodulesByNodeType((IConfigObject)((IConfigObject)heads[0]).ConfigObject, NodeKind.InterfaceSubModule);
+                                    var interfaceSubmoduleList = NavigationUtilities.GetInterfaceSubmodulesByNodeType((IConfigObject)((IConfigObject)heads[0]).ConfigObject, NodeType.Interface);
                                     if (interfaceSubmoduleList != null)
                                     {
                                         if (interfaceSubmoduleList.Count > 0)

@@ -419,7 +419,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
                     else if (parentPrintingSection.Name.Contains(s_TreeNodeEthernetNode) || parentPrintingSection.Name.Contains(s_TreeNodeEthernetNodeOther))
                     {
                         // Printing of ethernet interface parameters must also be realized for PN/IRT interfaces.
-                        var configObject = Siemens.Welrator.HwConfiguration.Basics.Utilities.NavigationUtilities.GetNode(methodData.ConfigObject, NodeKind.EthernetNode);
+                        var configObject = Siemens.Welrator.HwConfiguration.Basics.Utilities.NavigationUtilities.GetNode(methodData.ConfigObject, NodeType.Profinet);
                         if (configObject != null)
                         {
                             ((IConfigObject)configObject).BaseActions.CallMethod(methodData);

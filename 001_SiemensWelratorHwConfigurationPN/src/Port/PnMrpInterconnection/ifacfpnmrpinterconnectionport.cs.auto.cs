@@ -127,7 +127,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PnMrpInterconnection
             Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigBase appObject = methodData.ConfigObject;
             // Any copy operation skips all checks below, including the unsupported-port and
             // ring-port errors.
-            if ((appObject.OperationalMode & OperationMode.CopyOperation) != 0)
+            if ((appObject.OperationalMode & OperationalModes.CopyOperation) != 0)
             {
                 // Do no consistency check in copy operation.
                 return;

@@ -18,6 +18,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         AdditionalMessages = 1L << 12,
         BulkCreation = 1L << 13,
         ReadOnly = 1L << 14,
-        SlotUsedByLowerLevel = 1L << 15
+        SlotUsedByLowerLevel = 1L << 15,
+        OfflineToolMask = 1L << 16,
+        CopyOperation = 1L << 17
     }
 }
