@@ -1,6 +1,10 @@
+using Siemens.Automation.CommonServices;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Basics.Acf;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Automation.Basics.DataBinding;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 using Siemens.Welrator.HwConfiguration.Model;
 using System;
@@ -472,6 +476,107 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
             SetIsReceiver(interfaceSubmodule, devices.Any(IsVirtualDxDeviceReceiver));
         }
 
+        /// <summary>
+        /// Creates a virtual module with its virtual submodule of the I/O type in the virtual device (a sender's when
+        /// <paramref name="isSender"/>, else a receiver's) of the interface submodule. A <paramref name="virtualDevice"/> that
+        /// is null (or stands for no object) is created first, under the interface, and handed back; its first module is
+        /// its DDX (diagnostic) module at position 0 where <paramref name="isDiagnostic"/>, else the module takes the next
+        /// free position. <paramref name="virtualSubmodule"/> is the submodule created. <paramref name="partnerVirtualSubmodule"/> is
+        /// the sender's submodule a new receiver serves; the callers link the two. The name (or, when empty, Sender or
+        /// Receiver) names the created objects. False where the interface has no object to hold them.
+        /// </summary>
+        public static bool CreateVirtualModules(IConfigBase interfaceSubmodule, IoType ioType, bool isSender, ref IConfigBase virtualDevice,
+            out IConfigBase virtualSubmodule, IConfigBase partnerVirtualSubmodule, string name, bool isDiagnostic = true, IFeedbackContext feedbackContext = null)
+        {
+            virtualSubmodule = null;
+            ICoreObject parent = interfaceSubmodule?.CoreObject;
+            if (parent == null || parent.Context == null)
+            {
+                return false;
+            }
+            IHwcnBasicsFacade facade = interfaceSubmodule.HwcnBasicsFacade;
+            ICoreObject device = virtualDevice?.CoreObject;
+            bool newDevice = device == null;
+            if (newDevice)
+            {
+                string deviceType = isSender ? PnDxCommonStrings.VirtualDeviceSenderName : PnDxCommonStrings.VirtualDeviceReceiverName;
+                device = CreateDeviceItem(parent, deviceType, string.IsNullOrEmpty(name) ? (isSender ? PnDxCommonStrings.Sender : PnDxCommonStrings.Receiver) : name,
+                    GetNextFreePositionNumber(interfaceSubmodule, name));
+                CoreAttributeAccess.SetAttribute(device, "Subtype", typeof(ICoreAttributes).FullName, isSender ? PnDxCommonStrings.Sender : PnDxCommonStrings.Receiver);
+                virtualDevice = facade.GetConfigObject(device);
+            }
+            int position = newDevice && isDiagnostic ? 0 : GetNextFreeNumberForVirtualSubmodule(device, true, null);
+            string moduleName = (string.IsNullOrEmpty(name) ? GetName(device) : name) + "_" + position;
+            ICoreObject module = CreateDeviceItem(device, PnDxCommonStrings.VirtualModuleName, moduleName, position);
+            ICoreObject submodule = CreateDeviceItem(module, PnDxCommonStrings.VirtualSubmoduleName, moduleName, 1);
+            CoreAttributeAccess.SetAttribute(submodule, "IoTypeStorage", s_ExpandoSet, ioType == IoType.Output ? c_IoTypeOutput : c_IoTypeInput);
+            virtualSubmodule = facade.GetConfigObject(submodule);
+            return true;
+        }
+
+        /// <summary>A device item of the type under the parent (as one of its device items), with its name and position.</summary>
+        private static ICoreObject CreateDeviceItem(ICoreObject parent, string configObjectTypeName, string name, int position)
+        {
+            ICoreObject item = parent.Context.CreateObject(Automation.ObjectFrame.Meta.TypeId.InvalidId, parent, new CreateParams { ChildRelationId = ConfigDeviceItemData.DeviceItems });
+            CoreAttributeAccess.SetAttribute(item, "ConfigObjectTypeName", null, configObjectTypeName);
+            CoreAttributeAccess.SetAttribute(item, "Name", null, name);
+            CoreAttributeAccess.SetAttribute(item, "PositionNumber", null, position);
+            CoreAttributeAccess.SetAttribute(item, "PositionNumber", s_ExpandoSet, position);
+            return item;
+        }
+
+        /// <summary>The ACFs an interface submodule takes part in direct data exchange with (the DX device, its SDB and its SDB strategy).</summary>
+        private static readonly string[] s_DxInterfaceAcfs = { "AcfPnDxDeviceBase", "AcfPnDxDeviceSdbBase", "AcfPnDxSdbStrategyDevice" };
+
+        /// <summary>Gives an interface submodule marked as DX sender or receiver the DX ACFs; one marked as neither loses them.</summary>
+        public static void LoadDxAcfs(IConfigBase interfaceSubmodule)
+        {
+            if (interfaceSubmodule == null)
+            {
+                return;
+            }
+            if (!IsDxInterface(interfaceSubmodule.CoreObject))
+            {
+                UnloadDxAcfs(interfaceSubmodule);
+                return;
+            }
+            foreach (string acf in s_DxInterfaceAcfs)
+            {
+                AcfUtility.AddAcf(interfaceSubmodule, new AcfAttribute(acf));
+            }
+        }
+
+        /// <summary>Takes the DX ACFs <see cref="LoadDxAcfs"/> gives from the interface submodule.</summary>
+        public static void UnloadDxAcfs(IConfigBase interfaceSubmodule)
+        {
+            if (interfaceSubmodule == null)
+            {
+                return;
+            }
+            foreach (string acf in s_DxInterfaceAcfs)
+            {
+                AcfUtility.RemoveAcf(interfaceSubmodule, new AcfAttribute(acf));
+            }
+        }
+
+        /// <summary>
+        /// Registers the interface submodule as the sending (<paramref name="isSender"/>) or receiving end of the DX object (a DX
+        /// connection or one of its virtual submodules): the interface links to it by Publisher2DirectDataExchange or
+        /// Consumer2DirectDataExchange, once.
+        /// </summary>
+        public static void SetSenderOrReceiver(IConfigBase dxObject, IConfigBase interfaceSubmodule, bool isSender)
+        {
+            if (dxObject == null || interfaceSubmodule == null)
+            {
+                return;
+            }
+            var relation = isSender ? ConfigDeviceItemData.Publisher2DirectDataExchange : ConfigDeviceItemData.Consumer2DirectDataExchange;
+            if (!Linked(interfaceSubmodule.CoreObject, relation, GetLinkedObjectsFlags.None).Contains(dxObject.CoreObject))
+            {
+                interfaceSubmodule.CoreObject.AddLink(relation, dxObject.CoreObject);
+            }
+        }
+
         #endregion
 
         #region values
@@ -509,6 +614,21 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
                 next++;
             }
             return next;
+        }
+
+        /// <summary>
+        /// The first input and output address of the virtual submodule (see <see cref="AddressUtility.GetAddressObjectsOfModule"/>);
+        /// <paramref name="isInput"/> tells whether it is an input, i.e. not the output of a sender. False when it has no address.
+        /// </summary>
+        public static bool GetAddressObjectsOfModule(ICoreObject virtualSubmodule, out IPropertyContainer inputAddress, out IPropertyContainer outputAddress, out bool isInput)
+        {
+            isInput = virtualSubmodule != null && !IsOutput(virtualSubmodule);
+            return AddressUtility.GetAddressObjectsOfModule(virtualSubmodule, out inputAddress, out outputAddress, out bool _);
+        }
+
+        public static bool GetAddressObjectsOfModule(IConfigBase virtualSubmodule, out IPropertyContainer inputAddress, out IPropertyContainer outputAddress, out bool isInput)
+        {
+            return GetAddressObjectsOfModule(virtualSubmodule?.CoreObject, out inputAddress, out outputAddress, out isInput);
         }
 
         /// <summary>Whether the virtual submodule has a valid IoType (input or output).</summary>
