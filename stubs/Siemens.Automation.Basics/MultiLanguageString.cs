@@ -22,6 +22,15 @@ namespace Siemens.Automation.Basics
             ResourceType = resourceType;
         }
 
+        /// <summary>A resource text with placeholders ({0}, {1} ...) filled by the substitutions, each in the same culture.</summary>
+        public MultiLanguageString(string resourceId, Type resourceType, params object[] substitutions)
+            : this(resourceId, resourceType)
+        {
+            Substitutions = substitutions ?? new object[0];
+        }
+
+        public object[] Substitutions { get; } = new object[0];
+
         public string ResourceId { get; }
         public Type ResourceType { get; }
 
@@ -31,7 +40,14 @@ namespace Siemens.Automation.Basics
         /// <summary>Looks the resource up now; true when the text can be given.</summary>
         public bool ForceValidation() => IsValid;
 
-        public string ToString(CultureInfo culture) => m_Text ?? Lookup(culture) ?? ResourceId ?? string.Empty;
+        public string ToString(CultureInfo culture)
+        {
+            string text = m_Text ?? Lookup(culture) ?? ResourceId ?? string.Empty;
+            if (Substitutions.Length == 0)
+                return text;
+            object[] values = Array.ConvertAll(Substitutions, s => s is MultiLanguageString inner ? inner.ToString(culture) : s);
+            return string.Format(culture, text, values);
+        }
 
         public override string ToString() => ToString(CultureInfo.CurrentUICulture);
 

@@ -5,5 +5,8 @@ namespace Siemens.Automation.CommonServices
     public class CommandUIUpdate : ICommandUIUpdate
     {
         public bool Enabled { get; set; }
+
+        /// <summary>Whether the menu entry or button shows at all; shown until a target hides it.</summary>
+        public bool Visible { get; set; } = true;
     }
 }

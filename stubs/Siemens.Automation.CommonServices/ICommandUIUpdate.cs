@@ -4,5 +4,6 @@ namespace Siemens.Automation.CommonServices
     public interface ICommandUIUpdate
     {
         bool Enabled { get; set; }
+        bool Visible { get; set; }
     }
 }

@@ -17,5 +17,11 @@ namespace Siemens.Automation.OnlineHelp
         bool Resolve(string helpLink, CultureInfo culture, out string text, out Dictionary<string, Stream> images);
 
         void ShowLinkInHelpViewer(string helpLink);
+
+        /// <summary>Resolve for a help topic given by its help file and context id (the link "oh-hlp:FILE/ID").</summary>
+        bool ResolveHelpReference(Siemens.Automation.Basics.HelpTopicReference helpTopic, CultureInfo culture, out string text, out Dictionary<string, Stream> images);
+
+        /// <summary>From now on links clicked in the notifier's tips are shown in the help viewer.</summary>
+        void Register(Siemens.Automation.UI.Controls.IToolTipNotifications<Siemens.Automation.UI.Controls.Grid.GridToolTipInfoEventArgs> notifications);
     }
 }

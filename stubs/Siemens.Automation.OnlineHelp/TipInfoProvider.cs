@@ -26,6 +26,15 @@ namespace Siemens.Automation.OnlineHelp
         {
         }
 
+        public bool ResolveHelpReference(Siemens.Automation.Basics.HelpTopicReference helpTopic, CultureInfo culture, out string text, out Dictionary<string, Stream> images)
+            => Resolve(helpTopic == null ? null : "oh-hlp:" + helpTopic.HelpFileName + "/" + helpTopic.ContextId, culture, out text, out images);
+
+        public void Register(Siemens.Automation.UI.Controls.IToolTipNotifications<Siemens.Automation.UI.Controls.Grid.GridToolTipInfoEventArgs> notifications)
+        {
+            if (notifications != null)
+                notifications.LinkClicked += (sender, e) => ShowLinkInHelpViewer(e?.LinkText);
+        }
+
         public void Dispose()
         {
         }

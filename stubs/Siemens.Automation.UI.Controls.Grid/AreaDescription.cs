@@ -4,6 +4,17 @@ namespace Siemens.Automation.UI.Controls.Grid
 {
     public class AreaDescription
     {
+        public AreaDescription()
+        {
+        }
+
+        /// <summary>The area of the columns in the rows, as a selection holds them.</summary>
+        public AreaDescription(object[] columnIdentifiers, object[] rowIdentifiers)
+        {
+            ColumnIdentifiers = columnIdentifiers;
+            RowIdentifiers = rowIdentifiers;
+        }
+
         public System.Collections.Generic.IList<object> ColumnIdentifiers { get; } = new System.Collections.Generic.List<object>();
         public System.Collections.Generic.IList<object> RowIdentifiers { get; } = new System.Collections.Generic.List<object>();
         public bool ContainsRowIdentifier(object rowIdentifier) => RowIdentifiers.Contains(rowIdentifier);

@@ -4,6 +4,8 @@ namespace Siemens.Automation.UI.Controls.Grid
 {
     public class CellContent
     {
+        private object m_Value;
+
         public Siemens.Automation.Basics.DataBinding.IPropertyAdapter PropertyAdapter { get; set; }
         public object ReferringObject { get; set; }
         public string MemberName { get; set; }
@@ -13,7 +15,21 @@ namespace Siemens.Automation.UI.Controls.Grid
         {
             if (PropertyAdapter != null)
                 return PropertyAdapter.PropertyValue;
+            if (MemberName == null)
+                return m_Value;
             return new ObjectAttribute(ReferringObject, MemberName).ReadAttribute();
+        }
+
+        /// <summary>Writes the cell's value: through the adapter, else to the row object's member; a cell of
+        /// no member (a caption) keeps the value itself.</summary>
+        public void WriteAttribute(object value)
+        {
+            if (PropertyAdapter == null && MemberName == null)
+            {
+                m_Value = value;
+                return;
+            }
+            new ObjectAttribute(ReferringObject, MemberName) { PropertyAdapter = PropertyAdapter }.WriteAttribute(value);
         }
     }
 }

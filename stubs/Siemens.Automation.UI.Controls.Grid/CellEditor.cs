@@ -21,6 +21,9 @@ namespace Siemens.Automation.UI.Controls.Grid
         public Cell AssociatedCell { get; set; }
         public Grid AssociatedGrid { get; set; }
 
+        /// <summary>The control of the edit in progress.</summary>
+        public Control EditorControl => GetEditorControl();
+
         /// <summary>Starts an edit of the cell: creates the control and hooks it to the grid's handlers.</summary>
         public bool BeginEdit(InitializationEventArgs initializationArgs, IContext context)
         {

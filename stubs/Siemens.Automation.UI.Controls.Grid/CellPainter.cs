@@ -14,6 +14,17 @@ namespace Siemens.Automation.UI.Controls.Grid
         public Color ForeColor { get; set; } = SystemColors.WindowText;
         public bool CellTip { get; set; }
 
+        /// <summary>The font of the cell's text; null for the grid's.</summary>
+        public Font Font { get; set; }
+
+        public Siemens.Automation.UI.Theming.ThemeManager ThemeManager { get; set; } = Siemens.Automation.UI.Theming.ThemeManager.Instance;
+
+        /// <summary>The format the cell's text is drawn in.</summary>
+        public StringFormat StringFormat { get; } = new StringFormat();
+
+        /// <summary>The cell's bounds inside its one-pixel border, where the painter draws.</summary>
+        protected Rectangle UsableRectangle => Bounds.IsEmpty ? Bounds : Rectangle.Inflate(Bounds, -1, -1);
+
         /// <summary>The graphics of the paint in progress.</summary>
         protected Graphics Graphics { get; private set; }
 

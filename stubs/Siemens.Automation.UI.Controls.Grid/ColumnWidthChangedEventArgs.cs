@@ -6,8 +6,12 @@ namespace Siemens.Automation.UI.Controls.Grid
         public ColumnWidthChangedEventArgs(Column column)
         {
             Column = column;
+            Width = column?.Width ?? 0;
         }
 
         public Column Column { get; }
+
+        /// <summary>The column's width after the change.</summary>
+        public int Width { get; }
     }
 }

@@ -11,6 +11,13 @@ namespace Siemens.Automation.UI.Controls.Grid
         public Graphics Graphics { get; set; }
         public Rectangle Bounds { get; set; }
 
+        /// <summary>Where the decorator draws (its bounds).</summary>
+        public Rectangle DrawArea
+        {
+            get => Bounds;
+            set => Bounds = value;
+        }
+
         public void SetComponent(Decorator component)
         {
             m_Component = component;

@@ -1,9 +1,354 @@
 // Stands in for the host framework's Siemens.Automation.UI.Controls.Grid.Grid: the grid control; its
-// body part holds the rows, the selection and the reference cell.
+// body part holds the rows, the selection and the reference cell. Create makes the parts (body, column
+// header, row header), each a Grid of its own over the grid's columns.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+
 namespace Siemens.Automation.UI.Controls.Grid
 {
-    public class Grid : System.Windows.Forms.Control
+    public class Grid : System.Windows.Forms.Control, IGrid, IGridTreeListView
     {
+        private readonly Grid m_Owner;
+        private readonly ColumnCollection m_Columns;
+        private readonly Dictionary<Tuple<string, object>, Cell> m_Cells = new Dictionary<Tuple<string, object>, Cell>();
+        private readonly Dictionary<Tuple<string, int>, CellDescription> m_Captions = new Dictionary<Tuple<string, int>, CellDescription>();
+        private IGrid m_ColumnHeader;
+        private IGrid m_RowHeader;
+        private IViewData m_GridData;
+        private int m_UpdateCount;
+        private object m_TopRow;
+
+        public Grid()
+        {
+            m_Columns = new ColumnCollection();
+        }
+
+        private Grid(Grid owner)
+        {
+            m_Owner = owner;
+            m_Columns = owner.m_Columns;
+            Dock = DockStyle.Fill;
+        }
+
         public IGrid Body { get; set; }
+
+        public IGrid[] Bodies => Body == null ? null : new[] { Body };
+
+        public IGrid ColumnHeader => m_ColumnHeader;
+
+        public IGrid RowHeader => m_RowHeader;
+
+        public IColumnAccess Columns => m_Columns;
+
+        public SelectionManager SelectionManager { get; } = new SelectionManager();
+
+        public Cell ReferenceCell { get; private set; }
+
+        public Control BaseControl => this;
+
+        public IViewData GridData
+        {
+            get => Body != null && Body != this ? Body.GridData : m_GridData;
+            set
+            {
+                if (Body != null && Body != this)
+                {
+                    Body.GridData = value;
+                    return;
+                }
+                m_GridData = value;
+                m_Cells.Clear();
+            }
+        }
+
+        public GridToolTipManager ToolTipManager { get; } = new GridToolTipManager();
+        public GridLayout GridLayout { get; } = new GridLayout();
+        public GridCutCopyPaste GridCutCopyPaste { get; } = new GridCutCopyPaste();
+        public bool DisplayContextMenu { get; set; } = true;
+        public bool Sorting { get; set; }
+        public bool AllowColumnReorder { get; set; } = true;
+        public bool AllowColumnHide { get; set; } = true;
+        public bool AllowRowReorder { get; set; } = true;
+        public bool RowHeaderVisible { get; set; }
+
+        /// <summary>The column that shows the rows' hierarchy.</summary>
+        public string HierarchyColumn { get; private set; }
+
+        /// <summary>The control of the cell edit in progress, null when no cell is edited.</summary>
+        public Control CellEditorControl { get; private set; }
+
+        /// <summary>The control that has the input: the cell editor's while a cell is edited.</summary>
+        public Control ActiveControl => CellEditorControl ?? (m_Owner == null ? (Body as Grid)?.ActiveControl : null);
+
+        public ICellTable Cells => new CellTable(this);
+
+        public ICaptionTable CaptionItems => new CaptionTable(this);
+
+        public event MouseEventHandler GridMouseDoubleClick;
+        public event EventHandler<ContextMenuEventArgs> ContextMenuItemsEdit;
+        public event EventHandler<SelectEventArgs> DeleteRequested;
+        public event EditEventHandler EndEdit;
+        public event EventHandler<SortEventArgs> SortRequested;
+
+        public void Create(Control parent = null)
+        {
+            if (m_Owner != null)
+                throw new InvalidOperationException("A part of a grid creates no parts.");
+            if (Body == null)
+            {
+                var body = new Grid(this);
+                Body = body;
+                m_ColumnHeader = new Grid(this) { Dock = DockStyle.Top, Height = GridLayout.RowHeight };
+                m_RowHeader = new Grid(this) { Dock = DockStyle.Left, Width = 40 };
+                Controls.Add(body);
+                Controls.Add(m_RowHeader.BaseControl);
+                Controls.Add(m_ColumnHeader.BaseControl);
+            }
+            parent?.Controls.Add(this);
+        }
+
+        /// <summary>Adds a column whose identifier is its heading; a template gives its painter, editor and width.</summary>
+        public Column AddColumn(string columnHeading, Column template = null)
+        {
+            if (columnHeading == null)
+                throw new ArgumentNullException(nameof(columnHeading));
+            var column = new Column { Identifier = columnHeading };
+            if (template != null)
+            {
+                column.Painter = template.Painter;
+                column.Editor = template.Editor;
+                column.Width = template.Width;
+            }
+            m_Columns.Add(column);
+            return column;
+        }
+
+        public void DoOperation()
+        {
+            if (m_UpdateCount == 0)
+                Rebuild();
+        }
+
+        public void BeginUpdate()
+        {
+            m_UpdateCount++;
+        }
+
+        public void EndUpdate()
+        {
+            if (m_UpdateCount > 0 && --m_UpdateCount == 0)
+                Rebuild();
+        }
+
+        public void Rebuild() => Rebuild(RebuildModes.None);
+
+        /// <summary>Drops the cells made from the view data so they are read anew, and repaints.</summary>
+        public void Rebuild(RebuildModes rebuildModes)
+        {
+            if (Body != null && Body != this)
+            {
+                Body.Rebuild(rebuildModes);
+                return;
+            }
+            m_Cells.Clear();
+            if ((rebuildModes & RebuildModes.RecalculateWidth) != 0)
+                OptimizeColumns(AreaDescription.AllColumns);
+            Invalidate();
+        }
+
+        /// <summary>Widens or narrows each column to its heading and its cells' texts.</summary>
+        public void OptimizeColumns(object[] columnIdentifiers)
+        {
+            IEnumerable<Column> columns = columnIdentifiers == AreaDescription.AllColumns
+                ? m_Columns
+                : (columnIdentifiers ?? new object[0]).Select(c => m_Columns[c?.ToString()]).Where(c => c != null);
+            foreach (Column column in columns.ToList())
+            {
+                int width = TextRenderer.MeasureText(column.Identifier?.ToString() ?? string.Empty, Font).Width;
+                foreach (object row in GetRows())
+                {
+                    string text = GetCell(column.Identifier?.ToString(), row).CellData?.Content?.ReadValue()?.ToString() ?? string.Empty;
+                    width = Math.Max(width, TextRenderer.MeasureText(text, Font).Width);
+                }
+                column.Width = width + 8;
+            }
+        }
+
+        public void SetMostTopVisibleRow(object rowIdentifier)
+        {
+            m_TopRow = rowIdentifier;
+            Invalidate();
+        }
+
+        public void SetDisplayHierarchy(string columnIdentifier)
+        {
+            HierarchyColumn = columnIdentifier;
+        }
+
+        /// <summary>The cell under the point: rows of the layout's height from the top visible row, columns by their widths.</summary>
+        public Cell HitTest(Point point)
+        {
+            if (point.X < 0 || point.Y < 0)
+                return null;
+            var rows = GetRows();
+            int top = m_TopRow == null ? 0 : Math.Max(0, rows.IndexOf(m_TopRow));
+            int rowIndex = top + point.Y / GridLayout.RowHeight;
+            if (rowIndex >= rows.Count)
+                return null;
+            int x = 0;
+            foreach (Column column in m_Columns)
+            {
+                x += column.Width;
+                if (point.X < x)
+                    return GetCell(column.Identifier?.ToString(), rows[rowIndex]);
+            }
+            return null;
+        }
+
+        public void EditCell(object columnIdentifier, object rowIdentifier, EditModes editMode, char key = '\0')
+        {
+            Cell cell = GetCell(columnIdentifier?.ToString(), rowIdentifier);
+            ReferenceCell = cell;
+            CellEditor editor = cell.Editor;
+            if (editor == null || cell.AssociatedColumn?.ReadOnly == true)
+                return;
+            editor.AssociatedCell = cell;
+            editor.AssociatedGrid = m_Owner ?? this;
+            if (editor.BeginEdit(new InitializationEventArgs(null, null, null), null))
+                CellEditorControl = editor.EditorControl;
+        }
+
+        /// <summary>Ends the cell edit in progress: the editor writes the value back, then EndEdit is raised.</summary>
+        public void TerminateEdit()
+        {
+            Cell cell = ReferenceCell;
+            if (cell?.Editor == null || CellEditorControl == null)
+                return;
+            var args = new EditEventArgs(cell.AssociatedColumn?.Identifier?.ToString(), cell.AssociatedRow?.Identifier);
+            EndEdit?.Invoke(this, args);
+            cell.Editor.OnEditTerminated();
+            CellEditorControl = null;
+        }
+
+        /// <summary>Asks the handlers to edit the context menu, and gives the entries left; none when the menu is off.</summary>
+        public IList<IBarItem> ShowContextMenu(IList<IBarItem> items)
+        {
+            if (!DisplayContextMenu)
+                return new List<IBarItem>();
+            var args = new ContextMenuEventArgs(items);
+            ContextMenuItemsEdit?.Invoke(this, args);
+            return args.ContextMenu;
+        }
+
+        /// <summary>The delete key on the body: asks the handlers to delete the selected rows.</summary>
+        public void RequestDelete() => DeleteRequested?.Invoke(this, new SelectEventArgs(SelectionManager.Selection));
+
+        /// <summary>A click on a column header: sorts when the header sorts, next order after the column's.</summary>
+        public void RequestSort(string columnIdentifier)
+        {
+            Column column = m_Columns[columnIdentifier];
+            if (!Sorting || column == null)
+                return;
+            SortRequested?.Invoke(this, new SortEventArgs(column));
+            Rebuild();
+        }
+
+        protected override void OnMouseDoubleClick(MouseEventArgs e)
+        {
+            base.OnMouseDoubleClick(e);
+            GridMouseDoubleClick?.Invoke(this, e);
+        }
+
+        private IList GetRows()
+        {
+            if (GridData is ViewData viewData)
+                return viewData.RowIdentOrder;
+            return m_Owner?.Body is Grid body && body != this ? body.GetRows() : new ArrayList();
+        }
+
+        private Cell GetCell(string columnIdentifier, object rowIdentifier)
+        {
+            var key = Tuple.Create(columnIdentifier, rowIdentifier);
+            if (!m_Cells.TryGetValue(key, out Cell cell))
+            {
+                Column column = m_Columns[columnIdentifier];
+                cell = new Cell
+                {
+                    AssociatedColumn = column,
+                    AssociatedRow = new Row { Identifier = rowIdentifier },
+                    Painter = column?.Painter,
+                    Editor = column?.Editor,
+                    CellData = new CellDescription { Content = GetContent(columnIdentifier, rowIdentifier) }
+                };
+                if (column?.ReadOnly == true)
+                    cell.CellData.CellRestriction = CellRestrictions.NotEditable;
+                m_Cells[key] = cell;
+            }
+            return cell;
+        }
+
+        private CellContent GetContent(string columnIdentifier, object rowIdentifier)
+        {
+            if (GridData is ViewData viewData && viewData.ColumnCellAssoc[columnIdentifier ?? string.Empty] is string member)
+                return new CellContent { ReferringObject = rowIdentifier, MemberName = member };
+            return new CellContent { ReferringObject = rowIdentifier };
+        }
+
+        private sealed class CellTable : ICellTable
+        {
+            private readonly Grid m_Grid;
+
+            public CellTable(Grid grid)
+            {
+                m_Grid = grid;
+            }
+
+            public Cell this[string columnIdentifier, object rowIdentifier] => m_Grid.GetCell(columnIdentifier, rowIdentifier);
+        }
+
+        private sealed class CaptionTable : ICaptionTable
+        {
+            private readonly Grid m_Grid;
+
+            public CaptionTable(Grid grid)
+            {
+                m_Grid = grid;
+            }
+
+            public CellDescription this[string columnIdentifier, int line]
+            {
+                get
+                {
+                    var key = Tuple.Create(columnIdentifier, line);
+                    if (!m_Grid.m_Captions.TryGetValue(key, out CellDescription caption))
+                        m_Grid.m_Captions[key] = caption = new CellDescription { Content = new CellContent() };
+                    return caption;
+                }
+            }
+        }
+
+        private sealed class ColumnCollection : IColumnAccess
+        {
+            private readonly List<Column> m_List = new List<Column>();
+
+            public Column this[string identifier] => identifier == null ? null : m_List.FirstOrDefault(c => Equals(c.Identifier?.ToString(), identifier));
+
+            public int Count => m_List.Count;
+
+            public void Add(Column column)
+            {
+                if (this[column.Identifier?.ToString()] != null)
+                    throw new ArgumentException("The grid has a column of that identifier already.", nameof(column));
+                m_List.Add(column);
+            }
+
+            public IEnumerator<Column> GetEnumerator() => m_List.GetEnumerator();
+
+            IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        }
     }
 }

@@ -5,6 +5,9 @@ namespace Siemens.Automation.UI.Controls.Grid
     public enum GridCellStyles
     {
         None = 0,
-        Combo = 1
+        Combo = 1,
+        Editable = 2,
+        DropDownList = 4,
+        ShowCellsFocusRectangles = 8
     }
 }

@@ -3,5 +3,9 @@ namespace Siemens.Automation.UI.Controls.Grid
 {
     public interface IColumnAccess : System.Collections.Generic.IEnumerable<Column>
     {
+        /// <summary>The column of the identifier, null when the grid has none.</summary>
+        Column this[string identifier] { get; }
+
+        int Count { get; }
     }
 }

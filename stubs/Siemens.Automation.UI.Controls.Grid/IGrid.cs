@@ -1,11 +1,57 @@
-// Stands in for the host framework's Siemens.Automation.UI.Controls.Grid.IGrid.
+// Stands in for the host framework's Siemens.Automation.UI.Controls.Grid.IGrid: a grid, or one part of it
+// (body, column header, row header); the body part holds the rows, the selection and the reference cell.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+
 namespace Siemens.Automation.UI.Controls.Grid
 {
-    public interface IGrid
+    public interface IGrid : IGridStructure, IGridOperation, IDisposable
     {
         IColumnAccess Columns { get; }
         SelectionManager SelectionManager { get; }
         Cell ReferenceCell { get; }
         void EditCell(object columnIdentifier, object rowIdentifier, EditModes editMode, char key = '\0');
+
+        /// <summary>The control that shows this grid or part.</summary>
+        Control BaseControl { get; }
+
+        /// <summary>The rows and columns the body shows.</summary>
+        IViewData GridData { get; set; }
+
+        GridToolTipManager ToolTipManager { get; }
+        GridLayout GridLayout { get; }
+        GridCutCopyPaste GridCutCopyPaste { get; }
+        bool DisplayContextMenu { get; set; }
+
+        /// <summary>The column header may sort, hide and reorder columns; the row header reorder rows.</summary>
+        bool Sorting { get; set; }
+        bool AllowColumnReorder { get; set; }
+        bool AllowColumnHide { get; set; }
+        bool AllowRowReorder { get; set; }
+        bool RowHeaderVisible { get; set; }
+
+        /// <summary>The cell of a column and a row.</summary>
+        ICellTable Cells { get; }
+        ICaptionTable CaptionItems { get; }
+
+        /// <summary>The cell at a point of the base control, null outside the cells.</summary>
+        Cell HitTest(Point point);
+
+        Column AddColumn(string columnHeading, Column template = null);
+        void Create(Control parent = null);
+        void DoOperation();
+        void BeginUpdate();
+        void EndUpdate();
+        void Rebuild(RebuildModes rebuildModes);
+        void OptimizeColumns(object[] columnIdentifiers);
+        void SetMostTopVisibleRow(object rowIdentifier);
+
+        event MouseEventHandler GridMouseDoubleClick;
+        event EventHandler<ContextMenuEventArgs> ContextMenuItemsEdit;
+        event EventHandler<SelectEventArgs> DeleteRequested;
+        event EditEventHandler EndEdit;
+        event EventHandler<SortEventArgs> SortRequested;
     }
 }

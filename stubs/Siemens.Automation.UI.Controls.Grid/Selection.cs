@@ -10,6 +10,11 @@ namespace Siemens.Automation.UI.Controls.Grid
     {
         public List<AreaDescription> Areas { get; } = new List<AreaDescription>();
 
+        /// <summary>The selected areas (AreaDescription), in the order selected.</summary>
+        public IList SelectionAreaList => Areas;
+
+        public int Count => Areas.Count;
+
         /// <summary>Whether the columns selected are all the columns of the grid (whole rows).</summary>
         public bool CheckRowSelected(IList<object> columnIdentifiers, IColumnAccess columns) => columns.All(c => columnIdentifiers.Contains(c.Identifier));
 

@@ -7,11 +7,22 @@ namespace Siemens.Automation.UI.Controls.Grid
     public class StringCellEditor : CellEditor
     {
         private Control m_TextBox;
+        private bool m_ReadOnly;
+
+        /// <summary>The text can be selected and copied, not changed; nothing is written back.</summary>
+        public void EnableReadOnly()
+        {
+            m_ReadOnly = true;
+        }
+
+        protected override object GetEditedValue() => m_ReadOnly ? null : base.GetEditedValue();
 
         protected override Control CreateEditorControl()
         {
             if (m_TextBox == null || m_TextBox.IsDisposed)
                 m_TextBox = new Siemens.Automation.UI.Controls.TextBox();
+            if (m_TextBox is System.Windows.Forms.TextBoxBase textBox)
+                textBox.ReadOnly = m_ReadOnly;
             m_TextBox.Text = AssociatedCell?.CellData?.Content?.ReadValue()?.ToString() ?? string.Empty;
             return m_TextBox;
         }

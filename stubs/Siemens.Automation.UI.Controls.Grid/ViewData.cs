@@ -18,6 +18,9 @@ namespace Siemens.Automation.UI.Controls.Grid
 
         public IList RowIdentOrder => m_RowIdentOrder;
 
+        /// <summary>Row identifier to the row's level in the tree (0 at the top).</summary>
+        public Hashtable HierarchyAssociation { get; } = new Hashtable();
+
         /// <summary>Whether rows have child rows (a tree); set by the view data that shows one.</summary>
         public virtual bool ContainsHierarchyData { get; protected set; }
 
@@ -69,7 +72,7 @@ namespace Siemens.Automation.UI.Controls.Grid
 
         public virtual ObjectAttribute ObjectAttributeFactory(object referredObject, string member) => new ObjectAttribute(referredObject, member);
 
-        public virtual int GetHierarchyLevel(object rowIdent) => 0;
+        public virtual int GetHierarchyLevel(object rowIdent) => rowIdent != null && HierarchyAssociation[rowIdent] is int level ? level : 0;
 
         public virtual object GetParent(object rowIdent) => null;
 

@@ -1,7 +1,17 @@
-// Stands in for the host framework's Siemens.Automation.UI.Controls.LinkClickedEventArgs.
+// Stands in for the host framework's Siemens.Automation.UI.Controls.LinkClickedEventArgs: the link clicked in a tip.
 namespace Siemens.Automation.UI.Controls
 {
     public class LinkClickedEventArgs : System.EventArgs
     {
+        public LinkClickedEventArgs()
+        {
+        }
+
+        public LinkClickedEventArgs(string linkText)
+        {
+            LinkText = linkText;
+        }
+
+        public string LinkText { get; }
     }
 }

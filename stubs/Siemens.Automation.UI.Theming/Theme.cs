@@ -1,7 +1,8 @@
-// Stands in for the host framework's Siemens.Automation.UI.Theming class Theme, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.UI.Theming class Theme, as the PLC languages name it: the fonts of a theme.
 namespace Siemens.Automation.UI.Theming
 {
     public class Theme
     {
+        public ThemeFont Font { get; } = new ThemeFont();
     }
 }

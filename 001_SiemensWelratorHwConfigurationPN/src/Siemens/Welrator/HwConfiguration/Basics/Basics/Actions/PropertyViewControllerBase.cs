@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
+using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Welrator.HwConfiguration.EditorSupport.HwcnPropertyView;
 
@@ -44,22 +46,28 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         protected string DialogId { get; }
 
         /// <summary>The tree nodes the controller's pages hang under.</summary>
-        protected IList<string> TreeAnchors { get; }
+        protected IList<string> TreeAnchors { get; set; }
 
         /// <summary>The view that shows the dialog; set while it is open.</summary>
         public IPropertyViewControlWrapper PvcWrapper { get; set; }
 
-        /// <summary>A property adapter that reads and writes through the handlers, named by the control's id.</summary>
-        protected PropertyAdapterBase CreateThinPropertyAdapter(string controlId, Type propertyType, GetPropertyCallback getHandler,
-            SetPropertyCallback setHandler, List<NamedValue> namedValues = null)
+        /// <summary>A property adapter that reads and writes through the handlers, named by the control's id: the unit text
+        /// shown beside the value, the check of a value before it is written (second level), whether the value is valid,
+        /// and the check of the typed text (first level).</summary>
+        protected PropertyAdapterBase CreateThinPropertyAdapter(string propertyName, Type propertyType, GetPropertyCallback getCallback = null,
+            SetPropertyCallback setCallback = null, Func<MultiLanguageString> typeConvertDescriptionProvider = null,
+            ValidateValueCallback secondLevelValidation = null, IsValidCallback isValid = null, IPropertyValidateInput firstLevelValidation = null)
         {
             var adapter = new ThinPropertyAdapter(this, ConfigObject?.CoreObject)
             {
-                PropertyName = ControlPrefix + controlId,
+                PropertyName = ControlPrefix + propertyName,
                 PropertyType = propertyType,
-                GetHandler = getHandler,
-                SetHandler = setHandler,
-                NamedValues = namedValues
+                GetHandler = getCallback,
+                SetHandler = setCallback,
+                UnitTextValueProvider = typeConvertDescriptionProvider,
+                PropertyValidationValidateValue = secondLevelValidation,
+                PropertyValidationIsValid = isValid,
+                FirstLevelValidationService = firstLevelValidation
             };
             m_PropertyAdapters[adapter.PropertyName] = adapter;
             return adapter;
@@ -67,9 +75,90 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 
         private readonly Dictionary<string, PropertyAdapterBase> m_PropertyAdapters = new Dictionary<string, PropertyAdapterBase>(StringComparer.Ordinal);
 
-        /// <summary>The property adapter the controller made for the control of the id (with or without the prefix), or null.</summary>
-        public PropertyAdapterBase this[string controlId] =>
-            controlId != null && (m_PropertyAdapters.TryGetValue(controlId, out PropertyAdapterBase adapter) || m_PropertyAdapters.TryGetValue(ControlPrefix + controlId, out adapter)) ? adapter : null;
+        private readonly List<KeyValuePair<string, ConfigObjectEventHandler>> m_AttributeRegistrations = new List<KeyValuePair<string, ConfigObjectEventHandler>>();
+
+        /// <summary>The property adapter the controller made (or was given) for the control of the id (with or without the
+        /// prefix), or null.</summary>
+        public PropertyAdapterBase this[string controlId]
+        {
+            get
+            {
+                return controlId != null && (m_PropertyAdapters.TryGetValue(controlId, out PropertyAdapterBase adapter) || m_PropertyAdapters.TryGetValue(ControlPrefix + controlId, out adapter)) ? adapter : null;
+            }
+            set
+            {
+                if (value == null)
+                {
+                    m_PropertyAdapters.Remove(controlId);
+                    m_PropertyAdapters.Remove(ControlPrefix + controlId);
+                }
+                else
+                {
+                    m_PropertyAdapters[m_PropertyAdapters.ContainsKey(controlId) ? controlId : ControlPrefix + controlId] = value;
+                }
+            }
+        }
+
+        /// <summary>While false, the controller lets changes of its object pass (e.g. while it writes one itself).</summary>
+        public bool HandleObjectChangedEvent { get; set; } = true;
+
+        /// <summary>While false, the controller lets link changes of its object pass.</summary>
+        public bool HandleLinkChangedEvent { get; set; } = true;
+
+        /// <summary>Opens the controller for the edit: it makes the adapters of the edit's property container.</summary>
+        public void Initialize(IEditActionData editActionData)
+        {
+            if (editActionData == null)
+            {
+                throw new ArgumentNullException(nameof(editActionData));
+            }
+            if (editActionData.PropertyContainer is ConfigPropertyContainer propertyContainer)
+            {
+                CreatePropertyAdapters(propertyContainer);
+            }
+            OnDialogInitialized();
+        }
+
+        /// <summary>The adapter is refreshed whenever the attribute of the object changes (unless the controller lets changes pass).</summary>
+        protected void RegisterForAttributeChange(string attributeName, PropertyAdapterBase propertyAdapter)
+        {
+            IConfigObjectEvents events = ConfigObject?.Events;
+            if (events == null || propertyAdapter == null)
+            {
+                return;
+            }
+            ConfigObjectEventHandler handler = (sender, e) =>
+            {
+                if (HandleObjectChangedEvent)
+                {
+                    propertyAdapter.Refresh();
+                }
+            };
+            events.RegisterAttributeChanged(attributeName, handler);
+            m_AttributeRegistrations.Add(new KeyValuePair<string, ConfigObjectEventHandler>(attributeName, handler));
+        }
+
+        /// <summary>Refreshes the adapter of the control (with or without the prefix); nothing when there is none.</summary>
+        protected void RefreshControl(string controlId)
+        {
+            this[controlId]?.Refresh();
+        }
+
+        /// <summary>Has the view show the dialog anew (a handler of the object's attribute changes).</summary>
+        protected void UpdatePropertyView(object sender, ConfigObjectEventArgs e)
+        {
+            PvcWrapper?.UpdatePropertyView();
+        }
+
+        /// <summary>The tree of the dialog's pages (TreeHierarchy) in the node or below it; null where there is none.</summary>
+        protected XmlNode GetXmlTreeHierarchyNode(XmlNode dialogNode)
+        {
+            if (dialogNode == null)
+            {
+                return null;
+            }
+            return dialogNode.Name == "TreeHierarchy" ? dialogNode : dialogNode.SelectSingleNode(".//TreeHierarchy");
+        }
 
         /// <summary>Takes the control of the id (with or without the prefix) out of the dialog's template.</summary>
         protected void RemoveControl(XmlNode targetNode, string controlId)
@@ -143,6 +232,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         protected virtual void OnDialogDestroy()
         {
             PvcWrapper = null;
+            foreach (KeyValuePair<string, ConfigObjectEventHandler> registration in m_AttributeRegistrations)
+            {
+                ConfigObject?.Events?.UnregisterAttributeChanged(registration.Key, registration.Value);
+            }
+            m_AttributeRegistrations.Clear();
         }
 
         protected virtual void OnSectionChanged(string oldSection, string newSection)

@@ -1,0 +1,14 @@
+// Stands in for the host framework's Siemens.Automation.UI.Controls.Grid.GridLayout: the layout settings of a grid part.
+namespace Siemens.Automation.UI.Controls.Grid
+{
+    public class GridLayout
+    {
+        /// <summary>Whether the body shows an empty row for input below the last row.</summary>
+        public bool DefaultInputRow { get; set; } = true;
+
+        /// <summary>Whether the last column stretches over the room left.</summary>
+        public bool WholeHorizontalRoom { get; set; } = true;
+
+        public int RowHeight { get; set; } = 20;
+    }
+}

@@ -1,0 +1,8 @@
+// Stands in for the host framework's cell access of a grid part: the cell of a column and a row.
+namespace Siemens.Automation.UI.Controls.Grid
+{
+    public interface ICellTable
+    {
+        Cell this[string columnIdentifier, object rowIdentifier] { get; }
+    }
+}

@@ -1,0 +1,8 @@
+// Stands in for the host framework's Siemens.Automation.UI.Controls.Grid.IGridOperation: rebuilds a grid from its view data.
+namespace Siemens.Automation.UI.Controls.Grid
+{
+    public interface IGridOperation
+    {
+        void Rebuild();
+    }
+}

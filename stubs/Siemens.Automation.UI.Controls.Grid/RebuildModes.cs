@@ -1,0 +1,10 @@
+// Stands in for the host framework's Siemens.Automation.UI.Controls.Grid.RebuildModes: what a rebuild does besides reading the rows anew.
+namespace Siemens.Automation.UI.Controls.Grid
+{
+    [System.Flags]
+    public enum RebuildModes
+    {
+        None = 0,
+        RecalculateWidth = 1
+    }
+}

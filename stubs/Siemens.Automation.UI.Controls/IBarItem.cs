@@ -1,0 +1,8 @@
+// Stands in for the host framework's Siemens.Automation.UI.Controls.IBarItem: an entry of a menu or tool bar and the action it runs.
+namespace Siemens.Automation.UI.Controls
+{
+    public interface IBarItem
+    {
+        IActionItem ActionItem { get; }
+    }
+}
