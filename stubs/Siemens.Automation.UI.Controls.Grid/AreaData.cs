@@ -17,12 +17,7 @@ namespace Siemens.Automation.UI.Controls.Grid
         {
             get
             {
-                var area = new AreaDescription();
-                foreach (object rowIdent in RowIdents)
-                    area.RowIdentifiers.Add(rowIdent);
-                foreach (string columnIdent in ColumnIdents)
-                    area.ColumnIdentifiers.Add(columnIdent);
-                return area;
+                return new AreaDescription((string[])ColumnIdents.Clone(), (object[])RowIdents.Clone());
             }
         }
     }

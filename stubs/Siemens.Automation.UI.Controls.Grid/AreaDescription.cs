@@ -9,15 +9,15 @@ namespace Siemens.Automation.UI.Controls.Grid
         }
 
         /// <summary>The area of the columns in the rows, as a selection holds them.</summary>
-        public AreaDescription(object[] columnIdentifiers, object[] rowIdentifiers)
+        public AreaDescription(string[] columnIdentifiers, object[] rowIdentifiers)
         {
-            ColumnIdentifiers = columnIdentifiers;
-            RowIdentifiers = rowIdentifiers;
+            ColumnIdentifiers = columnIdentifiers ?? new string[0];
+            RowIdentifiers = rowIdentifiers ?? new object[0];
         }
 
-        public System.Collections.Generic.IList<object> ColumnIdentifiers { get; } = new System.Collections.Generic.List<object>();
-        public System.Collections.Generic.IList<object> RowIdentifiers { get; } = new System.Collections.Generic.List<object>();
-        public bool ContainsRowIdentifier(object rowIdentifier) => RowIdentifiers.Contains(rowIdentifier);
+        public string[] ColumnIdentifiers { get; } = new string[0];
+        public object[] RowIdentifiers { get; } = new object[0];
+        public bool ContainsRowIdentifier(object rowIdentifier) => System.Array.IndexOf(RowIdentifiers, rowIdentifier) >= 0;
 
         public static readonly object[] AllRows = { new object() };
 

@@ -21,6 +21,9 @@ namespace Siemens.Automation.UI.Controls.Grid
         public Cell AssociatedCell { get; set; }
         public Grid AssociatedGrid { get; set; }
 
+        /// <summary>Whether the editor's control shows its context menu.</summary>
+        public bool DisplayContextMenu { get; set; } = true;
+
         /// <summary>The control of the edit in progress.</summary>
         public Control EditorControl => GetEditorControl();
 

@@ -14,6 +14,11 @@ namespace Siemens.Automation.UI.Controls.Grid
         public Color ForeColor { get; set; } = SystemColors.WindowText;
         public bool CellTip { get; set; }
 
+        /// <summary>Whether the painter shows an image at the cell's left side.</summary>
+        public bool ShowLeftArea { get; set; }
+
+        public Image LeftSideImage { get; set; }
+
         /// <summary>The font of the cell's text; null for the grid's.</summary>
         public Font Font { get; set; }
 
@@ -37,7 +42,11 @@ namespace Siemens.Automation.UI.Controls.Grid
             Bounds = e?.Bounds ?? Rectangle.Empty;
             HandleCellRestrictions();
             if (Graphics != null)
+            {
                 DrawCenterArea();
+                if (ShowLeftArea && LeftSideImage != null)
+                    Graphics.DrawImage(LeftSideImage, Bounds.X + 1, Bounds.Y + (Bounds.Height - LeftSideImage.Height) / 2);
+            }
             return Graphics;
         }
 

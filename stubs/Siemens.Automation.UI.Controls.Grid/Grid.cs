@@ -27,10 +27,11 @@ namespace Siemens.Automation.UI.Controls.Grid
             m_Columns = new ColumnCollection();
         }
 
-        private Grid(Grid owner)
+        /// <summary>A part of the owner: the body shares the owner's columns, a header has caption columns of its own.</summary>
+        private Grid(Grid owner, bool isBody)
         {
             m_Owner = owner;
-            m_Columns = owner.m_Columns;
+            m_Columns = isBody ? owner.m_Columns : new ColumnCollection();
             Dock = DockStyle.Fill;
         }
 
@@ -91,6 +92,7 @@ namespace Siemens.Automation.UI.Controls.Grid
         public event MouseEventHandler GridMouseDoubleClick;
         public event EventHandler<ContextMenuEventArgs> ContextMenuItemsEdit;
         public event EventHandler<SelectEventArgs> DeleteRequested;
+        public event EventHandler<DeleteRowsEventArgs> DeleteRowsEvent;
         public event EditEventHandler EndEdit;
         public event EventHandler<SortEventArgs> SortRequested;
 
@@ -100,10 +102,13 @@ namespace Siemens.Automation.UI.Controls.Grid
                 throw new InvalidOperationException("A part of a grid creates no parts.");
             if (Body == null)
             {
-                var body = new Grid(this);
+                var body = new Grid(this, true);
                 Body = body;
-                m_ColumnHeader = new Grid(this) { Dock = DockStyle.Top, Height = GridLayout.RowHeight };
-                m_RowHeader = new Grid(this) { Dock = DockStyle.Left, Width = 40 };
+                var columnHeader = new Grid(this, false) { Dock = DockStyle.Top, Height = GridLayout.RowHeight };
+                foreach (Column column in m_Columns)
+                    columnHeader.m_Columns.Add(NewCaptionColumn(column));
+                m_ColumnHeader = columnHeader;
+                m_RowHeader = new Grid(this, false) { Dock = DockStyle.Left, Width = 40 };
                 Controls.Add(body);
                 Controls.Add(m_RowHeader.BaseControl);
                 Controls.Add(m_ColumnHeader.BaseControl);
@@ -124,8 +129,11 @@ namespace Siemens.Automation.UI.Controls.Grid
                 column.Width = template.Width;
             }
             m_Columns.Add(column);
+            (m_ColumnHeader as Grid)?.m_Columns.Add(NewCaptionColumn(column));
             return column;
         }
+
+        private static Column NewCaptionColumn(Column column) => new Column { Identifier = column.Identifier, Width = column.Width, Painter = new StringCellPainter() };
 
         public void DoOperation()
         {
@@ -218,7 +226,7 @@ namespace Siemens.Automation.UI.Controls.Grid
                 return;
             editor.AssociatedCell = cell;
             editor.AssociatedGrid = m_Owner ?? this;
-            if (editor.BeginEdit(new InitializationEventArgs(null, null, null), null))
+            if (editor.BeginEdit(new InitializationEventArgs(null, null, null), new CellContextData(this, cell)))
                 CellEditorControl = editor.EditorControl;
         }
 
@@ -235,17 +243,23 @@ namespace Siemens.Automation.UI.Controls.Grid
         }
 
         /// <summary>Asks the handlers to edit the context menu, and gives the entries left; none when the menu is off.</summary>
-        public IList<IBarItem> ShowContextMenu(IList<IBarItem> items)
+        public BarItemCollection ShowContextMenu(BarItemCollection items)
         {
             if (!DisplayContextMenu)
-                return new List<IBarItem>();
+                return new BarItemCollection();
             var args = new ContextMenuEventArgs(items);
             ContextMenuItemsEdit?.Invoke(this, args);
             return args.ContextMenu;
         }
 
         /// <summary>The delete key on the body: asks the handlers to delete the selected rows.</summary>
-        public void RequestDelete() => DeleteRequested?.Invoke(this, new SelectEventArgs(SelectionManager.Selection));
+        public void RequestDelete()
+        {
+            AreaDescription first = SelectionManager.Selection.Areas.FirstOrDefault();
+            object row = first != null && first.RowIdentifiers.Length > 0 ? first.RowIdentifiers[0] : null;
+            DeleteRowsEvent?.Invoke(this, new DeleteRowsEventArgs(row, null));
+            DeleteRequested?.Invoke(this, new SelectEventArgs(SelectionManager.Selection));
+        }
 
         /// <summary>A click on a column header: sorts when the header sorts, next order after the column's.</summary>
         public void RequestSort(string columnIdentifier)
@@ -260,7 +274,8 @@ namespace Siemens.Automation.UI.Controls.Grid
         protected override void OnMouseDoubleClick(MouseEventArgs e)
         {
             base.OnMouseDoubleClick(e);
-            GridMouseDoubleClick?.Invoke(this, e);
+            Cell cell = HitTest(e.Location);
+            GridMouseDoubleClick?.Invoke(this, new GridMouseEventArgs(e, cell?.AssociatedColumn?.Identifier?.ToString(), cell?.AssociatedRow?.Identifier));
         }
 
         private IList GetRows()
@@ -270,31 +285,84 @@ namespace Siemens.Automation.UI.Controls.Grid
             return m_Owner?.Body is Grid body && body != this ? body.GetRows() : new ArrayList();
         }
 
+        /// <summary>The cell of the column in the row; the row holds the cells of all columns, in column order.</summary>
         private Cell GetCell(string columnIdentifier, object rowIdentifier)
         {
             var key = Tuple.Create(columnIdentifier, rowIdentifier);
             if (!m_Cells.TryGetValue(key, out Cell cell))
             {
-                Column column = m_Columns[columnIdentifier];
-                cell = new Cell
+                var row = new Row { Identifier = rowIdentifier };
+                foreach (Column column in m_Columns)
                 {
-                    AssociatedColumn = column,
-                    AssociatedRow = new Row { Identifier = rowIdentifier },
-                    Painter = column?.Painter,
-                    Editor = column?.Editor,
-                    CellData = new CellDescription { Content = GetContent(columnIdentifier, rowIdentifier) }
-                };
-                if (column?.ReadOnly == true)
-                    cell.CellData.CellRestriction = CellRestrictions.NotEditable;
-                m_Cells[key] = cell;
+                    string identifier = column.Identifier?.ToString();
+                    Cell rowCell = NewCell(column, identifier, row);
+                    row.ContainedCells.Add(rowCell);
+                    m_Cells[Tuple.Create(identifier, rowIdentifier)] = rowCell;
+                }
+                if (!m_Cells.TryGetValue(key, out cell))
+                    m_Cells[key] = cell = NewCell(null, columnIdentifier, row);
             }
             return cell;
+        }
+
+        private Cell NewCell(Column column, string columnIdentifier, Row row)
+        {
+            var cell = new Cell
+            {
+                AssociatedColumn = column,
+                AssociatedRow = row,
+                Painter = column?.Painter,
+                Editor = column?.Editor,
+                CellData = new CellDescription { Content = GetContent(columnIdentifier, row.Identifier) }
+            };
+            if (column?.ReadOnly == true)
+                cell.CellData.CellRestriction = CellRestrictions.NotEditable;
+            return cell;
+        }
+
+        /// <summary>The bounds of the cell in the base control: rows of the layout's height from the top visible row,
+        /// columns by their widths.</summary>
+        private Rectangle GetBounds(Cell cell)
+        {
+            var rows = GetRows();
+            int top = m_TopRow == null ? 0 : Math.Max(0, rows.IndexOf(m_TopRow));
+            int rowIndex = rows.IndexOf(cell.AssociatedRow?.Identifier) - top;
+            int x = 0;
+            foreach (Column column in m_Columns)
+            {
+                if (column == cell.AssociatedColumn)
+                    return new Rectangle(x, rowIndex * GridLayout.RowHeight, column.Width, GridLayout.RowHeight);
+                x += column.Width;
+            }
+            return Rectangle.Empty;
+        }
+
+        /// <summary>What an editor gets to know of the cell it edits.</summary>
+        private sealed class CellContextData : ICellContextData
+        {
+            public CellContextData(Grid grid, Cell cell)
+            {
+                UsableRectangle = Rectangle.Inflate(grid.GetBounds(cell), -1, -1);
+                Font = cell.Painter?.Font ?? grid.Font;
+                BackColor = cell.Painter?.BackColor ?? grid.BackColor;
+                ForeColor = cell.Painter?.ForeColor ?? grid.ForeColor;
+                CurrentValue = cell.CellData?.Content?.ReadValue();
+            }
+
+            public Rectangle UsableRectangle { get; }
+            public Font Font { get; }
+            public Color BackColor { get; }
+            public Color ForeColor { get; }
+            public object CurrentValue { get; }
         }
 
         private CellContent GetContent(string columnIdentifier, object rowIdentifier)
         {
             if (GridData is ViewData viewData && viewData.ColumnCellAssoc[columnIdentifier ?? string.Empty] is string member)
-                return new CellContent { ReferringObject = rowIdentifier, MemberName = member };
+            {
+                ObjectAttribute attribute = viewData.ObjectAttributeFactory(rowIdentifier, member);
+                return new CellContent { ReferringObject = rowIdentifier, MemberName = member, PropertyAdapter = attribute?.PropertyAdapter };
+            }
             return new CellContent { ReferringObject = rowIdentifier };
         }
 

@@ -12,7 +12,7 @@ namespace Siemens.Automation.UI.Controls.Grid
         }
 
         public CellIdentifier Cell { get; }
-        public string OriginalToolTipText { get; }
+        public string OriginalToolTipText { get; set; }
         public string ToolTipText { get; set; }
         public string HelpID { get; set; }
         public string LinkText { get; set; }

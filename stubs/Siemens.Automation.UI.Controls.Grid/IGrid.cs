@@ -51,6 +51,7 @@ namespace Siemens.Automation.UI.Controls.Grid
         event MouseEventHandler GridMouseDoubleClick;
         event EventHandler<ContextMenuEventArgs> ContextMenuItemsEdit;
         event EventHandler<SelectEventArgs> DeleteRequested;
+        event EventHandler<DeleteRowsEventArgs> DeleteRowsEvent;
         event EditEventHandler EndEdit;
         event EventHandler<SortEventArgs> SortRequested;
     }

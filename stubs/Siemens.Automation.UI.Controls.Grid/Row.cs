@@ -1,7 +1,7 @@
 // Stands in for the host framework's Siemens.Automation.UI.Controls.Grid.Row.
 namespace Siemens.Automation.UI.Controls.Grid
 {
-    public class Row
+    public class Row : ContainerCell
     {
         public object Identifier { get; set; }
     }

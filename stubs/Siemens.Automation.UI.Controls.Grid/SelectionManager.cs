@@ -27,7 +27,7 @@ namespace Siemens.Automation.UI.Controls.Grid
                 return;
             if (clear)
                 Selection.Areas.Clear();
-            var area = new AreaDescription(columnIdentifiers ?? new string[0], rowIdentifiers ?? new object[0]);
+            var area = new AreaDescription(columnIdentifiers, rowIdentifiers);
             Selection.Areas.Add(area);
             var args = new SelectEventArgs(Selection);
             StartSelection?.Invoke(this, args);

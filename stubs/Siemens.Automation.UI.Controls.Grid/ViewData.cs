@@ -35,6 +35,9 @@ namespace Siemens.Automation.UI.Controls.Grid
                 m_ColumnIdentOrder.Insert(index, columnIdent);
         }
 
+        /// <summary>Adds a column after the others.</summary>
+        public void AddColumn(string columnIdent, string memberName, ItemHashtable comboHash) => AddColumn(columnIdent, memberName, comboHash, -1);
+
         public virtual bool ContainsColumn(string columnIdent) => ColumnCellAssoc.ContainsKey(columnIdent);
 
         /// <summary>Adds a row after (directionFlag) or before the starting row; at the end when there is none.</summary>
@@ -52,6 +55,9 @@ namespace Siemens.Automation.UI.Controls.Grid
             RowCellAssoc[newRowIdent] = new ArrayList();
             return new AreaData(new[] { newRowIdent }, (string[])m_ColumnIdentOrder.ToArray(typeof(string)));
         }
+
+        /// <summary>Adds a row, every column affected.</summary>
+        public IAreaData InsertRow(object startingRowIdent, bool directionFlag, object newRowIdent) => InsertRow(startingRowIdent, directionFlag, newRowIdent, null);
 
         public virtual void DeleteRows(object[] rowIdents)
         {

@@ -669,7 +669,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
         bool isEditable = false;
         if (AssociatedCell != null && gridItem != null)
         {
-          isEditable = ((AssociatedCell.CellStyle & CellStyles.Editable) != 0) && gridItem.IsDummy;
+          isEditable = ((AssociatedCell.CellStyle & GridCellStyles.Editable) != 0) && gridItem.IsDummy;
         }
 
         //  Update the attributes.
@@ -813,8 +813,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
         {
           Editable = Editable.YesWithDropDownButtonVisible;
 
-          AssociatedCell.CellStyle |= CellStyles.DropDownList;
-          AssociatedCell.CellStyle |= CellStyles.ShowCellsFocusRectangles;
+          AssociatedCell.CellStyle |= GridCellStyles.DropDownList;
+          AssociatedCell.CellStyle |= GridCellStyles.ShowCellsFocusRectangles;
         }
         else
         {

@@ -480,10 +480,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp.UI
 		internal void CreateThinPropertyAdapter(ConfigPropertyContainer propertyContainer,
 												string controlID,
 												Type type,
-												GetPropertyCallback getter,
-												SetPropertyCallback setter,
-												ValidateValueCallback secondLevelValidaition,
-												DescriptionProviderCallback description)
+												GetPropertyCallback getter = null,
+												SetPropertyCallback setter = null,
+												ValidateValueCallback secondLevelValidaition = null,
+												DescriptionProviderCallback description = null)
 		{
 			// Only second-level validation is passed. As the parameter note says, a value that
 			// fails it has already been written by the setter.

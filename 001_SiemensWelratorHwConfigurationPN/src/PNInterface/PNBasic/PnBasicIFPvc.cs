@@ -117,6 +117,9 @@ using Attributes = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Attr
         /// </summary>
         protected IServiceProvider ViewContext { get { return m_ViewContext; } }
 
+        /// <summary>The working context of the view the page is shown in.</summary>
+        protected Siemens.Automation.Basics.IWorkingContext ViewWorkingContext => m_ViewContext?.GetService(typeof(Siemens.Automation.Basics.IWorkingContext)) as Siemens.Automation.Basics.IWorkingContext;
+
         /// <summary>
         /// Gets if the device of the interface is supporting MRP or not
         /// </summary>

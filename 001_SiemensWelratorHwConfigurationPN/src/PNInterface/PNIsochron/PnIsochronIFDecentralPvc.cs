@@ -46,6 +46,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron
         /// </summary>
         public const int m_DecimalValues = 6;
         private IServiceProvider m_ViewContext;
+
+        /// <summary>The working context of the view the page is shown in.</summary>
+        private IWorkingContext ViewWorkingContext => m_ViewContext?.GetService(typeof(IWorkingContext)) as IWorkingContext;
         private GraphicsContainer m_NavigateSendclockSettingsPictureContainer;
         private GraphicsContainer m_NavigateAppcycleSettingsPictureContainer;
         private bool m_IsDisposed;

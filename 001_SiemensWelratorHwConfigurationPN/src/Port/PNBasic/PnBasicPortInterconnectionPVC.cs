@@ -29,6 +29,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
 
         protected IServiceProvider ViewContext { get; }
 
+        private System.ComponentModel.Design.ServiceContainer m_ServiceContainer;
+
+        /// <summary>The services the page's cell editors get: those of the view.</summary>
+        protected System.ComponentModel.Design.ServiceContainer ServiceContainer => m_ServiceContainer ?? (m_ServiceContainer = new System.ComponentModel.Design.ServiceContainer(ViewContext));
+
         internal string CoreId { get; }
 
         public bool IsReadOnly { get; set; }

@@ -55,8 +55,14 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         /// shown beside the value, the check of a value before it is written (second level), whether the value is valid,
         /// and the check of the typed text (first level).</summary>
         protected PropertyAdapterBase CreateThinPropertyAdapter(string propertyName, Type propertyType, GetPropertyCallback getCallback = null,
-            SetPropertyCallback setCallback = null, Func<MultiLanguageString> typeConvertDescriptionProvider = null,
-            ValidateValueCallback secondLevelValidation = null, IsValidCallback isValid = null, IPropertyValidateInput firstLevelValidation = null)
+            SetPropertyCallback setCallback = null, Func<MultiLanguageString> typeConvertDescriptionProvider = null)
+        {
+            return CreateThinPropertyAdapter(propertyName, propertyType, getCallback, setCallback, typeConvertDescriptionProvider, null);
+        }
+
+        protected PropertyAdapterBase CreateThinPropertyAdapter(string propertyName, Type propertyType, GetPropertyCallback getCallback,
+            SetPropertyCallback setCallback, Func<MultiLanguageString> typeConvertDescriptionProvider,
+            ValidateValueCallback secondLevelValidation, IsValidCallback isValid = null, IPropertyValidateInput firstLevelValidation = null)
         {
             var adapter = new ThinPropertyAdapter(this, ConfigObject?.CoreObject)
             {

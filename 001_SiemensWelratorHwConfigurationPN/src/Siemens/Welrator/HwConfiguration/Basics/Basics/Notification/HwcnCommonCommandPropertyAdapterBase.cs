@@ -54,6 +54,49 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Notification
             HelpId = helpId;
         }
 
+        /// <summary>The tooltip, leading to the help topic of the number.</summary>
+        public void AddTooltip(MultiLanguageString tooltip, int helpId)
+        {
+            AddTooltip(tooltip, helpId.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        }
+
+        private readonly List<System.Action<IHwcnCommonCommandPropertyAdapter, ICoreObject>> m_ActivateCallbacks = new List<System.Action<IHwcnCommonCommandPropertyAdapter, ICoreObject>>();
+
+        private readonly List<System.Action<IHwcnCommonCommandPropertyAdapter, ICoreObject>> m_DeactivateCallbacks = new List<System.Action<IHwcnCommonCommandPropertyAdapter, ICoreObject>>();
+
+        /// <summary>Called with the adapter and its hardware object when its dynamic behaviour is activated (the view shows it).</summary>
+        public void AddActivateDynamicBehaviourCallback(System.Action<IHwcnCommonCommandPropertyAdapter, ICoreObject> callback)
+        {
+            if (callback != null)
+            {
+                m_ActivateCallbacks.Add(callback);
+            }
+        }
+
+        public void AddDeactivateDynamicBehaviourCallback(System.Action<IHwcnCommonCommandPropertyAdapter, ICoreObject> callback)
+        {
+            if (callback != null)
+            {
+                m_DeactivateCallbacks.Add(callback);
+            }
+        }
+
+        public void ActivateDynamicBehaviour()
+        {
+            foreach (var callback in m_ActivateCallbacks)
+            {
+                callback(this, HardwareObject);
+            }
+        }
+
+        public void DeactivateDynamicBehaviour()
+        {
+            foreach (var callback in m_DeactivateCallbacks)
+            {
+                callback(this, HardwareObject);
+            }
+        }
+
         /// <summary>Adds the styles to those the property has.</summary>
         public void AddStyle(HwcnCommonCommandStyles styles)
         {

@@ -1,0 +1,16 @@
+// Stands in for the host framework's Siemens.Automation.UI.Controls.Grid.ImageCellPainter: paints a cell's value, an image,
+// in the middle of the cell (nothing for another value).
+using System.Drawing;
+
+namespace Siemens.Automation.UI.Controls.Grid
+{
+    public class ImageCellPainter : CellPainter
+    {
+        protected override void DrawCenterArea()
+        {
+            base.DrawCenterArea();
+            if (AssociatedCell?.CellData?.Content?.ReadValue() is Image image)
+                Graphics.DrawImage(image, Bounds.X + (Bounds.Width - image.Width) / 2, Bounds.Y + (Bounds.Height - image.Height) / 2);
+        }
+    }
+}

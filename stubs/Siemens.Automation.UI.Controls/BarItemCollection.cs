@@ -1,0 +1,9 @@
+// Stands in for the host framework's entries of a menu (Siemens.Automation.UI.Controls), in order, and whether the
+// menu may show them in several columns.
+namespace Siemens.Automation.UI.Controls
+{
+    public class BarItemCollection : System.Collections.Generic.List<IBarItem>
+    {
+        public bool Multiline { get; set; } = true;
+    }
+}
