@@ -12,6 +12,13 @@ namespace Siemens.Automation.UI.Controls.Grid
         {
             if (m_ComboBox == null || m_ComboBox.IsDisposed)
                 m_ComboBox = new System.Windows.Forms.ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
+            ItemHashtable items = (AssociatedGrid?.Body?.GridData as ViewData)?.GetItemHash(AssociatedCell?.AssociatedColumn?.Identifier?.ToString(), AssociatedCell?.AssociatedRow?.Identifier);
+            if (items != null)
+            {
+                m_ComboBox.Items.Clear();
+                foreach (object item in items.ValueOrder)
+                    m_ComboBox.Items.Add(item);
+            }
             return m_ComboBox;
         }
 

@@ -9,6 +9,7 @@ namespace Siemens.Automation.UI.Controls.Grid
     {
         private readonly ArrayList m_RowIdentOrder = new ArrayList();
         private readonly ArrayList m_ColumnIdentOrder = new ArrayList();
+        private readonly System.Collections.Generic.Dictionary<Tuple<string, object>, ItemHashtable> m_ItemHashes = new System.Collections.Generic.Dictionary<Tuple<string, object>, ItemHashtable>();
 
         /// <summary>Row identifier to the list of the row's cell objects.</summary>
         public Hashtable RowCellAssoc { get; } = new Hashtable();
@@ -26,17 +27,42 @@ namespace Siemens.Automation.UI.Controls.Grid
 
         public int GetRowCount() => m_RowIdentOrder.Count;
 
-        public virtual void AddColumn(string columnIdent, string memberName, ItemHashtable comboHash, int index)
+        /// <summary>Column identifier to its <see cref="ColumnType"/> (a value column, the row header's column ...).</summary>
+        public Hashtable ColumnTypeAssoc { get; } = new Hashtable();
+
+        /// <summary>Adds a column after the others: the member of the rows it shows, the items a combo box offers in it, and
+        /// its <see cref="ColumnType"/>.</summary>
+        public virtual void AddColumn(string columnIdent, string memberName, ItemHashtable comboHash, int columnType)
         {
             ColumnCellAssoc[columnIdent] = memberName;
-            if (index < 0 || index > m_ColumnIdentOrder.Count)
+            ColumnTypeAssoc[columnIdent] = columnType;
+            if (comboHash != null)
+                m_ItemHashes[Tuple.Create(columnIdent, (object)null)] = comboHash;
+            if (!m_ColumnIdentOrder.Contains(columnIdent))
                 m_ColumnIdentOrder.Add(columnIdent);
-            else
-                m_ColumnIdentOrder.Insert(index, columnIdent);
         }
 
         /// <summary>Adds a column after the others.</summary>
-        public void AddColumn(string columnIdent, string memberName, ItemHashtable comboHash) => AddColumn(columnIdent, memberName, comboHash, -1);
+        public void AddColumn(string columnIdent, string memberName, ItemHashtable comboHash) => AddColumn(columnIdent, memberName, comboHash, ColumnType.Value);
+
+        /// <summary>The items a combo box offers in the column's cell of the row (instead of the column's).</summary>
+        public void AddItemHash(string columnIdent, object rowIdent, ItemHashtable items)
+        {
+            m_ItemHashes[Tuple.Create(columnIdent, rowIdent)] = items;
+        }
+
+        /// <summary>The items of the cell given by <see cref="AddItemHash"/>, else the column's; null when there are none.</summary>
+        public ItemHashtable GetItemHash(string columnIdent, object rowIdent) =>
+            m_ItemHashes.TryGetValue(Tuple.Create(columnIdent, rowIdent), out ItemHashtable items) ? items
+            : m_ItemHashes.TryGetValue(Tuple.Create(columnIdent, (object)null), out items) ? items : null;
+
+        /// <summary>The row a special identifier stands for (the top row: the first row); a row itself; null for another object.</summary>
+        public object GetRealRowIdentifier(object rowIdent)
+        {
+            if (rowIdent == AreaDescription.TopRow)
+                return m_RowIdentOrder.Count > 0 ? m_RowIdentOrder[0] : null;
+            return m_RowIdentOrder.Contains(rowIdent) ? rowIdent : null;
+        }
 
         public virtual bool ContainsColumn(string columnIdent) => ColumnCellAssoc.ContainsKey(columnIdent);
 

@@ -410,6 +410,31 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxAddressMapping
     }
 
     /// <summary>
+    /// The items of the rows selected in the grid's body, each once, in the order selected (all items where all rows are
+    /// selected); none without a grid.
+    /// </summary>
+    private IList<IPnDxAddressMapItem> GetSelectionOfActiveGrid()
+    {
+      var items = new List<IPnDxAddressMapItem>();
+      if (this.Grid?.Body == null)
+      {
+        return items;
+      }
+      foreach (AreaDescription area in this.Grid.Body.SelectionManager.Selection.SelectionAreaList)
+      {
+        IEnumerable<object> rows = area.RowIdentifiers == AreaDescription.AllRows ? this.m_ViewData.Cast<object>() : area.RowIdentifiers;
+        foreach (object row in rows)
+        {
+          if (row is IPnDxAddressMapItem item && !items.Contains(item))
+          {
+            items.Add(item);
+          }
+        }
+      }
+      return items;
+    }
+
+    /// <summary>
     /// Get the currently selected items in the addressmap grid as list
     /// </summary>
     /// <returns>Generic list of currently selected addressmap items</returns>
@@ -618,7 +643,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxAddressMapping
       // there.
       this.Grid.RowHeader.DisplayContextMenu = !this.IsEnvironmentalReadOnly;
       this.Grid.RowHeader.DeleteRowsEvent += this.OnDeleteRows;
-      this.Grid.RowHeader.ContextMenuItemsEdit += this.OnContextMenuItemsEdit;
+      this.Grid.RowHeader.ContextMenuItemsEdit += OnContextMenuItemsEdit;
       this.Grid.DoOperation();
     }
 

@@ -12,6 +12,9 @@ namespace Siemens.Welrator.HwConfiguration.PvcHelpers
     {
         string PageName { get; }
 
+        /// <summary>The callbacks the extension's controls call, by name (added to the page's own).</summary>
+        IDictionary<string, object> ClientCallbacks { get; }
+
         /// <summary>XML documents whose sections are added to the page.</summary>
         IEnumerable<XmlNode> XmlPageExtension { get; }
 

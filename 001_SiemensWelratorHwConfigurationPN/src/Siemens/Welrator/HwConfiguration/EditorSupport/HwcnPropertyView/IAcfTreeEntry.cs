@@ -1,9 +1,9 @@
 namespace Siemens.Welrator.HwConfiguration.EditorSupport.HwcnPropertyView
 {
     /// <summary>An entry of the property view's navigation tree whose page content is requested: its id and the id of the client section.</summary>
-    public interface IAcfTreeEntry
+    public interface IAcfTreeEntry : ITreeEntry
     {
-        string Id { get; }
+        new string Id { get; }
 
         string ClientId { get; }
     }

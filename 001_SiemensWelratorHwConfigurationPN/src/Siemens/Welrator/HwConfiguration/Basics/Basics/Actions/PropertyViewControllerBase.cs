@@ -156,6 +156,48 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
             PvcWrapper?.UpdatePropertyView();
         }
 
+        /// <summary>The section of the page shown now (empty before one is shown).</summary>
+        protected string CurrentSection { get; private set; } = string.Empty;
+
+        /// <summary>The view shows another section of the page.</summary>
+        public void ChangeSection(string newSection)
+        {
+            string oldSection = CurrentSection;
+            CurrentSection = newSection ?? string.Empty;
+            OnSectionChanged(oldSection, CurrentSection);
+        }
+
+        /// <summary>The content of a page of the tree, through the page's adapters: those of its id and client section.</summary>
+        protected void OnRequestPropertyPageContentViaAbstraction(IAcfTreeEntry requestingTreeEntry, IConfigPropertyContainer propertyContainer)
+        {
+            if (requestingTreeEntry == null)
+            {
+                throw new ArgumentNullException(nameof(requestingTreeEntry));
+            }
+            CreatePropertyAdaptersForPage(propertyContainer, requestingTreeEntry.Id, requestingTreeEntry.ClientId);
+        }
+
+        /// <summary>The dialog (Dialog element) of the template: the node itself or the first below it; null where there is none.</summary>
+        protected XmlNode GetXmlDialogNode(XmlNode documentRoot)
+        {
+            if (documentRoot == null)
+            {
+                return null;
+            }
+            return documentRoot.Name == "Dialog" ? documentRoot : documentRoot.SelectSingleNode(".//Dialog");
+        }
+
+        /// <summary>The section of the name (with or without the prefix) in the template; null where there is none.</summary>
+        protected XmlNode GetXmlSectionNode(XmlNode targetNode, string sectionName)
+        {
+            if (targetNode == null || string.IsNullOrEmpty(sectionName))
+            {
+                return null;
+            }
+            return targetNode.SelectSingleNode(".//Section[@name='" + sectionName + "']")
+                ?? targetNode.SelectSingleNode(".//Section[@name='" + ControlPrefix + sectionName + "']");
+        }
+
         /// <summary>The tree of the dialog's pages (TreeHierarchy) in the node or below it; null where there is none.</summary>
         protected XmlNode GetXmlTreeHierarchyNode(XmlNode dialogNode)
         {

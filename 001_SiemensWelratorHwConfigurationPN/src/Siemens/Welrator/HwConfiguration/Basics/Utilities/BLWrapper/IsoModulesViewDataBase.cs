@@ -34,9 +34,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
 
         public void CreateColumns()
         {
-            AddColumn(ColumnName, nameof(IsoModuleItem.Name), null, -1);
-            AddColumn(ColumnSlot, nameof(IsoModuleItem.SlotNumber), null, -1);
-            AddColumn(ColumnIsoMode, nameof(IsoModuleItem.ClockSyncMode), null, -1);
+            AddColumn(ColumnName, nameof(IsoModuleItem.Name), null);
+            AddColumn(ColumnSlot, nameof(IsoModuleItem.SlotNumber), null);
+            AddColumn(ColumnIsoMode, nameof(IsoModuleItem.ClockSyncMode), null);
         }
 
         /// <summary>The rows anew: one for each item business logic, in order.</summary>
