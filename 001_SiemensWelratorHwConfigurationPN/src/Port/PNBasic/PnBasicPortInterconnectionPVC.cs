@@ -6,6 +6,10 @@ using System.Xml;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Model;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities.MachineTailor;
+using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
+using Siemens.Welrator.HwConfiguration.PNFunctions.Topology;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
 {
@@ -51,6 +55,58 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
         {
             get => m_SelectedPartnerPort ?? ConfigObject.ConfigObject.LinkAccess.GetLinkedObject((int)DeviceItemData.PortToPorts);
             set => m_SelectedPartnerPort = value;
+        }
+
+        /// <summary>Whether the port's partner is the programmable peer (machine tailoring) instead of a port.</summary>
+        protected bool IsProgrammablePeerEnabled => ConfigObject != null && ConfigObject.IsProgrammablePeerEnabled();
+
+        /// <summary>The drop-down that shows the partner port (single connection): the partner control or the first text box in it.</summary>
+        protected Siemens.Automation.UI.Controls.TextBox DropDownDlg =>
+            PartnerPortControl as Siemens.Automation.UI.Controls.TextBox
+            ?? PartnerPortControl?.Controls.OfType<Siemens.Automation.UI.Controls.TextBox>().FirstOrDefault();
+
+        /// <summary>An adapter that picks the partner of the port (the partner given, or any partner), read-only when asked.</summary>
+        protected PropertyAdapterBase CreateObjectPickerPropertyAdapter(IConfigBase partnerPort, bool isReadOnly)
+        {
+            return new TopologyObjectPickerPropertyAdapter(ConfigObject, "PartnerPort", partnerPort, ConfigObject?.HwcnBasicsFacade, this, true,
+                TopologyObjectPickerPropertyAdapter.AnyPartner, isReadOnly);
+        }
+
+        /// <summary>The partner's name changes show in the partner control.</summary>
+        protected void RegisterChangesForPartnerPort()
+        {
+            SelectedPartnerPort?.Events.RegisterAttributeChanged("Name", OnPartnerPortChanged);
+        }
+
+        protected void UnregisterChangesForPartnerPort()
+        {
+            SelectedPartnerPort?.Events.UnregisterAttributeChanged("Name", OnPartnerPortChanged);
+        }
+
+        /// <summary>The partner control shows the partner (or the programmable peer) anew, the interconnection is drawn anew, and
+        /// with <paramref name="updatePropertyView"/> the whole page.</summary>
+        protected void UpdatePartnerPortControls(bool updatePropertyView)
+        {
+            if (DropDownDlg != null)
+            {
+                DropDownDlg.Text = IsProgrammablePeerEnabled ? PNFunctions.Heading_PnIoProgrammablePeer : PortUtility.GetPortName(SelectedPartnerPort);
+            }
+            UpdateInterconnectionImage();
+            if (updatePropertyView)
+            {
+                PvcWrapper?.UpdatePropertyView();
+            }
+        }
+
+        /// <summary>Has the page draw the interconnection (the port, its partner and the cable) anew.</summary>
+        protected void UpdateInterconnectionImage()
+        {
+            PartnerPortControl?.Parent?.Invalidate(true);
+        }
+
+        private void OnPartnerPortChanged(object sender, ConfigObjectEventArgs e)
+        {
+            UpdatePartnerPortControls(false);
         }
 
         /// <summary>The id of the section of the page that shows the interconnection.</summary>
