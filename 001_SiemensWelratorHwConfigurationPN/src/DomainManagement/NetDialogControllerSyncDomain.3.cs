@@ -8,6 +8,8 @@ using Siemens.Automation.Opns.ObjectModel;
 using Siemens.Automation.ProjectManager;
 using Siemens.Automation.UI.Controls;
 using Siemens.Automation.UI.Controls.Grid;
+using Siemens.Automation.FrameApplication.ObjectPicker;
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 using Siemens.Automation.UI.Controls.Grid.Contracts;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using Siemens.Welrator.HwConfiguration.Model;
@@ -648,6 +650,153 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
             adapter.TypeConverter = new DecimalTypeConverter(InputType.Unsigned, true);
             return adapter;
         }
+        #endregion
+
+        #region Combo boxes, participants grid, IO system selection
+
+        /// <summary>
+        /// The send clocks the domain's participants can all run at (factors of 31.25 us), shortest first, as texts in ms.
+        /// </summary>
+        private void InitializeSendClockComboBox()
+        {
+            PropertyAdapterBase adapter = this[m_IdSyncDomainSendClockComboBox];
+            if (adapter == null || m_AcfSyncDomain == null)
+            {
+                return;
+            }
+            adapter.NamedValues = m_AcfSyncDomain.PossibleSendClockFactors
+                .Distinct()
+                .OrderBy(factor => factor)
+                .Select(factor => AttributeUtilities.GetUpdateTimeFormatted(System.Convert.ToSingle(factor) * 0.03125f))
+                .Select(text => new NamedValue(text, text))
+                .ToList();
+            adapter.Refresh(PropertyChangedReason.NamedValuesChanged, true);
+        }
+
+        /// <summary>
+        /// The bandwidth levels up to the highest all controllers of the domain support; shown only in expert mode or when a
+        /// controller supports more than the standard levels.
+        /// </summary>
+        private void InitializeBandwidthLevelComboBox()
+        {
+            PropertyAdapterBase adapter = this[m_IdSyncDomainBandwidthLevelComboBox];
+            if (adapter == null || m_AcfSyncDomain == null)
+            {
+                return;
+            }
+            PnIrtBandwidthLevel maximum = m_AcfSyncDomain.GetMaxAvailableBandwidthLevel();
+            adapter.NamedValues = Enum.GetValues(typeof(PnIrtBandwidthLevel)).Cast<PnIrtBandwidthLevel>()
+                .Where(level => level != PnIrtBandwidthLevel.Professional && level <= maximum)
+                .Select(level => new NamedValue(GetBandwidthLevelString(level), (int)level))
+                .ToList();
+            adapter.Browsable = m_AcfSyncDomain.IsExpertModeAndBwSelectionVisible();
+            adapter.Refresh(PropertyChangedReason.NamedValuesChanged, true);
+        }
+
+        /// <summary>Fast forwarding can be permitted only where expert mode and fast forwarding are offered.</summary>
+        private void InitializeFFWCheckBox()
+        {
+            PropertyAdapterBase adapter = this[m_IdPermitUsageOfFastForwardingCheckBox];
+            if (adapter == null || m_AcfSyncDomain == null)
+            {
+                return;
+            }
+            adapter.Browsable = m_AcfSyncDomain.IsExpertModeAndFFWVisible();
+            adapter.Refresh(PropertyChangedReason.All, true);
+        }
+
+        /// <summary>The text a bandwidth level is shown as (its name, words apart).</summary>
+        private static string GetBandwidthLevelString(PnIrtBandwidthLevel level)
+        {
+            return level.ToString().Replace('_', ' ');
+        }
+
+        /// <summary>
+        /// The grid of the participants of the IO system selected: names and redundancy levels shown, RT class and sync role
+        /// picked from a drop-down; the header sorts.
+        /// </summary>
+        private void CreateSyncDomainParticipantsGrid()
+        {
+            if ((m_SyncDomainParticipantsGrid != null) && !(m_SyncDomainParticipantsGrid.BaseControl.IsDisposed))
+            {
+                m_SyncDomainParticipantsGrid.Dispose();
+                m_SyncDomainParticipantsGrid = null;
+            }
+
+            m_SyncDomainParticipantsGrid = new Siemens.Automation.UI.Controls.Grid.Grid();
+            m_SyncDomainParticipantsGrid.Create();
+            m_SyncDomainParticipantsGrid.Body.GridData = m_SyncDomainParticipantsViewData;
+
+            m_SyncDomainParticipantsGrid.AddColumn(PNFunctions.Heading_Station_DeviceNames).Painter = new ParticipantsStringCellPainter();
+            Column rtClass = m_SyncDomainParticipantsGrid.AddColumn(PNFunctions.Heading_RtClasses);
+            rtClass.Painter = new ParticipantsComboBoxCellPainter(false);
+            rtClass.Editor = new ComboBoxCellEditor();
+            Column syncType = m_SyncDomainParticipantsGrid.AddColumn(PNFunctions.Heading_SyncType);
+            syncType.Painter = new ParticipantsComboBoxCellPainter(true);
+            syncType.Editor = new ComboBoxCellEditor();
+            m_SyncDomainParticipantsGrid.AddColumn(PNFunctions.Heading_RedundancyLevel).Painter = new ParticipantsStringCellPainter();
+            m_SyncDomainParticipantsGrid.AddColumn(PNFunctions.Heading_DfpGroup).Painter = new ParticipantsStringCellPainter();
+
+            m_SyncDomainParticipantsGrid.Bodies[0].SelectionManager.SelectionMode = Siemens.Automation.UI.Controls.Grid.SelectionMode.Single;
+            m_SyncDomainParticipantsGrid.ColumnHeader.Sorting = true;
+            m_SyncDomainParticipantsGrid.ColumnHeader.SortRequested += this.OnSyncDomainParticipantsGridSortColumnRequested;
+            m_SyncDomainParticipantsGrid.ColumnHeader.ToolTipManager.ToolTipInfoRequest += this.OnToolTipInfoRequest;
+
+            m_SyncDomainParticipantsGrid.DoOperation();
+        }
+
+        /// <summary>The participants grid shows the participants of the IO system selected (none for the add row).</summary>
+        private void OnSyncDomainSelectedIoSystemChanged(object sender, SelectEventArgs e)
+        {
+            SyncDomainIoSystemsGridItem selected = e?.SelectedAreas?.Areas
+                .SelectMany(area => area.RowIdentifiers)
+                .OfType<SyncDomainIoSystemsGridItem>()
+                .FirstOrDefault();
+
+            if (selected?.IoSystem != null)
+            {
+                m_SyncDomainParticipantsViewData.Source = selected.IoSystem;
+            }
+            else
+            {
+                foreach (SyncDomainParticipantsGridItem item in m_SyncDomainParticipantsViewData.Items)
+                {
+                    item.UnregisterEvents();
+                }
+                m_SyncDomainParticipantsViewData.Items.Clear();
+                m_SyncDomainParticipantsViewData.UpdateView();
+            }
+
+            if (m_SyncDomainParticipantsGrid != null && !m_SyncDomainParticipantsGrid.BaseControl.IsDisposed)
+            {
+                ((IGridOperation)m_SyncDomainParticipantsGrid.Bodies[0]).Rebuild();
+            }
+        }
+
+        /// <summary>Deleting IO systems of the grid moves each selected one to the default domain.</summary>
+        private void OnSyncDomainIoSystemDeleteRequested(object sender, ConfigObjectEventArgs args)
+        {
+            if (m_SyncDomainIoSystemsGrid == null || m_SyncDomainIoSystemsGrid.Bodies == null)
+            {
+                return;
+            }
+            foreach (SyncDomainIoSystemsGridItem item in m_SyncDomainIoSystemsGrid.Bodies[0].SelectionManager.Selection.Areas
+                .SelectMany(area => area.RowIdentifiers)
+                .OfType<SyncDomainIoSystemsGridItem>()
+                .Distinct()
+                .ToList())
+            {
+                RemoveIoSystem(null, item);
+            }
+        }
+
+        /// <summary>The adapter of the add row: an object picker over the project navigator's IO systems.</summary>
+        private ObjectPickerPropertyAdapter CreateObjectPickerPropertyAdapter(string propertyName)
+        {
+            var workingContext = (IWorkingContext)m_ViewContext?.GetService(typeof(IWorkingContext));
+            return new ObjectPickerPropertyAdapter(propertyName, this, new IoSystemsObjectPickerContext(workingContext)) { ReadOnly = m_IsReadOnly };
+        }
+
         #endregion
     }
 }
