@@ -9,6 +9,16 @@ namespace Siemens.Automation.UI.Controls
 {
     public class RolloutInfo : IErrorInfo
     {
+        public RolloutInfo()
+        {
+        }
+
+        public RolloutInfo(string errorDescription, ErrorState errorState)
+        {
+            ErrorDescription = errorDescription;
+            ErrorState = errorState;
+        }
+
         public string ErrorDescription { get; set; }
         public ErrorState ErrorState { get; set; }
     }

@@ -28,6 +28,15 @@ namespace Siemens.Automation.UI.Dpi
 
         public static Point GetScaledPoint(Point point) => new Point(GetScaledValue(point.X), GetScaledValue(point.Y));
 
+        /// <summary>The size on the display of a logical size (FromLogic), or the logical size of a size on the display (ToLogic).</summary>
+        public static Size LogicalToDeviceSize(Size size, ZoomMode zoomMode)
+        {
+            if (!IsDpiAwarenessEnabled)
+                return size;
+            float factor = zoomMode == ZoomMode.FromLogic ? DeviceDpi / 96f : 96f / DeviceDpi;
+            return new Size((int)Math.Round(size.Width * factor), (int)Math.Round(size.Height * factor));
+        }
+
         /// <summary>A new bitmap of the bitmap drawn at the size.</summary>
         public static Bitmap ScaleBitmapToSize(Bitmap bitmap, Size size)
         {

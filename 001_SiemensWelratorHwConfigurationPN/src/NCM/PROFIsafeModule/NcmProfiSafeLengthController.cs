@@ -106,8 +106,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.NCM.PROFIsafeModule
         /// </summary>
         public override void Refresh()
         {
-            ((m_PropertyAdapter as ThinPropertyAdapter)?.Refresh(PropertyChangedReason.CommandExecuted | PropertyChangedReason.UndoStatePush | PropertyChangedReason.UndoStatePop | PropertyChangedReason.RedoStatePush | PropertyChangedReason.RedoStatePop | PropertyChangedReason.RedoStateExecuted, true));
-            ((m_PropertyAdapter as ThinPropertyAdapter)?.ReValidate());
+            (m_PropertyAdapter as ThinPropertyAdapter)?.Refresh(PropertyChangedReason.CommandExecuted | PropertyChangedReason.UndoStatePush | PropertyChangedReason.UndoStatePop | PropertyChangedReason.RedoStatePush | PropertyChangedReason.RedoStatePop | PropertyChangedReason.RedoStateExecuted, true);
+            (m_PropertyAdapter as ThinPropertyAdapter)?.ReValidate();
         }
         #endregion
     }
