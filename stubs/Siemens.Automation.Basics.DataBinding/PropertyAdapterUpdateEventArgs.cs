@@ -4,6 +4,10 @@ namespace Siemens.Automation.Basics.DataBinding
 {
     public class PropertyAdapterUpdateEventArgs : System.EventArgs
     {
+        /// <summary>A change of the value; the sender sets what else changed.</summary>
+        public PropertyAdapterUpdateEventArgs()
+            : this(null, PropertyChangedReason.ValueChanged, false, false) { }
+
         public PropertyAdapterUpdateEventArgs(bool updateControlState, bool updateControlStateExclusive)
             : this(null, PropertyChangedReason.ValueChanged, updateControlState, updateControlStateExclusive) { }
 
@@ -21,9 +25,9 @@ namespace Siemens.Automation.Basics.DataBinding
             UpdateControlStateExclusive = updateControlStateExclusive;
         }
 
-        public IErrorInfo ErrorInfo { get; }
-        public PropertyChangedReason PropertyChangedReason { get; }
-        public bool UpdateControlState { get; }
+        public IErrorInfo ErrorInfo { get; set; }
+        public PropertyChangedReason PropertyChangedReason { get; set; }
+        public bool UpdateControlState { get; set; }
         public bool UpdateControlStateExclusive { get; }
     }
 }

@@ -295,7 +295,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DNSConfig.UI
 
 		// description of the undo/redo entry when an address is edited
 		private static void DescriptionProviderCallBack(
-			PropertyAdapterBase adapterBase,
+			IPropertyAdapter adapterBase,
 			ICommand command,
 			out MultiLanguageString simpleDescription,
 			out MultiLanguageString detailedDescription,

@@ -2973,12 +2973,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
 
         private DescriptionProviderCallback CreateDescriptionProviderCallback(IConfigBase configObject, IDictionary<string, string> propertyResourceLinker)
         {
-            return (PropertyAdapterBase propertyAdapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText) =>
+            return (IPropertyAdapter propertyAdapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText) =>
                 DescriptionProviderTemplate(propertyAdapter, command, () => new MultiLanguageString("Heading_ProfinetInterface", typeof(PNFunctions)), propertyResourceLinker,
                     configObject, out simpleDescription, out detailedDescription, out tooltipText);
         }
 
-        private void DescriptionProviderTemplate(PropertyAdapterBase propertyAdapter, ICommand command, Func<MultiLanguageString> firstParameter, IDictionary<string, string> propertyResourceLinker, IConfigObject configObject,
+        private void DescriptionProviderTemplate(IPropertyAdapter propertyAdapter, ICommand command, Func<MultiLanguageString> firstParameter, IDictionary<string, string> propertyResourceLinker, IConfigObject configObject,
              out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
         {
             // Without a command, or without a first parameter, the lookup uses an empty key

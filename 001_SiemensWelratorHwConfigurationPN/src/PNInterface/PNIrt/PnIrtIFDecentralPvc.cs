@@ -863,7 +863,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
         /// <param name="simpleDescription"> 単純な記述 </param>
         /// <param name="detailedDescription"> 詳細な記述 </param>
         /// <param name="tooltipText"> ツールチップのテキスト </param>
-        private void SynchronizationDescriptionProvider(PropertyAdapterBase propertyAdapter,
+        private void SynchronizationDescriptionProvider(IPropertyAdapter propertyAdapter,
             ICommand command,
             out MultiLanguageString simpleDescription,
             out MultiLanguageString detailedDescription,

@@ -32,6 +32,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.UI
             m_UpdateTimeRefreshProperty = updateTimeRefreshProperty;
         }
 
+        /// <summary>The validation the adapter serves: itself while a validation callback is set, else none.</summary>
+        public IPropertyValidateValue PropertyValidateValueService { get; private set; }
+
         public GetPropertyCallback GetHandler
         {
             get { return m_GetHandler; }

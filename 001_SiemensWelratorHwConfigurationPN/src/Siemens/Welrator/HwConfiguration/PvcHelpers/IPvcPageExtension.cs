@@ -12,6 +12,9 @@ namespace Siemens.Welrator.HwConfiguration.PvcHelpers
     {
         string PageName { get; }
 
+        /// <summary>Put before the ids of the extension's controls.</summary>
+        string ControlPrefix { get; set; }
+
         /// <summary>The callbacks the extension's controls call, by name (added to the page's own).</summary>
         IDictionary<string, object> ClientCallbacks { get; }
 

@@ -31,7 +31,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
             m_Adapters.TryGetValue(propertyName, out IPropertyAdapter adapter) ? adapter : null;
 
         /// <summary>Adds the adapter under its property name.</summary>
-        public void Add(PropertyAdapterBase propertyAdapter)
+        public void Add(IPropertyAdapter propertyAdapter)
         {
             AddPropertyAdapter(propertyAdapter.PropertyName, propertyAdapter);
         }

@@ -126,7 +126,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         }
 
         /// <summary>The adapter is refreshed whenever the attribute of the object changes (unless the controller lets changes pass).</summary>
-        protected void RegisterForAttributeChange(string attributeName, PropertyAdapterBase propertyAdapter)
+        protected void RegisterForAttributeChange(string attributeName, IPropertyAdapter propertyAdapter)
         {
             IConfigObjectEvents events = ConfigObject?.Events;
             if (events == null || propertyAdapter == null)
@@ -137,7 +137,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
             {
                 if (HandleObjectChangedEvent)
                 {
-                    propertyAdapter.Refresh();
+                    (propertyAdapter as PropertyAdapterBase)?.Refresh();
                 }
             };
             events.RegisterAttributeChanged(attributeName, handler);
@@ -185,6 +185,17 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
                 return null;
             }
             return documentRoot.Name == "Dialog" ? documentRoot : documentRoot.SelectSingleNode(".//Dialog");
+        }
+
+        /// <summary>The control of the id (with or without the prefix) in the template; null where there is none.</summary>
+        protected XmlNode GetXmlControlNode(XmlNode targetNode, string controlId)
+        {
+            if (targetNode == null || string.IsNullOrEmpty(controlId))
+            {
+                return null;
+            }
+            return targetNode.SelectSingleNode(".//*[@Id='" + controlId + "']")
+                ?? targetNode.SelectSingleNode(".//*[@Id='" + ControlPrefix + controlId + "']");
         }
 
         /// <summary>The section of the name (with or without the prefix) in the template; null where there is none.</summary>
