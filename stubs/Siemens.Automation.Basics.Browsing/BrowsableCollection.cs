@@ -135,6 +135,10 @@ namespace Siemens.Automation.Basics.Browsing
         {
             m_Items.Clear();
             CollectionChangedEvent = null;
+            IsDisposed = true;
         }
+
+        /// <summary>Whether the collection was disposed (and holds nothing any more).</summary>
+        public bool IsDisposed { get; private set; }
     }
 }

@@ -380,7 +380,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
         if (iOSystem == null)
         {
           m_IoSystem = null;
-          m_Mode = isDummy ? GridViewItemMode.DummyRow : GridViewItemMode.InterfaceSubmodule;
+          m_Mode = isDummy ? GridViewItemMode.Dummy : GridViewItemMode.ControllerOnly;
         }
         else
         {

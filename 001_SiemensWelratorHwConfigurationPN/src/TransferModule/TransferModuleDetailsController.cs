@@ -869,7 +869,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
                 TransferModuleRelationWrapper newTransferModuleRelationWrapper = TransferModuleHelperFunctions.ExecuteCommand(this.InterfaceSubmodule, "Hwcn.TransferModuleChangeProperty", this.TransferModuleRelationWrapperContainer, this.CreateTransferModuleRelation, "Undo_TransferModule_ChangeParam") as TransferModuleRelationWrapper;
                 if (newTransferModuleRelationWrapper != null)
                 {
-                    if (TransferModuleRelationWrapper.InitializeCode.OK == newTransferModuleRelationWrapper.CanBeInitializedConsistently)
+                    if (TransferModuleRelationWrapper.InitializeCode.InitializeOk == newTransferModuleRelationWrapper.CanBeInitializedConsistently)
                     {
                         //CASE 1: Creating a new TM has succeeded: insert this line before the current dummy line and remove highlighted selected dummy line at the bottom of grid
                         m_TransferModuleViewData.DataSource.Insert(m_TransferModuleViewData.DataSource.Count - 1, newTransferModuleRelationWrapper);

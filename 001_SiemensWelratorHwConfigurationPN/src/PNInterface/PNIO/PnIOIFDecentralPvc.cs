@@ -2307,7 +2307,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
 
             var retValue = BL.SecondLevelValidationRedundancyRole(inputValue, out ports, new MrpWithoutRoleInRingChecker(ConfigObject.CoreObject));
 
-            if (retValue != MRPRedundancyRole.NoError)
+            if (retValue != MRPRedundancyRole.Empty)
             {
                 // When the check names ports, they are inserted into the message as format
                 // arguments. Otherwise the plain resource text is used.

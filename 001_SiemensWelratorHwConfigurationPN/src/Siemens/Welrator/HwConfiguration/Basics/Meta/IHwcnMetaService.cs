@@ -11,6 +11,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Meta
         /// <summary>The description of the dialog of the name, or null.</summary>
         XmlNode GetDialog(string dialogName);
 
-        XmlNode GetGenericData(string category, string name);
+        /// <summary>The generic data of the name in the category (e.g. "UserControls"), or null.</summary>
+        IGenericInfo GetGenericData(string category, string name);
     }
 }

@@ -39,9 +39,15 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
             return new PnDnsAddress(this);
         }
 
-        public void Add(PnDnsAddress address)
+        /// <summary>Adds the address; false (and nothing added) when the container holds it, or an address of its value, already.</summary>
+        public bool Add(PnDnsAddress address)
         {
+            if (address == null || m_Addresses.Contains(address) || (address.Value != 0 && Contains(address.Value)))
+            {
+                return false;
+            }
             m_Addresses.Add(address);
+            return true;
         }
 
         public void Remove(IEnumerable<PnDnsAddress> addresses)
