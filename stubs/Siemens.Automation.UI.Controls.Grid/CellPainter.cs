@@ -14,6 +14,22 @@ namespace Siemens.Automation.UI.Controls.Grid
         public Color ForeColor { get; set; } = SystemColors.WindowText;
         public bool CellTip { get; set; }
 
+        /// <summary>Whether the painter shows an image at the cell's left side.</summary>
+        public bool ShowLeftArea { get; set; }
+
+        public Image LeftSideImage { get; set; }
+
+        /// <summary>The font of the cell's text; null for the grid's.</summary>
+        public Font Font { get; set; }
+
+        public Siemens.Automation.UI.Theming.ThemeManager ThemeManager { get; set; } = Siemens.Automation.UI.Theming.ThemeManager.Instance;
+
+        /// <summary>The format the cell's text is drawn in.</summary>
+        public StringFormat StringFormat { get; } = new StringFormat();
+
+        /// <summary>The cell's bounds inside its one-pixel border, where the painter draws.</summary>
+        protected Rectangle UsableRectangle => Bounds.IsEmpty ? Bounds : Rectangle.Inflate(Bounds, -1, -1);
+
         /// <summary>The graphics of the paint in progress.</summary>
         protected Graphics Graphics { get; private set; }
 
@@ -26,7 +42,11 @@ namespace Siemens.Automation.UI.Controls.Grid
             Bounds = e?.Bounds ?? Rectangle.Empty;
             HandleCellRestrictions();
             if (Graphics != null)
+            {
                 DrawCenterArea();
+                if (ShowLeftArea && LeftSideImage != null)
+                    Graphics.DrawImage(LeftSideImage, Bounds.X + 1, Bounds.Y + (Bounds.Height - LeftSideImage.Height) / 2);
+            }
             return Graphics;
         }
 
