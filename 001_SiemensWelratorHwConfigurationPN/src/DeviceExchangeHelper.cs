@@ -10,6 +10,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
 	using Siemens.Welrator.HwConfiguration.Basics.Meta;
 	using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 	using Siemens.Welrator.HwConfiguration.Model;
+	using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
 	using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 	using Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement;
 	using Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.R1;

@@ -4,6 +4,7 @@ using System.Linq;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.SmartConfigAccess;
+using PnIoFrameClass = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.PnIoFrameClass;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions
 {

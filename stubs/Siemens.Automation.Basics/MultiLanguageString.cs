@@ -22,6 +22,15 @@ namespace Siemens.Automation.Basics
             ResourceType = resourceType;
         }
 
+        /// <summary>A resource text whose placeholders ({0}, {1} ...) take the arguments (each in turn given as text in the culture).</summary>
+        public MultiLanguageString(string resourceId, Type resourceType, params object[] arguments)
+            : this(resourceId, resourceType)
+        {
+            Arguments = arguments;
+        }
+
+        public object[] Arguments { get; }
+
         public string ResourceId { get; }
         public Type ResourceType { get; }
 
@@ -31,7 +40,14 @@ namespace Siemens.Automation.Basics
         /// <summary>Looks the resource up now; true when the text can be given.</summary>
         public bool ForceValidation() => IsValid;
 
-        public string ToString(CultureInfo culture) => m_Text ?? Lookup(culture) ?? ResourceId ?? string.Empty;
+        public string ToString(CultureInfo culture)
+        {
+            string text = m_Text ?? Lookup(culture) ?? ResourceId ?? string.Empty;
+            if (Arguments == null || Arguments.Length == 0 || m_Text != null)
+                return text;
+            object[] values = Array.ConvertAll(Arguments, a => a is MultiLanguageString m ? m.ToString(culture) : a);
+            return string.Format(culture, text, values);
+        }
 
         public override string ToString() => ToString(CultureInfo.CurrentUICulture);
 

@@ -8,6 +8,12 @@ namespace Siemens.Automation.CommonServices
             ReturnCode = returnCode;
         }
 
+        public CommandResult(CommandReturnCodes returnCode, object returnValue)
+            : this(returnCode)
+        {
+            ReturnValue = returnValue;
+        }
+
         public CommandReturnCodes ReturnCode { get; set; }
 
         /// <summary>What the command gave (e.g. the object it created), or null.</summary>

@@ -30,6 +30,8 @@ using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Spl;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Spl.Syncdomain;
 using Siemens.Welrator.HwConfiguration.Model;
+using DeviceData = Siemens.Welrator.HwConfiguration.Model.DeviceData;
+using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.Logging;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.DataBinding;

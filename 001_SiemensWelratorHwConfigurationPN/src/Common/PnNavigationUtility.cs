@@ -12,6 +12,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelOb
 using Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.PNInterface;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using Siemens.Welrator.HwConfiguration.Model;
+using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Desite.DomainGrid;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics;

@@ -16,6 +16,7 @@ using HWCNBasicsActions = Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 
 using Siemens.Automation.DomainServices;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
+using PnIrtSyncRole = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.PnIrtSyncRole;
 
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common

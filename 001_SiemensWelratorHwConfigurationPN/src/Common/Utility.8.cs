@@ -9,6 +9,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.Station;
 using Siemens.Welrator.HwConfiguration.Model;
+using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 {

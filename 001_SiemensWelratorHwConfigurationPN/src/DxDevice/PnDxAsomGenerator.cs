@@ -9,6 +9,7 @@ using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics.Interfaces;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy;
+using ARConfigSlotStruct = Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy.ARConfigSlotStruct;
 
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 

@@ -12,6 +12,10 @@ using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics.Interfaces;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy;
+using MainContentStructSdb2003 = Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy.MainContentStructSdb2003;
+using ARTableDataStruct = Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy.ARTableDataStruct;
+using ARConfigSlotStruct = Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy.ARConfigSlotStruct;
+using ARBlockStruct = Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy.ARBlockStruct;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Manager;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics;
 

@@ -15,6 +15,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.IsochronMode.Grid;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PNVirtualDevice;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using ObjectChangedEventArgs = Siemens.Welrator.HwConfiguration.Basics.Basics.ObjectChangedEventArgs;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses;

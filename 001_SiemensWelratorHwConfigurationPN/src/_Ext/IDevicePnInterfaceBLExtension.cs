@@ -9,6 +9,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Core.Model;
 using Siemens.Welrator.HwConfiguration.Itf.Subtypes;
 using Siemens.Welrator.HwConfiguration.Model;
+using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
 
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions._Ext

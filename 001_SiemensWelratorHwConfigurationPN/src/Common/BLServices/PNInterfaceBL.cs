@@ -21,6 +21,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.BLServices
 	using Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.Station;
 	using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 	using Siemens.Welrator.HwConfiguration.Model;
+	using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
 
 	/// <summary>
 	/// Typed view of a network interface submodule. It exposes its configured attributes as

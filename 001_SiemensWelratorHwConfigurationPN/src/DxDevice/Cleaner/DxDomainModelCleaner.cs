@@ -1,6 +1,8 @@
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Cleaner.DomainObject;
 using System.Collections.Generic;
+using PnIoFrameClass = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.PnIoFrameClass;
+using PnIrtSyncRole = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.PnIrtSyncRole;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Cleaner
 {

@@ -5,6 +5,8 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using System;
 using System.Collections.Generic;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using PnIoFrameClass = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.PnIoFrameClass;
+using PnIrtSyncRole = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.PnIrtSyncRole;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Cleaner
 {

@@ -3,6 +3,7 @@ using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using System.Collections.Generic;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using PnIoFrameClass = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.PnIoFrameClass;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Hook
 {

@@ -8,6 +8,7 @@ using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Model;
+using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice;
 

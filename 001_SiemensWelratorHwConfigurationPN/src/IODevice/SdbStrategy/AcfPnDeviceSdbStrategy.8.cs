@@ -25,6 +25,7 @@ using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 using Siemens.Welrator.HwConfiguration.IntItf;
 using Siemens.Welrator.HwConfiguration.IntItf.Interpreter;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
+using SortOrder = Siemens.Welrator.HwConfiguration.PNFunctions.Common.SortOrder;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies.SubslotDataCreator;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IOController;
 

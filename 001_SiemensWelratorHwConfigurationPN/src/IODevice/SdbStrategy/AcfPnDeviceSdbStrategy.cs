@@ -59,6 +59,15 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy {
 
         #endregion
 
+        public AcfPnDeviceSdbStrategy()
+        {
+        }
+
+        public AcfPnDeviceSdbStrategy(Siemens.Welrator.HwConfiguration.Basics.Meta.IAcfInfo acfInfo)
+            : base(acfInfo)
+        {
+        }
+
         #region IOCRData interpretation
         /// <summary>
         /// Interpret data the controller has sent in an IOC-State response block

@@ -7,6 +7,8 @@ using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Model;
+using DeviceData = Siemens.Welrator.HwConfiguration.Model.DeviceData;
+using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
 using System;
 using System.Collections;
 

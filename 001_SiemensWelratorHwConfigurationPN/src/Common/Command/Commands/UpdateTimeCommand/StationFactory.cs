@@ -1,6 +1,7 @@
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.UpdateTimeCommand.GreatestSelectedPipFinders;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.UpdateTimeCommand.GreatestSelectedPipFinders.Helper;
+using Navigator = Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.UpdateTimeCommand.GreatestSelectedPipFinders.Helper.Navigator;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.PropertyAdapters.IODeviceConnector.UpdateTime;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.PropertyAdapters.UpdateTime;
 using System;

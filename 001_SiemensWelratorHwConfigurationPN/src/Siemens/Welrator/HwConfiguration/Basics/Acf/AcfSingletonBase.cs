@@ -1,5 +1,6 @@
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Automation.Basics;
+using Siemens.Welrator.HwConfiguration.Basics.Meta;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Acf
 {
@@ -9,6 +10,19 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Acf
     /// </summary>
     public abstract class AcfSingletonBase : IAcf
     {
+        protected AcfSingletonBase()
+        {
+        }
+
+        /// <summary>An ACF created by the ACF manager from the DLC's metadata.</summary>
+        protected AcfSingletonBase(IAcfInfo acfInfo)
+        {
+            AcfInfo = acfInfo;
+        }
+
+        /// <summary>The ACF's metadata; null where it was created without.</summary>
+        protected IAcfInfo AcfInfo { get; }
+
         protected IWorkingContext WorkingContext { get; private set; }
 
         public virtual void InitAcf(IAcfManager mgr)
@@ -24,6 +38,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Acf
         }
 
         public virtual void PrepareRemove(IAcfManager mgr)
+        {
+            PrepareRemove();
+        }
+
+        /// <summary>Called by <see cref="PrepareRemove(IAcfManager)"/>.</summary>
+        public virtual void PrepareRemove()
         {
         }
     }

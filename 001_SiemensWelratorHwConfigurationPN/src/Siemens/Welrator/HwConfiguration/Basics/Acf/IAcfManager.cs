@@ -5,7 +5,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 namespace Siemens.Welrator.HwConfiguration.Basics.Acf
 {
     /// <summary>The ACFs of one configuration object; it stands for the object towards them.</summary>
-    public interface IAcfManager : IConfigBase
+    public interface IAcfManager : IConfigObject
     {
         /// <summary>Raised once all ACFs of the object are loaded and initialised.</summary>
         event AcfsLoadedEventHandler AcfsLoaded;

@@ -4,6 +4,8 @@ using Siemens.Automation.DomainModel.Configuration.Services.GUIOptimizing;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 using Siemens.Welrator.HwConfiguration.Model;
+using DeviceData = Siemens.Welrator.HwConfiguration.Model.DeviceData;
+using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses;
 using System;

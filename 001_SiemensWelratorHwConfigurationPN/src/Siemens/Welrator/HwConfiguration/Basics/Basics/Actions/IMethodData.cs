@@ -8,7 +8,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         string Name { get; set; }
 
         /// <summary>The object the method is called on.</summary>
-        IConfigBase ConfigObject { get; set; }
+        IConfigObject ConfigObject { get; set; }
 
         NameObjectCollection Arguments { get; }
 

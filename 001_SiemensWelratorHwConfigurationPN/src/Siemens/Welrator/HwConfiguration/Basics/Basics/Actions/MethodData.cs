@@ -8,7 +8,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
     {
         public string Name { get; set; }
 
-        public IConfigBase ConfigObject { get; set; }
+        public IConfigObject ConfigObject { get; set; }
 
         public NameObjectCollection Arguments { get; } = new NameObjectCollection();
 

@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.HwConfiguration.Basics.Basics
-{
-    public interface IIsochronCompileServiceDlc
-    {
-    }
-}

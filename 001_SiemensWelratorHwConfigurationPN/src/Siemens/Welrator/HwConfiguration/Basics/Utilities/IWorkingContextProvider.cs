@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
-{
-    public interface IWorkingContextProvider
-    {
-    }
-}
