@@ -1281,7 +1281,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
         {
             if (attributeName == "PnMrpDiagnosis")
             {
-                return ConfigObject;
+                return (IConfigObject)ConfigObject;
             }
 
             return null;

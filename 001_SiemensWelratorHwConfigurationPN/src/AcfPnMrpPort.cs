@@ -664,7 +664,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
          // other attribute.
          if (attributeName == "PnMrpIsSelectedRingPort")
          {
-            return configObject;
+            return (IConfigObject)configObject;
          }
 
          return null;

@@ -718,7 +718,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
 			}
 
 			IConfigBase objToBeExchanged = currentItem.Target;
-			IConfigObject exchangedObj = currentItem.TemporaryObject;
+			IConfigObject exchangedObj = (IConfigObject)currentItem.TemporaryObject;
 
 			int valueOnRightClicked = objToBeExchanged.AttributeAccess.GetAnyAttribute<int>(
 				PnAttributes.PnMrpMaxInstances, new AttributeAccessCode(), 0);
@@ -987,10 +987,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
 				throw new ArgumentNullException("currentItem");
 			}
 
-			IConfigObject exchangedObject = currentItem.TemporaryObject;
+			IConfigObject exchangedObject = (IConfigObject)currentItem.TemporaryObject;
 			if (currentItem.Source != null)
 			{
-				exchangedObject = currentItem.Target;
+				exchangedObject = (IConfigObject)currentItem.Target;
 			}
 
 			// Without a configured factor, 32 is assumed.
@@ -1591,8 +1591,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
 				throw new ArgumentNullException("currentDataItem");
 			}
 
-			IConfigObject sourceObj = currentDataItem.Target;
-			IConfigObject targetObj = currentDataItem.TemporaryObject;
+			IConfigObject sourceObj = (IConfigObject)currentDataItem.Target;
+			IConfigObject targetObj = (IConfigObject)currentDataItem.TemporaryObject;
 
 			if (sourceObj == null || targetObj == null)
 			{

@@ -18,7 +18,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.AddressMapping
     {
       if (virtualIDevice == null)
         throw new ArgumentNullException(nameof (virtualIDevice));
-      this.m_virtualIDevice = virtualIDevice;
+      this.m_virtualIDevice = (IConfigObject)virtualIDevice;
     }
 
     public void DeleteVirtualModules(List<IConfigObject> virtualSubmodulesToDelete)

@@ -63,7 +63,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.AddressMapping
       }
     }
 
-    public void ReArrangePositionNumbersOfModule(IConfigObject virtualModule)
+    public void ReArrangePositionNumbersOfModule(IConfigBase virtualModule)
     {
       IList<IConfigBase> submodulesOfModuleSorted = VirtualObjectsUtility.GetVirtualSubmodulesOfModuleSorted(virtualModule, "PositionNumber");
       // A null result is reported as an ArgumentException. An empty list changes nothing.

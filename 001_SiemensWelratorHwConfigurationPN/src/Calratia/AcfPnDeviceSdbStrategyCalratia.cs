@@ -492,7 +492,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Calratia
         }
         #endregion
 
-        public override uint GetPnSubmoduleIdentNumber(IConfigObject submodule)
+        public override uint GetPnSubmoduleIdentNumber(IConfigBase submodule)
         {
             // In non-PDEV mode a head module uses its module ident as the submodule ident.
             if (!m_IsPdev && DeviceItemType.IsHeadmodule(submodule))
@@ -900,7 +900,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Calratia
         /// <param name="dummySubmodule">indicates a dummy submodule without address block</param>
         /// <param name="bAPDUController"></param>
         /// <returns>subslot data for the submodule</returns>
-        protected override ARConfigSubslotStruct CreateSubslotData(IConfigObject submodule, bool dummySubmodule, bool bAPDUController)
+        protected override ARConfigSubslotStruct CreateSubslotData(IConfigBase submodule, bool dummySubmodule, bool bAPDUController)
         {
             ARConfigSubslotStruct arConfigSubslotStruct = base.CreateSubslotData(submodule, dummySubmodule, bAPDUController);
 
@@ -923,7 +923,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Calratia
         /// <param name="module">The module, which holds the submodule.</param>
         /// <param name="submodule">The submodule.</param>
         /// <param name="vgaGenerationForIOXSDisabled">Parameter, which decides, whether a VGA will be generated for a module that has IOXS.</param>
-        public override void CreateModuleSubmoduleAddressEntries(IConfigObject module, IConfigObject submodule, bool vgaGenerationForIOXSDisabled, bool preConditionForInputAddressIsTheFirstInAddressTable)
+        public override void CreateModuleSubmoduleAddressEntries(IConfigObject module, IConfigBase submodule, bool vgaGenerationForIOXSDisabled, bool preConditionForInputAddressIsTheFirstInAddressTable)
         {
             if (m_IsPdev)
             {

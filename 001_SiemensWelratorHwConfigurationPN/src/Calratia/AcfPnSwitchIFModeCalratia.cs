@@ -104,7 +104,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Calratia
 
             // Disconnecting before deletion detaches the device from its IO system; Check set to
             // false passes no check request to the disconnect method.
-            if (PnNavigationUtility.GetIOSystemOfIODevice(ioDevice) != null)
+            if (PnNavigationUtility.GetIOSystemOfIODevice((IConfigObject)ioDevice) != null)
             {
                 IMethodData action = ioDevice.HwcnBasicsFacade.CreateMethodData();
                 action.Name = "DisconnectFromMastersystem";

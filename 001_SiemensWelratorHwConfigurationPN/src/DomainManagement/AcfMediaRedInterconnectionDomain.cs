@@ -409,7 +409,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
          foreach (IConfigObject participant in participants)
          {
             IConfigObject participantInterface = participant.GetInterfaceFromPort();
-            IConfigObject mrpDomain = participantInterface.GetDomainOfInstance(1);
+            IConfigObject mrpDomain = (IConfigObject)participantInterface.GetDomainOfInstance(1);
             if ((mrpDomain != null) && IsInterfaceActiveInAnMrpRing(participantInterface) && !distinctMrpRingContainingPorts.Contains(mrpDomain))
                distinctMrpRingContainingPorts.Add(mrpDomain);
          }
@@ -450,7 +450,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
          foreach (IConfigObject participant in participants)
          {
             IConfigObject participantInterface = participant.GetInterfaceFromPort();
-            IConfigObject mrpDomain = participantInterface.GetDomainOfInstance(1);
+            IConfigObject mrpDomain = (IConfigObject)participantInterface.GetDomainOfInstance(1);
             if ((mrpDomain != null) && IsInterfaceActiveInAnMrpRing(participantInterface) && !distinctMrpRingContainingPorts.Contains(mrpDomain))
                distinctMrpRingContainingPorts.Add(mrpDomain);
          }
@@ -529,16 +529,16 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
             {
                if (firstRingDomain == null)
                {
-                  firstRingDomain = ((IConfigObject)participant).GetInterfaceFromPort()
-                     .GetDomainOfInstance(1);
+                  firstRingDomain = (IConfigObject)(((IConfigObject)participant).GetInterfaceFromPort()
+                     .GetDomainOfInstance(1));
 
                   if (firstRingDomain == null)
                      return true;
                }
                else
                {
-                  secondRingDomain = ((IConfigObject)participant).GetInterfaceFromPort()
-                     .GetDomainOfInstance(1);
+                  secondRingDomain = (IConfigObject)(((IConfigObject)participant).GetInterfaceFromPort()
+                     .GetDomainOfInstance(1));
 
                   if (secondRingDomain == null)
                      return true;

@@ -642,10 +642,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
       Siemens.Welrator.HwConfiguration.Basics.Basics.Actions.ICheckConsistencyMethodData checkData,
       IConfigBase subnet)
     {
-      IConfigObject syncMaster = acfSyncDomain.SyncMaster;
+      IConfigObject syncMaster = (IConfigObject)acfSyncDomain.SyncMaster;
       if (syncMaster == null)
         return;
-      IConfigObject secondarySyncMaster = acfSyncDomain.SecondarySyncMaster;
+      IConfigObject secondarySyncMaster = (IConfigObject)acfSyncDomain.SecondarySyncMaster;
       if (secondarySyncMaster == null)
         return;
       // Breadth-first walk over port links, starting at the sync master. It stops as soon as any

@@ -186,7 +186,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             return new List<IConfigBase>(0);
         }
 
-        public override uint GetPnSubmoduleIdentNumber(IConfigObject submodule)
+        public override uint GetPnSubmoduleIdentNumber(IConfigBase submodule)
         {
             if (submodule.IsVirtual())
             {

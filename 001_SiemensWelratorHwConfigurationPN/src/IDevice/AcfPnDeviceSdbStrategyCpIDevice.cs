@@ -123,7 +123,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// <param name="outputPnFrameData"></param>
         /// <param name="inputIocrApi"></param>
         /// <param name="outputIocrApi"></param>
-        public override void CreateRelatedEntries(IConfigObject module, int slotNumber, int subslotNumber, IPnFrameData inputPnFrameData, IPnFrameData outputPnFrameData, IOCRAPISubblockStruct inputIocrApi, IOCRAPISubblockStruct outputIocrApi, bool bAPDUController)
+        public override void CreateRelatedEntries(IConfigBase module, int slotNumber, int subslotNumber, IPnFrameData inputPnFrameData, IPnFrameData outputPnFrameData, IOCRAPISubblockStruct inputIocrApi, IOCRAPISubblockStruct outputIocrApi, bool bAPDUController)
         {
             // no address entries for module subslot
             if (subslotNumber != 1)

@@ -65,7 +65,7 @@ internal class AcfPnDeviceSdbStrategyPnPnCoupler : Siemens.Welrator.HwConfigurat
     /// </summary>
     /// <param name="submodule">The submodule.</param>
     /// <returns>The PN submodule identifier number.</returns>
-    public override uint GetPnSubmoduleIdentNumber(IConfigObject submodule)
+    public override uint GetPnSubmoduleIdentNumber(IConfigBase submodule)
     {
         DeviceItemType dit = DeviceItemType.Get(submodule);
         AttributeAccessCode accessCode = new AttributeAccessCode();
@@ -80,7 +80,7 @@ internal class AcfPnDeviceSdbStrategyPnPnCoupler : Siemens.Welrator.HwConfigurat
         }
         else
         {
-            submoduleKeyParameter = submodule;
+            submoduleKeyParameter = (IConfigObject)submodule;
         }
 
         return submoduleKeyParameter.AttributeAccess.GetAnyAttribute<uint>("PnSubmoduleIdentNumber", accessCode, 0);
@@ -160,7 +160,7 @@ internal class AcfPnDeviceSdbStrategyPnPnCoupler : Siemens.Welrator.HwConfigurat
 
                         Parameters.Remove(headSubmodule);
 
-                        Parameters.Add(config, headModuleBlock);
+                        Parameters.Add((IConfigObject)config, headModuleBlock);
                     }
                 }
 
@@ -186,7 +186,7 @@ internal class AcfPnDeviceSdbStrategyPnPnCoupler : Siemens.Welrator.HwConfigurat
     /// Gets the param slot block.
     /// </summary>
     /// <param name="module">The module.</param>
-    protected override void GetParamSlotBlock(IConfigObject module)
+    protected override void GetParamSlotBlock(IConfigBase module)
     {
         // Shared items owned by another controller get no parameter block.
         if (SharedDeviceUtility.GetSharedAccess(module.ConfigObject.CoreObject) == AttributeValues.SharedIoAssignment.Local)
@@ -426,7 +426,7 @@ internal class AcfPnDeviceSdbStrategyPnPnCoupler : Siemens.Welrator.HwConfigurat
     /// <param name="inputIocrApi">The input iocr API data.</param>
     /// <param name="outputIocrApi">The output iocr API data.</param>
     /// <param name="bAPDUController">boolean flag which indicates if the controller is an APDU controller.</param>
-    public override void CreateRelatedEntries(IConfigObject module, int slotNumber, int subslotNumber, IPnFrameData inputPnFrameData, IPnFrameData outputPnFrameData, IOCRAPISubblockStruct inputIocrApi, IOCRAPISubblockStruct outputIocrApi, bool bAPDUController)
+    public override void CreateRelatedEntries(IConfigBase module, int slotNumber, int subslotNumber, IPnFrameData inputPnFrameData, IPnFrameData outputPnFrameData, IOCRAPISubblockStruct inputIocrApi, IOCRAPISubblockStruct outputIocrApi, bool bAPDUController)
     {
         // APDU controllers get APDU ordering; all others get the MIMSUI ordering. The lambda
         // passed below still forces APDU for any address object that is both input and output.
@@ -438,7 +438,7 @@ internal class AcfPnDeviceSdbStrategyPnPnCoupler : Siemens.Welrator.HwConfigurat
         uint paramDecentral = interfaceSubmodule.AttributeAccess.GetAnyAttribute<uint>("PnPdevParametrizationDecentral", accessCode, 0);
 
         List<IPropertyContainer> objectList = SdbUtility.GetAddressObjectsSortedCoupler(
-            module,
+            (IConfigObject)module,
             order,
             paramDecentral == 1,
             (io, o) => ((io & AttributeValues.IoType.Inputs) != AttributeValues.IoType.Inputs ||
@@ -510,7 +510,7 @@ internal class AcfPnDeviceSdbStrategyPnPnCoupler : Siemens.Welrator.HwConfigurat
     /// <param name="submodule">The submodule.</param>
     /// <param name="vgaGenerationForIOXSDisabled">if set to <c>true</c> [VGA generation for IOXS disabled].</param>
     /// <param name="preConditionForInputAddressIsTheFirstInAddressTable">preconditions for input module submodule address.</param>
-    public override void CreateModuleSubmoduleAddressEntries(IConfigObject module,  IConfigObject submodule, bool vgaGenerationForIOXSDisabled,  bool preConditionForInputAddressIsTheFirstInAddressTable)
+    public override void CreateModuleSubmoduleAddressEntries(IConfigObject module,  IConfigBase submodule, bool vgaGenerationForIOXSDisabled,  bool preConditionForInputAddressIsTheFirstInAddressTable)
     {
         AttributeAccessCode accessCode = new AttributeAccessCode();
         SortOrder order = this.IsAPDUController() ? SortOrder.APDU : SortOrder.MIMSUI;
@@ -529,7 +529,7 @@ internal class AcfPnDeviceSdbStrategyPnPnCoupler : Siemens.Welrator.HwConfigurat
         bool isInputModul = preConditionForInputAddressIsTheFirstInAddressTable && api == 0 && ioType == (AttributeValues.IoType.Inputs | AttributeValues.IoType.Outputs);
 
         List<IPropertyContainer> objectList = SdbUtility.GetAddressObjectsSortedCoupler(
-            submodule ?? module,
+            (IConfigObject)(submodule ?? module),
             order,
             paramDecentral,
             (io, o) => ((io & AttributeValues.IoType.Inputs) != AttributeValues.IoType.Inputs ||
@@ -643,7 +643,7 @@ internal class AcfPnDeviceSdbStrategyPnPnCoupler : Siemens.Welrator.HwConfigurat
     /// <param name="io">The io.</param>
     /// <param name="inputAddressIsTheFirstInAddressTable">if set to <c>true</c> [input address is the first in address table].</param>
     /// <returns>The address core object PC</returns>
-    protected override IPropertyContainer GetAddressCoreObjectPC(IConfigObject submodule, IPropertyContainer addressObj, AttributeValues.IoType io, bool inputAddressIsTheFirstInAddressTable)
+    protected override IPropertyContainer GetAddressCoreObjectPC(IConfigBase submodule, IPropertyContainer addressObj, AttributeValues.IoType io, bool inputAddressIsTheFirstInAddressTable)
     {
           return GetBaseAddressPC((IConfigBase)submodule, interfaceSubmodule, io);
     }
@@ -655,7 +655,7 @@ internal class AcfPnDeviceSdbStrategyPnPnCoupler : Siemens.Welrator.HwConfigurat
     /// <param name="interfaceSubmodule">Interface submodule</param>
     /// <param name="ioType">IO type</param>
     /// <returns>PropertyContainer containing addreses.</returns>
-    private static IPropertyContainer GetBaseAddressPC(IConfigBase module, IConfigObject interfaceSubmodule, AttributeValues.IoType ioType)
+    private static IPropertyContainer GetBaseAddressPC(IConfigBase module, IConfigBase interfaceSubmodule, AttributeValues.IoType ioType)
     {
         bool isInterfaceModule;
         IPropertyContainer inputAddressObj;

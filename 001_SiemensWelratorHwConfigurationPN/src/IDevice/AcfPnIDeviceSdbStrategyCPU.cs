@@ -422,7 +422,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             return dcpReadOnlyDto.DcpEnableReadOnly;
         }
 
-        public void InitializeArData(IConfigObject controllerInterfaceSubmodule)
+        public void InitializeArData(IConfigBase controllerInterfaceSubmodule)
         {
             // Config data must be built before the parameters are. Both rebuild their collections
             // from scratch, so this can be called again safely.
@@ -582,7 +582,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             return identNumber;
         }
 
-        public uint GetPnSubmoduleIdentNumber(IConfigObject submodule)
+        public uint GetPnSubmoduleIdentNumber(IConfigBase submodule)
         {
             // From project compatibility version 12 on, the attribute value is used directly.
             // Older projects use fixed ident numbers for interface and port submodules, with a
@@ -1125,7 +1125,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             }
         }
 
-        private ARConfigSubslotStruct CreateSubslotData(IConfigObject submodule)
+        private ARConfigSubslotStruct CreateSubslotData(IConfigBase submodule)
         {
             ARConfigSubslotStruct subslotData = new ARConfigSubslotStruct();
             AttributeAccessCode getAA = new AttributeAccessCode();
@@ -1409,10 +1409,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             if (addressObj.CompareTo(basicAddress))
             {
                 entry.SetLogicalBaseAddress(1);
-                if (Parameters != null && Parameters.ContainsKey(submodule))
+                if (Parameters != null && Parameters.ContainsKey((IConfigObject)submodule))
                 {
                     entry.SetParameterDS(offsetDSNr);
-                    offsetDSNr += Parameters[submodule].BlockLength;
+                    offsetDSNr += Parameters[(IConfigObject)submodule].BlockLength;
                 }
             }
             // Consistency values are cleared here. CreateAddressEntries overwrites the consistency

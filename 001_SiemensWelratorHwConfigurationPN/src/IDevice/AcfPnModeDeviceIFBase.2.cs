@@ -547,7 +547,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
                 if (PnAttributeUtility.GetIDeviceUseSubslot(confBase) && virtualModulePositionNumber > 0)
                 {
                     // the virtual module already exists, so just search for an available position number
-                    IConfigObject virtualModule = GetVirtualModule(true, virtualModulePositionNumber);
+                    IConfigObject virtualModule = (IConfigObject)GetVirtualModule(true, virtualModulePositionNumber);
                     positionNumber = GetNextFreeNumber(this.GetAllVirtualSubmodulesOfVirtualModule(virtualModule), "PositionNumber");
                     addressMappingNumber = GetNextFreeNumber(this.GetAllVirtualSubmodulesOfVirtualModule(virtualModule), "PnAddressMappingNumber");
                 }
@@ -584,9 +584,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
                 // The local submodule is built from the local type with the lengths as given. The
                 // remote one below gets the inverted type with the in and out lengths swapped, so
                 // both sides describe the same transfer.
-                localVirtualSubmodule = CreateVirtualPnSubmodule(confBase, localIDevice, virtualModulePositionNumber, positionNumber, addressMappingNumber,
+                localVirtualSubmodule = (IConfigObject)(CreateVirtualPnSubmodule(confBase, localIDevice, virtualModulePositionNumber, positionNumber, addressMappingNumber,
                             localToRemoteIoType, nInByteLength, nOutByteLength, PnAddressMappingUnit.Byte, byUser, configObjectTypeInfo, communicationType,
-                            argTransferAreaName, 72);
+                            argTransferAreaName, 72));
                 // The parent module's position number is read back so the caller learns which
                 // module was used. It is -1 if the attribute is missing.
                 localPositionNumber = localVirtualSubmodule.LinkAccess.ParentObject.AttributeAccess.GetAnyAttribute<int>("PositionNumber", new AttributeAccessCode(), -1);
@@ -598,9 +598,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             IConfigObject remoteVirtualSubmodule = null;
             if (remoteIDevice != null)
             {
-                remoteVirtualSubmodule = CreateVirtualPnSubmodule(confBase, remoteIDevice, virtualModulePositionNumber, positionNumber, addressMappingNumber,
+                remoteVirtualSubmodule = (IConfigObject)(CreateVirtualPnSubmodule(confBase, remoteIDevice, virtualModulePositionNumber, positionNumber, addressMappingNumber,
                              remoteToLocalIoType, nOutByteLength, nInByteLength, PnAddressMappingUnit.Byte, byUser, configObjectTypeInfo, communicationType,
-                             argTransferAreaName, 72);
+                             argTransferAreaName, 72));
                 // The remote side is used only when there is no local device, so the local module
                 // position wins when both sides exist.
                 if (localPositionNumber == -1)

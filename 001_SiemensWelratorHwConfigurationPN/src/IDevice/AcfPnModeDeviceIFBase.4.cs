@@ -393,7 +393,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 		/// </summary>
 		/// <param name="interfaceSubmodule">The interfaceSubmodule the check is performed for</param>
 		/// <returns>True if the interfaceSubmodule is similar to a cpu9, otherwise return false</returns>
-		protected virtual bool CheckOtherTypeWhichIsSimilarToCpu(IConfigObject interfaceSubmodule)
+		protected virtual bool CheckOtherTypeWhichIsSimilarToCpu(IConfigBase interfaceSubmodule)
 		{
 			if (interfaceSubmodule == null)
 			{

@@ -361,7 +361,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// Returns all virtual submodules of the virtual module
         /// </summary>
         /// <returns>List of virtual submodules</returns>
-        private List<IConfigObject> GetAllVirtualSubmodulesOfVirtualModule(IConfigObject virtualModule)
+        private List<IConfigObject> GetAllVirtualSubmodulesOfVirtualModule(IConfigBase virtualModule)
         {
             // The result is always a new list, so callers may change it without touching the model
             // collection.
@@ -631,7 +631,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// </summary>        
         /// <param name="virtualIDevice">IDevice object</param>
         /// <param name="virtualModule">Module</param>        
-        protected void ReArrangePositionNumbersOfModule(IConfigObject virtualIDevice, IConfigBase virtualModule)
+        protected void ReArrangePositionNumbersOfModule(IConfigBase virtualIDevice, IConfigBase virtualModule)
         {
             IList<IConfigBase> virtualSubmodules =
                 VirtualObjectsUtility.GetVirtualSubmodulesOfModuleSorted(virtualModule, AttributeKeys.PositionNumber);

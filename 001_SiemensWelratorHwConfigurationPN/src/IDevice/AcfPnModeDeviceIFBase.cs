@@ -277,11 +277,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
                 // number is resolved with the use-subslot setting.
                 if (virtualSubmodulePositionNumber != -1 && virtualModulePositionNumber != -1)
                 {
-                    virtualSubmodulesToDelete.Add(PnNavigationUtility.GetVirtualSubmodule(virtualIDevice, virtualModulePositionNumber, virtualSubmodulePositionNumber, false));
+                    virtualSubmodulesToDelete.Add((IConfigObject)PnNavigationUtility.GetVirtualSubmodule(virtualIDevice, virtualModulePositionNumber, virtualSubmodulePositionNumber, false));
                 }
                 else
                 {
-                    virtualSubmodulesToDelete.Add(VirtualObjectsUtility.GetVirtualSubmodule(virtualIDevice, virtualSubmoduleNumber, false, useSubslot));
+                    virtualSubmodulesToDelete.Add((IConfigObject)VirtualObjectsUtility.GetVirtualSubmodule(virtualIDevice, virtualSubmoduleNumber, false, useSubslot));
                 }
             }
             // The SNMP virtual device gets the same lookup, so a mapping is removed on both sides
@@ -290,11 +290,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             {
                 if (virtualSubmodulePositionNumber != -1 && virtualModulePositionNumber != -1)
                 {
-                    virtualSubmodulesToDelete.Add(PnNavigationUtility.GetVirtualSubmodule(virtualIDeviceSNMP, virtualModulePositionNumber, virtualSubmodulePositionNumber, false));
+                    virtualSubmodulesToDelete.Add((IConfigObject)PnNavigationUtility.GetVirtualSubmodule(virtualIDeviceSNMP, virtualModulePositionNumber, virtualSubmodulePositionNumber, false));
                 }
                 else
                 {
-                    virtualSubmodulesToDelete.Add(VirtualObjectsUtility.GetVirtualSubmodule(virtualIDeviceSNMP, virtualSubmoduleNumber, false, useSubslot));
+                    virtualSubmodulesToDelete.Add((IConfigObject)VirtualObjectsUtility.GetVirtualSubmodule(virtualIDeviceSNMP, virtualSubmoduleNumber, false, useSubslot));
                 }
             }
             //now the action can be executed

@@ -796,7 +796,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
                                                              GetMinVirtualModuleNumber(target));
 
             // 3. move virtual module to new device
-            newVirtualModule.LinkAccess.GetLinkCollection((int)DeviceItemData.Parent)[0] = newDevice;
+            newVirtualModule.LinkAccess.GetLinkCollection((int)DeviceItemData.Parent)[0] = (IConfigObject)newDevice;
 
             // 4. modify new virtual slot 2 (actual slot 1) and its submodule
             MoveVirtualModulesFromValidSlotsToNewPNDevice(newDevice, isLocal);
@@ -835,7 +835,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
                 IConfigObject virtualModule = null;
                 if (i >= 1)
                 {
-                    virtualModule = this.CreateVirtualPnModule(newDevice, moduleNumber, moduleNumber);
+                    virtualModule = (IConfigObject)this.CreateVirtualPnModule(newDevice, moduleNumber, moduleNumber);
                 } 
 
                 if (virtualModule != null)

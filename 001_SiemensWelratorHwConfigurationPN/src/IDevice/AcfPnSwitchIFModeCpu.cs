@@ -508,7 +508,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 		{
 			// Only a device attached to an IO system is disconnected, and with the check turned
 			// off. It is purged from the connector collection before the object is deleted.
-			if (PnNavigationUtility.GetIOSystemOfIODevice(ioDevice) != null)
+			if (PnNavigationUtility.GetIOSystemOfIODevice((IConfigObject)ioDevice) != null)
 			{
 				IMethodData methodData = interfaceSubmodule.HwcnBasicsFacade.CreateMethodData();
 				methodData.Name = "DisconnectFromMastersystem";

@@ -576,7 +576,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             int virtualSubmoduleItemPosition = AttributeUtilities.GetPositionNumber(virtualSubmoduleItem);
             // If the feedback argument is absent or is not an IConfigBase, no routing time check
             // is made and no error is reported.
-            IConfigObject myInterfaceSub = data.Arguments[c_FeedbackArgument] as IConfigBase;
+            IConfigObject myInterfaceSub = (IConfigObject)(data.Arguments[c_FeedbackArgument] as IConfigBase);
 
             if ((myInterfaceSub != null))
             {

@@ -185,7 +185,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 
 			#endregion IDeviceItemAdapterData
 
-			internal IDeviceItemAdapterData(IDeviceItem container, AddressMappingUtilityAddressAttribute addressAttribute, IPropertyContainer addressInterface, IAddressMapItemUtils addressMapItemUtils, IConfigBase pNInterface, IConfigObject localVirtualSubmodule)
+			internal IDeviceItemAdapterData(IDeviceItem container, AddressMappingUtilityAddressAttribute addressAttribute, IPropertyContainer addressInterface, IAddressMapItemUtils addressMapItemUtils, IConfigBase pNInterface, IConfigBase localVirtualSubmodule)
 			{
 				m_AddressMapItemUtils = addressMapItemUtils;
 				m_Container = container;
@@ -440,7 +440,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 			{
 				m_RemoteAddressData = new IDeviceItemAdapterData(this, AddressMappingUtilityAddressAttribute.StartAddressAttribute, remoteAddressInterface, m_AddressMapItemUtils, m_IDeviceAddressMapController.ConfigObject, null);
 			}
-			m_LocalVirtualSubmodule = localVirtualSubmodule;
+			m_LocalVirtualSubmodule = (IConfigObject)localVirtualSubmodule;
 			// This dereferences localVirtualSubmodule, so callers must always pass one even when
 			// both address interfaces are present.
 			m_DeviceItemCanBeShared = IntegratedSharedIAndIoDeviceService.GetSharedDeviceInfo(localVirtualSubmodule.ConfigObject.CoreObject).IsIntegratedSharedIDeviceCapable;
@@ -451,7 +451,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 			{
 				int communicationType = localVirtualSubmodule.AttributeAccess.GetAnyAttribute("AMCommunicationType", new AttributeAccessCode(), 0);
 				m_CommunicationClientData = AddressMappingUtility.GetCommunicationClientData(m_IDeviceAddressMapController.AddressMapController.PossibleTypeElements, communicationType);
-				m_LocalVirtualSubmodule = localVirtualSubmodule;
+				m_LocalVirtualSubmodule = (IConfigObject)localVirtualSubmodule;
 			}
 			else if (remoteAddressInterface != null)
 			{

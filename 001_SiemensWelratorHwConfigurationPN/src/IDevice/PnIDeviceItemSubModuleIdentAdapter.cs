@@ -165,7 +165,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
                 SetAttribute(correspondingModule, attributeName, value);
                 // The same number is written to the opposite virtual submodule so both coupled
                 // sides match.
-                IConfigObject oppositeSubmodule = IDeviceUtility.GetOppositeVirtualSubmodule(correspondingModule.ConfigObject);
+                IConfigObject oppositeSubmodule = (IConfigObject)IDeviceUtility.GetOppositeVirtualSubmodule(correspondingModule.ConfigObject);
 
                 if (oppositeSubmodule != null)
                 {

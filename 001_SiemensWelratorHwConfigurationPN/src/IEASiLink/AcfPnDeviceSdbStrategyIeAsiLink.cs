@@ -364,7 +364,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
         }
 
         public override void CreateModuleSubmoduleAddressEntries(IConfigObject module,
-            IConfigObject submodule, 
+            IConfigBase submodule, 
             bool vgaGenerationForIOXSDisabled,
             bool preConditionForInputAddressIsTheFirstInAddressTable)
         {
@@ -1103,7 +1103,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
             }
         }
 
-        protected override ARConfigSubslotStruct CreateSubslotData(IConfigObject submodule, bool dummySubmodule, bool bAPDUController)
+        protected override ARConfigSubslotStruct CreateSubslotData(IConfigBase submodule, bool dummySubmodule, bool bAPDUController)
         {
             return new IeAsiLinkPnDeviceSubslotDataCreator(this).CreateSubslotData(submodule, dummySubmodule, bAPDUController, this.interfaceSubmodule);
         }

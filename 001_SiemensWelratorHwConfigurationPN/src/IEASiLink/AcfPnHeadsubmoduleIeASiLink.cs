@@ -117,7 +117,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
          {
             // Note: this doesn't have to be an IEASiLink head sub module,
             // e.g. in the project approach attributes are set to the CPU
-            return configObject;
+            return (IConfigObject)configObject;
          }
          // Null means no object is chosen for the attribute; this also covers a null attribute
          // name.

@@ -42,7 +42,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
             : base(subslotDataCreatorHelper)
         { }
 
-        protected override ARConfigSubslotStruct CreateSubslotDataTemplate(IConfigObject submodule,  bool dummySubmodule, bool bAPDUController, IConfigObject interfaceSubmodule)
+        protected override ARConfigSubslotStruct CreateSubslotDataTemplate(IConfigBase submodule,  bool dummySubmodule, bool bAPDUController, IConfigObject interfaceSubmodule)
         {
             ARConfigSubslotStruct arConfigSubslot = new ARConfigSubslotStruct();
             arConfigSubslot.SubslotNumber = GetSubslotNumber(submodule, dummySubmodule);
@@ -68,7 +68,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
         /// Adds the Transparent flag on top of the stored IoType for packed modules, digital
         /// address handlers and analog slaves whose parent has a nonzero IoType.
         /// </summary>
-        protected override IoType GetIoType(IConfigObject submodule)
+        protected override IoType GetIoType(IConfigBase submodule)
         {
             var hasAsiMasterDigitalAddressHandlerAttributeValue = false;
             var ioTypeOfSlaveModule = 0;
@@ -95,7 +95,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
             return result;
         }
 
-        private ARConfigSubslotStruct SetSubslotIdentNumber(IConfigObject submodule, ARConfigSubslotStruct subslot)
+        private ARConfigSubslotStruct SetSubslotIdentNumber(IConfigBase submodule, ARConfigSubslotStruct subslot)
         {
             // Address submodules and the IE master get a computed number; the prefix test order
             // matters because the slave test would otherwise not exclude address subtypes.
@@ -114,7 +114,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
             return subslot;
         }
 
-        private uint CalculatePnSubmoduleIdentNumber(IConfigObject submodule)
+        private uint CalculatePnSubmoduleIdentNumber(IConfigBase submodule)
         {
             var submoduleIdentNumber = 0u;
             // Negative attribute values wrap to large unsigned numbers on this cast and then match
@@ -128,7 +128,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
 
             if (Subtype.Get(submodule).SystemASiIeAsiMaster)
             {
-                return GetAsiMasterIndentNumber(submodule);
+                return GetAsiMasterIndentNumber((IConfigObject)submodule);
             }
             else if (Subtype.Get(submodule).SystemASiSlaveDigital && ioType > 0)
             {
@@ -137,7 +137,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
             }
             else if ((Subtype.Get(submodule).SystemASiSlaveAnalog || Subtype.Get(submodule).SystemASiSlaveTransparent) && (ioType > 0 || ioTypeOfSlaveModule > 0))
             {
-                return GetAsiSlaveAnalogOrTransparentIndentNumber(submodule, submoduleIdentNumber, outAddressRange, inAddressRange, ioType, ioTypeOfSlaveModule);
+                return GetAsiSlaveAnalogOrTransparentIndentNumber((IConfigObject)submodule, submoduleIdentNumber, outAddressRange, inAddressRange, ioType, ioTypeOfSlaveModule);
             }
             // Stays 0 when no subtype branch applies or the IoType conditions fail.
             return submoduleIdentNumber;

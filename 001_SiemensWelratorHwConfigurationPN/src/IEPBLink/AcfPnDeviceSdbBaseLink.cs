@@ -916,7 +916,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
               && NavigationUtilities.GetOwnerOfInterface(ieInterface as IConfigBase) != null
               && GeneralUtilities.IsPDEVDevice(ieInterface))
             {
-                return new PnDeviceSdbStrategyLinkMasterWithPdev(ieInterface, itfController);
+                return new PnDeviceSdbStrategyLinkMasterWithPdev((IConfigObject)ieInterface, itfController);
             }
 
             return new PnDeviceSdbStrategyLinkMaster(ieInterface, itfController);

@@ -56,9 +56,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         /// </summary>
         /// <param name="ieSubmodule"></param>
         /// <param name="itfController">ieSubmodule container (CP, CPU) connected with the link (if available).</param>
-        public PnDeviceSdbStrategyLinkMaster(IConfigObject ieSubmodule, IConfigObject itfController)
+        public PnDeviceSdbStrategyLinkMaster(IConfigBase ieSubmodule, IConfigObject itfController)
         {
-            interfaceSubmodule = ieSubmodule;
+            interfaceSubmodule = (IConfigObject)ieSubmodule;
             m_itfController = itfController;
             attributeAccess = interfaceSubmodule.AttributeAccess;
         }
@@ -396,7 +396,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         /// <returns>IP address in network byte order.</returns>
         public uint GetIPAdress()
         {
-            IConfigObject pnNode = PnNavigationUtility.GetPNNode(interfaceSubmodule.ConfigObject);
+            IConfigObject pnNode = (IConfigObject)PnNavigationUtility.GetPNNode(interfaceSubmodule.ConfigObject);
             return (uint)pnNode.AttributeAccess.GetAnyAttribute<long>("NodeIPAddress", new AttributeAccessCode(), 0L);
         }
 
@@ -595,7 +595,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
                 "PnIoIODDefaultRouterSupported", accessCode.GetNew(), false) || !accessCode.IsOkay)
                 return false;
 
-            IConfigObject pnNode = PnNavigationUtility.GetPNNode(interfaceSubmodule.ConfigObject);
+            IConfigObject pnNode = (IConfigObject)PnNavigationUtility.GetPNNode(interfaceSubmodule.ConfigObject);
             bool bIsDefaultRouterIndividual = false;
             // if "IP address of default router for HMI" is used (if unused: default value is false)
             if (pnNode.AttributeAccess.GetAnyAttribute<bool>(
@@ -666,7 +666,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
             return arrPDIRData; //Link does not want to support PDIRData
         }
 
-        public void InitializeArData(IConfigObject controllerInterfaceSubmodule)
+        public void InitializeArData(IConfigBase controllerInterfaceSubmodule)
         {
             var parentOfDevItf = NavigationUtilities.GetParent(interfaceSubmodule);
             var intfSubmodOfIPNDev = NavigationUtilities.GetInterfaceSubmodule((IConfigObject)parentOfDevItf);
@@ -860,7 +860,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         public UInt16 GetBlockVersion(int blocktype)
         {
             AttributeAccessCode code = new AttributeAccessCode();
-            IConfigObject masterInterface = PnNavigationUtility.GetInterfaceOfMasterFromIODeviceInterfaceSubmodule(interfaceSubmodule.ConfigObject);
+            IConfigObject masterInterface = (IConfigObject)PnNavigationUtility.GetInterfaceOfMasterFromIODeviceInterfaceSubmodule(interfaceSubmodule.ConfigObject);
             int sdbVersion = (int)PnSdbBlockVersion.SdbType2003_V1_0;
             // Without a master interface, version SdbType2003_V1_0 is assumed.
             if (masterInterface != null)
@@ -1534,7 +1534,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
                 {
                     submodules.Add(submodule);
                 }
-                configData.Add(module, submodules);
+                configData.Add((IConfigObject)module, submodules);
             }
         }
 
@@ -1544,7 +1544,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         /// </summary>
         /// <param name="subModule"></param>
         /// <returns></returns>
-        protected virtual int GetSubSlotNumber(IConfigObject subModule)
+        protected virtual int GetSubSlotNumber(IConfigBase subModule)
         {
             return 1;
         }
@@ -1567,10 +1567,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         {
             // The subslot number comes from GetSubSlotNumber, which is always 1 here, so it
             // matches the dummy subslot. An unknown module returns an empty array and subslot 0.
-            if (configData.ContainsKey((IConfigBase)module))
+            if (configData.ContainsKey((IConfigObject)module))
             {
                 subslotNumber = GetSubSlotNumber((IConfigBase)submodule);
-                foreach (ARConfigSubslotStruct subslot in configData[(IConfigBase)module])
+                foreach (ARConfigSubslotStruct subslot in configData[(IConfigObject)module])
                 {
                     if (subslot.SubslotNumber == subslotNumber)
                     {
@@ -1677,7 +1677,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
        
         }
 
-        private static IPropertyContainer GetBaseAddress(IConfigObject module)
+        private static IPropertyContainer GetBaseAddress(IConfigBase module)
         {
             IPropertyContainer inputAddress;
             IPropertyContainer outputAddress;
@@ -1896,7 +1896,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
             return addressBlock;
         }
 
-        public virtual int ParamDataLength(IConfigObject submodule)
+        public virtual int ParamDataLength(IConfigBase submodule)
         {
             return 0;
         }
@@ -1910,7 +1910,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         /// <param name="offsetVGAOutput"></param>
         /// <param name="vgaGenerationForIOXSDisabled"></param>
         /// <returns></returns>
-        protected virtual AddressTableEntryStruct CreateAddressEntry(IConfigObject subModule,
+        protected virtual AddressTableEntryStruct CreateAddressEntry(IConfigBase subModule,
                                                                      IPropertyContainer addressObj,
                                                                      ref int offsetVGAInput,
                                                                      ref int offsetVGAOutput,

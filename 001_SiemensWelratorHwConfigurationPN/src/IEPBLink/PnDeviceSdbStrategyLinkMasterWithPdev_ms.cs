@@ -160,7 +160,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
 		/// Fixed subslot layout: head 1, interface 32768 (0x8000), port 1 32769 (0x8001), port 2
 		/// 32770 (0x8002). The DP submodule also gets 1; anything else gets 0.
 		/// </summary>
-		protected override int GetSubSlotNumber(IConfigObject subModule)
+		protected override int GetSubSlotNumber(IConfigBase subModule)
 		{
 			if (subModule == this.HeadSubmodule)
 			{
@@ -338,7 +338,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
 		{
 			return this.m_StrategyAcf.GetParamData();
 		}
-		public override int ParamDataLength(IConfigObject module)
+		public override int ParamDataLength(IConfigBase module)
 		{
 			return this.m_StrategyAcf.ParamDataLength(module);
 		}

@@ -49,7 +49,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         /// <param name="itfController">The ITF controller.</param>
         public PnDeviceSdbStrategyLinkPbSlave(IConfigBase ieSubmodule, IConfigObject itfController)
         {
-            this.IePbLinkIeSubmodule = ieSubmodule;
+            this.IePbLinkIeSubmodule = (IConfigObject)ieSubmodule;
             this.m_itfController = itfController.ConfigObject;
         }
 
@@ -719,7 +719,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         /// Initializes the AR data of device.
         /// </summary>
         /// <param name="controllerInterfaceSubmodule">Interface submodule of controller.</param>
-        public void InitializeArData(IConfigObject controllerInterfaceSubmodule)
+        public void InitializeArData(IConfigBase controllerInterfaceSubmodule)
         {
             // Offsets and DS numbers are reset first, because CR and address table generation
             // advance them.
@@ -952,7 +952,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         public ushort GetBlockVersion(int blocktyp)
         {
             AttributeAccessCode accessCode = new AttributeAccessCode();
-            IConfigObject controller = PnNavigationUtility.GetInterfaceOfMasterFromIODeviceInterfaceSubmodule(this.IePbLinkIeSubmodule.ConfigObject);
+            IConfigObject controller = (IConfigObject)PnNavigationUtility.GetInterfaceOfMasterFromIODeviceInterfaceSubmodule(this.IePbLinkIeSubmodule.ConfigObject);
             int version = 0x0100;
             if (controller != null)
             {

@@ -474,7 +474,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
             IConfigBase parent = (IConfigBase)((IConfigObject)((IConfigObject)m_CurrentObject).ConfigObject).GetParent();
             if (parent == null) { return true; }
 
-            if (PnNavigationUtility.GetIOSystemOfIODevice(m_CurrentObject) == null) { return true; }
+            if (PnNavigationUtility.GetIOSystemOfIODevice((IConfigObject)m_CurrentObject) == null) { return true; }
 
             if (((IConfigObject)parent).IsIDevice() &&
                 ((IConfigObject)parent).AttributeAccess.GetAnyAttribute<uint>("PnPdevParametrizationDecentral", new AttributeAccessCode(), 0) == 0)

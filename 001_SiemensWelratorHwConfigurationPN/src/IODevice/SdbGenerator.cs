@@ -74,10 +74,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
 		// <param name="deviceItf">Device interface object</param>
     public SdbGenerator( IConfigBase controllerInterface, IConfigBase deviceItf, IPnDeviceSdbStrategy strategy )
 		{
-      this.ControllerItfSubmodule = controllerInterface;
+      this.ControllerItfSubmodule = (IConfigObject)controllerInterface;
       // The device interface and the strategy are required. The controller interface may be null,
       // and then m_Controller stays null.
-      this.DeviceItfSubmodule = deviceItf ?? throw new ArgumentNullException("deviceItf");
+      this.DeviceItfSubmodule = (IConfigObject)(deviceItf ?? throw new ArgumentNullException("deviceItf"));
 			this.SdbStrategy = strategy ?? throw new ArgumentNullException("strategy");
 
 			// The controller is the container of the controller interface. Without a controller

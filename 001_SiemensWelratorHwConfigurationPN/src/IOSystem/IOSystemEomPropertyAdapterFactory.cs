@@ -141,7 +141,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOSystem
         {
             get
             {
-                return PnNavigationUtility.GetControllerOfIOSystem(this.m_CurrentObject);
+                return PnNavigationUtility.GetControllerOfIOSystem((IConfigObject)this.m_CurrentObject);
             }
         }
 
@@ -845,7 +845,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOSystem
         private bool IsochronePropertiesAvailable()
         {
             bool respond = false;
-            IConfigBase subnet = PnNavigationUtility.GetSubnetFromIOSystem(m_CurrentObject);
+            IConfigBase subnet = PnNavigationUtility.GetSubnetFromIOSystem((IConfigObject)m_CurrentObject);
             // Without a subnet there is no isochronous context, so the isochronous properties are
             // hidden.
             if (subnet == null) { return false; }

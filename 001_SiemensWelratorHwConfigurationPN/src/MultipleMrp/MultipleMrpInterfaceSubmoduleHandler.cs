@@ -40,7 +40,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
                 throw new ArgumentNullException("interfaceSubmodule");
             }
 
-            this.m_InterfaceSubmodule = interfaceSubmodule;
+            this.m_InterfaceSubmodule = (IConfigObject)interfaceSubmodule;
         }
 
         /// <summary>

@@ -337,7 +337,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed
             }
         }
 
-        private void AddUseExtendedDeviceNameAttributeIfNecessary(IConfigObject currentObject)
+        private void AddUseExtendedDeviceNameAttributeIfNecessary(IConfigBase currentObject)
         {
             if (currentObject == null)
             {

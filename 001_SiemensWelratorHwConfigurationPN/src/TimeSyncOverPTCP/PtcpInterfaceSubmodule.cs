@@ -39,7 +39,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TimeSyncOverPTCP
       if (configObject == null)
         return null;
 
-      IConfigObject interfaceSubmodule = configObject;
+      IConfigObject interfaceSubmodule = (IConfigObject)configObject;
 
       // An interface under a head module is a device interface and takes its role from its own
       // attribute and its sync partner from the controller it is connected to.

@@ -347,7 +347,7 @@ else
         public TransferModuleRelationWrapper(IConfigBase transferModuleRelation, TransferModuleRelationWrapperContainer container)
         {
             CanBeInitializedConsistently = InitializeCode.InitializeOk;
-            m_TransferModuleRelation = transferModuleRelation;
+            m_TransferModuleRelation = (IConfigObject)transferModuleRelation;
 
             if (m_TransferModuleRelation != null)
             {
@@ -607,7 +607,7 @@ else
                 IActionDataCreateItem createActionDataCreateItem = createActionData.AddItem(contextTypeInfo, this.m_TransferModule);
                 createActionDataCreateItem.SetInitialData(Utility.AttributeSetICoreAttributes, "Name", m_TransferModuleRelationName);
                 createActionManager.Execute(createActionData);
-                m_TransferModuleRelation = createActionDataCreateItem.Target;
+                m_TransferModuleRelation = (IConfigObject)createActionDataCreateItem.Target;
                 // The position number is set before the related module is chosen, and the related
                 // module before the range is placed.
                 InitializePositionNumberAndSubType(m_TransferModuleRelation);

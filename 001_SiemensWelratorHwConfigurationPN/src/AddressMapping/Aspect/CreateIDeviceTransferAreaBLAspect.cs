@@ -165,7 +165,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.AddressMapping.Aspect
 			{
 				// Create PnSubmodule below LocalSlave
 				localSlave =
-					s_transferAreaBLAspectContainer.IDeviceVirutalPnSubmoduleUtilsBLAspect.CreateVirtualPnSubmodule(
+					(IConfigObject)(s_transferAreaBLAspectContainer.IDeviceVirutalPnSubmoduleUtilsBLAspect.CreateVirtualPnSubmodule(
 						s_IDeviceInterfaceSubmodule,
 						iDeviceLocalSlave,
 					requiredVirtualModulePositionNumber,
@@ -180,7 +180,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.AddressMapping.Aspect
 					communicationType,
 					transferAreaName,
 					72,
-					isIDeviceModus3);
+					isIDeviceModus3));
 
 				// Get parent virtual module if IDevice is not inside a virtual module all the time
 				virtualModulePositionNumber = localSlave.LinkAccess.ParentObject.AttributeAccess.GetAnyAttribute<int>("PositionNumber", new AttributeAccessCode(), -1);
@@ -195,7 +195,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.AddressMapping.Aspect
 			{
 				// Create PnSubmodule below Distributed
 				distribted =
-					s_transferAreaBLAspectContainer.IDeviceVirutalPnSubmoduleUtilsBLAspect.CreateVirtualPnSubmodule(
+					(IConfigObject)(s_transferAreaBLAspectContainer.IDeviceVirutalPnSubmoduleUtilsBLAspect.CreateVirtualPnSubmodule(
 						s_IDeviceInterfaceSubmodule,
 						iDeviceDistributed,
 						requiredVirtualModulePositionNumber,
@@ -210,7 +210,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.AddressMapping.Aspect
 						communicationType,
 						transferAreaName,
 						72,
-						isIDeviceModus3);
+						isIDeviceModus3));
 
 				// Get parent virtual module of distributed if no position number was found yet
 				if (virtualModulePositionNumber == -1)

@@ -107,7 +107,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.AddressMapping.Aspect
         /// <param name="virtualModule">The virtual module.</param>
         /// <returns>List of IConfigObject which are of type virtualmodule</returns>
         /// <exception cref="System.ArgumentNullException">virtualModule</exception>
-        public List<IConfigObject> GetAllVirtualSubmodulesOfVirtualModule(IConfigObject virtualModule)
+        public List<IConfigObject> GetAllVirtualSubmodulesOfVirtualModule(IConfigBase virtualModule)
         {
 			// Null is rejected here, so a requested virtual module that is not found makes the
 			// creation throw.

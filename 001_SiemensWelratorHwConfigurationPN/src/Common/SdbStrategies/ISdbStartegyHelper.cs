@@ -7,7 +7,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies
     /// </summary>
     internal interface ISdbStartegyHelper
     {
-        ushort GetVendorId(IConfigObject interfaceSubmodule);
+        ushort GetVendorId(IConfigBase interfaceSubmodule);
         bool? IsExchangeWithoutMMCSupportedCp(IConfigObject interfaceSubmodule);
         /// <summary>
         /// The port check also takes the controller interface into account.

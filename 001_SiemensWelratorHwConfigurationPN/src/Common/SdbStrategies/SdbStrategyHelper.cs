@@ -10,7 +10,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies
 {
     internal class SdbStrategyHelper : ISdbStartegyHelper
     {
-        public ushort GetVendorId(IConfigObject interfaceSubmodule)
+        public ushort GetVendorId(IConfigBase interfaceSubmodule)
         {
             if (interfaceSubmodule is null)
             {

@@ -436,7 +436,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Cytato
 			{
 				return interfaceSubmodule;
 			}
-			interfaceSubmodule = interfaceOfSwitch;
+			interfaceSubmodule = (IConfigObject)interfaceOfSwitch;
 			//Bridge Delay if calculated by Cytato 
 			string bridgeDelayString = reader.GetAttribute(c_xmlAttributeCalculatedBridgeDelay);
 			// A missing or non-numeric bridge delay leaves the stored attribute unchanged but

@@ -258,7 +258,7 @@ public class AcfPnSwitchIFModeIsochron : AcfPnSwitchIFModeCpu
 		return (long)Math.Ceiling((decimal)(GetToValid(configAttributes) + num) / (decimal)anyAttribute) * (long)anyAttribute;
 	}
 
-	private int GetToValid(IConfigObject interfaceSubmodule)
+	private int GetToValid(IConfigBase interfaceSubmodule)
 	{
 		// Asks the interface for its output-valid time through the generic method; a failed call
 		// counts as 0.

@@ -20,7 +20,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice
         /// </summary>
         /// <param name="configObject">The config object.</param>
         /// <param name="exchangeItem">The exchange item.</param>
-        void KeepSharedIoAssignmentDuringExchange(Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigObject configObject, IActionDataExchangeItem exchangeItem);
+        void KeepSharedIoAssignmentDuringExchange(Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigBase configObject, IActionDataExchangeItem exchangeItem);
         /// <summary>
         /// Shared io has to be recalulated since the icon of either the capable or the not supporting submodule can be changed.
         /// </summary>

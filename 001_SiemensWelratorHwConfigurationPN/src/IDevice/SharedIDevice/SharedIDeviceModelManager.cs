@@ -250,7 +250,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice
         /// Marks each assignment attribute as kept only when it is readable on the object, so the
         /// exchange does not try to carry an attribute that is absent.
         /// </summary>
-        public void KeepSharedIoAssignmentDuringExchange(IConfigObject configObject, IActionDataExchangeItem exchangeItem)
+        public void KeepSharedIoAssignmentDuringExchange(IConfigBase configObject, IActionDataExchangeItem exchangeItem)
         {
             if (exchangeItem == null || configObject == null)
                 return;

@@ -458,7 +458,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             return currentObjectModule;
         }
 
-        public void InitializeArData(IConfigObject controllerInterfaceSubmodule)
+        public void InitializeArData(IConfigBase controllerInterfaceSubmodule)
         {
             // A controller without a config object keeps the previous controller and compile
             // target. The module list and the entries below are still rebuilt.

@@ -228,7 +228,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
         /// When no controller interface submodule is passed, the controller is looked up from the
         /// device. If none is found, nothing is added and the callback is never called.
         /// </summary>
-        private void AddPdMasterTailorData(IConfigObject controllerInterfaceSubmodule, IConfigObject interfaceSubmodule, Action<ParameterDatasetStruct> addDataSetCallback)
+        private void AddPdMasterTailorData(IConfigObject controllerInterfaceSubmodule, IConfigBase interfaceSubmodule, Action<ParameterDatasetStruct> addDataSetCallback)
         {
             if ( controllerInterfaceSubmodule == null)
             {
@@ -414,7 +414,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
         /// </summary>
         /// <param name="submodule"></param>
         /// <returns></returns>
-        public virtual uint GetPnSubmoduleIdentNumber(IConfigObject submodule)
+        public virtual uint GetPnSubmoduleIdentNumber(IConfigBase submodule)
         {
             return submodule.AttributeAccess.GetAnyAttribute<uint>(AttributeNames.PnSubmoduleIdentNumber, new AttributeAccessCode());
         }
@@ -426,7 +426,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
         /// <param name="dummySubmodule"></param>
         /// <param name="bAPDUController"> only for S7-1500, the controller is an apdu controller</param>
         /// <returns></returns>
-        protected virtual ARConfigSubslotStruct CreateSubslotData(IConfigObject submodule, bool dummySubmodule, bool bAPDUController)
+        protected virtual ARConfigSubslotStruct CreateSubslotData(IConfigBase submodule, bool dummySubmodule, bool bAPDUController)
         {
             ISubslotDataCreator subslotDataCreator = new PnDeviceSubslotDataCreator(this);
             return subslotDataCreator.CreateSubslotData(submodule, dummySubmodule, bAPDUController, interfaceSubmodule);

@@ -71,7 +71,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             outputRelatedObjects = outputIocrApi.ToByteArray;
         }
 
-        public virtual void CreateRelatedEntries(IConfigObject module, int slotNumber, int subslotNumber,
+        public virtual void CreateRelatedEntries(IConfigBase module, int slotNumber, int subslotNumber,
             IPnFrameData inputPnFrameData, IPnFrameData outputPnFrameData, IOCRAPISubblockStruct inputIocrApi,
             IOCRAPISubblockStruct outputIocrApi, bool bAPDUController)
         {
@@ -128,7 +128,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             }
         }
 
-        public virtual void CreateRelatedEntriesNoApi(IConfigObject module, int slotNumber, int subslotNumber,
+        public virtual void CreateRelatedEntriesNoApi(IConfigBase module, int slotNumber, int subslotNumber,
             IPnFrameData inputPnFrameData, IPnFrameData outputPnFrameData, IOCRRelatedSubblockStructV1_0 inputIocrApi,
             IOCRRelatedSubblockStructV1_0 outputIocrApi, bool bAPDUController)
         {
@@ -346,10 +346,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             ParameterDatasetStruct rsAdjustObserverData = method.Arguments["RSAdjustObserverData"] as ParameterDatasetStruct;
             ParameterDataBlockStruct pdpData;
 
-            if (!Parameters.TryGetValue(submodule, out pdpData))
+            if (!Parameters.TryGetValue((IConfigObject)submodule, out pdpData))
             {
                 pdpData = new ParameterDataBlockStruct();
-                Parameters[submodule] = pdpData;
+                Parameters[(IConfigObject)submodule] = pdpData;
             }
             pdpData.AddParamDSBlock(rsAdjustObserverData);
             // PrmID is recomputed over the net bytes after every added dataset so the checksum
@@ -454,7 +454,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
         public int ParamDataLength(IConfigBase module)
         {
             ParameterDataBlockStruct pdpdata;
-            if (Parameters.TryGetValue(module, out pdpdata))
+            if (Parameters.TryGetValue((IConfigObject)module, out pdpdata))
             {
                 return pdpdata.BlockLength;
             }
@@ -512,10 +512,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
                 return;
             ParameterDataBlockStruct pdpData = null;
 
-            if (!Parameters.TryGetValue(submodule, out pdpData))
+            if (!Parameters.TryGetValue((IConfigObject)submodule, out pdpData))
             {
                 pdpData = new ParameterDataBlockStruct();
-                Parameters[submodule] = pdpData;
+                Parameters[(IConfigObject)submodule] = pdpData;
             }
             pdpData.AddFirstParamDSBlock(isoData);
 
@@ -527,7 +527,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             }
         }
 
-        protected virtual void GetParamSlotBlock(IConfigObject module)
+        protected virtual void GetParamSlotBlock(IConfigBase module)
         {
             DeviceItemType deviceItemType = DeviceItemType.Get(module);
 
@@ -543,7 +543,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
                 // An empty PD block is not stored, so ParamDataLength reports 0 for such items.
                 if (paramBlock.ParamBlockCount != 0)
                 {
-                    Parameters.Add(module, paramBlock);
+                    Parameters.Add((IConfigObject)module, paramBlock);
                 }
             }
 
@@ -563,7 +563,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             ParameterDataBlockStruct newPrmBlock;
             // When an entry already exists, for example from the PD blocks, the slot datasets are
             // appended to it instead of replacing it.
-            if (Parameters.TryGetValue(module, out newPrmBlock))
+            if (Parameters.TryGetValue((IConfigObject)module, out newPrmBlock))
             {
                 for (int i = 0; i < paramBlock.ParamBlockCount; i++)
                 {
@@ -572,11 +572,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             }
             else
             {
-                Parameters.Add(module, paramBlock);
+                Parameters.Add((IConfigObject)module, paramBlock);
             }
         }
 
-        private ParameterDataBlockStruct GetParam_GetPDDataBlocks(IConfigObject submodule)
+        private ParameterDataBlockStruct GetParam_GetPDDataBlocks(IConfigBase submodule)
         {
             AttributeAccessCode code = new AttributeAccessCode();
 

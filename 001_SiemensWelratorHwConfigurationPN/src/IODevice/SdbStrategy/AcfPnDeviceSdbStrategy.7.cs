@@ -18,7 +18,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 {
     internal partial class AcfPnDeviceSdbStrategy : AcfBase, IPnDeviceUploadStrategyScopeExtension
     {
-        private void GetParam_GetPDDataBlocksForPort(IConfigObject portSubmodule, ref ParameterDataBlockStruct paramDataBlock)
+        private void GetParam_GetPDDataBlocksForPort(IConfigBase portSubmodule, ref ParameterDataBlockStruct paramDataBlock)
         {
             // Port records are only built when the port belongs to an interface and that interface
             // has its PD data set up decentrally.
@@ -191,7 +191,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             }
         }
         
-        static void AddPDPortDataAdjust(ref ParameterDataBlockStruct paramDataBlock, IConfigObject portModule)
+        static void AddPDPortDataAdjust(ref ParameterDataBlockStruct paramDataBlock, IConfigBase portModule)
         {
             byte[] pdPortDataAdjust = null;
 
@@ -213,7 +213,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             }
         }
 
-        static void AddPDPortDataCheck(ref ParameterDataBlockStruct paramDataBlock, IConfigObject portModule)
+        static void AddPDPortDataCheck(ref ParameterDataBlockStruct paramDataBlock, IConfigBase portModule)
         {
             byte[] data = null;
 
@@ -233,7 +233,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             }
         }
 
-        private static void AddPDPortFODataAdjust(ref ParameterDataBlockStruct paramDataBlock, IConfigObject portModule)
+        private static void AddPDPortFODataAdjust(ref ParameterDataBlockStruct paramDataBlock, IConfigBase portModule)
         {
             byte[] data = null;
 
@@ -253,7 +253,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             }
         }
 
-        private static void AddPDPortFODataCheck(ref ParameterDataBlockStruct paramDataBlock, IConfigObject portModule)
+        private static void AddPDPortFODataCheck(ref ParameterDataBlockStruct paramDataBlock, IConfigBase portModule)
         {
             byte[] data = null;
 
@@ -272,7 +272,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             }
         }
 
-        private static void AddPDPortMrpDataAdjust(ref ParameterDataBlockStruct paramDataBlock, IConfigObject portModule)
+        private static void AddPDPortMrpDataAdjust(ref ParameterDataBlockStruct paramDataBlock, IConfigBase portModule)
         {
             byte[] data = null;
 
@@ -290,7 +290,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             }
         }
 
-        private static void AddPDPortMrpIcDataCheck(ref ParameterDataBlockStruct paramDataBlock, IConfigObject portModule)
+        private static void AddPDPortMrpIcDataCheck(ref ParameterDataBlockStruct paramDataBlock, IConfigBase portModule)
         {
             byte[] data = null;
 
@@ -308,7 +308,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             }
         }
 
-        private static void AddPDPortMrpIcDataAdjust(ref ParameterDataBlockStruct paramDataBlock, IConfigObject portModule)
+        private static void AddPDPortMrpIcDataAdjust(ref ParameterDataBlockStruct paramDataBlock, IConfigBase portModule)
         {
             byte[] data = null;
 
@@ -326,7 +326,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             }
         }
 
-        private static void AddPDPortSFPDataCheck(ref ParameterDataBlockStruct paramDataBlock, IConfigObject portModule)
+        private static void AddPDPortSFPDataCheck(ref ParameterDataBlockStruct paramDataBlock, IConfigBase portModule)
         {
             byte[] data = null;
 
@@ -451,7 +451,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
          }
 
 
-        private static IPropertyContainer GetBaseAddressPC(IConfigObject module, IConfigObject interfaceSubmodule, AttributeValues.IoType ioType, bool inputAddressIsTheFirstInAddressTable)
+        private static IPropertyContainer GetBaseAddressPC(IConfigBase module, IConfigBase interfaceSubmodule, AttributeValues.IoType ioType, bool inputAddressIsTheFirstInAddressTable)
         {
             IPropertyContainer inputAddressObject;
             IPropertyContainer outputAddressObject;

@@ -163,7 +163,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             }
         }
 
-        public virtual void CreateModuleSubmoduleAddressEntries(IConfigObject module, IConfigObject submodule, bool vgaGenerationForIOXSDisabled, bool preConditionForInputAddressIsTheFirstInAddressTable)
+        public virtual void CreateModuleSubmoduleAddressEntries(IConfigObject module, IConfigBase submodule, bool vgaGenerationForIOXSDisabled, bool preConditionForInputAddressIsTheFirstInAddressTable)
         {
             // Consistency records are reset for each module or submodule, so the consistency
             // references computed in CreateEntryFinalize only count blocks created for this
@@ -268,7 +268,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             return GetSlotNumber(module);
         }
 
-        protected void GetPnAPIForAddressBlock(IConfigObject module, AddressTableEntryStruct addressBlock)
+        protected void GetPnAPIForAddressBlock(IConfigBase module, AddressTableEntryStruct addressBlock)
         {
             var attrAccess = new AttributeAccessCode();
 
@@ -340,7 +340,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
         }
 
 
-        protected virtual AddressTableEntryStruct CreateAddressEntry(IConfigObject submodule, IPropertyContainer addressObj, bool vgaGenerationForIOXSDisabled, bool inputAddressIsTheFirstInAddressTable, bool addOffset)
+        protected virtual AddressTableEntryStruct CreateAddressEntry(IConfigBase submodule, IPropertyContainer addressObj, bool vgaGenerationForIOXSDisabled, bool inputAddressIsTheFirstInAddressTable, bool addOffset)
         {
              // A missing submodule or address object yields null, which callers skip.
              if (submodule is null || addressObj is null)
@@ -434,7 +434,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             return addressBlock;
         }
 
-        protected virtual IPropertyContainer GetAddressCoreObjectPC(IConfigObject submodule, IPropertyContainer addressObj, IoType io, bool inputAddressIsTheFirstInAddressTable)
+        protected virtual IPropertyContainer GetAddressCoreObjectPC(IConfigBase submodule, IPropertyContainer addressObj, IoType io, bool inputAddressIsTheFirstInAddressTable)
         {
             return GetBaseAddressPC(submodule, interfaceSubmodule, io, inputAddressIsTheFirstInAddressTable);
         }

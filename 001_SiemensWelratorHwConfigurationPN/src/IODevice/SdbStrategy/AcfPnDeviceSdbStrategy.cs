@@ -236,7 +236,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy {
         /// </summary>
         /// <param name="submodule"></param>
         /// <returns></returns>
-        protected virtual Common.SubmodulePropertiesSubslotStruct CreateSPSubslotStruct(IConfigObject submodule) {
+        protected virtual Common.SubmodulePropertiesSubslotStruct CreateSPSubslotStruct(IConfigBase submodule) {
 
             Common.SubmodulePropertiesSubslotStruct subslotStruct = new Common.SubmodulePropertiesSubslotStruct();
             Siemens.Welrator.HwConfiguration.Basics.Basics.AttributeAccessCode attrCode = new Siemens.Welrator.HwConfiguration.Basics.Basics.AttributeAccessCode();
@@ -542,7 +542,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy {
         /// <param name="subslotNumber"></param>
         /// <param name="pnFrameData"></param>
         /// <param name="iocrApi"></param>
-        public virtual void CreateRelatedEntriesForNIOCR(IConfigObject module, int slotNumber, int subslotNumber, IPnFrameData pnFrameData, Common.IOCRAPISubblockStruct iocrApi, bool bAPDUController) {
+        public virtual void CreateRelatedEntriesForNIOCR(IConfigBase module, int slotNumber, int subslotNumber, IPnFrameData pnFrameData, Common.IOCRAPISubblockStruct iocrApi, bool bAPDUController) {
             // Controllers with the APDU feature take address objects in forward order, others in
             // reverse.
             Common.SortOrder sortOrder = bAPDUController ? Common.SortOrder.forward : Common.SortOrder.reverse;
@@ -597,7 +597,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy {
         /// <param name="subslotNumber"></param>
         /// <param name="pnFrameData"></param>
         /// <param name="iocrApi"></param>
-        public virtual void CreateRelatedEntriesForNIOCRNoApi(IConfigObject module, int slotNumber, int subslotNumber, IPnFrameData pnFrameData, Common.IOCRRelatedSubblockStructV1_0 iocrApi, bool bAPDUController) {
+        public virtual void CreateRelatedEntriesForNIOCRNoApi(IConfigBase module, int slotNumber, int subslotNumber, IPnFrameData pnFrameData, Common.IOCRRelatedSubblockStructV1_0 iocrApi, bool bAPDUController) {
             Common.SortOrder sortOrder = bAPDUController ? Common.SortOrder.forward : Common.SortOrder.reverse;
 
             var addressObjects = Common.SdbUtility.GetAddressObjectsSorted(module, sortOrder, false);

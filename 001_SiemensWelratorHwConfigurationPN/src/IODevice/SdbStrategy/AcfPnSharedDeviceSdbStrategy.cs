@@ -279,7 +279,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 		/// <summary>
 		/// Returns the SDB blocks needed for the system description of modules.
 		/// </summary>
-		public override void CreateModuleSubmoduleAddressEntries(IConfigObject module, IConfigObject submodule, bool vgaGenerationForIOXSDisabled, bool preConditionForInputAddressIsTheFirstInAddressTable)
+		public override void CreateModuleSubmoduleAddressEntries(IConfigObject module, IConfigBase submodule, bool vgaGenerationForIOXSDisabled, bool preConditionForInputAddressIsTheFirstInAddressTable)
 		{
 			AttributeAccessCode ac = new AttributeAccessCode();
 			// The sort order here is the reverse of the one in CreateRelatedEntries: APDU
@@ -290,7 +290,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 			// The flag is true for any nonzero parametrization mode, while the related-entry
 			// methods test for exactly 1. With 0 meaning central and 1 meaning local, the two
 			// agree only for those two values.
-			List<IPropertyContainer> addressObjects = SdbUtility.GetAddressObjectsSorted_SharedDevice(submodule ?? module, order, parametrizationMode != 0/* 0:central param, 1:local param*/);
+			List<IPropertyContainer> addressObjects = SdbUtility.GetAddressObjectsSorted_SharedDevice((IConfigObject)(submodule ?? module), order, parametrizationMode != 0/* 0:central param, 1:local param*/);
 
 			bool useLogicalBaseAddress = true;
 			int count = 1;
@@ -350,7 +350,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 		/// <param name="outputIocrApi">output IOCR API list on engineer side</param>
 		/// <param name="bAPDUController">If the IO cotroller is "Acyclic Fail-safe" - controller, true, otherwise false</param>
 		public override void CreateRelatedEntries(
-			IConfigObject module,
+			IConfigBase module,
 			int slotNumber,
 			int subslotNumber,
 			IPnFrameData inputPnFrameData,
@@ -364,7 +364,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 			SortOrder order = bAPDUController ? SortOrder.IoTypeAsc : SortOrder.IoTypeDesc;
 			AttributeAccessCode ac = new AttributeAccessCode();
 			uint parametrizationMode = interfaceSubmodule.AttributeAccess.GetAnyAttribute<uint>(PnPdevParametrizationDecentral, ac, 0);
-			List<IPropertyContainer> addressObjects = SdbUtility.GetAddressObjectsSorted_SharedDevice(module, order, parametrizationMode == 1);
+			List<IPropertyContainer> addressObjects = SdbUtility.GetAddressObjectsSorted_SharedDevice((IConfigObject)module, order, parametrizationMode == 1);
 			foreach (var addressObj in addressObjects)
 			{
 				IoType ioType = addressObj.GetIoType();
@@ -426,7 +426,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 		/// <param name="iocrApi">input IOCR API list on engineer side</param>
 		/// <param name="bAPDUController">If the IO cotroller is "Acyclic Fail-safe" - controller, true, otherwise false</param>
 		public override void CreateRelatedEntriesForNIOCR(
-			IConfigObject module,
+			IConfigBase module,
 			int slotNumber,
 			int subslotNumber,
 			IPnFrameData pnFrameData,
@@ -436,7 +436,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 			SortOrder order = bAPDUController ? SortOrder.IoTypeAsc : SortOrder.IoTypeDesc;
 			AttributeAccessCode ac = new AttributeAccessCode();
 			uint parametrizationMode = interfaceSubmodule.AttributeAccess.GetAnyAttribute<uint>(PnPdevParametrizationDecentral, ac, 0);
-			List<IPropertyContainer> addressObjects = SdbUtility.GetAddressObjectsSorted_SharedDevice(module, order, parametrizationMode == 1);
+			List<IPropertyContainer> addressObjects = SdbUtility.GetAddressObjectsSorted_SharedDevice((IConfigObject)module, order, parametrizationMode == 1);
 			foreach (var addressObj in addressObjects)
 			{
 				IoType ioType = addressObj.GetIoType();
@@ -498,7 +498,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 		/// <param name="outputIocrApi">output IOCR API list on engineer side</param>
 		/// <param name="bAPDUController">If the IO cotroller is "Acyclic Fail-safe" - controller, true, otherwise false</param>
 		public override void CreateRelatedEntriesNoApi(
-			IConfigObject module,
+			IConfigBase module,
 			int slotNumber,
 			int subslotNumber,
 			IPnFrameData inputPnFrameData,
@@ -510,7 +510,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 			SortOrder order = bAPDUController ? SortOrder.IoTypeAsc : SortOrder.IoTypeDesc;
 			// The variants without an API use a fixed status length of 1 rather than
 			// GetIOXSLength, and always pass false for decentral parametrization.
-			List<IPropertyContainer> addressObjects = SdbUtility.GetAddressObjectsSorted_SharedDevice(module, order, false);
+			List<IPropertyContainer> addressObjects = SdbUtility.GetAddressObjectsSorted_SharedDevice((IConfigObject)module, order, false);
 			foreach (var addressObj in addressObjects)
 			{
 				IoType ioType = addressObj.GetIoType();
@@ -554,7 +554,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 		/// <param name="iocrApi">input IOCR API list on engineer side</param>
 		/// <param name="bAPDUController">If the IO cotroller is "Acyclic Fail-safe" - controller, true, otherwise false</param>
 		public override void CreateRelatedEntriesForNIOCRNoApi(
-			IConfigObject module,
+			IConfigBase module,
 			int slotNumber,
 			int subslotNumber,
 			IPnFrameData pnFrameData,
@@ -565,7 +565,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 			// bitOffset stays null, so GetLengthInByte is called with a null offset for every
 			// address.
 			int? bitOffset = null;
-			List<IPropertyContainer> addressObjects = SdbUtility.GetAddressObjectsSorted_SharedDevice(module, order, false);
+			List<IPropertyContainer> addressObjects = SdbUtility.GetAddressObjectsSorted_SharedDevice((IConfigObject)module, order, false);
 			foreach (var addressObj in addressObjects)
 			{
 				IoType ioType = addressObj.GetIoType();
@@ -607,14 +607,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 		/// <param name="submodule">device item which is a submodule</param>
 		/// <param name="dummySubmodule">true if the submodule is a dummy</param>
 		/// <param name="bAPDUController">If the IO cotroller is "Acyclic Fail-safe" - controller, true, otherwise false</param>
-		protected override ARConfigSubslotStruct CreateSubslotData(IConfigObject submodule, bool dummySubmodule, bool bAPDUController/*because CommonIOCRParameters.UsedInLocalIOCR.PNIOCR_FS_Length is stored in controller IF instead of fail-safe submodule.*/)
+		protected override ARConfigSubslotStruct CreateSubslotData(IConfigBase submodule, bool dummySubmodule, bool bAPDUController/*because CommonIOCRParameters.UsedInLocalIOCR.PNIOCR_FS_Length is stored in controller IF instead of fail-safe submodule.*/)
 		{
 			// The APDU flag is always passed as true, because PNIOCR_FS_Length is stored on the
 			// controller interface rather than on the fail-safe submodule.
 			return base.CreateSubslotData(submodule, dummySubmodule, true);
 		}
 
-		protected override IPropertyContainer GetAddressCoreObjectPC(IConfigObject submodule, IPropertyContainer addressObj, IoType io, bool inputAddressIsTheFirstInAddressTable)
+		protected override IPropertyContainer GetAddressCoreObjectPC(IConfigBase submodule, IPropertyContainer addressObj, IoType io, bool inputAddressIsTheFirstInAddressTable)
 		{
 			return GetBaseAddressPC(addressObj, submodule, interfaceSubmodule, io);
 		}
@@ -638,7 +638,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 			return lowestAddressEntry;
 		}
 
-		private static IPropertyContainer GetBaseAddressPC(IPropertyContainer addressObj, IConfigObject module, IConfigObject interfaceSubmodule, IoType ioType)
+		private static IPropertyContainer GetBaseAddressPC(IPropertyContainer addressObj, IConfigBase module, IConfigObject interfaceSubmodule, IoType ioType)
 		{
 			bool hasAsymmetricSubslots;
 			IPropertyContainer firstContainer, lastContainer;

@@ -21,7 +21,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
         }
 
         /// <see cref="SubslotDataCreatorBase.CreateSubslotDataTemplate"/>
-        protected override ARConfigSubslotStruct CreateSubslotDataTemplate(IConfigObject moduleInRackOfInterfaceSubmodule, bool dummySubmodule, bool bAPDUController, IConfigObject interfaceSubmodule)
+        protected override ARConfigSubslotStruct CreateSubslotDataTemplate(IConfigBase moduleInRackOfInterfaceSubmodule, bool dummySubmodule, bool bAPDUController, IConfigObject interfaceSubmodule)
         {
             ARConfigSubslotStruct subslot = new ARConfigSubslotStruct();
 
@@ -42,7 +42,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
         }
 
         /// <see cref="SubslotDataCreatorBase.GetIoType"/>
-        protected override Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.IoType GetIoType(IConfigObject moduleInRackOfInterfaceSubmodule)
+        protected override Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.IoType GetIoType(IConfigBase moduleInRackOfInterfaceSubmodule)
         {
             var isRead = new AttributeAccessCode();
             // If the attribute is missing, the cast still goes through with whatever value the
@@ -65,7 +65,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
         /// <param name="subslot">The subslot data.</param>
         /// <param name="dummySubmodule">if set to <c>true</c> [dummy submodule].</param>
         /// <returns>The subslot data filled in.</returns>
-        private ARConfigSubslotStruct SetSubslotIdentNumber(IConfigObject moduleInRackOfInterfaceSubmodule, ARConfigSubslotStruct subslot, bool dummySubmodule)
+        private ARConfigSubslotStruct SetSubslotIdentNumber(IConfigBase moduleInRackOfInterfaceSubmodule, ARConfigSubslotStruct subslot, bool dummySubmodule)
         {
             // for a dummy submodule the pn complaint ident number shall always be 0x00000000
             subslot.SubmoduleIdentNr = dummySubmodule ? 0 : SubslotDataCreatorHelper.GetPnSubmoduleIdentNumber(moduleInRackOfInterfaceSubmodule);

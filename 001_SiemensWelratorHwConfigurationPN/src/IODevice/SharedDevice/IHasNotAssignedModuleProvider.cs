@@ -5,6 +5,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
     /// <summary>Tells whether a device is shared: some of its modules are not assigned to this project's controller.</summary>
     internal interface IHasNotAssignedModuleProvider
     {
-        bool IsSharedDevice(IConfigObject interfaceSubmodule, IHwcnBasicsFacade facade);
+        bool IsSharedDevice(IConfigBase interfaceSubmodule, IHwcnBasicsFacade facade);
     }
 }

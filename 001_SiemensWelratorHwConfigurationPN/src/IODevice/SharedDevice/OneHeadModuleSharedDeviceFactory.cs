@@ -30,9 +30,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
     /// </summary>
     class PnPnCouplerHasNotAssignedModuleProvider : IHasNotAssignedModuleProvider
     {
-        public bool IsSharedDevice(Basics.Basics.IConfigObject interfaceSubmodule, Basics.Basics.IHwcnBasicsFacade facade)
+        public bool IsSharedDevice(Basics.Basics.IConfigBase interfaceSubmodule, Basics.Basics.IHwcnBasicsFacade facade)
         {
-            return Common.SharedDeviceUtility.HasPnPnCouplerSubmodulesAssignedOutsideProject(interfaceSubmodule, facade);
+            return Common.SharedDeviceUtility.HasPnPnCouplerSubmodulesAssignedOutsideProject((Basics.Basics.IConfigObject)interfaceSubmodule, facade);
         }
     }
 
@@ -42,7 +42,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
         /// Does nothing when the module, the interface or its virtual I-device is missing, so
         /// callers need no null checks of their own.
         /// </summary>
-        public void FireUpdateConsantTagCommand(Basics.Basics.IConfigObject module, Basics.Basics.IConfigObject deviceInterface,BusinessLogic.Constants.AttributeValues.SharedIoAssignment assignmentValue)
+        public void FireUpdateConsantTagCommand(Basics.Basics.IConfigBase module, Basics.Basics.IConfigBase deviceInterface,BusinessLogic.Constants.AttributeValues.SharedIoAssignment assignmentValue)
         {
             if (module == null || deviceInterface == null)
             {

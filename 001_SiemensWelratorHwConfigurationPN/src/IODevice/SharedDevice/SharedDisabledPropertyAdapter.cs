@@ -410,7 +410,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
 
             private void RegisterEventHandlers(IConfigBase configBase)
             {
-                m_ConfigObject = configBase;
+                m_ConfigObject = (IConfigObject)configBase;
                 configBase.Events.ObjectChanged += OnObjectChanged;
             }
 

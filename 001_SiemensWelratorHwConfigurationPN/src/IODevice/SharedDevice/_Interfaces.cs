@@ -34,7 +34,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
 
 	internal class IODeviceHasNotAssignedModuleProvider : IHasNotAssignedModuleProvider
 	{
-		public bool IsSharedDevice(IConfigObject interfaceSubmodule, IHwcnBasicsFacade facade)
+		public bool IsSharedDevice(IConfigBase interfaceSubmodule, IHwcnBasicsFacade facade)
 		{
 			if (interfaceSubmodule == null)
 			{
@@ -48,7 +48,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
 
 	internal class IODeviceUpdateConstantTagProvider : _Interfaces.IUpdateConstantTagProvider
 	{
-		public void FireUpdateConsantTagCommand(IConfigObject module, IConfigObject deviceInterface, SharedIoAssignment assignmentValue)
+		public void FireUpdateConsantTagCommand(IConfigBase module, IConfigBase deviceInterface, SharedIoAssignment assignmentValue)
 		{
 			if (module == null)
 			{

@@ -87,7 +87,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Co
 		//
 		// Returns:
 		//     The ILocationNavigator
-		ILocationNavigator GetLocationNavigator(IConfigObject targetObject, string sectionName, string detailInfo);
+		ILocationNavigator GetLocationNavigator(IConfigBase targetObject, string sectionName, string detailInfo);
 
 		// Summary:
 		//     Returns parameters to log an error or a warning in the feedback cell.

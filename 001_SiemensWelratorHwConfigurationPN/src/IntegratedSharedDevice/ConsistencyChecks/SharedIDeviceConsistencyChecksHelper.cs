@@ -41,7 +41,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Co
             return SharedDeviceUtility.GetAccessIntegrated(sharedObject);
         }
 
-        public ILocationNavigator GetLocationNavigator(IConfigObject targetObject, string sectionName, string detailInfo)
+        public ILocationNavigator GetLocationNavigator(IConfigBase targetObject, string sectionName, string detailInfo)
         {
             // Always navigates within the "LogicalNet" view and passes null as the last argument.
             return GeneralUtilities.GetLocationNavigator(targetObject, "LogicalNet", sectionName, detailInfo, (string) null);

@@ -743,8 +743,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
             
             // Check if ioDevice was copied
             IActionDataExchangeItem item = (IActionDataExchangeItem)exchangeActionData.GetFirstItem(exchangeActionData.CurrentObject, ActionObjectRoles.Parent);
-            IConfigObject parent = item.Target;
-            IConfigObject child = item.TemporaryObject;
+            IConfigObject parent = (IConfigObject)item.Target;
+            IConfigObject child = (IConfigObject)item.TemporaryObject;
 
             // A lost isochron setting is only logged to the status bar. The exchange is not
             // stopped.

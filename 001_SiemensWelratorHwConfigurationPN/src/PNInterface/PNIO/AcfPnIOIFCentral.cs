@@ -2065,7 +2065,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
 					IConfigBase thisMastersystem = NavigationUtilities.GetIOSystemFromIOContollerInterfaceSubmodule(thisInterface);
 					if (thisMastersystem != null)
 					{
-						IConfigBase thisMastersystemSubnet = PnNavigationUtility.GetSubnetFromIOSystem(thisMastersystem);
+						IConfigBase thisMastersystemSubnet = PnNavigationUtility.GetSubnetFromIOSystem((IConfigObject)thisMastersystem);
 						if (thisMastersystemSubnet != null && !FindItemToPaste(pasteActionData.FirstItem, thisMastersystemSubnet))
 						{
                             int linkFlags = (int)Siemens.Welrator.HwConfiguration.Model.SubnetData.InRelations.ProjectSubnets;
@@ -2347,7 +2347,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
 				return;
 			}
             IConfigObject activeInterface = e.ConfigObject;
-            IConfigObject syncDomain = GetSyncDomainOfInterface(activeInterface);
+            IConfigObject syncDomain = (IConfigObject)GetSyncDomainOfInterface(activeInterface);
 			if (syncDomain != null)
 			{
                 AttributeUtilities.IncreaseSLCCountersOfAddressContainersInSyncDomain(syncDomain);

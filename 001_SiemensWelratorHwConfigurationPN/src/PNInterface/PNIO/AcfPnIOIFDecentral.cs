@@ -609,7 +609,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
                     if (exchangeItem != null)
                     {
                         IConfigBase objExchFrom = exchangeItem.Source;
-                        IConfigObject objExchTo = exchangeItem.Target;
+                        IConfigObject objExchTo = (IConfigObject)exchangeItem.Target;
 
                         if (DeviceExchangeHelper.IsIsochronLost(objExchFrom, objExchTo))
                         {
@@ -717,7 +717,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
             }
 
             // link all the selected ring ports to the first instance.
-            IConfigObject interfaceSubModule = PnNavigationUtility.GetInterfaceSubmodule(headModule.ConfigObject);
+            IConfigObject interfaceSubModule = (IConfigObject)PnNavigationUtility.GetInterfaceSubmodule(headModule.ConfigObject);
             IEnumerable<IConfigBase> ports = interfaceSubModule.LinkAccess.GetLinkedObjects((int)DeviceItemBaseData.Ports).Cast<IConfigBase>();
             // Only ports flagged as selected ring ports are attached. A missing flag counts as
             // false.

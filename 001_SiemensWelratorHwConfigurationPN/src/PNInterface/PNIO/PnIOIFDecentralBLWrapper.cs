@@ -590,7 +590,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO {
         /// <returns>List of MRP domain names.</returns>
         public List<NamedValue> GetMrpDomainNames() {
             List<NamedValue> _result = new List<NamedValue>();
-            IConfigObject subnet = PnNavigationUtility.GetSubnetFromInterfaceSubmodule(InterfaceSubmodule);
+            IConfigObject subnet = (IConfigObject)PnNavigationUtility.GetSubnetFromInterfaceSubmodule(InterfaceSubmodule);
             if( subnet == null ) {
                 // Returns null when there is no subnet but an empty list when there are no MRP
                 // domains, so callers must handle both.
@@ -608,7 +608,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO {
         }
 
         public void SetDomainOnInterface(object name) {
-            IConfigObject subnet = PnNavigationUtility.GetSubnetFromInterfaceSubmodule(InterfaceSubmodule);
+            IConfigObject subnet = (IConfigObject)PnNavigationUtility.GetSubnetFromInterfaceSubmodule(InterfaceSubmodule);
             if( subnet == null ) {
                 return;
             }
@@ -1028,7 +1028,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO {
                 }
             } else {
                 AttributeAccessCode accessCode = new AttributeAccessCode();
-                IConfigObject controller = ControllerSubmodule;
+                IConfigObject controller = (IConfigObject)ControllerSubmodule;
                 float sendClock = 0;
                 if( controller != null ) {
                     int sendClockFactor = (int) controller.AttributeAccess.GetAnyAttribute<long>(AttributeNames.PnIoSendClockFactor, accessCode, 0);
@@ -1070,7 +1070,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO {
         /// <param name="inputValue">Value to be validated</param>
         /// <returns>Validation state</returns>
         public UpdateTimeError SecondLevelValidationModularUpdateTime(float inputValue) {
-            IConfigObject controller = ControllerSubmodule;
+            IConfigObject controller = (IConfigObject)ControllerSubmodule;
             if( controller != null ) {
                 int sendClockFactor = (int) controller.AttributeAccess.GetAnyAttribute<long>(AttributeNames.PnIoSendClockFactor, new AttributeAccessCode(), 0);
                 // The update time may not be below the controller's send clock. For example,
@@ -1357,7 +1357,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO {
             }
         }
 
-        protected virtual float GetUpdateTime(IConfigObject interfaceSubmodule) {
+        protected virtual float GetUpdateTime(IConfigBase interfaceSubmodule) {
             if( m_IODevice == null ) { return 0; }
 
             List<IPnFrameData> frameDataList = m_IODevice.GetPnFrameDataListOfIODevice(false, null);
@@ -1384,7 +1384,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO {
 
             bool isPnCpSelected = false;
             //required to update the State of "Fast Startup" Check Box when the IO controller is changed, while the Syn Domain is selected ..
-            IConfigObject controller = ControllerSubmodule;
+            IConfigObject controller = (IConfigObject)ControllerSubmodule;
             if( controller != null ) {
                 accessCode.Reset();
                 uint data = controller.AttributeAccess.GetAnyAttribute<uint>(AttributeNames.PnIoSuppStartupModes, accessCode, 0);

@@ -185,7 +185,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron
         /// <param name="deviceItemObject">The device item object</param>
         /// <param name="interfaceSubmodule">The interface submodule object</param>
         /// <returns>The object with TiMin, TiMax, ToMin, ToMax, T_DC_Min, T_DC_Max</returns>
-        private static TiToBoundaries CalculateTiToValues(IsochronParameter calcType, long tdc, int tiobase, int t_DC_Base, IConfigObject deviceItemObject, IConfigObject interfaceSubmodule)
+        private static TiToBoundaries CalculateTiToValues(IsochronParameter calcType, long tdc, int tiobase, int t_DC_Base, IConfigObject deviceItemObject, IConfigBase interfaceSubmodule)
         {
             TiToBoundaries tiToBoundaries = new TiToBoundaries();
             AttributeAccessCode attributeAccessCode = new AttributeAccessCode();
@@ -346,7 +346,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron
         /// </summary>
         /// <param name="interfaceSubmodule">The interface submodule object</param>
         /// <returns>the maximal value</returns>
-        private static int GetToValid(IConfigObject interfaceSubmodule)
+        private static int GetToValid(IConfigBase interfaceSubmodule)
         {
             long toSyncDomain = 0;
             long toLocal = interfaceSubmodule.AttributeAccess.GetAnyAttribute<long>("PnIsoT_IO_OutputValid", new AttributeAccessCode(), 0L);

@@ -34,7 +34,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PnMrp
             // The hard cast throws if the first exchange item has another type, and a null item
             // fails on the next line.
             var exchangeItem = (IActionDataExchangeItem)exchangeActionData.GetFirstItem(currentObject, ActionObjectRoles.Exchange);
-            if(Utility.GetAttribute<uint>(exchangeItem.Target, "PnMrpRole", 0u) != 0) return;
+            if(Utility.GetAttribute<uint>((IConfigObject)exchangeItem.Target, "PnMrpRole", 0u) != 0) return;
             if (IsDefaultPnMrpRoleChanged(exchangeItem, out var toBeExchangedDefault, out var exchangedDefault))
             {
                 // The message receives the old and new default role names in that order.
@@ -58,7 +58,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PnMrp
         {
             // A missing default reads as 0u; values outside the known roles get an empty display
             // name.
-            var defaultRole = (PnMrpRole) Utility.GetAttribute<uint>(interfaceSubmodule, "Xdd:PnMrpRole/DEFAULT_VALUE", 0u);
+            var defaultRole = (PnMrpRole) Utility.GetAttribute<uint>((IConfigObject)interfaceSubmodule, "Xdd:PnMrpRole/DEFAULT_VALUE", 0u);
             switch (defaultRole)
             {
                 case PnMrpRole.notInRing: defaultSettingName = PNFunctions.Heading_NotInRing; break;

@@ -51,12 +51,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
             // support check.
             byte currentMediumDuplexValue = (byte)Common.Utility.GetAttribute<uint>(currentPort, "PnEthernetMediumDuplex");
 
-            if (!mPortUtility.IsMediumDuplexValueSupported(currentMediumDuplexValue, targetPort))
+            if (!mPortUtility.IsMediumDuplexValueSupported(currentMediumDuplexValue, (IConfigObject)targetPort))
             {
                 // The message names the successor's default duplex setting, i.e. the value the
                 // port will take instead.
-                uint defaultMediumDuplex = mPortUtility.GetMediumDuplexDefaultValue(targetPort);
-                string mediumDuplexName = mPortUtility.GetMediumDuplexName(targetPort, defaultMediumDuplex);
+                uint defaultMediumDuplex = mPortUtility.GetMediumDuplexDefaultValue((IConfigObject)targetPort);
+                string mediumDuplexName = mPortUtility.GetMediumDuplexName((IConfigObject)targetPort, defaultMediumDuplex);
                 string currentPortName = mPortUtility.GetPortName(currentPort);
 
                 _mExchangeActionData.FeedbackContext.Log(

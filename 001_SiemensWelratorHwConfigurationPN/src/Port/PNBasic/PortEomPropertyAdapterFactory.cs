@@ -845,7 +845,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
 
             this.SetHandlerTransmissionRateAndDuplexInternal(m_CurrentObject, internalValue);
 
-            IConfigObject partnerPort = GetPartnerPort();
+            IConfigObject partnerPort = (IConfigObject)GetPartnerPort();
             if (partnerPort != null)
             {
                 if (PortUtility.IsMediumDuplexValueSupported(Convert.ToByte(propertyValue), partnerPort))

@@ -211,14 +211,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNIO
             IConfigBase result = base.GetObjectToSetUploadImportAttribute(configObject, attributeName) as IConfigBase;
             if (result != null)
             {
-                return result;
+                return (IConfigObject)result;
             }
 
             // These two attributes live on the port itself. Any other unplaced name returns null,
             // which means it is not representable.
             if ((attributeName == "PnIrtSignalDelayTime") || (attributeName == "PnIrtLineDelaySelection"))
             {
-                return configObject;
+                return (IConfigObject)configObject;
             }
 
             return null;

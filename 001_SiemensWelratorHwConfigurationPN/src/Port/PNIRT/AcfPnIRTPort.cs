@@ -239,7 +239,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNIRT
             IConfigBase configBase = base.GetObjectToSetUploadImportAttribute(configObject, attributeName) as IConfigBase;
             if (configBase != null)
             {
-                return configBase;
+                return (IConfigObject)configBase;
             }
 
             // ********************************************************************
@@ -250,7 +250,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNIRT
             {
                 // The sync boundary is stored on the port itself, so the upload or import writes
                 // it to this config object instead of the node.
-                return configObject;
+                return (IConfigObject)configObject;
             }
 
             // Every other property is handled on the node level

@@ -275,7 +275,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SLCClient.PnFrameGenerati
         /// Otherwise the controller interface submodule must be present, and its transient factor
         /// is used, defaulting to 32.
         /// </summary>
-        private static long GetControllerSendClockFactor(IConfigBase ioDevice, IConfigObject controllerInterfaceSubmodule, out bool isExternalSendClock)
+        private static long GetControllerSendClockFactor(IConfigBase ioDevice, IConfigBase controllerInterfaceSubmodule, out bool isExternalSendClock)
         {
             isExternalSendClock = false;
 

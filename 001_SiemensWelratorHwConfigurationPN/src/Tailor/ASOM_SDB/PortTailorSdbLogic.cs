@@ -40,7 +40,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.ASOM_SDB
         /// <param name="tailorSdbLogicBase"></param>
         public PortTailorSdbLogic(IConfigBase port, TailorSdbLogicBase tailorSdbLogicBase)
         {
-            this.m_Port = port;
+            this.m_Port = (IConfigObject)port;
             this.m_TailorSdbLogicBase = tailorSdbLogicBase;
             this.m_PortTailorProperties = new BlockDataWrapper<PortTailorPropertiesEnum, Boolean>(NumberOfPortTailorProperties);
         }

@@ -16,7 +16,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.ASOM_SDB
         /// Initializes a new instance of the <see cref="TailorSdbLogicCentral"/> class.
         /// </summary>
         /// <param name="ioControllerInterface">The io controller interface.</param>
-        public TailorSdbLogicCentral(IConfigBase ioControllerInterface) : base(ioControllerInterface)
+        public TailorSdbLogicCentral(IConfigBase ioControllerInterface) : base((IConfigObject)ioControllerInterface)
         {
         }
         #endregion

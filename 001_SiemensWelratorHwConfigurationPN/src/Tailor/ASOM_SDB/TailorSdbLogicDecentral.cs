@@ -22,9 +22,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.ASOM_SDB
         private IConfigObject m_IoControllerInterface;
 
         public TailorSdbLogicDecentral(IConfigBase ioControllerInterface, IConfigBase ioDeviceInterface)
-            : base(ioDeviceInterface)
+            : base((IConfigObject)ioDeviceInterface)
         {
-            m_IoControllerInterface = ioControllerInterface;
+            m_IoControllerInterface = (IConfigObject)ioControllerInterface;
         }
 
         /// <summary>

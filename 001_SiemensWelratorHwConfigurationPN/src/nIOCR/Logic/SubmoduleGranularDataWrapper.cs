@@ -49,7 +49,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.Logic
         /// <param name="ioDevice">The ioDevice to create the frame data tables for.</param>
         /// <param name="controllerInterfaceSubmodule">The controller interface submodule </param>
         /// <returns>The Submodule Update Time Mode</returns>
-        internal static byte GetFirstSubmoduleUpdateTimeMode(IConfigBase ioDevice, IConfigObject controllerInterfaceSubmodule)
+        internal static byte GetFirstSubmoduleUpdateTimeMode(IConfigBase ioDevice, IConfigBase controllerInterfaceSubmodule)
         {
             return (byte)GetFirstModuleUpdateTime(((IConfigObject)ioDevice).LinkAccess.ParentObject.CoreObject, ioDevice.HwcnBasicsFacade, controllerInterfaceSubmodule);
         }
@@ -725,7 +725,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.Logic
         /// <param name="hwcnBasicsFacade">The hwcn service</param>
         /// <param name="controllerInterfaceSubmodule">The controller interface submodule </param>
         /// <returns>The First Submodule Update Time Mode</returns>
-        private static PnUpdateTimeMode GetFirstModuleUpdateTime(ICoreObject deviceInterfaceSubmodule, IHwcnBasicsFacade hwcnBasicsFacade, IConfigObject controllerInterfaceSubmodule)
+        private static PnUpdateTimeMode GetFirstModuleUpdateTime(ICoreObject deviceInterfaceSubmodule, IHwcnBasicsFacade hwcnBasicsFacade, IConfigBase controllerInterfaceSubmodule)
         {
             var controllerDevice = NavigationUtilities.GetDevice(controllerInterfaceSubmodule?.ConfigObject?.CoreObject);
             List<ICoreObject> asssignedSubmodules = deviceInterfaceSubmodule.AssignedSubmodules(hwcnBasicsFacade, controllerDevice);

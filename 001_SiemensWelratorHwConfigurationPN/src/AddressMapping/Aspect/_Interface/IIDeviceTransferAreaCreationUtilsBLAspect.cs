@@ -13,7 +13,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.AddressMapping.Aspect._In
 
         bool IsValidCommunicationType(IConfigBase interfaceSubmodule, int communicationType);
 
-        List<IConfigObject> GetAllVirtualSubmodulesOfVirtualModule(IConfigObject virtualModule);
+        List<IConfigObject> GetAllVirtualSubmodulesOfVirtualModule(IConfigBase virtualModule);
 
         IConfigBase GetVirtualModule(IConfigBase interfaceSubmodule, bool forLocalSlave, int virtualModulePositionNumber);
 

@@ -13,6 +13,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.AddressMapping.Aspect._In
 
         void ReArrangePositionNumbers(IList<IConfigBase> virtualSubmodules);
 
-        void ReArrangePositionNumbersOfModule(IConfigObject virtualModule);
+        void ReArrangePositionNumbersOfModule(IConfigBase virtualModule);
     }
 }

@@ -8,7 +8,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies.Subs
     /// </summary>
     internal interface ISubslotDataCreator
     {
-        ARConfigSubslotStruct CreateSubslotData(IConfigObject submodule, bool dummySubmodule,
+        ARConfigSubslotStruct CreateSubslotData(IConfigBase submodule, bool dummySubmodule,
                                                                        bool bAPDUController, IConfigObject interfaceSubmodule);
     }
 }

@@ -8,6 +8,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies.Subs
     internal interface ISubslotDataCreatorHelper
     {
         int GetSubmodulesPnSubslotNumberFromCache(IConfigBase submodule);
-        uint GetPnSubmoduleIdentNumber(IConfigObject submodule);
+        uint GetPnSubmoduleIdentNumber(IConfigBase submodule);
     }
 }

@@ -27,7 +27,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies.Subs
         /// dummySubmodule is passed on to the template; for dummies GetSubslotNumber returns
         /// subslot 1 without a cache lookup.
         /// </summary>
-        public ARConfigSubslotStruct CreateSubslotData(IConfigObject submodule, bool dummySubmodule, bool bAPDUController, IConfigObject interfaceSubmodule)
+        public ARConfigSubslotStruct CreateSubslotData(IConfigBase submodule, bool dummySubmodule, bool bAPDUController, IConfigObject interfaceSubmodule)
         {
             if (submodule is null)
             {
@@ -42,14 +42,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies.Subs
             return CreateSubslotDataTemplate(submodule, dummySubmodule, bAPDUController, interfaceSubmodule);
         }
 
-        protected abstract ARConfigSubslotStruct CreateSubslotDataTemplate(IConfigObject submodule, bool dummySubmodule, bool bAPDUController, IConfigObject interfaceSubmodule);
+        protected abstract ARConfigSubslotStruct CreateSubslotDataTemplate(IConfigBase submodule, bool dummySubmodule, bool bAPDUController, IConfigObject interfaceSubmodule);
 
-        protected abstract IoType GetIoType(IConfigObject submodule);
+        protected abstract IoType GetIoType(IConfigBase submodule);
 
         /// <summary>
         /// Returns null for IO types not listed, so callers must handle a missing subslot.
         /// </summary>
-        protected ARConfigSubslotStruct AddSubmoduleDataToSubslot(IoType ioType, ARConfigSubslotStruct subslot, IConfigObject submodule, IConfigObject interfaceSubmodule, bool bAPDUController)
+        protected ARConfigSubslotStruct AddSubmoduleDataToSubslot(IoType ioType, ARConfigSubslotStruct subslot, IConfigBase submodule, IConfigObject interfaceSubmodule, bool bAPDUController)
         {
             ARConfigSubslotDataStruct subslotData = new ARConfigSubslotDataStruct();
             switch (ioType)
@@ -80,14 +80,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies.Subs
             return subslot;
         }
 
-        protected uint GetSubslotApi(IConfigObject submodule)
+        protected uint GetSubslotApi(IConfigBase submodule)
         {
             AttributeAccessCode accessCode = new AttributeAccessCode();
             // Returns API 0 when the submodule has no PnAPI attribute.
             return submodule.AttributeAccess.GetAnyAttribute<uint>("PnAPI", accessCode, 0u);
         }
 
-        protected int GetSubslotNumber(IConfigObject submodule, bool dummySubmodule)
+        protected int GetSubslotNumber(IConfigBase submodule, bool dummySubmodule)
         {
             if (!dummySubmodule)
             {
@@ -110,7 +110,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies.Subs
             subslot.AddSubmoduleData(subslotData);
         }
 
-        private void SetSubslotDataForInputOutputIoType(ARConfigSubslotStruct subslot, IConfigObject submodule, bool bAPDUController)
+        private void SetSubslotDataForInputOutputIoType(ARConfigSubslotStruct subslot, IConfigBase submodule, bool bAPDUController)
         {
             subslot.SubmoduleType = 3;
             // Ordering follows the APDU side: with bAPDUController set, output entries come first,
@@ -143,7 +143,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies.Subs
             }
         }
 
-        private void SetSubslotForInputIoType(ARConfigSubslotStruct subslot, IConfigObject submodule, ARConfigSubslotDataStruct subslotData)
+        private void SetSubslotForInputIoType(ARConfigSubslotStruct subslot, IConfigBase submodule, ARConfigSubslotDataStruct subslotData)
         {
             subslot.SubmoduleType = 1;
             subslotData.SetDataDescriptionType(1);
@@ -159,7 +159,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies.Subs
             subslot.AddSubmoduleData(subslotData);
         }
 
-        private void SetSubslotForOutputIoType(ARConfigSubslotStruct subslot, IConfigObject submodule, ARConfigSubslotDataStruct subslotData)
+        private void SetSubslotForOutputIoType(ARConfigSubslotStruct subslot, IConfigBase submodule, ARConfigSubslotDataStruct subslotData)
         {
             subslot.SubmoduleType = 2;
             subslotData.SetDataDescriptionType(0);

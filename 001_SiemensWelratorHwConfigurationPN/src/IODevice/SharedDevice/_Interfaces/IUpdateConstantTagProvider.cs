@@ -6,6 +6,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice._In
     /// <summary>Updates the constant tags of a module when its shared assignment changes.</summary>
     internal interface IUpdateConstantTagProvider
     {
-        void FireUpdateConsantTagCommand(IConfigObject module, IConfigObject deviceInterface, SharedIoAssignment assignmentValue);
+        void FireUpdateConsantTagCommand(IConfigBase module, IConfigBase deviceInterface, SharedIoAssignment assignmentValue);
     }
 }

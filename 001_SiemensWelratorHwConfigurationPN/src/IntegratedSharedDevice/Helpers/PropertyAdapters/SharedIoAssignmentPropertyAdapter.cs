@@ -37,7 +37,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.He
                 throw new ArgumentNullException("interfaceSubmoduleSid");
             this.PropertyName = "SharedIoAssignmentAdapter";
             this.DescriptionProvider = new DescriptionProviderCallback(SharedDevicePropertyAdapterHelper.SharedAccessDescriptionProvider);
-            this.SharableDeviceItem = selectedObject;
+            this.SharableDeviceItem = (IConfigObject)selectedObject;
             this.CoreObject = selectedObject.ConfigObject.CoreObject;
             this.m_InterfaceSubmoduleSid = interfaceSubmoduleSid;
             // The type is nullable because PropertyValue returns null for deleted items and for an
@@ -237,7 +237,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.He
                 return;
             // Link events are observed on the connector's LinkAccess object, not on the connector
             // itself.
-            this.m_AttachedConnector = assignedConnector.ConfigObject;
+            this.m_AttachedConnector = (IConfigObject)assignedConnector.ConfigObject;
             ((IConfigObject)this.m_AttachedConnector.LinkAccess).Events.LinkCreated += new ConfigObjectEventHandler(this.OnConnectorLinkChanged);
             ((IConfigObject)this.m_AttachedConnector.LinkAccess).Events.LinkDeleted += new ConfigObjectEventHandler(this.OnConnectorLinkChanged);
         }

@@ -138,9 +138,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt.SCA
         /// </summary>
         /// <param name="cpu">The cpu.</param>
         public SendClockAlignmentCpu(IConfigBase cpu)
-            : base(cpu)
+            : base((IConfigObject)cpu)
         {
-            m_Cpu = cpu;
+            m_Cpu = (IConfigObject)cpu;
             // Later changes to this attribute are not seen by this instance.
             m_LeadingPositionNumber = cpu.AttributeAccess.GetAnyAttribute<int>(
                 "PnIsoSynchronizationMode", AttributeAccessCode.GetNew(), 0);

@@ -327,9 +327,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt.SCA
         /// </summary>
         /// <param name="interfaceSubmodule">The interface submodule.</param>
         public SendClockAlignmentInterface(IConfigBase interfaceSubmodule)
-            : base(interfaceSubmodule)
+            : base((IConfigObject)interfaceSubmodule)
         {
-            m_InterfaceSubmodule = interfaceSubmodule;
+            m_InterfaceSubmodule = (IConfigObject)interfaceSubmodule;
             // Read once. Defaults to 0 when the attribute cannot be read.
             m_PositionNumber = interfaceSubmodule.AttributeAccess.GetAnyAttribute<int>("PositionNumber", new AttributeAccessCode(), 0);
         }

@@ -10,7 +10,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.Conversion.Extende
         /// Asks the node's parent (the subnet) to add the extended device name setting. Whether it
         /// is actually needed is left to that method.
         /// </summary>
-        public void AddUseExtendedDeviceNameAttributeIfNecessary(IConfigObject node)
+        public void AddUseExtendedDeviceNameAttributeIfNecessary(IConfigBase node)
         {
             if (node == null)
             {

@@ -9,6 +9,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.Conversion.Extende
         /// if nodeObject is not an IO PN device
         /// Attribute value is set to true
         /// </summary>
-        void AddUseExtendedDeviceNameAttributeIfNecessary(IConfigObject nodeObject);
+        void AddUseExtendedDeviceNameAttributeIfNecessary(IConfigBase nodeObject);
     }
 }

@@ -32,12 +32,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.AddressTailoring.A
         /// <summary>
         /// Use the port and partner interface submodule to check for flexibility info
         /// </summary>
-        public PartnerPortBlocksAddressTailorLogic(IConfigObject port, IConfigBase partnerInterface)
+        public PartnerPortBlocksAddressTailorLogic(IConfigBase port, IConfigBase partnerInterface)
         {
             // The port is resolved to its interface once here; later changes to the port's
             // interface are not picked up by this instance.
             m_InterfaceSubmodule = port.GetInterfaceOfPort();
-            m_PartnerInterfaceSubmodule = partnerInterface;
+            m_PartnerInterfaceSubmodule = (IConfigObject)partnerInterface;
         }
 
         /// <summary>

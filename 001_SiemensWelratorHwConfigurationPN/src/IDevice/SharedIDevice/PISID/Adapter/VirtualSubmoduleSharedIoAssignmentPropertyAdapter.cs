@@ -67,7 +67,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice.PIS
 		{
 			get
 			{
-				return m_LocalVirtualSubmoduleSid.OppositeSubmodule?.ConfigObject;
+				return (IConfigObject)m_LocalVirtualSubmoduleSid.OppositeSubmodule?.ConfigObject;
 			}
 		}
 

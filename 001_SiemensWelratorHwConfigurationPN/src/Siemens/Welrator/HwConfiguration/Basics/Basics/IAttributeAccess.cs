@@ -7,7 +7,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
     /// The attributes of a configuration object: the persistent ones of its core object and the ones its
     /// ACFs add at run time (with a stored value or with get and set callbacks).
     /// </summary>
-    public interface IAttributeAccess
+    public interface IAttributeAccess : IConfigObject
     {
         /// <summary>The object the attributes belong to.</summary>
         IConfigObject ConfigObject { get; }

@@ -1,7 +1,7 @@
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 {
-    /// <summary>The attribute access handed to attribute callbacks: the object the attribute belongs to.</summary>
-    public interface IInternalAttributeAccess
+    /// <summary>The attribute access handed to attribute callbacks: the object the attribute belongs to (the object itself).</summary>
+    public interface IInternalAttributeAccess : IConfigObject
     {
         IConfigObject ConfigObject { get; }
 

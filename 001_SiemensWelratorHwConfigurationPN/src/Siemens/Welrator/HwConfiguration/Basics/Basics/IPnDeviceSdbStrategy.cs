@@ -19,7 +19,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         IList<object> GetModules();
 
-        void InitializeArData(IConfigObject controllerInterfaceSubmodule);
+        void InitializeArData(IConfigBase controllerInterfaceSubmodule);
 
         byte[] GetFrameRessource(bool input);
 
