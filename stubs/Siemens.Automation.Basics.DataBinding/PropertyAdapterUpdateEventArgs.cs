@@ -4,6 +4,10 @@ namespace Siemens.Automation.Basics.DataBinding
 {
     public class PropertyAdapterUpdateEventArgs : System.EventArgs
     {
+        /// <summary>The value changed; the control's state stays as it is.</summary>
+        public PropertyAdapterUpdateEventArgs()
+            : this(false, false) { }
+
         public PropertyAdapterUpdateEventArgs(bool updateControlState, bool updateControlStateExclusive)
             : this(null, PropertyChangedReason.ValueChanged, updateControlState, updateControlStateExclusive) { }
 

@@ -3,5 +3,12 @@ namespace Siemens.Automation.Basics
 {
     public class DlcManagerException : System.Exception
     {
+        public DlcManagerException()
+        {
+        }
+
+        public DlcManagerException(string message) : base(message)
+        {
+        }
     }
 }

@@ -5,6 +5,7 @@ namespace Siemens.Automation.CommonServices
     {
         ICommand CreateCommand(string commandId);
         ICommand CreateCommand(string commandId, object commandObjects);
+        ICommand CreateCommand(string commandId, object commandObjects, Siemens.Automation.Basics.NameObjectCollection arguments);
         ICommandExecutionResult Execute(ICommand command);
         void UpdateUI(ICommandUIUpdate updateUi, ICommand command);
     }

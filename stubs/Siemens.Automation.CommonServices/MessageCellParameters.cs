@@ -17,6 +17,10 @@ namespace Siemens.Automation.CommonServices
         public MessageCellParameters(ILocationNavigator locationNavigator, object[] arguments)
             : this(locationNavigator, string.Empty, false, arguments) { }
 
+        /// <summary>The message's parameters, each given on its own (the navigator to the object it is about may be left out).</summary>
+        public MessageCellParameters(object locationNavigator = null, params object[] parameters)
+            : this(locationNavigator, string.Empty, false, parameters) { }
+
         public object Owner { get; }
         public string Text { get; }
         public bool ShowDetails { get; }

@@ -157,5 +157,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             this.listSubBlocks.Add(new byte[length]);
             this.BlockLength += length;
         }
+
+        /// <summary>
+        /// Adds alignment data to the block for a 64 bit (8 byte) alignment.
+        /// </summary>
+        public void AlignmentBlock()
+        {
+            this.AlignmentBlock(8);
+        }
     }
 }

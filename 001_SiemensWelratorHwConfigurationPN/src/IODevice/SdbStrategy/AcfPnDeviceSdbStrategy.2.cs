@@ -621,7 +621,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
         /// </summary>
         /// <param name="blocktyp"></param>
         /// <returns></returns>
-        public ushort GetBlockVersion(int blocktyp)
+        public ushort GetBlockVersion(int blocktyp = 0)
         {
             AttributeAccessCode attrAccessCode = new AttributeAccessCode();
             // The parameter is ignored; the controller attribute decides the version, with a

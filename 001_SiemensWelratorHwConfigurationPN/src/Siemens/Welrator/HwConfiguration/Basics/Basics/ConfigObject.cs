@@ -68,6 +68,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         #region ILeanConfigObject
 
+        public T GetAttributeLean<T>(string name, AttributeAccessCode accessCode) => GetAttributeLean(name, accessCode, default(T));
+
         public T GetAttributeLean<T>(string name, AttributeAccessCode accessCode, T defaultValue)
         {
             return GetAnyAttribute(name, accessCode, defaultValue);

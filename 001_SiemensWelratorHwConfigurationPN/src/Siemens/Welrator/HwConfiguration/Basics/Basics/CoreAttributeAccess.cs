@@ -37,13 +37,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         }
 
         /// <summary>Reads the attribute from the set with the full name (null: the object's expando attributes).</summary>
-        public static AccessCode GetAttribute<T>(this ICoreObject coreObject, string attributeName, string attributeSet, out T value, T defaultValue, bool useMeta)
+        public static AccessCode GetAttribute<T>(this ICoreObject coreObject, string attributeName, string attributeSet, out T value, T defaultValue, bool useMeta = false)
         {
             return GetAttributeFast(coreObject, attributeName, FindAttributeSetType(attributeSet), out value, defaultValue, useMeta);
         }
 
         /// <summary>Reads the attribute from the set of the given interface type; <paramref name="defaultValue"/> when it can't be read.</summary>
-        public static AccessCode GetAttributeFast<T>(this ICoreObject coreObject, string attributeName, Type attributeSetType, out T value, T defaultValue, bool useMeta)
+        public static AccessCode GetAttributeFast<T>(this ICoreObject coreObject, string attributeName, Type attributeSetType, out T value, T defaultValue = default(T), bool useMeta = false)
         {
             value = defaultValue;
             IGenericAttributeSet attributes = GetAttributeSet(coreObject, attributeSetType);
@@ -71,7 +71,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         }
 
         /// <summary>Adds the attribute to the set with its initial value; an attribute that is there keeps its value unless <paramref name="overwrite"/>.</summary>
-        public static AccessCode AddAttribute<T>(ICoreObject coreObject, string attributeName, string attributeSet, T initialValue, bool overwrite)
+        public static AccessCode AddAttribute<T>(ICoreObject coreObject, string attributeName, string attributeSet, T initialValue, bool overwrite = false)
         {
             IGenericAttributeSet attributes = GetAttributeSet(coreObject, FindAttributeSetType(attributeSet));
             if (attributes == null)

@@ -7,6 +7,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
     {
         T GetAttributeLean<T>(string name, AttributeAccessCode accessCode, T defaultValue);
 
+        /// <summary>The attribute's value; the type's default where it can't be read.</summary>
+        T GetAttributeLean<T>(string name, AttributeAccessCode accessCode);
+
         bool CallMethodLean(IMethodData methodData);
     }
 }

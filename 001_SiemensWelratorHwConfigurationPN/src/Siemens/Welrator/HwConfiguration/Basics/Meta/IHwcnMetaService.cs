@@ -6,7 +6,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Meta
     /// <summary>The hardware configuration's meta data: object types by name and version, dialogs and other data its parts ship.</summary>
     public interface IHwcnMetaService
     {
-        IConfigObjectTypeInfo GetConfigObjectTypeInfo(string typeName, DlcVersion version);
+        IConfigObjectTypeInfo GetConfigObjectTypeInfo(string typeName, DlcVersion version = null);
 
         /// <summary>The description of the dialog of the name, or null.</summary>
         XmlNode GetDialog(string dialogName);

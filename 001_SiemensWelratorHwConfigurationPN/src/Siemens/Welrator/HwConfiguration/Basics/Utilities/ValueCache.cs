@@ -12,7 +12,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         private T m_Value;
 
-        public ValueCache(Func<T> calculate, bool cachingEnabled)
+        public ValueCache(Func<T> calculate, bool cachingEnabled = true)
         {
             m_Calculate = calculate ?? throw new ArgumentNullException(nameof(calculate));
             CachingEnabled = cachingEnabled;

@@ -14,10 +14,22 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
     {
         private object m_PropertyValue;
 
+        protected PropertyAdapterBase()
+        {
+        }
+
         protected PropertyAdapterBase(object propertyOwner, ICoreObject coreObject)
         {
             PropertyOwner = propertyOwner;
             CoreObject = coreObject;
+        }
+
+        /// <summary>An adapter of a property of the given type, shown or hidden in the view.</summary>
+        protected PropertyAdapterBase(object propertyOwner, ICoreObject coreObject, Type propertyType, bool browsable)
+            : this(propertyOwner, coreObject)
+        {
+            PropertyType = propertyType;
+            Browsable = browsable;
         }
 
         /// <summary>The object that created the adapter (a view controller, an ACF ...).</summary>

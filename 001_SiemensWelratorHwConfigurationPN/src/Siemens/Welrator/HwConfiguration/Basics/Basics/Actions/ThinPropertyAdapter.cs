@@ -19,6 +19,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         {
         }
 
+        /// <summary>An adapter of no object (e.g. an empty one).</summary>
+        public ThinPropertyAdapter(object propertyOwner)
+            : this(propertyOwner, null)
+        {
+        }
+
         public GetPropertyCallback GetHandler { get; set; }
 
         public SetPropertyCallback SetHandler { get; set; }

@@ -106,6 +106,37 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
             ConfigObject?.Events.UnregisterAttributeChanged(attributeName, callback);
         }
 
+        /// <summary>Listens to the attribute of another object (e.g. one the attribute is stored on).</summary>
+        public void AddAttributeChangedEventListener(string attributeName, ConfigObjectEventHandler callback, IConfigBase configObject)
+        {
+            configObject?.Events.RegisterAttributeChanged(attributeName, callback);
+        }
+
+        public void RemoveAttributeChangedEventListener(string attributeName, ConfigObjectEventHandler callback, IConfigBase configObject)
+        {
+            configObject?.Events.UnregisterAttributeChanged(attributeName, callback);
+        }
+
+        /// <summary>The BL service of the linked object kept under the key; with <paramref name="create"/> one is made for it where none is kept.</summary>
+        protected T GetLinkedBLService<T>(ICoreObject linkedObject, string linkedBLServiceKey, string linkedBLServiceName, bool create = true) where T : class
+        {
+            List<IBLService> services;
+            if (m_LinkedServices.TryGetValue(linkedBLServiceKey, out services))
+            {
+                foreach (IBLService service in services)
+                {
+                    if (service.CoreObject == linkedObject && service is T typed)
+                        return typed;
+                }
+            }
+            return create ? RegisterLinkedBLService(linkedObject, linkedBLServiceKey, linkedBLServiceName) as T : null;
+        }
+
+        protected IBLService GetLinkedBLService(ICoreObject linkedObject, string linkedBLServiceKey, string linkedBLServiceName, bool create = true)
+        {
+            return GetLinkedBLService<IBLService>(linkedObject, linkedBLServiceKey, linkedBLServiceName, create);
+        }
+
         public void Dispose()
         {
             Dispose(true);
@@ -228,6 +259,17 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
             }
 
             /// <summary>A value is taken only where the check gives its default result (the first, "valid" one).</summary>
+            public IBLProperty RegisterBLProperty<T>(string name, GetBLPropertyCallback<T> getCallback, SetBLPropertyCallback<T> setCallback)
+            {
+                return RegisterBLProperty(name, getCallback, setCallback, false, false);
+            }
+
+            public IBLProperty RegisterBLProperty<T, V>(string name, ValidateBLPropertyCallback<T, V> validationCallback, GetBLPropertyCallback<T> getCallback,
+                SetBLPropertyCallback<T> setCallback)
+            {
+                return RegisterBLProperty(name, validationCallback, getCallback, setCallback, false, false, m_Service.BaseBehaviorInterfaceType);
+            }
+
             public IBLProperty RegisterBLProperty<T, V>(string name, ValidateBLPropertyCallback<T, V> validationCallback, GetBLPropertyCallback<T> getCallback,
                 SetBLPropertyCallback<T> setCallback, bool activateFirstEvtaLinction, bool isAccessCodeStored, Type behaviorInterfaceType)
             {

@@ -18,6 +18,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
         IBLProperty RegisterBLProperty<T>(string name, GetBLPropertyCallback<T> getCallback, SetBLPropertyCallback<T> setCallback,
             bool activateFirstEvtaLinction, bool isAccessCodeStored);
 
+        /// <summary>A property of the base behavior.</summary>
+        IBLProperty RegisterBLProperty<T>(string name, GetBLPropertyCallback<T> getCallback, SetBLPropertyCallback<T> setCallback);
+
+        /// <summary>A checked property of the base behavior.</summary>
+        IBLProperty RegisterBLProperty<T, V>(string name, ValidateBLPropertyCallback<T, V> validationCallback, GetBLPropertyCallback<T> getCallback,
+            SetBLPropertyCallback<T> setCallback);
+
         IBLProperty RegisterBLProperty<T, V>(string name, ValidateBLPropertyCallback<T, V> validationCallback, GetBLPropertyCallback<T> getCallback,
             SetBLPropertyCallback<T> setCallback, bool activateFirstEvtaLinction, bool isAccessCodeStored, Type behaviorInterfaceType);
     }

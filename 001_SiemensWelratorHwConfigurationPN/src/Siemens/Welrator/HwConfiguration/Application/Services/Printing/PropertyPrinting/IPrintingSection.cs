@@ -21,13 +21,13 @@ namespace Siemens.Welrator.HwConfiguration.Application.Services.Printing.Propert
         /// <summary>The property of that name, or null.</summary>
         object GetProperty(string name);
 
-        void AddProperty(string name, string displayName, string value, string unit, int sortIndex, bool isHeading, int width, IActionDataPrintItem printItem);
+        void AddProperty(string name, string displayName, string value, string unit, int sortIndex, bool isHeading, int width = 0, IActionDataPrintItem printItem = null);
 
         /// <summary>The sub-section of that id, or null.</summary>
         IPrintingSection GetSubSection(string sectionId);
 
-        IPrintingSection AddSubSection(string sectionId, string name, int sortIndex, PrintingSectionStyle style, int width, IActionDataPrintItem printItem);
+        IPrintingSection AddSubSection(string sectionId, string name, int sortIndex, PrintingSectionStyle style, int width = 0, IActionDataPrintItem printItem = null);
 
-        void SetSectionValues(string name, int sortIndex, PrintingSectionStyle style, int width);
+        void SetSectionValues(string name, int sortIndex, PrintingSectionStyle style, int width = 0);
     }
 }
