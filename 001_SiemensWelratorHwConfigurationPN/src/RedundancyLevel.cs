@@ -45,6 +45,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
         FailsafeRedundantIOSystem = 37,
         ODLS = 38,
         s_MediaRedundancy = 39,
-        s_SystemRedundancy = 40
+        s_SystemRedundancy = 40,
+        R1None = 41,
+        R1Std = 42,
+        R1SR = 43,
+        R1SRA = 44
     }
 }

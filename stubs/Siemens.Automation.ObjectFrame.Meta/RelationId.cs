@@ -17,6 +17,9 @@ namespace Siemens.Automation.ObjectFrame.Meta
             m_Id = id;
         }
 
+        /// <summary>The relation's number.</summary>
+        public int Id => (int)m_Id;
+
         public static explicit operator int(RelationId relationId)
         {
             return (int)relationId.m_Id;
@@ -36,6 +39,17 @@ namespace Siemens.Automation.ObjectFrame.Meta
         public static bool operator !=(RelationId left, RelationId right)
         {
             return !left.Equals(right);
+        }
+
+        /// <summary>Whether the relation is the one of the number.</summary>
+        public static bool operator ==(RelationId left, int right)
+        {
+            return left.Id == right;
+        }
+
+        public static bool operator !=(RelationId left, int right)
+        {
+            return left.Id != right;
         }
 
         public bool Equals(RelationId other)

@@ -146,6 +146,11 @@ namespace Siemens.Automation.ObjectFrame
 
         public ICoreContext Persistence => this;
 
+        CorePersistence m_CorePersistence;
+
+        /// <summary>The persistence of the project this context holds (the objects' <see cref="ICoreObject.Persistence"/>).</summary>
+        internal CorePersistence CorePersistence => m_CorePersistence ?? (m_CorePersistence = new CorePersistence(this));
+
         public System.Globalization.CultureInfo DefaultLanguage { get; set; } = System.Globalization.CultureInfo.GetCultureInfo("en-US");
 
         public ICoreObject EnvironmentRootObject => Objects.FirstOrDefault(o => o.Parent == null);

@@ -205,6 +205,14 @@ namespace Siemens.Automation.ObjectFrame
 
         public string GetName() => new CoreAttributesInMemory(this).Name;
 
+        public Guid Guid { get; } = Guid.NewGuid();
+
+        public bool IsReadOnly => Context?.IsReadOnly ?? false;
+
+        public ICorePersistence Persistence => (Context as CoreContext)?.CorePersistence;
+
+        public object GetCoreService(Type serviceType) => serviceType.IsInstanceOfType(this) ? this : (Context as IServiceProvider)?.GetService(serviceType);
+
         /// <summary>The objects this object links to, through every relation.</summary>
         internal IEnumerable<ICoreObject> LinkedObjects => m_Links.Values.SelectMany(l => l);
 

@@ -27,5 +27,17 @@ namespace Siemens.Automation.ObjectFrame
             service = m_ProjectContext.NotificationService as T;
             return service != null;
         }
+
+        public Meta.IMetaInfo Meta => m_ProjectContext.Meta;
+
+        public bool IsReadOnly => m_ProjectContext.IsReadOnly;
+
+        /// <summary>The project is open as long as its context is.</summary>
+        public bool IsOpen => true;
+
+        public ICoreObjectCollection CreateCoreObjectCollection() => new CoreObjectCollection();
+
+        public Filter.IQueryExpression CreateObjectQuery(Filter.ObjectReferenceExpression select, Filter.Iterator[] iterators, Filter.FilterCondition filter, Filter.SortCondition sort)
+            => m_ProjectContext.CreateObjectQuery(select, iterators, filter, sort);
     }
 }

@@ -76,5 +76,17 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>The object's name (its core attribute Name).</summary>
         string GetName();
+
+        /// <summary>The object's globally unique id.</summary>
+        Guid Guid { get; }
+
+        /// <summary>Whether the object can't be changed (its context is read-only).</summary>
+        bool IsReadOnly { get; }
+
+        /// <summary>The persistence of the project the object is kept in.</summary>
+        ICorePersistence Persistence { get; }
+
+        /// <summary>The service of the type the object offers (e.g. its working context provider), or null.</summary>
+        object GetCoreService(Type serviceType);
     }
 }

@@ -8,5 +8,17 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>The service of type <typeparamref name="T"/> the persistence offers; false (and null) if none.</summary>
         bool TryGetService<T>(out T service) where T : class;
+
+        Meta.IMetaInfo Meta { get; }
+
+        bool IsReadOnly { get; }
+
+        /// <summary>Whether the project is open.</summary>
+        bool IsOpen { get; }
+
+        /// <summary>A new, empty list of objects.</summary>
+        ICoreObjectCollection CreateCoreObjectCollection();
+
+        Filter.IQueryExpression CreateObjectQuery(Filter.ObjectReferenceExpression select, Filter.Iterator[] iterators, Filter.FilterCondition filter, Filter.SortCondition sort);
     }
 }

@@ -376,7 +376,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed
             // Any missing link in the chain yields NotSet instead of throwing.
             if (AcfManager?.ConfigObject?.CoreObject == null)
             {
-                return Siemens.Welrator.HwConfiguration.PNFunctions.SystemRedundancy.RedundancyLevel.NotSet;
+                return Siemens.Welrator.HwConfiguration.PNFunctions.RedundancyLevel.NotSet;
             }
             return RedundancyLevelHelper.GetRedundancyLevel(AcfManager.ConfigObject.CoreObject, AcfManager.ConfigObject.HwcnBasicsFacade);
         }
@@ -419,7 +419,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed
         {
             // RedundancyLevel() is recomputed on each call here and below; with NotSet, no record
             // is produced.
-            if (RedundancyLevel() == Siemens.Welrator.HwConfiguration.PNFunctions.SystemRedundancy.RedundancyLevel.NotSet)
+            if (RedundancyLevel() == Siemens.Welrator.HwConfiguration.PNFunctions.RedundancyLevel.NotSet)
             {
                 return default(T);
             }
@@ -503,7 +503,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed
             // This relies on the enum order of RedundancyLevel. Levels ordered at or below R1None
             // get 0xFFFF instead of the configured hold time. R1None itself never gets here
             // through GenerateSRInfoDataForS7400, because IsSRInfoDataBlockNecessary rejects it.
-            if (level > Siemens.Welrator.HwConfiguration.PNFunctions.SystemRedundancy.RedundancyLevel.R1None)
+            if (level > Siemens.Welrator.HwConfiguration.PNFunctions.RedundancyLevel.R1None)
             {
                 srInfoData.RedundancyDataHoldTime = values.RedundancyDataHoldTime;
             }
@@ -519,7 +519,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed
 
         private bool IsSRInfoDataBlockNecessary(RedundancyLevel level, IConfigObject interfaceSubmodule)
         {
-            if (level != Siemens.Welrator.HwConfiguration.PNFunctions.SystemRedundancy.RedundancyLevel.R1None)
+            if (level != Siemens.Welrator.HwConfiguration.PNFunctions.RedundancyLevel.R1None)
             {
                 // deviceInterface holds the container of the passed controller-side submodule, and
                 // controllerInterface holds the container of this object. The checks below go by
@@ -528,7 +528,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed
                 IConfigObject controllerInterface = AcfManager.ConfigObject.LinkAccess.GetLinkedObject(BaseDeviceItemData.Container);
                 // With NotSet, a block is still written, but only if both containers support CIR
                 // and controllerInterface supports CIR non-redundant.
-                if (level == Siemens.Welrator.HwConfiguration.PNFunctions.SystemRedundancy.RedundancyLevel.NotSet)
+                if (level == Siemens.Welrator.HwConfiguration.PNFunctions.RedundancyLevel.NotSet)
                 {
                     if (!IsPnIoCirSupported(controllerInterface) || !IsPnIoCirSupported(deviceInterface) || !IsPnIoCirNonRedundantSupported(controllerInterface))
                     {
@@ -565,13 +565,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed
         {
             switch (level)
             {
-                case Siemens.Welrator.HwConfiguration.PNFunctions.SystemRedundancy.RedundancyLevel.R1None:
+                case Siemens.Welrator.HwConfiguration.PNFunctions.RedundancyLevel.R1None:
                     return 0;
-                case Siemens.Welrator.HwConfiguration.PNFunctions.SystemRedundancy.RedundancyLevel.R1SR:
+                case Siemens.Welrator.HwConfiguration.PNFunctions.RedundancyLevel.R1SR:
                     return 1;
-                case Siemens.Welrator.HwConfiguration.PNFunctions.SystemRedundancy.RedundancyLevel.R1SRA:
+                case Siemens.Welrator.HwConfiguration.PNFunctions.RedundancyLevel.R1SRA:
                     return 2;
-                case Siemens.Welrator.HwConfiguration.PNFunctions.SystemRedundancy.RedundancyLevel.R1Std:
+                case Siemens.Welrator.HwConfiguration.PNFunctions.RedundancyLevel.R1Std:
                     return 3;
                 // NotSet and any other level map to 1, the same value as R1SR.
                 default:
@@ -603,7 +603,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed
             RedundancyLevel level = RedundancyLevel();
             ICheckConsistencyMethodData checkConsistencyMethodData = methodData as ICheckConsistencyMethodData;
             // Only R1None is checked for conformity; other levels produce no message here.
-            if (level == Siemens.Welrator.HwConfiguration.PNFunctions.SystemRedundancy.RedundancyLevel.R1None)
+            if (level == Siemens.Welrator.HwConfiguration.PNFunctions.RedundancyLevel.R1None)
             {
                 IConfigObject headmodule = NavigationUtilities.GetControllerInterfacesOfDeviceInterface(AcfManager.ConfigObject).FirstOrDefault();
                 var checkSupportedConformity = new CheckSupportedConformity(new CheckSupportedConformitiyRepository(headmodule, AcfManager.ConfigObject));

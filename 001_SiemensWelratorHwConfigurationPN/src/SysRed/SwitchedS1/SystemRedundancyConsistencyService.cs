@@ -11,7 +11,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.SwitchedS1
         public bool IsValid(ISwitchedS1ConsistencyRole dto)
         {
             bool result = true;
-            if (dto != null && dto.RedundancyLevel == Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.RedundancyLevel.SwitchedS1)
+            if (dto != null && dto.RedundancyLevel == Siemens.Welrator.HwConfiguration.PNFunctions.RedundancyLevel.SwitchedS1)
             {
                 // The controller's PnioRedConfigSupported value is read as flags, so other set
                 // bits do not matter.

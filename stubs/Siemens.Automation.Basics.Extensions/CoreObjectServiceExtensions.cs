@@ -1,0 +1,15 @@
+// Stands in for the host framework's extensions that look up a service an object of the object frame offers.
+using Siemens.Automation.ObjectFrame;
+
+namespace Siemens.Automation.Basics.Extensions
+{
+    public static class CoreObjectServiceExtensions
+    {
+        /// <summary>The service of type <typeparamref name="T"/> the object offers; false (and null) if none.</summary>
+        public static bool TryGetService<T>(this ICoreObject coreObject, out T service) where T : class
+        {
+            service = coreObject?.GetCoreService(typeof(T)) as T;
+            return service != null;
+        }
+    }
+}
