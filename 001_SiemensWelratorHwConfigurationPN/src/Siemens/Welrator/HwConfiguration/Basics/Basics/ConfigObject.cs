@@ -395,7 +395,15 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         public IConfigLinkCollection GetLinkCollection(int relation)
         {
-            return new ConfigObjectCollection(m_Facade, Linked(relation), true);
+            return new ConfigObjectCollection(m_Facade, CoreObject, (RelationId)relation, Linked(relation));
+        }
+
+        /// <summary>The link collection of the relation the meta model knows by the name.</summary>
+        public IConfigLinkCollection GetLinkCollection(string relationName, Type objectType)
+        {
+            IRelationInfo relation = CoreObject.Context.Meta.GetRelation(relationName)
+                ?? throw new ArgumentException("The meta model knows no relation " + relationName + ".", nameof(relationName));
+            return GetLinkCollection(relation.Id);
         }
 
         public IObjectLink GetObjectLink(int relation)

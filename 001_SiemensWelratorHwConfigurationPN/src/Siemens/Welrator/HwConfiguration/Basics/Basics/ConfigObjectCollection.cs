@@ -3,16 +3,19 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.Meta;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 {
     /// <summary>
     /// A list of configuration objects of the facade; a read-only one refuses changes. It serves as the objects
-    /// linked through a relation too.
+    /// linked through a relation too: adding or removing one then links or unlinks it.
     /// </summary>
     public sealed class ConfigObjectCollection : Collection<IConfigObject>, IConfigObjectCollection, IConfigLinkCollection
     {
         private readonly HwcnBasicsFacade m_Facade;
+        private readonly ICoreObject m_Owner;
+        private readonly RelationId m_Relation;
         private bool m_IsReadOnly;
 
         internal ConfigObjectCollection(HwcnBasicsFacade facade, IEnumerable<ICoreObject> coreObjects, bool isReadOnly)
@@ -23,6 +26,14 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
                 Items.Add(facade.GetConfigObject(coreObject));
             }
             m_IsReadOnly = isReadOnly;
+        }
+
+        /// <summary>The objects <paramref name="owner"/> links to through the relation; changes of the list link and unlink them.</summary>
+        internal ConfigObjectCollection(HwcnBasicsFacade facade, ICoreObject owner, RelationId relation, IEnumerable<ICoreObject> linkedObjects)
+            : this(facade, linkedObjects, false)
+        {
+            m_Owner = owner;
+            m_Relation = relation;
         }
 
         /// <summary>Adds the configuration object of the core object.</summary>
@@ -49,24 +60,32 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         protected override void InsertItem(int index, IConfigObject item)
         {
             CheckWritable();
+            m_Owner?.AddLink(m_Relation, item.CoreObject);
             base.InsertItem(index, item);
         }
 
         protected override void SetItem(int index, IConfigObject item)
         {
             CheckWritable();
+            if (m_Owner != null)
+            {
+                m_Owner.RemoveLink(m_Relation, this[index].CoreObject);
+                m_Owner.AddLink(m_Relation, item.CoreObject);
+            }
             base.SetItem(index, item);
         }
 
         protected override void RemoveItem(int index)
         {
             CheckWritable();
+            m_Owner?.RemoveLink(m_Relation, this[index].CoreObject);
             base.RemoveItem(index);
         }
 
         protected override void ClearItems()
         {
             CheckWritable();
+            m_Owner?.RemoveLinks(m_Relation);
             base.ClearItems();
         }
 

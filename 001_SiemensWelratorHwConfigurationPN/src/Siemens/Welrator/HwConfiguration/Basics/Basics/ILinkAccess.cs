@@ -18,6 +18,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         IConfigLinkCollection GetLinkCollection(int relation);
 
+        /// <summary>The link collection of the relation of the name, for objects of the type.</summary>
+        IConfigLinkCollection GetLinkCollection(string relationName, System.Type objectType);
+
         IObjectLink GetObjectLink(int relation);
 
         /// <summary>The objects a navigator (an ACF of the object, by name) finds with the named method.</summary>

@@ -2,9 +2,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 {
     /// <summary>
     /// The actions of a configuration object: named methods that its ACFs register and others call, and the
-    /// events raised when the object takes part in an action (create, copy, move, exchange, edit, delete).
+    /// events raised when the object takes part in an action (create, copy, move, exchange, edit, delete). They are the object's own.
     /// </summary>
-    public interface IBaseActions
+    public interface IBaseActions : IConfigObject
     {
         event ActionInitEventHandler CreateInit;
 

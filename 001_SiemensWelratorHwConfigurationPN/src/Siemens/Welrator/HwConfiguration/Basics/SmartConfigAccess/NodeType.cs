@@ -1,0 +1,8 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.SmartConfigAccess
+{
+    /// <summary>The type of a node (the number the navigation takes for it: 3 is a device's interface node).</summary>
+    public enum NodeType
+    {
+        Interface = 3
+    }
+}
