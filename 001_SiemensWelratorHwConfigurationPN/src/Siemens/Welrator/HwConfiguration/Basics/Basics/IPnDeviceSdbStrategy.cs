@@ -7,7 +7,7 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 {
-    public interface IPnDeviceSdbStrategy
+    public interface IPnDeviceSdbStrategy : IPnDeviceSdbStrategyBase
     {
         int GetProxyStationNumber();
 

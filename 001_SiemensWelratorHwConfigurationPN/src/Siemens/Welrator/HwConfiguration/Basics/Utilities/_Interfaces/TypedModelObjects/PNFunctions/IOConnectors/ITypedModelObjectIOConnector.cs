@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.Base;
 
@@ -12,5 +13,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedMod
         PnUpdateTimeMode PnUpdateTimeMode { get; }
 
         long PnIoUserAdjustedUpdTime { get; }
+
+        IEnumerable<int> PnStationNumbers { get; }
     }
 }

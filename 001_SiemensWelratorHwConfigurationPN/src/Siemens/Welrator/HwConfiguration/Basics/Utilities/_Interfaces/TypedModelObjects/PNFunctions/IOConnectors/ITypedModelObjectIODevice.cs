@@ -7,5 +7,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedMod
         ITypedModelObjectIOSystem HeadModuleToMasterSystem { get; }
 
         long PnIoSdbUpdateTime { get; }
+
+        long PnIoFrameClass { get; }
     }
 }

@@ -23,5 +23,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedMod
         bool PnAllowOverwriteNoIActive { get; }
 
         bool HasPnSendClockFactorTransient { get; }
+
+        bool HasPnIoMaxVgaAddress { get; }
+
+        int PnIoMaxDeviceSubmoduleDataLength { get; }
+
+        bool PnIoSharedDeviceAssignmentSupp { get; }
     }
 }

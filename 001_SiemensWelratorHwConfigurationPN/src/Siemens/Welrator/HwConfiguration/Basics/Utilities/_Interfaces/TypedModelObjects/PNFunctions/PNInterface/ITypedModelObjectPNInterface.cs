@@ -64,5 +64,17 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedMod
         Boolean IsPnAddMediaRedundancyProtSupported { get; }
 
         ITypedModelObjectPNInterface ControllerOfDevice { get; }
+
+        ITypedModelObjectDecentralInterface PNDecentralInterfaceSubmodule { get; }
+
+        IEnumerable<ITypedModelObjectIODevice> PNIODevices { get; }
+
+        bool PnIoNameOfStationNotTransferable { get; }
+
+        int PnMrpMaxInstances { get; }
+
+        bool PnNRTFeedInLoadLimitationActivated { get; }
+
+        bool PnNRTFeedInLoadLimitationSupported { get; }
     }
 }

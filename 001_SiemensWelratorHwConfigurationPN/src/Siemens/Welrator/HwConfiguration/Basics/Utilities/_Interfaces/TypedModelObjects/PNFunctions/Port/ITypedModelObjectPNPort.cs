@@ -27,5 +27,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedMod
         uint PnEthernetMediumDuplex { get; }
 
         bool IsFiberOptic { get; }
+
+        ulong PnFiberOptic { get; }
+
+        string PnNameExtension { get; }
+
+        bool PnPortDeactivationCapability { get; }
     }
 }
