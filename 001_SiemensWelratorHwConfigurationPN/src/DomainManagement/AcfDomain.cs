@@ -64,6 +64,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
         }
 
         /// <summary>
+        /// Gets the name of the domain (its <see cref="DomainName"/>).
+        /// </summary>
+        public string Name => DomainName;
+
+        /// <summary>
         /// Gets the type of the domain.
         /// </summary>
         /// <returns>

@@ -69,6 +69,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
             return (IBLProperty<T>)property;
         }
 
+        public IBLProperty<T, V> GetBLProperty<T, V>(string name)
+        {
+            return GetBLProperty<T>(name) as IBLProperty<T, V>;
+        }
+
         public IList<T> GetLinkedBLServiceList<T>(string linkedBLServiceKey, string linkedBLServiceName = null, bool create = true) where T : class
         {
             List<IBLService> services;
@@ -273,10 +278,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
             public IBLProperty RegisterBLProperty<T, V>(string name, ValidateBLPropertyCallback<T, V> validationCallback, GetBLPropertyCallback<T> getCallback,
                 SetBLPropertyCallback<T> setCallback, bool activateFirstEvtaLinction, bool isAccessCodeStored, Type behaviorInterfaceType)
             {
-                Func<T, bool> validate = null;
-                if (validationCallback != null)
-                    validate = value => EqualityComparer<V>.Default.Equals(validationCallback(value), default(V));
-                return Add(new BLProperty<T>(name, getCallback, setCallback, validate));
+                return Add(new BLProperty<T, V>(name, getCallback, setCallback, validationCallback));
             }
 
             private IBLProperty Add(IBLProperty property)

@@ -2,8 +2,8 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
 {
-    /// <summary>A named property of a business logic service, of any type.</summary>
-    public interface IBLProperty
+    /// <summary>A named property of a business logic service, of any type; a caller may dispose it when done with it.</summary>
+    public interface IBLProperty : System.IDisposable
     {
         string Name { get; }
     }
@@ -17,5 +17,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
 
         /// <summary>Reads the value; the outcome goes to <paramref name="accessCode"/>.</summary>
         T GetProperty(AttributeAccessCode accessCode);
+    }
+
+    /// <summary>A BL property with a check: the result of checking a value before it is taken.</summary>
+    public interface IBLProperty<T, V> : IBLProperty<T>
+    {
+        /// <summary>Checks the value; the check's first (default) result means it is valid.</summary>
+        V Validate(T value);
     }
 }

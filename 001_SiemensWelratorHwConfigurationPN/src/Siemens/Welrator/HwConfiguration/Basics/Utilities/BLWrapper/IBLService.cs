@@ -16,6 +16,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
         /// <summary>The BL property of the name, registered on first use.</summary>
         IBLProperty<T> GetBLProperty<T>(string name);
 
+        /// <summary>The BL property with its check; null where the property has no check of that result type.</summary>
+        IBLProperty<T, V> GetBLProperty<T, V>(string name);
+
         /// <summary>The services of the linked objects registered under the key.</summary>
         IList<T> GetLinkedBLServiceList<T>(string linkedBLServiceKey, string linkedBLServiceName = null, bool create = true) where T : class;
 
