@@ -10,6 +10,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
 	using Siemens.Welrator.HwConfiguration.Basics.Meta;
 	using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 	using Siemens.Welrator.HwConfiguration.Model;
+	using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
 	using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 	using Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement;
 	using Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.R1;
@@ -717,7 +718,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
 			}
 
 			IConfigBase objToBeExchanged = currentItem.Target;
-			IConfigObject exchangedObj = currentItem.TemporaryObject;
+			IConfigObject exchangedObj = (IConfigObject)currentItem.TemporaryObject;
 
 			int valueOnRightClicked = objToBeExchanged.AttributeAccess.GetAnyAttribute<int>(
 				PnAttributes.PnMrpMaxInstances, new AttributeAccessCode(), 0);
@@ -986,10 +987,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
 				throw new ArgumentNullException("currentItem");
 			}
 
-			IConfigObject exchangedObject = currentItem.TemporaryObject;
+			IConfigObject exchangedObject = (IConfigObject)currentItem.TemporaryObject;
 			if (currentItem.Source != null)
 			{
-				exchangedObject = currentItem.Target;
+				exchangedObject = (IConfigObject)currentItem.Target;
 			}
 
 			// Without a configured factor, 32 is assumed.
@@ -1590,8 +1591,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
 				throw new ArgumentNullException("currentDataItem");
 			}
 
-			IConfigObject sourceObj = currentDataItem.Target;
-			IConfigObject targetObj = currentDataItem.TemporaryObject;
+			IConfigObject sourceObj = (IConfigObject)currentDataItem.Target;
+			IConfigObject targetObj = (IConfigObject)currentDataItem.TemporaryObject;
 
 			if (sourceObj == null || targetObj == null)
 			{

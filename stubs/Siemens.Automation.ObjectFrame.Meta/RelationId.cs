@@ -41,6 +41,17 @@ namespace Siemens.Automation.ObjectFrame.Meta
             return !left.Equals(right);
         }
 
+        /// <summary>Whether the relation is the one of the number.</summary>
+        public static bool operator ==(RelationId left, int right)
+        {
+            return (int)left == right;
+        }
+
+        public static bool operator !=(RelationId left, int right)
+        {
+            return (int)left != right;
+        }
+
         public bool Equals(RelationId other)
         {
             return m_Id == other.m_Id;

@@ -10,6 +10,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics.Interfaces;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy;
 using BufferManager = Siemens.Welrator.HwConfiguration.Basics.Utilities.BufferManager;
+using ARConfigSlotStruct = Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy.ARConfigSlotStruct;
 
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 

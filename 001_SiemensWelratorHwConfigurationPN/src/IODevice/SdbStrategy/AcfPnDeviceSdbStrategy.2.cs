@@ -459,7 +459,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             return currentObjectModule;
         }
 
-        public void InitializeArData(IConfigObject controllerInterfaceSubmodule)
+        public void InitializeArData(IConfigBase controllerInterfaceSubmodule)
         {
             // A controller without a config object keeps the previous controller and compile
             // target. The module list and the entries below are still rebuilt.
@@ -622,7 +622,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
         /// </summary>
         /// <param name="blocktyp"></param>
         /// <returns></returns>
-        public ushort GetBlockVersion(int blocktyp)
+        public ushort GetBlockVersion(int blocktyp = 0)
         {
             AttributeAccessCode attrAccessCode = new AttributeAccessCode();
             // The parameter is ignored; the controller attribute decides the version, with a

@@ -7,7 +7,7 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 {
-    public interface IPnDeviceSdbStrategy
+    public interface IPnDeviceSdbStrategy : IPnDeviceSdbStrategyBase
     {
         int GetProxyStationNumber();
 
@@ -19,7 +19,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         IList<object> GetModules();
 
-        void InitializeArData(IConfigObject controllerInterfaceSubmodule);
+        void InitializeArData(IConfigBase controllerInterfaceSubmodule);
 
         byte[] GetFrameRessource(bool input);
 

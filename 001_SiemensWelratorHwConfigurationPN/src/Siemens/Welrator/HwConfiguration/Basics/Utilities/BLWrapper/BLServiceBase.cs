@@ -69,6 +69,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
             return (IBLProperty<T>)property;
         }
 
+        public IBLProperty<T, V> GetBLProperty<T, V>(string name)
+        {
+            return GetBLProperty<T>(name) as IBLProperty<T, V>;
+        }
+
         public IList<T> GetLinkedBLServiceList<T>(string linkedBLServiceKey, string linkedBLServiceName = null, bool create = true) where T : class
         {
             List<IBLService> services;
@@ -104,6 +109,37 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
         public virtual void RemoveAttributeChangedEventListener(string attributeName, ConfigObjectEventHandler callback)
         {
             ConfigObject?.Events.UnregisterAttributeChanged(attributeName, callback);
+        }
+
+        /// <summary>Listens to the attribute of another object (e.g. one the attribute is stored on).</summary>
+        public void AddAttributeChangedEventListener(string attributeName, ConfigObjectEventHandler callback, IConfigBase configObject)
+        {
+            configObject?.Events.RegisterAttributeChanged(attributeName, callback);
+        }
+
+        public void RemoveAttributeChangedEventListener(string attributeName, ConfigObjectEventHandler callback, IConfigBase configObject)
+        {
+            configObject?.Events.UnregisterAttributeChanged(attributeName, callback);
+        }
+
+        /// <summary>The BL service of the linked object kept under the key; with <paramref name="create"/> one is made for it where none is kept.</summary>
+        protected T GetLinkedBLService<T>(ICoreObject linkedObject, string linkedBLServiceKey, string linkedBLServiceName, bool create = true) where T : class
+        {
+            List<IBLService> services;
+            if (m_LinkedServices.TryGetValue(linkedBLServiceKey, out services))
+            {
+                foreach (IBLService service in services)
+                {
+                    if (service.CoreObject == linkedObject && service is T typed)
+                        return typed;
+                }
+            }
+            return create ? RegisterLinkedBLService(linkedObject, linkedBLServiceKey, linkedBLServiceName) as T : null;
+        }
+
+        protected IBLService GetLinkedBLService(ICoreObject linkedObject, string linkedBLServiceKey, string linkedBLServiceName, bool create = true)
+        {
+            return GetLinkedBLService<IBLService>(linkedObject, linkedBLServiceKey, linkedBLServiceName, create);
         }
 
         public void Dispose()
@@ -228,13 +264,21 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
             }
 
             /// <summary>A value is taken only where the check gives its default result (the first, "valid" one).</summary>
+            public IBLProperty RegisterBLProperty<T>(string name, GetBLPropertyCallback<T> getCallback, SetBLPropertyCallback<T> setCallback)
+            {
+                return RegisterBLProperty(name, getCallback, setCallback, false, false);
+            }
+
+            public IBLProperty RegisterBLProperty<T, V>(string name, ValidateBLPropertyCallback<T, V> validationCallback, GetBLPropertyCallback<T> getCallback,
+                SetBLPropertyCallback<T> setCallback)
+            {
+                return RegisterBLProperty(name, validationCallback, getCallback, setCallback, false, false, m_Service.BaseBehaviorInterfaceType);
+            }
+
             public IBLProperty RegisterBLProperty<T, V>(string name, ValidateBLPropertyCallback<T, V> validationCallback, GetBLPropertyCallback<T> getCallback,
                 SetBLPropertyCallback<T> setCallback, bool activateFirstEvtaLinction, bool isAccessCodeStored, Type behaviorInterfaceType)
             {
-                Func<T, bool> validate = null;
-                if (validationCallback != null)
-                    validate = value => EqualityComparer<V>.Default.Equals(validationCallback(value), default(V));
-                return Add(new BLProperty<T>(name, getCallback, setCallback, validate));
+                return Add(new BLProperty<T, V>(name, getCallback, setCallback, validationCallback));
             }
 
             private IBLProperty Add(IBLProperty property)
