@@ -555,7 +555,10 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Exceptions {
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Extensions { }
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.ItemInfoCollector { }
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.ModeSelectors { }
+namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model.Blocks { }
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model.Engineering { }
+namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model.Idents { }
+namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model.Structures { }
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Persistence { }
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies.FeatureSet { }
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Support { }
@@ -566,6 +569,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Versioning {
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.ExpandoIE { }
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.IdentMgmt { }
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Model { }
+namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Model.Blocks { }
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Resources { }
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.RidService { }
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.SPLOMSPlus.AS { }
@@ -847,6 +851,7 @@ namespace Siemens.Welrator.Lang.CollectionsSupport { }
 namespace Siemens.Welrator.Lang.CommandMgmt { }
 namespace Siemens.Welrator.Lang.Common.BlockOwner.DOLInternal { }
 namespace Siemens.Welrator.Lang.Common.DOLExternal.DynamicDispatch { }
+namespace Siemens.Welrator.Lang.Common.Diagnostics { }
 namespace Siemens.Welrator.Lang.Common.Interfaces.Asserts { }
 namespace Siemens.Welrator.Lang.Common.Tracking.Public { }
 namespace Siemens.Welrator.Lang.CommonCheck.DOLExternal.FLG { }
@@ -1117,8 +1122,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLInternal.FLDInterface { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLInternal.FLDPartGateInfo { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLInternal.GateInterface { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLInternal.IECPLCore { }
+namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLInternal.IdentDataEOM.IdentData { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLInternal.Plusgenerator { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.InternalInterface.IdentManager.Ident { }
+namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.TextLad.Parser { }
+namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.Utils { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.FLD { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.GateInterface { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.GateInterface.Extensions { }
@@ -1126,6 +1134,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Model { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Model.Extensions { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Model.StructApi { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.DataContainer.V14.Connection.Ident { }
+namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.TIA.Internal { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOLInterface { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOLInterface.FLGraphicEditor { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Search.Escher.Query.Interface.Links.Part { }
@@ -1198,6 +1207,13 @@ namespace Siemens.Welrator.Lang.IPE { }
 namespace Siemens.Welrator.Lang.ISource2 { }
 namespace Siemens.Welrator.Lang.IdentHandling.CommonIdent { }
 namespace Siemens.Welrator.Lang.IdentHandling.LADIdentHandling.SetupBlockInterface { }
+namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag.TagDataHandling { }
+namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.WorkflowWatch { }
+namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentServiceProvider.RequiredServicesInterfaces { }
+namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentServiceProvider.TagServiceSubsystem { }
+namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.BrokerInternal { }
+namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Workspace { }
+namespace Siemens.Welrator.Lang.IdentManager.DOL.SyntaxCheck { }
 namespace Siemens.Welrator.Lang.IdentManager.DOLComposite.Ident { }
 namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ConstValue { }
 namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.Enums { }
@@ -1205,6 +1221,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ExternalIdent { }
 namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ExternalSimpleAccessIdent { }
 namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ExternalStructuredTagAccessIdent { }
 namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentDotNet { }
+namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.Local { }
+namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.MemberClasses { }
 namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.TypeDefinitions { }
 namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.View { }
 namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.IdentManager.Ident { }
@@ -1212,6 +1230,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident.Interface { }
 namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident.OperationalType { }
 namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident.OperationalType.Enumerations { }
 namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident.TypeExtensionInformation { }
+namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities.Workflow { }
 namespace Siemens.Welrator.Lang.IdentManager.Internal.Ident { }
 namespace Siemens.Welrator.Lang.IdentManager.Internal.IdentManager.Ident { }
 namespace Siemens.Welrator.Lang.IdentManager.Internal.IdentManager.Shared.Ident { }
@@ -1224,7 +1243,6 @@ namespace Siemens.Welrator.Lang.Import.DOLExternal.BlockImport { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.BlockInterface { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.BlockInterface.Compile { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.BuildSystem { }
-namespace Siemens.Welrator.Lang.Infrastructure.DI.LanguageService { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.NamedValueTypes.Rename { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.SwTarget { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.Workflow.DocumentEditor { }
@@ -1329,6 +1347,7 @@ namespace Siemens.Welrator.Lang.Loader.ProgramMigration { }
 namespace Siemens.Welrator.Lang.Locators.DOLExternal { }
 namespace Siemens.Welrator.Lang.Log { }
 namespace Siemens.Welrator.Lang.Log.Internal { }
+namespace Siemens.Welrator.Lang.MC7.DOLInternal.TypeSystem { }
 namespace Siemens.Welrator.Lang.MC7plus.BlockBinary { }
 namespace Siemens.Welrator.Lang.MC7plus.Commons { }
 namespace Siemens.Welrator.Lang.MC7plus.Core.Platform.Block.ICoreObject { }
@@ -1414,6 +1433,8 @@ namespace Siemens.Welrator.Lang.Model.Compile { }
 namespace Siemens.Welrator.Lang.Model.Cpu { }
 namespace Siemens.Welrator.Lang.Model.DOL { }
 namespace Siemens.Welrator.Lang.Model.DOLInternal.CompilerInternals { }
+namespace Siemens.Welrator.Lang.Model.Errors { }
+namespace Siemens.Welrator.Lang.Model.Expressions { }
 namespace Siemens.Welrator.Lang.Model.Extern { }
 namespace Siemens.Welrator.Lang.Model.Idents.Ident2.IdentInstances { }
 namespace Siemens.Welrator.Lang.Model.Internal.OpnsBridge { }
@@ -1603,6 +1624,7 @@ namespace Siemens.Welrator.Lang.PLExpand.DOLInternal { }
 namespace Siemens.Welrator.Lang.PLExternal { }
 namespace Siemens.Welrator.Lang.PLInstModelHandling { }
 namespace Siemens.Welrator.Lang.PLInterface.Attributes.IECPLAttributes { }
+namespace Siemens.Welrator.Lang.PLInterface.Basics { }
 namespace Siemens.Welrator.Lang.PLInterface.BlockInterface { }
 namespace Siemens.Welrator.Lang.PLInterface.Container { }
 namespace Siemens.Welrator.Lang.PLInterface.CoreBO { }
@@ -1610,6 +1632,7 @@ namespace Siemens.Welrator.Lang.PLInterface.DOLInternal { }
 namespace Siemens.Welrator.Lang.PLInterface.PLInternal.PLCodeObjectAdapters { }
 namespace Siemens.Welrator.Lang.PLInterface.XRef { }
 namespace Siemens.Welrator.Lang.PLInternal.BlockInterface.DOLInternal { }
+namespace Siemens.Welrator.Lang.PLInternal.Documents.Tia { }
 namespace Siemens.Welrator.Lang.PLInternal.MC7plus { }
 namespace Siemens.Welrator.Lang.PLInternal.OMSBased { }
 namespace Siemens.Welrator.Lang.PLInternal.UIBO { }
@@ -1647,6 +1670,7 @@ namespace Siemens.Welrator.Lang.Platform.Internal.Namespaces { }
 namespace Siemens.Welrator.Lang.Platform.Internal.Namespaces.NameConstraint { }
 namespace Siemens.Welrator.Lang.PlatformChannel.DOLInternal { }
 namespace Siemens.Welrator.Lang.PlatformInterfaces.DOLExternal.TargetPlatform { }
+namespace Siemens.Welrator.Lang.PlatformInterfaces.External { }
 namespace Siemens.Welrator.Lang.PlatformSupport.Demands { }
 namespace Siemens.Welrator.Lang.PlatformSupport.Workbench { }
 namespace Siemens.Welrator.Lang.PlcBlockUdt.DOLExternal { }
@@ -1687,6 +1711,12 @@ namespace Siemens.Welrator.Lang.ProjPlc { }
 namespace Siemens.Welrator.Lang.Project { }
 namespace Siemens.Welrator.Lang.Project.DOL.Environments { }
 namespace Siemens.Welrator.Lang.Project.DOLExternal { }
+namespace Siemens.Welrator.Lang.ProjectCommon.IdentManager { }
+namespace Siemens.Welrator.Lang.ProjectCommon.IdentManager.NamedValueTypeUpdate.Parts.UpdateStruct { }
+namespace Siemens.Welrator.Lang.ProjectCommon.IdentManager.VariousItems.Const.Helper { }
+namespace Siemens.Welrator.Lang.ProjectCommon.IdentManager.VariousItems.IEC.Helper { }
+namespace Siemens.Welrator.Lang.ProjectCommon.IdentManager.VariousItems.Pragma.Helper { }
+namespace Siemens.Welrator.Lang.ProjectCommon.IdentManager.VariousItems.StringConstant.Helper { }
 namespace Siemens.Welrator.Lang.ProjectCommon.PEApiExt { }
 namespace Siemens.Welrator.Lang.ProjectCommon.PEApiExt.DT { }
 namespace Siemens.Welrator.Lang.ProjectCommon.PEApiExt.SpezialIdent { }
@@ -1715,6 +1745,7 @@ namespace Siemens.Welrator.Lang.Public.Internal.Model { }
 namespace Siemens.Welrator.Lang.Public.Internal.PLConfig { }
 namespace Siemens.Welrator.Lang.Public.ServiceInterfaces { }
 namespace Siemens.Welrator.Lang.Public.Tia.Internal.NameValueTypes { }
+namespace Siemens.Welrator.Lang.Public.Utilities { }
 namespace Siemens.Welrator.Lang.PublicAPI { }
 namespace Siemens.Welrator.Lang.PublicModel.Interfaces { }
 namespace Siemens.Welrator.Lang.Qualifiers { }
@@ -1739,6 +1770,7 @@ namespace Siemens.Welrator.Lang.ResourceHandling.Internal { }
 namespace Siemens.Welrator.Lang.ResourceHandling.Internal.Accumulation { }
 namespace Siemens.Welrator.Lang.ResourceHandling.Internal.Allocation { }
 namespace Siemens.Welrator.Lang.ResourceHandling.Internal.Symbols { }
+namespace Siemens.Welrator.Lang.ResourceHandling.Messages { }
 namespace Siemens.Welrator.Lang.ResourceHandling.Projects.TIA { }
 namespace Siemens.Welrator.Lang.ResourceHandling.Service.DOLExternal.ExternResource.Blocks { }
 namespace Siemens.Welrator.Lang.ResourceHandling.Service.DOLInternal { }
@@ -1795,6 +1827,7 @@ namespace Siemens.Welrator.Lang.SwTarget.DOLInternal.Target.Context { }
 namespace Siemens.Welrator.Lang.SwTarget.Interfaces.BlockInterface { }
 namespace Siemens.Welrator.Lang.SwTarget.Interfaces.Sw { }
 namespace Siemens.Welrator.Lang.SwTarget.Legacy { }
+namespace Siemens.Welrator.Lang.SwTarget.PeDomainObject.DOLInternal.SwTarget { }
 namespace Siemens.Welrator.Lang.Swt.DOLExternal { }
 namespace Siemens.Welrator.Lang.Swt.DOLExternal.Modules.CrossReference { }
 namespace Siemens.Welrator.Lang.Swt.DOLExternal.Modules.ModuleExchange { }
@@ -1950,6 +1983,7 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.General { }
 namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.HWAccess { }
 namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.LibraryTypes { }
 namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.LibraryTypes.DataTypes { }
+namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.Matcher { }
 namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.NativeTypes { }
 namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.OtherTypes { }
 namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.Pt { }
@@ -1958,6 +1992,7 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.Serialization { }
 namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TIA { }
 namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeDesc { }
 namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeKinds { }
+namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.Types { }
 namespace Siemens.Welrator.Lang.Types.DOLExternal.Types { }
 namespace Siemens.Welrator.Lang.Types.DOLExternal.Types.BasicTypeInfo { }
 namespace Siemens.Welrator.Lang.Types.DOLExternal.Types.BasicTypes { }
@@ -1986,6 +2021,7 @@ namespace Siemens.Welrator.Lang.Types.DOLInternal.NamedValueTypes { }
 namespace Siemens.Welrator.Lang.Types.DOLInternal.Native.Attributes { }
 namespace Siemens.Welrator.Lang.Types.DOLInternal.SafetyTypes { }
 namespace Siemens.Welrator.Lang.Types.DOLInternal.Sample { }
+namespace Siemens.Welrator.Lang.Types.DOLInternal.System { }
 namespace Siemens.Welrator.Lang.Types.DOLInternal.TargetTypeSystemDescriptions { }
 namespace Siemens.Welrator.Lang.Types.DOLInternal.ToolBox { }
 namespace Siemens.Welrator.Lang.Types.DOLInternal.Traits { }
@@ -2109,6 +2145,7 @@ namespace Siemens.Welrator.Lang.Utilities.Observable { }
 namespace Siemens.Welrator.Lang.Utilities.RID.BlockLogic { }
 namespace Siemens.Welrator.Lang.Utilities.Toolbox { }
 namespace Siemens.Welrator.Lang.Utilities.Undo { }
+namespace Siemens.Welrator.Lang.Utility.Stream { }
 namespace Siemens.Welrator.Lang.VAT.Internal { }
 namespace Siemens.Welrator.Lang.VAT.Model { }
 namespace Siemens.Welrator.Lang.VAT.RuntimeModel.DatamodelAccess { }

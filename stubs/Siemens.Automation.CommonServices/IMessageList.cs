@@ -12,6 +12,7 @@ namespace Siemens.Automation.CommonServices
         int IndexOf(IMessageCell messageCell);
         int Insert(int index, IMessageCell item);
         void LanguageHasBeenSwitched();
+        event ListChangedEventHandler ListChanged;
         void Remove(IMessageCell messageCell);
         IMessageCell RemoveAt(int index);
     }

@@ -1,7 +1,17 @@
 // Stands in for the host framework's Siemens.Automation.UI.Controls control LinkLabel, as the PLC languages name it.
+// It points at one Link (LinkContent) and raises LinkClicked with it when the label's link is clicked.
 namespace Siemens.Automation.UI.Controls
 {
     public class LinkLabel : System.Windows.Forms.LinkLabel
     {
+        public Siemens.Automation.UI.Controls.Link LinkContent { get; set; }
+
+        public new event System.EventHandler<LinkEventArgs> LinkClicked;
+
+        protected override void OnLinkClicked(System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
+        {
+            base.OnLinkClicked(e);
+            LinkClicked?.Invoke(this, new LinkEventArgs(LinkContent));
+        }
     }
 }

@@ -45,7 +45,7 @@ using Siemens.Welrator.PlcLanguages.XRef.IdentifierLink;
 
 namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData;
 
-internal class RidProvider : IStructureTypeInfoProvider.IRidProvider
+internal class RidProvider : IRidProvider
 {
 	public uint CreateTypeRidFromBlock(IIECPLObject iecplObject)
 	{

@@ -5,6 +5,7 @@ using System.Linq;
 
 
 using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Extensions;

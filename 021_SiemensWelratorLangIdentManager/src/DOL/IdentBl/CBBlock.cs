@@ -18,7 +18,7 @@ using Siemens.Welrator.Lang.Block.Interface.External;
 using Siemens.Welrator.Lang.Common.External;
 using Siemens.Welrator.Lang.CrossReference.External;
 using Siemens.Welrator.Lang.CrossReference.DOLExternal;
-using Siemens.Welrator.Lang.IdentManager.DOL.Ident;
+using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Base;
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker;

@@ -1,7 +1,7 @@
 using Siemens.Welrator.Lang.Model;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
-using Siemens.Welrator.Lang.IdentManager.DOL.Ident;
+using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal;
 using DACAttributes = Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction;

@@ -67,7 +67,7 @@ using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Automation.XRef.Data;
-using Siemens.Welrator.Lang.IdentManager.DOL.Ident;
+using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl;
 using Siemens.Welrator.Lang.IdentManager.DOL.Workflow;
 using Siemens.Welrator.Lang.IdentManager.DOL.Tag;
 using Siemens.Welrator.PlcLanguages.CrossReference.Containers;

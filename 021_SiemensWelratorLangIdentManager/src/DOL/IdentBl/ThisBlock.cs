@@ -6,7 +6,7 @@ using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker.Interfaces;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal.PLObjects;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
-using Siemens.Welrator.Lang.IdentManager.DOL.Ident;
+using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Resources;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.NotificationService;

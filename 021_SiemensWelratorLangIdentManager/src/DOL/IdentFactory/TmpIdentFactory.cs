@@ -3,7 +3,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Siemens.Welrator.Lang.CrossReference.DOLExternal;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag;
-using Siemens.Welrator.Lang.IdentManager.DOL.Ident;
+using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.BlockSubsystemIF;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.InterfaceTypeSubsystemIF;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.TagIdentSubsystemIF;

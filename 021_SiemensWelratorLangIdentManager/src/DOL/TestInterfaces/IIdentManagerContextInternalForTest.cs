@@ -12,8 +12,7 @@ using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.NamedValueTyp
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Unit.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Factory.Algorithms.Provider;
-using Siemens.Welrator.Lang.IdentManager.DOL.Ident.Interface;
-using Siemens.Welrator.Lang.IdentManager.DOL.Ident.Interface.Informations;
+using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager.Instruction.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Constant;

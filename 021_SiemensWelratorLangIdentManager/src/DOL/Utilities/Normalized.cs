@@ -1,7 +1,7 @@
 using Siemens.Automation.XRef.BL;
 using Siemens.Automation.XRef.BL.DataReader.Providers;
 using Siemens.Welrator.Lang.IdentManager.DOL.Factory.XRef;
-using Siemens.Welrator.Lang.IdentManager.DOL.Ident.Interface;
+using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Tools;
 using Siemens.Welrator.Lang.IdentManager.DOL.Xref.Interfaces;
 

@@ -8,7 +8,7 @@ using Siemens.Automation.ProjectManager;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.Lang.DOL.DlcDocInterface;
-using Siemens.Welrator.Lang.IdentManager.DOL.Ident;
+using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal;
 using Siemens.Welrator.Lang.Model.Blocks;

@@ -15,7 +15,7 @@ using Siemens.Welrator.Lang.PlcLibrary.DOLExternal;
 using Siemens.Welrator.Lang.Toolbox.DotNet;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
-using Siemens.Welrator.PlcLanguages.BlockLogic.LVSDefines;
+using static Siemens.Welrator.PlcLanguages.BlockLogic.LVSDefines;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 
 #pragma warning disable 1591

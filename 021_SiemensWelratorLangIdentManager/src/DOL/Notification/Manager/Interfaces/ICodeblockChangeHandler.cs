@@ -3,7 +3,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.IdentManager.DAC.Codeblock.Repository;
 using Siemens.Welrator.Lang.IdentManager.DAC.Codeblock.Repository.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Factory.Algorithms.Provider;
-using Siemens.Welrator.Lang.IdentManager.DOL.Ident.Interface;
+using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker;
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.TestInterfaces;

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.IdentManager.DOL.Factory.Algorithms.Provider;
-using Siemens.Welrator.Lang.IdentManager.DOL.Ident.Interface;
-using Siemens.Welrator.Lang.IdentManager.DOL.Ident.Interface.Informations;
+using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface.Subsystems.UDT.Constants;
 using Siemens.Welrator.Lang.Xref.DataFacet.Names;
 using Siemens.Automation.ObjectFrame.Meta.DataType;

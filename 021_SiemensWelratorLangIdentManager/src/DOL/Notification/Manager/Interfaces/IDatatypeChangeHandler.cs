@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.IdentManager.DAC.UDT.Repository.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Factory.Algorithms.Provider;
-using Siemens.Welrator.Lang.IdentManager.DOL.Ident.Interface;
+using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker;
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker.Interfaces;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface.Subsystems.UDT.Constants;

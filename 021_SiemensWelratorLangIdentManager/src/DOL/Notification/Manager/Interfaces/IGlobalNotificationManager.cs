@@ -13,7 +13,7 @@ using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstan
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Namespace.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Factory.Algorithms.Provider;
-using Siemens.Welrator.Lang.IdentManager.DOL.Ident.Interface;
+using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker;
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker.EventArgsContainer;
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker.Interfaces;

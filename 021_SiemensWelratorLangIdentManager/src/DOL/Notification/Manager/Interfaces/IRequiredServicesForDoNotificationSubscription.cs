@@ -2,7 +2,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Notification;
 using Siemens.Automation.ObjectFrame.Public.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Factory.Algorithms.Provider;
-using Siemens.Welrator.Lang.IdentManager.DOL.Ident.Interface;
+using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager.Instruction.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Utilities;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;

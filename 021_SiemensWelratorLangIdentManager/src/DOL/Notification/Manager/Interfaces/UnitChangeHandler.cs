@@ -2,7 +2,7 @@ using System;
 using Siemens.Automation.ObjectFrame;
 using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag.Interfaces;
-using Siemens.Welrator.Lang.IdentManager.DOL.Ident.Interface;
+using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker;
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.TestInterfaces;

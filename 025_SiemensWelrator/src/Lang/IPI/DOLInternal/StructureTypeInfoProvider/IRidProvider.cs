@@ -1,3 +1,5 @@
+using Siemens.Welrator.PlcLanguages.BlockLogic;
+
 namespace Siemens.Welrator.Lang.IPI.DOLInternal.StructureTypeInfoProvider
 {
     /// <summary>
@@ -5,5 +7,9 @@ namespace Siemens.Welrator.Lang.IPI.DOLInternal.StructureTypeInfoProvider
     /// </summary>
     public interface IRidProvider
     {
+        /// <summary>
+        /// The type RID of a block: a data block takes it from the block it is derived from.
+        /// </summary>
+        uint CreateTypeRidFromBlock(IIECPLObject iecplObject);
     }
 }

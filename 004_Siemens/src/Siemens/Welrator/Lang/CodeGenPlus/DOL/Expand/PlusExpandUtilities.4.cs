@@ -22,7 +22,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
     /// <summary>
 	/// ExpandUtilities class which contains utility functions used in different expand classes (moved from PlusExpand.cs)
 	/// </summary>
-    public partial class PlusExpandUtilities : PlusExpandService.IPlusExpandUtilities
+    public partial class PlusExpandUtilities : Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.PlusExpandService.IPlusExpandUtilities
     {
         #region IsSpecialConvert
         /// <summary>

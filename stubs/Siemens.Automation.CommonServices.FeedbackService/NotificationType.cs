@@ -1,0 +1,13 @@
+// Stands in for the host framework's Siemens.Automation.CommonServices.FeedbackService enum NotificationType, as the
+// PLC languages name it: the kind of a feedback or log message.
+namespace Siemens.Automation.CommonServices.FeedbackService
+{
+    public enum NotificationType
+    {
+        None,
+        Warning,
+        Error,
+        WarningMessage,
+        ErrorMessage
+    }
+}
