@@ -710,7 +710,6 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Logger { }
 namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.MakeModel.Internal { }
 namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Scheduling { }
 namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.UnitPath { }
-namespace Siemens.Welrator.Lang.Build.DOL.Toolbox.Make.HighLevel { }
 namespace Siemens.Welrator.Lang.Build.DOLExternal.Extensions { }
 namespace Siemens.Welrator.Lang.Build.DOLExternal.LanguageAttribute { }
 namespace Siemens.Welrator.Lang.Build.DOLExternal.OFGMF { }
@@ -1111,9 +1110,6 @@ namespace Siemens.Welrator.Lang.FLCMMetaData.DOLInternal { }
 namespace Siemens.Welrator.Lang.FLD.TextLad.TIA.DOLInternal.Exception { }
 namespace Siemens.Welrator.Lang.FLDType.Ext.Core { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Common.Ident { }
-namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLInterface { }
-namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLInterface.FLDInterface { }
-namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLInterface.GateInterface { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLInternal.BlockInterface { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLInternal.Extensions { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLInternal.FLD { }
@@ -1127,12 +1123,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLInternal.Plusgenerator { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.InternalInterface.IdentManager.Ident { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.TextLad.Parser { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.Utils { }
-namespace Siemens.Welrator.Lang.FLDiagram.DOL.FLD { }
-namespace Siemens.Welrator.Lang.FLDiagram.DOL.GateInterface { }
-namespace Siemens.Welrator.Lang.FLDiagram.DOL.GateInterface.Extensions { }
-namespace Siemens.Welrator.Lang.FLDiagram.DOL.Model { }
-namespace Siemens.Welrator.Lang.FLDiagram.DOL.Model.Extensions { }
-namespace Siemens.Welrator.Lang.FLDiagram.DOL.Model.StructApi { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.DataContainer.V14.Connection.Ident { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.TIA.Internal { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOLInterface { }
@@ -1441,6 +1431,7 @@ namespace Siemens.Welrator.Lang.Model.Internal.OpnsBridge { }
 namespace Siemens.Welrator.Lang.Model.Make { }
 namespace Siemens.Welrator.Lang.Model.Offsets { }
 namespace Siemens.Welrator.Lang.Model.Optimization { }
+namespace Siemens.Welrator.Lang.Model.StructApi { }
 namespace Siemens.Welrator.Lang.Model.Targets { }
 namespace Siemens.Welrator.Lang.Model.Tasks { }
 namespace Siemens.Welrator.Lang.Model.Types { }

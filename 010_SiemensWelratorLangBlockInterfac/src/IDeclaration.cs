@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Build.DOLInternal.MultiInstance;
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
-using Siemens.Welrator.Lang.BlockInterface.Core.Storage.Timestamps;
 using Siemens.Welrator.Lang.BlockInterface.DOL.SemanticModel.DataProvider;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Siemens.Welrator.Lang.Build.DOLExternal;

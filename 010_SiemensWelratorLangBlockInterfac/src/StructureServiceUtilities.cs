@@ -23,7 +23,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
       {
         SetSupportAddressingByOffset( decl );
       }
-      else if ( decl.BlockTypeFamily == Block.BlockTypeFamily.Udt )
+      else if ( decl.BlockTypeFamily == DOLInternal.Block.BlockTypeFamily.Udt )
       {
         UpdateUdtUsableForTagTable( decl );
       }
@@ -35,7 +35,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
     /// </summary>
     public static bool UpdateUdtUsableForTagTable( Siemens.Welrator.Lang.BlockInterface.IDeclaration decl )
     {
-      if( decl.BlockTypeFamily != Block.BlockTypeFamily.Udt )
+      if( decl.BlockTypeFamily != DOLInternal.Block.BlockTypeFamily.Udt )
       {
         return true;
       }

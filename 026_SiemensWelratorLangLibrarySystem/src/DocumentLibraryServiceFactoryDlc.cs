@@ -4,7 +4,6 @@ using Siemens.Welrator.Lang.Documents.DOLInternal.TIA.DocumentService;
 using Siemens.Welrator.Lang.Library.SystemLibrary.DOL.DocumentBased;
 using Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryInfo;
 using Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryModel;
-using Siemens.Welrator.Lang.NamedValueTypes.DOLInternal.Parser.Service;
 using Siemens.Welrator.Lang.SharedServices;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using DlcBase = Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DlcBase;

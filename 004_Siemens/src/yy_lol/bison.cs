@@ -37,10 +37,6 @@ using Siemens.Welrator.Lang.Model.FLDiagram.GRAPHInternal;
 using Siemens.Welrator.Lang.Model.FLDiagram.GRAPHPublic;
 using Siemens.Welrator.Lang.ModelHierarchies;
 using Siemens.Welrator.Lang.Model.STLInternal;
-using UnionInternal = Siemens.Welrator.Lang.Model.Variables__.UnionInternal;
-using UnionPublic = Siemens.Welrator.Lang.Model.Variables__.UnionPublic;
-using STRUCTInternal = Siemens.Welrator.Lang.Model.Variables__.STRUCTInternal;
-using STRUCTPublic = Siemens.Welrator.Lang.Model.Variables__.STRUCTPublic;
 using Siemens.Welrator.Lang.Model.BRIVOBEXInternal;
 
 namespace yy_lol

@@ -268,7 +268,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
                     //info: StorageHandlerTest_Bin and BlockMetaDataTest require GR for non-symbolic DBs
                     // In case that HmiAccessibility is set without symbolic access, do not set the GR-flag.
                 }
-                if (BlockTypeFamily == Block.BlockTypeFamily.Function)
+                if (BlockTypeFamily == DOLInternal.Block.BlockTypeFamily.Function)
                 {
                     return true;
                 }
@@ -793,14 +793,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
             var storageManager = StorageManager;
             switch (BlockTypeFamily)
             {
-                case Block.BlockTypeFamily.Global:
-                case Block.BlockTypeFamily.UserTypeDefinition:
+                case DOLInternal.Block.BlockTypeFamily.Global:
+                case DOLInternal.Block.BlockTypeFamily.UserTypeDefinition:
                     // An empty global DB or UDT is left untouched, so its timestamps do not
                     // change.
                     if (storageManager.Root.TotalMemberCount == 0)
                         return;
                     break;
-                case Block.BlockTypeFamily.ArraySpecificInstance:
+                case DOLInternal.Block.BlockTypeFamily.ArraySpecificInstance:
                     throw new NotSupportedException("Removing all members of an ArrayDB is not supported: " + this);
 
                 default:
@@ -838,7 +838,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
         {
             get
             {
-                if (BlockTypeFamily == Block.BlockTypeFamily.ArraySpecificInstance)
+                if (BlockTypeFamily == DOLInternal.Block.BlockTypeFamily.ArraySpecificInstance)
                 {
                     // Array DBs take their type RId from the THIS member when it exists.
                     IXmlPartLine thisMember = Declaration.RootPart?.FindMemberByName("THIS");
@@ -1606,7 +1606,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
 
                 // Identifiers are only adapted for shared and global DBs, and only when type
                 // checking reported a missing dimension constant.
-                if (IsSharedDB || BlockTypeFamily == Block.BlockTypeFamily.Global)
+                if (IsSharedDB || BlockTypeFamily == DOLInternal.Block.BlockTypeFamily.Global)
                 {
                     ICompileMessageCollection errors = GetErrors(MemberProperty.TypeUpToDate);
                     ICompileMessage constNotFound = Utilities.FindMsgId(errors, "MsgTypeDimensionConstNotFound");
@@ -1805,9 +1805,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
 
             // Only code-like families are checked here. Global DBs, UDTs and array DBs with
             // members still get V1.
-            if (!BlockTypeFamily.Has(Block.BlockTypeFamily.Global)
-                && BlockTypeFamily != Block.BlockTypeFamily.UserTypeDefinition
-                && BlockTypeFamily != Block.BlockTypeFamily.ArraySpecificInstance)
+            if (!BlockTypeFamily.Has(DOLInternal.Block.BlockTypeFamily.Global)
+                && BlockTypeFamily != DOLInternal.Block.BlockTypeFamily.UserTypeDefinition
+                && BlockTypeFamily != DOLInternal.Block.BlockTypeFamily.ArraySpecificInstance)
             {
                 if (Lines.Any(section => section.ChildrenPart != null &&
                                          section.ChildrenPart.AtMemberCount != 0))
@@ -1822,8 +1822,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
         {
             // Only FBs and FCs can require V6. Other families return false without walking their
             // parameters.
-            if (BlockTypeFamily != Block.BlockTypeFamily.FunctionBlock
-                && BlockTypeFamily != Block.BlockTypeFamily.Function)
+            if (BlockTypeFamily != DOLInternal.Block.BlockTypeFamily.FunctionBlock
+                && BlockTypeFamily != DOLInternal.Block.BlockTypeFamily.Function)
             {
                 return false;
             }
@@ -2272,7 +2272,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
             // layout.
             if (!Has(InterfaceState.LanguageLevelValidation))
             {
-                invalidOffsets1200V3 = (BlockTypeFamily == Block.BlockTypeFamily.FunctionBlock)
+                invalidOffsets1200V3 = (BlockTypeFamily == DOLInternal.Block.BlockTypeFamily.FunctionBlock)
                     && !IsInstanceDB
                     && !(root.Has(InterfaceContext.PlcLanguage4)
                          == Features.GenerateOffsets1200V3);
@@ -2656,7 +2656,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
             // declaration cache.
             if (StorageManager.ViewContext == null)
             {
-                if (BlockTypeFamily == Block.BlockTypeFamily.Function && BlockType == BlockClass.Function)
+                if (BlockTypeFamily == DOLInternal.Block.BlockTypeFamily.Function && BlockType == BlockClass.Function)
                 {
                     // Keep "ConstantOffsetBaseError" errors of undo'ed operations out of the error store.
                     ResetSymbolDeclarationCache();
@@ -2678,7 +2678,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
                 }
                 switch (BlockTypeFamily)
                 {
-                    case Block.BlockTypeFamily.Function:
+                    case DOLInternal.Block.BlockTypeFamily.Function:
                         {
                             ILine retValChild = Utilities.GetRetValLine(this);
                             if (retValChild == null)
@@ -2689,7 +2689,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
                                 this, retValChild.MemberID, MemberProperty.Name, cause, oldBlockName ?? "Ret_Val", ((INamespaceInfo)this).EntityName);
                         }
                         break;
-                    case Block.BlockTypeFamily.ArraySpecificInstance:
+                    case DOLInternal.Block.BlockTypeFamily.ArraySpecificInstance:
                         {
                             // The THIS member is expected to be the last line of an array DB.
                             ILine themeChild = Lines[Lines.Count - 1];
@@ -2812,7 +2812,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
                 }
                 if (!IsInstanceDB)
                 {
-                    if (BlockTypeFamily != Block.BlockTypeFamily.Global ||
+                    if (BlockTypeFamily != DOLInternal.Block.BlockTypeFamily.Global ||
                         !IsClassicPLC || InterfaceModelHelper.GetUserRootPart(CoreObject) == null)
                     {
                         root = VersionElementWorkflowHandler.GetFreeVersionElement(StorageManager, null, false);
@@ -3112,7 +3112,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
                 // stored, because it reads the memory layout of THIS.
                 if (HasOffsets
                     && ErrorStore.Count == 0
-                    && BlockTypeFamily == Block.BlockTypeFamily.ArraySpecificInstance)
+                    && BlockTypeFamily == DOLInternal.Block.BlockTypeFamily.ArraySpecificInstance)
                 {
                     UpdateArrayDbHeader(new FastFindDataView(this, ViewElements.All & ~ViewElements.Root));
                 }
@@ -3428,7 +3428,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
                     return false;
                 }
 
-                bool allowedTypes = IsDB || BlockTypeFamily == Block.BlockTypeFamily.FunctionBlock;
+                bool allowedTypes = IsDB || BlockTypeFamily == DOLInternal.Block.BlockTypeFamily.FunctionBlock;
                 return allowedTypes && !IsFailsafe;
             }
         }
@@ -3438,7 +3438,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
         {
             get
             {
-                if (BlockTypeFamily == Block.BlockTypeFamily.FunctionBlock)
+                if (BlockTypeFamily == DOLInternal.Block.BlockTypeFamily.FunctionBlock)
                 {
                     switch (PlcFamily)
                     {
@@ -3648,7 +3648,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
                 // Use internal flags for internal debugging.
                 public string _Flags => m_Declaration.GetFlags().ToString()
                     .Replace("OffsetsStateMask", "OffsetsValid");
-                public Block.BlockTypeFamily BlockTypeFamily => m_Declaration.BlockTypeFamily;
+                public DOLInternal.Block.BlockTypeFamily BlockTypeFamily => m_Declaration.BlockTypeFamily;
                 public PlcFamily PlcFamily => m_Declaration.PlcFamily;
 
                 public bool IsKnowHowProtected => m_Declaration.IsKnowHowProtected;

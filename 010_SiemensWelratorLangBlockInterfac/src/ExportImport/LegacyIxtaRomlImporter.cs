@@ -53,7 +53,6 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Public.TisObject;
 using Siemens.Welrator.PlcLanguages.Utilities.Core;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
-using ConfigurationOption = Siemens.Welrator.Lang.BlockInterface.Core.Config.ConfigurationOption;
 
 namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
 {

@@ -32,7 +32,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
   using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
   using Siemens.Welrator.PlcLanguages.BlockLogic.Extensions;
   using Siemens.Welrator.PlcLanguages.Internal.BlockInterface;
-  using RetainTypes = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.Signature.RetainTypes;
   using Siemens.Welrator.Lang.Tools.Common;
   using Siemens.Welrator.Lang.Xref.DOLInternal.CrossReference;
 

@@ -494,7 +494,7 @@ using System;
         if ( null == line )
         {
           var memberView = m_ViewParent.MemberViewPrivate;
-          if( memberView.Declaration.BlockTypeFamily == Block.BlockTypeFamily.Function &&
+          if( memberView.Declaration.BlockTypeFamily == DOLInternal.Block.BlockTypeFamily.Function &&
               ((INamespaceInfo)memberView.Declaration).EntityName.Equals( memberName, StringComparison.InvariantCultureIgnoreCase ) )
           {
             // Needed for lookup of ret_val from #Function.ret_val
@@ -512,7 +512,7 @@ using System;
           }
           if( ( m_ViewParent is IMemberView ) && memberName.Equals( Simatic.PlcLanguages.Public.BlockInterface.MemberUtilities.AsString( Section.Static ), StringComparison.OrdinalIgnoreCase )
               // Check if the merbers are stored in the declaration, which means that the view parent is indeed a FB-like block.
-              && memberView.Declaration.BlockTypeFamily == Block.BlockTypeFamily.FunctionBlock && childrenPart is XmlDBPart )
+              && memberView.Declaration.BlockTypeFamily == DOLInternal.Block.BlockTypeFamily.FunctionBlock && childrenPart is XmlDBPart )
           {
             return new SectionMember( memberView, childrenPart );
           }
@@ -601,7 +601,7 @@ using System;
           return new SectionMember( m_ViewParent, line );
         }
       }
-      else if( ( parent is XmlDBPart ) && ( section == Section.Static ) && ( view1.BlockDeclaration.BlockTypeFamily != Block.BlockTypeFamily.OrganizationBlock ) )
+      else if( ( parent is XmlDBPart ) && ( section == Section.Static ) && ( view1.BlockDeclaration.BlockTypeFamily != DOLInternal.Block.BlockTypeFamily.OrganizationBlock ) )
       {
         // for DB in design, the static section itself cannot be found in the member list because it is never directly visible
         // but it is queried in the index operator when going to a member of nested struct like "s.x[3].m".

@@ -20,7 +20,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
       var viewSettings = new ViewSettings( parent.MemberViewPrivate );
       // Only the top-level list of a non-SFC function whose view hides sections gets the special
       // FC list; nested containers use the normal one.
-      return declaration.BlockTypeFamily == Block.BlockTypeFamily.Function
+      return declaration.BlockTypeFamily == DOLInternal.Block.BlockTypeFamily.Function
           && declaration.BlockType != Types.DOLExternal.TypeSystem.BlockClass.SFC
           && !viewSettings.CanShowSectionMembers
           && declaration.MemberID == parent.MemberID;

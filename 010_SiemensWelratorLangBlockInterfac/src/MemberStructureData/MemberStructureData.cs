@@ -9,8 +9,6 @@ using Siemens.Welrator.Lang.BlockInterface.Common;
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Compile.ConfiguredTypes;
 using Siemens.Welrator.Lang.BlockInterface.Exceptions;
-using Siemens.Welrator.Lang.BlockInterface.Path.Internal;
-using Siemens.Welrator.Lang.BlockInterface.Path.Internal.ValueBL;
 using Siemens.Welrator.Lang.BlockInterface.StorageControl;
 using Siemens.Welrator.Lang.BlockInterface.StructureInformation;
 using Siemens.Welrator.Lang.BlockInterface.StructureInformation.Internal;

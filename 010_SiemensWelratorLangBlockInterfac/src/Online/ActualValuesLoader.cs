@@ -18,7 +18,6 @@ using Siemens.Welrator.Lang.Online;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using Siemens.Automation.Basics;
-using Siemens.Welrator.Lang.Storage;
 using Siemens.Welrator.Lang.BlockInterface.Std;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.DataAccess;

@@ -10,7 +10,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl;
 using System.Linq;
-using Siemens.Welrator.Lang.FLDiagram.DOL.DOLInterface;
+using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.DOLInterface;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Types;
 using Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;

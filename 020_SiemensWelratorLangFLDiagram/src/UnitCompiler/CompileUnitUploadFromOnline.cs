@@ -9,7 +9,7 @@ using Siemens.Automation.Basics.Xml;
 using Siemens.Automation.CommonServices;
 using Siemens.Welrator.Lang.FLDiagram.DOL;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.XMLImpl;
-using Siemens.Welrator.Lang.FLDiagram.DOL.FLD;
+using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLD;
 using Siemens.Welrator.Lang.FLDiagram.DOL.XRefCheck;
 using Siemens.Welrator.Lang.FLDiagram.DOL.XRefCheck.Base;
 using Siemens.Welrator.Lang.FLDiagram.DOL.XRefCheck.FLD;

@@ -11,8 +11,6 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Automation.UserProjectManagement.BL;
-using Siemens.Welrator.Lang.Basics.Localizable;
-using Siemens.Welrator.Lang.Instruction.Model.InstructionData;
 using Siemens.Welrator.Lang.Model;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.PlcLibrary.DOLExternal;

@@ -75,13 +75,9 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 
-using AssemblerLanguage = Siemens.Welrator.Lang.Model.Blocks.AssemblerLanguage;
 using BlockCryptSession = Siemens.Welrator.PlcLanguages.BlockLogic.KnowHowProtection.BlockCryptSession;
 using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
-using OptimizedBlockAccess = Siemens.Welrator.Lang.Model.Blocks.OptimizedBlockAccess;
 using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
-using ReadOnlyPropertyUtilities = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ReadOnlyPropertyUtilities;
-using ResourceHandlingScriptPluginUtilities = Siemens.Welrator.Lang.ResourceHandling.TIA.DOLExternal.ResourceHandlingScriptPluginUtilities;
 using TimestampType = Siemens.Welrator.Lang.Model.Blocks.TimestampType;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic

@@ -78,7 +78,6 @@ using Siemens.Welrator.Lang.TfsIO.DOLInternal.Linker;
 using Siemens.Welrator.Lang.TfsStlEditor.Data;
 using Siemens.Welrator.Lang.Toolbox;
 using Siemens.Welrator.Lang.Toolbox.Interface;
-using Siemens.Welrator.Lang.TypeConverter;
 using Siemens.Welrator.Lang.Types.DOLExternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.Workflow;

@@ -63,7 +63,6 @@ using Siemens.Welrator.PlcLanguages.Where;
 using BlockId = Siemens.Welrator.Lang.Blocks.BlockId;
 using BlockType = Siemens.Welrator.Lang.Model.Idents.BlockType;
 using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
-using UpdateFactorySettings = Siemens.Welrator.Lang.BlockHandling.DOLInternal.UpdateFactorySettings;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -82,7 +82,6 @@ using Siemens.Welrator.Lang.PackAndGo;
 using Siemens.Welrator.Lang.ParsedStLayouter;
 using Siemens.Welrator.Lang.PartialInterfaceUpdate.DOLInternal;
 using Siemens.Welrator.Lang.Platform.Internal.Transfer;
-using Siemens.Welrator.Lang.PlcLanguages.Migration.Converters;
 using Siemens.Welrator.Lang.ProDiagSv.Interfaces;
 using Siemens.Welrator.Lang.ProgUnit.DOLInternal;
 using Siemens.Welrator.Lang.ProjPlc;

@@ -67,8 +67,6 @@ using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 using Siemens.Welrator.Lang.PLInternal.Controller;
 using Siemens.Welrator.Lang.PLInternal.ExpandoAttribute;
 using Siemens.Welrator.Lang.PLInternal.Mnemonics;
-using Siemens.Welrator.Lang.PLInternal.Siemens.Simatic.Lang.IdentManager.DOLExternal.Factory;
-using Siemens.Welrator.Lang.PLInternal.Siemens.Simatic.Lang.IdentManager.DOLInternal.Workflow;
 using Siemens.Welrator.Lang.ProgUnit.DOLExternal;
 using Siemens.Welrator.Lang.ProgUnit.DOLInternal;
 using Siemens.Welrator.Lang.Project.DOLExternal;
@@ -121,7 +119,7 @@ using Siemens.Welrator.Safety.Interfaces;
 using Siemens.Welrator.Brivobex.Model.Simulation.Structures;
 using Siemens.Welrator.Brivobex.Model.Structures;
 using PlcLibraryInfo = Siemens.Welrator.PlcLanguages.BlockLogic.PlcLibraryInfo;
-using ProjectVersion = Siemens.Welrator.Lang.Project.DOLExternal.ProjectVersion;
+using ProjectVersion = Siemens.Welrator.PlcLanguages.BlockLogic.ProjectVersion;
 using System.Linq;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory.Workflow;
 

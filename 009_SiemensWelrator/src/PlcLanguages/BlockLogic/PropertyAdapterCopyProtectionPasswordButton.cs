@@ -14,7 +14,6 @@ using Siemens.Welrator.Lang.Types.Interfaces;
 using Siemens.Welrator.Lang.Types.Interfaces.TypeConversion;
 using Siemens.Welrator.PlcLanguages.Resources;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
-using Block = Siemens.Welrator.Lang.Model.Blocks.Block;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.DataBinding;
-using Siemens.Welrator.Lang.PLI;
 using Siemens.Automation.Openness.ObjectModel;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.Openness.ObjectModel.DataExchange;

@@ -43,8 +43,6 @@ using Siemens.Welrator.Lang.Blocks.DOLExternal;
 using Siemens.Welrator.Lang.Blocks.Documents.DOL;
 using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus;
 using Siemens.Welrator.Lang.BlockLogic.DOLInternal.Plus;
-using Siemens.Welrator.Lang.BlockLogic.Loader;
-using Siemens.Welrator.Lang.BlockLogic.Platform;
 using Siemens.Welrator.Lang.BlockLogic.Properties;
 using Siemens.Welrator.Lang.BlockLogic.UI;
 using Siemens.Welrator.Lang.Common.BlockOwner.DOLInternal;
@@ -87,7 +85,7 @@ using Siemens.Automation.OMSPlus;
 using IExpandoAttributeAccess = Siemens.Welrator.PlcLanguages.BlockLogic.IExpandoAttributeAccess;
 using TargetGroup = Siemens.Welrator.Lang.Model.Blocks.TargetGroup;
 using StandardLocationNavigator = Siemens.Welrator.PlcLanguages.BlockLogic.StandardLocationNavigator;
-using TargetContextUtilities = Siemens.Welrator.Lang.TargetContextUtilities;
+using TargetContextUtilities = Siemens.Welrator.PlcLanguages.BlockLogic.TargetContextUtilities;
 using ExpandoAttributeSet = Siemens.Welrator.PlcLanguages.BlockLogic.ExpandoAttributeSet;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic

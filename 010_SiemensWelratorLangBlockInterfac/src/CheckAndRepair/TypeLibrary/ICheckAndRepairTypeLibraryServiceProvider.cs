@@ -9,9 +9,6 @@ using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 using Siemens.Welrator.Lang.BlockInterface.VersionObject;
 using Siemens.Welrator.Lang.BlockInterface.VersionObject.Internal;
 using Siemens.Welrator.Lang.Platform.Internal;
-using IAssignmentListServices=Siemens.Welrator.Lang.BlockInterface.CheckAndRepair.Common.IAssignmentListServices;
-using IBlockParameterFactory=Siemens.Welrator.Lang.BlockInterface.CheckAndRepair.Common.IBlockParameterFactory;
-using IParameterNormalizer=Siemens.Welrator.Lang.BlockInterface.CheckAndRepair.Common.IParameterNormalizer;
 
 namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair.TypeLibrary
 {

@@ -1,5 +1,4 @@
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
-using ODS = Siemens.Welrator.Lang.BlockInterface.DOLInternal.IUdt_DataElementSpecial;
 using Siemens.Welrator.Lang.Model.TypeData;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Common._TypeDataImpl

@@ -7,7 +7,6 @@ using Siemens.Welrator.Lang;
 using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
 using Siemens.Welrator.Lang.BlockInterface;
 using Siemens.Welrator.Lang.BlockInterface.Common._InterfaceExtensionManager;
-using Siemens.Welrator.Lang.BlockInterface.Common.Core;
 using Siemens.Welrator.Lang.BlockInterface.Common.Corx;
 using Siemens.Welrator.Lang.BlockInterface.Common.External;
 using Siemens.Welrator.Lang.BlockInterface.Common.TypeByContextValidation;

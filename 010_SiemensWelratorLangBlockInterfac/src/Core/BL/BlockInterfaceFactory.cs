@@ -39,7 +39,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.BL
   using Errors = Siemens.Welrator.PlcLanguages.Utilities.Errors;
   using Siemens.Automation.Basics.Lang;
   using Siemens.Welrator.Lang.MC7plus.DataTypes.PrimitiveTypes;
-  using Siemens.Welrator.Lang.ObjectFrame.Fingerprints;
   using Siemens.Welrator.Lang.BlockInterface.DOLInternal;
   using Siemens.Welrator.PlcLanguages.CommentsService.Model;
   using Siemens.Welrator.PlcLanguages.Fingerprints;

@@ -140,7 +140,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       return origRoot;
     }
 
-    public override IExternalType GetExternalTypeRef(ICoreObject externalType, Public.BlockInterface.LibBlockRef libRef = null)
+    public override IExternalType GetExternalTypeRef(ICoreObject externalType, PlcLanguages.Public.BlockInterface.LibBlockRef libRef = null)
     {
       foreach (IExternalType et in ExternalTypes)
       {
@@ -838,7 +838,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       }
     }
 
-    public void CleanupLibBlocksAfterPlcMigration(IList<Public.BlockInterface.LibBlockRef> multiFbTypes)
+    public void CleanupLibBlocksAfterPlcMigration(IList<PlcLanguages.Public.BlockInterface.LibBlockRef> multiFbTypes)
     {
       if (multiFbTypes == null || multiFbTypes.Count == 0)
       {
@@ -849,7 +849,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       {
         // Only types that have a library reference take part; Add throws if two types share the
         // same reference.
-        var externalTypes = new PEDictionary<Public.BlockInterface.LibBlockRef, IExternalType>();
+        var externalTypes = new PEDictionary<PlcLanguages.Public.BlockInterface.LibBlockRef, IExternalType>();
         foreach (var et in ExternalTypes)
         {
           if (et.LibRef != null)
@@ -867,7 +867,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
           {
             var lib = oldEt.SubPart.PartCoreObject.GetAttributeSet<IInterfaceLibraryData>();
             var plcClone = InterfaceModelHelper.CopyLibElementToProject(lib, plcInfo);
-            var newLibRef = plcClone == null ? null : Public.BlockInterface.LibBlockRef.Retrieve(plcClone.CoreObject);
+            var newLibRef = plcClone == null ? null : PlcLanguages.Public.BlockInterface.LibBlockRef.Retrieve(plcClone.CoreObject);
 
             if ((newLibRef != null) && externalTypes.TryGetValue(newLibRef, out var newEt))
             {

@@ -27,7 +27,6 @@ using Siemens.Welrator.Lang.Platform.DOLExternal.Namespaces;
 using Siemens.Welrator.Lang.PLInternal;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 using Siemens.Welrator.Lang.PlcLibrary.DOLExternal;
-using Siemens.Welrator.Lang.Storage.AttributeObjects;
 using Siemens.Welrator.Lang.Symbols.Internal;
 using Siemens.Welrator.Lang.Toolbox;
 using Siemens.Welrator.Lang.Toolbox.Algoritm;

@@ -26,7 +26,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
     using Siemens.Welrator.Lang.PLInterface;
     using Siemens.Welrator.Lang.PLInternal.BlockInterface;
     using Siemens.Welrator.Lang.PLInternal.BlockInterface.Notifications;
-    using Siemens.Welrator.Lang.PLInternal.BlockInterface.Types;
     using Siemens.Welrator.Lang.Public.BlockInterface;
     using Siemens.Welrator.Lang.SharedServices;
     using Siemens.Welrator.Lang.SharedServices.FeatureToggles;

@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Xml;
 using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Types;
-using Siemens.Welrator.Lang.BlockInterface.Types;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 {

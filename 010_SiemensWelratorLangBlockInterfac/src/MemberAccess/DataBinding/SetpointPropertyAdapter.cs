@@ -16,7 +16,6 @@ using Siemens.Welrator.PlcLanguages.Utilities;
     using Siemens.Automation.Basics.Displayable.Pipeline;
     using Siemens.Welrator.Lang.BlockInterface.DebugService;
     using Siemens.Welrator.Lang.BlockInterface.Online;
-    using Siemens.Welrator.Lang.BlockInterface.PropertyPackages.Editor.Value;
     using Siemens.Welrator.Lang.PLInternal.BlockInterface.DataVisitor;
     using Siemens.Welrator.Lang.PLInternal.BlockInterface.Extensions;
     using Siemens.Welrator.Lang.Toolbox.BlockInterface;

@@ -18,7 +18,6 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 
 using TypeClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass;
-using InterfaceSection = Siemens.Welrator.Lang.BlockInterface.Common._TypeDataImpl.InterfaceSection;
 using Siemens.Welrator.Lang.Block.Net.Load;
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 using System.Collections;

@@ -119,7 +119,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services.BrowsableInterface
 				{
 					name = "ICO_IECPL_ElementDB";
 				}
-				else if (declaration.BlockTypeFamily == Block.BlockTypeFamily.BlockTypeUDT)
+				else if (declaration.BlockTypeFamily == DOLInternal.Block.BlockTypeFamily.BlockTypeUDT)
 				{
 					name = "ICO_IECPL_ElementUDT";
 				}

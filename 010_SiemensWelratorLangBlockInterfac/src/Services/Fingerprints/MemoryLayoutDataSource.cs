@@ -3,7 +3,6 @@ using Siemens.Welrator.Lang.BlockInterface;
 using Siemens.Welrator.Lang.BlockInterface.Common;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Siemens.Welrator.Lang.BlockInterface.Internal;
-using Siemens.Welrator.Lang.BlockInterface.Model;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Fingerprints;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;

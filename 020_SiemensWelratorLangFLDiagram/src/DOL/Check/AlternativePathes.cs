@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Siemens.Welrator.Lang.FLDiagram.DOL.CrossReference;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface;

@@ -29,7 +29,6 @@ using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Factory;
 using Siemens.Welrator.Lang.FLDiagram.DOL.ClassicGenerator.InstructionDecorator;
 using Siemens.Welrator.Lang.FLDiagram.DOL.ClassicGenerator.GateExecutorInterface;
-using InstructionDecoratorInfos = Siemens.Welrator.Lang.FLDiagram.DOL.ClassicGenerator.InstructionDecorator.Infos;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.ClassicGenerator
 {

@@ -5,7 +5,6 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.Common;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.ObjectModel.ContactsAndCoils;
 using Siemens.Welrator.Lang.FLDiagram.DOL.ObjectModel.Connections;
-using R = Siemens.Welrator.Lang.FLDiagram.LADResources.Resources;
 #endregion
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.ClientData
 {

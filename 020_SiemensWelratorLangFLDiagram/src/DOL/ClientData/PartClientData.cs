@@ -9,7 +9,6 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.ObjectModel.ContactsAndCoils;
 using Siemens.Welrator.Lang.FLDiagram.DOL.ObjectModel.Parts;
 using Siemens.Welrator.Lang.FLDiagram.DOL.ObjectModel.Wires;
 using Siemens.Welrator.Lang.FLDiagram.DOL.PlusInfo;
-using R = Siemens.Welrator.Lang.FLDiagram.LADResources.Resources;
 #endregion
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.ClientData
 {

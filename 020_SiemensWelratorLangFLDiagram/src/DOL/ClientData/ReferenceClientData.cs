@@ -3,7 +3,6 @@ using System;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Common;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
-using R = Siemens.Welrator.Lang.FLDiagram.LADResources.Resources;
 #endregion
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.ClientData
 {

@@ -8,7 +8,6 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.ObjectModel.ContactsAndCoils;
 using Siemens.Welrator.Lang.FLDiagram.DOL.ObjectModel.Wires;
 using Siemens.Welrator.Lang.FLDiagram.DOL.PlusInfo;
 using Siemens.Welrator.Lang.Types.DOLExternal;
-using R = Siemens.Welrator.Lang.FLDiagram.LADResources.Resources;
 #endregion
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.ClientData
 {

@@ -10,7 +10,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldPartsVector
 		/// A tree reference with an FLDRef wins over the stored list. Otherwise the number is used
 		/// as an index, and a number out of range gives null.
 		/// </summary>
-		public DOLInterface.IFLDReference GetReference(int number, FldPartsVector fldParts)
+		public DOLPrivate.FLDInterface.IFLDReference GetReference(int number, FldPartsVector fldParts)
 		{
 			if (fldParts == null)
 				return null;

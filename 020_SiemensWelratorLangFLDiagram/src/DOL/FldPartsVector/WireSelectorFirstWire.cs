@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldPartsVector
 		/// <summary>
 		/// Returns the first wire for any non-negative type. A null wire list throws here.
 		/// </summary>
-		public DOLInterface.IFLDWire GetWire(FldPartsVectorType type, FldPartsVector fldParts)
+		public DOLPrivate.FLDInterface.IFLDWire GetWire(FldPartsVectorType type, FldPartsVector fldParts)
 		{
 			if (type >= 0 && fldParts != null && fldParts.WireList.Count > 0)
 				return fldParts.WireList[0];

@@ -12,7 +12,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.DotNetCalls.BinOpImpl;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.ObjectFrameClasses;
-using Siemens.Welrator.Lang.FLDiagram.DOL.GateInterface;
+using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator;
 using Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.DebugInfo;
 using Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.Extension;

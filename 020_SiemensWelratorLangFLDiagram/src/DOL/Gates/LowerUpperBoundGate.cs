@@ -4,7 +4,6 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator;
 using Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.Extension;
-using Siemens.Welrator.Lang.Location;
 using Siemens.Welrator.Lang.Model;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 

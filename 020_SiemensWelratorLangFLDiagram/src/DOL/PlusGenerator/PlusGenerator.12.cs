@@ -1,6 +1,5 @@
 using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Gates;
-using Siemens.Welrator.Lang.FLDiagram.DOL.GateType.Part;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.NetElement;
@@ -22,7 +21,6 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
 using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram;
 using Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.Extension;
-using Siemens.Welrator.Lang.FLDiagram.DOL.WireType.Part;
 using System.Collections.Generic;
 #pragma warning disable 1591
 

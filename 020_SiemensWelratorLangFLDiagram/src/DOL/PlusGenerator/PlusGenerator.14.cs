@@ -27,7 +27,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOLInternal.Predicate;
 using Siemens.Welrator.Lang.FLDiagram.DOLInternal.TIA;
 using Siemens.Welrator.Lang.FLDiagram.DOL.TypedLists;
 using Siemens.Welrator.Lang.FLDiagram.DOLExternal.FLDInterface;
-using Siemens.Welrator.Lang.FLDiagram.DOLPrivate.FLDInterface;
+using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
 using Siemens.Welrator.Lang.FLDiagram.DOLPublic;
 using Siemens.Welrator.Lang.FLDiagram.DOLPublic.GateInterface;
 using Siemens.Welrator.Lang.FLDiagram.Common;

@@ -8,7 +8,6 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram;
 using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.Lang.Platform.Interfaces;
-using Siemens.Welrator.Lang.IdentManager.IdentManager.Tools;
 using Siemens.Welrator.Lang.PLInterface;
 using Siemens.Welrator.Lang.Types.Resources;
 using Siemens.Welrator.PlcLanguages.Public.IdentManager;
@@ -27,7 +26,7 @@ using Siemens.Welrator.Lang.FLDiagram.Compiler.InstructionCompiler.Statements.In
 using Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.MoveHelper;
 using Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.Extension;
 using Siemens.Welrator.Lang.FLDiagram.DOL.NetElement;
-using Siemens.Welrator.Lang.FLDiagram.DOL.Model.StructApi;
+using Siemens.Welrator.Lang.Model.StructApi;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface;
 using Siemens.Welrator.Lang.FLDiagram.Compiler.NativeContainer;

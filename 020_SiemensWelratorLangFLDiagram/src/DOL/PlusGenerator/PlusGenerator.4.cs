@@ -12,7 +12,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 	using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
 	using Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Interface;
 	using Siemens.Welrator.Lang.Helper.MC7plus;
-	using Siemens.Welrator.Lang.Ident;
 	using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 	using Siemens.Welrator.Lang.MC7plus;
 	using Siemens.Welrator.Lang.PLInternal;

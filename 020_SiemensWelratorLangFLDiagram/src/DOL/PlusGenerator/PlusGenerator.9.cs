@@ -4,7 +4,7 @@ using Siemens.Welrator.Lang.BlockLogic.FLDiagram;
 using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
 using Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Interface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
-using Siemens.Welrator.Lang.FLDiagram.DOL.GateInterface;
+using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.NetElement;
 using Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.DebugInfo;
 using Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.Extension;

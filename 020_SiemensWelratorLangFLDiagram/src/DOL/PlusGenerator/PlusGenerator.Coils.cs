@@ -8,7 +8,6 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLParser;
 using Siemens.Welrator.PlcLanguages.Blocks;
 using Siemens.Welrator.PlcLanguages;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
-using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.PlusGenerator;
 using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram;
 using Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.Extension;
 using Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.Fragments;

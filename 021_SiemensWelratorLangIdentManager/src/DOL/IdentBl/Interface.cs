@@ -24,22 +24,10 @@ using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
 using interfaceData = Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.TempInterfaceAccessData;
-using jumpInstructionData = Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.TempJumpInstructionData;
 using section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
-using structAccessData = Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.TempStructAccessData;
-using structConstantData = Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.TempStructConstantData;
-using constData = Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.TempStructIdentData;
-using structInitData = Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.TempStructInitData;
 using tempData = Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.TempIdentData;
-using tempDataTos = Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.TempIdentToStructData;
 using tempExpData = Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.TempExpressionData;
 using tempinstrData = Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.TempInstructionData;
-using tempInstrParData = Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.TempInstructionParamData;
-using tempJumpLabelData = Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.TempJumpLabelData;
-using tempLabel = Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.TempPLCodeLabelData;
-using temppanpsdata = Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.TempProgramAnchorPointStatementData;
-using temppstrdata = Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.TempProgramStatementData;
-using templdsvmInst = Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.TempLdsVarMemberInstanceOperand;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 {

@@ -7,7 +7,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 
     using Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction;
     using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces;
-    using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Notification;
     using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker.Interfaces;
     using Siemens.Welrator.Lang.IdentManager.DOL.TypeSystem;
     using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;

@@ -32,7 +32,6 @@ using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.Lang.IdentManager.DOL.Utilities.Diagnostics;
-using Siemens.Welrator.Lang.IdentManager.DOL.ConstantValueHandling;
 using Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling;
 using Siemens.Welrator.Lang.Common.DOLInternal;
 using Siemens.Welrator.Lang.IdentManager.DOL.Administration.Interfaces;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using NetClasses.Helper;
 using Siemens.Welrator.Lang.Globalization;
 using Siemens.Welrator.Lang.IdentManager.DOL.SDKModel;
 using Siemens.Welrator.Lang.IdentManager.DOL.Workflow.Interfaces;

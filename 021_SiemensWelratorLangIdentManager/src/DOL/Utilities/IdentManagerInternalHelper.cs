@@ -47,7 +47,6 @@ using Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Model.Idents;
-using Siemens.Welrator.Lang.NamedValueTypes.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling;
 using Siemens.Welrator.Lang.Platform.DOLInternal.Namespaces;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;

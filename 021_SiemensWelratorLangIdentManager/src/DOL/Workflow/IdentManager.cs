@@ -18,7 +18,6 @@ using Siemens.Welrator.PlcLanguages.Extensions;
 using Siemens.Welrator.PlcLanguages.Services;
 
 
-using BasicInstVersions = Siemens.Welrator.Lang.IdentManager.BasicInstructionVersioning.BasicInstVersions_ForLib;
 using BlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass;
 using CrossRefLocation = Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation;
 using xRefLocationManager = Siemens.Welrator.Lang.CrossReference.DOLInternal.XRefLocationManager.CompatibilityApi;

@@ -4,7 +4,6 @@ using Siemens.Automation.ObjectFrame.Collections;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.ObjectFrame;
 using DOLBlocks = Siemens.Welrator.Lang.Blocks.DOLInternal;
-using DOLLoader = Siemens.Welrator.Lang.Loader.DOLInternal;
 
 // ReSharper disable once CheckNamespace
 namespace Siemens.Welrator.PlcLanguages.BlockLogic

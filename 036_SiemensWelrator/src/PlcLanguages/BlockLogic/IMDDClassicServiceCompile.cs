@@ -1,6 +1,4 @@
 using Siemens.Automation.ObjectFrame;
-using ClassicMDD = Siemens.Welrator.Lang.Platform.MDDClassicDetailInterface;
-using DLIBlocks_PG = Siemens.Welrator.Lang.Randys.NativeWrapper;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

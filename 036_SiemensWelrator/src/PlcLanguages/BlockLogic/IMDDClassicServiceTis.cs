@@ -1,7 +1,5 @@
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Platform.DOLInternal;
-using ClassicMDD = Siemens.Welrator.Lang.Platform.MDDClassicDetailInterface;
-using DLIBlocks_PG = Siemens.Welrator.Lang.Randys.NativeWrapper;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -16,7 +16,6 @@ using Siemens.Welrator.Lang.BlockHandling.Public.BLInterface;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Siemens.Welrator.Lang.BlockInterface.BLInterface;
 using Siemens.Welrator.Lang.BlockInterface.DOLInternal;
-using Siemens.Welrator.Lang.CommonServices.Project.DOLExternal;
 using Siemens.Welrator.Lang.Diagnostic.BLInterface;
 using Siemens.Welrator.Lang.Folders;
 using Siemens.Welrator.Lang.IdentManager.BLInterface;

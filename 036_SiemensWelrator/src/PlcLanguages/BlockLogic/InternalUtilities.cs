@@ -13,7 +13,6 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Model.Types;
-using Siemens.Welrator.Lang.NamedValueTypes.DOLExternal.Type;
 using Siemens.Welrator.Lang.NamedValueTypes.Internal;
 using Siemens.Welrator.Lang.Platform.Internal.Ident;
 using Siemens.Welrator.Lang.Toolbox;

@@ -223,6 +223,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// PlcLink: Support for fixed addresses, FrBits, to avoid discarding the users configured ones 
         /// </summary>
-        GatherFixed = 0x30
+        GatherFixed = 0x30,
+        /// <summary>
+        /// Support for code offsets of arrays (structured variables)
+        /// </summary>
+        CodeOffsetArray = 0x31
     }
 }

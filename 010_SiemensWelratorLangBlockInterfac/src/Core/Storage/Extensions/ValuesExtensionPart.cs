@@ -4,7 +4,6 @@ using Siemens.Automation.Basics.Exceptions;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.BlockInterface.Common;
 using Siemens.Welrator.Lang.BlockInterface.DOL.SemanticModel.DataProvider;
-using Siemens.Welrator.Lang.BlockInterface.DOL.Value.Properties.UI;
 using Siemens.Welrator.Lang.BlockInterface.Internal.Storage.VersionElements;
 using Siemens.Welrator.Lang.Block.Compiler;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;

@@ -3,7 +3,6 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.BlockInterface.Common;
 using Siemens.Welrator.Lang.BlockInterface.DOL.SemanticModel.DataProvider;
 using Siemens.Welrator.Lang.BlockInterface.Internal.Storage.VersionElements;
-using Siemens.Welrator.Lang.BlockInterface.Storage;
 using Siemens.Welrator.Lang.Model;
 using Siemens.Welrator.Lang.Model.Structures;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;

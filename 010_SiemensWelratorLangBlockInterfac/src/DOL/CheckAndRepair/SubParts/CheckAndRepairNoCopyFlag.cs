@@ -11,7 +11,6 @@ using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 using Siemens.Welrator.Lang.BlockInterface.Data;
 using Siemens.Welrator.Lang.BlockInterface.General;
 using Siemens.Welrator.Lang.BlockInterface.Internal;
-using Siemens.Welrator.Lang.BlockInterface.Type;
 using Siemens.Welrator.Lang.CrossReference.Internal;
 using Siemens.Welrator.Lang.CrossReference.Internal.Diagnostics;
 using Siemens.Welrator.Lang.CrossReference.SiemensBRIVOBEX;

@@ -1,14 +1,11 @@
 using System;
 using Siemens.Welrator.Lang.IPI.Common;
 using Siemens.Welrator.Lang.IPI.UserType;
-using Siemens.Welrator.Lang.IPI.Common.Attribute;
 using Siemens.Welrator.Lang.MC7plus.Meta;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.Model.Structures;
 using Siemens.Welrator.Lang.Model.Blocks;
-using UDT = Siemens.Welrator.Lang.IPI.Common.Attribute.IpiUserTypeAttributeDataSet;
-using BLC = Siemens.Welrator.Lang.IPI.Common.Attribute.IpiBlockAttributeDataSet;
 using Siemens.Automation.Basics;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Ipi

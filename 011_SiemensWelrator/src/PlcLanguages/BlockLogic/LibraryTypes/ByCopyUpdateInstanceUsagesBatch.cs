@@ -41,7 +41,6 @@ using Siemens.Welrator.Lang.Model;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Model.Cpu;
 using Siemens.Welrator.Lang.Model.ProDiag;
-using Siemens.Welrator.Lang.NamedValueTypes.DOLExternal.Ident;
 using Siemens.Welrator.Lang.PLInterface;
 using Siemens.Welrator.Lang.PLInterface.Attributes.IECPLAttributes;
 using Siemens.Welrator.Lang.PLInterface.Container;
@@ -59,7 +58,6 @@ using Siemens.Welrator.Lang.ProjectCommon.IdentManager.VariousItems.Const.Helper
 using Siemens.Welrator.Lang.ProjectCommon.IdentManager.VariousItems.IEC.Helper;
 using Siemens.Welrator.Lang.ProjectCommon.IdentManager.VariousItems.Pragma.Helper;
 using Siemens.Welrator.Lang.ProjectCommon.IdentManager.VariousItems.StringConstant.Helper;
-using Siemens.Welrator.Lang.ProjectCommon.IdentManager.VariousItems.Type.Helper;
 using Siemens.Welrator.Lang.ProjectCommon.PEApiExt;
 using Siemens.Welrator.Lang.ProjectCommon.PEApiExt.DT;
 using Siemens.Welrator.Lang.ProjectCommon.PEApiExt.SpezialIdent;

@@ -42,7 +42,6 @@ using Siemens.Automation.ConfigurationFramework.ConfigurationContainerService;
 using Siemens.Welrator.Lang.Documents;
 using Siemens.Welrator.Lang.Compile.Make;
 using Omt;
-using PLConstants = Siemens.Welrator.Lang.Platform.PLConstants;
 using Siemens.Welrator.PlcLanguages.PLInternal;
 using Siemens.Welrator.PlcLanguages.OM;
 

@@ -3,7 +3,6 @@ using Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters;
 using Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Interface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DebugInfo;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
-using Siemens.Welrator.Lang.FLDiagram.DOL.Exception;
 using Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator;
 using Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.DebugInfo;
 using Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.Extension;

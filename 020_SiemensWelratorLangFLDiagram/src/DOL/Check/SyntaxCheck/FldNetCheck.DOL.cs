@@ -18,7 +18,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
     using Siemens.Welrator.Lang.FLDiagram.DOL.Check;
     using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
     using Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.PossiblePinTypes;
-    using Res = Siemens.Welrator.Lang.FLDiagram.DOL.Properties.Resources;
     using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
     using Siemens.Welrator.Lang.IdentManager.DOLInternal;
     using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;

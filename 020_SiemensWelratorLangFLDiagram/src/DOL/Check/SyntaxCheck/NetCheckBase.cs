@@ -11,7 +11,6 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.Network;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.Templates.PossiblePinType;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.ErrorLogger;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.PossiblePinTypes;
-using Siemens.Welrator.Lang.IdentManager.DOLExternal.EventArgs;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Option;

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using NetOwner = Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDNetOwner;
 using NetIntf = Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDNet;
-using R = Siemens.Welrator.Lang.FLDiagram.LADResources.Resources;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Welrator.PlcLanguages.BlockLogic;

@@ -32,7 +32,6 @@ using Siemens.Welrator.PlcLanguages.CallUpdate.Instance;
 using Siemens.Welrator.PlcLanguages.MC7plus.External.Internal;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
-using IIdentManagerContainerInternal = Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident.IIdentManagerContainerInternal;
 
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.CREFUpdate

@@ -19,8 +19,6 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.NetWrapper.Implementation
 using Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.NetWrapper.Interface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.IdentWrapper;
 using Siemens.Welrator.Lang.FLDiagram.DOL.NetElement;
-using Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.Ident;
-using Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.Ident.PartHandling;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Pinnings;
 using Siemens.Welrator.Lang.FLDiagram.DOL.StaticServices;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;

@@ -9,7 +9,6 @@ using Siemens.Welrator.Lang.Utilities;
 using Siemens.Welrator.Lang.FLDiagram.DOL.FLDGraph;
 using Siemens.Welrator.Lang.FLDiagram.DOL.NetElement;
 using Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.FLDRung;
-using Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.Ident.PartHandling;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Pinnings;
 using Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.CallUpdateConfiguration.Interface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.NetWrapper.Interface;

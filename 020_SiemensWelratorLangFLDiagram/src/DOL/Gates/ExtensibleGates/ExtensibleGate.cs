@@ -1,6 +1,5 @@
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.ExtensibleGates
 {
-    using Expressions;
     using Platform;
     using PlcLanguages.BlockLogic.FLDiagram;
     using PlcLanguages.Types.Internal;
@@ -9,8 +8,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.ExtensibleGates
     using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface;
     using Siemens.Welrator.Lang.FLDiagram.DOL.NetElement;
     using Symbols;
-    using ST = Siemens.Welrator.Lang.FLDiagram.DOL.FLDiagram.SymbolTable;
-    using Siemens.Welrator.Lang.FLDiagram.DOL.FLDiagram;
     using BLPinNames = global::Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames;
 
     /// <summary>

@@ -12,10 +12,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.ExtensibleGates
     using Siemens.Welrator.Lang.FLDiagram.DOL.NetElement;
     using Symbols;
 
-    using Expressions;
-    using ST = Siemens.Welrator.Lang.FLDiagram.DOL.FLDiagram.SymbolTable;
 
-    using Siemens.Welrator.Lang.FLDiagram.DOL.FLDiagram;
     using BLPinNames = global::Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames;
     using CTCompPinNames = global::Siemens.Welrator.PlcLanguages.CodeGenPlus.Internal.FldPinNames;
     using DInfoPinNames = global::Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.FldPinNames;

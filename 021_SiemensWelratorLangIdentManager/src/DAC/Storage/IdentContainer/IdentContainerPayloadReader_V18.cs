@@ -17,7 +17,6 @@ using Siemens.Welrator.Lang.SwTarget.Interfaces;
 using Siemens.Welrator.Lang.SymbolProvider.Interfaces;
 using Siemens.Welrator.PlcLanguages.DS.LightObjectFrame.Interfaces;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
-using TypeOperand = Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident.TypeOperand;
 using Siemens.Welrator.Lang.NamedValueTypes.DOLExternal.Symbols;
 using Siemens.Welrator.Lang.SwTarget.DataAbstraction;
 using Siemens.Welrator.Lang.NamedValueTypes.NamingStrategy;

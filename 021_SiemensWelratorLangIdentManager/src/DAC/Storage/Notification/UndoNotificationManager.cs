@@ -24,7 +24,6 @@ using Siemens.Welrator.Lang.Hardware.Data;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Automation.ObjectFrame.Operation;
 using Siemens.Welrator.Lang.Block;
-using Actual = Siemens.Welrator.Lang.Block.Actual;
 using Siemens.Welrator.Lang.IdentManager.DAC.Utilities;
 using Siemens.Welrator.Lang.IdentManager.DAC.Storage.Notification.Undo;
 using Siemens.Welrator.Lang.IdentManager.DACPrivate.Notification;

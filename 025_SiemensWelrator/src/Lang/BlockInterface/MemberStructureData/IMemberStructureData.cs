@@ -7,7 +7,6 @@ using Siemens.Welrator.Lang.Common.BlockInterface.MemberStructureData;
 using Siemens.Welrator.Lang.Common.BlockInterface.CopyPaste;
 using Siemens.Welrator.Lang.Common.BlockInterface;
 using Siemens.Welrator.PlcLanguages.BlockInterface.Ipi;
-using CommonBIConstants = Siemens.Welrator.Lang.Common.BlockInterface.Constants;
 namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
 {
     /// <summary>

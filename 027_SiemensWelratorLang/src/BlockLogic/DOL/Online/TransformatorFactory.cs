@@ -47,7 +47,6 @@ using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo;
 using Siemens.Automation.OMSPlus.Managed;
 using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Versioning;
 using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.RidService;
-using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Convert.Converter;
 using Siemens.Automation.OnlineAccess;
 using Siemens.Welrator.Lang.LoadableAccess;
 using Siemens.Welrator.Lang.BlockInterface.Internal;

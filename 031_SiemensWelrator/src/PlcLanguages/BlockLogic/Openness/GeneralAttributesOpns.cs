@@ -5,7 +5,6 @@ using Siemens.Automation.CommonServices;
 using Siemens.Welrator.Lang;
 using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
-using Version = Siemens.Welrator.Lang.Model.Version;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 {

@@ -32,7 +32,6 @@ using Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData;
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
 using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
-using Siemens.Welrator.Lang.FLDiagram.DOLInternal.BlockInterface;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Openness.BrivobexTypes;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Utilities.Interfaces;

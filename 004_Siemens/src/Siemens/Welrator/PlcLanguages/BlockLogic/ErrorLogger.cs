@@ -28,7 +28,6 @@ using Siemens.Welrator.PlcLanguages.Public.ParamMapping;
 using Siemens.Welrator.PlcLanguages.PLInternal;
 using UserProjectManagement.BL.UserProject;
 using IBlock = Siemens.Welrator.PlcLanguages.BlockLogic.IBlock;
-using Predecessor = Siemens.Welrator.Lang.BlockHandling.DOLExternal.Predecessor;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

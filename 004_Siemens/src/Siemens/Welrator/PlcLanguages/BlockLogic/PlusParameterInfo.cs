@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
 using Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.MC7plus;
 using Siemens.Welrator.Lang.MC7plus.Internal;
-using Siemens.Welrator.Lang.Operand.Mnemonics.External;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.PLInterface;

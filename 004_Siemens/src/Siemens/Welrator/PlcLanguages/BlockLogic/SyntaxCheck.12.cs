@@ -29,7 +29,6 @@ using Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem;
 using Siemens.Welrator.Lang.Types.DOLInternal.Extensions;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.PLInterface;
-using MemberAccessOperator = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.MemberAccessOperator;
 using Siemens.Welrator.Lang.Block.Compiler.Implementation.Common.AwlCompile;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;

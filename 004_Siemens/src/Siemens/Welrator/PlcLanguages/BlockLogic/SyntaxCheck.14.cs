@@ -23,7 +23,6 @@ using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
 using Siemens.Welrator.Lang.Model.DOLInternal;
 using Siemens.Welrator.Lang.Model.DOLInternal.Structs;
 using Siemens.Welrator.Lang.NamedValueTypes.DOLExternal;
-using Siemens.Welrator.Lang.NamedValueTypes.DOLExternal.Ident;
 using Siemens.Welrator.Lang.PLInterface;
 using Siemens.Welrator.Lang.Platform.DOLExternal;
 using Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling;

@@ -42,7 +42,6 @@ using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface.Extensions;
 using Siemens.Welrator.Lang.ProDiagSv.DOLExternal;
 using Siemens.Welrator.Lang.RegEx.DOLExternal.Context;
-using Siemens.Welrator.Lang.RuntimeId.DOLExternal;
 using Siemens.Welrator.Lang.Toolbox.DotNet;
 using Siemens.Welrator.Lang.Toolbox.Tia;
 using Siemens.Welrator.Lang.Types;

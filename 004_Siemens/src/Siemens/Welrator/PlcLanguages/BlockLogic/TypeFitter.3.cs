@@ -10,7 +10,6 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.Toolbox.DotNet;
 using Siemens.Welrator.Lang.Model.Constants.Internal;
 using Bool = Siemens.Welrator.Lang.Toolbox.DotNet.Bool;
-using Bracket = Siemens.Welrator.Lang.Model.Constants.Internal.Bracket;
 using TypeClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass;
 #endregion
 

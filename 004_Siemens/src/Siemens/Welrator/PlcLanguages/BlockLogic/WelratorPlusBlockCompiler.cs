@@ -19,7 +19,6 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
-using Siemens.Welrator.Lang.MC7plus.MC7plusToolbox.META.DOLExternal.Operand;
 using Siemens.Welrator.Lang.Model.DOLExternal;
 using Siemens.Welrator.Lang.ProDiagSv.DOLInternal;
 using Siemens.Welrator.Lang.Toolbox;
@@ -42,14 +41,14 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Collections;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
-using IBlock = Siemens.Welrator.Lang.Blocks.DOLExternal.IBlock;
+using IBlock = Siemens.Welrator.PlcLanguages.BlockLogic.IBlock;
 using PlusExpand = Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand.PlusExpand;
 
 // ReSharper disable CheckNamespace
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     // ReSharper disable once UnusedType.Global
-    public class WelratorPlusBlockCompiler : WelratorPlusMultiNetworkBlockCompilerBase
+    public class WelratorPlusBlockCompiler : SimaticPlusMultiNetworkBlockCompilerBase
     {
         private int m_LastNonEmptyCompileUnit = -1;
 

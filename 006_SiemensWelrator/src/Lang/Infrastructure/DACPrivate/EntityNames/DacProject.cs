@@ -8,7 +8,6 @@ namespace Siemens.Welrator.Lang.Infrastructure.DACPrivate.EntityNames
     using Siemens.Welrator.Lang.ForCompileOnly;
     using Siemens.Welrator.Lang.Infrastructure.DAC.EntityNames;
     using Siemens.Welrator.Lang.Model.Blocks;
-    using Siemens.Welrator.Lang.PLInternal.Model.Blocks.OB;
     using Siemens.Welrator.Lang.ResourceHandling.Internal.Symbols;
     using Siemens.Welrator.PlcLanguages.CompilerAdapter;
     using Siemens.Welrator.PlcLanguages.PLInterface;
@@ -17,7 +16,6 @@ namespace Siemens.Welrator.Lang.Infrastructure.DACPrivate.EntityNames
     using Siemens.Welrator.PlcLanguages.Utilities.Windows.Controls.Download;
     using Siemens.Welrator.Lang.Infrastructure.DAC;
     using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions.Internal;
-    using Siemens.Welrator.Lang.PLInternal.Model.Blocks.Plc;    
 
 
     /// <summary>

@@ -7,7 +7,6 @@ using Siemens.Automation.UserProjectManagement.BL;
 using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
 using Siemens.Welrator.Lang.SwTarget.DOLInternal;
 using Siemens.Welrator.Lang.BlockEditorFrame;
-using Siemens.Welrator.Lang.Parser;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 {

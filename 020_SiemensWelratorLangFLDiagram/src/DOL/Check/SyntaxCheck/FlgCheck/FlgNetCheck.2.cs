@@ -13,7 +13,6 @@ using Siemens.Welrator.Lang.CrossReference.DOLInternal;
 using Siemens.Welrator.Lang.FLD.TextLad.Parser.Impl.AlarmExpression;
 using Siemens.Welrator.Lang.FLD.TextLad.Parser.Impl.Syntax;
 using Siemens.Welrator.Lang.FLDiagram.AXEnvironment.RegionAccess;
-using Siemens.Welrator.Lang.FLDiagram.DOL.BlockInterface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Check.ModelCheck;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Check.ModelCheck.Messages;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck.CheckOperator;

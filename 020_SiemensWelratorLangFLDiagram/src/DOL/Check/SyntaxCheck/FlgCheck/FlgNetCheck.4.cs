@@ -23,8 +23,6 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.PossiblePinTypes;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Check.ThisAccessCheck;
 using Siemens.Welrator.Lang.FLDiagram.Plc;
 using Siemens.Welrator.Lang.FldParser;
-using Siemens.Welrator.Lang.Parser.ExternalAccess;
-using Siemens.Welrator.Lang.Parser.Plc;
 using Siemens.Welrator.Lang.Platform.Dataflow;
 using Siemens.Welrator.Lang.Platform.DOLExternal.Plc;
 using Siemens.Welrator.Lang.Platform.DOLInternal.FAOperators;

@@ -20,7 +20,7 @@ using Siemens.Welrator.Lang.FLD.TextLad.Parser.Impl.Models;
 using Siemens.Welrator.Lang.FLD.TextLad.TIA.Internal.MnemonicParser;
 using Siemens.Welrator.Lang.FLD.TextLad.TIA.Internal.StlCollector;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.StlCheck;
-using Siemens.Welrator.Lang.FLDiagram.DOL.Model;
+using Siemens.Welrator.Lang.Model;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Conversion;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;

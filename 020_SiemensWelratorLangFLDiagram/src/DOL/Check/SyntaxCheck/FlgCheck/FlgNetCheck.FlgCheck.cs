@@ -29,7 +29,6 @@ using Siemens.Welrator.Lang.Block.Common.Compiler;
 using Siemens.Welrator.Lang.CrossReference.DOLExternal;
 using Siemens.Welrator.Lang.CrossReference.DOLInternal;
 using Siemens.Welrator.Lang.CrossReference.SymbolPath.Intf;
-using Siemens.Welrator.Lang.BlockInterface.DOLExternal.Type;
 using Siemens.Welrator.Lang.FLDiagram.DOLServices.Common2.RuleParser;
 using Siemens.Welrator.Lang.Toolbox.Base;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
@@ -41,7 +40,6 @@ using Siemens.Welrator.Lang.Types.DOLInternal;
 using Siemens.Welrator.Lang.Types.DOLServices.Api;
 using Siemens.Welrator.Lang.Types.DOLServices.Common;
 using Siemens.Welrator.Lang.Types.DOLServices.FeedbackSupport;
-using Ident = Siemens.Welrator.Lang.Types.DOLExternal.Ident;
 using Path = System.IO.Path;
 using TypeClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass;
 

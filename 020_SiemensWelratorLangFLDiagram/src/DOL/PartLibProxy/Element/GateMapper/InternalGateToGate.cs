@@ -7,8 +7,6 @@ using DG = Siemens.Welrator.Lang.FLDiagram.DOL.Gates;
 using DGI = Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface;
 using PIGate = Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.Gate;
 using PIInst = Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.Instruction;
-using PIParam = Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.InstructionParameter;
-using POLib = Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.Operand.Library;
 using PInterface = Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PartLibProxy;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.GateMapper

@@ -19,9 +19,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Text.Ident.Interface
         /// <param name="callPartUId"></param>
         /// <param name="calleeUId">The callee ued id.</param>
         /// <returns>The CallPart's Ident (either TDB, FB or FC).</returns>
-        IdentData.ICallPartIdentInfo CreateCallPartIdent(ICoreObject calleeBlock, IEnumerable<FLD.Text.DOLInternal.Parser.DomainObjects.ICallParameterInfo> callParameterInfos, int callPartUId, int calleeUId);
+        IdentData.ICallPartIdentInfo CreateCallPartIdent(ICoreObject calleeBlock, IEnumerable<global::Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser.DomainObjects.ICallParameterInfo> callParameterInfos, int callPartUId, int calleeUId);
 
-        IdentData.ICallPartIdentInfo CreateCallPartIdent(string calleeName, IEnumerable<FLD.Text.DOLInternal.Parser.DomainObjects.ICallParameterInfo> callParameterInfos, int callPartUId, int calleeUId);
+        IdentData.ICallPartIdentInfo CreateCallPartIdent(string calleeName, IEnumerable<global::Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser.DomainObjects.ICallParameterInfo> callParameterInfos, int callPartUId, int calleeUId);
 
         IdentData.ICallPartIdentInfo CreateCallPartIdent(string calleeName, IList<IBlockParameterInfo> blockParameterInfos, int callPartUId, int calleeUId);
     }

@@ -6,7 +6,6 @@ using Siemens.Automation.CommonServices;
 using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
 using Siemens.Welrator.Lang.CrossReference.DOLExternal;
 using Siemens.Welrator.Lang.DBE;
-using Siemens.Welrator.Lang.Exception.DOLExternal;
 using Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser.DomainObjects;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities;

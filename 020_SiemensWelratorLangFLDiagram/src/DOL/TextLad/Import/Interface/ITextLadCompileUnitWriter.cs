@@ -3,14 +3,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import.Interface
     using Siemens.Welrator.Lang.FLD.TextLad.DOLInternal;
     using Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Parser;
     using Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Parser.DomainObjects;
-    using Siemens.Welrator.Lang.FLDiagram.DOL.DOL;
     using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
     using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Feedback.Interface;
     using Siemens.Welrator.Lang.FLDiagram.DOL.Utilities;
     using Factory;
     using Siemens.Welrator.Lang.FLDiagram.DOL.BlockLogicAdapters;
     using Siemens.Welrator.Lang.FLDiagram.DOL.BlockLogicAdapters.Factories;
-    using Siemens.Welrator.Lang.FLDiagram.DOL.DOL.Types;
     using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.ExchangeInterface.Current;
     using Siemens.Welrator.Lang.FileModel.Native2SL.int129;
     using Siemens.Welrator.Lang.FLDiagram.DOL.TextLadMapper.Manager;

@@ -1,7 +1,6 @@
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import.Interface
 {
     using Automation.ObjectFrame.Core.Debug.Contracts;
-    using DOL.Types;
     using Siemens.Automation.ObjectFrame.Core;
     using Siemens.Automation.TIA.ObjectFrame.TIAServiceInterface;
     using Siemens.Welrator.Lang.FLD.TextLad.DOLInternal;

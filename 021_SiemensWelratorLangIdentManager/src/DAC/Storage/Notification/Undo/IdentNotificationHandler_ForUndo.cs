@@ -9,7 +9,6 @@ using Siemens.Welrator.Lang.IdentManager.DAC.Storage.Utils;
 using Siemens.Welrator.Lang.Model.Declarations;
 using Siemens.Welrator.Lang.Model.Idents;
 using Siemens.Welrator.PlcLanguages.Utilities;
-using Logger = Siemens.Welrator.Lang.Common.Logger;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Welrator.Lang.Model.TypeRelatedAccesses.Internal;
@@ -25,7 +24,6 @@ using Siemens.Automation.ObjectFrame.Utilities;
 using Siemens.Welrator.Lang.IdentManager.DOL.Utils;
 using Siemens.Welrator.Lang.Model;
 using Siemens.Welrator.Lang.IdentManager.DAC.Utilities;
-using Actual = Siemens.Welrator.Lang.Block.Actual;
 using Siemens.Welrator.Lang.Model.Idents.External;
 
 namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Notification.Undo {

@@ -8,7 +8,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler.Blocks
     using DOL.Notification.Broker;
     using DOL.Notification.Broker.Interfaces;
     using DOL.Notification.Workspace;
-    using DOL.Notification.Handler.Utilities;
     using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
     using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
     using Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction;

@@ -14,7 +14,6 @@ using Siemens.Welrator.PlcLanguages.Platform;
 using Siemens.Welrator.PlcLanguages.SWObject;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
-using Window = Siemens.Welrator.Lang.Model.Cbh.Window;
 
 namespace Siemens.Welrator.Lang.IdentManager.DependencyStructures.Placeholder
 {

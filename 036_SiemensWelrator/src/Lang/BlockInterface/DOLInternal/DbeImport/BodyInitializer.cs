@@ -2,7 +2,6 @@
 
 using System;
 using MemberRoot = Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMemberRoot;
-using SymbolPath = Siemens.Welrator.Lang.Common.BlockInterface.ISymbolPath;
 using AccessPath = Siemens.Welrator.PlcLanguages.Public.BlockInterface.AccessPath;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.Lang.Toolbox;

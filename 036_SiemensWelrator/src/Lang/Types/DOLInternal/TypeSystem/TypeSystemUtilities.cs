@@ -50,11 +50,11 @@ namespace Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem
 		/// or below it, the plain identifier is used and bitSize is ignored.
 		/// </summary>
 		public static ISplSwType ToStringOperandSoftwareType(this TypeClass simpleType, uint bitSize,
-			Platform.DOLInternal.PlcLanguageLevel targetLanguageLevel, bool isArray = false, bool isPointer = false,
+			global::Siemens.Welrator.Lang.Platform.DOLInternal.PlcLanguageLevel targetLanguageLevel, bool isArray = false, bool isPointer = false,
 			PlcLanguages.PLInternal.LocalStackStorageType lStackStorageType = PlcLanguages.PLInternal.LocalStackStorageType.Default)
 		{
 			int rid;
-			if (targetLanguageLevel > Platform.DOLInternal.PlcLanguageLevel.V2_R1)
+			if (targetLanguageLevel > global::Siemens.Welrator.Lang.Platform.DOLInternal.PlcLanguageLevel.V2_R1)
 			{
 				int lengthDecremented;
 				switch (simpleType)

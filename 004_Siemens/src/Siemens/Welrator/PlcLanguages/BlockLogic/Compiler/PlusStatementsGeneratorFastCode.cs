@@ -22,7 +22,6 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.Plus.DebugOps;
 using Siemens.Welrator.PlcLanguages.Compiler;
 using Siemens.Welrator.PlcLanguages.FastCodeDomain;
 using Siemens.Welrator.PlcLanguages.PLInterface;
-using Array = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.Array;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
 {

@@ -2,7 +2,6 @@
 
 using System;
 using Ident = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
-using Platform = Siemens.Welrator.Lang.Platform.External;
 using CodeGenPlus = Siemens.Welrator.Lang.CodeGenPlus.DOLExternal;
 using MC7plus = Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
 using typeClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass;

@@ -6,7 +6,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.IdentToIdentData.Impl
     using Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.IdentToIdentData.Interface;
     using Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.ToEOM.Interface;
     using Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.IdentData;
-    using Siemens.Welrator.Lang.FLDiagram.DOL.Model.Extensions;
+    using Siemens.Welrator.Lang.Model.Extensions;
     using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.DataContainer.Current;
     using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Feedback.Interface;
     using Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory;

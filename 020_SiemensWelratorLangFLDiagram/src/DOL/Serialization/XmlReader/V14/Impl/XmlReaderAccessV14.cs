@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
-using Siemens.Welrator.Lang.FLDiagram.DOL.DOLInterface;
+using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.DOLInterface;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14.Impl
 {

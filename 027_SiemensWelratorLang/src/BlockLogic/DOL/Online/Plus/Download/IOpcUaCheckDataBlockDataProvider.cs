@@ -4,7 +4,6 @@ using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo;
 using Siemens.Welrator.Lang.BlockLogic.DOLExternal;
 using Siemens.Welrator.HwConfiguration.BLOL.DOLExternal.PlcAddress;
-using Siemens.Welrator.Lang.ObjectFrame.VisInterface;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.ObjectFrame.Extensions;
 using Siemens.Welrator.PlcLanguages.ObjectFrame;

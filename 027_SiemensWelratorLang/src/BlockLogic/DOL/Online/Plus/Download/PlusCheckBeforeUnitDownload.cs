@@ -7,7 +7,6 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
     using Siemens.Automation.DomainServices.FolderService;
     using Siemens.Automation.DomainServices.ProgUnit;
     using Siemens.Automation.ObjectFrame;
-    using Siemens.Welrator.Lang.BlockLogic.DOL.Load.BlockChecks;
     using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model;
     using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Rules;
     using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Model;

@@ -13,7 +13,6 @@ using Siemens.Welrator.Lang.Documents.DOLInternal.TIA.DocumentService;
 using Siemens.Welrator.Lang.Documents.DOLInternal.TIA.DocumentService.Scope;
 using Siemens.Welrator.Lang.IdentManager.Internal;
 using Siemens.Welrator.Lang.Library.SystemLibrary.Internal;
-using Siemens.Welrator.Lang.Loadable.AttributeSets;
 using Siemens.Welrator.Lang.LoadableAccess;
 using Siemens.Welrator.Lang.Loader.PlcContent;
 using Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal;

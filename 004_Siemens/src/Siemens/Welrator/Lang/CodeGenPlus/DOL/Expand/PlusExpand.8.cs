@@ -6,8 +6,6 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using System;
 using System.Collections.Generic;
-using ST = Siemens.Welrator.Lang.CodeGenPlus.STBackendExternal;
-using T = Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.Transformation;
 
 namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 {

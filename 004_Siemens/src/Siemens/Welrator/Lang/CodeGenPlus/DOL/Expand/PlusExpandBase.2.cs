@@ -12,7 +12,6 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo;
-using IParameter = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IParameter;
 using ISimpleAccess = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimpleAccess;
 using NativeTypeSystemSize = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.NativeTypeSystemSize;
 using TypeClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass;

@@ -14,7 +14,6 @@ using dolTypeSystem = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.Lang.Platform.Interfaces;
-using Siemens.Welrator.Lang.IdentManager.IECExternal.Ident;
 using Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Interface;
 
 namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand

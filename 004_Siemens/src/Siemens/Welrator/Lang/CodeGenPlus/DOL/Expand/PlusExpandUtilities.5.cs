@@ -33,7 +33,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CodeMaintenanceInfo = Siemens.Welrator.PlcLanguages.BlockLogic.CodeMaintenanceInfo;
-using Diagnosis = Siemens.Welrator.Lang.Platform.DOLExternal.DiagService.Diagnosis;
 
 namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 {

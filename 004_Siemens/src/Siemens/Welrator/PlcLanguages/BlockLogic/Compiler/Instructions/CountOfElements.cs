@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Siemens.Welrator.Lang.Block.Internal.IntermediateCode.Declarations;
 using Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand;
-using Siemens.Welrator.Lang.CodeGenPlus.DOL.Ident.Operators;
 using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Platform.Internal;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using GEqualsP = Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator;
-using QuestionMarkPointer = Siemens.Welrator.Lang.Types.DOLExternal.DataTypes.BasicTypes.QuestionMarkPointer;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 {

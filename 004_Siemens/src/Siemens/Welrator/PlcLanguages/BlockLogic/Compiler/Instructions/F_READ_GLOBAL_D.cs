@@ -3,7 +3,6 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using GEqualsP = Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator;
-using QuestionMarkPointer = Siemens.Welrator.Lang.Types.DOLExternal.DataTypes.BasicTypes.QuestionMarkPointer;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 {

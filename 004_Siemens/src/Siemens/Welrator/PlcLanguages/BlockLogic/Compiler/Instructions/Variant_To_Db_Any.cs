@@ -20,7 +20,6 @@ using System.Collections;
 using Siemens.Welrator.Lang.Diagnostics.DOLExternal;
 using Siemens.Welrator.Lang.BlockLogic.DebugInfo;
 using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.NameSpaces;
-using Message = Siemens.Welrator.Lang.Instructions.Interfaces.Message;
 using Siemens.Welrator.Lang.Pre;
 using Siemens.Welrator.Lang.Scalars;
 using Siemens.Welrator.Lang.Toolbox.DotNet.Linq2;

@@ -32,7 +32,6 @@ using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Automation.BaseFramework;
 using Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem;
 using DataSection = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
-using DataStructure = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Structure;
 using TemplateValue = Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo.CallInfoTemplateValuesDictionary<string, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.ISplSwType>;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Regenerate;

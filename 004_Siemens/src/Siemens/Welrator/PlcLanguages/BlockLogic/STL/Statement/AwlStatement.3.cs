@@ -67,7 +67,6 @@ using Siemens.Welrator.PlcLanguages.Types.Compiler.Import;
 using Siemens.Welrator.Lang.Types.DOLExternal.Common.ExtenderMethods;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem;
-using Parameter = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Parameter;
 using ParameterSection = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
 using ParameterArea = Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea;
 

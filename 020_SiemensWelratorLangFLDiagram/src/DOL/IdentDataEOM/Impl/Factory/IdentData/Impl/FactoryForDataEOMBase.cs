@@ -52,7 +52,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.IdentDat
 				symbolPathDatas = new List<ISymbolPathData>();
 				// The storage's ident manager is cast to the workflow interface because only that
 				// one resolves index reference ids below.
-				var identManager = (Workflow.IIdentManager)simaticStorage.IdentManager;
+				var identManager = (global::Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow.IIdentManager)simaticStorage.IdentManager;
 				foreach (var access in simaticStorage.AccessObjects)
 					symbolPathDatas.Add(new SymbolPathData(FactoryForIdentDataEOM)
 					                                                         {
@@ -64,7 +64,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.IdentDat
 			return symbolPathDatas;
 		}
 
-		private IList<IIdentDataEOM> GetIndexDatas(Workflow.IIdentManager identManager, IAccessObject access)
+		private IList<IIdentDataEOM> GetIndexDatas(global::Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow.IIdentManager identManager, IAccessObject access)
 		{
 			// Null, not an empty list, when the access has no index references.
 			IList<IIdentDataEOM> identIndexDatas = null;

@@ -1,4 +1,3 @@
-using HwTransfer = Siemens.Welrator.Lang.Table.DOL.Online.Plus.Transfer;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model
 {

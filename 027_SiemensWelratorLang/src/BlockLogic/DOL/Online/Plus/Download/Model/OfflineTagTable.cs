@@ -1,6 +1,4 @@
 using S7Topo = Siemens.Welrator.Lang.Types.DOLExternal;
-using TT = Siemens.Welrator.Lang.TagTableService;
-using HwTransfer = Siemens.Welrator.Lang.Table.DOL.Online.Plus.Transfer;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model
 {

@@ -11,7 +11,6 @@ using Siemens.Welrator.Lang.CrossReference.Interfaces;
 using Siemens.Welrator.Lang.SwTarget;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.CrossReference;
-using ErrorCodes = Siemens.Welrator.Lang.BlockLogic.DOL.Constants.ErrorCodes;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
 {

@@ -1,7 +1,6 @@
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.DomainObject.Utilities;
 using Siemens.Automation.OMSPlus.Managed;
-using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Download.Interfaces;
 using Siemens.Welrator.Lang.Library.SystemLibrary.TIA.Internal;
 using Siemens.Welrator.Lang.NamedValueTypes.Interfaces;
 using Siemens.Welrator.Lang.Platform.DOLExternal.Extensions;

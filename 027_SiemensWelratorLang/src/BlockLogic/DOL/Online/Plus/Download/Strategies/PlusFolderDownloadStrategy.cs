@@ -1,5 +1,4 @@
 using Siemens.Automation.OMSPlus.Managed;
-using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Download.Helper;
 using Siemens.Welrator.Lang.Library.SystemLibrary.TIA.Internal;
 using Siemens.Welrator.Lang.Platform.DOLExternal;
 using Siemens.Welrator.Lang.SwTarget;

@@ -2,8 +2,6 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.BlockLogic.DOL.Download.Transform.Transformator;
 using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate;
 using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v01;
-using Siemens.Welrator.Lang.Load.DOL.Loadable.DownloadManipulation.Variables;
-using Siemens.Welrator.Lang.Load.DOL.Loadable.DownloadManipulation.Variables.EndianNeutralWriters;
 using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transformator;
 using Siemens.Welrator.Lang.Types.DOLExternal.SwifDotNet;
 using Siemens.Welrator.Lang.Utilities;

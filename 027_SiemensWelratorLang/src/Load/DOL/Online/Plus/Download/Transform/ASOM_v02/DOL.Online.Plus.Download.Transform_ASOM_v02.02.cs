@@ -6,15 +6,12 @@ using Siemens.Welrator.Lang.IdentManager;
 using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transformator;
 using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transformator.Adapters;
 using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate;
-using ClassInstanceReferences = Siemens.Welrator.Lang.BlockInterface.Adapter.SplOmsPlus.ClassInstanceReferences;
 using Siemens.Welrator.Lang.Platform;
 using Siemens.Welrator.Lang.Toolbox.Tia.Download;
 using Siemens.Welrator.Lang.Toolbox.Tia;
 using Siemens.Welrator.Lang.Toolbox.Tia.Infrastructure;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Online;
-using DB = Siemens.Welrator.Lang.Model.Extensions.DB;
-using TimeOfDayOB = Siemens.Welrator.Lang.Model.Extensions.TimeOfDayOB;
 
 namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v02
 {

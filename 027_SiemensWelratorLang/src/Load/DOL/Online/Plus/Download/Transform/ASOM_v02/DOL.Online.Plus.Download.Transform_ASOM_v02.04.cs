@@ -23,12 +23,6 @@ using Siemens.Welrator.Lang.Toolbox.Tia.Download;
 using Siemens.Welrator.Lang.Utilities;
 using Siemens.Welrator.Lang.Toolbox.Tia.Infrastructure;
 using Siemens.Welrator.PlcLanguages.Online;
-using CycleInterval = Siemens.Welrator.Lang.Model.Extensions.CycleInterval;
-using Err = Siemens.Welrator.Lang.Model.Extensions.Err;
-using FormalParameterTimerCounter = Siemens.Welrator.Lang.Model.Extensions.FormalParameterTimerCounter;
-using CPUredundancyErrorOB = Siemens.Welrator.Lang.Model.Extensions.CPUredundancyErrorOB;
-using IOaccessErrorOB = Siemens.Welrator.Lang.Model.Extensions.IOaccessErrorOB;
-using IOArea = Siemens.Welrator.Lang.Model.Extensions.IOArea;
 
 namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v02
 {

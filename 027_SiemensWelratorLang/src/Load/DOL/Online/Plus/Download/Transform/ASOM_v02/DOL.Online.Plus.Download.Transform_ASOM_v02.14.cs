@@ -23,7 +23,6 @@ using Siemens.Welrator.Lang.Toolbox.Tia;
 using Siemens.Welrator.Lang.Toolbox.Tia.Infrastructure;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Online;
-using CpuCoreUnit = Siemens.Welrator.Lang.Model.Extensions.CpuCoreUnit;
 using TagEditor = Siemens.Welrator.Lang.Toolbox.Tia.TagEditor;
 
 namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v02

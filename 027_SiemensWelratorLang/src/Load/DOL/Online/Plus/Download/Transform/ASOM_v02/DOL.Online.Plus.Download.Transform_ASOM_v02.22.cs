@@ -2,8 +2,6 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Model;
 using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transformator;
 using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate;
-using IOArea = Siemens.Welrator.Lang.Model.Extensions.IOArea;
-using FormalParameterTimerCounter = Siemens.Welrator.Lang.Model.Extensions.FormalParameterTimerCounter;
 using Siemens.Welrator.Lang.Model.Extensions;
 
 namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v02

@@ -25,9 +25,6 @@ using Siemens.Welrator.Lang.Toolbox.Tia;
 using Siemens.Welrator.Lang.Toolbox.Tia.Infrastructure;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Online;
-using Global = Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.SPLOMSPlus.Assignments.Global;
-using PLCComplexObject = Siemens.Welrator.Lang.Model.ComplexData.PLCComplexObject;
-using S7Labels = Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.SPLOMSPlus.Assignments.S7Labels;
 
 namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v02
 {

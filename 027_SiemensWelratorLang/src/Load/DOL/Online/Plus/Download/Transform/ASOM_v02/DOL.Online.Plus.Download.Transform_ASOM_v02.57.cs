@@ -29,7 +29,6 @@ using Siemens.Welrator.Lang.Toolbox.Tia.Infrastructure;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Online;
 using Adapters = Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transformator.Adapters;
-using PLCComplexObject = Siemens.Welrator.Lang.Model.ComplexData.PLCComplexObject;
 
 namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v02
 {

@@ -6,8 +6,6 @@ using Siemens.Welrator.Lang.Utilities;
 using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate;
 using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v01;
 using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v02;
-using IOArea = Siemens.Welrator.Lang.Model.Extensions.IOArea;
-using FormalParameterTimerCounter = Siemens.Welrator.Lang.Model.Extensions.FormalParameterTimerCounter;
 using Siemens.Welrator.Lang.Model.Extensions;
 
 namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v02

@@ -26,17 +26,6 @@ using Siemens.Welrator.Lang.Toolbox.Tia;
 using Siemens.Welrator.Lang.Toolbox.Tia.Infrastructure;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Online;
-using ClassInstanceReferences = Siemens.Welrator.Lang.BlockInterface.Adapter.SplOmsPlus.ClassInstanceReferences;
-using CycleInterval = Siemens.Welrator.Lang.Model.Extensions.CycleInterval;
-using DBComplexObject = Siemens.Welrator.Lang.Model.Extensions.DBComplexObject;
-using DBInstanceObject = Siemens.Welrator.Lang.Model.Extensions.DBInstanceObject;
-using Err = Siemens.Welrator.Lang.Model.Extensions.Err;
-using FCForm = Siemens.Welrator.Lang.Model.Extensions.FCForm;
-using FormalParameterTimerCounter = Siemens.Welrator.Lang.Model.Extensions.FormalParameterTimerCounter;
-using Instance = Siemens.Welrator.Lang.Model.Extensions.Instance;
-using IOArea = Siemens.Welrator.Lang.Model.Extensions.IOArea;
-using OBPriority = Siemens.Welrator.Lang.Model.Extensions.OBPriority;
-using TagAttributeContainer = Siemens.Welrator.Lang.Loader.PlcContent.Tags.TagAttributes.TagAttributeContainer;
 using ValueContainer = Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ValueContainer;
 
 namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v02
