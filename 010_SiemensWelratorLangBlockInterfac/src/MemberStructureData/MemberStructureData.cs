@@ -9,8 +9,6 @@ using Siemens.Welrator.Lang.BlockInterface.Common;
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Compile.ConfiguredTypes;
 using Siemens.Welrator.Lang.BlockInterface.Exceptions;
-using Siemens.Welrator.Lang.BlockInterface.Path.Internal;
-using Siemens.Welrator.Lang.BlockInterface.Path.Internal.ValueBL;
 using Siemens.Welrator.Lang.BlockInterface.StorageControl;
 using Siemens.Welrator.Lang.BlockInterface.StructureInformation;
 using Siemens.Welrator.Lang.BlockInterface.StructureInformation.Internal;
@@ -45,7 +43,7 @@ using Siemens.Welrator.PlcLanguages.XRef.IdentifierLink;
 
 namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData;
 
-internal class RidProvider : IStructureTypeInfoProvider.IRidProvider
+internal class RidProvider : IRidProvider
 {
 	public uint CreateTypeRidFromBlock(IIECPLObject iecplObject)
 	{

@@ -14,7 +14,6 @@ using dolTypeSystem = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.Lang.Platform.Interfaces;
-using Siemens.Welrator.Lang.IdentManager.IECExternal.Ident;
 using Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Interface;
 
 namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
@@ -22,7 +21,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
     /// <summary>
 	/// ExpandUtilities class which contains utility functions used in different expand classes (moved from PlusExpand.cs)
 	/// </summary>
-    public partial class PlusExpandUtilities : PlusExpandService.IPlusExpandUtilities
+    public partial class PlusExpandUtilities : Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.PlusExpandService.IPlusExpandUtilities
     {
         #region IsSpecialConvert
         /// <summary>
