@@ -2205,9 +2205,6 @@ namespace Siemens.Welrator.PlcLanguages.Base { }
 namespace Siemens.Welrator.PlcLanguages.Base.Errors { }
 namespace Siemens.Welrator.PlcLanguages.Base.FrameExtension { }
 namespace Siemens.Welrator.PlcLanguages.BasicTypeSystem { }
-namespace Siemens.Welrator.PlcLanguages.Basics { }
-namespace Siemens.Welrator.PlcLanguages.Basics.GlobalPositioning { }
-namespace Siemens.Welrator.PlcLanguages.Basics.Interfaces { }
 namespace Siemens.Welrator.PlcLanguages.BatchParser.DeclarationInterface.Enums { }
 namespace Siemens.Welrator.PlcLanguages.Block { }
 namespace Siemens.Welrator.PlcLanguages.Block.Compiler { }
@@ -2301,11 +2298,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.Common.Consistency { }
 namespace Siemens.Welrator.PlcLanguages.BlockInterface.DOLExternal { }
 namespace Siemens.Welrator.PlcLanguages.BlockInterface.DOLInternal { }
 namespace Siemens.Welrator.PlcLanguages.BlockInterface.Entities { }
+namespace Siemens.Welrator.PlcLanguages.BlockInterface.Enum { }
 namespace Siemens.Welrator.PlcLanguages.BlockInterface.Extensions { }
 namespace Siemens.Welrator.PlcLanguages.BlockInterface.ExtraInfoEventHandling { }
 namespace Siemens.Welrator.PlcLanguages.BlockInterface.Fingerprints { }
 namespace Siemens.Welrator.PlcLanguages.BlockInterface.Internal { }
 namespace Siemens.Welrator.PlcLanguages.BlockInterface.Internal.Infos { }
+namespace Siemens.Welrator.PlcLanguages.BlockInterface.Internal.Trace { }
 namespace Siemens.Welrator.PlcLanguages.BlockInterface.LangTypesV17 { }
 namespace Siemens.Welrator.PlcLanguages.BlockInterface.MemberProvider { }
 namespace Siemens.Welrator.PlcLanguages.BlockInterface.MemoryLayout { }
@@ -2352,8 +2351,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Classes { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.CodeBlock { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.CodeBlock.Interfaces { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.CodeGenerator.Awl.Assemble { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.Common { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.Common.DomainModel { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileOutputFormatProxy { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnits { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompiledUnit { }
@@ -2387,6 +2384,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.KnowHowProtection { 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.LAD { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.LabelServer { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Linked.Instructions.MC7plus { }
+namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.MC7plus.External { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Model { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Optimize { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.PlcBlockCompileService { }
@@ -2458,6 +2456,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Diagnostics.Services.Compile 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.DloadPlc { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.DocumentObjects { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.DocumentUpdate { }
+namespace Siemens.Welrator.PlcLanguages.BlockLogic.Documents { }
+namespace Siemens.Welrator.PlcLanguages.BlockLogic.Documents.DocumentItemCollections { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.EOM { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.EPCL { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.EXME.EXMEInterface { }
@@ -2487,6 +2487,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.ElementIconProvider
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.Serialization.FLG.Exchange.Provider.Visitor { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagramBlockLogicToken { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagramCompiler { }
+namespace Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagramCompiler.TypeConverter { }
+namespace Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagramCompiler.TypeConverter.Interface { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Factories { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Factory { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.FeedbackMessages { }
@@ -2535,6 +2537,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.InterfaceData { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.InterfaceProvider { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Interfaces { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Internal { }
+namespace Siemens.Welrator.PlcLanguages.BlockLogic.Internal.BlockLogic { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Internal.Check { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Internal.DataType.Storage.Base { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Internal.Dom { }
@@ -2560,6 +2563,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.InventionInterfaces.PLRegEx.P
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.JumpsInOutBooleanExpressions.NFL.StatementInfo { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.JumpsInOutBooleanExpressions.StatementLevelInfo.NodeElements { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.LAD { }
+namespace Siemens.Welrator.PlcLanguages.BlockLogic.LDIn { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.LMODE { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Language { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryContent { }
@@ -2571,6 +2575,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LoaderInterface { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.LoaderInterface.Internal { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.LocalizedSymbolics { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Logic.BLogic.V2 { }
+namespace Siemens.Welrator.PlcLanguages.BlockLogic.Logic.BLogic.V2.Exception { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Logic.BLogic.V2.Factory { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.LogicInputOutput { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.MC7 { }
@@ -2585,9 +2590,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Merker { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Metadata { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.MigrationFinalize { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Misc { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.Model.PLCObjectNames { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.Model.PLCObjects { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.Model.ProgUnit { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.ModelInternal { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.ModuleInfo { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.MultiInstance { }
@@ -2654,6 +2656,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Core { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Error { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Expander { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Expression { }
+namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Instruction { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Interfaces { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.OpnsInterface { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCall { }
@@ -2708,11 +2711,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.UserData { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.UserInterfaceLogic { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.UserPrograms { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Util { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.Utilities { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.Utilities.BlockAccess { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.Utilities.ExtenderMethods.EOMReferenceOption { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.Utilities.Extensions.Attributes { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.Utilities.Interfaces { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Utility { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Validators { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Values { }
@@ -2746,6 +2744,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.
 namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.Transferfunction { }
 namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.BasicGraph.Bindings { }
 namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Common { }
+namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Common.Util.Extensions { }
 namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Docking { }
 namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Framework.ApiModel { }
 namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Framework.Extensions { }
@@ -2798,6 +2797,7 @@ namespace Siemens.Welrator.PlcLanguages.Catalog.ElementCatalogCache.ECC_Datatype
 namespace Siemens.Welrator.PlcLanguages.CheckRepair { }
 namespace Siemens.Welrator.PlcLanguages.CodeGenPlus.DOLInternal { }
 namespace Siemens.Welrator.PlcLanguages.CodeGenPlus.DOLInternal.MC7plus { }
+namespace Siemens.Welrator.PlcLanguages.CodeGenPlus.DebugInfo { }
 namespace Siemens.Welrator.PlcLanguages.CodeGenPlus.Impl { }
 namespace Siemens.Welrator.PlcLanguages.CodeGenPlus.Impl.MC7plus { }
 namespace Siemens.Welrator.PlcLanguages.CodeGenPlus.Impl.Symbols { }
@@ -2893,6 +2893,7 @@ namespace Siemens.Welrator.PlcLanguages.DataModel.PropertyPages.GeneralPropertie
 namespace Siemens.Welrator.PlcLanguages.DataModel.PropertyPages.KnowHowProtect { }
 namespace Siemens.Welrator.PlcLanguages.DataModelExtension.TypeExpansion { }
 namespace Siemens.Welrator.PlcLanguages.DataTypes { }
+namespace Siemens.Welrator.PlcLanguages.DataTypes.DOLExternal.TypeSystem { }
 namespace Siemens.Welrator.PlcLanguages.DataTypes.DataTypeSystem.UDT { }
 namespace Siemens.Welrator.PlcLanguages.Datatypes.DOL.Partners { }
 namespace Siemens.Welrator.PlcLanguages.Datatypes.DOL.TimeDate { }
@@ -2913,6 +2914,7 @@ namespace Siemens.Welrator.PlcLanguages.Datatypes.Public.Attributes { }
 namespace Siemens.Welrator.PlcLanguages.Datatypes.Public.Datatypes.Datamodel { }
 namespace Siemens.Welrator.PlcLanguages.DebugInfo { }
 namespace Siemens.Welrator.PlcLanguages.Debugger { }
+namespace Siemens.Welrator.PlcLanguages.Deployment.PlcLanguages.Share.Intrausage { }
 namespace Siemens.Welrator.PlcLanguages.DevTools { }
 namespace Siemens.Welrator.PlcLanguages.DiagInterface { }
 namespace Siemens.Welrator.PlcLanguages.Diagnose { }
@@ -2928,11 +2930,13 @@ namespace Siemens.Welrator.PlcLanguages.Document.HistoryDocument.Builder { }
 namespace Siemens.Welrator.PlcLanguages.Document.Internal { }
 namespace Siemens.Welrator.PlcLanguages.DocumentAnalysesInterfaces.Openness.ObjectModel.UnitFieldLogger { }
 namespace Siemens.Welrator.PlcLanguages.DocumentModel { }
+namespace Siemens.Welrator.PlcLanguages.Documents { }
+namespace Siemens.Welrator.PlcLanguages.Documents.DocumentCache.Openness { }
+namespace Siemens.Welrator.PlcLanguages.Documents.DocumentData { }
+namespace Siemens.Welrator.PlcLanguages.Documents.DocumentService.DOLInternal { }
+namespace Siemens.Welrator.PlcLanguages.Documents.SelectionMarker.Openness { }
+namespace Siemens.Welrator.PlcLanguages.Documents.SelectionMarker.UI.Browsables { }
 namespace Siemens.Welrator.PlcLanguages.Dol.Impl { }
-namespace Siemens.Welrator.PlcLanguages.DomainModel { }
-namespace Siemens.Welrator.PlcLanguages.DomainModel.DataObjects { }
-namespace Siemens.Welrator.PlcLanguages.DomainModel.IEC61131 { }
-namespace Siemens.Welrator.PlcLanguages.DomainModel.Symbol { }
 namespace Siemens.Welrator.PlcLanguages.DomainObjects.Cooperation { }
 namespace Siemens.Welrator.PlcLanguages.DomainServices { }
 namespace Siemens.Welrator.PlcLanguages.DomainServices.SymbolService { }
@@ -2993,6 +2997,7 @@ namespace Siemens.Welrator.PlcLanguages.FwResources.Timer { }
 namespace Siemens.Welrator.PlcLanguages.GenMan { }
 namespace Siemens.Welrator.PlcLanguages.GenericNativeIEC { }
 namespace Siemens.Welrator.PlcLanguages.Global.Resources { }
+namespace Siemens.Welrator.PlcLanguages.Global.Util.Ident { }
 namespace Siemens.Welrator.PlcLanguages.GlobalMes { }
 namespace Siemens.Welrator.PlcLanguages.GlobalResources { }
 namespace Siemens.Welrator.PlcLanguages.GraphBlockLogic.BlockMembersEOM { }
@@ -3013,8 +3018,18 @@ namespace Siemens.Welrator.PlcLanguages.Hwsw.VariantManager { }
 namespace Siemens.Welrator.PlcLanguages.IEC { }
 namespace Siemens.Welrator.PlcLanguages.IEC61131Interface.UniqueIdGeneration { }
 namespace Siemens.Welrator.PlcLanguages.IPI.Common { }
+namespace Siemens.Welrator.PlcLanguages.IPI.TypeAccess.Instruction.Internal { }
 namespace Siemens.Welrator.PlcLanguages.IdentCopyResolve { }
 namespace Siemens.Welrator.PlcLanguages.IdentIdentity { }
+namespace Siemens.Welrator.PlcLanguages.IdentManager.Basics { }
+namespace Siemens.Welrator.PlcLanguages.IdentManager.DOL.Services.SourceIdentCreation { }
+namespace Siemens.Welrator.PlcLanguages.IdentManager.Errors { }
+namespace Siemens.Welrator.PlcLanguages.IdentManager.IECOperand { }
+namespace Siemens.Welrator.PlcLanguages.IdentManager.Ident { }
+namespace Siemens.Welrator.PlcLanguages.IdentManager.Internal { }
+namespace Siemens.Welrator.PlcLanguages.IdentManager.Online { }
+namespace Siemens.Welrator.PlcLanguages.IdentManager.ParticipantCompatibility { }
+namespace Siemens.Welrator.PlcLanguages.IdentManager.Workflow { }
 namespace Siemens.Welrator.PlcLanguages.IdentManagerExtensions { }
 namespace Siemens.Welrator.PlcLanguages.IecPlInterface { }
 namespace Siemens.Welrator.PlcLanguages.IecplObjects { }
@@ -3047,6 +3062,7 @@ namespace Siemens.Welrator.PlcLanguages.Internal.Extensions { }
 namespace Siemens.Welrator.PlcLanguages.Internal.Interfaces { }
 namespace Siemens.Welrator.PlcLanguages.Internal.Networks.BL.BlockDriver { }
 namespace Siemens.Welrator.PlcLanguages.Internal.Platform.Configuration { }
+namespace Siemens.Welrator.PlcLanguages.Internal.PlcLanguages.Platform { }
 namespace Siemens.Welrator.PlcLanguages.Internal.Schemas.ChecksumModel { }
 namespace Siemens.Welrator.PlcLanguages.Internal.Validation { }
 namespace Siemens.Welrator.PlcLanguages.InternalInterface { }
@@ -3107,6 +3123,8 @@ namespace Siemens.Welrator.PlcLanguages.MC7plus.Internal.ExtEntries { }
 namespace Siemens.Welrator.PlcLanguages.MC7plus.Internal.Memory { }
 namespace Siemens.Welrator.PlcLanguages.MC7plus.QuickAdapt { }
 namespace Siemens.Welrator.PlcLanguages.MC7plus.StlCollector.IntermediateCodes { }
+namespace Siemens.Welrator.PlcLanguages.MEC7Plus { }
+namespace Siemens.Welrator.PlcLanguages.MEC7Plus.Instructions { }
 namespace Siemens.Welrator.PlcLanguages.Main { }
 namespace Siemens.Welrator.PlcLanguages.MakeProcess { }
 namespace Siemens.Welrator.PlcLanguages.Managed.Utilities.Types { }
@@ -3124,11 +3142,11 @@ namespace Siemens.Welrator.PlcLanguages.Model.BlockInterface { }
 namespace Siemens.Welrator.PlcLanguages.Model.BlockModels { }
 namespace Siemens.Welrator.PlcLanguages.Model.BlockResources.Interface { }
 namespace Siemens.Welrator.PlcLanguages.Model.BlockTypePool { }
-namespace Siemens.Welrator.PlcLanguages.Model.Blocks { }
 namespace Siemens.Welrator.PlcLanguages.Model.ClassResolution { }
 namespace Siemens.Welrator.PlcLanguages.Model.Common { }
 namespace Siemens.Welrator.PlcLanguages.Model.Config { }
 namespace Siemens.Welrator.PlcLanguages.Model.DAP { }
+namespace Siemens.Welrator.PlcLanguages.Model.DB.Internal { }
 namespace Siemens.Welrator.PlcLanguages.Model.DataInstances { }
 namespace Siemens.Welrator.PlcLanguages.Model.DataProvider { }
 namespace Siemens.Welrator.PlcLanguages.Model.Devices { }
@@ -3176,6 +3194,9 @@ namespace Siemens.Welrator.PlcLanguages.ObjectFrame.Extensions { }
 namespace Siemens.Welrator.PlcLanguages.ObjectFrame.Migration { }
 namespace Siemens.Welrator.PlcLanguages.ObjectModel { }
 namespace Siemens.Welrator.PlcLanguages.OmAddonUtilities { }
+namespace Siemens.Welrator.PlcLanguages.Online.Download { }
+namespace Siemens.Welrator.PlcLanguages.Online.Download.Data { }
+namespace Siemens.Welrator.PlcLanguages.Online.Download.Data.Factories { }
 namespace Siemens.Welrator.PlcLanguages.Online.Impl.PlcEntity.Rid { }
 namespace Siemens.Welrator.PlcLanguages.Online.Internal { }
 namespace Siemens.Welrator.PlcLanguages.Online.Internal.OnlineLogic.Representation.Construction { }
@@ -3186,6 +3207,7 @@ namespace Siemens.Welrator.PlcLanguages.Online.TiaPlcLanguages.OnlineSupport.Dow
 namespace Siemens.Welrator.PlcLanguages.OnlineAccess.DOL { }
 namespace Siemens.Welrator.PlcLanguages.OnlineInterfaceTransition { }
 namespace Siemens.Welrator.PlcLanguages.Openness { }
+namespace Siemens.Welrator.PlcLanguages.Openness.Enum { }
 namespace Siemens.Welrator.PlcLanguages.Openness.Internal { }
 namespace Siemens.Welrator.PlcLanguages.Openness.OpenAccess { }
 namespace Siemens.Welrator.PlcLanguages.Openness.Validation.OpnsCtrLabel { }
@@ -3205,6 +3227,7 @@ namespace Siemens.Welrator.PlcLanguages.PLAL.Internal.Interface { }
 namespace Siemens.Welrator.PlcLanguages.PLAL.Internal.Services { }
 namespace Siemens.Welrator.PlcLanguages.PLCCodeGen.ImplInternal { }
 namespace Siemens.Welrator.PlcLanguages.PLCCodeGen.Interfaces { }
+namespace Siemens.Welrator.PlcLanguages.PLCFrontEnd { }
 namespace Siemens.Welrator.PlcLanguages.PLCLibrary.Instructions { }
 namespace Siemens.Welrator.PlcLanguages.PLCObject.Platform { }
 namespace Siemens.Welrator.PlcLanguages.PLCPowerUpWorkflow { }
@@ -3235,6 +3258,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.Core { }
 namespace Siemens.Welrator.PlcLanguages.PLInterface.DOLExternal.PLInterface { }
 namespace Siemens.Welrator.PlcLanguages.PLInterface.DOLInternal.PLInterface { }
 namespace Siemens.Welrator.PlcLanguages.PLInterface.Diagnostic { }
+namespace Siemens.Welrator.PlcLanguages.PLInterface.Documents { }
 namespace Siemens.Welrator.PlcLanguages.PLInterface.Exceptions { }
 namespace Siemens.Welrator.PlcLanguages.PLInterface.GenCode { }
 namespace Siemens.Welrator.PlcLanguages.PLInterface.MemoryZone { }
@@ -3264,10 +3288,10 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal.Arrays { }
 namespace Siemens.Welrator.PlcLanguages.PLInternal.Arrays.Interfaces { }
 namespace Siemens.Welrator.PlcLanguages.PLInternal.AttributeAccess.Extensions { }
 namespace Siemens.Welrator.PlcLanguages.PLInternal.BlockInterface { }
-namespace Siemens.Welrator.PlcLanguages.PLInternal.BlockLogic.ccAutoOn { }
 namespace Siemens.Welrator.PlcLanguages.PLInternal.BlockRuntimeData { }
 namespace Siemens.Welrator.PlcLanguages.PLInternal.Core { }
 namespace Siemens.Welrator.PlcLanguages.PLInternal.DOLInternal.Workflow { }
+namespace Siemens.Welrator.PlcLanguages.PLInternal.Debug { }
 namespace Siemens.Welrator.PlcLanguages.PLInternal.Diagnostics { }
 namespace Siemens.Welrator.PlcLanguages.PLInternal.DlcInterface { }
 namespace Siemens.Welrator.PlcLanguages.PLInternal.Dol { }
@@ -3289,6 +3313,7 @@ namespace Siemens.Welrator.PlcLanguages.PLRegEx.DOLExternal.PLRegEx { }
 namespace Siemens.Welrator.PlcLanguages.PLRuntimeDiagnostics { }
 namespace Siemens.Welrator.PlcLanguages.PLToolset { }
 namespace Siemens.Welrator.PlcLanguages.PLTypes.Toolbox { }
+namespace Siemens.Welrator.PlcLanguages.PackAndGo.Archiver.Environment { }
 namespace Siemens.Welrator.PlcLanguages.PackAndGo.Building { }
 namespace Siemens.Welrator.PlcLanguages.PackAndGo.Frontend.Commands.Archive { }
 namespace Siemens.Welrator.PlcLanguages.PackageService.OnlineClient.Public { }
@@ -3323,6 +3348,7 @@ namespace Siemens.Welrator.PlcLanguages.PlusCompilerResources { }
 namespace Siemens.Welrator.PlcLanguages.PortableLayer { }
 namespace Siemens.Welrator.PlcLanguages.Private.BlockInterface { }
 namespace Siemens.Welrator.PlcLanguages.Private.ExternalInternalAssignment { }
+namespace Siemens.Welrator.PlcLanguages.Private.MemberService { }
 namespace Siemens.Welrator.PlcLanguages.ProDiag.Handling { }
 namespace Siemens.Welrator.PlcLanguages.ProDiag.Support { }
 namespace Siemens.Welrator.PlcLanguages.ProDiagCommon.DOLExternal.ProDiag { }
@@ -3366,6 +3392,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.Declaration { }
 namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.ElementaryParameters { }
 namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.Elements { }
 namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.Events { }
+namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.Exception { }
 namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.Extension { }
 namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.Extensions { }
 namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.Family { }
@@ -3393,6 +3420,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.Common.Blocks.DBBlock { }
 namespace Siemens.Welrator.PlcLanguages.Public.Common.Compiler { }
 namespace Siemens.Welrator.PlcLanguages.Public.Compiler { }
 namespace Siemens.Welrator.PlcLanguages.Public.Constants { }
+namespace Siemens.Welrator.PlcLanguages.Public.Core.TypeSystem { }
 namespace Siemens.Welrator.PlcLanguages.Public.DOLExternal.Blocks { }
 namespace Siemens.Welrator.PlcLanguages.Public.DOLExternal.Generation.PreCompile { }
 namespace Siemens.Welrator.PlcLanguages.Public.DOLExternal.MessageAndLog { }
@@ -3410,6 +3438,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.Exceptions { }
 namespace Siemens.Welrator.PlcLanguages.Public.FBBlock { }
 namespace Siemens.Welrator.PlcLanguages.Public.FoundationSwTarget { }
 namespace Siemens.Welrator.PlcLanguages.Public.FrameworkInterfaces { }
+namespace Siemens.Welrator.PlcLanguages.Public.IdentManager { }
 namespace Siemens.Welrator.PlcLanguages.Public.Identifiers { }
 namespace Siemens.Welrator.PlcLanguages.Public.InstructionCompilerHelper { }
 namespace Siemens.Welrator.PlcLanguages.Public.Internal { }
@@ -3425,7 +3454,6 @@ namespace Siemens.Welrator.PlcLanguages.Public.Notifications { }
 namespace Siemens.Welrator.PlcLanguages.Public.Online { }
 namespace Siemens.Welrator.PlcLanguages.Public.PGAST { }
 namespace Siemens.Welrator.PlcLanguages.Public.PLExpression { }
-namespace Siemens.Welrator.PlcLanguages.Public.PLInterface { }
 namespace Siemens.Welrator.PlcLanguages.Public.PLInternal { }
 namespace Siemens.Welrator.PlcLanguages.Public.PLModel { }
 namespace Siemens.Welrator.PlcLanguages.Public.ParamMapping { }
@@ -3439,6 +3467,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.Tags { }
 namespace Siemens.Welrator.PlcLanguages.Public.TargetInfo { }
 namespace Siemens.Welrator.PlcLanguages.Public.Textual { }
 namespace Siemens.Welrator.PlcLanguages.Public.TisObject { }
+namespace Siemens.Welrator.PlcLanguages.Public.TypeSystem { }
 namespace Siemens.Welrator.PlcLanguages.Public.Types { }
 namespace Siemens.Welrator.PlcLanguages.Public.Types.Interfaces { }
 namespace Siemens.Welrator.PlcLanguages.Public.Utilities { }
@@ -3456,6 +3485,7 @@ namespace Siemens.Welrator.PlcLanguages.Rt.PB.ErrorHandling { }
 namespace Siemens.Welrator.PlcLanguages.Rules.ErrorLogger { }
 namespace Siemens.Welrator.PlcLanguages.RulesEngine.DOLInternal.SyntaxCheck { }
 namespace Siemens.Welrator.PlcLanguages.RulesEngine.IECProgramming { }
+namespace Siemens.Welrator.PlcLanguages.RulesEngine.Parser.SyntaxChecks.CalleeParameter { }
 namespace Siemens.Welrator.PlcLanguages.Runtime { }
 namespace Siemens.Welrator.PlcLanguages.SL.PLInternal.BlockInterface { }
 namespace Siemens.Welrator.PlcLanguages.STEP7 { }
@@ -3466,7 +3496,6 @@ namespace Siemens.Welrator.PlcLanguages.STL.Language { }
 namespace Siemens.Welrator.PlcLanguages.STL.Sem { }
 namespace Siemens.Welrator.PlcLanguages.STLEditor { }
 namespace Siemens.Welrator.PlcLanguages.SWObject { }
-namespace Siemens.Welrator.PlcLanguages.Safety { }
 namespace Siemens.Welrator.PlcLanguages.SaxProp { }
 namespace Siemens.Welrator.PlcLanguages.ScratchCompilerPlusConnector.Schema { }
 namespace Siemens.Welrator.PlcLanguages.SdkSystem.Expression { }
@@ -3534,9 +3563,11 @@ namespace Siemens.Welrator.PlcLanguages.TiaProvider.Impl { }
 namespace Siemens.Welrator.PlcLanguages.Timestamp.Internal { }
 namespace Siemens.Welrator.PlcLanguages.Tokenizer { }
 namespace Siemens.Welrator.PlcLanguages.Toolbox { }
+namespace Siemens.Welrator.PlcLanguages.Toolbox.ApplicationInterface { }
 namespace Siemens.Welrator.PlcLanguages.Toolbox.DotNet { }
 namespace Siemens.Welrator.PlcLanguages.Toolbox.DotNet.Extensions { }
 namespace Siemens.Welrator.PlcLanguages.Toolbox.Extensions { }
+namespace Siemens.Welrator.PlcLanguages.Toolbox.Icplc.InfrastructureInterface { }
 namespace Siemens.Welrator.PlcLanguages.Toolbox.PEElement { }
 namespace Siemens.Welrator.PlcLanguages.Toolbox.PlatformCapabilities { }
 namespace Siemens.Welrator.PlcLanguages.Toolbox.Resources { }
@@ -3548,6 +3579,7 @@ namespace Siemens.Welrator.PlcLanguages.Toolbox.Settings { }
 namespace Siemens.Welrator.PlcLanguages.Toolbox.Tia { }
 namespace Siemens.Welrator.PlcLanguages.Toolbox.Tia.Binding { }
 namespace Siemens.Welrator.PlcLanguages.Toolbox.Tia.CPU { }
+namespace Siemens.Welrator.PlcLanguages.Toolbox.Tia.Lang { }
 namespace Siemens.Welrator.PlcLanguages.Toolbox.Tia.PLInterface { }
 namespace Siemens.Welrator.PlcLanguages.Toolbox.Tia.Security.AuditLog { }
 namespace Siemens.Welrator.PlcLanguages.Toolbox.TiaAdapter { }
@@ -3565,13 +3597,6 @@ namespace Siemens.Welrator.PlcLanguages.Transformation.Transformer.OBS { }
 namespace Siemens.Welrator.PlcLanguages.Transformation.Transformer.SourceRepository { }
 namespace Siemens.Welrator.PlcLanguages.Transformation.Transformer.Templates { }
 namespace Siemens.Welrator.PlcLanguages.TypeInfo { }
-namespace Siemens.Welrator.PlcLanguages.Types { }
-namespace Siemens.Welrator.PlcLanguages.Types.AsomObject { }
-namespace Siemens.Welrator.PlcLanguages.Types.Compiler.Import { }
-namespace Siemens.Welrator.PlcLanguages.Types.Interfaces { }
-namespace Siemens.Welrator.PlcLanguages.Types.Properties { }
-namespace Siemens.Welrator.PlcLanguages.Types.TypeSafety { }
-namespace Siemens.Welrator.PlcLanguages.Types.Variables.Protection { }
 namespace Siemens.Welrator.PlcLanguages.UDTLogic { }
 namespace Siemens.Welrator.PlcLanguages.UM.UmacBusinessLogic.Block { }
 namespace Siemens.Welrator.PlcLanguages.UMAC { }
@@ -3610,6 +3635,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.GenericUtil { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Helpers { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Hwcn3Support { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.IEnumerableUtilities { }
+namespace Siemens.Welrator.PlcLanguages.Utilities.IdentManager { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Iecpl { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Interface { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Interfaces { }
@@ -3620,7 +3646,6 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.JetbrainsAnnotations { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.LanguageService { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Norm { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.NullableExtensions { }
-namespace Siemens.Welrator.PlcLanguages.Utilities.Online { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.PLText { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.PathManagement { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Persistence { }
@@ -3644,6 +3669,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DesignPatterns { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DloSdk { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DotNet { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DotNet.Extensions { }
+namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Environment { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox.ErrorHandling { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox.ExceptionHandling { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Exceptions { }
@@ -3653,6 +3679,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions.NameMapping
 namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions.UnitDetection { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions.Xml { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox.FileSystemHandlingExtensions { }
+namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox.IEPCL { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox.IecPlcLanguage { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Interface { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Notification { }
@@ -3676,12 +3703,32 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.UserSession.Tracking { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Version { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Windows.Controls.Download { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Xml { }
+namespace Siemens.Welrator.PlcLanguages.UtilitiesCommon.Automation { }
 namespace Siemens.Welrator.PlcLanguages.Utility { }
 namespace Siemens.Welrator.PlcLanguages.Utility.Ast.Serialization { }
 namespace Siemens.Welrator.PlcLanguages.Validation { }
 namespace Siemens.Welrator.PlcLanguages.ValueObjects { }
 namespace Siemens.Welrator.PlcLanguages.Vat { }
 namespace Siemens.Welrator.PlcLanguages.Vat.Interfaces { }
+namespace Siemens.Welrator.PlcLanguages.VatService.ApplicationServices.VariableAddress { }
+namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.ControllerEvent { }
+namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.CpuDependencies { }
+namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.PropertyAdapters.GenericTypeConverter { }
+namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.Translation { }
+namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.Utils { }
+namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.Utils.Connection { }
+namespace Siemens.Welrator.PlcLanguages.VatService.ClientContextMessage { }
+namespace Siemens.Welrator.PlcLanguages.VatService.Common { }
+namespace Siemens.Welrator.PlcLanguages.VatService.Domain { }
+namespace Siemens.Welrator.PlcLanguages.VatService.FormattedShow { }
+namespace Siemens.Welrator.PlcLanguages.VatService.Helpers.Printer { }
+namespace Siemens.Welrator.PlcLanguages.VatService.Model { }
+namespace Siemens.Welrator.PlcLanguages.VatService.Monitoring { }
+namespace Siemens.Welrator.PlcLanguages.VatService.Openness.Exceptions { }
+namespace Siemens.Welrator.PlcLanguages.VatService.Resources { }
+namespace Siemens.Welrator.PlcLanguages.VatService.S7DOS { }
+namespace Siemens.Welrator.PlcLanguages.VatService.Translation { }
+namespace Siemens.Welrator.PlcLanguages.VatService.Utilities.Jobs { }
 namespace Siemens.Welrator.PlcLanguages.Where { }
 namespace Siemens.Welrator.PlcLanguages.Workflow { }
 namespace Siemens.Welrator.PlcLanguages.Workflow.BlockCompile { }

@@ -5,7 +5,6 @@ using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal;
 using Siemens.Welrator.Lang.MC7plus.External.Data;
 using Siemens.Welrator.Lang.Model.Offsets;
-using Automation.DataExchange.Messages.BlockInterface;
 using Siemens.Welrator.Language.Common.CommonTypes;
 using Siemens.Welrator.Language.Entity;
 using Siemens.Welrator.Lang.Platform.DOLInternal;

@@ -25,7 +25,6 @@ using Siemens.Automation.Basics.PersistVisitorFramework;
 using Siemens.Welrator.PlcLanguages.Compiler;
 using Siemens.Automation.CommonServices.Library.Interfaces;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
-using Siemens.Welrator.PlcLanguages.Utilities.CrossReference;
 using Siemens.Welrator.DB.Types;
 using Siemens.Welrator.Lang.Model.Idents.ExceptionType;
 using Siemens.Welrator.Lang.Library.SystemLibrary.Interfaces;

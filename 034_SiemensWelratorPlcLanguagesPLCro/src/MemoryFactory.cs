@@ -9,7 +9,6 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
   using Siemens.Welrator.HwConfiguration.Basics.Basics;
   using Siemens.Welrator.Lang;
   using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
-  using Siemens.Welrator.PlcLanguages.DomainModel.Symbol;
   using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 
   /// <summary>

@@ -10,7 +10,6 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
   using Siemens.Welrator.Lang.Tags.DOLExternal.Tag;
   using Siemens.Welrator.Lang.Tags.LegacySupport;
   using Siemens.Welrator.Lang;
-  using Siemens.Welrator.PlcLanguages.DomainModel.Symbol;
   using Siemens.Welrator.PlcLanguages.PLCrossRef.IdentInfo;
   using Siemens.Welrator.PlcLanguages.PLCrossRef.IdentInfo.Adapters;
   using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using BISAsSSB;
+using static Siemens.Welrator.Lang.BlockInterface.Online.BISAsSSB;
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;

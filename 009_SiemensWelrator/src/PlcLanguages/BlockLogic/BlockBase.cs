@@ -67,7 +67,6 @@ using Siemens.Welrator.PlcLanguages.OpennessDataModels;
 using Siemens.Welrator.PlcLanguages.Platform;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.PLInterface;
-using Siemens.Welrator.PlcLanguages.Safety;
 using Siemens.Welrator.PlcLanguages.Online;
 using Siemens.Welrator.PlcLanguages.TargetInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;

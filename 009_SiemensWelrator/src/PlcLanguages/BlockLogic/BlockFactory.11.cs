@@ -22,7 +22,6 @@ using Siemens.Welrator.Lang.Types.IPI.TypeAccess.Instruction;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Openness;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Serializer;
 using Siemens.Welrator.PlcLanguages.BlockLogic.TIA.ResourceHandling.Internal;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Utilities;
 using Siemens.Welrator.PlcLanguages.IPI.TypeAccess.Instruction.Internal;
 using Siemens.Welrator.PlcLanguages.Resources;
 using Siemens.Welrator.PlcLanguages.Utilities.ExceptionManager;

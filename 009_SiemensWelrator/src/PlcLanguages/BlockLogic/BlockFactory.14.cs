@@ -35,7 +35,6 @@ using Siemens.Welrator.Lang.PLInternal.BlockInterface.DOL;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.Lang.PLInternal.ReleaseManagement;
 using Siemens.Welrator.Lang.Blocks.DAC;
-using Siemens.Welrator.PlcLanguages.PLInternal.BlockLogic.ccAutoOn;
 using Siemens.Welrator.Lang.Blocks.DOL;
 using Siemens.Automation.CommonServices.Library.Utilities.ReleaseManagement;
 using Siemens.Welrator.PlcLanguages.SystemRuntimeExtensions;

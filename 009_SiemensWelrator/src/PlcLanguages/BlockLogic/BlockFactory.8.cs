@@ -60,7 +60,6 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.UMp.CommandHandlers;
 using Siemens.Welrator.PlcLanguages.PlantPlanning.AddInFactory;
 using Siemens.Welrator.PlcLanguages.ProDiag.Support;
 using Siemens.Welrator.PlcLanguages.SetupProject;
-using Siemens.Welrator.PlcLanguages.Utilities.Online;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.Symbols.API.LibraryService;
 using Siemens.Welrator.Symbols.DOL;

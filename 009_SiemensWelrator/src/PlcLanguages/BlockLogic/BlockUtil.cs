@@ -23,8 +23,6 @@ using Siemens.Welrator.Lang.Platform.DOLInternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockHandling.BlockInterface.Service;
 using Siemens.Welrator.PlcLanguages.PLInterface;
-using Siemens.Welrator.PlcLanguages.UI.BlockInterface.Service;
-using Siemens.Welrator.PlcLanguages.UI.DataTypeInterface.Services;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using System;
 using System.Linq;

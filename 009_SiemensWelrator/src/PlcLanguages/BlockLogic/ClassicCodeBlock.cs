@@ -32,7 +32,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     using Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit;
     using Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes;
     using Siemens.Welrator.PlcLanguages.BlockLogic.Regenerate;
-    using Siemens.Welrator.PlcLanguages.BlockLogic.Utilities;
     using Siemens.Welrator.PlcLanguages.Fingerprints;
     using Siemens.Welrator.PlcLanguages.PLInterface;
     using Siemens.Welrator.PlcLanguages.PLInternal;

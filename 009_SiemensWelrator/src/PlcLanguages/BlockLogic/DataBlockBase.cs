@@ -49,7 +49,6 @@ using Siemens.Welrator.Lang.Types;
 using Siemens.Welrator.Lang.Library.SystemLibrary.DOL;
 using Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Documents.DocumentItemCollections;
-using Siemens.Welrator.PlcLanguages.BlockLogic.MemoryArea;
 using Siemens.Welrator.PlcLanguages.BlockLogic.ObFactory;
 using Siemens.Welrator.PlcLanguages.Documents;
 using Siemens.Welrator.PlcLanguages.Fingerprints;

@@ -33,7 +33,6 @@ using Siemens.Welrator.Lang.Types.DOLExternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.Utilities;
 using Siemens.Welrator.Lang.Utilities.Toolbox;
-using Siemens.Welrator.PlcLanguages.Basics;
 using Siemens.Welrator.PlcLanguages.BlockHandling.TIA.Internal;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Impl;
 using Siemens.Welrator.PlcLanguages.DataTypes;

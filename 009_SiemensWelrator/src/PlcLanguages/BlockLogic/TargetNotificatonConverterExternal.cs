@@ -4,7 +4,6 @@ using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Automation.ObjectFrame.Notification;
-using Siemens.Welrator.PlcLanguages.BlockLogic.DomainModel.CodeBlock;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Notifications;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic

@@ -7,7 +7,6 @@ using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Automation.ObjectFrame.Notification;
 using Siemens.Welrator.Lang.BlockHandling.Core;
 using Siemens.Welrator.Lang.BlockHandling.TIA.Internal;
-using Siemens.Welrator.PlcLanguages.BlockLogic.DomainModel.CodeBlock;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Notifications;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Model;

@@ -29,7 +29,6 @@ using Siemens.Welrator.Lang.Toolbox.DotNet.Collections;
 using Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Public.IecplNode;
 using Siemens.Welrator.PlcLanguages.MonoStructure;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;

@@ -6,7 +6,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 {
     using System;
     using System.Collections.Generic;
-    using Gaps;
 
     using DOLExternal;
     using PlcLibrary.DOLExternal;

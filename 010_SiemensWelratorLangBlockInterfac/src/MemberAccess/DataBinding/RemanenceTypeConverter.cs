@@ -14,7 +14,6 @@ using Siemens.Welrator.Lang.BlockInterface.PropertyPackages.Editor.Remanence;
 using Siemens.Welrator.Lang.Types.DOLExternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.MultiLangResources;
-using Siemens.Welrator.PlcLanguages.Types;
 
     using System.Collections.Generic;
     using Siemens.Welrator.Lang.BlockInterface.Utils;

@@ -20,7 +20,6 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.DataBinding;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.Titles;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
-using Siemens.Welrator.PlcLanguages.Types;
 
     using System.Linq;
 

@@ -39,7 +39,6 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.DataModelExtension.IFRProviders;
 using Siemens.Welrator.PlcLanguages.BlockLogic.IFR;
 using Siemens.Welrator.PlcLanguages.BlockLogic.IFRManagement;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Utilities;
 using Siemens.Welrator.PlcLanguages.BlockLogic.XrefInformation;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.SplBlockLogic.UI.PlusBinary;

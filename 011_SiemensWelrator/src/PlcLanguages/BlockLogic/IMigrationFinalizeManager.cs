@@ -1,5 +1,4 @@
 using System;
-using Siemens.Welrator.PlcLanguages.BlockLogic.BlockHandling;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

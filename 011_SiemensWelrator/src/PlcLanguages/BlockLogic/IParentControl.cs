@@ -8,7 +8,6 @@ using Siemens.Welrator.Lang.Platform.DOLInternal.Namespaces.NameConstraint;
 using Siemens.Welrator.Lang.ProgUnit.DOLInternal;
 using Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
-using Siemens.Welrator.PlcLanguages.BlockLogic.BlockHandling;
 using Siemens.Welrator.PlcLanguages.BlockLogic.ParcableCode.Interface;
 using Siemens.Welrator.PlcLanguages.PLInterface.MiscInternalServices;
 using Control = System.Windows.Forms.Control;

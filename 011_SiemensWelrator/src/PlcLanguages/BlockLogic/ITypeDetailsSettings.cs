@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
-using Siemens.Welrator.PlcLanguages.BlockLogic.BlockHandling;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

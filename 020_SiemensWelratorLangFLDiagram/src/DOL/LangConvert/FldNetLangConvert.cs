@@ -38,7 +38,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert
     using Siemens.Welrator.PlcLanguages.BlockLogic.FupSource.Private.Model;
     using Siemens.Welrator.PlcLanguages.BlockProxy;
     using Siemens.Welrator.PlcLanguages.Private.ExternalInternalAssignment;
-    using Siemens.Welrator.PlcLanguages.Types.Interfaces;
     using System.Diagnostics.CodeAnalysis;
 
     [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Highly collaborative.")]

@@ -18,7 +18,6 @@ using System.Linq;
 using Siemens.Welrator.Lang.FLDiagram.DOLInternal.LangConvertBlock;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities;
-using Siemens.Welrator.PlcLanguages.BlockLogic.DOLExternal;
 using Siemens.Welrator.PlcLanguages.BlockLogic.FBD;
 using Siemens.Welrator.PlcLanguages.BlockLogic.IL;
 using Siemens.Welrator.PlcLanguages.BlockLogic.LAD;

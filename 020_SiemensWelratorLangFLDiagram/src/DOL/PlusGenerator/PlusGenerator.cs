@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 
-using Siemens.Welrator.PlcLanguages.Automation.Platform;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Debug.Extension;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface;

@@ -7,7 +7,6 @@ using Siemens.Welrator.Lang.IdentManager.DOL.Utilities.Extensions;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Utilities;
 
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency

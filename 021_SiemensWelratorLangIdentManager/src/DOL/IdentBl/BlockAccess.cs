@@ -16,7 +16,6 @@ using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
-using Siemens.Welrator.PlcLanguages.PLDebug;
 using System.Collections.Generic;
 using Siemens.Automation.ObjectFrame.Notification;
 using Siemens.Automation.ObjectFrame;

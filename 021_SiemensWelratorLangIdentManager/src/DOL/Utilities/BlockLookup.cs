@@ -9,7 +9,6 @@ using Siemens.Welrator.Lang.Toolbox.DotNet;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
-using Dlc.BlockLogic.PlcBlocks.PlcBlocks;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
 {

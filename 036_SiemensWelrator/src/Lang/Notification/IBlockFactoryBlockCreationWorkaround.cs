@@ -2,7 +2,6 @@ using System.Diagnostics.CodeAnalysis;
 using Siemens.Automation.Basics.Notification;
 using Siemens.Automation.DomainObject;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Types;
 using Siemens.Welrator.Lang.BlockInterface.Compile;
 using Siemens.Welrator.Lang.Common.Base;
 using Siemens.Welrator.Lang.CrossReference.DOLExternal;

@@ -8,7 +8,6 @@ using Siemens.Automation.Lang.ProjectManager;
 using Siemens.Automation.ProjectManager;
 using Siemens.Automation.ProjectManager.Data;
 using Siemens.Automation.Umac.BL.AccessControl.Authorization.AccessControlProvider;
-using Siemens.Welrator.PlcLanguages.Lang.ProjectServices;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 
 namespace Siemens.Welrator.Lang.Utilities

@@ -28,8 +28,6 @@ using Siemens.Welrator.PlcLanguages.Core;
 using Siemens.Welrator.PlcLanguages.CrossReference.Services;
 using Siemens.Welrator.PlcLanguages.CrossReference.StateAndBehaviour;
 using Siemens.Welrator.PlcLanguages.Crossreference.Common;
-using Siemens.Welrator.PlcLanguages.DomainModel;
-using Siemens.Welrator.PlcLanguages.DomainModel.IEC61131;
 using Siemens.Welrator.PlcLanguages.IEC61131Interface.UniqueIdGeneration;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;

@@ -5,7 +5,6 @@ using Siemens.Welrator.Lang.CompilerInterfaces;
 using Siemens.Welrator.PlcLanguages.Model;
 using Siemens.Welrator.PlcLanguages.Public.Compiler;
 using Siemens.Welrator.PlcLanguages.Target;
-using Siemens.Welrator.PlcLanguages.Type;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using System.Collections.Generic;
 

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 using Siemens.Welrator.Lang.PLInterface;
-using Siemens.Welrator.PlcLanguages.Basics;
 using tgPlcLang = Siemens.Welrator.Lang;    
 
 namespace Siemens.Welrator.PlcLanguages.PlusCodeGenerator

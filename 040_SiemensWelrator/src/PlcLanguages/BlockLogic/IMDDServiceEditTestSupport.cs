@@ -3,7 +3,6 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.PlcLanguages.BlockLogic.MddPersistentCache;
-using Siemens.Welrator.PlcLanguages.BlockLogic.IdentManager;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -11,7 +11,6 @@ using Siemens.Welrator.Lang.BlockHandling.Interfaces;
 using Siemens.Welrator.Lang.Infrastructure;
 using Siemens.Welrator.Lang.Types.Interfaces;
 using Siemens.Welrator.PlcLanguages.BlockLogic.ApplicationServices;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Common;
 using TieUtility;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
-using Siemens.Welrator.PlcLanguages.Basics.Interfaces;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.PLInternal;

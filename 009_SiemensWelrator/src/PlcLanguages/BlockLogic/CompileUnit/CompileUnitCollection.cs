@@ -26,7 +26,6 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.Notifications;
 using Siemens.Welrator.PlcLanguages.KnowHowProtection;
 using Siemens.Welrator.PlcLanguages.ProgammingStyle.TIAInterop;
 using Siemens.Welrator.PlcLanguages.BRIVOBEX;
-using Siemens.Welrator.PlcLanguages.Types.Variables.Protection;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using CompileUnitChangeTypes = Siemens.Welrator.PlcLanguages.BlockLogic.Notifications.CompileUnitChangeTypes;

@@ -15,7 +15,6 @@ using Siemens.Welrator.Lang.IPI.Common;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Model.Structures;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Utilities;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.PLInternal.BlockInterface;
 using Siemens.Welrator.PlcLanguages.PLInternal.BlockRuntimeData;

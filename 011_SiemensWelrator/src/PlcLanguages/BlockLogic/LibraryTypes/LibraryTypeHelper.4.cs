@@ -56,9 +56,6 @@ using Siemens.Welrator.PlcLanguages.Toolbox.SPL.Legacy.DomainModel.DomainEntitie
 using Siemens.Welrator.PlcLanguages.Toolbox.SPL.Legacy.DomainModel.DomainEntities.DlcDebug.Data.DocumentPatch;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Collections;
-using Siemens.Welrator.PlcLanguages.Utilities.System.DepCrossRef;
-using Siemens.Welrator.PlcLanguages.Utilities.System.Iecpl.Documents;
-using Siemens.Welrator.PlcLanguages.Utilities.System.Iecpl.PlXml;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.CrossReference;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DependencyAnalysis;

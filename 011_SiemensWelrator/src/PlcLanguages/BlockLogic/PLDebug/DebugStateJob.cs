@@ -3,7 +3,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
     using System.Collections.Generic;
 
     using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
-    using Siemens.Welrator.PlcLanguages.DebugService;
     using Siemens.Welrator.PlcLanguages.TisServer;
     using OMSp_core_managed;  
 

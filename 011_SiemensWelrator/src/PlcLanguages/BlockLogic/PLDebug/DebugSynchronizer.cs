@@ -7,7 +7,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
     using Siemens.Automation.Basics.Diagnostics;
     using Siemens.Automation.Basics.Online;
     using Siemens.Automation.Basics.Synchronizer;
-    using Siemens.Welrator.PlcLanguages.DebugService;
     using OMSp_core_managed;
 
     internal class DebugSynchronizer : IDebugSynchronizeInvoke

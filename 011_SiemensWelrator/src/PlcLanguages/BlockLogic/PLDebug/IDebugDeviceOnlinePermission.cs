@@ -1,4 +1,3 @@
-using Siemens.Welrator.PlcLanguages.BlockLogic.BlockHandling;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug

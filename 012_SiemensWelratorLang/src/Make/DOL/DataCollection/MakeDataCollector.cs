@@ -17,7 +17,6 @@ using Siemens.Welrator.PlcLanguages.Language;
 using Siemens.Welrator.PlcLanguages.PLInternal;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
-using Siemens.Welrator.PlcLanguages.UI.Make;
 using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Automation.DomainServices.ProgUnit;
 using Siemens.Automation.DomainModel;

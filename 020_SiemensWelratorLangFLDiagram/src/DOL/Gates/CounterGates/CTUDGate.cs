@@ -15,7 +15,6 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
 using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram;
-using Siemens.Welrator.PlcLanguages.Types.Interfaces.TypeSystem;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CounterGates
 {

@@ -7,7 +7,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.ExtensibleGates
     using PlcLanguages.MEC7Plus.Instructions;
     using PlcLanguages.PLCFrontEnd;
     using PlcLanguages.Resources;
-    using PlcLanguages.Types.Internal;
     using Siemens.Welrator.Lang.FLDiagram.DOL.CompilerSettings;
     using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
     using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface;

@@ -3,7 +3,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.ExtensibleGates
     using Expressions;
     using Platform;
     using PlcLanguages.BlockLogic.FLDiagram;
-    using PlcLanguages.Types.Internal;
     using Siemens.Welrator.Lang.FLDiagram.DOL.CompilerSettings;
     using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
     using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface;

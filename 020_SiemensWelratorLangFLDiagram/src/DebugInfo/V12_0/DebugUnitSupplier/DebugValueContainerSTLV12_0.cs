@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Siemens.Welrator.PlcLanguages.PLDebug;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 

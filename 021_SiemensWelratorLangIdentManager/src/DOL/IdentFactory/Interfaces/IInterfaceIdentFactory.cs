@@ -3,13 +3,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Interfaces
     using System;
     using System.Collections.Generic;
 
-    using Analyzer.DataAbstraction.Interfaces;
 
     using Automation.ObjectFrame;
 
     using DACPrivate.DataAbstraction;
 
-    using DOLBusinessLayer.Interfaces;
 
     using DOLExternal.Factory;
     using DOLExternal.Ident;

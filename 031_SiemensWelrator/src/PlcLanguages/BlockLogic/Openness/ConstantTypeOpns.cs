@@ -14,8 +14,6 @@ using Siemens.Welrator.Lang.BlockLogic;
 using Siemens.Welrator.Lang.FLDiagram.DOL.EOM.Interfaces.ExchangeInterface.Exchange;
 using Siemens.Welrator.Lang.Model;
 using Siemens.Welrator.Lang.Toolbox.Tia;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Control.ElementExportImport;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Control.FormatExportImport;
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 {
     /// <summary>

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using Siemens.Welrator.Lang.Block.Compiler;
 using Siemens.Welrator.Lang.BlockLogic;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Control.ElementExportImport;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Control.FormatExportImport;
 using Siemens.Automation.Opns.Mapper;
 
 using Siemens.Automation.ObjectFrame;

@@ -2,8 +2,6 @@ using System;
 using Siemens.Welrator.Lang.Block.Compiler;
 using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
 using Siemens.Welrator.Lang.BlockLogic;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Control.ElementExportImport;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Control.FormatExportImport;
 using Siemens.Welrator.Lang.Model;
 using Siemens.Welrator.Lang.Toolbox.Tia;
 using Siemens.Welrator.Lang.Block.Compiler.Internal;

@@ -4,7 +4,6 @@ using System.Linq;
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
 using Siemens.Welrator.Lang.BlockHandling;
-using BlockHandling = Siemens.Welrator.Lang.BlockHandling;
 using Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.DOM;
@@ -17,6 +16,7 @@ using System.Text;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 {
+  using BlockHandling = Siemens.Welrator.Lang.BlockHandling;
   #region MasterClass
   public class LabelDeclarationOpns
   {

@@ -16,11 +16,9 @@ using Siemens.Welrator.Lang.BlockLogic.ExportFramework;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Openness;
 using Siemens.Welrator.PlcLanguages.Block.Compiler;
 using Siemens.Welrator.PlcLanguages.BlockLogic.NetworkInterface;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Common.DomainModel;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.GraphBlockLogic.DomainModelElements;
 using Siemens.Welrator.PlcLanguages.KopLogic.DomainModelElements;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Utilities;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.Lang.BlockHandling;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
@@ -35,7 +33,6 @@ using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
 using Siemens.Welrator.Lang.FLDiagram.DOLInternal.BlockInterface;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Openness.BrivobexTypes;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Utilities.Interfaces;
 using Siemens.Welrator.PlcLanguages.PLInternal;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness

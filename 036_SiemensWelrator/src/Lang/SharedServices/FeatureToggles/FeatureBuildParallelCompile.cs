@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using Siemens.Automation.CommonServices.Library.Core;
 using Siemens.Automation.Features;
-using Siemens.Welrator.PlcLanguages.DomainModel.DataObjects;
 using Siemens.Welrator.PlcLanguages.PLCompiler;
 
 namespace Siemens.Welrator.Lang.SharedServices.FeatureToggles

@@ -13,7 +13,6 @@ using Siemens.Automation.UI.Controls;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
-using Siemens.Welrator.PlcLanguages.Types;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.Tech.MultiInstanceSupport.DAC;
 using Siemens.Welrator.Tech.MultiInstanceSupport.DOLExternal;

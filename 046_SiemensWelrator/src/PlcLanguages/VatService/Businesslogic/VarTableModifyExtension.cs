@@ -5,7 +5,6 @@ using Siemens.Welrator.Lang.VatService.Businesslogic.Device;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.PlcLanguages.VatService.Exceptions;
 using Siemens.Welrator.PlcLanguages.VatService.Jobs;
-using Siemens.Welrator.PlcLanguages.VatService.Properties;
 using Siemens.Welrator.PlcLanguages.VatService.Businesslogic.StorageHandling;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic

@@ -16,7 +16,6 @@ namespace Siemens.Welrator.PlcLanguages.VatService.ModifyHandling
     using Siemens.Welrator.Lang.VAT.UI;
     using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
     using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
-    using Siemens.Welrator.PlcLanguages.VatService.Internal;
 
     /// <summary>
     /// This class implements the IModifyHandler interface which provides methods to

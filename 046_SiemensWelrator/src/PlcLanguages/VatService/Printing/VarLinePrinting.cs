@@ -20,8 +20,6 @@ using Siemens.Welrator.Lang.VatService.DOLExternal.Tracing;
 using Siemens.Welrator.PlcLanguages.VatService.Businesslogic;
 using Siemens.Welrator.PlcLanguages.VatService.Exceptions;
 using Siemens.Welrator.PlcLanguages.VatService.Printing.PropertyAdapters;
-using Siemens.Welrator.PlcLanguages.VatService.Service;
-using Siemens.Welrator.PlcLanguages.VatService.Properties;
 using Siemens.Welrator.Lang.VatService.Internal;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Printing

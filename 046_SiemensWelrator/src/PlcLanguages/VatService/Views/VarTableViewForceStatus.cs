@@ -12,8 +12,6 @@ using Siemens.Welrator.Lang.Model.Debugging;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.PlcLanguages.VatService.Businesslogic;
 using Siemens.Welrator.PlcLanguages.VatService.Jobs;
-using Siemens.Welrator.PlcLanguages.VatService.Properties;
-using Siemens.Welrator.PlcLanguages.VatService.Service;
 using Siemens.Welrator.PlcLanguages.VatService.Translation;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Views

@@ -7,7 +7,6 @@ using System.Text;
 using Siemens.Welrator.Lang.Toolbox.DotNet.Stream;
 using Siemens.Welrator.PlcLanguages.MC7plus.Internal;
 using Siemens.Welrator.PlcLanguages.MC7plus.External;
-using Siemens.Welrator.PlcLanguages.DomainModel;
 using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
 using Siemens.Welrator.PlcLanguages.Common.ProgUnit;
 using Siemens.Automation.Basics;

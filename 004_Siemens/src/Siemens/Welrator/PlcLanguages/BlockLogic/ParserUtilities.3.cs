@@ -21,7 +21,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// It provides the services ParseDate, ParseTimeOfDay and  ParseTimeDuration.
     /// It also provides the services to convert WSTRING to String,  WCHAR to Char.
     /// </summary>
-    public sealed partial class ParserUtilities : Toolbox.DlcBase, IParserUtilitiesInternal, IParserUtilities, IMnemonicSettingProvider, IOperandSupport
+    public sealed partial class ParserUtilities : Utilities.Toolbox.DlcBase, IParserUtilitiesInternal, IParserUtilities, IMnemonicSettingProvider, IOperandSupport
     {
         #region hex, octal, byte, word,counter,real,int,string
 

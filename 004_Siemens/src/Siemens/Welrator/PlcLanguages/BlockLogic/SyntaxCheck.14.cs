@@ -39,7 +39,6 @@ using Siemens.Welrator.PlcLanguages.CompileTimeEvaluation.CTE;
 using Siemens.Welrator.PlcLanguages.CrossReference;
 using Siemens.Welrator.PlcLanguages.InternalUtilities;
 using Siemens.Welrator.PlcLanguages.MC7Plus;
-using Siemens.Welrator.PlcLanguages.Parser.COM.Adapter;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Public.Block.Logic;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;

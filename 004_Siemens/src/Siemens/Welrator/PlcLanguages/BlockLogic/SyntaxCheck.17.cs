@@ -62,7 +62,6 @@ using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.PLInternal;
 using Siemens.Welrator.PlcLanguages.Platform;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
-using Siemens.Welrator.PlcLanguages.Public.PLInterface;
 using Siemens.Welrator.PlcLanguages.TypeSystem;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic

@@ -16,7 +16,6 @@ using Siemens.Welrator.Lang.Infrastructure.DACPrivate.EntityNames.Eventing;
 using Siemens.Welrator.Lang.Model.ProgUnit;
 using Siemens.Welrator.Lang.Platform.DOLExternal.Namespaces;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Model.ProgUnit;
 using Siemens.Welrator.PlcLanguages.Model.Devices;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;

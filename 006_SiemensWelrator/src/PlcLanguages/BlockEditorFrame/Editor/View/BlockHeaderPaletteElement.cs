@@ -6,7 +6,6 @@ using System.ComponentModel;
 using Siemens.Automation.CommonServices.UI;
 using Siemens.Automation.UI.Controls.WindowlessFramework;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Host;
-using Siemens.Welrator.PlcLanguages.BlockEditorFrame.UI.Host;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Commands;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Navigation;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Interactive;

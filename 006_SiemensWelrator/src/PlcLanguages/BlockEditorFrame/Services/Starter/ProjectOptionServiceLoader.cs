@@ -3,7 +3,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter
   using System.Linq;
   using Automation.Basics;
   using Lang.Code.Services.ProjectOptions;
-  using DlcManagement;
   using Utilities;
 
   /// <summary>

@@ -27,7 +27,6 @@ using Siemens.Welrator.Lang.Model;
 using Siemens.Welrator.Lang.Umac.DOLInternal.Util.AcpRootObjectSupport;
 using Siemens.Welrator.PlcLanguages.Global.Util.Ident;
 using Siemens.Welrator.PlcLanguages.PLInterface;
-using Siemens.Welrator.PlcLanguages.Types;
 using Siemens.Automation.Umac.BL.AccessControl.Support;
 using Siemens.Welrator.PlcLanguages.ResourceHandling;
 using Siemens.Welrator.PlcLanguages.BlockLogic;

@@ -14,7 +14,6 @@ using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 using Siemens.Welrator.PlcLanguages.TextualInterfaceEditor;
 using Siemens.Welrator.Lang.Model.ClassLib;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Classes;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Utilities;
 
 namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
 {

@@ -1,7 +1,6 @@
 using Siemens.Automation.Basics.Diagnostics;
 using Siemens.Welrator.BlockInterface.Internal.Devices;
 using Siemens.Welrator.Lang.Block.Compiler.Internal.Debug;
-using Siemens.Welrator.PlcLanguages.Debug.DOL.Mc7Plus.Adapter;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 
 namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService

@@ -12,7 +12,6 @@ using Siemens.Welrator.Lang.Platform.DOLExternal.Namespaces;
 using Siemens.Welrator.Lang.ProDiagSv.DOLInternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic.BlockCompare.DetailedView;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Common;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.General;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Misc;
 using Siemens.Welrator.PlcLanguages.GraphBlockLogic;

@@ -3,7 +3,6 @@ using Siemens.Welrator.PlcLanguages.BlockInterface;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
 using Siemens.Welrator.PlcLanguages.Platform;
 using Siemens.Welrator.PlcLanguages.PLRegEx;
-using Siemens.Welrator.PlcLanguages.Types;
 using Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.Dependency;
 
 namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.Tables

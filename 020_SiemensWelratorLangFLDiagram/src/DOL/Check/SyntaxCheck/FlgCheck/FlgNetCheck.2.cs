@@ -75,7 +75,6 @@ using Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem.TypeMapping;
 using Siemens.Welrator.Lang.Types.Internal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.FLGraphicEditor;
 using Siemens.Welrator.PlcLanguages.Customer.Interface;
-using Siemens.Welrator.PlcLanguages.DebugSupport;
 using Siemens.Welrator.PlcLanguages.GraphLine;
 using Siemens.Welrator.PlcLanguages.Platform;
 using Siemens.Welrator.PlcLanguages.PLInterface;

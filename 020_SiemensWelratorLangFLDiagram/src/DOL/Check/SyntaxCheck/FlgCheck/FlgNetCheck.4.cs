@@ -58,7 +58,6 @@ using Siemens.Welrator.PlcLanguages.Public.Identifiers;
 using Siemens.Welrator.PlcLanguages.Public.Plc;
 using Siemens.Welrator.PlcLanguages.Public.SymbolsAndIdents;
 using Siemens.Welrator.PlcLanguages.Public.Tags;
-using Siemens.Welrator.PlcLanguages.Simatic.Plc;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
 {

@@ -12,7 +12,6 @@ using Siemens.Welrator.PlcLanguages.PLInterface;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.Gate
 {
-    using PlcLanguages.BlockLogic.FLDiagram.Part;
 
     /// <summary>
     /// Reads one FLDInternalGate element into an InternalGate. Every reader expects to start on its

@@ -3,7 +3,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import.Interface
     using Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Parser;
     using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
     using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.ExchangeInterface.Current;
-    using Siemens.Welrator.PlcLanguages.Basics.GlobalPositioning;
 
     /// <summary>
     /// Builds the creators that fill one network writer. Wires, calls and instructions also need

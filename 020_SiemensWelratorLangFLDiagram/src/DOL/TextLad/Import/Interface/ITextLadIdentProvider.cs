@@ -19,7 +19,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import.Interface
     using IdentManager.DOLExternal.IdentManager;
     using PLInterface;
     using BlockLogic;
-    using Siemens.Welrator.PlcLanguages.Basics;
     using Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Ident.Interface;
 
     /// <summary>

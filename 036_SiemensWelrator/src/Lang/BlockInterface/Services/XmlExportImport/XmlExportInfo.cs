@@ -4,8 +4,6 @@ using Siemens.Automation.Basics;
 using Siemens.Welrator.Lang.Loader.PlcContent;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Xml;
-using Siemens.Welrator.PlcLanguages.Types;
-using Siemens.Welrator.PlcLanguages.Types.Properties;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 

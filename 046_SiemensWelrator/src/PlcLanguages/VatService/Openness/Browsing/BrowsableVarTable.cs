@@ -9,7 +9,6 @@ using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.Basics.Drawing;
 using Siemens.Welrator.PlcLanguages.Opns;
 using Siemens.Welrator.PlcEnvironment.CommonObjectIds;
-using Siemens.Welrator.PlcLanguages.VatService.Properties;
 using Siemens.Welrator.PlcLanguages.Vat.Interfaces;
 using Siemens.Welrator.PlcLanguages.VatService.Views;
 using Siemens.Welrator.PlcLanguages.Vat;

@@ -12,7 +12,6 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.CodeBlock.Interfaces;
 
 using Siemens.Welrator.PlcLanguages.Compiler;
 using Siemens.Welrator.PlcLanguages.BlockLogic._Implementation.PlusSequence;
-using Siemens.Welrator.PlcLanguages.BlockLogic.CodeGenPlus;
 using Siemens.Welrator.PlcLanguages.BlockLogic.ParameterBlockInterface.Interfaces;
 using Siemens.Welrator.Diagnostics.Impl;
 using Siemens.Welrator.PlcLanguages.PLInterface;

@@ -22,7 +22,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
     using Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem;
     using Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler;
     using Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence.DebugInfo;
-    using Siemens.Welrator.PlcLanguages.DOLExternal.MC7plus;
 
     /// <summary>
     /// Instruction layout.

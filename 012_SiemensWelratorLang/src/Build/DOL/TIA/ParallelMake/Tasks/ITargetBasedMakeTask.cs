@@ -1,4 +1,3 @@
-using AppGlobal_5;
 using Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.DataCollection;
 using Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Scheduling;
 

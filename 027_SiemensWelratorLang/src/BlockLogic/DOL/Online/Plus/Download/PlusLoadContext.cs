@@ -12,8 +12,6 @@ using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate;
 using Siemens.Welrator.Lang.Online;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.IecDataTypes;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Model.PLCObjectNames;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Model.PLCObjects;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Online;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus;
 using Siemens.Welrator.PlcLanguages.SplTagService;

@@ -22,7 +22,6 @@ using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
 using Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.Implementation;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
-using Siemens.Welrator.PlcLanguages.Utilities.Basics;
 using Siemens.Welrator.Lang.CrossReference.Interfaces;
 using Siemens.Automation.CommonServices;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;

@@ -16,7 +16,6 @@ using Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.PlcLanguages.VatService.Converter;
 using Siemens.Welrator.PlcLanguages.VatService.Jobs;
-using Siemens.Welrator.PlcLanguages.VatService.Properties;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.PropertyAdapters.Line
 {

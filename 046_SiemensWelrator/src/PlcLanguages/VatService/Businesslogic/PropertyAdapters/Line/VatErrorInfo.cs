@@ -5,7 +5,6 @@ using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Automation.ObjectFrame.Meta;
-using Siemens.Welrator.PlcLanguages.VatService.Properties;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.PropertyAdapters.Line
 {

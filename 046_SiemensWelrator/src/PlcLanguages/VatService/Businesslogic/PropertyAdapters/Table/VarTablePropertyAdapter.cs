@@ -5,7 +5,6 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
-using Siemens.Welrator.PlcLanguages.VatService.Properties;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Meta;

@@ -16,7 +16,6 @@ using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Support.Interfaces;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Plus = Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions.MC7plus.Internal;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Implementation.Compiler.Instructions;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions

@@ -22,7 +22,6 @@ using Siemens.Welrator.Lang.Types.DOLExternal.DataFormats;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Util.Extensions;
 using Plus = Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions.MC7plus.Internal;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Implementation.Compiler.Instructions;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Interfaces;
 

@@ -13,7 +13,6 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Manager;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions;
 using Siemens.Welrator.PlcLanguages.BlockLogic.ErrorDescription;
-using Siemens.Welrator.PlcLanguages.BlockLogic.IdentManager;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using static Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator;
 

@@ -6,7 +6,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
   using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
   using PLInterface;
 
-  using static Utilities.TypeOfDBModelInfo;
 
   /// <summary>
   /// Compiles an NE instruction (TypeOfDB). 

@@ -3,7 +3,6 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using System.Collections.Generic;
 using System;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Statements;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Utilities;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions.Helper;
 using Siemens.Welrator.Lang.Types.DOLExternal;

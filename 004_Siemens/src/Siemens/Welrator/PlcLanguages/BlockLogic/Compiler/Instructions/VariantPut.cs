@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
-using Siemens.Welrator.PlcLanguages.BlockLogic.DOLExternal.DebugInformation;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Implementation.Compiler.Instructions;
 #endregion
 

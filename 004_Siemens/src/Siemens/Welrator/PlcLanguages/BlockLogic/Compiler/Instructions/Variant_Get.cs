@@ -1,7 +1,6 @@
 #region Using Directives
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
-using Siemens.Welrator.PlcLanguages.BlockLogic.DOLExternal.DebugInformation;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Implementation.Compiler.Instructions;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Resources;
 using Siemens.Welrator.PlcLanguages.LanguageContract.DebugInfoOrigin;

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using PlusOp = Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator;
-using Siemens.Welrator.PlcLanguages.BlockLogic.DOLExternal.DebugInformation;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;

@@ -2,13 +2,10 @@
 using System;
 using System.Collections.Generic;
 using PlusOp = Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator;
-using Siemens.Welrator.PlcLanguages.BlockLogic.DOLExternal.DebugInformation;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.PLInternal;
 using Siemens.Welrator.Lang.MC7plus.Internal;
-using Siemens.Welrator.PlcLanguages.BlockLogic.DOLExternal.CodeCoverage;
 using Siemens.Welrator.PlcLanguages.CrossReference.DOLExternal.Interfaces.DebugInfo;
-using Siemens.Welrator.PlcLanguages.BlockHandling.DOLExternal.IdmProvider.Plus;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Diagnostics.Compiler;
 using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
 #endregion

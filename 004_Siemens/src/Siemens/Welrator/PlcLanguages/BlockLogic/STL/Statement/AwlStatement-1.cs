@@ -43,7 +43,6 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.LabelServer;
 using Siemens.Welrator.PlcLanguages.BlockLogic.EXME.EXMEInterface;
 using Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.Implementation.Interface;
 using Siemens.Welrator.PlcLanguages.BlockLogic.STL.PlcMigration.Interface;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Utilities;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Public.BlockLogic.Config;

@@ -7,7 +7,6 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Awl;
 using Siemens.Welrator.PlcLanguages.BlockLogic.EOM;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Public.BlockInterface;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Siemens.Welrator.PlcLanguages.BlockLogic.STL.Interfaces;
 using Siemens.Welrator.PlcLanguages.BlockLogic.STL.PlcMigration;

@@ -12,7 +12,6 @@ using Siemens.Welrator.Lang.Types.DOLExternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Online;
-using Siemens.Welrator.PlcLanguages.DOLExternal;
 using Siemens.Welrator.PlcLanguages.Facts;
 using Siemens.Welrator.PlcLanguages.FingerprintService;
 using Siemens.Welrator.PlcLanguages.Hwsw.VariantManager;

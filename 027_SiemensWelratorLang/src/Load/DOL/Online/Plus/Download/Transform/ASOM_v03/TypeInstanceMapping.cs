@@ -1,5 +1,4 @@
 using Siemens.Welrator.Lang.OOC;
-using Siemens.Welrator.PlcLanguages.Types.AsomObject;
 
 namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v03
 {

@@ -1,5 +1,4 @@
 using System;
-using Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.Framework.Base;
 using Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.Base;
 
 

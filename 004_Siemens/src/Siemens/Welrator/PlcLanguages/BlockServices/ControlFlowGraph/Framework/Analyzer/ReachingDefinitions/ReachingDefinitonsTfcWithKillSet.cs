@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.Framework.Base;
 using Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.Base;
 using Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Quant.Model;
 
