@@ -35,7 +35,6 @@ using Poll = Siemens.Automation.UI.Controls.Polling.PollingBehaviorSkeleton;
 
 using IXRefCallAccess = Siemens.Welrator.PlcLanguages.PLCrossRef.IXRefCallAccess;
 using ILibraryBlockAccess = Siemens.Welrator.PlcLanguages.PLCrossRef.ILibraryBlockAccess;
-using IIdentFactory = Siemens.Welrator.PlcLanguages.HwCn.Itf.IIdentFactory;
 
 using Siemens.Welrator.Lang.BlockHandling.DOLExternal.BlockLogic;
 using Siemens.Welrator.Lang.BlockHandling.DOLExternal.CrossReference;

@@ -19,7 +19,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.BL
   using Siemens.Welrator.Lang.Types;
   using Model = Siemens.Welrator.Lang.Model;
   using Siemens.Welrator.PlcLanguages.BlockLogic.BlockInterface;
-  using ConfiguredTypes = Siemens.Welrator.PlcLanguages.BlockLogic.BlockInterface.ConfiguredTypes;
   using Siemens.Welrator.Lang.Block.Compiler.Internal;
   using Siemens.Welrator.Lang.BlockHandling.Interfaces;
   using System;

@@ -43,7 +43,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding {
     /// Edits one user attribute of a member as a string through the member's user attribute
     /// service.
     /// </summary>
-    internal class UserAttributeProperty : Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemberPropertyAdapter<string> {
+    internal class UserAttributeProperty : MemberPropertyAdapter<string> {
         
         private readonly string m_PropertyAdapterName;
         

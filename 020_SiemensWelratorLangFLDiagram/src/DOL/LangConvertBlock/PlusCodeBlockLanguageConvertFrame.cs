@@ -15,7 +15,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvertBlock
 	using global::Siemens.Welrator.Lang.Model.FbdTypes;
 	using global::Siemens.Welrator.Lang.ResourceHandling.DOLInternal;
 	using global::Siemens.Welrator.PlcLanguages.BlockLogic;
-	using global::Siemens.Welrator.PlcLanguages.BlockStructure.Statements;
 	using global::Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 	using global::Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 	using global::Siemens.Automation.ObjectFrame;

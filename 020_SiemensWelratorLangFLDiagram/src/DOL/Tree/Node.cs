@@ -30,7 +30,6 @@ using Siemens.Welrator.Lang.Toolbox.Tia.DOLExternal;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using BC = Siemens.Automation.Basics;
-using SE = Siemens.Welrator.PlcLanguages.BlockLogic.SwTarget;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Compiler;
 using Siemens.Automation.ObjectFrame.Services;
 using Siemens.Automation.DomainServices.MigrationHooks.Adapters;

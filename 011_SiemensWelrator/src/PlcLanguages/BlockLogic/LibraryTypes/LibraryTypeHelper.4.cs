@@ -68,7 +68,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml;
-using BlockFolder = Siemens.Welrator.PlcLanguages.Utilities.StrongTypedFolder.StrongTyped.Folder<Siemens.Welrator.Lang.Model.Blocks.BlockFolderData>;
 using IObjectService = Siemens.Automation.ObjectFrame.IObjectService;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes

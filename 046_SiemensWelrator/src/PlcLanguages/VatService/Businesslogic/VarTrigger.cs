@@ -7,8 +7,6 @@ using Siemens.Welrator.PlcLanguages.PLInterface.PlcElementType;
 using Siemens.Welrator.Engineering.Basics;
 
 using MTCommon = Siemens.Welrator.PlcLanguages.VatService.Common;
-using MI = Siemens.Welrator.PlcLanguages.VatService.Interfaces;
-using I = Siemens.Welrator.PlcLanguages.VatService.Interfaces.Businesslogic;
 using C = Siemens.Welrator.PlcLanguages.VatService.Common;
 
 using PLDebug = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;

@@ -7,9 +7,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
     using global::Siemens.Automation.DomainServices.Interfaces.Platform;
     using global::Siemens.Automation.DomainServices.Interfaces.Public.ComplexTypes;
     using global::Siemens.Automation.DomainServices.Interfaces.Types;
-    using global::Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.VAR.Intellisense.Wrapper.Interfaces;
     using global::Siemens.Welrator.PlcLanguages.IECPLTextEditor;
-    using global::Siemens.Welrator.PlcLanguages.IECPLTextEditor.Intellisense;
     using global::System;
     using global::System.Collections;
     using global::System.Collections.Generic;
