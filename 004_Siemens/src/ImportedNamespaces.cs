@@ -5,6 +5,7 @@ namespace LadLib.BL.Elements.Comment { }
 namespace Omt { }
 namespace OpcUa.Itf.Constants { }
 namespace SMT_LADV2 { }
+namespace Siemens.AnimationDataStruct.DOLExternal { }
 namespace Siemens.Automation.AbstractBase { }
 namespace Siemens.Automation.AccessService.LinkedDownload.Data.Serialization { }
 namespace Siemens.Automation.AccessService.LinkedDownload.Data.UserInterface { }
@@ -754,5 +755,14 @@ namespace Siemens.Automation.XRef.BL.XM { }
 namespace Siemens.Automation.XRef.Extensions { }
 namespace Siemens.Automation.XRefBackendProxyIec.Interfaces.IO { }
 namespace Siemens.AutomationCore { }
+namespace Siemens.DataFoundation.Ident.IdentModel { }
+namespace Siemens.Eng.PLC.PLCLanguage { }
+namespace Siemens.Gr.PkgEntryPoint.Meta { }
+namespace Siemens.PlcLanguages.OMSp { }
+namespace Siemens.PlcLanguages.OMSp.Compiler { }
+namespace Siemens.PlcLanguages.SpiElements { }
+namespace Siemens.Presentation.DifferencingServices.Interfaces { }
+namespace Siemens.SIMATIC.PLCLanguages.BlockInterface.ExportImport.Common.Services.BlockInterfaceImporter.A31x.Common.Importer { }
+namespace Siemens.Script { }
 namespace TechnicalServices.Referencing { }
 namespace TechnicalServices.Referencing.Reference { }

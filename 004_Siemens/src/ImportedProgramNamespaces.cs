@@ -58,7 +58,6 @@ namespace Siemens.Welrator.HwCn { }
 namespace Siemens.Welrator.HwCn.CPU.ItfIf.IPC { }
 namespace Siemens.Welrator.HwCn.External { }
 namespace Siemens.Welrator.HwCn.ObjectsInternal { }
-namespace Siemens.Welrator.IECPL.DebuggingSupportMode { }
 namespace Siemens.Welrator.IPI { }
 namespace Siemens.Welrator.IPL.CommonGraphNamespace { }
 namespace Siemens.Welrator.I_A_Bus_Intf { }
@@ -706,7 +705,6 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Logger { }
 namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.MakeModel.Internal { }
 namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Scheduling { }
 namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.UnitPath { }
-namespace Siemens.Welrator.Lang.Build.DOL.Toolbox.Make.HighLevel { }
 namespace Siemens.Welrator.Lang.Build.DOLExternal.Extensions { }
 namespace Siemens.Welrator.Lang.Build.DOLExternal.LanguageAttribute { }
 namespace Siemens.Welrator.Lang.Build.DOLExternal.OFGMF { }

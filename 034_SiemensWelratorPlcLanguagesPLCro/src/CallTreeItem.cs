@@ -23,6 +23,7 @@ using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 using Siemens.Welrator.Lang.CrossReference.DOLExternal;
 using Siemens.Welrator.Lang.Blocks.DOLExternal;
 using IDomainGridObjectCollection = Siemens.Automation.DomainServices.IDomainGridObjectCollection;
+using Siemens.Automation.DomainServices;
 
 namespace Siemens.Welrator.PlcLanguages.PLCrossRef
 {

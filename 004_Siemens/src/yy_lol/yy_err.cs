@@ -348,7 +348,7 @@ namespace yy_lol {
             int yy_new_err_tbl_max,
             yy_synamsg_dflt_ptr[] yy_new_syna_tbl,
             int yy_new_syna_tbl_max,
-            std.ostream yy_new_err_puts_stream
+            ostream yy_new_err_puts_stream
         ) : base (
             yy_new_err_tbl, 
             yy_new_err_tbl_max, 
@@ -373,7 +373,7 @@ namespace yy_lol {
             yy_new_syna_tbl,
             yy_new_syna_tbl_max,
             new yy_err_exit_dflt_obj( null ),
-            new yy_err_puts_stream_obj( std.ostream.cout)
+            new yy_err_puts_stream_obj( ostream.cout)
         ) {
             yy_this_err_exit_redir_obj.yy_err_how_to_exit_ptr().yy_err_exit_redir_ptr( this );
         }
@@ -389,7 +389,7 @@ namespace yy_lol {
             yy_new_syna_tbl,
             0,
             new yy_err_exit_dflt_obj( null ),
-            new yy_err_puts_stream_obj( std.ostream.cout)
+            new yy_err_puts_stream_obj( ostream.cout)
         ) {
             yy_this_err_exit_redir_obj.yy_err_how_to_exit_ptr().yy_err_exit_redir_ptr( this );
         }
@@ -403,7 +403,7 @@ namespace yy_lol {
             null,
             0,
             new yy_err_exit_dflt_obj( null ),
-            new yy_err_puts_stream_obj( std.ostream.cout)
+            new yy_err_puts_stream_obj( ostream.cout)
         ) {
             yy_this_err_exit_redir_obj.yy_err_how_to_exit_ptr().yy_err_exit_redir_ptr( this );
         }
@@ -416,7 +416,7 @@ namespace yy_lol {
             null,
             0,
             new yy_err_exit_dflt_obj( null ),
-            new yy_err_puts_stream_obj( std.ostream.cout )
+            new yy_err_puts_stream_obj( ostream.cout )
         ) {
             yy_this_err_exit_redir_obj.yy_err_how_to_exit_ptr().yy_err_exit_redir_ptr( this );
         }
@@ -429,18 +429,18 @@ namespace yy_lol {
             null,
             0,
             new yy_err_exit_dflt_obj( null ),
-            new yy_err_puts_stream_obj( std.ostream.cout )
+            new yy_err_puts_stream_obj( ostream.cout )
         ) {
             yy_this_err_exit_redir_obj.yy_err_how_to_exit_ptr().yy_err_exit_redir_ptr( this );
         }
 
-        public std.ostream yy_err_output_stream() { 
+        public ostream yy_err_output_stream() { 
             // Assumes the puts target is a yy_err_puts_stream_obj. If the target was replaced by
             // another kind of object, the cast gives null and this call throws a
             // NullReferenceException.
             return ( yy_this_err_puts_redir_obj.yy_err_puts_to_print_to_ptr() as yy_err_puts_stream_obj ).yy_err_output_stream();
         }
-        public virtual std.ostream yy_err_output_stream( std.ostream yy_new_err_puts_stream ) { 
+        public virtual ostream yy_err_output_stream( ostream yy_new_err_puts_stream ) { 
             return ( yy_this_err_puts_redir_obj.yy_err_puts_to_print_to_ptr() as yy_err_puts_stream_obj ).yy_err_output_stream( yy_new_err_puts_stream );
         }
     }
@@ -493,7 +493,7 @@ namespace yy_lol {
             int yy_new_err_tbl_max,
             yy_synamsg_dflt_ptr[] yy_new_syna_tbl,
             int yy_new_syna_tbl_max,
-            std.ostream yy_stream
+            ostream yy_stream
         ) : base (
             yy_new_err_tbl,
             yy_new_err_tbl_max,
@@ -521,7 +521,7 @@ namespace yy_lol {
             yy_new_err_tbl_max,
             yy_new_syna_tbl,
             yy_new_syna_tbl_max,
-            std.ostream.cout
+            ostream.cout
         ) {
             yy_this_err_lookup_file_obj = new yy_err_lookup_file_obj( 
                 yy_err_self(), yy_new_err_tbl, yy_new_err_tbl_max
@@ -540,7 +540,7 @@ namespace yy_lol {
             yy_new_err_tbl_max,
             yy_new_syna_tbl,
             0,
-            std.ostream.cout
+            ostream.cout
         ) {
             yy_this_err_lookup_file_obj = new yy_err_lookup_file_obj( 
                 yy_err_self(), yy_new_err_tbl, yy_new_err_tbl_max
@@ -560,7 +560,7 @@ namespace yy_lol {
             yy_new_err_tbl_max,
             null,
             0,
-            std.ostream.cout
+            ostream.cout
         ) {
             yy_this_err_lookup_file_obj = new yy_err_lookup_file_obj( 
                 yy_err_self(), yy_new_err_tbl, yy_new_err_tbl_max
@@ -577,7 +577,7 @@ namespace yy_lol {
             0,
             null,
             0,
-            std.ostream.cout
+            ostream.cout
         ) {
             yy_this_err_lookup_file_obj = new yy_err_lookup_file_obj( 
                 yy_err_self(), yy_new_err_tbl
@@ -592,7 +592,7 @@ namespace yy_lol {
             0,
             null,
             0,
-            std.ostream.cout
+            ostream.cout
         ) {
             yy_this_err_lookup_file_obj = new yy_err_lookup_file_obj( 
                 yy_err_self()

@@ -24,6 +24,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
 
 namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
 {

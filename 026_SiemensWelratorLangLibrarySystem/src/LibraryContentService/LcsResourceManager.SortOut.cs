@@ -18,7 +18,6 @@ using Siemens.Automation.UserProjectManagement.BL.OM.Tools;
 using Siemens.Automation.DomainServices.Util.BL.Icons.Factories;
 using Siemens.Automation.Umac.BL.UserRoleService;
 
-using Siemens.Welrator.Basics.Interfaces;
 using Siemens.Welrator.PlcLanguages.Utilities.IoC;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using IHwSystemAccessUtItf = Siemens.Welrator.PlcLanguages.Utilities.IFacade.HwSystemAccessUtItf;

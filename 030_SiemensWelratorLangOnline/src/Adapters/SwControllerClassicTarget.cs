@@ -1,5 +1,6 @@
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Online.DomainModel;
+using Siemens.Welrator.Lang.Online.RequiredServices;
 
 namespace Siemens.Welrator.Lang.Online.Adapters
 {

@@ -24,7 +24,6 @@ using Siemens.Welrator.Data.Decomprimizer.Domain.Services;
 using Siemens.Welrator.Diagnose.Domain;
 using Siemens.Welrator.Hmi.Domain.Services;
 using Siemens.Welrator.Hmi.Utilities.Plan;
-using Siemens.Welrator.Hmi.Utilities.Plan.Parser;
 using Siemens.Welrator.Hmi.Utilities.Plan.Xml;
 using Siemens.Welrator.Lang.Block.Compiler;
 using Siemens.Welrator.Lang.Block.OutputAdaptor;

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.ObjectFrame;
-using Siemens.WelratorV17.Interfaces;
 using Siemens.Welrator.Editors.WelratorLibrary;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic

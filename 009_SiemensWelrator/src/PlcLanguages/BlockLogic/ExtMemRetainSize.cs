@@ -5,7 +5,6 @@ using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.PlcLanguages.Fingerprints;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
-using Siemens.WelratorV17.Interfaces;
 using Siemens.Welrator.Editors.WelratorLibrary;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 

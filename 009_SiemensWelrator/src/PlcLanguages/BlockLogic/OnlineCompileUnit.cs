@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Siemens.Automation.Opns.ObjectModel;
 using Siemens.Automation.Opns.Mapper.Exceptions;

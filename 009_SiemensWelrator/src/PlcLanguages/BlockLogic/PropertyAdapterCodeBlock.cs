@@ -33,7 +33,6 @@ using Siemens.Welrator.Lang.Online.Downloading.DOLExternal;
 using Siemens.Welrator.Lang.BlockAttributes;
 using Siemens.Automation.FrameApplication.PropertyEditor;
 using Siemens.Welrator.Lang.Restricts;
-using LdtWrapperAppControl = Siemens.Welrator.OnlineMgr.LdtWrapperApp.LdtWrapperAppControl;
 using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic

@@ -26,6 +26,7 @@ using System.Linq;
 using SemanticDeclaration = Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration.IDeclaration;
 using Thread = System.Threading.Thread;
 using BlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass;
+using TypeClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass;
 
 namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding
 {

@@ -13,6 +13,7 @@ using Siemens.Welrator.Lang.ProgUnit.DOLExternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using IdentBl = Siemens.Welrator.Lang.IdentManager.DOL.IdentBl;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
 {

@@ -12,7 +12,6 @@ using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Automation.ObjectFrame.Notification;
 
 using Siemens.Welrator.FehlerPeko;
-using Siemens.Welrator.FehlerPeko.Automation;
 using Siemens.Welrator.Lang.Behavior.NamedValueTypes;
 using Siemens.Welrator.Lang.Block.Interface.External;
 using Siemens.Welrator.Lang.Common.External;

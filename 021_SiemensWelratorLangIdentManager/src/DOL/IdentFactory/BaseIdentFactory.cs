@@ -2,6 +2,7 @@ using IRefIdProvider = Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Inter
 using IIdentFactoryImplPrivate = Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Interfaces.IIdentFactoryImplPrivate;
 using IBaseIdentFactoryPrivate = Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Interfaces.IBaseIdentFactoryPrivate;
 using IConstantIdentFactory = Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Interfaces.IConstantIdentFactory;
+using Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Interfaces;
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory {
   using PLInterface;
   using IdentBl;

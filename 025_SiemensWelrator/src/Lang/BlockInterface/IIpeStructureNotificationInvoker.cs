@@ -5,6 +5,6 @@ namespace Siemens.Welrator.Lang.BlockInterface
     /// </summary>
     public interface IIpeStructureNotificationInvoker
     {
-        void RootChanged(Siemens.Automation.ObjectFrame.Notification.NotificationType notificationType, Siemens.Simatic.Lang.Common.BlockInterface.BlockInterfaceNotificationChangeTypes changedType, Siemens.Automation.ObjectFrame.ICoreObject rootCoreObject);
+        void RootChanged(Siemens.Automation.ObjectFrame.Notification.NotificationType notificationType, Siemens.Welrator.Lang.Common.BlockInterface.BlockInterfaceNotificationChangeTypes changedType, Siemens.Automation.ObjectFrame.ICoreObject rootCoreObject);
     }
 }

@@ -8,6 +8,7 @@ using Siemens.Welrator.Lang.Online.DomainModel;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Helpers;
+using Siemens.Welrator.Lang.Online.RequiredServices;
 
 namespace Siemens.Welrator.Lang.Online.Adapters.CardReaders
 {

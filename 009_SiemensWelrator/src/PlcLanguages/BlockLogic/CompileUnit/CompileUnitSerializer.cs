@@ -35,7 +35,6 @@ using Siemens.Welrator.PlcLanguages.GraphBlockLogic;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
-using Siemens.Welrator.TypesHandling.DOLExternal.TypeSystem;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -2,6 +2,7 @@ using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
 using System.Diagnostics;
+using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Core.Offsets.MemoryLayout;
 

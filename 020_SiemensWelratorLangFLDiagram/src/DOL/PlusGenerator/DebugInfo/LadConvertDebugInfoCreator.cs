@@ -1,5 +1,3 @@
-extern alias siemensLangIdentsInternal;
-
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -12,7 +10,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.Utilities.IFC;
 using Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
-using siemensLangIdentsInternal::Siemens.Welrator.Lang.IdentManager.Interfaces;
+using Siemens.Welrator.Lang.IdentManager.Interfaces;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.Utilities;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.DebugInfo

@@ -13,6 +13,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.XRefCheck.STL
 {

@@ -1,4 +1,5 @@
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces
 {

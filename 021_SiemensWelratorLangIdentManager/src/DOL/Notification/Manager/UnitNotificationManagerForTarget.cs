@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Siemens.Automation.ObjectFrame;
-using Siemens.Common;
 using Siemens.Automation.ObjectFrame.Notification;
 using Siemens.Automation.Basics.Collections.Generic;
 

@@ -4,7 +4,7 @@ namespace Siemens.Welrator.Lang.UserInputHandling.CheckRepair
    using System.Collections.Generic;
    using System.Globalization;
    using System.Linq;
-   using XmlExtensions;
+   using PlcLanguages.Utilities.XmlExtensions;
    using BlockHandling.DOLExternal;
    using PlcLanguages.BlockLogic;
 

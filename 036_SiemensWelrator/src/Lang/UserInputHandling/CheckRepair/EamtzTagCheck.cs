@@ -6,7 +6,7 @@ namespace Siemens.Welrator.Lang.UserInputHandling.CheckRepair
    using Automation.ObjectFrame;
    using Automation.ObjectFrame.Meta;
    using Lang.Toolbox;
-   using XmlExtensions;
+   using PlcLanguages.Utilities.XmlExtensions;
    using PlcLanguages.Utilities.Toolbox;
    using Automation.DomainModel;
    

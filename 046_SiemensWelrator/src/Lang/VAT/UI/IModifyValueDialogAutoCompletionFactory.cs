@@ -1,6 +1,7 @@
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.UI.Controls;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+using Siemens.Welrator.Lang.BlockLogic.SplTypeInfo;
 
 namespace Siemens.Welrator.Lang.VAT.UI
 {
@@ -9,7 +10,7 @@ namespace Siemens.Welrator.Lang.VAT.UI
     /// </summary>
     public interface IModifyValueDialogAutoCompletionFactory
     {
-        (IAutoCompletionSolutionProvider, IAutoCompletionSelectedSolution) Create(
+        (IAutoCompletionSolutionProvider AutoCompletionSolutionProvider, IAutoCompletionSelectedSolution AutoCompletionFinishProvider) Create(
             ISymbolicTypeInfo symbolicTypeInfo,
             TextBox textBox);
     }

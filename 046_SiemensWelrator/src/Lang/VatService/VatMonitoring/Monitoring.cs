@@ -7,6 +7,7 @@ using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.PlcLanguages.VatService;
 using Siemens.Welrator.PlcLanguages.VatService.Businesslogic;
 using Siemens.Welrator.PlcLanguages.VatService.Views;
+using Siemens.Welrator.Lang.VAT.VatService.DOLInternal;
 
 namespace Siemens.Welrator.Lang.VatService.VatMonitoring
 {

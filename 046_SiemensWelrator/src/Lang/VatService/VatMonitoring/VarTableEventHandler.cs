@@ -5,6 +5,7 @@ using Siemens.Welrator.PlcLanguages.VatService.Jobs;
 using Siemens.Welrator.PlcLanguages.VatService.Businesslogic;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.Lang.VatService.OnlineServices.AccessProtection;
+using Siemens.Welrator.Lang.VAT.VatService.DOLInternal;
 
 namespace Siemens.Welrator.Lang.VatService.VatMonitoring
 {

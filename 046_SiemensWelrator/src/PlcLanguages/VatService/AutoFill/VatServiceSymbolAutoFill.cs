@@ -22,7 +22,6 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions.NameMappings;
 using Siemens.Welrator.PlcLanguages.VatService.Businesslogic;
 using Siemens.Welrator.PlcLanguages.VatService.Helpers;
-using Siemens.Utilities;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.AutoFill
 {

@@ -2,6 +2,7 @@ using System;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Timers;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.BlockDebugger.DebugVideo
 {

@@ -1,6 +1,7 @@
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Timers;
+using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.BlockDebugger.DebugVideo
 {

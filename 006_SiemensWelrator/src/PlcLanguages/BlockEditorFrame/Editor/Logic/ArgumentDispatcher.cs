@@ -2,6 +2,7 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.FrameApplication;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter;
 
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic

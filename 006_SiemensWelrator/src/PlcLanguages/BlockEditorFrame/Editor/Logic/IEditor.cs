@@ -4,6 +4,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.PLInterface;
+using Siemens.Automation.FrameApplication;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic
 {

@@ -3,6 +3,7 @@ using Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.Editor.Logic;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.SearchReplace;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Settings;
+using Siemens.Automation.CommonServices;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
 {

@@ -3,6 +3,7 @@ using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Timers;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
+using Siemens.Welrator.PlcLanguages.BlockEditorFrame.BlockDebugger.DebugVideo;
 
 #pragma warning disable S1210 // "Equals" and the comparison operators should be overridden when implementing "IComparable". Not IComparable hence ok.
 

@@ -3,6 +3,7 @@ using Siemens.Welrator.Lang.Build.DOLInternal.MakeWorkflow.Logging;
 using Siemens.Welrator.Lang.Build.DOLInternal.TIA.EntityCompiler;
 using Siemens.Welrator.Lang.Build.DOLInternal.EntityCompiler;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
+using Siemens.Welrator.Lang.Build.DOLInternal.TIA.MakeWorkflow.CompilerRunner;
 
 namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 {

@@ -29,7 +29,6 @@ using Siemens.Welrator.Lang.Types.DOLPrivate.MC7plusBX;
 using Siemens.Welrator.Lang.Types.DOLPrivate.Platform;
 using Siemens.Welrator.Lang.TypeSystem.DOLExternal;
 using Siemens.Welrator.Lang.TypeSystem.DOLInternal;
-using Siemens.Welrator.PLCExtensions.TypeSystem.TiaSpecific.Internal;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Internal;

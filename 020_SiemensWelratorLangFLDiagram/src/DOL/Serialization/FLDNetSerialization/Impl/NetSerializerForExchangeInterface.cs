@@ -2,7 +2,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLDNetSerialization.
 {
     using CheckForDuplicatedUIds.Current;
     using CheckUnconnectedReferences.Current;
-    using ErrorFeedback;
     using Feedback.Implementation;
     using Feedback.Interface;
     using From.V14;

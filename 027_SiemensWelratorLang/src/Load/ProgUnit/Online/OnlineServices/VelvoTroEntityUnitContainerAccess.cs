@@ -1,4 +1,5 @@
 using Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal;
+using Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity;
 
 namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.OnlineServices
 {

@@ -20,6 +20,7 @@ using Siemens.Welrator.PlcLanguages.Online.RidService;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
+using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo;
 
 namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity
 {

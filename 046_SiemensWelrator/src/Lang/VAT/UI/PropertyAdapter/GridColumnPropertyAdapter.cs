@@ -5,6 +5,7 @@ using System.ComponentModel;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.Basics;
 using System.Collections.Generic;
+using Siemens.Automation.DomainServices.OnlineTreeService;
 
 namespace Siemens.Welrator.Lang.VAT.UI.PropertyAdapter
 {

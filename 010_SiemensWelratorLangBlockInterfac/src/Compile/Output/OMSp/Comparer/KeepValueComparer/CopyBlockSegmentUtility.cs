@@ -1,3 +1,4 @@
+using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 namespace Siemens.Welrator.Lang.BlockInterface.Compile.Output.OMSp.Comparer.KeepValueComparer
 {
     using System;

@@ -20,7 +20,6 @@ using Siemens.Welrator.Lang.Documents.DOLInternal.Logging;
 using Siemens.Welrator.Lang.ProgUnit.DOLInternal;
 using Siemens.Welrator.Lang.Documents.DOLInternal.DocumentService;
 using Siemens.Welrator.Lang.Build.DOLInternal.Logging;
-using Siemens.Welrator.Lang.Build.DOL.Toolbox.Make.HighLevel;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 

@@ -4,19 +4,17 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow.Config
     using System.Linq;
     using System.Collections.Generic;
     using static ParallelMake;
-    using ParallelMake.Compile;
-    using ParallelMake.Logging;
+    using TIA.ParallelMake.Compile;
+    using TIA.ParallelMake.Logging;
     using Make;
-    using ParallelMake.DuplicateResolving;
-    using ParallelMake.Incremental;
-    using ParallelMake.Tasks;
-    using ParallelMake.Tasks.BlockInfoBasedEnvironmentModifying;
-    using ParallelMake.Tasks.BlockInfoBasedNonModifying;
-    using ParallelMake.Tasks.EnvironmentModifying;
-    using ParallelMake.Tasks.EnvironmentModifying.RestoreEnvironment;
-    using ParallelMake.Tasks.EnvironmentModifying.CleanUpEnvironment;
-    using ParallelMake.Tasks.TargetBased;
-    using ParallelMake.BlockComparison;
+    using TIA.ParallelMake.DuplicateResolving;
+    using TIA.ParallelMake.Tasks;
+    using TIA.ParallelMake.Tasks.BlockInfoBasedEnvironmentModifying;
+    using TIA.ParallelMake.Tasks.BlockInfoBasedNonModifying;
+    using TIA.ParallelMake.Tasks.EnvironmentModifying;
+    using TIA.ParallelMake.Tasks.EnvironmentModifying.RestoreEnvironment;
+    using TIA.ParallelMake.Tasks.EnvironmentModifying.CleanUpEnvironment;
+    using TIA.ParallelMake.Tasks.TargetBased;
 
     /// <summary>
     /// Builds the fixed, priority-ordered task lists for one make pass. The lists are made once in

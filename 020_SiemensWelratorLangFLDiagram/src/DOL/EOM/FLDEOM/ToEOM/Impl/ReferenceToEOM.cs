@@ -1,3 +1,4 @@
+using Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData;
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.ToEOM.Impl
 {
   using Interfaces.ExchangeInterface.Exchange;

@@ -10,11 +10,9 @@ using Siemens.Welrator.PlcLanguages.ObjectFrame.Extensions;
 using Siemens.Welrator.PlcLanguages.ObjectFrame;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
-using Siemens.Welrator.Types.DOL.TypeSystem;
 using Siemens.Welrator.UoHw.Toolbox.SoftwareUnit;
 using Adfc = Siemens.Welrator.PlcLanguages.Online.AddressedDataFormatContent;
 using Kadfc = Siemens.Welrator.PlcLanguages.Online.KeyedAddressedDataFormatContent;
-using OvsWriteStates = Siemens.Welrator.UoHw.Toolbox.OpcUa.IOpcUaWriteStates;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 {

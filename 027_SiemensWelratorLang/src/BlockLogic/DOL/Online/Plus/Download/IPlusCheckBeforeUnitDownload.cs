@@ -8,7 +8,6 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus.Features;
 using Siemens.Welrator.PlcLanguages.ProgUnit.DOLInternal;
-using Siemens.Welrator.Types.DOL.TypeSystem;
 using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Welrator.Lang.BlockLogic.DataFormatApi;
 using Siemens.Welrator.Lang.BlockLogic.DataFormatApi.BinaryContent;

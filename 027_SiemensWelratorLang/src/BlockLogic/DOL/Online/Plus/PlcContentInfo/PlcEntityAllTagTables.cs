@@ -15,6 +15,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using DomainAddressRange = Siemens.Automation.DomainServices.SimaticAddressRange;
+using SimaticAddressRange = Siemens.Automation.DomainServices.SimaticAddressRange;
 using TagTablesContainers = System.Collections.Generic.IReadOnlyDictionary<string,
     Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal.VelvoTroTagTablesContainer>;
 

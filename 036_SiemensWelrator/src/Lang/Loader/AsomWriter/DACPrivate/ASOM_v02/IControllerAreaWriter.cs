@@ -1,3 +1,4 @@
+using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v01;
 namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v02
 {
     /// <summary>

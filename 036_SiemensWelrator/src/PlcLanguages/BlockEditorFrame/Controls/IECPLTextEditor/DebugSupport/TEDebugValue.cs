@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing.Design;
-using Siemens.Welrator.IECPL.DebuggingSupportMode;
 using Siemens.Welrator.Lang.Platform;
 using Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;

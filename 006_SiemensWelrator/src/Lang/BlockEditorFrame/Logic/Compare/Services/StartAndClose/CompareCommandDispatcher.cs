@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.Umac.BL.AccessControl.Authorization.AccessControlProvider;
+using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter;
 
 namespace Siemens.Welrator.Lang.BlockEditorFrame.Logic.Compare.Services.StartAndClose
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.OMSPlus.Managed;
 using Siemens.Welrator.Lang.BlockInterface.Compile.Output.OMSp.Comparer.KeepValueComparer.Interface;
+using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Compile.Output.OMSp.Comparer.KeepValueComparer.Struct
 {

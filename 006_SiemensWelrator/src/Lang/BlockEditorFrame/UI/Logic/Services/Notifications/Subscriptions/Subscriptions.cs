@@ -9,7 +9,6 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
 using Siemens.Welrator.Lang.PLInterface.BlockLogic;
-using Siemens.Welrator.ObjectFrame.Meta;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Notifications;
 using Siemens.Welrator.PlcLanguages.Utilities;
 

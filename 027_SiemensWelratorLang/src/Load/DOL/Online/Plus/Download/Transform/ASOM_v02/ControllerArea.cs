@@ -6,7 +6,6 @@ using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v02;
 using Siemens.Welrator.Lang.Utilities;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.SwTarget.Itf.Prim;
-using Global = Siemens.Welrator.System.OOC.OOCKernel.Global;
 using Siemens.Welrator.Lang.Loader.AsomWriter.DACPublic;
 using OmsDataAccessFactory = Siemens.Welrator.Lang.Loader.AsomWriter.DACPublic.AsomDataAccessFactory;
 using VersionInfo = Siemens.Welrator.Lang.Version;

@@ -12,7 +12,6 @@ using Siemens.Welrator.Lang.Model.SwTarget;
 using Siemens.Welrator.Lang.Utilities;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.SwTarget.Itf.Prim;
-using Global = Siemens.Welrator.System.OOC.OOCKernel.Global;
 using OmsDataAccessFactory = Siemens.Welrator.Lang.Loader.AsomWriter.DACPublic.AsomDataAccessFactory;
 using VersionInfo = Siemens.Welrator.Lang.Version;
 using Siemens.Welrator.Lang.Compiler.Msg.Interface.Internal;
