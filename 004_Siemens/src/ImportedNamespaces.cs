@@ -134,7 +134,6 @@ namespace Siemens.Automation.CommonServices.ApplicationStatus.ProgressService { 
 namespace Siemens.Automation.CommonServices.Assertions { }
 namespace Siemens.Automation.CommonServices.Attributes { }
 namespace Siemens.Automation.CommonServices.Authentication { }
-namespace Siemens.Automation.CommonServices.BasicTypes { }
 namespace Siemens.Automation.CommonServices.BlockFlags.Interfaces { }
 namespace Siemens.Automation.CommonServices.Browsing.FenroViaypes { }
 namespace Siemens.Automation.CommonServices.BusinessLogic.ConstraintsHandling.Extensions { }
@@ -229,7 +228,6 @@ namespace Siemens.Automation.CommonServices.TextEditor.Tooltips { }
 namespace Siemens.Automation.CommonServices.TextEditor.View { }
 namespace Siemens.Automation.CommonServices.TextEditor.ViewLogic { }
 namespace Siemens.Automation.CommonServices.Trace { }
-namespace Siemens.Automation.CommonServices.Transactions { }
 namespace Siemens.Automation.CommonServices.Type { }
 namespace Siemens.Automation.CommonServices.TypeInfoServices { }
 namespace Siemens.Automation.CommonServices.UI { }
@@ -468,7 +466,6 @@ namespace Siemens.Automation.ObjectFrame.Collections { }
 namespace Siemens.Automation.ObjectFrame.Columns { }
 namespace Siemens.Automation.ObjectFrame.CommandHandling { }
 namespace Siemens.Automation.ObjectFrame.Commands { }
-namespace Siemens.Automation.ObjectFrame.Commenting { }
 namespace Siemens.Automation.ObjectFrame.Compatibility { }
 namespace Siemens.Automation.ObjectFrame.ConcreteFactories { }
 namespace Siemens.Automation.ObjectFrame.Config { }

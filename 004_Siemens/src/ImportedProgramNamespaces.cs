@@ -714,7 +714,6 @@ namespace Siemens.Welrator.Lang.Build.DOLInternal.DalbProxy { }
 namespace Siemens.Welrator.Lang.Build.DOLInternal.Make { }
 namespace Siemens.Welrator.Lang.Build.DOLInternal.Make.Repositories { }
 namespace Siemens.Welrator.Lang.Build.DOLInternal.Make.StateRepo { }
-namespace Siemens.Welrator.Lang.Build.DOLInternal.MakeEntityProvider.DocumentBased { }
 namespace Siemens.Welrator.Lang.Build.DOLInternal.MakeWorkflow.DependencyScan { }
 namespace Siemens.Welrator.Lang.Build.DOLInternal.MakeWorkflow.MessageCreators { }
 namespace Siemens.Welrator.Lang.Build.DOLInternal.MakeWorkflow.ObjectWorkflow { }

@@ -147,7 +147,6 @@ namespace Siemens.Welrator.Lang.Toolbox.Tia.Constants { }
 namespace Siemens.Welrator.Lang.Toolbox.Tia.DOLExternal { }
 namespace Siemens.Welrator.Lang.Toolbox.Tia.DOLInternal { }
 namespace Siemens.Welrator.Lang.Toolbox.Tia.Download { }
-namespace Siemens.Welrator.Lang.Toolbox.Tia.ExpandoAttributeSets.DataAccess { }
 namespace Siemens.Welrator.Lang.Toolbox.Tia.ExpandoAttributeSets.MetaModel { }
 namespace Siemens.Welrator.Lang.Toolbox.Tia.Group.Compiler { }
 namespace Siemens.Welrator.Lang.Toolbox.Tia.Infrastructure { }

@@ -19,6 +19,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using System;
 using System.Diagnostics;
+using InterfaceFlags = Siemens.Welrator.Lang.BlockInterface.DOLExternal.InterfaceFlags;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 {

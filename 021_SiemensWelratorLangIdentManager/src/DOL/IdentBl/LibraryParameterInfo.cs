@@ -12,6 +12,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.PLInternal;
 using Model = Siemens.Welrator.Lang.Model;
+using InterfaceFlags = Siemens.Welrator.Lang.BlockInterface.DOLExternal.InterfaceFlags;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 {

@@ -90,6 +90,7 @@ using Siemens.Welrator.Lang.IdentManager.DOL.Tools;
 using Siemens.Welrator.Lang.IdentManager.DOL.Services;
 using Siemens.Welrator.PlcLanguages.SharedServices;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Enums;
+using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
 {

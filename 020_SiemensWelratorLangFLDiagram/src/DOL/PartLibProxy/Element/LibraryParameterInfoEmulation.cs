@@ -6,6 +6,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element
     using Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem;
     using Siemens.Welrator.PlcLanguages.PLInternal;
     using Siemens.Welrator.PlcLanguages.PLInterface;
+    using InterfaceFlags = Siemens.Welrator.Lang.BlockInterface.DOLExternal.InterfaceFlags;
 
     /// <summary>
     /// Class which emulates the behaviour of LibraryParameterInfo and TechnologyObjectParameterInfo

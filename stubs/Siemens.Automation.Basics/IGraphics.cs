@@ -1,8 +1,8 @@
-// Stands in for the host framework's Siemens.Automation.UI.Dpi interface IGraphics: the drawing surface the
+// Stands in for the host framework's Siemens.Automation.Basics interface IGraphics: the drawing surface the
 // PLC languages' controls draw their images on.
 using System.Drawing;
 
-namespace Siemens.Automation.UI.Dpi
+namespace Siemens.Automation.Basics
 {
     public interface IGraphics
     {

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// A system data type, as the block logic keeps it.
+    /// </summary>
+    internal interface IInternalSystemDataType
+    {
+    }
+}

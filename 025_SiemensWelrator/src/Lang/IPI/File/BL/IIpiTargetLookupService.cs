@@ -1,0 +1,15 @@
+namespace Siemens.Welrator.Lang.IPI.File.BL
+{
+    using System;
+    using Siemens.Automation.ObjectFrame;
+
+    /// <summary>
+    /// Finds the IPI target instance of an IPI instance id; null when there is none.
+    /// </summary>
+    internal interface IIpiTargetLookupService
+    {
+        ICoreObject GetInstance(Guid instanceId);
+
+        ICoreObject TryGetInstanceOrTRef(Guid instanceId, string instanceName);
+    }
+}

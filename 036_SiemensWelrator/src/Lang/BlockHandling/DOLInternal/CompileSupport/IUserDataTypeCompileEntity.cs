@@ -1,0 +1,12 @@
+using Siemens.Welrator.PlcLanguages.BlockLogic;
+
+namespace Siemens.Welrator.Lang.BlockHandling.DOLInternal.CompileSupport
+{
+    /// <summary>
+    /// The compile entity of a user data type, with the object that is compiled.
+    /// </summary>
+    public interface IUserDataTypeCompileEntity
+    {
+        IIECPLObject IecplObject { get; }
+    }
+}
