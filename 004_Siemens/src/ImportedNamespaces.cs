@@ -5,6 +5,7 @@ namespace LadLib.BL.Elements.Comment { }
 namespace Omt { }
 namespace OpcUa.Itf.Constants { }
 namespace SMT_LADV2 { }
+namespace Siemens.AnimationDataStruct.DOLExternal { }
 namespace Siemens.Automation.AbstractBase { }
 namespace Siemens.Automation.AccessService.LinkedDownload.Data.Serialization { }
 namespace Siemens.Automation.AccessService.LinkedDownload.Data.UserInterface { }
@@ -133,7 +134,6 @@ namespace Siemens.Automation.CommonServices.ApplicationStatus.ProgressService { 
 namespace Siemens.Automation.CommonServices.Assertions { }
 namespace Siemens.Automation.CommonServices.Attributes { }
 namespace Siemens.Automation.CommonServices.Authentication { }
-namespace Siemens.Automation.CommonServices.BasicTypes { }
 namespace Siemens.Automation.CommonServices.BlockFlags.Interfaces { }
 namespace Siemens.Automation.CommonServices.Browsing.FenroViaypes { }
 namespace Siemens.Automation.CommonServices.BusinessLogic.ConstraintsHandling.Extensions { }
@@ -228,7 +228,6 @@ namespace Siemens.Automation.CommonServices.TextEditor.Tooltips { }
 namespace Siemens.Automation.CommonServices.TextEditor.View { }
 namespace Siemens.Automation.CommonServices.TextEditor.ViewLogic { }
 namespace Siemens.Automation.CommonServices.Trace { }
-namespace Siemens.Automation.CommonServices.Transactions { }
 namespace Siemens.Automation.CommonServices.Type { }
 namespace Siemens.Automation.CommonServices.TypeInfoServices { }
 namespace Siemens.Automation.CommonServices.UI { }
@@ -467,7 +466,6 @@ namespace Siemens.Automation.ObjectFrame.Collections { }
 namespace Siemens.Automation.ObjectFrame.Columns { }
 namespace Siemens.Automation.ObjectFrame.CommandHandling { }
 namespace Siemens.Automation.ObjectFrame.Commands { }
-namespace Siemens.Automation.ObjectFrame.Commenting { }
 namespace Siemens.Automation.ObjectFrame.Compatibility { }
 namespace Siemens.Automation.ObjectFrame.ConcreteFactories { }
 namespace Siemens.Automation.ObjectFrame.Config { }
@@ -754,5 +752,14 @@ namespace Siemens.Automation.XRef.BL.XM { }
 namespace Siemens.Automation.XRef.Extensions { }
 namespace Siemens.Automation.XRefBackendProxyIec.Interfaces.IO { }
 namespace Siemens.AutomationCore { }
+namespace Siemens.DataFoundation.Ident.IdentModel { }
+namespace Siemens.Eng.PLC.PLCLanguage { }
+namespace Siemens.Gr.PkgEntryPoint.Meta { }
+namespace Siemens.PlcLanguages.OMSp { }
+namespace Siemens.PlcLanguages.OMSp.Compiler { }
+namespace Siemens.PlcLanguages.SpiElements { }
+namespace Siemens.Presentation.DifferencingServices.Interfaces { }
+namespace Siemens.SIMATIC.PLCLanguages.BlockInterface.ExportImport.Common.Services.BlockInterfaceImporter.A31x.Common.Importer { }
+namespace Siemens.Script { }
 namespace TechnicalServices.Referencing { }
 namespace TechnicalServices.Referencing.Reference { }

@@ -58,7 +58,6 @@ namespace Siemens.Welrator.HwCn { }
 namespace Siemens.Welrator.HwCn.CPU.ItfIf.IPC { }
 namespace Siemens.Welrator.HwCn.External { }
 namespace Siemens.Welrator.HwCn.ObjectsInternal { }
-namespace Siemens.Welrator.IECPL.DebuggingSupportMode { }
 namespace Siemens.Welrator.IPI { }
 namespace Siemens.Welrator.IPL.CommonGraphNamespace { }
 namespace Siemens.Welrator.I_A_Bus_Intf { }
@@ -719,7 +718,6 @@ namespace Siemens.Welrator.Lang.Build.DOLInternal.DalbProxy { }
 namespace Siemens.Welrator.Lang.Build.DOLInternal.Make { }
 namespace Siemens.Welrator.Lang.Build.DOLInternal.Make.Repositories { }
 namespace Siemens.Welrator.Lang.Build.DOLInternal.Make.StateRepo { }
-namespace Siemens.Welrator.Lang.Build.DOLInternal.MakeEntityProvider.DocumentBased { }
 namespace Siemens.Welrator.Lang.Build.DOLInternal.MakeWorkflow.DependencyScan { }
 namespace Siemens.Welrator.Lang.Build.DOLInternal.MakeWorkflow.MessageCreators { }
 namespace Siemens.Welrator.Lang.Build.DOLInternal.MakeWorkflow.ObjectWorkflow { }

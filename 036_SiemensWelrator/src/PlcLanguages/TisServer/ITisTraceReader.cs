@@ -1,10 +1,13 @@
 namespace Siemens.Welrator.PlcLanguages.TisServer
 {
     /// <summary>
-    /// Reads the results of a long-term trace job of the test and inspection server (named by
-    /// DebugLongTermTraceJob).
+    /// Reads the recorded measurements of a trace job: reading is started asynchronously (the
+    /// handler is told when data arrives) and the buffers are then taken one by one until none is left.
     /// </summary>
     public interface ITisTraceReader : System.IDisposable
     {
+        TisResult StartReading(TisResultHandler resultHandler, out ulong readJobId);
+
+        ITisTraceResultBuffer GetNextTraceResultBuffer();
     }
 }
