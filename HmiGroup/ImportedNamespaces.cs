@@ -13,7 +13,6 @@ namespace Siemens.Welrator.Hmi.Utah.Blueberry { }
 namespace Siemens.Welrator.Hmi.Utah.Cds.Project.Controls { }
 namespace Siemens.Welrator.Hmi.Utah.Checker { }
 namespace Siemens.Welrator.Hmi.Utah.Common.Base.BaseImplementations { }
-namespace Siemens.Welrator.Hmi.Utah.Common.Base.Collections { }
 namespace Siemens.Welrator.Hmi.Utah.Common.Base.DataAccess { }
 namespace Siemens.Welrator.Hmi.Utah.Common.Base.Diagnose { }
 namespace Siemens.Welrator.Hmi.Utah.Common.Base.General { }
@@ -90,7 +89,6 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Spin { }
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.Support { }
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.TextManagement { }
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.ThemeInterfaces { }
-namespace Siemens.Welrator.Hmi.Utah.Common.UI.ToolTips { }
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.TypeConverters { }
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.TypeEditors { }
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.UIHelpers { }
@@ -106,7 +104,6 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utilities { }
 namespace Siemens.Welrator.Hmi.Utah.Common.Utils.CommonToolHelpers { }
 namespace Siemens.Welrator.Hmi.Utah.Common.Utils.Diagnostics { }
 namespace Siemens.Welrator.Hmi.Utah.Common.Utils.ErrorHandling { }
-namespace Siemens.Welrator.Hmi.Utah.Common.Utils.HelpIDResolver { }
 namespace Siemens.Welrator.Hmi.Utah.Common.Utils.HelpIdResolver { }
 namespace Siemens.Welrator.Hmi.Utah.Common.Utils.HmiObjectExplorer { }
 namespace Siemens.Welrator.Hmi.Utah.Common.Utils.Info { }

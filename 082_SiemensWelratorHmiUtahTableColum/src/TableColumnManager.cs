@@ -6,7 +6,6 @@ using Siemens.Welrator.Hmi.Utah.Common.Utils.Helpers;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Tag;
 using Siemens.Welrator.Hmi.Utah.Text;
-using ITextObject = Siemens.Welrator.Hmi.Utah.Text.ITextObject;
 
 namespace Siemens.Welrator.Hmi.Utah.TableColumn
 {

@@ -5,7 +5,6 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 	using System.Collections.Specialized;
 
 	using Common.Base;
-	using Common.Base.CopyPasteUtilities;
 	using Common.Services;
 	using Common.Utils.Serialization;
 	using Communication;

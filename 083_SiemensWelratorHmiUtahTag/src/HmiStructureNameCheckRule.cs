@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Project;
-using DescriptionAttribute = Siemens.Welrator.Hmi.Utah.Common.Base.MultiLanguageDescriptionAttribute;
 
 namespace Siemens.Welrator.Hmi.Utah.Tag
 {

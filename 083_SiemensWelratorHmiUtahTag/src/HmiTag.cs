@@ -580,7 +580,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
         /// </summary>
         [Category("(General)")]
         [Description("DisplayName")]
-        [TypeConverter(typeof(DisplayNameTypeConverter))]
+        [TypeConverter(typeof(HmiTextTypeConverter))]
         [TextObjectProperties(IsMultiline = false, TextTypeId = (int)TextTypes.ErrorMessage)]
         [Editor(typeof(UIHmiSingleLineTextEditor), typeof(UITypeEditor))]
         [MergableProperty(false)]

@@ -10,23 +10,16 @@ using System.IO;
 using System.Security.Cryptography;
 
 using Common = Siemens.Welrator.Hmi.Utah.Common;
-using CommonListDE = Siemens.Welrator.Hmi.Utah.Common.ListDataElements;
-using CommonResults = Siemens.Welrator.Hmi.Utah.Common.Results;
 using CommonBase = Siemens.Welrator.Hmi.Utah.Common.Base;
 using CommonUtils = Siemens.Welrator.Hmi.Utah.Common.Utils;
 using CommonUtilsHelpers = Siemens.Welrator.Hmi.Utah.Common.Utils.Helpers;
-using CommonUtilsService = Siemens.Welrator.Hmi.Utah.Common.Utils.Service;
-using CommonErrorService = Siemens.Welrator.Hmi.Utah.Common.ErrorWarningInformationService;
-using CommonConvDelegates = Siemens.Welrator.Hmi.Utah.Common.TypeConverters.Delegates;
 using CommonSerialization = Siemens.Welrator.Hmi.Utah.Common.Utils.Serialization;
-using Common_DC_Oem = Siemens.Welrator.Hmi.Utah.Common.DataConverterOemItems;
 
 using CommunicationInterfaces = Siemens.Welrator.Hmi.Utah.Communication;
 
 using Device = Siemens.Welrator.Hmi.Utah.Device;
 
 using Project = Siemens.Welrator.Hmi.Utah.Project;
-using ProjectService = Siemens.Welrator.Hmi.Utah.Project.ProjectService;
 
 using ScreenModules = Siemens.Welrator.Hmi.Utah.ScreenModules;
 

@@ -23,7 +23,6 @@ using Siemens.Welrator.Hmi.Utah.Common.UI.Theme;
 using Siemens.Welrator.Hmi.Utah.Common.Utils.Diagnostics;
 using Siemens.Welrator.Hmi.Utah.Common.Utils.Serialization;
 using Siemens.Welrator.Hmi.Utah.Framework.Properties;
-using PI = Siemens.Welrator.Hmi.Utah.Framework.Properties.PropertyIdentifiers;
 
 
 namespace Siemens.Welrator.Hmi.Utah.Framework.Resources

@@ -12,7 +12,6 @@ using System.Xml;
 using System.Text;
 using System.IO;
 using System.Threading;
-using Siemens.Welrator.Hmi.Utah.Common.Utils.HelpIDResolver;
 
 namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 {

@@ -10,7 +10,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 	/// <summary>
 	/// A solutionprovider for simple string autocompletion
 	/// </summary>
-	public class IntelliSenseSimpleStringSolutionProvider : IntelliSenseBaseSolutionProvider
+	public class IntelliSenseSimpleStringSolutionProvider : IntellisenseBaseSolutionProvider
 	{
 		/// <summary>
 		/// Validity callbacks run only on collections with fewer than this many entries; larger
@@ -59,7 +59,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 			if (null != objOnDevice)
 			{
 				// Falls back to a plain object conversion when the instance is not an animation.
-				hmiObject = IntelliSenseBaseSolutionProvider.IHMIObjectFromAnimation(objOnDevice, context);
+				hmiObject = IntellisenseBaseSolutionProvider.IHMIObjectFromAnimation(objOnDevice, context);
 
 				if (null == hmiObject)
 				{

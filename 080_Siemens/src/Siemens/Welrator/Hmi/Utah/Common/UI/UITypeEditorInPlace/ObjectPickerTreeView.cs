@@ -9,7 +9,6 @@ using Siemens.Welrator.Hmi.Utah.Common.UI.InstanceViewGrid;
 using Siemens.Welrator.Hmi.Utah.Common.UI.Controls;
 using Siemens.Welrator.Hmi.Utah.Project;
 using Siemens.Welrator.Hmi.Utah.Device;
-using Siemens.Welrator.Hmi.Framework.HelpIDResolver;
 
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 {

@@ -162,7 +162,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 			/// </summary>
 			/// <param name="valueType">The object for the Node to be selected</param>
 			/// <returns>The Node to be selected</returns>
-			protected override ObjectPicker.PickerNode SelectNode(object valueType)
+			protected override ObjectPicker.ObjectPicker.PickerNode SelectNode(object valueType)
 			{
 				if (internalTreeView != null && valueType != null)
 				{

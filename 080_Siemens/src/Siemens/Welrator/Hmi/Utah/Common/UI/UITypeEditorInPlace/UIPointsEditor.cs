@@ -5,7 +5,6 @@ using System.Drawing.Design;
 using System.Resources;
 using System.ComponentModel;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
-using Hmi = Siemens.Welrator.Hmi.Utah.Hmi;
 
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 {

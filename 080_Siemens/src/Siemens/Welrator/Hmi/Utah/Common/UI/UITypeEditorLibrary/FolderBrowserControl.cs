@@ -16,7 +16,6 @@ using Siemens.Welrator.Hmi.Utah.Common.UI.Localization;
 using Siemens.Welrator.Hmi.Utah.Common.Utils.Helpers;
 using System.Runtime.Serialization.Formatters;
 using System.Windows.Forms.Design;
-using CommonResourceManager = Siemens.Welrator.Hmi.Utah.Common.UI.Localization.CommonResourceManager;
 using System.Windows.Forms;
 
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Siemens.Welrator.Hmi.Utah.Common.UI;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.Services;
-using IWindowsFormsEditorService = Siemens.Welrator.Hmi.Utah.Common.Services.IWindowsFormsEditorService;
 
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 {

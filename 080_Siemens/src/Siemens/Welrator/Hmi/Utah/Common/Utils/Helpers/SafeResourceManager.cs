@@ -42,6 +42,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils.Helpers
 			return text ?? name;
 		}
 
+		/// <summary>The string of the name; the default text where the resources lack it.</summary>
+		public string GetString(string name, string defaultText)
+		{
+			string text = this.GetString(name);
+			return text == name ? defaultText : text;
+		}
+
 		public string GetFormatString(string name, params object[] args)
 		{
 			return string.Format(CultureInfo.CurrentCulture, this.GetString(name), args);

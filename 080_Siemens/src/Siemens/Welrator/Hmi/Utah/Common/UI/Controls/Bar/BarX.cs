@@ -16,7 +16,6 @@ using Siemens.Welrator.Hmi.Utah.Framework.Resources;
 
 using DevExpress.Utils.Serializing;
 
-using IServiceProvider = Siemens.Welrator.Hmi.Utah.Common.Base.IServiceProvider;
 using ResourceManager = System.Resources.ResourceManager;
 
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar

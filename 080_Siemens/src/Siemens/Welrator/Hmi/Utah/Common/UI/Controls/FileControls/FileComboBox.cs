@@ -37,7 +37,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls
         private Panel fileTreePanel;
         private System.Windows.Forms.PictureBox pictureBox1;
         private System.Windows.Forms.TextBox textBox;
-        private DropDownButton dropDownButton;
+        private Siemens.Welrator.PlantOperation.UI.Controls.DropDownButton dropDownButton;
         private System.Windows.Forms.ToolBar fileBrowseToolBar;
         private System.Windows.Forms.ToolBarButton buttonBack;
         private System.Windows.Forms.ToolBarButton buttonUp;

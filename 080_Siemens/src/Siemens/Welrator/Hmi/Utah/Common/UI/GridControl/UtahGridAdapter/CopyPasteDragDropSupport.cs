@@ -86,6 +86,16 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
             return true;
         }
 
+        protected virtual bool CanDropGridFormatInRowHeaderDefaultInputRowCell(IGrid grid, string columnIdent, GridFormatSerializer serializer, DragEventArgs args)
+        {
+            return CanPasteGridFormatInRowHeaderDefaultInputRowCell(grid, columnIdent, serializer.GridFormat, DropArgs(args));
+        }
+
+        protected virtual bool CanDropGridFormatInRowHeaderCell(IGrid grid, string columnIdent, object rowIdent, GridFormatSerializer serializer, DragEventArgs args)
+        {
+            return CanPasteGridFormatInRowHeaderCell(grid, columnIdent, rowIdent, serializer.GridFormat, DropArgs(args));
+        }
+
         protected virtual bool CanDropSerializedPropertyInBodyCell(IGrid grid, string columnIdent, object rowIdent, DragEventArgs args)
         {
             return CanPasteSerializedPropertyInBodyCell(grid, columnIdent, rowIdent, DropArgs(args));
@@ -158,6 +168,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
             IDataObject dataObject = args.Data;
             if (isBody && dataObject.GetDataPresent(typeof(GridAreaFormat).FullName, false)
                 && CanDropGridFormatInBody(grid, new AreaDescription(new string[] { columnIdent }, new object[] { rowIdent }), args))
+            {
+                return ReproductionModes.Allowed | side | ReproductionModes.Main | ReproductionModes.GridFormat;
+            }
+            GridFormatSerializer serializer = new GridFormatSerializer(dataObject);
+            if (!isBody && serializer.IsPresent
+                && (defaultRow ? CanDropGridFormatInRowHeaderDefaultInputRowCell(grid, columnIdent, serializer, args) : CanDropGridFormatInRowHeaderCell(grid, columnIdent, rowIdent, serializer, args)))
             {
                 return ReproductionModes.Allowed | side | ReproductionModes.Main | ReproductionModes.GridFormat;
             }
