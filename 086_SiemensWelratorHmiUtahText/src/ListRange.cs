@@ -11,6 +11,12 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 		None = -1,
 		Decimal = 0,
 		Binary  = 1,
-		Bit = 2
+		Bit = 2,
+		Unknown = 3,
+		NoRange = 4,
+		Range = 5,
+		Bits = 6,
+		MaskedBits = 7,
+		Varying = 8
 	}
 }

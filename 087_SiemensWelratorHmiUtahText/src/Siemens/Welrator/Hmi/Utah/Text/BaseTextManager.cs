@@ -7,6 +7,7 @@ using System.Globalization;
 using System.Linq;
 
 using Siemens.Welrator.Hmi.Utah.Common.Base;
+using Siemens.Welrator.Hmi.Utah.Project;
 
 namespace Siemens.Welrator.Hmi.Utah.Text
 {

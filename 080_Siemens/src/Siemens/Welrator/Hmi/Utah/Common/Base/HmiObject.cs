@@ -14,7 +14,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// the events it raises when it changes. The Do... methods and the virtual members are the
 	/// places a derived object hooks in.
 	/// </summary>
-	public abstract class HmiObject : IInternalHmiObject, IHmiObjectEvents, IPropertyTable, ICustomTypeDescriptor
+	public abstract class HmiObject : IInternalHmiObject, IHmiObjectEvents, IPropertyTable, ICustomTypeDescriptor, IHmiObjectState, IHmiObjectResources
 	{
 		private IHmiObjects manager;
 		private Guid id;
@@ -990,6 +990,18 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		public virtual string GetInfoText()
 		{
 			return this.FullName;
+		}
+
+		/// <summary>The name shown for the object: its localized display name where it has one.</summary>
+		public virtual string GetDisplayName()
+		{
+			return string.IsNullOrEmpty(this.DisplayNameLocalized) ? this.Name : this.DisplayNameLocalized;
+		}
+
+		/// <summary>What a property without a value shows: nothing.</summary>
+		public virtual string GetUndefinedString(string propertyName)
+		{
+			return string.Empty;
 		}
 
 		public virtual Icon GetIcon(string name)

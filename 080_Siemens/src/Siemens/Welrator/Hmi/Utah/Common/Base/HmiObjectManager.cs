@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// finds, copies and lists them, keeps the type's prototype, and hands the objects' events on
 	/// to its listeners. A manager is attached to its context like a service.
 	/// </summary>
-	public class HmiObjectManager : IInternalHmiObjectManager, IHmiObjectManagerDataAccess, IHmiObjectManagerEvents, ISnapIn, IManager, IInternalContext, IInternalDataAccess, IHmiDataAccessController
+	public class HmiObjectManager : IInternalHmiObjectManager, IHmiObjectManagerDataAccess, IHmiObjectManagerEvents, ISnapIn, IManager, IInternalContext, IInternalDataAccess, IHmiDataAccessController, IHmiObjectManagerCollections, IHmiObjectManagerResources
 	{
 		private readonly Type hmiType;
 		private readonly Hashtable objects = new Hashtable();
@@ -431,6 +431,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		#endregion
 
 		#region collections
+		public IHmiObjectCollection GetHmiObjectCollection(IHmiObjectCollectionEventFilter eventFilter, IHmiObjectMemberSelector memberSelector)
+		{
+			return this.GetStaticCollection(eventFilter, memberSelector, false);
+		}
+
 		public IHmiObjectCollection GetHmiObjectCollection(IHmiObjectMemberSelector memberSelector)
 		{
 			return new HmiObjectCollection(this, null, memberSelector, true);
@@ -452,6 +457,72 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		{
 			return new HmiObjectCollection(this, eventFilter, memberSelector, false) { LoadContainedChildren = loadContainedChildren };
 		}
+
+		/// <summary>The objects the selector chooses now, sorted by the sorter.</summary>
+		public IHmiObjectCollection GetStaticCollection(IHmiObjectCollectionEventFilter eventFilter, IHmiObjectMemberSelector memberSelector, string sorter, bool loadContainedChildren)
+		{
+			IHmiObjectMemberSelector sorted = (memberSelector?.Clone() as IHmiObjectMemberSelector) ?? new MemberSelector();
+			sorted.Sorter = sorter;
+			return this.GetStaticCollection(eventFilter, sorted, loadContainedChildren);
+		}
+
+		/// <summary>The objects the selector chooses; the collection follows the objects created, changed and deleted later.</summary>
+		public IHmiObjectCollection GetDynamicCollection(IHmiObjectCollectionEventFilter eventFilter, IHmiObjectMemberSelector memberSelector, bool loadContainedChildren)
+		{
+			return new HmiObjectCollection(this, eventFilter, memberSelector, true) { LoadContainedChildren = loadContainedChildren };
+		}
+
+		#region resources
+		private System.Resources.ResourceManager resourceManager;
+
+		/// <summary>The name of the manager's object type.</summary>
+		public virtual string HmiTypeName
+		{
+			get { return this.hmiType.Name; }
+		}
+
+		/// <summary>The resources of the manager's class.</summary>
+		public System.Resources.ResourceManager ResourceManager
+		{
+			get { return this.resourceManager ?? (this.resourceManager = new System.ComponentModel.ComponentResourceManager(this.GetType())); }
+		}
+
+		/// <summary>The icon of the manager's objects (from the snap-in of their type); null where there is none.</summary>
+		public virtual System.Drawing.Icon GetInstanceIcon()
+		{
+			ISnapInHost snapInHost = this.Context?.GetService(typeof(ISnapInHost)) as ISnapInHost;
+			return (snapInHost?.GetSnapIn(this.hmiType, LoadOptions.None) as SnapInBase)?.GetIcon(IconTypes.NodeImage, this.hmiType);
+		}
+
+		/// <summary>The string of the name from the manager's resources; the name where they lack it.</summary>
+		public string GetString(string name)
+		{
+			try
+			{
+				return this.ResourceManager.GetString(name) ?? name;
+			}
+			catch (System.Resources.MissingManifestResourceException)
+			{
+				return name;
+			}
+		}
+
+		public virtual string GetUndefinedString()
+		{
+			return string.Empty;
+		}
+
+		public virtual string GetUndefinedString(string propertyName)
+		{
+			return this.GetUndefinedString();
+		}
+
+		/// <summary>The internal name of an object name shown localized (the default names of the manager's resources).</summary>
+		public virtual string LocalizedNameToInternalName(string localizedName)
+		{
+			return localizedName;
+		}
+		#endregion
 
 		protected virtual IHmiObjectCollectionAdapter CreateCollectionAdapter(IHmiObjectCollectionEventFilter eventFilter, IHmiObjectMemberSelector memberSelector)
 		{

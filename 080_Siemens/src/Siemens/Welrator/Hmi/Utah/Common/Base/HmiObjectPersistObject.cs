@@ -46,6 +46,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			set { this["Name"] = value; }
 		}
 
+		object IHmiPersistObject.this[string name]
+		{
+			get { return base[name]; }
+			set { base[name] = value; }
+		}
+
 		public void FreeAdditionalProperties()
 		{
 			foreach (object key in new ArrayList(this.Keys))

@@ -11,6 +11,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	public interface IHmiObjectCollection : IEnumerable, IDisposable
 	{
 		int Count { get; }
+		IHmiObject this[int index] { get; }
 		IHmiObjects Manager { get; }
 		Type HmiType { get; }
 		IHmiObjectMemberSelector MemberSelector { get; }

@@ -15,6 +15,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		IHmiObject GetHmiObject(Guid id);
 		/// <summary>The object with the path (its full name); its proxy unless the base object is asked for.</summary>
 		IHmiObject GetHmiObject(string path, bool returnBase);
+		/// <summary>The objects the selector chooses (as they are now).</summary>
+		IHmiObjectCollection GetHmiObjectCollection(IHmiObjectCollectionEventFilter eventFilter, IHmiObjectMemberSelector memberSelector);
+		/// <summary>The children of the parent, sorted by the sorter.</summary>
+		IHmiObjectCollection GetHmiObjectCollection(IHmiObjectCollectionEventFilter eventFilter, HmiObjectHandle parent, string sorter);
 		IHmiObject CreateHmiObject(HmiObjectHandle parent);
 		IHmiObject CreateHmiObject(HmiObjectHandle parent, string name);
 		IHmiObject CreateHmiObject(HmiObjectHandle parent, string name, IDictionary initData);

@@ -5,6 +5,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// </summary>
 	public interface IHmiPersistObject
 	{
+		/// <summary>A persisted property by its name; null where it was never set.</summary>
+		object this[string name] { get; set; }
 		string Name { get; set; }
 		System.Type HmiType { get; set; }
 		IHmiObjectHandleList BackReferences { get; set; }

@@ -10,6 +10,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// </summary>
 	public interface IPropertyAccess
 	{
+		/// <summary>A property by its name (read and written as GetProperty and SetProperty do).</summary>
+		object this[string propertyName] { get; set; }
 		ICollection PropertyNames { get; }
 		object GetProperty(string propertyName, out PropertyResults propertyResult);
 		PropertyResults SetProperty(string propertyName, object propertyValue);

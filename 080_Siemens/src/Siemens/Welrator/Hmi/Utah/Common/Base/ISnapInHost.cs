@@ -11,5 +11,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		void Add(Type hmiType, ISnapIn snapin);
 		void Remove(Type hmiType);
 		ISnapIn GetSnapIn(Type hmiType, LoadOptions loadOptions);
+		/// <summary>The snap-in of the type (loaded where it is not yet).</summary>
+		ISnapIn this[Type hmiType] { get; }
 	}
 }

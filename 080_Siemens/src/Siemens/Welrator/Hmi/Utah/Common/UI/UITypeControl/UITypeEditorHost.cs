@@ -9,9 +9,17 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
 	/// A control that hosts the type editors of a value: it is their editor service, dropping their
 	/// controls down under itself (until the editor closes the drop-down) and showing their dialogs.
 	/// </summary>
-	public class UITypeEditorHost : Siemens.Welrator.Hmi.Utah.Common.UI.Controls.UserControl, IWindowsFormsEditorService
+	public class UITypeEditorHost : Siemens.Welrator.Hmi.Utah.Common.UI.Controls.UserControl, IWindowsFormsEditorService, IServiceProvider
 	{
+		/// <summary>The type descriptor context of the value edited (its objects, property, converter and editor).</summary>
+		protected readonly Siemens.Welrator.Hmi.Utah.Common.UI.UITypeAdapter.UITypeAdapter uiTypeAdapter;
+
 		private ToolStripDropDown dropDown;
+
+		public UITypeEditorHost()
+		{
+			this.uiTypeAdapter = new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeAdapter.UITypeAdapter(this);
+		}
 
 		/// <summary>True while a drop-down of this host is open.</summary>
 		public bool IsDroppedDown
@@ -26,6 +34,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
 				return this;
 			}
 			return base.GetService(serviceType);
+		}
+
+		object IServiceProvider.GetService(Type serviceType)
+		{
+			return this.GetService(serviceType);
 		}
 
 		/// <summary>Drops the control down under this host and returns once it is closed.</summary>

@@ -76,8 +76,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 				StringBuilder text = new StringBuilder();
 				foreach (TextFieldWrapper wrapper in this.wrappers)
 				{
-					FieldTextFragment field = wrapper.Fragment as FieldTextFragment;
-					text.Append(field != null ? field.GetPlainText(this.context) : wrapper.Text);
+					FieldTextFragment fieldFragment = wrapper.Fragment as FieldTextFragment;
+					text.Append(fieldFragment != null ? fieldFragment.GetPlainText(this.context) : wrapper.Text);
 				}
 				return text.ToString();
 			}
@@ -110,18 +110,18 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 		public int IsIndexInField(int index, ref int fieldStart, ref int fieldEnd)
 		{
 			int start = 0;
-			int field = 0;
+			int fieldNumber = 0;
 			foreach (TextFieldWrapper wrapper in this.wrappers)
 			{
 				int end = start + wrapper.Length;
 				if (wrapper.Fragment is FieldTextFragment)
 				{
-					field++;
+					fieldNumber++;
 					if (index > start && index < end)
 					{
 						fieldStart = start;
 						fieldEnd = end;
-						return field;
+						return fieldNumber;
 					}
 				}
 				start = end;
@@ -196,9 +196,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 			}
 			this.wrappers.Clear();
 			int position = 0;
-			foreach (TextFieldWrapper field in fields)
+			foreach (TextFieldWrapper fieldWrapper in fields)
 			{
-				int at = text.IndexOf(field.Text, position, StringComparison.Ordinal);
+				int at = text.IndexOf(fieldWrapper.Text, position, StringComparison.Ordinal);
 				if (at < 0)
 				{
 					continue;
@@ -207,8 +207,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 				{
 					this.wrappers.Add(TextFieldWrapper.CreateTextWrapper(Formats.None, text.Substring(position, at - position)));
 				}
-				this.wrappers.Add(field);
-				position = at + field.Length;
+				this.wrappers.Add(fieldWrapper);
+				position = at + fieldWrapper.Length;
 			}
 			if (position < text.Length)
 			{

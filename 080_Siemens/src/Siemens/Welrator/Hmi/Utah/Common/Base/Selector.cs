@@ -1,0 +1,81 @@
+using System;
+using System.Collections;
+
+namespace Siemens.Welrator.Hmi.Utah.Common.Base
+{
+	/// <summary>Makes the member selectors of the usual queries (deleted objects left out).</summary>
+	public static class Selector
+	{
+		public static MemberSelector Create()
+		{
+			return new MemberSelector() { ExcludeDeleted = true };
+		}
+
+		/// <summary>The objects the condition (query language) chooses; all where it is null.</summary>
+		public static MemberSelector Create(string condition)
+		{
+			return Create(condition, (string)null);
+		}
+
+		public static MemberSelector Create(string condition, string sorter)
+		{
+			return Create(string.IsNullOrEmpty(condition) ? null : new StringFilter(condition), sorter);
+		}
+
+		public static MemberSelector Create(IMemberSelectorFilter filter, string sorter)
+		{
+			return With(filter == null ? new ArrayList() : new ArrayList { filter }, sorter);
+		}
+
+		/// <summary>The objects of the type on the device the condition chooses.</summary>
+		public static MemberSelector Create(string condition, IHmiObject device, Type hmiType, string sorter)
+		{
+			ArrayList filters = new ArrayList();
+			if (!string.IsNullOrEmpty(condition))
+			{
+				filters.Add(new StringFilter(condition));
+			}
+			if (device != null || hmiType != null)
+			{
+				filters.Add(new DeviceFilter(device, hmiType, null));
+			}
+			return With(filters, sorter);
+		}
+
+		internal static MemberSelector With(IList filters, string sorter)
+		{
+			MemberSelector selector = new MemberSelector(filters) { ExcludeDeleted = true };
+			selector.Sorter = sorter;
+			return selector;
+		}
+	}
+
+	/// <summary>Makes the member selectors of the children of a parent.</summary>
+	public static class ParentSelector
+	{
+		public static MemberSelector Create(HmiObjectHandle parent)
+		{
+			return Create(parent, null);
+		}
+
+		public static MemberSelector Create(HmiObjectHandle parent, string sorter)
+		{
+			return Selector.With(new ArrayList { new ParentFilter(parent) }, sorter);
+		}
+
+		/// <summary>The children of the parent of the type on the device, chosen by the filter too (where one is given).</summary>
+		public static MemberSelector Create(IMemberSelectorFilter filter, HmiObjectHandle parent, IHmiObject device, Type hmiType, string name, string sorter)
+		{
+			ArrayList filters = new ArrayList { new ParentFilter(parent) };
+			if (filter != null)
+			{
+				filters.Add(filter);
+			}
+			if (device != null || hmiType != null)
+			{
+				filters.Add(new DeviceFilter(device, hmiType, name));
+			}
+			return Selector.With(filters, sorter);
+		}
+	}
+}
