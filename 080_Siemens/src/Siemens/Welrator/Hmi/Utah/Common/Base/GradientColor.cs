@@ -14,12 +14,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	{
 		public GradientColor(GradientOrientation orientation, float[] positions, SimpleColor[] simpleColors)
 		{
-			this.Orientation = orientation;
+			this.GradientOrientation = orientation;
 			this.Positions = positions;
 			this.SimpleColors = simpleColors;
 		}
 
-		public GradientOrientation Orientation { get; set; }
+		public GradientOrientation GradientOrientation { get; set; }
 
 		public float[] Positions { get; set; }
 
@@ -37,7 +37,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 
 		public object Clone()
 		{
-			return new GradientColor(this.Orientation, (float[])this.Positions.Clone(), this.SimpleColors.Select(c => (SimpleColor)c.Clone()).ToArray());
+			return new GradientColor(this.GradientOrientation, (float[])this.Positions.Clone(), this.SimpleColors.Select(c => (SimpleColor)c.Clone()).ToArray());
 		}
 	}
 }

@@ -992,6 +992,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			return this.FullName;
 		}
 
+		/// <summary>The situation the copier copies in (its extended copy info "CopyScenario"); Unknown where it gives none.</summary>
+		protected static CopyScenarios GetCopyScenario(IHmiObject source, ICopier copier)
+		{
+			return copier?.ExtendedCopyInfo("CopyScenario") is CopyScenarios scenario ? scenario : CopyScenarios.Unknown;
+		}
+
 		/// <summary>The name shown for the object: its localized display name where it has one.</summary>
 		public virtual string GetDisplayName()
 		{

@@ -27,6 +27,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 
 		public Guid Id { get { return this.id; } }
 
+		/// <summary>Makes the handle (a field of the owner) refer to the object of the new handle.</summary>
+		public void SetReference(object owner, HmiObjectHandle value)
+		{
+			this = value;
+		}
+
 		public bool IsEmpty { get { return this.id == Guid.Empty; } }
 
 		public IHmiObject GetHmiBaseObject(IManagerHost managerHost)

@@ -472,6 +472,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			return new HmiObjectCollection(this, eventFilter, memberSelector, true) { LoadContainedChildren = loadContainedChildren };
 		}
 
+		/// <summary>The situation the copier copies in (its extended copy info "CopyScenario"); Unknown where it gives none.</summary>
+		protected static CopyScenarios GetCopyScenario(IHmiObject source, ICopier copier)
+		{
+			return copier?.ExtendedCopyInfo("CopyScenario") is CopyScenarios scenario ? scenario : CopyScenarios.Unknown;
+		}
+
 		#region resources
 		private System.Resources.ResourceManager resourceManager;
 

@@ -19,6 +19,15 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Services
 
 		public int Count { get { return this.handlers.Count; } }
 
+		/// <summary>Calls the handlers in the order they were added.</summary>
+		public void Invoke(object sender, EventArgs args)
+		{
+			foreach (Delegate handler in this.handlers.ToArray())
+			{
+				handler.DynamicInvoke(sender, args);
+			}
+		}
+
 		public Delegate[] GetInvocationList()
 		{
 			return this.handlers.ToArray();

@@ -19,6 +19,17 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
 		{
 		}
 
+		/// <summary>The border of the control (drawn flat).</summary>
+		public System.Windows.Forms.BorderStyle BorderStyleFlat
+		{
+			get { return this.borderStyle; }
+			set
+			{
+				this.borderStyle = value;
+				this.Invalidate();
+			}
+		}
+
 		public UITypeControl(IContext context) : base(context)
 		{
 		}

@@ -21,6 +21,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
 			this.uiTypeAdapter = new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeAdapter.UITypeAdapter(this);
 		}
 
+		/// <summary>A drop-down of this host opened.</summary>
+		public event EventHandler DropDownHolderOpened;
+
+		/// <summary>The drop-down of this host closed.</summary>
+		public event EventHandler DropDownHolderClosed;
+
 		/// <summary>True while a drop-down of this host is open.</summary>
 		public bool IsDroppedDown
 		{
@@ -57,6 +63,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
 			Point location = this.Parent != null ? this.Parent.PointToScreen(new Point(this.Left, this.Top + this.Height))
 				: new Point(this.Left, this.Top + this.Height);
 			this.dropDown.Show(location);
+			this.DropDownHolderOpened?.Invoke(this, EventArgs.Empty);
 			control.Focus();
 			while (this.dropDown != null && this.dropDown.Visible && (ownerForm == null || !ownerForm.IsDisposed))
 			{
@@ -69,6 +76,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
 				this.dropDown.Dispose();
 				this.dropDown = null;
 			}
+			this.DropDownHolderClosed?.Invoke(this, EventArgs.Empty);
 		}
 
 		public void CloseDropDown()
