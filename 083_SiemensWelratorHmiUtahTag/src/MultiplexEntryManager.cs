@@ -16,7 +16,10 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
         None,
         NumericFamily,
         StringFamily,
-        DateTimeFamily
+        DateTimeFamily,
+        Generic,
+        Text,
+        Unknown
     }
 
 	/// <summary>

@@ -17,6 +17,11 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 		Range = 5,
 		Bits = 6,
 		MaskedBits = 7,
-		Varying = 8
+		Varying = 8,
+		AlarmNumber,
+		Dynamic,
+		StandardRange,
+		ULong,
+		UShort
 	}
 }

@@ -10,6 +10,8 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 		/// Values 0 and 1 tell text lists from image lists.
 		/// </summary>
 		TextList=0,
-		ImageList=1
+		ImageList=1,
+		Image,
+		Text
 	}
 }

@@ -13,6 +13,8 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 
 		// Force cache enabled. The system behaviour is just what we expect if we call the object query methods.
 		//  Calling the object query methods the internal state of the object is actualized.
-		ObjectCacheEnabled
+		ObjectCacheEnabled,
+		AllManagerQueries,
+		CacheNewInternalQueries
 	};
 }

@@ -10,6 +10,17 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 		/// </summary>
 		_Default = 0,		              //for global silver source code
 		_Default2 = 1,		            
-		Effective = 16 //Effective Type: Integer, Long,...
+		Effective = 16, //Effective Type: Integer, Long,...
+		Default = _Default,
+		Default2 = _Default2,
+		DefaultTypeRangeValues = 17,
+		DefaultTypeRangeValues2,
+		NoRange,
+		NoRangeTrackingPrimaryValue,
+		NonDefault,
+		Number,
+		Range,
+		Result,
+		UnsignedInt
 	}
 }

@@ -14,5 +14,13 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 		AutoTranslatedNotAccepted,
 		AutoTranslatedAccepted,
 		AutoTranslationOverwritten,
+		CheckTranslation,
+		NotAvailable,
+		Open,
+		ToBeTranslated,
+		Translated,
+		TranslationAccepted,
+		TranslationAvailable,
+		Valid
 	}
 }

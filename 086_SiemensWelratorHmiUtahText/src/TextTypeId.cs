@@ -15,6 +15,18 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 		
 		MessageDefaultText	= 256,
 		MessageInfoText		= 512,
-		MessageOtherText	= 1024
+		MessageOtherText	= 1024,
+		All,
+		CustomSystemMessageText,
+		MessagesDefaultText,
+		MessagesInfoText,
+		MessagesOtherText,
+		NativeSystemInfoText,
+		SimpleSystemMessageText,
+		SystemWarningTextGroup,
+		SystemWarningTextMultiLine,
+		SystemWarningTextSingleLine,
+		UNDEFINED,
+		Undefined
 	}
 }

@@ -20,7 +20,21 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
         /// <summary>
         /// Action failed.
         /// </summary>
-        Failed = 1
+        Failed = 1,
+        Cancel,
+        Error,
+        FailedWithoutActivityInfo,
+        InternalError,
+        OK,
+        OSUpdateRequired,
+        Ok,
+        Success,
+        Success_without_Transfer,
+        Successful,
+        TransferAllowed,
+        TransferError,
+        TransferStarted,
+        TransferSuccess
     }
 
     /// <summary>
@@ -39,7 +53,8 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
         /// <summary>
         /// Fatal errror messasge.
         /// </summary>
-        Error = 2
+        Error = 2,
+        Info
     }
 
     /// <summary>

@@ -26,7 +26,10 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
         ///
         /// No one would be enable to cancel a transfer again, util is finished.
         /// </summary>
-        Cancelled = 2
+        Cancelled = 2,
+        Confirmed,
+        Pending,
+        Requested
     }
 
     /// <summary>

@@ -81,6 +81,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
 		/// NTP Setting
 		/// </summary>
 		NTPSetting = 14,
+		UnBrickDevice
 	}
 
 	/// <summary>
@@ -98,7 +99,8 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
         /// message which also shows a warning that
         /// no data will be written to the device when
         /// hitting Cancel
-        ConfirmationWarning = 2
+        ConfirmationWarning = 2,
+		Direct
     }
 
     /// <summary>
@@ -129,7 +131,8 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
 		/// Smart.
 		/// </summary>
 		WinCE = 0,
-		Smart = 1
+		Smart = 1,
+		Direct
 	}
 
 	/// <summary>
@@ -147,7 +150,9 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
 		/// stored or compared value means.
 		/// </summary>
 		Success = 1,
-		Fail = 2
+		Fail = 2,
+		Result_InitiativeMode,
+		Result_SurveillanceMode
 	}
 
 }

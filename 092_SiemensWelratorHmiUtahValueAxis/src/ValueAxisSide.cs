@@ -24,5 +24,7 @@ namespace Siemens.Welrator.Hmi.Utah.ValueAxis
         /// Bottom Side for X-Axis.
         /// </summary>
         Bottom,
+        AxisSideLeft,
+        AxisSideRight
     }
 }

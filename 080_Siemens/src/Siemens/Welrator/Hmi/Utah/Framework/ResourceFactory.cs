@@ -12,7 +12,9 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
         Layout,
         OtherProperties,
         AdvancedProperties,
-        Scripts
+        Scripts,
+        Animation,
+        RunTime
     }
 }
 

@@ -22,6 +22,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 		StructureType,
 		FunctionBlockType,
 		VariantType,
-		REF
+		REF,
+		Elementary2
 	}
 }

@@ -7,6 +7,10 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 	{
 		E_CM_OK = 0,
 		E_CM_CHECK_CONSISTENCY_ERROR = 1,
-		E_CM_COMPILE_ERROR = 2
+		E_CM_COMPILE_ERROR = 2,
+		OK,
+		S_OK,
+		ServerChecksNotExecuted,
+		ServerChecksPerhapsExecuted
 	}
 }

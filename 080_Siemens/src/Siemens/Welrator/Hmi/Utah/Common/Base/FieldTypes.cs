@@ -12,6 +12,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		None = 0,
 		Tag = 1,
 		TextList = 2,
-		TextVariable = 4
+		TextVariable = 4,
+		Reset = 0x8,
+		textlistfield = 0x10
 	}
 }

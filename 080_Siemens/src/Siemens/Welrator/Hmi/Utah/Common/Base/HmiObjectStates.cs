@@ -11,6 +11,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		Destroyed = 2,
 		Mark = 4,
 		Prototype = 8,
-		DeletedAll = Deleted | Destroyed
+		DeletedAll = Deleted | Destroyed,
+		Checked = 0x10,
+		Dirty = 0x20
 	}
 }

@@ -25,6 +25,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Services
 		UserCfg,
 		UserFolder,
 		UserIndependentSetting,
-		Workspace
+		Workspace,
+		CACHED_CUSTOMIZATION
 	}
 }

@@ -110,7 +110,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
 			/// If a cell has this state, than the underlying grid is not in read only state
 			/// and this cell can be edited.
 			/// </summary>
-			Active = 0x00010
+			Active = 0x00010,
+			ActiveEditingAdvanced = 0x20,
+			ActiveEditingEdit = 0x40
 		}
         #endregion //Fields
 		/// <summary>

@@ -58,7 +58,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
 
         // Rectangle of the whole cell.
         protected Rectangle clientRectangle;
-        public enum CellAreas { AutoFilloutArea, DragDropFrame, EditButton, ExpandCollapse, Indentation, String, None };
+        public enum CellAreas { AutoFilloutArea, DragDropFrame, EditButton, ExpandCollapse, Indentation, String, None, Nothing };
 
         public delegate void DrawMethodBool(Graphics g, Rectangle rect, Pen pen, bool state);
 

@@ -25,6 +25,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
     {
         SelectionFrame = 0,
         SelectionArea = 1,
+        MoveRows,
+        SelectionAreaFrame
     }
 
     public enum EditButtonModes
@@ -32,12 +34,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
         None = 0,
         RowExtendedWhenOneCellSelected = 1,
         Selection = 2,
+        ComplexCellTypes
     }
 
     public enum EditModes
     {
         Normal = 0,
         Advance = 1,
+        ReadOnly
     }
 
     /// <summary>
@@ -518,6 +522,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
     {
         Normal = 0,
         Nonclosed = 1,
+        None
     }
 
     /// <summary>
@@ -548,6 +553,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
         RebuildCaches = 16,
         KeepSelection = 32,
         KeepEditMode = 64,
+        Forced = 0x80,
+        KeepChanges = 0x100,
+        SetColumn = 0x200
     }
 
     public delegate void RowDeletedEventHandler(object sender, RowCountChangeEventArgs args);
@@ -562,6 +570,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
     {
         Auto = 1,
         NoGap = 2,
+        RowByRow = 0x4
     }
 
     public delegate void SelectEventHandler(object sender, SelectEventArgs args);
@@ -572,6 +581,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
         EditCell = 1,
         CellRight = 2,
         CellBelow = 3,
+        FirstCell
     }
 
     public enum SelectionManagerMode
@@ -589,6 +599,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
         SingleRow = 2,
         MultipleCell = 3,
         MultipleRow = 4,
+        Block,
+        Extended,
+        FullRow
     }
 
     public enum StockLayout
@@ -598,6 +611,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
         TopColumnHeaderSingleBody = 2,
         LeftRowHeaderSingleBody = 3,
         TopColumnHeaderLeftRowHeaderSingleBody = 4,
+        Body,
+        Click,
+        ColumnAndRowHeaders,
+        FullSurface,
+        Layout2,
+        None,
+        RowHeader,
+        TrackBar
     }
 
     /// <summary>

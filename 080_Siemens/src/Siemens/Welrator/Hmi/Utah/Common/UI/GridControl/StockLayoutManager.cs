@@ -22,6 +22,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
             None = 0x00,
             Top = 0x01,
             Bottom = 0x02,
+            Neutral
         };
 
         [Flags]
@@ -30,6 +31,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
             None = 0x00,
             Left = 0x01,
             Right = 0x02,
+            Neutral
         };
 
         protected internal TopBottomPos columnHeaderPos;

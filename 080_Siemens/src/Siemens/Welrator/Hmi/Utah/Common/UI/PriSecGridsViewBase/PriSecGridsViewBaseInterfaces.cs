@@ -98,5 +98,6 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.PriSecGridsViewBase
     {
         Vertical = 0,
         Horizontal = 1,
+        HorizontalAssignment
     }
 }

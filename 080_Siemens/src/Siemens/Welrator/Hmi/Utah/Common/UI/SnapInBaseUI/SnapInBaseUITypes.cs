@@ -35,5 +35,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.SnapInBaseUI
         SingleView = 1,
         OneViewPerObject = 2,
         OneViewPerFolder = 3,
+        BothAllowed,
+        OneViewPerObjectType,
+        ShowReadOnly,
+        Singleton
     }
 }

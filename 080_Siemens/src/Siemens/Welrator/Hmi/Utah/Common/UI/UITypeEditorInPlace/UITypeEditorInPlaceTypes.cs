@@ -6,6 +6,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
         Numeric = 1,
         DateTime = 2,
         Custom = 3,
+        General
     }
 
     /// <summary>

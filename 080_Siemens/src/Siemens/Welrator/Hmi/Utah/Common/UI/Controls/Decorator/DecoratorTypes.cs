@@ -30,6 +30,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Decorator
         Default = 1,
         ItemSeparator = 2,
         Custom = 3,
+        Error,
+        Line,
+        Sunken
     }
 
     /// <summary>
@@ -40,6 +43,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Decorator
         None = 0,
         Inside = 1,
         Outside = 2,
+        Attention,
+        Group,
+        Line
     }
 
     public interface IDecorator

@@ -27,12 +27,20 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Dialog
         /// test against All therefore also succeeds for unnamed bits.
         /// </summary>
         All = 4095u,
+        CANCEL = 0x1000,
+        Custom = 0x2000,
+        Help = 0x4000,
+        OkCancel = 0x8000,
+        OnlineError = 0x10000
     }
 
     public enum DialogStyle
     {
         Modeless = 0,
         Modal = 1,
+        ModalApplication,
+        Standard,
+        User
     }
 
     public interface IDialog : IDialogBase

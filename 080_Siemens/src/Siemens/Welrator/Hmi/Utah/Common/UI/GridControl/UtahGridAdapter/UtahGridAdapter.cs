@@ -763,6 +763,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
             None = 0,
             Default = 1,
             UserDefined = 2,
+            ContextMenuInterface,
+            Full,
+            Hidden,
+            PreservedMenu,
+            ReadOnly,
+            SetColumnVisibility,
+            Standard
         }
 
         public ContextMenuModes ColumnHeaderContextMenuMode

@@ -47,6 +47,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
         SerializedObject = 2048,
         CommaSeparatedValue = 4096,
         OtherFormat = 8192,
+        Move = 0x4000,
+        NotPossible = 0x8000
     }
 
     public delegate void SortConditionChangeEventHandler(object sender, SortConditionChangeEventArgs args);
