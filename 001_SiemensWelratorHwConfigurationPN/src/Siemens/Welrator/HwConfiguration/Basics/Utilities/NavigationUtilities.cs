@@ -797,6 +797,16 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             {
                 Add(m_Facade.GetConfigObject(coreObject));
             }
+
+            public void Add(IConfigBase item) => base.Add(item?.ConfigObject);
+
+            public bool Contains(IConfigBase item) => base.Contains(item?.ConfigObject);
+
+            public bool Remove(IConfigBase item) => base.Remove(item?.ConfigObject);
+
+            public int IndexOf(IConfigBase item) => base.IndexOf(item?.ConfigObject);
+
+            public void Insert(int index, IConfigBase item) => base.Insert(index, item?.ConfigObject);
         }
 
         private static ConfigObjectList ToConfigList(IConfigBase context, IEnumerable<ICoreObject> coreObjects)
