@@ -1236,6 +1236,26 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return DeviceConnectors(interfaceSubmodule).Select(c => c.GetLinkedObject(DeviceItemData.HeadModuleToMastersystem)).Where(s => s != null).ToList();
         }
 
+        /// <summary>
+        /// The virtual submodule that stands opposite the I-device's virtual submodule (of its local virtual I-device, in
+        /// the other one of its interface, or the other way round): the one with the same address mapping number
+        /// ("PnAddressMappingNumber"), else at the same position; null when there is none.
+        /// </summary>
+        public static ICoreObject GetOppositeVirtualSubmodule(ICoreObject virtualSubmodule)
+        {
+            ICoreObject virtualDevice = Up(virtualSubmodule, DeviceItemType.IsVirtualSlave);
+            ICoreObject interfaceSubmodule = Up(ContainerOf(virtualDevice), DeviceItemType.IsInterfaceSubmodule);
+            ICoreObject oppositeDevice = Linked(interfaceSubmodule, DeviceItemData.VirtualSlave).FirstOrDefault(v => !Equals(v, virtualDevice));
+            if (oppositeDevice == null)
+            {
+                return null;
+            }
+            List<ICoreObject> candidates = GetVirtualSubmodules(oppositeDevice);
+            int mappingNumber = virtualSubmodule.GetConfigObject()?.AttributeAccess.GetAnyAttribute("PnAddressMappingNumber", new AttributeAccessCode(), -1) ?? -1;
+            return candidates.FirstOrDefault(c => mappingNumber >= 0 && c.GetConfigObject()?.AttributeAccess.GetAnyAttribute("PnAddressMappingNumber", new AttributeAccessCode(), -1) == mappingNumber)
+                   ?? candidates.FirstOrDefault(c => AttributeUtilities.GetPositionNumber(c) == AttributeUtilities.GetPositionNumber(virtualSubmodule));
+        }
+
         public static ICoreObject GetFirstLinkedObject(ICoreObject coreObject, RelationId relation) => coreObject?.GetLinkedObject(relation);
 
         public static ICoreObject GetDeviceItemWithPositionNumber(ICoreObject configObject, int positionNumber) => GetDeviceItemWithPositionNumber(configObject?.GetConfigObject(), positionNumber)?.CoreObject;
