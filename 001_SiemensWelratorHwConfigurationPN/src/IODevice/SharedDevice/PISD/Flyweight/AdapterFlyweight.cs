@@ -6,6 +6,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.ApplicationService;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Dto;
+using Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Helpers;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Helpers.PropertyAdapters;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice.PISD.Provider;
 using System.Collections.Generic;
