@@ -357,7 +357,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.External { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.GraphicsConnection { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Helpers { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.IsoDevice { }
-namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.IsochronMode.Grid { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.PlugAndPlay.Details { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice.CommunicationRelationships.Details { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice.DomainObjects { }
