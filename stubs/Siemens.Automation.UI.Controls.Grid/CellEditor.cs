@@ -21,6 +21,16 @@ namespace Siemens.Automation.UI.Controls.Grid
         public Cell AssociatedCell { get; set; }
         public Grid AssociatedGrid { get; set; }
 
+        /// <summary>The value of the cell edited (the row's member, or the cell's adapter); null outside an edit.</summary>
+        protected ObjectAttribute ObjectAttribute
+        {
+            get
+            {
+                CellContent content = AssociatedCell?.CellData?.Content;
+                return content == null ? null : new ObjectAttribute(content.ReferringObject, content.MemberName) { PropertyAdapter = content.PropertyAdapter };
+            }
+        }
+
         /// <summary>Whether the editor's control shows its context menu.</summary>
         public bool DisplayContextMenu { get; set; } = true;
 

@@ -17,7 +17,7 @@ namespace Siemens.Automation.UI.Controls.Grid
         /// <summary>Whether the painter shows an image at the cell's left side.</summary>
         public bool ShowLeftArea { get; set; }
 
-        public Image LeftSideImage { get; set; }
+        public Icon LeftSideImage { get; set; }
 
         /// <summary>The font of the cell's text; null for the grid's.</summary>
         public Font Font { get; set; }
@@ -45,7 +45,7 @@ namespace Siemens.Automation.UI.Controls.Grid
             {
                 DrawCenterArea();
                 if (ShowLeftArea && LeftSideImage != null)
-                    Graphics.DrawImage(LeftSideImage, Bounds.X + 1, Bounds.Y + (Bounds.Height - LeftSideImage.Height) / 2);
+                    Graphics.DrawIcon(LeftSideImage, Bounds.X + 1, Bounds.Y + (Bounds.Height - LeftSideImage.Height) / 2);
             }
             return Graphics;
         }

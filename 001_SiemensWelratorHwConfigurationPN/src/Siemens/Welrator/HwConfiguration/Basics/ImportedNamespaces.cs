@@ -20,7 +20,6 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions.MethodDatas { }
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Addresses { }
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Attributes { }
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Basics { }
-namespace Siemens.Welrator.HwConfiguration.Basics.Basics.CommandProcessing.Commands { }
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.ComponentSupport { }
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Controls { }
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.CoreObjectServices { }
