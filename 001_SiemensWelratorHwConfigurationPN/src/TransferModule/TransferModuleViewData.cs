@@ -599,6 +599,29 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
         /// </summary>
         /// <param name="sender">The sender.</param>
         /// <param name="args">The event arguments.</param>
+        private IList<TransferModuleGridItem> GetSelection()
+        {
+            // Rows selected in the grid's body, each once and in the order selected; all rows where
+            // all are selected; none without a grid.
+            var items = new List<TransferModuleGridItem>();
+            if (this.Grid == null || this.Grid.Body == null)
+            {
+                return items;
+            }
+            foreach (AreaDescription area in this.Grid.Body.SelectionManager.Selection.SelectionAreaList)
+            {
+                IEnumerable rows = area.RowIdentifiers == AreaDescription.AllRows ? (IEnumerable)RowIdentOrder : area.RowIdentifiers;
+                foreach (object row in rows)
+                {
+                    if (row is TransferModuleGridItem item && !items.Contains(item))
+                    {
+                        items.Add(item);
+                    }
+                }
+            }
+            return items;
+        }
+
         private void OnTransferModuleRelationDeleteRequested(object sender, ConfigObjectEventArgs args)
         {
             IList<TransferModuleGridItem> selection = GetSelection();
