@@ -117,7 +117,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Constants.BLWrappers
         /// <summary>Result of checking the synchronization mode.</summary>
         public enum SyncModeBLPCheck
         {
-            E_OK
+            E_OK,
+            AdaptValue,
+            DecentralIODeviceAvailable
         }
 
         /// <summary>Names of the business-logic services the isochronous mode links to.</summary>
