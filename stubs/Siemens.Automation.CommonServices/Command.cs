@@ -21,5 +21,7 @@ namespace Siemens.Automation.CommonServices
 
         public ICommandTarget CommandTarget { get; set; }
         public ICommandInfo CommandInfo { get; set; }
+
+        public Siemens.Automation.Basics.IWorkingContext WorkingContext { get; set; }
     }
 }

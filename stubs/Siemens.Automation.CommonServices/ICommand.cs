@@ -11,5 +11,7 @@ namespace Siemens.Automation.CommonServices
         /// <summary>The target the command is meant for, or null.</summary>
         ICommandTarget CommandTarget { get; set; }
         ICommandInfo CommandInfo { get; set; }
+        /// <summary>The working context the command runs in.</summary>
+        Siemens.Automation.Basics.IWorkingContext WorkingContext { get; set; }
     }
 }

@@ -33,6 +33,12 @@ namespace Siemens.Automation.ObjectFrame
             m_Data = (byte[])data.Clone();
         }
 
+        /// <summary>Replaces the blob's data with a copy of the bytes.</summary>
+        public void WriteFromArray(byte[] data)
+        {
+            SetData(data);
+        }
+
         public byte[] ReadToArray()
         {
             return (byte[])m_Data.Clone();

@@ -48,6 +48,12 @@ namespace Siemens.Automation.ObjectFrame
             return m_Id.ToString(CultureInfo.InvariantCulture);
         }
 
+        /// <summary>The id's eight bytes (little-endian, as BitConverter gives them).</summary>
+        public byte[] ToByteArray()
+        {
+            return BitConverter.GetBytes(m_Id);
+        }
+
         /// <summary>The id written by <see cref="ToString"/>.</summary>
         public static ObjectId Parse(string text)
         {

@@ -42,6 +42,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             Add(m_Facade.GetConfigObject(coreObject));
         }
 
+        public event ConfigObjectEventHandler CollectionChanged;
+
         public void Add(IConfigBase item) => base.Add(item?.ConfigObject);
 
         public bool Contains(IConfigBase item) => base.Contains(item?.ConfigObject);
@@ -62,6 +64,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             CheckWritable();
             m_Owner?.AddLink(m_Relation, item.CoreObject);
             base.InsertItem(index, item);
+            OnCollectionChanged(item);
         }
 
         protected override void SetItem(int index, IConfigObject item)
@@ -72,21 +75,33 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
                 m_Owner.RemoveLink(m_Relation, this[index].CoreObject);
                 m_Owner.AddLink(m_Relation, item.CoreObject);
             }
+            IConfigObject replaced = this[index];
             base.SetItem(index, item);
+            OnCollectionChanged(replaced);
+            OnCollectionChanged(item);
         }
 
         protected override void RemoveItem(int index)
         {
             CheckWritable();
-            m_Owner?.RemoveLink(m_Relation, this[index].CoreObject);
+            IConfigObject removed = this[index];
+            m_Owner?.RemoveLink(m_Relation, removed.CoreObject);
             base.RemoveItem(index);
+            OnCollectionChanged(removed);
         }
 
         protected override void ClearItems()
         {
             CheckWritable();
             m_Owner?.RemoveLinks(m_Relation);
+            List<IConfigObject> removed = new List<IConfigObject>(this);
             base.ClearItems();
+            removed.ForEach(OnCollectionChanged);
+        }
+
+        private void OnCollectionChanged(IConfigObject configObject)
+        {
+            CollectionChanged?.Invoke(this, new ConfigObjectEventArgs(configObject, null, false));
         }
 
         private void CheckWritable()
