@@ -124,7 +124,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             // The ISlave link points back to the interface submodule so the parent assignment can
             // be rebuilt later. It has to be set before any virtual module is created below the
             // new object.
-            virtualObject.LinkAccess.GetObjectLink(parentLinkType).LinkedObject = iDeviceInterfaceSubmodule;
+            virtualObject.LinkAccess.GetObjectLink(parentLinkType).LinkedObject = (IConfigObject)iDeviceInterfaceSubmodule;
 
             // In subslot mode a single virtual module is created at once. Its position number also
             // serves as its address mapping number.

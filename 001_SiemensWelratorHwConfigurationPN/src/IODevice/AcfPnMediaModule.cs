@@ -156,7 +156,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
                     // The link is disposed once the new target is set.
                     using (IObjectLink link = deviceItem.LinkAccess.GetObjectLink((int)DeviceItemData.Interface))
                     {
-                        link.LinkedObject = copiedInterfaceSubmodule;
+                        link.LinkedObject = (IConfigObject)copiedInterfaceSubmodule;
 
                         // rename port if necessary
                         if (!Utility.HasObjectUniqueName(deviceItem))

@@ -594,7 +594,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.Aspect
 
             using (IObjectLink link = ((IConfigObject)ioDevice).LinkAccess.GetObjectLink((int)DeviceItemData.HeadModuleToMastersystem))
             {
-                link.LinkedObject = ioSystem;
+                link.LinkedObject = (IConfigObject)ioSystem;
                 string ioSystemId = IoSystemLinkEventSource.Log.GetProjectId(ioDevice.CoreObject);
                 IoSystemLinkEventSource.Log.CreateIoDeviceLink(ioDevice.CoreObject.Id.ToString(), PnNavigationUtility.GetHeadDeviceOfInterface(submodule)?.CoreObject?.Id.ToString(), ioSystem.CoreObject.Id.ToString(), ioSystemId);
                 // Handle multiple io system id's for PISD

@@ -152,7 +152,18 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
                 m_Owner.LinkDeleted += OnLinkDeleted;
             }
 
-            public IConfigObject LinkedObject => m_Owner.GetLinkedObject(m_Relation);
+            public IConfigObject LinkedObject
+            {
+                get => m_Owner.GetLinkedObject(m_Relation);
+                set
+                {
+                    m_Owner.CoreObject.RemoveLinks((Siemens.Automation.ObjectFrame.Meta.RelationId)m_Relation);
+                    if (value != null)
+                    {
+                        m_Owner.AddLink(m_Relation, value);
+                    }
+                }
+            }
 
             public event ConfigObjectEventHandler ObjectAdded;
 

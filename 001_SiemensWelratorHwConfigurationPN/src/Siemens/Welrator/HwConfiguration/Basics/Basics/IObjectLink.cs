@@ -5,7 +5,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
     /// <summary>A relation of a configuration object, watched: it tells when an object is linked or unlinked through it.</summary>
     public interface IObjectLink : IDisposable
     {
-        IConfigObject LinkedObject { get; }
+        /// <summary>The object linked through the relation; setting it replaces the link (null removes it).</summary>
+        IConfigObject LinkedObject { get; set; }
 
         event ConfigObjectEventHandler ObjectAdded;
 

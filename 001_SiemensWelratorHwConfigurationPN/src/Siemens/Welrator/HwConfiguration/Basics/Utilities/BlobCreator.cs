@@ -43,6 +43,15 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public void SerializeUShort(ushort value) => Write(value, 2);
 
+        /// <summary>Writes the value at <paramref name="index"/> (e.g. a count known only later); <see cref="Index"/> stays where it is.</summary>
+        public void SerializeUShort(ushort value, int index)
+        {
+            int current = Index;
+            Index = index;
+            Write(value, 2);
+            Index = current;
+        }
+
         public void SerializeInt(int value) => Write(unchecked((uint)value), 4);
 
         /// <summary>Writes the lowest <paramref name="length"/> bytes (1 to 8) of the value.</summary>
