@@ -6,6 +6,7 @@ namespace Siemens.Automation.CommonServices
         ICommand CreateCommand(string commandId);
         ICommand CreateCommand(string commandId, object commandObjects);
         ICommand CreateCommand(string commandId, object commandObjects, Siemens.Automation.Basics.NameObjectCollection arguments);
+        ICommand CreateCommand(string commandId, object commandObjects, Siemens.Automation.Basics.NameObjectCollection arguments, ICommandTarget commandTarget);
         ICommandExecutionResult Execute(ICommand command);
         void UpdateUI(ICommandUIUpdate updateUi, ICommand command);
     }

@@ -88,6 +88,14 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
       System.Array.Copy( ( System.Array )val, 0, ( System.Array )arr, ByteOffset, val.Length );
     }
 
+    /// <summary>
+    /// Writes the first <paramref name="length"/> bytes of the value at the offset.
+    /// </summary>
+    public static void WriteBuffer( this byte[] arr, int ByteOffset, byte[] val, int length )
+    {
+      System.Array.Copy( ( System.Array )val, 0, ( System.Array )arr, ByteOffset, length );
+    }
+
     public static void WriteBitfieldBased32( this byte[] arr, int byteOffset, int bitOffset, int bitLength, int val )
     {
       long mask = ( ( 1L << bitLength ) - 1 ) << bitOffset;

@@ -207,6 +207,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
 		///     Executes Cytato and SLC cutomer validation
 		/// </summary>
 		/// <param name="force"> ignore not touched flags of attributes</param>
-		void ExecuteCytatoAndSlcSequence(bool force);
+		void ExecuteCytatoAndSlcSequence(bool force = false);
 	}
 }

@@ -401,9 +401,19 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         /// <summary>The link collection of the relation the meta model knows by the name.</summary>
         public IConfigLinkCollection GetLinkCollection(string relationName, Type objectType)
         {
+            return GetLinkCollection(RelationNamed(relationName));
+        }
+
+        public IConfigObjectCollection GetObjectCollection(string relationName, Type objectType)
+        {
+            return GetObjectCollection(RelationNamed(relationName));
+        }
+
+        private RelationId RelationNamed(string relationName)
+        {
             IRelationInfo relation = CoreObject.Context.Meta.GetRelation(relationName)
                 ?? throw new ArgumentException("The meta model knows no relation " + relationName + ".", nameof(relationName));
-            return GetLinkCollection(relation.Id);
+            return relation.Id;
         }
 
         public IObjectLink GetObjectLink(int relation)

@@ -213,6 +213,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         /// </summary>
         public IConfigObject CreateObject(IConfigObjectTypeInfo objectType, IConfigBase parent, string aggregation, NameObjectCollection parameters, IFeedbackContext feedbackContext)
         {
+            return CreateObject(objectType, parent, aggregation, parameters, feedbackContext, false);
+        }
+
+        /// <summary>Creates the object; a <paramref name="transient"/> one lives only in memory.</summary>
+        internal IConfigObject CreateObject(IConfigObjectTypeInfo objectType, IConfigBase parent, string aggregation, NameObjectCollection parameters, IFeedbackContext feedbackContext, bool transient)
+        {
             if (objectType == null)
             {
                 throw new ArgumentNullException(nameof(objectType));
@@ -227,7 +233,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             {
                 throw new ConfigException("No model class " + (objectType.ObjectType ?? "(none)") + " for objects of the type " + objectType.Name + ".");
             }
-            var createParams = new CreateParams();
+            var createParams = new CreateParams { Transient = transient };
             if (aggregation != null)
             {
                 createParams.ChildRelationId = context.Meta.GetRelation(aggregation)?.Id;

@@ -16,6 +16,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         IConfigObjectCollection GetObjectCollection(int relation);
 
+        /// <summary>The objects linked through the relation the meta model knows by the name.</summary>
+        IConfigObjectCollection GetObjectCollection(string relationName, System.Type objectType);
+
         IConfigLinkCollection GetLinkCollection(int relation);
 
         /// <summary>The link collection of the relation of the name, for objects of the type.</summary>

@@ -140,6 +140,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
             return Add(new ActionDataItem(this, ActionDataItemType.CreateItem, ActionObjectRoles.Create) { ObjectType = objectType, Parent = parent });
         }
 
+        public IActionDataCreateItem AddItem(IConfigObjectTypeInfo objectType, IConfigBase parent, bool isTransient)
+        {
+            return Add(new ActionDataItem(this, ActionDataItemType.CreateItem, ActionObjectRoles.Create) { ObjectType = objectType, Parent = parent, IsTransient = isTransient });
+        }
+
         public IActionDataEditItem AddItemToEdit(IConfigBase configObject)
         {
             return Add(new ActionDataItem(this, ActionDataItemType.EditItem, ActionObjectRoles.EditRoot) { Target = configObject });
@@ -208,6 +213,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         internal IConfigObjectTypeInfo ObjectType { get; set; }
 
         internal IConfigBase Parent { get; set; }
+
+        /// <summary>Whether a create item's object lives only in memory.</summary>
+        internal bool IsTransient { get; set; }
 
         /// <summary>The object a create item's object is made below.</summary>
         public IConfigBase ParentObject => Parent;

@@ -96,7 +96,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
             {
                 parameters[name] = item.CustomArguments[name];
             }
-            IConfigObject created = m_Facade.CreateObject(item.ObjectType, item.Parent, null, parameters, item.ActionData.FeedbackContext);
+            IConfigObject created = m_Facade.CreateObject(item.ObjectType, item.Parent, null, parameters, item.ActionData.FeedbackContext, item.IsTransient);
             foreach (Tuple<string, string, object> initial in item.InitialData)
             {
                 CoreAttributeAccess.SetAttribute(created.CoreObject, initial.Item2, initial.Item1, initial.Item3);

@@ -6,5 +6,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
     public interface ICreateActionData : IItemizedActionData
     {
         IActionDataCreateItem AddItem(IConfigObjectTypeInfo objectType, IConfigBase parent);
+
+        /// <summary>An item whose object lives only in memory where <paramref name="isTransient"/> (e.g. below a transient parent).</summary>
+        IActionDataCreateItem AddItem(IConfigObjectTypeInfo objectType, IConfigBase parent, bool isTransient);
     }
 }

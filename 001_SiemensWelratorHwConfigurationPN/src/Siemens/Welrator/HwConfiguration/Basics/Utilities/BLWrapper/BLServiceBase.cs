@@ -17,6 +17,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
         private readonly Dictionary<string, IBLProperty> m_Properties = new Dictionary<string, IBLProperty>();
         private readonly Dictionary<string, List<IBLService>> m_LinkedServices = new Dictionary<string, List<IBLService>>();
         private readonly List<Action> m_DependencyUnsubscribers = new List<Action>();
+        private readonly List<IBaseBehavior> m_Behaviors = new List<IBaseBehavior>();
         private bool m_EventHandlersRegistered;
         private bool m_IsDisposed;
 
@@ -67,6 +68,25 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
                     throw new ArgumentException("The BL service " + BLServiceName + " has no BL property " + name + ".", nameof(name));
             }
             return (IBLProperty<T>)property;
+        }
+
+        /// <summary>The service as <typeparamref name="T"/>, else the first of its behaviors that is one; null if none is.</summary>
+        public T GetService<T>() where T : class
+        {
+            if (this is T service)
+                return service;
+            foreach (IBaseBehavior behavior in m_Behaviors)
+            {
+                if (behavior is T typed)
+                    return typed;
+            }
+            return null;
+        }
+
+        /// <summary>Keeps a behavior made for the service (see <see cref="GetService{T}"/>).</summary>
+        internal void AddBehavior(IBaseBehavior behavior)
+        {
+            m_Behaviors.Add(behavior);
         }
 
         public IBLProperty<T, V> GetBLProperty<T, V>(string name)
@@ -123,7 +143,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
         }
 
         /// <summary>The BL service of the linked object kept under the key; with <paramref name="create"/> one is made for it where none is kept.</summary>
-        protected T GetLinkedBLService<T>(ICoreObject linkedObject, string linkedBLServiceKey, string linkedBLServiceName, bool create = true) where T : class
+        public T GetLinkedBLService<T>(ICoreObject linkedObject, string linkedBLServiceKey, string linkedBLServiceName, bool create = true) where T : class
         {
             List<IBLService> services;
             if (m_LinkedServices.TryGetValue(linkedBLServiceKey, out services))
@@ -137,7 +157,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
             return create ? RegisterLinkedBLService(linkedObject, linkedBLServiceKey, linkedBLServiceName) as T : null;
         }
 
-        protected IBLService GetLinkedBLService(ICoreObject linkedObject, string linkedBLServiceKey, string linkedBLServiceName, bool create = true)
+        public IBLService GetLinkedBLService(ICoreObject linkedObject, string linkedBLServiceKey, string linkedBLServiceName, bool create = true)
         {
             return GetLinkedBLService<IBLService>(linkedObject, linkedBLServiceKey, linkedBLServiceName, create);
         }

@@ -12,6 +12,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
         protected BehaviorBase(IBehaviorManager behaviorManager)
         {
             BehaviorManager = behaviorManager;
+            behaviorManager?.BLService?.AddBehavior(this);
         }
 
         protected IBehaviorManager BehaviorManager { get; }
