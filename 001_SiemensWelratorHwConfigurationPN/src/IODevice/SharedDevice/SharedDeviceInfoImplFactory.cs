@@ -105,7 +105,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
 
             if (ifs.IsSharedIDeviceCapable)
             {
-                return new SharedIDeviceInfoImpl(ifs, mustBeIntegratedSharedIdeviceCapable: true);
+                return new SharedIDeviceInfoImpl(ifs, isPisidCapable: true);
             }
 
             var headmoduleSid = ifs.Headmodule;

@@ -59,6 +59,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             return TryConvert(raw, out value) ? AccessCode.Okay : AccessCode.TypeMismatch;
         }
 
+        /// <summary>Reads the attribute from the set of the given interface type (the type's default when it can't be read); the object holds each value itself, so there is no alternate attribute and nothing to update first.</summary>
+        public static AccessCode GetAttributeFast<T>(this ICoreObject coreObject, string attributeName, Type attributeSetType, out T value, bool allowAlternateAttributes, bool forceUpdate)
+        {
+            return GetAttributeFast(coreObject, attributeName, attributeSetType, out value, default(T), false);
+        }
+
         public static AccessCode SetAttribute<T>(this ICoreObject coreObject, string attributeName, string attributeSet, T value)
         {
             IGenericAttributeSet attributes = GetAttributeSet(coreObject, FindAttributeSetType(attributeSet));

@@ -21,7 +21,7 @@ namespace Siemens.Welrator.HwConfiguration.Application.Services.Printing.Propert
         /// <summary>The property of that name, or null.</summary>
         object GetProperty(string name);
 
-        void AddProperty(string name, string displayName, string value, string unit, int sortIndex, bool isHeading, int width = 0, IActionDataPrintItem printItem = null);
+        void AddProperty(string name, string displayName, string value, string unit, int sortIndex, bool needsTranslation, int width = 0, IActionDataPrintItem printItem = null);
 
         /// <summary>The sub-section of that id, or null.</summary>
         IPrintingSection GetSubSection(string sectionId);
