@@ -86,6 +86,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
                 return m_Value != null && int.TryParse(Convert.ToString(m_Value, System.Globalization.CultureInfo.InvariantCulture), out value);
             }
 
+            public bool GetValueAsInt64(out long value)
+            {
+                value = 0;
+                return m_Value != null && long.TryParse(Convert.ToString(m_Value, System.Globalization.CultureInfo.InvariantCulture), out value);
+            }
+
             public bool GetValueAsString(out string value)
             {
                 value = m_Value == null ? null : Convert.ToString(m_Value, System.Globalization.CultureInfo.InvariantCulture);

@@ -7,6 +7,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Meta
 
         bool GetValueAsInt32(out int value);
 
+        bool GetValueAsInt64(out long value);
+
         bool GetValueAsString(out string value);
     }
 }

@@ -1,4 +1,4 @@
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
 {
-    public delegate void BLPropertyChangedEventHandler<T>(object sender, BLPropertyChangedEventArgs<T> e);
+    public delegate void BLPropertyChangedEventHandler<T>(IBLProperty<T> sender, BLPropertyChangedEventArgs<T> e);
 }
