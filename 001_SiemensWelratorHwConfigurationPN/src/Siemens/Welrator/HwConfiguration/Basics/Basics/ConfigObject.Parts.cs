@@ -41,6 +41,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             /// <summary>The name the value is kept under with the core object; null for a value of this object only.</summary>
             internal string PersistentName { get; set; }
 
+            public bool IsPersistent => PersistentName != null;
+
             internal object Value { get; set; }
 
             internal object DefaultValue { get; set; }

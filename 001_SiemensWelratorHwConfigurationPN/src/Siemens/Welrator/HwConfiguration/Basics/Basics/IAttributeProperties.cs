@@ -10,5 +10,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         Type Type { get; }
 
         bool IsReadOnly { get; }
+
+        /// <summary>Whether the value is kept with the core object (stored with the project).</summary>
+        bool IsPersistent { get; }
     }
 }
