@@ -41,6 +41,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             /// <summary>The name the value is kept under with the core object; null for a value of this object only.</summary>
             internal string PersistentName { get; set; }
 
+            public bool IsPersistent => PersistentName != null;
+
             internal object Value { get; set; }
 
             internal object DefaultValue { get; set; }
@@ -152,7 +154,18 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
                 m_Owner.LinkDeleted += OnLinkDeleted;
             }
 
-            public IConfigObject LinkedObject => m_Owner.GetLinkedObject(m_Relation);
+            public IConfigObject LinkedObject
+            {
+                get => m_Owner.GetLinkedObject(m_Relation);
+                set
+                {
+                    m_Owner.CoreObject.RemoveLinks((Siemens.Automation.ObjectFrame.Meta.RelationId)m_Relation);
+                    if (value != null)
+                    {
+                        m_Owner.AddLink(m_Relation, value);
+                    }
+                }
+            }
 
             public event ConfigObjectEventHandler ObjectAdded;
 
