@@ -253,6 +253,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLInternal.BlockEditing { }
 namespace Siemens.Welrator.Lang.BlockHandling.DOLInternal.Compile { }
 namespace Siemens.Welrator.Lang.BlockHandling.DOLInternal.EOM.Interfaces { }
 namespace Siemens.Welrator.Lang.BlockHandling.DOLInternal.Interface { }
+namespace Siemens.Welrator.Lang.BlockHandling.DOLInternal.LanguageConvertBlock { }
 namespace Siemens.Welrator.Lang.BlockHandling.DOLInternal.Make { }
 namespace Siemens.Welrator.Lang.BlockHandling.DOLInternal.Resources { }
 namespace Siemens.Welrator.Lang.BlockHandling.DOLPrivate { }
@@ -842,6 +843,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.Internal.CodeGeneratorPassBase { }
 namespace Siemens.Welrator.Lang.CodeGenPlus.Internal.DerivedObjects { }
 namespace Siemens.Welrator.Lang.CodeGenPlus.Internal.Implementation { }
 namespace Siemens.Welrator.Lang.CodeGenPlus.Internal.Workflow { }
+namespace Siemens.Welrator.Lang.CodeGenPlus.Public { }
 namespace Siemens.Welrator.Lang.CodeGenPlus.SupportRef { }
 namespace Siemens.Welrator.Lang.CodeGenPlus.Util { }
 namespace Siemens.Welrator.Lang.CodeGenerationData.Interfaces { }
@@ -1420,12 +1422,14 @@ namespace Siemens.Welrator.Lang.Migration { }
 namespace Siemens.Welrator.Lang.Mnemonics.DOLExternal { }
 namespace Siemens.Welrator.Lang.Model.API.Workflow { }
 namespace Siemens.Welrator.Lang.Model.Compile { }
+namespace Siemens.Welrator.Lang.Model.Converter.IlToFbd { }
 namespace Siemens.Welrator.Lang.Model.Cpu { }
 namespace Siemens.Welrator.Lang.Model.DOL { }
 namespace Siemens.Welrator.Lang.Model.DOLInternal.CompilerInternals { }
 namespace Siemens.Welrator.Lang.Model.Errors { }
 namespace Siemens.Welrator.Lang.Model.Expressions { }
 namespace Siemens.Welrator.Lang.Model.Extern { }
+namespace Siemens.Welrator.Lang.Model.FbdTypes { }
 namespace Siemens.Welrator.Lang.Model.Idents.Ident2.IdentInstances { }
 namespace Siemens.Welrator.Lang.Model.Internal.OpnsBridge { }
 namespace Siemens.Welrator.Lang.Model.Make { }

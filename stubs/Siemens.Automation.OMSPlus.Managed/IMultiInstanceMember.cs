@@ -3,5 +3,6 @@ namespace Siemens.Automation.OMSPlus.Managed
 {
     public interface IMultiInstanceMember
     {
+        MultiInstanceOffset Offset { get; }
     }
 }

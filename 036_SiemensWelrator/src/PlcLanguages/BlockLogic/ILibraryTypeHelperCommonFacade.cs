@@ -131,7 +131,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <param name="logger">The logger.</param>
         /// <returns>System.String.</returns>
         string SetInstanceUniqueName(IInstanceObject instance,
-                                                        string suggestedEntityName, string suggestedNamespaceName, NameService.TRefBehaviour trefBehaviour, IBatchLogger logger);
+                                                        string suggestedEntityName, string suggestedNamespaceName, Siemens.Automation.ObjectFrame.NameService.TRefBehaviour trefBehaviour, IBatchLogger logger);
 
 
 
@@ -147,7 +147,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <returns>System.String.</returns>
         string SetCoreObjectUniqueName(ICoreObject coreObject,
                                                           string suggestedEntityName, string suggestedNamespaceName,
-                                                          bool reuseExistingValue, NameService.TRefBehaviour trefBehaviour, IBatchLogger logger);
+                                                          bool reuseExistingValue, Siemens.Automation.ObjectFrame.NameService.TRefBehaviour trefBehaviour, IBatchLogger logger);
 
         /// <summary>
         /// Gets the name of the unique.
@@ -158,7 +158,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <param name="trefBehaviour">The tref behaviour.</param>
         /// <returns>System.String.</returns>
         string GetUniqueName(ICoreObject coreObject, string suggestedName,
-                                                bool reuseExistingValue, NameService.TRefBehaviour trefBehaviour);
+                                                bool reuseExistingValue, Siemens.Automation.ObjectFrame.NameService.TRefBehaviour trefBehaviour);
 
 
         /// <summary>

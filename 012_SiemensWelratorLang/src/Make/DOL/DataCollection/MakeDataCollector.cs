@@ -39,7 +39,6 @@ using DetailsPEList = Siemens.Welrator.PlcLanguages.Language.Make.BlockDescripti
 using DomainObjectFrame = Siemens.Automation.DomainObject.ObjectFrameLegacy;
 using Siemens.Automation.DomainObject.ObjectFrameLegacy.OOP;
 using Siemens.Welrator.Lang.PlcLibrary.DOLExternal;
-using static Siemens.Welrator.Lang.Settings.BodyType;
 using IECLI = Siemens.Welrator.PlcLanguages.ELI;
 using ResHosting = Siemens.Welrator.PlcLanguages.ResourceHosting;
 

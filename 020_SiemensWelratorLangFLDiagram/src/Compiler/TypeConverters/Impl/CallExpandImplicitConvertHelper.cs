@@ -24,7 +24,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl
     using Siemens.Welrator.Lang.BlockLogic.DOLExternal.Statement;
     using Siemens.Welrator.Lang.IdentHandling.LADIdentHandling.SetupBlockInterface;
 	using Siemens.Welrator.Lang.CLConnection;
-    using static Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.PairConverters.STTWConvertiblePairBase;
     using Siemens.Welrator.Lang.TextLad.DOLExternal.ConstAbstractSyntaxTree;
     using System.Linq;
     using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal;

@@ -7,7 +7,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLDNetSerialization.
     using Feedback.Interface;
     using From.V14;
     using From.V14.Dependency;
-    using Impl.Feedback;
     using Interface;
     using Siemens.Automation.Basics;
     using Siemens.Automation.Basics.Threading;

@@ -42,7 +42,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
     using Siemens.Welrator.PlcLanguages.PLInternal.Workflow.Error;
     using System;
 
-    using static Siemens.Welrator.Lang.CodeGenPlus.DOL.PlusKind;
     using static Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Location;
     using static Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator;
     using static Siemens.Welrator.PlcLanguages.BlockLogic._Implementation.PlusSequence.PlusBitOperationHelper;

@@ -17,7 +17,6 @@ using Siemens.Welrator.Lang.Types.DOLExternal;
 using RuntimeId = Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId;
 using TypeSystem = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Procedures;
-using static Siemens.Welrator.Lang.CodeGenPlus.Internal.CodeGenAttributes;
 
 namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 {

@@ -33,7 +33,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model
    /// <summary>
    /// Class storing the diff between offline and online repository
    /// </summary>
-   internal class ModelDiff : DOLExternal.IModelDiff
+   internal class ModelDiff : IModelDiff
    {
       private delegate bool MatchRuleDelegate(Automation.ObjectFrame.ICoreObject offlineBlock, Automation.OMSPlus.Managed.Object onlineBlock);
 

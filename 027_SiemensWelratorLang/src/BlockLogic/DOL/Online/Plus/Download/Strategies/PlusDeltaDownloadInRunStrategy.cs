@@ -3,7 +3,6 @@ using System.Linq;
 using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Online;
-using static Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.FeedbackMessageHelper;
 using Siemens.Welrator.Lang.BlockLogic.DOL.Common;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies

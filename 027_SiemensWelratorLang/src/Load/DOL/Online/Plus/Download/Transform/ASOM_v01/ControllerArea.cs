@@ -13,7 +13,6 @@ using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transformato
 using Siemens.Welrator.PlcLanguages.Online;
 
 
-using static Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Common.Enumerations;
 
 #endregion Using directives
 
