@@ -240,6 +240,8 @@ namespace Siemens.Welrator.Lang.Online.OfferedServices
 
 namespace Siemens.Welrator.Lang.Online.ObjectProviders
 {
+  using IOnlineObjectProvider = Siemens.Welrator.Lang.Online.OfferedServices.IOnlineObjectProvider;
+
   /// <summary>
   /// Plain provider that forwards straight to the per-target object provider. It does no support or
   /// working-context check of its own, so callers are expected to reach it through the decorator.
@@ -316,6 +318,8 @@ namespace Siemens.Welrator.Lang.Online.ObjectProviders
 
 namespace Siemens.Welrator.Lang.Online.ObjectProviders
 {
+  using IOnlineObjectProvider = Siemens.Welrator.Lang.Online.OfferedServices.IOnlineObjectProvider;
+
   /// <summary>
   /// Hand-written DLC rather than DlcBase: it keeps its own working context and reports CanUnload
   /// as Ok.
@@ -459,6 +463,8 @@ namespace Siemens.Welrator.Lang.Online.ObjectProviders
 
 namespace Siemens.Welrator.Lang.Online.ObjectProviders
 {
+  using IOnlineObjectProvider = Siemens.Welrator.Lang.Online.OfferedServices.IOnlineObjectProvider;
+
   /// <summary>
   /// Wraps another provider and lets calls through only for targets that pass the support check.
   /// Argument checks are left to the caller and to the wrapped provider.

@@ -472,7 +472,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
             get { return MyNamedValueIdent.TypeRId; }
         }
 
-        public Siemens.Welrator.Lang.NamedValueTypes.DOLInternal.DomainObjects.UnitElementAccess AccessQualifier
+        public Siemens.Automation.DomainModel.UnitElementAccess AccessQualifier
         {
             get { return MyNamedValueIdent.AccessQualifier; }
         }

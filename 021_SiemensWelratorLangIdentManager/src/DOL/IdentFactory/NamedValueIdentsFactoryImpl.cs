@@ -123,7 +123,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                                                                uint typeRId, 
                                                                IInitInfo defaultValue,
                                                                string sourceDefaultValue,
-                                                               Siemens.Welrator.Lang.NamedValueTypes.DOLInternal.DomainObjects.UnitElementAccess accessQualifier)
+                                                               Siemens.Automation.DomainModel.UnitElementAccess accessQualifier)
         {
             // Any location given becomes the single initial entry of the location list.
             var tempIdentData = IdentModelDataProvider.CreateTempIdentData(fqn, scope, refId, failSafe, identState);

@@ -9,6 +9,8 @@ using System.Collections.Generic;
 
 namespace Siemens.Welrator.Lang.Online.Browsing.Browsers
 {
+   using IOnlineObjectProvider = Siemens.Welrator.Lang.Online.OfferedServices.IOnlineObjectProvider;
+
    /// <summary>
    /// Browses a target seen through a card reader. Every public call opens its own read connection
    /// and releases it before returning, so no connection outlives a single request.

@@ -10,6 +10,8 @@ using System.Collections.Generic;
 
 namespace Siemens.Welrator.Lang.Online.Browsing.Browsers
 {
+   using IOnlineObjectProvider = Siemens.Welrator.Lang.Online.OfferedServices.IOnlineObjectProvider;
+
    /// <summary>
    /// Browses a target found in the network's live list. System and force data folders are not
    /// offered here.

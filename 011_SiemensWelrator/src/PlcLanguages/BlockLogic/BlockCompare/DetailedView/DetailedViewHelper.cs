@@ -78,7 +78,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.BlockCompare.DetailedView
         /// With allowIdbWithoutSourceBlock set to true, an instance DB counts as supported even
         /// when it has no assigned supervision FB and no source type.
         /// </summary>
-        internal static bool IsProDiagAssignedFbSupported(Siemens.Welrator.Lang.Blocks.DOLInternal.BL.IDataBlock dataBlock, bool allowIdbWithoutSourceBlock)
+        internal static bool IsProDiagAssignedFbSupported(Siemens.Welrator.PlcLanguages.BlockLogic.IDataBlock dataBlock, bool allowIdbWithoutSourceBlock)
         {
             if (dataBlock == null || !Siemens.Welrator.Lang.ProDiagSv.DOLInternal.ProDiagFeatureSetProvider.IsProDiagAvailableOnTarget(((ITargetInfoProvider)dataBlock).PLC))
             {

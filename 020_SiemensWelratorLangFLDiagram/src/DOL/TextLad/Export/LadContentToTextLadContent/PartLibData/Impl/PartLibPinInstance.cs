@@ -89,8 +89,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
     /// Determines the pin mode based on the pin section and direction.
     /// </summary>
     /// <param name="pinSection">Pin section, which is a member of <see cref="BlockInterface.Section"/>.</param>
-    /// <param name="pinDirection">Pin direction, which is a member of <see cref="DO.NetElement.PinDirection"/>.</param>
-    private DO.TextLad.Export.ParameterDirection GetPinDirection(BlockInterface.Section pinSection, DO.NetElement.PinDirection pinDirection)
+    /// <param name="pinDirection">Pin direction, which is a member of <see cref="Siemens.Welrator.Lang.FLDiagram.PinDirection"/>.</param>
+    private DO.TextLad.Export.ParameterDirection GetPinDirection(BlockInterface.Section pinSection, Siemens.Welrator.Lang.FLDiagram.PinDirection pinDirection)
     {
       switch (pinSection)
       {
@@ -106,7 +106,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
           {
             // Outside the known sections, only an input direction maps to Input; output or any
             // other direction becomes Undef rather than Output.
-            if (pinDirection == DO.NetElement.PinDirection.Input)
+            if (pinDirection == Siemens.Welrator.Lang.FLDiagram.PinDirection.Input)
             {
               return DO.TextLad.Export.ParameterDirection.Input;
             }

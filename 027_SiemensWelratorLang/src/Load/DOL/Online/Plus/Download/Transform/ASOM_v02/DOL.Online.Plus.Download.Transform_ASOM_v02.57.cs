@@ -100,7 +100,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v02
         /// Returns TransformerForClassNotFound when no adapter matches the mapper's class or RID,
         /// including when the mapper is null.
         /// </summary>
-        public override Error EStoAS(ICoreObject esObject, SPLOMSPlus.IAsDataMapper splAsObject)
+        public override Error EStoAS(ICoreObject esObject, IAsDataMapper splAsObject)
         {
             var transformer = GetTransformer(splAsObject);
             if (null == transformer)

@@ -1024,7 +1024,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v02
     /// <summary>
     /// This class represents the transformer object class of a TimeStamp object (v02...)
     /// </summary>
-    internal class ScheduledTimeDateEvent : ASOM_v01.ScheduledTimeDateEvent
+    internal class ScheduledTimeDateEvent : ASOM_v01.TimeOfDayEvent
     {
         public ScheduledTimeDateEvent()
         {
