@@ -1,5 +1,8 @@
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Automation.DataExchange.Messages.BlockInterface;
+using VBlock = Siemens.Welrator.Lang.BlockInterface.Common.MemberCategories.ValueBlock;
+using TURT = Siemens.Welrator.Lang.BlockInterface.Common.MemberCategories.Turtle;
+using SPSL = Siemens.Welrator.Lang.BlockInterface.Common.MemberCategories.Spsl;
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 using Siemens.Welrator.Lang.BlockInterface.MemberAccess;
 using Siemens.Welrator.Lang.Debug.DOLInternal;

@@ -3,8 +3,5 @@ namespace Siemens.Automation.CommonServices.Library.Support
 {
     public class BaseTransferResult
     {
-        public TransferResultState State { get; set; }
-
-        public System.Collections.Generic.List<string> Messages { get; set; }
     }
 }

@@ -15,6 +15,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
     using static XRefConvert;
     using XRefConvert.Serialization;
     using XRefIdents.Data;
+    using TypeConverter = Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.TypeConverter;
     using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
     using Siemens.Welrator.Lang.Toolbox;
 

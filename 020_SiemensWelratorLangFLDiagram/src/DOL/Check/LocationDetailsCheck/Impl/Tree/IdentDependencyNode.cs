@@ -5,7 +5,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.LocationDetailsCheck.Impl.Tr
     using CrossReference = Siemens.Welrator.Lang.CrossReference;
     using DOLExternal = Siemens.Welrator.Lang.FLDiagram.DOL.Check.LocationDetailsCheck.Interface;
     using Ident = Siemens.Welrator.Lang.IdentManager;
-    using InternalWorkflow = Siemens.Welrator.Lang.FLDiagram.DOL.Check.LocationDetailsCheck.Impl.Workflow;
     using System.Collections.Generic;
 
     #endregion
@@ -32,9 +31,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.LocationDetailsCheck.Impl.Tr
         /// usage <see cref="Ident.DOLExternal.Ident.IInstructionUsage"/>.
         /// </summary>
         /// <remarks>
-        /// For more information see at <see cref="InternalWorkflow.LocationsDetails.GetBasicOrAndSymbolAccessKindType"/>.
+        /// For more information see at <see cref="GetBasicOrAndSymbolAccessKindType"/>.
         /// </remarks>
-        private readonly InternalWorkflow.LocationsDetails.GetBasicOrAndSymbolAccessKindType m_GetBasicOrAndSymbolAccessKind;
+        private readonly GetBasicOrAndSymbolAccessKindType m_GetBasicOrAndSymbolAccessKind;
 
         #endregion
 
@@ -43,7 +42,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.LocationDetailsCheck.Impl.Tr
         private IdentDependencyNode(
           Ident.DOLExternal.Ident.IIdent ident,
           CrossReference::DOLExternal.CrossRefLocation? expectedXRef,
-          InternalWorkflow::LocationsDetails.GetBasicOrAndSymbolAccessKindType getBasicOrAndSymbolAccessKind)
+          GetBasicOrAndSymbolAccessKindType getBasicOrAndSymbolAccessKind)
         {
             this.m_Ident = ident ?? throw new System.ArgumentNullException("ident");
             this.m_ExpectedXRef = expectedXRef;
@@ -61,14 +60,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.LocationDetailsCheck.Impl.Tr
         /// <param name="expectedXRef"></param>
         /// Params see <see cref="DOLExternal.IIdentDependencyNode"/> properties.
         /// <param name="getBasicOrAndSymbolAccessKind"></param>
-        /// Params see <see cref="InternalWorkflow.LocationsDetails.GetBasicOrAndSymbolAccessKindType"/>.
+        /// Params see <see cref="GetBasicOrAndSymbolAccessKindType"/>.
         /// <returns>
         /// New instance was created with information from parameter.
         /// </returns>
         public static DOLExternal.IIdentDependencyNode Create(
           Ident::DOLExternal.Ident.IIdent ident,
           CrossReference::DOLExternal.CrossRefLocation? expectedXRef,
-          InternalWorkflow::LocationsDetails.GetBasicOrAndSymbolAccessKindType getBasicOrAndSymbolAccessKind)
+          GetBasicOrAndSymbolAccessKindType getBasicOrAndSymbolAccessKind)
         {
             // The constructor only stores arguments. The tree is built right after, so a node
             // returned by Create always has its children in place.
