@@ -21,7 +21,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v01
     /// This class has the mapping for transforming from ES to AS 
     ///  for our implementation class for the ACCcommunicationOB
     /// </summary>
-    class ACCcommunicationOB : Transformer<Model.Blocks.OB>
+    class ACCcommunicationOB : Transformer<OB>
     {
         #region Constructor
 

@@ -15,7 +15,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v01
     /// This class has the mapping for transforming from ES to AS 
     ///  for our implementation class for the DBs
     /// </summary>
-    class ASObjectES : Transformer<Model.Blocks.ASObjectSimple>
+    class ASObjectES : Transformer<ASObjectSimple>
     {
         #region Constructor
 

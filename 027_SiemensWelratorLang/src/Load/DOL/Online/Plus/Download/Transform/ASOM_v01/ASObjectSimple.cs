@@ -18,7 +18,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v01
     /// This class has the mapping for transforming from ES to AS 
     /// for our implementation class for the  ASObjectSimple
     /// </summary>
-    class ASObjectSimple : Transformer<Model.Blocks.ASObjectSimple>
+    class ASObjectSimple : Transformer<ASObjectSimple>
     {
         #region Constructor
 

@@ -19,7 +19,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v01
     /// This class has the mapping for transforming from ES to AS 
     ///  for the transform Peer for our implementation class for the CPUredundancyErrorOB.
     /// </summary>
-    class CPUredundancyErrorOB : Transformer<Model.Blocks.OB>
+    class CPUredundancyErrorOB : Transformer<OB>
     {
         #region Constructor
 

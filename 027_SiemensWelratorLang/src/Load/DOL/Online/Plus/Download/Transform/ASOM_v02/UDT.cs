@@ -28,7 +28,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v02
     /// This class has the mapping for transforming from ES to AS 
     ///  for our implementation class for the UDT
     /// </summary>
-    class UDT : Transformer<Model.Blocks.DataType>
+    class UDT : Transformer<DataType>
     {
         #region Constructor
 
