@@ -3,6 +3,6 @@ namespace Siemens.Automation.CommonServices.AccessControl
 {
     public enum AccessRight
     {
-        None, Read, Write, Granted, GrantedWithClaim, Denied, DeniedPurelyByClaim
+        None, Read, Write, Granted, GrantedWithClaim, Denied, DeniedPurelyByClaim, Undefined
     }
 }

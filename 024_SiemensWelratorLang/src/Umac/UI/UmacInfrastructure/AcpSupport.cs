@@ -5,6 +5,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.OpenModeProvider;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using AccessControlResult = Siemens.Automation.CommonServices.AccessControl.AccessControlResult;
 using AccessRight = Siemens.Automation.CommonServices.AccessControl.AccessRight;
+using AcpCheckResult = Siemens.Automation.CommonServices.AccessControl.AcpCheckResult;
 
 namespace Siemens.Welrator.Lang.Umac.UI.UmacInfrastructure
 {

@@ -219,6 +219,197 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 
     #endregion
 
+    #region Modify values
+
+    // A table keeps no modify jobs of its own; the watch table (VarTableModifyExtension) runs them.
+
+    /// <summary>
+    /// The kind of table: a force table or a watch table, as its storage says.
+    /// </summary>
+    public virtual string TableType
+    {
+      get { return IsForceTable ? VatStringDefs.Tables.Force : VatStringDefs.Tables.Watch; }
+    }
+
+    public virtual int ModifyWaitTime { get; set; }
+
+    public virtual IList<VarValue> ModifyValueList
+    {
+      get { return new List<VarValue>(); }
+    }
+
+    public virtual bool IsStoppingModifyJobs
+    {
+      get { return false; }
+    }
+
+    public virtual bool ContainsLinesToModify
+    {
+      get { return false; }
+    }
+
+    public virtual AppendJobResult AddLineToModifyJob(VarLine line, IVatDeviceInternal vatDevice, int iWaitTime, bool singleShot)
+    {
+      return AppendJobResult.Ok;
+    }
+
+    public virtual bool AddModifyValue(VarValue item)
+    {
+      return false;
+    }
+
+    public virtual bool RemoveModifyValue(VarValue item, bool ignoreCheckedProperty)
+    {
+      return false;
+    }
+
+    public virtual void AddValueToModifyValueListImplicitely(IVarValue item)
+    {
+    }
+
+    public virtual void RemoveValueFromModifyValueListImplicitely(IVarValue item)
+    {
+    }
+
+    public virtual VarModifyJob GetVarModifyJob(IVatDeviceInternal vatDevice, IVarTrigger varTrigger, int iWaitTime, bool singleShot)
+    {
+      return null;
+    }
+
+    public virtual VarModifyJob GetModifyJob(IVarLine line)
+    {
+      return null;
+    }
+
+    public virtual bool SingleShotModify()
+    {
+      return false;
+    }
+
+    public virtual void VerifyModifyStatus()
+    {
+    }
+
+    public virtual void OnVarModifyJobResult(object resultObject, JobResultArgs resultArgs)
+    {
+    }
+
+    public virtual bool AllModifyJobsInstalled()
+    {
+      return true;
+    }
+
+    public virtual bool AllModifyJobsRemoved()
+    {
+      return true;
+    }
+
+    public virtual event JobResultHandler PeripheralOutputsChangedEvent;
+
+    #endregion
+
+    #region Jobs of the device
+
+    /// <summary>
+    /// Disposes the table's jobs; the kinds of table dispose the jobs they run.
+    /// </summary>
+    internal virtual void DisposeJobs(bool connectionClosed)
+    {
+      VarJobCollection = null;
+    }
+
+    internal virtual void StopRunningJobsWhenGoneOffline(bool connectionClosed)
+    {
+    }
+
+    internal virtual void RebuildOfflineJobInOnlineMode()
+    {
+    }
+
+    internal virtual void RebuildOfflineJobInOfflineMode()
+    {
+    }
+
+    /// <summary>
+    /// Rebuilds the offline jobs for the current connection state of the device.
+    /// </summary>
+    internal virtual void RebuildOfflineJobs()
+    {
+      if (Device != null && Device.IsConnected())
+      {
+        RebuildOfflineJobInOnlineMode();
+      }
+      else
+      {
+        RebuildOfflineJobInOfflineMode();
+      }
+    }
+
+    internal virtual void OnConnectionStateChange(object resultObject, DeviceResultArgs resultArgs)
+    {
+    }
+
+    #endregion
+
+    #region Force values in a running force job
+
+    public virtual bool CanForce()
+    {
+      return false;
+    }
+
+    public virtual bool CanForceLineInRunningForceJob(IVarLine varLine)
+    {
+      return false;
+    }
+
+    public virtual bool CanRemoveLineFromRunningForceJob(IVarLine varLine)
+    {
+      return false;
+    }
+
+    public virtual bool ForceLineInRunningForceJob(IVarLine varLine, JobResultHandler jobResultAsync)
+    {
+      return false;
+    }
+
+    public virtual bool RemoveLineFromRunningForceJob(IVarLine varLine, JobResultHandler jobResultAsync)
+    {
+      return false;
+    }
+
+    public virtual bool CanShowForceValues()
+    {
+      return false;
+    }
+
+    public virtual bool MustShowForceValues()
+    {
+      return false;
+    }
+
+    public virtual IVarLine ShowForceValues()
+    {
+      return null;
+    }
+
+    public virtual bool ContainsLinesToForce
+    {
+      get { return false; }
+    }
+
+    public virtual bool ContainsModifiedOfflineForceJob
+    {
+      get { return false; }
+    }
+
+    public virtual bool OfflineForceJobContainsOnlyValidOperands
+    {
+      get { return true; }
+    }
+
+    #endregion
+
     #region Undo
 
     public event UndoEventHandler UndoExecutingEvent;

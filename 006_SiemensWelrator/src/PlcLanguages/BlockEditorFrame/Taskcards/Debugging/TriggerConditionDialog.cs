@@ -11,6 +11,7 @@ using Siemens.Automation.DomainServices.DomainGrid;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.OnlineHelp;
 using Siemens.Automation.UI.Controls;
+using Siemens.Welrator.PlcLanguages.BlockEditorFrame.BlockDebugger.Breakpoints;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Resources;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.TriggerConditionDialog;

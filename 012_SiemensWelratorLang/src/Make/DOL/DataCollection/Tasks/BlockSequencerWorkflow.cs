@@ -3,7 +3,7 @@ using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Welrator.Lang.Model.Structures;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 using Siemens.Welrator.Lang.Build.DOLExternal;
-using Compilables = Siemens.Automation.Basics.Collections.Generic.PEList<Compilable>;
+using Compilables = Siemens.Automation.Basics.Collections.Generic.PEList<Siemens.Welrator.Lang.Make.DOL.Compilable>;
 using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Welrator.Lang.Make.DOL.DataCollection.Tasks

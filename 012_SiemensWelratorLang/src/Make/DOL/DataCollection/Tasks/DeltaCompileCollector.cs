@@ -9,7 +9,7 @@ using Siemens.Welrator.Lang.Build.DOLExternal;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
-using Compilables = Siemens.Automation.Basics.Collections.Generic.PEList<Compilable>;
+using Compilables = Siemens.Automation.Basics.Collections.Generic.PEList<Siemens.Welrator.Lang.Make.DOL.Compilable>;
 using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Automation.ObjectFrame.Filter;
 namespace Siemens.Welrator.Lang.Make.DOL.DataCollection.Tasks
