@@ -221,7 +221,6 @@ namespace Siemens.Automation.CommonServices.SourceRetrieval { }
 namespace Siemens.Automation.CommonServices.Styling.ControlStyle { }
 namespace Siemens.Automation.CommonServices.TargetManager { }
 namespace Siemens.Automation.CommonServices.TextEditor.Common { }
-namespace Siemens.Automation.CommonServices.TextEditor.Compare { }
 namespace Siemens.Automation.CommonServices.TextEditor.Model { }
 namespace Siemens.Automation.CommonServices.TextEditor.PrinterService { }
 namespace Siemens.Automation.CommonServices.TextEditor.Tooltips { }
@@ -682,7 +681,6 @@ namespace Siemens.Automation.UI.Controls.Provider.DomainGrid { }
 namespace Siemens.Automation.UI.Controls.Theming { }
 namespace Siemens.Automation.UI.Controls.TracedLists { }
 namespace Siemens.Automation.UI.Controls.Utilities { }
-namespace Siemens.Automation.UI.Controls.Utils { }
 namespace Siemens.Automation.UI.Controls.Win32 { }
 namespace Siemens.Automation.UI.Controls.WindowlessFramework.LanguageServices { }
 namespace Siemens.Automation.UI.Controls.Windows { }

@@ -5,6 +5,7 @@ using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Settings;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction.Searching;
 using Siemens.Automation.FrameApplication;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction.Searching
