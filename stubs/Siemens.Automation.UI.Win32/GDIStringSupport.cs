@@ -1,0 +1,60 @@
+// Stands in for the host framework's Siemens.Automation.UI.Win32 class GDIStringSupport, as the PLC languages name it:
+// measures and draws strings on a Graphics (here with GDI+: MeasureString and DrawString).
+using System.Drawing;
+
+namespace Siemens.Automation.UI.Win32
+{
+    public class GDIStringSupport
+    {
+        public virtual SizeF Measure(Graphics grfx, string text, Font font, int width, StringFormat format)
+        {
+            return grfx.MeasureString(text, font, width, format);
+        }
+
+        public virtual SizeF Measure(Graphics grfx, string text, Font font, SizeF layoutArea, StringFormat format)
+        {
+            return grfx.MeasureString(text, font, layoutArea, format);
+        }
+
+        public virtual SizeF Measure(Graphics grfx, string text, Font font, Size layoutArea, StringFormat format)
+        {
+            return grfx.MeasureString(text, font, layoutArea, format);
+        }
+
+        public virtual SizeF Measure(Graphics grfx, string text, Font font, SizeF layoutArea, StringFormat format, out int linesFilled)
+        {
+            int charactersFitted;
+            return grfx.MeasureString(text, font, layoutArea, format, out charactersFitted, out linesFilled);
+        }
+
+        public virtual void Draw(Graphics grfx, string text, Font font, Brush brush, PointF point)
+        {
+            grfx.DrawString(text, font, brush, point);
+        }
+
+        public virtual void Draw(Graphics grfx, string text, Font font, Brush brush, RectangleF layoutRectangle)
+        {
+            grfx.DrawString(text, font, brush, layoutRectangle);
+        }
+
+        public virtual void Draw(Graphics grfx, string text, Font font, Brush brush, PointF point, StringFormat format)
+        {
+            grfx.DrawString(text, font, brush, point, format);
+        }
+
+        public virtual void Draw(Graphics grfx, string text, Font font, Brush brush, RectangleF layoutRectangle, StringFormat format)
+        {
+            grfx.DrawString(text, font, brush, layoutRectangle, format);
+        }
+
+        public virtual void Draw(Graphics grfx, string text, Font font, Brush brush, float x, float y)
+        {
+            grfx.DrawString(text, font, brush, x, y);
+        }
+
+        public virtual void Draw(Graphics grfx, string text, Font font, Brush brush, float x, float y, StringFormat format)
+        {
+            grfx.DrawString(text, font, brush, x, y, format);
+        }
+    }
+}
