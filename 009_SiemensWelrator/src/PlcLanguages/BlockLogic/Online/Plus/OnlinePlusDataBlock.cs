@@ -21,9 +21,7 @@ using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Responses;
 using Siemens.Welrator.Lang.BlockInterface.Interfaces;
 using OamBlockReadFlags = Siemens.Automation.OnlineAccess.OnlineInterface.OamBlockReadFlags;
 using OamBlockLanguage = Siemens.Automation.OnlineAccess.OnlineInterface.OamBlockLanguage;
-using Model = Siemens.Welrator.Lang.Model;
 using DomainModel = Siemens.Automation.DomainModel;
-using BlockHandling = Siemens.Welrator.Lang.BlockHandling;
 using Blocks = Siemens.Welrator.Lang.Blocks;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame;
 using Siemens.Welrator.PlcLanguages.PLInterface;
@@ -44,6 +42,8 @@ using Siemens.Automation.Basics.Browsing;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus 
 {
+  using Model = Siemens.Welrator.Lang.Model;
+  using BlockHandling = Siemens.Welrator.Lang.BlockHandling;
 	internal sealed class OnlinePlusDataBlock : DataBlockBase, IOnlineDataBlock, IPlusDataBlock, IOnlinePlusBlockInternal, IPropertyContainerExtender, IPropertyContainerForwarder, IServiceProvider, IStructureItemFeature
 	{
 
