@@ -33,10 +33,10 @@ using Siemens.Welrator.Lang.PLInternal.PLRegEx;
 using Siemens.Welrator.PlcLanguages.PLInternal.PLRegEx;
 using Siemens.Welrator.Lang.BlockLogic.DOLExternal.BlockLogic;
 using PinDirection = Siemens.Welrator.Lang.FLDiagram.PinDirection;
-using InternalUtilities = Siemens.Welrator.PlcLanguages.BlockLogic.InternalUtilities;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
+    using InternalUtilities = Siemens.Welrator.PlcLanguages.BlockLogic.InternalUtilities;
 	#region Check of Syntax, Elements, GateCheck and BlocktypeSpecificType
 
 	public partial class SyntaxCheck : ISyntaxCheck

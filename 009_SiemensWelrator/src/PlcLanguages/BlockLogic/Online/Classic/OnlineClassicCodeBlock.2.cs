@@ -21,10 +21,10 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.Online;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Stl;
 
 using DomainModel = Siemens.Automation.DomainModel;
-using Model = Siemens.Welrator.Lang.Model;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
 {
+    using Model = Siemens.Welrator.Lang.Model;
     /// <summary>
     /// PropertyAccessor class. Is used to access the object offline.
     /// </summary>

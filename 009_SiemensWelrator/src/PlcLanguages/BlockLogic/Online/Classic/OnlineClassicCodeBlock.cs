@@ -22,13 +22,13 @@ using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
 
 using DomainModel = Siemens.Automation.DomainModel;
-using DomainServices = Siemens.Automation.DomainServices;
-using Model = Siemens.Welrator.Lang.Model;
 using OnlineInterface = Siemens.Automation.OnlineAccess.OnlineInterface;
 using Types = Siemens.Welrator.Lang.Types;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
 {
+    using DomainServices = Siemens.Automation.DomainServices;
+    using Model = Siemens.Welrator.Lang.Model;
     /// <summary>
     /// S7 Block object.
     /// </summary>

@@ -31,7 +31,6 @@ using Siemens.Welrator.PlcLanguages.PLInternal;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
-using ObjectFrame = Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Online.RequiredServices;
 using Siemens.Automation.Basics;
 using Siemens.Welrator.Lang.BlockLogic.DOL.Online;
@@ -39,6 +38,7 @@ using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Classic.Transform;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 {
+    using ObjectFrame = Siemens.Automation.ObjectFrame;
 	// LifelistTargetCache is the online target cache for classic targets.
 	// Thereby it reads the block list, takes the header of every block in the block list and
 	// create the corresponding core object, i.e. it has to parse the header. This is forced

@@ -16,10 +16,10 @@ using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using HWOperandTypeMapping = Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem.HWOperandTypeMapping;
-using TypeSystem = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
 {
+    using TypeSystem = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
     public partial class AwlStatement : IAwlStatement, IStatement, IBaseStatement, VelvoTroMigrationStlStatement, IEOMSTLStatement, IAwlStatementInternal, IDebugInfoSTLStatement
     {
         /// <summary>
