@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Globalization;
 using System.Reflection;
 using System.Resources;
+using ResourceManager = System.Resources.ResourceManager;
 using System.Windows.Forms;
 using System.Configuration;
 using System.Runtime.InteropServices;

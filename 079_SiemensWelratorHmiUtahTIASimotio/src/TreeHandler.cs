@@ -23,6 +23,7 @@ using Siemens.Welrator.Hmi.Utah.TIA.Simotion.Framework.Resources;
 using MCOEMWorkbenchLib;
 using System.Globalization;
 using System.Resources;
+using ResourceManager = System.Resources.ResourceManager;
 using System.ComponentModel.Design;
 using System.Diagnostics;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Resources;
+using ResourceManager = System.Resources.ResourceManager;
 using System.Text;
 using System.Threading.Tasks;
 using System.IO.Compression;

@@ -7,6 +7,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 	using System.Globalization;
 	using System.IO;
 	using System.Resources;
+	using ResourceManager = System.Resources.ResourceManager;
 	using System.Threading;
 	using System.Windows.Forms;
 

@@ -1,6 +1,6 @@
 using System;
 
-namespace Siemens.Welrator.Hmi.Utah.Project
+namespace Siemens.Welrator.Hmi.Utah.Common.Base
 {
 	/// <summary>The kinds of folders of an HMI project.</summary>
 	public enum FolderTypes

@@ -4,6 +4,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 	using System.ComponentModel;
 	using System.Drawing;
 	using System.Resources;
+	using ResourceManager = System.Resources.ResourceManager;
 	using System.Runtime.InteropServices;
 	using System.Text;
 	using System.Windows.Forms;

@@ -4,6 +4,7 @@ using System.ComponentModel.Design;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Resources;
+using ResourceManager = System.Resources.ResourceManager;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.Base.Collections;
 using Siemens.Welrator.Hmi.Utah.Common.Services;
