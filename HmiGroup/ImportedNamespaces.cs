@@ -141,7 +141,6 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Serialization { }
 namespace Siemens.Welrator.Hmi.Utah.Framework.Tag { }
 namespace Siemens.Welrator.Hmi.Utah.Framework.Texts { }
 namespace Siemens.Welrator.Hmi.Utah.FrameworkInterfaces { }
-namespace Siemens.Welrator.Hmi.Utah.GraphX.Design.Services { }
 namespace Siemens.Welrator.Hmi.Utah.GraphX.GraphXDevices { }
 namespace Siemens.Welrator.Hmi.Utah.GraphX.Types { }
 namespace Siemens.Welrator.Hmi.Utah.GraphXWeb { }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 
 namespace Siemens.Welrator.Hmi.Utah.Database
 {
@@ -20,5 +21,13 @@ namespace Siemens.Welrator.Hmi.Utah.Database
 
 		/// <summary>Frees the value in the folders; whether it was taken.</summary>
 		bool FreeHmiProperty(Type hmiType, string propertyName, long value, IEnumerator folders);
+
+		/// <summary>How many objects of the type have the name in the folder.</summary>
+		int ExistHmiObjectName(Type hmiType, string name, Guid folder);
+
+		/// <summary>Frees the names (IEnumerator of string) in the folders (of Guid) for other objects.</summary>
+		bool FreeHmiObjectNames(Type hmiType, IEnumerator names, IEnumerator folders);
+
+		bool FreeHmiObjectNames(Type hmiType, IEnumerable<string> names, IEnumerable<Guid> folders);
 	}
 }

@@ -12,6 +12,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	public interface IConfiguration
 	{
 		IVersionInfo VersionInfo { get; }
+		/// <summary>The state of the smart start (the wait for a start request from outside).</summary>
+		Siemens.Welrator.Hmi.Utah.Framework.ISmartStartState SmartStartState { get; }
 		ApplicationModes ApplicationMode { get; }
 		string BaseDirectory { get; }
 		bool SilentMode { get; }

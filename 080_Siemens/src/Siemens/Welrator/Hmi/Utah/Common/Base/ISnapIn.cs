@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// </summary>
 	public interface ISnapIn
 	{
+		/// <summary>The context the snap-in (or manager) is attached to.</summary>
+		IContext Context { get; }
 	}
 }

@@ -16,6 +16,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		}
 
 		public object Object { get; }
+
+		/// <summary>The handle of the object changed (where it is an HMI object); Empty otherwise.</summary>
+		public HmiObjectHandle Handle
+		{
+			get { return (this.Object as IHmiObject)?.Handle ?? HmiObjectHandle.Empty; }
+		}
 		public string PropertyName { get; }
 		public object OldValue { get; }
 	}

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Text;
 
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 
@@ -21,9 +23,35 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Services
 		{
 		}
 
-		public MultiLanguageString(string resourceID, Type type, object[] arguments)
+		public MultiLanguageString(string resourceID, Type type, params object[] arguments)
 			: base(resourceID, type, arguments)
 		{
+		}
+
+		private List<object> appended;
+
+		/// <summary>Adds a part (a text, or another multi language text) after the text; the text, for chaining.</summary>
+		public MultiLanguageString Append(object part)
+		{
+			if (part != null)
+			{
+				(this.appended ?? (this.appended = new List<object>())).Add(part);
+			}
+			return this;
+		}
+
+		public override string ToString()
+		{
+			if (this.appended == null)
+			{
+				return base.ToString();
+			}
+			StringBuilder text = new StringBuilder(base.ToString());
+			foreach (object part in this.appended)
+			{
+				text.Append(part);
+			}
+			return text.ToString();
 		}
 	}
 }

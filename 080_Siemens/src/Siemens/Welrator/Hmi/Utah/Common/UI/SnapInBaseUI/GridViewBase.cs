@@ -1409,7 +1409,7 @@ public abstract class GridViewBase : UTAHForm, Framework.Resources.IView, System
                     if (cell != null)
                     {
                         TypeConverter typeConverter = RetrieveTypeConverter (cell.Content.ReferringObject, cell.Content.MemberName);
-                        ITypeDescriptorContext typeContext = new UITypeAdapter (null, context, cell.Content.ReferringObject, cell.Content.MemberName);
+                        ITypeDescriptorContext typeContext = new UITypeAdapter.UITypeAdapter (null, context, cell.Content.ReferringObject, cell.Content.MemberName);
                         return ReadCellDataToString (typeConverter, cell, typeContext);
                     }
                 }
@@ -1623,7 +1623,7 @@ public abstract class GridViewBase : UTAHForm, Framework.Resources.IView, System
 
                         if (!string.IsNullOrEmpty (cell.Content.MemberName))
                         {
-                            typeContext = new UITypeAdapter (null, context, cell.Content.ReferringObject, cell.Content.MemberName);
+                            typeContext = new UITypeAdapter.UITypeAdapter (null, context, cell.Content.ReferringObject, cell.Content.MemberName);
                         }
 
                         int startIndex = info.Position.CurrentStringPosition;
@@ -1714,7 +1714,7 @@ public abstract class GridViewBase : UTAHForm, Framework.Resources.IView, System
 
                     if (!string.IsNullOrEmpty (cell.Content.MemberName))
                     {
-                        typeContext = new UITypeAdapter (null, context, cell.Content.ReferringObject, cell.Content.MemberName);
+                        typeContext = new UITypeAdapter.UITypeAdapter (null, context, cell.Content.ReferringObject, cell.Content.MemberName);
                     }
 
                     string oldString = ReadCellDataToString (typeConverter, cell, typeContext);
@@ -1938,7 +1938,7 @@ public abstract class GridViewBase : UTAHForm, Framework.Resources.IView, System
 
                 if (typeConverter != null)
                 {
-                    ITypeDescriptorContext typeContext = new UITypeAdapter (null, context, currentCell.CellData.Content.ReferringObject, currentCell.CellData.Content.MemberName);
+                    ITypeDescriptorContext typeContext = new UITypeAdapter.UITypeAdapter (null, context, currentCell.CellData.Content.ReferringObject, currentCell.CellData.Content.MemberName);
                     readString = ReadCellDataToString (typeConverter, currentCell.CellData, typeContext);
 
                     // A property that converts to a handle points to a text object, so the text
