@@ -10,5 +10,10 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 		{
 			ErrorService.AddMessage(this, OutputChannels.File, MessageLevels.Error, message);
 		}
+
+		public void WriteLine(MultiLanguageStringData message, LogLevel level)
+		{
+			this.WriteLine(message?.ToString(), level);
+		}
 	}
 }

@@ -32,11 +32,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		private bool flushed = true;
 		private DateTime createTime = DateTime.Now;
 		private DateTime lastModified = DateTime.Now;
-		private readonly HandleReferences backReferences = new HandleReferences();
-		private readonly HandleReferences forwardReferences = new HandleReferences();
+		private readonly HandleReferences backReferences;
+		private readonly HandleReferences forwardReferences;
 
 		protected HmiObject()
 		{
+			this.backReferences = new HandleReferences(this);
+			this.forwardReferences = new HandleReferences(this);
 		}
 
 		#region events
@@ -1134,6 +1136,47 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		private sealed class HandleReferences : IHmiObjectReferences
 		{
 			private readonly ArrayList handles = new ArrayList();
+			private readonly HmiObject owner;
+
+			public HandleReferences(HmiObject owner)
+			{
+				this.owner = owner;
+			}
+
+			public IList GetReferencingObjects(string hmiTypeFullName)
+			{
+				return this.GetReferencingObjects(hmiTypeFullName, null, false);
+			}
+
+			public IList GetReferencingObjects(Type hmiType)
+			{
+				return this.GetReferencingObjects(hmiType?.FullName, null, false);
+			}
+
+			public IList GetReferencingObjects(Type hmiType, bool returnBase)
+			{
+				return this.GetReferencingObjects(hmiType?.FullName, null, returnBase);
+			}
+
+			/// <summary>The objects of the handles of the type (resolved in the owner's project) the selector chooses.</summary>
+			public IList GetReferencingObjects(string hmiTypeFullName, IHmiObjectMemberSelector selector, bool returnBase)
+			{
+				ArrayList objects = new ArrayList();
+				IManagerHost managerHost = this.owner.ManagerHost;
+				foreach (HmiObjectHandle handle in this.handles)
+				{
+					if (handle.HmiTypeFullName == null || (hmiTypeFullName != null && handle.HmiTypeFullName != hmiTypeFullName))
+					{
+						continue;
+					}
+					IHmiObject referencing = returnBase ? handle.GetHmiBaseObject(managerHost) : handle.GetHmiObject(managerHost);
+					if (referencing != null && (selector == null || selector.MatchesFilter(referencing.BaseHmiObject ?? referencing)))
+					{
+						objects.Add(referencing);
+					}
+				}
+				return objects;
+			}
 
 			public int Count
 			{

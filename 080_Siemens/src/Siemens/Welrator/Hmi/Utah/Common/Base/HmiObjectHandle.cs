@@ -23,7 +23,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 
 		public HmiObjectHandle(Type hmiType, Guid id) : this(hmiType?.FullName, id) { }
 
-		public string HmiType { get { return this.hmiType; } }
+		/// <summary>The type of the object (resolved from its full name); null for an empty handle.</summary>
+		public Type HmiType { get { return this.hmiType == null ? null : TypeResolver.Resolve(this.hmiType); } }
+
+		/// <summary>The full name of the type of the object.</summary>
+		public string HmiTypeFullName { get { return this.hmiType; } }
 
 		public Guid Id { get { return this.id; } }
 

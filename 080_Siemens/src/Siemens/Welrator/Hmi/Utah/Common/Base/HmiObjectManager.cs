@@ -223,6 +223,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			this.OnSystemFolderCreated(systemFolder as IHmiFolder);
 		}
 
+		public IHmiObject GetDefaultSystemFolder(IHmiObject deviceOrObject)
+		{
+			return deviceOrObject == null ? null : this.GetDefaultSystemFolder(deviceOrObject.Handle);
+		}
+
 		public IHmiObject GetDefaultSystemFolder(HmiObjectHandle handle)
 		{
 			return null;

@@ -17,6 +17,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		IHmiObject GetHmiObject(string path, bool returnBase);
 		/// <summary>The objects the selector chooses (as they are now).</summary>
 		IHmiObjectCollection GetHmiObjectCollection(IHmiObjectCollectionEventFilter eventFilter, IHmiObjectMemberSelector memberSelector);
+		/// <summary>The system folder of the manager's objects on the device (the object is the device or one of its objects).</summary>
+		IHmiObject GetDefaultSystemFolder(IHmiObject deviceOrObject);
 		/// <summary>The children of the parent, sorted by the sorter.</summary>
 		IHmiObjectCollection GetHmiObjectCollection(IHmiObjectCollectionEventFilter eventFilter, HmiObjectHandle parent, string sorter);
 		IHmiObject CreateHmiObject(HmiObjectHandle parent);

@@ -6,5 +6,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	public interface ILogging
 	{
 		void WriteLine(string message, LogLevel level);
+
+		/// <summary>Writes the text (in the user's language) to the log.</summary>
+		void WriteLine(MultiLanguageStringData message, LogLevel level);
 	}
 }
