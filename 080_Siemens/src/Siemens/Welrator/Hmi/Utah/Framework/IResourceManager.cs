@@ -19,6 +19,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 		IResource CreateResource(IContext commandContext, object caller);
 		IResource GetCommandResource(string commandID);
 		IResource GetResource(IResource resSet, string resourceName);
+		/// <summary>The resource of the name of the snap-in type (its destination); null where there is none.</summary>
+		IResource GetResource(string resourceName, Type destinationID);
 		IResource GetResourceSet(Type destinationID);
 		Type GetResourceType(string resourceName, Type destinationID);
 		IContextMenuResource CreateContextMenuForInstance(Type snapInType);

@@ -10,7 +10,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	[Serializable]
 	public struct HmiObjectHandle
 	{
-		public static readonly HmiObjectHandle Empty = new HmiObjectHandle(null, Guid.Empty);
+		public static readonly HmiObjectHandle Empty = new HmiObjectHandle((string)null, Guid.Empty);
 
 		private readonly string hmiType;
 		private readonly Guid id;

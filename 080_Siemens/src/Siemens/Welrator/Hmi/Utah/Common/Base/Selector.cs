@@ -14,16 +14,17 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		/// <summary>The objects the condition (query language) chooses; all where it is null.</summary>
 		public static MemberSelector Create(string condition)
 		{
-			return Create(condition, (string)null);
+			return Create((object)condition, null);
 		}
 
-		public static MemberSelector Create(string condition, string sorter)
+		/// <summary>The objects a condition (query language, a string) or a filter chooses; all where it is null.</summary>
+		public static MemberSelector Create(object conditionOrFilter, string sorter)
 		{
-			return Create(string.IsNullOrEmpty(condition) ? null : new StringFilter(condition), sorter);
-		}
-
-		public static MemberSelector Create(IMemberSelectorFilter filter, string sorter)
-		{
+			IMemberSelectorFilter filter = conditionOrFilter as IMemberSelectorFilter;
+			if (filter == null && conditionOrFilter is string condition && condition.Length != 0)
+			{
+				filter = new StringFilter(condition);
+			}
 			return With(filter == null ? new ArrayList() : new ArrayList { filter }, sorter);
 		}
 
