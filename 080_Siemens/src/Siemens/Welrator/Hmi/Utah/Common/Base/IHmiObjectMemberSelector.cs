@@ -8,7 +8,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// object type and device, whether deleted or internal objects are left out, and the sort
 	/// order.
 	/// </summary>
-	public interface IHmiObjectMemberSelector : ICloneable
+	public interface IHmiObjectMemberSelector : ICloneable, IMemberSelectorFilter
 	{
 		Type HmiType { get; set; }
 		IHmiObject Device { get; set; }

@@ -116,6 +116,15 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			set { this.Sorter = value; }
 		}
 
+		/// <summary>The selector this one stands in as a filter (where it is one of another selector's filters).</summary>
+		IHmiObjectMemberSelector IMemberSelectorFilter.MemberSelector
+		{
+			get { return this.parentSelector; }
+			set { this.parentSelector = value; }
+		}
+
+		private IHmiObjectMemberSelector parentSelector;
+
 		public string FilterString { get { return this.GetFilterAsString(); } }
 
 		public virtual void AddFilter(IMemberSelectorFilter filter)
