@@ -9,7 +9,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 	/// A tag of an HMI device: its data type and length, the connection and address it is read
 	/// through, its place in an array, structure or multiplexed list, and the objects it refers to.
 	/// </summary>
-	public interface IHmiTag : IHmiObject
+	public interface IHmiTag : IHmiTagBase
 	{
 		HmiObjectHandle DataType { get; set; }
 

@@ -1133,7 +1133,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		}
 
 		/// <summary>The handles an object refers to, or that refer to it.</summary>
-		private sealed class HandleReferences : IHmiObjectReferences
+		private sealed class HandleReferences : IHmiObjectReferencesEx
 		{
 			private readonly ArrayList handles = new ArrayList();
 			private readonly HmiObject owner;
@@ -1141,6 +1141,29 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			public HandleReferences(HmiObject owner)
 			{
 				this.owner = owner;
+			}
+
+			public IManagerHost ManagerHost
+			{
+				get { return this.owner.ManagerHost; }
+			}
+
+			public IList GetReferencesByType(Type hmiType)
+			{
+				ArrayList handles = new ArrayList();
+				foreach (HmiObjectHandle handle in this.handles)
+				{
+					if (hmiType == null || handle.HmiTypeFullName == hmiType.FullName)
+					{
+						handles.Add(handle);
+					}
+				}
+				return handles;
+			}
+
+			public bool Contains(HmiObjectHandle handle)
+			{
+				return this.handles.Contains(handle);
 			}
 
 			public IList GetReferencingObjects(string hmiTypeFullName)
