@@ -32,11 +32,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		private bool flushed = true;
 		private DateTime createTime = DateTime.Now;
 		private DateTime lastModified = DateTime.Now;
-		private readonly HandleReferences backReferences = new HandleReferences();
-		private readonly HandleReferences forwardReferences = new HandleReferences();
+		private readonly HandleReferences backReferences;
+		private readonly HandleReferences forwardReferences;
 
 		protected HmiObject()
 		{
+			this.backReferences = new HandleReferences(this);
+			this.forwardReferences = new HandleReferences(this);
 		}
 
 		#region events
@@ -1131,9 +1133,73 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		}
 
 		/// <summary>The handles an object refers to, or that refer to it.</summary>
-		private sealed class HandleReferences : IHmiObjectReferences
+		private sealed class HandleReferences : IHmiObjectReferencesEx
 		{
 			private readonly ArrayList handles = new ArrayList();
+			private readonly HmiObject owner;
+
+			public HandleReferences(HmiObject owner)
+			{
+				this.owner = owner;
+			}
+
+			public IManagerHost ManagerHost
+			{
+				get { return this.owner.ManagerHost; }
+			}
+
+			public IList GetReferencesByType(Type hmiType)
+			{
+				ArrayList handles = new ArrayList();
+				foreach (HmiObjectHandle handle in this.handles)
+				{
+					if (hmiType == null || handle.HmiTypeFullName == hmiType.FullName)
+					{
+						handles.Add(handle);
+					}
+				}
+				return handles;
+			}
+
+			public bool Contains(HmiObjectHandle handle)
+			{
+				return this.handles.Contains(handle);
+			}
+
+			public IList GetReferencingObjects(string hmiTypeFullName)
+			{
+				return this.GetReferencingObjects(hmiTypeFullName, null, false);
+			}
+
+			public IList GetReferencingObjects(Type hmiType)
+			{
+				return this.GetReferencingObjects(hmiType?.FullName, null, false);
+			}
+
+			public IList GetReferencingObjects(Type hmiType, bool returnBase)
+			{
+				return this.GetReferencingObjects(hmiType?.FullName, null, returnBase);
+			}
+
+			/// <summary>The objects of the handles of the type (resolved in the owner's project) the selector chooses.</summary>
+			public IList GetReferencingObjects(string hmiTypeFullName, IHmiObjectMemberSelector selector, bool returnBase)
+			{
+				ArrayList objects = new ArrayList();
+				IManagerHost managerHost = this.owner.ManagerHost;
+				foreach (HmiObjectHandle handle in this.handles)
+				{
+					if (handle.HmiTypeFullName == null || (hmiTypeFullName != null && handle.HmiTypeFullName != hmiTypeFullName))
+					{
+						continue;
+					}
+					IHmiObject referencing = returnBase ? handle.GetHmiBaseObject(managerHost) : handle.GetHmiObject(managerHost);
+					if (referencing != null && (selector == null || selector.MatchesFilter(referencing.BaseHmiObject ?? referencing)))
+					{
+						objects.Add(referencing);
+					}
+				}
+				return objects;
+			}
 
 			public int Count
 			{
