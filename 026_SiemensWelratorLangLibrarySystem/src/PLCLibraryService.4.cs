@@ -41,6 +41,8 @@ using Siemens.Welrator.PlcLanguages.Validation;
 using Siemens.Welrator.PlcLanguages.Base.Errors;
 using Siemens.Welrator.Lang.Library.SystemLibrary.Interfaces;
 using Siemens.Automation.UserProjectManagement.BL;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
+using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 
 namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
 {

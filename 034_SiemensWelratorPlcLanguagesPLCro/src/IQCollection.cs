@@ -20,6 +20,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
   using System;
   using System.Collections.Generic;
   using System.Linq;
+  using OperandWidth = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth;
   using IoType = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.IoType;
 
   /// <summary>

@@ -21,6 +21,7 @@ using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Platform.DOLExternal.Namespaces;
 using Siemens.Welrator.Lang.SwTarget;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.AccessViaTarget
 {

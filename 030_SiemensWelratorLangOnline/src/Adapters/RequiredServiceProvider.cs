@@ -18,6 +18,7 @@ namespace Siemens.Welrator.Lang.Online.Adapters
     using Siemens.Welrator.PlcLanguages.Online;
     using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
     using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
+    using ITargetInfoProvider = Siemens.Welrator.Lang.Online.RequiredServices.ITargetInfoProvider;
 
     /// <summary>
     /// Single entry point that builds every required-service adapter. The block factory, target

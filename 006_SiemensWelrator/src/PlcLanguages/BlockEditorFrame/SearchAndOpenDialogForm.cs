@@ -7,6 +7,10 @@ using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.FrameApplication.WindowManager;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.UI.Controls;
+using Panel = Siemens.Automation.UI.Controls.Panel;
+using Label = Siemens.Automation.UI.Controls.Label;
+using TextBox = Siemens.Automation.UI.Controls.TextBox;
+using Button = Siemens.Automation.UI.Controls.Button;
 using static Siemens.Automation.UI.Dpi.DpiAwarenessHelper;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame

@@ -101,6 +101,8 @@ using Siemens.Welrator.Lang.Load.Interfaces.Adapter;
 using Siemens.Automation.ObjectFrame.GenericAttributes;
 using Siemens.Welrator.Lang.Model.DagSystem.Platform;
 using Siemens.Welrator.Lang.ResourceHandling.Internal;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
+using NotificationType = Siemens.Automation.ObjectFrame.Notification.NotificationType;
 using NamespaceEntity = Siemens.Welrator.Lang.Blocks.DOL.Namespaces.NamespaceEntity;
 using NamespaceDataAccess = Siemens.Welrator.Lang.Blocks.DAC.Namespaces.NamespaceDataAccess;
 using NamespaceDataAccessTypeLibrary = Siemens.Welrator.Lang.Blocks.DAC.Namespaces.NamespaceDataAccessTypeLibrary;

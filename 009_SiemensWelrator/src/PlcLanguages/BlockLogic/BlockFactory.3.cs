@@ -153,6 +153,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

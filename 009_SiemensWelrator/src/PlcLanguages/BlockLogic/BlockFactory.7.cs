@@ -16,6 +16,7 @@ using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

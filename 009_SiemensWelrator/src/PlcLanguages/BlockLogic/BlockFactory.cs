@@ -38,6 +38,9 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
+using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
+using DataBlockTechnology = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DataBlockTechnology;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic;
 

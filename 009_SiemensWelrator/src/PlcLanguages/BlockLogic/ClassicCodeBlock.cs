@@ -37,6 +37,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     using Siemens.Welrator.PlcLanguages.PLInternal;
     using Siemens.Welrator.PlcLanguages.SwTarget.DOLExternal.Caching;
     using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+    using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
     /// <summary>
     /// A block in our source project.

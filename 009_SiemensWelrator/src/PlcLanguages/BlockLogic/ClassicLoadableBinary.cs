@@ -21,6 +21,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 	using System.Linq;
 	using System.Runtime.CompilerServices;
 	using System.Xml;
+	using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 	internal sealed class ClassicLoadableBinary : IClassicLoadableBinaryInternal, IClassicLoadableBinary, IBaseLoadableBinary, ILoadableBinary, IClassicBlockHeader, IInternalDataExchange, IDisposable
 	{
 		private const int OffsetType = 2;

@@ -38,6 +38,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     using Siemens.Welrator.Lang.Types.DOLExternal;
     using Siemens.Welrator.PlcLanguages.StringDefs;
     using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+    using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
     using static Siemens.Welrator.PlcLanguages.Utilities.Toolbox.CoreExtensions;
     using BlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass;
 

@@ -11,6 +11,7 @@ using Siemens.Welrator.Lang.PLInternal.BlockInterface.Notifications;
 using Siemens.Welrator.Lang.Toolbox;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
+using ErrorEventArgs = Siemens.Welrator.PlcLanguages.Public.BlockInterface.ErrorEventArgs;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Core.EventHandling
 {

@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.FrameApplication.BrowsableGridSupport;
 using Siemens.Automation.UI.Controls.Grid;
+using CellEditor = Siemens.Automation.FrameApplication.BrowsableGridSupport.CellEditor;
+using CellPainter = Siemens.Automation.FrameApplication.BrowsableGridSupport.CellPainter;
 
 namespace Siemens.Welrator.Lang.BlockInterface.UserAttributes.UI
 {

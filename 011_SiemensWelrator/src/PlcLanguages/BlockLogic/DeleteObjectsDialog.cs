@@ -11,6 +11,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic._Resource;
 using Siemens.Welrator.PlcLanguages.BlockLogic._Resource.Core.CommandParameters;
 using Siemens.Welrator.PlcLanguages.BlockLogic.BaseControls;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Service;
+using PictureBox = System.Windows.Forms.PictureBox;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic;
 

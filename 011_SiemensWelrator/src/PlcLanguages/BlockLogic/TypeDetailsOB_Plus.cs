@@ -34,6 +34,7 @@ using System.Drawing;
 using System.Linq;
 using System.Resources;
 using System.Windows.Forms;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 using UserControl = Siemens.Automation.UI.Controls.UserControl;
 using Label = Siemens.Automation.UI.Controls.Label;
 using TreeView = Siemens.Automation.UI.Controls.TreeView;

@@ -24,6 +24,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities;
 using Siemens.Welrator.Lang.IdentManager.Interfaces.Workflow;
 using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Condition = Siemens.Welrator.PlcLanguages.PLInterface.Condition;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 {

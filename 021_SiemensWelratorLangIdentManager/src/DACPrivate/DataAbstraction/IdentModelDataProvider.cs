@@ -18,6 +18,15 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.StatementInformation;
 using Siemens.Welrator.Lang.CrossReference.DOLExternal;
 using Siemens.Automation.DomainModel;
+using OperandScope = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope;
+using SimpleAccessModifier = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.SimpleAccessModifier;
+using OperandRange = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange;
+using AccessModifier = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.AccessModifier;
+using Accessibility = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Accessibility;
+using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
+using ParameterArea = Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea;
+using ParentSpecificStatement = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ParentSpecificStatement;
+using FormatFlags = Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.FormatFlags;
 
 namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
 {

@@ -15,6 +15,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
+using AccessPath = Siemens.Welrator.PlcLanguages.Public.BlockInterface.AccessPath;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
 {

@@ -20,6 +20,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.BlockLanguages.OB;
 using System;
 using Siemens.Welrator.Lang.IdentManager.DOL.TestInterfaces;
+using BlockInfo = Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Block.BlockInfo;
 
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Context

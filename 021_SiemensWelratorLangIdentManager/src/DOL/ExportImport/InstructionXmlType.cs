@@ -4,6 +4,7 @@ using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Enums;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Model.Idents;
+using TemplateParameter = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.TemplateParameter;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 {

@@ -19,6 +19,8 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using System;
 using System.Diagnostics;
+using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
+using ParameterArea = Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea;
 using InterfaceFlags = Siemens.Welrator.Lang.BlockInterface.DOLExternal.InterfaceFlags;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl

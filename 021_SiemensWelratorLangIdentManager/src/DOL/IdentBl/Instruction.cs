@@ -29,6 +29,7 @@ using Siemens.Welrator.PlcLanguages.CrossReference;
 using Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.PLInternal;
+using TemplateParameter = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.TemplateParameter;
 using SplTypes = Siemens.Welrator.Lang.API.TypeSystem.SplTypes;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl

@@ -38,6 +38,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 {

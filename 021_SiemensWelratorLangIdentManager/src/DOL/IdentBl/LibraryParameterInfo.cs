@@ -11,6 +11,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.PLInternal;
+using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
 using Model = Siemens.Welrator.Lang.Model;
 using InterfaceFlags = Siemens.Welrator.Lang.BlockInterface.DOLExternal.InterfaceFlags;
 

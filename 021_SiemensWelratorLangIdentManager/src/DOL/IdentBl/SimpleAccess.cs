@@ -44,6 +44,11 @@ using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using ITagService = Siemens.Welrator.Lang.Tags.DOLExternal.ITagService;
+using SimpleAccessModifier = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.SimpleAccessModifier;
+using ParentSpecificStatement = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ParentSpecificStatement;
+using OperandRange = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange;
+using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 {

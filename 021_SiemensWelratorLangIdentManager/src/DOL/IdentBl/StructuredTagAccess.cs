@@ -72,6 +72,8 @@ using Siemens.Welrator.Lang.IdentManager.DOL.Workflow;
 using Siemens.Welrator.Lang.IdentManager.DOL.Tag;
 using Siemens.Welrator.PlcLanguages.CrossReference.Containers;
 using Siemens.Welrator.Lang.Types.DOL.RuntimeId;
+using OperandRange = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange;
+using ParentSpecificStatement = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ParentSpecificStatement;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 {

@@ -8,6 +8,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
+using Accessibility = Siemens.Welrator.PlcLanguages.Public.BlockInterface.Accessibility;
 
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository

@@ -45,6 +45,7 @@ using Siemens.Welrator.PlcLanguages.PLInternal;
 using Siemens.Welrator.PlcLanguages.TIA.NamedValueTypes;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using OperandScope = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope;
 #pragma warning disable 618
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory

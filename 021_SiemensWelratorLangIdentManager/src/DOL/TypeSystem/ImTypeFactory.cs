@@ -21,6 +21,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.IdentManager;
 using Siemens.Welrator.Lang.IdentManager.DOL.Workflow.Interfaces;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using OperandWidth = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.TypeSystem
 {

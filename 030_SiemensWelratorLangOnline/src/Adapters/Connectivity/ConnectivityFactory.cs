@@ -6,6 +6,7 @@ using Siemens.Welrator.Lang.Online.Adapters.Connectivity.Oms;
 using Siemens.Welrator.Lang.Online.DomainModel;
 using Siemens.Welrator.Lang.Online.RequiredServices;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using IConnectionService = Siemens.Welrator.Lang.Online.RequiredServices.IConnectionService;
 
 namespace Siemens.Welrator.Lang.Online.Adapters.Connectivity
 {

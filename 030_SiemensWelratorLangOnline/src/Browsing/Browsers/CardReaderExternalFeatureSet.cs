@@ -2,6 +2,7 @@ using Siemens.Welrator.Lang.Online.DomainModel;
 using Siemens.Welrator.Lang.Online.RequiredServices;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using System;
+using ITargetInfoProvider = Siemens.Welrator.Lang.Online.RequiredServices.ITargetInfoProvider;
 
 namespace Siemens.Welrator.Lang.Online.Browsing.Browsers
 {

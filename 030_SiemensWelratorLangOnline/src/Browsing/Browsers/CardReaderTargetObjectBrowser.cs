@@ -6,6 +6,7 @@ using Siemens.Welrator.Lang.Online.OfferedServices;
 using Siemens.Welrator.Lang.Online.RequiredServices;
 using System;
 using System.Collections.Generic;
+using IConnectionService = Siemens.Welrator.Lang.Online.RequiredServices.IConnectionService;
 
 namespace Siemens.Welrator.Lang.Online.Browsing.Browsers
 {

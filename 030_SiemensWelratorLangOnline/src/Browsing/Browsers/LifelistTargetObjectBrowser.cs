@@ -7,6 +7,7 @@ using Siemens.Welrator.Lang.Online.RequiredServices;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using System;
 using System.Collections.Generic;
+using IConnectionService = Siemens.Welrator.Lang.Online.RequiredServices.IConnectionService;
 
 namespace Siemens.Welrator.Lang.Online.Browsing.Browsers
 {

@@ -7,6 +7,7 @@ using Siemens.Welrator.Lang.Online.OnlineLogic;
 using Siemens.Welrator.Lang.Online.RequiredServices;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using ITargetInfoProvider = Siemens.Welrator.Lang.Online.RequiredServices.ITargetInfoProvider;
 using IOnlineObjectProvider = Siemens.Automation.DomainServices.IOnlineObjectProvider;
 
 namespace Siemens.Welrator.Lang.Online.Browsing.Browsers

@@ -6,6 +6,7 @@ namespace Siemens.Welrator.Lang.Online.Notifications.Publishers
     using Siemens.Welrator.Lang.Online.DomainModel;
     using Siemens.Welrator.Lang.Online.Notifications.NotificationTypes;
     using Siemens.Welrator.Lang.Online.RequiredServices;
+    using IConnectionService = Siemens.Welrator.Lang.Online.RequiredServices.IConnectionService;
 
     /// <summary>
     /// Publishes the <see cref="OnlineContentChangeNotification"/> when the block list of a <see cref="ISwControllerPlusTarget"/> changes.

@@ -8,6 +8,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     using Automation.ObjectFrame;
     using Automation.ObjectFrame.Extensions;
     using Lang.Infrastructure.ComponentContracts;
+    using DataBlockTechnology = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DataBlockTechnology;
 
     // Konsolidierung: Diese DM für Controller ist ein aufwändiges Konstrukt
     // Der Name löst die Probleme nur zum Teil. DB bleibt z.B. überladen.

@@ -42,6 +42,8 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.Lang.ProgUnit.BLInterface;
 using Siemens.Automation.CommonServices.Library.Core.Interfaces;
 using Siemens.Welrator.Safety.Interfaces;
+using DataBlockTechnology = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DataBlockTechnology;
+using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     public static partial class InstanceDBUtil

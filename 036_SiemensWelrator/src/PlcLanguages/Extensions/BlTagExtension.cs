@@ -6,6 +6,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Automation.Basics.Extensions;
 using PlcBlocks = Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Common.BlockInterface;
+using AccessPath = Siemens.Welrator.PlcLanguages.Public.BlockInterface.AccessPath;
 
 namespace Siemens.Welrator.PlcLanguages.Extensions
 {

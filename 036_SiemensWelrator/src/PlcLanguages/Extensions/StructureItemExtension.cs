@@ -8,6 +8,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.Lang.Common.BlockInterface;
+using AccessPath = Siemens.Welrator.PlcLanguages.Public.BlockInterface.AccessPath;
 
 namespace Siemens.Welrator.PlcLanguages.Extensions
 {

@@ -12,6 +12,7 @@ using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Toolbox;
 using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram;
 using Siemens.Welrator.PlcLanguages.PLInterface;
+using ProgrammingLanguage = Siemens.Welrator.Lang.Model.Blocks.ProgrammingLanguage;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
 {

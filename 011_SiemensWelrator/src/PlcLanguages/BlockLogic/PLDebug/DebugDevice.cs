@@ -19,6 +19,8 @@ using Siemens.Welrator.PlcLanguages.PlusCodeGenerator;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.TisServer;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using EnableOutput = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.EnableOutput;
+using Condition = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.Condition;
 using TisCapabilities = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.TisCapabilities;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug

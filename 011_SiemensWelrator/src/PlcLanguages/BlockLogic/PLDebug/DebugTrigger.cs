@@ -20,6 +20,7 @@ using Siemens.Welrator.PlcLanguages.PlusCodeGenerator;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.TisServer;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using CallPathQuality = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.CallPathQuality;
 
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug

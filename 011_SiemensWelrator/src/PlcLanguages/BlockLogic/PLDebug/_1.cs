@@ -9,6 +9,7 @@ using Siemens.Automation.CommonServices;
 using Siemens.Welrator.Lang.TisServer;
 using Siemens.Automation.OMSPlus.Managed;
 using Siemens.Welrator.PlcLanguages.TisServer;
+using Object = System.Object;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 {

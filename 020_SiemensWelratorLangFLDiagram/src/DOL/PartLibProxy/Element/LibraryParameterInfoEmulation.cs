@@ -6,6 +6,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element
     using Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem;
     using Siemens.Welrator.PlcLanguages.PLInternal;
     using Siemens.Welrator.PlcLanguages.PLInterface;
+    using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
     using InterfaceFlags = Siemens.Welrator.Lang.BlockInterface.DOLExternal.InterfaceFlags;
 
     /// <summary>

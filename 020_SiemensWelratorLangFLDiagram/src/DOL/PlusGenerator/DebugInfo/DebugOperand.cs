@@ -8,6 +8,7 @@ using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using System;
 using System.Diagnostics;
 using System.Linq;
+using IDebugValue = Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.DebugInfo
 {

@@ -2,6 +2,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
 using Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+using IDebugValue = Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.DebugInfo
 {

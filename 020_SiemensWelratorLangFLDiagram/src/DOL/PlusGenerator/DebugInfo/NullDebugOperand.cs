@@ -3,6 +3,7 @@ using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
 using Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+using IDebugValue = Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.DebugInfo
 {

@@ -34,6 +34,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import
     using System.Linq;
     using System.Text.RegularExpressions;
     using System.Xml;
+    using INetworkPragma = Siemens.Welrator.Lang.Documents.DOLInternal.INetworkPragma;
 
     /// <summary>
     /// Facade class which import TextLAD.

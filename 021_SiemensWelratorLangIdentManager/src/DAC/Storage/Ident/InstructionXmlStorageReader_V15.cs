@@ -15,6 +15,8 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.Extensions;
 using Siemens.Welrator.PlcLanguages.IdentManager;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using TemplateParameter = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.TemplateParameter;
+using TemplateType = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.TemplateType;
 
 namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
 {

@@ -10,6 +10,7 @@ using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Global
 using Siemens.Welrator.Lang.IdentManager.DOL.Utilities;
 using Siemens.Welrator.PlcLanguages.Extensions;
 using Siemens.Automation.DomainServices;
+using ITagService = Siemens.Welrator.Lang.Tags.DOLExternal.ITagService;
 
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.SplGlobalConstants

@@ -11,6 +11,7 @@ using Siemens.Welrator.PlcLanguages.Extensions;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using System;
 using System.Collections.Generic;
+using ITagService = Siemens.Welrator.Lang.Tags.DOLExternal.ITagService;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.SplTags
 {

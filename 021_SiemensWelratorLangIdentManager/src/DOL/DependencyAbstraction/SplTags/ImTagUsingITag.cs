@@ -20,6 +20,8 @@ using Siemens.Welrator.PlcLanguages.Extensions;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using System;
 using System.Linq;
+using Accessibility = Siemens.Welrator.PlcLanguages.Public.BlockInterface.Accessibility;
+using AccessPath = Siemens.Welrator.PlcLanguages.Public.BlockInterface.AccessPath;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.SplTags
 {

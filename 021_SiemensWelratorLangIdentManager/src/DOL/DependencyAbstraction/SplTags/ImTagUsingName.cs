@@ -10,6 +10,8 @@ using Siemens.Automation.PseudoObjectDisplay;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag;
+using Accessibility = Siemens.Welrator.PlcLanguages.Public.BlockInterface.Accessibility;
+using AccessPath = Siemens.Welrator.PlcLanguages.Public.BlockInterface.AccessPath;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.SplTags
 {

@@ -29,6 +29,7 @@ using Siemens.Welrator.Lang.SharedServices.FeatureToggles;
 using Siemens.Welrator.PlcLanguages;
 using Siemens.Welrator.PlcLanguages.Extensions;
 using Siemens.Welrator.PlcLanguages.IdentManager;
+using ITagService = Siemens.Welrator.Lang.Tags.DOLExternal.ITagService;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
 {

@@ -4,6 +4,7 @@ using Siemens.Automation.OnlineAccess.OnlineInterface;
 using Siemens.Automation.OMSPlus.Managed;
 using Siemens.Welrator.Lang.Online.DomainModel;
 using Siemens.Welrator.Lang.Online.RequiredServices;
+using ICardReaderService = Siemens.Welrator.Lang.Online.RequiredServices.ICardReaderService;
 
 namespace Siemens.Welrator.Lang.Online.Adapters.Connectivity.CardReaders
 {

@@ -24,6 +24,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.BRIVOBEX.OpennessSupport;
 using Siemens.Welrator.PlcLanguages.PLInternal;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Resources;
 using Siemens.Welrator.PlcLanguages.PD.DOL;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 {

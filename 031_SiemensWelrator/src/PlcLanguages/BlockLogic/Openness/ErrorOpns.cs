@@ -11,6 +11,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.BlockLogic._Implementation.Openness._Interfaces;
 using Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.ErrorHandling;
+using IExtendedErrorInfoEOM = Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.ErrorHandling.IExtendedErrorInfoEOM;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 {

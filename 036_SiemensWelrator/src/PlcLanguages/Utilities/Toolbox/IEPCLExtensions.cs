@@ -29,6 +29,8 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
    using BlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass;
    using Mnemonic = Siemens.Automation.DomainModel.Mnemonic;
    using System.Collections;
+   using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
+   using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 
    public static class IEPCLExtensions
    {

@@ -14,6 +14,7 @@ using Siemens.Welrator.Lang.Model;
 using Siemens.Automation.Basics;
 using Siemens.Welrator.Tech.MultiInstanceSupport.DOL;
 using Siemens.Welrator.Tech.MultiInstanceSupport.DAC;
+using AccessPath = Siemens.Welrator.PlcLanguages.Public.BlockInterface.AccessPath;
 
 namespace Siemens.Welrator.Tech.MultiInstanceSupport.DAC
 {

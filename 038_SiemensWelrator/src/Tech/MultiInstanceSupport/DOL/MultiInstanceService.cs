@@ -18,6 +18,7 @@ using System.Linq;
 using Siemens.Automation.Basics.Extensions;
 using Siemens.Automation.ObjectFrame.BusinessLogic.Base;
 using Siemens.Automation.ProjectManager;
+using AccessPath = Siemens.Welrator.PlcLanguages.Public.BlockInterface.AccessPath;
 
 namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
 {

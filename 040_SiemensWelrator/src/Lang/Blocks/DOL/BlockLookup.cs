@@ -15,6 +15,7 @@ using Siemens.Welrator.Lang.ProgUnit.DOLExternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 using BlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass;
 
 namespace Siemens.Welrator.Lang.Blocks.DOL

@@ -6,6 +6,7 @@ using Siemens.Automation.ObjectFrame.Notification;
 using Siemens.Welrator.PlcLanguages.Model.DB.Internal;
 using Siemens.Welrator.PlcLanguages.Online;
 using Siemens.Welrator.PlcLanguages.VatService.Exceptions;
+using NotificationType = Siemens.Automation.ObjectFrame.Notification.NotificationType;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 {

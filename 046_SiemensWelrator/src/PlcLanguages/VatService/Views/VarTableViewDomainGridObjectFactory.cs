@@ -18,6 +18,7 @@ using Siemens.Welrator.PlcLanguages.VatService.Exceptions;
 using Siemens.Welrator.PlcLanguages.VatService.Jobs;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.Lang.Umac.UI.UmacInfrastructure;
+using SortOrder = Siemens.Automation.Basics.Browsing.SortOrder;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Views
 {

@@ -32,6 +32,7 @@ using Siemens.Welrator.Lang.PLInternal.PLRegEx;
 
 using Siemens.Welrator.PlcLanguages.PLInternal.PLRegEx;
 using Siemens.Welrator.Lang.BlockLogic.DOLExternal.BlockLogic;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 using PinDirection = Siemens.Welrator.Lang.FLDiagram.PinDirection;
 using InternalUtilities = Siemens.Welrator.PlcLanguages.BlockLogic.InternalUtilities;
 

@@ -44,6 +44,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using Siemens.Automation.Basics;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

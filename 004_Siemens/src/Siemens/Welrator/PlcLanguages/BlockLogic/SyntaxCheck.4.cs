@@ -38,6 +38,7 @@ using Siemens.Welrator.PlcLanguages.RulesEngine.Parser.SyntaxChecks.CalleeParame
 using Siemens.Welrator.PlcLanguages.TechnologicalService;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Alarm;
+using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
 	public partial class SyntaxCheck : ISyntaxCheck, IDisposable, ISyntaxCheckInternal, IDlc, ISyntaxCheckParserSupplier

@@ -24,6 +24,7 @@ using Siemens.Automation.UI.Controls.WindowlessFramework;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.SearchReplace;
 
 using Siemens.Welrator.PlcLanguages.Utilities;
+using TextBox = System.Windows.Forms.TextBox;
 
 
 

@@ -19,6 +19,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
     using Siemens.Automation.Basics;
     using Blue = Siemens.Automation.CommonServices;
     using Siemens.Automation.UI.Controls.WindowlessFramework;
+    using PaletteElement = Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.PaletteElement;
     using Resources = Siemens.Welrator.PlcLanguages.BlockEditorFrame.Resources;
 
     /// <summary>

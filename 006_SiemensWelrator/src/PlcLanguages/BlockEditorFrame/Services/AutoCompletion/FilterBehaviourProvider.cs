@@ -19,6 +19,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
     using Siemens.Welrator.PlcLanguages.BlockLogic;
     using Siemens.Welrator.PlcLanguages.PLInternal;
     using Siemens.Welrator.PlcLanguages.Utilities;
+    using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 
     internal class FilterBehaviourProvider : IFilterBehaviourProvider
     {

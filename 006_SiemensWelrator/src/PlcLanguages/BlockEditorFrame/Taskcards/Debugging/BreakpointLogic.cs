@@ -18,6 +18,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Resource;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Automation.UI.Dpi;
+using Condition = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.Condition;
 using IDlc = Siemens.Automation.Basics.IDlc;
 #endregion
 

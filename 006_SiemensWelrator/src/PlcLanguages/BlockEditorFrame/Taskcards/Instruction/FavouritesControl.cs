@@ -23,6 +23,7 @@ using System.Collections;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Implementation.Internal;
 using System.Linq;
+using LinkClickedEventArgs = Siemens.Automation.UI.Controls.LinkClickedEventArgs;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
 {

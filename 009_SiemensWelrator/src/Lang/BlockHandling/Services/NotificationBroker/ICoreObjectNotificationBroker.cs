@@ -3,6 +3,7 @@ using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Automation.ObjectFrame.Notification;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.NotificationBroker;
+using ISubscription = Siemens.Welrator.PlcLanguages.BlockLogic.NotificationBroker.ISubscription;
 
 namespace Siemens.Welrator.Lang.BlockHandling.Services.NotificationBroker
 {

@@ -15,6 +15,7 @@ using Siemens.Welrator.Lang.Model.OOP;
 using Siemens.Automation.Common.FileSystemAccess;
 using Siemens.Welrator.PlcLanguages.PLInternal;
 using Siemens.Welrator.Lang.Load.DOLInternal;
+using Accessibility = Siemens.Welrator.PlcLanguages.Public.BlockInterface.Accessibility;
 
 namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
 {

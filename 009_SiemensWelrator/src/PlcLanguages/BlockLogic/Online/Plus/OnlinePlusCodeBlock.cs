@@ -78,6 +78,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using OmsPlusObject = Siemens.Automation.OMSPlus.Managed.Object;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 {

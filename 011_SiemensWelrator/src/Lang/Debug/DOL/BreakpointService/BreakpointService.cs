@@ -25,6 +25,8 @@ using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using NotificationType = Siemens.Automation.ObjectFrame.Notification.NotificationType;
+using Condition = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.Condition;
 
 using ConfirmationResult = Siemens.Automation.CommonServices.FeedbackService.ConfirmationResult;
 

@@ -17,6 +17,7 @@ using Siemens.Welrator.Lang.SharedServices.FeatureToggles;
 using Siemens.Welrator.Lang.SwTarget.DOLInternal.SwTarget;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.Services;
+using BlockInfo = Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.DataCollection.BlockInfo;
 using ICompileSession = Siemens.Welrator.Lang.Build.DOLInternal.MakeWorkflow.CompilerRunner.ICompileSession;
 
 namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow

@@ -24,6 +24,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using OperandsScope = Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser.DomainObjects.OperandsScope;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.InstructionLib
 {

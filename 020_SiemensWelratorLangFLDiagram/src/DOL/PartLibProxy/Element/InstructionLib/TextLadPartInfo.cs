@@ -30,6 +30,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.InstructionLi
     using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PartLibProxy;
     using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
     using Siemens.Welrator.PlcLanguages.PLInterface;
+    using OperandScope = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope;
 
     using TIdentOperand = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent;
 

@@ -6,6 +6,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Ident.Interface
     using Siemens.Welrator.PlcLanguages.PLInterface;
     using Siemens.Welrator.PlcLanguages.BlockLogic;
     using System.Collections.Generic;
+    using OperandScope = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope;
 
     /// <summary>
     /// Factory for the identifiers, labels, constants and instructions of one compile unit. Every

@@ -16,6 +16,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import.Interface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Ident.Interface;
 using System.Linq;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
+using OperandScope = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import.FLDTextLad
 {

@@ -11,6 +11,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.UserInputHandling;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.PLInterface;
+using OperandScope = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import.FLDTextLad
 {

@@ -8,6 +8,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
+using Accessibility = Siemens.Welrator.PlcLanguages.Public.BlockInterface.Accessibility;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag.Interfaces
 {

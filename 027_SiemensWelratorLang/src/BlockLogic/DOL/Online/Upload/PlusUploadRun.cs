@@ -82,6 +82,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using IDownloadSetService = Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.IDownloadSetService;
 using DatablockType = Siemens.Welrator.Lang.Model.Blocks.DatablockType;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload

@@ -17,6 +17,7 @@ using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using OperandRange = Siemens.Welrator.Lang.Model.Idents.OperandRange;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities
 {

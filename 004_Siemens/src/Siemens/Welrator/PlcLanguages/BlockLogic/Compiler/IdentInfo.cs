@@ -34,6 +34,8 @@ using Siemens.Welrator.PlcLanguages.PLInternal;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Location = Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Location;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 using ConstantValueHandling = Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling;
 using FBLink = Siemens.Automation.ObjectFrame.BusinessLogic.IBusinessLogicObject;
 using IConstant = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IConstant;

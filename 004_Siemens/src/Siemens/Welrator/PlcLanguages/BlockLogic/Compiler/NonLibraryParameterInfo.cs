@@ -5,6 +5,7 @@ using Siemens.Welrator.Lang.Model.Idents;
 using Types = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 
 using Siemens.Welrator.Lang.Model;
+using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
 using InterfaceFlags = Siemens.Welrator.Lang.BlockInterface.DOLExternal.InterfaceFlags;
 
 

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Siemens.Automation.UI.Controls;
 using Siemens.Automation.UI.Theming;
+using Panel = System.Windows.Forms.Panel;
 using Label = Siemens.Automation.UI.Controls.Label;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.ToolWindows.MonitoringStructures.Impl

@@ -18,6 +18,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
+using ICallParameterInfo = Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser.DomainObjects.ICallParameterInfo;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Text.Ident.Impl.Factory
 {

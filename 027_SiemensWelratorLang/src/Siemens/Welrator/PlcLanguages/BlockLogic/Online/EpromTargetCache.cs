@@ -17,6 +17,7 @@ using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Automation.OnlineAccess.OnlineInterface;
 using Siemens.Automation.DomainServices;
 using Siemens.Automation.Basics;
+using IConnectionService = Siemens.Welrator.Lang.Online.RequiredServices.IConnectionService;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 {

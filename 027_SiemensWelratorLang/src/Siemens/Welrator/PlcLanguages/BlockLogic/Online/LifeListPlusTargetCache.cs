@@ -70,6 +70,8 @@ using Siemens.Welrator.PlcLanguages.ScratchCompilerPlusConnector.Schema;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
+using IConnectionService = Siemens.Welrator.Lang.Online.RequiredServices.IConnectionService;
+using DataBlockTechnology = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DataBlockTechnology;
 using Globals = Siemens.Welrator.PlcLanguages.Online.Globals;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online

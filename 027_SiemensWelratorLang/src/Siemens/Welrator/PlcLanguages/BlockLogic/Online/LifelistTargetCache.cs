@@ -36,6 +36,7 @@ using Siemens.Welrator.Lang.Online.RequiredServices;
 using Siemens.Automation.Basics;
 using Siemens.Welrator.Lang.BlockLogic.DOL.Online;
 using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Classic.Transform;
+using IConnectionService = Siemens.Welrator.Lang.Online.RequiredServices.IConnectionService;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 {

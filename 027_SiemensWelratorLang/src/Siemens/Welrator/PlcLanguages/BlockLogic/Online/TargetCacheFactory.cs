@@ -12,6 +12,7 @@ using Siemens.Welrator.Lang.Online.RequiredServices;
 using Siemens.Welrator.PlcLanguages.Online;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
+using IOnlineService = Siemens.Welrator.Lang.Online.RequiredServices.IOnlineService;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online {
     /// <summary>

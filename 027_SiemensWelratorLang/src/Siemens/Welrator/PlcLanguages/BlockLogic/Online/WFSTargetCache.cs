@@ -33,6 +33,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.Online.OnlineReader;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
+using IConnectionService = Siemens.Welrator.Lang.Online.RequiredServices.IConnectionService;
 using Object = Siemens.Automation.OMSPlus.Managed.Object;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online

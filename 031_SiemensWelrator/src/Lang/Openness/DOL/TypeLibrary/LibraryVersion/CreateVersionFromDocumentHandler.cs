@@ -16,6 +16,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ImportSupport;
 using Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ImportSupport.ImportParsers;
 using Siemens.Welrator.Lang.Model.Blocks;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.LibraryVersion
 {

@@ -9,6 +9,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler;
+using IDebugValue = Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue;
 using IdentOperand = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent;
 
 namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand

@@ -3,6 +3,8 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.FrameApplication.BrowsableGridSupport;
 using Siemens.Automation.UI.Controls.Grid;
+using CellEditor = Siemens.Automation.FrameApplication.BrowsableGridSupport.CellEditor;
+using CellPainter = Siemens.Automation.FrameApplication.BrowsableGridSupport.CellPainter;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.ToolWindows.MonitoringStructures.Impl.BrowsableGrid
 {

@@ -18,6 +18,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using static Siemens.Welrator.PlcLanguages.BlockLogic.IecplUtilities;
 
 using System;
+using IBlockWriter = Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v01.IBlockWriter;
 
 #endregion Using directives
 

@@ -16,6 +16,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes;
 using Siemens.Welrator.PlcLanguages.BlockLogic.DOL.Online.Plus.BlockProvider;
 
 using Siemens.Welrator.PlcLanguages.BlockLogic.Managed;
+using IUDTWriter = Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v02.IUDTWriter;
 
 using static Siemens.Welrator.PlcLanguages.BlockLogic.IecplUtilities;
 

@@ -5,6 +5,8 @@ using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v06;
 using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate;
 using Siemens.Welrator.Lang.Loader.AsomWriter.DAC.Omsp;
 using Siemens.Welrator.PlcLanguages.Online;
+using ConstantsGlobal = Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v02.ConstantsGlobal;
+using TypeInstanceMapping = Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v02.TypeInstanceMapping;
 
 namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transformator.Adapters
 {

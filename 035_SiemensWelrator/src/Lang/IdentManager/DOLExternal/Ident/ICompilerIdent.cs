@@ -1,9 +1,0 @@
-namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
-{
-    /// <summary>
-    /// The compiler ident, as its users call it.
-    /// </summary>
-    public interface ICompilerIdent
-    {
-    }
-}
