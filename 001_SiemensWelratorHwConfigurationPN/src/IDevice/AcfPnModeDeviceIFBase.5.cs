@@ -49,7 +49,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 
             // When the controller allows slot 0 without submodule 1, the slot model layout is not
             // checked at all.
-            if (controller.AttributeAccess.GetAnyAttribute<bool>(Constants.PnIoAllowSlot0WithoutSubmodule1, accessCode, false))
+            if (controller.AttributeAccess.GetAnyAttribute<bool>(AttributeKeys.PnIoAllowSlot0WithoutSubmodule1, accessCode, false))
             {
                 return;
             }
@@ -59,7 +59,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             {
                 var pnioIface = NavigationUtilities.GetPnioInterfaceSubmodule(cpu);
                 // The result of this read is discarded; it has no effect on the check outcome.
-                pnioIface.AttributeAccess.GetAnyAttribute<bool>(Constants.PnIoAllowSlot0WithoutSubmodule1, accessCode.GetNew(), false);
+                pnioIface.AttributeAccess.GetAnyAttribute<bool>(AttributeKeys.PnIoAllowSlot0WithoutSubmodule1, accessCode.GetNew(), false);
             }
 
             IConfigBase virtualPnDevice = NavigationUtilities.GetVirtualIDevice(interfaceSubmodule, false);
@@ -76,11 +76,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             // check.
             if (DeviceItemType.IsCpu(NavigationUtilities.GetContainer(interfaceSubmodule)))
             {
-                virtualSlot = interfaceSubmodule.AttributeAccess.GetAnyAttribute<int>(Constants.PositionNumber, accessCode.GetNew(), -1);
+                virtualSlot = interfaceSubmodule.AttributeAccess.GetAnyAttribute<int>(AttributeKeys.PositionNumber, accessCode.GetNew(), -1);
             }
             else
             {
-                virtualSlot = virtualPnDevice.AttributeAccess.GetAnyAttribute<int>(Constants.PositionNumber, accessCode.GetNew(), -1);
+                virtualSlot = virtualPnDevice.AttributeAccess.GetAnyAttribute<int>(AttributeKeys.PositionNumber, accessCode.GetNew(), -1);
             }
 
             // The layouts match only for slot 0 with a correct subslot number; any other
@@ -115,7 +115,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             var accessCode = new AttributeAccessCode();
 
             var sharedArgument =
-                config.AttributeAccess.GetAnyAttribute<bool>(Constants.PnIoSharedDeviceSupported, accessCode,
+                config.AttributeAccess.GetAnyAttribute<bool>(AttributeKeys.PnIoSharedDeviceSupported, accessCode,
                     false);
 
             if (!sharedArgument) return;
@@ -224,7 +224,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             var attribAccessTypeCode = new AttributeAccessCode();
             // Without a configured type the default virtual module type is used; an unknown
             // version returns null and nothing is created.
-            string cfgName = lioSubmoduleData.AttributeAccess.GetAnyAttribute<string>(Constants.VirtualModuleType, attribAccessTypeCode, "IDevice\\MDD_Virtual_PnModule_1.0");
+            string cfgName = lioSubmoduleData.AttributeAccess.GetAnyAttribute<string>(AttributeKeys.VirtualModuleType, attribAccessTypeCode, "IDevice\\MDD_Virtual_PnModule_1.0");
             var cfgTypeInfo = GetVirtualObjectVersion(virtualDevice, cfgName);
             if (null == cfgTypeInfo)
             {
@@ -264,9 +264,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             {
                 // Every virtual module gets the same fixed name; position and mapping number come
                 // from the caller.
-                virtualModule.AttributeAccess.SetAnyAttribute(Constants.Name, m_VirtualPnModuleName);
-                virtualModule.AttributeAccess.SetAnyAttribute(Constants.PositionNumber, positionNumber);
-                virtualModule.AttributeAccess.SetAnyAttribute(Constants.PnAddressMappingNumber, addressMappingNumber);
+                virtualModule.AttributeAccess.SetAnyAttribute(AttributeKeys.Name, m_VirtualPnModuleName);
+                virtualModule.AttributeAccess.SetAnyAttribute(AttributeKeys.PositionNumber, positionNumber);
+                virtualModule.AttributeAccess.SetAnyAttribute(AttributeKeys.PnAddressMappingNumber, addressMappingNumber);
             }
 
             return virtualModule;
@@ -391,7 +391,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             }
 
             var attribAccessTypeCode = new AttributeAccessCode();
-            var virtualSubmoduleType = ((IConfigObject)interfaceSubmodule).AttributeAccess.GetAnyAttribute<string>(Constants.VirtualSubmoduleType, attribAccessTypeCode, virtualPnSubmoduleType.Name);
+            var virtualSubmoduleType = ((IConfigObject)interfaceSubmodule).AttributeAccess.GetAnyAttribute<string>(AttributeKeys.VirtualSubmoduleType, attribAccessTypeCode, virtualPnSubmoduleType.Name);
             var devVersion = GetVirtualObjectVersion(virtualModule, virtualSubmoduleType);
 
             if (null == devVersion)
@@ -406,7 +406,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             // item while it can still be changed.
             SharedIDeviceService.ModelManager.OnBeforeVirtualSubmoduleCreated(DomainObjectFactorySID.FromVirtualSlave(virtualPnDevice), createActionDataItem);
 
-            var isLocalVirtualDevice = ((IConfigObject)virtualPnDevice).AttributeAccess.GetAnyAttribute<bool>(Constants.PnIsLocalVirtualIDevice, new AttributeAccessCode(), true);
+            var isLocalVirtualDevice = ((IConfigObject)virtualPnDevice).AttributeAccess.GetAnyAttribute<bool>(AttributeKeys.PnIsLocalVirtualIDevice, new AttributeAccessCode(), true);
 
             var ioTypeValue = ioType;
 
@@ -424,7 +424,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
                     transferAreaName = $"{transferAreaNameBase}_{freeIndex}";
                 }
 
-                createActionDataItem.CustomArguments.Add(Constants.Name, transferAreaName);
+                createActionDataItem.CustomArguments.Add(AttributeKeys.Name, transferAreaName);
                 
                 var virtionalIDeviceMandatory = ((IConfigObject)interfaceSubmodule).AttributeAccess.GetAnyAttribute<uint>(HwcnBasicsConstants.PnVirtualIDeviceMandatory, new AttributeAccessCode(), 0U);
                 // A value of 1 marks a mandatory interface submodule; it is created with IoType
@@ -455,32 +455,32 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
                         transferAreaName = refSubmodule.GetName();
                     }
 
-                    createActionDataItem.CustomArguments.Add(Constants.Name, transferAreaName);
+                    createActionDataItem.CustomArguments.Add(AttributeKeys.Name, transferAreaName);
                 }
             }
 
             // The requested type is stored as the UI-forward value, while the stored IoType may
             // have been changed to none for a mandatory submodule.
             IoType possibleIoTypePvsgf = GetPossiblePnVirtualSubmoduleGuiForwardIoTypeStorageValue(virtualPnDevice, ioType);
-            createActionDataItem.SetInitialData(Utility.AttributeSetIPersistentExpandoData, Constants.IoTypeStorage, (int)ioTypeValue);
+            createActionDataItem.SetInitialData(Utility.AttributeSetIPersistentExpandoData, AttributeKeys.IoTypeStorage, (int)ioTypeValue);
             createActionDataItem.SetInitialData(Utility.AttributeSetIPersistentExpandoData, HwcnBasicsConstants.PnVirtualSubmoduleGuiForwardIoTypeStorage, (int)possibleIoTypePvsgf);
-            createActionDataItem.CustomArguments.Add(Constants.PositionNumber, virtualModulePosNumber);
+            createActionDataItem.CustomArguments.Add(AttributeKeys.PositionNumber, virtualModulePosNumber);
 
             // Only directions present in the IO type get an address range, so an output-only
             // submodule keeps no input length.
             if ((ioType & IoType.input) != 0)
             {
-                createActionDataItem.SetInitialData(Utility.AttributeSetIPersistentExpandoData, Constants.InAddressRange, inByteLength);
+                createActionDataItem.SetInitialData(Utility.AttributeSetIPersistentExpandoData, AttributeKeys.InAddressRange, inByteLength);
             }
             if ((ioType & IoType.output) != 0)
             {
-                createActionDataItem.SetInitialData(Utility.AttributeSetIPersistentExpandoData, Constants.OutAddressRange, outByteLength);
+                createActionDataItem.SetInitialData(Utility.AttributeSetIPersistentExpandoData, AttributeKeys.OutAddressRange, outByteLength);
             }
-            createActionDataItem.SetInitialData(Utility.AttributeSetIPersistentExpandoData, Constants.PnAddressMappingNumber, virtualModuleAddressMappingNumber);
-            createActionDataItem.SetInitialData(Utility.AttributeSetIPersistentExpandoData, Constants.PnAddressMappingUnit, (uint)unit);
-            createActionDataItem.SetInitialData(Utility.AttributeSetIPersistentExpandoData, Constants.PnIsReverseDirectionVirtualSubmodule, isReverseDirectionVirtualSubmodule);
+            createActionDataItem.SetInitialData(Utility.AttributeSetIPersistentExpandoData, AttributeKeys.PnAddressMappingNumber, virtualModuleAddressMappingNumber);
+            createActionDataItem.SetInitialData(Utility.AttributeSetIPersistentExpandoData, AttributeKeys.PnAddressMappingUnit, (uint)unit);
+            createActionDataItem.SetInitialData(Utility.AttributeSetIPersistentExpandoData, AttributeKeys.PnIsReverseDirectionVirtualSubmodule, isReverseDirectionVirtualSubmodule);
             createActionDataItem.SetInitialData(Utility.AttributeSetIPersistentExpandoData, HwcnBasicsConstants.AMCommunicationType, communicationType);
-            createActionDataItem.SetInitialData(Utility.AttributeSetIPersistentExpandoData, global::Siemens.Welrator.HwConfiguration.PNFunctions.Constants.PnIoRouterTransferModuleRoutingTime, pnIoRouterTransferModuleRoutingTime);
+            createActionDataItem.SetInitialData(Utility.AttributeSetIPersistentExpandoData, AttributeKeys.PnIoRouterTransferModuleRoutingTime, pnIoRouterTransferModuleRoutingTime);
 
             // Perform create action
             localHwcnBasicsFacade.CreateCreateActionManager().Execute(localAction);
@@ -529,7 +529,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             string subName = virtualSubmodule.GetName();
             int communicationType = virtualSubmodule.AttributeAccess.GetAnyAttribute<int>(HwcnBasicsConstants.AMCommunicationType, new AttributeAccessCode(), -1);
 
-            IoType ioType = (IoType)virtualSubmodule.AttributeAccess.GetAnyAttribute<Int32>(Constants.IoType, new AttributeAccessCode(), 0);
+            IoType ioType = (IoType)virtualSubmodule.AttributeAccess.GetAnyAttribute<Int32>(AttributeKeys.IoType, new AttributeAccessCode(), 0);
             AttributeAccessCode access = new AttributeAccessCode();
             // A mandatory interface submodule stores IoType none on the local virtual submodule,
             // so the direction shown in the UI is read instead; without it the copy would get no
@@ -545,16 +545,16 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             IoType ioTypeOpposite = IDeviceUtility.InvertIOType(ioType);
             if ((ioType & IoType.input) != 0)
             {
-                iFlen = virtualSubmodule.AttributeAccess.GetAnyAttribute<int>(Constants.InAddressRange, new AttributeAccessCode(), 0);
+                iFlen = virtualSubmodule.AttributeAccess.GetAnyAttribute<int>(AttributeKeys.InAddressRange, new AttributeAccessCode(), 0);
             }
             if ((ioType & IoType.output) != 0)
             {
-                oFlen = virtualSubmodule.AttributeAccess.GetAnyAttribute<int>(Constants.OutAddressRange, new AttributeAccessCode(), 0);
+                oFlen = virtualSubmodule.AttributeAccess.GetAnyAttribute<int>(AttributeKeys.OutAddressRange, new AttributeAccessCode(), 0);
             }
-            var unit = (PnAddressMappingUnit)virtualSubmodule.AttributeAccess.GetAnyAttribute<UInt32>(Constants.PnAddressMappingUnit, new AttributeAccessCode(), 0);
-            bool isReverseDirectionVirtualSubmodule = virtualSubmodule.AttributeAccess.GetAnyAttribute<bool>(Constants.PnIsReverseDirectionVirtualSubmodule, new AttributeAccessCode(), false);
+            var unit = (PnAddressMappingUnit)virtualSubmodule.AttributeAccess.GetAnyAttribute<UInt32>(AttributeKeys.PnAddressMappingUnit, new AttributeAccessCode(), 0);
+            bool isReverseDirectionVirtualSubmodule = virtualSubmodule.AttributeAccess.GetAnyAttribute<bool>(AttributeKeys.PnIsReverseDirectionVirtualSubmodule, new AttributeAccessCode(), false);
             // Without a stored value the routing time defaults to 72.
-            int pnIoRouterTransferModuleRoutingTime = virtualSubmodule.AttributeAccess.GetAnyAttribute<int>(global::Siemens.Welrator.HwConfiguration.PNFunctions.Constants.PnIoRouterTransferModuleRoutingTime, new AttributeAccessCode(), 72);
+            int pnIoRouterTransferModuleRoutingTime = virtualSubmodule.AttributeAccess.GetAnyAttribute<int>(AttributeKeys.PnIoRouterTransferModuleRoutingTime, new AttributeAccessCode(), 72);
 
             // In and out lengths are passed swapped on purpose: the remote copy receives what the
             // local side sends, so a local 4-byte input becomes a 4-byte output here.

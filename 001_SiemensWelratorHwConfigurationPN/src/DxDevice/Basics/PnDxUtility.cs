@@ -11,6 +11,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
+using PnInterfaceType = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.PnInterfaceType;
+using Siemens.Automation.Basics;
+using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
 {
@@ -575,6 +579,337 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
             {
                 interfaceSubmodule.CoreObject.AddLink(relation, dxObject.CoreObject);
             }
+        }
+
+        #endregion
+
+        #region frames, checks and DX connections
+
+        /// <summary>The interface submodule the object belongs to: itself, or the first parent that is one.</summary>
+        private static IConfigBase InterfaceOf(IConfigBase configObject)
+        {
+            ICoreObject item = configObject?.CoreObject;
+            while (item != null && !IsInterfaceSubmodule(item))
+            {
+                item = item.GetParent();
+            }
+            return item == null ? null : configObject.HwcnBasicsFacade.GetConfigObject(item);
+        }
+
+        /// <summary>
+        /// The frames of the interface submodule the object (an interface, or a virtual device or module under one) belongs
+        /// to: the controller's frames, or those of its IO device. With a virtual device only the frames of its station;
+        /// with <paramref name="useLowerSlot"/> ordered from the lowest slot up.
+        /// </summary>
+        public static IList<IPnFrameData> GetPnFrameDataList(IConfigBase interfaceOrModule, IConfigBase virtualDevice, bool refresh, bool useLowerSlot)
+        {
+            List<IPnFrameData> frames = new List<IPnFrameData>();
+            IConfigBase interfaceSubmodule = InterfaceOf(interfaceOrModule);
+            if (interfaceSubmodule == null)
+            {
+                return frames;
+            }
+            if (AttributeUtilities.IsControllerInterfaceSubmodule(interfaceSubmodule) && !AttributeUtilities.IsIDevice(interfaceSubmodule))
+            {
+                frames.AddRange(NavigationUtilities.GetPnFrameDataListOfController(interfaceSubmodule) ?? new List<IPnFrameData>());
+            }
+            else
+            {
+                IConfigBase ioSystem = NavigationUtilities.GetIOSystemFromIODeviceInterfaceSubmodule(interfaceSubmodule);
+                IConfigBase ioDevice = NavigationUtilities.GetIODevice(interfaceSubmodule, ioSystem?.CoreObject);
+                if (ioDevice != null)
+                {
+                    frames.AddRange(NavigationUtilities.GetPnFrameDataListOfIODevice(ioDevice, refresh, null) ?? new List<IPnFrameData>());
+                }
+            }
+            if (virtualDevice != null)
+            {
+                int stationNumber = GetVirtualDevicePnStationNumber(virtualDevice);
+                frames = frames.Where(f => f != null && f.StationNumber == stationNumber).ToList();
+            }
+            return useLowerSlot ? frames.OrderBy(f => f.SlotNumber).ToList() : frames;
+        }
+
+        /// <summary>The RT class the interface submodule sends and receives its DX frames in: none unless it is synchronized, class 3 where its IO frame class is class 3, else class 1.</summary>
+        public static PnRtClass GetRtClass(IConfigBase interfaceSubmodule, PnInterfaceType interfaceType)
+        {
+            if (interfaceSubmodule == null || !Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbUtility.IsSynchronized(interfaceSubmodule, interfaceType))
+            {
+                return PnRtClass.NonRTClass;
+            }
+            int frameClass = Get(interfaceSubmodule.CoreObject, "PnIoFrameClass", (int)PnIoFrameClass.Unknown);
+            return frameClass == (int)PnIoFrameClass.Class3 || frameClass == (int)PnIoFrameClass.Class3Frame ? PnRtClass.RTClass3 : PnRtClass.RTClass1;
+        }
+
+        /// <summary>As above for the ends the SDB generators name: a controller end stays a controller, every other end is a device.</summary>
+        public static PnRtClass GetRtClass(IConfigBase interfaceSubmodule, Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType interfaceType)
+        {
+            bool controller = interfaceType == Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType.Controller || interfaceType == Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType.IOController
+                || interfaceType == Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType.Ctrl || interfaceType == Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType.Central;
+            return GetRtClass(interfaceSubmodule, controller ? PnInterfaceType.Controller : PnInterfaceType.Device);
+        }
+
+        /// <summary>Marks the DX end (interface submodule) to send class 3 frames where it is synchronized with IRT, class 1 frames otherwise.</summary>
+        public static void SetPnIoFrameClass(IConfigBase interfaceSubmodule)
+        {
+            if (interfaceSubmodule == null)
+            {
+                return;
+            }
+            bool irt = Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbUtility.IsRTSync(interfaceSubmodule, PnInterfaceType.Device);
+            CoreAttributeAccess.SetAttribute(interfaceSubmodule.CoreObject, "PnIoFrameClass", s_ExpandoSet, (int)(irt ? PnIoFrameClass.Class3 : PnIoFrameClass.Class1Frame));
+        }
+
+        /// <summary>The interface submodules that receive the frame of the sender interface: the interfaces holding the partners of its sender device of the frame's station.</summary>
+        public static IConfigObjectCollection GetReceiverInterfaceSubmodulesByFrame(IConfigBase senderInterfaceSubmodule, IPnFrameData frameData)
+        {
+            List<IConfigObject> receivers = new List<IConfigObject>();
+            if (senderInterfaceSubmodule == null || frameData == null)
+            {
+                return new NavigationUtilities.ConfigObjectList(senderInterfaceSubmodule?.HwcnBasicsFacade, receivers);
+            }
+            foreach (ICoreObject senderDevice in GetVirtualDxDevices(senderInterfaceSubmodule.CoreObject, true).Where(d => GetVirtualDevicePnStationNumber(d) == frameData.StationNumber))
+            {
+                foreach (ICoreObject receiverInterface in GetPartnerVirtualDevices(senderDevice).Select(d => d.GetParent()).Where(i => i != null))
+                {
+                    IConfigObject receiver = senderInterfaceSubmodule.HwcnBasicsFacade.GetConfigObject(receiverInterface) as IConfigObject;
+                    if (receiver != null && !receivers.Contains(receiver))
+                    {
+                        receivers.Add(receiver);
+                    }
+                }
+            }
+            return new NavigationUtilities.ConfigObjectList(senderInterfaceSubmodule.HwcnBasicsFacade, receivers);
+        }
+
+        /// <summary>
+        /// Counts the DX virtual submodules of the interface submodule that are not in the given list into
+        /// <paramref name="subModuleCount"/>; true when there were any.
+        /// </summary>
+        public static bool CheckCCDXVirtualSubmodules(IList<IConfigObject> virtualSubmodules, IConfigBase interfaceSubmodule, ref int subModuleCount)
+        {
+            if (interfaceSubmodule == null)
+            {
+                return false;
+            }
+            HashSet<ICoreObject> listed = new HashSet<ICoreObject>((virtualSubmodules ?? new List<IConfigObject>()).Where(s => s != null).Select(s => s.CoreObject));
+            int added = GetVirtualDxDevices(interfaceSubmodule.CoreObject)
+                .SelectMany(d => GetVirtualSubmodulesOfVirtualDevice(d))
+                .Count(s => !listed.Contains(s));
+            subModuleCount += added;
+            return added > 0;
+        }
+
+        /// <summary>Adds the communication relations the DX devices of the interface occupy: a sender one provider, a receiver one consumer, in class 3 or other RT.</summary>
+        public static void GetCcdxSharedRtcResourceCount(IConfigBase interfaceSubmodule, ref int countOfRtc3ProviderCRs, ref int countOfRtc3ConsumerCRs,
+            ref int countOfRtcxProviderCRs, ref int countOfRtcxConsumerCRs)
+        {
+            if (interfaceSubmodule == null)
+            {
+                return;
+            }
+            bool class3 = GetRtClass(interfaceSubmodule, PnInterfaceType.Device) == PnRtClass.RTClass3;
+            int senders = GetVirtualDxDevices(interfaceSubmodule.CoreObject, true).Count;
+            int receivers = GetVirtualDxDevices(interfaceSubmodule.CoreObject, false).Count;
+            if (class3)
+            {
+                countOfRtc3ProviderCRs += senders;
+                countOfRtc3ConsumerCRs += receivers;
+            }
+            else
+            {
+                countOfRtcxProviderCRs += senders;
+                countOfRtcxConsumerCRs += receivers;
+            }
+        }
+
+        /// <summary>Whether the receiver device takes part in a media redundancy ring and the sender of the output submodule sends it MRPD frames (redundant frame ids in 0x700..0xFFF).</summary>
+        public static bool IsReceiverInTheMrpdRing(ICoreObject receiverDevice, IConfigBase outputVirtualSubmodule) => IsReceiverInTheMrpdRing(receiverDevice, outputVirtualSubmodule?.CoreObject);
+
+        public static bool IsReceiverInTheMrpdRing(ICoreObject receiverDevice, ICoreObject outputVirtualSubmodule)
+        {
+            ICoreObject receiverInterface = receiverDevice?.GetParent();
+            ICoreObject senderInterface = GetInterfaceSubmodule(outputVirtualSubmodule);
+            IConfigObject receiver = receiverInterface?.GetConfigObject();
+            IConfigObject sender = senderInterface?.GetConfigObject();
+            if (receiver == null || sender == null)
+            {
+                return false;
+            }
+            if (receiver.AttributeAccess.GetAnyAttribute<uint>("PnMrpRole", new AttributeAccessCode(), 0) == (uint)PnMrpRole.NotInRing)
+            {
+                return false;
+            }
+            return GetPnFrameDataList(sender, null, false, false).Any(f => f.FrameID >= 0x700 && f.FrameID <= 0xFFF && f.RedundantFrameID != 0);
+        }
+
+        /// <summary>The communication type of the transfer area (section), as its AMCommunicationType holds it.</summary>
+        public static string GetCommunicationType(IConfigBase section)
+        {
+            return section == null ? string.Empty : section.AttributeAccess.GetAnyAttribute<int>("AMCommunicationType", new AttributeAccessCode(), 0).ToString(System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>Whether the text is a start address (a byte number from 0) the virtual submodule's address area fits at.</summary>
+        public static bool ValidateAddress(string address, IConfigBase virtualSubmodule)
+        {
+            if (virtualSubmodule == null || !int.TryParse(address, System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture, out int start))
+            {
+                return false;
+            }
+            GetAddressObjectsOfModule(virtualSubmodule, out IPropertyContainer input, out IPropertyContainer output, out bool _);
+            IPropertyContainer area = AddressUtility.GetBaseAddressObject(input, output);
+            int length = area == null ? 0 : area.GetLength(0);
+            return (long)start + length <= ushort.MaxValue + 1L;
+        }
+
+        /// <summary>Whether a DX virtual submodule of the interface lacks the transfer area of its partner side.</summary>
+        public static bool ExistsCorruptDirectDataExchange(ICoreObject interfaceSubmodule)
+        {
+            return GetAllVirtualDevices(interfaceSubmodule, true).SelectMany(d => GetVirtualSubmodulesOfVirtualDevice(d, true)).Any(CheckPartnerSideTAIsMissing);
+        }
+
+        /// <summary>The address of the virtual submodule as the DX table shows it: "Q 10" or "I 10" (the start byte), with <paramref name="withName"/> after its device and name.</summary>
+        public static string GetFormatedAddress(IConfigBase virtualSubmodule, bool withName)
+        {
+            if (virtualSubmodule == null)
+            {
+                return string.Empty;
+            }
+            GetAddressObjectsOfModule(virtualSubmodule, out IPropertyContainer input, out IPropertyContainer output, out bool _);
+            IPropertyContainer area = output ?? input;
+            string address = area == null ? string.Empty : (output != null ? "Q " : "I ") + area.GetStartAddress(0).ToString(System.Globalization.CultureInfo.InvariantCulture);
+            if (!withName)
+            {
+                return address;
+            }
+            ICoreObject device = GetVirtualDeviceFromVirtualSubmodule(virtualSubmodule.CoreObject);
+            string name = GetName(GetInterfaceSubmodule(virtualSubmodule.CoreObject)?.GetParent()) + "\\" + GetName(device ?? virtualSubmodule.CoreObject);
+            return address.Length == 0 ? name : name + " " + address;
+        }
+
+        /// <summary>The outputs of the virtual device (the device the DDX submodule stands for) that one of the valid partner submodules receives, each with its formatted address.</summary>
+        public static List<PnDxOutputConnection> GetPossibleOutputConnections(IConfigBase ddxSubmodule, ICoreObject virtualDevice, IList validModules)
+        {
+            List<PnDxOutputConnection> connections = new List<PnDxOutputConnection>();
+            if (ddxSubmodule == null || virtualDevice == null)
+            {
+                return connections;
+            }
+            HashSet<ICoreObject> valid = new HashSet<ICoreObject>((validModules ?? new ArrayList()).OfType<IConfigBase>().Select(m => m.CoreObject));
+            foreach (ICoreObject output in GetVirtualSubmodulesOfVirtualDevice(virtualDevice, true).Where(IsOutput))
+            {
+                if (validModules == null || GetPartnersVirtualSubmoduleDDXList(output).Any(valid.Contains))
+                {
+                    IConfigBase outputConfig = ddxSubmodule.HwcnBasicsFacade.GetConfigObject(output);
+                    connections.Add(new PnDxOutputConnection(outputConfig, GetFormatedAddress(outputConfig, true)));
+                }
+            }
+            return connections;
+        }
+
+        private static List<ICoreObject> GetPartnersVirtualSubmoduleDDXList(ICoreObject virtualSubmodule)
+        {
+            return GetAllLinkedVirtualSubmodules(virtualSubmodule, out bool _);
+        }
+
+        /// <summary>Whether the two interface submodules can exchange data directly: both exist, differ, and sit on one subnet.</summary>
+        public static bool IsCCDXConnectionPossible(IConfigBase sender, IConfigBase receiver)
+        {
+            if (sender == null || receiver == null || sender.CoreObject == receiver.CoreObject)
+            {
+                return false;
+            }
+            IConfigBase senderSubnet = NavigationUtilities.GetSubnet(sender);
+            IConfigBase receiverSubnet = NavigationUtilities.GetSubnet(receiver);
+            return senderSubnet != null && receiverSubnet != null && senderSubnet.CoreObject == receiverSubnet.CoreObject;
+        }
+
+        /// <summary>Registers the view context's interface as the sending or receiving end (as it is marked) of the new DX link, and gives it the DX ACFs.</summary>
+        public static void UpdateDirectDataExchange(IConfigBase directDataExchange, IConfigBase viewContext, object commandProcessor)
+        {
+            IConfigBase interfaceSubmodule = InterfaceOf(viewContext);
+            if (directDataExchange == null || interfaceSubmodule == null)
+            {
+                return;
+            }
+            SetSenderOrReceiver(directDataExchange, interfaceSubmodule, IsSenderOrReceiverInterfaceSubmodule(interfaceSubmodule.CoreObject, true));
+            LoadDxAcfs(interfaceSubmodule);
+        }
+
+        /// <summary>Checks the consistency of the IO systems the interface submodule is controller or device of.</summary>
+        public static void CheckAllIOSystems(IConfigBase interfaceSubmodule)
+        {
+            if (interfaceSubmodule == null)
+            {
+                return;
+            }
+            List<IConfigBase> ioSystems = new List<IConfigBase>();
+            IConfigBase controlled = NavigationUtilities.GetIOSystemFromIOContollerInterfaceSubmodule(interfaceSubmodule);
+            if (controlled != null)
+            {
+                ioSystems.Add(controlled);
+            }
+            foreach (IConfigBase ioSystem in NavigationUtilities.GetIOSystemsFromIODeviceInterfaceSubmodule(interfaceSubmodule) ?? Enumerable.Empty<IConfigObject>())
+            {
+                if (ioSystem != null && !ioSystems.Contains(ioSystem))
+                {
+                    ioSystems.Add(ioSystem);
+                }
+            }
+            foreach (IConfigBase ioSystem in ioSystems)
+            {
+                IMethodData methodData = ioSystem.HwcnBasicsFacade.CreateMethodData();
+                methodData.Name = "CheckConsistency";
+                ioSystem.ConfigObject.BaseActions.CallMethod(methodData);
+            }
+        }
+
+        /// <summary>Whether the submodule is a transfer module of direct data exchange (a virtual submodule of a DX sender or receiver device).</summary>
+        public static bool IsPnDxTransferModule(IConfigBase submodule)
+        {
+            ICoreObject device = GetVirtualDeviceFromVirtualSubmodule(submodule?.CoreObject);
+            return device != null && (IsVirtualDxDeviceSender(device) || IsVirtualDxDeviceReceiver(device));
+        }
+
+        /// <summary>
+        /// The offset of the partner (output) submodule in its sender's multicast frame: the lengths of the outputs of its device before it;
+        /// -1 without partner. <paramref name="isFirstModuleOfDevice"/> is set when it is the first.
+        /// </summary>
+        public static int GetPreviousPartnersLength(IConfigBase partnerSubmodule, IConfigBase submodule, ref bool isFirstModuleOfDevice)
+        {
+            ICoreObject partner = partnerSubmodule?.CoreObject;
+            ICoreObject senderDevice = GetVirtualDeviceFromVirtualSubmodule(partner);
+            if (senderDevice == null)
+            {
+                return -1;
+            }
+            PnDxHelper helper = new PnDxHelper();
+            int length = 0;
+            foreach (ICoreObject module in GetVirtualModules(senderDevice))
+            {
+                if (module == partner.GetParent())
+                {
+                    break;
+                }
+                if (IsOutput(GetVirtualSubmodule(module)))
+                {
+                    length += helper.GetModuleLength(module);
+                }
+            }
+            if (length == 0)
+            {
+                isFirstModuleOfDevice = true;
+            }
+            return length;
+        }
+
+        /// <summary>The object selected in the working context's editor (its selection service's primary selection); null when none is.</summary>
+        public static IConfigBase GetCurrentSelection(IWorkingContext workingContext)
+        {
+            System.ComponentModel.Design.ISelectionService selection =
+                workingContext?.DlcManager?.Load(typeof(System.ComponentModel.Design.ISelectionService).FullName) as System.ComponentModel.Design.ISelectionService;
+            object selected = selection?.PrimarySelection;
+            return selected as IConfigBase ?? (selected as ICoreObject)?.GetConfigObject();
         }
 
         #endregion

@@ -4,6 +4,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Ex
     using System.Linq;
     using Siemens.Automation.ObjectFrame;
     using Siemens.Welrator.HwConfiguration.Basics.Basics;
+    using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
+    using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+    using Siemens.Welrator.HwConfiguration.Model;
+    using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.MultiAssignmentChecker;
     using Siemens.Welrator.HwConfiguration.Basics.Utilities;
     using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
     using Siemens.Welrator.HwConfiguration.PNFunctions.Conversion.UpgradePisdCapableDevice;
@@ -91,6 +95,109 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Ex
                 }
             }
             return false;
+        }
+
+        /// <summary>
+        /// Upgrade: an interface of the old device is a shared device assigned to one PLC of the project (not an H system),
+        /// its other sharers outside the project, which an integrated shared device can't keep.
+        /// </summary>
+        internal static bool IsIllegalPlcSingleAssignScenario(IActionDataExchangeItem exchangeItem)
+        {
+            return Aspects(exchangeItem?.Target).Any(a => a.IsSharedDeviceCapable && a.NumberOfAssignedPLCs == 1 && !a.AnyHSystemAssigned);
+        }
+
+        /// <summary>Upgrade: an interface of the old device is assigned to one PLC, an H system.</summary>
+        internal static bool IsIllegalHSystemSingleAssignScenario(IActionDataExchangeItem exchangeItem)
+        {
+            return Aspects(exchangeItem?.Target).Any(a => a.NumberOfAssignedPLCs == 1 && a.AnyHSystemAssigned);
+        }
+
+        /// <summary>Upgrade: an interface of the old device is assigned to more than one PLC (without connectors).</summary>
+        internal static bool IsIllegalMultiAssignScenario(IActionDataExchangeItem exchangeItem)
+        {
+            return Aspects(exchangeItem?.Target).Any(a => a.IsMultiAssigned);
+        }
+
+        /// <summary>Downgrade: an interface of the old (integrated shared) device is assigned to more than one PLC, which the new one can't be.</summary>
+        internal static bool IsIllegalStrictMultiAssignScenario(IActionDataExchangeItem exchangeItem)
+        {
+            return Aspects(exchangeItem?.Target).Any(a => a.IsProjectIntegratedSharedDeviceCapable && a.IsMultiAssigned);
+        }
+
+        /// <summary>Downgrade: a submodule of the old device is assigned out of the project (non-local) while the device is an integrated shared one.</summary>
+        internal static bool IsIllegalOoPScenario(IActionDataExchangeItem exchangeItem)
+        {
+            IConfigBase oldObject = exchangeItem?.Target;
+            if (oldObject == null || !Aspects(oldObject).Any(a => a.IsProjectIntegratedSharedDeviceCapable))
+            {
+                return false;
+            }
+            return DeviceItems(NavigationUtilities.GetDevice(oldObject.CoreObject) ?? oldObject.CoreObject).Any(IsNonlocal);
+        }
+
+        /// <summary>
+        /// After the first part of an exchange: the connectors of the new head module take over the IO systems the old one's
+        /// connectors are assigned to, one for one in their order; the old ones are released.
+        /// </summary>
+        internal static void DoExchange(IActionData data)
+        {
+            if (!(data is IExchangeActionData exchangeData))
+            {
+                return;
+            }
+            var exchangeItem = exchangeData.GetFirstItem(exchangeData.CurrentObject, ActionObjectRoles.ExchangeOld) as IActionDataExchangeItem;
+            IConfigBase oldObject = exchangeItem?.Source ?? exchangeItem?.Target;
+            IConfigBase newObject = exchangeItem?.Source != null ? exchangeItem.Target : exchangeItem?.TemporaryObject;
+            if (oldObject == null || newObject == null || oldObject.CoreObject == newObject.CoreObject)
+            {
+                return;
+            }
+            List<ICoreObject> oldConnectors = Connectors(oldObject).ToList();
+            List<ICoreObject> newConnectors = Connectors(newObject).ToList();
+            for (int i = 0; i < oldConnectors.Count && i < newConnectors.Count; i++)
+            {
+                ICoreObject masterSystem = NavigationUtilities.GetMastersystemFromIODevice(oldConnectors[i]);
+                if (masterSystem == null || NavigationUtilities.GetMastersystemFromIODevice(newConnectors[i]) != null)
+                {
+                    continue;
+                }
+                oldConnectors[i].RemoveLink(DeviceItemData.HeadModuleToMastersystem, masterSystem);
+                newConnectors[i].AddLink(DeviceItemData.HeadModuleToMastersystem, masterSystem);
+            }
+        }
+
+        private static IEnumerable<PnInterfaceMultiAssignmentCheckAspect> Aspects(IConfigBase headModule)
+        {
+            if (headModule == null)
+            {
+                return Enumerable.Empty<PnInterfaceMultiAssignmentCheckAspect>();
+            }
+            return NavigationUtilities.GetInterfaceSubmodules(headModule).Where(i => i != null).Select(i => new PnInterfaceMultiAssignmentCheckAspect(i.CoreObject)).ToList();
+        }
+
+        private static IEnumerable<ICoreObject> DeviceItems(ICoreObject parent)
+        {
+            if (parent == null)
+            {
+                yield break;
+            }
+            using (ICoreObjectCollection children = parent.GetLinkedObjects(ConfigDeviceItemData.DeviceItems, GetLinkedObjectsFlags.Children))
+            {
+                foreach (ICoreObject child in (children ?? (IEnumerable<ICoreObject>)new ICoreObject[0]).Cast<ICoreObject>().ToList())
+                {
+                    yield return child;
+                    foreach (ICoreObject item in DeviceItems(child))
+                    {
+                        yield return item;
+                    }
+                }
+            }
+        }
+
+        private static bool IsNonlocal(ICoreObject deviceItem)
+        {
+            CoreAttributeAccess.GetAttributeFast<uint>(deviceItem, "SharedIoAssignment", typeof(IPersistentExpandoData), out uint assignment, 0, true);
+            return assignment == (uint)SharedIoAssignment.Nonlocal;
         }
 
         private static IEnumerable<ICoreObject> Connectors(IConfigBase headModule)
