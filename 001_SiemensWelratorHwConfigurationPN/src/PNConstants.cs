@@ -14,6 +14,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
         /// </summary>
         public const string Sec_InterfaceOptionsHeader = "sec_InterfaceOptionsHeader";
 
+        /// <summary>Argument of a print anchor method: the print item.</summary>
+        public const string PrintActionItem = "PrintActionItem";
+
+        /// <summary>Argument of a print anchor method: the printing section.</summary>
+        public const string PrintSection = "PrintSection";
+
 
 
         /// <summary> 

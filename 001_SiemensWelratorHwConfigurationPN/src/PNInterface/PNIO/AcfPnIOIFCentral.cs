@@ -2209,8 +2209,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
                 throw new System.ArgumentNullException("methodData");
             }
 
-			IActionDataPrintItem printItem = methodData.Arguments[PNConstants.PrintActionItem] as IActionDataPrintItem;
-			IPrintingSection printSection = methodData.Arguments[PNConstants.PrintSection] as IPrintingSection;
+			IActionDataPrintItem printItem = methodData.Arguments[PnConstants.PrintActionItem] as IActionDataPrintItem;
+			IPrintingSection printSection = methodData.Arguments[PnConstants.PrintSection] as IPrintingSection;
 			IPrintActionData printData = (printItem == null) ? null : (printItem.ActionData as IPrintActionData);
 			if ((printData == null) || (printSection == null))
 			{
