@@ -230,14 +230,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed
             e.ActionData.CustomArguments.Add(s_ForcedRedundancyLevelArgumentName, (uint)0);
             // Roles are compared for exact equality, unlike OnCreateInit which tests a flag with
             // &. A role value that carries other flags as well matches neither branch.
-            if (((IExchangeActionData)e.ActionData).GetRoles(e.ActionData.CurrentObject) == HWConfig.Basics.Basics.Actions.ItemizedActionRole.Source)
+            if (((IExchangeActionData)e.ActionData).GetRoles(e.ActionData.CurrentObject) == HWConfig.Basics.Basics.Actions.ActionObjectRoles.Source)
             {
                 AttributeAccessCode attrStateResult = new AttributeAccessCode();
                 uint forcedRedundancyState = e.ActionData.CurrentObject.AttributeAccess.GetAnyAttribute<uint>("PnIoForcedRedundancyLevel", attrStateResult);
 
                 e.ActionData.CustomArguments[s_ForcedRedundancyLevelArgumentName] = forcedRedundancyState;
             }
-            else if (((IExchangeActionData)e.ActionData).GetRoles(e.ActionData.CurrentObject) == HWConfig.Basics.Basics.Actions.ItemizedActionRole.Destination && e.ActionData.CurrentObject.AttributeAccess.GetAttributeProperties("PnIoForcedRedundancyLevel") == null)
+            else if (((IExchangeActionData)e.ActionData).GetRoles(e.ActionData.CurrentObject) == HWConfig.Basics.Basics.Actions.ActionObjectRoles.Destination && e.ActionData.CurrentObject.AttributeAccess.GetAttributeProperties("PnIoForcedRedundancyLevel") == null)
             {
                 e.ActionManager.RegisterForStep(6000, PostExchangeActions);
             }
@@ -305,7 +305,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed
         /// <param name="e">EventArgs</param>
         private void OnCreateInit(object sender, ActionInitEventArgs e)
         {
-            if ((((ICreateActionData)e.ActionData).GetRoles(e.ActionData.CurrentObject) & HWConfig.Basics.Basics.Actions.ItemizedActionRole.Created) != 0)
+            if ((((ICreateActionData)e.ActionData).GetRoles(e.ActionData.CurrentObject) & HWConfig.Basics.Basics.Actions.ActionObjectRoles.Created) != 0)
             {
                 e.ActionManager.RegisterForStep(9001, OnFinalize);
             }

@@ -60,6 +60,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         TargetParent = 1L << 54,
         TargetRoot = 1L << 55,
         Unspecified = 1L << 56,
-        UserObject = 1L << 57
+        UserObject = 1L << 57,
+        Destination = 1L << 58,
+        Created = 1L << 59
     }
 }

@@ -12,5 +12,8 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Sdb.Parser.DeviceSdb
 
         /// <summary>The record's data, without its header.</summary>
         byte[] GetDatasetNetto();
+
+        /// <summary>The record with its header.</summary>
+        byte[] GetCompleteDataBlock();
     }
 }
