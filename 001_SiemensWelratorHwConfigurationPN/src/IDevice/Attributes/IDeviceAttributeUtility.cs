@@ -46,7 +46,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Attributes
             //Check whether PDev is enabled for given coreobject
             bool isPdevEnabled = false;
             AttributeAccessCode attributeAccessResult = new AttributeAccessCode();
-            IConfigAttributeAccess configAttributeAccess = interfaceSubmodule.GetConfigObject().AttributeAccess;
+            IAttributeAccess configAttributeAccess = interfaceSubmodule.GetConfigObject().AttributeAccess;
             // The default 0 is returned when the attribute is absent, so a missing attribute reads
             // as "not enabled".
             var pdevEnabled = configAttributeAccess.GetAnyAttribute("PnPdevParametrizationDecentral", attributeAccessResult, (int)0);
@@ -192,7 +192,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Attributes
                 throw new System.ArgumentNullException("interfaceSubmodule");
             }
 
-            IConfigAttributeAccess configAttributeAccess = interfaceSubmodule.GetConfigObject().AttributeAccess;
+            IAttributeAccess configAttributeAccess = interfaceSubmodule.GetConfigObject().AttributeAccess;
             AttributeAccessCode attributeAccessResult = new AttributeAccessCode();
 
             // The default here is true, so the access code must be checked to keep a missing
