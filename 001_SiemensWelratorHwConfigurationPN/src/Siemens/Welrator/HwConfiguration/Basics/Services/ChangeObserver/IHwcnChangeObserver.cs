@@ -1,0 +1,13 @@
+using Siemens.Automation.ObjectFrame;
+
+namespace Siemens.Welrator.HwConfiguration.Basics.Services.ChangeObserver
+{
+    /// <summary>The observer of changes to the hardware configuration (an add-in the working context offers): whether a device is unchanged since it was last compiled.</summary>
+    public interface IHwcnChangeObserver
+    {
+        bool IsClean(ICoreObject device);
+
+        /// <summary>Marks the configuration as changed.</summary>
+        void SetDirty();
+    }
+}
