@@ -300,7 +300,6 @@ namespace Siemens.Automation.DomainServices.BrowsingInterfaces { }
 namespace Siemens.Automation.DomainServices.ChangeManagement { }
 namespace Siemens.Automation.DomainServices.Checks { }
 namespace Siemens.Automation.DomainServices.Common { }
-namespace Siemens.Automation.DomainServices.CommonTypeSystem { }
 namespace Siemens.Automation.DomainServices.CompileService { }
 namespace Siemens.Automation.DomainServices.ConsistencyLib { }
 namespace Siemens.Automation.DomainServices.ConvertSync { }
@@ -385,7 +384,6 @@ namespace Siemens.Automation.Extensions.TargetService { }
 namespace Siemens.Automation.Facets.Reflection { }
 namespace Siemens.Automation.Features.Management.Interfaces { }
 namespace Siemens.Automation.FrameApplication.Actions { }
-namespace Siemens.Automation.FrameApplication.BrowsableGridSupport.ViewData { }
 namespace Siemens.Automation.FrameApplication.Core.Impl { }
 namespace Siemens.Automation.FrameApplication.FindReplace.DomainServices { }
 namespace Siemens.Automation.FrameApplication.FrameApplicationInterface { }
@@ -398,7 +396,6 @@ namespace Siemens.Automation.FrameApplication.Primitives { }
 namespace Siemens.Automation.FrameApplication.Services { }
 namespace Siemens.Automation.FrameApplication.SessionMemory { }
 namespace Siemens.Automation.FrameApplication.TaskCards { }
-namespace Siemens.Automation.FrameApplication.Toolbar { }
 namespace Siemens.Automation.FrameApplication.ToolbarManager { }
 namespace Siemens.Automation.FrameApplication.UI.Services.Selection { }
 namespace Siemens.Automation.FrameApplication.Undo { }

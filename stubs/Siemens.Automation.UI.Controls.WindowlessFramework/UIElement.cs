@@ -3,6 +3,6 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
 {
     public class UIElement
     {
-        public System.Collections.Generic.List<UIElement> ChildUIElements { get; } = new System.Collections.Generic.List<UIElement>();
+        public UIElementCollection ChildUIElements { get; } = new UIElementCollection();
     }
 }

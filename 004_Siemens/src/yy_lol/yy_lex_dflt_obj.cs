@@ -1,4 +1,3 @@
-using yy_real;
 using Siemens.Automation.Utilities;
 namespace yy_lol {
 	/// <summary>

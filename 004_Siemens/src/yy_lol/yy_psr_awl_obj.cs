@@ -1,6 +1,3 @@
-using yy_psr_awl;
-using yy_psr_awl_type;
-
 namespace yy_lol
 {
 	/// <summary>

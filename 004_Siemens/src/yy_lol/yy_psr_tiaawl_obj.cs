@@ -1,6 +1,4 @@
 using System;
-using yycl;
-using pt2cs;
 namespace yy_lol{
 public partial class yy_psr_tiaawl_obj : yy_psr_obj_small, yy_psr_tiaawl_ptr, yy_psr_ptr_small, yy_psr_ptr, yy_ref_factory_ptr, yy_ref_access_ptr, yy_ref_memento_ptr, yy_ref_dl_ptr {
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using UaServicesPcl;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.DomainServices.StructureProvider;
 using Siemens.Automation.DomainServices.StructureProvider.TypeSystem;

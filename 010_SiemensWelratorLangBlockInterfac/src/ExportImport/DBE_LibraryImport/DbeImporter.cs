@@ -9,7 +9,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
   using DOLInternal.DbeImport;
   using Model.Structures;
   using PlcLanguages.BlockLogic;
-  using Task.DOV.Cells;
   using Types.DOLExternal.MemberService.Startvalue;
 
   /// <summary>

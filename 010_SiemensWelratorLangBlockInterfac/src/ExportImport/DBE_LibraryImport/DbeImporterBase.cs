@@ -26,7 +26,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
   using PlcLibrary.DOLExternal;
   using PlcLibrary.Messages;
   using Siemens.Welrator.Lang.Common.BlockInterface;
-  using Task.DOV.Cells;
   using Types.DOLExternal.MemberService.Startvalue;
   using Types.DOLExternal.TypeSystem;
   using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Block;

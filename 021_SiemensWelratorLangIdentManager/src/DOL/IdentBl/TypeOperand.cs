@@ -3,7 +3,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl {
     using System.Collections.Generic;
     using System.Diagnostics;
     using Common.Diagnostics;
-    using Ctm;
     using DAC.Storage;
     using DACPrivate;
     using DACPrivate.DataAbstraction;

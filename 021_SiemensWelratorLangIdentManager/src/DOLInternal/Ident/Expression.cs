@@ -8,6 +8,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLBl;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using ExpressionAttributes = Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.ExpressionAttributes;
+using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
 {

@@ -17,7 +17,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
 
     using DACPrivate.DataAbstraction;
 
-    using Shared;
     using global::System.Collections;
 
     using static XRefConvert;

@@ -2,7 +2,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
 {
     using DACPrivate.DataAbstraction;
     using Interfaces;
-    using Shared;
     using System.Xml;
 
     /// <summary>

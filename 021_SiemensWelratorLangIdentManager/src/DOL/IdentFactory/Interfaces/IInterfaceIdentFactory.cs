@@ -17,7 +17,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Interfaces
 
     using IdentBl;
 
-    using Serializer.MCPlusOM.BusinessLogic.Diagnostics;
 
     using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
     using Siemens.Welrator.Lang.CrossReference.DOLExternal;

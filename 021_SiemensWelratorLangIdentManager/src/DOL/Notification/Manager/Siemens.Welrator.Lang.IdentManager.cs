@@ -287,7 +287,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager
     using Siemens.Welrator.PlcLanguages.BlockLogic;
     using Siemens.Welrator.PlcLanguages.BlockLogic.Notifications;
     using System.Collections.Generic;
-    using Shared;
 
     /// <summary>
     /// Collects created and deleted blocks, data blocks and UDTs from one change set and reports

@@ -15,7 +15,6 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
     using Siemens.Welrator.PlcLanguages.BlockLogic;
     using Siemens.Welrator.PlcLanguages.PLInterface;
     using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
-    using TOSupport.MultiInstanceSupport.DOL;
 
     // This class is a wrapper around IBlock to have all methods of IBlock published outside through IBlock and not through this type.
 

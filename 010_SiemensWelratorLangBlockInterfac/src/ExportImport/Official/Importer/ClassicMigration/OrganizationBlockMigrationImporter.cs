@@ -3,7 +3,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer.Cl
   using System.Xml;
   using System.Xml.XPath;
   using Core.Storage;
-  using Linking;
   using PlcLanguages.BlockLogic;
   using PlcLanguages.Public.BlockInterface;
   using PlcLanguages.Toolbox.Icplc.InfrastructureInterface;

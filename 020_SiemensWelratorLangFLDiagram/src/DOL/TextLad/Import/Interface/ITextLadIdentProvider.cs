@@ -1,17 +1,8 @@
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import.Interface
 {
-    using DataModel;
-    using Placeholder.Interface;
-    using Symbolic.Compiling.Identification.External.Idents;
-    using Symbolic.Identification;
-    using FBD.Idents.External;
-    using FBD.Types;
     using Automation.ObjectFrame;
-    using BlockTypes;
     using Automation.Basics;
     using Model.Idents;
-    using Symbolic.Compiling.Identification.External.TextLADIdents;
-    using Logs;
     using IdentManager.DOLExternal.Factory;
     using IdentManager.DOLExternal.Ident;
     using DOL.Textlad;

@@ -14,7 +14,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import.Interface
     using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Feedback.Interface;
     using Siemens.Welrator.Lang.FLDiagram.FLDDebugInfo;
     using System;
-    using ValueAccess.Internal;
 
     /// <summary>
     ///  Provides methods to import a TextLAD FLD network into the network serialization format.

@@ -2,7 +2,6 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo
 {
     using Automation.ObjectFrame;
     using Automation.ObjectFrame.Extensions;
-    using DocumentService.Handles;
     using Lang.Documents.DOLInternal.TIA.DocumentService.Handles;
     using Lang.Load.DOL.Online.Plus;
     using Loader.PlcContent.DOLExternal;

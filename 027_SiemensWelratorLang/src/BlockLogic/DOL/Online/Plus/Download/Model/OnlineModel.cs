@@ -189,7 +189,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model
 
         #endregion
 
-        public OnlineEvent(OMSPlus.Managed.Object eventObject)
+        public OnlineEvent(Automation.OMSPlus.Managed.Object eventObject)
         {
             if (eventObject == null)
             {
@@ -197,7 +197,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model
             }
 
             // A deleted object leaves name and id null.
-            if (eventObject.ObjectState == OMSPlus.Managed.ObjectStateType.kObjectStateNone)
+            if (eventObject.ObjectState == Automation.OMSPlus.Managed.ObjectStateType.kObjectStateNone)
             {
                 //eventObject may be deleted
                 return;
@@ -362,7 +362,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model
         /// Returns null for non-RID ids, for a missing or stateless session, or when the lookup in
         /// the proxy tree fails.
         /// </summary>
-        public OMSPlus.Managed.Object GetOnlineObject(OnlineID id)
+        public Automation.OMSPlus.Managed.Object GetOnlineObject(OnlineID id)
         {
             OnlineRid rid = id as OnlineRid;
             if (rid == null)
@@ -376,7 +376,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model
                 return obj;
             }
 
-            obj = new OMSPlus.Managed.Object();
+            obj = new Automation.OMSPlus.Managed.Object();
             if (ClientSession.ProxyObjectRoot.GetObjectFromID((uint)rid, ref obj).Failed)
             {
                 return null;
@@ -436,13 +436,13 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model
                 return configTypeRidList;
             }
 
-            OMSPlus.Managed.Iterator configTypeIt = new OMSPlus.Managed.Iterator();
+            Automation.OMSPlus.Managed.Iterator configTypeIt = new Automation.OMSPlus.Managed.Iterator();
             if (configTypeIt.InitForEachChildIteratorGuarded(m_ConfiguredTypes).Failed)
             {
                 return configTypeRidList;
             }
 
-            for (OMSPlus.Managed.Object obj = configTypeIt.CurrentObject; obj != null; configTypeIt.Next(), obj = configTypeIt.CurrentObject)
+            for (Automation.OMSPlus.Managed.Object obj = configTypeIt.CurrentObject; obj != null; configTypeIt.Next(), obj = configTypeIt.CurrentObject)
             {
                 // Native fixed objects are skipped, so only user-configured types of this class
                 // are listed.
@@ -460,17 +460,17 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model
         /// Each root is processed only if its guarded object is still live; the returned error
         /// reflects only InitModel, and stays a default error when the program root is unavailable.
         /// </summary>
-        public OMSPlus.Managed.Error PopulateRids()
+        public Automation.OMSPlus.Managed.Error PopulateRids()
         {
-            OMSPlus.Managed.Error error = new OMSPlus.Managed.Error();
+            Automation.OMSPlus.Managed.Error error = new Automation.OMSPlus.Managed.Error();
             if (m_PLCProgram != null && m_PLCProgram.ObjectGuarded != null
-                && m_PLCProgram.ObjectGuarded.ObjectState != OMSPlus.Managed.ObjectStateType.kObjectStateNone)
+                && m_PLCProgram.ObjectGuarded.ObjectState != Automation.OMSPlus.Managed.ObjectStateType.kObjectStateNone)
             {
                 error = InitModel();
             }
 
             if (m_ConfiguredTypes != null && m_ConfiguredTypes.ObjectGuarded != null
-                && m_ConfiguredTypes.ObjectGuarded.ObjectState != OMSPlus.Managed.ObjectStateType.kObjectStateNone)
+                && m_ConfiguredTypes.ObjectGuarded.ObjectState != Automation.OMSPlus.Managed.ObjectStateType.kObjectStateNone)
             {
                 // Stores a materialized copy so the list stays fixed after the iterator is cleaned
                 // up.
@@ -550,17 +550,17 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model
         /// Fills blocks, constants, program-change and events in one pass each; calling it twice
         /// throws on duplicate keys because Add is used.
         /// </summary>
-        private OMSPlus.Managed.Error InitModel()
+        private Automation.OMSPlus.Managed.Error InitModel()
         {
             if (m_ClientSession == null
                 || m_PLCProgram == null || m_PLCProgram.ObjectGuarded == null
-                || m_PLCProgram.ObjectGuarded.ObjectState == OMSPlus.Managed.ObjectStateType.kObjectStateNone)
+                || m_PLCProgram.ObjectGuarded.ObjectState == Automation.OMSPlus.Managed.ObjectStateType.kObjectStateNone)
             {
-                return new OMSPlus.Managed.Error(OMSPlus.Managed.ErrorCode.OMSERROR_DANGLING_POINTER);
+                return new Automation.OMSPlus.Managed.Error(Automation.OMSPlus.Managed.ErrorCode.OMSERROR_DANGLING_POINTER);
             }
 
-            OMSPlus.Managed.Iterator plcIt = new OMSPlus.Managed.Iterator();
-            OMSPlus.Managed.Error error = plcIt.InitForEachChildIteratorGuarded(m_PLCProgram);
+            Automation.OMSPlus.Managed.Iterator plcIt = new Automation.OMSPlus.Managed.Iterator();
+            Automation.OMSPlus.Managed.Error error = plcIt.InitForEachChildIteratorGuarded(m_PLCProgram);
             if (error.Failed)
             {
                 return error;
@@ -578,7 +578,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model
                         bool isLowLatencyMemory = false;
                         using (Automation.OMSPlus.Managed.Value workMemorySizeValue = new Automation.OMSPlus.Managed.Value())
                         {
-                            OMSPlus.Managed.Error er = obj.GetVariable(new OMSPlus.Managed.Aid(2451u), workMemorySizeValue);
+                            Automation.OMSPlus.Managed.Error er = obj.GetVariable(new Automation.OMSPlus.Managed.Aid(2451u), workMemorySizeValue);
                             if (er.Failed)
                             {
                                 // A block whose size cannot be read is left out of both size
@@ -594,7 +594,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model
                             }
                             // The low-latency flag is optional; if it cannot be read it stays
                             // false.
-                            er = obj.GetVariable(new OMSPlus.Managed.Aid(2528u), workMemorySizeValue);
+                            er = obj.GetVariable(new Automation.OMSPlus.Managed.Aid(2528u), workMemorySizeValue);
                             if (er.Succeeded)
                             {
                                 er = workMemorySizeValue.GetValue(ref isLowLatencyMemory);
@@ -633,12 +633,12 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model
             plcIt.CleanupIterator();
 
             //populate events
-            OMSPlus.Managed.Object eventRoot = GetOnlineObject((OnlineRid)10);
+            Automation.OMSPlus.Managed.Object eventRoot = GetOnlineObject((OnlineRid)10);
             // Missing event root is reported as a dangling pointer, after blocks were already
             // filled.
             if (eventRoot == null)
             {
-                return new OMSPlus.Managed.Error(OMSPlus.Managed.ErrorCode.OMSERROR_DANGLING_POINTER);
+                return new Automation.OMSPlus.Managed.Error(Automation.OMSPlus.Managed.ErrorCode.OMSERROR_DANGLING_POINTER);
             }
 
             // The same iterator is reused after cleanup, unguarded this time because the root
@@ -654,7 +654,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model
                 {
                     // A duplicate event name aborts filling and leaves the events collected so far
                     // in place.
-                    return new OMSPlus.Managed.Error(OMSPlus.Managed.ErrorCode.OMSERROR_NAME_ALREADY_EXISTS);
+                    return new Automation.OMSPlus.Managed.Error(Automation.OMSPlus.Managed.ErrorCode.OMSERROR_NAME_ALREADY_EXISTS);
                 }
                 m_AllEvents.Add(obj.Name, new OnlineEvent(obj));
             }

@@ -1,0 +1,13 @@
+using Siemens.Automation.CommonServices.Library;
+
+namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter
+{
+    /// <summary>
+    /// Makes the factory of the editor's info area banner for an instance of a library type that is
+    /// instantiated by copying.
+    /// </summary>
+    public interface IFrameInfoAreaSupportFactoryForByCopyInstanceFactory
+    {
+        IFrameInfoAreaSupportFactory CreateFrameInfoAreaSupportFactory(IByCopyInstanceObject byCopyInstanceObject);
+    }
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's Siemens.Automation.UI.Controls.Grid interface IGridElementAccess: access to
+// the elements (the columns) of a grid's body.
+namespace Siemens.Automation.UI.Controls.Grid
+{
+    public interface IGridElementAccess
+    {
+        IColumnAccess Columns { get; }
+    }
+}
