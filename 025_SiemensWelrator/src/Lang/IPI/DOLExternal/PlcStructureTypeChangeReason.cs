@@ -1,9 +1,20 @@
 namespace Siemens.Welrator.Lang.IPI.DOLExternal
 {
     /// <summary>
-    /// The plc structure type change reason, as its users build and read it.
+    /// Why the structure type of a controller changed: a type or an instance data block was
+    /// renamed, renumbered, replaced, added or removed, or a data block derived from a type changed.
     /// </summary>
-    public class PlcStructureTypeChangeReason
+    public enum PlcStructureTypeChangeReason
     {
+        NameChanged,
+        NumberChanged,
+        StructureTypeReplaced,
+        DbTypeDerivedChanged,
+        DbTypeDerivedNameChanged,
+        DbTypeDerivedDeleted,
+        InstanceDbAdded,
+        InstanceDbRemoved,
+        InstanceDbRenamed,
+        InstanceDbRidChanged
     }
 }

@@ -8,6 +8,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using SwUnitReferenceTargetType = Siemens.Welrator.Lang.ProgUnit.DOLExternal.SwUnitReferenceTargetType;
 
 namespace Siemens.Welrator.Lang.ProgUnit.DOLInternal
 {

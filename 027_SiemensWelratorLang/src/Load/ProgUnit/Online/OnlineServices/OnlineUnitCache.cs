@@ -26,6 +26,7 @@ using Siemens.Welrator.Lang.ProgUnit.Base.Common;
 using Siemens.Welrator.Lang.ProgUnit.DLCs_Services.Fingerprint.PublishedInterfaceFingerprint;
 using Siemens.Welrator.Lang.ProgUnit.DLCs_Services.OnlineService;
 using Siemens.Welrator.Lang.ProgUnit.DOLExternal;
+using SwUnitReferenceTargetType = Siemens.Welrator.Lang.ProgUnit.DOLExternal.SwUnitReferenceTargetType;
 using Siemens.Welrator.Lang.ProgUnit.DOLInternal;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Online;
 using Siemens.Welrator.PlcLanguages.Fingerprints;

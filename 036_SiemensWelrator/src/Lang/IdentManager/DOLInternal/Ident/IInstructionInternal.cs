@@ -28,7 +28,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
         /// When it returns true, name and reqVersion describe the conflicting element and the
         /// version it requires.
         /// </summary>
-        [ReaderMode_NoEvtaLinllowedAttribute()]
+        [ReaderMode_NoEvtaLinllowed()]
         bool VersionConflictInfo(out string name, out string reqVersion);
 
         /// <summary>

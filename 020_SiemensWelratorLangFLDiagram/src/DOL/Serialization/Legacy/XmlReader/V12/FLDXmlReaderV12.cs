@@ -4,6 +4,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.ExchangeInterface
 using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.XmlReader.V12.Dependency;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.XmlReader.V11;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Feedback.Interface;
+using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14.Impl;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.XmlReader.V12
 {
@@ -38,7 +39,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.XmlReader.V12
         #endregion
 
         #region Properties
-        private XmlReaderAccessV12 XmlReaderAccess { get { return m_Dependency.XmlReaderAccess; } }
+        private XmlReaderAccessV14 XmlReaderAccess { get { return m_Dependency.XmlReaderAccess; } }
         #endregion
 
         #region Public methods

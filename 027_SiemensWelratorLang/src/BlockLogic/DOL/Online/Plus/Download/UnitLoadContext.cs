@@ -16,6 +16,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
     using Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal;
     using Siemens.Welrator.Lang.Model.Documents;
     using Siemens.Welrator.Lang.ProgUnit.DOLExternal;
+    using SwUnitReferenceTargetType = Siemens.Welrator.Lang.ProgUnit.DOLExternal.SwUnitReferenceTargetType;
     using Siemens.Welrator.Lang.ProgUnit.DOLInternal;
     using Siemens.Welrator.Lang.Toolbox;
     using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;

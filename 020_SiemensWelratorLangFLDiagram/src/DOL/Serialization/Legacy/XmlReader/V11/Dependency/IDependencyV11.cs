@@ -1,4 +1,5 @@
 using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Dependency;
+using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14.Impl;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.XmlReader.V11.Dependency
 {
@@ -7,6 +8,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.XmlReader.V11
         /// <summary>
         /// Gives access to the XML being read.
         /// </summary>
-        XmlReaderAccessV11 XmlReaderAccess { get; }
+        XmlReaderAccessV14 XmlReaderAccess { get; }
     }
 }

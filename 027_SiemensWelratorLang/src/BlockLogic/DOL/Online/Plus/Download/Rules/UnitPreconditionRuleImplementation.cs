@@ -9,6 +9,7 @@ using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo;
 using Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal;
 using Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal;
 using Siemens.Welrator.Lang.ProgUnit.DOLExternal;
+using SwUnitReferenceTargetType = Siemens.Welrator.Lang.ProgUnit.DOLExternal.SwUnitReferenceTargetType;
 using Siemens.Welrator.Lang.ProgUnit.DOLInternal;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Utilities.Collections;
