@@ -3,6 +3,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
     using System;
     using System.Collections;
     using System.Collections.Generic;
+    using System.ComponentModel;
     using Welrator.PlcLanguages.Utilities;
     using Automation.CommonServices;
     using C = CappedFeedbackContext;

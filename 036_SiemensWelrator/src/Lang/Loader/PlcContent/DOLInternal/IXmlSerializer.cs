@@ -6,5 +6,10 @@ namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal
     /// </summary>
     public interface IXmlSerializer<T>
     {
+        /// <summary>The XML text of the value; null for a null value.</summary>
+        string Serialize(T value);
+
+        /// <summary>The value read from XML text; the default of T for null or empty text.</summary>
+        T Deserialize(string xml);
     }
 }

@@ -13,6 +13,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo;
 using Siemens.Welrator.PlcLanguages.Blocks.DOLInternal.FrameworkObjects;
 using Siemens.Welrator.PlcLanguages.Blocks.DOLInternal.FrameworkObjects.Intf;
 using Siemens.Welrator.PlcLanguages.PLInterface;
+using STLCallInfo = Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo;
 
 namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.StatementProvider
 {

@@ -1,0 +1,34 @@
+// Stands in for the host framework's Siemens.Automation.DomainServices class OnlineException, as the PLC languages name it:
+// a failed online operation (connection, legitimation, online request), with the error numbers of the online layer.
+using System;
+
+namespace Siemens.Automation.DomainServices
+{
+    public class OnlineException : Exception
+    {
+        public OnlineException()
+        {
+        }
+
+        public OnlineException(string message)
+            : base(message)
+        {
+        }
+
+        public OnlineException(string message, Exception innerException)
+            : base(message, innerException)
+        {
+        }
+
+        public OnlineException(int errorCode, int subErrorCode, string message)
+            : base(message)
+        {
+            ErrorCode = errorCode;
+            SubErrorCode = subErrorCode;
+        }
+
+        public int ErrorCode { get; }
+
+        public int SubErrorCode { get; }
+    }
+}
