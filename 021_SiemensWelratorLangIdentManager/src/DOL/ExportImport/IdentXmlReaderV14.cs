@@ -47,7 +47,6 @@ using Siemens.Welrator.PlcLanguages.Converter.Internal.UserTypes;
 using Siemens.Welrator.PlcLanguages.DomainServices;
 using Siemens.Welrator.PlcLanguages.IdentManager;
 using Siemens.Welrator.PlcLanguages.IdentManager.ParticipantCompatibility;
-using Siemens.Welrator.PlcLanguages.Operation.Interfaces;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Project.DOM;
 using Siemens.Welrator.PlcLanguages.Symbols.DOLInternal.Online;

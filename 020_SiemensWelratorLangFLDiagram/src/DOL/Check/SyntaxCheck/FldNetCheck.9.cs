@@ -44,7 +44,6 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.OpCodes;
 using Siemens.Welrator.PlcLanguages.DataInterface;
 using Siemens.Welrator.PlcLanguages.FLGraphicEditor;
 using Siemens.Welrator.PlcLanguages.GuidedCompileError;
-using Siemens.Welrator.PlcLanguages.Operand;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.TechnologicalService;

@@ -91,7 +91,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Debugging
       }
     }
 
-    public virtual SettingsService.ISettingsService SettingsService => BlockEditorLogicBase.SettingsService;
+    public virtual Siemens.Automation.CommonServices.SettingsService.ISettingsService SettingsService => BlockEditorLogicBase.SettingsService;
 
     protected Dictionary<string, ICommandTarget> Commands => m_Commands;
 

@@ -8,7 +8,6 @@ using DGI = Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface;
 using PIGate = Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.Gate;
 using PIInst = Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.Instruction;
 using PIParam = Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.InstructionParameter;
-using POLib = Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.Operand.Library;
 using PInterface = Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PartLibProxy;
 using PLInterface = Siemens.Welrator.PlcLanguages.PLInterface;
 using MC7plus = Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;

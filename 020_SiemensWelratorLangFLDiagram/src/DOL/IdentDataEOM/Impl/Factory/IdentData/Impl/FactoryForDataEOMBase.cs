@@ -7,10 +7,12 @@ using Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory;
 using Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Extensions;
 using Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.IdentData;
 using Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Exception;
-using Workflow = Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.IdentData.Impl
 {
+	// Inside the namespace so it wins over the namespace Siemens.Welrator.Lang.Workflow.
+	using Workflow = Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
+
 	internal class FactoryForDataEOMBase
 	{
 		private readonly IFactoryForIdentDataEOM m_FactoryForIdentDataEOM;
