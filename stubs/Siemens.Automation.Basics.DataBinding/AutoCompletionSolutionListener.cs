@@ -5,5 +5,10 @@ namespace Siemens.Automation.Basics.DataBinding
     public class AutoCompletionSolutionListener : ISelectedSolutionListener
     {
         public object SelectedSolution { get; set; }
+
+        public void OnSolutionSelected(SelectedSolutionInfo selectedSolutionInfo)
+        {
+            SelectedSolution = selectedSolutionInfo;
+        }
     }
 }
