@@ -134,14 +134,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common {
                 AdjustDomainBoundarySubBlockStruct pDPortDomainBoundaryAdjust = new AdjustDomainBoundarySubBlockStruct();
                 pDPortDomainBoundaryAdjust.DomainBoundaryIngress = 1;
                 pDPortDomainBoundaryAdjust.DomainBoundaryEgress = 1;
-                pDPortDomainBoundaryAdjust.AdjustProperties = (uint)PNAdjustPropertiesAdjustType.LOCAL;
+                pDPortDomainBoundaryAdjust.AdjustProperties = (int)PNAdjustPropertiesAdjustType.LOCAL;
                 TLVParamSubBlock.AddSubblock(pDPortDomainBoundaryAdjust.ToByteArray);
             }
             if (adjustMauTypeSubBlockToGenerate) {
                 AdjustMAUTypeSubBlockStruct pDPortMauTypeAdjust = new AdjustMAUTypeSubBlockStruct();
                 pDPortMauTypeAdjust.ParaBlockType = 0x020E; //base type
                 pDPortMauTypeAdjust.MAUType = (int)portModule.AttributeAccess.GetAnyAttribute<UInt32>(ObjectAttributes.PnEthernetMediumDuplex);
-                pDPortMauTypeAdjust.AdjustProperties = (uint)PNAdjustPropertiesAdjustType.LOCAL;
+                pDPortMauTypeAdjust.AdjustProperties = (int)PNAdjustPropertiesAdjustType.LOCAL;
                 TLVParamSubBlock.AddSubblock(pDPortMauTypeAdjust.ToByteArray);
             }
 
@@ -152,7 +152,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common {
                 AdjustMAUTypeSubBlockStruct pDPortMauTypeAdjust = new AdjustMAUTypeSubBlockStruct();
                 pDPortMauTypeAdjust.ParaBlockType = 0x021B; //base type
                 pDPortMauTypeAdjust.MAUType = (int)MAUTypeDuplexBehavior.DUPLEX_OFF;
-                pDPortMauTypeAdjust.AdjustProperties = (uint)PNAdjustPropertiesAdjustType.LOCAL;
+                pDPortMauTypeAdjust.AdjustProperties = (int)PNAdjustPropertiesAdjustType.LOCAL;
                 TLVParamSubBlock.AddSubblock(pDPortMauTypeAdjust.ToByteArray);
             }
 
@@ -181,7 +181,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common {
             if (!deactivated && isDCPBoundaryDisabled) {
                 AdjustDCPBoundarySubBlockStruct pdPortDCPBoundaryAdjust = new AdjustDCPBoundarySubBlockStruct();
                 pdPortDCPBoundaryAdjust.DCPBoundary = (uint)PNDCPBoundaryType.BOTH;
-                pdPortDCPBoundaryAdjust.AdjustProperties = (uint)PNAdjustPropertiesAdjustType.LOCAL;
+                pdPortDCPBoundaryAdjust.AdjustProperties = (int)PNAdjustPropertiesAdjustType.LOCAL;
                 TLVParamSubBlock.AddSubblock(pdPortDCPBoundaryAdjust.ToByteArray);
             }
 
@@ -196,7 +196,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common {
                 bool pnIrtUsingShortPreamble =
                     portModule.AttributeAccess.GetAnyAttribute<bool>(ObjectAttributes.PnIrtUsingShortPreamble, accessCode.GetNew());
                 // A short preamble maps to Length_1 and a normal one to Length_7.
-                adjustPreambleLengthSubBlockStruct.PreambleLength = pnIrtUsingShortPreamble ? (uint)PnIrtTransmitPreambleLength.Length_1 : (uint)PnIrtTransmitPreambleLength.Length_7;
+                adjustPreambleLengthSubBlockStruct.PreambleLength = pnIrtUsingShortPreamble ? (int)PnIrtTransmitPreambleLength.Length_1 : (int)PnIrtTransmitPreambleLength.Length_7;
 
                 TLVParamSubBlock.AddSubblock(adjustPreambleLengthSubBlockStruct.ToByteArray);
             }

@@ -385,7 +385,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             }
         }
 
-        internal static int GetAddressMappingNumber(IConfigBase virtualObject)
+        internal static int GetAddressMappingNumber(this IConfigBase virtualObject)
         {
             AttributeAccessCode accessCode = new AttributeAccessCode();
             return virtualObject.AttributeAccess.GetAnyAttribute<int>(NameConstants.PnAddressMappingNumber, accessCode, 0);

@@ -1573,7 +1573,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port"> check if PnPortSFPThresholdMonActive is active for the specified port</param>
         /// <returns>True if PnPortSFPThresholdMon is active on the given port, false otherwise.</returns>
-        internal static bool IsPnPortSFPThresholdMonActive(IConfigObject port)
+        internal static bool IsPnPortSFPThresholdMonActive(IConfigBase port)
         {
             if (port == null)
             {
@@ -1603,7 +1603,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port">check if PnPortSFPTxFaultMon is active for the specified port</param>
         /// <returns>True if PnPortSFPTxFaultMon is active on the given port, false otherwise.</returns>
-        internal static bool IsPnPortSFPTxFaultMonActive(IConfigObject port)
+        internal static bool IsPnPortSFPTxFaultMonActive(IConfigBase port)
         {
             if (port == null)
             {
@@ -1633,7 +1633,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port">check if PnPortSFPRxLossMon is active for the specified port</param>
         /// <returns>True if PnPortSFPRxLossMon is active on the given port, false otherwise.</returns>
-        internal static bool IsPnPortSFPRxLossMonActive(IConfigObject port)
+        internal static bool IsPnPortSFPRxLossMonActive(IConfigBase port)
         {
             if (port == null)
             {

@@ -363,7 +363,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// Fewer than 8 port modules give 1 group. For 8 or more the count is (n - 7) / 8 + 2, so 8
         /// ports give 2 groups and 15 ports give 3.
         /// </summary>
-        private static int GetNumberOfTxPortGroups(IConfigObject interfaceSubmodule)
+        private static int GetNumberOfTxPortGroups(IConfigBase interfaceSubmodule)
         {
             int numberOfTxPortGroups = NavigationUtilities.GetPortModulesCore(((IConfigObject)interfaceSubmodule.ConfigObject).CoreObject).Count;
             /*
@@ -575,7 +575,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 return false;
             }
 
-            if (deviceRoot != null && PnAttributeUtility.GetAdjustedSyncRole(deviceRoot) != AttributeValues.PnSyncRole.NoSync)
+            if (deviceRoot != null && PnAttributeUtility.GetAdjustedSyncRole(deviceRoot) != AttributeValues.PnIrtSyncRole.NotSynchronized)
                 return true;
 
             return false;
@@ -614,7 +614,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             if (ioDeviceConnector == null)
                 return AttributeValues.PnRtClass.NonRTClass;
 
-            if (PnAttributeUtility.GetAdjustedSyncRole(ioDeviceConnector) == AttributeValues.PnSyncRole.NoSync)
+            if (PnAttributeUtility.GetAdjustedSyncRole(ioDeviceConnector) == AttributeValues.PnIrtSyncRole.NotSynchronized)
                 return AttributeValues.PnRtClass.NonRTClass;
 
             List<IPnFrameData> cycleControlFrameList = NavigationUtilities.GetPnFrameDataListOfIODevice((IConfigObject)ioDeviceConnector.GetConfigObject(), false);
@@ -666,6 +666,39 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 }
             }
             return false;
+        }
+
+        /// <summary>
+        /// As <see cref="IsSynchronized(IConfigBase, AttributeValues.PnInterfaceType)"/>, for the interface kinds
+        /// of the SDB: the controller side (controller, central, outgoing, sync master) is checked on the IO
+        /// controller, every other kind on the IO device.
+        /// </summary>
+        internal static bool IsSynchronized(IConfigBase interfaceSubmodule, Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType interfaceType)
+        {
+            return IsSynchronized(interfaceSubmodule, ToControllerOrDevice(interfaceType));
+        }
+
+        /// <summary>As <see cref="IsRTSync(IConfigBase, AttributeValues.PnInterfaceType)"/>, for the interface kinds of the SDB.</summary>
+        internal static bool IsRTSync(IConfigBase interfaceSubmodule, Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType interfaceType)
+        {
+            return IsRTSync(interfaceSubmodule, ToControllerOrDevice(interfaceType));
+        }
+
+        private static AttributeValues.PnInterfaceType ToControllerOrDevice(Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType interfaceType)
+        {
+            switch (interfaceType)
+            {
+                case Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType.Controller:
+                case Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType.Ctrl:
+                case Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType.IOController:
+                case Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType.Central:
+                case Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType.PnOutgoingInterface:
+                case Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType.SyncMaster:
+                case Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType.SyncMasterSubdomain:
+                    return AttributeValues.PnInterfaceType.Controller;
+                default:
+                    return AttributeValues.PnInterfaceType.Device;
+            }
         }
 
         /// <summary>

@@ -43,8 +43,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             }
 
             IConfigBase partnerInterface = partnerPort.GetInterfaceOfPort();
-            IConfigObject partnerPortModule = SdbUtility.GetModuleFromChild(partnerPort);
-            IConfigObject partnerInterfaceModule = SdbUtility.GetModuleFromChild(partnerInterface);
+            IConfigBase partnerPortModule = SdbUtility.GetModuleFromChild(partnerPort);
+            IConfigBase partnerInterfaceModule = SdbUtility.GetModuleFromChild(partnerInterface);
 
             // The name has the form "port-NNN[-PPPPP][.station]"; for example partner port 2 on a
             // module at position 5 of a station named "io1" gives "port-002-00005.io1".

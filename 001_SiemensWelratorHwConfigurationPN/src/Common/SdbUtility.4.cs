@@ -124,14 +124,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="deviceItem">IConfigObject for child.</param>
         /// <returns>Module object found.</returns>
-        internal static IConfigObject GetModuleFromChild(IConfigBase deviceItem)
+        internal static IConfigBase GetModuleFromChild(IConfigBase deviceItem)
         {
             while (deviceItem != null)
             {
                 // Walks up the containers until the first module. The walk stops with null when an
                 // object outside the device item hierarchy is reached or there is no container
                 // left.
-                if (!deviceItem.ConfigObject.IsTypeOf((int)DeviceItemBaseData.TypeId))
+                if (!deviceItem.ConfigObject.IsTypeOf(DeviceItemBaseData.FullName, true))
                 {
                     // Error case for whatever reason we cross our boundaries.
                     return null;

@@ -278,6 +278,16 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
       }
     }
 
+    /// <summary>
+    /// The instance written in the identification block of an interface or a port: the instance (object UUID local
+    /// index) of the interface, for a port that of its interface.
+    /// </summary>
+    internal static int GetInstanceIdForPnIdentificationBlock(this IConfigBase interfaceOrPort)
+    {
+      IConfigBase interfaceSubmodule = DeviceItemType.IsInterfaceSubmodule(interfaceOrPort) ? interfaceOrPort : NavigationUtilities.GetInterfaceOfPort(interfaceOrPort) ?? interfaceOrPort;
+      return PnInstanceIdUtilities.GetInstanceIdForRemoteIoDevice(interfaceSubmodule);
+    }
+
     internal static bool IsPdevRequiredForSDB2003(IConfigBase deviceInterfaceSubmodule)
     {
       var controllerNode = NavigationUtilities.GetControllerOfDevice(deviceInterfaceSubmodule);
@@ -536,7 +546,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 
       // The walk fills this collection with every interface it reached, and each of them gets the
       // same cached value, so the group's interfaces all write the same mode.
-      IHwcnCoreObjectCollection allInterfaces = new HwcnCoreObjectCollection();
+      IHwcnCoreObjectCollection allInterfaces = new NavigationUtilities.CoreObjectList(new ICoreObject[0]);
       multiInterfaceModeNameOfDevice = (GetAllConnectedInterfacesSupportLldpNoD(interfaceSubmodule, ref allInterfaces));
       foreach (ICoreObject currentInterface in allInterfaces)
       {

@@ -28,6 +28,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 {
     public static partial class Utility
     {
+        /// <summary>The SRP field of a device that supports no system redundancy procedure.</summary>
+        private const int UNSPECIFIED_SR_PROTOCOL = 0;
+
         /// <summary>
         /// Builds the parameter data block for one IO device. Each dataset is appended only when
         /// its data exists, in a fixed order: 0x3060, 0x3101 or 0x3081, 0x3082, then the

@@ -302,7 +302,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="ioDeviceObject">The object of the io device or io virtual device</param>
         /// <returns>the local scf block, or null, if there is none</returns>
         internal static byte[] GetLocalSCFAdaptionDataPlus(
-           IConfigObject interfaceSubmodule, IConfigObject ioDeviceObject)
+           IConfigBase interfaceSubmodule, IConfigBase ioDeviceObject)
         {
             int scfAdaptionCount = 0;
             byte[] scfAdaptionEntry;
@@ -820,7 +820,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             if (!AttributeUtilities.IsDeviceInterfaceSubmodule(interfaceSubModule))
                 return null;
 
-            IConfigObject ioDevice = interfaceSubModule.ConfigObject.GetLinkedObject(DeviceItemData.Container);
+            IConfigBase ioDevice = interfaceSubModule.ConfigObject.GetLinkedObject(DeviceItemData.Container);
             if (ioDevice == null)
                 return null;
 
@@ -840,7 +840,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return (byte[])methodData.ReturnValue;
         }
 
-        private static byte[] GetSlotBlock_Native(IConfigObject module)
+        private static byte[] GetSlotBlock_Native(IConfigBase module)
         {
             IMethodData methodData = module.ConfigObject.HwcnBasicsFacade.CreateMethodData();
             methodData.Name = "GetSlotBlock";

@@ -17,6 +17,7 @@ using HWCNBasicsActions = Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 using Siemens.Automation.DomainServices;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using PnIrtSyncRole = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.PnIrtSyncRole;
+using PnIoOperatingMode = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.PnIoOperatingMode;
 
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common

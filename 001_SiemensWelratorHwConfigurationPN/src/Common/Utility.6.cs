@@ -458,7 +458,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
     /// </summary>
     /// <param name="deviceInterfaceSubmodule"> An PN interface module</param>
     /// <returns>Flag whether device is IRT top device</returns>
-    internal static bool IsIrtTopDevice(ITypedModelObjectPNInterface deviceInterfaceSubmodule)
+    internal static bool IsIrtTopDevice(this ITypedModelObjectPNInterface deviceInterfaceSubmodule)
     {
       if (deviceInterfaceSubmodule == null)
       {
@@ -492,7 +492,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
       {
         // One connector with any sync role is enough to treat the device as synchronized. A null
         // connector list counts as not synchronized.
-        if (ioConnector.GetAdjustedSyncRole() != PnSyncRoleType.None)
+        if (ioConnector.GetAdjustedSyncRole() != PnIrtSyncRole.None)
         {
           return true;
         }
@@ -520,7 +520,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
       var isInterfaceSynchronized = false;
       foreach (var ioConnector in ioConnectors)
       {
-        if (ioConnector.GetAdjustedSyncRole() != PnSyncRoleType.None)
+        if (ioConnector.GetAdjustedSyncRole() != PnIrtSyncRole.None)
         {
           isInterfaceSynchronized = true;
           break;

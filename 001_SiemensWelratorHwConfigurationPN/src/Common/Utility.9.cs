@@ -516,7 +516,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return isPnInterfaceSFPRxLossMonSupported;
         }
 
-        private static void SetArUuidForInterfaceOnSameStation(IConfigObject interfaceSubmodule, IConfigObject ioDevice, IConfigObject subNet)
+        private static void SetArUuidForInterfaceOnSameStation(IConfigBase interfaceSubmodule, IConfigBase ioDevice, IConfigBase subNet)
         {
             // -1 is used when the attribute is missing. Devices that also lack it still match each
             // other.

@@ -584,7 +584,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         internal static void UpdateMasterNode(IConfigBase interfaceSubmodule)
         {
             IHwcnBasicsFacade facade = interfaceSubmodule.ConfigObject.HwcnBasicsFacade;
-            IConfigObject pnNode = PnNavigationUtility.GetPNNode(interfaceSubmodule);
+            IConfigBase pnNode = PnNavigationUtility.GetPNNode(interfaceSubmodule);
             // An interface without a PN node is skipped silently, and no update is sent.
             if (pnNode != null)
             {
@@ -602,7 +602,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         internal static void UpdateHeadModuleNode(IConfigBase interfaceSubmodule, NodeUpdateSlave.ActionType action)
         {
             IHwcnBasicsFacade facade = interfaceSubmodule.ConfigObject.HwcnBasicsFacade;
-            IConfigObject pnNode = PnNavigationUtility.GetPNNode(interfaceSubmodule);
+            IConfigBase pnNode = PnNavigationUtility.GetPNNode(interfaceSubmodule);
             // An interface without a PN node is skipped silently, so the action is not delivered
             // anywhere.
             if (pnNode != null)

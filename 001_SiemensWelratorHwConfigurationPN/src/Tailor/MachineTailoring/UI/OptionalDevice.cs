@@ -84,7 +84,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.MachineTailoring.U
       object[] args = new object[1];
       // Stops at the first port that yields an error, so at most one tool-changer message is
       // reported per device.
-      foreach (IConfigObject portModule in (CoreObjectList) NavigationUtilities.GetPortModules((IConfigObject) ioDeviceInterface))
+      foreach (IConfigObject portModule in NavigationUtilities.GetPortModules((IConfigObject) ioDeviceInterface))
       {
         IConfigBase ioSubmodule = (IConfigBase) portModule;
         if (Siemens.Welrator.HwConfiguration.Basics.Utilities.MachineTailor.MachineTailorUtility.IsMultipleConnectionEnabled(portModule))
@@ -152,7 +152,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.MachineTailoring.U
       // The pairing rule below is only checked when exactly two ring ports are selected.
       if (selectedRingPorts.Count != 2)
         return;
-      foreach (IConfigObject configObject in (CoreObjectList) selectedRingPorts)
+      foreach (IConfigObject configObject in selectedRingPorts)
       {
         if (Utility.GetPartnerPorts(configObject).Count == 1)
           ++fixedPeerPortCount;
@@ -189,7 +189,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.MachineTailoring.U
       IConfigObjectCollection connectedInterfaces = NavigationUtilities.GetConnectedInterfaces((IConfigObject) ioDeviceInterface);
       if (connectedInterfaces.Count == 0)
         return;
-      foreach (IConfigObject configObject in (CoreObjectList) connectedInterfaces)
+      foreach (IConfigObject configObject in connectedInterfaces)
       {
         IConfigBase ioSubmodule = (IConfigBase) configObject;
         // The device's own IO controller interface is skipped; only other neighbours are checked.

@@ -239,6 +239,17 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             AddAnyAttribute(name, persistentName, defaultValue, isPersistent, true);
         }
 
+        /// <summary>Adds a persistent attribute of the name where the object holds none yet (the type name tells no more than T).</summary>
+        public AddAttributeReturnCode AddAnyAttribute<T>(string name, string typeName, T defaultValue)
+        {
+            if (m_Attributes.ContainsKey(name))
+            {
+                return AddAttributeReturnCode.AlreadyExists;
+            }
+            AddAnyAttribute(name, name, defaultValue, true, true);
+            return AddAttributeReturnCode.Okay;
+        }
+
         /// <summary>The attribute is read through the callback from now on.</summary>
         public void RegisterForGetAnyAttribute<T>(string name, GetAnyAttributeCallback<T> getCallback)
         {

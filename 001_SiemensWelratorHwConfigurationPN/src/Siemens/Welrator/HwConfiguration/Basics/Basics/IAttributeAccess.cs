@@ -49,6 +49,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         /// <summary>Adds an attribute with its default value, kept in the named attribute set (the core object's own where it is persistent).</summary>
         void AddAnyAttribute<T>(string name, string persistentName, T defaultValue, bool isPersistent, string attributeSet);
 
+        /// <summary>
+        /// Adds a persistent, writable attribute with its default value; <see cref="AddAttributeReturnCode.AlreadyExists"/>
+        /// where the object already holds an attribute of the name (which then stays as it is).
+        /// </summary>
+        AddAttributeReturnCode AddAnyAttribute<T>(string name, string typeName, T defaultValue);
+
         void RegisterForGetAnyAttribute<T>(string name, GetAnyAttributeCallback<T> getCallback);
 
         void RegisterForSetAnyAttribute<T>(string name, SetAnyAttributeCallback<T> setCallback, bool checkOnly);

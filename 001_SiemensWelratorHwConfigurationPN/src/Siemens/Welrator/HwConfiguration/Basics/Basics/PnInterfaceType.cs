@@ -19,6 +19,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         Sender,
         SyncMaster,
         SyncMasterSubdomain,
-        SyncSlave
+        SyncSlave,
+        PnPortInterface
     }
 }

@@ -382,7 +382,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         // ---- interface properties ------------------------------------------------------------------------
 
         /// <summary>The operating modes the interface supports ("PnIoOperatingModesSupported", names or numbers separated by ';'); its current mode when none is given.</summary>
-        public static List<PnIoOperatingMode> GetPnIoOperatingModesSupported(IConfigBase interfaceSubmodule)
+        public static List<PnIoOperatingMode> GetPnIoOperatingModesSupported(this IConfigBase interfaceSubmodule)
         {
             List<PnIoOperatingMode> modes = new List<PnIoOperatingMode>();
             if (interfaceSubmodule == null)
@@ -462,7 +462,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>Whether the interface is a PROFINET interface that is switched on: it has an operating mode and is not deactivated.</summary>
-        public static bool IsActiveProfinetInterfaceSubmodule(IConfigBase interfaceSubmodule)
+        public static bool IsActiveProfinetInterfaceSubmodule(this IConfigBase interfaceSubmodule)
         {
             return interfaceSubmodule != null && IsPnInterfaceSubmodule(interfaceSubmodule)
                    && !interfaceSubmodule.AttributeAccess.GetAnyAttribute("IsDeactivated", new AttributeAccessCode(), false);

@@ -855,7 +855,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The frames stored for the IO controller of the interface (all its IO devices' and its own); empty when none are.</summary>
-        public static List<IPnFrameData> GetAllPnFrameDataOfController(IConfigBase controllerInterfaceSubmodule)
+        public static List<IPnFrameData> GetAllPnFrameDataOfController(this IConfigBase controllerInterfaceSubmodule)
         {
             ICoreObject controller = ControllerConnector(controllerInterfaceSubmodule?.CoreObject);
             Dictionary<int, List<IPnFrameData>> frames = AttributeUtilities.GetPnFrameList(controllerInterfaceSubmodule);
@@ -873,18 +873,18 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
                 : GetAllPnFrameDataOfController(controllerInterfaceSubmodule).Where(f => f.CoreId == controller.Id.GetHashCode()).ToList();
         }
 
-        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(IConfigBase ioDevice)
+        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(this IConfigBase ioDevice)
         {
             return GetPnFrameDataListOfIODevice(ioDevice, false, null);
         }
 
-        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(IConfigBase ioDevice, bool refresh)
+        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(this IConfigBase ioDevice, bool refresh)
         {
             return GetPnFrameDataListOfIODevice(ioDevice, refresh, null);
         }
 
         /// <summary>The frames of the IO device connector (their CoreId is the hash of the connector's core id).</summary>
-        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(IConfigBase ioDevice, bool refresh, IConfigBase controllerInterfaceSubmodule)
+        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(this IConfigBase ioDevice, bool refresh, IConfigBase controllerInterfaceSubmodule)
         {
             return ioDevice?.CoreObject == null
                 ? new List<IPnFrameData>()
@@ -896,7 +896,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         /// (the given one, else the one of the device's IO system). With <paramref name="refresh"/>, the device makes its
         /// frames again first ("RefreshSLCInputData").
         /// </summary>
-        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(IConfigBase ioDevice, int frameCoreId, bool refresh, IConfigBase controllerInterfaceSubmodule)
+        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(this IConfigBase ioDevice, int frameCoreId, bool refresh, IConfigBase controllerInterfaceSubmodule)
         {
             if (ioDevice?.CoreObject == null)
             {
@@ -1200,7 +1200,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public static ICoreObject GetInterfaceSubmodule(ICoreObject deviceItem, IHwcnMetaService metaService) => GetInterfaceSubmodule(deviceItem?.GetConfigObject())?.CoreObject;
 
-        public static List<ICoreObject> GetSubModulesSorted(ICoreObject module) => GetSubModulesSorted(module?.GetConfigObject())?.Select(s => s.CoreObject).ToList() ?? new List<ICoreObject>();
+        public static List<ICoreObject> GetSubModulesSorted(this ICoreObject module) => GetSubModulesSorted(module?.GetConfigObject())?.Select(s => s.CoreObject).ToList() ?? new List<ICoreObject>();
 
         public static ICoreObjectCollection GetSubModules(ICoreObject module) => new CoreObjectList(GetSubModules(module?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
 

@@ -10,7 +10,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
     /// general to the special (e.g. "BusSystem.IOSystem", "Link.IePb.Interface.PB", "System.ASi.Slave.Digital").
     /// Each property tells whether the path starts with (or holds) the parts it names.
     /// </summary>
-    public sealed class Subtype
+    public sealed class Subtype : Siemens.Welrator.HwConfiguration.Basics.Structs.ISubtype
     {
         private const string s_AttributeName = "Subtype";
         private readonly string[] m_Parts;
@@ -45,6 +45,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         public bool IOSystem => Has("IOSystem");
         public bool IODevice => Has("IODevice");
         public bool IM => Has("IM");
+        public bool Submodule => Has("Submodule");
         public bool PnPnCoupler => Has("PnPnCoupler");
         public bool GSD => StartsWith("GSD");
         public bool GSDML => StartsWith("GSDML");

@@ -8,6 +8,12 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants
     {
         public const string Name = "Name";
 
+        public const string PositionNumber = "PositionNumber";
+
+        public const string CpuRtSlotNumber = "CpuRtSlotNumber";
+
+        public const string PnPortNumber = "PnPortNumber";
+
         public const string PnIoAsomAlarmCrDataSupported = "PnIoAsomAlarmCrDataSupported";
 
         public const string PnIoCIR_Supported = "PnIoCIR_Supported";

@@ -51,7 +51,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses
         }
 
         /// <summary>The addresses of the module, inputs before outputs, each by start address; none for no module.</summary>
-        public static IEnumerable<IPropertyContainer> GetAllAddresses(ICoreObject module)
+        public static IEnumerable<IPropertyContainer> GetAllAddresses(this ICoreObject module)
         {
             if (module == null)
             {
