@@ -148,7 +148,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                                             : partnerPort.AttributeAccess.GetAnyAttribute<uint>("PnIrtLineDelaySelection", error, (uint)1);
             }
 
-            return (signalDelaySelection == (uint)PnIlkLineDelaySelection.ManuallyAssignedValue);
+            return (signalDelaySelection == (uint)PnIrtLineDelaySelection.UserDefined);
         }
 
         /// <summary>
@@ -363,7 +363,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 if (IsMediumDuplexValueSupported(duplexModeValue, port) == false)
                 {
                     // reset the value to auto-negotiation as per spec. 
-                    port.AttributeAccess.SetAnyAttribute<uint>("PnEthernetMediumDuplex", (uint)PnIlkMediumDuplex.AutoNegotiation);
+                    port.AttributeAccess.SetAnyAttribute<uint>("PnEthernetMediumDuplex", (uint)PnEthernetMediumDuplex.Automatic);
                 }
             }
         }
@@ -706,7 +706,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             int selectStartupMode = interfaceSubmodule.AttributeAccess.GetAnyAttribute<int>("PnIoArStartupMode");
             int selectIrtStartupMode = interfaceSubmodule.AttributeAccess.GetAnyAttribute<int>("PnIrtArStartupMode");
             // The advanced startup mode of either the IO or the IRT startup attribute is enough.
-            return selectStartupMode.Equals((int)PnIlkArStartupMode.ADVANCED) || selectIrtStartupMode.Equals((int)PnIlkArStartupMode.ADVANCED);
+            return selectStartupMode.Equals((int)PnIoArStartupMode.ADVANCED) || selectIrtStartupMode.Equals((int)PnIoArStartupMode.ADVANCED);
         }
 
         /// <summary>
@@ -886,7 +886,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             using (var portModule = TypedModelObjectUtility.GetTypedModelObject<ITypedModelObjectPNPort>(port.CoreObject, port.HwcnBasicsFacade))
             {
                 // The property is read-only while the duplex mode is auto-negotiation.
-                if (portModule.PnEthernetMediumDuplex == (uint)PnIlkMediumDuplex.AutoNegotiation)
+                if (portModule.PnEthernetMediumDuplex == (uint)PnEthernetMediumDuplex.Automatic)
                 {
                     return true;
                 }
@@ -908,7 +908,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             }
 
             AttributeAccessCode error = new AttributeAccessCode();
-            return port.AttributeAccess.GetAnyAttribute<uint>("PnLinkStateDiagnosisCapability", error) != (uint)PnIlkLinkStateDiagnosisCapability.NotSupported;
+            return port.AttributeAccess.GetAnyAttribute<uint>("PnLinkStateDiagnosisCapability", error) != (uint)PnLinkStateDiagnosisCapability.NotSupported;
         }
 
         internal static string GetPortNameWithoutDeviceNameAndInterfaceName(Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.Port.ITypedModelObjectPNPort port)
@@ -1287,7 +1287,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             AttributeAccessCode error = new AttributeAccessCode();
 
             // get the first node of the partner port interface
-            var node = NavigationUtilities.GetNode(partnerPortInterfaceSubmodule, NodeId.First);
+            var node = NavigationUtilities.GetNode(partnerPortInterfaceSubmodule, NavigationUtilities.TraverseUplevel.NONE);
 
             // get the attribute PnPnNoSViaOtherPath from this node.
             bool pnNoSViaOtherPath = false;

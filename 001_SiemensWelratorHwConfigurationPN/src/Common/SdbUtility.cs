@@ -102,6 +102,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return cachedSlotNumber;
         }
 
+        /// <summary>As <see cref="GetSlotNumberOfPort(IConfigBase, PnInterfaceType, bool)"/> for the interface type attribute's value (a device or another interface).</summary>
+        internal static int GetSlotNumberOfPort(this IConfigBase portSubmodule, global::Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.PnInterfaceType interfaceType, bool isDSHeaderMotorolaFormat)
+        {
+            return GetSlotNumberOfPort(portSubmodule,
+                interfaceType == global::Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.PnInterfaceType.Device ? PnInterfaceType.Device : PnInterfaceType.Controller,
+                isDSHeaderMotorolaFormat);
+        }
+
         /// <summary>
         /// Resolution order: the container's PositionNumber, replaced by CpuRtSlotNumber when that
         /// attribute exists. A non-device interface stops there. A device interface takes the media

@@ -674,7 +674,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 return;
 
             var localInterfaces = basicsFacade.LinkNavigator.GetObjects(
-                headModules[baseCollectionIndex: 0],
+                headModules[0],
                 LinkNavigator.LinkNavigator.LinkNavigatorNamespace,
                 "GetInterfacesLocalExt");
             if (localInterfaces == null)
@@ -1530,12 +1530,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         private static bool HasEsObjectOnlyFlag(ICoreObject coreObject)
         {
-            var data = coreObject.GetAttributeSet(typeof(IDeviceItemData), trackAccess: false) as IDeviceItemData;
+            var data = coreObject.GetAttributeSet(typeof(IDeviceItemData), false) as IDeviceItemData;
             if (data == null)
             {
                 return false;
             }
-            return (data.DeviceItemFeatures & (long)TelegramStructureBasic.EsObjectOnly) == (long)TelegramStructureBasic.EsObjectOnly;
+            return (data.DeviceItemFeatures & (long)DeviceItemFeatures.EsObjectOnly) == (long)DeviceItemFeatures.EsObjectOnly;
         }
 
         /// <summary>
@@ -1673,7 +1673,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 if (headModulesOfContainer != null && headModulesOfContainer.Count > 0)
                 {
                     var localInterfaces = basicsFacade.LinkNavigator.GetObjects(
-                        headModulesOfContainer[baseCollectionIndex: 0],
+                        headModulesOfContainer[0],
                         LinkNavigator.LinkNavigator.LinkNavigatorNamespace,
                         "GetInterfacesLocalExt");
                     if (localInterfaces != null)
@@ -2180,7 +2180,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                     if (this.SharedDeviceInfo != null)
                     {
                         var sharedAccessInfo = this.SharedDeviceInfo.CreateSharedAccessInfo(item);
-                        isSharedAccessScopeIsPlc = sharedAccessInfo.IsAssignedTo(this.CompileScope, isBlock: false);
+                        isSharedAccessScopeIsPlc = sharedAccessInfo.IsAssignedTo(this.CompileScope, false);
                     }
                     else
                     {

@@ -146,7 +146,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             if (FeatureSet.Current.IsEnabled("Hwcn-PnFunctions-nIOCR-Allow-iDevice"))
             {
                 isIDeviceAsSubModule = hwcnBasicsFacade.GetConfigObject(deviceInterfaceSubmodule).AttributeAccess.
-                    GetAnyAttribute<uint>(DeviceItemData.PnIoOperatingMode, new AttributeAccessCode(), 0) == (uint)IOOperatingModeParameterValues.SHARED;
+                    GetAnyAttribute<uint>(DeviceItemData.PnIoOperatingMode, new AttributeAccessCode(), 0) == (uint)nIOCR_If.PnIoOperatingMode.Shared;
 
                 module = isIDeviceAsSubModule ? NavigationUtilities.GetModule(hwcnBasicsFacade.GetConfigObject(deviceInterfaceSubmodule))
                                               : NavigationUtilities.GetHeadmodule(hwcnBasicsFacade.GetConfigObject(deviceInterfaceSubmodule));

@@ -233,7 +233,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// the generate test and then passed on to the TLV builder, so the two calls must stay in
         /// this order.
         /// </summary>
-        internal static byte[] GetPortDataCheckPlus(IConfigObject port, IConfigObject interfaceSubmodule, PnInterfaceType interfaceType)
+        internal static byte[] GetPortDataCheckPlus(IConfigObject port, IConfigBase interfaceSubmodule, PnInterfaceType interfaceType)
         {
             if (!IsPdevInterface(interfaceSubmodule))
                 return null;

@@ -100,7 +100,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
             {
                 if (AttributeUtilities.IsActiveProfinetInterfaceSubmodule(source))
                 {
-                    IConfigObject deviceItem = NavigationUtilities.GetNode(source, NodeSelector.Device);
+                    IConfigObject deviceItem = NavigationUtilities.GetNode(source, Siemens.Welrator.HwConfiguration.Basics.SmartConfigAccess.NodeType.Device);
                     elements.Add(this.CreateDomainsRingsParticipantsDataForIODevicesGrid(deviceItem, source));
                 }
             }

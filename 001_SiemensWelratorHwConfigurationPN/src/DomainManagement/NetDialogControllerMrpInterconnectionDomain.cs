@@ -201,7 +201,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
             propertyinfo = CreateThinPropertyAdapter(m_IdMrpInterconnectionIdTextBox, typeof(int), new GetPropertyCallback(GetHandlerMrpInterconnectionIdTextBox), new SetPropertyCallback(SetHandlerMrpInterconnectionIdTextBox), null);
             ((ThinPropertyAdapter)propertyinfo).PropertyValidationValidateValue = new ValidateValueCallback(SecondLevelValidationMrpInterconnectionIdTextBox);
             propertyContainer.Add(propertyinfo);
-            RegisterForAttributeChange(nameof(ConfigObject.AttributeAccess.PnMrpInterconnId), propertyinfo);
+            RegisterForAttributeChange("PnMrpInterconnId", propertyinfo);
 
             // No set handler, so the primary and secondary ring boxes are display-only and
             // recompute from the participants on every read.
@@ -282,7 +282,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
         private void SetHandlerMrpInterconnectionDomainNameTextBox(PropertyAdapterBase info, object value)
         {
             string newMediaRedundancyInterconnectionDomainName = Convert.ToString(value);
-            ConfigObject.AttributeAccess.SetAnyAttribute<string>(nameof(ConfigObject.AttributeAccess.Name), newMediaRedundancyInterconnectionDomainName);
+            ConfigObject.AttributeAccess.SetAnyAttribute<string>("Name", newMediaRedundancyInterconnectionDomainName);
             m_AcfDomainManagement.ReloadDomainsOfType(PnDomainType.MrpInterconnection);
             m_AcfDomainManagement.RefreshTree();
         }
@@ -333,7 +333,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
         /// </summary>
         private object GetHandlerMrpInterconnectionIdTextBox(PropertyAdapterBase info)
         {
-            return ConfigObject.AttributeAccess.GetAnyAttribute<ushort>(nameof(ConfigObject.AttributeAccess.PnMrpInterconnId), new AttributeAccessCode(), (ushort)0);
+            return ConfigObject.AttributeAccess.GetAnyAttribute<ushort>("PnMrpInterconnId", new AttributeAccessCode(), (ushort)0);
         }
         /// <summary>
         /// Convert.ToUInt16 throws OverflowException for values outside 0–65535 and FormatException
@@ -342,7 +342,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
         private void SetHandlerMrpInterconnectionIdTextBox(PropertyAdapterBase info, object value)
         {
             ushort newValue = Convert.ToUInt16(value);
-            ConfigObject.AttributeAccess.SetAnyAttribute<ushort>(nameof(ConfigObject.AttributeAccess.PnMrpInterconnId), newValue);
+            ConfigObject.AttributeAccess.SetAnyAttribute<ushort>("PnMrpInterconnId", newValue);
             m_AcfDomainManagement.ReloadDomainsOfType(PnDomainType.MrpInterconnection);
             m_AcfDomainManagement.RefreshTree();
         }
@@ -356,11 +356,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
         /// </summary>
         private bool SecondLevelValidationMrpInterconnectionIdTextBox(object inputValue, ITypeDescriptorContext typeContext, CultureInfo cultureInfo, IErrorInfo errorInfo)
         {
-            ushort i_uiSelectedMrpInterconnectionIdOld = ConfigObject.AttributeAccess.GetAnyAttribute<ushort>(nameof(ConfigObject.AttributeAccess.PnMrpInterconnId), new AttributeAccessCode(), (ushort)0);
+            ushort i_uiSelectedMrpInterconnectionIdOld = ConfigObject.AttributeAccess.GetAnyAttribute<ushort>("PnMrpInterconnId", new AttributeAccessCode(), (ushort)0);
 
             foreach (IConfigObject domain in ((IConfigObject)ConfigObject.LinkAccess.GetLinkedObject((int)DomainData.Subnet)).LinkAccess.GetObjectCollection((int)SubnetData.Domains))
             {
-                if (domain.AttributeAccess.GetAnyAttribute<byte>(nameof(domain.AttributeAccess.PnDomainType), new AttributeAccessCode(), (byte)0) == (byte)PnDomainType.MrpInterconnection)
+                if (domain.AttributeAccess.GetAnyAttribute<byte>("PnDomainType", new AttributeAccessCode(), (byte)0) == (byte)PnDomainType.MrpInterconnection)
                 {
                     int rangeMinValue = 1;
                     // 65535 is the largest value the ushort attribute can store.
@@ -426,7 +426,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
             {
                 //check roles are unique and valid
                 PnMrpInterconnectionRole role = (PnMrpInterconnectionRole)eachParticipant.AttributeAccess.GetAnyAttribute<uint>(
-                    nameof(eachParticipant.AttributeAccess.PnMrpInterconnSelectedRole));
+                    "PnMrpInterconnSelectedRole");
                 if (role == PnMrpInterconnectionRole.None)
                 {
                     return null;
@@ -464,7 +464,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
 
                 //check PNIO MRP Role
                 if (((IConfigObject)_mrpInterconnectionPort).AttributeAccess.GetAnyAttribute<uint>(
-                    nameof(((IConfigObject)_mrpInterconnectionPort).AttributeAccess.PnMrpRole)) == 0)
+                    "PnMrpRole") == 0)
                 {
                     return null;
                 }
@@ -532,11 +532,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
             if (!isPrimaryRing)
             {
                 return ((IConfigObject)secondMrpDomain).AttributeAccess.GetAnyAttribute<string>(
-                                        nameof(((IConfigObject)secondMrpDomain).AttributeAccess.Name));
+                                        "Name");
             }
 
             return ((IConfigObject)firstMrpDomain).AttributeAccess.GetAnyAttribute<string>(
-                                        nameof(((IConfigObject)firstMrpDomain).AttributeAccess.Name));
+                                        "Name");
         }
 
         /// <summary>
@@ -621,7 +621,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
                     {   
                         return;
                     }
-                    navigator.Goto(ctx);
+                    navigator.Goto(ctx, null);
                     return;
                 } 
             }
@@ -1000,7 +1000,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
                 foreach (var port in NavigationUtilities.GetPortSubmodulesOfMediaRedundancyInterconnectionDomain(PortSubmodule.CoreObject))
                 {
                     PnMrpInterconnectionRole roleIndex = (PnMrpInterconnectionRole)((IConfigObject)port.GetConfigObject()).AttributeAccess.GetAnyAttribute<uint>
-                        (nameof(((IConfigObject)port.GetConfigObject()).AttributeAccess.PnMrpInterconnSelectedRole));
+                        ("PnMrpInterconnSelectedRole");
 
                     if ((roleIndex != PnMrpInterconnectionRole.None) && roleIndex == role)
                     {
@@ -1054,7 +1054,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
                 foreach (var port in NavigationUtilities.GetPortSubmodulesOfMediaRedundancyInterconnectionDomain(PortSubmodule.CoreObject))
                 {
                     PnMrpInterconnectionRole roleIndex = (PnMrpInterconnectionRole)((IConfigObject)port.GetConfigObject()).AttributeAccess.GetAnyAttribute<uint>
-                        (nameof(((IConfigObject)port.GetConfigObject()).AttributeAccess.PnMrpInterconnSelectedRole));
+                        ("PnMrpInterconnSelectedRole");
 
                     if ((roleIndex != PnMrpInterconnectionRole.None) && roleIndex == role)
                     {
@@ -1066,7 +1066,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
                         {   
                             continue;
                         }
-                        navigator.Goto(ctx);
+                        navigator.Goto(ctx, null);
                     }
                 }
             }

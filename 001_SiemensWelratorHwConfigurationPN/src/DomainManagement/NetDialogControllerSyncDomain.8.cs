@@ -75,7 +75,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
             {
               // GetNode is used without a null check, so the device node of subMaster is expected
               // to exist. A missing station name becomes an empty string.
-              devName = NavigationUtilities.GetNode(subMaster, NavigationNodeType.Device).AttributeAccess.GetAnyAttribute("PnNameOfStationVirtual",
+              devName = NavigationUtilities.GetNode(subMaster, Siemens.Welrator.HwConfiguration.Basics.SmartConfigAccess.NodeType.Device).AttributeAccess.GetAnyAttribute("PnNameOfStationVirtual",
                                                                                 new AttributeAccessCode(), string.Empty);
 
               SyncDomainParticipantsGridItem item = new SyncDomainParticipantsGridItem(m_SyncDomain, subMaster, devName,
@@ -93,7 +93,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
               IConfigBase subMaster = headModule.LinkAccess.GetLinkedObject((int) DeviceItemData.Parent);
               if (subMaster != null)
               {
-                devName = NavigationUtilities.GetNode(subMaster, NavigationNodeType.Device).AttributeAccess.GetAnyAttribute("PnNameOfStationVirtual",
+                devName = NavigationUtilities.GetNode(subMaster, Siemens.Welrator.HwConfiguration.Basics.SmartConfigAccess.NodeType.Device).AttributeAccess.GetAnyAttribute("PnNameOfStationVirtual",
                                                                                   new AttributeAccessCode(), string.Empty);
 
                 // This constructor overload also carries the head module, unlike the Device rows.
@@ -111,7 +111,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
           if (AttributeUtilities.IsActiveProfinetInterfaceSubmodule(source))
           {
             string devName;
-            devName = NavigationUtilities.GetNode(source, NavigationNodeType.Device).AttributeAccess.GetAnyAttribute("PnNameOfStationVirtual",
+            devName = NavigationUtilities.GetNode(source, Siemens.Welrator.HwConfiguration.Basics.SmartConfigAccess.NodeType.Device).AttributeAccess.GetAnyAttribute("PnNameOfStationVirtual",
                                                                            new AttributeAccessCode(), string.Empty);
 
             SyncDomainParticipantsGridItem item = new SyncDomainParticipantsGridItem(m_SyncDomain, source, devName,

@@ -497,7 +497,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DNSConfig.UI
 					configObject.LinkAccess.GetObjectCollection((int) NonProgrammableTargetData.Elements))
 				{
 					// Interfaces without a resolvable node are skipped.
-					var interfaceNode = NavigationUtilities.GetNode(coInterface, SearchDirection.ChildUp);
+					var interfaceNode = NavigationUtilities.GetNode(coInterface, Siemens.Welrator.HwConfiguration.Basics.SmartConfigAccess.NodeType.Interface);
 					if (interfaceNode != null)
 					{
 						var interfaceIpAddress = new IPAddress(interfaceNode).AsInt64;

@@ -23,7 +23,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.UI
         public TailorIOSystemGUI(Basics.Basics.IConfigBase ioSystem, Basics.Basics.IConfigObject ioControllerIF)
             : base()
         {
-            m_IOSystem = ioSystem;
+            m_IOSystem = ioSystem?.ConfigObject;
             m_IOControllerInterface = ioControllerIF;
         }
 
@@ -35,7 +35,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.UI
                 // later read.
                 if (m_IOControllerInterface == null)
                 {
-                    m_IOControllerInterface = PNFunctions.Common.PnNavigationUtility.GetControllerOfIOSystem(m_IOSystem.ConfigObject);
+                    m_IOControllerInterface = global::Siemens.Welrator.HwConfiguration.PNFunctions.Common.PnNavigationUtility.GetControllerOfIOSystem(m_IOSystem.ConfigObject)?.ConfigObject;
                 }
                 return m_IOControllerInterface;
             }

@@ -17,6 +17,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.IELink;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.AddressTailoring.UI;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.Interface;
 using System.Collections.Generic;
+using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.UI
 {
@@ -345,7 +346,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.UI
 
         private IDlc LoadDlc(IWorkingContext workingContext, string dlcName)
         {
-            return workingContext.DlcManager.Load(dlcName);
+            return workingContext.DlcManager.Load(dlcName) as IDlc;
         }
 
         private string GetIELinkModelProviderDlcName(ICoreObject interfaceSubmodule)
@@ -634,7 +635,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.UI
                             // linked to a master system. Either way, the scan of the domain ends
                             // here.
                             ICoreObject masterSystem = NavigationUtilities.GetIOController(interfaceOfDomain.CoreObject);
-                            if (masterSystem?.GetLinkedObject((int)Model.DeviceItemData.MasterToMastersystem) != null)
+                            if (masterSystem?.GetLinkedObject(Model.DeviceItemData.MasterToMastersystem) != null)
                             {
                                 ReportConsistencyError(locationNavigator, domain, checkData, errorMessage);
                             }
@@ -829,7 +830,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.UI
             if (ioSystemOfIInterfaceConfigObject == null)
                 return false;
 
-            IConfigObject ioController = PnNavigationUtility.GetControllerOfIOSystem(ioSystemOfIInterfaceConfigObject);
+            IConfigBase ioController = PnNavigationUtility.GetControllerOfIOSystem(ioSystemOfIInterfaceConfigObject);
             if (ioController == null)
                 return false;
             return ioSystemControllerName == NavigationUtilities.GetOwnerOfInterface(ioController.ConfigObject.CoreObject).GetName();
@@ -845,7 +846,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.UI
         private void ReportConsistencyError(ILocationNavigator locationNavigator, IConfigBase consistencyObject, ICheckConsistencyMethodData checkData, string errorMessage, object[] parameters = null)
         {
             checkData.SetReturnCode(consistencyObject, ActionReturnCode.Inconsistency);
-            IMessageCellParameters messageCellParameters = new MessageCellParameters(locationNavigator, parameters);
+            MessageCellParameters messageCellParameters = new MessageCellParameters(locationNavigator, parameters);
             checkData.Log(consistencyObject, m_FeedbackServiceId, errorMessage, messageCellParameters, null);
         }
 

@@ -47,7 +47,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.CustomControls.Mrp.Adapte
 			{
 				return;
 			}
-			portModules.ForEach<IConfigObject>(delegate(IConfigObject port)
+			System.Linq.Enumerable.ToList(portModules).ForEach(delegate(IConfigObject port)
 			{
 				Owner?.DeactivateHardwareObjectNotification(this, port.ConfigObject.CoreObject);
 			});
@@ -61,7 +61,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.CustomControls.Mrp.Adapte
 			{
 				return;
 			}
-			portModules.ForEach<IConfigObject>(delegate(IConfigObject port)
+			System.Linq.Enumerable.ToList(portModules).ForEach(delegate(IConfigObject port)
 			{
 				Owner?.ActivateHardwareObjectNotification(this, port.ConfigObject.CoreObject);
 			});

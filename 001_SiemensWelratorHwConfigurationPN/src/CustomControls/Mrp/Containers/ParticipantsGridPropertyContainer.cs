@@ -300,7 +300,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.CustomControls.Mrp.Contai
             // The domain is looked up by the displayed text of the current value and by RT domain
             // type; the result is null when no domain management service is registered on the
             // subnet.
-            return acfDomainManagement?.GetDomain(propertyAdapter.PropertyValue.ToString(), PnDomainType.RT);
+            return acfDomainManagement?.GetDomain(propertyAdapter.PropertyValue.ToString(), PnDomainType.RT)?.ConfigObject;
         }
 
         internal int GetSelectedInstanceNumber()

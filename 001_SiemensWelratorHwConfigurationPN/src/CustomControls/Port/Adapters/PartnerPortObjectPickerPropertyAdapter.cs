@@ -360,7 +360,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.CustomControls.Port.Adapt
 			// clear the message for the case of deleting connection (disconnecting of ports)
 			else if (inputValue != null && (inputValue.ToString() == Heading_AnyPort || inputValue.ToString() == Heading_AddPartnerRow))
             {
-				DeviceItemData deviceItemData = DeviceItemData.PortToPorts;
+				var deviceItemData = DeviceItemData.PortToPorts;
 				// The message is cleared only once the port has no partner links left.
 				if (m_Port.LinkAccess.GetLinkedObjects((int)deviceItemData, null).Count == 0)
 				{

@@ -43,7 +43,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.CustomControls.Port.Conta
             get
             {
                 // A new instance is built on each read from the resource text.
-                return new MultiLanguageString(PNFunctions.PNFunctions.Tooltip_PartnerPort);
+                return new MultiLanguageString(global::Siemens.Welrator.HwConfiguration.PNFunctions.PNFunctions.Tooltip_PartnerPort);
             }
         }
         /// <summary>
@@ -84,7 +84,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.CustomControls.Port.Conta
             PartnerPortObjectPickerPropertyAdapter portAdapter
                     = new PartnerPortObjectPickerPropertyAdapter(
                         this,
-                        PNFunctions.PNFunctions.Heading_Name,
+                        global::Siemens.Welrator.HwConfiguration.PNFunctions.PNFunctions.Heading_Name,
                         this.m_ConfigObject.CoreObject,
                         partnerPort,
                         PartnerPortObjectPickerPropertyAdapter.AnyPartner,
@@ -204,7 +204,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.CustomControls.Port.Conta
         {
             foreach (ILinkChangeHwcn link in objectChanges.GetChangedLinks())
             {
-                IRelation changedRelation = link.Relation;
+                IRelationInfo changedRelation = link.Relation;
 
                 // Only changes to the port-to-port relation refresh the picker. Other link changes
                 // on the same object are ignored.

@@ -47,8 +47,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.AddressTailoring.U
         {
             // A null controller is allowed here; IoControllerInterface looks it up from the IO
             // system on first use.
-            m_IOSystem = ioSystem;
-            m_IOControllerInterface = ioControllerIF;
+            m_IOSystem = ioSystem?.ConfigObject;
+            m_IOControllerInterface = ioControllerIF?.ConfigObject;
         }
 
         /// <summary>
@@ -182,7 +182,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.AddressTailoring.U
                 {
                     // Subsequent controller calls will always give the same result for a single AddressTailoringGUICentral,
                     // therefore save and reuse the result.
-                    m_IOControllerInterface = PnNavigationUtility.GetControllerOfIOSystem(m_IOSystem.ConfigObject);
+                    m_IOControllerInterface = PnNavigationUtility.GetControllerOfIOSystem(m_IOSystem.ConfigObject)?.ConfigObject;
                 }
 
                 return m_IOControllerInterface;

@@ -42,7 +42,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.MachineTailoring.U
 
         public OptionalDeviceGUIDecentral(IConfigBase ioDeviceIF, IConfigObject ioControllerIF)
         {
-            m_IODevice = ioDeviceIF;
+            m_IODevice = ioDeviceIF?.ConfigObject;
             m_IOControllerInterface = ioControllerIF;
         }
 

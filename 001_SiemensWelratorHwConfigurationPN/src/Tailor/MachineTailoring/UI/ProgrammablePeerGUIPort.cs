@@ -47,7 +47,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.MachineTailoring.U
 
         public ProgrammablePeerGUIPort(IConfigBase port, IConfigObject ioInterface)
         {
-            m_Port = port;
+            m_Port = port?.ConfigObject;
             m_Interface = ioInterface;
         }
 

@@ -452,7 +452,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         /// <summary>The objects the link navigator of the working context finds from this one; none without a navigator.</summary>
         public IConfigObjectCollection GetObjects(string navigator, string method)
         {
-            ICoreObjectCollection found = m_Facade.LinkNavigator?.GetObjects(CoreObject, navigator, method);
+            IHwcnCoreObjectCollection found = m_Facade.LinkNavigator?.GetObjects(CoreObject, navigator, method);
             return new ConfigObjectCollection(m_Facade, found ?? Enumerable.Empty<ICoreObject>(), true);
         }
 

@@ -31,5 +31,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         public static bool IsPort(this ICoreObject o) => DeviceItemType.IsPort(o);
 
         public static bool IsVirtual(this IConfigBase o) => DeviceItemType.IsVirtual(o);
+
+        public static bool IsMaster(this IConfigBase o) => DeviceItemType.IsMaster(o);
     }
 }

@@ -339,6 +339,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return GetNode(configObject, (int)levels);
         }
 
+        /// <summary>The node of the given kind: the first node of the object or of its containers up to the kind's number of levels above it.</summary>
+        public static IConfigObject GetNode(this IConfigBase configObject, Siemens.Welrator.HwConfiguration.Basics.SmartConfigAccess.NodeType nodeType)
+        {
+            return GetNode(configObject, (int)nodeType);
+        }
+
         public static IConfigObject GetFirstNode(IConfigBase configObject)
         {
             return GetNode(configObject, TraverseUplevel.NONE);

@@ -6,5 +6,8 @@ namespace Siemens.Welrator.HwConfiguration.CommonInterface.Commands
     public interface IDeleteCommand : IBaseCommand
     {
         IDeleteMrpDomainCommandItem AddDeleteMrpDomainCommandItem(ICoreObject mrpDomain);
+
+        /// <summary>The working context the command runs in (that of the objects it deletes).</summary>
+        Siemens.Automation.Basics.IWorkingContext WorkingContext { get; set; }
     }
 }

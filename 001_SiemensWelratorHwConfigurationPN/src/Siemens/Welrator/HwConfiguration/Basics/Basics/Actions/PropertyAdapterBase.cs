@@ -72,10 +72,28 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
             PropertyValue = value;
         }
 
-        /// <summary>The adapter when it is of the service type, else null.</summary>
+        private Dictionary<Type, object> m_Services;
+
+        /// <summary>The service attached for the type; else the adapter when it is of the service type; else null.</summary>
         public virtual object GetService(Type serviceType)
         {
+            if (serviceType != null && m_Services != null && m_Services.TryGetValue(serviceType, out object service))
+            {
+                return service;
+            }
             return serviceType != null && serviceType.IsInstanceOfType(this) ? this : null;
+        }
+
+        /// <summary>Offers the service under the type (e.g. an object picker context for the adapter's editor), in place of one attached before.</summary>
+        protected void AttachService(Type serviceType, object service)
+        {
+            (m_Services ?? (m_Services = new Dictionary<Type, object>()))[serviceType] = service;
+        }
+
+        /// <summary>Takes back the service attached under the type.</summary>
+        protected void DetachService(Type serviceType)
+        {
+            m_Services?.Remove(serviceType);
         }
 
         /// <summary>Tells the views that the property changed.</summary>

@@ -65,6 +65,7 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         IoDeviceWithSharedInterface = 58,
         IsoMode = 59,
         Mixed = 60,
-        Switch = 61
+        Switch = 61,
+        LocalOperation = 62
     }
 }
