@@ -120,7 +120,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Cir
          ICommand command = m_CommandProcessor.CreateCommand("OnlineService.Compile", new ArrayList { device }, commandArgs);
 
          // Compile with Command
-         ICommand resultCommand = m_CommandProcessor.Execute(command);
+         ICommandExecutionResult resultCommand = m_CommandProcessor.Execute(command);
 
          // Work with result of the executed Command
          if ((resultCommand.CommandResult.ReturnCode != CommandReturnCodes.Success)

@@ -458,7 +458,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="moduleCores"> the module core objects</param>
         /// <param name="deviceInterfaceSubmodule">The device interface submodule</param>
         /// <returns> sorted Modules</returns>
-        internal static IList<IConfigBase> GetModulesFromCoreObjectsSorted(IList<ICoreObject> moduleCores,
+        internal static IList<IConfigBase> GetModulesFromCoreObjectsSorted(this IList<ICoreObject> moduleCores,
                                                                            IConfigBase deviceInterfaceSubmodule)
         {
             if (null == moduleCores || null == deviceInterfaceSubmodule)

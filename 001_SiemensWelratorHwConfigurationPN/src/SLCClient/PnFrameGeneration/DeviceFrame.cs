@@ -13,6 +13,7 @@ using Siemens.Welrator.HwConfiguration.PNFunctions.PNFrameData;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using NetFrameLengthConsistencyChecker = Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.ConsistencyCheckers.NetFrameLengthConsistencyChecker;
 
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.SLCClient.PnFrameGeneration
