@@ -3,5 +3,7 @@ namespace Siemens.Automation.CommonServices.FeedbackService
 {
     public class ConfirmationResult
     {
+        /// <summary>The user answered yes.</summary>
+        public static readonly ConfirmationResult Yes = new ConfirmationResult();
     }
 }

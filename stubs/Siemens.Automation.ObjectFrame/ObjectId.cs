@@ -66,5 +66,13 @@ namespace Siemens.Automation.ObjectFrame
             id = new ObjectId(value);
             return parsed;
         }
+
+        /// <summary>The id of the eight bytes <see cref="ToByteArray"/> gives; false for bytes of another length.</summary>
+        public static bool TryParse(byte[] bytes, out ObjectId id)
+        {
+            bool parsed = bytes != null && bytes.Length == sizeof(ulong);
+            id = parsed ? new ObjectId(BitConverter.ToUInt64(bytes, 0)) : Null;
+            return parsed;
+        }
     }
 }

@@ -146,7 +146,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 
             // The mapping is built from all participants on every call, because the sync domain
             // may span controllers other than the one at hand.
-            Dictionary<int, int> interfaceAndIODeviceMapping = CytatoHelper.BuildInterfaceAndIODeviceMapping(participants);
+            Dictionary<int, List<int>> interfaceAndIODeviceMapping = CytatoHelper.BuildInterfaceAndIODeviceMapping(participants);
             IList<IConfigBase> allCytatosMrpdReceivers = new List<IConfigBase>();
             if (acfSyncDomain != null)
             {

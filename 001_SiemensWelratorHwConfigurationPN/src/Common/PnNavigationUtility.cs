@@ -112,7 +112,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             // submodule, so the result lies in the same facade context as the input.
             return GetModulesFromInterfaceSubmodule(interfaceSubmodule.CoreObject,
                                                     customModuleFilter)
-                                                    .ConvertAll((coreObject => interfaceSubmodule.HwcnBasicsFacade.GetConfigObject(coreObject))).ToList();
+                                                    .ConvertAll<IConfigBase>((coreObject => interfaceSubmodule.HwcnBasicsFacade.GetConfigObject(coreObject))).ToList();
         }
 
         /// <summary>
@@ -123,7 +123,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         internal static IConfigBase GetSubnetFromIOSystem(IConfigObject /*DeviceIOSystem*/ iosystem)
         {
             // Get the controller to which the iosystem belongs:
-            IConfigObject io_controller = GetControllerOfIOSystem(iosystem);
+            IConfigBase io_controller = GetControllerOfIOSystem(iosystem);
             if (null == io_controller)
             {
                 return null;
@@ -223,7 +223,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="ioSystem">The ioSystem relevant object.</param>
         /// <returns>The io controller of the given io system</returns>
-        internal static IConfigBase /*DeviceInterfaceSubmodule*/ GetControllerOfIOSystem(IConfigObject /*DeviceInterface*/ ioSystem)
+        internal static IConfigBase /*DeviceInterfaceSubmodule*/ GetControllerOfIOSystem(IConfigBase /*DeviceInterface*/ ioSystem)
         {
             if (ioSystem == null)
             {
@@ -335,7 +335,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         {
             // This relies on the core overload returning a List. The conversion uses the facade of
             // the input module. A null module would throw here instead of giving an empty list.
-            return (GetSubmodules(module.CoreObject, isSorted) as List<ICoreObject>).ConvertAll((x => module.HwcnBasicsFacade.GetConfigObject(x)));
+            return (GetSubmodules(module.CoreObject, isSorted) as List<ICoreObject>).ConvertAll<IConfigBase>((x => module.HwcnBasicsFacade.GetConfigObject(x)));
         }
 
         /// <summary>
@@ -511,7 +511,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 
             SubmodulesOfModule submodulesOfModule = new SubmodulesOfModule(module.CoreObject);
             List<IConfigBase> allSubmodules = GeneralUtilities.GetRuntimeElementsWithBLExtension(module.CoreObject, submodulesOfModule, true)
-                .ToList().ConvertAll((x => module.HwcnBasicsFacade.GetConfigObject(x)));
+                .ToList().ConvertAll<IConfigBase>((x => module.HwcnBasicsFacade.GetConfigObject(x)));
 
             if (allSubmodules == null)
             {
@@ -790,7 +790,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             // against a disposed wrapper.
             using (Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.PNInterface.ITypedModelObjectPNInterface pnIf = TypedModelObjectUtility.GetTypedModelObject<ITypedModelObjectPNInterface>(pnInterface.CoreObject, pnInterface.HwcnBasicsFacade))
             {
-                return GetAccessiblePortInterconnectedIterfaces(pnIf).Select((pnIfTyped) => pnIfTyped.ConfigObject).ToList();
+                return GetAccessiblePortInterconnectedIterfaces(pnIf).Select((pnIfTyped) => (IConfigBase)pnIfTyped.ConfigObject).ToList();
             }
         }
 
@@ -1164,7 +1164,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 {
                     foreach (IConfigBase localVirtualDevice in PnDxUtility.GetLocalVirtualDevices(interfaceSubmodule.ConfigObject))
                     {
-                        devices.Add(localVirtualDevice);
+                        devices.Add(localVirtualDevice.ConfigObject);
                     }
                 }
             }

@@ -122,7 +122,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         internal static void UpdateMasterNode(IConfigBase interfaceSubmodule)
         {
             var facade = interfaceSubmodule.ConfigObject.HwcnBasicsFacade;
-            IConfigObject node = PnNavigationUtility.GetPNNode(interfaceSubmodule);
+            IConfigBase node = PnNavigationUtility.GetPNNode(interfaceSubmodule);
             if (node != null)
             {
                 var md = facade.CreateMethodData();

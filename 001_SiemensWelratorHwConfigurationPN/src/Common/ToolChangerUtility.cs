@@ -623,7 +623,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="port">Port</param>
         /// <param name="partnerPortCoreId">Partner port core id</param>
-        private static void TryRemoveWWInconsistency(IConfigObject port, string partnerPortCoreId)
+        private static void TryRemoveWWInconsistency(IConfigBase port, string partnerPortCoreId)
         {
             // A null or empty partner id clears every recorded inconsistency on the port instead
             // of removing a single entry.

@@ -577,7 +577,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
     /// <param name="virtualSubmodule1">virutal subomdule 1</param>
     /// <param name="virtualSubmodule2">virutal subomdule 2</param>
     /// <returns>Return -1, 0 or 1 depending on the order.</returns>
-    internal static int CompareVirtualSubmodulesPositionNumber(IConfigObject virtualSubmodule1, IConfigObject virtualSubmodule2)
+    internal static int CompareVirtualSubmodulesPositionNumber(IConfigBase virtualSubmodule1, IConfigBase virtualSubmodule2)
     {
       var posNum1 = virtualSubmodule1.GetPositionNumber();
       var posNum2 = virtualSubmodule2.GetPositionNumber();
@@ -626,7 +626,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
     /// <param name="VirtualSubmodule1">virutal subomdule 1</param>
     /// <param name="VirtualSubmodule2">virutal subomdule 2</param>
     /// <returns>Return -1, 0 or 1 depending on the order.</returns>
-    internal static int CompareVirtualSubmodulesAddressMappingNumber(IConfigObject VirtualSubmodule1, IConfigObject VirtualSubmodule2)
+    internal static int CompareVirtualSubmodulesAddressMappingNumber(IConfigBase VirtualSubmodule1, IConfigBase VirtualSubmodule2)
     {
       return AddressMappingNumberCompareTemplate(VirtualSubmodule1, VirtualSubmodule2, virtualSubmodule => virtualSubmodule);
     }

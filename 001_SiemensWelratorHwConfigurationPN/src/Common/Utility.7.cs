@@ -402,7 +402,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 bool allowSlot0WithoutSubmodule1 = controllerInterfaceSubmodule.AttributeAccess.GetAnyAttribute<bool>
                     (AttributeNames.PnIoAllowSlot0WithoutSubmodule1, attributeAccessCode, false);
                 PnIrtSupportedSyncProtocols[] pnIrtSupportedSyncProtocols = GetCompositeValue<PnIrtSupportedSyncProtocols>
-                    (controllerInterfaceSubmodule.ConfigObject, AttributeNames.PnIrtSupportedSyncProtocols);
+                    (controllerInterfaceSubmodule.ConfigObject, AttributeNames.PnIrtSupportedSyncProtocols).ToArray();
 
                 // The default ratio for unsynchronized frames is 2 if master-and-slave sync is
                 // supported or slot 0 may lack submodule 1; otherwise it is 1, also for a null

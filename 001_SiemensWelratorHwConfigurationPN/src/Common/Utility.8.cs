@@ -22,7 +22,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// Reports the outcome of a send clock change to the feedback context, or does nothing when
         /// there is no context.
         /// </summary>
-        private static void LogErrors(IConfigObject controllerInterface, IConfigBase ioConnector, string errorMessageId, IFeedbackContext feedbackContext)
+        private static void LogErrors(IConfigBase controllerInterface, IConfigBase ioConnector, string errorMessageId, IFeedbackContext feedbackContext)
         {
             if (feedbackContext == null)
             {

@@ -359,7 +359,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return subtype;
         }
 
-        private static int AddressMappingNumberCompareTemplate(IConfigObject aObject, IConfigObject bObject, Func<IConfigObject, IConfigObject> getSubModule)
+        private static int AddressMappingNumberCompareTemplate(IConfigBase aObject, IConfigBase bObject, Func<IConfigBase, IConfigBase> getSubModule)
         {
             int aAddressMappingNumber = PnAttributeUtility.GetAddressMappingNumber(aObject);
             int bAddressMappingNumber = PnAttributeUtility.GetAddressMappingNumber(bObject);
@@ -368,8 +368,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 return aAddressMappingNumber.CompareTo(bAddressMappingNumber);
             }
 
-            IConfigObject aSubModule = getSubModule.Invoke(aObject);
-            IConfigObject bSubModule = getSubModule.Invoke(bObject);
+            IConfigBase aSubModule = getSubModule.Invoke(aObject);
+            IConfigBase bSubModule = getSubModule.Invoke(bObject);
 
             // With equal mapping numbers, an object without a submodule sorts first.
             if (aSubModule == null)

@@ -160,7 +160,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 interfaceSubmodule = virtualDevice.LinkAccess.ParentObject;
             }
             int positionNumber = GetRequiredPositionNumberOfSingleVirtualModule(interfaceSubmodule);
-            IConfigObject virtualModule = PnNavigationUtility.GetVirtualModule(virtualDevice, positionNumber);
+            IConfigBase virtualModule = PnNavigationUtility.GetVirtualModule(virtualDevice, positionNumber);
             return GetVirtualSubmodulesOfModuleSorted(virtualModule, sortCriterionAttributeName);
         }
 
@@ -262,7 +262,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                     interfaceModule = virtualDevice.LinkAccess.ParentObject;
                 }
 
-                IConfigObject virtualModule = PnNavigationUtility.GetVirtualModule(virtualDevice,
+                IConfigBase virtualModule = PnNavigationUtility.GetVirtualModule(virtualDevice,
                                                                                    virtualModuleAddressMapping ?? GetRequiredPositionNumberOfSingleVirtualModule(interfaceModule));
 
                 if (virtualModule == null)

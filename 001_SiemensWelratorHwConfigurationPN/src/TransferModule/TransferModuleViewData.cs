@@ -128,8 +128,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
             // Both objects are required: m_ConfigObject supplies the facade for loading the
             // command router, and m_InterfaceSubmodule is handed to every related-module property
             // adapter.
-            this.m_ConfigObject = configObject ?? throw new ArgumentNullException("configObject");
-            this.m_InterfaceSubmodule = interfaceSubmodule ?? throw new ArgumentNullException("interfaceSubmodule");
+            this.m_ConfigObject = configObject?.ConfigObject ?? throw new ArgumentNullException("configObject");
+            this.m_InterfaceSubmodule = interfaceSubmodule?.ConfigObject ?? throw new ArgumentNullException("interfaceSubmodule");
         }
 
         #region _Methods_
@@ -343,7 +343,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
             IAreaData what = base.InsertRow(startingRowIdent, directionFlag, row, null);
 
             IList lst = (ArrayList)RowCellAssoc[row];
-            IConfigObject parentObject = newRowData.TransferModule;
+            IConfigObject parentObject = newRowData.TransferModule?.ConfigObject;
             ItemHashtable ioTypeList = new ItemHashtable();
             // Dummy rows (the blank row for adding entries) get an empty IO type list and skip the
             // related-module lookup.
@@ -480,7 +480,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
                         // The value read here is discarded; only the AttributeAccessCode is
                         // filled.
                         m_TransferModuleRelationContainer.ConfigObject.LinkAccess.ParentObject.LinkAccess.ParentObject.AttributeAccess.GetAnyAttribute<bool>("PnIsLocalVirtualIDevice", accessCode, false);
-                        IConfigObject topDevice = m_TransferModuleRelationContainer.ConfigObject;
+                        IConfigObject topDevice = m_TransferModuleRelationContainer.ConfigObject?.ConfigObject;
                         if (topDevice != null)
                         {
                             maxValue = IDeviceUtility.GetLength(topDevice.ConfigObject) * 8;
@@ -938,7 +938,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
                         {
                             IConfigObjectCollection remoteModules = NavigationUtilities.GetDevicesOfController(this.m_InterfaceSubmodule.ConfigObject);
                             bool disconnectedDevicesSelectable = false;
-                            IConfigObject transferModule = m_Wrapper.TransferModule;
+                            IConfigObject transferModule = m_Wrapper.TransferModule?.ConfigObject;
                             if (transferModule != null)
                             {
                                 // Modules that are not connected can be chosen only when the

@@ -14,5 +14,11 @@ namespace Siemens.Welrator.HwConfiguration.Model
         public static readonly RelationId Subnet = GeneratedCodeHelper.CreateRelationId(221215);
 
         public static readonly RelationId DomainToDomainInstances = GeneratedCodeHelper.CreateRelationId(221266);
+
+        /// <summary>The relations that point to a domain (the same relations the domain instances name).</summary>
+        public static class InRelations
+        {
+            public static readonly RelationId DomainInstanceToDomain = DomainInstanceData.DomainInstanceToDomain;
+        }
     }
 }

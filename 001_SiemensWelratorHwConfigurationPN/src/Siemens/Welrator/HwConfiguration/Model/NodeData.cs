@@ -10,5 +10,11 @@ namespace Siemens.Welrator.HwConfiguration.Model
         public const string FullName = "Siemens.Welrator.HwConfiguration.Model.NodeData";
 
         public static readonly RelationId Subnet = GeneratedCodeHelper.CreateRelationId(221213);
+
+        /// <summary>The relations that point to a node (the same relations the device items name).</summary>
+        public static class InRelations
+        {
+            public static readonly RelationId DeviceItemNodes = DeviceItemData.DeviceItemNodes;
+        }
     }
 }

@@ -3,12 +3,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 {
     public interface IPn23
     {
-        uint PnIrtSwitchActualBridgingDelay { get; }
+        uint PnIrtSwitchActualBridgingDelay { get; set; }
 
-        uint PnIrtPackgroupNumber { get; }
+        uint PnIrtPackgroupNumber { get; set; }
 
-        uint PnIrtMrpdRedundancyLevel { get; }
+        uint PnIrtMrpdRedundancyLevel { get; set; }
 
-        uint PnIrtHighestSyncClass { get; }
+        uint PnIrtHighestSyncClass { get; set; }
     }
 }
