@@ -1129,7 +1129,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="countOfRtcxProviderCRs">summation for rtcx provider crs</param>
         /// <param name="countOfRtcxConsumerCRs">summation for rtcx consumer crs</param>
         private static void CountSharedRtcResources(IConfigObject device, ITypedModelObjectIOConnector typedIODevice,
-                                                    IConfigObject deviceInterface, IConfigObject controllerInterfaceSubmodule,
+                                                    IConfigObject deviceInterface, IConfigBase controllerInterfaceSubmodule,
                                                     List<uint> redLevelsOfDevice, List<uint> dfpPackList,
                                                     ref int countOfRtc1ProviderCRs, ref int countOfRtc1ConsumerCRs,
                                                     ref int countOfRtc3ProviderCRs, ref int countOfRtc3ConsumerCRs,

@@ -422,7 +422,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// Without a sync domain the list is empty. With one, a null block list gives a single
         /// all-zero assignment, and an empty list gives no entries.
         /// </summary>
-        private static List<PDIRBeginEndAssignment> GetPDIRBeginEndAssignments(IConfigObject interfaceSubmodule, IConfigBase port)
+        private static List<PDIRBeginEndAssignment> GetPDIRBeginEndAssignments(IConfigBase interfaceSubmodule, IConfigBase port)
         {
             var pdirBeginEndAssgmntList = new List<PDIRBeginEndAssignment>();
             int portNumber = port.AttributeAccess.GetAnyAttribute<int>("PnPortNumber", new AttributeAccessCode(), 0);
@@ -475,7 +475,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return beginEndAssignment;
         }
 
-        private static List<PDIRPhaseAssignment> GetPDIRPhaseAssignments(IConfigObject interfaceSubmodule, IConfigBase port, out bool dummyAssignmentNeeded, int dummyAssignmentIndex)
+        private static List<PDIRPhaseAssignment> GetPDIRPhaseAssignments(IConfigBase interfaceSubmodule, IConfigBase port, out bool dummyAssignmentNeeded, int dummyAssignmentIndex)
         {
             dummyAssignmentNeeded = false;
             var pdirPhaseAssgmntList = new List<PDIRPhaseAssignment>();

@@ -133,7 +133,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             // A caller-supplied positive update time skips the lookup. The default -1 forces it.
             if (updateTime <= 0)
             {
-                IConfigObject ioDeviceCfg = ioDevice;
+                IConfigObject ioDeviceCfg = ioDevice?.ConfigObject;
                 if (ioDevice == null)
                 {
                     ioDeviceCfg = NavigationUtilities.GetIODevice(interfaceSubmodule, null);

@@ -1,10 +1,12 @@
 using System.Xml;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
-using Resources = Siemens.Welrator.HwConfiguration.PNFunctions.PNFunctions;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
 {
+    // Inside the namespace, so that it is found before the namespace PNFunctions.Resources.
+    using Resources = Siemens.Welrator.HwConfiguration.PNFunctions.PNFunctions;
+
     internal class MrpInterconnectionDomainPvcXmlBuilder : DomainPvcXmlBuilder
     {
         private const string s_SectionMrpInterconnectionDomainsHeader = "sec_MrpInterconnectionDomainsHeader";

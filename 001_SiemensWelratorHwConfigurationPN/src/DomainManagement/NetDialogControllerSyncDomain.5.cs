@@ -103,7 +103,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
 					}
 					// This check shows an error message as a side effect each time Visible is read
 					// for an unknown assignment.
-					if (sharedAccessInfo.IsUnknownAssignment(showErrorMsg: true))
+					if (sharedAccessInfo.IsUnknownAssignment(true))
 					{
 						return true;
 					}
@@ -193,7 +193,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
 				m_IsPDevActivated = IsPdevParametrizationDecentral(interfaceSubmodule);
 				// When no connector is passed, one is searched for. It may still be null, and
 				// Visible treats that as always shown.
-				m_IoConnector = ioConnector ?? FindConnector(interfaceSubmodule, itemType);
+				m_IoConnector = (ioConnector ?? FindConnector(interfaceSubmodule, itemType))?.ConfigObject;
 				m_Name = name;
 				m_ItemType = itemType;
 				m_OwnerView = view;

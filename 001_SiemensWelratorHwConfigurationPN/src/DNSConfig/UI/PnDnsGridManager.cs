@@ -63,7 +63,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DNSConfig.UI
 		/// <summary>
 		/// Dummy to allow to be called from language manager of environment
 		/// </summary>
-		public IConfigObject GetConfigObject => ConfigObject;
+		public IConfigObject GetConfigObject => ConfigObject?.ConfigObject;
 
 		/// <summary>
 		///    BrowsableCollection on Read of the GridManager
@@ -485,7 +485,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DNSConfig.UI
 			/// <param name="configObject"></param>
 			/// <param name="ipAddress">entered ip address</param>
 			/// <returns></returns>
-			private static bool OwnIpAddressDifferFromNewIpAddress(IConfigObject configObject, long ipAddress)
+			private static bool OwnIpAddressDifferFromNewIpAddress(IConfigBase configObject, long ipAddress)
 			{
 				if (configObject == null)
 				{

@@ -458,7 +458,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Cytato
             bool primarySyncFoundInRed = false;
             bool secondarySyncFoundInRed = false;
             //Create interface to IODevice mapping to be used again and again.
-            Dictionary<int, int> interfaceToIODeviceMapping = CytatoHelper.BuildInterfaceAndIODeviceMapping(
+            Dictionary<int, List<int>> interfaceToIODeviceMapping = CytatoHelper.BuildInterfaceAndIODeviceMapping(
                                         SyncDomain.Participants);
             foreach (IConfigBase sender in irtTopIsland.Keys)
             {

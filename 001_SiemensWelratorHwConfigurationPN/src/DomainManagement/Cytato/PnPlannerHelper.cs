@@ -516,7 +516,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Cytato
                     var adjustedSyncRole = PnAttributeUtility.GetAdjustedSyncRole(dev);
                     // With a sync role, an I-device keeps its frames only if it controls devices
                     // itself or is a sender or receiver. Without a sync role it always keeps them.
-                    if (adjustedSyncRole != SyncRoleType.None)
+                    if (adjustedSyncRole != AttributeValues.PnIrtSyncRole.None)
                     {
                         // without a controller there is no need to look for pnio or proxy frames
                         addIDeviceController =

@@ -10,5 +10,8 @@ namespace Siemens.Welrator.HwConfiguration.Model
         public const string FullName = "Siemens.Welrator.HwConfiguration.Model.DeviceData";
 
         public static readonly RelationId LogicalElements = GeneratedCodeHelper.CreateRelationId(221217);
+
+        /// <summary>The object an item is aggregated in (its container), as device items name it.</summary>
+        public static readonly RelationId Parent = DeviceItemData.Parent;
     }
 }

@@ -42,6 +42,14 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             Add(m_Facade.GetConfigObject(coreObject));
         }
 
+        public void AddRange(IEnumerable<IConfigObject> configObjects)
+        {
+            foreach (IConfigObject configObject in configObjects)
+            {
+                Add(configObject);
+            }
+        }
+
         public event ConfigObjectEventHandler CollectionChanged;
 
         public void Add(IConfigBase item) => base.Add(item?.ConfigObject);

@@ -6,5 +6,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
     public interface IConfigObjectCollection : IBaseConfigObjectCollection
     {
         void AddCoreObject(ICoreObject coreObject);
+
+        /// <summary>Adds the objects at the end, in order.</summary>
+        void AddRange(System.Collections.Generic.IEnumerable<IConfigObject> configObjects);
     }
 }

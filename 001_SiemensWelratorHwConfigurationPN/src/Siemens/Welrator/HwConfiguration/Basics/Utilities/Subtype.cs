@@ -36,6 +36,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public bool System => StartsWith("System");
         public bool System300 => StartsWith("System", "300");
+        public bool System1500 => StartsWith("System", "1500");
         public bool SystemASiSlaveDigital => StartsWith("System", "ASi", "Slave", "Digital");
         public bool SystemASiSlaveAnalog => StartsWith("System", "ASi", "Slave", "Analog");
         public bool SystemASiSlaveTransparent => StartsWith("System", "ASi", "Slave", "Transparent");
