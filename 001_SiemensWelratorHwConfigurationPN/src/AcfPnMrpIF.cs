@@ -1169,7 +1169,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
             {
                 // Every port with a sync role other than Unsynchronized gets its own error. The
                 // location is given as device/interface/port.
-                if (PnAttributeUtility.GetAdjustedSyncRole(commPortCoreObject) != SyncRole.Unsynchronized)
+                if (PnAttributeUtility.GetAdjustedSyncRole(commPortCoreObject) != PnIrtSyncRole.NotSynchronized)
                 {
                     IConfigBase headDevice = PnNavigationUtility.GetHeadDeviceOfInterface(interfaceSubmodulePnMrp);
                     string Location = AttributeUtilities.GetName(headDevice) + "/" +

@@ -29,6 +29,13 @@ namespace Siemens.Automation.Basics
             Substitutions = substitutions ?? new object[0];
         }
 
+        /// <summary>A text given as is, with placeholders ({0}, {1} ...) filled by the substitutions.</summary>
+        public MultiLanguageString(string text, params object[] substitutions)
+            : this(text)
+        {
+            Substitutions = substitutions ?? new object[0];
+        }
+
         public object[] Substitutions { get; } = new object[0];
 
         public string ResourceId { get; }

@@ -624,7 +624,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Cir
                     {
                         if (string.Equals(Subtype.Get(element).GetPart(2), "CpuCommon", StringComparison.Ordinal))
                         {
-                            return element;
+                            return element.ConfigObject;
                         }
                     }
                 }

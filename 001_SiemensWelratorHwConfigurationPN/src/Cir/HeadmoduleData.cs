@@ -87,7 +87,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Cir
         /// <exception cref="System.ArgumentNullException">If no reference was specified.</exception>
         public HeadmoduleData(IConfigBase decentralInterfaceSubmodule, bool isBackup = false, IConfigBase leadingInterface = null)
         {
-            IConfigBase networkInterfaceSubmodule = NavigationUtilities.GetNode(decentralInterfaceSubmodule, SubNodeType.Port);
+            IConfigBase networkInterfaceSubmodule = NavigationUtilities.GetNode(decentralInterfaceSubmodule, Siemens.Welrator.HwConfiguration.Basics.SmartConfigAccess.NodeType.Interface);
             IConfigBase ioDevice = NavigationUtilities.GetIODevice(decentralInterfaceSubmodule, null);
 
             DeviceInterfaceSubmodule = decentralInterfaceSubmodule;

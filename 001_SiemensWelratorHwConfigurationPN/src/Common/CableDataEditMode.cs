@@ -6,6 +6,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
     internal enum CableDataEditMode
     {
         LineLength = 0,
+        /// <summary>The line length is given (the edit mode driven by the line length value).</summary>
+        LineLengthValueDriven = LineLength,
         SignalDelayTime = 1
     }
 }

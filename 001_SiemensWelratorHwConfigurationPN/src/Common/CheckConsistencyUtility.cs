@@ -1928,7 +1928,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return resultSum;
         }
 
-        private static void CountRtc3ProviderandConsumerCRs(IConfigObject controllerInterfaceSubmodule, IConfigObject deviceInterface, List<uint> dfpPackList,
+        private static void CountRtc3ProviderandConsumerCRs(IConfigBase controllerInterfaceSubmodule, IConfigObject deviceInterface, List<uint> dfpPackList,
                                                            ref int countOfRtc3ProviderCRs, ref int countOfRtc3ConsumerCRs)
         {
             // With DFP counting on and a pack group number of 1 or more, the device's group is
@@ -1944,7 +1944,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             }
         }
 
-        private static void CountRtc3ProviderandConsumerCRs(IConfigObject controllerInterfaceSubmodule, IConfigObject deviceInterface, List<uint> dfpPackList,
+        private static void CountRtc3ProviderandConsumerCRs(IConfigBase controllerInterfaceSubmodule, IConfigObject deviceInterface, List<uint> dfpPackList,
                                                            ref int countOfRtc3ProviderCRs, ref int countOfRtc3ConsumerCRs, int inputFrameCount, int outputFrameCount)
         {
             // Same rule as the other overload, but without a DFP group the device adds its input

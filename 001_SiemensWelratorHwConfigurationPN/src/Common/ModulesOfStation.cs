@@ -9,12 +9,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 {
     /// <summary>
     /// The modules of a station: those plugged in its racks, in the order of their slots, passed through the filter
-    /// and through each custom filter added.
+    /// which holds each custom filter added.
     /// </summary>
     internal sealed class ModulesOfStation : ContextRelatedObjectsBase
     {
-        private readonly List<ILogicalExpression> m_CustomFilters = new List<ILogicalExpression>();
-
         public ModulesOfStation(ICoreObject station)
             : base(station)
         {
@@ -24,15 +22,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         protected override ILogicalExpression DefaultFilter
         {
             get { return null; }
-        }
-
-        /// <summary>Adds a filter the modules must pass as well; null adds none.</summary>
-        public void AddCustomRelatedObjectsFilter(ILogicalExpression filter)
-        {
-            if (filter != null)
-            {
-                m_CustomFilters.Add(filter);
-            }
         }
 
         public override IEnumerable<ICoreObject> DefaultRelatedObjects()
@@ -45,7 +34,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return NavigationUtilities.GetRacksOfStation(station).Cast<IConfigObject>()
                 .SelectMany(rack => NavigationUtilities.GetModulesOfRack(rack, true).Cast<IConfigObject>())
                 .Select(module => module.CoreObject)
-                .Where(module => (Filter == null || Filter.LetsThrough(module)) && m_CustomFilters.All(f => f.LetsThrough(module)))
+                .Where(module => Filter == null || Filter.LetsThrough(module))
                 .ToList();
         }
     }

@@ -58,7 +58,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             IEnumerable<ICoreObject> frameModules = GetFrameModulesFromCoreIds(coreIds, modules);
 
             List<IConfigBase> modulesList = new List<ICoreObject>(frameModules ?? modules).Select
-                (coreobj => interfaceSubmodule.ConfigObject.HwcnBasicsFacade.GetConfigObject(coreobj)).ToList();
+                (coreobj => (IConfigBase)interfaceSubmodule.ConfigObject.HwcnBasicsFacade.GetConfigObject(coreobj)).ToList();
             // ModuleComparer orders by slot number, then by position number.
             modulesList.Sort(ModuleComparer);
 
@@ -506,7 +506,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             }
             else
             {
-                ICoreObject iDevice = NavigationUtilities.GetVirtualIDevice(deviceInterfaceSubmodule, false);
+                IConfigBase iDevice = NavigationUtilities.GetVirtualIDevice(deviceInterfaceSubmodule, false);
                 Utility.GetFrameLengthsOfVirtualIDevice(iDevice, paramObject, false);
             }
 

@@ -49,7 +49,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
          {
             #region no sync domain present -> create one ...
             IConfigBase subnetBase = (IConfigBase)NavigationUtilities.GetSubnet(
-               NavigationUtilities.GetNode(interfaceSubmodule, NodePosition.InSubnet));
+               NavigationUtilities.GetNode(interfaceSubmodule, Siemens.Welrator.HwConfiguration.Basics.SmartConfigAccess.NodeType.Interface));
             if (subnetBase == null)
             {
                // we now assume that we have a subnet without any ctrl/device

@@ -662,7 +662,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
     /// <param name="port1">Port of module1</param>
     /// <param name="port2">Port of module2</param>
     /// <returns>Compare return value.</returns>
-    internal static int ComparePortsBySlotAndPortNumber(IConfigObject port1, IConfigObject port2)
+    internal static int ComparePortsBySlotAndPortNumber(IConfigBase port1, IConfigBase port2)
     {
       // Null ports sort after all non-null ports.
       if (port1 == null && port2 == null)

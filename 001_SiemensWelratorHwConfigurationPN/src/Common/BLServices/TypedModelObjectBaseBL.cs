@@ -55,7 +55,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.BLServices
 
         public ObjectId CoreID
         {
-            get { return BlServiceId.ObjectId; }
+            get { return base.CoreID; }
         }
 
         #endregion

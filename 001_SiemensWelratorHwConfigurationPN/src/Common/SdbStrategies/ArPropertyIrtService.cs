@@ -111,7 +111,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies
         {
             // Returns false when the interface has no sync domain or the sync domain has no sync
             // domain ACF.
-            ICoreObject syncDomainOfInterface = m_Facade.GetSyncDomainOfInterface(m_PnInterfaceSubmodule);
+            ICoreObject syncDomainOfInterface = NavigationUtilities.GetSyncDomainOfInterface(m_Facade, m_PnInterfaceSubmodule);
             if (syncDomainOfInterface == null)
             {
                 return false;

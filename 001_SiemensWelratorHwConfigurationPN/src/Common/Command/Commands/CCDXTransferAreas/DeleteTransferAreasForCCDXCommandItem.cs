@@ -72,7 +72,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.C
 							// A submodule matches only if its target name, name, IO type and start
 							// address all equal the DTO's values, so two areas with the same name
 							// stay apart.
-							if (m_TransferArea.ControllerTargetName == CoreObjectExtensions.GetName(vsm.GetTarget()) && m_TransferArea.Name == CoreObjectExtensions.GetName(vsm) && (int)m_TransferArea.IoType == m_TransferAreaUtility.Helper.GetAddressIoType(vsm))
+							if (m_TransferArea.ControllerTargetName == Siemens.Automation.ObjectFrame.Extensions.CoreObjectExtensions.GetName(vsm.GetTarget()) && m_TransferArea.Name == Siemens.Automation.ObjectFrame.Extensions.CoreObjectExtensions.GetName(vsm) && (int)m_TransferArea.IoType == m_TransferAreaUtility.Helper.GetAddressIoType(vsm))
 							{
 								int startAddress = StartAddress;
 								int? startAddress2 = m_TransferAreaUtility.Helper.GetAddressObject(vsm)?.GetStartAddress();

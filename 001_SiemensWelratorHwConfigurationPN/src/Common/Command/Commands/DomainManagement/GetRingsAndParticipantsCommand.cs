@@ -325,7 +325,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.D
             var MrpRole = MultipleMrp.MultipleMrpUtilities.GetMultipleRole(interfaceSubmodule, instanceNumber);
             GetMultipleMrpRingports(interfaceSubmodule, instanceNumber, out string ringport1, out string ringport2);
 
-            return new MrpRingParticipantDto(deviceInterface, mrpDomain, MrpRole, ringport1, ringport2, instanceNumber);
+            return new MrpRingParticipantDto(deviceInterface, mrpDomain, (Mrp.MrpRole)MrpRole, ringport1, ringport2, instanceNumber);
         }
 
         private void GetMrpRingports(Basics.Basics.IConfigBase interfaceSubmodule, out string ringport1, out string ringport2)

@@ -11,6 +11,12 @@ namespace Siemens.Welrator.HwConfiguration.Model
 
         public static readonly RelationId Domains = GeneratedCodeHelper.CreateRelationId(221211);
 
+        /// <summary>The nodes connected to the subnet (the other side of a node's subnet relation).</summary>
+        public static readonly RelationId SubnetNodes = GeneratedCodeHelper.CreateRelationId(221500);
+
+        /// <summary>The master systems (IO systems) on the subnet.</summary>
+        public static readonly RelationId Mastersystems = GeneratedCodeHelper.CreateRelationId(221501);
+
         /// <summary>The relations that point to a subnet.</summary>
         public static class InRelations
         {

@@ -114,6 +114,18 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
             return result;
         }
 
+        /// <summary>The linked services of the key, of any kind.</summary>
+        public IList<IBLService> GetLinkedBLServiceList(string linkedBLServiceKey, string linkedBLServiceName = null, bool create = true)
+        {
+            return GetLinkedBLServiceList<IBLService>(linkedBLServiceKey, linkedBLServiceName, create);
+        }
+
+        /// <summary>Whether linked services are kept under the key (registered before, e.g. when a handler was subscribed to them).</summary>
+        protected bool IsLinkedBlServiceKeyRegistered(string linkedBLServiceKey)
+        {
+            return m_LinkedServices.ContainsKey(linkedBLServiceKey);
+        }
+
         /// <summary>The first linked service of the key, or null.</summary>
         public T GetLinkedBLService<T>(string linkedBLServiceKey, string linkedBLServiceName = null) where T : class
         {
