@@ -17,7 +17,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
     /// <summary>
     /// Provides domain-specific methods and properties.
     /// </summary>
-    public abstract class AcfDomain : AcfBase, IAcfDomain
+    public abstract class AcfDomain : AcfBase, IAcfDomain, IFinalizeImportOrMigration
     {
         /// <summary>
         /// Controller interfaces are keyed by their generated, unencoded name of station, so two
@@ -80,7 +80,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
             {
                 // When the attribute is missing, the domain counts as a sync domain.
                 return (PnDomainType)ConfigObject.AttributeAccess.GetAnyAttribute<byte>(
-                    PNConst.ATTRIBUTE_PnDomainType,
+                    BusinessLogic.Constants.AttributeNames.PnDomainType,
                     new AttributeAccessCode(),
                     (byte)PnDomainType.DomainTypeSync);
             }

@@ -99,7 +99,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
          // A missing or non-bool ReadOnly argument means the page can be edited.
          m_IsReadOnly = data.CustomArguments["ReadOnly"] as bool? ?? false;
 
-         eventArgs.ActionManager.RegisterForStep((int)StepNumber.EditMain, EditMain);
+         eventArgs.ActionManager.RegisterForStep((int)EditStepId.ExplicitExecution, EditMain);
       }
 
       private void EditMain(int sequenceNumber, IActionData data)

@@ -100,7 +100,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.RSICommProtocol
                 }
                 // The change goes through the command processor so it can be undone. If no
                 // processor or no command is available, the assignment is silently dropped.
-                ICommandProcessor commandProcessor = PropertyOwner.GetConfigObject().HwcnBasicsFacade.WorkingContext.DlcManager.Load("Siemens.Automation.CommonServices.CommandProcessor") as ICommandProcessor;
+                ICommandProcessor commandProcessor = ((ICoreObject)PropertyOwner).GetConfigObject().HwcnBasicsFacade.WorkingContext.DlcManager.Load("Siemens.Automation.CommonServices.CommandProcessor") as ICommandProcessor;
                 if (commandProcessor != null)
                 {
                     ICommand command = commandProcessor.CreateCommand("Common.SetProperty");
@@ -141,7 +141,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.RSICommProtocol
                 // The attribute is written on PropertyOwner, which is the controller interface in
                 // the first constructor and the device interface in the second. The cached value
                 // is not touched here; it only changes through Recalculate.
-                PropertyOwner.GetConfigObject().AttributeAccess.SetAnyAttribute("PnIoUseRsiProtocol", desiredValue.Value);
+                ((ICoreObject)PropertyOwner).GetConfigObject().AttributeAccess.SetAnyAttribute("PnIoUseRsiProtocol", desiredValue.Value);
             }
         }
 
@@ -183,7 +183,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.RSICommProtocol
             // The cache is updated before Refresh so that listeners reading PropertyValue during
             // the refresh see the new value.
             m_Protocol = IsRsiProtocol();
-            Refresh(PropertyChangedReason.Any, forceRefreshIfSingle: true);
+            Refresh(PropertyChangedReason.Any, true);
         }
 
         private bool IsRsiProtocol()

@@ -62,8 +62,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Aspect
                 createDomainCommand = m_CommandProcessor.CreateCommand("Hwcn.PN.NetDialogControllerDomainManagement.CreateDomain", null, args);
                 createDomainCommand.CommandTarget = m_DomainCommandTarget;
 
-                // Unlike rename and delete, this keeps the command returned by Execute.
-                createDomainCommand = m_CommandProcessor.Execute(createDomainCommand);
+                // Unlike rename and delete, this keeps the result of Execute, on the command returned.
+                createDomainCommand.CommandResult = m_CommandProcessor.Execute(createDomainCommand)?.CommandResult;
             }
             return createDomainCommand;
         }

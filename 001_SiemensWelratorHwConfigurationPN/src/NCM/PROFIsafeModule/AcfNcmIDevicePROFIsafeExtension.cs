@@ -148,7 +148,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.NCM.PROFIsafeModule
             methoddata.ReturnValue = HasProfisafeModules(methoddata.ConfigObject);
         }
 
-        private bool HasProfisafeModules(IConfigObject configObject)
+        private bool HasProfisafeModules(IConfigBase configObject)
         {
             List<IConfigObject> virtualSubmodules = NavigationUtilities.GetVirtualSubmodules(NavigationUtilities.GetVirtualIDevice(configObject, true));
 

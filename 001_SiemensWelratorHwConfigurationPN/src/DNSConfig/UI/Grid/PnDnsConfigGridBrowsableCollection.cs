@@ -21,7 +21,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DNSConfig.UI.Grid
 		public PnDnsConfigGridBrowsableCollection(IConfigBase configObject, PnDnsGridManager manager)
 			: base(BrowsableCollectionBehavior.MultiTypeCollection)
 		{
-			m_ConfigObject = configObject;
+			m_ConfigObject = configObject?.ConfigObject;
 			m_PnDnsGridmanager = manager;
 
 			AddPropertyAdapters();
