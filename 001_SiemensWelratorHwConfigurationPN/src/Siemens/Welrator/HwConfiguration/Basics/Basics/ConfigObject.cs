@@ -239,6 +239,17 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             AddAnyAttribute(name, persistentName, defaultValue, isPersistent, true);
         }
 
+        /// <summary>Adds a persistent attribute of the name where the object holds none yet (the type name tells no more than T).</summary>
+        public AddAttributeReturnCode AddAnyAttribute<T>(string name, string typeName, T defaultValue)
+        {
+            if (m_Attributes.ContainsKey(name))
+            {
+                return AddAttributeReturnCode.AlreadyExists;
+            }
+            AddAnyAttribute(name, name, defaultValue, true, true);
+            return AddAttributeReturnCode.Okay;
+        }
+
         /// <summary>The attribute is read through the callback from now on.</summary>
         public void RegisterForGetAnyAttribute<T>(string name, GetAnyAttributeCallback<T> getCallback)
         {
@@ -441,7 +452,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         /// <summary>The objects the link navigator of the working context finds from this one; none without a navigator.</summary>
         public IConfigObjectCollection GetObjects(string navigator, string method)
         {
-            ICoreObjectCollection found = m_Facade.LinkNavigator?.GetObjects(CoreObject, navigator, method);
+            IHwcnCoreObjectCollection found = m_Facade.LinkNavigator?.GetObjects(CoreObject, navigator, method);
             return new ConfigObjectCollection(m_Facade, found ?? Enumerable.Empty<ICoreObject>(), true);
         }
 
