@@ -360,7 +360,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.IsoDevice { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.PlugAndPlay.Details { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice.CommunicationRelationships.Details { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice.DomainObjects { }
-namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink.Common { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IO { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController.ConsistencyCheck.PNIOMaxDevices.Service { }
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController.PNEom { }

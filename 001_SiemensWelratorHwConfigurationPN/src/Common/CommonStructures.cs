@@ -420,6 +420,18 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 
     internal class AddressTableEntryStruct
     {
+        /// <summary>The I&amp;M proxy address flag of an entry.</summary>
+        internal enum IUMProxyFlag
+        {
+            NonIUMProxy = 1
+        }
+
+        /// <summary>The IO identifier of an entry (0: input, 1: output; an APDU-sorted diagnostic address counts as input).</summary>
+        internal enum IoIdentifier
+        {
+            APDU = 0
+        }
+
         #region fields
         private byte[] data;
         #endregion

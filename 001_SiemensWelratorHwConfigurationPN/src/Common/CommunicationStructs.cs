@@ -613,6 +613,21 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
     }
     internal class IOCRStruct 
     {
+        /// <summary>The versions of the IOCR block.</summary>
+        internal enum IoCrBlockVersion
+        {
+            IOCRBlockVersion1_0 = 0x0100
+        }
+
+        /// <summary>The ethertype of the IOCR frames (RT: the PROFINET ethertype).</summary>
+        internal enum EtherType
+        {
+            RT = 0x8892
+        }
+
+        /// <summary>The VLAN priority of the IOCR frames.</summary>
+        internal const int IOCRUserPriority = 6;
+
         private byte[] data = new byte[40];
         private IList<byte[]> listIOCRSubblocks = new List<byte[]>();
 

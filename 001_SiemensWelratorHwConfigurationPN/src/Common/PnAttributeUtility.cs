@@ -370,7 +370,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="virtualSubmodule">The virtual submodule.</param>
         /// <param name="useSubslot">if set to <c>true</c> [use subslot].</param>
         /// <returns></returns>
-        internal static int GetAddressMappingNumber(IConfigBase virtualSubmodule, bool useSubslot)
+        internal static int GetAddressMappingNumber(this IConfigBase virtualSubmodule, bool useSubslot)
         {
             AttributeAccessCode accessCode = new AttributeAccessCode();
             if (useSubslot)
@@ -385,7 +385,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             }
         }
 
-        internal static int GetAddressMappingNumber(IConfigBase virtualObject)
+        internal static int GetAddressMappingNumber(this IConfigBase virtualObject)
         {
             AttributeAccessCode accessCode = new AttributeAccessCode();
             return virtualObject.AttributeAccess.GetAnyAttribute<int>(NameConstants.PnAddressMappingNumber, accessCode, 0);
@@ -396,12 +396,21 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="interfaceSubmodule">The Interface Submodule</param>
         /// <returns>returns the value of the PNIDeviceUseSubslot Attribute from Interface Submodule if okay else default value</returns>
-        internal static bool GetIDeviceUseSubslot(IConfigBase interfaceSubmodule)
+        internal static bool GetIDeviceUseSubslot(this IConfigBase interfaceSubmodule)
         {
             AttributeAccessCode accessCode = new AttributeAccessCode();
             // A missing attribute is read as true, so subslot use is the default.
             return interfaceSubmodule.AttributeAccess.GetAnyAttribute(NameConstants.PnIDeviceUseSubslot, accessCode, true);
         }        
+
+        /// <summary>
+        /// The station numbers of the IO device connector: its array attribute "PnStationNumbers" (which the IO controller
+        /// gives); null when it has none.
+        /// </summary>
+        internal static IArrayAccess<int> GetPnStationNumbers(this IConfigObject ioDevice)
+        {
+            return ioDevice.AttributeAccess.GetArrayAttribute<int>("PnStationNumbers", new AttributeAccessCode(), null);
+        }
 
         /// <summary>
         /// Gets the string value for composite attribute from mdd.

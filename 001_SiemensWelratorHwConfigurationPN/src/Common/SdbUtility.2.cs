@@ -609,7 +609,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// The same rule as GetRtClassfromFrameDataList, but it starts from the device connector
         /// and treats null as NonRTClass.
         /// </summary>
-        internal static AttributeValues.PnRtClass GetRtClassfromFrameDataListOf(ICoreObject ioDeviceConnector)
+        internal static AttributeValues.PnRtClass GetRtClassfromFrameDataListOf(this ICoreObject ioDeviceConnector)
         {
             if (ioDeviceConnector == null)
                 return AttributeValues.PnRtClass.NonRTClass;

@@ -728,7 +728,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
     /// </summary>
     /// <param name="configObject">config Object</param>
     /// <returns>unsigned integer</returns>
-    internal static uint GetLAddress(IConfigBase configObject)
+    internal static uint GetLAddress(this IConfigBase configObject)
     {
       var method = configObject.ConfigObject.HwcnBasicsFacade.CreateMethodData();
       method.Name = "LAddressGetAddress";

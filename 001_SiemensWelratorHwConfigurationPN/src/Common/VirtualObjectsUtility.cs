@@ -73,7 +73,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                                                     : null);
         }
 
-        internal static List<IConfigBase> GetVirtualSubmodulesSortedUseSlot( IConfigBase virtualDevice, string sortCriterionAttributeName)
+        internal static List<IConfigBase> GetVirtualSubmodulesSortedUseSlot( this IConfigBase virtualDevice, string sortCriterionAttributeName)
         {
             List<IConfigObject> virtualModules = NavigationUtilities.GetVirtualModules(virtualDevice);
 

@@ -36,7 +36,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 
                 return Convert.ToUInt16(instance);
 
-            if (this.interfaceSubmodule.IsSystemHMI() || this.interfaceSubmodule.IsSystemSinamics())
+            if (Subtype.IsSystemHMI(this.interfaceSubmodule) || Subtype.IsSystemSinamics(this.interfaceSubmodule))
                 return this.interfaceSubmodule.GetInstanceIdForRemoteIoDevice();
 
             // Projects at compatibility version 13.0 or older keep the remote IO device instance
@@ -127,7 +127,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
                 {
                     // When the read fails, HMI systems fall back to the base mode, while all
                     // others return the default 5 from the failed read.
-                    if (this.AcfManager.ConfigObject.IsSystemHMI())
+                    if (Subtype.IsSystemHMI(this.AcfManager.ConfigObject))
                     {
                         return base.GetDeviceAddressMode();
                     }

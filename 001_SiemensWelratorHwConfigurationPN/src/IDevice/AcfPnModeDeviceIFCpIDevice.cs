@@ -138,7 +138,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
                 {
                     // Die CPU Submodule selber hat beim Exchange pn/pp device immer CP Submodule im Target, unabhängig von den OrderNumbers
                     // Nur der IF Submodule hat den PN/PP Device im Target
-                    if (item.Target.IsCpSubModule())
+                    if (DeviceItemType.IsCpSubModule(item.Target))
                     {
                         ((IActionDataExchangeItem)item).TemporaryObjectCreated += OnTemporaryObjectCreatedCheck;
                         // The handler is attached to the first CP-submodule item only. Returning

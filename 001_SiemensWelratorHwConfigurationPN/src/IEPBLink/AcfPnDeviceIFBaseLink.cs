@@ -134,7 +134,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
             {
                 IArrayAccess<int> stationNumbers = ioDevice.GetPnStationNumbers();
 
-                for (int i = 0; i <= stationNumbers.CountEntries - 1; i++)
+                for (int i = 0; i <= stationNumbers.CountEntries() - 1; i++)
                 {
                     int value;
 
@@ -453,7 +453,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
                     data.Log(configObj, "PnFunctionsInterfaceSubmodulesFeedback", "CC_MAX_WATCHDOGTIME", new MessageCellParameters((ILocationNavigator)null, messageParameters), "MAX_WATCHDOGTIME");
                 }
 
-                IHwcnCoreObjectCollection slaveCoreObjects = configObj.HwcnBasicsFacade.LinkNavigator.GetObjects(configObj.CoreObject, Basics.LinkNavigator.LinkNavigator.LinkNavigatorNamespace, "GetIODeviceConnector");
+                IHwcnCoreObjectCollection slaveCoreObjects = (IHwcnCoreObjectCollection)configObj.HwcnBasicsFacade.LinkNavigator.GetObjects(configObj.CoreObject, Basics.LinkNavigator.LinkNavigator.LinkNavigatorNamespace, "GetIODeviceConnector");
                 IConfigObject ioDevice = null;
                 if (slaveCoreObjects != null && slaveCoreObjects.Count > 0)
                 {

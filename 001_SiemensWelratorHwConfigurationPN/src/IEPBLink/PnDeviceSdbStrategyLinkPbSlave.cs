@@ -2301,7 +2301,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
 
                 if ((GetBlockVersion(0) != 256))
                 {
-                    addressTableEntry.SetIOCSReferenceV102((uint)CrReference.Input);
+                    addressTableEntry.SetIOCSReferenceV102((int)CrReference.Input);
                 }
                 // A write DS number from 2 to 254 marks record data. This forces a DS number
                 // calculation even for lengths 1, 2 and 4.
@@ -2316,7 +2316,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
 
                 if ((GetBlockVersion(0) != 256))
                 {
-                    addressTableEntry.SetIOCSReferenceV102((uint)CrReference.Output);
+                    addressTableEntry.SetIOCSReferenceV102((int)CrReference.Output);
                 }
                 if (moduleAddr.ReadDSNumber >= 2 && moduleAddr.ReadDSNumber <= 254)
                 {

@@ -19,7 +19,6 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 using Siemens.Welrator.HwConfiguration.EditorSupport.HwcnPropertyView;
 using Siemens.Welrator.HwConfiguration.Model;
-using Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.Utils;
 

@@ -945,7 +945,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
                         {
                             paireHeadDevice.Heads.Add(item);
                         }
-                        else if (!item.IsCpu() && !item.IsIOSystemConnector())
+                        else if (!DeviceItemType.IsCpu(item) && !DeviceItemType.IsIOSystemConnector(item))
                         {
                             paireHeadDevice.DeviceItems.Add(item);
                         }

@@ -542,7 +542,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
       // iDevices keep the struct default for both.
       if (deviceType == DeviceType.ProxyDevice)
       {
-        ioDeviceData.DeviceType = Convert.ToUInt16(DeviceType.ProxyDevice);
+        ioDeviceData.DeviceType = Convert.ToByte(DeviceType.ProxyDevice);
         ioDeviceData.ProxyStationNumber = this.SdbStrategy.GetProxyStationNumber();
       }
     }
@@ -939,7 +939,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
         }
 
 
-        return NameAliasTableBuilder.Generate(redLevel, this.SdbStrategy, otherStrategy);
+        return NameAliasTableBuilder.Generate(redLevel, new[] { this.SdbStrategy, otherStrategy });
       }
       catch (Exception e)
       {
@@ -1361,7 +1361,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
         // Input/Output Address Mapping Header
         // Input Address Mapping Header for NUU INPUT Submodule
         // Output Address Mapping Header for NUU OUTPUT Submodule
-        List<byte[]> resultList = this.SdbStrategy.GetLogicalAddressBlocks(modulesGSDF, ref offsetVGAInput, ref offsetVGAOutput, ref inputDSNr, ref outputDSNr, isVgaGenerationForIOXSDisabled, isFirstInAddressTable);
+        IList<byte[]> resultList = this.SdbStrategy.GetLogicalAddressBlocks(modulesGSDF, ref offsetVGAInput, ref offsetVGAOutput, ref inputDSNr, ref outputDSNr, isVgaGenerationForIOXSDisabled, isFirstInAddressTable);
 
         foreach (byte[] resultItem in resultList)
         {

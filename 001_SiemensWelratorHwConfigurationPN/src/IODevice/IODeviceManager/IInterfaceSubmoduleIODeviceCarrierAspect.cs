@@ -14,5 +14,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.IODeviceManager
 
         /// <summary>The first of the connectors that is assigned to an IO system, or null.</summary>
         ICoreObject GetFirstAssignedIoConnectorOrDefault();
+
+        /// <summary>The first of the connectors that is not an engineering-system-only object (else the first), or null.</summary>
+        ICoreObject GetNotEsObjectOnlyIoConnector();
     }
 }

@@ -24,5 +24,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.IODeviceManager
         {
             return IoDevices.FirstOrDefault(c => c.GetLinkedObject(DeviceItemData.HeadModuleToMastersystem) != null);
         }
+
+        public ICoreObject GetNotEsObjectOnlyIoConnector()
+        {
+            return IoDevices.GetNotEsObjectOnlyConnector();
+        }
     }
 }

@@ -529,7 +529,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
                 //SdbUpdateTime = PnFrameData.DeviceLocalReductionRatio * PnFrameData.SendClockFactor*31.25us
                 //reference to ECM 266660
                 long SdbUpdateTime = inputPnFrameDatas[i].DeviceLocalReductionRatio * inputPnFrameDatas[i].SendClockFactor;
-                IHwcnCoreObjectCollection ioDevices = interfaceSubmodule.HwcnBasicsFacade.LinkNavigator.GetObjects(interfaceSubmodule.CoreObject, LinkNavigator.LinkNavigatorNamespace, IODeviceProperties.GetIODeviceConnector);
+                IHwcnCoreObjectCollection ioDevices = (IHwcnCoreObjectCollection)interfaceSubmodule.HwcnBasicsFacade.LinkNavigator.GetObjects(interfaceSubmodule.CoreObject, LinkNavigator.LinkNavigatorNamespace, IODeviceProperties.GetIODeviceConnector);
                 if (ioDevices != null && ioDevices.Count > 0)
                 {
                     // The compile target must be resolvable here. If it is null, this dereference

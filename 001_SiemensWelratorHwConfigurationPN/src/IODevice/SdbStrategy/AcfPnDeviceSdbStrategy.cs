@@ -326,7 +326,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy {
                 long SDBUpdateTime = inputFrameData.DeviceLocalReductionRatio * inputFrameData.SendClockFactor;
                 // retrieve the device's network interface submodule for the attribute update and update the attribute, if there is one
                 IHwcnCoreObjectCollection ioDevices =
-                        this.interfaceSubmodule.HwcnBasicsFacade.LinkNavigator.GetObjects(this.interfaceSubmodule.CoreObject, Siemens.Welrator.HwConfiguration.Basics.LinkNavigator.LinkNavigator.LinkNavigatorNamespace, "GetIODeviceConnector");
+                        (IHwcnCoreObjectCollection)this.interfaceSubmodule.HwcnBasicsFacade.LinkNavigator.GetObjects(this.interfaceSubmodule.CoreObject, Siemens.Welrator.HwConfiguration.Basics.LinkNavigator.LinkNavigator.LinkNavigatorNamespace, "GetIODeviceConnector");
                 // The attribute is updated only when a connector is found; without one the entry
                 // is still built.
                 if (ioDevices != null && ((System.Collections.ICollection)ioDevices).Count > 0) {
@@ -392,7 +392,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy {
                 long sDBUpdateTime = outputFrameData.DeviceLocalReductionRatio * outputFrameData.SendClockFactor;
                 // retrieve the device's network interface submodule for the attribute update and update the attribute, if there is one
                 IHwcnCoreObjectCollection ioDevices =
-                        this.interfaceSubmodule.HwcnBasicsFacade.LinkNavigator.GetObjects(this.interfaceSubmodule.CoreObject, Siemens.Welrator.HwConfiguration.Basics.LinkNavigator.LinkNavigator.LinkNavigatorNamespace, "GetIODeviceConnector");
+                        (IHwcnCoreObjectCollection)this.interfaceSubmodule.HwcnBasicsFacade.LinkNavigator.GetObjects(this.interfaceSubmodule.CoreObject, Siemens.Welrator.HwConfiguration.Basics.LinkNavigator.LinkNavigator.LinkNavigatorNamespace, "GetIODeviceConnector");
                 if (ioDevices != null && ((System.Collections.ICollection)ioDevices).Count > 0) {
                     IConfigObject networkIfSubmodule = GetScopedIODevice(ioDevices, this.CompileTarget.GetConfigObject());
                     networkIfSubmodule.AttributeAccess.SetAnyAttribute<long>("PnIoSdbUpdateTime", sDBUpdateTime);

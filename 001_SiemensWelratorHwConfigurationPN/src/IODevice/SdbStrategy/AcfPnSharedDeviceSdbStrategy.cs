@@ -26,6 +26,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 	{
 		/// <summary>The attribute the API of a module or submodule is read from.</summary>
 		private const string PnAPI = BusinessLogic.Constants.AttributeNames.PnAPI;
+		private const string PnSubslotNumber = BusinessLogic.Constants.Attributes.PnSubslotNumber;
+		private const string PnPdevParametrizationDecentral = BusinessLogic.Constants.AttributeNames.PnPdevParametrizationDecentral;
+		private const string PnIoCIR_Supported = BusinessLogic.Constants.Attributes.PnIoCIR_Supported;
+		private const string PnIoExternalSendClockFactor = BusinessLogic.Constants.AttributeNames.PnIoExternalSendClockFactor;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="AcfPnSharedDeviceSdbStrategy"/> class.

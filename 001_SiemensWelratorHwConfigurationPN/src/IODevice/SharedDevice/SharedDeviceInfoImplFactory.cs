@@ -119,7 +119,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
                 return new SharedIDeviceInfoImpl(ifs);
             }
 
-            if (ifs.CoreObject.IsSystemPC())
+            if (Subtype.IsSystemPC(ifs.CoreObject))
             {
                 return new SharedIDeviceInfoImpl(ifs);
             }

@@ -19,6 +19,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         IList<object> GetModules();
 
+        IList<byte[]> GetStationNameAliases();
+
         void InitializeArData(IConfigBase controllerInterfaceSubmodule);
 
         byte[] GetFrameRessource(bool input);

@@ -479,7 +479,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>Whether the module or submodule can run clock synchronized: it holds the "ClockSyncMode" attribute.</summary>
-        public static bool SupportsClockSynchronizedMode(IConfigBase module)
+        public static bool SupportsClockSynchronizedMode(this IConfigBase module)
         {
             if (module == null)
             {
@@ -503,7 +503,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>Whether the link only works as a gateway ("PnIoGatewayOnlyMode"), so it holds no IO data of its own.</summary>
-        public static bool IsInGatewayOnlyMode(IConfigBase owner)
+        public static bool IsInGatewayOnlyMode(this IConfigBase owner)
         {
             return owner != null && owner.AttributeAccess.GetAnyAttribute("PnIoGatewayOnlyMode", new AttributeAccessCode(), false);
         }
@@ -575,8 +575,28 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return node == null ? -1 : node.AttributeAccess.GetAnyAttribute("Address", new AttributeAccessCode(), -1);
         }
 
+        /// <summary>The PROFIBUS baud rate (bit/s) of a baud rate index ("NetBaudrate"); -1 for an index without one.</summary>
+        public static int GetBaudrateFromBaudIndex(this byte baudIndex)
+        {
+            switch (baudIndex)
+            {
+                case 0x00: return 9600;
+                case 0x01: return 19200;
+                case 0x02: return 93750;
+                case 0x03: return 187500;
+                case 0x04: return 500000;
+                case 0x06: return 1500000;
+                case 0x07: return 3000000;
+                case 0x08: return 6000000;
+                case 0x09: return 12000000;
+                case 0x0A: return 31250;
+                case 0x0B: return 45450;
+                default: return -1;
+            }
+        }
+
         /// <summary>The PROFINET station number of a DP slave behind a link: its own "PnStationNumber", else its PROFIBUS address.</summary>
-        public static int GetPnStationNumberOfDpSlave(IConfigBase slave)
+        public static int GetPnStationNumberOfDpSlave(this IConfigBase slave)
         {
             if (slave == null)
             {
@@ -651,9 +671,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public static bool IsFailsafeCapable(ICoreObject module) => IsFailsafeCapable(module?.GetConfigObject());
 
-        public static List<int> GetInvisiblePositionNumbers(ICoreObject rack) => GetInvisiblePositionNumbers(rack?.GetConfigObject());
+        public static List<int> GetInvisiblePositionNumbers(this ICoreObject rack) => GetInvisiblePositionNumbers(rack?.GetConfigObject());
 
-        public static List<int> GetVisibleAndAvailablePositionNumbers(ICoreObject rack) => GetVisibleAndAvailablePositionNumbers(rack?.GetConfigObject());
+        public static List<int> GetVisibleAndAvailablePositionNumbers(this ICoreObject rack) => GetVisibleAndAvailablePositionNumbers(rack?.GetConfigObject());
 
         public static bool IsIDevice(Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.Base.ITypedModelObjectBase interfaceSubmodule) => IsIDevice(interfaceSubmodule?.ConfigObject);
 

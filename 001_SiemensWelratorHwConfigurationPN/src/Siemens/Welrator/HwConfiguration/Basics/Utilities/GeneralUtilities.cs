@@ -259,7 +259,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         // ---- kinds of objects -----------------------------------------------------------------------------------
 
         /// <summary>Whether the interface has a PDEV (its ports and the interface itself are parameterised as submodules): it has ports or supports a PDEV model.</summary>
-        public static bool IsPDEVDevice(IConfigBase interfaceSubmodule)
+        public static bool IsPDEVDevice(this IConfigBase interfaceSubmodule)
         {
             if (interfaceSubmodule == null)
             {
@@ -268,10 +268,10 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return AttributeUtilities.GetPnPdevSupportedModel(interfaceSubmodule) != 0 || (NavigationUtilities.GetPortModules(interfaceSubmodule)?.Count ?? 0) > 0;
         }
 
-        public static bool IsPDEVDevice(ICoreObject interfaceSubmodule) => IsPDEVDevice(interfaceSubmodule?.GetConfigObject());
+        public static bool IsPDEVDevice(this ICoreObject interfaceSubmodule) => IsPDEVDevice(interfaceSubmodule?.GetConfigObject());
 
         /// <summary>Whether the object (or the CPU it belongs to) is built on the advanced object model ("IsAsomBased").</summary>
-        public static bool IsAsomBased(IConfigBase configObject)
+        public static bool IsAsomBased(this IConfigBase configObject)
         {
             if (configObject == null)
             {
@@ -282,7 +282,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
                    || owner.AttributeAccess.GetAnyAttribute("IsAsomBased", new AttributeAccessCode(), false);
         }
 
-        public static bool IsAsomBased(ICoreObject coreObject) => IsAsomBased(coreObject?.GetConfigObject());
+        public static bool IsAsomBased(this ICoreObject coreObject) => IsAsomBased(coreObject?.GetConfigObject());
 
         /// <summary>Whether the object that contains the object (e.g. the CPU of an interface) is built on the advanced object model.</summary>
         public static bool IsContainerAsomBased(ICoreObject coreObject)
@@ -293,7 +293,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         public static bool IsContainerAsomBased(IConfigBase configObject) => IsContainerAsomBased(configObject?.CoreObject);
 
         /// <summary>Whether the object lies at its rack's parking place: its module's slot is none the rack offers.</summary>
-        public static bool IsAtParkingPlace(ICoreObject coreObject)
+        public static bool IsAtParkingPlace(this ICoreObject coreObject)
         {
             ICoreObject module = NavigationUtilities.GetModule(coreObject) ?? coreObject;
             IConfigObject rack = NavigationUtilities.GetRack(module)?.GetConfigObject();
@@ -305,7 +305,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return positions.Count > 0 && !positions.Contains(AttributeUtilities.GetPositionNumber(module));
         }
 
-        public static bool IsAtParkingPlace(IConfigBase configObject) => IsAtParkingPlace(configObject?.CoreObject);
+        public static bool IsAtParkingPlace(this IConfigBase configObject) => IsAtParkingPlace(configObject?.CoreObject);
 
         /// <summary>Whether another IO device connector of the device interface is already assigned to an IO system of the target device's controller.</summary>
         public static bool IsHeadmoduleAlreadyConnectedToController(ICoreObject deviceInterfaceSubmodule, ICoreObject ioDevice, ICoreObject targetDevice)

@@ -23,7 +23,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return owner == null || Equals(owner, deviceItem) ? null : owner.GetLinkedObject(DeviceItemData.RedundantPartner);
         }
 
-        public static bool IsRedundant(ICoreObject deviceItem) => GetRedundantPartner(deviceItem) != null;
+        public static bool IsRedundant(this ICoreObject deviceItem) => GetRedundantPartner(deviceItem) != null;
 
         /// <summary>Whether the object is the primary of its redundant pair (false outside a pair).</summary>
         public static bool IsRedundantPrimary(ICoreObject deviceItem)

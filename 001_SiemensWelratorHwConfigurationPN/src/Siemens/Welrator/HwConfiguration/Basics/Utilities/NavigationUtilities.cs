@@ -873,22 +873,27 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
                 : GetAllPnFrameDataOfController(controllerInterfaceSubmodule).Where(f => f.CoreId == controller.Id.GetHashCode()).ToList();
         }
 
-        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(IConfigBase ioDevice)
+        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(this IConfigBase ioDevice)
         {
             return GetPnFrameDataListOfIODevice(ioDevice, false, null);
         }
 
-        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(IConfigBase ioDevice, bool refresh)
+        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(this IConfigBase ioDevice, bool refresh)
         {
             return GetPnFrameDataListOfIODevice(ioDevice, refresh, null);
         }
 
         /// <summary>The frames of the IO device connector (their CoreId is the hash of the connector's core id).</summary>
-        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(IConfigBase ioDevice, bool refresh, IConfigBase controllerInterfaceSubmodule)
+        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(this IConfigBase ioDevice, bool refresh, IConfigBase controllerInterfaceSubmodule)
         {
             return ioDevice?.CoreObject == null
                 ? new List<IPnFrameData>()
                 : GetPnFrameDataListOfIODevice(ioDevice, ioDevice.CoreObject.Id.GetHashCode(), refresh, controllerInterfaceSubmodule);
+        }
+
+        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(this IConfigBase ioDevice, int frameCoreId, bool refresh)
+        {
+            return GetPnFrameDataListOfIODevice(ioDevice, frameCoreId, refresh, null);
         }
 
         /// <summary>
@@ -972,7 +977,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The IO device connector of the interface that an AR (an IO system) is assigned to, or null.</summary>
-        public static ICoreObject GetIODeviceConnectorViaAssignedArRelation(ICoreObject interfaceSubmodule)
+        public static ICoreObject GetIODeviceConnectorViaAssignedArRelation(this ICoreObject interfaceSubmodule)
         {
             return DeviceConnectors(interfaceSubmodule).FirstOrDefault(c => c.GetLinkedObject(DeviceItemData.HeadModuleToMastersystem) != null);
         }
@@ -1118,7 +1123,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The modules and submodules of the station (of the central IO system's controller) that can run clock synchronized.</summary>
-        public static List<IConfigBase> GetModulesOrSubmodulesOfIsochronCentralStation(IConfigBase configObject)
+        public static List<IConfigBase> GetModulesOrSubmodulesOfIsochronCentralStation(this IConfigBase configObject)
         {
             ICoreObject device = GetDeviceFromDeviceItem(configObject?.CoreObject);
             return AllDeviceItems(device)
@@ -1236,12 +1241,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public static ICoreObject GetParentModule(ICoreObject configObject) => GetParentModule(configObject?.GetConfigObject())?.CoreObject;
 
-        public static List<ICoreObject> GetIOControllersFromIODeviceInterface(ICoreObject deviceInterfaceSubmodule)
+        public static List<ICoreObject> GetIOControllersFromIODeviceInterface(this ICoreObject deviceInterfaceSubmodule)
         {
             return GetIOControllersFromIODeviceInterface(deviceInterfaceSubmodule?.GetConfigObject())?.Select(c => c.CoreObject).ToList() ?? new List<ICoreObject>();
         }
 
-        public static List<ICoreObject> GetIOSystemsFromIODeviceInterfaceSubmodule(ICoreObject interfaceSubmodule)
+        public static List<ICoreObject> GetIOSystemsFromIODeviceInterfaceSubmodule(this ICoreObject interfaceSubmodule)
         {
             return DeviceConnectors(interfaceSubmodule).Select(c => c.GetLinkedObject(DeviceItemData.HeadModuleToMastersystem)).Where(s => s != null).ToList();
         }

@@ -11,9 +11,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         private const string c_LocalIndex = "PnObjectUUIDLocalIndex";
         private const ushort c_DefaultInstance = 1;
 
-        public static ushort GetInstanceIdForRemoteIoDevice(IConfigBase interfaceSubmodule) => LocalIndex(interfaceSubmodule);
+        public static ushort GetInstanceIdForRemoteIoDevice(this IConfigBase interfaceSubmodule) => LocalIndex(interfaceSubmodule);
 
-        public static ushort GetInstanceIdForIntegratedIDevice(IConfigBase interfaceSubmodule) => LocalIndex(interfaceSubmodule);
+        public static ushort GetInstanceIdForIntegratedIDevice(this IConfigBase interfaceSubmodule) => LocalIndex(interfaceSubmodule);
 
         public static ushort GetInstanceIdForDxDevice() => c_DefaultInstance;
 

@@ -60,6 +60,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public static bool IsSystemHMI(IConfigBase configObject) => Get(configObject)?.StartsWith("System", "HMI") == true;
         public static bool IsSystemPC(IConfigBase configObject) => Get(configObject)?.StartsWith("System", "PC") == true;
+        public static bool IsSystemSinamics(IConfigBase configObject) => Get(configObject)?.StartsWith("System", "Sinamics") == true;
         public static bool IsSystem300(IConfigBase configObject) => Get(configObject)?.System300 == true;
         public static bool IsSystem1500(IConfigBase configObject) => Get(configObject)?.StartsWith("System", "1500") == true;
         public static bool IsPnPnCoupler(IConfigBase configObject) => Get(configObject)?.PnPnCoupler == true;

@@ -62,6 +62,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         Unspecified = 1L << 56,
         UserObject = 1L << 57,
         Destination = 1L << 58,
-        Created = 1L << 59
+        Created = 1L << 59,
+        MasterInterface = 1L << 60
     }
 }

@@ -65,7 +65,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses
         }
 
         /// <summary>As <see cref="GetAllAddresses"/>, none for a module that was deleted.</summary>
-        public static IEnumerable<IPropertyContainer> GetAllAddressesChecked(ICoreObject module)
+        public static IEnumerable<IPropertyContainer> GetAllAddressesChecked(this ICoreObject module)
         {
             if (module == null || module.IsDeleted || module.IsDeleting)
             {
