@@ -18,6 +18,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         WithInputFirst = 10,
         WithOutputFirst = 11,
         forward = 12,
-        reverse = 13
+        reverse = 13,
+        DiagnosisPriority = 14
     }
 }

@@ -583,7 +583,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
                 case IoType.Output:
                     {
                         addressBlock.AlarmOBNr = (int)submodule.AttributeAccess.GetAnyAttribute<long>("AlarmObNumber", new AttributeAccessCode(), (long)0);
-                        addressBlock.IOIdentifier = (uint)IoIdentifier.Output;
+                        addressBlock.IOIdentifier = (int)IoIdentifier.Output;
                         var outputLength = addressObj.GetLengthInByte(0);
 
                         //--- For some reason the input/output addresses will be swapped with DS for CPU module
@@ -619,7 +619,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
                 case IoType.Input:
                     {
                         addressBlock.AlarmOBNr = (int)submodule.AttributeAccess.GetAnyAttribute<long>("AlarmObNumber", new AttributeAccessCode(), (long)0);
-                        addressBlock.IOIdentifier = (uint)IoIdentifier.Input;
+                        addressBlock.IOIdentifier = (int)IoIdentifier.Input;
                         var inputLength = addressObj.GetLengthInByte(0);
 
                         SetAddressBlockParameters(
@@ -933,7 +933,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
         }
 
         private bool IsContainsIoType(
-            IEnumerable<IConfigObject> objects,
+            IEnumerable<IConfigBase> objects,
             IoType id)
         {
             return objects.Any(obj => (int)id == obj.AttributeAccess.GetAnyAttribute<int>("IoType", new AttributeAccessCode(), 0));
@@ -1184,7 +1184,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
         {
             //--- find the ioType for the fix address
             //--- the values are checked with constant fields of the XML, see IEASiLink_PlcTypeVisu.xml and FixAddress_structural.xml
-            foreach (var prop in GetUsedAsiHeadSubmodulesSorted(m_Slave.ConfigObject).ToList<IConfigObject>())
+            foreach (var prop in GetUsedAsiHeadSubmodulesSorted(m_Slave.ConfigObject).Cast<IConfigObject>())
             {
                 if (AddressType == prop.AttributeAccess.GetAnyAttribute<string>("Subtype", new AttributeAccessCode(), ""))
                 {

@@ -210,8 +210,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
                 controllerStartupModeAttrib = (PnSuppControllerStartupMode)controllerInterfaceSubmodule.AttributeAccess.GetAnyAttribute(
                     Attributes.Module.PnIoSuppStartupModes, attributeAccessCode, 0);
             }
-            var isHelloSupported = interfaceSubmodule.AttributeAccess.GetAnyAttribute(Attributes.Module.PnIoDCPHelloSupported, attributeAccessCode.GetNew());
-            var isFsuSupported = interfaceSubmodule.AttributeAccess.GetAnyAttribute(Attributes.Module.PnIoDeviceFSUPriority, attributeAccessCode.GetNew());
+            var isHelloSupported = interfaceSubmodule.AttributeAccess.GetAnyAttribute<bool>(Attributes.Module.PnIoDCPHelloSupported, attributeAccessCode.GetNew());
+            var isFsuSupported = interfaceSubmodule.AttributeAccess.GetAnyAttribute<bool>(Attributes.Module.PnIoDeviceFSUPriority, attributeAccessCode.GetNew());
             // Devices without the FSU priority attribute always get the configuration-time startup
             // mode, whatever the controller supports.
             if (isFsuSupported == false)

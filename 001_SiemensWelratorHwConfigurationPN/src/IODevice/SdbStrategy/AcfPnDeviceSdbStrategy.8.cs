@@ -489,6 +489,36 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             }
         }
 
+        /// <summary>
+        /// Sets the IOPS and IOCS of an input (or diagnosis) entry: its IOPS follows its data in the input area, its IOCS
+        /// takes the next byte of the output area; both running offsets move on by the status bytes.
+        /// </summary>
+        private void FindAndSetVirtualAddressIOPS(ref AddressTableEntryStruct addressBlock, int length)
+        {
+            addressBlock.VirtualAddressIOPS = offsetVGAInput + length;
+            addressBlock.VirtualAddressIOPSLength = lengthIOPS;
+            offsetVGAInput += lengthIOPS;
+
+            addressBlock.VirtualAddressIOCS = offsetVGAOutput;
+            addressBlock.VirtualAddressIOCSLength = lengthIOCS;
+            offsetVGAOutput += lengthIOCS;
+        }
+
+        /// <summary>
+        /// Sets the IOPS and IOCS of an output entry: its IOPS follows its data in the output area, its IOCS takes the
+        /// next byte of the input area; both running offsets move on by the status bytes.
+        /// </summary>
+        private void FindAndSetVirtualAddressIOCS(ref AddressTableEntryStruct addressBlock, int length)
+        {
+            addressBlock.VirtualAddressIOPS = offsetVGAOutput + length;
+            addressBlock.VirtualAddressIOPSLength = lengthIOPS;
+            offsetVGAOutput += lengthIOPS;
+
+            addressBlock.VirtualAddressIOCS = offsetVGAInput;
+            addressBlock.VirtualAddressIOCSLength = lengthIOCS;
+            offsetVGAInput += lengthIOCS;
+        }
+
         protected virtual bool CreateLogicalAddressBlocks(object module, bool preConditionForInputAddressIsTheFirstInAddressTable)
         {
             if (this.Addresses.Count == 0)

@@ -54,9 +54,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             return (this.IsContainsIoType(submodules, AttributeValues.IoType.Input) && this.IsContainsIoType(submodules, AttributeValues.IoType.Output));
         }
 
-        private bool IsContainsIoType(IEnumerable<IConfigObject> objects, AttributeValues.IoType id)
+        private bool IsContainsIoType(IEnumerable<IConfigBase> objects, AttributeValues.IoType id)
         {
-            foreach (IConfigObject config in objects)
+            foreach (IConfigBase config in objects)
             {
                 // A submodule without the IoType attribute reads as 0 and only matches an IoType
                 // whose value is 0.

@@ -51,6 +51,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy {
         private IDictionary<IConfigObject, Common.ParameterDataBlockStruct> m_Parameters;
         private int m_offsetVGAInput;
         private int m_offsetVGAOutput;
+        private IList<AddressTableEntryStruct> m_listAddresses;
+        private int m_offsetDSNr;
+        private int m_InputDSNr;
+        private int m_OutputDSNr;
+        /// <summary>The IOCR entries read from an uploaded SDB, whatever their type.</summary>
+        private readonly IList<IOCREntryStruct> m_ParsedIOCREntries = new List<IOCREntryStruct>();
 
         private const int NoDSMapping = 255;
         private const int ExtendedConsistency = 254;
@@ -58,6 +64,22 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy {
         public const int lengthIOPS = 1;
 
         #endregion
+
+        /// <summary>
+        /// Whether the PDEV blocks of the device interface are required in the 2003 SDB (as the SDB utility decides it);
+        /// kept until the caches are released.
+        /// </summary>
+        private bool IsPDevReqiredForSdb2003
+        {
+            get
+            {
+                if (!m_isPDevRequiredForSdb2003.HasValue)
+                {
+                    m_isPDevRequiredForSdb2003 = SdbUtility.IsPdevRequiredForSDB2003(this.interfaceSubmodule);
+                }
+                return m_isPDevRequiredForSdb2003.Value;
+            }
+        }
 
         public AcfPnDeviceSdbStrategy()
         {

@@ -6,7 +6,7 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Sdb.Parser.DeviceSdb
     /// </summary>
     public interface IDataset
     {
-        int ParaDS_Nr { get; }
+        uint ParaDS_Nr { get; }
 
         int ParaDS_Len { get; }
 

@@ -5,6 +5,12 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Sdb.Parser.DeviceSdb
     {
         int Sub_Slot_Nr { get; }
 
+        /// <summary>The ident number of the submodule.</summary>
+        uint Submodule_Identnumber { get; }
+
+        /// <summary>1 when the consumer discards the IOPS and IOCS of the submodule, else 0.</summary>
+        int DiscardIOXS { get; }
+
         byte[] GetCompleteDataBlock();
     }
 }
