@@ -3,8 +3,16 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressMapping
     /// <summary>
     /// The columns of an address mapping grid.
     /// </summary>
-    public static class AddressMapColumnSetup
+    public class AddressMapColumnSetup
     {
+        public AddressMapColumnSetup(ColumnIds columnId)
+        {
+            ColumnId = columnId;
+        }
+
+        /// <summary>The column this setup is of.</summary>
+        public ColumnIds ColumnId { get; }
+
         /// <summary>The arrow of the direction column: which way the data of a mapping flows, seen from the remote side.</summary>
         public enum ArrowDirection
         {

@@ -11,23 +11,34 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressMapping
     /// The grid of a client's address mapping: it holds the rows the client fills in, in order, and gives a
     /// tree node per slot.
     /// </summary>
-    public class AddressMapController : IAddressMapController, IAddressMapData
+    public class AddressMapController : IAddressMapController, IAddressMapData, IDisposable
     {
-        private readonly ClientAddressMapControllerBase m_Client;
+        private ClientAddressMapControllerBase m_Client;
         private readonly List<IAddressMapItem> m_Items = new List<IAddressMapItem>();
 
-        public AddressMapController(ClientAddressMapControllerBase client, IImageProvider imageProvider)
+        public AddressMapController(ClientAddressMapControllerBase client, IImageProvider imageProvider,
+            IDictionary<AddressMapColumnSetup.ColumnIds, AddressMapColumnSetup> columns,
+            IDictionary<int, CommunicationClientData> communicationTypes, bool isReadOnly)
         {
             m_Client = client ?? throw new ArgumentNullException(nameof(client));
             IImageProvider = imageProvider;
+            Columns = columns ?? new Dictionary<AddressMapColumnSetup.ColumnIds, AddressMapColumnSetup>();
+            PossibleTypeElements = communicationTypes ?? new Dictionary<int, CommunicationClientData>();
+            IsReadOnly = isReadOnly;
         }
+
+        /// <summary>The columns of the grid.</summary>
+        public IDictionary<AddressMapColumnSetup.ColumnIds, AddressMapColumnSetup> Columns { get; }
+
+        /// <summary>Whether the grid can't be changed (its environment is read-only).</summary>
+        public bool IsReadOnly { get; }
 
         public IImageProvider IImageProvider { get; }
 
         /// <summary>The control that shows the grid, once it was made.</summary>
         public Control GridControl { get; private set; }
 
-        public IList<string> PossibleTypeElements => m_Client.GetPossibleComboboxElements(AddressMapColumnSetup.ColumnIds.CommunicationType);
+        public IDictionary<int, CommunicationClientData> PossibleTypeElements { get; }
 
         public IReadOnlyList<IAddressMapItem> Items => m_Items;
 
@@ -77,5 +88,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressMapping
         void IAddressMapData.Clear() => m_Items.Clear();
 
         void IAddressMapData.Add(IAddressMapItem item) => AddIAddressMapItem(item);
+
+        public void Dispose()
+        {
+            m_Items.Clear();
+            GridControl = null;
+        }
     }
 }

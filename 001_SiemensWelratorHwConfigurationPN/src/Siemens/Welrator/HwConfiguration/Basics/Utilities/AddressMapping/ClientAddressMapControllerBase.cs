@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
+using Siemens.Welrator.HwConfiguration.Basics.Basics.CommandProcessing.Commands;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressMapping
 {
@@ -13,11 +15,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressMapping
     public abstract class ClientAddressMapControllerBase : IDisposable
     {
         private bool m_IsDisposed;
+        private ICommandRouter m_CommandRouter;
 
         protected ClientAddressMapControllerBase(AMClientPropertyViewControllerBase dialogController)
         {
             DialogController = dialogController;
-            AddressMapController = new AddressMapController(this, dialogController?.ImageProvider);
+            AddressMappingFactory = new AddressMappingFactory(dialogController?.ImageProvider);
         }
 
         /// <summary>Raised when the tree node of a row must be made anew (its name changed).</summary>
@@ -26,7 +29,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressMapping
         /// <summary>The dialog the address mapping is shown in.</summary>
         protected AMClientPropertyViewControllerBase DialogController { get; }
 
-        public IAddressMapController AddressMapController { get; }
+        /// <summary>The grid of the client; the client makes it (with <see cref="AddressMappingFactory"/>) when it is prepared.</summary>
+        public IAddressMapController AddressMapController { get; protected set; }
+
+        /// <summary>Makes the grid of the client.</summary>
+        protected AddressMappingFactory AddressMappingFactory { get; }
 
         /// <summary>The object (e.g. the interface) whose address mapping this is.</summary>
         public abstract IConfigBase ConfigObject { get; }
@@ -82,5 +89,51 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressMapping
         }
 
         protected bool IsDisposed => m_IsDisposed;
+
+        /// <summary>Whether the command put the flag of the name into its arguments as true.</summary>
+        protected static bool GetAMBooleanValue(NameObjectCollection eventParams, string name)
+        {
+            return eventParams?[name] is bool value && value;
+        }
+
+        /// <summary>
+        /// The columns of the grid: one per column id, without the shared access partner column when the client
+        /// skips shared access. The dialog data file named holds their layout for the view.
+        /// </summary>
+        protected static IDictionary<AddressMapColumnSetup.ColumnIds, AddressMapColumnSetup> CreateInitDataBasedOnXmlMeta(string metaFileName, bool skipSharedAccessControl)
+        {
+            var columns = new Dictionary<AddressMapColumnSetup.ColumnIds, AddressMapColumnSetup>();
+            foreach (AddressMapColumnSetup.ColumnIds columnId in Enum.GetValues(typeof(AddressMapColumnSetup.ColumnIds)))
+            {
+                if (skipSharedAccessControl && columnId == AddressMapColumnSetup.ColumnIds.SharedRelatedPartner)
+                    continue;
+                columns[columnId] = new AddressMapColumnSetup(columnId);
+            }
+            return columns;
+        }
+
+        /// <summary>Routes the grid's commands (delete, add and delete a row) in the current window to the client's command target.</summary>
+        protected void RegisterCommandTarget()
+        {
+            if (m_CommandRouter == null)
+            {
+                m_CommandRouter = GeneralUtilities.GetWorkingContext(ConfigObject)?.DlcManager.Load("Siemens.Automation.CommonServices.CommandRouter") as ICommandRouter;
+            }
+            if (m_CommandRouter != null && IBaseAddressMapCommandTarget != null)
+            {
+                m_CommandRouter.RegisterCommandTarget(HWCommandRoutingLevel.WithinCurrentWindow, IBaseAddressMapCommandTarget, new[] { "Application.Delete" });
+                m_CommandRouter.RegisterCommandTarget(HWCommandRoutingLevel.WithinCurrentWindow, IBaseAddressMapCommandTarget, new[] { "Hwcn.AddNewAddressMapItem" });
+                m_CommandRouter.RegisterCommandTarget(HWCommandRoutingLevel.WithinCurrentWindow, IBaseAddressMapCommandTarget, new[] { "Hwcn.DeleteAddressMapItem" });
+            }
+        }
+
+        protected void UnregisterCommandTarget()
+        {
+            if (m_CommandRouter != null && IBaseAddressMapCommandTarget != null)
+            {
+                m_CommandRouter.UnregisterCommandTarget(IBaseAddressMapCommandTarget);
+            }
+            m_CommandRouter = null;
+        }
     }
 }

@@ -13,8 +13,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressMapping
     {
         IImageProvider IImageProvider { get; }
 
-        /// <summary>The names of the kinds of communication a row can be of.</summary>
-        IList<string> PossibleTypeElements { get; }
+        /// <summary>The kinds of communication a row can be of, by their communication type.</summary>
+        IDictionary<int, CommunicationClientData> PossibleTypeElements { get; }
 
         IList<IAddressMapItem> GetItemsWithTheSameUniqueSlotNumber(int uniqueSlotNumber);
 

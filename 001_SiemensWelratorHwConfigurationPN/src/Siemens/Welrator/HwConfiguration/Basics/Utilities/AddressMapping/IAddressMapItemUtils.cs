@@ -11,10 +11,10 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressMapping
     public interface IAddressMapItemUtils
     {
         /// <summary>The first number in the text (e.g. the length of "4 Byte").</summary>
-        short GetFirstNumberFromString(string value);
+        short GetFirstNumberFromString(object value);
 
         /// <summary>The unit the text names after its number.</summary>
-        int GetUnitFromString(string value);
+        int GetUnitFromString(object value);
 
         /// <summary>The address of the address interface as the grid shows it.</summary>
         string GetAddressFormattedString(IPropertyContainer addressInterface, IWorkingContext workingContext);
