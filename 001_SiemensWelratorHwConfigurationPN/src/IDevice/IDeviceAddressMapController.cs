@@ -620,7 +620,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             }
         }
 
-        private bool IsGuiForwardIoTypeInput(IConfigObject virtualSubModule)
+        private bool IsGuiForwardIoTypeInput(IConfigBase virtualSubModule)
         {
             // A missing attribute counts as Input, so forward defaults to the input address.
             return virtualSubModule.AttributeAccess.GetAnyAttribute<int>(AttributeNames.PnVirtualSubmoduleGuiForwardIoType, new AttributeAccessCode(), (int)IoType.Input) == (int)IoType.Input;

@@ -122,7 +122,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Details
                 var localDevice = NavigationUtilities.GetVirtualIDevice(InterfaceSubmodule, true);
                 // Local counts only when a local submodule exists at this position and the
                 // I-device is marked as always using the virtual I-device.
-                var isMandatIDev = (PnVirtualIDeviceMandatory)InterfaceSubmodule.AttributeAccess.GetAnyAttribute<uint>(AttributeConstants.PnVirtualIDeviceMandatory);
+                var isMandatIDev = (PnVirtualIDeviceMandatory)InterfaceSubmodule.AttributeAccess.GetAnyAttribute<uint>(HwcnBasicsConstants.PnVirtualIDeviceMandatory);
                 var returnValue = false;
                 if (localDevice != null && VirtualObjectsUtility.GetVirtualSubmodule(localDevice, PositionNumber) != null &&
                     isMandatIDev == PnVirtualIDeviceMandatory.VirtualIDeviceAlwaysUsed)
@@ -355,7 +355,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Details
         {
             get
             {
-                return InterfaceSubmodule.AttributeAccess.GetAnyAttribute<bool>(AttributeConstants.PnIoIDevicePROFIEnergySupported, new AttributeAccessCode(), false);
+                return InterfaceSubmodule.AttributeAccess.GetAnyAttribute<bool>(HwcnBasicsConstants.PnIoIDevicePROFIEnergySupported, new AttributeAccessCode(), false);
             }
         }
 
@@ -528,7 +528,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Details
             // HMI. RemoveAll clears the whole parent element of the bidirectional mapping control,
             // attributes included, not just the control.
             if (InterfaceSubmodule != null
-                && !InterfaceSubmodule.AttributeAccess.GetAnyAttribute<bool>(AttributeConstants.PnVirtualMixSubmodulesSupported, access)
+                && !InterfaceSubmodule.AttributeAccess.GetAnyAttribute<bool>(HwcnBasicsConstants.PnVirtualMixSubmodulesSupported, access)
                 && !Subtype.IsSystemHMI(InterfaceSubmodule))
             {
                 var bidirectionalAddressMappingNode = templateXml.SelectSingleNode("//Control[@controlId = 'BidirectionalAddressMapping']");
@@ -872,7 +872,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Details
         private static IoType GetForwardIoType(IConfigBase subModule)
         {
             var access = new AttributeAccessCode();
-            return (IoType)subModule.AttributeAccess.GetAnyAttribute<int>(AttributeConstants.PnVirtualSubmoduleGuiForwardIoTypeStorage, access);
+            return (IoType)subModule.AttributeAccess.GetAnyAttribute<int>(HwcnBasicsConstants.PnVirtualSubmoduleGuiForwardIoTypeStorage, access);
         }
 
         public IConfigBase GetLocalSubmoduleByPositionnumber()
@@ -953,7 +953,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Details
             var currentAcfIDevice = IDeviceUtility.GetIAcfIDevice(InterfaceSubmodule);
             if (currentAcfIDevice != null)
             {
-                var adType = virtualSubmodule.AttributeAccess.GetAnyAttribute<int>(AttributeConstants.AMCommunicationType);
+                var adType = virtualSubmodule.AttributeAccess.GetAnyAttribute<int>(HwcnBasicsConstants.AMCommunicationType);
                 // This lookup can return null. Then the meta-info command is skipped, and the type
                 // controller below receives a null communication type.
                 communicationType = AddressMappingUtility.GetCommunicationClientData(

@@ -279,6 +279,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             return new ArrayAccess<T>();
         }
 
+        public IArrayAccess<T> CreateEmptyArray<T>(int size)
+        {
+            return new ArrayAccess<T>();
+        }
+
         public void AddArrayAttribute<T>(string name, GetArrayAttributeCallback<T> getCallback, SetArrayAttributeCallback<T> setCallback)
         {
             m_Attributes[name] = new AttributeEntry(name, typeof(IArrayAccess<T>), setCallback == null) { Getter = getCallback, Setter = setCallback };

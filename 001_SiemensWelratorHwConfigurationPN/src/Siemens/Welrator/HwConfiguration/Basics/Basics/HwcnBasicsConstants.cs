@@ -10,5 +10,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         public const string PnVirtualSubmoduleGuiForwardIoType = "PnVirtualSubmoduleGuiForwardIoType";
 
         public const string PnVirtualSubmoduleGuiForwardIoTypeStorage = "PnVirtualSubmoduleGuiForwardIoTypeStorage";
+
+        public const string PnIoIDevicePROFIEnergySupported = "PnIoIDevicePROFIEnergySupported";
+
+        public const string PnVirtualMixSubmodulesSupported = "PnVirtualMixSubmodulesSupported";
     }
 }

@@ -62,6 +62,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         IArrayAccess<T> CreateEmptyArray<T>();
 
+        /// <summary>An empty array for the number of entries (the array grows as entries are set).</summary>
+        IArrayAccess<T> CreateEmptyArray<T>(int size);
+
         void AddArrayAttribute<T>(string name, GetArrayAttributeCallback<T> getCallback, SetArrayAttributeCallback<T> setCallback);
 
         void AddArrayAttribute<T>(string name, IArrayAccess<T> defaultValue, bool isPersistent, string attributeSet);
