@@ -12,7 +12,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
     internal static class MDDUtility
     {
         /// <summary>An adapter of the attribute; null when the object has no such attribute.</summary>
-        public static IPropertyAdapter GetXddPropertyAdapter(IConfigBase configObject, string attributeName)
+        public static IPropertyAdapter GetXddPropertyAdapter(this IConfigBase configObject, string attributeName)
         {
             IAttributeProperties properties = configObject?.AttributeAccess.GetAttributeProperties(attributeName);
             if (properties == null)

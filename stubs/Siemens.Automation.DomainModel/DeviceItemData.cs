@@ -15,5 +15,6 @@ namespace Siemens.Automation.DomainModel
         public static readonly RelationId Container = GeneratedCodeHelper.CreateRelationId(221186);
         public static readonly RelationId Elements = GeneratedCodeHelper.CreateRelationId(221190);
         public static readonly RelationId VirtualSlave = GeneratedCodeHelper.CreateRelationId(221197);
+        public static readonly RelationId LogicalContainer = BaseDeviceItemData.LogicalContainer;
     }
 }

@@ -12,5 +12,11 @@ namespace Siemens.Welrator.HwConfiguration.Model
         public static readonly RelationId HeadModules = GeneratedCodeHelper.CreateRelationId(221205);
 
         public static readonly RelationId Master = GeneratedCodeHelper.CreateRelationId(221206);
+
+        /// <summary>The L-address manager of the master system.</summary>
+        public static readonly RelationId AddressManager = GeneratedCodeHelper.CreateRelationId(221420);
+
+        /// <summary>The subnet the master system runs on.</summary>
+        public static readonly RelationId Subnet = GeneratedCodeHelper.CreateRelationId(221421);
     }
 }
