@@ -137,7 +137,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="ioController">The io controller relevant object.</param>
         /// <returns>The collected io system of the given io controller</returns>
-        internal static IConfigBase /*DeviceIOSystem*/ GetIOSystemOfIOController(IConfigObject /*DeviceInterface*/ ioController)
+        internal static IConfigBase /*DeviceIOSystem*/ GetIOSystemOfIOController(this IConfigBase /*DeviceInterface*/ ioController)
         {
             if (ioController == null)
             {
@@ -606,7 +606,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="ioDevice">The ioDevice relevant object.</param>
         /// <returns>The iosystem of the given io device</returns>
-        internal static IConfigBase /*DeviceIOSystem*/ GetIOSystemOfIODevice(IConfigObject /*DeviceInterface*/ ioDevice)
+        internal static IConfigBase /*DeviceIOSystem*/ GetIOSystemOfIODevice(this IConfigBase /*DeviceInterface*/ ioDevice)
         {
             if (ioDevice == null)
             {

@@ -306,7 +306,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
       {
         // A shared interface that is not attached to any Ethernet node has its client extensions
         // unloaded. As soon as it is attached to at least one node, they are loaded.
-        int referenceCount = NavigationUtilities.GetNodes(interfaceSubmodule, (int)NetworkingTypes.Ethernet).Count;
+        int referenceCount = NavigationUtilities.GetNodes(interfaceSubmodule, (int)NavigationUtilities.ConnectorClassID.I_ETHERNET).Count;
         if (referenceCount == 0)
         {
           UnLoadAcfClientExtensions(interfaceSubmodule);

@@ -3,6 +3,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+using Siemens.Welrator.HwConfiguration.PvcHelpers;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Acf
 {
@@ -14,6 +15,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Acf
     public abstract class AcfPnSwitchIFModeBase : AcfBase
     {
         private static readonly string[] s_EditModes = { "PropertyPage", "EmbeddedPropertyPage", "SelectedProperties" };
+
+        /// <summary>The dialog of the interface's property pages in a device mode.</summary>
+        protected const string s_iDeviceDialogName = "PN_Device_Dialog";
 
         private const EngineeringSystemStates s_FinalizeStates =
             EngineeringSystemStates.Upload | EngineeringSystemStates.Import | EngineeringSystemStates.Migration;
@@ -53,6 +57,54 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Acf
 
         /// <summary>Has the derived ACF hear of the loaded ACFs where its mode needs them.</summary>
         protected abstract void RegisterAcfsLoaded(IAcfManager mgr);
+
+        /// <summary>Stops the handler from hearing of the loaded ACFs of the manager.</summary>
+        protected void UnregisterAcfsLoaded(IAcfManager mgr, AcfsLoadedEventHandler handler)
+        {
+            if (mgr != null)
+            {
+                mgr.AcfsLoaded -= handler;
+            }
+        }
+
+        /// <summary>The page extensions of the interface's property view, as its ACFs give them ("GetPnIOIFPvcExtension"); null without any.</summary>
+        protected static IEnumerable<IPvcPageExtension> GetPvcExtensions(IConfigBase interfaceSubmodule)
+        {
+            IMethodData methodData = interfaceSubmodule.HwcnBasicsFacade.CreateMethodData();
+            methodData.Name = "GetPnIOIFPvcExtension";
+            interfaceSubmodule.BaseActions.CallMethod(methodData);
+            return methodData.Arguments["PvcPageExtensionList"] as IEnumerable<IPvcPageExtension>;
+        }
+
+        /// <summary>
+        /// Has the controller interface of the device interface (the one its IO system is of) add the ACFs it gives
+        /// its IO devices ("AddAcfsToInterfaceOnIOAssignmentOrLoad"); nothing without a controller.
+        /// </summary>
+        protected static void AddAcfsToDeviceInterfaceOnIOAssignmentOrLoad(IConfigBase deviceInterface)
+        {
+            IConfigObject controllerInterface = deviceInterface == null ? null : Utilities.NavigationUtilities.GetControllerInterfaceOfDeviceInterface(deviceInterface);
+            if (controllerInterface == null)
+            {
+                return;
+            }
+            IMethodData methodData = controllerInterface.ConfigObject.HwcnBasicsFacade.CreateMethodData();
+            methodData.Name = "AddAcfsToInterfaceOnIOAssignmentOrLoad";
+            methodData.Arguments["IoDeviceInterfaceSubmodule"] = deviceInterface;
+            controllerInterface.BaseActions.CallMethod(methodData);
+        }
+
+        /// <summary>Whether the interface is capable of a shared I-device and hosts the I-device.</summary>
+        protected static bool IsIDeviceSharedAccessCapableAndHostingIDevice(IConfigBase interfaceSubmodule)
+        {
+            var submodule = PNFunctions.IDevice.SharedIDevice.DomainObjectFactorySID.FromInterfaceSubmodule(interfaceSubmodule);
+            return submodule != null && submodule.IsSharedIDeviceCapable && submodule.IsHostingIDevice;
+        }
+
+        /// <summary>Method "IsInterfaceSubmoduleIDeviceShareCapable": whether the interface is capable of a shared I-device and hosts it.</summary>
+        protected static void GenericMethodIsInterfaceSubmoduleIDeviceShareCapable(IMethodData methodData)
+        {
+            methodData.ReturnValue = IsIDeviceSharedAccessCapableAndHostingIDevice(methodData.ConfigObject);
+        }
 
         /// <summary>Loads what the interface's current operating mode needs.</summary>
         protected virtual void RefreshOperatingMode(IConfigBase interfaceSubmodule)
