@@ -68,7 +68,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
 
             // In check mode nothing is changed: no action cache is opened and the CPU operating
             // mode is left as it is.
-            bool check = PNFunctions.Common.Utility.GetParameter<bool>(data, "Check");
+            bool check = Common.Utility.GetParameter<bool>(data, "Check");
             // use the action cache when the method is called not in check mode
             const bool useActionCacheIsTrue = false;
             bool currentUseActionCache = useActionCacheIsTrue;

@@ -491,7 +491,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
                     return;
                 }
 
-                IConfigBase checkLinkedMastersystem = cifsm.LinkAccess.GetLinkedObject((int)DeviceItemData.MasterToMastersystem);
+                IConfigObject checkLinkedMastersystem = cifsm.LinkAccess.GetLinkedObject((int)DeviceItemData.MasterToMastersystem);
                 IConfigBase checkIoDeviceMastersystem = ioCnTarget.LinkAccess.GetLinkedObject((int)DeviceItemData.HeadModuleToMastersystem);
 
                 // A target that is this submodule itself is refused. So is a target already linked
@@ -977,7 +977,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
                 (attributeName == "PnIoFrameClass") ||
                 (attributeName == "PnIrtSyncRole"))
             {
-                return configObject;
+                return configObject.ConfigObject;
             }
             return null;
         }

@@ -248,7 +248,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
             {
                 // All the configuration is delegated to the sync Domain which will take care of setting all the attributes required for this function. 
                 var syncDomain = NavigationUtilities.GetSyncDomainOfInterface((IConfigObject)m_ParentInterface);
-                if (syncDomain != null && ((IConfigObject)((IConfigObject)syncDomain).ConfigObject).AcfManager.GetAcfByName(AcfManager.AcfSyncDomain) is IAcfSyncDomain acfSyncDomain)
+                if (syncDomain != null && ((IConfigObject)((IConfigObject)syncDomain).ConfigObject).AcfManager.GetAcfByName(CoreString.AcfSyncDomain) is IAcfSyncDomain acfSyncDomain)
                 {
                     acfSyncDomain.AssignAsSyncMaster(m_ParentInterface, PnInterfaceType.SyncMaster);
                 }
@@ -265,7 +265,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
             {
                 // As per XDD, "SendClockFactor" is moved to PnInterface, so reading from PnInterface
                 var syncDomain = NavigationUtilities.GetSyncDomainOfInterface((IConfigObject)m_ParentInterface);
-                if (syncDomain != null && ((IConfigObject)((IConfigObject)syncDomain).ConfigObject).AcfManager.GetAcfByName(AcfManager.AcfSyncDomain) is IAcfSyncDomain acfSyncDomain)
+                if (syncDomain != null && ((IConfigObject)((IConfigObject)syncDomain).ConfigObject).AcfManager.GetAcfByName(CoreString.AcfSyncDomain) is IAcfSyncDomain acfSyncDomain)
                 {
                     var factor = acfSyncDomain.SendClockFactor;
                     // CPU$IO case, we do not have interface acf but we do not need to update the not accessible attribute 

@@ -59,7 +59,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController.ConsistencyC
                     (localVirtualDevice >= exceededWithHowMany))
                 {
                     errorText = "CC_PNCONTROLLER_ERROR_MAX_DEVICES_AND_ARS";
-                    preferredSection = $"{Basics.Utilities.Constants.Pages.PNOperatingModeMenu}.sec_IoCycleHeader";
+                    preferredSection = $"{PnConstants.PNOperatingModeMenu}.sec_IoCycleHeader";
                 }
 
                 m_MessageLogger.CreateCCMessage(errorText, preferredSection, m_PnIoMaxDevices, exceededWithHowMany);
