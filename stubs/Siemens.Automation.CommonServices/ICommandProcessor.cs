@@ -8,6 +8,7 @@ namespace Siemens.Automation.CommonServices
         ICommand CreateCommand(string commandId, object commandObjects, Siemens.Automation.Basics.NameObjectCollection arguments);
         ICommand CreateCommand(string commandId, object commandObjects, Siemens.Automation.Basics.NameObjectCollection arguments, ICommandTarget commandTarget);
         ICommandExecutionResult Execute(ICommand command);
+        ICommandProcessorResult Execute(ICommand command, CommandProcessingStrategy strategy);
         void UpdateUI(ICommandUIUpdate updateUi, ICommand command);
     }
 }

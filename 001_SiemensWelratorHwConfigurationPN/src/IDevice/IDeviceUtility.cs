@@ -1144,7 +1144,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
                         actionData.AddItemToExchange(remoteSubmodule, newClientData.ConfigObjectType);
                     }
 
-                    success = actionManager.Execute(actionData) == ActionReturnCode.Okay;
+                    success = actionManager.Execute(actionData);
                 }
 
                 if (success)

@@ -225,7 +225,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Co
                 // A connector other than the assigned one with any sync role other than NONE means
                 // synchronization would reach past the assigned controller.
                 if (connectorOfInterfaceSubmodule.CoreObject != connectorOfAssociatedIoDevice.AssignedIODeviceConnector
-                    && (PnAttributeUtility.GetAdjustedSyncRole(connectorOfInterfaceSubmodule.CoreObject) != Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.IRTRole.NONE))
+                    && (PnAttributeUtility.GetAdjustedSyncRole(connectorOfInterfaceSubmodule.CoreObject) != Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.PnIrtSyncRole.None))
                 {
                     object[] errorParameters = new object[2]
                     {

@@ -34,5 +34,14 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         public bool IsAssigned => !IsOutsideOfProject && !AssignedIODeviceConnectorId.Equals(ObjectId.Null);
 
         public bool IsUnknown => !IsOutsideOfProject && AssignmentValue != SharedIoAssignment.NoAccess && AssignedIODeviceConnectorId.Equals(ObjectId.Null);
+
+        /// <summary>Two results are equal when their assignment value and connector are.</summary>
+        public static bool operator ==(SharedAccessResult left, SharedAccessResult right) => left.Equals(right);
+
+        public static bool operator !=(SharedAccessResult left, SharedAccessResult right) => !left.Equals(right);
+
+        public override bool Equals(object obj) => obj is SharedAccessResult other && AssignmentValue == other.AssignmentValue && AssignedIODeviceConnectorId.Equals(other.AssignedIODeviceConnectorId);
+
+        public override int GetHashCode() => ((int)AssignmentValue * 397) ^ AssignedIODeviceConnectorId.GetHashCode();
     }
 }

@@ -1,0 +1,11 @@
+// Stand-in for the host framework: Siemens.Automation.CommonServices.CommandProcessingStrategy, how the command
+// processor runs a command.
+namespace Siemens.Automation.CommonServices
+{
+    public enum CommandProcessingStrategy
+    {
+        Execute,
+        Synchron,
+        Synchronous
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the host framework: Siemens.Automation.CommonServices.ICommandProcessorResult, what the command
+// processor gives back for a command it ran.
+namespace Siemens.Automation.CommonServices
+{
+    public interface ICommandProcessorResult
+    {
+        CommandResult CommandResult { get; }
+    }
+}
