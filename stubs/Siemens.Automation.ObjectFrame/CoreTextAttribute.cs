@@ -5,7 +5,7 @@ using System.Globalization;
 
 namespace Siemens.Automation.ObjectFrame
 {
-    public class CoreTextAttribute
+    public class CoreTextAttribute : ICoreTextDataAccess
     {
         readonly Dictionary<CultureInfo, string> m_Texts = new Dictionary<CultureInfo, string>();
 

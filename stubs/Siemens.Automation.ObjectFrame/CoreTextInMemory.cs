@@ -12,5 +12,7 @@ namespace Siemens.Automation.ObjectFrame
         }
 
         public ICoreObject Category { get; }
+
+        public string Text { get; set; }
     }
 }

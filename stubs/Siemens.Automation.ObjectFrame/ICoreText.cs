@@ -6,5 +6,8 @@ namespace Siemens.Automation.ObjectFrame
     {
         /// <summary>The object that tells what kind of text this is, or null when it was created without one.</summary>
         ICoreObject Category { get; }
+
+        /// <summary>The text (in the current language).</summary>
+        string Text { get; set; }
     }
 }

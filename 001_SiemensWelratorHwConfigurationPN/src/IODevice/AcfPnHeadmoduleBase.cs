@@ -12,6 +12,7 @@ using Siemens.Welrator.HwConfiguration.BusinessLogic.Addresses;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Exchange;
+using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.LinkChangeHandlers;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.IOConnectors;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.IOSystem;
@@ -41,7 +42,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
         /// <summary>
         /// Forwards link created and deleted events to the redundancy and L-address notifiers.
         /// </summary>
-        private LinkChangeHandlers.RedundantPartnerHandler RedundantPartnerHandler { get; } = new(linkChangeMonitors: new RedundancyModeChangeNotifier(), linkChangeNotifiers: new LAddressCapabilitesChangeNotifier());
+        private LinkChangeHandlers.RedundantPartnerHandler RedundantPartnerHandler { get; } = new(new RedundancyModeChangeNotifier(), new LAddressCapabilitesChangeNotifier());
 
 
         /// <summary>
@@ -519,7 +520,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
             foreach (var partnerPort in partnerPorts)
             {
                 IConfigObject partnerConfigObject = partnerPort.GetConfigObject();
-                IMethodData methodData = HwcnBasicsFacade.CreateMethodData();
+                IMethodData methodData = configObject.HwcnBasicsFacade.CreateMethodData();
                 methodData.Name = "DeletePortInterconnection";
                 methodData.Arguments.Add("Check", false);
                 methodData.Arguments.Add("PartnerPort", partnerConfigObject);

@@ -29,6 +29,25 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
             base.PrepareRemove(mgr);
         }
 
+        /// <summary>
+        /// Sets the attributes of the IO device to the values (e.g. the SLC attributes cloned from another connector);
+        /// an attribute without a value (null) is left as it is.
+        /// </summary>
+        public static void UpdateAttributes(IAcfManager acfManager, System.Collections.Generic.IDictionary<string, object> attributesAndValues)
+        {
+            if (acfManager?.ConfigObject == null || attributesAndValues == null)
+            {
+                return;
+            }
+            foreach (var attributeAndValue in attributesAndValues)
+            {
+                if (attributeAndValue.Value != null)
+                {
+                    acfManager.ConfigObject.AttributeAccess.SetAnyAttribute(attributeAndValue.Key, attributeAndValue.Value);
+                }
+            }
+        }
+
         /// <summary>Brings the frames of the device (the IO controller in the arguments, if any) up to date.</summary>
         protected abstract void GenericMethodRefreshSLCInputData(IMethodData methodData);
     }

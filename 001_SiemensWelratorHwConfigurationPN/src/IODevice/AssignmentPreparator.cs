@@ -421,7 +421,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
             private ICoreObject GetSubnet(ICoreObject interfaceSubmodule)
             {
                 ICoreObject subnetCO = null;
-                ICoreObject node = m_Facade.GetNode(interfaceSubmodule, NodeScope.DIRECT);
+                ICoreObject node = NavigationUtilities.GetNode(interfaceSubmodule.GetConfigObject(), NavigationUtilities.TraverseUplevel.NONE)?.CoreObject;
                 if (null != node)
                 {
                     subnetCO = node.GetSubnet();

@@ -288,7 +288,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.GSDExport
 
             acc.Reset();
 
-            var configBaseInterfaceSubmodule = configBase.GetNode(PnDefinitions.PNObjectType.IDevIFSubSlot);
+            var configBaseInterfaceSubmodule = configBase.GetNode((int)PnDefinitions.PNObjectType.IDevIFSubSlot);
 
             m_IpSuiteViaOtherPath = configBaseInterfaceSubmodule.AttributeAccess.GetAnyAttribute<bool>("PnPnIpSuiteViaOtherPath", acc, false);
 

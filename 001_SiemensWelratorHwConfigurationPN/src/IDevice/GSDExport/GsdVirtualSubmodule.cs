@@ -139,7 +139,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.GSDExport
             this.m_GsdmlVersion = gsdmlVersion;
 
             // Keys are compared ordinally, so they must match exactly, including case.
-            foreach (var item in parameters.Keys)
+            foreach (string item in parameters.Keys)
             {
                 if (string.Compare(item.ToString(), "Object", StringComparison.Ordinal) == 0)
                 {

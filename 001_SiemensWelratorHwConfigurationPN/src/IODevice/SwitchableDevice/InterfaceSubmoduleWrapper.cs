@@ -34,7 +34,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SwitchableDevice
         /// </summary>
         public void CreateIoControllerConnectors()
         {
-            var ioController = GetIOController(m_InterfaceSubmodule);
+            var ioController = NavigationUtilities.GetIOController(m_InterfaceSubmodule);
             // A controller is created only when none exists. An existing one is just flagged as
             // master type, so the interface never gets a second controller.
             if (ioController == null)
@@ -71,7 +71,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SwitchableDevice
         public void DeleteIoControllerConnectors()
         {
             var config = m_InterfaceSubmodule.GetConfigObject();
-            var ioController = GetIOControllerIOSystemCarrier(config);
+            var ioController = NavigationUtilities.GetIOControllerIOSystemCarrier(config);
 
             // Order matters. The IO system is found by navigating from the connector, so the
             // disconnect runs first. The connector is purged from the collection before deletion
@@ -92,7 +92,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SwitchableDevice
             var config = m_InterfaceSubmodule.GetConfigObject();
             // Each device connector goes through the same disconnect, purge and delete order as
             // the controller.
-            foreach (IConfigObject ioDevice in GetIODevices(config))
+            foreach (IConfigObject ioDevice in NavigationUtilities.GetIODevices(config))
             {
                 DisconnectFromIOSystem(ioDevice.ConfigObject, PnNavigationUtility.GetIOSystemOfIODevice);
                 PnObjectUtilities.PurgeIoConnectorFromConnectorsCollection(config.ConfigObject, ioDevice.ConfigObject);

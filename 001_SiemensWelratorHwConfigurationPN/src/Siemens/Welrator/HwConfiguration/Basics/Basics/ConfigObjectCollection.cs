@@ -46,6 +46,14 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         public void Add(IConfigBase item) => base.Add(item?.ConfigObject);
 
+        public void AddRange(IEnumerable<IConfigObject> items)
+        {
+            foreach (IConfigObject item in items ?? Enumerable.Empty<IConfigObject>())
+            {
+                Add(item);
+            }
+        }
+
         public bool Contains(IConfigBase item) => base.Contains(item?.ConfigObject);
 
         public bool Remove(IConfigBase item) => base.Remove(item?.ConfigObject);

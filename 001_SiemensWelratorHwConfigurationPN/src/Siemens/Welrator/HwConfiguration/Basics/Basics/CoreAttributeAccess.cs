@@ -31,6 +31,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         private static readonly ConcurrentDictionary<string, Type> s_AttributeSetTypes = new ConcurrentDictionary<string, Type>();
 
+        /// <summary>A new, empty comment text for the object (its "Comment" attribute takes it once the texts are set).</summary>
+        public static CoreTextAttribute CreateComment(ICoreObject coreObject)
+        {
+            return CoreTextAttribute.CreateInstance();
+        }
+
         public static AccessCode GetAttribute<T>(this ICoreObject coreObject, string attributeName, string attributeSet, out T value)
         {
             return GetAttribute(coreObject, attributeName, attributeSet, out value, default(T), false);

@@ -7,5 +7,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
     {
         /// <summary>Raised for each object added to or removed from the collection (the object comes with it).</summary>
         event ConfigObjectEventHandler CollectionChanged;
+
+        /// <summary>Links the objects too, in their order.</summary>
+        void AddRange(System.Collections.Generic.IEnumerable<IConfigObject> items);
     }
 }
