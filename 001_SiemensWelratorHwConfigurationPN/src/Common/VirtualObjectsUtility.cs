@@ -370,7 +370,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="virtualDevice">virtuelles Device</param>
         /// <param name="slotSubslot">Slot.Subslot</param>
-        public static IConfigObject GetVirtualSubmodule(IConfigBase virtualDevice, int slotSubslot)
+        public static IConfigObject GetVirtualSubmodule(this IConfigBase virtualDevice, int slotSubslot)
         {
             if (virtualDevice == null)
             {

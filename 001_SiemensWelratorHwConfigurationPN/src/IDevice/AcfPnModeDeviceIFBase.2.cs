@@ -269,12 +269,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             actions.RegisterMethod("GetLocalSCFAdaptionEntry", this.GenericMethodGetLocalSCFAdaptionEntry);
             actions.RegisterMethod("CheckFastStartUpEnabled", this.GenericMethodCheckFastStartUpEnabled);
 
-            actions.RegisterMethod("CheckDeviceConnectedToIOController", this.GenericMethodCheckDeviceConnectedToIOController);
+            actions.RegisterMethod("CheckDeviceConnectedToIOController", GenericMethodCheckDeviceConnectedToIOController);
 
-            actions.RegisterMethod("CheckOptionalDeviceCheckboxShouldBeVisible", this.GenericMethodCheckOptionalDeviceCheckboxShouldBeVisible);
+            actions.RegisterMethod("CheckOptionalDeviceCheckboxShouldBeVisible", GenericMethodCheckOptionalDeviceCheckboxShouldBeVisible);
 
-            actions.RegisterMethod("SetIsOptionalDevice", this.GenericMethodSetIsOptionalDevice);
-            actions.RegisterMethod("GetIsOptionalDevice", this.GenericMethodGetIsOptionalDevice);
+            actions.RegisterMethod("SetIsOptionalDevice", GenericMethodSetIsOptionalDevice);
+            actions.RegisterMethod("GetIsOptionalDevice", GenericMethodGetIsOptionalDevice);
 
             actions.RegisterMethod("GetFSHelloBlock", this.GenericMethodGetFSHelloBlock);
             actions.RegisterMethod("SetFSHelloBlock", this.GenericMethodSetFSHelloBlock);

@@ -696,7 +696,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// </summary>
         /// <param name="interfaceSubmodule">The interface submodule.</param>
         /// <param name="virtualSubModule">The virtual sub submodule.</param>
-        internal static bool CheckWordUnitShouldUse(ICoreObject interfaceSubmodule, IConfigObject virtualSubModule)
+        internal static bool CheckWordUnitShouldUse(ICoreObject interfaceSubmodule, IConfigBase virtualSubModule)
         {
             return CheckWordUnitShouldUse(interfaceSubmodule, virtualSubModule, -1);
         }
@@ -707,7 +707,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// <param name="interfaceSubmodule">The interface submodule.</param>
         /// <param name="virtualSubModule">The virtual sub submodule.</param>
         /// <param name="positionNumber">The position number.</param>
-        private static bool CheckWordUnitShouldUse(ICoreObject interfaceSubmodule, IConfigObject virtualSubModule, int positionNumber)
+        private static bool CheckWordUnitShouldUse(ICoreObject interfaceSubmodule, IConfigBase virtualSubModule, int positionNumber)
         {
             // Only the Proxy IDevice model can use word units; every other model returns false.
             if (AddressMappingUtility.GetIDeviceModelFromInterface((IConfigObject)interfaceSubmodule.GetConfigObject()) == PnIDeviceModel.Proxy)

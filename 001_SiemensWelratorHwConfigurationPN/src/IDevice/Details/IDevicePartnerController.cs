@@ -7,6 +7,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressMapping;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Helpers.PropertyAdapters;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice;
+using Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Helpers;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Details

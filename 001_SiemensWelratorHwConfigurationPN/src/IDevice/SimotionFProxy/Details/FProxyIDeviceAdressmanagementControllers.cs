@@ -13,6 +13,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses;
 using Siemens.Welrator.HwConfiguration.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SimotionFProxy.Details
 {
