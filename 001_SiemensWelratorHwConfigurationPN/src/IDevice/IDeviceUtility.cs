@@ -732,7 +732,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// Gets a value indicating whether [is profi safe virtual module] [the specified virtual submodule].
         /// </summary>
         /// <param name="virtualSubmodule">The virtual submodule.</param>
-        private static bool IsProfiSafeVirtualModule(IConfigObject virtualSubmodule)
+        private static bool IsProfiSafeVirtualModule(IConfigBase virtualSubmodule)
         {
             if(virtualSubmodule == null)
             {

@@ -491,7 +491,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
                     return;
                 }
 
-                IConfigObject checkLinkedMastersystem = cifsm.LinkAccess.GetLinkedObject((int)DeviceItemData.MasterToMastersystem);
+                IConfigBase checkLinkedMastersystem = cifsm.LinkAccess.GetLinkedObject((int)DeviceItemData.MasterToMastersystem);
                 IConfigBase checkIoDeviceMastersystem = ioCnTarget.LinkAccess.GetLinkedObject((int)DeviceItemData.HeadModuleToMastersystem);
 
                 // A target that is this submodule itself is refused. So is a target already linked
@@ -541,7 +541,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
                 }
                 using (var objectLink = ioCnTarget.LinkAccess.GetObjectLink((int)DeviceItemData.HeadModuleToMastersystem))
                 {
-                    objectLink.LinkedObject = checkLinkedMastersystem;
+                    objectLink.LinkedObject = checkLinkedMastersystem?.ConfigObject;
 
                     string projectKey = IoSystemLinkEventSource.Log.GetProjectId(ioCnTarget.CoreObject);
                     IoSystemLinkEventSource.Log.CreateIoDeviceLink(ioCnTarget.CoreObject?.Id.ToString(),

@@ -9,9 +9,9 @@ namespace Siemens.Welrator.HwConfiguration.Model
         /// <summary>Name of the object type.</summary>
         public const string FullName = "Siemens.Welrator.HwConfiguration.Model.DeviceData";
 
-        public static readonly RelationId LogicalElements = GeneratedCodeHelper.CreateRelationId(221217);
-
         /// <summary>The device items of the device (its racks): the same relation as a device item's elements.</summary>
         public static readonly RelationId Elements = DeviceItemData.Elements;
+
+        public static readonly RelationId LogicalElements = GeneratedCodeHelper.CreateRelationId(221217);
     }
 }

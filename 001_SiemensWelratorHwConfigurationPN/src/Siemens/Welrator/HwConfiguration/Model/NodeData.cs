@@ -9,9 +9,9 @@ namespace Siemens.Welrator.HwConfiguration.Model
         /// <summary>Name of the object type.</summary>
         public const string FullName = "Siemens.Welrator.HwConfiguration.Model.NodeData";
 
-        public static readonly RelationId Subnet = GeneratedCodeHelper.CreateRelationId(221213);
-
         /// <summary>The device item (interface) the node belongs to.</summary>
         public static readonly RelationId DeviceItem = GeneratedCodeHelper.CreateRelationId(221422);
+
+        public static readonly RelationId Subnet = GeneratedCodeHelper.CreateRelationId(221213);
     }
 }

@@ -42,17 +42,17 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             Add(m_Facade.GetConfigObject(coreObject));
         }
 
+        public void AddRange(IEnumerable<IConfigObject> configObjects)
+        {
+            foreach (IConfigObject configObject in configObjects)
+            {
+                Add(configObject);
+            }
+        }
+
         public event ConfigObjectEventHandler CollectionChanged;
 
         public void Add(IConfigBase item) => base.Add(item?.ConfigObject);
-
-        public void AddRange(IEnumerable<IConfigObject> items)
-        {
-            foreach (IConfigObject item in items ?? Enumerable.Empty<IConfigObject>())
-            {
-                Add(item);
-            }
-        }
 
         public bool Contains(IConfigBase item) => base.Contains(item?.ConfigObject);
 
