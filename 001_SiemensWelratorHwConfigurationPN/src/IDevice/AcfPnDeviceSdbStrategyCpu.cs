@@ -187,7 +187,7 @@ internal class AcfPnDeviceSdbStrategyCpu : AcfPnDeviceSdbStrategy
         UInt32 xDeviceAddressEncoding = AttributeValues.PnDeviceAddressEncoding.S7_User_ID_Version;
 
         // Startup-Mode-Flag 
-        PnStartupMode startUpMode = GetStartupMode();
+        PnStartupMode startUpMode = (PnStartupMode)GetStartupMode();
         // Other startup modes keep the plain encoding; the two listed modes add 0x10 on top of it.
         switch (startUpMode)
         {

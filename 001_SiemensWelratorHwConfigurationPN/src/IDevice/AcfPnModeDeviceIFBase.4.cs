@@ -520,7 +520,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 
 				if (ioDevice != null)
 				{
-					uint synchronizationNumber = PnAttributeUtility.GetAdjustedSyncRole(ioDevice);
+					uint synchronizationNumber = (uint)PnAttributeUtility.GetAdjustedSyncRole(ioDevice);
 
 					if (synchronizationNumber != 0)
 					{

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Siemens.Welrator.HwConfiguration.Basics.Acf;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Model;
@@ -107,7 +108,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             }
             AttributeAccessCode attrCode = new AttributeAccessCode();
 
-            List<IConfigObject> iDevices = NavUtil.GetVirtualIDevices(interfaceSubmodule);
+            List<IConfigObject> iDevices = NavUtil.GetVirtualIDevices(interfaceSubmodule).ToList();
 
             var basisFacade = interfaceSubmodule.ConfigObject.HwcnBasicsFacade;
             // Every virtual device linked to the interface submodule is processed with the same

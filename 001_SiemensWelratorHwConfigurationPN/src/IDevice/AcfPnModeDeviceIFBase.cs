@@ -503,7 +503,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             // This lookup passes false, the same flag used for the SNMP-side virtual device
             // elsewhere in this class.
             IConfigObject iDevInterface = NavigationUtilities.GetVirtualIDevice(doCheck, false);
-            IConfigObject ioSystem = NavigationUtilities.GetIOSystemFromIODeviceInterfaceSubmodule(doCheck.ConfigObject.CoreObject);
+            IConfigObject ioSystem = NavigationUtilities.GetIOSystemFromIODeviceInterfaceSubmodule(doCheck.ConfigObject);
             // The virtual I-Device is removed only when no IO system is reached from the interface
             // submodule and one exists.
             if (ioSystem == null)

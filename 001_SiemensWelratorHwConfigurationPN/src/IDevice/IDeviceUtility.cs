@@ -258,7 +258,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             IList<IPropertyContainer> list = new List<IPropertyContainer>();
             if (virtualModule != null)
             {
-                IList<IPropertyContainer> allAddressesChecked = virtualModule.CoreObject.GetAllAddressesChecked();
+                IList<IPropertyContainer> allAddressesChecked = virtualModule.CoreObject.GetAllAddressesChecked().ToList();
 
                 foreach (IPropertyContainer address in allAddressesChecked)
                 {
@@ -808,7 +808,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
                 ICommand command = cp.CreateCommand("Hwcn.AddressMapping.AMGetMetaInfoDetailsDialogNameCommand",
                     coreObjects, namedArguments, null);
 
-                ICommand executeCommand = cp.Execute(command);
+                ICommandExecutionResult executeCommand = cp.Execute(command);
                 // The out values keep their defaults when the command fails or leaves an entry
                 // unset.
                 if (executeCommand.CommandResult.ReturnCode == CommandReturnCodes.OK)

@@ -154,7 +154,7 @@ internal static class IsochronModeUtility
 		// sides stay in step; a missing opposite is skipped.
 		if (Siemens.Automation.Features.FeatureSet.Current.IsEnabled("Hwcn-PnFunctions-IsochronIdevice-For-Tigerlake-Controllers"))
 		{
-			IConfigObject oppositeVirtualSubmodule = IDeviceUtility.GetOppositeVirtualSubmodule(virtualSubmodule.ConfigObject);
+			IConfigBase oppositeVirtualSubmodule = IDeviceUtility.GetOppositeVirtualSubmodule(virtualSubmodule.ConfigObject);
 			oppositeVirtualSubmodule?.AttributeAccess.SetAnyAttribute("ClockSyncMode", isEnabled);
 		}
 	}

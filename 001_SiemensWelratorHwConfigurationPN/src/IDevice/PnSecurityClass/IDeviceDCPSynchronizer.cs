@@ -111,7 +111,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.PnSecurityClass
 
         private static bool IsDCPReadOnlyActive(ICoreObject deviceInterface)
         {
-            if (CoreAttributeAccess.GetAttribute(deviceInterface, "DCPEnableReadOnly", "Siemens.Welrator.HwConfiguration.Model.IPersistentExpandoData", out var value) != CoreAttributeAccess.AccessCode.Ok)
+            if (CoreAttributeAccess.GetAttribute<object>(deviceInterface, "DCPEnableReadOnly", "Siemens.Welrator.HwConfiguration.Model.IPersistentExpandoData", out var value) != CoreAttributeAccess.AccessCode.Ok)
             {
                 // If the expando read fails, a missing attribute counts as active (fallback true).
                 // That lets the disconnect path go on to clear it.
@@ -137,7 +137,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.PnSecurityClass
 
         private static bool IsSynchronizationEnabled(ICoreObject ioDeviceInterfaceSubmodule)
         {
-            var result = CoreAttributeAccess.GetAttribute(ioDeviceInterfaceSubmodule, "DCPSynchronizeSettings", "Siemens.Welrator.HwConfiguration.Model.IPersistentExpandoData", out var value);
+            var result = CoreAttributeAccess.GetAttribute<object>(ioDeviceInterfaceSubmodule, "DCPSynchronizeSettings", "Siemens.Welrator.HwConfiguration.Model.IPersistentExpandoData", out var value);
             // A failed read means disabled. The cast assumes the stored value is a bool whenever
             // the access succeeds.
             return result.Equals(CoreAttributeAccess.AccessCode.Ok) && (bool)value;

@@ -10,7 +10,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice
     /// </summary>
     internal class ActionHelper : ICommandTarget
     {
-        public static ICommand ExecuteAction(IWorkingContext workingContext, Action action)
+        public static ICommandExecutionResult ExecuteAction(IWorkingContext workingContext, Action action)
         {
             var commandProcessor = workingContext.DlcManager.Load(
                     "Siemens.Automation.CommonServices.CommandProcessor") as ICommandProcessor;

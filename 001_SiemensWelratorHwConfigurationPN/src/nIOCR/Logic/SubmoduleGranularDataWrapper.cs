@@ -731,7 +731,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.Logic
             List<ICoreObject> asssignedSubmodules = deviceInterfaceSubmodule.AssignedSubmodules(hwcnBasicsFacade, controllerDevice);
             // Only the first assigned submodule decides the mode; with no submodules, or no
             // attribute on it, the result is Undefined.
-            if (asssignedSubmodules != null && asssignedSubmodules.Count > 0 && CoreAttributeAccess.GetAttribute(asssignedSubmodules[0], AttributeNames.PnIoSubmoduleUpdateMode, PersistentExpandoDataTypeName, out var updateTime) == CoreAttributeAccess.AccessCode.Available)
+            if (asssignedSubmodules != null && asssignedSubmodules.Count > 0 && CoreAttributeAccess.GetAttribute<object>(asssignedSubmodules[0], AttributeNames.PnIoSubmoduleUpdateMode, PersistentExpandoDataTypeName, out var updateTime) == CoreAttributeAccess.AccessCode.Available)
             {
                 return (PnUpdateTimeMode)updateTime;
             }

@@ -167,7 +167,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.UI
                 m_AdjustableUpdateModeComboBox = adjustableUpdateModeComboBox;
             }
 
-            m_InterfaceSubmodule = interfaceSubmodule;   
+            m_InterfaceSubmodule = interfaceSubmodule?.ConfigObject;   
 
             if (createCustomPropertyAdapterCallback != null)
             {
