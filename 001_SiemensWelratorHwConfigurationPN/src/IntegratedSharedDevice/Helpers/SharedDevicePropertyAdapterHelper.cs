@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Meta;
@@ -80,7 +81,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.He
             return new IntegratedSharedAccessTypeConverter(baseTypeConverter);
         }
 
-        internal static void SharedAccessDescriptionProvider(PropertyAdapterBase propertyAdapter,
+        internal static void SharedAccessDescriptionProvider(IPropertyAdapter propertyAdapter,
             ICommand command,
             out MultiLanguageString simpleDescription,
             out MultiLanguageString detailedDescription,
@@ -94,7 +95,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.He
                 tooltipText = "default";
                 return;
             }
-            var name = AttributeUtilities.GetAttribute(propertyAdapter.CoreObject, "Siemens.Automation.ObjectFrame.ICoreAttributes", "Name").ToString();
+            var name = AttributeUtilities.GetAttribute((propertyAdapter as PropertyAdapterBase)?.CoreObject, "Siemens.Automation.ObjectFrame.ICoreAttributes", "Name").ToString();
 
             // The undo text includes the name attribute of the object being changed.
             simpleDescription = new MultiLanguageString("Undo_SharedEvtaLinssignmentChange", typeof(PNFunctions), true, name);

@@ -64,6 +64,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         /// <summary>The values to choose from, with their display names; null when the value is free.</summary>
         public List<NamedValue> NamedValues { get; set; }
 
+        /// <summary>Checks a value before it is taken (the adapter's validation service); null takes every value.</summary>
+        public IPropertyValidateValue PropertyValidateValueService { get; set; }
+
         public virtual event EventHandler<PropertyAdapterUpdateEventArgs> PropertyChanged;
 
         /// <summary>Takes the value as the view's input, without a command of its own.</summary>
@@ -75,6 +78,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         /// <summary>The adapter when it is of the service type, else null.</summary>
         public virtual object GetService(Type serviceType)
         {
+            if (serviceType == typeof(IPropertyValidateValue) && PropertyValidateValueService != null)
+                return PropertyValidateValueService;
             return serviceType != null && serviceType.IsInstanceOfType(this) ? this : null;
         }
 

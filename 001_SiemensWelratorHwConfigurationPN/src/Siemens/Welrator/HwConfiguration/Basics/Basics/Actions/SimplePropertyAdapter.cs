@@ -16,9 +16,6 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
             PropertyType = propertyType;
         }
 
-        /// <summary>Checks a value before it is taken; null takes every value.</summary>
-        public IPropertyValidateValue PropertyValidateValueService { get; set; }
-
         public override void SetValueWithoutCommand(object value)
         {
             base.SetValueWithoutCommand(value);
