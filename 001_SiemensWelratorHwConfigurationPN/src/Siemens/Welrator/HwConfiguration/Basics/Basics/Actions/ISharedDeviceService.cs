@@ -7,5 +7,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
     public interface ISharedDeviceService
     {
         IPropertyAdapter GetExtendedPropertyAdapter(ICoreObject currentItem, IPropertyAdapter propertyAdapter, bool checkIfSharedDeviceSupported = false);
+
+        IPropertyAdapter GetExtendedPropertyAdapter(IConfigBase currentItem, IPropertyAdapter propertyAdapter, bool checkIfSharedDeviceSupported = false);
     }
 }
