@@ -73,7 +73,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                                                     : null);
         }
 
-        internal static List<IConfigBase> GetVirtualSubmodulesSortedUseSlot( IConfigBase virtualDevice, string sortCriterionAttributeName)
+        internal static List<IConfigBase> GetVirtualSubmodulesSortedUseSlot( this IConfigBase virtualDevice, string sortCriterionAttributeName)
         {
             List<IConfigObject> virtualModules = NavigationUtilities.GetVirtualModules(virtualDevice);
 
@@ -370,7 +370,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="virtualDevice">virtuelles Device</param>
         /// <param name="slotSubslot">Slot.Subslot</param>
-        public static IConfigObject GetVirtualSubmodule(IConfigBase virtualDevice, int slotSubslot)
+        public static IConfigObject GetVirtualSubmodule(this IConfigBase virtualDevice, int slotSubslot)
         {
             if (virtualDevice == null)
             {

@@ -258,7 +258,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             IList<IPropertyContainer> list = new List<IPropertyContainer>();
             if (virtualModule != null)
             {
-                IList<IPropertyContainer> allAddressesChecked = virtualModule.CoreObject.GetAllAddressesChecked();
+                IList<IPropertyContainer> allAddressesChecked = virtualModule.CoreObject.GetAllAddressesChecked().ToList();
 
                 foreach (IPropertyContainer address in allAddressesChecked)
                 {
@@ -696,7 +696,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// </summary>
         /// <param name="interfaceSubmodule">The interface submodule.</param>
         /// <param name="virtualSubModule">The virtual sub submodule.</param>
-        internal static bool CheckWordUnitShouldUse(ICoreObject interfaceSubmodule, IConfigObject virtualSubModule)
+        internal static bool CheckWordUnitShouldUse(ICoreObject interfaceSubmodule, IConfigBase virtualSubModule)
         {
             return CheckWordUnitShouldUse(interfaceSubmodule, virtualSubModule, -1);
         }
@@ -707,7 +707,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// <param name="interfaceSubmodule">The interface submodule.</param>
         /// <param name="virtualSubModule">The virtual sub submodule.</param>
         /// <param name="positionNumber">The position number.</param>
-        private static bool CheckWordUnitShouldUse(ICoreObject interfaceSubmodule, IConfigObject virtualSubModule, int positionNumber)
+        private static bool CheckWordUnitShouldUse(ICoreObject interfaceSubmodule, IConfigBase virtualSubModule, int positionNumber)
         {
             // Only the Proxy IDevice model can use word units; every other model returns false.
             if (AddressMappingUtility.GetIDeviceModelFromInterface((IConfigObject)interfaceSubmodule.GetConfigObject()) == PnIDeviceModel.Proxy)
@@ -732,7 +732,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         /// Gets a value indicating whether [is profi safe virtual module] [the specified virtual submodule].
         /// </summary>
         /// <param name="virtualSubmodule">The virtual submodule.</param>
-        private static bool IsProfiSafeVirtualModule(IConfigObject virtualSubmodule)
+        private static bool IsProfiSafeVirtualModule(IConfigBase virtualSubmodule)
         {
             if(virtualSubmodule == null)
             {
@@ -808,7 +808,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
                 ICommand command = cp.CreateCommand("Hwcn.AddressMapping.AMGetMetaInfoDetailsDialogNameCommand",
                     coreObjects, namedArguments, null);
 
-                ICommand executeCommand = cp.Execute(command);
+                ICommandExecutionResult executeCommand = cp.Execute(command);
                 // The out values keep their defaults when the command fails or leaves an entry
                 // unset.
                 if (executeCommand.CommandResult.ReturnCode == CommandReturnCodes.OK)
@@ -1144,7 +1144,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
                         actionData.AddItemToExchange(remoteSubmodule, newClientData.ConfigObjectType);
                     }
 
-                    success = actionManager.Execute(actionData) == ActionReturnCode.Okay;
+                    success = actionManager.Execute(actionData);
                 }
 
                 if (success)

@@ -897,6 +897,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
                 : GetPnFrameDataListOfIODevice(ioDevice, ioDevice.CoreObject.Id.GetHashCode(), refresh, controllerInterfaceSubmodule);
         }
 
+        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(this IConfigBase ioDevice, int frameCoreId, bool refresh)
+        {
+            return GetPnFrameDataListOfIODevice(ioDevice, frameCoreId, refresh, null);
+        }
+
         /// <summary>
         /// The frames with the core id key (e.g. of a slave behind a link) among the frames of the IO device's controller
         /// (the given one, else the one of the device's IO system). With <paramref name="refresh"/>, the device makes its
@@ -978,7 +983,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The IO device connector of the interface that an AR (an IO system) is assigned to, or null.</summary>
-        public static ICoreObject GetIODeviceConnectorViaAssignedArRelation(ICoreObject interfaceSubmodule)
+        public static ICoreObject GetIODeviceConnectorViaAssignedArRelation(this ICoreObject interfaceSubmodule)
         {
             return DeviceConnectors(interfaceSubmodule).FirstOrDefault(c => c.GetLinkedObject(DeviceItemData.HeadModuleToMastersystem) != null);
         }
@@ -1124,7 +1129,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The modules and submodules of the station (of the central IO system's controller) that can run clock synchronized.</summary>
-        public static List<IConfigBase> GetModulesOrSubmodulesOfIsochronCentralStation(IConfigBase configObject)
+        public static List<IConfigBase> GetModulesOrSubmodulesOfIsochronCentralStation(this IConfigBase configObject)
         {
             ICoreObject device = GetDeviceFromDeviceItem(configObject?.CoreObject);
             return AllDeviceItems(device)
@@ -1242,12 +1247,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public static ICoreObject GetParentModule(ICoreObject configObject) => GetParentModule(configObject?.GetConfigObject())?.CoreObject;
 
-        public static List<ICoreObject> GetIOControllersFromIODeviceInterface(ICoreObject deviceInterfaceSubmodule)
+        public static List<ICoreObject> GetIOControllersFromIODeviceInterface(this ICoreObject deviceInterfaceSubmodule)
         {
             return GetIOControllersFromIODeviceInterface(deviceInterfaceSubmodule?.GetConfigObject())?.Select(c => c.CoreObject).ToList() ?? new List<ICoreObject>();
         }
 
-        public static List<ICoreObject> GetIOSystemsFromIODeviceInterfaceSubmodule(ICoreObject interfaceSubmodule)
+        public static List<ICoreObject> GetIOSystemsFromIODeviceInterfaceSubmodule(this ICoreObject interfaceSubmodule)
         {
             return DeviceConnectors(interfaceSubmodule).Select(c => c.GetLinkedObject(DeviceItemData.HeadModuleToMastersystem)).Where(s => s != null).ToList();
         }
