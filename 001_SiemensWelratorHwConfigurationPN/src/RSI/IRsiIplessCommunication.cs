@@ -16,7 +16,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.RSI
 
         List<PnIoSupportedServiceProtocols> GetPossibleServiceProtocols(ICoreObject interfaceSubmodule);
 
-        List<PnIoSupportedServiceProtocols> GetPossibleServiceProtocols(IConfigObject interfaceSubmodule);
+        List<PnIoSupportedServiceProtocols> GetPossibleServiceProtocols(IConfigBase interfaceSubmodule);
 
         bool IsIplessCommunicationActive(ICoreObject controllerInterfaceSubmodule, ICoreObject deviceInterfaceSubmodule);
 
@@ -30,7 +30,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.RSI
 
         bool IsUseRsiProtocolSupported(ICoreObject interfaceSubmodule);
 
-        bool IsUseRsiProtocolSupported(IConfigObject interfaceSubmodule);
+        bool IsUseRsiProtocolSupported(IConfigBase interfaceSubmodule);
 
         bool GetIgnoreIpSettings(ICoreObject node);
 

@@ -50,6 +50,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
 
         /// <summary>Name of the dialog the controller interface's property pages belong to</summary>
         protected const string s_ControllerDialogName = "PN_Controller_Dialog";
+
+        /// <summary>Tree node ids of the Ethernet address pages (of the interface's own node, and of another one);
+        /// print sections are matched against them by substring</summary>
+        protected const string s_TreeNodeEthernetNode = "TreeNodeEthernetNode";
+        protected const string s_TreeNodeEthernetNodeOther = "TreeNodeEthernetNodeOther";
+
+        /// <summary>The factory of the interface's property adapters for the openness object model, set when the ACF is initialized</summary>
+        internal Siemens.Welrator.HwConfiguration.PNFunctions.Openness.IEomPropertyAdapterFactory EomPropertyAdapterFactory { get; set; }
         
         /// <summary>
         /// Gets the IO system property adapter manager

@@ -99,7 +99,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
                 {
                     foreach (IConfigBase syncDomain in coll)
                     {
-                        if (syncDomain.AttributeAccess.GetAnyAttribute<byte>(AttributeValues.s_PnDomainType, new AttributeAccessCode(), 0) == Convert.ToByte(AttributeValues.PnDomainType.Synchronization))
+                        if (syncDomain.AttributeAccess.GetAnyAttribute<byte>(AttributeNames.PnDomainType, new AttributeAccessCode(), 0) == Convert.ToByte(AttributeValues.PnDomainType.Synchronization))
                         {
                             return syncDomain;
                         }
@@ -506,7 +506,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
                 case "SHARED_DEVICE_SUPPORTED":
                     SetPnIoNumberOfAR(attributeName, attributeValue);
                     return true;
-                case AttributeValues.s_PnIoArRecordSupported:
+                case DbAttributes.PnIoArRecordSupported:
                     return true;
                 default:
                     return false;
@@ -721,7 +721,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
                 PNInterface.PNBasic.HighNetload.IHighNetloadExchangeRole exchangeRole = new PNInterface.PNBasic.HighNetload.HighNetloadExchangeRole(currentDataItem);
                 PNInterface.PNBasic.HighNetload.IHighNetloadExchangeService exchangeService = new PNInterface.PNBasic.HighNetload.HighNetloadExchangeService();
 
-                string deviceName = currentDataItem.ActionData.CurrentObject?.AttributeAccess.GetAnyAttribute<string>(PnDevice.s_NodeNameUI, new AttributeAccessCode(), string.Empty);
+                string deviceName = currentDataItem.ActionData.CurrentObject?.AttributeAccess.GetAnyAttribute<string>(DbAttributes.NodeNameUI, new AttributeAccessCode(), string.Empty);
 
                 if (exchangeService.IsHighNetloadFeatureLost(exchangeRole))
                 {
@@ -850,7 +850,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
             {
                 if (DeviceExchangeHelper.IsSynchronisationLost(currentDataItem))
                 {
-                    string deviceName = currentDataItem.ActionData.CurrentObject?.AttributeAccess.GetAnyAttribute<string>(PnDevice.s_NodeNameUI, new AttributeAccessCode(), string.Empty);
+                    string deviceName = currentDataItem.ActionData.CurrentObject?.AttributeAccess.GetAnyAttribute<string>(DbAttributes.NodeNameUI, new AttributeAccessCode(), string.Empty);
                     exchangeActionData.FeedbackContext.Log("PnFunctionsInterfaceSubmodulesFeedback", "SYNC_SETTINGS_LOST_INTERFACE", DisplayStrategy.MessageBox, new Siemens.Automation.CommonServices.MessageCellParameters(null as Siemens.Automation.CommonServices.ILocationNavigator, deviceName));
                 }
             }
@@ -864,7 +864,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
                 {
                     using (IBLService directedObject = BLServiceFactory.GetBLService<IBaseBehavior>(currentDataItem.Target, "PnIrtIFDecentralBL"))
                     {
-                        IBLPropertyWrapper<byte> propWrapper = directedObject.GetBLProperty<byte>("RtClass");
+                        IBLProperty<byte> propWrapper = directedObject.GetBLProperty<byte>("RtClass");
                         // RtClass 0 is written on the target's decentral interface when SCF3
                         // I-device support is lost.
                         propWrapper.PropertyValue = 0;
@@ -1249,7 +1249,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
                 return;
             }
             // An action is only required if the RSI feature needs to be removed
-            if (!ConfigObject.AttributeAccess.GetAnyAttribute<bool>(AttributeValues.s_PnIoUseRsiProtocol, new AttributeAccessCode(), false))
+            if (!ConfigObject.AttributeAccess.GetAnyAttribute<bool>(DbAttributes.PnIoUseRsiProtocol, new AttributeAccessCode(), false))
             {
                 // Find the IO-System
                 var ioSystem = NavigationUtilities.GetIOSystemFromIOContollerInterfaceSubmodule(ConfigObject);
@@ -1376,7 +1376,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
                     IConfigEvents cpuEvents = cpu.Events;
                     if (cpuEvents != null)
                     {
-                        cpuEvents.RegisterAttributeChanged(AttributeValues.s_CirFreeze, OnCirFreezeChanged);
+                        cpuEvents.RegisterAttributeChanged(DbAttributes.CirFreeze, OnCirFreezeChanged);
                     }
                 }
             }
@@ -1392,7 +1392,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
                     IConfigEvents cpuEvents = cpu.Events;
                     if (cpuEvents != null)
                     {
-                        cpuEvents.UnregisterAttributeChanged(AttributeValues.s_CirFreeze, OnCirFreezeChanged);
+                        cpuEvents.UnregisterAttributeChanged(DbAttributes.CirFreeze, OnCirFreezeChanged);
                     }
                 }
             }
@@ -1624,7 +1624,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
             AttributeValues.PnInterfaceType interfaceType = !PnAttributeUtility.IsPnIoControllerOperatingModeActive(ConfigObject) ? AttributeValues.PnInterfaceType.AsDevice : AttributeValues.PnInterfaceType.AsController;
             if (SdbUtility.IsRTSync(ConfigObject, interfaceType))
 			{
-				if (!CompileUtility.FillPdSyncDataStruct(methodData, ((IConfigObject)base.AcfManager).ConfigObject, syncDomainInterface, interfaceType))
+				if (!CompileUtility.FillPdSyncDataStruct(methodData, ((IConfigObject)base.AcfManager).ConfigObject, syncDomainInterface, interfaceType == AttributeValues.PnInterfaceType.AsController ? _BU.PnInterfaceType.Ctrl : _BU.PnInterfaceType.Device))
 				{
 					return;
 				}
@@ -1691,7 +1691,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
             {
                 interfaceType = (AttributeValues.PnInterfaceType)oInterfaceType;
             }
-            if (UploadUtility.RestoreSyncDomainAttributesFromPdSyncDataStruct(methodData, ((IConfigObject)base.AcfManager).ConfigObject, syncDomainInterface, interfaceType))
+            if (UploadUtility.RestoreSyncDomainAttributesFromPdSyncDataStruct(methodData, ((IConfigObject)base.AcfManager).ConfigObject, syncDomainInterface, interfaceType == AttributeValues.PnInterfaceType.AsController ? _BU.PnInterfaceType.Ctrl : _BU.PnInterfaceType.Device))
             {
                 methodData.ReturnValue = true;
                 return;
@@ -2223,14 +2223,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
 			ConfigPropertyContainer printingPropertyAdapters = new ConfigPropertyContainer();
 			string section = string.Empty;
 			Lazy<IPrintSectionDto> sectionDto = new Lazy<IPrintSectionDto>(() => new PrintSectionDto(s_ControllerDialogName, printItem, printSection, printData, printingPropertyAdapters, prefix, ResourceManager));
-			if (printSection.Name.Contains(PnIOIFCentralPvc.s_ParameterInterfaceOptionsMenu))
+			if (printSection.Name.Contains(PnIOIFCentralPvc.m_TreeNodeIdInterfaceOptions))
 			{
 				((PnBasicIFPvc)pvc).CreatePropertyAdaptersInterfaceOptions(printingPropertyAdapters);
 				pvc.CreatePropertyAdaptersInterfaceOptions(printingPropertyAdapters);
 				section = string.Format("{0}@{1}", "sec_InterfaceOptionsHeader", "ParameterInterfaceOptionsMenu");
 				_BU.PrintingUtilities.AddPrintingDataToSection(printSection, printData, printingPropertyAdapters, s_ControllerDialogName, section, prefix, typeof(PNFunctions).Assembly);
 			}
-			else if (printSection.Name.Contains(PnIOIFCentralPvc.s_ParameterRealtimeSettingsMenu))
+			else if (printSection.Name.Contains(PnIOIFCentralPvc.m_TreeNodeIdRealtimeSettings))
 			{
 				pvc.CreatePropertyAdaptersIoCommunication(printingPropertyAdapters);
 				pvc.CreatePropertyAdaptersRealtimeOptions(printingPropertyAdapters);
@@ -2248,7 +2248,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
 					ethernetNode.BaseActions.CallMethod(methodData);
 				}
 			}
-            else if (printSection.Name.Contains(PnIOIFCentralPvc.s_ParameterMediaRedundancyMenu))
+            else if (printSection.Name.Contains(PnIOIFCentralPvc.m_TreeNodeIdMediaRedundancy))
             {
                 AddPrintingSectionMediaRedundancy(self, sectionDto.Value, serviceProvider, pvc);
             }
@@ -2332,10 +2332,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
 				}
 				// Feed-in load limitation is turned off only when it is supported and the
 				// interface no longer has any IO communication.
-				if (ConfigObject.AttributeAccess.GetAnyAttribute<bool>(AttributeValues.s_PnNRTFeedInLoadLimitationSupported, new AttributeAccessCode(), false)
+				if (ConfigObject.AttributeAccess.GetAnyAttribute<bool>(DbAttributes.PnNRTFeedInLoadLimitationSupported, new AttributeAccessCode(), false)
                     && (!Utility.HasCentralInterfaceIoCommunication(ConfigObject)))
 				{
-					ConfigObject.AttributeAccess.SetAnyAttribute<bool>(AttributeValues.s_PnNRTFeedInLoadLimitationActivated, false);
+					ConfigObject.AttributeAccess.SetAnyAttribute<bool>(DbAttributes.PnNRTFeedInLoadLimitationActivated, false);
 				}
 			}
 		}
@@ -2631,7 +2631,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
 							break;
 						}
 					}
-					else if (!((IConfigObject)port).AttributeAccess.GetAnyAttribute<bool>(PnPort.s_PnPortDeactivated, new AttributeAccessCode(), false))
+					else if (!((IConfigObject)port).AttributeAccess.GetAnyAttribute<bool>(ObjectAttributes.PnPortDeactivated, new AttributeAccessCode(), false))
 					{
 						isAnyPortActive = true;
 						break;
@@ -2684,7 +2684,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
             {
                 foreach (IConfigBase syncDomain in coll)
                 {
-                    if (syncDomain.AttributeAccess.GetAnyAttribute<byte>(AttributeValues.s_PnDomainType, new AttributeAccessCode(), 0) == Convert.ToByte(AttributeValues.PnDomainType.Synchronization))
+                    if (syncDomain.AttributeAccess.GetAnyAttribute<byte>(AttributeNames.PnDomainType, new AttributeAccessCode(), 0) == Convert.ToByte(AttributeValues.PnDomainType.Synchronization))
                     {
                         return syncDomain;
                     }

@@ -1358,7 +1358,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
             }
 
             // Supported for Decentral Interfaces which support Features
-            if (!SdbUtility.IsRTSync(this.AcfManager.ConfigObject, PnInterfaceType.Decentral))
+            if (!SdbUtility.IsRTSync(this.AcfManager.ConfigObject, Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.PnInterfaceType.Device))
             {
                 return;
             }

@@ -1107,7 +1107,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
             {
                 // Either IRT frames or IRT synchronization on one device is enough to go on. With
                 // neither anywhere, the depth is 0 and the topology is never walked.
-                if (this.GetSlcFrameClassOfDeviceSubmodule(kvp.Value) == PnIoFrameClass.IRT || SdbUtility.IsSynchronized(kvp.Key, PnInterfaceType.IRT))
+                if (this.GetSlcFrameClassOfDeviceSubmodule(kvp.Value) == PnIoFrameClass.IRT || SdbUtility.IsSynchronized(kvp.Key, Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.PnInterfaceType.Device))
                 {
                     irtSwitchInNetWork = true;
                     break;
@@ -1142,7 +1142,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
             {
                 // The earlier scan accepts either condition, but a device counts here only when it
                 // has IRT frames and is also synchronized for IRT.
-                if (this.GetSlcFrameClassOfDeviceSubmodule(kvp.Value) == PnIoFrameClass.IRT && SdbUtility.IsSynchronized(kvp.Key, PnInterfaceType.IRT))
+                if (this.GetSlcFrameClassOfDeviceSubmodule(kvp.Value) == PnIoFrameClass.IRT && SdbUtility.IsSynchronized(kvp.Key, Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.PnInterfaceType.Device))
                 {
                     // If this InterfaceSubmodule is not in any PortLine it is stand alone
                     bool existsInPortLines = false;
@@ -1214,7 +1214,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
             {
                 // The Contains test keeps the walk from revisiting a submodule already on the
                 // current line. This stops a ring from recursing without end.
-                if (!actualLine.Contains(iO) && Utility.IsProfinetDeviceInterfaceSubmodule(iO) && SdbUtility.IsSynchronized(iO, PnInterfaceType.IRT))
+                if (!actualLine.Contains(iO) && Utility.IsProfinetDeviceInterfaceSubmodule(iO) && SdbUtility.IsSynchronized(iO, Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.PnInterfaceType.Device))
                 {
                     var ioSystem = NavigationUtilities.GetIOSystemFromIODeviceInterfaceSubmodule(iO.CoreObject);
                     if (ioSystem != null && ioSystem == iOSystem.CoreObject)

@@ -55,7 +55,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.RSI
     /// Returns the list of possible service protocols of the given node.
     /// </summary>
     /// <param name="interfaceSubmodule">Node where the possible service protocols should be retrieved from.</param>
-    public List<PnIoSupportedServiceProtocols> GetPossibleServiceProtocols(IConfigObject interfaceSubmodule)
+    public List<PnIoSupportedServiceProtocols> GetPossibleServiceProtocols(IConfigBase interfaceSubmodule)
     {
       List<PnIoSupportedServiceProtocols> possibleProtocols = new List<PnIoSupportedServiceProtocols>();
 
@@ -176,7 +176,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.RSI
     /// Returns if the attribute PnIoUseRsiProtocol of the nodes is supported.
     /// </summary>
     /// <param name="interfaceSubmodule">Interface submodule the PnIoUseRsiProtocol attribute should be checked for.</param>
-    public bool IsUseRsiProtocolSupported(IConfigObject interfaceSubmodule)
+    public bool IsUseRsiProtocolSupported(IConfigBase interfaceSubmodule)
     {
       if (interfaceSubmodule == null)
       {
