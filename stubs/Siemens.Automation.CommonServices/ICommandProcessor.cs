@@ -9,5 +9,6 @@ namespace Siemens.Automation.CommonServices
         ICommand CreateCommand(string commandId, object commandObjects, Siemens.Automation.Basics.NameObjectCollection arguments, ICommandTarget commandTarget);
         ICommandExecutionResult Execute(ICommand command);
         void UpdateUI(ICommandUIUpdate updateUi, ICommand command);
+        bool IsCommandBeingExecuted { get; }
     }
 }

@@ -780,7 +780,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
             var ports = multipleMrpHandler.GetSelectedPortsOfInstance(instanceNumber);
             // All links from the instance to its ports are removed, but the selected ports were
             // read first so their flags can still be cleared.
-            instanceObject.RemoveLinks(DeviceItemData.InRelations.DomainInstanceToPorts);
+            instanceObject.RemoveLinks(DomainInstanceData.DomainInstanceToPorts);
 
             IList<IConfigObject> portsOfAnotherDomain = new List<IConfigObject>();
             foreach (IConfigObject portModule in interfaceSubmodule.GetPortModules())
@@ -841,7 +841,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
                 // ring.
                 foreach (IConfigBase port in multipleMrpHandler.GetSelectedPortsOfInstance(1))
                 {
-                    firstInstance.AddLink(DeviceItemBaseData.InRelations.DomainInstanceToPorts, port.CoreObject);
+                    firstInstance.AddLink(DomainInstanceData.DomainInstanceToPorts, port.CoreObject);
                     port.AttributeAccess.SetAnyAttribute<bool>(CommonSubmoduleItemData.PnMrpIsSelectedRingPort, true);
                 }
             }

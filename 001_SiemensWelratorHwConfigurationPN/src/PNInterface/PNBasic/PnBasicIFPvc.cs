@@ -69,7 +69,7 @@ using Attributes = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Attr
 
         private readonly Dictionary<PnMrpRole, string> m_MrpRoleDict;
         private bool m_PortIsRefreshable = true;
-        private readonly List<IConfigObject> m_SelectedRingPorts;
+        private readonly List<IConfigBase> m_SelectedRingPorts;
         private IConfigBase m_MediaRedDomain;
         private Dictionary<string, string> m_ObFilterModeChkToolTipCascades = new Dictionary<string, string>{
                 { "S7300", "8111" },
@@ -193,7 +193,7 @@ using Attributes = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Attr
             : base(interfaceSubmodule, ConstructControlPrefix(), dialogId, treeAnchors)
         {
             m_ViewContext = viewContext;
-            m_SelectedRingPorts = new List<IConfigObject>(2);
+            m_SelectedRingPorts = new List<IConfigBase>(2);
             m_MrpRoleDict = new Dictionary<PnMrpRole, string>();
             m_MrpRoleDict.Add(PnMrpRole.Client, PNFunctions.Heading_Client);
             m_MrpRoleDict.Add(PnMrpRole.Manager, PNFunctions.Heading_Manager);
@@ -1368,7 +1368,7 @@ using Attributes = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Attr
         /// Writes the attribute only when it differs from newValue, and reports whether it wrote.
         /// defaultValue is what the comparison uses when the attribute cannot be read.
         /// </summary>
-        private bool ChangeAttributeValue(IConfigObject obj, string attributeName, bool defaultValue, bool newValue)
+        private bool ChangeAttributeValue(IConfigBase obj, string attributeName, bool defaultValue, bool newValue)
         {
             AttributeAccessCode ac = new AttributeAccessCode();
             bool attributeChanged = false;
@@ -1474,7 +1474,7 @@ using Attributes = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Attr
                 {
                     if (ringPort2Id.Equals(portModule.CoreObject.Id.ToString(),StringComparison.InvariantCulture))
                     {
-                        IConfigObject ringPort2 = portModule;
+                        IConfigBase ringPort2 = portModule;
                         // ChangeAttributeValue returns true only if the flag was actually false
                         // before. An already selected port 2 leaves m_SelectedRingPorts untouched.
                         if (ChangeAttributeValue(ringPort2, Attributes.PnMrpIsSelectedRingPort, false, true) && m_SelectedRingPorts[0] != ringPort2)
@@ -1641,7 +1641,7 @@ using Attributes = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Attr
                 {
                     if (ringPort1Id.Equals(portModule.CoreObject.Id.ToString(),StringComparison.InvariantCulture))
                     {
-                        IConfigObject ringPort1 = portModule;
+                        IConfigBase ringPort1 = portModule;
                         if (ChangeAttributeValue(ringPort1, Attributes.PnMrpIsSelectedRingPort, false, true))
                         {
                             if (m_SelectedRingPorts.Count == 1)

@@ -203,6 +203,15 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
         }
 
         /// <summary>
+        /// Marks the object an exchange leads to as one whose settings go into the upload backpack (the persistent
+        /// "BackPackRequired" attribute, true).
+        /// </summary>
+        protected void AddBackpackRequiredAttribute(IConfigBase target)
+        {
+            target?.AttributeAccess.AddAnyAttribute<bool>("BackPackRequired", "BackPackRequired", true, true, true);
+        }
+
+        /// <summary>
         /// Reads individual attributes from upload backpack.
         /// </summary>
         /// <param name="backPackAttributes">A Dictionary with backpack-key-Id as key and the corresponding stored value as value.</param>

@@ -38,7 +38,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
         {
             // Only node 0 of the interface is used to find the subnet. With no subnet, or a subnet
             // without a config object, the interface cannot be in a ring and the result is false.
-            ICoreObject subnet = this.m_InterfaceSubmodule.LoadHwcnBasicsFacadeDlc().GetNode(this.m_InterfaceSubmodule, 0).GetSubnet();
+            ICoreObject subnet = this.m_InterfaceSubmodule.GetConfigObject().GetNode(0).GetSubnet()?.CoreObject;
             IConfigObject configObject = subnet?.GetConfigObject();
 
             if (configObject == null)

@@ -1459,7 +1459,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
             if (ViewContext != null && !string.IsNullOrEmpty(gotoParameter))
             {
                 int result = DomainManagementUtility.GetNumberOfDomain(SyncDomain, SyncDomain.GetName());
-                int subnet = (int)DomainData.Subnet;
+                var subnet = DomainData.Subnet;
                 ICoreObject sCoreObject = SyncDomain.CoreObject.GetLinkedObject(subnet);
                 string focusAnchor = "secSync_" + result + "_MainHeader";
 

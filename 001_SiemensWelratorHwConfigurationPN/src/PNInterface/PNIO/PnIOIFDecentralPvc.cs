@@ -2978,7 +2978,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
                     configObject, out simpleDescription, out detailedDescription, out tooltipText);
         }
 
-        private void DescriptionProviderTemplate(IPropertyAdapter propertyAdapter, ICommand command, Func<MultiLanguageString> firstParameter, IDictionary<string, string> propertyResourceLinker, IConfigObject configObject,
+        private void DescriptionProviderTemplate(IPropertyAdapter propertyAdapter, ICommand command, Func<MultiLanguageString> firstParameter, IDictionary<string, string> propertyResourceLinker, IConfigBase configObject,
              out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
         {
             // Without a command, or without a first parameter, the lookup uses an empty key

@@ -4,6 +4,7 @@ using System.Globalization;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.PNFunctions.RSI;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO

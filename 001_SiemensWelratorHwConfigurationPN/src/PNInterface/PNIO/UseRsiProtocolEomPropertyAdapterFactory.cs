@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Openness;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.Openness;

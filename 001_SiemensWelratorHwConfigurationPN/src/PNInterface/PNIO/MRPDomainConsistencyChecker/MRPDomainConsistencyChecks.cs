@@ -56,7 +56,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.MRPDomai
         return true;
       // Both interfaces are gathered into one collection so each domain lookup sees the pair
       // together.
-      IConfigObjectCollection interfaceCollection = ((IConfigObject) subnetOfInterface1.GetConfigObject()).ConfigObject.HwcnBasicsFacade.CreateConfigCoreObjectCollection((IHwcnCoreObjectCollection) new HwcnCoreObjectCollection(), (Type) null, false);
+      IConfigObjectCollection interfaceCollection = ((IConfigObject) subnetOfInterface1.GetConfigObject()).ConfigObject.HwcnBasicsFacade.CreateConfigObjectCollection(null, false);
       interfaceCollection.AddCoreObject(interfaceSubmodule);
       interfaceCollection.AddCoreObject(partnerInterface);
       ICoreObject interfaceMrpDomain = DomainManagementUtility.GetActiveMediaRedundancyDomainOfInterface(interfaceCollection, interfaceSubmodule.GetConfigObject())?.CoreObject;

@@ -80,7 +80,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.MultiAss
         /// Null entries are skipped, and a null AssignedPLCs gives false.
         /// </summary>
         public bool AnyHSystemAssigned => AssignedPLCs?.Any(c =>
-            c is not null && (c.GetConfigObject()).IsRedundantSubmodule()) == true;
+            c is not null && HSystemBasics.IsRedundant(c)) == true;
 
         public bool HSystemSyncCheckRequired => GetHSystemSyncCheckRequired();
 

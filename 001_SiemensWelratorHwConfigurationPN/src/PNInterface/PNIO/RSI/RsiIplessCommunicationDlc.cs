@@ -102,7 +102,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.RSI
       }
 
       // Only check whether IP-less communication is supported if the RSI protocol is active
-      if (!GeneralUtilities.GetWorkingContext(controllerInterfaceSubmodule.GetConfigObject()).GetSettingValue("Hwcn/NetworkSettings/EnableIPlessCommunication") ||
+      if (!NetworkDebugSettings.IsIPlessCommunicationEnabled(controllerInterfaceSubmodule) ||
           !IsRsiProtocolEnabled(controllerInterfaceSubmodule, deviceInterfaceSubmodule))
       {
         return false;
@@ -322,7 +322,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.RSI
         return false;
       }
 
-      ICoreObject syncRelevant = interfaceSubmodule.GetConfigObject().GetSyncronizationRelevantConnector();
+      ICoreObject syncRelevant = NavigationUtilities.GetSyncronizationRelevantConnector(interfaceSubmodule);
 
       if (syncRelevant == null)
       {

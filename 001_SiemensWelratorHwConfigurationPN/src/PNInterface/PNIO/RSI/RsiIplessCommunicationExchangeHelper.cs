@@ -130,5 +130,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.RSI
 
       return SupportLevel.None;
     }
+
+    /// <summary>Where the node gets its IP suite from (its NodeIPConfiguration attribute; the project, 0, where it has none).</summary>
+    private static NodeIPConfiguration GetNodeIPConfiguration(this IConfigBase node)
+    {
+      return (NodeIPConfiguration)node.AttributeAccess.GetAnyAttribute<int>("NodeIPConfiguration", new AttributeAccessCode(), 0);
+    }
   }
 }

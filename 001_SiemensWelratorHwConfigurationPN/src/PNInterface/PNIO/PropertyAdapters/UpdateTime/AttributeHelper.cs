@@ -20,7 +20,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.Property
             }
 
             byte key;
-            CoreAttributeAccess.GetAttributeFast( ioDeviceConnector, Constants.AttributePnUpdateTimeMode, typeof( IPersistentExpandoData ), out key );
+            CoreAttributeAccess.GetAttributeFast( ioDeviceConnector, Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeNames.PnUpdateTimeMode, typeof( IPersistentExpandoData ), out key );
             // Cast without a range check, so an undefined stored byte passes through as an
             // undefined mode.
             return (PnUpdateTimeMode)key;

@@ -55,7 +55,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.Property
                 return null;
             }
 
-            var masterSystem = headModule.GetLinkedObject( DeviceItemBaseData.InRelations.Master );
+            var masterSystem = headModule.GetLinkedObject( MastersystemData.Master );
             // The controller interface submodule is taken as the parent of the master system.
             return masterSystem?.GetParent();
         }

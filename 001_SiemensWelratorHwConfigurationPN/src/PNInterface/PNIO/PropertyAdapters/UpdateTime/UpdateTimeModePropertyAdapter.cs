@@ -41,13 +41,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.Property
 
         private DescriptionProviderCallback CreateDescriptionProviderCallback( IConfigBase configObject )
         {
-            return (PropertyAdapterBase propertyAdapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText) =>
+            return (Siemens.Automation.Basics.DataBinding.IPropertyAdapter propertyAdapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText) =>
             {
                 DescriptionProviderTemplate( configObject, out simpleDescription, out detailedDescription, out tooltipText );
             };
         }
 
-        private static void DescriptionProviderTemplate( IConfigObject configObject, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText )
+        private static void DescriptionProviderTemplate( IConfigBase configObject, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText )
         {
             // The undo text combines the update time heading, the interface heading and the name
             // of the connector's parent.

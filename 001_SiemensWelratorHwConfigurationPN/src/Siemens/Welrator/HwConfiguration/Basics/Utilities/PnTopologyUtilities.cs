@@ -14,7 +14,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
     public static class PnTopologyUtilities
     {
         /// <summary>The closed rings among the interfaces, each with its interfaces in ring order.</summary>
-        public static List<IConfigObjectCollection> GetRings(IEnumerable<IConfigObject> interfaces)
+        public static List<IConfigObjectCollection> GetRings(this IEnumerable<IConfigObject> interfaces)
         {
             List<IConfigObjectCollection> rings = new List<IConfigObjectCollection>();
             List<IConfigObject> members = interfaces?.Where(i => i != null).ToList() ?? new List<IConfigObject>();

@@ -38,6 +38,46 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         /// <summary>The object whose property the adapter shows.</summary>
         public ICoreObject CoreObject { get; set; }
 
+        private EventHandler<ObjectChangedEventArgs> m_ObjectChanged;
+        private IConfigObjectEvents m_ObservedEvents;
+
+        /// <summary>
+        /// An attribute of the adapter's object changed. While handlers are attached, the adapter listens to the
+        /// changes of its object (the one it has when the first handler is attached).
+        /// </summary>
+        public event EventHandler<ObjectChangedEventArgs> ObjectChanged
+        {
+            add
+            {
+                if (m_ObjectChanged == null && m_ObservedEvents == null)
+                {
+                    m_ObservedEvents = CoreObject == null ? null : Siemens.Welrator.HwConfiguration.Basics.Utilities.CoreObjectExtensions.GetConfigObject(CoreObject)?.Events;
+                    if (m_ObservedEvents != null)
+                    {
+                        m_ObservedEvents.ObjectChanged += OnConfigObjectChanged;
+                    }
+                }
+                m_ObjectChanged += value;
+            }
+            remove
+            {
+                m_ObjectChanged -= value;
+                if (m_ObjectChanged == null && m_ObservedEvents != null)
+                {
+                    m_ObservedEvents.ObjectChanged -= OnConfigObjectChanged;
+                    m_ObservedEvents = null;
+                }
+            }
+        }
+
+        private void OnConfigObjectChanged(object sender, ConfigObjectEventArgs e)
+        {
+            if (e is ObjectChangedEventArgs args)
+            {
+                m_ObjectChanged?.Invoke(sender, args);
+            }
+        }
+
         public virtual string PropertyName { get; set; }
 
         public virtual Type PropertyType { get; set; }
