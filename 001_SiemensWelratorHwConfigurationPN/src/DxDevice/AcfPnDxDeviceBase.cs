@@ -257,7 +257,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice
                 {
                     // A virtual device with decentral PDEV allows no clock-sync role on this
                     // object. Any role other than None fails the check.
-                    if (PnAttributeUtility.GetAdjustedSyncRole(checkData.ConfigObject) != EnumPNClockSyncRole.None)
+                    if (PnAttributeUtility.GetAdjustedSyncRole(checkData.ConfigObject) != PnIrtSyncRole.None)
                     {
                         checkData.Log(controller, "PnFunctionsInterfaceSubmodulesFeedback",
                                       "CC_IDEVICE_DISTRIBUTED_PDEV_NO_IRTCLASS_OPERATION",

@@ -385,7 +385,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice
                             new AttributeAccessCode(), false);
                         // && binds tighter than ||, so this reads (master and supports
                         // RedMulticast) or (not master and RTC3 frame data).
-                        if ((isMaster && interfaceSubmodule.GetSuppFrameClasses().Contains(PnIoFrameClass.RedMulticast)
+                        if ((isMaster && PnAttributeUtility.GetSuppFrameClasses(interfaceSubmodule).Contains(PnIoFrameClass.RedMulticast)
                              || !isMaster && core.ConfigObject.CoreObject.GetRtClassfromFrameDataListOf() == PnRtClass.RTC3))
                         {
                             hasUnvisitedPorts = HasAnyUnvisitedPort(visitedPorts, interfaceSubmodule);

@@ -26,7 +26,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port
             PnPortGridItem item = (PnPortGridItem)AssociatedCell.AssociatedRow.Identifier;
             // The add-partner row is recognised only by its heading text, so any row with that
             // name gets no check box.
-            if (item.Name != Common.PNFunctions.Heading_AddPartnerRow)
+            if (item.Name != PNFunctions.Heading_AddPartnerRow)
                 base.DrawCenterArea();
         }
     }

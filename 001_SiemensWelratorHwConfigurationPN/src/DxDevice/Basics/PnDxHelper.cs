@@ -566,7 +566,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
 
             if (subnet != null)
             {
-                subnetNodes = subnet.LinkAccess.GetObjectCollection("SubnetNodes");
+                subnetNodes = subnet.LinkAccess.GetObjectCollection("SubnetNodes", null);
             }
             return subnetNodes;
         }
@@ -627,7 +627,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
             if (deviceItem != null)
             {
                 // extract all device item nodes for the selected device item
-                deviceItemNodesCollection = ((IConfigObject)deviceItem).LinkAccess.GetObjectCollection("DeviceItemNodes");
+                deviceItemNodesCollection = ((IConfigObject)deviceItem).LinkAccess.GetObjectCollection("DeviceItemNodes", null);
             }
 
             if (deviceItemNodesCollection != null)
@@ -856,7 +856,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
             else
             {
                 IList sortedDevices = null;
-                IBaseConfigObjectCollection deviceItemSubObjects = device.LinkAccess.GetObjectCollection("DeviceItems");
+                IBaseConfigObjectCollection deviceItemSubObjects = device.LinkAccess.GetObjectCollection("DeviceItems", null);
 
                 if (deviceItemSubObjects != null && deviceItemSubObjects.Count > 0)
                 {

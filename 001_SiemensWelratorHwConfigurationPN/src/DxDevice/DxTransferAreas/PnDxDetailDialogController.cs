@@ -2195,7 +2195,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
       if (target != null)
       {
         // HMI systems use the "Preview" image section and all others "Simplified".
-        string section = target.IsSystemHMI() ? "Preview" : "Simplified";
+        string section = Subtype.IsSystemHMI(target) ? "Preview" : "Simplified";
         Image image = null;
         if (TableController.GetIImageProvider != null)
         {

@@ -741,7 +741,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
                 // fixed 100 Mbit text under the RT class 3 flag.
                 namedValueList.Add(new NamedValue((MultiLanguageString)PNFunctions.Text_100_Mbit_Fullduplex, (object)m_Id100_Mbit_Fullduplex.ToString()));
             }
-            this[this.m_IdMediumDuplexComboBox].NamedValues = (IList<NamedValue>)namedValueList;
+            this[this.m_IdMediumDuplexComboBox].NamedValues = namedValueList;
         }
 
         #endregion PortOption related Methods
@@ -1093,7 +1093,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
             // are no partners.
             if (partnerPorts.Count == 0)
                 return;
-            IFeedbackService service = ((IPlatformServiceContainer)this.m_WorkingContext).GetService("Siemens.Automation.CommonServices.FeedbackService") as IFeedbackService;
+            IFeedbackService service = this.m_WorkingContext.DlcManager.Load("Siemens.Automation.CommonServices.FeedbackService") as IFeedbackService;
             // Without a feedback service the operations still run. Only the notices are dropped.
             if (service == null)
                 feedback = (Action<IConfigBase, IFeedbackService>)((partnerPort, feedBackService) => { });

@@ -82,6 +82,25 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
         }
         #endregion Constructors
 
+        #region Adapter creation
+
+        /// <summary>
+        /// A property adapter with the sort priority the port's properties have; <paramref name="checkEditable"/>
+        /// lets a shared device's restrictions decide whether the property can be edited.
+        /// </summary>
+        private IPropertyAdapter CreatePropertyAdapter(object owner, IConfigBase configObject, string propertyName, Type propertyType, GetPropertyCallback getHandler, SetPropertyCallback setHandler, bool readOnly, int priorityNumber, bool checkEditable = true)
+        {
+            return base.CreatePropertyAdapter(owner, configObject, propertyName, propertyType, getHandler, setHandler, readOnly, priorityNumber, ignoreSharedDeviceAssignment: !checkEditable);
+        }
+
+        /// <summary>As <see cref="CreatePropertyAdapter(object, IConfigBase, string, Type, GetPropertyCallback, SetPropertyCallback, bool, int, bool)"/>, for a property whose values are those of the named enumeration.</summary>
+        private IPropertyAdapter CreateEnumPropertyAdapter(object owner, IConfigBase configObject, string propertyName, Type propertyType, string enumName, GetPropertyCallback getHandler, SetPropertyCallback setHandler, bool readOnly = false, int priorityNumber = 0, bool checkEditable = true)
+        {
+            return base.CreateEnumPropertyAdapter(owner, configObject, propertyName, propertyType, enumName, getHandler, setHandler, readOnly, priorityNumber, ignoreSharedDeviceAssignment: !checkEditable);
+        }
+
+        #endregion
+
         #region public methods
 
         /// <summary>

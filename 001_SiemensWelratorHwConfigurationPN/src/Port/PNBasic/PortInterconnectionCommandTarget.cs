@@ -300,7 +300,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
         /// <param name="partnerPort">The partner port.</param>
         /// <param name="oldPartnerPort">The old partner port.</param>
         /// <param name="mode">The mode.</param>
-        private void SetPortAttributes(IConfigObject port, IConfigObject partnerPort, IConfigObject oldPartnerPort, int mode)
+        private void SetPortAttributes(IConfigBase port, IConfigBase partnerPort, IConfigBase oldPartnerPort, int mode)
         {
             Utility.IncreaseSLCCounterByPort(partnerPort);
             int portToPortDataId = (int)DeviceItemData.PortToPorts;
