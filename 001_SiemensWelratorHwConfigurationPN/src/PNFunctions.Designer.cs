@@ -410,12 +410,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions {
             }
         }
         
-        internal static string Heading_AddPartnerRow {
-            get {
-                return ResourceManager.GetString("Heading_AddPartnerRow", resourceCulture);
-            }
-        }
-        
         internal static string Heading_AnyPort {
             get {
                 return ResourceManager.GetString("Heading_AnyPort", resourceCulture);
