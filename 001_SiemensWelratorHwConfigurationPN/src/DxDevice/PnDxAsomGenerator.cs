@@ -142,7 +142,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice
 					{
 						var apiBlock = GetConfigurationAPIData(api, pnDxGeneratorHelper);
 						apiBlock.API = api;
-						result.AddSubBlock(apiBlock.ByteArray);
+						result.AddSubBlock(apiBlock.ToByteArray);
 						count++;
 					}
 
@@ -167,7 +167,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice
 		private ARConfigAPIStruct GetConfigurationAPIData(long api, PnDxGeneratorHelper pnDxGeneratorHelper)
 		{
 			var result = new ARConfigAPIStruct();
-			foreach (var module in SdbStrategy.GetModules())
+			foreach (IConfigBase module in SdbStrategy.GetModules())
 			{
 				ICoreObject virtualModule = PnDxUtility.GetVirtualSubmodule(module.ConfigObject.CoreObject);
 				// Diagnostic virtual submodules are never written to the API configuration.
@@ -267,7 +267,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice
 
 			if (m_InterfaceSubmodule != null)
 			{
-				IConfigObject virtualDevice = PnDxUtility.GetVirtualDeviceFromStationNumber(stationNumber, m_InterfaceSubmodule.CoreObject);
+				ICoreObject virtualDevice = PnDxUtility.GetVirtualDeviceFromStationNumber(stationNumber, m_InterfaceSubmodule.CoreObject);
 				var virtualDeviceConfigBaseData = virtualDevice.GetAttributeSet(typeof(IConfigBaseData)) as IConfigBaseData;
 
 				int count = 0;

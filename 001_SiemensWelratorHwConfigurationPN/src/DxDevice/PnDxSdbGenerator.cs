@@ -435,7 +435,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice
 						// The API number is set after the slots have been collected, so it
 						// overrides whatever the struct held.
 						data2.API = api;
-						m_ARBlockStruct.AddSubblock(data2.ByteArray);
+						m_ARBlockStruct.AddSubblock(data2.ToByteArray);
 					}
 				}
 

@@ -66,7 +66,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.AsomStrategy
             int moduleGeneralAddress = 0;
             foreach (var module in modules)
             {
-                var virtualSubmodule = PnDxUtility.GetVirtualSubmodule(module.CoreObject);
+                var virtualSubmodule = module.CoreObject.GetVirtualSubmodule();
                 // Diagnostic submodules are skipped and add nothing to the running address.
                 if (virtualSubmodule.IsDiagnostic())
                 {

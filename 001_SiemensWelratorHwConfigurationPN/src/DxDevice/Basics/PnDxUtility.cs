@@ -99,7 +99,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
         public static bool IsOutput(IConfigBase virtualSubmodule) => virtualSubmodule != null && IsOutput(virtualSubmodule.CoreObject);
 
         /// <summary>Whether the virtual submodule is the device's diagnostic (DDX) submodule: it sits in the module at position 0.</summary>
-        public static bool IsDiagnostic(ICoreObject virtualSubmodule) => virtualSubmodule?.GetParent() != null && PositionOf(virtualSubmodule.GetParent()) == 0;
+        public static bool IsDiagnostic(this ICoreObject virtualSubmodule) => virtualSubmodule?.GetParent() != null && PositionOf(virtualSubmodule.GetParent()) == 0;
         public static bool IsDiagnostic(IConfigBase virtualSubmodule) => virtualSubmodule != null && IsDiagnostic(virtualSubmodule.CoreObject);
 
         /// <summary>Whether the object is a virtual device that sends (or receives) direct data exchange.</summary>
@@ -209,7 +209,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
         public static List<ICoreObject> GetVirtualModules(ICoreObject virtualDevice) => Children(virtualDevice).OrderBy(PositionOf).ToList();
 
         /// <summary>The virtual submodule of the virtual module (its first device item).</summary>
-        public static ICoreObject GetVirtualSubmodule(ICoreObject virtualModule) => Children(virtualModule).FirstOrDefault();
+        public static ICoreObject GetVirtualSubmodule(this ICoreObject virtualModule) => Children(virtualModule).FirstOrDefault();
 
         /// <summary>The virtual submodules of the device (a virtual device, or the interface's first), without the DDX one on request.</summary>
         public static List<ICoreObject> GetVirtualSubmodulesOfVirtualDevice(ICoreObject virtualDevice, bool withoutDDXSubmodule = false)

@@ -504,7 +504,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy
 	    /// </returns>
 	    public ushort GetIrtMode()
 	    {
-	        return (ushort) (PnIrtClass) PnDxUtility.GetRtClass(this.InterfaceSubmodule, PnInterfaceType.ARProvider);
+	        return (ushort) PnDxUtility.GetRtClass(this.InterfaceSubmodule, PnInterfaceType.ARProvider);
 	    }
 
 	    /// <summary>
