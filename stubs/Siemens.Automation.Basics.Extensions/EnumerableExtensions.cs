@@ -1,4 +1,5 @@
 // Stands in for the host framework's extensions of sequences.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -9,6 +10,15 @@ namespace Siemens.Automation.Basics.Extensions
         public static bool IsNullOrEmpty<T>(this IEnumerable<T> items)
         {
             return items == null || !items.Any();
+        }
+
+        /// <summary>Runs the action on each item, in order.</summary>
+        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
+        {
+            foreach (T item in items)
+            {
+                action(item);
+            }
         }
     }
 }

@@ -459,7 +459,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <summary>
         /// Gets the partner ports of the given port. The result is never null. Ignores exceptions as well.
         /// </summary>
-        internal static List<IConfigBase> GetPartnerPorts(IConfigObject port)
+        internal static List<IConfigBase> GetPartnerPorts(this IConfigBase port)
         {
             List<IConfigBase> partnerPorts = new List<IConfigBase>();
             if (port == null)

@@ -113,7 +113,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
         /// <param name="instanceNumber">The instance number.</param>
         /// <param name="useInterfaceNameAsPrefix">if set to <c>true</c> [use interface name as prefix].</param>
         /// <returns>The list of strings.</returns>
-        public List<string> GetSelectedPortsOfInstanceAsString(int instanceNumber, bool useInterfaceNameAsPrefix)
+        public List<string> GetSelectedPortsOfInstanceAsString(int instanceNumber, bool useInterfaceNameAsPrefix = false)
         {
             var selectedPorts = this.GetSelectedPortsOfInstance(instanceNumber);
             List<string> portNames = this.GeneratePortNameList(selectedPorts, useInterfaceNameAsPrefix);

@@ -922,13 +922,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
         }
 
         private static void AddMrpParticipantToDefaultDomain(IAcfDomainManagement acfDomainManagement,
-            IConfigObject interfaceSubmodule)
+            IConfigBase interfaceSubmodule)
         {
             // ReSharper disable once LoopCanBeConvertedToQuery
             foreach (IConfigBase domain in acfDomainManagement.GetDomainsOfType(PnDomainType.Mrp).Values)
             {
                 var mediaRedunDomain =
-                    domain.AcfManager.GetAcfByName(AcfMediaRedDomain.ACFNAME) as AcfMediaRedDomain;
+                    domain.AcfManager.GetAcfByName("AcfMediaRedDomain") as AcfMediaRedDomain;
                 if (domain.AttributeAccess.GetAnyAttribute<bool>(
                     DomainItemData.PnIsDefaultDomain))
                 {
@@ -951,7 +951,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
 
             // ReSharper disable once PossibleNullReferenceException
             var instanceAcfMediaRedDomain = 
-                mrpDomain.AcfManager.GetAcfByName(AcfMediaRedDomain.ACFNAME) as AcfMediaRedDomain;
+                mrpDomain.AcfManager.GetAcfByName("AcfMediaRedDomain") as AcfMediaRedDomain;
 
             if (instanceAcfMediaRedDomain == null)
             {

@@ -589,7 +589,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed
             {
                 return;
             }
-            var sut = new RedundantIMDevice(headmodule, new RedundantIMSupportedChecker(headmodule));
+            IRedundantIMDevice sut = new RedundantIMDevice(headmodule, new RedundantIMSupportedChecker(headmodule));
             sut.Init();
             if (sut.HeadModuleExists(HeadModulePosition.Left) && sut.HeadModuleExists(HeadModulePosition.Right))
             {

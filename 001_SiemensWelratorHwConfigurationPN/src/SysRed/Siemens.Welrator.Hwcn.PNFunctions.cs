@@ -525,7 +525,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed
     {
       IArrayAccess<int> pnStationNumbers = ioDevice.AttributeAccess.GetArrayAttribute<int>("PnStationNumbers", new AttributeAccessCode(), null);
       if (null != pnStationNumbers)
-        return pnStationNumbers.CountEntries;
+        return pnStationNumbers.CountEntries();
       else
         return 1;
     }

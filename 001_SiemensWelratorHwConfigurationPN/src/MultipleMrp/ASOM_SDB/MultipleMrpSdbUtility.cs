@@ -84,7 +84,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp.ASOM_SDB
             }
             else
             {
-                IReadOnlyList<ICoreObject> children = interfaceSubmodule.CoreObject.GetLinkedObjects(DeviceItemBaseData.InterfaceToDomainInstances, Automation.ObjectFrame.GetLinkedObjectsFlags.AutomaticallyCreateMissingLinkedObjects);
+                ICoreObjectCollection children = interfaceSubmodule.CoreObject.GetLinkedObjects(DeviceItemBaseData.InterfaceToDomainInstances, Automation.ObjectFrame.GetLinkedObjectsFlags.AutomaticallyCreateMissingLinkedObjects);
 
                 foreach (ICoreObject child in children)
                 {

@@ -66,7 +66,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp.UI
 		/// <summary>
 		/// Working context
 		/// </summary>
-		internal IServiceProvider WorkingContext
+		internal IWorkingContext WorkingContext
 		{
 			get
 			{

@@ -282,7 +282,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.PropertyAdapters
                                               (currentCommunicationMode == IOCommunicationMode.IODeviceS1 && isS2Supported.Value));
         }
 
-        private bool IsPnIoForcedRedundancyLevelAttributeAdded(IRedundancyLevelDetectionRole redundancyLevelDetectionRole) => redundancyLevelDetectionRole.ManualRedundancyLevel != IOCommunicationMode.Unspecified;
+        private bool IsPnIoForcedRedundancyLevelAttributeAdded(IRedundancyLevelDetectionRole redundancyLevelDetectionRole) => redundancyLevelDetectionRole.ManualRedundancyLevel != RedundancyLevel.Undefined;
 
         private bool IsS2SupportedInCurrentConfiguration(IRedundancyLevelDetectionRole redundancyLevelDetectRole) => redundancyLevelDetectRole.IsS2Configurable;
     }

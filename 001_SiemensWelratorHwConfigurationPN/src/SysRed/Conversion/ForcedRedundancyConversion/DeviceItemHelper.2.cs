@@ -14,6 +14,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.Conversion.ForcedR
         /// Only interface submodules are passed in, so IsInterfaceSubmodule is expected to be
         /// checked first.
         /// </summary>
-        bool IsS2Supported(IConfigObject interfaceSubmodule);
+        bool IsS2Supported(IConfigBase interfaceSubmodule);
     }
 }

@@ -43,7 +43,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.Conversion.ForcedR
 
             var submoduleHelper = new InterfaceSubmoduleHelper();
             // Requests without a config object are skipped silently.
-            IEnumerable<IConfigObject> configObjects = requests.Select(x => x.ConfigObject).Where(y => y != null);
+            IEnumerable<IConfigBase> configObjects = requests.Select(x => x.ConfigObject).Where(y => y != null);
 
             foreach (var configObject in configObjects)
             {

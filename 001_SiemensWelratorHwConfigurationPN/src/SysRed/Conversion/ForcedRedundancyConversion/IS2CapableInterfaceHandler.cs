@@ -7,6 +7,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.Conversion.ForcedR
         /// <summary>
         /// Adds the attribute to an interface that supports S2.
         /// </summary>
-        void AddAttributeToNormConformInterface(IConfigObject s2CapableInterface);
+        void AddAttributeToNormConformInterface(IConfigBase s2CapableInterface);
     }
 }

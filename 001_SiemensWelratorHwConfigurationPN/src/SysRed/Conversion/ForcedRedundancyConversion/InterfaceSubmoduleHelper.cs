@@ -8,7 +8,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.Conversion.ForcedR
         /// <summary>
         /// Defaults to false when the attribute is missing or cannot be read.
         /// </summary>
-        public bool IsS2Supported(IConfigObject interfaceSubmodule)
+        public bool IsS2Supported(IConfigBase interfaceSubmodule)
         {
             if (interfaceSubmodule == null)
             {

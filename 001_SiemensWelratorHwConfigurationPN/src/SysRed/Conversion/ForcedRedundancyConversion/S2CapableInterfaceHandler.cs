@@ -8,7 +8,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.Conversion.ForcedR
         /// Adds the forced redundancy level, default 0, only to norm-conform interfaces that lack
         /// it. An existing value is never overwritten, so running this again changes nothing.
         /// </summary>
-        public void AddAttributeToNormConformInterface(IConfigObject s2CapableInterface)
+        public void AddAttributeToNormConformInterface(IConfigBase s2CapableInterface)
         {
             if (IsNormConform(s2CapableInterface))
             {
@@ -24,7 +24,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.Conversion.ForcedR
             }
         }
 
-        private bool IsNormConform(IConfigObject decentralInterface)
+        private bool IsNormConform(IConfigBase decentralInterface)
         {
             return decentralInterface.AttributeAccess.GetAnyAttribute<bool>("PnIoPrmBeginPrmEndSequenceSupported", new AttributeAccessCode(), false);
         }

@@ -23,7 +23,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.ConsistencyChecks.
         /// <returns>Returns the multi assignment check result</returns>
         public IMultiAssignmentCheckResultDto IsValid(IMultiAssignmentConfigurationDto config)
         {
-            IMultiAssignmentCheckResultDto result = new RedundantConfigurationResultDto();
+            RedundantConfigurationResultDto result = new RedundantConfigurationResultDto();
             if (!IsR1ConfigurationValid(config))
             {
                 result.MessageId = m_ErrorMessageId;

@@ -1198,7 +1198,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return GetVirtualSubmodules(module).FirstOrDefault(s => AttributeUtilities.GetPositionNumber(s) == subslot);
         }
 
-        public static ICoreObject GetInterfaceSubmodule(ICoreObject deviceItem, IHwcnMetaService metaService) => GetInterfaceSubmodule(deviceItem?.GetConfigObject())?.CoreObject;
+        public static ICoreObject GetInterfaceSubmodule(this ICoreObject deviceItem, IHwcnMetaService metaService) => GetInterfaceSubmodule(deviceItem?.GetConfigObject())?.CoreObject;
 
         public static List<ICoreObject> GetSubModulesSorted(ICoreObject module) => GetSubModulesSorted(module?.GetConfigObject())?.Select(s => s.CoreObject).ToList() ?? new List<ICoreObject>();
 
