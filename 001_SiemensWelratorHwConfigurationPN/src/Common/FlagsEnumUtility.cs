@@ -6,7 +6,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
     internal static class FlagsEnumUtility
     {
         /// <summary>Whether the value holds all bits of the flag; for a flag without bits, whether the value has none either.</summary>
-        public static bool Is<T>(T value, T flag) where T : struct
+        public static bool Is<T>(this T value, T flag) where T : struct
         {
             long bits = Convert.ToInt64(value);
             long flagBits = Convert.ToInt64(flag);

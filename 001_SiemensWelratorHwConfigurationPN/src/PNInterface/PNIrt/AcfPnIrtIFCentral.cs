@@ -219,12 +219,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
             }
 
             PrintingUtilities.DoGetPrintingData(
-                printData: printData,
-                printingPropertyAdapters: printingPropertyAdapters,
-                dialogName: s_ControllerDialogName,
-                additionalSections: additionalSections,
-                keepForeignFolders: new List<string>(),
-                referenceAssembly: typeof(PNFunctions).Assembly);
+                printData,
+                printingPropertyAdapters,
+                s_ControllerDialogName,
+                additionalSections,
+                new List<string>(),
+                typeof(PNFunctions).Assembly);
         }
 
         /// <summary>
@@ -1008,7 +1008,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
         /// </summary>
         private void CheckSlavesOutsideOfTheBoundariesOfSyncDomain(ICheckConsistencyMethodData checkData)
         {
-            IList<IConfigBase> allControllerInterfaceSubmodules = DomainManagementUtility.CheckSlavesOutsideOfTheBoundariesOfSyncDomain(((IMethodData)checkData).ConfigObject);
+            IEnumerable<IConfigBase> allControllerInterfaceSubmodules = DomainManagementUtility.CheckSlavesOutsideOfTheBoundariesOfSyncDomain(((IMethodData)checkData).ConfigObject);
             foreach (var controllerInterfaceSubmodule in allControllerInterfaceSubmodules)
             {
                 object[] messageArguments = new string[] { Utility.GetNameWithContainer(controllerInterfaceSubmodule) };
@@ -1030,7 +1030,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
 
             foreach (IPnFrameData frameData in listOfFrameData)
             {
-                if (frameData.IoSyncRole != PnIoSyncRole.None)
+                if (frameData.IoSyncRole != (byte)PnIrtSyncRole.None)
                 {
                     AttributeAccessCode attributeAccessCode = new AttributeAccessCode();
                     controllerInterfaceSubmodule.ConfigObject.AttributeAccess.GetAnyAttribute<ICompositeAttribute>("AdvancedOptions", attributeAccessCode, null);

@@ -179,7 +179,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron
 			Siemens.Welrator.HwConfiguration.Application.Services.Printing.PropertyPrinting.IPrintingSection printSectionInfo = methodData.Arguments["PrintSection"] as Siemens.Welrator.HwConfiguration.Application.Services.Printing.PropertyPrinting.IPrintingSection;
 			// Prints only when the section id contains the isochron menu id and the print item
 			// carries action data.
-			if (((IActionDataItem)targetForPrinting).ActionData != null && printSectionInfo != null && printSectionInfo.SectionId.Contains(s_ParameterIsochronMenu))
+			if (((IActionDataItem)targetForPrinting).ActionData != null && printSectionInfo != null && printSectionInfo.SectionId.Contains(PnConstants.ParameterIsochronMenu))
 			{
 				IConfigBase configBase = ConfigObject;
 				PrintingUtilitiesWorkingContextProvider workingContextProvider = new PrintingUtilitiesWorkingContextProvider(GeneralUtilities.GetWorkingContext(configBase));

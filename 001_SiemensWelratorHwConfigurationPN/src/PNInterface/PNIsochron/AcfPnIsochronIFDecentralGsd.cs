@@ -108,7 +108,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron
             AttributeAccessCode attributeAccessCode = new AttributeAccessCode();
             // Nothing is calculated unless this is a device-description interface with isochronous
             // mode on. In every other case the caller gets 0.
-            if (interfaceSubmodule == null || !interfaceSubmodule.IsGSD() || !interfaceSubmodule.AttributeAccess.GetAnyAttribute<bool>("PnIsochron", attributeAccessCode, false))
+            if (interfaceSubmodule == null || Subtype.Get(interfaceSubmodule)?.GSD != true || !interfaceSubmodule.AttributeAccess.GetAnyAttribute<bool>("PnIsochron", attributeAccessCode, false))
             {
                 return 0;
             }

@@ -13,6 +13,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         void SetPn23(ObjectId objectId, IPn23 newValue);
 
+        /// <summary>Sets one of the object's PN 2/3 values (the attribute of the name).</summary>
+        void SetPn23(ObjectId objectId, string attributeName, uint newValue);
+
         void SetAllDomainsDirty();
 
         IPn23 GetPn23(ObjectId objectId);

@@ -25,6 +25,24 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Isochron
         /// <summary>The network's cache of Ti/To values; null where the network container isn't loaded.</summary>
         protected IGlobalTiToCache GlobalTiToCache { get; private set; }
 
+        /// <summary>The isochronous mode ("PnIsochron") as the ACF last saw it; a change notice acts only when the value differs.</summary>
+        protected bool IsoModeActive { get; set; }
+
+        /// <summary>Takes the (sub)modules out of clock synchronized operation: "ClockSyncMode" is cleared where it is set.</summary>
+        protected void SetClockSyncmodePnSubmodules(System.Collections.Generic.IEnumerable<IConfigBase> submodules)
+        {
+            if (submodules == null)
+                return;
+            foreach (IConfigBase submodule in submodules)
+            {
+                AttributeAccessCode accessCode = new AttributeAccessCode();
+                if (submodule != null && submodule.AttributeAccess.GetAnyAttribute<bool>("ClockSyncMode", accessCode, false))
+                {
+                    submodule.AttributeAccess.SetAnyAttribute<bool>("ClockSyncMode", false);
+                }
+            }
+        }
+
         public override void InitAcf(IAcfManager acfManager)
         {
             base.InitAcf(acfManager);

@@ -1,0 +1,14 @@
+// Stand-in for the host framework: the lookup of an object of a collection by its id.
+using System.Linq;
+
+namespace Siemens.Automation.ObjectFrame
+{
+    public static class CoreObjectCollectionExtensions
+    {
+        /// <summary>The object of the collection with the id; null when it holds none.</summary>
+        public static ICoreObject Find(this ICoreObjectCollection collection, ObjectId id)
+        {
+            return collection?.FirstOrDefault(coreObject => coreObject != null && Equals(coreObject.Id, id));
+        }
+    }
+}
