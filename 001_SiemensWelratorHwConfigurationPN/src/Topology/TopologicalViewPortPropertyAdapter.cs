@@ -125,7 +125,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Topology
                         // Cable data is hidden when the port allows multiple connections, because
                         // there is then no single partner whose cable this describes.
                         isConnectionMulptipleEnabled = m_Port.AttributeAccess.GetAnyAttribute("PnIsMultipleConnectionEnabled", new AttributeAccessCode(), false);
-                        if (m_PartnerPort != null && PortUtility.AreCableDataSupported(m_Port, m_PartnerPort) && !isConnectionMulptipleEnabled)
+                        if (m_PartnerPort != null && PortUtility.AreCableDataSupported(m_Port.CoreObject, m_PartnerPort.CoreObject) && !isConnectionMulptipleEnabled)
                         {
                             retValue = GetCableDataAsString();
                         }

@@ -1088,7 +1088,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
                             {
                                 // Supported frame classes are read from the device, which is the
                                 // parent of the IO device object.
-                                var device = ConfigObject.HwcnBasicsFacade.GetConfigObject(iODevice.GetLinkedObject((DeviceItemData.Parent)));
+                                var device = ConfigObject.HwcnBasicsFacade.GetConfigObject(iODevice.GetLinkedObject((Siemens.Welrator.HwConfiguration.Model.DeviceItemData.Parent)));
                                 if (device != null)
                                 {
                                     var code = new AttributeAccessCode();

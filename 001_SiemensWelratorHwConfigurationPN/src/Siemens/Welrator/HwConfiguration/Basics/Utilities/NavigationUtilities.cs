@@ -319,7 +319,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The first node of the object, or of its containers up to <paramref name="levels"/> levels above it.</summary>
-        public static IConfigObject GetNode(this IConfigBase configObject, int levels)
+        public static IConfigObject GetNode(this IConfigBase configObject, int levels = 0)
         {
             ICoreObject current = configObject?.CoreObject;
             for (int level = 0; current != null && level <= levels; level++)
