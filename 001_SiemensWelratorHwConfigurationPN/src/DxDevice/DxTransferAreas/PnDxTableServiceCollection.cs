@@ -228,7 +228,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
             }
         }
 
-        int System.Collections.ICollection.Count
+        public int Count
         {
             get
             {

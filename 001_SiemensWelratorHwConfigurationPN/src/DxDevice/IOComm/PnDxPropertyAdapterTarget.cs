@@ -554,7 +554,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.IOComm
                 return null;
             // When the base module's own first node is an interface, it is returned at once,
             // without the subnet and sync-domain checks applied to submodules.
-            if (baseModul.Nodes != null && baseModul.Nodes.Count > 0 && ((INode)baseModul.Nodes[0]).NodeType == NodeType.Interface)
+            if (baseModul.Nodes != null && baseModul.Nodes.Count > 0 && ((INode)baseModul.Nodes[0]).NodeType == Siemens.Welrator.HwConfiguration.Basics.SmartConfigAccess.NodeType.Interface)
                 return baseModul;
             // Only direct sub device items are searched, one level deep, and the first one that
             // qualifies is returned.
@@ -574,7 +574,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.IOComm
                         // Only the first node of each submodule is examined. Interface nodes at
                         // higher indices are never considered.
                         INode node = (INode)subModule.Nodes[0];
-                        if (node != null && node.Subnet != null && node.NodeType == NodeType.Interface && CheckSubnet(sender, subModule))
+                        if (node != null && node.Subnet != null && node.NodeType == Siemens.Welrator.HwConfiguration.Basics.SmartConfigAccess.NodeType.Interface && CheckSubnet(sender, subModule))
                         {
                             return subModule;
                         }

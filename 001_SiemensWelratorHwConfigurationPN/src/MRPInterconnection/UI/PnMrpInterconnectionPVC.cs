@@ -340,7 +340,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MRPInterconnection.UI
             if (m_WorkingContext != null)
             {
                 int domainNo = DomainManagementUtility.GetNumberOfDomain(m_MediaRedInterconnectionDomain, m_MediaRedInterconnectionDomain.GetName());
-                int linkedRelationID = (int)DomainData.Subnet;
+                var linkedRelationID = DomainData.Subnet;
                 // Navigation goes to the subnet that the domain is linked to.
                 ICoreObject networkCore = m_MediaRedInterconnectionDomain?.CoreObject.GetLinkedObject(linkedRelationID);
                 // The anchor names the domain's section on the subnet page. For example, domain
@@ -374,7 +374,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MRPInterconnection.UI
         {
             string newDomainName = Convert.ToString(value);
             // Get the subnet node of interface submodule
-            IConfigBase portNode = NavigationUtilities.GetNode(m_InterfaceSubmodule, (int)ObjectNavigationSourceType.LANPort);
+            IConfigBase portNode = NavigationUtilities.GetNode(m_InterfaceSubmodule);
             if (portNode == null) return;
             IConfigBase subnetNode = NavigationUtilities.GetSubnet(portNode.ConfigObject);
             if (subnetNode == null) return;
@@ -399,7 +399,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MRPInterconnection.UI
             }
 
             // Check if there is any MRPI domain node under subnet
-            IConfigLinkCollection subnetDomainLinkCollection = subnetNode.LinkAccess.GetObjectCollection((int)SubnetData.Domains);
+            IConfigLinkCollection subnetDomainLinkCollection = subnetNode.LinkAccess.GetLinkCollection((int)SubnetData.Domains);
             AttributeValues.PnDomainType type;
             // The new domain is matched by name and must also be of the MRP interconnection type.
             // Other domain types with the same name are ignored.
@@ -613,14 +613,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MRPInterconnection.UI
             List<NamedValue> namedValues = new List<NamedValue>();
 
             // Get the subnet node of interface submodule
-            IConfigBase portNode = NavigationUtilities.GetNode(m_InterfaceSubmodule, (int)ObjectNavigationSourceType.LANPort);
+            IConfigBase portNode = NavigationUtilities.GetNode(m_InterfaceSubmodule);
             if (portNode == null)
                 return;
             IConfigBase subnetNode = NavigationUtilities.GetSubnet(portNode.ConfigObject);
             if (subnetNode == null)
                 return;
             // Get potential MRPI domains
-            IConfigLinkCollection domainCollection = subnetNode.LinkAccess.GetObjectCollection((int)SubnetData.Domains);
+            IConfigLinkCollection domainCollection = subnetNode.LinkAccess.GetLinkCollection((int)SubnetData.Domains);
             foreach (IConfigObject domain in domainCollection)
             {
                 // If the domain is not a MRPInterconnection domain, skip this domain

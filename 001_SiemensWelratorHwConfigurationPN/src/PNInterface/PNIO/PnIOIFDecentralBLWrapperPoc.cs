@@ -753,9 +753,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
                 if (acf == null || !acf.AddInterfaceSubmodule(InterfaceSubmodule))
                     continue;
 
-                MrpEventSource.Logger.GetDeviceLoggingData(InterfaceSubmodule.CoreObject, out var projectGuid, out _, out _);
+                MrpEventSource.Logger.GetDeviceLoggingData(InterfaceSubmodule.CoreObject, out var projectGuid, out var invariantName, out var orderNumber);
 
-                MrpEventSource.Logger.MrpDomainChanged(projectGuid, InterfaceSubmodule.CoreObject.Id.ToString(),
+                MrpEventSource.Logger.MrpDomainChanged(projectGuid, invariantName, orderNumber, InterfaceSubmodule.CoreObject.Id.ToString(),
                     domain.ConfigObject.CoreObject.Id.ToString());
             }
         }

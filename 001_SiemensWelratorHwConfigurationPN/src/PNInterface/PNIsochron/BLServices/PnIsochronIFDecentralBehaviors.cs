@@ -60,7 +60,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron.BL
 			// dropped for them and replaced by ConvertTiToValueBack.
 			if (name == nameof(Siemens.Welrator.HwConfiguration.PNFunctions.Common.IsochronBase.PropertyConstants.PnIsoTi) || name == nameof(Siemens.Welrator.HwConfiguration.PNFunctions.Common.IsochronBase.PropertyConstants.PnIsoTo))
 			{
-				bLProperty = CreateBLProperty(name, ConvertTiToValue, validationCallback, getBlPropertyCallback, ConvertTiToValueBack, activateFirstEvtaLinction, isAccessCodeStored);
+				bLProperty = CreateBLProperty<long, decimal, V>(name, ConvertTiToValue, validationCallback, getBlPropertyCallback, ConvertTiToValueBack, activateFirstEvtaLinction, isAccessCodeStored);
 			}
 			else
 			{
@@ -90,7 +90,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron.BL
 			{
 				// This calls an overload that takes converter arguments. It does not call this
 				// method again, so there is no recursion.
-				bLProperty = CreateBLProperty(name, ConvertTiToValue, getBlPropertyCallback, ConvertTiToValueBack, activateFirstEvtaLinction, isAccessCodeStored);
+				bLProperty = CreateBLProperty<long, decimal>(name, ConvertTiToValue, getBlPropertyCallback, ConvertTiToValueBack, activateFirstEvtaLinction, isAccessCodeStored);
 			}
 			else
 			{

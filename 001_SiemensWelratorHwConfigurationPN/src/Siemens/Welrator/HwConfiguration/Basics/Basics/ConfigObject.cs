@@ -539,7 +539,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
                 RemoveAcf(name);
             }
             CoreObject.Delete();
-            ObjectDeleted?.Invoke(this, new ConfigObjectEventArgs(this, null, false));
+            ObjectDeleted?.Invoke(this, new ObjectDeletedEventArgs(this, false));
             m_Facade.Forget(CoreObject);
         }
 

@@ -15,6 +15,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
         private const string BLServiceFactoryId = "Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper.BLServiceFactory";
 
         private readonly Dictionary<string, IBLProperty> m_Properties = new Dictionary<string, IBLProperty>();
+
+        /// <summary>The BL properties registered so far.</summary>
+        internal IEnumerable<IBLProperty> RegisteredProperties => m_Properties.Values;
         private readonly Dictionary<string, List<IBLService>> m_LinkedServices = new Dictionary<string, List<IBLService>>();
         private readonly List<Action> m_DependencyUnsubscribers = new List<Action>();
         private readonly List<IBaseBehavior> m_Behaviors = new List<IBaseBehavior>();

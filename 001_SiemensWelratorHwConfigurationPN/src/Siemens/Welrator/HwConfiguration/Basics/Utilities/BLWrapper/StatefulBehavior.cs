@@ -10,5 +10,14 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
             : base(behaviorManager)
         {
         }
+
+        /// <summary>Has every stateful BL property of the service work its state out anew (the values it kept are no longer valid).</summary>
+        protected void ClearStates()
+        {
+            foreach (IStatefulBLProperty property in System.Linq.Enumerable.ToList(System.Linq.Enumerable.OfType<IStatefulBLProperty>(BLService.RegisteredProperties)))
+            {
+                property.RefreshState(null);
+            }
+        }
     }
 }
