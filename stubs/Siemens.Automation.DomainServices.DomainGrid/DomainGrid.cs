@@ -4,5 +4,15 @@ namespace Siemens.Automation.DomainServices.DomainGrid
 {
     public class DomainGrid : IDomainGrid
     {
+        /// <summary>The stand-in grid keeps no rows of its own, so there is nothing to read anew.</summary>
+        public void RefreshData(string attributeId)
+        {
+        }
+
+        /// <summary>The stand-in grid is not shown in a control.</summary>
+        public System.Windows.Forms.Control GetBaseControl()
+        {
+            return null;
+        }
     }
 }

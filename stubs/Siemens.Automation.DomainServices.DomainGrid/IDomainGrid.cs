@@ -3,5 +3,10 @@ namespace Siemens.Automation.DomainServices.DomainGrid
 {
     public interface IDomainGrid
     {
+        /// <summary>Reads the rows anew from the grid's collection (the attribute of the given id, or all where it is empty).</summary>
+        void RefreshData(string attributeId);
+
+        /// <summary>The control the grid is shown in; null while it is not shown.</summary>
+        System.Windows.Forms.Control GetBaseControl();
     }
 }

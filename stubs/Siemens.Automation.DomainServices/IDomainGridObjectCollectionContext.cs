@@ -3,5 +3,7 @@ namespace Siemens.Automation.DomainServices
 {
     public interface IDomainGridObjectCollectionContext
     {
+        /// <summary>The domain grid that shows the collection (a DomainGrid.IDomainGrid); null while none does.</summary>
+        object AssociatedDomainGrid { get; }
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.ObjectFrame
 {
     public interface ICoreTextDataAccess
     {
+        /// <summary>The text in the language; empty where the text has none in it.</summary>
+        string this[System.Globalization.CultureInfo language] { get; set; }
     }
 }
