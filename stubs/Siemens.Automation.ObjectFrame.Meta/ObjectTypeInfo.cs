@@ -22,5 +22,7 @@ namespace Siemens.Automation.ObjectFrame.Meta
         }
 
         public string FullName => MetaInfo.FindModelType(Id)?.FullName;
+
+        public AttributeSetInfoCollection AttributeSets => AttributeSetInfoCollection.Instance;
     }
 }

@@ -131,8 +131,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
       /// <returns>The target or <c>null</c>.</returns>
       private ICoreObject GetTarget()
       {
-         IConfigBase ioControllerConnector = m_IoConnector.CoreObject.GetIOControllerConnectorFromIODeviceConnector();
-         ICoreObject target = ioControllerConnector?.GetTarget();
+         ICoreObject ioControllerConnector = m_IoConnector.CoreObject.GetIOControllerConnectorFromIODeviceConnector();
+         ICoreObject target = ioControllerConnector?.GetLinkedObject(Siemens.Welrator.HwConfiguration.Model.DeviceItemData.Target);
          return target;
       }
 

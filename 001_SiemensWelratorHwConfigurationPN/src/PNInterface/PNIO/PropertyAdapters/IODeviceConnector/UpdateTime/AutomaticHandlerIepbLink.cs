@@ -48,7 +48,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.Property
         {
             var owner = NavigationUtilities.GetOwnerOfInterface( m_InputData.InterfaceSubmodule );
             // With no owner, in gateway-only mode, or with no frames, 0 is shown.
-            if (null != owner && !owner.IsInGatewayOnlyMode())
+            if (null != owner && !AttributeUtilities.IsInGatewayOnlyMode(owner.GetConfigObject()))
             {
                 var result = PnIOIFDecentralIePbLinkBLWrapper.GetFrameDataOfSlaves( m_InputData.IODeviceConnectorConfig );
                 if (result != null && result.Count > 0)

@@ -44,7 +44,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.Property
         private object GetHandlerAdjustableUpdate( PropertyAdapterBase adapter )
         {
             var owner = NavigationUtilities.GetOwnerOfInterface( m_InputData.InterfaceSubmodule );
-            if (null != owner && !owner.IsInGatewayOnlyMode())
+            if (null != owner && !AttributeUtilities.IsInGatewayOnlyMode(owner.GetConfigObject()))
             {
                 // Stored as a factor in 0.03125 steps, so 48 reads back as 1.5. A missing
                 // attribute falls back to 0.

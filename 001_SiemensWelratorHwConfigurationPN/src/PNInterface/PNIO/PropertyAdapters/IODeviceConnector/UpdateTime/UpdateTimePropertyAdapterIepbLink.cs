@@ -163,7 +163,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.Property
 
             if (acfPnIODevice_ProfinetIePbLink != null && acfPnIODevice_ProfinetIePbLink.Count > 0 )
             {
-                int ioDeviceId = acfPnIODevice_ProfinetIePbLink[0].Id.GetHashCode();
+                int ioDeviceId = acfPnIODevice_ProfinetIePbLink[0].CoreObject.Id.GetHashCode();
                  ifFrameDataList = NavigationUtilities.GetPnFrameDataListOfIODevice(m_InputData.IODeviceConnectorConfig, ioDeviceId, false, null);
             }
 
