@@ -319,7 +319,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The first node of the object, or of its containers up to <paramref name="levels"/> levels above it.</summary>
-        public static IConfigObject GetNode(this IConfigBase configObject, int levels)
+        public static IConfigObject GetNode(this IConfigBase configObject, int levels = 0)
         {
             ICoreObject current = configObject?.CoreObject;
             for (int level = 0; current != null && level <= levels; level++)
@@ -1209,7 +1209,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return GetVirtualSubmodules(module).FirstOrDefault(s => AttributeUtilities.GetPositionNumber(s) == subslot);
         }
 
-        public static ICoreObject GetInterfaceSubmodule(ICoreObject deviceItem, IHwcnMetaService metaService) => GetInterfaceSubmodule(deviceItem?.GetConfigObject())?.CoreObject;
+        public static ICoreObject GetInterfaceSubmodule(this ICoreObject deviceItem, IHwcnMetaService metaService) => GetInterfaceSubmodule(deviceItem?.GetConfigObject())?.CoreObject;
 
         public static List<ICoreObject> GetSubModulesSorted(this ICoreObject module) => GetSubModulesSorted(module?.GetConfigObject())?.Select(s => s.CoreObject).ToList() ?? new List<ICoreObject>();
 
