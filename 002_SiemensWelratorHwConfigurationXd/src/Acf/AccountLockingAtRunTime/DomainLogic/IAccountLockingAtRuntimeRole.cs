@@ -1,0 +1,27 @@
+using System.IO;
+using System.Security.Cryptography;
+using System;
+using Siemens.Automation.Basics;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities;
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
+using Siemens.Welrator.HwConfiguration.BusinessLogic.PkiContainer.UserStoreConfiguration;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurity.UMC;
+
+namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AccountLockingAtRunTime
+{
+    internal interface IAccountLockingAtRuntimeRole
+    {
+        bool IsLockUserAccountAtRunTimeSupported { get; }
+
+        byte[] GetBruteForceProtection();
+
+        bool EnableLockUserAccountAtRunTime { get; set; }
+
+        uint AccountLockedFor { get; set; }
+
+        uint NoOfFailedLoginAttempts { get; set; }
+
+        uint TimeBetweenFailedLoginAttempts { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using Siemens.Automation.Basics;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.CpuDisplayPassword.Openness;
+
+namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.CpuDisplayPassword.Factories
+{
+    internal interface IOpennessDisplayPasswordServiceFactory
+    {
+        IOpennessDisplayPasswordService CreateService(IConfigBase displayModule);
+    }
+}

@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using System;
+using Siemens.Welrator.HwConfiguration.Basics.Services.Registration.Scopes;
+
+namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
+{
+    internal interface IAttributes
+    {
+        void AddValue(string name, int value);
+
+        void AddValue(string name,long value);
+
+        void AddValue(string name,string value);
+
+        void AddValue(string name,bool value);
+
+        void AddValue(string name,byte value);
+
+        void AddValue(string name,byte[] value);
+
+        void AddValue(string name,int[] value);
+
+        void AddValue(string name,uint value);
+
+        void AddValue(string name,sbyte value);
+
+        void AddValue(string name,sbyte[] value);
+
+        void AddValue(string name, uint[] value);
+
+        bool IsExist(string name);
+    }
+}

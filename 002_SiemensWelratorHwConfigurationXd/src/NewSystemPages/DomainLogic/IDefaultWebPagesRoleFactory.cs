@@ -1,0 +1,11 @@
+using System;
+using Siemens.Automation.Basics;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
+
+namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.DomainLogic
+{
+    internal interface IDefaultWebPagesRoleFactory
+    {
+        IDefaultWebPagesRole Create(IConfigObject cpu);
+    }
+}

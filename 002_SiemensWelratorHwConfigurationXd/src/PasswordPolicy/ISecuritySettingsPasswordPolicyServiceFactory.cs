@@ -1,0 +1,11 @@
+using Siemens.Automation.Basics;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionPasswordValidator;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Security;
+
+namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.PasswordValidator.ClassicPlcValidator
+{
+    internal interface ISecuritySettingsPasswordPolicyServiceFactory
+    {
+        ISecuritySettingsPasswordPolicyService Create( PasswordPolicyType passworPolicyType);
+    }
+}

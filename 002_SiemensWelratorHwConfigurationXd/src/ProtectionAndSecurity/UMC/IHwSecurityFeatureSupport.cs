@@ -1,0 +1,9 @@
+
+
+namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurity.UMC
+{
+    internal interface IHwSecurityFeatureSupport
+    {
+        bool IsSupported(HwSecurityFeatures requiredSecurityFeature);
+    }
+}

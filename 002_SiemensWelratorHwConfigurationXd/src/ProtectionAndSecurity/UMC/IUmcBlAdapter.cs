@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using System;
+using Siemens.Automation.Basics.DataBinding;
+using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurity.UMC.DomainLogic;
+
+namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurity.UMC
+{
+    internal interface IUmcBlAdapter
+    {
+        IPropertyAdapter GetPropertyAdapter( string propertyName, IConfigObject cpuCommonModule );
+    }
+}

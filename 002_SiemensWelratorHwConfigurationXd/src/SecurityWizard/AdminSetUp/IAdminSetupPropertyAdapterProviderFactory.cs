@@ -1,0 +1,11 @@
+using Siemens.Automation.Basics;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities;
+
+namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.AdminSetUp
+{
+    internal interface IAdminSetupPropertyAdapterProviderFactory
+    {
+        ISelectOrAddUserButtonAdapterProvider CreateSelectOrAddUserButtonAdapterProvider(ICoreObject coreObject, IResolver resolver);
+    }
+}

@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using System.Linq;
+using System;
+using AttributeAccessCode = Siemens.Welrator.HwConfiguration.Basics.Basics.AttributeAccessCode;
+using IConfigBase = Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigBase;
+using IConfigurationWorkingContext = Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigurationWorkingContext;
+using Siemens.Automation.Umac.BL.AccessControl.Administration;
+using Siemens.Automation.Umac.BL.ConfigurationFacade;
+using Siemens.Automation.Umac.BL.UserManagement.Administration;
+
+namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.AdminSetUp
+{
+    internal interface IUmacAdminSetUpConfigurationWrapper
+    {
+        void RemoveFullAccessRoleofUser(IUser user);
+
+        void AssignFullAccessRoleToUser(IUser user);
+
+        IUser GetUserBasedOnTypeAndName(UmcUserType type, string userName);
+    }
+}

@@ -1,0 +1,16 @@
+using System.Linq;
+using System;
+using Siemens.Automation.Basics.Browsing;
+using Siemens.Automation.Basics.DataBinding;
+using Siemens.Automation.Basics;
+using Siemens.Automation.CommonServices.Logging;
+using Siemens.Automation.FrameApplication.Domain;
+using Siemens.Automation.ObjectFrame.SmartObjectBase;
+
+namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View.AdminSetupPage.Browsable
+{
+    internal interface IActiveUmcUserRootBrowsable
+    {
+        BrowsableCollection ChildBrowsables { get;}
+    }
+}
