@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Openness;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.CpuDisplayPassword.Interfaces;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im 
 {

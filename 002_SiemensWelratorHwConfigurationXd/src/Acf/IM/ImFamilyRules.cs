@@ -1,5 +1,6 @@
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Openness;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.CpuDisplayPassword.Interfaces;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
 {

@@ -9,6 +9,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Openness;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.CpuDisplayPassword.Interfaces;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM {
 	internal class ImRackService : ConfigServiceBase<ImRackService> {

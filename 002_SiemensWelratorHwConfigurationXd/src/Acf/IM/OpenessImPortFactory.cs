@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Siemens.Automation.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.CpuDisplayPassword.Interfaces;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
 {

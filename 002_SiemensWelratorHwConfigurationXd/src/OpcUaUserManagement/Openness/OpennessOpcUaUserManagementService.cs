@@ -11,6 +11,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaUserManagement.
     using Siemens.Welrator.HwConfiguration.EditorSupport.PvcUI;
     using Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaUserManagement.Interfaces;
     using Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaUserManagement.Validation;
+    using Siemens.Welrator.HwConfiguration.XddBusinessLogic.CpuDisplayPassword.Interfaces;
 
     internal class OpennessOpcUaUserManagementService : IOpennessOpcUaUserManagementService
     {

@@ -4,6 +4,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaUserManagement.
 
     using Siemens.Welrator.HwConfiguration.Basics.Basics;
     using Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaUserManagement.Interfaces;
+    using Siemens.Welrator.HwConfiguration.XddBusinessLogic.CpuDisplayPassword.Interfaces;
 
     /// <summary>
     /// Validation rule to validate OpcUa enable setting.

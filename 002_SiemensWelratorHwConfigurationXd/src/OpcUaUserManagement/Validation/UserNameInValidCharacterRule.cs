@@ -4,6 +4,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaUserManagement.
     using System.Text.RegularExpressions;
 
     using Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaUserManagement.Interfaces;
+    using Siemens.Welrator.HwConfiguration.XddBusinessLogic.CpuDisplayPassword.Interfaces;
 
     /// <summary>
     /// Validation rule to check for any invalid charectors in the user name
