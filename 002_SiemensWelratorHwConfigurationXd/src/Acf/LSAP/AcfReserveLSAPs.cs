@@ -22,6 +22,7 @@ using Siemens.Welrator.HwConfiguration.EditorSupport.HwcnPropertyView;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Resources;
 using Siemens.Automation.Utilities;
 using UmacUI = Siemens.Automation.Umac.UI; 
+using Siemens.Automation.Basics;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.LSAP
 {

@@ -1,0 +1,11 @@
+namespace Siemens.Welrator.HwConfiguration.BusinessLogic.X509Certificate
+{
+    public enum CertificateUsage
+    {
+        TlsServerXCert,
+        EmsServerCertificate,
+        None,
+        Application,
+        OpcUaServer
+    }
+}

@@ -1,0 +1,8 @@
+namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.AdminSetUp
+{
+    internal enum UmcUserType
+    {
+        LocalUser,
+        CentralUser
+    }
+}

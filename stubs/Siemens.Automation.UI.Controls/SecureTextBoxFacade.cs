@@ -1,0 +1,13 @@
+// Stand-in for the host framework: binds a secure text box to a property adapter.
+namespace Siemens.Automation.UI.Controls
+{
+    public class SecureTextBoxFacade
+    {
+        public SecureTextBoxFacade(SecureTextBox secureTextBox)
+        {
+            Control = secureTextBox;
+        }
+
+        public SecureTextBox Control { get; }
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the host framework: the complexity rules of a password policy.
+namespace Siemens.Automation.Umac.BL.UserManagement.Administration.ProjectLocal.PasswordManagement
+{
+    public interface IPasswordComplexitySettings
+    {
+    }
+}
