@@ -1,10 +1,9 @@
+using Siemens.Automation.DomainObject;
+
 namespace Siemens.Welrator.HwConfiguration.Basics.Services.DomainObject
 {
-    /// <summary>
-    /// The domain object of a hardware target (a PLC) that a core object stands for; found through the
-    /// domain object providers by its type.
-    /// </summary>
-    public interface IHwTarget
+    /// <summary>A controller of the hardware configuration as a domain object.</summary>
+    public interface IHwTarget : IDomainObject
     {
     }
 }

@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using Siemens.Automation.ObjectFrame;
+
+namespace Siemens.Welrator.HwConfiguration.Basics.Services.Openness.Configurable
+{
+    /// <summary>
+    /// A navigator of the openness interface that leads from an object to core objects of the target
+    /// type.
+    /// </summary>
+    public interface IHwcnOpennessNavigatorExtension
+    {
+        string Name { get; }
+
+        string TargetType { get; }
+
+        OpnsNavigatorType NavigatorType { get; }
+
+        IEnumerable<ICoreObject> GetChildObjects(ICoreObject coreObject);
+    }
+}

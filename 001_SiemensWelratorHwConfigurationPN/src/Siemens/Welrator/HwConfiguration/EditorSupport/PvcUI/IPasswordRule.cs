@@ -1,0 +1,13 @@
+namespace Siemens.Welrator.HwConfiguration.EditorSupport.PvcUI
+{
+    /// <summary>
+    /// One check of a password entered in a dialog: if Validate returns false, ErrorMessageId holds
+    /// the id of the text to show.
+    /// </summary>
+    public interface IPasswordRule
+    {
+        string ErrorMessageId { get; }
+
+        bool Validate();
+    }
+}
