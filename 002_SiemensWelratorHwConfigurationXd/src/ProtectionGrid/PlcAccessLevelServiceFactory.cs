@@ -2,6 +2,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid.PlcAccessLevelService;
+using Siemens.Welrator.HwConfiguration.EditorSupport.PvcUI;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
 {

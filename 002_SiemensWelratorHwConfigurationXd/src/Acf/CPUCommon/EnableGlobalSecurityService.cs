@@ -3,6 +3,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertificate.Helper;
 using System.Linq;
+using Siemens.Welrator.HwConfiguration.Basics.Meta;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CPUCommon
 {

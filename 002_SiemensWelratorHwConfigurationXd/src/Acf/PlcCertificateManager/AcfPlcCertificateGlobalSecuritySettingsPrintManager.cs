@@ -5,6 +5,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using System;
+using Siemens.Welrator.HwConfiguration.Basics.Meta;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.PlcCertificateManager
 {

@@ -2,6 +2,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.LeanBL;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Model;
+using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.S7mEC
 {

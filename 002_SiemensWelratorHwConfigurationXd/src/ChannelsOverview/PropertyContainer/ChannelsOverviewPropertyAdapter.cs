@@ -5,6 +5,7 @@ using Siemens.Welrator.HwConfiguration.Basics.CommonInterface;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.CommonInterface;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
+using Siemens.Welrator.HwConfiguration.Basics.Basics.Notification;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ChannelsOverview.PropertyContainer
 {

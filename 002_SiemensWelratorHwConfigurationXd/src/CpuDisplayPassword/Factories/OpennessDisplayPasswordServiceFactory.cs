@@ -2,6 +2,7 @@ using System;
 using Siemens.Automation.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.CpuDisplayPassword.Openness;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.CpuDisplayPassword.Interfaces;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.CpuDisplayPassword.Factories
 {

@@ -3,6 +3,7 @@ using System.IO;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.OnlineHelp;
+using Siemens.Automation.DomainServices.OnlineTreeService;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertificate.CertificateObjectPicker
 {

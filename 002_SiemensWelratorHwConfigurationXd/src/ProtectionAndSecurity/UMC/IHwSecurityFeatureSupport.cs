@@ -1,3 +1,4 @@
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurity.UMC

@@ -1,3 +1,4 @@
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
 
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurity.UMC

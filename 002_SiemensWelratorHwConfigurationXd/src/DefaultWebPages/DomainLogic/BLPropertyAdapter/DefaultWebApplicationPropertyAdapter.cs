@@ -9,6 +9,7 @@ using Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Telemetry
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.DomainLogic;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.DefaultWebPages.DomainLogic.BLPropertyAdapter
 {

@@ -15,7 +15,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Domai
     {
         private readonly ICoreObject m_CpuModule;
         private INewSystemPagesRole m_NewSystemPagesRole;
-        private Actions.SimplePropertyAdapter m_PropertyAdapter;
+        private Basics.Basics.Actions.SimplePropertyAdapter m_PropertyAdapter;
         private readonly IHwcnNotificationService m_HwcnNotificationService;
         private readonly IHwcnSubscriptionDetails m_HwcnSubscriptionDetails;
         private readonly IHwcnSubscriptionDetails m_HwcnSubscriptionForNodeClusterUsed;
@@ -39,7 +39,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Domai
         /// </summary>
         public IPropertyAdapter GetPropertyAdapter(string propertyName)
         {
-            m_PropertyAdapter = new Actions.SimplePropertyAdapter(m_CpuModule, propertyName,typeof(string))
+            m_PropertyAdapter = new Basics.Basics.Actions.SimplePropertyAdapter(m_CpuModule, propertyName,typeof(string))
             {
                 PropertyValue = m_NewSystemPagesRole.AddressNewSystemPages
             };

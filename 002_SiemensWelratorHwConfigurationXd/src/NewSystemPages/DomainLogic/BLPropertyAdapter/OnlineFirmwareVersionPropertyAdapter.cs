@@ -15,7 +15,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Domai
     {
         private INewSystemPagesRole m_NewSystemPagesRole;
         private readonly ICoreObject m_CpuModule;
-        private Actions.SimplePropertyAdapter m_PropertyAdapter;
+        private Basics.Basics.Actions.SimplePropertyAdapter m_PropertyAdapter;
         private readonly IHwcnNotificationService m_HwcnNotificationService;
         private readonly IHwcnSubscriptionDetails m_HwcnSubscriptionDetails;
 
@@ -33,7 +33,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Domai
         /// </summary>
         public IPropertyAdapter GetPropertyAdapter(string propertyName)
         {
-            m_PropertyAdapter = new Actions.SimplePropertyAdapter(m_CpuModule, propertyName, typeof(Automation.Basics.MultiLanguageString))
+            m_PropertyAdapter = new Basics.Basics.Actions.SimplePropertyAdapter(m_CpuModule, propertyName, typeof(Automation.Basics.MultiLanguageString))
             {
                 PropertyValue = m_NewSystemPagesRole.FirmwareVersion
             };

@@ -5,6 +5,7 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Automation.OnlineHelp;
+using Siemens.Automation.DomainServices.OnlineTreeService;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.View.PropertyAdapters
 {
