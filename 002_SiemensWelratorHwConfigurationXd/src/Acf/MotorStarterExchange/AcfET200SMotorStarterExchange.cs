@@ -6,6 +6,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Methods;
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Utilities;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MotorStarterExchange
 {

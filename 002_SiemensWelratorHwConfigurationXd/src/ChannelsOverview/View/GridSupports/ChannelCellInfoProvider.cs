@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.UI.Controls.Grid;
 using Siemens.Automation.CommonServices;
+using Siemens.Automation.FrameApplication.BrowsableGridSupport;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ChannelsOverview.View.GridSupports
 {

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Browsing.IoChannels
+{
+    public enum SignalType
+    {
+        Analog,
+        SignedIntNoChannelType,
+        None
+    }
+}

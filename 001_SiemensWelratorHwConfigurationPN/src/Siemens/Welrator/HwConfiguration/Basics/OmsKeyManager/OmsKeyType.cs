@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.OmsKeyManager
+{
+    public enum OmsKeyType
+    {
+        ClassicPlcSaltedHash,
+        AssetFamilyKey,
+        Encryption,
+        IEC2
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Ncm.UserManagement
+{
+    public enum CryptReturnCode
+    {
+        CryptReturnOk,
+        UserCanceled,
+        NoError
+    }
+}

@@ -1,0 +1,7 @@
+namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OmsCommunication.DomainLogic
+{
+    internal enum OmsCommunicationMode
+    {
+
+    }
+}

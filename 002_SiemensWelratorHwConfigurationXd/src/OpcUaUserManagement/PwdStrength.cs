@@ -1,0 +1,12 @@
+namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaUserManagement
+{
+    internal enum PwdStrength
+    {
+        VeryWeak,
+        VeryStrong,
+        Strong,
+        MediumStrong,
+        Medium,
+        Weak
+    }
+}

@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaUserManagement
+{
+    internal enum UserConfigurationReturnCode
+    {
+        NoErrors,
+        PasswordTooShort,
+        PasswordTooLong,
+        PasswordHasInvalidChars
+    }
+}

@@ -1,0 +1,11 @@
+namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid.ClassicPlc
+{
+    internal enum ClassicProtectionAccessLevel
+    {
+        None,
+        ReadProtection,
+        WriteProtection,
+        NoProtection,
+        ReadProtectionWithFailsafe
+    }
+}

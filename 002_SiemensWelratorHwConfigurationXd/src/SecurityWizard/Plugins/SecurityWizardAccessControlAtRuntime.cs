@@ -1,0 +1,8 @@
+namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins
+{
+    internal enum SecurityWizardAccessControlAtRuntime
+    {
+        Disable,
+        Enable
+    }
+}

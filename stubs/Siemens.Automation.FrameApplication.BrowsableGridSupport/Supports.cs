@@ -1,0 +1,40 @@
+// Stand-in for the host framework: the supports a browsable grid is created with.
+namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
+{
+    [System.Flags]
+    public enum Supports
+    {
+        BrowsableTreeList = 0,
+        ViewContainer = 0x1,
+        UncommittedItemMarking = 0x2,
+        Core = 0x4,
+        TabularViewData = 0x8,
+        CellDescriptionFactory = 0x10,
+        Collapsing = 0x20,
+        OperationsSupport = 0x40,
+        AutoFilterSupport = 0x80,
+        VerticalAutoFillSupport = 0x100,
+        RemoveItemByDeleteKey = 0x200,
+        ChangeItemsInContextMenu = 0x400,
+        ShowContextMenuForCells = 0x800,
+        ChangeCellsInContextMenu = 0x1000,
+        UseBrowsableHeaderDescriptionProvider = 0x2000,
+        GridOperations = 0x4000,
+        RowHeader = 0x8000,
+        Bookmarks = 0x10000,
+        ColumHeader = 0x20000,
+        RedundancyHandling = 0x40000,
+        ToolTips = 0x80000,
+        TableMode = 0x100000,
+        CheckedColumn = 0x200000,
+        ColumnHeader = 0x400000,
+        ColumnReset = 0x800000,
+        CommonCommands = 0x1000000,
+        ProductLayoutCorrected = 0x2000000,
+        Test = 0x4000000,
+        Tree = 0x8000000,
+        DeleteRelation = 0x10000000,
+        CopyRelation = 0x20000000,
+        PasteRelation = 0x40000000
+    }
+}
