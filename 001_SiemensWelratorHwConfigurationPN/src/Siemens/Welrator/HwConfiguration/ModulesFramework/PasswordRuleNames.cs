@@ -1,0 +1,13 @@
+namespace Siemens.Welrator.HwConfiguration.ModulesFramework
+{
+    public enum PasswordRuleNames
+    {
+        PasswordPolicyMinLength,
+        PasswordPolicyMaxSpecialChars,
+        PasswordPolicyMaxLowerAndUpperChars,
+        FullAccessPasswordRule,
+        ReadAccessPasswordRule,
+        MinimumSpecialCharPasswordRule,
+        MinimumDigitPasswordRule
+    }
+}

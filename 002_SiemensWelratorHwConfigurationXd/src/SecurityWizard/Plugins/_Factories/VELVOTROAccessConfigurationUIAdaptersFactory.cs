@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using Siemens.Automation.Basics.DataBinding;
+using Siemens.Automation.Basics;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.ModulesFramework;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ObjectFrame.Plc.WBlock;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.Adapters;
+
+namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins
+{
+    internal interface VELVOTROAccessConfigurationUIAdaptersFactory
+    {
+        IPropertyAdapter Create(string propertyName);
+    }
+}
