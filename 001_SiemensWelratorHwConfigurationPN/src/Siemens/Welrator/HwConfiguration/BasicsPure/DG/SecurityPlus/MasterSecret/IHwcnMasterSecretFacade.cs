@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.HwConfiguration.BasicsPure.DG.SecurityPlus.MasterSecret
+{
+    /// <summary>
+    /// The master secret of a PLC's configuration data protection as the hardware configuration
+    /// keeps it.
+    /// </summary>
+    public interface IHwcnMasterSecretFacade
+    {
+    }
+}
