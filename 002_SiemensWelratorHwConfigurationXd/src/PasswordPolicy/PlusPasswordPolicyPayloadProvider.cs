@@ -3,6 +3,7 @@ using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.Umac.UI.ClientAPI.Configuration.SettingsEditor.PasswordPolicies;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.PasswordValidator;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionPasswordValidator;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Security;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.PasswordPolicy
 {

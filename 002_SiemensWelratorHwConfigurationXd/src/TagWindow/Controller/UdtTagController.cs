@@ -16,6 +16,7 @@ using Siemens.Welrator.HwConfiguration.BusinessLogic.Addresses;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.Interfaces;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View;
+using Siemens.Automation.FrameApplication.BrowsableGridSupport;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.Controller
 {

@@ -1,0 +1,7 @@
+// Stand-in for the host framework: header rows a grid shows above its column headers.
+namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
+{
+    public interface IAdditionalHeaderRows
+    {
+    }
+}
