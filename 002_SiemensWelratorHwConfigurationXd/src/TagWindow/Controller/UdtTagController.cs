@@ -17,6 +17,7 @@ using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.Interfaces;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View;
 using Siemens.Automation.FrameApplication.BrowsableGridSupport;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.Controller
 {

@@ -1,0 +1,19 @@
+// Stand-in for the host framework: a participant of the upload from a device: initialized with
+namespace Siemens.Automation.DomainServices
+{
+    // the command and load services, then asked for its size, called for the upload and after it.
+    public interface IUpload
+    {
+        void Init(int id, Siemens.Automation.CommonServices.ICommand command, IMessagePathFactory messagePathFactory, ILoadMessageHeadline loadMessageHeadline, ILoadConnection loadConnection, IDomainServiceProcessState domainServiceProcessState, ILoadData loadData);
+
+        bool CanCalculateTotalUploadSize(int id);
+
+        long CalculateTotalUploadSize(int id);
+
+        bool Upload(int id);
+
+        bool PostUploadAction(int id);
+
+        void Dispose();
+    }
+}
