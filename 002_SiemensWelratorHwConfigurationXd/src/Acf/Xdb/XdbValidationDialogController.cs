@@ -24,6 +24,7 @@ using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Resources;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Xdb;
 using Siemens.Automation.UI.Controls;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.FilePathValidation;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Xdb
 {

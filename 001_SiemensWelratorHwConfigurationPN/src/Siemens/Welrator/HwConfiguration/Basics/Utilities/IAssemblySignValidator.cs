@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
+{
+    /// <summary>
+    /// Checks the signature of an assembly the hardware configuration loads.
+    /// </summary>
+    public interface IAssemblySignValidator
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.HwConfiguration.HwcnPropertyView
+{
+    /// <summary>
+    /// An extension of the property view of a hardware object, initialized with the edit action's data.
+    /// </summary>
+    public interface IPvcExtension
+    {
+    }
+}

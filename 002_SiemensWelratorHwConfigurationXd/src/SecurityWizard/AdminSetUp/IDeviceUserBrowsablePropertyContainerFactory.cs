@@ -1,0 +1,9 @@
+
+
+namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.AdminSetUp
+{
+    internal interface IDeviceUserBrowsablePropertyContainerFactory
+    {
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.ViewModel.Interfaces
+{
+    /// <summary>
+    /// Creates the property adapters of the user management page of the security wizard.
+    /// </summary>
+    internal interface IUmcUIAdaptersFactory
+    {
+    }
+}
