@@ -1,11 +1,9 @@
 using System.IO;
 using System;
 using Siemens.Automation.Basics.DataBinding;
-using Siemens.Automation.Basics.Io;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.Umac.BL.ProjectProtection;
 using Siemens.Automation.Utilities;
-using Siemens.Welrator.HwConfiguration.Application.Services.Printing.DataInterfaces;
 using Siemens.Welrator.HwConfiguration.Application.Services.Printing.PropertyPrinting;
 using Siemens.Welrator.HwConfiguration.Basics.Acf;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
@@ -16,7 +14,6 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Resources;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Xdb;
-using Siemens.Welrator.HwConfiguration.XddFileHandling.Xdd.XddUtils;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.FilePathValidation
 {

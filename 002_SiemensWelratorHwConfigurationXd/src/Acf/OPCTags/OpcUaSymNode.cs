@@ -105,7 +105,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
         /// <value>
         /// The access rights.
         /// </value>
-        public PcOpcTagDialog.AccessRights AccessRights { get; set; }//Only this is relevant because it represents the Accesibility of a tag
+        public BusinessLogic.Ncm.UI.Dialogs.PcOpcTagDialog.AccessRights AccessRights { get; set; }//Only this is relevant because it represents the Accesibility of a tag
 
         /// <summary>
         /// Gets or sets the db member collection for referencing sub elements.
@@ -537,7 +537,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
             // after the access rights.
             blobCreator.SerializeInt(TypeSafeDBTagAddress == null ? 0 : 0x8000);
 
-            if ((AccessRights == PcOpcTagDialog.AccessRights.ReadWrite) && //check consistency between data type and access rights (an array of bit may not be writeable)
+            if ((AccessRights == BusinessLogic.Ncm.UI.Dialogs.PcOpcTagDialog.AccessRights.ReadWrite) && //check consistency between data type and access rights (an array of bit may not be writeable)
                 (CDataTyp == s_DatatypeIdArray) && (m_DetailOfArray.DataTyp == 1))
             {
                 // A bit array is kept read-write only when its element count is a whole number of
@@ -549,7 +549,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
                 }
                 else
                 {
-                    blobCreator.SerializeInt((int)PcOpcTagDialog.AccessRights.ReadOnly);
+                    blobCreator.SerializeInt((int)BusinessLogic.Ncm.UI.Dialogs.PcOpcTagDialog.AccessRights.ReadOnly);
                     AcfCpOpcUa.SetConsistencyFeedbackMessage(checkData, "CC_WARNING_INVALID_WRITE_ACCESS", ActionReturnCode.Warning, GetSymbolname());
                 }
             }
@@ -695,12 +695,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
             if (onlyConfiguredTags == true)
             {
                 // The Monitoring flag means read-only, and its absence means read-write.
-                node.AccessRights = access.HasFlag(Accessiblity.Monitoring) ? PcOpcTagDialog.AccessRights.ReadOnly : PcOpcTagDialog.AccessRights.ReadWrite;
+                node.AccessRights = access.HasFlag(Accessiblity.Monitoring) ? BusinessLogic.Ncm.UI.Dialogs.PcOpcTagDialog.AccessRights.ReadOnly : BusinessLogic.Ncm.UI.Dialogs.PcOpcTagDialog.AccessRights.ReadWrite;
                 node.BIsVisible = access.HasFlag(Accessiblity.Visibility) ? 1 : 0;
             }
             else
             {
-                node.AccessRights = PcOpcTagDialog.AccessRights.ReadWrite;
+                node.AccessRights = BusinessLogic.Ncm.UI.Dialogs.PcOpcTagDialog.AccessRights.ReadWrite;
                 node.BIsVisible = 1;
             }
             if (node.BIsVisible != 0)//from LCT meta element

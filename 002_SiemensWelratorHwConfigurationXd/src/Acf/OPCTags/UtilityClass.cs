@@ -603,10 +603,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
         /// <param name="parentDbCoreObject">parent db ICoreObject from which we try to map every individual NewOpcTagSettings using common object id bytes</param>
         /// <param name="tagSettingsDictionary">Collection of NewOpcTagSettings as value and parent db ICoreObject as key</param>
         /// <returns></returns>
-        internal static Dictionary<IStructureItem, PcOpcTagDialog.NewOpcTagSettings> CreateCOIDSettingsDictionary(ICoreObject parentDbCoreObject, Dictionary<ICoreObject, List<PcOpcTagDialog.NewOpcTagSettings>> tagSettingsDictionary)
+        internal static Dictionary<IStructureItem, BusinessLogic.Ncm.UI.Dialogs.PcOpcTagDialog.NewOpcTagSettings> CreateCOIDSettingsDictionary(ICoreObject parentDbCoreObject, Dictionary<ICoreObject, List<BusinessLogic.Ncm.UI.Dialogs.PcOpcTagDialog.NewOpcTagSettings>> tagSettingsDictionary)
         {
-            Dictionary<IStructureItem, PcOpcTagDialog.NewOpcTagSettings> result = new Dictionary<IStructureItem, PcOpcTagDialog.NewOpcTagSettings>();
-            List<PcOpcTagDialog.NewOpcTagSettings> tagSettings;
+            Dictionary<IStructureItem, BusinessLogic.Ncm.UI.Dialogs.PcOpcTagDialog.NewOpcTagSettings> result = new Dictionary<IStructureItem, BusinessLogic.Ncm.UI.Dialogs.PcOpcTagDialog.NewOpcTagSettings>();
+            List<BusinessLogic.Ncm.UI.Dialogs.PcOpcTagDialog.NewOpcTagSettings> tagSettings;
             // A DB with no entry, or null arguments, yields an empty dictionary.
             if (tagSettingsDictionary != null && parentDbCoreObject != null && tagSettingsDictionary.TryGetValue(parentDbCoreObject, out tagSettings))
             {
@@ -638,11 +638,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
         }
 
         /// <summary>
-        /// Wraps PcOpcTagDialog.NewOpcTagSettings class. Returns settings in the context of given db structure item.
+        /// Wraps BusinessLogic.Ncm.UI.Dialogs.PcOpcTagDialog.NewOpcTagSettings class. Returns settings in the context of given db structure item.
         /// </summary>
-        public static PcOpcTagDialog.NewOpcTagSettings GetDBTagSettings(StructureItemWrapper structureItem, Dictionary<IStructureItem, PcOpcTagDialog.NewOpcTagSettings> coidSettingsDictionary)
+        public static BusinessLogic.Ncm.UI.Dialogs.PcOpcTagDialog.NewOpcTagSettings GetDBTagSettings(StructureItemWrapper structureItem, Dictionary<IStructureItem, BusinessLogic.Ncm.UI.Dialogs.PcOpcTagDialog.NewOpcTagSettings> coidSettingsDictionary)
         {
-            PcOpcTagDialog.NewOpcTagSettings result = null;
+            BusinessLogic.Ncm.UI.Dialogs.PcOpcTagDialog.NewOpcTagSettings result = null;
             if (coidSettingsDictionary != null && structureItem != null)
                 coidSettingsDictionary.TryGetValue(structureItem.StructureItem, out result);
 

@@ -7,7 +7,6 @@ using Local = Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.R
 using Siemens.Automation.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
-using Siemens.Welrator.HwConfiguration.BusinessLogic.Acf.Devices.WebServer;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ModulesFramework;
 

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Security;
 using System;
 using Siemens.Automation.Basics;
-using Siemens.Automation.Openness.Mapper.Exceptions;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Services.Openness;
 using Siemens.Welrator.HwConfiguration.EditorSupport.PvcUI;

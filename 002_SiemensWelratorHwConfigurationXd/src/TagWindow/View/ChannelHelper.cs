@@ -227,12 +227,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View
             return refBitAddress == bitAddress;
         }
 
-        internal static AttributeValues.IoType GetOperatingTagRange(IAddressDescriptor logicalAddressDescriptor)
+        internal static BusinessLogic.Constants.AttributeValues.IoType GetOperatingTagRange(IAddressDescriptor logicalAddressDescriptor)
         {
             IAddressDescriptor addressDescriptor = logicalAddressDescriptor;
             if (addressDescriptor == null)
             {
-                return AttributeValues.IoType.Invalid;
+                return BusinessLogic.Constants.AttributeValues.IoType.Invalid;
             }
 
             return GetIoType(addressDescriptor.GetDecimalValueByCategory(TagConstants.s_AddressDescriptorOperandRangeName));
@@ -241,16 +241,16 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View
         /// <summary>
         /// Range 1 is input and 2 is output. Any other value is Invalid.
         /// </summary>
-        private static AttributeValues.IoType GetIoType(int operatingRange)
+        private static BusinessLogic.Constants.AttributeValues.IoType GetIoType(int operatingRange)
         {
             switch (operatingRange)
             {
                 case 1:
-                    return AttributeValues.IoType.Input;
+                    return BusinessLogic.Constants.AttributeValues.IoType.Input;
                 case 2:
-                    return AttributeValues.IoType.Output;
+                    return BusinessLogic.Constants.AttributeValues.IoType.Output;
                 default:
-                    return AttributeValues.IoType.Invalid;
+                    return BusinessLogic.Constants.AttributeValues.IoType.Invalid;
             }
         }
     }

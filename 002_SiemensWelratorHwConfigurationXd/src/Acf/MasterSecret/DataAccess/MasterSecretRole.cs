@@ -192,7 +192,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Dat
             //Decision if encryption mechanism is enabled with feature toggle
             var isMasterSecretEncryptionEnabled = FeatureSet.Current.IsEnabled(FeatureNames.EnableOmsProtectionMechanism);
             
-            var isAllConfigurationDataSupported = IsSecurityFeatureSupported(AttributeValues.HwSecurityFeatures.EncryptionOfAllProject);
+            var isAllConfigurationDataSupported = IsSecurityFeatureSupported(BusinessLogic.Constants.AttributeValues.HwSecurityFeatures.EncryptionOfAllProject);
            
             // The protect-all flag is restored locally only when both the toggle and the hardware
             // support it. The partner below needs only the toggle.
@@ -214,7 +214,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Dat
             }
         }
 
-        private bool IsSecurityFeatureSupported(AttributeValues.HwSecurityFeatures securityFeature)
+        private bool IsSecurityFeatureSupported(BusinessLogic.Constants.AttributeValues.HwSecurityFeatures securityFeature)
         {
             var securityFeatureSupportService = m_CpuCommonModule.ConfigObject.HwcnBasicsFacade.WorkingContext.DlcResolver.Get<IHwSecurityFeatureSupportFactory>().Create(m_CpuCommonModule.AttributeAccess);
             return securityFeatureSupportService.IsSupported(securityFeature);

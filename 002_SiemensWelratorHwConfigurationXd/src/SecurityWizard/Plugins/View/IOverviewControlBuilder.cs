@@ -7,7 +7,6 @@ using System;
 using Label = Siemens.Automation.UI.Controls.Label;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.Basics;
-using Siemens.Automation.UI.Controls.Layout;
 using Siemens.Automation.UI.Controls;
 using Siemens.Automation.UI.Theming;
 using TableLayoutPanel = Siemens.Automation.UI.Controls.Layout.TableLayoutPanel;

@@ -4,7 +4,6 @@ using System;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.Umac.BL.AccessControl.Authorization;
 using Siemens.Automation.Umac.BL.ConfigurationFacade;
-using Siemens.Automation.Umac.BL.UserManagement.Administration.Anonymous;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizardEnableAnonymousUser;

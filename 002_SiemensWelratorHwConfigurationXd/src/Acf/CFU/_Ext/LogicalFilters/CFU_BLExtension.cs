@@ -1,7 +1,7 @@
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.LogicalExpression;
-using Siemens.Welrator.HwConfiguration.Basics.Utilities.NetworksBLExtension;
+using static Siemens.Welrator.HwConfiguration.Itf.Subtypes.NetworksBLExtension;
 using System.Collections.Generic;
 using Siemens.Automation.Basics;
 using Siemens.Automation.ObjectFrame;

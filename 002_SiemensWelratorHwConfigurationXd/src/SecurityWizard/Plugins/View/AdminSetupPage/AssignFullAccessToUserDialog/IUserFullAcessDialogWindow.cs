@@ -10,7 +10,6 @@ using Panel = Siemens.Automation.UI.Controls.Panel;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.Basics;
-using Siemens.Automation.CommonServices.Traces;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.FrameApplication.BrowsableGridSupport;
 using Siemens.Automation.ObjectFrame;

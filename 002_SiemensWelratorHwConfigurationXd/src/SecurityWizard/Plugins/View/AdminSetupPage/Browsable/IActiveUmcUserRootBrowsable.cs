@@ -4,8 +4,6 @@ using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices.Logging;
-using Siemens.Automation.FrameApplication.Domain;
-using Siemens.Automation.ObjectFrame.SmartObjectBase;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View.AdminSetupPage.Browsable
 {

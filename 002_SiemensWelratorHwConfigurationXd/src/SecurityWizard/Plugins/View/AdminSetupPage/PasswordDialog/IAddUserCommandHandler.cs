@@ -1,9 +1,7 @@
 using System.Security;
-using Siemens.Automation.ExtensionMethods;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.Umac.BL.UserManagement.Administration;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
-using Siemens.Welrator.HwConfiguration.CommonInterface.Commands.SecurityWizard;
 using Siemens.Welrator.HwConfiguration.CommonInterface;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View.AdminSetupPage.PasswordDialog._Interface

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Facade
+{
+    /// <summary>
+    /// Initializes a persistence proxy from a remote target.
+    /// </summary>
+    internal interface IPersistenceProxyInitializer
+    {
+    }
+}

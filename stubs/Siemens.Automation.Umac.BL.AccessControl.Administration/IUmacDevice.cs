@@ -1,0 +1,7 @@
+// Stand-in for the host framework: a device whose function rights the project's roles are given.
+namespace Siemens.Automation.Umac.BL.AccessControl.Administration
+{
+    public interface IUmacDevice
+    {
+    }
+}
