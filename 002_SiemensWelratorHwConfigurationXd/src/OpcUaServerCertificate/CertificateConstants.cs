@@ -382,11 +382,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
         /// <summary>
         /// GridSupports for certificates management.
         /// </summary>
-        internal const BrowsableGridSupport.Supports GridSupports = BrowsableGridSupport.Supports.RemoveItemByDeleteKey |
-                                                                    BrowsableGridSupport.Supports.ChangeItemsInContextMenu |
-                                                                    BrowsableGridSupport.Supports.ShowContextMenuForCells |
-                                                                    BrowsableGridSupport.Supports.ChangeCellsInContextMenu |
-                                                                    BrowsableGridSupport.Supports.UseBrowsableHeaderDescriptionProvider;
+        internal const Automation.FrameApplication.BrowsableGridSupport.Supports GridSupports = Automation.FrameApplication.BrowsableGridSupport.Supports.RemoveItemByDeleteKey |
+                                                                    Automation.FrameApplication.BrowsableGridSupport.Supports.ChangeItemsInContextMenu |
+                                                                    Automation.FrameApplication.BrowsableGridSupport.Supports.ShowContextMenuForCells |
+                                                                    Automation.FrameApplication.BrowsableGridSupport.Supports.ChangeCellsInContextMenu |
+                                                                    Automation.FrameApplication.BrowsableGridSupport.Supports.UseBrowsableHeaderDescriptionProvider;
 
         /// <summary>
         /// Print related Constants

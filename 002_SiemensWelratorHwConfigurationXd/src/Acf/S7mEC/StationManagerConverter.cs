@@ -8,7 +8,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.S7mEC
     /// Upgrades the station-manager module in slot 125 of the converted object's container from
     /// type version 1.0 to 1.1.
     /// </summary>
-    internal class StationManagerConverter : Siemens.Welrator.HwConfiguration.Basics.Conversion.IConverter, IDlc
+    internal class StationManagerConverter : Siemens.Automation.ObjectFrame.Conversion.IConverter, IDlc
     {
         #region Fields
         private IWorkingContext m_WorkingContext;
@@ -19,8 +19,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.S7mEC
         public bool Convert(
             Siemens.Automation.ObjectFrame.ICoreObject objectToConvert,
             Siemens.Automation.ObjectFrame.Conversion.IConvertInfo info,
-            Siemens.Welrator.HwConfiguration.Basics.Conversion.IConverterSupport support,
-            Siemens.Welrator.HwConfiguration.Basics.Conversion.IConverterContext context)
+            Siemens.Automation.ObjectFrame.Conversion.IConverterSupport support,
+            Siemens.Automation.ObjectFrame.Conversion.IConverterContext context)
         {
             // The object itself is never changed. Only slot 125 of its container is checked, and
             // with no container or an empty slot nothing happens.
