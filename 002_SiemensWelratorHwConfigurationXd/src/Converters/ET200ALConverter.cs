@@ -7,8 +7,6 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Conversion;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Model;
-using Siemens.Welrator.HwConfiguration.Model.Utilities;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Utilities;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Converters
 {

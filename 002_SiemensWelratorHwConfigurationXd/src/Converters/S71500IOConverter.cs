@@ -8,7 +8,6 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Conversion;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Model;
-using Siemens.Welrator.HwConfiguration.Model.Utilities;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Converters
 {

@@ -1,6 +1,5 @@
 using System;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
-using Siemens.Welrator.HwConfiguration.Basics.Convert;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.CpuDisplayPassword

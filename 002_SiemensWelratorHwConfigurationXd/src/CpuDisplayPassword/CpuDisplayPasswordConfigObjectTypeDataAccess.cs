@@ -1,7 +1,5 @@
-using Siemens.Automation.Commoninterfaces.BusinessLogic.Location;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.ObjectFrame;
-using Siemens.Automation.ObjectFrame.Meta.Enums;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Facade;

@@ -1,5 +1,4 @@
 using Siemens.Automation.CommonServices;
-using Siemens.Automation.CommonServices.Log;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 

@@ -5,7 +5,6 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ET200SPHA
    using Basics.Acf;
    using Basics.Basics;
    using Basics.Basics.Actions;
-   using Basics.Basics.Resources;
    using Basics.Contracts;
    using Basics.Meta;
    using Basics.Utilities;

@@ -5,8 +5,6 @@ using System.Text;
 using Siemens.Welrator.HwConfiguration.Basics.Acf;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
-using Siemens.Welrator.HwConfiguration.Plugins;
-using Siemens.Welrator.HwConfiguration.DeviceCommunication;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Automation.OnlineAccess.OnlineInterface;

@@ -4,8 +4,6 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.DomainObject;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Services.DomainObject;
-using Siemens.Welrator.HwConfiguration.Basics.Services.Registration.Scopes;
-using Siemens.Examina.Hw.ProjectExport;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Interfaces;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Siemens.Welrator.HwConfiguration.Basics.Services.Registration.Scopes;
 using Siemens.Welrator.HwConfiguration.Basics.Services.DomainObject;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI

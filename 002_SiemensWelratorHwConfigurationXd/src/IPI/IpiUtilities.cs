@@ -20,7 +20,6 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
     using Siemens.Welrator.HwConfiguration.Basics.Basics;
     using Siemens.Welrator.HwConfiguration.Basics.Meta;
     using Siemens.Welrator.HwConfiguration.Basics.Utilities;
-    using Siemens.Welrator.HwConfiguration.IPI.File.Model;
     using Siemens.Welrator.HwConfiguration.Model;
     using Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Constants;
 

@@ -1,9 +1,4 @@
 using System.Collections.Generic;
-using Siemens.Automation.CommonManagedServices.IPI;
-using Siemens.Automation.CommonManagedServices.IPI.File;
-using Siemens.Automation.CommonManagedServices.IPI.Xml;
-using Siemens.Automation.ObjectFrame.Core.Base;
-using Siemens.Welrator.Hwcn.Base;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export;
 

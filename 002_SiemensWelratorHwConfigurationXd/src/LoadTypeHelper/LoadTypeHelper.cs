@@ -1,10 +1,8 @@
 using Siemens.Automation.CommonServices;
-using Siemens.Automation.CommonServices.Communication.StandardClasses;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.DomainServices;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.OMSPlus.Managed;
-using Siemens.Welrator.HwConfiguration.Basics.Load;
 using System;
 using System.IO;
 

@@ -1,7 +1,5 @@
 using System.Linq;
 using System.Xml;
-using OpcUaNET;
-using OpcUaNET.Export;
 using Siemens.Automation.DomainServices.StructureProvider;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaExport

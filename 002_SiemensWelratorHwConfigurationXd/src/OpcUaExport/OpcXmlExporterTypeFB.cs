@@ -1,5 +1,3 @@
-using OpcUaNET;
-using OpcUaNET.Export;
 using Siemens.Automation.DomainServices.StructureProvider;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaExport

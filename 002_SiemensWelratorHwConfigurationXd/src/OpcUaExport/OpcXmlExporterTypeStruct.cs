@@ -1,6 +1,4 @@
 using System.Xml;
-using OpcUaNET;
-using OpcUaNET.Export;
 using Siemens.Automation.DomainServices.StructureProvider;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaExport

@@ -10,7 +10,6 @@ using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.Basics.FormattedText.Model;
 using Siemens.Automation.CommonServices;
-using Siemens.Automation.CommonServices.IPI.AutomationSupport.Interfaces;
 using Siemens.Automation.CommonTrace;
 using Siemens.Automation.DomainObject;
 using Siemens.Automation.FrameApplication;

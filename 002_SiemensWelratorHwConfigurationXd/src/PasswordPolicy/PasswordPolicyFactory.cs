@@ -1,9 +1,6 @@
 using System;
 using Siemens.Automation.Basics;
-using Siemens.Welrator.HwConfiguration.Basics.Services.ProjectDomainObject;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.PasswordValidator;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.PasswordValidator.ClassicPlcValidator.Roles;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.PasswordValidator.PlusPlcValidator.Roles;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionPasswordValidator;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.PasswordPolicy

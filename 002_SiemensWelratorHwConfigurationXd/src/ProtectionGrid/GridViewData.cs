@@ -6,8 +6,6 @@ using Siemens.Automation.UI.Controls;
 using Siemens.Automation.UI.Controls.Grid;
 using Siemens.Automation.UI.Controls.Grid.Internal;
 using Siemens.Automation.Basics;
-using Siemens.Welrator.HwConfiguration.Basics.TraceCustomization;
-using Siemens.Welrator.AlarmServices.Interfaces;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Resources;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid

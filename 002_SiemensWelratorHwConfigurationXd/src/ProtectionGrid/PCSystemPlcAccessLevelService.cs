@@ -7,7 +7,6 @@ using Siemens.Welrator.HwConfiguration.Basics.Services.Openness;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities; 
 using Siemens.Welrator.HwConfiguration.EditorSupport.PvcUI; 
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid.PlcAccessLevelService;
-using Siemens.Automation.Openness.Mapper.Exceptions;
  
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
 {

@@ -6,7 +6,6 @@ using System.Resources;
 using Siemens.Automation.UI.Controls;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.DataBinding;
-using Siemens.Welrator.HwConfiguration.Basics.TraceCustomization;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using UserControl = Siemens.Automation.UI.Controls.UserControl;
 

@@ -1,6 +1,5 @@
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Automation.Basics;
-using Siemens.Welrator.HwConfiguration.Basics.TraceCustomization;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
 {

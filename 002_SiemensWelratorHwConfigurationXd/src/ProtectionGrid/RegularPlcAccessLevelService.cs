@@ -1,7 +1,6 @@
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices.Transactions;
 using Siemens.Automation.ObjectFrame;
-using Siemens.Automation.Openness.Mapper.Exceptions;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Services.Openness;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;

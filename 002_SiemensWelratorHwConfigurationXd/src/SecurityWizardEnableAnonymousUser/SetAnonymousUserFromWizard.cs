@@ -1,10 +1,8 @@
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.Umac.BL.AccessControl.Administration;
-using Siemens.Automation.Umac.BL.Common.Exceptions;
 using Siemens.Automation.Umac.BL.ConfigurationFacade;
 using Siemens.Automation.Umac.BL.UserManagement.Administration;
-using Siemens.Automation.Umac.BL.UserManagement.Administration.Anonymous;
 using Siemens.Automation.Umac.BL.UserManagement.Administration.ProjectLocal;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard;
 using System.Linq;

@@ -6,8 +6,6 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Services.DomainObject;
 using Siemens.Welrator.HwConfiguration.Basics.Services.Openness.Configurable;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
-using Siemens.Welrator.HwConfiguration.BusinessLogic.Acf.Devices.WebServer;
-using Siemens.Welrator.HwConfiguration.BusinessLogic.Security.SystemWebPages.Commands;
 using Siemens.Welrator.HwConfiguration.CommonInterface;
 using Siemens.Automation.DomainObject;
 using Siemens.Welrator.HwConfiguration.Basics.Services.Openness;

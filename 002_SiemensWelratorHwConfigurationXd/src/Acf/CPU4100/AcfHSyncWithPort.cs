@@ -3,7 +3,6 @@ using Siemens.Welrator.HwConfiguration.Basics.Acf;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Model;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Helper;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using DomainModel = Siemens.Automation.DomainModel;
 

@@ -6,7 +6,6 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DPPA
     using Siemens.Automation.DomainModel;
     using Siemens.Automation.ObjectFrame;
     using Siemens.Automation.ObjectFrame.Notification;
-    using Siemens.Automation.ObjectFrame.ToolInf.Mozart;
     using Siemens.Welrator.HwConfiguration.Basics.Acf;
     using Siemens.Welrator.HwConfiguration.Basics.Basics;
     using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;

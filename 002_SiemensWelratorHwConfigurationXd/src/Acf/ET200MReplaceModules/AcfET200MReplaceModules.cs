@@ -10,12 +10,9 @@ using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Resources;
 using System.Collections;
 
 using Siemens.Automation.CommonServices;
-using Siemens.Automation.CommonServices.Messages;
 using Siemens.Automation.Basics;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.DomainModel;
-using Siemens.Welrator.HwConfiguration.WelratorFacility;
-using Siemens.Welrator.HwConfiguration.Basics.Acf.Services;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceModules
 {

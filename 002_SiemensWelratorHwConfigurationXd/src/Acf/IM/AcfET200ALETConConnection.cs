@@ -2,8 +2,6 @@ using Siemens.Welrator.HwConfiguration.Basics.Acf;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.AcfAdapter.Im._Validations;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.LA;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM._Validations;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Openness;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;

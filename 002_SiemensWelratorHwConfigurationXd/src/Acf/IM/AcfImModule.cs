@@ -7,7 +7,6 @@ using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Properties;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
 {

@@ -1,7 +1,6 @@
 using System;
 using Siemens.Automation.DomainObject;
 using Siemens.Automation.DomainModel;
-using Siemens.Automation.DomainModel.Relations;
 using Siemens.Automation.DomainServices;
 using Siemens.Welrator.HwConfiguration.Basics.Acf;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;

@@ -6,10 +6,8 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.CsiInterop;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
-using Siemens.Automation.CommonServices.IPController;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.Hwcn;
-using Siemens.Automation.FrameApplication.Container;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
 {

@@ -17,7 +17,6 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
-using Siemens.Welrator.HwConfiguration.Connections.Constants;
 using Siemens.Welrator.HwConfiguration.EditorSupport.HwcnPropertyView;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Resources;
 using Siemens.Automation.Utilities;

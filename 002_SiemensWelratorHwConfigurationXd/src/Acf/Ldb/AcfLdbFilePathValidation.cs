@@ -9,10 +9,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Data;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.FilePathValidation;
-using Siemens.Welrator.HwConfiguration.Application.Services.Printing.DataInterfaces;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Resources;
-using Siemens.Welrator.HwConfiguration.XddFileHandling.Xdd.XddUtils;
-using Siemens.Automation.Basics.Io;
 using Siemens.Automation.Utilities;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Ldb

@@ -1,21 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Siemens.Welrator.HwConfiguration.Application.Services.UiServices.MessageServices;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
-using Siemens.Welrator.HwConfiguration.Basics.Hcn;
-using Siemens.Welrator.HwConfiguration.Basics.XmlData.TreeAndTable;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
-using Siemens.Welrator.HwConfiguration.BusinessLogic.UITypeEditors;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Resources;
 using TreeAndTableResources = Siemens.Welrator.HwConfiguration.BusinessLogic.Resources.TreeAndTableResources;
 using Siemens.Welrator.HwConfiguration.Application.Services.Printing.PropertyPrinting;
-using Siemens.Automation.Basics.Io;
-using Siemens.Welrator.HwConfiguration.BusinessLogic.PropertyHandler;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.FilePathValidation;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ObjectConfiguration.ActionHandlerGroup;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Ldb
 {

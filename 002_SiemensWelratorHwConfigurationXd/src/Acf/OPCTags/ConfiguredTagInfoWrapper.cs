@@ -1,14 +1,10 @@
 using Siemens.Automation.ObjectFrame;
-using Siemens.Automation.ObjectFrame.Exceptions;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Methods;
-using Siemens.Welrator.HwConfiguration.BusinessLogic.Ncm.Utilities;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Ncm.UI.Dialogs.PcOpcTagDialog;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Model;
-using Siemens.Welrator.HwConfiguration.Symbols;
 using System.Collections.Generic;
-using Siemens.Automation.DomainServices.DomainObjectDisplayStructure;
 using Siemens.Automation.DomainObject;
 using Siemens.Automation.DomainServices.StructureProvider;
 

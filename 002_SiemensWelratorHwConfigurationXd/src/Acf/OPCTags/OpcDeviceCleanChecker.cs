@@ -7,28 +7,15 @@ using GlobalHwCnBasics = Siemens.Welrator.HwConfiguration.Basics.Basics;
 
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.DataBinding;
-using Siemens.Automation.DomainObject.ObjectFrame.Legacy;
 using Siemens.Automation.DomainServices;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
-using Siemens.Automation.ObjectFrame.EntityServices;
-using Siemens.Automation.ObjectFrame.Partitions;
-using Siemens.Automation.ObjectFrame.Persistence;
-using Siemens.Automation.ObjectFrame.PropertyServices;
-using Siemens.Automation.UserProjectManagement.BL.Managers;
-using Siemens.Welrator.AlarmServices.Interfaces;
-using Siemens.Welrator.AlarmServices.Interfaces.Alarms;
-using Siemens.Welrator.AlarmServices.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
-using Siemens.Welrator.HwConfiguration.Basics.ExceptionHandling.Messenger;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
-using Siemens.Welrator.HwConfiguration.Basics.Results;
 using Siemens.Welrator.HwConfiguration.Basics.Services.ChangeObserver;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Connections.Block.Base;
 using Siemens.Welrator.HwConfiguration.Model;
-using Siemens.Welrator.HwConfiguration.Model.Utilities;
-using Siemens.Welrator.HwConfiguration.Xdd.IXdd.OpcDevice;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
 {

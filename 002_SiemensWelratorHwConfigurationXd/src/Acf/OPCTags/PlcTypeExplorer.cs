@@ -4,7 +4,6 @@ using Siemens.Automation.DomainServices.StructureProvider;
 using Siemens.Automation.DomainServices.StructureProvider.TypeSystem;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
-using Siemens.Welrator.HwConfiguration.Basics.S7;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 
 using Siemens.Automation.Basics.Extensions;

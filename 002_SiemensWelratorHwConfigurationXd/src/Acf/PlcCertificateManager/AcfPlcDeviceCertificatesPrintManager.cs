@@ -3,7 +3,6 @@ using Siemens.Welrator.HwConfiguration.Application.Services.Printing.PropertyPri
 using Siemens.Welrator.HwConfiguration.Basics.Acf;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
-using Siemens.Welrator.HwConfiguration.Basics.Basics.Core.ObjectDefReaderService;
 using System;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 

@@ -2,7 +2,6 @@ using Siemens.Automation.Basics.Browsing;
 using Siemens.Welrator.HwConfiguration.Application.Services.Printing.PropertyPrinting;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
-using Siemens.Welrator.HwConfiguration.Basics.Basics.Core.ObjectDefReaderService;
 using Siemens.Welrator.HwConfiguration.Basics.Constants;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Methods;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;

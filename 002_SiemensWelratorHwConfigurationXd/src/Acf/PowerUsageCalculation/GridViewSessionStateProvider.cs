@@ -1,6 +1,5 @@
 using Siemens.Automation.FrameApplication.WindowManager;
 using Siemens.Automation.UI.Controls.Grid;
-using Siemens.Automation.FrameApplication.SessionMemory;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.PowerUsageCalculation
 {

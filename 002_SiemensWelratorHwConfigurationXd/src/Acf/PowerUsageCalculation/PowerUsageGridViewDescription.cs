@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.UI.Abstraction.Grid;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.PowerUsageCalculation.GridSupports;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Resources;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.PowerUsageCalculation

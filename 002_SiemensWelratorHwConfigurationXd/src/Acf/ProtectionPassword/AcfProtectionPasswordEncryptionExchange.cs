@@ -14,20 +14,16 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Automation.Umac.BL.AccessControl.Administration;
 using Siemens.Automation.Umac.BL.AccessControl.Authorization;
 using Siemens.Automation.Umac.BL.ConfigurationFacade;
-using Siemens.Automation.Umac.BL.UserManagement.Administration.Anonymous;
 using Siemens.Automation.Umac.BL.UserManagement.Administration.ProjectLocal;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.Basics.Services.DomainObject;
-using Siemens.Welrator.HwConfiguration.BasicsPure.DG.SecurityPlus.ProtectionAccess;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.PkiContainer.UserStoreConfiguration;
 using Siemens.Welrator.HwConfiguration.EditorSupport.PvcUI;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.PlcAccessControlConfiguration;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword._Enum;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.Interfaces;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.PlcProtection;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
-using Siemens.Welrator.HwConfiguration.Basics.Services.Engineering.Constants;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword
 {

@@ -1,5 +1,4 @@
 using Siemens.Automation.ObjectFrame;
-using Siemens.Welrator.HwConfiguration.Basics.Applications;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.CsiInterop;
 using Siemens.Welrator.HwConfiguration.Basics.OmsKeyManager;
@@ -9,7 +8,6 @@ using System;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
-using static Siemens.Automation.ObjectFrame.AttributeInfo;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword
 {

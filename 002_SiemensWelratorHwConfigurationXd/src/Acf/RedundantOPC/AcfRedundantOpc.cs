@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Net;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.ObjectFrame;
-using Siemens.Welrator.AlarmServices.Interfaces;
 using Siemens.Welrator.HwConfiguration.Application.Services.Printing.PropertyPrinting;
 using Siemens.Welrator.HwConfiguration.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Acf;

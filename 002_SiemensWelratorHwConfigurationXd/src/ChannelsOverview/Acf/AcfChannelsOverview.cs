@@ -9,7 +9,6 @@ using Siemens.Welrator.HwConfiguration.Basics.Acf;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ChannelsOverview.Navigation;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ChannelsOverview.PropertyContainer;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ChannelsOverview.Acf

@@ -3,7 +3,6 @@ using Siemens.Automation.DomainObject.ObjectFrameLegacy;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Utilities;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.IntItf;
-using Siemens.Welrator.HwConfiguration.Itf.IPI;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.Basics.Services.DomainObject;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;

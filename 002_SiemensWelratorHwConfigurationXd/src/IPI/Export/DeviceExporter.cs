@@ -3,7 +3,6 @@ using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.CommonServices.IPI.BL;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
-using Siemens.Welrator.HwConfiguration.IPI.File.Model;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Facade;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Factories;

@@ -8,9 +8,7 @@ using Siemens.Automation.CommonServices.PersistentLogging;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.IPI;
-using Siemens.Welrator.HwConfiguration.IPI.Utilities;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
-using Siemens.Welrator.HwConfiguration.IPI.File.Model;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
 {

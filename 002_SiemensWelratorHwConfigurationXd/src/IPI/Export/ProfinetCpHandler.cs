@@ -4,9 +4,7 @@ using System.Linq;
 
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
-using Siemens.Welrator.HwConfiguration.Basics.Utilities.Interfaces;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Constants;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Helpers;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Import.Interfaces;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export

@@ -1,9 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Siemens.Automation.Commoninterfaces.BusinessLogic.Communication;
-using Siemens.Automation.Commoninterfaces.DataAccess;
-using Siemens.Automation.CommonServices.AttributeSystem;
-using Siemens.Automation.CommonServices.IPI.DataAccess;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;

@@ -10,7 +10,6 @@ using Siemens.Welrator.HwConfiguration.CommonInterface;
 using Siemens.Welrator.HwConfiguration.CommonInterface.Commands.SystemWebPages;
 using Siemens.Welrator.HwConfiguration.CommonInterface.Commands.SystemWebPages.CommandItems;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ModulesFramework;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemWebPage.WebApplications;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.DomainLogic
 {

@@ -11,14 +11,10 @@ using Siemens.Automation.CommonServices;
 using Siemens.Automation.CommonServices.GenericBrowser.Extensions;
 using Siemens.Automation.Umac.BL;
 using Siemens.Automation.Utilities;
-using Siemens.Automation.Utilities.Extensions;
 
 
-using Siemens.Automation.FrameApplication.Browsing;
-using Siemens.Welrator.HwConfiguration.Basics.Basics.GridController;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertificate.CertificateBrowsables;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertificate.Helper;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertificate.X509Certificate2UIHelper;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertificate.CertificateController
 {

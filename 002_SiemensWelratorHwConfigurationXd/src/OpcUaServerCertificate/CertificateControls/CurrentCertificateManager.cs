@@ -19,7 +19,6 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.BusinessLogic;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Methods;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.X509Certificate;
-using Siemens.Welrator.HwConfiguration.Services.Interface;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertificate.CertificateBrowsables;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertificate.CertificateController;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertificate.CertificateGrid;

@@ -5,7 +5,6 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaUserManagement.
     using System.Linq;
     using System.Security;
     using Siemens.Automation.Basics;
-    using Siemens.Automation.Openness.Mapper.Exceptions;
     using Siemens.Welrator.HwConfiguration.Basics.Basics;
     using Siemens.Welrator.HwConfiguration.Basics.Services.Openness;
     using Siemens.Welrator.HwConfiguration.EditorSupport.PvcUI;

@@ -7,8 +7,6 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurit
     using global::System.Security;
     using global::Siemens.Automation.ObjectFrame;
     using global::Siemens.Automation.Umac.BL.AccessControl.Administration;
-    using global::Siemens.Automation.Umac.BL.CommunicationFacade;
-    using global::Siemens.Automation.Umac.BL.Common.Exceptions;
     using global::Siemens.Automation.Umac.BL.ConfigurationFacade;
     using global::Siemens.Automation.Umac.BL.UserManagement.Administration;
     using global::Siemens.Automation.Umac.BL.UserManagement.Administration.ProjectLocal;
@@ -17,16 +15,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurit
     using global::Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
     using global::Siemens.Welrator.HwConfiguration.Basics.Meta;
     using global::Siemens.Welrator.HwConfiguration.Basics.Utilities;
-    using global::Siemens.Welrator.HwConfiguration.BusinessLogic.CommonModule.Acf.Security;
-    using global::Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeNames;
     using global::Siemens.Welrator.HwConfiguration.BusinessLogic.PkiContainer.UserStoreConfiguration;
     using global::Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins;
     using global::Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins._Factories;
     using global::Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.ViewModel;
-    using global::Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurity.UMC.DomainLogic;
-    using global::Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurity.UMC.Exchange;
     using global::Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard;
-    using global::Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurity.UMC.Utility;
     using global::Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
     /// <summary>

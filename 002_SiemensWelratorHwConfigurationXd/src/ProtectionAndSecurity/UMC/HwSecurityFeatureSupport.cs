@@ -2,7 +2,6 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurit
 {
     using global::Siemens.Automation.Basics;
     using global::Siemens.Welrator.HwConfiguration.Basics.Basics;
-    using global::Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeNames;
     using global::Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
     using global::Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurity.UMC.DataAccess;
 

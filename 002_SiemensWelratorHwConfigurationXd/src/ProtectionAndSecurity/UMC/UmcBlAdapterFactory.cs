@@ -1,7 +1,5 @@
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurity.UMC
 {
-    using global::Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeNames;
-    using global::Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurity.UMC.DomainLogic.BLPropertyAdapters;
 
     /// <summary>
     /// Every adapter it creates shares the one data access instance passed in here.

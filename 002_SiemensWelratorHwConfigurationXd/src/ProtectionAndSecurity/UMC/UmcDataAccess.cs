@@ -1,7 +1,6 @@
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurity.UMC
 {
     using global::Siemens.Welrator.HwConfiguration.Basics.Basics;
-    using global::Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeNames;
     using global::Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
     using global::Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurity.UMC.DataAccess;
 

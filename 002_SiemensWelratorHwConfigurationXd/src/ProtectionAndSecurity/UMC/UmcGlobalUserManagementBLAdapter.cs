@@ -4,9 +4,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurit
     using global::Siemens.Automation.Basics.DataBinding;
     using global::Siemens.Welrator.HwConfiguration.Basics.Basics;
     using global::Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
-    using global::Siemens.Welrator.HwConfiguration.BusinessLogic.CommonModule.Acf.Security;
     using global::Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
-    using global::Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeNames;
 
     /// <summary>
     /// Read-only boolean property backed by CentralUserConfiguration.

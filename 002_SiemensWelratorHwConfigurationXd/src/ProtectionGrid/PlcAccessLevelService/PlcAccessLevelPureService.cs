@@ -9,7 +9,6 @@ using Siemens.Welrator.HwConfiguration.ModulesFramework;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Services.Openness;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
-using Siemens.Automation.Openness.Mapper.Exceptions;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.PlcProtection;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid.PlcAccessLevelService

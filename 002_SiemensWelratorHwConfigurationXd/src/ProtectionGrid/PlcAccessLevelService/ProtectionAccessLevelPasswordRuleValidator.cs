@@ -1,5 +1,4 @@
 using Siemens.Automation.Basics;
-using Siemens.Automation.Openness.Mapper.Exceptions;
 using Siemens.Welrator.HwConfiguration.EditorSupport.PvcUI;
 using Siemens.Welrator.HwConfiguration.ModulesFramework;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Resources;

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Siemens.Automation.CommonServices.Trace;
-using Siemens.Automation.Features.Integration;
 using Siemens.Automation.Umac.BL.AccessControl.Administration;
 using Siemens.Automation.Umac.BL.UserManagement.Administration;
 using Siemens.Automation.Umac.BL.UserManagement.Administration.ProjectLocal;
-using Siemens.Automation.Umac.BL.UserManagement.Administration.UMC;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.AdminSetUp

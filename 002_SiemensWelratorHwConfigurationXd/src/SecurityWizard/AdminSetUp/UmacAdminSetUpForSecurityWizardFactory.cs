@@ -1,4 +1,3 @@
-using Siemens.Automation.CommonServices.IPI.Interfaces;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Automation.Umac.BL.ConfigurationFacade;

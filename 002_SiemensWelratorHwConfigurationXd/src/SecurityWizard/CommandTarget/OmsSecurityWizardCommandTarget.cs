@@ -11,16 +11,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Comma
     using Siemens.Automation.FrameApplication.WizardDialog;
     using Siemens.Automation.ObjectFrame;
     using Siemens.Welrator.HwConfiguration.Basics.Basics;
-    using Siemens.Welrator.HwConfiguration.Basics.Security;
-    using Siemens.Welrator.HwConfiguration.HwcnAPI_DEFLib;
-    using Siemens.Welrator.HwConfiguration.ObjectFrameTypes.Plc;
-    using Siemens.Welrator.HwConfiguration.ObjectFrameTypes.Plc.CommonSubmodule;
     using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurity.AccessControl;
     using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins;
     using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Roles;
     using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Telemetry;
     using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Telemetry.Interfaces;
-    using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.View;
 
     /// <summary>
     /// The 'ICommandTarget' implementation for the security wizard.

@@ -1,7 +1,6 @@
 using System.Security;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.DataBinding;
-using Siemens.Welrator.HwConfiguration.Basics.Interactions.OverviewSummaryControl;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.ViewModel;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Resources;
 

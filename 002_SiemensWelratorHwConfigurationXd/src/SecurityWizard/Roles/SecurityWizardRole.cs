@@ -2,7 +2,6 @@ using System;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
-using Siemens.Welrator.HwConfiguration.Basics.Providers;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Roles

@@ -1,7 +1,6 @@
 using System;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
-using Siemens.Welrator.HwConfiguration.Basics.AttributeAPI;
 using Siemens.Welrator.HwConfiguration.Basics.CsiInterop;
 using Siemens.Welrator.HwConfiguration.Basics.SystemData;
 

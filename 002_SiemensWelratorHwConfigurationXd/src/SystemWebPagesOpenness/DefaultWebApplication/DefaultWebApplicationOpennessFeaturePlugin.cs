@@ -6,7 +6,6 @@ using Siemens.Welrator.HwConfiguration.Basics.Services.Openness.Configurable;
 using Siemens.Welrator.HwConfiguration.CommonInterface;
 using Siemens.Welrator.HwConfiguration.CommonInterface.Commands.SystemWebPages;
 using Siemens.Welrator.HwConfiguration.CommonInterface.Commands.SystemWebPages.CommandItems;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemWebPage.WebApplications;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemWebPagesOpenness.DefaultWebApplication
 {

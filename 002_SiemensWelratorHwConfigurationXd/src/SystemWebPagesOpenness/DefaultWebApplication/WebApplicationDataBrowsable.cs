@@ -7,7 +7,6 @@ using Siemens.Welrator.HwConfiguration.CommonInterface.Commands.SystemWebPages.C
 using Siemens.Welrator.HwConfiguration.Basics.Services.Openness.Configurable;
 using Siemens.Welrator.HwConfiguration.CommonInterface.Commands;
 using Siemens.Welrator.HwConfiguration.CommonInterface.Commands.SystemWebPages;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemWebPage.WebApplications;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Telemetry;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemWebPagesOpenness.DefaultWebApplication

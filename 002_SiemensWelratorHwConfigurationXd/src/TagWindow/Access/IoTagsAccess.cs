@@ -9,8 +9,6 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Browsing.IoChannels;
 using Siemens.Welrator.HwConfiguration.Basics.Services.DomainObject;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
-using Siemens.Welrator.HwConfiguration.Service.Tags;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.IO.Helper;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View;
 using System;
 using System.Collections;

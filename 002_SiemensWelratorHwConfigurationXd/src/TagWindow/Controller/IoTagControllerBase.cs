@@ -17,7 +17,6 @@ using Siemens.Automation.DomainModel;
 using Siemens.Automation.DomainServices;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.CommonServices.ClipboardService;
-using Siemens.Automation.CommonServices.Trace;
 using Siemens.Automation.UI.Controls;
 using Siemens.Automation.UI.Controls.Grid;
 using Siemens.Automation.Basics;

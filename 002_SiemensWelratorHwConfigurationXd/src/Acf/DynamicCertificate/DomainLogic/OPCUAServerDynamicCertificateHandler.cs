@@ -3,7 +3,6 @@ extern alias W493;
 using OMS = W525::Siemens.Automation.ObjectFrame;
 using DataAccessXml = W525::Siemens.Welrator.Hwcn.Basics.CsiInterop.Xml;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertificate.FunctionalSecurity;
 using XDoc = System.Xml.XmlDocument;
 using XNode = System.Xml.XmlNode;
 using XElement = System.Xml.XmlElement;

@@ -1,7 +1,6 @@
 using System.Linq;
 
 using Siemens.Automation.CommonServices;
-using Siemens.Automation.CommonServices.DataExchange;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.OMSPlus.Managed;
 

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using Siemens.Automation.Basics.DataBinding;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertificate.Adapters;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertificate.View.BrowsableGrid.BrowsableData;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertificate.View.BrowsableGrid.BrowsableData.Factory;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertificate.View.PropertyAdapter;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertificate.ViewModel
     

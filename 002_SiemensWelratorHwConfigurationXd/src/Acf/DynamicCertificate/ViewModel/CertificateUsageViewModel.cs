@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.Features;
 using Siemens.Automation.ObjectFrame;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertificate.Adapters;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertificate.Command;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertificate.DomainLogic;
 

@@ -1,6 +1,4 @@
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
-using Siemens.Welrator.HwConfiguration.Basics.Basics.ConfigObjectModel.Converter;
-using Siemens.Welrator.HwConfiguration.Basics.Core.ResourceModel;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Openness;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.CpuDisplayPassword.Interfaces;
 

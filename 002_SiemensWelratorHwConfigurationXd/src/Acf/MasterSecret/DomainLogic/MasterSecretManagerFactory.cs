@@ -1,6 +1,5 @@
 using Siemens.Automation.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
-using Siemens.Welrator.HwConfiguration.BusinessLogic.DomainLogic.Device;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.DataAccess;
 using Siemens.Automation.Features;
 

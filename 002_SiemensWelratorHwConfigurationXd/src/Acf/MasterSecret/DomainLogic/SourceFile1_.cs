@@ -2,7 +2,6 @@ using System;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
-using Siemens.Welrator.HwConfiguration.Basics.Browsers.BrowsableElements;
 using System.Collections.Generic;
 using System.Security;
 

@@ -4,7 +4,6 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.UI.Controls;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.CommonInterface;
-using Siemens.Welrator.HwConfiguration.CommonInterface.Commands.MasterSecret;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.ViewModel._Interfaces;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.MasterSecret;
 

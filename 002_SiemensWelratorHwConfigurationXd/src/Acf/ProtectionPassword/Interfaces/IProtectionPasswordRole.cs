@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.CommonServices.Logging;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
-using Siemens.Welrator.HwConfiguration.Basics.Basics.AttributeAccessCode;
 using Siemens.Welrator.HwConfiguration.Basics.OmsKeyManager;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.Interfaces

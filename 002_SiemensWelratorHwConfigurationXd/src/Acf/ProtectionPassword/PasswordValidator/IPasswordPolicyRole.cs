@@ -1,9 +1,6 @@
 using Siemens.Automation.CommonServices.Logging;
 using Siemens.Welrator.HwConfiguration.Basics.CSharpUtilities;
-using Siemens.Welrator.HwConfiguration.Basics.CSharpUtilities.Observer;
-using Siemens.Welrator.HwConfiguration.Basics.Services.ProjectDomainObject;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.Interfaces;
-using Siemens.Welrator.S7.Services;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.PasswordValidator
 {

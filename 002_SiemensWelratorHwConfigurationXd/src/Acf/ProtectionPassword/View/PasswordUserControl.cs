@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Security;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.Basics.Utilities;
-using Siemens.Automation.UI.Basics;
 using Siemens.Automation.UI.Controls;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.ViewModel;

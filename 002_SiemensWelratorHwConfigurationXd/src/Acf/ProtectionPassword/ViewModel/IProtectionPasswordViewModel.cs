@@ -1,6 +1,5 @@
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Welrator.HwConfiguration.Basics.CSharpUtilities;
-using Siemens.Welrator.HwConfiguration.Basics.Basics.AttributeAccessCode;
 using Siemens.Automation.ObjectFrame;
 using System.Security;
 

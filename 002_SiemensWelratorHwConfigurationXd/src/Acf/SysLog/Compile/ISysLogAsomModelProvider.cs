@@ -1,5 +1,4 @@
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
-using Siemens.Welrator.HwConfiguration.Basics.Basics.ActiveSession;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLogic.Asom;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.Compile

@@ -1,4 +1,3 @@
-using Siemens.Automation.FrameApplication.Consistency;
 using Siemens.Welrator.HwConfiguration.Basics.CSharpUtilities;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.Constant;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLogic.Asom;

@@ -12,7 +12,6 @@ using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLogic;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLogic.Asom;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLogic._Factory;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLogic._Interface;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLogic.Factory;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.SysLogPrint.Interface;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.SysLogPrint;
 

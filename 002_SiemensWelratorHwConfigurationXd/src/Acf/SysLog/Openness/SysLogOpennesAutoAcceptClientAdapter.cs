@@ -6,7 +6,6 @@ using Siemens.Welrator.HwConfiguration.Basics.Services.Openness;
 using Siemens.Automation.Basics;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.Openness.Interface;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLogic;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLogic.Factory;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLogic._Factory;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OmsCommunication.DataAccess;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;

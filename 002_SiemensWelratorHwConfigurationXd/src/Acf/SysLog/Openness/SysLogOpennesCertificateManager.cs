@@ -4,8 +4,6 @@ using System.Linq;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Services.Openness;
-using Siemens.Welrator.HwConfiguration.DataModel.Contracts.OpenAdapters;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.Openness.BlFactory;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.Openness.Interface;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.Openness

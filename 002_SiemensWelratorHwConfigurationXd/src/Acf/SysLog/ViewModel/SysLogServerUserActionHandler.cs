@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.CommonInterface;
-using Siemens.Welrator.HwConfiguration.CommonInterface.Commands.SysLog;
-using Siemens.Welrator.HwConfiguration.CommonInterface.Commands.SysLog.CommandItems;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLogic;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.ViewModel

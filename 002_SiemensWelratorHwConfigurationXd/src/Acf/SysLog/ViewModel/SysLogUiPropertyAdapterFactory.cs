@@ -3,7 +3,6 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLogic;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.View.BrowsableGrid.BrowsableData.Adapter;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.View.BrowsableGrid.BrowsableData.Browsable;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.View.PropertyAdapter;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.ViewModel
 {

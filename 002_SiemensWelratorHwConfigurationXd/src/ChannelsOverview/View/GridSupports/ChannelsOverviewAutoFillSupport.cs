@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.Basics;
-using Siemens.Automation.UI.Infrastructure;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.FrameApplication.BrowsableGridSupport;
 using Siemens.Automation.FrameApplication.BrowsableGridSupport.AutoFill;

@@ -4,7 +4,6 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ModulesFramework;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemWebPage.WebApplications;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Telemetry;
 using System;
 using System.Collections.Generic;

@@ -1,12 +1,8 @@
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.DataBinding;
-using Siemens.Automation.Basics.Integration;
 using Siemens.Automation.Basics.FormattedText.Model;
-using Siemens.Automation.CoreServices.DataAccess;
-using Siemens.Automation.CoreServices.ObjectContext;
 using Siemens.Automation.DomainObject;
 using Siemens.Automation.OnlineHelp;
-using Siemens.Automation.CoreServices.Interfaces;
 using Siemens.Automation.UI.Controls;
 using Siemens.Automation.UI.Dpi;
 using System;
@@ -14,17 +10,13 @@ using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ModulesFramework.Interfaces;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ModulesFramework;
-using Siemens.Welrator.HwConfiguration.Basics.ObjectFrameAdapters;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.ViewModel;
-using Siemens.Welrator.HwConfiguration.Basics.Utilities.UI.Controls;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurity.UMC.DataAccess;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurity.UMC;
-using Siemens.Automation.CoreServices.DataAccess.Interfaces;
 using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View

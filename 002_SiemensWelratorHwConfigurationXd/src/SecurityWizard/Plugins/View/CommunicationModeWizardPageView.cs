@@ -1,6 +1,5 @@
 using Siemens.Automation.Basics;
 using Siemens.Automation.UI.Controls;
-using Siemens.Automation.UI.Controls.Layout;
 using Siemens.Automation.UI.Dpi;
 using System;
 using System.ComponentModel;

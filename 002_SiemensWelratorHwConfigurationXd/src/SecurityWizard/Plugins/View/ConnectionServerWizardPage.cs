@@ -1,6 +1,5 @@
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.ViewModel.Interfaces;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.Adapters;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View
 {

@@ -5,7 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.UI.Controls;
-using Siemens.Automation.UI.Controls.Layout;
 using Siemens.Automation.UI.Dpi;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.ViewModel;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.ViewModel.Interfaces;

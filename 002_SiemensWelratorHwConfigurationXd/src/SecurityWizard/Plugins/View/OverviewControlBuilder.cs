@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.UI.Theming;
 using Siemens.Automation.UI.Controls;
-using Siemens.Automation.UI.Controls.Layout;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.ViewModel;
 using System.Windows.Forms;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.DataBinding;
-using Siemens.Automation.UI.Controls.Layout;
 using Siemens.Automation.UI.Dpi;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.ViewModel;
 

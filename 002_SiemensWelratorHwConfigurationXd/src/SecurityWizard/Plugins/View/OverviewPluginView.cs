@@ -4,7 +4,6 @@ using Siemens.Automation.CommonServices;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Automation.Security.AuditLog;
 using Siemens.Automation.UI.Controls;
-using Siemens.Automation.UI.Controls.Layout;
 using Siemens.Automation.UI.Dpi;
 using System.Collections.Generic;
 using System.ComponentModel;

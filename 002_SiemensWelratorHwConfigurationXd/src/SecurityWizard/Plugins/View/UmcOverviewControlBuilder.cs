@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.UI.Controls;
-using Siemens.Automation.UI.Controls.Layout;
 using Siemens.Automation.UI.Theming;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.ViewModel;
 using Label = Siemens.Automation.UI.Controls.Label;

@@ -1,7 +1,6 @@
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.Umac.BL.AccessControl.Authorization;
 using Siemens.Automation.Umac.BL.ConfigurationFacade;
-using Siemens.Automation.Umac.BL.UserManagement.Administration.Anonymous;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizardEnableAnonymousUser;

@@ -11,11 +11,6 @@ using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Resources;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.OverviewPlugin;
 using System.Text;
 using Siemens.Automation.DomainServices.Interfaces;
-using Siemens.Automation.Basics.DataBinding.Adapters;
-using CommonServices.DataBinding;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OfflineOnline.OfflineOnline.ViewModel;
-using Siemens.Welrator.HwConfiguration.Basics.Basics.UserInterface;
-using Siemens.Welrator.HwConfiguration.Basics.Basics.ViewModel;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.ViewModel
 {

@@ -3,7 +3,6 @@ using Siemens.Automation.Basics.DataBinding;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Resources;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.Resources;
 using System;
 using System.Collections.Generic;
 

@@ -7,9 +7,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
   using Siemens.Automation.Basics.DataBinding;
   using Siemens.Automation.ObjectFrame;
   using Siemens.Welrator.HwConfiguration.Basics.Basics;
-  using Siemens.Welrator.HwConfiguration.Basics.BL;
   using Siemens.Welrator.HwConfiguration.ModulesFramework;
-  using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.Adapters;
 
   /// <summary>
   /// ConnectionServerUIAdapterFactory.

@@ -7,8 +7,6 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
   using Siemens.Automation.ObjectFrame;
   using Siemens.Welrator.HwConfiguration.Basics.Basics;
   using Siemens.Welrator.HwConfiguration.ModulesFramework;
-  using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ObjectFrame.Plc.WBlock;
-  using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.Adapters;
 
   /// <summary>
   /// PLCAccessConfigurationUIAdaptersFactory.

@@ -2,7 +2,6 @@ using System.Linq;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Welrator.HwConfiguration.Basics.CsiInterop;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagGrid.DomainLogic;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagGrid.Controller

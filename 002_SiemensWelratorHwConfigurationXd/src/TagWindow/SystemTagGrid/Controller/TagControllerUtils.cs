@@ -9,18 +9,15 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Automation.ObjectFrame.Filter;
 using Siemens.Automation.ObjectFrame.Meta;
-using Siemens.Automation.ObjectFrame.Meta.Category;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
-using Siemens.Welrator.HwConfiguration.BusinessLogic.Acf.Devices.Addresses;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 using Siemens.Welrator.HwConfiguration.Meta;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Meta;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagGrid.Controller

@@ -13,7 +13,6 @@ using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertificate.D
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertificateUsage;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertificateUsage.Enums;
 using System;
-using UserManagement.Resources;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertificate.DomainLogic.BLPropertyAdapter
 {

@@ -17,7 +17,6 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using Siemens.Welrator.HwConfiguration.EditorSupport.HwcnPropertyView;
-using Siemens.Welrator.HwConfiguration.Support.ConfigurationInterfaceExtensions;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertificate.DomainLogic;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertificate.View.BrowsableGrid;

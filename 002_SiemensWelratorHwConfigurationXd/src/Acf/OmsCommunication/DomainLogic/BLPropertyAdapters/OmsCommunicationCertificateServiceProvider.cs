@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
-using Siemens.Welrator.HwConfiguration.Basics.Utilities.Certificates;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Security.Certificate;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.X509Certificate;
 

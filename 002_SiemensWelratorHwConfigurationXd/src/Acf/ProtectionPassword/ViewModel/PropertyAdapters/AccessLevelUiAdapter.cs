@@ -9,11 +9,8 @@ using Siemens.Welrator.HwConfiguration.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.CommonInterface;
-using Siemens.Welrator.HwConfiguration.UISupport.Dialog.Connection;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Resources;
-using Siemens.Uniface.Protection;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.View;
-using Siemens.Automation.Basics.Exceptions;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.ViewModel.PropertyAdapters
 {

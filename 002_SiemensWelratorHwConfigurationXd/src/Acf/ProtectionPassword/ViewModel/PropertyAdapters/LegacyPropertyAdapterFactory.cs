@@ -2,18 +2,15 @@ using System.Collections.Generic;
 using System.Security;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.DataBinding;
-using Siemens.Automation.Basics.TraceAndExceptions;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
-using Siemens.Welrator.HwConfiguration.Basics.Basics.CoreObjectExtensions;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.CommonInterface;
 using Siemens.Welrator.HwConfiguration.EditorSupport.PvcUI;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins._Factories;
-using Siemens.Uniface.Protection;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.ViewModel.PropertyAdapters
 {

@@ -1,4 +1,3 @@
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OmsCommunication.DomainLogic.Asom;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -6,7 +6,6 @@ using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OmsCommunication.Dat
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.Constant;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLogic._Factory;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLogic._Interface;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLogic.Factory;
 using ISysLogTrustedCertificateAccessRole = Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLogic._Interface.ISysLogTrustedCertificateAccessRole;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLogic.BLPropertyAdapter

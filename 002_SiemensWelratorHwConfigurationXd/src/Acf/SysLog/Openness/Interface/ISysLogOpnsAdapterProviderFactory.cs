@@ -1,4 +1,3 @@
-using Siemens.Automation.ObjectFrame.OmsObjects;
 
 using IConfigObject = Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigObject;
 

@@ -8,7 +8,6 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.CommonServices;
-using Siemens.Automation.CommonServices.Traces;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.OnlineHelp;
 using Siemens.Automation.UI.Controls;

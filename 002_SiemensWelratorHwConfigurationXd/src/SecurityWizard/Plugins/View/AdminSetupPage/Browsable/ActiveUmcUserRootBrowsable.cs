@@ -2,8 +2,6 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.CommonServices.Logging;
-using Siemens.Automation.FrameApplication.Domain;
-using Siemens.Automation.ObjectFrame.SmartObjectBase;
 using System;
 using System.Linq;
 

@@ -7,9 +7,6 @@ using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.AdminSetUp;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.CommonUtils.Helpers.Finders;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.CommonUtils.Helpers.Finders.UmcUserTypes;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.SecurityAdministration.UserManagement.Logging;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View.AdminSetupPage.Browsable
 {

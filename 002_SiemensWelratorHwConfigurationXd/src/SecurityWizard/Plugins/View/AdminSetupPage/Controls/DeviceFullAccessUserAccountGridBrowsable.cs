@@ -1,10 +1,6 @@
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.Basics.DataBinding;
-using Siemens.Automation.FrameApplication.Domain;
-using Siemens.Automation.ObjectFrame.DataSorting;
-using Siemens.Automation.UI.Controls.Grid.DataProvider;
-using Siemens.Automation.UI.Controls.Grid.View;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.AdminSetUp;
 using System;
 using System.Collections.Generic;

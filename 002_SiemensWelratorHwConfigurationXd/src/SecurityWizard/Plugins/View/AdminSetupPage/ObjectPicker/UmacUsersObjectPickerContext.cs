@@ -1,20 +1,10 @@
 using System.Windows.Forms;
 using Siemens.Automation.Basics;
 using Siemens.Automation.FrameApplication;
-using Siemens.Automation.FrameApplication.Business;
 using Siemens.Automation.FrameApplication.ObjectPicker;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Meta;
-using Siemens.Welrator.HwConfiguration.Basics.Basics.ObjectFrame;
-using Siemens.Welrator.HwConfiguration.Basics.ObjectFrameLegacy;
 using Siemens.Welrator.HwConfiguration.Itf;
-using Siemens.Welrator.HwConfiguration.Itf.DAPHost;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Hwcn.DomainAccess;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.AttachmentMgtPage.ObjectPicker;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.ItfBase;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View.AccessConfigurationPage.TreeView.Browsable;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View.AttachmentMgmtPage.ObjectPicker;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View.Controls.Grids;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View.AdminSetupPage.ObjectPicker
 {

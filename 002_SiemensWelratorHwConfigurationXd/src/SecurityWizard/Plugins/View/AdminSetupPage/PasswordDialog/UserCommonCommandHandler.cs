@@ -1,8 +1,6 @@
-using Siemens.Automation.ExtensionMethods;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.Umac.BL.UserManagement.Administration;
 using Siemens.Welrator.HwConfiguration.CommonInterface;
-using Siemens.Welrator.HwConfiguration.CommonInterface.Commands.SecurityWizard;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using System.Security;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View.AdminSetupPage.PasswordDialog._Interface;

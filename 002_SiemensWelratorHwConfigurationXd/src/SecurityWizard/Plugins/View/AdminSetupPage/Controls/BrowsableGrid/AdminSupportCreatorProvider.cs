@@ -8,12 +8,7 @@ using Siemens.Automation.FrameApplication.BrowsableGridSupport.ViewData;
 using Siemens.Automation.FrameApplication.ObjectPicker;
 using Siemens.Automation.UI.Controls;
 using Siemens.Automation.UI.Controls.Grid;
-using Siemens.Welrator.HwConfiguration.Basics.Basics.EnumResources;
-using Siemens.Welrator.HwConfiguration.Itf.DAPHost;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Hwcn.FrameworkAccess;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View.AdminSetupPage.Browsable;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View.AdminSetupPage.Controls.BrowsableGrid.Support.CellValue;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View.AdminSetupPage.Controls.BrowsableGrid.Support.Columns;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View.AdminSetupPage.Controls.BrowsableGrid
 {
