@@ -3,7 +3,6 @@ using System.Linq;
 using System;
 using AttributeAccessCode = Siemens.Welrator.HwConfiguration.Basics.Basics.AttributeAccessCode;
 using IConfigBase = Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigBase;
-using IConfigurationWorkingContext = Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigurationWorkingContext;
 using Siemens.Automation.Umac.BL.AccessControl.Administration;
 using Siemens.Automation.Umac.BL.ConfigurationFacade;
 using Siemens.Automation.Umac.BL.UserManagement.Administration;

@@ -1,7 +1,6 @@
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Automation.Umac.BL.ConfigurationFacade;
-using IConfigurationWorkingContext = Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigurationWorkingContext;
 using IConfigBase = Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigBase;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.AdminSetUp

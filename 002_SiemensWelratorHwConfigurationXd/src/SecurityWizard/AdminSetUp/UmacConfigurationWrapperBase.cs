@@ -4,7 +4,6 @@ using System.Linq;
 using Siemens.Automation.Umac.BL.AccessControl.Administration;
 using Siemens.Automation.Umac.BL.ConfigurationFacade;
 using Siemens.Automation.Umac.BL.UserManagement.Administration;
-using IConfigurationWorkingContext = Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigurationWorkingContext;
 using IConfigBase = Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigBase;
 using AttributeAccessCode = Siemens.Welrator.HwConfiguration.Basics.Basics.AttributeAccessCode;
 

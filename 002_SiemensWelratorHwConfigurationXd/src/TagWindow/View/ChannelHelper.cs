@@ -223,7 +223,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View
             int bitAddress = logicalAddressDescriptor.GetDecimalValueByCategory(TagConstants.s_AddressDescriptorBitAddressName);
             // Channels of signal type SignedIntNoChannelType carry no bit address, so the tag must
             // hold the invalid bit marker instead.
-            int refBitAddress = channel.IoChannelIdProperty.SignalType == AttributeValues.SignalType.SignedIntNoChannelType ? TagConstants.s_InvalidBitAddress : BitAddress(channel, addressService);
+            int refBitAddress = channel.IoChannelIdProperty.SignalType == BusinessLogic.Constants.AttributeValues.SignalType.SignedIntNoChannelType ? TagConstants.s_InvalidBitAddress : BitAddress(channel, addressService);
             return refBitAddress == bitAddress;
         }
 

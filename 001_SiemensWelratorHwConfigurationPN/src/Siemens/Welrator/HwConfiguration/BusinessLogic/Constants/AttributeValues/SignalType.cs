@@ -1,4 +1,4 @@
-namespace Siemens.Welrator.HwConfiguration.Basics.Browsing.IoChannels
+namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues
 {
     public enum SignalType
     {
