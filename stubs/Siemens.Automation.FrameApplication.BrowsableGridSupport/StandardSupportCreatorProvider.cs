@@ -1,7 +1,7 @@
 // Stand-in for the host framework: the standard supports of a browsable grid (browsing, columns,
+// view data); a grid derives its own.
 namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
 {
-    // view data); a grid derives its own.
     public class StandardSupportCreatorProvider : AbstractSupportCreatorProvider
     {
     }

@@ -1,7 +1,7 @@
 // Stand-in for the host framework: the context an object picker is opened with (what it shows and
+// its state); pickers derive their own.
 namespace Siemens.Automation.FrameApplication.ObjectPicker
 {
-    // its state); pickers derive their own.
     public class ObjectPickerContext
     {
     }

@@ -1,7 +1,7 @@
 // Stand-in for the host framework: the error of an OMS+ operation (its code, number and the id
+// of the class it concerns), built with ErrorInfo.Arguments.
 namespace Siemens.Automation.OMSPlus.Managed
 {
-    // of the class it concerns), built with ErrorInfo.Arguments.
     public class ErrorInfo
     {
         public ErrorInfo(int code, long number, int rid)
