@@ -37,5 +37,14 @@ namespace Siemens.Automation.Basics.DataBinding
                 PerformCleanUp();
             }
         }
+
+        /// <summary>Whether the drop-down shows an area to acknowledge the edit (OK/Cancel).</summary>
+        protected virtual bool HasAcknowledgeArea => false;
+
+        /// <summary>The control the drop-down hosts for the value; none by default.</summary>
+        protected virtual Control HostedControl(ITypeDescriptorContext context, IServiceProvider provider, object value)
+        {
+            return null;
+        }
     }
 }

@@ -1,8 +1,31 @@
 // Stand-in for the host framework: the standard column support of a browsable grid (its columns
 // from the browsables' properties); grids derive their own.
+using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.Browsing;
+using Siemens.Automation.Basics.DataBinding;
+using Siemens.Automation.CommonServices;
+using Siemens.Automation.UI.Controls.Grid;
+using Siemens.Automation.UI.Theming;
+using System;
+using System.Collections.Generic;
+
 namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
 {
     public class StandardColumnSupport
     {
+        protected virtual IList<BrowsableGridColumnInfo> OnCreateColumnInfos()
+        {
+            return default;
+        }
+
+        protected virtual CellPainter OnCreatePainter(BrowsableGridColumnInfo columnInfo)
+        {
+            return default;
+        }
+
+        protected virtual CellEditor OnCreateEditor(BrowsableGridColumnInfo columnInfo)
+        {
+            return default;
+        }
     }
 }

@@ -1,7 +1,22 @@
 // Stand-in for the host framework: the standard context menus of a browsable grid.
+using Siemens.Automation.FrameApplication;
+using Siemens.Automation.UI.Controls;
+using Siemens.Automation.UI.Controls.Grid;
+
 namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
 {
     public class StandardContextMenuSupport : AbstractContextMenuSupport
     {
+        protected virtual GridParts OnSensitiveGridParts { get; }
+
+        protected virtual IContextMenu OnCreateRowHeaderContextMenu(IGridRowHeader rowHeader, ContextMenuEventArgs e, IMenuService menuService)
+        {
+            return default;
+        }
+
+        protected virtual IContextMenu OnCreateBodyContextMenu(IGrid body, ContextMenuEventArgs e, IMenuService menuService)
+        {
+            return default;
+        }
     }
 }

@@ -1,8 +1,47 @@
 // Stand-in for the host framework: the standard supports of a browsable grid (browsing, columns,
 // view data); a grid derives its own.
+using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.Browsing;
+using Siemens.Automation.CommonServices;
+using Siemens.Automation.FrameApplication;
+using Siemens.Automation.FrameApplication.BrowsableGridSupport.ViewData;
+using Siemens.Automation.FrameApplication.ObjectPicker;
+using Siemens.Automation.UI.Controls;
+using Siemens.Automation.UI.Controls.Grid;
+using System.Windows.Forms;
+
 namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
 {
     public class StandardSupportCreatorProvider : AbstractSupportCreatorProvider
     {
+        protected virtual IBrowsingSupport OnCreateBrowsingSupport()
+        {
+            return default;
+        }
+
+        protected virtual IColumnSupport OnCreateColumnSupport()
+        {
+            return default;
+        }
+
+        protected virtual IInitializationSupport OnCreateInitializationSupport()
+        {
+            return default;
+        }
+
+        protected virtual ICustomViewDataSupport OnCreateCustomViewDataSupport()
+        {
+            return default;
+        }
+
+        protected virtual IAutoFillSupport OnCreateAutoFillSupport()
+        {
+            return default;
+        }
+
+        protected virtual ISortingSupport OnCreateSortingSupport()
+        {
+            return default;
+        }
     }
 }

@@ -138,5 +138,11 @@ namespace Siemens.Automation.UI.Controls.Grid
                 RowCellAssoc.Clear();
             }
         }
+
+        /// <summary>The description of the cell of the column in the row; none by default (the grid's own).</summary>
+        public virtual CellDescription CellDescriptionFactory(ObjectAttribute objAttribute, ItemHashtable itemHash, string colIdent, object rowIdent)
+        {
+            return null;
+        }
     }
 }

@@ -1,4 +1,8 @@
 // Stand-in for the host framework: binds a secure text box to a property adapter.
+using Siemens.Automation.Basics;
+using System;
+using System.Windows.Forms;
+
 namespace Siemens.Automation.UI.Controls
 {
     public class SecureTextBoxFacade
@@ -9,5 +13,9 @@ namespace Siemens.Automation.UI.Controls
         }
 
         public SecureTextBox Control { get; }
+
+        protected virtual void DetachControlEvents(SecureTextBox control)
+        {
+        }
     }
 }

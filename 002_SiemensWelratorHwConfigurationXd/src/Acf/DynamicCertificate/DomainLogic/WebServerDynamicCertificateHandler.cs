@@ -5,7 +5,6 @@ using XElement = System.Xml.XmlElement;
 using System.Diagnostics.Contracts;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertificate.DataAccess;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertificate.Utilities;
-using CMSX509cert = W525::Siemens.Welrator.Hwcn.Basics.CsiInterop.Xml.Cmsx509Certificatecontext;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertificate.DomainLogic
 {
