@@ -243,6 +243,7 @@ namespace Siemens.Automation.Core { }
 namespace Siemens.Automation.CoreModel { }
 namespace Siemens.Automation.Data { }
 namespace Siemens.Automation.DataExchange.Import.PNV { }
+namespace Siemens.Automation.DataExchange.Messages.BlockInterface { }
 namespace Siemens.Automation.DataExchange.Query { }
 namespace Siemens.Automation.DataFrame.Clusters { }
 namespace Siemens.Automation.DataServices.VersionElement { }
@@ -704,6 +705,7 @@ namespace Siemens.Automation.UserProjectManagement.BL.Internal { }
 namespace Siemens.Automation.UserProjectManagement.BL.Models { }
 namespace Siemens.Automation.UserProjectManagement.BL.OM.Tools { }
 namespace Siemens.Automation.UserProjectManagement.BL.TextLib { }
+namespace Siemens.Automation.UserProjectManagement.BL.UserProject { }
 namespace Siemens.Automation.UserProjectManagement.DOLExternal { }
 namespace Siemens.Automation.Util { }
 namespace Siemens.Automation.Utilities.ActivationController { }

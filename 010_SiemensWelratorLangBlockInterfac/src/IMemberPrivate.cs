@@ -1,5 +1,5 @@
 using Siemens.Welrator.PlcLanguages.BlockLogic;
-using Automation.DataExchange.Messages.BlockInterface;
+using Siemens.Automation.DataExchange.Messages.BlockInterface;
 using VBlock = Siemens.Welrator.Lang.BlockInterface.Common.MemberCategories.ValueBlock;
 using TURT = Siemens.Welrator.Lang.BlockInterface.Common.MemberCategories.Turtle;
 using SPSL = Siemens.Welrator.Lang.BlockInterface.Common.MemberCategories.Spsl;

@@ -293,6 +293,7 @@ namespace Siemens.Welrator.Lang.IdentManager.Interfaces.SymbolInfo { }
 namespace Siemens.Welrator.Lang.IdentManager.Interfaces.Tags { }
 namespace Siemens.Welrator.Lang.IdentManager.Interfaces.Workflow { }
 namespace Siemens.Welrator.Lang.IdentManager.Internal { }
+namespace Siemens.Welrator.Lang.IdentManager.Internal.IdentServiceProvider.Strategies { }
 namespace Siemens.Welrator.Lang.IdentManager.Internal.KBE.BaseEntities { }
 namespace Siemens.Welrator.Lang.IdentManager.KBase.W { }
 namespace Siemens.Welrator.Lang.IdentManager.KLib.W { }

@@ -1,4 +1,4 @@
-using IdentManager.Internal.IdentServiceProvider.Strategies;
+using Siemens.Welrator.Lang.IdentManager.Internal.IdentServiceProvider.Strategies;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentServiceProvider.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
 

@@ -304,8 +304,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                                   out IDebugCodeAddress codeAddress, out IDebugDataAddress dataAddress,
                                   out bool conditions)
         {
-            TisServer.TriggerEvent tisTriggerEvent;
-            TisServer.TriggerMode tisTriggerMode;
+            PLInterface.PLDebug.TriggerEvent tisTriggerEvent;
+            PLInterface.PLDebug.TriggerMode tisTriggerMode;
             ITisCodeAddress tisCodeAddress;
             ITisDataAddress tisDataAddress;
             // Unlike the GetNext methods, this one has no null check on m_TisJobList and reports

@@ -185,11 +185,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
             bool val = false;
 
             #region TisServer.TriggerMode tisTriggerMode;
-            Siemens.Welrator.PlcLanguages.TisServer.TriggerMode tisTriggerMode;
+            Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.TriggerMode tisTriggerMode;
             #endregion
 
             #region TisServer.TriggerEvent tisTriggerEvent;
-            Siemens.Welrator.PlcLanguages.TisServer.TriggerEvent tisTriggerEvent;
+            Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.TriggerEvent tisTriggerEvent;
             #endregion
 
             // The code address is cast to DebugCodeAddress, so only addresses created by this

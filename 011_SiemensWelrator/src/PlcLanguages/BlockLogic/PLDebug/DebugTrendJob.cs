@@ -7,8 +7,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
     using Siemens.Welrator.PlcLanguages.PLInterface;
     using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
     using Siemens.Welrator.PlcLanguages.TisServer;
-    using TriggerEvent = Siemens.Welrator.PlcLanguages.TisServer.TriggerEvent;
-    using TriggerMode = Siemens.Welrator.PlcLanguages.TisServer.TriggerMode;
+    using TriggerEvent = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.TriggerEvent;
+    using TriggerMode = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.TriggerMode;
 
     /// <summary>
     /// Trend job that samples every appended address into a ring of m_BufferSize slots, with one

@@ -26,7 +26,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockHandling.Syntax;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Public.ParamMapping;
 using Siemens.Welrator.PlcLanguages.PLInternal;
-using UserProjectManagement.BL.UserProject;
+using Siemens.Automation.UserProjectManagement.BL.UserProject;
 using IBlock = Siemens.Welrator.PlcLanguages.BlockLogic.IBlock;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
