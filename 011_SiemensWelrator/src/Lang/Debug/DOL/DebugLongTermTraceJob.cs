@@ -460,7 +460,7 @@ namespace Siemens.Welrator.Lang.Debug.DOL
         return;
       }
 
-      if ((TisTraceJob.State & TisServer.JobState.TisJob_DoneFlag) != 0)
+      if ((TisTraceJob.State & PlcLanguages.PLInterface.PLDebug.JobState.TisJob_DoneFlag) != 0)
       {
         this.Stop();
       }

@@ -85,7 +85,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
             TisJobType tisType;
             ushort tisNumber;
             TisServer.JobCut tisCut;
-            TisServer.JobState tisState;
+            PLInterface.PLDebug.JobState tisState;
             // GetNext, GetNextJobData and GetNextName all call the same m_TisJobList.GetNext.
             // Mixing them while walking the list therefore moves through whatever position that
             // list keeps. SetToFirst is the way back to the start.
@@ -155,7 +155,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
             TisJobType tisType;
             ushort tisNumber;
             TisServer.JobCut tisCut;
-            TisServer.JobState tisState;
+            PLInterface.PLDebug.JobState tisState;
             // name, jobRid and clientData are handed straight to the server call, so on success
             // they hold exactly what it returned. On failure they are reset below to "", 0 and
             // null.
@@ -220,7 +220,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
             TisJobType tisType;
             ushort tisNumber;
             TisServer.JobCut tisCut;
-            TisServer.JobState tisState;
+            PLInterface.PLDebug.JobState tisState;
             byte[] clientData;
             // clientData is requested here only because the server call needs the out parameter;
             // this method does not return it.

@@ -13,7 +13,7 @@ using Siemens.Welrator.PlcLanguages.TisServer;
 using System;
 using System.Collections.Generic;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities;
-using JobState = Siemens.Welrator.PlcLanguages.TisServer.JobState;
+using JobState = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.JobState;
 using DebugJobState = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.JobState;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug

@@ -601,7 +601,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                 TisJobType jobType;
                 ushort placeholderUShort;
                 JobCut placeholderJobCut;
-                Siemens.Welrator.PlcLanguages.TisServer.JobState placeholderJobState;
+                Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.JobState placeholderJobState;
                 // Only the job type is used; the other out values are required by the signature
                 // and discarded. The loop ends at the first result that is not Ok.
                 while (jobList.GetNext(out placeholderString, out placeholderUint, out jobType, 

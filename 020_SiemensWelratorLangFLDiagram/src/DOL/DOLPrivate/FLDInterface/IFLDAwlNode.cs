@@ -2,6 +2,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.Lang.FLDiagram.DebugInfo;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface;
+using Siemens.Welrator.PlcLanguages.PLInterface;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface
 {

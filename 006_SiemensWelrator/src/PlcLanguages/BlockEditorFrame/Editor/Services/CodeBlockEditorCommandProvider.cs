@@ -7,6 +7,7 @@ using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Services
 {

@@ -1,6 +1,7 @@
 using System.Drawing;
 using Siemens.Automation.Basics;
 using Siemens.Automation.UI.Controls.WindowlessFramework;
+using Siemens.Automation.UI.Controls.NCPaintSupport;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
 {

@@ -64,6 +64,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using ProgrammingLanguage = Siemens.Welrator.Lang.Model.Blocks.ProgrammingLanguage;
+using Siemens.Welrator.PlcLanguages.PLInternal;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -152,7 +152,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
         /// Passed straight to the static cache; this class keeps no state of its own for the
         /// update.
         /// </summary>
-        public IList<IDeferredAction> UpdateOnlineDocumentCoreObjects(PlcContentInfo.PlcEntityDocuments allDocuments)
+        public IList<IDeferredAction> UpdateOnlineDocumentCoreObjects(Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo.PlcEntityDocuments allDocuments)
         {
             return m_StaticCache.UpdateOnlineDocumentCoreObjects(allDocuments);
         }

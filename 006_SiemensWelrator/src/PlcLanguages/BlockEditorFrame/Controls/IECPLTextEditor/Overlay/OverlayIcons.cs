@@ -1,0 +1,17 @@
+namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEditor.Overlay
+{
+    /// <summary>
+    /// The icons an info overlay draws in a line (InfoOverlayBase.OverlayIcon): the expand arrows and the force marks;
+    /// IconNone draws none.
+    /// </summary>
+    internal enum OverlayIcons
+    {
+        IconNone,
+        IconRight,
+        IconDown,
+        IconForceFully,
+        IconForcePartly,
+        IconForceSelf,
+        IconForceFailed
+    }
+}
