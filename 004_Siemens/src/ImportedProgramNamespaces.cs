@@ -345,6 +345,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common.Corx { }
 namespace Siemens.Welrator.Lang.BlockInterface.Common.Exceptions { }
 namespace Siemens.Welrator.Lang.BlockInterface.Common.Extensions { }
 namespace Siemens.Welrator.Lang.BlockInterface.Common.External { }
+namespace Siemens.Welrator.Lang.BlockInterface.Common.MemberCategories.Spsl { }
+namespace Siemens.Welrator.Lang.BlockInterface.Common.MemberCategories.Turtle { }
+namespace Siemens.Welrator.Lang.BlockInterface.Common.MemberCategories.ValueBlock { }
 namespace Siemens.Welrator.Lang.BlockInterface.Common.MemberConstraints { }
 namespace Siemens.Welrator.Lang.BlockInterface.Common.Output.AsSSB { }
 namespace Siemens.Welrator.Lang.BlockInterface.Common.Types { }
@@ -3842,6 +3845,7 @@ namespace Siemens.Welrator.Telegram.Impl.Services.Configuration { }
 namespace Siemens.Welrator.Tia.Plc.MemoryModel.Catalog.Domain { }
 namespace Siemens.Welrator.Toolbox { }
 namespace Siemens.Welrator.Toolbox.DotNet { }
+namespace Siemens.Welrator.Toolbox.DotNet.Action { }
 namespace Siemens.Welrator.Toolbox.Errorhandling { }
 namespace Siemens.Welrator.Toolbox.Extensions { }
 namespace Siemens.Welrator.Toolbox.Utilities { }

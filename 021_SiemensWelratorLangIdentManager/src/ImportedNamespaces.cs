@@ -77,6 +77,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.DepDbs { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.IdentIR { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Manager { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Serialization { }
+namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.TypeConverter { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Utilities { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.BlockSubsystemIF { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Enum { }

@@ -1,7 +1,9 @@
-// Stands in for the host framework's Siemens.Automation.UI.Controls class ListBoxType, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.UI.Controls enum ListBoxType, the kind of a list box (Multiform: items
+// of several forms), as the PLC languages name it.
 namespace Siemens.Automation.UI.Controls
 {
-    public class ListBoxType
+    public enum ListBoxType
     {
+        Multiform
     }
 }

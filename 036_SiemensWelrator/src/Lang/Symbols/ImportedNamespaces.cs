@@ -1,6 +1,7 @@
 // Files of the PLC-languages group (LangGroup) import these namespaces of the symbols (Siemens.Welrator.Lang.Symbols),
 // and no type they name from them is missing: they are declared empty so that the imports resolve.
 // A namespace leaves this list when its first type is written.
+namespace Siemens.Welrator.Lang.Symbols.DOL.SemanticModel { }
 namespace Siemens.Welrator.Lang.Symbols.DOL.SymbolResolving { }
 namespace Siemens.Welrator.Lang.Symbols.DOLExternal.BRIVOBEX { }
 namespace Siemens.Welrator.Lang.Symbols.DOLExternal.DataContainer { }

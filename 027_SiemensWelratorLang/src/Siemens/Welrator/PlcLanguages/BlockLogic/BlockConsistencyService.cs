@@ -64,7 +64,6 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using ProgrammingLanguage = Siemens.Welrator.Lang.Model.Blocks.ProgrammingLanguage;
-using Siemens.Welrator.PlcLanguages.PLInternal;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
@@ -2237,7 +2236,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
         }
 
-        private IEnumerable<IIdentifiedPlcLibraryElementPart> GetAllLibraryElementsForCopyingToProject(out Dictionary<string, ICoreObject> onlineLibraryElements, VELVOTROLibraryServiceInternal libraryService)
+        private IEnumerable<PLInternal.IIdentifiedPlcLibraryElementPart> GetAllLibraryElementsForCopyingToProject(out Dictionary<string, ICoreObject> onlineLibraryElements, VELVOTROLibraryServiceInternal libraryService)
         {
             var libToSearch = new List<PlcLibraryPartInformation>();
             onlineLibraryElements = new Dictionary<string, ICoreObject>();
