@@ -477,7 +477,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.Extensions { }
 namespace Siemens.Welrator.Lang.BlockInterface.External { }
 namespace Siemens.Welrator.Lang.BlockInterface.FontInfo { }
 namespace Siemens.Welrator.Lang.BlockInterface.General { }
-namespace Siemens.Welrator.Lang.BlockInterface.IO.Data.BlockInterface { }
 namespace Siemens.Welrator.Lang.BlockInterface.IPIHelperClasses { }
 namespace Siemens.Welrator.Lang.BlockInterface.IXml { }
 namespace Siemens.Welrator.Lang.BlockInterface.Indirections { }
