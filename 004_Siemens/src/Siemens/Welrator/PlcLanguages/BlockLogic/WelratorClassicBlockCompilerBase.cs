@@ -15,7 +15,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
-    public abstract class WelratorClassicBlockCompilerBase : WelratorBlockCompilerBase
+    public abstract class WelratorClassicBlockCompilerBase : SimaticBlockCompilerBase
     {
         private const int InvalidIndex = -1;
         private const int MultipleLabel = -2;

@@ -608,7 +608,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                             {
                                 // Changes from the second adaption are merged with the first, so
                                 // compile units see both.
-                                originIdentsChanged = WelratorBlockCompilerBase.MergeOperandUpdateInfosAfterAdaption(originIdentsChanged, originIdentsChanged2);
+                                originIdentsChanged = SimaticBlockCompilerBase.MergeOperandUpdateInfosAfterAdaption(originIdentsChanged, originIdentsChanged2);
                             }
                         }
                     }
