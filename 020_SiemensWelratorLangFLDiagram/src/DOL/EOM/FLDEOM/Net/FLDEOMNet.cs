@@ -49,6 +49,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.XRefCheck.Base;
 using Siemens.Welrator.Lang.FLDiagram.DOL.XRefCheck;
 using Siemens.Welrator.Lang.FLDiagram.DOL.XRefCheck.FLD;
 using Siemens.Automation.Basics;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.Net
 {

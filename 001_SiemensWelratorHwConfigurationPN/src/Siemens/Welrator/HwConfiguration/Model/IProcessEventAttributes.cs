@@ -1,0 +1,8 @@
+namespace Siemens.Welrator.HwConfiguration.Model
+{
+    /// <summary>The attribute set of a hardware (process) event: the runtime id under which the controller knows it.</summary>
+    public interface IProcessEventAttributes
+    {
+        uint RID { get; }
+    }
+}
