@@ -27,7 +27,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.VariantGates
     {
         private readonly PinID compilepid = (new NumberedPinID(PinNames.In, 1));
 
-        public DbAnyVariantGate(Family family, GateTypeInternal type) : base(family, type)
+        public DbAnyVariantGate(IFLDFamily family, GateTypeInternal type) : base(family, type)
         {
             if (family == null)
             {

@@ -6,6 +6,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Paste
   using Siemens.Automation.ObjectFrame;
   using Siemens.Welrator.Lang.VatService.Businesslogic.Formatting;
   using Siemens.Welrator.PlcLanguages.VatService.Businesslogic;
+using ClipboardService = Siemens.Automation.CommonServices.ClipboardService;
 
 
   /// <summary>
