@@ -77,6 +77,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.DepDbs { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.IdentIR { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Manager { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Serialization { }
+namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.TypeConverter { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Utilities { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.BlockSubsystemIF { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Enum { }
@@ -293,6 +294,7 @@ namespace Siemens.Welrator.Lang.IdentManager.Interfaces.SymbolInfo { }
 namespace Siemens.Welrator.Lang.IdentManager.Interfaces.Tags { }
 namespace Siemens.Welrator.Lang.IdentManager.Interfaces.Workflow { }
 namespace Siemens.Welrator.Lang.IdentManager.Internal { }
+namespace Siemens.Welrator.Lang.IdentManager.Internal.IdentServiceProvider.Strategies { }
 namespace Siemens.Welrator.Lang.IdentManager.Internal.KBE.BaseEntities { }
 namespace Siemens.Welrator.Lang.IdentManager.KBase.W { }
 namespace Siemens.Welrator.Lang.IdentManager.KLib.W { }

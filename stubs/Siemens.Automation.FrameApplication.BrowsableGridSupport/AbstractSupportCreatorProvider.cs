@@ -1,5 +1,5 @@
 // Stand-in for the host framework: creates the supports of a browsable grid; a grid derives its
-// own and overrides the supports it brings.
+// own and overrides the supports it brings; a support it does not create is null (the grid goes without it).
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.FrameApplication.BrowsableGridSupport.EmptyRow;
 
@@ -7,29 +7,69 @@ namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
 {
     public abstract class AbstractSupportCreatorProvider
     {
+        public IInitializationSupport CreateInitializationSupport()
+        {
+            return OnCreateInitializationSupport();
+        }
+
+        public IBrowsingSupport CreateBrowsingSupport()
+        {
+            return OnCreateBrowsingSupport();
+        }
+
+        public IColumnSupport CreateColumnSupport()
+        {
+            return OnCreateColumnSupport();
+        }
+
+        public IContextMenuSupport CreateContextMenuSupport()
+        {
+            return OnCreateContextMenuSupport();
+        }
+
+        public IToolTipSupport CreateToolTipSupport()
+        {
+            return OnCreateToolTipSupport();
+        }
+
+        public ICustomViewDataSupport CreateCustomViewDataSupport()
+        {
+            return OnCreateCustomViewDataSupport();
+        }
+
         protected virtual IColumnSupport OnCreateColumnSupport()
         {
-            return default;
+            return null;
         }
 
         protected virtual IBrowsingSupport OnCreateBrowsingSupport()
         {
-            return default;
+            return null;
         }
 
         protected virtual IInitializationSupport OnCreateInitializationSupport()
         {
-            return default;
+            return null;
         }
 
         protected virtual IEmptyRowSupport OnCreateEmptyRowSupport()
         {
-            return default;
+            return null;
         }
 
         protected virtual IContextMenuSupport OnCreateContextMenuSupport()
         {
-            return default;
+            return null;
+        }
+
+        protected virtual IToolTipSupport OnCreateToolTipSupport()
+        {
+            return null;
+        }
+
+        protected virtual ICustomViewDataSupport OnCreateCustomViewDataSupport()
+        {
+            return null;
         }
     }
 }
