@@ -11,7 +11,7 @@ namespace Siemens.Automation.CommonServices
         IMessageCell LastMessage { get; }
         string Name { get; set; }
         bool SilentMode { get; set; }
-        string Title { get; set; }
+        string Title { get; }
         IMessageList CreateMessageList();
         void FlushDelayed(IMessageCell messageCell, DisplayStrategy displayStrategy);
         void FlushDelayed(DisplayStrategy displayStrategy);
@@ -32,5 +32,26 @@ namespace Siemens.Automation.CommonServices
         MultiLanguageString TitleMultiLanguageString { get; set; }
 
         IMessageCell Log(string feedbackServiceId, string messageId, DisplayStrategy displayStrategy, MessageCellParameters parameters);
+        IMessageCell Log(string feedbackServiceId, string messageId, DisplayStrategy displayStrategy, MessageCellParameters parameters,
+            string[] attributes, IMessageCell parentCell);
+
+        IMessageCell LogDirect(MessageClass type, int serviceNumber, int feedbackNumber, MultiLanguageString coreText,
+            MultiLanguageString detailedText, bool detailedTextContainsCoreinfo, ILocationNavigator messageOrigin);
+
+        IMessageCell LogDirect(MessageClass type, int serviceNumber, int feedbackNumber, MultiLanguageString coreText,
+            MultiLanguageString detailedText, bool detailedTextContainsCoreinfo, ILocationNavigator messageOrigin, int helpId,
+            string helpFile, bool doNotShowAgainCheckBox, MultiLanguageString checkboxLabel, string buttonCombination,
+            int buttonDefault, int selectionIfInvisible, MultiLanguageString[] buttons);
+
+        IMessageCell LogDirect(MessageClass type, int serviceNumber, int feedbackNumber, MultiLanguageString coreText,
+            MultiLanguageString detailedText, bool detailedTextContainsCoreinfo, ILocationNavigator messageOrigin, int helpId,
+            string helpFile, bool doNotShowAgainCheckBox, MultiLanguageString checkboxLabel, string buttonCombination,
+            int buttonDefault, int selectionIfInvisible, MultiLanguageString[] buttons, string[] attributes, IMessageCell parentCell);
+
+        void RegisterMessageListView(IMessageListView messageListView);
+        void UnregisterMessageListView(IMessageListView messageListView);
+
+        /// <summary>While the returned gate is open, messages are logged in bulk.</summary>
+        IBulkLoggingGate CreateBulkLoggingGate();
     }
 }

@@ -16,6 +16,9 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
 
         public Control ParentContainer => m_Control.Parent;
 
+        /// <summary>The control the tree is drawn on (its elements invalidate and measure on it).</summary>
+        internal Control Control => m_Control;
+
         public Point AutoScrollPosition
         {
             get { return m_Control.AutoScrollPosition; }

@@ -1,8 +1,416 @@
-// Stands in for the host framework's Siemens.Automation.UI.Controls.WindowlessFramework.UIElement.
+// Stands in for the host framework's Siemens.Automation.UI.Controls.WindowlessFramework.UIElement: an element
+// without a window of its own, placed in its parent's coordinates, drawn and reached through the HostElement at
+// the root of its tree. It keeps its bounds, colours, font, text, focus and visibility, and raises the events of a
+// control (the PLC languages' elements override their On… methods like a WinForms control's).
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
 namespace Siemens.Automation.UI.Controls.WindowlessFramework
 {
-    public class UIElement
+    public class UIElement : IComponent, IDisposable
     {
-        public UIElementCollection ChildUIElements { get; } = new UIElementCollection();
+        private static readonly Font s_DefaultFont = SystemFonts.DefaultFont;
+        private Rectangle m_Bounds;
+        private Color m_BackColor = Color.Empty;
+        private Color m_ForeColor = Color.Empty;
+        private Font m_Font;
+        private string m_Text = string.Empty;
+        private bool m_Visible = true;
+        private bool m_Focused;
+        private bool m_AllowDrop;
+        private int m_LayoutSuspendCount;
+        private AccessibleObject m_AccessibilityObject;
+
+        public UIElement()
+        {
+            ChildUIElements = new UIElementCollection(this);
+        }
+
+        public UIElementCollection ChildUIElements { get; }
+
+        public event EventHandler GotFocus;
+        public event EventHandler LostFocus;
+        public event EventHandler SizeChanged;
+        public event EventHandler LocationChanged;
+        public event EventHandler TextChanged;
+        public event EventHandler Disposed;
+        public event DragEventHandler DragOver;
+        public event CancelEventHandler Validating;
+        public event KeyEventHandler KeyDown;
+
+        public ISite Site { get; set; }
+
+        public string Name { get; set; }
+
+        public string AccessibleName { get; set; }
+
+        public UIElement Parent { get; private set; }
+
+        internal void SetParent(UIElement parent)
+        {
+            if (Parent == parent) return;
+            Parent = parent;
+            OnParentChanged(EventArgs.Empty);
+        }
+
+        public bool IsDisposed { get; private set; }
+
+        public bool Enabled { get; set; } = true;
+
+        public int TabIndex { get; set; }
+
+        public bool TabStop { get; set; } = true;
+
+        public TabKeyDirection TabDirection { get; set; }
+
+        public virtual bool AllowDrop
+        {
+            get { return m_AllowDrop; }
+            set { m_AllowDrop = value; }
+        }
+
+        public bool Visible
+        {
+            get { return m_Visible; }
+            set
+            {
+                if (m_Visible == value) return;
+                m_Visible = value;
+                Invalidate();
+            }
+        }
+
+        public virtual Color BackColor
+        {
+            get { return m_BackColor.IsEmpty && Parent != null ? Parent.BackColor : m_BackColor; }
+            set
+            {
+                if (m_BackColor == value) return;
+                m_BackColor = value;
+                OnBackColorChanged(EventArgs.Empty);
+            }
+        }
+
+        public virtual Color ForeColor
+        {
+            get
+            {
+                if (!m_ForeColor.IsEmpty) return m_ForeColor;
+                return Parent != null ? Parent.ForeColor : SystemColors.ControlText;
+            }
+            set { m_ForeColor = value; Invalidate(); }
+        }
+
+        public virtual Font Font
+        {
+            get { return m_Font ?? (Parent != null ? Parent.Font : s_DefaultFont); }
+            set
+            {
+                if (m_Font == value) return;
+                m_Font = value;
+                OnFontChanged(EventArgs.Empty);
+            }
+        }
+
+        public virtual string Text
+        {
+            get { return m_Text; }
+            set
+            {
+                if (m_Text == value) return;
+                m_Text = value ?? string.Empty;
+                OnTextChanged(EventArgs.Empty);
+            }
+        }
+
+        public virtual AccessibleObject AccessibilityObject =>
+            m_AccessibilityObject ?? (m_AccessibilityObject = new UIElementAccessibleObject(this));
+
+        #region Bounds
+
+        public Rectangle Bounds
+        {
+            get { return m_Bounds; }
+            set { SetBounds(value.X, value.Y, value.Width, value.Height); }
+        }
+
+        public Point Location
+        {
+            get { return m_Bounds.Location; }
+            set { SetBounds(value.X, value.Y, m_Bounds.Width, m_Bounds.Height); }
+        }
+
+        public Size Size
+        {
+            get { return m_Bounds.Size; }
+            set { SetBounds(m_Bounds.X, m_Bounds.Y, value.Width, value.Height); }
+        }
+
+        public int Left
+        {
+            get { return m_Bounds.X; }
+            set { SetBounds(value, m_Bounds.Y, m_Bounds.Width, m_Bounds.Height); }
+        }
+
+        public int Top
+        {
+            get { return m_Bounds.Y; }
+            set { SetBounds(m_Bounds.X, value, m_Bounds.Width, m_Bounds.Height); }
+        }
+
+        public int Width
+        {
+            get { return m_Bounds.Width; }
+            set { SetBounds(m_Bounds.X, m_Bounds.Y, value, m_Bounds.Height); }
+        }
+
+        public int Height
+        {
+            get { return m_Bounds.Height; }
+            set { SetBounds(m_Bounds.X, m_Bounds.Y, m_Bounds.Width, value); }
+        }
+
+        public int Right => m_Bounds.Right;
+
+        public int Bottom => m_Bounds.Bottom;
+
+        /// <summary>The element's own area, in its own coordinates.</summary>
+        public Rectangle ClientRectangle => new Rectangle(Point.Empty, m_Bounds.Size);
+
+        public virtual Rectangle DisplayRectangle => ClientRectangle;
+
+        public void SetBounds(int x, int y, int width, int height)
+        {
+            bool moved = m_Bounds.X != x || m_Bounds.Y != y;
+            bool resized = m_Bounds.Width != width || m_Bounds.Height != height;
+            m_Bounds = new Rectangle(x, y, width, height);
+            if (moved) OnLocationChanged(EventArgs.Empty);
+            if (resized) OnSizeChanged(EventArgs.Empty);
+        }
+
+        /// <summary>The element's location in the coordinates of the host element at the root of its tree.</summary>
+        public Point LocationToHost
+        {
+            get
+            {
+                Point location = Point.Empty;
+                for (UIElement element = this; element != null && !(element is HostElement); element = element.Parent)
+                    location.Offset(element.Location);
+                return location;
+            }
+        }
+
+        public HostElement FindHostElement()
+        {
+            UIElement element = this;
+            while (element != null && !(element is HostElement))
+                element = element.Parent;
+            return (HostElement)element;
+        }
+
+        public Point PointToScreen(Point point)
+        {
+            HostElement host = FindHostElement();
+            Point inHost = LocationToHost;
+            inHost.Offset(point);
+            return host == null ? inHost : host.RectangleToScreen(new Rectangle(inHost, Size.Empty)).Location;
+        }
+
+        public Point PointToClient(Point point)
+        {
+            HostElement host = FindHostElement();
+            Point inHost = host == null ? point : host.PointToClient(point);
+            Point location = LocationToHost;
+            return new Point(inHost.X - location.X, inHost.Y - location.Y);
+        }
+
+        public Rectangle RectangleToScreen(Rectangle rectangle) =>
+            new Rectangle(PointToScreen(rectangle.Location), rectangle.Size);
+
+        public Rectangle RectangleToClient(Rectangle rectangle) =>
+            new Rectangle(PointToClient(rectangle.Location), rectangle.Size);
+
+        public void SuspendLayout() => m_LayoutSuspendCount++;
+
+        public void ResumeLayout()
+        {
+            if (m_LayoutSuspendCount > 0) m_LayoutSuspendCount--;
+        }
+
+        #endregion
+
+        #region Focus
+
+        public bool Focused => m_Focused;
+
+        public virtual bool CanFocus => Visible && Enabled;
+
+        public bool ContainsFocus
+        {
+            get
+            {
+                if (m_Focused) return true;
+                foreach (UIElement child in ChildUIElements)
+                    if (child.ContainsFocus) return true;
+                return false;
+            }
+        }
+
+        /// <summary>Gives the focus to this element, taking it from the element of the same tree that had it.</summary>
+        public bool Focus()
+        {
+            if (!CanFocus) return false;
+            if (m_Focused) return true;
+            UIElement root = this;
+            while (root.Parent != null) root = root.Parent;
+            root.ClearFocus(this);
+            m_Focused = true;
+            OnGotFocus(EventArgs.Empty);
+            return true;
+        }
+
+        private void ClearFocus(UIElement except)
+        {
+            if (m_Focused && this != except)
+            {
+                m_Focused = false;
+                OnLostFocus(EventArgs.Empty);
+            }
+            foreach (UIElement child in ChildUIElements)
+                child.ClearFocus(except);
+        }
+
+        #endregion
+
+        #region Drawing
+
+        public void Invalidate() => FindHostElement()?.Control.Invalidate(new Rectangle(LocationToHost, Size));
+
+        /// <summary>Graphics of the host's control, or of a one-pixel bitmap while the element is in no host.</summary>
+        public Graphics CreateGraphics()
+        {
+            HostElement host = FindHostElement();
+            return host != null ? host.Control.CreateGraphics() : Graphics.FromImage(new Bitmap(1, 1));
+        }
+
+        public void DrawToBitmap(Bitmap bitmap, Rectangle targetBounds)
+        {
+            using (Graphics graphics = Graphics.FromImage(bitmap))
+            {
+                graphics.SetClip(targetBounds);
+                graphics.TranslateTransform(targetBounds.X, targetBounds.Y);
+                OnPaint(new PaintEventArgs(graphics, ClientRectangle));
+            }
+        }
+
+        #endregion
+
+        #region Overridable events
+
+        protected virtual void OnGotFocus(EventArgs e) => GotFocus?.Invoke(this, e);
+
+        protected virtual void OnLostFocus(EventArgs e) => LostFocus?.Invoke(this, e);
+
+        protected virtual void OnPaint(PaintEventArgs e)
+        {
+            if (!BackColor.IsEmpty && BackColor != Color.Transparent)
+                using (Brush brush = new SolidBrush(BackColor))
+                    e.Graphics.FillRectangle(brush, ClientRectangle);
+        }
+
+        protected virtual void OnSizeChanged(EventArgs e)
+        {
+            SizeChanged?.Invoke(this, e);
+            Invalidate();
+        }
+
+        protected virtual void OnLocationChanged(EventArgs e)
+        {
+            LocationChanged?.Invoke(this, e);
+            Invalidate();
+        }
+
+        protected virtual void OnParentChanged(EventArgs e) => Invalidate();
+
+        protected virtual void OnFontChanged(EventArgs e) => Invalidate();
+
+        protected virtual void OnBackColorChanged(EventArgs e) => Invalidate();
+
+        protected virtual void OnTextChanged(EventArgs e)
+        {
+            TextChanged?.Invoke(this, e);
+            Invalidate();
+        }
+
+        /// <summary>Called when the host element's zoom (scale transform) changed.</summary>
+        protected virtual void OnZoomChanged(EventArgs e) => Invalidate();
+
+        protected virtual void OnKeyDown(KeyEventArgs e) => KeyDown?.Invoke(this, e);
+
+        protected virtual void OnKeyUp(KeyEventArgs e)
+        {
+        }
+
+        protected virtual bool IsInputKey(Keys keyData) => false;
+
+        protected virtual void OnValidating(CancelEventArgs e) => Validating?.Invoke(this, e);
+
+        protected virtual void OnDragOver(DragEventArgs e) => DragOver?.Invoke(this, e);
+
+        protected virtual void OnDragEnter(DragEventArgs e)
+        {
+        }
+
+        protected virtual void OnDragLeave(EventArgs e)
+        {
+        }
+
+        protected virtual void OnDragDrop(DragEventArgs e)
+        {
+        }
+
+        protected virtual void OnMouseDown(MouseEventArgs e)
+        {
+        }
+
+        protected virtual void OnMouseUp(MouseEventArgs e)
+        {
+        }
+
+        protected virtual void OnMouseMove(MouseEventArgs e)
+        {
+        }
+
+        protected virtual void OnMouseLeave(EventArgs e)
+        {
+        }
+
+        protected virtual void OnMouseClick(MouseEventArgs e)
+        {
+        }
+
+        protected virtual void OnMouseDoubleClick(MouseEventArgs e)
+        {
+        }
+
+        #endregion
+
+        public void Dispose()
+        {
+            if (IsDisposed) return;
+            Dispose(true);
+            IsDisposed = true;
+            Disposed?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (!disposing) return;
+            foreach (UIElement child in ChildUIElements.ToArray())
+                child.Dispose();
+            Parent?.ChildUIElements.Remove(this);
+        }
     }
 }

@@ -6,6 +6,7 @@ using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

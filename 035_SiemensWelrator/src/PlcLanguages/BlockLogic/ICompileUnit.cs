@@ -7,6 +7,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.FLDiagram.DebugInfo;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -7,7 +7,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// <summary>
     /// Links to an outer feedback context and the parent message cell that messages attach to.
     /// </summary>
-    public interface IIecplFeedbackContext
+    public interface IIecplFeedbackContext : IFeedbackContext
     {
         /// <summary>
         /// Feedback context the messages are passed on to.

@@ -12,7 +12,7 @@ using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Toolbox;
 using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram;
 using Siemens.Welrator.PlcLanguages.PLInterface;
-using ProgrammingLanguage = Siemens.Welrator.Lang.Model.Blocks.ProgrammingLanguage;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
 {

@@ -17,7 +17,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.AllTemplateValuesDefin
 	/// Provides the DLC component for the FLDCheckAllTemplateValuesDefined:
 	/// C0022:FLD:0038
 	/// </summary>
-	internal class FLDCheckAllTemplateValuesDefinedDlc : BaseConsistencyProviderDlc, ICheckOnTransaction
+	internal class FLDCheckAllTemplateValuesDefinedDlc : BaseConsistencyProviderDlc, ICheckObject, ICheckOnTransaction
 	{
 		/// <summary>
 		/// Shared by the component identifier text and the logger, so the short id in the message

@@ -22,7 +22,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.ConnectionWiring
     /// Consistency provider that checks connection wiring kinds in FLD networks of code blocks. In
     /// repair mode it rewrites wrong wiring, otherwise it logs warnings and errors.
     /// </summary>
-    internal class FLDCheckConnectionWiringDlc : BaseConsistencyProviderDlc, ICheckOnTransaction
+    internal class FLDCheckConnectionWiringDlc : BaseConsistencyProviderDlc, ICheckObject, ICheckOnTransaction
     {
         #region Constructor
 

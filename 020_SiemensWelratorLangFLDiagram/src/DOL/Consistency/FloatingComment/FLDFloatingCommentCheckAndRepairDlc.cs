@@ -25,7 +25,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.FloatingComment
     /// Consistency provider that finds floating comments in the networks of a code block. In repair
     /// mode it rewrites the affected networks, otherwise it logs them as invalid.
     /// </summary>
-    internal class FLDFloatingCommentCheckAndRepairDlc : BaseConsistencyProviderDlc, ICheckOnTransaction
+    internal class FLDFloatingCommentCheckAndRepairDlc : BaseConsistencyProviderDlc, ICheckObject, ICheckOnTransaction
     {
         #region Constructor
 

@@ -21,7 +21,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.TemplateCardinality
     /// (b) For all 16 bit wide <Part>Count Up Down</Part>, the field will be named as TemplateSize
     /// and its value set to be one of 2 byte, 4 byte, 8 byte
     /// </remarks>
-    internal class FLDTemplateCardinalityDlc : BaseConsistencyProviderDlc, ICheckOnTransaction
+    internal class FLDTemplateCardinalityDlc : BaseConsistencyProviderDlc, ICheckObject, ICheckOnTransaction
     {
         /// <summary>
         /// As in the type-of-constants provider, the static short id is initialized before this

@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.TemplateVariablesOfPar
     /// and repairs on blocks of type OB, FC, FB for FLD language.
     /// It provides the checks and fixes for template variable errors in network XML.
     /// </summary>
-    internal class FLDCheckTemplateVariablesOfPartsDlc : BaseConsistencyProviderDlc, ICheckOnTransaction
+    internal class FLDCheckTemplateVariablesOfPartsDlc : BaseConsistencyProviderDlc, ICheckObject, ICheckOnTransaction
     {
 
         /// <summary>

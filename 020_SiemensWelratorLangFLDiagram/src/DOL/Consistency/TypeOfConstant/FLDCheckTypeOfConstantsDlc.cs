@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.TypeOfConstant
     /// and repairs for a block of type OB(Organization Block), FC (Function), FB (Function Block), DB(Data Block) for LAD/FBD/STL/Global DB for IXRORIO7 for FLD language.
     /// It provides the methods for Operand Type Of Constants.
     /// </summary>
-    internal class FLDCheckTypeOfConstantsDlc : BaseConsistencyProviderDlc, ICheckOnTransaction
+    internal class FLDCheckTypeOfConstantsDlc : BaseConsistencyProviderDlc, ICheckObject, ICheckOnTransaction
     {
         /// <summary>
         /// This instance initializer reads the static m_ComponentShortId declared below it. Static

@@ -25,7 +25,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.XmlVersion
     /// <summary>
     /// Implementation of IConsistencyCheck to check the current FLD-Xml-Version
     /// </summary>
-    internal class FLDXmlCheckAndRepairDlc : BaseConsistencyProviderDlc, ICheckOnTransaction
+    internal class FLDXmlCheckAndRepairDlc : BaseConsistencyProviderDlc, ICheckObject, ICheckOnTransaction
     {
         #region Constructor, Fields, ICheckOnTransaction
 

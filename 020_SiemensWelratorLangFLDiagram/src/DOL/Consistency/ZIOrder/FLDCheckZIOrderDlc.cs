@@ -23,7 +23,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.ZIOrder
     /// <summary>
     /// Implementation of IConsistencyCheck to check and repair the ZIOrders in DB.
     /// </summary>
-    internal class FLDCheckZIOrderDlc : BaseConsistencyProviderDlc, ICheckOnTransaction
+    internal class FLDCheckZIOrderDlc : BaseConsistencyProviderDlc, ICheckObject, ICheckOnTransaction
     {
         #region Constructor, Fields, ICheckOnTransaction
 
