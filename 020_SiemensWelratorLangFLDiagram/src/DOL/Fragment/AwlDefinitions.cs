@@ -2,13 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
-using Gates = Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface.GateTypeInternal;
-using TypeSystem = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass;
 using AwlOperator = Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator;
 using Condition = Siemens.Welrator.PlcLanguages.PLInterface.Condition;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Fragment
 {
+    // Inside the namespace: the namespaces ...Gates and ...TypeSystem would hide them at file level.
+    using Gates = Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface.GateTypeInternal;
+    using TypeSystem = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass;
     internal static class AwlDefinitions
     {
         #region TIA Commands

@@ -180,7 +180,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
             return GetOrCreateTRef(name, lookupTypes.First(), identManager);
         }
 
-        private static ICoreObject TryGetExistingBlock(string name, List<BlockClass> types, IdentManager identManager)
+        private static ICoreObject TryGetExistingBlock(string name, List<BlockClass> types, Workflow.IdentManager identManager)
         {
             // The block is looked up by name only and accepted only when its type is among the
             // allowed types; a same-named block of another type leads to tref creation.
@@ -214,7 +214,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
                    };
         }
 
-        private static ICoreObject GetOrCreateTRef(string name, BlockClass type, IdentManager identManager)
+        private static ICoreObject GetOrCreateTRef(string name, BlockClass type, Workflow.IdentManager identManager)
         {
             return IdentManagerInternalHelper.CreateTRef(CoreObjectType.Block, type.ToString(), name, identManager);
         }

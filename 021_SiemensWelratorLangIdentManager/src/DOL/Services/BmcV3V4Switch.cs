@@ -19,9 +19,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Services
     /// </summary>
     internal sealed class BmcV3V4Switch : IBmcV3V4Upgrade
     {
-        private IdentManager IdentManager { get; }
+        private Workflow.IdentManager IdentManager { get; }
 
-        public BmcV3V4Switch(IdentManager identManager)
+        public BmcV3V4Switch(Workflow.IdentManager identManager)
         {
             IdentManager = identManager;
         }

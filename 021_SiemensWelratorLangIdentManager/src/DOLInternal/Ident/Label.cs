@@ -19,7 +19,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
 {
     [DebuggerDisplay("[Label] {Name}  refId={RefId}  state={IdentState}")]
     [SuppressMessage("Microsoft.Performance", "CA1812:AvoidUninstantiatedInternalClasses", Justification = "Is instanciated by EntityFramework")]
-    internal sealed class Label : Ident, ILabel
+    internal sealed class Label : DOL.IdentBl.Ident, ILabel
     {
         internal Label(TempLabelData tempLabelData) : base(tempLabelData)
         {

@@ -7,7 +7,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
     /// <summary>
     /// The var line internal of the PLC languages (implemented by VarLine).
     /// </summary>
-    internal interface IVarLineInternal
+    internal interface IVarLineInternal : IVarLine
     {
         VarLine.OldVarLineData OldData { get; set; }
 

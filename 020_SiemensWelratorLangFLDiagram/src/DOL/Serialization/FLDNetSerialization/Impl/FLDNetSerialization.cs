@@ -22,6 +22,8 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.Serialization.FLG.Excha
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLDNetSerialization.Impl
 {
+    using XmlReader = System.Xml.XmlReader;
+    using XmlWriter = System.Xml.XmlWriter;
     /// <summary>
     ///  Behandelt das Lesen und Schreiben von Xml zur CompileUnit und dem FLDNet.
     ///  (Erzeugt eine Instanz von NetWriter beim lesen, bzw. eine Instanz von NetReader beim schreiben.)

@@ -12,6 +12,8 @@ using Siemens.Automation.Basics.Collections;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLDNetSerialization.Impl
 {
+    using XmlReader = System.Xml.XmlReader;
+    using XmlWriter = System.Xml.XmlWriter;
   /// <summary>
   /// Wraps a reader of a stored diagram and, for known versions, returns a second reader over a
   /// namespace-adjusted copy of the input that validates against the embedded schema for that

@@ -7,6 +7,8 @@ using System.Xml;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLDNetSerialization.Interface
 {
+    using XmlReader = System.Xml.XmlReader;
+    using XmlWriter = System.Xml.XmlWriter;
     /// <summary>
     /// This enum indicates who is using the serializer.
     /// 

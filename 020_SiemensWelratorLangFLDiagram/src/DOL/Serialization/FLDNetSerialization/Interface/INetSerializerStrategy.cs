@@ -7,6 +7,8 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.Serialization.FLG.Excha
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLDNetSerialization.Interface
 {
+    using XmlReader = System.Xml.XmlReader;
+    using XmlWriter = System.Xml.XmlWriter;
     /// <summary>
     /// Version-specific strategy behind INetSerializer. Unlike the facade, the direct copy methods
     /// take the FLD XML version to read explicitly, so the caller must choose it.

@@ -21,6 +21,8 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLG.DLC
 {
+    using XmlReader = System.Xml.XmlReader;
+    using XmlWriter = System.Xml.XmlWriter;
    /// <summary>
    /// Represents the serializer for FLG
    /// </summary>

@@ -2,6 +2,7 @@ using System.Xml;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.XmlWriter.V11.Connection
 {
+    using XmlWriter = System.Xml.XmlWriter;
     /// <summary>
     /// The interface to write connection information.
     /// </summary>

@@ -16,7 +16,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transfor
 	{
 		private readonly Func<GuardedObject> m_GetConfiguredTypesFunc;
 
-		public DBAdapter(DB transformer, Func<GuardedObject> getConfiguredTypesFunc)
+		public DBAdapter(ASOM_v01.DB transformer, Func<GuardedObject> getConfiguredTypesFunc)
 			: base(transformer, 2574u)
 		{
 			m_GetConfiguredTypesFunc = getConfiguredTypesFunc ?? throw new ArgumentNullException("getConfiguredTypesFunc");

@@ -16,7 +16,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transfor
 	/// </summary>
 	internal class EsSourceInfoAdapter : AbstractAdapter
 	{
-		public EsSourceInfoAdapter(PlcContentInfo transformer, uint classRid)
+		public EsSourceInfoAdapter(ASOM_v02.PlcContentInfo transformer, uint classRid)
 			: base(transformer, classRid)
 		{
 		}
@@ -34,7 +34,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transfor
 		/// <summary>
 		/// The online RID is cast straight to the class RID.
 		/// </summary>
-		public EsSourceInfoAdapter(Documents transformer, OnlineRid getEsInfoRid)
+		public EsSourceInfoAdapter(ASOM_v06.Documents transformer, OnlineRid getEsInfoRid)
 			: base(transformer, (uint) getEsInfoRid)
 		{
 		}
