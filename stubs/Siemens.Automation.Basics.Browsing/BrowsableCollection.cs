@@ -82,6 +82,32 @@ namespace Siemens.Automation.Basics.Browsing
         }
 
         /// <summary>Tells the listeners that the whole collection may have changed.</summary>
+        public int PageSize { get; set; }
+
+        private string[] m_PreloadAttributes;
+
+        public string[] GetPreloadAttributes() => m_PreloadAttributes;
+
+        public void SetPreloadAttributes(string[] attributes) => m_PreloadAttributes = attributes;
+
+        /// <summary>Sorts the elements again and tells the listeners the collection was rebuilt.</summary>
+        public void Refresh()
+        {
+            Sort();
+            ForceRebuildCollection();
+        }
+
+        public IBrowsingFilter CloneFilter() => m_Filter?.Clone();
+
+        public IBrowsingSorter CloneSorter() => m_Sorter?.Clone();
+
+        public bool ApplySorter(IBrowsingSorter sorter)
+        {
+            m_Sorter = sorter;
+            Refresh();
+            return true;
+        }
+
         protected void ForceRebuildCollection()
         {
             InvokeCollectionChangedEvent(new BrowsableCollectionChangedEventArgs(new BrowsableCollectionEventArgs[0]));

@@ -69,6 +69,50 @@ namespace Siemens.Automation.Basics.Browsing
             return changed;
         }
 
+        public int IndexOf(IBrowsable browsable)
+        {
+            int offset = 0;
+            foreach (var collection in m_Collections)
+            {
+                int index = collection.IndexOf(browsable);
+                if (index >= 0)
+                    return offset + index;
+                offset += collection.Count;
+            }
+            return -1;
+        }
+
+        public int PageSize { get; set; }
+
+        private string[] m_PreloadAttributes;
+
+        public string[] GetPreloadAttributes() => m_PreloadAttributes;
+
+        public void SetPreloadAttributes(string[] attributes)
+        {
+            m_PreloadAttributes = attributes;
+            foreach (var collection in m_Collections)
+                collection.SetPreloadAttributes(attributes);
+        }
+
+        public void Refresh()
+        {
+            foreach (var collection in m_Collections)
+                collection.Refresh();
+        }
+
+        public IBrowsingFilter CloneFilter() => m_Collections.Select(c => c.CloneFilter()).FirstOrDefault(f => f != null);
+
+        public IBrowsingSorter CloneSorter() => m_Collections.Select(c => c.CloneSorter()).FirstOrDefault(s => s != null);
+
+        public bool ApplySorter(IBrowsingSorter sorter)
+        {
+            bool changed = false;
+            foreach (var collection in m_Collections)
+                changed |= collection.ApplySorter(sorter);
+            return changed;
+        }
+
         public void Dispose()
         {
             Dispose(true);

@@ -7,5 +7,6 @@ namespace Siemens.Automation.Basics.DataBinding
     {
         event EventHandler ObjectChanged;
         IList<string> Properties { get; }
+        IPropertyAdapter this[string name] { get; }
     }
 }

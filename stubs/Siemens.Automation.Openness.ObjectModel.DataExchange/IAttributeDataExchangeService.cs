@@ -3,5 +3,6 @@ namespace Siemens.Automation.Openness.ObjectModel.DataExchange
 {
     public interface IAttributeDataExchangeService
     {
+        DataExchangeAttributeAccess Access { get; }
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.Openness.ObjectModel
 {
     public interface IAttribute
     {
+        string Name { get; }
     }
 }
