@@ -5,5 +5,6 @@ namespace Siemens.Automation.Basics.DataBinding
     {
         AutoCompleteSolutionColumn GetColumn(string virtualColumnName);
         string GetRealAttributeName(string virtualColumnName);
+        System.Collections.Specialized.StringCollection GetVirtualDisplayColumnNames();
     }
 }

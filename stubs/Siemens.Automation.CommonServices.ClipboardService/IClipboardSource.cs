@@ -7,5 +7,6 @@ namespace Siemens.Automation.CommonServices.ClipboardService
         bool CanCopy { get; }
         void ProvideCopyData(IFormatterCache formatterCache, bool byRef);
         void ProvideCutData(IFormatterCache formatterCache, bool byRef);
+        System.Windows.Forms.DragDropEffects DoBeginDrag(IFormatterCache formatterCache);
     }
 }

@@ -6,5 +6,6 @@ namespace Siemens.Automation.CommonServices.ClipboardService
     public interface IObjectResolver
     {
         object ResolveObject(IWorkingContext workingContext, XmlReader objectDescription, IClipboardTypeDescriptor clipboardType);
+        object ResolveObject(IWorkingContext workingContext, IClipboardFormattable sourceObject, IClipboardTypeDescriptor clipboardType);
     }
 }

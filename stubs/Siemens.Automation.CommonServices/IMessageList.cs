@@ -1,7 +1,7 @@
 // Stands in for the host framework's Siemens.Automation.CommonServices interface IMessageList, as the PLC languages name it.
 namespace Siemens.Automation.CommonServices
 {
-    public interface IMessageList
+    public interface IMessageList : System.Collections.IEnumerable, System.IDisposable
     {
         int Count { get; }
         int NumberOfListViewsAttached { get; }
@@ -15,5 +15,8 @@ namespace Siemens.Automation.CommonServices
         event ListChangedEventHandler ListChanged;
         void Remove(IMessageCell messageCell);
         IMessageCell RemoveAt(int index);
+        IMessageCell this[int index] { get; }
+        /// <summary>The first message with the given id from the start index on; null if there is none.</summary>
+        IMessageCell Get(FeedbackId id, int startIndex);
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.DomainObject
 {
     public interface IDomainObject
     {
+        DomainEntityId EntityId { get; }
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.DomainServices.FolderService
 {
     public interface IFolderBL
     {
+        Siemens.Automation.ObjectFrame.ICoreObject CoreObject { get; set; }
     }
 }

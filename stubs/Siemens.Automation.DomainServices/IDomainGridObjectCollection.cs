@@ -21,5 +21,6 @@ namespace Siemens.Automation.DomainServices
         void Remove(IDomainGridObject value);
         IDomainGridObject CreateNewItem(int index, string attributeId, object value);
         Type GetAttributeType4NewItem(int index, string attributeId);
+        new IDomainGridObject this[int index] { get; }
     }
 }

@@ -25,5 +25,7 @@ namespace Siemens.Automation.DomainServices
         bool ReConnect();
         ReConnectStatus ReConnectInfo { get; }
         LoadConnectionType LoadConnectionType { get; }
+        IConnection Connection { get; }
+        IOnlineItemAccess OnlineItemAccess { get; }
     }
 }

@@ -8,5 +8,13 @@ namespace Siemens.Automation.DomainServices
         void DeleteDependantOnlineObjects(ICoreObject rootObject);
         OnlineErrorState UpdateDependantOnlineObjects(ICoreObject rootObject);
         OnlineErrorState UpdateDependantOnlineObjects( ICoreObject rootObject, IObjectTypeInfoCollection desiredTypes);
+        System.IAsyncResult BeginUpdateDependantOnlineObjects(ICoreObject rootObject, System.AsyncCallback callback, object state);
+        System.IAsyncResult BeginUpdateDependantOnlineObjects(ICoreObject rootObject, IObjectTypeInfoCollection desiredTypes,
+            System.AsyncCallback callback, object state);
+        OnlineErrorState EndUpdateDependantOnlineObjects(System.IAsyncResult asyncResult);
+        System.IAsyncResult BeginCompareOnlineObject(ICoreObject offlineObject, ICoreObject onlineObject, OnlineCompareMode compareMode,
+            System.AsyncCallback callback, object state);
+        OnlineErrorState EndCompareOnlineObject(System.IAsyncResult asyncResult);
+        OnlineErrorState CompareOnlineObject(ICoreObject offlineObject, ICoreObject onlineObject, OnlineCompareMode compareMode);
     }
 }

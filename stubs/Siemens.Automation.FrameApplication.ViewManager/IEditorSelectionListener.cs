@@ -3,5 +3,6 @@ namespace Siemens.Automation.FrameApplication.ViewManager
 {
     public interface IEditorSelectionListener
     {
+        Siemens.Automation.CommonServices.ISelectionProvider SelectionProvider { get; }
     }
 }

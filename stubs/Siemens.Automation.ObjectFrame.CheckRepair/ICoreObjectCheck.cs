@@ -6,5 +6,6 @@ namespace Siemens.Automation.ObjectFrame.CheckRepair
     public interface ICoreObjectCheck
     {
         IEnumerable<TypeId> ConsideredObjectTypes { get; }
+        void Check(ICoreObject coreObject, Siemens.Automation.ObjectFrame.ConsistencyService.IResult result);
     }
 }

@@ -5,5 +5,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
     /// </summary>
     public interface ICommandTargetServiceProvider
     {
+        /// <summary>The service of type T for the command; null if there is none.</summary>
+        T GetService<T>(Siemens.Automation.CommonServices.ICommand command) where T : class;
     }
 }
