@@ -7,7 +7,8 @@ using System;
 using System.Drawing;
 namespace Siemens.Automation.ObjectFrame.BusinessLogic
 {
-    public interface IFolderBusinessLogicSnapIn
+    public interface IFolderBusinessLogicSnapIn : IFolder, IFolderBL, IPropertyContainerExtender, IServiceProvider,
+        Siemens.Automation.Basics.Browsing.IBrowsableExtender
     {
         IPropertyAdapter Icon { get; }
         IPropertyAdapter SortingAttribute { get; set; }

@@ -18,7 +18,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
   /// Property Adapter to display the warnings icon
   /// </summary>
   internal sealed class PropertyAdapterExtraIcon
-    : PropertyAdapterCommonBase, IPropertyValidateValue
+    : PropertyAdapterCommonBase, IPropertyAdapter, IPropertyValidateValue
   {
     /// <summary>
     /// Adapter that yields the unsupported-status icon for a block and supplies the reason text as

@@ -11,7 +11,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic
     /// <summary>
     /// An open editor of the PLC languages: the object it edits, its context, capabilities and mode.
     /// </summary>
-    public interface IEditor : IEditorViewFrameProvider, IEditorEvents
+    public interface IEditor : IEditorViewFrameProvider, IEditorEvents, ILanguageServiceContainer, ILanguageServiceProvider
     {
         EditorCapabilities Capabilities { get; }
 

@@ -23,6 +23,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolServi
 
         public object SortCondition { get; set; }
 
+        IDomainGridObject IDomainGridObjectCollection.this[int index] => this[index];
+
         protected override void InsertItem(int index, NewSymbolObject item)
         {
             base.InsertItem(index, item);

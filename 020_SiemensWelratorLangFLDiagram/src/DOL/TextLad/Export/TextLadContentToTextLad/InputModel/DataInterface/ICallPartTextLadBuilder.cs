@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.TextLadContentToTex
     /// <summary>
     /// The call part text lad builder, as its users call it.
     /// </summary>
-    public interface ICallPartTextLadBuilder
+    internal interface ICallPartTextLadBuilder : ExchangeInterface.IExchangeCallPartTextLadBuilder, ICallPartData
     {
     }
 }

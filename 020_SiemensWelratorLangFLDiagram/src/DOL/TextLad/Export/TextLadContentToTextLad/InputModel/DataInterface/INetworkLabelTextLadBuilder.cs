@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.TextLadContentToTex
     /// <summary>
     /// The network label text lad builder, as its users call it.
     /// </summary>
-    public interface INetworkLabelTextLadBuilder
+    internal interface INetworkLabelTextLadBuilder : ExchangeInterface.IExchangeNetworkLabelTextLadBuilder, INetworkLabelData
     {
     }
 }

@@ -3,7 +3,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.TextLadContentToTex
     /// <summary>
     /// The net text lad builder, as its users call it.
     /// </summary>
-    public interface INetTextLadBuilder
+    internal interface INetTextLadBuilder : IExchangeNetTextLadBuilder, IUpdateDataTextLad, IPurgeDataTextLad, IFlushDataTextLad,
+        ICreateExchangeToDecorateTextLad
     {
     }
 }
