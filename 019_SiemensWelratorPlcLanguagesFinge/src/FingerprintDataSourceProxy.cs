@@ -9,7 +9,7 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService
     /// from level 2 services (like discovery service wrappers)
     /// and encapsulate implementation details of their activation and handling.
     /// </summary>
-    internal class FingerprintDataSourceProxy : IFingerprintDataSourceDynamic, IFingerprintDataSourceVersionProvider
+    internal class FingerprintDataSourceProxy : IFingerprintDataSourceDynamic, IFingerprintDataSourceVersionProvider, IVersionInfoProvider
     {
         /// <summary>
         /// Shared result instances, so every aggregate call returns one of these two objects rather

@@ -10,7 +10,7 @@ namespace Siemens.Welrator.PlcLanguages.TagTableFingerprints.DataSources
     /// Feeds invalid tags and invalid user constants into a sink, each set ordered by name with the
     /// invariant culture so the same content always yields the same byte sequence.
     /// </summary>
-    internal class InvalidContentFingerprintDataSource : IFingerprintDataSource, IFingerprintDataSourceVersionProvider
+    internal class InvalidContentFingerprintDataSource : IFingerprintDataSource, IFingerprintDataSourceVersionProvider, IVersionInfoProvider
     {
         #region Fields
 

@@ -8,7 +8,7 @@ namespace Siemens.Welrator.PlcLanguages.TagTableFingerprints.DataSources
     /// Common base for the tag table sources: requires non-null input and exposes version info from
     /// an optional provider.
     /// </summary>
-    internal abstract class TagTableFingerprintDataSourceBase<T> : IFingerprintDataSource, IFingerprintDataSourceVersionProvider
+    internal abstract class TagTableFingerprintDataSourceBase<T> : IFingerprintDataSource, IFingerprintDataSourceVersionProvider, IVersionInfoProvider
     {
         #region Fields
 

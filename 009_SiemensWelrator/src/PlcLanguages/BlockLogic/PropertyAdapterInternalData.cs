@@ -34,7 +34,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// written only inside the system export/import tool, and they are published as dynamic
     /// attributes only there.
     /// </summary>
-    internal abstract class PropertyAdapterInternalData : IPropertyAdapter, IDynamicAttribute
+    internal abstract class PropertyAdapterInternalData : IPropertyAdapter, IDynamicAttribute, IAttributeDataExchangeService, IDataExchangeTypeConverter
     {
         private readonly ICoreObject m_PropertyOwner;
         private readonly string m_PropertyName;

@@ -22,7 +22,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// <summary>
     /// Dynamic attribute for the supervision
     /// </summary>
-    internal sealed class PropertyAdapterSupervision : IPropertyAdapter, IDynamicAttribute
+    internal sealed class PropertyAdapterSupervision : IPropertyAdapter, IDynamicAttribute, IAttributeDataExchangeService, IDataExchangeTypeConverter
     {
         private IIECPLObject m_IECPLObject;
 

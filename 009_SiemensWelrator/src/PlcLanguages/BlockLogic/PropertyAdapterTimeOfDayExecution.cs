@@ -19,7 +19,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
-	internal sealed class PropertyAdapterTimeOfDayExecution : PropertyAdapterCommonBase, IPropertyAdapterExtend
+	internal sealed class PropertyAdapterTimeOfDayExecution : PropertyAdapterCommonBase, IPropertyAdapterExtend, IAttributeServiceProvider
 	{
 		private readonly bool m_ReadOnly;
 		private bool m_AttributeReadOnly;

@@ -23,7 +23,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// <summary>
     /// Implementation of IECPLSystemfolderService
     /// </summary>
-    internal sealed class IECPLSystemfolderService : DlcBase, IIECPLSystemfolderServiceInternal
+    internal sealed class IECPLSystemfolderService : DlcBase, IIECPLSystemfolderServiceInternal, IIECPLSystemfolderIdentifier
     {
         /// <summary>
         /// Subtype and browsable type name of the root folder under the program blocks folder that

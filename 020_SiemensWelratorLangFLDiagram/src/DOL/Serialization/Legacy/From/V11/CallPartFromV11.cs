@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.From.V11
     /// Adapter for an older-format call part: setters only record values, and everything is written
     /// to the newer-format call part in one pass when the net is flushed.
     /// </summary>
-    internal class CallPartFromV11 : PartFromV11, IExchangeCallPartV11
+    internal class CallPartFromV11 : PartFromV11, IExchangeCallPartV11, IUpdateAndFlushData
     {
         #region members
 

@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.From.V11
     /// Adapter for an older-format instruction part; its values are gathered and written at flush
     /// time, as with call parts.
     /// </summary>
-    internal class InstructionPartFromV11 : PartFromV11, IExchangeInstructionPartV11
+    internal class InstructionPartFromV11 : PartFromV11, IExchangeInstructionPartV11, IUpdateAndFlushData
     {
         #region members
 

@@ -12,7 +12,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.From.V11
     /// Adapter for one older-format net: it keeps its labels, parts, references and wires and
     /// flushes them after the net's own attributes.
     /// </summary>
-    internal class NetFromV11 : BaseFromV11, IExchangeNetV11
+    internal class NetFromV11 : BaseFromV11, IExchangeNetV11, IUpdateAndFlushData
     {
         #region members
 

@@ -15,7 +15,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.From.V11
     /// <summary>
     /// Database for the creation of a part.
     /// </summary>
-    internal class PartFromV11: BaseFromV11, IExchangePartV11
+    internal class PartFromV11: BaseFromV11, IExchangePartV11, IUpdateAndFlushData
     {
         /// <summary>
         /// Interface to the database of the current part.

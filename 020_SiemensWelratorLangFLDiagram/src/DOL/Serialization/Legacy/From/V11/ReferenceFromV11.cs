@@ -10,7 +10,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.From.V11
     /// <summary>
     /// Data container for references (identifiers) in the FLD.
     /// </summary>
-    internal class ReferenceFromV11: BaseFromV11, IExchangeReferenceV11
+    internal class ReferenceFromV11: BaseFromV11, IExchangeReferenceV11, IUpdateAndFlushData
     {
         /// <summary>
         /// Interface to the database of the current reference.

@@ -11,7 +11,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.From.V11
 	/// <summary>
 	/// Data container for Wires in the FLD.
 	/// </summary>
-	internal class WireFromV11 : BaseFromV11, IExchangeWireV11
+	internal class WireFromV11 : BaseFromV11, IExchangeWireV11, IUpdateAndFlushData
 	{
         /// <summary>
         /// Interface to the database of the current wire.

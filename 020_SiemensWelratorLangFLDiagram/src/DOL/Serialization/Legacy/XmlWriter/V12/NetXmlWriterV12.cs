@@ -11,7 +11,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.XmlWriter.V12
     /// Collects one network's attributes, labels, parts, references and wires, and writes them as a
     /// "FlgNet" element.
     /// </summary>
-    internal class NetXmlWriterV12 : SerializerBaseV12, IExchangeNetV12
+    internal class NetXmlWriterV12 : SerializerBaseV12, IExchangeNetV12, IWriteXmlV12
     {
         #region Data
 

@@ -16,7 +16,7 @@ namespace Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.PropertyPageSelection.
   /// Wraps a block-like browsable so the property panel sees it as its own selection; it answers as
   /// its own type info and property container and passes everything else to the wrapped object.
   /// </summary>
-  internal class NetworkPropertyPageSelection : IPropertyPageSelection
+  internal class NetworkPropertyPageSelection : IPropertyPageSelection, IPropertyContainer
   {
     private readonly IBrowsable m_BlockImposter;
     private readonly IProvideProjectTexts m_ProjectTextsProvider;

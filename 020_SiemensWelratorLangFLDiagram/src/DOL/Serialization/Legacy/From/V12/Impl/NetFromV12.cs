@@ -11,7 +11,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.From.V12.Impl
     /// <summary>
     /// Represents a function block diagram  net in version V12.
     /// </summary>
-    internal class NetFromV12 : BaseFromV12, IExchangeNetV12
+    internal class NetFromV12 : BaseFromV12, IExchangeNetV12, IUpdateAndFlushData
     {
         #region Private fields
 

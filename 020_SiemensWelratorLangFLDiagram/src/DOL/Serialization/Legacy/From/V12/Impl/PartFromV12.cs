@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.From.V12.Impl
     /// <summary>
     /// Represents a function block diagram  part in version V12.
     /// </summary>
-    internal class PartFromV12 : BaseFromV12, IExchangePartV12
+    internal class PartFromV12 : BaseFromV12, IExchangePartV12, IUpdateAndFlushData
     {
         #region Private fields
 

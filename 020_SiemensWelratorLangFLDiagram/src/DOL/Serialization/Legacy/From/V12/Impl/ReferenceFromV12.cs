@@ -10,7 +10,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.From.V12.Impl
     /// <summary>
     /// Represents a function block diagram  reference in version V12.
     /// </summary>
-    internal class ReferenceFromV12 : BaseFromV12, IExchangeReferenceV12
+    internal class ReferenceFromV12 : BaseFromV12, IExchangeReferenceV12, IUpdateAndFlushData
     {
         #region Private fields
 

@@ -11,7 +11,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.From.V12.Impl
     /// <summary>
     /// Represents a fbd wire in version V12.
     /// </summary>
-    internal class WireFromV12 : BaseFromV12, IExchangeWireV12
+    internal class WireFromV12 : BaseFromV12, IExchangeWireV12, IUpdateAndFlushData
     {
         #region Private fields
 
