@@ -32,6 +32,10 @@ namespace Siemens.Automation.CommonServices
         SimpleStatusBar,
         StatusBar,
         Text,
-        Warning
+        Warning,
+        DlgDelayed,
+        None,
+        Tile,
+        preferSummary,
     }
 }

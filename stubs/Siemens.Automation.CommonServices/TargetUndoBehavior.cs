@@ -20,6 +20,10 @@ namespace Siemens.Automation.CommonServices
         UndoListCount,
         UndoNotAllowed,
         UndoNotSupported,
-        Undoable
+        Undoable,
+        ClearDirty,
+        ContinueUnconditional,
+        CreateUndo,
+        NoneExplicitlySpecified,
     }
 }

@@ -27,6 +27,8 @@ namespace Siemens.Automation.ObjectFrame.Notification
         ChildAdded = 256,
         ChildRemoved = 512,
         PreferenceDataChanged = 1024,
-        Structure = 2048
+        Structure = 2048,
+        Updated = 0x1000,
+        PropertyChanged = 0x2000,
     }
 }

@@ -564,6 +564,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Unicode_string = 24,
 
         Symbolic = 25,
+        Default = 26,
     }
 
 
@@ -612,6 +613,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// Once only at stop
         /// </summary>
         OnceOnlyAtStop = 7,
+        OnOperatorClick = 8,
     }
 
     /// <summary>
@@ -638,7 +640,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// The binary is the plc variant when using project.vplc
         /// </summary>
-        VPlc
+        VPlc,
+        ToSimulation = 1,
     }
 
     /// <summary>

@@ -46,6 +46,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         [SuppressMessage("Microsoft.Naming", "CA1720:IdentifiersShouldNotContainTypeNames", MessageId = "bool")]
         BoolInputOnlyBoolConstantsAllowed, // TIA_V14 (additional rule for VarParam box)
         // Needed for distinguishing between DataTypeConditions.OnlyInstanceType and DataTypeConditions.AssignmentAttempt, case SimaticCounterPV
-        AssignmentAttempt
+        AssignmentAttempt,
+        none = 1,
     }
 }

@@ -42,7 +42,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
         /// Search run as the first step of a replace, so the replace logic can tell it apart from a
         /// plain search.
         /// </summary>
-        SearchTriggeredByReplace
+        SearchTriggeredByReplace,
+        FindNext,
     }
 
     /// <summary>

@@ -14,5 +14,9 @@ namespace Siemens.Welrator.PlcLanguages.FLGraphicEditor
         Drawing = 0x02,
         Parking = 0x04,
         Invisible = 0x08,
+        Reference = 0x10,
+        Wire = 0x20,
+        e_InstructionsAndReferences = 0x40,
+        Connection = 0x80,
     }
 }

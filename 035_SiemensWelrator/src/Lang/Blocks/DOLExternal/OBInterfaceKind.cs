@@ -31,6 +31,9 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         /// <summary>
         ///     Not available for interface kind in versions with them.
         /// </summary>
-        NotAvailable
+        NotAvailable,
+        OBInterfaceKindNone,
+        OBInterfaceKindOptimized,
+        OBInterfaceKindStandard,
     }
 }

@@ -38,6 +38,7 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
         /// <summary>
         /// Compile everything.
         /// </summary>
-        WholePLC = 5
+        WholePLC = 5,
+        System = 6,
     }
 }

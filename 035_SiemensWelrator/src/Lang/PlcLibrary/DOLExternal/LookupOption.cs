@@ -44,6 +44,7 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
         /// <summary>
         /// Lookup in safety context
         /// </summary>
-        LookupInSafetyContext = 0x20
+        LookupInSafetyContext = 0x20,
+        NotFoundIsError = 33,
     }
 }

@@ -114,7 +114,10 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		NoModule = (1 << 15),
 		ValueRange = (1 << 16),
 		Signature = (1 << 17)
-		#pragma warning restore CS1591
+		#pragma warning restore CS1591,
+		Constant = 1,
+		HaveIntegerValue = 2,
+		BooleanLogic = 3,
 	}
 
 	/// <summary>

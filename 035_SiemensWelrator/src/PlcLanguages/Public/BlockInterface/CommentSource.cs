@@ -24,5 +24,6 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       /// The comment is inherited.
       /// </summary>
       Inherited = 2,
+      Document = 4,
    }
 }

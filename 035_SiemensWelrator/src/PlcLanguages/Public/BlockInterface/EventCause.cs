@@ -42,5 +42,9 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       /// The change was caused by a change of the editing culture.
       /// </summary>
       EditingCultureChange = 6,
+      Other = 7,
+      Recompile = 8,
+      ApiCall = 9,
+      Internal = 10,
    }
 }

@@ -82,5 +82,13 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
 
         /// <summary>Resolve 'this'.</summary>
         ResolveThis = 65536,
+        Value = 74750,
+        Const = 74751,
+        Plus = 74752,
+        UDA = 74753,
+        Types = 74754,
+        IBF = 74755,
+        Members = 74756,
+        ShowBase = 74757,
     }
 }

@@ -62,6 +62,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Notifications
         /// Indicates that some attribute was added, removed or changed exclusive the types: LanguageChanged, CommentChanged, DataChanged and TitelChanged
         /// </summary>
         AttributeChanged = 0x00ffff0,
+        Global = 0x1FFFFF,
+        CompileUnitContentChange = 0x100000,
     }
 
     /// <summary>

@@ -58,6 +58,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Notifications
 
         // This marks any attribute/property change
         AttributeChanged                = 0x7FFFFFF0,
+        // Kinds its users name: insertion and removal beside creation and deletion in the low nibble; the others
+        // on the free bits 23 to 29.
+        Inserted = 0x00000004,
+        Removed = 0x00000008,
+        AttributesChangedIndirectlyContained = 0x00800000,
+        BlCreated = 0x01000000,
+        BlAccessProperties = 0x02000000,
+        BlNameChanged = 0x04000000,
+        AttributesChangedIndirectly = 0x08000000,
+        AttributesChangedDirectly = 0x10000000,
+        BlDeleted = 0x20000000,
+        Any = 0x7FFFFFFF,
     }
 
 

@@ -180,6 +180,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.ExportImport
         /// give 0x007F. New members must use a bit that is not yet taken, or they will collide with
         /// existing flags when combined.
         /// </summary>
-        ImportExportRecreateStates = 0x0040
+        ImportExportRecreateStates = 0x0040,
+        NoExtended = 65,
+        CreateXrefs = 66,
+        Idents = 67,
     }
 }

@@ -13,5 +13,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         Temporary,
 
         PersTemp,
+        BothSubjectToMerge,
+        PersistentIdents,
     }
 }

@@ -52,7 +52,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification
         IdentChanged = (1L << 52) - 1,
         IdentCreated = (1L << 60),
         IdentDeleted = (1L << 61),
-        IdentsMerged = (1L << 62)
+        IdentsMerged = (1L << 62),
+        UsageCount = (1L << 29),
     }
 #pragma warning restore 1591
 }

@@ -160,6 +160,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification
         /// so subscribing with ObjectChanged alone never reports creation, deletion or merging.
         /// </summary>
         ObjectChanged = 0xFFFF00,
-#pragma warning restore 1591
+#pragma warning restore 1591,
+        IdentGlobalMetaInformationChange = 16776961,
+        XrefChange = 16776962,
+        Scope = 16776963,
+        IdentChanged = 16776964,
+        Global = 16776965,
+        TagNameChange = 16776966,
+        IdentLocalMetaInformationChange = 16776967,
+        LocalIdentNameChange = 16776968,
     }
 }

@@ -16,5 +16,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout
 
         /// <summary>Current layout.</summary>
         Current = 2,
+        Default = 3,
+        UseProjectSettings = 4,
     }
 }

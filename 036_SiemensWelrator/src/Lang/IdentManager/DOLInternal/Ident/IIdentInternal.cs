@@ -32,7 +32,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
         /// This includes not only dependent routing idents, but also interface accesses for temporaries
         /// </summary>
         /// <returns>List of Idents, has 0 elements if no dependent Idents</returns>
-        [ReaderMode_CallAllowedAttribute()]
+        [ReaderMode_CallAllowed()]
         IEnumerable<IIdent> GetXRefRelevantDependentIdents();
 
         /// <summary>

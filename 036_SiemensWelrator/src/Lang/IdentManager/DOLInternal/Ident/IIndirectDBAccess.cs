@@ -10,7 +10,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
         /// Getter for the IInterfaceAccess, which presents the LStack force assignment
         /// </summary>
         /// <returns>the IInterfaceAccess, which presents the LStack force assignment, or <value>null</value> if this IIndirectDBAccess addresses a temporary in the lexical scope or the absolute address explicitly</returns>
-        [ReaderMode_CallAllowedAttribute()]
+        [ReaderMode_CallAllowed()]
         IIdent GetInterfaceAccessIdent();
     }
 }

@@ -15,7 +15,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
         /// <summary>
         /// The default name of the instruction.
         /// </summary>
-        [ReaderMode_CallAllowedAttribute()]
+        [ReaderMode_CallAllowed()]
         string GetDefaultName();
 
         /// <summary>

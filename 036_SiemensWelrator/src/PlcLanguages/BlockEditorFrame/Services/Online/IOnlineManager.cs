@@ -29,7 +29,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
         /// Unknown is the value StopProgramStatus uses when no reason is passed.
         /// </summary>
         Unknown,
-        PossibleCycleTimeViolation
+        PossibleCycleTimeViolation,
+        Executed,
     }
 
 
