@@ -174,5 +174,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		d0 = 1024,
 		/// <summary>Double word modifier 1.</summary>
 		d1 = 1025,
+		/// <summary>No modifier (the names its users give undef).</summary>
+		None = undef,
+		NONE = undef,
+		NoSlice = undef,
 	}
 }

@@ -96,6 +96,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		/// <summary>
 		/// Procedure.
 		/// </summary>
-		Procedure
+		Procedure,
+		/// <summary>Names its users give: no scope (Undef), a symbolic name and a literal.</summary>
+		SymbolicName,
+		Literal,
+		None = Undef
 	}
 }

@@ -16,6 +16,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     /// <summary>modifier periphery</summary>
     Periphery = 1,
     /// <summary>modifier quality</summary>
-    Quality = 2
+    Quality = 2,
+    /// <summary>No modifier, as its users name it.</summary>
+    Default = None
   }
 }

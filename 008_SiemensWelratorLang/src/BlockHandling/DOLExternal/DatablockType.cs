@@ -18,5 +18,8 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         IDBofFBT = 0x0101,  /* IDB of a function block type  */
         IDBofSDT = 0x0102,  /* IDB of a user data type    */
         ArrayDB = 0x0103,  /* DB of ANY ARRAY OF STRUCT access*/
+        Unknown = Undef,
+        /// <summary>Any data block type (a filter that matches all).</summary>
+        Any = 0xFFFF,
     }
 }

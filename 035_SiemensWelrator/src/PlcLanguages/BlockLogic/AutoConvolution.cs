@@ -641,7 +641,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// The binary is the plc variant when using project.vplc
         /// </summary>
         VPlc,
-        ToSimulation = 1,
+        ToSimulation,
     }
 
     /// <summary>

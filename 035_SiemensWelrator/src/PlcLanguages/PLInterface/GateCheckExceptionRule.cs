@@ -47,6 +47,6 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         BoolInputOnlyBoolConstantsAllowed, // TIA_V14 (additional rule for VarParam box)
         // Needed for distinguishing between DataTypeConditions.OnlyInstanceType and DataTypeConditions.AssignmentAttempt, case SimaticCounterPV
         AssignmentAttempt,
-        none = 1,
+        none = None,
     }
 }

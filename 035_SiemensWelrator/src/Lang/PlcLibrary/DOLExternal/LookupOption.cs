@@ -45,6 +45,6 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
         /// Lookup in safety context
         /// </summary>
         LookupInSafetyContext = 0x20,
-        NotFoundIsError = 33,
+        NotFoundIsError = 0x40,
     }
 }

@@ -113,11 +113,11 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		Partial = (1 << 14),
 		NoModule = (1 << 15),
 		ValueRange = (1 << 16),
-		Signature = (1 << 17)
-		#pragma warning restore CS1591,
-		Constant = 1,
-		HaveIntegerValue = 2,
-		BooleanLogic = 3,
+		Signature = (1 << 17),
+		Constant = (1 << 18),
+		HaveIntegerValue = (1 << 19),
+		BooleanLogic = (1 << 20)
+		#pragma warning restore CS1591
 	}
 
 	/// <summary>

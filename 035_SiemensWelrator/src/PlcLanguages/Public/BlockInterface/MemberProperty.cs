@@ -50,6 +50,6 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         ArrayBulkValue                   = 0b_0_0100_0000_0000_0000,
         HmiReadonly                      = 0b_1_0000_0000_0000_0000,
         S7_ShowAssignmentIfParamsNotIdentical = 0b_10_0000_0000_0000_0000,
-        AllAllowed = 1,
+        AllAllowed = 0b_11_1111_1111_1111_1111,
     }
 }

@@ -82,13 +82,13 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
 
         /// <summary>Resolve 'this'.</summary>
         ResolveThis = 65536,
-        Value = 74750,
-        Const = 74751,
-        Plus = 74752,
-        UDA = 74753,
-        Types = 74754,
-        IBF = 74755,
-        Members = 74756,
-        ShowBase = 74757,
+        Value = 0x20000,
+        Const = 0x40000,
+        Plus = 0x80000,
+        UDA = 0x100000,
+        Types = 0x200000,
+        IBF = 0x400000,
+        Members = 0x800000,
+        ShowBase = 0x1000000,
     }
 }

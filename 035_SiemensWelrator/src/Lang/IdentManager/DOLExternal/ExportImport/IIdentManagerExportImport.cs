@@ -181,8 +181,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.ExportImport
         /// existing flags when combined.
         /// </summary>
         ImportExportRecreateStates = 0x0040,
-        NoExtended = 65,
-        CreateXrefs = 66,
-        Idents = 67,
+        NoExtended = 0x0080,
+        CreateXrefs = 0x0100,
+        Idents = 0x0200,
     }
 }

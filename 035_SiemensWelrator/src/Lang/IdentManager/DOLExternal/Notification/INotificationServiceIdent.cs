@@ -160,14 +160,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification
         /// so subscribing with ObjectChanged alone never reports creation, deletion or merging.
         /// </summary>
         ObjectChanged = 0xFFFF00,
-#pragma warning restore 1591,
-        IdentGlobalMetaInformationChange = 16776961,
-        XrefChange = 16776962,
-        Scope = 16776963,
-        IdentChanged = 16776964,
-        Global = 16776965,
-        TagNameChange = 16776966,
-        IdentLocalMetaInformationChange = 16776967,
-        LocalIdentNameChange = 16776968,
+        // Kinds its users name, on the bits above ObjectChanged (0xFFFF00); IdentChanged is every ident change kind.
+        IdentGlobalMetaInformationChange = 1 << 24,
+        IdentLocalMetaInformationChange = 1 << 25,
+        XrefChange = 1 << 26,
+        Scope = 1 << 27,
+        TagNameChange = 1 << 28,
+        LocalIdentNameChange = 1 << 29,
+        IdentChanged = 0x3FFFFFFC,
+        Global = 0x3FFFFFFF,
+#pragma warning restore 1591
     }
 }
