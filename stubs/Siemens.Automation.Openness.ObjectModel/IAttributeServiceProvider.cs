@@ -3,6 +3,6 @@ namespace Siemens.Automation.Openness.ObjectModel
 {
     public interface IAttributeServiceProvider
     {
-        T GetService<T>() where T : class;
+        T GetService<T>() where T : class, IAttributeService;
     }
 }

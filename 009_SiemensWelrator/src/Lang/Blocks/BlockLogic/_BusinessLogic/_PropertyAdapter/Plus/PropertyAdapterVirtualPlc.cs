@@ -15,7 +15,7 @@ namespace Siemens.Welrator.Lang.Blocks.BlockLogic._BusinessLogic._PropertyAdapte
     /// Property Adapter for VPLC
     /// </summary>
     internal class PropertyAdapterVirtualPlc : PropertyAdapterCommonBase, IPropertyAdapterExtend,
-        ISimpleTypes, IAttributeServiceProvider, IAttributeDataExchangeService, IDataExchangeTypeConverter
+        ISimpleTypes, IAttribute, IAttributeServiceProvider, IAttributeDataExchangeService, IDataExchangeTypeConverter
     {
         #region Members
 
