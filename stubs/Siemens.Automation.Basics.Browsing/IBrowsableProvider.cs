@@ -9,6 +9,5 @@ namespace Siemens.Automation.Basics.Browsing
         IBrowsable GetParent(IBrowsable child);
         string GetRealPropertyName(IBrowsable browsable, string propertyName);
         bool HasChildren(IBrowsable parent);
-        bool TryGetBrowsable(IBrowsable inputBrowsable, IBrowsableTypeInfo browsableTypeInfo, string browsableTypeHint, out IBrowsable browsable);
     }
 }

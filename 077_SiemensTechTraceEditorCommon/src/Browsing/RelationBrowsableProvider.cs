@@ -33,15 +33,6 @@ namespace Siemens.TechTrace.Editor.Common.Browsing
 
 		IBrowsingSorter IBrowsableProvider.Sorter { get; set; }
 
-		/// <summary>
-		/// The elements are reached along the relations only; no browsable is looked up by type.
-		/// </summary>
-		bool IBrowsableProvider.TryGetBrowsable(IBrowsable inputBrowsable, IBrowsableTypeInfo browsableTypeInfo, string browsableTypeHint, out IBrowsable browsable)
-		{
-			browsable = null;
-			return false;
-		}
-
 		IBrowsableCollection IBrowsableProvider.GetChildren(IBrowsable parent)
 		{
 			var _this = (IBrowsableProvider)this;

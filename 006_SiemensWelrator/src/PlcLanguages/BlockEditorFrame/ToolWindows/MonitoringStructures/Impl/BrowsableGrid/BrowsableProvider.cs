@@ -11,15 +11,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.ToolWindows.MonitoringS
   {
     #region IBrowsableProvider Members
 
-    /// <summary>
-    /// The structures are browsed from their parents only; no browsable is looked up by type.
-    /// </summary>
-    bool IBrowsableProvider.TryGetBrowsable(IBrowsable inputBrowsable, IBrowsableTypeInfo browsableTypeInfo, string browsableTypeHint, out IBrowsable browsable)
-    {
-      browsable = null;
-      return false;
-    }
-
     IBrowsingSorter IBrowsableProvider.Sorter
     {
       get;
