@@ -1,7 +1,65 @@
-// Stands in for the host framework's Siemens.Automation.CommonServices.TextEditor.Accessibility class AbstractEditorAccObj, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.CommonServices.TextEditor.Accessibility class AbstractEditorAccObj:
+// the accessible object of a text editor control; its children are the objects of the editor's areas (indicator,
+// info details, info and content area), which the derived editor creates.
+using System.Collections.Generic;
+using System.Windows.Forms;
+
 namespace Siemens.Automation.CommonServices.TextEditor.Accessibility
 {
-    public class AbstractEditorAccObj
+    public class AbstractEditorAccObj : AccessibleObject
     {
+        private List<AccessibleObject> m_Children;
+
+        public AbstractEditorAccObj(PLITextView textViewCtrl, object logic)
+        {
+            Owner = textViewCtrl;
+            Logic = logic;
+        }
+
+        /// <summary>The editor control this object stands for.</summary>
+        public PLITextView Owner { get; }
+
+        protected object Logic { get; }
+
+        public override AccessibleRole Role => AccessibleRole.Client;
+
+        public override System.Drawing.Rectangle Bounds => Owner.RectangleToScreen(Owner.ClientRectangle);
+
+        public override int GetChildCount() => Children.Count;
+
+        public override AccessibleObject GetChild(int index) =>
+            index >= 0 && index < Children.Count ? Children[index] : null;
+
+        private List<AccessibleObject> Children
+        {
+            get
+            {
+                if (m_Children == null)
+                {
+                    m_Children = new List<AccessibleObject>();
+                    CreateIndicatorAreaObjects(m_Children, this, Owner);
+                    CreateInfoDetailsAreaObjects(m_Children, this, Owner);
+                    CreateInfoAreaObjects(m_Children, this, Owner);
+                    CreateContentAreaObject(m_Children, this, Owner);
+                }
+                return m_Children;
+            }
+        }
+
+        protected virtual void CreateIndicatorAreaObjects(IList<AccessibleObject> childList, AccessibleObject owner, PLITextView textViewCtrl)
+        {
+        }
+
+        protected virtual void CreateInfoDetailsAreaObjects(IList<AccessibleObject> childList, AccessibleObject owner, PLITextView textViewCtrl)
+        {
+        }
+
+        protected virtual void CreateInfoAreaObjects(IList<AccessibleObject> childList, AccessibleObject owner, PLITextView textViewCtrl)
+        {
+        }
+
+        protected virtual void CreateContentAreaObject(IList<AccessibleObject> childList, AccessibleObject owner, PLITextView textViewCtrl)
+        {
+        }
     }
 }

@@ -1,7 +1,36 @@
-// Stands in for the host framework's Siemens.Automation.CommonServices.TextEditor.Accessibility class AbstractEditorContentAreaLineAccObj, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.CommonServices.TextEditor.Accessibility class
+// AbstractEditorContentAreaLineAccObj: the accessible object of one line of a text editor's content area (the node
+// that ends it); the derived editor creates the objects of its segments.
+using System.Windows.Forms;
+
 namespace Siemens.Automation.CommonServices.TextEditor.Accessibility
 {
-    public class AbstractEditorContentAreaLineAccObj
+    public class AbstractEditorContentAreaLineAccObj : AccessibleObject
     {
+        private readonly AccessibleObject m_Owner;
+
+        public AbstractEditorContentAreaLineAccObj(AccessibleObject owner, PLITextView textViewCtrl, IPLINode lastNode, int id)
+        {
+            m_Owner = owner;
+            TextViewCtrl = textViewCtrl;
+            LastNode = lastNode;
+            ID = id;
+        }
+
+        public override AccessibleObject Parent => m_Owner;
+
+        public override AccessibleRole Role => AccessibleRole.Row;
+
+        protected PLITextView TextViewCtrl { get; }
+
+        /// <summary>The node that ends the line.</summary>
+        public IPLINode LastNode { get; }
+
+        public int ID { get; }
+
+        protected virtual AbstractEditorContentAreaSegmentAccObj CreateContentAreaSegmentObject(AccessibleObject owner, PLITextView textViewCtrl, IPLINode node, int id)
+        {
+            return new AbstractEditorContentAreaSegmentAccObj(owner, textViewCtrl, node, id);
+        }
     }
 }

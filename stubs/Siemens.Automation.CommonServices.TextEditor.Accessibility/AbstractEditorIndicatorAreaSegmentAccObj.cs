@@ -1,7 +1,27 @@
-// Stands in for the host framework's Siemens.Automation.CommonServices.TextEditor.Accessibility class AbstractEditorIndicatorAreaSegmentAccObj, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.CommonServices.TextEditor.Accessibility class
+// AbstractEditorIndicatorAreaSegmentAccObj: the accessible object of one segment of an indicator area (the line
+// ending with the given node).
+using System.Windows.Forms;
+
 namespace Siemens.Automation.CommonServices.TextEditor.Accessibility
 {
-    public class AbstractEditorIndicatorAreaSegmentAccObj
+    public class AbstractEditorIndicatorAreaSegmentAccObj : AccessibleObject
     {
+        private readonly AccessibleObject m_Owner;
+
+        public AbstractEditorIndicatorAreaSegmentAccObj(AccessibleObject owner, PLITextView textViewCtrl, IPLINode lastNode, int id)
+        {
+            m_Owner = owner;
+            LastNode = lastNode;
+            ID = id;
+        }
+
+        public override AccessibleObject Parent => m_Owner;
+
+        public override AccessibleRole Role => AccessibleRole.StaticText;
+
+        public IPLINode LastNode { get; }
+
+        public int ID { get; }
     }
 }
