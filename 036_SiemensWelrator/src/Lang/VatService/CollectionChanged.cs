@@ -1,9 +1,10 @@
+using System.Collections.Generic;
+using Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling;
+
 namespace Siemens.Welrator.Lang.VatService
 {
     /// <summary>
-    /// The collection changed, as its users build and read it.
+    /// The lines of a var table's storage were added or deleted, as its users raise and handle it.
     /// </summary>
-    public class CollectionChanged
-    {
-    }
+    public delegate void CollectionChanged(object sender, IList<IVarLineStorage> addedItems, IList<IVarLineStorage> deletedItems);
 }

@@ -1,9 +1,9 @@
+using System.Collections.Generic;
+
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.Xml
 {
     /// <summary>
-    /// The var line storage changed of the PLC languages (named by VarLineStorage).
+    /// The storage of a var line changed: the names of its changed attributes (raised by VarLineStorage).
     /// </summary>
-    public class VarLineStorageChanged
-    {
-    }
+    public delegate void VarLineStorageChanged(object sender, IEnumerable<string> changedAttributes);
 }
