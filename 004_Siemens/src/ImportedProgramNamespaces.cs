@@ -3414,7 +3414,6 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.AttributeSet { }
 namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.Attributes { }
 namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.Change { }
 namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.Conversion { }
-namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.DOL { }
 namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.Data { }
 namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.DataBinding { }
 namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.DebugManagement { }

@@ -14,7 +14,6 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.AttributeSet;
-using Siemens.Welrator.PlcLanguages.Public.BlockInterface.DOL;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.DebugManagement;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.Declaration;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.Visitor;

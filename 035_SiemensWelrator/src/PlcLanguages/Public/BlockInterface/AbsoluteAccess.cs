@@ -4,7 +4,8 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
     using DOL = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
     using Ident = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
     using BlockLogic = Siemens.Welrator.PlcLanguages.BlockLogic;
-    using DOLExternal = Siemens.Welrator.Lang.BlockInterface.DOLExternal;
+    // The type, not its namespace: the namespace ...Public.BlockInterface.DOLExternal would hide an alias of that name.
+    using ParameterArea = Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea;
 
     using PublicUse = Siemens.Welrator.Lang.Infrastructure.ComponentContracts.PublicUseAttribute;
 
@@ -96,17 +97,17 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         /// </summary>
         /// <param name="parameterArea">parametes.</param>
         /// <returns>absolute access.</returns>
-        public AbsoluteAccess Into(DOLExternal.ParameterArea parameterArea)
+        public AbsoluteAccess Into(ParameterArea parameterArea)
         {
             switch (parameterArea)
             {
-                case DOLExternal.ParameterArea.ClassicRealm:
+                case ParameterArea.ClassicRealm:
                     this.Target = AbsoluteAccessTarget.ClassicRealm;
                     break;
-                case DOLExternal.ParameterArea.RetainRealm:
+                case ParameterArea.RetainRealm:
                     this.Target = AbsoluteAccessTarget.RetainRealm;
                     break;
-                case DOLExternal.ParameterArea.VolatileRealm:
+                case ParameterArea.VolatileRealm:
                     this.Target = AbsoluteAccessTarget.VolatileRealm;
                     break;
                 default:

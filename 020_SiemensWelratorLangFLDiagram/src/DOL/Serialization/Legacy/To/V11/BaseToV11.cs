@@ -1,7 +1,6 @@
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.To.V11
 {
 using System;
-using Dependency = Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.To.V11.Dependency;
 
 
 /// <summary>
