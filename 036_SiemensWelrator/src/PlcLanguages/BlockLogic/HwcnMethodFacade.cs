@@ -145,7 +145,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             return 0;
         }
 
-        public (uint asModelIdentifier, string asTargetDescription)? GetASModelDescription(ICoreObject offlineTarget) {
+        public (uint OrderNumber, string Version)? GetASModelDescription(ICoreObject offlineTarget) {
 
             IConfigBase configObject = m_HwcnBasicFacade.GetConfigObject(offlineTarget);
             if (configObject == null)

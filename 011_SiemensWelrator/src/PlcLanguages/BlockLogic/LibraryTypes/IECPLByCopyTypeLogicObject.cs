@@ -1,6 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using JetBrains.Annotations;
+using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
 using Siemens.Automation.CommonServices.Library;
 using Siemens.Automation.CommonServices.Library.BusinessLogic;
 using Siemens.Automation.CommonServices.Library.Support.Type;

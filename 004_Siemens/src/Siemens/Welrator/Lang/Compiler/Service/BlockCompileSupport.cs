@@ -758,7 +758,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			return nextFreeBlockNumber;
 		}
 
-		(int AddedNumber, List<BlockLogicError> Errors) IBlockCompileSupportGeneralMake.RecreateReferencedButDeletedUserDB(ICodeBlock codeBlock)
+		(int, List<BlockLogicError>) IBlockCompileSupportGeneralMake.RecreateReferencedButDeletedUserDB(ICodeBlock codeBlock)
 		{
 			RecreateReferencedButDeletedUserDB recreateReferencedButDeletedUserDB = new RecreateReferencedButDeletedUserDB(codeBlock);
 			var (list, item) = recreateReferencedButDeletedUserDB.RecreateReferencedDB();

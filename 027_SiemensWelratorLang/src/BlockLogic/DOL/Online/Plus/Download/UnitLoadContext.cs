@@ -436,7 +436,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
         /// If the name of the downloaded block is equal to a block in this list,
         /// save a loading report stating why the filtered out block did not undergo opcode repair.
         /// </summary>
-        public HashSet<(BlockClass BlockClass, OnlineID OnlineId)> FilteredOutBlocks => m_FilteredOutBlocks;
+        public HashSet<(BlockClass Class, OnlineID Id)> FilteredOutBlocks => m_FilteredOutBlocks;
 
         /// <summary>
         /// Whether the online definitions contain conflicting system constants definitions
@@ -548,7 +548,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
         /// Starts empty and is never filled here; FilteredOutBlocks returns this same instance for
         /// callers to use.
         /// </summary>
-        private HashSet<(BlockClass BlockClass, OnlineID OnlineId)> m_FilteredOutBlocks = new HashSet<(BlockClass BlockClass, OnlineID OnlineId)>();
+        private HashSet<(BlockClass Class, OnlineID Id)> m_FilteredOutBlocks = new HashSet<(BlockClass Class, OnlineID Id)>();
 
         /// <summary>
         /// Returns if a tag in the given unit is changed

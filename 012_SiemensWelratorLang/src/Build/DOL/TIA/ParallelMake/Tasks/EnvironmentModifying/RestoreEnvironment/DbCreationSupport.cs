@@ -32,7 +32,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.EnvironmentModi
         /// <summary>
         /// Recreates all data blocks referenced by the given code block when they are missing.
         /// </summary>
-        public (int createdCount, List<BlockLogicError> errors) RecreateReferencedDbs(ICodeBlock callerBlock)
+        public (int, List<BlockLogicError>) RecreateReferencedDbs(ICodeBlock callerBlock)
         {
             // Only the count of created blocks leaves this method; the list itself is never
             // returned, so a null result from creation simply does not count.

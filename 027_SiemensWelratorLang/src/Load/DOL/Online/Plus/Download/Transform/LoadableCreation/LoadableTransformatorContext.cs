@@ -119,7 +119,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Loadable
     /// <summary>
     /// Always reports failure with an empty event list.
     /// </summary>
-    public (IDataAccessResult result, IEnumerable<IObjectDescription> events) GetAllOnlineEvents() => (DataAccessResult.Failure(), (IEnumerable<IObjectDescription>) Array.Empty<IObjectDescription>());
+    public (IDataAccessResult result, IEnumerable<IObjectDescription> objectDescriptions) GetAllOnlineEvents() => (DataAccessResult.Failure(), (IEnumerable<IObjectDescription>) Array.Empty<IObjectDescription>());
 
     public byte[] GetInterfaceDescriptionForArea(string area) => Array.Empty<byte>();
 
@@ -176,7 +176,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Loadable
 
     public (IDataAccessResult, IASObjectSimpleWriter?) EnsureExistsAndGetMaxCycleTimeErrorWriter() => (DataAccessResult.Failure(), (IASObjectSimpleWriter) null);
 
-    public (IDataAccessResult result, IReadOnlyDictionary<uint, byte[]> documentsPerRid) GetAllDocumentsForDownload(
+    public (IDataAccessResult result, IReadOnlyDictionary<uint, byte[]> sources) GetAllDocumentsForDownload(
       IEsSourceInfoWriter writer)
     {
       return (DataAccessResult.Failure(), (IReadOnlyDictionary<uint, byte[]>) null);
