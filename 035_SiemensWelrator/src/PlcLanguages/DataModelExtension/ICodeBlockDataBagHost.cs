@@ -3,7 +3,7 @@ namespace Siemens.Welrator.PlcLanguages.DataModelExtension
     /// <summary>
     /// The code block data bag host of the PLC languages (implemented or extended by CodeBlockDataBagContainer, IECPLCodeBlockDataBagManager, IECPLCodeBlockFingerPrintNonRelevantDataManager).
     /// </summary>
-    public interface ICodeBlockDataBagHost
+    public interface ICodeBlockDataBagHost : IDataBags<Siemens.Welrator.PlcLanguages.BlockLogic.ICodeBlockDataBag>
     {
     }
 }

@@ -3,7 +3,7 @@ namespace Siemens.Welrator.PlcLanguages.DataModelExtension
     /// <summary>
     /// The compile unit data bag host of the PLC languages (implemented or extended by CompileUnitDataBagHostBusinessLogic, IECPLCompileUnitDataBagManager).
     /// </summary>
-    public interface ICompileUnitDataBagHost
+    public interface ICompileUnitDataBagHost : IDataBags<Siemens.Welrator.PlcLanguages.BlockLogic.ICompileUnitDataBag>
     {
     }
 }

@@ -3,7 +3,7 @@ namespace Siemens.Welrator.PlcLanguages.DataModelExtension
     /// <summary>
     /// The data block data bag host of the PLC languages (implemented or extended by DataBlockDataBagHost, IECPLDataBlockDataBagManager).
     /// </summary>
-    public interface IDataBlockDataBagHost
+    public interface IDataBlockDataBagHost : IDataBags<Siemens.Welrator.PlcLanguages.BlockLogic.IDataBlockDataBag>
     {
     }
 }

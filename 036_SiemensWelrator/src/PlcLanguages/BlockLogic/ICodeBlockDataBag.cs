@@ -3,7 +3,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// <summary>
     /// The code block data bag of the PLC languages (implemented or extended by CodeBlockDataBagBusinessLogic, CodeBlockDataBagContainer, IECPLCodeBlockDataBagManager).
     /// </summary>
-    public interface ICodeBlockDataBag
+    public interface ICodeBlockDataBag : Siemens.Welrator.PlcLanguages.DataModelExtension.IExtensionDataBag
     {
     }
 }
