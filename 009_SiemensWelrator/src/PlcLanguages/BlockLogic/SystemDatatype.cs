@@ -23,7 +23,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// <summary>
     /// Iecpl system datatype
     /// </summary>
-    internal sealed class SystemDatatype : IecplObjectBase, IInternalSystemDataType
+    internal sealed class SystemDatatype : IecplObjectBase, IInternalSystemDataType, System.IServiceProvider
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="SystemDatatype"/> class.

@@ -13,7 +13,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter
     /// <summary>
     /// Command target associated with a specific view id.
     /// </summary>
-    internal class ViewResponsibleCommandTarget : IViewResponsibleCommandTarget
+    internal class ViewResponsibleCommandTarget : IViewResponsibleCommandTarget, System.IServiceProvider
     {
         #region Fields
 
