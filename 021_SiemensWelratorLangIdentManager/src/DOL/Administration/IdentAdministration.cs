@@ -189,6 +189,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
         /// <param name="accessMode"><see cref="IdentTreeAccessMode"/> mode.</param>
         /// <returns>>The matching <see cref="IIdentAdministrationItem"/>. 
         /// Returns an empty enumeration if <paramref name="pathElements"/> is not a valid key.</returns>
+        // The interface names it GetSimaticStorageItemsByPath.
+        IEnumerable<IIdentAdministrationItem> IIdentAdministration.GetSimaticStorageItemsByPath(IEnumerable<string> pathElements, IdentTreeAccessMode accessMode) =>
+            GetWelratorStorageItemsByPath(pathElements, accessMode);
+
         public IEnumerable<IIdentAdministrationItem> GetWelratorStorageItemsByPath(IEnumerable<string> pathElements, IdentTreeAccessMode accessMode)
         {
             var key = WelratorStorageTree.GetWelratorStorageTreeKey(pathElements, true);

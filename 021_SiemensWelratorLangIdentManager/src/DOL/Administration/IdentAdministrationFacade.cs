@@ -72,6 +72,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
             return items.Select(item =>  ((IIdentAdministrationItemPrivate)item).Ident).Cast<IInterfaceAccess>().ToList();
         }
 
+        // The interface names it GetPersistentSimaticStorages.
+        IList<ISimaticStorage> IIdentAdministrationFacade.GetPersistentSimaticStorages(string key, IdentTreeAccessMode mode) =>
+            GetPersistentWelratorStorages(key, mode);
+
         public IList<ISimaticStorage> GetPersistentWelratorStorages(string key, IdentTreeAccessMode mode)
         {
             var keyList = new List<string> { key };

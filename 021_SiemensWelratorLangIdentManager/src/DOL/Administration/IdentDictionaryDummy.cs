@@ -215,6 +215,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
 			return null;
 		}
 
+		IIdent IIdentAdministrationFacade.GetFromSymbolicDictionary(IIdentPrivate ident, IdentSearchMode searchMode)
+		{
+			ThrowNoOneIsRegisteredToTheIdentDictionaryFacadeException();
+			return null;
+		}
+
 		/// <summary>
 		/// Clear throws too. Clean-up code that may run before Register() must be ready to handle
 		/// the exception.

@@ -211,7 +211,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
 
         public virtual IInterfaceAccessTree InterfaceAccessTree => null;
 
-        public virtual IWelratorStorageTree WelratorStorageTree => null;
+        public virtual ISimaticStorageTree SimaticStorageTree => null;
 
         /// <summary>
         /// An unknown RefId is ignored here, unlike Remove(int), which throws.

@@ -129,6 +129,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl {
 
 		public ISimaticStorage SimaticStorageIdent { get; set; }
 
+		// The private interface names it the Welrator storage ident.
+		ISimaticStorage IAccessObjectPrivate.WelratorStorageIdent => SimaticStorageIdent;
+
 		public int ElementBitSize { get; set; }
 
 		public uint RelBitOffset { get; set; }

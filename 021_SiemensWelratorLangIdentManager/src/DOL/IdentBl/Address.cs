@@ -39,6 +39,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 
         internal TempAddressData AddressData => (TempAddressData)ConstantData;
 
+        // The interface names the storage as Simatic storage; this class as Welrator storage.
+        int IAddress.SimaticStorageRefID => WelratorStorageRefID;
+
+        ISimaticStorageExtended IAddress.GetSimaticStorage() => GetWelratorStorage();
+
         public ISimaticStorageExtended GetWelratorStorage()
         {
             // A RefId of 0 stands for a NULL pointer, and null is returned without any lookup.
