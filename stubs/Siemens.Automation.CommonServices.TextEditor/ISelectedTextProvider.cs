@@ -3,6 +3,6 @@ namespace Siemens.Automation.CommonServices.TextEditor
 {
     public interface ISelectedTextProvider
     {
-        string SelectedText { get; set; }
+        string SelectedText { get; }
     }
 }

@@ -215,7 +215,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
 			return null;
 		}
 
-		IIdent IIdentAdministrationFacade.GetFromSymbolicDictionary(IIdentPrivate ident, IdentSearchMode searchMode)
+		IIdent IIdentAdministrationFacade.GetFromSymbolicDictionary(IdentBl.Interfaces.IIdentPrivate ident, IdentSearchMode searchMode)
 		{
 			ThrowNoOneIsRegisteredToTheIdentDictionaryFacadeException();
 			return null;

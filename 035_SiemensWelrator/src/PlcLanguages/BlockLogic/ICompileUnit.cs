@@ -38,7 +38,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         string ProgrammingContext { get; set; }
 
-        string Title { get; set; }
+        string Title { get; }
 
         IAwlStatementCompiler GetAwlCompiler();
 
@@ -48,7 +48,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         IDictionary<CultureInfo, string> TitleDictionary { get; set; }
 
-        byte[] Compilation { get; set; }
+        byte[] Compilation { get; }
 
         XmlReader XmlReader { get; }
 
