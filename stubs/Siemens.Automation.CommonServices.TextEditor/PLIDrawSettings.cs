@@ -1,7 +1,15 @@
-// Stands in for the host framework's Siemens.Automation.CommonServices.TextEditor class PLIDrawSettings, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.CommonServices.TextEditor class PLIDrawSettings, as the PLC languages name it:
+// the colours a text view draws with; an editor's settings override them.
+using System.Drawing;
+
 namespace Siemens.Automation.CommonServices.TextEditor
 {
     public class PLIDrawSettings
     {
+        /// <summary>The background of the details overlay.</summary>
+        public virtual Color DetailsOverlayBackColor => SystemColors.Info;
+
+        /// <summary>The background of the details overlay's indicator area.</summary>
+        public virtual Color DetailsOverlayIndicatorBackColor => SystemColors.Control;
     }
 }
