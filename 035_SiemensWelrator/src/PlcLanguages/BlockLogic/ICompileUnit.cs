@@ -7,6 +7,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.FLDiagram.DebugInfo;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
@@ -37,7 +38,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         string ProgrammingContext { get; set; }
 
-        string Title { get; set; }
+        string Title { get; }
 
         IAwlStatementCompiler GetAwlCompiler();
 
@@ -47,7 +48,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         IDictionary<CultureInfo, string> TitleDictionary { get; set; }
 
-        byte[] Compilation { get; set; }
+        byte[] Compilation { get; }
 
         XmlReader XmlReader { get; }
 

@@ -82,5 +82,13 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
 
         /// <summary>Resolve 'this'.</summary>
         ResolveThis = 65536,
+        Value = 0x20000,
+        Const = 0x40000,
+        Plus = 0x80000,
+        UDA = 0x100000,
+        Types = 0x200000,
+        IBF = 0x400000,
+        Members = 0x800000,
+        ShowBase = 0x1000000,
     }
 }
