@@ -23,6 +23,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 
 		public HmiObjectHandle(Type hmiType, Guid id) : this(hmiType?.FullName, id) { }
 
+		/// <summary>A handle naming only a type (no object yet).</summary>
+		public HmiObjectHandle(Type hmiType) : this(hmiType, Guid.Empty) { }
+
 		/// <summary>The type of the object (resolved from its full name); null for an empty handle.</summary>
 		public Type HmiType { get { return this.hmiType == null ? null : TypeResolver.Resolve(this.hmiType); } }
 

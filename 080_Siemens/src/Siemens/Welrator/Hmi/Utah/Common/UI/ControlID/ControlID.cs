@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Text;
 using Siemens.Welrator.Hmi.Utah.Common.Utils;
+using Win32 = Siemens.Welrator.Hmi.Utah.Common.Utils.Win32;
 
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.ControlID
 {

@@ -20,7 +20,7 @@ using Siemens.Welrator.Hmi.Utah.Project;
 
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls
 {
-	public class FileBrowseControl : System.Windows.Forms.UserControl
+	public class FileBrowseControl : Siemens.Welrator.Hmi.Utah.Common.UI.Controls.UserControl
 	{
 		/// <summary>
 		/// The name column width is static, so every instance of this control remembers it; -1

@@ -28,10 +28,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls
         private FileComboBox fileComboBox;
         private FileBrowseControl fileBrowseControl1;
         IContext appContext = null;
-        System.Windows.Forms.Label fileNameLabel;
-        System.Windows.Forms.Label fileOfTypeLabel;
+        Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Label fileNameLabel;
+        Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Label fileOfTypeLabel;
         DevExpress.SideBar.SideBarCtl openModeSideBar;
-        System.Windows.Forms.Panel filePanel;
+        Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Panel filePanel;
         System.Windows.Forms.ComboBox fileTypeComboBox;
         FileAutoCompleteCombobox fileNameComboBox;
         System.Windows.Forms.ImageList sideBarImageList;
@@ -44,7 +44,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls
         const string DesktopIdent = "Desktop";
         const string myComputerIdent = "MyComputer";
         const string myNetworkIdent = "MyNetwork";
-        private System.Windows.Forms.Panel fileModePanel;
+        private Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Panel fileModePanel;
         bool saveMode;
         /// <summary>
         /// Maps custom sidebar identifiers to their folder paths; created on the first custom icon
@@ -320,9 +320,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls
             this.fileComboBox = new FileComboBox();
             this.fileBrowseControl1 = new FileBrowseControl(this.fileComboBox);
 
-            this.filePanel = new System.Windows.Forms.Panel();
-            this.fileOfTypeLabel = new System.Windows.Forms.Label();
-            this.fileNameLabel = new System.Windows.Forms.Label();
+            this.filePanel = new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Panel();
+            this.fileOfTypeLabel = new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Label();
+            this.fileNameLabel = new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Label();
             this.fileTypeComboBox = new System.Windows.Forms.ComboBox();
             this.fileTypeComboBox.Name = "fileTypeComboBox";
             this.fileNameComboBox = new FileAutoCompleteCombobox();
@@ -330,7 +330,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls
             this.openModeSideBar = new DevExpress.SideBar.SideBarCtl();
             this.openModeSideBar.Name = "openModeSideBar";
             this.sideBarImageList = new System.Windows.Forms.ImageList(this.components);
-            fileModePanel = new System.Windows.Forms.Panel();
+            fileModePanel = new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Panel();
             this.filePanel.SuspendLayout();
             this.fileModePanel.SuspendLayout();
             this.SuspendLayout();
@@ -417,7 +417,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls
             // fileNameComboBox
             // 
             this.fileNameComboBox.Anchor = ((System.Windows.Forms.AnchorStyles)(resources.GetObject("fileNameComboBox.Anchor")));
-            this.fileNameComboBox.AutoCompleteFlag = (Siemens.Welrator.Hmi.Utah.Common.Utils.Win32.AutoCompleteFlags)(((int)(Siemens.Welrator.Hmi.Utah.Common.Utils.Win32.AutoCompleteFlags.SHACF_FILESYS_ONLY)));
+            this.fileNameComboBox.AutoCompleteFlag = (AutoCompleteFlags)(((int)(AutoCompleteFlags.SHACF_FILESYS_ONLY)));
             this.fileNameComboBox.Dock = ((System.Windows.Forms.DockStyle)(resources.GetObject("fileNameComboBox.Dock")));
             this.fileNameComboBox.ImeMode = ((System.Windows.Forms.ImeMode)(resources.GetObject("fileNameComboBox.ImeMode")));
             this.fileNameComboBox.Location = ((System.Drawing.Point)(resources.GetObject("fileNameComboBox.Location")));
