@@ -1104,9 +1104,10 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
         /// <param name="propertyName">The name of the property.</param>
         /// <param name="result">The value of the property.</param>
         /// <returns>Continue processing (property will not be set).</returns>
-        public override bool InternalGetProperty(string propertyName, ref object result)
+        public override bool InternalGetProperty(string propertyName, out object result)
         {
             bool bResult = false;
+            result = null;
             // Once a real child exists, every property read goes to it. Before that, only
             // non-child properties go to the parent. A false result leaves the value to the
             // proxy's own store.

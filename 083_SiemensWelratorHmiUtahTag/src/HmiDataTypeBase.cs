@@ -250,6 +250,12 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
             return TypeClass == DataTypeClass.ASType;
         }
 
+        /// <summary>Whether this is a string type of the controller (an AS type held as an internal string).</summary>
+        public virtual bool IsExternalStringType()
+        {
+            return IsASType() && InternalDataType == (int)InternalDataTypes.String;
+        }
+
         public virtual bool IsSinged() { return isSigned; }
         #endregion
 

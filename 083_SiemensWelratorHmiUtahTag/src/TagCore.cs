@@ -61,9 +61,10 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 
         #region property access methods
 
-        public virtual bool InternalGetProperty(String propertyName, ref Object result)
+        public virtual bool InternalGetProperty(String propertyName, out Object result)
         {
             bool retVal = false;
+            result = null;
 
             // Single child tags expose no ArrayCount here.
             if (propertyName.Equals("ArrayCount") && TagChildTypes.Single == this.TagChildType)

@@ -38,6 +38,8 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 
 		bool IsASType();
 
+		bool IsExternalStringType();
+
 		bool IsSinged();
 
 		bool CanContain(IDataTypeInfoService dataType);

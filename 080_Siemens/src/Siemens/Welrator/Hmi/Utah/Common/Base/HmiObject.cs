@@ -14,9 +14,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// the events it raises when it changes. The Do... methods and the virtual members are the
 	/// places a derived object hooks in.
 	/// </summary>
-	public abstract class HmiObject : IInternalHmiObject, IHmiObjectEvents, IPropertyTable, ICustomTypeDescriptor, IHmiObjectState, IHmiObjectResources
+	public abstract partial class HmiObject : IInternalHmiObject, IHmiObjectEvents, IPropertyTable, ICustomTypeDescriptor, IHmiObjectState, IHmiObjectResources
 	{
-		private IHmiObjects manager;
+		protected IHmiObjects manager;
 		private Guid id;
 		private string name;
 		private string originalName;
@@ -32,13 +32,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		private bool flushed = true;
 		private DateTime createTime = DateTime.Now;
 		private DateTime lastModified = DateTime.Now;
-		private readonly HandleReferences backReferences;
-		private readonly HandleReferences forwardReferences;
+		protected HmiObjectReferences backReferences;
+		protected HmiObjectReferences forwardReferences;
 
 		protected HmiObject()
 		{
-			this.backReferences = new HandleReferences(this);
-			this.forwardReferences = new HandleReferences(this);
+			this.backReferences = new HmiObjectReferences(this, false);
+			this.forwardReferences = new HmiObjectReferences(this, true);
 		}
 
 		#region events
@@ -1130,107 +1130,6 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		public override string ToString()
 		{
 			return this.Name ?? base.ToString();
-		}
-
-		/// <summary>The handles an object refers to, or that refer to it.</summary>
-		private sealed class HandleReferences : IHmiObjectReferencesEx
-		{
-			private readonly ArrayList handles = new ArrayList();
-			private readonly HmiObject owner;
-
-			public HandleReferences(HmiObject owner)
-			{
-				this.owner = owner;
-			}
-
-			public IManagerHost ManagerHost
-			{
-				get { return this.owner.ManagerHost; }
-			}
-
-			public IList GetReferencesByType(Type hmiType)
-			{
-				ArrayList handles = new ArrayList();
-				foreach (HmiObjectHandle handle in this.handles)
-				{
-					if (hmiType == null || handle.HmiTypeFullName == hmiType.FullName)
-					{
-						handles.Add(handle);
-					}
-				}
-				return handles;
-			}
-
-			public bool Contains(HmiObjectHandle handle)
-			{
-				return this.handles.Contains(handle);
-			}
-
-			public IList GetReferencingObjects(string hmiTypeFullName)
-			{
-				return this.GetReferencingObjects(hmiTypeFullName, null, false);
-			}
-
-			public IList GetReferencingObjects(Type hmiType)
-			{
-				return this.GetReferencingObjects(hmiType?.FullName, null, false);
-			}
-
-			public IList GetReferencingObjects(Type hmiType, bool returnBase)
-			{
-				return this.GetReferencingObjects(hmiType?.FullName, null, returnBase);
-			}
-
-			/// <summary>The objects of the handles of the type (resolved in the owner's project) the selector chooses.</summary>
-			public IList GetReferencingObjects(string hmiTypeFullName, IHmiObjectMemberSelector selector, bool returnBase)
-			{
-				ArrayList objects = new ArrayList();
-				IManagerHost managerHost = this.owner.ManagerHost;
-				foreach (HmiObjectHandle handle in this.handles)
-				{
-					if (handle.HmiTypeFullName == null || (hmiTypeFullName != null && handle.HmiTypeFullName != hmiTypeFullName))
-					{
-						continue;
-					}
-					IHmiObject referencing = returnBase ? handle.GetHmiBaseObject(managerHost) : handle.GetHmiObject(managerHost);
-					if (referencing != null && (selector == null || selector.MatchesFilter(referencing.BaseHmiObject ?? referencing)))
-					{
-						objects.Add(referencing);
-					}
-				}
-				return objects;
-			}
-
-			public int Count
-			{
-				get { return this.handles.Count; }
-			}
-
-			public bool Add(HmiObjectHandle handle)
-			{
-				if (this.handles.Contains(handle))
-				{
-					return false;
-				}
-				this.handles.Add(handle);
-				return true;
-			}
-
-			public bool Remove(HmiObjectHandle handle)
-			{
-				int index = this.handles.IndexOf(handle);
-				if (index < 0)
-				{
-					return false;
-				}
-				this.handles.RemoveAt(index);
-				return true;
-			}
-
-			public IEnumerator GetEnumerator()
-			{
-				return this.handles.GetEnumerator();
-			}
 		}
 	}
 }

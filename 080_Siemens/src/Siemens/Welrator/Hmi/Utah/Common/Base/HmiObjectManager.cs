@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// finds, copies and lists them, keeps the type's prototype, and hands the objects' events on
 	/// to its listeners. A manager is attached to its context like a service.
 	/// </summary>
-	public class HmiObjectManager : IInternalHmiObjectManager, IHmiObjectManagerDataAccess, IHmiObjectManagerEvents, ISnapIn, IManager, IInternalContext, IInternalDataAccess, IHmiDataAccessController, IHmiObjectManagerCollections, IHmiObjectManagerResources
+	public partial class HmiObjectManager : IInternalHmiObjectManager, IHmiObjectManagerDataAccess, IHmiObjectManagerEvents, ISnapIn, IManager, IInternalContext, IInternalDataAccess, IHmiDataAccessController, IHmiObjectManagerCollections, IHmiObjectManagerResources
 	{
 		private readonly Type hmiType;
 		private readonly Hashtable objects = new Hashtable();
@@ -320,10 +320,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			return handles;
 		}
 
-		/// <summary>The objects the selector chooses, a page of them.</summary>
-		protected IList LoadObjects(int startIndex, int count, IHmiObjectMemberSelector memberSelector, bool returnBase, bool sorted, bool storeToResultsCache)
+		/// <summary>The objects the selector chooses, a page of them (all of them where the count is 0).</summary>
+		public IList LoadObjects(int startIndex, int count, IHmiObjectMemberSelector memberSelector, bool returnBase, bool sorted, bool storeToResultsCache)
 		{
-			return this.GetObjects(memberSelector, null, startIndex, count, returnBase, ContainerLoadOptions.None);
+			return this.GetObjects(memberSelector, null, startIndex, count == 0 ? -1 : count, returnBase, ContainerLoadOptions.None);
 		}
 
 		public virtual IList GetObjects(IHmiObjectMemberSelector memberSelector, IList ids, int startIndex, int count, bool returnBase, ContainerLoadOptions loadOptions)

@@ -40,6 +40,16 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			set { this["ForwardReferences"] = value; }
 		}
 
+		public HmiObjectHandle Parent
+		{
+			get { return this["Parent"] is HmiObjectHandle parent ? parent : HmiObjectHandle.Empty; }
+		}
+
+		public bool IsMigrated
+		{
+			get { return this["IsMigrated"] is bool migrated && migrated; }
+		}
+
 		public string Name
 		{
 			get { return this["Name"] as string; }

@@ -58,5 +58,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		void LoadChildren(Type[] childTypes);
 		void UnloadChildren();
 		void UnloadChildren(IList childTypes);
+		bool Deleted { get; }
+		bool Prototype { get; }
 	}
 }

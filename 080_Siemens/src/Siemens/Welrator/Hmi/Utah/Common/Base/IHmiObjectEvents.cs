@@ -13,5 +13,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		event HmiObjectEventHandler ObjectUnDeletedEvent;
 		event HmiObjectEventHandler ObjectAddedEvent;
 		event HmiObjectEventHandler ObjectRemovedEvent;
+		void SuspendEvents();
+		void ResumeEvents();
 	}
 }

@@ -14,5 +14,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		int IndexOfObject(IHmiObjectMemberSelector selector, Guid id);
 		IList LoadIds(int start, int count, IHmiObjectMemberSelector selector, bool sorted);
 		IList GetObjects(IHmiObjectMemberSelector selector, IList ids, int start, int count, bool load, bool sorted);
+		IList LoadObjects(int startIndex, int count, IHmiObjectMemberSelector memberSelector, bool returnBase, bool sorted, bool storeToResultsCache);
+		IList GetSystemFolders(IHmiObject hmiObject);
+		IHmiObject CreateHmiObject(HmiObjectHandle parent, string name, IDictionary initData);
 	}
 }

@@ -8,5 +8,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		bool Destroyed { get; }
 
 		bool Prototype { get; }
+
+		bool Created { get; }
+
+		bool Modified { get; }
 	}
 }

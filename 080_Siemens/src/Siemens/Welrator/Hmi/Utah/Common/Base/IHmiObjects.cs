@@ -35,5 +35,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		IList GetSystemFolders(HmiObjectHandle handle);
 		IList GetAllSystemFolders();
 		IMemberSelectorFilter GetMemberSelectorFilter(string type, params object[] parameters);
+		int GetObjectCount(IHmiObjectMemberSelector memberSelector);
+		int GetUserObjectCount(IHmiObject refObject);
+		IHmiObject[] GetHmiObjects(Guid[] ids);
+		HmiObjectHandle GetNearestParent(IHmiObject refObject);
+		ProxyTypes ProxyType { get; }
+		Type GetDeviceProxyType(Type deviceType);
+		IHmiObjectCollection GetStaticCollection(IHmiObjectCollectionEventFilter eventFilter, IHmiObjectMemberSelector memberSelector, bool loadContainedChildren);
+		IHmiObjectCollection GetDynamicCollection(IHmiObjectCollectionEventFilter eventFilter, IHmiObjectMemberSelector memberSelector, bool loadContainedChildren);
+		bool HasUniqueNames { get; }
 	}
 }

@@ -8,7 +8,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base.DataAccess
 	/// stands, their ids and the objects. The answers are kept per selector until the caches are
 	/// reset (the manager resets them when its objects change) or the selector changes.
 	/// </summary>
-	public class HmiDataAccess : IHmiObjectManagerDataAccess
+	public partial class HmiDataAccess : IHmiObjectManagerDataAccess
 	{
 		private static readonly object AllObjects = new object();
 		private readonly IHmiDataAccessController controller;

@@ -1,0 +1,151 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+
+using Siemens.Welrator.Hmi.Utah.Device;
+
+
+namespace Siemens.Welrator.Hmi.Utah.Common.Base
+{
+	/// <summary>
+	/// Members of the HMI object base that the derived objects (tags, texts, columns, axes ...) use:
+	/// holding events back, changes by category, touching, the load checks of their references, the
+	/// device's services and generation.
+	/// </summary>
+	public abstract partial class HmiObject
+	{
+		private int suspendedEvents;
+
+		/// <summary>Holds the object's change events back until <see cref="ResumeEvents"/>.</summary>
+		public void SuspendEvents()
+		{
+			this.suspendedEvents++;
+		}
+
+		public void ResumeEvents()
+		{
+			if (this.suspendedEvents > 0)
+			{
+				this.suspendedEvents--;
+			}
+		}
+
+		protected bool EventsSuspended
+		{
+			get { return this.suspendedEvents > 0; }
+		}
+
+		/// <summary>A change of the property in the given categories: the object is modified, the manager told.</summary>
+		protected virtual void OnObjectChanged(AffectedCategories affectedCategory, string propertyName, object oldValue)
+		{
+			this.OnObjectModified(propertyName, oldValue);
+			(this.manager as IInternalHmiObjectManager)?.ObjectChanged(affectedCategory, this,
+				new ObjectChangedEventArgsCreator(() => new ObjectChangedEventArgs(this, propertyName, oldValue)), !this.EventsSuspended);
+		}
+
+		/// <summary>Marks the object modified (to be saved) without a change of a property.</summary>
+		public void Touch()
+		{
+			this.modified = true;
+			this.flushed = false;
+			this.lastModified = DateTime.Now;
+		}
+
+		/// <summary>SYSTEM: marks the object as a prototype (or not).</summary>
+		protected void InternalSetPrototype(bool set)
+		{
+			this.prototype = set;
+		}
+
+		/// <summary>Whether the reference (a child) is of the child type being loaded.</summary>
+		protected static bool IsChildLoadNecessary4Type(HmiObjectHandle handle, Type currentChildType)
+		{
+			return IsHandleOfType(handle, currentChildType);
+		}
+
+		/// <summary>Whether the reference is of the type whose objects are being loaded.</summary>
+		protected static bool IsReferenceLoadNecessary4Type(HmiObjectHandle handle, Type currentChildType)
+		{
+			return IsHandleOfType(handle, currentChildType);
+		}
+
+		private static bool IsHandleOfType(HmiObjectHandle handle, Type type)
+		{
+			if (handle.IsEmpty || type == null)
+			{
+				return false;
+			}
+			Type handleType = handle.HmiType;
+			return handleType != null ? type.IsAssignableFrom(handleType) : handle.HmiTypeFullName == type.FullName;
+		}
+
+		/// <summary>The service of the device types' proxies (null outside a project).</summary>
+		[Browsable(false)]
+		public IDeviceProxyService DeviceProxyService
+		{
+			get { return this.Context?.GetService(typeof(IDeviceProxyService)) as IDeviceProxyService; }
+		}
+
+		/// <summary>The text that describes the object in messages.</summary>
+		[Browsable(false)]
+		public virtual string Info
+		{
+			get { return this.GetInfoText(); }
+		}
+
+		/// <summary>The generation of the object's device (its type-info "Device_Generation"); Undefined without a device.</summary>
+		[Browsable(false)]
+		public DeviceGeneration DeviceGeneration
+		{
+			get
+			{
+				IHmiDevice device = this.Device as IHmiDevice;
+				return device?.GetDeviceTypeInfo("Device_Generation") is DeviceGeneration generation ? generation : DeviceGeneration.Undefined;
+			}
+		}
+
+		/// <summary>The UI thread's invoker where a call from another thread must go through it; else null.</summary>
+		protected ISynchronizeInvoke IsAsyncCallPossible()
+		{
+			ISynchronizeInvoke invoker = this.Context?.GetService(typeof(ISynchronizeInvoke)) as ISynchronizeInvoke;
+			return invoker != null && invoker.InvokeRequired ? invoker : null;
+		}
+
+		/// <summary>The resources of the object's manager.</summary>
+		protected System.Resources.ResourceManager ResourceManager
+		{
+			get { return (this.manager as HmiObjectManager)?.ResourceManager; }
+		}
+
+		/// <summary>
+		/// The ids of the system folders of the type on the device of the object (where the numbers
+		/// and names of the type must be unique); null where the device has none.
+		/// </summary>
+		public static ArrayList GetObjectFoldersOnDevice(IManagerHost managerHost, Type hmiType, IHmiObject hmiObject, bool includeDevice)
+		{
+			IHmiObjects manager = managerHost?[hmiType];
+			IHmiObject device = hmiObject?.Device;
+			if (manager == null || device == null)
+			{
+				return null;
+			}
+			ArrayList folders = new ArrayList();
+			foreach (object folder in manager.GetSystemFolders(device.Handle))
+			{
+				if (folder is IHmiObject folderObject)
+				{
+					folders.Add(folderObject.Id);
+				}
+				else if (folder is HmiObjectHandle handle)
+				{
+					folders.Add(handle.Id);
+				}
+			}
+			if (includeDevice)
+			{
+				folders.Add(device.Id);
+			}
+			return folders.Count == 0 ? null : folders;
+		}
+	}
+}

@@ -1,0 +1,133 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using Siemens.Welrator.Hmi.Utah.Common.Services;
+using Siemens.Welrator.Hmi.Utah.Database;
+using Siemens.Welrator.Hmi.Utah.Device;
+
+
+namespace Siemens.Welrator.Hmi.Utah.Common.Base
+{
+	/// <summary>
+	/// Members of the manager base that the derived managers (tags, texts, columns, axes, curves ...)
+	/// use: counts, the default folder name, the project's services, devices and proxies.
+	/// </summary>
+	public partial class HmiObjectManager
+	{
+		/// <summary>How many of the manager's objects the selector chooses.</summary>
+		public int GetObjectCount(IHmiObjectMemberSelector memberSelector)
+		{
+			return this.Select(memberSelector).Count;
+		}
+
+		/// <summary>Makes sure the objects the selector chooses are loaded.</summary>
+		public void EnsureObjectsLoaded(IHmiObjectMemberSelector memberSelector)
+		{
+			this.LoadObjects(0, -1, memberSelector, true, false, false);
+		}
+
+		/// <summary>The objects with the ids (those the manager has).</summary>
+		public IHmiObject[] GetHmiObjects(Guid[] ids)
+		{
+			IList found = this.GetObjects(null, ids, 0, -1, false, ContainerLoadOptions.None);
+			IHmiObject[] hmiObjects = new IHmiObject[found.Count];
+			found.CopyTo(hmiObjects, 0);
+			return hmiObjects;
+		}
+
+		/// <summary>The system folders of the manager's type on the device of the object.</summary>
+		public IList GetSystemFolders(IHmiObject hmiObject)
+		{
+			return hmiObject == null ? new ArrayList() : this.GetSystemFolders(hmiObject.Handle);
+		}
+
+		/// <summary>The name of the manager's default folder (from its resources; else its type's name).</summary>
+		public virtual string GetDefaultFolderName(IHmiObject device = null)
+		{
+			string folderName = this.GetString("DefaultFolderName");
+			return folderName == "DefaultFolderName" ? this.HmiTypeName : folderName;
+		}
+
+		/// <summary>
+		/// The parent a new object of the manager's type gets near the object: the default system
+		/// folder of the type on the object's device; else the object's own parent.
+		/// </summary>
+		public virtual HmiObjectHandle GetNearestParent(IHmiObject refObject)
+		{
+			if (refObject == null)
+			{
+				return HmiObjectHandle.Empty;
+			}
+			IHmiObject folder = this.GetDefaultSystemFolder(refObject);
+			return folder != null ? folder.Handle : refObject.Parent;
+		}
+
+		/// <summary>Which objects the manager hands out.</summary>
+		public virtual ProxyTypes ProxyType
+		{
+			get { return ProxyTypes.Common; }
+		}
+
+		/// <summary>Whether the manager is creating objects (its own create steps run).</summary>
+		[Browsable(false)]
+		public bool Creating { get; set; }
+
+		/// <summary>Whether the project was converted from an older version on opening (set by the opening).</summary>
+		[Browsable(false)]
+		public bool IsProjectConverted { get; set; }
+
+		/// <summary>The project's event manager.</summary>
+		public IEventManager EventManager
+		{
+			get { return this.Context?.GetService(typeof(IEventManager)) as IEventManager; }
+		}
+
+		/// <summary>The project's device proxy service.</summary>
+		public IDeviceProxyService DeviceProxyService
+		{
+			get { return this.Context?.GetService(typeof(IDeviceProxyService)) as IDeviceProxyService; }
+		}
+
+		/// <summary>The database's service of unique numbers and names.</summary>
+		public IDatabaseNameService DatabaseNameService
+		{
+			get { return this.Context?.GetService(typeof(IDatabaseNameService)) as IDatabaseNameService; }
+		}
+
+		/// <summary>The UI thread's invoker of the project.</summary>
+		public ISynchronizeInvoke Synchronizer
+		{
+			get { return this.Context?.GetService(typeof(ISynchronizeInvoke)) as ISynchronizeInvoke; }
+		}
+
+		/// <summary>The type of the device the handle's object is on (null where there is none).</summary>
+		public Type GetDeviceType(HmiObjectHandle handle)
+		{
+			IHmiObject hmiObject = handle.GetHmiBaseObject(this.Context);
+			IHmiObject device = hmiObject?.Device;
+			return (device as IHmiDevice)?.DeviceType ?? hmiObject?.GetDeviceType();
+		}
+
+		/// <summary>The class of the proxy of the manager's type on the device type (null where there is none).</summary>
+		public Type GetDeviceProxyType(Type deviceType)
+		{
+			return deviceType == null ? null : this.DeviceProxyService?.GetDeviceProxyType(this.hmiType, deviceType);
+		}
+
+		/// <summary>A page of the objects, sorted by name.</summary>
+		protected IList SortObjects(IList hmiObjects, int startIndex, int count)
+		{
+			ArrayList sorted = new ArrayList(hmiObjects);
+			sorted.Sort(new NameComparer());
+			return Page(sorted, startIndex, count);
+		}
+
+		private sealed class NameComparer : IComparer
+		{
+			public int Compare(object x, object y)
+			{
+				return string.Compare((x as IHmiObject)?.Name, (y as IHmiObject)?.Name, StringComparison.CurrentCulture);
+			}
+		}
+	}
+}
