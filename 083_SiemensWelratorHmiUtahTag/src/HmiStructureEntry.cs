@@ -506,7 +506,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag {
 		/// Notify referring structure entries about a change to an array or structure.
 		/// </summary>
 		public void NotifyReferencesStructureEntries() {
-			var matches = ((IHmiObjectReferencesEx)Parent.GetHmiBaseObject((IBaseHmiObjects)(((IInternalContext)manager).ManagerHost[TypeResolver.Structure] as HmiObjectManager)).BackReferences)
+			var matches = ((IHmiObjectReferencesEx)Parent.GetHmiBaseObject((IHmiObjects)(((IInternalContext)manager).ManagerHost[TypeResolver.Structure] as HmiObjectManager)).BackReferences)
 				.GetReferencingObjects(TypeResolver.StructureEntry.FullName)
 				.Cast<HmiStructureEntry>()
 				.Where(obj => obj.Parent.Id != Parent.Id && !obj.Deleted)
@@ -529,7 +529,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag {
 			if (false == Prototype && hmiObjectHandle.GetHmiObject(Context) is HmiStructure copiedStructure) {
 				ObjectChangedEventArgs args = new ObjectChangedEventArgs(this, "DataType", hmiObjectHandle);
 
-				if (Parent.GetHmiBaseObject((IBaseHmiObjects)(((IInternalContext)manager).ManagerHost[TypeResolver.Structure] as HmiObjectManager)) is HmiStructure structure) {
+				if (Parent.GetHmiBaseObject((IHmiObjects)(((IInternalContext)manager).ManagerHost[TypeResolver.Structure] as HmiObjectManager)) is HmiStructure structure) {
 					structure.OnChildObjectChanged(this, args);
 				}
 			}
@@ -1576,7 +1576,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag {
 				else {
 					// Referencing entries are structure members whose DataType points at this
 					// structure. Members of the owning structure itself are skipped.
-					var items = ((IHmiObjectReferencesEx)structure.GetHmiBaseObject((IBaseHmiObjects)(((IInternalContext)manager).ManagerHost[TypeResolver.Structure] as HmiObjectManager)).BackReferences)
+					var items = ((IHmiObjectReferencesEx)structure.GetHmiBaseObject((IHmiObjects)(((IInternalContext)manager).ManagerHost[TypeResolver.Structure] as HmiObjectManager)).BackReferences)
 						.GetReferencingObjects(TypeResolver.StructureEntry.FullName)
 						.Cast<HmiStructureEntry>()
 						.Where(obj => obj.Parent.Id != Parent.Id && !obj.Deleted)

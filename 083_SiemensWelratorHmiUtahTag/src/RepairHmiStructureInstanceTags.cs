@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
+using Siemens.Welrator.Hmi.Utah.Common.Services;
 using Siemens.Welrator.Hmi.Utah.Modules.ScreenModules;
 using Siemens.Welrator.Hmi.Utah.Common.Utils;
 using Siemens.Welrator.Hmi.Utah.Common.Extensability;

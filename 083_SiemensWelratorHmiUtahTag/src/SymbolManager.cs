@@ -1,3 +1,4 @@
+using Siemens.Automation.Basics.Extensions;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.Services;
 using Siemens.Welrator.Hmi.Utah.Common.Utils.Helpers;

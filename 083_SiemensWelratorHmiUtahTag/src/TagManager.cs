@@ -763,7 +763,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 					// target put back onto it after the replace.
 					if(sourceDataTypeInternalName == targetDataTypeInternalName) {
 						// save all tag which target tag referenced, we will re-reference it to structure tag.
-						IList references = ((IHmiObjectReferencesEx)targetTag.forwardReferences).GetReferencingObjects ( TypeResolver.Tag );
+						IList references = ((IHmiObjectReferencesEx)targetTag.ForwardReferences).GetReferencingObjects ( TypeResolver.Tag );
 
 						targetTag.IsReplaceTarget = true;
 						result = base.ReplaceHmiObject ( sourceTag, targetTag, copier );

@@ -22,6 +22,9 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 		Dynamic,
 		StandardRange,
 		ULong,
-		UShort
+		UShort,
+		Free,
+		Fixed,
+		ReachOne
 	}
 }

@@ -258,7 +258,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
             {
                 // Unlike MaxSize, the handle is resolved through the font list manager, and the
                 // font list's default Font is used rather than a per-language one.
-                IHmiFontList fontList = hmiFontListHandle.GetHmiBaseObject(this.FontListManager as IBaseHmiObjects) as IHmiFontList;
+                IHmiFontList fontList = hmiFontListHandle.GetHmiBaseObject(this.FontListManager as IHmiObjects) as IHmiFontList;
                 if (null != fontList)
                 {
                     size = GdiHelper.MeasureStringGdi(graphics, Text, fontList.Font, (DeviceGeneration == DeviceGeneration.NortaVel15A) ? GdiHelper.TextSpecialAdjust.None : GdiHelper.TextSpecialAdjust.AddPixel);
@@ -281,7 +281,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 
             if (graphics != null)
             {
-                IHmiFontList fontList = hmiFontListHandle.GetHmiBaseObject(this.FontListManager as IBaseHmiObjects) as IHmiFontList;
+                IHmiFontList fontList = hmiFontListHandle.GetHmiBaseObject(this.FontListManager as IHmiObjects) as IHmiFontList;
                 if (null != fontList)
                 {
                     // Measures the text and font of the named language only, without the device

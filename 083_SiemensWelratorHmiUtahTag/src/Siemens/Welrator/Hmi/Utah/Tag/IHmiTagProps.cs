@@ -7,7 +7,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 	/// The tag properties that a structure entry passes to the tags made from it: start value and
 	/// limits.
 	/// </summary>
-	public interface IHmiTagProps
+	public interface IHmiTagProps : IHmiTagPropsBase
 	{
 		string StartValue { get; }
 		HmiObjectHandle LimitHigh { get; }

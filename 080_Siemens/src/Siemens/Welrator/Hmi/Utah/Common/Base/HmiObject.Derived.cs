@@ -58,13 +58,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		}
 
 		/// <summary>Whether the reference (a child) is of the child type being loaded.</summary>
-		protected static bool IsChildLoadNecessary4Type(HmiObjectHandle handle, Type currentChildType)
+		protected bool IsChildLoadNecessary4Type(HmiObjectHandle handle, Type currentChildType)
 		{
 			return IsHandleOfType(handle, currentChildType);
 		}
 
 		/// <summary>Whether the reference is of the type whose objects are being loaded.</summary>
-		protected static bool IsReferenceLoadNecessary4Type(HmiObjectHandle handle, Type currentChildType)
+		protected bool IsReferenceLoadNecessary4Type(HmiObjectHandle handle, Type currentChildType)
 		{
 			return IsHandleOfType(handle, currentChildType);
 		}
@@ -77,6 +77,23 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			}
 			Type handleType = handle.HmiType;
 			return handleType != null ? type.IsAssignableFrom(handleType) : handle.HmiTypeFullName == type.FullName;
+		}
+
+		/// <summary>The children of the type (from the type's manager) under this object that the selector chooses.</summary>
+		public IList GetChildren(Type childType, IHmiObjectMemberSelector memberSelector, bool returnBase, bool load)
+		{
+			ArrayList children = new ArrayList();
+			if (this.ManagerHost?[childType] is HmiObjectManager childManager)
+			{
+				foreach (IHmiObject child in childManager.LoadObjects(0, -1, memberSelector, returnBase, false, false))
+				{
+					if ((child.BaseHmiObject ?? child).Parent == this.Handle)
+					{
+						children.Add(child);
+					}
+				}
+			}
+			return children;
 		}
 
 		/// <summary>The service of the device types' proxies (null outside a project).</summary>

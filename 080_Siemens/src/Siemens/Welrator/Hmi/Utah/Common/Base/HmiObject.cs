@@ -14,7 +14,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// the events it raises when it changes. The Do... methods and the virtual members are the
 	/// places a derived object hooks in.
 	/// </summary>
-	public abstract partial class HmiObject : IInternalHmiObject, IHmiObjectEvents, IPropertyTable, ICustomTypeDescriptor, IHmiObjectState, IHmiObjectResources
+	public abstract partial class HmiObject : IInternalHmiObject, IHmiObjectEvents, IPropertyTable, ICustomTypeDescriptor, IHmiObjectState, IHmiObjectResources, IInternalObjectAccess
 	{
 		protected IHmiObjects manager;
 		private Guid id;

@@ -9,7 +9,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// handles and objects chosen by a member selector. A flat adapter has no hierarchy; derived
 	/// adapters (trees) add one.
 	/// </summary>
-	public class HmiObjectCollectionAdapter : IHmiObjectCollectionAdapter
+	public partial class HmiObjectCollectionAdapter : IHmiObjectCollectionAdapter
 	{
 		public HmiObjectCollectionAdapter(IHmiObjectManagerDataAccess manager, IHmiObjectCollectionEventFilter eventFilter, IHmiObjectMemberSelector memberSelector)
 		{

@@ -17,5 +17,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		public HmiObjectHandleList(ICollection handles) : base(handles)
 		{
 		}
+
+		public HmiObjectHandleList(int capacity) : base(capacity)
+		{
+		}
 	}
 }

@@ -20,6 +20,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			return this.Select(memberSelector).Count;
 		}
 
+		/// <summary>The object with the id; its proxy unless the base object is asked for.</summary>
+		public IHmiObject GetHmiObject(Guid id, bool returnBase)
+		{
+			return this.GetHmiObject(id, returnBase, true, false);
+		}
+
 		/// <summary>Makes sure the objects the selector chooses are loaded.</summary>
 		public void EnsureObjectsLoaded(IHmiObjectMemberSelector memberSelector)
 		{

@@ -183,7 +183,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		public static bool IsFolder(Type hmiType) => Is(hmiType, Folder);
 		public static bool IsHmiBlob(Type hmiType) => Is(hmiType, HmiBlobType);
 		public static bool IsImageList(Type hmiType) => Is(hmiType, ImageList);
-		public static bool IsMultiplexEntry(Type hmiType) => Is(hmiType, MultiplexEntry);
+		public static bool IsMultiplexEntry(this Type hmiType) => Is(hmiType, MultiplexEntry);
 		public static bool IsPopupScreen(Type hmiType) => Is(hmiType, PopupScreenType);
 		public static bool IsProject(Type hmiType) => Is(hmiType, Project);
 		public static bool IsRecipeEntry(Type hmiType) => Is(hmiType, RecipeEntry);
@@ -192,7 +192,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		public static bool IsScreen(Type hmiType) => Is(hmiType, Screen);
 		public static bool IsScreenItem(Type hmiType) => Is(hmiType, ScreenItem);
 		public static bool IsScreenItemSoftkey(Type hmiType) => Is(hmiType, ScreenItemSoftkeyType);
-		public static bool IsStructure(Type hmiType) => Is(hmiType, Structure);
+		public static bool IsStructure(this Type hmiType) => Is(hmiType, Structure);
 		public static bool IsStructureEntry(Type hmiType) => Is(hmiType, StructureEntry);
 		public static bool IsSymbol(Type hmiType) => Is(hmiType, Symbol);
 		public static bool IsSystemMessage(Type hmiType) => Is(hmiType, SystemMessage);

@@ -677,7 +677,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 
                     if (resultsWithChildren != null && resultsWithChildren.Contains(id))
                     {
-                        IHmiBaseInfo x = ((IBaseHmiObjects)Manager).GetHmiObject(id, true) as IHmiBaseInfo;
+                        IHmiBaseInfo x = ((IHmiObjects)Manager).GetHmiObject(id, true) as IHmiBaseInfo;
                         if ((x != null) && (x.HasChildren(childHmiType)))
                         {
                             IHmiObjectCollection coll = x.GetChildCollection(null, childHmiType);

@@ -1,0 +1,8 @@
+namespace Siemens.Welrator.Hmi.Utah.Common.Base
+{
+	/// <summary>Whether the adapter's collection is shown as a hierarchy (children under their parents) or flat.</summary>
+	public partial class HmiObjectCollectionAdapter
+	{
+		public bool UseHierarchy { get; set; }
+	}
+}
