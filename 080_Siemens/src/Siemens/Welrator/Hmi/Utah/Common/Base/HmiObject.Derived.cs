@@ -16,6 +16,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	{
 		private int suspendedEvents;
 
+		/// <summary>The copier of the copy the object's properties are being taken in (null outside a copy).</summary>
+		protected ICopier copier;
+
 		/// <summary>Holds the object's change events back until <see cref="ResumeEvents"/>.</summary>
 		public void SuspendEvents()
 		{
@@ -77,6 +80,19 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			}
 			Type handleType = handle.HmiType;
 			return handleType != null ? type.IsAssignableFrom(handleType) : handle.HmiTypeFullName == type.FullName;
+		}
+
+		/// <summary>
+		/// The reason a property is invalid, named with the property where it is read away from the
+		/// property (on export or transfer); as it is elsewhere.
+		/// </summary>
+		protected MultiLanguageStringData WrapMessageForReason(string propertyName, MultiLanguageStringData invalidReason, ValidationScenario reason)
+		{
+			if (invalidReason == null || (reason & (ValidationScenario.Export | ValidationScenario.Transfer)) == 0)
+			{
+				return invalidReason;
+			}
+			return new MultiLanguageStringData(propertyName + ": " + invalidReason);
 		}
 
 		/// <summary>The children of the type (from the type's manager) under this object that the selector chooses.</summary>

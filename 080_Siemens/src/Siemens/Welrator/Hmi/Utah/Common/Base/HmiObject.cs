@@ -1029,8 +1029,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		/// <summary>Takes the source's properties (not its id, name or parent), then its references.</summary>
 		public virtual void CopyProperties(IHmiObject source, IDictionary initData, ICopier copier)
 		{
+			this.copier = copier;
 			this.DoCopyProperties(source, initData);
 			this.DoCopyReferences(source, initData, copier);
+			this.copier = null;
 		}
 
 		/// <summary>Takes the source's properties for an object that stands in for an open reference.</summary>

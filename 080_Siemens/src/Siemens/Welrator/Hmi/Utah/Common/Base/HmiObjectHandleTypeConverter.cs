@@ -9,7 +9,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// Shows an object handle as the full name of its object and finds the object of the given
 	/// type by that name again. The project context comes from the descriptor context.
 	/// </summary>
-	public class HmiObjectHandleTypeConverter : TypeConverter
+	public partial class HmiObjectHandleTypeConverter : TypeConverter
 	{
 		private readonly Type hmiType;
 
