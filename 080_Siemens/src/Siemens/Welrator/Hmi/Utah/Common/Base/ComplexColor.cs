@@ -8,7 +8,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// A colour that is either one colour or a gradient.
 	/// </summary>
 	[Serializable]
-	public class ComplexColor : ICloneable
+	public partial class ComplexColor : ICloneable
 	{
 		public ComplexColor(SimpleColor simpleColor)
 		{

@@ -39,9 +39,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 				{
 					if (attribute is ApplicableTypes applicable && applicable.Types != null)
 					{
-						foreach (string typeName in applicable.Types)
+						foreach (object each in applicable.Types)
 						{
-							Type type = TypeResolver.Resolve(typeName);
+							Type type = each as Type ?? TypeResolver.Resolve(each as string);
 							if (type != null && !types.Contains(type))
 							{
 								types.Add(type);
@@ -49,7 +49,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 						}
 						if (applicable.IsDefaultType && applicable.Types.Length > 0 && typeToSelect == null)
 						{
-							typeToSelect = applicable.Types[0];
+							object first = applicable.Types[0];
+							typeToSelect = (first as Type)?.FullName ?? first as string;
 						}
 					}
 				}
