@@ -171,7 +171,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 				this.lastWrappedEditFrame = null;
 				FrameSelectedEventArgs newArgs = new FrameSelectedEventArgs(null);
 				newArgs.SelectedFrame = null; // means we have changed to an unhandled snapin
-				EventManager["FrameSelectedEvent"].Targets(this, newArgs);
+				EventManager["FrameSelectedEvent"].Targets.Invoke(this, newArgs);
 
 				if(activeSnapIn is IMCOEM_SnapIn)
 				{
@@ -230,12 +230,12 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 					ViewSelectedEventArgs argsView = new ViewSelectedEventArgs((IView)wrappedUtahFrame1.View);
 
 					IEventManager evtManager = (IEventManager)this.utahInterfaces.ApplicationContext.GetService(typeof(IEventManager));
-					evtManager["ViewSelectedEvent"].Targets(this, argsView);
+					evtManager["ViewSelectedEvent"].Targets.Invoke(this, argsView);
 					
 					// forward the notification of a changed frame
 					FrameSelectedEventArgs newArgs = new FrameSelectedEventArgs(wrappedUtahFrame1.Frame);
 					newArgs.SelectedFrame = wrappedUtahFrame1.Frame;
-					EventManager["FrameSelectedEvent"].Targets(this, newArgs);
+					EventManager["FrameSelectedEvent"].Targets.Invoke(this, newArgs);
 					
 					// Stored only after both events fired; if an event throws, the catch resets
 					// focusChanging and the same frame is processed again next time.
@@ -262,7 +262,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 				// focus on Framemanager controlled DockeanbleFrames which are not supporting edit operations
 				FrameSelectedEventArgs newArgs = new FrameSelectedEventArgs(wrappedUtahFrame1.Frame);
 				newArgs.SelectedFrame = wrappedUtahFrame1.Frame;
-				EventManager["FrameSelectedEvent"].Targets(this, newArgs);
+				EventManager["FrameSelectedEvent"].Targets.Invoke(this, newArgs);
 				this.lastWrappedEditFrame = null;
 			}
 		}
@@ -682,7 +682,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
                 System.Guid parentFolderDevice = ((ICachedObject)frame.FolderFrame.Device).Id;
                 if(deviceInChange == parentFolderDevice)
                 {
-                    EventManager["ViewSelectedEvent"].Targets(frame, newArgs);
+                    EventManager["ViewSelectedEvent"].Targets.Invoke(frame, newArgs);
                 }
               }
 			}

@@ -311,7 +311,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion {
 						{
 							HmiObjectEventArgs myargs =
 								new HmiObjectEventArgs(hmiRootFolder.Context, hmiRootFolder.FolderInstance);
-							localEventManager[eventID].Targets(this, myargs);
+							localEventManager[eventID].Targets.Invoke(this, myargs);
 						}
 					}
 					catch (Exception ex)
@@ -330,7 +330,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion {
 						{
                             HmiObjectEventArgs myargs =
 								new HmiObjectEventArgs(hmiRoot.Context, hmiRoot.FolderInstance);
-							localEventManager["ChangeDeviceType"].Targets(this, myargs);
+							localEventManager["ChangeDeviceType"].Targets.Invoke(this, myargs);
 						}
 					}
 					catch (Exception ex)
@@ -2930,7 +2930,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion {
             // selection changes.
             FrameSelectedEventArgs args = new FrameSelectedEventArgs(this.projectTree);
 
-            em["FrameSelectedEvent"].Targets(this, args);
+            em["FrameSelectedEvent"].Targets.Invoke(this, args);
 
 
 			this.LocalSelectionService.SetPrimarySelection(hmoObject);

@@ -849,7 +849,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                     if (eventManager != null)
                     {
                         OnCreatingNewDeviceEventArgs args = new OnCreatingNewDeviceEventArgs(device.DeviceType);
-                        eventManager["OnCreatingNewDevice"].Targets(this, args);
+                        eventManager["OnCreatingNewDevice"].Targets.Invoke(this, args);
                         if (args.NewDeviceType != null)
                         {
                             // assign new device type

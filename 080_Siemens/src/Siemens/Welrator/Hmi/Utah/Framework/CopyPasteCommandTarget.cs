@@ -515,7 +515,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework {
 									// PasteFinished is raised only on success, after the
 									// transaction has finished.
 									PasteFinishedEventArgs args = new PasteFinishedEventArgs(rootObjectInfos);
-									this.EventManager[PasteFinishedEventArgs.EventName].Targets(this, args);
+									this.EventManager[PasteFinishedEventArgs.EventName].Targets.Invoke(this, args);
 								}
 							}
 							finally

@@ -329,7 +329,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
                 if (customizationService != null)
                     customizationService.SaveSetting(CustomizationTypes.User, "EnableToolTips", HelpManager.AreToolTipsEnabled);
                 // Listeners are told after the setting is stored, so they see the new value.
-                EventManager["OnToolTipsEnabledChanged"].Targets(this, EventArgs.Empty);
+                EventManager["OnToolTipsEnabledChanged"].Targets.Invoke(this, EventArgs.Empty);
             }
         }
 

@@ -32,5 +32,9 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 		void MinimizeWorkbenchFrame();
 		void RefreshFloatingWindow(string resId);
 		void SetName(string newName, string filePath);
+		/// <summary>The control in the title bar that holds the main menu.</summary>
+		DevExpress.XtraBars.ToolbarForm.ToolbarFormControl ToolbarControl { get; }
+		/// <summary>The item in the title bar that shows the project's name.</summary>
+		DevExpress.XtraBars.BarStaticItem StaticItem { get; }
 	}
 }

@@ -26,7 +26,7 @@ using DevExpress.XtraBars;
 namespace Siemens.Welrator.Hmi.Utah.Framework
 {
     [UtahSnapInService(), UtahGlobalAttribute()]
-    public class WorkbenchFrame : UTAHToolBarForm, IWorkbenchFrame, IControl
+    public class WorkbenchFrame : UTAHToolBarForm, IWorkbenchFrame, IControl, IApplicationHost
     {
         #region Member attributes
         private const int WM_UTAHDOCOMMANDS = 0x0400 /* WM_USER */;
@@ -915,7 +915,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
                     // child controls.
                     foreach (Control ctrl in Controls)
                     {
-                        if (ctrl is Splitter)
+                        if (ctrl is System.Windows.Forms.Splitter)
                         {
                             ctrl.Visible = true;
                         }
@@ -955,7 +955,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
                     silentWindowState = this.WindowState;
 
                     // hack, to prevent flicker while hiding nortaVel
-                    this.BeginInvoke(new Action(() => this.ShowInTaskbar = false));
+                    this.BeginInvoke(new System.Action(() => this.ShowInTaskbar = false));
 
                     // Work around for a problem with the windows size calculation at restarting NortaVel
                     // after listening mode. Thus RestoreBounds returns wrong values. 
@@ -1287,7 +1287,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
             Exiting = true;
             if (EventManager != null)
             {
-                EventManager["ApplicationExit"].Targets(this, eventArgs);
+                EventManager["ApplicationExit"].Targets.Invoke(this, eventArgs);
             }
             Exiting = !eventArgs.Cancel;
             return Exiting;
@@ -1952,7 +1952,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
             if (EventManager != null)
             {
                 // Listeners are told before the base OnLoad raises the Load event.
-                EventManager["WorkbenchFrameLoad"].Targets(this, null);
+                EventManager["WorkbenchFrameLoad"].Targets.Invoke(this, null);
             }
             base.OnLoad(e);
         }

@@ -16,7 +16,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		Siemens.Welrator.Hmi.Utah.Framework.ISmartStartState SmartStartState { get; }
 		ApplicationModes ApplicationMode { get; }
 		string BaseDirectory { get; }
-		bool SilentMode { get; }
+		bool SilentMode { get; set; }
 		bool IsRestrictedExecutionMode { get; }
 		bool IsExportImport { get; }
 		bool ConversionActive { get; }

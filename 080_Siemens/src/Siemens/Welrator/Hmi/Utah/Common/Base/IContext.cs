@@ -25,5 +25,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		void DeleteContextStorage(IContextStorage contextStorage);
 		bool IsEquivalent(IContext otherContext);
 		IMemoryMonitor MemoryMonitor { get; }
+		/// <summary>Checks that the services attached to the context (and its children) may run here.</summary>
+		void CheckRunPermissionOfAttachedServices();
 	}
 }

@@ -5,5 +5,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// </summary>
 	public interface IContextStorage
 	{
+		/// <summary>The context that holds the storage; null once it is deleted.</summary>
+		IContext Context { get; }
+		string Name { get; }
 	}
 }

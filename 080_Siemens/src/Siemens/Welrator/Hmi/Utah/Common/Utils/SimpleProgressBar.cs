@@ -213,7 +213,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils
             // If no "ProgressBarStatus" event is registered, the status is dropped without error.
             if (mEvent != null)
             {
-                mEvent.Targets(this, progressBarStatusEventArgs);
+                mEvent.Targets.Invoke(this, progressBarStatusEventArgs);
             }
         }
 

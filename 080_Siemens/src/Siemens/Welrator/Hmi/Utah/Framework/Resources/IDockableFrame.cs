@@ -7,7 +7,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 	/// <summary>
 	/// A frame that docks in the main window, floats or hides automatically.
 	/// </summary>
-	public interface IDockableFrame
+	public interface IDockableFrame : IFrame, ICustomResource
 	{
 		Guid Guid { get; set; }
 		string Caption { get; set; }
@@ -21,5 +21,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 		void SetIcon(Bitmap icon);
 		void SetVisible(bool flag, bool stayVisible);
 		void ShowSlide(bool flagShow);
+		bool Visible { get; set; }
+		/// <summary>Raised when the user shows or hides the frame.</summary>
+		event UserVisibleChangedEventHandler UserVisibleChanged;
 	}
 }

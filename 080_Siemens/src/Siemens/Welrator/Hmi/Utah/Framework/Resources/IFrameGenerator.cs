@@ -9,5 +9,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 		/// Typed as object; callers cast it to FrameManager.
 		/// </summary>
 		object GetFrameManager { get; }
+		/// <summary>Checks the menu entry of the view that is selected now.</summary>
+		void UpdateSelectedViewMenuItem();
 	}
 }

@@ -1,3 +1,7 @@
+using System.Windows.Forms;
+
+using Siemens.Welrator.Hmi.Utah.Common.Base;
+
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 {
 	/// <summary>
@@ -5,5 +9,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 	/// </summary>
 	public interface IToolBarButtonDropDown
 	{
+		/// <summary>The button itself is clicked: the current value is applied again.</summary>
+		void ButtonClick(object sender, object toolbarResource, object oldPropertyValue);
+
+		/// <summary>Drops the control down below the button.</summary>
+		void ShowDropDown(Control sender, object mytoolbarres, IContext Mycontext);
 	}
 }

@@ -428,12 +428,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
             {
                 //Fire undo action started event
                 if (undoActionStarted != null)
-                    undoActionStarted.Targets(this, new EventArgs());
+                    undoActionStarted.Targets.Invoke(this, new EventArgs());
                 //Do the Undo/Redo
                 undoManagerEx.XDoTo(undounit, action);
                 //Fire the undo action finished event
                 if (undoActionFinished != null)
-                    undoActionFinished.Targets(this, new EventArgs());
+                    undoActionFinished.Targets.Invoke(this, new EventArgs());
             }
             //Clear the list
             this.Names = null;

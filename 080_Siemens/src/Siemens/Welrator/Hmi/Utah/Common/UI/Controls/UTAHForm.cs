@@ -11,6 +11,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 	{
 		private TestInfoHolder testInfoHolder = new TestInfoHolder();
 
+		/// <summary>The kind of window whose border style the form has.</summary>
+		public ThemeBorderStyle FormType { get; set; }
+
 		public void SetAutotestInfo(string info)
 		{
 			this.testInfoHolder.TestInfoText = info;

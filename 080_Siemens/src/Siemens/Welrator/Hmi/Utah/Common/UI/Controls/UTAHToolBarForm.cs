@@ -11,6 +11,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 	{
 		private TestInfoHolder testInfoHolder = new TestInfoHolder();
 
+		/// <summary>The kind of window whose border style the form has.</summary>
+		public ThemeBorderStyle FormType { get; set; }
+
+		/// <summary>Whether the title bar shows the form's text.</summary>
+		public bool ShowText { get; set; } = true;
+
 		public void SetAutotestInfo(string info)
 		{
 			this.testInfoHolder.TestInfoText = info;

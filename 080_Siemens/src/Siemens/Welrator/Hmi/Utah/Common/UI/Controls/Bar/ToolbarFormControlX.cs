@@ -86,6 +86,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar
         #region properties
 
         // ReSharper disable InconsistentNaming
+        /// <summary>Whether clicks on the static items of the title bar (the project's name) are handled.</summary>
+        public bool HandleBarStaticItemClicks { get; set; } = true;
+
         [XtraSerializableProperty]
         public bool Global
         {
