@@ -14,5 +14,12 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 		void ExtendActiveResources(IList list);
 		void StartManagerUpdates();
 		void StopManagerUpdates();
+		DevExpress.XtraBars.BarManager Manager { get; }
+		/// <summary>The document manager of the tabbed views; null in skins without one.</summary>
+		DevExpress.XtraBars.Docking2010.DocumentManager DocumentManager { get; }
+		/// <summary>The custom visible state of a resource that is shown (newState) or hidden.</summary>
+		Siemens.Welrator.Hmi.Utah.Framework.Resources.CustomVisibleStates SetResourceCustomState(Siemens.Welrator.Hmi.Utah.Framework.Resources.ICustomResource res, bool newState);
+		/// <summary>Stores the visible tool bars as the active resources of the active view's snap-in.</summary>
+		void UpdateDefaultActiveResources(bool checkGlobal);
 	}
 }

@@ -33,7 +33,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 
 		public ApplicableTypes(string types, string editor, string typeConverter, string initData, bool isDefaultType, bool createAllowed, ValidationStyle validationStyle, int propertyMode)
 		{
-			this.Types = (types ?? "").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+			this.ApplicableTypeNames = (types ?? "").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 			this.Editor = editor;
 			this.TypeConverter = typeConverter;
 			this.InitData = initData;
@@ -43,7 +43,29 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			this.PropertyMode = propertyMode;
 		}
 
-		public string[] Types { get; }
+		/// <summary>The names of the types, as the attribute gives them.</summary>
+		public string[] ApplicableTypeNames { get; }
+
+		/// <summary>The types of the names (null for a name no loaded assembly holds).</summary>
+		public Type[] Types
+		{
+			get { return Array.ConvertAll(this.ApplicableTypeNames, name => TypeResolver.Resolve(name)); }
+		}
+
+		/// <summary>The place of the types in the editor's list of types (ascending).</summary>
+		public int SortIndex { get; set; }
+
+		public ObjectPickerTypes ObjectPickerType { get; set; } = ObjectPickerTypes.Filtered;
+
+		/// <summary>Whether the user may choose the types in the editor.</summary>
+		public bool UserSelectable { get; set; } = true;
+
+		/// <summary>Whether the object picker offers an empty entry.</summary>
+		public bool EmptyItemRequired { get; set; }
+
+		public bool BrowsingWithoutParentFolder { get; set; }
+		public bool IsArrayTagEnabled { get; set; }
+		public bool IsStructureTagEnabled { get; set; }
 		public string Editor { get; }
 		public string TypeConverter { get; }
 		public string InitData { get; }

@@ -35,7 +35,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 	[UtahRestrictedAccess(
 		 ".Framework.Resources.ResourceManager; .Framework.Resources.IResourceGenerator; .Framework.ICommandTarget",
 		  "Only the resource manager and other resource generators may access this service.")]
-	public class BarManagerCreator
+	public class BarManagerCreator : IBarManagerCreator
 		: IBarManagerCreator, ILoadable
 	{
 		private IContext context;
@@ -465,6 +465,31 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 					}
 				}
 			}
+		}
+
+		/// <summary>
+		/// Stores the ids of the visible tool bars (with those that always stay visible) as the active
+		/// resources of the active view's snap-in; global tool bars count only with checkGlobal.
+		/// </summary>
+		public void UpdateDefaultActiveResources(bool checkGlobal)
+		{
+			IView view = GetActiveView();
+			IList bars = this.Bars;
+			if (view == null || view.SnapIn == null || bars == null)
+			{
+				return;
+			}
+			List<string> ids = new List<string>();
+			foreach (object bar in bars)
+			{
+				IToolBarResource toolBar = bar as IToolBarResource;
+				if (toolBar != null && toolBar.VisibleState && (checkGlobal || !toolBar.Global) && !ids.Contains(toolBar.ID))
+				{
+					ids.Add(toolBar.ID);
+				}
+			}
+			ExtendActiveResources(ids);
+			CachedSettingsHelper.SaveSetting(CustomizationTypes.User, "ActiveResources_" + view.SnapIn.GetType().FullName, ids, context);
 		}
 
 		/// <summary>

@@ -54,7 +54,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 			get { return this.listFrames; }
 		}
 
-		/// <summary>The floating frame forms (FrameForm).</summary>
+		/// <summary>The floating frame forms.</summary>
 		public ArrayList ListCollections
 		{
 			get { return this.listCollections; }
@@ -86,32 +86,6 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 			{
 				frame.DockPanel.Text = frame.Text;
 				frame.DockPanel.TabText = frame.Text;
-			}
-		}
-
-		/// <summary>The frame of the form whose caption has the focus; null if none has it.</summary>
-		public FrameControl CheckForActiveCaption(FrameForm form)
-		{
-			foreach (FrameControl frame in this.listFrames)
-			{
-				if (frame.FindForm() == form && frame.ContainsFocus)
-				{
-					return frame;
-				}
-			}
-			return null;
-		}
-
-		/// <summary>Gives the focus back to the frame of the form that had it last.</summary>
-		public void SetFocusInLastFrame(FrameForm form)
-		{
-			foreach (FrameControl frame in this.listFrames)
-			{
-				if (frame.Name == form.LastFrameContainsFocusID && frame.FindForm() == form)
-				{
-					frame.Focus();
-					return;
-				}
 			}
 		}
 

@@ -752,7 +752,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
         /// <param name="appTyp">The app typ.</param>
         private void SetEditor(ApplicableTypes appTyp)
         {
-            if (!string.IsNullOrEmpty(appTyp.EditorName))
+            if (!string.IsNullOrEmpty(appTyp.Editor))
             {
                 if (typesEditorsMapping == null)
                 {
@@ -766,16 +766,16 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
                 // higher SortIndex decides the editor for that type.
                 if (!typesEditorsMapping.Contains(key))
                 {
-                    typesEditorsMapping.Add(key, new ApplicableTypeEntry(appTyp.EditorName, key));
+                    typesEditorsMapping.Add(key, new ApplicableTypeEntry(appTyp.Editor, key));
                 }
                 else
                 {
-                    typesEditorsMapping[key] = new ApplicableTypeEntry(appTyp.EditorName, key);
+                    typesEditorsMapping[key] = new ApplicableTypeEntry(appTyp.Editor, key);
                 }
 
                 if (appTyp.IsDefaultType)
                 {
-                    editorName = appTyp.EditorName;
+                    editorName = appTyp.Editor;
                 }
             }
         }
@@ -848,7 +848,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
             // change.
             userDefinedSelector =
                 new MemberSelector(new ExcludeFilter(true, true, true),
-                    new StringFilter(appType.Filter), null);
+                    new StringFilter(appType.InitData), null);
             holder.UserDefinedSelector = userDefinedSelector.Clone() as IHmiObjectMemberSelector;
         }
 
@@ -953,8 +953,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
 
         private void SetCanCreateNewObjects(ApplicableTypes appTyp, ParametersHolder holder)
         {
-            canCreateNewObjects = appTyp.CanCreateNewObjects;
-            holder.CanCreateNewObjects = appTyp.CanCreateNewObjects;
+            canCreateNewObjects = appTyp.CreateAllowed;
+            holder.CanCreateNewObjects = appTyp.CreateAllowed;
         }
 
         private IList RetrieveTypesUsingService()

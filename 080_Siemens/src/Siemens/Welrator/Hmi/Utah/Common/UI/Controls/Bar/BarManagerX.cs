@@ -154,7 +154,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar
             var barx = e.Item.Tag as BarX;
             if (barx != null)
             {
-                var manager = context?.GetService(typeof(Siemens.Welrator.Hmi.Utah.Framework.Resources.IBarManagerCreator)) as Siemens.Welrator.Hmi.Utah.Framework.Resources.IBarManagerCreator;
+                var manager = context?.GetService(typeof(Siemens.Welrator.Hmi.Utah.Framework.IBarManagerCreator)) as Siemens.Welrator.Hmi.Utah.Framework.IBarManagerCreator;
                 if (manager != null)
                 {
                     // The creator service computes a custom visible state from the bar's current
