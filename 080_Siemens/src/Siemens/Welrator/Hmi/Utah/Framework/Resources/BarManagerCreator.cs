@@ -35,7 +35,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 	[UtahRestrictedAccess(
 		 ".Framework.Resources.ResourceManager; .Framework.Resources.IResourceGenerator; .Framework.ICommandTarget",
 		  "Only the resource manager and other resource generators may access this service.")]
-	public class BarManagerCreator : IBarManagerCreator
+	public class BarManagerCreator
 		: IBarManagerCreator, ILoadable
 	{
 		private IContext context;
