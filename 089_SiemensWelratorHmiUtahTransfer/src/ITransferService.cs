@@ -330,6 +330,13 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
         Task<(TransferResults result, bool networkDiscoveryState)> GetNetworkDiscoveryState(string transferSettings, string hostName);
 
         /// <summary>
+        /// Gets the project source file stored on the device.
+        /// </summary>
+        /// <param name="hostName">The address of the device.</param>
+        /// <returns>The operation result and the local file the project source was written to.</returns>
+        Task<(TransferResults functionResult, string projectSourceFile)> GetProjectSourceFileAsync(string hostName);
+
+        /// <summary>
         /// Sets the Network discovery status from the device.
         /// </summary>
         /// <param name="transferSettings">The device transfer settings (e.g. HTTPS,10.248.29.39,80,10.248.25.39,80).</param>

@@ -718,9 +718,9 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                 ProBackupControl ctrlBackup = new ProBackupControl(Context);
                 ctrlBackup.DecorationType = Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Decorator.DecoratorType.Line;
                 ctrlBackup.DecorationStyle = Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Decorator.DecoratorStyle.Line;
-                dialog.Add(ctrlBackup);
-                dialog.Style = DialogStyle.Standard;
-                dialog.Buttons = DialogButtons.OK | DialogButtons.Cancel;
+                ((IDialog)dialog).Add(ctrlBackup);
+                ((IDialog)dialog).Style = DialogStyle.Standard;
+                ((IDialog)dialog).Buttons = DialogButtons.OK | DialogButtons.Cancel;
                 ResourceManager rm = new ResourceManager(typeof(AppTransferSnapIn));
                 string sTitle = rm.GetString("BackupDialogTitle");
                 dialog.Title = sTitle;
@@ -1179,9 +1179,9 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                 dialog.Buttons = DialogButtons.OK | DialogButtons.Cancel;
                 ResourceManager rm = new ResourceManager(typeof(AppTransferSnapIn));
                 string sTitle = rm.GetString("ComSettingsDialogTitle");
-                dialog.Title = sTitle;
+                ((IDialog)dialog).Title = sTitle;
 
-                if (dialog.Show() == DialogResult.OK)
+                if (((IDialog)dialog).Show() == DialogResult.OK)
                 {
                     backupType = ctrlBackup.BackupType;
                     backupFile = ctrlBackup.BackupFile;
@@ -1333,7 +1333,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                         ProjectSourceFileUploadAsync(devControl.CurrentOnlineAccess, devControl.CurrentDeviceTypeInfo).ContinueWith((Task<String> task) =>
                         {
                             // close current project, will be handled by the command
-                            if (task.IsCompletedSuccessfully)
+                            if (task.Status == TaskStatus.RanToCompletion)
                             {
                                 string projectFile = task.Result;
                                 ICommandRouter commandRouter = this.Context.GetService(typeof(ICommandRouter)) as ICommandRouter;

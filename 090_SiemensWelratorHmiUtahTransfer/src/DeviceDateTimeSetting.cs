@@ -297,9 +297,9 @@ public class DeviceDateTimeSetting : TransferServiceControl, ITransferComSetttin
 		ResourceManager frameworkResource = new ResourceManager(typeof(ProTransResources));
 		string value = frameworkResource.GetString("DatetimeSettings");
 		string value2 = frameworkResource.GetString("RetrieveInformation");
-		InitializeProgress(value, -1, canCancel: false);
+		InitializeProgress(value, -1, allowCancel: false);
 		UpdateProgress(value2, 1);
-		EnableContainerForm(enable: false);
+		EnableContainerForm(enabled: false);
 		// The transfer service is fetched again for each request, so it follows the current device
 		// type.
 		transferService = base.Context.GetTransferService(DeviceTypeInfo.DeviceType);
@@ -351,7 +351,7 @@ public class DeviceDateTimeSetting : TransferServiceControl, ITransferComSetttin
 		finally
 		{
 			DisconnectEvents();
-			EnableContainerForm(enable: true);
+			EnableContainerForm(enabled: true);
 			CloseProgress();
 		}
 	}
@@ -440,9 +440,9 @@ public class DeviceDateTimeSetting : TransferServiceControl, ITransferComSetttin
 		ResourceManager frameworkResource = new ResourceManager(typeof(ProTransResources));
 		string value = frameworkResource.GetString("DatetimeSettings");
 		string value2 = frameworkResource.GetString("ApplySettings");
-		InitializeProgress(value, -1, canCancel: false);
+		InitializeProgress(value, -1, allowCancel: false);
 		UpdateProgress(value2, 1);
-		EnableContainerForm(enable: false);
+		EnableContainerForm(enabled: false);
 		transferService = base.Context.GetTransferService(DeviceTypeInfo.DeviceType);
 		try
 		{
@@ -468,7 +468,7 @@ public class DeviceDateTimeSetting : TransferServiceControl, ITransferComSetttin
 		finally
 		{
 			DisconnectEvents();
-			EnableContainerForm(enable: true);
+			EnableContainerForm(enabled: true);
 			CloseProgress();
 		}
 	}

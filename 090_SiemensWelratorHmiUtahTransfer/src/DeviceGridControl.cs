@@ -423,7 +423,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                 Persistency = true
             };
 
-            this.gridAdapter.Setup(deviceDataGridView, null, resources);
+            this.gridAdapter.Setup(deviceDataGridView, null, resources, HmiObjectHandle.Empty, null);
             if (this.gridAdapter != null)
             {
                 this.gridAdapter.ColumnHeaderContextMenuMode = UtahGridAdapter.ContextMenuModes.Hidden;

@@ -72,7 +72,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
 
         public int TransferAction { get; }
 
-        public override int CurrentCategory => (int)TransferActionCategory.ProSave;
+        public override int CurrentCategory => 9;
 
         public bool DoVerifySettings(String comSettings)
         {
@@ -184,7 +184,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
 
         public NTPSettingControl()
         {
-            TransferAction = (int)TransferActionEnum.ProSave_NtpSetting;
+            TransferAction = (int)AppTransferAction.NTPSetting;
             InitializeComponent();
             serverNameRegex = new Regex(regexPattern);
         }
@@ -883,7 +883,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
             // Each message goes both to the shared information area and to this panel's own log
             // box.
             ErrorService.AddMessage(this, OutputChannels.InformationArea,
-                (int)ControlCategories.Transfer, level, message);
+                CurrentCategory, level, message);
             // Each line is stamped with the local time and appended. The caret then moves to the
             // end, so the newest line stays in view.
             String msg = String.Format("{0}    {1}{2}",

@@ -235,7 +235,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                         // The current text is used as the start folder of the dialog. The box is
                         // read-only, so that text comes only from this dialog or from the saved
                         // settings.
-                        folderBrowserDialog.InitialDirectory = this.txtBackupFile.Text;
+                        folderBrowserDialog.SelectedPath = this.txtBackupFile.Text;
                     }
 
                     if (folderBrowserDialog.ShowDialog(this) == DialogResult.OK)

@@ -695,9 +695,9 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                     ConnectEvents();
 
                     var result = await transferService.GetNetworkDiscoveryState(CommunicationSettings, CurrentDeviceOnlineAccess.IPAddress.ToString());
-                    succeeded = result.Result == TransferResults.Success;
+                    succeeded = result.result == TransferResults.Success;
 
-                    var setting = result.IsEnabled;
+                    var setting = result.networkDiscoveryState;
                     if (succeeded)
                     {
                         // The checkbox is updated only on success; on failure it keeps its earlier
@@ -754,9 +754,9 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                     ConnectEvents();
 
                     var result = await transferService.GetRemotePasswordState(CommunicationSettings, CurrentDeviceOnlineAccess.IPAddress.ToString());
-                    succeeded = result.Result == TransferResults.Success;
+                    succeeded = result.result == TransferResults.Success;
 
-                    bool setting = result.IsEnabled;
+                    bool setting = result.passwordStatus;
                     if (succeeded)
                     {
                         // Setting Checked raises CheckedChanged, which clears both password fields

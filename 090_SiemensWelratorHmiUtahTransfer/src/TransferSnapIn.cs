@@ -986,7 +986,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                 {
                     using (ZipArchive archive = new ZipArchive(fileToZip, ZipArchiveMode.Create))
                     {
-                        archive.CreateEntryFromFile(dbPath, Path.GetFileName(dbPath), CompressionLevel.SmallestSize);
+                        archive.CreateEntryFromFile(dbPath, Path.GetFileName(dbPath), CompressionLevel.Optimal);
                     }
                 }
             }

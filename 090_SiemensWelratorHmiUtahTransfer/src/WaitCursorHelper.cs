@@ -54,7 +54,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                 // mouse move.
                 if (activeForm != null && activeForm.Handle != IntPtr.Zero)
                 {
-                    User32.SendMessage(activeForm.Handle, (uint) Window.WINDOWS.WM_SETCURSOR, activeForm.Handle, (IntPtr) Window.WINDOWS.HTCLIENT);
+                    User32.SendMessage(activeForm.Handle, (uint) WindowsMessages.WM_SETCURSOR, activeForm.Handle, (IntPtr) NCHitTestValues.HTCLIENT);
                 }
             }
         }

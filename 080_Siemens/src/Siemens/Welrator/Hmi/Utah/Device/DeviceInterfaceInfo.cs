@@ -14,5 +14,11 @@ namespace Siemens.Welrator.Hmi.Utah.Device
 		public string Parameter1 { get; set; }
 
 		public string Parameter2 { get; set; }
+
+		/// <summary>The transfer mode (holds "DOWNLOAD_FILE" where the project goes to a file first).</summary>
+		public string Parameter3 { get; set; }
+
+		/// <summary>The file of a transfer to a file; empty for a transfer to the device.</summary>
+		public string Parameter4 { get; set; }
 	}
 }

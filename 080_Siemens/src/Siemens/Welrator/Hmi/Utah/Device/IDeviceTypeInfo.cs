@@ -21,6 +21,9 @@ namespace Siemens.Welrator.Hmi.Utah.Device
 
 		string OfficialVersion { get; }
 
+		/// <summary>The order number of the device type.</summary>
+		string MLFBNumber { get; }
+
 		string DeliveryVersion { get; }
 
 		Image DeviceImagePreview { get; }

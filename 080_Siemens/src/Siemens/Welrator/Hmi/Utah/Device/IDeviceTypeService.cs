@@ -12,7 +12,7 @@ namespace Siemens.Welrator.Hmi.Utah.Device
 	public interface IDeviceTypeService
 	{
 		/// <summary>The type-infos of all installed device types.</summary>
-		IEnumerable DeviceTypeInfoList { get; }
+		System.Collections.Generic.IEnumerable<IDeviceTypeInfo> DeviceTypeInfoList { get; }
 
 		IDeviceTypeInfo GetDeviceTypeInfo(Type deviceType, bool throwOnError);
 
@@ -21,6 +21,14 @@ namespace Siemens.Welrator.Hmi.Utah.Device
 
 		/// <summary>The properties of a device type (null where the type has none).</summary>
 		IPropertyAccess GetDeviceTypeProxy(Type deviceType);
+
+		/// <summary>The proxy of the device type of the name.</summary>
+		IPropertyAccess GetDeviceTypeProxy(string deviceTypeName);
+
+		IDeviceTypeInfo GetDeviceTypeInfo(string deviceTypeName, bool throwOnError);
+
+		/// <summary>The device type new devices get (of the given family; any family for null).</summary>
+		Type GetDefaultDeviceType(string deviceFamily);
 
 		/// <summary>The name of a device's type as the user sees it.</summary>
 		string GetDisplayName(IHmiObject device, bool withVersion);

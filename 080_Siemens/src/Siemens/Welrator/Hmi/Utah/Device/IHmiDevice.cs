@@ -20,7 +20,7 @@ namespace Siemens.Welrator.Hmi.Utah.Device
 		/// <summary>Whether the device's type is installed and can be used.</summary>
 		bool IsDeviceTypeValid();
 
-		Type DeviceType { get; }
+		Type DeviceType { get; set; }
 
 		string DeviceTypeName { get; }
 
@@ -30,7 +30,10 @@ namespace Siemens.Welrator.Hmi.Utah.Device
 		HmiObjectHandle Theme { get; }
 
 		/// <summary>Whether the device takes part when all devices go online (transfer).</summary>
-		bool GoOnline { get; }
+		bool GoOnline { get; set; }
+
+		/// <summary>When the project was last loaded to the device.</summary>
+		DateTime DateLastDownload { get; set; }
 
 		/// <summary>The transfer attributes of the device, by name.</summary>
 		object RdfAttributeDic { get; }

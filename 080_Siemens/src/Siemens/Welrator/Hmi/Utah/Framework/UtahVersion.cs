@@ -17,6 +17,17 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 			this.version = version ?? throw new ArgumentNullException(nameof(version));
 		}
 
+		/// <summary>The version of a text such as "V4.0.1" or "4.0.1".</summary>
+		public UtahVersion(string version)
+			: this(new Version((version ?? throw new ArgumentNullException(nameof(version))).TrimStart('V', 'v')))
+		{
+		}
+
+		public int Major
+		{
+			get { return this.version.Major; }
+		}
+
 		public override string ToString()
 		{
 			return this.ToString(false, false);

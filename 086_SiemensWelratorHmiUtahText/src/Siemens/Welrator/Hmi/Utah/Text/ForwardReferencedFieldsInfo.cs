@@ -30,7 +30,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 					continue;
 				}
 				HmiObjectHandle handle = (HmiObjectHandle)entry;
-				Type type = handle.HmiType != null ? Type.GetType(handle.HmiType) : null;
+				Type type = handle.HmiType;
 				if (type == null)
 				{
 					continue;

@@ -28,7 +28,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		{
 		}
 
-		public MultiLanguageStringData(string resourceID, Type type, object[] arguments)
+		public MultiLanguageStringData(string resourceID, Type type, params object[] arguments)
 		{
 			this.resourceID = resourceID;
 			this.type = type;

@@ -13,6 +13,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Services
 
 		string GetSettingString(CustomizationTypes customizationType, string name);
 
+		/// <summary>The setting as a number (0 where it is not stored or not a number).</summary>
+		int GetSettingInt(CustomizationTypes customizationType, string name);
+
+		/// <summary>Removes the setting.</summary>
+		void ClearSetting(CustomizationTypes customizationType, string name);
+
 		void SaveSetting(CustomizationTypes customizationType, string name, object objectToStore);
 	}
 }

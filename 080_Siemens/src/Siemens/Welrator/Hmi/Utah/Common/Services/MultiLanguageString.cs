@@ -28,6 +28,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Services
 		{
 		}
 
+		/// <summary>A plain text (not taken from resources).</summary>
+		public static explicit operator MultiLanguageString(string text)
+		{
+			return new MultiLanguageString(text);
+		}
+
 		private List<object> appended;
 
 		/// <summary>Adds a part (a text, or another multi language text) after the text; the text, for chaining.</summary>

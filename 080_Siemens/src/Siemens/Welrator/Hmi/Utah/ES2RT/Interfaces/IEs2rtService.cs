@@ -33,5 +33,8 @@ namespace Siemens.Welrator.Hmi.Utah.ES2RT.Interfaces
 
 		/// <summary>Stops the running compilation.</summary>
 		void Aborted();
+
+		/// <summary>The folder the runtime objects of the compilation are written to.</summary>
+		string TargetPathName { get; }
 	}
 }

@@ -14,6 +14,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils.Win32
 		WM_ENDSESSION = 0x0016,
 		WM_ACTIVATEAPP = 0x001C,
 		MOUSEACTIVATE = 0x0021,
+		WM_SETCURSOR = 0x0020,
 		WM_DRAWITEM = 0x002B,
 		WM_NOTIFY = 0x004E,
 		GETSEL = 0x00B0,
