@@ -718,9 +718,9 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                 ProBackupControl ctrlBackup = new ProBackupControl(Context);
                 ctrlBackup.DecorationType = Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Decorator.DecoratorType.Line;
                 ctrlBackup.DecorationStyle = Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Decorator.DecoratorStyle.Line;
-                ((IDialog)dialog).Add(ctrlBackup);
-                ((IDialog)dialog).Style = DialogStyle.Standard;
-                ((IDialog)dialog).Buttons = DialogButtons.OK | DialogButtons.Cancel;
+                dialog.Add(ctrlBackup);
+                dialog.Style = DialogStyle.Standard;
+                dialog.Buttons = DialogButtons.OK | DialogButtons.Cancel;
                 ResourceManager rm = new ResourceManager(typeof(AppTransferSnapIn));
                 string sTitle = rm.GetString("BackupDialogTitle");
                 dialog.Title = sTitle;
@@ -1174,9 +1174,9 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                 ProBackupControl ctrlBackup = new ProBackupControl(Context);
                 ctrlBackup.DecorationType = Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Decorator.DecoratorType.Line;
                 ctrlBackup.DecorationStyle = Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Decorator.DecoratorStyle.Line;
-                dialog.Add(ctrlBackup);
-                dialog.Style = DialogStyle.Standard;
-                dialog.Buttons = DialogButtons.OK | DialogButtons.Cancel;
+                ((IDialog)dialog).Add(ctrlBackup);
+                ((IDialog)dialog).Style = DialogStyle.Standard;
+                ((IDialog)dialog).Buttons = DialogButtons.OK | DialogButtons.Cancel;
                 ResourceManager rm = new ResourceManager(typeof(AppTransferSnapIn));
                 string sTitle = rm.GetString("ComSettingsDialogTitle");
                 ((IDialog)dialog).Title = sTitle;

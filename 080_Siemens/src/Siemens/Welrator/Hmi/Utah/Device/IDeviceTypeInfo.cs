@@ -24,6 +24,9 @@ namespace Siemens.Welrator.Hmi.Utah.Device
 		/// <summary>The order number of the device type.</summary>
 		string MLFBNumber { get; }
 
+		/// <summary>Whether the proxy (the assembly) of the device type is installed.</summary>
+		bool ProxyExists();
+
 		string DeliveryVersion { get; }
 
 		Image DeviceImagePreview { get; }
