@@ -16,6 +16,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	{
 		private int suspendedEvents;
 
+		/// <summary>The copier of the copy the object's properties are being taken in (null outside a copy).</summary>
+		protected ICopier copier;
+
 		/// <summary>Holds the object's change events back until <see cref="ResumeEvents"/>.</summary>
 		public void SuspendEvents()
 		{
@@ -58,13 +61,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		}
 
 		/// <summary>Whether the reference (a child) is of the child type being loaded.</summary>
-		protected static bool IsChildLoadNecessary4Type(HmiObjectHandle handle, Type currentChildType)
+		protected bool IsChildLoadNecessary4Type(HmiObjectHandle handle, Type currentChildType)
 		{
 			return IsHandleOfType(handle, currentChildType);
 		}
 
 		/// <summary>Whether the reference is of the type whose objects are being loaded.</summary>
-		protected static bool IsReferenceLoadNecessary4Type(HmiObjectHandle handle, Type currentChildType)
+		protected bool IsReferenceLoadNecessary4Type(HmiObjectHandle handle, Type currentChildType)
 		{
 			return IsHandleOfType(handle, currentChildType);
 		}
@@ -77,6 +80,36 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			}
 			Type handleType = handle.HmiType;
 			return handleType != null ? type.IsAssignableFrom(handleType) : handle.HmiTypeFullName == type.FullName;
+		}
+
+		/// <summary>
+		/// The reason a property is invalid, named with the property where it is read away from the
+		/// property (on export or transfer); as it is elsewhere.
+		/// </summary>
+		protected MultiLanguageStringData WrapMessageForReason(string propertyName, MultiLanguageStringData invalidReason, ValidationScenario reason)
+		{
+			if (invalidReason == null || (reason & (ValidationScenario.Export | ValidationScenario.Transfer)) == 0)
+			{
+				return invalidReason;
+			}
+			return new MultiLanguageStringData(propertyName + ": " + invalidReason);
+		}
+
+		/// <summary>The children of the type (from the type's manager) under this object that the selector chooses.</summary>
+		public IList GetChildren(Type childType, IHmiObjectMemberSelector memberSelector, bool returnBase, bool load)
+		{
+			ArrayList children = new ArrayList();
+			if (this.ManagerHost?[childType] is HmiObjectManager childManager)
+			{
+				foreach (IHmiObject child in childManager.LoadObjects(0, -1, memberSelector, returnBase, false, false))
+				{
+					if ((child.BaseHmiObject ?? child).Parent == this.Handle)
+					{
+						children.Add(child);
+					}
+				}
+			}
+			return children;
 		}
 
 		/// <summary>The service of the device types' proxies (null outside a project).</summary>

@@ -14,7 +14,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// the events it raises when it changes. The Do... methods and the virtual members are the
 	/// places a derived object hooks in.
 	/// </summary>
-	public abstract partial class HmiObject : IInternalHmiObject, IHmiObjectEvents, IPropertyTable, ICustomTypeDescriptor, IHmiObjectState, IHmiObjectResources
+	public abstract partial class HmiObject : IInternalHmiObject, IHmiObjectEvents, IPropertyTable, ICustomTypeDescriptor, IHmiObjectState, IHmiObjectResources, IInternalObjectAccess
 	{
 		protected IHmiObjects manager;
 		private Guid id;
@@ -1029,8 +1029,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		/// <summary>Takes the source's properties (not its id, name or parent), then its references.</summary>
 		public virtual void CopyProperties(IHmiObject source, IDictionary initData, ICopier copier)
 		{
+			this.copier = copier;
 			this.DoCopyProperties(source, initData);
 			this.DoCopyReferences(source, initData, copier);
+			this.copier = null;
 		}
 
 		/// <summary>Takes the source's properties for an object that stands in for an open reference.</summary>
