@@ -29,5 +29,13 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 
 		/// <summary>Brings the object bound to it in step with the changed symbol.</summary>
 		void HandleSymbolChanged(IHmiObject parentObject);
+
+		/// <summary>Whether the tags of the symbol are kept up to date with it.</summary>
+		bool TagUpdateState { get; }
+
+		bool IsArrayCountReadOnly(HmiObjectHandle parentTagHandle);
+
+		/// <summary>The data type the symbol gives its tags.</summary>
+		HmiObjectHandle GetDataTypeHandle();
 	}
 }

@@ -11,5 +11,17 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		public ObjectChangedEventArgsCreator(Func<EventArgs> create) : base(create)
 		{
 		}
+
+		/// <summary>The name of the changed property (of the arguments it creates).</summary>
+		public string PropertyName
+		{
+			get { return (this.EventArgs as ObjectChangedEventArgs)?.PropertyName; }
+		}
+
+		/// <summary>The value of the property before the change.</summary>
+		public object OldValue
+		{
+			get { return (this.EventArgs as ObjectChangedEventArgs)?.OldValue; }
+		}
 	}
 }
