@@ -383,7 +383,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
             }
 
             // get current filter condition
-            string currentTagFilter = memberSelector.Filter;
+            string currentTagFilter = memberSelector.FilterString;
 
             // if the result has no array elements or struct elements
             // then it must not have subCollections.
@@ -753,7 +753,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 
         private object MakeObjectIndexCacheKey(IHmiObjectMemberSelector memberSelector, Guid id)
         {
-            string filter = memberSelector != null ? memberSelector.Filter : null;
+            string filter = memberSelector != null ? memberSelector.FilterString : null;
             string sorter = memberSelector != null ? memberSelector.Sorter : null;
 
             StringBuilder key = new StringBuilder(200);
