@@ -78,7 +78,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
             int byteSize = hmiStructureEntry.Length;
             int bitSize = 0;
 
-            switch (dataTypeService.InternalDataType)
+            switch ((InternalDataTypes)dataTypeService.InternalDataType)
             {
                 case InternalDataTypes.Wstring:
                 case InternalDataTypes.String:
@@ -135,7 +135,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 
             IDataTypeInfoService dataTypeService = entry.DataTypeInfoService;
 
-            switch (dataTypeService.InternalDataType)
+            switch ((InternalDataTypes)dataTypeService.InternalDataType)
             {
                 case InternalDataTypes.Real:
                 case InternalDataTypes.Lreal:

@@ -73,7 +73,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
             int byteSize = hmiStructureEntry.Length;
             int bitSize = 0;
 
-            switch (dataTypeService.InternalDataType)
+            switch ((InternalDataTypes)dataTypeService.InternalDataType)
             {
                 case InternalDataTypes.Wstring:
                 case InternalDataTypes.String:
@@ -128,7 +128,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 
             IDataTypeInfoService dataTypeService = entry.DataTypeInfoService;
 
-            switch (dataTypeService.InternalDataType)
+            switch ((InternalDataTypes)dataTypeService.InternalDataType)
             {
                 // Only this family treats String by kind: external strings align to a byte, all
                 // others to an even byte.

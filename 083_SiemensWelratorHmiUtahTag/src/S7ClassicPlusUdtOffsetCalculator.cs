@@ -76,7 +76,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
             int byteSize = hmiStructureEntry.Length;
             int bitSize = 0;
 
-            switch (dataTypeService.InternalDataType)
+            switch ((InternalDataTypes)dataTypeService.InternalDataType)
             {
                 case InternalDataTypes.Wstring:
                     byteSize += dataTypeService.AdditionalLength * hmiStructureEntry.ArrayCount;
@@ -143,7 +143,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 
             IDataTypeInfoService dataTypeService = entry.DataTypeInfoService;
 
-            switch (dataTypeService.InternalDataType)
+            switch ((InternalDataTypes)dataTypeService.InternalDataType)
             {
                 case InternalDataTypes.String:
                 case InternalDataTypes.Real:

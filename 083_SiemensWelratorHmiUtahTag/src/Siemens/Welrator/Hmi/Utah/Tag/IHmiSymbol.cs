@@ -24,6 +24,9 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 		/// <summary>Whether the symbol still fits the object (tag) bound to it.</summary>
 		bool IsSymbolValid(IHmiObject parentObject);
 
+		/// <summary>Whether the symbol is valid for the tag, checked for the reason given.</summary>
+		bool IsSymbolValid(HmiObjectHandle parentTagHandle, ValidationReason reason);
+
 		/// <summary>Whether the string length of the tag bound to it may not be changed.</summary>
 		bool IsStringLengthReadOnly(HmiObjectHandle parentTagHandle);
 

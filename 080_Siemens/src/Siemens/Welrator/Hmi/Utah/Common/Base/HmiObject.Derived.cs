@@ -119,6 +119,19 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			get { return this.Context?.GetService(typeof(IDeviceProxyService)) as IDeviceProxyService; }
 		}
 
+		/// <summary>The string of the name from the resources of the object's manager; the name where they lack it.</summary>
+		public string GetString(string name)
+		{
+			return (this.manager as HmiObjectManager)?.GetString(name) ?? name;
+		}
+
+		/// <summary>The name of the object's type (its manager's).</summary>
+		[Browsable(false)]
+		public virtual string HmiTypeName
+		{
+			get { return (this.manager as HmiObjectManager)?.HmiTypeName ?? this.HmiType?.Name; }
+		}
+
 		/// <summary>The text that describes the object in messages.</summary>
 		[Browsable(false)]
 		public virtual string Info
