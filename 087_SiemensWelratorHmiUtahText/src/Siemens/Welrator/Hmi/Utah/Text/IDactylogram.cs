@@ -12,5 +12,10 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 		void Reset();
 
 		object Clone();
+
+		/// <summary>Whether no hash was taken (all bytes zero).</summary>
+		bool IsEmpty { get; }
+
+		uint[] ToUIntArray();
 	}
 }

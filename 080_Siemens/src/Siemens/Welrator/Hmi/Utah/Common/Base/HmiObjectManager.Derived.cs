@@ -26,6 +26,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			return this.GetHmiObject(id, returnBase, true, false);
 		}
 
+		/// <summary>The object with the path (its full name, or name); its proxy.</summary>
+		public IHmiObject GetHmiObject(string path)
+		{
+			return this.GetHmiObject(path, false);
+		}
+
 		/// <summary>Makes sure the objects the selector chooses are loaded.</summary>
 		public void EnsureObjectsLoaded(IHmiObjectMemberSelector memberSelector)
 		{

@@ -478,7 +478,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		}
 
 		/// <summary>The situation the copier copies in (its extended copy info "CopyScenario"); Unknown where it gives none.</summary>
-		protected static CopyScenarios GetCopyScenario(IHmiObject source, ICopier copier)
+		protected CopyScenarios GetCopyScenario(IHmiObject source, ICopier copier)
 		{
 			return copier?.ExtendedCopyInfo("CopyScenario") is CopyScenarios scenario ? scenario : CopyScenarios.Unknown;
 		}

@@ -14,6 +14,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		Type HmiType { get; }
 		IHmiObject GetHmiObject(Guid id);
 		IHmiObject GetHmiObject(Guid id, bool returnBase);
+		IHmiObject GetHmiObject(string path);
 		/// <summary>The object with the path (its full name); its proxy unless the base object is asked for.</summary>
 		IHmiObject GetHmiObject(string path, bool returnBase);
 		/// <summary>The objects the selector chooses (as they are now).</summary>

@@ -26,7 +26,7 @@ using ServiceContainer = System.ComponentModel.Design.ServiceContainer;
 
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.SnapInBaseUI;
 
-public abstract class GridViewBase : UTAHForm, Framework.Resources.IView, System.IServiceProvider, ICommandTarget, IGridViewBase, IFindReplaceGrid, IFindReplaceBase, IViewPrinting
+public abstract partial class GridViewBase : UTAHForm, Framework.Resources.IView, System.IServiceProvider, ICommandTarget, IGridViewBase, IFindReplaceGrid, IFindReplaceBase, IViewPrinting
 {
     #region constructor, destructor
     public GridViewBase ()
