@@ -12,6 +12,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 
     using Siemens.Welrator.Hmi.Utah.Common;
     using Siemens.Welrator.Hmi.Utah.Common.Base;
+    using Siemens.Welrator.Hmi.Utah.Common.Utils.TextsAndFonts;
     using Siemens.Welrator.Hmi.Utah.Common.Base.TypeConverters;
     using Siemens.Welrator.Hmi.Utah.Common.Interfaces;
     using Siemens.Welrator.Hmi.Utah.Common.Localize;
