@@ -13,6 +13,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		IHmiObjectHandleList ForwardReferences { get; set; }
 		/// <summary>Drops the properties kept beyond the persisted ones.</summary>
 		void FreeAdditionalProperties();
+		/// <summary>Whether a property of the name is stored.</summary>
+		bool Contains(object key);
 		/// <summary>The handle of the object's parent.</summary>
 		HmiObjectHandle Parent { get; }
 		/// <summary>Whether the data was migrated from an older version (the hierarchy is rebuilt).</summary>

@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	{
 		event EventHandler ValueChanged;
 
-		IContext Context { get; }
+		IContext Context { get; set; }
 
 		PropertyDescriptor PropertyDescriptor { get; set; }
 
