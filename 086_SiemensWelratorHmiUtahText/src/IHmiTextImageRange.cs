@@ -6,7 +6,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 	/// <summary>
 	/// Description of IHmiTextImageRange.
 	/// </summary>
-	public interface IHmiTextImageRange : ISize, IDisplayName, ISizeX
+	public interface IHmiTextImageRange : IHmiObject, ISize, IDisplayName, ISizeX
 	{
 		/// <summary>
 		/// Each entry holds a value range and a handle to its text or image; ListParent is the list

@@ -11,12 +11,14 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 	/// Reads the fragments of a formatted text from its XML (as FormattedTextXmlWriter writes it):
 	/// plain text, formatted text ("f") and fields ("field", by their "type": tag or text list).
 	/// </summary>
-	public class FormattedTextXmlReader : IDisposable
+	public partial class FormattedTextXmlReader : IDisposable
 	{
 		private readonly XmlTextReader reader;
+		private readonly string formattedText;
 
 		public FormattedTextXmlReader(string formattedText)
 		{
+			this.formattedText = formattedText;
 			this.reader = new XmlTextReader(new StringReader(formattedText ?? string.Empty)) { WhitespaceHandling = WhitespaceHandling.All };
 		}
 

@@ -10,7 +10,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 	/// Writes the fragments of a formatted text as its XML: a "text" element with the plain text, a
 	/// "f" element (format, format tags) around formatted text, and a "field" element per field.
 	/// </summary>
-	public class FormattedTextXmlWriter
+	public partial class FormattedTextXmlWriter
 	{
 		private readonly IList fragments;
 

@@ -8,5 +8,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 
 		/// <summary>The object got a child that it refers to.</summary>
 		void ReferredObjectAdded(IHmiObject referringObject, IHmiObject addedObject);
+
+		/// <summary>The object lost a child that it referred to.</summary>
+		void ReferredObjectRemoved(IHmiObject referringObject, IHmiObject removedObject);
 	}
 }
