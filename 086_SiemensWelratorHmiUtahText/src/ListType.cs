@@ -12,6 +12,8 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 		TextList=0,
 		ImageList=1,
 		Image,
-		Text
+		Text,
+		Message,
+		Image1Bit
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 
+using Siemens.Welrator.Hmi.Utah.Database;
 using Siemens.Welrator.Hmi.Utah.Device;
 
 
@@ -130,6 +131,25 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		public virtual string HmiTypeName
 		{
 			get { return (this.manager as HmiObjectManager)?.HmiTypeName ?? this.HmiType?.Name; }
+		}
+
+		/// <summary>The object's instance proxy.</summary>
+		public IHmiObject GetInstanceProxy()
+		{
+			return this.InstanceProxy;
+		}
+
+		/// <summary>The proxy of the object's type on the device type, with the device's defaults (null where there is none).</summary>
+		public IHmiObject GetInstanceProxy(Type deviceType)
+		{
+			return deviceType == null ? null : this.DeviceProxyService?.CreateHmiDeviceProxy(this.HmiType, deviceType);
+		}
+
+		/// <summary>The database's service of unique numbers and names.</summary>
+		[Browsable(false)]
+		public IDatabaseNameService DatabaseNameService
+		{
+			get { return this.Context?.GetService(typeof(IDatabaseNameService)) as IDatabaseNameService; }
 		}
 
 		/// <summary>The text that describes the object in messages.</summary>
