@@ -458,7 +458,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework {
                         transText += ";";
                         transText += (sender as IResource).Text;
                     }
-                    currentTopLevelTransaction = TransactionHost.CreateTransaction(transText);
+                    currentTopLevelTransaction = TransactionHost.CreateTransaction(new MultiLanguageStringData(transText));
                 }
             }
         }
@@ -526,7 +526,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework {
                                 }
                             }
                         }
-                        bIsInitialized = cntn[type2Check] != null;
+                        bIsInitialized = cntn[TypeResolver.Resolve(type2Check)] != null;
                     }
                 }
                 if (bIsInitialized == false) {

@@ -32,5 +32,10 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 		bool RemoveFromResourcesDictionary(string key, string name);
 		void RemoveResource(string resourceName, Type destinationID);
 		void SaveLayout(string fileName);
+		/// <summary>The menu entries of the commands (by command id) for a context menu.</summary>
+		System.Collections.Generic.Dictionary<string, IMenuItemResource> GetContextMenuItems(System.Collections.Generic.List<string> list);
+		/// <summary>Creates a menu entry (or, with the last form, a tool bar entry) of a command.</summary>
+		IResource CreateResource(string text, string internalName, string parentInternalName, string commandID, System.Drawing.Icon icon,
+			ResourceType resourceType, Type destinationID, bool submenu, bool beginGroup, IContext context);
 	}
 }

@@ -21,5 +21,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		public int NumberOfObjects { get; }
 
 		public int NumberOfRootObjects { get; }
+
+		/// <summary>A copy that shows no progress (and is not reported).</summary>
+		public bool Quiet { get; set; }
 	}
 }

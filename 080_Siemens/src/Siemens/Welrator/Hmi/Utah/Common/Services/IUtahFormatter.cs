@@ -14,6 +14,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Services
 		/// <summary>The data object that is filled; SetBaseData sets the one to fill.</summary>
 		IDataObject DataObject { get; }
 
+		/// <summary>How deep the copy goes (a flat copy leaves the referenced objects out).</summary>
+		CopyModes CopyMode { get; set; }
+
 		void SetBaseData(IDataObject dataObject);
 
 		void AddRootObject(IHmiObject hmiObject);

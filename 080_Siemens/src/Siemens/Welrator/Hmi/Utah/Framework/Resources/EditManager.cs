@@ -142,9 +142,9 @@ public class EditManager : IDisposable
 				{
 					uIFreezeHandler.UIFreezeEnd += OnUpdateWorkbenchEventHandler;
 				}
-				eventManager.GetEvent("ProjectContextCreated", low: true, EventPromoteFlags.Skip).Targets += new HmiObjectEventHandler(ProjectContextCreated_EventHandler);
-				eventManager.GetEvent("DeviceTypeChanging", low: true, EventPromoteFlags.Skip).Targets += new DeviceTypeChangeEventHandler(OnDeviceChangingEventHandler);
-				eventManager.GetEvent("DeviceTypeChanged", low: true, EventPromoteFlags.Skip).Targets += new DeviceTypeChangeEventHandler(OnDeviceChangedEventHandler);
+				eventManager.GetEvent("ProjectContextCreated", true, EventPromoteFlags.Skip).Targets += new HmiObjectEventHandler(ProjectContextCreated_EventHandler);
+				eventManager.GetEvent("DeviceTypeChanging", true, EventPromoteFlags.Skip).Targets += new DeviceTypeChangeEventHandler(OnDeviceChangingEventHandler);
+				eventManager.GetEvent("DeviceTypeChanged", true, EventPromoteFlags.Skip).Targets += new DeviceTypeChangeEventHandler(OnDeviceChangedEventHandler);
 				// The unhook code has to use the same event names and handlers, or handlers stay
 				// attached after Dispose.
 				eventManager["DeviceDestroy.Deleted"].Targets += new HmiObjectEventHandler(OnDeviceDeletedEventHandler);
@@ -164,9 +164,9 @@ public class EditManager : IDisposable
 			{
 				uIFreezeHandler.UIFreezeEnd -= OnUpdateWorkbenchEventHandler;
 			}
-			eventManager.GetEvent("ProjectContextCreated", low: true, EventPromoteFlags.Skip).Targets -= new HmiObjectEventHandler(ProjectContextCreated_EventHandler);
-			eventManager.GetEvent("DeviceTypeChanging", low: true, EventPromoteFlags.Skip).Targets -= new DeviceTypeChangeEventHandler(OnDeviceChangingEventHandler);
-			eventManager.GetEvent("DeviceTypeChanged", low: true, EventPromoteFlags.Skip).Targets -= new DeviceTypeChangeEventHandler(OnDeviceChangedEventHandler);
+			eventManager.GetEvent("ProjectContextCreated", true, EventPromoteFlags.Skip).Targets -= new HmiObjectEventHandler(ProjectContextCreated_EventHandler);
+			eventManager.GetEvent("DeviceTypeChanging", true, EventPromoteFlags.Skip).Targets -= new DeviceTypeChangeEventHandler(OnDeviceChangingEventHandler);
+			eventManager.GetEvent("DeviceTypeChanged", true, EventPromoteFlags.Skip).Targets -= new DeviceTypeChangeEventHandler(OnDeviceChangedEventHandler);
 			eventManager["DeviceDestroy.Deleted"].Targets -= new HmiObjectEventHandler(OnDeviceDeletedEventHandler);
 			eventManager = null;
 		}
@@ -403,8 +403,8 @@ public class EditManager : IDisposable
 				selectedSnapInType = e.SelectedView.SnapIn.GetType();
 				if (editFrame != null)
 				{
-					UpdateWindowsMenu(editFrame.ID);
-					selectedViewType = editFrame.ViewTypeFrame;
+					UpdateWindowsMenu(((IResource)editFrame).ID);
+					selectedViewType = ((IEditFrame)editFrame).ViewTypeFrame;
 				}
 				activeResourceManager.SetActiveResources(selectedSnapInType.FullName);
 			}
@@ -447,7 +447,7 @@ public class EditManager : IDisposable
 		}
 		if (selectedFrameOnDevice != null && !selectedFrameOnDevice.IsDisposed)
 		{
-			selectedFrameOnDevice.SelectTab();
+			((IEditFrame)selectedFrameOnDevice).SelectTab();
 		}
 	}
 
@@ -653,7 +653,7 @@ public class EditManager : IDisposable
 		if (CompareViewTypes())
 		{
 			ep?.BringToFront();
-			ResourceManager.ActiveResources = editResTable;
+			((IActiveResources)ResourceManager).ActiveResources = editResTable;
 		}
 	}
 
@@ -684,7 +684,7 @@ public class EditManager : IDisposable
 		selectedSnapInType = DefaultSnapinType;
 		if (CurrentEditFrame != null)
 		{
-			selectedViewType = CurrentEditFrame.ViewTypeFrame;
+			selectedViewType = ((IEditFrame)CurrentEditFrame).ViewTypeFrame;
 		}
 		else
 		{
@@ -798,7 +798,7 @@ public class EditManager : IDisposable
 		foreach (EditFrame page in pagesList)
 		{
 			// pageID must not be null, because Equals is called on it.
-			if (pageID.Equals(page.ID))
+			if (pageID.Equals(((IResource)page).ID))
 			{
 				return page;
 			}
@@ -896,7 +896,7 @@ public class EditManager : IDisposable
 		if (wi != null)
 		{
 			wi.MenuItem.Click -= OnClickMenuItem;
-			wi.MenuItem.Dispose();
+			((IDisposable)wi.MenuItem).Dispose();
 			wi.MenuItem = null;
 			// The return value of IndexOf is discarded.
 			listWindowItems.IndexOf(wi);
@@ -963,7 +963,7 @@ public class EditManager : IDisposable
 		// existing items with a limit of 10 give 10.
 		int iWindowIndex = ((listWindowItems.Count + 1 < limitWindows) ? (listWindowItems.Count + 1) : limitWindows);
 		string strMenu = ((iWindowIndex < 10) ? ("&" + iWindowIndex.ToString(CultureInfo.CurrentCulture) + " " + strPath) : (iWindowIndex.ToString(CultureInfo.CurrentCulture) + " " + strPath));
-		if (resourceManager.CreateResource(strMenu, strID, "Window", string.Empty, null, ResourceType.MenuItem, selectedSnapInType, cacheable: false, showInSearch: false, null) is IMenuItemResource mi)
+		if (resourceManager.CreateResource(strMenu, strID, "Window", string.Empty, null, ResourceType.MenuItem, selectedSnapInType, false, false, null) is IMenuItemResource mi)
 		{
 			mi.Style = "ToggleButton";
 			mi.Click += OnClickMenuItem;
@@ -1007,7 +1007,7 @@ public class EditManager : IDisposable
 						win.MenuItem.Checked = false;
 					}
 				}
-				GetPageByID(mi.ID)?.SelectTab();
+				((IEditFrame)GetPageByID(mi.ID))?.SelectTab();
 			}
 			mi.Checked = true;
 		}

@@ -593,7 +593,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 			((System.ComponentModel.Design.IServiceContainer)context).AddService(typeof(IThemeManager), themeManager);
 			this.context = context;
 					
-			((System.ComponentModel.Design.IServiceContainer)this.context).AddService(typeof(Siemens.Welrator.Hmi.Utah.Framework.IResourceManager), this);
+			((System.ComponentModel.Design.IServiceContainer)this.context).AddService(typeof(Siemens.Welrator.Hmi.Utah.Framework.Resources.IResourceManager), this);
 			return true;
 		}
 
