@@ -17,7 +17,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
         private PropertySheet      propertySheet;
         private SheetInfoHolder    sheetInfoHolder;
         private DynamicClass       dynamicClass;
-        private ServiceContainer   serviceContainer = null;		//Contains the ISelectionService
+        private System.ComponentModel.Design.ServiceContainer   serviceContainer = null;		//Contains the ISelectionService
         private object             selectedObject;
         private object[]           selectedObjects;
         private IContext           context;
@@ -37,7 +37,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
             this.propertyView = propertyView;
             this.Context = context;
 
-            this.serviceContainer = new ServiceContainer();
+            this.serviceContainer = new System.ComponentModel.Design.ServiceContainer();
             if (this.serviceContainer != null)
             {
                 // Each instance has its own selection service, handed out through GetService.

@@ -27,7 +27,7 @@ public class PropertyControl : IView, IServiceProvider, ICommandTarget, IFocusCo
     #endregion
 
     private PropertyView propertyView = null;
-    protected ServiceContainer serviceContainer = null;
+    protected System.ComponentModel.Design.ServiceContainer serviceContainer = null;
     private IServiceProvider serviceProvider = null;
     private IDockableFrame viewFrame = null;
 
@@ -59,7 +59,7 @@ public class PropertyControl : IView, IServiceProvider, ICommandTarget, IFocusCo
       updateSelectionDelay.Interval = SelectionChangeDelay;
       updateSelectionDelay.Tick += UpdateSelectionDelayTimer_Tick;
 
-      serviceContainer = new ServiceContainer();
+      serviceContainer = new System.ComponentModel.Design.ServiceContainer();
       serviceProvider = svcProvider;
       if (viewFrame != null) {
         this.viewFrame = viewFrame;

@@ -52,7 +52,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 			
 			// Holds the IContext handed to DoModalDialog; GetService falls back to it for
 			// everything except the types handled explicitly.
-			_serviceContainer = new ServiceContainer();
+			_serviceContainer = new System.ComponentModel.Design.ServiceContainer();
 			// owner must be set for modal dialog
 			SetOwner();
         }
@@ -448,7 +448,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 		/// Static: shared across all PropertyDialog instances in the process.
 		/// </summary>
 		private static bool s_modalDialogOpened = false;
-		private ServiceContainer _serviceContainer;
+		private System.ComponentModel.Design.ServiceContainer _serviceContainer;
 
 		#region IControl Members
 

@@ -19,7 +19,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
     {
         private string frameName;
         private PropertyControl propertyControl = null;
-        private ServiceContainer serviceContainer = null; //	contains interfaces of services this snap-in provides
+        private System.ComponentModel.Design.ServiceContainer serviceContainer = null; //	contains interfaces of services this snap-in provides
 
         #region Exception Handling
         /// <summary>
@@ -79,7 +79,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
                 // creation until DoDetach clears it.
                 if (serviceContainer == null)
                 {
-                    serviceContainer = new ServiceContainer();
+                    serviceContainer = new System.ComponentModel.Design.ServiceContainer();
                     serviceContainer.AddService(typeof(IContext), Context);
                     serviceContainer.AddService(typeof(ISnapIn), this);
                     serviceContainer.AddService(typeof(IResourceManager), ResourceManager);

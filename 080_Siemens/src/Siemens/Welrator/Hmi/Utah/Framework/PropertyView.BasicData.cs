@@ -325,7 +325,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
     private PropertySheet propertySheet;
     private bool bRunningAsDialog;
     private IServiceProvider serviceProvider;
-    protected ServiceContainer serviceContainer;
+    protected System.ComponentModel.Design.ServiceContainer serviceContainer;
     private bool bNeedUpdateTreeAfterObjectChanged = false;
     private PropertyViewUserNotification userNotificationState = PropertyViewUserNotification.NoSelectedObject;
 
@@ -430,7 +430,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
       // before the first SetSelection.
       selectionHolder = new SelectionHolder(null, null);
 
-      serviceContainer = new ServiceContainer();
+      serviceContainer = new System.ComponentModel.Design.ServiceContainer();
       serviceContainer.AddService(typeof(IPropertyControl), this);
 
       this.serviceProvider = svcProvider;

@@ -126,9 +126,9 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 		{
 			// Do we have a service creator?
 			string createdServiceName = null;
-			if (args != null && args.ServiceCreatorType != (Type) null)
+			if (args != null && args.ServiceType != (Type) null)
 			{
-				createdServiceName = args.ServiceCreatorType.FullName;
+				createdServiceName = args.ServiceType.FullName;
 			}
 
 			// Only types listed in the file are touched; every other service is built normally.

@@ -14,5 +14,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		}
 
 		public Type ServiceType { get; }
+
+		/// <summary>The service a handler built; with DefaultCreation off, the container takes it as it is.</summary>
+		public object ServiceInstance { get; set; }
+
+		/// <summary>Whether the container builds the service itself (after the handlers).</summary>
+		public bool DefaultCreation { get; set; } = true;
 	}
 }

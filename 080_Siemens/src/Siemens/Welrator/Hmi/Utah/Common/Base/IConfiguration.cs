@@ -31,6 +31,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		bool IsFeatureSupported(string feature);
 		string GetSubdirectory(string baseDirectory, string id);
 		string GetFilename(string baseDirectory, string id, string name);
+		/// <summary>The subdirectory of the id below the base directory of the configuration.</summary>
+		string GetSubdirectory(string id);
+		/// <summary>The file of the name in the subdirectory of the id below the base directory.</summary>
+		string GetFilename(string id, string name);
 		bool CreateDirIfNotExist(string dir);
 	}
 }

@@ -10,5 +10,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	{
 		XmlNodeList GetNodesWithTagName(string fileName, string tagName);
 		XmlNodeList GetNodesWithTagNameFromString(string xml, string tagName);
+		/// <summary>The first child node of the name; null for none.</summary>
+		XmlNode ExtractNodeFromNode(XmlNode node, string name);
 	}
 }

@@ -14,6 +14,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// </summary>
 	public class XmlDataSupplier : IXmlDataSupplier
 	{
+		/// <summary>The culture the names in the description files are compared in.</summary>
+		public static readonly System.Globalization.CultureInfo InvariantCultureInfo = System.Globalization.CultureInfo.InvariantCulture;
+
 		public bool TooBarGeneratorRequired { get; private set; }
 
 		public bool MenuGeneratorRequired { get; private set; }

@@ -29,7 +29,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
       private ContextMenuX contextMenu = null;
 
       private BarManager barManager = null;
-      private ResourceManager resourceManager;
+      private System.Resources.ResourceManager resourceManager;
       private IContext commandContext = null;
 
       private XmlDataSupplier reader = null;
@@ -159,7 +159,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
          // not implemented
       }
 
-      public IResource[] GenerateX(IContext comContext, ResourceManager resManager)
+      public IResource[] GenerateX(IContext comContext, System.Resources.ResourceManager resManager)
       {
          this.commandContext = comContext;
          resourceManager = resManager;
@@ -198,7 +198,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
          }
       }
 
-	   public IResource[] Generate(IContext comContext, ResourceManager resManager)
+	   public IResource[] Generate(IContext comContext, System.Resources.ResourceManager resManager)
 	   {
          return GenerateX(comContext, resManager);
 	   }             

@@ -29,7 +29,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 			this.barManager = barManager;
 		}
 
-		public void HandleBarEditors(string fileName, IXmlDataSupplier reader, ResourceManager resourceManager, PropertySetter propSetter)
+		public void HandleBarEditors(string fileName, IXmlDataSupplier reader, System.Resources.ResourceManager resourceManager, PropertySetter propSetter)
 		{
 			// Each BarEditor node describes one control to place on an existing bar; a null node
 			// list means the file has none and nothing happens.

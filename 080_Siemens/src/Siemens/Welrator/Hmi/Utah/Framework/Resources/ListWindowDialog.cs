@@ -158,7 +158,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 		/// </summary>
 		private void InitializeComponent()
 		{
-			ResourceManager resources = new ResourceManager(this.GetType());
+			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(this.GetType());
 
 			//init all controls
 			this.listViewWindows = new ListView();

@@ -32,7 +32,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
         #region Generation of IResource based menu items
         #region Declarations
 
-        private ResourceManager resourceManager;
+        private System.Resources.ResourceManager resourceManager;
         private IContext context;
         Hashtable itemsWithoutParents;
         ArrayList itemsList;

@@ -165,7 +165,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 
         private void InitImageList()
         {
-            ResourceManager rm = new System.Resources.ResourceManager(this.GetType());
+            System.Resources.ResourceManager rm = new System.Resources.ResourceManager(this.GetType());
 
             if (rm != null)
             {

@@ -155,7 +155,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
         /// <param name="inCultureChange">
         /// True when this method is called because of culture change.
         /// </param>
-        public void SetPropertiesFromResxFile(string internalName, object objectToSet, ResourceManager resourceManager, bool inCultureChange)
+        public void SetPropertiesFromResxFile(string internalName, object objectToSet, System.Resources.ResourceManager resourceManager, bool inCultureChange)
         {
             // An empty name, a null object or a null ResourceManager makes the call do nothing. A
             // null internalName still passes this check.
@@ -175,7 +175,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
                     freeToReset.SetValue(objectToBeSet, false);
             }
         }
-        public void SetPropertiesFromResxFile(string internalName, object objectToSet, ResourceManager resourceManager)
+        public void SetPropertiesFromResxFile(string internalName, object objectToSet, System.Resources.ResourceManager resourceManager)
         {
             if (CanContinueWithTheseParameters(internalName, objectToSet, resourceManager))
             {
@@ -187,7 +187,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
         }
 
         private void SetPropertiesFromResxFileInternal(PropertyDescriptorCollection props, object objectToSet, 
-            string internalName, ResourceManager resourceManager)
+            string internalName, System.Resources.ResourceManager resourceManager)
         {
             foreach (PropertyDescriptor p in props)
             {
@@ -219,7 +219,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
             }
         }
 
-        private bool CanContinueWithTheseParameters(string internalName, object objectToSet, ResourceManager resourceManager)
+        private bool CanContinueWithTheseParameters(string internalName, object objectToSet, System.Resources.ResourceManager resourceManager)
         {
             bool result = true;
             if (string.Empty.Equals(internalName) || (resourceManager == null) || (objectToSet == null))

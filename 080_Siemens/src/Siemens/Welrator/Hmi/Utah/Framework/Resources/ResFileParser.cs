@@ -38,13 +38,13 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
         /// </summary>
         /// <param name="t">The type whose resources are to be used.</param>
         /// <returns>The resource manager for the resources of <paramref name="t"/>.</returns>
-        public ResourceManager GetResourceManager(System.Type t)
+        public System.Resources.ResourceManager GetResourceManager(System.Type t)
         {
             // Resource names are matched by the type's short name only, so two types with the same
             // name in different namespaces can resolve to the same file.
             Assembly clientAssembly = System.Reflection.Assembly.GetAssembly(t);
             string[] manifestResNames = GetManifestResNames(clientAssembly);
-            return new ResourceManager(
+            return new System.Resources.ResourceManager(
                           GetResFileBaseName(manifestResNames, t.Name), clientAssembly);
         }
 
@@ -54,7 +54,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
         /// <param name="clientAssembly">The assembly of the caller</param>
         /// <param name="callerType">The type of the caller (one object of this type will be part of this assembly</param>
         /// <returns></returns>
-        public ResourceManager GetResourceManager(Assembly clientAssembly, Type callerType)
+        public System.Resources.ResourceManager GetResourceManager(Assembly clientAssembly, Type callerType)
         {
             string manifestName = string.Empty;
             Initialize(clientAssembly, callerType);
@@ -65,7 +65,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
             manifestName = r.Replace(manifestName, "");
             // If no name matched, the base name is empty and the ResourceManager fails when it is
             // asked for a resource.
-            return new ResourceManager(manifestName, clientAssembly);
+            return new System.Resources.ResourceManager(manifestName, clientAssembly);
         }
         
 
