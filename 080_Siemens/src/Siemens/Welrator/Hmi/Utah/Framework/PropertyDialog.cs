@@ -411,7 +411,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 					if (eventMgr != null)
 					{
 						FrameSelectedEventArgs eventArgs = new FrameSelectedEventArgs (frame);
-						eventMgr ["FrameSelectedEvent"].Targets ((object) frame, eventArgs);
+						eventMgr ["FrameSelectedEvent"].Targets.Invoke ((object) frame, eventArgs);
 					}
 				}
 			}
@@ -438,7 +438,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 				if (eventMgr != null)
 				{
 					FrameSelectedEventArgs eventArgs = new FrameSelectedEventArgs (this);
-					eventMgr ["FrameSelectedEvent"].Targets (this, eventArgs);
+					eventMgr ["FrameSelectedEvent"].Targets.Invoke (this, eventArgs);
 				}
 			}			
 		}

@@ -30,6 +30,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			get { return this.Context?.GetService(typeof(IResourceManager)) as IResourceManager; }
 		}
 
+		protected Siemens.Welrator.Hmi.Utah.Common.Services.IEventManager EventManager
+		{
+			get { return this.Context?.GetService(typeof(Siemens.Welrator.Hmi.Utah.Common.Services.IEventManager)) as Siemens.Welrator.Hmi.Utah.Common.Services.IEventManager; }
+		}
+
 		public bool Attach(IContext context)
 		{
 			this.Context = context;

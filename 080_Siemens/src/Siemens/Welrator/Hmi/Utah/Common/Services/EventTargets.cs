@@ -28,6 +28,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Services
 			}
 		}
 
+		/// <summary>The handlers as one event handler that calls them all.</summary>
+		public static explicit operator EventHandler(EventTargets targets)
+		{
+			return targets == null ? null : new EventHandler(targets.Invoke);
+		}
+
 		public Delegate[] GetInvocationList()
 		{
 			return this.handlers.ToArray();
