@@ -12,10 +12,20 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		private readonly Type type;
 		private readonly object minValue;
 		private readonly object maxValue;
+		private readonly char[] deadCharacters = new char[0];
+		private readonly int maxLength;
 
 		public BasicUserInputConstraints(Type type)
 			: this(type, null, null)
 		{
+		}
+
+		/// <summary>Constraints of a text: the characters it may not hold and its greatest length.</summary>
+		public BasicUserInputConstraints(char[] deadCharacters, int maxLength)
+			: this(typeof(string))
+		{
+			this.deadCharacters = deadCharacters;
+			this.maxLength = maxLength;
 		}
 
 		public BasicUserInputConstraints(Type type, object minValue, object maxValue)
@@ -27,12 +37,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 
 		public char[] DeadCharacters
 		{
-			get { return new char[0]; }
+			get { return this.deadCharacters; }
 		}
 
 		public int MaxLength
 		{
-			get { return 0; }
+			get { return this.maxLength; }
 		}
 
 		public int DecimalPlaces

@@ -12,6 +12,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		public const string nameForLoadContainedObjectsContainerRelation = "LoadContainedObjectsContainerRelation";
 
 		/// <summary>True while the project is imported (the application runs an export or import).</summary>
+		/// <summary>Whether objects of the type may be reused (referred to by several objects); types marked NonReusable may not.</summary>
+		public static bool IsReusableHmiType(Type hmiType)
+		{
+			return hmiType == null || !Attribute.IsDefined(hmiType, typeof(NonReusableAttribute), true);
+		}
+
 		public static bool IsImportProject(IContext context)
 		{
 			return (context?.GetService(typeof(IConfiguration)) as IConfiguration)?.IsExportImport == true;

@@ -36,6 +36,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			this.arguments = arguments;
 		}
 
+		/// <summary>A copy of the text (its resource, type and arguments).</summary>
+		public MultiLanguageStringData(MultiLanguageStringData data)
+			: this(data?.resourceID, data?.type, data?.arguments)
+		{
+		}
+
 		public string ResourceID { get { return this.resourceID; } }
 
 		public string TypeFullName { get { return this.typeFullName; } }

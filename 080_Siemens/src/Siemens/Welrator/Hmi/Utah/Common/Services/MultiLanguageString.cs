@@ -18,6 +18,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Services
 		{
 		}
 
+		public MultiLanguageString(MultiLanguageStringData data)
+			: base(data)
+		{
+		}
+
 		public MultiLanguageString(string resourceID, Type type)
 			: base(resourceID, type)
 		{

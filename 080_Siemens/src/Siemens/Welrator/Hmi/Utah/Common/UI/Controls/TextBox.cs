@@ -56,7 +56,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 		}
 
 		/// <summary>Offers completions while typing; none where null.</summary>
-		public object SolutionProvider { get; set; }
+		public IAutoCompletionSolutionProvider SolutionProvider { get; set; }
 
 		/// <summary>Completes the input when editing ends; none where null.</summary>
 		public object FinishProvider { get; set; }

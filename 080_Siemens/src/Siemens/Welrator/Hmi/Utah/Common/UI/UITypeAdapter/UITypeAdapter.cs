@@ -44,6 +44,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeAdapter
 		public object SelectedObject
 		{
 			get { return this.selectedObject; }
+			set { this.selectedObject = value; }
 		}
 
 		/// <summary>All objects edited at once; the selected object alone where there is no multiple selection.</summary>

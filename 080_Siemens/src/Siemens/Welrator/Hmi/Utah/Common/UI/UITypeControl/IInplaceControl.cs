@@ -15,7 +15,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
 	{
 		UITypeEditor AdditionalTypeEditor { get; }
 		bool IsAdditionalTypeEditorSupported { get; }
-		bool IsInGrid { get; }
+		bool IsInGrid { get; set; }
 		bool ShowControlBitmapAlways { get; set; }
 		Bitmap ControlBitmap(Control controlHolder, Size size, ITypeDescriptorContext typeContext);
 		Control Copy();

@@ -841,7 +841,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
 
             if(multiEditorChooser != null) {
                 prevSpecialEditorName = multiEditorChooser.EditorName;
-                multiEditorChooser.Dispose();
+                ((IDisposable)multiEditorChooser).Dispose();
                 multiEditorChooser = null;
             }
 
