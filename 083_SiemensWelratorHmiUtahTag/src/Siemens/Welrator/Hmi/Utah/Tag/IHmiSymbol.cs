@@ -24,10 +24,21 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 		/// <summary>Whether the symbol still fits the object (tag) bound to it.</summary>
 		bool IsSymbolValid(IHmiObject parentObject);
 
+		/// <summary>Whether the symbol is valid for the tag, checked for the reason given.</summary>
+		bool IsSymbolValid(HmiObjectHandle parentTagHandle, ValidationReason reason);
+
 		/// <summary>Whether the string length of the tag bound to it may not be changed.</summary>
 		bool IsStringLengthReadOnly(HmiObjectHandle parentTagHandle);
 
 		/// <summary>Brings the object bound to it in step with the changed symbol.</summary>
 		void HandleSymbolChanged(IHmiObject parentObject);
+
+		/// <summary>Whether the tags of the symbol are kept up to date with it.</summary>
+		bool TagUpdateState { get; }
+
+		bool IsArrayCountReadOnly(HmiObjectHandle parentTagHandle);
+
+		/// <summary>The data type the symbol gives its tags.</summary>
+		HmiObjectHandle GetDataTypeHandle();
 	}
 }
