@@ -1262,6 +1262,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag {
 					#region Calculate new length
 
 					var dataType = (InternalDataTypes)dataTypeInfoService.InternalDataType;
+					int defaultLength;
 					switch (dataType) {
 						#region String
 						case InternalDataTypes.String:
@@ -1270,7 +1271,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag {
 						int minLength = 1;
 						int byteCount = dataTypeInfoService.ByteCount;
 						const int MaxLength = 65535;
-						int defaultLength = 10;
+						defaultLength = 10;
 						// The byte count is capped at 65535 for every AsId here. AdjustLength caps
 						// it only for the internal one.
 						if (MaxLength < byteCount) {
