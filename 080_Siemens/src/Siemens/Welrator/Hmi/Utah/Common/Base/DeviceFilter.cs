@@ -12,6 +12,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			this.Name = name;
 		}
 
+		/// <summary>The objects of the type on the device, of any name.</summary>
+		public DeviceFilter(IHmiObject device, Type hmiType)
+			: this(device, hmiType, null)
+		{
+		}
+
 		public IHmiObject Device { get; }
 
 		public Type HmiType { get; }

@@ -133,6 +133,22 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			get { return (this.manager as HmiObjectManager)?.HmiTypeName ?? this.HmiType?.Name; }
 		}
 
+		public void TakeOverOpenReference(string newName)
+		{
+			this.TakeOverOpenReference(newName, false);
+		}
+
+		public void TakeOverOpenReference(IHmiObject deletedObject)
+		{
+			this.TakeOverOpenReference(deletedObject, false);
+		}
+
+		/// <summary>A change of a child: passed on as one with no notifications pending.</summary>
+		public void OnChildObjectChanged(object child, ObjectChangedEventArgs args)
+		{
+			this.OnChildObjectChanged(child, args, 0);
+		}
+
 		/// <summary>The object's instance proxy.</summary>
 		public IHmiObject GetInstanceProxy()
 		{

@@ -32,6 +32,39 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			return this.GetHmiObject(path, false);
 		}
 
+		/// <summary>All of the manager's objects.</summary>
+		public IHmiObjectCollection GetHmiObjectCollection()
+		{
+			return this.GetHmiObjectCollection((IHmiObjectMemberSelector)null);
+		}
+
+		public IHmiObjectCollection GetDynamicCollection(IHmiObjectCollectionEventFilter eventFilter, IHmiObjectMemberSelector memberSelector)
+		{
+			return this.GetDynamicCollection(eventFilter, memberSelector, false);
+		}
+
+		public IHmiObject CreateHmiObject(HmiObjectHandle parent, string name, IDictionary initData, CopyOptions options)
+		{
+			return this.CreateHmiObject(parent, name, initData, options, Guid.Empty, null);
+		}
+
+		public IHmiObject CreateHmiObject(HmiObjectHandle parent, string name, IDictionary initData, CopyOptions options, Guid id)
+		{
+			return this.CreateHmiObject(parent, name, initData, options, id, null);
+		}
+
+		/// <summary>The prototype for objects like the one of the handle (its prototype proxy).</summary>
+		public IHmiObject GetHmiPrototype(HmiObjectHandle refHandle)
+		{
+			return this.GetHmiPrototypeProxy(refHandle);
+		}
+
+		/// <summary>The prototype of the sub type for the device of the parent.</summary>
+		public IHmiObject GetHmiPrototype(HmiObjectHandle parent, Type subType)
+		{
+			return this.GetHmiPrototype(parent.GetHmiBaseObject(this.Context)?.Device, subType, null);
+		}
+
 		/// <summary>Makes sure the objects the selector chooses are loaded.</summary>
 		public void EnsureObjectsLoaded(IHmiObjectMemberSelector memberSelector)
 		{

@@ -27,6 +27,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		IHmiObject CreateHmiObject(HmiObjectHandle parent, string name);
 		IHmiObject CreateHmiObject(HmiObjectHandle parent, string name, IDictionary initData);
 		IHmiObject CreateHmiObject(HmiObjectHandle parent, string name, IDictionary initData, CopyOptions options, Guid id, Type subType);
+		IHmiObject CreateHmiObject(HmiObjectHandle parent, string name, IDictionary initData, CopyOptions options);
+		IHmiObject CreateHmiObject(HmiObjectHandle parent, string name, IDictionary initData, CopyOptions options, Guid id);
+		IHmiObject GetHmiPrototype(HmiObjectHandle refHandle);
+		IHmiObject GetHmiPrototype(HmiObjectHandle parent, Type subType);
 		IHmiObject CopyHmiObject(IHmiObject source, HmiObjectHandle parent);
 		IHmiObject CopyHmiObject(IHmiObject source, HmiObjectHandle parent, string name, IDictionary initData);
 		IHmiObject CopyHmiObject(IHmiObject source, HmiObjectHandle parent, string name, CopyOptions options, IDictionary initData, Guid id, ICopier copier);
