@@ -18,6 +18,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Services
 		{
 		}
 
+		public MultiLanguageString(MultiLanguageStringData data)
+			: base(data)
+		{
+		}
+
 		public MultiLanguageString(string resourceID, Type type)
 			: base(resourceID, type)
 		{
@@ -26,6 +31,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Services
 		public MultiLanguageString(string resourceID, Type type, params object[] arguments)
 			: base(resourceID, type, arguments)
 		{
+		}
+
+		/// <summary>A plain text (not taken from resources).</summary>
+		public static explicit operator MultiLanguageString(string text)
+		{
+			return new MultiLanguageString(text);
 		}
 
 		private List<object> appended;
