@@ -248,12 +248,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
             // 
             // colorFinder
             // 
-            this.colorFinder.GraphicsQuantityType = Siemens.Welrator.Hmi.Utah.Common.Utils.GraphicsQuantityType.High;
+            this.colorFinder.GraphicsQuantityType = GraphicsQuantityType.High;
             this.colorFinder.Hue = 0;
             this.colorFinder.Location = new System.Drawing.Point(13, 50);
-            this.colorFinder.Lightness = 100F;
+            this.colorFinder.Lightness = 100;
             this.colorFinder.Name = "colorFinder";
-            this.colorFinder.Saturation = 50F;
+            this.colorFinder.Saturation = 50;
             this.colorFinder.Size = new System.Drawing.Size(262, 262);
             this.colorFinder.TabIndex = 0;
             this.colorFinder.MouseDown += new System.Windows.Forms.MouseEventHandler(this.colorFinder_MouseDown);
@@ -261,7 +261,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
             // colorBar
             // 
             this.colorBar.Hue = 0;
-            this.colorBar.GraphicsQuantityType = Siemens.Welrator.Hmi.Utah.Common.Utils.GraphicsQuantityType.High;
+            this.colorBar.GraphicsQuantityType = GraphicsQuantityType.High;
             this.colorBar.Location = new System.Drawing.Point(13, 321);
             this.colorBar.Margin = new System.Windows.Forms.Padding(4, 3, 4, 3);
             this.colorBar.Name = "colorBar";
@@ -296,7 +296,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
             // colorBwSixGun
             // 
             this.colorBwSixGun.Color = System.Drawing.Color.Empty;
-            this.colorBwSixGun.GraphicsQuantityType = Siemens.Welrator.Hmi.Utah.Common.Utils.GraphicsQuantityType.High;
+            this.colorBwSixGun.GraphicsQuantityType = GraphicsQuantityType.High;
             this.colorBwSixGun.Location = new System.Drawing.Point(7, 276);
             this.colorBwSixGun.Margin = new System.Windows.Forms.Padding(4, 3, 4, 3);
             this.colorBwSixGun.MaximumSize = new System.Drawing.Size(215, 60);
@@ -311,7 +311,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
             // 
             this.colorSixGun.ActiveSelect = false;
             this.colorSixGun.Color = System.Drawing.Color.Empty;
-            this.colorSixGun.GraphicsQuantityType = Siemens.Welrator.Hmi.Utah.Common.Utils.GraphicsQuantityType.High;
+            this.colorSixGun.GraphicsQuantityType = GraphicsQuantityType.High;
             this.colorSixGun.Location = new System.Drawing.Point(18, 32);
             this.colorSixGun.Margin = new System.Windows.Forms.Padding(4, 3, 4, 3);
             this.colorSixGun.MaximumSize = new System.Drawing.Size(200, 200);
@@ -546,7 +546,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
             // colorBoxPalette
             // 
             this.colorBoxPalette.ActiveColor = null;
-            this.colorBoxPalette.GraphicsQuantityType = Siemens.Welrator.Hmi.Utah.Common.Utils.GraphicsQuantityType.High;
+            this.colorBoxPalette.GraphicsQuantityType = GraphicsQuantityType.High;
             this.colorBoxPalette.Location = new System.Drawing.Point(3, 462);
             this.colorBoxPalette.Name = "colorBoxPalette";
             this.colorBoxPalette.Size = new System.Drawing.Size(282, 78);
@@ -558,7 +558,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
             // 
             this.colorGradientVertical.ActiveSimpleColor = null;
             this.colorGradientVertical.GradientColor = gradientColor1;
-            this.colorGradientVertical.GraphicsQuantityType = Siemens.Welrator.Hmi.Utah.Common.Utils.GraphicsQuantityType.High;
+            this.colorGradientVertical.GraphicsQuantityType = GraphicsQuantityType.High;
             this.colorGradientVertical.Location = new System.Drawing.Point(13, 50);
             this.colorGradientVertical.MaximumSize = new System.Drawing.Size(50, 262);
             this.colorGradientVertical.MaximumColorStop = 8;
@@ -573,7 +573,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
             // 
             this.colorGradientHorizontal.ActiveSimpleColor = null;
             this.colorGradientHorizontal.GradientColor = gradientColor2;
-            this.colorGradientHorizontal.GraphicsQuantityType = Siemens.Welrator.Hmi.Utah.Common.Utils.GraphicsQuantityType.High;
+            this.colorGradientHorizontal.GraphicsQuantityType = GraphicsQuantityType.High;
             this.colorGradientHorizontal.Location = new System.Drawing.Point(13, 36);
             this.colorGradientHorizontal.MaximumSize = new System.Drawing.Size(262, 50);
             this.colorGradientHorizontal.MaximumColorStop = 8;
@@ -588,7 +588,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
             // 
             this.colorDiaphaneityBar.Alpha = 100;
             this.colorDiaphaneityBar.BackColor = System.Drawing.Color.Black;
-            this.colorDiaphaneityBar.GraphicsQuantityType = Siemens.Welrator.Hmi.Utah.Common.Utils.GraphicsQuantityType.High;
+            this.colorDiaphaneityBar.GraphicsQuantityType = GraphicsQuantityType.High;
             this.colorDiaphaneityBar.Location = new System.Drawing.Point(13, 358);
             this.colorDiaphaneityBar.Name = "colorDiaphaneityBar";
             this.colorDiaphaneityBar.Size = new System.Drawing.Size(262, 16);

@@ -1874,7 +1874,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 				return direction switch
 				{
 					NavigateDirection.FirstChild => ColorBoxes[0],
-					NavigateDirection.LastChild => ColorBoxes[^1],
+					NavigateDirection.LastChild => ColorBoxes[ColorBoxes.Count - 1],
 					_ => null
 				};
 			}

@@ -104,11 +104,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 					var fontProperties = iFontDialogAdapter.FontObjectProperties;
 					if (fontProperties != null)
 					{
-						// Math.Clamp throws ArgumentException when MinFontSize is greater than
-						// MaxFontSize. That exception is a SystemException, so it is logged below
-						// and the preview font is returned. Example: a typed 100 with a range of
-						// 8..72 becomes 72.
-						newFontSize = Math.Clamp(newFontSize, fontProperties.MinFontSize, fontProperties.MaxFontSize);
+						// Where MinFontSize is greater than MaxFontSize, MaxFontSize wins. Example: a
+						// typed 100 with a range of 8..72 becomes 72.
+						newFontSize = Math.Min(Math.Max(newFontSize, fontProperties.MinFontSize), fontProperties.MaxFontSize);
 					}
 
 					// only font size has been changed from the current labelPreview font

@@ -9,5 +9,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 	[AttributeUsage(AttributeTargets.Property)]
 	public class FontObjectPropertiesAttribute : Attribute
 	{
+		/// <summary>The smallest font size the property allows.</summary>
+		public float MinFontSize { get; set; }
+
+		/// <summary>The greatest font size the property allows.</summary>
+		public float MaxFontSize { get; set; } = 72;
 	}
 }

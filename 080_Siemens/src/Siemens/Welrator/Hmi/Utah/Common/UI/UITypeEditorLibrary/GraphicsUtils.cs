@@ -9,7 +9,7 @@ internal static class GraphicsUtils
     /// Low, Medium and High set only the four quality properties. Fast also forces CompositingMode
     /// to SourceOver, so an earlier SourceCopy setting does not survive it.
     /// </summary>
-    public static void SetGraphicsQuantity(Graphics g, GraphicsQuantityType graphicsQuantity = GraphicsQuantityType.Medium)
+    public static void SetGraphicsQuantity(this Graphics g, GraphicsQuantityType graphicsQuantity = GraphicsQuantityType.Medium)
     {
         switch (graphicsQuantity)
         {
