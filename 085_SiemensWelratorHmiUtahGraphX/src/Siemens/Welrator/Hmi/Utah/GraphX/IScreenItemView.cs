@@ -11,7 +11,7 @@ namespace Siemens.Welrator.Hmi.Utah.GraphX
 	public interface IScreenItemView
 	{
 		IHmiScreenItem HmiScreenItem { get; }
-		Rectangle Bounds { get; }
+		Rectangle Bounds { get; set; }
 		ISite Site { get; }
 		void Refresh();
 		void GetScreenColors(out int numberOfColors, out Color[] colorPalette, out Color[] colors, out Color[] colorsTop);

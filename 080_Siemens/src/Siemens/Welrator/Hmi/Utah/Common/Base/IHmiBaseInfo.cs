@@ -12,6 +12,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	{
 		string FullHierarchyName { get; }
 
+		string Name { get; }
+
+		/// <summary>The icon the object is shown with; null for the icon of its type.</summary>
+		System.Drawing.Icon Icon { get; }
+
 		/// <summary>Whether it holds children of the type (of any type for null).</summary>
 		bool HasChildren(Type hmiType);
 

@@ -16,7 +16,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeAdapter
 	{
 		IContext Context { get; set; }
 		string PropertyName { get; set; }
-		object SelectedObject { get; }
+		object SelectedObject { get; set; }
 		object[] SelectedObjects { get; }
 		Type SelectedType { get; set; }
 		PropertyDescriptor[] PropertyDescriptors { get; }

@@ -40,7 +40,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
             // why the "Number" column can be matched by name further down.
             foreach (System.Reflection.PropertyInfo propInfo in typeof(UIPoint).GetProperties())
             {
-                AddColumn(propInfo.Name, propInfo.Name, null);
+                AddColumn(propInfo.Name, propInfo.Name, null, 0);
             }
 
             UIPoint row = new UIPoint(this.pointsCollection, typeContext);
@@ -101,9 +101,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
                         itemView.Bounds = rectangle;
                         itemView.Refresh();
 
-                        if (itemView is ScreenItemView)
+                        if (itemView is IComponent)
                         {
-                            IUtahSite site = (itemView as ScreenItemView).Site as IUtahSite;
+                            IUtahSite site = itemView.Site as IUtahSite;
                             if (site != null)
                             {
                                 IGrabHandleService grabHandleService = site.GetService(typeof(IGrabHandleService)) as IGrabHandleService;
@@ -189,9 +189,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 
                         transaction?.Commit();
 
-                        if (itemView is ScreenItemView)
+                        if (itemView is IComponent)
                         {
-                            IUtahSite site = (itemView as ScreenItemView).Site as IUtahSite;
+                            IUtahSite site = itemView.Site as IUtahSite;
                             if (site != null)
                             {
                                 IGrabHandleService grabHandleService = site.GetService(typeof(IGrabHandleService)) as IGrabHandleService;
@@ -269,9 +269,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
                         Rectangle rectangle = pointsCollection.Bounds;
                         pointsCollection.RebuildRefArray(rectangle);
                         itemView.Bounds = rectangle;
-                        if (itemView is ScreenItemView)
+                        if (itemView is IComponent)
                         {
-                            IUtahSite site = (itemView as ScreenItemView).Site as IUtahSite;
+                            IUtahSite site = itemView.Site as IUtahSite;
                             if (site != null)
                             {
                                 IGrabHandleService grabHandleService = site.GetService(typeof(IGrabHandleService)) as IGrabHandleService;

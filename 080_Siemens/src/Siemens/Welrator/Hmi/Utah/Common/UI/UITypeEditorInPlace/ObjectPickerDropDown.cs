@@ -1234,8 +1234,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
                     // This branch is reached only with both selectors non-null. Because
                     // UserDefinedSelector was set to null above, it is not reached in the current
                     // flow.
-                    string currentFilter= UserDefinedSelector.Filter;
-                    string neueFilter = tmp.Filter;
+                    string currentFilter= UserDefinedSelector.FilterString;
+                    string neueFilter = tmp.FilterString;
 
                     filterChanged = !currentFilter.Equals(neueFilter);
                     if (filterChanged)
@@ -2166,7 +2166,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 				}
 				else
 				{
-					nearestParentHandle = manager.GetNearestParent(anyHandleOnThisDevice);
+					nearestParentHandle = manager.GetNearestParent(anyHandleOnThisDevice.GetHmiObject(manager));
 				}
 			}
 
@@ -2792,7 +2792,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 				if (typeAdapter != null)
 				{
 	                MultiLanguageString name = new MultiLanguageString(CommonTransactionNames.CreateObject, CommonTransactionNames.ResourceType);
-	                transaction = typeAdapter.CreateTransaction(name) as UtahTransaction;
+	                transaction = UtahTransaction.CreateTransaction(name, typeAdapter.GetService(typeof(ITransactionHost)) as ITransactionHost);
 				}
 			}
 			else

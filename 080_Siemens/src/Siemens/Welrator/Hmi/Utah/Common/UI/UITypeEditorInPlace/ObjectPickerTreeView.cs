@@ -198,7 +198,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 			}
 		}
 
-		public void PopulateIntegratedObjects(PickerNode currentRoot, IList childrenItems,
+		public void PopulateIntegratedObjects(PickerNode currentRoot, IEnumerable childrenItems,
 			string selFolderPath, string[] selFolderPathBits, IHmiObjectMemberSelector selector, Type defaultType, ITypeDescriptorContext typeContext)
 		{
 			// No childrenItems no action is needed
@@ -235,7 +235,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 		}
 
 
-		public void PopulateIntegratedObjectsShallow(PickerNode currentRoot, IList childrenItems,
+		public void PopulateIntegratedObjectsShallow(PickerNode currentRoot, IEnumerable childrenItems,
 			string selFolderPath, string[] selFolderPathBits, IHmiObjectMemberSelector selector, Type defaultType, ITypeDescriptorContext typeContext)
 		{
 			// No childrenItems no action is needed

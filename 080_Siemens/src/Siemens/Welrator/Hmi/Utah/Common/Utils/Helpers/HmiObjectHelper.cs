@@ -34,9 +34,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils.Helpers
 		}
 
 		/// <summary>The base object of the HMI object behind the object; the object itself where there is none.</summary>
-		public static object BaseObjectFromObject(object source)
+		public static IHmiObject BaseObjectFromObject(object source)
 		{
-			return (object)IHmiObjectFromObject(source, true) ?? source;
+			return IHmiObjectFromObject(source, true) ?? source as IHmiObject;
 		}
 
 		public static IHmiObject IHmiObjectProxyFromObject(object source)
