@@ -32,6 +32,9 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 		bool RemoveFromResourcesDictionary(string key, string name);
 		void RemoveResource(string resourceName, Type destinationID);
 		void SaveLayout(string fileName);
+		/// <summary>Creates the resource of the name from the description file (a frame, menu, tool bar or dialog).</summary>
+		IResource CreateResource(string resourceName, ResourceType resourceType, string descriptionFile, Type destinationID);
+		void ReleaseResource(string resourceName, Type destinationID);
 		/// <summary>The menu entries of the commands (by command id) for a context menu.</summary>
 		System.Collections.Generic.Dictionary<string, IMenuItemResource> GetContextMenuItems(System.Collections.Generic.List<string> list);
 		/// <summary>Creates a menu entry (or, with the last form, a tool bar entry) of a command.</summary>

@@ -19,6 +19,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 		void AddItems(ArrayList menuItems);
 		void RemoveItem(IMenuItemResource itemToRemove);
 		void RemoveAll();
+		/// <summary>Removes the links of all entries from the menu.</summary>
+		void ClearLinks();
 		void BeginGroup(int position, bool state);
 		void BeginGroup(string internalName, bool state);
 		void Show(Control c, Point p);

@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 	/// <summary>
 	/// A tool bar: its controls and editors, caption and visibility.
 	/// </summary>
-	public interface IToolBarResource : IResource
+	public interface IToolBarResource : ICustomResource
 	{
 		string InternalName { get; }
 		string SnapInTypeName { get; }

@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
     /// A DevExpress combo box that can mirror selection changes from a toolbar editor resource and
     /// carries autotest identifiers for its window handle.
     /// </summary>
-    public class ComboBoxX : ComboBox, IAutotestSupport
+    public class ComboBoxX : DevExpress.XtraEditors.ComboBox, IAutotestSupport
     {
         public event EventHandler EditorSelectedItemChanged;
         private TestInfoHolder testInfoHolder = new TestInfoHolder();

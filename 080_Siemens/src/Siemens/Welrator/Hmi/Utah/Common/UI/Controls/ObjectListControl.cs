@@ -17,8 +17,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
     public class ObjectListControl : NonFocusControl
     {
         private System.ComponentModel.Container components = null;
-        protected System.Windows.Forms.TextBox InfoBox;
-        protected System.Windows.Forms.ListBox ObjectList;
+        protected Siemens.Welrator.Hmi.Utah.Common.UI.Controls.TextBox InfoBox;
+        protected Siemens.Welrator.Hmi.Utah.Common.UI.Controls.ListBox ObjectList;
 
         protected object selectedObject = null;
         protected string infoFormat = null;
@@ -260,8 +260,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
         /// </summary>
         private void InitializeComponent()
         {
-            this.InfoBox = new System.Windows.Forms.TextBox();
-            this.ObjectList = new System.Windows.Forms.ListBox();
+            this.InfoBox = new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.TextBox();
+            this.ObjectList = new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.ListBox();
             this.SuspendLayout ();
             this.Font = Siemens.Welrator.Hmi.Utah.Common.UI.Theme.FontMetrics.DefaultFont;
             // 

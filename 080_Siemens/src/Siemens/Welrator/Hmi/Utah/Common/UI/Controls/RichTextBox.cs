@@ -440,27 +440,27 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
                 IResourceManager retrieveManager = UtahApplication.ManagerContext.GetService(typeof(IResourceManager)) as IResourceManager;
                 menu = retrieveManager.CreateEmptyContextMenu();
 
-                IMenuItemResource menuItemRestore = retrieveManager.GetResource("Undo") as IMenuItemResource;
+                IMenuItemResource menuItemRestore = retrieveManager.GetResource("Undo", null) as IMenuItemResource;
                 if (menuItemRestore != null)
                 {
                     menu.AddItem(menuItemRestore);
                 }
-                menuItemRestore = retrieveManager.GetResource("Cut") as IMenuItemResource;
+                menuItemRestore = retrieveManager.GetResource("Cut", null) as IMenuItemResource;
                 if (menuItemRestore != null)
                 {
                     menu.AddItem(menuItemRestore);
                 }
-                menuItemRestore = retrieveManager.GetResource("Copy") as IMenuItemResource;
+                menuItemRestore = retrieveManager.GetResource("Copy", null) as IMenuItemResource;
                 if (menuItemRestore != null)
                 {
                     menu.AddItem(menuItemRestore);
                 }
-                menuItemRestore = retrieveManager.GetResource("Paste") as IMenuItemResource;
+                menuItemRestore = retrieveManager.GetResource("Paste", null) as IMenuItemResource;
                 if (menuItemRestore != null)
                 {
                     menu.AddItem(menuItemRestore);
                 }
-                menuItemRestore = retrieveManager.GetResource("Delete") as IMenuItemResource;
+                menuItemRestore = retrieveManager.GetResource("Delete", null) as IMenuItemResource;
                 if (menuItemRestore != null)
                 {
                     menu.AddItem(menuItemRestore);
@@ -478,7 +478,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 						string.Empty,
 						null,
 						ResourceType.MenuItem,
-						null) as IMenuItemResource;
+						null, false, false, null) as IMenuItemResource;
                     if (menuItemSelectAll != null)
                     {
                         menuItemSelectAll.Click += new EventHandler(ContextMenu_SelectAll);

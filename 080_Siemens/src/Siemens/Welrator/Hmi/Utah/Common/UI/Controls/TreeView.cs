@@ -159,9 +159,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
             try
             {
                 if ( 
-                    ( msg.Msg == (int)Windows.Win32API.WindowMessages.WM_VSCROLL ) ||
-                    ( msg.Msg ==  (int)Windows.Win32API.WindowMessages.WM_TIMER ) ||
-                    ( msg.Msg ==  (int)Windows.Win32API.WindowMessages.WM_MOUSEWHEEL )
+                    ( msg.Msg == (int)Siemens.Welrator.Hmi.Utah.Common.Utils.Win32.WindowsMessages.WM_VSCROLL ) ||
+                    ( msg.Msg ==  (int)Siemens.Welrator.Hmi.Utah.Common.Utils.Win32.WindowsMessages.WM_TIMER ) ||
+                    ( msg.Msg ==  (int)Siemens.Welrator.Hmi.Utah.Common.Utils.Win32.WindowsMessages.WM_MOUSEWHEEL )
                     )
                 {
                     TreeViewEventArgs e = new TreeViewEventArgs(this.SelectedNode, TreeViewAction.Unknown);
@@ -254,7 +254,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
         public override bool PreProcessMessage(ref Message msg)
         {
             if ((this.editNode != null && this.editNode.IsEditing) &&
-                msg.Msg == (int)Windows.Win32API.WindowMessages.WM_CHAR &&
+                msg.Msg == (int)Siemens.Welrator.Hmi.Utah.Common.Utils.Win32.WindowsMessages.WM_CHAR &&
                 !IsInputConstraintsMatchingChar((char)msg.WParam, true))
                     return true;
 

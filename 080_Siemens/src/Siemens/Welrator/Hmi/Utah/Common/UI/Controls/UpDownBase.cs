@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Text;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
+using Siemens.Welrator.Hmi.Utah.Common.Utils.Win32;
 
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 {

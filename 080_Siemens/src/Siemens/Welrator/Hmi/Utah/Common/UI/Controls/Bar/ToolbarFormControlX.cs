@@ -475,7 +475,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar
 				  {              
 					  // GetToolTipInfo is not public, so it is called through reflection. If the
 					  // library renames it, getToolTipInfo becomes null and Invoke throws.
-					  MethodInfo getToolTipInfo = link.GetType().GetMethod("GetToolTipInfo", BindingFlags.Instance | BindingFlags.NonPublic, new Type[] { typeof(Point) });
+					  MethodInfo getToolTipInfo = link.GetType().GetMethod("GetToolTipInfo", BindingFlags.Instance | BindingFlags.NonPublic, null, new Type[] { typeof(Point) }, null);
 					  DevExpress.Utils.ToolTipControlInfo toolTipInfo = getToolTipInfo.Invoke(link, new Object[] {p}) as DevExpress.Utils.ToolTipControlInfo;
 
                       // The tooltip is set again only when it is a different object, so the hint
