@@ -541,7 +541,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
                 }
                 using (var objectLink = ioCnTarget.LinkAccess.GetObjectLink((int)DeviceItemData.HeadModuleToMastersystem))
                 {
-                    objectLink.LinkedObject = checkLinkedMastersystem;
+                    objectLink.LinkedObject = checkLinkedMastersystem?.ConfigObject;
 
                     string projectKey = IoSystemLinkEventSource.Log.GetProjectId(ioCnTarget.CoreObject);
                     IoSystemLinkEventSource.Log.CreateIoDeviceLink(ioCnTarget.CoreObject?.Id.ToString(),
@@ -977,7 +977,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
                 (attributeName == "PnIoFrameClass") ||
                 (attributeName == "PnIrtSyncRole"))
             {
-                return configObject;
+                return configObject.ConfigObject;
             }
             return null;
         }

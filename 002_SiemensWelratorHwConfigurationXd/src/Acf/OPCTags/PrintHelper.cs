@@ -1,25 +1,18 @@
-using Siemens.Automation.CommonServices.Core.Service;
 using Siemens.Automation.DomainObject;
 using Siemens.Automation.DomainServices;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Automation.ObjectFrame.Core;
 using Siemens.Automation.ObjectFrame.Meta;
-using Siemens.Automation.ObjectFrame.Security;
-using Siemens.Automation.OnlineHelp.Service;
 using Siemens.Automation.Umac.BL;
-using Siemens.Automation.UserProjectManagement.BL.CommandFramework;
 using Siemens.Welrator.HwConfiguration;
-using Siemens.Welrator.HwConfiguration.AlarmSystem;
 using Siemens.Welrator.HwConfiguration.Application;
 using Siemens.Welrator.HwConfiguration.Application.Services.Printing.PropertyPrinting;
 using Siemens.Welrator.HwConfiguration.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
-using Siemens.Welrator.HwConfiguration.Basics.Basics.Facades;
 using Siemens.Welrator.HwConfiguration.Basics.CsiInterop;
-using Siemens.Welrator.HwConfiguration.Basics.Domain;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Basics.Services;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
@@ -28,13 +21,11 @@ using Siemens.Welrator.HwConfiguration.BusinessLogic.Ncm.UI.Dialogs.PcOpcTagDial
 using Siemens.Welrator.HwConfiguration.Connections.Block.Base;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.UI;
-using Siemens.Welrator.HwConfiguration.UI.Controls;
-using Siemens.Welrator.HwConfiguration.UI.Navigation.Basics;
-using Siemens.Welrator.HwConfiguration.UI.Navigation.Dialogs;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
+using Siemens.Automation.Basics;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
 {

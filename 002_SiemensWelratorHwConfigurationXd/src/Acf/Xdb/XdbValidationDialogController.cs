@@ -10,7 +10,6 @@ using System.Text;
 using System.Windows.Forms;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.DataBinding;
-using Siemens.Automation.Basics.DataFramework;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.Umac.BL.ProjectProtection;
@@ -18,12 +17,12 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Ncm;
-using Siemens.Welrator.HwConfiguration.BusinessLogic.Ncm.PasswordControl;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Ncm.UserManagement;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Resources;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Xdb;
 using Siemens.Automation.UI.Controls;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.FilePathValidation;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Xdb
 {

@@ -2236,7 +2236,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
         }
 
-        private IEnumerable<IIdentifiedPlcLibraryElementPart> GetAllLibraryElementsForCopyingToProject(out Dictionary<string, ICoreObject> onlineLibraryElements, VELVOTROLibraryServiceInternal libraryService)
+        private IEnumerable<PLInternal.IIdentifiedPlcLibraryElementPart> GetAllLibraryElementsForCopyingToProject(out Dictionary<string, ICoreObject> onlineLibraryElements, VELVOTROLibraryServiceInternal libraryService)
         {
             var libToSearch = new List<PlcLibraryPartInformation>();
             onlineLibraryElements = new Dictionary<string, ICoreObject>();

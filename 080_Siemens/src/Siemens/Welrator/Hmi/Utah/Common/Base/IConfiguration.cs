@@ -16,7 +16,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		Siemens.Welrator.Hmi.Utah.Framework.ISmartStartState SmartStartState { get; }
 		ApplicationModes ApplicationMode { get; }
 		string BaseDirectory { get; }
-		bool SilentMode { get; }
+		bool SilentMode { get; set; }
 		bool IsRestrictedExecutionMode { get; }
 		bool IsExportImport { get; }
 		bool ConversionActive { get; }
@@ -31,6 +31,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		bool IsFeatureSupported(string feature);
 		string GetSubdirectory(string baseDirectory, string id);
 		string GetFilename(string baseDirectory, string id, string name);
+		/// <summary>The subdirectory of the id below the base directory of the configuration.</summary>
+		string GetSubdirectory(string id);
+		/// <summary>The file of the name in the subdirectory of the id below the base directory.</summary>
+		string GetFilename(string id, string name);
 		bool CreateDirIfNotExist(string dir);
 	}
 }

@@ -28,12 +28,18 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		{
 		}
 
-		public MultiLanguageStringData(string resourceID, Type type, object[] arguments)
+		public MultiLanguageStringData(string resourceID, Type type, params object[] arguments)
 		{
 			this.resourceID = resourceID;
 			this.type = type;
 			this.typeFullName = type?.FullName;
 			this.arguments = arguments;
+		}
+
+		/// <summary>A copy of the text (its resource, type and arguments).</summary>
+		public MultiLanguageStringData(MultiLanguageStringData data)
+			: this(data?.resourceID, data?.type, data?.arguments)
+		{
 		}
 
 		public string ResourceID { get { return this.resourceID; } }

@@ -468,6 +468,31 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 		}
 
 		/// <summary>
+		/// Stores the ids of the visible tool bars (with those that always stay visible) as the active
+		/// resources of the active view's snap-in; global tool bars count only with checkGlobal.
+		/// </summary>
+		public void UpdateDefaultActiveResources(bool checkGlobal)
+		{
+			IView view = GetActiveView();
+			IList bars = this.Bars;
+			if (view == null || view.SnapIn == null || bars == null)
+			{
+				return;
+			}
+			List<string> ids = new List<string>();
+			foreach (object bar in bars)
+			{
+				IToolBarResource toolBar = bar as IToolBarResource;
+				if (toolBar != null && toolBar.VisibleState && (checkGlobal || !toolBar.Global) && !ids.Contains(toolBar.ID))
+				{
+					ids.Add(toolBar.ID);
+				}
+			}
+			ExtendActiveResources(ids);
+			CachedSettingsHelper.SaveSetting(CustomizationTypes.User, "ActiveResources_" + view.SnapIn.GetType().FullName, ids, context);
+		}
+
+		/// <summary>
 		/// extend the list of resource id's with those Resources that are displayed always (listOfStayVisible).
 		/// </summary>
 		/// <param name="list"></param>

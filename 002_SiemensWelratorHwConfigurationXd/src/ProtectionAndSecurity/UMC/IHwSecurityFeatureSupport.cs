@@ -1,0 +1,10 @@
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+
+
+namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurity.UMC
+{
+    internal interface IHwSecurityFeatureSupport
+    {
+        bool IsSupported(HwSecurityFeatures requiredSecurityFeature);
+    }
+}
