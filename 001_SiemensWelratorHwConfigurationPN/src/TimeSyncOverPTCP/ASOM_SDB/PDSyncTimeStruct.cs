@@ -321,7 +321,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TimeSyncOverPTCP.ASOM_SDB
                 List<byte> sdbBytes = new List<byte>();
                 // Output order is the header, the 45 fixed bytes, the name bytes, then zero
                 // padding up to a multiple of 4 bytes.
-                sdbBytes.AddRange(this.header);
+                sdbBytes.AddRange(this.Header);
                 sdbBytes.AddRange(this.data);
                 sdbBytes.AddRange(domainNameBytes);
 

@@ -760,6 +760,17 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
                     facade.GetConfigObject(node).AttributeAccess.GetAnyAttribute("NodeType", new AttributeAccessCode(), -1) == nodeType)).ToList());
         }
 
+        /// <summary>The interface submodules below the object whose node is of the given node type.</summary>
+        public static IConfigObjectCollection GetInterfaceSubmodulesByNodeType(this IConfigBase configObject, int nodeType)
+        {
+            return ToCollection(configObject, configObject == null ? null : GetInterfaceSubmodulesByNodeType(configObject.HwcnBasicsFacade, configObject.CoreObject, nodeType));
+        }
+
+        public static IConfigObjectCollection GetInterfaceSubmodulesByNodeType(this IConfigBase configObject, Siemens.Welrator.HwConfiguration.Basics.SmartConfigAccess.NodeType nodeType)
+        {
+            return GetInterfaceSubmodulesByNodeType(configObject, (int)nodeType);
+        }
+
         /// <summary>The controller interfaces on the subnet whose controller carries no IO system yet.</summary>
         public static ICoreObjectCollection GetControllerInterfacesOfSubnetWithoutIoSystem(ICoreObject subnet)
         {
@@ -1219,10 +1230,10 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public static CoreObjectList GetModulesOfRack(ICoreObject rack) => new CoreObjectList(GetModulesOfRack(rack?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
 
-        public static CoreObjectList GetRacksOfStation(ICoreObject device) => new CoreObjectList(GetRacksOfStation(device?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
+        public static CoreObjectList GetRacksOfStation(this ICoreObject device) => new CoreObjectList(GetRacksOfStation(device?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
 
         /// <summary>The modules of the rack of the kind (the <see cref="DeviceItemType"/> flag of the same name).</summary>
-        public static IConfigObjectCollection GetModulesOfRack(IConfigBase rack, global::Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.DeviceItemTypes kind)
+        public static IConfigObjectCollection GetModulesOfRack(this IConfigBase rack, global::Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.DeviceItemTypes kind)
         {
             System.Reflection.PropertyInfo flag = typeof(DeviceItemType).GetProperty(kind.ToString(),
                 System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.IgnoreCase);
