@@ -1968,7 +1968,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             }
         }
 
-        private static bool IsRTC3ResourceCalculationDependedOnDfp(IConfigObject obj)
+        private static bool IsRTC3ResourceCalculationDependedOnDfp(IConfigBase obj)
         {
             return (bool)obj.AttributeAccess.GetAnyAttribute<bool>("PnIoCountDfpGroupsAsRTC3SharedResource",
                                                             new AttributeAccessCode(), false);

@@ -754,7 +754,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 }
             }
 
-            data = GetPortDataAdjustPlus(module, (PnInterfaceType)PnInterfaceTypeValues.PnPortInterface);
+            data = GetPortDataAdjustPlus(module.ConfigObject, (PnInterfaceType)PnInterfaceTypeValues.PnPortInterface);
             if (data != null)
             {
                 ParameterDatasetStruct resultRecordDataConf = new ParameterDatasetStruct();
@@ -763,7 +763,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 recordsData.AddParamDSBlock(resultRecordDataConf);
             }
 
-            data = GetPortDataCheckPlus(module, interfaceSubmodule, (PnInterfaceType)PnInterfaceTypeValues.PnPortInterface);
+            data = GetPortDataCheckPlus(module.ConfigObject, interfaceSubmodule, (PnInterfaceType)PnInterfaceTypeValues.PnPortInterface);
             if (data != null)
             {
                 ParameterDatasetStruct resultRecordDataConf = new ParameterDatasetStruct();

@@ -536,17 +536,26 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             }
         }
 
-        private static void StationDataLogger(IMethodData checkData, IConfigObject device, IConfigObject deviceInterface)
+        /// <summary>
+        /// The VGA correction outside a consistency check: none, the offsets stay as they are (the VGA calculation runs
+        /// for checks only, see <see cref="VgaCalculationCorrection"/>).
+        /// </summary>
+        private static void SimpleVgaCorrection(IConfigBase controllerInterfaceSubmodule, ICheckConsistencyMethodData checkData,
+            ref int offsetVGAInput, ref int offsetVGAOutput, int inputDSNr, int outputDSNr, bool hasPnIoMaxVgaAddress, IConfigBase deviceInterface)
+        {
+        }
+
+        private static void StationDataLogger(IMethodData checkData, IConfigObject device, IConfigBase deviceInterface)
         {
             var accessCode = new AttributeAccessCode();
 
             //calculate station data
             var pnStationNumbers = device.GetPnStationNumbers();
-            if (pnStationNumbers.CountEntries > 0)
+            if (pnStationNumbers.CountEntries() > 0)
             {
                 // The station counters in the arguments are accumulated across calls, so they must
                 // be seeded with an int before the first call.
-                checkData.Arguments["CountProfinetStations"] = (int)checkData.Arguments["CountProfinetStations"] + pnStationNumbers.CountEntries;
+                checkData.Arguments["CountProfinetStations"] = (int)checkData.Arguments["CountProfinetStations"] + pnStationNumbers.CountEntries();
             }
 
             if (deviceInterface != null)

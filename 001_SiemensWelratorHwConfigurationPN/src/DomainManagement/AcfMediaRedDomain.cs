@@ -1123,7 +1123,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
                 var legacyRole = (PnMrpRole)interfaceItem.AttributeAccess.GetAnyAttribute<uint>(PnAttributes.PnMrpRole, accessCode.GetNew(), 0);
                 if (mrpSupported && legacyRole != PnMrpRole.None)
                 {
-                    var iosForInterface = interfaceItem.CoreObject.GetConnectedIOConnectors();
+                    var iosForInterface = interfaceItem.CoreObject.GetIOConnectors();
                     // Interfaces without connected IO connectors are skipped and leave sd
                     // unchanged.
                     if (iosForInterface.Count == 0)
@@ -1195,7 +1195,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
                 if (!interfaceItem.GetSupportedIrtArStartupModes().Contains(PnIrtArStartupMode.Legacy))
                 {
                     object[] messageParameters = { interfaceItem.ConfigObject.GetNameWithContainer(), AttributeUtilities.GetName(sd) };
-                    checkData.Log(interfaceItem.ConfigObject, DefaultFeedbackServiceId, "CC_ERROR_MRPD_LEGACYSTARTUPMODE_NOT_SUPPORTED", new MessageCellParameters(messageParameters: messageParameters), "AdvancedOptions");
+                    checkData.Log(interfaceItem.ConfigObject, DefaultFeedbackServiceId, "CC_ERROR_MRPD_LEGACYSTARTUPMODE_NOT_SUPPORTED", new MessageCellParameters(parameters: messageParameters), "AdvancedOptions");
                     checkData.SetReturnCode(interfaceItem.ConfigObject, ActionReturnCode.Failure);
                 }
             }

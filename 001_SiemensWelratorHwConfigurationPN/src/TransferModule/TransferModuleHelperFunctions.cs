@@ -172,7 +172,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
             return assignedModules;
         }
 
-        internal static void SetFeedbackMessage(ICheckConsistencyMethodData data, string messageId, object[] parameters)
+        internal static void SetFeedbackMessage(ICheckConsistencyMethodData data, string messageId, params object[] parameters)
         {
             SetFeedbackMessage(data, messageId, parameters, "TransferModuleGotoGridId");
         }

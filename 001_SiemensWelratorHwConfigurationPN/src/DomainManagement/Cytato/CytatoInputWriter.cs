@@ -1233,8 +1233,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Cytato
                 AdditionalReductionGap = submodule.AttributeAccess.GetAnyAttribute<int>("PnIrtSwitchAdditionalReductionGap", attributeAccessCode.GetNew(), 0);
                 Proxy = submodule.AttributeAccess.GetAnyAttribute<bool>("PnSwitchProxy", attributeAccessCode.GetNew(), false);
                 uint pnImplType = submodule.AttributeAccess.GetAnyAttribute("PnImplementationType", attributeAccessCode.GetNew(), Convert.ToUInt32(
-                    PnImplementationType.PnIOImplType));
-                Ertec400Sync = pnImplType == (uint)PnImplementationType.ERTEC400_PNIO;
+                    PnDevImplementationType.PnIOImplType));
+                Ertec400Sync = pnImplType == (uint)PnDevImplementationType.ERTEC400_PNIO;
 
                 SwitchesOfType = new List<IConfigBase>();
                 Ports = new List<Port>();

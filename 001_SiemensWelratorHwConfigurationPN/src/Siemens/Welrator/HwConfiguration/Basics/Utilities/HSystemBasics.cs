@@ -53,6 +53,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public static bool IsDeviceRedundant(IConfigBase configObject) => FindRedundantController(configObject) != null;
 
+        /// <summary>As <see cref="GetRedundantPartnerSubmodule(ICoreObject)"/> for a configuration object.</summary>
+        public static IConfigObject GetRedundantPartnerSubmodule(this IConfigBase interfaceSubmodule) => GetRedundantPartnerSubmodule(interfaceSubmodule?.CoreObject)?.GetConfigObject();
+
         /// <summary>The interface submodule of the partner at the interface's position (in the same container), or null.</summary>
         public static ICoreObject GetRedundantPartnerSubmodule(ICoreObject interfaceSubmodule)
         {

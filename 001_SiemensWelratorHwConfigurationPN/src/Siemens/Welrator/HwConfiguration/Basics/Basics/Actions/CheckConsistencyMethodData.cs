@@ -59,13 +59,19 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         {
             m_Messages.Add(new ConsistencyMessage(configObject, feedbackServiceId, messageId, parameters, attribute));
         }
+
+        public void Log(IConfigBase configObject, string feedbackServiceId, string messageId, MessageCellParameters parameters, string attribute, string preferredEditor)
+        {
+            m_Messages.Add(new ConsistencyMessage(configObject, feedbackServiceId, messageId, parameters, attribute, preferredEditor));
+        }
     }
 
     /// <summary>A message a consistency check logged about an object (and one of its attributes).</summary>
     public sealed class ConsistencyMessage
     {
-        internal ConsistencyMessage(IConfigBase configObject, string feedbackServiceId, string messageId, MessageCellParameters parameters, string attribute)
+        internal ConsistencyMessage(IConfigBase configObject, string feedbackServiceId, string messageId, MessageCellParameters parameters, string attribute, string preferredEditor = null)
         {
+            PreferredEditor = preferredEditor;
             ConfigObject = configObject;
             FeedbackServiceId = feedbackServiceId;
             MessageId = messageId;
@@ -82,6 +88,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         public MessageCellParameters Parameters { get; }
 
         public string Attribute { get; }
+
+        /// <summary>The editor the message's location is best shown in, where the check names one.</summary>
+        public string PreferredEditor { get; }
 
         public override string ToString() => MessageId + (Attribute != null ? " (" + Attribute + ")" : string.Empty);
     }
