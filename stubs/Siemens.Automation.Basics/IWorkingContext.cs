@@ -17,5 +17,8 @@ namespace Siemens.Automation.Basics
 
         /// <summary>The context's scope, e.g. "Project".</summary>
         string Scope { get; }
+
+        /// <summary>The kind of environment the context belongs to (the project, or a library).</summary>
+        WorkingContextEnvironment WorkingContextEnvironment { get; }
     }
 }

@@ -5,5 +5,8 @@ namespace Siemens.Automation.ObjectFrame.Conversion
     {
         /// <summary>Puts out a message of the conversion (to the host's conversion log).</summary>
         void Output(MessageType messageType, Siemens.Automation.Basics.MultiLanguageString message);
+
+        /// <summary>The version the object type had in the project before the conversion.</summary>
+        System.Version GetOldVersion(Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo objectType);
     }
 }

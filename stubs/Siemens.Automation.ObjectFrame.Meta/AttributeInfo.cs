@@ -18,5 +18,20 @@ namespace Siemens.Automation.ObjectFrame.Meta
         public int Index { get; }
 
         public string Name { get; }
+
+        /// <summary>The attributes of the sets in memory are values the objects hold: none is intrinsic, each is writable.</summary>
+        public bool IsIntrinsic => false;
+
+        public bool IsWritable => true;
+
+        public IDataTypeInfo DataType => ValueDataType.Instance;
+
+        /// <summary>The data type of an attribute that holds a value (not an object of the model).</summary>
+        private sealed class ValueDataType : IDataTypeInfo
+        {
+            internal static readonly ValueDataType Instance = new ValueDataType();
+
+            public bool IsCoreObject => false;
+        }
     }
 }

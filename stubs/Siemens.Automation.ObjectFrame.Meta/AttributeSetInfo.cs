@@ -16,7 +16,7 @@ namespace Siemens.Automation.ObjectFrame.Meta
             Id = id;
             IsExpando = isExpando;
             Name = name;
-            Attributes = (attributes ?? Enumerable.Empty<string>()).Select((a, i) => (IAttributeInfo)new AttributeInfo(this, i, a)).ToDictionary(a => a.Name);
+            Attributes = new AttributeInfoCollection((attributes ?? Enumerable.Empty<string>()).Select((a, i) => (IAttributeInfo)new AttributeInfo(this, i, a)));
         }
 
         public AttributeSetId Id { get; }
@@ -26,7 +26,9 @@ namespace Siemens.Automation.ObjectFrame.Meta
         /// <summary>The full name of the set's interface, where the meta model looked it up by name.</summary>
         public string Name { get; }
 
-        public IReadOnlyDictionary<string, IAttributeInfo> Attributes { get; }
+        public string FullName => Name;
+
+        public AttributeInfoCollection Attributes { get; }
 
         /// <summary>The attribute set of the interface type <paramref name="attributeSetType"/>: one with generated code, else an expando set.</summary>
         public static IAttributeSetInfo Of(Type attributeSetType)

@@ -12,5 +12,12 @@ namespace Siemens.Automation.ObjectFrame.Meta
         int Index { get; }
 
         string Name { get; }
+
+        /// <summary>Whether the object frame keeps the attribute itself (not to be copied between objects).</summary>
+        bool IsIntrinsic { get; }
+
+        bool IsWritable { get; }
+
+        IDataTypeInfo DataType { get; }
     }
 }

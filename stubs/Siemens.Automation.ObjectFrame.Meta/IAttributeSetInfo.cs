@@ -13,6 +13,10 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         string Name { get; }
 
-        IReadOnlyDictionary<string, IAttributeInfo> Attributes { get; }
+        /// <summary>The full name of the set's interface (as <see cref="Name"/> gives it).</summary>
+        string FullName { get; }
+
+        /// <summary>The attributes by name, and by their slot in the set.</summary>
+        AttributeInfoCollection Attributes { get; }
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.ObjectFrame.Meta
 {
     public interface IDataTypeInfo
     {
+        /// <summary>Whether values of the type are objects of the model.</summary>
+        bool IsCoreObject { get; }
     }
 }

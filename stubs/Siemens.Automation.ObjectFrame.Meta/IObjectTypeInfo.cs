@@ -16,5 +16,8 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         /// <summary>The attribute sets objects of the type hold, by the sets' full names.</summary>
         AttributeSetInfoCollection AttributeSets { get; }
+
+        /// <summary>The relations objects of the type have (those of its model class, and the parent relation every object has).</summary>
+        IRelationInfoCollection Relations { get; }
     }
 }

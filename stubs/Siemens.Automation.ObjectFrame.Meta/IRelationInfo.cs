@@ -6,5 +6,14 @@ namespace Siemens.Automation.ObjectFrame.Meta
         RelationId Id { get; }
 
         string Name { get; }
+
+        /// <summary>Whether the relation is abstract (only its specializations hold links).</summary>
+        bool IsAbstract { get; }
+
+        /// <summary>Whether the relation leads to the object an object was created under.</summary>
+        bool IsParent { get; }
+
+        /// <summary>Whether the relation is private to the object frame.</summary>
+        bool IsPrivate { get; }
     }
 }

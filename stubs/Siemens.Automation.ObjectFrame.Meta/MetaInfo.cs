@@ -56,6 +56,16 @@ namespace Siemens.Automation.ObjectFrame.Meta
             return new AttributeSetInfo(known?.Id ?? default(AttributeSetId), known?.IsExpando ?? true, attributeSetName, names);
         }
 
+        /// <summary>The relations of the model class (its RelationId fields), and the parent relation every object has.</summary>
+        internal static IEnumerable<IRelationInfo> RelationsOf(Type modelClass)
+        {
+            yield return new RelationInfo(CoreObject.Parent, "Parent");
+            if (modelClass == null)
+                yield break;
+            foreach (var field in modelClass.GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(RelationId)))
+                yield return new RelationInfo((RelationId)field.GetValue(null), field.Name);
+        }
+
         static IEnumerable<FieldInfo> RelationFields() => LoadedTypes.Where(t => t.IsAbstract && t.IsSealed)
             .SelectMany(t => t.GetFields(BindingFlags.Public | BindingFlags.Static)).Where(f => f.FieldType == typeof(RelationId));
     }

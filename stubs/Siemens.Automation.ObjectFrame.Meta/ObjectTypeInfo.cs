@@ -24,5 +24,7 @@ namespace Siemens.Automation.ObjectFrame.Meta
         public string FullName => MetaInfo.FindModelType(Id)?.FullName;
 
         public AttributeSetInfoCollection AttributeSets => AttributeSetInfoCollection.Instance;
+
+        public IRelationInfoCollection Relations => new RelationInfoCollection(MetaInfo.RelationsOf(MetaInfo.FindModelType(Id)));
     }
 }

@@ -13,5 +13,13 @@ namespace Siemens.Automation.ObjectFrame.Meta
         public RelationId Id { get; }
 
         public string Name { get; }
+
+        /// <summary>The relations of the model classes hold links themselves: none is abstract.</summary>
+        public bool IsAbstract => false;
+
+        public bool IsParent => Id == CoreObject.Parent;
+
+        /// <summary>The model classes name public relations only.</summary>
+        public bool IsPrivate => false;
     }
 }

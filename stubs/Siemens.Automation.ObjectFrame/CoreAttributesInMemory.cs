@@ -22,5 +22,8 @@ namespace Siemens.Automation.ObjectFrame
 
         public object GetAttribute(string name) => name == nameof(Parent) ? Parent : m_Values.GetAttribute(name);
         public void SetAttribute(string name, object value) => m_Values.SetAttribute(name, value);
+        public int AttributeCount => m_Values.AttributeCount;
+        public IGenericAttributeSetEnumerator GetEnumerator() => m_Values.GetEnumerator();
+        public void SetAttribute(int index, object value) => m_Values.SetAttribute(index, value);
     }
 }

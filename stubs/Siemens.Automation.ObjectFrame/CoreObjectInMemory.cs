@@ -117,6 +117,12 @@ namespace Siemens.Automation.ObjectFrame
             return value is CoreArrayBuffer buffer ? buffer.CreateCoreArray() : value is ICloneable copyable ? copyable.Clone() : value;
         }
 
+        /// <summary>The names of the attributes the object holds in the expando set of the type, in the order they were set.</summary>
+        internal List<string> NamesOf(Type attributeSetType)
+        {
+            return m_Values.Keys.OfType<ValueTuple<Type, string>>().Where(key => key.Item1 == attributeSetType).Select(key => key.Item2).ToList();
+        }
+
         /// <summary>Sets a slot; null empties it. A value that differs from the one held is reported as <paramref name="change"/>.</summary>
         internal void SetValue(object key, object value, IAttributeChange change)
         {

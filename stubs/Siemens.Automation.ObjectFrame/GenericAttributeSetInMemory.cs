@@ -26,5 +26,36 @@ namespace Siemens.Automation.ObjectFrame
         {
             m_CoreObject.SetValue((m_AttributeSetType, name), value, new AttributeChange(AttributeSetInfo.Expando(m_AttributeSetType), null, name));
         }
+
+        public int AttributeCount => m_CoreObject.NamesOf(m_AttributeSetType).Count;
+
+        public IGenericAttributeSetEnumerator GetEnumerator() => new Enumerator(this, m_CoreObject.NamesOf(m_AttributeSetType));
+
+        public void SetAttribute(int index, object value)
+        {
+            SetAttribute(m_CoreObject.NamesOf(m_AttributeSetType)[index], value);
+        }
+
+        /// <summary>Walks the names held when it was made, reading each value as it comes.</summary>
+        internal sealed class Enumerator : IGenericAttributeSetEnumerator
+        {
+            readonly IGenericAttributeSet m_Set;
+            readonly System.Collections.Generic.List<string> m_Names;
+            int m_Index = -1;
+
+            internal Enumerator(IGenericAttributeSet set, System.Collections.Generic.List<string> names)
+            {
+                m_Set = set;
+                m_Names = names;
+            }
+
+            public bool MoveNext() => ++m_Index < m_Names.Count;
+
+            public string Name => m_Names[m_Index];
+
+            public int Index => m_Index;
+
+            public object Value => m_Set.GetAttribute(Name);
+        }
     }
 }

@@ -9,5 +9,14 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>Sets the attribute; null removes it.</summary>
         void SetAttribute(string name, object value);
+
+        /// <summary>How many attributes the set holds.</summary>
+        int AttributeCount { get; }
+
+        /// <summary>Walks the attributes the set holds (name, slot and value).</summary>
+        IGenericAttributeSetEnumerator GetEnumerator();
+
+        /// <summary>Sets the attribute in the slot (as the enumerator gives it).</summary>
+        void SetAttribute(int index, object value);
     }
 }

@@ -182,6 +182,8 @@ namespace Start.Entries
 
             public string Scope => "Project";
 
+            public WorkingContextEnvironment WorkingContextEnvironment => WorkingContextEnvironment.Project;
+
             object IDlcManager.Load(string dlcId) => Dlc.Load(dlcId);
 
             IDlc IDlcManager.Load(string serviceId, bool throwOnError)

@@ -337,7 +337,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Cir.AddressReuse
         /// <param name="collection">a collection of relations</param>
         /// <param name="relationId">the id</param>
         /// <returns><c>true</c> if the id is contained, <c>false</c> otherwise.</returns>
-        private bool HasRelationId(IRelationInfoCollection collection, int relationId)
+        private bool HasRelationId(IRelationInfoCollection collection, RelationId relationId)
         {
             foreach (IRelationInfo item in collection)
             {

@@ -145,7 +145,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Conversion.UpgradePisdCap
                             var index = col.IndexOf(oldConnector);
                             if (index >= 0)
                             {
-                                col[index] = newConnector;
+                                ((System.Collections.IList)col)[index] = newConnector;
                             }
                         }
                     }
@@ -395,7 +395,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Conversion.UpgradePisdCap
             
             // Removes the conditionally created AddressManager
             using (var managers =
-                targetConnector.GetLinkedObjects(ConfigBaseData.OwnedAddressManagers, AddressManagerLookupFlags))
+                targetConnector.GetLinkedObjects(DeviceItemBaseData.OwnedAddressManagers, AddressManagerLookupFlags))
                 if (managers != null && managers.Count > 0)
                 {
                     foreach (ICoreObject manager in managers)
@@ -405,15 +405,15 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Conversion.UpgradePisdCap
                 }
 
             using (var managers =
-                sourceConnector.GetLinkedObjects(ConfigBaseData.OwnedAddressManagers, AddressManagerLookupFlags))
+                sourceConnector.GetLinkedObjects(DeviceItemBaseData.OwnedAddressManagers, AddressManagerLookupFlags))
                 if (managers != null && managers.Count > 0)
                 {
                     foreach (ICoreObject manager in managers)
                     {
                         // RemoveLink runs before AddLink, so a manager never has both connectors
                         // as owner at the same time.
-                        manager.RemoveLink(AddressManagerNGData.AddressManagerOwner, sourceConnector);
-                        manager.AddLink(AddressManagerNGData.AddressManagerOwner, targetConnector);
+                        manager.RemoveLink(AddressManagerV2Data.AddressManagerOwners, sourceConnector);
+                        manager.AddLink(AddressManagerV2Data.AddressManagerOwners, targetConnector);
                     }
                 }
         }

@@ -4,5 +4,8 @@ namespace Siemens.Welrator.HwConfiguration.Model
     public interface IConfigBaseData
     {
         string ConfigObjectTypeName { get; }
+
+        /// <summary>Further attributes kept with the object (as a <see cref="Basics.Basics.CompositeAttributeMap"/> keeps them), e.g. the version that created it.</summary>
+        string[] AdditionalInfos { get; }
     }
 }

@@ -98,6 +98,19 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         }
 
         /// <summary>The configuration object of the core object (made with its type's ACFs on first use); null for no object.</summary>
+        /// <summary>The configuration object of the core object where the facade has made one already; else null (none is made).</summary>
+        public IConfigObject GetExistingConfigObject(ICoreObject coreObject)
+        {
+            if (coreObject == null)
+            {
+                return null;
+            }
+            lock (m_Lock)
+            {
+                return m_ConfigObjects.TryGetValue(coreObject, out ConfigObject configObject) ? configObject : null;
+            }
+        }
+
         public IConfigObject GetConfigObject(ICoreObject coreObject)
         {
             if (coreObject == null)

@@ -27,6 +27,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return coreObject == null ? null : coreObject.LoadHwcnBasicsFacadeDlc()?.GetConfigObject(coreObject);
         }
 
+        /// <summary>The configuration object of the core object where its facade has made one already (its business logic is loaded); else null.</summary>
+        public static IConfigObject GetExistingConfigObject(this ICoreObject coreObject)
+        {
+            return (coreObject?.LoadHwcnBasicsFacadeDlc() as HwcnBasicsFacade)?.GetExistingConfigObject(coreObject);
+        }
+
         /// <summary>The configuration object of the core object, from the facade given; null for no object.</summary>
         public static IConfigObject GetConfigObject(this ICoreObject coreObject, IHwcnBasicsFacade facade)
         {

@@ -1,0 +1,10 @@
+// Stand-in for the host framework: the object frame's relations of an object type, as the meta model lists them.
+using System.Collections.Generic;
+
+namespace Siemens.Automation.ObjectFrame.Meta
+{
+    public interface IRelationInfoCollection : IEnumerable<IRelationInfo>
+    {
+        int Count { get; }
+    }
+}

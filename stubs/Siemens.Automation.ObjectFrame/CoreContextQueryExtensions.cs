@@ -1,0 +1,28 @@
+// Stand-in for the host framework's object frame: queries given as text ("USING <namespace> SELECT OBJECTS FROM
+// DERIVED(<type>)"), and their objects. The stand-in reads the type of the FROM clause: CoreObject, the base of all,
+// selects every object of the context; another type the objects of that type.
+using System.Text.RegularExpressions;
+using Siemens.Automation.ObjectFrame.Filter;
+using Siemens.Automation.ObjectFrame.Meta;
+
+namespace Siemens.Automation.ObjectFrame
+{
+    public static class CoreContextQueryExtensions
+    {
+        public static IQueryExpression CreateQuery(this ICoreContext context, string queryText)
+        {
+            Match from = Regex.Match(queryText ?? string.Empty, @"FROM\s+(?:DERIVED\s*\(\s*)?([\w\.]+)", RegexOptions.IgnoreCase);
+            string typeName = from.Success ? from.Groups[1].Value : null;
+            IObjectTypeInfo type = typeName == null || typeName == nameof(CoreObject) || typeName == typeof(CoreObject).FullName
+                ? null
+                : context.Meta.GetObjectType(typeName);
+            return new QueryExpression(new ObjectReferenceExpression(new TypeIterator(type, true, false)), null);
+        }
+
+        /// <summary>The objects the query selects in the whole context.</summary>
+        public static ICoreObjectCollection GetCoreObjectCollection(this ICoreContext context, IQueryExpression query, CollectionFlag flags)
+        {
+            return context.GetCoreObjectCollection(query, new ICoreObject[0], flags);
+        }
+    }
+}

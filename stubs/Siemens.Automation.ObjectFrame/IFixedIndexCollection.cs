@@ -1,0 +1,8 @@
+// Stand-in for the host framework: a collection of linked objects whose objects keep their index (an empty slot stays
+// where it is, as null), as the object frame gives it for relations of fixed positions.
+namespace Siemens.Automation.ObjectFrame
+{
+    public interface IFixedIndexCollection : ICoreObjectCollection
+    {
+    }
+}
