@@ -777,7 +777,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
             // The interface has no domain of that name, so the subnet's domains are searched for a
             // device domain with the same name. A match is linked to both the instance and the
             // interface.
-            using (ICoreObjectCollection domains = NavigationUtilities.GetSubnet(NavigationUtilities.GetNode(interfaceSubmodule.ConfigObject, PNNetSubnetNodeType.PN_Interface)).CoreObject.GetLinkedObjects(SubnetData.Domains))
+            using (ICoreObjectCollection domains = NavigationUtilities.GetSubnet(NavigationUtilities.GetNode(interfaceSubmodule.ConfigObject, Siemens.Welrator.HwConfiguration.Basics.SmartConfigAccess.NodeType.Interface)).CoreObject.GetLinkedObjects(SubnetData.Domains))
             {
                foreach (ICoreObject domain in domains)
                {

@@ -967,7 +967,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             // collection returns.
             if (deviceItems != null && deviceItems.Count > 0)
             {
-               return deviceItems.GetAt(0);
+               return deviceItems[0];
             }
          }
 

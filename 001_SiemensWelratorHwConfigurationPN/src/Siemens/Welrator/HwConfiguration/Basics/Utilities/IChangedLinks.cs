@@ -7,5 +7,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
     {
         /// <summary>The changed link at the position (in the order the links changed).</summary>
         IChangedLink this[int index] { get; }
+
+        /// <summary>How many links changed.</summary>
+        int Count { get; }
     }
 }

@@ -81,6 +81,50 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
             ConfigObject.AttributeAccess.SetAnyAttribute(s_AttributeName, new CoreBlob(data));
         }
 
+        /// <summary>The feedback service the DNS configuration's messages come from.</summary>
+        private const string s_FeedbackServiceId = "Hwcn-PnFunctions-DnsFeedback";
+
+        /// <summary>
+        /// Checks the object's DNS addresses against its PROFINET interfaces (<see cref="PnDnsAddress.CheckAgainstInterfaces"/>):
+        /// each message is logged for the object with the address, which makes the object inconsistent.
+        /// </summary>
+        public void CheckConsistency(ICheckConsistencyMethodData data)
+        {
+            IHwcnBasicsFacade facade = ConfigObject?.ConfigObject.HwcnBasicsFacade;
+            if (data == null || facade?.LinkNavigator == null)
+            {
+                return;
+            }
+            ReadFromConfigObject();
+            IHwcnCoreObjectCollection interfaces = facade.LinkNavigator.GetObjects(ConfigObject.CoreObject, "LinkNavigator", "GetInterfacesLocalExt");
+            GetPnInterfacesOfCollection(interfaces, ConfigObject);
+            foreach (PnDnsAddress address in m_Addresses)
+            {
+                foreach (string messageId in address.CheckAgainstInterfaces(interfaces, facade))
+                {
+                    data.SetReturnCode(ConfigObject, ActionReturnCode.Inconsistency);
+                    data.Log(ConfigObject, s_FeedbackServiceId, messageId, new Siemens.Automation.CommonServices.MessageCellParameters(null, new object[] { new System.Net.IPAddress(BitConverter.GetBytes((uint)address.Value).Reverse().ToArray()).ToString() }));
+                }
+            }
+        }
+
+        /// <summary>Leaves in the collection of interfaces (of the object) only its PROFINET interfaces.</summary>
+        public static void GetPnInterfacesOfCollection(IHwcnCoreObjectCollection interfaces, IConfigBase configObject)
+        {
+            if (interfaces == null || configObject == null)
+            {
+                return;
+            }
+            IHwcnBasicsFacade facade = configObject.ConfigObject.HwcnBasicsFacade;
+            foreach (ICoreObject interfaceSubmodule in interfaces.ToList())
+            {
+                if (!Siemens.Welrator.HwConfiguration.Basics.Utilities.AttributeUtilities.IsPnInterfaceSubmodule(facade.GetConfigObject(interfaceSubmodule)))
+                {
+                    interfaces.Remove(interfaceSubmodule);
+                }
+            }
+        }
+
         public IEnumerator<PnDnsAddress> GetEnumerator() => m_Addresses.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
