@@ -536,6 +536,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             }
         }
 
+        /// <summary>The frames of the controller the send clock (SCF) calculation of the SLC takes: all frames stored for it.</summary>
+        internal static List<IPnFrameData> GetPnFrameDataObjectsOfControllerForSLCSCF(this IConfigBase controllerInterfaceSubmodule)
+        {
+            return NavigationUtilities.GetAllPnFrameDataOfController(controllerInterfaceSubmodule);
+        }
+
         /// <summary>
         /// The VGA correction outside a consistency check: none, the offsets stay as they are (the VGA calculation runs
         /// for checks only, see <see cref="VgaCalculationCorrection"/>).

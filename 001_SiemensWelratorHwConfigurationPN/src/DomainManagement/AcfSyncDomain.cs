@@ -1119,7 +1119,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
                     {
                         var disInterface = disInterfaceCo.GetConfigObject();
                         var redundancyInfo = disInterface.AcfManager.GetSingleAcfByInterface(typeof(IDecentralInterfaceSystemRedundancy)) as IDecentralInterfaceSystemRedundancy;
-                        if (redundancyInfo != null && redundancyInfo.RedundancyLevel() != PnRedundancyLevel.NoR1)
+                        if (redundancyInfo != null && redundancyInfo.RedundancyLevel() != RedundancyLevel.None)
                         {
                             this.m_CytatoHelper.StartupMode = "Advanced";
                         }

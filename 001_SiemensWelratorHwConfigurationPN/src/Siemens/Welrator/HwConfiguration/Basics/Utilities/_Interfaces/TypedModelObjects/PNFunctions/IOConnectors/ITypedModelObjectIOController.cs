@@ -6,5 +6,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedMod
     public interface ITypedModelObjectIOController : ITypedModelObjectIOConnector
     {
         ITypedModelObjectIOSystem MasterToMasterSystem { get; }
+
+        /// <summary>Whether the controller is of the master type ("IsMasterType").</summary>
+        bool IsMasterType { get; }
     }
 }
