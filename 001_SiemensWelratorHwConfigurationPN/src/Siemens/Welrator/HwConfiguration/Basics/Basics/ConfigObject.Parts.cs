@@ -34,6 +34,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
             public string Name { get; }
 
+            public object Info => Name;
+
             public Type Type { get; }
 
             public bool IsReadOnly { get; }

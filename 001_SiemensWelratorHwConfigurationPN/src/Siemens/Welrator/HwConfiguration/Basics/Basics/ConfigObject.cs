@@ -142,6 +142,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         /// <summary>The names of the attributes the ACFs added or serve.</summary>
         public ICollection<string> Attributes => m_Attributes.Keys.ToList();
 
+        public HwcnNameService NameService { get; } = new HwcnNameService();
+
         public ITypeAttributeInfo GetTypeAttribute(string name)
         {
             return ConfigObjectType.TypeAttributeInfos.OfType<ITypeAttributeInfo>().FirstOrDefault(a => a.Name == name);

@@ -15,6 +15,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         /// <summary>The names of the attributes the object has.</summary>
         ICollection<string> Attributes { get; }
 
+        /// <summary>The name service that keeps name-like attributes unique among an object's siblings.</summary>
+        HwcnNameService NameService { get; }
+
         /// <summary>The attribute of the object's type, or null.</summary>
         ITypeAttributeInfo GetTypeAttribute(string name);
 

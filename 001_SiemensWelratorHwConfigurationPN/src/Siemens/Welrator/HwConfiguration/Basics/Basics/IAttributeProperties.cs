@@ -7,6 +7,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
     {
         string Name { get; }
 
+        /// <summary>What the name service knows the attribute by (its name).</summary>
+        object Info { get; }
+
         Type Type { get; }
 
         bool IsReadOnly { get; }
