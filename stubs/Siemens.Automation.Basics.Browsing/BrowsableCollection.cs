@@ -58,6 +58,21 @@ namespace Siemens.Automation.Basics.Browsing
             return true;
         }
 
+        /// <summary>
+        /// Adds the browsables among the items (each as <see cref="Add(IBrowsable)"/> does; items that are no
+        /// browsables, or that the collection's filter rejects, are left out); the number added. The flag the
+        /// framework takes with it changes nothing here.
+        /// </summary>
+        public int Add(ICollection items, bool flag)
+        {
+            int added = 0;
+            if (items != null)
+                foreach (IBrowsable item in items.OfType<IBrowsable>().ToList())
+                    if ((m_Filter == null || m_Filter.MatchesFilter(item)) && Add(item))
+                        added++;
+            return added;
+        }
+
         public bool RemoveAt(int index)
         {
             return index >= 0 && index < m_Items.Count && Remove(m_Items[index]);

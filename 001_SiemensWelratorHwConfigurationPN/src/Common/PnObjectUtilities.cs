@@ -399,16 +399,27 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="deviceConfigObjectType"></param>
         /// <param name="createAsLink"></param>
         /// <returns>Returns the dictionary with initializer</returns>
-        private static IDictionary GetCreateParamsInitializer(ICoreObject parent, string cotVersion, ICompositeAttributeMap map, string deviceConfigObjectType, bool createAsLink)
+        private static IDictionary<string, IDictionary<string, object>> GetCreateParamsInitializer(ICoreObject parent, string cotVersion, ICompositeAttributeMap map, string deviceConfigObjectType, bool createAsLink)
         {
-            // The initializer is keyed by attribute interface type, with one nested name-to-value
-            // dictionary per interface.
-            HybridDictionary initializer = new HybridDictionary();
-            initializer.Add(typeof(ICoreAttributes), GetCoreAttributeDataInitializer(parent));
-            initializer.Add(typeof(IConfigBaseData), GetConfigBaseDataInitializer(cotVersion, map, deviceConfigObjectType));
-            initializer.Add(typeof(IDeviceItemData), GetDeviceItemDataInitializer());
-            initializer.Add(typeof(IBrowsingAttributes), GetBrowsingAttributesInitializer(createAsLink));
+            // The initializer is keyed by attribute set (the full name of its attribute interface),
+            // with one nested name-to-value dictionary per set.
+            var initializer = new Dictionary<string, IDictionary<string, object>>();
+            initializer.Add(typeof(ICoreAttributes).FullName, ToAttributeValues(GetCoreAttributeDataInitializer(parent)));
+            initializer.Add(typeof(IConfigBaseData).FullName, ToAttributeValues(GetConfigBaseDataInitializer(cotVersion, map, deviceConfigObjectType)));
+            initializer.Add(typeof(IDeviceItemData).FullName, ToAttributeValues(GetDeviceItemDataInitializer()));
+            initializer.Add(typeof(IBrowsingAttributes).FullName, ToAttributeValues(GetBrowsingAttributesInitializer(createAsLink)));
             return initializer;
+        }
+
+        /// <summary>The attribute values of one attribute set, by attribute name.</summary>
+        private static IDictionary<string, object> ToAttributeValues(IDictionary values)
+        {
+            var result = new Dictionary<string, object>();
+            foreach (DictionaryEntry entry in values)
+            {
+                result[(string)entry.Key] = entry.Value;
+            }
+            return result;
         }
 
         /// <summary>
@@ -493,7 +504,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             // Returns null without creating anything when the type name is not known to the
             // parent's meta context.
             IObjectTypeInfo info = parent.Context.Meta.GetObjectType(fullTypeName);
-            ICoreObject ioDevice = info != null ? parent.Context.CreateInstance(info, parent, createParams) : null;
+            ICoreObject ioDevice = info != null ? parent.Context.CreateObject(info.Id, parent, createParams) : null;
             if (ioDevice != null)
             {
                 //update the interface where the IODevice is connected/linked to.

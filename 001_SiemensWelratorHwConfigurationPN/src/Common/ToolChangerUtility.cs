@@ -128,7 +128,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 uint parsedLaddr;
                 // The address is parsed through its string form. A value that does not parse as
                 // uint leaves 0.
-                if (uint.TryParse(dockingHeadPnVirtualButtonUpFront.GetConfigObject().GetLAddressEx(0, null).ToString(), out parsedLaddr))
+                if (uint.TryParse(dockingHeadPnVirtualButtonUpFront.GetConfigObject().GetLAddressEx(0).ToString(), out parsedLaddr))
                 {
                     laddr = parsedLaddr;
                 }

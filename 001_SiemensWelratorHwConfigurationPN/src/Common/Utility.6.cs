@@ -738,6 +738,23 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
     }
 
     /// <summary>
+    /// The hardware identifier (L address) of the given index among the object's addresses
+    /// (method LAddressGetAddressesEx); 0 when the call fails or the object has no address of
+    /// that index.
+    /// </summary>
+    internal static long GetLAddressEx(this IConfigBase configObject, int index)
+    {
+      var method = configObject.ConfigObject.HwcnBasicsFacade.CreateMethodData();
+      method.Name = "LAddressGetAddressesEx";
+      if (configObject.BaseActions.CallMethod(method) && method.ReturnValue is long[] addresses
+          && index >= 0 && index < addresses.Length)
+      {
+        return addresses[index];
+      }
+      return 0;
+    }
+
+    /// <summary>
     /// Verify whether this port is a pluggable port or not
     /// </summary>
     /// <param name="port"> port object</param>

@@ -491,10 +491,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DNSConfig
         private void OnTemporaryObjectCreated(object sender, TemporaryObjectCreatedEventArgs e)
         {
             IConfigBase temporaryObject = e.Item.TemporaryObject;
-            // If no ACF with this name is loaded on the temporary object, both DNS attributes are
-            // removed from this object.
+            // If no ACF with this name (the one AcfAttribute gives this class) is loaded on the
+            // temporary object, both DNS attributes are removed from this object.
             if (!Enumerable.Any(temporaryObject.AcfManager.Acfs.Cast<IAcf>(),
-                                loadedAcf => loadedAcf.Name == this.Name))
+                                loadedAcf => loadedAcf is AcfPnDnsConfig))
             {
                 
                 ConfigObject.AttributeAccess.RemoveAttribute("DnsAddressContainer");

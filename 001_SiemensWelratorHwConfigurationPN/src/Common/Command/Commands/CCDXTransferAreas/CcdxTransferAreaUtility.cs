@@ -24,6 +24,50 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.C
 
         public IPnDxHelper Helper => m_Helper;
 
+        /// <summary>
+        /// Creates the virtual module and submodule of one side of a transfer area: a sender's where
+        /// <paramref name="ioType"/> is Sender, else a receiver's serving <paramref name="partnerVirtualSubmodule"/>.
+        /// They go in the virtual device of the interface that already exchanges data with the partner interface
+        /// (a sender's device with a partner under <paramref name="partnerInterface"/>, else the interface's first
+        /// sender device; a receiver's device that is a partner of the sender submodule's device); where the
+        /// interface has none, a new one is created. The submodule gets the transfer area's name and an address
+        /// range of <paramref name="length"/> bytes. False where the interface has no object to hold them.
+        /// </summary>
+        internal static bool CreateTransferAreaModules(IConfigBase interfaceSubmodule, BusinessLogic.Constants.AttributeValues.IoType ioType,
+            IConfigBase partnerInterface, out IConfigBase virtualSubmodule, IConfigBase partnerVirtualSubmodule, string name, int length)
+        {
+            virtualSubmodule = null;
+            if (interfaceSubmodule == null)
+            {
+                return false;
+            }
+            bool isSender = ioType == BusinessLogic.Constants.AttributeValues.IoType.Sender;
+            ICoreObject device;
+            if (isSender)
+            {
+                List<ICoreObject> senderDevices = PnDxUtility.GetVirtualDxDevices(interfaceSubmodule.CoreObject, true);
+                device = senderDevices.FirstOrDefault(d => partnerInterface != null
+                             && PnDxUtility.GetPartnerVirtualDevices(d).Any(p => Equals(p.GetParent(), partnerInterface.CoreObject)))
+                         ?? senderDevices.FirstOrDefault();
+            }
+            else
+            {
+                ICoreObject senderDevice = partnerVirtualSubmodule == null
+                    ? null
+                    : PnDxUtility.GetVirtualDeviceFromVirtualSubmodule(partnerVirtualSubmodule.CoreObject);
+                device = senderDevice == null
+                    ? null
+                    : PnDxUtility.GetPartnerVirtualDevices(senderDevice).FirstOrDefault(d => Equals(d.GetParent(), interfaceSubmodule.CoreObject));
+            }
+            IConfigBase virtualDevice = device == null ? null : interfaceSubmodule.HwcnBasicsFacade.GetConfigObject(device);
+            if (!PnDxUtility.CreateVirtualModules(interfaceSubmodule, ioType, isSender, ref virtualDevice, out virtualSubmodule,
+                    partnerVirtualSubmodule, name))
+            {
+                return false;
+            }
+            return new PnDxHelper().SetAddressLength(virtualSubmodule, length);
+        }
+
         /// <summary>Whether a sender device of the sender interface has a partner device under the receiver interface.</summary>
         public bool CheckDDXConnection(ICoreObject senderInterface, ICoreObject receiverInterface)
         {

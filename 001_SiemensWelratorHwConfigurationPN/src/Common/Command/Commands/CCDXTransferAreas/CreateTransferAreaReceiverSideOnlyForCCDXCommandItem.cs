@@ -71,9 +71,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.C
 				return CommonCommandResult.OperationInvalid;
 			}
 
-			IConfigBase baseHw = null;
 			int length = m_SenderTransferArea.OutputAddressParameters?.Length ?? 1;
-			if (!PnDxUtility.CreateVirtualModules(receiverInterface, AttributeValues.IoType.Receiver, considerPorts: false, ref baseHw, out IConfigBase receiverVirtualSubmodule, senderVirtualSubmodule, m_SenderTransferArea.Name, isDynamic: false, length))
+			if (!CcdxTransferAreaUtility.CreateTransferAreaModules(receiverInterface, AttributeValues.IoType.Receiver, senderInterface, out IConfigBase receiverVirtualSubmodule, senderVirtualSubmodule, m_SenderTransferArea.Name, length))
 			{
 				return CommonCommandResult.OperationInvalid;
 			}

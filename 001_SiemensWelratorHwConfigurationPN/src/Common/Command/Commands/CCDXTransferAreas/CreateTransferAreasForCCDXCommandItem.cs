@@ -122,17 +122,16 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.C
 
 		private CommonCommandResult AddNewAddressMapItem(IConfigBase senderInterface, IConfigBase receiverInterface, string transferAreaName, int length)
 		{
-			IConfigBase baseHw = null;
 			IConfigBase senderVirtualSubmodule = null;
 			IConfigBase receiverVirtualSubmodule = null;
-			if (!Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics.PnDxUtility.CreateVirtualModules(senderInterface, AttributeValues.IoType.Sender, considerPorts: true, ref baseHw, out senderVirtualSubmodule, null, transferAreaName, isDynamic: false, length))
+			if (!Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.CCDXTransferAreas.CcdxTransferAreaUtility.CreateTransferAreaModules(senderInterface, AttributeValues.IoType.Sender, receiverInterface, out senderVirtualSubmodule, null, transferAreaName, length))
 			{
 				return CommonCommandResult.OperationInvalid;
 			}
 			// The receiver takes the name actually given to the sender, which can differ from the
 			// requested or proposed name.
 			string createdTransferAreaName = AttributeUtilities.GetName(senderVirtualSubmodule.CoreObject);
-			if (!Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics.PnDxUtility.CreateVirtualModules(receiverInterface, AttributeValues.IoType.Receiver, considerPorts: false, ref baseHw, out receiverVirtualSubmodule, senderVirtualSubmodule, createdTransferAreaName, isDynamic: false, length))
+			if (!Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.CCDXTransferAreas.CcdxTransferAreaUtility.CreateTransferAreaModules(receiverInterface, AttributeValues.IoType.Receiver, senderInterface, out receiverVirtualSubmodule, senderVirtualSubmodule, createdTransferAreaName, length))
 			{
 				// This rollback removes the sender created above so that no half-made transfer
 				// area is left behind.

@@ -183,6 +183,31 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             return new MethodData();
         }
 
+        public bool CallMethod(string methodName, object target, NameObjectCollection arguments, out object returnValue)
+        {
+            returnValue = null;
+            IConfigObject configObject = target is IConfigBase configBase
+                ? configBase.ConfigObject
+                : target is ICoreObject coreObject ? GetConfigObject(coreObject) : null;
+            if (configObject == null)
+            {
+                // No object handles a method without a target.
+                return false;
+            }
+            IMethodData methodData = CreateMethodData();
+            methodData.Name = methodName;
+            if (arguments != null)
+            {
+                foreach (string name in arguments.AllKeys)
+                {
+                    methodData.Arguments[name] = arguments[name];
+                }
+            }
+            bool handled = configObject.BaseActions.CallMethod(methodData);
+            returnValue = methodData.ReturnValue;
+            return handled;
+        }
+
         public IConfigObjectCollection CreateConfigObjectCollection()
         {
             return new ConfigObjectCollection(this, null, false);

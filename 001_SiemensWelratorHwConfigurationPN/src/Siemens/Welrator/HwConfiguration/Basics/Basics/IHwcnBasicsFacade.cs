@@ -59,6 +59,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         IMethodData CreateMethodData();
 
+        /// <summary>
+        /// Calls the method of the name on the target (a configuration object or a core object) with the arguments
+        /// given; <paramref name="returnValue"/> is the method's return value. False where there is no target or the
+        /// target's configuration object does not handle the method.
+        /// </summary>
+        bool CallMethod(string methodName, object target, NameObjectCollection arguments, out object returnValue);
+
         IConfigObjectCollection CreateConfigObjectCollection();
 
         IConfigObjectCollection CreateConfigObjectCollection(IEnumerable<ICoreObject> coreObjects, bool isReadOnly);
