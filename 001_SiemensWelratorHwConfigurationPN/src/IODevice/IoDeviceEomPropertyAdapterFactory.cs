@@ -67,7 +67,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
                 m_AssignedToIoController = true;
             }
             m_IrtSupported = !GetInterfaceBLPropertyValue<bool>("IsIrtNotSupported");
-            bool isParametrizationDisallowed = SharedDeviceUtility.IsParametrizationDisallowed(m_ParentInterface.CoreObject, m_ParentInterface.EvvazaBasicsFacade);
+            bool isParametrizationDisallowed = SharedDeviceUtility.IsParametrizationDisallowed(m_ParentInterface.CoreObject, m_ParentInterface.HwcnBasicsFacade);
             // A PDEV counts as assigned only when access is not single access and parametrization
             // is not disallowed.
             if ((SharedDeviceUtility.GetSharedAccess(m_ParentInterface.CoreObject) != AttributeValues.SharedIoAssignment.SingleAccess)
@@ -444,7 +444,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
                     isValid = true;
                     break;
                 }
-                if (newValue == (int)AttributeValues.SyncRole.PdevIsntBestmatch && comparedValue == (int)AttributeValues.SyncRole.Conditional)
+                if (newValue == (int)AttributeValues.PnIrtSyncRole.PdevIsntBestmatch && comparedValue == (int)AttributeValues.PnIrtSyncRole.Conditional)
                 {
                     // as part of new functionality a PDEV of type BMTB can also be a sync domain
                     // in this case the setter for sync role updates the new value to match the current one to avoid error

@@ -156,7 +156,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.IODeviceManager
                 out int currentValueInt32, 0, true);
 
             var currentBrowsingParameters = (BrowsingParameters)currentValueInt32;
-            return currentBrowsingParameters.HasFlag(Basics.Browsing.BrowsingParameters.BrowseDistIo);
+            return currentBrowsingParameters.HasFlag(BrowsingParameters.BrowseDistIo);
         }
 
         private static void ReloadACFsOfIoDevices(IEnumerable<IConfigObject> ioDevices)

@@ -346,7 +346,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
 				return null;
 			}
 
-			var modules = device.GetModulesOfDevice(withSlot0: true);
+			var modules = device.GetModulesOfDevice(withSubmodules: false);
 			var rootWrapper = new SharedAccessObjectWrapper(null);
 
 			//Generate hierarchy

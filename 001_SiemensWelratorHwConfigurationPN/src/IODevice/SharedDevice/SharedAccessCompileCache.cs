@@ -155,7 +155,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
         {
             var numBytes = reader.ReadInt32();
             var bytes = reader.ReadBytes(numBytes);
-            return ObjectId.Parse(bytes);
+            return ObjectId.TryParse(bytes, out ObjectId id) ? id : ObjectId.Null;
         }
 
         /// <summary>

@@ -342,7 +342,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Co
             }
 
             // Set correct access for modules (and children/similar submodules)
-            foreach (var child in headModuleOfStation.GetLinkedObjects("Children", GetLinkedObjectsFlags.SuppressTranslation))
+            foreach (var child in headModuleOfStation.GetLinkedObjects(DeviceItemData.Children, GetLinkedObjectsFlags.SuppressTranslation))
             {
                 if (child != null && 
                     !DeviceItemType.IsModule(child) &&

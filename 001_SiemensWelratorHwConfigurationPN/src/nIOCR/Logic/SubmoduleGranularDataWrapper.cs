@@ -498,13 +498,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.Logic
                 // increasing across frame groups and across calls on the same wrapper. Inbound CRs
                 // are numbered before outbound ones.
                 boundCr.FrameData.GroupNo = m_GroupNo++;
-                pnFrameDatas.Add(boundCr.FrameData);
+                pnFrameDatas.Add((PNFrameData.PnFrameData)boundCr.FrameData);
             }
 
             foreach (var boundCr in frameGroup.OutboundCRs)
             {
                 boundCr.FrameData.GroupNo = m_GroupNo++;
-                pnFrameDatas.Add(boundCr.FrameData);
+                pnFrameDatas.Add((PNFrameData.PnFrameData)boundCr.FrameData);
             }
 
             return pnFrameDatas;

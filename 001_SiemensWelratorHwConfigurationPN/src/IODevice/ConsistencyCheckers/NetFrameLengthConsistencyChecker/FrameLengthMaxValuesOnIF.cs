@@ -221,11 +221,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.ConsistencyCheck
                 else
                 {
                     addedIocs = AttributeUtilities.GetTypeAttribute<int>(hwcnMetaService,
-                    module, HwcnBasicsAttributeNames.PnIOCSLength);
+                    module, HwcnBasicsAttributeNames.PnIOCSLength, 0);
                     iocsLength += addedIocs;
                 
                     addedIops = AttributeUtilities.GetTypeAttribute<int>(hwcnMetaService,
-                        module, HwcnBasicsAttributeNames.PnIOPSLength);
+                        module, HwcnBasicsAttributeNames.PnIOPSLength, 0);
                     iopsLength += addedIops;
                 }
 

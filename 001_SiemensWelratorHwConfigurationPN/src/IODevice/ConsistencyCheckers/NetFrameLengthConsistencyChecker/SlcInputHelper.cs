@@ -53,7 +53,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.ConsistencyCheck
             {
                 throw new ArgumentNullException("module");
             }
-            return AttributeUtilities.GetTypeAttribute<int>(m_DeviceInterfaceSubmodule.HwcnBasicsFacade.HwcnMetaService, module, HwcnBasicsAttributeNames.PnIOPSLength);
+            return AttributeUtilities.GetTypeAttribute<int>(m_DeviceInterfaceSubmodule.HwcnBasicsFacade.HwcnMetaService, module, HwcnBasicsAttributeNames.PnIOPSLength, 0);
         }
 
         public int GetIopsLengthOfModule(ICoreObject module)
@@ -62,7 +62,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.ConsistencyCheck
             {
                 throw new ArgumentNullException("module");
             }
-            return AttributeUtilities.GetTypeAttribute<int>(m_DeviceInterfaceSubmodule.HwcnBasicsFacade.HwcnMetaService, module, HwcnBasicsAttributeNames.PnIOCSLength);
+            return AttributeUtilities.GetTypeAttribute<int>(m_DeviceInterfaceSubmodule.HwcnBasicsFacade.HwcnMetaService, module, HwcnBasicsAttributeNames.PnIOCSLength, 0);
         }
 
         public bool GetIOXSRequired()

@@ -8,6 +8,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
     {
         None = 0,
         DiagnosticsVisibility = 1,
-        DeviceStateReadOnly = 2
+        DeviceStateReadOnly = 2,
+        /// <summary>The distributed IO of the device is browsed (shown as a link).</summary>
+        BrowseDistIo = 4
     }
 }

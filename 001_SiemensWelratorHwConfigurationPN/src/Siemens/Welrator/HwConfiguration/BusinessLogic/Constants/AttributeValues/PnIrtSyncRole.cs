@@ -55,6 +55,10 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         noSync = 48,
         syncMaster = 49,
         SyncMasterAndClkOut = 50,
-        SynchronizatdranoTor = 51
+        SynchronizatdranoTor = 51,
+        /// <summary>A PDEV that isn't the best match for a sync domain (an IO device's PDEV of type BMTB).</summary>
+        PdevIsntBestmatch = 52,
+        /// <summary>The role the device takes only under a condition (e.g. as sync domain of a BMTB PDEV).</summary>
+        Conditional = 53
     }
 }
