@@ -89,10 +89,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             if (frameData.FrameDirection == (byte)direction)
             {
               structure.SetIOCRReference(input ? 1 : 2);
-              structure.SetSendClockFactor(frameData.SendClockFactor);
+              structure.SetSendClockFactor((int)frameData.SendClockFactor);
               structure.SetReductionRatio(1);
               structure.SetPhase(0x0001);
-              structure.SetSequence(frameData.Sequence);
+              structure.SetSequence((int)frameData.Sequence);
               structure.SetFrameSendOffset(0xffffffff);
               structure.SetDataLength(input ? (int)parameterObject.InputNetFrameLength :
                                            (int)parameterObject.OutputNetFrameLength);

@@ -380,7 +380,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 
 			if (syncDomain != null)
 			{
-				Siemens.Welrator.HwConfiguration.PNFunctions.Common.CompileUtility.FillPdSyncDataStruct(methodData, methodData.ConfigObject, syncDomain, AttributeValues.PnInterfaceType.Slave);
+				Siemens.Welrator.HwConfiguration.PNFunctions.Common.CompileUtility.FillPdSyncDataStruct(methodData, methodData.ConfigObject, syncDomain, Siemens.Welrator.HwConfiguration.Basics.Utilities.PnInterfaceType.Decentral);
 			}
 			else
 			{

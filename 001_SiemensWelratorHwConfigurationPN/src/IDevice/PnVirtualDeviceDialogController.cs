@@ -28,6 +28,21 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
         {
         }
 
+        /// <summary>The page of the interface opened for an object of it (e.g. a virtual submodule), in the view's operation mode.</summary>
+        public PnVirtualDeviceDialogController(IConfigBase configObject, IServiceProvider viewContextProvider, IList<string> treeAnchors,
+            IConfigBase editedObject, string propertyViewOperationMode)
+            : base(configObject, string.Empty, s_DialogId, treeAnchors, viewContextProvider)
+        {
+            EditedObject = editedObject;
+            PropertyViewOperationMode = propertyViewOperationMode;
+        }
+
+        /// <summary>The object the page was opened for, or null.</summary>
+        public IConfigBase EditedObject { get; }
+
+        /// <summary>The operation mode of the property view ("PropertyViewOperationMode"), or an empty text.</summary>
+        public string PropertyViewOperationMode { get; } = string.Empty;
+
         /// <summary>
         /// Tells the page node (and control) that shows the attribute: the communication of the I-device is on its
         /// grid page, the operating mode on its own node.

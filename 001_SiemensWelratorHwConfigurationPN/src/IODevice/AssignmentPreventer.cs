@@ -154,7 +154,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
                 throw new ArgumentNullException("ioSystem");
             }
 
-            var controllerInterface = ioSystem.GetConfigObject().GetControllerInterfaceOfIOSystem().CoreObject;
+            var controllerInterface = ioSystem.GetConfigObject().GetControllerOfIOSystem().CoreObject;
             return new IOControllerDto(controllerInterface);
         }
 

@@ -38,6 +38,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice
             ? m_AccessCode == AttributeAccessCode.AccessCode.Okay
             : m_CoreAttributeAccessCode == null || m_CoreAttributeAccessCode == CoreAttributeAccess.AccessCode.Okay;
 
+        /// <summary>Whether the attribute was read and holds a value.</summary>
+        public bool HasValue => IsOkay && Value != null;
+
+        /// <summary>The code of the read, as the core attribute access names it.</summary>
+        public CoreAttributeAccess.AccessCode AccessCode => m_CoreAttributeAccessCode
+            ?? (IsOkay ? CoreAttributeAccess.AccessCode.Okay : CoreAttributeAccess.AccessCode.ValueNotSet);
+
         /// <summary>
         /// Formats the value with its code, for example 5(Okay).
         /// </summary>

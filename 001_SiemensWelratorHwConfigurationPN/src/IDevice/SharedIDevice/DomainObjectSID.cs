@@ -155,7 +155,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice
             {
                 // The type is filtered on the raw core object before wrapping, so nonmatching
                 // objects are never wrapped.
-                if (DeviceItemType.Get(item).IsAnyTypeOf(itemTypes))
+                if (DeviceItemType.Get(item).IsAnyTypeOf((long)itemTypes))
                     yield return DomainObjectFactorySID.Create(item);
             }
         }

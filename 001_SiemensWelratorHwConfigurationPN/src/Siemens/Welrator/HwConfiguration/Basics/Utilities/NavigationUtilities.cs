@@ -1173,7 +1173,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         // ---- the forms other callers use (core objects, a facade or meta service handed along) ------------------
 
-        public static ICoreObject GetControllerOfDevice(ICoreObject deviceInterfaceSubmodule, IHwcnBasicsFacade facade) => GetControllerOfDevice(deviceInterfaceSubmodule);
+        public static ICoreObject GetControllerOfDevice(this ICoreObject deviceInterfaceSubmodule, IHwcnBasicsFacade facade) => GetControllerOfDevice(deviceInterfaceSubmodule);
 
         public static ICoreObject GetSyncDomainOfInterface(IHwcnBasicsFacade facade, ICoreObject interfaceSubmodule)
         {
@@ -1184,7 +1184,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         public static ICoreObject GetSyncDomainOfInterface(IHwcnBasicsFacade facade, IConfigBase interfaceSubmodule) => GetSyncDomainOfInterface(interfaceSubmodule)?.CoreObject;
 
         /// <summary>The local virtual I-device of the interface.</summary>
-        public static IConfigObject GetVirtualIDevice(IConfigBase interfaceSubmodule) => GetVirtualIDevice(interfaceSubmodule, true);
+        public static IConfigObject GetVirtualIDevice(this IConfigBase interfaceSubmodule) => GetVirtualIDevice(interfaceSubmodule, true);
 
         /// <summary>The virtual slave of the interface in its own station (<paramref name="local"/>) or in another one.</summary>
         public static ICoreObject GetVirtualSlave(ICoreObject interfaceSubmodule, bool local) => GetVirtualIDevice(interfaceSubmodule, local);
