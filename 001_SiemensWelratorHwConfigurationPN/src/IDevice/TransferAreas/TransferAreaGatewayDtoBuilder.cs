@@ -11,6 +11,7 @@ using Siemens.Welrator.HwConfiguration.Catalog.Facade.Contract;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas;
 using System;
+using System.Linq;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Acf.Devices.ET200;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Acf.Devices.PnPnCoupler;
 using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
@@ -211,18 +212,18 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.TransferAreas
         /// </summary>
         private ICoreObject GetRemoteTransferArea(ICoreObject itfSubmodule, int localPosNumber, int targetSubmodulePosNumber)
         {
-            var virtualDevice = itfSubmodule.GetVirtualIDevice();
+            var virtualDevice = itfSubmodule.GetVirtualIDevice(true);
             if (virtualDevice == null)
             {
                 return null;
             }
-            var submodules = virtualDevice.GetVirtualModules();
+            var submodules = NavigationUtilities.GetVirtualModules(virtualDevice, false);
             var remoteModule = GetVirtualDeviceItem(submodules, localPosNumber);
             if (remoteModule == null)
             {
                 return null;
             }
-            var submodulesOfRemoteModule = remoteModule.GetLinkedObjects(DeviceItemData.DeviceItems).ToArray();
+            var submodulesOfRemoteModule = remoteModule.GetLinkedObjects(DeviceItemData.DeviceItems).Cast<ICoreObject>().ToArray();
             return GetVirtualDeviceItem(submodulesOfRemoteModule, targetSubmodulePosNumber);
         }
 

@@ -249,6 +249,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses
             return CoreAttributeAccess.GetAttribute(module, name, null, out int value) == CoreAttributeAccess.AccessCode.Okay ? value : (int?)null;
         }
 
+        /// <summary>The address object of the IO type of the module (the one its range of that type is kept by), or null.</summary>
+        public static ICoreObject GetAddressRangeController(this ICoreObject module, IoType ioType)
+        {
+            return module == null ? null
+                : AddressObjectsOf(module).FirstOrDefault(address => ContainerOf(address, module).GetIoType(IoType.None) == ioType);
+        }
+
         private static ICoreObject AddressSpaceOf(ICoreObject module)
         {
             return module.GetTarget() ?? module.GetEnvironment() ?? module;
