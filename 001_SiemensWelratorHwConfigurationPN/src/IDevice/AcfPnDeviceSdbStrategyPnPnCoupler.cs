@@ -6,6 +6,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Acf.Devices.PnPnCoupler;
 using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy;
@@ -139,7 +140,7 @@ internal class AcfPnDeviceSdbStrategyPnPnCoupler : Siemens.Welrator.HwConfigurat
                 IConfigBase config = interfaceSubmodule.ConfigObject.HwcnBasicsFacade.GetConfigObject(module);
                 ParameterDatasetStruct ioBlockParameterData = null;
                 ParameterDatasetStruct diagBlockParameterData = null;
-                AttributeValues.PnIsoDataModel pnIsoDataModel = AttributeValues.PnIsoDataModel.IsochronousSubslot;
+                Basics.Structs.PnIsoDataModel pnIsoDataModel = Basics.Structs.PnIsoDataModel.IsochronousSubslot;
                 bool isIsoMode = interfaceSubmodule.AttributeAccess.GetAnyAttribute<bool>("PnIsochron", accessCode.GetNew(), false);
 
                 // For a virtual slave, the head submodule's parameter block is generated and then

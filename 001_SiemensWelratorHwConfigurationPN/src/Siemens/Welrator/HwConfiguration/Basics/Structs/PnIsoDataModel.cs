@@ -6,6 +6,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Structs
         Model1,
         Model2,
         Model3,
-        Sidl
+        Sidl,
+        /// <summary>The isochronous data are kept per subslot (e.g. by the transfer areas of a PN/PN coupler).</summary>
+        IsochronousSubslot
     }
 }
