@@ -1,4 +1,6 @@
 using System;
+using System.ComponentModel;
+using System.Globalization;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 
@@ -17,5 +19,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressMapping
 
         /// <summary>The xdd adapter the address is written through; none by default.</summary>
         protected virtual IPropertyAdapter XddPropertyAdapterInternal => null;
+
+        /// <summary>Checks an entered address as the xdd adapter the address is written through checks it; any address without one.</summary>
+        protected bool SecondLevelValidationAddress(object inputValue, ITypeDescriptorContext typeContext, CultureInfo cultureInfo, IErrorInfo errorInfo)
+        {
+            var validator = XddPropertyAdapterInternal?.GetService(typeof(IPropertyValidateValue)) as IPropertyValidateValue;
+            return validator == null || validator.ValidateValue(inputValue, typeContext, cultureInfo, errorInfo);
+        }
     }
 }
