@@ -585,7 +585,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
         private String GetNodeNumber(IConfigBase pnInterface)
         {
             var devName = pnInterface.AttributeAccess.GetAnyAttribute<string>(name: "NodeNameUI",
-                                                                               deliverOriginValue: new AttributeAccessCode(),
+                                                                               accessCode: new AttributeAccessCode(),
                                                                                defaultValue: string.Empty);
             // Drops the first character of the node name, so "a3" becomes "3". An empty or
             // one-character name is returned unchanged.
@@ -642,7 +642,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
             IBLProperty<uint> tiToCalCModeBL = BLService.GetBLProperty<uint>("PnIsoTiToCalcMode");
 
             this["IsoTiToValuesModeComboBoxCentral"].NamedValues = tiToCalcModeNamedValues;
-            this["IsoTiToValuesModeComboBoxCentral"].Refresh(PropertyChangedReason.NamedValues, refreshValueToControl: true);
+            this["IsoTiToValuesModeComboBoxCentral"].Refresh(PropertyChangedReason.NamedValues, true);
 
             // With one choice or none there is nothing to select, so the combo box is disabled.
             if (tiToCalcModeNamedValues.Count <= 1)
@@ -702,7 +702,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
                 // The list is sorted by numeric value, so the entries come out ascending whichever
                 // source supplied the factors.
                 this["IsoSendclockComboBox"].NamedValues = tempNamedvalues.OrderBy(p => p.Value).ToList();
-                this["IsoSendclockComboBox"].Refresh(PropertyChangedReason.All, refreshValueToControl: true);
+                this["IsoSendclockComboBox"].Refresh(PropertyChangedReason.All, true);
             }
         }
 
@@ -731,7 +731,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
                 // Sorting by position number places the local entry (value 0) ahead of every
                 // interface with a greater position number.
                 this["IsoSyncModeComboBox"].NamedValues = tempNamedvalues.OrderBy(p => p.Value).ToList();
-                this["IsoSyncModeComboBox"].Refresh(PropertyChangedReason.NamedValues, refreshValueToControl: true);
+                this["IsoSyncModeComboBox"].Refresh(PropertyChangedReason.NamedValues, true);
             }
         }
 
