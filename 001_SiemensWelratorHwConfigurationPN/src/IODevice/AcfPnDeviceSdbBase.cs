@@ -16,6 +16,7 @@ using Siemens.Welrator.Hwcn.Hardware.ConstantEnums;
 using Siemens.Welrator.Hwcn;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.PNFunctions;
+using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.Hwcn.BasicCommunicationCommon;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
