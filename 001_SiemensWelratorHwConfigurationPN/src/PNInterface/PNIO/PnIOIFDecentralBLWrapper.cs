@@ -1343,7 +1343,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO {
                     object[] paramArray = new object[2];
                     paramArray[0] = iOldUpdateTime;
                     paramArray[1] = m_UpdateTime;
-                    m_CreateMessage?.Invoke(MessageContainer.CC_INFO_UPDATE_TIME_MODIFIED, paramArray);
+                    m_CreateMessage?.Invoke("CC_INFO_UPDATE_TIME_MODIFIED", paramArray);
                 }
             }
             // Read after the update time, since the watchdog time needs both.
@@ -1497,7 +1497,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO {
             // Skips leading sync frames and returns the first frame of another type. The caller
             // must pass a list holding at least one non-sync frame, otherwise indexing runs past
             // the end and throws ArgumentOutOfRangeException.
-            for( ; frameDataList[index].FrameType == (long) PnIoFrameType.SyncFrame; index++ );
+            for( ; frameDataList[index].FrameType == FrameType.SyncFrame; index++ );
             return frameDataList[index];
         }
 

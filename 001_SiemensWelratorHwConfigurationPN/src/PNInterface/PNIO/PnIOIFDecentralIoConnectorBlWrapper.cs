@@ -996,7 +996,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
          {
             // This picks the first frame whose FrameType is anything other than Ordinary. A null
             // list or no such frame leaves frameData null, and the method returns false.
-            frameData = iopPnFrameDataListOfIODevice.FirstOrDefault(a => a.FrameType != (long)PnFrameOperationMode.Ordinary);
+            frameData = iopPnFrameDataListOfIODevice.FirstOrDefault(a => a.FrameType != FrameType.Cyclic);
          }
 
          return frameData != null;
