@@ -930,6 +930,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
             return bytes > 0 && bytes <= maxLength;
         }
 
+        /// <summary>As above, for a length as the user entered it: one that is no whole number is not valid.</summary>
+        public static bool ValidateLength(object input, bool isByte, int maxLength)
+        {
+            return int.TryParse(Convert.ToString(input, System.Globalization.CultureInfo.CurrentCulture), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.CurrentCulture, out int length)
+                && ValidateLength(length, isByte, maxLength);
+        }
+
         /// <summary>The smallest number from 1 up that no relation's name (the default name followed by its number) holds.</summary>
         public static int GetNextFreeIndex(IList<IConfigBase> relations, string defaultName)
         {

@@ -789,7 +789,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
                 IConfigBase activeConfigObject = PnDxUtility.GetCurrentSelection(GeneralUtilities.GetWorkingContext(m_ConfigObject));
                 string cpuName = string.Empty;
 
-                if ((null != activeConfigObject) && (activeConfigObject.OperationalMode != DeviceOperationalMode.Normal) &&
+                if ((null != activeConfigObject) && (activeConfigObject.OperationalMode != 0) &&
                     !PnDxUtility.IsIOSystem(activeConfigObject) &&
                     !DeviceItemType.IsSubnet((IConfigObject)activeConfigObject))
                 {

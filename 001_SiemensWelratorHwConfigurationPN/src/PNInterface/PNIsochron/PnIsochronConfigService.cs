@@ -17,7 +17,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron
 		public override void OnLinkCreatedForWrite(ObjectId objectId, ICoreObject coreObject, string tag, IChangedLinks changedLinks)
 		{
 			// Deleted or deleting objects, non-GSD objects and online data objects are skipped.
-			if (coreObject == null || coreObject.IsDeleted || coreObject.IsDeleting || !Subtype.Get(coreObject).GSD || coreObject.IsTypeOf(OnlineObjectData.FullName))
+			if (coreObject == null || coreObject.IsDeleted || coreObject.IsDeleting || !Subtype.Get(coreObject).GSD || coreObject.IsTypeOf("Siemens.Automation.DomainModel.OnlineObjectData"))
 			{
 				return;
 			}

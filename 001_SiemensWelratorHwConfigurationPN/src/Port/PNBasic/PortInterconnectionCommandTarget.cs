@@ -554,7 +554,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
 
             if (project != null)
             {
-                IConfigBase ethernetNodeLeadingPort = leadingPort.GetInterfaceOfPort().GetNode((int)DeviceItemData.EthInterfaceToSubnet);
+                IConfigBase ethernetNodeLeadingPort = leadingPort.GetInterfaceOfPort().GetNode();
 
                 IConfigBase subnetLeadingPort = null;
                 if (ethernetNodeLeadingPort != null)
@@ -562,7 +562,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
                     subnetLeadingPort = ethernetNodeLeadingPort.ConfigObject.GetSubnet();
                 }
 
-                IConfigBase ethernetNodePartnerPort = partnerPort.GetInterfaceOfPort().GetNode((int)DeviceItemData.EthInterfaceToSubnet);
+                IConfigBase ethernetNodePartnerPort = partnerPort.GetInterfaceOfPort().GetNode();
 
                 IConfigBase subnetPartnerPort = null;
                 if (ethernetNodePartnerPort != null)
@@ -585,7 +585,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
                 {
                     foreach (IConfigBase subnet in subnets)
                     {
-                        if (subnet.AttributeAccess.GetAnyAttribute<int>("NetType", new AttributeAccessCode(), 0) == (int)NetType.Industrial &&
+                        if (subnet.AttributeAccess.GetAnyAttribute<int>("NetType", new AttributeAccessCode(), 0) == (int)Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.Nettype.Industrial &&
                             subnet.AttributeAccess.GetAnyAttribute<bool>("NetDefaultSubnetIE", new AttributeAccessCode(), false))
                         {
                             defaultSubnet = subnet;
@@ -597,12 +597,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
                     {
                         // A failed creation leaves defaultSubnet null, which the check below
                         // relies on.
-                        CreateDefaultSubnet((int)NetType.Industrial, true, leadingPort.HwcnBasicsFacade, project, out defaultSubnet);
+                        CreateDefaultSubnet((int)Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.Nettype.Industrial, true, leadingPort.HwcnBasicsFacade, project, out defaultSubnet);
                     }
                 }
                 else
                 {
-                    CreateDefaultSubnet((int)NetType.Industrial, true, leadingPort.HwcnBasicsFacade, project, out defaultSubnet);
+                    CreateDefaultSubnet((int)Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.Nettype.Industrial, true, leadingPort.HwcnBasicsFacade, project, out defaultSubnet);
                 }
                 // if defaultSubnet == null then something wrong during subnet creation. Let's suppose that everything is ok.
                 if (defaultSubnet != null)

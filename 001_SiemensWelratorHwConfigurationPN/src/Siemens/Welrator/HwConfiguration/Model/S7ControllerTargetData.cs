@@ -1,0 +1,14 @@
+namespace Siemens.Welrator.HwConfiguration.Model
+{
+    using Siemens.Automation.ObjectFrame.Meta;
+    using Siemens.Automation.ObjectFrame.Private;
+
+    /// <summary>Type name and type id of the controller target (the PLC's software side) of the hardware model.</summary>
+    public static class S7ControllerTargetData
+    {
+        /// <summary>Name of the object type.</summary>
+        public const string FullName = "Siemens.Welrator.HwConfiguration.Model.S7ControllerTargetData";
+
+        public static readonly TypeId TypeId = GeneratedCodeHelper.CreateTypeId(221405);
+    }
+}
