@@ -585,7 +585,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
                 {
                     foreach (IConfigBase subnet in subnets)
                     {
-                        if (subnet.AttributeAccess.GetAnyAttribute<int>("NetType", new AttributeAccessCode(), 0) == (int)Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.Nettype.Industrial &&
+                        if (subnet.AttributeAccess.GetAnyAttribute<int>("NetType", new AttributeAccessCode(), 0) == (int)Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.Nettype.Netethernet &&
                             subnet.AttributeAccess.GetAnyAttribute<bool>("NetDefaultSubnetIE", new AttributeAccessCode(), false))
                         {
                             defaultSubnet = subnet;
@@ -597,12 +597,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
                     {
                         // A failed creation leaves defaultSubnet null, which the check below
                         // relies on.
-                        CreateDefaultSubnet((int)Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.Nettype.Industrial, true, leadingPort.HwcnBasicsFacade, project, out defaultSubnet);
+                        CreateDefaultSubnet((int)Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.Nettype.Netethernet, true, leadingPort.HwcnBasicsFacade, project, out defaultSubnet);
                     }
                 }
                 else
                 {
-                    CreateDefaultSubnet((int)Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.Nettype.Industrial, true, leadingPort.HwcnBasicsFacade, project, out defaultSubnet);
+                    CreateDefaultSubnet((int)Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.Nettype.Netethernet, true, leadingPort.HwcnBasicsFacade, project, out defaultSubnet);
                 }
                 // if defaultSubnet == null then something wrong during subnet creation. Let's suppose that everything is ok.
                 if (defaultSubnet != null)
