@@ -8,6 +8,12 @@ namespace Siemens.Automation.ObjectFrame.Filter
             Expression = expression;
         }
 
+        /// <summary>A condition on the objects of the persistence's project context.</summary>
+        public FilterCondition(ICorePersistence persistence, FilterExpression expression)
+        {
+            Expression = expression;
+        }
+
         internal FilterExpression Expression { get; }
     }
 }

@@ -10,6 +10,12 @@ namespace Siemens.Automation.ObjectFrame.Filter
             Iterator = iterator;
         }
 
+        /// <summary>Selects the objects the iterator reaches, through their attribute set (the objects themselves are returned).</summary>
+        public ObjectReferenceExpression(Iterator iterator, Meta.IAttributeSetInfo attributeSet)
+            : this(iterator)
+        {
+        }
+
         internal Iterator Iterator { get; }
 
         internal override object Evaluate(ICoreObject coreObject, IDictionary<string, object> parameters) => coreObject;

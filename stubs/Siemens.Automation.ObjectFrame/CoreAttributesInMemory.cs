@@ -19,6 +19,7 @@ namespace Siemens.Automation.ObjectFrame
         public string Comment { get => (string)m_Values.GetAttribute(nameof(Comment)); set => m_Values.SetAttribute(nameof(Comment), value); }
         public string Subtype { get => (string)m_Values.GetAttribute(nameof(Subtype)); set => m_Values.SetAttribute(nameof(Subtype), value); }
         public ICoreObject Parent => m_CoreObject.Parent;
+        public ICoreObject Environment => (m_CoreObject.Context as CoreContext)?.EnvironmentRootObject;
 
         public object GetAttribute(string name) => name == nameof(Parent) ? Parent : m_Values.GetAttribute(name);
         public void SetAttribute(string name, object value) => m_Values.SetAttribute(name, value);

@@ -183,6 +183,11 @@ namespace Siemens.Automation.ObjectFrame
             return new CoreObjectCollection(((Filter.QueryExpression)query).Evaluate(this, startObjects));
         }
 
+        public ICoreObjectCollection GetCoreObjectCollection(Filter.IQueryExpression query, ICoreObject[] startObjects, CollectionFlag flags, bool useCache)
+        {
+            return GetCoreObjectCollection(query, startObjects, flags);
+        }
+
         public Filter.IQueryEnumerator GetQueryEnumerator(Filter.IQueryExpression query, params ICoreObject[] startObjects)
         {
             return new Filter.QueryEnumerator(((Filter.QueryExpression)query).Evaluate(this, startObjects).GetEnumerator());

@@ -7,6 +7,8 @@ namespace Siemens.Automation.ObjectFrame
         string Author { get; set; }
         string Comment { get; set; }
         Siemens.Automation.ObjectFrame.ICoreObject Parent { get; }
+        /// <summary>The root object of the environment the object lives in (the project); null where there is none.</summary>
+        Siemens.Automation.ObjectFrame.ICoreObject Environment { get; }
         string Subtype { get; set; }
     }
 }

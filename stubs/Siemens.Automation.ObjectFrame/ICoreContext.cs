@@ -34,6 +34,9 @@ namespace Siemens.Automation.ObjectFrame
 
         ICoreObjectCollection GetCoreObjectCollection(Filter.IQueryExpression query, ICoreObject[] startObjects, CollectionFlag flags);
 
+        /// <summary>As the overload above; the flag whether the query may be answered from cached results changes nothing here.</summary>
+        ICoreObjectCollection GetCoreObjectCollection(Filter.IQueryExpression query, ICoreObject[] startObjects, CollectionFlag flags, bool useCache);
+
         Filter.IQueryEnumerator GetQueryEnumerator(Filter.IQueryExpression query, params ICoreObject[] startObjects);
     }
 }

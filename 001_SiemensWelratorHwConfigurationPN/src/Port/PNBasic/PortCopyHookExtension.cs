@@ -54,7 +54,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
       ICoreAttributes coreAttributes = (ICoreAttributes) deviceContainerForHwObjectFallBack.GetAttributeSet(typeof (ICoreAttributes));
       ICoreObject coreObject = coreAttributes != null ? coreAttributes.Environment : (ICoreObject) null;
       // A null environment, or one that is not a project, ends the hook with nothing changed.
-      if (coreObject == null || !coreObject.IsTypeOf(ProjectData.FullName))
+      if (coreObject == null || !coreObject.IsTypeOf("Siemens.Automation.DomainModel.ProjectData"))
         return;
       IQueryExpression condition = PortCopyHookExtension.CreateQueryForPorts(deviceContainerForHwObjectFallBack.Persistence);
       using (ICoreObjectCollection coreObjectCollection = deviceContainerForHwObjectFallBack.Context.GetCoreObjectCollection(condition, new ICoreObject[1]

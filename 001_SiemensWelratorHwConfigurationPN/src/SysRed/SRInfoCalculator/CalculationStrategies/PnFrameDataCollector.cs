@@ -68,7 +68,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.SRInfoCalculator.C
                     return new List<IPnFrameData>();
                 }
                 var conductNumber = slaveHead.ConfigObject.CoreObject.Id.GetHashCode();
-                frameData = configObject.GetPnFrameDataListOfIODevice(conductNumber, false, null);
+                frameData = NavigationUtilities.GetPnFrameDataListOfIODevice(configObject, conductNumber, false, null);
             }
             else
             {

@@ -10,5 +10,7 @@ namespace Siemens.Welrator.HwConfiguration.Model
         public const string FullName = "Siemens.Welrator.HwConfiguration.Model.DeviceData";
 
         public static readonly RelationId LogicalElements = GeneratedCodeHelper.CreateRelationId(221217);
+
+        public static readonly TypeId TypeId = GeneratedCodeHelper.CreateTypeId(221406);
     }
 }
