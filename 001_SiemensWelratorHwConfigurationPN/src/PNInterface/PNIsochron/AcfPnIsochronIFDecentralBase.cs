@@ -131,6 +131,16 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron
 		}
 
 		/// <summary>
+		/// Method "RefreshIsochronousPVC": the isochronous page is shown anew (its view listens to "RefreshPVC", which is
+		/// flipped so that every call changes it).
+		/// </summary>
+		protected virtual void GenericMethodRefreshIsochronousPVC(IMethodData methodData)
+		{
+			bool refreshPvc = ConfigObject.AttributeAccess.GetAnyAttribute<bool>("RefreshPVC", new AttributeAccessCode(), false);
+			ConfigObject.AttributeAccess.SetAnyAttribute<bool>("RefreshPVC", !refreshPvc);
+		}
+
+		/// <summary>
 		/// Falls back to defaultValue when there is no controller interface, or when that
 		/// controller has no "PnIoSuppSCF3" attribute (which reads as -1).
 		/// </summary>
