@@ -458,7 +458,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
     /// </summary>
     /// <param name="deviceInterfaceSubmodule"> An PN interface module</param>
     /// <returns>Flag whether device is IRT top device</returns>
-    internal static bool IsIrtTopDevice(ITypedModelObjectPNInterface deviceInterfaceSubmodule)
+    internal static bool IsIrtTopDevice(this ITypedModelObjectPNInterface deviceInterfaceSubmodule)
     {
       if (deviceInterfaceSubmodule == null)
       {
@@ -492,7 +492,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
       {
         // One connector with any sync role is enough to treat the device as synchronized. A null
         // connector list counts as not synchronized.
-        if (ioConnector.GetAdjustedSyncRole() != PnSyncRoleType.None)
+        if (ioConnector.GetAdjustedSyncRole() != PnIrtSyncRole.None)
         {
           return true;
         }
@@ -520,7 +520,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
       var isInterfaceSynchronized = false;
       foreach (var ioConnector in ioConnectors)
       {
-        if (ioConnector.GetAdjustedSyncRole() != PnSyncRoleType.None)
+        if (ioConnector.GetAdjustedSyncRole() != PnIrtSyncRole.None)
         {
           isInterfaceSynchronized = true;
           break;
@@ -577,7 +577,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
     /// <param name="virtualSubmodule1">virutal subomdule 1</param>
     /// <param name="virtualSubmodule2">virutal subomdule 2</param>
     /// <returns>Return -1, 0 or 1 depending on the order.</returns>
-    internal static int CompareVirtualSubmodulesPositionNumber(IConfigObject virtualSubmodule1, IConfigObject virtualSubmodule2)
+    internal static int CompareVirtualSubmodulesPositionNumber(IConfigBase virtualSubmodule1, IConfigBase virtualSubmodule2)
     {
       var posNum1 = virtualSubmodule1.GetPositionNumber();
       var posNum2 = virtualSubmodule2.GetPositionNumber();
@@ -626,7 +626,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
     /// <param name="VirtualSubmodule1">virutal subomdule 1</param>
     /// <param name="VirtualSubmodule2">virutal subomdule 2</param>
     /// <returns>Return -1, 0 or 1 depending on the order.</returns>
-    internal static int CompareVirtualSubmodulesAddressMappingNumber(IConfigObject VirtualSubmodule1, IConfigObject VirtualSubmodule2)
+    internal static int CompareVirtualSubmodulesAddressMappingNumber(IConfigBase VirtualSubmodule1, IConfigBase VirtualSubmodule2)
     {
       return AddressMappingNumberCompareTemplate(VirtualSubmodule1, VirtualSubmodule2, virtualSubmodule => virtualSubmodule);
     }
@@ -728,7 +728,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
     /// </summary>
     /// <param name="configObject">config Object</param>
     /// <returns>unsigned integer</returns>
-    internal static uint GetLAddress(IConfigBase configObject)
+    internal static uint GetLAddress(this IConfigBase configObject)
     {
       var method = configObject.ConfigObject.HwcnBasicsFacade.CreateMethodData();
       method.Name = "LAddressGetAddress";

@@ -133,7 +133,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             // A caller-supplied positive update time skips the lookup. The default -1 forces it.
             if (updateTime <= 0)
             {
-                IConfigObject ioDeviceCfg = ioDevice;
+                IConfigObject ioDeviceCfg = ioDevice?.ConfigObject;
                 if (ioDevice == null)
                 {
                     ioDeviceCfg = NavigationUtilities.GetIODevice(interfaceSubmodule, null);
@@ -359,7 +359,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return subtype;
         }
 
-        private static int AddressMappingNumberCompareTemplate(IConfigObject aObject, IConfigObject bObject, Func<IConfigObject, IConfigObject> getSubModule)
+        private static int AddressMappingNumberCompareTemplate(IConfigBase aObject, IConfigBase bObject, Func<IConfigBase, IConfigBase> getSubModule)
         {
             int aAddressMappingNumber = PnAttributeUtility.GetAddressMappingNumber(aObject);
             int bAddressMappingNumber = PnAttributeUtility.GetAddressMappingNumber(bObject);
@@ -368,8 +368,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 return aAddressMappingNumber.CompareTo(bAddressMappingNumber);
             }
 
-            IConfigObject aSubModule = getSubModule.Invoke(aObject);
-            IConfigObject bSubModule = getSubModule.Invoke(bObject);
+            IConfigBase aSubModule = getSubModule.Invoke(aObject);
+            IConfigBase bSubModule = getSubModule.Invoke(bObject);
 
             // With equal mapping numbers, an object without a submodule sorts first.
             if (aSubModule == null)
@@ -516,7 +516,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return isPnInterfaceSFPRxLossMonSupported;
         }
 
-        private static void SetArUuidForInterfaceOnSameStation(IConfigObject interfaceSubmodule, IConfigObject ioDevice, IConfigObject subNet)
+        private static void SetArUuidForInterfaceOnSameStation(IConfigBase interfaceSubmodule, IConfigBase ioDevice, IConfigBase subNet)
         {
             // -1 is used when the attribute is missing. Devices that also lack it still match each
             // other.

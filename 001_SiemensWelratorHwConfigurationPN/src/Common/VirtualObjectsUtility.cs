@@ -73,7 +73,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                                                     : null);
         }
 
-        internal static List<IConfigBase> GetVirtualSubmodulesSortedUseSlot( IConfigBase virtualDevice, string sortCriterionAttributeName)
+        internal static List<IConfigBase> GetVirtualSubmodulesSortedUseSlot( this IConfigBase virtualDevice, string sortCriterionAttributeName)
         {
             List<IConfigObject> virtualModules = NavigationUtilities.GetVirtualModules(virtualDevice);
 
@@ -160,7 +160,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 interfaceSubmodule = virtualDevice.LinkAccess.ParentObject;
             }
             int positionNumber = GetRequiredPositionNumberOfSingleVirtualModule(interfaceSubmodule);
-            IConfigObject virtualModule = PnNavigationUtility.GetVirtualModule(virtualDevice, positionNumber);
+            IConfigBase virtualModule = PnNavigationUtility.GetVirtualModule(virtualDevice, positionNumber);
             return GetVirtualSubmodulesOfModuleSorted(virtualModule, sortCriterionAttributeName);
         }
 
@@ -262,7 +262,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                     interfaceModule = virtualDevice.LinkAccess.ParentObject;
                 }
 
-                IConfigObject virtualModule = PnNavigationUtility.GetVirtualModule(virtualDevice,
+                IConfigBase virtualModule = PnNavigationUtility.GetVirtualModule(virtualDevice,
                                                                                    virtualModuleAddressMapping ?? GetRequiredPositionNumberOfSingleVirtualModule(interfaceModule));
 
                 if (virtualModule == null)
@@ -370,7 +370,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         /// <param name="virtualDevice">virtuelles Device</param>
         /// <param name="slotSubslot">Slot.Subslot</param>
-        public static IConfigObject GetVirtualSubmodule(IConfigBase virtualDevice, int slotSubslot)
+        public static IConfigObject GetVirtualSubmodule(this IConfigBase virtualDevice, int slotSubslot)
         {
             if (virtualDevice == null)
             {

@@ -1,5 +1,6 @@
 using System;
 using JetBrains.Annotations;
+using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
 using Siemens.Automation.Basics;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
@@ -564,6 +565,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Unicode_string = 24,
 
         Symbolic = 25,
+        Default = 26,
     }
 
 
@@ -612,6 +614,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// Once only at stop
         /// </summary>
         OnceOnlyAtStop = 7,
+        OnOperatorClick = 8,
     }
 
     /// <summary>
@@ -638,7 +641,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// The binary is the plc variant when using project.vplc
         /// </summary>
-        VPlc
+        VPlc,
+        ToSimulation,
     }
 
     /// <summary>

@@ -12,6 +12,12 @@ namespace Siemens.Welrator.HwConfiguration.Model
         /// <summary>Name of the object type.</summary>
         public const string FullName = "Siemens.Welrator.HwConfiguration.Model.DeviceData";
 
+        /// <summary>The device items of the device (its racks): the same relation as a device item's elements.</summary>
+        public static readonly RelationId Elements = DeviceItemData.Elements;
+
         public static readonly RelationId LogicalElements = GeneratedCodeHelper.CreateRelationId(221217);
+
+        /// <summary>The object an item is aggregated in (its container), as device items name it.</summary>
+        public static readonly RelationId Parent = DeviceItemData.Parent;
     }
 }

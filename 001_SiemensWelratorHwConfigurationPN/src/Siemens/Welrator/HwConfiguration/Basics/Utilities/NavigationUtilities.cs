@@ -339,6 +339,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return GetNode(configObject, (int)levels);
         }
 
+        /// <summary>The node of the given kind: the first node of the object or of its containers up to the kind's number of levels above it.</summary>
+        public static IConfigObject GetNode(this IConfigBase configObject, Siemens.Welrator.HwConfiguration.Basics.SmartConfigAccess.NodeType nodeType)
+        {
+            return GetNode(configObject, (int)nodeType);
+        }
+
         public static IConfigObject GetFirstNode(IConfigBase configObject)
         {
             return GetNode(configObject, TraverseUplevel.NONE);
@@ -855,7 +861,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The frames stored for the IO controller of the interface (all its IO devices' and its own); empty when none are.</summary>
-        public static List<IPnFrameData> GetAllPnFrameDataOfController(IConfigBase controllerInterfaceSubmodule)
+        public static List<IPnFrameData> GetAllPnFrameDataOfController(this IConfigBase controllerInterfaceSubmodule)
         {
             ICoreObject controller = ControllerConnector(controllerInterfaceSubmodule?.CoreObject);
             Dictionary<int, List<IPnFrameData>> frames = AttributeUtilities.GetPnFrameList(controllerInterfaceSubmodule);
@@ -873,22 +879,27 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
                 : GetAllPnFrameDataOfController(controllerInterfaceSubmodule).Where(f => f.CoreId == controller.Id.GetHashCode()).ToList();
         }
 
-        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(IConfigBase ioDevice)
+        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(this IConfigBase ioDevice)
         {
             return GetPnFrameDataListOfIODevice(ioDevice, false, null);
         }
 
-        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(IConfigBase ioDevice, bool refresh)
+        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(this IConfigBase ioDevice, bool refresh)
         {
             return GetPnFrameDataListOfIODevice(ioDevice, refresh, null);
         }
 
         /// <summary>The frames of the IO device connector (their CoreId is the hash of the connector's core id).</summary>
-        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(IConfigBase ioDevice, bool refresh, IConfigBase controllerInterfaceSubmodule)
+        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(this IConfigBase ioDevice, bool refresh, IConfigBase controllerInterfaceSubmodule)
         {
             return ioDevice?.CoreObject == null
                 ? new List<IPnFrameData>()
                 : GetPnFrameDataListOfIODevice(ioDevice, ioDevice.CoreObject.Id.GetHashCode(), refresh, controllerInterfaceSubmodule);
+        }
+
+        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(this IConfigBase ioDevice, int frameCoreId, bool refresh)
+        {
+            return GetPnFrameDataListOfIODevice(ioDevice, frameCoreId, refresh, null);
         }
 
         /// <summary>
@@ -896,7 +907,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         /// (the given one, else the one of the device's IO system). With <paramref name="refresh"/>, the device makes its
         /// frames again first ("RefreshSLCInputData").
         /// </summary>
-        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(IConfigBase ioDevice, int frameCoreId, bool refresh, IConfigBase controllerInterfaceSubmodule)
+        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(this IConfigBase ioDevice, int frameCoreId, bool refresh, IConfigBase controllerInterfaceSubmodule)
         {
             if (ioDevice?.CoreObject == null)
             {
@@ -972,7 +983,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The IO device connector of the interface that an AR (an IO system) is assigned to, or null.</summary>
-        public static ICoreObject GetIODeviceConnectorViaAssignedArRelation(ICoreObject interfaceSubmodule)
+        public static ICoreObject GetIODeviceConnectorViaAssignedArRelation(this ICoreObject interfaceSubmodule)
         {
             return DeviceConnectors(interfaceSubmodule).FirstOrDefault(c => c.GetLinkedObject(DeviceItemData.HeadModuleToMastersystem) != null);
         }
@@ -1118,7 +1129,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The modules and submodules of the station (of the central IO system's controller) that can run clock synchronized.</summary>
-        public static List<IConfigBase> GetModulesOrSubmodulesOfIsochronCentralStation(IConfigBase configObject)
+        public static List<IConfigBase> GetModulesOrSubmodulesOfIsochronCentralStation(this IConfigBase configObject)
         {
             ICoreObject device = GetDeviceFromDeviceItem(configObject?.CoreObject);
             return AllDeviceItems(device)
@@ -1200,7 +1211,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public static ICoreObject GetInterfaceSubmodule(this ICoreObject deviceItem, IHwcnMetaService metaService) => GetInterfaceSubmodule(deviceItem?.GetConfigObject())?.CoreObject;
 
-        public static List<ICoreObject> GetSubModulesSorted(ICoreObject module) => GetSubModulesSorted(module?.GetConfigObject())?.Select(s => s.CoreObject).ToList() ?? new List<ICoreObject>();
+        public static List<ICoreObject> GetSubModulesSorted(this ICoreObject module) => GetSubModulesSorted(module?.GetConfigObject())?.Select(s => s.CoreObject).ToList() ?? new List<ICoreObject>();
 
         public static ICoreObjectCollection GetSubModules(ICoreObject module) => new CoreObjectList(GetSubModules(module?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
 
@@ -1236,12 +1247,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public static ICoreObject GetParentModule(ICoreObject configObject) => GetParentModule(configObject?.GetConfigObject())?.CoreObject;
 
-        public static List<ICoreObject> GetIOControllersFromIODeviceInterface(ICoreObject deviceInterfaceSubmodule)
+        public static List<ICoreObject> GetIOControllersFromIODeviceInterface(this ICoreObject deviceInterfaceSubmodule)
         {
             return GetIOControllersFromIODeviceInterface(deviceInterfaceSubmodule?.GetConfigObject())?.Select(c => c.CoreObject).ToList() ?? new List<ICoreObject>();
         }
 
-        public static List<ICoreObject> GetIOSystemsFromIODeviceInterfaceSubmodule(ICoreObject interfaceSubmodule)
+        public static List<ICoreObject> GetIOSystemsFromIODeviceInterfaceSubmodule(this ICoreObject interfaceSubmodule)
         {
             return DeviceConnectors(interfaceSubmodule).Select(c => c.GetLinkedObject(DeviceItemData.HeadModuleToMastersystem)).Where(s => s != null).ToList();
         }

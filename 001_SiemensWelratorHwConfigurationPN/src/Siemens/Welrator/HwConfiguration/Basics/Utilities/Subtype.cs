@@ -10,7 +10,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
     /// general to the special (e.g. "BusSystem.IOSystem", "Link.IePb.Interface.PB", "System.ASi.Slave.Digital").
     /// Each property tells whether the path starts with (or holds) the parts it names.
     /// </summary>
-    public sealed class Subtype
+    public sealed class Subtype : Siemens.Welrator.HwConfiguration.Basics.Structs.ISubtype
     {
         private const string s_AttributeName = "Subtype";
         private readonly string[] m_Parts;
@@ -36,6 +36,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public bool System => StartsWith("System");
         public bool System300 => StartsWith("System", "300");
+        public bool System1500 => StartsWith("System", "1500");
         public bool SystemASiSlaveDigital => StartsWith("System", "ASi", "Slave", "Digital");
         public bool SystemASiSlaveAnalog => StartsWith("System", "ASi", "Slave", "Analog");
         public bool SystemASiSlaveTransparent => StartsWith("System", "ASi", "Slave", "Transparent");
@@ -45,6 +46,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         public bool IOSystem => Has("IOSystem");
         public bool IODevice => Has("IODevice");
         public bool IM => Has("IM");
+        public bool Submodule => Has("Submodule");
         public bool PnPnCoupler => Has("PnPnCoupler");
         public bool GSD => StartsWith("GSD");
         public bool GSDML => StartsWith("GSDML");
@@ -60,6 +62,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public static bool IsSystemHMI(IConfigBase configObject) => Get(configObject)?.StartsWith("System", "HMI") == true;
         public static bool IsSystemPC(IConfigBase configObject) => Get(configObject)?.StartsWith("System", "PC") == true;
+        public static bool IsSystemSinamics(IConfigBase configObject) => Get(configObject)?.StartsWith("System", "Sinamics") == true;
         public static bool IsSystem300(IConfigBase configObject) => Get(configObject)?.System300 == true;
         public static bool IsSystem1500(IConfigBase configObject) => Get(configObject)?.StartsWith("System", "1500") == true;
         public static bool IsPnPnCoupler(IConfigBase configObject) => Get(configObject)?.PnPnCoupler == true;

@@ -12,7 +12,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// handles the commands routed to it. Names, icons and visibility of its types can be given by
 	/// overriding.
 	/// </summary>
-	public abstract class SnapInBase : ISnapIn
+	public abstract partial class SnapInBase : ISnapIn
 	{
 		protected SnapInBase()
 		{
@@ -28,6 +28,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		protected IResourceManager ResourceManager
 		{
 			get { return this.Context?.GetService(typeof(IResourceManager)) as IResourceManager; }
+		}
+
+		protected Siemens.Welrator.Hmi.Utah.Common.Services.IEventManager EventManager
+		{
+			get { return this.Context?.GetService(typeof(Siemens.Welrator.Hmi.Utah.Common.Services.IEventManager)) as Siemens.Welrator.Hmi.Utah.Common.Services.IEventManager; }
 		}
 
 		public bool Attach(IContext context)

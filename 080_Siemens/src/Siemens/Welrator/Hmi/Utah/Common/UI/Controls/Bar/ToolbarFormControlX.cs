@@ -86,6 +86,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar
         #region properties
 
         // ReSharper disable InconsistentNaming
+        /// <summary>Whether clicks on the static items of the title bar (the project's name) are handled.</summary>
+        public bool HandleBarStaticItemClicks { get; set; } = true;
+
         [XtraSerializableProperty]
         public bool Global
         {
@@ -472,7 +475,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar
 				  {              
 					  // GetToolTipInfo is not public, so it is called through reflection. If the
 					  // library renames it, getToolTipInfo becomes null and Invoke throws.
-					  MethodInfo getToolTipInfo = link.GetType().GetMethod("GetToolTipInfo", BindingFlags.Instance | BindingFlags.NonPublic, new Type[] { typeof(Point) });
+					  MethodInfo getToolTipInfo = link.GetType().GetMethod("GetToolTipInfo", BindingFlags.Instance | BindingFlags.NonPublic, null, new Type[] { typeof(Point) }, null);
 					  DevExpress.Utils.ToolTipControlInfo toolTipInfo = getToolTipInfo.Invoke(link, new Object[] {p}) as DevExpress.Utils.ToolTipControlInfo;
 
                       // The tooltip is set again only when it is a different object, so the hint
