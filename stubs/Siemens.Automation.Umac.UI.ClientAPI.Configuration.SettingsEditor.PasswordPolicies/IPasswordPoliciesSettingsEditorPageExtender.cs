@@ -4,5 +4,8 @@ namespace Siemens.Automation.Umac.UI.ClientAPI.Configuration.SettingsEditor.Pass
 {
     public interface IPasswordPoliciesSettingsEditorPageExtender
     {
+        int PagePosition { get; }
+
+        PropertyViewPagePayload CreatePropertyViewPagePayload();
     }
 }

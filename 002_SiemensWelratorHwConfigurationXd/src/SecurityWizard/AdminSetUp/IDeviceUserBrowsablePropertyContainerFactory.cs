@@ -4,6 +4,6 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Admin
 {
     internal interface IDeviceUserBrowsablePropertyContainerFactory
     {
-
+        IDeviceUserBrowsablePropertyContainer CreateDeviceUserBrowsablePropertyContainer();
     }
 }

@@ -55,7 +55,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Dom
         /// <summary>
         /// Updating plc configuration on master secret password
         /// </summary>
-        void RestoreMasterSecretConfigurationOnUpload();
+        void RestoreMasterSecretConfigurationOnUpload(bool protectAllConfigurationData);
 
         /// <summary>
         /// Method to check PLC consistancy. This methods will be called during check, download and during
@@ -69,6 +69,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Dom
         /// </summary>
         /// <returns>true if password is configured else false</returns>
         bool IsMasterSecretPasswordConfigured();
+
+        /// <summary>
+        /// Check if the given password is the configured master secret password
+        /// </summary>
+        bool IsMasterSecretPasswordConfigured(SecureString password);
 
 
         /// <summary>

@@ -5,5 +5,6 @@ namespace Siemens.Welrator.HwConfiguration.HwcnPropertyView
     /// </summary>
     public interface IPvcExtension
     {
+        void Initialize(IEditActionData editData);
     }
 }

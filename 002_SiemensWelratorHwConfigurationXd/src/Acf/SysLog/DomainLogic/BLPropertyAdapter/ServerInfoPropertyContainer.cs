@@ -10,7 +10,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLog
     /// <summary>
     /// Simple Syslog server info Container to group single server info properties.
     /// </summary>
-    internal class ServerInfoPropertyContainer : IPropertyContainer
+    internal class ServerInfoPropertyContainer : IPropertyContainer, IPropertyAdapter, IServiceProvider
     {
         /// <summary>
         /// Name this container reports as its own PropertyName; the parent looks servers up by it.

@@ -11,7 +11,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLog
     /// <summary>
     /// Syslog server - property container 
     /// </summary>
-    internal class ServerPropertyContainers : IServerPropertyContainers
+    internal class ServerPropertyContainers : IServerPropertyContainers, IPropertyAdapter, IServiceProvider
     {
         /// <summary>
         /// Config object passed to every ServerInfoPropertyContainer created here.

@@ -5,5 +5,6 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
     /// </summary>
     public interface IAssemblySignValidator
     {
+        void Validate();
     }
 }

@@ -7,7 +7,7 @@ using Siemens.Automation.CommonServices.Logging;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View.AdminSetupPage.Browsable
 {
-    internal interface IActiveUmcUserRootBrowsable
+    internal interface IActiveUmcUserRootBrowsable : IBrowsable, IBrowsableTypeInfo
     {
         BrowsableCollection ChildBrowsables { get;}
     }

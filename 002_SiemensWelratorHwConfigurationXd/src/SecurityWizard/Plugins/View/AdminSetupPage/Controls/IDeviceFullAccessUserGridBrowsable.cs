@@ -6,7 +6,7 @@ using Siemens.Automation.Basics;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.AdminSetUp
 {
-    internal interface IDeviceFullAccessUserGridBrowsable
+    internal interface IDeviceFullAccessUserGridBrowsable : IBrowsable, IBrowsableTypeInfo
     {
         BrowsableCollection ChildBrowsableCollection { get;}
     }

@@ -28,5 +28,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Services.DomainObject
         void AddValue(string name, uint[] value);
 
         bool IsExist(string name);
+
+        T ReadValue<T>(string name);
     }
 }
