@@ -18,12 +18,12 @@ namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
             return default;
         }
 
-        protected virtual CellPainter OnCreatePainter(BrowsableGridColumnInfo columnInfo)
+        protected virtual Siemens.Automation.UI.Controls.Grid.CellPainter OnCreatePainter(BrowsableGridColumnInfo columnInfo)
         {
             return default;
         }
 
-        protected virtual CellEditor OnCreateEditor(BrowsableGridColumnInfo columnInfo)
+        protected virtual Siemens.Automation.UI.Controls.Grid.CellEditor OnCreateEditor(BrowsableGridColumnInfo columnInfo)
         {
             return default;
         }

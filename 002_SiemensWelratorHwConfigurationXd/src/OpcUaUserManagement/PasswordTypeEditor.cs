@@ -31,6 +31,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaUserManagement
             return m_UserPasswordEditControl ?? (m_UserPasswordEditControl = new UserPasswordEditControl(this));
         }
 
+        /// <summary> Hosted control, for an editor base that asks with the value alone </summary>
+        protected override WinControl HostedControl(object value)
+        {
+            return HostedControl(null, null, value);
+        }
+
         /// <summary> This editor has a Drop Down UI rather than a modal dialog UI </summary>
         public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
         {

@@ -3,6 +3,8 @@ using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.FrameApplication.BrowsableGridSupport;
 using Siemens.Automation.UI.Controls.Grid;
+using CellEditor = Siemens.Automation.UI.Controls.Grid.CellEditor;
+using CellPainter = Siemens.Automation.UI.Controls.Grid.CellPainter;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaUserManagement
 {

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.DataBinding;
 using System.Windows.Forms;
-using static Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionPasswordValidator;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionPasswordValidator;
 using Siemens.Welrator.HwConfiguration.EditorSupport.PvcUI;
 using Siemens.Automation.Features;
 

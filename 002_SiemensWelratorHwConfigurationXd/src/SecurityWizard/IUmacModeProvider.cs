@@ -4,6 +4,6 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurit
 {
     internal interface IUmacModeProvider
     {
-        UmacMode UmacMode { get; }
+        UmacMode UmacMode { get; set; }
     }
 }

@@ -8,7 +8,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
     /// One row of the address overview: an address range of a module (or a free gap) with the
     /// module, rack, slot, device and system it belongs to, and its process image and OB.
     /// </summary>
-    internal class AddressDetails
+    public class AddressDetails
     {
         /// <summary>
         /// Details of a free address range (a gap); the caller fills them.

@@ -7,7 +7,7 @@ using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Openness;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
 {
-    internal interface IAcfImPort
+    public interface IAcfImPort
     {
         IConfigBase ImPortOwner { get; }
 

@@ -5,7 +5,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
     /// <summary>
     /// A structure item (a tag, a data block or one of its members) as the OPC tag export walks it.
     /// </summary>
-    internal class StructureItemWrapper
+    public class StructureItemWrapper
     {
         internal StructureItemWrapper(IStructureItem structureItem)
         {

@@ -3,6 +3,7 @@ using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.FrameApplication.BrowsableGridSupport;
 using Siemens.Automation.UI.Controls.Grid;
+using CellPainter = Siemens.Automation.UI.Controls.Grid.CellPainter;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertificate.CertificateGrid
 {

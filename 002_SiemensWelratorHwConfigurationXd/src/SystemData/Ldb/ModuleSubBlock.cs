@@ -3,7 +3,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Ldb
     /// <summary>
     /// A sub block of a module in the LDB system data.
     /// </summary>
-    internal class ModuleSubBlock
+    public class ModuleSubBlock
     {
     }
 }

@@ -3,7 +3,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Xdb
     /// <summary>
     /// Receives the messages of a system data (XDB) generation.
     /// </summary>
-    internal interface ISystemDataFeedback
+    public interface ISystemDataFeedback
     {
     }
 }

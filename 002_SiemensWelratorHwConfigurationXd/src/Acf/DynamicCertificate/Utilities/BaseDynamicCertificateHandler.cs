@@ -76,7 +76,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
             return folder != null && addOns.RemoveAddOnData(folder) && Write(addOns);
         }
 
-        private bool Write(IDynamicCertificateAddOns addOns)
+        public bool UploadClientConfiguration(IDynamicCertificateAddOns addOns)
+    {
+        return addOns != null && Write(addOns);
+    }
+
+    private bool Write(IDynamicCertificateAddOns addOns)
         {
             var methodData = m_ConfigObject.HwcnBasicsFacade.CreateMethodData();
             methodData.Name = DynamicConfigurationSetterMethod;

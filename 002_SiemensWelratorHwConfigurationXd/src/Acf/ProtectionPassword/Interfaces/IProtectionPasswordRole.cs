@@ -15,7 +15,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
         /// <summary>
         /// The returned access code reports whether the write succeeded.
         /// </summary>
-        AccessCode SetPasswordAttribute(string attribute, byte[] passwordValue);
+        AttributeAccessCode.AccessCode SetPasswordAttribute(string attribute, byte[] passwordValue);
         CoreBlob PcIndent { get; }
         bool IsPasswordsInCompatibilityMode();
         bool IsNoPasswordsConfigured();

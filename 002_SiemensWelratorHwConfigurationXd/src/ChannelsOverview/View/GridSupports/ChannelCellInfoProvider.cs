@@ -4,6 +4,8 @@ using System.Linq;
 using Siemens.Automation.UI.Controls.Grid;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.FrameApplication.BrowsableGridSupport;
+using CellEditor = Siemens.Automation.UI.Controls.Grid.CellEditor;
+using CellPainter = Siemens.Automation.UI.Controls.Grid.CellPainter;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ChannelsOverview.View.GridSupports
 {

@@ -12,6 +12,7 @@ using CheckBox = Siemens.Automation.UI.Controls.CheckBox;
 using Label = Siemens.Automation.UI.Controls.Label;
 using PictureBox = Siemens.Automation.UI.Controls.PictureBox;
 using TextBox = Siemens.Automation.UI.Controls.TextBox;
+using UserControl = Siemens.Automation.UI.Controls.UserControl;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View
 {

@@ -9,6 +9,9 @@ using System.Drawing;
 using System.Globalization;
 using System.Security;
 using System.Windows.Forms;
+using Button = Siemens.Automation.UI.Controls.Button;
+using ErrorProvider = Siemens.Automation.UI.Controls.ErrorProvider;
+using Panel = Siemens.Automation.UI.Controls.Panel;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.View.PasswordDialog
 {

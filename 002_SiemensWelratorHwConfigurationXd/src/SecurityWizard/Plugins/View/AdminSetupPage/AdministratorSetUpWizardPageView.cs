@@ -21,6 +21,8 @@ using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurity.Ac
 using System.Globalization;
 using Button = Siemens.Automation.UI.Controls.Button;
 using Form = Siemens.Automation.UI.Controls.Form;
+using Panel = Siemens.Automation.UI.Controls.Panel;
+using UserControl = Siemens.Automation.UI.Controls.UserControl;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View.AdminSetupPage
 {
