@@ -54,6 +54,7 @@ namespace Siemens.Automation.ObjectFrame
         UseFilter = 2199023255552,
         UsedInConfiguration = 4398046511104,
         foStrucCurrent = 8796093022208,
-        LinksExpanded = 17592186044416
+        LinksExpanded = 17592186044416,
+        AsProposed = 35184372088832
     }
 }

@@ -1,3 +1,5 @@
+using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
+
 namespace Siemens.Welrator.HwConfiguration.HwcnPropertyView
 {
     /// <summary>
