@@ -17,7 +17,7 @@ namespace Siemens.Automation.UI.Controls.Grid
         public string MemberName { get; }
 
         /// <summary>The adapter that gives the cell's value; when null the member is read by reflection.</summary>
-        public IPropertyAdapter PropertyAdapter { get; set; }
+        public virtual IPropertyAdapter PropertyAdapter { get; set; }
 
         public virtual object ReadAttribute()
         {
