@@ -5,6 +5,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.OMSPlus.Managed;
 using System;
 using System.IO;
+using Siemens.Automation.ObjectFrame.Models;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.LoadTypeHelper
 {

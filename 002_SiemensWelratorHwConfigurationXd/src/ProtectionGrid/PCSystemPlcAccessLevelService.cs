@@ -7,6 +7,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Services.Openness;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities; 
 using Siemens.Welrator.HwConfiguration.EditorSupport.PvcUI; 
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid.PlcAccessLevelService;
+using Siemens.Welrator.HwConfiguration.ModulesFramework;
  
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
 {

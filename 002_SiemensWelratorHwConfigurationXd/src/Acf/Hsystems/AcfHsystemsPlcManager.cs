@@ -12,6 +12,8 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Model;
+using Siemens.Automation.Basics;
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Utilities;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Hsystems
 {

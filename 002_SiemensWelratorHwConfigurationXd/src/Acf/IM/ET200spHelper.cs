@@ -10,6 +10,8 @@ using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im;
+using Siemens.Welrator.HwConfiguration.Basics.Planning;
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Utilities;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
 {

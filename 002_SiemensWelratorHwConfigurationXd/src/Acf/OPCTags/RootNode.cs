@@ -6,6 +6,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Ncm.UI.Dialogs.PcOpcTagDialog;
 using Siemens.Automation.Basics;
+using Siemens.Welrator.HwConfiguration.Connections.Model;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
 {

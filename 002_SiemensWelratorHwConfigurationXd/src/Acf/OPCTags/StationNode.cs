@@ -4,6 +4,7 @@ using System.Text;
 using System.IO;
 
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
+using Siemens.Welrator.HwConfiguration.Connections.Model;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
 {

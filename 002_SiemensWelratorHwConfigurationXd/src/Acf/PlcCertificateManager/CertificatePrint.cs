@@ -12,6 +12,7 @@ using System.Drawing;
 using Siemens.Automation.CommonServices.GenericBrowser.Extensions;
 using Siemens.Automation.Basics;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertificate;
+using Siemens.Welrator.HwConfiguration.Basics.Acf;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.PlcCertificateManager
 {

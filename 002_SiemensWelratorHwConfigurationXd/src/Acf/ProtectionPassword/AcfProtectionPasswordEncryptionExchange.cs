@@ -24,6 +24,7 @@ using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword._
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.Interfaces;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.PlcProtection;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
+using Siemens.Automation.CommonServices.AccessControl;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword
 {

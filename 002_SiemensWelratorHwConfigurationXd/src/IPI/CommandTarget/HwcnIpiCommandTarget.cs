@@ -3,6 +3,7 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
+using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.CommandTarget
 {

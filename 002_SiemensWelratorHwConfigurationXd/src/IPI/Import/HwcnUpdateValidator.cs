@@ -5,6 +5,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.IPI;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export;
+using Siemens.Automation.Basics;
 
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Import

@@ -7,6 +7,7 @@ using Siemens.Automation.Basics.Events;
 using Siemens.Automation.ComponentContracts;
 using Siemens.Automation.FrameApplication.ObjectPicker;
 using Siemens.Automation.ObjectFrame.Events;
+using Siemens.Automation.DomainServices.OnlineTreeService;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertificate.CertificateObjectPicker
 {

@@ -5,6 +5,7 @@ using Siemens.Automation.CommonServices.GenericBrowser.Extensions;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.X509Certificate;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertificate.PropertyAdapter;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertificate.Helper
 {

@@ -31,6 +31,7 @@ using Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertificate.C
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertificate.CertificateObjectPicker;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertificate.Helper;
 using Siemens.Automation.DomainServices.OnlineTreeService;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid.SecurityLogging;
 using ComboBox = Siemens.Automation.UI.Controls.ComboBox;
 using Label = Siemens.Automation.UI.Controls.Label;
 using TextBox = Siemens.Automation.UI.Controls.TextBox;

@@ -4,6 +4,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.PlcProtection;
 using Siemens.Welrator.HwConfiguration.Basics.Services.SecurityLogging.Enum;
 using Siemens.Automation.Basics;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid.ClassicPlc;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid.SecurityLogging
 {

@@ -10,6 +10,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Services.SecurityLogging.Enum;
 
 using Siemens.Automation.Security.AuditLog;
+using Siemens.Welrator.HwConfiguration.ModulesFramework;
 
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid.SecurityLogging

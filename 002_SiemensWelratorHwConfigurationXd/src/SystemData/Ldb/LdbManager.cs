@@ -11,6 +11,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Ldb
     using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
     using Siemens.Welrator.HwConfiguration.Basics.Utilities;
     using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf;
+    using Siemens.Welrator.HwConfiguration.Basics.Utilities._Interfaces.TypedModelObjects.PNFunctions.PNInterface;
 
     /// <summary>
     /// Defines the <see cref="LdbManager" />

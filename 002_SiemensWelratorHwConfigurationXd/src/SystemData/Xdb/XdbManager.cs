@@ -13,6 +13,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.SystemData;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf;
+using Siemens.Automation.ObjectFrame.Models;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Xdb
 {

@@ -8,6 +8,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Services.Openness.Configurable;
 using Siemens.Welrator.HwConfiguration.CommonInterface.Commands;
 using Siemens.Welrator.HwConfiguration.CommonInterface.Commands.SystemWebPages;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Telemetry;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Telemetry;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemWebPagesOpenness.DefaultWebApplication
 {

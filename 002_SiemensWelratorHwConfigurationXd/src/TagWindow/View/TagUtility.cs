@@ -18,6 +18,7 @@ using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.Interfaces;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagGrid;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagGrid.Controller;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View
 {

@@ -11,6 +11,7 @@ using Siemens.Welrator.HwConfiguration.Basics.SystemData;
 using System;
 using System.IO;
 using System.Linq;
+using Siemens.Automation.ObjectFrame.Models;
 using OMSRid = Siemens.Automation.OMSPlus.Managed.Rid;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertificate.Download

@@ -8,6 +8,7 @@ using Siemens.Welrator.HwConfiguration.XddBusinessLogic.MasterSecret.Telemetry;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.CommonInterface;
 using Siemens.Automation.CommonServices.FeedbackService;
+using Siemens.Automation.Basics;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.View
 {

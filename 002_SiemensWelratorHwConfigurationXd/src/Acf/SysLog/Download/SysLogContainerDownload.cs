@@ -9,6 +9,7 @@ using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.DomainServices;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.CommonServices;
+using Siemens.Automation.ObjectFrame.Models;
 using OMSPlus = Siemens.Automation.OMSPlus;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.Download

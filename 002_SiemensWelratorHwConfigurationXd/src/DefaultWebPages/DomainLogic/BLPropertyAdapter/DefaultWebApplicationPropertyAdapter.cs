@@ -9,6 +9,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.DomainLogic;
+using Siemens.Welrator.HwConfiguration.CommonInterface.Commands.SystemWebPages.CommandItems;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Telemetry;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.DefaultWebPages.DomainLogic.BLPropertyAdapter
 {

@@ -10,6 +10,7 @@ using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.ViewMod
 using Siemens.Automation.UI.Dpi;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Extensions;
+using Siemens.Automation.DomainServices.OnlineTreeService;
 
 using Button = Siemens.Automation.UI.Controls.Button;
 using CheckBox = Siemens.Automation.UI.Controls.CheckBox;

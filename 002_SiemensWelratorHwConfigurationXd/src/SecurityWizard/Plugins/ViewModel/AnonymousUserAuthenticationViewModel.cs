@@ -7,6 +7,7 @@ using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizardEnableAnon
 using System;
 using System.Globalization;
 using System.Linq;
+using Siemens.Automation.CommonServices.AccessControl;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.ViewModel
 {

@@ -8,6 +8,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using SecurityWizardResource = Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.SecurityWizardResources;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Telemetry.Interfaces;
+using Siemens.Automation.DomainServices.OnlineTreeService;
 
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.StartPvc.PropertyAdapters

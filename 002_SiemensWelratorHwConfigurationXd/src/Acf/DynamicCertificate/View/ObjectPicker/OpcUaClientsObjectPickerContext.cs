@@ -1,5 +1,6 @@
 using System;
 using Siemens.Automation.FrameApplication.ObjectPicker;
+using Siemens.Welrator.Hwcn.Basics.CsiInterop;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertificate.View.ObjectPicker
 {

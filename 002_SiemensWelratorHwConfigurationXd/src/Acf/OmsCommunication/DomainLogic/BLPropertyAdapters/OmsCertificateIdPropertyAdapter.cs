@@ -8,6 +8,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Services.SecurityLogging;
 using Siemens.Welrator.HwConfiguration.Basics.Services.SecurityLogging.Enum;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OmsCommunication.DataAccess;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid.SecurityLogging;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OmsCommunication.DomainLogic.BLPropertyAdapters
 {

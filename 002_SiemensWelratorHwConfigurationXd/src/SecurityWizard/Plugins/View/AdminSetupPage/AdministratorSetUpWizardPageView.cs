@@ -19,6 +19,7 @@ using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.V
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ModulesFramework;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurity.AccessControl;
 using System.Globalization;
+using Siemens.Automation.CommonServices;
 using Button = Siemens.Automation.UI.Controls.Button;
 using Form = Siemens.Automation.UI.Controls.Form;
 using Panel = Siemens.Automation.UI.Controls.Panel;
