@@ -269,7 +269,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
         private void AddToolTipInfo(Control control, ToolTipInfoEventArgs toolTipInfoEventArgs)
         {
             // The Tag holds the resource key of the tooltip text in SecurityWizardResources.
-            var multiLanguageString = new MultiLanguageString(control.Tag.ToString(), typeof(Security.SecurityWizardResources));
+            var multiLanguageString = new MultiLanguageString(control.Tag.ToString(), typeof(SecurityWizardResources));
 
             m_ToolTipInfoItem.ToolTipStandardText = multiLanguageString;
 
@@ -289,13 +289,13 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
         /// </summary>
         private void SetButtonContent()
         {
-            m_OkButton.Text = (new MultiLanguageString(@"OkButtonToolTip", typeof(Security.SecurityWizardResources))).ToString(m_CurrentCulture);
+            m_OkButton.Text = (new MultiLanguageString(@"OkButtonToolTip", typeof(SecurityWizardResources))).ToString(m_CurrentCulture);
             m_OkButton.Name = @"m_OkButton";
             // The Tag doubles as the tooltip resource key used in AddToolTipInfo.
             m_OkButton.Tag = @"OkButtonToolTip"; //DPI_ONLINEHELP_TAG
 
 
-            m_CancelButton.Text = (new MultiLanguageString(@"CancelButtonToolTip", typeof(Security.SecurityWizardResources))).ToString(m_CurrentCulture);
+            m_CancelButton.Text = (new MultiLanguageString(@"CancelButtonToolTip", typeof(SecurityWizardResources))).ToString(m_CurrentCulture);
             m_CancelButton.Name = @"m_CancelButton";
             m_CancelButton.Tag = @"CancelButtonToolTip"; //DPI_ONLINEHELP_TAG
 
@@ -390,7 +390,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
         private void DesignDialog()
         {
             // Uses the current culture, like the buttons, unlike the field labels.
-            this.Text = (new MultiLanguageString(@"DialogHeader_AddNewUser", typeof(Security.SecurityWizardResources))).ToString(m_CurrentCulture);
+            this.Text = (new MultiLanguageString(@"DialogHeader_AddNewUser", typeof(SecurityWizardResources))).ToString(m_CurrentCulture);
 
             //Create the username field
             CreateUsernameField();
@@ -415,7 +415,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
             // Row 1, column 1 gives Y = 50 + 5 / 2 = 52.5.
             UserDialogPosition userNameLabelPosition = m_PasswordDialogWindowLayout.GetPosition(1, 1, 0, 0);
 
-            usernameLabel.Text = (new MultiLanguageString(@"UserNameLabel", typeof(Security.SecurityWizardResources))).ToString(m_InvariantCulture);
+            usernameLabel.Text = (new MultiLanguageString(@"UserNameLabel", typeof(SecurityWizardResources))).ToString(m_InvariantCulture);
             // Only Top is set from the layout. Left keeps the default, and the label is
             // right-aligned across columns 0 and 1.
             usernameLabel.Top = (int)userNameLabelPosition.Y;
@@ -433,7 +433,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
 
             // The control name is read from resources with the invariant culture, so it does not
             // change with the UI language.
-            usernameBox.Name = (new MultiLanguageString(@"UserNameTextBox", typeof(Security.SecurityWizardResources))).ToString(m_InvariantCulture);
+            usernameBox.Name = (new MultiLanguageString(@"UserNameTextBox", typeof(SecurityWizardResources))).ToString(m_InvariantCulture);
             usernameBox.Tag = @"UserNameTextBoxToolTip"; //DPI_ONLINEHELP_TAG
             usernameBox.Left = (int)userNameTextBoxPosition.X;
             // Two pixels up, so the text box aligns with the label's text baseline.
@@ -456,7 +456,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
             // Row 3 gives Y = 80 + 1 / 2 = 80.5.
             UserDialogPosition userEnterPasswordLabelPosition = m_PasswordDialogWindowLayout.GetPosition(3, 1, 0, 0);
 
-            userEnterPasswordlabel.Text = (new MultiLanguageString(@"UserPasswordLabel", typeof(Security.SecurityWizardResources))).ToString(m_InvariantCulture);
+            userEnterPasswordlabel.Text = (new MultiLanguageString(@"UserPasswordLabel", typeof(SecurityWizardResources))).ToString(m_InvariantCulture);
             userEnterPasswordlabel.Top = (int)userEnterPasswordLabelPosition.Y;
             userEnterPasswordlabel.TextAlign = ContentAlignment.TopRight;
             userEnterPasswordlabel.Width = (int)m_PasswordDialogWindowLayout.GetWidth(0, 1);
@@ -470,7 +470,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
             // label.
             userEnterPasswordLabelPosition = m_PasswordDialogWindowLayout.GetPosition(5, 1, 0, 0);
 
-            userConfirmPasswordLabel.Text = (new MultiLanguageString(@"UserConfirmPasswordLabel", typeof(Security.SecurityWizardResources))).ToString(m_InvariantCulture);
+            userConfirmPasswordLabel.Text = (new MultiLanguageString(@"UserConfirmPasswordLabel", typeof(SecurityWizardResources))).ToString(m_InvariantCulture);
             userConfirmPasswordLabel.Top = (int)userEnterPasswordLabelPosition.Y;
             userConfirmPasswordLabel.TextAlign = ContentAlignment.TopRight;
             userConfirmPasswordLabel.Width = (int)m_PasswordDialogWindowLayout.GetWidth(0, 1);
@@ -491,7 +491,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
             PasswordDialogSecureTextBoxFacade userEnterPasswordFacade = GetPasswordDialogTextBoxFacade(userEnterPasswordBox);
             UserDialogPosition userEnterPasswordTextBoxPosition = m_PasswordDialogWindowLayout.GetPosition(3, 3, 0, 0);
 
-            userEnterPasswordBox.Name = (new MultiLanguageString(@"UserPasswordTextBox", typeof(Security.SecurityWizardResources))).ToString(m_InvariantCulture);
+            userEnterPasswordBox.Name = (new MultiLanguageString(@"UserPasswordTextBox", typeof(SecurityWizardResources))).ToString(m_InvariantCulture);
             userEnterPasswordBox.Tag = @"UserPasswordTextBoxToolTip"; //DPI_ONLINEHELP_TAG
             userEnterPasswordBox.AccessibleName = userEnterPasswordBox.Name;
             userEnterPasswordBox.Left = (int)userEnterPasswordTextBoxPosition.X;
@@ -508,7 +508,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
             var userConfirmPasswordFacade =  GetPasswordDialogTextBoxFacade(userConfirmPasswordBox);
             userEnterPasswordTextBoxPosition = m_PasswordDialogWindowLayout.GetPosition(5, 3, 0, 0);
 
-            userConfirmPasswordBox.Name = (new MultiLanguageString(@"UserConfirmPasswordTextBox", typeof(Security.SecurityWizardResources))).ToString(m_InvariantCulture);
+            userConfirmPasswordBox.Name = (new MultiLanguageString(@"UserConfirmPasswordTextBox", typeof(SecurityWizardResources))).ToString(m_InvariantCulture);
             userConfirmPasswordBox.Tag = @"UserConfirmPasswordTextBoxToolTip"; //DPI_ONLINEHELP_TAG
             userConfirmPasswordBox.AccessibleName = userConfirmPasswordBox.Name;
             userConfirmPasswordBox.Left = (int)userEnterPasswordTextBoxPosition.X;
