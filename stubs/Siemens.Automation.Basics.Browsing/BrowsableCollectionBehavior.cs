@@ -7,6 +7,14 @@ namespace Siemens.Automation.Basics.Browsing
         None = 0, INeedsSorting = 1, LazyLoading = 2, FillCollectionAsynchronous = 4,
         All = -1,
         Detached = 8,
-        MultiTypeCollection = 16
+        MultiTypeCollection = 16,
+        AllViewObjectCollectionBehavior = 32,
+        Default = 64,
+        Dynamic = 128,
+        IncludeNonBrowsable = 256,
+        KeepListReference = 512,
+        KeepRootItemsStatic = 1024,
+        LiveData = 2048,
+        UseEquals = 4096
     }
 }

@@ -3,6 +3,8 @@ namespace Siemens.Automation.Basics.Browsing
 {
     public enum BrowsableCollectionEventReason
     {
-        Reset, ObjectAdded, ObjectRemoved, ObjectDeleted, ObjectMoved
+        Reset, ObjectAdded, ObjectRemoved, ObjectDeleted, ObjectMoved,
+        Add,
+        Remove
     }
 }

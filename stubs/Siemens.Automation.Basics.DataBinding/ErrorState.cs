@@ -18,6 +18,15 @@ namespace Siemens.Automation.Basics.DataBinding
         Ok,
         Raw_Errors,
         Undefined,
-        Warning
+        Warning,
+        ERROR,
+        E_S_TEST_ERROR,
+        FatalError,
+        InvalidError,
+        No,
+        NotSpecified,
+        OK,
+        UserInputError,
+        Valid
     }
 }

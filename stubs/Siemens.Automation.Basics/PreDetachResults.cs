@@ -11,6 +11,13 @@ namespace Siemens.Automation.Basics
         Now,
         Ok,
         Released,
-        Unloadable
+        Unloadable,
+        CanBeUnloaded,
+        CanUnload,
+        DoIt,
+        OkToDetach,
+        Okay,
+        Perform,
+        Success
     }
 }

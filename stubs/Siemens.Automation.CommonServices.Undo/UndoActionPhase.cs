@@ -3,6 +3,7 @@ namespace Siemens.Automation.CommonServices.Undo
 {
     public enum UndoActionPhase
     {
-        Idle, GlobalUndoExecuting
+        Idle, GlobalUndoExecuting,
+        NoRecording
     }
 }

@@ -22,6 +22,14 @@ namespace Siemens.Automation.CommonServices
         NotExecuted,
         OK,
         Succeeded,
-        ValidityCheckFailed
+        ValidityCheckFailed,
+        INTERRUPTED,
+        NoSuccess,
+        NotProcessed,
+        Processed,
+        RcEOk,
+        RcESys,
+        Undefined,
+        UnknownCommand
     }
 }

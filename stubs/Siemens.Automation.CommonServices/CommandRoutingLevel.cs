@@ -9,6 +9,12 @@ namespace Siemens.Automation.CommonServices
         Dialog = 300,
         Level4 = 400,
         ConfigurationLevel = 500,
-        Parameter = 600
+        Parameter = 600,
+        AcfEditor = 601,
+        AreaLogic = 602,
+        BackgroundContainer = 603,
+        DomainSpecific = 604,
+        View = 605,
+        Viewlet = 606
     }
 }

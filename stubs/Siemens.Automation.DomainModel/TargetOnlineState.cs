@@ -3,6 +3,16 @@ namespace Siemens.Automation.DomainModel
 {
     public enum TargetOnlineState
     {
-        Offline, Online, OnlineMaster, ConnectionBroken
+        Offline, Online, OnlineMaster, ConnectionBroken,
+        ConnectingFailed,
+        ConnectionCheck,
+        No,
+        NotAvailable,
+        OFFLINE,
+        ReadOnly,
+        Tracked,
+        Undefined,
+        Untracked,
+        VerifyTarget
     }
 }

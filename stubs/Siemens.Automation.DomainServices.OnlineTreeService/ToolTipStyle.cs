@@ -3,6 +3,8 @@ namespace Siemens.Automation.DomainServices.OnlineTreeService
 {
     public enum ToolTipStyle
     {
-        None
+        None,
+        Cascaded,
+        Hint
     }
 }

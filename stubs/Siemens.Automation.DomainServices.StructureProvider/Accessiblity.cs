@@ -16,5 +16,10 @@ namespace Siemens.Automation.DomainServices.StructureProvider
         HmiAccessible = 1 << 7,
         UserHidden = 1 << 8,
         GetAddressBookValue = 1 << 9,
+    IsPlcAccessible = 1,
+    Monitoring = 2,
+    ReadWrite = 4,
+    Visible = 8,
+    Writeable = 16
     }
 }

@@ -5,5 +5,8 @@ namespace Siemens.Automation.DomainServices.StructureProvider
     {
         OpcUaClient,
         HMIDevice,
+    PeripheralAccess,
+    Plc,
+    RemoteConsumer
     }
 }

@@ -13,5 +13,6 @@ namespace Siemens.Automation.DomainServices.StructureProvider
         TypeExportSDT,
         TypeExportUDT,
         Inline,
+    NULL
     }
 }

@@ -20,5 +20,7 @@ namespace Siemens.Automation.DomainServices
         MustBeExecutedManually,
         StartOnlineCopyOverAndOffline,
         StartOnlineCopyOver,
+    NOT_ALLOWED,
+    NOT_RESOLVABLE
     }
 }

@@ -24,5 +24,10 @@ namespace Siemens.Automation.DomainServices
         Input,
         Output,
         Memory,
+    Counter,
+    DBArea,
+    Invalid,
+    Peripheral,
+    Timer
     }
 }

@@ -8,6 +8,8 @@ namespace Siemens.Automation.FrameApplication.ObjectPicker
         None = 0,
         Visible = 1,
         Enabled = 2,
-        AllEnabled = Visible | Enabled
+        AllEnabled = Visible | Enabled,
+        Default = 4,
+        ExpandAll = 8
     }
 }

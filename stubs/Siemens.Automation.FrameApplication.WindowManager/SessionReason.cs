@@ -3,6 +3,12 @@ namespace Siemens.Automation.FrameApplication.WindowManager
 {
     public enum SessionReason
     {
-        Persistence, Transportation
+        Persistence, Transportation,
+        Application,
+        EndSession,
+        LayoutSwitch,
+        Project,
+        SaveSession,
+        ViewSwitch
     }
 }

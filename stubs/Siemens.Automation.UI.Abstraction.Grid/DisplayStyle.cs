@@ -4,6 +4,7 @@ namespace Siemens.Automation.UI.Abstraction.Grid
     public enum DisplayStyle
     {
         List,
-        Grid
+        Grid,
+        FullBorder
     }
 }

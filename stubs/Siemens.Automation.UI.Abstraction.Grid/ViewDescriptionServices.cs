@@ -7,6 +7,8 @@ namespace Siemens.Automation.UI.Abstraction.Grid
     {
         None = 0,
         Editable = 1,
-        InPlaceActivation = 2
+        InPlaceActivation = 2,
+        AttributesProvider = 4,
+        CreatableDescription = 8
     }
 }

@@ -5,6 +5,7 @@ namespace Siemens.Automation.UI.Controls.Grid
     {
         Left,
         MiddleCenter,
-        Right
+        Right,
+        Centered
     }
 }

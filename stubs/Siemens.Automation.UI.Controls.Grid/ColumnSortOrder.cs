@@ -9,6 +9,9 @@ namespace Siemens.Automation.UI.Controls.Grid
         Asc,
         Desc,
         NoneOrOriginal,
-        Unsorted
+        Unsorted,
+        NotSorted,
+        SortedAscending,
+        SortedDescending
     }
 }

@@ -5,6 +5,8 @@ namespace Siemens.Automation.UI.Controls.Grid
     public enum RebuildModes
     {
         None = 0,
-        RecalculateWidth = 1
+        RecalculateWidth = 1,
+        ReloadGridData = 2,
+        ReloadViewData = 4
     }
 }

@@ -7,6 +7,10 @@ namespace Siemens.Automation.UI.Controls.Grid
         Single,
         SingleCell,
         Cell,
-        MultipleCells
+        MultipleCells,
+        CellGroup,
+        CellSelect,
+        FullRow,
+        MultiRow
     }
 }

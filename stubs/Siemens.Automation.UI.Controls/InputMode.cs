@@ -4,6 +4,7 @@ namespace Siemens.Automation.UI.Controls
     public enum InputMode
     {
         AllValid,
-        Numeric
+        Numeric,
+        NumberOnly
     }
 }
