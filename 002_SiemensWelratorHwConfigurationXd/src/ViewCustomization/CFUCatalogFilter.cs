@@ -7,6 +7,7 @@ using Siemens.Automation.DomainModel;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Application.UserInterface.Basics.Customization;
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Utilities;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ViewCustomization
 {

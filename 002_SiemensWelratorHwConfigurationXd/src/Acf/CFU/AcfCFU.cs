@@ -19,6 +19,7 @@ using Siemens.Automation.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
+using Siemens.Welrator.HwConfiguration.PNFunctions;
 using DeviceItemData = Siemens.Automation.DomainModel.DeviceItemData;
 using HWObjectData = Siemens.Automation.DomainModel.HWObjectData;
 using ModelDeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;

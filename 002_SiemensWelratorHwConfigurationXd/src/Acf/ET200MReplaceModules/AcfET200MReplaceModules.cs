@@ -13,6 +13,7 @@ using Siemens.Automation.CommonServices;
 using Siemens.Automation.Basics;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.DomainModel;
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceModules
 {

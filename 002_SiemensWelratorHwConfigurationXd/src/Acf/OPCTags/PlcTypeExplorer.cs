@@ -13,6 +13,7 @@ using System.IO;
 using System.Text;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Spl;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaExport;
+using Siemens.Welrator.HwConfiguration.Connections.Model;
 
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags

@@ -8,6 +8,7 @@ using System;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword
 {

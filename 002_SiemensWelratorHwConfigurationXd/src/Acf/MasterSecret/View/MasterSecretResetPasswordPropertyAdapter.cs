@@ -9,6 +9,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.CommonInterface;
 using Siemens.Automation.CommonServices.FeedbackService;
 using Siemens.Automation.Basics;
+using Siemens.Automation.CommonServices;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.View
 {

@@ -8,6 +8,7 @@ using Siemens.Automation.UI.Controls;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.ViewModel;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Resources;
+using Siemens.Automation.UI.Theming;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.View
 {
