@@ -19,8 +19,11 @@ using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.V
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ModulesFramework;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurity.AccessControl;
 using System.Globalization;
+using Siemens.Automation.CommonServices;
 using Button = Siemens.Automation.UI.Controls.Button;
 using Form = Siemens.Automation.UI.Controls.Form;
+using Panel = Siemens.Automation.UI.Controls.Panel;
+using UserControl = Siemens.Automation.UI.Controls.UserControl;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View.AdminSetupPage
 {
