@@ -1,7 +1,13 @@
-// Stands in for the host framework's Siemens.Automation.CommonServices.FeedbackService class ConfirmationResult, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.CommonServices.FeedbackService enum ConfirmationResult, as the PLC languages name it:
+// the answer the user gave to a feedback that asked for confirmation.
 namespace Siemens.Automation.CommonServices.FeedbackService
 {
-    public class ConfirmationResult
+    public enum ConfirmationResult
     {
+        Yes,
+        No,
+        Cancel,
+        Ok,
+        User
     }
 }

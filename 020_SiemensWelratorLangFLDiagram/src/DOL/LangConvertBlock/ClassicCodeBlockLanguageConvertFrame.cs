@@ -28,6 +28,7 @@ using Siemens.Welrator.Lang.BlockLogic.DOLInternal.FBDInternal;
 using Siemens.Automation.ObjectFrame.Utilities;
 using Siemens.Welrator.Lang.CodeGenPlus.DOLInternal;
 using Siemens.Welrator.Lang.FLDiagram.DOL.LangConvertMigration;
+using FeedbackService = Siemens.Automation.CommonServices.FeedbackService;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvertBlock
 {

@@ -8,6 +8,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
     using Automation.CommonServices;
     using C = CappedFeedbackContext;
     using Automation.Basics;
+    using FeedbackService = global::Siemens.Automation.CommonServices.FeedbackService;
 
     /// <summary>
     /// Provides the possibility to restrict the amount of feedback entries an <see cref="IFeedbackContext"/> holds. 
