@@ -3,5 +3,6 @@ namespace Siemens.Automation.CommonServices
 {
     public interface ILocalSelectionProvider : IDomainSelectionProvider
     {
+        event System.EventHandler SelectionChanged;
     }
 }

@@ -14,7 +14,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Utilities
   /// <remarks>
   /// Added selection distributor needed for property dialog
   /// </remarks>
-  public class SelectionDistributor : ILocalSelectionProvider, IDisposable, IServiceProvider
+  public class SelectionDistributor : ILocalSelectionProvider, IDisposable, IServiceProvider, ISelectionProvider, ISelectionService
   {
     private ISelectionProvider m_SelectionProvider;
     private TimerDelayedEvent m_SelectionProviderTimerDelayedEvent;

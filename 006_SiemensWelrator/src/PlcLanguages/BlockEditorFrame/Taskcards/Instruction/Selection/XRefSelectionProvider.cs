@@ -22,7 +22,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction.S
   /// <summary>
   /// The selection provider of the instruction taskcard, that provides <see cref="IBrowsable"/> elements instead of <see cref="IBrowserLineElement"/> elements.
   /// </summary>
-  internal sealed class XRefSelectionProvider : ILocalSelectionProvider
+  internal sealed class XRefSelectionProvider : ILocalSelectionProvider, ISelectionService
   {
     private readonly ICoreObject m_ControllerTarget;
     private readonly IXRefBrowsableProvider m_XRefBrowsableProvider;
