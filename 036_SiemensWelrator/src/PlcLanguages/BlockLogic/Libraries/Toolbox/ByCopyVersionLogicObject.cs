@@ -1,9 +1,82 @@
+using System;
+using System.Collections.Generic;
+using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.Browsing;
+using Siemens.Automation.CommonServices.Library;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes;
+
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Libraries.Toolbox
 {
     /// <summary>
-    /// The by copy version logic object of the PLC languages (named by ByCopyIECPLVersionLogicObject).
+    /// The by copy version logic object of the PLC languages (named by ByCopyIECPLVersionLogicObject): the logic of one
+    /// version of a library type whose instances are copies. The steps of creating, instantiating, releasing and
+    /// relinking a version are the derived logic's.
     /// </summary>
-    public class ByCopyVersionLogicObject
+    public abstract class ByCopyVersionLogicObject
     {
+        /// <summary>The core object of the version.</summary>
+        public ICoreObject CoreObject { get; set; }
+
+        /// <summary>
+        /// Gives a part of the version's content the proposed improbable name when the version is created, so it
+        /// collides with no name of the project.
+        /// </summary>
+        protected virtual void ResetVersionContentNameOnCreate(ICoreObject part, string proposedImprobableName)
+        {
+            if (part == null)
+                throw new ArgumentNullException(nameof(part));
+            (part.GetAttributeSet(typeof(ICoreExpandoAttributes)) as IGenericAttributeSet)?.SetAttribute("Name", proposedImprobableName);
+        }
+
+        protected abstract string SetInstanceNameOnInstantiate(IInstanceObject instance, string suggestedName);
+
+        protected abstract bool CanCreateInstance(IBrowsable target);
+
+        protected abstract bool PerformIsDependencyRequiredForInstantiate(IVersionObject dependency);
+
+        protected abstract bool PerformTryGetInstantiationRootForDevice(ICoreObject device, out IBrowsable instantiationRoot);
+
+        protected abstract IInstanceObject DoCreateInstance(IBrowsable target);
+
+        public abstract ImageResource GetIcon();
+
+        protected abstract IVersionConsistencyChecker CreateConsistencyChecker();
+
+        protected abstract void AfterCreateInWorkCopy(IByCopyInstanceObject testInstance, IByCopyVersionObject currentVersion,
+            IByCopyVersionObject newInWorkVersion);
+
+        protected abstract IBatch<IInstanceObject> CreateUpdateBatch(IVersionObject target, IEnumerable<IInstanceObject> usagesToUpdate,
+            MultilingualText description);
+
+        protected abstract void PerformRelease();
+
+        protected abstract void PerformChangeGuid(Guid newGuid);
+
+        protected abstract IEnumerable<IVersionObject> GetAdditionalDependentsToBringInTest();
+
+        protected abstract bool IsVersionCompatible(IVersionObject previousVersionObject);
+
+        protected abstract UpdateDependencyVersionDecision GetUpdateDependencyVersionDecision(bool isProposedDependencyCompatibleWithCurrent);
+
+        protected abstract void PopulateDependencyIdentifiers();
+
+        protected abstract void PerformUpdateDependencyIdentifiers(Guid previousDependencyVersionGuid, IVersionObject newDependencyVersion,
+            TypeOfDependencyChange typeOfDependencyChange);
+
+        protected abstract void PerformPostRelinkOperation(IVersionObject oldDependency, IVersionObject newDependency);
+
+        public abstract IVersionSupportProvider GetVersionSupportProvider();
+
+        protected abstract IBatch<IByCopyInstanceObject> CreateHarmonizeInstancesBatch(IEnumerable<IByCopyInstanceObject> instancesToHarmonize,
+            bool syncNames, bool syncPaths, IPathHarmonizer libraryHarmonizer, IPathHarmonizer projectHarmonizer,
+            IBrowsable libraryTypesRootFolder, MultilingualText batchDescription, IBrowsable optionalDropTarget);
+
+        /// <summary>The browsable extender of the version; false when it has none.</summary>
+        protected virtual bool PerformTryGetBrowsableExtender(out IBrowsableExtender browsableExtender)
+        {
+            browsableExtender = this as IBrowsableExtender;
+            return browsableExtender != null;
+        }
     }
 }
