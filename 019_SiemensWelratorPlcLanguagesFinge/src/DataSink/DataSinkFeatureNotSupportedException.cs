@@ -7,7 +7,7 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService.DataSink
     /// Please see the comments of the data-sink in order to find out whether a particular data-sink supports a certain feature (e.g. partial computations) or not.
     /// </remarks>
     [Serializable]
-    internal sealed class DataSinkFeatureNotSupportedException : FingerprintException
+    internal sealed class DataSinkFeatureNotSupportedException : Exceptions.FingerprintException
     {
         public DataSinkFeatureNotSupportedException(String message)
             : base(message)

@@ -10,7 +10,7 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService.DataStoreAbstraction
   /// This version exception indicates a mismatch in the stored data-store version and the version expected. 
   /// </summary>
   [Serializable]
-  public sealed class DataVersionMistmatchException : FingerprintException
+  public sealed class DataVersionMistmatchException : Exceptions.FingerprintException
   {
     #region Constructor
 

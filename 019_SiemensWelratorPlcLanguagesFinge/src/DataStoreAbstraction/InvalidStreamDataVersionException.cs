@@ -7,7 +7,7 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService.DataStoreAbstraction
   /// This exception indicates the encounter of a data stream containing not a good data version information, which is required to process the stream fully.
   /// </summary>
   [Serializable]
-  public sealed class InvalidStreamDataVersionException : FingerprintException
+  public sealed class InvalidStreamDataVersionException : Exceptions.FingerprintException
   {
     #region Constructor
 

@@ -7,7 +7,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
     /// The text typed for auto completion, parsed once: its scope ('#' local, '%' absolute, else
     /// none), its symbolic reading and its reading as an absolute tag address.
     /// </summary>
-    internal sealed class AutoCompletionInput
+    internal class AutoCompletionInput
     {
         private AutoCompletionInput(string text, InputScope scope, SymbolicInfo symbolic, AbsoluteTagInfo absolute)
         {
@@ -15,6 +15,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
             Scope = scope;
             Symbolic = symbolic;
             Absolute = absolute;
+        }
+
+        /// <summary>
+        /// The typed text, parsed as Parse does (for inputs of other services built on it, e.g. search and open).
+        /// </summary>
+        protected AutoCompletionInput(string text)
+            : this(Parse(text))
+        {
+        }
+
+        private AutoCompletionInput(AutoCompletionInput parsed)
+            : this(parsed.Text, parsed.Scope, parsed.Symbolic, parsed.Absolute)
+        {
         }
 
         /// <summary>
