@@ -178,5 +178,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		None = undef,
 		NONE = undef,
 		NoSlice = undef,
+		Default = undef,
 	}
 }

@@ -1203,7 +1203,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         All = Modified | LoadRelevant | CodeModified | InterfaceModified |
               ParameterModified | StructureModified | OMSpTypeModified |
-              OffsetRelevantModified | OffsetsValid
+              OffsetRelevantModified | OffsetsValid,
+        all = All
     }
 
     /// <summary>

@@ -30,6 +30,10 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLExternal
         /// <summary>
         /// The Default.
         /// </summary>
-        Default = ProgUnit | TechnologyObject | GlobalDb
+        Default = ProgUnit | TechnologyObject | GlobalDb,
+        // The kinds of unit elements its users name besides.
+        Block = 1 << 3,
+        UserDefinedType = 1 << 4,
+        VariableTable = 1 << 5
     }
 }

@@ -37,5 +37,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       /// The access points inside a member.
       /// </summary>
       InsideMember = 5,
+        /// <summary>The lowest state that names a member (its users compare states against it).</summary>
+        NormalMatch = Ok,
    }
 }

@@ -90,5 +90,6 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         IBF = 0x400000,
         Members = 0x800000,
         ShowBase = 0x1000000,
+        All = 0xFFFFFFFF,
     }
 }

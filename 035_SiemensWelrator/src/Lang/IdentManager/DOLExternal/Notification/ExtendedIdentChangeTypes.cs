@@ -54,6 +54,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification
         IdentDeleted = (1L << 61),
         IdentsMerged = (1L << 62),
         UsageCount = (1L << 29),
+        Merged = IdentsMerged,
     }
 #pragma warning restore 1591
 }
