@@ -3,5 +3,6 @@ namespace Siemens.Automation.Basics.DataBinding
 {
     public interface IPromptTextServiceProvider
     {
+        object GetPromptText(System.ComponentModel.ITypeDescriptorContext typeDescriptorContext, System.Globalization.CultureInfo cultureInfo);
     }
 }

@@ -5,5 +5,6 @@ namespace Siemens.Automation.DomainObject.ObjectFrameLegacy
     public interface ICoreToDomainObjectSupport
     {
         IEnumerable<ICoreToDomainObjectDescription> Descriptions { get; }
+        Siemens.Automation.DomainObject.IDomainObject TryGetDomainObject(System.Type role, Siemens.Automation.ObjectFrame.ICoreObject coreObject);
     }
 }

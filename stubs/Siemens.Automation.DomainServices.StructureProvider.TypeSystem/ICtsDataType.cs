@@ -4,5 +4,7 @@ namespace Siemens.Automation.DomainServices.StructureProvider.TypeSystem
     public interface ICtsDataType
     {
         string Name { get; }
+        string Scope { get; }
+        string Target { get; }
     }
 }

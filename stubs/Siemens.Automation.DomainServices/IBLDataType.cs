@@ -9,5 +9,7 @@ namespace Siemens.Automation.DomainServices
         string DefaultValue { get; }
         long Id { get; }
         string GetVendorDataValue(string key);
+        /// <summary>The data type this one stands for (itself where it is no alias).</summary>
+        IBLDataType DataType { get; }
     }
 }

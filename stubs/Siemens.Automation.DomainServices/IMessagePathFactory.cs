@@ -8,5 +8,6 @@ namespace Siemens.Automation.DomainServices
         DisplayStrategy DisplayStrategy { get; }
         IMessageCell GetMessageCell(IBrowsable messageObject, string group);
         IMessageCell GetMessageCell(IBrowsable messageObject);
+        Siemens.Automation.CommonServices.IFeedbackContext FeedbackContext { get; }
     }
 }

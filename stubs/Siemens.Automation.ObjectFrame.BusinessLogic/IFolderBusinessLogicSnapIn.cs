@@ -11,8 +11,8 @@ namespace Siemens.Automation.ObjectFrame.BusinessLogic
         Siemens.Automation.Basics.Browsing.IBrowsableExtender
     {
         IPropertyAdapter Icon { get; }
-        IPropertyAdapter SortingAttribute { get; set; }
-        IPropertyAdapter Name { get; set; }
+        IPropertyAdapter SortingAttribute { get; }
+        IPropertyAdapter Name { get; }
         void SetGenericSnapIn(IFolderBusinessLogicSnapIn genericSnapIn);
         void SetFolderService(IFolderService folderService);
         void SetCoreFolderMeta(ICoreFolderMeta coreFolderMeta);

@@ -13,5 +13,6 @@ namespace Siemens.Automation.OnlineAccess.OnlineInterface
         AttributeOrigin Origin { get; }
         OnlineErrorState SetAttribute(object value);
         void StartGetAttribute(out object cookie);
+        Siemens.Automation.DomainServices.OnlineErrorState ErrorState { get; }
     }
 }

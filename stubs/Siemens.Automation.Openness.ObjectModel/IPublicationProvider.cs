@@ -5,5 +5,6 @@ namespace Siemens.Automation.Openness.ObjectModel
     public interface IPublicationProvider
     {
         IEnumerable<string> FeatureTokens { get; }
+        PublicationLevel PublicationLevel { get; }
     }
 }

@@ -17,5 +17,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         void SetBlockInterfaceResults(CompileResult results);
 
         LibraryConformanceState LibraryConformance { get; set; }
+        IIECPLObject SourceObject { get; }
+        bool IsBlockSecure { get; }
     }
 }

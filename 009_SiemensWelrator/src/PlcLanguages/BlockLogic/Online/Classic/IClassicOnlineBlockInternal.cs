@@ -16,5 +16,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
         void UpdateInstance(IOamBlock oamBlock);
 
         void ResetCompareState();
+        int Read(Siemens.Automation.OnlineAccess.OnlineInterface.OamBlockReadFlags oamReadFlags);
     }
 }
