@@ -4,6 +4,6 @@ namespace Siemens.Automation.UI.Controls
     public interface IControlFacade
     {
         string Tag { get; set; }
-        Siemens.Automation.Basics.DataBinding.IPropertyAdapter Adapter { get; }
+        Siemens.Automation.Basics.DataBinding.IPropertyAdapter Adapter { get; set; }
     }
 }

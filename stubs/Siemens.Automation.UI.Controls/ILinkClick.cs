@@ -3,5 +3,6 @@ namespace Siemens.Automation.UI.Controls
 {
     public interface ILinkClick
     {
+        event System.EventHandler<LinkClickedEventArgs> LinkClicked;
     }
 }

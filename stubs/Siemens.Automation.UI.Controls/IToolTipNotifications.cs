@@ -1,9 +1,8 @@
 // Stands in for the host framework's Siemens.Automation.UI.Controls.IToolTipNotifications.
 namespace Siemens.Automation.UI.Controls
 {
-    public interface IToolTipNotifications<T>
+    public interface IToolTipNotifications<T> : ILinkClick
     {
-        event System.EventHandler<LinkClickedEventArgs> LinkClicked;
         event System.EventHandler<T> ToolTipInfoRequest;
     }
 }

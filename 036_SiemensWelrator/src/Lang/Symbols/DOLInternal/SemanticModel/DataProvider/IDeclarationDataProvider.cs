@@ -11,6 +11,6 @@ namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.DataProvider
     {
         Guid Id { get; }
 
-        T GetService<T>();
+        T GetService<T>() where T : class;
     }
 }
