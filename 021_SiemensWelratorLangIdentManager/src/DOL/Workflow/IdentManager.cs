@@ -102,7 +102,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
         IIdentManagerPrivate,
         IIdentManagerTypeLibrary,
         IExtendedNotificationHandling,
-        IExternalXRefLocationManagerSupport
+        IExternalXRefLocationManagerSupport,
+        IIdentManager
     {
         IIdentSymbolProviderPrivate m_SymbolProvider;
 
