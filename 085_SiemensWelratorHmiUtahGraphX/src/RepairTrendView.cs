@@ -43,7 +43,7 @@ namespace Siemens.Welrator.Hmi.Utah.GraphX
                                 int sortIdx = 0;
                                 for (int i = 0; i < hl.Count; i++)
                                 {
-                                    IHmiObject hmiobjToFill = hl[i].GetHmiObject(managerHost);
+                                    IHmiObject hmiobjToFill = ((HmiObjectHandle)hl[i]).GetHmiObject(managerHost);
                                     if (hmiobjToFill != null)
                                     {
                                         IHmiCurve hmiCurve = hmiobjToFill.BaseHmiObject as IHmiCurve;

@@ -25,6 +25,23 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			this.UtahContext = ContextOf(context);
 		}
 
+		/// <summary>The text the manager of the property's type shows for an undefined value of the property.</summary>
+		protected string GetUndefinedString(ITypeDescriptorContext context)
+		{
+			IManagerHost managerHost = ContextOf(context)?.GetService(typeof(IManagerHost)) as IManagerHost;
+			Type type = this.hmiType ?? context?.PropertyDescriptor?.PropertyType;
+			HmiObjectManager manager = type == null ? null : managerHost?[type] as HmiObjectManager;
+			return manager?.GetUndefinedString(context?.PropertyDescriptor?.Name) ?? string.Empty;
+		}
+
+		/// <summary>The type selected for the property: its default applicable type, else the first one.</summary>
+		protected Type GetSelectedHmiType(ITypeDescriptorContext context)
+		{
+			IList types = this.GetApplicableTypes(context, out string typeToSelect);
+			Type selected = typeToSelect == null ? null : TypeResolver.Resolve(typeToSelect);
+			return selected ?? (types.Count > 0 ? (Type)types[0] : null);
+		}
+
 		/// <summary>
 		/// The types (Type) the property of the descriptor context applies to, from its
 		/// ApplicableTypes attributes (else the converter's own type); the default one to select.
