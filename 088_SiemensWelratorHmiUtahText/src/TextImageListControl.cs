@@ -1,5 +1,6 @@
 using Siemens.Welrator.Hmi.Utah.Common.UI.PriSecGridsViewBase;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
+using Siemens.Welrator.Hmi.Utah.Text.UI;
 
 namespace Siemens.Welrator.Hmi.Utah.Text
 {
