@@ -13,6 +13,9 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 		/// <summary>The font in the editing language.</summary>
 		Font Font { get; }
 
+		/// <summary>The font of the language.</summary>
+		Font this[string languageName] { get; }
+
 		/// <summary>Sets the font of the editing language.</summary>
 		void SetFont(Font newFont);
 

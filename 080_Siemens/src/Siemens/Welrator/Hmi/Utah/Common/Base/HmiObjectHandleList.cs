@@ -21,5 +21,17 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		public HmiObjectHandleList(int capacity) : base(capacity)
 		{
 		}
+
+		/// <summary>The handles of the objects of the type with the ids (handles in the list are taken as they are).</summary>
+		public HmiObjectHandleList(Type hmiType, ICollection ids) : base(ids?.Count ?? 0)
+		{
+			if (ids != null)
+			{
+				foreach (object id in ids)
+				{
+					this.Add(id is Guid guid ? new HmiObjectHandle(hmiType, guid) : id);
+				}
+			}
+		}
 	}
 }

@@ -65,6 +65,19 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			return this.GetHmiPrototype(parent.GetHmiBaseObject(this.Context)?.Device, subType, null);
 		}
 
+		/// <summary>The icon of the name from the manager's resources (null where they lack it).</summary>
+		public virtual System.Drawing.Icon GetIcon(string name)
+		{
+			try
+			{
+				return this.ResourceManager.GetObject(name) as System.Drawing.Icon;
+			}
+			catch (System.Resources.MissingManifestResourceException)
+			{
+				return null;
+			}
+		}
+
 		/// <summary>Makes sure the objects the selector chooses are loaded.</summary>
 		public void EnsureObjectsLoaded(IHmiObjectMemberSelector memberSelector)
 		{

@@ -15,6 +15,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 
 		Icon GetInstanceIcon();
 
+		InstanceIconUsages InstanceIconUsage { get; }
+
+		Icon GetIcon(string name);
+
 		string GetString(string name);
 
 		string GetUndefinedString();

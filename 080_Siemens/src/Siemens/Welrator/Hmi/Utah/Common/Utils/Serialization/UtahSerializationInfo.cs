@@ -34,6 +34,21 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils.Serialization
 			return (T)this.GetValue(name);
 		}
 
+		/// <summary>The value of the name, as the type asks (converted where it is convertible).</summary>
+		public object GetValue(string name, Type type)
+		{
+			object value = this.GetValue(name);
+			return value == null || type.IsInstanceOfType(value) || !(value is IConvertible) || type.IsEnum
+				? value
+				: Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>Writes the value of the field (passed by reference, as the readers of the same field are).</summary>
+		public void AddValue<T>(string name, ref T value)
+		{
+			this.values[name] = value;
+		}
+
 		public bool GetBoolean(string name)
 		{
 			return Convert.ToBoolean(this.GetValue(name), CultureInfo.InvariantCulture);
