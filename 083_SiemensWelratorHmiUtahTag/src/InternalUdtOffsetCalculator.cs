@@ -41,7 +41,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
             // After an array or a UDT, the next member starts at least on a byte boundary, even if
             // it is a single Bool, which would otherwise have alignment 0.
             if ((baseEntry.ArrayCount > 1) ||
-                (baseEntry.DataTypeInfoService.InternalDataType == InternalDataTypes.Udt))
+                ((InternalDataTypes)baseEntry.DataTypeInfoService.InternalDataType == InternalDataTypes.Udt))
             {
                 offsetAlignment = Math.Max(1, offsetAlignment); ;
             }

@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
             int offsetAlignment = this.GetOffsetAlignment(targetEntry);
 
             if ((baseEntry.ArrayCount > 1) ||
-                (baseEntry.DataTypeInfoService.InternalDataType == InternalDataTypes.Udt))
+                ((InternalDataTypes)baseEntry.DataTypeInfoService.InternalDataType == InternalDataTypes.Udt))
             {
                 offsetAlignment = Math.Max(1, offsetAlignment); ;
             }

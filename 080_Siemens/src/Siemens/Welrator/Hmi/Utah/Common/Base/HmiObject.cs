@@ -16,7 +16,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// </summary>
 	public abstract partial class HmiObject : IInternalHmiObject, IHmiObjectEvents, IPropertyTable, ICustomTypeDescriptor, IHmiObjectState, IHmiObjectResources, IInternalObjectAccess
 	{
-		protected IHmiObjects manager;
+		protected internal IHmiObjects manager;
 		private Guid id;
 		private string name;
 		private string originalName;

@@ -78,6 +78,19 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			}
 		}
 
+		/// <summary>The object of the name under the parent (compared without case); its proxy.</summary>
+		public IHmiObject GetHmiObject(HmiObjectHandle parent, string name)
+		{
+			foreach (IHmiObject each in this.Select(null))
+			{
+				if (each.Parent == parent && string.Equals(each.Name, name, StringComparison.OrdinalIgnoreCase))
+				{
+					return each.Proxy ?? each;
+				}
+			}
+			return null;
+		}
+
 		/// <summary>Makes sure the objects the selector chooses are loaded.</summary>
 		public void EnsureObjectsLoaded(IHmiObjectMemberSelector memberSelector)
 		{

@@ -15,6 +15,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		IHmiObject GetHmiObject(Guid id);
 		IHmiObject GetHmiObject(Guid id, bool returnBase);
 		IHmiObject GetHmiObject(string path);
+		IHmiObject GetHmiObject(HmiObjectHandle parent, string name);
 		/// <summary>The object with the path (its full name); its proxy unless the base object is asked for.</summary>
 		IHmiObject GetHmiObject(string path, bool returnBase);
 		/// <summary>The objects the selector chooses (as they are now).</summary>
