@@ -124,6 +124,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			return index >= 0 ? index : this.items.Add(hmiObject);
 		}
 
+		public void Insert(int index, IHmiObjectCollection hmiObjects)
+		{
+			foreach (IHmiObject hmiObject in hmiObjects)
+			{
+				this.Insert(index++, hmiObject);
+			}
+		}
+
 		/// <summary>Puts the object at the index; an object already in the collection moves there.</summary>
 		public void Insert(int index, IHmiObject hmiObject)
 		{

@@ -20,6 +20,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		int PageSize { get; set; }
 		int Add(IHmiObject hmiObject);
 		void Insert(int index, IHmiObject hmiObject);
+		/// <summary>Puts the objects of the other collection, in their order, at the index.</summary>
+		void Insert(int index, IHmiObjectCollection hmiObjects);
 		void Remove(IHmiObject hmiObject);
 		int IndexOf(Guid id);
 		void DisposeIfNoListener();
