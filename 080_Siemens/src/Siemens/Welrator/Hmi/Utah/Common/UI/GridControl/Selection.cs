@@ -174,10 +174,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
 
         public AreaDescription ContainsArea(object rowIdentifier, string columnIdentifier)
         {
-            // The cast to SelectionDescription happens at enumeration, so every entry must be a
-            // SelectionDescription; a plain AreaDescription in the list throws
+            // The cast to AreaDescription happens at enumeration, so every entry must be a
+            // AreaDescription; a plain AreaDescription in the list throws
             // InvalidCastException.
-            foreach (SelectionDescription desc in this)
+            foreach (AreaDescription desc in this)
             {
                 if (desc.SelectedRowsHash.ContainsKey(rowIdentifier))
                 {
@@ -202,8 +202,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
         public AreaDescription ContainsRow(object rowIdentifier)
         {
             // Only the first matching area is returned, even when several areas contain the row.
-            // Entries must be SelectionDescription instances, as in ContainsArea.
-            foreach (SelectionDescription desc in selectionAreaList)
+            // Entries must be AreaDescription instances, as in ContainsArea.
+            foreach (AreaDescription desc in selectionAreaList)
             {
                 if (desc.SelectedRowsHash.ContainsKey(rowIdentifier))
                 {

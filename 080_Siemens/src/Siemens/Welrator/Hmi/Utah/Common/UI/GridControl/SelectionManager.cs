@@ -2411,7 +2411,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
          {
             args.SelectedAreas = new Selection();
 
-            foreach (SelectionDescription selectionDesc in currentSelection.SelectedAreas)
+            foreach (AreaDescription selectionDesc in currentSelection.SelectedAreas)
             {
                int defaultRowIndex = -1;
                object defaultRowPosition = selectionDesc.SelectedRowsHash[AreaDescription.DefaultRow];
@@ -2434,7 +2434,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
                      int sourceIndex = defaultRowIndex == 0 ? 1 : 0;
                      Array.Copy(selectionDesc.RowIdentifiers, sourceIndex, rowIdentifiersWithoutDefault, 0,
                                 rowIdentifiersWithoutDefault.Length);
-                     args.SelectedAreas.Add(new SelectionDescription(selectionDesc.ColumnIdentifiers,
+                     args.SelectedAreas.Add(new AreaDescription(selectionDesc.ColumnIdentifiers,
                                                                      rowIdentifiersWithoutDefault));
                   }
                }
@@ -2527,14 +2527,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
             }
             else
             {
-               SelectionDescription selectionDesc = new SelectionDescription(columnIdentifiers,
+               AreaDescription selectionDesc = new AreaDescription(columnIdentifiers,
                                                          rowIdentifiers);
                args.SelectedAreas.Add(selectionDesc);
             }
          }
          else
          {
-            SelectionDescription selectionDesc = new SelectionDescription(columnIdentifiers,
+            AreaDescription selectionDesc = new AreaDescription(columnIdentifiers,
                                                          rowIdentifiers);
             args = new SelectEventArgs();
             args.SelectedAreas.Add(selectionDesc);
@@ -2559,21 +2559,21 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
          object[] newRowIdentifierArray = new object[upperArrayLength];
 
          Array.Copy(splitArea.RowIdentifiers, newRowIdentifierArray, upperArrayLength);
-         SelectionDescription upperSelArea = null;
+         AreaDescription upperSelArea = null;
          if (newRowIdentifierArray.Length > 0)
          {
-            upperSelArea = new SelectionDescription(splitArea.ColumnIdentifiers,
+            upperSelArea = new AreaDescription(splitArea.ColumnIdentifiers,
                                               newRowIdentifierArray);
          }
          newRowIdentifierArray = new object[lowerArraylength];
-         SelectionDescription lowerSelArea = null;
+         AreaDescription lowerSelArea = null;
 
          if (rowIdentIndex + 1 < splitArea.RowIdentifiers.Length)
          {
             Array.Copy(splitArea.RowIdentifiers, rowIdentIndex + 1, newRowIdentifierArray, 0, lowerArraylength);
             if (newRowIdentifierArray.Length > 0)
             {
-               lowerSelArea = new SelectionDescription(splitArea.ColumnIdentifiers,
+               lowerSelArea = new AreaDescription(splitArea.ColumnIdentifiers,
                                                        newRowIdentifierArray);
             }
          }

@@ -40,6 +40,23 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding
 
 		public object[] RowIdentifiers { get; set; }
 
+		/// <summary>Whether the area lists the row.</summary>
+		public bool ContainsRowIdentifier(object rowIdentifier)
+		{
+			return this.RowIdentifiers != null && System.Array.IndexOf(this.RowIdentifiers, rowIdentifier) >= 0;
+		}
+
+		/// <summary>Takes the row out of the area's rows.</summary>
+		public void DeleteRowIdentifier(object rowIdentifier)
+		{
+			if (this.ContainsRowIdentifier(rowIdentifier))
+			{
+				System.Collections.ArrayList rows = new System.Collections.ArrayList(this.RowIdentifiers);
+				rows.Remove(rowIdentifier);
+				this.RowIdentifiers = rows.ToArray();
+			}
+		}
+
 		public object StartingRowIdentifier { get; set; }
 
 		public int NumOfRows { get; set; }
