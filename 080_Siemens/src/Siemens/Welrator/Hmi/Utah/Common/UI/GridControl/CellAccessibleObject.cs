@@ -121,9 +121,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
                                                     var hmiBaseObject = hmiObjectHandle.GetHmiBaseObject(hmiObject.Context);
                                                     // Text 
                                                     var textObject = hmiBaseObject as IHmiText;
-                                                    if (textObject != null && !String.IsNullOrEmpty(textObject.Content))
+                                                    if (textObject != null && !String.IsNullOrEmpty(textObject.Text))
                                                     {
-                                                        return name + textObject.Content.ToString();
+                                                        return name + textObject.Text.ToString();
                                                     }
                                                     // Symbol with internal value
                                                     var const1 = hmiBaseObject as IHmiConstValue;

@@ -166,7 +166,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 				IUtahSite utahSite = component.Site as IUtahSite;
 				if (utahSite != null)
 				{                    
-                    IPropertyTableEx prop = utahSite.HmiObject as IPropertyTableEx;
+                    IPropertyTable prop = utahSite.HmiObject as IPropertyTable;
                     if (prop != null)
                     {
 						object pro = prop[propertyDescriptor.Name];

@@ -26,7 +26,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
                 this.textSolutionObject = (IHmiText)solutionObj;
                 // The content is read once here, so the suggestion keeps showing this text even if
                 // the object changes later.
-                this.solutionString = this.textSolutionObject.Content;
+                this.solutionString = this.textSolutionObject.Text;
             }
         }
 

@@ -24,7 +24,7 @@ public class IntellisenseHMITextSolution : IAutoCompleteSolution {
 
         if (hmiSolutionObj != null) {
             textSolutionObject = hmiSolutionObj;
-            solutionString = textSolutionObject.Content;
+            solutionString = textSolutionObject.Text;
         }
     }
 

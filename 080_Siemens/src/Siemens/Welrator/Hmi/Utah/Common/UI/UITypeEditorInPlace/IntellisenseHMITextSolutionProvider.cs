@@ -277,7 +277,7 @@ public class IntellisenseHMITextSolutionProvider : IntellisenseBaseSolutionProvi
                                     if (textObjPropAttr != null) {
                                         // "All" means any of the system warning types, joined with
                                         // OR in parentheses.
-                                        if (textObjPropAttr.TextTypeId == TextTypeId.All) {
+                                        if (textObjPropAttr.TextTypeId == (int)TextTypeId.All) {
                                             textTypeCriteria = "(";
                                             for (int i = 0; i < messageTextTypes.Length; ++i) {
                                                 textTypeCriteria += ("TextType='" + messageTextTypes[i] + "'");
@@ -304,10 +304,10 @@ public class IntellisenseHMITextSolutionProvider : IntellisenseBaseSolutionProvi
                             // Properties asking for warning texts get only system message texts
                             // when the edited object is a system message, and only other texts
                             // otherwise.
-                            if ((textObjPropAttr != null) && ((textObjPropAttr.TextTypeId == TextTypeId.All) || 
-                                (textObjPropAttr.TextTypeId == TextTypeId.SystemWarningTextSingleLine) || 
-                                (textObjPropAttr.TextTypeId == TextTypeId.SystemWarningTextMultiLine) || 
-                                (textObjPropAttr.TextTypeId == TextTypeId.SystemWarningTextGroup))) {
+                            if ((textObjPropAttr != null) && ((textObjPropAttr.TextTypeId == (int)TextTypeId.All) || 
+                                (textObjPropAttr.TextTypeId == (int)TextTypeId.SystemWarningTextSingleLine) || 
+                                (textObjPropAttr.TextTypeId == (int)TextTypeId.SystemWarningTextMultiLine) || 
+                                (textObjPropAttr.TextTypeId == (int)TextTypeId.SystemWarningTextGroup))) {
                                 if (TypeResolver.IsSystemMessage(typeDescriptorContext.Instance.GetType())) {
                                     textTypeFilterString += " AND (IsSystemMessageText = 1)";
                                 } else {

@@ -527,7 +527,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                         IUtahSite site = comp.Site as IUtahSite;
                         if (site != null)
                         {
-                            IPropertyTableEx table = site.HmiObject as IPropertyTableEx;
+                            IPropertyTable table = site.HmiObject as IPropertyTable;
                             if (table != null)
                             {
                                 object handle = table[typeContext.PropertyDescriptor.Name];
@@ -894,7 +894,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                                         {
                                             if (site.HmiObject is IPropertyTable)
                                             {
-                                                IPropertyTableEx table = site.HmiObject as IPropertyTableEx;
+                                                IPropertyTable table = site.HmiObject as IPropertyTable;
                                                 object handle = table[typeContext.PropertyDescriptor.Name];
                                                 if (handle != null)
                                                 {

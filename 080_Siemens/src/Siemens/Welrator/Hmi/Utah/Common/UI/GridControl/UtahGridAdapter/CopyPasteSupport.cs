@@ -3094,7 +3094,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
                                 }
                                 else
                                 {
-                                    textRepresentative = txt.Content;
+                                    textRepresentative = txt.Text;
                                 }
 
                                 // safe old and set formatted text
