@@ -774,24 +774,24 @@ public class SheetInfoHolder : System.IDisposable
 					// Lookup order: the HMI sub type, then the HMI object's runtime type, then the
 					// selected object's own type, and finally the general property snap-in as the
 					// fallback.
-					viewSupport = snapInHost.GetSnapIn(hmiObject.SubType) as IPropertyViewSupport;
+					viewSupport = snapInHost.GetSnapIn(hmiObject.SubType, LoadOptions.None) as IPropertyViewSupport;
 					// If this snapin does not exist then get the base type of this object.
 					if (null == viewSupport)
 					{
-						viewSupport = snapInHost.GetSnapIn(hmiObject.GetType()) as IPropertyViewSupport;
+						viewSupport = snapInHost.GetSnapIn(hmiObject.GetType(), LoadOptions.None) as IPropertyViewSupport;
 					}
 				}
 
 				// By default resort to the type of the object
 				if (null == viewSupport)
 				{
-					viewSupport = snapInHost.GetSnapIn(srcObject.GetType()) as IPropertyViewSupport;
+					viewSupport = snapInHost.GetSnapIn(srcObject.GetType(), LoadOptions.None) as IPropertyViewSupport;
 				}
 
 				// SnapIn needs to implement thsi interface.
 				if (null == viewSupport)
 				{
-					viewSupport = snapInHost.GetSnapIn(typeof(PropertySnapIn)) as IPropertyViewSupport;
+					viewSupport = snapInHost.GetSnapIn(typeof(PropertySnapIn), LoadOptions.None) as IPropertyViewSupport;
 				}
 			}
 		}

@@ -34,10 +34,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			get { return this.Manager == null ? null : this.Manager.HmiType; }
 		}
 
-		public IHmiObjectMemberSelector MemberSelector
-		{
-			get { return null; }
-		}
+		/// <summary>The selector the collection was given; it selects nothing from the manager.</summary>
+		public IHmiObjectMemberSelector MemberSelector { get; set; }
 
 		public bool Dynamic
 		{

@@ -14,7 +14,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		IHmiObject this[int index] { get; }
 		IHmiObjects Manager { get; }
 		Type HmiType { get; }
-		IHmiObjectMemberSelector MemberSelector { get; }
+		IHmiObjectMemberSelector MemberSelector { get; set; }
 		bool Dynamic { get; }
 		bool LoadContainedChildren { get; set; }
 		int PageSize { get; set; }

@@ -11,6 +11,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Services
 	public interface IGlobalSelectionService : ISelectionService
 	{
 		IView ActiveView { get; }
+		/// <summary>The services of the view that has the focus (the focused view itself, where it provides them).</summary>
+		IServiceProvider FocusServiceProvider { get; }
 		void SetActiveView(object view, ViewSelectedEventArgs args);
 	}
 }

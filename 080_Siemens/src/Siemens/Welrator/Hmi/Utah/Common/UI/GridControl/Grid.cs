@@ -2317,7 +2317,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
             { 
                 // The Undefined selection mode turns selection off for good, because the field is
                 // overwritten and is not restored when the mode later changes.
-                if (SelectionMode == SelectionMode.Undefined)
+                if (SelectionMode == SelectionMode.None)
                 {
                     allowSelection = false;
                 }
@@ -3692,7 +3692,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
         private void CheckEditInViewByColumnRebuild()
         {
             // Without selection no editing can go on, so the editor closes without committing.
-            if ((AllowSelection == false) || (SelectionMode == SelectionMode.Undefined))
+            if ((AllowSelection == false) || (SelectionMode == SelectionMode.None))
             {
                 CloseEditing(false);
             }
@@ -4005,7 +4005,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
 
         private void CheckEditInViewByRowRebuild()
         {
-            if ((AllowSelection == false) || (SelectionMode == SelectionMode.Undefined))
+            if ((AllowSelection == false) || (SelectionMode == SelectionMode.None))
             {
                 CloseEditing(false);
             }
@@ -6314,11 +6314,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
             if (ClientRectangle.Contains(clientPoint))
             {
                 int start = -1;
-                Column column = columns.FindColumn(clientPoint.X, out start);
+                Column column = columns.FindColumn(clientPoint.X, ref start);
 			    if (column != null)
 			    {
                     int end = -1;
-                    Row row = rows.FindRow(clientPoint.Y, out end);
+                    Row row = rows.FindRow(clientPoint.Y, ref end);
 				    // The row index is checked against the column's cells, because the cells may
 				    // not be built yet.
 				    if (row != null && end >= 0 && end < column.ContainedCells.Count)
@@ -6350,9 +6350,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
 
                 int colIdx = -1;
                 int rowIdx = -1;
-                Column start = columns.FindColumn(clientRect.X, out colIdx);
+                Column start = columns.FindColumn(clientRect.X, ref colIdx);
 
-                if (start != null && colIdx >= 0 && rows.FindRow(clientRect.Y, out rowIdx) != null && rowIdx >= 0)
+                if (start != null && colIdx >= 0 && rows.FindRow(clientRect.Y, ref rowIdx) != null && rowIdx >= 0)
                 {
                     hitCell = rowIdx < start.ContainedCells.Count ? (Cell)start.ContainedCells[rowIdx] : null;
                 }

@@ -517,8 +517,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
     /// <returns></returns>
     public int GetSel(ref int startposSelection, ref int endPosSelection)
     {
-        IntPtr iStart = startposSelection;
-        IntPtr iEnd = endPosSelection;
+        IntPtr iStart = (IntPtr)startposSelection;
+        IntPtr iEnd = (IntPtr)endPosSelection;
 
         int lResult = User32.SendMessage(Handle, WindowsMessages.EM_GETSEL, ref iStart, ref iEnd);
         startposSelection = (int)iStart;
@@ -534,8 +534,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
     /// <returns></returns>
     private int SetSel(int startposSelection, int endPosSelection)
     {
-        IntPtr iStart = startposSelection;
-        IntPtr iEnd = endPosSelection;
+        IntPtr iStart = (IntPtr)startposSelection;
+        IntPtr iEnd = (IntPtr)endPosSelection;
 
         return User32.SendMessage(Handle, WindowsMessages.EM_SETSEL, iStart, iEnd);
     }
@@ -997,13 +997,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 
     private int GetLineLengthFromCharacterIndex(int index)
     {
-        IntPtr charIndex = index;
+        IntPtr charIndex = (IntPtr)index;
         return User32.SendMessage(Handle, WindowsMessages.EM_LINELENGTH, charIndex, IntPtr.Zero);
     }
 
     private int GetLineFromCharacterIndex(int index)
     {
-        IntPtr charIndex = index;
+        IntPtr charIndex = (IntPtr)index;
         return User32.SendMessage(Handle, WindowsMessages.EM_LINEFROMCHAR, charIndex, IntPtr.Zero);
     }
 

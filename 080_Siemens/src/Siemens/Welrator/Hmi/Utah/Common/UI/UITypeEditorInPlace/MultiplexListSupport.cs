@@ -314,7 +314,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
                 foreach (AreaDescription rows in targetSelection)                    // a block with all the chosen multiplexEntry objects (highlighted lines)
                 {
                     // iterate  over the rows elements
-                    IdentList rowIDs = rows.RowIdentifiers;
+                    object[] rowIDs = rows.RowIdentifiers;
                     foreach (object rowID in rowIDs)                                 // all rows
                     {
                         // Row identifiers go through CheckForDefaultRowForPaste first, because a
@@ -430,7 +430,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
                 foreach (AreaDescription area in targetSelection)                        // iteration over all selected areas
                 {
                     // ****** rows ******
-                    IdentList rowIDs = area.RowIdentifiers;                   // RowIdentifiers
+                    object[] rowIDs = area.RowIdentifiers;                   // RowIdentifiers
                     foreach (object rowID in rowIDs)
                     {
                         object analyzedRowID = CheckForDefaultRowForPaste(rowID);
@@ -476,7 +476,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
             {
                 foreach (AreaDescription items in targetSelection)
                 {
-                    IdentList rowIDs = items.RowIdentifiers;
+                    object[] rowIDs = items.RowIdentifiers;
                     foreach (object rowID in rowIDs)
                     {
                         object analyzedRowID = CheckForDefaultRowForPaste(rowID);
@@ -506,7 +506,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
             {
                 foreach (AreaDescription items in targetSelection)
                 {
-                    IdentList rowIDs = items.RowIdentifiers;
+                    object[] rowIDs = items.RowIdentifiers;
                     foreach (object rowID in rowIDs)
                     {
                         object analyzedRowID = CheckForDefaultRowForPaste(rowID);

@@ -105,11 +105,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                         // debug assertion and leaves both buttons as they were.
                         switch (editInternalImage.DitherMode)
                         {
-                            case DitherMode.None: // similar colors
+                            case Siemens.Welrator.Hmi.Utah.Text.DitherMode.None: // similar colors
                                 radioSimilarColor.Checked = true;
                                 break;
 
-                            case DitherMode.ErrorScatter:
+                            case Siemens.Welrator.Hmi.Utah.Text.DitherMode.ErrorScatter:
                                 radioErrorScatter.Checked = true;
                                 break;
 
@@ -156,11 +156,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                             // dither mode.
                             if (radioErrorScatter.Checked)
                             {
-                                handleObject.DitherMode = DitherMode.ErrorScatter;
+                                handleObject.DitherMode = Siemens.Welrator.Hmi.Utah.Text.DitherMode.ErrorScatter;
                             }
                             else if (radioSimilarColor.Checked)
                             {
-                                handleObject.DitherMode = DitherMode.None;
+                                handleObject.DitherMode = Siemens.Welrator.Hmi.Utah.Text.DitherMode.None;
                             }
 
                             uiTypeAdapter.FinishUtahTransaction(true);

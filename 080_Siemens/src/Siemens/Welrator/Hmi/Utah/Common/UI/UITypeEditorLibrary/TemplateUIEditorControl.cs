@@ -765,15 +765,15 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                         {
                             foreach (object obj in comps)
                             {
-                                ColorPropertyNamesAttribute ColorPropertyNamesAttribute = (ColorPropertyNamesAttribute)Attribute.GetCustomAttribute(obj.GetType(), typeof(ColorPropertyNamesAttribute));
+                                ColorPropertyNamesAttribute colorPropertyNamesAttribute = (ColorPropertyNamesAttribute)Attribute.GetCustomAttribute(obj.GetType(), typeof(ColorPropertyNamesAttribute));
 
-                                if (ColorPropertyNamesAttribute != null)
+                                if (colorPropertyNamesAttribute != null)
                                 {
-                                    PropertyDescriptor thisPropertyDescriptor = TypeDescriptor.GetProperties(ColorPropertyNamesAttribute)[this.attributeName];
+                                    PropertyDescriptor thisPropertyDescriptor = TypeDescriptor.GetProperties(colorPropertyNamesAttribute)[this.attributeName];
                                     if (thisPropertyDescriptor != null)
                                     {
                                         // jump to the attributeName read from the attribute, e.g. "ColorName"
-                                        string uniquePropertyName = (string)thisPropertyDescriptor.GetValue(ColorPropertyNamesAttribute);
+                                        string uniquePropertyName = (string)thisPropertyDescriptor.GetValue(colorPropertyNamesAttribute);
                                         if (uniquePropertyName != null)
                                         {
                                             thisPropertyDescriptor = TypeDescriptor.GetProperties(obj)[uniquePropertyName];

@@ -134,6 +134,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils.Win32
 		public static extern int SendMessage(IntPtr hWnd, WindowsMessages msg, ref int wParam, ref int lParam);
 
 		[DllImport("user32.dll", CharSet = CharSet.Auto)]
+		public static extern int SendMessage(IntPtr hWnd, WindowsMessages msg, ref IntPtr wParam, ref IntPtr lParam);
+
+		[DllImport("user32.dll", CharSet = CharSet.Auto)]
 		private static extern int SendMessage(IntPtr hWnd, int msg, int wParam, StringBuilder lParam);
 
 		[DllImport("user32.dll", CharSet = CharSet.Auto)]

@@ -40,6 +40,20 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding
 
 		public object[] RowIdentifiers { get; set; }
 
+		/// <summary>The rows of the area with their positions in it.</summary>
+		public System.Collections.Hashtable SelectedRowsHash
+		{
+			get
+			{
+				System.Collections.Hashtable rows = new System.Collections.Hashtable();
+				for (int i = 0; this.RowIdentifiers != null && i < this.RowIdentifiers.Length; i++)
+				{
+					rows[this.RowIdentifiers[i]] = i;
+				}
+				return rows;
+			}
+		}
+
 		/// <summary>Whether the area lists the row.</summary>
 		public bool ContainsRowIdentifier(object rowIdentifier)
 		{
