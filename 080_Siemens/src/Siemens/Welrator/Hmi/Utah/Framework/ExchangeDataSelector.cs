@@ -229,7 +229,7 @@ public class ExchangeDataSelector : IExchangeDataSelector
 
         // The command is chosen by priority: an existing project file is opened, otherwise a new
         // project is created if requested, otherwise the start wizard is deferred.
-        if (args.ProjectFile != null && args.ProjectFile != string.Empty && File.Exists(args.ProjectFile))
+        if (args.ProjectFile != null && args.ProjectFile != string.Empty && System.IO.File.Exists(args.ProjectFile))
         {
             AddCommand(CommandMode.CommandRouter, "Project.Open", new object[] { args.ProjectFile }, commands);
         }

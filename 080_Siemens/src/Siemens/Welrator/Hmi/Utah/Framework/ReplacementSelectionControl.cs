@@ -1,5 +1,6 @@
 using System;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
+using Siemens.Welrator.Hmi.Utah.Common.Services;
 using Siemens.Welrator.Hmi.Utah.Common.UI.Controls;
 
 namespace Siemens.Welrator.Hmi.Utah.Framework

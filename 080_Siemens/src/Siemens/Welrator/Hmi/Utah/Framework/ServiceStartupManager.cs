@@ -332,7 +332,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 			{
 				if ( type.IsClass )
 				{
-					if ( type.IsAssignableTo(typeof(IHmiObject)) )
+					if ( typeof(IHmiObject).IsAssignableFrom(type) )
 					{
 						TypeResolver.RegisterType(type);
 					}

@@ -56,8 +56,8 @@ public class SmartStartObject : IUtahSerializable
     {
         info.AddValue("procId", procId);
         info.AddValue("handle", handle.ToInt64());
-        info.AddValue("exchangeableData", ref exchangeableData);
-        info.AddValue("exDataSelector", ref exDataSelector);
+        info.AddValue("exchangeableData", exchangeableData);
+        info.AddValue("exDataSelector", exDataSelector);
         info.AddValue("abortSmartStart", abortSmartStart);
     }
 

@@ -15,6 +15,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		void SetBaseDirectory(string baseDirectory);
 		void SetNumberOfAttachTries(int tries);
 		void SetOtherArgs(IDictionary otherArgs);
+		IDictionary OtherArgs { get; }
 		void SetSubdirectory(string id, string path);
 		void SetSynchronizeInvoke(ISynchronizeInvoke synchronizeInvoke);
 	}

@@ -495,7 +495,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
         {
             // The first owner registered for a command ID wins, and later owners are ignored
             // silently. The keys of this map form the "all commands" fallback list.
-            commandTypeMap.TryAdd(commandID, owner);
+            if (!commandTypeMap.ContainsKey(commandID)) commandTypeMap.Add(commandID, owner);
         }
 
         //This method stores the entries into the given structure.

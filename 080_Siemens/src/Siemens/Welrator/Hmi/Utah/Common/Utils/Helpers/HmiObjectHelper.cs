@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils.Helpers
 	/// </summary>
 	public static class HmiObjectHelper
 	{
-		public static IHmiObject IHmiObjectFromObject(object source)
+		public static IHmiObject IHmiObjectFromObject(this object source)
 		{
 			return IHmiObjectFromObject(source, false);
 		}
@@ -44,7 +44,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils.Helpers
 			return IHmiObjectFromObject(source)?.Proxy;
 		}
 
-		public static IHmiObjectEvents IHmiObjectEventsFromObject(object source)
+		public static IHmiObjectEvents IHmiObjectEventsFromObject(this object source)
 		{
 			return IHmiObjectFromObject(source, true) as IHmiObjectEvents;
 		}
@@ -55,7 +55,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils.Helpers
 		}
 
 		/// <summary>True where the HMI object behind the object is deleted or destroyed.</summary>
-		public static bool IsDeletedHMIObject(object source)
+		public static bool IsDeletedHMIObject(this object source)
 		{
 			IHmiObjectState state = IHmiObjectFromObject(source, true) as IHmiObjectState;
 			return state != null && (state.Deleted || state.Destroyed);

@@ -532,7 +532,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
 
             void IUtahSerializable.GetObjectData(UtahSerializationInfo info)
             {
-                info.AddValue("dataMatrix", ref this.dataMatrix);
+                info.AddValue("dataMatrix", this.dataMatrix);
             }
         }
 
