@@ -27,5 +27,10 @@ namespace Siemens.Welrator.Hmi.Utah.Project
 		public int TreeNodeLevel { get; set; }
 
 		public FolderEditorTypes EditorType { get; set; }
+
+		/// <summary>The path of the folder in the tree (internal names joined by '.'); empty at the top.</summary>
+		public string TreePath { get; set; } = string.Empty;
+
+		public string InternalName { get; set; }
 	}
 }

@@ -12,7 +12,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			this.Name = name;
 		}
 
-		public IHmiObject Device { get; }
+		public IHmiObject Device { get; set; }
 
 		public Type HmiType { get; }
 

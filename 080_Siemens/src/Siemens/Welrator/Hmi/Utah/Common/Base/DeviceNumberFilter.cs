@@ -8,7 +8,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			this.DeviceNumber = deviceNumber;
 		}
 
-		public int DeviceNumber { get; }
+		public int DeviceNumber { get; set; }
 
 		public IHmiObjectMemberSelector MemberSelector { get; set; }
 

@@ -361,7 +361,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 			{
 				if (this.ObjectInstance != null)
 				{
-					site = this.ObjectInstance.Site;
+					site = ((System.ComponentModel.IComponent)this.ObjectInstance).Site;
 				}
 			}
 			else

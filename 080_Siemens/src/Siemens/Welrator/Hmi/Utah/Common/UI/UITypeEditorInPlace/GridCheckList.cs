@@ -459,7 +459,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
                 this.grid1.Bodies[0].MarginColor = System.Drawing.Color.White;
                 this.grid1.Bodies[0].MarginColorFollowsNeighbor = false;
                 this.grid1.Bodies[0].MarginGrid = false;
-                this.grid1.Bodies[0].SelectionMode = SelectionMode.SingleCell;
+                this.grid1.Bodies[0].SelectionMode = Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.SelectionMode.SingleCell;
                 this.grid1.Bodies[0].RightMouseButtonSelect = false;
             }
         }

@@ -477,7 +477,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 				grid1.Bodies[0].MarginColor = Color.White;
 				grid1.Bodies[0].MarginColorFollowsNeighbor = false;
 				grid1.Bodies[0].MarginGrid = false;
-				grid1.Bodies[0].SelectionMode = SelectionMode.SingleCell;
+				grid1.Bodies[0].SelectionMode = Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.SelectionMode.SingleCell;
 				grid1.Bodies[0].RightMouseButtonSelect = false;
 			}
 

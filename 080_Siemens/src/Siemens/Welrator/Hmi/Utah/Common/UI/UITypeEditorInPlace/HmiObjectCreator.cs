@@ -132,7 +132,7 @@ internal static class HmiObjectCreator
         if (selectedObject != null && (null != typeToCreate) && propertyName != null)
         {
             System.Collections.IDictionary dictionary = selectedObject.InitData(typeToCreate, propertyName,
-                    (selector != null) ? selector.Filter : null);
+                    (selector != null) ? selector.FilterString : null);
             if (dictionary != null && dictionary.Count > 0)
             {
                 // The object's values overwrite equal keys, so they take priority over attribute

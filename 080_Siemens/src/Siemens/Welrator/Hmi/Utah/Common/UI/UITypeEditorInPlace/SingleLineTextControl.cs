@@ -16,6 +16,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
     /// </summary>
     public class SingleLineTextControl : UITypeEditorLibrary.TemplateUIEditorControl, IKeyPressed, Controls.IPropagateKeyAndMouseEvents, Siemens.Welrator.Hmi.Utah.Common.Base.IInPlaceUICues, Controls.IControlDisplayLabel
     {
+        /// <summary>The inset of the text box on each side (the masked edit box cannot go without a border).</summary>
+        private const int BorderMargin = 2;
+
         private SingleLineTextBox textBox; 
         private string oldValue;
         private bool propertyPage;		// indicates if the control is used in a property page or a grid control, for easier AutoPosition

@@ -89,7 +89,7 @@ public class ComplexColorControl : Panel
 
             // When InterpolationColors is set, it overrides the start and end colors passed to the
             // constructor. Those colors still require the blend to hold at least one entry.
-            using (LinearGradientBrush brush = new LinearGradientBrush(rect, colorBlend.Colors[0], colorBlend.Colors[^1], mode)
+            using (LinearGradientBrush brush = new LinearGradientBrush(rect, colorBlend.Colors[0], colorBlend.Colors[colorBlend.Colors.Length - 1], mode)
             {
                 InterpolationColors = colorBlend
             })
