@@ -14,12 +14,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		IHmiObject this[int index] { get; }
 		IHmiObjects Manager { get; }
 		Type HmiType { get; }
-		IHmiObjectMemberSelector MemberSelector { get; }
+		IHmiObjectMemberSelector MemberSelector { get; set; }
 		bool Dynamic { get; }
 		bool LoadContainedChildren { get; set; }
 		int PageSize { get; set; }
 		int Add(IHmiObject hmiObject);
 		void Insert(int index, IHmiObject hmiObject);
+		/// <summary>Puts the objects of the other collection, in their order, at the index.</summary>
+		void Insert(int index, IHmiObjectCollection hmiObjects);
 		void Remove(IHmiObject hmiObject);
 		int IndexOf(Guid id);
 		void DisposeIfNoListener();

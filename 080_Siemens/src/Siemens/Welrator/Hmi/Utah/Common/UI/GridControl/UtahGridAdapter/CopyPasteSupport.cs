@@ -532,7 +532,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
 
             void IUtahSerializable.GetObjectData(UtahSerializationInfo info)
             {
-                info.AddValue("dataMatrix", ref this.dataMatrix);
+                info.AddValue("dataMatrix", this.dataMatrix);
             }
         }
 
@@ -3094,7 +3094,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
                                 }
                                 else
                                 {
-                                    textRepresentative = txt.Content;
+                                    textRepresentative = txt.Text;
                                 }
 
                                 // safe old and set formatted text
