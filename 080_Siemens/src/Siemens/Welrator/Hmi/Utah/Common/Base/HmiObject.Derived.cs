@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// holding events back, changes by category, touching, the load checks of their references, the
 	/// device's services and generation.
 	/// </summary>
-	public abstract partial class HmiObject
+	public abstract partial class HmiObject : IHmiObjectParentNotification
 	{
 		private int suspendedEvents;
 
