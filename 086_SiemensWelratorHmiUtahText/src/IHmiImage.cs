@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Xml;
 
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 
@@ -23,5 +24,23 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 
 		/// <summary>Takes the picture as the default image; whether it could be taken.</summary>
 		bool LoadImageFromImage(Image image);
+
+		/// <summary>The path of the file the image was loaded from.</summary>
+		string ImagePath { get; }
+
+		/// <summary>The image as the device shows it, fitted into the size.</summary>
+		Image GetThumbRuntimeImage(IHmiObject device, Size size);
+
+		/// <summary>A screen item's picture area (of the image or image list) now shows the image.</summary>
+		void RefObjectAddedToPictureArea(IHmiObject screenItem, HmiObjectHandle imageOrImageList);
+
+		/// <summary>A screen item's picture area no longer shows the image.</summary>
+		void RefObjectRemovedFromPictureArea(IHmiObject screenItem);
+
+		/// <summary>The size of a screen item's picture area that shows the image changed.</summary>
+		void RefObjectPictureAreaSizeChanged(IHmiObject screenItem, HmiObjectHandle imageOrImageList);
+
+		/// <summary>Writes the image to the report, its files to the path.</summary>
+		void WriteXml(XmlTextWriter xmlTextWriter, string imagePath);
 	}
 }
