@@ -1293,7 +1293,7 @@ namespace Siemens.Welrator.Hmi.Utah.TableColumn
 
 				object valueToValidate = ((IPropertyAccess)(this))[propertyName];
 
-				return (DoIsValid( propertyName, valueToValidate, bReasonRequested, out invalidReason ));
+				return (DoIsValid( propertyName, valueToValidate, out invalidReason, bReasonRequested ? ValidationScenario.ReasonRequested : ValidationScenario.Default ));
 			}
 			else
 			{
@@ -1630,7 +1630,7 @@ namespace Siemens.Welrator.Hmi.Utah.TableColumn
 		private bool IsFloatingPointTag(IHmiTag hmiTag)
 		{
 			// A null tag yields false, as does a tag without a data type service.
-			IServiceProvider serviceProvider = hmiTag;
+			IServiceProvider serviceProvider = hmiTag as IServiceProvider;
 			if (serviceProvider != null)
 			{
 				IDataTypeInfoService dataTypeInfoService = serviceProvider.GetService( typeof( IDataTypeInfoService ) ) as IDataTypeInfoService;

@@ -18,6 +18,8 @@ namespace Siemens.Welrator.Hmi.Utah.TableColumn
 		/// <summary>The log entry the column shows.</summary>
 		HmiObjectHandle ArchiveEntry { get; }
 
+		HmiObjectHandle Archive { get; set; }
+
 		int MaxNumOfColumns { get; }
 	}
 }

@@ -114,6 +114,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Services
 			FinishUtahTransaction(utahTransaction, commit);
 		}
 
+		/// <summary>Cancels the transaction (its changes are undone).</summary>
+		public void Cancel()
+		{
+			FinishUtahTransaction(this, false);
+		}
+
 		public void Dispose()
 		{
 			FinishUtahTransaction(this, this.CommitOnDispose);
