@@ -8,6 +8,11 @@ namespace Siemens.Welrator.Hmi.Utah.ValueAxis
     public interface IHmiValueAxis : IHmiObject, ICachedObject
     {
         /// <summary>
+        /// The id of the axis (the object's, which is also its cache key).
+        /// </summary>
+        new Guid Id { get; }
+
+        /// <summary>
         /// Gets or sets the axis range start.
         /// </summary>
         double AxisStart { get; set; }
