@@ -74,7 +74,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                 handleOnlineLanguageFolder = ((IHmiObjects)this.managerOnlineLanguage).GetDefaultSystemFolder(baseHandle).Handle;
 
                 //Populate all the Font Setting objects 
-                ParentSelector ps = ParentSelector.Create(this.handledeviceFontSettingFolder, (string)null);
+                MemberSelector ps = ParentSelector.Create(this.handledeviceFontSettingFolder, (string)null);
                 IHmiObjectManagerCollections ohmolcFontsettingManager = managerDeviceLanguageFontSetting as IHmiObjectManagerCollections;
                 // The dynamic collection is kept in a field so its added and removed events stay
                 // hooked up for the lifetime of this view data.

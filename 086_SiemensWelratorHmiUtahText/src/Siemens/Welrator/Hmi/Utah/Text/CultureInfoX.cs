@@ -9,7 +9,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 	/// the culture of each language.
 	/// </summary>
 	[Serializable]
-	public class CultureInfoX : CultureInfo
+	public partial class CultureInfoX : CultureInfo
 	{
 		public CultureInfoX(string name)
 			: base(name)

@@ -40,6 +40,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		IHmiObject GetHmiPrototypeProxy(HmiObjectHandle refHandle);
 		IHmiObject GetDefaultSystemFolder(HmiObjectHandle handle);
 		IList GetSystemFolders(HmiObjectHandle handle);
+		IList GetSystemFolders(IHmiObject hmiObject);
 		IList GetAllSystemFolders();
 		IMemberSelectorFilter GetMemberSelectorFilter(string type, params object[] parameters);
 		int GetObjectCount(IHmiObjectMemberSelector memberSelector);
