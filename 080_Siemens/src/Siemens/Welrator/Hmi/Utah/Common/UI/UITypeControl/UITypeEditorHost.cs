@@ -27,6 +27,18 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
 		/// <summary>The drop-down of this host closed.</summary>
 		public event EventHandler DropDownHolderClosed;
 
+		/// <summary>A drop-down of an editor inside this host (a grid cell's) opened: reported as this host's.</summary>
+		public void HandleDropDownHolderOpened()
+		{
+			this.DropDownHolderOpened?.Invoke(this, EventArgs.Empty);
+		}
+
+		/// <summary>The drop-down of an editor inside this host closed.</summary>
+		public void HandleDropDownHolderClosed()
+		{
+			this.DropDownHolderClosed?.Invoke(this, EventArgs.Empty);
+		}
+
 		/// <summary>True while a drop-down of this host is open.</summary>
 		public bool IsDroppedDown
 		{

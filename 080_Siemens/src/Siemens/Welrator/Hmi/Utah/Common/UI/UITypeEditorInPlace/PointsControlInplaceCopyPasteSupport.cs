@@ -314,7 +314,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
             {
                 try
                 {
-                    var area = new AreaDescription(new[] { "_mostleftcolumn_" }, rowIdent);
+                    var area = new AreaDescription(new[] { "_mostleftcolumn_" }, new object[] { rowIdent });
                     var areaData = Body.GridData.RetrieveAreaData(area);
 
                     // The identifier is cleared before testing. The loop therefore ends unless a

@@ -11,6 +11,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils.Serialization
 	/// </summary>
 	public static class UtahBinaryFormatter
 	{
+		public static byte[] Serialize(object graph)
+		{
+			return Serialize(graph, SerializationContext.CLR, CompressionLevel.Default);
+		}
+
 		public static byte[] Serialize(object graph, SerializationContext context, CompressionLevel level)
 		{
 			using (MemoryStream stream = new MemoryStream())
@@ -50,6 +55,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils.Serialization
 			using (GZipStream zip = new GZipStream(stream, CompressionMode.Decompress, true))
 			{
 				return formatter.Deserialize(zip);
+			}
+		}
+
+		public static T Deserialize<T>(byte[] data)
+		{
+			using (MemoryStream stream = new MemoryStream(data))
+			{
+				return Deserialize<T>(stream);
 			}
 		}
 

@@ -12,6 +12,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
     using Siemens.Welrator.Hmi.Utah.Common.Services;
     using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding;
     using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.UtahDependencies;
+    using UtahDependencies = Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.UtahDependencies;
     using Siemens.Welrator.Hmi.Utah.Common.UI.UITypeAdapter;
     using Siemens.Welrator.Hmi.Utah.Common.Utils.Helpers;
     using Siemens.Welrator.Hmi.Utah.Common.Utils.Serialization;

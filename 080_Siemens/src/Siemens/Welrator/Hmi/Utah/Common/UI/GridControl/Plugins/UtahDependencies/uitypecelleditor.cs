@@ -291,6 +291,17 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Plugins.UtahDependenci
 			return new UITypeControl.UITypeControl();
 		}
 
+		/// <summary>The nearest control of the type among the grid and its parents; null for none.</summary>
+		private static T GetParentControl<T>(object grid) where T : System.Windows.Forms.Control
+		{
+			System.Windows.Forms.Control control = grid as System.Windows.Forms.Control;
+			while (control != null && !(control is T))
+			{
+				control = control.Parent;
+			}
+			return control as T;
+		}
+
 		protected virtual void OnDropDownHolderOpened(object sender, System.EventArgs e)
 		{
 			// A UITypeControlBase ancestor of the grid takes precedence; the TemplateUIEditorHost
