@@ -15,6 +15,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		IHmiObject GetHmiObject(Guid id);
 		IHmiObject GetHmiObject(Guid id, bool returnBase);
 		IHmiObject GetHmiObject(string path);
+		IHmiObject GetHmiObject(HmiObjectHandle parent, string name);
 		/// <summary>The object with the path (its full name); its proxy unless the base object is asked for.</summary>
 		IHmiObject GetHmiObject(string path, bool returnBase);
 		/// <summary>The objects the selector chooses (as they are now).</summary>
@@ -27,6 +28,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		IHmiObject CreateHmiObject(HmiObjectHandle parent, string name);
 		IHmiObject CreateHmiObject(HmiObjectHandle parent, string name, IDictionary initData);
 		IHmiObject CreateHmiObject(HmiObjectHandle parent, string name, IDictionary initData, CopyOptions options, Guid id, Type subType);
+		IHmiObject CreateHmiObject(HmiObjectHandle parent, string name, IDictionary initData, CopyOptions options);
+		IHmiObject CreateHmiObject(HmiObjectHandle parent, string name, IDictionary initData, CopyOptions options, Guid id);
+		IHmiObject GetHmiPrototype(HmiObjectHandle refHandle);
+		IHmiObject GetHmiPrototype(HmiObjectHandle parent, Type subType);
 		IHmiObject CopyHmiObject(IHmiObject source, HmiObjectHandle parent);
 		IHmiObject CopyHmiObject(IHmiObject source, HmiObjectHandle parent, string name, IDictionary initData);
 		IHmiObject CopyHmiObject(IHmiObject source, HmiObjectHandle parent, string name, CopyOptions options, IDictionary initData, Guid id, ICopier copier);
