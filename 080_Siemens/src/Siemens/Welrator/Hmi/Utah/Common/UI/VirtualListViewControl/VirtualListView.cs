@@ -160,7 +160,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl
 		/// </summary>
 		protected override void OnHandleDestroyed(EventArgs e)
 		{
-            SetItemState(-1, 0, (int)ListViewItemStates.LVIS_SELECTED);
+            SetItemState(-1, 0, (int)Siemens.Welrator.Hmi.Utah.Common.Utils.Win32.CommCtrl.ListViewItemStates.LVIS_SELECTED);
 			base.OnHandleDestroyed(e);
 		}
 
