@@ -57,6 +57,47 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils.TextsAndFonts
 		}
 
 		/// <summary>Whether the font family has the character set (false where GDI cannot be asked).</summary>
+		public static bool IsCharSetAvailable(System.Drawing.FontFamily fontFamily, byte charSet)
+		{
+			return fontFamily != null && IsCharSetAvailable(fontFamily.Name, charSet);
+		}
+
+		/// <summary>The scripts (character sets) the font family has, of the code pages known and the symbol set.</summary>
+		public static FontCharSet[] GetFontScript(System.Drawing.FontFamily fontFamily)
+		{
+			System.Collections.Generic.List<FontCharSet> scripts = new System.Collections.Generic.List<FontCharSet>();
+			foreach (object[] entry in CodePages)
+			{
+				if (IsCharSetAvailable(fontFamily, (byte)entry[1]))
+				{
+					scripts.Add(new FontCharSet((string)entry[3], (byte)entry[1]));
+				}
+			}
+			if (IsCharSetAvailable(fontFamily, SymbolCharset))
+			{
+				scripts.Add(new FontCharSet("Symbol", SymbolCharset));
+			}
+			return scripts.ToArray();
+		}
+
+		/// <summary>The scripts of the font family; a script does not depend on the style.</summary>
+		public static FontCharSet[] GetFontScript(System.Drawing.FontFamily fontFamily, System.Drawing.FontStyle style)
+		{
+			return GetFontScript(fontFamily);
+		}
+
+		public static FontCharSet[] GetFontScript(System.Drawing.Graphics graphics, System.Drawing.FontFamily fontFamily, System.Drawing.FontStyle style)
+		{
+			return GetFontScript(fontFamily);
+		}
+
+		/// <summary>The script of the culture's code page.</summary>
+		public static FontCharSet GetCultureFontScript(CultureInfo culture)
+		{
+			object[] entry = EntryOf(culture?.TextInfo.ANSICodePage ?? 0);
+			return entry == null ? new FontCharSet("Western Europe and United States", AnsiCharset) : new FontCharSet((string)entry[3], (byte)entry[1]);
+		}
+
 		public static bool IsCharSetAvailable(string fontFamilyName, byte charSet)
 		{
 			LOGFONT logFont = new LOGFONT { lfCharSet = charSet, lfFaceName = fontFamilyName };
