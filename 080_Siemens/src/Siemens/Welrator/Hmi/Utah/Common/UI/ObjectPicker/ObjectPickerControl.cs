@@ -76,7 +76,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.ObjectPicker
                 if (value is HmiObjectHandle)
                 {
                     if (this.Context != null)
-                        hmiObject = (value as HmiObjectHandle).GetHmiObject(Context);
+                        hmiObject = ((HmiObjectHandle)value).GetHmiObject(Context);
                 }
                 else
                 {

@@ -232,7 +232,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
                 base.Start(typeContext, context, value);
                 if (null != context && null != context.Parent)
                 {
-                    IHmiObject oParent = context.Parent;
+                    IContext oParent = context.Parent;
                 }
                 // The first Start builds the whole grid; later Starts only swap in new data and
                 // rebuild the body, so event handlers and context menus are never attached twice.

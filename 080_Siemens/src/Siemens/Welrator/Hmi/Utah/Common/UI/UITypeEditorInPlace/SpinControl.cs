@@ -134,7 +134,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 				}
 				foreach (IUserInputConstraints constraints in value)
 				{
-					object minValue, maxValue;
+					object minValue = null, maxValue = null;
 					Type type = constraints?.CompatibleType(out minValue, out maxValue);
 					if (type != null && type.IsPrimitive && minValue != null && maxValue != null)
 					{

@@ -2,12 +2,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 {
     #region InputMode enum
     /// <summary>
-    /// The two ways a value can be chosen in an editor.
+    /// The ways a value can be chosen in an editor (a boolean also by a check box).
     /// </summary>
     public enum InputMode
     {
         DropdownList,
-        ObjectPicker
+        ObjectPicker,
+        Checkbox
     }
     #endregion
 

@@ -61,7 +61,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 
                 using (FolderBrowserDialog folderDialog = new FolderBrowserDialog())
                 {
-                    folderDialog.InitialDirectory = newValue as string;
+                    folderDialog.SelectedPath = newValue as string;
                     // Nothing is shown without a provider, and the result is then the empty
                     // string.
                     DialogResult dialogResult = folderDialog.ShowDialog();

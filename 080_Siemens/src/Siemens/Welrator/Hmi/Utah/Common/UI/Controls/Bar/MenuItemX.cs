@@ -37,6 +37,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar
 		public string ID
 		{
 			get { return this.Name; }
+			set { this.Name = value; }
 		}
 
 		public new string InternalName
