@@ -2773,7 +2773,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
 
             // In grid border mode each cell draws only its right and lower borders, so
             // neighbouring cells never draw the same line twice.
-            if (c.AssociatedColumn.BorderSchema == genericBorderSchema.AsGrid)
+            if (c.AssociatedColumn.BorderSchema == Column.BorderSchemaMode.AUTO)
             {
                 c.Painter.RightBorder.Width = BorderWidth;
                 c.Painter.LowerBorder.Width = BorderWidth;
@@ -3423,7 +3423,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
                 {
                     foreach (Cell cell in columns[0].ContainedCells)
                     {
-                        if (cell.AssociatedColumn.BorderSchema == genericBorderSchema.AsGrid)
+                        if (cell.AssociatedColumn.BorderSchema == Column.BorderSchemaMode.AUTO)
                         {
                             // Removing the left border before the rebuild means the previous first
                             // column does not keep a double line.
@@ -3439,7 +3439,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
                     {
                         foreach (Cell cell in columns[0].ContainedCells)
                         {
-                            if (cell.AssociatedColumn.BorderSchema == genericBorderSchema.AsGrid)
+                            if (cell.AssociatedColumn.BorderSchema == Column.BorderSchemaMode.AUTO)
                             {
                                 cell.Painter.LeftBorder.Width = BorderWidth;
                             }
@@ -3460,7 +3460,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
                 {
                     foreach (Cell c in rows[0].ContainedCells)
                     {
-                        if (c.AssociatedColumn.BorderSchema == genericBorderSchema.AsGrid)
+                        if (c.AssociatedColumn.BorderSchema == Column.BorderSchemaMode.AUTO)
                         {
                             c.Painter.UpperBorder.Width = 0;
                         }
@@ -3473,7 +3473,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
                     {
                         foreach (Cell c in rows[0].ContainedCells)
                         {
-                            if (c.AssociatedColumn.BorderSchema == genericBorderSchema.AsGrid)
+                            if (c.AssociatedColumn.BorderSchema == Column.BorderSchemaMode.AUTO)
                             {
                                 c.Painter.UpperBorder.Width = BorderWidth;
                             }

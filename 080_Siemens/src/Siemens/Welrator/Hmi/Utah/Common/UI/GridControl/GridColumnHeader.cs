@@ -93,9 +93,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
 			}
 			set
 			{
-				// Rows can only be changed while the grid is in Standby. Zero or negative counts
+				// Rows can only be changed while the grid is in its Start state. Zero or negative counts
 				// are rejected.
-				if (state != GridState.Standby)
+				if (state != StateValues.Start)
 					throw new GridException("Not allowed after DoOperation", GridException.ReasonID.CalledAfterOperation);
 
 				if (value <= 0)
@@ -337,7 +337,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
 			{
 				// External borders are left open at the sides, so the light bars on the left and
 				// top show.
-				if (c.AssociatedColumn.BorderSchema == BorderDrawingModes.External)
+				if (c.AssociatedColumn.BorderSchema == Column.BorderSchemaMode.USER_DEFINED)
 				{
 					c.Painter.RightBorder.LineStyle = LineStyles.Nonclosed;
 					c.Painter.LeftBorder.LineStyle = LineStyles.Nonclosed;
@@ -369,7 +369,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
 						// remove left-most border schema of left most column
 						foreach (Cell c in columns[0].ContainedCells)
 						{
-							if (c.AssociatedColumn.BorderSchema == BorderDrawingModes.External)
+							if (c.AssociatedColumn.BorderSchema == Column.BorderSchemaMode.USER_DEFINED)
 							{
 								c.Painter.LeftBorder.LineStyle = LineStyles.Nonclosed;
 								c.Painter.LeftBorder.Width = 0;
@@ -382,7 +382,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
 						// without touching the right border of the preeding column
 						foreach (Cell c in columns[0].ContainedCells)
 						{
-							if (c.AssociatedColumn.BorderSchema == BorderDrawingModes.External)
+							if (c.AssociatedColumn.BorderSchema == Column.BorderSchemaMode.USER_DEFINED)
 							{
 								c.Painter.LeftBorder.LineStyle = LineStyles.Normal;
 								// The closing left border takes the cell's right border colour, so
@@ -624,7 +624,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
 								}
 							}
 						}
-						Rebuild(Grid.RebuildModes.Horizontally | Grid.RebuildModes.KeepLeftColumn);
+						Rebuild(RebuildModes.Horizontally | RebuildModes.KeepLeftColumn);
 						break;
 
 					case HeaderOperationTypes.ColumnReordering:

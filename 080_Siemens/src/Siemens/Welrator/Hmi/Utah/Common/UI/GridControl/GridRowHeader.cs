@@ -26,8 +26,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
 			set
 			{
 				// The column count may only be changed while the grid is still being set up; once
-				// state has left InEdit the existing columns stay as they are.
-				if (state != States.InEdit)
+				// state has left Start the existing columns stay as they are.
+				if (state != StateValues.Start)
 				{
 					throw new GridException("Not allowed after DoOperation",GridException.ReasonID.CalledAfterOperation);
 				}

@@ -18,13 +18,13 @@ public class RowProxy : IRowAccess {
   public RowProxy(Grid g) => grid = g;
 
   /// <summary>
-  /// In the unbound state rows come from RowCache, otherwise from the bound rows collection; every
-  /// member here follows that same switch.
+  /// Rows come from the row cache of the grid's data where it has one, otherwise from the grid's own
+  /// rows collection; every member here follows that same switch.
   /// </summary>
   public Row this[object rowIdent] {
     get {
       Row row = null;
-      if (grid.state == Grid.States.unbound)
+      if (grid.RowCache != null)
         row = grid.RowCache[rowIdent];
       else
         row = grid.rows[rowIdent];
@@ -35,7 +35,7 @@ public class RowProxy : IRowAccess {
 
   public int Count {
     get {
-      if (grid.state == Grid.States.unbound)
+      if (grid.RowCache != null)
         return grid.RowCache.Count;
       else
         return grid.rows.Count;
@@ -45,7 +45,7 @@ public class RowProxy : IRowAccess {
   public Row this[int idx] {
     get {
       try {
-        if (grid.state == Grid.States.unbound)
+        if (grid.RowCache != null)
           return grid.RowCache[idx];
 
         return grid.rows[idx];
@@ -58,21 +58,21 @@ public class RowProxy : IRowAccess {
   }
 
   public int IndexOf(Row row) {
-    if (grid.state == Grid.States.unbound)
+    if (grid.RowCache != null)
       return grid.RowCache.IndexOf(row);
 
     return grid.rows.IndexOf(row);
   }
 
   public int IndexOf(object rowIdentifier) {
-    if (grid.state == Grid.States.unbound)
+    if (grid.RowCache != null)
       return grid.RowCache.IndexOf(rowIdentifier);
 
     return grid.rows.IndexOf(rowIdentifier);
   }
 
   public IEnumerator GetEnumerator() {
-    if (grid.state == Grid.States.unbound)
+    if (grid.RowCache != null)
       return grid.RowCache.GetEnumerator();
 
     return grid.rows.GetEnumerator();
