@@ -106,7 +106,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			set
 			{
 				this.sorter = value;
-				this.OnChanged();
+				this.OnChanged(MemberSelectorChangeFlags.Sorter);
 			}
 		}
 
@@ -322,10 +322,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			return true;
 		}
 
-		private void OnChanged()
+		private void OnChanged(MemberSelectorChangeFlags flags = MemberSelectorChangeFlags.Filter)
 		{
 			this.filter = null;
-			this.MemberSelectorChanged?.Invoke(this, new MemberSelectorChangedEventArgs(this));
+			this.MemberSelectorChanged?.Invoke(this, new MemberSelectorChangedEventArgs(this, flags));
 		}
 	}
 }

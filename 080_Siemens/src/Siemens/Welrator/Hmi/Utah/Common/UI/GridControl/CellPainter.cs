@@ -1026,13 +1026,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
             if (this.AssociatedCell.CellData != null)
             {
                 // Draw with readonly restriction
-                if ((this.AssociatedCell.CellData.CellRestriction & CellDataRestrictions.ReadOnly) != 0)
+                if ((this.AssociatedCell.CellData.CellRestriction & CellDescription.CellRestrictions.ReadOnly) != 0)
                 {
                     this.PepareReadOnlyDraw();
                 }
 
                 // Draw with invalid restriction
-                if ((this.AssociatedCell.CellData.CellRestriction & CellDataRestrictions.Invalid) != 0)
+                if ((this.AssociatedCell.CellData.CellRestriction & CellDescription.CellRestrictions.Invalid) != 0)
                 {
                     this.PrepareInvalidDraw();
                 }
@@ -1074,7 +1074,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
             //Prepare the right side, so we know is we need to paint it.
             this.showRightArea = ((this.AssociatedCell.CellStyle & Cell.CellStyles.EditButtonVisible) != 0) &&
                 (this.AssociatedCell.CellData == null ||
-                ((this.AssociatedCell.CellData.CellRestriction & CellDataRestrictions.ReadOnly) == 0));
+                ((this.AssociatedCell.CellData.CellRestriction & CellDescription.CellRestrictions.ReadOnly) == 0));
 
             // Order matters: the right image is drawn before the left image shifts
             // usableRectangle.X, and the center area gets whatever width remains.

@@ -1795,7 +1795,7 @@ public abstract partial class GridViewBase : UTAHForm, Framework.Resources.IView
                 if (cell != null)
                 {
                     // Read-only cells are never offered for replacement.
-                    if ((cell.CellRestriction & CellRestrictions.ReadOnly) != 0)
+                    if ((cell.CellRestriction & CellDescription.CellRestrictions.ReadOnly) != 0)
                     {
                         return false;
                     }
