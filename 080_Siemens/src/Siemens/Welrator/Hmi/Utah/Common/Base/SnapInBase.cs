@@ -25,6 +25,16 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			get { return this.Context?.GetService(typeof(ISnapInHost)) as ISnapInHost; }
 		}
 
+		/// <summary>An editor of the object opened (a hook for the snap-ins that track their editors).</summary>
+		protected virtual void DoEditorCreated(HmiObjectHandle hmiObjectHandle)
+		{
+		}
+
+		/// <summary>The editor of the object closed.</summary>
+		protected virtual void DoEditorClosed(HmiObjectHandle hmiObjectHandle)
+		{
+		}
+
 		protected IResourceManager ResourceManager
 		{
 			get { return this.Context?.GetService(typeof(IResourceManager)) as IResourceManager; }

@@ -219,7 +219,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
                 // Throws when the context has no manager host; the catch below then falls back to
                 // the type name.
                 IHmiObjectManagerResources res = (obj.Context.GetService(typeof(IManagerHost)) as IManagerHost).
-                    GetManager(type) as IHmiObjectManagerResources;
+                    GetManager(type, LoadOptions.None) as IHmiObjectManagerResources;
                 if (res != null)
                 {
                     text = res.GetString("DefaultName");
@@ -551,7 +551,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
                 if (obj != null)
                 {
                     IHmiObjectManagerResources res = (obj.Context.GetService(typeof(IManagerHost)) as IManagerHost).
-                        GetManager(type) as IHmiObjectManagerResources;
+                        GetManager(type, LoadOptions.None) as IHmiObjectManagerResources;
                     if (res != null)
                     {
                         text = res.GetString("DefaultName");

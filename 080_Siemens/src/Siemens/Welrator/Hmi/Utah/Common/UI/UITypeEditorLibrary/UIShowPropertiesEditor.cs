@@ -105,7 +105,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                     // The dialog runs inside an undoable transaction that is committed only when
                     // it closes with OK.
                     MultiLanguageString name1 = UtahTransaction.CreateTransactionName(CommonTransactionNames.EditObject, CommonTransactionNames.ResourceType, null, hmiObject, 1);
-                    currentAdapter.CreateTransaction(false, name1);
+                    currentAdapter.CreateTransaction(false, name1.ToString());
                     // The cast assumes every IUITypeAdapter is a UITypeAdapter; any other
                     // implementation throws InvalidCastException.
                     using (((UITypeAdapter.UITypeAdapter)currentAdapter).CurrentTransaction)
@@ -139,7 +139,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                 if (string.Empty != flagPropertyName && typeContext.Instance is IPropertyAccess && currentAdapter != null)
                 { 
                     MultiLanguageString name1 = UtahTransaction.CreateTransactionName(CommonTransactionNames.EditObject, CommonTransactionNames.ResourceType, null, typeContext.Instance, 1);
-                    currentAdapter.CreateTransaction(false, name1);
+                    currentAdapter.CreateTransaction(false, name1.ToString());
                     using (((UITypeAdapter.UITypeAdapter)currentAdapter).CurrentTransaction)
                     {
                         // create message element and link

@@ -72,7 +72,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Plugins
             if (cell != null)
             {
                 // the style describes drawing parameters
-                CellStyles cellStyle = cell.CellStyle;
+                Cell.CellStyles cellStyle = cell.CellStyle;
                 // Width and Height of the Box needed for clough
                 const int boxSpan = 13;
 

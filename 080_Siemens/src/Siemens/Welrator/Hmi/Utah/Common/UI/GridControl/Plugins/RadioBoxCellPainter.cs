@@ -73,7 +73,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Plugins
                     // The read happens only once cell and description are known to exist.
                     bool cellData=ReadCellDataToBoolean();
                     // the style describes drawing parameters
-                    CellStyles cellStyle = cell.CellStyle;
+                    Cell.CellStyles cellStyle = cell.CellStyle;
                     // Width and Height of the Box needed for clough
                     const int boxSpan = 13;
 

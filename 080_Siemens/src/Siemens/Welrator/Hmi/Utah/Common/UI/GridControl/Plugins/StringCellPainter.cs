@@ -19,7 +19,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Plugins
             // it.
             StringFormat.LineAlignment = StringAlignment.Center;
 
-            CellStyles cellstyle = AssociatedCell.CellStyle;
+            Cell.CellStyles cellstyle = AssociatedCell.CellStyle;
 
             g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
             g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;
