@@ -9,7 +9,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// collection follows the manager's events: objects created or added that match come in,
 	/// deleted or removed ones go out.
 	/// </summary>
-	public class HmiObjectCollection : IHmiObjectCollection, IHmiObjectCollectionEvents
+	public class HmiObjectCollection : IHmiObjectCollection, IHmiObjectCollectionEvents, IHmiObjectCollection2
 	{
 		private readonly IHmiObjectManagerDataAccess dataAccess;
 		private readonly ArrayList items = new ArrayList();
@@ -163,6 +163,33 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		public int IndexOf(Guid id)
 		{
 			return this.IndexOf(id, true);
+		}
+
+		public void RemoveRange(object[] rowIdents)
+		{
+			foreach (object rowIdent in rowIdents)
+			{
+				Guid id = rowIdent is HmiObjectHandle handle ? handle.Id : (rowIdent as IHmiObject)?.Id ?? Guid.Empty;
+				int index = id == Guid.Empty ? -1 : this.IndexOf(id);
+				if (index >= 0)
+				{
+					this.items.RemoveAt(index);
+				}
+			}
+		}
+
+		/// <summary>The objects with the value of the selector's first sort property (their name where it sorts by none).</summary>
+		public IEnumerator GetPropertyEnumerator()
+		{
+			string sorter = this.memberSelector?.Sorter;
+			string property = string.IsNullOrEmpty(sorter) ? "Name" : sorter.Split(',')[0].Trim().Split(' ')[0];
+			ArrayList sortedItems = new ArrayList();
+			foreach (IHmiObject hmiObject in this)
+			{
+				System.ComponentModel.PropertyDescriptor descriptor = System.ComponentModel.TypeDescriptor.GetProperties(hmiObject)[property];
+				sortedItems.Add(new StaticCollectionModelSortedItem(hmiObject.Id, descriptor != null ? descriptor.GetValue(hmiObject) : hmiObject.Name));
+			}
+			return sortedItems.GetEnumerator();
 		}
 
 		private int IndexOf(Guid id, bool load)
