@@ -9,6 +9,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
     using C = CappedFeedbackContext;
     using Automation.Basics;
     using ListChangedEventHandler = Siemens.Automation.CommonServices.ListChangedEventHandler;
+    using FeedbackService = global::Siemens.Automation.CommonServices.FeedbackService;
 
     /// <summary>
     /// Provides the possibility to restrict the amount of feedback entries an <see cref="IFeedbackContext"/> holds. 

@@ -1,3 +1,5 @@
+using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
+
 namespace Siemens.Welrator.HwConfiguration.HwcnPropertyView
 {
     /// <summary>
@@ -5,5 +7,6 @@ namespace Siemens.Welrator.HwConfiguration.HwcnPropertyView
     /// </summary>
     public interface IPvcExtension
     {
+        void Initialize(IEditActionData editData);
     }
 }
