@@ -25,6 +25,7 @@ using RTClassBLPCheck = Siemens.Welrator.HwConfiguration.PNFunctions.Constants.B
 using IsochronActivatedBLPCheck = Siemens.Welrator.HwConfiguration.PNFunctions.Constants.BLWrappers.PnIsochronBaseBLC.IsochronActivatedBLPCheck;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice._Interfaces;
 using EngineeringSystemState = Siemens.Welrator.HwConfiguration.Basics.Basics.EngineeringSystemStates;
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Acf.Devices.PnPnCoupler;
 
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 {
