@@ -140,7 +140,7 @@ public class AcfPnSwitchIFModeIsochron : AcfPnSwitchIFModeCpu
 		{
 			// During undo the stored attribute values are restored by the undo itself, and with
 			// unchangeable IO-system switching the mode switch must not clear them.
-			if (!objectChangedEventArgs.CreatedDuringUndo && (interfaceSubmodule.OperationalMode & DeviceItemOperatingModes.SupportingUnchangeableIoSystemTypeSwitching) == DeviceItemOperatingModes.Undefined)
+			if (!objectChangedEventArgs.CreatedDuringUndo && (interfaceSubmodule.OperationalMode & OperationalModes.SupportingUnchangeableIoSystemTypeSwitching) == 0)
 			{
 				IsochronModeUtility.DisableInterfaceSubmoduleIsochronMode(interfaceSubmodule);
 				IsochronModeUtility.ResetIsochronModeAttributesOnVirtualSubmodules(interfaceSubmodule);

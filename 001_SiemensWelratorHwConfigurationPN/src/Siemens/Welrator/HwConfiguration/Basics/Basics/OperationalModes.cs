@@ -20,6 +20,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         ReadOnly = 1L << 14,
         SlotUsedByLowerLevel = 1L << 15,
         OfflineToolMask = 1L << 16,
-        CopyOperation = 1L << 17
+        CopyOperation = 1L << 17,
+        /// <summary>The device item can switch its IO system type although that type is otherwise unchangeable (read as DeviceItemOperatingModes.SupportingUnchangeableIoSystemTypeSwitching).</summary>
+        SupportingUnchangeableIoSystemTypeSwitching = 1L << 18
     }
 }
