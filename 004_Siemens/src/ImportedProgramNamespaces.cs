@@ -1,6 +1,9 @@
 // Namespaces of the program's own that files of the PLC-languages group import while naming no type of this
 // tree from them (their types belong to parts of the program that are not here): declared empty so that the
 // imports resolve. A type written into one of them makes its line unneeded.
+namespace CompileContract { }
+namespace Config.PLC.Types { }
+namespace OptimizeContract { }
 namespace Siemens.Welrator.AlarmServices.Helper { }
 namespace Siemens.Welrator.AlarmServices.Interfaces.DOL { }
 namespace Siemens.Welrator.AlarmServices.Interfaces.Structures { }
@@ -58,6 +61,42 @@ namespace Siemens.Welrator.HwCn { }
 namespace Siemens.Welrator.HwCn.CPU.ItfIf.IPC { }
 namespace Siemens.Welrator.HwCn.External { }
 namespace Siemens.Welrator.HwCn.ObjectsInternal { }
+namespace Siemens.Welrator.HwConfiguration.Application.UserInterface.TaskViews.OnlineTools.View { }
+namespace Siemens.Welrator.HwConfiguration.BLOL.DOLExternal.PlcAddress { }
+namespace Siemens.Welrator.HwConfiguration.Basics.OmsKeyManager { }
+namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Iecpl._Interfaces { }
+namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Iecpl._Structs { }
+namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Iecpl._Types { }
+namespace Siemens.Welrator.HwConfiguration.IPI.Core.Model { }
+namespace Siemens.Welrator.HwConfiguration.Internal.DiagSrv { }
+namespace Siemens.Welrator.HwConfiguration.Messages { }
+namespace Siemens.Welrator.HwConfiguration.Model.Equipment.Equipment { }
+namespace Siemens.Welrator.HwConfiguration.Online.Model { }
+namespace Siemens.Welrator.HwConfiguration.Targets { }
+namespace Siemens.Welrator.HwConfiguration.Tia.HardwareSubModel { }
+namespace Siemens.Welrator.HwConfiguration.Types { }
+namespace Siemens.Welrator.Hwcn.Api.ExternalSourceFile { }
+namespace Siemens.Welrator.Hwcn.BlockLogic { }
+namespace Siemens.Welrator.Hwcn.CfgFramework.Exceptions { }
+namespace Siemens.Welrator.Hwcn.Compiler { }
+namespace Siemens.Welrator.Hwcn.Compiler.Interfaces { }
+namespace Siemens.Welrator.Hwcn.DOLExternal { }
+namespace Siemens.Welrator.Hwcn.DeviceItemEnumerations { }
+namespace Siemens.Welrator.Hwcn.DomainAccess { }
+namespace Siemens.Welrator.Hwcn.HwCatalog { }
+namespace Siemens.Welrator.Hwcn.Interfaces { }
+namespace Siemens.Welrator.Hwcn.Internal.Itf { }
+namespace Siemens.Welrator.Hwcn.Item.Hwh { }
+namespace Siemens.Welrator.Hwcn.Itf { }
+namespace Siemens.Welrator.Hwcn.Itf.BaseInterface { }
+namespace Siemens.Welrator.Hwcn.Itf.DOLExternal { }
+namespace Siemens.Welrator.Hwcn.Itf.Scope { }
+namespace Siemens.Welrator.Hwcn.Itf.SystemDataUtilities { }
+namespace Siemens.Welrator.Hwcn.Itf.TypeSystem { }
+namespace Siemens.Welrator.Hwcn.MCServices.Common.Util { }
+namespace Siemens.Welrator.Hwcn.Meta { }
+namespace Siemens.Welrator.Hwcn.ProjectTreeAccess { }
+namespace Siemens.Welrator.Hwcn.ProxyPublicUtilities.Infrastructure { }
 namespace Siemens.Welrator.IPI { }
 namespace Siemens.Welrator.IPL.CommonGraphNamespace { }
 namespace Siemens.Welrator.I_A_Bus_Intf { }
@@ -306,6 +345,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common.Corx { }
 namespace Siemens.Welrator.Lang.BlockInterface.Common.Exceptions { }
 namespace Siemens.Welrator.Lang.BlockInterface.Common.Extensions { }
 namespace Siemens.Welrator.Lang.BlockInterface.Common.External { }
+namespace Siemens.Welrator.Lang.BlockInterface.Common.MemberCategories.Spsl { }
+namespace Siemens.Welrator.Lang.BlockInterface.Common.MemberCategories.Turtle { }
+namespace Siemens.Welrator.Lang.BlockInterface.Common.MemberCategories.ValueBlock { }
 namespace Siemens.Welrator.Lang.BlockInterface.Common.MemberConstraints { }
 namespace Siemens.Welrator.Lang.BlockInterface.Common.Output.AsSSB { }
 namespace Siemens.Welrator.Lang.BlockInterface.Common.Types { }
@@ -435,7 +477,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.Extensions { }
 namespace Siemens.Welrator.Lang.BlockInterface.External { }
 namespace Siemens.Welrator.Lang.BlockInterface.FontInfo { }
 namespace Siemens.Welrator.Lang.BlockInterface.General { }
-namespace Siemens.Welrator.Lang.BlockInterface.IO.Data.BlockInterface { }
 namespace Siemens.Welrator.Lang.BlockInterface.IPIHelperClasses { }
 namespace Siemens.Welrator.Lang.BlockInterface.IXml { }
 namespace Siemens.Welrator.Lang.BlockInterface.Indirections { }
@@ -3414,7 +3455,6 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.AttributeSet { }
 namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.Attributes { }
 namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.Change { }
 namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.Conversion { }
-namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.DOL { }
 namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.Data { }
 namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.DataBinding { }
 namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.DebugManagement { }
@@ -3803,6 +3843,7 @@ namespace Siemens.Welrator.Telegram.Impl.Services.Configuration { }
 namespace Siemens.Welrator.Tia.Plc.MemoryModel.Catalog.Domain { }
 namespace Siemens.Welrator.Toolbox { }
 namespace Siemens.Welrator.Toolbox.DotNet { }
+namespace Siemens.Welrator.Toolbox.DotNet.Action { }
 namespace Siemens.Welrator.Toolbox.Errorhandling { }
 namespace Siemens.Welrator.Toolbox.Extensions { }
 namespace Siemens.Welrator.Toolbox.Utilities { }
@@ -3812,3 +3853,6 @@ namespace Siemens.Welrator.UoHw.Toolbox.SoftwareUnit { }
 namespace Siemens.Welrator.Util { }
 namespace Siemens.Welrator.Utilities.Toolbox { }
 namespace Siemens.Welrator.WinLC.UmacUnits.Interfaces { }
+namespace SiemensAcLanguages { }
+namespace TieUtility { }
+namespace siemens.internals.url.protocols.plc { }

@@ -41,7 +41,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
             // After an array or a UDT, the next member starts at least on a byte boundary, even if
             // it is a single Bool, which would otherwise have alignment 0.
             if ((baseEntry.ArrayCount > 1) ||
-                (baseEntry.DataTypeInfoService.InternalDataType == InternalDataTypes.Udt))
+                ((InternalDataTypes)baseEntry.DataTypeInfoService.InternalDataType == InternalDataTypes.Udt))
             {
                 offsetAlignment = Math.Max(1, offsetAlignment); ;
             }
@@ -78,7 +78,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
             int byteSize = hmiStructureEntry.Length;
             int bitSize = 0;
 
-            switch (dataTypeService.InternalDataType)
+            switch ((InternalDataTypes)dataTypeService.InternalDataType)
             {
                 case InternalDataTypes.Wstring:
                 case InternalDataTypes.String:
@@ -135,7 +135,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 
             IDataTypeInfoService dataTypeService = entry.DataTypeInfoService;
 
-            switch (dataTypeService.InternalDataType)
+            switch ((InternalDataTypes)dataTypeService.InternalDataType)
             {
                 case InternalDataTypes.Real:
                 case InternalDataTypes.Lreal:

@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
             int offsetAlignment = this.GetOffsetAlignment(targetEntry);
 
             if ((baseEntry.ArrayCount > 1) ||
-                (baseEntry.DataTypeInfoService.InternalDataType == InternalDataTypes.Udt))
+                ((InternalDataTypes)baseEntry.DataTypeInfoService.InternalDataType == InternalDataTypes.Udt))
             {
                 offsetAlignment = Math.Max(1, offsetAlignment); ;
             }
@@ -73,7 +73,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
             int byteSize = hmiStructureEntry.Length;
             int bitSize = 0;
 
-            switch (dataTypeService.InternalDataType)
+            switch ((InternalDataTypes)dataTypeService.InternalDataType)
             {
                 case InternalDataTypes.Wstring:
                 case InternalDataTypes.String:
@@ -128,7 +128,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 
             IDataTypeInfoService dataTypeService = entry.DataTypeInfoService;
 
-            switch (dataTypeService.InternalDataType)
+            switch ((InternalDataTypes)dataTypeService.InternalDataType)
             {
                 // Only this family treats String by kind: external strings align to a byte, all
                 // others to an even byte.

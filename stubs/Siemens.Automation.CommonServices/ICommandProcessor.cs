@@ -10,5 +10,6 @@ namespace Siemens.Automation.CommonServices
         ICommandExecutionResult Execute(ICommand command);
         ICommandProcessorResult Execute(ICommand command, CommandProcessingStrategy strategy);
         void UpdateUI(ICommandUIUpdate updateUi, ICommand command);
+        bool IsCommandBeingExecuted { get; }
     }
 }

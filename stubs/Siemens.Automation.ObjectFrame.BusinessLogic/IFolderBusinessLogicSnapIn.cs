@@ -7,11 +7,12 @@ using System;
 using System.Drawing;
 namespace Siemens.Automation.ObjectFrame.BusinessLogic
 {
-    public interface IFolderBusinessLogicSnapIn
+    public interface IFolderBusinessLogicSnapIn : IFolder, IFolderBL, IPropertyContainerExtender, IServiceProvider,
+        Siemens.Automation.Basics.Browsing.IBrowsableExtender
     {
         IPropertyAdapter Icon { get; }
-        IPropertyAdapter SortingAttribute { get; set; }
-        IPropertyAdapter Name { get; set; }
+        IPropertyAdapter SortingAttribute { get; }
+        IPropertyAdapter Name { get; }
         void SetGenericSnapIn(IFolderBusinessLogicSnapIn genericSnapIn);
         void SetFolderService(IFolderService folderService);
         void SetCoreFolderMeta(ICoreFolderMeta coreFolderMeta);

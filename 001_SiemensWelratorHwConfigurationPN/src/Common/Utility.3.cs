@@ -302,7 +302,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="ioDeviceObject">The object of the io device or io virtual device</param>
         /// <returns>the local scf block, or null, if there is none</returns>
         internal static byte[] GetLocalSCFAdaptionDataPlus(
-           IConfigObject interfaceSubmodule, IConfigObject ioDeviceObject)
+           IConfigBase interfaceSubmodule, IConfigBase ioDeviceObject)
         {
             int scfAdaptionCount = 0;
             byte[] scfAdaptionEntry;
@@ -754,7 +754,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 }
             }
 
-            data = GetPortDataAdjustPlus(module, (PnInterfaceType)PnInterfaceTypeValues.PnPortInterface);
+            data = GetPortDataAdjustPlus(module.ConfigObject, (PnInterfaceType)PnInterfaceTypeValues.PnPortInterface);
             if (data != null)
             {
                 ParameterDatasetStruct resultRecordDataConf = new ParameterDatasetStruct();
@@ -763,7 +763,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 recordsData.AddParamDSBlock(resultRecordDataConf);
             }
 
-            data = GetPortDataCheckPlus(module, interfaceSubmodule, (PnInterfaceType)PnInterfaceTypeValues.PnPortInterface);
+            data = GetPortDataCheckPlus(module.ConfigObject, interfaceSubmodule, (PnInterfaceType)PnInterfaceTypeValues.PnPortInterface);
             if (data != null)
             {
                 ParameterDatasetStruct resultRecordDataConf = new ParameterDatasetStruct();
@@ -820,7 +820,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             if (!AttributeUtilities.IsDeviceInterfaceSubmodule(interfaceSubModule))
                 return null;
 
-            IConfigObject ioDevice = interfaceSubModule.ConfigObject.GetLinkedObject(DeviceItemData.Container);
+            IConfigBase ioDevice = interfaceSubModule.ConfigObject.GetLinkedObject(DeviceItemData.Container);
             if (ioDevice == null)
                 return null;
 
@@ -840,7 +840,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             return (byte[])methodData.ReturnValue;
         }
 
-        private static byte[] GetSlotBlock_Native(IConfigObject module)
+        private static byte[] GetSlotBlock_Native(IConfigBase module)
         {
             IMethodData methodData = module.ConfigObject.HwcnBasicsFacade.CreateMethodData();
             methodData.Name = "GetSlotBlock";

@@ -780,7 +780,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
             var ports = multipleMrpHandler.GetSelectedPortsOfInstance(instanceNumber);
             // All links from the instance to its ports are removed, but the selected ports were
             // read first so their flags can still be cleared.
-            instanceObject.RemoveLinks(DeviceItemData.InRelations.DomainInstanceToPorts);
+            instanceObject.RemoveLinks(DomainInstanceData.DomainInstanceToPorts);
 
             IList<IConfigObject> portsOfAnotherDomain = new List<IConfigObject>();
             foreach (IConfigObject portModule in interfaceSubmodule.GetPortModules())
@@ -841,7 +841,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
                 // ring.
                 foreach (IConfigBase port in multipleMrpHandler.GetSelectedPortsOfInstance(1))
                 {
-                    firstInstance.AddLink(DeviceItemBaseData.InRelations.DomainInstanceToPorts, port.CoreObject);
+                    firstInstance.AddLink(DomainInstanceData.DomainInstanceToPorts, port.CoreObject);
                     port.AttributeAccess.SetAnyAttribute<bool>(CommonSubmoduleItemData.PnMrpIsSelectedRingPort, true);
                 }
             }
@@ -922,13 +922,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
         }
 
         private static void AddMrpParticipantToDefaultDomain(IAcfDomainManagement acfDomainManagement,
-            IConfigObject interfaceSubmodule)
+            IConfigBase interfaceSubmodule)
         {
             // ReSharper disable once LoopCanBeConvertedToQuery
             foreach (IConfigBase domain in acfDomainManagement.GetDomainsOfType(PnDomainType.Mrp).Values)
             {
                 var mediaRedunDomain =
-                    domain.AcfManager.GetAcfByName(AcfMediaRedDomain.ACFNAME) as AcfMediaRedDomain;
+                    domain.AcfManager.GetAcfByName("AcfMediaRedDomain") as AcfMediaRedDomain;
                 if (domain.AttributeAccess.GetAnyAttribute<bool>(
                     DomainItemData.PnIsDefaultDomain))
                 {
@@ -951,7 +951,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
 
             // ReSharper disable once PossibleNullReferenceException
             var instanceAcfMediaRedDomain = 
-                mrpDomain.AcfManager.GetAcfByName(AcfMediaRedDomain.ACFNAME) as AcfMediaRedDomain;
+                mrpDomain.AcfManager.GetAcfByName("AcfMediaRedDomain") as AcfMediaRedDomain;
 
             if (instanceAcfMediaRedDomain == null)
             {

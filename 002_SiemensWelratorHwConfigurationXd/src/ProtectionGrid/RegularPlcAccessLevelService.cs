@@ -1,7 +1,6 @@
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices.Transactions;
 using Siemens.Automation.ObjectFrame;
-using Siemens.Automation.Openness.Mapper.Exceptions;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Services.Openness;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
@@ -12,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Security;
+using Siemens.Welrator.HwConfiguration.ModulesFramework;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
 {

@@ -99,7 +99,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
         public static bool IsOutput(IConfigBase virtualSubmodule) => virtualSubmodule != null && IsOutput(virtualSubmodule.CoreObject);
 
         /// <summary>Whether the virtual submodule is the device's diagnostic (DDX) submodule: it sits in the module at position 0.</summary>
-        public static bool IsDiagnostic(ICoreObject virtualSubmodule) => virtualSubmodule?.GetParent() != null && PositionOf(virtualSubmodule.GetParent()) == 0;
+        public static bool IsDiagnostic(this ICoreObject virtualSubmodule) => virtualSubmodule?.GetParent() != null && PositionOf(virtualSubmodule.GetParent()) == 0;
         public static bool IsDiagnostic(IConfigBase virtualSubmodule) => virtualSubmodule != null && IsDiagnostic(virtualSubmodule.CoreObject);
 
         /// <summary>Whether the object is a virtual device that sends (or receives) direct data exchange.</summary>
@@ -209,7 +209,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
         public static List<ICoreObject> GetVirtualModules(ICoreObject virtualDevice) => Children(virtualDevice).OrderBy(PositionOf).ToList();
 
         /// <summary>The virtual submodule of the virtual module (its first device item).</summary>
-        public static ICoreObject GetVirtualSubmodule(ICoreObject virtualModule) => Children(virtualModule).FirstOrDefault();
+        public static ICoreObject GetVirtualSubmodule(this ICoreObject virtualModule) => Children(virtualModule).FirstOrDefault();
 
         /// <summary>The virtual submodules of the device (a virtual device, or the interface's first), without the DDX one on request.</summary>
         public static List<ICoreObject> GetVirtualSubmodulesOfVirtualDevice(ICoreObject virtualDevice, bool withoutDDXSubmodule = false)
@@ -928,6 +928,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
         {
             long bytes = isByte ? length : 2L * length;
             return bytes > 0 && bytes <= maxLength;
+        }
+
+        /// <summary>As above, for a length as the user entered it: one that is no whole number is not valid.</summary>
+        public static bool ValidateLength(object input, bool isByte, int maxLength)
+        {
+            return int.TryParse(Convert.ToString(input, System.Globalization.CultureInfo.CurrentCulture), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.CurrentCulture, out int length)
+                && ValidateLength(length, isByte, maxLength);
         }
 
         /// <summary>The smallest number from 1 up that no relation's name (the default name followed by its number) holds.</summary>

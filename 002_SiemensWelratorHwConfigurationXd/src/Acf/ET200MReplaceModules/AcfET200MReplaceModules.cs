@@ -10,12 +10,10 @@ using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Resources;
 using System.Collections;
 
 using Siemens.Automation.CommonServices;
-using Siemens.Automation.CommonServices.Messages;
 using Siemens.Automation.Basics;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.DomainModel;
-using Siemens.Welrator.HwConfiguration.WelratorFacility;
-using Siemens.Welrator.HwConfiguration.Basics.Acf.Services;
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceModules
 {

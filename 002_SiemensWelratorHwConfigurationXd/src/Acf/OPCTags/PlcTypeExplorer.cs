@@ -4,7 +4,6 @@ using Siemens.Automation.DomainServices.StructureProvider;
 using Siemens.Automation.DomainServices.StructureProvider.TypeSystem;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
-using Siemens.Welrator.HwConfiguration.Basics.S7;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 
 using Siemens.Automation.Basics.Extensions;
@@ -14,6 +13,7 @@ using System.IO;
 using System.Text;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Spl;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaExport;
+using Siemens.Welrator.HwConfiguration.Connections.Model;
 
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags

@@ -2,7 +2,6 @@ using Siemens.Automation.Basics.Browsing;
 using Siemens.Welrator.HwConfiguration.Application.Services.Printing.PropertyPrinting;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
-using Siemens.Welrator.HwConfiguration.Basics.Basics.Core.ObjectDefReaderService;
 using Siemens.Welrator.HwConfiguration.Basics.Constants;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Methods;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
@@ -13,6 +12,7 @@ using System.Drawing;
 using Siemens.Automation.CommonServices.GenericBrowser.Extensions;
 using Siemens.Automation.Basics;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertificate;
+using Siemens.Welrator.HwConfiguration.Basics.Acf;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.PlcCertificateManager
 {

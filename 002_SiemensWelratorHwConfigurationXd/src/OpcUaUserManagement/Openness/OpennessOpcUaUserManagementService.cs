@@ -5,12 +5,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaUserManagement.
     using System.Linq;
     using System.Security;
     using Siemens.Automation.Basics;
-    using Siemens.Automation.Openness.Mapper.Exceptions;
     using Siemens.Welrator.HwConfiguration.Basics.Basics;
     using Siemens.Welrator.HwConfiguration.Basics.Services.Openness;
     using Siemens.Welrator.HwConfiguration.EditorSupport.PvcUI;
     using Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaUserManagement.Interfaces;
     using Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaUserManagement.Validation;
+    using Siemens.Welrator.HwConfiguration.XddBusinessLogic.CpuDisplayPassword.Interfaces;
 
     internal class OpennessOpcUaUserManagementService : IOpennessOpcUaUserManagementService
     {

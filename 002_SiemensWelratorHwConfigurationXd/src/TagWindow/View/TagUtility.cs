@@ -8,18 +8,17 @@ using Siemens.Automation.CommonServices.SettingsService;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Automation.UI.Controls.Grid;
-using Siemens.Welrator.AlarmServices.Interfaces;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Attributes;
 using Siemens.Welrator.HwConfiguration.Basics.LinkNavigator;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
-using Siemens.Welrator.HwConfiguration.BusinessLogic.Resource;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.Interfaces;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagGrid;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagGrid.Controller;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View
 {

@@ -2,7 +2,6 @@ using System;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
-using Siemens.Welrator.HwConfiguration.Basics.Browsers.BrowsableElements;
 using System.Collections.Generic;
 using System.Security;
 
@@ -56,7 +55,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Dom
         /// <summary>
         /// Updating plc configuration on master secret password
         /// </summary>
-        void RestoreMasterSecretConfigurationOnUpload();
+        void RestoreMasterSecretConfigurationOnUpload(bool protectAllConfigurationData);
 
         /// <summary>
         /// Method to check PLC consistancy. This methods will be called during check, download and during
@@ -70,6 +69,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Dom
         /// </summary>
         /// <returns>true if password is configured else false</returns>
         bool IsMasterSecretPasswordConfigured();
+
+        /// <summary>
+        /// Check if the given password is the configured master secret password
+        /// </summary>
+        bool IsMasterSecretPasswordConfigured(SecureString password);
 
 
         /// <summary>

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.CommonServices.Logging;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
-using Siemens.Welrator.HwConfiguration.Basics.Basics.AttributeAccessCode;
 using Siemens.Welrator.HwConfiguration.Basics.OmsKeyManager;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.Interfaces
@@ -16,7 +15,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
         /// <summary>
         /// The returned access code reports whether the write succeeded.
         /// </summary>
-        AccessCode SetPasswordAttribute(string attribute, byte[] passwordValue);
+        AttributeAccessCode.AccessCode SetPasswordAttribute(string attribute, byte[] passwordValue);
         CoreBlob PcIndent { get; }
         bool IsPasswordsInCompatibilityMode();
         bool IsNoPasswordsConfigured();

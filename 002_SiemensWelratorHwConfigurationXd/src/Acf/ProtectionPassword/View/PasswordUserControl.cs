@@ -4,11 +4,11 @@ using System.Drawing;
 using System.Security;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.Basics.Utilities;
-using Siemens.Automation.UI.Basics;
 using Siemens.Automation.UI.Controls;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.ViewModel;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Resources;
+using Siemens.Automation.UI.Theming;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.View
 {

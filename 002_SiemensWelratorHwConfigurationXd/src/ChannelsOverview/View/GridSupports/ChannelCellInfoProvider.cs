@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.UI.Controls.Grid;
 using Siemens.Automation.CommonServices;
+using Siemens.Automation.FrameApplication.BrowsableGridSupport;
+using CellEditor = Siemens.Automation.UI.Controls.Grid.CellEditor;
+using CellPainter = Siemens.Automation.UI.Controls.Grid.CellPainter;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ChannelsOverview.View.GridSupports
 {

@@ -4,11 +4,13 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ModulesFramework;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemWebPage.WebApplications;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Telemetry;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.DomainLogic;
+using Siemens.Welrator.HwConfiguration.CommonInterface.Commands.SystemWebPages.CommandItems;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Telemetry;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.DefaultWebPages.DomainLogic.BLPropertyAdapter
 {

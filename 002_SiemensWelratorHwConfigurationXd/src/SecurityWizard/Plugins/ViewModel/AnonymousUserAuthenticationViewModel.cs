@@ -1,13 +1,13 @@
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.Umac.BL.AccessControl.Authorization;
 using Siemens.Automation.Umac.BL.ConfigurationFacade;
-using Siemens.Automation.Umac.BL.UserManagement.Administration.Anonymous;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizardEnableAnonymousUser;
 using System;
 using System.Globalization;
 using System.Linq;
+using Siemens.Automation.CommonServices.AccessControl;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.ViewModel
 {

@@ -6,6 +6,9 @@ namespace Siemens.Welrator.HwConfiguration.Model
     /// <summary>Type name and the relations of a device.</summary>
     public static class DeviceData
     {
+        /// <summary>The id of the object type.</summary>
+        public static readonly TypeId TypeId = GeneratedCodeHelper.CreateTypeId(221406);
+
         /// <summary>Name of the object type.</summary>
         public const string FullName = "Siemens.Welrator.HwConfiguration.Model.DeviceData";
 
@@ -13,5 +16,8 @@ namespace Siemens.Welrator.HwConfiguration.Model
         public static readonly RelationId Elements = DeviceItemData.Elements;
 
         public static readonly RelationId LogicalElements = GeneratedCodeHelper.CreateRelationId(221217);
+
+        /// <summary>The object an item is aggregated in (its container), as device items name it.</summary>
+        public static readonly RelationId Parent = DeviceItemData.Parent;
     }
 }

@@ -1,33 +1,29 @@
 using System;
 using System.Windows.Forms;
-using Siemens.Automation.ExtensionMethods;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.FrameApplication.BrowsableGridSupport;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.FrameApplication;
-using Siemens.Automation.Umac.UI.Validation;
 using Siemens.Automation.UI.Abstraction;
 using Siemens.Automation.UI.Controls;
 using Siemens.Automation.UI.Controls.Grid;
-using Siemens.Automation.UI.Controls.Item;
 using Siemens.Automation.UI.Dpi;
 using Siemens.Welrator.HwConfiguration.Basics.Model;
-using Siemens.Welrator.HwConfiguration.CommonInterface.Commands.SecurityProtection;
-using Siemens.Welrator.HwConfiguration.PluginFramework;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.AdminSetUp;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.OperatingModeSelection.View;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View.AdminSetupPage.Browsable;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View.AdminSetupPage.Controls.BrowsableGrid;
-using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View.AdminSetupPage.Controls.UserGridFullAccess;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View.AdminSetupPage.AssignFullAccessToUserDialog;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ModulesFramework;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurity.AccessControl;
 using System.Globalization;
+using Siemens.Automation.CommonServices;
 using Button = Siemens.Automation.UI.Controls.Button;
 using Form = Siemens.Automation.UI.Controls.Form;
+using Panel = Siemens.Automation.UI.Controls.Panel;
+using UserControl = Siemens.Automation.UI.Controls.UserControl;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View.AdminSetupPage
 {

@@ -142,6 +142,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         /// <summary>The names of the attributes the ACFs added or serve.</summary>
         public ICollection<string> Attributes => m_Attributes.Keys.ToList();
 
+        public HwcnNameService NameService { get; } = new HwcnNameService();
+
         public ITypeAttributeInfo GetTypeAttribute(string name)
         {
             return ConfigObjectType.TypeAttributeInfos.OfType<ITypeAttributeInfo>().FirstOrDefault(a => a.Name == name);
@@ -237,6 +239,17 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         public void AddAnyAttribute<T>(string name, string persistentName, T defaultValue, bool isPersistent, string attributeSet)
         {
             AddAnyAttribute(name, persistentName, defaultValue, isPersistent, true);
+        }
+
+        /// <summary>Adds a persistent attribute of the name where the object holds none yet (the type name tells no more than T).</summary>
+        public AddAttributeReturnCode AddAnyAttribute<T>(string name, string typeName, T defaultValue)
+        {
+            if (m_Attributes.ContainsKey(name))
+            {
+                return AddAttributeReturnCode.AlreadyExists;
+            }
+            AddAnyAttribute(name, name, defaultValue, true, true);
+            return AddAttributeReturnCode.Okay;
         }
 
         /// <summary>The attribute is read through the callback from now on.</summary>
@@ -446,7 +459,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         /// <summary>The objects the link navigator of the working context finds from this one; none without a navigator.</summary>
         public IConfigObjectCollection GetObjects(string navigator, string method)
         {
-            ICoreObjectCollection found = m_Facade.LinkNavigator?.GetObjects(CoreObject, navigator, method);
+            IHwcnCoreObjectCollection found = m_Facade.LinkNavigator?.GetObjects(CoreObject, navigator, method);
             return new ConfigObjectCollection(m_Facade, found ?? Enumerable.Empty<ICoreObject>(), true);
         }
 
@@ -544,7 +557,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
                 RemoveAcf(name);
             }
             CoreObject.Delete();
-            ObjectDeleted?.Invoke(this, new ConfigObjectEventArgs(this, null, false));
+            ObjectDeleted?.Invoke(this, new ObjectDeletedEventArgs(this, false));
             m_Facade.Forget(CoreObject);
         }
 

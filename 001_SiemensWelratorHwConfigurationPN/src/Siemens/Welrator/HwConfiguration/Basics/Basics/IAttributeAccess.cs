@@ -15,6 +15,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         /// <summary>The names of the attributes the object has.</summary>
         ICollection<string> Attributes { get; }
 
+        /// <summary>The name service that keeps name-like attributes unique among an object's siblings.</summary>
+        HwcnNameService NameService { get; }
+
         /// <summary>The attribute of the object's type, or null.</summary>
         ITypeAttributeInfo GetTypeAttribute(string name);
 
@@ -48,6 +51,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         /// <summary>Adds an attribute with its default value, kept in the named attribute set (the core object's own where it is persistent).</summary>
         void AddAnyAttribute<T>(string name, string persistentName, T defaultValue, bool isPersistent, string attributeSet);
+
+        /// <summary>
+        /// Adds a persistent, writable attribute with its default value; <see cref="AddAttributeReturnCode.AlreadyExists"/>
+        /// where the object already holds an attribute of the name (which then stays as it is).
+        /// </summary>
+        AddAttributeReturnCode AddAnyAttribute<T>(string name, string typeName, T defaultValue);
 
         void RegisterForGetAnyAttribute<T>(string name, GetAnyAttributeCallback<T> getCallback);
 

@@ -292,6 +292,18 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public static bool IsContainerAsomBased(IConfigBase configObject) => IsContainerAsomBased(configObject?.CoreObject);
 
+        /// <summary>Whether the object can't be changed: its core object is read-only (e.g. in a read-only project or library).</summary>
+        public static bool IsReadOnly(this IConfigBase configObject) => configObject?.CoreObject?.IsReadOnly ?? false;
+
+        /// <summary>
+        /// Whether the object is of the model class of that name (the class's full name, e.g. <c>DeviceData.FullName</c>);
+        /// <paramref name="includeDerived"/> asks for derived classes too, as far as the object frame tells them.
+        /// </summary>
+        public static bool IsTypeOf(this IConfigBase configObject, string modelClassName, bool includeDerived)
+        {
+            return configObject?.CoreObject != null && configObject.CoreObject.IsTypeOf(modelClassName);
+        }
+
         /// <summary>Whether the object lies at its rack's parking place: its module's slot is none the rack offers.</summary>
         public static bool IsAtParkingPlace(this ICoreObject coreObject)
         {

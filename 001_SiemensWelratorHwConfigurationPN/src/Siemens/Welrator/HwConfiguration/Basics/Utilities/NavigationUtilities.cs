@@ -319,7 +319,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The first node of the object, or of its containers up to <paramref name="levels"/> levels above it.</summary>
-        public static IConfigObject GetNode(this IConfigBase configObject, int levels)
+        public static IConfigObject GetNode(this IConfigBase configObject, int levels = 0)
         {
             ICoreObject current = configObject?.CoreObject;
             for (int level = 0; current != null && level <= levels; level++)
@@ -337,6 +337,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         public static IConfigObject GetNode(this IConfigBase configObject, TraverseUplevel levels)
         {
             return GetNode(configObject, (int)levels);
+        }
+
+        /// <summary>The node of the given kind: the first node of the object or of its containers up to the kind's number of levels above it.</summary>
+        public static IConfigObject GetNode(this IConfigBase configObject, Siemens.Welrator.HwConfiguration.Basics.SmartConfigAccess.NodeType nodeType)
+        {
+            return GetNode(configObject, (int)nodeType);
         }
 
         public static IConfigObject GetFirstNode(IConfigBase configObject)
@@ -754,6 +760,17 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
                     facade.GetConfigObject(node).AttributeAccess.GetAnyAttribute("NodeType", new AttributeAccessCode(), -1) == nodeType)).ToList());
         }
 
+        /// <summary>The interface submodules below the object whose node is of the given node type.</summary>
+        public static IConfigObjectCollection GetInterfaceSubmodulesByNodeType(this IConfigBase configObject, int nodeType)
+        {
+            return ToCollection(configObject, configObject == null ? null : GetInterfaceSubmodulesByNodeType(configObject.HwcnBasicsFacade, configObject.CoreObject, nodeType));
+        }
+
+        public static IConfigObjectCollection GetInterfaceSubmodulesByNodeType(this IConfigBase configObject, Siemens.Welrator.HwConfiguration.Basics.SmartConfigAccess.NodeType nodeType)
+        {
+            return GetInterfaceSubmodulesByNodeType(configObject, (int)nodeType);
+        }
+
         /// <summary>The controller interfaces on the subnet whose controller carries no IO system yet.</summary>
         public static ICoreObjectCollection GetControllerInterfacesOfSubnetWithoutIoSystem(ICoreObject subnet)
         {
@@ -855,7 +872,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The frames stored for the IO controller of the interface (all its IO devices' and its own); empty when none are.</summary>
-        public static List<IPnFrameData> GetAllPnFrameDataOfController(IConfigBase controllerInterfaceSubmodule)
+        public static List<IPnFrameData> GetAllPnFrameDataOfController(this IConfigBase controllerInterfaceSubmodule)
         {
             ICoreObject controller = ControllerConnector(controllerInterfaceSubmodule?.CoreObject);
             Dictionary<int, List<IPnFrameData>> frames = AttributeUtilities.GetPnFrameList(controllerInterfaceSubmodule);
@@ -901,7 +918,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         /// (the given one, else the one of the device's IO system). With <paramref name="refresh"/>, the device makes its
         /// frames again first ("RefreshSLCInputData").
         /// </summary>
-        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(IConfigBase ioDevice, int frameCoreId, bool refresh, IConfigBase controllerInterfaceSubmodule)
+        public static List<IPnFrameData> GetPnFrameDataListOfIODevice(this IConfigBase ioDevice, int frameCoreId, bool refresh, IConfigBase controllerInterfaceSubmodule)
         {
             if (ioDevice?.CoreObject == null)
             {
@@ -1203,9 +1220,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return GetVirtualSubmodules(module).FirstOrDefault(s => AttributeUtilities.GetPositionNumber(s) == subslot);
         }
 
-        public static ICoreObject GetInterfaceSubmodule(ICoreObject deviceItem, IHwcnMetaService metaService) => GetInterfaceSubmodule(deviceItem?.GetConfigObject())?.CoreObject;
+        public static ICoreObject GetInterfaceSubmodule(this ICoreObject deviceItem, IHwcnMetaService metaService) => GetInterfaceSubmodule(deviceItem?.GetConfigObject())?.CoreObject;
 
-        public static List<ICoreObject> GetSubModulesSorted(ICoreObject module) => GetSubModulesSorted(module?.GetConfigObject())?.Select(s => s.CoreObject).ToList() ?? new List<ICoreObject>();
+        public static List<ICoreObject> GetSubModulesSorted(this ICoreObject module) => GetSubModulesSorted(module?.GetConfigObject())?.Select(s => s.CoreObject).ToList() ?? new List<ICoreObject>();
 
         public static ICoreObjectCollection GetSubModules(ICoreObject module) => new CoreObjectList(GetSubModules(module?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
 
@@ -1213,10 +1230,10 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public static CoreObjectList GetModulesOfRack(ICoreObject rack) => new CoreObjectList(GetModulesOfRack(rack?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
 
-        public static CoreObjectList GetRacksOfStation(ICoreObject device) => new CoreObjectList(GetRacksOfStation(device?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
+        public static CoreObjectList GetRacksOfStation(this ICoreObject device) => new CoreObjectList(GetRacksOfStation(device?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
 
         /// <summary>The modules of the rack of the kind (the <see cref="DeviceItemType"/> flag of the same name).</summary>
-        public static IConfigObjectCollection GetModulesOfRack(IConfigBase rack, global::Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.DeviceItemTypes kind)
+        public static IConfigObjectCollection GetModulesOfRack(this IConfigBase rack, global::Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.DeviceItemTypes kind)
         {
             System.Reflection.PropertyInfo flag = typeof(DeviceItemType).GetProperty(kind.ToString(),
                 System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.IgnoreCase);

@@ -38,6 +38,46 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         /// <summary>The object whose property the adapter shows.</summary>
         public ICoreObject CoreObject { get; set; }
 
+        private EventHandler<ObjectChangedEventArgs> m_ObjectChanged;
+        private IConfigObjectEvents m_ObservedEvents;
+
+        /// <summary>
+        /// An attribute of the adapter's object changed. While handlers are attached, the adapter listens to the
+        /// changes of its object (the one it has when the first handler is attached).
+        /// </summary>
+        public event EventHandler<ObjectChangedEventArgs> ObjectChanged
+        {
+            add
+            {
+                if (m_ObjectChanged == null && m_ObservedEvents == null)
+                {
+                    m_ObservedEvents = CoreObject == null ? null : Siemens.Welrator.HwConfiguration.Basics.Utilities.CoreObjectExtensions.GetConfigObject(CoreObject)?.Events;
+                    if (m_ObservedEvents != null)
+                    {
+                        m_ObservedEvents.ObjectChanged += OnConfigObjectChanged;
+                    }
+                }
+                m_ObjectChanged += value;
+            }
+            remove
+            {
+                m_ObjectChanged -= value;
+                if (m_ObjectChanged == null && m_ObservedEvents != null)
+                {
+                    m_ObservedEvents.ObjectChanged -= OnConfigObjectChanged;
+                    m_ObservedEvents = null;
+                }
+            }
+        }
+
+        private void OnConfigObjectChanged(object sender, ConfigObjectEventArgs e)
+        {
+            if (e is ObjectChangedEventArgs args)
+            {
+                m_ObjectChanged?.Invoke(sender, args);
+            }
+        }
+
         public virtual string PropertyName { get; set; }
 
         public virtual Type PropertyType { get; set; }
@@ -75,12 +115,30 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
             PropertyValue = value;
         }
 
-        /// <summary>The adapter when it is of the service type, else null.</summary>
+        private Dictionary<Type, object> m_Services;
+
+        /// <summary>The service attached for the type; else the adapter when it is of the service type; else null.</summary>
         public virtual object GetService(Type serviceType)
         {
+            if (serviceType != null && m_Services != null && m_Services.TryGetValue(serviceType, out object service))
+            {
+                return service;
+            }
             if (serviceType == typeof(IPropertyValidateValue) && PropertyValidateValueService != null)
                 return PropertyValidateValueService;
             return serviceType != null && serviceType.IsInstanceOfType(this) ? this : null;
+        }
+
+        /// <summary>Offers the service under the type (e.g. an object picker context for the adapter's editor), in place of one attached before.</summary>
+        protected void AttachService(Type serviceType, object service)
+        {
+            (m_Services ?? (m_Services = new Dictionary<Type, object>()))[serviceType] = service;
+        }
+
+        /// <summary>Takes back the service attached under the type.</summary>
+        protected void DetachService(Type serviceType)
+        {
+            m_Services?.Remove(serviceType);
         }
 
         /// <summary>Tells the views that the property changed.</summary>

@@ -15,6 +15,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
         private const string BLServiceFactoryId = "Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper.BLServiceFactory";
 
         private readonly Dictionary<string, IBLProperty> m_Properties = new Dictionary<string, IBLProperty>();
+
+        /// <summary>The BL properties registered so far.</summary>
+        internal IEnumerable<IBLProperty> RegisteredProperties => m_Properties.Values;
         private readonly Dictionary<string, List<IBLService>> m_LinkedServices = new Dictionary<string, List<IBLService>>();
         private readonly List<Action> m_DependencyUnsubscribers = new List<Action>();
         private readonly List<IBaseBehavior> m_Behaviors = new List<IBaseBehavior>();
@@ -112,6 +115,18 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
                 }
             }
             return result;
+        }
+
+        /// <summary>The linked services of the key, of any kind.</summary>
+        public IList<IBLService> GetLinkedBLServiceList(string linkedBLServiceKey, string linkedBLServiceName = null, bool create = true)
+        {
+            return GetLinkedBLServiceList<IBLService>(linkedBLServiceKey, linkedBLServiceName, create);
+        }
+
+        /// <summary>Whether linked services are kept under the key (registered before, e.g. when a handler was subscribed to them).</summary>
+        protected bool IsLinkedBlServiceKeyRegistered(string linkedBLServiceKey)
+        {
+            return m_LinkedServices.ContainsKey(linkedBLServiceKey);
         }
 
         /// <summary>The first linked service of the key, or null.</summary>

@@ -13,6 +13,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		IContext Context { get; }
 		Type HmiType { get; }
 		IHmiObject GetHmiObject(Guid id);
+		IHmiObject GetHmiObject(Guid id, bool returnBase);
+		IHmiObject GetHmiObject(string path);
+		IHmiObject GetHmiObject(HmiObjectHandle parent, string name);
 		/// <summary>The object with the path (its full name); its proxy unless the base object is asked for.</summary>
 		IHmiObject GetHmiObject(string path, bool returnBase);
 		/// <summary>The objects the selector chooses (as they are now).</summary>
@@ -25,6 +28,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		IHmiObject CreateHmiObject(HmiObjectHandle parent, string name);
 		IHmiObject CreateHmiObject(HmiObjectHandle parent, string name, IDictionary initData);
 		IHmiObject CreateHmiObject(HmiObjectHandle parent, string name, IDictionary initData, CopyOptions options, Guid id, Type subType);
+		IHmiObject CreateHmiObject(HmiObjectHandle parent, string name, IDictionary initData, CopyOptions options);
+		IHmiObject CreateHmiObject(HmiObjectHandle parent, string name, IDictionary initData, CopyOptions options, Guid id);
+		IHmiObject GetHmiPrototype(HmiObjectHandle refHandle);
+		IHmiObject GetHmiPrototype(HmiObjectHandle parent, Type subType);
 		IHmiObject CopyHmiObject(IHmiObject source, HmiObjectHandle parent);
 		IHmiObject CopyHmiObject(IHmiObject source, HmiObjectHandle parent, string name, IDictionary initData);
 		IHmiObject CopyHmiObject(IHmiObject source, HmiObjectHandle parent, string name, CopyOptions options, IDictionary initData, Guid id, ICopier copier);
@@ -33,7 +40,17 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		IHmiObject GetHmiPrototypeProxy(HmiObjectHandle refHandle);
 		IHmiObject GetDefaultSystemFolder(HmiObjectHandle handle);
 		IList GetSystemFolders(HmiObjectHandle handle);
+		IList GetSystemFolders(IHmiObject hmiObject);
 		IList GetAllSystemFolders();
 		IMemberSelectorFilter GetMemberSelectorFilter(string type, params object[] parameters);
+		int GetObjectCount(IHmiObjectMemberSelector memberSelector);
+		int GetUserObjectCount(IHmiObject refObject);
+		IHmiObject[] GetHmiObjects(Guid[] ids);
+		HmiObjectHandle GetNearestParent(IHmiObject refObject);
+		ProxyTypes ProxyType { get; }
+		Type GetDeviceProxyType(Type deviceType);
+		IHmiObjectCollection GetStaticCollection(IHmiObjectCollectionEventFilter eventFilter, IHmiObjectMemberSelector memberSelector, bool loadContainedChildren);
+		IHmiObjectCollection GetDynamicCollection(IHmiObjectCollectionEventFilter eventFilter, IHmiObjectMemberSelector memberSelector, bool loadContainedChildren);
+		bool HasUniqueNames { get; }
 	}
 }

@@ -26,7 +26,7 @@ using ServiceContainer = System.ComponentModel.Design.ServiceContainer;
 
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.SnapInBaseUI;
 
-public abstract class GridViewBase : UTAHForm, Framework.Resources.IView, System.IServiceProvider, ICommandTarget, IGridViewBase, IFindReplaceGrid, IFindReplaceBase, IViewPrinting
+public abstract partial class GridViewBase : UTAHForm, Framework.Resources.IView, System.IServiceProvider, ICommandTarget, IGridViewBase, IFindReplaceGrid, IFindReplaceBase, IViewPrinting
 {
     #region constructor, destructor
     public GridViewBase ()
@@ -1795,7 +1795,7 @@ public abstract class GridViewBase : UTAHForm, Framework.Resources.IView, System
                 if (cell != null)
                 {
                     // Read-only cells are never offered for replacement.
-                    if ((cell.CellRestriction & CellRestrictions.ReadOnly) != 0)
+                    if ((cell.CellRestriction & CellDescription.CellRestrictions.ReadOnly) != 0)
                     {
                         return false;
                     }

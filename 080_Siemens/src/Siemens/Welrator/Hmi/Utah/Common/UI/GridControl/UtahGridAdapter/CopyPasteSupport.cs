@@ -12,6 +12,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
     using Siemens.Welrator.Hmi.Utah.Common.Services;
     using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding;
     using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.UtahDependencies;
+    using UtahDependencies = Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.UtahDependencies;
     using Siemens.Welrator.Hmi.Utah.Common.UI.UITypeAdapter;
     using Siemens.Welrator.Hmi.Utah.Common.Utils.Helpers;
     using Siemens.Welrator.Hmi.Utah.Common.Utils.Serialization;
@@ -532,7 +533,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
 
             void IUtahSerializable.GetObjectData(UtahSerializationInfo info)
             {
-                info.AddValue("dataMatrix", ref this.dataMatrix);
+                info.AddValue("dataMatrix", this.dataMatrix);
             }
         }
 
@@ -3094,7 +3095,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
                                 }
                                 else
                                 {
-                                    textRepresentative = txt.Content;
+                                    textRepresentative = txt.Text;
                                 }
 
                                 // safe old and set formatted text
