@@ -562,7 +562,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
             // Throws a null reference if "PrintActionItem" is absent or of another type; the
             // section is null-checked, the item is not.
             if ((printActionItem.ActionData is IPrintActionData) && (printSection != null) &&
-                printSection.SectionId.Contains(s_ParameterIsochronMenu))
+                printSection.SectionId.Contains(PnConstants.ParameterIsochronMenu))
             {
                 var configObject = ConfigObject;
                 var wfcProvider = new PrintingUtilitiesWorkingContextProvider(Siemens.Welrator.HwConfiguration.Basics.Utilities.GeneralUtilities.GetWorkingContext(configObject));
@@ -594,7 +594,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
             if (dataEdit != null)
             {
                 var dialogs = new List<string>();
-                dialogs.Add(s_ParameterIsochronMenu);
+                dialogs.Add(PnConstants.ParameterIsochronMenu);
                 var readOnly =
                     dataEdit.CustomArguments["ReadOnly"] as bool? ?? false;
                 var propertyView = new PnIsochronCentralPvc(data.CurrentObject, s_DeviceDialogName, dialogs, wcf, readOnly);
