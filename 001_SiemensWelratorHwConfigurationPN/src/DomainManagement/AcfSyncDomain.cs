@@ -2259,7 +2259,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
 
             // calculate the IRT-Top islands of the sync domain
             var resultType = this.m_PnPlannerHelper.CreatetopIsland(out var largestIslands, allPnFrames);
-            if (resultType.ResultType != CytatoHelper.ResultTypes.CalculationCompleted)
+            if (resultType.ResultType != PnPlannerConstants.PnPlannerResultType.Successful)
             {
                 return 0;
             }
