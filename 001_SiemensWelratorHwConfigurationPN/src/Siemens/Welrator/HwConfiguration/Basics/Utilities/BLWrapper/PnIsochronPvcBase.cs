@@ -27,6 +27,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
         /// <summary>The rows of the isochronous-modules grid.</summary>
         protected IsoModulesViewDataBase IsoModulesGridViewData { get; set; }
 
+        /// <summary>The rows of the isochronous-modules grid as the print of the page reads them; null while there is no grid.</summary>
+        internal IsoModulesViewDataBase OverviewData => IsoModulesGridViewData;
+
         /// <summary>The isochronous-modules grid, once <see cref="CreateIsoModulesGrid"/> made it.</summary>
         protected IGrid IsoModulesGrid { get; private set; }
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using Siemens.Welrator.HwConfiguration.Basics.Acf;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
@@ -128,6 +129,35 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Isochron
         protected abstract long GetOBPnIsoTiTo(IInternalAttributeAccess configAttributes, IAttributeProperties attributeProperties, AttributeAccessCode accessCode, long defaultValue);
 
         internal abstract void ProcessPrintAnchor(IMethodData methodData);
+
+        /// <summary>Section key of the printed isochronous page (the page of the clock synchronization settings).</summary>
+        private const string IsochronPageSectionKey = "sec_ClockSyncHeader@ParameterIsochronMenu";
+
+        /// <summary>Section key of the printed overview of the isochronous modules.</summary>
+        private const string OverviewSectionKey = "sec_IsoPerModules@ParameterIsochronMenu";
+
+        /// <summary>Prints the properties of the isochronous page (the adapters the view controller made for printing).</summary>
+        protected void AddIsochronPage(Application.Services.Printing.PropertyPrinting.IActionDataPrintItem printItem,
+            Application.Services.Printing.PropertyPrinting.IPrintingSection printSection, IConfigPropertyContainer propertyAdapters)
+        {
+            PrintingUtilities.AddPrintingDataToSection(printSection, printItem?.ActionData, propertyAdapters, string.Empty, IsochronPageSectionKey, string.Empty, GetType().Assembly);
+        }
+
+        /// <summary>Prints the overview of the isochronous modules: one line per module (its name, and whether it runs clock synchronized).</summary>
+        protected void AddOverviewSection(Application.Services.Printing.PropertyPrinting.IActionDataPrintItem printItem,
+            Application.Services.Printing.PropertyPrinting.IPrintingSection printSection, BLWrapper.PnIsochronPvcBase pvc)
+        {
+            BLWrapper.IsoModulesViewDataBase overview = pvc?.OverviewData;
+            if (printSection == null || overview == null)
+                return;
+            Application.Services.Printing.PropertyPrinting.IPrintingSection section = printSection.GetSubSection(OverviewSectionKey)
+                ?? printSection.AddSubSection(OverviewSectionKey, OverviewSectionKey.Split('@')[0], printSection.Properties.Count(), default(Application.Services.Printing.PropertyPrinting.PrintingSectionStyle), 100, printItem);
+            int sortIndex = 0;
+            foreach (BLWrapper.IsoModulesViewDataBase.IsoModuleItem item in overview.RowIdentOrder.OfType<BLWrapper.IsoModulesViewDataBase.IsoModuleItem>())
+            {
+                section.AddProperty(item.SlotNumber + " " + item.Name, item.Name, item.ClockSyncMode.ToString(), string.Empty, sortIndex++, false, 100, printItem);
+            }
+        }
 
         internal abstract void EnableAndClearGlobalTiToCache();
 
