@@ -930,6 +930,16 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
             return bytes > 0 && bytes <= maxLength;
         }
 
+        /// <summary>
+        /// The IRT data of the interface as the SDB 2002 carries it (its PDIR data record, 0x802C), for the IR data of
+        /// the DX device's SDB 2008; null where the interface has none.
+        /// </summary>
+        public static byte[] GeneratePnIRTDataIntoSdb2002(IConfigBase interfaceSubmodule)
+        {
+            byte[] irData = Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbUtility.GetSdb2002Pdev1ABlockDS802C(interfaceSubmodule, out bool ok);
+            return ok ? irData : null;
+        }
+
         /// <summary>As above, for a length as the user entered it: one that is no whole number is not valid.</summary>
         public static bool ValidateLength(object input, bool isByte, int maxLength)
         {

@@ -650,7 +650,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.IOComm
         private void LogMissingSyncDomain()
         {
             // Messages go to the status bar only while the EventLog state flag is clear.
-            if ((HwcnBasicsFacade.EngineeringSystemState & (SystemStates)EngineeringSystemStates.EventLog) == 0)
+            if ((HwcnBasicsFacade.EngineeringSystemState & EngineeringSystemStates.EventLog) == 0)
             {
                 IFeedbackContext parentFeedback = HwcnBasicsFacade.FeedbackService.DefaultContext;
                 if (parentFeedback != null)
@@ -765,7 +765,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.IOComm
         /// <param name="dropObjectDeviceItem">The drop object.</param>
         private void ShowDDXConsistencyMessages(bool isAlreadyUsed, IDeviceItem dropObjectDeviceItem)
         {
-            if ((HwcnBasicsFacade.EngineeringSystemState & (SystemStates)EngineeringSystemStates.EventLog) == 0)
+            if ((HwcnBasicsFacade.EngineeringSystemState & EngineeringSystemStates.EventLog) == 0)
             {
                 IFeedbackContext parentFeedback =
                     HwcnBasicsFacade.FeedbackService.DefaultContext;
