@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace Siemens.Automation.ObjectFrame.Meta
 {
-    public sealed class AttributeSetInfoCollection : IEnumerable<IAttributeSetInfo>
+    internal sealed class AttributeSetInfoCollection : IAttributeSetInfoCollection
     {
         internal static readonly AttributeSetInfoCollection Instance = new AttributeSetInfoCollection();
 
@@ -13,6 +13,8 @@ namespace Siemens.Automation.ObjectFrame.Meta
         public IAttributeSetInfo this[string attributeSetName] => MetaInfo.Instance.GetAttributeSet(attributeSetName);
 
         /// <summary>The stand-in meta model does not record which sets a type declares, so it lists none.</summary>
+        public int Count => 0;
+
         public IEnumerator<IAttributeSetInfo> GetEnumerator() => Enumerable.Empty<IAttributeSetInfo>().GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

@@ -15,6 +15,6 @@ namespace Siemens.Automation.ObjectFrame.Meta
         string FullName { get; }
 
         /// <summary>The attribute sets objects of the type hold, by the sets' full names.</summary>
-        AttributeSetInfoCollection AttributeSets { get; }
+        IAttributeSetInfoCollection AttributeSets { get; }
     }
 }

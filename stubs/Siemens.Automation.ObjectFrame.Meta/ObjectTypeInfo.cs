@@ -23,6 +23,6 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         public string FullName => MetaInfo.FindModelType(Id)?.FullName;
 
-        public AttributeSetInfoCollection AttributeSets => AttributeSetInfoCollection.Instance;
+        public IAttributeSetInfoCollection AttributeSets => AttributeSetInfoCollection.Instance;
     }
 }

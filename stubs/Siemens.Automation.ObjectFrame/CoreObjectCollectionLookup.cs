@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace Siemens.Automation.ObjectFrame
 {
-    public static class CoreObjectCollectionExtensions
+    public static class CoreObjectCollectionLookup
     {
         /// <summary>The object of the collection with the id; null when it holds none.</summary>
         public static ICoreObject Find(this ICoreObjectCollection collection, ObjectId id)
