@@ -760,6 +760,17 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
                     facade.GetConfigObject(node).AttributeAccess.GetAnyAttribute("NodeType", new AttributeAccessCode(), -1) == nodeType)).ToList());
         }
 
+        /// <summary>The interface submodules below the object whose node is of the given node type.</summary>
+        public static IConfigObjectCollection GetInterfaceSubmodulesByNodeType(this IConfigBase configObject, int nodeType)
+        {
+            return ToCollection(configObject, configObject == null ? null : GetInterfaceSubmodulesByNodeType(configObject.HwcnBasicsFacade, configObject.CoreObject, nodeType));
+        }
+
+        public static IConfigObjectCollection GetInterfaceSubmodulesByNodeType(this IConfigBase configObject, Siemens.Welrator.HwConfiguration.Basics.SmartConfigAccess.NodeType nodeType)
+        {
+            return GetInterfaceSubmodulesByNodeType(configObject, (int)nodeType);
+        }
+
         /// <summary>The controller interfaces on the subnet whose controller carries no IO system yet.</summary>
         public static ICoreObjectCollection GetControllerInterfacesOfSubnetWithoutIoSystem(ICoreObject subnet)
         {
@@ -1179,7 +1190,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         // ---- the forms other callers use (core objects, a facade or meta service handed along) ------------------
 
-        public static ICoreObject GetControllerOfDevice(ICoreObject deviceInterfaceSubmodule, IHwcnBasicsFacade facade) => GetControllerOfDevice(deviceInterfaceSubmodule);
+        public static ICoreObject GetControllerOfDevice(this ICoreObject deviceInterfaceSubmodule, IHwcnBasicsFacade facade) => GetControllerOfDevice(deviceInterfaceSubmodule);
 
         public static ICoreObject GetSyncDomainOfInterface(IHwcnBasicsFacade facade, ICoreObject interfaceSubmodule)
         {
@@ -1190,7 +1201,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         public static ICoreObject GetSyncDomainOfInterface(IHwcnBasicsFacade facade, IConfigBase interfaceSubmodule) => GetSyncDomainOfInterface(interfaceSubmodule)?.CoreObject;
 
         /// <summary>The local virtual I-device of the interface.</summary>
-        public static IConfigObject GetVirtualIDevice(IConfigBase interfaceSubmodule) => GetVirtualIDevice(interfaceSubmodule, true);
+        public static IConfigObject GetVirtualIDevice(this IConfigBase interfaceSubmodule) => GetVirtualIDevice(interfaceSubmodule, true);
 
         /// <summary>The virtual slave of the interface in its own station (<paramref name="local"/>) or in another one.</summary>
         public static ICoreObject GetVirtualSlave(ICoreObject interfaceSubmodule, bool local) => GetVirtualIDevice(interfaceSubmodule, local);
@@ -1219,10 +1230,10 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public static CoreObjectList GetModulesOfRack(ICoreObject rack) => new CoreObjectList(GetModulesOfRack(rack?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
 
-        public static CoreObjectList GetRacksOfStation(ICoreObject device) => new CoreObjectList(GetRacksOfStation(device?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
+        public static CoreObjectList GetRacksOfStation(this ICoreObject device) => new CoreObjectList(GetRacksOfStation(device?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
 
         /// <summary>The modules of the rack of the kind (the <see cref="DeviceItemType"/> flag of the same name).</summary>
-        public static IConfigObjectCollection GetModulesOfRack(IConfigBase rack, global::Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.DeviceItemTypes kind)
+        public static IConfigObjectCollection GetModulesOfRack(this IConfigBase rack, global::Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.DeviceItemTypes kind)
         {
             System.Reflection.PropertyInfo flag = typeof(DeviceItemType).GetProperty(kind.ToString(),
                 System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.IgnoreCase);

@@ -18,7 +18,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		{
 		}
 
-		public IHmiObject Device { get; }
+		public IHmiObject Device { get; set; }
 
 		public Type HmiType { get; }
 
