@@ -3,5 +3,14 @@ namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
 {
     public class GridSelectionProvider
     {
+        public GridSelectionProvider(object grid)
+        {
+            Grid = grid;
+        }
+
+        /// <summary>The grid whose selection this provides.</summary>
+        public object Grid { get; }
+
+
     }
 }

@@ -10,6 +10,18 @@ namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
 {
     public class StandardBrowsableProvider
     {
+        public StandardBrowsableProvider(IGenericBrowser genericBrowser, BrowsableCollectionBehavior collectionBehavior)
+        {
+            GenericBrowser = genericBrowser;
+            CollectionBehavior = collectionBehavior;
+        }
+
+        protected IGenericBrowser GenericBrowser { get; }
+
+        /// <summary>How the collections of the browsables behave (e.g. live data).</summary>
+        protected BrowsableCollectionBehavior CollectionBehavior { get; }
+
+
         protected virtual IBrowsableCollection OnGetChildren(IBrowsable parent)
         {
             return default;

@@ -13,6 +13,18 @@ namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
 {
     public class StandardColumnSupport
     {
+        public StandardColumnSupport(IBrowsable rootObjectsParent, IGenericBrowser genericBrowser)
+        {
+            RootObjectsParent = rootObjectsParent;
+            GenericBrowser = genericBrowser;
+        }
+
+        /// <summary>The parent of the grid's root objects.</summary>
+        protected IBrowsable RootObjectsParent { get; }
+
+        protected IGenericBrowser GenericBrowser { get; }
+
+
         protected virtual IList<BrowsableGridColumnInfo> OnCreateColumnInfos()
         {
             return default;

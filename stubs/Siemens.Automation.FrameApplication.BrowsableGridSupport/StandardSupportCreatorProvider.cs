@@ -14,6 +14,22 @@ namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
 {
     public class StandardSupportCreatorProvider : AbstractSupportCreatorProvider
     {
+        public StandardSupportCreatorProvider(IGenericBrowser genericBrowser, IBrowsable rootObjectsParent, ViewDataStructure viewDataStructure)
+        {
+            GenericBrowser = genericBrowser;
+            RootObjectsParent = rootObjectsParent;
+            ViewDataStructure = viewDataStructure;
+        }
+
+        protected IGenericBrowser GenericBrowser { get; }
+
+        /// <summary>The parent of the grid's root objects.</summary>
+        protected IBrowsable RootObjectsParent { get; }
+
+        /// <summary>Whether the grid shows its rows flat or as a hierarchy.</summary>
+        protected ViewDataStructure ViewDataStructure { get; }
+
+
         protected virtual IBrowsingSupport OnCreateBrowsingSupport()
         {
             return default;
