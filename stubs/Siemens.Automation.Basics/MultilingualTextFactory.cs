@@ -1,0 +1,41 @@
+// Stand-in for the host framework: creates the texts of messages, from a string or from a
+// resource (by id, in the named resource file of the named assembly).
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Resources;
+
+namespace Siemens.Automation.Basics
+{
+    public static class MultilingualTextFactory
+    {
+        public static MultilingualText CreateStringBased(string text)
+        {
+            return new MultilingualText(text);
+        }
+
+        /// <summary>
+        /// The text of the resource, formatted with the arguments if there are any; the resource id
+        /// itself where the assembly or the resource is not found.
+        /// </summary>
+        public static MultilingualText CreateResourceBased(string resourceId, string assemblyName, string resourceFileName, object[] arguments = null)
+        {
+            string text = null;
+            Assembly assembly = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(loaded => loaded.GetName().Name == assemblyName);
+            if (assembly != null)
+            {
+                try
+                {
+                    text = new ResourceManager(resourceFileName, assembly).GetString(resourceId, CultureInfo.CurrentUICulture);
+                }
+                catch (MissingManifestResourceException)
+                {
+                    text = null;
+                }
+            }
+            text = text ?? resourceId;
+            return new MultilingualText(arguments != null && arguments.Length > 0 ? string.Format(CultureInfo.CurrentCulture, text, arguments) : text);
+        }
+    }
+}
