@@ -54,6 +54,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.FilePathValidati
         {
         }
 
+        /// <summary>The module whose file this ACF validates (for its dialog controller).</summary>
+        internal IConfigObject ValidatedObject => ConfigObject;
+
         /// <summary>
         /// Logs a consistency message of the module (feedback service of the ACF) for the property,
         /// with its arguments.

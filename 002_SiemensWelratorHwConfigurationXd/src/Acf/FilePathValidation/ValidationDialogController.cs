@@ -27,8 +27,52 @@ using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Xdb;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.FilePathValidation
 {
+    /// <summary>
+    /// The property view of a generated file (LDB, XDB): whether it is generated, its path and
+    /// password, and the browse button; the path's parts and extension are checked here.
+    /// </summary>
     internal abstract class ValidationDialogController : PropertyViewControllerBase
     {
+        /// <summary>Ids of the controls of the page.</summary>
+        protected const string FilePath = "FilePath";
+
+        protected const string FilePassword = "FilePassword";
+
+        protected const string FileGenerate = "FileGenerate";
+
+        protected const string Browse = "Browse";
+
+        /// <summary>The path of the file as last read from or written to the module.</summary>
+        protected string m_FilePath;
+
+        /// <summary>Whether the file is generated, as last read from or written to the module.</summary>
+        protected bool m_FileGenerateEnabled;
+
+        protected ValidationDialogController(AcfFilePathValidation filePathValidation, string controlPrefix, string dialogId)
+            : base(filePathValidation.ValidatedObject, controlPrefix, dialogId)
+        {
+            FilePathValidation = filePathValidation;
+        }
+
+        /// <summary>The ACF whose file the page shows.</summary>
+        protected AcfFilePathValidation FilePathValidation { get; }
+
+        /// <summary>The file name (fileName true) or the folder of the path; empty for an empty path.</summary>
+        internal string SplitFilePath(string path, bool fileName)
+        {
+            if (string.IsNullOrEmpty(path))
+            {
+                return string.Empty;
+            }
+            return (fileName ? Path.GetFileName(path) : Path.GetDirectoryName(path)) ?? string.Empty;
+        }
+
+        /// <summary>Whether the file name has the extension of the file the page is for.</summary>
+        internal bool IsCorrectExtension(string fileName)
+        {
+            string extension = Path.GetExtension(fileName ?? string.Empty).TrimStart('.');
+            return string.Equals(extension, GetFileExtension.TrimStart('.'), StringComparison.OrdinalIgnoreCase);
+        }
         protected abstract string PvcSectionName { get; }
 
         protected abstract string PvcNodeText { get; }
