@@ -8,6 +8,7 @@ using Siemens.Automation.UI.Controls;
 using Siemens.Automation.UI.Dpi;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.ViewModel;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.ViewModel.Interfaces;
+using Siemens.Automation.UI.Controls.Layout;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View
 {

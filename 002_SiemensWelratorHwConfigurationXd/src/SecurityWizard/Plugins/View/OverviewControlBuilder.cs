@@ -12,6 +12,7 @@ using System.Globalization;
 using scrolltable = Siemens.Automation.UI.Controls.Layout.TableLayoutPanel;
 using TableLayoutPanel = Siemens.Automation.UI.Controls.Layout.TableLayoutPanel;
 using Label = Siemens.Automation.UI.Controls.Label;
+using Siemens.Automation.UI.Controls.Layout;
 
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View

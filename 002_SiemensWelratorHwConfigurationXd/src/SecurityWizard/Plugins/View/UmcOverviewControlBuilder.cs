@@ -10,6 +10,7 @@ using Siemens.Automation.UI.Theming;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.ViewModel;
 using Label = Siemens.Automation.UI.Controls.Label;
 using TableLayoutPanel = Siemens.Automation.UI.Controls.Layout.TableLayoutPanel;
+using Siemens.Automation.UI.Controls.Layout;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View
 {
