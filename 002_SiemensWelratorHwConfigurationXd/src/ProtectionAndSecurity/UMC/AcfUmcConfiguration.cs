@@ -21,6 +21,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurit
     using global::Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.ViewModel;
     using global::Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard;
     using global::Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+    using Siemens.Welrator.HwConfiguration.BusinessLogic.PkiContainer.UserStoreConfiguration;
 
     /// <summary>
     /// Registered under the name AcfUmcConfiguration. It wires the UMC consistency check, the
