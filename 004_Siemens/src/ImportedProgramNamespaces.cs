@@ -1276,7 +1276,6 @@ namespace Siemens.Welrator.Lang.Infrastructure.DI.BlockInterface.Compile { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.BuildSystem { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.NamedValueTypes.Rename { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.SwTarget { }
-namespace Siemens.Welrator.Lang.Infrastructure.DI.Workflow.DocumentEditor { }
 namespace Siemens.Welrator.Lang.Infrastructure.DOLInternal.LibraryConformance { }
 namespace Siemens.Welrator.Lang.Infrastructure.DataBinding { }
 namespace Siemens.Welrator.Lang.Infrastructure.Impl { }
