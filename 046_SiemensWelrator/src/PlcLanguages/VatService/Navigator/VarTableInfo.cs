@@ -68,7 +68,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Navigator
       // used to read lines
       IVarLineInfoFactory varLineInfoFactory,
       // used to load business logic objects from CoreObjects
-      IIecplFacade businessLogicFacade)
+      IIecplBusinessLogicFacade businessLogicFacade)
     {
       if (storage.IsForceTable)
       {
@@ -100,7 +100,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Navigator
       }
     }
 
-    private bool IsVarTableConsistent(IIdentManager identManager, IIecplFacade businessLogicFacade)
+    private bool IsVarTableConsistent(IIdentManager identManager, IIecplBusinessLogicFacade businessLogicFacade)
     {
       IList<IdentCheckResult> result = identManager.CheckIdents();
 
@@ -145,7 +145,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Navigator
     /// This returns false for a missing or type-reference core object, or one that is not general
     /// block source. It throws when such a block has no business logic.
     /// </summary>
-    private static bool IsSymbolicOnlyBlock(IGlobalAccess globalAccess, IIecplFacade businessLogicFacade)
+    private static bool IsSymbolicOnlyBlock(IGlobalAccess globalAccess, IIecplBusinessLogicFacade businessLogicFacade)
     {
       var coreObject = ((IBusinessLogicObject)globalAccess.GetBlockBL()).CoreObject;
       if (coreObject == null)

@@ -50,7 +50,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo
         // List of all know entity ides
         private IEnumerable<string> KnownEntityIds;
 
-        private IIecplFacade m_IecplBusinessLogicFacade;
+        private IIecplBusinessLogicFacade m_IecplBusinessLogicFacade;
         private IGlobalRidService m_GlobalRidService;
         private ICoreExtensionServiceFacade m_CoreExtensionServiceFacade;
 
@@ -755,7 +755,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo
         /// <summary>
         /// Each of these is created lazily on first read and can be replaced through the setter.
         /// </summary>
-        internal IIecplFacade IecplBusinessLogicFacade { private get { return this.m_IecplBusinessLogicFacade ?? (this.m_IecplBusinessLogicFacade = IecplUtilitiesFacade.Instance); } set { this.m_IecplBusinessLogicFacade = value; } }
+        internal IIecplBusinessLogicFacade IecplBusinessLogicFacade { private get { return this.m_IecplBusinessLogicFacade ?? (this.m_IecplBusinessLogicFacade = IecplUtilitiesFacade.Instance); } set { this.m_IecplBusinessLogicFacade = value; } }
         internal IGlobalRidService GlobalRidService { private get { return this.m_GlobalRidService ?? (this.m_GlobalRidService = new RidServiceFactory().GetGlobalRidService()); } set { this.m_GlobalRidService = value; } }
         internal ICoreExtensionServiceFacade CoreExtensionServiceFacade { private get { return this.m_CoreExtensionServiceFacade ?? (this.m_CoreExtensionServiceFacade = CoreExtensionFacade.Instance); } set { this.m_CoreExtensionServiceFacade = value; } }
     }
