@@ -1,5 +1,4 @@
 using Siemens.Welrator.Lang.Model.Blocks;
-using Siemens.Welrator.HwConfiguration.BusinessLogic.Acf.Devices;
 using DomainEntityId = Siemens.Automation.DomainObject.DomainEntityId;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Navigator
