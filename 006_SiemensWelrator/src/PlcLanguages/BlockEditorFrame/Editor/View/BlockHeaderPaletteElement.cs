@@ -32,7 +32,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
   /// <summary>
   /// Palette element showing the block title and the block comment in the block editor header
   /// </summary>
-  public class BlockHeaderPaletteElement : LanguagePaletteBaseElement, IBlockHeaderPalette
+  public class BlockHeaderPaletteElement : LanguagePaletteBaseElement, IBlockHeaderPalette, ILanguagePaletteBase
   {
 
     private int m_CommentWantedHeight;

@@ -27,7 +27,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
     /// It is derived from PaletteElement. Furthermore it can contain a title.
     /// </summary>
     [DebuggerDisplay("{GetType().ToString()} Index = {Index} Selected = {Selected} ContainsFocus = {ContainsFocus}")]
-    public abstract class LanguagePaletteBaseElement : PaletteElement, ILanguagePaletteBase
+    public abstract class LanguagePaletteBaseElement : PaletteElement, ILanguagePaletteBase, ILayoutable
     {
         private int m_TitleWidth = 600;
         private bool m_HasTitle;

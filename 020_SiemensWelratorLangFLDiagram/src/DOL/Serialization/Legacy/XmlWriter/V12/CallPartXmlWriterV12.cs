@@ -16,6 +16,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.XmlWriter.V12
     internal class CallPartXmlWriterV12
         : PartXmlWriterV12
         , IExchangeCallPartV12
+        , IWriteXmlV12
     {
         #region Data
 

@@ -15,6 +15,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.XmlWriter.V12
     internal class InstructionPartXmlWriterV12
         : PartXmlWriterV12
         , IExchangeInstructionPartV12
+        , IWriteXmlV12
     {
         #region Data
 

@@ -10,7 +10,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.TextLadContentToTex
     /// An ordered list of elements; Add keeps insertion order and accepts duplicates.
     /// </summary>
     [DebuggerDisplay("Rung: Elements = {Elements.Count}")]
-    internal class Rung : IRung
+    internal class Rung : IRung, IEnumerable<IRungElement>
     {
         public IList<IRungElement> Elements { get; } = new List<IRungElement>();
 
