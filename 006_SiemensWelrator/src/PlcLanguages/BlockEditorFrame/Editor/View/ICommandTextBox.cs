@@ -1,5 +1,6 @@
 using System.Drawing;
 using Siemens.Automation.Basics;
+using Siemens.Automation.UI.Controls.NCPaintSupport;
 using Siemens.Automation.UI.Controls.WindowlessFramework;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
@@ -7,7 +8,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
     /// <summary>
     /// The command text box of the PLC languages (implemented by CollapsableTextBoxElement, CommandTextBoxElement).
     /// </summary>
-    public interface ICommandTextBox
+    public interface ICommandTextBox : ITextBoxElement
     {
         string AccessibleName { get; set; }
 
