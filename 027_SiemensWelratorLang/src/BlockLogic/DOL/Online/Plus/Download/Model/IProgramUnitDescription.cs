@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model
     /// <summary>
     /// The program unit description, as its users call it.
     /// </summary>
-    public interface IProgramUnitDescription
+    public interface IProgramUnitDescription : IObjectDescription, System.IEquatable<IProgramUnitDescription>
     {
     }
 }

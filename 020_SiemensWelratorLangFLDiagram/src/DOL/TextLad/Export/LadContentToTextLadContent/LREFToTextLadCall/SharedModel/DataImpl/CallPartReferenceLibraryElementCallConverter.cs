@@ -9,7 +9,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
     /// <summary>
     /// DTO <see cref="ICallPartReferenceLibraryElementCallData"/>.
     /// </summary>
-    internal class CallPartReferenceLibraryElementCallConverter : ICallPartReferenceLibraryElementCallData, IExchangeCallPartReferenceLibraryElementCallConverter
+    internal class CallPartReferenceLibraryElementCallConverter : ICallPartReferenceLibraryElementCallData, IExchangeCallPartReferenceLibraryElementCallConverter,
+        IFldElement<IExchangeCallPartReferenceLibraryElementCallConverter, ICallPartReferenceLibraryElementCallData>
     {
         /// <inheritdoc/>
         public int UId { get; private set; }

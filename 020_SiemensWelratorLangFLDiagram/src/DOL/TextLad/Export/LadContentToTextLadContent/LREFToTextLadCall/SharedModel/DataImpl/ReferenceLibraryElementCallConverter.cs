@@ -11,7 +11,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
     /// <summary>
     /// DTO <see cref="IReferenceLibraryElementCallData"/>.
     /// </summary>
-    internal class ReferenceLibraryElementCallConverter : IReferenceLibraryElementCallData, IExchangeReferenceLibraryElementCallConverter, IReferenceLibraryElementCallOutputData
+    internal class ReferenceLibraryElementCallConverter : IReferenceLibraryElementCallData, IExchangeReferenceLibraryElementCallConverter, IReferenceLibraryElementCallOutputData,
+        IFldElement<IExchangeReferenceLibraryElementCallConverter, IReferenceLibraryElementCallData>
     {
         /// <inheritdoc/>
         public int UId { get; private set; }
