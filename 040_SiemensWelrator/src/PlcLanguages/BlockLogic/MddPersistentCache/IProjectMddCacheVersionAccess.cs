@@ -5,7 +5,7 @@ internal interface IProjectMddCacheVersionAccess
     /// <summary>
     /// Null when the project stores no cache version yet.
     /// </summary>
-    ProjectMddCacheVersion? ReadProjectMddCacheVersion();
+    ProjectMddCacheVersion ReadProjectMddCacheVersion();
 
     /// <summary>
     /// Overwrites the version stored with the project.

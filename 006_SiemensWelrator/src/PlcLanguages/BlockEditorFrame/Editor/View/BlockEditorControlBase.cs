@@ -2661,6 +2661,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
 
         Rectangle IUIControl.Bounds
         {
+            get
+            {
+                return base.Bounds;
+            }
             set
             {
                 base.Bounds = value;
