@@ -12,6 +12,9 @@ using Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration.NamedV
 
 namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding
 {
+    // The semantic model's declaration (of the intellisense filter), not the block interface's, which its namespace holds.
+    using IDeclaration = Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration.IDeclaration;
+
     /// <summary>
     /// Filter that checks if named value types may be accessed in an IL unit
     /// </summary>

@@ -11,6 +11,6 @@ namespace Siemens.Welrator.Lang.Build.DOLInternal.MakeWorkflow.CompilerRunner
     {
         IEntityCompiler Compiler { get; }
 
-        ICompileResultSynchronizer CreateSynchronizer(Build.DOLInternal.MakeWorkflow.Logging.ICompileLogger logger, CompileResult compileResult);
+        ICompileResultSynchronizer CreateSynchronizer(Build.DOLInternal.MakeWorkflow.Logging.ICompileLogger logger, EntityCompiler.CompileResult compileResult);
     }
 }
