@@ -3,6 +3,9 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.Fingerprint.Source.Impl.Common.Semanti
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Fingerprint.Source.Impl.NetBased.ElementProvider
 {
+    // The net reader's pin (the namespace Siemens.Welrator.Lang.FLDiagram holds a pin type of the same name).
+    using IPin = Siemens.Welrator.Lang.FLDiagram.DOL.Fingerprint.Source.Impl.Common.SemanticAwareNetReader.IPin;
+
     /// <summary>
     /// Exactly one of Con, Wire or Label is set, by constructor; Part, Reference and Net are never
     /// assigned.

@@ -5,6 +5,9 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.Fingerprint.Source.Impl.Common.Semanti
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Fingerprint.Source.Impl.NetBased.ElementProvider
 {
+    // The net reader's pin (the namespace Siemens.Welrator.Lang.FLDiagram holds a pin type of the same name).
+    using IPin = Siemens.Welrator.Lang.FLDiagram.DOL.Fingerprint.Source.Impl.Common.SemanticAwareNetReader.IPin;
+
     /// <summary>
     /// Pins are copied into an array at construction, so the lazy pin sequence runs once and later
     /// enumeration repeats the same pins.
