@@ -1,279 +1,129 @@
-// Stand-in for the host framework: Siemens.Automation.UI.Controls.WindowlessFramework class TextBoxElement, a windowless
-// text element: it keeps its text, font, selection and bounds itself and, while it is activated, shows them in a WinForms
-// text box (its associated control) whose keys, mouse and text changes it passes to its On... methods.
+// Stands in for the host framework's Siemens.Automation.UI.Controls.WindowlessFramework.TextBoxElement: a windowless element
+// that edits text through an associated WinForms text box; the text box is placed on the host's control over the element
+// while the element has the focus, and taken off again when it loses it.
 using System;
-using System.ComponentModel;
-using System.Drawing;
 using System.Windows.Forms;
 
 namespace Siemens.Automation.UI.Controls.WindowlessFramework
 {
-    public class TextBoxElement : UIElement, IDisposable
+    public class TextBoxElement : UIElement
     {
-        private string m_Text = string.Empty;
-        private Font m_Font;
-        private Rectangle m_Bounds;
-        private bool m_Multiline;
-        private int m_SelectionStart;
-        private int m_SelectionLength;
+        private readonly TextBox m_TextBox = new TextBox { BorderStyle = BorderStyle.None, Visible = false };
+        private bool m_AssociatedControlInitialized;
 
-        public event EventHandler SizeChanged;
-
-        public event EventHandler GotFocus;
-
-        public event EventHandler LostFocus;
-
-        public event CancelEventHandler Validating;
-
-        /// <summary>The text box that shows the element while it is activated (null otherwise).</summary>
-        public Control AssociatedControl { get; private set; }
-
-        public bool IsDisposed { get; private set; }
-
-        public virtual string Text
+        public TextBoxElement()
         {
-            get { return AssociatedControl != null ? AssociatedControl.Text : m_Text; }
-            set
-            {
-                string text = value ?? string.Empty;
-                if (text == Text)
-                {
-                    return;
-                }
-                m_Text = text;
-                if (AssociatedControl != null)
-                {
-                    AssociatedControl.Text = text;
-                }
-                else
-                {
-                    OnTextChanged(EventArgs.Empty);
-                }
-            }
+            m_TextBox.TextChanged += (sender, e) => OnTextChanged(e);
         }
 
-        public Font Font
+        /// <summary>The WinForms text box that does the editing.</summary>
+        protected Control AssociatedControl => m_TextBox;
+
+        public override string Text
         {
-            get { return m_Font; }
-            set
-            {
-                if (Equals(m_Font, value))
-                {
-                    return;
-                }
-                m_Font = value;
-                if (AssociatedControl != null && value != null)
-                {
-                    AssociatedControl.Font = value;
-                }
-                OnFontChanged(EventArgs.Empty);
-            }
+            get { return m_TextBox.Text; }
+            set { m_TextBox.Text = value ?? string.Empty; }
         }
 
         public bool Multiline
         {
-            get { return m_Multiline; }
-            set
-            {
-                m_Multiline = value;
-                if (AssociatedControl is TextBox textBox)
-                {
-                    textBox.Multiline = value;
-                }
-            }
+            get { return m_TextBox.Multiline; }
+            set { m_TextBox.Multiline = value; }
+        }
+
+        public bool ReadOnly
+        {
+            get { return m_TextBox.ReadOnly; }
+            set { m_TextBox.ReadOnly = value; }
         }
 
         public int SelectionStart
         {
-            get { return AssociatedControl is TextBox textBox ? textBox.SelectionStart : m_SelectionStart; }
-            set
-            {
-                m_SelectionStart = value;
-                if (AssociatedControl is TextBox textBox)
-                {
-                    textBox.SelectionStart = value;
-                }
-            }
+            get { return m_TextBox.SelectionStart; }
+            set { m_TextBox.SelectionStart = value; }
         }
 
         public int SelectionLength
         {
-            get { return AssociatedControl is TextBox textBox ? textBox.SelectionLength : m_SelectionLength; }
-            set
+            get { return m_TextBox.SelectionLength; }
+            set { m_TextBox.SelectionLength = value; }
+        }
+
+        /// <summary>The widths of the element's border (none by default).</summary>
+        public NCPaintSupport.BorderWidth BorderWidth { get; set; } = new NCPaintSupport.BorderWidth(0, 0, 0, 0);
+
+        /// <summary>The selected text; setting it replaces the selection.</summary>
+        public string SelectedText
+        {
+            get { return m_TextBox.SelectedText; }
+            set { m_TextBox.SelectedText = value ?? string.Empty; }
+        }
+
+        /// <summary>The zoom of the host element the text box is drawn on (1 outside a host).</summary>
+        public float ScaleFactor => FindHostElement()?.ScaleTransform ?? 1f;
+
+        /// <summary>
+        /// Gives the focus to the next (or previous) sibling of the given element that can take it; false when there is
+        /// none.
+        /// </summary>
+        public bool SelectNextUIElement(UIElement uiElt, bool forward)
+        {
+            UIElement parent = uiElt?.Parent;
+            if (parent == null)
+                return false;
+            UIElementCollection siblings = parent.ChildUIElements;
+            int index = siblings.IndexOf(uiElt);
+            for (int i = index + (forward ? 1 : -1); i >= 0 && i < siblings.Count; i += forward ? 1 : -1)
             {
-                m_SelectionLength = value;
-                if (AssociatedControl is TextBox textBox)
-                {
-                    textBox.SelectionLength = value;
-                }
+                UIElement sibling = siblings[i];
+                if (sibling.TabStop && sibling.CanFocus && sibling.Focus())
+                    return true;
             }
+            return false;
         }
 
-        public Rectangle Bounds
-        {
-            get { return m_Bounds; }
-            set
-            {
-                bool sizeChanged = m_Bounds.Size != value.Size;
-                m_Bounds = value;
-                if (AssociatedControl != null)
-                {
-                    AssociatedControl.Bounds = value;
-                }
-                if (sizeChanged)
-                {
-                    SizeChanged?.Invoke(this, EventArgs.Empty);
-                }
-            }
-        }
-
-        public Size Size
-        {
-            get { return m_Bounds.Size; }
-            set { Bounds = new Rectangle(m_Bounds.Location, value); }
-        }
-
-        public int Width
-        {
-            get { return m_Bounds.Width; }
-            set { Bounds = new Rectangle(m_Bounds.X, m_Bounds.Y, value, m_Bounds.Height); }
-        }
-
-        public int Height
-        {
-            get { return m_Bounds.Height; }
-            set { Bounds = new Rectangle(m_Bounds.X, m_Bounds.Y, m_Bounds.Width, value); }
-        }
-
-        public int Top
-        {
-            get { return m_Bounds.Y; }
-            set { Bounds = new Rectangle(m_Bounds.X, value, m_Bounds.Width, m_Bounds.Height); }
-        }
-
-        /// <summary>Shows the element in a text box (if it is not shown already) and gives that the focus.</summary>
-        public bool Focus()
-        {
-            Activate();
-            return AssociatedControl.Focus();
-        }
-
-        /// <summary>Shows the element in a text box of its own.</summary>
-        public void Activate()
-        {
-            if (AssociatedControl != null)
-            {
-                return;
-            }
-            AssociatedControl = new TextBox();
-            InitAssociatedControl();
-        }
-
-        /// <summary>Ends showing the element in a text box; the text and selection stay with the element.</summary>
-        public void Deactivate()
-        {
-            if (AssociatedControl != null)
-            {
-                OnElementDeActivation(EventArgs.Empty);
-            }
-        }
-
-        public Graphics CreateGraphics()
-        {
-            return AssociatedControl != null ? AssociatedControl.CreateGraphics() : Graphics.FromHwnd(IntPtr.Zero);
-        }
-
-        public Point PointToScreen(Point point)
-        {
-            return AssociatedControl != null ? AssociatedControl.PointToScreen(point) : new Point(point.X + m_Bounds.X, point.Y + m_Bounds.Y);
-        }
-
-        public Point PointToClient(Point point)
-        {
-            return AssociatedControl != null ? AssociatedControl.PointToClient(point) : new Point(point.X - m_Bounds.X, point.Y - m_Bounds.Y);
-        }
-
-        public void SuspendLayout()
-        {
-            AssociatedControl?.SuspendLayout();
-        }
-
-        public void ResumeLayout()
-        {
-            AssociatedControl?.ResumeLayout();
-        }
-
-        /// <summary>Fills the newly created text box from the element and connects its events.</summary>
+        /// <summary>Called once, before the associated text box is first shown.</summary>
         protected virtual void InitAssociatedControl()
         {
-            TextBox textBox = (TextBox)AssociatedControl;
-            textBox.Multiline = m_Multiline;
-            textBox.Text = m_Text;
-            if (m_Font != null)
-            {
-                textBox.Font = m_Font;
-            }
-            textBox.Bounds = m_Bounds;
-            textBox.KeyDown += (sender, e) => OnKeyDown(e);
-            textBox.KeyUp += (sender, e) => OnKeyUp(e);
-            textBox.MouseDown += (sender, e) => OnMouseDown(e);
-            textBox.TextChanged += (sender, e) =>
-            {
-                m_Text = textBox.Text;
-                OnTextChanged(e);
-            };
-            textBox.GotFocus += (sender, e) => GotFocus?.Invoke(this, e);
-            textBox.LostFocus += (sender, e) => LostFocus?.Invoke(this, e);
-            textBox.Validating += (sender, e) => Validating?.Invoke(this, e);
         }
 
-        /// <summary>Keeps the text and selection of the text box and lets the text box go.</summary>
+        /// <summary>Called when the element loses the focus and its text box is taken off the host.</summary>
         protected virtual void OnElementDeActivation(EventArgs eventArgs)
         {
-            if (AssociatedControl is TextBox textBox)
+        }
+
+        protected override void OnGotFocus(EventArgs e)
+        {
+            if (!m_AssociatedControlInitialized)
             {
-                m_Text = textBox.Text;
-                m_SelectionStart = textBox.SelectionStart;
-                m_SelectionLength = textBox.SelectionLength;
+                m_AssociatedControlInitialized = true;
+                InitAssociatedControl();
             }
-            AssociatedControl?.Dispose();
-            AssociatedControl = null;
+            HostElement host = FindHostElement();
+            if (host != null && m_TextBox.Parent != host.Control)
+                host.Control.Controls.Add(m_TextBox);
+            m_TextBox.Bounds = new System.Drawing.Rectangle(LocationToHost, Size);
+            m_TextBox.Font = Font;
+            m_TextBox.Visible = true;
+            base.OnGotFocus(e);
         }
 
-        protected virtual void OnFontChanged(EventArgs eventArgs)
+        protected override void OnLostFocus(EventArgs e)
         {
+            m_TextBox.Visible = false;
+            m_TextBox.Parent?.Controls.Remove(m_TextBox);
+            OnElementDeActivation(e);
+            base.OnLostFocus(e);
         }
 
-        protected virtual void OnKeyDown(KeyEventArgs e)
-        {
-        }
-
-        protected virtual void OnKeyUp(KeyEventArgs e)
-        {
-        }
-
-        protected virtual void OnMouseDown(MouseEventArgs e)
-        {
-        }
-
-        protected virtual void OnTextChanged(EventArgs eventArgs)
-        {
-        }
-
-        public void Dispose()
-        {
-            Dispose(true);
-            GC.SuppressFinalize(this);
-        }
-
-        protected virtual void Dispose(bool disposing)
+        protected override void Dispose(bool disposing)
         {
             if (disposing)
             {
-                AssociatedControl?.Dispose();
-                AssociatedControl = null;
+                m_TextBox.Parent?.Controls.Remove(m_TextBox);
+                m_TextBox.Dispose();
             }
-            IsDisposed = true;
+            base.Dispose(disposing);
         }
     }
 }
