@@ -13,6 +13,9 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 		/// <summary>The font in the editing language.</summary>
 		Font Font { get; }
 
+		/// <summary>The greatest size of the string in the fonts of all languages.</summary>
+		Size MaxSize(string s, Graphics graphics, bool windowsCE);
+
 		/// <summary>The font of the language.</summary>
 		Font this[string languageName] { get; }
 

@@ -7,5 +7,8 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 	{
 		/// <summary>Whether the text is empty in the language of the given name.</summary>
 		bool IsEmpty(string languageName);
+
+		/// <summary>The texts by language as the runtime transfer takes them.</summary>
+		System.Collections.IDictionary TextHashtableForES2RT { get; }
 	}
 }
