@@ -212,7 +212,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                         // returned, rather than the base filter.
                         if (IsTag(applicableType) && DataTypeInfoService != null && hmiTag.Manager != null)
                         {
-                            additionalSelector = hmiTag.Manager.BuildDataTypeSelector((InternalDataTypes)DataTypeInfoService.InternalDataType, null);
+                            additionalSelector = ((IHmiTagManager)hmiTag.Manager).BuildDataTypeSelector((InternalDataTypes)DataTypeInfoService.InternalDataType, null);
                         }
                         break;
                     default:

@@ -3090,7 +3090,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
         /// <returns>True, to copy reference, false otherwise.</returns>
         protected override bool ForceCopyReference(ObjectIteratorState state)
         {
-            string refName = state.ReferenceName;
+            string refName = state.PropertyName;
             // The four alarm message handles are always carried over on replace, even when the new
             // object already has a value.
             if ((refName == "LimitHighMessageHandle") || (refName == "LimitHighLowMessageHandle") || (refName == "LimitLowHighMessageHandle") || (refName == "LimitLowMessageHandle"))
