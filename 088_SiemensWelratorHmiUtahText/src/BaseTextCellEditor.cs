@@ -36,7 +36,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
             // Assumes the context is also an IServiceProvider that offers an IEventManager;
             // otherwise the cast or the event lookup fails.
             evtMgr = ((IServiceProvider)context).GetService(typeof(IEventManager)) as IEventManager;
-            IUtahEvent startEditEvent = evtMgr["StartEdit"];
+            IEvent startEditEvent = evtMgr["StartEdit"];
             // StartEdit is raised before the base edit begins, so listeners react before the
             // editor opens.
             startEditEvent.Targets(this, null);
@@ -61,7 +61,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
             }
             // Raised after the base has finished, whether it succeeded or failed.
             IEventManager evtMgr = ((IServiceProvider)context).GetService(typeof(Siemens.Welrator.Hmi.Utah.Common.Services.IEventManager)) as IEventManager;
-            IUtahEvent endEditEvent = evtMgr["EndEdit"];
+            IEvent endEditEvent = evtMgr["EndEdit"];
             endEditEvent.Targets(this, null);
         }
     }
