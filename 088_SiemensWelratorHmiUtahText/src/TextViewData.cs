@@ -168,6 +168,10 @@ namespace Siemens.Welrator.Hmi.Utah.Text
             {
                 return grouping;
             }
+            set
+            {
+                grouping = value;
+            }
         }
         #endregion
 

@@ -55,9 +55,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			get { return this.owner.ManagerHost; }
 		}
 
-		public IList GetReferencesByType(Type hmiType)
+		public IHmiObjectHandleList GetReferencesByType(Type hmiType)
 		{
-			ArrayList handles = new ArrayList();
+			HmiObjectHandleList handles = new HmiObjectHandleList();
 			foreach (HmiObjectHandle handle in this.references)
 			{
 				if (hmiType == null || handle.HmiTypeFullName == hmiType.FullName)

@@ -10,7 +10,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		IManagerHost ManagerHost { get; }
 
 		/// <summary>The handles (HmiObjectHandle) of the objects of the type.</summary>
-		IList GetReferencesByType(Type hmiType);
+		IHmiObjectHandleList GetReferencesByType(Type hmiType);
 
 		bool Contains(HmiObjectHandle handle);
 	}
