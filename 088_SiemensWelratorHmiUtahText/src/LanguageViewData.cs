@@ -741,8 +741,8 @@ namespace Siemens.Welrator.Hmi.Utah.Text
             }
             else
             {
-                SystemDiagnosis.ShowOutputWindow();
-                SystemDiagnosis.AddMessage(this, OutputChannels.Error, 0, MessageLevels.Error, ex.Message, null, ex);
+                SystemDiagnosis.ErrorService.ShowOutputWindow();
+                SystemDiagnosis.ErrorService.AddMessage(this, OutputChannels.Error, 0, MessageLevels.Error, ex.Message, null, ex);
             }
         }
 
@@ -770,8 +770,8 @@ namespace Siemens.Welrator.Hmi.Utah.Text
             }
             else
             {
-                SystemDiagnosis.ShowOutputWindow();
-                SystemDiagnosis.AddMessage(this, OutputChannels.Error, 0, MessageLevels.Error, message);
+                SystemDiagnosis.ErrorService.ShowOutputWindow();
+                SystemDiagnosis.ErrorService.AddMessage(this, OutputChannels.Error, 0, MessageLevels.Error, message);
             }
         }
 

@@ -81,7 +81,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text.UI
                                 {
                                     // If the source row cannot be read, the new object is kept
                                     // without ranges and the error is only logged.
-                                    SystemDiagnosis.AddMessageToLogFile(this, ex);
+                                    SystemDiagnosis.ErrorService.AddMessageToLogFile(this, ex);
                                     return;
                                 }
 
