@@ -3285,7 +3285,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
             if (tagCore.IsChildTag(newParent))
             {
                 HmiObjectHandle parent = TagPersistObject.Parent;
-                parent.HmiType = HmiType;
+                parent = new HmiObjectHandle(HmiType, parent.Id);
                 TagPersistObject.Parent = parent;
             }
 
@@ -5126,7 +5126,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
             // The removed object's name is always freed in the device's default system folder,
             // arrays included.
             IHmiObject transientFolder = Manager.GetDefaultSystemFolder(this.Device);
-            this.DatabaseNameService.FreeHmiObjectNames(this.HmiType, new string[] { hmiObject.TechnologicalName }, new List<Guid> { ((ICachedObject)transientFolder).Id }.GetEnumerator());
+            this.DatabaseNameService.FreeHmiObjectNames(this.HmiType, new string[] { hmiObject.TechnologicalName }.GetEnumerator(), new List<Guid> { ((ICachedObject)transientFolder).Id }.GetEnumerator());
         }
 
         /// <summary>

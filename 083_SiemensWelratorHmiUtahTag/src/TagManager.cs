@@ -280,7 +280,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 				foreach ( HmiObjectHandle handle in ((HmiObjectHandleFilter)parentFilter).Handles ) {
 					HmiObjectHandle parentFolderHandle = this.GetParentFolderHandle( handle );
 					if ( parentFolderHandle.IsEmpty == false && handle != parentFolderHandle) {
-						((List<HmiObjectHandle>)handleList).Remove( handle );
+						handleList.Remove( handle );
 						modified = true;
 						handleList.Add( parentFolderHandle );
 					}
@@ -428,7 +428,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 			// or an array tag
 			string rootTagName;
 			int rootTagIndex;
-			rootTagName = rootArrayParts[0].EndsWith( ']' ) && ParseArrayElement( rootArrayParts[0], out rootTagName, out rootTagIndex ) ? rootTagName : rootArrayParts[0];
+			rootTagName = rootArrayParts[0].EndsWith( "]" ) && ParseArrayElement( rootArrayParts[0], out rootTagName, out rootTagIndex ) ? rootTagName : rootArrayParts[0];
 
 			// Do a special query to look for the root tag
 			memberSelector.RemoveFilterOfType( typeof( NameFilter ) );

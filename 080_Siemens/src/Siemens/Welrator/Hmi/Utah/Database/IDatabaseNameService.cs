@@ -19,6 +19,9 @@ namespace Siemens.Welrator.Hmi.Utah.Database
 		/// <summary>In how many of the folders an object has the value.</summary>
 		int ExistHmiProperty(Type hmiType, string propertyName, long value, IEnumerator folders);
 
+		/// <summary>Whether an object in the folder has the value (1, else 0).</summary>
+		int ExistHmiProperty(Type hmiType, string propertyName, long value, Guid folder);
+
 		/// <summary>Frees the value in the folders; whether it was taken.</summary>
 		bool FreeHmiProperty(Type hmiType, string propertyName, long value, IEnumerator folders);
 

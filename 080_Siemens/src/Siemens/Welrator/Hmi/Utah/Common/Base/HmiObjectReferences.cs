@@ -108,6 +108,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			return objects;
 		}
 
+		public HmiObjectHandle this[int index]
+		{
+			get { return (HmiObjectHandle)this.references[index]; }
+		}
+
 		public int Count
 		{
 			get { return this.references.Count; }

@@ -13,5 +13,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		IHmiObjectHandleList GetReferencesByType(Type hmiType);
 
 		bool Contains(HmiObjectHandle handle);
+
+		/// <summary>The handle at the index.</summary>
+		HmiObjectHandle this[int index] { get; }
 	}
 }
