@@ -91,6 +91,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			return null;
 		}
 
+		/// <summary>The prototype of the sub type, with the init data, for the device of the object of the handle.</summary>
+		public IHmiObject GetHmiPrototype(HmiObjectHandle refHandle, Type subType, IDictionary initData)
+		{
+			return this.GetHmiPrototype(refHandle.GetHmiBaseObject(this.Context)?.Device, subType, initData);
+		}
+
 		/// <summary>Makes sure the objects the selector chooses are loaded.</summary>
 		public void EnsureObjectsLoaded(IHmiObjectMemberSelector memberSelector)
 		{

@@ -22,5 +22,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 
 		/// <summary>Its children that the selector chooses, of the type (of any type for null).</summary>
 		IHmiObjectCollection GetChildCollection(IHmiObjectMemberSelector selector, Type hmiType, ITypeDescriptorContext typeContext);
+
+		IHmiObjectCollection GetChildCollection(IHmiObjectMemberSelector selector, Type hmiType);
 	}
 }
