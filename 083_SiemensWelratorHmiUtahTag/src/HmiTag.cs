@@ -3090,7 +3090,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
         /// <returns>True, to copy reference, false otherwise.</returns>
         protected override bool ForceCopyReference(ObjectIteratorState state)
         {
-            string refName = state.ReferenceName;
+            string refName = state.PropertyName;
             // The four alarm message handles are always carried over on replace, even when the new
             // object already has a value.
             if ((refName == "LimitHighMessageHandle") || (refName == "LimitHighLowMessageHandle") || (refName == "LimitLowHighMessageHandle") || (refName == "LimitLowMessageHandle"))
@@ -3285,7 +3285,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
             if (tagCore.IsChildTag(newParent))
             {
                 HmiObjectHandle parent = TagPersistObject.Parent;
-                parent.HmiType = HmiType;
+                parent = new HmiObjectHandle(HmiType, parent.Id);
                 TagPersistObject.Parent = parent;
             }
 
@@ -5126,7 +5126,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
             // The removed object's name is always freed in the device's default system folder,
             // arrays included.
             IHmiObject transientFolder = Manager.GetDefaultSystemFolder(this.Device);
-            this.DatabaseNameService.FreeHmiObjectNames(this.HmiType, new string[] { hmiObject.TechnologicalName }, new List<Guid> { ((ICachedObject)transientFolder).Id }.GetEnumerator());
+            this.DatabaseNameService.FreeHmiObjectNames(this.HmiType, new string[] { hmiObject.TechnologicalName }.GetEnumerator(), new List<Guid> { ((ICachedObject)transientFolder).Id }.GetEnumerator());
         }
 
         /// <summary>

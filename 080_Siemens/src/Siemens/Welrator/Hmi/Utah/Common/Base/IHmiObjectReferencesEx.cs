@@ -10,8 +10,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		IManagerHost ManagerHost { get; }
 
 		/// <summary>The handles (HmiObjectHandle) of the objects of the type.</summary>
-		IList GetReferencesByType(Type hmiType);
+		IHmiObjectHandleList GetReferencesByType(Type hmiType);
 
 		bool Contains(HmiObjectHandle handle);
+
+		/// <summary>The handle at the index.</summary>
+		HmiObjectHandle this[int index] { get; }
 	}
 }
