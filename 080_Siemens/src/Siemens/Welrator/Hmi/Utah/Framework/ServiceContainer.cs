@@ -14,7 +14,7 @@ using Siemens.Welrator.Hmi.Utah.SystemDiagnosis;
 namespace Siemens.Welrator.Hmi.Utah.Framework
 {
     [UtahSerializable]
-    public abstract class ServiceContainer : IUtahServiceContainer
+    public abstract partial class ServiceContainer : IUtahServiceContainer
     {
         #region Fields
 
