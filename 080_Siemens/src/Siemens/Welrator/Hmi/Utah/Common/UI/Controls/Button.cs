@@ -12,6 +12,18 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 	public class Button : System.Windows.Forms.Button, IAutotestSupport
 	{
 		private readonly TestInfoHolder testInfoHolder = new TestInfoHolder();
+		private bool isAcceptButton;
+
+		/// <summary>Whether the button is the accept button of its dialog (drawn as the default button).</summary>
+		public bool IsAcceptButton
+		{
+			get { return this.isAcceptButton; }
+			set
+			{
+				this.isAcceptButton = value;
+				this.NotifyDefault(value);
+			}
+		}
 		private System.Windows.Forms.ToolTip toolTip;
 		private string toolTipText = string.Empty;
 

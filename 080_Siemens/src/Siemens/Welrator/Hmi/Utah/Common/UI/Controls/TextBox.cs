@@ -55,6 +55,27 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 			}
 		}
 
+		/// <summary>
+		/// Whether the new text meets the advanced constraints (each constraint sees the text before
+		/// and after the change); with showMessage, a refusal is shown in a balloon.
+		/// </summary>
+		protected bool IsInputConstraintsValidValue(string previousText, string newText, bool showMessage)
+		{
+			foreach (Siemens.Welrator.Hmi.Utah.Common.Base.IUserInputConstraints constraints in this.userInputConstraints ?? new Siemens.Welrator.Hmi.Utah.Common.Base.IUserInputConstraints[0])
+			{
+				string userMessage;
+				if (constraints != null && !constraints.MatchAdvancedConstraints(previousText, newText, out userMessage))
+				{
+					if (showMessage && !string.IsNullOrEmpty(userMessage))
+					{
+						this.ShowBalloon(userMessage);
+					}
+					return false;
+				}
+			}
+			return true;
+		}
+
 		/// <summary>Offers completions while typing; none where null.</summary>
 		public IAutoCompletionSolutionProvider SolutionProvider { get; set; }
 

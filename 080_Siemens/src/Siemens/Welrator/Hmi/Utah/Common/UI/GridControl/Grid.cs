@@ -105,7 +105,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
         protected StockLayoutManager stockLayoutManager;
 
         /// <summary>The stock layout for column and row header.</summary>
-        private StockLayout stockLayout = null;
+        private StockLayout stockLayout = StockLayout.UserDefinedLayout;
 
         /// <summary>Indexer implementation class to follow the usual pattern to get xxx[] behind the xxx - like in grid.ColumnHeaders[...].</summary>
         private ColumnHeaderProxy columnHeaderProxy;

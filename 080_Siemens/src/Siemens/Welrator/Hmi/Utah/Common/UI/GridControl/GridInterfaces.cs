@@ -125,6 +125,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
     {
         UserControl BaseControl { get; }
 
+        /// <summary>Whether the grid control is disposed.</summary>
+        bool IsDisposed { get; }
+
         /// <summary>
         /// The data source the grid displays.
         /// </summary>

@@ -531,7 +531,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
                     this.grid1.Bodies[0].ClearVisibleRows();
                     foreach (Column col in this.grid1.Bodies[0].Columns)
                     {
-                        viewData.AddColumn(col.Identifier, col.Identifier, null);
+                        viewData.AddColumn(col.Identifier, col.Identifier, null, 0);
                     }
                 }
                 this.viewData = viewData;
