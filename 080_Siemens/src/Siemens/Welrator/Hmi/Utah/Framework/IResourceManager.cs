@@ -24,6 +24,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 		IResource GetResourceSet(Type destinationID);
 		Type GetResourceType(string resourceName, Type destinationID);
 		IContextMenuResource CreateContextMenuForInstance(Type snapInType);
+		/// <summary>Fills the context menu with the entries of the snap-in's instances.</summary>
+		void CreateContextMenuForInstance(Type snapInType, IContextMenuResource contextMenu);
 		IContextMenuResource CreateContextMenuForType(Type snapInType);
 		IContextMenuResource CreateEmptyContextMenu();
 		bool IsGlobalCommand(string intName);

@@ -712,7 +712,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 		private void ObjectRenamedEventHandler(object Source, ObjectRenamedEventArgs e)
 		{
 			currentNodeFound = null;
-			IHmiObject renamedObject = CheckIfHmiObject(e.Object, e.Handle);
+			IHmiObject renamedObject = CheckIfHmiObject(e.Object as IHmiObject, e.Handle);
 			FindNode(Nodes, renamedObject.Handle);
 
 			if (currentNodeFound != null)
