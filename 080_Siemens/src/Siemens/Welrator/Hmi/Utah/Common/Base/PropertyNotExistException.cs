@@ -1,25 +1,18 @@
 using System;
 
+
 namespace Siemens.Welrator.Hmi.Utah.Common.Base
 {
-	/// <summary>
-	/// An object was asked for a property it does not have.
-	/// </summary>
+	/// <summary>A property (e.g. a value of a device type) asked for by a name that does not exist.</summary>
 	[Serializable]
 	public class PropertyNotExistException : Exception
 	{
-		public PropertyNotExistException()
-		{
-		}
-
 		public PropertyNotExistException(string propertyName)
-			: base(propertyName)
+			: base("The property '" + propertyName + "' does not exist.")
 		{
+			this.PropertyName = propertyName;
 		}
 
-		protected PropertyNotExistException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
-			: base(info, context)
-		{
-		}
+		public string PropertyName { get; }
 	}
 }
