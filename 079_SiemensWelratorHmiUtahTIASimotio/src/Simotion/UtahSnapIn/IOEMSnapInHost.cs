@@ -6,7 +6,7 @@ namespace Simotion.UtahSnapIn
 	/// The workbench host of the HMI snap-in, as the list of integrated projects hands it to the online
 	/// manager.
 	/// </summary>
-	public interface IOEMSnapInHost
+	public interface IOEMSnapInHost : Siemens.Welrator.Hmi.Utah.Common.Base.ISnapInHost
 	{
 	}
 }

@@ -52,6 +52,34 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 			get { return this.snapInHost; }
 		}
 
+		/// <summary>The context of the active project; null while none is active.</summary>
+		private IContext ActiveContext
+		{
+			get { return this.activeHmiProject != null ? this.activeHmiProject.ProjectContext : null; }
+		}
+
+		/// <summary>The command router of the active project.</summary>
+		public Siemens.Welrator.Hmi.Utah.Framework.ICommandRouter CommandRouter
+		{
+			get { return this.ActiveContext?.GetService(typeof(Siemens.Welrator.Hmi.Utah.Framework.ICommandRouter)) as Siemens.Welrator.Hmi.Utah.Framework.ICommandRouter; }
+		}
+
+		public Siemens.Welrator.Hmi.Utah.Common.Services.INameService NameService
+		{
+			get { return this.ActiveContext?.GetService(typeof(Siemens.Welrator.Hmi.Utah.Common.Services.INameService)) as Siemens.Welrator.Hmi.Utah.Common.Services.INameService; }
+		}
+
+		public Siemens.Welrator.Hmi.Utah.Common.Services.IEventManager EventManager
+		{
+			get { return this.ActiveContext?.GetService(typeof(Siemens.Welrator.Hmi.Utah.Common.Services.IEventManager)) as Siemens.Welrator.Hmi.Utah.Common.Services.IEventManager; }
+		}
+
+		/// <summary>The snap-in of the project type.</summary>
+		public ISnapIn ProjectSnapIn
+		{
+			get { return this.snapInHost != null ? this.snapInHost[TypeResolver.Project] : null; }
+		}
+
 		/// <summary>Removing the active project leaves none active.</summary>
 		public override void Remove(object obj)
 		{
