@@ -2007,7 +2007,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion {
 						IHmiObjects manager = mainManagerHost[currentHmiType];
 
 						// The collection is disposed when the block ends, including on continue.
-						using (IHmiObjectCollection collection = manager.GetHmiObjectCollection(null, folder.Handle))
+						using (IHmiObjectCollection collection = manager.GetHmiObjectCollection(null, folder.Handle, null))
 						{
 							// ignore empty collections
 							if (0 == collection.Count)
@@ -2829,7 +2829,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion {
 			{
 				if (null != this.AllProjects.ActiveHmiProject.Project.ManagersInfoPool)
 				{
-					retVal = this.AllProjects.ActiveHmiProject.Project.ManagersInfoPool.GetNodeInfoFromInfoPool(hmiType);
+					retVal = this.AllProjects.ActiveHmiProject.Project.ManagersInfoPool.GetNodeInfoFromInfoPool(TypeResolver.Resolve(hmiType));
 				}
 			}
 			catch (Exception ex)

@@ -201,7 +201,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 				// and the call throws NullReferenceException. That case and a COM failure both
 				// leave the map as it is.
 				i = simotion.OEMSnapInHost as MCOEMWorkbenchLib.IMCOEM_WBServer;
-				i.OpenReadIStreamEx(((ISimotionPersistence)this).StreamName, out stream, ((ISimotionPersistence)this).Version, 0);
+				i.OpenReadIStreamEx(((ISimotionPersistence)this).StreamName, ref stream, ((ISimotionPersistence)this).Version, 0);
 			}
 				catch (System.Runtime.InteropServices.COMException)
 			{
@@ -211,17 +211,17 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 			{
 				return;
 			}
-			uint dummy;
+			uint dummy = 0;
 			byte[] headerBytes;
 			System.Text.ASCIIEncoding ascii;
 			string headerString;
 			int mapLength;
 			int dataLength;
-			uint dummy2;
+			uint dummy2 = 0;
 			try
 			{
 				headerBytes = new byte[TypeMap.HEADERLENGTH];
-				stream.RemoteRead(out headerBytes[0], TypeMap.HEADERLENGTH, out dummy);
+				stream.RemoteRead(ref headerBytes[0], TypeMap.HEADERLENGTH, ref dummy);
 				ascii = new System.Text.ASCIIEncoding();
 				headerString = ascii.GetString(headerBytes);
 				// The first eight ASCII bytes must parse as an integer. A header of "00000008"
@@ -235,7 +235,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 				}
 
 				headerBytes = new byte[dataLength];
-				stream.RemoteRead(out headerBytes[0], (uint)dataLength, out dummy2);
+				stream.RemoteRead(ref headerBytes[0], (uint)dataLength, ref dummy2);
 
 				string mapString = ascii.GetString(headerBytes);
 				int start = 0;
@@ -274,7 +274,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 			try
 			{
 				i = simotion.OEMSnapInHost as MCOEMWorkbenchLib.IMCOEM_WBServer;
-				i.OpenWriteIStreamEx(((ISimotionPersistence)this).StreamName, out stream, ((ISimotionPersistence)this).Version, 0);
+				i.OpenWriteIStreamEx(((ISimotionPersistence)this).StreamName, ref stream, ((ISimotionPersistence)this).Version, 0);
 			}
 			catch (NullReferenceException)
 			{
@@ -310,14 +310,14 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 
 				System.Text.ASCIIEncoding ascii;
 				Byte[] byteString;
-				uint i1;
+				uint i1 = 0;
 				ascii = new System.Text.ASCIIEncoding();
 				byteString = ascii.GetBytes(contentString);
 				byteString = ascii.GetBytes(contentString);
 
 				if (byteString.Length > 0)
 				{
-					stream.RemoteWrite(out byteString[0], (uint)contentString.Length, out i1);
+					stream.RemoteWrite(ref byteString[0], (uint)contentString.Length, ref i1);
 				}
 			}
 			catch (NullReferenceException)
