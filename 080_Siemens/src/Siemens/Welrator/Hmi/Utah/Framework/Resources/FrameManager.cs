@@ -89,6 +89,27 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 			}
 		}
 
+		/// <summary>
+		/// Stores the layout of the docking frames as the setting the frames are recreated from when
+		/// the project opens: per frame its name, its kind ("3" while it slides in, auto-hidden), whether
+		/// it is visible, its custom visible state and its snap-in.
+		/// </summary>
+		public void SaveLastLayout()
+		{
+			System.Text.StringBuilder xml = new System.Text.StringBuilder("<FrameLayout>");
+			foreach (FrameControl frame in this.listFrames)
+			{
+				xml.Append("<FrameControl Name=\"").Append(System.Security.SecurityElement.Escape(frame.Name)).Append("\">")
+					.Append("<TypeFrame>").Append(frame.AutoHide ? "3" : "0").Append("</TypeFrame>")
+					.Append("<VisibleFrame>").Append(frame.Visible ? "true" : "false").Append("</VisibleFrame>")
+					.Append("<CustomVisibleState>").Append(frame.CustomVisibleState).Append("</CustomVisibleState>")
+					.Append("<SnapInTypeName>").Append(System.Security.SecurityElement.Escape(frame.SnapInTypeName)).Append("</SnapInTypeName>")
+					.Append("</FrameControl>");
+			}
+			xml.Append("</FrameLayout>");
+			CachedSettingsHelper.SaveSetting(CustomizationTypes.NamedConnectionPIdDependent, ResourcesStringDefinitions.FrameLayout, xml.ToString(), this.ProjectContext);
+		}
+
 		/// <summary>Takes the active state from all frames (their panels lose the focus).</summary>
 		public void DeactivateAllFrames()
 		{
