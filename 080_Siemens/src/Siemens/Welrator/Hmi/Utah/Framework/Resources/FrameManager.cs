@@ -100,7 +100,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 			foreach (FrameControl frame in this.listFrames)
 			{
 				xml.Append("<FrameControl Name=\"").Append(System.Security.SecurityElement.Escape(frame.Name)).Append("\">")
-					.Append("<TypeFrame>").Append(frame.AutoHide ? "3" : "0").Append("</TypeFrame>")
+					.Append("<TypeFrame>").Append(((IDockableFrame)frame).AutoHide ? "3" : "0").Append("</TypeFrame>")
 					.Append("<VisibleFrame>").Append(frame.Visible ? "true" : "false").Append("</VisibleFrame>")
 					.Append("<CustomVisibleState>").Append(frame.CustomVisibleState).Append("</CustomVisibleState>")
 					.Append("<SnapInTypeName>").Append(System.Security.SecurityElement.Escape(frame.SnapInTypeName)).Append("</SnapInTypeName>")
