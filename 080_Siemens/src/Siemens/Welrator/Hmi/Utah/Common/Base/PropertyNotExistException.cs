@@ -7,10 +7,6 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	[Serializable]
 	public class PropertyNotExistException : Exception
 	{
-		public PropertyNotExistException()
-		{
-		}
-
 		public PropertyNotExistException(string propertyName)
 			: base("The property '" + propertyName + "' does not exist.")
 		{
