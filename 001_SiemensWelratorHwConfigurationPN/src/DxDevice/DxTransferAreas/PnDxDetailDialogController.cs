@@ -1422,16 +1422,16 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
       String ioType = string.Empty;
       if (null != addressObject)
       {
-        PnDxCurrentMnemonicString pnDxCurrentMnemonicString = new PnDxCurrentMnemonicString(m_WorkingContext);
+        Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressMapping.IQCurrentMnemonicString pnDxCurrentMnemonicString = new Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressMapping.IQCurrentMnemonicString(m_WorkingContext);
         // IoType 1 gives the input mnemonic and 2 the output mnemonic. Any other value, including
         // the default 0 for a missing attribute, gives an empty string.
         switch (addressObject.AttributeAccess.GetAnyAttribute<int>("IoType", new AttributeAccessCode(), 0))
         {
           case 1:
-            ioType = pnDxCurrentMnemonicString.InputString.ToString();
+            ioType = pnDxCurrentMnemonicString.Input.ToString();
             break;
           case 2:
-            ioType = pnDxCurrentMnemonicString.OutputString.ToString();
+            ioType = pnDxCurrentMnemonicString.Output.ToString();
             break;
         }
       }
