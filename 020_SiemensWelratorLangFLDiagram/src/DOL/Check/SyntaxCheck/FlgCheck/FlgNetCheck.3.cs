@@ -29,6 +29,21 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
 {
     // IFlgNetCheck (TryGetNames with the same signature and the other checks) is built from the fuller copy in
     // ../IFlgNetCheck.cs.
+#if REPEAT_OF_IFLGNETCHECK
+    interface IFlgNetCheck
+    {
+        /// <summary>
+        /// Try to get symbolic and absolute name from a ident with the given refId.
+        /// </summary>
+        /// <param name="supportIdentification"></param>
+        /// <param name="refId"></param>
+        /// <param name="symbolicName"></param>
+        /// <param name="absoluteName"></param>
+        /// <param name="operandFound"></param>
+        /// <returns></returns>
+        bool TryGetNames(IFlgIdentification supportIdentification, int refId, out string symbolicName, out string absoluteName, out bool operandFound);
+    }
+#endif
 
     /// <summary>
     /// The implementation of the syntax check for FLG editor networks. This class is resposible for the preparing
