@@ -1,4 +1,5 @@
 using Siemens.Welrator.PlcLanguages.BlockLogic;
+using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.Lang.FLDiagram.DebugInfo;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface;

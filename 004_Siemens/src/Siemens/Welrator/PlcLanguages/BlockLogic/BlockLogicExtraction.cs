@@ -458,7 +458,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             return new StatementListUIdProvider(compileUnit, null);
         }
 
-        public IStringUtilities CreateStringUtilities()
+        public _Utilties.IStringUtilities CreateStringUtilities()
         {
             return new StringUtilities();
         }

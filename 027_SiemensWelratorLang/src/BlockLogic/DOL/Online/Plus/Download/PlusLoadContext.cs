@@ -234,7 +234,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 			}
 		}
 
-		public IDownloadSetService DownloadSetService
+		public Siemens.Welrator.Lang.Online.IDownloadSetService DownloadSetService
 		{
 			get
 			{
@@ -245,7 +245,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 				{
 					throw new InvalidOperationException("LoadProvider was loaded in wrong WorkingContext scope. Expected: Project but was " + WorkingContext.Scope);
 				}
-				IDownloadSetServiceFactory downloadSetServiceFactory = (IDownloadSetServiceFactory)this.WorkingContext.DlcManager.Load("Welrator.PlcLanguages.BlockLogic.Online.Plus.DownloadSetServiceFactory", new object[0]);
+				Siemens.Welrator.Lang.Online.IDownloadSetServiceFactory downloadSetServiceFactory = (Siemens.Welrator.Lang.Online.IDownloadSetServiceFactory)this.WorkingContext.DlcManager.Load("Welrator.PlcLanguages.BlockLogic.Online.Plus.DownloadSetServiceFactory", new object[0]);
 				return downloadSetServiceFactory.GetOrCreateDownloadSetService(this.LoadConnection.OfflineTarget);
 			}
 		}

@@ -178,7 +178,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
     public ICommand Command { get { throw new NotSupportedException(); } }
     public bool CPUinRun { get { throw new NotSupportedException(); } }
     public IDomainServiceProcessState DomainServiceProcessState { get { throw new NotSupportedException(); } }
-    public IDownloadSetService DownloadSetService { get { throw new NotSupportedException(); } }
+    public Siemens.Welrator.Lang.Online.IDownloadSetService DownloadSetService { get { throw new NotSupportedException(); } }
     public bool IsUpgradeDownload { get { throw new NotSupportedException(); } }
     public ILoadCommonData LoadCommonData { get { throw new NotSupportedException(); } }
     public ILoadConditionService LoadConditionService { get { throw new NotSupportedException(); } }

@@ -19,7 +19,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Notification.LegacyEv
     /// Make context passed to older event handlers; only PLC, Log and Selection work, and every
     /// other member throws.
     /// </summary>
-    internal class MakeContextForEventing : IMakeContext
+    internal class MakeContextForEventing : Siemens.Welrator.Lang.Build.DOLExternal.IMakeContext
     {
         public MakeContextForEventing(VELVOTROInfo plcInfo, IMakeLogging logger, IParallelMakeSelection selection)
         {
