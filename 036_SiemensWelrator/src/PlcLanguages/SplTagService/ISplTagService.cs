@@ -66,7 +66,7 @@ namespace Siemens.Welrator.PlcLanguages.SplTagService {
         IList FindControllerTargetTagsByName(string tagName, ICoreObject parent, IObjectTypeInfo tagType, bool @dynamic, bool ignoreCase);
         IBLTag FindControllerTargetTagByName(string tagName, ICoreObject parent);
         IBLTag FindControllerTargetTagByName(string tagName, ICoreObject parent, IObjectTypeInfo tagType, bool ignoreCase);
-        IList FindEamtzTagsByAddressRange(ICoreObject controllerTarget, WelratorAddressRange addressRange, bool @dynamic);
+        IList FindEamtzTagsByAddressRange(ICoreObject controllerTarget, SimaticAddressRange addressRange, bool @dynamic);
         /// <summary>
         /// The controller tag comes through a delegate rather than as a value, so the
         /// implementation decides whether and when to call it.
@@ -86,10 +86,10 @@ namespace Siemens.Welrator.PlcLanguages.SplTagService {
         /// Retain memory size and load-relevant modification time are kept per controller target
         /// and address range. Constants have their own time, which takes no range.
         /// </summary>
-        int GetRetainMemorySize(ICoreObject controllerTarget, WelratorAddressRange addressRange);
-        void SetRetainMemorySize(ICoreObject controllerTarget, WelratorAddressRange addressRange, int value);
-        DateTime GetLoadRelevantModifiedTime(ICoreObject controllerTarget, WelratorAddressRange addressRange);
-        void SetLoadRelevantModifiedTime(ICoreObject controllerTarget, WelratorAddressRange addressRange, DateTime value);
+        int GetRetainMemorySize(ICoreObject controllerTarget, SimaticAddressRange addressRange);
+        void SetRetainMemorySize(ICoreObject controllerTarget, SimaticAddressRange addressRange, int value);
+        DateTime GetLoadRelevantModifiedTime(ICoreObject controllerTarget, SimaticAddressRange addressRange);
+        void SetLoadRelevantModifiedTime(ICoreObject controllerTarget, SimaticAddressRange addressRange, DateTime value);
         DateTime GetLoadRelevantModifiedTimeForConstants(ICoreObject controllerTarget);
         void SetLoadRelevantModifiedTimeForConstants(ICoreObject controllerTarget, DateTime value);
         /// <summary>

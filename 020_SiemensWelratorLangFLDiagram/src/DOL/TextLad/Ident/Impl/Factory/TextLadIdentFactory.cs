@@ -17,7 +17,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Ident.Impl.Factory
     using Siemens.Welrator.PlcLanguages.PLInternal;
 
     using IIdent = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent;
-    using OperandScope = Siemens.Welrator.Lang.Model.Idents.OperandScope;
+    using OperandScope = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope;
     using PathElement = Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory.PathElement;
     using BlockKind = Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind;
 
