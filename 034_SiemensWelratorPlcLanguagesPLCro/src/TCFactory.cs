@@ -47,6 +47,15 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         }
 
         /// <summary>
+        /// Inherited from <see cref="IDlc"/>: keeps the working context it is attached to.
+        /// </summary>
+        bool IDlc.Attach(IWorkingContext workingContext)
+        {
+            m_WorkingContext = workingContext;
+            return true;
+        }
+
+        /// <summary>
         /// Inherited from <see cref="IDlc"/>
         /// </summary>      
         void IDlc.PostAttach()

@@ -30,6 +30,13 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
       get { return m_WorkingContext; }
     }
 
+    /// <summary>Keeps the working context it is attached to.</summary>
+    public bool Attach(IWorkingContext workingContext)
+    {
+      m_WorkingContext = workingContext;
+      return true;
+    }
+
     public void PostAttach()
     {
     }
