@@ -16,6 +16,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
         /// A new support object is built on each call, sharing the version object and helper
         /// facade.
         /// </summary>
+        /// <summary>The support for converting the version from V13 SP1; the kinds of versions that have one override this.</summary>
+        public virtual IV13Sp1TypeConvertSupport GetV13Sp1TypeConvertSupport() => null;
+
         public override IVersionPackageContainerSupport GetVersionPackageContainerSupport()
         {
             return new ByCopyVersionPackageContainerSupport(VersionObject, LibraryTypeHelperFacade);

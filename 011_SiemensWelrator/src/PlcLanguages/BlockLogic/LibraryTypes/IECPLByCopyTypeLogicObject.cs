@@ -57,6 +57,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
             return GetTypeSupportProvider();
         }
 
+        /// <summary>The support provider of the library type's kind (code block, data type ...).</summary>
+        protected abstract ITypeSupportProvider GetTypeSupportProvider();
+
         public ByCopyTypeNameValidator GetTypeNameValidator()
         {
             return new ByCopyTypeNameValidator(this, IecplFacade);
