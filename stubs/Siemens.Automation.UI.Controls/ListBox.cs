@@ -1,7 +1,25 @@
-// Stands in for the host framework's Siemens.Automation.UI.Controls control ListBox, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.UI.Controls control ListBox, as the PLC languages name it: a list box
+// that lets a derived list edit its context menu and updates the tool tip of the item under the mouse.
+using System.Windows.Forms;
+
 namespace Siemens.Automation.UI.Controls
 {
     public class ListBox : System.Windows.Forms.ListBox
     {
+        /// <summary>Lets the list change the items of its context menu before the menu is shown.</summary>
+        public virtual void EditContextMenuItems(ContextMenuEventArgs contextMenuEventArgs)
+        {
+        }
+
+        /// <summary>Updates the tool tip for the item under the mouse (-1: no item).</summary>
+        protected virtual void UpdateToolTip(int itemIndex)
+        {
+        }
+
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+            UpdateToolTip(IndexFromPoint(e.Location));
+        }
     }
 }
