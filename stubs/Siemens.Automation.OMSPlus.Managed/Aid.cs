@@ -3,5 +3,16 @@ namespace Siemens.Automation.OMSPlus.Managed
 {
     public class Aid
     {
+        public Aid()
+        {
+        }
+
+        public Aid(uint id)
+        {
+            AID = id;
+        }
+
+        /// <summary>The number of the attribute.</summary>
+        public uint AID { get; }
     }
 }

@@ -3,5 +3,16 @@ namespace Siemens.Automation.OMSPlus.Managed
 {
     public class Rid
     {
+        public Rid()
+        {
+        }
+
+        public Rid(uint id)
+        {
+            RID = id;
+        }
+
+        /// <summary>The number of the class (resource).</summary>
+        public uint RID { get; }
     }
 }
