@@ -3,5 +3,28 @@ namespace Siemens.Automation.OMSPlus.Managed
 {
     public class Error
     {
+        public ErrorCode Code { get; set; }
+
+        public long CodeNumber { get; set; }
+
+        public long CompleteCode { get; set; }
+
+        public string DebugInfo { get; set; }
+
+        public string ErrorSource { get; set; }
+
+        public GenericErrorCode GenericCode { get; set; }
+
+        public long GenericCodeNumber { get; set; }
+
+        public bool IsResponseExtension { get; set; }
+
+        public bool IsServerError { get; set; }
+
+        public string OMSErrorFileName { get; set; }
+
+        public int OMSErrorFileNumber { get; set; }
+
+        public int OMSErrorLineNumber { get; set; }
     }
 }

@@ -4,5 +4,38 @@ namespace Siemens.Automation.OMSPlus.Managed
 {
     public class ResponseExtension
     {
+        public object ErrorAdditionalValue { get; set; }
+
+        public Aid ErrorAttributeID { get; set; }
+
+        public string ErrorAttributeName { get; set; }
+
+        public string ErrorClassName { get; set; }
+
+        public string ErrorClassName2 { get; set; }
+
+        public Rid ErrorClassRID { get; set; }
+
+        public Rid ErrorClassRID2 { get; set; }
+
+        public string ErrorFileName { get; set; }
+
+        public bool ErrorIsFileSystemError { get; set; }
+
+        public bool ErrorIsLoadError { get; set; }
+
+        public int ErrorLineNumber { get; set; }
+
+        public string ErrorObjectName { get; set; }
+
+        public string ErrorObjectName2 { get; set; }
+
+        public Rid ErrorObjectRID { get; set; }
+
+        public Rid ErrorObjectRID2 { get; set; }
+
+        public Error ErrorReturn { get; set; }
+
+        public string ErrorText { get; set; }
     }
 }
