@@ -26,5 +26,10 @@ namespace Siemens.Automation.OMSPlus.Managed
         public int OMSErrorFileNumber { get; set; }
 
         public int OMSErrorLineNumber { get; set; }
+
+        /// <summary>Whether the operation failed (an error number other than 0).</summary>
+        public bool Failed => CodeNumber != 0;
+
+        public bool Succeeded => !Failed;
     }
 }

@@ -7,6 +7,27 @@ namespace Siemens.Automation.UI.Dpi
 {
     public static class DpiAwarenessHelper
     {
+        /// <summary>A logical value (at 96 dpi) as the device's value.</summary>
+        public static int RelativeValue(int value) => GetScaledValue(value);
+
+        /// <summary>Adds the control to the parent (unless it is there), its place and size scaled to the device.</summary>
+        public static void AddControl(System.Windows.Forms.Control parent, System.Windows.Forms.Control control)
+        {
+            if (parent == null || control == null)
+                return;
+            if (IsDpiAwarenessEnabled)
+            {
+                control.Location = GetScaledPoint(control.Location);
+                control.Size = new Size(GetScaledValue(control.Width), GetScaledValue(control.Height));
+            }
+            if (!parent.Controls.Contains(control))
+                parent.Controls.Add(control);
+        }
+
+        /// <summary>The bitmap scaled to the device.</summary>
+        public static Bitmap GetBitmapFromImageResource(Bitmap bitmap) =>
+            bitmap == null || !IsDpiAwarenessEnabled ? bitmap : ScaleBitmapToSize(bitmap, new Size(GetScaledValue(bitmap.Width), GetScaledValue(bitmap.Height)));
+
         public static void ApplyAutoScaleDimension(System.Windows.Forms.ContainerControl control) => control.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
         public static void ApplyAutoScaleMode(System.Windows.Forms.ContainerControl control) => control.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
 
