@@ -10,5 +10,14 @@ namespace Siemens.Automation.UI.Controls.Grid
         public bool WholeHorizontalRoom { get; set; } = true;
 
         public int RowHeight { get; set; } = 20;
+
+        public bool VerticalSeparatorsVisible { get; set; } = true;
+
+        public bool HorizontalSeparatorsVisible { get; set; } = true;
+
+        public bool AllowColumnAutoResize { get; set; }
+
+        /// <summary>Whether the grid draws a border around itself.</summary>
+        public bool GridBorder { get; set; }
     }
 }

@@ -3,5 +3,20 @@ namespace Siemens.Automation.UI.Controls
 {
     public class Label : System.Windows.Forms.Label
     {
+        /// <summary>How many lines the label's text takes.</summary>
+        public LabelLine LabelLines { get; set; }
+
+        private Siemens.Automation.Basics.MultiLanguageString m_MultiLanguageText;
+
+        /// <summary>The label's text in all languages; setting it shows its text.</summary>
+        public Siemens.Automation.Basics.MultiLanguageString MultiLanguageText
+        {
+            get { return m_MultiLanguageText; }
+            set
+            {
+                m_MultiLanguageText = value;
+                Text = value?.ToString() ?? string.Empty;
+            }
+        }
     }
 }

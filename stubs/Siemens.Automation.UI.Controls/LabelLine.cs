@@ -1,7 +1,19 @@
 // Stands in for the host framework's Siemens.Automation.UI.Controls class LabelLine, as the PLC languages name it.
 namespace Siemens.Automation.UI.Controls
 {
-    public class LabelLine
+    public enum LabelLine
     {
+        None,
+        NoLabelLine = None,
+        LabelLineNone = None,
+        Empty = None,
+        Single,
+        SingleLine = Single,
+        OneLabelLine = Single,
+        Double,
+        DoubleLine = Double,
+        MultiLine,
+        DownLine,
+        NonSelectable
     }
 }
