@@ -4,5 +4,7 @@ namespace Siemens.Automation.Umac.BL.AccessControl.Administration
     public interface IRole
     {
         string Name { get; }
+
+        string Id { get; }
     }
 }

@@ -4,5 +4,22 @@ namespace Siemens.Automation.Umac.BL.ConfigurationFacade
 {
     public interface IConfigurationManager
     {
+        void ActivateAnonymousUser();
+
+        void DeActivateAnonymousUser();
+
+        Siemens.Automation.Umac.BL.UserManagement.Administration.ProjectLocal.IProjectUser CreateProjectUser(Siemens.Automation.Umac.BL.UserManagement.Administration.ProjectLocal.ProjectUserInfo userInfo);
+
+        Siemens.Automation.Umac.BL.AccessControl.Administration.ICustomRole CreateCustomRole(Siemens.Automation.Umac.BL.AccessControl.Administration.CustomRoleInfo roleInfo);
+
+        System.Collections.Generic.IEnumerable<Siemens.Automation.Umac.BL.UserManagement.Administration.ProjectLocal.IProjectUser> GetAllProjectUsers();
+
+        System.Collections.Generic.IEnumerable<Siemens.Automation.Umac.BL.UserManagement.Administration.IUmcUser> GetAllUmcUsers();
+
+        System.Collections.Generic.IEnumerable<Siemens.Automation.Umac.BL.AccessControl.Administration.IRole> GetAllRoles();
+
+        System.Collections.Generic.IEnumerable<Siemens.Automation.Umac.BL.AccessControl.Administration.IRole> GetAllSystemRoles();
+
+        Siemens.Automation.Umac.BL.UserManagement.Administration.ProjectLocal.PasswordManagement.IPasswordComplexitySettings GetPasswordComplexitySettings();
     }
 }
