@@ -3,5 +3,11 @@ namespace Siemens.Automation.DomainServices.StructureProvider.TypeSystem
 {
     public interface IStructureRootTypeInfo
     {
+        uint TypeRID { get; }
+
+        bool IsConsistentAndCompiled { get; }
+
+        /// <summary>The identifiers of the types the root is configured with.</summary>
+        System.Collections.Generic.IEnumerable<byte[]> ConfiguredTypes { get; }
     }
 }

@@ -3,5 +3,12 @@ namespace Siemens.Automation.UI.Controls.Grid
 {
     public interface ITextGridFormatter
     {
+        int RowCount { get; set; }
+
+        int ColumnCount { get; set; }
+
+        string GetTextAt(int rowIndex, int columnIndex);
+
+        void SetTextAt(int rowIndex, int columnIndex, string text);
     }
 }

@@ -7,5 +7,18 @@ namespace Siemens.Automation.UI.Controls
         {
             UseSystemPasswordChar = true;
         }
+
+        /// <summary>The entered text as a read-only secure string.</summary>
+        public System.Security.SecureString SecureText
+        {
+            get
+            {
+                var secure = new System.Security.SecureString();
+                foreach (char c in Text)
+                    secure.AppendChar(c);
+                secure.MakeReadOnly();
+                return secure;
+            }
+        }
     }
 }
