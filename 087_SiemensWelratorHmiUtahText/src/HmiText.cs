@@ -457,7 +457,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
             // Missing glyphs are reported only for NortaVel15A devices.
             if (DeviceGeneration == DeviceGeneration.NortaVel15A)
             {
-                string missingCharacters = FontFileInfo.FontInfo.GetCharsNotInFontGlyph(value, font);
+                string missingCharacters = Common.Globalization.FontFileInfo.FontInfo.GetCharsNotInFontGlyph(value, font);
                 if (missingCharacters.Length > 0)
                 {
                     // The message is attached to the parent object's handle so it points at the

@@ -149,6 +149,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			this.OnChildObjectChanged(child, args, 0);
 		}
 
+		/// <summary>Whether the object has the property (one it shows, or one its persist object keeps).</summary>
+		public bool Contains(string propertyName)
+		{
+			return TypeDescriptor.GetProperties(this)[propertyName] != null || (this.persistObject?.Contains(propertyName) ?? false);
+		}
+
 		/// <summary>The object's instance proxy.</summary>
 		public IHmiObject GetInstanceProxy()
 		{

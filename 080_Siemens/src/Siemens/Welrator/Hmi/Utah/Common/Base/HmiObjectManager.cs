@@ -766,6 +766,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 				get { return this.values[propertyName]; }
 				set { this.values[propertyName] = value; }
 			}
+
+			public bool Contains(string propertyName)
+			{
+				return this.values.ContainsKey(propertyName);
+			}
 		}
 	}
 }

@@ -6,5 +6,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	public interface IPropertyTable
 	{
 		object this[string propertyName] { get; set; }
+
+		/// <summary>Whether the table has the property.</summary>
+		bool Contains(string propertyName);
 	}
 }

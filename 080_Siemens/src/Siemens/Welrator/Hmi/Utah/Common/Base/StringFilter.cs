@@ -21,6 +21,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 
 		public string Condition { get; }
 
+		/// <summary>Whether the condition names the text (e.g. a property or value).</summary>
+		public bool Contains(string text)
+		{
+			return this.Condition.IndexOf(text, StringComparison.Ordinal) >= 0;
+		}
+
 		public IHmiObjectMemberSelector MemberSelector { get; set; }
 
 		public bool MatchesFilter(IHmiObject hmiObject)
