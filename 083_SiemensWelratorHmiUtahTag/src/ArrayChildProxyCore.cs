@@ -203,10 +203,10 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
             {
                 switch (index)
                 {
-                    case LimitLowIndex:
-                    case LimitLowHighIndex:
-                    case LimitHighLowIndex:
-                    case LimitHighIndex:
+                    case TagPersistObject.PropertyIndex.LimitLow:
+                    case TagPersistObject.PropertyIndex.LimitLowHigh:
+                    case TagPersistObject.PropertyIndex.LimitHighLow:
+                    case TagPersistObject.PropertyIndex.LimitHigh:
                         // Limit properties are restricted to tags of the element's own internal
                         // data type. If there is no type info or no manager, no selector is
                         // returned, rather than the base filter.

@@ -512,7 +512,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                                     // A date that does not parse leaves value null and valid
                                     // false. A parsed date has no min or max, so it is accepted
                                     // without a range check.
-                                    if (DateTime.TryParse(strValue, customCulture, out time))
+                                    if (DateTime.TryParse(strValue, customCulture, System.Globalization.DateTimeStyles.None, out time))
                                     {
                                         value = time;
                                     }
