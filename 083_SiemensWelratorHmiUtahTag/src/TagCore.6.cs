@@ -402,8 +402,8 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                                 ValueOptions upperOption = hmiTag.UpperValueOption;
                                 HmiObjectHandle lowerTag = hmiTag.LowerValueTag;
                                 HmiObjectHandle upperTag = hmiTag.UpperValueTag;
-                                HmiObjectHandle lowerConst = hmiTag.LowerValueConst;
-                                HmiObjectHandle upperConst = hmiTag.UpperValueConst;
+                                string lowerConst = hmiTag.LowerValueConst;
+                                string upperConst = hmiTag.UpperValueConst;
                                 switch (propertyIndex)
                                 {
                                     case TagPersistObject.PropertyIndex.ToleranceOption:
