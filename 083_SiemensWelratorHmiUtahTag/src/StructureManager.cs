@@ -99,7 +99,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                 {
                     MemberSelector memberSelector = new MemberSelector(
                         new NameFilter(source.Name),
-                        new ExcludeFilter(true, true, true));
+                        new ExcludeFilter(true, true, true), null);
 
                     // Exclusion flags match the other selectors here; any match rejects the copy
                     // and returns null after logging an error.

@@ -446,7 +446,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag {
 
             // Paste - We can get the copied Tag with DataAccess!
             MemberSelector selector = new(new StringFilter("JobNumber=" + hmiTag.JobNumber.ToString()),
-                                                                            new DeviceFilter(hmiTag.Device, hmiTag.HmiType));
+                                                                            new DeviceFilter(hmiTag.Device, hmiTag.HmiType), null);
             IList matchingTags = DAHelper.LoadObjects((IHmiObjectManagerDataAccess)hmiTag.Manager, selector);
             // Fewer than two tags on the device with this job number means this tag has no clash,
             // so the number stays.

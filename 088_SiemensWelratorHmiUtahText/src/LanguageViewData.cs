@@ -604,7 +604,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 
                             new SubTypeFilter("Siemens.Welrator.Hmi.Utah.GraphXWeb.DateTimeField"),
 	                        new SubTypeFilter("Siemens.Welrator.Hmi.Utah.GraphXWeb.GraphicView"),
-                            new SubTypeFilter("Siemens.Welrator.Hmi.Utah.GraphXWeb.GraphicIOField")}));
+                            new SubTypeFilter("Siemens.Welrator.Hmi.Utah.GraphXWeb.GraphicIOField")}), null);
                         using (IHmiObjectCollection hmiObjectCollection = (IHmiObjectCollection)screenItemManager.GetHmiObjectCollection(null, memberSelector))
                         {
                             foreach (IHmiObject hmiObject in hmiObjectCollection)

@@ -36,12 +36,6 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		{
 		}
 
-		/// <summary>The objects all the filters choose, unsorted.</summary>
-		public MemberSelector(params IMemberSelectorFilter[] filters)
-			: this((IList)filters)
-		{
-		}
-
 		public MemberSelector(IList filters)
 			: this(filters, null, true)
 		{
