@@ -200,6 +200,18 @@ namespace Siemens.Welrator.Hmi.Utah.Text
         }
 
         /// <summary>
+        /// delete a project Language, once the user agreed
+        /// </summary>
+        /// <param name="culture">Culture of the language</param>
+        public void DeleteProjectLanguage(CultureInfoX culture)
+        {
+            if (culture != null && ShowAskForDeleteProjectLanguage(culture.Name) == DialogResult.Yes)
+            {
+                DoWithUtahTransaction(culture.Name, Action.Removed);
+            }
+        }
+
+        /// <summary>
         /// Asks whether a project language shall be deleted.
         /// </summary>
         /// <param name="languageName">CultureName</param>

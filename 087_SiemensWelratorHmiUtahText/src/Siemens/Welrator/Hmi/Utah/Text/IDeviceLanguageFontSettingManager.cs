@@ -12,5 +12,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 
 		/// <summary>Whether fonts can be installed on the device.</summary>
 		bool GetFontInstallable(HmiObjectHandle deviceFolder);
+
+		int GetNumberOfMaximumFixedFontFamilies(HmiObjectHandle deviceFolder);
 	}
 }
