@@ -4,6 +4,7 @@ using System.ComponentModel;
 
 using Siemens.Welrator.Hmi.Utah.Database;
 using Siemens.Welrator.Hmi.Utah.Device;
+using Siemens.Welrator.Hmi.Utah.GraphX;
 
 
 namespace Siemens.Welrator.Hmi.Utah.Common.Base
@@ -153,6 +154,28 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		public bool Contains(string propertyName)
 		{
 			return TypeDescriptor.GetProperties(this)[propertyName] != null || (this.persistObject?.Contains(propertyName) ?? false);
+		}
+
+		/// <summary>Gives the theme colours of the colour their values in the theme of the object's device (others stay).</summary>
+		protected void SetThemeColorValue(ComplexColor color)
+		{
+			IHmiDevice device = this.Device as IHmiDevice;
+			if (color == null || device == null || !color.TryGetThemeColors(out SimpleColor[] themeColors)
+				|| !(this.ManagerHost?[TypeResolver.ThemeColor] is IHmiThemeColorManager themeManager))
+			{
+				return;
+			}
+			foreach (SimpleColor themeColor in themeColors)
+			{
+				foreach (IHmiThemeColor available in themeManager.AvailableThemeColors)
+				{
+					if (available.ColorName == themeColor.ThemeColor)
+					{
+						themeColor.ColorValue = available[device.Theme];
+						break;
+					}
+				}
+			}
 		}
 
 		/// <summary>The object's instance proxy.</summary>
