@@ -3575,7 +3575,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion {
 				uint retVal = 0;
 				// The returned cookie is kept because Disconnect needs it to unadvise the event
 				// sink.
-				IntegrationHelper.DoAtlAdvise(this.treeOCX, this, ref IID_IUnknown, out retVal);
+				IntegrationHelper.DoAtlAdvise(this.treeOCX, this, ref IID_IUnknown, ref retVal);
 				this.cookieTree = retVal;
 
 				this.ReadAllResources();

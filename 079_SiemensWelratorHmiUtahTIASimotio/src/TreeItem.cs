@@ -39,6 +39,16 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
         public const string InsertHmiProjectIcon = "SimotionProject.InsertHmiProjectIcon";
         public const string SimotionProject = "SimotionProject";
         public const string HmiProject = "HmiProject";
+
+        /// <summary>
+        /// The state flags of a node as the workbench tree takes them (lStateFlags of the item
+        /// data). New items are written unmarked.
+        /// </summary>
+        public enum ItemNodeState
+        {
+            /// <summary>No state mark on the node.</summary>
+            IsNotMarked = 0,
+        }
         #endregion
 
         /// <summary>

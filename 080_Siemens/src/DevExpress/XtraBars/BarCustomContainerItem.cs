@@ -19,7 +19,8 @@ namespace DevExpress.XtraBars {
 
 
 		internal BarCustomContainerItem(BarManager barManager) : base(barManager) {
-			this.itemLinks = new BarItemLinks();
+			// A collection owned by the item, so new links know the submenu they stand in.
+			this.itemLinks = new BarItemLinkCollection(this);
 		}
 		internal BarCustomContainerItem() : this(null) { }
 		[DefaultValue(0), Category("Appearance")]

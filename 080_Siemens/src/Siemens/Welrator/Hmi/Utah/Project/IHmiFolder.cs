@@ -16,7 +16,8 @@ namespace Siemens.Welrator.Hmi.Utah.Project
 
 		string SourceHmiTypeFullName { get; }
 
-		FolderTypes FolderType { get; }
+		/// <summary>The kind of folder; the project tree sets it when it creates a folder.</summary>
+		FolderTypes FolderType { get; set; }
 
 		/// <summary>Number of the folder among the system folders of its type.</summary>
 		int SubId { get; }

@@ -12,7 +12,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 	{
 		private Formats format;
 		private string formatTags;
-		private readonly string text;
+		private string text;
 
 		public TextFragment(Formats format, string formatTags, string text)
 		{
@@ -34,9 +34,11 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 			set { this.formatTags = value ?? string.Empty; }
 		}
 
+		/// <summary>The fragment's plain text; an editor of the text writes it back here.</summary>
 		public string Text
 		{
 			get { return this.text; }
+			set { this.text = value ?? string.Empty; }
 		}
 
 		/// <summary>The number of characters the fragment takes in the device (the text's length).</summary>

@@ -31,5 +31,18 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 
 		/// <summary>The project and the manager of the object selected in the project navigator.</summary>
 		void GetSelectedObjectRaw(out Guid projectId, out Guid managerId);
+
+		/// <summary>The workbench project's dirty mark (1 when the HMI project needs saving).</summary>
+		int Dirty { get; set; }
+
+		/// <summary>
+		/// Registers a tree node type with the workbench: its parent type, its enhanced HMI type, its
+		/// closed and open icons, its overlay icons (null for none), the node flags and whether it
+		/// is a device folder.
+		/// </summary>
+		void SetTypeResponsibility(Guid typeId, Guid parentTypeId, string enhancedHmiType,
+			System.Drawing.Icon closedIcon, System.Drawing.Icon openIcon,
+			System.Drawing.Icon overlayIcon, System.Drawing.Icon openOverlayIcon,
+			uint flags, bool isDeviceFolder);
 	}
 }

@@ -21,6 +21,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			this.Context = context;
 		}
 
+		/// <summary>An event about an object known by its handle only (Object stays null).</summary>
+		public HmiObjectEventArgs(IContext context, HmiObjectHandle handle)
+		{
+			this.Handle = handle;
+			this.Context = context;
+		}
+
 		public IHmiObject Object { get; }
 		public HmiObjectHandle Handle { get; }
 		public IContext Context { get; }

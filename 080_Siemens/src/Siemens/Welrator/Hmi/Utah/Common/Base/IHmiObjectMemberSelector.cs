@@ -16,7 +16,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		bool ExcludeInternal { get; set; }
 		string Sorter { get; set; }
 		string SorterString { get; set; }
-		string FilterString { get; }
+		/// <summary>The whole filter as a string; setting it replaces the filters by one string filter.</summary>
+		string FilterString { get; set; }
 		event MemberSelectorChangedEventHandler MemberSelectorChanged;
 		void AddFilter(IMemberSelectorFilter filter);
 		void RemoveFilter(IMemberSelectorFilter filter);

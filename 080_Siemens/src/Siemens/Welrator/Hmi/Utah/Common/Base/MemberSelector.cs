@@ -125,7 +125,27 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 
 		private IHmiObjectMemberSelector parentSelector;
 
-		public string FilterString { get { return this.GetFilterAsString(); } }
+		/// <summary>
+		/// The whole filter as a string. Setting it replaces all filters by one string filter of
+		/// the value (none for an empty value).
+		/// </summary>
+		public string FilterString
+		{
+			get { return this.GetFilterAsString(); }
+			set
+			{
+				foreach (IMemberSelectorFilter each in this.filters)
+				{
+					each.MemberSelector = null;
+				}
+				this.filters.Clear();
+				if (!string.IsNullOrEmpty(value))
+				{
+					this.Attach(new StringFilter(value));
+				}
+				this.OnChanged();
+			}
+		}
 
 		public virtual void AddFilter(IMemberSelectorFilter filter)
 		{

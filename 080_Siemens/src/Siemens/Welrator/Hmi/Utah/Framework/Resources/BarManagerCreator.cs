@@ -614,7 +614,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 						{
 							// get the instance of the snap (view) to whose all snaps (views) the resource has to know
 							// (either its snap or inherited snaps)
-							Type currType = TypeResolver.Resolve(res.SnapInTypeName, null);
+							// The resource carries its snap-in type itself (IResource.SnapInType).
+							Type currType = res.SnapInType;
 							if (null != currType)
 							{
 								// from the instance, we receive the corresponding (translated) ResXFile...

@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 				if (menuX_ != null)
 				{
 					// found submenu
-					ItemLinks = menuX_.ItemLinks;
+					ItemLinks = menuX_.ItemLinks as BarItemLinkCollection;
 				}
 				else
 				{
@@ -95,7 +95,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 			SubMenuItemX menuX_ = itemX as SubMenuItemX;
 			if (menuX_ != null)	
 			{	// found submenu
-				ItemLinks = menuX_.ItemLinks;
+				ItemLinks = menuX_.ItemLinks as BarItemLinkCollection;
 			}
 			else
 			{

@@ -15,6 +15,10 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 		bool Visible { get; set; }
 		bool BeginGroup { get; set; }
 		string Style { get; set; }
+		/// <summary>The caption as first given (before any formatting of a placeholder in it).</summary>
+		string StoredText { get; }
+		/// <summary>The entry's icon (an Icon or Image).</summary>
+		object Icon { get; set; }
 		event EventHandler Click;
 	}
 }

@@ -917,7 +917,7 @@ public abstract partial class GridViewBase : UTAHForm, Framework.Resources.IView
                                     // published.
                                     if (errorCode == PropertyResults.Success
                                     && property is HmiObjectHandle handle
-                                    && properties.IsValid (attribute.MemberName, property) )
+                                    && (!(referringObject is IPropertyValid validity) || validity.IsValid (attribute.MemberName, property)) )
                                     {
                                         if (!handle.IsEmpty)
                                         {

@@ -89,7 +89,9 @@ internal static class HmiObjectCreator
                         // Only the first entry of Types is compared. Later entries never match.
                         if (applicableTypes.Types[0] == targetType)
                         {
-                            SetStringsIntoTable(applicableTypes.InitData, hashtable);
+                            // The attribute gives the init data as one ';'-separated list of
+                            // alternating keys and values, as it gives its types.
+                            SetStringsIntoTable(applicableTypes.InitData?.Split(';'), hashtable);
                             break;
                         }
                     }

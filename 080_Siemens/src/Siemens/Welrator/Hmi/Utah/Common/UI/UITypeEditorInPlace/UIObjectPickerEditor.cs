@@ -106,6 +106,15 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 
 
 		/// <summary>
+		/// constructor: a picker of the type and kind with the member selector; the other settings
+		/// keep their defaults (no empty item, all validation, new objects may be created).
+		/// </summary>
+		public UIObjectPickerEditor(Type defType, ObjectPickerTypes type, IHmiObjectMemberSelector selector)
+			: this(defType, type, selector, false, ValidationStyle.All, string.Empty, false, null, false, false, true, true)
+		{
+		}
+
+		/// <summary>
 		/// constructor
 		/// </summary>
 		/// <param name="defType">defType</param>

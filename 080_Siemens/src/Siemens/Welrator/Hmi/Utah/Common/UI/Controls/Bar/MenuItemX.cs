@@ -18,6 +18,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar
 		private readonly IResourceGenerator generator;
 		private object icon;
 		private string storedToolTipText;
+		private string storedText;
 
 		public MenuItemX()
 		{
@@ -51,10 +52,23 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar
 			get { return ResourceType.MenuItem; }
 		}
 
+		/// <summary>The caption; the first one set is kept as the stored text.</summary>
 		public string Text
 		{
 			get { return this.Caption; }
-			set { this.Caption = value; }
+			set
+			{
+				if (this.storedText == null)
+				{
+					this.storedText = value;
+				}
+				this.Caption = value;
+			}
+		}
+
+		public string StoredText
+		{
+			get { return this.storedText ?? this.Caption; }
 		}
 
 		public Type SnapInType { get; set; }

@@ -12,6 +12,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar
 	public class SubMenuItemX : BarSubItem, IMenuItemResource
 	{
 		private readonly IResourceGenerator generator;
+		private string storedText;
+		private object icon;
 
 		public SubMenuItemX()
 		{
@@ -44,10 +46,41 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar
 			get { return ResourceType.Menu; }
 		}
 
+		/// <summary>The caption; the first one set is kept as the stored text.</summary>
 		public string Text
 		{
 			get { return this.Caption; }
-			set { this.Caption = value; }
+			set
+			{
+				if (this.storedText == null)
+				{
+					this.storedText = value;
+				}
+				this.Caption = value;
+			}
+		}
+
+		public string StoredText
+		{
+			get { return this.storedText ?? this.Caption; }
+		}
+
+		/// <summary>The icon; an Icon or Image also becomes the entry's glyph.</summary>
+		public object Icon
+		{
+			get { return this.icon; }
+			set
+			{
+				this.icon = value;
+				if (value is System.Drawing.Icon systemIcon)
+				{
+					this.Glyph = systemIcon.ToBitmap();
+				}
+				else if (value is System.Drawing.Image image)
+				{
+					this.Glyph = image;
+				}
+			}
 		}
 
 		public Type SnapInType { get; set; }

@@ -532,14 +532,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
                                     if (manager is IHmiObjectManagerDataAccess)
                                     {
                                         IList siblings = DAHelper.LoadObjects((IHmiObjectManagerDataAccess)manager, mbrSelector);
-                                        IList siblingCollection = null;
+                                        IHmiObjectCollection siblingCollection = null;
                                         int targetObjectCollectionIndex = -1;
 
                                         HmiObjectViewData gridData = Body.GridData as HmiObjectViewData;
                                         if (null != gridData && !gridData.Collection.Dynamic)
                                         {
                                             siblingCollection = gridData.Collection;
-                                            targetObjectCollectionIndex = siblingCollection.IndexOf(targetObject);
+                                            targetObjectCollectionIndex = siblingCollection.IndexOf(targetObject.Id);
 
                                             // abort if we would move e.g. out of a vehicle into another
                                             if (siblingCollection.Count - targetObjectCollectionIndex < count)

@@ -3579,9 +3579,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
         /// </summary>
         protected static bool IsValid(object refObject, String propertyName, object testValue)
         {
-            // Objects without IPropertyAccess always count as valid.
+            // Objects without IPropertyValid (which checks a value before it is set) always
+            // count as valid.
             bool valid = true;
-            IPropertyAccess pa = refObject as IPropertyAccess;
+            IPropertyValid pa = refObject as IPropertyValid;
             if (pa != null)
             {
                 valid = pa.IsValid(propertyName, testValue);
@@ -3595,7 +3596,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
         protected static bool IsValid(object refObject, String propertyName, object testValue, ValidationScenario scenario)
         {
             bool valid = true;
-            IPropertyAccess pa = refObject as IPropertyAccess;
+            IPropertyValid pa = refObject as IPropertyValid;
             if (pa != null)
             {
                 MultiLanguageStringData errors;

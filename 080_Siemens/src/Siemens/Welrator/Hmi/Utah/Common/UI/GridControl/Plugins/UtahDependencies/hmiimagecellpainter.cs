@@ -95,7 +95,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Plugins.UtahDependenci
                 }
                 if (hmiobject != null)
                 {
-                    _icon = (hmiobject.BaseHmiObject.Icon);
+                    // The base object's own icon where it has one (IHmiBaseInfo).
+                    _icon = ((hmiobject.BaseHmiObject ?? hmiobject) as IHmiBaseInfo)?.Icon;
                 }
             }
             if (_icon != null)
