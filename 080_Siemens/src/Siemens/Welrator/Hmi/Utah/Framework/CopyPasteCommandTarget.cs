@@ -1129,8 +1129,14 @@ namespace Siemens.Welrator.Hmi.Utah.Framework {
 				
 				IHmiObjectReferences refs = args.Source.BackReferences;
 				if(refs.Count == 1) {
-					if(refs[0].HmiType == TypeResolver.DataTransfer) {
-						return;
+					// The references enumerate as entries that carry the referring handle.
+					foreach(object entry in refs) {
+						HmiObjectHandle only = entry is HmiObjectReferences.Reference reference ? reference.Handle
+							: entry is HmiObjectHandle handle ? handle : HmiObjectHandle.Empty;
+						if(only.HmiType == TypeResolver.DataTransfer) {
+							return;
+						}
+						break;
 					}
 				}
 			}

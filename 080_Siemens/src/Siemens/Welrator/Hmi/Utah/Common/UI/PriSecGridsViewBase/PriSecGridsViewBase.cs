@@ -1189,7 +1189,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.PriSecGridsViewBase
 				{
 					IHmiObject rowObject =
                         HmiObjectViewData.ConvertToIHmiObject(((object[])args.Identifiers)[0], this.context);
-					if (rowObject.Internal == false && ((ICachedObject)rowObject).PersistObject.Deleted == false)
+					if (rowObject.Internal == false && rowObject.Deleted == false)
 					{
 						this.CreateSelection(this.primaryGridBase.Grid, rowObject);
 					}

@@ -88,7 +88,7 @@ public class IntellisenseHMIObjectSolutionProvider : IntellisenseBaseSolutionPro
                 // Without an additional selector a new one is created holding only the name
                 // filter, so mapMemberSelector stays null only when the filter string is empty.
                 mapMemberSelector = new MemberSelector(new ExcludeFilter(false, false, true),
-                    newNameFilter);
+                    newNameFilter, null);
             }
             else {
                 mapMemberSelector.AddFilter(newNameFilter);

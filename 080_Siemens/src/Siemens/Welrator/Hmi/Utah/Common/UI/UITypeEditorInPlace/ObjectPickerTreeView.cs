@@ -802,7 +802,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 			ArrayList retList = new ArrayList();
 			if( DeviceManager != null )
 			{
-				using (IHmiObjectCollection folders = objectPicker.NameService.GetSubHmiObjects(TypeResolver.Folder, rootFolder.Handle))
+				// The root folder gives its sub folders itself.
+				using (IHmiObjectCollection folders = rootFolder.GetSubHmiObjects(TypeResolver.Folder))
 				{
                     if (folders != null)
                     {
