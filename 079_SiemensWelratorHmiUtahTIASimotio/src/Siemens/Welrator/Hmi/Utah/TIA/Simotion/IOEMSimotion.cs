@@ -27,6 +27,15 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 
 		string GetObjectName(Guid id);
 
+		/// <summary>The id of the workbench type of the object.</summary>
+		Guid GetTypeId(Guid objectId);
+
+		/// <summary>The workbench's description of the type (empty for an unknown type).</summary>
+		BasisESTypeInfo GetBasisESTypeInfo(Guid typeId);
+
+		/// <summary>The workbench's descriptions of the types of one kind (as GetBasisESInstances counts them).</summary>
+		BasisESTypeInfo[] GetBasisESTypeInfos(uint kind);
+
 		MCOEMBasisESLib.S7OD GetS7OD(Guid id);
 
 		/// <summary>The project and the manager of the object selected in the project navigator.</summary>

@@ -10,5 +10,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		bool CanDelete { get; }
 		bool CanPaste { get; }
 		bool CanReplace { get; }
+
+		/// <summary>
+		/// The data a copy of the object carries with its handle (e.g. a folder's
+		/// CopyPasteFolderInfo); null for none.
+		/// </summary>
+		object GetData();
 	}
 }
