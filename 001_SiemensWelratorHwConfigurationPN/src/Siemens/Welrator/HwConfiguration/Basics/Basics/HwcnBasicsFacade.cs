@@ -249,7 +249,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             var createParams = new CreateParams { Transient = transient };
             if (aggregation != null)
             {
-                createParams.ChildRelationId = context.Meta.GetRelation(aggregation)?.Id;
+                // The aggregation is a relation of the parent's type (several types name one "Domains").
+                createParams.ChildRelationId = (parent.CoreObject.GetObjectType()?.Relations.FirstOrDefault(r => r.Name == aggregation) ?? context.Meta.GetRelation(aggregation))?.Id;
             }
             ICoreObject coreObject = context.CreateObject(modelType.Id, parent.CoreObject, createParams);
             CoreAttributeAccess.SetAttribute(coreObject, "ConfigObjectTypeName", null, objectType.Name);

@@ -1,0 +1,268 @@
+// Jobs of the hardware configuration's PROFINET part (part 001): its DLCs as the start creates and
+// attaches them, and the configuration objects its facade (HwcnBasicsFacade, a DLC) makes over objects of
+// the open project's context, each with the ACFs its type is given, found by their [Acf] name; the domain
+// management of a subnet (sync and media redundancy domains) run through its command target; the
+// addresses of a device's modules.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Xml;
+using Siemens.Automation.Basics;
+using Siemens.Automation.CommonServices;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.Extensions;
+using Siemens.Welrator.HwConfiguration.Basics.Acf;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.Basics.Meta;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses;
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+using Siemens.Welrator.HwConfiguration.Model;
+using Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement;
+using Start.Entries;
+
+namespace Start.Jobs
+{
+    static class HwConfigurationPN
+    {
+        static readonly Assembly s_Part = typeof(AcfDomainManagement).Assembly;
+        static readonly object s_Lock = new object();
+        static bool s_ServicesAdded;
+
+        // The ids of the domain management's commands, as the network view's menu names them.
+        const string CreateDomain = "Hwcn.PN.NetDialogControllerDomainManagement.CreateDomain";
+        const string RenameDomain = "Hwcn.PN.NetDialogControllerDomainManagement.RenameDomain";
+        const string DeleteDomain = "Hwcn.PN.NetDialogControllerDomainManagement.DeleteDomain";
+
+        /// <summary>The project's context, and the facade of the working context (loaded as a DLC, by its class name).</summary>
+        static HwcnBasicsFacade Facade(out ICoreContext context)
+        {
+            lock (s_Lock)
+            {
+                if (!s_ServicesAdded)
+                {
+                    Dlc.AddService(new MetaService());
+                    Dlc.AddService(new FeedbackService());
+                    s_ServicesAdded = true;
+                }
+            }
+            context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+            return (HwcnBasicsFacade)Dlc.Load(HwcnBasicsFacade.ModelLoaderId);
+        }
+
+        /// <summary>A new object of the context of the model type, with the configuration type and name given.</summary>
+        static ICoreObject NewObject(ICoreContext context, Siemens.Automation.ObjectFrame.Meta.TypeId typeId, ICoreObject parent, string configType, string name)
+        {
+            ICoreObject coreObject = context.CreateObject(typeId, parent, new CreateParams());
+            CoreAttributeAccess.SetAttribute(coreObject, "ConfigObjectTypeName", null, configType);
+            CoreAttributeAccess.SetAttribute(coreObject, "Name", null, name);
+            return coreObject;
+        }
+
+        [Job("hw-acfs", "[TYPE ACF...] - the part's DLCs that the start created and attached, and how many ACF classes its [Acf] names give; "
+            + "with TYPE, the ACFs are registered for that configuration type with the facade, an object of the type is made and the ACFs it got are listed (a name no class carries gives none)")]
+        static string Acfs(string[] args)
+        {
+            HwcnBasicsFacade facade = Facade(out ICoreContext context);
+            var lines = new List<string>();
+            if (args.Length == 0)
+            {
+                foreach (Type type in Host.Entries.Keys.Where(t => t.Assembly == s_Part && typeof(IDlc).IsAssignableFrom(t)).OrderBy(t => t.FullName))
+                {
+                    var dlc = Dlc.Load(type.FullName) as IDlc;
+                    lines.Add($"{type.Name}: working context {(dlc?.WorkingContext == Dlc.WorkingContext ? "the project's" : "none")}");
+                }
+                Type[] acfs = Types().Where(t => !t.IsAbstract && typeof(IAcf).IsAssignableFrom(t) && t.GetCustomAttributes<AcfAttribute>(false).Any()).ToArray();
+                lines.Add($"ACF classes: {acfs.Length}, names: {acfs.SelectMany(t => t.GetCustomAttributes<AcfAttribute>(false)).Select(a => a.Name).Distinct().Count()}");
+                return string.Join(Environment.NewLine, lines);
+            }
+            string configType = args[0];
+            facade.RegisterAcfs(configType, args.Skip(1).ToArray());
+            IConfigObject configObject = facade.GetConfigObject(NewObject(context, Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, null, configType, configType + "_1"));
+            lines.Add($"{configObject.CoreObject.GetName()} ({configObject.ConfigObjectType.Name})");
+            foreach (string name in args.Skip(1))
+            {
+                IAcf acf = configObject.AcfManager.GetAcfByName(name);
+                lines.Add($"  {name}: {(acf == null ? "no class carries the name" : acf.GetType().FullName)}");
+            }
+            return string.Join(Environment.NewLine, lines);
+        }
+
+        [Job("hw-domains", "STEP... - the domains of a new subnet, through the domain management's command target, after each step: "
+            + "+KIND:NAME creates a domain (the first of a kind becomes its default) | KIND:NAME=NEW renames | -KIND:NAME deletes | default:KIND:NAME makes it the default; "
+            + "KIND is sync, mrp or mrpi. A name the subnet has for that kind already is refused")]
+        static string Domains(string[] args)
+        {
+            HwcnBasicsFacade facade = Facade(out ICoreContext context);
+            facade.RegisterAcfs(SubnetData.FullName, "AcfDomainManagement");
+            IConfigObject subnet = facade.GetConfigObject(NewObject(context, SubnetData.TypeId, null, SubnetData.FullName, "PN/IE_1"));
+            var management = (IAcfDomainManagement)subnet.AcfManager.GetAcfByName("AcfDomainManagement");
+            var target = (ICommandTarget)Activator.CreateInstance(s_Part.GetType("Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.DomainCommandTarget"), new object[] { null });
+            var lines = new List<string>();
+            foreach (string step in args)
+            {
+                string result;
+                try
+                {
+                    result = DomainStep(step, management, target);
+                }
+                catch (Exception e) when (e is ArgumentException || e is FormatException || e is KeyNotFoundException || e is InvalidOperationException)
+                {
+                    result = $"refused, {e.GetType().Name}: {e.Message}";
+                }
+                lines.Add($"{step}: {result}");
+            }
+            return string.Join(Environment.NewLine, lines);
+        }
+
+        static string DomainStep(string step, IAcfDomainManagement management, ICommandTarget target)
+        {
+            string[] parts = step.TrimStart('+', '-').Split(new[] { ':' }, 3);
+            bool isDefault = parts[0] == "default";
+            if (isDefault)
+            {
+                parts = parts.Skip(1).ToArray();
+            }
+            if (parts.Length != 2)
+            {
+                throw new FormatException("a step is +KIND:NAME, KIND:NAME=NEW, -KIND:NAME or default:KIND:NAME");
+            }
+            PnDomainType kind = Kind(parts[0]);
+            var arguments = new NameObjectCollection { ["AcfDomainManagement"] = management, ["PnDomainType"] = (int)kind };
+            string commandId;
+            if (isDefault)
+            {
+                IConfigBase domain = management.GetDomain(parts[1], kind) ?? throw new KeyNotFoundException($"no {parts[0]} domain {parts[1]}");
+                management.AssignAsDefaultDomain(domain, kind);
+                return Show(management, kind);
+            }
+            if (step.StartsWith("+"))
+            {
+                commandId = CreateDomain;
+                arguments["DomainName"] = parts[1];
+            }
+            else if (step.StartsWith("-"))
+            {
+                commandId = DeleteDomain;
+                arguments["Domain"] = management.GetDomain(parts[1], kind) ?? throw new KeyNotFoundException($"no {parts[0]} domain {parts[1]}");
+            }
+            else
+            {
+                string[] names = parts[1].Split('=');
+                if (names.Length != 2)
+                {
+                    throw new FormatException("a rename is KIND:NAME=NEW");
+                }
+                commandId = RenameDomain;
+                arguments["Domain"] = management.GetDomain(names[0], kind) ?? throw new KeyNotFoundException($"no {parts[0]} domain {names[0]}");
+                arguments["NewDomainName"] = names[1];
+            }
+            var command = new Command(commandId) { Arguments = arguments, WorkingContext = Dlc.WorkingContext };
+            if (!target.IsResponsible(command))
+            {
+                return "no target";
+            }
+            target.Execute(command);
+            return Show(management, kind);
+        }
+
+        static PnDomainType Kind(string kind)
+        {
+            switch (kind)
+            {
+                case "sync":
+                    return PnDomainType.DomainTypeSync;
+                case "mrp":
+                    return PnDomainType.DomainTypeMediaRedundancy;
+                case "mrpi":
+                    return PnDomainType.DomainType_MRPI;
+                default:
+                    throw new FormatException($"no domain kind '{kind}' (sync, mrp, mrpi)");
+            }
+        }
+
+        /// <summary>The domains of the kind, by name, the default one marked.</summary>
+        static string Show(IAcfDomainManagement management, PnDomainType kind)
+        {
+            IDictionary<string, IConfigBase> domains = management.GetDomainsOfType(kind);
+            return domains.Count == 0 ? "none" : string.Join(", ", domains.OrderBy(d => d.Key, StringComparer.Ordinal)
+                .Select(d => d.Key + (management.IsDefaultDomain(d.Value, kind) ? " (default)" : string.Empty)));
+        }
+
+        [Job("hw-addresses", "MODULE:I|Q:START:BITS... - creates the modules of a new device and an address of each (input or output, start byte, length in bits); "
+            + "an address whose bytes another module's address of the same direction takes is reported and moved to the next free byte by the part's address update; then all addresses")]
+        static string Addresses(string[] args)
+        {
+            Facade(out ICoreContext context);
+            ICoreObject device = NewObject(context, DeviceData.TypeId, null, "Device", "Device_1");
+            ((CoreContext)context).SetTarget(device);
+            var modules = new Dictionary<string, ICoreObject>(StringComparer.Ordinal);
+            var lines = new List<string>();
+            foreach (string arg in args)
+            {
+                string[] parts = arg.Split(':');
+                if (parts.Length != 4 || (parts[1] != "I" && parts[1] != "Q") || !int.TryParse(parts[2], out int start) || !int.TryParse(parts[3], out int bits))
+                {
+                    lines.Add($"{arg}: not MODULE:I|Q:START:BITS");
+                    continue;
+                }
+                if (!modules.TryGetValue(parts[0], out ICoreObject module))
+                {
+                    modules[parts[0]] = module = NewObject(context, Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, device, "Module", parts[0]);
+                }
+                IoType ioType = parts[1] == "I" ? IoType.Input : IoType.Output;
+                bool free = AddressUtility.IsAddressFree(module, start, bits, ioType);
+                AddressUtility.CreateAddress(module, ioType, start, bits, 0, 0);
+                if (free)
+                {
+                    lines.Add($"{arg}: free");
+                    continue;
+                }
+                AddressUtility.UpdateAddresses(module);
+                lines.Add($"{arg}: taken, moved to {parts[1]} {module.GetAllAddresses().Last(a => a.GetIoType(IoType.None) == ioType).GetStartAddress(0)}");
+            }
+            foreach (KeyValuePair<string, ICoreObject> module in modules)
+            {
+                lines.Add($"{module.Key}: " + string.Join(", ", module.Value.GetAllAddresses().Select(a =>
+                    $"{(a.GetIoType(IoType.None) == IoType.Output ? "Q" : "I")} {a.GetStartAddress(0)}..{a.GetStartAddress(0) + Math.Max(1, a.GetLengthInByte(0)) - 1} ({a.GetLength(0)} bits)")));
+            }
+            return string.Join(Environment.NewLine, lines);
+        }
+
+        static IEnumerable<Type> Types()
+        {
+            try
+            {
+                return s_Part.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                return e.Types.Where(t => t != null);
+            }
+        }
+
+        /// <summary>
+        /// The hardware configuration's meta data, which the framework reads from the types' descriptions: none ship
+        /// here, so a configuration type is known by its name alone, its objects of the model class of that name
+        /// where the object frame knows one; no dialog or generic data is described.
+        /// </summary>
+        sealed class MetaService : IHwcnMetaService
+        {
+            public IConfigObjectTypeInfo GetConfigObjectTypeInfo(string typeName, DlcVersion version = null)
+            {
+                ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+                return new ConfigObjectTypeInfo(typeName, context.Meta.GetObjectType(typeName) != null ? typeName : null, null);
+            }
+
+            public XmlNode GetDialog(string dialogName) => null;
+
+            public IGenericInfo GetGenericData(string category, string name) => null;
+        }
+
+        /// <summary>The framework's feedback service: the start shows no message list, so it has no default context.</summary>
+        sealed class FeedbackService : IFeedbackService
+        {
+            public IFeedbackContext DefaultContext => null;
+        }
+    }
+}
