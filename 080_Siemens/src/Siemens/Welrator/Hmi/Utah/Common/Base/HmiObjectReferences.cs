@@ -55,9 +55,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			get { return this.owner.ManagerHost; }
 		}
 
-		public IList GetReferencesByType(Type hmiType)
+		public IHmiObjectHandleList GetReferencesByType(Type hmiType)
 		{
-			ArrayList handles = new ArrayList();
+			HmiObjectHandleList handles = new HmiObjectHandleList();
 			foreach (HmiObjectHandle handle in this.references)
 			{
 				if (hmiType == null || handle.HmiTypeFullName == hmiType.FullName)
@@ -106,6 +106,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 				}
 			}
 			return objects;
+		}
+
+		public HmiObjectHandle this[int index]
+		{
+			get { return (HmiObjectHandle)this.references[index]; }
 		}
 
 		public int Count
