@@ -1,0 +1,99 @@
+using System;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses;
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+using Siemens.Welrator.HwConfiguration.Model;
+using Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement;
+using Start;
+using Start.Entries;
+using Xunit;
+
+namespace Tests
+{
+    public class HwConfigurationPNTests
+    {
+        static string Lines(params string[] lines) => string.Join(Environment.NewLine, lines);
+
+        [Fact]
+        public void AcfsJobGivesAnObjectTheAcfsOfItsTypeByTheirAttributeNames()
+        {
+            Assert.Contains("HwcnBasicsFacade: working context the project's", Host.Run("hw-acfs"));
+
+            Assert.Equal(Lines(
+                "Subnet_1 (Subnet)",
+                "  AcfDomainManagement: Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.AcfDomainManagement",
+                "  AcfNoSuchName: no class carries the name"),
+                Host.Run("hw-acfs", "Subnet", "AcfDomainManagement", "AcfNoSuchName"));
+        }
+
+        [Fact]
+        public void DomainsJobCreatesRenamesAndDeletesDomainsAndRefusesAUsedName()
+        {
+            string result = Host.Run("hw-domains", "+sync:Sync-Domain_1", "+sync:SD_2", "+sync:SD_2", "+mrp:mrpdomain-1",
+                "sync:SD_2=SD_3", "default:sync:SD_3", "-sync:SD_3");
+
+            Assert.Equal(Lines(
+                "+sync:Sync-Domain_1: Sync-Domain_1 (default)",
+                "+sync:SD_2: SD_2, Sync-Domain_1 (default)",
+                "+sync:SD_2: refused, ArgumentException: The subnet has a domain named SD_2 already.",
+                "+mrp:mrpdomain-1: mrpdomain-1 (default)",
+                "sync:SD_2=SD_3: SD_3, Sync-Domain_1 (default)",
+                "default:sync:SD_3: SD_3 (default), Sync-Domain_1",
+                "-sync:SD_3: Sync-Domain_1 (default)"), result);
+        }
+
+        [Fact]
+        public void AddressesJobMovesAnAddressThatOverlapsAnotherModulesAddress()
+        {
+            string result = Host.Run("hw-addresses", "DI_1:I:0:16", "DQ_1:Q:0:8", "AI_1:I:1:32");
+
+            Assert.Equal(Lines(
+                "DI_1:I:0:16: free",
+                "DQ_1:Q:0:8: free",
+                "AI_1:I:1:32: taken, moved to I 2",
+                "DI_1: I 0..1 (16 bits)",
+                "DQ_1: Q 0..0 (8 bits)",
+                "AI_1: I 2..5 (32 bits)"), result);
+        }
+
+        [Fact]
+        public void ADomainNeedsANameAndTheNameOfItsKindOnlyOnce()
+        {
+            Host.Run("hw-acfs");
+            var facade = (HwcnBasicsFacade)Dlc.Load(HwcnBasicsFacade.ModelLoaderId);
+            ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+            facade.RegisterAcfs(SubnetData.FullName, "AcfDomainManagement");
+            ICoreObject subnet = context.CreateObject(SubnetData.TypeId, null, new CreateParams());
+            CoreAttributeAccess.SetAttribute(subnet, "ConfigObjectTypeName", null, SubnetData.FullName);
+            var management = (IAcfDomainManagement)facade.GetConfigObject(subnet).AcfManager.GetAcfByName("AcfDomainManagement");
+
+            Assert.Throws<ArgumentException>(() => management.AddDomain("", PnDomainType.DomainTypeSync, false));
+            management.AddDomain("D", PnDomainType.DomainTypeSync, false);
+            Assert.Throws<ArgumentException>(() => management.AddDomain("D", PnDomainType.DomainTypeSync, false));
+            // Each kind of domain has names of its own.
+            management.AddDomain("D", PnDomainType.DomainTypeMediaRedundancy, false);
+            Assert.True(management.IsDefaultDomain(management.GetDomain("D", PnDomainType.DomainTypeMediaRedundancy), PnDomainType.DomainTypeMediaRedundancy));
+        }
+
+        [Fact]
+        public void AnAddressRangeCoversWholeBytesAndInputsAndOutputsLieApart()
+        {
+            Host.Run("hw-acfs");
+            ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+            ICoreObject device = context.CreateObject(DeviceData.TypeId, null, new CreateParams());
+            ((CoreContext)context).SetTarget(device);
+            ICoreObject first = context.CreateObject(Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, device, new CreateParams());
+            ICoreObject second = context.CreateObject(Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, device, new CreateParams());
+            AddressUtility.CreateAddress(first, IoType.Input, 10, 9, 0, 0);
+
+            // 9 bits take bytes 10 and 11.
+            Assert.False(AddressUtility.IsAddressFree(second, 11, 8, IoType.Input));
+            Assert.True(AddressUtility.IsAddressFree(second, 12, 8, IoType.Input));
+            Assert.True(AddressUtility.IsAddressFree(second, 10, 16, IoType.Output));
+            // A module's own addresses don't take its bytes; a negative start is never free.
+            Assert.True(AddressUtility.IsAddressFree(first, 10, 8, IoType.Input));
+            Assert.False(AddressUtility.IsAddressFree(second, -1, 8, IoType.Input));
+        }
+    }
+}
