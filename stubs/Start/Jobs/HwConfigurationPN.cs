@@ -229,6 +229,63 @@ namespace Start.Jobs
             return string.Join(Environment.NewLine, lines);
         }
 
+        [Job("hw-sync-bandwidth", "[MILLISECONDS] - a sync domain of a new subnet (made through the domain management, with its ACF) and the bandwidth picture its dialog shows, "
+            + "drawn by the part into a form shown for a while (1000 ms, under xvfb-run -a); prints what the picture holds")]
+        static string SyncBandwidth(string[] args)
+        {
+            int milliseconds = args.Length > 0 ? int.Parse(args[0]) : 1000;
+            HwcnBasicsFacade facade = Facade(out ICoreContext context);
+            facade.RegisterAcfs(SubnetData.FullName, "AcfDomainManagement");
+            facade.RegisterAcfs(DomainData.FullName, "AcfSyncDomain");
+            IConfigObject subnet = facade.GetConfigObject(NewObject(context, SubnetData.TypeId, null, SubnetData.FullName, "PN/IE_1"));
+            var management = (IAcfDomainManagement)subnet.AcfManager.GetAcfByName("AcfDomainManagement");
+            management.AddDomain("Sync-Domain_1", PnDomainType.DomainTypeSync, true);
+            IConfigBase domain = management.GetDomain("Sync-Domain_1", PnDomainType.DomainTypeSync);
+            Type image = s_Part.GetType("Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.SyncDomainBandwidthImage");
+            return WindowsFormsTools.OnUiThread(() =>
+            {
+                using (var form = new System.Windows.Forms.Form { Text = "Sync-Domain_1", ClientSize = new System.Drawing.Size(470, 170) })
+                using (var picture = new System.Windows.Forms.PictureBox { Bounds = new System.Drawing.Rectangle(10, 10, 450, 150) })
+                {
+                    form.Controls.Add(picture);
+                    string shown = null;
+                    var timer = new System.Windows.Forms.Timer { Interval = Math.Max(1, milliseconds) };
+                    timer.Tick += (s, e) =>
+                    {
+                        timer.Stop();
+                        shown = $"form '{form.Text}' shown for {milliseconds} ms" + Environment.NewLine + Picture(picture);
+                        form.Close();
+                    };
+                    form.Shown += (s, e) =>
+                    {
+                        image.GetMethod("Draw").Invoke(null, new object[] { domain, picture });
+                        timer.Start();
+                    };
+                    System.Windows.Forms.Application.Run(form);
+                    timer.Dispose();
+                    return shown;
+                }
+            });
+        }
+
+        /// <summary>The size of the picture box's image and how many colours are drawn in it.</summary>
+        static string Picture(System.Windows.Forms.PictureBox picture)
+        {
+            if (!(picture.Image is System.Drawing.Bitmap bitmap))
+            {
+                return "bandwidth picture: none";
+            }
+            var colours = new HashSet<int>();
+            for (int y = 0; y < bitmap.Height; y++)
+            {
+                for (int x = 0; x < bitmap.Width; x++)
+                {
+                    colours.Add(bitmap.GetPixel(x, y).ToArgb());
+                }
+            }
+            return $"bandwidth picture {bitmap.Width}x{bitmap.Height}: {(colours.Count > 1 ? colours.Count + " colours drawn" : "nothing drawn")}";
+        }
+
         static IEnumerable<Type> Types()
         {
             try

@@ -233,7 +233,7 @@ namespace Start.Jobs
         }
 
         /// <summary>Runs window work on a thread of its own, as a program's UI thread.</summary>
-        static string OnUiThread(Func<string> work)
+        internal static string OnUiThread(Func<string> work)
         {
             string result = null;
             Exception error = null;
