@@ -261,8 +261,26 @@ namespace Start.Jobs
                         image.GetMethod("Draw").Invoke(null, new object[] { domain, picture });
                         timer.Start();
                     };
-                    System.Windows.Forms.Application.Run(form);
-                    timer.Dispose();
+                    Exception failure = null;
+                    System.Threading.ThreadExceptionEventHandler failed = (s, e) =>
+                    {
+                        failure = failure ?? e.Exception;
+                        form.Close();
+                    };
+                    System.Windows.Forms.Application.ThreadException += failed;
+                    try
+                    {
+                        System.Windows.Forms.Application.Run(form);
+                    }
+                    finally
+                    {
+                        System.Windows.Forms.Application.ThreadException -= failed;
+                        timer.Dispose();
+                    }
+                    if (failure != null)
+                    {
+                        throw new InvalidOperationException("the form failed while shown: " + (failure.InnerException ?? failure).Message, failure);
+                    }
                     return shown;
                 }
             });
