@@ -5,6 +5,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.Isochron;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
+using Siemens.Welrator.HwConfiguration.Basics.Structs;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Openness;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PnIsochron;
@@ -128,6 +129,27 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron
 				IsoActiveChanged(anyAttribute);
 				IsoModeActive = anyAttribute;
 			}
+		}
+
+		/// <summary>
+		/// Method "GetIsochronousModeData": the isochronous mode data record of the module given in "Module" (none: slot 0,
+		/// subslot 1) in the data model "PnIsoDataModel" (none: model 1), returned in "IsochronousModeDataBlockEntry";
+		/// the return value tells whether the record could be built.
+		/// </summary>
+		protected virtual void GenericMethodGetIsochronousModeData(IMethodData methodData)
+		{
+			IConfigBase module = methodData.Arguments["Module"] as IConfigBase;
+			PnIsoDataModel isoDataModel = methodData.Arguments["PnIsoDataModel"] is PnIsoDataModel dataModel ? dataModel : PnIsoDataModel.Model1;
+			bool returnValueOk;
+			byte[] block = SdbUtility.GetIsochronousModeData(ConfigObject, module, out returnValueOk, isoDataModel);
+			if (returnValueOk && block != null)
+			{
+				ParameterDatasetStruct isochronousModeDataset = new ParameterDatasetStruct();
+				isochronousModeDataset.ParaDSNumber = PnConstants.IsochronousBlockID;
+				isochronousModeDataset.AddParaBlock(block);
+				methodData.Arguments["IsochronousModeDataBlockEntry"] = isochronousModeDataset;
+			}
+			methodData.ReturnValue = returnValueOk;
 		}
 
 		/// <summary>

@@ -130,6 +130,19 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Isochron
 
         internal abstract void ProcessPrintAnchor(IMethodData methodData);
 
+        /// <summary>
+        /// The Ti or To value of the isochronous OB as the IO controller interface holds it: its attribute of that name;
+        /// <paramref name="defaultValue"/> without an interface or a name (the access code then tells why).
+        /// </summary>
+        protected static long GetOBPnIsoTiToValue(IConfigBase controllerInterface, string attributeName, AttributeAccessCode accessCode, long defaultValue)
+        {
+            if (controllerInterface == null || string.IsNullOrEmpty(attributeName))
+            {
+                return defaultValue;
+            }
+            return controllerInterface.AttributeAccess.GetAnyAttribute(attributeName, accessCode ?? new AttributeAccessCode(), defaultValue);
+        }
+
         /// <summary>Section key of the printed isochronous page (the page of the clock synchronization settings).</summary>
         private const string IsochronPageSectionKey = "sec_ClockSyncHeader@ParameterIsochronMenu";
 
