@@ -1,4 +1,5 @@
 using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Isochron;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Isochron
