@@ -25,5 +25,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Services
 
 		/// <summary>Whether the name keeps the naming rules of objects of the type.</summary>
 		bool CheckNameRules(string name, Type hmiType);
+
+		/// <summary>The handle of the folder (or object) of the path (e.g. "Text Library\\Images\\"); Empty where there is none.</summary>
+		HmiObjectHandle ResolvePath(string path);
 	}
 }
