@@ -309,7 +309,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 
                 if (handyDevice != null)
                 {
-                    using (Siemens.Welrator.Hmi.Utah.Common.Base.IHmiObjectCollection collection = handyDevice.GetHmiObjectCollection())
+                    using (Siemens.Welrator.Hmi.Utah.Common.Base.IHmiObjectCollection collection = Siemens.Welrator.Hmi.Utah.Common.Base.HmiObjectsCollections.GetHmiObjectCollection(handyDevice))
                     {
                         IEnumerator enu = (collection as IEnumerable).GetEnumerator();
 

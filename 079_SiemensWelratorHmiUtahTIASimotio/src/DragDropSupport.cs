@@ -80,7 +80,8 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 		// Cleared first so the data object holds only the dragged object.
 		Formatter.Clear();
 
-		bool success = Formatter.AddRootObject(hmiObject.Handle);
+		// AddRootObjects tells whether the object can be copied.
+		bool success = Formatter.AddRootObjects(new object[] { hmiObject.Handle });
 		if(!success)
 		{
 		  return 0;

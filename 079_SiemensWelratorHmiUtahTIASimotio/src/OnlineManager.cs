@@ -1087,7 +1087,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 			{
 				if(TransferService != null)
 				{
-					ret = TransferService.TransferSync(device as object, null);
+					ret = TransferService.TransferSync(device, null);
 
 				}
 			}

@@ -808,7 +808,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 						PropertyNodeInfoBase substitutionNode = nodeInfo.SubstituteNode;
 						if (null != substitutionNode)
 						{
-							TreeNode tempTreeNode = substitutionNode.TreeNode;
+							// Only a full node info carries its tree node.
+							TreeNode tempTreeNode = (substitutionNode as PropertyNodeInfo)?.TreeNode;
 							if (null != tempTreeNode)
 							{
 								try

@@ -22,6 +22,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		/// <summary>The control that takes the focus and the size of the editor.</summary>
 		Control BaseControl { get; }
 
+		/// <summary>The controls of the editor that take the mouse and keys (at least the base control).</summary>
+		Control[] BaseControls { get; }
+
 		bool AutoHeight { get; set; }
 
 		/// <summary>Whether the value needs a further editor (e.g. a dialog) beyond this control.</summary>

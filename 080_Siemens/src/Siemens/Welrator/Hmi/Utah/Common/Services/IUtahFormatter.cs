@@ -19,6 +19,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Services
 
 		void SetBaseData(IDataObject dataObject);
 
+		/// <summary>Empties the formatter: no root objects, and a new data object to fill.</summary>
+		void Clear();
+
 		void AddRootObject(IHmiObject hmiObject);
 
 		void AddRootObject(HmiObjectHandle handle);

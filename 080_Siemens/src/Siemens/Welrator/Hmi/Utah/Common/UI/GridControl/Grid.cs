@@ -5964,7 +5964,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
             if (state != StateValues.SingleCellEdit)
             {
                 // Read-only cells never start editing.
-                if ((cell.CellData.CellRestriction & CellData.CellRestrictions.ReadOnly) == 0)
+                if ((cell.CellData.CellRestriction & CellDescription.CellRestrictions.ReadOnly) == 0)
                 {
                     RepaintCellInNormalCellStyle(cell);
 

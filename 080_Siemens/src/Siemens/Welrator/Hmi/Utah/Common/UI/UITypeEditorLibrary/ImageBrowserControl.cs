@@ -793,7 +793,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
             if (srcImg != null)
             {
                 //calculate the new size
-                Size thumbSize = Utils.GetThumbnailSize(srcImg.Size, new Size(maxWidth, maxHeight));
+                Size thumbSize = Siemens.Welrator.Hmi.Utah.Text.Utils.GetThumbnailSize(srcImg.Size, new Size(maxWidth, maxHeight));
 
                 try
                 {
