@@ -9,7 +9,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 	/// A panel of the engineering's dialogs, with a tool tip and test ids.
 	/// </summary>
 	[DesignerCategory("None")]
-	public class Panel : System.Windows.Forms.Panel, IAutotestSupport
+	public partial class Panel : System.Windows.Forms.Panel, IAutotestSupport
 	{
 		private readonly TestInfoHolder testInfoHolder = new TestInfoHolder();
 		private System.Windows.Forms.ToolTip toolTip;

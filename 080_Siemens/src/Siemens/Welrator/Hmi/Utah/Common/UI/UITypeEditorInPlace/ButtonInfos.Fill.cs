@@ -10,15 +10,19 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
         /// separator (id -1) of the value becomes an added separator entry; the known buttons
         /// the value lacks follow unchecked, in their standard order. Unknown ids are skipped.
         /// </summary>
-        public void FillButtonInfoList(ToolbarButton[] value)
+        public void FillButtonInfoList(IList value)
         {
             ArrayList standard = this.InitializeButtonList();
             ArrayList filled = new ArrayList();
             this.cntSeperator = 0;
             if (value != null)
             {
-                foreach (ToolbarButton button in value)
+                foreach (object entry in value)
                 {
+                    if (!(entry is ToolbarButton button))
+                    {
+                        continue;
+                    }
                     if (button.Id == -1)
                     {
                         this.cntSeperator++;
