@@ -12,7 +12,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// Members of the manager base that the derived managers (tags, texts, columns, axes, curves ...)
 	/// use: counts, the default folder name, the project's services, devices and proxies.
 	/// </summary>
-	public partial class HmiObjectManager
+	public partial class HmiObjectManager : IHmiObjectManagerCopySupport
 	{
 		/// <summary>How many of the manager's objects the selector chooses.</summary>
 		public int GetObjectCount(IHmiObjectMemberSelector memberSelector)
@@ -95,6 +95,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		public IHmiObject GetHmiPrototype(HmiObjectHandle refHandle, Type subType, IDictionary initData)
 		{
 			return this.GetHmiPrototype(refHandle.GetHmiBaseObject(this.Context)?.Device, subType, initData);
+		}
+
+		CopyScenarios IHmiObjectManagerCopySupport.GetCopyScenario(IHmiObject source, ICopier copier)
+		{
+			return this.GetCopyScenario(source, copier);
 		}
 
 		/// <summary>Makes sure the objects the selector chooses are loaded.</summary>
