@@ -90,7 +90,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 		// Add Palette Color tab 
 		private void Initialize4PaletteTabPage()
 		{
-			ColorPanel colorPanel = new ColorPanel(this, 4, 20, 8);
+			// The palette panel of the color picker, laid out for the palette tab.
+			ColorPickerDropDown.ColorPanel colorPanel = new ColorPickerDropDown.ColorPanel(this, 4, 20, 8);
 			colorPanel.ColorChanged += new ColorChangedEventHandler(PaletColorChanged);
 			colorPanel.MaxColors	= ColorPalette.Length;
 			colorPanel.ColorPalette = ColorPalette;

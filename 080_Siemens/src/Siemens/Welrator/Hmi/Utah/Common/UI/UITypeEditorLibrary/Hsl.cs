@@ -129,7 +129,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 
         protected override Base.IHmiUITypeEditorControl CreateEditorControl()
         {
-            return new ColorEditorDropDownForm();
+            // The drop-down is the solid color picker, as UIColorEditor shows it without a context.
+            return new ColorPickerDropDown(null, null, ColorDialogType.Solid, null, null);
         }
 
         /// <summary>
