@@ -752,7 +752,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
             propData.Handled = true;
 
             var provider = (IServiceProvider)propData.CustomArguments[ActionDataKeys.WorkingContextProvider];
-            var controller = new NetDialogControllerMrpDomain(this, provider, m_IsReadOnly);
+            var controller = new NetDialogControllerMrpDomain.NetDialogControllerMrpDomain(this, provider, m_IsReadOnly);
 
             if (!(propData.PropertyContainer is ConfigPropertyContainer container)) return;
             if (container.ParameterUI != null)
