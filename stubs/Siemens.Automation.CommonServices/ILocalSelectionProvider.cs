@@ -1,7 +1,7 @@
 // Stands in for the host framework's Siemens.Automation.CommonServices interface ILocalSelectionProvider, as the PLC languages name it.
 namespace Siemens.Automation.CommonServices
 {
-    public interface ILocalSelectionProvider : IDomainSelectionProvider
+    public interface ILocalSelectionProvider : IDomainSelectionProvider, ISelectionProvider
     {
         event System.EventHandler SelectionChanged;
     }

@@ -9,5 +9,7 @@ namespace Siemens.Automation.DomainServices
         Siemens.Automation.ObjectFrame.ICoreObject FindOnlineTarget(Siemens.Automation.ObjectFrame.ICoreObject offlineTarget);
         TargetOnlineState GetOnlineState(Siemens.Automation.ObjectFrame.ICoreObject target);
         bool IsOfflineTarget(Siemens.Automation.ObjectFrame.ICoreObject target);
+        /// <summary>Raised when a target goes online or offline.</summary>
+        event System.EventHandler<OnlineStateChangedEventArgs> OnlineStateChanged;
     }
 }
