@@ -24,5 +24,11 @@ namespace Siemens.Automation.ObjectFrame
         {
             return context.GetCoreObjectCollection(query, new ICoreObject[0], flags);
         }
+
+        /// <summary>The objects the query selects in the whole context, from the context's cache where useCache is set.</summary>
+        public static ICoreObjectCollection GetCoreObjectCollection(this ICoreContext context, IQueryExpression query, CollectionFlag flags, bool useCache)
+        {
+            return context.GetCoreObjectCollection(query, new ICoreObject[0], flags, useCache);
+        }
     }
 }

@@ -50,6 +50,15 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
             PrepRun
         }
 
+        /// <summary>
+        /// What started a Cytato and SLC sequence, passed where the sequence takes the flags of the info files to
+        /// generate: a changed attribute runs the whole sequence, with all files (31, as ToBeBuild).
+        /// </summary>
+        internal enum CytatoDeterminedSources : byte
+        {
+            DbAttributeChanged = 31
+        }
+
         #endregion ***public types***
 
         #region ***public methods***

@@ -48,6 +48,28 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
             }
         }
 
+        /// <summary>
+        /// Gives the IO device of the ACF manager the attributes of system redundancy it lacks (the redundancy data
+        /// hold time and the maximum takeover time, persistent and writable, 0 until they are calculated). Nothing
+        /// where the device has no IO device ACF.
+        /// </summary>
+        public static void HandleRedundantAttributes(AcfPnIODeviceBase acfPnIODevice, IAcfManager acfManager)
+        {
+            if (acfPnIODevice == null || acfManager?.ConfigObject == null)
+            {
+                return;
+            }
+            foreach (string attributeName in new[] { "PnIoRedundancyDataHoldTime", "PnIoMaximumTakeoverTime" })
+            {
+                var accessCode = new Siemens.Welrator.HwConfiguration.Basics.Basics.AttributeAccessCode();
+                acfManager.ConfigObject.AttributeAccess.GetAnyAttribute<int>(attributeName, accessCode, 0);
+                if (!accessCode.IsOkay)
+                {
+                    acfManager.ConfigObject.AttributeAccess.AddAnyAttribute<int>(attributeName, attributeName, 0, true, true);
+                }
+            }
+        }
+
         /// <summary>Brings the frames of the device (the IO controller in the arguments, if any) up to date.</summary>
         protected abstract void GenericMethodRefreshSLCInputData(IMethodData methodData);
     }

@@ -12,6 +12,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Services.Openness;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
+using Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNBasic;
 using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt.Logging;
 using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;

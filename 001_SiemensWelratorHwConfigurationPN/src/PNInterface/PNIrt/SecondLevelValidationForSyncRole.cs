@@ -10,9 +10,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
     /// </summary>
     internal class SecondLevelValidationForSyncRole
     {
-        private readonly AcfSyncDomain m_AcfSyncDomain;
+        private readonly IAcfSyncDomain m_AcfSyncDomain;
 
-        public SecondLevelValidationForSyncRole(AcfSyncDomain acfSyncDomain)
+        public SecondLevelValidationForSyncRole(IAcfSyncDomain acfSyncDomain)
         {
             m_AcfSyncDomain = acfSyncDomain;
         }
@@ -20,7 +20,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
         /// <summary>True where the role may be set; else false, with the error in the error info.</summary>
         public bool SecondLevelValidationSyncRole(IErrorInfo errorInfo, IConfigBase ioController)
         {
-            if (IsDeleted(m_AcfSyncDomain?.ConfigObject) || (ioController != null && IsDeleted(ioController)))
+            if (IsDeleted((m_AcfSyncDomain as AcfDomain)?.ConfigObject) || (ioController != null && IsDeleted(ioController)))
             {
                 if (errorInfo != null)
                 {

@@ -149,6 +149,32 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNIO
         }
 
         /// <summary>
+        /// The port's cells of the topological table: for an edit of the properties of a table, the port's property
+        /// adapters (as its Openness factory names them) are added to the port's own item; true where the edit was
+        /// one, so no property pages are built for it.
+        /// </summary>
+        protected bool FillPropertiesForTopologicalTable(IEditActionData editData)
+        {
+            if (editData == null || editData.EditMode != "PropertiesForTable")
+            {
+                return false;
+            }
+            if (editData.GetItems(ConfigObject, ActionObjectRoles.Self).FirstOrDefault() is IActionDataEditItem itemEdit)
+            {
+                PortEomPropertyAdapterFactory factory = new PortEomPropertyAdapterFactory(ConfigObject);
+                foreach (string adapterName in factory.GetAllPropertyAdapterNames())
+                {
+                    IPropertyAdapter propertyAdapter = factory.GetPropertyAdapter(adapterName);
+                    if (propertyAdapter != null)
+                    {
+                        itemEdit.TryAddPropertyAdapter(propertyAdapter);
+                    }
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
         /// This method contains functionality that guarantees that the data is consistent but must be done at classical matchcode/drag and drop
         /// Here is something done that is necessary but happens after the execution of all UploadImportLogicActionSteps
         /// </summary>

@@ -37,7 +37,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.CustomControls.Mrp.Contai
             int row = 0;
             foreach (IConfigBase interfaceSubmodule in subnet.GetInterfacesOfSubnet())
             {
-                if (!Common.Utility.IsProfinetControllerInterfaceSubmodule(interfaceSubmodule))
+                if (!global::Siemens.Welrator.HwConfiguration.PNFunctions.Common.Utility.IsProfinetControllerInterfaceSubmodule(interfaceSubmodule))
                 {
                     continue;
                 }

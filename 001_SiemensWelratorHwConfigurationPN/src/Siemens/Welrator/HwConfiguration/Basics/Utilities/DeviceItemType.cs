@@ -92,6 +92,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return (m_Value & types) != 0;
         }
 
+        /// <summary>Whether the type shares a bit with the given kinds (the attribute's values by name).</summary>
+        public bool IsAnyTypeOf(Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.DeviceItemTypes types)
+        {
+            return IsAnyTypeOf((long)types);
+        }
+
         public static explicit operator long(DeviceItemType deviceItemType)
         {
             return deviceItemType.m_Value;
