@@ -164,7 +164,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNIO
                 PortEomPropertyAdapterFactory factory = new PortEomPropertyAdapterFactory(ConfigObject);
                 foreach (string adapterName in factory.GetAllPropertyAdapterNames())
                 {
-                    IPropertyAdapter propertyAdapter = factory.GetPropertyAdapter(adapterName);
+                    Siemens.Automation.Basics.DataBinding.IPropertyAdapter propertyAdapter = factory.GetPropertyAdapter(adapterName);
                     if (propertyAdapter != null)
                     {
                         itemEdit.TryAddPropertyAdapter(propertyAdapter);
