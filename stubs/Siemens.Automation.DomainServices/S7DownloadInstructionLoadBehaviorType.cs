@@ -1,0 +1,23 @@
+// Stand-in for the host framework: Siemens.Automation.DomainServices enum S7DownloadInstructionLoadBehaviorType, what a
+// download does with one block (the classic download instructions and the failsafe block definitions name these).
+namespace Siemens.Automation.DomainServices
+{
+    public enum S7DownloadInstructionLoadBehaviorType
+    {
+        None,
+        DoNotLoad,
+        DoNothing,
+        Ignore,
+        Delete,
+        Overwrite,
+        DeleteAndLoad,
+        Load,
+        LoadOnce,
+        LoadAlways,
+        Standard,
+        AbsolutePreserveExistingDestination,
+        ForceLoadTag,
+        SoftwareLoadFlow,
+        FileGeneration
+    }
+}
