@@ -3,5 +3,15 @@ namespace Siemens.Automation.Security.AuditLog
 {
     public class AuditLogInfoAttribute : System.Attribute
     {
+        /// <summary>The resource that names the log entry, and the severity it is logged with.</summary>
+        public AuditLogInfoAttribute(string resourceName, AuditLogCategoryValue category)
+        {
+            ResourceName = resourceName;
+            Category = category;
+        }
+
+        public string ResourceName { get; }
+
+        public AuditLogCategoryValue Category { get; }
     }
 }
