@@ -222,7 +222,20 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// For D-types, to decide wether they have to be copied or not.
         /// </summary>
-        local32 = 11
+        local32 = 11,
+
+        /// <summary>
+        /// The modes of a plus statement's parameter (its access and how it is passed), as the plus code generation
+        /// reads them; on free values.
+        /// </summary>
+        READ_ONLY = 12,
+        Out = 13,
+        InOut = 14,
+        loadPointer = 15,
+        ptrParamTypeIn = 16,
+        ptrParamTypeOut = 17,
+        ptrParamTypeInBlock = 18,
+        ptrParamTypeOutBlock = 19
     }
 
     /// <summary>

@@ -21,7 +21,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// <summary>
     /// Compiles all compile units of a SimaticPlusBlock into multiple networks and generates code cards for the PLC.
     /// </summary>
-    public class SimaticBlockCompiler : SimaticClassicMultiNetworkBlockCompilerBase
+    public class SimaticBlockCompiler : WelratorClassicMultiNetworkBlockCompilerBase
     {
         /// <summary>
         /// Creates an independent clone of this compiler.

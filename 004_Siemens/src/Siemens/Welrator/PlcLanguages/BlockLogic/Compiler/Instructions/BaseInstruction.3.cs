@@ -122,7 +122,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 GenerateJMP(instructionCompilerStatementList, box_nilLabel);
                 // Compares the copied bounds with the destination's bounds from the immediate long
                 // table. When they are not equal, the jump that follows skips the move.
-                GenerateLD_CMP_STRUCT(instructionCompilerStatementList, new InstructionCompilerReference(srcOperandReference.UId, CompilerTempIdentProvider.CreateTempConstant(0x2010002, TypeClass.DWORD)), frame, GetBoundsInImmediateLongTableReference(srcOperandReference.UId, destTypeData), relation: Condition.CmpNE);
+                GenerateLD_CMP_STRUCT(instructionCompilerStatementList, new InstructionCompilerReference(srcOperandReference.UId, CompilerTempIdentProvider.CreateTempConstant(0x2010002, TypeClass.DWORD)), frame, GetBoundsInImmediateLongTableReference(srcOperandReference.UId, destTypeData), relation: Condition.NE);
                 GenerateJMP(instructionCompilerStatementList, box_nilLabel);
             }
 
@@ -198,7 +198,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         /// <param name="src1Reference">The src1 reference.</param>
         /// <param name="src2Reference">The src2 reference.</param>
         /// <param name="relation">The relation to use.</param>
-        protected void GenerateLD_CMP_STRUCT(IList<IInstructionCompilerStatement> instructionCompilerStatementList, IReference idReference, IReference src1Reference, IReference src2Reference, Condition relation = Condition.CmpNE)
+        protected void GenerateLD_CMP_STRUCT(IList<IInstructionCompilerStatement> instructionCompilerStatementList, IReference idReference, IReference src1Reference, IReference src2Reference, Condition relation = Condition.NE)
         {
             IInstructionCompilerStatement instructionCompilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.LD_CMP_S);
 

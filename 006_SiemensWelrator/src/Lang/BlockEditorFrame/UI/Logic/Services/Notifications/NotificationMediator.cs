@@ -64,6 +64,101 @@ namespace Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.Services.Notifications
         #region INotificationMediator
 
         /// <inheritdoc/>
+        public ISubscription<IIdentManagerCookie> SubscribeForIdentsOfNet(NotificationType notificationType,
+                                                                          IdentChangeTypes changesOfInterest,
+                                                                          int netId,
+                                                                          Action<ISubscription<IIdentManagerCookie>, NotificationType, IdentChangeTypes, IIdentChanges> notificationHandler,
+                                                                          NotificationBehavior notificationBehavior)
+        {
+            CheckForDisposed();
+            // The service calls the subscription, which passes the notification on at once or
+            // keeps it for the delayed invocation.
+            var subscription = new IdentSubscription(notificationHandler: notificationHandler, notificationBehavior: notificationBehavior);
+            var id = m_NotificationServiceIdents.SubscribeForIdentsOfNet(notificationType, changesOfInterest, netId, subscription.NotificationHandler);
+
+            OnSubscription(subscription: subscription, id: id, unscubscribeCallback: new WeakAction<IIdentManagerCookie>(m_NotificationServiceIdents.UnsubscribeNotification));
+
+            return subscription;
+        }
+
+        /// <inheritdoc/>
+        public ISubscription<IIdentManagerCookie> SubscribeForIdentsOfParent(NotificationType notificationType,
+                                                                             IdentChangeTypes changesOfInterest,
+                                                                             Action<ISubscription<IIdentManagerCookie>, NotificationType, IdentChangeTypes, IIdentChanges> notificationHandler,
+                                                                             NotificationBehavior notificationBehavior)
+        {
+            CheckForDisposed();
+            var subscription = new IdentSubscription(notificationHandler: notificationHandler, notificationBehavior: notificationBehavior);
+            var id = m_NotificationServiceIdents.SubscribeForIdentsOfParent(notificationType, changesOfInterest, subscription.NotificationHandler);
+
+            OnSubscription(subscription: subscription, id: id, unscubscribeCallback: new WeakAction<IIdentManagerCookie>(m_NotificationServiceIdents.UnsubscribeNotification));
+
+            return subscription;
+        }
+
+        /// <inheritdoc/>
+        public virtual ISubscription<int> SubscribeForCompileUnit(NotificationType notificationType,
+                                                                  CompileUnitChangeTypes changesOfInterest,
+                                                                  int netId,
+                                                                  Action<ISubscription<int>, NotificationType, CompileUnitChangeTypes, ICompileUnitChanges> notificationHandler,
+                                                                  NotificationBehavior notificationBehavior)
+        {
+            CheckForDisposed();
+            var subscription = new CompileUnitSubscription(notificationHandler: notificationHandler, notificationBehavior: notificationBehavior);
+            var id = m_NotificationServiceCompileUnits.SubscribeForCompileUnit(notificationType, changesOfInterest, netId, subscription.NotificationHandler);
+
+            OnSubscription(subscription: subscription, id: id, unscubscribeCallback: new WeakAction<int>(m_NotificationServiceCompileUnits.UnsubscribeNotification));
+
+            return subscription;
+        }
+
+        /// <inheritdoc/>
+        public virtual ISubscription<int> SubscribeForCompileUnitsOfBlock(NotificationType notificationType,
+                                                                          CompileUnitChangeTypes changesOfInterest,
+                                                                          Action<ISubscription<int>, NotificationType, CompileUnitChangeTypes, ICompileUnitChanges> notificationHandler,
+                                                                          NotificationBehavior notificationBehavior)
+        {
+            CheckForDisposed();
+            var subscription = new CompileUnitSubscription(notificationHandler: notificationHandler, notificationBehavior: notificationBehavior);
+            var id = m_NotificationServiceCompileUnits.SubscribeForCompileUnitsOfBlock(notificationType, changesOfInterest, subscription.NotificationHandler);
+
+            OnSubscription(subscription: subscription, id: id, unscubscribeCallback: new WeakAction<int>(m_NotificationServiceCompileUnits.UnsubscribeNotification));
+
+            return subscription;
+        }
+
+        /// <inheritdoc/>
+        public ISubscription<int> SubscribeForBlockInterface(NotificationType notificationType,
+                                                             BlockInterfaceChangeType changesOfInterest,
+                                                             Action<ISubscription<int>, NotificationType, BlockInterfaceChangeType, IMemberChanges> notificationHandler,
+                                                             NotificationBehavior notificationBehavior)
+        {
+            CheckForDisposed();
+            var subscription = new BlockInterfaceSubscription(notificationHandler, notificationBehavior);
+            var id = m_NotificationServiceBlockInterface.SubscribeInterface(notificationType, changesOfInterest, subscription.NotificationHandler);
+
+            OnSubscription(subscription: subscription, id: id, unscubscribeCallback: new WeakAction<int>(m_NotificationServiceBlockInterface.UnsubscribeNotification));
+
+            return subscription;
+        }
+
+        /// <inheritdoc/>
+        public ISubscription<int> SubscribeForIecplObject(NotificationType notificationType,
+                                                          IecplObjectChangeTypes changesOfInterest,
+                                                          global::Siemens.Welrator.PlcLanguages.BlockLogic.IIECPLObject iecplObject,
+                                                          Action<ISubscription<int>, NotificationType, IecplObjectChangeTypes, IIecplObjectChanges> notificationHandler,
+                                                          NotificationBehavior notificationBehavior)
+        {
+            CheckForDisposed();
+            var subscription = new IecplObjectSubscription(notificationHandler: notificationHandler, notificationBehavior: notificationBehavior);
+            var id = m_NotificationServiceIecplObjects.SubscribeForObject(notificationType, changesOfInterest, iecplObject, subscription.NotificationHandler);
+
+            OnSubscription(subscription: subscription, id: id, unscubscribeCallback: new WeakAction<int>(m_NotificationServiceIecplObjects.UnsubscribeNotification));
+
+            return subscription;
+        }
+
+        /// <inheritdoc/>
         public ISubscription<IIdentManagerCookie> SubscribeToDelayedSplIdentNotification(NotificationType notificationType,
                                                                                          IdentChangeTypes changeType,
                                                                                          Action<ISubscription<IIdentManagerCookie>,
