@@ -67,6 +67,11 @@ namespace Siemens.Automation.CommonServices.TextEditor.View
             return false;
         }
 
+        public virtual bool OnMouseLeaveHandled(EventArgs e)
+        {
+            return false;
+        }
+
         public void Dispose()
         {
             Dispose(true);

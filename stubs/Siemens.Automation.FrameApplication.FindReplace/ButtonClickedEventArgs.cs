@@ -3,5 +3,16 @@ namespace Siemens.Automation.FrameApplication.FindReplace
 {
     public class ButtonClickedEventArgs : System.EventArgs
     {
+        public ButtonClickedEventArgs()
+        {
+        }
+
+        public ButtonClickedEventArgs(FindReplaceButton buttonClicked)
+        {
+            ButtonClicked = buttonClicked;
+        }
+
+        /// <summary>The button of the find-replace dialog that was clicked.</summary>
+        public FindReplaceButton ButtonClicked { get; }
     }
 }

@@ -6,5 +6,7 @@ namespace Siemens.Automation.FrameApplication.FindReplace
         Find,
         Replace,
         ReplaceAll,
+        FindNext,
+        ReplaceNext,
     }
 }

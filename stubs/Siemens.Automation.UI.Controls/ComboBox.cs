@@ -1,7 +1,26 @@
 // Stands in for the host framework's Siemens.Automation.UI.Controls control ComboBox, as the PLC languages name it.
+using System.Drawing;
+using System.Windows.Forms;
+
 namespace Siemens.Automation.UI.Controls
 {
     public class ComboBox : System.Windows.Forms.ComboBox
     {
+        /// <summary>Whether typed text is completed from the items.</summary>
+        public bool IsAutoCompleteSupported { get; set; } = true;
+
+        /// <summary>Paints one item (in the open list or the edit portion): background, icon and text.</summary>
+        protected virtual void PaintComboBoxItem(Graphics graphics, Rectangle bounds, int index, bool selected, bool editSelection, Font font, string text, int textOffset, Color textColor, Color backColor, bool isDroppedDown, bool displayIcons, Image image, Rectangle textBounds, Rectangle selectionBounds)
+        {
+            using (var background = new SolidBrush(backColor))
+            {
+                graphics.FillRectangle(background, bounds);
+            }
+            if (displayIcons && image != null)
+            {
+                graphics.DrawImage(image, bounds.Left, bounds.Top + (bounds.Height - image.Height) / 2);
+            }
+            TextRenderer.DrawText(graphics, text, font, new Rectangle(textBounds.Left + textOffset, textBounds.Top, textBounds.Width - textOffset, textBounds.Height), textColor, TextFormatFlags.VerticalCenter | TextFormatFlags.Left);
+        }
     }
 }

@@ -32,7 +32,7 @@ namespace Siemens.Automation.UI.Controls
         }
 
         /// <summary>Draws the item's text in the list box's font.</summary>
-        protected virtual void DrawText(ListBox listbox, ListBoxDrawItemHint hint, DrawItemEventArgs e, object item, Rectangle destinationRectangle)
+        protected virtual void DrawText(System.Windows.Forms.ListBox listbox, ListBoxDrawItemHint hint, DrawItemEventArgs e, object item, Rectangle destinationRectangle)
         {
             using (StringFormat stringFormat = new StringFormat(StringFormat.GenericTypographic))
             {
@@ -43,7 +43,7 @@ namespace Siemens.Automation.UI.Controls
         }
 
         /// <summary>Draws the item's text in the font and format.</summary>
-        protected void DrawText(ListBox listbox, ListBoxDrawItemHint hint, DrawItemEventArgs e, object item, Rectangle destinationRectangle, Font font, StringFormat stringFormat)
+        protected void DrawText(System.Windows.Forms.ListBox listbox, ListBoxDrawItemHint hint, DrawItemEventArgs e, object item, Rectangle destinationRectangle, Font font, StringFormat stringFormat)
         {
             using (Brush brush = new SolidBrush(e.ForeColor))
             {

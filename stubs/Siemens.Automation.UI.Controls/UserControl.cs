@@ -1,7 +1,19 @@
 // Stands in for the host framework's Siemens.Automation.UI.Controls.UserControl.
+using System.Windows.Forms;
+
 namespace Siemens.Automation.UI.Controls
 {
     public class UserControl : System.Windows.Forms.UserControl
     {
+        /// <summary>Draws the control's content; called on every paint after the background.</summary>
+        protected virtual void OnDraw(PaintEventArgs e)
+        {
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            OnDraw(e);
+        }
     }
 }

@@ -64,6 +64,16 @@ namespace Siemens.Welrator.Lang.Code.Services.Online.MonitorLoop.Impl
             }
 
             /// <inheritdoc/>
+            protected override MonitorLoopFactory CreateImplementation()
+            {
+                // The factory resets its cached services when their targets go offline, so it is
+                // registered for online notifications here and unregistered in PreDetach.
+                var implementation = new MonitorLoopFactory(isPlusPlcFunc: global::Siemens.Welrator.PlcLanguages.BlockLogic.IecplUtilities.Is1500PLC);
+                OnlineService.RegisterForOnline(implementation);
+                return implementation;
+            }
+
+            /// <inheritdoc/>
             protected override void PreDetach()
             {
                 // Removes the implementation from online notifications before the base detach
