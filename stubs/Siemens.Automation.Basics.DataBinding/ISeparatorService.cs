@@ -3,5 +3,7 @@ namespace Siemens.Automation.Basics.DataBinding
 {
     public interface ISeparatorService
     {
+        /// <summary>The indexes of the list entries after which a separator line is drawn.</summary>
+        System.Collections.Generic.List<int> GetSeparatorList();
     }
 }

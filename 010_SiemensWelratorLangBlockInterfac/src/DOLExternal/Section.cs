@@ -170,6 +170,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         Base,
         TempStorage,
         ModuleInterface,
-        GlobalDB
+        GlobalDB,
+        none,
+        AK_VAR_STAT
     }
 }

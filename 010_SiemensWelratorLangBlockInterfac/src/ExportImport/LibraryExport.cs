@@ -435,6 +435,23 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
                 base.WriteValues(member, exportOptions, "Values", /*skipdefault*/ true, sortValues);
             }
 
+            protected override void WriteTypedata(IMember member)
+            {
+                // Written as the library importer reads it: the type in DataType; a library block
+                // type (multi-instance or block type) also by its version's GUID in DataTypeRef and
+                // its part name in DataTypeName, with its operand type in DataType.
+                var typeData = member.TypeData;
+                var libblock = typeData.IsExternalType ? typeData.LibBlockRef : null;
+                if (libblock == null)
+                {
+                    _XW.WriteAttribute("DataType", typeData.DisplayName);
+                    return;
+                }
+                _XW.WriteAttribute("DataType", typeData.OperandType.ToString());
+                _XW.WriteAttribute("DataTypeRef", libblock.VersionGuid.ToString().ToUpperInvariant());
+                _XW.WriteAttribute("DataTypeName", libblock.PartName);
+            }
+
             protected override void WriteBulkValue(IMember member, BulkValue value,
                                                    AldeDorExportOptions exportOptions)
             {

@@ -5,5 +5,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
     /// </summary>
     public interface IVarLineViewInternal
     {
+        /// <summary>Raises the view's changed event, so the editor repaints the whole row.</summary>
+        void TriggerChangedEvent();
     }
 }

@@ -8,7 +8,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
     /// <summary>
     /// Text provider for a block.
     /// </summary>
-    internal class BlockSyntacticalTextProviderForTextLad : BlockSyntacticalTextProviderForBlock
+    internal abstract class BlockSyntacticalTextProviderForTextLad : BlockSyntacticalTextProviderForBlock
     {
         /// <summary>
         /// One level of indentation, four spaces, used to indent attribute lines in the
