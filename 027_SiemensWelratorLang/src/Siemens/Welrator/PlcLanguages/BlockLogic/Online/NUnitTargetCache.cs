@@ -198,6 +198,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
         {
         }
 
+        /// <summary>
+        /// No target is read here, so there is no online version information to update.
+        /// </summary>
+        protected override void UpdateOnlineVersionInformation()
+        {
+        }
+
         protected override Automation.ObjectFrame.ICoreObject MergeWithCacheObject(object block, ISet<Automation.ObjectFrame.ICoreObject> allMergedObjects)
         {
             return null;

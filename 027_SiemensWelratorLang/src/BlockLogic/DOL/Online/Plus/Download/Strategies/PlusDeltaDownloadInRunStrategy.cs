@@ -256,6 +256,52 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
             return SetChangeCounterInPlcProgramChangeObject(changeCounterProposed, ChangeCountDeltaToDownload);
         }
 
+        /// <summary>
+        /// Sends one download request per item, in the given order, within the current transaction: a
+        /// lookup failure returns false without an abort; a failed request aborts the transaction.
+        /// </summary>
+        internal virtual bool DownloadObjectsWithTransaction(System.Collections.Generic.IEnumerable<IPlusDownloadItem> downloadBlocks)
+        {
+            // Used to report an error
+            Siemens.Automation.OMSPlus.Managed.Object errorInfoObject = new Siemens.Automation.OMSPlus.Managed.Object();
+
+            foreach (IPlusDownloadItem downloadItem in downloadBlocks)
+            {
+                // Only items with an online RID can be loaded from the PLC program folder.
+                OnlineRid onlineRid = downloadItem.Id as OnlineRid;
+                if (onlineRid == null)
+                {
+                    continue;
+                }
+
+                Siemens.Automation.OMSPlus.Managed.Object blockObject = null;
+                Siemens.Automation.OMSPlus.Managed.Error error = m_guardedPlcProgramFolder.ObjectGuarded.GetObjectFromID((uint)onlineRid, ref blockObject);
+                if (error.Failed)
+                {
+                    return false;
+                }
+
+                PendingRequestDownloadObject request = PendingRequestManager.CreatePendingRequest<PendingRequestDownloadObject>();
+                if (request == null)
+                {
+                    AbortTransaction(m_transaction, PendingRequestManager.m_LastError.Result.Result, m_transactionRequest);
+                    PendingRequestManager.AbortPendingRequests();
+                    return false;
+                }
+
+                error = request.InvokeRequest(blockObject, 1, blockObject.Parent.RID);
+                if (error.Failed)
+                {
+                    LoadContext.OmsErrorHandling.ShowErrorReport(errorInfoObject, LoadContext.WorkingContext, LoadContext.LoadConnection.OfflineTarget);
+                    AbortTransaction(m_transaction, error, m_transactionRequest);
+                    PendingRequestManager.AbortPendingRequests();
+                    return false;
+                }
+            }
+
+            return true;
+        }
+
         internal override bool DownloadPlcProgramChange()
         {
             // Without a command there are no program-change objects to send.
