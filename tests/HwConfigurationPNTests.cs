@@ -4,6 +4,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 using Siemens.Welrator.HwConfiguration.Model;
+using Siemens.Welrator.HwConfiguration.PNFunctions;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement;
 using Start;
 using Start.Entries;

@@ -18,6 +18,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 using Siemens.Welrator.HwConfiguration.Model;
+using Siemens.Welrator.HwConfiguration.PNFunctions;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement;
 using Start.Entries;
 
@@ -108,7 +109,8 @@ namespace Start.Jobs
                 }
                 catch (Exception e) when (e is ArgumentException || e is FormatException || e is KeyNotFoundException || e is InvalidOperationException)
                 {
-                    result = $"refused, {e.GetType().Name}: {e.Message}";
+                    // The first line of the message (an ArgumentException adds the parameter on a line of its own).
+                    result = $"refused, {e.GetType().Name}: {e.Message.Split('\n')[0]}";
                 }
                 lines.Add($"{step}: {result}");
             }
