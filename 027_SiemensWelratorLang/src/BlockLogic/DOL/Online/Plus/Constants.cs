@@ -1,0 +1,36 @@
+namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
+{
+    /// <summary>
+    /// Names and numbers the upload of organization blocks (ASOM transformators) reads OMS+ objects with, and the error
+    /// codes it reports.
+    /// </summary>
+    internal static class Constants
+    {
+        // The attribute names in the model that the uploaded values are written to: those of ISynchronousCycleEventData
+        // and the expando attributes of OrganisationBlockConstants.
+        public const string SynchronousCycleEvent_AutomaticMinimum_String = "AutomaticMinimum";
+        public const string SynchronousCycleEvent_DataCyclFactor_String = "DataCycleFactor";
+        public const string SynchronousCycleEvent_IOsystem_String = "IOsystemNumber";
+        public const string SynchronousCycleEvent_TCA_Start_String = "TCA_Start";
+        public const string SynchronousCycleEvent_TCA_Valid_String = "TCA_Valid";
+        public const string SynchronousCycleOB_CACF_String = "SyncCycleObCacf";
+        public const string SynchronousCycleOB_AllowedPIP_String = "SyncCycleObAllowedPIP";
+        // The start-up event's CACF attribute is named nowhere else; it takes the name the synchronous cycle OB's has.
+        public const string StartupOB_CACF_String = "SyncCycleObCacf";
+
+        // OMS+ attribute ids of the synchronous cycle event and OB. The program names them nowhere else, so they take free
+        // numbers (9101 onwards), unused by the other OMS+ ids of the program.
+        public const uint SynchronousCycle_TSY = 9101u;
+        public const uint SynchronousCycle_IOS = 9102u;
+        public const uint SynchronousCycle_TCA_Start = 9103u;
+        public const uint SynchronousCycle_TCA_Valid = 9104u;
+        public const uint ASOM_THRESHOLD = 9105u;
+        public const uint SynchronousCycleOB_PIP = 9106u;
+        public const uint SynchronousCycleOB_CACF = 9107u;
+
+        // OMS+ complete codes the upload sets or compares with; named nowhere else, so they take free numbers too.
+        public const int cc_InvalidNullHandle = 9201;
+        public const int cc_ACCES_NOT_REQUIRED_SPL = 9202;
+        public const int cc_UnkownClassInSystem = 9203;
+    }
+}
