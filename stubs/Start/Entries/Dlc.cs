@@ -3,7 +3,8 @@
 // DLCs whose service id their type carries (a DLC of the parts or a framework stand-in in stubs/),
 // loaded first where needed. A class that implements IDlc is known by its full name too, and by the
 // id a part's DlcIds class gives under the class's name; it is attached to the project's working
-// context and post-attached when created, and pre-detached and detached when unloaded. The context's
+// context and post-attached when created (one that throws meanwhile stays unloaded, kept in Failed), and
+// pre-detached and detached when unloaded. The context's
 // resolver finds the services the start hands in, and the DLCs loaded, by their type.
 using System;
 using System.Collections.Generic;
@@ -19,6 +20,9 @@ namespace Start.Entries
         static readonly HashSet<string> s_Loading = new HashSet<string>(StringComparer.Ordinal);
         static readonly object s_Lock = new object();
         static readonly List<object> s_Services = new List<object>();
+
+        /// <summary>The DLCs that failed to load, by id, with what they threw.</summary>
+        public static IDictionary<string, Exception> Failed { get; } = new Dictionary<string, Exception>(StringComparer.Ordinal);
 
         /// <summary>The working context of the open project, whose DLC manager this is.</summary>
         public static IWorkingContext WorkingContext { get; } = new ProjectWorkingContext();
@@ -111,14 +115,25 @@ namespace Start.Entries
                     object[] args = parameters.Select(p => Load(ServiceId(p.ParameterType))).ToArray();
                     if (args.Select((a, i) => parameters[i].ParameterType.IsInstanceOfType(a)).All(served => served))
                     {
-                        object dlc = constructor.Invoke(args);
-                        if (dlc is IDlc attached)
+                        object dlc;
+                        try
                         {
-                            if (!attached.Attach(WorkingContext))
+                            dlc = constructor.Invoke(args);
+                            if (dlc is IDlc attached)
                             {
-                                return null;
+                                if (!attached.Attach(WorkingContext))
+                                {
+                                    return null;
+                                }
+                                attached.PostAttach();
                             }
-                            attached.PostAttach();
+                        }
+                        catch (Exception e)
+                        {
+                            // As the framework, the start keeps a DLC that fails to load out and goes on (a framework
+                            // service it asks for may not stand in the start).
+                            Failed[id] = (e as TargetInvocationException)?.InnerException ?? e;
+                            return null;
                         }
                         s_Loaded[id] = dlc;
                         return dlc;

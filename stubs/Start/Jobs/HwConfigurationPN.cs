@@ -60,7 +60,7 @@ namespace Start.Jobs
             return coreObject;
         }
 
-        [Job("hw-acfs", "[TYPE ACF...] - the part's DLCs that the start created and attached, and how many ACF classes its [Acf] names give; "
+        [Job("hw-acfs", "[TYPE ACF...] - the part's DLCs that the start created and attached (or that failed to load), and how many ACF classes its [Acf] names give; "
             + "with TYPE, the ACFs are registered for that configuration type with the facade, an object of the type is made and the ACFs it got are listed (a name no class carries gives none)")]
         static string Acfs(string[] args)
         {
@@ -68,10 +68,16 @@ namespace Start.Jobs
             var lines = new List<string>();
             if (args.Length == 0)
             {
-                foreach (Type type in Host.Entries.Keys.Where(t => t.Assembly == s_Part && typeof(IDlc).IsAssignableFrom(t)).OrderBy(t => t.FullName))
+                foreach (Type type in Types().Where(t => t.IsClass && !t.IsAbstract && typeof(IDlc).IsAssignableFrom(t)).OrderBy(t => t.FullName))
                 {
-                    var dlc = Dlc.Load(type.FullName) as IDlc;
-                    lines.Add($"{type.Name}: working context {(dlc?.WorkingContext == Dlc.WorkingContext ? "the project's" : "none")}");
+                    if (Host.Entries.TryGetValue(type, out object entry))
+                    {
+                        lines.Add($"{type.Name}: attached, working context {((entry as IDlc)?.WorkingContext == Dlc.WorkingContext ? "the project's" : "none")}");
+                    }
+                    else if (Dlc.Failed.TryGetValue(type.FullName, out Exception failure))
+                    {
+                        lines.Add($"{type.Name}: not loaded, {failure.GetType().Name}: {failure.Message}");
+                    }
                 }
                 Type[] acfs = Types().Where(t => !t.IsAbstract && typeof(IAcf).IsAssignableFrom(t) && t.GetCustomAttributes<AcfAttribute>(false).Any()).ToArray();
                 lines.Add($"ACF classes: {acfs.Length}, names: {acfs.SelectMany(t => t.GetCustomAttributes<AcfAttribute>(false)).Select(a => a.Name).Distinct().Count()}");
