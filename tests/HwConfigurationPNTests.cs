@@ -19,7 +19,11 @@ namespace Tests
         [Fact]
         public void AcfsJobGivesAnObjectTheAcfsOfItsTypeByTheirAttributeNames()
         {
-            Assert.Contains("HwcnBasicsFacade: working context the project's", Host.Run("hw-acfs"));
+            string dlcs = Host.Run("hw-acfs");
+            Assert.Contains("HwcnBasicsFacade: attached, working context the project's", dlcs);
+            // A DLC that asks for a framework service the start lacks stays unloaded; the others load.
+            Assert.Contains("ForcedRedundancyConverterDlc: not loaded, InvalidOperationException: Could not get RequestCollector", dlcs);
+            Assert.Matches("ACF classes: [1-9][0-9]*, names: [1-9][0-9]*", dlcs);
 
             Assert.Equal(Lines(
                 "Subnet_1 (Subnet)",
@@ -56,6 +60,13 @@ namespace Tests
                 "DI_1: I 0..1 (16 bits)",
                 "DQ_1: Q 0..0 (8 bits)",
                 "AI_1: I 2..5 (32 bits)"), result);
+        }
+
+        [Fact]
+        public void SyncBandwidthJobShowsTheDomainsBandwidthPictureInAForm()
+        {
+            // Without a sync master among its participants the part leaves the picture blank.
+            Assert.Equal(Lines("form 'Sync-Domain_1' shown for 300 ms", "bandwidth picture 450x150: nothing drawn"), Host.Run("hw-sync-bandwidth", "300"));
         }
 
         [Fact]
