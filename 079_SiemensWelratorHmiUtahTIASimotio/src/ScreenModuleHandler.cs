@@ -222,11 +222,14 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 			return availableTypes;
         }
 
+        /// <summary>The application setting that switches the technology object extender on ("true").</summary>
+        private const string AppSettingKeyEnableSimotionTOExtender = "EnableSimotionTOExtender";
+
         bool SupportExtenderService
         {
             get
             {
-				string supportTOExtender = ConfigurationManager.AppSettings.Get(Utah.NortaVelConfiguration.AppSettingKey_EnableSimotionTOExtender);
+				string supportTOExtender = ConfigurationManager.AppSettings.Get(AppSettingKeyEnableSimotionTOExtender);
 				if (supportTOExtender != null && supportTOExtender != string.Empty && supportTOExtender.ToLower() == "true")
 				{
 					return true;
@@ -268,7 +271,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 
             IHmiObjectHandleList properties = configDataCategory.InterfaceProperties;
             System.Collections.IEnumerator iEnum = properties.GetEnumerator();
-            HmiObjectHandle currentHandle = null;
+            HmiObjectHandle currentHandle = HmiObjectHandle.Empty;
             IHmiPropertyInterfaceProperty currentProperty = null;
             string              propertyName;
             ConfigData          cd = new ConfigData();
