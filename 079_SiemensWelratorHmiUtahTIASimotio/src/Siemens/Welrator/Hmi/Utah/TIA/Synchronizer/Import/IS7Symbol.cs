@@ -10,5 +10,8 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Synchronizer.Import
 	{
 		/// <summary>Makes an HMI object of the type (e.g. a tag) from the symbol in the adapter's folder; its handle, or empty.</summary>
 		HmiObjectHandle ConvertTo(UITypeAdapter adapter, Type hmiType, bool createNew);
+
+		/// <summary>Whether the symbol can be made into an HMI object of one of the types (Type values) in the adapter's folder.</summary>
+		bool CanConvertTo(UITypeAdapter adapter, System.Collections.IList hmiTypes);
 	}
 }
