@@ -126,7 +126,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 					// with no Position, -1 is passed to AddControl.
 					pos = Convert.ToInt16(position);
 				}
-				IControlItemResource addedControl = bar.AddControl(control, pos, internalName, snapInTypeName, barId);
+				// The program's bars (BarX) take a control with the bar id it is kept under.
+				IResource addedControl = (bar as BarX)?.AddControl(control, pos, internalName, snapInTypeName, barId);
 				ControlEditItem temp = addedControl as ControlEditItem;
 				if (temp != null)
 				{
