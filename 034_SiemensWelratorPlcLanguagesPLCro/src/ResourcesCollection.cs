@@ -26,7 +26,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
   /// Collects resource figures for one target program into a grid. The policy string picks what is
   /// collected, and whether rows are added or only totals summed.
   /// </summary>
-  internal class ResourcesCollection : Siemens.Automation.DomainServices.DomainGrid.PSCollectionBase
+  internal class ResourcesCollection : PSCollectionBase
   {
     /// <summary>
     /// Holds the target program and the program-wide totals. Collectors add into those totals with

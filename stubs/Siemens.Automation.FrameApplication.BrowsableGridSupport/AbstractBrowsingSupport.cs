@@ -2,6 +2,7 @@
 // the base of a browsable grid's browsing support: a derived support gives the root objects, the structure of the view
 // data and the browsable provider, and takes the sorter and filter the grid sets.
 using Siemens.Automation.Basics.Browsing;
+using Siemens.Automation.FrameApplication.BrowsableGridSupport.ViewData;
 
 namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
 {
