@@ -18,5 +18,11 @@ namespace Siemens.Automation.CommonServices
         IMessageCell this[int index] { get; }
         /// <summary>The first message with the given id from the start index on; null if there is none.</summary>
         IMessageCell Get(FeedbackId id, int startIndex);
+        /// <summary>Writes the messages to the file in the format; false if it could not be written.</summary>
+        bool ExportToFile(FileFormat format, string fileName);
+        /// <summary>Sorts the messages by the fields, each ascending or descending.</summary>
+        void Sort(SortOrderFields[] sortOrder, bool[] sortAscending);
+        /// <summary>Updates a message of the list after a notification.</summary>
+        void Update(IMessageCell messageCell, Siemens.Automation.CommonServices.FeedbackService.NotificationUpdateParameters updateParameters);
     }
 }

@@ -5,5 +5,7 @@ namespace Siemens.Automation.DomainServices.StructureProvider
     public interface IStructureRoot
     {
         bool TryResolveRelativeNamePath(IEnumerable<string> namePath, out IStructureItem item);
+        /// <summary>Whether the root's descendants have valid generic addresses.</summary>
+        IDescendantsAddressState DescendantsAddressState { get; }
     }
 }
