@@ -97,7 +97,22 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
 
         #endregion
 
-        public abstract ISimpleAccess FindSimpleAccessByLinkedTag(ICoreObject linkedTag, AccessModifier accessModifier, SimpleAccessModifier simpleAccessModifier);
+        /// <summary>
+        /// The simple access of the temporary idents that is linked to the tag with both modifiers (IdentManager looks at its
+        /// persistent idents first and then here); null if there is none.
+        /// </summary>
+        public virtual ISimpleAccess FindSimpleAccessByLinkedTag(ICoreObject linkedTag, AccessModifier accessModifier, SimpleAccessModifier simpleAccessModifier)
+        {
+            foreach (ISimpleAccess ident in IdentDictionaryFacade.GetEnumeratorForTemporaryIdents(typeof(ISimpleAccess), false))
+            {
+                var linkedCoreObject = ident.TagBL?.GetCoreObject();
+                if (linkedCoreObject?.Equals(linkedTag) == true && ((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimaticStorage)ident).AccessModifier == accessModifier && ident.SimAccModifier == simpleAccessModifier)
+                {
+                    return ident;
+                }
+            }
+            return null;
+        }
 
         public IInternalIdentChangeBroker InternalChangeBroker
         {
@@ -1116,7 +1131,16 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
             return null;
         }
 
-        internal abstract IEnumerable<IIdent> GetEnumeratorForFindBlockInterfaceInfo(bool searchForTemp);
+        /// <summary>
+        /// The block interface infos among the temporary or the persistent idents (IdentManager serves the persistent ones
+        /// itself and the temporary ones from here).
+        /// </summary>
+        internal virtual IEnumerable<IIdent> GetEnumeratorForFindBlockInterfaceInfo(bool searchForTemp)
+        {
+            return searchForTemp
+                ? IdentDictionaryFacade.GetEnumeratorForTemporaryIdents(typeof(IBlockInterfaceInfo), false)
+                : IdentDictionaryFacade.GetEnumeratorForPersistentIdents(typeof(IBlockInterfaceInfo), false);
+        }
 
         public IIdent LocalLookUpByNameInBlock(CrossRefLocation? xRefLocation, IBlock blockBl, string name, AccessModifier modifier)
         {

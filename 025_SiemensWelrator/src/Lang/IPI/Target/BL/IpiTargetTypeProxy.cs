@@ -83,6 +83,12 @@ namespace Siemens.Welrator.Lang.IPI.Target.BL
 			return m_CoreObject.GetCoPersistenceType(IpiTypeId);
 		}
 
+		internal override void UpdateBusinessLogic()
+		{
+			// Only an instance's member view follows the working context of its instance (see
+			// IpiTargetInstanceProxy); a type's view has none to take over.
+		}
+
 		#endregion IpiTargetObjectProxy
 	};
 }
