@@ -19,6 +19,20 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             base.Export(xmlWriter, flags);
         }
         
+        /// <summary>
+        /// A nameless parameter holds only UId state, so equality depends on these two fields alone; isImport is not used.
+        /// </summary>
+        public override bool Equals(object obj, bool isImport)
+        {
+            NamelessParameterAttributesOpns other = obj as NamelessParameterAttributesOpns;
+            if (other == null)
+            {
+                return false;
+            }
+
+            return this.IsUIdDefined == other.IsUIdDefined && this.UId == other.UId;
+        }
+
         public NamelessParameterAttributesOpns() { }
 
         /// <summary>

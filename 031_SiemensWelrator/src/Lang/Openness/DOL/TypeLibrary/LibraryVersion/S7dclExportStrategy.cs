@@ -21,7 +21,7 @@ namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.LibraryVersion
         private const string c_ExportCommandId = "Documents.Export.Opns";
         private const string c_ExportCommandTarget = "Siemens.Simatic.Lang.Documents.UI.CommandHandling.DocumentsExportCommandTargetOpns";
 
-        public ExportTransferResult Export(DirectoryInfo directoryInfo, string fileNameWithoutExtension, string exportFormat, IVersionObject versionObject)
+        protected override ExportTransferResult DoExport(DirectoryInfo directoryInfo, string fileNameWithoutExtension, string exportFormat, IVersionObject versionObject)
         {
             ICoreObject coreObjectForExport = GetCoreObjectForExport(versionObject);
 
