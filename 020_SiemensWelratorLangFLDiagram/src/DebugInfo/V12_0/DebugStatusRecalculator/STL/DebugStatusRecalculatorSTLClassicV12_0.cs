@@ -39,6 +39,25 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugStatusRecalculato
         }
 
         /// <summary>
+        /// The classic recalculator recalculates no column (its instruction overrides leave the container untouched), so
+        /// no column value of a container is stale for it.
+        /// </summary>
+        protected override IDebugValueRecalculateableV12_0 GetCalcDebugValueForColumnRLO(DebugValueContainerSTLV12_0 debugValueContainer)
+        {
+            return null;
+        }
+
+        protected override IDebugValueRecalculateableV12_0 GetCalcDebugValueForColumnOperand(DebugValueContainerSTLV12_0 debugValueContainer)
+        {
+            return null;
+        }
+
+        protected override IDebugValueRecalculateableV12_0 GetCalcDebugValueForColumnExtra(DebugValueContainerSTLV12_0 debugValueContainer)
+        {
+            return null;
+        }
+
+        /// <summary>
         /// Takes the statement's first editor debug value as the logic result (RLO) register value.
         /// It always returns 0, whether or not anything was written.
         /// </summary>
