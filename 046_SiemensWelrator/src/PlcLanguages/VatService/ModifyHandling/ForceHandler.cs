@@ -161,6 +161,82 @@ namespace Siemens.Welrator.PlcLanguages.VatService.ModifyHandling
             return false;
         }
 
+        // Tags are not supported by any member of this handler (as in the modify handler); an operand string is parsed
+        // into an operand for the operand's member, and the parsed operand is released afterwards.
+        bool IForceHandler.CanForce(Automation.DomainServices.IBLTag operand)
+        {
+            throw new NotSupportedException();
+        }
+
+        bool IForceHandler.CanForce(string operand)
+        {
+            if (operand == null) throw new ArgumentNullException("operand");
+            IStorage pOperand;
+            Automation.CommonServices.IMessageCell parseMessages;
+            if (!DebugSyntaxCheck.ParseAddress(operand, out pOperand, out parseMessages))
+                return false;
+            bool retVal = (this as IForceHandler).CanForce(pOperand);
+            DeleteReferencedIdent(pOperand);
+            return retVal;
+        }
+
+        bool IForceHandler.CanRemoveForce(Automation.DomainServices.IBLTag operand)
+        {
+            throw new NotSupportedException();
+        }
+
+        bool IForceHandler.CanRemoveForce(string operand)
+        {
+            // Removing a force is never offered by this handler.
+            return false;
+        }
+
+        bool IForceHandler.ForceToZero(Automation.DomainServices.IBLTag operand, JobResultHandler jobResultAsync)
+        {
+            throw new NotSupportedException();
+        }
+
+        bool IForceHandler.ForceToZero(string operand, JobResultHandler jobResultAsync)
+        {
+            if (operand == null) throw new ArgumentNullException("operand");
+            if (jobResultAsync == null) throw new ArgumentNullException("jobResultAsync");
+            IStorage pOperand;
+            Automation.CommonServices.IMessageCell parseMessages;
+            if (!DebugSyntaxCheck.ParseAddress(operand, out pOperand, out parseMessages))
+                return false;
+            bool retVal = (this as IForceHandler).ForceToZero(pOperand, jobResultAsync);
+            DeleteReferencedIdent(pOperand);
+            return retVal;
+        }
+
+        bool IForceHandler.ForceToOne(Automation.DomainServices.IBLTag operand, JobResultHandler jobResultAsync)
+        {
+            throw new NotSupportedException();
+        }
+
+        bool IForceHandler.ForceToOne(string operand, JobResultHandler jobResultAsync)
+        {
+            if (operand == null) throw new ArgumentNullException("operand");
+            if (jobResultAsync == null) throw new ArgumentNullException("jobResultAsync");
+            IStorage pOperand;
+            Automation.CommonServices.IMessageCell parseMessages;
+            if (!DebugSyntaxCheck.ParseAddress(operand, out pOperand, out parseMessages))
+                return false;
+            bool retVal = (this as IForceHandler).ForceToOne(pOperand, jobResultAsync);
+            DeleteReferencedIdent(pOperand);
+            return retVal;
+        }
+
+        bool IForceHandler.ForceToValue(Automation.DomainServices.IBLTag operand, JobResultHandler jobResultAsync)
+        {
+            throw new NotSupportedException();
+        }
+
+        bool IForceHandler.RemoveForce(Automation.DomainServices.IBLTag operand, JobResultHandler jobResultAsync)
+        {
+            throw new NotSupportedException();
+        }
+
         #endregion
         #region internals
 
@@ -196,6 +272,17 @@ namespace Siemens.Welrator.PlcLanguages.VatService.ModifyHandling
             da.Dispose();
             // A null message means the address raised no objection to a force job.
             return message == null;                             // everything is ok
+        }
+
+        /// <summary>
+        /// Releases a parsed operand unless the user program references it (it then has locations).
+        /// </summary>
+        private static void DeleteReferencedIdent(IIdent ident)
+        {
+            if (ident != null && !(ident.Locations != null && System.Linq.Enumerable.Any(ident.Locations)))
+            {
+                ident.DeleteReference();
+            }
         }
 
         /// <summary>
