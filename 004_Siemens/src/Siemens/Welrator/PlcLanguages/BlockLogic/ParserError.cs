@@ -255,6 +255,32 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             this.FireLanguageEvent(msgCell, Input.yy_inp_cur_buf().yy_buf_lineno());
         }
 
+        /// <summary>
+        /// A nested invocation's error is passed on as this parser's own errors are (SetError); the parser keeps no list of
+        /// messages.
+        /// </summary>
+        public void ChildErrorReport(LanguageEventArgs e)
+        {
+            if (SetError != null)
+                SetError(e);
+        }
+
+        /// <summary>
+        /// Starts the counting anew: no errors, warnings or error columns found.
+        /// </summary>
+        public void Reset()
+        {
+            yy_err_total_errors_found(0);
+            yy_err_total_warnings_found(0);
+            m_ErrorColumns.Clear();
+        }
+
+        public void AddLocationNavigator(IBlock codeBlock, int netId)
+        {
+            // The parser keeps no messages (see ErrorMessages), so it has none to navigate from.
+            throw new NotSupportedException();
+        }
+
         private void UpdateMessageCounts(MessageClass mc)
         {
             if (mc == MessageClass.Warning)
