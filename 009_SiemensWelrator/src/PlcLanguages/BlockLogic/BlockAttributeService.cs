@@ -155,6 +155,46 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
             return false;
         }
 
+        public UdaType GetAttributeType(string userAttributeName) {
+            if (userAttributeName == null) {
+                throw new ArgumentNullException("userAttributeName");
+            }
+            return GetAttrType(userAttributeName);
+        }
+
+        /// <summary>
+        /// A derived attribute belongs to the source block and is never set here (see SetAttributeValue), so it is read-only.
+        /// </summary>
+        public bool IsAttributeReadOnly(string userAttributeName) {
+            return IsAttributeDerived(userAttributeName);
+        }
+
+        /// <summary>
+        /// The block's own value, also for a derived attribute (whose value GetAttributeValue reads from the source block);
+        /// null for names or blocks that are not supported.
+        /// </summary>
+        public string GetLocalAttrValue(string userAttributeName) {
+            if (userAttributeName == null) {
+                throw new ArgumentNullException("userAttributeName");
+            }
+            return IsAttributeSupported(userAttributeName) ? GetExpandoValue(userAttributeName) : null;
+        }
+
+        /// <summary>
+        /// The display name of the first attribute with the name (its name when it has none); empty for an unknown name.
+        /// </summary>
+        public string GetAttributeDisplayName(string userAttributeName) {
+            if (userAttributeName == null) {
+                throw new ArgumentNullException("userAttributeName");
+            }
+            foreach (UDA uda in m_AvailableAttributes) {
+                if (uda.Name == userAttributeName) {
+                    return uda.DisplayName != null ? uda.DisplayName.ToString(System.Threading.Thread.CurrentThread.CurrentUICulture) : uda.Name;
+                }
+            }
+            return string.Empty;
+        }
+
         /// <summary>
         /// Data blocks are classified by their DB type. Every other block type is matched by its
         /// block-class string.
