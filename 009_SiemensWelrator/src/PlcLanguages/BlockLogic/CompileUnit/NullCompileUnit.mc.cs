@@ -182,6 +182,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
             throw new InvalidOperationException(ErrInstanceInvalid);
         }
 
+        public void Dispose()
+        {
+            throw new InvalidOperationException(ErrInstanceInvalid);
+        }
+
         public string GetComment(CultureInfo culture)
         {
             throw new InvalidOperationException(ErrInstanceInvalid);

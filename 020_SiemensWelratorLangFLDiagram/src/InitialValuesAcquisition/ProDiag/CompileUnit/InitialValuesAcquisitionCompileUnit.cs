@@ -116,6 +116,17 @@ namespace Siemens.Welrator.Lang.FLDiagram.InitialValuesAcquisition.ProDiag.Compi
         }
 
         /// <summary>
+        /// Releases the statement compilers this unit created; a later request creates new ones.
+        /// </summary>
+        public void Dispose()
+        {
+            (m_AwlStatementListCompiler as IDisposable)?.Dispose();
+            (m_PlusStatementListCompiler as IDisposable)?.Dispose();
+            m_AwlStatementListCompiler = null;
+            m_PlusStatementListCompiler = null;
+        }
+
+        /// <summary>
         /// The generic accessor always returns the Plus compiler, never the AWL one.
         /// </summary>
         public IBaseStatementListCompiler GetCompiler()
