@@ -32,6 +32,14 @@ namespace Siemens.Welrator.Lang.UserInputHandling.CheckRepair
       #endregion
       #region Public Methods
 
+      /// <summary>
+      /// The function-diagram languages (LAD and FBD), whose literal constants and floating comments this check reads.
+      /// </summary>
+      public System.Collections.Generic.IEnumerable<Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage> Languages
+      {
+         get { return new[] { Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage.LAD, Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage.FBD }; }
+      }
+
       public CheckResult CheckCompileUnit(ICompileUnit compileUnit)
       {
          var result =

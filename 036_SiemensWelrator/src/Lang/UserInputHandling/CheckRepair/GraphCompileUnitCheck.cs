@@ -32,6 +32,14 @@ namespace Siemens.Welrator.Lang.UserInputHandling.CheckRepair
 
       #region Public Methods
 
+      /// <summary>
+      /// GRAPH, whose compile units and element comments this check reads.
+      /// </summary>
+      public System.Collections.Generic.IEnumerable<Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage> Languages
+      {
+         get { return new[] { Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage.GRAPH }; }
+      }
+
       public CheckResult CheckCompileUnit(ICompileUnit compileUnit)
       {
          var result = CheckResult.None;
