@@ -59,6 +59,23 @@ namespace Siemens.Welrator.Lang.SwTarget.Core.DAC
             return cookie;
         }
 
+        /// <summary>
+        /// Drops the handler of the cookie; with the last handler gone the object-frame subscriptions are ended too, so the
+        /// next Subscribe makes them anew. An unknown cookie is ignored.
+        /// </summary>
+        public void UnSubscribe(int cookie)
+        {
+            if (!m_Handlers.Remove(cookie) || m_Handlers.Count > 0 || m_ObjectFrameSubscriptionCookies == null)
+            {
+                return;
+            }
+            foreach (NotificationId notificationId in m_ObjectFrameSubscriptionCookies.Values)
+            {
+                m_NotificationService.UnsubscribeNotification(notificationId);
+            }
+            m_ObjectFrameSubscriptionCookies = null;
+        }
+
         private void ModelChangedNotificationHandler(NotificationType notificationType, ModelChangeTypes modelChangeTypes, IModelChanges modelChanges)
         {
             // The id stored for this notification type picks out the changed objects from this
