@@ -69,6 +69,47 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
     }
 
     /// <summary>
+    /// Follows the online manager: going on- or offline and a changed device condition update the state shortly after
+    /// (delayed, on the manager's thread), a program status change at once.
+    /// </summary>
+    public CallStackProvider(OnlineManagerBase onlineManager)
+    {
+      this.m_OnlineManager = onlineManager ?? throw new ArgumentNullException(nameof(onlineManager));
+      this.CreateStates();
+      this.m_DelayedUpdateState = new DelayedAction(this.UpdateState, TimeSpan.FromMilliseconds(1), onlineManager.ThreadSynchronizer);
+      this.m_OnlineManager.OnlineChanged += this.OnlineManagerOnlineChanged;
+      this.m_OnlineManager.ConditionChanged += this.OnlineManagerConditionChanged;
+      this.m_OnlineManager.ProgramStatusChanged += this.OnlineManagerProgramStatusChanged;
+      this.UpdateState();
+    }
+
+    /// <summary>
+    /// Leaves the current state and stops following the online manager.
+    /// </summary>
+    public void Dispose()
+    {
+      if (this.m_DelayedUpdateState == null)
+        return;
+      this.m_OnlineManager.OnlineChanged -= this.OnlineManagerOnlineChanged;
+      this.m_OnlineManager.ConditionChanged -= this.OnlineManagerConditionChanged;
+      this.m_OnlineManager.ProgramStatusChanged -= this.OnlineManagerProgramStatusChanged;
+      this.m_DelayedUpdateState.Dispose();
+      this.m_DelayedUpdateState = null;
+      this.WithCurrentStateDo((Action<CallStackProvider.State>) (s => s.OnLeave()));
+      this.m_State = null;
+    }
+
+    private void OnlineManagerOnlineChanged(object sender, OnlineChangedEventArgs e)
+    {
+      this.m_DelayedUpdateState?.Trigger();
+    }
+
+    private void OnlineManagerConditionChanged(object sender, EventArgs e)
+    {
+      this.m_DelayedUpdateState?.Trigger();
+    }
+
+    /// <summary>
     /// Only changes ordered before ActiveStateChanged re-evaluate the state. Later kinds are left
     /// to the run state's own handler.
     /// </summary>
