@@ -32,6 +32,42 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.Invalidation
          this.m_InvalidatorInfrastructure = invalidatorInfrastructure;
       }
 
+      /// <summary>
+      /// Two subscriptions: the block sources and types (created or changed, watched by the source observer) and the
+      /// loadable binaries (changed, watched by the classic and the plus binary observer; the classic types are among
+      /// the plus ones). Earlier subscriptions are dropped first, so a repeated Startup never leaves two handlers.
+      /// </summary>
+      void IFingerprintInvalidator.Startup ()
+      {
+         UnsubscribeNotifications (ref this.m_NotificationSubscriptions);
+
+         INotificationService notificationService = this.m_InvalidatorInfrastructure.NotificationService;
+         if (notificationService == null)
+         {
+            return;
+         }
+
+         IMetaInfo metaInfo = this.m_InvalidatorInfrastructure.MetaInfo;
+         Func<ObjectId, ICoreObject> resolver = this.m_InvalidatorInfrastructure.CoreObjectFromObjectID;
+         var sourceObserver = new SourceObserver (resolver, metaInfo);
+         var classicBinaryObserver = new ClassicBinaryObserver (resolver, metaInfo);
+         var plusBinaryObserver = new PlusBinaryObserver (resolver, metaInfo);
+
+         NotificationId sourceNotificationID = notificationService.SubscribeNotification (NotificationType.Model, ModelChangeTypes.Created | ModelChangeTypes.Attribute,
+            SourceObserver.s_TypeIDsToSubscribeTo,
+            (notificationType, modelChangeTypes, modelChanges) => sourceObserver.HandleNotification (notificationType, modelChangeTypes, modelChanges, this.m_NotificationSubscriptions[0]));
+         this.m_NotificationSubscriptions[0] = new NotificationSubscriptionData (notificationService, sourceNotificationID);
+
+         NotificationId binaryNotificationID = notificationService.SubscribeNotification (NotificationType.Model, ModelChangeTypes.Attribute,
+            PlusBinaryObserver.s_TypeIDsToSubscribeTo,
+            (notificationType, modelChangeTypes, modelChanges) =>
+            {
+               classicBinaryObserver.HandleNotification (notificationType, modelChangeTypes, modelChanges, this.m_NotificationSubscriptions[1]);
+               plusBinaryObserver.HandleNotification (notificationType, modelChangeTypes, modelChanges, this.m_NotificationSubscriptions[1]);
+            });
+         this.m_NotificationSubscriptions[1] = new NotificationSubscriptionData (notificationService, binaryNotificationID);
+      }
+
       void IFingerprintInvalidator.Shutdown ()
       {
          // Each slot is replaced by the value Unsubscribe returns, so the array keeps two inactive
