@@ -27,6 +27,11 @@ namespace Siemens.Automation.UI.Controls.Grid
             m_Columns = new ColumnCollection();
         }
 
+        /// <summary>The designer's set-up of a derived grid (its constructor calls it); the grid itself sets up nothing.</summary>
+        protected virtual void InitializeComponent()
+        {
+        }
+
         /// <summary>A part of the owner: the body shares the owner's columns, a header has caption columns of its own.</summary>
         private Grid(Grid owner, bool isBody)
         {
