@@ -124,5 +124,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Ipi
         {
             return Guid.Empty;
         }
+
+        /// <summary>
+        /// An invalid block has no comments, like it has no used types.
+        /// </summary>
+        public IDictionary<System.Globalization.CultureInfo, string> GetBlockComment()
+        {
+            return new Dictionary<System.Globalization.CultureInfo, string>(0);
+        }
+
+        public IDictionary<string, IDictionary<System.Globalization.CultureInfo, string>> GetBlockInterfaceComments()
+        {
+            return new Dictionary<string, IDictionary<System.Globalization.CultureInfo, string>>(0);
+        }
     }
 }
