@@ -48,6 +48,22 @@ internal partial class IECPLCompareManager<TOffline, TOnline> : IIECPLCompareMan
         }
     }
 
+    /// <summary>
+    /// Sets the compare states of the pairs from a full compare.
+    /// </summary>
+    public void UpdateOnlineCompareStates(IReadOnlyCollection<Tuple<TOnline, TOffline>> objectTuples)
+    {
+        UpdateOnlineCompareStates(objectTuples, m_CompareManager.Compare);
+    }
+
+    /// <summary>
+    /// Sets the compare states of the pairs from the shortened compare.
+    /// </summary>
+    public void QuickUpdateOnlineCompareStates(IReadOnlyCollection<Tuple<TOnline, TOffline>> objectTuples)
+    {
+        UpdateOnlineCompareStates(objectTuples, m_CompareManager.ShortenedCompare);
+    }
+
     private static bool IsStaleCoreObject(ICoreObject coreObj)
     {
         return coreObj == null || coreObj.IsDeleting || coreObj.IsDeleted;
