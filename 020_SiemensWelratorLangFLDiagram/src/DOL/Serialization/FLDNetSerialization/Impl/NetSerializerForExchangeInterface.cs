@@ -46,6 +46,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLDNetSerialization.
     using System.Xml;
     using System.Xml.Schema;
     using System.Xml.Xsl;
+    // The FLG content the net serializer strategy copies to and from (the FromFLD namespace holds only a bare repeat of it).
+    using IFLGContent = Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.Serialization.FLG.IFLGContent;
 
     internal class NetSerializerForExchangeInterface : INetSerializerStrategy
     {
