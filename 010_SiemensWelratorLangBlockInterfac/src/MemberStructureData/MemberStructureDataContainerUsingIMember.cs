@@ -77,6 +77,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
             return GetEnumerator();
         }
 
+        /// <summary>
+        /// The type data of the owner (member or view) whose children these are.
+        /// </summary>
+        public IUnifiedTypeData TypeData => Parent.TypeData;
+
         public IMemberStructureDataView MemberView => MemberStructureDataFactory.Wrap(m_ParentMemberOrView.MemberView, MsdViewElements);
 
         public int Count
