@@ -12,10 +12,10 @@ internal interface IMddCacheInTargetAccess
     ISignedMdd TryGetMddCache(ICoreObject controllerTarget);
 
     /// <summary>
-    /// Writes only when the stored description differs; the portal version may be null.
+    /// Writes only when the stored description differs.
     /// </summary>
     void WriteMddCacheIfDifferent(ICoreObject controllerTarget, ISignedMdd mddProperties,
-        PortalVersion? portalVersion);
+        PortalVersion portalVersion);
 
     /// <summary>
     /// Reports, through the out list, the description keys of targets that had no cache to update.
