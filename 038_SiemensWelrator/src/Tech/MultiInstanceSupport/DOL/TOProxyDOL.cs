@@ -405,6 +405,27 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
 
         #endregion
 
+        #region IServiceProvider Members
+
+        /// <summary>
+        /// The proxy serves the interfaces it implements itself; every other service comes from the service provider it was
+        /// created with (none once disposed).
+        /// </summary>
+        public object GetService(Type serviceType)
+        {
+            if (serviceType == null)
+            {
+                throw new ArgumentNullException(nameof(serviceType));
+            }
+            if (serviceType.IsInstanceOfType(this))
+            {
+                return this;
+            }
+            return m_ServiceProvider?.GetService(serviceType);
+        }
+
+        #endregion
+
         #region IDisposable Members
 
         void IDisposable.Dispose()

@@ -1817,6 +1817,23 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
             }
         }
 
+        /// <summary>
+        /// The line serves the interfaces it implements itself (its view asks it for everything but the grid interfaces)
+        /// and its property container; nothing else.
+        /// </summary>
+        public object GetService(Type serviceType)
+        {
+            if (serviceType == null)
+            {
+                return null;
+            }
+            if (serviceType.IsInstanceOfType(this))
+            {
+                return this;
+            }
+            return serviceType.IsInstanceOfType(Properties) ? Properties : null;
+        }
+
         // implements IBrowsable
         public IBrowsableTypeInfo GetBrowsableType()
         {
