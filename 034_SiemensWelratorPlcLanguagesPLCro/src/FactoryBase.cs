@@ -206,6 +206,15 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
          get {return m_WorkingContext;}
       }
 
+      /// <summary>
+      /// Keeps the working context the factory is attached to (its WorkingContext).
+      /// </summary>
+      public bool Attach(Siemens.Automation.Basics.IWorkingContext workingContext)
+      {
+         m_WorkingContext = workingContext;
+         return true;
+      }
+
       public void Detach()
       {
       }
