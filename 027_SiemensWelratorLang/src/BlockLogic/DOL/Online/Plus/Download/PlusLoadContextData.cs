@@ -538,6 +538,23 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
         }
 
         /// <summary>
+        /// Adds an item of this class's own type with the given states; an ID that is already described is left as it is
+        /// and gives false.
+        /// </summary>
+        bool IPlusDownloadDescription.AddItem(OnlineID id,
+                                              PlusDownloadAction action,
+                                              PlusDownloadCompareState compareState,
+                                              PlusDownloadCompareDescription compareDescription,
+                                              PlusDownloadSyncDescription syncDescription)
+        {
+            if (id == null || this.DownloadItems.ContainsKey(id))
+                return false;
+
+            this.DownloadItems.Add(id, new PlusDownloadItem(id, compareState, compareDescription, syncDescription, action));
+            return true;
+        }
+
+        /// <summary>
         /// All four states are overwritten together. A parameter left out is reset to its default,
         /// not kept, so pass every current value you want to keep.
         /// </summary>
