@@ -161,6 +161,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
         public IIdentFactoryResult IdentFactoryResult
         {
+            get => m_IdentFactoryResult;
             set => m_IdentFactoryResult = value;
         }
 
