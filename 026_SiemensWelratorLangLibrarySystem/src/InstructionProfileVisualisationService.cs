@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using Siemens.Automation.DomainModel;
 using Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
-using Siemens.Welrator.PlcLanguages.BlockLogic.LCSDefines;
+using static Siemens.Welrator.PlcLanguages.BlockLogic.LCSDefines;
 using Siemens.Welrator.PlcLanguages.Platform;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;

@@ -8,7 +8,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
   using Siemens.Automation.Basics.Collections.Generic;
   using Siemens.Automation.OMSPlus.Managed;
   using Siemens.Welrator.PlcLanguages.BlockLogic;
-  using Siemens.Welrator.PlcLanguages.StringDefs;
+  using static Siemens.Welrator.PlcLanguages.StringDefs;
   using Siemens.Welrator.Lang.BlockInterface.Common.TypeByContextValidation;
   using Siemens.Welrator.Lang.SwTarget.Interfaces;
   using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;

@@ -5,7 +5,7 @@ using System.Linq;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Automation.CommonServices;
-using Siemens.Automation.ObjectFrame.Extensions.CoreObjectExtensions;
+using static Siemens.Automation.ObjectFrame.Extensions.CoreObjectExtensions;
 using Siemens.Welrator.Lang.BlockInterface.Common;
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Block;

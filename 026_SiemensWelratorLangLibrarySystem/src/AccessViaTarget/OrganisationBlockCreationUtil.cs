@@ -11,7 +11,7 @@ using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.BRIVOBEX;
-using Siemens.Welrator.PlcLanguages.StringDefs;
+using static Siemens.Welrator.PlcLanguages.StringDefs;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using Siemens.Welrator.Lang.BlockHandling.DOLExternal;

@@ -2,8 +2,8 @@ using System.Windows.Forms;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.UI.Controls;
 using Siemens.Welrator.PlcLanguages.PLCrossRef.AssignmentView;
-using Siemens.Welrator.PlcLanguages.PLCrossRef.CallStructureView;
-using Siemens.Welrator.PlcLanguages.PLCrossRef.DependencyStructureView;
+using static Siemens.Welrator.PlcLanguages.PLCrossRef.CallStructureView;
+using static Siemens.Welrator.PlcLanguages.PLCrossRef.DependencyStructureView;
 using Siemens.Welrator.PlcLanguages.PLCrossRef.ResourcesView;
 using ICommandTarget = Siemens.Automation.CommonServices.ICommandTarget;
 

@@ -58,7 +58,7 @@ using Siemens.Welrator.PlcLanguages.OOC.Impl;
 using Siemens.Welrator.PlcLanguages.OOC.Impl.Constants;
 using Siemens.Welrator.PlcLanguages.OOC.SPLObjects;
 using Siemens.Welrator.PlcLanguages.ProDiagSv.Interfaces;
-using Siemens.Welrator.PlcLanguages.StringDefs;
+using static Siemens.Welrator.PlcLanguages.StringDefs;
 using Siemens.Welrator.PlcLanguages.StringDefs.Aml;
 using Siemens.Welrator.PlcLanguages.StringDefs.IECPL;
 using Siemens.Welrator.PlcLanguages.StringDefs.ObejctFrame;

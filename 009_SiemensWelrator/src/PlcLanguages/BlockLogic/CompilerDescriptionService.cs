@@ -36,7 +36,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     using Siemens.Welrator.Lang.SwTarget;
     using Siemens.Welrator.Lang.Toolbox.ApplicationContext;
     using Siemens.Welrator.Lang.Types.DOLExternal;
-    using Siemens.Welrator.PlcLanguages.StringDefs;
+    using static Siemens.Welrator.PlcLanguages.StringDefs;
     using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
     using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
     using static Siemens.Welrator.PlcLanguages.Utilities.Toolbox.CoreExtensions;

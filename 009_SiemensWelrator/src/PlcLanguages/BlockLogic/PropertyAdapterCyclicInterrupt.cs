@@ -12,7 +12,7 @@ using Siemens.Automation.ObjectFrame.Notification;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.Basics.Goto;
 using Siemens.Automation.DomainModel;
-using Siemens.Welrator.PlcLanguages.StringDefs;
+using static Siemens.Welrator.PlcLanguages.StringDefs;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;

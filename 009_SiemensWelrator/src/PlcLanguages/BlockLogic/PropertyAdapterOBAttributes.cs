@@ -12,7 +12,7 @@ using Siemens.Automation.Openness.Session;
 using Siemens.Welrator.Lang.Blocks.DOL.OB;
 using Siemens.Welrator.Lang.Blocks.DOL.Support;
 using Siemens.Welrator.Lang.Blocks.DOLExternal;
-using Siemens.Welrator.PlcLanguages.StringDefs;
+using static Siemens.Welrator.PlcLanguages.StringDefs;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using ICoreObject = Siemens.Automation.ObjectFrame.ICoreObject;
 using Siemens.Welrator.Lang.SwTarget;

@@ -34,7 +34,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic.DOLInternal;
 using Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Manifests;
-using Siemens.Welrator.PlcLanguages.StringDefs;
+using static Siemens.Welrator.PlcLanguages.StringDefs;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using Siemens.Welrator.PlcLanguages.PLInterface;

@@ -44,7 +44,7 @@ using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.SplBlockLogic.UI.PlusBinary;
 using Siemens.Welrator.PlcLanguages.SplTagService;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
-using Siemens.Welrator.PlcLanguages.Xml;
+using static Siemens.Welrator.PlcLanguages.Xml;
 using Siemens.Welrator.Safety.Interfaces;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic

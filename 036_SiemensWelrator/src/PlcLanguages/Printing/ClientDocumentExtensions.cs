@@ -5,7 +5,7 @@ namespace Siemens.Welrator.PlcLanguages.Printing {
   using Siemens.Automation.CommonServices.Printing.Content;
   using Siemens.Automation.CommonServices.Printing.Service;
   using Siemens.Welrator.PlcLanguages.Utilities;
-  using Siemens.Welrator.PlcLanguages.XmlUtilities.XmlCharacters;
+  using static Siemens.Welrator.PlcLanguages.XmlUtilities.XmlCharacters;
 
   public static class ClientDocumentExtensions {
     /// <summary>

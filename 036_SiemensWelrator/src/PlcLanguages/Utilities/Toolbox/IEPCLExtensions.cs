@@ -7,7 +7,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
    using Siemens.Automation.Basics;
    using Siemens.Automation.Basics.DataBinding;
    using Siemens.Automation.ObjectFrame;
-   using Siemens.Automation.ObjectFrame.Extensions.CoreObjectExtensions;
+   using static Siemens.Automation.ObjectFrame.Extensions.CoreObjectExtensions;
    using Siemens.Automation.ObjectFrame.Meta;
    using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
    using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;

@@ -9,7 +9,7 @@ using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.CommonServices.ClipboardService;
 using Siemens.Automation.CommonServices.Printing;
-using Siemens.Automation.DomainModel.FolderData;
+using static Siemens.Automation.DomainModel.FolderData;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Model.Debugging;
 using Siemens.Welrator.PlcLanguages.VatService.Businesslogic;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
-using Siemens.Automation.DomainModel.FolderData;
+using static Siemens.Automation.DomainModel.FolderData;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Model.Debugging;
 using Siemens.Welrator.PlcLanguages.VatService.DataExchange;

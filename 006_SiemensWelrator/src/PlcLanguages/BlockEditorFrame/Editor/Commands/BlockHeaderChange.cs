@@ -9,7 +9,7 @@ using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Resources;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Utilities;
-using Siemens.Welrator.PlcLanguages.XmlUtilities.XmlCharacters;
+using static Siemens.Welrator.PlcLanguages.XmlUtilities.XmlCharacters;
 using Siemens.Welrator.Lang.ResourceHandling.DOLInternal;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Commands

@@ -30,7 +30,7 @@ using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Automation.Umac.BL.AccessControl.Support;
 using Siemens.Welrator.PlcLanguages.ResourceHandling;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
-using Siemens.Welrator.PlcLanguages.BlockLogic.LCSDefines;
+using static Siemens.Welrator.PlcLanguages.BlockLogic.LCSDefines;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction

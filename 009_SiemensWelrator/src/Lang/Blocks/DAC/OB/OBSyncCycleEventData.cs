@@ -7,7 +7,7 @@ namespace Siemens.Welrator.Lang.Blocks.DAC.OB
   using Siemens.Welrator.Lang.Model.Blocks;
   using Siemens.Welrator.PlcLanguages.BlockLogic;
   using Siemens.Welrator.PlcLanguages.LogService;
-  using Siemens.Welrator.PlcLanguages.StringDefs;
+  using static Siemens.Welrator.PlcLanguages.StringDefs;
   using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
   using Siemens.Automation.Basics;
   using Siemens.Automation.ObjectFrame;

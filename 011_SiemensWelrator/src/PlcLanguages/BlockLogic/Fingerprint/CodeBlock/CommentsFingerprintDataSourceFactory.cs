@@ -6,7 +6,7 @@ using Siemens.Welrator.PlcLanguages.Blocks.Toolbox;
 using Siemens.Welrator.PlcLanguages.Fingerprints;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DLCs;
-using Siemens.Welrator.PlcLanguages.StringDefs;
+using static Siemens.Welrator.PlcLanguages.StringDefs;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.Invalidation.KnowHowProtection;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.CodeBlock

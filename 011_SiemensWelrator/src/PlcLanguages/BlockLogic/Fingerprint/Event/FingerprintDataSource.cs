@@ -17,7 +17,7 @@ using Siemens.Automation.Basics;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DLCs;
 using Siemens.Automation.ObjectFrame.Toolbox.Features;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
-using Siemens.Welrator.PlcLanguages.StringDefs;
+using static Siemens.Welrator.PlcLanguages.StringDefs;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.Event
 {

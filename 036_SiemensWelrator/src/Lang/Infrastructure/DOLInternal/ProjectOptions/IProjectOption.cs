@@ -1,9 +1,19 @@
 namespace Siemens.Welrator.Lang.Infrastructure.DOLInternal.ProjectOptions
 {
     /// <summary>
-    /// The project option, as its users call it.
+    /// A project option of value type <typeparamref name="T"/> (implemented by ProjectOption{T}): its name and type,
+    /// whether it is read-only, and its value.
     /// </summary>
-    public interface IProjectOption
+    public interface IProjectOption<T>
     {
+        string Name { get; }
+
+        System.Type Type { get; }
+
+        void SetValue(T value);
+
+        T GetValue();
+
+        bool IsReadOnly();
     }
 }

@@ -86,6 +86,8 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Collections;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
+// The languages' DLC base; 001's hardware-configuration namespace keeps one of the same name.
+using DlcBase = Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DlcBase;
 
 namespace Siemens.Welrator.Lang.Compiler.Service
 {

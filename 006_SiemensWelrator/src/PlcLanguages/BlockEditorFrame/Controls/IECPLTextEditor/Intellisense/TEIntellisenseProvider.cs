@@ -3,7 +3,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
     using global::Siemens.Automation.Basics.DataBinding;
     using global::Siemens.Automation.CommonServices.TextEditor;
     using global::Siemens.Automation.CommonServices.TextEditor.PLLogic;
-    using global::Siemens.Automation.CommonServices.TextEditor.SelectionHandling;
+    using static global::Siemens.Automation.CommonServices.TextEditor.SelectionHandling;
     using global::Siemens.Automation.DomainServices.Interfaces.Platform;
     using global::Siemens.Automation.DomainServices.Interfaces.Public.ComplexTypes;
     using global::Siemens.Automation.DomainServices.Interfaces.Types;

@@ -2,7 +2,7 @@ using System;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Spl;
 using Siemens.Welrator.Lang.Blocks.DOLExternal;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
-using Siemens.Welrator.PlcLanguages.StringDefs;
+using static Siemens.Welrator.PlcLanguages.StringDefs;
 
 namespace Siemens.Welrator.Lang.BlockHandling.DOL.Services.HwcnSupport{
 /// <summary>

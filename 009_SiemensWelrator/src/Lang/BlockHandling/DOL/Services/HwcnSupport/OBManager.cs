@@ -11,8 +11,10 @@ using Siemens.Welrator.Lang.Blocks.DOLExternal.PlusOB;
 using Siemens.Welrator.Lang.SwTarget;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
-using Siemens.Welrator.PlcLanguages.StringDefs;
+using static Siemens.Welrator.PlcLanguages.StringDefs;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+// The OB manager implements the languages' OB access (its OB info and OB kinds are the languages'); 001 keeps an interface of the same name.
+using IOBAccess = Siemens.Welrator.Lang.Blocks.DOLExternal.PlusOB.IOBAccess;
 
 namespace Siemens.Welrator.Lang.BlockHandling.DOL.Services.HwcnSupport{public sealed class OBManager:DlcBase,IOBAccess,ILocationNavigatorProvider,IOBEventSupport{IOBInfo IOBAccess.FindOBByName(string obName,string controllerName){return GetObInfoList(controllerName,null).Find(x=>x.OBName==obName);}
 IEnumerable<IOBInfo> IOBAccess.GetAllOBs(string controllerName){return GetObInfoList(controllerName,null);}

@@ -13,7 +13,7 @@ using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.ObjectModel;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
-using Siemens.Welrator.PlcLanguages.StringDefs;
+using static Siemens.Welrator.PlcLanguages.StringDefs;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using Siemens.Automation.Openness.ObjectModel;

@@ -1,5 +1,5 @@
 using Siemens.Automation.OMSPlus.Managed;
-using Siemens.Automation.OMSPlus.Managed.ClientSession;
+using static Siemens.Automation.OMSPlus.Managed.ClientSession;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 {

@@ -12,6 +12,8 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.RidService;
+// The languages' DLC base; 001's hardware-configuration namespace keeps one of the same name.
+using DlcBase = Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DlcBase;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 {

@@ -5,7 +5,7 @@ using Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal;
 using Siemens.Welrator.Lang.Model;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Model.Idents;
-using Siemens.Welrator.PlcLanguages.BlockLogic.IProvider;
+using static Siemens.Welrator.PlcLanguages.BlockLogic.IProvider;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DLCs;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo;

@@ -30,7 +30,7 @@ using Siemens.Welrator.PlcLanguages.MatrixType;
 using Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Interface;
 using Siemens.Welrator.Lang.FLDiagram.DebugInfo;
 using Siemens.Welrator.PlcLanguages.Constants.Types;
-using Siemens.Welrator.PlcLanguages.Utilities.Logger;
+using static Siemens.Welrator.PlcLanguages.Utilities.Logger;
 using Siemens.Welrator.Lang.Platform.DOLExternal.Configuration;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSafety;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
