@@ -63,9 +63,9 @@ namespace Siemens.Welrator.Lang.BlockInterface
 		/// Display string providers are requested per strategy, so callers holding one for a
 		/// different strategy must ask again rather than reuse it.
 		/// </summary>
-		IExternalTypeDisplayStringProvider GetExternalTypeDisplayStringProvider(DisplayStringProvider.DisplayStringStrategies displayStringStrategy);
+		IExternalTypeDisplayStringProvider GetExternalTypeDisplayStringProvider(DisplayStringStrategies displayStringStrategy);
 
-        IConstantDisplayStringProvider GetConstantDisplayStringProvider(DisplayStringProvider.DisplayStringStrategies displayStringStrategy);
+        IConstantDisplayStringProvider GetConstantDisplayStringProvider(DisplayStringStrategies displayStringStrategy);
         /// <summary>
         /// Returns the blocks DOL display string provider for the giving <paramref name="displayStringStrategy"/>
         /// </summary>
@@ -77,7 +77,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
         /// When the number of these features and, therefore, the structure of the typeData changes, clients must ensure
         /// to get a new <see cref="Siemens.Welrator.Lang.Platform.DOLInternal.DisplayStringProvider.IDisplayStringProvider"/>. 
         /// </remarks>
-        IDisplayStringProvider GetDisplayStringProvider(DisplayStringProvider.DisplayStringStrategies displayStringStrategy);
+        IDisplayStringProvider GetDisplayStringProvider(DisplayStringStrategies displayStringStrategy);
         #endregion
 
         /// <summary>

@@ -3,5 +3,9 @@ namespace Siemens.Automation.CommonServices
 {
     public class Workaround
     {
+        /// <summary>The framework's unit-test breaker; the openness files name it by an alias and call nothing of it.</summary>
+        public static class UnitTestBreaker
+        {
+        }
     }
 }

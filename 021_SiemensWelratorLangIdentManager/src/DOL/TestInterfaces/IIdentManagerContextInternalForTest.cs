@@ -4,7 +4,7 @@ using Siemens.Welrator.Lang.IdentManager.DAC.Storage.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Context.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.BlockInterface;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Constant;
-using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem.Constant;
+using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Namespace.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.NamedValue;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.NamedValueType;

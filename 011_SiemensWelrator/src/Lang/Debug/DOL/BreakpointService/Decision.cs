@@ -46,28 +46,28 @@ namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
     {
     }
 
-    protected override IBreakpointResultInternal.Result ProcessYes(
+    protected override Result ProcessYes(
       IWorkingContext viewWorkingContext)
     {
-      return IBreakpointResultInternal.Result.True;
+      return Result.True;
     }
 
     /// <summary>
     /// False, not Cancel: declining is a valid answer the caller acts on.
     /// </summary>
-    protected override IBreakpointResultInternal.Result ProcessNo(
+    protected override Result ProcessNo(
       IWorkingContext viewWorkingContext)
     {
-      return IBreakpointResultInternal.Result.False;
+      return Result.False;
     }
 
     /// <summary>
     /// OK is not an answer to a decision, so it maps to Cancel rather than to either choice.
     /// </summary>
-    protected override IBreakpointResultInternal.Result ProcessOk(
+    protected override Result ProcessOk(
       IWorkingContext viewWorkingContext)
     {
-      return IBreakpointResultInternal.Result.Cancel;
+      return Result.Cancel;
     }
   }
 }

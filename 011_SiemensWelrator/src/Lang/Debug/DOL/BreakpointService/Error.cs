@@ -29,25 +29,25 @@ namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
     /// <summary>
     /// Yes and No also cancel, whatever buttons the message shows.
     /// </summary>
-    protected override IBreakpointResultInternal.Result ProcessYes(
+    protected override Result ProcessYes(
       IWorkingContext viewWorkingContext)
     {
-      return IBreakpointResultInternal.Result.Cancel;
+      return Result.Cancel;
     }
 
-    protected override IBreakpointResultInternal.Result ProcessNo(
+    protected override Result ProcessNo(
       IWorkingContext viewWorkingContext)
     {
-      return IBreakpointResultInternal.Result.Cancel;
+      return Result.Cancel;
     }
 
     /// <summary>
     /// Even acknowledging with OK cancels; only Warning turns OK into True.
     /// </summary>
-    protected override IBreakpointResultInternal.Result ProcessOk(
+    protected override Result ProcessOk(
       IWorkingContext viewWorkingContext)
     {
-      return IBreakpointResultInternal.Result.Cancel;
+      return Result.Cancel;
     }
   }
 }

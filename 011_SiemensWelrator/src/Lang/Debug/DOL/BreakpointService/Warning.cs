@@ -29,24 +29,24 @@ namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
     /// <summary>
     /// Yes and No cancel, so a warning shown with those buttons stops the request.
     /// </summary>
-    protected override IBreakpointResultInternal.Result ProcessYes(
+    protected override Result ProcessYes(
       IWorkingContext viewWorkingContext)
     {
-      return IBreakpointResultInternal.Result.Cancel;
+      return Result.Cancel;
     }
 
-    protected override IBreakpointResultInternal.Result ProcessNo(
+    protected override Result ProcessNo(
       IWorkingContext viewWorkingContext)
     {
-      return IBreakpointResultInternal.Result.Cancel;
+      return Result.Cancel;
     }
 
-    protected override IBreakpointResultInternal.Result ProcessOk(
+    protected override Result ProcessOk(
       IWorkingContext viewWorkingContext)
     {
       // True is the only non-cancel outcome here, so dismissing the warning with OK continues the
       // operation.
-      return IBreakpointResultInternal.Result.True;
+      return Result.True;
     }
   }
 }

@@ -21,11 +21,11 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow {
       private readonly VELVOTROInfo m_PLCInfo;
       private readonly IBlockInterfaceCompileSupport m_BlockInterfaceCompileSupport;
       private readonly ICoreObject m_Target;
-      private readonly ParallelMake.IMakeContext m_MakeContext;
+      private readonly TIA.ParallelMake.IMakeContext m_MakeContext;
       private readonly IBlockChangedDetectorFactory m_BlockChangedDetectorFactory;
       private readonly IParallelMakePhaseFactory m_ParallelMakePhaseFactory;
 
-      public ParallelMakeWorkflow(VELVOTROInfo plcInfo, ParallelMake.IMakeContext makeContext, IBlockChangedDetectorFactory blockChangedDetectorFactory, IParallelMakePhaseFactory parallelMakePhaseFactory, IBlockInterfaceCompileSupport blockInterfaceCompileSupport) {
+      public ParallelMakeWorkflow(VELVOTROInfo plcInfo, TIA.ParallelMake.IMakeContext makeContext, IBlockChangedDetectorFactory blockChangedDetectorFactory, IParallelMakePhaseFactory parallelMakePhaseFactory, IBlockInterfaceCompileSupport blockInterfaceCompileSupport) {
          m_PLCInfo = plcInfo ?? throw new ArgumentNullException(nameof(plcInfo));
          m_Target = plcInfo.ControllerTarget ?? throw new ArgumentNullException(nameof(plcInfo.ControllerTarget));
          m_BlockInterfaceCompileSupport = blockInterfaceCompileSupport ??
@@ -41,7 +41,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow {
       /// Returns false with a null block list when a phase aborts or the user cancels; otherwise
       /// the success flag and a snapshot list of the blocks relevant for make.
       /// </summary>
-      public (bool, IReadOnlyCollection<ParallelMake.DataCollection.IBlockInfo>) CompileInternal(IParallelMakeConfiguration configuration, IReadOnlyCollection<ParallelMake.DataCollection.IBlockInfo> additionalBlocksForPostCompile) {
+      public (bool, IReadOnlyCollection<TIA.ParallelMake.DataCollection.IBlockInfo>) CompileInternal(IParallelMakeConfiguration configuration, IReadOnlyCollection<TIA.ParallelMake.DataCollection.IBlockInfo> additionalBlocksForPostCompile) {
 
          ((IMakeContextInternal)m_MakeContext).OnStartingCompile(m_PLCInfo);
 
@@ -88,7 +88,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow {
          }
       }
 
-      private ObjectPreparationAndInterfaceCompilePhaseResult ExecuteObjectPreparationAndInterfaceCompilePhase(IParallelMakeConfiguration configuration, ParallelMake.DataCollection.IBlockContainer blockContainer) {
+      private ObjectPreparationAndInterfaceCompilePhaseResult ExecuteObjectPreparationAndInterfaceCompilePhase(IParallelMakeConfiguration configuration, TIA.ParallelMake.DataCollection.IBlockContainer blockContainer) {
          var objectPreparationPhase = m_ParallelMakePhaseFactory
             .CreateObjectPreparationAndInterfaceCompilePhase(configuration, m_MakeContext);
 
@@ -98,7 +98,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow {
          return phaseResult;
       }
 
-      private bool DataCollectionPhase(ICompileFilter compileFilter, out ParallelMake.DataCollection.IBlockContainer blockContainer) {
+      private bool DataCollectionPhase(ICompileFilter compileFilter, out TIA.ParallelMake.DataCollection.IBlockContainer blockContainer) {
 
          // The first argument is true when the selection is neither the PLC nor the default unit,
          // which narrows data collection to the selection.
@@ -112,7 +112,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow {
          return true;
       }
       
-      private EnvironmentPreparationPhaseResult EnvironmentPreparationPhase(IParallelMakeConfiguration configuration, ParallelMake.DataCollection.IBlockContainer blockContainer) {
+      private EnvironmentPreparationPhaseResult EnvironmentPreparationPhase(IParallelMakeConfiguration configuration, TIA.ParallelMake.DataCollection.IBlockContainer blockContainer) {
          var envPreparationPhase = m_ParallelMakePhaseFactory
             .CreateEnvironmentPreparationPhase(configuration, m_MakeContext);
 
@@ -122,7 +122,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow {
          return phaseResult;
       }
 
-      private bool BodyCompilePhase(ParallelMake.DataCollection.IReadOnlyBlockContainer blockContainer, IReadOnlyCollection<ParallelMake.DataCollection.IBlockInfo> blocksWithFailedInterfaceCompile) {
+      private bool BodyCompilePhase(TIA.ParallelMake.DataCollection.IReadOnlyBlockContainer blockContainer, IReadOnlyCollection<TIA.ParallelMake.DataCollection.IBlockInfo> blocksWithFailedInterfaceCompile) {
          // The detector monitors interface changes during body compile and throws if a block
          // interface changes in this phase.
          using (m_BlockChangedDetectorFactory.MonitorAndThrow(DetectorConfig.Interface, "BodyCompilePhase")) {
@@ -136,7 +136,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow {
          }
       }
       
-      private bool PostCompilePhase(IParallelMakeConfiguration configuration, ParallelMake.DataCollection.IBlockContainer blockContainer, IReadOnlyCollection<ParallelMake.DataCollection.IBlockInfo> additionalBlocksForPostCompile) {
+      private bool PostCompilePhase(IParallelMakeConfiguration configuration, TIA.ParallelMake.DataCollection.IBlockContainer blockContainer, IReadOnlyCollection<TIA.ParallelMake.DataCollection.IBlockInfo> additionalBlocksForPostCompile) {
          // These blocks are added after body compile on purpose, so they take part in post compile
          // only.
          foreach (var additionalBlock in additionalBlocksForPostCompile) {

@@ -9,7 +9,7 @@ using Siemens.Welrator.Lang.IdentManager.DAC.GlobalConstant.Repository.Interface
 using Siemens.Welrator.Lang.IdentManager.DAC.RegisterUnregister;
 using Siemens.Welrator.Lang.IdentManager.DAC.Storage.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Context.Interfaces;
-using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem.Constant;
+using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Namespace.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Factory.Algorithms.Provider;

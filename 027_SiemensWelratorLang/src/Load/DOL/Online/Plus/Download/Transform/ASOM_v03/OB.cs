@@ -36,7 +36,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v03
         }
 
         /// <inherits />
-        internal override IDataAccessResult TransformEStoAS(ICoreObject esObject, IASObjectSimpleWriter simpleWriter, Transformator.ILoadContextWithoutOms transformator)
+        internal override IDataAccessResult TransformEStoAS(ICoreObject esObject, IASObjectSimpleWriter simpleWriter, ILoadContextWithoutOms transformator)
         {
             // The writer must implement this format's IOBWriter; any other writer type throws
             // instead of failing.
@@ -75,7 +75,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v03
         /// <summary>
         /// Always reports success; missing linked events are skipped rather than treated as errors.
         /// </summary>
-        internal override (IDataAccessResult result, System.Collections.Generic.IEnumerable<OnlineRid> eventLinks) GetEventLinks(ICoreObject esObject, Transformator.ILoadContextWithoutOms transformator)
+        internal override (IDataAccessResult Result, System.Collections.Generic.IEnumerable<OnlineRid> ResultValue) GetEventLinks(ICoreObject esObject, ILoadContextWithoutOms transformator)
         {
             Guard.ThrowIfArgumentIsNull(esObject, nameof(esObject));
             Guard.ThrowIfArgumentIsNull(transformator, nameof(transformator));

@@ -33,7 +33,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v03
         }
 
         /// <inherits />
-        internal override IDataAccessResult TransformEStoAS(ICoreObject esObject, IASObjectSimpleWriter simpleWriter, Transformator.ILoadContextWithoutOms transformator)
+        internal override IDataAccessResult TransformEStoAS(ICoreObject esObject, IASObjectSimpleWriter simpleWriter, ILoadContextWithoutOms transformator)
         {
             Guard.ThrowIfArgumentIsNull(esObject, nameof(esObject));
             Guard.ThrowIfArgumentIsNull(simpleWriter, nameof(simpleWriter));
