@@ -44,7 +44,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory {
   using Siemens.Welrator.Lang.Types.TypeCreationNS;
 
   
-  using IdentFactory.Interfaces;
+  using Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Interfaces;
   using Notification.Broker.Interfaces;
   using DOL.DependencyAbstraction.Tag.TagDataHandling;
   using DOL.IdentServiceProvider.TagServiceSubsystem;
