@@ -1466,8 +1466,8 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion {
 				Frame frame = frames[i] as Frame;
 				if ((null != frame) && (frame.SimotionWrapper != null))
 				{
-					((frame.SimotionWrapper as IOEMSimotionWrapper).ChangeProperty(
-						5, item.Text));
+					(frame.SimotionWrapper as IOEMSimotionWrapper).ChangeProperty(
+						5, item.Text);
 				}
 			}
 		}

@@ -84,6 +84,19 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 			}
 		}
 
+		/// <summary>The synchronizer's id of a host object, copied field by field from its host object description.</summary>
+		public static Siemens.Welrator.Hmi.Utah.TIA.Synchronizer.Image.S7Id OEMConvertBasisEsOdToSynchronizerOd(MCOEMBasisESLib.S7OD od)
+		{
+			Siemens.Welrator.Hmi.Utah.TIA.Synchronizer.Image.S7Id id = new Siemens.Welrator.Hmi.Utah.TIA.Synchronizer.Image.S7Id();
+			id.ObjType = od.ObjType;
+			id.ObjID = od.ObjID;
+			id.UnitType = od.UnitType;
+			id.UnitID = od.UnitID;
+			id.ProjID = od.ProjID;
+			id.EnvID = od.EnvID;
+			return id;
+		}
+
 		/// <summary>Gives the OLE picture of an image (through the host of ActiveX controls).</summary>
 		private sealed class PictureConverter : AxHost
 		{

@@ -62,7 +62,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 		/// <summary>A text of the snap-in's resources in the workbench's language (null when there is none).</summary>
 		public string ReadTextFromResource(string name)
 		{
-			ResourceManager resources = new ResourceManager(this.GetType().FullName, this.GetType().Assembly);
+			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(this.GetType().FullName, this.GetType().Assembly);
 			try
 			{
 				return resources.GetString(name, this.currentSimotionLanguage);
