@@ -1752,7 +1752,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
             if (overViewPicture != null)
                 size.Height -= ((Size)overViewPicture["Size"]).Height;
 
-            IHmiObject defaultScreenNavigation = navObject.GetHmiObject(hmiDevice, "ScreenNavigation");
+            IHmiObject defaultScreenNavigation = navObject.GetHmiObject(hmiDevice.Handle, "ScreenNavigation");
             if (defaultScreenNavigation == null)
                 return size;
             IPropertyAccess propertyAccess = (IPropertyAccess)defaultScreenNavigation;

@@ -9,7 +9,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 	/// </summary>
 	public interface IHmiTagProps : IHmiTagPropsBase
 	{
-		string StartValue { get; }
+		string StartValue { get; set; }
 		HmiObjectHandle LimitHigh { get; }
 		HmiObjectHandle LimitHighLow { get; }
 		HmiObjectHandle LimitLow { get; }

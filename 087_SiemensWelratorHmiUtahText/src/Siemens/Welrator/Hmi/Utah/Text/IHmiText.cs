@@ -10,5 +10,8 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 
 		/// <summary>The texts by language as the runtime transfer takes them.</summary>
 		System.Collections.IDictionary TextHashtableForES2RT { get; }
+
+		/// <summary>The text in the project's reference language.</summary>
+		string ReferenceText { get; }
 	}
 }

@@ -1,5 +1,7 @@
 using System.Drawing;
 
+using Siemens.Welrator.Hmi.Utah.GraphX;
+
 
 namespace Siemens.Welrator.Hmi.Utah.Modules.ScreenModules
 {
@@ -7,7 +9,7 @@ namespace Siemens.Welrator.Hmi.Utah.Modules.ScreenModules
 	/// An instance of a screen module type placed in a screen: its size, and the update of the runtime
 	/// information of its interface after a change.
 	/// </summary>
-	public interface IHmiScreenModuleView
+	public interface IHmiScreenModuleView : IHmiScreenItem
 	{
 		Size Size { get; set; }
 
