@@ -25,6 +25,8 @@ namespace Siemens.Welrator.Hmi.Utah.Device
 		string DeviceTypeName { get; }
 
 		Size ScreenSize { get; }
+		/// <summary>The screen layouts of the device's type (its "Screen_Layouts"), one for each resolution.</summary>
+		Screen_Layout[] GetTrueLayoutInfo();
 
 		/// <summary>The theme the device's screens use.</summary>
 		HmiObjectHandle Theme { get; }

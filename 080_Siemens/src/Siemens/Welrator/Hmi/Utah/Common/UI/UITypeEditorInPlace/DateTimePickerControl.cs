@@ -68,7 +68,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
             // Disable default popupForm behaviour, will open it manually,
             // to avoid problems with filling DateTime parts with KeyPress events, 
             // used to fill DevExpress 15.2 parts.
-            prop.ShowDropDown = ShowDropDown.Never;
+            prop.ShowDropDown = DevExpress.XtraEditors.Controls.ShowDropDown.Never;
 
             // Clear is hidden and null input is disallowed, so the user cannot empty the value.
             prop.ShowToday = true;
