@@ -700,7 +700,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 				|| recipeDataManager == null || folderManager == null || enumManager == null || textManager == null)
 				return;
 
-			IList languages = getLanguageCollection();
+			IEnumerable languages = getLanguageCollection();
 			if (languages == null)
 				languages = new ArrayList();
 
