@@ -23,7 +23,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DPPA
     /// <summary>
     /// This acf is attached to DPPA master modules.
     /// </summary>
-    [Acf("AcfDPPA", Siemens.Automation.ObjectFrame.Version.V15, Siemens.Automation.ObjectFrame.SubVersion.V0, Siemens.Automation.ObjectFrame.BugfixVersion.V0, Siemens.Automation.ObjectFrame.MinorVersion.V0)]
+    // The version V15.0.0.0 as numbers, as the other ACFs give it: a stand-in type Siemens.Automation.ObjectFrame.Version
+    // (with SubVersion, BugfixVersion, MinorVersion) would clash with System.Version wherever both namespaces are used.
+    [Acf("AcfDPPA", 15, 0, 0, 0)]
     internal class AcfDPPA : AcfSingletonBase, INotificationAcf
     {
         /// <summary>

@@ -27,10 +27,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Acf
             MinorVersion = minorVersion;
         }
 
-        public AcfAttribute(string name, int baseVersion, int majorVersion, int minorVersion, int index)
-            : this(name, baseVersion, majorVersion, minorVersion)
+        /// <summary>The four numbers of the version; some ACFs name them (typeName:, major:, minor:, revision:, build:).</summary>
+        public AcfAttribute(string typeName, int major, int minor, int revision, int build)
+            : this(typeName, major, minor, revision)
         {
-            Index = index;
+            Index = build;
         }
 
         /// <summary>The versions as unsigned numbers, as some ACFs give them.</summary>
@@ -50,6 +51,20 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Acf
         {
             BaseVersion = baseVersion;
             Options = options;
+        }
+
+        /// <summary>An ACF hidden in the products its profile bits name.</summary>
+        public AcfAttribute(string name, AcfProfileBitValues profileBits)
+            : this(name)
+        {
+            ProfileBits = profileBits;
+        }
+
+        /// <summary>An ACF in a state of its lifetime, with the first three numbers of its version.</summary>
+        public AcfAttribute(string name, AcfLifetimeState lifetimeState, int baseVersion, int majorVersion, int minorVersion)
+            : this(name, baseVersion, majorVersion, minorVersion)
+        {
+            LifetimeState = lifetimeState;
         }
 
         public AcfAttribute(string name, ComponentType componentType)
@@ -74,6 +89,10 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Acf
         public AcfOptions Options { get; set; }
 
         public ComponentType ComponentType { get; set; }
+
+        public AcfProfileBitValues ProfileBits { get; set; }
+
+        public AcfLifetimeState LifetimeState { get; set; }
 
         /// <summary>The name of the ACF this one must be loaded with.</summary>
         public string TypeRequired { get; set; }

@@ -40,6 +40,21 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         {
         }
 
+        /// <summary>The object is being created; the service may register steps with the creation's action manager.</summary>
+        public virtual void OnCreateInit(IConfigObject configObject, string tag, IActionManager createManager, ICreateActionData createData)
+        {
+        }
+
+        /// <summary>The object is being copied (pasted); the service may register steps with the copy's action manager.</summary>
+        public virtual void OnCopyInit(IConfigObject configObject, string tag, IActionManager copyManager, IPasteActionData copyData)
+        {
+        }
+
+        /// <summary>The object is being moved; the service may register steps with the move's action manager.</summary>
+        public virtual void OnMoveInit(IConfigObject configObject, string tag, IActionManager moveManager, IPasteActionData moveData)
+        {
+        }
+
         /// <summary>The object is being exchanged; the service may register steps with the exchange's action manager.</summary>
         public virtual void OnExchangeInit(IConfigObject configObject, string tag, IActionManager exchangeManager, IExchangeActionData exchangeData)
         {

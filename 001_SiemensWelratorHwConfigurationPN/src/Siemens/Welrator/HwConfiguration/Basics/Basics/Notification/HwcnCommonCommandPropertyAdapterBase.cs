@@ -138,6 +138,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Notification
             Refresh(PropertyChangedReason.ValueChanged, false);
         }
 
+        /// <summary>What the common command updates when it adds the adapter: by default the value alone.</summary>
+        public virtual PropertyAdapterUpdateEventArgs GetPropertyAdapterUpdateEventArgs()
+        {
+            return new PropertyAdapterUpdateEventArgs();
+        }
+
         /// <summary>The container heard its hardware object changed: the views read the property again.</summary>
         public virtual void NotifyPropertyChange()
         {
