@@ -356,7 +356,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf
             /// devices. A CPU therefore never matches itself, and CPUs within one device may share
             /// a key.
             /// </summary>
-            private bool IsProtectionPasswordKeySame(IConfigObject currentCpu, IConfigObject nextCpu)
+            private bool IsProtectionPasswordKeySame(IConfigBase currentCpu, IConfigObject nextCpu)
             {
                 string currentCpuKey = currentCpu.AttributeAccess.GetAnyAttribute<string>("ProtectionPasswordKey", new AttributeAccessCode(), null);
                 string nextCpuKey = nextCpu.AttributeAccess.GetAnyAttribute<string>("ProtectionPasswordKey", new AttributeAccessCode(), null);
@@ -543,7 +543,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf
                 return redunactCpu != null && isProtectionEnabled(redunactCpu)
                     && setPasswordandKey(redunactCpu, password, key);
             }
-            private bool setPasswordandKey(IConfigObject cpu, string password, string key)
+            private bool setPasswordandKey(IConfigBase cpu, string password, string key)
             {
                 if (!string.IsNullOrEmpty(password) && !string.IsNullOrEmpty(key))
                 {

@@ -229,7 +229,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf
         /// </summary>
         /// <param name="hwcnDeviceItem">HwcnDeviceItem</param>
         /// <returns>Project path</returns>
-        internal static string GetProjectPath(IConfigObject hwcnDeviceItem)
+        internal static string GetProjectPath(IConfigBase hwcnDeviceItem)
         {
             string currentProject = string.Empty;
 

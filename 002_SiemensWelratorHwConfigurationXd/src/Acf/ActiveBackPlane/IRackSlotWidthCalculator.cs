@@ -15,7 +15,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ActiveBackPlane
         /// if  103B customer sets module width 1N or 2 uses cpu, the neighbour slot is set to unavailable (sets deviceItemWidth=0 for the neighbour slot)
         /// </summary>
         /// <param name="rack"></param>
-        void SetChildsDeviceItemWidth(IConfigObject rack);
+        void SetChildsDeviceItemWidth(IConfigBase rack);
 
         /// <summary>
         /// returns list of all unsupported modules for the given source  compared to target rack roles modules (written in xml attributes )

@@ -23,7 +23,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ActiveBackPlane
             m_RackNavigator = rackNavigator;
         }
 
-        void IRackSlotWidthCalculator.SetChildsDeviceItemWidth(IConfigObject rack)
+        void IRackSlotWidthCalculator.SetChildsDeviceItemWidth(IConfigBase rack)
         {
             if (rack == null)
             {

@@ -23,7 +23,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
         /// </summary>
         /// <param name="cpu">the cpu</param>
         /// <returns>dictionary of PIPs</returns>
-        internal static IDictionary<ushort, MultiLanguageString> GetCpusPips(IConfigObject cpu)
+        internal static IDictionary<ushort, MultiLanguageString> GetCpusPips(IConfigBase cpu)
         {
             IDictionary<ushort, MultiLanguageString> cpuPipsInformation =
                     new Dictionary<ushort, MultiLanguageString>();
@@ -77,7 +77,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
         /// Returns the OB of the first entry whose Pip matches the row's PIP. Returns null when
         /// none matches, when obs is null, or when the PIP is 65535.
         /// </summary>
-        internal static IOBInfo GetRequiedOb(IList<PipObItem> obs, IPropertyContainer addressPropertyContainer, IConfigObject configObject)
+        internal static IOBInfo GetRequiedOb(IList<PipObItem> obs, IPropertyContainer addressPropertyContainer, IConfigBase configObject)
         {
             IOBInfo ob = null;
             bool isTargetDevice;

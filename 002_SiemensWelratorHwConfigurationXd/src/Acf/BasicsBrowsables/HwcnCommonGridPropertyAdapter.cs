@@ -34,7 +34,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.BasicsBrowsables
         /// Both configObject and propertyName are required. An empty name is rejected with
         /// ArgumentNullException, just like a null one.
         /// </summary>
-        internal HwcnCommonGridPropertyAdapter(string propertyName, IPropertyValidateValue propertyValidateValue, IConfigObject configObject)
+        internal HwcnCommonGridPropertyAdapter(string propertyName, IPropertyValidateValue propertyValidateValue, IConfigBase configObject)
         {
             if (configObject == null)
             {

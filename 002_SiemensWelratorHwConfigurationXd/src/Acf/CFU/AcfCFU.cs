@@ -229,7 +229,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CFU
         /// </summary>
         /// <param name="gsdContainer">GSD Container</param>
         /// <param name="gsdModule">GSD Module</param>
-        private void SetGsdAttributes(IConfigObject gsdContainer, IConfigBase gsdModule)
+        private void SetGsdAttributes(IConfigBase gsdContainer, IConfigBase gsdModule)
         {
             string attributeAccess = gsdModule.AttributeAccess.GetAnyAttribute<string>("RackType", new AttributeAccessCode(), string.Empty);
 
@@ -258,7 +258,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CFU
         /// </summary>
         /// <param name="gsdContainer"></param>
         /// <param name="gsdModule"></param>
-        private void SetHeadRelation(IConfigObject gsdContainer, IConfigBase gsdModule)
+        private void SetHeadRelation(IConfigBase gsdContainer, IConfigBase gsdModule)
         {
             // The Heads link points to the container's parent, not the container.
             // OnDeletePreDelete removes the same target.
@@ -392,7 +392,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CFU
         /// <param name="module"></param>
         /// <param name="nameofCurrentModule"></param>
         /// <returns></returns>
-        private bool CheckNameConsistency(IConfigObject GsdContainer, IConfigObject module, string nameofCurrentModule)
+        private bool CheckNameConsistency(IConfigBase GsdContainer, IConfigBase module, string nameofCurrentModule)
         {
             foreach (IConfigObject rack in NavigationUtilities.GetModulesOfRack(NavigationUtilities.GetRack(GsdContainer)))
             {
@@ -781,7 +781,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CFU
         /// Set the typename of gsd module
         /// </summary>
         /// <param name="gsdModule">The GSD module.</param>
-        private void SetTypeNameOfGsdModule(IConfigObject gsdModule)
+        private void SetTypeNameOfGsdModule(IConfigBase gsdModule)
         {
             AttributeAccessCode accessCode = new AttributeAccessCode();
             string moduleName = gsdModule.AttributeAccess.GetAnyAttribute<string>("TypeName", accessCode, string.Empty).Trim();
@@ -1276,7 +1276,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CFU
         /// </summary>
         /// <param name="gsdContainer">The gsd container.</param>
         /// <returns></returns>
-        private int ContainerMaxAvailablePositionNumberForGSD(IConfigObject gsdContainer)
+        private int ContainerMaxAvailablePositionNumberForGSD(IConfigBase gsdContainer)
         {
             AttributeAccessCode attributeAccessCode = new AttributeAccessCode();
 
@@ -1322,7 +1322,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CFU
         /// <param name="gsdModule">The gsd module.</param>
         /// <param name="deviceItemType">Type of the device item.</param>
         /// <returns></returns>
-        private bool SetIdentNumber(IConfigObject gsdContainer, IConfigObject gsdModule, DeviceItemTypes deviceItemType)
+        private bool SetIdentNumber(IConfigBase gsdContainer, IConfigBase gsdModule, DeviceItemTypes deviceItemType)
         {
             AttributeAccessCode accessCode = new AttributeAccessCode();
             bool isOkay = false;
@@ -1547,7 +1547,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CFU
         /// Method is responsible for returning SBD block of GSD Container.
         /// </summary>
         /// <param name="gsdModule">The GSD head module</param>
-        private BlobCreator GetSDBDataForGsdHeadModule(IConfigObject gsdModule)
+        private BlobCreator GetSDBDataForGsdHeadModule(IConfigBase gsdModule)
         {
             AttributeAccessCode accessCode = new AttributeAccessCode();
 
@@ -1870,7 +1870,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CFU
         /// </summary>
         /// <param name="gsdModule"></param>
         /// <returns></returns>
-        private short GetS7TypeCodeOfGSD(IConfigObject gsdModule)
+        private short GetS7TypeCodeOfGSD(IConfigBase gsdModule)
         {
             AttributeAccessCode accessCode = new AttributeAccessCode();
             return gsdModule.AttributeAccess.GetAnyAttribute<short>("S7TypeCode", accessCode, (short)0);
@@ -1880,7 +1880,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CFU
         ///Add "GetSlotBlock" method runtime in runtime
         /// </summary>
         /// <param name="module"></param>
-        private bool AddGetSlotBlockMethod(IConfigObject module)
+        private bool AddGetSlotBlockMethod(IConfigBase module)
         {
             bool isMethodExists = false;
             foreach (object methodName in module.BaseActions.GetMethods())
@@ -1905,7 +1905,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CFU
         /// Add the "PnsubSlotNumber" attribute explicitly
         /// </summary>
         /// <param name="module"></param>
-        private bool AddAttributePnsubSlotNumber(IConfigObject module)
+        private bool AddAttributePnsubSlotNumber(IConfigBase module)
         {
             bool isExists = module.AttributeAccess.Attributes.Contains("PnSubslotNumber");
 

@@ -294,7 +294,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CFU
         }
 
         // check if the module must be undeletable
-        private bool IsDiqModuleMustBeUndeletable(IConfigObject ExistingDiDq)
+        private bool IsDiqModuleMustBeUndeletable(IConfigBase ExistingDiDq)
         {
             // True only for subtype "CFU.IO.DI.DQ" with firmware exactly "V1.0", compared
             // case-sensitively. "v1.0" or "V1.2" both return false.

@@ -221,7 +221,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CPU4100
         /// Create a port
         /// </summary>
         /// <param name="hSyncModule">H-Sync Module how insert</param>
-        private void CreatePort(IConfigObject hSyncModule)
+        private void CreatePort(IConfigBase hSyncModule)
         {
             // Walks the logical elements of the module's parent. The parent is assumed to exist,
             // because its link access is used without a null check.

@@ -1306,7 +1306,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CPU410_5H
         /// </summary>
         /// <param name="pnioInterface">interface</param>
         /// <returns>The RedundancyLevel</returns>
-        private RedundancyLevel GetRedundancyLevel(IConfigObject pnioInterface)
+        private RedundancyLevel GetRedundancyLevel(IConfigBase pnioInterface)
         {
             // Counts S1 and redundant devices anew for each call and overwrites
             // countofRedundantIoSlaves with the redundant count.

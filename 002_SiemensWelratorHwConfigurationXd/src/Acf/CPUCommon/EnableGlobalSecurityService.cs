@@ -40,7 +40,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CPUCommon
             return cpuCommon.AttributeAccess.GetAnyAttribute<bool>(c_UseGlobalSecuritySettings, attributeAccessCode, false);
         }
 
-        private void CallGenericMethodEnableGlobalSecurity(IConfigObject certificateManager, bool isGlobalSecurityEnabled)
+        private void CallGenericMethodEnableGlobalSecurity(IConfigBase certificateManager, bool isGlobalSecurityEnabled)
         {
             IMethodData methodData = certificateManager.ConfigObject.HwcnBasicsFacade.CreateMethodData();
             methodData.Name = "GenericMethodEnableGlobalSecurity";

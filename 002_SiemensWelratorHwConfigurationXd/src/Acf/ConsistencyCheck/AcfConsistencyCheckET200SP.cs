@@ -280,7 +280,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ConsistencyCheck
         /// <summary>
         /// Check the module Configurations.
         /// </summary>
-        private bool IsImFound(IConfigObject rack)
+        private bool IsImFound(IConfigBase rack)
         {
             // A null rack counts as having no IM, so callers report the missing IM.
             if (null == rack) return false;

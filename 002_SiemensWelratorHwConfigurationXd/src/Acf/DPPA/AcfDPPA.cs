@@ -841,7 +841,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DPPA
         /// </summary>
         /// <param name="module">this point</param>
         /// <param name="newSubnet">the new subnet</param>
-        private void UpdateTransmissionSpeed(IConfigObject module, IConfigObject newSubnet)
+        private void UpdateTransmissionSpeed(IConfigObject module, IConfigBase newSubnet)
         {
             bool isActiveBackplane = false;
             bool isYLink = false;

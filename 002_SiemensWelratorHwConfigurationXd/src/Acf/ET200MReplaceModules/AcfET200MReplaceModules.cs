@@ -181,7 +181,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
             data.SetReturnCode(data.ConfigObject,ActionReturnCode.Ok);
         }
 
-        private bool IfDPPAOrYLINK(IConfigObject module)
+        private bool IfDPPAOrYLINK(IConfigBase module)
         {
             string module_SubType = Subtype.Get(module).ToString();
             // Only the subtype Link.DpPa.Module matches; the comparison ignores case.
@@ -293,7 +293,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
         const int DPVersion_S7 = 1;
         const int DPVersion_V1 = 2;
 
-        public static bool IsEnabled(IConfigObject configObject)
+        public static bool IsEnabled(IConfigBase configObject)
         {
             IConfigBase configBase = configObject as IConfigBase;
             if (configBase != null)
@@ -310,7 +310,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
         /// with DP version bit 0 or 1 set that is linked to a master system whose DisableSlaveParam
         /// bit 0 is clear. Every other case, including null, returns false.
         /// </summary>
-        public static bool IsDisableSlaveParamBitSet(IConfigObject configObject)
+        public static bool IsDisableSlaveParamBitSet(IConfigBase configObject)
         {
             if (configObject == null)
                 return false;
@@ -370,7 +370,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
             return false;
         }
 
-        public static bool IsDataCheckArwbPresent(IConfigObject configObject)
+        public static bool IsDataCheckArwbPresent(IConfigBase configObject)
         {
             IConfigBase configBase = configObject as IConfigBase;
             if (configBase != null)
@@ -403,7 +403,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
             return false;
         }
 
-        internal static IConfigObject GetModuleBySlot(IConfigObject headModule, int slot)
+        internal static IConfigObject GetModuleBySlot(IConfigBase headModule, int slot)
         {
             if (headModule == null)
             {

@@ -312,7 +312,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Hsystems
       /// Returns null when no compatible type exists for the name or creation is not permitted. The
       /// name is set only when it is non-empty.
       /// </summary>
-      private IConfigObject CreateConfigObject(IConfigObject device, IConfigObject container, int positionNumber, string cotName, string name = null)
+      private IConfigObject CreateConfigObject(IConfigBase device, IConfigBase container, int positionNumber, string cotName, string name = null)
       {
          IHwcnBasicsFacade hwcnBasics = device.ConfigObject.HwcnBasicsFacade;
          IConfigObjectTypeInfo cotInfo = hwcnBasics.GetCompatibleConfigObjectType(cotName);
@@ -342,7 +342,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Hsystems
       /// <summary>
       /// Does nothing when the type info is null or creation is not permitted.
       /// </summary>
-      private void CreateConfigObject(string name, IConfigObject device, IConfigObject container, int positionNumber, IConfigObjectTypeInfo moduleTypeInfo)
+      private void CreateConfigObject(string name, IConfigBase device, IConfigObject container, int positionNumber, IConfigObjectTypeInfo moduleTypeInfo)
       {
          IHwcnBasicsFacade hwcnBasics = device.ConfigObject.HwcnBasicsFacade;
          if (moduleTypeInfo == null)

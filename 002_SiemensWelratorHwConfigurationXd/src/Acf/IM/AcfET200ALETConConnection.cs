@@ -256,7 +256,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
             }
         }
 
-        private bool IsConnectToFirstSlot(IConfigObject partnerPort)
+        private bool IsConnectToFirstSlot(IConfigBase partnerPort)
         {
             IConfigBase slave = null;
             // For a receiver partner the partner's module is checked; for a sender partner this

@@ -164,7 +164,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
         /// Return the Rack number. If no rack exists the function returns -1.
         /// </summary>
         /// <param name="rack">The rack.</param>
-        protected int GetRackNumber(IConfigObject rack)
+        protected int GetRackNumber(IConfigBase rack)
         {
             // -1 means "no rack" both for a null argument and for an object that is not a rack
             // device item.
@@ -198,7 +198,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
         /// </summary>
         /// <param name="rackNumber">The rack number.</param>
         /// <param name="station">The station.</param>
-        protected IConfigBase GetRack(int rackNumber, IConfigObject station)
+        protected IConfigBase GetRack(int rackNumber, IConfigBase station)
         {
             if (null != station)
             {

@@ -435,7 +435,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
         /// <param name="item">The item.</param>
         /// <param name="lookForSender">if set to <c>true</c> [look for sender].</param>
         /// <returns>The available partner IM port, or <c>null</c>.</returns>
-        protected IConfigBase GetPossiblePartnerPortFromDeviceItem(IConfigObject item, bool lookForSender)
+        protected IConfigBase GetPossiblePartnerPortFromDeviceItem(IConfigBase item, bool lookForSender)
         {
             if (item == null)
             {

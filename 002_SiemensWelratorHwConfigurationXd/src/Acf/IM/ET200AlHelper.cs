@@ -101,7 +101,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
         /// </summary>
         /// <param name="etConSenderModule"> ET connector sender module.</param>
         /// <param name="extensionRack">ET extension rack.</param>
-        internal static void ReAssignRackPositionNumber(IConfigObject etConSenderModule, IConfigObject extensionRack)
+        internal static void ReAssignRackPositionNumber(IConfigBase etConSenderModule, IConfigObject extensionRack)
         {
             if (etConSenderModule == null || extensionRack == null)
             {
@@ -232,7 +232,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
         /// </summary>
         /// <param name="rack">rack on which modules should be moved</param>
         /// <param name="startPositionNumber">the start position number in the rack to move from</param>
-        internal static void MoveModules(IConfigObject rack, int startPositionNumber)
+        internal static void MoveModules(IConfigBase rack, int startPositionNumber)
         {
             int positionNumber = startPositionNumber;
             IList<IConfigBase> sortedModules = GetSortedModules(rack);
@@ -300,7 +300,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
         /// Used during disconnection event.
         /// </summary>
         /// <param name="partnerImPort">Coupler module</param>
-        internal static void SetPositionNumberMappingOnDisconnect(IConfigObject partnerImPort)
+        internal static void SetPositionNumberMappingOnDisconnect(IConfigBase partnerImPort)
         {
             if (partnerImPort == null)
             {

@@ -67,7 +67,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// </summary>
         /// <param name="rack">The rack.</param>
         /// <returns>The isServerModuleOptional.</returns>
-        internal static bool IsServerModuleOptional(IConfigObject rack)
+        internal static bool IsServerModuleOptional(IConfigBase rack)
         {
             var imModule = GetImOrCPUModule(rack);
             AttributeAccessCode accessCode = new AttributeAccessCode();
@@ -240,7 +240,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// </summary>
         /// <param name="serverModule">The server module.</param>
         /// <returns>A string.</returns>
-        internal static string GetServerSlotPositionNumber(IConfigObject serverModule)
+        internal static string GetServerSlotPositionNumber(IConfigBase serverModule)
         {
             if (null == serverModule)
             {
@@ -257,7 +257,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// </summary>
         /// <param name="serverModule">The server module.</param>
         /// <returns>A string.</returns>
-        internal static string GetMappedServerModuleSlotNumber(IConfigObject serverModule)
+        internal static string GetMappedServerModuleSlotNumber(IConfigBase serverModule)
         {
             if (null == serverModule)
             {
@@ -307,7 +307,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// </summary>
         /// <param name="rack">The rack.</param>
         /// <returns>The server module.</returns>
-        public static IConfigBase GetServerModuleFromRack(IConfigObject rack)
+        public static IConfigBase GetServerModuleFromRack(IConfigBase rack)
         {
             if (null == rack)
             {
@@ -335,7 +335,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// <param name="rack">The rack.</param>
         /// <param name="moduleToPlug">The module to plug.</param>
         /// <returns>The PositionNumber or -1 if it is not possible to plug the module.</returns>
-        internal static int GetPositionNumberToPlug(IConfigObject rack, IConfigObjectTypeInfo moduleToPlug)
+        internal static int GetPositionNumberToPlug(IConfigBase rack, IConfigObjectTypeInfo moduleToPlug)
         {
             if (null == rack)
             {
@@ -515,7 +515,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// <returns>
         /// The IM module.
         /// </returns>
-        internal static IConfigBase GetImModule(IConfigObject rack)
+        internal static IConfigBase GetImModule(IConfigBase rack)
         {
             if (null == rack)
             {
@@ -536,7 +536,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
             return imModule;
         }
 
-        internal static IConfigBase GetImOrCPUModule(IConfigObject rack)
+        internal static IConfigBase GetImOrCPUModule(IConfigBase rack)
         {
             if (null == rack)
             {
@@ -566,7 +566,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// <returns>
         /// The next rack.
         /// </returns>
-        internal static IConfigBase GetNextRack(IConfigObject imModule)
+        internal static IConfigBase GetNextRack(IConfigBase imModule)
         {
             if (null == imModule)
             {
@@ -603,7 +603,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// <param name="imModule">The im module of the main rack.</param>
         /// <param name="moveToHead">if true, the rack chain will be created towards the main rack.</param>
         /// <returns>The rack list starting with the main rack.</returns>
-        internal static IList<IConfigBase> GetImModuleChain(IConfigObject imModule, bool moveToHead)
+        internal static IList<IConfigBase> GetImModuleChain(IConfigBase imModule, bool moveToHead)
         {
             IList<IConfigBase> imModules = new List<IConfigBase>();
 
@@ -668,7 +668,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// <param name="remainingSlots">
         /// The remaining Slots.
         /// </param>
-        internal static void AssignSlotNumbersForRackChain(IConfigObject imModule, string serverSlotNumber, int remainingSlots)
+        internal static void AssignSlotNumbersForRackChain(IConfigBase imModule, string serverSlotNumber, int remainingSlots)
         {
             if (null == imModule)
             {
@@ -745,7 +745,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// <returns>
         ///  <code>True</code> is maximum slot count is reached.
         /// </returns>
-        internal static bool AssignSlotNumberForRack(IConfigObject rack, string lastAssignedSlotNumber, string currentServerSlotNumber, int remainingSlots)
+        internal static bool AssignSlotNumberForRack(IConfigBase rack, string lastAssignedSlotNumber, string currentServerSlotNumber, int remainingSlots)
         {
             if (null == rack)
             {
@@ -856,7 +856,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// </summary>
         /// <param name="rack">The rack.</param>
         /// <returns>A boolean</returns>
-        internal static bool IsMainRack(IConfigObject rack)
+        internal static bool IsMainRack(IConfigBase rack)
         {
             if (null == rack)
             {
@@ -877,7 +877,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// </summary>
         /// <param name="rack">The rack.</param>
         /// <returns>A string.</returns>
-        internal static string GetMaximumAvailablePositionNumber(IConfigObject rack)
+        internal static string GetMaximumAvailablePositionNumber(IConfigBase rack)
         {
             string[] availablePositions = rack.AttributeAccess.GetAnyAttribute<string>("AvailablePositionNumbers", new AttributeAccessCode(), string.Empty).Split(';')[0].Split('-');
             if (1 < availablePositions.Length)
@@ -923,7 +923,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// </summary>
         /// <param name="mainRack">The main rack.</param>
         /// <returns>An int.</returns>
-        internal static int GetTotalSlots(IConfigObject mainRack)
+        internal static int GetTotalSlots(IConfigBase mainRack)
         {
             var numberOfRacks = GetNumberOfRacks(mainRack);
             return CalculateMaximumSlots(numberOfRacks);
@@ -947,7 +947,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// Assigns SlotNumbers for disconnect or delete.
         /// </summary>
         /// <param name="rack">The rack.</param>
-        internal static void AssignSlotsOnDeleteOrDisconnect(IConfigObject rack)
+        internal static void AssignSlotsOnDeleteOrDisconnect(IConfigBase rack)
         {
             // rack issue only in on delete and disconnect use-case (Mouse drag & drop of DP master, cascade irack), other use-cases use invalidate
             var imModule = GetImModule(rack);
@@ -1001,7 +1001,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// </summary>
         /// <param name="rack">The rack.</param>
         /// <returns>The main rack.</returns>
-        internal static IConfigBase GetMainRack(IConfigObject rack)
+        internal static IConfigBase GetMainRack(IConfigBase rack)
         {
             if (null == rack)
             {
@@ -1030,7 +1030,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// <param name="rack">The rack.</param>
         /// <param name="serverModule">The server module.</param>
         /// <returns>The main rack of Server module in Parking lot.</returns>
-        internal static IConfigBase GetMainRackInParkingLot(IConfigObject rack, IConfigObject serverModule)
+        internal static IConfigBase GetMainRackInParkingLot(IConfigObject rack, IConfigBase serverModule)
         {
             if (null == serverModule)
             {

@@ -41,7 +41,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
         /// is. If it is an action item, that item's Target is returned. Anything else, or no
         /// matching item, gives null.
         /// </summary>
-        internal static IConfigBase GetContainerFromActionDataPasteItem(IActionDataItem firstItem, IConfigObject currentConfigObject)
+        internal static IConfigBase GetContainerFromActionDataPasteItem(IActionDataItem firstItem, IConfigBase currentConfigObject)
         {
             if (currentConfigObject == null)
             {

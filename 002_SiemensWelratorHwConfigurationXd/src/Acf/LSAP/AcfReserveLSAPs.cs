@@ -356,7 +356,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.LSAP
                 }
             }
 
-            internal void RefreshAllAdapters(IConfigObject cfg)
+            internal void RefreshAllAdapters(IConfigBase cfg)
             {
                 long usedLsaps = AttributeUtilities.GetLsapsReserved(cfg.ConfigObject, AttributeUtilitiesReservedLsapType.UsedLsaps);
                 for (Int32 i = 1; i <= 50; i++)
@@ -383,7 +383,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.LSAP
                 return IsLsapReserved(ConfigObject, lsap);
             }
 
-            internal static bool IsLsapReserved(IConfigObject cp, int lsapNr)
+            internal static bool IsLsapReserved(IConfigBase cp, int lsapNr)
             {
                 // Bit position equals the point number, so bit 0 of the reserved mask is never
                 // used by points 1 to 50.
@@ -391,7 +391,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.LSAP
                 return ((AttributeUtilities.GetLsapsReserved(cp.ConfigObject, AttributeUtilitiesReservedLsapType.ReservedLsaps) & lsapMask) != 0);
             }
 
-            internal static void SetLSAPReserved(IConfigObject cp, int lsap, object value)
+            internal static void SetLSAPReserved(IConfigBase cp, int lsap, object value)
             {
                 // A null config object or value leaves the mask unchanged rather than clearing the
                 // bit.
@@ -517,7 +517,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.LSAP
                 return this[GetCheckBoxId(lsap)];
             }
 
-            internal static IDictionary<int, String> GetConnectionsReservingLsaps(IConfigObject configObject)
+            internal static IDictionary<int, String> GetConnectionsReservingLsaps(IConfigBase configObject)
             {
                 // Keys are point numbers, values the names of the connections using them.
                 Dictionary<int, String> lsaps = new Dictionary<int, String>();

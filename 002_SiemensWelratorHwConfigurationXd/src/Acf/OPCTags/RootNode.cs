@@ -17,7 +17,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
 
         #region Constructor
 
-         internal RootNode(IConfigObject opcServer)
+         internal RootNode(IConfigBase opcServer)
         {
              StationList1 = new Dictionary<IConfigBase, StationNode>();
              AttributeAccessCode attributeAccessCode = new AttributeAccessCode();
@@ -82,7 +82,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
             return null;
         }
 
-        internal void AddCpu( IConfigObject cpu, IConfigObject opcServer )
+        internal void AddCpu( IConfigBase cpu, IConfigObject opcServer )
         {
             if ( cpu == null )
             {
@@ -107,7 +107,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
             }
         }
 
-        internal void AddConfiguredCpu( IConfigObject cpu, IConfigObject opcServer,IList<ICoreObject> listOfTags, CoreBlob blob )
+        internal void AddConfiguredCpu( IConfigBase cpu, IConfigObject opcServer,IList<ICoreObject> listOfTags, CoreBlob blob )
         {
             if (cpu == null)
                 throw new ArgumentNullException("cpu");

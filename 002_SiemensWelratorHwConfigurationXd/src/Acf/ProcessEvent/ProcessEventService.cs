@@ -217,7 +217,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProcessEvent
             deleteActionManager.Execute(deleteActionData);
         }
 
-        private static IConfigObjectCollection GetAllSubmodules(IConfigObject configObject)
+        private static IConfigObjectCollection GetAllSubmodules(IConfigBase configObject)
         {
             // The collection returned here is grown with AddRange while it is being enumerated.
             var submodules = NavigationUtilities.GetSubModules(configObject.ConfigObject);

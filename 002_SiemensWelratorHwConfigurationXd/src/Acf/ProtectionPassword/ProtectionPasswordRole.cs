@@ -57,7 +57,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
         /// </summary>
         readonly string cpuCommonType = c_S71500CpuCommon;
 
-        internal ProtectionPasswordRole(IConfigObject configObject)
+        internal ProtectionPasswordRole(IConfigBase configObject)
         {
             m_ConfigObject = configObject ?? throw new ArgumentNullException(nameof(configObject));
 

@@ -1700,7 +1700,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC
         /// </summary>
         /// <param name="currentOpcServer">OPC server to check</param>
         /// <returns>The list of opc servers in that redundancy group</returns>
-        private List<ICoreObject> GetOpcServersInRedundancyGroup(IConfigObject currentOpcServer)
+        private List<ICoreObject> GetOpcServersInRedundancyGroup(IConfigBase currentOpcServer)
         {
             // Collects the partners by first following LeadingRedundantPartner links and then
             // RedundantPartner links, both starting from the given server. The given server itself

@@ -1906,7 +1906,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC
         /// </summary>
         /// <param name="currentOpcServer">The current opc server.</param>
         /// <returns></returns>
-        private List<ICoreObject> GetOpcServersInRedundancyGroup(IConfigObject currentOpcServer)
+        private List<ICoreObject> GetOpcServersInRedundancyGroup(IConfigBase currentOpcServer)
         {
             List<ICoreObject> opcServersCollection = new List<ICoreObject>();
             IConfigObject opcConfigObject = currentOpcServer;

@@ -74,7 +74,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.S7mEC
             }
         }
 
-        private static void DisconnectNodeFromSubnet(IConfigObject node)
+        private static void DisconnectNodeFromSubnet(IConfigBase node)
         {
             IMethodData method = node.ConfigObject.HwcnBasicsFacade.CreateMethodData();
             method.Name = "DisconnectFromSubnet";

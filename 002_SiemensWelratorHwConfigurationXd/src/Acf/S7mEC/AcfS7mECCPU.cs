@@ -256,7 +256,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.S7mEC
             }
         }
 
-        private void SetUndeletableFlag(IConfigObject configObject, bool value)
+        private void SetUndeletableFlag(IConfigBase configObject, bool value)
         {
             if (configObject == null)
             {

@@ -126,7 +126,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.WinAC
       /// </summary>
       /// <param name="configObject">The config Object.</param>
       /// <param name="value">The value.</param>
-      public static void SetUndeletableFlag(IConfigObject configObject, bool value)
+      public static void SetUndeletableFlag(IConfigBase configObject, bool value)
       {
          // A null object is ignored and nothing is written.
          if (configObject == null)

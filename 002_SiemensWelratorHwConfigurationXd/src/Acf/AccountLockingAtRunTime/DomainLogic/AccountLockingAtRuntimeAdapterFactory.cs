@@ -16,7 +16,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AccountLockingAt
         private readonly IAccountLockingAtRuntimeRole m_AccountLockingAtRuntimeRole;
         #region CTOr
 
-        internal AccountLockingAtRuntimeAdapterFactory(IAccountLockingAtRuntimeRole accountLockingAtRuntimeRole, IConfigObject cpuCommon)
+        internal AccountLockingAtRuntimeAdapterFactory(IAccountLockingAtRuntimeRole accountLockingAtRuntimeRole, IConfigBase cpuCommon)
         {
             // The role is not checked; only the CPU object is required here.
             if (cpuCommon == null)

@@ -201,7 +201,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
             }
         }
 
-        private bool IsRedundantPlc(IConfigObject cpu)
+        private bool IsRedundantPlc(IConfigBase cpu)
         {
             if (cpu != null)
             {

@@ -32,7 +32,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
         /// /Initializes a new instance of the <see cref="CertificateConfigurationFactory"/> class.
         /// </summary>
         /// <param name="cpu">The CPU.</param>
-        internal CertificateConfigurationFactory(IConfigObject cpu)
+        internal CertificateConfigurationFactory(IConfigBase cpu)
         {
             // Only the CPU is checked for null; the collection and every role are built from it.
             m_Cpu = cpu ?? throw new ArgumentNullException("cpu");

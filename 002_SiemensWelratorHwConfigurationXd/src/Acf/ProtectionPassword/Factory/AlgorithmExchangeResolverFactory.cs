@@ -15,7 +15,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
     {
         private readonly IConfigObject _cpu;
 
-        internal AlgorithmExchangeResolverFactory(IConfigObject cpu)
+        internal AlgorithmExchangeResolverFactory(IConfigBase cpu)
         {
             _cpu = cpu ?? throw new ArgumentNullException("cpu");
         }

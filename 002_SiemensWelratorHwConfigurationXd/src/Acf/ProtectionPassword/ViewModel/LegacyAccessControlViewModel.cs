@@ -121,7 +121,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
             m_viewWorkingContext = SecurityWizard.SecurityWizardHelper.GetViewWorkingContext();
         }
 
-        private void InitializePropertyAdapters(IConfigObject cpuCommon)
+        private void InitializePropertyAdapters(IConfigBase cpuCommon)
         {
             IPropertyContainer selectedLegacyProperties;
             if (!TryGetLegacyControlAccessCommand(cpuCommon, out selectedLegacyProperties))
@@ -142,7 +142,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
             m_HmiAccessPasswordAdapter = m_PropertyAdapterFactory.CreateLegacyPropertyAdapter("HmiAccessPasswordUi", selectedLegacyProperties, false);
         }
 
-        private void InitializeAccessControlPropertyAdapters(IConfigObject cpuCommon)
+        private void InitializeAccessControlPropertyAdapters(IConfigBase cpuCommon)
         {
             IAccessControlConfigCommandHandlerFactory accessControlConfigCommandHandlerFactory = cpuCommon.ConfigObject.HwcnBasicsFacade.WorkingContext.DlcResolver.Get<IAccessControlConfigCommandHandlerFactory>();
             m_AccessControlConfigCommandHandler = accessControlConfigCommandHandlerFactory.Create(cpuCommon.ConfigObject.CoreObject);

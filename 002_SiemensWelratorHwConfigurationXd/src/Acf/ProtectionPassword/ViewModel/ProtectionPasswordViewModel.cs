@@ -92,7 +92,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
             InitializeAccessControlPropertyAdapters(cpuCommon);
         }
 
-        private void InitializePropertyAdapters(IConfigObject cpuCommon)
+        private void InitializePropertyAdapters(IConfigBase cpuCommon)
         {
             IPropertyContainer selectedProperties;
             if (!TryGetPropertiesCommand(cpuCommon, out selectedProperties))
@@ -108,7 +108,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
             m_FailsafeAccessPasswordAdapter = m_PropertyAdapterFactory.CreatePropertyAdapter("FailsafeAccessPasswordUi", selectedProperties, false);
         }
 
-        private void InitializeAccessControlPropertyAdapters(IConfigObject cpuCommon)
+        private void InitializeAccessControlPropertyAdapters(IConfigBase cpuCommon)
         {
             IAccessControlConfigCommandHandlerFactory accessControlConfigCommandHandlerFactory = cpuCommon.ConfigObject.HwcnBasicsFacade.WorkingContext.DlcResolver.Get<IAccessControlConfigCommandHandlerFactory>();
             m_AccessControlConfigCommandHandler = accessControlConfigCommandHandlerFactory.Create(cpuCommon.ConfigObject.CoreObject);
