@@ -456,7 +456,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
         /// <param name="item">The item</param>
         /// <param name="lookForSender">true if partner is IM sender</param>
         /// <returns>The first free IM port that can be connected, or <c>null</c>.</returns>
-        protected IConfigBase GetAvailablePortFromDeviceItem(IConfigObject item, bool lookForSender)
+        protected IConfigBase GetAvailablePortFromDeviceItem(IConfigBase item, bool lookForSender)
         {
             if (item == null)
             {

@@ -178,7 +178,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
         /// </summary>
         /// <param name="rack">rack on which temp. position number should be retrieved.</param>
         /// <returns>available position numbers.</returns>
-        internal static string GetTemporaryAvailablePositionNumber(IConfigObject rack)
+        internal static string GetTemporaryAvailablePositionNumber(IConfigBase rack)
         {
             // temp available position number: 2-x
             Subtype subtype = Subtype.Get(rack.GetDevice());
@@ -329,7 +329,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
         /// </summary>
         /// <param name="rack">rack</param>
         /// <returns>sorted modules</returns>
-        private static IList<IConfigBase> GetSortedModules(IConfigObject rack)
+        private static IList<IConfigBase> GetSortedModules(IConfigBase rack)
         {
             SortedList<int, IConfigBase> sortedList = new SortedList<int, IConfigBase>();
 

@@ -823,7 +823,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// <returns>
         /// The sender or receiver module.
         /// </returns>
-        internal static IConfigBase GetSenderOrReceiverPort(IConfigObject imModule, bool isRequiredReceiver)
+        internal static IConfigBase GetSenderOrReceiverPort(IConfigBase imModule, bool isRequiredReceiver)
         {
             if (null == imModule)
             {
@@ -893,7 +893,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// </summary>
         /// <param name="mainRack">The main rack.</param>
         /// <returns>An int.</returns>
-        internal static int GetNumberOfRacks(IConfigObject mainRack)
+        internal static int GetNumberOfRacks(IConfigBase mainRack)
         {
             IList<IConfigBase> rackChain = GetImModuleChain(GetImModule(mainRack), false);
             if (0 < rackChain.Count)
@@ -935,7 +935,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// <param name="totalSlots">The total slots.</param>
         /// <param name="mainRack">The main rack.</param>
         /// <returns>An int.</returns>
-        internal static int GetRemaningSlots(int totalSlots, IConfigObject mainRack)
+        internal static int GetRemaningSlots(int totalSlots, IConfigBase mainRack)
         {
             var mainRackMaximumAvailablePositionNumber = GetMaximumAvailablePositionNumber(mainRack);
             // The rack must carry an AvailablePositionNumbers range, since an empty maximum makes

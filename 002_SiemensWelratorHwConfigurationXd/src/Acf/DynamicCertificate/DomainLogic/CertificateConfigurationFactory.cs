@@ -127,7 +127,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
         /// Add the configuration data of the opcua for it to show in the view
         /// </summary>
         /// <param name="cpu">The CPU.</param>
-        private void AddOpcUaDynamicConfigurationData(IConfigObject cpu)
+        private void AddOpcUaDynamicConfigurationData(IConfigBase cpu)
         {
             // OpcUaServerGdsPushRole looks up the same position, so change both together. If no
             // module is found there, the collection holds only the CPU's entries.
@@ -141,7 +141,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
         /// in the respective module.
         /// </summary>
         /// <param name="configModule">The config module.</param>
-        private void AddDynamicConfigurationData(IConfigObject configModule)
+        private void AddDynamicConfigurationData(IConfigBase configModule)
         {
             IMethodData methodData = configModule.ConfigObject.HwcnBasicsFacade.CreateMethodData();
             methodData.Name = "GetCertificateServiceConfigurationData";
@@ -156,7 +156,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
         /// </summary>
         /// <param name="plc">The plc station</param>
         /// <returns>Cpu common module</returns>
-        private IConfigObject GetCpuCommonSubmodule(IConfigObject plc)
+        private IConfigObject GetCpuCommonSubmodule(IConfigBase plc)
         {
             // The first submodule flagged CpuCommon wins; returns null when none is.
             foreach (IConfigObject module in NavigationUtilities.GetSubModules(plc.ConfigObject))

@@ -159,7 +159,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
         /// Requests only the "ProtectionAccessContainer" property. Returns false, with a null out
         /// value, when that entry is missing or is not an IPropertyContainer.
         /// </summary>
-        private bool TryGetLegacyControlAccessCommand(IConfigObject cpuCommon, out IPropertyContainer selectedLegacyProperties)
+        private bool TryGetLegacyControlAccessCommand(IConfigBase cpuCommon, out IPropertyContainer selectedLegacyProperties)
         {
             IProtectionAccessCommandHandler protectionAccessCommandHandler = cpuCommon.ConfigObject.GetWorkingContext().DlcResolver.Get<IProtectionAccessCommandHandler>();
             IPropertyContainer protectionAccessContainer = protectionAccessCommandHandler.GetProperties(cpuCommon.ConfigObject.CoreObject, new List<string>() { "ProtectionAccessContainer" });

@@ -121,7 +121,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
 
         }
 
-        private bool TryGetPropertiesCommand(IConfigObject cpuCommon, out IPropertyContainer selectedProperties)
+        private bool TryGetPropertiesCommand(IConfigBase cpuCommon, out IPropertyContainer selectedProperties)
         {
             // The command factory is loaded by type name, and the chained call needs the loaded
             // object to implement IHwcnCommonCommandFactory.

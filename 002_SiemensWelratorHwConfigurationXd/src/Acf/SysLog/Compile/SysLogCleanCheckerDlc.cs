@@ -84,7 +84,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.Compile
             return isConsistent;
         }
 
-        private IConfigObject GetCpuCommonSubmodule(IConfigObject plc)
+        private IConfigObject GetCpuCommonSubmodule(IConfigBase plc)
         {
             // Returns the first submodule flagged CpuCommon, or null when there is none.
             foreach (IConfigObject config in plc.ConfigObject.GetSubModules())
