@@ -55,6 +55,17 @@ namespace Siemens.Automation.ObjectFrame
         UsedInConfiguration = 4398046511104,
         foStrucCurrent = 8796093022208,
         LinksExpanded = 17592186044416,
-        AsProposed = 35184372088832
+        AsProposed = 35184372088832,
+        SearchWithCommonFlag = 70368744177664,
+        Result = 140737488355328,
+        Unique = 281474976710656,
+        IncludeOwner = 562949953421312,
+        SourceObjects = 1125899906842624,
+        InFwd = 2251799813685248,
+        SelfDeleted = 4503599627370496,
+        OnlyCurrent = 9007199254740992,
+        ObjectList = 18014398509481984,
+        DataLinks = 36028797018963968,
+        Child = Childs
     }
 }

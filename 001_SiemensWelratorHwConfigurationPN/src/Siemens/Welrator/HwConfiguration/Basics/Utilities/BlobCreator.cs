@@ -72,7 +72,45 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             }
         }
 
+        public void SerializeShort(short value) => Write(unchecked((ushort)value), 2);
+
+        public void SerializeUInt(uint value) => Write(value, 4);
+
+        /// <summary>Writes the value at <paramref name="index"/> (e.g. a count known only later); <see cref="Index"/> stays where it is.</summary>
+        public void SerializeUInt(uint value, int index)
+        {
+            int current = Index;
+            Index = index;
+            Write(value, 4);
+            Index = current;
+        }
+
+        /// <summary>Writes the bits of the number (IEEE 754, 8 bytes).</summary>
+        public void SerializeDouble(double value) => Write(unchecked((ulong)BitConverter.DoubleToInt64Bits(value)), 8);
+
+        /// <summary>Writes one byte: 1 for true, 0 for false.</summary>
+        public void SerializeBool(bool value) => Write(value ? 1UL : 0UL, 1);
+
+        /// <summary>Writes the length of the array in <paramref name="lengthSize"/> bytes, then the array.</summary>
+        public void SerializeByteArrayExt(int lengthSize, byte[] value)
+        {
+            SerializeIntExt(value.Length, lengthSize);
+            SerializeByteArray(value);
+        }
+
+        /// <summary>Writes the text as UTF-8 after its length in two bytes.</summary>
+        public void SerializeString(string value) => SerializeByteArrayExt(2, System.Text.Encoding.UTF8.GetBytes(value ?? string.Empty));
+
+        public byte[] ToBlob() => ToByteArray();
+
         public byte DeSerializeByte() => (byte)Read(1);
+
+        public double DeSerializeDouble() => BitConverter.Int64BitsToDouble(unchecked((long)Read(8)));
+
+        public bool DeSerializeBool() => Read(1) != 0;
+
+        /// <summary>Reads a text written by <see cref="SerializeString"/>.</summary>
+        public string DeSerializeString() => System.Text.Encoding.UTF8.GetString(DeSerializeByteArrayOfKnownSize((int)Read(2)));
 
         public short DeSerializeShort() => unchecked((short)Read(2));
 

@@ -59,6 +59,21 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         public bool Profinet => Has("Profinet");
         public bool UploadProxy => Has("UploadProxy");
         public bool Internal => Has("Internal");
+        public bool PC => StartsWith("PC");
+        public bool ET200SP => StartsWith("ET200SP");
+        public bool ET200AL => StartsWith("ET200AL");
+        public bool CPU => Has("CPU");
+        public bool CpuCommon => Has("CpuCommon");
+        public bool Device => Has("Device");
+        public bool Rack => Has("Rack");
+        public bool Mastersystem => Has("Mastersystem");
+        public bool Profibus => Has("Profibus");
+        public bool PcCpEthernet => Has("PcCpEthernet");
+        public bool S7mEC => Has("S7mEC");
+        public bool WinAC1500 => Has("WinAC1500");
+        public bool WinLC => Has("WinLC");
+        public bool IMSend => Has("IMSend");
+        public bool IMReceive => Has("IMReceive");
 
         public static bool IsSystemHMI(IConfigBase configObject) => Get(configObject)?.StartsWith("System", "HMI") == true;
         public static bool IsSystemPC(IConfigBase configObject) => Get(configObject)?.StartsWith("System", "PC") == true;
@@ -69,6 +84,18 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         public static bool IsUploadProxy(IConfigBase configObject) => Get(configObject)?.UploadProxy == true;
         public static bool IsLink(IConfigBase configObject) => Get(configObject)?.StartsWith("Link") == true;
         public static bool IsInternal(IConfigBase configObject) => Get(configObject)?.Internal == true;
+        public static bool IsSystem400(IConfigBase configObject) => Get(configObject)?.StartsWith("System", "400") == true;
+        public static bool IsSystem1200(IConfigBase configObject) => Get(configObject)?.StartsWith("System", "1200") == true;
+        public static bool IsSystem1200G2(IConfigBase configObject) => Get(configObject)?.StartsWith("System", "1200", "G2") == true;
+        public static bool IsGSD(IConfigBase configObject) => Get(configObject)?.GSD == true;
+        public static bool IsET200SP(IConfigBase configObject) => Get(configObject)?.ET200SP == true;
+        public static bool IsET200AL(IConfigBase configObject) => Get(configObject)?.ET200AL == true;
+        public static bool IsEtCon(IConfigBase configObject) => Get(configObject)?.Has("EtCon") == true;
+        public static bool IsWinAC1500(IConfigBase configObject) => Get(configObject)?.WinAC1500 == true;
+        public static bool IsOpcServer(IConfigBase configObject) => Get(configObject)?.Has("OpcServer") == true;
+        public static bool IsUPS8600(IConfigBase configObject) => Get(configObject)?.Has("UPS8600") == true;
+        public static bool IsPSU8600ExtRack(IConfigBase configObject) => Get(configObject)?.Has("PSU8600") == true && Get(configObject).Rack;
+        public static bool IsBattery(IConfigBase configObject) => Get(configObject)?.Has("Battery") == true;
 
         public static bool IsSystemHMI(ICoreObject coreObject) => IsSystemHMI(coreObject?.GetConfigObject());
         public static bool IsSystemPC(ICoreObject coreObject) => IsSystemPC(coreObject?.GetConfigObject());
