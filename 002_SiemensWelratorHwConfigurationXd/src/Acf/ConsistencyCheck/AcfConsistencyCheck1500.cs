@@ -19,6 +19,7 @@ using Siemens.Welrator.HwConfiguration.BusinessLogic.Resources;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Utilities;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Utilities.Model;
 using Siemens.Welrator.HwConfiguration.Model;
+using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ConsistencyCheck
 {

@@ -17,6 +17,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DPPA
     using Siemens.Welrator.HwConfiguration.BusinessLogic.Utilities.Model;
     using Siemens.Welrator.HwConfiguration.BusinessLogic.XddBusinessLogic;
     using Siemens.Welrator.HwConfiguration.Model;
+    using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
     using System;
     using System.Collections.Generic;
     using System.Linq;

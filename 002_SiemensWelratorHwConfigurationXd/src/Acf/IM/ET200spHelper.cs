@@ -9,6 +9,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Model;
+using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im;
 using Siemens.Welrator.HwConfiguration.Basics.Planning;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Utilities;

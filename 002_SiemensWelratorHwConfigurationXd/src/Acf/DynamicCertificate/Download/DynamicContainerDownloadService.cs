@@ -12,6 +12,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Siemens.Automation.ObjectFrame.Models;
+using Siemens.Welrator.Lang.Model.Blocks;
 using OMSRid = Siemens.Automation.OMSPlus.Managed.Rid;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertificate.Download

@@ -10,6 +10,7 @@ using Siemens.Automation.DomainServices;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.ObjectFrame.Models;
+using Siemens.Welrator.Lang.Model.Blocks;
 using OMSPlus = Siemens.Automation.OMSPlus;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.Download
