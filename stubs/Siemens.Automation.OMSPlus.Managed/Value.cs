@@ -3,6 +3,23 @@ namespace Siemens.Automation.OMSPlus.Managed
 {
     public class Value : System.IDisposable
     {
+        // The value read from the device; the stand-in is connected to none, so it holds nothing.
+        private object m_Value;
+
+        /// <summary>The number of entries of an array value (0 for any other).</summary>
+        public uint ElementCount => m_Value is System.Array array ? (uint)array.Length : 0;
+
+        /// <summary>Gives the value in the type asked for; an error where the value is not of that type.</summary>
+        public Error GetValue<T>(ref T value)
+        {
+            if (m_Value is T typed)
+            {
+                value = typed;
+                return new Error();
+            }
+            return new Error { CodeNumber = 1, DebugInfo = "The value is not of type " + typeof(T).Name + "." };
+        }
+
         /// <summary>Releases the object's connection to the device's object model (the stand-in holds none).</summary>
         public void Dispose()
         {

@@ -44,6 +44,19 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             return m_TypeAttributes.TryGetValue(name, out object raw) && long.TryParse(Convert.ToString(raw, System.Globalization.CultureInfo.InvariantCulture), out value);
         }
 
+        public bool GetTypeAttributeAsString(string name, out string value)
+        {
+            return new TypeAttributeInfo(name, m_TypeAttributes.TryGetValue(name, out object raw) ? raw : null).GetValueAsString(out value);
+        }
+
+        /// <summary>The value of the flag (false where the type has none), given back and returned.</summary>
+        public bool GetTypeAttributeAsBool(string name, out bool value)
+        {
+            value = m_TypeAttributes.TryGetValue(name, out object raw) && raw != null
+                && Convert.ToBoolean(raw, System.Globalization.CultureInfo.InvariantCulture);
+            return value;
+        }
+
         public override bool Equals(object obj) => obj is IConfigObjectTypeInfo other && other.Name == Name;
 
         public override int GetHashCode() => Name.GetHashCode();

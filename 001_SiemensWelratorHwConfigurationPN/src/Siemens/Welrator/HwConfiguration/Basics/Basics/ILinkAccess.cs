@@ -9,6 +9,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         IConfigObjectEvents Events { get; }
 
+        /// <summary>The attributes of the same object.</summary>
+        IAttributeAccess AttributeAccess { get; }
+
         /// <summary>The first object linked through the relation, or null.</summary>
         IConfigObject GetLinkedObject(int relation);
 

@@ -19,5 +19,10 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Meta
         bool GetTypeAttributeAsInt32(string name, out int value);
 
         bool GetTypeAttributeAsInt64(string name, out long value);
+
+        bool GetTypeAttributeAsString(string name, out string value);
+
+        /// <summary>The value of the flag (false where the type has none).</summary>
+        bool GetTypeAttributeAsBool(string name, out bool value);
     }
 }

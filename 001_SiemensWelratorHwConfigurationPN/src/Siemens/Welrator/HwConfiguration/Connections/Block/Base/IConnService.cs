@@ -5,5 +5,9 @@ namespace Siemens.Welrator.HwConfiguration.Connections.Block.Base
     /// </summary>
     public interface IConnService
     {
+        /// <summary>The links of the connections.</summary>
+        IConnLinkModel ConnLinkModel { get; }
+
+        Basics.Basics.IHwcnBasicsFacade HwcnBasicsFacade { get; }
     }
 }
