@@ -48,7 +48,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.BasicsBrowsables
 
             m_PropertyName = propertyName;
             m_PropertyValidateValue = propertyValidateValue;
-            m_ConfigObject = configObject;
+            m_ConfigObject = (IConfigObject)configObject;
 
         }
 

@@ -457,7 +457,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CPU410_5H
             // Head modules and the subnet are both needed; without either, only the OB summation
             // enters a Profibus candidate.
             var headModules = GetHeadsConnectedtoInterface(cpuSubDP);
-            linkedSubnet = GetAllSubnetsConnected(cpuSubDP);
+            linkedSubnet = (IConfigObject)GetAllSubnetsConnected(cpuSubDP);
 
             if (headModules != null && linkedSubnet != null)
             {
@@ -1017,7 +1017,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CPU410_5H
 
                 if (ioSystem != null)
                 {
-                    IOsystem = GetSubnet(ioSystem);
+                    IOsystem = (IConfigObject)GetSubnet(ioSystem);
 
                     if (IOsystem != null)
                     {
@@ -1043,7 +1043,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CPU410_5H
 
             if (master != null)
             {
-                IConfigObject IOsystem = GetSubnet(master);
+                IConfigObject IOsystem = (IConfigObject)GetSubnet(master);
 
                 if (IOsystem != null)
                 {

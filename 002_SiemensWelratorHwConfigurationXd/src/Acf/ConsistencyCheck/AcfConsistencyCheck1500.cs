@@ -336,7 +336,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ConsistencyCheck
 
             if (rack != null)
             {
-                cpu = GetCpuFromRack(rack);
+                cpu = (IConfigObject)GetCpuFromRack(rack);
             }
 
             // Without a CPU in the rack there are no limits to read, so nothing is checked. Each

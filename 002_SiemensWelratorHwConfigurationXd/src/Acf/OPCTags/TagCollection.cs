@@ -701,7 +701,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
                 // partner is returned as the CPU.
                 if (configObj.AttributeAccess.GetAnyAttribute<string>("ConnNameVirtual", acode.GetNew(), string.Empty) == conName)
                 {
-                    return cnnservice.ConnLinkModel.GetRemoteTarget(configObj);
+                    return (IConfigObject)cnnservice.ConnLinkModel.GetRemoteTarget(configObj);
                 }
             }
             return (null);

@@ -130,7 +130,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.PlcCertificateMa
                 IAcf accessControlObject = CertificateGridOwner.AcfManager.GetAcfByName(c_CertificateManager);
                 if (accessControlObject is not null)
                 {
-                    return CertificateGridOwner;
+                    return (IConfigObject)CertificateGridOwner;
                 }
                 else
                 {

@@ -59,7 +59,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
 
         internal ProtectionPasswordRole(IConfigBase configObject)
         {
-            m_ConfigObject = configObject ?? throw new ArgumentNullException(nameof(configObject));
+            m_ConfigObject = (IConfigObject)configObject ?? throw new ArgumentNullException(nameof(configObject));
 
             if (Subtype.IsSystem1200(m_ConfigObject))
             {

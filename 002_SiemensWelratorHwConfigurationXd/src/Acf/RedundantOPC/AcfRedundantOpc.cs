@@ -1709,7 +1709,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC
             // result is an empty list, never null.
             List<ICoreObject> opcServersInGroup = new List<ICoreObject>();
 
-            IConfigObject rdServer = currentOpcServer;
+            IConfigObject rdServer = (IConfigObject)currentOpcServer;
 
             // Get the leading redundancy server
             while (!(rdServer.ConfigObject.CoreObject
@@ -1722,7 +1722,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC
                                                .GetLinkedObject(DeviceItemBaseData.LeadingRedundantPartner));
             }
 
-            rdServer = currentOpcServer;
+            rdServer = (IConfigObject)currentOpcServer;
 
             // Get remaining redundancy partner
             while (!(rdServer.ConfigObject.CoreObject

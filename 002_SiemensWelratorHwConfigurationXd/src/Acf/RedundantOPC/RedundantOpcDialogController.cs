@@ -1909,14 +1909,14 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC
         private List<ICoreObject> GetOpcServersInRedundancyGroup(IConfigBase currentOpcServer)
         {
             List<ICoreObject> opcServersCollection = new List<ICoreObject>();
-            IConfigObject opcConfigObject = currentOpcServer;
+            IConfigObject opcConfigObject = (IConfigObject)currentOpcServer;
             // collect all OPC Servers which are leading redundant partner
             while (opcConfigObject.ConfigObject.CoreObject.GetLinkedObject(DeviceItemBaseData.LeadingRedundantPartner) != null)
             {
                 opcServersCollection.Add(opcConfigObject.ConfigObject.CoreObject.GetLinkedObject(DeviceItemBaseData.LeadingRedundantPartner));
                 opcConfigObject = GetConfigObject(opcConfigObject.ConfigObject.CoreObject.GetLinkedObject(DeviceItemBaseData.LeadingRedundantPartner));
             }
-            opcConfigObject = currentOpcServer;
+            opcConfigObject = (IConfigObject)currentOpcServer;
             // collect all OPC Servers reachable via RedundantPartner
             while (opcConfigObject.ConfigObject.CoreObject.GetLinkedObject(DeviceItemBaseData.RedundantPartner) != null)
             {
@@ -1941,7 +1941,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC
                 leadingConfigObject = projectConfigObj.ConfigObject.HwcnBasicsFacade.GetConfigObject(leadingRedundantPartnerObject);
             }
 
-            return leadingConfigObject;
+            return (IConfigObject)leadingConfigObject;
         }
         /// <summary>
         /// Gets the name of the remote station.

@@ -303,7 +303,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.S7mEC
         private void RefreshCpAssignment(IConfigBase cp)
         {
             var methodData = this.ConfigObject.HwcnBasicsFacade.CreateMethodData();
-            methodData.ConfigObject = cp;
+            methodData.ConfigObject = (IConfigObject)cp;
             methodData.Name = "OnBoardCpAssignment";
             cp.BaseActions.CallMethod(methodData);
         }

@@ -21,7 +21,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AccountLockingAt
             // The role is not checked; only the CPU object is required here.
             if (cpuCommon == null)
                 throw new ArgumentNullException("cpuCommon");
-            m_CpuCommon = cpuCommon;
+            m_CpuCommon = (IConfigObject)cpuCommon;
             m_AccountLockingAtRuntimeRole = accountLockingAtRuntimeRole;
         }
 

@@ -35,7 +35,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
         internal CertificateConfigurationFactory(IConfigBase cpu)
         {
             // Only the CPU is checked for null; the collection and every role are built from it.
-            m_Cpu = cpu ?? throw new ArgumentNullException("cpu");
+            m_Cpu = (IConfigObject)cpu ?? throw new ArgumentNullException("cpu");
             // Must exist before the two Add calls below, because they hand this same list to the
             // module method to fill.
             m_DynamicConfigDataCollection = new List<IModuleDynamicConfigurationData>();

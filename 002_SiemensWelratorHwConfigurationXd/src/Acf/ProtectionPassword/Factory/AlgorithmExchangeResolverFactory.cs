@@ -17,7 +17,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
 
         internal AlgorithmExchangeResolverFactory(IConfigBase cpu)
         {
-            _cpu = cpu ?? throw new ArgumentNullException("cpu");
+            _cpu = (IConfigObject)cpu ?? throw new ArgumentNullException("cpu");
         }
 
         IAlgorithmExchangeResolver IAlgorithmExchangeResolverFactory.Create()
