@@ -45,6 +45,10 @@ namespace Siemens.Automation.UI.Controls.Grid
         /// <summary>Adds a column after the others.</summary>
         public void AddColumn(string columnIdent, string memberName, ItemHashtable comboHash) => AddColumn(columnIdent, memberName, comboHash, ColumnType.Value);
 
+        /// <summary>Adds a column after the others: a value column, or the column the rows are anchored to (the row header's).</summary>
+        public void AddColumn(string columnIdent, string memberName, ItemHashtable comboHash, ColumnKind columnKind) =>
+            AddColumn(columnIdent, memberName, comboHash, columnKind == ColumnKind.RowAnchor ? ColumnType.RowHeaderAreaColumType : ColumnType.Value);
+
         /// <summary>The items a combo box offers in the column's cell of the row (instead of the column's).</summary>
         public void AddItemHash(string columnIdent, object rowIdent, ItemHashtable items)
         {

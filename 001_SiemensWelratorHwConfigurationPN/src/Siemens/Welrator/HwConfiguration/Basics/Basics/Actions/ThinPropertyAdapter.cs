@@ -41,7 +41,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         public Func<MultiLanguageString> UnitTextValueProvider { get; set; }
 
         /// <summary>The attributes of the object whose change refreshes the adapter.</summary>
-        public IList<string> AttributesToObserve { get; set; }
+        public IEnumerable<string> AttributesToObserve { get; set; }
 
         public override object PropertyValue
         {
