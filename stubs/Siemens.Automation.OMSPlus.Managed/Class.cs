@@ -1,7 +1,11 @@
 // Stands in for the host framework's Siemens.Automation.OMSPlus.Managed class Class, as the PLC languages name it.
 namespace Siemens.Automation.OMSPlus.Managed
 {
-    public class Class
+    public class Class : System.IDisposable
     {
+        /// <summary>Releases the object's connection to the device's object model (the stand-in holds none).</summary>
+        public void Dispose()
+        {
+        }
     }
 }

@@ -12,6 +12,15 @@ namespace Siemens.Welrator.HwConfiguration.Application.Services.Printing.Propert
         HeadingWithValue = 6,
         Inline = 7,
         Plain = 8,
-        Table = 9
+        Table = 9,
+        Standard = 10,
+        Header = 11,
+        Heading = 12,
+        Blocktext = 13,
+        BoxStyle = 14,
+        FieldSet = 15,
+        GridItem = 16,
+        PropertyCollectionSection = 17,
+        WrapText = 18
     }
 }
