@@ -7,7 +7,7 @@ using System.Resources;
 
 namespace Siemens.Automation.Basics
 {
-    public class MultiLanguageString
+    public class MultiLanguageString : IMultiLanguageString
     {
         private readonly string m_Text;
 

@@ -11,6 +11,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
             Value = value;
         }
 
+        /// <summary>The name as the framework's text interface (a <see cref="MultiLanguageString"/>).</summary>
+        public NamedValue(IMultiLanguageString name, object value)
+            : this(name as MultiLanguageString, value)
+        {
+        }
+
         public MultiLanguageString Name { get; }
 
         public object Value { get; }
