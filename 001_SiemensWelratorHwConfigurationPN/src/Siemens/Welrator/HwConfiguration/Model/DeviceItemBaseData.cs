@@ -50,5 +50,14 @@ namespace Siemens.Welrator.HwConfiguration.Model
         public static readonly RelationId OwnedInterfaces = GeneratedCodeHelper.CreateRelationId(221264);
 
         public static readonly RelationId OwnedAddressManagers = GeneratedCodeHelper.CreateRelationId(221265);
+
+        /// <summary>The port of the sending interface module a receiving port is linked to.</summary>
+        public static readonly RelationId Sender = GeneratedCodeHelper.CreateRelationId(221290);
+
+        /// <summary>The port of the receiving interface module a sending port is linked to.</summary>
+        public static readonly RelationId Receiver = GeneratedCodeHelper.CreateRelationId(221291);
+
+        /// <summary>The objects the device item raises hardware events for.</summary>
+        public static readonly RelationId CreateHwEventFor = GeneratedCodeHelper.CreateRelationId(221292);
     }
 }

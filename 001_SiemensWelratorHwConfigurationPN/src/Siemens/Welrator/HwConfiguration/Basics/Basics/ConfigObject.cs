@@ -427,6 +427,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             return GetObjectCollection(RelationNamed(relationName));
         }
 
+        /// <summary>The first object linked through the relation the meta model knows by the name, or null.</summary>
+        public IConfigObject GetLinkedObject(string relationName)
+        {
+            return GetLinkedObject((int)RelationNamed(relationName));
+        }
+
         private RelationId RelationNamed(string relationName)
         {
             IRelationInfo relation = CoreObject.Context.Meta.GetRelation(relationName)

@@ -15,6 +15,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         /// <summary>The first object linked through the relation, or null.</summary>
         IConfigObject GetLinkedObject(int relation);
 
+        /// <summary>The first object linked through the relation the meta model knows by the name, or null.</summary>
+        IConfigObject GetLinkedObject(string relationName);
+
         IConfigObjectCollection GetLinkedObjects(int relation, IConfigObjectTypeInfo objectType);
 
         IConfigObjectCollection GetObjectCollection(int relation);
