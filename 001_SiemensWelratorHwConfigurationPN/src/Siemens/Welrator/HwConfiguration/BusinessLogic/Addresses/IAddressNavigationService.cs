@@ -10,7 +10,7 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Addresses
     public interface IAddressNavigationService
     {
         /// <summary>The addresses of the io type below the object (restricted to the given objects; null: all).</summary>
-        IDictionary<ObjectId, IEnumerable<IPropertyContainer>> GetAddressees(ICoreObject parent, IoType ioType, IEnumerable<ICoreObject> restrictTo);
+        IDictionary<ObjectId, IEnumerable<IPropertyContainer>> GetAddressees(ICoreObject parent, IoType ioType, IEnumerable<ICoreObject> restrictTo = null);
 
         /// <summary>The addresses of the address range below the object (restricted to the given objects; null: all).</summary>
         IDictionary<ObjectId, IEnumerable<IPropertyContainer>> GetAddressees(ICoreObject parent, SimaticAddressRange addressRange, IEnumerable<ICoreObject> restrictTo);

@@ -43,7 +43,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         /// <summary>Put before the ids of the dialog's controls, to keep them apart from other controllers'.</summary>
         protected string ControlPrefix { get; }
 
-        protected string DialogId { get; }
+        protected string DialogId { get; set; }
 
         /// <summary>The tree nodes the controller's pages hang under.</summary>
         protected IList<string> TreeAnchors { get; set; }
