@@ -234,7 +234,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CPU410_5H
 
             // The redundant partner of the module is evaluated with the same OB summation, so both
             // halves of the H system contribute candidates.
-            var RedundantPartner = HSystemUtilities.GetRedundantPartner(currentModuleInRack.ConfigObject);
+            var RedundantPartner = HSystemBasics.GetRedundantPartner(currentModuleInRack.ConfigObject);
             if (RedundantPartner != null)
             {
                 CalculateForCPAndCPU(RedundantPartner, nSumTimesOBFinal);

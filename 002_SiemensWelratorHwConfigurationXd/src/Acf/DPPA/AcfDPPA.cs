@@ -183,7 +183,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DPPA
             // unreadable position never matches 1000.
             if (nodeSideAddress == 1000)
             {
-                var redundantLinkPartner = HSystemUtilities.GetRedundantPartner(currentConfigObject);
+                var redundantLinkPartner = HSystemBasics.GetRedundantPartner(currentConfigObject);
                 var modules = redundantLinkPartner.LinkAccess.GetObjectCollection((int)BaseDeviceItemData.Elements);
                 foreach (IConfigObject module in modules)
                 {
@@ -774,7 +774,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DPPA
                 if (this.IsPAInterface(nodeParent))
                 {
                     var pappaInterface = NavigationUtilities.GetParent(nodeParent);
-                    if ((pappaInterface != null) && HSystemUtilities.IsRedundant(pappaInterface))
+                    if ((pappaInterface != null) && HSystemBasics.IsRedundant(pappaInterface))
                     {
                         bool isRedundantInterface = nodeParent.AttributeAccess.GetAnyAttribute<bool>(Attributes.IsRedundantInterface, new AttributeAccessCode(), false);
                         // On a redundant DP/PA link the primary PA node gets address 1 and the

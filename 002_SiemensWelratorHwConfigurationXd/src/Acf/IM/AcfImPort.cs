@@ -210,7 +210,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
             {
                 // On redundant devices the two racks must have the same position parity, checked
                 // against the object that was passed in, not the resolved port.
-                if (HSystemUtilities.IsDeviceRedundant(ConfigObject))
+                if (HSystemBasics.IsDeviceRedundant(ConfigObject))
                 {
                     if (!HasCorrectRackNumberAssignment(partner))
                     {

@@ -25,6 +25,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public static bool IsRedundant(this ICoreObject deviceItem) => GetRedundantPartner(deviceItem) != null;
 
+        /// <summary>As <see cref="GetRedundantPartner(ICoreObject)"/> for a configuration object.</summary>
+        public static IConfigObject GetRedundantPartner(IConfigBase deviceItem) => GetRedundantPartner(deviceItem?.CoreObject)?.GetConfigObject();
+
+        public static bool IsRedundant(IConfigBase deviceItem) => GetRedundantPartner(deviceItem?.CoreObject) != null;
+
         /// <summary>Whether the object is the primary of its redundant pair (false outside a pair).</summary>
         public static bool IsRedundantPrimary(ICoreObject deviceItem)
         {
