@@ -41,12 +41,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AccountLockingAt
 
             if (!isOnlineAccountLockingAtRuntimeSupported && isOfflineAccountLockingAtRuntimeSupported)
             {
-                AddLogMessage(actionData, ErrorMessageIds.UpgradeFwVersionMsgAccountLockingAtRuntimeSupported);
+                AddLogMessage(actionData, AccountLockingAtRuntimeOpenness.AccountLockingAtRuntimeConstants.UpgradeFwVersionMsgAccountLockingAtRuntimeSupported);
             }
             // feature upgraded
             else if(isOnlineAccountLockingAtRuntimeSupported && !isOfflineAccountLockingAtRuntimeSupported)
             {
-                AddLogMessage(actionData, ErrorMessageIds.DowngradeFwVersionMsgAccountLockingAtRuntimeUnsupported);
+                AddLogMessage(actionData, AccountLockingAtRuntimeOpenness.AccountLockingAtRuntimeConstants.DowngradeFwVersionMsgAccountLockingAtRuntimeUnsupported);
             }
         }
         

@@ -48,13 +48,13 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AccountLockingAt
             if (m_BlAdapter == null)
             {
                 // This throws, so nothing after it runs for an unavailable property.
-                ThrowConfigOpennessUserException(ErrorMessageIds.FeedbackMsgOpnsAccountLockingAtRuntimeNotSupported);
+                ThrowConfigOpennessUserException(AccountLockingAtRuntimeConstants.FeedbackMsgOpnsAccountLockingAtRuntimeNotSupported);
             }
 
             // Bool values skip the range check. Other types must fall inside the first
             // possible-value range.
             if (!ValidateValue(value))
-                ThrowConfigOpennessUserException(ErrorMessageIds.FeedbackMsgOpnsAccountLockingAtRuntimeNotSupported);
+                ThrowConfigOpennessUserException(AccountLockingAtRuntimeConstants.FeedbackMsgOpnsAccountLockingAtRuntimeNotSupported);
 
             // The value is converted only after validation. A value that cannot be converted to
             // Type throws from Convert.ChangeType.
@@ -104,9 +104,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AccountLockingAt
             // Names not listed here pass without a range check.
             return Name switch
             {
-                AccountLockingAtRuntimeAttributeConstants.NumberOfFailedLoginAttempts => ValidateRange(input, minValue, maxValue, ErrorMessageIds.FeedbackMsgOpnsAssignNumberOfFailedLoginAttemptsFailed),
-                AccountLockingAtRuntimeAttributeConstants.LoginRetryInterval => ValidateRange(input, minValue, maxValue, ErrorMessageIds.FeedbackMsgOpnsAssignLoginRetryIntervalFailed),
-                AccountLockingAtRuntimeAttributeConstants.LockAccountForDuration => ValidateRange(input, minValue, maxValue, ErrorMessageIds.FeedbackMsgOpnsAssignLockAccountForDurationFailed),
+                AccountLockingAtRuntimeConstants.NumberOfFailedLoginAttempts => ValidateRange(input, minValue, maxValue, AccountLockingAtRuntimeConstants.FeedbackMsgOpnsAssignNumberOfFailedLoginAttemptsFailed),
+                AccountLockingAtRuntimeConstants.LoginRetryInterval => ValidateRange(input, minValue, maxValue, AccountLockingAtRuntimeConstants.FeedbackMsgOpnsAssignLoginRetryIntervalFailed),
+                AccountLockingAtRuntimeConstants.LockAccountForDuration => ValidateRange(input, minValue, maxValue, AccountLockingAtRuntimeConstants.FeedbackMsgOpnsAssignLockAccountForDurationFailed),
                 _ => true
             };
         }
@@ -130,11 +130,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AccountLockingAt
             {
                 // EnableLockUserAccountAtRunTime reports that local user configuration is not
                 // enabled. All other names report that account locking is not enabled.
-                if (Name == AccountLockingAtRuntimeAttributeConstants.EnableLockUserAccountAtRunTime)
+                if (Name == AccountLockingAtRuntimeConstants.EnableLockUserAccountAtRunTime)
                 {
-                    ThrowConfigOpennessUserException(ErrorMessageIds.FeedbackMsgOpnsLocalUserConfigurationNotEnabled);
+                    ThrowConfigOpennessUserException(AccountLockingAtRuntimeConstants.FeedbackMsgOpnsLocalUserConfigurationNotEnabled);
                 }
-                ThrowConfigOpennessUserException(ErrorMessageIds.FeedbackMsgOpnsAccountLockingAtRuntimeNotEnabled);
+                ThrowConfigOpennessUserException(AccountLockingAtRuntimeConstants.FeedbackMsgOpnsAccountLockingAtRuntimeNotEnabled);
             }
         }
 

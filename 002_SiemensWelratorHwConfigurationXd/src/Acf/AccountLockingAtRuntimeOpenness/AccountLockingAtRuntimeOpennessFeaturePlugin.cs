@@ -6,7 +6,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Services.Openness.Configurable;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 
-namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AccountLockingAtRunTimeOpenness
+namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AccountLockingAtRuntimeOpenness
 {
     /// <summary>
     /// Exposes the runtime account-locking settings as a scripting feature; the feature is offered
