@@ -872,7 +872,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
 
             // A PC subscribes on itself, anything else on its CPU. If neither is found, there is
             // no subscription.
-            IConfigObject config = (Subtype.Get(ConfigObject).PC) ? ConfigObject : NavigationUtilities.GetCpu(m_ConfigObject);
+            IConfigObject config = (Subtype.Get(ConfigObject).PC) ? (IConfigObject)ConfigObject : NavigationUtilities.GetCpu(m_ConfigObject);
             if (null == config)
                 return;
 

@@ -136,7 +136,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Hsystems
             {
                // Reuses the first other element of the device as the partner rack. When there is
                // none, a rack of the container's type is created at position 1.
-               IConfigObject pairContainer = GetPartnerRack(device, compareContainer.ConfigObject) ??
+               IConfigObject pairContainer = (IConfigObject)GetPartnerRack(device, compareContainer.ConfigObject) ??
                   CreateConfigObject(device, device, 1, compareContainer.ConfigObjectType.Name);
 
                // The partner uses the same type and the same position number as the new module.
