@@ -15,6 +15,12 @@ namespace Siemens.Automation.Basics.Browsing
             m_Orders = orders;
         }
 
+        /// <summary>Sorts by one property.</summary>
+        public BrowsingSorter(SortOrder order)
+            : this(new[] { order })
+        {
+        }
+
         public int Compare(IBrowsable x, IBrowsable y)
         {
             foreach (var order in m_Orders)
