@@ -38,6 +38,7 @@ namespace Siemens.Automation.Basics.DataBinding
         NamedValuesChanged = NamedValues,
         Undefined = None,
         UnknownReason = None,
+        Unspecified = None,
         All = 0x7FFFFFFF,
         Everything = All,
         Any = All,

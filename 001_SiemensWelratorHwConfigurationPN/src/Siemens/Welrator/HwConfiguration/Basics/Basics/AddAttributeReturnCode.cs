@@ -5,6 +5,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
     {
         Okay = 0,
         OK = Okay,
+        Success = Okay,
         UnDefined,
         AlreadyExists,
         Failed

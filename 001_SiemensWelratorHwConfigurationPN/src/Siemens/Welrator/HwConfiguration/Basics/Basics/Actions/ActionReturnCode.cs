@@ -35,6 +35,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         Invalid = 6,
         InconsistentStandard = 7,
         GlobalCheck = 8,
-        Feedback = 9
+        Feedback = 9,
+
+        /// <summary>The action is not allowed on the object.</summary>
+        NotAllowed = 10,
+
+        /// <summary>A service denied the action.</summary>
+        Deny_ActionDenied = 11
     }
 }
