@@ -6,6 +6,30 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants
     /// </summary>
     public static class AttributeNames
     {
+        public const string AvailablePositionNumbers = "AvailablePositionNumbers";
+
+        public const string Container = "Container";
+
+        public const string DPVersionRunning = "DPVersionRunning";
+
+        public const string DataCheckArwb = "DataCheckArwb";
+
+        public const string DisableSlaveParam = "DisableSlaveParam";
+
+        public const string IsMasterSecretConfigured = "IsMasterSecretConfigured";
+
+        public const string OrderNumber = "OrderNumber";
+
+        public const string PositionNumberMapping = "PositionNumberMapping";
+
+        public const string PossiblePasswordDigestAlgorithmVersion = "PossiblePasswordDigestAlgorithmVersion";
+
+        public const string ProtectAllPLCConfigurationData = "ProtectAllPLCConfigurationData";
+
+        public const string ProtectPlcConfiguration = "ProtectPlcConfiguration";
+
+        public const string PullPlugAlarm = "PullPlugAlarm";
+
         public const string ClockSyncMode = "ClockSyncMode";
 
         public const string CpuRtSlotNumber = "CpuRtSlotNumber";

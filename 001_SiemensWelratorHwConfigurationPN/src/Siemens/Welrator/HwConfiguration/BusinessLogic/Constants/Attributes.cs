@@ -6,6 +6,26 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants
     /// </summary>
     public static class Attributes
     {
+        public const string ClassicObjectType = "ClassicObjectType";
+
+        public const string DPVersion = "DPVersion";
+
+        public const string GSDIdentNumber = "GSDIdentNumber";
+
+        public const string IsPASlave = "IsPASlave";
+
+        public const string IsRedundantInterface = "IsRedundantInterface";
+
+        public const string NetBaudrate = "NetBaudrate";
+
+        public const string NetHsa = "NetHsa";
+
+        public const string NodePBMpiAddress = "NodePBMpiAddress";
+
+        public const string Subtype = "Subtype";
+
+        public const string TypeName = "TypeName";
+
         public const string Name = "Name";
 
         public const string PositionNumber = "PositionNumber";
