@@ -5,10 +5,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLog
     /// </summary>
     internal class SysLogCache : ISysLogCache
     {
-        uint ISysLogCache.SyslogNr { get; set; }
-        uint[] ISysLogCache.SysLogServers { get; set; }
-        ushort ISysLogCache.LAddressRef { get; set; }
-        string ISysLogCache.Name { get; set; }
-        uint ISysLogCache.Rid { get; set; }
+        public uint SyslogNr { get; set; }
+        public uint[] SysLogServers { get; set; }
+        public ushort LAddressRef { get; set; }
+        public string Name { get; set; }
+        public uint Rid { get; set; }
     }
 }
