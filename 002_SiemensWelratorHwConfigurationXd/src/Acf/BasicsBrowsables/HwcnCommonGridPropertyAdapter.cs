@@ -34,7 +34,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.BasicsBrowsables
         /// Both configObject and propertyName are required. An empty name is rejected with
         /// ArgumentNullException, just like a null one.
         /// </summary>
-        internal HwcnCommonGridPropertyAdapter(string propertyName, IPropertyValidateValue propertyValidateValue, IConfigObject configObject)
+        internal HwcnCommonGridPropertyAdapter(string propertyName, IPropertyValidateValue propertyValidateValue, IConfigBase configObject)
         {
             if (configObject == null)
             {
@@ -48,7 +48,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.BasicsBrowsables
 
             m_PropertyName = propertyName;
             m_PropertyValidateValue = propertyValidateValue;
-            m_ConfigObject = configObject;
+            m_ConfigObject = (IConfigObject)configObject;
 
         }
 

@@ -234,7 +234,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CPU410_5H
 
             // The redundant partner of the module is evaluated with the same OB summation, so both
             // halves of the H system contribute candidates.
-            var RedundantPartner = HSystemUtilities.GetRedundantPartner(currentModuleInRack.ConfigObject);
+            var RedundantPartner = HSystemBasics.GetRedundantPartner(currentModuleInRack.ConfigObject);
             if (RedundantPartner != null)
             {
                 CalculateForCPAndCPU(RedundantPartner, nSumTimesOBFinal);
@@ -457,7 +457,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CPU410_5H
             // Head modules and the subnet are both needed; without either, only the OB summation
             // enters a Profibus candidate.
             var headModules = GetHeadsConnectedtoInterface(cpuSubDP);
-            linkedSubnet = GetAllSubnetsConnected(cpuSubDP);
+            linkedSubnet = (IConfigObject)GetAllSubnetsConnected(cpuSubDP);
 
             if (headModules != null && linkedSubnet != null)
             {
@@ -1017,7 +1017,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CPU410_5H
 
                 if (ioSystem != null)
                 {
-                    IOsystem = GetSubnet(ioSystem);
+                    IOsystem = (IConfigObject)GetSubnet(ioSystem);
 
                     if (IOsystem != null)
                     {
@@ -1043,7 +1043,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CPU410_5H
 
             if (master != null)
             {
-                IConfigObject IOsystem = GetSubnet(master);
+                IConfigObject IOsystem = (IConfigObject)GetSubnet(master);
 
                 if (IOsystem != null)
                 {
@@ -1306,7 +1306,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CPU410_5H
         /// </summary>
         /// <param name="pnioInterface">interface</param>
         /// <returns>The RedundancyLevel</returns>
-        private RedundancyLevel GetRedundancyLevel(IConfigObject pnioInterface)
+        private RedundancyLevel GetRedundancyLevel(IConfigBase pnioInterface)
         {
             // Counts S1 and redundant devices anew for each call and overwrites
             // countofRedundantIoSlaves with the redundant count.

@@ -19,6 +19,7 @@ using Siemens.Welrator.HwConfiguration.BusinessLogic.Resources;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Utilities;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Utilities.Model;
 using Siemens.Welrator.HwConfiguration.Model;
+using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ConsistencyCheck
 {
@@ -335,7 +336,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ConsistencyCheck
 
             if (rack != null)
             {
-                cpu = GetCpuFromRack(rack);
+                cpu = (IConfigObject)GetCpuFromRack(rack);
             }
 
             // Without a CPU in the rack there are no limits to read, so nothing is checked. Each

@@ -10,6 +10,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Model;
+using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ConsistencyCheck
@@ -280,7 +281,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ConsistencyCheck
         /// <summary>
         /// Check the module Configurations.
         /// </summary>
-        private bool IsImFound(IConfigObject rack)
+        private bool IsImFound(IConfigBase rack)
         {
             // A null rack counts as having no IM, so callers report the missing IM.
             if (null == rack) return false;

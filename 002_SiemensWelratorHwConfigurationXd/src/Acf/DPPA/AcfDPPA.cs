@@ -17,13 +17,16 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DPPA
     using Siemens.Welrator.HwConfiguration.BusinessLogic.Utilities.Model;
     using Siemens.Welrator.HwConfiguration.BusinessLogic.XddBusinessLogic;
     using Siemens.Welrator.HwConfiguration.Model;
+    using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
     using System;
     using System.Collections.Generic;
     using System.Linq;
     /// <summary>
     /// This acf is attached to DPPA master modules.
     /// </summary>
-    [Acf("AcfDPPA", Siemens.Automation.ObjectFrame.Version.V15, Siemens.Automation.ObjectFrame.SubVersion.V0, Siemens.Automation.ObjectFrame.BugfixVersion.V0, Siemens.Automation.ObjectFrame.MinorVersion.V0)]
+    // The version V15.0.0.0 as numbers, as the other ACFs give it: a stand-in type Siemens.Automation.ObjectFrame.Version
+    // (with SubVersion, BugfixVersion, MinorVersion) would clash with System.Version wherever both namespaces are used.
+    [Acf("AcfDPPA", 15, 0, 0, 0)]
     internal class AcfDPPA : AcfSingletonBase, INotificationAcf
     {
         /// <summary>
@@ -180,7 +183,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DPPA
             // unreadable position never matches 1000.
             if (nodeSideAddress == 1000)
             {
-                var redundantLinkPartner = HSystemUtilities.GetRedundantPartner(currentConfigObject);
+                var redundantLinkPartner = HSystemBasics.GetRedundantPartner(currentConfigObject);
                 var modules = redundantLinkPartner.LinkAccess.GetObjectCollection((int)BaseDeviceItemData.Elements);
                 foreach (IConfigObject module in modules)
                 {
@@ -771,7 +774,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DPPA
                 if (this.IsPAInterface(nodeParent))
                 {
                     var pappaInterface = NavigationUtilities.GetParent(nodeParent);
-                    if ((pappaInterface != null) && HSystemUtilities.IsRedundant(pappaInterface))
+                    if ((pappaInterface != null) && HSystemBasics.IsRedundant(pappaInterface))
                     {
                         bool isRedundantInterface = nodeParent.AttributeAccess.GetAnyAttribute<bool>(Attributes.IsRedundantInterface, new AttributeAccessCode(), false);
                         // On a redundant DP/PA link the primary PA node gets address 1 and the
@@ -839,7 +842,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DPPA
         /// </summary>
         /// <param name="module">this point</param>
         /// <param name="newSubnet">the new subnet</param>
-        private void UpdateTransmissionSpeed(IConfigObject module, IConfigObject newSubnet)
+        private void UpdateTransmissionSpeed(IConfigObject module, IConfigBase newSubnet)
         {
             bool isActiveBackplane = false;
             bool isYLink = false;

@@ -12,6 +12,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Model;
+using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
 using Siemens.Automation.Basics;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Utilities;
 
@@ -135,7 +136,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Hsystems
             {
                // Reuses the first other element of the device as the partner rack. When there is
                // none, a rack of the container's type is created at position 1.
-               IConfigObject pairContainer = GetPartnerRack(device, compareContainer.ConfigObject) ??
+               IConfigObject pairContainer = (IConfigObject)GetPartnerRack(device, compareContainer.ConfigObject) ??
                   CreateConfigObject(device, device, 1, compareContainer.ConfigObjectType.Name);
 
                // The partner uses the same type and the same position number as the new module.
@@ -312,7 +313,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Hsystems
       /// Returns null when no compatible type exists for the name or creation is not permitted. The
       /// name is set only when it is non-empty.
       /// </summary>
-      private IConfigObject CreateConfigObject(IConfigObject device, IConfigObject container, int positionNumber, string cotName, string name = null)
+      private IConfigObject CreateConfigObject(IConfigBase device, IConfigBase container, int positionNumber, string cotName, string name = null)
       {
          IHwcnBasicsFacade hwcnBasics = device.ConfigObject.HwcnBasicsFacade;
          IConfigObjectTypeInfo cotInfo = hwcnBasics.GetCompatibleConfigObjectType(cotName);
@@ -342,7 +343,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Hsystems
       /// <summary>
       /// Does nothing when the type info is null or creation is not permitted.
       /// </summary>
-      private void CreateConfigObject(string name, IConfigObject device, IConfigObject container, int positionNumber, IConfigObjectTypeInfo moduleTypeInfo)
+      private void CreateConfigObject(string name, IConfigBase device, IConfigObject container, int positionNumber, IConfigObjectTypeInfo moduleTypeInfo)
       {
          IHwcnBasicsFacade hwcnBasics = device.ConfigObject.HwcnBasicsFacade;
          if (moduleTypeInfo == null)

@@ -9,6 +9,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Utilities.Model;
 using Siemens.Welrator.HwConfiguration.Model;
+using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
 using System;
 using System.Collections;
 
@@ -209,7 +210,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
             {
                 // On redundant devices the two racks must have the same position parity, checked
                 // against the object that was passed in, not the resolved port.
-                if (HSystemUtilities.IsDeviceRedundant(ConfigObject))
+                if (HSystemBasics.IsDeviceRedundant(ConfigObject))
                 {
                     if (!HasCorrectRackNumberAssignment(partner))
                     {
@@ -435,7 +436,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
         /// <param name="item">The item.</param>
         /// <param name="lookForSender">if set to <c>true</c> [look for sender].</param>
         /// <returns>The available partner IM port, or <c>null</c>.</returns>
-        protected IConfigBase GetPossiblePartnerPortFromDeviceItem(IConfigObject item, bool lookForSender)
+        protected IConfigBase GetPossiblePartnerPortFromDeviceItem(IConfigBase item, bool lookForSender)
         {
             if (item == null)
             {
@@ -456,7 +457,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
         /// <param name="item">The item</param>
         /// <param name="lookForSender">true if partner is IM sender</param>
         /// <returns>The first free IM port that can be connected, or <c>null</c>.</returns>
-        protected IConfigBase GetAvailablePortFromDeviceItem(IConfigObject item, bool lookForSender)
+        protected IConfigBase GetAvailablePortFromDeviceItem(IConfigBase item, bool lookForSender)
         {
             if (item == null)
             {

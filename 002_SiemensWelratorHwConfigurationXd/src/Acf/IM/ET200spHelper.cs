@@ -9,6 +9,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Model;
+using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im;
 using Siemens.Welrator.HwConfiguration.Basics.Planning;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Utilities;
@@ -67,7 +68,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// </summary>
         /// <param name="rack">The rack.</param>
         /// <returns>The isServerModuleOptional.</returns>
-        internal static bool IsServerModuleOptional(IConfigObject rack)
+        internal static bool IsServerModuleOptional(IConfigBase rack)
         {
             var imModule = GetImOrCPUModule(rack);
             AttributeAccessCode accessCode = new AttributeAccessCode();
@@ -240,7 +241,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// </summary>
         /// <param name="serverModule">The server module.</param>
         /// <returns>A string.</returns>
-        internal static string GetServerSlotPositionNumber(IConfigObject serverModule)
+        internal static string GetServerSlotPositionNumber(IConfigBase serverModule)
         {
             if (null == serverModule)
             {
@@ -257,7 +258,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// </summary>
         /// <param name="serverModule">The server module.</param>
         /// <returns>A string.</returns>
-        internal static string GetMappedServerModuleSlotNumber(IConfigObject serverModule)
+        internal static string GetMappedServerModuleSlotNumber(IConfigBase serverModule)
         {
             if (null == serverModule)
             {
@@ -307,7 +308,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// </summary>
         /// <param name="rack">The rack.</param>
         /// <returns>The server module.</returns>
-        public static IConfigBase GetServerModuleFromRack(IConfigObject rack)
+        public static IConfigBase GetServerModuleFromRack(IConfigBase rack)
         {
             if (null == rack)
             {
@@ -335,7 +336,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// <param name="rack">The rack.</param>
         /// <param name="moduleToPlug">The module to plug.</param>
         /// <returns>The PositionNumber or -1 if it is not possible to plug the module.</returns>
-        internal static int GetPositionNumberToPlug(IConfigObject rack, IConfigObjectTypeInfo moduleToPlug)
+        internal static int GetPositionNumberToPlug(IConfigBase rack, IConfigObjectTypeInfo moduleToPlug)
         {
             if (null == rack)
             {
@@ -515,7 +516,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// <returns>
         /// The IM module.
         /// </returns>
-        internal static IConfigBase GetImModule(IConfigObject rack)
+        internal static IConfigBase GetImModule(IConfigBase rack)
         {
             if (null == rack)
             {
@@ -536,7 +537,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
             return imModule;
         }
 
-        internal static IConfigBase GetImOrCPUModule(IConfigObject rack)
+        internal static IConfigBase GetImOrCPUModule(IConfigBase rack)
         {
             if (null == rack)
             {
@@ -566,7 +567,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// <returns>
         /// The next rack.
         /// </returns>
-        internal static IConfigBase GetNextRack(IConfigObject imModule)
+        internal static IConfigBase GetNextRack(IConfigBase imModule)
         {
             if (null == imModule)
             {
@@ -603,7 +604,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// <param name="imModule">The im module of the main rack.</param>
         /// <param name="moveToHead">if true, the rack chain will be created towards the main rack.</param>
         /// <returns>The rack list starting with the main rack.</returns>
-        internal static IList<IConfigBase> GetImModuleChain(IConfigObject imModule, bool moveToHead)
+        internal static IList<IConfigBase> GetImModuleChain(IConfigBase imModule, bool moveToHead)
         {
             IList<IConfigBase> imModules = new List<IConfigBase>();
 
@@ -668,7 +669,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// <param name="remainingSlots">
         /// The remaining Slots.
         /// </param>
-        internal static void AssignSlotNumbersForRackChain(IConfigObject imModule, string serverSlotNumber, int remainingSlots)
+        internal static void AssignSlotNumbersForRackChain(IConfigBase imModule, string serverSlotNumber, int remainingSlots)
         {
             if (null == imModule)
             {
@@ -745,7 +746,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// <returns>
         ///  <code>True</code> is maximum slot count is reached.
         /// </returns>
-        internal static bool AssignSlotNumberForRack(IConfigObject rack, string lastAssignedSlotNumber, string currentServerSlotNumber, int remainingSlots)
+        internal static bool AssignSlotNumberForRack(IConfigBase rack, string lastAssignedSlotNumber, string currentServerSlotNumber, int remainingSlots)
         {
             if (null == rack)
             {
@@ -823,7 +824,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// <returns>
         /// The sender or receiver module.
         /// </returns>
-        internal static IConfigBase GetSenderOrReceiverPort(IConfigObject imModule, bool isRequiredReceiver)
+        internal static IConfigBase GetSenderOrReceiverPort(IConfigBase imModule, bool isRequiredReceiver)
         {
             if (null == imModule)
             {
@@ -856,7 +857,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// </summary>
         /// <param name="rack">The rack.</param>
         /// <returns>A boolean</returns>
-        internal static bool IsMainRack(IConfigObject rack)
+        internal static bool IsMainRack(IConfigBase rack)
         {
             if (null == rack)
             {
@@ -877,7 +878,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// </summary>
         /// <param name="rack">The rack.</param>
         /// <returns>A string.</returns>
-        internal static string GetMaximumAvailablePositionNumber(IConfigObject rack)
+        internal static string GetMaximumAvailablePositionNumber(IConfigBase rack)
         {
             string[] availablePositions = rack.AttributeAccess.GetAnyAttribute<string>("AvailablePositionNumbers", new AttributeAccessCode(), string.Empty).Split(';')[0].Split('-');
             if (1 < availablePositions.Length)
@@ -893,7 +894,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// </summary>
         /// <param name="mainRack">The main rack.</param>
         /// <returns>An int.</returns>
-        internal static int GetNumberOfRacks(IConfigObject mainRack)
+        internal static int GetNumberOfRacks(IConfigBase mainRack)
         {
             IList<IConfigBase> rackChain = GetImModuleChain(GetImModule(mainRack), false);
             if (0 < rackChain.Count)
@@ -923,7 +924,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// </summary>
         /// <param name="mainRack">The main rack.</param>
         /// <returns>An int.</returns>
-        internal static int GetTotalSlots(IConfigObject mainRack)
+        internal static int GetTotalSlots(IConfigBase mainRack)
         {
             var numberOfRacks = GetNumberOfRacks(mainRack);
             return CalculateMaximumSlots(numberOfRacks);
@@ -935,7 +936,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// <param name="totalSlots">The total slots.</param>
         /// <param name="mainRack">The main rack.</param>
         /// <returns>An int.</returns>
-        internal static int GetRemaningSlots(int totalSlots, IConfigObject mainRack)
+        internal static int GetRemaningSlots(int totalSlots, IConfigBase mainRack)
         {
             var mainRackMaximumAvailablePositionNumber = GetMaximumAvailablePositionNumber(mainRack);
             // The rack must carry an AvailablePositionNumbers range, since an empty maximum makes
@@ -947,7 +948,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// Assigns SlotNumbers for disconnect or delete.
         /// </summary>
         /// <param name="rack">The rack.</param>
-        internal static void AssignSlotsOnDeleteOrDisconnect(IConfigObject rack)
+        internal static void AssignSlotsOnDeleteOrDisconnect(IConfigBase rack)
         {
             // rack issue only in on delete and disconnect use-case (Mouse drag & drop of DP master, cascade irack), other use-cases use invalidate
             var imModule = GetImModule(rack);
@@ -1001,7 +1002,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// </summary>
         /// <param name="rack">The rack.</param>
         /// <returns>The main rack.</returns>
-        internal static IConfigBase GetMainRack(IConfigObject rack)
+        internal static IConfigBase GetMainRack(IConfigBase rack)
         {
             if (null == rack)
             {
@@ -1030,7 +1031,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         /// <param name="rack">The rack.</param>
         /// <param name="serverModule">The server module.</param>
         /// <returns>The main rack of Server module in Parking lot.</returns>
-        internal static IConfigBase GetMainRackInParkingLot(IConfigObject rack, IConfigObject serverModule)
+        internal static IConfigBase GetMainRackInParkingLot(IConfigObject rack, IConfigBase serverModule)
         {
             if (null == serverModule)
             {

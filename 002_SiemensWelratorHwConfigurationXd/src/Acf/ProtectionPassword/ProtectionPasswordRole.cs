@@ -57,9 +57,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
         /// </summary>
         readonly string cpuCommonType = c_S71500CpuCommon;
 
-        internal ProtectionPasswordRole(IConfigObject configObject)
+        internal ProtectionPasswordRole(IConfigBase configObject)
         {
-            m_ConfigObject = configObject ?? throw new ArgumentNullException(nameof(configObject));
+            m_ConfigObject = (IConfigObject)configObject ?? throw new ArgumentNullException(nameof(configObject));
 
             if (Subtype.IsSystem1200(m_ConfigObject))
             {

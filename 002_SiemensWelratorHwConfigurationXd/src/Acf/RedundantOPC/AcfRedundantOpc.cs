@@ -1700,7 +1700,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC
         /// </summary>
         /// <param name="currentOpcServer">OPC server to check</param>
         /// <returns>The list of opc servers in that redundancy group</returns>
-        private List<ICoreObject> GetOpcServersInRedundancyGroup(IConfigObject currentOpcServer)
+        private List<ICoreObject> GetOpcServersInRedundancyGroup(IConfigBase currentOpcServer)
         {
             // Collects the partners by first following LeadingRedundantPartner links and then
             // RedundantPartner links, both starting from the given server. The given server itself
@@ -1709,7 +1709,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC
             // result is an empty list, never null.
             List<ICoreObject> opcServersInGroup = new List<ICoreObject>();
 
-            IConfigObject rdServer = currentOpcServer;
+            IConfigObject rdServer = (IConfigObject)currentOpcServer;
 
             // Get the leading redundancy server
             while (!(rdServer.ConfigObject.CoreObject
@@ -1722,7 +1722,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC
                                                .GetLinkedObject(DeviceItemBaseData.LeadingRedundantPartner));
             }
 
-            rdServer = currentOpcServer;
+            rdServer = (IConfigObject)currentOpcServer;
 
             // Get remaining redundancy partner
             while (!(rdServer.ConfigObject.CoreObject

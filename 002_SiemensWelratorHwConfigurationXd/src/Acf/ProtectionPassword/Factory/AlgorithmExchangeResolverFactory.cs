@@ -15,9 +15,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
     {
         private readonly IConfigObject _cpu;
 
-        internal AlgorithmExchangeResolverFactory(IConfigObject cpu)
+        internal AlgorithmExchangeResolverFactory(IConfigBase cpu)
         {
-            _cpu = cpu ?? throw new ArgumentNullException("cpu");
+            _cpu = (IConfigObject)cpu ?? throw new ArgumentNullException("cpu");
         }
 
         IAlgorithmExchangeResolver IAlgorithmExchangeResolverFactory.Create()

@@ -121,7 +121,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
             m_viewWorkingContext = SecurityWizard.SecurityWizardHelper.GetViewWorkingContext();
         }
 
-        private void InitializePropertyAdapters(IConfigObject cpuCommon)
+        private void InitializePropertyAdapters(IConfigBase cpuCommon)
         {
             IPropertyContainer selectedLegacyProperties;
             if (!TryGetLegacyControlAccessCommand(cpuCommon, out selectedLegacyProperties))
@@ -142,7 +142,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
             m_HmiAccessPasswordAdapter = m_PropertyAdapterFactory.CreateLegacyPropertyAdapter("HmiAccessPasswordUi", selectedLegacyProperties, false);
         }
 
-        private void InitializeAccessControlPropertyAdapters(IConfigObject cpuCommon)
+        private void InitializeAccessControlPropertyAdapters(IConfigBase cpuCommon)
         {
             IAccessControlConfigCommandHandlerFactory accessControlConfigCommandHandlerFactory = cpuCommon.ConfigObject.HwcnBasicsFacade.WorkingContext.DlcResolver.Get<IAccessControlConfigCommandHandlerFactory>();
             m_AccessControlConfigCommandHandler = accessControlConfigCommandHandlerFactory.Create(cpuCommon.ConfigObject.CoreObject);
@@ -159,7 +159,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
         /// Requests only the "ProtectionAccessContainer" property. Returns false, with a null out
         /// value, when that entry is missing or is not an IPropertyContainer.
         /// </summary>
-        private bool TryGetLegacyControlAccessCommand(IConfigObject cpuCommon, out IPropertyContainer selectedLegacyProperties)
+        private bool TryGetLegacyControlAccessCommand(IConfigBase cpuCommon, out IPropertyContainer selectedLegacyProperties)
         {
             IProtectionAccessCommandHandler protectionAccessCommandHandler = cpuCommon.ConfigObject.GetWorkingContext().DlcResolver.Get<IProtectionAccessCommandHandler>();
             IPropertyContainer protectionAccessContainer = protectionAccessCommandHandler.GetProperties(cpuCommon.ConfigObject.CoreObject, new List<string>() { "ProtectionAccessContainer" });

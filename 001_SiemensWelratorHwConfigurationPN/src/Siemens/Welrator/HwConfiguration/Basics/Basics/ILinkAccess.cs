@@ -9,8 +9,14 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         IConfigObjectEvents Events { get; }
 
+        /// <summary>The attributes of the same object.</summary>
+        IAttributeAccess AttributeAccess { get; }
+
         /// <summary>The first object linked through the relation, or null.</summary>
         IConfigObject GetLinkedObject(int relation);
+
+        /// <summary>The first object linked through the relation the meta model knows by the name, or null.</summary>
+        IConfigObject GetLinkedObject(string relationName);
 
         IConfigObjectCollection GetLinkedObjects(int relation, IConfigObjectTypeInfo objectType);
 
