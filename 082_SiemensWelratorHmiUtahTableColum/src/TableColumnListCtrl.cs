@@ -18,6 +18,7 @@ using Siemens.Welrator.Hmi.Utah.Common.Services;
 using Siemens.Welrator.Hmi.Utah.Device;
 using Siemens.Welrator.Hmi.Utah.Tag;
 using ResourceManager = System.Resources.ResourceManager;
+using SelectionMode = Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.SelectionMode;
 
 namespace Siemens.Welrator.Hmi.Utah.TableColumn
 {

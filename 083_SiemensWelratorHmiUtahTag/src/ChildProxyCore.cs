@@ -423,7 +423,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                     {
                         // This is paired with the "false" event below; both are sent only when an
                         // event manager is available.
-                        manager["UndoControl"].Targets(this, new UndoControlEventArgs(true));
+                        manager["UndoControl"].Targets.Invoke(this, new UndoControlEventArgs(true));
                     }
                     // The proxy's Id is passed in for the new child. The resulting Id is then
                     // removed from the manager's temporary child cache, which makes the child a
@@ -459,7 +459,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                     }
                     if (manager != null)
                     {
-                        manager["UndoControl"].Targets(this, new UndoControlEventArgs(false));
+                        manager["UndoControl"].Targets.Invoke(this, new UndoControlEventArgs(false));
                     }
                     
                     // The parent is told about the new real child so that it can track it as a

@@ -534,7 +534,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 					undoControlDisableEvent = this.EventManager.GetEvent("UndoControl", false, EventPromoteFlags.None);
 					if (undoControlDisableEvent != null && undoControlDisableEvent.HasTargets)
 					{
-						undoControlDisableEvent.Targets(this, new UndoControlEventArgs(true));
+						undoControlDisableEvent.Targets.Invoke(this, new UndoControlEventArgs(true));
 					}
 					else
 					{
@@ -621,7 +621,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 					if (undoControlDisableEvent != null)
 					{
 						// Enable undo control again
-						undoControlDisableEvent.Targets(this, new UndoControlEventArgs(false));
+						undoControlDisableEvent.Targets.Invoke(this, new UndoControlEventArgs(false));
 					}
 				}
 			}

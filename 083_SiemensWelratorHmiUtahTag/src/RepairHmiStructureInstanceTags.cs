@@ -123,7 +123,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                 pbstatusEvent.AllSteps = allSteps;
                 // The start event must precede fetching the bar so the bar under this resource id
                 // already knows AllSteps.
-                eventmanager["ProgressBarStatus"].Targets(this, pbstatusEvent);
+                eventmanager["ProgressBarStatus"].Targets.Invoke(this, pbstatusEvent);
 
                 progressBar = UiSimplifier.GetProgressBar("HMIProject.Open", context);
             }

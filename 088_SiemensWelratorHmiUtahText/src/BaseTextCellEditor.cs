@@ -39,7 +39,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
             IEvent startEditEvent = evtMgr["StartEdit"];
             // StartEdit is raised before the base edit begins, so listeners react before the
             // editor opens.
-            startEditEvent.Targets(this, null);
+            startEditEvent.Targets.Invoke(this, null);
             base.DoEdit(sender, e);
         }
 
@@ -62,7 +62,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
             // Raised after the base has finished, whether it succeeded or failed.
             IEventManager evtMgr = ((IServiceProvider)context).GetService(typeof(Siemens.Welrator.Hmi.Utah.Common.Services.IEventManager)) as IEventManager;
             IEvent endEditEvent = evtMgr["EndEdit"];
-            endEditEvent.Targets(this, null);
+            endEditEvent.Targets.Invoke(this, null);
         }
     }
 }

@@ -24,6 +24,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 	using Siemens.Welrator.Hmi.Utah.GraphX;
 	using Siemens.Welrator.Hmi.Utah.Device;
 	using Siemens.Welrator.Hmi.Utah.SystemDiagnosis;
+	using SelectionMode = Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.SelectionMode;
 
 	public class DeviceLanguageFontSettingView
         : GridViewBase

@@ -21,6 +21,7 @@ using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.UtahDependenci
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Plugins.UtahDependencies;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Gdi;
+using SelectionMode = Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.SelectionMode;
 using Siemens.Welrator.Hmi.Utah.Device.DeviceSnapIn;
 using Siemens.Welrator.Hmi.Utah.Device.Interfaces;
 using Siemens.Welrator.Hmi.Utah.Framework;

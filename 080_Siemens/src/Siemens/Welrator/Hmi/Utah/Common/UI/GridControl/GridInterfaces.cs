@@ -604,7 +604,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
         MultipleRow = 4,
         Block,
         Extended,
-        FullRow
+        FullRow,
+        // The names other views of the group set: one or several cells, one range of cells.
+        Cells = SingleCell,
+        MultiCells = MultipleCell,
+        OneRange = MultipleCell,
+        SingleRange = MultipleCell
     }
 
     public enum StockLayout
