@@ -3109,7 +3109,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
         protected override ObjectIteratorResults DeleteReference(ObjectIteratorState state)
         {
             // REDMINE-122379: deletion of structure member does not deal with referrers of the member
-            IHmiObject referTo = state.HmiObject;
+            IHmiObject referTo = state.Current;
             // Members of a structure whose parent tag is the target of a replace keep their
             // referrers. This lets the replacement take them over instead of losing them.
             if (referTo is HmiTag)
@@ -3163,7 +3163,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
         protected override bool IsReusableReference(IHmiObject source, ObjectIteratorState state)
         {
             ////  BO307391 Copy/Paste in HMI editor ignores device dependent default tags
-            if (state.HmiObject is HmiConstValue)
+            if (state.Current is HmiConstValue)
             {
                 return false;
             }

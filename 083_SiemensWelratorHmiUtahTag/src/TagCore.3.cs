@@ -20,6 +20,7 @@ using Siemens.Welrator.Hmi.Utah.Common.Base.ValueSpecification;
 using Siemens.Welrator.Hmi.Utah.Common.Base.ValueSpecification.Impl;
 using Siemens.Welrator.Hmi.Utah.Common.Base.Xml.XAP;
 using Siemens.Welrator.Hmi.Utah.Common.CS;
+using Siemens.Welrator.Hmi.Utah.Common.Services;
 using Siemens.Welrator.Hmi.Utah.Common.UI.UITypeAdapter;
 using Siemens.Welrator.Hmi.Utah.Common.Utilities;
 using Siemens.Welrator.Hmi.Utah.Communication;

@@ -305,7 +305,7 @@ public class TextImageRangeManager : HmiObjectManager, ISpecialNewLine, IService
 		// with the given id, narrowed by the field-type filter.
 		if (base.ManagerHost[TypeResolver.Tag] as IHmiObjectManagerDataAccess != null)
 		{
-			hmiObjectMemberSelector = new MemberSelector(new ExcludeFilter(includeTypeInheritance: true, includeOnlySubclassesOfType: false), new IdFilter(testTagHandle.Id));
+			hmiObjectMemberSelector = new MemberSelector(new ExcludeFilter(includeTypeInheritance: true, includeOnlySubclassesOfType: false), new IdFilter(testTagHandle.Id), null);
 			IHmiObjectMemberSelector fieldTagFilter = GetFieldTagFilter(displayType, textList);
 			if (fieldTagFilter != null)
 			{

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 
 using Siemens.Welrator.Hmi.Utah.Common.Base;
@@ -8,8 +9,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Services
 	/// <summary>The texts chosen for an export or import, as managers and the filters on their texts.</summary>
 	public class TextExportImportCollection : ITextExportImportCollection
 	{
-		private readonly List<KeyValuePair<IHmiObjects, IMemberSelectorFilter[]>> entries =
-			new List<KeyValuePair<IHmiObjects, IMemberSelectorFilter[]>>();
+		private readonly List<TextExportImportData> entries = new List<TextExportImportData>();
 
 		public int Count
 		{
@@ -18,7 +18,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Services
 
 		public void AddToCollection(IMemberSelectorFilter[] filters, IHmiObjects textManager)
 		{
-			this.entries.Add(new KeyValuePair<IHmiObjects, IMemberSelectorFilter[]>(textManager, filters));
+			this.entries.Add(new TextExportImportData(textManager, filters));
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			return this.entries.GetEnumerator();
 		}
 	}
 }
