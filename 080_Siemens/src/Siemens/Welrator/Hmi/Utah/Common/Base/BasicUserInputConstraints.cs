@@ -28,6 +28,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			this.maxLength = maxLength;
 		}
 
+		/// <summary>Constraints of a value of the type typed in with at most the length.</summary>
+		public BasicUserInputConstraints(int maxLength, Type type)
+			: this(type)
+		{
+			this.maxLength = maxLength;
+		}
+
 		public BasicUserInputConstraints(Type type, object minValue, object maxValue)
 		{
 			this.type = type;

@@ -43,6 +43,36 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			return With(filters, sorter);
 		}
 
+		/// <summary>The objects the condition chooses, with the internal, constant and deleted ones left out where asked.</summary>
+		public static MemberSelector Create(bool excludeInternal, bool excludeConstant, bool excludeDeleted, string condition, string sorter)
+		{
+			return Create(excludeInternal, excludeConstant, excludeDeleted, condition, null, null, null, null, sorter);
+		}
+
+		/// <summary>
+		/// The objects of the type (and name) on the device that the condition and each of the filters
+		/// choose, with the internal, constant and deleted ones left out where asked.
+		/// </summary>
+		public static MemberSelector Create(bool excludeInternal, bool excludeConstant, bool excludeDeleted, string condition, IHmiObject device, Type hmiType, string name, IMemberSelectorFilter[] filters, string sorter)
+		{
+			ArrayList all = new ArrayList { new ExcludeFilter(excludeInternal, excludeConstant, excludeDeleted) };
+			if (!string.IsNullOrEmpty(condition))
+			{
+				all.Add(new StringFilter(condition));
+			}
+			if (device != null || hmiType != null || name != null)
+			{
+				all.Add(new DeviceFilter(device, hmiType, name));
+			}
+			if (filters != null)
+			{
+				all.AddRange(filters);
+			}
+			MemberSelector selector = new MemberSelector(all) { ExcludeDeleted = excludeDeleted };
+			selector.Sorter = sorter;
+			return selector;
+		}
+
 		internal static MemberSelector With(IList filters, string sorter)
 		{
 			MemberSelector selector = new MemberSelector(filters) { ExcludeDeleted = true };
