@@ -33,7 +33,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
             // the single registered view.
             if (hmiObject.HmiType.IsAssignableFrom(hmiType))
             {
-                DisplayEditor(viewDescriptors[0] as ViewDescriptor, hmiObject.Handle, false);
+                DisplayEditor((ViewDescriptor)viewDescriptors[0], hmiObject.Handle, false);
                 return true;
             }
 
@@ -45,8 +45,8 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                 // handling.
                 if (hmiObject.Parent.HmiType.IsAssignableFrom(hmiType))
                 {
-                    DisplayEditor(viewDescriptors[0] as ViewDescriptor, hmiObject.Parent, false);
-                    DisplayEditor(viewDescriptors[0] as ViewDescriptor, hmiObject.Handle, false);
+                    DisplayEditor((ViewDescriptor)viewDescriptors[0], hmiObject.Parent, false);
+                    DisplayEditor((ViewDescriptor)viewDescriptors[0], hmiObject.Handle, false);
                     return true;
                 }
             }

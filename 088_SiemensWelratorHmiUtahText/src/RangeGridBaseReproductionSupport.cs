@@ -85,7 +85,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                 case "RangeValue":
                     // Text is checked only while no begin area is set and a prototype exists;
                     // otherwise the range value column refuses the text.
-                    if (PrototypeBody != null && args != null && beginArea == null)
+                    if (PrototypeBody != null && args != null && autoFilloutSourceArea == null)
                     {
                         // Addresses the single target cell, so that validation runs against the
                         // object this row refers to rather than the prototype.
@@ -118,7 +118,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                 case "RangeValue":
                     // The default input row has no existing object yet, so the text is validated
                     // against the prototype range instead.
-                    if (PrototypeBody != null && args != null && beginArea == null)
+                    if (PrototypeBody != null && args != null && autoFilloutSourceArea == null)
                         canDrop = CopyPasteSupport.IsValid(PrototypeBody, columnIdent, GetTextFormat(args.Data));
                     break;
                 case "EntryHandle":
@@ -196,7 +196,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
             switch (columnIdent)
             {
                 case "RangeValue":
-                    if (PrototypeBody != null && args != null && beginArea == null)
+                    if (PrototypeBody != null && args != null && autoFilloutSourceArea == null)
                     {
                         AreaDescription ad = new AreaDescription(new string[] { columnIdent }, new object[] { rowIdent });
                         // The first command argument is cast directly to IDataObject, so the paste
@@ -227,7 +227,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                 case "RangeValue":
                     // Like the drop case, validation for the default input row goes against the
                     // prototype range, since no row object exists yet.
-                    if (PrototypeBody != null && args != null && beginArea == null)
+                    if (PrototypeBody != null && args != null && autoFilloutSourceArea == null)
                         canDrop = CopyPasteSupport.IsValid(PrototypeBody, columnIdent, GetTextFormat((IDataObject)args.Arguments[0]));
                     break;
                 case "EntryHandle":

@@ -14,7 +14,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		public enum TextSpecialAdjust
 		{
 			None,
-			AddPixel
+			AddPixel,
+			// The names the font lists measure with: no adjustment, and the one of the ES2 panels.
+			NoAdjust = None,
+			ES2 = AddPixel
 		}
 
 		private const TextFormatFlags MeasureFlags = TextFormatFlags.NoPadding | TextFormatFlags.NoPrefix;

@@ -19,5 +19,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Services
 		/// Copies the texts of objects of the type into the dictionary.
 		/// </summary>
 		void CopyTextsToDictionary(Type hmiType, IList texts);
+
+		/// <summary>
+		/// Copies the texts of all objects of the type into the dictionary.
+		/// </summary>
+		void CopyTextsToDictionary(Type hmiType);
 	}
 }

@@ -21,7 +21,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
 
         private readonly Dictionary<string, AutoFilloutPlugin> autoFilloutColumnPlugins = new Dictionary<string, AutoFilloutPlugin>();
 
-        private AreaDescription autoFilloutSourceArea;
+        protected AreaDescription autoFilloutSourceArea;
 
         public CopyPasteDragDropSupport(IGrid body, IGrid rowHeader, IHmiObjects manager, IContext context,
             ITransactionHost transactionHost, HmiObjectHandle parent)
