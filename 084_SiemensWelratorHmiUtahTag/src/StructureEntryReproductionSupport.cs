@@ -10,6 +10,7 @@ using Siemens.Welrator.Hmi.Utah.Common.Services;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding;
+using UtahDependencies = Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.UtahDependencies;
 
 using Siemens.Welrator.Hmi.Utah.Framework;
 

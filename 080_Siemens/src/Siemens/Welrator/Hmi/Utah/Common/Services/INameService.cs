@@ -26,6 +26,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Services
 		/// <summary>Whether the name keeps the naming rules of objects of the type.</summary>
 		bool CheckNameRules(string name, Type hmiType);
 
+		/// <summary>
+		/// A name for the object to be renamed to, unique among its siblings and made from the name;
+		/// null where the name breaks the naming rules (e.g. holds dead characters).
+		/// </summary>
+		string CheckUniqueName4Rename(IHmiObject hmiObject, string name);
+
 		/// <summary>The handle of the folder (or object) of the path (e.g. "Text Library\\Images\\"); Empty where there is none.</summary>
 		HmiObjectHandle ResolvePath(string path);
 	}
