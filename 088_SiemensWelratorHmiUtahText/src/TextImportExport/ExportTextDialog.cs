@@ -631,7 +631,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text.TextImportExport
             using var dialog = new FolderBrowserDialog();
             if (!string.IsNullOrEmpty(cbx_Path.Text))
             {
-                dialog.InitialDirectory = cbx_Path.Text;
+                dialog.SelectedPath = cbx_Path.Text;
             }
 
             if (dialog.ShowDialog() == DialogResult.OK)

@@ -489,7 +489,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text.TextImportExport
 			{
 				if (!string.IsNullOrEmpty(cbx_Location.Text))
 				{
-					dlg.InitialDirectory = cbx_Location.Text;
+					dlg.SelectedPath = cbx_Location.Text;
 				}
 				if (dlg.ShowDialog() == DialogResult.OK)
 				{

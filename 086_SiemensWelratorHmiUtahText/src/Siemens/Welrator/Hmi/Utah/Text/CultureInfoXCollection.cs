@@ -16,5 +16,13 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 		{
 			return cultureInfo == null ? null : this.FirstOrDefault(c => c != null && c.Name == cultureInfo.Name);
 		}
+
+		/// <summary>
+		/// The language of the list with the name; null where there is none.
+		/// </summary>
+		public CultureInfoX Find(string name)
+		{
+			return name == null ? null : this.FirstOrDefault(c => c != null && c.Name == name);
+		}
 	}
 }
