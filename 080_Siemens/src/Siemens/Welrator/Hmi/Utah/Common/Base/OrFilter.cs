@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Linq;
 
 namespace Siemens.Welrator.Hmi.Utah.Common.Base
@@ -8,6 +9,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		public OrFilter(params IMemberSelectorFilter[] filters)
 		{
 			this.Filters = filters ?? new IMemberSelectorFilter[0];
+		}
+
+		/// <summary>The filters of the list (items that are no filter are left out).</summary>
+		public OrFilter(IList filters)
+			: this(filters?.OfType<IMemberSelectorFilter>().ToArray())
+		{
 		}
 
 		public IMemberSelectorFilter[] Filters { get; }
