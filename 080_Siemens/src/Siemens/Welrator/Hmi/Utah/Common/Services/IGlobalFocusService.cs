@@ -1,5 +1,7 @@
 using System;
 
+using Siemens.Welrator.Hmi.Utah.Common.Base;
+
 namespace Siemens.Welrator.Hmi.Utah.Common.Services
 {
 	/// <summary>
@@ -10,5 +12,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Services
 	{
 		/// <summary>The handle of the selected text object (an HmiObjectHandle), null where none is selected.</summary>
 		object SelectedText { get; set; }
+
+		/// <summary>The properties of the part selected within the focused view (e.g. the selected characters of a text); null where there is none.</summary>
+		IPropertyTable FocusedSubSelection { get; }
+
+		/// <summary>Tells that the part selected within the focused view changed.</summary>
+		event EventHandler FocusedSubSelectionChanged;
 	}
 }
