@@ -19,6 +19,9 @@ namespace DevExpress.XtraBars
 
         public event EventHandler EditValueChanged;
 
+        // Raised after the in-place editor of a link is hidden; the stand-in shows no editor.
+        public event ItemClickEventHandler HiddenEditor;
+
         // The least height of the editor in its bar; 0: the editor's own.
         public int EditHeight { get; set; }
 
