@@ -302,6 +302,13 @@ namespace Siemens.Welrator.Hmi.Utah.Text
             // ReSize maintains.
             inValidityStatus = new bool[size];
         }
+
+        /// <summary>The font families of the names, one slot a name.</summary>
+        public BaseConfiguredFontFamilyCollection(string[] array)
+            : base(GetFontFamilyArray(array))
+        {
+            inValidityStatus = new bool[array.Length];
+        }
         public new FontFamily? this[int index]
         {
             get
