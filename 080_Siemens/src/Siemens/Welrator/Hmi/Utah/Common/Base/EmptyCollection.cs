@@ -27,6 +27,15 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			get { return (IHmiObject)this.items[index]; }
 		}
 
+		public IHmiObject this[Guid id]
+		{
+			get
+			{
+				int index = this.IndexOf(id);
+				return index < 0 ? null : this[index];
+			}
+		}
+
 		public IHmiObjects Manager { get; }
 
 		public Type HmiType

@@ -82,6 +82,15 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			}
 		}
 
+		public IHmiObject this[Guid id]
+		{
+			get
+			{
+				int index = this.IndexOf(id);
+				return index < 0 ? null : this[index];
+			}
+		}
+
 		/// <summary>Loads the page (all objects when the page size is -1) into the collection.</summary>
 		public void LoadPage(int page)
 		{

@@ -12,6 +12,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	{
 		int Count { get; }
 		IHmiObject this[int index] { get; }
+		/// <summary>The object of the id in the collection; null where it is not in it.</summary>
+		IHmiObject this[Guid id] { get; }
 		IHmiObjects Manager { get; }
 		Type HmiType { get; }
 		IHmiObjectMemberSelector MemberSelector { get; set; }
