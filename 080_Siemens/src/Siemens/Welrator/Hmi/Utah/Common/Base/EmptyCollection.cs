@@ -7,7 +7,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// A collection of a manager that starts without objects (the view of nothing selected); objects
 	/// may be put into it.
 	/// </summary>
-	public class EmptyCollection : IHmiObjectCollection
+	public partial class EmptyCollection : IHmiObjectCollection
 	{
 		private readonly ArrayList items = new ArrayList();
 

@@ -9,7 +9,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// collection follows the manager's events: objects created or added that match come in,
 	/// deleted or removed ones go out.
 	/// </summary>
-	public class HmiObjectCollection : IHmiObjectCollection, IHmiObjectCollectionEvents, IHmiObjectCollection2
+	public partial class HmiObjectCollection : IHmiObjectCollection, IHmiObjectCollectionEvents, IHmiObjectCollection2
 	{
 		private readonly IHmiObjectManagerDataAccess dataAccess;
 		private readonly ArrayList items = new ArrayList();

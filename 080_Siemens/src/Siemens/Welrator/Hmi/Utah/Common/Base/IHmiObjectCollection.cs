@@ -6,12 +6,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 {
 	/// <summary>
 	/// A collection of a manager's objects chosen by a member selector; a dynamic collection
-	/// follows the objects as they are created, changed and deleted.
+	/// follows the objects as they are created, changed and deleted. It is read as a list of its objects too.
 	/// </summary>
-	public interface IHmiObjectCollection : IEnumerable, IDisposable
+	public interface IHmiObjectCollection : IList, IDisposable
 	{
-		int Count { get; }
-		IHmiObject this[int index] { get; }
+		new int Count { get; }
+		new IHmiObject this[int index] { get; }
 		/// <summary>The object of the id in the collection; null where it is not in it.</summary>
 		IHmiObject this[Guid id] { get; }
 		IHmiObjects Manager { get; }
