@@ -12,6 +12,7 @@ using Siemens.Welrator.Hmi.Utah.Framework.Resources;
 
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.UI;
+using Theme = Siemens.Welrator.Hmi.Utah.Common.UI.Theme;
 using Siemens.Welrator.Hmi.Utah.Common.UI.SnapInBaseUI;
 using Siemens.Welrator.Hmi.Utah.Common.UI.Controls;
 using Siemens.Welrator.Hmi.Utah.Common.Utils.Helpers;

@@ -4,6 +4,7 @@ using System;
 using System.Windows.Forms;
 using Siemens.Welrator.Hmi.Utah.Common.Utils.Helpers;
 using Siemens.Welrator.Hmi.Utah.Common.UI;
+using Siemens.Welrator.Hmi.Utah.Common.Interfaces.UI;
 using Siemens.Welrator.Hmi.Utah.Common.Localize;
 using Siemens.Welrator.Hmi.Utah.Framework;
 using Siemens.Welrator.Hmi.Utah.Text.Managers;

@@ -34,5 +34,15 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Interfaces.UI
 				}
 			}
 		}
+
+		/// <summary>Switches back to the system's default input language.</summary>
+		public static void Reset()
+		{
+			InputLanguage defaultLanguage = InputLanguage.DefaultInputLanguage;
+			if (defaultLanguage != null)
+			{
+				InputLanguage.CurrentInputLanguage = defaultLanguage;
+			}
+		}
 	}
 }
