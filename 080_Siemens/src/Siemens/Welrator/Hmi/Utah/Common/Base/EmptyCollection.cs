@@ -7,7 +7,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// A collection of a manager that starts without objects (the view of nothing selected); objects
 	/// may be put into it.
 	/// </summary>
-	public class EmptyCollection : IHmiObjectCollection
+	public partial class EmptyCollection : IHmiObjectCollection
 	{
 		private readonly ArrayList items = new ArrayList();
 
@@ -25,6 +25,15 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		public IHmiObject this[int index]
 		{
 			get { return (IHmiObject)this.items[index]; }
+		}
+
+		public IHmiObject this[Guid id]
+		{
+			get
+			{
+				int index = this.IndexOf(id);
+				return index < 0 ? null : this[index];
+			}
 		}
 
 		public IHmiObjects Manager { get; }

@@ -9,7 +9,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// collection follows the manager's events: objects created or added that match come in,
 	/// deleted or removed ones go out.
 	/// </summary>
-	public class HmiObjectCollection : IHmiObjectCollection, IHmiObjectCollectionEvents, IHmiObjectCollection2
+	public partial class HmiObjectCollection : IHmiObjectCollection, IHmiObjectCollectionEvents, IHmiObjectCollection2
 	{
 		private readonly IHmiObjectManagerDataAccess dataAccess;
 		private readonly ArrayList items = new ArrayList();
@@ -79,6 +79,15 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			{
 				this.EnsureLoaded();
 				return (IHmiObject)this.items[index];
+			}
+		}
+
+		public IHmiObject this[Guid id]
+		{
+			get
+			{
+				int index = this.IndexOf(id);
+				return index < 0 ? null : this[index];
 			}
 		}
 
