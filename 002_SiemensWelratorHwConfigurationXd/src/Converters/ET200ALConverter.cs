@@ -59,7 +59,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Converters
             int ioType = 0;
             int inAddressRange = 0;
 
-            IConfigObject convertConfigObject = GetConfigObject(objectToConvert);
+            IConfigBase convertConfigObject = GetConfigObject(objectToConvert);
             if (convertConfigObject != null)
             {
                 bool squ = convertConfigObject.AttributeAccess.GetAnyAttribute<bool>("QualityInformation", new AttributeAccessCode(), false);
@@ -127,7 +127,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Converters
         /// <returns>bool</returns>
         private bool UpdateParamTemplate(ICoreObject objectToConvert)
         {
-            IConfigObject convertConfigObject = GetConfigObject(objectToConvert);
+            IConfigBase convertConfigObject = GetConfigObject(objectToConvert);
 
             if (convertConfigObject != null)
             {
@@ -160,7 +160,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Converters
         /// <param name="convertConfigObject">Attributes of the object to convert.</param>
         /// <param name="attributeName">Name of the Attribute <see cref="ModuleConstants"/>.</param>
         /// <returns>bool</returns>
-        internal bool UpdateParameterFromTemplateArray(IConfigObject convertConfigObject, string attributeName)
+        internal bool UpdateParameterFromTemplateArray(IConfigBase convertConfigObject, string attributeName)
         {
             // Returns false when the attribute is absent, and callers treat false as the signal to
             // create it.
@@ -190,7 +190,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Converters
         /// <param name="convertConfigObject">Attributes of the object to convert.</param>
         /// <param name="attributeName">Name of the Attribute <see cref="ModuleConstants"/>.</param>
         /// <param name="numberOfChannels">Number of channels</param>
-        internal void CreateParameterFromTemplateArray(IConfigObject convertConfigObject, string attributeName, int numberOfChannels)
+        internal void CreateParameterFromTemplateArray(IConfigBase convertConfigObject, string attributeName, int numberOfChannels)
         {
             // The array length equals the channel count, so one template entry per channel.
             IArrayAccess<uint> paramfromtemplate = convertConfigObject.AttributeAccess.CreateEmptyArray<uint>(numberOfChannels);

@@ -31,7 +31,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Converters
         {
             // The subtype is read before the null check, so it can be null for every converter
             // name below.
-            IConfigObject config = GetConfigObject(objectToConvert);
+            IConfigBase config = GetConfigObject(objectToConvert);
             Subtype SubType = Subtype.Get(config);
             // Failsafe-capable modules are skipped for all converter names and report success.
             if (config != null && DeviceItemFeature.IsFailsafeCapable(config))
@@ -62,7 +62,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Converters
         /// updates complete ET 200 IO Type
         /// </summary>
         /// <param name="convertConfigObject">Object to convert.</param>
-        internal void UpdateIOType(IConfigObject convertConfigObject)
+        internal void UpdateIOType(IConfigBase convertConfigObject)
         {
             int ioType = 0;
             int pnSubmoduleIdentNumber = 0;
@@ -113,7 +113,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Converters
         /// Updates the Parameter From Template AQ Attribute's
         /// </summary>
         /// <param name="convertConfigObject">Object to convert.</param>
-        internal void UpdateParameterFromTemplateAQAttribute(IConfigObject convertConfigObject)
+        internal void UpdateParameterFromTemplateAQAttribute(IConfigBase convertConfigObject)
         {
             if (convertConfigObject != null)
             {
@@ -151,7 +151,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Converters
         /// <param name="convertConfigObject">Attributes of the object to convert.</param>
         /// <param name="attributeName">Name of the Attribute <see cref="ModuleConstants"/>.</param>
         /// <returns>bool</returns>
-        internal bool UpdateParameterFromTemplateArray(IConfigObject convertConfigObject, string attributeName)
+        internal bool UpdateParameterFromTemplateArray(IConfigBase convertConfigObject, string attributeName)
         {
             bool result = false;
             AttributeAccessCode accessCode = new AttributeAccessCode();
@@ -176,7 +176,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Converters
         /// <param name="convertConfigObject">Attributes of the object to convert.</param>
         /// <param name="attributeName">Name of the Attribute <see cref="ModuleConstants"/>.</param>
         /// <param name="subType">Used to pass the input values (Subtype, channel length)</param>
-        internal void CreateParameterFromTemplateArray(IConfigObject convertConfigObject, string attributeName, KeyValuePair<string, int> subType)
+        internal void CreateParameterFromTemplateArray(IConfigBase convertConfigObject, string attributeName, KeyValuePair<string, int> subType)
         {
             if (convertConfigObject.AttributeAccess.GetAnyAttribute<string>(
                             "ConfigObjectTypeName", new AttributeAccessCode(), "").Contains("MDD_6ES7531-7PF00-0AB0-8AI-Sub_V1.0"))
@@ -231,7 +231,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Converters
         /// Updates the Parameter From Template Attribute
         /// </summary>
         /// <param name="convertConfigObject">Object to convert.</param>
-        internal void UpdateParameterFromTemplateAttribute(IConfigObject convertConfigObject)
+        internal void UpdateParameterFromTemplateAttribute(IConfigBase convertConfigObject)
         {
             if (convertConfigObject != null)
             {
@@ -254,7 +254,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Converters
         /// Updates the parameterisable Array Attribute.
         /// </summary>
         /// <param name="convertConfigObject">Object to convert.</param>
-        internal void UpdateParameterisableAttribute(IConfigObject convertConfigObject)
+        internal void UpdateParameterisableAttribute(IConfigBase convertConfigObject)
         {
             if (convertConfigObject != null)
             {

@@ -19,7 +19,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.CpuDisplayPassword
         /// Constructor for the <see cref="CpuDisplayPasswordConfigObjectDataAccess" /> class.
         /// </summary>
         /// <param name="displaySubModule">The display sub module of the CPU.</param>
-        internal CpuDisplayPasswordConfigObjectDataAccess(IConfigObject displaySubModule)
+        internal CpuDisplayPasswordConfigObjectDataAccess(IConfigBase displaySubModule)
         {
             this.m_DisplaySubModule = displaySubModule;
         }

@@ -14,7 +14,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.CpuDisplayPassword
         /// </summary>
         /// <param name="displaySubModule">The display sub module.</param>
         /// <returns>The <see cref="CpuDisplayPasswordConfigObjectDataAccess" /> object.</returns>
-        ICpuDisplayPasswordConfigObjectDataAccess ICpuDisplayPasswordDataAccessFactory.Create(IConfigObject displaySubModule)
+        ICpuDisplayPasswordConfigObjectDataAccess ICpuDisplayPasswordDataAccessFactory.Create(IConfigBase displaySubModule)
         {
             // A null submodule is rejected here rather than left to fail on the first attribute
             // access inside the data access object.

@@ -8,7 +8,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.CpuDisplayPassword
     /// </summary>
     internal interface ICpuDisplayPasswordDataAccessFactory
     {
-        ICpuDisplayPasswordConfigObjectDataAccess Create(IConfigObject displaySubModule);
+        ICpuDisplayPasswordConfigObjectDataAccess Create(IConfigBase displaySubModule);
 
         ICpuDisplayPasswordConfigObjectTypeDataAccess Create(IConfigObjectTypeInfo displaySubModuleTypeInfo);
     }

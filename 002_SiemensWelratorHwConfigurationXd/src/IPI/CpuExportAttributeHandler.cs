@@ -36,7 +36,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
         /// <param name="proxyCpu">Proxy CPU object.</param>
         /// <param name="hardwareTarget">Selected hardware target object.</param>
         /// <returns>Attributes as collection of key-value pair.</returns>
-        IDictionary<string, object> ICpuExportAttributeHandler.ExportAttributes(IConfigObject proxyCpu, IHwTarget hardwareTarget)
+        IDictionary<string, object> ICpuExportAttributeHandler.ExportAttributes(IConfigBase proxyCpu, IHwTarget hardwareTarget)
         {
             if (proxyCpu == null)
             {

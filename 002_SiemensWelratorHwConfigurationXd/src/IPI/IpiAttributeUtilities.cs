@@ -13,7 +13,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
         /// Gets CP count.
         /// </summary>
         /// <returns>CP count</returns>
-        internal static int GetCpCount(IConfigObject configObject)
+        internal static int GetCpCount(IConfigBase configObject)
         {
             // -99 is returned both for a null object and when the attribute cannot be read, so
             // callers cannot tell the two apart.
@@ -48,7 +48,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
         /// gets modified time of Cpu
         /// </summary>
         /// <returns>Cpu modified time</returns>
-        internal static DateTime GetModifiedTime(IConfigObject configObject)
+        internal static DateTime GetModifiedTime(IConfigBase configObject)
         {
             if (configObject == null)
             {
@@ -201,7 +201,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
         /// Gets alternative types of PLC CPU.
         /// </summary>
         /// <param name="configObject">Config object.</param>
-        internal static string GetNodeAlternativeTypes(IConfigObject configObject)
+        internal static string GetNodeAlternativeTypes(IConfigBase configObject)
         {
             string alternativeType = string.Empty;
             if (configObject != null)
@@ -292,7 +292,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
         /// <param name="configObject">Config object.</param>
         /// <param name="result">Operation test commissioning routing value.</param>
         /// <returns>Success/failure.</returns>
-        internal static bool TryGetOperationTestCommissioningRouting(IConfigObject configObject, out uint result)
+        internal static bool TryGetOperationTestCommissioningRouting(IConfigBase configObject, out uint result)
         {
             // result stays 99 when the object is null. When the read fails, result holds the
             // fallback, so check the return value first.
@@ -312,7 +312,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
         /// <summary>
         /// Gets device name as displayed in UI.
         /// </summary>
-        internal static string GetNodeNameUi(IConfigObject configObject)
+        internal static string GetNodeNameUi(IConfigBase configObject)
         {
             string deviceName = string.Empty;
             if (configObject != null)

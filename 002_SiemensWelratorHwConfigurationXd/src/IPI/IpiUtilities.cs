@@ -127,7 +127,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
             return cpu.ConfigObject.HwcnBasicsFacade.CreateConfigObjectCollection((Type)null, true);
         }
 
-        internal static IConfigObjectCollection GetCpsFromDevice(IConfigObject cpu)
+        internal static IConfigObjectCollection GetCpsFromDevice(IConfigBase cpu)
         {
             if (cpu == null)
             {
@@ -169,7 +169,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
             return device.GetCpus();
         }
 
-        public static IList<IConfigBase> GetInterfaceSubmodule(IConfigObject cpModule)
+        public static IList<IConfigBase> GetInterfaceSubmodule(IConfigBase cpModule)
         {
             var submodule = new List<IConfigBase>();
 
@@ -220,7 +220,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
 
         internal static IConfigObject CreateHardwareObject(
             string name,
-            IConfigObject targetProxy,
+            IConfigBase targetProxy,
             int positionNumber,
             string cotName)
         {
@@ -258,8 +258,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
 
         internal static IConfigObject CreateHardwareObject(
             string name,
-            IConfigObject targetProxyRack,
-            IConfigObject targetProxyDevice,
+            IConfigBase targetProxyRack,
+            IConfigBase targetProxyDevice,
             int positionNumber,
             string cotName)
         {
@@ -351,7 +351,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
         }
 
         internal static void HandleSpecialScenarioForCpuAndCp(
-            IConfigObject container,
+            IConfigBase container,
             int originalPositionNumber,
             bool isCpu = false)
         {
@@ -465,7 +465,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
         }
 
         internal static bool IsCompatible(
-            IConfigObject currentIpiTarget,
+            IConfigBase currentIpiTarget,
             IDictionary<string, object> newIpiTargetData)
         {
             var attributeAccessCode = new AttributeAccessCode();
@@ -604,7 +604,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
             }
         }
 
-        internal static int GetRackPositionNumberFromDeviceItem(IConfigObject deviceItem)
+        internal static int GetRackPositionNumberFromDeviceItem(IConfigBase deviceItem)
         {
             if (deviceItem == null)
             {
@@ -616,9 +616,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
             return deviceItem.GetRack().GetPositionNumber();
         }
 
-        internal static IConfigBase GetRackFromCpu(IConfigObject cpu, int rackPositionNumber)
+        internal static IConfigBase GetRackFromCpu(IConfigBase cpu, int rackPositionNumber)
         {
-            var cpuRack = cpu.GetRack();
+            IConfigBase cpuRack = cpu.GetRack();
             if (cpuRack == null)
             {
                 return null;
@@ -645,7 +645,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
             return cpuRack;
         }
 
-        internal static bool TryGetAttributeValue(IConfigObject configObject, string attributeName, out object result)
+        internal static bool TryGetAttributeValue(IConfigBase configObject, string attributeName, out object result)
         {
             // On failure the result stays string.Empty. When the object is present the return
             // value is the access code status.
@@ -665,7 +665,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
         }
 
         internal static bool TryGetAttributeValueInSubmodule(
-            IConfigObject configObject,
+            IConfigBase configObject,
             string attributeName,
             out object result)
         {
@@ -755,7 +755,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
             return 2;
         }
 
-        internal static IList<IConfigBase> GetMpiDpInterfaceSubmodules(IConfigObject configObject)
+        internal static IList<IConfigBase> GetMpiDpInterfaceSubmodules(IConfigBase configObject)
         {
             var filteredList = new List<IConfigBase>();
             foreach (IConfigBase submodule in configObject.ConfigObject.GetSubModules())

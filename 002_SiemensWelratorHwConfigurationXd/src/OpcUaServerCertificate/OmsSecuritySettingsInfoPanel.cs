@@ -118,7 +118,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
         /// <summary>
         /// Constructor.
         /// </summary>
-        public OmsSecuritySettingsInfoPanel(IWorkingContext workingContext,IConfigObject cpuCommon, MultiLanguageString warningMessage)
+        public OmsSecuritySettingsInfoPanel(IWorkingContext workingContext,IConfigBase cpuCommon, MultiLanguageString warningMessage)
         {
             m_WarningMessage = warningMessage;
             m_CpuCommon = cpuCommon;

@@ -638,7 +638,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
             return NavigationUtilities.GetCpu(NavigationUtilities.GetRack(configObject));
         }
 
-        internal static bool IsFailSafe(IConfigObject configObject)
+        internal static bool IsFailSafe(IConfigBase configObject)
         {
             var accessCode = new AttributeAccessCode();
             var fPar = configObject.AttributeAccess.GetAnyAttribute<uint>("Failsafe_Supported_F_Par_Version", accessCode, 0);

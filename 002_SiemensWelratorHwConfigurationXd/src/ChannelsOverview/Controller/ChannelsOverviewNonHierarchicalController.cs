@@ -34,7 +34,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ChannelsOverview.Con
         /// <param name="browsableFactory"></param>
         /// <param name="identifierOfKnowProperty"></param>
         /// <param name="commandHandler"></param>
-        internal ChannelsOverviewNonHierarchicalController(IConfigObject moduleConfigObject, IChannelsGridDetails channelProperties,
+        internal ChannelsOverviewNonHierarchicalController(IConfigBase moduleConfigObject, IChannelsGridDetails channelProperties,
             IChannelsOverviewCommandHandler commandHandler, IChannelsOverviewBrowsableFactory browsableFactory,
             string identifierOfKnowProperty)
         {

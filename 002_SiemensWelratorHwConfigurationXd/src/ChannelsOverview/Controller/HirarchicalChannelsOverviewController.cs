@@ -38,7 +38,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ChannelsOverview.Con
         /// <param name="moduleConfigObject"></param>
         /// <param name="propertyAdapters"></param>
         /// <param name="channelProperties"></param>
-        internal HirarchicalChannelsOverviewController(IConfigObject moduleConfigObject, IList<IPropertyAdapter> propertyAdapters, IChannelsGridDetails channelProperties)
+        internal HirarchicalChannelsOverviewController(IConfigBase moduleConfigObject, IList<IPropertyAdapter> propertyAdapters, IChannelsGridDetails channelProperties)
         {
             m_PropertyAdapters = propertyAdapters;
             m_ModuleConfigObject = moduleConfigObject;

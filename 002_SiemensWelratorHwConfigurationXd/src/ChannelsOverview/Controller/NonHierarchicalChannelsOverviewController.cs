@@ -36,7 +36,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ChannelsOverview.Con
         /// <param name="moduleConfigObject"></param>
         /// <param name="propertyAdapters"></param>
         /// <param name="channelProperties"></param>
-        internal NonHierarchicalChannelsOverviewController(IConfigObject moduleConfigObject, IList<IPropertyAdapter> propertyAdapters, IChannelsGridDetails channelProperties)
+        internal NonHierarchicalChannelsOverviewController(IConfigBase moduleConfigObject, IList<IPropertyAdapter> propertyAdapters, IChannelsGridDetails channelProperties)
         {
             m_PropertyAdapters = propertyAdapters;
             m_ModuleConfigObject = moduleConfigObject;

@@ -18,7 +18,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ChannelsOverview.Fac
         /// Here attributeName carries the InitData grid text passed to the parser, not an attribute
         /// name.
         /// </summary>
-        internal static IChannelsOverviewController CreateChannelsOverviewController(IList<IPropertyAdapter> propertyAdapters, IConfigObject configObject, string attributeName, string currentSeletedMenu = "")
+        internal static IChannelsOverviewController CreateChannelsOverviewController(IList<IPropertyAdapter> propertyAdapters, IConfigBase configObject, string attributeName, string currentSeletedMenu = "")
         {
             var gridDetails = ChannelsInformationParser.ParseGridDetails(configObject, attributeName);
             if (!gridDetails.HasGrouping)

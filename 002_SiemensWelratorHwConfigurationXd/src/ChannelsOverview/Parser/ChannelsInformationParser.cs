@@ -20,7 +20,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ChannelsOverview.Par
         /// into grid details. Outer single quotes are stripped and empty segments are skipped.
         /// Unknown keys are ignored.
         /// </summary>
-        internal static ChannelsGridDetails ParseGridDetails(IConfigObject config, string gridInformation)
+        internal static ChannelsGridDetails ParseGridDetails(IConfigBase config, string gridInformation)
         {
             gridInformation = gridInformation.Trim('\'');
             ChannelsGridDetails gridDetails = new ChannelsGridDetails();

@@ -16,7 +16,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.CpuDisplayPassword.V
         /// Constructor for the <see cref="CpuDisplayAttributesRule"/> class.
         /// </summary>
         /// <param name="module">CPU display module.</param>
-        public CpuDisplayAttributesRule(IConfigObject module)
+        public CpuDisplayAttributesRule(IConfigBase module)
         {
             // A null module is rejected at construction, so Validate can read attributes without
             // checking.

@@ -246,7 +246,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
                 m_ClientImportAttributeHandler.ImportAttributes(proxyCpu, m_HwTarget, cpuData);
         }
 
-        private IList<IHardwareModule> CreateChildObjects(IConfigObject cpu)
+        private IList<IHardwareModule> CreateChildObjects(IConfigBase cpu)
         {
             var cpuModules = NavigationUtilities.GetSubModules(cpu.ConfigObject);
             var children = new List<IHardwareModule>();
@@ -364,7 +364,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
             return m_IpiUtilityFacade.CreateHardwareObject(string.Empty, rack, sourceCpuPositionNumber, "IPIProxyDevice\\ProxyCPU\\6ES7XXX_XXXXX_XXXX_1.0");
         }
 
-        private IConfigBase GetRack(IDictionary<string, object> cpudata, IConfigObject cpu)
+        private IConfigBase GetRack(IDictionary<string, object> cpudata, IConfigBase cpu)
         {
             object rackPositionNumber;
             if (!cpudata.TryGetValue("RackPositionNumber", out rackPositionNumber))

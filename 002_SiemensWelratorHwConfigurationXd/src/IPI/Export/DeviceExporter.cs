@@ -35,7 +35,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
                 return false;
             }
 
-            IConfigObject cpuConfigObject = IpiUtilities.GetConfigObject(device);
+            IConfigBase cpuConfigObject = IpiUtilities.GetConfigObject(device);
 
             string ipiTargetType = GetIpiTargetType(cpuConfigObject);
             if (string.IsNullOrEmpty(ipiTargetType))
@@ -81,7 +81,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
             return m_ExportContext.ObjectMap.TryGetIpiObject(exportObject, out ipiObject);
         }
 
-        private string GetIpiTargetType(IConfigObject configObject)
+        private string GetIpiTargetType(IConfigBase configObject)
         {
             if (configObject == null)
             {

@@ -21,7 +21,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
         private IConfigObject m_Target;
         private IIpiUtilityFacade m_IpiUtilityFacade;
         private IHardwareModuleFactory m_HardwareModuleFactory;
-        internal HardwareModulesExporter(IConfigObject source, IConfigObject target, IIpiUtilityFacade ipiUtilityFacade, IHardwareModuleFactory hardwareModuleFactory)
+        internal HardwareModulesExporter(IConfigBase source, IConfigObject target, IIpiUtilityFacade ipiUtilityFacade, IHardwareModuleFactory hardwareModuleFactory)
         {
             m_IPersistentExpandoAttributesType = typeof(IPersistentExpandoAttributes).FullName;
             m_IpiUtilityFacade = ipiUtilityFacade;

@@ -115,7 +115,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
         /// <param name="moduleNumber">The module number.</param>
         /// <param name="source">The source.</param>
         /// <param name="parentModuleName">Name of the parent module.</param>
-        public MpiInterfaceModuleHandler(string moduleAttributesName, int moduleNumber, IConfigObject source, string parentModuleName)
+        public MpiInterfaceModuleHandler(string moduleAttributesName, int moduleNumber, IConfigBase source, string parentModuleName)
         {
             m_ModuleAttributesName = moduleAttributesName;
             m_ModuleNumber = moduleNumber;
@@ -293,7 +293,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
         /// <summary>
         /// Get node attributes for export.
         /// </summary>
-        private IDictionary<string, object> GetNodeAttributes(IConfigObject subModule)
+        private IDictionary<string, object> GetNodeAttributes(IConfigBase subModule)
         {
             IConfigBase node = NavigationUtilities.GetNode(subModule.ConfigObject, (int)AttributeMetaInformation.OperatingMode.IsMpi);
             IDictionary<string, object> nodeAttributes = new Dictionary<string, object>();

@@ -296,7 +296,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
         /// <param name="profibusCpdata">The profibus cp data.</param>
         /// <param name="cpu">The CPU.</param>
         /// <returns> IConfigBase obj of rack</returns>
-        private IConfigBase GetRack(IDictionary<string, object> profibusCpdata, IConfigObject cpu)
+        private IConfigBase GetRack(IDictionary<string, object> profibusCpdata, IConfigBase cpu)
         {
             object rackPositionNumber;
             if (!profibusCpdata.TryGetValue("RackPositionNumber", out rackPositionNumber))
@@ -314,7 +314,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
         /// </summary>
         /// <param name="subModule">Sub Module detail</param>
         /// <returns>Key for Node and its data</returns>
-        private IDictionary<string, object> GetNodeAttributes(IConfigObject subModule)
+        private IDictionary<string, object> GetNodeAttributes(IConfigBase subModule)
         {
             IConfigBase node = NavigationUtilities.GetNode(subModule.ConfigObject);
             IDictionary<string, object> nodeData = new Dictionary<string, object>();

@@ -99,7 +99,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
         /// <param name="moduleNumber">The module number.</param>
         /// <param name="source">The source.</param>
         /// <param name="parentModuleName">Name of the parent module.</param>
-        public ProfibusInterfaceModuleHandler(string moduleAttributesName, int moduleNumber, IConfigObject source, string parentModuleName)
+        public ProfibusInterfaceModuleHandler(string moduleAttributesName, int moduleNumber, IConfigBase source, string parentModuleName)
         {
             m_ModuleAttributesName = moduleAttributesName;
             m_ModuleNumber = moduleNumber;
@@ -267,7 +267,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
         /// <summary>
         /// Get node attributes for export.
         /// </summary>
-        private Dictionary<string, object> GetNodeAttributes(IConfigObject subModule)
+        private Dictionary<string, object> GetNodeAttributes(IConfigBase subModule)
         {
             IConfigBase node = NavigationUtilities.GetNode(subModule.ConfigObject, (int)AttributeMetaInformation.OperatingMode.IsDp);
             Dictionary<string, object> nodeAttributes = new Dictionary<string, object>();

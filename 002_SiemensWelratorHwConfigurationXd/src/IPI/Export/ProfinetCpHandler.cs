@@ -250,7 +250,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
         /// <param name="profinetCpdata">The profinet cp data.</param>
         /// <param name="cpu">The CPU.</param>
         /// <returns> IConfigBase obj of rack</returns>
-        private IConfigBase GetRack(IDictionary<string, object> profinetCpdata, IConfigObject cpu)
+        private IConfigBase GetRack(IDictionary<string, object> profinetCpdata, IConfigBase cpu)
         {
             object rackPositionNumber;
             if (!profinetCpdata.TryGetValue("RackPositionNumber", out rackPositionNumber))
@@ -265,7 +265,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
         /// Processes the child object.
         /// </summary>
         /// <param name="cp">The cp.</param>
-        private void ProcessChildObjects(IConfigObject cp)
+        private void ProcessChildObjects(IConfigBase cp)
         {
             IList<IConfigBase> interfaceSubmoduleList = IpiUtilities.GetInterfaceSubmodule(cp);
 

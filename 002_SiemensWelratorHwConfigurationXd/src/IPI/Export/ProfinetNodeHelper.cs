@@ -15,7 +15,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
       /// <param name="subModule">Core object that holds the node</param>
       /// <returns>nodeAttributes dictionary</returns>
 
-      internal static IDictionary<string, object> GetNodeAttributes(IConfigObject subModule)
+      internal static IDictionary<string, object> GetNodeAttributes(IConfigBase subModule)
       {
          //Get the node config object for a submodule
          var nodeConfigObject = NavigationUtilities.GetNode(subModule.ConfigObject, ProfinetNodeType.PnNode);

@@ -103,7 +103,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Facade
         /// <param name="positionNumber">Position Number.</param>
         /// <param name="cotName">Variant type name.</param>
         /// <returns>Hardware Object instance.</returns>
-        IConfigObject IIpiUtilityFacade.CreateHardwareObject(string name, IConfigObject targetProxy, int positionNumber, string cotName)
+        IConfigObject IIpiUtilityFacade.CreateHardwareObject(string name, IConfigBase targetProxy, int positionNumber, string cotName)
         {
             // The position number and variant type name are passed through unchanged.
             return IpiUtilities.CreateHardwareObject(name, targetProxy, positionNumber, cotName);
@@ -125,7 +125,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Facade
         /// <param name="container">Container.</param>
         /// <param name="originalPositionNumber">Original position number.</param>
         /// <param name="isCpu">Cpu Flag.</param>
-        void IIpiUtilityFacade.HandleSpecialScenarioForCpuAndCp(IConfigObject container, int originalPositionNumber, bool isCpu)
+        void IIpiUtilityFacade.HandleSpecialScenarioForCpuAndCp(IConfigBase container, int originalPositionNumber, bool isCpu)
         {
             // Pass isCpu as true for a CPU container and false for a CP container.
             IpiUtilities.HandleSpecialScenarioForCpuAndCp(container, originalPositionNumber, isCpu);
@@ -156,7 +156,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Facade
         /// </summary>
         /// <param name="configObject">Configuration Object.</param>
         /// <returns>Modified Time.</returns>
-        System.DateTime IIpiUtilityFacade.GetModifiedTime(IConfigObject configObject)
+        System.DateTime IIpiUtilityFacade.GetModifiedTime(IConfigBase configObject)
         {
             // This is the only member that returns a value type, so it has no null case of its
             // own.
@@ -168,7 +168,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Facade
         /// </summary>
         /// <param name="deviceItem">Device Item.</param>
         /// <returns>Cpu Config Object.</returns>
-        IConfigObject IIpiUtilityFacade.GetCpu(IConfigObject deviceItem)
+        IConfigObject IIpiUtilityFacade.GetCpu(IConfigBase deviceItem)
         {
             return NavigationUtilities.GetCpu(deviceItem);
         }

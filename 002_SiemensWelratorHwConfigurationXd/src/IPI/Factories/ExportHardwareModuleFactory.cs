@@ -30,7 +30,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Factories
         /// <param name="moduleNumber">Module Number.</param>
         /// <param name="handlerType">Hwcn IPI Handler Type.</param>
         /// <returns>Instance of IHardwareModule.</returns>
-        IHardwareModule IHardwareModuleFactory.CreateHardwareModule(IConfigObject module, int moduleNumber, IpiHandlerType handlerType)
+        IHardwareModule IHardwareModuleFactory.CreateHardwareModule(IConfigBase module, int moduleNumber, IpiHandlerType handlerType)
         {
             IHardwareModule hardwareModule = null;
             // Any handler type other than Cpu or Cp falls through, and null is returned.
@@ -52,7 +52,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Factories
         /// <param name="cpuModule">Cpu Module.</param>
         /// <param name="moduleNumber">Module Number.</param>
         /// <returns>Instance of CpuHandler as IHardwareModule.</returns>
-        private IHardwareModule CreateCpuModuleHandler(IConfigObject cpuModule, int moduleNumber)
+        private IHardwareModule CreateCpuModuleHandler(IConfigBase cpuModule, int moduleNumber)
         {
             string attributeName = GetCpuAttributeName(moduleNumber);
             return new CpuHandler(attributeName, cpuModule);
@@ -78,7 +78,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Factories
         /// <param name="cpModule">Cp Module.</param>
         /// <param name="moduleNumber">Module Number.</param>
         /// <returns>Instance of either ProfibusCpHandler or ProfinetCpHandler.</returns>
-        private IHardwareModule CreateCpModuleHandler(IConfigObject cpModule, int moduleNumber)
+        private IHardwareModule CreateCpModuleHandler(IConfigBase cpModule, int moduleNumber)
         {
             // The Profibus check comes first, so a module with both node types gets a Profibus
             // handler.

@@ -47,7 +47,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Factories
         /// <param name="moduleNumber">Module Number.</param>
         /// <param name="handlerType">Handler Type.</param>
         /// <returns>Instance of IHardwareModule.</returns>
-        IHardwareModule IHardwareModuleFactory.CreateHardwareModule(IConfigObject module, int moduleNumber, IpiHandlerType handlerType)
+        IHardwareModule IHardwareModuleFactory.CreateHardwareModule(IConfigBase module, int moduleNumber, IpiHandlerType handlerType)
         {
             IHardwareModule hardwareModule = null;
             switch (handlerType)
@@ -68,7 +68,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Factories
         /// <param name="targetProxy">Cp module.</param>
         /// <param name="moduleNumber">Module number of Cp module.</param>
         /// <returns>Instance of IHardwareModule.</returns>
-        private IHardwareModule CreateCpModuleHandler(IConfigObject targetProxy, int moduleNumber)
+        private IHardwareModule CreateCpModuleHandler(IConfigBase targetProxy, int moduleNumber)
         {
             IHardwareModule cpModule = null;
             IDictionary<string, object> cpModuleData;
@@ -100,7 +100,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Factories
         /// <param name="cpuModule">Cpu module.</param>
         /// <param name="moduleNumber">Module number of Cpu module.</param>
         /// <returns>Instance of IHardwareModule.</returns>
-        private IHardwareModule CreateCpuModuleHandler(IConfigObject cpuModule, int moduleNumber)
+        private IHardwareModule CreateCpuModuleHandler(IConfigBase cpuModule, int moduleNumber)
         {
             // A new facade is created for each CPU handler.
             return new CpuHandler(IpiUtilities.GetCpuAttributeName(moduleNumber), cpuModule, (IIpiUtilityFacade)new IpiUtilityFacade());

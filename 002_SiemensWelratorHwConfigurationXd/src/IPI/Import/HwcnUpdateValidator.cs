@@ -221,7 +221,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Import
         /// <returns>
         /// Returns bool value
         /// </returns>
-        private bool IsSubmodulesCompatibleToUpdate(IConfigObject currentIpiTargetObject, IConfigObject newDeviceProxyObject)
+        private bool IsSubmodulesCompatibleToUpdate(IConfigBase currentIpiTargetObject, IConfigBase newDeviceProxyObject)
         {
             var mpiDpInterfaces = IpiUtilities.GetMpiDpInterfaceSubmodules(currentIpiTargetObject);
             foreach (var mpiDpInterface in mpiDpInterfaces)

@@ -11,7 +11,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Interfaces
     /// </summary>
     internal interface ICpuExportAttributeHandler
     {
-        IDictionary<string, object> ExportAttributes(IConfigObject proxyCpu, IHwTarget hardwareTarget);
+        IDictionary<string, object> ExportAttributes(IConfigBase proxyCpu, IHwTarget hardwareTarget);
 
         bool CanExport(IHwTarget hwTarget, out MultilingualText errorMessage);
     }

@@ -9,6 +9,6 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Interfaces
     /// </summary>
     internal interface IHardwareModuleFactory
     {
-        IHardwareModule CreateHardwareModule(IConfigObject module, int moduleNumber, IpiHandlerType handlerType);
+        IHardwareModule CreateHardwareModule(IConfigBase module, int moduleNumber, IpiHandlerType handlerType);
     }
 }

@@ -32,7 +32,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Interfaces
         /// <summary>
         /// Creates a hardware object of catalog type cotName at positionNumber under targetProxy.
         /// </summary>
-        IConfigObject CreateHardwareObject(string name, IConfigObject targetProxy,
+        IConfigObject CreateHardwareObject(string name, IConfigBase targetProxy,
             int positionNumber, string cotName);
 
         IConfigBase GetRack(IConfigObject deviceItem);
@@ -42,13 +42,13 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Interfaces
         /// <summary>
         /// isCpu defaults to false, so CP handling applies unless the caller says otherwise.
         /// </summary>
-        void HandleSpecialScenarioForCpuAndCp(IConfigObject container, int originalPositionNumber, bool isCpu = false);
+        void HandleSpecialScenarioForCpuAndCp(IConfigBase container, int originalPositionNumber, bool isCpu = false);
         
         void SetPositionNumberForProxy(IConfigObject module,
             IList<IDictionary<string, object>> interfaceSubmodulesData);
 
-        DateTime GetModifiedTime(IConfigObject configObject);
+        DateTime GetModifiedTime(IConfigBase configObject);
 
-        IConfigObject GetCpu(IConfigObject deviceItem);
+        IConfigObject GetCpu(IConfigBase deviceItem);
     }
 }

@@ -29,7 +29,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Domai
         private IEnumerable<IWebApplicationData> m_WebApplications;
         private IWebApplicationData m_DefaultWebApplication;
 
-        internal DefaultWebPagesRole(IConfigObject cpu)
+        internal DefaultWebPagesRole(IConfigBase cpu)
         {
             if (cpu == null)
             {

@@ -10,7 +10,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Domai
 	/// </summary>
 	internal class NewSystemPagesAdapterFactory : INewSystemPagesAdapterFactory
 	{
-		internal NewSystemPagesAdapterFactory(INewSystemPagesRole newSystemPagesRole, IDefaultWebPagesRole defaultWebPagesRole, IConfigObject cpu)
+		internal NewSystemPagesAdapterFactory(INewSystemPagesRole newSystemPagesRole, IDefaultWebPagesRole defaultWebPagesRole, IConfigBase cpu)
 		{
 			m_Cpu = (cpu ?? throw new ArgumentNullException(nameof(cpu)));
 			m_NewSystemPagesRole = (newSystemPagesRole ?? throw new ArgumentNullException(nameof(newSystemPagesRole)));

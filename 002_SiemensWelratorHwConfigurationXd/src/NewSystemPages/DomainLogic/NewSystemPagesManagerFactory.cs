@@ -13,7 +13,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Domai
             return new NewSystemPagesManagerFactory();
         }
 
-        public INewSystemWebPageManager Create(IConfigObject cpu)
+        public INewSystemWebPageManager Create(IConfigBase cpu)
         {
             // Each manager gets its own roles for the same controller, so no caches are shared
             // between managers.

@@ -27,7 +27,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Domai
 
         private readonly bool m_IsRedundant;
 
-        internal NewSystemPagesRole(IConfigObject cpu)
+        internal NewSystemPagesRole(IConfigBase cpu)
         {
             m_Cpu = cpu;
             // This must be set before the registration calls, because choosing the modules and

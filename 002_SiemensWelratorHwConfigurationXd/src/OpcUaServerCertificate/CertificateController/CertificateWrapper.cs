@@ -41,7 +41,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
         /// <param name="certificateKeyType">Key types</param>
         /// <param name="imageIcon">Icon for the image</param>
         /// <returns>browsable list of certificates</returns>
-        internal BrowsableCollection GetCertificates(IConfigObject configObject, CertificateKeyType certificateKeyType, Icon imageIcon)
+        internal BrowsableCollection GetCertificates(IConfigBase configObject, CertificateKeyType certificateKeyType, Icon imageIcon)
         {
             // Get the certificateList from the certificateManager
             m_CertificateBrowsableCollection = SecurityHelper.GetSourceCertificates(configObject, certificateKeyType);

@@ -683,7 +683,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
         /// </summary>
         /// <param name="deviceItem">config object</param>
         /// <returns>true if UseOpcUaAutoAcceptClient attribute is set</returns>
-        private bool UseOpcUaAutoAcceptClient(IConfigObject deviceItem)
+        private bool UseOpcUaAutoAcceptClient(IConfigBase deviceItem)
         {
             if (deviceItem != null)
             {

@@ -62,7 +62,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
         /// The out value is false whenever the call returns false. On a failed read, the out value
         /// is the default passed to the accessor, which is also false.
         /// </summary>
-        internal static bool TryGetAttribute(IConfigObject coreObject, string attribute, out bool attributeValue)
+        internal static bool TryGetAttribute(IConfigBase coreObject, string attribute, out bool attributeValue)
         {
             attributeValue = false;
             if (coreObject == null) 
@@ -173,7 +173,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
         /// Passing PkiItemFromGlobalStore only when it is requested leaves the default store
         /// behavior untouched for callers that omit it.
         /// </summary>
-        internal static BrowsableCollection GetCertificates(IConfigObject configObject, CertificateKeyType certificateKeyType, bool isPkiitemGlobalStore = false)
+        internal static BrowsableCollection GetCertificates(IConfigBase configObject, CertificateKeyType certificateKeyType, bool isPkiitemGlobalStore = false)
         {
             var methodData = configObject.ConfigObject.HwcnBasicsFacade.CreateMethodData();
             methodData.Name = PkiContainerCacheMethods.GenericMethodGetPkiItemList;
@@ -205,7 +205,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
         /// <summary>
         ///  Gets Pki Item By Usage
         /// </summary>
-        internal static BrowsableCollection GetSpecificCertificates(IConfigObject configObject, CertificateKeyType certificateKeyType, CertificateUsage usage, IPropertyAdapter certificatePropertyAdapter)
+        internal static BrowsableCollection GetSpecificCertificates(IConfigBase configObject, CertificateKeyType certificateKeyType, CertificateUsage usage, IPropertyAdapter certificatePropertyAdapter)
         {
             if (configObject == null)
             {
@@ -255,7 +255,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
         /// A null or non-boolean-null return counts as not logged in. A non-bool, non-null return
         /// would throw on the cast.
         /// </summary>
-        internal static bool IsUserLogged(IConfigObject configObject)
+        internal static bool IsUserLogged(IConfigBase configObject)
         {
             var userLoginMethod = configObject.ConfigObject.HwcnBasicsFacade.CreateMethodData();
             userLoginMethod.Name = OpcUaServerCertificateMethods.GenericMethodIsUserLoggedIn;
@@ -378,7 +378,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
             return builder.ToString().Trim(';');
         }
 
-        internal static BrowsableCollection GetSelectedCertificates(IConfigObject startObject, IPropertyAdapter certificatePropertyAdapter)
+        internal static BrowsableCollection GetSelectedCertificates(IConfigBase startObject, IPropertyAdapter certificatePropertyAdapter)
         {
             return GetCertificates(startObject, certificatePropertyAdapter);
         }
@@ -388,7 +388,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
         /// The "Add New Certificate" command receives that same parent as its command object, so
         /// new certificates are created under the listed root.
         /// </summary>
-        internal static IPropertyAdapter GetObjectPickerPropertyAdapter(IConfigObject configObject, IServiceProvider serviceProvider, CertificateKeyType certificateKeyType)
+        internal static IPropertyAdapter GetObjectPickerPropertyAdapter(IConfigBase configObject, IServiceProvider serviceProvider, CertificateKeyType certificateKeyType)
         {
             var orginalValues = new BrowsableCollection();
             var certificateParent = new CertificateParentBrowsable(configObject);
@@ -428,7 +428,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
         /// Does nothing when no browsable yields a numeric id. RemoveItem is sent only when true,
         /// so its absence means false to the receiver.
         /// </summary>
-        internal static void DeleteCertificates(IConfigObject configObject, IList<IBrowsable> certificateIds, bool isRemoveItemRequired, CertificateCategory certificateCategory)
+        internal static void DeleteCertificates(IConfigBase configObject, IList<IBrowsable> certificateIds, bool isRemoveItemRequired, CertificateCategory certificateCategory)
         {
             uint[] certificateIdsArray = GetCertificateIdsFromBrowsables(certificateIds);
 
@@ -452,7 +452,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
         /// Same as the overload above, but also passes the property adapter that holds the id list,
         /// so the receiver can update that property.
         /// </summary>
-        internal static void DeleteCertificates(IConfigObject configObject, IList<IBrowsable> certificateIds, IPropertyAdapter certificatePropertyAdapter, bool isRemoveItemRequired, CertificateCategory certificateCategory)
+        internal static void DeleteCertificates(IConfigBase configObject, IList<IBrowsable> certificateIds, IPropertyAdapter certificatePropertyAdapter, bool isRemoveItemRequired, CertificateCategory certificateCategory)
         {
             uint[] certificateIdsArray = GetCertificateIdsFromBrowsables(certificateIds);
 
@@ -471,7 +471,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
             configObject.BaseActions.CallMethod(methodData);
         }
 
-        internal static void ExportCertificates(IConfigObject configObject, IList<IBrowsable> certificateIds)
+        internal static void ExportCertificates(IConfigBase configObject, IList<IBrowsable> certificateIds)
         {
             uint[] certificateIdsArray = GetCertificateIdsFromBrowsables(certificateIds);
 
@@ -488,7 +488,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
         /// Does nothing when the browsable is an empty row or has no numeric id. When an adapter is
         /// given, its current value is sent along with the new id.
         /// </summary>
-        internal static void LinkCertificates(IConfigObject configObject, IBrowsable browsable, CertificateCategory certificateCategory,  bool isSingleCertificate, IPropertyAdapter certificatePropertyAdapter = null)
+        internal static void LinkCertificates(IConfigBase configObject, IBrowsable browsable, CertificateCategory certificateCategory,  bool isSingleCertificate, IPropertyAdapter certificatePropertyAdapter = null)
         {
             if (!TryGetCertificateIdFromBrowsable(browsable, out uint certificateId))
                 return;
@@ -553,7 +553,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
         /// Objects without the AcfPlcCertificateManager ACF defer to their parent. The object
         /// itself is used when it has that ACF or has no parent.
         /// </summary>
-        internal static IConfigBase GetCertificateManagerObject(IConfigObject currentConfigObject)
+        internal static IConfigBase GetCertificateManagerObject(IConfigBase currentConfigObject)
         {
             if (currentConfigObject.AcfManager.GetAcfByName("AcfPlcCertificateManager") == null)
             {
@@ -568,7 +568,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
         /// Reports true when no CPU common module exists or the call fails, so a missing master
         /// secret is reported only on a successful call that returns false.
         /// </summary>
-        internal static bool IsMasterSecretConfigured(IConfigObject module)
+        internal static bool IsMasterSecretConfigured(IConfigBase module)
         {
             ICoreObject cpu = GetCpuCommon(module.ConfigObject.CoreObject);
             if (cpu != null)

@@ -553,7 +553,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
         /// <param name="id">
         /// Certificate id
         /// </param>
-        public static void UpdateObjectPickerAdapter(string id, IConfigObject certificateManagerObject,
+        public static void UpdateObjectPickerAdapter(string id, IConfigBase certificateManagerObject,
             IPropertyAdapter serverCertificateIdPropertyAdapter, IPropertyAdapter opcUaObjectPickerAdapter)
         {
             // With no certificate manager or picker adapter, the picker keeps its previous value.

@@ -28,7 +28,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaUserManagement.
         /// </summary>
         /// <param name="attributeName">Attribute to get the status</param>
         /// <param name="opcUaSubmodule">OPCUA Submodule on which user operation is going on.</param>
-        internal OpcUaUserManagementAttributeRule(string attributeName, IConfigObject opcUaSubmodule)
+        internal OpcUaUserManagementAttributeRule(string attributeName, IConfigBase opcUaSubmodule)
         {
             if (string.IsNullOrEmpty(attributeName))
             {

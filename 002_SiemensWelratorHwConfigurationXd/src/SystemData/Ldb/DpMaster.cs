@@ -302,7 +302,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Ldb
 		/// <param name="configobj">The configobj.</param>
 		/// <param name="attributeName">Name of the attribute.</param>
 		/// <returns></returns>
-		public int GetInt32Attribute(IConfigObject configobj, String attributeName)
+		public int GetInt32Attribute(IConfigBase configobj, String attributeName)
 		{
 			if (configobj == null)
 			{

@@ -389,7 +389,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Ldb
         /// </summary>
         /// <param name="cp">The cp<see cref="IConfigObject"/></param>
         /// <returns>The <see cref="string"/></returns>
-        private string GetLdbFilePath(IConfigObject cp)
+        private string GetLdbFilePath(IConfigBase cp)
         {
             string fileName = null;
 
@@ -434,7 +434,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Ldb
         /// <param name="headModule">The headModule<see cref="IConfigObject"/></param>
         /// <param name="node">The node<see cref="IConfigObject"/></param>
         /// <returns>The <see cref="IConfigObject"/></returns>
-        private IConfigObject GetSlaveInterfaceAndNode(IConfigObject headModule, ref IConfigObject node)
+        private IConfigObject GetSlaveInterfaceAndNode(IConfigBase headModule, ref IConfigObject node)
         {
             IMethodData md = headModule.ConfigObject.HwcnBasicsFacade.CreateMethodData();
 

@@ -321,7 +321,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Xdb
         /// <param name="module">module</param>
         /// <param name="sdbCollection">sDB list</param>
         /// <returns>Success</returns>
-        protected virtual bool GenerateXdbSdb(IConfigObject module, IList<ISystemDataBlock> sdbCollection)
+        protected virtual bool GenerateXdbSdb(IConfigBase module, IList<ISystemDataBlock> sdbCollection)
         {
             return true;
         }
@@ -572,7 +572,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Xdb
         /// </summary>
         /// <param name="pcStation">station</param>
         /// <returns>1 = SDB, 2 = Header, 3 = XSDB (Encrypted)</returns>
-        internal static int CheckVersion(IConfigObject pcStation)
+        internal static int CheckVersion(IConfigBase pcStation)
         {
             // Recomputes the relevant modules, so the result matches what CreateXdbManager would
             // choose.
@@ -588,7 +588,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Xdb
         /// <param name="pcStation">station</param>
         /// <param name="relevantModules">relevant modules</param>
         /// <returns>1 = SDB, 2 = Header, 3 = XSDB (Encrypted)</returns>
-        private static int CheckVersion(IConfigObject pcStation, IConfigObjectCollection relevantModules)
+        private static int CheckVersion(IConfigBase pcStation, IConfigObjectCollection relevantModules)
         {
             // Starts at 1, so a module without PcXdbVersionRequired (read as -1) never lowers the
             // result.

@@ -174,7 +174,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Xdb
         /// When PcXdbFilePassword is readable, its value must be Base64, otherwise Convert throws
         /// FormatException. If decryption fails, the raw attribute text is used as the password.
         /// </summary>
-        internal static SecureString GetXdbFilePassword(IConfigObject pcStation)
+        internal static SecureString GetXdbFilePassword(IConfigBase pcStation)
         {
             if (null == pcStation)
                 throw new ArgumentNullException("pcStation");
@@ -244,7 +244,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Xdb
             int sizeIndexPrj = aadBlobCreator.Index;
             aadBlobCreator.SerializeUShort(0);
 
-            IConfigObject pcStation = PcStation;
+            IConfigBase pcStation = PcStation;
 
             IConfigObject project = pcStation.GetProject();
             Byte[] name = Encoding.UTF8.GetBytes(project.GetName());
@@ -282,7 +282,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Xdb
             return aadBlobCreator.ToByteArray();
         }
 
-        private string GetAuthorAttribute(IConfigObject configObject)
+        private string GetAuthorAttribute(IConfigBase configObject)
         {
             Automation.ObjectFrame.ICoreAttributes coreAttributeSet = configObject?.ConfigObject.CoreObject.GetAttributeSet(typeof(Automation.ObjectFrame.ICoreAttributes), false) as Automation.ObjectFrame.ICoreAttributes;
             if (null != coreAttributeSet)
@@ -290,13 +290,13 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Xdb
             return String.Empty;
         }
 
-        private ulong GetCreationTime(IConfigObject configObject)
+        private ulong GetCreationTime(IConfigBase configObject)
         {
             // DateTime ticks are never negative, so the cast to ulong keeps the value.
             return (ulong)configObject.ConfigObject.CoreObject.GetAttribute<DateTime>("Siemens.Automation.ObjectFrame.ICoreAttributes", "CreationTime").Ticks;
         }
 
-        private ulong GetModifiedTime(IConfigObject configObject)
+        private ulong GetModifiedTime(IConfigBase configObject)
         {
             return (ulong)configObject.ConfigObject.CoreObject.GetAttribute<DateTime>("Siemens.Automation.ObjectFrame.ICoreAttributes", "ModifiedTime").Ticks;
         }

@@ -65,7 +65,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Xdb
 			return sizeOfContainerHeader;
 		}
 
-		protected override bool GenerateXdbSdb(IConfigObject module, IList<ISystemDataBlock> sdbCollection)
+		protected override bool GenerateXdbSdb(IConfigBase module, IList<ISystemDataBlock> sdbCollection)
 		{
 			// Returns false for a null or empty collection.
 			if (sdbCollection == null ||

@@ -116,7 +116,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Xdb
 			return true;
 		}
 
-		protected override bool GenerateXdbSdb(IConfigObject module, IList<ISystemDataBlock> sdbCollection)
+		protected override bool GenerateXdbSdb(IConfigBase module, IList<ISystemDataBlock> sdbCollection)
 		{
 			if (sdbCollection == null)
 			{
@@ -222,7 +222,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Xdb
             return 0xFFFF;
         }
 
-        private string GetProjectName(IConfigObject device)
+        private string GetProjectName(IConfigBase device)
         {
             IConfigObject project = device.GetProject();
             AttributeAccessCode residbagdev = new AttributeAccessCode();
