@@ -13,7 +13,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.CpuDisplayPassword
         /// Set once by the constructor. Every property below reads or writes attributes on this one
         /// submodule.
         /// </summary>
-        readonly IConfigObject m_DisplaySubModule = null;
+        readonly IConfigBase m_DisplaySubModule = null;
 
         /// <summary>
         /// Constructor for the <see cref="CpuDisplayPasswordConfigObjectDataAccess" /> class.

@@ -32,7 +32,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
         /// Gets PLC user comment.
         /// </summary>
         /// <returns>PLC user comment.</returns>
-        internal static CoreTextAttribute GetComment(IConfigObject configObject)
+        internal static CoreTextAttribute GetComment(IConfigBase configObject)
         {
             if (configObject == null)
             {
@@ -187,7 +187,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
         /// <summary>
         /// Gets invariant type name of PLC object, static string which identifies each device uniquely
         /// </summary>
-        internal static string GetInvariantTypeName(IConfigObject configObject)
+        internal static string GetInvariantTypeName(IConfigBase configObject)
         {
             string catalogEntry = string.Empty;
             if (configObject != null)

@@ -157,7 +157,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
             return cps;
         }
 
-        internal static IConfigObjectCollection GetCpusFromControllerTarget(IConfigObject controllerTarget)
+        internal static IConfigObjectCollection GetCpusFromControllerTarget(IConfigBase controllerTarget)
         {
             // Unlike the other lookups, a null controller target is not guarded and throws here.
             var device = controllerTarget.GetDevice();

@@ -47,7 +47,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
         /// <summary>
         /// Readonly reference to the CpuCommon interface.
         /// </summary>
-        private readonly IConfigObject m_CpuCommon;
+        private readonly IConfigBase m_CpuCommon;
 
         /// <summary>
         /// Warning message to be displayed.

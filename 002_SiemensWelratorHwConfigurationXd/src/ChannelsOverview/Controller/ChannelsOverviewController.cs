@@ -17,7 +17,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ChannelsOverview.Con
 
         public abstract Dictionary<int, List<IBrowsable>> AssociatedBrowsables { get; }
 
-        public IConfigObject ConfigObject { get; set; }
+        public IConfigBase ConfigObject { get; set; }
 
         /// <summary>
         /// This method  will fetch the number of channels based on Absolute channel number and map the values at each channel

@@ -18,7 +18,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ChannelsOverview.Con
 
         private IList<IPropertyAdapter> m_PropertyAdapters;
 
-        private IConfigObject m_ModuleConfigObject;
+        private IConfigBase m_ModuleConfigObject;
 
         private IChannelsGridDetails m_ChannelProperties;
 

@@ -70,7 +70,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ChannelsOverview.Par
         /// empty name, a failed access or an empty array. Entries that cannot be read are added as
         /// null.
         /// </summary>
-        private static IList<string> GetColumnHeaders(IConfigObject configObject, string parameter)
+        private static IList<string> GetColumnHeaders(IConfigBase configObject, string parameter)
         {
             IList<string> attributes = new List<string>();
             if (!string.IsNullOrEmpty(parameter))

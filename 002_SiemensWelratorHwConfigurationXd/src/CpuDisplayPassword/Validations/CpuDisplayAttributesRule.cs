@@ -10,7 +10,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.CpuDisplayPassword.V
     /// </summary>
     internal class CpuDisplayAttributesRule : IRule
     {
-        private readonly IConfigObject m_Module = null;
+        private readonly IConfigBase m_Module = null;
 
         /// <summary>
         /// Constructor for the <see cref="CpuDisplayAttributesRule"/> class.

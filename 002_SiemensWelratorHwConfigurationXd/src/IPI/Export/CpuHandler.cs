@@ -59,7 +59,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
         /// m_InterfaceModules is never created here, so Childs is null and the export members must
         /// not be called on an instance built this way.
         /// </summary>
-        public CpuHandler(string moduleAttributesName, IConfigObject targetProxy, IIpiUtilityFacade ipiUtilityFacade)
+        public CpuHandler(string moduleAttributesName, IConfigBase targetProxy, IIpiUtilityFacade ipiUtilityFacade)
         {
             var attributeHolder = new AttributeHolder();
             m_ImportTarget = targetProxy.ConfigObject;
@@ -75,7 +75,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
         /// Export constructor. The import handlers, m_ImportTarget and m_IpiUtilityFacade stay
         /// null, so the import and update members must not be called on an instance built this way.
         /// </summary>
-        public CpuHandler(string moduleAttributesName, IConfigObject source)
+        public CpuHandler(string moduleAttributesName, IConfigBase source)
         {
             var attributeHolder = new AttributeHolder();
             m_ModuleAttributesName = moduleAttributesName;
@@ -226,7 +226,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
             IpiUtilities.SetPositionNumberForProxy(cpuProxy, interfaceSubmodulesData);
         }
 
-        private void GetDomainObject(IConfigObject module)
+        private void GetDomainObject(IConfigBase module)
         {
             var objectProvider = m_WorkingContext.DlcResolver.Get<ICoreToDomainObjectSupport>(c_DlcHwTargetProvider);
             var domain = objectProvider.TryGetDomainObject(typeof(IHwTarget), module.ConfigObject.CoreObject);

@@ -17,7 +17,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
     internal class HardwareModulesExporter : IExportValidation
     {
         private string m_IPersistentExpandoAttributesType;
-        private IConfigObject m_Source;
+        private IConfigBase m_Source;
         private IConfigObject m_Target;
         private IIpiUtilityFacade m_IpiUtilityFacade;
         private IHardwareModuleFactory m_HardwareModuleFactory;

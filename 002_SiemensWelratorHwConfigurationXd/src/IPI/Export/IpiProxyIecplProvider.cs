@@ -67,7 +67,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
             // With the separation feature enabled, nothing is added to the exported attributes.
             if (!m_FeatureSet.IsEnabled(c_IecplAttributesSeparationFunctionality))
             {
-                IConfigObject cpuConfigObject = GetConfigObject(module);
+                IConfigBase cpuConfigObject = GetConfigObject(module);
 
                 AddIecplAttributes(attributes, cpuConfigObject);
             }
@@ -111,7 +111,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
 
             if (!m_FeatureSet.IsEnabled(c_IecplAttributesSeparationFunctionality))
             {
-                IConfigObject proxyCpu = GetConfigObject(module);
+                IConfigBase proxyCpu = GetConfigObject(module);
 
                 // The type arguments must match the types used when exporting: int for the
                 // version, long for the checksum.
@@ -121,7 +121,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
             }
         }
 
-        private IConfigObject GetConfigObject(IDomainObject module)
+        private IConfigBase GetConfigObject(IDomainObject module)
         {
             // The provider is resolved by its type-name string, so that constant must stay equal
             // to the real class name.
@@ -133,7 +133,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
             return coreObjectExtensionsWrapper.GetConfigObject(coreObject);
         }
 
-        private void AddIecplAttributes(IAttributes attributes, IConfigObject configObject)
+        private void AddIecplAttributes(IAttributes attributes, IConfigBase configObject)
         {
             // GetNew hands out a fresh code for each read, so IsOkay reflects only the most recent
             // read.

@@ -96,7 +96,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
         /// </summary>
         /// <param name="moduleAttributesName">Module attribute name</param>
         /// <param name="targetProxy">Target where the configuration will be imported</param>
-        public ProfibusCpHandler(string moduleAttributesName, IConfigObject targetProxy)
+        public ProfibusCpHandler(string moduleAttributesName, IConfigBase targetProxy)
         {
             m_ModuleAttributesName = moduleAttributesName;
             m_ImportTarget = targetProxy.ConfigObject;
@@ -108,7 +108,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
         /// <param name="moduleAttributesName">Module attribute name</param>
         /// <param name="moduleNumber">unique module number</param>
         /// <param name="source">Profibus Cp which is to be exported</param>
-        public ProfibusCpHandler(string moduleAttributesName, int moduleNumber, IConfigObject source)
+        public ProfibusCpHandler(string moduleAttributesName, int moduleNumber, IConfigBase source)
         {
             m_ModuleAttributesName = moduleAttributesName;
             m_ModuleNumber = moduleNumber;

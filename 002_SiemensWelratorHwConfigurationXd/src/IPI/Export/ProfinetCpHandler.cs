@@ -101,7 +101,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
         /// </summary>
         /// <param name="moduleAttributesName">Module attribute name</param>
         /// <param name="targetProxy">Target where the configuration will be imported</param>
-        public ProfinetCpHandler(string moduleAttributesName, IConfigObject targetProxy)
+        public ProfinetCpHandler(string moduleAttributesName, IConfigBase targetProxy)
         {
             m_ModuleAttributesName = moduleAttributesName;
             m_ImportTarget = targetProxy.ConfigObject;
@@ -113,7 +113,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
         /// <param name="moduleAttributesName">Module attribute name</param>
         /// <param name="moduleNumber">unique module number</param>
         /// <param name="source">Profinet Cp which is to be exported</param>
-        public ProfinetCpHandler(string moduleAttributesName, int moduleNumber, IConfigObject source)
+        public ProfinetCpHandler(string moduleAttributesName, int moduleNumber, IConfigBase source)
         {
             m_ModuleAttributesName = moduleAttributesName;
             m_ModuleNumber = moduleNumber;

@@ -16,7 +16,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Facade
         /// </summary>
         /// <param name="controllerTarget">Hardware device item.</param>
         /// <returns>Cpu Collection.</returns>
-        IConfigObjectCollection IIpiUtilityFacade.GetCpusFromControllerTarget(IConfigObject controllerTarget)
+        IConfigObjectCollection IIpiUtilityFacade.GetCpusFromControllerTarget(IConfigBase controllerTarget)
         {
             return IpiUtilities.GetCpusFromControllerTarget(controllerTarget);
         }
@@ -26,7 +26,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Facade
         /// </summary>
         /// <param name="controllerTarget">Parent Device.</param>
         /// <returns>Collection of Cp's</returns>
-        IConfigObjectCollection IIpiUtilityFacade.GetCpsFromControllerTarget(IConfigObject controllerTarget)
+        IConfigObjectCollection IIpiUtilityFacade.GetCpsFromControllerTarget(IConfigBase controllerTarget)
         {
             return IpiUtilities.GetCpsFromDevice(controllerTarget);
         }
@@ -36,7 +36,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Facade
         /// </summary>
         /// <param name="configObject">Hardware device item.</param>
         /// <returns>IPI comment attribute.</returns>
-        CoreTextAttribute IIpiUtilityFacade.GetComment(IConfigObject configObject)
+        CoreTextAttribute IIpiUtilityFacade.GetComment(IConfigBase configObject)
         {
             return IpiAttributeUtilities.GetComment(configObject);
         }
@@ -46,7 +46,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Facade
         /// </summary>
         /// <param name="configObject">Hardware device item.</param>
         /// <returns>Invariant type name.</returns>
-        string IIpiUtilityFacade.GetInvariantTypeName(IConfigObject configObject)
+        string IIpiUtilityFacade.GetInvariantTypeName(IConfigBase configObject)
         {
             return IpiAttributeUtilities.GetInvariantTypeName(configObject);
         }
@@ -66,7 +66,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Facade
         /// </summary>
         /// <param name="configObject">Hardware device item.</param>
         /// <returns>Name attribute.</returns>
-        string IIpiUtilityFacade.GetName(IConfigObject configObject)
+        string IIpiUtilityFacade.GetName(IConfigBase configObject)
         {
             return AttributeUtilities.GetName(configObject);
         }

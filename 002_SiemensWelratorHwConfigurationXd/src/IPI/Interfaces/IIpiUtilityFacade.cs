@@ -10,17 +10,17 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Interfaces
     /// </summary>
     internal interface IIpiUtilityFacade
     {
-        IConfigObjectCollection GetCpusFromControllerTarget(IConfigObject controllerTarget);
+        IConfigObjectCollection GetCpusFromControllerTarget(IConfigBase controllerTarget);
         
-        IConfigObjectCollection GetCpsFromControllerTarget(IConfigObject controllerTarget);
+        IConfigObjectCollection GetCpsFromControllerTarget(IConfigBase controllerTarget);
         
-        CoreTextAttribute GetComment(IConfigObject configObject);
+        CoreTextAttribute GetComment(IConfigBase configObject);
         
-        string GetInvariantTypeName(IConfigObject configObject);
+        string GetInvariantTypeName(IConfigBase configObject);
         
         string GetPositionNumberMapping(IConfigObject configObject);
         
-        string GetName(IConfigObject configObject);
+        string GetName(IConfigBase configObject);
         
         /// <summary>
         /// Returns false when the count stored under the given export constant key cannot be read.

@@ -20,7 +20,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Domai
     internal class DefaultWebPagesRole : IDefaultWebPagesRole
     {
         private readonly ICoreObject m_Cpu;
-        private readonly IConfigObject m_ConfigObject;
+        private readonly IConfigBase m_ConfigObject;
         private readonly IHwcnNotificationService m_HwcnNotificationService;
         private readonly IWorkingContext m_WorkingContext;
         private IHwcnCommonCommandFactory m_CommonCommandFactory;

@@ -43,7 +43,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Domai
 			return new BLPropertyAdapter.EnableSystemWebPagesPropertyAdapter(m_NewSystemPagesRole, m_Cpu, Telemetry.WebserverSettingsEventSource.Logger).GetPropertyAdapter(propertyAdapterName);
 		}
 
-		private readonly IConfigObject m_Cpu;
+		private readonly IConfigBase m_Cpu;
 
 		private readonly INewSystemPagesRole m_NewSystemPagesRole;
 

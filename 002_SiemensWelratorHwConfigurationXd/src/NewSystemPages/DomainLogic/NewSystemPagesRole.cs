@@ -19,7 +19,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Domai
     /// </summary>
     internal class NewSystemPagesRole : INewSystemPagesRole, IDisposable
     {
-        private readonly IConfigObject m_Cpu;
+        private readonly IConfigBase m_Cpu;
         private readonly IHwcnNotificationService m_HwcnNotificationService;
 
         private List<IConfigObject> m_InterfaceList;

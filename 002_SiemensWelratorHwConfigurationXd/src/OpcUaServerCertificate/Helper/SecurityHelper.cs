@@ -190,7 +190,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
         /// The raw result is disposed after it has been converted, so callers get a fresh
         /// picker-ready collection, empty when the method returned nothing.
         /// </summary>
-        private static BrowsableCollection ExecutePkiItemPrivateKey(IConfigObject configObject, IMethodData methodData)
+        private static BrowsableCollection ExecutePkiItemPrivateKey(IConfigBase configObject, IMethodData methodData)
         {
             if (methodData.Name != PkiContainerCacheMethods.GenericMethodGetPkiItemList)
                 throw new InvalidOperationException("Invalid Method name '" + methodData.Name + "'!. Please use the Method name 'GenericMethodGetPkiItemList' instead.");
@@ -223,7 +223,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
         /// The result is returned unconverted and undisposed, so it may be null when the return
         /// value is not a BrowsableCollection.
         /// </summary>
-        internal static BrowsableCollection GetSourceCertificates(IConfigObject configObject, CertificateKeyType certificateKeyType)
+        internal static BrowsableCollection GetSourceCertificates(IConfigBase configObject, CertificateKeyType certificateKeyType)
         {
             var methodData = configObject.ConfigObject.HwcnBasicsFacade.CreateMethodData();
             methodData.Name = PkiContainerCacheMethods.GenericMethodGetPkiItemList;

@@ -13,7 +13,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaUserManagement.
     {
         private readonly string m_AttributeName;
 
-        private readonly IConfigObject m_OpcUaSubmodule;
+        private readonly IConfigBase m_OpcUaSubmodule;
 
         /// <summary>
         /// Both attributes share this message, so the caller cannot tell which one is disabled.

@@ -434,7 +434,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Ldb
         /// <param name="headModule">The headModule<see cref="IConfigObject"/></param>
         /// <param name="node">The node<see cref="IConfigObject"/></param>
         /// <returns>The <see cref="IConfigObject"/></returns>
-        private IConfigObject GetSlaveInterfaceAndNode(IConfigBase headModule, ref IConfigObject node)
+        private IConfigBase GetSlaveInterfaceAndNode(IConfigBase headModule, ref IConfigObject node)
         {
             IMethodData md = headModule.ConfigObject.HwcnBasicsFacade.CreateMethodData();
 
@@ -486,7 +486,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Ldb
             foreach (IConfigBase headModule in this.m_HeadModules)
             {
                 IConfigObject node = null;
-                IConfigObject slaveInterface = this.GetSlaveInterfaceAndNode(headModule, ref node);
+                IConfigBase slaveInterface = this.GetSlaveInterfaceAndNode(headModule, ref node);
                 DpSlave dpSlave = new DpSlave();
                 int inLengthAll = 0;
                 int sizeOfSubBlock = 0;

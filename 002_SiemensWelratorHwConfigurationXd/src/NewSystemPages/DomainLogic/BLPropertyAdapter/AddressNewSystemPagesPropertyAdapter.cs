@@ -21,7 +21,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Domai
         private readonly IHwcnSubscriptionDetails m_HwcnSubscriptionForNodeClusterUsed;
         private readonly IHwcnSubscriptionDetails m_HwcnSubscriptionForNodeClusterIPAddress;
 
-        public AddressNewSystemPagesPropertyAdapter(INewSystemPagesRole newSystemPagesRole, IConfigObject cpuModule)
+        public AddressNewSystemPagesPropertyAdapter(INewSystemPagesRole newSystemPagesRole, IConfigBase cpuModule)
         {
             m_NewSystemPagesRole = newSystemPagesRole;
             m_CpuModule = cpuModule.ConfigObject.CoreObject;

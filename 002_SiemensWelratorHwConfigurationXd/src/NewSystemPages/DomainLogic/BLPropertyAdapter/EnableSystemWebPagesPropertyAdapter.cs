@@ -33,7 +33,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Domai
         /// <param name="newSystemPagesRole"></param>
         /// <param name="cpu"></param>
         /// <param name="webserverSetingsLogger"></param>
-        public EnableSystemWebPagesPropertyAdapter(INewSystemPagesRole newSystemPagesRole, IConfigObject cpu, IWebserverSettingsLogger webserverSetingsLogger)
+        public EnableSystemWebPagesPropertyAdapter(INewSystemPagesRole newSystemPagesRole, IConfigBase cpu, IWebserverSettingsLogger webserverSetingsLogger)
         {
             m_NewSystemPagesRole = newSystemPagesRole;
             m_Cpu = cpu.ConfigObject.CoreObject;

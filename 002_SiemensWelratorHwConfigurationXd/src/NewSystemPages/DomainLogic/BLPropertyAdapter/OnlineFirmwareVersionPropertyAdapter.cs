@@ -19,7 +19,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Domai
         private readonly IHwcnNotificationService m_HwcnNotificationService;
         private readonly IHwcnSubscriptionDetails m_HwcnSubscriptionDetails;
 
-        internal OnlineFirmwareVersionPropertyAdapter(INewSystemPagesRole newSystemPagesRole, IConfigObject cpuModule)
+        internal OnlineFirmwareVersionPropertyAdapter(INewSystemPagesRole newSystemPagesRole, IConfigBase cpuModule)
         {
             m_NewSystemPagesRole = newSystemPagesRole;
             m_CpuModule = cpuModule.ConfigObject.CoreObject;
