@@ -3,5 +3,14 @@ namespace Siemens.Automation.DomainServices.StructureProvider.TypeSystem
 {
     public class ArrayRankBound
     {
+        public ArrayRankBound(int lower, int upper)
+        {
+            Lower = lower;
+            Upper = upper;
+        }
+
+        public int Lower { get; }
+
+        public int Upper { get; }
     }
 }

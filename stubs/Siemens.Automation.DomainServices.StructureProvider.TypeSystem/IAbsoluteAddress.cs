@@ -5,5 +5,6 @@ namespace Siemens.Automation.DomainServices.StructureProvider.TypeSystem
     {
         bool IsValidGenericAddress { get; }
         bool IsValidTypeSafeAddress { get; }
+        IAddressGeneric GenericAddress { get; }
     }
 }

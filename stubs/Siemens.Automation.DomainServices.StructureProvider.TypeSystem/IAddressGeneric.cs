@@ -3,5 +3,6 @@ namespace Siemens.Automation.DomainServices.StructureProvider.TypeSystem
 {
     public interface IAddressGeneric
     {
+        string Target { get; }
     }
 }

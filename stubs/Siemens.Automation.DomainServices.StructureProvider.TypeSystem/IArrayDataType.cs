@@ -4,5 +4,6 @@ namespace Siemens.Automation.DomainServices.StructureProvider.TypeSystem
     public interface IArrayDataType
     {
         IDataType Type { get; }
+        System.Collections.Generic.IReadOnlyList<ArrayRankBound> Bounds { get; }
     }
 }

@@ -3,5 +3,13 @@ namespace Siemens.Automation.DomainServices.StructureProvider.TypeSystem
 {
     public interface IDataType
     {
+        bool IsArray { get; }
+        bool IsElementary { get; }
+        bool IsString { get; }
+        bool IsStruct { get; }
+        bool HasCtsDataType { get; }
+        IArrayDataType Array { get; }
+        IStructDataType Struct { get; }
+        ICtsDataType CtsDataType { get; }
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.DomainServices.StructureProvider
 {
     public interface IMLString
     {
+        string this[System.Globalization.CultureInfo cultureInfo] { get; }
     }
 }

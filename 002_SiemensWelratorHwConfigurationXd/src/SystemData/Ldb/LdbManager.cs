@@ -641,7 +641,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Ldb
         /// <param name="methodName">The methodName<see cref="string"/></param>
         /// <param name="dataBlock">The dataBlock<see cref="byte[]"/></param>
         /// <returns>The <see cref="int"/></returns>
-        private int GetSlaveBlock(IConfigObject headModule, IMethodData md, string methodName, ref byte[] dataBlock)
+        private int GetSlaveBlock(IConfigBase headModule, IMethodData md, string methodName, ref byte[] dataBlock)
         {
             md.Name = methodName;
 
