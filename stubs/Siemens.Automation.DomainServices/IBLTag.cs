@@ -3,5 +3,11 @@ namespace Siemens.Automation.DomainServices
 {
     public interface IBLTag
     {
+        string Name { get; }
+        string Value { get; }
+        Siemens.Automation.ObjectFrame.ICoreObject TagTable { get; }
+        string DataTypeName { get; }
+        IBLDataType DataType { get; }
+        IAddressDescriptor LogicalAddressDescriptor { get; }
     }
 }
