@@ -3,5 +3,6 @@ namespace Siemens.Automation.UI.Controls
 {
     public class GroupBox : System.Windows.Forms.GroupBox
     {
+        public GroupBoxStyles GroupBoxStyle { get; set; }
     }
 }
