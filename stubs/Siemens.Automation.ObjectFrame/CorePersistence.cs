@@ -39,5 +39,21 @@ namespace Siemens.Automation.ObjectFrame
 
         public Filter.IQueryExpression CreateObjectQuery(Filter.ObjectReferenceExpression select, Filter.Iterator[] iterators, Filter.FilterCondition filter, Filter.SortCondition sort)
             => m_ProjectContext.CreateObjectQuery(select, iterators, filter, sort);
+
+        CommonServices.Transactions.Transaction m_ActiveTransaction;
+
+        public bool IsTransactionActive => m_ActiveTransaction != null;
+
+        public CommonServices.Transactions.Transaction BeginTransaction()
+        {
+            CommonServices.Transactions.Transaction transaction = null;
+            transaction = new CommonServices.Transactions.Transaction(() =>
+            {
+                if (m_ActiveTransaction == transaction)
+                    m_ActiveTransaction = null;
+            });
+            m_ActiveTransaction = transaction;
+            return transaction;
+        }
     }
 }

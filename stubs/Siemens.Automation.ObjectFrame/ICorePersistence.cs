@@ -20,5 +20,11 @@ namespace Siemens.Automation.ObjectFrame
         ICoreObjectCollection CreateCoreObjectCollection();
 
         Filter.IQueryExpression CreateObjectQuery(Filter.ObjectReferenceExpression select, Filter.Iterator[] iterators, Filter.FilterCondition filter, Filter.SortCondition sort);
+
+        /// <summary>Whether a transaction begun on this persistence is still open.</summary>
+        bool IsTransactionActive { get; }
+
+        /// <summary>Opens a transaction; it stays active until its Commit.</summary>
+        CommonServices.Transactions.Transaction BeginTransaction();
     }
 }
