@@ -37,5 +37,11 @@ namespace Siemens.Automation.CommonServices
         None,
         Tile,
         preferSummary,
+        Detail,
+        SingleDialog,
+        AllObligatory,
+        DialogAndLog,
+        Modal,
+        ShowInUi,
     }
 }
