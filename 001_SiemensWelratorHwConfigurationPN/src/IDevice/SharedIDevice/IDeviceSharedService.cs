@@ -378,11 +378,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice
             // open.
             switch (iPositionNumber)
             {
-                case AttributeValues.VirtualSlavePositionNumbers.Remote:
+                case AttributeValues.VirtualSlavePositionNumbers.RemoteVirtualSlave:
                     // PositionNumber is 0 => virtualSlave is remote
                     slaveSid = new RemoteVirtualSlaveSID(virtualSlave);
                     return true;
-                case AttributeValues.VirtualSlavePositionNumbers.Local:
+                case AttributeValues.VirtualSlavePositionNumbers.LocalVirtualSlave:
                     // PositionNumber is 1 => virtualSlave is local
                     slaveSid = new LocalVirtualSlaveSID(virtualSlave);
                     return true;
