@@ -13,13 +13,13 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.CpuDisplayPassword
         /// Set once by the constructor. Every property below reads or writes attributes on this one
         /// submodule.
         /// </summary>
-        readonly IConfigObject m_DisplaySubModule = null;
+        readonly IConfigBase m_DisplaySubModule = null;
 
         /// <summary>
         /// Constructor for the <see cref="CpuDisplayPasswordConfigObjectDataAccess" /> class.
         /// </summary>
         /// <param name="displaySubModule">The display sub module of the CPU.</param>
-        internal CpuDisplayPasswordConfigObjectDataAccess(IConfigObject displaySubModule)
+        internal CpuDisplayPasswordConfigObjectDataAccess(IConfigBase displaySubModule)
         {
             this.m_DisplaySubModule = displaySubModule;
         }

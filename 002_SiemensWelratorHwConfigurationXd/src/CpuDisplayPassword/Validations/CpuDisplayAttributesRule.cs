@@ -10,13 +10,13 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.CpuDisplayPassword.V
     /// </summary>
     internal class CpuDisplayAttributesRule : IRule
     {
-        private readonly IConfigObject m_Module = null;
+        private readonly IConfigBase m_Module = null;
 
         /// <summary>
         /// Constructor for the <see cref="CpuDisplayAttributesRule"/> class.
         /// </summary>
         /// <param name="module">CPU display module.</param>
-        public CpuDisplayAttributesRule(IConfigObject module)
+        public CpuDisplayAttributesRule(IConfigBase module)
         {
             // A null module is rejected at construction, so Validate can read attributes without
             // checking.

@@ -101,7 +101,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
         /// </summary>
         /// <param name="moduleAttributesName">Module attribute name</param>
         /// <param name="targetProxy">Target where the configuration will be imported</param>
-        public ProfinetCpHandler(string moduleAttributesName, IConfigObject targetProxy)
+        public ProfinetCpHandler(string moduleAttributesName, IConfigBase targetProxy)
         {
             m_ModuleAttributesName = moduleAttributesName;
             m_ImportTarget = targetProxy.ConfigObject;
@@ -113,7 +113,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
         /// <param name="moduleAttributesName">Module attribute name</param>
         /// <param name="moduleNumber">unique module number</param>
         /// <param name="source">Profinet Cp which is to be exported</param>
-        public ProfinetCpHandler(string moduleAttributesName, int moduleNumber, IConfigObject source)
+        public ProfinetCpHandler(string moduleAttributesName, int moduleNumber, IConfigBase source)
         {
             m_ModuleAttributesName = moduleAttributesName;
             m_ModuleNumber = moduleNumber;
@@ -250,7 +250,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
         /// <param name="profinetCpdata">The profinet cp data.</param>
         /// <param name="cpu">The CPU.</param>
         /// <returns> IConfigBase obj of rack</returns>
-        private IConfigBase GetRack(IDictionary<string, object> profinetCpdata, IConfigObject cpu)
+        private IConfigBase GetRack(IDictionary<string, object> profinetCpdata, IConfigBase cpu)
         {
             object rackPositionNumber;
             if (!profinetCpdata.TryGetValue("RackPositionNumber", out rackPositionNumber))
@@ -265,7 +265,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
         /// Processes the child object.
         /// </summary>
         /// <param name="cp">The cp.</param>
-        private void ProcessChildObjects(IConfigObject cp)
+        private void ProcessChildObjects(IConfigBase cp)
         {
             IList<IConfigBase> interfaceSubmoduleList = IpiUtilities.GetInterfaceSubmodule(cp);
 

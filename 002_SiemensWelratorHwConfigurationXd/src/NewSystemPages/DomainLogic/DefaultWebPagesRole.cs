@@ -20,7 +20,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Domai
     internal class DefaultWebPagesRole : IDefaultWebPagesRole
     {
         private readonly ICoreObject m_Cpu;
-        private readonly IConfigObject m_ConfigObject;
+        private readonly IConfigBase m_ConfigObject;
         private readonly IHwcnNotificationService m_HwcnNotificationService;
         private readonly IWorkingContext m_WorkingContext;
         private IHwcnCommonCommandFactory m_CommonCommandFactory;
@@ -29,7 +29,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Domai
         private IEnumerable<IWebApplicationData> m_WebApplications;
         private IWebApplicationData m_DefaultWebApplication;
 
-        internal DefaultWebPagesRole(IConfigObject cpu)
+        internal DefaultWebPagesRole(IConfigBase cpu)
         {
             if (cpu == null)
             {

@@ -10,7 +10,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Domai
 	/// </summary>
 	internal class NewSystemPagesAdapterFactory : INewSystemPagesAdapterFactory
 	{
-		internal NewSystemPagesAdapterFactory(INewSystemPagesRole newSystemPagesRole, IDefaultWebPagesRole defaultWebPagesRole, IConfigObject cpu)
+		internal NewSystemPagesAdapterFactory(INewSystemPagesRole newSystemPagesRole, IDefaultWebPagesRole defaultWebPagesRole, IConfigBase cpu)
 		{
 			m_Cpu = (cpu ?? throw new ArgumentNullException(nameof(cpu)));
 			m_NewSystemPagesRole = (newSystemPagesRole ?? throw new ArgumentNullException(nameof(newSystemPagesRole)));
@@ -43,7 +43,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Domai
 			return new BLPropertyAdapter.EnableSystemWebPagesPropertyAdapter(m_NewSystemPagesRole, m_Cpu, Telemetry.WebserverSettingsEventSource.Logger).GetPropertyAdapter(propertyAdapterName);
 		}
 
-		private readonly IConfigObject m_Cpu;
+		private readonly IConfigBase m_Cpu;
 
 		private readonly INewSystemPagesRole m_NewSystemPagesRole;
 

@@ -19,7 +19,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Domai
     /// </summary>
     internal class NewSystemPagesRole : INewSystemPagesRole, IDisposable
     {
-        private readonly IConfigObject m_Cpu;
+        private readonly IConfigBase m_Cpu;
         private readonly IHwcnNotificationService m_HwcnNotificationService;
 
         private List<IConfigObject> m_InterfaceList;
@@ -27,7 +27,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Domai
 
         private readonly bool m_IsRedundant;
 
-        internal NewSystemPagesRole(IConfigObject cpu)
+        internal NewSystemPagesRole(IConfigBase cpu)
         {
             m_Cpu = cpu;
             // This must be set before the registration calls, because choosing the modules and

@@ -13,7 +13,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaUserManagement.
     {
         private readonly string m_AttributeName;
 
-        private readonly IConfigObject m_OpcUaSubmodule;
+        private readonly IConfigBase m_OpcUaSubmodule;
 
         /// <summary>
         /// Both attributes share this message, so the caller cannot tell which one is disabled.
@@ -28,7 +28,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaUserManagement.
         /// </summary>
         /// <param name="attributeName">Attribute to get the status</param>
         /// <param name="opcUaSubmodule">OPCUA Submodule on which user operation is going on.</param>
-        internal OpcUaUserManagementAttributeRule(string attributeName, IConfigObject opcUaSubmodule)
+        internal OpcUaUserManagementAttributeRule(string attributeName, IConfigBase opcUaSubmodule)
         {
             if (string.IsNullOrEmpty(attributeName))
             {

@@ -389,7 +389,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Ldb
         /// </summary>
         /// <param name="cp">The cp<see cref="IConfigObject"/></param>
         /// <returns>The <see cref="string"/></returns>
-        private string GetLdbFilePath(IConfigObject cp)
+        private string GetLdbFilePath(IConfigBase cp)
         {
             string fileName = null;
 
@@ -434,7 +434,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Ldb
         /// <param name="headModule">The headModule<see cref="IConfigObject"/></param>
         /// <param name="node">The node<see cref="IConfigObject"/></param>
         /// <returns>The <see cref="IConfigObject"/></returns>
-        private IConfigObject GetSlaveInterfaceAndNode(IConfigObject headModule, ref IConfigObject node)
+        private IConfigBase GetSlaveInterfaceAndNode(IConfigBase headModule, ref IConfigObject node)
         {
             IMethodData md = headModule.ConfigObject.HwcnBasicsFacade.CreateMethodData();
 
@@ -486,7 +486,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Ldb
             foreach (IConfigBase headModule in this.m_HeadModules)
             {
                 IConfigObject node = null;
-                IConfigObject slaveInterface = this.GetSlaveInterfaceAndNode(headModule, ref node);
+                IConfigBase slaveInterface = this.GetSlaveInterfaceAndNode(headModule, ref node);
                 DpSlave dpSlave = new DpSlave();
                 int inLengthAll = 0;
                 int sizeOfSubBlock = 0;
@@ -641,7 +641,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Ldb
         /// <param name="methodName">The methodName<see cref="string"/></param>
         /// <param name="dataBlock">The dataBlock<see cref="byte[]"/></param>
         /// <returns>The <see cref="int"/></returns>
-        private int GetSlaveBlock(IConfigObject headModule, IMethodData md, string methodName, ref byte[] dataBlock)
+        private int GetSlaveBlock(IConfigBase headModule, IMethodData md, string methodName, ref byte[] dataBlock)
         {
             md.Name = methodName;
 
