@@ -5,5 +5,8 @@ namespace Siemens.Automation.ProjectManager
     {
         string DirectoryPath { get; }
         string Name { get; }
+
+        /// <summary>Raised after the project was saved under another name or in another folder.</summary>
+        event System.EventHandler<TiaProjectEventArgs> SavedAs;
     }
 }

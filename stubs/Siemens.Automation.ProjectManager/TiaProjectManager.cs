@@ -27,6 +27,8 @@ namespace Siemens.Automation.ProjectManager
 
             public string Name { get; }
             public string DirectoryPath { get; }
+
+            public event System.EventHandler<TiaProjectEventArgs> SavedAs;
         }
     }
 }

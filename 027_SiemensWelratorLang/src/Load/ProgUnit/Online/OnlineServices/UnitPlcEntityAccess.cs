@@ -22,7 +22,7 @@ namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.OnlineServices
     using Siemens.Welrator.Lang.ProgUnit.DOLInternal;
     using FeatureToggles = Siemens.Welrator.Lang.SharedServices.FeatureToggles;
     using BlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass;
-    using PlcBlockClass = Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal.BlockClass;
+    using PlcBlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass; // the loader keeps its block classes in this enum (VelvoTroBlockEntity)
     using SwUnitReferenceTargetType = Siemens.Welrator.Lang.ProgUnit.DOLExternal.SwUnitReferenceTargetType;
     using PlcUnitReferenceTargetType = Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal.SwUnitReferenceTargetType;
 

@@ -34,10 +34,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.ToolWindows.MonitoringS
 		/// <summary>
 		///   The support for additional features in <see cref="BrowsableGridCreator"/>.
 		/// </summary>
-		private const BrowsableGridSupport.Supports c_GridSupports =
-			  BrowsableGridSupport.Supports.UndoRedo
-			| BrowsableGridSupport.Supports.ColumnChooser
-			| BrowsableGridSupport.Supports.PropertyGrid;
+		private const Automation.FrameApplication.BrowsableGridSupport.Supports c_GridSupports =
+			  Automation.FrameApplication.BrowsableGridSupport.Supports.UndoRedo
+			| Automation.FrameApplication.BrowsableGridSupport.Supports.ColumnChooser
+			| Automation.FrameApplication.BrowsableGridSupport.Supports.PropertyGrid;
 
 		/// <summary>
 		///   The command dispatcher, which handles the commands of the view.

@@ -1,0 +1,34 @@
+// Stands in for the host framework's Siemens.Automation.OMSPlus.Managed class ProxyRoot, as the PLC languages name it.
+namespace Siemens.Automation.OMSPlus.Managed
+{
+    /// <summary>Root of a local (proxy) object tree whose objects take ids from a set range.</summary>
+    public class ProxyRoot : System.IDisposable
+    {
+        private uint m_NextRid;
+        private uint m_LastRid;
+
+        /// <summary>Sets the range the ids of new objects come from.</summary>
+        public void SetRIDRange(uint firstRid, uint lastRid)
+        {
+            m_NextRid = firstRid;
+            m_LastRid = lastRid;
+        }
+
+        /// <summary>Creates a child object of the given class; fails once the id range is used up.</summary>
+        public Error CreateChildObject(Rid classRid, ref Object newObject, Composition composition, ObjectPlacement placement, Rid compositionRid)
+        {
+            if (m_NextRid >= m_LastRid)
+            {
+                return new Error { CodeNumber = 1 };
+            }
+
+            m_NextRid++;
+            newObject = new Object();
+            return new Error();
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}
