@@ -1083,7 +1083,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DPPA
             IMethodData method = MastersystemOfInterface.HwcnBasicsFacade.CreateMethodData();
             method.Name = Constants.Methods.GetUsedPositionNumbers;
             method.Arguments[Constants.ArgNames.Object] = MastersystemOfInterface;
-            method.Arguments[Constants.ArgNames.TypeOfObject] = Constants.Methods.GenerateNumber.Types.MasterSystem;
+            method.Arguments[Constants.ArgNames.TypeOfObject] = BusinessLogic.Constants.Methods.GenerateNumber.Types.MasterSystem;
             // Returns null when the call fails or reports false; SetMasterSystemNumber then leaves
             // the number unchanged.
             if (MastersystemOfInterface.BaseActions.CallMethod(method) && (bool)method.ReturnValue)

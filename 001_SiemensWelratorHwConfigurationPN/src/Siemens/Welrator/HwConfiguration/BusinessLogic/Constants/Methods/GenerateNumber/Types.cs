@@ -3,6 +3,8 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Methods.Gener
     /// <summary>Kinds of object the number generator gives numbers to.</summary>
     public enum Types
     {
-        MasterSystemMasterMode
+        MasterSystemMasterMode,
+
+        MasterSystem
     }
 }
