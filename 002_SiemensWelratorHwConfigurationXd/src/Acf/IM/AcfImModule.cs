@@ -330,7 +330,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
             ICreateActionData data = (ICreateActionData)e.ActionData;
 
             // NotNow is treated like OK so a deferred create still gets its post-create step.
-            if ((ActionReturnCode.OK == data.ReturnCode) ||
+            if ((ActionReturnCode.Okay == data.ReturnCode) ||
                 (ActionReturnCode.NotNow == data.ReturnCode))
             {
                 e.ActionManager.RegisterForStep((int)ActionSteps.PostCreate, new ActionStepCallback(CreateFinal));
@@ -338,7 +338,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
             else
             {
                 // Any other code is forced to NotOK, turning earlier warnings into a failure.
-                data.ReturnCode = ActionReturnCode.NotOK;
+                data.ReturnCode = ActionReturnCode.NotOk;
             }
         }
 
@@ -346,7 +346,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
         {
             IPasteActionData data = (IPasteActionData)e.ActionData;
 
-            if ((ActionReturnCode.OK == data.ReturnCode) ||
+            if ((ActionReturnCode.Okay == data.ReturnCode) ||
                 (ActionReturnCode.NotNow == data.ReturnCode))
             {
                 // Returning false from CanMoveOrCopy vetoes the whole copy through the shared
@@ -357,7 +357,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
                 }
                 else
                 {
-                    data.ReturnCode = ActionReturnCode.NotOK;
+                    data.ReturnCode = ActionReturnCode.NotOk;
                 }
             }
         }
@@ -379,7 +379,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
         {
             IPasteActionData data = (IPasteActionData)e.ActionData;
 
-            if ((ActionReturnCode.OK == data.ReturnCode) || ( ActionReturnCode.NotNow == data.ReturnCode ))
+            if ((ActionReturnCode.Okay == data.ReturnCode) || ( ActionReturnCode.NotNow == data.ReturnCode ))
             {
                 if ( this.CanMoveOrCopy( data ) )
                 {
@@ -393,7 +393,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
                 }
                 else
                 {
-                    data.ReturnCode = ActionReturnCode.NotOK;
+                    data.ReturnCode = ActionReturnCode.NotOk;
                 }
             }
 

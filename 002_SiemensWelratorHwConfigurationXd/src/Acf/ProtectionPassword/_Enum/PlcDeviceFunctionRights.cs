@@ -16,6 +16,14 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
         /// <summary>
         /// Refers to OPC UA user account with "Limited" permission to handle certificates only.
         /// </summary>
-        UmacFunctionRightManageCertificates = 3
+        UmacFunctionRightManageCertificates = 3,
+        /// <summary>
+        /// The device function rights of the PLC's protection levels (full access including failsafe, full, read
+        /// and HMI access), named by their text "PlcDeviceFunctionRights." + member name.
+        /// </summary>
+        ProtectionLevelFailsafeAccess = 4,
+        ProtectionLevelFullAccess = 5,
+        ProtectionLevelReadAccess = 6,
+        ProtectionLevelHMIAccess = 7
     }
 }

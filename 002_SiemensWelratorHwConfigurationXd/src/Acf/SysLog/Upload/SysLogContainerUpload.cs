@@ -227,8 +227,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.Upload
                 if (transportType == TransportType.TLS_V1_3)
                 {
                     connectionServerInfo.UiTransportType = clientCertificateIdValue != 0
-                        ? SysLogTransportProtocolTypes.MutualAuthentication
-                        : SysLogTransportProtocolTypes.ServerAuthentication;
+                        ? SysLogTransportProtocolTypes.TLSServerAndClientAuthentication
+                        : SysLogTransportProtocolTypes.TLSOnlyServerAuthentication;
                     // Auto-accept is on only when no trusted certificate ids were read, including
                     // when reading them failed and an empty array came back. The flag lives on the
                     // container, so the last server processed decides its final value.

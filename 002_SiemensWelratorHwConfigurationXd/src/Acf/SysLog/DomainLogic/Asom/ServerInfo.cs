@@ -70,8 +70,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLog
             {
                 // Both TLS choices map to the TLS 1.3 transport value; any unknown protocol number
                 // maps to InValid.
-                case Constant.SysLogTransportProtocolTypes.TLS_V1_2:
-                case Constant.SysLogTransportProtocolTypes.TLS_V1_3:
+                case Constant.SysLogTransportProtocolTypes.TLSServerAndClientAuthentication:
+                case Constant.SysLogTransportProtocolTypes.TLSOnlyServerAuthentication:
                     m_TransportType = TransportType.TLS_V1_3;
                     break;
 
