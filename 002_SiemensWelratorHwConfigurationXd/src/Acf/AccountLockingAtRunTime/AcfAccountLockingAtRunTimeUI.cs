@@ -58,7 +58,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AccountLockingAt
 
             if (actions != null)
             {
-                actions.RegisterForEditAction(new[] { NodeTypeNames.PropertyPage, NodeTypeNames.EmbeddedPropertyPage }, EditInit);
+                actions.RegisterForEditAction(new[] { EditModeValue.PropertyPage, EditModeValue.EmbeddedPropertyPage }, EditInit);
                 actions.RegisterMulticastMethod("GetSelectedPropertiesForCommonCommand", 5000, GetAccountLockingAtRuntimeSelectedProperties);
                 actions.ExchangeInit += OnExchangeInit;
             }
@@ -80,7 +80,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AccountLockingAt
             {
                 // These must match the registrations in InitAcf: the same node types, and the same
                 // method name and priority 5000 for the multicast.
-                m_CpuCommon.ConfigObject.BaseActions.UnregisterForEditAction(new[] { NodeTypeNames.PropertyPage, NodeTypeNames.EmbeddedPropertyPage }, EditInit);
+                m_CpuCommon.ConfigObject.BaseActions.UnregisterForEditAction(new[] { EditModeValue.PropertyPage, EditModeValue.EmbeddedPropertyPage }, EditInit);
                 m_CpuCommon.ConfigObject.BaseActions.ExchangeInit -= OnExchangeInit;
                 actions.UnregisterMulticastMethod("GetSelectedPropertiesForCommonCommand", 5000, GetAccountLockingAtRuntimeSelectedProperties);
             }

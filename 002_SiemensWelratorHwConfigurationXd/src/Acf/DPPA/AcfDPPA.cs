@@ -83,7 +83,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DPPA
         /// <summary>
         /// Edit modes for which EditFinalize locks the subnet and address controls.
         /// </summary>
-        private static readonly string[] s_EditModes = new[] { ActionEditMode.PropertyPage, ActionEditMode.EmbeddedPropertyPage, ActionEditMode.PropertiesForTable, ActionEditMode.RequestPropertyPageContent, ActionEditMode.AccessRestrictedProperties };
+        private static readonly string[] s_EditModes = new[] { EditModeValue.PropertyPage, EditModeValue.EmbeddedPropertyPage, EditModeValue.PropertiesForTable, EditModeValue.RequestPropertyPageContent, EditModeValue.AccessRestrictedProperties };
 
         /// <summary>
         /// Initializes a new instance of the <see cref="AcfDPPA" /> class.

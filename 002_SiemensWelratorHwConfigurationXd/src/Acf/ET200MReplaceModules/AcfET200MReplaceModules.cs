@@ -48,7 +48,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
                 IBaseActions actions = mgr.ConfigObject.BaseActions;
                 if (actions != null)
                 {
-                    string[] tables = new string[]{PredefinedEditModes.PropertyPage, PredefinedEditModes.EmbeddedPropertyPage}; 
+                    string[] tables = new string[]{EditModeValue.PropertyPage, EditModeValue.EmbeddedPropertyPage}; 
                     // complete action registration
                     m_ConfigObject.BaseActions.RegisterForEditAction(tables, EditInit);
                     // All three multicast handlers share priority 5000, and PrepareRemove
@@ -101,7 +101,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
             actions = ((IConfigObject)m_AcfManager).BaseActions;
             if (actions == null)
                 return;
-            string[] tables = new string[] { PredefinedEditModes.PropertyPage, PredefinedEditModes.EmbeddedPropertyPage }; 
+            string[] tables = new string[] { EditModeValue.PropertyPage, EditModeValue.EmbeddedPropertyPage }; 
             // complete action registration
             m_ConfigObject.BaseActions.UnregisterForEditAction(tables, EditInit);
             ConfigObject.BaseActions.UnregisterMethod(PredefinedMethodNames.ProcessPrintAnchor);
@@ -126,7 +126,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
             if (editActionData == null)
                 return;
            
-            if (editActionData.EditMode == PredefinedEditModes.EmbeddedPropertyPage || editActionData.EditMode == PredefinedEditModes.PropertyPage)
+            if (editActionData.EditMode == EditModeValue.EmbeddedPropertyPage || editActionData.EditMode == EditModeValue.PropertyPage)
             {
                 // A true result opens the "Module parameters" page, a false result the "Module
                 // parameters disabled" page.

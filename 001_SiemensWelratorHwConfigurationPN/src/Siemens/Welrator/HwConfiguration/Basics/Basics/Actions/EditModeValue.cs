@@ -6,5 +6,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         public const string PropertyPage = "PropertyPage";
 
         public const string EmbeddedPropertyPage = "EmbeddedPropertyPage";
+
+        public const string PropertiesForTable = "PropertiesForTable";
+
+        public const string RequestPropertyPageContent = "RequestPropertyPageContent";
+
+        public const string AccessRestrictedProperties = "AccessRestrictedProperties";
     }
 }
