@@ -167,11 +167,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
                 if (ET200MReplaceModulesConsistencyChecker.IsEnabled(m_ConfigObject))
                 {
                     if (!dpm_isDatabyteRoutePresent)
-                        data.Log(errorModule, DialogResourceNames.ReplaceModulesFeedbackService, DialogResourceNames.CC_ACFREPLACEMODULESERROR1,
+                        data.Log(errorModule, ET200MReplaceModuleConstants.ReplaceModulesFeedbackService, DialogResourceNames.CC_ACFREPLACEMODULESERROR1,
                             new MessageCellParameters(null, null), string.Empty);
                     
                     if (!dpm_arePotMissingConfigOrStationFailuresDisabled)
-                        data.Log(errorModule, DialogResourceNames.ReplaceModulesFeedbackService, DialogResourceNames.CC_ACFREPLACEMODULESERROR2,
+                        data.Log(errorModule, ET200MReplaceModuleConstants.ReplaceModulesFeedbackService, DialogResourceNames.CC_ACFREPLACEMODULESERROR2,
                             new MessageCellParameters(null, null), string.Empty);
                     
                 }
@@ -269,7 +269,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
             }
 
             if (data != null)
-                data.Log(errorModule==null? base.AcfManager.ConfigObject:errorModule, DialogResourceNames.ReplaceModulesFeedbackService, messageId, new MessageCellParameters(null, parameters), null);
+                data.Log(errorModule==null? base.AcfManager.ConfigObject:errorModule, ET200MReplaceModuleConstants.ReplaceModulesFeedbackService, messageId, new MessageCellParameters(null, parameters), null);
 
             
         }

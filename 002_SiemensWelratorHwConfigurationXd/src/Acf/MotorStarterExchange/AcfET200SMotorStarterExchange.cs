@@ -51,7 +51,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MotorStarterExch
             {
                 // hook into the exchange notifications
                 ba.RegisterMulticastMethod(
-                    BaseActionsMethods.CheckExchangeAvailable,
+                    PredefinedMethodNames.CheckExchangeAvailable,
                     4000,
                     GenericMethodCheckExchangeAvailable);
                 ba.ExchangeInit += OnExchangeInit;
@@ -119,7 +119,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MotorStarterExch
             {
                 // remove notification
                 ba.UnregisterMulticastMethod(
-                    BaseActionsMethods.CheckExchangeAvailable,
+                    PredefinedMethodNames.CheckExchangeAvailable,
                     4000,
                     GenericMethodCheckExchangeAvailable);
                 ba.ExchangeInit -= OnExchangeInit;

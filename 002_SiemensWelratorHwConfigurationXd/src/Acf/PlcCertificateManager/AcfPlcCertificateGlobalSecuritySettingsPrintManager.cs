@@ -51,7 +51,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.PlcCertificateMa
                 // AcfPlcDeviceCertificatesPrintManager registers ProcessPrintAnchor with the same
                 // priority 5000.
                 ba.RegisterMulticastMethod(
-                    BaseActionsMethods.ProcessPrintAnchor,
+                    PredefinedMethodNames.ProcessPrintAnchor,
                     5000,
                     ProcessPrintAnchor);
             }
@@ -130,7 +130,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.PlcCertificateMa
 
             if (ba != null)
             {
-                ba.UnregisterMethod(BaseActionsMethods.ProcessPrintAnchor);
+                ba.UnregisterMethod(PredefinedMethodNames.ProcessPrintAnchor);
             }
         }
 

@@ -49,7 +49,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.PlcCertificateMa
                 // AcfPlcCertificateGlobalSecuritySettingsPrintManager, so both handlers receive
                 // each print anchor.
                 ba.RegisterMulticastMethod(
-                    BaseActionsMethods.ProcessPrintAnchor,
+                    PredefinedMethodNames.ProcessPrintAnchor,
                     5000,
                     ProcessPrintAnchor);
             }
@@ -98,7 +98,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.PlcCertificateMa
 
             if (ba != null)
             {
-                ba.UnregisterMethod(BaseActionsMethods.ProcessPrintAnchor);
+                ba.UnregisterMethod(PredefinedMethodNames.ProcessPrintAnchor);
             }
         }
         private string GetMultiLangauageString(string resourceId)
