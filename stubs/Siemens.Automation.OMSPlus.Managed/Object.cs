@@ -6,6 +6,26 @@ namespace Siemens.Automation.OMSPlus.Managed
         /// <summary>The object's name.</summary>
         public string Name { get; set; }
 
+        /// <summary>
+        /// Reads the attribute <paramref name="aid"/> of the object on the device into <paramref name="value"/>; the
+        /// stand-in is connected to no device, so the read fails and the value stays empty.
+        /// </summary>
+        public Error GetVariable(Aid aid, Value value)
+        {
+            return NotConnected(aid);
+        }
+
+        /// <inheritdoc cref="GetVariable(Aid, Value)"/>
+        public Error GetVariable(Aid aid, IValue value)
+        {
+            return NotConnected(aid);
+        }
+
+        private static Error NotConnected(Aid aid)
+        {
+            return new Error { CodeNumber = 1, DebugInfo = "Attribute " + aid?.AID + ": the object is connected to no device." };
+        }
+
         /// <summary>Releases the object's connection to the device's object model (the stand-in holds none).</summary>
         public void Dispose()
         {

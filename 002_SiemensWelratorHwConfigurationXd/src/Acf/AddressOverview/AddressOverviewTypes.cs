@@ -120,7 +120,18 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
         /// <summary>
         /// Address gaps
         /// </summary>
-        AddressGaps = 4
+        AddressGaps = 4,
+        /// <summary>
+        /// The combinations the overview's filter gives (the names its callers use): inputs only, outputs only,
+        /// address gaps only, and each pair and all three.
+        /// </summary>
+        InputOnly = Inputs,
+        OutputOnly = Outputs,
+        AddressOnly = AddressGaps,
+        InputAndOutput = Inputs | Outputs,
+        InputOnlyAndGaps = Inputs | AddressGaps,
+        OutputOnlyAndGaps = Outputs | AddressGaps,
+        All = Inputs | Outputs | AddressGaps
     }
 
     /// <summary>

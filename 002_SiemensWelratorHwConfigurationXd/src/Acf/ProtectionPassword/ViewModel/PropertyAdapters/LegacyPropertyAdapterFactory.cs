@@ -156,7 +156,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
                         {
                             new NamedValue(new MultiLanguageString(Resources.DialogResource.Column_Protection_first) as IMultiLanguageString, (uint)ProtectionAccessLevel.FullAccess),
                             new NamedValue(new MultiLanguageString(Resources.DialogResource.Column_Protection_Second) as IMultiLanguageString , (uint)ProtectionAccessLevel.ReadAccess),
-                            new NamedValue(new MultiLanguageString(Resources.DialogResource.Column_Protection_third) as IMultiLanguageString , (uint)ProtectionAccessLevel.HMIAccess),
+                            new NamedValue(new MultiLanguageString(Resources.DialogResource.Column_Protection_third) as IMultiLanguageString , (uint)ProtectionAccessLevel.HmiAccess),
                             new NamedValue(new MultiLanguageString(Resources.DialogResource.Column_Protection_fourth) as IMultiLanguageString , (uint)ProtectionAccessLevel.NoAccess)
                         };
             if(isFailsafeSupported)
