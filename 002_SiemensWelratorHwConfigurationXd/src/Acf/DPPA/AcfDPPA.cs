@@ -18,6 +18,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DPPA
     using Siemens.Welrator.HwConfiguration.BusinessLogic.XddBusinessLogic;
     using Siemens.Welrator.HwConfiguration.Model;
     using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
+    using Methods = Siemens.Welrator.HwConfiguration.Constants.Methods;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -755,7 +756,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DPPA
 
             // The speed is updated for any new subnet. Address assignment happens only on a
             // completed connection.
-            if ((Methods.SubnetConnectionChanged.States)methodData.Arguments["State"] != Methods.SubnetConnectionChanged.States.Connected)
+            if ((BusinessLogic.Constants.Methods.SubnetConnectionChanged.States)methodData.Arguments["State"] != BusinessLogic.Constants.Methods.SubnetConnectionChanged.States.Connected)
             {
                 return;
             }

@@ -10,5 +10,19 @@ namespace Siemens.Welrator.HwConfiguration.Constants
         public const string CreateMastersystem = "CreateMastersystem";
 
         public const string CreateSubnet = "CreateSubnet";
+
+        public const string CreatePAInterface = "CreatePAInterface";
+
+        public const string CreateDPInterface = "CreateDPInterface";
+
+        public const string CreateSecondIM = "CreateSecondIM";
+
+        public const string MastersystemConnectionChanged = "MastersystemConnectionChanged";
+
+        public const string SubnetConnectionChanged = "SubnetConnectionChanged";
+
+        public const string CheckConsistency = "CheckConsistency";
+
+        public const string NetBusparameterCalculation = "NetBusparameterCalculation";
     }
 }
