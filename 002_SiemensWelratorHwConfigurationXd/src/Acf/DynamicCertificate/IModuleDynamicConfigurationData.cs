@@ -1,3 +1,5 @@
+using Siemens.Automation.Basics.DataBinding;
+
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertificateUsage
 {
     /// <summary>
@@ -5,5 +7,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
     /// </summary>
     internal interface IModuleDynamicConfigurationData
     {
+        /// <summary>The adapter of the module's "service active" flag (its value a bool).</summary>
+        IPropertyAdapter IsModuleStatusActive { get; }
+
+        /// <summary>The container of the module's certificate group, shown while the service is active.</summary>
+        object ModuleGroupContainer { get; }
     }
 }

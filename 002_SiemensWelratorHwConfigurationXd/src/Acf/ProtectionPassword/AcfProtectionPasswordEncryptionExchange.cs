@@ -608,7 +608,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
 
         private ConsistencyStatus CheckConsistencyStatus(IConfigObject cpuConfigObject)
         {
-            ProtectionPasswordRole protectionPasswordRole = new ProtectionPasswordRole(cpuConfigObject);
+            IProtectionPasswordRole protectionPasswordRole = new ProtectionPasswordRole(cpuConfigObject);
             IProtectionAccessCheckConsistencyService checkConsistencyService = cpuConfigObject.ConfigObject.HwcnBasicsFacade
                 .WorkingContext.DlcResolver.Get<IProtectionAccessCheckConsistencyService>();
 
@@ -647,7 +647,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
 
         private bool IsPasswordExtentionCapable(IConfigObject currentObject)
         {
-            return new ProtectionPasswordRole(currentObject).IsPasswordDigestWithoutExtentionCapable();
+            return ((IProtectionPasswordRole)new ProtectionPasswordRole(currentObject)).IsPasswordDigestWithoutExtentionCapable();
         }
 
         /// <summary>

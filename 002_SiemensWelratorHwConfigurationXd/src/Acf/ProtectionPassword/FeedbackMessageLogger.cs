@@ -58,7 +58,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
                     return;
                 }
                 AlgorithmExchangeState algorithmExchangeState = exchangeMsgFactory.GetAlgorithmExchangeState(fwVersionValue, attributeValue);
-                var protectionPasswordRole = new ProtectionPasswordRole(currentObject);
+                IProtectionPasswordRole protectionPasswordRole = new ProtectionPasswordRole(currentObject);
 
                 this.m_IsPasswordConfigured = !protectionPasswordRole.IsNoPasswordsConfigured();
 

@@ -184,7 +184,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLog
             var configObject = methodData.ConfigObject;
             // The same container instance feeds both the clean checker and the check, so both see
             // one snapshot.
-            var syslogContainer = new SysLogAsomHandler(configObject).GetSysLogContainer();
+            var syslogContainer = ((ISysLogAsomHandler)new SysLogAsomHandler(configObject)).GetSysLogContainer();
             var syslogCleanChecker = new Compile.SyslogContainerCleanChecker(configObject, syslogContainer);
             ISysLogConsistencyCheck consistencyCheck = new SysLogConsistencyCheck(syslogCleanChecker);
 

@@ -1,9 +1,9 @@
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertificate.View.DialogController
 {
     /// <summary>
-    /// The info bar of the dynamic certificate dialog.
+    /// The info bar of the dynamic certificate dialog (a control the dialog adds to its picture container).
     /// </summary>
-    internal class DynamicSupportContainerControl
+    internal class DynamicSupportContainerControl : System.Windows.Forms.UserControl
     {
     }
 }
