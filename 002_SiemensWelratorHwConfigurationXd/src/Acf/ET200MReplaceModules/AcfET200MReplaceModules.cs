@@ -70,9 +70,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
             uint dpVersion = ConfigObject.AttributeAccess.GetAnyAttribute<uint>(AttributeNames.DPVersionRunning, accezzCode, 99u);
             
             
-            IActionDataPrintItem actionItem = methodData.Arguments[PrintParamNames.PrintActionItem] as IActionDataPrintItem;
-            IPrintingSection section = methodData.Arguments[PrintParamNames.PrintSection] as IPrintingSection;
-            string anchorId = methodData.Arguments[PrintParamNames.AnchorId] as string;
+            IActionDataPrintItem actionItem = methodData.Arguments[ET200MReplaceModuleConstants.PrintActionItem] as IActionDataPrintItem;
+            IPrintingSection section = methodData.Arguments[ET200MReplaceModuleConstants.PrintSection] as IPrintingSection;
+            string anchorId = methodData.Arguments[ET200MReplaceModuleConstants.AnchorId] as string;
             
             // Return if no Section available or if the Anchor is not for this Acf
             if (section == null || anchorId == null || !anchorId.Equals("ET200MReplaceModulesMenu_Print"))
