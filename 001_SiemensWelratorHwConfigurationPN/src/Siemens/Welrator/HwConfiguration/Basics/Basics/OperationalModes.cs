@@ -23,21 +23,16 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         CopyOperation = 1L << 17,
         /// <summary>The device item can switch its IO system type although that type is otherwise unchangeable (read as DeviceItemOperatingModes.SupportingUnchangeableIoSystemTypeSwitching).</summary>
         SupportingUnchangeableIoSystemTypeSwitching = 1L << 18,
-        /// <summary>The object is a module (its ports and submodules check this before acting on their own).</summary>
+        // The modes the ACFs of part 002 test (a module; an exchange; objects that exist only for a paste special
+        // or by comment; changes by the PROFINET functions or a hardware update; a replaceable GSD module; a copy
+        // by the process automation's update engine).
         Module = 1L << 19,
-        /// <summary>The object takes part in an exchange of modules.</summary>
         ExchangeAction = 1L << 20,
-        /// <summary>The object was pasted with paste special and exists only for that operation.</summary>
         TemporaryByPasteSpecial = 1L << 21,
-        /// <summary>The object exists only for a compare (comment) operation.</summary>
         TemporaryByComment = 1L << 22,
-        /// <summary>The object is being created or changed by the PROFINET functions.</summary>
         Profinet = 1L << 23,
-        /// <summary>The object is being changed by a hardware update.</summary>
         Hardwareupdate = 1L << 24,
-        /// <summary>The GSD module can be replaced by another of its kind.</summary>
         Replaceable = 1L << 25,
-        /// <summary>The object is being copied by the update engine of the process automation.</summary>
         PEAUpdateEngine = 1L << 26
     }
 }
