@@ -18,6 +18,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DPPA
     using Siemens.Welrator.HwConfiguration.BusinessLogic.XddBusinessLogic;
     using Siemens.Welrator.HwConfiguration.Model;
     using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
+    using Methods = Siemens.Welrator.HwConfiguration.Constants.Methods;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -83,7 +84,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DPPA
         /// <summary>
         /// Edit modes for which EditFinalize locks the subnet and address controls.
         /// </summary>
-        private static readonly string[] s_EditModes = new[] { ActionEditMode.PropertyPage, ActionEditMode.EmbeddedPropertyPage, ActionEditMode.PropertiesForTable, ActionEditMode.RequestPropertyPageContent, ActionEditMode.AccessRestrictedProperties };
+        private static readonly string[] s_EditModes = new[] { EditModeValue.PropertyPage, EditModeValue.EmbeddedPropertyPage, EditModeValue.PropertiesForTable, EditModeValue.RequestPropertyPageContent, EditModeValue.AccessRestrictedProperties };
 
         /// <summary>
         /// Initializes a new instance of the <see cref="AcfDPPA" /> class.
@@ -755,7 +756,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DPPA
 
             // The speed is updated for any new subnet. Address assignment happens only on a
             // completed connection.
-            if ((Methods.SubnetConnectionChanged.States)methodData.Arguments["State"] != Methods.SubnetConnectionChanged.States.Connected)
+            if ((BusinessLogic.Constants.Methods.SubnetConnectionChanged.States)methodData.Arguments["State"] != BusinessLogic.Constants.Methods.SubnetConnectionChanged.States.Connected)
             {
                 return;
             }
@@ -1083,7 +1084,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DPPA
             IMethodData method = MastersystemOfInterface.HwcnBasicsFacade.CreateMethodData();
             method.Name = Constants.Methods.GetUsedPositionNumbers;
             method.Arguments[Constants.ArgNames.Object] = MastersystemOfInterface;
-            method.Arguments[Constants.ArgNames.TypeOfObject] = Constants.Methods.GenerateNumber.Types.MasterSystem;
+            method.Arguments[Constants.ArgNames.TypeOfObject] = BusinessLogic.Constants.Methods.GenerateNumber.Types.MasterSystem;
             // Returns null when the call fails or reports false; SetMasterSystemNumber then leaves
             // the number unchanged.
             if (MastersystemOfInterface.BaseActions.CallMethod(method) && (bool)method.ReturnValue)

@@ -48,7 +48,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
                 IBaseActions actions = mgr.ConfigObject.BaseActions;
                 if (actions != null)
                 {
-                    string[] tables = new string[]{PredefinedEditModes.PropertyPage, PredefinedEditModes.EmbeddedPropertyPage}; 
+                    string[] tables = new string[]{EditModeValue.PropertyPage, EditModeValue.EmbeddedPropertyPage}; 
                     // complete action registration
                     m_ConfigObject.BaseActions.RegisterForEditAction(tables, EditInit);
                     // All three multicast handlers share priority 5000, and PrepareRemove
@@ -70,9 +70,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
             uint dpVersion = ConfigObject.AttributeAccess.GetAnyAttribute<uint>(AttributeNames.DPVersionRunning, accezzCode, 99u);
             
             
-            IActionDataPrintItem actionItem = methodData.Arguments[PrintParamNames.PrintActionItem] as IActionDataPrintItem;
-            IPrintingSection section = methodData.Arguments[PrintParamNames.PrintSection] as IPrintingSection;
-            string anchorId = methodData.Arguments[PrintParamNames.AnchorId] as string;
+            IActionDataPrintItem actionItem = methodData.Arguments[ET200MReplaceModuleConstants.PrintActionItem] as IActionDataPrintItem;
+            IPrintingSection section = methodData.Arguments[ET200MReplaceModuleConstants.PrintSection] as IPrintingSection;
+            string anchorId = methodData.Arguments[ET200MReplaceModuleConstants.AnchorId] as string;
             
             // Return if no Section available or if the Anchor is not for this Acf
             if (section == null || anchorId == null || !anchorId.Equals("ET200MReplaceModulesMenu_Print"))
@@ -101,7 +101,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
             actions = ((IConfigObject)m_AcfManager).BaseActions;
             if (actions == null)
                 return;
-            string[] tables = new string[] { PredefinedEditModes.PropertyPage, PredefinedEditModes.EmbeddedPropertyPage }; 
+            string[] tables = new string[] { EditModeValue.PropertyPage, EditModeValue.EmbeddedPropertyPage }; 
             // complete action registration
             m_ConfigObject.BaseActions.UnregisterForEditAction(tables, EditInit);
             ConfigObject.BaseActions.UnregisterMethod(PredefinedMethodNames.ProcessPrintAnchor);
@@ -126,7 +126,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
             if (editActionData == null)
                 return;
            
-            if (editActionData.EditMode == PredefinedEditModes.EmbeddedPropertyPage || editActionData.EditMode == PredefinedEditModes.PropertyPage)
+            if (editActionData.EditMode == EditModeValue.EmbeddedPropertyPage || editActionData.EditMode == EditModeValue.PropertyPage)
             {
                 // A true result opens the "Module parameters" page, a false result the "Module
                 // parameters disabled" page.
@@ -167,11 +167,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
                 if (ET200MReplaceModulesConsistencyChecker.IsEnabled(m_ConfigObject))
                 {
                     if (!dpm_isDatabyteRoutePresent)
-                        data.Log(errorModule, DialogResourceNames.ReplaceModulesFeedbackService, DialogResourceNames.CC_ACFREPLACEMODULESERROR1,
+                        data.Log(errorModule, ET200MReplaceModuleConstants.ReplaceModulesFeedbackService, DialogResourceNames.CC_ACFREPLACEMODULESERROR1,
                             new MessageCellParameters(null, null), string.Empty);
                     
                     if (!dpm_arePotMissingConfigOrStationFailuresDisabled)
-                        data.Log(errorModule, DialogResourceNames.ReplaceModulesFeedbackService, DialogResourceNames.CC_ACFREPLACEMODULESERROR2,
+                        data.Log(errorModule, ET200MReplaceModuleConstants.ReplaceModulesFeedbackService, DialogResourceNames.CC_ACFREPLACEMODULESERROR2,
                             new MessageCellParameters(null, null), string.Empty);
                     
                 }
@@ -269,7 +269,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
             }
 
             if (data != null)
-                data.Log(errorModule==null? base.AcfManager.ConfigObject:errorModule, DialogResourceNames.ReplaceModulesFeedbackService, messageId, new MessageCellParameters(null, parameters), null);
+                data.Log(errorModule==null? base.AcfManager.ConfigObject:errorModule, ET200MReplaceModuleConstants.ReplaceModulesFeedbackService, messageId, new MessageCellParameters(null, parameters), null);
 
             
         }

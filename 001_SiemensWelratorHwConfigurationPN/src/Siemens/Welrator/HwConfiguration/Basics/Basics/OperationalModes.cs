@@ -22,6 +22,17 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         OfflineToolMask = 1L << 16,
         CopyOperation = 1L << 17,
         /// <summary>The device item can switch its IO system type although that type is otherwise unchangeable (read as DeviceItemOperatingModes.SupportingUnchangeableIoSystemTypeSwitching).</summary>
-        SupportingUnchangeableIoSystemTypeSwitching = 1L << 18
+        SupportingUnchangeableIoSystemTypeSwitching = 1L << 18,
+        // The modes the ACFs of part 002 test (a module; an exchange; objects that exist only for a paste special
+        // or by comment; changes by the PROFINET functions or a hardware update; a replaceable GSD module; a copy
+        // by the process automation's update engine).
+        Module = 1L << 19,
+        ExchangeAction = 1L << 20,
+        TemporaryByPasteSpecial = 1L << 21,
+        TemporaryByComment = 1L << 22,
+        Profinet = 1L << 23,
+        Hardwareupdate = 1L << 24,
+        Replaceable = 1L << 25,
+        PEAUpdateEngine = 1L << 26
     }
 }
