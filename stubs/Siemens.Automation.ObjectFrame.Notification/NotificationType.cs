@@ -2,7 +2,7 @@
 // context in memory reports writes as each change is made, updates once the operation that made them
 // (creating an object, deleting it, writing an attribute) or the transaction opened around it is done;
 // it reports no reads and nothing before collections are modified. Write and Update are the names
-// other callers give Writes and Updates.
+// other callers give Writes and Updates; Changed is the name the ladder/FBD net handlers give Updates.
 namespace Siemens.Automation.ObjectFrame.Notification
 {
     public enum NotificationType
@@ -13,6 +13,7 @@ namespace Siemens.Automation.ObjectFrame.Notification
         BeforeModifyCollections,
         Write = Writes,
         Update = Updates,
+        Changed = Updates,
         ModelChange,
         ObjectChanged,
         PropertyChange,

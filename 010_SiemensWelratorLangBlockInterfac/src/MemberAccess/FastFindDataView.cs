@@ -21,7 +21,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
         string      m_PrevArrayElementPrefix;
         AbsoluteOffsetInfo  m_PrevAbsoluteOffset;
 
-        public FastFindDataView ( IDeclaration decl, ViewElements elements = ViewElements.Hidden | ViewElements.Overlay | ViewElements.ExternalChildren | ViewElements.BaseSections | ViewElements.Parent | ViewElements.AllSections ) : base(decl, elements)
+        public FastFindDataView ( IDeclaration decl, ViewElements elements = ViewElements.HiddenMembers | ViewElements.OverlayMembers | ViewElements.ExternalTypes | ViewElements.AllBaseMembers | ViewElements.TheBase | ViewElements.AllSections ) : base(decl, elements)
         {
             // "$" is the "no cached prefix" marker; the fast path only fires when the id starts
             // with it, so a real member id must never start with "$".

@@ -44,7 +44,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.Make
       /// Reason defaults to None when not given; the two-argument call resolves to the other
       /// constructor, which leaves it None too.
       /// </summary>
-      public MakeConsistencyInfoItem(ICoreObject blockCoreObject, MakeAction action, MakeReason reason = MakeReason.None)
+      public MakeConsistencyInfoItem(ICoreObject blockCoreObject, MakeAction action, MakeReason reason = MakeReason.Unknown)
       {
         m_BlockCoreObject = blockCoreObject;
         m_Action = action;

@@ -102,7 +102,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
       this.m_MakeSelectionFilter = new MakeSelectionFilter( this, Simatic.PlcLanguages.Utilities.Toolbox.Extensions.CoreExtensionFacade.Instance );
     }
 
-    internal MakeSelection( VELVOTROInfo plc, MakeScope scope = MakeScope.System, MakeMode mode = MakeMode.UpdateDependencies | MakeMode.ConsistentCompile, List<ICoreObject> selection = null )
+    internal MakeSelection( VELVOTROInfo plc, MakeScope scope = MakeScope.System, MakeMode mode = MakeMode.UpdateDependencies | MakeMode.IsConsistentCompile, List<ICoreObject> selection = null )
     {
       if( plc == null )
       {
@@ -214,7 +214,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
 
       if( this.IsConsistentCompile )
       {
-        selectMode |= MakeMode.ConsistentCompile;
+        selectMode |= MakeMode.IsConsistentCompile;
       }
 
       if( this.Rebuild )

@@ -360,7 +360,7 @@ namespace Siemens.Welrator.Lang.Make
     }
 
     public static void MarkCallersForMake(this ICoreObject block,
-      MakeLevel usageInInterface = MakeLevel.Interface, MakeLevel usagesInBody = MakeLevel.Code,
+      MakeLevel usageInInterface = MakeLevel.Interface, MakeLevel usagesInBody = MakeLevel.Body,
       bool doNotMarkCallersInSameUnit = false)
     {
       if (block == null)

@@ -46,5 +46,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       Recompile = 8,
       ApiCall = 9,
       Internal = 10,
+      // A change the user made (the block interface's change events default to it).
+      User = 11,
    }
 }

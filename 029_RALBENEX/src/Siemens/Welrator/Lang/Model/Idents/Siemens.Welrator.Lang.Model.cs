@@ -1558,7 +1558,14 @@ namespace Siemens.Welrator.Lang.Model.Structures
         /// 
         /// This flag controls if the layout of the static section is merged during download or if the old layout is used.
         /// </summary>
-        MergeStaticSection = 0x40000
+        MergeStaticSection = 0x40000,
+
+        // The names the block interface (part 010) filters contexts by: the classic PLC bit and the two structure layouts.
+        S7_300_400 = ClassicPLC,
+
+        WITH_OLD_STRUCT = 0x80000,
+
+        WITH_NEW_STRUCT = 0x100000
     }
 
     /// <summary>
@@ -1634,6 +1641,15 @@ namespace Siemens.Welrator.Lang.Model.Structures
         UDAs               = 102,
 
         OriginalValues     = 110,
+
+        // The names the block interface (part 010) uses for the same kinds; SubClass marks "take the kind from the part data".
+        Undefined = Undef,
+
+        Input = InputSection,
+
+        Constants = ConstantSection,
+
+        SubClass = 255,
     }
 
 
@@ -1668,6 +1684,9 @@ namespace Siemens.Welrator.Lang.Model.Structures
         V20_00  = 16,
 
         V21_00  = 18,
+
+        // Format version 9 under the name the block interface (part 010) gives it.
+        V09 = V17_00,
 
         /* NEW entries must be appended. no update of min version for deleted data structures */
     }
