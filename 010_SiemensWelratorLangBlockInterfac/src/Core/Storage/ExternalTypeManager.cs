@@ -973,6 +973,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         }
         #endregion
 
+        // A conditional method can't implement an interface member: the interface's calls go through this one,
+        // and they too reach RefreshXRef only when LANG_DEBUG is defined.
+        void IExternalTypeManager.RefreshXRef(int pos, ICoreObject oldDepLibElement, ICoreObject newDepLibElement) => RefreshXRef(pos, oldDepLibElement, newDepLibElement);
+
         /// <summary>
         /// Calls to this method are compiled only when LANG_DEBUG is defined.
         /// </summary>

@@ -1902,7 +1902,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
             };
         }
 
-        [return: NotNull]
+        [NotNull]
         public static TemplateParameter[] ConvertArrayOfTemplateParameter([CanBeNull] ArrayOfTemplateParameter arrayOfTemplateParameter)
         {
             if (arrayOfTemplateParameter == null)
@@ -2271,7 +2271,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
             return IdentBusinessLogics.Undef;
         }
 
-        [return: CanBeNull]
+        [CanBeNull]
         public static IAccessObject[] ArrayOfAccessObjToAccessObjects(
             ArrayOfAccessObj frameAccessObjs, ISimaticStorage simaticStorage = null)
         {
@@ -2333,7 +2333,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
             return accessObjects;
         }
 
-        [return: CanBeNull]
+        [CanBeNull]
         public static IAccessObject[] Clone_AccessObjects_AndExchangeIdent(
             IAccessObject[] frameAccessObjs, ISimaticStorage simaticStorage = null)
         {

@@ -152,7 +152,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		/// <param name="instructionLength"></param>
 		/// <param name="timeStamp"></param>
 		/// <returns></returns>
-		IDebugCodeAddress CreateCodeAddress(BlockClass blockType, int blockNumber, long instruction, int instructionLength = 0, DebugTimeSignature timeStamp = null);
+		IDebugCodeAddress CreateCodeAddress(BlockClass blockType, int blockNumber, long instruction, int instructionLength = 0, DebugTimeSignature timeStamp = default(DebugTimeSignature));
 
 		/// <summary>
 		/// Create trigger object

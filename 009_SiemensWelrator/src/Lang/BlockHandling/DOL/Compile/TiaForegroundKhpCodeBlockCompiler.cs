@@ -15,7 +15,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 	/// Handles protected Plus code blocks: know-how protected and system protected blocks are
 	/// patched rather than compiled from source.
 	/// </summary>
-	[EntityCompiler(typeof(IPlusCodeBlock).FullName + " " + Language.Original)]
+	[EntityCompiler(typeof(IPlusCodeBlock), Language.Original)]
 	internal class TiaForegroundKhpCodeBlockCompiler : IEntityForegroundCompiler
 	{
 		public bool Compile(IIECPLObject block, bool rebuildAll)

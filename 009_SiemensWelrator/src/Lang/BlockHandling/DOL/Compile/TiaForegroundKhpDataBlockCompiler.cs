@@ -12,7 +12,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 	/// Protected Plus data blocks are patched for both protection modes, with no extra binary or
 	/// VPLC checks.
 	/// </summary>
-	[EntityCompiler(typeof(IPlusDataBlock).FullName + " " + Language.Original)]
+	[EntityCompiler(typeof(IPlusDataBlock), Language.Original)]
 	internal class TiaForegroundKhpDataBlockCompiler : IEntityForegroundCompiler
 	{
 		public bool Compile(IIECPLObject block, bool rebuildAll)

@@ -13,6 +13,14 @@ namespace Siemens.Welrator.Lang.Build.DOLInternal.TIA.EntityCompiler
             EntityKey = entityKey;
         }
 
+        /// <summary>
+        /// The key of the block interface type and the language (an attribute argument can't join the type's name itself).
+        /// </summary>
+        public EntityCompilerAttribute(Type entityType, string language)
+            : this(entityType.FullName + " " + language)
+        {
+        }
+
         public string EntityKey { get; }
     }
 }

@@ -231,7 +231,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
         /// </summary>
         /// <param name="flgSyntaxCheck">The compile result.</param>
         /// <returns>Object.</returns>
-        [PublicAPI]
+        [JetBrains.Annotations.PublicAPI]
         public static IFlgNetCheck Create([NotNull] IFLGSyntaxCheckForFlgNetCheck flgSyntaxCheck)
         {
             // The constructor is private, so this is the only way to create an instance.

@@ -11,15 +11,15 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload {
 
         private const string c_LoadFailed_ErrorId = "NothingToUpload1";
 
-        private const Siemens.Welrator.PlcLanguages.Online.OnlineRid c_InputTagsRid = (Siemens.Welrator.PlcLanguages.Online.OnlineRid)80u;
+        private static readonly Siemens.Welrator.PlcLanguages.Online.OnlineRid c_InputTagsRid = (Siemens.Welrator.PlcLanguages.Online.OnlineRid)80u;
 
-        private const Siemens.Welrator.PlcLanguages.Online.OnlineRid c_OutputTagsRid = (Siemens.Welrator.PlcLanguages.Online.OnlineRid)81u;
+        private static readonly Siemens.Welrator.PlcLanguages.Online.OnlineRid c_OutputTagsRid = (Siemens.Welrator.PlcLanguages.Online.OnlineRid)81u;
 
-        private const Siemens.Welrator.PlcLanguages.Online.OnlineRid c_MarkerTagsRid = (Siemens.Welrator.PlcLanguages.Online.OnlineRid)82u;
+        private static readonly Siemens.Welrator.PlcLanguages.Online.OnlineRid c_MarkerTagsRid = (Siemens.Welrator.PlcLanguages.Online.OnlineRid)82u;
 
-        private const Siemens.Welrator.PlcLanguages.Online.OnlineRid c_CounterTagsRid = (Siemens.Welrator.PlcLanguages.Online.OnlineRid)83u;
+        private static readonly Siemens.Welrator.PlcLanguages.Online.OnlineRid c_CounterTagsRid = (Siemens.Welrator.PlcLanguages.Online.OnlineRid)83u;
 
-        private const Siemens.Welrator.PlcLanguages.Online.OnlineRid c_TimerTagsRid = (Siemens.Welrator.PlcLanguages.Online.OnlineRid)84u;
+        private static readonly Siemens.Welrator.PlcLanguages.Online.OnlineRid c_TimerTagsRid = (Siemens.Welrator.PlcLanguages.Online.OnlineRid)84u;
 
         private const Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape c_GlobalConstantsInfoShape = (Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape)0;
 
