@@ -7,7 +7,6 @@ using System.Globalization;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.CommonServices;
-using Siemens.Automation.CommonServices.Command.CommandExecution;
 using Siemens.Automation.Basics.Extension;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.Openness.ObjectModel;

@@ -32,7 +32,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartAttributes
 
 		private bool? m_ENO = null;
 
-		private PartAttributes.CallPartAttributes m_CallPartAttributes;
+		private CallPartAttributes m_CallPartAttributes;
 
 		private int m_partUId;
 
@@ -54,7 +54,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartAttributes
 			this.m_Gate = gate;
 			this.m_partUId = partUId;
 			this.m_net = net;
-			this.m_CallPartAttributes = new PartAttributes.CallPartAttributes(net);
+			this.m_CallPartAttributes = new CallPartAttributes(net);
 		}
 
 		void IFLDPolymorphicPartAttributes.SetGate(IFLDGate gate)

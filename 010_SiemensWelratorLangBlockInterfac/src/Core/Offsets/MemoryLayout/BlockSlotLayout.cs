@@ -10,7 +10,6 @@ using Siemens.Welrator.Lang.BlockInterface.Tools;
 using Siemens.Welrator.Lang.BlockInterface.MemberAccess;
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage.Offsets;
-using member = Siemens.Welrator.Lang.BlockInterface.Core.Storage.OffsetStorage.member;
 using Siemens.Welrator.Lang.BlockInterface.Core.Offsets;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;

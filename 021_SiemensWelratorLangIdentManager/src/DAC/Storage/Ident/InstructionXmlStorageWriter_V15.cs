@@ -13,7 +13,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
     using System;
     using System.Xml;
     using static XRefConvert;
-    using XRefConvert.Serialization;
     using TypeConverter = Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.TypeConverter;
     using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
     using Siemens.Welrator.Lang.Toolbox;

@@ -65,7 +65,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 		#region variables
 		private readonly ICoreObject m_ControllerTargetOffline = null;
 		private readonly IWorkingContext m_WorkingContextOffline;
-		private static readonly ClientSession.DeleteObjectRemoteCBHandler m_StaticDeleteHandler;
+		private static readonly DeleteObjectRemoteCBHandler m_StaticDeleteHandler;
 		private Timer m_SubsriptionTimer;
 		private bool m_ReadRequestPending;
 		private TagTableCompareStateHandling m_TagTableCompareStateHandling;
