@@ -9,7 +9,7 @@ using Siemens.Welrator.Language.Entity;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.Change;
-using Accessibility = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Accessibility;
+using Accessibility = Siemens.Welrator.PlcLanguages.Public.BlockInterface.Accessibility;
 
 namespace Siemens.Welrator.Lang.BlockInterface
 {

@@ -25,7 +25,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
 using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Siemens.Welrator.Lang.NamedValueTypes.DOLExternal.DomainObjects;
-using Accessibility = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Accessibility;
+using Accessibility = Siemens.Welrator.PlcLanguages.Public.BlockInterface.Accessibility;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 {

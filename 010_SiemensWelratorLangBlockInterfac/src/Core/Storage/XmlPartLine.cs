@@ -39,7 +39,7 @@ using Siemens.Welrator.PlcLanguages.Public.Utilities;
 using Siemens.Welrator.PlcLanguages.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.IdentManager;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
-using Accessibility = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Accessibility;
+using Accessibility = Siemens.Welrator.PlcLanguages.Public.BlockInterface.Accessibility;
 using IECPLUtilities = Siemens.Welrator.Lang.PLInternal.BlockInterface.Utilities;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
