@@ -3,6 +3,8 @@
 // imports resolve. A type written into one of them makes its line unneeded.
 namespace CompileContract { }
 namespace Config.PLC.Types { }
+namespace FLD.TextLad.ReadApi { }
+namespace FLD.TextLad.WriteApi { }
 namespace OptimizeContract { }
 namespace Siemens.Welrator.AlarmServices.Helper { }
 namespace Siemens.Welrator.AlarmServices.Interfaces.DOL { }

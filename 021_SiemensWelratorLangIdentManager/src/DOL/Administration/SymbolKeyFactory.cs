@@ -15,7 +15,7 @@ using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.Lang.IdentManager.DOL.Workflow;
 using System;
 using System.Globalization;
-using static Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction;
+using Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
 {

@@ -34,7 +34,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
     /// <summary>
     /// Basic class for Expanding the PLUS statements in STL network
     /// </summary>
-    public sealed class PlusExpand : PlusExpandBase
+    public sealed partial class PlusExpand : PlusExpandBase
     {
         /// <summary>
         /// Expands the start of a block call: rewrites operand 0 of the call statement to the

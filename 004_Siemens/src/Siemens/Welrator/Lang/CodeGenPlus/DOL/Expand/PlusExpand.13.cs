@@ -22,7 +22,6 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using TypeClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass;
-using TypeConverters = Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters;
 using System;
 using Siemens.Automation.Utilities;
 

@@ -8,7 +8,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 
 namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 {
-    public sealed class PlusExpand : PlusExpandBase
+    public sealed partial class PlusExpand : PlusExpandBase
     {
 
         private  void ExpSequence51(FormalAccessInfo formalParameter, ActualAccessInfo actualParameter)

@@ -23,7 +23,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
     /// <summary>
     /// Main compiler class of the language plus.
     /// </summary>
-    public sealed class PlusExpand : PlusExpandBase
+    public sealed partial class PlusExpand : PlusExpandBase
     {
         private readonly IBlock m_block;
         private readonly IImmediateLongTable m_ImmediateLongTable;
