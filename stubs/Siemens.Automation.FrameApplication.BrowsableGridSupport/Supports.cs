@@ -2,7 +2,7 @@
 namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
 {
     [System.Flags]
-    public enum Supports
+    public enum Supports : long
     {
         BrowsableTreeList = 0,
         ViewContainer = 0x1,
@@ -35,6 +35,10 @@ namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
         Tree = 0x8000000,
         DeleteRelation = 0x10000000,
         CopyRelation = 0x20000000,
-        PasteRelation = 0x40000000
+        PasteRelation = 0x40000000,
+        // The supports the PLC languages' monitoring structures grid adds; past the 32 bits above, hence the long.
+        UndoRedo = 0x80000000L,
+        ColumnChooser = 0x100000000L,
+        PropertyGrid = 0x200000000L
     }
 }

@@ -275,6 +275,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
 
 		public IDebugWatchJob ProgramStatusJob => m_ProgramStatusJob;
 
+		/// <summary>
+		/// Whether the last (program status) job is using the CPU: created, being installed or started, installed, or
+		/// running.
+		/// </summary>
+		public bool IsLastJobOnCPU => m_ProgramStatusJob != null
+			&& (m_ProgramStatusJob.JobState & (JobState.Created | JobState.Installing | JobState.Installed | JobState.Starting | JobState.Started)) != 0;
+
 		public bool IsProgramStatusRunning => m_IsProgramStatusRunning;
 
 		public bool IsProgramStatusSuppressed => m_IsProgramStatusSuppressed;

@@ -13,6 +13,7 @@ using Siemens.Welrator.PlcLanguages.BlockEditorFrame.ToolWindows.MonitoringStruc
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Utilities;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using BrowsableGridSupport = Siemens.Automation.FrameApplication.BrowsableGridSupport;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.ToolWindows.MonitoringStructures.Impl
 {

@@ -260,7 +260,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14.Impl
         /// The node name can be changed so that other element names sharing this layout are read
         /// the same way. Comparison is case-insensitive.
         /// </summary>
-        public bool Read(string xmlNodeName = XmlStringsV14.NodeORef)
+        public bool Read(string xmlNodeName = Nodes.ORef)
         {
             bool success = true;
 
