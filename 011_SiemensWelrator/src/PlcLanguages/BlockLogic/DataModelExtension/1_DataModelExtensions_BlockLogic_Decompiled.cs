@@ -182,6 +182,22 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.DataModelExtension
 
         Guid IExtensionDataBag.SystemId => GetExtensionAttributeSet().SystemId;
 
+        /// <summary>
+        /// The data bag's plugin: created on first use by the factory given for its plugin id, then kept.
+        /// </summary>
+        IExtensionDataBagPlugin IExtensionDataBag.PluginInstance
+        {
+            get
+            {
+                if (pluginInstance == null)
+                {
+                    IExtensionDataBagPluginFactory factory = pluginFactory(((IExtensionDataBag)this).PluginId);
+                    pluginInstance = factory?.CreateInstance(this, dataBagHostServices);
+                }
+                return pluginInstance;
+            }
+        }
+
         ICoreObject IBusinessLogicObject.CoreObject
         {
             get

@@ -78,6 +78,13 @@ namespace Siemens.Welrator.Lang.Blocks.DOL
     }
 
     /// <inheritdoc />
+    List<IIECPLObject> IBlockLookup.FindBlocksByAddress(BlockClass blockType, int number)
+    {
+      // Every block of the controller with this type and number; more than one means their numbers conflict.
+      return EnumerateBlocks<IIECPLObject>().Where(block => block.Blocktype == blockType && block.Number == number).ToList();
+    }
+
+    /// <inheritdoc />
     public IBLTag FindGlobalConstantByName(string name)
     {
       //Replacing any occurances of quotes since there can be any kinds of quotes present in the symbolname.
