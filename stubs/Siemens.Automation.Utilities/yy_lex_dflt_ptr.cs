@@ -1,7 +1,8 @@
-// Stands in for the host framework's Siemens.Automation.Utilities class yy_lex_dflt_ptr, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.Utilities interface yy_lex_dflt_ptr, as the PLC languages name it:
+// the default lexer's face (the lexers' *_ptr faces are interfaces; yy_lex_dflt_obj derives from a lexer and implements it).
 namespace Siemens.Automation.Utilities
 {
-    public class yy_lex_dflt_ptr
+    public interface yy_lex_dflt_ptr
     {
     }
 }

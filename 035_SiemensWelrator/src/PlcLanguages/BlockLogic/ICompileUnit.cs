@@ -12,9 +12,10 @@ using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.Prog
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     /// <summary>
-    /// One compile unit (network) of a code block: its language, statements, title and comment.
+    /// One compile unit (network) of a code block: its language, statements, title and comment. It provides the
+    /// language services of its language (its data bags are managed as those of a language service provider).
     /// </summary>
-    public interface ICompileUnit
+    public interface ICompileUnit : Siemens.Welrator.PlcLanguages.PLInterface.ILanguageServiceProvider
     {
         IUnitCompiler GetUnitCompiler();
 
