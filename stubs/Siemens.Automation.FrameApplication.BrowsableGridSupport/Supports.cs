@@ -36,8 +36,9 @@ namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
         DeleteRelation = 0x10000000,
         CopyRelation = 0x20000000,
         PasteRelation = 0x40000000,
-        UndoRedo = 0x80000000,
-        ColumnChooser = 0x100000000,
-        PropertyGrid = 0x200000000
+        // The supports the PLC languages' monitoring structures grid adds; past the 32 bits above, hence the long.
+        UndoRedo = 0x80000000L,
+        ColumnChooser = 0x100000000L,
+        PropertyGrid = 0x200000000L
     }
 }
