@@ -2588,7 +2588,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                 VelvoTroService plcService = Context.GetService(typeof(VelvoTroService)) as VelvoTroService;
                 if (plcService != null)
                 {
-                    return plcService.IsDataTypeNameAllowed(iDataType.AsId, (int)iDataType.AsTypeId, base.GetDeviceType());
+                    return plcService.IsDataTypeNameAllowed(iDataType.AsId, iDataType.AsTypeId, base.GetDeviceType());
                 }
             }
 

@@ -24,7 +24,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
         {
             // The image-list folder is created only under the text-list folder whose SubId marks
             // image lists.
-            if (folderInfo.Id.HmiType == TypeResolver.TextList && folderInfo.Id.SubId == (int)TextListTypes.ImageList)
+            if (folderInfo.Id.HmiType == TypeResolver.TextList && folderInfo.Id.SubId == (int)ListType.ImageList)
             {
                 folderInfo.AddFolder(TypeResolver.ImageList, 0,
                     FolderTypes.Project, GetDefaultFolderName(), false);

@@ -57,7 +57,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
       // language existence check.
       bool checkPassed = false;
       // A restore skips the check that the language exists in the project.
-      if ((this.GetCopyScenario(source, copier) & CopyScenario.Restore) == CopyScenario.Restore)
+      if ((this.GetCopyScenario(source, copier) & CopyScenarios.Restore) == CopyScenarios.Restore)
       {
         checkPassed = true;
       }

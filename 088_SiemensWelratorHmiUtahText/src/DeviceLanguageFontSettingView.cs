@@ -365,7 +365,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 						IResourceManager resourceManager = this.gridAdapter.Context.GetService(typeof(IResourceManager)) as IResourceManager;
 						if (resourceManager != null)
 						{
-							IMenuItemResource resetFontItemResource = resourceManager.GetResource("Font.Reset") as IMenuItemResource;
+							IMenuItemResource resetFontItemResource = resourceManager.GetResource("Font.Reset", null) as IMenuItemResource;
 							if (resetFontItemResource != null)
 							{
 								this.gridAdapter.RowHeaderContextMenu.AddItem(resetFontItemResource, 1);

@@ -40,7 +40,7 @@ namespace Siemens.Welrator.Hmi.Utah.Communication
 		}
 
 		/// <summary>Whether a controller usable with the device type offers the data type.</summary>
-		public bool IsDataTypeNameAllowed(string asId, int asTypeId, Type deviceType)
+		public bool IsDataTypeNameAllowed(string asId, string asTypeId, Type deviceType)
 		{
 			return this.plcs.Values.Any(plc => plc.IsUsableWith(deviceType) && plc.DataTypeIds.Contains(asId ?? string.Empty));
 		}

@@ -9,7 +9,8 @@ namespace Siemens.Welrator.Hmi.Utah.Device
 	[Serializable]
 	public class Device_Font
 	{
-		public string Name { get; set; }
+		/// <summary>The GDI character set the entry is for.</summary>
+		public byte Name { get; set; }
 
 		public string[] FontFamilies { get; set; } = new string[0];
 	}

@@ -34,6 +34,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		ProjectCopyTagGroup = 0x1000000L,
 		ProjectCopyTagTable = 0x2000000L,
 		ProjectCopyTagTables = 0x4000000L,
-		RecycleBin = 0x8000000L
+		RecycleBin = 0x8000000L,
+		/// <summary>An object restored (from a backup or the recycle bin) as it was.</summary>
+		Restore = 0x10000000L
 	}
 }

@@ -291,6 +291,57 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			return Mentions(this.sorter, propertyName, isHandle);
 		}
 
+		/// <summary>
+		/// A page of the objects sorted by the sorter ("Property [ASC|DESC], ..."; by name where there
+		/// is none).
+		/// </summary>
+		protected IList SortObjects(IList hmiObjects, int startIndex, int count)
+		{
+			ArrayList sorted = new ArrayList(hmiObjects);
+			string[] keys = string.IsNullOrEmpty(this.sorter) ? new string[] { "Name" } : this.sorter.Split(',');
+			sorted.Sort(Comparer.Create(keys));
+			int start = Math.Min(Math.Max(startIndex, 0), sorted.Count);
+			return sorted.GetRange(start, count < 0 ? sorted.Count - start : Math.Min(count, sorted.Count - start));
+		}
+
+		private sealed class Comparer : IComparer
+		{
+			private string[] properties;
+			private bool[] descending;
+
+			public static Comparer Create(string[] keys)
+			{
+				Comparer comparer = new Comparer { properties = new string[keys.Length], descending = new bool[keys.Length] };
+				for (int i = 0; i < keys.Length; i++)
+				{
+					string[] parts = keys[i].Trim().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+					comparer.properties[i] = parts.Length > 0 ? parts[0] : "Name";
+					comparer.descending[i] = parts.Length > 1 && string.Equals(parts[1], "DESC", StringComparison.OrdinalIgnoreCase);
+				}
+				return comparer;
+			}
+
+			public int Compare(object x, object y)
+			{
+				for (int i = 0; i < this.properties.Length; i++)
+				{
+					int result = System.Collections.Comparer.Default.Compare(Value(x, this.properties[i]), Value(y, this.properties[i]));
+					if (result != 0)
+					{
+						return this.descending[i] ? -result : result;
+					}
+				}
+				return 0;
+			}
+
+			private static object Value(object hmiObject, string property)
+			{
+				System.ComponentModel.PropertyDescriptor descriptor = hmiObject == null ? null : System.ComponentModel.TypeDescriptor.GetProperties(hmiObject)[property];
+				object value = descriptor?.GetValue(hmiObject);
+				return value is IComparable ? value : value?.ToString();
+			}
+		}
+
 		/// <summary>Joins two filter strings with the operator; either may be empty.</summary>
 		protected static string MergeFilter(string left, string op, string right)
 		{

@@ -28,6 +28,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			return With(filter == null ? new ArrayList() : new ArrayList { filter }, sorter);
 		}
 
+		/// <summary>The objects of the type on the device.</summary>
+		public static MemberSelector Create(IHmiObject device, Type hmiType)
+		{
+			return Create(null, device, hmiType, null);
+		}
+
 		/// <summary>The objects of the type on the device the condition chooses.</summary>
 		public static MemberSelector Create(string condition, IHmiObject device, Type hmiType, string sorter)
 		{
