@@ -3193,6 +3193,33 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
         }
 
         /// <summary>
+        /// The outermost tag that holds this tag as (nested) child tag; the tag itself where it is
+        /// no child tag.
+        /// </summary>
+        [NotScan]
+        [Browsable(false)]
+        [NoCompare]
+        public HmiObjectHandle Container
+        {
+            get
+            {
+                HmiObjectHandle container = this.Handle;
+                HmiObjectHandle parent = this.Parent;
+                while (!parent.IsEmpty && Siemens.Welrator.Hmi.Utah.Common.Base.TypeResolver.IsTag(parent.HmiType))
+                {
+                    container = parent;
+                    IHmiObject parentTag = parent.GetHmiBaseObject(this.Context);
+                    if (parentTag == null)
+                    {
+                        break;
+                    }
+                    parent = parentTag.Parent;
+                }
+                return container;
+            }
+        }
+
+        /// <summary>
         /// Gets the device this object belongs to.
         /// </summary>
         [NotScan]

@@ -22,6 +22,9 @@ namespace Siemens.Welrator.Hmi.Utah.Project
 		/// <summary>Number of the folder among the system folders of its type.</summary>
 		int SubId { get; }
 
+		/// <summary>What tells the system folder apart (its objects' type, number and name).</summary>
+		FolderIdentifier FolderIdentifier { get; }
+
 		/// <summary>The object the folder belongs to (empty for a project folder).</summary>
 		HmiObjectHandle FolderInstance { get; }
 

@@ -9,6 +9,9 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 		/// <summary>The parts of the text in the given language: plain pieces and fields.</summary>
 		IList GetTextFragments(string languageName);
 
+		/// <summary>The parts of the text in the language it is edited in.</summary>
+		IList TextFragments { get; }
+
 		/// <summary>The objects the text's fields refer to.</summary>
 		IList ReferencedHmiObjects { get; }
 

@@ -23,6 +23,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		private HmiDataAccess dataAccess;
 		private int suspendCount;
 
+		/// <summary>The manager's settings by name (e.g. "VisibleInInstanceView"), as its snap-in sets them.</summary>
+		public IDictionary Info { get; } = new Hashtable();
+
 		public HmiObjectManager(Type hmiType)
 		{
 			this.hmiType = hmiType;

@@ -52,5 +52,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		IHmiObjectCollection GetStaticCollection(IHmiObjectCollectionEventFilter eventFilter, IHmiObjectMemberSelector memberSelector, bool loadContainedChildren);
 		IHmiObjectCollection GetDynamicCollection(IHmiObjectCollectionEventFilter eventFilter, IHmiObjectMemberSelector memberSelector, bool loadContainedChildren);
 		bool HasUniqueNames { get; }
+		/// <summary>The manager's settings by name (e.g. "VisibleInInstanceView").</summary>
+		IDictionary Info { get; }
 	}
 }

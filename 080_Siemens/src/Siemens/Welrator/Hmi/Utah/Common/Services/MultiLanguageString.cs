@@ -51,6 +51,21 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Services
 			return this;
 		}
 
+		/// <summary>The text with each appended part on a line of its own (for message boxes).</summary>
+		public string ToMultilineString()
+		{
+			if (this.appended == null)
+			{
+				return base.ToString();
+			}
+			StringBuilder text = new StringBuilder(base.ToString());
+			foreach (object part in this.appended)
+			{
+				text.Append(Environment.NewLine).Append(part);
+			}
+			return text.ToString();
+		}
+
 		public override string ToString()
 		{
 			if (this.appended == null)
