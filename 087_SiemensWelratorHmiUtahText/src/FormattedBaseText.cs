@@ -740,14 +740,6 @@ namespace Siemens.Welrator.Hmi.Utah.Text
         }
 
         /// <summary>
-        /// The fragments of the text (in the language it is edited in).
-        /// </summary>
-        public IList TextFragments
-        {
-            get { return DoGetTextFragments(this.Text); }
-        }
-
-        /// <summary>
         /// Convert the text content to field text fragments assuming xml markup.
         /// </summary>
         /// <returns>Fragment list of all text fragments</returns>

@@ -1231,7 +1231,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 						ViewData viewData = this.BodyGrid.GridData as ViewData;
 						if (viewData != null && viewData.IndexOfColumn(identifierName) < 0)
 						{
-							viewData.AddColumn(identifierName, identifierName);
+							viewData.AddColumn(identifierName, identifierName, null, 0);
 						}
                         // Each new fixed font column is inserted before the DefaultFont column,
                         // which keeps fixed fonts ahead of the default font.
@@ -1278,11 +1278,11 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 						ViewData viewData = this.BodyGrid.GridData as ViewData;
 						if (viewData != null && viewData.IndexOfColumn(identifierName) < 0)
 						{
-							viewData.AddColumn(identifierName, identifierName);
+							viewData.AddColumn(identifierName, identifierName, null, 0);
 						}
                         this.BodyGrid.AddColumn(
 							new UITypeCellPainter(this.context, defaultColumn, identifierName),
-							new UITypeCellEditor(this.context, defaultColumn, identifierName), identifierName).Width = 80;
+							new UITypeCellEditor(this.context, defaultColumn, identifierName), identifierName, null).Width = 80;
 					}
 				}
 
@@ -1300,7 +1300,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 					ViewData viewData = this.BodyGrid.GridData as ViewData;
 					if (viewData != null && viewData.IndexOfColumn(identifierName) < 0)
 					{
-						viewData.AddColumn(identifierName, identifierName);
+						viewData.AddColumn(identifierName, identifierName, null, 0);
 					}
 					Column newColumn = this.BodyGrid.AddColumn(
 						new UITypeCellPainter(this.context, defaultColumn, identifierName),

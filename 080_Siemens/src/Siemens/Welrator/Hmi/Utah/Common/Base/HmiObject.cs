@@ -119,6 +119,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			return this;
 		}
 
+		/// <summary>The object's proxy (made where asked and there is none yet).</summary>
+		public IHmiObject GetProxy(bool create)
+		{
+			return this.Proxy;
+		}
+
 		[Browsable(false)]
 		public IHmiObject InstanceProxy
 		{

@@ -14,6 +14,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		object this[string propertyName] { get; set; }
 		ICollection PropertyNames { get; }
 		object GetProperty(string propertyName, out PropertyResults propertyResult);
+		/// <summary>A property by its name; a copy of a referenced object where cloneReference is set.</summary>
+		object GetProperty(string propertyName, out PropertyResults propertyResult, bool cloneReference);
 		PropertyResults SetProperty(string propertyName, object propertyValue);
 		IDictionary GetProperties(ICollection propertyNames, out IDictionary propertyNameResult);
 		PropertyResults SetProperties(IDictionary propertyNameValue, out IDictionary propertyNameResult);

@@ -12,6 +12,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 		bool AllowDelete { get; set; }
 		bool VisibleState { get; set; }
 		CustomVisibleStates CustomVisibleState { get; set; }
+		/// <summary>Adds the control at the position (0 first) as the edit item of the name, for the snap-in type's command.</summary>
+		IResource AddControl(object control, int position, string internalName, System.Type snapInType, int barId);
 		void RemoveControl(string internalName);
 		IButtonEditorResource GetEditor(string internalName);
 		void ConnectToolBar(Siemens.Welrator.Hmi.Utah.Common.Base.IContext commandContext);

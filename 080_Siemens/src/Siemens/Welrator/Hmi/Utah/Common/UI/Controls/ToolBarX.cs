@@ -753,6 +753,17 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 
 
     /// <summary>
+    /// Adds the control as AddControl(control, position, internalName, snapinType) does; this
+    /// tool bar stands alone, so the bar id (of the bar manager's bars) is not used.
+    /// </summary>
+    public IResource AddControl(object control, int position, string internalName,
+      Type snapinType, int barId)
+    {
+      return AddControl(control, position, internalName, snapinType);
+    }
+
+
+    /// <summary>
     /// Disables the Control that corresponds to the InternalName.
     /// </summary>
     /// <param name="internalName">Internal Name of the Control.</param>
