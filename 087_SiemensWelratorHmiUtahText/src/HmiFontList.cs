@@ -330,7 +330,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 				{
                     if (languages != null)
                     {
-                        IDevicePersist currentDevice = this.Device;
+                        IHmiObject currentDevice = this.Device;
                         foreach (IHmiObject obj in languages)
                         {
                             ILanguage language = obj as ILanguage;

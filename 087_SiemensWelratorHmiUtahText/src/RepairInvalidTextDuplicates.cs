@@ -101,7 +101,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 
                         if (parentScreenItem != null)
                         {
-                            IPropertyTableEx propertyTable = parentScreenItem as IPropertyTableEx;
+                            IPropertyAccess propertyTable = parentScreenItem as IPropertyAccess;
                             string parentObjectType = parentScreenItem.GetType().ToString();
 
                             foreach (KeyValuePair<string, string[]> objectContainerItem in objectContainerDictionary)
@@ -263,6 +263,39 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                 CheckTagReferencesToHmiTexts(context, managerHost, textSelector);
 
                 CheckTextListReferencesToHmiTexts(context, managerHost, textSelector);
+            }
+        }
+
+        /// <summary>
+        /// As CheckTextListReferencesToHmiTexts, for the tags: a text that references a tag while
+        /// its own parent is another text is deleted.
+        /// </summary>
+        private static void CheckTagReferencesToHmiTexts(IContext context, IManagerHost managerHost, MemberSelector selector)
+        {
+            var tagManager = managerHost[TypeResolver.Tag] as IHmiObjectManagerDataAccess;
+            var allTags = DAHelper.LoadObjects(tagManager, selector);
+
+            IList invalidTexts = new List<IHmiText>();
+
+            foreach (var o in allTags)
+            {
+                foreach (HmiObjectReferences.Reference reference in ((IHmiObject)o).BaseHmiObject.BackReferences)
+                {
+                    if (reference != null && TypeResolver.TextObject == reference.Handle.HmiType)
+                    {
+                        IHmiText referencingText = reference.Handle.GetHmiBaseObject(context) as IHmiText;
+
+                        if (referencingText != null && TypeResolver.TextObject == referencingText.Parent.HmiType)
+                        {
+                            invalidTexts.Add(referencingText);
+                        }
+                    }
+                }
+            }
+
+            foreach (IHmiText text in invalidTexts)
+            {
+                DeleteTextObject(text, null);
             }
         }
 

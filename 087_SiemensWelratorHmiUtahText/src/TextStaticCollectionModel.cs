@@ -204,7 +204,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
               {
                 if (HasChildCollection(text as IHmiObject))
                 {
-                  RemoveCollection(text as IHmiObject);
+                  RemoveCollection(text as IHmiBaseInfo);
                 }
 
                 IHmiObjectCollection icoll = GetIdenticalTextsCollection(baseText, false);

@@ -61,7 +61,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                             CellDrawingState state = onlineLanguage.GetCellDrawingState();
                             if (state == CellDrawingState.CheckedCheckBox || state == CellDrawingState.UnCheckedCheckBox)
                             {
-                                CellStyle style = base.AssociatedCell.CellStyle;
+                                Cell.CellStyles style = base.AssociatedCell.CellStyle;
                                 // 13 px box. For an 80x20 area: centre (40,10), top-left (40-6-2,
                                 // 10-6-1) = (32,3); the extra 2 and 1 nudge it up and left.
                                 int checkBoxSize = 13;
