@@ -99,7 +99,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			{
 				this.items.Clear();
 			}
-			IList loadedObjects = this.dataAccess?.GetObjects(this.memberSelector, null, start, this.PageSize, true, true);
+			IList loadedObjects = this.LoadObjects(start);
 			if (loadedObjects != null)
 			{
 				foreach (IHmiObject each in loadedObjects)
@@ -111,6 +111,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 				}
 			}
 			this.loaded = true;
+		}
+
+		/// <summary>The objects of the page from the start on, as the manager's data access gives them.</summary>
+		protected virtual IList LoadObjects(int start)
+		{
+			return this.dataAccess?.GetObjects(this.memberSelector, null, start, this.PageSize, true, true);
 		}
 
 		public void Reload()

@@ -21,7 +21,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base.Collections
 		public StaticCollectionModel(IHmiObjectCollectionAdapter adapter, IHmiObjectMemberSelector memberSelector)
 		{
 			this.adapter = adapter as HmiObjectCollectionAdapter;
-			this.manager = adapter as IHmiObjects;
+			this.manager = this.adapter?.Manager as IHmiObjects;
 			this.memberSelector = memberSelector;
 			this.members = new MemberList(this);
 			IList loaded = adapter?.LoadObjects(0, int.MaxValue, memberSelector, false, ContainerLoadOptions.None, false);
