@@ -377,6 +377,44 @@ namespace Siemens.Welrator.Hmi.Utah.Text
         #endregion
     }
 
+    /// <summary>
+    /// Combo box adapter that shows and sets the reference language of the language view.
+    /// </summary>
+    internal class ReferenceLanguageComboBoxAdapter : ILanguageComboBoxAdapter
+    {
+
+        #region ILanguageComboboxAdapter Members
+
+        public virtual string GetLanguageToSelect(LanguageViewData languageViewData)
+        {
+            return languageViewData.ReferenceLanguage;
+        }
+
+        public virtual void HandleLanguageSelection(LanguageViewData languageViewData, CultureInfoX language)
+        {
+            languageViewData.ReferenceLanguage = language.Name;
+        }
+
+        public virtual bool ShouldSelectItem(Action action)
+        {
+            // The combo box selects an item only for the ReferenceLanguage action.
+            return action == Action.ReferenceLanguage;
+        }
+
+        public virtual string GetHelpKey()
+        {
+            return "TEXT_LANGUAGESNAPIN_LANGUAGEVIEW_REFERENCE_LANGUAGE_COMBOBOX";
+        }
+
+        public virtual string GetHelpString(LanguageViewData languageViewData)
+        {
+            // Falls back to the English tooltip when the resource key is missing.
+            return languageViewData.LanguageSnapIn.LanguageSnapInResourceManager.GetString("TooltipReferenceLanguage", "Select Reference Project Language");
+        }
+
+        #endregion
+    }
+
     internal class ToolBarEditingLanguageComboBoxAdapter : EditingLanguageComboBoxAdapter
     {
         #region Private members

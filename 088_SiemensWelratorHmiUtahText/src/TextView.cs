@@ -70,7 +70,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 		public TextView() : base(TypeResolver.TextObject)
 		{
 			Name = "TextView";
-			BackColor = UI.Theme.Colors.WindowDefault;
+			BackColor = Siemens.Welrator.Hmi.Utah.Common.UI.Theme.Colors.WindowDefault;
 		}
 
 		#endregion

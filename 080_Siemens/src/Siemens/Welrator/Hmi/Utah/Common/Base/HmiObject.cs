@@ -119,6 +119,30 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			return this;
 		}
 
+		/// <summary>
+		/// Whether the property may be cloned: it has no NotCloned attribute (among the given
+		/// attributes, or the descriptor's where none are given).
+		/// </summary>
+		protected static bool CheckNotClonedAttribute(System.ComponentModel.PropertyDescriptor descriptor, System.ComponentModel.AttributeCollection attributes)
+		{
+			System.ComponentModel.AttributeCollection checkedAttributes = attributes ?? descriptor?.Attributes;
+			return checkedAttributes == null || checkedAttributes[typeof(NotClonedAttribute)] == null;
+		}
+
+		/// <summary>
+		/// A copy of a property's value: values and strings as they are, cloneable objects cloned;
+		/// null where the value can't be copied.
+		/// </summary>
+		protected static object CloneReferenceType(object value)
+		{
+			if (value == null || value is string || value.GetType().IsValueType)
+			{
+				return value;
+			}
+			ICloneable cloneable = value as ICloneable;
+			return cloneable?.Clone();
+		}
+
 		/// <summary>The object's proxy (made where asked and there is none yet).</summary>
 		public IHmiObject GetProxy(bool create)
 		{
