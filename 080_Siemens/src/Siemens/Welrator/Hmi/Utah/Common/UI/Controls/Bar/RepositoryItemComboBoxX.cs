@@ -37,7 +37,51 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar
 				{
 					this.editItem.Enabled = this.enabled;
 					this.editItem.EditValueChanged += this.OnEditValueChanged;
+					this.FollowWindow();
 				}
+			}
+		}
+
+		/// <summary>Raised once the window the editor is shown in (its bar manager's form) has its handle.</summary>
+		public event EventHandler HandleCreated;
+
+		/// <summary>The window the editor is shown in: its bar manager's form.</summary>
+		private System.Windows.Forms.Control Window
+		{
+			get { return this.editItem?.Manager?.Form; }
+		}
+
+		public bool IsHandleCreated
+		{
+			get { return this.Window != null && this.Window.IsHandleCreated; }
+		}
+
+		/// <summary>The handle of the window the editor is shown in (none before it is shown in one).</summary>
+		public IntPtr Handle
+		{
+			get { return this.Window == null ? IntPtr.Zero : this.Window.Handle; }
+		}
+
+		/// <summary>The font of the editor's text.</summary>
+		public Font Font
+		{
+			get { return this.Appearance.GetFont(); }
+		}
+
+		private void FollowWindow()
+		{
+			System.Windows.Forms.Control window = this.Window;
+			if (window == null)
+			{
+				return;
+			}
+			if (window.IsHandleCreated)
+			{
+				this.HandleCreated?.Invoke(this, EventArgs.Empty);
+			}
+			else
+			{
+				window.HandleCreated += (sender, e) => this.HandleCreated?.Invoke(this, EventArgs.Empty);
 			}
 		}
 
