@@ -101,7 +101,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 
                         if (parentScreenItem != null)
                         {
-                            IPropertyAccess propertyTable = parentScreenItem as IPropertyAccess;
+                            IPropertyTable propertyTable = parentScreenItem as IPropertyTable;
                             string parentObjectType = parentScreenItem.GetType().ToString();
 
                             foreach (KeyValuePair<string, string[]> objectContainerItem in objectContainerDictionary)
