@@ -576,7 +576,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text.TextImportExport
                         }
 
                         // Error of the texts display name: will not export this text
-                        ErrorService.AddMessage(this, OutputChannels.File, (int)OutputViewCategory.None, MessageLevels.Trace, new MultiLanguageString("InvalidTextForExport", typeof(TextExportImportService), displayText, ex.Message), null);
+                        ErrorService.AddMessage(this, OutputChannels.File, (int)OutputViewCategory.None, MessageLevels.Trace, new MultiLanguageString("InvalidTextForExport", typeof(ITextExportImportService), displayText, ex.Message), null);
                     }
                 }
 
