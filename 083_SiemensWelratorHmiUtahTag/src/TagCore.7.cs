@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.Services;
+using Siemens.Welrator.Hmi.Utah.Common.Utils.Helpers;
 using Siemens.Welrator.Hmi.Utah.Communication;
 using Siemens.Welrator.Hmi.Utah.Cycles;
 using Siemens.Welrator.Hmi.Utah.Text;

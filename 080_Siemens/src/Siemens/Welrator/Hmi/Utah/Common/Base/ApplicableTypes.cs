@@ -74,6 +74,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		public ValidationStyle ValidationStyle { get; }
 		public int PropertyMode { get; }
 		public string InitialFilter { get; set; }
+		/// <summary>The query the objects a value may refer to must match (none where empty).</summary>
+		public string Filter { get; set; }
 		public string CustomDefinedPropertyName { get; set; }
 	}
 }

@@ -48,6 +48,25 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils.Helpers
 			return types;
 		}
 
+		/// <summary>The ApplicableTypes attributes of the type's property; null where it has no such property.</summary>
+		public static IList GetApplicableTypesAttributes(Type type, string propertyName)
+		{
+			PropertyDescriptor descriptor = type == null || propertyName == null ? null : TypeDescriptor.GetProperties(type)[propertyName];
+			if (descriptor == null)
+			{
+				return null;
+			}
+			ArrayList attributes = new ArrayList();
+			foreach (Attribute attribute in descriptor.Attributes)
+			{
+				if (attribute is ApplicableTypes)
+				{
+					attributes.Add(attribute);
+				}
+			}
+			return attributes;
+		}
+
 		/// <summary>Whether the type of the full name is one of those the property takes.</summary>
 		public static bool IsApplicableType(IHmiObject hmiObject, string propertyName, string typeFullName)
 		{
