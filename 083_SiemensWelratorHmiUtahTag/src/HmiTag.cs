@@ -2588,7 +2588,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                 VelvoTroService plcService = Context.GetService(typeof(VelvoTroService)) as VelvoTroService;
                 if (plcService != null)
                 {
-                    return plcService.IsDataTypeNameAllowed(iDataType.AsId, (int)iDataType.AsTypeId, base.GetDeviceType());
+                    return plcService.IsDataTypeNameAllowed(iDataType.AsId, iDataType.AsTypeId, base.GetDeviceType());
                 }
             }
 
@@ -3189,6 +3189,33 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
             set
             {
                 base.Parent = value;
+            }
+        }
+
+        /// <summary>
+        /// The outermost tag that holds this tag as (nested) child tag; the tag itself where it is
+        /// no child tag.
+        /// </summary>
+        [NotScan]
+        [Browsable(false)]
+        [NoCompare]
+        public HmiObjectHandle Container
+        {
+            get
+            {
+                HmiObjectHandle container = this.Handle;
+                HmiObjectHandle parent = this.Parent;
+                while (!parent.IsEmpty && Siemens.Welrator.Hmi.Utah.Common.Base.TypeResolver.IsTag(parent.HmiType))
+                {
+                    container = parent;
+                    IHmiObject parentTag = parent.GetHmiBaseObject(this.Context);
+                    if (parentTag == null)
+                    {
+                        break;
+                    }
+                    parent = parentTag.Parent;
+                }
+                return container;
             }
         }
 
