@@ -10,6 +10,10 @@ using Start;
 using Start.Entries;
 using Xunit;
 
+// The jobs share the start's one project context (its transactions and notifications), as the framework's parts share
+// the open project: the test classes run one after another, not side by side.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     public class HwConfigurationPNTests
