@@ -1962,10 +1962,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                         }
                         else if (typeof(ITextObjectTextContentCallback).IsAssignableFrom(Parent.HmiType) || Parent.HmiType.FullName == "Siemens.Welrator.Hmi.Utah.GraphX.HmiScreenItem")
                         {
-                            // Tries the parent object without the extra lookup first, and falls
-                            // back to the default overload only when that yields no object.
-                            if (Parent.GetHmiBaseObject(Context, false) is not IHmiObject parentObject)
-                                parentObject = Parent.GetHmiBaseObject(Context);
+                            IHmiObject parentObject = Parent.GetHmiBaseObject(Context);
                             if (parentObject != null && parentObject is ITextObjectTextContentCallback)
                             {
                                 textContentCallBack = new WeakReference(parentObject);

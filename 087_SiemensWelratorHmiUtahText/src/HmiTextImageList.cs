@@ -375,7 +375,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                         // range, with the lowest type first and then the lowest From and To.
                         resultList = RangeManagerDataAccess.LoadObjects(0, 1, 
                             GetListEntriesFilter("RangeValue.RangeType ASC, RangeValue.From ASC, RangeValue.To ASC"),
-                            withFill:false, withReferenceOuts:false, withRangesToForward:true);
+                            false, false, true);
                         if (resultList != null && resultList.Count > 0)
                         {
                             IHmiObject resultObject = resultList[0] as IHmiObject;

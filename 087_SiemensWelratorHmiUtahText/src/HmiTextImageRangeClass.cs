@@ -1164,7 +1164,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 				else
 				{
 					ErrorService.AddMessage(this, 0, MessageLevels.Warning,
-						new MultiLanguageString("GetIcon(" + name + "): No resource manager available.", "HmiTextImageList.Warning"));
+						new MultiLanguageString("GetIcon(" + name + "): No resource manager available."));
 				}
 
 				if (null != icon)
