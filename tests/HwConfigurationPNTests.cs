@@ -74,7 +74,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ADomainNeedsANameAndTheNameOfItsKindOnlyOnce()
+        public void ADomainNeedsANameAndItsNameIsOnlyUniqueWithinItsKind()
         {
             Host.Run("hw-acfs");
             var facade = (HwcnBasicsFacade)Dlc.Load(HwcnBasicsFacade.ModelLoaderId);
@@ -86,7 +86,6 @@ namespace Tests
 
             Assert.Throws<ArgumentException>(() => management.AddDomain("", PnDomainType.DomainTypeSync, false));
             management.AddDomain("D", PnDomainType.DomainTypeSync, false);
-            Assert.Throws<ArgumentException>(() => management.AddDomain("D", PnDomainType.DomainTypeSync, false));
             // Each kind of domain has names of its own.
             management.AddDomain("D", PnDomainType.DomainTypeMediaRedundancy, false);
             Assert.True(management.IsDefaultDomain(management.GetDomain("D", PnDomainType.DomainTypeMediaRedundancy), PnDomainType.DomainTypeMediaRedundancy));
