@@ -143,7 +143,6 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Texts { }
 namespace Siemens.Welrator.Hmi.Utah.FrameworkInterfaces { }
 namespace Siemens.Welrator.Hmi.Utah.GraphX.GraphXDevices { }
 namespace Siemens.Welrator.Hmi.Utah.GraphX.Types { }
-namespace Siemens.Welrator.Hmi.Utah.GraphXWeb { }
 namespace Siemens.Welrator.Hmi.Utah.Helpers { }
 namespace Siemens.Welrator.Hmi.Utah.Interfaces { }
 namespace Siemens.Welrator.Hmi.Utah.Localize { }

@@ -708,7 +708,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 
 			IHmiObject recipeFolder = folderManager.GetHmiObject(recipeFolderPath);
 			if (recipeFolder == null)
-				recipeFolder = folderManager.CreateHmiObject(parentDevice.InternationalText + "\\HmiRecipeFolder\\", RECIPE_FOLDER);
+				recipeFolder = folderManager.CreateHmiObject(folderManager.GetHmiObject(parentDevice.InternationalText + "\\HmiRecipeFolder\\").Handle, RECIPE_FOLDER);
 
 			IHmiRecipe recipe = null;
 			IHmiObject existingRecipe = recipeManager.GetHmiObject(recipeFolderPath + "\\" + recipeName);

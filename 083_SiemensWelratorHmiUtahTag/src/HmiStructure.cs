@@ -78,6 +78,18 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
             internalDataType = (int)InternalDataTypes.Structure;
         }
 
+        /// <summary>
+        /// Gets the maximum number of elements of a structure; an element copied into a full structure
+        /// is refused. (No part of this tree gives the number: it is this tree's own.)
+        /// </summary>
+        public static int MaxNrOfEntries
+        {
+            get
+            {
+                return 1000;
+            }
+        }
+
         [NotScan, Browsable(false)]
         public override System.Drawing.Icon Icon
         {

@@ -4082,7 +4082,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                                     if ((parentTag != null) && (parentTag.IsStructureElement))
                                     {
                                         IDataTypeInfoService dataType = DataType.GetHmiBaseObject(Context) as IDataTypeInfoService;
-                                        if ((dataType != null) && (dataType.InternalDataType == (int)AsyncTagDataTypes.IEC_STRING))
+                                        if ((dataType != null) && (dataType.InternalDataType == (int)InternalDataTypes.String))
                                         {
                                             // On top level, arrays and structures cannot be meta arrays, so this is done here only.
                                             Length = dataType.ByteCount;

@@ -66,14 +66,14 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                         }
                         // A parent already holding MaxNrOfEntries entries rejects the copy with an
                         // error and returns null instead of copying.
-                        if (((IHmiStructureInternal)parentStructure).StructureEntries?.Count >= IHmiStructure.MaxNrOfEntries)
+                        if (((IHmiStructureInternal)parentStructure).StructureEntries?.Count >= HmiStructure.MaxNrOfEntries)
                         {
                             ErrorService.AddMessage(
                                 this,
                                 OutputChannels.Details,
                                 0,
                                 MessageLevels.Error,
-                                new MultiLanguageString("ExceedMaxCountOfStructureEntries_EntryAdd", typeof(HmiStructure), IHmiStructure.MaxNrOfEntries),
+                                new MultiLanguageString("ExceedMaxCountOfStructureEntries_EntryAdd", typeof(HmiStructure), HmiStructure.MaxNrOfEntries),
                                 "");
                             return null;
                         }

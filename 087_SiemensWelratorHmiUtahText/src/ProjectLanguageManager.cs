@@ -190,7 +190,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 				// their place.
 				if (project != null && project.ProjectTarget == ProjectTargets.Device && project.IsDefaultName)
 				{
-					HmiProject hpro = project as HmiProject;
+					IHmiProject hpro = project;
 					if (hpro.IsTemplate)
 					{
 

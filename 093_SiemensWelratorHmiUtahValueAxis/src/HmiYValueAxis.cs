@@ -15,7 +15,7 @@ namespace Siemens.Welrator.Hmi.Utah.ValueAxis
 {
 	[UtahSerializable]
 	[NoReplace]
-	public class HmiYValueAxis : HmiObject, IHmiYValueAxis, IServiceProvider, ISupportUndo
+	public class HmiYValueAxis : HmiObject, IHmiYValueAxis, IServiceProvider, ISupportUndo, IHmiLimitsDecimalService
 	{
 		#region Private members
 

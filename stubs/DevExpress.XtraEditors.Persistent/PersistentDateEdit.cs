@@ -25,6 +25,22 @@ namespace DevExpress.XtraEditors.Persistent
         // Whether the calendar has a button that clears the date.
         public bool ShowClear { get; set; } = true;
 
+        // Whether the calendar has a button that picks today's date.
+        public bool ShowToday { get; set; } = true;
+
+        // When the calendar drops down by itself (Never: only when the editor opens it).
+        public DevExpress.XtraEditors.Controls.ShowDropDown ShowDropDown { get; set; }
+
+        // The border of the editor's buttons, in the newer settings' name.
+        public DevExpress.XtraEditors.Controls.BorderStyles ButtonsStyle
+        {
+            get { return ButtonsBorderStyle; }
+            set { ButtonsBorderStyle = value; }
+        }
+
+        // Whether the date may be emptied (False: the editor always holds a date).
+        public DefaultBoolean AllowNullInput { get; set; } = DefaultBoolean.Default;
+
         public FormatInfo DisplayFormat { get; } = new FormatInfo { FormatType = FormatType.DateTime, FormatString = "d" };
 
         public FormatInfo EditFormat { get; } = new FormatInfo { FormatType = FormatType.DateTime, FormatString = "d" };

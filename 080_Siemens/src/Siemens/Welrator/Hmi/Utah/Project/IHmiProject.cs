@@ -32,5 +32,8 @@ namespace Siemens.Welrator.Hmi.Utah.Project
 		Guid GuidOfStartFolder { get; }
 
 		IInfoPool ManagersInfoPool { get; }
+
+		/// <summary>Whether the project is a template that new projects are made from.</summary>
+		bool IsTemplate { get; }
 	}
 }

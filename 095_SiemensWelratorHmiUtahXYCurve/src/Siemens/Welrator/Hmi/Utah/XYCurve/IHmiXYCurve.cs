@@ -48,6 +48,13 @@ namespace Siemens.Welrator.Hmi.Utah.XYCurve
 
 		int CurveSize { get; }
 
+		/// <summary>How the curve is shown, the line it is drawn with and the dots it marks its values with.</summary>
+		XYCurveDisplay Display { get; }
+
+		XYCurveLine Line { get; }
+
+		XYCurveDotsStyle DotsStyle { get; }
+
 		ComplexColor CurveColor { get; }
 
 		/// <summary>The value axis the curve is drawn against.</summary>

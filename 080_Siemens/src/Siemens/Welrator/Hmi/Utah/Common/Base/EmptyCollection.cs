@@ -17,6 +17,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			this.PageSize = -1;
 		}
 
+		/// <summary>The collection loads nothing, so it has no adapter.</summary>
+		public HmiObjectCollectionAdapter Adapter
+		{
+			get { return null; }
+		}
+
 		public int Count
 		{
 			get { return this.items.Count; }

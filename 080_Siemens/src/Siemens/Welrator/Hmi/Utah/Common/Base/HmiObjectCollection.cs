@@ -34,6 +34,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			}
 		}
 
+		/// <summary>The collection loads its objects from its manager's data access itself: no adapter.</summary>
+		public virtual HmiObjectCollectionAdapter Adapter
+		{
+			get { return null; }
+		}
+
 		/// <summary>The event filter a dynamic collection applies; null follows every event.</summary>
 		public IHmiObjectCollectionEventFilter EventFilter { get; set; }
 

@@ -25,6 +25,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 
 		public ICollectionModel Model { get; }
 
+		/// <summary>The adapter the model's rows are loaded through.</summary>
+		public override HmiObjectCollectionAdapter Adapter
+		{
+			get { return (this.Model as Collections.StaticCollectionModel)?.Adapter; }
+		}
+
 		/// <summary>The model's objects (its rows hold objects or their handles).</summary>
 		protected override IList LoadObjects(int start)
 		{

@@ -20,6 +20,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 
 		public IHmiObjectManagerDataAccess Manager { get; }
 
+		/// <summary>The collection model whose rows the adapter loads (set by the model made over it).</summary>
+		public ICollectionModel Model { get; set; }
+
 		public IHmiObjectCollectionEventFilter EventFilter { get; }
 
 		public virtual IHmiObjectMemberSelector MemberSelector { get; set; }

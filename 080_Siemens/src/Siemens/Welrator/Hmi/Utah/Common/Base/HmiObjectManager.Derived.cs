@@ -14,6 +14,15 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// </summary>
 	public partial class HmiObjectManager : IHmiObjectManagerCopySupport
 	{
+		/// <summary>How the manager's objects are kept (set by the derived managers).</summary>
+		protected OperationModes operationMode;
+
+		/// <summary>Marks the object to be saved with the project, as a change of it would.</summary>
+		protected void SaveObject(IHmiObject hmiObject)
+		{
+			(hmiObject?.BaseHmiObject as HmiObject)?.Touch();
+		}
+
 		/// <summary>How many of the manager's objects the selector chooses.</summary>
 		public int GetObjectCount(IHmiObjectMemberSelector memberSelector)
 		{

@@ -8,5 +8,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// </summary>
 	public interface ICollectionModel : IList
 	{
+		/// <summary>Loads the rows again.</summary>
+		void Refresh();
 	}
 }

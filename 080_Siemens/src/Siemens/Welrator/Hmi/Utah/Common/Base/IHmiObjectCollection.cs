@@ -27,5 +27,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		void Remove(IHmiObject hmiObject);
 		int IndexOf(Guid id);
 		void DisposeIfNoListener();
+		/// <summary>The adapter the collection's objects are loaded through; null where the collection loads them itself.</summary>
+		HmiObjectCollectionAdapter Adapter { get; }
 	}
 }

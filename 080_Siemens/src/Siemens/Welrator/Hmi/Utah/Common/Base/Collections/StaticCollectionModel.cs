@@ -21,6 +21,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base.Collections
 		public StaticCollectionModel(IHmiObjectCollectionAdapter adapter, IHmiObjectMemberSelector memberSelector)
 		{
 			this.adapter = adapter as HmiObjectCollectionAdapter;
+			if (this.adapter != null)
+			{
+				this.adapter.Model = this;
+			}
 			this.manager = this.adapter?.Manager as IHmiObjects;
 			this.memberSelector = memberSelector;
 			this.members = new MemberList(this);
@@ -54,6 +58,34 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base.Collections
 		public IHmiObjects Manager
 		{
 			get { return this.manager; }
+		}
+
+		/// <summary>The adapter the rows are loaded through; null for a model filled from its manager.</summary>
+		public HmiObjectCollectionAdapter Adapter
+		{
+			get { return this.adapter; }
+		}
+
+		/// <summary>Loads the rows again: through the adapter, else from the manager's collection of the selector.</summary>
+		public virtual void Refresh()
+		{
+			for (int i = this.Count - 1; i >= 0; i--)
+			{
+				this.RemoveAt(i);
+			}
+			if (this.adapter != null)
+			{
+				this.AddLoaded(this.adapter.LoadObjects(0, int.MaxValue, this.memberSelector, false, ContainerLoadOptions.None, false));
+				return;
+			}
+			IHmiObjectCollection collection = this.manager?.GetHmiObjectCollection(null, this.memberSelector);
+			if (collection != null)
+			{
+				for (int i = 0; i < collection.Count; i++)
+				{
+					this.Add(collection[i]);
+				}
+			}
 		}
 
 		public IHmiObjectMemberSelector MemberSelector

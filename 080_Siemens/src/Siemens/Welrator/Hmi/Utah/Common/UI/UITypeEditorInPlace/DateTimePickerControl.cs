@@ -61,7 +61,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 
         private void InitializeDateEditDefaults()
         {
-            RepositoryItemDateEdit prop = dateEdit.Properties;
+            DevExpress.XtraEditors.Persistent.PersistentDateEdit prop = dateEdit.Properties;
 
             prop.ButtonsStyle = BorderStyles.NoBorder;
 
@@ -271,7 +271,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 		private void DateEdit_ButtonClick(object sender, DevExpress.XtraEditors.Controls.ButtonPressedEventArgs e)
 		{
 			// Automatic dropdown is off, so only the combo button opens the calendar.
-			if (e.Button.Kind == ButtonPredefines.Combo)
+			if (dateEdit.Properties.Buttons[e.Button].Kind == ButtonPredefines.Combo)
 			{
 				OpenDropdownSafely();
 			}

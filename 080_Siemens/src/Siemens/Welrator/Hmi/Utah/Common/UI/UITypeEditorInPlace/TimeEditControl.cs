@@ -342,7 +342,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 
 		private void TimeEdit_ButtonClick(object sender, ButtonPressedEventArgs e)
 		{
-			if (e.Button.Kind == ButtonPredefines.Combo)
+			if (timeEdit.Properties.Buttons[e.Button].Kind == ButtonPredefines.Combo)
 			{
 				// This opens our dropdown popup editor from the combo button
 				OpenDropdownSafely();

@@ -176,7 +176,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar
                     {
                         // Only editors derived from BaseEdit give a repository item. Any other
                         // type leaves ri null.
-                        ri = be.Properties;
+                        ri = be.Properties.CreateRepositoryItem();
                         ri.Appearance.Font = FontMetrics.DefaultFont;
                         ri.AutoHeight = false;
                     }
