@@ -36,7 +36,7 @@ namespace Start
 
     public static class Host
     {
-        static readonly Regex s_PartFile = new Regex(@"^\d{3}_\w+\.dll$");
+        static readonly Regex s_PartFile = new Regex(@"^(\d{3}_\w+|\w+Group)\.dll$");
 
         /// <summary>The part assemblies found beside the start.</summary>
         public static IList<Assembly> Parts { get; } = new List<Assembly>();
@@ -110,15 +110,32 @@ namespace Start
                 .Where(m => m.GetCustomAttribute<T>() != null);
         }
 
-        static IEnumerable<Type> Types(Assembly assembly)
+        internal static IEnumerable<Type> Types(Assembly assembly)
         {
             try
             {
-                return assembly.GetTypes();
+                return assembly.GetTypes().Where(Loads);
             }
             catch (ReflectionTypeLoadException e)
             {
-                return e.Types.Where(t => t != null);
+                return e.Types.Where(t => t != null).Where(Loads);
+            }
+        }
+
+        /// <summary>
+        /// Whether the runtime can set the type up: under Mono a type that implements the UI automation
+        /// provider interfaces (an assembly Mono lacks), or holds such a type in a field, can't be, and is
+        /// no entry class.
+        /// </summary>
+        internal static bool Loads(Type type)
+        {
+            try
+            {
+                return typeof(object).IsAssignableFrom(type) || type.IsInterface;
+            }
+            catch (TypeLoadException)
+            {
+                return false;
             }
         }
 

@@ -232,7 +232,7 @@ namespace Start.Entries
                 {
                     return e.Types.Where(t => t != null);
                 }
-            }).Where(t => t.IsClass && !t.IsAbstract);
+            }).Where(t => Host.Loads(t) && t.IsClass && !t.IsAbstract);
         }
     }
 }

@@ -16,7 +16,7 @@ namespace Start.Jobs
         {
             return string.Join(Environment.NewLine, Host.Parts.Select(part =>
             {
-                Type[] types = part.GetTypes();
+                Type[] types = Host.Types(part).ToArray();
                 int pub = types.Count(t => t.GetCustomAttributes<PublicAttribute>(false).Any());
                 int intern = types.Count(t => t.GetCustomAttributes<InternalAttribute>(false).Any());
                 return $"{part.GetName().Name}: {pub} public, {intern} internal";
