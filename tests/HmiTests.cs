@@ -19,6 +19,18 @@ namespace Tests
         }
 
         [Fact]
+        public void UdtNameJobRefusesPunctuationDataTypeNamesAndTheSystemPrefix()
+        {
+            string result = Host.Run("hmi-udt-name", "Motor_1", "Motor-1", "DWord", "SYS_Motor");
+
+            Assert.Equal(string.Join(Environment.NewLine,
+                "Motor_1: valid",
+                "Motor-1: invalid: InvalidChars_Description",
+                "DWord: invalid: InvalidChars_Description",
+                "SYS_Motor: invalid: InvalidChars_Description"), result);
+        }
+
+        [Fact]
         public void TextListReadJobReadsListsAndEntriesAndReportsABadLine()
         {
             string file = Path.GetTempFileName();

@@ -1,6 +1,6 @@
 // Jobs of the HMI group (HmiGroup: 079, 080, 082-090, 092, 093, 095): a trend view's y value axis
 // (093) checks its range and tick interval; the text lists' import reader (087) reads an exported
-// text list file. The project, its managers and the screens are no part here: the jobs use the
+// text list file; the structures' name rule (083) checks names of user data types. The project, its managers and the screens are no part here: the jobs use the
 // group's objects and readers on their own.
 using System;
 using System.Collections.Generic;
@@ -8,6 +8,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
+using Siemens.Welrator.Hmi.Utah.Tag;
 using Siemens.Welrator.Hmi.Utah.Text;
 using Siemens.Welrator.Hmi.Utah.ValueAxis;
 
@@ -61,6 +62,19 @@ namespace Start.Jobs
                 }
             }
             return lines.Count == 0 ? "no text list" : string.Join(Environment.NewLine, lines);
+        }
+
+        [Job("hmi-udt-name", "NAME... - checks each name as the name of a user data type (structure) or of one of its elements with the structures' name rule: names with punctuation or spaces, the data type names (int, dword, string ...) and names starting with sys_ (any case) are refused")]
+        static string UdtName(string[] args)
+        {
+            if (args.Length == 0)
+            {
+                throw new ArgumentException("usage: hmi-udt-name NAME...");
+            }
+            var rule = new HmiStructureNameCheckRule();
+            return string.Join(Environment.NewLine, args.Select(name => rule.Check(name, TypeResolver.Structure)
+                ? $"{name}: valid"
+                : $"{name}: invalid: {rule.RuleDescription}"));
         }
 
         static string Value(ImportResult row, string column)
