@@ -24,6 +24,7 @@ using DeviceItemData = Siemens.Automation.DomainModel.DeviceItemData;
 using HWObjectData = Siemens.Automation.DomainModel.HWObjectData;
 using ModelDeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
 using DeviceItemTypes = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.DeviceItemTypes;
+using ItfEngineeringSystemState = Siemens.Welrator.HwConfiguration.Basics.Basics.EngineeringSystemStates;
 
 #endregion Using
 

@@ -1,6 +1,21 @@
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 {
     /// <summary>What the engineering system is doing (flags: several can hold at once).</summary>
+    /// <remarks>
+    /// The callers test more names than a long has bits. Names that say the same are one value (the import, migration,
+    /// upload, Openness and project-load synonyms), and Normal and UnQualified are the empty set, as callers compare a
+    /// masked state to them. The host and policy states that hold alongside any activity (SCE, Web,
+    /// StandaloneEngineeringSystem, RunningInTools, UseInIxsaLor, UsedAsMain, IgnoreConnectedRuleset,
+    /// UseVersion5XPolicy, DriveOffnessCheck, OperabilityCheck, ObjectGeneration) have bits of their own. The other new
+    /// names share the bit of an activity of another kind, never of their own kind (project load/close, import/export/
+    /// migration, editing/copy/undo, online/compile/download) nor a name a caller combines with them in one expression:
+    /// LoadingCompleted with ExecuteMethod; BatchImport, InDeviceImport, Archiving, Export with Revert2BDo, Ungroup,
+    /// TransferingIODevice, TransferingLogicalNet; Copy, IsElementCopyingRunning, IsInDeviceCopy, IsoExchange,
+    /// InBackgroundActionModel, UndoRedoDisabled with WaitingForConnect, V13PreBaseLoad, ProjectClose,
+    /// HWasmUploadArchiveOpen, IndependentInit, ConfigurationUpgrade; Online, Offline, PowerOnOffline, Load,
+    /// Configuration, LocalConfiguration, UnlockController with UMOSwitchToIODevice, UMOSwitchToIOController, Shutdown,
+    /// PluginMigration, CopyUndoExecuting, UpdatingModulePDevLink, MigratorProject.
+    /// </remarks>
     [System.Flags]
     public enum EngineeringSystemStates : long
     {
@@ -8,7 +23,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         AddingObjectToRuntime = 1L << 1,
         Compiling = 1L << 2,
         Delete = 1L << 3,
-        EsImportInProgress = 1L << 4,
+        EsImportInProgress = Import,
         EsObjectCreationInProgress = 1L << 5,
         EsPlcTypeChangeInProgress = 1L << 6,
         EssUpdateRunning = 1L << 7,
@@ -16,12 +31,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         ExContextExchangeInProgressFirstPartFinished = 1L << 9,
         ExchangeInProgressFirstPartFinished = 1L << 10,
         ExecuteMethod = 1L << 11,
-        FromOpennessAPI = 1L << 12,
+        FromOpennessAPI = Openness,
         IOInDataExchange = 1L << 13,
         Idle = 1L << 14,
         Import = 1L << 15,
-        ImportInProgress = 1L << 16,
-        Importing = 1L << 17,
+        ImportInProgress = Import,
+        Importing = Import,
         Increase = 1L << 18,
         IndependentInit = 1L << 19,
         InitAndLoadProject = 1L << 20,
@@ -29,8 +44,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         Initializing = 1L << 22,
         Interactive = 1L << 23,
         IsCellAutomation = 1L << 24,
-        IsImporting = 1L << 25,
-        IsMigrating = 1L << 26,
+        IsImporting = Import,
+        IsMigrating = Migration,
         IsPLCDataDownload = 1L << 27,
         IsSoftwareUpdateRunning = 1L << 28,
         IsTransformationExecuting = 1L << 29,
@@ -38,17 +53,17 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         LoadOperation = 1L << 31,
         LoadProject = 1L << 32,
         Migration = 1L << 33,
-        MigrationInProgress = 1L << 34,
+        MigrationInProgress = Migration,
         ModuleIsBeingMovedFromSlot = 1L << 35,
         ModuleIsBeingRenamed = 1L << 36,
         NoContext = 1L << 37,
-        Normal = 1L << 38,
+        Normal = Undefined,
         Openness = 1L << 39,
         OpennessGeneratedConfiguration = 1L << 40,
         OptimizeOnlineCompile = 1L << 41,
         PluginMigration = 1L << 42,
         ProjectClose = 1L << 43,
-        ProjectMigration = 1L << 44,
+        ProjectMigration = Migration,
         Shutdown = 1L << 45,
         ToplogyViewIsBeingRenamed = 1L << 46,
         Undefined = 0,
@@ -61,13 +76,48 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         MigratorProject = 1L << 52,
         TransferingIODevice = 1L << 53,
         TransferingLogicalNet = 1L << 54,
-        Uploading = 1L << 55,
+        Uploading = Upload,
         V13PreBaseLoad = 1L << 56,
         UMOSwitchToIODevice = 1L << 57,
         UMOSwitchToIOController = 1L << 58,
         CopyUndo = 1L << 59,
         CopyUndoExecuting = 1L << 60,
         Revert2BDo = 1L << 61,
-        Ungroup = 1L << 62
+        Ungroup = 1L << 62,
+        ProjectLoad = LoadProject,
+        UnQualified = Undefined,
+
+        // Host and policy states.
+        SCE = 1L << 4,
+        Web = 1L << 12,
+        StandaloneEngineeringSystem = 1L << 16,
+        RunningInTools = 1L << 17,
+        UseInIxsaLor = 1L << 25,
+        UsedAsMain = 1L << 26,
+        IgnoreConnectedRuleset = 1L << 34,
+        UseVersion5XPolicy = 1L << 38,
+        DriveOffnessCheck = 1L << 44,
+        OperabilityCheck = 1L << 55,
+        ObjectGeneration = 1L << 63,
+
+        // Activities on a shared bit.
+        LoadingCompleted = 1L << 11,
+        BatchImport = 1L << 61,
+        InDeviceImport = 1L << 62,
+        Archiving = 1L << 53,
+        Export = 1L << 54,
+        Copy = 1L << 50,
+        IsElementCopyingRunning = 1L << 56,
+        IsInDeviceCopy = 1L << 43,
+        IsoExchange = 1L << 51,
+        InBackgroundActionModel = 1L << 19,
+        UndoRedoDisabled = 1L << 47,
+        Online = 1L << 57,
+        Offline = 1L << 58,
+        PowerOnOffline = 1L << 45,
+        Load = 1L << 42,
+        Configuration = 1L << 60,
+        LocalConfiguration = 1L << 48,
+        UnlockController = 1L << 52
     }
 }
