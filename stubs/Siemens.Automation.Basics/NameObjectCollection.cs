@@ -14,6 +14,9 @@ namespace Siemens.Automation.Basics
         public NameObjectCollection(int capacity) { m_Values = new OrderedDictionary(capacity); }
 
         public object this[string name] { get => m_Values[name]; set => m_Values[name] = value; }
+
+        /// <summary>The name and value at the position (in the order added).</summary>
+        public DictionaryEntry this[int index] => m_Values.Cast<DictionaryEntry>().ElementAt(index);
         public string[] AllKeys => m_Values.Keys.Cast<string>().ToArray();
 
         public void Add(string name, object value) => m_Values.Add(name, value);

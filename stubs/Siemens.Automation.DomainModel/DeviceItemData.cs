@@ -13,6 +13,9 @@ namespace Siemens.Automation.DomainModel
 
         public static readonly RelationId Children = GeneratedCodeHelper.CreateRelationId(221185);
         public static readonly RelationId Container = GeneratedCodeHelper.CreateRelationId(221186);
+
+        /// <summary>The object the device item is aggregated in: its container.</summary>
+        public static readonly RelationId Parent = Container;
         public static readonly RelationId Elements = GeneratedCodeHelper.CreateRelationId(221190);
         public static readonly RelationId VirtualSlave = GeneratedCodeHelper.CreateRelationId(221197);
         public static readonly RelationId LogicalContainer = BaseDeviceItemData.LogicalContainer;

@@ -3,5 +3,10 @@ namespace Siemens.Automation.ObjectFrame
 {
     public class EnvironmentType
     {
+        /// <summary>A project's context.</summary>
+        public static readonly EnvironmentType Project = new EnvironmentType();
+
+        /// <summary>The context of a portable project being migrated.</summary>
+        public static readonly EnvironmentType PortableMigration = new EnvironmentType();
     }
 }

@@ -20,6 +20,9 @@ namespace Siemens.Automation.ObjectFrame
 
         bool IsReadOnly { get; }
 
+        /// <summary>What kind of store the context is (a project, a portable project being migrated ...).</summary>
+        EnvironmentType EnvironmentType { get; }
+
         /// <summary>The working context the context's objects belong to (the one it is attached to).</summary>
         Siemens.Automation.Basics.IWorkingContext WorkingContext { get; }
 

@@ -485,7 +485,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CFU
             {
                 // Fewer than four action objects fails the whole copy before any finalize step is
                 // registered.
-                if (e.ActionData.ActionObjects.Count < 4)
+                if (e.ActionData.ActionObjects.Count() < 4)
                 {
                     e.ActionData.ReturnCode = ActionReturnCode.Failed;
                     return;

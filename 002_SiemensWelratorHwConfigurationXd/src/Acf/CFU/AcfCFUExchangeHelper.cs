@@ -150,12 +150,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CFU
             }
 
             // If headmodule firmware changed we want to exchange our normly plugged headmodules module
-            if ((actionData.GetRoles(actionData.CurrentObject) & (int)ExchangeRoles.MasterOfChangeFirmwareVersion) == (int)ExchangeRoles.MasterOfChangeFirmwareVersion)
+            if ((actionData.GetRoles(actionData.CurrentObject) & ActionObjectRoles.MasterOfChangeFirmwareVersion) == ActionObjectRoles.MasterOfChangeFirmwareVersion)
             {
                 args.ActionManager.RegisterForStep(9000, this.OnExchangeFinalize);
             }
             // And finaly the replaced module must change too
-            if ((actionData.GetRoles(actionData.CurrentObject) & (int)ExchangeRoles.DependentOfChangeFirmwareVersion) == (int)ExchangeRoles.DependentOfChangeFirmwareVersion)
+            if ((actionData.GetRoles(actionData.CurrentObject) & ActionObjectRoles.DependentOfChangeFirmwareVersion) == ActionObjectRoles.DependentOfChangeFirmwareVersion)
             {
                 args.ActionManager.RegisterForStep(9000, this.OnExchangeExchange);
             }

@@ -13,6 +13,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             Ok = Okay,
             AC_OK = Okay,
             Noerror = Okay,
+            Success = Okay,
             NotExisting,
             DoesNotExist = NotExisting,
             AC_ATTRIBUTE_NOT_FOUND = NotExisting,

@@ -25,6 +25,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         private readonly Dictionary<string, MethodCallback> m_Methods = new Dictionary<string, MethodCallback>(StringComparer.Ordinal);
         private readonly List<Tuple<string, int, MethodCallback>> m_MulticastMethods = new List<Tuple<string, int, MethodCallback>>();
         private readonly List<Tuple<string, ActionInitEventHandler>> m_EditHandlers = new List<Tuple<string, ActionInitEventHandler>>();
+        private readonly List<Tuple<string, ActionInitEventHandler>> m_PrintHandlers = new List<Tuple<string, ActionInitEventHandler>>();
         private readonly List<KeyValuePair<string, IAcf>> m_Acfs = new List<KeyValuePair<string, IAcf>>();
 
         internal ConfigObject(HwcnBasicsFacade facade, ICoreObject coreObject)
@@ -220,9 +221,10 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         }
 
         /// <summary>Adds an attribute whose value the callbacks read and write.</summary>
-        public void AddAnyAttribute<T>(string name, GetAnyAttributeCallback<T> getCallback, SetAnyAttributeCallback<T> setCallback)
+        public AddAttributeReturnCode AddAnyAttribute<T>(string name, GetAnyAttributeCallback<T> getCallback, SetAnyAttributeCallback<T> setCallback)
         {
             m_Attributes[name] = new AttributeEntry(name, typeof(T), setCallback == null) { Getter = getCallback, Setter = setCallback };
+            return AddAttributeReturnCode.Okay;
         }
 
         public void AddAnyAttribute<T>(string name, string persistentName)
@@ -669,6 +671,24 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         public void UnregisterForEditAction(string[] editModes, ActionInitEventHandler handler)
         {
             m_EditHandlers.RemoveAll(h => editModes.Contains(h.Item1) && h.Item2 == handler);
+        }
+
+        public void RegisterForPrintAction(string[] printModes, ActionInitEventHandler handler)
+        {
+            foreach (string mode in printModes)
+            {
+                m_PrintHandlers.Add(Tuple.Create(mode, handler));
+            }
+        }
+
+        public void UnregisterForPrintAction(string[] printModes, ActionInitEventHandler handler)
+        {
+            m_PrintHandlers.RemoveAll(h => printModes.Contains(h.Item1) && h.Item2 == handler);
+        }
+
+        public IEnumerable<string> GetMethods()
+        {
+            return m_Methods.Keys.Concat(m_MulticastMethods.Select(m => m.Item1)).Distinct().ToList();
         }
 
         /// <summary>Has the object's ACFs register their steps of the action with its manager.</summary>

@@ -5,6 +5,7 @@ using System.Linq;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Model;
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Utilities;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 {
@@ -55,6 +56,14 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             value = m_TypeAttributes.TryGetValue(name, out object raw) && raw != null
                 && Convert.ToBoolean(raw, System.Globalization.CultureInfo.InvariantCulture);
             return value;
+        }
+
+        /// <summary>The relations the catalog gives the type; the types of this program are built without any.</summary>
+        public IEnumerable<IComponentRelationInfo> ComponentRelations { get; } = new List<IComponentRelationInfo>();
+
+        public IEnumerable<IComponentRelationInfo> GetComponentRelationsOfType(ComponentRelationType relationType)
+        {
+            return ComponentRelations.Where(r => r.RelationType == relationType).ToList();
         }
 
         public override bool Equals(object obj) => obj is IConfigObjectTypeInfo other && other.Name == Name;

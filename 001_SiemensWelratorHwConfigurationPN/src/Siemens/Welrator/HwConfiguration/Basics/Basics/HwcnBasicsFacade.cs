@@ -254,6 +254,16 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             return CreateObject(objectType, parent, aggregation, parameters, feedbackContext, false);
         }
 
+        /// <summary>
+        /// Whether the object can be created: its type names a model class the parent's context knows, and the context
+        /// can be written.
+        /// </summary>
+        public bool CanCreateObject(IConfigObjectTypeInfo objectType, IConfigBase parent, string aggregation, NameObjectCollection parameters, IFeedbackContext feedbackContext)
+        {
+            ICoreContext context = parent?.CoreObject?.Context;
+            return objectType?.ObjectType != null && context != null && !context.IsReadOnly && context.Meta.GetObjectType(objectType.ObjectType) != null;
+        }
+
         /// <summary>Creates the object; a <paramref name="transient"/> one lives only in memory.</summary>
         internal IConfigObject CreateObject(IConfigObjectTypeInfo objectType, IConfigBase parent, string aggregation, NameObjectCollection parameters, IFeedbackContext feedbackContext, bool transient)
         {
@@ -304,6 +314,16 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         public IActionManager CreateExchangeActionManager()
         {
             return new ActionManager(this, ActionKind.Exchange);
+        }
+
+        public IActionManager CreateCopyActionManager()
+        {
+            return new ActionManager(this, ActionKind.Copy);
+        }
+
+        public IActionManager CreateMoveActionManager()
+        {
+            return new ActionManager(this, ActionKind.Move);
         }
 
         /// <summary>

@@ -41,7 +41,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         void AddAnyAttribute<T>(string name, string persistentName, T defaultValue, bool isPersistent, bool isWritable);
 
         /// <summary>Adds an attribute whose value comes from, and goes to, the given callbacks.</summary>
-        void AddAnyAttribute<T>(string name, GetAnyAttributeCallback<T> getCallback, SetAnyAttributeCallback<T> setCallback);
+        AddAttributeReturnCode AddAnyAttribute<T>(string name, GetAnyAttributeCallback<T> getCallback, SetAnyAttributeCallback<T> setCallback);
 
         /// <summary>Adds an attribute kept with the core object under the persistent name.</summary>
         void AddAnyAttribute<T>(string name, string persistentName);

@@ -81,6 +81,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         /// <summary>Creates an object of the type below the parent, in the named aggregation, with the creation parameters given.</summary>
         IConfigObject CreateObject(IConfigObjectTypeInfo objectType, IConfigBase parent, string aggregation, NameObjectCollection parameters, IFeedbackContext feedbackContext);
 
+        /// <summary>Whether <see cref="CreateObject(IConfigObjectTypeInfo, IConfigBase, string, NameObjectCollection, IFeedbackContext)"/> can create the object.</summary>
+        bool CanCreateObject(IConfigObjectTypeInfo objectType, IConfigBase parent, string aggregation, NameObjectCollection parameters, IFeedbackContext feedbackContext);
+
         ICreateActionData CreateCreateActionData();
 
         IActionManager CreateCreateActionManager();
@@ -90,6 +93,10 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         IActionManager CreateDeleteActionManager();
 
         IActionManager CreateExchangeActionManager();
+
+        IActionManager CreateCopyActionManager();
+
+        IActionManager CreateMoveActionManager();
 
         /// <summary>Subscribes the handler to the changes of the hardware object; null where its context reports none.</summary>
         Notification.IHwcnNotification SubscribeHwcnNotification(Siemens.Automation.ObjectFrame.Notification.NotificationType notificationType,

@@ -1,5 +1,7 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Utilities;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Meta
 {
@@ -24,5 +26,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Meta
 
         /// <summary>The value of the flag (false where the type has none).</summary>
         bool GetTypeAttributeAsBool(string name, out bool value);
+
+        /// <summary>The type's relations to the types it may contain, be part of or be exchanged with.</summary>
+        IEnumerable<IComponentRelationInfo> ComponentRelations { get; }
+
+        /// <summary>The type's relations of the given kind.</summary>
+        IEnumerable<IComponentRelationInfo> GetComponentRelationsOfType(ComponentRelationType relationType);
     }
 }

@@ -1,9 +1,12 @@
+using System.Collections.Generic;
+
 namespace Siemens.Welrator.HwConfiguration.Basics.Planning
 {
-    /// <summary>
-    /// A value a module requires of the slots it is plugged into (e.g. the ranges a GSD submodule fits).
-    /// </summary>
+    /// <summary>An attribute a related object must have, with the ranges its value must lie in.</summary>
     public interface IRequiredValueInfo
     {
+        string Name { get; }
+
+        IEnumerable<IRangeInfo> Ranges { get; }
     }
 }

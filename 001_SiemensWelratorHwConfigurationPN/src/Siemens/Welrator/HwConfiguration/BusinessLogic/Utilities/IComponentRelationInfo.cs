@@ -1,9 +1,17 @@
+using System.Collections.Generic;
+
 namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Utilities
 {
-    /// <summary>
-    /// A relation of a hardware type to other types (which types it contains, can contain or be exchanged with).
-    /// </summary>
+    /// <summary>A relation of a configuration object type to other types (what it may contain, be part of, be exchanged with).</summary>
     public interface IComponentRelationInfo
     {
+        string Name { get; }
+
+        ComponentRelationType RelationType { get; }
+
+        /// <summary>Whether the relation is only used where it is named (not when plugging freely).</summary>
+        bool IsExplicit { get; }
+
+        IEnumerable<IRelatedConfigObjectTypeInfo> RelatedConfigObjectTypes { get; }
     }
 }

@@ -4,15 +4,16 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
     /// The roles an action's data gives to its objects. The callers test more names than a long has bits, so some bits
     /// are shared. Roles of different action kinds never meet in one action's data, so a name may share a bit with a
     /// name of another kind: exchange roles (ACF_ProjectCS, ActionPreDelete, ActionReplaced, Cpu*, CurrentParent,
-    /// CurrentShadow*, DestinationConfiguration, DeviceProxy, FutureParent, Master, NewObject, OldDevice, OtherParent,
-    /// SourceConfiguration, SpecificResourceTarget) share the bits of paste/copy/move, create, edit and system-data roles;
-    /// paste/copy/move roles (Child, Contained, Copied, CopySource, DestinationContainer, Device, Module, MoveSource,
-    /// Moved, NewOwnerObject, NewRoot, OldOwnerObject, OldRoot, Proxy, ReplacedObject, ReplacingObject, SourceRoot),
-    /// create roles (Container, Creation) and edit roles (Export, PrioEditItem) share the bits of exchange roles;
-    /// the online roles (Online, Offline, OfflineTarget) share the bits of edit roles. A bit is never shared with a
-    /// role of the same kind, nor with a role every kind gives (Source, Target, Parent, CurrentObject, Create ...), nor
-    /// between names a caller combines in one expression. Invalid and Unspecified are the empty set: callers compare a
-    /// masked role set to them.
+    /// CurrentShadow*, DependentOfChangeFirmwareVersion, DestinationConfiguration, DeviceProxy, FutureParent, Master,
+    /// MasterOfChangeFirmwareVersion, NewObject, OldDevice, OtherParent, SourceConfiguration, SpecificResourceTarget)
+    /// share the bits of paste/copy/move, create, edit and system-data roles; paste/copy/move roles (Child, Contained,
+    /// Copied, CopySource, DestinationContainer, Device, IsReplaceTarget, Module, MoveSource, Moved, NewOwnerObject,
+    /// NewRoot, OldOwnerObject, OldRoot, Proxy, ReplacedObject, ReplacingObject, SourceRoot), create roles (Container,
+    /// Creation) and edit roles (Export, PrioEditItem) share the bits of exchange roles; the online roles (Online,
+    /// Offline, OfflineTarget) share the bits of edit roles. A bit is never shared with a role of the same kind, nor
+    /// with a role every kind gives (Source, Target, Parent, CurrentObject, Create ...), nor between names a caller
+    /// combines in one expression. Invalid and Unspecified are the empty set: callers compare a masked role set to
+    /// them.
     /// </summary>
     [System.Flags]
     public enum ActionObjectRoles : long
@@ -104,6 +105,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         CurrentShadowPartner = 1L << 41,
         FutureParent = 1L << 42,
         SpecificResourceTarget = 1L << 43,
+        MasterOfChangeFirmwareVersion = 1L << 44,
+        DependentOfChangeFirmwareVersion = 1L << 37,
 
         // Paste, copy and move roles.
         Child = 1L << 4,
@@ -123,6 +126,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         ReplacedObject = 1L << 51,
         ReplacingObject = 1L << 52,
         SourceRoot = 1L << 47,
+        IsReplaceTarget = 1L << 53,
 
         // Create roles.
         Container = 1L << 58,

@@ -36,6 +36,14 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 
         void RegisterForEditAction(string[] editModes, ActionInitEventHandler handler);
 
+        /// <summary>Has the handler called when the object is printed in one of the modes.</summary>
+        void RegisterForPrintAction(string[] printModes, ActionInitEventHandler handler);
+
+        void UnregisterForPrintAction(string[] printModes, ActionInitEventHandler handler);
+
+        /// <summary>The names of the methods registered at the object.</summary>
+        System.Collections.Generic.IEnumerable<string> GetMethods();
+
         void UnregisterForEditAction(string[] editModes, ActionInitEventHandler handler);
     }
 }

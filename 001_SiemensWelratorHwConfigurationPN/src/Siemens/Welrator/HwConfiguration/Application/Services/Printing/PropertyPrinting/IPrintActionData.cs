@@ -7,5 +7,8 @@ namespace Siemens.Welrator.HwConfiguration.Application.Services.Printing.Propert
     public interface IPrintActionData : IItemizedActionData
     {
         CultureInfo Culture { get; }
+
+        /// <summary>The printout the action fills.</summary>
+        IPrintingData PrintingData { get; }
     }
 }
