@@ -408,7 +408,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Hsystems
          IList<ICoreObject> hsyncInterfaces = GetHSyncInterfacesFromPlc(plc);
          foreach (ICoreObject coreObject in hsyncInterfaces)
          {
-            IConfigBase portObject = coreObject.GetConfigObject();
+            IConfigObject portObject = coreObject.GetConfigObject();
             PortConfigObjectTypeInfo? relationConfigObjectTypeInfo = GetComponentRelationInfomration(portObject.ConfigObjectType);
             if (relationConfigObjectTypeInfo != null)
             {

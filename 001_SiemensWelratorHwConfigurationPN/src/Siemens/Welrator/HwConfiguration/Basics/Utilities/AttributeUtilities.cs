@@ -14,6 +14,23 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
     /// <summary>Reads and writes the attributes of configuration objects that many parts ask for.</summary>
     public static class AttributeUtilities
     {
+        /// <summary>Whether one of the PLC's elements synchronises the CPUs of an H system (its persistent attribute "IsHSync").</summary>
+        public static bool HasHSyncInterfaces(ICoreObject plc)
+        {
+            using (ICoreObjectCollection elements = plc.GetLinkedObjects(Siemens.Automation.DomainModel.HWObjectData.Elements, GetLinkedObjectsFlags.InFwd))
+            {
+                foreach (ICoreObject element in elements)
+                {
+                    CoreAttributeAccess.GetAttribute<bool>(element, "IsHSync", "Siemens.Welrator.HwConfiguration.Model.IPersistentExpandoData", out bool isHSync, false, true);
+                    if (isHSync)
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
+
         /// <summary>The object's name; empty when it has none.</summary>
         public static string GetName(this IConfigBase configObject)
         {
