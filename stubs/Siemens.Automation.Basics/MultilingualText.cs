@@ -18,5 +18,8 @@ namespace Siemens.Automation.Basics
         public override string ToString() => m_Text ?? string.Empty;
 
         public static implicit operator MultilingualText(string text) => text == null ? null : new MultilingualText(text);
+
+        /// <summary>The text, where a plain string is wanted (e.g. a column caption).</summary>
+        public static implicit operator string(MultilingualText text) => text?.ToString();
     }
 }

@@ -11,5 +11,7 @@ namespace Siemens.Automation.UI.Abstraction.Grid
         public Siemens.Automation.Basics.MultiLanguageString ToolTipText { get; set; }
         public System.Uri HelpUri { get; set; }
         public Visualization Visualization { get; set; }
+        /// <summary>The sorter the view sorts its rows with when the column is sorted ascending.</summary>
+        public Siemens.Automation.Basics.Browsing.IBrowsingSorter AscendingSorter { get; set; }
     }
 }

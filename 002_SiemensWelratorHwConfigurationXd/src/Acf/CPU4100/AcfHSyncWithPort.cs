@@ -281,10 +281,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CPU4100
             actionDataDelete.AddObject(module.ConfigObject.CoreObject);
 
             IActionManager mgrDelete = HwcnBasicsFacade.CreateDeleteActionManager();
-            ActionReturnCode actRetCodeDelete = mgrDelete.Execute(actionDataDelete);
-            // Success is tested as a flag, so return codes that also carry other flags still
-            // count.
-            successful = Siemens.Welrator.HwConfiguration.Basics.Utilities.FlagsEnumUtility.Is<ActionReturnCode>(actRetCodeDelete, ActionReturnCode.Success);
+            successful = mgrDelete.Execute(actionDataDelete);
             return successful;
         }
     }

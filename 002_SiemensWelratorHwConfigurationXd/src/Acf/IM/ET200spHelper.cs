@@ -135,7 +135,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
             IActionDataCreateItem item = actionData.AddItem(serverModuleCotInfoData, parent);
             item.CustomArguments.Add("PositionNumber", positionToPlug);
             item.CustomArguments.Add("Container", rack);
-            if (actionManager.Execute(actionData) != ActionReturnCode.Okay)
+            if (!actionManager.Execute(actionData))
             {
                 return;
             }

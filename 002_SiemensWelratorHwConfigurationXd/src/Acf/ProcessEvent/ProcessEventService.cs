@@ -97,9 +97,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProcessEvent
                     procEventDesc?.Delete();
                 }
             }
-            // The result is true only when the delete action reports Finished, including when
-            // nothing matched.
-            return deleteActionManager.Execute(deleteActionData) == ActionReturnCode.Finished;
+            // The result is true only when the delete action succeeds, including when nothing
+            // matched.
+            return deleteActionManager.Execute(deleteActionData);
         }
         /// <summary>
         /// HWCN-38781

@@ -212,9 +212,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.S7mEC
                 {
                     exchangeActionData.Init(cpu.HwcnBasicsFacade.FeedbackService.DefaultContext);
                     var exchangeItem = exchangeActionData.AddItemToExchange(cpu, configObjectType);
-                    // Results up to and including FailedWithConflicts, in the enum's order,
-                    // continue with the copy; worse results skip it.
-                    if (actionManager.Execute(exchangeActionData) <= ActionExecutionResult.FailedWithConflicts)
+                    // Only a successful exchange continues with the copy.
+                    if (actionManager.Execute(exchangeActionData))
                     {
                         CopyEthernetInterfaceParameter(exchangeItem.Target, rackCpu);
                     }

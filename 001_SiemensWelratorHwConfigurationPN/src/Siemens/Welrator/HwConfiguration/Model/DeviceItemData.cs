@@ -68,6 +68,9 @@ namespace Siemens.Welrator.HwConfiguration.Model
 
         public static readonly RelationId LogicallyDependentItems = GeneratedCodeHelper.CreateRelationId(221202);
 
+        /// <summary>The hardware (process) events of the device item's channels.</summary>
+        public static readonly RelationId ProcessEvents = GeneratedCodeHelper.CreateRelationId(221522);
+
         public const string PositionNumber = "PositionNumber";
 
         public const string PnIoOperatingMode = "PnIoOperatingMode";

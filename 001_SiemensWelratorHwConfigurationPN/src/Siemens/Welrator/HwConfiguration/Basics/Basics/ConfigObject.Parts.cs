@@ -123,6 +123,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
             public int MaxIndex => m_Values.Count == 0 ? -1 : m_Values.Keys.Last();
 
+            public int Length => MaxIndex + 1;
+
             public bool TryGetValue(int index, out T value)
             {
                 return m_Values.TryGetValue(index, out value);

@@ -15,6 +15,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 
         Warning = 1,
         ReturnWarning = Warning,
+        /// <summary>The object is left out of the action; a check that refuses it overwrites this result and no stronger one.</summary>
+        Ignored = Warning,
         ConsistencyWarning = Warning,
 
         Error = 2,
@@ -41,6 +43,15 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         NotAllowed = 10,
 
         /// <summary>A service denied the action.</summary>
-        Deny_ActionDenied = 11
+        Deny_ActionDenied = 11,
+
+        /// <summary>The action is put off; callers go on as with Okay.</summary>
+        NotNow = 12,
+
+        /// <summary>The action is not carried out on the object (e.g. an exchange a module refuses).</summary>
+        NoAction = 13,
+
+        /// <summary>The object already is as the action would make it (e.g. a newer firmware than the source).</summary>
+        ChangeUnnecessary = 14
     }
 }
