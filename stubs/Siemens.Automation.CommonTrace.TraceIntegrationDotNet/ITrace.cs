@@ -3,5 +3,10 @@ namespace Siemens.Automation.CommonTrace.TraceIntegrationDotNet
 {
     public interface ITrace
     {
+        /// <summary>Traces an information of the named method.</summary>
+        void Info(string method, string message);
+
+        /// <summary>Traces an error of the named method.</summary>
+        void Error(string method, string message);
     }
 }

@@ -12,5 +12,7 @@ namespace Siemens.Automation.DomainModel
         public static readonly RelationId Container = DeviceItemData.Container;
         public static readonly RelationId Parent = DeviceItemData.Container;
         public static readonly RelationId LogicalContainer = GeneratedCodeHelper.CreateRelationId(221249);
+        public static readonly RelationId DeviceItems = GeneratedCodeHelper.CreateRelationId(221188);
+        public static readonly RelationId Elements = GeneratedCodeHelper.CreateRelationId(221190);
     }
 }

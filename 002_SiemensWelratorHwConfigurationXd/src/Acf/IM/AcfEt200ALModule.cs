@@ -266,7 +266,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
             if ((ioModule != null) &&
                 (etConSubReceiver != null) &&
                 (ioModule.ConfigObject.HwcnBasicsFacade.EngineeringSystemState == EngineeringSystemState.Offline) &&
-                (ioModule.ConfigObject.OperationalMode != OperationalMode.Online))
+                (ioModule.ConfigObject.OperationalMode != OperationalModes.Online))
             {
                 //Get the current configObjectType name
                 string oldConfigObjectType = etConSubReceiver.AttributeAccess.GetAnyAttribute<string>("ConfigObjectTypeName", new AttributeAccessCode(), string.Empty);
@@ -288,7 +288,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
                 exchange.Init(facade.FeedbackService.DefaultContext);
                 exchange.AddItemToExchange(etConSubReceiver, newConfigObjectTypeInfo);
 
-                IExchangeActionManager actionManager = facade.CreateExchangeActionManager();
+                IActionManager actionManager = facade.CreateExchangeActionManager();
                 actionManager.Execute(exchange);
             }
         }

@@ -6,6 +6,7 @@ using Siemens.Welrator.HwConfiguration.Basics.LinkNavigator;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im

@@ -293,7 +293,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
             {
                 // When the container is the device itself, any existing rack 1 makes the placement
                 // invalid, whatever the position number.
-                if (container.IsTypeOf((int)ConfigDeviceData.TypeId, true))
+                if (container.IsTypeOf(ConfigDeviceData.FullName, true))
                 {
                     IConfigBase secondRack = GetRack(1, container);
                     if (secondRack != null)

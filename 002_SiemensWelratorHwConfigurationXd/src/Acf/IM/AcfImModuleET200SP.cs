@@ -169,8 +169,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
             // still cleared so that a later disconnect cannot act on it.
             if (m_SourceRack != null)
             {
-                if ((m_SourceRack.OperationalMode == CpuOperationalMode.ProdDiag) ||
-                    (m_SourceRack.OperationalMode == CpuOperationalMode.Standby))
+                if ((m_SourceRack.OperationalMode == OperationalModes.ProdDiag) ||
+                    (m_SourceRack.OperationalMode == OperationalModes.Standby))
                 {
                     m_SourceRack = null;
                     return;

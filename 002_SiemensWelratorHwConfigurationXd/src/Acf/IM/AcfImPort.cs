@@ -240,9 +240,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
             if (!checkOnly)
             {
                 if (IsImSender)
-                    ConfigObject.LinkAccess.GetObjectLink((int)DeviceItemBaseData.Receiver).LinkedObject = partnerPort;
+                    ConfigObject.LinkAccess.GetObjectLink((int)DeviceItemBaseData.Receiver).LinkedObject = (IConfigObject)partnerPort;
                 else
-                    ConfigObject.LinkAccess.GetObjectLink((int)DeviceItemBaseData.Sender).LinkedObject = partnerPort;
+                    ConfigObject.LinkAccess.GetObjectLink((int)DeviceItemBaseData.Sender).LinkedObject = (IConfigObject)partnerPort;
             }
 
             return true;
@@ -512,7 +512,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
             if (partner == null)
                 return;
 
-            if (partner.IsTypeOf((int)DeviceItemBaseData.TypeId, true))
+            if (partner.IsTypeOf(DeviceItemBaseData.FullName, true))
             {
                 methodData.ReturnValue = this.ConnectToImPort(partner, checkOnly);
             }

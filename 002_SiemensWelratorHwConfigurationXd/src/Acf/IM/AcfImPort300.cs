@@ -34,7 +34,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
                 IAttributeAccess attributeAccess = mgr.ConfigObject.AttributeAccess;
                 // The auto-connect attribute is added only outside online mode; there
                 // DisconnectImPort's check falls back to its default of true.
-                if ((mgr.ConfigObject.OperationalMode & OperationalMode.Online) == 0)
+                if ((mgr.ConfigObject.OperationalMode & OperationalModes.Online) == 0)
                 {
                     attributeAccess.AddAnyAttribute<bool>("IsImAutoConnect", IsAutoConnectRequired, null);
                 }

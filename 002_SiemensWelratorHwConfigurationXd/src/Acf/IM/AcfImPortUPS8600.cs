@@ -142,7 +142,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
 		{
 			// With checkOnly set, this reports success without changing any link.
 			if (!checkOnly)
-				((IConfigObject)ConfigObject).LinkAccess.GetObjectLink((int)(this.IsImSender ? DeviceItemBaseData.Receiver : DeviceItemBaseData.Sender)).LinkedObject = partnerPort;
+				((IConfigObject)ConfigObject).LinkAccess.GetObjectLink((int)(this.IsImSender ? DeviceItemBaseData.Receiver : DeviceItemBaseData.Sender)).LinkedObject = (IConfigObject)partnerPort;
 			return true;
 		}
 

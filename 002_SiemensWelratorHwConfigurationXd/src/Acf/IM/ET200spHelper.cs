@@ -91,7 +91,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         public static void AssureServerModuleIsPlugged(IConfigBase rack)
         {
             // Bitwise test: while any clone operation is flagged, the rack is left untouched.
-            if ((null == rack) || (0 != (rack.OperationalMode & OperationalModeFacade.Clone)))
+            if ((null == rack) || (0 != (rack.OperationalMode & OperationalModes.Clone)))
             {
                 return;
             }

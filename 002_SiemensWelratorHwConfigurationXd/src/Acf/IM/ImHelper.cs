@@ -87,7 +87,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
             {
                 // The item must lie under a device, because the loop ends only on a device-type
                 // object.
-                while (!deviceItem.IsTypeOf((int)ConfigDeviceData.TypeId, true))
+                while (!deviceItem.IsTypeOf(ConfigDeviceData.FullName, true))
                 {
                     deviceItem = deviceItem.LinkAccess.ParentObject;
                 }

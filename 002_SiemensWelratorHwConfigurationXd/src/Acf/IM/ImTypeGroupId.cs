@@ -27,6 +27,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
         /// IM 400 OnBoard Power supply
         /// </summary>
         Im400OnBoardPS = 1L << 2,
+
+        /// <summary>
+        /// Any IM 400 (CBus, far distance link or onboard power supply)
+        /// </summary>
+        Im400 = Im400CBus | Im400FarDistanceLink | Im400OnBoardPS,
     
         /// <summary>
         /// IM 46X_0, Optical

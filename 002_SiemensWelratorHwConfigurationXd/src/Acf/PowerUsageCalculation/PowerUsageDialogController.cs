@@ -4,6 +4,7 @@ using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
+using Siemens.Welrator.HwConfiguration.EditorSupport.HwcnPropertyView;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.BasicsBrowsables;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Resources;
 

@@ -24,5 +24,9 @@ namespace Siemens.Welrator.HwConfiguration.Model
         public static readonly RelationId Publisher2DirectDataExchange = DeviceItemData.Publisher2DirectDataExchange;
 
         public static readonly RelationId Consumer2DirectDataExchange = DeviceItemData.Consumer2DirectDataExchange;
+
+        public static readonly RelationId Sender = DeviceItemBaseData.Sender;
+
+        public static readonly RelationId Receiver = DeviceItemBaseData.Receiver;
     }
 }

@@ -57,6 +57,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             return value;
         }
 
+        public string Key => Name;
+
+        public ITypeAttributeInfo GetTypeAttribute(string name)
+        {
+            return name != null && m_TypeAttributes.TryGetValue(name, out object raw) ? new TypeAttributeInfo(name, raw) : null;
+        }
+
         public override bool Equals(object obj) => obj is IConfigObjectTypeInfo other && other.Name == Name;
 
         public override int GetHashCode() => Name.GetHashCode();
@@ -110,6 +117,14 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
                 value = m_Value == null ? null : Convert.ToString(m_Value, System.Globalization.CultureInfo.InvariantCulture);
                 return value != null;
             }
+
+            public bool GetValueAsBool(out bool value)
+            {
+                value = false;
+                return m_Value != null && bool.TryParse(Convert.ToString(m_Value, System.Globalization.CultureInfo.InvariantCulture), out value);
+            }
+
+            public string Value => m_Value == null ? null : Convert.ToString(m_Value, System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 }

@@ -33,6 +33,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         Profinet = 1L << 23,
         Hardwareupdate = 1L << 24,
         Replaceable = 1L << 25,
-        PEAUpdateEngine = 1L << 26
+        PEAUpdateEngine = 1L << 26,
+        // The modes the interface module ACFs of part 002 test: an object connected online, one of a clone
+        // operation, and a CPU (rack) in production diagnostics or standby.
+        Online = 1L << 27,
+        Clone = 1L << 28,
+        ProdDiag = 1L << 29,
+        Standby = 1L << 30
     }
 }

@@ -24,5 +24,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Meta
 
         /// <summary>The value of the flag (false where the type has none).</summary>
         bool GetTypeAttributeAsBool(string name, out bool value);
+
+        /// <summary>The key the type is known by in the meta data (its name).</summary>
+        string Key { get; }
+
+        /// <summary>The type attribute of the name; null where the type has none.</summary>
+        ITypeAttributeInfo GetTypeAttribute(string name);
     }
 }

@@ -10,5 +10,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Meta
         bool GetValueAsInt64(out long value);
 
         bool GetValueAsString(out string value);
+
+        /// <summary>The value as a flag; false where it is none.</summary>
+        bool GetValueAsBool(out bool value);
+
+        /// <summary>The value as text (null where the attribute has none).</summary>
+        string Value { get; }
     }
 }

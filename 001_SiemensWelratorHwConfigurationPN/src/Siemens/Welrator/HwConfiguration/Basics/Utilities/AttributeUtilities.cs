@@ -719,6 +719,52 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return positions;
         }
 
+        /// <summary>How many slots the device item takes in its rack ("DeviceItemWidth"); 1 where it tells none.</summary>
+        public static int GetDeviceItemWidth(this IConfigBase deviceItem)
+        {
+            return deviceItem == null ? 1 : deviceItem.AttributeAccess.GetAnyAttribute("DeviceItemWidth", new AttributeAccessCode(), 1);
+        }
+
+        /// <summary>The highest slot the rack type offers (its type attribute "AvailablePositionNumbers"); -1 when it offers none.</summary>
+        public static int GetHighestAvailablePositionNumber(IConfigObjectTypeInfo rackType)
+        {
+            string text = null;
+            rackType?.GetTypeAttributeAsString("AvailablePositionNumbers", out text);
+            List<int> positions = ParsePositionNumbers(text ?? string.Empty);
+            return positions.Count == 0 ? -1 : positions.Max();
+        }
+
+        /// <summary>The PROFIBUS or MPI address of the node ("NodePBMpiAddress"); 0 without a node.</summary>
+        public static int GetNodePBMpiAddress(IConfigBase node)
+        {
+            return node == null ? 0 : node.AttributeAccess.GetAnyAttribute<byte>("NodePBMpiAddress", new AttributeAccessCode(), 0);
+        }
+
+        /// <summary>The baud rate of the node's subnet as the bus parameters code it (the subnet's "NetBaudrate" index); -1 without a subnet.</summary>
+        public static short GetBaudrateSimaticNetCoded(IConfigBase node)
+        {
+            IConfigObject subnet = node == null ? null : NavigationUtilities.GetSubnet(node);
+            return subnet == null ? (short)-1 : subnet.AttributeAccess.GetAnyAttribute<byte>("NetBaudrate", new AttributeAccessCode(), 0);
+        }
+
+        /// <summary>The DP master mode of the module ("DPMasterMode": 0 passive, 1 active, 2 as its interface is set).</summary>
+        public static int GetDPMasterMode(IConfigBase module)
+        {
+            return module == null ? 0 : module.AttributeAccess.GetAnyAttribute("DPMasterMode", new AttributeAccessCode(), 0);
+        }
+
+        /// <summary>The number of the CPU in its station: 1 for the CPU of the first rack, 2 for that of the second (an H system's partner).</summary>
+        public static int GetCPUNumber(IConfigBase cpu)
+        {
+            return cpu == null ? 0 : GetRackNr(cpu.CoreObject) + 1;
+        }
+
+        /// <summary>Whether the module is a module of a PC station that is not connected to the station's softbus ("SoftbusConnection" false).</summary>
+        public static bool IsPcModuleWithoutSoftbusConnection(IConfigBase module)
+        {
+            return module != null && !module.AttributeAccess.GetAnyAttribute("SoftbusConnection", new AttributeAccessCode(), true);
+        }
+
         private static Type FindType(string fullName)
         {
             if (string.IsNullOrEmpty(fullName))

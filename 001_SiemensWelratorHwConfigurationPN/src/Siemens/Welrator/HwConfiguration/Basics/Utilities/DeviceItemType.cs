@@ -42,6 +42,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public bool FM => IsBitSet(4);
 
+        /// <summary>A function module (FM), as NavigationUtilities.GetModulesOfRack names the kind.</summary>
+        public bool FunctionModule => FM;
+
         public bool Cp => IsBitSet(5);
 
         public bool PS => IsBitSet(6);

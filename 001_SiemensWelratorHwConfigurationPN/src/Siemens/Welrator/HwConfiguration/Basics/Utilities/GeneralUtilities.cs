@@ -389,5 +389,96 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             }
             return (int)result;
         }
+
+        /// <summary>
+        /// The widths of the rack's slots, by slot, from its "SlotWidths" ("slot:width" or "first-last:width", separated by
+        /// ';', e.g. "1:2;2-8:1"); empty where the rack tells none.
+        /// </summary>
+        public static System.Collections.Generic.IDictionary<int, int> GetSlotWidths(IConfigBase rack)
+        {
+            return ParseSlotWidths(rack?.AttributeAccess.GetAnyAttribute("SlotWidths", new AttributeAccessCode(), string.Empty));
+        }
+
+        /// <summary>The widths of the slots of racks of the type, from its type attribute "SlotWidths" (as for a rack).</summary>
+        public static System.Collections.Generic.IDictionary<int, int> GetSlotWidths(IConfigObjectTypeInfo rackType)
+        {
+            string text = null;
+            rackType?.GetTypeAttributeAsString("SlotWidths", out text);
+            return ParseSlotWidths(text);
+        }
+
+        private static System.Collections.Generic.IDictionary<int, int> ParseSlotWidths(string text)
+        {
+            var widths = new System.Collections.Generic.SortedDictionary<int, int>();
+            foreach (string part in (text ?? string.Empty).Split(new[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] slotAndWidth = part.Split(':');
+                if (slotAndWidth.Length != 2 || !int.TryParse(slotAndWidth[1].Trim(), out int width))
+                {
+                    continue;
+                }
+                string[] range = slotAndWidth[0].Split('-');
+                if (!int.TryParse(range[0].Trim(), out int first))
+                {
+                    continue;
+                }
+                int last = range.Length > 1 && int.TryParse(range[1].Trim(), out int end) ? end : first;
+                for (int slot = first; slot <= last; slot++)
+                {
+                    widths[slot] = width;
+                }
+            }
+            return widths;
+        }
+
+        /// <summary>
+        /// Puts the module at the parking place of its rack in the device: the first slot above the rack's highest one
+        /// that no other device item holds (a slot the rack does not offer, see <see cref="IsAtParkingPlace(IConfigBase)"/>).
+        /// With <paramref name="checkOnly"/>, nothing changes; the result tells whether the module can be parked.
+        /// </summary>
+        public static bool MoveToParkingLot(IConfigBase module, IConfigBase device, bool checkOnly)
+        {
+            IConfigObject rack = module == null ? null : NavigationUtilities.GetRack(module);
+            if (rack == null || device == null || !Equals(NavigationUtilities.GetDevice(rack)?.CoreObject, device.CoreObject))
+            {
+                return false;
+            }
+            if (!checkOnly)
+            {
+                int position = System.Math.Max(AttributeUtilities.GetHighestAvailablePositionNumber(rack), AttributeUtilities.GetPositionNumber(module)) + 1;
+                while (NavigationUtilities.GetElementByPositionNumber(rack, position) != null)
+                {
+                    position++;
+                }
+                module.AttributeAccess.SetAnyAttribute("PositionNumber", position);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Connects the node to the subnet (its link to a former subnet is removed). With <paramref name="checkOnly"/>, nothing
+        /// changes. A node of another type than the subnet's nodes is connected only if <paramref name="allowNodeTypeSwitch"/>.
+        /// </summary>
+        public static bool ConnectNodeToSubnet(IConfigBase node, IConfigBase subnet, bool allowNodeTypeSwitch, bool checkOnly)
+        {
+            if (node == null || subnet == null)
+            {
+                return false;
+            }
+            if (!allowNodeTypeSwitch)
+            {
+                IConfigObject otherNode = NavigationUtilities.GetSubnetNodes(subnet)?.FirstOrDefault(n => !Equals(n.CoreObject, node.CoreObject));
+                if (otherNode != null && AttributeUtilities.GetNodeType(otherNode) != AttributeUtilities.GetNodeType(node))
+                {
+                    return false;
+                }
+            }
+            if (!checkOnly)
+            {
+                node.CoreObject.RemoveLinks(Siemens.Welrator.HwConfiguration.Model.NodeData.Subnet);
+                node.CoreObject.AddLink(Siemens.Welrator.HwConfiguration.Model.NodeData.Subnet, subnet.CoreObject);
+            }
+            return true;
+        }
     }
 }

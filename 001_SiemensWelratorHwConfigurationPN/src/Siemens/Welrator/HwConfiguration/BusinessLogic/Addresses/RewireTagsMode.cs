@@ -11,6 +11,8 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Addresses
         OnlyMove = 5,
         RewireSilent = 6,
         Update = 7,
-        UpdateLinks = 8
+        UpdateLinks = 8,
+        /// <summary>All tags of the module are rewired.</summary>
+        All = 9
     }
 }

@@ -18,6 +18,7 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         IoDevice = 12,
         MicchModule = 13,
         ModularProfinetIoDevice = 14,
-        ProfinetIoDevice = 15
+        ProfinetIoDevice = 15,
+        FunctionModule = 16
     }
 }
