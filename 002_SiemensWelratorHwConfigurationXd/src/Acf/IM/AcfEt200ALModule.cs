@@ -265,7 +265,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
             // missing receiver submodule skips it.
             if ((ioModule != null) &&
                 (etConSubReceiver != null) &&
-                (ioModule.ConfigObject.HwcnBasicsFacade.EngineeringSystemState == EngineeringSystemState.Offline) &&
+                (ioModule.ConfigObject.HwcnBasicsFacade.EngineeringSystemState == EngineeringSystemStates.Offline) &&
                 (ioModule.ConfigObject.OperationalMode != OperationalModes.Online))
             {
                 //Get the current configObjectType name

@@ -119,7 +119,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
             
             // rule no 1: Moves between racks are not allowed
             // i.e. when the action is a move and the source is a rack, return false
-            if (item.Source.IsRack())
+            if (DeviceItemType.IsRack(item.Source))
                 return false;
 
             // now loop over the whole pasteData TreeStructure 

@@ -162,7 +162,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
             if (partner != null)
             {
                 IAcfImPort partnerimport = partner.ConfigObject.AcfManager.GetSingleAcfByInterface(typeof(IAcfImPort)) as IAcfImPort;
-                partnerimport.ConnectToImPort(otherWing);
+                partnerimport.ConnectToImPort(otherWing, false);
             }
 
             // A source rack in ProdDiag or Standby mode is left unrenumbered. The cached rack is
@@ -186,7 +186,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
             // Reached only for a non-main rack that is not in ProdDiag or Standby mode. The rack's
             // slot number is rebuilt from the position number of its server module.
             string ladSlotNumber = ET200spHelper.GetServerSlotPositionNumber(ET200spHelper.GetServerModuleFromRack(sourceRack));
-            ET200spHelper.AssignSlotNumberForRack(sourceRack, null, ladSlotNumber);
+            ET200spHelper.AssignSlotNumberForRack(sourceRack, null, ladSlotNumber, 0);
 
             // Slot and rack renumbering runs only when a main rack can be found from the source
             // rack.

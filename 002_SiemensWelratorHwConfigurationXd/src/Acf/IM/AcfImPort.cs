@@ -622,7 +622,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
         {
             IPasteActionData pasteActionData = (IPasteActionData)e.ActionData;
             var roles = pasteActionData.GetRoles(base.AcfManager.ConfigObject);
-            if ((roles & PasteRoles.Copy) != 0)
+            if ((roles & ActionObjectRoles.Copied) != 0)
             {
                 // Step 9000 runs after the pasted object is placed in its new rack, so the
                 // rack-dependent roles can be recalculated.
@@ -639,7 +639,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
         {
             IPasteActionData pasteActionData = (IPasteActionData)e.ActionData;
             var roles = pasteActionData.GetRoles(base.AcfManager.ConfigObject);
-            if ((roles & PasteRoles.Move) != 0)
+            if ((roles & ActionObjectRoles.Moved) != 0)
             {
                 e.ActionManager.RegisterForStep(9000, new ActionStepCallback(PasteFinal));
             }

@@ -247,7 +247,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
             int firstRackModuleNumber = sortedModules[0].GetPositionNumber();
             // The new range length is taken from the available numbers before they are widened, so
             // the final range "start-(start+count-1)" keeps the rack's original slot count.
-            int numberOfModules = rack.GetAvailablePositionNumbers().Count - 1;
+            int numberOfModules = AttributeUtilities.GetAvailablePositionNumbers(rack).Count - 1;
             // The range is widened to a temporary span first so that the shifted position numbers
             // are accepted while they are being written; the final range is set only after every
             // module has moved.
@@ -314,7 +314,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
             }
 
             // On disconnect every available position of the coupler rack is marked as unassigned.
-            IList<int> availablePositions = couplerRack.GetAvailablePositionNumbers();
+            IList<int> availablePositions = AttributeUtilities.GetAvailablePositionNumbers(couplerRack);
 
             string positionMapping = GetDisconnectedPositionNumberMapping(availablePositions);
 

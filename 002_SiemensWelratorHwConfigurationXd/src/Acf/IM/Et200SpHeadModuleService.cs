@@ -44,7 +44,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
                 rack = ET200AlHelper.GetPartnerRack(collection[0]);
             }
             // No move is needed when the rack already starts at the head module's start position.
-            if (rack == null || rack.GetLowestAvailablePositionNumber() == ET200AlHelper.GetET200ALRackStartPositionNumber(module))
+            if (rack == null || AttributeUtilities.GetLowestAvailablePositionNumber(rack) == ET200AlHelper.GetET200ALRackStartPositionNumber(module))
             {
                 return;
             }

@@ -747,12 +747,6 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return subnet == null ? (short)-1 : subnet.AttributeAccess.GetAnyAttribute<byte>("NetBaudrate", new AttributeAccessCode(), 0);
         }
 
-        /// <summary>The DP master mode of the module ("DPMasterMode": 0 passive, 1 active, 2 as its interface is set).</summary>
-        public static int GetDPMasterMode(IConfigBase module)
-        {
-            return module == null ? 0 : module.AttributeAccess.GetAnyAttribute("DPMasterMode", new AttributeAccessCode(), 0);
-        }
-
         /// <summary>The number of the CPU in its station: 1 for the CPU of the first rack, 2 for that of the second (an H system's partner).</summary>
         public static int GetCPUNumber(IConfigBase cpu)
         {

@@ -162,6 +162,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 
         internal IEnumerable<ActionDataItem> ItemsToRun => m_Items;
 
+        public void Reset()
+        {
+            m_Items.Clear();
+        }
+
         private ActionDataItem Add(ActionDataItem item)
         {
             if (m_Items.Count > 0)

@@ -9,5 +9,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 
         /// <summary>An item whose object lives only in memory where <paramref name="isTransient"/> (e.g. below a transient parent).</summary>
         IActionDataCreateItem AddItem(IConfigObjectTypeInfo objectType, IConfigBase parent, bool isTransient);
+
+        /// <summary>Removes the items, so the data can be filled for another create action.</summary>
+        void Reset();
     }
 }
