@@ -3,5 +3,7 @@ namespace Siemens.Automation.DomainServices
 {
     public interface IAddressDescriptor
     {
+        /// <summary>The value of one part of the address ("Address", "BitAddress", "OperandRange", "OperandType" ...).</summary>
+        int GetDecimalValueByCategory(string category);
     }
 }

@@ -9,5 +9,14 @@ namespace Siemens.Automation.DomainServices
         string DataTypeName { get; }
         IBLDataType DataType { get; }
         IAddressDescriptor LogicalAddressDescriptor { get; }
+        /// <summary>The address as text (e.g. "%I0.0"); null for a tag without address.</summary>
+        string LogicalAddress { get; }
+        string Comment { get; }
+        /// <summary>Whether the system created the tag (system and clock memory, hardware identifiers ...).</summary>
+        bool IsSystemDefined { get; }
+        /// <summary>The value of the tag's attribute of that name; null where it has none.</summary>
+        object GetAttribute(string attributeName);
+        /// <summary>The service of the tag of that type (its property container ...); null where it has none.</summary>
+        T GetService<T>() where T : class;
     }
 }

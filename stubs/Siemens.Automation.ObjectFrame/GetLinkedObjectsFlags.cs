@@ -66,6 +66,15 @@ namespace Siemens.Automation.ObjectFrame
         OnlyCurrent = 9007199254740992,
         ObjectList = 18014398509481984,
         DataLinks = 36028797018963968,
-        Child = Childs
+        Child = Childs,
+        ReturnReadable = ActiveAndReadable,
+        OnlyActiveLinks = ActiveObject,
+        GetTarget = GetTargetObject,
+        AnyInstance = 72057594037927936,
+        DisableChanges = 144115188075855872,
+        RoleInversion = 288230376151711744,
+        ExcludeTartgtPartner = 576460752303423488,
+        OtherHalfOfTwohalfedBothRelation = 1152921504606846976,
+        OnlyReferenced = 2305843009213693952
     }
 }

@@ -1,3 +1,4 @@
+using Siemens.Automation.Basics.Extensions;
 using System;
 using Siemens.Automation.Basics;
 using Siemens.Automation.ObjectFrame;

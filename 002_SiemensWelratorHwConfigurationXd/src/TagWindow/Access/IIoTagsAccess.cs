@@ -1,3 +1,8 @@
+using System.Collections.Generic;
+using Siemens.Automation.Basics.Browsing;
+using Siemens.Automation.DomainServices;
+using Siemens.Automation.ObjectFrame;
+
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.Access
 {
     /// <summary>
@@ -5,5 +10,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.Access
     /// </summary>
     internal interface IIoTagsAccess
     {
+        IBrowsableCollection GetIoChannelsOfSignalModule(ICoreObject coreObject);
+
+        IBrowsableCollection GetIoChannelsOfSignalModules(ICoreObjectCollection modules);
+
+        IList<IBLTag> GetCpuClockandSystemMemoryTags(ICoreObject cpu, ICoreObjectCollection cpuSubCoreObjects);
     }
 }

@@ -48,7 +48,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.Access
                 return null;
             }
             //remove the core objects having SharedIoAssignment attribute as Shared
-            coreObjs.RemoveAll((item) => TagUtility.GetSharedIoAssignment(item) == AttributeValues.SharedIoAssignment.Shared);
+            coreObjs.RemoveAll((item) => TagUtility.GetSharedIoAssignment(item) == BusinessLogic.Constants.AttributeValues.SharedIoAssignment.Shared);
             // Shared sub-objects are removed after the emptiness check. If every sub-object is
             // Shared, an empty list still reaches the factory instead of returning null.
             IIoChannelsFactory factory = (IIoChannelsFactory)this._workingcontext.DlcManager.Load(IoChannelConstants.FactoryDlc);
@@ -90,7 +90,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.Access
             }
 
             //remove the core objects having SharedIoAssignment attribute as Shared
-            coreObjs.RemoveAll((item) => TagUtility.GetSharedIoAssignment(item) == AttributeValues.SharedIoAssignment.Shared);
+            coreObjs.RemoveAll((item) => TagUtility.GetSharedIoAssignment(item) == BusinessLogic.Constants.AttributeValues.SharedIoAssignment.Shared);
             IIoChannelsFactory factory = (IIoChannelsFactory)this._workingcontext.DlcManager.Load(IoChannelConstants.FactoryDlc);
             if (factory == null)
             {

@@ -1,3 +1,4 @@
+using Siemens.Automation.Basics.Extensions;
 using System;
 using System.Collections;
 using System.Collections.Generic;

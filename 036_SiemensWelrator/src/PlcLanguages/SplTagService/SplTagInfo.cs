@@ -46,5 +46,22 @@ namespace Siemens.Welrator.PlcLanguages.SplTagService
         public bool HmiStructureTypeRelevant { get; set; }
 
         public bool HmiReadOnly { get; set; }
+
+        public string LogicalAddress { get; set; }
+
+        public string Comment { get; set; }
+
+        public bool IsSystemDefined { get; set; }
+
+        /// <summary>The value of the property of that name; null where there is none.</summary>
+        public object GetAttribute(string attributeName)
+        {
+            return GetType().GetProperty(attributeName)?.GetValue(this);
+        }
+
+        public T GetService<T>() where T : class
+        {
+            return this as T;
+        }
     }
 }

@@ -74,6 +74,22 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         public bool WinLC => Has("WinLC");
         public bool IMSend => Has("IMSend");
         public bool IMReceive => Has("IMReceive");
+        public bool SystemASiSlave => StartsWith("System", "ASi", "Slave");
+        public bool SystemASiMultiSlave => StartsWith("System", "ASi", "MultiSlave");
+        public bool SystemASiMaster => StartsWith("System", "ASi", "Master") || SystemASiIeAsiMaster || SystemASiInterfaceMaster;
+        public bool SystemSinamics => StartsWith("System", "Sinamics");
+        public bool SystemAcxSinamics => StartsWith("System", "AcxSinamics");
+        public bool SystemPNPNCoupler => StartsWith("System") && PnPnCoupler;
+        public bool DpASiMaster => Has("DpASiMaster");
+        public bool IeASiMaster => Has("IeASiMaster");
+        public bool DSStarter => Has("DSStarter");
+        public bool DSStarter3RW5 => Has("DSStarter3RW5");
+        public bool M200D => Has("M200D");
+        public bool SafetyRelay => Has("SafetyRelay");
+        public bool SM => Has("SM");
+        public bool FM => Has("FM");
+        public bool Motorstarter => Has("Motorstarter");
+        public bool SyncDomain => Has("SyncDomain");
 
         public static bool IsSystemHMI(IConfigBase configObject) => Get(configObject)?.StartsWith("System", "HMI") == true;
         public static bool IsSystemPC(IConfigBase configObject) => Get(configObject)?.StartsWith("System", "PC") == true;

@@ -4,5 +4,8 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Addresses
     public interface IAddressServiceProvider
     {
         IAddressNavigationService GetNavigationService();
+
+        /// <summary>The service that reads the addresses of modules.</summary>
+        Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses.IAddressDataAccessService GetDataAccessService();
     }
 }

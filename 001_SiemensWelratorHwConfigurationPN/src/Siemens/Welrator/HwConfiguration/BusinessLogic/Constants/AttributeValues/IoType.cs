@@ -64,6 +64,7 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         Shared = 262144,
         VirtualAddress = 524288,
         VirtualSubDevice = 1048576,
-        TransferArea = 2097152
+        TransferArea = 2097152,
+        Invalid = 4194304
     }
 }
