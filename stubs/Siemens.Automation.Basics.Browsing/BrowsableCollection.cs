@@ -73,6 +73,17 @@ namespace Siemens.Automation.Basics.Browsing
             return added;
         }
 
+        /// <summary>Puts the browsable in place of the one at the index (as a removal and an addition there).</summary>
+        public bool ReplaceAt(int index, IBrowsable item)
+        {
+            if (item == null || index < 0 || index >= m_Items.Count)
+                return false;
+            IBrowsable old = m_Items[index];
+            m_Items[index] = item;
+            InvokeCollectionChangedEvent(new BrowsableCollectionChangedEventArgs(new[] { new BrowsableCollectionEventArgs(old, index, -1), new BrowsableCollectionEventArgs(item, -1, index) }));
+            return true;
+        }
+
         public bool RemoveAt(int index)
         {
             return index >= 0 && index < m_Items.Count && Remove(m_Items[index]);

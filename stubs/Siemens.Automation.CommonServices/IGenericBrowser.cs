@@ -3,5 +3,7 @@ namespace Siemens.Automation.CommonServices
 {
     public interface IGenericBrowser
     {
+        /// <summary>Loads the browser definition (its views and columns) of the given name.</summary>
+        void InitBrowser(string browserName);
     }
 }

@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
 {
-    public abstract class AbstractContextMenuSupport
+    public abstract class AbstractContextMenuSupport : IContextMenuSupport
     {
         protected virtual GridParts OnSensitiveGridParts { get; }
 

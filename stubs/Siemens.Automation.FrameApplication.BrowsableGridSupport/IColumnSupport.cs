@@ -3,5 +3,7 @@ namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
 {
     public interface IColumnSupport
     {
+        /// <summary>The columns of the grid, in display order.</summary>
+        System.Collections.Generic.IList<BrowsableGridColumnInfo> ColumnInfos { get; }
     }
 }

@@ -11,8 +11,13 @@ using System.Collections.Generic;
 
 namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
 {
-    public class StandardColumnSupport
+    public class StandardColumnSupport : IColumnSupport
     {
+        private IList<BrowsableGridColumnInfo> m_ColumnInfos;
+
+        /// <summary>The columns, as the derived support creates them (once).</summary>
+        public IList<BrowsableGridColumnInfo> ColumnInfos => m_ColumnInfos ?? (m_ColumnInfos = OnCreateColumnInfos() ?? new List<BrowsableGridColumnInfo>());
+
         public StandardColumnSupport(IBrowsable rootObjectsParent, IGenericBrowser genericBrowser)
         {
             RootObjectsParent = rootObjectsParent;

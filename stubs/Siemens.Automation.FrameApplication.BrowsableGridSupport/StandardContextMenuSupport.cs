@@ -7,6 +7,20 @@ namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
 {
     public class StandardContextMenuSupport : AbstractContextMenuSupport
     {
+        public StandardContextMenuSupport()
+        {
+        }
+
+        /// <summary>A support whose menus are those of the given view.</summary>
+        public StandardContextMenuSupport(string viewId)
+        {
+            m_ViewId = viewId;
+        }
+
+        private readonly string m_ViewId;
+
+        protected override string ViewId => m_ViewId;
+
         protected virtual GridParts OnSensitiveGridParts { get; }
 
         protected virtual IContextMenu OnCreateRowHeaderContextMenu(IGridRowHeader rowHeader, ContextMenuEventArgs e, IMenuService menuService)

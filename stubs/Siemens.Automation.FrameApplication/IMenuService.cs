@@ -3,5 +3,7 @@ namespace Siemens.Automation.FrameApplication
 {
     public interface IMenuService
     {
+        /// <summary>The context menu of the view for the objects, with only the items the view itself defines.</summary>
+        Siemens.Automation.FrameApplication.BrowsableGridSupport.IContextMenu CreateContextMenuWithoutDefaultAvailableItems(string viewId, System.Collections.IList objects);
     }
 }
