@@ -25,6 +25,10 @@ namespace Siemens.Automation.Basics.DataBinding
             UpdateControlStateExclusive = updateControlStateExclusive;
         }
 
+        /// <summary>A change for the reason, with the error to show (none: null), not exclusive.</summary>
+        public PropertyAdapterUpdateEventArgs(IErrorInfo errorInfo, PropertyChangedReason reason, bool updateControlState)
+            : this(errorInfo, reason, updateControlState, false) { }
+
         public IErrorInfo ErrorInfo { get; set; }
         public PropertyChangedReason PropertyChangedReason { get; set; }
         public bool UpdateControlState { get; set; }

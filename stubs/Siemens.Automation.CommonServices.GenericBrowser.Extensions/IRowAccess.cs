@@ -1,7 +1,7 @@
 // Stand-in for the host framework: the rows of a grid, as commands read them.
 namespace Siemens.Automation.CommonServices.GenericBrowser.Extensions
 {
-    public interface IRowAccess
+    public interface IRowAccess : System.Collections.IEnumerable
     {
     }
 }

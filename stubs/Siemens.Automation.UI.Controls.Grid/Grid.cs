@@ -10,7 +10,7 @@ using System.Windows.Forms;
 
 namespace Siemens.Automation.UI.Controls.Grid
 {
-    public class Grid : System.Windows.Forms.Control, IGrid, IGridTreeListView
+    public class Grid : System.Windows.Forms.Control, IGrid, IGridTreeListView, IGridStockLayout
     {
         private readonly Grid m_Owner;
         private readonly ColumnCollection m_Columns;
@@ -52,7 +52,35 @@ namespace Siemens.Automation.UI.Controls.Grid
 
         public SelectionManager SelectionManager { get; } = new SelectionManager();
 
-        public Cell ReferenceCell { get; private set; }
+        /// <summary>The cell edited or marked last (e.g. the one an error is shown on).</summary>
+        public Cell ReferenceCell { get; set; }
+
+        public bool DisplayIndentations { get; set; } = true;
+
+        public ViewMode GridViewMode { get; set; }
+
+        /// <summary>The ready-made layout; large fields give the rows twice the height.</summary>
+        public StockLayout StockLayout
+        {
+            get => m_StockLayout;
+            set
+            {
+                if (value != m_StockLayout)
+                    GridLayout.RowHeight = value == StockLayout.LargeFields ? GridLayout.RowHeight * 2 : GridLayout.RowHeight / 2;
+                m_StockLayout = value;
+            }
+        }
+
+        private StockLayout m_StockLayout;
+
+        public bool AllowColumnResize { get; set; } = true;
+
+        /// <summary>The rows shown, each with its cells.</summary>
+        public Siemens.Automation.CommonServices.GenericBrowser.Extensions.IRowAccess Rows => new RowAccess(this);
+
+        public event EventHandler VerticallyRebuiltEvent;
+
+        public event EventHandler HorizontallyRebuiltEvent;
 
         public Control BaseControl => this;
 
@@ -171,6 +199,8 @@ namespace Siemens.Automation.UI.Controls.Grid
             if ((rebuildModes & RebuildModes.RecalculateWidth) != 0)
                 OptimizeColumns(AreaDescription.AllColumns);
             Invalidate();
+            VerticallyRebuiltEvent?.Invoke(this, EventArgs.Empty);
+            HorizontallyRebuiltEvent?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>Widens or narrows each column to its heading and its cells' texts.</summary>
@@ -340,6 +370,24 @@ namespace Siemens.Automation.UI.Controls.Grid
                 x += column.Width;
             }
             return Rectangle.Empty;
+        }
+
+        /// <summary>The rows of a grid, each as the Row that holds its cells.</summary>
+        private sealed class RowAccess : Siemens.Automation.CommonServices.GenericBrowser.Extensions.IRowAccess
+        {
+            private readonly Grid m_Grid;
+
+            public RowAccess(Grid grid)
+            {
+                m_Grid = grid;
+            }
+
+            public IEnumerator GetEnumerator()
+            {
+                string firstColumn = m_Grid.m_Columns.FirstOrDefault()?.Identifier?.ToString();
+                foreach (object rowIdentifier in m_Grid.GetRows())
+                    yield return m_Grid.GetCell(firstColumn, rowIdentifier).AssociatedRow;
+            }
         }
 
         /// <summary>What an editor gets to know of the cell it edits.</summary>

@@ -11,7 +11,22 @@ namespace Siemens.Automation.UI.Controls.Grid
     {
         IColumnAccess Columns { get; }
         SelectionManager SelectionManager { get; }
-        Cell ReferenceCell { get; }
+        Cell ReferenceCell { get; set; }
+
+        /// <summary>Whether the body indents the rows by their hierarchy level.</summary>
+        bool DisplayIndentations { get; set; }
+
+        /// <summary>Whether the column header lets the user resize columns.</summary>
+        bool AllowColumnResize { get; set; }
+
+        /// <summary>The rows the body shows (Row), in display order.</summary>
+        Siemens.Automation.CommonServices.GenericBrowser.Extensions.IRowAccess Rows { get; }
+
+        /// <summary>Raised after the rows were built anew.</summary>
+        event EventHandler VerticallyRebuiltEvent;
+
+        /// <summary>Raised after the columns were built anew.</summary>
+        event EventHandler HorizontallyRebuiltEvent;
         void EditCell(object columnIdentifier, object rowIdentifier, EditModes editMode, char key = '\0');
 
         /// <summary>The control that shows this grid or part.</summary>

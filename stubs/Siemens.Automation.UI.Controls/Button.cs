@@ -3,5 +3,10 @@ namespace Siemens.Automation.UI.Controls
 {
     public class Button : System.Windows.Forms.Button
     {
+        /// <summary>The icon the button shows while disabled.</summary>
+        public System.Drawing.Image IconDisabled { get; set; }
+
+        /// <summary>When the button shows its icon.</summary>
+        public ShowIcon ShowIcon { get; set; }
     }
 }

@@ -5,6 +5,9 @@ namespace Siemens.Automation.UI.Controls
 {
     public class UserControl : System.Windows.Forms.UserControl
     {
+        /// <summary>The theme the control is drawn in (the one in use).</summary>
+        public Siemens.Automation.UI.Theming.Theme Theme => Siemens.Automation.UI.Theming.ThemeManager.Instance.GetTheme();
+
         /// <summary>Draws the control's content; called on every paint after the background.</summary>
         protected virtual void OnDraw(PaintEventArgs e)
         {

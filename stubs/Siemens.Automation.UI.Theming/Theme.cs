@@ -4,5 +4,8 @@ namespace Siemens.Automation.UI.Theming
     public class Theme
     {
         public ThemeFont Font { get; } = new ThemeFont();
+
+        /// <summary>The colours of the theme.</summary>
+        public ThemeColor Color => new ThemeColor(this);
     }
 }

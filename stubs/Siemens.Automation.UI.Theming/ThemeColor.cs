@@ -9,5 +9,11 @@ namespace Siemens.Automation.UI.Theming
         }
 
         public Theme Theme { get; }
+
+        /// <summary>The dark background of a dialog's button bar.</summary>
+        public System.Drawing.Color DialogDark => System.Drawing.SystemColors.ControlDark;
+
+        /// <summary>The background of a list's header.</summary>
+        public System.Drawing.Color ExListHeader => System.Drawing.SystemColors.Control;
     }
 }

@@ -4,5 +4,11 @@ namespace Siemens.Automation.UI.Theming
     public class ThemeFont
     {
         public System.Drawing.Font Default { get; } = System.Drawing.SystemFonts.DefaultFont;
+
+        /// <summary>The font of a dialog's first-level headline: the default one, bold and larger.</summary>
+        public System.Drawing.Font DialogHeadlineLV1 { get; } = new System.Drawing.Font(System.Drawing.SystemFonts.DefaultFont.FontFamily, System.Drawing.SystemFonts.DefaultFont.Size + 2f, System.Drawing.FontStyle.Bold);
+
+        /// <summary>The font of a dialog's text.</summary>
+        public System.Drawing.Font DialogText { get; } = System.Drawing.SystemFonts.DefaultFont;
     }
 }

@@ -11,5 +11,8 @@ namespace Siemens.Automation.UI.Theming
         public ThemeMatrices ThemeMatrices { get; } = new ThemeMatrices();
 
         public ThemeColor ThemeColor => new ThemeColor(DefaultTheme);
+
+        /// <summary>The theme in use.</summary>
+        public Theme GetTheme() => DefaultTheme;
     }
 }

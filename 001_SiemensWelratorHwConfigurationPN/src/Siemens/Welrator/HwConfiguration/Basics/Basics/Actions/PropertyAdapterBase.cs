@@ -32,6 +32,35 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
             Browsable = browsable;
         }
 
+        /// <summary>
+        /// An adapter with all its settings given at once: whether it is enabled, the service provider it
+        /// serves its services through (none: null), its object, whether the view shows it, the property's
+        /// name, its owner, type and first value, its converter, whether it is read-only, its editor and the
+        /// provider of its texts.
+        /// </summary>
+        protected PropertyAdapterBase(bool enable, IServiceProvider serviceProvider, ICoreObject coreObject, bool browsable, string propertyName, object propertyOwner,
+            Type propertyType, object propertyValue, TypeConverter typeConverter, bool readOnly, object typeEditor, DescriptionProviderCallback descriptionProvider)
+            : this(propertyOwner, coreObject, propertyType, browsable)
+        {
+            Enable = enable;
+            m_ServiceProvider = serviceProvider;
+            PropertyName = propertyName;
+            m_PropertyValue = propertyValue;
+            TypeConverter = typeConverter;
+            ReadOnly = readOnly;
+            TypeEditor = typeEditor;
+            DescriptionProvider = descriptionProvider;
+        }
+
+        /// <summary>The same, without an editor and a provider of texts.</summary>
+        protected PropertyAdapterBase(bool enable, IServiceProvider serviceProvider, ICoreObject coreObject, bool browsable, string propertyName, object propertyOwner,
+            Type propertyType, object propertyValue, TypeConverter typeConverter, bool readOnly)
+            : this(enable, serviceProvider, coreObject, browsable, propertyName, propertyOwner, propertyType, propertyValue, typeConverter, readOnly, null, null)
+        {
+        }
+
+        private readonly IServiceProvider m_ServiceProvider;
+
         /// <summary>The object that created the adapter (a view controller, an ACF ...).</summary>
         public virtual object PropertyOwner { get; set; }
 
@@ -126,7 +155,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
             }
             if (serviceType == typeof(IPropertyValidateValue) && PropertyValidateValueService != null)
                 return PropertyValidateValueService;
-            return serviceType != null && serviceType.IsInstanceOfType(this) ? this : null;
+            if (serviceType != null && serviceType.IsInstanceOfType(this))
+                return this;
+            return serviceType == null ? null : m_ServiceProvider?.GetService(serviceType);
         }
 
         /// <summary>Offers the service under the type (e.g. an object picker context for the adapter's editor), in place of one attached before.</summary>
