@@ -253,7 +253,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
         {
             IConfigBase configObject = methodData.ConfigObject;
             IEnumerable<string> strings = methodData.Arguments["SelectedProperties"] as IEnumerable<string>;
-            var certificateConfigurationFactory = new CertificateConfigurationFactory(configObject);
+            ICertificateConfigurationFactory certificateConfigurationFactory = new CertificateConfigurationFactory(configObject);
             ConfigPropertyContainer container = methodData.Arguments["PropertyContainer"] as ConfigPropertyContainer;
 
             foreach (string strProperty in strings)

@@ -126,7 +126,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.Openness
                 if (adapter is null) continue;
 
                 // &= does not short-circuit, so every adapter is attempted even after a failure.
-                isAdded &= prioEditItem.TryAddPropertyAdapter(adapter);
+                isAdded &= prioEditItem.TryAddPropertyAdapter(adapter, 42);
             }
 
             return isAdded;

@@ -12,7 +12,7 @@ internal class SysLogDialogViewModelFactory : ISysLogDialogViewModelFactory
     {
         // Each call builds a new view model with its own command handler, and its constructor
         // queries the properties at once.
-        return new SysLogDialogViewModel(new Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SystemLogging.Command.SysLogCommandHandler(coreObject), new SysLogUiPropertyAdapterFactory());
+        return new SysLogDialogViewModel(new Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.Command.SysLogCommandHandler(coreObject), new SysLogUiPropertyAdapterFactory());
     }
 }
 }

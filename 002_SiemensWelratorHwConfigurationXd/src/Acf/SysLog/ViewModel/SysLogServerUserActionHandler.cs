@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.CommonInterface;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.Command;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLogic;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.ViewModel

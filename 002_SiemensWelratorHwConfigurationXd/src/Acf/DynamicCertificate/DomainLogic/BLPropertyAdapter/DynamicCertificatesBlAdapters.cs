@@ -238,7 +238,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
             return m_DynamicCertificateFolder.Id;
         }
 
-        private void GetDescription(PropertyAdapterBase adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
+        private void GetDescription(Automation.Basics.DataBinding.IPropertyAdapter adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
         {
             // Only the group id adapter is described as "Id"; every other adapter using this
             // provider is described as the folder name.

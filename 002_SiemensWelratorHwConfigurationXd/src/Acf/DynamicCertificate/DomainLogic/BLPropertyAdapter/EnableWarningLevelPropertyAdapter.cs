@@ -41,7 +41,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
             };
         }
 
-        private void GetDescription(PropertyAdapterBase adapter,
+        private void GetDescription(Automation.Basics.DataBinding.IPropertyAdapter adapter,
             Automation.CommonServices.ICommand command,
             out Automation.Basics.MultiLanguageString simpleDescription,
             out Automation.Basics.MultiLanguageString detailedDescription,
@@ -49,7 +49,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
         {
             // The undo description names the controller the adapter is bound to, not the module
             // held in the field.
-            string name = GetControllerName(adapter.CoreObject);
+            string name = GetControllerName(((PropertyAdapterBase)adapter).CoreObject);
             simpleDescription = new Automation.Basics.MultiLanguageString(
                 "EnableSystemDiagnosisEventForCertificateExpirationCheckUndo",
                 typeof(DynamicCertificateResources), name);

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Model;
@@ -57,6 +59,15 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         public static bool IsDeviceRedundant(IConfigBase configObject) => FindRedundantController(configObject) != null;
+
+        /// <summary>The CPUs of the object's device that stand in a redundant pair (two for an R/H system, none otherwise).</summary>
+        public static IEnumerable<ICoreObject> GetRedundantCapableCpus(this ICoreObject deviceOrItem)
+        {
+            IConfigObject device = (NavigationUtilities.GetDevice(deviceOrItem) ?? deviceOrItem)?.GetConfigObject();
+            return device == null
+                ? Enumerable.Empty<ICoreObject>()
+                : NavigationUtilities.GetCpus(device).Select(cpu => cpu.CoreObject).Where(cpu => IsRedundant(cpu)).ToList();
+        }
 
         /// <summary>As <see cref="GetRedundantPartnerSubmodule(ICoreObject)"/> for a configuration object.</summary>
         public static IConfigObject GetRedundantPartnerSubmodule(this IConfigBase interfaceSubmodule) => GetRedundantPartnerSubmodule(interfaceSubmodule?.CoreObject)?.GetConfigObject();

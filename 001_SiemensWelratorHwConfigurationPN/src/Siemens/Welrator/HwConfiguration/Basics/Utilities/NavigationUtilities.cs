@@ -155,7 +155,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>All CPUs of the device.</summary>
-        public static IConfigObjectCollection GetCpus(IConfigBase device)
+        public static IConfigObjectCollection GetCpus(this IConfigBase device)
         {
             return ToCollection(device, AllDeviceItems(device?.CoreObject).Where(DeviceItemType.IsCpu));
         }
