@@ -14,8 +14,9 @@ namespace Siemens.Automation.Basics.DataBinding
         public PropertyAdapterUpdateEventArgs(IErrorInfo errorInfo, bool updateControlStateExclusive)
             : this(errorInfo, PropertyChangedReason.ErrorChanged, false, updateControlStateExclusive) { }
 
-        public PropertyAdapterUpdateEventArgs(PropertyChangedReason reason, bool updateControlState, bool updateControlStateExclusive)
-            : this(null, reason, updateControlState, updateControlStateExclusive) { }
+        /// <summary>Callers name the two flags reinitAll (UpdateControlState) and propertyValueChanged (UpdateControlStateExclusive).</summary>
+        public PropertyAdapterUpdateEventArgs(PropertyChangedReason reason, bool reinitAll, bool propertyValueChanged)
+            : this(null, reason, reinitAll, propertyValueChanged) { }
 
         public PropertyAdapterUpdateEventArgs(IErrorInfo errorInfo, PropertyChangedReason reason, bool updateControlState, bool updateControlStateExclusive)
         {
@@ -24,6 +25,10 @@ namespace Siemens.Automation.Basics.DataBinding
             UpdateControlState = updateControlState;
             UpdateControlStateExclusive = updateControlStateExclusive;
         }
+
+        /// <summary>A change for the reason, with the error to show (none: null), not exclusive.</summary>
+        public PropertyAdapterUpdateEventArgs(IErrorInfo errorInfo, PropertyChangedReason reason, bool updateControlState)
+            : this(errorInfo, reason, updateControlState, false) { }
 
         public IErrorInfo ErrorInfo { get; set; }
         public PropertyChangedReason PropertyChangedReason { get; set; }
