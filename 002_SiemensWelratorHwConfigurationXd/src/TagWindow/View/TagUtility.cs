@@ -76,7 +76,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View
         /// <returns>
         ///   <c>true</c> if [is system HMI] [the specified core object]; otherwise, <c>false</c>.
         /// </returns>
-        internal static bool IsSystemHmi(ICoreObject coreObject)
+        internal static bool IsSystemHmi(this ICoreObject coreObject)
         {
             // A NodeData object also counts as a system HMI when its parent is an interface
             // submodule that is itself a system HMI.
@@ -168,7 +168,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View
         /// <returns>
         ///   <c>true</c> if [is system pn pn coupler] [the specified core object]; otherwise, <c>false</c>.
         /// </returns>
-        internal static bool IsSystemPnPnCoupler(ICoreObject coreObject)
+        internal static bool IsSystemPnPnCoupler(this ICoreObject coreObject)
         {
             if (coreObject != null)
             {
@@ -196,7 +196,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View
         /// <returns>
         ///   <c>true</c> if [is s7300] [the specified core object]; otherwise, <c>false</c>.
         /// </returns>
-        internal static bool IsS7300(ICoreObject coreObject)
+        internal static bool IsS7300(this ICoreObject coreObject)
         {
             if (coreObject != null)
             {
@@ -595,7 +595,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View
         /// </summary>
         /// <param name="coreObject">The core object.</param>
         /// <returns></returns>
-        internal static ILeanConfigObject GetLeanConfigObjectFromCoreObject(ICoreObject coreObject)
+        internal static ILeanConfigObject GetLeanConfigObjectFromCoreObject(this ICoreObject coreObject)
         {
             return (coreObject.LoadHwcnBasicsFacadeDlc()).GetLeanConfigObject(coreObject);
         }

@@ -97,7 +97,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagG
 		{
 			List<SystemTagBrowsables> tags = new List<SystemTagBrowsables>();
 			tags.AddRange(RetrieveNonCpuSystemTags(device));
-			foreach (ICoreObject module in device.GetModulesOfDevice(notOnStation: false))
+			foreach (ICoreObject module in device.GetModulesOfDevice())
 			{
 				// CPUs take their tags from the controller target and its auto-created submodules,
 				// while every other module goes through the non-CPU path.
@@ -698,7 +698,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagG
 			}
 			else if (coreObject.GetObjectType().IsTypeOf(BaseDeviceData.FullName))
 			{
-				List<ICoreObject> moduleHeadModules = coreObject.GetModulesOfDevice(notOnStation: false).Where(DeviceItemType.IsHeadmodule).ToList();
+				List<ICoreObject> moduleHeadModules = coreObject.GetModulesOfDevice().Where(DeviceItemType.IsHeadmodule).ToList();
 				if (moduleHeadModules.Count == 1)
 				{
 					tagName = GetCoreObjectName(moduleHeadModules.First());

@@ -71,7 +71,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagG
                 {
                    // Only modules that have a subnet contribute; CPUs use the shared CPU
                    // retrieval, all others the PN driver specific one.
-                   systemTags.AddRange(module.IsCpu() ? m_tagControllerUtils.RetrieveCpuSystemTags(module) : RetrieveNonCpuPnDriverSystemTags(module));
+                   systemTags.AddRange(DeviceItemType.IsCpu(module) ? m_tagControllerUtils.RetrieveCpuSystemTags(module) : RetrieveNonCpuPnDriverSystemTags(module));
                 }
             }
             // Tags from several modules can repeat, so rows are grouped on hardware identifier,

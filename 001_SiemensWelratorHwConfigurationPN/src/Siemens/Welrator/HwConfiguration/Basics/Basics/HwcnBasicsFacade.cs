@@ -111,6 +111,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             }
         }
 
+        public IHwcnCoreObjectCollection GetNodes(ICoreObject coreObject, int nodeType)
+        {
+            return Siemens.Welrator.HwConfiguration.Basics.Utilities.NavigationUtilities.GetNodes(this, coreObject, nodeType);
+        }
+
         public IConfigObject GetConfigObject(ICoreObject coreObject)
         {
             if (coreObject == null)

@@ -94,5 +94,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         /// <summary>Subscribes the handler to the changes of the hardware object; null where its context reports none.</summary>
         Notification.IHwcnNotification SubscribeHwcnNotification(Siemens.Automation.ObjectFrame.Notification.NotificationType notificationType,
             Siemens.Automation.ObjectFrame.Notification.ModelChangeTypes changesOfInterest, ICoreObject hardwareObject, Notification.HwcnNotificationHandler handler);
+
+        /// <summary>The nodes of the core object of the node type (3: Ethernet).</summary>
+        IHwcnCoreObjectCollection GetNodes(ICoreObject coreObject, int nodeType);
     }
 }

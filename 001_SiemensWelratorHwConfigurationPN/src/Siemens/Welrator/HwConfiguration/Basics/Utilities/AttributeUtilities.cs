@@ -719,6 +719,36 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return positions;
         }
 
+        /// <summary>Whether the submodule synchronises the CPUs of an H system (its persistent attribute "IsHSync").</summary>
+        public static bool IsHSyncSupported(this ICoreObject submodule)
+        {
+            CoreAttributeAccess.GetAttribute<bool>(submodule, "IsHSync", "Siemens.Welrator.HwConfiguration.Model.IPersistentExpandoData", out bool isHSync, false, true);
+            return isHSync;
+        }
+
+        /// <summary>
+        /// Whether the CPU is one of the two CPUs of an H system: it is linked to its partner, the first CPU through
+        /// "RedundantPartner", the second through "LeadingRedundantPartner".
+        /// </summary>
+        public static bool IsHighAvilabilityCpu(ICoreObject cpu)
+        {
+            return cpu != null && DeviceItemType.IsCpu(cpu)
+                && (cpu.GetLinkedObject(Siemens.Welrator.HwConfiguration.Model.DeviceItemBaseData.RedundantPartner) != null
+                    || cpu.GetLinkedObject(Siemens.Welrator.HwConfiguration.Model.DeviceItemBaseData.LeadingRedundantPartner) != null);
+        }
+
+        /// <summary>The DP master mode of the interface ("DpMasterMode"); <see cref="DpMasterMode.NoDPMaster"/> where it has none.</summary>
+        public static DpMasterMode GetDPMasterMode(this IConfigBase configObject)
+        {
+            if (configObject == null)
+            {
+                return DpMasterMode.NoDPMaster;
+            }
+            AttributeAccessCode accessCode = new AttributeAccessCode();
+            uint mode = ((IConfigObject)configObject).AttributeAccess.GetAnyAttribute<uint>("DpMasterMode", accessCode, (uint)DpMasterMode.NoDPMaster);
+            return accessCode.IsOkay ? (DpMasterMode)mode : DpMasterMode.NoDPMaster;
+        }
+
         private static Type FindType(string fullName)
         {
             if (string.IsNullOrEmpty(fullName))

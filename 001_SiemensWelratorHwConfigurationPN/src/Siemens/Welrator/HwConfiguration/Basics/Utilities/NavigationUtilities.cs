@@ -96,7 +96,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return ToConfig(configObject, GetModule(configObject?.CoreObject));
         }
 
-        public static ICoreObject GetModule(ICoreObject coreObject)
+        public static ICoreObject GetModule(this ICoreObject coreObject)
         {
             return Up(coreObject, DeviceItemType.IsModule);
         }
@@ -1208,7 +1208,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public static IConfigObject GetVirtualSlave(IConfigBase interfaceSubmodule, bool local) => GetVirtualIDevice(interfaceSubmodule, local);
 
-        public static List<ICoreObject> GetVirtualSubmodules(ICoreObject virtualDeviceOrModule)
+        public static List<ICoreObject> GetVirtualSubmodules(this ICoreObject virtualDeviceOrModule)
         {
             return AllDeviceItems(virtualDeviceOrModule).Where(item => DeviceItemType.IsVirtual(item) && IsSubmoduleKind(item)).ToList();
         }
@@ -1411,5 +1411,22 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
                 .Select(domain => ToConfig(interfaceSubmodule, domain))
                 .FirstOrDefault(domain => domain?.AcfManager?.GetAcfByName(acfName) != null);
         }
+
+        // ---- the same on core objects, as the tag window asks ----------------------------------------
+
+        /// <summary>The local virtual I-device of the interface submodule.</summary>
+        public static ICoreObject GetVirtualIDevice(this ICoreObject interfaceSubmodule) => GetVirtualIDevice(interfaceSubmodule, true);
+
+        /// <summary>The virtual I-devices (virtual slaves) of the interface submodule.</summary>
+        public static IList<ICoreObject> GetVirtualIDevices(this ICoreObject interfaceSubmodule) => Linked(interfaceSubmodule, DeviceItemData.VirtualSlave).ToList();
+
+        /// <summary>The virtual modules of the virtual device.</summary>
+        public static ICoreObject[] GetVirtualModules(this ICoreObject virtualDevice) => GetVirtualModules(virtualDevice, false);
+
+        /// <summary>The modules of all racks of the device.</summary>
+        public static IList<ICoreObject> GetModulesOfDevice(this ICoreObject device) => GetModulesOfDevice(device, false);
+
+        /// <summary>The nodes of the object of the node type (3: Ethernet).</summary>
+        public static IList<ICoreObject> GetNodes(this ICoreObject coreObject, int nodeType) => GetNodes(coreObject?.LoadHwcnBasicsFacadeDlc(), coreObject, nodeType);
     }
 }

@@ -18,13 +18,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses
         }
 
         /// <summary>The address services (the DLC) of the working context; null where the context has none.</summary>
-        public static BusinessLogic.Addresses.IAddressServiceProvider GetAddressServiceProvider(IWorkingContext workingContext)
+        public static Siemens.Welrator.HwConfiguration.BusinessLogic.Addresses.IAddressServiceProvider GetAddressServiceProvider(IWorkingContext workingContext)
         {
-            return workingContext?.DlcManager.Load("Siemens.Simatic.HwConfiguration.BusinessLogic.Addresses.AddressServiceProvider") as BusinessLogic.Addresses.IAddressServiceProvider;
+            return workingContext?.DlcManager.Load("Siemens.Simatic.HwConfiguration.BusinessLogic.Addresses.AddressServiceProvider") as Siemens.Welrator.HwConfiguration.BusinessLogic.Addresses.IAddressServiceProvider;
         }
 
         /// <summary>The address services of the working context the object is in.</summary>
-        public static BusinessLogic.Addresses.IAddressServiceProvider GetAddressServiceProvider(Siemens.Automation.ObjectFrame.ICoreObject coreObject)
+        public static Siemens.Welrator.HwConfiguration.BusinessLogic.Addresses.IAddressServiceProvider GetAddressServiceProvider(Siemens.Automation.ObjectFrame.ICoreObject coreObject)
         {
             return coreObject == null ? null : GetAddressServiceProvider(GeneralUtilities.GetWorkingContext(coreObject));
         }
