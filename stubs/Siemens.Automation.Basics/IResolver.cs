@@ -3,5 +3,7 @@ namespace Siemens.Automation.Basics
 {
     public interface IResolver
     {
+        /// <summary>The service of type <typeparamref name="T"/>; null if there is none.</summary>
+        T Get<T>() where T : class;
     }
 }

@@ -1,9 +1,87 @@
-// Stands in for the host framework's Siemens.Automation.Basics.ImageResource.
+// Stands in for the host framework's Siemens.Automation.Basics.ImageResource: an image, given as such or named by
+// the resources (a resource class, or an assembly and its resource set) it is read from when first asked for.
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Resources;
+
 namespace Siemens.Automation.Basics
 {
     public class ImageResource
     {
+        private Image m_Image;
+        private bool m_Loaded;
+        private readonly Func<ResourceManager> m_ResourceManager;
+        private readonly string m_IconIdOrFilename;
+
+        public ImageResource()
+        {
+            m_Loaded = true;
+        }
+
+        public ImageResource(Image image)
+        {
+            m_Image = image;
+            m_Loaded = true;
+        }
+
+        /// <summary>The image of that name in the resources of the resource class.</summary>
+        public ImageResource(Type resourceType, string iconIdOrFilename)
+        {
+            m_ResourceManager = () => new ResourceManager(resourceType);
+            m_IconIdOrFilename = iconIdOrFilename;
+        }
+
+        /// <summary>The image of that name in the resource set of the (loaded) assembly of that file name.</summary>
+        public ImageResource(string assemblyName, string resourceName, string iconIdOrFilename)
+        {
+            m_ResourceManager = () =>
+            {
+                var assembly = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => !a.IsDynamic &&
+                    string.Equals(System.IO.Path.GetFileName(a.Location), assemblyName, StringComparison.OrdinalIgnoreCase));
+                return assembly == null ? null : new ResourceManager(resourceName, assembly);
+            };
+            m_IconIdOrFilename = iconIdOrFilename;
+        }
+
         public bool IsValid => Image != null;
-        public System.Drawing.Image Image { get; set; }
+
+        /// <summary>The image; null when the resources have none of that name.</summary>
+        public Image Image
+        {
+            get
+            {
+                if (!m_Loaded)
+                {
+                    m_Loaded = true;
+                    m_Image = Load();
+                }
+                return m_Image;
+            }
+            set
+            {
+                m_Image = value;
+                m_Loaded = true;
+            }
+        }
+
+        /// <summary>The image as an icon; null when there is none.</summary>
+        public Icon Icon => Image is Bitmap bitmap ? Icon.FromHandle(bitmap.GetHicon()) : null;
+
+        /// <summary>The image as a bitmap; null when there is none.</summary>
+        public Bitmap Bitmap() => Image as Bitmap ?? (Image == null ? null : new Bitmap(Image));
+
+        private Image Load()
+        {
+            try
+            {
+                object resource = m_ResourceManager?.Invoke()?.GetObject(m_IconIdOrFilename);
+                return resource is Icon icon ? icon.ToBitmap() : resource as Image;
+            }
+            catch (MissingManifestResourceException)
+            {
+                return null;
+            }
+        }
     }
 }

@@ -1,56 +1,40 @@
-// Stand-in for the host framework: the selection of a browsable grid for its commands.
+// Stand-in for the host framework: the selection of a browsable grid for its commands: the rows selected in the
+// grid's body, kept up to date as the body's selection changes.
+using System.Collections;
 using System.Linq;
+using Siemens.Automation.CommonServices;
 
 namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
 {
-    public class GridSelectionProvider : Siemens.Automation.CommonServices.ILocalSelectionProvider
+    public class GridSelectionProvider : LocalSelectionProvider
     {
         public GridSelectionProvider(object grid)
         {
             Grid = grid;
+            var body = Body;
+            if (body != null)
+            {
+                body.SelectionManager.Select += (sender, e) => SetSelectedComponents(SelectedRows(body));
+                SetSelectedComponents(SelectedRows(body));
+            }
         }
 
         /// <summary>The grid whose selection this provides.</summary>
         public object Grid { get; }
 
-        /// <summary>The rows selected in the grid's body, each once, in the order selected.</summary>
-        public System.Collections.ICollection GetSelectedComponents()
+        private Siemens.Automation.UI.Controls.Grid.IGrid Body
         {
-            var selected = new System.Collections.ArrayList();
-            var grid = Grid as Siemens.Automation.UI.Controls.Grid.IGrid;
-            var body = (grid as Siemens.Automation.UI.Controls.Grid.Grid)?.Body ?? grid;
-            if (body != null)
-                foreach (var area in body.SelectionManager.Selection)
-                    foreach (var row in area.RowIdentifiers)
-                        if (!selected.Contains(row))
-                            selected.Add(row);
-            return selected;
+            get
+            {
+                var grid = Grid as Siemens.Automation.UI.Controls.Grid.IGrid;
+                return (grid as Siemens.Automation.UI.Controls.Grid.Grid)?.Body ?? grid;
+            }
         }
 
-        public event System.EventHandler SelectionChanged;
-
-        public bool GetComponentSelected(object component) => GetSelectedComponents().Cast<object>().Contains(component);
-
-        public bool IsTypeSelected(System.Type type) => GetSelectedComponents().Cast<object>().Any(type.IsInstanceOfType);
-
-        public object PrimarySelection => GetSelectedComponents().Cast<object>().FirstOrDefault();
-
-        public int SelectionCount => GetSelectedComponents().Count;
-
-        public object WorkedOnObject => PrimarySelection;
-
-        /// <summary>Selects the rows of the given components (whole rows) in the grid's body.</summary>
-        public void SetSelectedComponents(System.Collections.ICollection components)
+        /// <summary>The rows selected in the body, each once, in the order selected.</summary>
+        private static ICollection SelectedRows(Siemens.Automation.UI.Controls.Grid.IGrid body)
         {
-            var grid = Grid as Siemens.Automation.UI.Controls.Grid.IGrid;
-            var body = (grid as Siemens.Automation.UI.Controls.Grid.Grid)?.Body ?? grid;
-            if (body == null)
-                return;
-            body.SelectionManager.ClearSelection();
-            if (components != null && components.Count > 0)
-                body.SelectionManager.CreateSelection(null, components.Cast<object>().ToArray(), true);
-            SelectionChanged?.Invoke(this, System.EventArgs.Empty);
+            return body.SelectionManager.Selection.SelectMany(area => area.RowIdentifiers).Distinct().ToList();
         }
-
     }
 }

@@ -31,6 +31,9 @@ namespace Siemens.Automation.UI.Controls.Grid
             }
         }
 
+        /// <summary>The error (or warning) the cell being edited shows; null when there is none.</summary>
+        public Siemens.Automation.Basics.DataBinding.IErrorInfo ErrorInfo { get; set; }
+
         /// <summary>Whether the editor's control shows its context menu.</summary>
         public bool DisplayContextMenu { get; set; } = true;
 

@@ -11,7 +11,7 @@ namespace Siemens.Automation.UI.Dpi
         public static int RelativeValue(int value) => GetScaledValue(value);
 
         /// <summary>Adds the control to the parent (unless it is there), its place and size scaled to the device.</summary>
-        public static void AddControl(System.Windows.Forms.Control parent, System.Windows.Forms.Control control)
+        public static void AddControl(this System.Windows.Forms.Control parent, System.Windows.Forms.Control control)
         {
             if (parent == null || control == null)
                 return;

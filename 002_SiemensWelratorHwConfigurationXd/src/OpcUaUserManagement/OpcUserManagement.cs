@@ -215,7 +215,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaUserManagement
           m_ServiceContainer = new ServiceContainer();
           // Only IViewSessionState is registered, so a request for IPersistSubView returns null
           // from the container.
-          m_ServiceContainer.AddService(typeof(IViewSessionState), new UserManagementGridViewSessionStateProvider(m_BrowsableGrid));          
+          m_ServiceContainer.AddService(typeof(IViewSessionState), new OpcUaServerCertificate.CertificateGrid.CertificateGridViewSessionStateProvider(m_BrowsableGrid));          
         }
 
         return m_ServiceContainer.GetService(serviceType);

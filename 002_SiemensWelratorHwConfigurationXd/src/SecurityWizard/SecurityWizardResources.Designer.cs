@@ -435,63 +435,73 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard {
             }
         }
         
-        internal static string PLC_Configuration_Protected {
+        internal static System.Drawing.Bitmap PLC_Configuration_Protected {
             get {
-                return ResourceManager.GetString("PLC_Configuration_Protected", resourceCulture);
+                object obj = ResourceManager.GetObject("PLC_Configuration_Protected", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
         
-        internal static string PLC_Configuration_Unprotected {
+        internal static System.Drawing.Bitmap PLC_Configuration_Unprotected {
             get {
-                return ResourceManager.GetString("PLC_Configuration_Unprotected", resourceCulture);
+                object obj = ResourceManager.GetObject("PLC_Configuration_Unprotected", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
         
-        internal static string PLC_configuration_communication_secure {
+        internal static System.Drawing.Bitmap PLC_configuration_communication_secure {
             get {
-                return ResourceManager.GetString("PLC_configuration_communication_secure", resourceCulture);
+                object obj = ResourceManager.GetObject("PLC_configuration_communication_secure", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
         
-        internal static string PLC_configuration_communication_secure_and_legacy {
+        internal static System.Drawing.Bitmap PLC_configuration_communication_secure_and_legacy {
             get {
-                return ResourceManager.GetString("PLC_configuration_communication_secure_and_legacy", resourceCulture);
+                object obj = ResourceManager.GetObject("PLC_configuration_communication_secure_and_legacy", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
         
-        internal static string PLC_security_settings_access_control_disabled {
+        internal static System.Drawing.Bitmap PLC_security_settings_access_control_disabled {
             get {
-                return ResourceManager.GetString("PLC_security_settings_access_control_disabled", resourceCulture);
+                object obj = ResourceManager.GetObject("PLC_security_settings_access_control_disabled", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
         
-        internal static string PLC_security_settings_access_control_enabled {
+        internal static System.Drawing.Bitmap PLC_security_settings_access_control_enabled {
             get {
-                return ResourceManager.GetString("PLC_security_settings_access_control_enabled", resourceCulture);
+                object obj = ResourceManager.GetObject("PLC_security_settings_access_control_enabled", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
         
-        internal static string PLC_security_settings_access_control_enabled_and_legacy_control_enabled {
+        internal static System.Drawing.Bitmap PLC_security_settings_access_control_enabled_and_legacy_control_enabled {
             get {
-                return ResourceManager.GetString("PLC_security_settings_access_control_enabled_and_legacy_control_enabled", resourceCulture);
+                object obj = ResourceManager.GetObject("PLC_security_settings_access_control_enabled_and_legacy_control_enabled", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
         
-        internal static string PLC_security_settings_global_user_management {
+        internal static System.Drawing.Bitmap PLC_security_settings_global_user_management {
             get {
-                return ResourceManager.GetString("PLC_security_settings_global_user_management", resourceCulture);
+                object obj = ResourceManager.GetObject("PLC_security_settings_global_user_management", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
         
-        internal static string PLC_security_settings_local_and_global_user_management {
+        internal static System.Drawing.Bitmap PLC_security_settings_local_and_global_user_management {
             get {
-                return ResourceManager.GetString("PLC_security_settings_local_and_global_user_management", resourceCulture);
+                object obj = ResourceManager.GetObject("PLC_security_settings_local_and_global_user_management", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
         
-        internal static string PLC_security_settings_local_user_management {
+        internal static System.Drawing.Bitmap PLC_security_settings_local_user_management {
             get {
-                return ResourceManager.GetString("PLC_security_settings_local_user_management", resourceCulture);
+                object obj = ResourceManager.GetObject("PLC_security_settings_local_user_management", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
         

@@ -217,6 +217,12 @@ namespace Start.Entries
             }
 
             public T Get<T>(string serviceId) where T : class => Dlc.Load(serviceId) as T ?? Get<T>();
+
+            public bool TryGet<T>(out T dlc) where T : class
+            {
+                dlc = Get<T>();
+                return dlc != null;
+            }
         }
 
         /// <summary>The classes that can be loaded: those of the parts and of the framework stand-ins.</summary>
