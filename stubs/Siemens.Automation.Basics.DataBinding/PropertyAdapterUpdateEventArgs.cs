@@ -14,9 +14,8 @@ namespace Siemens.Automation.Basics.DataBinding
         public PropertyAdapterUpdateEventArgs(IErrorInfo errorInfo, bool updateControlStateExclusive)
             : this(errorInfo, PropertyChangedReason.ErrorChanged, false, updateControlStateExclusive) { }
 
-        /// <summary>Callers name the two flags reinitAll (UpdateControlState) and propertyValueChanged (UpdateControlStateExclusive).</summary>
-        public PropertyAdapterUpdateEventArgs(PropertyChangedReason reason, bool reinitAll, bool propertyValueChanged)
-            : this(null, reason, reinitAll, propertyValueChanged) { }
+        public PropertyAdapterUpdateEventArgs(PropertyChangedReason reason, bool updateControlState, bool updateControlStateExclusive)
+            : this(null, reason, updateControlState, updateControlStateExclusive) { }
 
         public PropertyAdapterUpdateEventArgs(IErrorInfo errorInfo, PropertyChangedReason reason, bool updateControlState, bool updateControlStateExclusive)
         {

@@ -43,5 +43,7 @@ namespace Siemens.Automation.CommonServices
         DialogAndLog,
         Modal,
         ShowInUi,
+        UserInfo,
+        Block,
     }
 }

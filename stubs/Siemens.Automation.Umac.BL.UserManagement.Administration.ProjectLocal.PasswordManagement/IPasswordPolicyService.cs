@@ -3,5 +3,7 @@ namespace Siemens.Automation.Umac.BL.UserManagement.Administration.ProjectLocal.
 {
     public interface IPasswordPolicyService
     {
+        /// <summary>Checks the password against the policy; the error state and description of what it breaks.</summary>
+        Siemens.Automation.Basics.DataBinding.IErrorInfo ValidatePolicies(System.Security.SecureString password);
     }
 }

@@ -13,6 +13,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.CsiInterop
     public class CsiInterop : IDisposable
     {
         const int c_SaltLength = 16;
+        const int c_HashLength = 32;
 
         /// <summary>The key of the CPU; this stand-in's digests do not use it.</summary>
         public CsiInterop(byte[] key)
@@ -48,6 +49,18 @@ namespace Siemens.Welrator.HwConfiguration.Basics.CsiInterop
                 return false;
             byte[] salt = digest.Take(c_SaltLength).ToArray();
             return digest.Skip(c_SaltLength).SequenceEqual(Hash(salt, password));
+        }
+
+        /// <summary>The digest algorithm of a stored digest: 1 for this stand-in's digests (salt and SHA-256), 0 for none.</summary>
+        public static int GetActivePasswordDigestAlgorithmVerion(byte[] digest)
+        {
+            return digest != null && digest.Length >= c_SaltLength + c_HashLength ? 1 : 0;
+        }
+
+        /// <summary>Whether a stored digest carries an extension: bytes after its salt and SHA-256.</summary>
+        public static bool GetActivePasswordDigestExtension(byte[] digest)
+        {
+            return digest != null && digest.Length > c_SaltLength + c_HashLength;
         }
 
         static byte[] Hash(byte[] salt, SecureString password)

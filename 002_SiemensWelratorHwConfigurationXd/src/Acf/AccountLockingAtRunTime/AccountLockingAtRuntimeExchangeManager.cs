@@ -89,7 +89,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AccountLockingAt
         }
         private static void AddLogMessage(IExchangeActionData actionData, string messageId)
         {
-            actionData.FeedbackContext.Log(StringConstants.AccountLockingAtRuntimeFeedback,
+            actionData.FeedbackContext.Log(AccountLockingAtRuntimeOpenness.AccountLockingAtRuntimeConstants.FeedbackServiceId,
                 messageId,
                 Automation.CommonServices.DisplayStrategy.UserInfo);
         }

@@ -141,7 +141,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AccountLockingAt
         private void ThrowConfigOpennessUserException(string feedbackMessageId)
         {
             throw new ConfigOpennessUserException(
-                StringConstants.AccountLockingAtRuntimeFeedback, feedbackMessageId);
+                AccountLockingAtRuntimeConstants.FeedbackServiceId, feedbackMessageId);
         }
     }
 }

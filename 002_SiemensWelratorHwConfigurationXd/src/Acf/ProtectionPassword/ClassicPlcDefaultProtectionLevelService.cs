@@ -5,6 +5,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Basics.Services.SecurityLogging;
 using Siemens.Welrator.HwConfiguration.Basics.Services.SecurityLogging.Enum;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid.SecurityLogging;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionPasswordValidator;
 using System;
 using System.Security;

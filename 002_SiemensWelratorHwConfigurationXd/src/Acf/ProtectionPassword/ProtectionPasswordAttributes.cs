@@ -41,6 +41,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
         internal const string SamePassword = "SamePassword";
 
         /// <summary>
+        /// An attribute telling whether the failsafe CPU supports the F-parameter version (1) that keeps a failsafe password.
+        /// </summary>
+        internal const string Failsafe_Supported_F_Par_Version = "Failsafe_Supported_F_Par_Version";
+
+        /// <summary>
         /// An attribute to store the effectively configured password digest for protection empty
         /// </summary>
         internal const string EncryptedPassword1 = "EncryptedPassword1";

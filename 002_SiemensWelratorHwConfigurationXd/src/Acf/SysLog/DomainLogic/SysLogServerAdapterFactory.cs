@@ -52,7 +52,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLog
                 case SysLogConstants.SysLogAutoAcceptClient:
                     return new SysLogAutoAcceptPropertyAdapter(m_AutoAcceptClientRoleFactory.CreateRole(), m_ConfigObject).GetPropertyAdapter(propertyName);
                 case SysLogConstants.ServerPropertyContainers:
-                    ISysLogSerializer serializer = new SysLogSerializerFactory().CreateSysLogSerializer();
+                    ISysLogSerializer serializer = ((ISysLogSerializerFactory)new SysLogSerializerFactory()).CreateSysLogSerializer();
                     ISysLogServerRoleFactory serverRoleFactory = new SysLogServerRoleFactory(m_ConfigObject, new SysLogDataAccess(m_ConfigObject, serializer));
                     return new ServerPropertyContainers(m_ConfigObject, serverRoleFactory.CreateSysLogServerRole());
                 default:

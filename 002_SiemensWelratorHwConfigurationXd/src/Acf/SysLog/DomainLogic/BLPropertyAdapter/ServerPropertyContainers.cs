@@ -185,7 +185,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLog
                     m_SysLogServerRole, sysLogServer);
             m_ServerInfoPropertyAdapters.Add(configObject);
             if (m_ObjectChanged != null)
-                m_ObjectChanged(configObject, new PropertyAdapterUpdateEventArgs(PropertyChangedReason.All, reinitAll: true, propertyValueChanged: true));
+                m_ObjectChanged(configObject, new PropertyAdapterUpdateEventArgs(PropertyChangedReason.All, true, true));
             return true;
         }
 
@@ -208,7 +208,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLog
             bool isSysLogServerRemoved = m_ServerInfoPropertyAdapters.Remove(existingConf);
             // Listeners are notified only when an entry was actually removed.
             if (isSysLogServerRemoved && m_ObjectChanged != null)
-                m_ObjectChanged(sysLogServerContainer as IBrowsable, new PropertyAdapterUpdateEventArgs(PropertyChangedReason.All, reinitAll: true, propertyValueChanged: true));
+                m_ObjectChanged(sysLogServerContainer as IBrowsable, new PropertyAdapterUpdateEventArgs(PropertyChangedReason.All, true, true));
 
             return isSysLogServerRemoved;
         }

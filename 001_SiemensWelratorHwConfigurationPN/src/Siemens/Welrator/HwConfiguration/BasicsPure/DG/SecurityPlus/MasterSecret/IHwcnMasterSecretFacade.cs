@@ -6,5 +6,7 @@ namespace Siemens.Welrator.HwConfiguration.BasicsPure.DG.SecurityPlus.MasterSecr
     /// </summary>
     public interface IHwcnMasterSecretFacade
     {
+        /// <summary>Sets the password of the PLC's master secret; false when it could not be set.</summary>
+        bool SetMasterSecretPassword(System.Security.SecureString password);
     }
 }
