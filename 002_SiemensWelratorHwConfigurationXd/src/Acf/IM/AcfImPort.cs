@@ -240,9 +240,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
             if (!checkOnly)
             {
                 if (IsImSender)
-                    ConfigObject.LinkAccess.GetObjectLink((int)DeviceItemBaseData.Receiver).LinkedObject = partnerPort;
+                    ConfigObject.LinkAccess.GetObjectLink((int)DeviceItemBaseData.Receiver).LinkedObject = (IConfigObject)partnerPort;
                 else
-                    ConfigObject.LinkAccess.GetObjectLink((int)DeviceItemBaseData.Sender).LinkedObject = partnerPort;
+                    ConfigObject.LinkAccess.GetObjectLink((int)DeviceItemBaseData.Sender).LinkedObject = (IConfigObject)partnerPort;
             }
 
             return true;
@@ -512,7 +512,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
             if (partner == null)
                 return;
 
-            if (partner.IsTypeOf((int)DeviceItemBaseData.TypeId, true))
+            if (partner.IsTypeOf(DeviceItemBaseData.FullName, true))
             {
                 methodData.ReturnValue = this.ConnectToImPort(partner, checkOnly);
             }
@@ -622,7 +622,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
         {
             IPasteActionData pasteActionData = (IPasteActionData)e.ActionData;
             var roles = pasteActionData.GetRoles(base.AcfManager.ConfigObject);
-            if ((roles & PasteRoles.Copy) != 0)
+            if ((roles & ActionObjectRoles.Copied) != 0)
             {
                 // Step 9000 runs after the pasted object is placed in its new rack, so the
                 // rack-dependent roles can be recalculated.
@@ -639,7 +639,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
         {
             IPasteActionData pasteActionData = (IPasteActionData)e.ActionData;
             var roles = pasteActionData.GetRoles(base.AcfManager.ConfigObject);
-            if ((roles & PasteRoles.Move) != 0)
+            if ((roles & ActionObjectRoles.Moved) != 0)
             {
                 e.ActionManager.RegisterForStep(9000, new ActionStepCallback(PasteFinal));
             }

@@ -58,6 +58,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             return value;
         }
 
+        public string Key => Name;
+
+        public ITypeAttributeInfo GetTypeAttribute(string name)
+        {
+            return name != null && m_TypeAttributes.TryGetValue(name, out object raw) ? new TypeAttributeInfo(name, raw) : null;
+        }
+
         /// <summary>The relations the catalog gives the type; the types of this program are built without any.</summary>
         public IEnumerable<IComponentRelationInfo> ComponentRelations { get; } = new List<IComponentRelationInfo>();
 
@@ -119,6 +126,14 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
                 value = m_Value == null ? null : Convert.ToString(m_Value, System.Globalization.CultureInfo.InvariantCulture);
                 return value != null;
             }
+
+            public bool GetValueAsBool(out bool value)
+            {
+                value = false;
+                return m_Value != null && bool.TryParse(Convert.ToString(m_Value, System.Globalization.CultureInfo.InvariantCulture), out value);
+            }
+
+            public string Value => m_Value == null ? null : Convert.ToString(m_Value, System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 }
