@@ -55,13 +55,13 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagG
             }
             else if (DeviceItemType.IsCpu(m_CoreObject))
             {
-                systemTags = m_tagControllerUtils.RetrievePnDriverCpuSystemTags(m_CoreObject);
+                systemTags = m_tagControllerUtils.RetrieveCpuSystemTags(m_CoreObject);
             }
 
             else
             {
                 // Extract com system tags from the project. 
-                systemTags = m_tagControllerUtils.RetrieveNonCpuPnDriverSystemTags(m_CoreObject);
+                systemTags = m_tagControllerUtils.RetrieveNonCpuSystemTags(m_CoreObject);
             }
 
             // If no errors exist for retrieving the system tags

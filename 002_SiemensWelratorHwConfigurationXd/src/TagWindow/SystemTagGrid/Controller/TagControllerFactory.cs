@@ -31,7 +31,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagG
                 }
             }
 
-            return new SystemTagController(m_adapter);
+            return new PnDriveTagController(m_adapter);
 
         }
     }

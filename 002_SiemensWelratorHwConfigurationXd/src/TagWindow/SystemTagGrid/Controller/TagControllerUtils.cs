@@ -20,6 +20,8 @@ using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View;
 
+using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
+
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagGrid.Controller
 {
 	internal class TagControllerUtils
@@ -173,7 +175,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagG
 			{
 				virtualItems = RetrieveNonCpuSystemTags(cpu);
 			}
-			IEnumerable<IBLTag> enumerable = ((ITagsProvider)new ObTagsProvider(m_WorkingContext)).GetSystemTags(cpu);
+			IEnumerable<IBLTag> enumerable = ((ITagsProvider)new ProcessEventTagsProvider()).GetSystemTags(cpu);
 			if (enumerable != null)
 			{
 				tags.AddRange(enumerable);

@@ -9,6 +9,8 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View;
 
+using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
+
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagGrid.Controller
 {
     /************************************************************/

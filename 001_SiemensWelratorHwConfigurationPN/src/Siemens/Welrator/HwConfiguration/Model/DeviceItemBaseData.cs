@@ -59,5 +59,15 @@ namespace Siemens.Welrator.HwConfiguration.Model
 
         /// <summary>The objects the device item raises hardware events for.</summary>
         public static readonly RelationId CreateHwEventFor = GeneratedCodeHelper.CreateRelationId(221292);
+
+        /// <summary>The constant tags (hardware identifiers) the device item has in its PLC's tag table.</summary>
+        public static readonly RelationId ConstantTags = GeneratedCodeHelper.CreateRelationId(221600);
+
+        /// <summary>The relations that lead to a device item from other objects.</summary>
+        public static class InRelations
+        {
+            /// <summary>From an address manager to the device items registered with it.</summary>
+            public static readonly RelationId RegisteredDeviceItems = GeneratedCodeHelper.CreateRelationId(221601);
+        }
     }
 }

@@ -15,6 +15,8 @@ using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
+using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
+
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagGrid.Controller.PNDriverTagController
 {
     /// <summary>
@@ -134,7 +136,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagG
                 }
 
             // Adding ProcessEvent tags       
-            ITagsProvider processEventTagsProvider = new ObTagsProvider(m_WorkingContext);
+            ITagsProvider processEventTagsProvider = new ProcessEventTagsProvider();
             var processEventTags = processEventTagsProvider.GetSystemTags(cpu);
 
             if (processEventTags != null)

@@ -335,7 +335,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The kind of address manager the object is ("AddressManagerType").</summary>
-        public static AddressManagerTypes GetAddressManagerType(ICoreObject addressManager)
+        public static AddressManagerTypes GetAddressManagerType(this ICoreObject addressManager)
         {
             return (AddressManagerTypes)(addressManager?.GetConfigObject()?.AttributeAccess.GetAnyAttribute("AddressManagerType", new AttributeAccessCode(), 0) ?? 0);
         }

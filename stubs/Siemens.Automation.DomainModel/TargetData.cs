@@ -1,0 +1,14 @@
+// Stand-in for the host framework: Siemens.Automation.DomainModel.TargetData, the relations of a target (the
+// software side of a device item, e.g. a PLC's controller target): the target an IO controller belongs to, and its
+// container.
+using Siemens.Automation.ObjectFrame.Meta;
+using Siemens.Automation.ObjectFrame.Private;
+
+namespace Siemens.Automation.DomainModel
+{
+    public static class TargetData
+    {
+        public static readonly RelationId Target = GeneratedCodeHelper.CreateRelationId(7700600);
+        public static readonly RelationId Container = DeviceItemData.Container;
+    }
+}
