@@ -23,6 +23,10 @@ namespace Siemens.Automation.CommonServices.ClipboardService
 
         public IClipboardService ClipboardService => s_Clipboard;
 
+        public IFormatterCache Formatter => FormatterCache;
+
+        public IFormatterCache DataObject => FormatterCache;
+
         public static ClipboardUtility CreateSourceSiteUtility(IWorkingContext workingContext) => new ClipboardUtility(workingContext, new Formatters());
 
         public static ClipboardUtility CreateDestinationSiteUtility(IWorkingContext workingContext) => new ClipboardUtility(workingContext, s_Clipboard.ClipboardData ?? new Formatters());
@@ -39,9 +43,25 @@ namespace Siemens.Automation.CommonServices.ClipboardService
         }
 
         /// <summary>The formatters of one copy, by the type they are asked for.</summary>
-        sealed class Formatters : IFormatterCache
+        sealed class Formatters : IFormatterCache, IIndependentFormatterConfiguration
         {
             readonly Dictionary<Type, object> m_Formatters = new Dictionary<Type, object>();
+
+            /// <summary>Whether the copy keeps no snapshot of the objects (it is a text copy within a command).</summary>
+            public bool NoSnapshotMode { get; private set; }
+
+            public void SetNoSnapshotMode() => NoSnapshotMode = true;
+
+            public object GetWritableFormatter(Type formatterType)
+            {
+                if (!m_Formatters.TryGetValue(formatterType, out object formatter))
+                {
+                    formatter = formatterType == typeof(Siemens.Automation.UI.Controls.Grid.ITextGridFormatter) ? new Siemens.Automation.UI.Controls.Grid.TextGridFormatter() : null;
+                    if (formatter != null)
+                        m_Formatters.Add(formatterType, formatter);
+                }
+                return formatter;
+            }
 
             public object GetReadOnlyFormatter(Type formatterType) => m_Formatters.TryGetValue(formatterType, out object formatter) ? formatter : null;
 

@@ -4,6 +4,8 @@ namespace Siemens.Automation.CommonServices.ClipboardService
     public interface IFormatterCache
     {
         object GetReadOnlyFormatter(System.Type formatterType);
+        /// <summary>The formatter of the type to write into, made on first use; null for a type the cache can't make.</summary>
+        object GetWritableFormatter(System.Type formatterType);
         /// <summary>Gives the formatters and leaves this cache empty.</summary>
         IFormatterCache Detach();
     }

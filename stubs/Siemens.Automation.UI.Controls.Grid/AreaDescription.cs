@@ -15,6 +15,27 @@ namespace Siemens.Automation.UI.Controls.Grid
             RowIdentifiers = rowIdentifiers ?? new object[0];
         }
 
+        /// <summary>The area of the columns in the rows; <see cref="AllColumns"/> for the columns stands for every column of the grid.</summary>
+        public AreaDescription(object[] columnIdentifiers, object[] rowIdentifiers)
+            : this(columnIdentifiers == AllColumns ? null : System.Array.ConvertAll(columnIdentifiers ?? new object[0], column => column?.ToString()), rowIdentifiers)
+        {
+            IsAllColumns = columnIdentifiers == AllColumns;
+        }
+
+        /// <summary>Whether the area stands for every column (made with <see cref="AllColumns"/>).</summary>
+        public bool IsAllColumns { get; }
+
+        /// <summary>Whether the area stands for every row (made with <see cref="AllRows"/>).</summary>
+        public bool IsAllRows => RowIdentifiers == AllRows;
+
+        /// <summary>The number of rows the area names.</summary>
+        public int NumOfRows => IsAllRows ? 0 : RowIdentifiers.Length;
+
+        public bool ContainsColumnIdentifier(string columnIdentifier) => System.Array.IndexOf(ColumnIdentifiers, columnIdentifier) >= 0;
+
+        /// <summary>Stands for the place after the last row (where a row inserted after it goes).</summary>
+        public static readonly object BottomRow = new object();
+
         public string[] ColumnIdentifiers { get; } = new string[0];
         public object[] RowIdentifiers { get; } = new object[0];
         public bool ContainsRowIdentifier(object rowIdentifier) => System.Array.IndexOf(RowIdentifiers, rowIdentifier) >= 0;

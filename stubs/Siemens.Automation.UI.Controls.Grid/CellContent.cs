@@ -20,6 +20,9 @@ namespace Siemens.Automation.UI.Controls.Grid
             return new ObjectAttribute(ReferringObject, MemberName).ReadAttribute();
         }
 
+        /// <summary>The cell's value (as <see cref="ReadValue"/>).</summary>
+        public object ReadAttribute() => ReadValue();
+
         /// <summary>Writes the cell's value: through the adapter, else to the row object's member; a cell of
         /// no member (a caption) keeps the value itself.</summary>
         public void WriteAttribute(object value)

@@ -1,8 +1,12 @@
 // Stands in for the host framework's Siemens.Automation.UI.Controls.Grid.CellDescription.
 namespace Siemens.Automation.UI.Controls.Grid
 {
-    public class CellDescription
+    public class CellDescription : System.IDisposable
     {
+        public void Dispose()
+        {
+        }
+
         public CellDescription()
         {
         }

@@ -17,6 +17,9 @@ namespace Siemens.Automation.UI.Controls.Grid
         /// <summary>Whether the painter shows an image at the cell's left side.</summary>
         public bool ShowLeftArea { get; set; }
 
+        /// <summary>Whether the painter draws the cell's value (its centre area).</summary>
+        public bool ShowCenterArea { get; set; } = true;
+
         public Icon LeftSideImage { get; set; }
 
         /// <summary>The font of the cell's text; null for the grid's.</summary>
@@ -43,7 +46,8 @@ namespace Siemens.Automation.UI.Controls.Grid
             HandleCellRestrictions();
             if (Graphics != null)
             {
-                DrawCenterArea();
+                if (ShowCenterArea)
+                    DrawCenterArea();
                 if (ShowLeftArea && LeftSideImage != null)
                     Graphics.DrawIcon(LeftSideImage, Bounds.X + 1, Bounds.Y + (Bounds.Height - LeftSideImage.Height) / 2);
             }

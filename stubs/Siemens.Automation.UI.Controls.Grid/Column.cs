@@ -26,5 +26,28 @@ namespace Siemens.Automation.UI.Controls.Grid
         }
 
         public event System.EventHandler<ColumnWidthChangedEventArgs> WidthChangedEvent;
+
+        /// <summary>The group (several columns under one header) the column belongs to; null for none.</summary>
+        public string ColumnGroupIdentifier { get; set; }
+
+        /// <summary>The cells of the column the grid made so far.</summary>
+        public System.Collections.Generic.List<Cell> ContainedCells { get; } = new System.Collections.Generic.List<Cell>();
+
+        private bool m_Visible = true;
+
+        /// <summary>Whether the column shows; a change raises <see cref="VisibilityChangedEvent"/>.</summary>
+        public bool Visible
+        {
+            get => m_Visible;
+            set
+            {
+                if (m_Visible == value)
+                    return;
+                m_Visible = value;
+                VisibilityChangedEvent?.Invoke(this, new ColumnVisibilityChangedEventArgs(this, value));
+            }
+        }
+
+        public event System.EventHandler<ColumnVisibilityChangedEventArgs> VisibilityChangedEvent;
     }
 }

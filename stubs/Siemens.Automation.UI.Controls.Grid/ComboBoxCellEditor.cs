@@ -8,10 +8,13 @@ namespace Siemens.Automation.UI.Controls.Grid
     {
         private System.Windows.Forms.ComboBox m_ComboBox;
 
+        /// <summary>How the combo box lets the value be chosen (a list only, or free text as well).</summary>
+        public ComboBoxStyle DropDownStyle { get; set; } = ComboBoxStyle.DropDownList;
+
         protected override Control CreateEditorControl()
         {
             if (m_ComboBox == null || m_ComboBox.IsDisposed)
-                m_ComboBox = new System.Windows.Forms.ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
+                m_ComboBox = new System.Windows.Forms.ComboBox { DropDownStyle = DropDownStyle };
             ItemHashtable items = (AssociatedGrid?.Body?.GridData as ViewData)?.GetItemHash(AssociatedCell?.AssociatedColumn?.Identifier?.ToString(), AssociatedCell?.AssociatedRow?.Identifier);
             if (items != null)
             {

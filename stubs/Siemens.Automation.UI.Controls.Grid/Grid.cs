@@ -352,6 +352,7 @@ namespace Siemens.Automation.UI.Controls.Grid
             };
             if (column?.ReadOnly == true)
                 cell.CellData.CellRestriction = CellRestrictions.NotEditable;
+            column?.ContainedCells.Add(cell);
             return cell;
         }
 
@@ -459,6 +460,8 @@ namespace Siemens.Automation.UI.Controls.Grid
             public Column this[string identifier] => identifier == null ? null : m_List.FirstOrDefault(c => Equals(c.Identifier?.ToString(), identifier));
 
             public int Count => m_List.Count;
+
+            public int IndexOf(string identifier) => m_List.IndexOf(this[identifier]);
 
             public void Add(Column column)
             {

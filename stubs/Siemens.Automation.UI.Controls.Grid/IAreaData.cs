@@ -9,5 +9,8 @@ namespace Siemens.Automation.UI.Controls.Grid
 
         /// <summary>The area as a description of its rows and columns.</summary>
         AreaDescription ContainedArea { get; }
+
+        /// <summary>The description of the cell of the column in the row; null for a cell outside the area.</summary>
+        CellDescription this[string columnIdent, object rowIdent] { get; }
     }
 }

@@ -7,5 +7,8 @@ namespace Siemens.Automation.UI.Controls.Grid
         Column this[string identifier] { get; }
 
         int Count { get; }
+
+        /// <summary>The position of the column of the identifier; -1 when the grid has none.</summary>
+        int IndexOf(string identifier);
     }
 }

@@ -6,6 +6,9 @@ namespace Siemens.Automation.UI.Controls.Grid
 {
     public class ImageCellPainter : CellPainter
     {
+        /// <summary>Where in the cell the image goes.</summary>
+        public Alignment IconAlignment { get; set; } = Alignment.MiddleCenter;
+
         protected override void DrawCenterArea()
         {
             base.DrawCenterArea();

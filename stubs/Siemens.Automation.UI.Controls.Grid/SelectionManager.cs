@@ -11,6 +11,9 @@ namespace Siemens.Automation.UI.Controls.Grid
 
         public SelectionMode SelectionMode { get; set; } = SelectionMode.MultipleCells;
 
+        /// <summary>The direction the user drags the autofill handle in; None while no autofill goes on.</summary>
+        public SelectionManagerMovingDirections AutoFillDirection { get; set; } = SelectionManagerMovingDirections.None;
+
         /// <summary>Whether a tab key on the last cell moves the focus out of the grid.</summary>
         public bool LeaveGridOnLastCellTabKey { get; set; }
 

@@ -70,6 +70,16 @@ namespace Siemens.Automation.UI.Controls.Grid
 
         public virtual bool ContainsColumn(string columnIdent) => ColumnCellAssoc.ContainsKey(columnIdent);
 
+        /// <summary>The area of the view data the description names (every column or row for AllColumns or AllRows).</summary>
+        public IAreaData RetrieveAreaData(AreaDescription area)
+        {
+            if (area == null)
+                return null;
+            string[] columns = area.IsAllColumns ? (string[])m_ColumnIdentOrder.ToArray(typeof(string)) : area.ColumnIdentifiers;
+            object[] rows = area.IsAllRows ? m_RowIdentOrder.ToArray() : area.RowIdentifiers;
+            return new AreaData(rows, columns, this);
+        }
+
         /// <summary>Adds a row after (directionFlag) or before the starting row; at the end when there is none.</summary>
         public virtual IAreaData InsertRow(object startingRowIdent, bool directionFlag, object newRowIdent, IList unaffectedColumns)
         {

@@ -10,5 +10,8 @@ namespace Siemens.Automation.UI.Theming
 
         /// <summary>The font of a dialog's text.</summary>
         public System.Drawing.Font DialogText { get; } = System.Drawing.SystemFonts.DefaultFont;
+
+        /// <summary>The font of a link: the default one, underlined.</summary>
+        public System.Drawing.Font HyperLink { get; } = new System.Drawing.Font(System.Drawing.SystemFonts.DefaultFont, System.Drawing.FontStyle.Underline);
     }
 }
