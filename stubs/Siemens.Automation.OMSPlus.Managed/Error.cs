@@ -31,5 +31,11 @@ namespace Siemens.Automation.OMSPlus.Managed
         public bool Failed => CodeNumber != 0;
 
         public bool Succeeded => !Failed;
+
+        /// <summary>The error of a lookup of an object id that names no object (code -12).</summary>
+        internal static Error NoSuchObject(uint rid)
+        {
+            return new Error { Code = new ErrorCode { Number = -12 }, CodeNumber = -12, DebugInfo = "No object of the id " + rid + "." };
+        }
     }
 }

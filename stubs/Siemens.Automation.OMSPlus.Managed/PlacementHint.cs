@@ -3,6 +3,8 @@ namespace Siemens.Automation.OMSPlus.Managed
 {
     public enum PlacementHint
     {
-        APPEND_TO_END
+        APPEND_TO_END,
+        /// <summary>The object may go anywhere among its siblings.</summary>
+        DontCare
     }
 }

@@ -6,6 +6,20 @@ namespace Siemens.Automation.OMSPlus.Managed
     {
         private uint m_NextRid;
         private uint m_LastRid;
+        private readonly System.Collections.Generic.Dictionary<uint, Object> m_Objects = new System.Collections.Generic.Dictionary<uint, Object>();
+
+        /// <summary>
+        /// The object of the id created below the root; fails with code -12 (no such object) where there is none.
+        /// </summary>
+        public Error GetObjectFromID(uint rid, ref Object foundObject)
+        {
+            if (m_Objects.TryGetValue(rid, out Object existing))
+            {
+                foundObject = existing;
+                return new Error();
+            }
+            return Error.NoSuchObject(rid);
+        }
 
         /// <summary>Sets the range the ids of new objects come from.</summary>
         public void SetRIDRange(uint firstRid, uint lastRid)
@@ -24,6 +38,7 @@ namespace Siemens.Automation.OMSPlus.Managed
 
             m_NextRid++;
             newObject = new Object();
+            m_Objects[compositionRid?.RID ?? m_NextRid] = newObject;
             return new Error();
         }
 

@@ -3,5 +3,7 @@ namespace Siemens.Automation.ObjectFrame.Models
 {
     public interface ILoadableObject
     {
+        /// <summary>The kind of load the object belongs to (e.g. a hardware configuration's load type).</summary>
+        string LoadType { get; }
     }
 }

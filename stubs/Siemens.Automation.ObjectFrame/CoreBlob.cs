@@ -27,6 +27,14 @@ namespace Siemens.Automation.ObjectFrame
             return new System.IO.MemoryStream(ReadToArray(), false);
         }
 
+        /// <summary>The blob's data as a stream to read (the stand-in offers reading only, whatever the mode).</summary>
+        public System.IO.Stream GetStream(BlobMode mode, System.IO.FileAccess access)
+        {
+            if (access != System.IO.FileAccess.Read)
+                throw new System.NotSupportedException("The blob is offered for reading only.");
+            return GetStream();
+        }
+
         /// <summary>Replaces the blob's data.</summary>
         protected void SetData(byte[] data)
         {

@@ -75,6 +75,12 @@ namespace Siemens.Automation.ObjectFrame
         RoleInversion = 288230376151711744,
         ExcludeTartgtPartner = 576460752303423488,
         OtherHalfOfTwohalfedBothRelation = 1152921504606846976,
-        OnlyReferenced = 2305843009213693952
+        OnlyReferenced = 2305843009213693952,
+        /// <summary>The configuration objects of every kind are included.</summary>
+        IncludeAllConfigObjects = 4611686018427387904,
+        /// <summary>The configuration data the load matrix keeps coherent with the target are included.</summary>
+        LoadmatrixCoherenceConfigurationData = long.MinValue,
+        /// <summary>Objects of the relation's base types count too (as for any instance).</summary>
+        AllowBaseTypes = AnyInstance
     }
 }

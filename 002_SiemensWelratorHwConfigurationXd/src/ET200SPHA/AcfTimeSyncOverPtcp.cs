@@ -6,6 +6,8 @@ using Siemens.Welrator.HwConfiguration.Basics.Acf;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+using MD5Encryptor = Siemens.Welrator.HwConfiguration.PNFunctions.MD5Encryptor;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Automation.OnlineAccess.OnlineInterface;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
@@ -204,7 +206,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ET200SPHA
 
             // The record is built for the object owning this add-on's manager, not for
             // methodData.ConfigObject itself.
-            IConfigBase module = methodData.ConfigObject.AcfManager.ConfigObject;
+            IConfigObject module = methodData.ConfigObject.AcfManager.ConfigObject.ConfigObject;
             AttributeAccessCode localTimePtcpCode = new AttributeAccessCode();
             byte localTimeInPTCP = (byte)module.AttributeAccess.GetAnyAttribute<uint>("TimeSyncInPtcpMode", localTimePtcpCode, 0u);
             // Nothing is returned unless time sync is enabled. ReturnValue keeps whatever the
@@ -222,7 +224,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ET200SPHA
                 return;
             }
 
-            IConfigBase module = methodData.ConfigObject.AcfManager.ConfigObject;
+            IConfigObject module = methodData.ConfigObject.AcfManager.ConfigObject.ConfigObject;
 
             methodData.ReturnValue = false;
             bool isRecordwithoutHeader = false;

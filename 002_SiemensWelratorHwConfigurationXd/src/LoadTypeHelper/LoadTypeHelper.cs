@@ -6,6 +6,7 @@ using Siemens.Automation.OMSPlus.Managed;
 using System;
 using System.IO;
 using Siemens.Automation.ObjectFrame.Models;
+using Siemens.Welrator.Lang.Model.Blocks;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.LoadTypeHelper
 {

@@ -42,7 +42,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
     /// Bit offsets count from the least significant bit of the big-endian word. Bit 13 therefore
     /// lands in bit 5 of the first byte.
     /// </summary>
-    public static void WriteBitfieldBased16( byte[] arr, int byteOffset, int bitOffset, int bitLength, int val )
+    public static void WriteBitfieldBased16( this byte[] arr, int byteOffset, int bitOffset, int bitLength, int val )
     {
       int num = ( 1 << bitLength ) - 1;
       int mask = num << bitOffset;
@@ -52,7 +52,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
       Write16( arr, byteOffset, val1 );
     }
 
-    public static void Write8( byte[] arr, int ByteOffset, int val )
+    public static void Write8( this byte[] arr, int ByteOffset, int val )
     {
       arr[ ByteOffset ] = ( byte )val;
     }
@@ -71,7 +71,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
     /// <summary>
     /// Writes the most significant byte first, so 0x11223344 becomes 0x11 0x22 0x33 0x44.
     /// </summary>
-    public static void Write32( byte[] arr, int ByteOffset, uint val )
+    public static void Write32( this byte[] arr, int ByteOffset, uint val )
     {
       byte num1 = ( byte )( ( val & 16711680U ) >> 16 );
       byte num2 = ( byte )( ( val & 4278190080U ) >> 24 );
@@ -141,7 +141,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
       return ( ( int )arr[ ByteOffset ] & mask ) >> BitOffset;
     }
 
-    public static int ReadBitfieldBased16( byte[] arr, int ByteOffset, int BitOffset, int BitLength )
+    public static int ReadBitfieldBased16( this byte[] arr, int ByteOffset, int BitOffset, int BitLength )
     {
       int num = 1 << BitLength;
       int mask = num - 1 << BitOffset;
@@ -149,7 +149,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
       return ( int32 & mask ) >> BitOffset;
     }
 
-    public static int Read8( byte[] arr, int ByteOffset )
+    public static int Read8( this byte[] arr, int ByteOffset )
     {
       return ( int )arr[ ByteOffset ];
     }
@@ -162,7 +162,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
       return ( num1 << 8 ) + num3;
     }
 
-    public static uint Read32( byte[] arr, int ByteOffset )
+    public static uint Read32( this byte[] arr, int ByteOffset )
     {
       uint num1 = ( uint ) arr[ ByteOffset ];
       byte num2 = arr[ ByteOffset + 1 ];

@@ -14,6 +14,7 @@ using Siemens.Welrator.HwConfiguration.Basics.SystemData;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf;
 using Siemens.Automation.ObjectFrame.Models;
+using Siemens.Welrator.Lang.Model.Blocks;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Xdb
 {

@@ -25,11 +25,21 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Acf
 
         protected IWorkingContext WorkingContext { get; private set; }
 
+        /// <summary>
+        /// The basics facade of the objects the ACF serves (that of the first manager it was attached to). Typed as the
+        /// facade class, so that the class's static members stay reachable under the same name.
+        /// </summary>
+        protected HwcnBasicsFacade HwcnBasicsFacade { get; private set; }
+
         public virtual void InitAcf(IAcfManager mgr)
         {
             if (WorkingContext == null)
             {
                 WorkingContext = mgr.HwcnBasicsFacade.WorkingContext;
+            }
+            if (HwcnBasicsFacade == null)
+            {
+                HwcnBasicsFacade = mgr.HwcnBasicsFacade as HwcnBasicsFacade;
             }
         }
 

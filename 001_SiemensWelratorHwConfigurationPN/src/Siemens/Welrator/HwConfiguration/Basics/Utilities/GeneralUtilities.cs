@@ -42,6 +42,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return configObject.HwcnBasicsFacade.CreateLocationNavigator(configObject.CoreObject, section, view);
         }
 
+        /// <summary>A navigator to the object, in no particular view or section.</summary>
+        public static ILocationNavigator GetLocationNavigator(this IConfigBase configObject)
+        {
+            return GetLocationNavigator(configObject, string.Empty, string.Empty, string.Empty);
+        }
+
         public static ILocationNavigator GetLocationNavigator(this IConfigBase configObject, string view, string section)
         {
             return GetLocationNavigator(configObject, view, section, string.Empty);
