@@ -143,6 +143,22 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.FilePathValidati
         {
             return string.IsNullOrEmpty(path) || Path.IsPathRooted(path) ? path : Path.GetFullPath(path);
         }
+        /// <summary>
+        /// Gives the object the default path of its file (".\XDB\name.xdb", relative to the project) in its attribute
+        /// "Pc<Extension>FilePath"; where <paramref name="replaceExisting"/> is false, a path the object has is kept.
+        /// </summary>
+        protected static void SetFilePath(string extension, IConfigObject configObject, bool replaceExisting = true)
+        {
+            string extensionName = extension.TrimStart('.');
+            string attributeName = "Pc" + char.ToUpperInvariant(extensionName[0]) + extensionName.Substring(1).ToLowerInvariant() + "FilePath";
+            if (!replaceExisting && !string.IsNullOrEmpty(configObject.AttributeAccess.GetAnyAttribute<string>(attributeName, new AttributeAccessCode(), string.Empty)))
+            {
+                return;
+            }
+            string path = ".\\" + extensionName.ToUpperInvariant() + "\\" + AttributeUtilities.GetName(configObject) + "." + extensionName.ToLowerInvariant();
+            configObject.AttributeAccess.SetAnyAttribute<string>(attributeName, path);
+        }
+
         protected abstract IAcf GetExchangeAcf { get; }
 
         protected abstract bool ShouldFileGenerate { get; }

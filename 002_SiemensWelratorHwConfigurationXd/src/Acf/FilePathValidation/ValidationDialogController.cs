@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Collections;
+using System.Linq;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
@@ -73,6 +74,57 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.FilePathValidati
             string extension = Path.GetExtension(fileName ?? string.Empty).TrimStart('.');
             return string.Equals(extension, GetFileExtension.TrimStart('.'), StringComparison.OrdinalIgnoreCase);
         }
+        /// <summary>The attribute of the object as a string; empty where it can't be read.</summary>
+        protected static string GetStringAttributeValue(IConfigObject configObject, string attributeName)
+        {
+            return configObject.AttributeAccess.GetAnyAttribute<string>(attributeName, new AttributeAccessCode(), string.Empty);
+        }
+
+        /// <summary>The PC stations of the project (devices whose type name starts with "PC").</summary>
+        protected IConfigObjectCollection GetPcDevicesOfProject()
+        {
+            IConfigObject project = NavigationUtilities.GetProject(ConfigObject);
+            return ConfigObject.HwcnBasicsFacade.CreateConfigObjectCollection(
+                NavigationUtilities.GetDevices(project.CoreObject).Where(device => ConfigObject.HwcnBasicsFacade.GetConfigObject(device).ConfigObjectType.Name.StartsWith("PC", StringComparison.Ordinal)).ToList(),
+                false);
+        }
+
+        /// <summary>
+        /// Whether another of the objects than this one has the file path in the attribute (paths relative to the
+        /// project compared as absolute ones, case-insensitively).
+        /// </summary>
+        protected bool CheckFilePath(IConfigObjectCollection configObjects, string attributeName, string filePath)
+        {
+            string projectPath = NcmUtilities.GetProjectPath(ConfigObject);
+            string wanted = ToAbsolutePath(filePath, projectPath);
+            foreach (IConfigObject configObject in configObjects)
+            {
+                if (configObject.Equals(ConfigObject))
+                {
+                    continue;
+                }
+                string path = GetStringAttributeValue(configObject, attributeName);
+                if (!string.IsNullOrEmpty(path) && string.Equals(ToAbsolutePath(path, projectPath), wanted, StringComparison.OrdinalIgnoreCase))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        private static string ToAbsolutePath(string path, string projectPath)
+        {
+            if (string.IsNullOrEmpty(path))
+            {
+                return string.Empty;
+            }
+            if (path.StartsWith(".", StringComparison.Ordinal) && !string.IsNullOrEmpty(projectPath))
+            {
+                path = projectPath + path.Substring(1);
+            }
+            return Path.IsPathRooted(path) ? Path.GetFullPath(path) : path;
+        }
+
         protected abstract string PvcSectionName { get; }
 
         protected abstract string PvcNodeText { get; }

@@ -158,7 +158,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Hsystems
         {
             var core = data.CurrentObject.CoreObject;
             // A port that is already deleted, or that sits in the parking lot, does nothing.
-            if (core.IsDeleted || GeneralUtilities.IsInParkingLot(core))
+            if (core.IsDeleted || GeneralUtilities.IsAtParkingPlace(core))
             {
                 return;
             }

@@ -490,7 +490,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Xdb
             string pathToStartDir = indexOfLastBackslash >= 0 ? filePath.Remove(indexOfLastBackslash) : string.Empty;
 
             // Get the directory in which the XDB file will be saved
-            pathToStartDir = Utilities.NcmUtilities.GetProjectPath(this.ConfigObject) + "\\" + pathToStartDir;
+            pathToStartDir = NcmUtilities.GetProjectPath(this.ConfigObject) + "\\" + pathToStartDir;
 
             // If start directory is not valid, use project configs directory                
             if (!Directory.Exists(pathToStartDir.Replace("\\.\\", "\\")) && null != this.ConfigObject)
@@ -498,7 +498,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Xdb
                 // Stored paths are relative with a leading ".", so the combined path looks like
                 // "<project>\.\XDB". The "\.\" is collapsed before the existence check. If the
                 // folder does not exist, the dialog opens in the project folder.
-                pathToStartDir = Utilities.NcmUtilities.GetProjectPath(this.ConfigObject);
+                pathToStartDir = NcmUtilities.GetProjectPath(this.ConfigObject);
             }
 
             // The overwrite prompt is off, so an existing file can be selected without a
@@ -684,7 +684,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Xdb
             string path = filePath.Substring(0, maxIndex);
 
             // Get the complete project path 
-            string projectPath = Utilities.NcmUtilities.GetProjectPath(ConfigObject);
+            string projectPath = NcmUtilities.GetProjectPath(ConfigObject);
 
             // Paths inside the project are stored relative. For example, with project "C:\P", the
             // value "C:\P\XDB\a" becomes ".\XDB\a" and then ".\XDB\a.xdb". Replace acts on every
