@@ -32,6 +32,7 @@ namespace Siemens.Automation.Basics.DataBinding
         RedoStatePush = 16777216,
         RedoStatePop = 33554432,
         RedoStateExecuted = 67108864,
+        AttributeChanged = 134217728,
         Value = ValueChanged,
         PropertyValue = ValueChanged,
         NamedValue = NamedValues,

@@ -8,5 +8,8 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>The context of a portable project being migrated.</summary>
         public static readonly EnvironmentType PortableMigration = new EnvironmentType();
+
+        /// <summary>A temporary context (objects made for a moment, e.g. a clipboard's).</summary>
+        public static readonly EnvironmentType TemporaryContext = new EnvironmentType();
     }
 }

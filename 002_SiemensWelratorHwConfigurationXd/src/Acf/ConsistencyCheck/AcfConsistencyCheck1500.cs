@@ -20,6 +20,7 @@ using Siemens.Welrator.HwConfiguration.BusinessLogic.Utilities;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Utilities.Model;
 using Siemens.Welrator.HwConfiguration.Model;
 using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
+using ConfigObjectModes = Siemens.Welrator.HwConfiguration.Basics.Basics.OperationalModes;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ConsistencyCheck
 {

@@ -12,6 +12,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Model;
 using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM;
+using ConfigOperationalMode = Siemens.Welrator.HwConfiguration.Basics.Basics.OperationalModes;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ConsistencyCheck
 {

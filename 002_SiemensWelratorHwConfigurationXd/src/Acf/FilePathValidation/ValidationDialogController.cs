@@ -75,7 +75,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.FilePathValidati
             return string.Equals(extension, GetFileExtension.TrimStart('.'), StringComparison.OrdinalIgnoreCase);
         }
         /// <summary>The attribute of the object as a string; empty where it can't be read.</summary>
-        protected static string GetStringAttributeValue(IConfigObject configObject, string attributeName)
+        protected static string GetStringAttributeValue(IConfigBase configObject, string attributeName)
         {
             return configObject.AttributeAccess.GetAnyAttribute<string>(attributeName, new AttributeAccessCode(), string.Empty);
         }

@@ -420,7 +420,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.LSAP
                 SetLSAPReserved(ConfigObject, lsap, value);
             }
 
-            public void ReserveLSAPDescriptionProviderCallback(PropertyAdapterBase adapter, ICommand command,
+            public void ReserveLSAPDescriptionProviderCallback(IPropertyAdapter adapter, ICommand command,
                 out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
             {
                 if (command == null)

@@ -280,7 +280,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Xdb
             IPasteActionData pasteActionData = data as IPasteActionData;
             // Only objects in the Source role of the paste are handled. Other roles keep their
             // path.
-            if ((pasteActionData.GetRoles(pasteActionData.CurrentObject) & ItemizedActionRoles.Source) != ItemizedActionRoles.Noop)
+            if ((pasteActionData.GetRoles(pasteActionData.CurrentObject) & ActionObjectRoles.Source) != ActionObjectRoles.None)
             {
                 IConfigObject configObject = pasteActionData.GetSource(data.CurrentObject);
                 // A null source, or one from a temporary context, always gets a new path.

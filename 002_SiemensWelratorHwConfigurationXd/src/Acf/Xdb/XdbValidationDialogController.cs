@@ -80,6 +80,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Xdb
         private const string s_FileExtension = ".xdb";
 
         /// <summary>
+        /// Attribute: whether the S7 runtime is installed on the PC station.
+        /// </summary>
+        private const string IsS7RtmInstalled = "IsS7RtmInstalled";
+
+        /// <summary>
         /// Default filter
         /// </summary>
         private const string s_DefaultFilter = "XDB files (*.xdb)|*.xdb";

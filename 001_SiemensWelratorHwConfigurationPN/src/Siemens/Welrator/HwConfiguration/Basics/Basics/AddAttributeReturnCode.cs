@@ -6,6 +6,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         Okay = 0,
         OK = Okay,
         Success = Okay,
+        AddAttribOk = Okay,
+        AddAttribNone = Okay,
         UnDefined,
         AlreadyExists,
         Failed

@@ -18,6 +18,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             DoesNotExist = NotExisting,
             AC_ATTRIBUTE_NOT_FOUND = NotExisting,
             NotAvailable = NotExisting,
+            Access_ErrAttribNotFound = NotExisting,
             DataTypeMismatch,
             TypeMismatch = DataTypeMismatch,
             SpecifiedTypeNotEqual = DataTypeMismatch,

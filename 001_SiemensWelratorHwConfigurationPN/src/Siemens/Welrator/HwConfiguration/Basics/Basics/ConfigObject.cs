@@ -210,7 +210,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         /// Adds an attribute of the ACF: a persistent one is kept with the core object (under its persistent name),
         /// another with this object only; it starts with its default value where it holds none yet.
         /// </summary>
-        public void AddAnyAttribute<T>(string name, string persistentName, T defaultValue, bool isPersistent, bool isWritable)
+        public AddAttributeReturnCode AddAnyAttribute<T>(string name, string persistentName, T defaultValue, bool isPersistent, bool isWritable)
         {
             var entry = new AttributeEntry(name, typeof(T), !isWritable) { PersistentName = isPersistent ? persistentName ?? name : null, Value = defaultValue, DefaultValue = defaultValue };
             if (entry.PersistentName != null)
@@ -218,6 +218,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
                 CoreAttributeAccess.AddAttribute(CoreObject, entry.PersistentName, null, defaultValue, false);
             }
             m_Attributes[name] = entry;
+            return AddAttributeReturnCode.Okay;
         }
 
         /// <summary>Adds an attribute whose value the callbacks read and write.</summary>

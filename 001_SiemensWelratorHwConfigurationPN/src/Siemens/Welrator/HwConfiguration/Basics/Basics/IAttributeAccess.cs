@@ -38,7 +38,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         AttributeAccessCode SetGenericAttribute(string name, object value);
 
         /// <summary>Adds an attribute that holds its own value.</summary>
-        void AddAnyAttribute<T>(string name, string persistentName, T defaultValue, bool isPersistent, bool isWritable);
+        AddAttributeReturnCode AddAnyAttribute<T>(string name, string persistentName, T defaultValue, bool isPersistent, bool isWritable);
 
         /// <summary>Adds an attribute whose value comes from, and goes to, the given callbacks.</summary>
         AddAttributeReturnCode AddAnyAttribute<T>(string name, GetAnyAttributeCallback<T> getCallback, SetAnyAttributeCallback<T> setCallback);

@@ -39,6 +39,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         Online = 1L << 27,
         Clone = 1L << 28,
         ProdDiag = 1L << 29,
-        Standby = 1L << 30
+        Standby = 1L << 30,
+        // The modes the consistency checks of part 002 test: a simulated object, an object being upgraded.
+        SimulationMode = 1L << 31,
+        Upgrade = 1L << 32
     }
 }

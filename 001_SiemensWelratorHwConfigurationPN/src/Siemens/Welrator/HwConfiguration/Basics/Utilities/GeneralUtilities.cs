@@ -442,7 +442,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         /// that no other device item holds (a slot the rack does not offer, see <see cref="IsAtParkingPlace(IConfigBase)"/>).
         /// With <paramref name="checkOnly"/>, nothing changes; the result tells whether the module can be parked.
         /// </summary>
-        public static bool MoveToParkingLot(IConfigBase module, IConfigBase device, bool checkOnly)
+        public static bool MoveToParkingLot(this IConfigBase module, IConfigBase device, bool checkOnly)
         {
             IConfigObject rack = module == null ? null : NavigationUtilities.GetRack(module);
             if (rack == null || device == null || !Equals(NavigationUtilities.GetDevice(rack)?.CoreObject, device.CoreObject))

@@ -206,6 +206,23 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return sorted ? ToCollection(rack, collection.OrderBy(AttributeUtilities.GetPositionNumber).Select(m => m.CoreObject)) : collection;
         }
 
+        /// <summary>The modules of the rack by slot: the index is the position number, an empty slot is null.</summary>
+        public static IConfigBase[] GetModulesSorted(this IConfigBase rack)
+        {
+            IConfigObjectCollection modules = GetModulesOfRack(rack, false);
+            int highest = modules == null || modules.Count == 0 ? -1 : modules.Max(m => AttributeUtilities.GetPositionNumber(m));
+            var slots = new IConfigBase[Math.Max(highest, 0) + 1];
+            foreach (IConfigObject module in modules ?? Enumerable.Empty<IConfigObject>())
+            {
+                int position = AttributeUtilities.GetPositionNumber(module);
+                if (position >= 0)
+                {
+                    slots[position] = module;
+                }
+            }
+            return slots;
+        }
+
         /// <summary>The modules of all racks of the device.</summary>
         public static IConfigObjectCollection GetModulesOfDevice(IConfigBase device)
         {
@@ -239,7 +256,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         // ---- interfaces, ports, nodes, subnets --------------------------------------------------------
 
         /// <summary>The interface submodules of the module (or of the device item's module).</summary>
-        public static IConfigObjectCollection GetInterfaceSubmodules(IConfigBase configObject)
+        public static IConfigObjectCollection GetInterfaceSubmodules(this IConfigBase configObject)
         {
             return ToCollection(configObject, GetInterfaceSubmodules(configObject?.CoreObject));
         }
@@ -1265,7 +1282,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public static ICoreObjectCollection GetCPsOfRack(ICoreObject rack) => new CoreObjectList(GetCPsOfRack(rack?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
 
-        public static CoreObjectList GetModulesOfRack(ICoreObject rack) => new CoreObjectList(GetModulesOfRack(rack?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
+        public static CoreObjectList GetModulesOfRack(this ICoreObject rack) => new CoreObjectList(GetModulesOfRack(rack?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
 
         public static CoreObjectList GetRacksOfStation(this ICoreObject device) => new CoreObjectList(GetRacksOfStation(device?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
 

@@ -160,6 +160,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
             return AddItem(objectType, parent);
         }
 
+        /// <summary>The data takes items to create at any time (<see cref="AddItemToCreate"/>).</summary>
+        public bool CanAddCreateItems => true;
+
         internal IEnumerable<ActionDataItem> ItemsToRun => m_Items;
 
         public void Reset()

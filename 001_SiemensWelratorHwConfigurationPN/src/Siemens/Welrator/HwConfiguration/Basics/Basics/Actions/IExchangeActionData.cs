@@ -12,5 +12,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 
         /// <summary>Adds an object of the given type that the exchange creates below the parent.</summary>
         IActionDataItem AddItemToCreate(IConfigObjectTypeInfo objectType, IConfigBase parent);
+
+        /// <summary>Whether items to create may still be added to the exchange.</summary>
+        bool CanAddCreateItems { get; }
     }
 }
