@@ -20,6 +20,9 @@ namespace Siemens.Automation.ObjectFrame.Notification
         ObjectAdded = Created,
         ObjectRemoved = Deleted,
         AttributeChanged = AttributesChanged,
+        AttributeValueChanged = AttributesChanged,
+        // A module was plugged or removed.
+        ModuleChanged = Created | Deleted,
         LinkAdded = LinksChanged,
         LinkRemoved = LinksChanged,
         All = -1,

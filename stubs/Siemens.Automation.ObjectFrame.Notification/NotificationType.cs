@@ -14,6 +14,11 @@ namespace Siemens.Automation.ObjectFrame.Notification
         Write = Writes,
         Update = Updates,
         Changed = Updates,
+        // The names the hardware configuration's dialogs give the updates after a change of the model.
+        Change = Updates,
+        ModelChanged = Updates,
+        ModelChangedCore = Updates,
+        Attribute = Updates,
         ModelChange,
         ObjectChanged,
         PropertyChange,

@@ -1031,7 +1031,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
             // the climb and 4 moves up. It ends with null if no ancestor has the bit.
             while (updatedAddressOrNot == 0 && module != null)
             {
-                if (CoreAttributeAccess.GetAttribute(module, "UICapabilities", typeof(IDeviceItemData).FullName, out var obj)
+                if (CoreAttributeAccess.GetAttribute<object>(module, "UICapabilities", typeof(IDeviceItemData).FullName, out var obj)
                                 == CoreAttributeAccess.AccessCode.Ok)
                 {
                     updatedAddressOrNot = (int)(Convert.ToInt64(obj, CultureInfo.InvariantCulture) & 1);
@@ -1055,7 +1055,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
             int rackNumberAs = -99;
             var coreObjects = m_ConfigObject.HwcnBasicsFacade.LinkNavigator.GetObjects(addressObjectWithCommonFlag, "LinkNavigator", "GetRack");
 
-            if(coreObjects.Count > 0 && CoreAttributeAccess.GetAttribute(coreObjects[0], "PositionNumber", typeof(IDeviceItemData).FullName, out var rackNumber) == CoreAttributeAccess.AccessCode.Ok)
+            if(coreObjects.Count > 0 && CoreAttributeAccess.GetAttribute<int>(coreObjects[0], "PositionNumber", typeof(IDeviceItemData).FullName, out var rackNumber) == CoreAttributeAccess.AccessCode.Ok)
             {
                 rackNumberAs = (int)rackNumber;
             }

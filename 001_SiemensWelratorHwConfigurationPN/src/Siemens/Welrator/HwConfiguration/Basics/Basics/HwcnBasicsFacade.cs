@@ -341,6 +341,16 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             return service == null || handler == null ? null : new HwcnNotification(service, notificationType, changesOfInterest, hardwareObject, handler);
         }
 
+        /// <summary>
+        /// Subscribes the handler to every change of the hardware object, converted to the hardware configuration's
+        /// form; the flag (whether the changes below the object count as well) changes nothing here, where the
+        /// changes of the object itself are reported.
+        /// </summary>
+        public IHwcnNotification SubscribeHwcnNotification(NotificationType notificationType, NotificationFilterType filterType, ObjectNotificationHandler handler, bool includeChildren, ICoreObject hardwareObject)
+        {
+            return handler == null ? null : SubscribeHwcnNotification(notificationType, ModelChangeTypes.All, hardwareObject, (type, changes) => handler(type, changes));
+        }
+
         /// <summary>Forgets the configuration object of a deleted core object.</summary>
         internal void Forget(ICoreObject coreObject)
         {

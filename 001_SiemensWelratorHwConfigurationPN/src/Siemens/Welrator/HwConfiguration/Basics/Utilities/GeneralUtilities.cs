@@ -114,6 +114,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             string[] entry = mapping.Split('|').Select(e => e.Split(';')).FirstOrDefault(parts => parts.Length > 1 && parts[0] == position);
             return entry == null ? position : entry[1];
         }
+        /// <summary>The slot shown for the item's own position in its rack (see <see cref="GetMappedPositionNumber(IConfigBase, int)"/>).</summary>
+        public static string GetMappedPositionNumber(ICoreObject item) => GetMappedPositionNumber(item, AttributeUtilities.GetPositionNumber(item));
+
         /// <summary>The configuration object of the object with the id in the context; null when the context holds none.</summary>
         public static IConfigObject GetConfigObjectForCoreId(ObjectId coreId, IHwcnBasicsFacade facade, ICoreContext context)
         {
