@@ -16,10 +16,11 @@ namespace Siemens.Automation.Basics
             m_Text = text;
         }
 
-        public MultiLanguageString(string resourceId, Type resourceType)
+        /// <summary>The text of the resource <paramref name="stringId"/> of the resources of <paramref name="messageCatalog"/>.</summary>
+        public MultiLanguageString(string stringId, Type messageCatalog)
         {
-            ResourceId = resourceId;
-            ResourceType = resourceType;
+            ResourceId = stringId;
+            ResourceType = messageCatalog;
         }
 
         /// <summary>A resource text with placeholders ({0}, {1} ...) filled by the substitutions, each in the same culture.</summary>

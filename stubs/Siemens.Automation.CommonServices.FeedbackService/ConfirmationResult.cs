@@ -8,6 +8,8 @@ namespace Siemens.Automation.CommonServices.FeedbackService
         No,
         Cancel,
         Ok,
-        User
+        User,
+        /// <summary>The feedback was closed without any of its buttons.</summary>
+        NoButtonClicked
     }
 }

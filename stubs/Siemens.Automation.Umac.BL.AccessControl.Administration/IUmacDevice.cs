@@ -3,5 +3,7 @@ namespace Siemens.Automation.Umac.BL.AccessControl.Administration
 {
     public interface IUmacDevice
     {
+        /// <summary>Whether the device's access is configured through users and roles.</summary>
+        bool IsUmacConfigurationActivated { get; }
     }
 }

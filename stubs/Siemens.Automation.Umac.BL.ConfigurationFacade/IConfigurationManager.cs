@@ -21,5 +21,8 @@ namespace Siemens.Automation.Umac.BL.ConfigurationFacade
         System.Collections.Generic.IEnumerable<Siemens.Automation.Umac.BL.AccessControl.Administration.IRole> GetAllSystemRoles();
 
         Siemens.Automation.Umac.BL.UserManagement.Administration.ProjectLocal.PasswordManagement.IPasswordComplexitySettings GetPasswordComplexitySettings();
+
+        /// <summary>The function rights roles can be given on the device.</summary>
+        System.Collections.Generic.IEnumerable<Siemens.Automation.Umac.BL.AccessControl.Administration.IDeviceFunctionRight> GetAvailableDeviceFunctionRightsForDevice(Siemens.Automation.Umac.BL.AccessControl.Administration.IUmacDevice device);
     }
 }

@@ -177,7 +177,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf
                    for CheckOnly, hence the code is not actually executed. But in case of diff and manage versions, the ACF
                    initialization is executed for real, where the IsTemporaryContext is false. Therefore to avoid execution
                    in case of sunrise context we introduce this check.*/
-                if (((config.OperationalMode & ProductionSystemOperationalModes.ProjectUpgrade) != ProductionSystemOperationalModes.ProjectUpgrade)
+                if (((config.OperationalMode & OperationalModes.ProjectUpgrade) != OperationalModes.ProjectUpgrade)
                     && !config.HwcnBasicsFacade.IsTemporaryContext)
                 {
                     // This can rewrite this CPU's password and key during initialization.
@@ -231,7 +231,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf
                 {
                     return;
                 }
-                if ((exchangeData.CurrentObject.HwcnBasicsFacade.EngineeringSystemState & EngineeringSystemState.IsoExchange) != 0)
+                if ((exchangeData.CurrentObject.HwcnBasicsFacade.EngineeringSystemState & EngineeringSystemStates.IsoExchange) != 0)
                 {
                     return;
                 }

@@ -134,7 +134,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AccountLockingAt
             }
             else
             {
-                args.ActionManager.RegisterForStep((int)ExchangeActionSteps.PostCreate, OnExchangePostCreate);
+                args.ActionManager.RegisterForStep((int)ActionSteps.PostCreate, OnExchangePostCreate);
             }
         }
 

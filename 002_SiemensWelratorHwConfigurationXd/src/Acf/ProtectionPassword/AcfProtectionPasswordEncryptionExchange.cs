@@ -484,9 +484,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
 
             // The password exchanger runs only for CPUs where IsSystem1200 or IsSystem1200G2
             // holds.
-            if (cpu.IsSystem1200() || cpu.IsSystem1200G2())
+            if (Subtype.IsSystem1200(cpu) || Subtype.IsSystem1200G2(cpu))
             {
-                var protectionPasswordExchanger = new ProtectionPasswordFactory(cpu).CreateProtectionPasswordExchanger(cpu);
+                var protectionPasswordExchanger = ((IProtectionPasswordFactory)new ProtectionPasswordFactory(cpu)).CreateProtectionPasswordExchanger(cpu);
                 protectionPasswordExchanger.Exchange(CompatibilityMode.Reset, true);
             }
         }

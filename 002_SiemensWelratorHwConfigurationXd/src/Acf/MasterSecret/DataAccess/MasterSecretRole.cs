@@ -190,7 +190,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Dat
             IsMasterSecretConfigured = isMasterSecretConfigured;
 
             //Decision if encryption mechanism is enabled with feature toggle
-            var isMasterSecretEncryptionEnabled = FeatureSet.Current.IsEnabled(FeatureNames.EnableOmsProtectionMechanism);
+            var isMasterSecretEncryptionEnabled = FeatureSet.Current.IsEnabled(Constants.MasterSecretConstants.MasterSecretCompleteOmsProtection);
             
             var isAllConfigurationDataSupported = IsSecurityFeatureSupported(BusinessLogic.Constants.AttributeValues.HwSecurityFeatures.EncryptionOfAllProject);
            

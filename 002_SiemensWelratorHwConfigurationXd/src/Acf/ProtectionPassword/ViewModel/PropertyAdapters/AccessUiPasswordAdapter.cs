@@ -208,8 +208,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
         bool IsFullAccess()
         {
             var currentAccessLevel = (ProtectionAccessLevel)m_AccessLevelAdapter.PropertyValue;
-            if ((PropertyName.Equals(nameof(IProtectionViewModel.FullAccessPasswordUi)) && currentAccessLevel == ProtectionAccessLevel.FullAccess) ||
-            (PropertyName.Equals(nameof(IProtectionViewModel.FailsafeAccessPasswordUi)) && currentAccessLevel == ProtectionAccessLevel.FailsafeAccess))
+            if ((PropertyName.Equals(ProtectionPasswordAdapterConstants.FullAccessPasswordUi) && currentAccessLevel == ProtectionAccessLevel.FullAccess) ||
+            (PropertyName.Equals(ProtectionPasswordAdapterConstants.FailsafeAccessPasswordUi) && currentAccessLevel == ProtectionAccessLevel.FailsafeAccess))
             {
                 return true;
             }

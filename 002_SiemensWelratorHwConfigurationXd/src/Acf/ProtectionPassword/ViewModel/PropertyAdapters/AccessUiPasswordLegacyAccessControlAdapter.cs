@@ -53,7 +53,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
         {
             if (errorInfo == null) return true;
             // With failsafe support, this property name skips the empty-password check entirely.
-            if (m_IsFailsafeSupported && PropertyName == nameof(VmProtectionAccess.IsFullAccessPasswordConfigured))
+            if (m_IsFailsafeSupported && PropertyName == ProtectionPasswordAdapterConstants.IsFullAccessConfigured)
             {
                 return true;
             }
@@ -162,13 +162,13 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
             // FullAccess disables it as well.
             if (m_IsFailsafeSupported)
             {
-                if ((uint)m_AccessLevelAdapter.PropertyValue == (uint)IxsaLorProtectionAccessLevel.Failsafe)
+                if ((uint)m_AccessLevelAdapter.PropertyValue == (uint)ProtectionAccessLevel.FailsafeAccess)
                 {
                     return false;
                 }
             }
-            else if (((uint)m_AccessLevelAdapter.PropertyValue == (uint)IxsaLorProtectionAccessLevel.FullAccess) ||
-               ((uint)m_AccessLevelAdapter.PropertyValue == (uint)IxsaLorProtectionAccessLevel.Failsafe))
+            else if (((uint)m_AccessLevelAdapter.PropertyValue == (uint)ProtectionAccessLevel.FullAccess) ||
+               ((uint)m_AccessLevelAdapter.PropertyValue == (uint)ProtectionAccessLevel.FailsafeAccess))
             {
                 return false;
             }

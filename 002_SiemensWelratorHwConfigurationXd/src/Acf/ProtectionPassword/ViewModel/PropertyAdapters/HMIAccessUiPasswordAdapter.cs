@@ -69,8 +69,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
 
         private bool CheckAccessLevel()
         {
-                // Only CompleteProtection enables this field. Every other level disables it.
-                if ( (uint)m_AccessLevelAdapter.PropertyValue == (uint)IxsaLorProtectionAccessLevel.CompleteProtection )
+                // Only NoAccess (complete protection) enables this field. Every other level disables it.
+                if ( (uint)m_AccessLevelAdapter.PropertyValue == (uint)ProtectionAccessLevel.NoAccess )
                 {
                     return true;
                 }
@@ -162,7 +162,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
             // UserEnteredPassword.
             IPasswordConfigurationTypeEditor pwdEditor = TypeEditor as IPasswordConfigurationTypeEditor;
             // Relies on both access-level enums sharing the same numeric value for HMI access.
-            var hmiAccessLevel = (PlusProtectionAccessLevel)IxsaLorProtectionAccessLevel.HmiAccess;
+            var hmiAccessLevel = (PlusProtectionAccessLevel)ProtectionAccessLevel.HmiAccess;
             var configObject = m_CpuCommon.GetConfigObject();
             var cmdHandler = configObject.GetWorkingContext()
                 .DlcResolver.Get<IProtectionAccessCommandHandler>();

@@ -93,10 +93,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
         private bool CheckAccessLevel()
         {
             
-            // Only HmiAccess and CompleteProtection enable this field. All other levels disable
+            // Only HmiAccess and NoAccess (complete protection) enable this field. All other levels disable
             // it.
-            if ((uint)m_AccessLevelAdapter.PropertyValue == (uint)IxsaLorProtectionAccessLevel.HmiAccess ||
-                (uint)m_AccessLevelAdapter.PropertyValue == (uint)IxsaLorProtectionAccessLevel.CompleteProtection)
+            if ((uint)m_AccessLevelAdapter.PropertyValue == (uint)ProtectionAccessLevel.HmiAccess ||
+                (uint)m_AccessLevelAdapter.PropertyValue == (uint)ProtectionAccessLevel.NoAccess)
             {
                 return true;
             }
@@ -161,7 +161,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
             // UserEnteredPassword.
             IPasswordConfigurationTypeEditor pwdEditor = TypeEditor as IPasswordConfigurationTypeEditor;
             // Relies on both access-level enums sharing the same numeric value for read access.
-            var readAccessLevel = (PlusProtectionAccessLevel)IxsaLorProtectionAccessLevel.Readaccess;
+            var readAccessLevel = (PlusProtectionAccessLevel)ProtectionAccessLevel.ReadAccess;
             var configObject = m_CpuCommon.GetConfigObject();
             var cmdHandler = configObject.GetWorkingContext()
                 .DlcResolver.Get<IProtectionAccessCommandHandler>();

@@ -23,6 +23,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         CopyOperation = 1L << 17,
         /// <summary>The device item can switch its IO system type although that type is otherwise unchangeable (read as DeviceItemOperatingModes.SupportingUnchangeableIoSystemTypeSwitching).</summary>
         SupportingUnchangeableIoSystemTypeSwitching = 1L << 18,
+        /// <summary>The configuration is opened to upgrade its project (a temporary context, whose objects are only checked).</summary>
+        ProjectUpgrade = 1L << 31,
         // The modes the ACFs of part 002 test (a module; an exchange; objects that exist only for a paste special
         // or by comment; changes by the PROFINET functions or a hardware update; a replaceable GSD module; a copy
         // by the process automation's update engine).

@@ -9,6 +9,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         /// <summary>The id the facade is loaded by from a working context's DLC manager.</summary>
         public const string HwcnBasicsFacadeDlcId = "Siemens.Welrator.HwConfiguration.Basics.Basics.HwcnBasicsFacade";
 
+        /// <summary>The service of type <typeparamref name="T"/> the core object offers (as a service provider); null for none.</summary>
+        public static T GetService<T>(this ICoreObject coreObject) where T : class
+        {
+            return (coreObject as System.IServiceProvider)?.GetService(typeof(T)) as T;
+        }
+
         /// <summary>The facade of the working context the core object belongs to; null when it has none.</summary>
         public static IHwcnBasicsFacade LoadHwcnBasicsFacadeDlc(this ICoreObject coreObject)
         {

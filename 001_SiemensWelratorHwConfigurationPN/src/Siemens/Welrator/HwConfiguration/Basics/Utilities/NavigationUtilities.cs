@@ -730,6 +730,20 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return ToConfig(configObject, current);
         }
 
+        /// <summary>The devices (stations) in the context of the project (or of any object of it).</summary>
+        public static IConfigObjectCollection GetDevices(this IConfigBase project)
+        {
+            ICoreContext context = project?.CoreObject?.Context;
+            if (context == null)
+            {
+                return ToCollection(project, Enumerable.Empty<ICoreObject>());
+            }
+            using (ICoreObjectCollection all = context.GetCoreObjectCollection(context.CreateQuery("SELECT OBJECTS FROM DERIVED(CoreObject)"), CollectionFlag.Default))
+            {
+                return ToCollection(project, all.Where(DeviceItemType.IsDevice).ToList());
+            }
+        }
+
         /// <summary>The DP master submodule of the module (or the object itself when it is a master), or null.</summary>
         public static IConfigObject GetDpMasterSubmodule(this IConfigBase module)
         {
