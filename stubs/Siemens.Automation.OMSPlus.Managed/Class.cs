@@ -4,6 +4,13 @@ namespace Siemens.Automation.OMSPlus.Managed
     public class Class : System.IDisposable
     {
         /// <summary>Releases the object's connection to the device's object model (the stand-in holds none).</summary>
+        /// <summary>A new object of the class, not yet in the device.</summary>
+        public Error CreateObject(ref Object newObject)
+        {
+            newObject = new Object();
+            return new Error();
+        }
+
         public void Dispose()
         {
         }

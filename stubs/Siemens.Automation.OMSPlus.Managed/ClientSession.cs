@@ -7,6 +7,45 @@ namespace Siemens.Automation.OMSPlus.Managed
         public delegate void NoticeCBHandler(ServiceCBData callbackData, Object subscriptionObject, int changedElements);
 
         /// <summary>Releases the object's connection to the device's object model (the stand-in holds none).</summary>
+        /// <summary>The root of the device's objects as this session holds them.</summary>
+        public ProxyRoot ProxyObjectRoot { get; } = new ProxyRoot();
+
+        /// <summary>Starts a transaction on the device with the transaction object; the stand-in reaches no device and fails.</summary>
+        public Error StartTransaction(Object transactionObject, ref int requestId, ref Object responseAction)
+        {
+            return NotConnected();
+        }
+
+        /// <summary>Ends (commits or rolls back) the transaction; the stand-in reaches no device and fails.</summary>
+        public Error EndTransaction(bool commit, ref int requestId, ref Object responseAction)
+        {
+            return NotConnected();
+        }
+
+        /// <summary>The class of the device's object model with the id; the stand-in reaches no device and fails.</summary>
+        public Error GetClassFromID(uint classId, ref Class objectClass)
+        {
+            return NotConnected();
+        }
+
+        /// <summary>Loads the object (with its children) into the device below the parent; the stand-in reaches no device and fails.</summary>
+        public Error DownloadObject(Object objectToLoad, bool withChildren, byte loadMode, bool overwrite, Rid parentRid, PlacementHint placement,
+            Rid compositionRid, object options, ref int requestId, ref Object responseAction)
+        {
+            return NotConnected();
+        }
+
+        /// <summary>Reads the device's object with the id (and its children) into the session; the stand-in reaches no device and fails.</summary>
+        public Error Explore(Rid rid, bool withChildren, bool withAttributes, ref Object exploredObject, ref int typeIdFilter)
+        {
+            return NotConnected();
+        }
+
+        private static Error NotConnected()
+        {
+            return new Error { CodeNumber = 1, DebugInfo = "The session is connected to no device." };
+        }
+
         public void Dispose()
         {
         }

@@ -1,7 +1,10 @@
 // Stands in for the host framework's Siemens.Automation.OMSPlus.Managed class Composition, as the PLC languages name it.
 namespace Siemens.Automation.OMSPlus.Managed
 {
-    public class Composition
+    public class Composition : System.IDisposable
     {
+        public void Dispose()
+        {
+        }
     }
 }

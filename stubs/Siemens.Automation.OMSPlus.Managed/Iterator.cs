@@ -18,6 +18,12 @@ namespace Siemens.Automation.OMSPlus.Managed
         }
 
         /// <summary>Moves to the next child (none once the iteration has ended).</summary>
+        /// <inheritdoc cref="InitForEachChildIterator(Object)"/>
+        public Error InitForEachChildIterator(IObject parent)
+        {
+            return InitForEachChildIterator(parent as Object);
+        }
+
         public void Next()
         {
             CurrentObject = null;

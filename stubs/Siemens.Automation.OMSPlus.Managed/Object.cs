@@ -1,8 +1,38 @@
 // Stands in for the host framework's Siemens.Automation.OMSPlus.Managed class Object, as the PLC languages name it.
 namespace Siemens.Automation.OMSPlus.Managed
 {
-    public class Object : System.IDisposable
+    public class Object : IObject, System.IDisposable
     {
+        /// <summary>The object's id in the device's object model (none until it is set).</summary>
+        public Rid Rid { get; private set; }
+
+        public void SetRID(Rid rid)
+        {
+            Rid = rid;
+        }
+
+        /// <summary>The child with the id; the stand-in's objects hold no children read from a device: "object not found".</summary>
+        public Error GetObjectFromID(uint rid, ref Object foundObject)
+        {
+            return new Error { Code = MessageID.S_OBJECT_NAME_NOT_FOUND, CodeNumber = (int)MessageID.S_OBJECT_NAME_NOT_FOUND, DebugInfo = "Object " + rid + " not found." };
+        }
+
+        /// <summary>
+        /// Reads an object stored in the device format from the stream as a child of this one; the stand-in knows no such
+        /// format and fails, the configuration staying null.
+        /// </summary>
+        public Error LoadFromStream(System.IO.Stream stream, out Object configuration, StorageReadFlags flags, uint options)
+        {
+            configuration = null;
+            return new Error { CodeNumber = 1, DebugInfo = "The device's storage format cannot be read here." };
+        }
+
+        /// <summary>Writes the object to the file in the format; the stand-in knows none of the device's formats and fails.</summary>
+        public Error SaveToFile(string filePath, StorageFormat format, StorageWriteFlags flags, object options)
+        {
+            return new Error { CodeNumber = 1, DebugInfo = "The device's storage format cannot be written here." };
+        }
+
         /// <summary>The object's name.</summary>
         public string Name { get; set; }
 

@@ -3,6 +3,8 @@ namespace Siemens.Automation.OMSPlus.Managed
 {
     public enum PlacementHint
     {
-        APPEND_TO_END
+        APPEND_TO_END,
+        PlaceLast,
+        POSITION_CHILD
     }
 }

@@ -27,6 +27,12 @@ namespace Siemens.Automation.OMSPlus.Managed
             return new Error();
         }
 
+        /// <summary>The device's object with the id; the stand-in holds none of the device's objects: "object not found".</summary>
+        public Error GetObjectFromID(uint rid, ref Object foundObject)
+        {
+            return new Error { Code = MessageID.S_OBJECT_NAME_NOT_FOUND, CodeNumber = (int)MessageID.S_OBJECT_NAME_NOT_FOUND, DebugInfo = "Object " + rid + " not found." };
+        }
+
         public void Dispose()
         {
         }

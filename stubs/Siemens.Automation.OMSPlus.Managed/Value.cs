@@ -20,6 +20,17 @@ namespace Siemens.Automation.OMSPlus.Managed
             return new Error { CodeNumber = 1, DebugInfo = "The value is not of type " + typeof(T).Name + "." };
         }
 
+        /// <summary>The entry of an array value at the index; an error where the value is no array or too short.</summary>
+        public Error GetValue(uint index, ref Value element)
+        {
+            if (m_Value is System.Array array && index < array.Length)
+            {
+                element = new Value { m_Value = array.GetValue(index) };
+                return new Error();
+            }
+            return new Error { CodeNumber = 1, DebugInfo = "The value has no entry " + index + "." };
+        }
+
         /// <summary>Releases the object's connection to the device's object model (the stand-in holds none).</summary>
         public void Dispose()
         {

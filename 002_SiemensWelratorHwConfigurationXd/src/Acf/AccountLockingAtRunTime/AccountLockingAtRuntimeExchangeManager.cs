@@ -1,3 +1,4 @@
+using Siemens.Automation.CommonServices;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;

@@ -733,14 +733,19 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         /// <summary>The devices (stations) in the context of the project (or of any object of it).</summary>
         public static IConfigObjectCollection GetDevices(this IConfigBase project)
         {
-            ICoreContext context = project?.CoreObject?.Context;
+            return ToCollection(project, GetDevices(project?.CoreObject));
+        }
+
+        public static IList<ICoreObject> GetDevices(this ICoreObject project)
+        {
+            ICoreContext context = project?.Context;
             if (context == null)
             {
-                return ToCollection(project, Enumerable.Empty<ICoreObject>());
+                return new List<ICoreObject>();
             }
             using (ICoreObjectCollection all = context.GetCoreObjectCollection(context.CreateQuery("SELECT OBJECTS FROM DERIVED(CoreObject)"), CollectionFlag.Default))
             {
-                return ToCollection(project, all.Where(DeviceItemType.IsDevice).ToList());
+                return all.Where(DeviceItemType.IsDevice).ToList();
             }
         }
 

@@ -1,0 +1,10 @@
+// Stand-in for the host framework: how an OMS+ object is written to a stored form.
+namespace Siemens.Automation.OMSPlus.Managed
+{
+    [System.Flags]
+    public enum StorageWriteFlags
+    {
+        None = 0,
+        StorageWriteNone = None
+    }
+}
