@@ -3,5 +3,7 @@ namespace Siemens.Automation.DomainServices
 {
     public interface IOnlineItemAccess
     {
+        /// <summary>The operating mode the module reports.</summary>
+        Siemens.Automation.DomainModel.OnlineOperatingMode GetOperatingMode();
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.ObjectFrame.Models
 {
     public interface ILoadableObject
     {
+        /// <summary>What the loadable holds (e.g. "ASO_SYSLOG" for the syslog container of the system data).</summary>
+        string LoadType { get; }
     }
 }

@@ -3,5 +3,10 @@ namespace Siemens.Automation.ObjectFrame
 {
     public class BlobMode
     {
+        /// <summary>The blob's bytes as they are stored.</summary>
+        public static readonly BlobMode Read = new BlobMode();
+
+        /// <summary>The blob's bytes as one plain block.</summary>
+        public static readonly BlobMode Simple = new BlobMode();
     }
 }

@@ -27,6 +27,34 @@ namespace Siemens.Automation.ObjectFrame
             return new System.IO.MemoryStream(ReadToArray(), false);
         }
 
+        /// <summary>
+        /// A stream over the blob's data: to read it (any access but Write), or, with FileAccess.Write, an empty stream whose
+        /// bytes replace the blob's data when it is closed.
+        /// </summary>
+        public System.IO.Stream GetStream(BlobMode mode, System.IO.FileAccess access)
+        {
+            return access == System.IO.FileAccess.Write ? new WriteBackStream(this) : GetStream();
+        }
+
+        private sealed class WriteBackStream : System.IO.MemoryStream
+        {
+            private readonly CoreBlob m_Blob;
+
+            internal WriteBackStream(CoreBlob blob)
+            {
+                m_Blob = blob;
+            }
+
+            protected override void Dispose(bool disposing)
+            {
+                if (disposing)
+                {
+                    m_Blob.SetData(ToArray());
+                }
+                base.Dispose(disposing);
+            }
+        }
+
         /// <summary>Replaces the blob's data.</summary>
         protected void SetData(byte[] data)
         {
