@@ -41,6 +41,12 @@ namespace Siemens.Automation.OMSPlus.Managed
             return NotConnected();
         }
 
+        /// <summary>Reads the device's object with the id into the given object; the stand-in reaches no device and fails.</summary>
+        public Error Explore(Rid rid, bool withChildren, Object exploredObject, ref int typeIdFilter)
+        {
+            return NotConnected();
+        }
+
         private static Error NotConnected()
         {
             return new Error { CodeNumber = 1, DebugInfo = "The session is connected to no device." };

@@ -27,6 +27,19 @@ namespace Siemens.Automation.OMSPlus.Managed
             return new Error { CodeNumber = 1, DebugInfo = "The device's storage format cannot be read here." };
         }
 
+        /// <inheritdoc cref="LoadFromStream(System.IO.Stream, out Object, StorageReadFlags, uint)"/>
+        public Error LoadFromStream(System.IO.Stream stream, out Object configuration, StorageReadFlags flags)
+        {
+            return LoadFromStream(stream, out configuration, flags, 0);
+        }
+
+        /// <summary>Reads an object stored in the device format from the file; the stand-in knows no such format and fails.</summary>
+        public Error LoadFromFile(string filePath, out Object configuration, StorageReadFlags flags)
+        {
+            configuration = null;
+            return new Error { CodeNumber = 1, DebugInfo = "The device's storage format cannot be read here." };
+        }
+
         /// <summary>Writes the object to the file in the format; the stand-in knows none of the device's formats and fails.</summary>
         public Error SaveToFile(string filePath, StorageFormat format, StorageWriteFlags flags, object options)
         {

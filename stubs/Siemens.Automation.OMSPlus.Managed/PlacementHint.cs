@@ -5,6 +5,7 @@ namespace Siemens.Automation.OMSPlus.Managed
     {
         APPEND_TO_END,
         PlaceLast,
-        POSITION_CHILD
+        POSITION_CHILD,
+        DontCare
     }
 }

@@ -4,6 +4,8 @@ namespace Siemens.Automation.OMSPlus.Managed
     [System.Flags]
     public enum StorageReadFlags
     {
-        None = 0
+        None = 0,
+        StorageGeneric = 512,
+        StorageAddTrailing = 1024
     }
 }
