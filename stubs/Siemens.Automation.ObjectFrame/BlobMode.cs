@@ -8,5 +8,8 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>The blob's bytes as one plain block.</summary>
         public static readonly BlobMode Simple = new BlobMode();
+
+        /// <summary>The name the certificate download reads the blob under; the same as <see cref="Read"/>.</summary>
+        public static readonly BlobMode BlobModeRead = Read;
     }
 }

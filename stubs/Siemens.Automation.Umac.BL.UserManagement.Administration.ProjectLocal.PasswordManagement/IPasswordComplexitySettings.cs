@@ -3,5 +3,10 @@ namespace Siemens.Automation.Umac.BL.UserManagement.Administration.ProjectLocal.
 {
     public interface IPasswordComplexitySettings
     {
+        /// <summary>The fewest characters a password has.</summary>
+        int MinimumPasswordLength { get; }
+
+        /// <summary>The most characters a password has.</summary>
+        int MaximumPasswordLength { get; }
     }
 }

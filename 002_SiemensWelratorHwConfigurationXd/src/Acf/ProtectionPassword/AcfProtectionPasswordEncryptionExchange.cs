@@ -724,7 +724,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
             }
         }
 
-        private void AddUmcServerConfigurationAdapter(IConfigBase cpu, IResolver dlcResolver, IItemizedActionData editActionData)
+        private void AddUmcServerConfigurationAdapter(IConfigBase cpu, IResolver dlcResolver, IEditActionData editActionData)
         {
             // This compares by the numeric order of UmacMode, so every mode declared after
             // LegacyAccessControlViaAccessLevel adds the UMC server adapters. m_UmacMode is the
@@ -756,7 +756,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
             }
 
         }
-        private void AddPlcAccessControlConfigurationAdapter(IConfigBase cpu, IResolver dlcResolver, IItemizedActionData editActionData)
+        private void AddPlcAccessControlConfigurationAdapter(IConfigBase cpu, IResolver dlcResolver, IEditActionData editActionData)
         {
             var items = editActionData.GetItems(cpu, ActionObjectRoles.Export);
 

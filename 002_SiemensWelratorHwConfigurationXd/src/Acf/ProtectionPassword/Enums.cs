@@ -8,7 +8,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
         NoChange = 0,
         Upgrade = 1,
         Downgrade = 2,
-        FasterUpgrade = 3
+        FasterUpgrade = 3,
+        /// <summary>The versions differ, but the stored digests stay valid for the new one.</summary>
+        Compatible = 4
     }
 
     /// <summary>

@@ -441,7 +441,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
         /// <returns>The loadable configuration object</returns>
         private ICoreObject GetLoadableConfiguration(int blockType)
         {
-            ICoreObject[] objectsToLoad = m_LoadData.ObjectsToLoad;
+            var objectsToLoad = m_LoadData.ObjectsToLoad;
             // Only S7 hardware configuration data with load type ASO_DYNCERT (compared
             // case-insensitively) and a matching block type qualifies. The first match wins, and
             // an empty list gives null.

@@ -40,7 +40,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
             {
                 return null;
             }
-            IDynamicCertificateFolder folder = new DynamicCertificateFolder();
+            IDynamicCertificateFolder folder = new DynamicCertificateFolder(id, folderName);
             folder.Id = id;
             folder.CertificateFolderName = folderName;
             folder.FolderGuid = Guid.NewGuid();

@@ -65,7 +65,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.Upload
             this.m_Device = loadData is not null
                 ? loadData.BusinessLogicData["Device"] as ICoreObject
                 : throw new ArgumentNullException(nameof(loadData));
-            this.loadTypeHelper = new LoadTypeHelper.LoadTypeHelper(this.m_LoadConnection, this.m_LoadCommand, loadData);
+            this.loadTypeHelper = new LoadTypeHelper(this.m_LoadConnection, this.m_LoadCommand, loadData);
         }
 
         void IUpload.Dispose()

@@ -17,6 +17,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             DoesNotExist = NotExisting,
             AC_ATTRIBUTE_NOT_FOUND = NotExisting,
             NotAvailable = NotExisting,
+            NotSupported = NotExisting,
             DataTypeMismatch,
             TypeMismatch = DataTypeMismatch,
             SpecifiedTypeNotEqual = DataTypeMismatch,

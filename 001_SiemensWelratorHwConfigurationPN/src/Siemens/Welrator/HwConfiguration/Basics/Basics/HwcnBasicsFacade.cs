@@ -316,6 +316,17 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             return service == null || handler == null ? null : new HwcnNotification(service, notificationType, changesOfInterest, hardwareObject, handler);
         }
 
+        public void RemoveDisposedObjects()
+        {
+            lock (m_Lock)
+            {
+                foreach (ICoreObject coreObject in m_ConfigObjects.Keys.Where(o => o.IsDeleted).ToList())
+                {
+                    m_ConfigObjects.Remove(coreObject);
+                }
+            }
+        }
+
         /// <summary>Forgets the configuration object of a deleted core object.</summary>
         internal void Forget(ICoreObject coreObject)
         {

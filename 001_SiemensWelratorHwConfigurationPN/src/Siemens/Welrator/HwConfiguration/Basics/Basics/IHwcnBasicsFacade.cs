@@ -59,6 +59,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         IMethodData CreateMethodData();
 
+        /// <summary>Forgets the configuration objects whose core objects were deleted (e.g. after an upload's temporary objects are gone).</summary>
+        void RemoveDisposedObjects();
+
         /// <summary>
         /// Calls the method of the name on the target (a configuration object or a core object) with the arguments
         /// given; <paramref name="returnValue"/> is the method's return value. False where there is no target or the

@@ -1,6 +1,6 @@
 namespace Siemens.Welrator.HwConfiguration.Basics.Meta
 {
-    public interface IChangedAttributes
+    public interface IChangedAttributes : System.Collections.Generic.IReadOnlyList<IChangedAttribute>
     {
     }
 }

@@ -148,6 +148,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return string.IsNullOrEmpty(path) ? path : path.Replace("\\", "\\\\").Replace("/", "\\/");
         }
 
+        /// <summary>The name percent-encoded as one segment of an application URI (e.g. "a b" becomes "a%20b"); empty for none.</summary>
+        public static string EncodeToApplicationURI(string name)
+        {
+            return string.IsNullOrEmpty(name) ? string.Empty : System.Uri.EscapeDataString(name);
+        }
+
         // ---- the action cache of a working context ------------------------------------------------------------
 
         private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<IWorkingContext, System.Runtime.CompilerServices.StrongBox<bool>> s_ActionCache =

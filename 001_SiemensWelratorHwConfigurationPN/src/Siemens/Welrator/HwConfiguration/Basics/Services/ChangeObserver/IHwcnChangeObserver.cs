@@ -7,6 +7,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Services.ChangeObserver
     {
         bool IsClean(ICoreObject device);
 
+        /// <summary>Whether the object is unchanged since the device it belongs to was last checked (compiled).</summary>
+        bool IsCleanAfterDeviceCheck(ICoreObject coreObject);
+
         /// <summary>Marks the configuration as changed.</summary>
         void SetDirty();
 
