@@ -6,5 +6,8 @@ namespace Siemens.Automation.UI.Abstraction
     {
         /// <summary>The service of the type (e.g. the Windows Forms control), or null.</summary>
         T GetService<T>() where T : class;
+
+        /// <summary>The control's name (its id in the page's layout).</summary>
+        string Name { get; }
     }
 }

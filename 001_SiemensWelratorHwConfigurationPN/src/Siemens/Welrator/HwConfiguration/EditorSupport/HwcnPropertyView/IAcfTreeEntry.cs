@@ -6,5 +6,8 @@ namespace Siemens.Welrator.HwConfiguration.EditorSupport.HwcnPropertyView
         new string Id { get; }
 
         string ClientId { get; }
+
+        /// <summary>The name of the property page (PVC section) the entry shows.</summary>
+        string LinkedPropertyPageName { get; }
     }
 }

@@ -51,6 +51,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         /// <summary>The view that shows the dialog; set while it is open.</summary>
         public IPropertyViewControlWrapper PvcWrapper { get; set; }
 
+        /// <summary>The working context the page's view runs in: that of the object's configuration (null without one).</summary>
+        protected Siemens.Automation.Basics.IWorkingContext ViewWorkingContext => ConfigObject?.HwcnBasicsFacade?.WorkingContext;
+
         /// <summary>A property adapter that reads and writes through the handlers, named by the control's id: the unit text
         /// shown beside the value, the check of a value before it is written (second level), whether the value is valid,
         /// and the check of the typed text (first level).</summary>
