@@ -49,6 +49,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
         R1None = 41,
         R1Std = 42,
         R1SR = 43,
-        R1SRA = 44
+        R1SRA = 44,
+        /// <summary>S2 redundancy over two PROFINET interfaces of each CPU (S2 with two paths).</summary>
+        S2P2 = 45
     }
 }

@@ -45,5 +45,7 @@ namespace Siemens.Automation.CommonServices
         ShowInUi,
         UserInfo,
         Block,
+        Information,
+        VisibleStatusMessage,
     }
 }

@@ -129,7 +129,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
             // removed object is a bus system. Removals replayed during undo are skipped so that
             // undo can bring back the stored value. The attribute is written directly, so
             // m_FlagReplace stays stale until ReplaceValueGet reads it again.
-            if (e.CreatedDuringUndo == false && ((LinkDeletedEventArgs)e).RemovedObject.IsBusSystem())
+            if (e.CreatedDuringUndo == false && Subtype.Get(((LinkDeletedEventArgs)e).RemovedObject)?.BusSystem == true)
             {
                 // reset the replace modules flag
                 m_ConfigObject.AttributeAccess.SetAnyAttribute<bool>("PullPlugAlarm", false);
@@ -351,7 +351,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
         /// <param name="simpleDescription"></param>
         /// <param name="detailedDescription"></param>
         /// <param name="tooltipText"></param>
-        private void DescriptionProviderStartUpCheckboxCallback (PropertyAdapterBase adapter, ICommand command,
+        private void DescriptionProviderStartUpCheckboxCallback (IPropertyAdapter adapter, ICommand command,
                         out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
         {
             simpleDescription = new MultiLanguageString("ReplaceModules_CheckBox_Startup", typeof(DialogResource));
@@ -367,7 +367,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
         /// <param name="simpleDescription"></param>
         /// <param name="detailedDescription"></param>
         /// <param name="tooltipText"></param>
-        private void DescriptionProviderReplaceboxCallback(PropertyAdapterBase adapter, ICommand command,
+        private void DescriptionProviderReplaceboxCallback(IPropertyAdapter adapter, ICommand command,
                         out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
         {
             simpleDescription = new MultiLanguageString("ReplaceModules_CheckBox_ReplaceModules", typeof(DialogResource));

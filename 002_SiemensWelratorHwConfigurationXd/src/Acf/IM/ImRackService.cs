@@ -52,7 +52,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM {
 			}
 
 			var onlineType = coreObject.Context.Meta.GetObjectType("Siemens.Automation.DomainModel.OnlineObjectData");
-			return onlineType != null && coreObject.GetObjectType().IsTypeOf(onlineType);
+			return onlineType != null && coreObject.GetObjectType().IsTypeOf(onlineType.FullName);
 		}
 	}
 

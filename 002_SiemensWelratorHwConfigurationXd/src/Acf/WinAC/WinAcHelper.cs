@@ -80,7 +80,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.WinAC
 			if (device == null)
 				return null;
 
-			NodeData.InRelations itfRelations = NodeData.InRelations.DeviceItemNodes;
+			Siemens.Automation.ObjectFrame.Meta.RelationId itfRelations = NodeData.InRelations.DeviceItemNodes;
 			IConfigObjectCollection nodes = device.LinkAccess.GetLinkedObjects((int)itfRelations, null);
 			// When the device holds no nodes itself, its direct children are searched.
 			if (nodes.Count == 0)

@@ -181,11 +181,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Ldb
                     this.m_BinaryStream.Write(dpMaster.GetBusParameterHeader(this.m_HeadModules.Count));
                 }
 
-                this.m_BinaryStream.Write(dpMaster.GetBusParameterData(this.m_CpModule, this.m_Node, this.m_Subnet));
+                this.m_BinaryStream.Write(dpMaster.GetBusParameterData(this.m_CpModule, this.m_Node.ConfigObject, this.m_Subnet));
 
                 this.m_BinaryStream.Write(dpMaster.GetLSAPListParameter());
 
-                this.m_BinaryStream.Write(dpMaster.GetBusProfileBlock(this.m_Subnet, this.m_Node, this.m_MasterSystem));
+                this.m_BinaryStream.Write(dpMaster.GetBusProfileBlock(this.m_Subnet, this.m_Node.ConfigObject, this.m_MasterSystem.ConfigObject));
 
                 // An InvalidOperationException from GetSlaveBlock is not caught in this method.
                 // The finally block still closes the streams, leaving whatever was written so far.

@@ -125,7 +125,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Configuration.Ha
         ///<summary> DescriptionProviderCallback
         /// Callback implementation to get the description for a UndoTransaction for changed properties.
         /// </summary>
-        public void DescriptionProviderCallback(PropertyAdapterBase adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
+        public void DescriptionProviderCallback(Siemens.Automation.Basics.DataBinding.IPropertyAdapter adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
         {
             if (command == null)
             {

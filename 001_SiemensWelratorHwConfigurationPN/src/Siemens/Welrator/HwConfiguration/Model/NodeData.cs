@@ -18,6 +18,8 @@ namespace Siemens.Welrator.HwConfiguration.Model
         public static class InRelations
         {
             public static readonly RelationId DeviceItemNodes = DeviceItemData.DeviceItemNodes;
+
+            public static readonly RelationId Children = DeviceItemData.Children;
         }
     }
 }

@@ -27,7 +27,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             InvalidAccess,
             READ_PROHIBITED,
             E1,
-            E7
+            E7,
+            /// <summary>The attribute may not be accessed (as an invalid access).</summary>
+            NoAccess = InvalidAccess,
+            /// <summary>The name was set, but changed to keep the names unique.</summary>
+            ConfigObjectNameModified
         }
 
         public AccessCode Code { get; private set; }

@@ -20,6 +20,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         SyncMaster,
         SyncMasterSubdomain,
         SyncSlave,
-        PnPortInterface
+        PnPortInterface,
+        /// <summary>The interface stands for a controller whose IO it forwards (the PTCP time sync of an ET 200SP HA treats a controller-mode interface so).</summary>
+        Proxy
     }
 }

@@ -160,6 +160,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
             return AddItem(objectType, parent);
         }
 
+        public IActionDataItem AddItemToDelete(IConfigBase configObject)
+        {
+            return Add(new ActionDataItem(this, ActionDataItemType.DeleteItem, ActionObjectRoles.Source) { Source = configObject, Target = configObject });
+        }
+
         internal IEnumerable<ActionDataItem> ItemsToRun => m_Items;
 
         public void Reset()

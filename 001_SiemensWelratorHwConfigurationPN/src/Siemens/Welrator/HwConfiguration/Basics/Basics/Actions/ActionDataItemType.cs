@@ -5,6 +5,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         CreateItem,
         EditItem,
         ExchangeItem,
-        PasteItem
+        PasteItem,
+        /// <summary>An object the exchange deletes (e.g. a module the new one replaces without being exchanged).</summary>
+        DeleteItem
     }
 }

@@ -78,6 +78,14 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
             {
                 AddRequestedAdapters(itemized);
             }
+            if (m_Kind == ActionKind.Exchange && itemized != null)
+            {
+                foreach (ConfigObject configObject in itemized.ItemsToRun.Where(i => i.ItemType == ActionDataItemType.DeleteItem)
+                    .Select(i => i.Target?.ConfigObject).OfType<ConfigObject>().Where(o => !o.CoreObject.IsDeleted).ToList())
+                {
+                    configObject.Delete();
+                }
+            }
             if (m_Kind == ActionKind.Delete)
             {
                 foreach (ConfigObject configObject in objects.OfType<ConfigObject>().Where(o => !o.CoreObject.IsDeleted))

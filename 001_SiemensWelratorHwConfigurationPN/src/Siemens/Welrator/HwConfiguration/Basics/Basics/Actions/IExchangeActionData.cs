@@ -12,5 +12,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 
         /// <summary>Adds an object of the given type that the exchange creates below the parent.</summary>
         IActionDataItem AddItemToCreate(IConfigObjectTypeInfo objectType, IConfigBase parent);
+
+        /// <summary>Adds an object the exchange deletes once its steps have run.</summary>
+        IActionDataItem AddItemToDelete(IConfigBase configObject);
     }
 }

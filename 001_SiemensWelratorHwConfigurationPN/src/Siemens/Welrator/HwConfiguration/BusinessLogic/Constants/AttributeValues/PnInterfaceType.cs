@@ -11,8 +11,6 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         Device = 2,
         AsDevice = 2,
         Slave = 2,
-        X500 = 3,
-        /// <summary>The interface stands for a controller whose IO it forwards (the PTCP time sync of an ET 200SP HA treats a controller-mode interface so).</summary>
-        Proxy = 4
+        X500 = 3
     }
 }

@@ -66,6 +66,8 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         IsoMode = 59,
         Mixed = 60,
         Switch = 61,
-        LocalOperation = 62
+        LocalOperation = 62,
+        /// <summary>The interface serves an MSAC1 (acyclic) master, which the PTCP time sync treats as a controller.</summary>
+        MSAC1 = 63
     }
 }
