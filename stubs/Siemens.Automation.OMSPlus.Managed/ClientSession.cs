@@ -6,10 +6,19 @@ namespace Siemens.Automation.OMSPlus.Managed
         /// <summary>The callback of a subscription: the result, the subscribed object and how many of its elements changed.</summary>
         public delegate void NoticeCBHandler(ServiceCBData callbackData, Object subscriptionObject, int changedElements);
 
-        /// <summary>Releases the object's connection to the device's object model (the stand-in holds none).</summary>
-        /// <summary>The root of the device's objects as this session holds them.</summary>
+        /// <summary>The root of the session's local (proxy) object tree.</summary>
         public ProxyRoot ProxyObjectRoot { get; } = new ProxyRoot();
 
+        /// <summary>
+        /// Reads the object of the id on the device into <paramref name="onlineObject"/>; the stand-in session is connected
+        /// to no device, so exploring fails.
+        /// </summary>
+        public Error Explore(Rid rid, bool recursive, Object onlineObject, ref int count)
+        {
+            return new Error { CodeNumber = 1, DebugInfo = "Explore " + rid?.RID + ": the session is connected to no device." };
+        }
+
+        /// <summary>Releases the object's connection to the device's object model (the stand-in holds none).</summary>
         /// <summary>Starts a transaction on the device with the transaction object; the stand-in reaches no device and fails.</summary>
         public Error StartTransaction(Object transactionObject, ref int requestId, ref Object responseAction)
         {
@@ -37,12 +46,6 @@ namespace Siemens.Automation.OMSPlus.Managed
 
         /// <summary>Reads the device's object with the id (and its children) into the session; the stand-in reaches no device and fails.</summary>
         public Error Explore(Rid rid, bool withChildren, bool withAttributes, ref Object exploredObject, ref int typeIdFilter)
-        {
-            return NotConnected();
-        }
-
-        /// <summary>Reads the device's object with the id into the given object; the stand-in reaches no device and fails.</summary>
-        public Error Explore(Rid rid, bool withChildren, Object exploredObject, ref int typeIdFilter)
         {
             return NotConnected();
         }

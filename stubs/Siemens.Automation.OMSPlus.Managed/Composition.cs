@@ -3,6 +3,7 @@ namespace Siemens.Automation.OMSPlus.Managed
 {
     public class Composition : System.IDisposable
     {
+        /// <summary>Releases the composition (the stand-in holds nothing).</summary>
         public void Dispose()
         {
         }

@@ -3,26 +3,19 @@ namespace Siemens.Automation.OMSPlus.Managed
 {
     public class ErrorCode
     {
-        private readonly int m_Code;
+        /// <summary>The number of the error.</summary>
+        public long Number { get; set; }
 
-        public ErrorCode(int code)
-        {
-            m_Code = code;
-        }
+        /// <summary>The number of the error (0 for none).</summary>
+        public static implicit operator long(ErrorCode code) => code?.Number ?? 0;
 
-        public static implicit operator ErrorCode(int code) => new ErrorCode(code);
-
-        /// <summary>The number of the code (0 for no code).</summary>
-        public static explicit operator int(ErrorCode code) => code?.m_Code ?? 0;
-
-        public static bool operator ==(ErrorCode left, ErrorCode right) => (int)left == (int)right;
+        /// <summary>Codes are equal when their numbers are (no code counts as 0).</summary>
+        public static bool operator ==(ErrorCode left, ErrorCode right) => (long)left == (long)right;
 
         public static bool operator !=(ErrorCode left, ErrorCode right) => !(left == right);
 
         public override bool Equals(object obj) => obj is ErrorCode other && this == other;
 
-        public override int GetHashCode() => m_Code;
-
-        public override string ToString() => m_Code.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        public override int GetHashCode() => Number.GetHashCode();
     }
 }

@@ -4,6 +4,6 @@ namespace Siemens.Automation.OMSPlus.Managed
     public static class MessageID
     {
         /// <summary>No object with the name or id asked for.</summary>
-        public static readonly ErrorCode S_OBJECT_NAME_NOT_FOUND = -12;
+        public static readonly ErrorCode S_OBJECT_NAME_NOT_FOUND = new ErrorCode { Number = -12 };
     }
 }

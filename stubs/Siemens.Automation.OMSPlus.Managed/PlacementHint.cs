@@ -6,6 +6,7 @@ namespace Siemens.Automation.OMSPlus.Managed
         APPEND_TO_END,
         PlaceLast,
         POSITION_CHILD,
+        /// <summary>The object may go anywhere among its siblings.</summary>
         DontCare
     }
 }

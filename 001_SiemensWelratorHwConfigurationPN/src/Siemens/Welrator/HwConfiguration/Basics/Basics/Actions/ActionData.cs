@@ -160,7 +160,17 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
             return AddItem(objectType, parent);
         }
 
+        public IActionDataItem AddItemToDelete(IConfigBase configObject)
+        {
+            return Add(new ActionDataItem(this, ActionDataItemType.DeleteItem, ActionObjectRoles.Source) { Source = configObject, Target = configObject });
+        }
+
         internal IEnumerable<ActionDataItem> ItemsToRun => m_Items;
+
+        public void Reset()
+        {
+            m_Items.Clear();
+        }
 
         private ActionDataItem Add(ActionDataItem item)
         {
