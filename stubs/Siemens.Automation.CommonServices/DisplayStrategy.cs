@@ -50,5 +50,9 @@ namespace Siemens.Automation.CommonServices
         ShowInUi,
         UserInfo,
         Block,
+        NamedObjectCell,
+        Auto,
+        Information,
+        VisibleStatusMessage,
     }
 }

@@ -5,7 +5,8 @@ namespace Siemens.Automation.OMSPlus.Managed
     [System.Flags]
     public enum StorageReadFlags
     {
-        StorageGeneric = 1,
-        StorageAddTrailing = 2
+        None = 0,
+        StorageGeneric = 512,
+        StorageAddTrailing = 1024
     }
 }

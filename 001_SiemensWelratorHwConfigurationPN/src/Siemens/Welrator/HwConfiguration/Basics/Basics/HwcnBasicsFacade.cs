@@ -351,6 +351,17 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             return handler == null ? null : SubscribeHwcnNotification(notificationType, ModelChangeTypes.All, hardwareObject, (type, changes) => handler(type, changes));
         }
 
+        public void RemoveDisposedObjects()
+        {
+            lock (m_Lock)
+            {
+                foreach (ICoreObject coreObject in m_ConfigObjects.Keys.Where(o => o.IsDeleted).ToList())
+                {
+                    m_ConfigObjects.Remove(coreObject);
+                }
+            }
+        }
+
         /// <summary>Forgets the configuration object of a deleted core object.</summary>
         internal void Forget(ICoreObject coreObject)
         {

@@ -15,5 +15,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 
         /// <summary>Whether items to create may still be added to the exchange.</summary>
         bool CanAddCreateItems { get; }
+
+        /// <summary>Adds an object the exchange deletes once its steps have run.</summary>
+        IActionDataItem AddItemToDelete(IConfigBase configObject);
     }
 }
