@@ -736,36 +736,6 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         // ---- project, DP masters -------------------------------------------------------------------
 
-        /// <summary>The devices (stations) below the project.</summary>
-        public static IList<ICoreObject> GetDevices(ICoreObject project)
-        {
-            var devices = new List<ICoreObject>();
-            if (project == null)
-            {
-                return devices;
-            }
-            var query = project.Context.CreateQuery("USING Siemens.Automation.ObjectFrame SELECT OBJECTS FROM DERIVED(CoreObject)");
-            using (ICoreObjectCollection coreObjects = project.Context.GetCoreObjectCollection(query, CollectionFlag.Default))
-            {
-                foreach (ICoreObject coreObject in coreObjects)
-                {
-                    if (!DeviceItemType.IsDevice(coreObject))
-                    {
-                        continue;
-                    }
-                    for (ICoreObject parent = coreObject.GetParent(); parent != null; parent = parent.GetParent())
-                    {
-                        if (Equals(parent, project))
-                        {
-                            devices.Add(coreObject);
-                            break;
-                        }
-                    }
-                }
-            }
-            return devices;
-        }
-
         /// <summary>The OPC server among the device items of the object's device, or null.</summary>
         public static IConfigObject GetOpcServer(IConfigBase configObject)
         {
