@@ -3,6 +3,12 @@ namespace Siemens.Automation.DomainServices.StructureProvider.TypeSystem
 {
     public interface IAbsoluteAddress
     {
+        bool SupportsGenericAddressing { get; }
+
+        bool SupportsTypeSafeAddressing { get; }
+
+        IAddressTypeSafe TypeSafeAddress { get; }
+
         bool IsValidGenericAddress { get; }
         bool IsValidTypeSafeAddress { get; }
         IAddressGeneric GenericAddress { get; }

@@ -3,6 +3,9 @@ namespace Siemens.Automation.DomainServices.StructureProvider.TypeSystem
 {
     public interface IAddressGeneric
     {
+        /// <summary>The parts of the address by category (OperandRange, OperandType, DBNumber, Address, BitAddress).</summary>
+        System.Collections.Generic.IReadOnlyDictionary<string, object> CategoriesAndValues { get; }
+
         string Target { get; }
     }
 }

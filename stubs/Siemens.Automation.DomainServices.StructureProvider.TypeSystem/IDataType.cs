@@ -3,6 +3,11 @@ namespace Siemens.Automation.DomainServices.StructureProvider.TypeSystem
 {
     public interface IDataType
     {
+        /// <summary>The size of a value of the type in bits.</summary>
+        int BitLength { get; }
+
+        IStringDataType String { get; }
+
         bool IsArray { get; }
         bool IsElementary { get; }
         bool IsString { get; }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.DomainServices.StructureProvider.TypeSystem
 {
     public interface IStringDataType
     {
+        /// <summary>The most characters a string of the type holds.</summary>
+        int CharacterCount { get; }
     }
 }

@@ -3,5 +3,9 @@ namespace Siemens.Automation.DomainServices.StructureProvider.TypeSystem
 {
     public interface IUserDefinedDataType
     {
+        bool IsUserDefinedType { get; }
+
+        /// <summary>The structure of the user-defined type.</summary>
+        IStructureRoot UserDefinedType { get; }
     }
 }

@@ -3,7 +3,7 @@
 using System.Collections.Generic;
 namespace Siemens.Automation.DomainServices.StructureProvider
 {
-    public interface IStructureItem
+    public interface IStructureItem : System.IServiceProvider
     {
         string Name { get; }
         TypeSystem.IDataType DataType { get; }

@@ -2,7 +2,7 @@
 using System.Collections.Generic;
 namespace Siemens.Automation.DomainServices.StructureProvider
 {
-    public interface IStructureRoot
+    public interface IStructureRoot : IStructureItem
     {
         bool TryResolveRelativeNamePath(IEnumerable<string> namePath, out IStructureItem item);
         /// <summary>Whether the root's descendants have valid generic addresses.</summary>
