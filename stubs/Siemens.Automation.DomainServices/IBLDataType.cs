@@ -3,6 +3,7 @@ namespace Siemens.Automation.DomainServices
 {
     public interface IBLDataType
     {
+        string Name { get; }
         bool IsSystemDefined { get; }
         string DisplayName { get; }
         int Length { get; }

@@ -3,6 +3,8 @@ namespace Siemens.Automation.DomainServices
 {
     public interface IBLTag
     {
+        /// <summary>Whether the tag's data type has members (a structure, an array, a data block).</summary>
+        bool IsStructured { get; }
         string Name { get; }
         string Value { get; }
         Siemens.Automation.ObjectFrame.ICoreObject TagTable { get; }

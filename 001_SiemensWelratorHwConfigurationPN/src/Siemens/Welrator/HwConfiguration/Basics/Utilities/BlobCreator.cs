@@ -29,6 +29,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             m_Buffer = new List<byte>(data ?? throw new ArgumentNullException(nameof(data)));
         }
 
+        /// <summary>A blob over a copy of the blob's bytes, to read from its start.</summary>
+        public BlobCreator(Siemens.Automation.ObjectFrame.CoreBlob blob)
+            : this(blob?.ReadToArray() ?? throw new ArgumentNullException(nameof(blob)))
+        {
+        }
+
         /// <summary>Where the next value is written or read.</summary>
         public int Index { get; set; }
 
@@ -101,7 +107,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         /// <summary>Writes the text as UTF-8 after its length in two bytes.</summary>
         public void SerializeString(string value) => SerializeByteArrayExt(2, System.Text.Encoding.UTF8.GetBytes(value ?? string.Empty));
 
-        public byte[] ToBlob() => ToByteArray();
+        /// <summary>The bytes written as a blob of the object frame.</summary>
+        public Siemens.Automation.ObjectFrame.CoreBlob ToBlob() => new Siemens.Automation.ObjectFrame.CoreBlob(ToByteArray());
 
         public byte DeSerializeByte() => (byte)Read(1);
 

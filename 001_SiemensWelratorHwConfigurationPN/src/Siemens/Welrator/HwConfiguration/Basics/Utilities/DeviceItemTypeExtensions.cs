@@ -16,6 +16,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public static bool IsCp(this ICoreObject o) => DeviceItemType.IsCp(o);
 
+        public static bool IsCp(this IConfigBase o) => DeviceItemType.IsCp(o);
+
+        public static bool IsCpu(this IConfigBase o) => DeviceItemType.IsCpu(o);
+
+        public static bool IsOpcServer(this IConfigBase o) => Subtype.IsOpcServer(o);
+
         public static bool IsHeadmodule(this IConfigBase o) => DeviceItemType.IsHeadmodule(o);
 
         public static bool IsHeadmodule(this ICoreObject o) => DeviceItemType.IsHeadmodule(o);

@@ -117,6 +117,43 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         /// <summary>The slot shown for the item's own position in its rack (see <see cref="GetMappedPositionNumber(IConfigBase, int)"/>).</summary>
         public static string GetMappedPositionNumber(ICoreObject item) => GetMappedPositionNumber(item, AttributeUtilities.GetPositionNumber(item));
 
+        /// <summary>
+        /// Reads a version written as "major.minor.build.revision" (missing parts open, -1); false, with the default
+        /// version (or an open one), where the text is no version.
+        /// </summary>
+        public static bool ParseDlcVersion(out DlcVersion version, string text, DlcVersion defaultVersion)
+        {
+            string[] parts = (text ?? string.Empty).Split('.');
+            var numbers = new int[] { -1, -1, -1, -1 };
+            for (int i = 0; i < parts.Length && i < numbers.Length; i++)
+            {
+                if (!int.TryParse(parts[i], System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out numbers[i]))
+                {
+                    version = defaultVersion ?? new DlcVersion();
+                    return false;
+                }
+            }
+            version = new DlcVersion(numbers[0], numbers[1], numbers[2], numbers[3]);
+            return true;
+        }
+
+        /// <summary>A path in the folder for a new file of the name and extension, numbered where the name is taken (name1.ext, name2.ext ...).</summary>
+        public static string GetTempFileName(string directory, string fileName, string extension)
+        {
+            string path = System.IO.Path.Combine(directory, fileName + extension);
+            for (int number = 1; System.IO.File.Exists(path); number++)
+            {
+                path = System.IO.Path.Combine(directory, fileName + number.ToString(System.Globalization.CultureInfo.InvariantCulture) + extension);
+            }
+            return path;
+        }
+
+        /// <summary>The tag service of the object's working context, or null.</summary>
+        public static Siemens.Automation.DomainServices.ITagService GetTagService(this IConfigBase configObject)
+        {
+            return GetWorkingContext(configObject?.CoreObject)?.DlcManager.Load("Siemens.Automation.DomainServices.TagService", false) as Siemens.Automation.DomainServices.ITagService;
+        }
+
         /// <summary>The configuration object of the object with the id in the context; null when the context holds none.</summary>
         public static IConfigObject GetConfigObjectForCoreId(ObjectId coreId, IHwcnBasicsFacade facade, ICoreContext context)
         {

@@ -224,7 +224,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The modules of all racks of the device.</summary>
-        public static IConfigObjectCollection GetModulesOfDevice(IConfigBase device)
+        public static IConfigObjectCollection GetModulesOfDevice(this IConfigBase device)
         {
             return ToCollection(device, GetModulesOfDevice(device?.CoreObject, false));
         }
@@ -744,6 +744,17 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The project: the topmost object above the configuration object.</summary>
+        /// <summary>The project: the topmost object above the core object.</summary>
+        public static ICoreObject GetProject(this ICoreObject coreObject)
+        {
+            ICoreObject current = coreObject;
+            while (current?.GetParent() != null)
+            {
+                current = current.GetParent();
+            }
+            return current;
+        }
+
         public static IConfigObject GetProject(this IConfigBase configObject)
         {
             ICoreObject current = configObject?.CoreObject;
@@ -1299,7 +1310,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
                 .Where(n => facade?.GetConfigObject(n)?.AttributeAccess.GetAnyAttribute("NodeType", new AttributeAccessCode(), -1) == nodeType));
         }
 
-        public static ICoreObject GetParentModule(ICoreObject configObject) => GetParentModule(configObject?.GetConfigObject())?.CoreObject;
+        public static ICoreObject GetParentModule(this ICoreObject configObject) => GetParentModule(configObject?.GetConfigObject())?.CoreObject;
 
         public static List<ICoreObject> GetIOControllersFromIODeviceInterface(this ICoreObject deviceInterfaceSubmodule)
         {

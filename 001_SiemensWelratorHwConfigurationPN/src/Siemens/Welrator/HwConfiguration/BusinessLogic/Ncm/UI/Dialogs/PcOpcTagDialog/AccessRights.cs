@@ -6,6 +6,8 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Ncm.UI.Dialogs.PcOpcTag
     public enum AccessRights
     {
         ReadOnly,
-        ReadWrite
+        ReadWrite,
+        ReadAndWrite = ReadWrite,
+        WriteOnly
     }
 }
