@@ -24,6 +24,7 @@ using DeviceItemData = Siemens.Automation.DomainModel.DeviceItemData;
 using HWObjectData = Siemens.Automation.DomainModel.HWObjectData;
 using ModelDeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
 using DeviceItemTypes = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.DeviceItemTypes;
+using ItfEngineeringSystemState = Siemens.Welrator.HwConfiguration.Basics.Basics.EngineeringSystemStates;
 
 #endregion Using
 
@@ -484,7 +485,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CFU
             {
                 // Fewer than four action objects fails the whole copy before any finalize step is
                 // registered.
-                if (e.ActionData.ActionObjects.Count < 4)
+                if (e.ActionData.ActionObjects.Count() < 4)
                 {
                     e.ActionData.ReturnCode = ActionReturnCode.Failed;
                     return;

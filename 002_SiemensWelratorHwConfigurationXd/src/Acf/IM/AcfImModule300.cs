@@ -119,7 +119,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
             
             // rule no 1: Moves between racks are not allowed
             // i.e. when the action is a move and the source is a rack, return false
-            if (item.Source.IsRack())
+            if (DeviceItemType.IsRack(item.Source))
                 return false;
 
             // now loop over the whole pasteData TreeStructure 
@@ -293,7 +293,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
             {
                 // When the container is the device itself, any existing rack 1 makes the placement
                 // invalid, whatever the position number.
-                if (container.IsTypeOf((int)ConfigDeviceData.TypeId, true))
+                if (container.IsTypeOf(ConfigDeviceData.FullName, true))
                 {
                     IConfigBase secondRack = GetRack(1, container);
                     if (secondRack != null)

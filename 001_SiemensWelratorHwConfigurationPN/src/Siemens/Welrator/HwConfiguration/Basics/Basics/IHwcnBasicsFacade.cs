@@ -59,6 +59,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         IMethodData CreateMethodData();
 
+        /// <summary>Forgets the configuration objects whose core objects were deleted (e.g. after an upload's temporary objects are gone).</summary>
+        void RemoveDisposedObjects();
+
         /// <summary>
         /// Calls the method of the name on the target (a configuration object or a core object) with the arguments
         /// given; <paramref name="returnValue"/> is the method's return value. False where there is no target or the
@@ -81,6 +84,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         /// <summary>Creates an object of the type below the parent, in the named aggregation, with the creation parameters given.</summary>
         IConfigObject CreateObject(IConfigObjectTypeInfo objectType, IConfigBase parent, string aggregation, NameObjectCollection parameters, IFeedbackContext feedbackContext);
 
+        /// <summary>Whether <see cref="CreateObject(IConfigObjectTypeInfo, IConfigBase, string, NameObjectCollection, IFeedbackContext)"/> can create the object.</summary>
+        bool CanCreateObject(IConfigObjectTypeInfo objectType, IConfigBase parent, string aggregation, NameObjectCollection parameters, IFeedbackContext feedbackContext);
+
         ICreateActionData CreateCreateActionData();
 
         IActionManager CreateCreateActionManager();
@@ -91,8 +97,15 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         IActionManager CreateExchangeActionManager();
 
+        IActionManager CreateCopyActionManager();
+
+        IActionManager CreateMoveActionManager();
+
         /// <summary>Subscribes the handler to the changes of the hardware object; null where its context reports none.</summary>
         Notification.IHwcnNotification SubscribeHwcnNotification(Siemens.Automation.ObjectFrame.Notification.NotificationType notificationType,
             Siemens.Automation.ObjectFrame.Notification.ModelChangeTypes changesOfInterest, ICoreObject hardwareObject, Notification.HwcnNotificationHandler handler);
+
+        /// <summary>The nodes of the core object of the node type (3: Ethernet).</summary>
+        IHwcnCoreObjectCollection GetNodes(ICoreObject coreObject, int nodeType);
     }
 }
