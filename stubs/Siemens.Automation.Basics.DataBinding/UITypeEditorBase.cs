@@ -24,6 +24,7 @@ namespace Siemens.Automation.Basics.DataBinding
         public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
         {
             var editorService = provider?.GetService(typeof(IWindowsFormsEditorService)) as IWindowsFormsEditorService;
+            m_EditorService = editorService;
             Control control = HostedControl(value);
             if (editorService == null || control == null)
                 return value;
@@ -36,6 +37,14 @@ namespace Siemens.Automation.Basics.DataBinding
             {
                 PerformCleanUp();
             }
+        }
+
+        private IWindowsFormsEditorService m_EditorService;
+
+        /// <summary>Closes the drop-down of the edit in progress (the hosted control's value is then taken).</summary>
+        protected void CloseEditor(object sender, EventArgs e)
+        {
+            m_EditorService?.CloseDropDown();
         }
 
         /// <summary>Whether the drop-down shows an area to acknowledge the edit (OK/Cancel).</summary>

@@ -21,5 +21,16 @@ namespace Siemens.Automation.UI.Controls
 
         public string ErrorDescription { get; set; }
         public ErrorState ErrorState { get; set; }
+
+        /// <summary>Shows the description as a tip below the control for a few seconds.</summary>
+        public void ShowRollOutTip(System.Windows.Forms.Control control)
+        {
+            if (control == null || string.IsNullOrEmpty(ErrorDescription))
+            {
+                return;
+            }
+            var toolTip = new System.Windows.Forms.ToolTip();
+            toolTip.Show(ErrorDescription, control, 0, control.Height, 5000);
+        }
     }
 }

@@ -52,6 +52,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
             DescriptionProvider = descriptionProvider;
         }
 
+        /// <summary>The same, editable, without an editor and a provider of texts.</summary>
+        protected PropertyAdapterBase(bool enable, IServiceProvider serviceProvider, ICoreObject coreObject, bool browsable, string propertyName, object propertyOwner,
+            Type propertyType, object propertyValue, TypeConverter typeConverter)
+            : this(enable, serviceProvider, coreObject, browsable, propertyName, propertyOwner, propertyType, propertyValue, typeConverter, false, null, null)
+        {
+        }
+
         /// <summary>The same, without an editor and a provider of texts.</summary>
         protected PropertyAdapterBase(bool enable, IServiceProvider serviceProvider, ICoreObject coreObject, bool browsable, string propertyName, object propertyOwner,
             Type propertyType, object propertyValue, TypeConverter typeConverter, bool readOnly)
