@@ -23,5 +23,14 @@ namespace Siemens.Automation.OnlineHelp
 
         /// <summary>From now on links clicked in the notifier's tips are shown in the help viewer.</summary>
         void Register(Siemens.Automation.UI.Controls.IToolTipNotifications<Siemens.Automation.UI.Controls.Grid.GridToolTipInfoEventArgs> notifications);
+
+        /// <summary>From now on links clicked in the tip (e.g. a control's tooltip) are shown in the help viewer.</summary>
+        void Register(Siemens.Automation.UI.Controls.ILinkClick notifier);
+
+        /// <summary>From now on a click on the help link label shows its help link (LinkLabelData) in the help viewer.</summary>
+        void Register(System.Windows.Forms.Control control);
+
+        /// <summary>Ends what <see cref="Register(System.Windows.Forms.Control)"/> started for the control.</summary>
+        void Unregister(System.Windows.Forms.Control control);
     }
 }

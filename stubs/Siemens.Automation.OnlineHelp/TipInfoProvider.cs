@@ -35,6 +35,34 @@ namespace Siemens.Automation.OnlineHelp
                 notifications.LinkClicked += (sender, e) => ShowLinkInHelpViewer(e?.LinkText);
         }
 
+        public void Register(Siemens.Automation.UI.Controls.ILinkClick notifier)
+        {
+            if (notifier != null)
+                notifier.LinkClicked += (sender, e) => ShowLinkInHelpViewer(e?.LinkText);
+        }
+
+        private readonly Dictionary<System.Windows.Forms.Control, System.EventHandler<Siemens.Automation.UI.Controls.LinkEventArgs>> m_LinkLabels =
+            new Dictionary<System.Windows.Forms.Control, System.EventHandler<Siemens.Automation.UI.Controls.LinkEventArgs>>();
+
+        public void Register(System.Windows.Forms.Control control)
+        {
+            if (control is Siemens.Automation.UI.Controls.LinkLabel linkLabel && !m_LinkLabels.ContainsKey(linkLabel))
+            {
+                System.EventHandler<Siemens.Automation.UI.Controls.LinkEventArgs> handler = (sender, e) => ShowLinkInHelpViewer(linkLabel.LinkLabelData as string);
+                linkLabel.LinkClicked += handler;
+                m_LinkLabels.Add(linkLabel, handler);
+            }
+        }
+
+        public void Unregister(System.Windows.Forms.Control control)
+        {
+            if (control is Siemens.Automation.UI.Controls.LinkLabel linkLabel && m_LinkLabels.TryGetValue(linkLabel, out var handler))
+            {
+                linkLabel.LinkClicked -= handler;
+                m_LinkLabels.Remove(linkLabel);
+            }
+        }
+
         public void Dispose()
         {
         }

@@ -1,7 +1,9 @@
-// Stands in for the host framework's Siemens.Automation.UI.Controls class LabelStyle, as the PLC languages name it.
+// Stand-in for the host framework: how a label of the UI controls looks.
 namespace Siemens.Automation.UI.Controls
 {
-    public class LabelStyle
+    public enum LabelStyle
     {
+        Standard,
+        OnlineHelp
     }
 }

@@ -6,6 +6,12 @@ namespace Siemens.Automation.UI.Controls
     {
         public Siemens.Automation.UI.Controls.Link LinkContent { get; set; }
 
+        /// <summary>What the label leads to (e.g. an online-help link "oh-hlp:...").</summary>
+        public object LinkLabelData { get; set; }
+
+        /// <summary>How the label looks (e.g. as a link to the online help).</summary>
+        public LabelStyle Style { get; set; }
+
         public new event System.EventHandler<LinkEventArgs> LinkClicked;
 
         protected override void OnLinkClicked(System.Windows.Forms.LinkLabelLinkClickedEventArgs e)

@@ -65,6 +65,17 @@ namespace Siemens.Automation.UI.Controls
                 m_Adapter.PropertyValue = Control.SecureText;
         }
 
+        /// <summary>Writes the value to the adapter, unless the adapter's check (where it offers one) refuses it.</summary>
+        protected void ValidateSaveValue(object value)
+        {
+            if (m_Adapter == null || m_Adapter.ReadOnly)
+                return;
+            var validation = m_Adapter.GetService(typeof(Siemens.Automation.Basics.DataBinding.IPropertyValidateValue)) as Siemens.Automation.Basics.DataBinding.IPropertyValidateValue;
+            if (validation != null && !validation.ValidateValue(value, null, System.Globalization.CultureInfo.CurrentCulture, new RolloutInfo()))
+                return;
+            m_Adapter.PropertyValue = value;
+        }
+
         /// <summary>Detaches the facade's handlers from the control; derived facades detach their own.</summary>
         protected virtual void DetachControlEvents(SecureTextBox control)
         {

@@ -11,6 +11,12 @@ namespace Siemens.Automation.UI.Controls
         /// <summary>Whether the text box takes digits only (and control keys).</summary>
         public bool NumericOnly { get; set; }
 
+        /// <summary>The colour of the box's border.</summary>
+        public System.Drawing.Color BorderColor { get; set; }
+
+        /// <summary>The widths of the box's border on each side.</summary>
+        public Siemens.Automation.UI.Controls.NCPaintSupport.BorderWidth BorderWidth { get; set; }
+
         public InputMode InputMode { get; set; } = InputMode.AllValid;
 
         /// <summary>Whether a right click shows the context menu; without it the text box shows an empty one (none).</summary>

@@ -12,6 +12,8 @@ using System.Windows.Forms;
 using Button = Siemens.Automation.UI.Controls.Button;
 using ErrorProvider = Siemens.Automation.UI.Controls.ErrorProvider;
 using Panel = Siemens.Automation.UI.Controls.Panel;
+using Label = Siemens.Automation.UI.Controls.Label;
+using PictureBox = Siemens.Automation.UI.Controls.PictureBox;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.View.PasswordDialog
 {
@@ -328,8 +330,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Vie
         /// <returns></returns>
         private PasswordDialogSecureTextBoxFacade GetPasswordDialogTextBoxFacade(SecureTextBox passwordBox, string accessibleName)
         {
-            return accessibleName == "m_OldPasswordTextBox" ? new PasswordDialogSecureTextBoxFacade(securedTextBox: passwordBox, workingcontext:null, usePasswordPolicy:false) :
-                                                              new PasswordDialogSecureTextBoxFacade(securedTextBox: passwordBox, workingcontext:m_workingContext, usePasswordPolicy:m_UsePasswordPolicy);
+            return accessibleName == "m_OldPasswordTextBox" ? new PasswordDialogSecureTextBoxFacade(passwordBox, null, false) :
+                                                              new PasswordDialogSecureTextBoxFacade(passwordBox, m_workingContext, m_UsePasswordPolicy);
         }
 
         private void CreatePasswordField(int rowPosition, string labelResourceId, string accessibleName, IPropertyAdapter adapter)
@@ -360,7 +362,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Vie
             TipInfo tipInfo;
             // helpId is always empty from the only caller, so tipInfo comes from resolving an
             // empty id.
-            m_TipInfoProvider.TryResolve(string.Format(provider: null, format: helpId), (object[])null, out tipInfo);
+            m_TipInfoProvider.TryResolve(string.Format(provider: null, format: helpId), null, out tipInfo);
             m_ToolTipInfoItem.CascadedTipInfo = tipInfo;
             toolTipInfoEventArgs.ToolTipText = m_ToolTipInfoItem.ToolTipStandardText;
             toolTipInfoEventArgs.FixedFormattedTipInfo = m_ToolTipInfoItem.CascadedTipInfo;

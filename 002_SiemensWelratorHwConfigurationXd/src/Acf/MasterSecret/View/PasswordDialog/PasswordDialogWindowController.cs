@@ -40,7 +40,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Vie
             get
             {
                 if (m_OldPassword == null)
-                    m_OldPassword = m_PasswordDialogPropertyAdapterFactory.CreatePropertyAdapter(propertyName: "OldPassword", seondaryAdapter: null, passwordService: null);
+                    m_OldPassword = m_PasswordDialogPropertyAdapterFactory.CreatePropertyAdapter(propertyName: "OldPassword", dependentPropertyAdapter: null, passwordPolicyService: null);
                 return m_OldPassword;
             }
         }
@@ -53,7 +53,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Vie
             get
             {
                 if (m_NewPassword == null)
-                    m_NewPassword = m_PasswordDialogPropertyAdapterFactory.CreatePropertyAdapter(propertyName: "NewPassword", seondaryAdapter:null , passwordService: m_PasswordPolicyService);
+                    m_NewPassword = m_PasswordDialogPropertyAdapterFactory.CreatePropertyAdapter(propertyName: "NewPassword", dependentPropertyAdapter:null , passwordPolicyService: m_PasswordPolicyService);
                 return m_NewPassword;
             }
         }
@@ -66,7 +66,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Vie
             get
             {
                 if (m_ConfirmPassword == null)
-                    m_ConfirmPassword = m_PasswordDialogPropertyAdapterFactory.CreatePropertyAdapter(propertyName: "ConfirmPassword", seondaryAdapter:NewPasswordAdapter, passwordService:null);
+                    m_ConfirmPassword = m_PasswordDialogPropertyAdapterFactory.CreatePropertyAdapter(propertyName: "ConfirmPassword", dependentPropertyAdapter:NewPasswordAdapter, passwordPolicyService:null);
                 return m_ConfirmPassword;
             }
         }
@@ -83,8 +83,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Vie
                     // The dependent list is handed over only when the adapter is first created.
                     // The OK adapter therefore keeps the list from the SetDialogMode call made
                     // before its first access, and a later call builds a new list it never sees.
-                    m_OkButtonAdapter = m_PasswordDialogPropertyAdapterFactory.CreatePropertyAdapter(propertyName: "OkButtonAdapter", seondaryAdapter:null, passwordService:m_PasswordPolicyService);
-                    (m_OkButtonAdapter.PropertyOwner as IPasswordDialogDepedentAdapter)?.DependentPropertyAdapters(propertyAdapters:m_ActivePropertyAdapters);
+                    m_OkButtonAdapter = m_PasswordDialogPropertyAdapterFactory.CreatePropertyAdapter(propertyName: "OkButtonAdapter", dependentPropertyAdapter:null, passwordPolicyService:m_PasswordPolicyService);
+                    (m_OkButtonAdapter.PropertyOwner as IPasswordDialogDepedentAdapter)?.DependentPropertyAdapters(dependentAdapters:m_ActivePropertyAdapters);
                 }
                 return m_OkButtonAdapter;
             }
