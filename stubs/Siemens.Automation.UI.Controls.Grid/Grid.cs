@@ -33,7 +33,7 @@ namespace Siemens.Automation.UI.Controls.Grid
         }
 
         /// <summary>A part of the owner: the body shares the owner's columns, a header has caption columns of its own.</summary>
-        private Grid(Grid owner, bool isBody)
+        protected Grid(Grid owner, bool isBody)
         {
             m_Owner = owner;
             m_Columns = isBody ? owner.m_Columns : new ColumnCollection();
@@ -137,7 +137,7 @@ namespace Siemens.Automation.UI.Controls.Grid
             {
                 var body = new Grid(this, true);
                 Body = body;
-                var columnHeader = new Grid(this, false) { Dock = DockStyle.Top, Height = GridLayout.RowHeight };
+                var columnHeader = new GridColumnHeader(this) { Dock = DockStyle.Top, Height = GridLayout.RowHeight };
                 foreach (Column column in m_Columns)
                     columnHeader.m_Columns.Add(NewCaptionColumn(column));
                 m_ColumnHeader = columnHeader;

@@ -6,10 +6,16 @@ namespace Siemens.Automation.UI.Controls.Grid
 {
     public class ImageCellPainter : CellPainter
     {
+        /// <summary>Where the cell's icon stands.</summary>
+        public Alignment IconAlignment { get; set; } = Alignment.MiddleCenter;
+
+        /// <summary>Whether the cell's value is drawn in its middle.</summary>
+        public bool ShowCenterArea { get; set; } = true;
+
         protected override void DrawCenterArea()
         {
             base.DrawCenterArea();
-            if (AssociatedCell?.CellData?.Content?.ReadValue() is Image image)
+            if (ShowCenterArea && AssociatedCell?.CellData?.Content?.ReadValue() is Image image)
                 Graphics.DrawImage(image, Bounds.X + (Bounds.Width - image.Width) / 2, Bounds.Y + (Bounds.Height - image.Height) / 2);
         }
     }

@@ -10,6 +10,9 @@ namespace Siemens.Automation.UI.Controls.Grid
         private bool m_ReadOnly;
 
         /// <summary>The text can be selected and copied, not changed; nothing is written back.</summary>
+        /// <summary>The character the editor shows for each one typed (a password's); none: '\0'.</summary>
+        public char PasswordChar { get; set; }
+
         public void EnableReadOnly()
         {
             m_ReadOnly = true;
@@ -23,6 +26,8 @@ namespace Siemens.Automation.UI.Controls.Grid
                 m_TextBox = new Siemens.Automation.UI.Controls.TextBox();
             if (m_TextBox is System.Windows.Forms.TextBoxBase textBox)
                 textBox.ReadOnly = m_ReadOnly;
+            if (m_TextBox is System.Windows.Forms.TextBox passwordBox)
+                passwordBox.PasswordChar = PasswordChar;
             m_TextBox.Text = AssociatedCell?.CellData?.Content?.ReadValue()?.ToString() ?? string.Empty;
             return m_TextBox;
         }

@@ -14,6 +14,7 @@ using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.DomainLogic;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Telemetry;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Telemetry;
 using Siemens.Welrator.HwConfiguration.CommonInterface.Commands.SystemWebPages.CommandItems;
 using Siemens.Welrator.HwConfiguration.CommonInterface.Commands.SystemWebPages;
 

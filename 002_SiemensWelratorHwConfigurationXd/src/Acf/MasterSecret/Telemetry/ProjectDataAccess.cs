@@ -6,9 +6,10 @@ using Siemens.Welrator.HwConfiguration.Model;
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Telemetry
 {
     /// <summary>
-    /// Supplies the order number and ids that the master-secret telemetry events carry.
+    /// Supplies the order number and ids that the master-secret telemetry events carry, and those of
+    /// the web server settings' telemetry.
     /// </summary>
-    internal class ProjectDataAccess : IProjectDataAccess
+    internal class ProjectDataAccess : IProjectDataAccess, NewSystemPages.Telemetry.IProjectDataAccess
     {
         private readonly ICoreObject m_CpuCommon;
         private readonly ICoreObject m_Cpu;
@@ -38,5 +39,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Tel
         {
             return m_Cpu.Id.ToString();
         }
+
+        public string OrderNumber => ((IProjectDataAccess)this).GetOrderNumber();
+
+        public string ProjectId => ((IProjectDataAccess)this).GetProjectId();
+
+        public string CpuId => ((IProjectDataAccess)this).ObjectId();
     }
 }

@@ -47,7 +47,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return GetLocationNavigator(configObject, view, section, string.Empty);
         }
 
-        public static IWorkingContext GetWorkingContext(ICoreContext coreContext) => coreContext?.WorkingContext;
+        public static IWorkingContext GetWorkingContext(this ICoreContext coreContext) => coreContext?.WorkingContext;
 
         public static ILocationNavigator GetLocationNavigator(this IConfigBase configObject, string view) => GetLocationNavigator(configObject, view, string.Empty, string.Empty);
 

@@ -19,8 +19,17 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return secure;
         }
 
+        /// <summary>
+        /// The form a password's hash is kept in: the hash's own bytes (a copy), as the hash already hides the
+        /// password; null for null.
+        /// </summary>
+        public static byte[] GetEncryptedPassword(byte[] passwordHash)
+        {
+            return (byte[])passwordHash?.Clone();
+        }
+
         /// <summary>The plain text of the secure string (an empty text for null).</summary>
-        public static string SecureStringToString(SecureString value)
+        public static string SecureStringToString(this SecureString value)
         {
             if (value == null)
             {

@@ -16,6 +16,14 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
             PropertyType = propertyType;
         }
 
+        /// <summary>An adapter of the property of the object (e.g. the CPU whose setting it shows).</summary>
+        public SimplePropertyAdapter(Siemens.Automation.ObjectFrame.ICoreObject coreObject, string propertyName, Type propertyType)
+            : base(null, coreObject)
+        {
+            PropertyName = propertyName;
+            PropertyType = propertyType;
+        }
+
         public override void SetValueWithoutCommand(object value)
         {
             base.SetValueWithoutCommand(value);
