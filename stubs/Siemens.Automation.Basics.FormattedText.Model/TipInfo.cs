@@ -3,5 +3,10 @@ namespace Siemens.Automation.Basics.FormattedText.Model
 {
     public class TipInfo
     {
+        /// <summary>The text the tip shows.</summary>
+        public string Text { get; set; }
+
+        /// <summary>The images the tip's text refers to, by name; none: null.</summary>
+        public System.Collections.Generic.IDictionary<string, System.IO.Stream> ImageStreams { get; set; }
     }
 }

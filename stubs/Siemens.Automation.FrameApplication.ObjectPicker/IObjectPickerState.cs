@@ -4,5 +4,7 @@ namespace Siemens.Automation.FrameApplication.ObjectPicker
 {
     public interface IObjectPickerState
     {
+        /// <summary>The object picked last, shown selected when the picker opens again.</summary>
+        Siemens.Automation.Basics.Browsing.IBrowsable LastSelection { get; set; }
     }
 }

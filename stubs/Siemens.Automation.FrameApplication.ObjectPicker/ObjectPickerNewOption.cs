@@ -4,7 +4,7 @@ namespace Siemens.Automation.FrameApplication.ObjectPicker
 {
     public class ObjectPickerNewOption : IObjectPickerNewOption
     {
-        public ObjectPickerNewOption(bool isAvailable, object[] newObjectInfos)
+        public ObjectPickerNewOption(bool isAvailable, params object[] newObjectInfos)
         {
             IsAvailable = isAvailable;
             NewObjectInfos = newObjectInfos ?? new object[0];

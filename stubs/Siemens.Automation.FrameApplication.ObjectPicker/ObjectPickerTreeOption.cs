@@ -10,6 +10,9 @@ namespace Siemens.Automation.FrameApplication.ObjectPicker
         Enabled = 2,
         AllEnabled = Visible | Enabled,
         Default = 4,
-        ExpandAll = 8
+        ExpandAll = 8,
+
+        /// <summary>The picker shows no tree (as None).</summary>
+        ShowTreeNever = None
     }
 }

@@ -2,8 +2,10 @@
 // adapter's value and enable state, and what the user enters is written to the adapter.
 namespace Siemens.Automation.UI.Controls
 {
-    public class ComboBoxFacade : System.IDisposable
+    public class ComboBoxFacade : IControlFacade
     {
+        public string Tag { get; set; }
+
         private Siemens.Automation.Basics.DataBinding.IPropertyAdapter m_Adapter;
 
         public ComboBoxFacade(System.Windows.Forms.ComboBox control)

@@ -7,8 +7,10 @@ using Siemens.Automation.Basics.DataBinding;
 
 namespace Siemens.Automation.UI.Controls
 {
-    public class TextBoxFacade : IDisposable
+    public class TextBoxFacade : IControlFacade
     {
+        public string Tag { get; set; }
+
         private readonly System.Windows.Forms.TextBox m_TextBox;
         private readonly System.Windows.Forms.ErrorProvider m_ErrorProvider;
         private IPropertyAdapter m_Adapter;

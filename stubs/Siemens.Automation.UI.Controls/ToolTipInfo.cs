@@ -17,6 +17,12 @@ namespace Siemens.Automation.UI.Controls
         {
         }
 
+        /// <summary>A tooltip of the standard text (its title).</summary>
+        public ToolTipInfo(string toolTipStandardText)
+        {
+            ToolTipStandardText = new MultiLanguageString(toolTipStandardText);
+        }
+
         public ToolTipInfo(MultiLanguageString toolTipStandardText, string description)
         {
             ToolTipStandardText = toolTipStandardText;

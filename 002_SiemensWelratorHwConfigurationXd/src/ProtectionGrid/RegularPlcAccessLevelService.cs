@@ -274,7 +274,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
             }
 
             //Encrypt password
-            byte[] encryptedPassword = ProtectionGridHelper.EncryptPassword(password, cpuKey, this.m_configObject);
+            byte[] encryptedPassword = ProtectionGridHelper.EncryptPassword(password, cpuKey, this.m_configObject.ConfigObject);
 
             // Rejects a password that matches the stored password of any other level; its own
             // level is excluded, so re-entering the same password for one level is allowed.
@@ -530,7 +530,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
             // other device uses the CsiInterop digest comparison.
             if (Subtype.Get(parent).PC && Subtype.Get(parent).StationManager)
             {
-                var passwordHash = GetPasswordHash(pass, configObject, true);
+                var passwordHash = GetPasswordHash(pass, configObject.ConfigObject, true);
                 result = encryptedPassword.SequenceEqual(passwordHash);
             }
             else
@@ -692,10 +692,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
         {
             IConfigBase configObject = commonObject.LinkAccess.ParentObject;
 
-            Basics.Services.SecurityLogging.ISecurityMessageWriter protectionGridSecurityMessageWriter =
-                configObject.HwcnBasicsFacade.WorkingContext.DlcResolver.Get<Basics.Services.SecurityLogging.ISecurityMessageWriter>("Siemens.Simatic.HwConfiguration.XddBusinessLogic.ProtectionGrid.SecurityLogging.ProtectionGridSecurityMessageWriter");
+            SecurityLogging.ISecurityMessageWriter protectionGridSecurityMessageWriter =
+                configObject.HwcnBasicsFacade.WorkingContext.DlcResolver.Get<SecurityLogging.ISecurityMessageWriter>("Siemens.Simatic.HwConfiguration.XddBusinessLogic.ProtectionGrid.SecurityLogging.ProtectionGridSecurityMessageWriter");
 
-            protectionGridSecurityMessageWriter.Log(securityAction, accessCode ? Basics.Services.SecurityLogging.Enum.EventType.Successful : Basics.Services.SecurityLogging.Enum.EventType.Failed, configObject, additionalArguments);
+            protectionGridSecurityMessageWriter.Log(securityAction, accessCode ? Basics.Services.SecurityLogging.Enum.EventType.Successful : Basics.Services.SecurityLogging.Enum.EventType.Failed, configObject.ConfigObject, additionalArguments);
         }
 
         private static int GetPasswordChangingProtectionLevel(string encryptedPasswordAttribute)

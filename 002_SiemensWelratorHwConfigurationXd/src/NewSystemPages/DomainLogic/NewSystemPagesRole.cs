@@ -159,7 +159,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Domai
             m_InterfaceList = new List<IConfigObject>();
             if (m_IsRedundant)
             {
-                moduleList.Add(m_Cpu);
+                moduleList.Add(m_Cpu.ConfigObject);
                 moduleList.Add((IConfigObject)m_Cpu.LinkAccess.GetLinkedObject((int)DeviceItemBaseData.RedundantPartner));
             }
             else

@@ -14,7 +14,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
     internal class ServerCertificateBrowsable : IBrowsable, IPropertyContainer, IServiceProvider
     {
         /// <summary>The row's adapters; their order is the order of the grid's columns.</summary>
-        internal List<IPropertyAdapter> PropertyAdapters { get; } = new List<IPropertyAdapter>();
+        internal List<IPropertyAdapter> PropertyAdapters { get; set; } = new List<IPropertyAdapter>();
 
         public bool IsDeleted => false;
 

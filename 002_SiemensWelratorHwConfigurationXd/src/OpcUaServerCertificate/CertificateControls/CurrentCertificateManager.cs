@@ -307,7 +307,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
             if (m_CurrentDeviceCertificatePropertyAdapter != null)
             {
                 // Create service handling CurrentDeviceCertificatesEditor in the background
-                m_CurrentCertificateService = new CertificateGridController(ViewWorkingContext, this.CertificateManagerObject, OpcUaResources.ICO_HWCN_TabEquipmentCertificates, PkiContainerCacheMethods.CertificateKeyType.MachineCertificate,
+                m_CurrentCertificateService = new CertificateGridController(ViewWorkingContext, this.CertificateManagerObject.ConfigObject, OpcUaResources.ICO_HWCN_TabEquipmentCertificates, PkiContainerCacheMethods.CertificateKeyType.MachineCertificate,
                     new Func<IBrowsable>(GetSelectedBrowsable));
 
                 m_CurrentCertificateService.ServiceProvider = this;

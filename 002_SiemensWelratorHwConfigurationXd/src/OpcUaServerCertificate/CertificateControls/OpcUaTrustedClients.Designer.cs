@@ -439,7 +439,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
                 m_ServerCertificateIdsPropertyAdapter = PropertyAdapters.Where(property => property.PropertyName.Equals(c_UmcTrustedCertificateIds)).FirstOrDefault();
                 autoAcceptClientCheckBox = false; // No AutoAcceptClient checkbox for UMC trusted certificates
             }
-            m_CertificateGridService = new CertificateGridController(ViewWorkingContext, CertificateManagerObject, m_ServerCertificateIdsPropertyAdapter, OpcUaResources.ICO_HWCN_TabTrustedRootCertification, GetSelectedBrowsable, PkiContainerCacheMethods.CertificateKeyType.TrustedCertificate);
+            m_CertificateGridService = new CertificateGridController(ViewWorkingContext, CertificateManagerObject.ConfigObject, m_ServerCertificateIdsPropertyAdapter, OpcUaResources.ICO_HWCN_TabTrustedRootCertification, GetSelectedBrowsable, PkiContainerCacheMethods.CertificateKeyType.TrustedCertificate);
             m_CertificateGridService.ServiceProvider = this;
 
             // Register to Duplicate certificate added event

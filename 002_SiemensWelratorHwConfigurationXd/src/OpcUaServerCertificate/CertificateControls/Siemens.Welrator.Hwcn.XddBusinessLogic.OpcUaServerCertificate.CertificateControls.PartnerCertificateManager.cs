@@ -362,7 +362,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
 
             if (m_PartnerDeviceCertificatePropertyAdapter != null)
             {
-                m_PartnerCertificateService = new CertificateGridController(ViewWorkingContext, CertificateManagerObject, OpcUaResources.ICO_HWCN_TabTrustedRootCertification,
+                m_PartnerCertificateService = new CertificateGridController(ViewWorkingContext, CertificateManagerObject.ConfigObject, OpcUaResources.ICO_HWCN_TabTrustedRootCertification,
                     PkiContainerCacheMethods.CertificateKeyType.Default, GetSelectedBrowsable);
 
                 m_PartnerCertificateService.DuplicateCertificateAdded += m_CurrentCertificateService_DuplicateCertificateAdded;

@@ -80,7 +80,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
         internal static bool IsModeOffline(IConfigBase configObject)
         {
             var onlineService = configObject.HwcnBasicsFacade.WorkingContext.DlcManager.Load(PeOnlineServiceId) as IOnlineService;
-            var link = configObject.HwcnBasicsFacade.LinkNavigator.GetObjects(configObject.CoreObject, "LinkNavigator", LinkNavigatorMethods.GetOnlineTarget);
+            var link = configObject.HwcnBasicsFacade.LinkNavigator.GetObjects(configObject.CoreObject, "LinkNavigator", LinkNavigatorConstants.GetOnlineTarget);
             if ((link != null) && (link.Count > 0) && (onlineService != null))
             {
                 var target = link[0];
@@ -106,7 +106,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
             var moinNavigator = dlc.WorkingContext.DlcManager.Load("Siemens.Simatic.HwConfiguration.Basics.LinkNavigator.LinkNavigator") as ILinkNavigator;
             if (moinNavigator == null) 
                 return null;
-            var cpus = moinNavigator.GetObjects(item, "LinkNavigator", LinkNavigatorMethods.GetControllerTargetsExt);
+            var cpus = moinNavigator.GetObjects(item, "LinkNavigator", LinkNavigatorConstants.GetControllerTargetsExt);
             if ((cpus == null) || (cpus.Count == 0)) 
                 return null;
 
@@ -380,7 +380,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
 
         internal static BrowsableCollection GetSelectedCertificates(IConfigBase startObject, IPropertyAdapter certificatePropertyAdapter)
         {
-            return GetCertificates(startObject, certificatePropertyAdapter);
+            return GetCertificates(startObject.ConfigObject, certificatePropertyAdapter);
         }
 
         /// <summary>
@@ -442,7 +442,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
             ICertificateServiceUsageMap certifcateServiceUsageMap = new DeviceCertificateServiceUsageMap();
             // Usage is computed from the original browsables rather than the parsed ids, so rows
             // whose id failed to parse still take part here.
-            methodData.Arguments.Add(PkiContainerCacheArguments.CertificateUsage, certifcateServiceUsageMap.GetCertificateUsage(certificateIds, configObject, certificateCategory));
+            methodData.Arguments.Add(PkiContainerCacheArguments.CertificateUsage, certifcateServiceUsageMap.GetCertificateUsage(certificateIds, configObject.ConfigObject, certificateCategory));
             if (isRemoveItemRequired)
                 methodData.Arguments.Add(PkiContainerCacheArguments.RemoveItem, isRemoveItemRequired);
             configObject.BaseActions.CallMethod(methodData);
@@ -465,7 +465,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
             methodData.Arguments.Add("CertificateIDsPropertyAdapter", certificatePropertyAdapter);
             methodData.Arguments.Add(PkiContainerCacheArguments.CertificateCategory, certificateCategory);
             ICertificateServiceUsageMap certifcateServiceUsageMap = new DeviceCertificateServiceUsageMap();
-            methodData.Arguments.Add(PkiContainerCacheArguments.CertificateUsage, certifcateServiceUsageMap.GetCertificateUsage(certificateIds, configObject, certificateCategory));
+            methodData.Arguments.Add(PkiContainerCacheArguments.CertificateUsage, certifcateServiceUsageMap.GetCertificateUsage(certificateIds, configObject.ConfigObject, certificateCategory));
             if (isRemoveItemRequired)
                 methodData.Arguments.Add(PkiContainerCacheArguments.RemoveItem, isRemoveItemRequired);
             configObject.BaseActions.CallMethod(methodData);

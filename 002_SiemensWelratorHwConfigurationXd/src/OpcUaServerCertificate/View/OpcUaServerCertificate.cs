@@ -36,6 +36,7 @@ using ComboBox = Siemens.Automation.UI.Controls.ComboBox;
 using Label = Siemens.Automation.UI.Controls.Label;
 using TextBox = Siemens.Automation.UI.Controls.TextBox;
 using UserControl = Siemens.Automation.UI.Controls.UserControl;
+using ObjectPicker = Siemens.Automation.FrameApplication.ObjectPicker;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertificate.View
 {
