@@ -44,6 +44,10 @@ namespace Siemens.Automation.Basics.DataBinding
         Any = All,
         ReasonAll = All,
         AllPropertyChanged = All,
-        EntireObject = All
+        EntireObject = All,
+        AnyReason = All,
+        MaskAllManipulationReasons = All,
+        /// <summary>Whether the property is enabled changed (the bit of EnabledChanged).</summary>
+        EnableState = 1 << 27
     }
 }

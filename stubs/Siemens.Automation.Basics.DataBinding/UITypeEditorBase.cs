@@ -24,6 +24,7 @@ namespace Siemens.Automation.Basics.DataBinding
         public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
         {
             var editorService = provider?.GetService(typeof(IWindowsFormsEditorService)) as IWindowsFormsEditorService;
+            m_EditorService = editorService;
             Control control = HostedControl(value);
             if (editorService == null || control == null)
                 return value;
@@ -34,8 +35,17 @@ namespace Siemens.Automation.Basics.DataBinding
             }
             finally
             {
+                m_EditorService = null;
                 PerformCleanUp();
             }
+        }
+
+        private IWindowsFormsEditorService m_EditorService;
+
+        /// <summary>Closes the drop-down (e.g. when the hosted control's OK or Cancel is clicked).</summary>
+        protected void CloseEditor(object sender, EventArgs e)
+        {
+            m_EditorService?.CloseDropDown();
         }
 
         /// <summary>Whether the drop-down shows an area to acknowledge the edit (OK/Cancel).</summary>

@@ -15,6 +15,7 @@ using Siemens.Automation.UI.Controls.Grid;
 using Siemens.Automation.Basics;
 using Siemens.Automation.UI.Dpi;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.BusinessLogic;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Methods;

@@ -10,11 +10,13 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
     using Siemens.Automation.Basics.FormattedText.Model;
     using Siemens.Automation.CommonServices;
     using Siemens.Automation.FrameApplication.BrowsableGridSupport;
+    using BrowsableGridSupport = Siemens.Automation.FrameApplication.BrowsableGridSupport;
     using Siemens.Automation.OnlineHelp;
     using Siemens.Automation.UI.Controls;
     using Siemens.Automation.UI.Controls.Grid;
     using Siemens.Automation.UI.Dpi;
     using Siemens.Welrator.HwConfiguration.Basics.Basics;
+    using Siemens.Welrator.HwConfiguration.Basics.Utilities;
     using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Methods;
     using Siemens.Welrator.HwConfiguration.BusinessLogic.X509Certificate;
     using Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertificate.CertificateController;

@@ -11,7 +11,7 @@ namespace Siemens.Welrator.HwConfiguration.EditorSupport.PvcUI
     public static class EngineeringExceptionFactory
     {
         /// <summary>A password breaks the password policy (it is empty, or a rule rejects it).</summary>
-        public static RecoverableException EngineeringPasswordPolicyViolationException(string feedbackDomain, string messageId, Exception innerException, params MultilingualText[] messageArguments)
+        public static RecoverableException EngineeringPasswordPolicyViolationException(string feedbackDomain, string messageId, Exception innerException = null, params MultilingualText[] messageArguments)
         {
             string message = feedbackDomain + ": " + messageId;
             if (messageArguments != null && messageArguments.Length > 0)
