@@ -15,6 +15,7 @@ using Siemens.Automation.UI.Controls.Grid;
 using Siemens.Automation.Basics;
 using Siemens.Automation.UI.Dpi;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.BusinessLogic;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Methods;
@@ -307,7 +308,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
             if (m_CurrentDeviceCertificatePropertyAdapter != null)
             {
                 // Create service handling CurrentDeviceCertificatesEditor in the background
-                m_CurrentCertificateService = new CertificateGridController(ViewWorkingContext, this.CertificateManagerObject, OpcUaResources.ICO_HWCN_TabEquipmentCertificates, PkiContainerCacheMethods.CertificateKeyType.MachineCertificate,
+                m_CurrentCertificateService = new CertificateGridController(ViewWorkingContext, this.CertificateManagerObject.ConfigObject, OpcUaResources.ICO_HWCN_TabEquipmentCertificates, PkiContainerCacheMethods.CertificateKeyType.MachineCertificate,
                     new Func<IBrowsable>(GetSelectedBrowsable));
 
                 m_CurrentCertificateService.ServiceProvider = this;
