@@ -47,5 +47,7 @@ namespace Siemens.Automation.CommonServices
         Block,
         Information,
         VisibleStatusMessage,
+        NamedObjectCell,
+        Auto,
     }
 }

@@ -1,11 +1,11 @@
-// Stands in for the host framework's Siemens.Automation.OMSPlus.Managed enum StorageReadFlags: how a stored object
-// tree is read.
+// Stand-in for the host framework: how an OMS+ object is read from a stored form.
 namespace Siemens.Automation.OMSPlus.Managed
 {
     [System.Flags]
     public enum StorageReadFlags
     {
-        StorageGeneric = 1,
-        StorageAddTrailing = 2
+        None = 0,
+        StorageGeneric = 512,
+        StorageAddTrailing = 1024
     }
 }

@@ -27,12 +27,32 @@ namespace Siemens.Automation.ObjectFrame
             return new System.IO.MemoryStream(ReadToArray(), false);
         }
 
-        /// <summary>The blob's data as a stream to read (the stand-in offers reading only, whatever the mode).</summary>
+        /// <summary>
+        /// A stream over the blob's data: to read it (any access but Write), or, with FileAccess.Write, an empty stream whose
+        /// bytes replace the blob's data when it is closed.
+        /// </summary>
         public System.IO.Stream GetStream(BlobMode mode, System.IO.FileAccess access)
         {
-            if (access != System.IO.FileAccess.Read)
-                throw new System.NotSupportedException("The blob is offered for reading only.");
-            return GetStream();
+            return access == System.IO.FileAccess.Write ? new WriteBackStream(this) : GetStream();
+        }
+
+        private sealed class WriteBackStream : System.IO.MemoryStream
+        {
+            private readonly CoreBlob m_Blob;
+
+            internal WriteBackStream(CoreBlob blob)
+            {
+                m_Blob = blob;
+            }
+
+            protected override void Dispose(bool disposing)
+            {
+                if (disposing)
+                {
+                    m_Blob.SetData(ToArray());
+                }
+                base.Dispose(disposing);
+            }
         }
 
         /// <summary>Replaces the blob's data.</summary>
