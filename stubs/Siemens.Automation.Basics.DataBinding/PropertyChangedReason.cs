@@ -32,20 +32,20 @@ namespace Siemens.Automation.Basics.DataBinding
         RedoStatePush = 16777216,
         RedoStatePop = 33554432,
         RedoStateExecuted = 67108864,
-        EnabledChanged = 1 << 27,
-        BrowsableChanged = 1 << 28,
-        FormatChanged = 1 << 29,
-        TypeConverterChanged = 1 << 30,
-        // The remaining changes the view tells apart share a bit with the nearest kind above.
-        TypeEditorChanged = TypeConverterChanged,
-        RequiredChanged = Validation,
+        DataExchanged = 134217728,
+        PropertiesCreated = 268435456,
+        NeedToReExamineDomain = 536870912,
+        CollectionChanged = 1073741824,
+        // The changes the view tells apart by the kind of state share a bit with the nearest kind above.
+        EnabledChanged = ReadOnly,
         ReadOnlyChanged = ReadOnly,
+        BrowsableChanged = Model,
+        FormatChanged = NamedValues,
+        TypeConverterChanged = EnumChanged,
+        TypeEditorChanged = EnumChanged,
+        RequiredChanged = Validation,
         ErrorInfoChanged = ErrorChanged,
         PropertyValueChanged = ValueChanged,
-        DataExchanged = DataChanged,
-        PropertiesCreated = New,
-        NeedToReExamineDomain = NamedValues,
-        CollectionChanged = GotChildNodes | LostChildNodes,
         Value = ValueChanged,
         PropertyValue = ValueChanged,
         NamedValue = NamedValues,
@@ -58,10 +58,6 @@ namespace Siemens.Automation.Basics.DataBinding
         Any = All,
         ReasonAll = All,
         AllPropertyChanged = All,
-        EntireObject = All,
-        AnyReason = All,
-        MaskAllManipulationReasons = All,
-        /// <summary>Whether the property is enabled changed (the bit of EnabledChanged).</summary>
-        EnableState = 1 << 27
+        EntireObject = All
     }
 }

@@ -45,9 +45,9 @@ namespace Siemens.Automation.CommonServices
         ShowInUi,
         UserInfo,
         Block,
-        Information,
-        VisibleStatusMessage,
         NamedObjectCell,
         Auto,
+        Information,
+        VisibleStatusMessage,
     }
 }

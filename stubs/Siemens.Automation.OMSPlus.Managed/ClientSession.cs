@@ -19,9 +19,6 @@ namespace Siemens.Automation.OMSPlus.Managed
         }
 
         /// <summary>Releases the object's connection to the device's object model (the stand-in holds none).</summary>
-        /// <summary>The root of the device's objects as this session holds them.</summary>
-        public ProxyRoot ProxyObjectRoot { get; } = new ProxyRoot();
-
         /// <summary>Starts a transaction on the device with the transaction object; the stand-in reaches no device and fails.</summary>
         public Error StartTransaction(Object transactionObject, ref int requestId, ref Object responseAction)
         {
@@ -49,12 +46,6 @@ namespace Siemens.Automation.OMSPlus.Managed
 
         /// <summary>Reads the device's object with the id (and its children) into the session; the stand-in reaches no device and fails.</summary>
         public Error Explore(Rid rid, bool withChildren, bool withAttributes, ref Object exploredObject, ref int typeIdFilter)
-        {
-            return NotConnected();
-        }
-
-        /// <summary>Reads the device's object with the id into the given object; the stand-in reaches no device and fails.</summary>
-        public Error Explore(Rid rid, bool withChildren, Object exploredObject, ref int typeIdFilter)
         {
             return NotConnected();
         }

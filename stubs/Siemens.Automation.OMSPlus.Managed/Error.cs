@@ -35,7 +35,7 @@ namespace Siemens.Automation.OMSPlus.Managed
         /// <summary>The error of a lookup of an object id that names no object (code -12).</summary>
         internal static Error NoSuchObject(uint rid)
         {
-            return new Error { Code = -12, CodeNumber = -12, DebugInfo = "No object of the id " + rid + "." };
+            return new Error { Code = new ErrorCode { Number = -12 }, CodeNumber = -12, DebugInfo = "No object of the id " + rid + "." };
         }
     }
 }

@@ -11,30 +11,11 @@ namespace Siemens.Automation.OMSPlus.Managed
             Rid = rid;
         }
 
-        /// <summary>The child with the id; the stand-in's objects hold no children read from a device: "object not found".</summary>
-        public Error GetObjectFromID(uint rid, ref Object foundObject)
-        {
-            return new Error { Code = MessageID.S_OBJECT_NAME_NOT_FOUND, CodeNumber = (int)MessageID.S_OBJECT_NAME_NOT_FOUND, DebugInfo = "Object " + rid + " not found." };
-        }
-
         /// <summary>
         /// Reads an object stored in the device format from the stream as a child of this one; the stand-in knows no such
         /// format and fails, the configuration staying null.
         /// </summary>
         public Error LoadFromStream(System.IO.Stream stream, out Object configuration, StorageReadFlags flags, uint options)
-        {
-            configuration = null;
-            return new Error { CodeNumber = 1, DebugInfo = "The device's storage format cannot be read here." };
-        }
-
-        /// <inheritdoc cref="LoadFromStream(System.IO.Stream, out Object, StorageReadFlags, uint)"/>
-        public Error LoadFromStream(System.IO.Stream stream, out Object configuration, StorageReadFlags flags)
-        {
-            return LoadFromStream(stream, out configuration, flags, 0);
-        }
-
-        /// <summary>Reads an object stored in the device format from the file; the stand-in knows no such format and fails.</summary>
-        public Error LoadFromFile(string filePath, out Object configuration, StorageReadFlags flags)
         {
             configuration = null;
             return new Error { CodeNumber = 1, DebugInfo = "The device's storage format cannot be read here." };

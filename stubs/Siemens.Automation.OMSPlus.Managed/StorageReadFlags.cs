@@ -1,4 +1,5 @@
-// Stand-in for the host framework: how an OMS+ object is read from a stored form.
+// Stands in for the host framework's Siemens.Automation.OMSPlus.Managed enum StorageReadFlags: how a stored object
+// tree is read.
 namespace Siemens.Automation.OMSPlus.Managed
 {
     [System.Flags]

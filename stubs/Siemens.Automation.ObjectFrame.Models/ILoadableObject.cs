@@ -3,7 +3,7 @@ namespace Siemens.Automation.ObjectFrame.Models
 {
     public interface ILoadableObject
     {
-        /// <summary>What the loadable holds (e.g. "ASO_SYSLOG" for the syslog container of the system data).</summary>
+        /// <summary>The kind of load the object belongs to (e.g. a hardware configuration's load type).</summary>
         string LoadType { get; }
     }
 }
