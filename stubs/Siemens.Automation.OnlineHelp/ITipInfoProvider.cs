@@ -23,5 +23,8 @@ namespace Siemens.Automation.OnlineHelp
 
         /// <summary>From now on links clicked in the notifier's tips are shown in the help viewer.</summary>
         void Register(Siemens.Automation.UI.Controls.IToolTipNotifications<Siemens.Automation.UI.Controls.Grid.GridToolTipInfoEventArgs> notifications);
+
+        /// <inheritdoc cref="Register(Siemens.Automation.UI.Controls.IToolTipNotifications{Siemens.Automation.UI.Controls.Grid.GridToolTipInfoEventArgs})"/>
+        void Register(Siemens.Automation.UI.Controls.IToolTipNotifications<Siemens.Automation.UI.Controls.ToolTipInfoEventArgs> notifications);
     }
 }

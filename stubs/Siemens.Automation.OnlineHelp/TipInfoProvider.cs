@@ -35,6 +35,12 @@ namespace Siemens.Automation.OnlineHelp
                 notifications.LinkClicked += (sender, e) => ShowLinkInHelpViewer(e?.LinkText);
         }
 
+        public void Register(Siemens.Automation.UI.Controls.IToolTipNotifications<Siemens.Automation.UI.Controls.ToolTipInfoEventArgs> notifications)
+        {
+            if (notifications != null)
+                notifications.LinkClicked += (sender, e) => ShowLinkInHelpViewer(e?.LinkText);
+        }
+
         public void Dispose()
         {
         }

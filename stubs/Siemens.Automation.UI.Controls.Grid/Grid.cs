@@ -149,6 +149,14 @@ namespace Siemens.Automation.UI.Controls.Grid
             parent?.Controls.Add(this);
         }
 
+        public Column AddColumn(CellPainter painter, CellEditor editor, string columnHeading)
+        {
+            return AddColumn(columnHeading, new Column { Painter = painter, Editor = editor });
+        }
+
+        /// <summary>When the grid shows scroll bars.</summary>
+        public ScrollMode ScrollMode { get; set; } = ScrollMode.Auto;
+
         /// <summary>Adds a column whose identifier is its heading; a template gives its painter, editor and width.</summary>
         public Column AddColumn(string columnHeading, Column template = null)
         {

@@ -55,6 +55,9 @@ namespace Siemens.Automation.UI.Controls.Grid
         Cell HitTest(Point point);
 
         Column AddColumn(string columnHeading, Column template = null);
+
+        /// <summary>Adds a column whose identifier is its heading, painted and edited as given.</summary>
+        Column AddColumn(CellPainter painter, CellEditor editor, string columnHeading);
         void Create(Control parent = null);
         void DoOperation();
         void BeginUpdate();

@@ -27,6 +27,8 @@ namespace Siemens.Automation.UI.Controls.Grid
 
         public int GetRowCount() => m_RowIdentOrder.Count;
 
+        public int GetColumnCount() => m_ColumnIdentOrder.Count;
+
         /// <summary>Column identifier to its <see cref="ColumnType"/> (a value column, the row header's column ...).</summary>
         public Hashtable ColumnTypeAssoc { get; } = new Hashtable();
 

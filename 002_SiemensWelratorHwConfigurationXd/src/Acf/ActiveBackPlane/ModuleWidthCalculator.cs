@@ -24,7 +24,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ActiveBackPlane
             m_ModuleRole = moduleRole ?? throw new ArgumentNullException("moduleRole");
         }
 
-        bool IModuleWidthCalculator.IsModuleAllowed()
+        public bool IsModuleAllowed()
         {
             // A module already plugged at the slot does not block itself.
             IEnumerable<int> ownSlots = m_ModuleRole.PositionNumber == m_PositionNumber
@@ -33,7 +33,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ActiveBackPlane
             return Fits(m_PositionNumber, m_RackRole.GetPositionNumbersOfModulesInRack().Except(ownSlots));
         }
 
-        bool IModuleWidthCalculator.IsModuleExchangeAllowed(IModuleRole previousModuleRole)
+        public bool IsModuleExchangeAllowed(IModuleRole previousModuleRole)
         {
             // The module takes the place of the previous one, so the slots that one takes are free for it.
             IEnumerable<int> previousSlots = previousModuleRole == null
@@ -42,17 +42,17 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ActiveBackPlane
             return Fits(m_PositionNumber, m_RackRole.GetPositionNumbersOfModulesInRack().Except(previousSlots));
         }
 
-        void IModuleWidthCalculator.UpdateDeviceItemWidth()
+        public void UpdateDeviceItemWidth()
         {
             m_ModuleRole.DeviceItemWidth = CalculateDeviceItemWidth(m_PositionNumber);
         }
 
-        bool IModuleWidthCalculator.IsValidSlotAssigned(IEnumerable<int> existingModulesPositionNumbers, IModuleRole previousModuleRole)
+        public bool IsValidSlotAssigned(IEnumerable<int> existingModulesPositionNumbers, IModuleRole previousModuleRole)
         {
             return Fits(m_PositionNumber, existingModulesPositionNumbers);
         }
 
-        int IModuleWidthCalculator.GetValidSlot(IEnumerable<int> existingModulesPositionNumbers, IModuleRole previousModuleRole)
+        public int GetValidSlot(IEnumerable<int> existingModulesPositionNumbers, IModuleRole previousModuleRole)
         {
             // The search starts at the slot of the module pasted before, so the pasted modules keep their order;
             // -1 where no slot fits.

@@ -145,8 +145,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
             }
             // First pass refreshes with validation, second refreshes again without it. Both use
             // NeedToReExamineDomain so the adapter re-reads its domain.
-            propAdapter.Refresh(PropertyChangedReason.NeedToReExamineDomain, triggerValidation: true);
-            propAdapter.Refresh(PropertyChangedReason.NeedToReExamineDomain, triggerValidation: false);
+            propAdapter.Refresh(PropertyChangedReason.NeedToReExamineDomain, true);
+            propAdapter.Refresh(PropertyChangedReason.NeedToReExamineDomain, false);
         }
         private void Events_UndoEnd(object sender, ConfigObjectEventArgs e)
         {
@@ -469,7 +469,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
             // any replace get or set.
             m_PropertyAdapterStartUpCheckbox.PropertyValue = true;
             m_PropertyAdapterStartUpCheckbox.Enable = false;
-            m_PropertyAdapterStartUpCheckbox.Refresh(PropertyChangedReason.CollectionChanged, triggerValidation: false);
+            m_PropertyAdapterStartUpCheckbox.Refresh(PropertyChangedReason.CollectionChanged, false);
         }
 
         /// <summary>
