@@ -30,5 +30,9 @@ namespace Siemens.Automation.ObjectFrame.Notification
         Structure = 2048,
         Updated = 0x1000,
         PropertyChanged = 0x2000,
+        // The names the DP/PA master's ACF gives the changes it hears of: of the objects in a container, of the links and of the attributes.
+        Container = ChildAdded | ChildRemoved,
+        Links = LinksChanged,
+        Attributes = AttributesChanged,
     }
 }

@@ -17,6 +17,8 @@ namespace Siemens.Automation.ObjectFrame.Notification
         ModelChange,
         ObjectChanged,
         PropertyChange,
-        ValueChanged
+        ValueChanged,
+        // The hardware configuration's ACFs ask for the updates of the hardware objects under this name.
+        HardwareConfiguration = Updates
     }
 }

@@ -1384,7 +1384,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DPPA
         {
             if (node != null)
             {
-                IConfigBase redundantPartner = HSystemUtilities.GetRedundantPartnerNode(node);
+                IConfigBase redundantPartner = HSystemBasics.GetRedundantPartnerNode(node);
                 if (redundantPartner != null)
                 {
                     // keep the node addresses of both partners distinct
@@ -1425,7 +1425,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DPPA
             // partner address leaves the change in place.
             var oldAddress = (byte)(e as ObjectChangedEventArgs).OldValue;
 
-            var partner = HSystemUtilities.GetRedundantPartnerNode(e.ConfigObject);
+            var partner = HSystemBasics.GetRedundantPartnerNode(e.ConfigObject);
             if (partner != null)
             {
                 accessCode.Reset();

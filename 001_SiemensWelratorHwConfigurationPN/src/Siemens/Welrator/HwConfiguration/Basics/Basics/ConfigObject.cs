@@ -22,6 +22,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         private readonly Dictionary<string, AttributeEntry> m_Attributes = new Dictionary<string, AttributeEntry>(StringComparer.Ordinal);
         private readonly Dictionary<string, List<ConfigObjectEventHandler>> m_AttributeChanged = new Dictionary<string, List<ConfigObjectEventHandler>>(StringComparer.Ordinal);
         private readonly Dictionary<string, List<Delegate>> m_SystemEvents = new Dictionary<string, List<Delegate>>(StringComparer.Ordinal);
+        private readonly Dictionary<string, Notification.IHwcnNotification> m_AcfNotifications = new Dictionary<string, Notification.IHwcnNotification>(StringComparer.Ordinal);
         private readonly Dictionary<string, MethodCallback> m_Methods = new Dictionary<string, MethodCallback>(StringComparer.Ordinal);
         private readonly List<Tuple<string, int, MethodCallback>> m_MulticastMethods = new List<Tuple<string, int, MethodCallback>>();
         private readonly List<Tuple<string, ActionInitEventHandler>> m_EditHandlers = new List<Tuple<string, ActionInitEventHandler>>();
@@ -535,6 +536,35 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             if (m_SystemEvents.TryGetValue(systemEvent, out List<Delegate> handlers))
             {
                 handlers.Remove(handler);
+            }
+        }
+
+        /// <summary>
+        /// Subscribes the ACF of the name to the object's changes at the notification service of its context (once per
+        /// ACF); nothing happens where the object has no such ACF or its context no notification service.
+        /// </summary>
+        public void RegisterAcfNotification(Siemens.Automation.ObjectFrame.Notification.NotificationType notificationType,
+            Siemens.Automation.ObjectFrame.Notification.ModelChangeTypes changesOfInterest, string acfName)
+        {
+            if (acfName == null || m_AcfNotifications.ContainsKey(acfName)
+                || !(GetAcfByName(acfName) is Siemens.Welrator.HwConfiguration.BusinessLogic.XddBusinessLogic.INotificationAcf acf))
+            {
+                return;
+            }
+            Notification.IHwcnNotification subscription = HwcnBasicsFacade.SubscribeHwcnNotification(notificationType, changesOfInterest, CoreObject, acf.OnNotification);
+            if (subscription != null)
+            {
+                m_AcfNotifications[acfName] = subscription;
+            }
+        }
+
+        public void UnregisterAcfNotification(Siemens.Automation.ObjectFrame.Notification.NotificationType notificationType,
+            Siemens.Automation.ObjectFrame.Notification.ModelChangeTypes changesOfInterest, string acfName)
+        {
+            if (acfName != null && m_AcfNotifications.TryGetValue(acfName, out Notification.IHwcnNotification subscription))
+            {
+                subscription.Unsubscribe();
+                m_AcfNotifications.Remove(acfName);
             }
         }
 

@@ -23,6 +23,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             Succeeded = Okay,
             Valid = Okay,
             Available = Okay,
+            Read = Okay,
             AttributeNotFound,
             AttributeSetNotFound,
             ValueNotSet,

@@ -15,5 +15,16 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         void RegisterForSystemEvent<T>(string systemEvent, EventHandler<T> handler) where T : EventArgs;
 
         void UnregisterForSystemEvent<T>(string systemEvent, EventHandler<T> handler) where T : EventArgs;
+
+        /// <summary>
+        /// The ACF of the name (an INotificationAcf of the object) hears of the object's
+        /// changes of the kinds given, until <see cref="UnregisterAcfNotification"/>.
+        /// </summary>
+        void RegisterAcfNotification(Siemens.Automation.ObjectFrame.Notification.NotificationType notificationType,
+            Siemens.Automation.ObjectFrame.Notification.ModelChangeTypes changesOfInterest, string acfName);
+
+        /// <summary>Ends what <see cref="RegisterAcfNotification"/> began for the ACF of the name.</summary>
+        void UnregisterAcfNotification(Siemens.Automation.ObjectFrame.Notification.NotificationType notificationType,
+            Siemens.Automation.ObjectFrame.Notification.ModelChangeTypes changesOfInterest, string acfName);
     }
 }

@@ -60,6 +60,16 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public static bool IsDeviceRedundant(IConfigBase configObject) => FindRedundantController(configObject) != null;
 
+        /// <summary>How many redundant partners the device item has: 1 in a redundant (H) pair, else 0.</summary>
+        public static int GetRedundancy(ICoreObject deviceItem) => GetRedundantPartner(deviceItem) != null ? 1 : 0;
+
+        /// <summary>The node of the redundant partner of the node's interface (its first node); null without a partner.</summary>
+        public static IConfigObject GetRedundantPartnerNode(IConfigBase node)
+        {
+            IConfigObject partnerInterface = GetRedundantPartner(node == null ? null : NavigationUtilities.GetParent(node));
+            return partnerInterface == null ? null : NavigationUtilities.GetFirstNode(partnerInterface);
+        }
+
         /// <summary>The CPUs of the object's device that stand in a redundant pair (two for an R/H system, none otherwise).</summary>
         public static IEnumerable<ICoreObject> GetRedundantCapableCpus(this ICoreObject deviceOrItem)
         {

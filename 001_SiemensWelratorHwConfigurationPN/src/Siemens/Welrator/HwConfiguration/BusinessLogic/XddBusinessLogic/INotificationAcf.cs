@@ -5,5 +5,8 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.XddBusinessLogic
     /// </summary>
     public interface INotificationAcf
     {
+        /// <summary>Hears of the changes of an object the ACF registered for (see IConfigObjectEvents.RegisterAcfNotification).</summary>
+        void OnNotification(Siemens.Automation.ObjectFrame.Notification.NotificationType notificationType,
+            Siemens.Welrator.HwConfiguration.Basics.Basics.Notification.IObjectChangesHwcn objectChanges);
     }
 }

@@ -72,7 +72,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Notification
 
             public IEnumerable<ILinkChangeHwcn> GetChangedLinks()
             {
-                return m_Changes.GetChangedLinks().Select(c => (ILinkChangeHwcn)new LinkChangeHwcn(c.Relation)).ToList();
+                return m_Changes.GetChangedLinks().Select(c => (ILinkChangeHwcn)new LinkChangeHwcn(c.Relation, c.LinkDestination, c.IsAdded, c.IsRemoved)).ToList();
             }
         }
 
@@ -88,12 +88,21 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Notification
 
         private sealed class LinkChangeHwcn : ILinkChangeHwcn
         {
-            internal LinkChangeHwcn(IRelationInfo relation)
+            internal LinkChangeHwcn(IRelationInfo relation, ICoreObject linkDestination, bool isAdded, bool isRemoved)
             {
                 Relation = relation;
+                CoreLinkDestination = linkDestination;
+                IsAdded = isAdded;
+                IsRemoved = isRemoved;
             }
 
             public IRelationInfo Relation { get; }
+
+            public ICoreObject CoreLinkDestination { get; }
+
+            public bool IsAdded { get; }
+
+            public bool IsRemoved { get; }
         }
     }
 }

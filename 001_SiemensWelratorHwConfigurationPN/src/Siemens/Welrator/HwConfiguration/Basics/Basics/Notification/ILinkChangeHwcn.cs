@@ -1,3 +1,4 @@
+using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Meta;
 
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Notification
@@ -6,5 +7,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Notification
     public interface ILinkChangeHwcn
     {
         IRelationInfo Relation { get; }
+
+        /// <summary>The object the link leads to.</summary>
+        ICoreObject CoreLinkDestination { get; }
+
+        bool IsAdded { get; }
+
+        bool IsRemoved { get; }
     }
 }
