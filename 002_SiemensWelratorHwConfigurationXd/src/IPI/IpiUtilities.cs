@@ -120,11 +120,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
             IConfigBase rack = cpu.GetRack();
             if (rack != null)
             {
-                return rack.GetCPsOfRack();
+                return NavigationUtilities.GetCPsOfRack(rack);
             }
 
             // A CPU without a rack yields an empty collection, not null.
-            return cpu.ConfigObject.HwcnBasicsFacade.CreateConfigObjectCollection((Type)null, true);
+            return cpu.ConfigObject.HwcnBasicsFacade.CreateConfigObjectCollection(null, true);
         }
 
         internal static IConfigObjectCollection GetCpsFromDevice(IConfigBase cpu)
@@ -138,7 +138,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
             var racks = ((IConfigObject)cpu.GetDevice().ConfigObject).LinkAccess.GetObjectCollection(
                 (int)HWObjectData.Elements);
 
-            var cps = cpu.ConfigObject.HwcnBasicsFacade.CreateConfigObjectCollection((Type)null, true);
+            var cps = cpu.ConfigObject.HwcnBasicsFacade.CreateConfigObjectCollection(null, true);
             if (racks == null)
             {
                 return cps;
@@ -148,7 +148,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
             {
                 foreach (
                     IConfigBase cp in
-                        ((IConfigBase)rack).GetCPsOfRack())
+                        NavigationUtilities.GetCPsOfRack((IConfigBase)rack))
                 {
                     cps.Add(cp);
                 }
@@ -174,7 +174,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
             var submodule = new List<IConfigBase>();
 
             foreach (IConfigObject module in cpModule.LinkAccess.GetLinkedObjects(
-                (int)DeviceItemData.Elements,
+                (int)Siemens.Welrator.HwConfiguration.Model.DeviceItemData.Elements,
                 (IConfigObjectTypeInfo)null))
             {
                 if (module.IsPnInterfaceSubmodule())
@@ -301,7 +301,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
             ICoreObject sourceObject)
         {
             var attributeSet = sourceObject.GetAttributeSet(
-                typeof(IPersistentExpandoAttributes)) as IGenericAttributeSet;
+                typeof(IPersistentExpandoData)) as IGenericAttributeSet;
 
             IDictionary<string, IDictionary<string, object>> attributeDataCollection =
                 new Dictionary<string, IDictionary<string, object>>();
@@ -330,7 +330,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
                 return;
             }
 
-            var subtypeObj = new Subtype(subtype);
+            var subtypeObj = Subtype.Get(subtype);
             // The scope is created only for these subtypes. For all others the data type service
             // is left as it is.
             if (subtypeObj.System1500 || subtypeObj.ET200SP || subtypeObj.WinAC1500)
@@ -528,7 +528,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
             return newFwVersion.CompareTo(existingFwVersion);
         }
 
-        internal static bool IsCompatible(IConfigObject currentIpiTarget, IConfigObject newDeviceProxy)
+        internal static bool IsCompatible(IConfigBase currentIpiTarget, IConfigBase newDeviceProxy)
         {
             var attributeAccessCode = new AttributeAccessCode();
             var currentIpiOrderNumber = currentIpiTarget.AttributeAccess.GetAnyAttribute<string>(
@@ -761,8 +761,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
             foreach (IConfigBase submodule in configObject.ConfigObject.GetSubModules())
             {
                 // This assumes every submodule has a first node. A submodule without one throws.
-                var submoduleNodeType = ((IConfigObject)((IConfigObject)submodule).GetFirstNode()).GetNodeType();
-                if (submoduleNodeType == (int)NodeTypes.P1 || submoduleNodeType == (int)NodeTypes.P2)
+                var submoduleNodeType = ((IConfigObject)NavigationUtilities.GetFirstNode((IConfigObject)submodule)).GetNodeType();
+                if (submoduleNodeType == (int)NodeType.Mpi || submoduleNodeType == (int)NodeType.Dp)
                 {
                     filteredList.Add(submodule);
                 }

@@ -72,7 +72,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
             }
             if (orderNumber.StartsWith(m_Subtype.Key))
             {
-               subtype = new Subtype(m_Subtype.Value);
+               subtype = Subtype.Get(m_Subtype.Value);
             }
          }
          if (subtype == null)
@@ -82,7 +82,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
                //For CPU 6ES7 151-xxx or 6ES7 154-xxx in HSP.SI folder (Which doesn't have  valid mlfb),InVariantTypeName contains "_S7H_HSP_" string along with CPU's mlfb
                if (orderNumber.StartsWith(specialSubtype.Key) && inVariantTypeName.Contains("CPU"))
                {
-                  subtype = new Subtype(specialSubtype.Value);
+                  subtype = Subtype.Get(specialSubtype.Value);
                }
             }
          }

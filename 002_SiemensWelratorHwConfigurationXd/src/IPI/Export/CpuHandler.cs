@@ -253,9 +253,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
 
             // Children are added in the order MPI, Profibus DP, then Profinet, whatever the order
             // of these filter calls; each kind is numbered from 1 within its own group.
-            var profibusDPInterfaces = IpiUtilities.FilterInterfaceModules(cpuModules, ModuleType.ProfibusDP);
-            var mPiInterfaceModules = IpiUtilities.FilterInterfaceModules(cpuModules, ModuleType.MPI);
-            var pnInterfaceModules = IpiUtilities.FilterInterfaceModules(cpuModules, ModuleType.ProfinetIO);
+            var profibusDPInterfaces = IpiUtilities.FilterInterfaceModules(cpuModules, (int)NodeType.Dp);
+            var mPiInterfaceModules = IpiUtilities.FilterInterfaceModules(cpuModules, (int)NodeType.Mpi);
+            var pnInterfaceModules = IpiUtilities.FilterInterfaceModules(cpuModules, (int)NodeType.Ie);
 
             for (int mpiIndex = 0; mpiIndex < mPiInterfaceModules.Count; mpiIndex++)
             {
@@ -345,9 +345,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
                 {
                     // Throws unless NodeType is a boxed int.
                     var moduleTypeValue = (int)type;
-                    if (moduleTypeValue == ModuleType.ProfibusDP ||
-                        moduleTypeValue == ModuleType.MPI ||
-                        moduleTypeValue == ModuleType.ProfinetIO)
+                    if (moduleTypeValue == (int)NodeType.Dp ||
+                        moduleTypeValue == (int)NodeType.Mpi ||
+                        moduleTypeValue == (int)NodeType.Ie)
                     {
                         interfaceSubmodulesData.Add(pair.Value);
                     }

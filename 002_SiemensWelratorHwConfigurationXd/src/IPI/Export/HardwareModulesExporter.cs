@@ -23,7 +23,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
         private IHardwareModuleFactory m_HardwareModuleFactory;
         internal HardwareModulesExporter(IConfigBase source, IConfigObject target, IIpiUtilityFacade ipiUtilityFacade, IHardwareModuleFactory hardwareModuleFactory)
         {
-            m_IPersistentExpandoAttributesType = typeof(IPersistentExpandoAttributes).FullName;
+            m_IPersistentExpandoAttributesType = typeof(Siemens.Welrator.HwConfiguration.Model.IPersistentExpandoData).FullName;
             m_IpiUtilityFacade = ipiUtilityFacade;
             m_HardwareModuleFactory = hardwareModuleFactory;
             m_Source = source;
@@ -122,8 +122,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
             // Only the default-language text is taken. A missing comment is written as an empty
             // string, so CatalogComment is always present.
             string commentStr = (objComment == null) ? string.Empty : objComment[m_Source.ConfigObject.CoreObject.Context.DefaultLanguage];
-            m_Target.AttributeAccess.AddAnyAttribute("CatalogComment", null, commentStr, false, typeof(IPersistentExpandoAttributes).FullName);
-            m_Target.AttributeAccess.AddAnyAttribute("InvariantTypeName", null, objInvariantTypeName, false, typeof(IPersistentExpandoAttributes).FullName);
+            m_Target.AttributeAccess.AddAnyAttribute("CatalogComment", null, commentStr, false, typeof(Siemens.Welrator.HwConfiguration.Model.IPersistentExpandoData).FullName);
+            m_Target.AttributeAccess.AddAnyAttribute("InvariantTypeName", null, objInvariantTypeName, false, typeof(Siemens.Welrator.HwConfiguration.Model.IPersistentExpandoData).FullName);
         }
 
         private void ExportChildAttributesInTarget(IHardwareModule moduleAttributes)

@@ -45,7 +45,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
             WriteLog(log, "c_NoDataFound");
             return null;
          }
-         string blobMetaType_ExpandoBlob = typeof(IPersistentExpandoAttributes).FullName;
+         string blobMetaType_ExpandoBlob = typeof(Siemens.Welrator.HwConfiguration.Model.IPersistentExpandoData).FullName;
          ICoreObject ipiTarget = IpiUtilities.CreateIpiTarget(ipiProject, typeOfIpiTarget);
          IWorkingContext workingContext = (ipiTarget.GetCoreService(typeof(IWorkingContextProvider)) as IWorkingContextProvider).WorkingContext;
          IHwcnBasicsFacade basicsFacade = workingContext.DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.Basics.HwcnBasicsFacade") as IHwcnBasicsFacade;
@@ -179,7 +179,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
                subModuleCount++;
             }
             else if (module.Attributes.ContainsKey("Subtype") && module.Attributes["Subtype"].Equals(parentSubtype)
-               && !Subtype.Get(module.Attributes["Subtype"].ToString()).CP && (int)module.Attributes["NodeType"] == (int)EIpiNodeType.Port)
+               && !Subtype.Get(module.Attributes["Subtype"].ToString()).CP && (int)module.Attributes["NodeType"] == (int)NodeType.Port)
             {
                string submoduleNumber = IpiUtilities.GenerateAttributeName("Submodule", subModuleCount);
                IIpiHwcnNodeAttributes portInformation = ClassicSubmoduleAttributes.FillSubmoduleData(module,parentName);
@@ -221,7 +221,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
 
       private void AddDirectAttributes(IDictionary<string, IDictionary<string, object>> allModuleData, IConfigObject ipiTargetObject)
       {
-         string blobMetaType_ExpandoBlob = typeof(IPersistentExpandoAttributes).FullName;
+         string blobMetaType_ExpandoBlob = typeof(Siemens.Welrator.HwConfiguration.Model.IPersistentExpandoData).FullName;
          IDictionary<string, object> cpuAttributes;
          object nodeSourceObject;
          if (allModuleData.TryGetValue("Cpu", out cpuAttributes) && cpuAttributes.TryGetValue("InvariantTypeName", out nodeSourceObject))
@@ -241,7 +241,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
             foreach (KeyValuePair<string, IIpiHwcnNodeAttributes> nodeInfo in subModuleData)
             {
                int nodeType = (int)nodeInfo.Value.Attributes["NodeType"];
-               if (nodeType == (int)EIpiNodeType.Controller)
+               if (nodeType == (int)NodeType.Controller)
                {
                   CpAttributes["NodeType"] = nodeType;
                   return;

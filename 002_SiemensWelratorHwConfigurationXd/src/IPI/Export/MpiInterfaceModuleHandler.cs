@@ -295,7 +295,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
         /// </summary>
         private IDictionary<string, object> GetNodeAttributes(IConfigBase subModule)
         {
-            IConfigBase node = NavigationUtilities.GetNode(subModule.ConfigObject, (int)AttributeMetaInformation.OperatingMode.IsMpi);
+            IConfigBase node = NavigationUtilities.GetNode(subModule.ConfigObject, (int)NodeType.Mpi);
             IDictionary<string, object> nodeAttributes = new Dictionary<string, object>();
             foreach (var pbMpiNodeAttributeNames in AttributeHolder.GetPbMpiNodeAttributes())
             {
@@ -318,7 +318,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
             nodeAttributes.Add("NodeName", AttributeUtilities.GetName(node));
             // The node is looked up with the MPI operating mode, and that mode value is recorded
             // as the node type.
-            nodeAttributes.Add("NodeType", (int)AttributeMetaInformation.OperatingMode.IsMpi);
+            nodeAttributes.Add("NodeType", (int)NodeType.Mpi);
 
             return nodeAttributes;
         }

@@ -269,7 +269,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
         /// </summary>
         private Dictionary<string, object> GetNodeAttributes(IConfigBase subModule)
         {
-            IConfigBase node = NavigationUtilities.GetNode(subModule.ConfigObject, (int)AttributeMetaInformation.OperatingMode.IsDp);
+            IConfigBase node = NavigationUtilities.GetNode(subModule.ConfigObject, (int)NodeType.Dp);
             Dictionary<string, object> nodeAttributes = new Dictionary<string, object>();
             foreach (var pbMpiNodeAttributes in AttributeHolder.GetPbMpiNodeAttributes())
             {
@@ -291,7 +291,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
 
             nodeAttributes.Add("NodeName", AttributeUtilities.GetName(node));
             // The node is read in DP operating mode, and that mode is recorded as the node type.
-            nodeAttributes.Add("NodeType", (int)AttributeMetaInformation.OperatingMode.IsDp);
+            nodeAttributes.Add("NodeType", (int)NodeType.Dp);
 
             return nodeAttributes;
         }
@@ -305,7 +305,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
         {
             // The node is looked up by DP operating mode, matching the export side, unlike the MPI
             // handler's first-node lookup.
-            IConfigBase node = NavigationUtilities.GetNode(profibusSubModule.ConfigObject, (int)AttributeMetaInformation.OperatingMode.IsDp);
+            IConfigBase node = NavigationUtilities.GetNode(profibusSubModule.ConfigObject, (int)NodeType.Dp);
             if (node == null)
             {
                 return;

@@ -110,7 +110,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
         /// Export constructor; only this one creates m_ModuleAttributes, so ExportModuleAttributes
         /// works only on handlers built here.
         /// </summary>
-        public ProfinetInterfaceModuleHandler(string moduleAttributesName, int moduleNumber, IConfigObject source, string parentModuleName)
+        public ProfinetInterfaceModuleHandler(string moduleAttributesName, int moduleNumber, IConfigBase source, string parentModuleName)
         {
             m_ModuleAttributesName = moduleAttributesName;
             m_ModuleNumber = moduleNumber;
@@ -145,7 +145,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
             // Tells the importer that "Name" is Base64; older data without this key is read as
             // plain text.
             moduleDetails.Add("IsBase64Supported", true);
-            moduleDetails.Add("NodeType", (int)IpiNodeType.Fixed);
+            moduleDetails.Add("NodeType", (int)NodeType.Fixed);
             moduleDetails.Add("NodeNameUI", IpiAttributeUtilities.GetNodeNameUi(SourceToExport));
 
             // Optional submodule attributes are added only when the source has a value, so the key

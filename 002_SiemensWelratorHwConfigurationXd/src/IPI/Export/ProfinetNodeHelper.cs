@@ -18,7 +18,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
       internal static IDictionary<string, object> GetNodeAttributes(IConfigBase subModule)
       {
          //Get the node config object for a submodule
-         var nodeConfigObject = NavigationUtilities.GetNode(subModule.ConfigObject, ProfinetNodeType.PnNode);
+         var nodeConfigObject = NavigationUtilities.GetNode(subModule.ConfigObject, (int)NodeType.Ie);
          IDictionary<string, object> nodeAttributes = new Dictionary<string, object>();
          if (nodeConfigObject == null)
          {
@@ -47,7 +47,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
       internal static void SetNodeAttributes(IConfigObject profinetSubmodule, IDictionary<string, object> profinetSubmoduledata, bool updateBusAddress)
       {
          //Get the node config object
-         var targetNodeConfigObject = NavigationUtilities.GetNode(profinetSubmodule.ConfigObject, ProfinetNodeType.PnNode);
+         var targetNodeConfigObject = NavigationUtilities.GetNode(profinetSubmodule.ConfigObject, (int)NodeType.Ie);
          if (targetNodeConfigObject == null)
          {
             return;

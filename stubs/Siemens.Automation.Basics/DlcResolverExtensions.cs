@@ -1,0 +1,17 @@
+// Stand-in for the host framework: all the DLCs of a type a resolver knows (the stand-in's resolvers know at most one
+// of a type).
+using System.Collections.Generic;
+
+namespace Siemens.Automation.Basics
+{
+    public static class DlcResolverExtensions
+    {
+        public static IEnumerable<T> GetAll<T>(this IDlcResolver resolver) where T : class
+        {
+            if (resolver != null && resolver.TryGet(out T dlc) && dlc != null)
+            {
+                yield return dlc;
+            }
+        }
+    }
+}
