@@ -19,6 +19,15 @@ namespace Siemens.Automation.Basics
         /// The text of the resource, formatted with the arguments if there are any; the resource id
         /// itself where the assembly or the resource is not found.
         /// </summary>
+        /// <summary>
+        /// The text of the resource of the resource class (its generated designer type names the resource file), formatted
+        /// with the arguments if there are any; the resource id itself where the resource is not found.
+        /// </summary>
+        public static MultilingualText CreateResourceBased(string resourceId, Type resourceType, params object[] arguments)
+        {
+            return CreateResourceBased(resourceId, resourceType.Assembly.GetName().Name, resourceType.FullName, arguments);
+        }
+
         public static MultilingualText CreateResourceBased(string resourceId, string assemblyName, string resourceFileName, object[] arguments = null)
         {
             string text = null;

@@ -69,7 +69,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.CopyHook
 
         private IHwcnCoreObjectCollection GetCpus(ICoreObject device)
         {
-            IDlc dlc = WorkingContext.DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.LinkNavigator.LinkNavigator");
+            IDlc dlc = WorkingContext.DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.LinkNavigator.LinkNavigator") as IDlc;
             // The cast assumes the loaded service implements ILinkNavigator. If it does not,
             // dereferencing null throws.
             IHwcnCoreObjectCollection cpuColl = (dlc as ILinkNavigator).GetObjects(device, "LinkNavigator", "GetControllerTargetsExt");

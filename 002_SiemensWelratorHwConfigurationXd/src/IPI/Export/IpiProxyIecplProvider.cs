@@ -144,18 +144,18 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
             // A missing attribute is left out rather than exported as the default 0.
             if (code.IsOkay)
             {
-                attributes.AddValue<int>("LocalIdentifierCrcVersion", localIdentifierCrcVersion);
+                attributes.AddValue("LocalIdentifierCrcVersion", localIdentifierCrcVersion);
             }
 
             // IecplCRC
             long iecplCRC = configObject.AttributeAccess.GetAnyAttribute<long>("IecplCRC", code.GetNew(), 0);
             if (code.IsOkay)
             {
-                attributes.AddValue<long>("IecplCRC", iecplCRC);
+                attributes.AddValue("IecplCRC", iecplCRC);
             }
         }
 
-        private void SetIecplAttributes<T>(string attributeName, IAttributes attributes, IConfigObject proxyCpu)
+        private void SetIecplAttributes<T>(string attributeName, IAttributes attributes, IConfigBase proxyCpu)
         {
             // An attribute absent from the import leaves the proxy's current value untouched.
             if (attributes.IsExist(attributeName))

@@ -58,6 +58,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         public bool CP => StartsWith("CP");
         public bool Profinet => Has("Profinet");
         public bool UploadProxy => Has("UploadProxy");
+        /// <summary>A subtype that names no particular device (e.g. the CPU of an IPI proxy that was not recognised).</summary>
+        public bool Unspecific => Has("Unspecific");
         public bool Internal => Has("Internal");
         public bool PC => StartsWith("PC");
         public bool ET200SP => StartsWith("ET200SP");
