@@ -35,6 +35,7 @@ namespace Siemens.Automation.Basics.DataBinding
             }
             finally
             {
+                m_EditorService = null;
                 PerformCleanUp();
             }
         }

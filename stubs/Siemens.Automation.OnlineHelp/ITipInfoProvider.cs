@@ -32,5 +32,7 @@ namespace Siemens.Automation.OnlineHelp
 
         /// <summary>Ends what <see cref="Register(System.Windows.Forms.Control)"/> started for the control.</summary>
         void Unregister(System.Windows.Forms.Control control);
+        /// <inheritdoc cref="Register(Siemens.Automation.UI.Controls.IToolTipNotifications{Siemens.Automation.UI.Controls.Grid.GridToolTipInfoEventArgs})"/>
+        void Register(Siemens.Automation.UI.Controls.IToolTipNotifications<Siemens.Automation.UI.Controls.ToolTipInfoEventArgs> notifications);
     }
 }
