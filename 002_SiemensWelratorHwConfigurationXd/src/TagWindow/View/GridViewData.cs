@@ -165,7 +165,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View
                     ImageResource imageResource = (ImageResource)channelPropContainer[IoChannelConstants.IoChannelFinalIcon].PropertyValue;
                     if (imageResource.IsValid)
                     {
-                        TagPropertyAdapter iconAdapter = new TagPropertyAdapter(IoChannelConstants.IoChannelFinalIcon, imageResource.Icon());
+                        TagPropertyAdapter iconAdapter = new TagPropertyAdapter(IoChannelConstants.IoChannelFinalIcon, imageResource.Icon);
                         builtInTagPropertyContainer.AddPropertyAdapter(iconAdapter);
                     }
 
@@ -715,7 +715,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View
                 CellPainter = new StringCellPainter(),
                 CellEditor = new StringCellEditor()
             };
-            cell.CellPainter.LeftSideImage = gridRowItem.PropertyContainer[colIdent + "UdtIcon"].PropertyValue;
+            cell.CellPainter.LeftSideImage = gridRowItem.PropertyContainer[colIdent + "UdtIcon"].PropertyValue as Icon;
             cell.CellPainter.ShowLeftArea = true;
             cellDescription = cell;
             return true;

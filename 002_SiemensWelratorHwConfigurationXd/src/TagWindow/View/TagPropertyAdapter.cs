@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using Siemens.Automation.Basics.DataBinding;
 
@@ -18,7 +19,17 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View
             m_PropertyValue = propertyValue;
         }
 
+        /// <summary>The adapter of a value that is no text (a data type, an icon ...).</summary>
+        internal TagPropertyAdapter(string propertyName, object propertyValue)
+        {
+            PropertyName = propertyName;
+            m_PropertyValue = propertyValue;
+        }
+
         public event EventHandler<PropertyAdapterUpdateEventArgs> PropertyChanged;
+
+        /// <summary>Asked for the values the property may take (e.g. the tag tables of the PLC), offered by its type converter.</summary>
+        internal event Func<IList<string>> OnLoadStandardValues;
 
         public string PropertyName { get; }
 
@@ -46,7 +57,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View
 
         public TypeConverter TypeConverter
         {
-            get { return null; }
+            get { return OnLoadStandardValues == null ? null : new StandardValuesConverter(OnLoadStandardValues); }
         }
 
         public object TypeEditor
@@ -72,6 +83,22 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View
         public object GetService(Type serviceType)
         {
             return serviceType != null && serviceType.IsInstanceOfType(this) ? this : null;
+        }
+
+        /// <summary>A text converter that offers the values the adapter's <see cref="OnLoadStandardValues"/> gives.</summary>
+        private sealed class StandardValuesConverter : StringConverter
+        {
+            private readonly Func<IList<string>> m_LoadStandardValues;
+
+            internal StandardValuesConverter(Func<IList<string>> loadStandardValues)
+            {
+                m_LoadStandardValues = loadStandardValues;
+            }
+
+            public override bool GetStandardValuesSupported(ITypeDescriptorContext context) => true;
+
+            public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context) =>
+                new StandardValuesCollection(new List<string>(m_LoadStandardValues() ?? new List<string>()));
         }
     }
 }

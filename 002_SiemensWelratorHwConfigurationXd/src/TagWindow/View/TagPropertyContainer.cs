@@ -16,6 +16,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View
 
         public event EventHandler ObjectChanged;
 
+        /// <summary>
+        /// Raised when the value of the name, comment or tag table adapter changes (an edit in the grid), with what the
+        /// tag view is to do.
+        /// </summary>
+        internal event GridViewData.ViewDataChanged OnTagAttributeChanged;
+
         /// <summary>The row the container belongs to.</summary>
         internal object ContainerOwner { get; set; }
 
@@ -41,7 +47,50 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View
                 m_Properties.Add(propertyAdapter.PropertyName);
             }
             m_PropertyAdapters[propertyAdapter.PropertyName] = propertyAdapter;
+            propertyAdapter.PropertyChanged += OnPropertyChanged;
             ObjectChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>Extends the adapter of the property by another one (e.g. one that makes it read-only).</summary>
+        internal void ExtendPropertyAdapter(string propertyName, IPropertyAdapter extendingAdapter)
+        {
+            if (propertyName == null || !m_PropertyAdapters.ContainsKey(propertyName))
+            {
+                return;
+            }
+            IPropertyAdapter adapter = m_PropertyAdapters[propertyName];
+            adapter.PropertyChanged -= OnPropertyChanged;
+            IPropertyAdapter extendedAdapter = new ExtendedPropertyAdapter(adapter, extendingAdapter);
+            m_PropertyAdapters[propertyName] = extendedAdapter;
+            extendedAdapter.PropertyChanged += OnPropertyChanged;
+        }
+
+        private void OnPropertyChanged(object sender, PropertyAdapterUpdateEventArgs e)
+        {
+            TagOperation operation;
+            switch ((sender as IPropertyAdapter)?.PropertyName)
+            {
+                case IoChannelConstants.IoChannelName:
+                    operation = TagOperation.UpdateName;
+                    break;
+                case "Comment":
+                    operation = TagOperation.UpdateComment;
+                    break;
+                case "TagTable":
+                    operation = TagOperation.UpdateTagtable;
+                    break;
+                default:
+                    return;
+            }
+            OnTagAttributeChanged?.Invoke(this, new TagInfo
+            {
+                Name = this[IoChannelConstants.IoChannelName]?.PropertyValue as string,
+                Address = this[IoChannelConstants.IoChannelAddress]?.PropertyValue as string,
+                TagTable = this["TagTable"]?.PropertyValue as string,
+                Comment = this["Comment"]?.PropertyValue as string,
+                TagOperation = operation,
+                Container = this
+            });
         }
     }
 }
