@@ -19,6 +19,9 @@ namespace Siemens.Automation.Basics.Browsing
 
         public BrowsableCollection(ICollection collection, BrowsableCollectionBehavior behavior) : this(collection, null, null, behavior) { }
 
+        /// <summary>A collection of the browsables given (a copy of their list).</summary>
+        public BrowsableCollection(IEnumerable<IBrowsable> browsables) : this(browsables?.ToList(), null, null, BrowsableCollectionBehavior.None) { }
+
         public BrowsableCollection(ICollection collection, IBrowsingSorter sorter, IBrowsingFilter filter, BrowsableCollectionBehavior behavior)
         {
             Behavior = behavior;

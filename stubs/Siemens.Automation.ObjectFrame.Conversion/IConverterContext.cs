@@ -4,5 +4,7 @@ namespace Siemens.Automation.ObjectFrame.Conversion
 {
     public interface IConverterContext
     {
+        /// <summary>The name of the converter the run calls (one class can be registered as several converters).</summary>
+        string ConverterName { get; }
     }
 }

@@ -11,12 +11,29 @@ namespace Siemens.Automation.ObjectFrame
     {
         public static IQueryExpression CreateQuery(this ICoreContext context, string queryText)
         {
+            return CreateQuery(context.Meta, queryText);
+        }
+
+        /// <summary>The query of the text, its types read from the persistence's meta model.</summary>
+        public static IQueryExpression CreateQuery(this ICorePersistence persistence, string queryText)
+        {
+            return CreateQuery(persistence.Meta, queryText);
+        }
+
+        private static IQueryExpression CreateQuery(IMetaInfo meta, string queryText)
+        {
             Match from = Regex.Match(queryText ?? string.Empty, @"FROM\s+(?:DERIVED\s*\(\s*)?([\w\.]+)", RegexOptions.IgnoreCase);
             string typeName = from.Success ? from.Groups[1].Value : null;
             IObjectTypeInfo type = typeName == null || typeName == nameof(CoreObject) || typeName == typeof(CoreObject).FullName
                 ? null
-                : context.Meta.GetObjectType(typeName);
+                : meta.GetObjectType(typeName);
             return new QueryExpression(new ObjectReferenceExpression(new TypeIterator(type, true, false)), null);
+        }
+
+        /// <summary>The objects the query selects from the start objects, as the context fills a collection by default.</summary>
+        public static ICoreObjectCollection GetCoreObjectCollection(this ICoreContext context, IQueryExpression query, ICoreObject[] startObjects)
+        {
+            return context.GetCoreObjectCollection(query, startObjects, CollectionFlag.Default);
         }
 
         /// <summary>The objects the query selects in the whole context.</summary>

@@ -1,6 +1,7 @@
 namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 {
     using System.Collections.Generic;
+    using System.Linq;
     using Siemens.Automation.ObjectFrame;
     using Siemens.Welrator.HwConfiguration.Basics.Basics;
     using Siemens.Welrator.HwConfiguration.Basics.Utilities;
@@ -36,6 +37,16 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         IList<ICoreObject> IPisdServiceInternal.GetAssignedConnectors(IConfigObject deviceItem)
         {
             return GetAssignedConnectors(deviceItem);
+        }
+
+        bool IPisdServiceInternal.BelongsToPisdCapableIoDevice(ICoreObject deviceItem)
+        {
+            return BelongsToPisdCapableIoDevice(deviceItem);
+        }
+
+        bool IPisdServiceInternal.IsValidPisdConfiguration(ICoreObject sharedDevice, IEnumerable<ICoreObject> controllers)
+        {
+            return IsPisdUseCase(sharedDevice) && controllers != null && controllers.All(plc => IsAssignedToPlc(sharedDevice, plc));
         }
 
         /// <summary>Whether the item belongs to an IO device that is integrated shared capable.</summary>

@@ -10,5 +10,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
         ISharedAccessInfo GetSharedAccessInfo(ICoreObject deviceItem);
 
         IList<ICoreObject> GetAssignedConnectors(IConfigObject deviceItem);
+
+        /// <summary>Whether the item belongs to an IO device that is integrated shared capable.</summary>
+        bool BelongsToPisdCapableIoDevice(ICoreObject deviceItem);
+
+        /// <summary>Whether the shared device may be assigned to all the controllers: it is integrated shared capable and each controller has a part of it.</summary>
+        bool IsValidPisdConfiguration(ICoreObject sharedDevice, IEnumerable<ICoreObject> controllers);
     }
 }

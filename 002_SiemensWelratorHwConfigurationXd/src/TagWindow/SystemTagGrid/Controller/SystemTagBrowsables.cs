@@ -15,7 +15,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagG
         {
         }
 
-        internal SystemTagBrowsables(string tagName, string tagType, string hwIdentifier, string userBy, string comment, IBLTag tag)
+        internal SystemTagBrowsables(string tagName, string tagType, string hwIdentifier, string userBy, string comment, IBLTag tag = null)
         {
             TagName = tagName;
             TagType = tagType;

@@ -307,6 +307,16 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             m_Attributes[name] = new AttributeEntry(name, typeof(IArrayAccess<T>), false) { Value = defaultValue ?? new ArrayAccess<T>(), DefaultValue = defaultValue };
         }
 
+        public void AddArrayAttribute<T>(string name, IArrayAccess<T> defaultValue, bool isPersistent, bool isWritable)
+        {
+            m_Attributes[name] = new AttributeEntry(name, typeof(IArrayAccess<T>), !isWritable) { Value = defaultValue ?? new ArrayAccess<T>(), DefaultValue = defaultValue };
+        }
+
+        public AttributeAccessCode SetArrayAttribute<T>(string name, IArrayAccess<T> value)
+        {
+            return SetAnyAttribute(name, value);
+        }
+
         private AttributeEntry EntryOf<T>(string name)
         {
             if (!m_Attributes.TryGetValue(name, out AttributeEntry entry))

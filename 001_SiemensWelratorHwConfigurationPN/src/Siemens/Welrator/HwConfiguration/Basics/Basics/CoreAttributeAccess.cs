@@ -23,8 +23,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             Succeeded = Okay,
             Valid = Okay,
             Available = Okay,
+            None = Okay,
+            NoError = Okay,
             AttributeNotFound,
             AttributeSetNotFound,
+            AttributeSetUnknown = AttributeSetNotFound,
             ValueNotSet,
             TypeMismatch
         }
@@ -40,6 +43,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         public static AccessCode GetAttribute<T>(this ICoreObject coreObject, string attributeName, string attributeSet, out T value)
         {
             return GetAttribute(coreObject, attributeName, attributeSet, out value, default(T), false);
+        }
+
+        /// <summary>Reads the attribute, of whatever type it is, from the set with the full name.</summary>
+        public static AccessCode GetAttribute(this ICoreObject coreObject, string attributeName, string attributeSet, out object value)
+        {
+            return GetAttribute<object>(coreObject, attributeName, attributeSet, out value);
         }
 
         /// <summary>Reads the attribute from the set with the full name (null: the object's expando attributes).</summary>

@@ -77,5 +77,10 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         void AddArrayAttribute<T>(string name, GetArrayAttributeCallback<T> getCallback, SetArrayAttributeCallback<T> setCallback);
 
         void AddArrayAttribute<T>(string name, IArrayAccess<T> defaultValue, bool isPersistent, string attributeSet);
+
+        /// <summary>Adds an array attribute of the ACF, writable or not.</summary>
+        void AddArrayAttribute<T>(string name, IArrayAccess<T> defaultValue, bool isPersistent, bool isWritable);
+
+        AttributeAccessCode SetArrayAttribute<T>(string name, IArrayAccess<T> value);
     }
 }

@@ -1427,6 +1427,6 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         public static IList<ICoreObject> GetModulesOfDevice(this ICoreObject device) => GetModulesOfDevice(device, false);
 
         /// <summary>The nodes of the object of the node type (3: Ethernet).</summary>
-        public static IList<ICoreObject> GetNodes(this ICoreObject coreObject, int nodeType) => GetNodes(coreObject?.LoadHwcnBasicsFacadeDlc(), coreObject, nodeType);
+        public static IList<ICoreObject> GetNodes(this ICoreObject coreObject, int nodeNumber) => GetNodes(coreObject?.LoadHwcnBasicsFacadeDlc(), coreObject, nodeNumber);
     }
 }

@@ -5,6 +5,7 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
     {
         None = 0,
         Undefined = 0,
+        NotDefined = 0,
         AsIOController = 1,
         AsIOControllerAndDevice = 2,
         Basic = 3,
