@@ -125,7 +125,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.FrontPanelDisplay
         ///   Use this method to show the image in "image preview" area of UI.
         ///</summary>
         ///<param name="configObject">Module/DAP</param>
-        internal static byte[] GetLogoImagePreviewAttribute(IConfigObject configObject)
+        internal static byte[] GetLogoImagePreviewAttribute(IConfigBase configObject)
         {
             var ac2 = new AttributeAccessCode();
 

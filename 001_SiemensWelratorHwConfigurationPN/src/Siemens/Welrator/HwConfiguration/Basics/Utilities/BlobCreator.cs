@@ -29,6 +29,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             m_Buffer = new List<byte>(data ?? throw new ArgumentNullException(nameof(data)));
         }
 
+        /// <summary>A blob over a copy of the attribute value's bytes, to read from its start (or to write over).</summary>
+        public BlobCreator(Siemens.Automation.ObjectFrame.CoreBlob blob)
+            : this(blob?.ReadToArray() ?? throw new ArgumentNullException(nameof(blob)))
+        {
+        }
+
         /// <summary>Where the next value is written or read.</summary>
         public int Index { get; set; }
 
@@ -101,7 +107,28 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         /// <summary>Writes the text as UTF-8 after its length in two bytes.</summary>
         public void SerializeString(string value) => SerializeByteArrayExt(2, System.Text.Encoding.UTF8.GetBytes(value ?? string.Empty));
 
-        public byte[] ToBlob() => ToByteArray();
+        /// <summary>The bytes as an attribute value.</summary>
+        public Siemens.Automation.ObjectFrame.CoreBlob ToBlob() => new Siemens.Automation.ObjectFrame.CoreBlob(ToByteArray());
+
+        /// <summary>Writes the object (serializable) in the binary serialization of .NET after its length in four bytes.</summary>
+        public void SerializeObject(object value)
+        {
+            using (var stream = new System.IO.MemoryStream())
+            {
+                new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(stream, value);
+                SerializeByteArrayExt(4, stream.ToArray());
+            }
+        }
+
+        /// <summary>Reads an object written by <see cref="SerializeObject"/>.</summary>
+        public object DeSerializeObject()
+        {
+            byte[] data = DeSerializeByteArrayOfKnownSize((int)Read(4));
+            using (var stream = new System.IO.MemoryStream(data))
+            {
+                return new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(stream);
+            }
+        }
 
         public byte DeSerializeByte() => (byte)Read(1);
 
