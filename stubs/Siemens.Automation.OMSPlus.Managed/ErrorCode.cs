@@ -3,5 +3,19 @@ namespace Siemens.Automation.OMSPlus.Managed
 {
     public class ErrorCode
     {
+        /// <summary>The number of the error.</summary>
+        public long Number { get; set; }
+
+        /// <summary>The number of the error (0 for none).</summary>
+        public static implicit operator long(ErrorCode code) => code?.Number ?? 0;
+
+        /// <summary>Codes are equal when their numbers are (no code counts as 0).</summary>
+        public static bool operator ==(ErrorCode left, ErrorCode right) => (long)left == (long)right;
+
+        public static bool operator !=(ErrorCode left, ErrorCode right) => !(left == right);
+
+        public override bool Equals(object obj) => obj is ErrorCode other && this == other;
+
+        public override int GetHashCode() => Number.GetHashCode();
     }
 }

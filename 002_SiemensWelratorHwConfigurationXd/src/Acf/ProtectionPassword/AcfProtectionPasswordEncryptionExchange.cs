@@ -484,9 +484,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
 
             // The password exchanger runs only for CPUs where IsSystem1200 or IsSystem1200G2
             // holds.
-            if (cpu.IsSystem1200() || cpu.IsSystem1200G2())
+            if (Subtype.IsSystem1200(cpu) || Subtype.IsSystem1200G2(cpu))
             {
-                var protectionPasswordExchanger = new ProtectionPasswordFactory(cpu).CreateProtectionPasswordExchanger(cpu);
+                var protectionPasswordExchanger = ((IProtectionPasswordFactory)new ProtectionPasswordFactory(cpu)).CreateProtectionPasswordExchanger(cpu);
                 protectionPasswordExchanger.Exchange(CompatibilityMode.Reset, true);
             }
         }
@@ -724,7 +724,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
             }
         }
 
-        private void AddUmcServerConfigurationAdapter(IConfigBase cpu, IResolver dlcResolver, IItemizedActionData editActionData)
+        private void AddUmcServerConfigurationAdapter(IConfigBase cpu, IResolver dlcResolver, IEditActionData editActionData)
         {
             // This compares by the numeric order of UmacMode, so every mode declared after
             // LegacyAccessControlViaAccessLevel adds the UMC server adapters. m_UmacMode is the
@@ -756,7 +756,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
             }
 
         }
-        private void AddPlcAccessControlConfigurationAdapter(IConfigBase cpu, IResolver dlcResolver, IItemizedActionData editActionData)
+        private void AddPlcAccessControlConfigurationAdapter(IConfigBase cpu, IResolver dlcResolver, IEditActionData editActionData)
         {
             var items = editActionData.GetItems(cpu, ActionObjectRoles.Export);
 

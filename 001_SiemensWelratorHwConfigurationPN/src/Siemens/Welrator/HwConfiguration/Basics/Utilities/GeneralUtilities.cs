@@ -42,6 +42,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return configObject.HwcnBasicsFacade.CreateLocationNavigator(configObject.CoreObject, section, view);
         }
 
+        /// <summary>A navigator to the object, in no particular view or section.</summary>
+        public static ILocationNavigator GetLocationNavigator(this IConfigBase configObject)
+        {
+            return GetLocationNavigator(configObject, string.Empty, string.Empty, string.Empty);
+        }
+
         public static ILocationNavigator GetLocationNavigator(this IConfigBase configObject, string view, string section)
         {
             return GetLocationNavigator(configObject, view, section, string.Empty);
@@ -108,6 +114,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             string[] entry = mapping.Split('|').Select(e => e.Split(';')).FirstOrDefault(parts => parts.Length > 1 && parts[0] == position);
             return entry == null ? position : entry[1];
         }
+        /// <summary>The slot shown for the item's own position in its rack (see <see cref="GetMappedPositionNumber(IConfigBase, int)"/>).</summary>
+        public static string GetMappedPositionNumber(ICoreObject item) => GetMappedPositionNumber(item, AttributeUtilities.GetPositionNumber(item));
+
         /// <summary>The configuration object of the object with the id in the context; null when the context holds none.</summary>
         public static IConfigObject GetConfigObjectForCoreId(ObjectId coreId, IHwcnBasicsFacade facade, ICoreContext context)
         {
@@ -146,6 +155,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         public static string EscapePath(string path)
         {
             return string.IsNullOrEmpty(path) ? path : path.Replace("\\", "\\\\").Replace("/", "\\/");
+        }
+
+        /// <summary>The name percent-encoded as one segment of an application URI (e.g. "a b" becomes "a%20b"); empty for none.</summary>
+        public static string EncodeToApplicationURI(string name)
+        {
+            return string.IsNullOrEmpty(name) ? string.Empty : System.Uri.EscapeDataString(name);
         }
 
         // ---- the action cache of a working context ------------------------------------------------------------
@@ -436,7 +451,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         /// that no other device item holds (a slot the rack does not offer, see <see cref="IsAtParkingPlace(IConfigBase)"/>).
         /// With <paramref name="checkOnly"/>, nothing changes; the result tells whether the module can be parked.
         /// </summary>
-        public static bool MoveToParkingLot(IConfigBase module, IConfigBase device, bool checkOnly)
+        public static bool MoveToParkingLot(this IConfigBase module, IConfigBase device, bool checkOnly)
         {
             IConfigObject rack = module == null ? null : NavigationUtilities.GetRack(module);
             if (rack == null || device == null || !Equals(NavigationUtilities.GetDevice(rack)?.CoreObject, device.CoreObject))

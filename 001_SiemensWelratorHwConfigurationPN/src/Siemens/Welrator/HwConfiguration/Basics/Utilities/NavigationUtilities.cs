@@ -206,6 +206,23 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return sorted ? ToCollection(rack, collection.OrderBy(AttributeUtilities.GetPositionNumber).Select(m => m.CoreObject)) : collection;
         }
 
+        /// <summary>The modules of the rack by slot: the index is the position number, an empty slot is null.</summary>
+        public static IConfigBase[] GetModulesSorted(this IConfigBase rack)
+        {
+            IConfigObjectCollection modules = GetModulesOfRack(rack, false);
+            int highest = modules == null || modules.Count == 0 ? -1 : modules.Max(m => AttributeUtilities.GetPositionNumber(m));
+            var slots = new IConfigBase[Math.Max(highest, 0) + 1];
+            foreach (IConfigObject module in modules ?? Enumerable.Empty<IConfigObject>())
+            {
+                int position = AttributeUtilities.GetPositionNumber(module);
+                if (position >= 0)
+                {
+                    slots[position] = module;
+                }
+            }
+            return slots;
+        }
+
         /// <summary>The modules of all racks of the device.</summary>
         public static IConfigObjectCollection GetModulesOfDevice(IConfigBase device)
         {
@@ -239,7 +256,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         // ---- interfaces, ports, nodes, subnets --------------------------------------------------------
 
         /// <summary>The interface submodules of the module (or of the device item's module).</summary>
-        public static IConfigObjectCollection GetInterfaceSubmodules(IConfigBase configObject)
+        public static IConfigObjectCollection GetInterfaceSubmodules(this IConfigBase configObject)
         {
             return ToCollection(configObject, GetInterfaceSubmodules(configObject?.CoreObject));
         }
@@ -719,6 +736,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         // ---- project, DP masters -------------------------------------------------------------------
 
+        /// <summary>The OPC server among the device items of the object's device, or null.</summary>
+        public static IConfigObject GetOpcServer(IConfigBase configObject)
+        {
+            IConfigObject device = GetDevice(configObject);
+            return device == null ? null : AllDeviceItems(device.CoreObject).Select(item => ToConfig(device, item)).FirstOrDefault(item => item != null && Subtype.IsOpcServer(item));
+        }
+
         /// <summary>The project: the topmost object above the configuration object.</summary>
         public static IConfigObject GetProject(this IConfigBase configObject)
         {
@@ -728,6 +752,25 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
                 current = current.GetParent();
             }
             return ToConfig(configObject, current);
+        }
+
+        /// <summary>The devices (stations) in the context of the project (or of any object of it).</summary>
+        public static IConfigObjectCollection GetDevices(this IConfigBase project)
+        {
+            return ToCollection(project, GetDevices(project?.CoreObject));
+        }
+
+        public static IList<ICoreObject> GetDevices(this ICoreObject project)
+        {
+            ICoreContext context = project?.Context;
+            if (context == null)
+            {
+                return new List<ICoreObject>();
+            }
+            using (ICoreObjectCollection all = context.GetCoreObjectCollection(context.CreateQuery("SELECT OBJECTS FROM DERIVED(CoreObject)"), CollectionFlag.Default))
+            {
+                return all.Where(DeviceItemType.IsDevice).ToList();
+            }
         }
 
         /// <summary>The DP master submodule of the module (or the object itself when it is a master), or null.</summary>
@@ -1228,7 +1271,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public static ICoreObjectCollection GetCPsOfRack(ICoreObject rack) => new CoreObjectList(GetCPsOfRack(rack?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
 
-        public static CoreObjectList GetModulesOfRack(ICoreObject rack) => new CoreObjectList(GetModulesOfRack(rack?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
+        public static CoreObjectList GetModulesOfRack(this ICoreObject rack) => new CoreObjectList(GetModulesOfRack(rack?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
 
         public static CoreObjectList GetRacksOfStation(this ICoreObject device) => new CoreObjectList(GetRacksOfStation(device?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
 

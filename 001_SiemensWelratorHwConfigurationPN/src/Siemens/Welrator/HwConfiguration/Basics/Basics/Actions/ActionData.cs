@@ -160,7 +160,20 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
             return AddItem(objectType, parent);
         }
 
+        /// <summary>The data takes items to create at any time (<see cref="AddItemToCreate"/>).</summary>
+        public bool CanAddCreateItems => true;
+
+        public IActionDataItem AddItemToDelete(IConfigBase configObject)
+        {
+            return Add(new ActionDataItem(this, ActionDataItemType.DeleteItem, ActionObjectRoles.Source) { Source = configObject, Target = configObject });
+        }
+
         internal IEnumerable<ActionDataItem> ItemsToRun => m_Items;
+
+        public void Reset()
+        {
+            m_Items.Clear();
+        }
 
         private ActionDataItem Add(ActionDataItem item)
         {
