@@ -19,6 +19,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaExport
         TypeExportFB,
         TypeExportArrayElement,
         TypeExportArrayFB,
-        TypeExportSDT
+        TypeExportSDT,
+        /// <summary>No particular context: the whole document (the PLC exporter's).</summary>
+        NULL
     }
 }

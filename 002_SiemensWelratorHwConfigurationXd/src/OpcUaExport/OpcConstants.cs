@@ -93,7 +93,24 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaExport
             /// </summary>
             None = 0,
             ToBeExported = 1,
-            AlreadyExported = 2
+            AlreadyExported = 2,
+            /// <summary>A node not queued yet (as None).</summary>
+            NotYetExported = None,
+            /// <summary>A node whose state is not set yet (as None).</summary>
+            Unknown = None,
+            /// <summary>A node kept out of the export.</summary>
+            NotToBeExported = 3,
+            /// <summary>A value of a type the export does not support; it is left out.</summary>
+            IsNotSupported = 4
+        }
+
+        /// <summary>
+        /// The namespaces of the exported nodes, by their index in NamespaceUris.
+        /// </summary>
+        internal enum OpcNamespaceIndex : UInt32
+        {
+            /// <summary>The PLC's own nodes: the local server's namespace.</summary>
+            S7 = OpcNamespaces.Namespace_LocalServer_Index
         }
 
         
@@ -146,6 +163,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaExport
             {
                 SimaticOperatingState = 3063,
                 SimaticOperatingState_EnumValues = 6083,
+                // The operating state's values node as the known nodes name it.
+                WelratorOperatingState_EnumValues = 6083,
 
                 SimaticDeviceType = 1002,
                 // DI:OptionalPlaceholder
@@ -225,6 +244,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaExport
             {
                 SimaticOperatingState = 3063,
                 SimaticOperatingState_EnumValues = 6083,
+                // The operating state and its values as the known nodes name them.
+                WelratorOperatingState = 3063,
+                WelratorOperatingState_EnumValues = 6083,
 
                 /// <summary>
                 /// Negative type values are local codes; several share a value, e.g. ULINT and
@@ -310,6 +332,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaExport
                 SimaticStructuresType = 2400,
                 SimaticSystemStructures = 3500,
                 SimaticSystemStructuresType = 2500,
+                // The structure types as the known nodes name them.
+                WelratorStructures = 3400,
+                WelratorStructuresType = 2400,
+                WelratorSystemStructures = 3500,
+                WelratorSystemStructuresType = 2500,
                 DT_POINTER = 3501,
                 DT_ANY = 3502,
                 DT_REMOTE = 3523,

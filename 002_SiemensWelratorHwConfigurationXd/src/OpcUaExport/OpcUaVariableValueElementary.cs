@@ -6,7 +6,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaExport
     internal class OpcUAVariableValueElementary : AbstractOpcUAVariableValueElement
     {
         internal OpcUAVariableValueElementary(string value)
-            : base(value, isMultiElement:
+            : base(value, hasMultipleValues:
                   false
                   )
         {
