@@ -3,5 +3,7 @@ namespace Siemens.Automation.FrameApplication.WizardDialog
 {
     public interface IWizardFactory
     {
+        /// <summary>A wizard dialog of the context's header, pages and check box.</summary>
+        IWizard Create(WizardInitializationContext context);
     }
 }

@@ -3,5 +3,9 @@ namespace Siemens.Automation.FrameApplication.WizardDialog
 {
     public interface IWizardResult
     {
+        WizardResultType ResultType { get; }
+
+        /// <summary>Whether the dialog's check box was checked when it closed.</summary>
+        bool IsCheckBoxChecked { get; }
     }
 }

@@ -8,7 +8,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
     /// A page of the security wizard: its place among the pages, title, hint, content and whether its
     /// input is valid.
     /// </summary>
-    internal interface ISecurityWizardPage
+    internal interface ISecurityWizardPage : Siemens.Automation.FrameApplication.WizardDialog.IWizardPage
     {
         uint Position { get; }
 
