@@ -51,6 +51,8 @@ namespace Siemens.Automation.Basics.DataBinding
         AttributeChanged = ValueChanged,
         NamedValue = NamedValues,
         NamedValuesChanged = NamedValues,
+        // A change of how the property behaves (enabled, visible ...) as its model tells it: a general change.
+        DynamicBehaviour = General,
         Undefined = None,
         UnknownReason = None,
         Unspecified = None,

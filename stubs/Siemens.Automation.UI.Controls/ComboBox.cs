@@ -9,6 +9,23 @@ namespace Siemens.Automation.UI.Controls
         /// <summary>Whether typed text is completed from the items.</summary>
         public bool IsAutoCompleteSupported { get; set; } = true;
 
+        /// <summary>Whether the combo box only shows its value: the user can't type or choose another.</summary>
+        public bool ReadOnly { get; set; }
+
+        protected override void OnKeyPress(KeyPressEventArgs e)
+        {
+            if (ReadOnly)
+                e.Handled = true;
+            base.OnKeyPress(e);
+        }
+
+        protected override void OnDropDown(System.EventArgs e)
+        {
+            if (ReadOnly)
+                DroppedDown = false;
+            base.OnDropDown(e);
+        }
+
         /// <summary>Paints one item (in the open list or the edit portion): background, icon and text.</summary>
         protected virtual void PaintComboBoxItem(Graphics graphics, Rectangle bounds, int index, bool selected, bool editSelection, Font font, string text, int textOffset, Color textColor, Color backColor, bool isDroppedDown, bool displayIcons, Image image, Rectangle textBounds, Rectangle selectionBounds)
         {

@@ -8,7 +8,7 @@ using Siemens.Automation.Basics.FormattedText.Model;
 
 namespace Siemens.Automation.UI.Controls
 {
-    public class ToolTipInfo
+    public class ToolTipInfo : IToolTipNotifications<ToolTipInfoEventArgs>
     {
         readonly string m_Description;
         ToolTip m_ToolTip;

@@ -253,7 +253,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.FrontPanelDisplay
          }
 
          // Objects in Master or Slave operational mode are refused.
-         if (currentObject.OperationalMode == FieldlevelType.Slave || currentObject.OperationalMode == FieldlevelType.Master)
+         if (currentObject.OperationalMode == OperationalModes.Slave || currentObject.OperationalMode == OperationalModes.Master)
          {
             return false;
          }

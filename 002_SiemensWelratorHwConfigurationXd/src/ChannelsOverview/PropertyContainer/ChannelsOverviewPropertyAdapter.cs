@@ -1,5 +1,6 @@
 using System;
 using Siemens.Automation.Basics.DataBinding;
+using Siemens.Automation.DomainServices.OnlineTreeService;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.CommonInterface;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;

@@ -6,5 +6,10 @@ namespace Siemens.Welrator.HwConfiguration.CommonInterface
     /// </summary>
     public interface IHwcnCommonCommandPropertyContainer
     {
+        /// <summary>The names of the adapters and rows, in the order added.</summary>
+        System.Collections.Generic.IEnumerable<string> PropertyAdapterNames { get; }
+
+        /// <summary>The adapter (or row adapter) of the name; null when there is none.</summary>
+        Siemens.Automation.Basics.DataBinding.IPropertyAdapter this[string propertyName] { get; }
     }
 }

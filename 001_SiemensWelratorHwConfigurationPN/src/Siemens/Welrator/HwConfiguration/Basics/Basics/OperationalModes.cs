@@ -44,6 +44,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         Standby = 1L << 30,
         // The modes the consistency checks of part 002 test: a simulated object, an object being upgraded.
         SimulationMode = 1L << 31,
-        Upgrade = 1L << 32
+        Upgrade = 1L << 32,
+        // The modes the front panel display tests: an object of the device configuration editor of a CPU or of a
+        // namespace, and a master of the field level (its slave is Slave above).
+        DeviceConfigurationEditorCpu = 1L << 33,
+        DeviceConfigurationEditorNamespace = 1L << 34,
+        Master = 1L << 35
     }
 }

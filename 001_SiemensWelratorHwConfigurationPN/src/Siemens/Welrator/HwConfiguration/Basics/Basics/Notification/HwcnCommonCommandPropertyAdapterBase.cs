@@ -54,6 +54,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Notification
             HelpId = helpId;
         }
 
+        /// <summary>Takes over the label and the tooltip of the adapter of the device description (XDD) the property shows.</summary>
+        protected void AddLabelAndTooltipByXddPropertyAdapter(IPropertyAdapter xddPropertyAdapter)
+        {
+            AddLabel(new HwcnCommonCommandLabelSupport(xddPropertyAdapter).Label);
+            AddTooltip(new HwcnCommonCommandTooltipSupport(xddPropertyAdapter).MultiLanguageToolTipText, (xddPropertyAdapter as HwcnCommonCommandPropertyAdapterBase)?.HelpId);
+        }
+
         /// <summary>The tooltip, leading to the help topic of the number.</summary>
         public void AddTooltip(MultiLanguageString tooltip, int helpId)
         {

@@ -48,6 +48,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Notification
             return propertyName != null && m_Adapters.TryGetValue(propertyName, out IPropertyAdapter adapter) ? adapter : null;
         }
 
+        public IPropertyAdapter this[string propertyName] => Get(propertyName);
+
         /// <summary>Adds the adapter under its property name; a name held already is refused.</summary>
         public void AddPropertyAdapter(IPropertyAdapter propertyAdapter)
         {
@@ -56,6 +58,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Notification
                 throw new ArgumentNullException(nameof(propertyAdapter));
             }
             Add(propertyAdapter.PropertyName, propertyAdapter);
+        }
+
+        /// <summary>Adds a row given as the interface; it must be a container of this kind.</summary>
+        public void AddPropertyContainer(IHwcnCommonCommandPropertyContainer propertyContainer, string propertyName, ICoreObject hardwareObject)
+        {
+            AddPropertyContainer(propertyContainer as HwcnCommonCommandPropertyContainerBase
+                ?? throw new ArgumentException("The row is no common-command property container.", nameof(propertyContainer)), propertyName, hardwareObject);
         }
 
         /// <summary>Adds a row: the container, held by an adapter of the name for the hardware object of the row.</summary>
