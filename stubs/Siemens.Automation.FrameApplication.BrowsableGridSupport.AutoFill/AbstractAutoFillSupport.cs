@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace Siemens.Automation.FrameApplication.BrowsableGridSupport.AutoFill
 {
-    public abstract class AbstractAutoFillSupport
+    public abstract class AbstractAutoFillSupport : IAutoFillSupport
     {
         protected virtual void OnDoHorizontalAutoFill(AutoFillArea sourceArea, AutoFillArea targetArea, AutoFillDirection direction)
         {

@@ -3,5 +3,7 @@ namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
 {
     public interface IAdditionalHeaderRows
     {
+        /// <summary>The first header row (above the column headers); null for none.</summary>
+        HeaderRowInfo FirstRowInfo { get; }
     }
 }

@@ -75,6 +75,23 @@ namespace Siemens.Automation.UI.Controls.Grid
 
         public bool AllowColumnResize { get; set; } = true;
 
+        /// <summary>Whether the user may fill cells by dragging the selection's autofill handle.</summary>
+        public bool AllowAutoFillout { get; set; }
+
+        /// <summary>How much may be selected at once (that of the grid's selection manager).</summary>
+        public SelectionMode SelectionMode
+        {
+            get => SelectionManager.SelectionMode;
+            set => SelectionManager.SelectionMode = value;
+        }
+
+        private readonly System.ComponentModel.Design.ServiceContainer m_Services = new System.ComponentModel.Design.ServiceContainer();
+
+        /// <summary>Offers the service to those who ask the grid for one (e.g. the view it shows).</summary>
+        public void AddService(Type serviceType, object service) => m_Services.AddService(serviceType, service);
+
+        protected override object GetService(Type service) => m_Services.GetService(service) ?? base.GetService(service);
+
         /// <summary>The rows shown, each with its cells.</summary>
         public Siemens.Automation.CommonServices.GenericBrowser.Extensions.IRowAccess Rows => new RowAccess(this);
 

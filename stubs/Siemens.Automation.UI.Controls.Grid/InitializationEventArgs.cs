@@ -14,6 +14,15 @@ namespace Siemens.Automation.UI.Controls.Grid
             GotFocusHandler = gotFocusHandler;
         }
 
+        /// <summary>With the grid's handler of the characters typed in the editor as well.</summary>
+        public InitializationEventArgs(KeyEventHandler keyHandler, KeyPressEventHandler keyPressHandler, MouseEventHandler mouseHandler, EventHandler gotFocusHandler)
+            : this(keyHandler, mouseHandler, gotFocusHandler)
+        {
+            KeyPressHandler = keyPressHandler;
+        }
+
+        public KeyPressEventHandler KeyPressHandler { get; }
+
         public KeyEventHandler KeyHandler { get; }
         public MouseEventHandler MouseHandler { get; }
         public EventHandler GotFocusHandler { get; }

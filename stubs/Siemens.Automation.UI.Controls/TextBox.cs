@@ -24,6 +24,27 @@ namespace Siemens.Automation.UI.Controls
             }
         }
 
+        /// <summary>Whether the text can be edited (the text box is not read only).</summary>
+        public bool EditorEnabled
+        {
+            get => !ReadOnly;
+            set => ReadOnly = !value;
+        }
+
+        /// <summary>Whether a number entered must lie between <see cref="Minimum"/> and <see cref="Maximum"/> when the editing ends.</summary>
+        public bool ShouldValidateValue { get; set; } = true;
+
+        public decimal Maximum { get; set; } = decimal.MaxValue;
+
+        public decimal Minimum { get; set; } = decimal.MinValue;
+
+        protected override void OnValidating(System.ComponentModel.CancelEventArgs e)
+        {
+            if (ShouldValidateValue && decimal.TryParse(Text, out decimal value) && (value < Minimum || value > Maximum))
+                e.Cancel = true;
+            base.OnValidating(e);
+        }
+
         /// <summary>Whether the drop-down of the text box is open.</summary>
         public bool DroppedDown { get; set; }
 

@@ -42,7 +42,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ViewCustomization
             return;
          }
 
-         IConfigObject ioDeviceHead = Simatic.HwConfiguration.Basics.Utilities.NavigationUtilities.GetHeadmodule((IConfigObject)((IConfigObject)selectedIOD).ConfigObject);
+         IConfigObject ioDeviceHead = Welrator.HwConfiguration.Basics.Utilities.NavigationUtilities.GetHeadmodule((IConfigObject)((IConfigObject)selectedIOD).ConfigObject);
 
          // Without a head module, cfuHeadFwVersion stays null and isCfuPais stays false.
          if (ioDeviceHead != null)

@@ -20,7 +20,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ViewCustomization
         public void Init(Automation.Basics.IWorkingContext workingContext, string viewType, IConfigBase scope)
         {
             this.ReapplyFilter?.Invoke(this, EventArgs.Empty);
-            IConfigObjectCollection cpu = Simatic.HwConfiguration.Basics.Utilities.NavigationUtilities.GetCpus((IConfigObject)((IConfigObject)scope).ConfigObject);
+            IConfigObjectCollection cpu = Welrator.HwConfiguration.Basics.Utilities.NavigationUtilities.GetCpus((IConfigObject)((IConfigObject)scope).ConfigObject);
             if (((IBaseConfigObjectCollection)cpu)[0] != null)
             {
             m_IsCompact_Cpu = ((IConfigObject)((IBaseConfigObjectCollection)cpu)[0]).AttributeAccess.GetAnyAttribute<bool>("IsCompactCpu", new AttributeAccessCode());

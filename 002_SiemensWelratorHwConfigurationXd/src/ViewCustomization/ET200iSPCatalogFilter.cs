@@ -37,7 +37,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ViewCustomization
             return;
          }
 
-         IConfigBase ioDeviceHead = (IConfigBase)Simatic.HwConfiguration.Basics.Utilities.NavigationUtilities.GetHeadmodule((IConfigObject)((IConfigObject)selectedIOD).ConfigObject);
+         IConfigBase ioDeviceHead = (IConfigBase)Welrator.HwConfiguration.Basics.Utilities.NavigationUtilities.GetHeadmodule((IConfigObject)((IConfigObject)selectedIOD).ConfigObject);
          if (ioDeviceHead == null)
          {
             return;

@@ -140,7 +140,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ChannelsOverview.Con
                 {
                     return true;
                 }
-                foreach (ICompositeAttribute element in enumarator.Elements)
+                foreach (ICompositeAttribute element in enumarator.Children)
                 {
                     // The comparison is exact and case-sensitive against each element's string
                     // form.

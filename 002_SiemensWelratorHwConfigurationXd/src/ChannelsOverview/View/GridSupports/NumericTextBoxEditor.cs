@@ -53,7 +53,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ChannelsOverview.Vie
                 // DisposeAttachedSubControls removes them again.
                 this.textBox.KeyPress += m_InitializationArgs.KeyPressHandler;
                 this.textBox.KeyDown += m_InitializationArgs.KeyHandler;
-                ICellContextData cellContextData = context;
+                ICellContextData cellContextData = context as ICellContextData;
 
                 // Without cell context the text box keeps its previous position and style, but the
                 // method still reports success.

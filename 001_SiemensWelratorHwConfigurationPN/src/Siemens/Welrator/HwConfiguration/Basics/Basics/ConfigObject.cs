@@ -150,6 +150,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             return ConfigObjectType.TypeAttributeInfos.OfType<ITypeAttributeInfo>().FirstOrDefault(a => a.Name == name);
         }
 
+        public string GetTypeAttributeString(string name)
+        {
+            string value = null;
+            GetTypeAttribute(name)?.GetValueAsString(out value);
+            return value;
+        }
+
         public T GetAnyAttribute<T>(string name, AttributeAccessCode accessCode, T defaultValue)
         {
             accessCode = accessCode ?? new AttributeAccessCode();
@@ -506,6 +513,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         public event ConfigObjectEventHandler ObjectChanged;
 
         public event ConfigObjectEventHandler ObjectDeleted;
+
+        /// <summary>The type of a config object is the one it was created with (<see cref="ConfigObjectType"/> is fixed), so this is not raised.</summary>
+        public event ConfigObjectEventHandler ConfigObjectTypeChanged
+        {
+            add { }
+            remove { }
+        }
 
         public event ConfigObjectEventHandler UndoEnd;
 

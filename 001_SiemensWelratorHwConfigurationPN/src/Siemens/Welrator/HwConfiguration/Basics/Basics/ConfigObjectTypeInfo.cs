@@ -73,6 +73,28 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             return ComponentRelations.Where(r => r.RelationType == relationType).ToList();
         }
 
+        public bool IsChildComponentRecursive(IConfigObjectTypeInfo type)
+        {
+            return IsChildComponentRecursive(type, new HashSet<IConfigObjectTypeInfo>());
+        }
+
+        private bool IsChildComponentRecursive(IConfigObjectTypeInfo type, HashSet<IConfigObjectTypeInfo> visited)
+        {
+            if (type == null || !visited.Add(this))
+            {
+                return false;
+            }
+            foreach (IConfigObjectTypeInfo child in GetComponentRelationsOfType(ComponentRelationType.ChildComponent)
+                .SelectMany(relation => relation.RelatedConfigObjectTypes).Select(related => related.RelatedConfigObjectType))
+            {
+                if (type.Equals(child) || (child is ConfigObjectTypeInfo childInfo && childInfo.IsChildComponentRecursive(type, visited)))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
         public override bool Equals(object obj) => obj is IConfigObjectTypeInfo other && other.Name == Name;
 
         public override int GetHashCode() => Name.GetHashCode();

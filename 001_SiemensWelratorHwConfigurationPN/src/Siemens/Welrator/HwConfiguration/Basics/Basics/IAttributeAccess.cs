@@ -21,6 +21,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         /// <summary>The attribute of the object's type, or null.</summary>
         ITypeAttributeInfo GetTypeAttribute(string name);
 
+        /// <summary>The value of the type attribute as text; null where the type has no such attribute.</summary>
+        string GetTypeAttributeString(string name);
+
         /// <summary>The attribute's value, or <paramref name="defaultValue"/> when it can't be read; the outcome goes to <paramref name="accessCode"/>.</summary>
         T GetAnyAttribute<T>(string name, AttributeAccessCode accessCode, T defaultValue);
 

@@ -9,6 +9,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         event ConfigObjectEventHandler ObjectDeleted;
 
+        /// <summary>Raised when the object's type is exchanged for another (version of the) type.</summary>
+        event ConfigObjectEventHandler ConfigObjectTypeChanged;
+
         /// <summary>Tells the subscribers that the attribute (of the attribute set with the full name) changed to the value.</summary>
         void OnObjectChanged(string attribute, string attributeSet, object newValue);
 

@@ -38,5 +38,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Meta
 
         /// <summary>The type's relations of the given kind.</summary>
         IEnumerable<IComponentRelationInfo> GetComponentRelationsOfType(ComponentRelationType relationType);
+
+        /// <summary>Whether the type is a child component of this type, directly or below one of its child components.</summary>
+        bool IsChildComponentRecursive(IConfigObjectTypeInfo type);
     }
 }

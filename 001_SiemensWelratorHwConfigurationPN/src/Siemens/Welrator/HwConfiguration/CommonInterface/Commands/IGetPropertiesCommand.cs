@@ -10,5 +10,8 @@ namespace Siemens.Welrator.HwConfiguration.CommonInterface.Commands
     public interface IGetPropertiesCommand : IBaseCommand
     {
         IGetSelectedPropertiesCommandItem AddGetSelectedPropertiesCommandItem(ICoreObject coreObject, IEnumerable<string> selectedProperties);
+
+        /// <summary>Adds an item that gets the properties of the object that the identifier names.</summary>
+        IGetPropertiesCommandItem AddGetPropertiesItem(ICoreObject coreObject, string identifierOfProperties);
     }
 }
