@@ -1,3 +1,6 @@
+using System;
+using System.Security;
+
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
 {
     /// <summary>
@@ -5,5 +8,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
     /// </summary>
     internal interface IPasswordConfigurationControl
     {
+        /// <summary>The password entered and confirmed; null when none was.</summary>
+        SecureString Password { get; }
+
+        /// <summary>Has the callback called when the user closes the control (with Ok or Cancel).</summary>
+        void NotificationOnClose(Action closeAction);
     }
 }

@@ -13,7 +13,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
     /// Drop-down editor that hosts a password setup control and keeps the entered password in
     /// SecurePassword.
     /// </summary>
-    internal class PasswordConfigurationTypeEditor : UITypeEditorBase, IDisposable
+    internal class PasswordConfigurationTypeEditor : UITypeEditorBase, IDisposable, IPasswordConfigurationTypeEditor
     {
         #region fields
 
@@ -27,6 +27,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
         /// Get the password from the configuration control.
         /// </summary>
         public object SecurePassword { get; set; }
+
+        System.Security.SecureString IPasswordConfigurationTypeEditor.UserEnteredPassword => SecurePassword as System.Security.SecureString;
 
         #endregion
 

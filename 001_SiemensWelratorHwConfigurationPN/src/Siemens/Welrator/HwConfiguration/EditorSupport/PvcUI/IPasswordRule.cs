@@ -8,6 +8,9 @@ namespace Siemens.Welrator.HwConfiguration.EditorSupport.PvcUI
     {
         string ErrorMessageId { get; }
 
+        /// <summary>The text that tells what the rule asks of a password (shown when it is broken).</summary>
+        Siemens.Automation.Basics.MultiLanguageString ErrorDescription { get; }
+
         bool Validate();
     }
 }
