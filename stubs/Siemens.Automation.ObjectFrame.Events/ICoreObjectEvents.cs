@@ -3,5 +3,10 @@ namespace Siemens.Automation.ObjectFrame.Events
 {
     public interface ICoreObjectEvents
     {
+        /// <summary>Raised when attributes of the object changed.</summary>
+        event ObjectChangedEventHandler ObjectChangedEvent;
+
+        /// <summary>Raised when the object was deleted.</summary>
+        event CoreObjectEventHandler ObjectDeletedEvent;
     }
 }

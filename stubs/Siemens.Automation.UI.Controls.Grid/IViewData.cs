@@ -3,5 +3,7 @@ namespace Siemens.Automation.UI.Controls.Grid
 {
     public interface IViewData
     {
+        /// <summary>The place of the row in the rows' order; -1 if it is none of them.</summary>
+        int IndexFromRow(object rowIdent);
     }
 }

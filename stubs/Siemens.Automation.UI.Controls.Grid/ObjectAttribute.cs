@@ -7,6 +7,11 @@ namespace Siemens.Automation.UI.Controls.Grid
 {
     public class ObjectAttribute
     {
+        /// <summary>A value of no row object yet (a derived attribute sets what it refers to itself).</summary>
+        protected ObjectAttribute()
+        {
+        }
+
         public ObjectAttribute(object referringObject, string memberName)
         {
             ReferringObject = referringObject;

@@ -134,7 +134,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
         /// The item itself counts as the CPU common module when it sits at that position. Otherwise
         /// the subnet-target elements of its CPU are searched, and the first match is returned.
         /// </summary>
-        internal static ICoreObject GetCpuCommon(ICoreObject item)
+        internal static ICoreObject GetCpuCommon(this ICoreObject item)
         {
             if (IsCpuCommonModule(item)) 
                 return item;

@@ -28,5 +28,10 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         public static bool IsEsObjectOnly(ICoreObject deviceItem) => Get(deviceItem).EsObjectOnly;
 
         public static bool IsEsObjectOnly(IConfigBase deviceItem) => Get(deviceItem?.CoreObject).EsObjectOnly;
+
+        /// <summary>Whether the item is a CPU that can run in an R/H system (both its redundancy bits are set).</summary>
+        public bool HardwareRedundantCapable => (Features & DeviceItemFeatures.IsRedundancyCPU) == DeviceItemFeatures.IsRedundancyCPU;
+
+        public static bool IsHardwareRedundantCapable(ICoreObject deviceItem) => Get(deviceItem).HardwareRedundantCapable;
     }
 }

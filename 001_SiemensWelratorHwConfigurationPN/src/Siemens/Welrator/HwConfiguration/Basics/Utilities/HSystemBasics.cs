@@ -30,6 +30,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public static bool IsRedundant(IConfigBase deviceItem) => GetRedundantPartner(deviceItem?.CoreObject) != null;
 
+        /// <summary>Whether the CPU can run in an R/H system (its device item features say so).</summary>
+        public static bool IsHardwareRedundantCapable(this IConfigBase deviceItem) => DeviceItemFeature.IsHardwareRedundantCapable(deviceItem?.CoreObject);
+
         /// <summary>Whether the object is the primary of its redundant pair (false outside a pair).</summary>
         public static bool IsRedundantPrimary(ICoreObject deviceItem)
         {

@@ -37,6 +37,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         public bool System => StartsWith("System");
         public bool System300 => StartsWith("System", "300");
         public bool System1500 => StartsWith("System", "1500");
+        public bool System400 => StartsWith("System", "400");
+        /// <summary>The station manager of a PC station.</summary>
+        public bool StationManager => Has("StationManager");
         public bool SystemASiSlaveDigital => StartsWith("System", "ASi", "Slave", "Digital");
         public bool SystemASiSlaveAnalog => StartsWith("System", "ASi", "Slave", "Analog");
         public bool SystemASiSlaveTransparent => StartsWith("System", "ASi", "Slave", "Transparent");

@@ -5,5 +5,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Services.SecurityLogging
     /// </summary>
     public interface IHwcnSecurityAuditLogger
     {
+        /// <summary>Writes the message to the audit log as an event of the category and type; whether it was written.</summary>
+        bool AuditLog(Siemens.Automation.Security.AuditLog.EventCategory eventCategory, Enum.EventType eventType, string message);
     }
 }
