@@ -45,7 +45,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
         /// </summary>
         private IDisposable m_OpenTransaction;
 
-        public IdentNotificationHandler(IdentManager identManager)
+        public IdentNotificationHandler(Workflow.IdentManager identManager)
         {
             m_IdentManager = identManager ?? throw new ArgumentNullException(nameof(identManager));
             m_Target = identManager.Target;
