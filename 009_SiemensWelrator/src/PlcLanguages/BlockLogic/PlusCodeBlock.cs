@@ -61,6 +61,7 @@ using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.ProgUnit;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.Safety.Interfaces;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
@@ -2709,27 +2710,27 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				// account for FLBlock
 				using(Value ifrForBodyDescription = ifrManager.GetIfrForBodyDescription(this, ScalarValueType.Byte, transformHandling))
 				{
-					loadMemoryLength += OmsPlusBlockUtilities.SparseArrayGetSize(ifrForBodyDescription);
+					loadMemoryLength += OmsPlusBlockUtilities2.SparseArrayGetSize(ifrForBodyDescription);
 				}
 				//can return null if no ifr is relevant for compile
 				using(Value ifrForBlockTitle = ifrManager.GetIfrForBlockTitle(this, ScalarValueType.Byte))
 				{
-					loadMemoryLength += OmsPlusBlockUtilities.SparseArrayGetSize(ifrForBlockTitle);
+					loadMemoryLength += OmsPlusBlockUtilities2.SparseArrayGetSize(ifrForBlockTitle);
 				}
 				//can return null if no ifr is relevant for compile
 				using(Value ifrForBlockComment = ifrManager.GetIfrForBlockComment(this, ScalarValueType.Byte))
 				{
-					loadMemoryLength += OmsPlusBlockUtilities.SparseArrayGetSize(ifrForBlockComment);
+					loadMemoryLength += OmsPlusBlockUtilities2.SparseArrayGetSize(ifrForBlockComment);
 				}
 
 				//can return null if no ifr is relevant for compile
 				using(Value ifrForXrefInfo = ifrManager.GetIfrForXrefInfo(this, ScalarValueType.Byte))
 				{
-					loadMemoryLength += OmsPlusBlockUtilities.SparseArrayGetSize(ifrForXrefInfo);
+					loadMemoryLength += OmsPlusBlockUtilities2.SparseArrayGetSize(ifrForXrefInfo);
 				}
 
 				//can return null if no ifr is relevant for compile
-				byte[] identESData = OmsPlusBlockUtilities.GetIdentES(this, CoreObject);
+				byte[] identESData = OmsPlusBlockUtilities2.GetIdentES(this, CoreObject);
 				if(identESData != null)
 				{
 					identESLength = ifrManager.CompressByteArray(DictTypes.DTB_IDENTEXT, identESData).Length;
@@ -2739,19 +2740,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				//can return null if no ifr is relevant for compile
 				using(Value ifrForIntRefInfo = ifrManager.GetIfrForIntRefData(this, ScalarValueType.Byte))
 				{
-					loadMemoryLength += OmsPlusBlockUtilities.SparseArrayGetSize(ifrForIntRefInfo);
+					loadMemoryLength += OmsPlusBlockUtilities2.SparseArrayGetSize(ifrForIntRefInfo);
 				}
 
 				//can return null if no ifr is relevant for compile
 				using(Value ifrForNetworkComments = ifrManager.GetIfrForNetworkComments(this, ScalarValueType.Byte))
 				{
-					loadMemoryLength += OmsPlusBlockUtilities.SparseArrayGetSize(ifrForNetworkComments);
+					loadMemoryLength += OmsPlusBlockUtilities2.SparseArrayGetSize(ifrForNetworkComments);
 				}
 
 				//can return null if no ifr is relevant for compile
 				using(Value ifrForNetworkTitles = ifrManager.GetIfrForNetworkTitles(this, ScalarValueType.Byte))
 				{
-					loadMemoryLength += OmsPlusBlockUtilities.SparseArrayGetSize(ifrForNetworkTitles);
+					loadMemoryLength += OmsPlusBlockUtilities2.SparseArrayGetSize(ifrForNetworkTitles);
 				}
 
 				loadMemoryLength += ifrManager.GetIFRForInterfaceDescription(this).Length;
@@ -2759,7 +2760,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				//can return null if no ifr is relevant for compile
 				using(Value ifrForLineComments = ifrManager.GetIfrForLineComments(this, ScalarValueType.Byte))
 				{
-					loadMemoryLength += OmsPlusBlockUtilities.SparseArrayGetSize(ifrForLineComments);
+					loadMemoryLength += OmsPlusBlockUtilities2.SparseArrayGetSize(ifrForLineComments);
 				}
 
 				// The correction value is added last. It defaults to 0 when the expando attribute

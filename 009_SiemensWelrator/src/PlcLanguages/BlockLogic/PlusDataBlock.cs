@@ -33,6 +33,7 @@ using System.Linq;
 using System.Security;
 using System.Text;
 using System.Xml;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus;
 using DataBlockKind = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
@@ -1010,7 +1011,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					allExist += bodyDescription.SparseArrayGetSize();
 				}
 
-				byte[] identES = OmsPlusBlockUtilities.GetIdentES(this, CoreObject);
+				byte[] identES = OmsPlusBlockUtilities2.GetIdentES(this, CoreObject);
 				if (identES != null)
 				{
 					allExist += ifrManager.CompressByteArray(DictTypes.OMS_DICT_SERVERING, identES).Length;

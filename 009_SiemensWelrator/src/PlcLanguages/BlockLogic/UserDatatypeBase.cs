@@ -81,6 +81,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.Safety.Interfaces;
 using Siemens.Automation.OMSPlus;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus;
 
 using IExpandoAttributeAccess = Siemens.Welrator.PlcLanguages.BlockLogic.IExpandoAttributeAccess;
 using TargetGroup = Siemens.Welrator.Lang.Model.Blocks.TargetGroup;
@@ -1278,7 +1279,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 result += lineComments.SparseArrayGetSize(); // Size of Normalcomments in IFR
             }
             // The ES ident is counted at its compressed size, and only when one exists.
-            var byteArray = OmsPlusBlockUtilities.GetIdentES(this, CoreObject);
+            var byteArray = OmsPlusBlockUtilities2.GetIdentES(this, CoreObject);
 
             if (byteArray != null)
             {

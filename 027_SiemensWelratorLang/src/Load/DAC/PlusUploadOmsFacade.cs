@@ -154,7 +154,7 @@ namespace Siemens.Welrator.Lang.Load.DAC
             {
                return false;
             }
-            List<Siemens.Automation.OMSPlus.Managed.Object> childObjects = OmsPlusBlockUtilities.GetChildObjects(plcProgram.ObjectGuarded);
+            List<Siemens.Automation.OMSPlus.Managed.Object> childObjects = OmsPlusBlockUtilities2.GetChildObjects(plcProgram.ObjectGuarded);
             return childObjects.Any(childObject => childObject?.ClassObject.Name == "UDT");
          }
       }

@@ -1,3 +1,4 @@
+using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus;
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 {
     using BlockInterface.DOL.Services.MemoryLayoutSignature;
@@ -86,7 +87,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
             // place instead of failing inside GetAttributeValue.
             if (onlineBlock.GetVariable(new Aid(7733u), onlineAttributeValue).Succeeded)
             {
-                structureModifiedOnline = DateTimeExtensions.ConvertPLCToESTime((ulong)((Timestamp)OmsPlusBlockUtilities.GetAttributeValue(onlineBlock, 7733u)).Int64Value);
+                structureModifiedOnline = DateTimeExtensions.ConvertPLCToESTime((ulong)((Timestamp)OmsPlusBlockUtilities2.GetAttributeValue(onlineBlock, 7733u)).Int64Value);
             }
 
             // fallback if structure modified is not set (maybe w/ via iec symbols)
@@ -253,7 +254,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
         private static T GetOmsPlusBlockAttributeValue<T>(Object onlineBlock, Automation.OMSPlus.IDs.DB.Attribute_Ids attributeIds)
         {
             // Boxing to object first lets the untyped attribute value be cast to any requested T.
-            return (T)(object)OmsPlusBlockUtilities.GetAttributeValue(onlineBlock, (uint)attributeIds);
+            return (T)(object)OmsPlusBlockUtilities2.GetAttributeValue(onlineBlock, (uint)attributeIds);
         }
 
         /// <summary>
@@ -384,7 +385,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 
             // The online attribute is cast to bool, so it must be present and boolean or this
             // throws.
-            bool onlineAttributeChange = (bool)OmsPlusBlockUtilities.GetAttributeValue(onlineBlock, 2527u);
+            bool onlineAttributeChange = (bool)OmsPlusBlockUtilities2.GetAttributeValue(onlineBlock, 2527u);
 
             return !(onlineAttributeChange == offlineAttribute);
         }
@@ -440,7 +441,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
             // The offline retain flag is inverted to match the non-retain sense of the online
             // attribute.
             offlineNonRetainAttribute = !((IDataBlock)iecPlBlock).GetBlockAttribute(BlockAttribute.retain);
-            onlineNonRetainAttribute = (bool)OmsPlusBlockUtilities.GetAttributeValue(onlineBlock, OMsPlusAttributes.DB_RETAIN);
+            onlineNonRetainAttribute = (bool)OmsPlusBlockUtilities2.GetAttributeValue(onlineBlock, OMsPlusAttributes.DB_RETAIN);
 
             return !(onlineNonRetainAttribute == offlineNonRetainAttribute);
         }
@@ -490,7 +491,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
             bool onlineNonRetainAttribute = false;
 
             offlineNonRetainAttribute = !((IDataBlock)iecPlBlock).GetBlockAttribute(BlockAttribute.retain);
-            onlineNonRetainAttribute = (bool)OmsPlusBlockUtilities.GetAttributeValue(onlineBlock, OMsPlusAttributes.DB_RETAIN);
+            onlineNonRetainAttribute = (bool)OmsPlusBlockUtilities2.GetAttributeValue(onlineBlock, OMsPlusAttributes.DB_RETAIN);
 
             return !(onlineNonRetainAttribute == offlineNonRetainAttribute);
         }

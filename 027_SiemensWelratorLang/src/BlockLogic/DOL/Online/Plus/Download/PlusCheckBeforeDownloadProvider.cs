@@ -1040,7 +1040,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
                     if (onlineObject != null && onlineObject.ClassObject.IsClass(2574u))
                     {
                         object correctValue =
-                            OmsPlusBlockUtilities.GetAttributeValue(onlineObject,
+                            OmsPlusBlockUtilities2.GetAttributeValue(onlineObject,
                                                                     2555u);
                         if ((bool)correctValue)
                         {
@@ -1175,7 +1175,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 
                         if (sourceData != null && onlineObject != null && onlineObject.ClassObject.IsClass(2538u))
                         {
-                            var isLowLatenyValueObject = OmsPlusBlockUtilities.GetAttributeValue(onlineObject,
+                            var isLowLatenyValueObject = OmsPlusBlockUtilities2.GetAttributeValue(onlineObject,
                                                                     2528u);
                             if (isLowLatenyValueObject is bool isLowLateny)
                             {

@@ -33,6 +33,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.Online.OnlineReader;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus;
 using IConnectionService = Siemens.Welrator.Lang.Online.RequiredServices.IConnectionService;
 using Object = Siemens.Automation.OMSPlus.Managed.Object;
 
@@ -740,7 +741,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
             // converted to bool.
             return session.ProxyObjectRoot.GetObjectFromID(2u, ref controllerContainer)
                 .Succeeded
-                   && (bool)OmsPlusBlockUtilities.GetAttributeValue(controllerContainer, 2458u);
+                   && (bool)OmsPlusBlockUtilities2.GetAttributeValue(controllerContainer, 2458u);
         }
     }
 }

@@ -7,6 +7,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.LoaderInterface;
 using Siemens.Welrator.PlcLanguages.Internal.PlcLanguages.Platform;
 using Siemens.Welrator.PlcLanguages.Online;
 using Siemens.Welrator.PlcLanguages.ProgUnit.LoaderInterface;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
 {
@@ -229,7 +230,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
                         // to 2 are left out of the download.
                         if (parentRid.RID == 537u)
                         {
-                            int contentTypeAttributeValue = (int)OmsPlusBlockUtilities.GetAttributeValue(omsObject, 1503u);
+                            int contentTypeAttributeValue = (int)OmsPlusBlockUtilities2.GetAttributeValue(omsObject, 1503u);
                             if (!((contentTypeAttributeValue >= 0) && (contentTypeAttributeValue <= 2)))
                             {
                                 continue;

@@ -6,6 +6,7 @@ using Siemens.Welrator.PlcLanguages.Online;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
 {
@@ -68,7 +69,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
                 // marked as changing before any data is sent.
                 if (esConsistent == true)
                 {
-                    resNoError = this.SetResetESConsistent(OmsPlusBlockUtilities.ChangeOperation.Reset, false);
+                    resNoError = this.SetResetESConsistent(OmsPlusBlockUtilities2.ChangeOperation.Reset, false);
                     if (!resNoError)
                         return resNoError;
                 }
@@ -107,7 +108,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
                     return resNoError;
 
                 // Everything is done at the moment. Reset the ESConsistence!
-                resNoError = this.SetResetESConsistent(OmsPlusBlockUtilities.ChangeOperation.Reset, true);
+                resNoError = this.SetResetESConsistent(OmsPlusBlockUtilities2.ChangeOperation.Reset, true);
                 if (!resNoError)
                     return resNoError;
 

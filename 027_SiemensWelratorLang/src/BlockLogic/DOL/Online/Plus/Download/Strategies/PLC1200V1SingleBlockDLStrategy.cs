@@ -8,6 +8,7 @@ using Error = Siemens.Automation.OMSPlus.Managed.Error;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Online;
 using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
 {
@@ -204,7 +205,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
 
                 // Only attribute values 0 to 2 are downloaded; any other value skips the type
                 // without failing.
-                int downloadType = (int)OmsPlusBlockUtilities.GetAttributeValue(configType, 1503u);
+                int downloadType = (int)OmsPlusBlockUtilities2.GetAttributeValue(configType, 1503u);
                 if (downloadType < 0 || downloadType > 2)
                 {
                     continue;

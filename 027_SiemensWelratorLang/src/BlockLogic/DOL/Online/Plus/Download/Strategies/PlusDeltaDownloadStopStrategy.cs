@@ -12,6 +12,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus;
 using Object = Siemens.Automation.OMSPlus.Managed.Object;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies;
@@ -52,7 +53,7 @@ public class PlusDeltaDownloadStopStrategy : PlusDeltaDownloadStrategy
 			// partly loaded program.
 			if (OmsPlusBlockUtilitiesLoad.GetESConsistent(m_guardedPlcProgramFolder.ObjectGuarded))
 			{
-				retValue = SetResetESConsistent(OmsPlusBlockUtilities.ChangeOperation.SetFalse, false);
+				retValue = SetResetESConsistent(OmsPlusBlockUtilities2.ChangeOperation.SetFalse, false);
 				if (!retValue)
 				{
 					return retValue;
@@ -116,7 +117,7 @@ public class PlusDeltaDownloadStopStrategy : PlusDeltaDownloadStrategy
 			onlinePlusBlockService.ResumePLCEvents(LoadContext.LoadConnection.OnlineTarget);
 			// The flag is set back to consistent only after every step has succeeded. Any earlier
 			// return leaves it cleared.
-			retValue = SetResetESConsistent(OmsPlusBlockUtilities.ChangeOperation.SetFalse, true);
+			retValue = SetResetESConsistent(OmsPlusBlockUtilities2.ChangeOperation.SetFalse, true);
 			List<IPlusDownloadItem> feedBackDeleteDownloadItems = (from obj in LoadContextData.DownloadItems.Values
 				where IsFeedbackRelevantItem(obj) && obj.Action == PlusDownloadAction.DELETE
 				select obj).ToList();
@@ -556,7 +557,7 @@ public class PlusDeltaDownloadStopStrategy : PlusDeltaDownloadStrategy
 			{
 				return false;
 			}
-			int modePart = (int)OmsPlusBlockUtilities.GetAttributeValue(loggObject, 1503u);
+			int modePart = (int)OmsPlusBlockUtilities2.GetAttributeValue(loggObject, 1503u);
 			// Only configured types whose attribute 1503 value lies in the range 0 to 2 are
 			// downloaded. All other types in the list are passed over with no message.
 			if (modePart >= 0 && modePart <= 2)
@@ -809,13 +810,13 @@ public class PlusDeltaDownloadStopStrategy : PlusDeltaDownloadStrategy
 		return !targetCultureDownloadProvider.SetPLCProgramCultureAttribute(LoadContext.LoadConnection.ClientSession, m_guardedPlcProgramFolder).Failed;
 	}
 
-	internal virtual bool SetResetESConsistent(OmsPlusBlockUtilities.ChangeOperation setTo, bool consistent)
+	internal virtual bool SetResetESConsistent(OmsPlusBlockUtilities2.ChangeOperation setTo, bool consistent)
 	{
 		Error error = default(Error);
 		// SetFalse and SetBoth write the flag through the client session. SetTrue and SetBoth
 		// write it on the guarded program folder. Despite their names, these operations choose
 		// where the flag is written, while the consistent argument supplies the value.
-		if (setTo == OmsPlusBlockUtilities.ChangeOperation.SetFalse || setTo == OmsPlusBlockUtilities.ChangeOperation.SetBoth)
+		if (setTo == OmsPlusBlockUtilities2.ChangeOperation.SetFalse || setTo == OmsPlusBlockUtilities2.ChangeOperation.SetBoth)
 		{
 			error = OmsPlusBlockUtilities.SetESConsistent(LoadContext.LoadConnection.ClientSession, consistent);
 			if (!error.Succeeded)
@@ -824,7 +825,7 @@ public class PlusDeltaDownloadStopStrategy : PlusDeltaDownloadStrategy
 				return false;
 			}
 		}
-		if (setTo == OmsPlusBlockUtilities.ChangeOperation.SetTrue || setTo == OmsPlusBlockUtilities.ChangeOperation.SetBoth)
+		if (setTo == OmsPlusBlockUtilities2.ChangeOperation.SetTrue || setTo == OmsPlusBlockUtilities2.ChangeOperation.SetBoth)
 		{
 			error = OmsPlusBlockUtilities.SetESConsistent(ref m_guardedPlcProgramFolder, consistent);
 			if (!error.Succeeded)

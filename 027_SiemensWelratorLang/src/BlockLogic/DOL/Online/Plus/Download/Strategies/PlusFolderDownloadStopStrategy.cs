@@ -12,6 +12,7 @@ using Siemens.Welrator.PlcLanguages.Online;
 using Siemens.Welrator.Resources;
 using System;
 using System.Linq;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
 {
@@ -55,7 +56,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
                 /* { Start } Partial consistend device program download */
                 if ( OmsPlusBlockUtilitiesLoad.GetESConsistent( m_guardedPlcProgramFolder.ObjectGuarded ) )
                 {
-                    result = SetResetESConsistent( OmsPlusBlockUtilities.ChangeOperation.TrustAll, false );
+                    result = SetResetESConsistent( OmsPlusBlockUtilities2.ChangeOperation.TrustAll, false );
                     if ( !result )
                     {
                         return result;
@@ -120,7 +121,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
 
                 // Consistency is restored only after every request has succeeded; on any earlier
                 // return the program stays marked inconsistent.
-                result = SetResetESConsistent( OmsPlusBlockUtilities.ChangeOperation.TrustAll, true );
+                result = SetResetESConsistent( OmsPlusBlockUtilities2.ChangeOperation.TrustAll, true );
                 if ( !result )
                 {
                     return result;

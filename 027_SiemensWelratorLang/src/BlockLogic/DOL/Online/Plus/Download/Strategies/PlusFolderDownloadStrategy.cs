@@ -4,6 +4,7 @@ using Siemens.Welrator.Lang.Platform.DOLExternal;
 using Siemens.Welrator.Lang.SwTarget;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Online;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
 {
@@ -22,13 +23,13 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
         /// TrustOnline changes only the session flag, Ignore changes only the program folder, and
         /// TrustAll changes both, in that order.
         /// </summary>
-        internal virtual bool SetResetESConsistent( OmsPlusBlockUtilities.ChangeOperation setTo, bool consistent )
+        internal virtual bool SetResetESConsistent( OmsPlusBlockUtilities2.ChangeOperation setTo, bool consistent )
         {
             var ret = new Error();
 
             var pPlcES = LoadContext.LoadConnection.ClientSession;
 
-            if ( setTo == OmsPlusBlockUtilities.ChangeOperation.TrustOnline || setTo == OmsPlusBlockUtilities.ChangeOperation.TrustAll )
+            if ( setTo == OmsPlusBlockUtilities2.ChangeOperation.TrustOnline || setTo == OmsPlusBlockUtilities2.ChangeOperation.TrustAll )
             {
                 ret = OmsPlusBlockUtilities.SetESConsistent( pPlcES, consistent );
                 if ( !ret.Succeeded )
@@ -40,7 +41,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
             }
 
             // If TrustOnline failed, the method has already returned, so it never gets here.
-            if ( setTo == OmsPlusBlockUtilities.ChangeOperation.Ignore || setTo == OmsPlusBlockUtilities.ChangeOperation.TrustAll )
+            if ( setTo == OmsPlusBlockUtilities2.ChangeOperation.Ignore || setTo == OmsPlusBlockUtilities2.ChangeOperation.TrustAll )
             {
                 ret = OmsPlusBlockUtilities.SetESConsistent( ref m_guardedPlcProgramFolder, consistent );
                 if ( !ret.Succeeded )

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Welrator.PlcLanguages.Online;
+using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 {
@@ -220,7 +221,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
                 /* Get all objects of the PLCProgram, to get only the blocks
                    select only the "block rids" by using the filter attribute from OMSPlus and the
                    filter id list. */
-                List<Automation.OMSPlus.Managed.Object> children = Simatic.Lang.BlockLogic.DOL.Online.Plus.OmsPlusBlockUtilities.GetChildObjects(plcProgram.ObjectGuarded);
+                List<Automation.OMSPlus.Managed.Object> children = OmsPlusBlockUtilities2.GetChildObjects(plcProgram.ObjectGuarded);
                 foreach (Automation.OMSPlus.Managed.Object blockCandidate in children)
                 {
                     Automation.OMSPlus.Managed.Rid candidierRid = blockCandidate.ClassObject.RID;
@@ -319,7 +320,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
             for (int i = 0; i < 3; ++i)
             {
                 //special case of ES/GD : if ES is consistent, we return true
-                if (Simatic.Lang.BlockLogic.DOL.Online.Plus.OmsPlusBlockUtilities.GetESConsistent(ClientSession))
+                if (OmsPlusBlockUtilitiesLoad.GetESConsistent(ClientSession))
                 {
                     return true;
                 }
@@ -456,7 +457,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
                 if (error.Succeeded)
                 {
                     List<Automation.OMSPlus.Managed.Object> onlineBlocksCopy = new List<Automation.OMSPlus.Managed.Object>();
-                    List<Automation.OMSPlus.Managed.Object> children = Simatic.Lang.BlockLogic.DOL.Online.Plus.OmsPlusBlockUtilities.GetChildObjects(guardedPLCProgram.ObjectGuarded);
+                    List<Automation.OMSPlus.Managed.Object> children = OmsPlusBlockUtilities2.GetChildObjects(guardedPLCProgram.ObjectGuarded);
                     foreach (Automation.OMSPlus.Managed.Object blockCandidate in children)
                     {
                         if (blockCandidate.ClassObject.IsClass((uint)OnlineRid.PROXY_OF_OBDB))

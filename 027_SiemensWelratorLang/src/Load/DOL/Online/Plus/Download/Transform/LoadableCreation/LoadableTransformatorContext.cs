@@ -30,6 +30,7 @@ using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.LoadableCreation.Transformers;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus;
 
 namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.LoadableCreation
 {
@@ -131,7 +132,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Loadable
 
     public ulong GetTimestampForArea(string area) => 0;
 
-    public byte[] GetIdentES(ICoreObject? coreObj) => OmsPlusBlockUtilities.GetIdentES(IecplUtilities.GetIECPLObject(coreObj), coreObj);
+    public byte[] GetIdentES(ICoreObject? coreObj) => OmsPlusBlockUtilities2.GetIdentES(IecplUtilities.GetIECPLObject(coreObj), coreObj);
 
     public IList? GetConstantListForDownload(ICoreObject? controllerTarget) => (IList) null;
 

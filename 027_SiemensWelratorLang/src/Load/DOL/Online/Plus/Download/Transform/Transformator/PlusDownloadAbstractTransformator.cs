@@ -31,6 +31,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.Online;
 using Siemens.Welrator.PlcLanguages.Online;
 using Siemens.Welrator.PlcLanguages.Online.RidService;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus;
 using IecplUtilities = Siemens.Welrator.PlcLanguages.BlockLogic.IecplUtilities;
 using Ids = Siemens.Automation.OMSPlus.IDs.NativeObjects.Ids;
 using Object = Siemens.Automation.OMSPlus.Managed.Object;
@@ -1946,7 +1947,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transfor
 
         byte[] ILoadContextWithoutOms.GetIdentES(ICoreObject coreObj)
         {
-            return OmsPlusBlockUtilities.GetIdentES(coreObj.GetIECPLObject(), coreObj);
+            return OmsPlusBlockUtilities2.GetIdentES(coreObj.GetIECPLObject(), coreObj);
         }
 
         public DateTime GetDownloadTimestamp()
