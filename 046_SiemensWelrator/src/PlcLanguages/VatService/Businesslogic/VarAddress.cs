@@ -1,0 +1,489 @@
+namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
+{
+    using System;
+    using System.Collections;
+    using Siemens.Automation.ObjectFrame;
+    using Siemens.Welrator.Lang.CrossReference.DOLExternal;
+    using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+    using Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling;
+    using Siemens.Welrator.Lang.VatService.Businesslogic.Formatting;
+    using Siemens.Welrator.Lang.VatService.Businesslogic.OperandMarks;
+    using Siemens.Welrator.PlcLanguages.BlockLogic;
+    using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
+    using Siemens.Welrator.PlcLanguages.VatService.Exceptions;
+
+    /// <summary>
+    /// The address part of a watch or force table line (see <see cref="IVarAddress"/>): the operand the line
+    /// refers to, the strategy that turns it into address and tag strings (force tables of S7-300 and
+    /// S7-400 controllers show periphery accesses their own way), the debug data address the jobs use,
+    /// and the operand's force and modify marks in the controller. The printing counterpart is
+    /// VarAddressPrinting.
+    /// </summary>
+    internal class VarAddress : IVarAddress, IVarAddressInternal, IDisposable
+    {
+        #region Private member variables
+
+        private bool m_IsDisposed;
+        private bool m_IsDisposing;
+        private VarLine m_Line;
+        private readonly IValueFormatProvider m_FormatProvider;
+        private readonly OperandMarkChange m_OperandMarkChange;
+        private VarAddressHandlingBaseStrategy m_Strategy;
+        private IIdent m_Ident;
+        private ICoreObject m_Tag;
+        private IDebugDataAddress m_DebugDataAddress;
+        private IOperandMark m_OperandMark;
+        private bool m_HasDataBlockReference;
+
+        #endregion
+
+        #region Constructor and destructor
+
+        public VarAddress(VarLine line, IValueFormatProvider formatProvider, OperandMarkChange operandMarkChange)
+        {
+            if (line == null)
+            {
+                throw new VatServiceException("Cannot initialze the VarAddress object. The VarLine object could not be found.");
+            }
+            m_Line = line;
+            m_FormatProvider = formatProvider;
+            m_OperandMarkChange = operandMarkChange;
+        }
+
+        public void Dispose()
+        {
+            if (m_IsDisposed || m_IsDisposing)
+            {
+                return;
+            }
+            m_IsDisposing = true;
+            RemoveDataBlockReference();
+            ReleaseDebugDataAddress();
+            m_Strategy = null;
+            m_Ident = null;
+            m_Tag = null;
+            m_OperandMark = null;
+            m_Line = null;
+            m_IsDisposed = true;
+        }
+
+        internal bool IsDisposed
+        {
+            get { return m_IsDisposed; }
+        }
+
+        #endregion
+
+        #region Line, table and device
+
+        internal VarLine Line
+        {
+            get { return m_Line; }
+        }
+
+        IVarLine IVarAddress.Line
+        {
+            get { return m_Line; }
+        }
+
+        internal IVarTableInternal Table
+        {
+            get { return m_Line == null ? null : m_Line.Table; }
+        }
+
+        internal VatDevice VatDevice
+        {
+            get { return Table == null ? null : Table.Device as VatDevice; }
+        }
+
+        public IVatDevice GetDevice()
+        {
+            return Table == null ? null : Table.Device;
+        }
+
+        public string Device
+        {
+            get
+            {
+                IVatDevice device = GetDevice();
+                return device == null ? string.Empty : device.DeviceString;
+            }
+        }
+
+        /// <summary>
+        /// Force tables of S7-300 and S7-400 controllers get their own strategy; everything else the
+        /// default one. The strategy is chosen on first use, when the line belongs to its table.
+        /// </summary>
+        internal VarAddressHandlingBaseStrategy AddressHandlingStrategy
+        {
+            get
+            {
+                if (m_Strategy == null)
+                {
+                    m_Strategy = new VarAddressHandlingDefaultStrategy(this);
+                    IVatDevice device = GetDevice();
+                    if (Table != null && Table.IsForceTable && device != null && device.ControllerTarget != null)
+                    {
+                        var plcInfo = IecplUtilities.GetTargetInfo(device.ControllerTarget) as VELVOTROInfo;
+                        if (plcInfo != null && plcInfo.PlcScope == PlcScope.S7300)
+                        {
+                            m_Strategy = new VarAddressHandlingS7300ForceStrategy(this);
+                        }
+                        else if (plcInfo != null && plcInfo.PlcScope == PlcScope.S7400)
+                        {
+                            m_Strategy = new VarAddressHandlingS7400ForceStrategy(this);
+                        }
+                    }
+                }
+                return m_Strategy;
+            }
+        }
+
+        #endregion
+
+        #region Operand
+
+        public IIdent Ident
+        {
+            get { return m_Ident; }
+        }
+
+        /// <summary>
+        /// Null when the line has no operand or the ident is no storage.
+        /// </summary>
+        public ISimaticStorage Operand
+        {
+            get { return m_Ident as ISimaticStorage; }
+        }
+
+        /// <summary>
+        /// The cross reference location of the line's operand usage; null while the line has none.
+        /// </summary>
+        internal CrossRefLocation? XRefLocation { get; set; }
+
+        /// <summary>
+        /// The tag the operand refers to; null for operands without a tag (and when a textual
+        /// reference is set in place of the tag).
+        /// </summary>
+        internal ICoreObject Tag
+        {
+            get
+            {
+                if (m_Tag != null)
+                {
+                    return m_Tag;
+                }
+                var simpleAccess = Operand as ISimpleAccess;
+                if (simpleAccess == null || simpleAccess.TagRef.IsTRef)
+                {
+                    return null;
+                }
+                return simpleAccess.TagRef;
+            }
+        }
+
+        object IVarAddress.Tag
+        {
+            get { return Tag; }
+        }
+
+        public string Address
+        {
+            get { return AddressHandlingStrategy.Address; }
+        }
+
+        public string Symbol
+        {
+            get { return AddressHandlingStrategy.Symbol; }
+        }
+
+        public string OldSymbol
+        {
+            get { return AddressHandlingStrategy.OldSymbol; }
+        }
+
+        public bool IsValid { get; set; }
+
+        /// <summary>
+        /// True for operands that have no absolute address (optimized data), which jobs reach by
+        /// symbol only.
+        /// </summary>
+        public bool IsSymbolicAccessOnly
+        {
+            get { return Operand != null && string.IsNullOrEmpty(Operand.AbsDispString); }
+        }
+
+        /// <summary>
+        /// False only for the operand of a data block whose online counterpart is gone (its reference
+        /// was removed).
+        /// </summary>
+        public bool CanUseInOnlineJobs
+        {
+            get { return !(Operand is IGlobalAccess) || m_HasDataBlockReference; }
+        }
+
+        /// <summary>
+        /// The name of the data block of a data block operand ("DB"."member" gives DB); empty otherwise.
+        /// </summary>
+        public string DataBlockName
+        {
+            get
+            {
+                if (!(Operand is IGlobalAccess))
+                {
+                    return string.Empty;
+                }
+                string symbol = Symbol ?? string.Empty;
+                int end = symbol.StartsWith("\"", StringComparison.Ordinal) ? symbol.IndexOf('"', 1) : symbol.IndexOf('.');
+                string name = end > 0 ? symbol.Substring(0, end) : symbol;
+                return name.Trim('"');
+            }
+        }
+
+        public void SetTag(object tag)
+        {
+            if (tag is ICoreObject coreTag)
+            {
+                AddressHandlingStrategy.SetTag(coreTag);
+            }
+            else if (tag is Siemens.Automation.DomainServices.IBLTag blTag)
+            {
+                AddressHandlingStrategy.SetTag(blTag);
+            }
+            else
+            {
+                m_Tag = null;
+            }
+        }
+
+        public void SetIdent(IIdent ident)
+        {
+            AddressHandlingStrategy.SetIdent(ident);
+        }
+
+        public void SetAddressString(string str)
+        {
+            AddressHandlingStrategy.SetAddressString(str);
+        }
+
+        public void SetTagString(string str)
+        {
+            AddressHandlingStrategy.SetTagString(str);
+        }
+
+        public void SetIdentWithoutParsing(IIdent ident)
+        {
+            AddressHandlingStrategy.SetIdentWithoutParsing(ident);
+        }
+
+        public IIdent RecreateAsPeripheryAccessIfNeeded(IIdent ident, ref string str)
+        {
+            return AddressHandlingStrategy.RecreateAsPeripheryAccessIfNeeded(ident, ref str);
+        }
+
+        /// <summary>
+        /// Takes the operand the strategy parsed or was given, with the address or tag string the user
+        /// typed, and makes its debug data address.
+        /// </summary>
+        internal void SetOperandIdentInternal(IIdent ident, string addressString, string tagString)
+        {
+            m_Ident = ident;
+            m_Tag = null;
+            CreateDebugDataAddress();
+            IsValid = OperandValidation();
+        }
+
+        /// <summary>
+        /// Empties the address: no operand, tag or debug data address is left.
+        /// </summary>
+        internal void ClearContent()
+        {
+            RemoveDataBlockReference();
+            ReleaseDebugDataAddress();
+            m_Ident = null;
+            m_Tag = null;
+            IsValid = false;
+        }
+
+        public void DeleteIdent()
+        {
+            // The line's usage is taken from the operand's cross reference locations.
+            if (m_Ident != null && XRefLocation != null)
+            {
+                m_Ident.DeleteLocation(XRefLocation.Value.NetId, XRefLocation.Value.UId);
+            }
+            ClearContent();
+        }
+
+        public void RemoveDataBlockReference()
+        {
+            if (m_HasDataBlockReference && m_Line != null && Table != null)
+            {
+                Table.VarTableToDataBlockRelations.RemoveDataBlockVarLineReference(m_Line);
+            }
+            m_HasDataBlockReference = false;
+        }
+
+        public void AddDataBlockReference()
+        {
+            var globalAccess = Operand as IGlobalAccess;
+            if (globalAccess == null || Table == null)
+            {
+                return;
+            }
+#pragma warning disable 618
+            ICoreObject dataBlock = globalAccess.GetBlock();
+#pragma warning restore 618
+            if (dataBlock != null)
+            {
+                Table.VarTableToDataBlockRelations.AddVarLineToDataBlockReference(dataBlock, m_Line);
+                m_HasDataBlockReference = true;
+            }
+        }
+
+        public bool OperandValidation()
+        {
+            return Operand != null
+                && !VatValidationHelper.IsSyntaxErrorOperand(m_Ident)
+                && !VatValidationHelper.IsDataTypeErrorOperand(m_Ident, false);
+        }
+
+        public void UpdateTagReferenceUpdateBL()
+        {
+            AddDataBlockReference();
+        }
+
+        public void UpdateTagReferenceWrite()
+        {
+            RemoveDataBlockReference();
+            AddDataBlockReference();
+        }
+
+        #endregion
+
+        #region Debug data address and formats
+
+        public IDebugDataAddress DebugDataAddress
+        {
+            get { return m_DebugDataAddress; }
+            set { m_DebugDataAddress = value; }
+        }
+
+        /// <summary>
+        /// The debug data address is made only for well formed, correctly typed simple or data block
+        /// accesses, so the debug device never gets a faulty operand.
+        /// </summary>
+        public void CreateDebugDataAddress()
+        {
+            ReleaseDebugDataAddress();
+            IVatDevice device = GetDevice();
+            if (Operand == null || device == null || device.Device == null)
+            {
+                return;
+            }
+            if ((Operand is ISimpleAccess || Operand is IGlobalAccess)
+                && !VatValidationHelper.IsSyntaxErrorOperand(m_Ident)
+                && !VatValidationHelper.IsDataTypeErrorOperand(m_Ident, false))
+            {
+                m_DebugDataAddress = device.Device.CreateDataAddress((IOperand)Operand);
+            }
+        }
+
+        public Format GetDefaultFormat()
+        {
+            return m_DebugDataAddress == null ? default(Format) : m_DebugDataAddress.DefaultFormat;
+        }
+
+        public void UpdateDefaultFormat()
+        {
+            if (m_DebugDataAddress != null && m_Line != null)
+            {
+                m_Line.DefaultFormat = m_DebugDataAddress.DefaultFormat;
+            }
+        }
+
+        public IList SupportedFormats
+        {
+            get
+            {
+                return m_DebugDataAddress == null ? (IList)new Format[0] : (IList)m_DebugDataAddress.PossibleFormatList;
+            }
+        }
+
+        private void ReleaseDebugDataAddress()
+        {
+            if (m_DebugDataAddress != null)
+            {
+                m_DebugDataAddress.Dispose();
+                m_DebugDataAddress = null;
+            }
+        }
+
+        #endregion
+
+        #region Force and modify marks
+
+        /// <summary>
+        /// The operand's mark in the controller, read through the device for the current debug data
+        /// address.
+        /// </summary>
+        internal IOperandMark OperandMark
+        {
+            get
+            {
+                if (m_OperandMark == null && VatDevice != null)
+                {
+                    m_OperandMark = new OperandMark((IDebugMarkProvider)VatDevice, () => m_DebugDataAddress, m_OperandMarkChange);
+                }
+                return m_OperandMark;
+            }
+        }
+
+        private Marks Flag
+        {
+            get { return OperandMark == null ? Marks.None : OperandMark.Flag; }
+        }
+
+        /// <summary>
+        /// The strongest force mark: the operand itself, fully, or partly forced.
+        /// </summary>
+        public Marks MaxForceMark
+        {
+            get
+            {
+                Marks flag = Flag;
+                if ((flag & Marks.ForceSelf) != 0) return Marks.ForceSelf;
+                if ((flag & Marks.ForceFully) != 0) return Marks.ForceFully;
+                if ((flag & Marks.ForcePartly) != 0) return Marks.ForcePartly;
+                return Marks.None;
+            }
+        }
+
+        public bool IsForced
+        {
+            get { return MaxForceMark != Marks.None; }
+        }
+
+        /// <summary>
+        /// The strongest modify mark: the operand itself, fully, or partly modified.
+        /// </summary>
+        public Marks MaxModifyMark
+        {
+            get
+            {
+                Marks flag = Flag;
+                if ((flag & Marks.ModSelf) != 0) return Marks.ModSelf;
+                if ((flag & Marks.ModFully) != 0) return Marks.ModFully;
+                if ((flag & Marks.ModPartly) != 0) return Marks.ModPartly;
+                return Marks.None;
+            }
+        }
+
+        public bool IsModified
+        {
+            get { return MaxModifyMark != Marks.None; }
+        }
+
+        #endregion
+    }
+}
