@@ -24,7 +24,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
     /// services its devices, jobs and values share (TIS servers, feedback, settings, value formatting,
     /// the thread synchronizer). The services are loaded on first use.
     /// </summary>
-    internal class DebugService : DlcBase, IDebugService, IDebugSynchronizerProvider
+    public class DebugService : DlcBase, IDebugService, IDebugSynchronizerProvider
     {
         private readonly Dictionary<ICoreObject, DebugDevice> m_Devices = new Dictionary<ICoreObject, DebugDevice>();
         private readonly ITracer m_Tracer = new Tracer();

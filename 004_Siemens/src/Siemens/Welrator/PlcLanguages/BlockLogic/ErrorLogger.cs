@@ -205,6 +205,25 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             LogError(errorInfo.UId, errorInfo.HelpId, errorInfo.Params);
         }
 
+        /// <summary>
+        /// Logs a parser error by its number, with the message ids the parser's own logger uses:
+        /// numbers below 4096 as BL_PARSE_ and the number plus 4096 in hex, the others as their block
+        /// logic error; numbers without a message are dropped. The line number stands for the element.
+        /// </summary>
+        public void LogError(int yy_err_num, int lineNumber, params object[] yy_err_args)
+        {
+            string messageId;
+            if (yy_err_num < 4096)
+            {
+                messageId = "BL_PARSE_" + (yy_err_num + 4096).ToString("X");
+            }
+            else if (!BlockLogicErrorConverter.TryGetString((BlockLogicError)yy_err_num, out messageId))
+            {
+                return;
+            }
+            LogError(lineNumber, messageId, yy_err_args);
+        }
+
 		/// <summary>
 		/// Log general (not related to any network position) FL error message.
 		/// </summary>
