@@ -80,6 +80,30 @@ namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair.PartContainer
         #region Interface ISubPartsToDeleteCollector
 
         /// <summary>
+        /// Puts an invalid root part on the delete list. Its sub parts in this container are checked
+        /// for usages from elsewhere before they are deleted too (see AddPartsFromOtherContainer);
+        /// sub parts of other containers stay.
+        /// </summary>
+        /// <param name="currentPart">The invalid root part.</param>
+        public void CollectSubPartsToDelete(ICoreObject currentPart)
+        {
+            this.AddPartsToDeleteInCurrentContainer(currentPart);
+
+            ICoreObjectCollection subParts = this.CoreObjectExtensionWrapper.GetParts(currentPart);
+            if (subParts == null)
+            {
+                return;
+            }
+            foreach (ICoreObject subPart in subParts)
+            {
+                if (subPart != null && subPart != currentPart && subPart.GetParent() == this.PartContainer)
+                {
+                    this.AddPartsFromCurrentContainer(subPart);
+                }
+            }
+        }
+
+        /// <summary>
         /// Adds given valid part link in the current language container to the part delete list.
         /// </summary>
         /// <remarks>These parts are containment objects and can be deleted immediately.</remarks>

@@ -24,8 +24,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair.PartContainer
         /// </summary>
         private readonly PEHashSet<ICoreObject> m_PartsToDeleteCurrentContainer = new PEHashSet<ICoreObject>();
         /// <summary>
-        /// Nothing in this class adds to this set, so the merge only contributes what other code
-        /// places here.
+        /// Filled by CollectSubPartsToDelete with the sub parts that lie in other part containers.
         /// </summary>
         private readonly PEHashSet<ICoreObject> m_PartsToDeleteOtherContainers = new PEHashSet<ICoreObject>();
         private readonly ICheckAndRepairPartContainerServiceProvider m_CheckAndRepairPartContainerServiceProvider;
@@ -43,6 +42,37 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair.PartContainer
         #endregion Constructor
 
         #region Methods
+
+        /// <summary>
+        /// Puts an invalid root part on the delete list of this container; its sub parts that lie in
+        /// other part containers are queued for those (merged by AddPartsFromOtherContainer).
+        /// </summary>
+        /// <param name="currentPart">The invalid root part.</param>
+        public void CollectSubPartsToDelete(ICoreObject currentPart)
+        {
+            AddPartToDeleteInCurrentContainer(currentPart);
+
+            ICoreObjectCollection subParts = CoreObjectExtensionWrapper.GetParts(currentPart);
+            if (subParts == null)
+            {
+                return;
+            }
+            foreach (ICoreObject subPart in subParts)
+            {
+                if (subPart == null || subPart == currentPart)
+                {
+                    continue;
+                }
+                if (subPart.GetParent() == PartContainer)
+                {
+                    m_PartsToDeleteCurrentContainer.Add(subPart);
+                }
+                else
+                {
+                    m_PartsToDeleteOtherContainers.Add(subPart);
+                }
+            }
+        }
 
         /// <summary>
         /// Adds part to the list of parts which should be deleted in the current part container.
