@@ -34,6 +34,21 @@ namespace Siemens.Automation.FrameApplication.ViewManager
 
         System.Windows.Forms.Control IView.Control => Control as System.Windows.Forms.Control;
 
+        /// <summary>Set by the framework when it shows the view in a frame; a new frame is announced by OnViewFrameChanged.</summary>
+        IViewFrame IView.ViewFrame
+        {
+            get { return ViewFrame; }
+            set
+            {
+                IViewFrame previous = ViewFrame;
+                ViewFrame = value;
+                if (previous != value)
+                {
+                    OnViewFrameChanged(value, previous);
+                }
+            }
+        }
+
         public virtual bool CanClose()
         {
             return true;

@@ -9,5 +9,8 @@ namespace Siemens.Automation.FrameApplication
         void SetPayload(object payload);
         void SetDomainLogic(IViewDomainLogic domainLogic);
         Control Control { get; }
+
+        /// <summary>The frame (editor or tool window) that shows the view; the framework sets it when it opens the view.</summary>
+        IViewFrame ViewFrame { get; set; }
     }
 }

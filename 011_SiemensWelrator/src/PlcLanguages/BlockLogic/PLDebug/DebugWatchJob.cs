@@ -297,6 +297,46 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
         }
 
         /// <summary>
+        /// Writes the debug value to the data address at the trigger event, as AppendEmbeddedMonitor
+        /// reads one: only at the start or end of a classic cycle.
+        /// </summary>
+        /// <param name="dataAddress">A valid data address.</param>
+        /// <param name="location">Trigger to write the debug value.</param>
+        /// <param name="debugValue">The value to write.</param>
+        /// <returns>The result of the append operation.</returns>
+        public PLInterface.PLDebug.AppendJobResult AppendEmbeddedModify(PLInterface.PLDebug.IDebugDataAddress dataAddress, TriggerEvent location, PLInterface.PLDebug.IDebugValue debugValue)
+        {
+            if (dataAddress == null || debugValue == null)
+                return PLInterface.PLDebug.AppendJobResult.JobNotExisting;
+
+            if ((location != TriggerEvent.ClassicCycleBegin) && (location != TriggerEvent.ClassicCycleEnd))
+                return AppendJobResult.JobNotExisting;
+
+            if (m_EmbeddedValueList == null)
+                m_EmbeddedValueList = new DebugValueList();
+
+            TisServer.ITisDataAddress tisDataAddress = ((DebugDataAddress)dataAddress).GetTisDataAddressModify();
+
+            if (tisDataAddress == null || TisJob == null)
+                return AppendJobResult.JobNotExisting;
+
+            TisServer.TisResult tisRetVal = ((ITisWatchJob)TisJob).AppendEmbeddedModify(tisDataAddress, location, ((DebugValue)debugValue).TisValue);
+
+            if (tisRetVal != TisResult.TisOk)
+            {
+                if (tisRetVal == TisResult.TisErr_JobTypeWrong)
+                    return PLInterface.PLDebug.AppendJobResult.WrongJobType;
+                else
+                    return PLInterface.PLDebug.AppendJobResult.ErrValue;
+            }
+
+            ((DebugValue)debugValue).DataAddress = dataAddress;
+            m_EmbeddedValueList.Append((DebugValue)debugValue);
+
+            return AppendJobResult.Sucess;
+        }
+
+        /// <summary>
         /// Gets the entry point.
         /// </summary>
         public PLInterface.PLDebug.IDebugWatchPoint EntryPoint

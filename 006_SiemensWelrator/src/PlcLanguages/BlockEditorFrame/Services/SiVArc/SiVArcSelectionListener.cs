@@ -282,7 +282,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.SiVArc
 
         private class Dlc : ProxyDlcBase<IEditorSelectionListener>, IEditorSelectionListener
         {
-            event EventHandler<EditorLocalSelectionArgs> IEditorSelectionListener.SelectionChanged
+            public event EventHandler<EditorLocalSelectionArgs> SelectionChanged
             {
                 add { Implementation.SelectionChanged += value; }
                 remove { Implementation.SelectionChanged -= value; }
