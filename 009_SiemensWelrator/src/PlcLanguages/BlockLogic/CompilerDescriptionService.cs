@@ -2603,6 +2603,31 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         }
 
         /// <summary>
+        /// <see cref="ICompilerDescriptionService.GetIsIecplObjectSupported"/>. Asked once the block
+        /// itself is supported (GetIsBlockSupported): a block of a controller that this installation
+        /// does not support can be edited but neither downloaded nor uploaded. Standalone blocks are
+        /// not checked.
+        /// </summary>
+        public bool GetIsIecplObjectSupported(IBlockBase block, out ProhibitedActions prohibitedActions, out IMessageCell messageCell)
+        {
+            if (block == null)
+            {
+                throw new ArgumentNullException(nameof(block));
+            }
+
+            prohibitedActions = ProhibitedActions.None;
+            messageCell = null;
+
+            if (block.PLC.ControllerTarget == null || block.PLC.IsSupported)
+            {
+                return true;
+            }
+
+            prohibitedActions = ProhibitedActions.Download | ProhibitedActions.Upload;
+            return false;
+        }
+
+        /// <summary>
         /// <see cref="ICompilerDescriptionService.GetIsBlockSupported"/>.
         /// </summary>
         public bool GetIsBlockSupported(IBlockBase block, out string messageId, out MessageCellParameters parameters)

@@ -1,4 +1,5 @@
 using Siemens.Automation.CommonServices.Library;
+using Siemens.Automation.CommonServices.Library.Support.Instance;
 using Siemens.Automation.ObjectFrame;
 using System.Collections.Generic;
 
@@ -41,6 +42,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
         }
 
         protected abstract IInstanceDependencyProvider CreateInstanceDependencyProvider();
+
+        /// <summary>The support provider of the instance's kind (code block, user data type), made by the derived logic.</summary>
+        protected abstract IInstanceSupportProvider GetInstanceServiceProvider();
 
         protected abstract IEnumerable<IInstanceObject> PerformGetDependents();
 
