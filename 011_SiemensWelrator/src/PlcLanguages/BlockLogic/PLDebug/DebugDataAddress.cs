@@ -256,15 +256,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 		}
 
 		/// <summary>
-		/// Null when the address can be used by the job; otherwise the message why not. Registers can only
-		/// be read, so they are not fit for modify and force jobs.
+		/// Null when the address can be used by the job; otherwise the message why not: registers can be
+		/// read, but not forced. The message is shown in the status bar when <paramref name="logMessage"/> is set.
 		/// </summary>
 		internal IMessageCell IsFitForJob(JobType jobType, bool logMessage)
 		{
-			bool writing = jobType == JobType.Modify || jobType == JobType.Force || jobType == JobType.SmallForce || jobType == JobType.UnSyncModify;
-			if (writing && Register != RegisterMask.None)
+			bool forcing = jobType == JobType.Force || jobType == JobType.SmallForce;
+			if (forcing && Register != RegisterMask.None)
 			{
-				return Device.DebugService.FeedbackContext.Log("FeedbackBlocklogic", "BL_DEBUG_ADDRESS_NOT_FIT", logMessage ? DisplayStrategy.Status : DisplayStrategy.None);
+				return Device.DebugService.FeedbackContext.Log("FeedbackBlocklogic", "BL_CANNOT_FORCE", logMessage ? DisplayStrategy.StatusBar : DisplayStrategy.None, null);
 			}
 			return null;
 		}

@@ -89,7 +89,7 @@ namespace Siemens.Welrator.Lang.Infrastructure.DOL.AutoLoad
         private void Add(ICoreObject root, MemberID memberId, IMember member, BlockInterfaceNotificationChangeTypes changeTypes)
         {
             ChangeTypes |= changeTypes;
-            m_ChangedMembers.Add(new MemberChange(root, new MSDMemberId(memberId.IdPath, memberId.Indices), member as IStructureItem, changeTypes));
+            m_ChangedMembers.Add(new MemberChange(root, new MSDMemberId(memberId.IdPathArray, memberId.IndicesArray), member as IStructureItem, changeTypes));
         }
 
         private static BlockInterfaceNotificationChangeTypes ToChangeTypes(MemberProperty changedProperty)
