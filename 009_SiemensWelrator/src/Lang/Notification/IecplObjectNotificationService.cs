@@ -18,7 +18,7 @@ namespace Siemens.Welrator.Lang.Notification
      DlcComponent(Id_string = ComponentServicesCommon.Notification.IecplObjectNotificationService,
          FriendlyName = nameof(IIecplObjectNotificationService), Version = "0.1.0.0")]
     [DlcObserves(ComponentServicesCommon.Platform.IProjectLifecycle)]
-    internal class IecplObjectNotificationService : AbstractDlc, IIecplObjectNotificationServiceInternal
+    internal partial class IecplObjectNotificationService : AbstractDlc, IIecplObjectNotificationServiceInternal
     {
         private IMetaNotificationBroker m_Broker;
         private IecplObjectNotificationConverter m_NotificationConverter;
