@@ -319,6 +319,39 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
         }
 
+        /// <summary>
+        /// The system folder of the given kind below the controller target, or below the given software unit; null where
+        /// there is none. The system resources (system blocks) lie in the program blocks folder, the system library blocks
+        /// (program resources) in them, and the system data types in the data types folder.
+        /// </summary>
+        public ICoreObject GetFolder(SplFolder folder, ISwUnit belowUnit = null)
+        {
+            ICoreObject folderParent = belowUnit == null ? ControllerTarget : belowUnit.GetService(typeof(ICoreObject)) as ICoreObject;
+            if (folderParent == null)
+            {
+                return null;
+            }
+            switch (folder)
+            {
+                case SplFolder.ProgramBlocks:
+                    return folderParent.GetIepclFolder("ProgramBlocksFolder", false);
+                case SplFolder.DataTypes:
+                    return folderParent.GetIepclFolder("ControllerDataTypeFolder", false);
+                case SplFolder.TechnologicalObjects:
+                    return folderParent.GetIepclFolder("TechnologicalParamFolder", false);
+                case SplFolder.Units:
+                    return folderParent.GetIepclFolder("ProgramUnitsFolder", false);
+                case SplFolder.SystemResources:
+                    return GetFolder(SplFolder.ProgramBlocks, belowUnit)?.FindBySubType(FolderData.AggregatedElements, "SystemBlocksFolder");
+                case SplFolder.SystemLibraryBlocks:
+                    return GetFolder(SplFolder.SystemResources, belowUnit)?.FindBySubType(FolderData.AggregatedElements, "ProgramResourcesFolder");
+                case SplFolder.SystemResourcesDatatypes:
+                    return GetFolder(SplFolder.DataTypes, belowUnit)?.FindBySubType(FolderData.AggregatedElements, "SystemDataTypeFolder");
+                default:
+                    throw new ArgumentOutOfRangeException(nameof(folder));
+            }
+        }
+
         public ICoreObject? ProgramBlocksFolder => m_ProgramBlocksFolder ?? (m_ProgramBlocksFolder = GetFolder(SplFolder.ProgramBlocks, null));
 
         public ICoreObject? ProgramInfo => m_ProgramInfo ?? (this.m_ProgramInfo = this.ProgramBlocksFolder?.GetFirstLinkedObject(ProgramInformationSourceData.InRelations.FolderData2ProgramInformationSourceData));

@@ -1,18 +1,34 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
+using Siemens.Automation.Basics;
+using Siemens.Automation.CommonServices;
+using Siemens.Automation.CommonServices.SettingsService;
+using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Model;
+using Siemens.Welrator.Lang.VatService.ApplicationServices;
+using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
+using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Siemens.Welrator.PlcLanguages.VatService.Businesslogic;
+using Siemens.Welrator.PlcLanguages.VatService.Businesslogic.StorageHandling;
 
 namespace Siemens.Welrator.PlcLanguages.VatService
 {
   /// <summary>
   /// The watch and force table service of a project (loaded as "PlcLanguages.VatService"): it
   /// keeps one device per controller target, through which the tables of that target run their
-  /// jobs, and hands out the device's force table.
+  /// jobs, hands out the device's force table, and keeps the tables it opened.
   /// </summary>
-  internal class VatService : IVatService
+  internal class VatService : DlcBase, IVatService
   {
     private readonly List<IVatDevice> m_VatDevices = new List<IVatDevice>();
+    private readonly IDictionary<ICoreObject, IVarTable> m_OpenedVarTables = new Dictionary<ICoreObject, IVarTable>();
+    private SettingsProvider m_SettingsProvider;
+    private VatCoreObjectFactory m_CoreObjectFactory;
+    private string m_LastSavedVatName;
 
     /// <summary>
     /// The devices of the controller targets whose tables were opened.
@@ -21,6 +37,67 @@ namespace Siemens.Welrator.PlcLanguages.VatService
     {
       get { return m_VatDevices; }
     }
+
+    /// <summary>
+    /// The mnemonic and the user interface language, from the application's settings.
+    /// </summary>
+    private SettingsProvider Settings
+    {
+      get { return m_SettingsProvider ?? (m_SettingsProvider = new SettingsProvider(GetCommonService<ISettingsService>())); }
+    }
+
+    /// <summary>
+    /// Creates the table objects in the project the service works in.
+    /// </summary>
+    private VatCoreObjectFactory CoreObjectFactory
+    {
+      get { return m_CoreObjectFactory ?? (m_CoreObjectFactory = new VatCoreObjectFactory(WorkingContext)); }
+    }
+
+    public Mnemonic CurrentMnemonic
+    {
+      get { return Settings.CurrentMnemonic; }
+    }
+
+    public CultureInfo CurrentGuiLanguage
+    {
+      get { return Settings.CurrentGuiLanguage; }
+    }
+
+    public event EventHandler<SettingChangedEventArgs> MnemonicChangedEventBussinessLogic
+    {
+      add { Settings.MnemonicChangedEventBussinessLogic += value; }
+      remove { Settings.MnemonicChangedEventBussinessLogic -= value; }
+    }
+
+    public event EventHandler<SettingChangedEventArgs> MnemonicChangedEvent
+    {
+      add { Settings.MnemonicChangedEvent += value; }
+      remove { Settings.MnemonicChangedEvent -= value; }
+    }
+
+    public IDebugService DebugService
+    {
+      get { return GetCommonService<IDebugService>(); }
+    }
+
+    public IFeedbackService FeedbackService
+    {
+      get { return GetCommonService<IFeedbackService>(); }
+    }
+
+    /// <summary>
+    /// The default language of the project the service works in.
+    /// </summary>
+    public CultureInfo CurrentProjectLanguage
+    {
+      get { return CoreObjectFactory.CurrentProjectLanguage; }
+    }
+
+    /// <summary>
+    /// The arguments the access control of the tables was last set with.
+    /// </summary>
+    internal NameObjectCollection AccessControlArguments { get; private set; }
 
     /// <summary>
     /// The device of the given controller target; null if none of its tables was opened.
@@ -49,6 +126,80 @@ namespace Siemens.Welrator.PlcLanguages.VatService
     {
       IVatDevice device = GetVatDevice(controllerTarget);
       return device == null ? null : device.GetActiveForceTable();
+    }
+
+    /// <summary>
+    /// Creates a watch table of the given name (made unique) below the parent, opens it and
+    /// remembers its name as the last one stored.
+    /// </summary>
+    public IVarTable NewTable(ICoreObject parent, string tableName, NameObjectCollection initialArguments)
+    {
+      if (parent == null)
+      {
+        throw new ArgumentNullException("parent");
+      }
+      ICoreObject tableObject = CoreObjectFactory.CreateVarTableData(parent, tableName, initialArguments);
+      var table = new VarTableModifyExtension(this, new VarTableStorage(tableObject, null));
+      m_OpenedVarTables[tableObject] = table;
+      m_LastSavedVatName = tableObject.GetName();
+      return table;
+    }
+
+    /// <summary>
+    /// A watch table of the controller target that lives only in memory and is never stored.
+    /// </summary>
+    public IVarTable CreateVirtualVarTable(ICoreObject controllerTarget, string tableName = null, string author = null)
+    {
+      if (controllerTarget == null)
+      {
+        throw new ArgumentNullException("controllerTarget");
+      }
+      return new VarTableModifyExtension(this, new VarTableVirtualStorage(controllerTarget, tableName, author ?? string.Empty));
+    }
+
+    /// <summary>
+    /// The name of the table NewTable stored last; null before any.
+    /// </summary>
+    public string GetLastSavedVatName()
+    {
+      return m_LastSavedVatName;
+    }
+
+    /// <summary>
+    /// Tells every opened table that the properties dialog was cancelled: the tags and data
+    /// blocks may have changed meanwhile, so the tables update their lines as after an ident change.
+    /// </summary>
+    public void NotifyShowPropertiesCanceledToAllOpenTables()
+    {
+      foreach (IVarTable table in new List<IVarTable>(m_OpenedVarTables.Values))
+      {
+        (table as VarTableBase)?.SpecialUpdateOfVarLinesAfterIdentChangedEvent();
+      }
+    }
+
+    /// <summary>
+    /// Watch and force tables belong to the controller targets.
+    /// </summary>
+    public bool IsAvailableFor(ICoreObject offlineControllerTarget)
+    {
+      return offlineControllerTarget != null && offlineControllerTarget.IsTypeOf(S7ControllerTargetData.FullName);
+    }
+
+    /// <summary>
+    /// The opened table of the given table object; null if the service did not open it.
+    /// </summary>
+    public IVarTable GetOpenedVarTable(ICoreObject coreObject)
+    {
+      if (coreObject == null)
+      {
+        throw new ArgumentNullException("coreObject");
+      }
+      return m_OpenedVarTables.TryGetValue(coreObject, out IVarTable table) ? table : null;
+    }
+
+    public void SetAccessControl(NameObjectCollection arguments)
+    {
+      AccessControlArguments = arguments;
     }
   }
 }

@@ -6,6 +6,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 
 namespace Siemens.Welrator.Lang.Online.Adapters.Connectivity.CardReaders
 {
+  using Siemens.Automation.DomainServices;
   using Siemens.Automation.ObjectFrame;
   using Siemens.Welrator.Lang.Online.DomainModel;
   using Siemens.Welrator.Lang.Online.RequiredServices;
@@ -50,6 +51,33 @@ namespace Siemens.Welrator.Lang.Online.Adapters.Connectivity.CardReaders
       m_ConnectionService = connectionService;
       m_DataProviderFactory = dataProviderFactory;
       m_TargetInfoCache = targetInfoCache;
+    }
+
+    /// <summary>
+    /// Connects through the decorated service, then reads the Target-Version Info of the card over the new session into
+    /// the cache. Without that info the connection is closed again and the connect fails.
+    /// </summary>
+    public ConnectResult TryConnect(ISwControllerTarget target, bool useImplicitlyTrustedConnection, out IConnectionSurrogate connection)
+    {
+      ConnectResult connectResult = m_ConnectionService.TryConnect(target, useImplicitlyTrustedConnection, out connection);
+      if (!connectResult.IsSuccess)
+      {
+        return connectResult;
+      }
+
+      ICoreObject targetCoreObject = ((ICoreObjectConvertible)target).ToCoreObject();
+      if (connection is IPlusCardReaderConnectionSurrogate cardReaderConnection && m_TargetInfoCache is ITargetInfoCacheInternal targetInfoCache)
+      {
+        targetInfoCache.UpdateData(targetCoreObject, m_DataProviderFactory.CreateTargetInfoDataProvider(targetCoreObject, cardReaderConnection.ClientSession));
+      }
+
+      if (!ValidateCardContent(targetCoreObject))
+      {
+        m_ConnectionService.Close(connection);
+        connection = null;
+        return new ConnectResult(OnlineErrorState.Failure);
+      }
+      return connectResult;
     }
 
     /// <inheritdoc cref="IConnectionService.Close"/>

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Siemens.Automation.DomainObject;
 using Siemens.Automation.DomainObject.ObjectFrameLegacy;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.Lang.SwTarget.Core.LegacyInternal;
 using Siemens.Welrator.Lang.SwTarget.DOLExternal;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
@@ -41,6 +43,14 @@ namespace Siemens.Welrator.Lang.SwTarget.PeDomainObject.Legacy
         #endregion
 
         #region Methods
+        /// <summary>
+        /// The controller targets convert into the supported roles (an <see cref="ISplSwTarget"/>).
+        /// </summary>
+        public IEnumerable<ICoreToDomainObjectDescription> Descriptions
+        {
+            get { yield return new CoreToDomainObjectDescription(S7ControllerTargetData.TypeId, s_SupportedTypes.ToArray()); }
+        }
+
         /// <summary>
         /// Try to create a corresponding domain object for a core object, according to the specified role.
         /// </summary>

@@ -18,6 +18,26 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Classic.Transform
             this.m_Transformator = transformator;
         }
 
+        /// <summary>
+        /// The step of the upload that depends on the kind of block: a block made from a library element gets the
+        /// element's library part as its library instance (the transformator then copies the block from the library).
+        /// </summary>
+        public virtual Automation.OMSPlus.Managed.Error AStoES(IOamBlock asObject, PL.BlockLogic.Online.IInitializationData esInitializer)
+        {
+            var error = default(Automation.OMSPlus.Managed.Error);
+            if (asObject == null || esInitializer == null)
+            {
+                error.CompleteCode = -3L;
+                return error;
+            }
+            var libraryService = PL.Utilities.Toolbox.CoreExtensions.GetCommonService<PL.PLInternal.VELVOTROLibraryServiceInternal>(this.transformator.Target);
+            if (esInitializer.LibraryInstance == null && libraryService != null)
+            {
+                esInitializer.LibraryInstance = FindLibraryElementPart(libraryService, asObject);
+            }
+            return error;
+        }
+
         internal virtual ICoreObject FindLibraryElementPart(PL.PLInternal.VELVOTROLibraryServiceInternal libraryService,
             IOamBlock asObject)
         {

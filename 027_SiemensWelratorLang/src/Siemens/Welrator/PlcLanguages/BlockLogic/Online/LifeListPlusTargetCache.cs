@@ -987,6 +987,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
       return new OnlineRid(0U);
     }
 
+    /// <summary>
+    /// Creates the core block of a block of the controller from the block's source data; the callback gets the new
+    /// block (or null) before it is returned. The online cache also maps the block's tag types.
+    /// </summary>
+    protected virtual ICoreObject Internal_CreateOnlineCoreBlock(OmspBlock onlineBlock, Action<ICoreObject> callbackForCreatedBlock)
+    {
+      var coreBlockSourceData = this.IWorkingContext.SplService.Create<Online.Plus.IOnlineCoreBlockSourceData>();
+      CoreBlockSourceData.Deserialize(onlineBlock, coreBlockSourceData, null);
+      ICoreObject createdOnlineCoreObject = this.CreateCoreObject(coreBlockSourceData, true, null, null);
+      callbackForCreatedBlock(createdOnlineCoreObject);
+      return createdOnlineCoreObject;
+    }
+
     protected ICoreObject UpdateDictionary(
       int onlineId,
       OmspBlock omspBlock,
