@@ -82,6 +82,9 @@ namespace Siemens.Welrator.OPC
                 Undefined = -1,
 
                 UA = 0,
+                // The OPC UA namespace under its other names.
+                Standard = UA,
+                OpcUaSpecificationAndDiscoveryServer = UA,
                 LocalServer = 1,
                 UADI = 2,
                 Siemens = 3,
@@ -144,7 +147,11 @@ namespace Siemens.Welrator.OPC
         {
             None,
             ToBeExported,
-            AlreadyExported
+            AlreadyExported,
+            // Not decided yet: no alias is written for such a node.
+            Default,
+            // Written at the end of the export unless something wrote it before (the PLC node).
+            ToBeChecked
         }
 
         internal const int DefaultValueRank = -1;                   // Not an array
