@@ -8,6 +8,18 @@ namespace Tests
     public class HmiTests
     {
         [Fact]
+        public void DlcsJobAttachesTheSnapInsToTheProjectContextAndGivesNoneForANameNoSnapInHolds()
+        {
+            string result = Host.Run("hmi-dlcs", ".Transfer.ITransferManager", "Siemens.Welrator.Hmi.Utah.Tag.TagManager");
+
+            Assert.Contains("DLC classes: 0, attached by the start: 0", result);
+            Assert.Contains("  TransferSnapIn: attached for ITransferManager, context the project's snap-in context", result);
+            Assert.Contains("  AppTransferSnapIn: attached for IAppTransferManager, context the project's snap-in context", result);
+            Assert.Contains(".Transfer.ITransferManager: Siemens.Welrator.Hmi.Utah.Transfer.TransferSnapIn", result);
+            Assert.Contains("Siemens.Welrator.Hmi.Utah.Tag.TagManager: no snap-in", result);
+        }
+
+        [Fact]
         public void ValueAxisJobTakesARangeAndRefusesAReversedOne()
         {
             string valid = Host.Run("hmi-value-axis", "0", "100", "25");

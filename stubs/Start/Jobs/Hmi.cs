@@ -3,19 +3,79 @@
 // text list file; the structures' name rule (083) checks names of user data types. The project, its managers and the screens are no part here: the jobs use the
 // group's objects and readers on their own.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using Siemens.Automation.Basics;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
+using Siemens.Welrator.Hmi.Utah.Framework;
 using Siemens.Welrator.Hmi.Utah.Tag;
 using Siemens.Welrator.Hmi.Utah.Text;
 using Siemens.Welrator.Hmi.Utah.ValueAxis;
+using Start.Entries;
 
 namespace Start.Jobs
 {
     static class Hmi
     {
+        [Job("hmi-dlcs", "[NAME...] - the group's DLC classes that the start created and attached (the group has none: its entry classes are snap-ins), then its snap-ins as the group's own service container starts them: "
+            + "each is created and attached to the project's snap-in context by its snap-in host, or the reason it was not created is given; each NAME (a full type name, or one relative to Siemens.Welrator.Hmi.Utah) is then asked of the host, and one that is no snap-in it holds gives none")]
+        static string Dlcs(string[] args)
+        {
+            Type[] types = Host.Types(typeof(SnapInHost).Assembly).ToArray();
+            var lines = new List<string>();
+            Type[] dlcs = types.Where(t => t.IsClass && !t.IsAbstract && (typeof(IDlc).IsAssignableFrom(t) || t.GetCustomAttribute<DlcServiceIdAttribute>(false) != null)).ToArray();
+            lines.Add($"DLC classes: {dlcs.Length}, attached by the start: {dlcs.Count(Host.Entries.ContainsKey)}");
+            foreach (Type type in dlcs.Where(t => Dlc.Failed.ContainsKey(t.FullName)))
+            {
+                lines.Add($"  {type.Name}: not loaded, {Dlc.Failed[type.FullName].Message}");
+            }
+            // The project's contexts: the snap-in context over its manager context, and the snap-in host of it.
+            var context = new SnapInContext(null, null, new Context(null, null));
+            var host = new SnapInHost(context);
+            context.AddService(typeof(ISnapInHost), host);
+            // The frame's resource manager (menus and tool bars of the snap-ins), a service of the context.
+            context.AttachServices(new ArrayList { new ServiceStartupEntry(typeof(Siemens.Welrator.Hmi.Utah.Framework.Resources.ResourceManager)) }, true);
+            Type[] snapIns = types.Where(t => t.IsClass && !t.IsAbstract && typeof(ISnapIn).IsAssignableFrom(t) && typeof(SnapInBase).IsAssignableFrom(t)).OrderBy(t => t.Name).ToArray();
+            host.AttachServices(new ArrayList(snapIns.Select(t => new ServiceStartupEntry(t)).ToArray()), true);
+            lines.Add($"snap-ins: {snapIns.Length}");
+            // What each snap-in took responsibility for when attached: the types the host holds it under.
+            var held = host.GetTypesFullName().Cast<string>().Select(key => new { key, snapIn = host.GetSnapIn(key, LoadOptions.DoNotForceLoad) }).Where(h => h.snapIn != null).ToArray();
+            foreach (Type type in snapIns)
+            {
+                var mine = held.Where(h => h.snapIn.GetType() == type).ToArray();
+                lines.Add(mine.Length > 0
+                    ? $"  {type.Name}: attached for {string.Join(", ", mine.Select(h => h.key.Substring(h.key.LastIndexOf('.') + 1)))}, context {(mine[0].snapIn.Context == context ? "the project's snap-in context" : "none")}"
+                    : $"  {type.Name}: not attached, {NotCreated(type)}");
+            }
+            foreach (string name in args)
+            {
+                ISnapIn snapIn = host[name];
+                lines.Add($"{name}: {(snapIn == null ? "no snap-in" : snapIn.GetType().FullName)}");
+            }
+            host.DetachServices();
+            return string.Join(Environment.NewLine, lines);
+        }
+
+        /// <summary>Why the service container created no snap-in of the type (it logs what the constructor threw): the constructor is run again for its exception.</summary>
+        static string NotCreated(Type type)
+        {
+            try
+            {
+                Activator.CreateInstance(type);
+                return "it took responsibility for no type the host holds";
+            }
+            catch (TargetInvocationException e)
+            {
+                MethodBase thrower = new System.Diagnostics.StackTrace(e.InnerException).GetFrames()?.Select(f => f.GetMethod())
+                    .FirstOrDefault(m => m?.DeclaringType?.Assembly == type.Assembly);
+                return $"{e.InnerException.GetType().Name} in {thrower?.DeclaringType?.Name}.{thrower?.Name}: {e.InnerException.Message.Split('\n')[0].Trim()}";
+            }
+        }
+
         [Job("hmi-value-axis", "START END INTERVAL - makes a y value axis of an XY trend view with the range and tick interval and prints whether the axis takes each (a start not below the end, or an interval not within the range, is refused with its reason) and the limits it edits them within")]
         static string ValueAxis(string[] args)
         {

@@ -12,7 +12,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// handles the commands routed to it. Names, icons and visibility of its types can be given by
 	/// overriding.
 	/// </summary>
-	public abstract partial class SnapInBase : ISnapIn
+	public abstract partial class SnapInBase : ISnapIn, ILoadable
 	{
 		protected SnapInBase()
 		{
