@@ -76,6 +76,40 @@ namespace Start.Jobs
             }
         }
 
+        [Job("hmi-tag", "PROPERTY=VALUE... - makes an HMI tag and gives it each value in turn as a user's input: the tag checks it (e.g. ArrayCount 1 to 5000, and 1 where the tag can't be an array; "
+            + "with LinearScaling=true the scaling values ScalingOSLow/High, ScalingASLow/High within the float range) and takes it, or refuses it with its reason; the limits it edits the property within are printed")]
+        static string Tag(string[] args)
+        {
+            if (args.Length == 0 || args.Any(a => !a.Contains("=")))
+            {
+                throw new ArgumentException("usage: hmi-tag PROPERTY=VALUE...");
+            }
+            var tag = new HmiTag();
+            var lines = new List<string>();
+            foreach (string arg in args)
+            {
+                string property = arg.Substring(0, arg.IndexOf('='));
+                string text = arg.Substring(property.Length + 1);
+                Type type = typeof(HmiTag).GetProperty(property)?.PropertyType;
+                if (type == null || !(type == typeof(string) || type.IsPrimitive || type.IsEnum))
+                {
+                    throw new ArgumentException($"a tag has no property {property} that takes a value written out");
+                }
+                object value = type.IsEnum ? Enum.Parse(type, text, true) : Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+                bool valid = tag.IsValid(property, value, out MultiLanguageStringData reason,
+                    ValidationScenario.UserInput | ValidationScenario.IsChanged | ValidationScenario.ReasonRequested | ValidationScenario.ExceptionInQuietMode);
+                if (valid)
+                {
+                    tag.SetProperty(property, value);
+                }
+                string why = reason?.Arguments?.Length > 0
+                    ? string.Format(CultureInfo.InvariantCulture, "{0} ({1})", reason, string.Join(" to ", reason.Arguments.Select(a => Convert.ToString(a, CultureInfo.InvariantCulture))))
+                    : Convert.ToString(reason, CultureInfo.InvariantCulture);
+                lines.Add(string.Format(CultureInfo.InvariantCulture, "{0}={1}: {2} (limits {3})", property, text, valid ? "taken" : "refused: " + why, Limits(tag.GetUserInputConstraints(property))));
+            }
+            return string.Join(Environment.NewLine, lines);
+        }
+
         [Job("hmi-value-axis", "START END INTERVAL - makes a y value axis of an XY trend view with the range and tick interval and prints whether the axis takes each (a start not below the end, or an interval not within the range, is refused with its reason) and the limits it edits them within")]
         static string ValueAxis(string[] args)
         {
