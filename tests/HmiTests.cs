@@ -33,6 +33,19 @@ namespace Tests
         }
 
         [Fact]
+        public void ColorDialogJobWorksOutTheHueOfTheValuesSetAndGivesTheColourOnOk()
+        {
+            string result = Host.Run("hmi-color-dialog", "0", "128", "300", "200");
+
+            Assert.Contains("dialog 'Color dialog' shown, tabs Standart, User", result);
+            Assert.Contains("  B 300: refused by the box", result);
+            Assert.Contains("  G: 128 (0 to 255)", result);
+            Assert.Contains("  Hue: 80 (0 to 239)", result);
+            Assert.Contains("  Lum: 60 (0 to 240)", result);
+            Assert.EndsWith("OK pressed: colour R 0 G 128 B 1", result);
+        }
+
+        [Fact]
         public void ValueAxisJobTakesARangeAndRefusesAReversedOne()
         {
             string valid = Host.Run("hmi-value-axis", "0", "100", "25");

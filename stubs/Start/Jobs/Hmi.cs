@@ -110,6 +110,92 @@ namespace Start.Jobs
             return string.Join(Environment.NewLine, lines);
         }
 
+        [Job("hmi-color-dialog", "R G B [MILLISECONDS] - opens the HMI editors' colour dialog (under xvfb-run -a), types the red, green and blue values into its boxes (each box keeps to 0-255: a value above is taken as 255), "
+            + "lets the dialog work out hue, saturation and luminance, prints its controls, then presses OK after a while (1000 ms) and prints the colour it gives")]
+        static string ColorDialog(string[] args)
+        {
+            if (args.Length < 3)
+            {
+                throw new ArgumentException("usage: hmi-color-dialog R G B [MILLISECONDS]");
+            }
+            int milliseconds = args.Length > 3 ? int.Parse(args[3], CultureInfo.InvariantCulture) : 1000;
+            return WindowsFormsTools.OnUiThread(() =>
+            {
+                using (var dialog = new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorPaletDialog { StartPosition = System.Windows.Forms.FormStartPosition.Manual, Location = new System.Drawing.Point(10, 10) })
+                {
+                    System.Windows.Forms.Control[] all = Descendants(dialog).ToArray();
+                    // Each box of the dialog is named by the label to its left in the same row.
+                    string Label(System.Windows.Forms.Control box) => all.OfType<System.Windows.Forms.Label>()
+                        .Where(l => l.Parent == box.Parent && Math.Abs(l.Top - box.Top) <= 5 && l.Left < box.Left).OrderByDescending(l => l.Left).FirstOrDefault()?.Text ?? "?";
+                    Dictionary<string, System.Windows.Forms.NumericUpDown> boxes = all.OfType<System.Windows.Forms.NumericUpDown>().ToDictionary(Label);
+                    var button = all.OfType<System.Windows.Forms.Button>().Single(b => b.Text == "OK");
+                    var lines = new List<string>();
+                    var timer = new System.Windows.Forms.Timer { Interval = Math.Max(1, milliseconds) };
+                    dialog.Shown += (sender, e) =>
+                    {
+                        var refused = new List<string>();
+                        foreach (var typed in new[] { "R", "G", "B" }.Zip(args, (box, value) => new { box, value }))
+                        {
+                            // Set in the box (on its tab); a box refuses a value outside its range.
+                            var page = (System.Windows.Forms.TabPage)boxes[typed.box].Parent;
+                            ((System.Windows.Forms.TabControl)page.Parent).SelectedTab = page;
+                            try
+                            {
+                                boxes[typed.box].Value = decimal.Parse(typed.value, CultureInfo.InvariantCulture);
+                            }
+                            catch (ArgumentOutOfRangeException)
+                            {
+                                refused.Add($"  {typed.box} {typed.value}: refused by the box");
+                            }
+                        }
+                        lines.Add($"dialog '{dialog.Text}' shown, tabs {string.Join(", ", all.OfType<System.Windows.Forms.TabPage>().Select(t => t.Text))}");
+                        lines.AddRange(refused);
+                        lines.AddRange(boxes.OrderBy(b => Array.IndexOf(new[] { "R", "G", "B", "Hue", "Sat", "Lum" }, b.Key)).Select(b => string.Format(CultureInfo.InvariantCulture, "  {0}: {1} ({2} to {3})", b.Key, b.Value.Value, b.Value.Minimum, b.Value.Maximum)));
+                        lines.Add($"  preview: {Rgb(all.OfType<System.Windows.Forms.Label>().Where(l => l.Text == "Color").Select(l => all.OfType<System.Windows.Forms.Panel>().First(p => p.Parent == l.Parent && p.Left == l.Left && p.Top > l.Top)).Single().BackColor)}");
+                        lines.Add($"  button: {button.Text}");
+                        timer.Tick += (s, t) =>
+                        {
+                            timer.Stop();
+                            button.PerformClick();
+                        };
+                        timer.Start();
+                    };
+                    Exception failure = null;
+                    System.Threading.ThreadExceptionEventHandler failed = (sender, e) =>
+                    {
+                        failure = failure ?? e.Exception;
+                        dialog.Close();
+                    };
+                    System.Windows.Forms.Application.ThreadException += failed;
+                    try
+                    {
+                        System.Windows.Forms.Application.Run(dialog);
+                    }
+                    finally
+                    {
+                        System.Windows.Forms.Application.ThreadException -= failed;
+                        timer.Dispose();
+                    }
+                    if (failure != null)
+                    {
+                        throw new InvalidOperationException("the dialog failed while shown: " + failure.Message, failure);
+                    }
+                    lines.Add(dialog.buttonPushed ? $"OK pressed: colour {Rgb(dialog.giveColor)}" : "closed without OK");
+                    return string.Join(Environment.NewLine, lines);
+                }
+            });
+        }
+
+        static IEnumerable<System.Windows.Forms.Control> Descendants(System.Windows.Forms.Control control)
+        {
+            return control.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+        }
+
+        static string Rgb(System.Drawing.Color colour)
+        {
+            return $"R {colour.R} G {colour.G} B {colour.B}";
+        }
+
         [Job("hmi-value-axis", "START END INTERVAL - makes a y value axis of an XY trend view with the range and tick interval and prints whether the axis takes each (a start not below the end, or an interval not within the range, is refused with its reason) and the limits it edits them within")]
         static string ValueAxis(string[] args)
         {

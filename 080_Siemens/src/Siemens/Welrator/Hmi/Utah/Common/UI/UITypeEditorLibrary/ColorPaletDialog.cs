@@ -785,7 +785,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 			if (hueTextEvent && satTextEvent && lumTextEvent)
 			{
 				this.iNRGB = true;
-				int b =  Convert.ToInt32(b6.Text);
+				int b =  Convert.ToInt32(b6.Value);
 				RgbToHslRange(Convert.ToInt32(r4.Value), Convert.ToInt32(g5.Value), b);
 				hueText1.Value = Convert.ToDecimal(hFromRGB);
 				satText2.Value = Convert.ToDecimal(sFromRGB);
