@@ -22,14 +22,15 @@ namespace Tests
         [Fact]
         public void TagJobTakesValuesWithinTheTagsRulesAndRefusesOthersWithTheirReason()
         {
-            string result = Host.Run("hmi-tag", "ScalingOSHigh=1e39", "LinearScaling=true", "ScalingOSHigh=1e39", "ArrayCount=0", "ArrayCount=1");
+            string result = Host.Run("hmi-tag", "Motor_1", "ScalingOSHigh=1e39", "LinearScaling=true", "ScalingOSHigh=1e39", "ArrayCount=0", "ArrayCount=1");
 
             string[] lines = result.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
-            Assert.StartsWith("ScalingOSHigh=1e39: taken", lines[0]);
-            Assert.StartsWith("LinearScaling=true: taken", lines[1]);
-            Assert.StartsWith("ScalingOSHigh=1e39: refused: Invalid_ScalingParamterRange", lines[2]);
-            Assert.Equal("ArrayCount=0: refused: Invalid_ScalingParamterRange (1 to 5000) (limits none)", lines[3]);
-            Assert.Equal("ArrayCount=1: taken (limits none)", lines[4]);
+            Assert.Equal("tag Motor_1: made by the TagManager, context the project's managers'", lines[0]);
+            Assert.StartsWith("ScalingOSHigh=1e39: taken", lines[1]);
+            Assert.StartsWith("LinearScaling=true: taken", lines[2]);
+            Assert.StartsWith("ScalingOSHigh=1e39: refused: Invalid_ScalingParamterRange", lines[3]);
+            Assert.Equal("ArrayCount=0: refused: Invalid_ScalingParamterRange (1 to 5000) (limits none)", lines[4]);
+            Assert.Equal("ArrayCount=1: taken (limits none)", lines[5]);
         }
 
         [Fact]

@@ -76,16 +76,24 @@ namespace Start.Jobs
             }
         }
 
-        [Job("hmi-tag", "PROPERTY=VALUE... - makes an HMI tag and gives it each value in turn as a user's input: the tag checks it (e.g. ArrayCount 1 to 5000, and 1 where the tag can't be an array; "
+        [Job("hmi-tag", "[NAME] PROPERTY=VALUE... - makes an HMI tag through the tag manager of the project's managers (named NAME, or by the manager), then gives it each value in turn as a user's input: the tag checks it (e.g. ArrayCount 1 to 5000, and 1 where the tag can't be an array; "
             + "with LinearScaling=true the scaling values ScalingOSLow/High, ScalingASLow/High within the float range) and takes it, or refuses it with its reason; the limits it edits the property within are printed")]
         static string Tag(string[] args)
         {
-            if (args.Length == 0 || args.Any(a => !a.Contains("=")))
+            string name = args.FirstOrDefault(a => !a.Contains("="));
+            args = args.Where(a => a != name).ToArray();
+            if (args.Length == 0)
             {
-                throw new ArgumentException("usage: hmi-tag PROPERTY=VALUE...");
+                throw new ArgumentException("usage: hmi-tag [NAME] PROPERTY=VALUE...");
             }
-            var tag = new HmiTag();
-            var lines = new List<string>();
+            // The project's manager context and its manager host, which attaches the tag manager on first use.
+            var context = new Context(null, null);
+            var managers = new ManagerHost(context);
+            context.AddService(typeof(IManagerHost), managers);
+            managers.Add(typeof(HmiTag), new TagManager());
+            var tagManager = (TagManager)managers[typeof(HmiTag)];
+            var tag = (HmiTag)tagManager.CreateHmiObject(HmiObjectHandle.Empty, name);
+            var lines = new List<string> { $"tag {tag.Name}: made by the {tagManager.GetType().Name}, context {(tag.Context == context ? "the project's managers'" : "none")}" };
             foreach (string arg in args)
             {
                 string property = arg.Substring(0, arg.IndexOf('='));

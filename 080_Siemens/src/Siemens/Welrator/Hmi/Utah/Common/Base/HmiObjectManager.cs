@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// finds, copies and lists them, keeps the type's prototype, and hands the objects' events on
 	/// to its listeners. A manager is attached to its context like a service.
 	/// </summary>
-	public partial class HmiObjectManager : IInternalHmiObjectManager, IHmiObjectManagerDataAccess, IHmiObjectManagerEvents, ISnapIn, IManager, IInternalContext, IInternalDataAccess, IHmiDataAccessController, IHmiObjectManagerCollections, IHmiObjectManagerResources
+	public partial class HmiObjectManager : IInternalHmiObjectManager, IHmiObjectManagerDataAccess, IHmiObjectManagerEvents, ISnapIn, IManager, IInternalContext, IInternalDataAccess, IHmiDataAccessController, IHmiObjectManagerCollections, IHmiObjectManagerResources, ILoadable
 	{
 		private readonly Type hmiType;
 		private readonly Hashtable objects = new Hashtable();
