@@ -3,19 +3,207 @@
 // text list file; the structures' name rule (083) checks names of user data types. The project, its managers and the screens are no part here: the jobs use the
 // group's objects and readers on their own.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using Siemens.Automation.Basics;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
+using Siemens.Welrator.Hmi.Utah.Framework;
 using Siemens.Welrator.Hmi.Utah.Tag;
 using Siemens.Welrator.Hmi.Utah.Text;
 using Siemens.Welrator.Hmi.Utah.ValueAxis;
+using Start.Entries;
 
 namespace Start.Jobs
 {
     static class Hmi
     {
+        [Job("hmi-dlcs", "[NAME...] - the group's DLC classes that the start created and attached (the group has none: its entry classes are snap-ins), then its snap-ins as the group's own service container starts them: "
+            + "each is created and attached to the project's snap-in context by its snap-in host, or the reason it was not created is given; each NAME (a full type name, or one relative to Siemens.Welrator.Hmi.Utah) is then asked of the host, and one that is no snap-in it holds gives none")]
+        static string Dlcs(string[] args)
+        {
+            Type[] types = Host.Types(typeof(SnapInHost).Assembly).ToArray();
+            var lines = new List<string>();
+            Type[] dlcs = types.Where(t => t.IsClass && !t.IsAbstract && (typeof(IDlc).IsAssignableFrom(t) || t.GetCustomAttribute<DlcServiceIdAttribute>(false) != null)).ToArray();
+            lines.Add($"DLC classes: {dlcs.Length}, attached by the start: {dlcs.Count(Host.Entries.ContainsKey)}");
+            foreach (Type type in dlcs.Where(t => Dlc.Failed.ContainsKey(t.FullName)))
+            {
+                lines.Add($"  {type.Name}: not loaded, {Dlc.Failed[type.FullName].Message}");
+            }
+            // The project's contexts: the snap-in context over its manager context, and the snap-in host of it.
+            var context = new SnapInContext(null, null, new Context(null, null));
+            var host = new SnapInHost(context);
+            context.AddService(typeof(ISnapInHost), host);
+            // The frame's resource manager (menus and tool bars of the snap-ins), a service of the context.
+            context.AttachServices(new ArrayList { new ServiceStartupEntry(typeof(Siemens.Welrator.Hmi.Utah.Framework.Resources.ResourceManager)) }, true);
+            Type[] snapIns = types.Where(t => t.IsClass && !t.IsAbstract && typeof(ISnapIn).IsAssignableFrom(t) && typeof(SnapInBase).IsAssignableFrom(t)).OrderBy(t => t.Name).ToArray();
+            host.AttachServices(new ArrayList(snapIns.Select(t => new ServiceStartupEntry(t)).ToArray()), true);
+            lines.Add($"snap-ins: {snapIns.Length}");
+            // What each snap-in took responsibility for when attached: the types the host holds it under.
+            var held = host.GetTypesFullName().Cast<string>().Select(key => new { key, snapIn = host.GetSnapIn(key, LoadOptions.DoNotForceLoad) }).Where(h => h.snapIn != null).ToArray();
+            foreach (Type type in snapIns)
+            {
+                var mine = held.Where(h => h.snapIn.GetType() == type).ToArray();
+                lines.Add(mine.Length > 0
+                    ? $"  {type.Name}: attached for {string.Join(", ", mine.Select(h => h.key.Substring(h.key.LastIndexOf('.') + 1)))}, context {(mine[0].snapIn.Context == context ? "the project's snap-in context" : "none")}"
+                    : $"  {type.Name}: not attached, {NotCreated(type)}");
+            }
+            foreach (string name in args)
+            {
+                ISnapIn snapIn = host[name];
+                lines.Add($"{name}: {(snapIn == null ? "no snap-in" : snapIn.GetType().FullName)}");
+            }
+            host.DetachServices();
+            return string.Join(Environment.NewLine, lines);
+        }
+
+        /// <summary>Why the service container created no snap-in of the type (it logs what the constructor threw): the constructor is run again for its exception.</summary>
+        static string NotCreated(Type type)
+        {
+            try
+            {
+                Activator.CreateInstance(type);
+                return "it took responsibility for no type the host holds";
+            }
+            catch (TargetInvocationException e)
+            {
+                MethodBase thrower = new System.Diagnostics.StackTrace(e.InnerException).GetFrames()?.Select(f => f.GetMethod())
+                    .FirstOrDefault(m => m?.DeclaringType?.Assembly == type.Assembly);
+                return $"{e.InnerException.GetType().Name} in {thrower?.DeclaringType?.Name}.{thrower?.Name}: {e.InnerException.Message.Split('\n')[0].Trim()}";
+            }
+        }
+
+        [Job("hmi-tag", "[NAME] PROPERTY=VALUE... - makes an HMI tag through the tag manager of the project's managers (named NAME, or by the manager), then gives it each value in turn as a user's input: the tag checks it (e.g. ArrayCount 1 to 5000, and 1 where the tag can't be an array; "
+            + "with LinearScaling=true the scaling values ScalingOSLow/High, ScalingASLow/High within the float range) and takes it, or refuses it with its reason; the limits it edits the property within are printed")]
+        static string Tag(string[] args)
+        {
+            string name = args.FirstOrDefault(a => !a.Contains("="));
+            args = args.Where(a => a != name).ToArray();
+            if (args.Length == 0)
+            {
+                throw new ArgumentException("usage: hmi-tag [NAME] PROPERTY=VALUE...");
+            }
+            // The project's manager context and its manager host, which attaches the tag manager on first use.
+            var context = new Context(null, null);
+            var managers = new ManagerHost(context);
+            context.AddService(typeof(IManagerHost), managers);
+            managers.Add(typeof(HmiTag), new TagManager());
+            var tagManager = (TagManager)managers[typeof(HmiTag)];
+            var tag = (HmiTag)tagManager.CreateHmiObject(HmiObjectHandle.Empty, name);
+            var lines = new List<string> { $"tag {tag.Name}: made by the {tagManager.GetType().Name}, context {(tag.Context == context ? "the project's managers'" : "none")}" };
+            foreach (string arg in args)
+            {
+                string property = arg.Substring(0, arg.IndexOf('='));
+                string text = arg.Substring(property.Length + 1);
+                Type type = typeof(HmiTag).GetProperty(property)?.PropertyType;
+                if (type == null || !(type == typeof(string) || type.IsPrimitive || type.IsEnum))
+                {
+                    throw new ArgumentException($"a tag has no property {property} that takes a value written out");
+                }
+                object value = type.IsEnum ? Enum.Parse(type, text, true) : Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+                bool valid = tag.IsValid(property, value, out MultiLanguageStringData reason,
+                    ValidationScenario.UserInput | ValidationScenario.IsChanged | ValidationScenario.ReasonRequested | ValidationScenario.ExceptionInQuietMode);
+                if (valid)
+                {
+                    tag.SetProperty(property, value);
+                }
+                string why = reason?.Arguments?.Length > 0
+                    ? string.Format(CultureInfo.InvariantCulture, "{0} ({1})", reason, string.Join(" to ", reason.Arguments.Select(a => Convert.ToString(a, CultureInfo.InvariantCulture))))
+                    : Convert.ToString(reason, CultureInfo.InvariantCulture);
+                lines.Add(string.Format(CultureInfo.InvariantCulture, "{0}={1}: {2} (limits {3})", property, text, valid ? "taken" : "refused: " + why, Limits(tag.GetUserInputConstraints(property))));
+            }
+            return string.Join(Environment.NewLine, lines);
+        }
+
+        [Job("hmi-color-dialog", "R G B [MILLISECONDS] - opens the HMI editors' colour dialog (under xvfb-run -a), types the red, green and blue values into its boxes (each box keeps to 0-255: a value above is taken as 255), "
+            + "lets the dialog work out hue, saturation and luminance, prints its controls, then presses OK after a while (1000 ms) and prints the colour it gives")]
+        static string ColorDialog(string[] args)
+        {
+            if (args.Length < 3)
+            {
+                throw new ArgumentException("usage: hmi-color-dialog R G B [MILLISECONDS]");
+            }
+            int milliseconds = args.Length > 3 ? int.Parse(args[3], CultureInfo.InvariantCulture) : 1000;
+            return WindowsFormsTools.OnUiThread(() =>
+            {
+                using (var dialog = new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorPaletDialog { StartPosition = System.Windows.Forms.FormStartPosition.Manual, Location = new System.Drawing.Point(10, 10) })
+                {
+                    System.Windows.Forms.Control[] all = Descendants(dialog).ToArray();
+                    // Each box of the dialog is named by the label to its left in the same row.
+                    string Label(System.Windows.Forms.Control box) => all.OfType<System.Windows.Forms.Label>()
+                        .Where(l => l.Parent == box.Parent && Math.Abs(l.Top - box.Top) <= 5 && l.Left < box.Left).OrderByDescending(l => l.Left).FirstOrDefault()?.Text ?? "?";
+                    Dictionary<string, System.Windows.Forms.NumericUpDown> boxes = all.OfType<System.Windows.Forms.NumericUpDown>().ToDictionary(Label);
+                    var button = all.OfType<System.Windows.Forms.Button>().Single(b => b.Text == "OK");
+                    var lines = new List<string>();
+                    var timer = new System.Windows.Forms.Timer { Interval = Math.Max(1, milliseconds) };
+                    dialog.Shown += (sender, e) =>
+                    {
+                        var refused = new List<string>();
+                        foreach (var typed in new[] { "R", "G", "B" }.Zip(args, (box, value) => new { box, value }))
+                        {
+                            // Set in the box (on its tab); a box refuses a value outside its range.
+                            var page = (System.Windows.Forms.TabPage)boxes[typed.box].Parent;
+                            ((System.Windows.Forms.TabControl)page.Parent).SelectedTab = page;
+                            try
+                            {
+                                boxes[typed.box].Value = decimal.Parse(typed.value, CultureInfo.InvariantCulture);
+                            }
+                            catch (ArgumentOutOfRangeException)
+                            {
+                                refused.Add($"  {typed.box} {typed.value}: refused by the box");
+                            }
+                        }
+                        lines.Add($"dialog '{dialog.Text}' shown, tabs {string.Join(", ", all.OfType<System.Windows.Forms.TabPage>().Select(t => t.Text))}");
+                        lines.AddRange(refused);
+                        lines.AddRange(boxes.OrderBy(b => Array.IndexOf(new[] { "R", "G", "B", "Hue", "Sat", "Lum" }, b.Key)).Select(b => string.Format(CultureInfo.InvariantCulture, "  {0}: {1} ({2} to {3})", b.Key, b.Value.Value, b.Value.Minimum, b.Value.Maximum)));
+                        lines.Add($"  preview: {Rgb(all.OfType<System.Windows.Forms.Label>().Where(l => l.Text == "Color").Select(l => all.OfType<System.Windows.Forms.Panel>().First(p => p.Parent == l.Parent && p.Left == l.Left && p.Top > l.Top)).Single().BackColor)}");
+                        lines.Add($"  button: {button.Text}");
+                        timer.Tick += (s, t) =>
+                        {
+                            timer.Stop();
+                            button.PerformClick();
+                        };
+                        timer.Start();
+                    };
+                    Exception failure = null;
+                    System.Threading.ThreadExceptionEventHandler failed = (sender, e) =>
+                    {
+                        failure = failure ?? e.Exception;
+                        dialog.Close();
+                    };
+                    System.Windows.Forms.Application.ThreadException += failed;
+                    try
+                    {
+                        System.Windows.Forms.Application.Run(dialog);
+                    }
+                    finally
+                    {
+                        System.Windows.Forms.Application.ThreadException -= failed;
+                        timer.Dispose();
+                    }
+                    if (failure != null)
+                    {
+                        throw new InvalidOperationException("the dialog failed while shown: " + failure.Message, failure);
+                    }
+                    lines.Add(dialog.buttonPushed ? $"OK pressed: colour {Rgb(dialog.giveColor)}" : "closed without OK");
+                    return string.Join(Environment.NewLine, lines);
+                }
+            });
+        }
+
+        static IEnumerable<System.Windows.Forms.Control> Descendants(System.Windows.Forms.Control control)
+        {
+            return control.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+        }
+
+        static string Rgb(System.Drawing.Color colour)
+        {
+            return $"R {colour.R} G {colour.G} B {colour.B}";
+        }
+
         [Job("hmi-value-axis", "START END INTERVAL - makes a y value axis of an XY trend view with the range and tick interval and prints whether the axis takes each (a start not below the end, or an interval not within the range, is refused with its reason) and the limits it edits them within")]
         static string ValueAxis(string[] args)
         {
