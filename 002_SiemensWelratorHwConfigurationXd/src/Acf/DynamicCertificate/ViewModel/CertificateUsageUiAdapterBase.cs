@@ -23,6 +23,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
             m_DependentPropertyAdapters = (dependentPropertyAdapters ?? Enumerable.Empty<IPropertyAdapter>()).Where(adapter => adapter != null).ToList();
         }
 
+        /// <summary>The business-logic adapter the control's adapter forwards to.</summary>
+        internal IPropertyAdapter BlPropertyAdapter => m_BlPropertyAdapter;
+
         public object PropertyValue
         {
             get { return m_BlPropertyAdapter.PropertyValue; }

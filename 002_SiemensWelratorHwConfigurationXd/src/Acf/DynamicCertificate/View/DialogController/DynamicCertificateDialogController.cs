@@ -33,6 +33,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using Button = Siemens.Automation.UI.Controls.Button;
+using Form = System.Windows.Forms.Form;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertificate.View.DialogController
 {
