@@ -949,11 +949,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
             if (cpu != null)
             {
                 // The default is None, so a CPU without this attribute counts as non-redundant.
-                AttributeValues.DeviceItemFeatures deviceFeatures = (AttributeValues.DeviceItemFeatures)cpu.AttributeAccess
+                BusinessLogic.Constants.AttributeValues.DeviceItemFeatures deviceFeatures = (BusinessLogic.Constants.AttributeValues.DeviceItemFeatures)cpu.AttributeAccess
                     .GetAnyAttribute("DeviceItemFeatures",
-                    new AttributeAccessCode(), (long)AttributeValues.DeviceItemFeatures.None);
+                    new AttributeAccessCode(), (long)BusinessLogic.Constants.AttributeValues.DeviceItemFeatures.None);
 
-                return deviceFeatures.HasFlag(AttributeValues.DeviceItemFeatures.RedundantSystem);
+                return deviceFeatures.HasFlag(BusinessLogic.Constants.AttributeValues.DeviceItemFeatures.RedundantSystem);
             }
 
             return false;

@@ -6,6 +6,10 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         ESObjectOnly = 0,
         EsObjectOnly = 1,
         IsPartOfRedundancy = 2,
-        IsRedundancyCPU = 3
+        IsRedundancyCPU = 3,
+        /// <summary>No feature set.</summary>
+        None = 0,
+        /// <summary>The device item belongs to a redundant (R/H) system.</summary>
+        RedundantSystem = 4
     }
 }
