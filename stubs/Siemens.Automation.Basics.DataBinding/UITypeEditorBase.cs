@@ -35,13 +35,14 @@ namespace Siemens.Automation.Basics.DataBinding
             }
             finally
             {
+                m_EditorService = null;
                 PerformCleanUp();
             }
         }
 
         private IWindowsFormsEditorService m_EditorService;
 
-        /// <summary>Closes the drop-down of the edit in progress (the hosted control's value is then taken).</summary>
+        /// <summary>Closes the drop-down (e.g. when the hosted control's OK or Cancel is clicked).</summary>
         protected void CloseEditor(object sender, EventArgs e)
         {
             m_EditorService?.CloseDropDown();

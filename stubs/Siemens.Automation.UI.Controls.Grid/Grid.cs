@@ -33,7 +33,7 @@ namespace Siemens.Automation.UI.Controls.Grid
         }
 
         /// <summary>A part of the owner: the body shares the owner's columns, a header has caption columns of its own.</summary>
-        private Grid(Grid owner, bool isBody)
+        protected Grid(Grid owner, bool isBody)
         {
             m_Owner = owner;
             m_Columns = isBody ? owner.m_Columns : new ColumnCollection();
@@ -74,6 +74,23 @@ namespace Siemens.Automation.UI.Controls.Grid
         private StockLayout m_StockLayout;
 
         public bool AllowColumnResize { get; set; } = true;
+
+        /// <summary>Whether the user may fill cells by dragging the selection's autofill handle.</summary>
+        public bool AllowAutoFillout { get; set; }
+
+        /// <summary>How much may be selected at once (that of the grid's selection manager).</summary>
+        public SelectionMode SelectionMode
+        {
+            get => SelectionManager.SelectionMode;
+            set => SelectionManager.SelectionMode = value;
+        }
+
+        private readonly System.ComponentModel.Design.ServiceContainer m_Services = new System.ComponentModel.Design.ServiceContainer();
+
+        /// <summary>Offers the service to those who ask the grid for one (e.g. the view it shows).</summary>
+        public void AddService(Type serviceType, object service) => m_Services.AddService(serviceType, service);
+
+        protected override object GetService(Type service) => m_Services.GetService(service) ?? base.GetService(service);
 
         /// <summary>The rows shown, each with its cells.</summary>
         public Siemens.Automation.CommonServices.GenericBrowser.Extensions.IRowAccess Rows => new RowAccess(this);
@@ -137,7 +154,7 @@ namespace Siemens.Automation.UI.Controls.Grid
             {
                 var body = new Grid(this, true);
                 Body = body;
-                var columnHeader = new Grid(this, false) { Dock = DockStyle.Top, Height = GridLayout.RowHeight };
+                var columnHeader = new GridColumnHeader(this) { Dock = DockStyle.Top, Height = GridLayout.RowHeight };
                 foreach (Column column in m_Columns)
                     columnHeader.m_Columns.Add(NewCaptionColumn(column));
                 m_ColumnHeader = columnHeader;
@@ -148,6 +165,14 @@ namespace Siemens.Automation.UI.Controls.Grid
             }
             parent?.Controls.Add(this);
         }
+
+        public Column AddColumn(CellPainter painter, CellEditor editor, string columnHeading)
+        {
+            return AddColumn(columnHeading, new Column { Painter = painter, Editor = editor });
+        }
+
+        /// <summary>When the grid shows scroll bars.</summary>
+        public ScrollMode ScrollMode { get; set; } = ScrollMode.Auto;
 
         /// <summary>Adds a column whose identifier is its heading; a template gives its painter, editor and width.</summary>
         public Column AddColumn(string columnHeading, Column template = null)
@@ -352,6 +377,7 @@ namespace Siemens.Automation.UI.Controls.Grid
             };
             if (column?.ReadOnly == true)
                 cell.CellData.CellRestriction = CellRestrictions.NotEditable;
+            column?.ContainedCells.Add(cell);
             return cell;
         }
 
@@ -459,6 +485,8 @@ namespace Siemens.Automation.UI.Controls.Grid
             public Column this[string identifier] => identifier == null ? null : m_List.FirstOrDefault(c => Equals(c.Identifier?.ToString(), identifier));
 
             public int Count => m_List.Count;
+
+            public int IndexOf(string identifier) => m_List.IndexOf(this[identifier]);
 
             public void Add(Column column)
             {

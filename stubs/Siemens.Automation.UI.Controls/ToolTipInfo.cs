@@ -8,13 +8,19 @@ using Siemens.Automation.Basics.FormattedText.Model;
 
 namespace Siemens.Automation.UI.Controls
 {
-    public class ToolTipInfo : ILinkClick
+    public class ToolTipInfo : IToolTipNotifications<ToolTipInfoEventArgs>
     {
         readonly string m_Description;
         ToolTip m_ToolTip;
 
         public ToolTipInfo()
         {
+        }
+
+        /// <summary>A tooltip of the standard text (its title).</summary>
+        public ToolTipInfo(string toolTipStandardText)
+        {
+            ToolTipStandardText = new MultiLanguageString(toolTipStandardText);
         }
 
         public ToolTipInfo(MultiLanguageString toolTipStandardText, string description)

@@ -150,6 +150,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             return ConfigObjectType.TypeAttributeInfos.OfType<ITypeAttributeInfo>().FirstOrDefault(a => a.Name == name);
         }
 
+        public string GetTypeAttributeString(string name)
+        {
+            string value = null;
+            GetTypeAttribute(name)?.GetValueAsString(out value);
+            return value;
+        }
+
         public T GetAnyAttribute<T>(string name, AttributeAccessCode accessCode, T defaultValue)
         {
             accessCode = accessCode ?? new AttributeAccessCode();
@@ -210,7 +217,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         /// Adds an attribute of the ACF: a persistent one is kept with the core object (under its persistent name),
         /// another with this object only; it starts with its default value where it holds none yet.
         /// </summary>
-        public void AddAnyAttribute<T>(string name, string persistentName, T defaultValue, bool isPersistent, bool isWritable)
+        public AddAttributeReturnCode AddAnyAttribute<T>(string name, string persistentName, T defaultValue, bool isPersistent, bool isWritable)
         {
             var entry = new AttributeEntry(name, typeof(T), !isWritable) { PersistentName = isPersistent ? persistentName ?? name : null, Value = defaultValue, DefaultValue = defaultValue };
             if (entry.PersistentName != null)
@@ -218,6 +225,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
                 CoreAttributeAccess.AddAttribute(CoreObject, entry.PersistentName, null, defaultValue, false);
             }
             m_Attributes[name] = entry;
+            return AddAttributeReturnCode.Okay;
         }
 
         /// <summary>Adds an attribute whose value the callbacks read and write.</summary>
@@ -307,6 +315,16 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         public void AddArrayAttribute<T>(string name, IArrayAccess<T> defaultValue, bool isPersistent, string attributeSet)
         {
             m_Attributes[name] = new AttributeEntry(name, typeof(IArrayAccess<T>), false) { Value = defaultValue ?? new ArrayAccess<T>(), DefaultValue = defaultValue };
+        }
+
+        public void AddArrayAttribute<T>(string name, IArrayAccess<T> defaultValue, bool isPersistent, bool isWritable)
+        {
+            m_Attributes[name] = new AttributeEntry(name, typeof(IArrayAccess<T>), !isWritable) { Value = defaultValue ?? new ArrayAccess<T>(), DefaultValue = defaultValue };
+        }
+
+        public AttributeAccessCode SetArrayAttribute<T>(string name, IArrayAccess<T> value)
+        {
+            return SetAnyAttribute(name, value);
         }
 
         private AttributeEntry EntryOf<T>(string name)
@@ -495,6 +513,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         public event ConfigObjectEventHandler ObjectChanged;
 
         public event ConfigObjectEventHandler ObjectDeleted;
+
+        /// <summary>The type of a config object is the one it was created with (<see cref="ConfigObjectType"/> is fixed), so this is not raised.</summary>
+        public event ConfigObjectEventHandler ConfigObjectTypeChanged
+        {
+            add { }
+            remove { }
+        }
 
         public event ConfigObjectEventHandler UndoEnd;
 

@@ -41,6 +41,14 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         Online = 1L << 27,
         Clone = 1L << 28,
         ProdDiag = 1L << 29,
-        Standby = 1L << 30
+        Standby = 1L << 30,
+        // The modes the consistency checks of part 002 test: a simulated object, an object being upgraded.
+        SimulationMode = 1L << 31,
+        Upgrade = 1L << 32,
+        // The modes the front panel display tests: an object of the device configuration editor of a CPU or of a
+        // namespace, and a master of the field level (its slave is Slave above).
+        DeviceConfigurationEditorCpu = 1L << 33,
+        DeviceConfigurationEditorNamespace = 1L << 34,
+        Master = 1L << 35
     }
 }

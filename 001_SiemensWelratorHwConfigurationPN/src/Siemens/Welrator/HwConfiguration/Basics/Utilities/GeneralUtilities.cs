@@ -53,7 +53,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return GetLocationNavigator(configObject, view, section, string.Empty);
         }
 
-        public static IWorkingContext GetWorkingContext(ICoreContext coreContext) => coreContext?.WorkingContext;
+        public static IWorkingContext GetWorkingContext(this ICoreContext coreContext) => coreContext?.WorkingContext;
 
         public static ILocationNavigator GetLocationNavigator(this IConfigBase configObject, string view) => GetLocationNavigator(configObject, view, string.Empty, string.Empty);
 
@@ -114,6 +114,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             string[] entry = mapping.Split('|').Select(e => e.Split(';')).FirstOrDefault(parts => parts.Length > 1 && parts[0] == position);
             return entry == null ? position : entry[1];
         }
+        /// <summary>The slot shown for the item's own position in its rack (see <see cref="GetMappedPositionNumber(IConfigBase, int)"/>).</summary>
+        public static string GetMappedPositionNumber(ICoreObject item) => GetMappedPositionNumber(item, AttributeUtilities.GetPositionNumber(item));
+
         /// <summary>The configuration object of the object with the id in the context; null when the context holds none.</summary>
         public static IConfigObject GetConfigObjectForCoreId(ObjectId coreId, IHwcnBasicsFacade facade, ICoreContext context)
         {
@@ -347,7 +350,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The kind of address manager the object is ("AddressManagerType").</summary>
-        public static AddressManagerTypes GetAddressManagerType(ICoreObject addressManager)
+        public static AddressManagerTypes GetAddressManagerType(this ICoreObject addressManager)
         {
             return (AddressManagerTypes)(addressManager?.GetConfigObject()?.AttributeAccess.GetAnyAttribute("AddressManagerType", new AttributeAccessCode(), 0) ?? 0);
         }
@@ -448,7 +451,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         /// that no other device item holds (a slot the rack does not offer, see <see cref="IsAtParkingPlace(IConfigBase)"/>).
         /// With <paramref name="checkOnly"/>, nothing changes; the result tells whether the module can be parked.
         /// </summary>
-        public static bool MoveToParkingLot(IConfigBase module, IConfigBase device, bool checkOnly)
+        public static bool MoveToParkingLot(this IConfigBase module, IConfigBase device, bool checkOnly)
         {
             IConfigObject rack = module == null ? null : NavigationUtilities.GetRack(module);
             if (rack == null || device == null || !Equals(NavigationUtilities.GetDevice(rack)?.CoreObject, device.CoreObject))

@@ -206,6 +206,23 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return sorted ? ToCollection(rack, collection.OrderBy(AttributeUtilities.GetPositionNumber).Select(m => m.CoreObject)) : collection;
         }
 
+        /// <summary>The modules of the rack by slot: the index is the position number, an empty slot is null.</summary>
+        public static IConfigBase[] GetModulesSorted(this IConfigBase rack)
+        {
+            IConfigObjectCollection modules = GetModulesOfRack(rack, false);
+            int highest = modules == null || modules.Count == 0 ? -1 : modules.Max(m => AttributeUtilities.GetPositionNumber(m));
+            var slots = new IConfigBase[Math.Max(highest, 0) + 1];
+            foreach (IConfigObject module in modules ?? Enumerable.Empty<IConfigObject>())
+            {
+                int position = AttributeUtilities.GetPositionNumber(module);
+                if (position >= 0)
+                {
+                    slots[position] = module;
+                }
+            }
+            return slots;
+        }
+
         /// <summary>The modules of all racks of the device.</summary>
         public static IConfigObjectCollection GetModulesOfDevice(IConfigBase device)
         {
@@ -239,7 +256,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         // ---- interfaces, ports, nodes, subnets --------------------------------------------------------
 
         /// <summary>The interface submodules of the module (or of the device item's module).</summary>
-        public static IConfigObjectCollection GetInterfaceSubmodules(IConfigBase configObject)
+        public static IConfigObjectCollection GetInterfaceSubmodules(this IConfigBase configObject)
         {
             return ToCollection(configObject, GetInterfaceSubmodules(configObject?.CoreObject));
         }
@@ -718,6 +735,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         // ---- project, DP masters -------------------------------------------------------------------
+
+        /// <summary>The OPC server among the device items of the object's device, or null.</summary>
+        public static IConfigObject GetOpcServer(IConfigBase configObject)
+        {
+            IConfigObject device = GetDevice(configObject);
+            return device == null ? null : AllDeviceItems(device.CoreObject).Select(item => ToConfig(device, item)).FirstOrDefault(item => item != null && Subtype.IsOpcServer(item));
+        }
 
         /// <summary>The project: the topmost object above the configuration object.</summary>
         public static IConfigObject GetProject(this IConfigBase configObject)
@@ -1247,7 +1271,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public static ICoreObjectCollection GetCPsOfRack(ICoreObject rack) => new CoreObjectList(GetCPsOfRack(rack?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
 
-        public static CoreObjectList GetModulesOfRack(ICoreObject rack) => new CoreObjectList(GetModulesOfRack(rack?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
+        public static CoreObjectList GetModulesOfRack(this ICoreObject rack) => new CoreObjectList(GetModulesOfRack(rack?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
 
         public static CoreObjectList GetRacksOfStation(this ICoreObject device) => new CoreObjectList(GetRacksOfStation(device?.GetConfigObject())?.Select(s => s.CoreObject) ?? Enumerable.Empty<ICoreObject>());
 
@@ -1446,6 +1470,6 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         public static IList<ICoreObject> GetModulesOfDevice(this ICoreObject device) => GetModulesOfDevice(device, false);
 
         /// <summary>The nodes of the object of the node type (3: Ethernet).</summary>
-        public static IList<ICoreObject> GetNodes(this ICoreObject coreObject, int nodeType) => GetNodes(coreObject?.LoadHwcnBasicsFacadeDlc(), coreObject, nodeType);
+        public static IList<ICoreObject> GetNodes(this ICoreObject coreObject, int nodeNumber) => GetNodes(coreObject?.LoadHwcnBasicsFacadeDlc(), coreObject, nodeNumber);
     }
 }

@@ -160,6 +160,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
             return AddItem(objectType, parent);
         }
 
+        /// <summary>The data takes items to create at any time (<see cref="AddItemToCreate"/>).</summary>
+        public bool CanAddCreateItems => true;
+
         public IActionDataItem AddItemToDelete(IConfigBase configObject)
         {
             return Add(new ActionDataItem(this, ActionDataItemType.DeleteItem, ActionObjectRoles.Source) { Source = configObject, Target = configObject });

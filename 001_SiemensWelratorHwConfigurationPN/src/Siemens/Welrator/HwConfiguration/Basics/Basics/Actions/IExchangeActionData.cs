@@ -13,6 +13,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         /// <summary>Adds an object of the given type that the exchange creates below the parent.</summary>
         IActionDataItem AddItemToCreate(IConfigObjectTypeInfo objectType, IConfigBase parent);
 
+        /// <summary>Whether items to create may still be added to the exchange.</summary>
+        bool CanAddCreateItems { get; }
+
         /// <summary>Adds an object the exchange deletes once its steps have run.</summary>
         IActionDataItem AddItemToDelete(IConfigBase configObject);
     }
