@@ -21,5 +21,8 @@ namespace Siemens.Automation.Basics
 
         /// <summary>The text, where a plain string is wanted (e.g. a column caption).</summary>
         public static implicit operator string(MultilingualText text) => text?.ToString();
+
+        /// <summary>The text as a multi-language string (of its text in the current language).</summary>
+        public static implicit operator MultiLanguageString(MultilingualText text) => text == null ? null : new MultiLanguageString(text.ToString());
     }
 }

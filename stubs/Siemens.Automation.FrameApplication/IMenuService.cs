@@ -5,5 +5,8 @@ namespace Siemens.Automation.FrameApplication
     {
         /// <summary>The context menu of the view for the objects, with only the items the view itself defines.</summary>
         Siemens.Automation.FrameApplication.BrowsableGridSupport.IContextMenu CreateContextMenuWithoutDefaultAvailableItems(string viewId, System.Collections.IList objects);
+
+        /// <summary>The context menu of the view for the objects, with the items the view defines and the default ones.</summary>
+        Siemens.Automation.FrameApplication.BrowsableGridSupport.IContextMenu CreateContextMenu(string viewId, System.Collections.IList objects);
     }
 }

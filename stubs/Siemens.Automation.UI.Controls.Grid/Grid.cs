@@ -257,6 +257,13 @@ namespace Siemens.Automation.UI.Controls.Grid
             HierarchyColumn = columnIdentifier;
         }
 
+        /// <summary>Expands the rows of the grid's data (its view data expands all its rows).</summary>
+        public void ExpandAllRows()
+        {
+            (GridData as ViewData)?.ExpandAllRows();
+            Invalidate();
+        }
+
         /// <summary>The cell under the point: rows of the layout's height from the top visible row, columns by their widths.</summary>
         public Cell HitTest(Point point)
         {

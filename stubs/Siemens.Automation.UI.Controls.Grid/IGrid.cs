@@ -16,6 +16,9 @@ namespace Siemens.Automation.UI.Controls.Grid
         /// <summary>Whether the body indents the rows by their hierarchy level.</summary>
         bool DisplayIndentations { get; set; }
 
+        /// <summary>How the body shows its rows (normal, or another view mode).</summary>
+        ViewMode GridViewMode { get; set; }
+
         /// <summary>Whether the column header lets the user resize columns.</summary>
         bool AllowColumnResize { get; set; }
 

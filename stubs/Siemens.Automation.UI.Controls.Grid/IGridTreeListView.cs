@@ -6,5 +6,8 @@ namespace Siemens.Automation.UI.Controls.Grid
     {
         /// <summary>The column that shows the rows' hierarchy (indent, expand and collapse).</summary>
         void SetDisplayHierarchy(string columnIdentifier);
+
+        /// <summary>Shows every row with its children expanded.</summary>
+        void ExpandAllRows();
     }
 }

@@ -8,5 +8,18 @@ namespace Siemens.Automation.UI.Controls
 
         /// <summary>When the button shows its icon.</summary>
         public ShowIcon ShowIcon { get; set; }
+
+        private Siemens.Automation.Basics.MultiLanguageString m_MultiLanguageText;
+
+        /// <summary>The button's text in all languages; setting it shows its text.</summary>
+        public Siemens.Automation.Basics.MultiLanguageString MultiLanguageText
+        {
+            get { return m_MultiLanguageText; }
+            set
+            {
+                m_MultiLanguageText = value;
+                Text = value?.ToString() ?? string.Empty;
+            }
+        }
     }
 }

@@ -13,6 +13,12 @@ namespace Siemens.Automation.UI.Controls
             return System.Windows.Forms.MessageBox.Show(owner, message, caption ?? string.Empty, ToForms(buttons), ToForms(icon), defaultButton);
         }
 
+        /// <summary>The message with the first button as the default.</summary>
+        public static DialogResult Show(string text, string detailText, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
+        {
+            return Show(text, detailText, caption, buttons, icon, MessageBoxDefaultButton.Button1);
+        }
+
         private static System.Windows.Forms.MessageBoxButtons ToForms(MessageBoxButtons buttons)
         {
             switch (buttons)

@@ -23,7 +23,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Vie
             // The working context is set before execution so the command runs in the dialog's
             // context.
             command.WorkingContext = m_WorkingContext;
-            command = commandProcessor.Execute(command);
+            commandProcessor.Execute(command);
             return command;
         }
     }

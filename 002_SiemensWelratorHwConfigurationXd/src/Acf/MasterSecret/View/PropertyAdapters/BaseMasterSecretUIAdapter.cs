@@ -67,7 +67,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Vie
             {
                 // The cascaded text id is looked up under the CTHWC help namespace; if nothing
                 // resolves, the text stays empty and the image dictionary stays empty.
-                tipProvider.Resolve($"oh-hlp:CTHWC/{m_CascadedTextId}", null, ref resolvedCascade, ref images);
+                tipProvider.Resolve($"oh-hlp:CTHWC/{m_CascadedTextId}", null, out resolvedCascade, out images);
             }
         }
     }

@@ -5,5 +5,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
     /// </summary>
     internal interface IUmcUIAdaptersFactory
     {
+        /// <summary>The page's adapter of the named setting (e.g. "LocalUserConfiguration", "CentralUserConfiguration").</summary>
+        Siemens.Automation.Basics.DataBinding.IPropertyAdapter Create(string propertyName);
     }
 }

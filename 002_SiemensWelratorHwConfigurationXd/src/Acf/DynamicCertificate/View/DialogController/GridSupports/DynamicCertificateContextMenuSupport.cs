@@ -40,11 +40,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
                 throw new ArgumentNullException(nameof(menuService));
 
             // With no selection manager the menu is still created, with an empty argument list.
-            var selectionManagerAreaList = body.SelectionManager?.Selection.SelectionAreaList.ToArray();
+            var selectionManagerAreaList = body.SelectionManager?.Selection.SelectionAreaList.Cast<object>().ToArray();
             List<object> rowArgumentList = new List<object>();
             if (selectionManagerAreaList != null)
             {
-                foreach (var selection in selectionManagerAreaList.Cast<SelectionDescription>())
+                foreach (var selection in selectionManagerAreaList.Cast<AreaDescription>())
                 {
                     // Row identifiers of every selected area are joined in one flat list and
                     // passed to the menu as arguments.
