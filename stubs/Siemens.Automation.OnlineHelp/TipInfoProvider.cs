@@ -35,10 +35,10 @@ namespace Siemens.Automation.OnlineHelp
                 notifications.LinkClicked += (sender, e) => ShowLinkInHelpViewer(e?.LinkText);
         }
 
-        public void Register(Siemens.Automation.UI.Controls.IToolTipNotifications<Siemens.Automation.UI.Controls.ToolTipInfoEventArgs> notifications)
+        public void Register(Siemens.Automation.UI.Controls.ILinkClick notifier)
         {
-            if (notifications != null)
-                notifications.LinkClicked += (sender, e) => ShowLinkInHelpViewer(e?.LinkText);
+            if (notifier != null)
+                notifier.LinkClicked += (sender, e) => ShowLinkInHelpViewer(e?.LinkText);
         }
 
         private readonly Dictionary<System.Windows.Forms.Control, System.EventHandler<Siemens.Automation.UI.Controls.LinkEventArgs>> m_LinkLabels =
@@ -61,6 +61,12 @@ namespace Siemens.Automation.OnlineHelp
                 linkLabel.LinkClicked -= handler;
                 m_LinkLabels.Remove(linkLabel);
             }
+        }
+
+        public void Register(Siemens.Automation.UI.Controls.IToolTipNotifications<Siemens.Automation.UI.Controls.ToolTipInfoEventArgs> notifications)
+        {
+            if (notifications != null)
+                notifications.LinkClicked += (sender, e) => ShowLinkInHelpViewer(e?.LinkText);
         }
 
         public void Dispose()
