@@ -6,6 +6,9 @@ namespace Siemens.Automation.Basics
     {
         public DlcVersion() : this(-1, -1, -1, -1) { }
 
+        /// <summary>The version of three parts, the revision left open.</summary>
+        public DlcVersion(int major, int minor, int build) : this(major, minor, build, -1) { }
+
         public DlcVersion(int major, int minor, int build, int revision)
         {
             Major = major;

@@ -2,13 +2,12 @@
 // software side of a device item, e.g. a PLC's controller target): the target an IO controller belongs to, and its
 // container.
 using Siemens.Automation.ObjectFrame.Meta;
-using Siemens.Automation.ObjectFrame.Private;
 
 namespace Siemens.Automation.DomainModel
 {
     public static class TargetData
     {
-        public static readonly RelationId Target = GeneratedCodeHelper.CreateRelationId(7700600);
+        public static readonly RelationId Target = Siemens.Automation.ObjectFrame.CoreObject.Target;
         public static readonly RelationId Container = DeviceItemData.Container;
     }
 }

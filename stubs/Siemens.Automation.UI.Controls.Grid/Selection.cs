@@ -11,7 +11,10 @@ namespace Siemens.Automation.UI.Controls.Grid
         public List<AreaDescription> Areas { get; } = new List<AreaDescription>();
 
         /// <summary>The selected areas (AreaDescription), in the order selected.</summary>
-        public IList SelectionAreaList => Areas;
+        public ArrayList SelectionAreaList => ArrayList.Adapter(Areas);
+
+        /// <summary>The first area selected; null while nothing is selected (the grid marks no cell by default).</summary>
+        public AreaDescription FirstSelectedAreaConsideringDefaultSelection => Areas.FirstOrDefault();
 
         public int Count => Areas.Count;
 

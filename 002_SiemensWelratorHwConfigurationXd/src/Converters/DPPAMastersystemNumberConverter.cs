@@ -158,7 +158,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Converters
             IMethodData callMethodData = MastersystemOfInterface.HwcnBasicsFacade.CreateMethodData();
             callMethodData.Name = "GetUsedPositionNumbers";
             callMethodData.Arguments["Object"] = MastersystemOfInterface;
-            callMethodData.Arguments["TypeOfObject"] = GenerateNumber.Types.MASTERSYSTEM;
+            callMethodData.Arguments["TypeOfObject"] = BusinessLogic.Constants.Methods.GenerateNumber.Types.MASTERSYSTEM;
             // Both the call itself and its return value must be true; otherwise null tells the
             // caller to skip.
             if ((bool)MastersystemOfInterface.BaseActions.CallMethod(callMethodData) && (bool)callMethodData.ReturnValue)

@@ -552,7 +552,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.Controller
                     // during the rebuild below.
                     if (Hiddencolumns[m_SelectedModuleCoreObject.ToString()].Contains(columnSender.Identifier))
                     {
-                        Hiddencolumns[m_SelectedModuleCoreObject.ToString()].Remove(columnSender.Identifier);
+                        Hiddencolumns[m_SelectedModuleCoreObject.ToString()].Remove(columnSender.Identifier.ToString());
                     }
                 }
 

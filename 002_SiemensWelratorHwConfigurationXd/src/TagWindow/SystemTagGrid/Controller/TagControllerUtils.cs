@@ -945,7 +945,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagG
 			{
 				return;
 			}
-			IConfigBaseData configBaseAttr = device.GetAttributeSet<IConfigBaseData>();
+			IConfigBaseData configBaseAttr = (IConfigBaseData)device.GetAttributeSet(typeof(IConfigBaseData));
 			IWorkingContext workingContext = ((IDlc)device.Context).WorkingContext;
 			IHwcnMetaService metaServiceDlc = (IHwcnMetaService)workingContext.DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.Meta.HwcnMetaService", true);
 			DlcVersion ctov = NameVersion.CreateVersionFromString(configBaseAttr.ConfigObjectTypeVersion);

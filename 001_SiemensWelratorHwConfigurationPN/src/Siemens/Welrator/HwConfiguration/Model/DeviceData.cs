@@ -19,5 +19,8 @@ namespace Siemens.Welrator.HwConfiguration.Model
 
         /// <summary>The object an item is aggregated in (its container), as device items name it.</summary>
         public static readonly RelationId Parent = DeviceItemData.Parent;
+
+        /// <summary>The address managers of the device (as those of its configuration).</summary>
+        public static readonly RelationId AddressManagers = ConfigDeviceData.AddressManagers;
     }
 }

@@ -45,6 +45,15 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             return GetAttribute(coreObject, attributeName, attributeSet, out value, default(T), false);
         }
 
+        /// <summary>The type attributes of the object's config object type; none for an object without a config object.</summary>
+        public static System.Collections.Generic.IEnumerable<Siemens.Welrator.HwConfiguration.Basics.Meta.ITypeAttributeInfo> GetTypeAttributes(ICoreObject coreObject)
+        {
+            IConfigObject configObject = coreObject == null ? null : Siemens.Welrator.HwConfiguration.Basics.Utilities.CoreObjectExtensions.GetConfigObject(coreObject);
+            return configObject == null
+                ? new Siemens.Welrator.HwConfiguration.Basics.Meta.ITypeAttributeInfo[0]
+                : System.Linq.Enumerable.ToList(System.Linq.Enumerable.OfType<Siemens.Welrator.HwConfiguration.Basics.Meta.ITypeAttributeInfo>(configObject.ConfigObjectType.TypeAttributeInfos));
+        }
+
         /// <summary>Reads the attribute, of whatever type it is, from the set with the full name.</summary>
         public static AccessCode GetAttribute(this ICoreObject coreObject, string attributeName, string attributeSet, out object value)
         {

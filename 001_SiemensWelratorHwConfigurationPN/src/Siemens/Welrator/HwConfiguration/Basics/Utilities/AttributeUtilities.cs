@@ -672,7 +672,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         // ---- the forms other callers use --------------------------------------------------------------------
 
-        public static bool IsPnInterfaceSubmodule(ICoreObject deviceItem, IHwcnMetaService metaService) => IsPnInterfaceSubmodule(deviceItem?.GetConfigObject());
+        public static bool IsPnInterfaceSubmodule(this ICoreObject deviceItem, IHwcnMetaService metaService) => IsPnInterfaceSubmodule(deviceItem?.GetConfigObject());
 
         public static bool IsPnInterfaceSubmodule(IConfigBase deviceItem, IHwcnMetaService metaService) => IsPnInterfaceSubmodule(deviceItem);
 

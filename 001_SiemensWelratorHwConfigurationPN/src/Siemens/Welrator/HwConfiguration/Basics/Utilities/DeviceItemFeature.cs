@@ -28,5 +28,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         public static bool IsEsObjectOnly(ICoreObject deviceItem) => Get(deviceItem).EsObjectOnly;
 
         public static bool IsEsObjectOnly(IConfigBase deviceItem) => Get(deviceItem?.CoreObject).EsObjectOnly;
+
+        /// <summary>Whether the item can run fail-safe.</summary>
+        public static bool IsFailsafeCapable(IConfigBase deviceItem) => (Get(deviceItem?.CoreObject).Features & DeviceItemFeatures.IsFailsafeCapable) != 0;
     }
 }

@@ -6,6 +6,8 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         ESObjectOnly = 0,
         EsObjectOnly = 1,
         IsPartOfRedundancy = 2,
-        IsRedundancyCPU = 3
+        IsRedundancyCPU = 3,
+        /// <summary>The module can run fail-safe (F) programs or signals.</summary>
+        IsFailsafeCapable = 4
     }
 }

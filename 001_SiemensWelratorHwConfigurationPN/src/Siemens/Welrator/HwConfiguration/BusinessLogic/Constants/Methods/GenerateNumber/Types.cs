@@ -5,6 +5,8 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Methods.Gener
     {
         MasterSystemMasterMode,
 
-        MasterSystem
+        MasterSystem,
+
+        MASTERSYSTEM = MasterSystem
     }
 }
