@@ -5,10 +5,12 @@ namespace Siemens.Automation.CommonServices
     {
         Dialog,
         AllCells,
+        All,
         Automatic,
         Both,
         CommandLine,
         Consistencycheck,
+        ConsistencyCheckingLog,
         DataView,
         Default,
         Detailed,

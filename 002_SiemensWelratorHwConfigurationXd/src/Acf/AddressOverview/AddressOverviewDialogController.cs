@@ -579,28 +579,28 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
                 propertyContainer.TryAddPropertyAdapter(InputsCheckbox, propertyAdapter);
             }
         }
-        private void DescriptionProviderInputCheckboxCallback(PropertyAdapterBase adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
+        private void DescriptionProviderInputCheckboxCallback(IPropertyAdapter adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
         {
             simpleDescription = new MultiLanguageString("Text_Inputs", typeof(Resources));
             detailedDescription = null;
             tooltipText = null;
         }
 
-        private void DescriptionProviderOutputCheckboxCallback(PropertyAdapterBase adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
+        private void DescriptionProviderOutputCheckboxCallback(IPropertyAdapter adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
         {
             simpleDescription = new MultiLanguageString("Text_Outputs", typeof(Resources));
             detailedDescription = null;
             tooltipText = null;
         }
 
-        private void DescriptionProviderAddressGapsCheckbox(PropertyAdapterBase adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
+        private void DescriptionProviderAddressGapsCheckbox(IPropertyAdapter adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
         {
             simpleDescription = new MultiLanguageString("Text_AddressGaps", typeof(Resources));
             detailedDescription = null;
             tooltipText = null;
         }
 
-        private void DescriptionProviderRackSlotNoCheckbox(PropertyAdapterBase adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
+        private void DescriptionProviderRackSlotNoCheckbox(IPropertyAdapter adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
         {
             simpleDescription = new MultiLanguageString("Text_SlotNo", typeof(Resources));
             detailedDescription = null;

@@ -9,6 +9,7 @@ using Siemens.Welrator.HwConfiguration.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Acf;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
+using ActionMode = Siemens.Welrator.HwConfiguration.Basics.Basics.Actions.ActionModes;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.Networks;

@@ -488,7 +488,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC
         /// <param name="simpleDescription">The simple description.</param>
         /// <param name="detailedDescription">The detailed description.</param>
         /// <param name="tooltipText">The tooltip text.</param>
-        private void DescriptionProviderEnableRedundancyCheckboxCallback(PropertyAdapterBase adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
+        private void DescriptionProviderEnableRedundancyCheckboxCallback(IPropertyAdapter adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
         {
             // Simple description is label beside property value control.
             simpleDescription = new MultiLanguageString("RedOpc_EnableRedundancy", typeof(RedundantOpcResource));
@@ -506,7 +506,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC
         /// <param name="simpleDescription">The simple description.</param>
         /// <param name="detailedDescription">The detailed description.</param>
         /// <param name="tooltipText">The tooltip text.</param>
-        private void DescriptionProviderRedundantPartnerComboBoxCallback(PropertyAdapterBase adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
+        private void DescriptionProviderRedundantPartnerComboBoxCallback(IPropertyAdapter adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
         {
             // Simple description is label beside property value control.
             simpleDescription = new MultiLanguageString("RedOpc_RedundantPartner", typeof(RedundantOpcResource));
@@ -524,7 +524,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC
         /// <param name="simpleDescription">The simple description.</param>
         /// <param name="detailedDescription">The detailed description.</param>
         /// <param name="tooltipText">The tooltip text.</param>
-        private void DescriptionProviderIPAddressTextBoxCallback(PropertyAdapterBase adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
+        private void DescriptionProviderIPAddressTextBoxCallback(IPropertyAdapter adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
         {
             // Simple description is label beside property value control.
             simpleDescription = new MultiLanguageString("RedOpc_IPAddress", typeof(RedundantOpcResource)); // IP Address
@@ -542,7 +542,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC
         /// <param name="simpleDescription">The simple description.</param>
         /// <param name="detailedDescription">The detailed description.</param>
         /// <param name="tooltipText">The tooltip text.</param>
-        private void DescriptionProviderRedundancyPortTextBoxCallback(PropertyAdapterBase adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
+        private void DescriptionProviderRedundancyPortTextBoxCallback(IPropertyAdapter adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
         {
             // Simple description is label beside property value control.
             simpleDescription = new MultiLanguageString("RedOpc_Redundancyport", typeof(RedundantOpcResource));
@@ -560,7 +560,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC
         /// <param name="simpleDescription">The simple description.</param>
         /// <param name="detailedDescription">The detailed description.</param>
         /// <param name="tooltipText">The tooltip text.</param>
-        private void DescriptionProviderServertoServerPortTextBoxCallback(PropertyAdapterBase adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
+        private void DescriptionProviderServertoServerPortTextBoxCallback(IPropertyAdapter adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
         {
             // Simple description is label beside property value control.
             simpleDescription = new MultiLanguageString("RedOpc_ServerToServerPort", typeof(RedundantOpcResource));
@@ -578,7 +578,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC
         /// <param name="simpleDescription">The simple description.</param>
         /// <param name="detailedDescription">The detailed description.</param>
         /// <param name="tooltipText">The tooltip text.</param>
-        private void DescriptionProviderServertoServerInterfaceComboBoxCallback(PropertyAdapterBase adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
+        private void DescriptionProviderServertoServerInterfaceComboBoxCallback(IPropertyAdapter adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
         {
             // Simple description is label beside property value control.
             simpleDescription = new MultiLanguageString("RedOpc_ServerToServerInterface", typeof(RedundantOpcResource));
@@ -596,7 +596,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC
         /// <param name="simpleDescription">The simple description.</param>
         /// <param name="detailedDescription">The detailed description.</param>
         /// <param name="tooltipText">The tooltip text.</param>
-        private void DescriptionProviderDisplayButtonCallback(PropertyAdapterBase adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
+        private void DescriptionProviderDisplayButtonCallback(IPropertyAdapter adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
         {
             simpleDescription = new MultiLanguageString("RedOpc_Display", typeof(RedundantOpcResource));
             // No specific details.
@@ -613,7 +613,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC
         /// <param name="simpleDescription">The simple description.</param>
         /// <param name="detailedDescription">The detailed description.</param>
         /// <param name="tooltipText">The tooltip text.</param>
-        private void DescriptionProviderUpdateButtonCallback(PropertyAdapterBase adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
+        private void DescriptionProviderUpdateButtonCallback(IPropertyAdapter adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
         {
             simpleDescription = new MultiLanguageString("RedOpc_Update", typeof(RedundantOpcResource));
             // No specific details.
@@ -630,7 +630,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC
         /// <param name="simpleDescription">The simple description.</param>
         /// <param name="detailedDescription">The detailed description.</param>
         /// <param name="tooltipText">The tooltip text.</param>
-        private void DescriptionProviderCopySettingsToRedundancyPartnersButtonCallback(PropertyAdapterBase adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
+        private void DescriptionProviderCopySettingsToRedundancyPartnersButtonCallback(IPropertyAdapter adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
         {
             simpleDescription = new MultiLanguageString("RedOpc_CopySettingsToRedundancyPartners", typeof(RedundantOpcResource));
             // No specific details.

@@ -10,6 +10,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Acf
     /// </summary>
     public abstract class AcfSingletonBase : IAcf
     {
+        public virtual string Name => (System.Attribute.GetCustomAttribute(GetType(), typeof(AcfAttribute), false) as AcfAttribute)?.Name ?? GetType().Name;
+
         protected AcfSingletonBase()
         {
         }

@@ -5,6 +5,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Acf
     /// <summary>An ACF: a piece of logic that a configuration object's type attaches to the object.</summary>
     public interface IAcf
     {
+        /// <summary>The ACF's name (its first <see cref="AcfAttribute"/>'s, else its class's).</summary>
+        string Name { get; }
+
         void InitAcf(IAcfManager mgr);
 
         void PostInitAcf(IAcfManager mgr, OperationalModes operationalMode);

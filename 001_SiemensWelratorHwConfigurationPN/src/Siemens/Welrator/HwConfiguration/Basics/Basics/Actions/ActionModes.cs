@@ -19,6 +19,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         Move = 1L << 9,
         Upload = 1L << 10,
         OfflineOnlineCompare = 1L << 11,
+        // An object created by a create action, one dropped from the catalog.
+        Create = 1L << 12,
+        FromDrop = 1L << 13,
         NoAction = None,
         IsImport = Import,
         IsUpload = Upload,

@@ -75,6 +75,33 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Networks
 
         public bool IsNullOrEmpty() => m_Value == 0;
 
+        /// <summary>
+        /// The address of the text, with what is wrong with it: besides the text's own faults, the broadcast address
+        /// (255.255.255.255), a multicast address (224.x to 239.x) and a loopback address (127.x); null where it is no address.
+        /// </summary>
+        public static T ParseString<T>(out IPAddressErrorCodes errorCode, string text) where T : IPAddressBase
+        {
+            errorCode = TryParse(text, out long value);
+            if (errorCode != IPAddressErrorCodes.Valid)
+            {
+                return null;
+            }
+            long firstByte = (value >> 24) & 0xFF;
+            if (firstByte == 127)
+            {
+                errorCode = IPAddressErrorCodes.IsLoopback;
+            }
+            else if (firstByte >= 224 && firstByte <= 239)
+            {
+                errorCode = IPAddressErrorCodes.HasIpMulticastBits;
+            }
+            else if (value == 0xFFFFFFFFL)
+            {
+                errorCode = IPAddressErrorCodes.HasBroadcastBits;
+            }
+            return (T)Activator.CreateInstance(typeof(T), value);
+        }
+
         public override bool Equals(object obj) => obj is IPAddressBase other && other.GetType() == GetType() && other.m_Value == m_Value;
 
         public override int GetHashCode() => m_Value.GetHashCode();

@@ -1,0 +1,17 @@
+// Stand-in for the host framework: the object frame's lookup of linked objects by the relation's name (a relation of
+// the object's type, else of the model).
+using System.Linq;
+using Siemens.Automation.ObjectFrame.Meta;
+
+namespace Siemens.Automation.ObjectFrame
+{
+    public static class CoreObjectRelationNameExtensions
+    {
+        /// <summary>The objects linked to the object through the relation of the name; none where no relation has it.</summary>
+        public static ICoreObjectCollection GetLinkedObjects(this ICoreObject coreObject, string relationName, GetLinkedObjectsFlags flags)
+        {
+            IRelationInfo relation = coreObject.GetObjectType()?.Relations.FirstOrDefault(r => r.Name == relationName) ?? coreObject.Context?.Meta.GetRelation(relationName);
+            return relation == null ? new CoreObjectCollection() : coreObject.GetLinkedObjects(relation.Id, flags);
+        }
+    }
+}
