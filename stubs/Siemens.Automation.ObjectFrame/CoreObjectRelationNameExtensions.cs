@@ -1,10 +1,20 @@
-// Stand-in for the host framework's object frame: the links of an object by the name of the relation (as the model
-// names it, e.g. "LogicalContainer"). The name is looked up in the object's meta model; a relation of no known name
-// holds no links.
+// Stand-in for the host framework: the object frame's lookup of linked objects by the relation's name (a relation of
+// the object's type, else of the model); a relation of no known name holds no links.
+using System.Linq;
+using Siemens.Automation.ObjectFrame.Meta;
+
 namespace Siemens.Automation.ObjectFrame
 {
     public static class CoreObjectRelationNameExtensions
     {
+        /// <summary>The objects linked to the object through the relation of the name; none where no relation has it.</summary>
+        public static ICoreObjectCollection GetLinkedObjects(this ICoreObject coreObject, string relationName, GetLinkedObjectsFlags flags)
+        {
+            IRelationInfo relation = RelationOf(coreObject, relationName);
+            return relation == null ? new CoreObjectCollection() : coreObject.GetLinkedObjects(relation.Id, flags);
+        }
+
+        /// <summary>The object linked through the relation of the name; null where there is none.</summary>
         public static ICoreObject GetLinkedObject(this ICoreObject coreObject, string relationName)
         {
             return GetLinkedObject(coreObject, relationName, GetLinkedObjectsFlags.None);
@@ -12,19 +22,13 @@ namespace Siemens.Automation.ObjectFrame
 
         public static ICoreObject GetLinkedObject(this ICoreObject coreObject, string relationName, GetLinkedObjectsFlags flags)
         {
-            Meta.IRelationInfo relation = RelationOf(coreObject, relationName);
+            IRelationInfo relation = RelationOf(coreObject, relationName);
             return relation == null ? null : coreObject.GetLinkedObject(relation.Id, flags);
         }
 
-        public static ICoreObjectCollection GetLinkedObjects(this ICoreObject coreObject, string relationName, GetLinkedObjectsFlags flags)
+        private static IRelationInfo RelationOf(ICoreObject coreObject, string relationName)
         {
-            Meta.IRelationInfo relation = RelationOf(coreObject, relationName);
-            return relation == null ? new CoreObjectCollection() : coreObject.GetLinkedObjects(relation.Id, flags);
-        }
-
-        private static Meta.IRelationInfo RelationOf(ICoreObject coreObject, string relationName)
-        {
-            return coreObject == null || relationName == null ? null : coreObject.Persistence?.Meta?.GetRelation(relationName);
+            return coreObject.GetObjectType()?.Relations.FirstOrDefault(r => r.Name == relationName) ?? coreObject.Context?.Meta.GetRelation(relationName);
         }
     }
 }
