@@ -5,5 +5,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Xdb
     /// </summary>
     public interface ISystemDataFeedback
     {
+        /// <summary>Logs the message of the feedback service with its parameters.</summary>
+        void LogEx(string feedbackServiceId, string messageId, object[] parameters);
     }
 }

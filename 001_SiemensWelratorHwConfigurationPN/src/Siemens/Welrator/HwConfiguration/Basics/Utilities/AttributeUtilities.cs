@@ -789,6 +789,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return module != null && !module.AttributeAccess.GetAnyAttribute("SoftbusConnection", new AttributeAccessCode(), true);
         }
 
+        /// <summary>The S7 type code of the module ("S7TypeCode"), the module type its system data carry; 0 where it has none.</summary>
+        public static int GetS7TypeCode(this IConfigBase module)
+        {
+            return module == null ? 0 : (int)module.AttributeAccess.GetAnyAttribute<uint>("S7TypeCode", new AttributeAccessCode(), 0);
+        }
+
         private static Type FindType(string fullName)
         {
             if (string.IsNullOrEmpty(fullName))

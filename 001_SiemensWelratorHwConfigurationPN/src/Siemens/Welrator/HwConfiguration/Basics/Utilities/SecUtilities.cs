@@ -8,7 +8,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
     public static class SecUtilities
     {
         /// <summary>A read-only secure string of the text (an empty one for null).</summary>
-        public static SecureString StringToSecureString(string value)
+        public static SecureString StringToSecureString(this string value)
         {
             var secure = new SecureString();
             foreach (char c in value ?? string.Empty)
