@@ -48,6 +48,7 @@ namespace Siemens.Automation.Basics.DataBinding
         PropertyValueChanged = ValueChanged,
         Value = ValueChanged,
         PropertyValue = ValueChanged,
+        AttributeChanged = ValueChanged,
         NamedValue = NamedValues,
         NamedValuesChanged = NamedValues,
         Undefined = None,

@@ -114,6 +114,46 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             string[] entry = mapping.Split('|').Select(e => e.Split(';')).FirstOrDefault(parts => parts.Length > 1 && parts[0] == position);
             return entry == null ? position : entry[1];
         }
+        /// <summary>The slot shown for the item's own position in its rack (see <see cref="GetMappedPositionNumber(IConfigBase, int)"/>).</summary>
+        public static string GetMappedPositionNumber(ICoreObject item) => GetMappedPositionNumber(item, AttributeUtilities.GetPositionNumber(item));
+
+        /// <summary>
+        /// Reads a version written as "major.minor.build.revision" (missing parts open, -1); false, with the default
+        /// version (or an open one), where the text is no version.
+        /// </summary>
+        public static bool ParseDlcVersion(out DlcVersion version, string text, DlcVersion defaultVersion)
+        {
+            string[] parts = (text ?? string.Empty).Split('.');
+            var numbers = new int[] { -1, -1, -1, -1 };
+            for (int i = 0; i < parts.Length && i < numbers.Length; i++)
+            {
+                if (!int.TryParse(parts[i], System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out numbers[i]))
+                {
+                    version = defaultVersion ?? new DlcVersion();
+                    return false;
+                }
+            }
+            version = new DlcVersion(numbers[0], numbers[1], numbers[2], numbers[3]);
+            return true;
+        }
+
+        /// <summary>A path in the folder for a new file of the name and extension, numbered where the name is taken (name1.ext, name2.ext ...).</summary>
+        public static string GetTempFileName(string directory, string fileName, string extension)
+        {
+            string path = System.IO.Path.Combine(directory, fileName + extension);
+            for (int number = 1; System.IO.File.Exists(path); number++)
+            {
+                path = System.IO.Path.Combine(directory, fileName + number.ToString(System.Globalization.CultureInfo.InvariantCulture) + extension);
+            }
+            return path;
+        }
+
+        /// <summary>The tag service of the object's working context, or null.</summary>
+        public static Siemens.Automation.DomainServices.ITagService GetTagService(this IConfigBase configObject)
+        {
+            return GetWorkingContext(configObject?.CoreObject)?.DlcManager.Load("Siemens.Automation.DomainServices.TagService", false) as Siemens.Automation.DomainServices.ITagService;
+        }
+
         /// <summary>The configuration object of the object with the id in the context; null when the context holds none.</summary>
         public static IConfigObject GetConfigObjectForCoreId(ObjectId coreId, IHwcnBasicsFacade facade, ICoreContext context)
         {
@@ -347,7 +387,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The kind of address manager the object is ("AddressManagerType").</summary>
-        public static AddressManagerTypes GetAddressManagerType(ICoreObject addressManager)
+        public static AddressManagerTypes GetAddressManagerType(this ICoreObject addressManager)
         {
             return (AddressManagerTypes)(addressManager?.GetConfigObject()?.AttributeAccess.GetAnyAttribute("AddressManagerType", new AttributeAccessCode(), 0) ?? 0);
         }
@@ -448,7 +488,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         /// that no other device item holds (a slot the rack does not offer, see <see cref="IsAtParkingPlace(IConfigBase)"/>).
         /// With <paramref name="checkOnly"/>, nothing changes; the result tells whether the module can be parked.
         /// </summary>
-        public static bool MoveToParkingLot(IConfigBase module, IConfigBase device, bool checkOnly)
+        public static bool MoveToParkingLot(this IConfigBase module, IConfigBase device, bool checkOnly)
         {
             IConfigObject rack = module == null ? null : NavigationUtilities.GetRack(module);
             if (rack == null || device == null || !Equals(NavigationUtilities.GetDevice(rack)?.CoreObject, device.CoreObject))
