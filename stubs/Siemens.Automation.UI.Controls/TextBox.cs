@@ -11,6 +11,12 @@ namespace Siemens.Automation.UI.Controls
         /// <summary>Whether the text box takes digits only (and control keys).</summary>
         public bool NumericOnly { get; set; }
 
+        /// <summary>The colour of the box's border.</summary>
+        public System.Drawing.Color BorderColor { get; set; }
+
+        /// <summary>The widths of the box's border on each side.</summary>
+        public Siemens.Automation.UI.Controls.NCPaintSupport.BorderWidth BorderWidth { get; set; }
+
         public InputMode InputMode { get; set; } = InputMode.AllValid;
 
         /// <summary>Whether a right click shows the context menu; without it the text box shows an empty one (none).</summary>
@@ -22,6 +28,27 @@ namespace Siemens.Automation.UI.Controls
                 m_DisplayContextMenu = value;
                 ContextMenu = value ? null : new ContextMenu();
             }
+        }
+
+        /// <summary>Whether the text can be edited (the text box is not read only).</summary>
+        public bool EditorEnabled
+        {
+            get => !ReadOnly;
+            set => ReadOnly = !value;
+        }
+
+        /// <summary>Whether a number entered must lie between <see cref="Minimum"/> and <see cref="Maximum"/> when the editing ends.</summary>
+        public bool ShouldValidateValue { get; set; } = true;
+
+        public decimal Maximum { get; set; } = decimal.MaxValue;
+
+        public decimal Minimum { get; set; } = decimal.MinValue;
+
+        protected override void OnValidating(System.ComponentModel.CancelEventArgs e)
+        {
+            if (ShouldValidateValue && decimal.TryParse(Text, out decimal value) && (value < Minimum || value > Maximum))
+                e.Cancel = true;
+            base.OnValidating(e);
         }
 
         /// <summary>Whether the drop-down of the text box is open.</summary>

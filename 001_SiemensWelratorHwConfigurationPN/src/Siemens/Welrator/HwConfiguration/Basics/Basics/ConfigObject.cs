@@ -151,6 +151,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             return ConfigObjectType.TypeAttributeInfos.OfType<ITypeAttributeInfo>().FirstOrDefault(a => a.Name == name);
         }
 
+        public string GetTypeAttributeString(string name)
+        {
+            string value = null;
+            GetTypeAttribute(name)?.GetValueAsString(out value);
+            return value;
+        }
+
         public T GetAnyAttribute<T>(string name, AttributeAccessCode accessCode, T defaultValue)
         {
             accessCode = accessCode ?? new AttributeAccessCode();
@@ -309,6 +316,16 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         public void AddArrayAttribute<T>(string name, IArrayAccess<T> defaultValue, bool isPersistent, string attributeSet)
         {
             m_Attributes[name] = new AttributeEntry(name, typeof(IArrayAccess<T>), false) { Value = defaultValue ?? new ArrayAccess<T>(), DefaultValue = defaultValue };
+        }
+
+        public void AddArrayAttribute<T>(string name, IArrayAccess<T> defaultValue, bool isPersistent, bool isWritable)
+        {
+            m_Attributes[name] = new AttributeEntry(name, typeof(IArrayAccess<T>), !isWritable) { Value = defaultValue ?? new ArrayAccess<T>(), DefaultValue = defaultValue };
+        }
+
+        public AttributeAccessCode SetArrayAttribute<T>(string name, IArrayAccess<T> value)
+        {
+            return SetAnyAttribute(name, value);
         }
 
         private AttributeEntry EntryOf<T>(string name)
@@ -497,6 +514,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         public event ConfigObjectEventHandler ObjectChanged;
 
         public event ConfigObjectEventHandler ObjectDeleted;
+
+        /// <summary>The type of a config object is the one it was created with (<see cref="ConfigObjectType"/> is fixed), so this is not raised.</summary>
+        public event ConfigObjectEventHandler ConfigObjectTypeChanged
+        {
+            add { }
+            remove { }
+        }
 
         public event ConfigObjectEventHandler UndoEnd;
 
