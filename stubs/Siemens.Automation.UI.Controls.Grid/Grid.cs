@@ -10,7 +10,7 @@ using System.Windows.Forms;
 
 namespace Siemens.Automation.UI.Controls.Grid
 {
-    public class Grid : System.Windows.Forms.Control, IGrid, IGridTreeListView, IGridStockLayout
+    public class Grid : System.Windows.Forms.ContainerControl, IGrid, IGridTreeListView, IGridStockLayout
     {
         private readonly Grid m_Owner;
         private readonly ColumnCollection m_Columns;
@@ -116,7 +116,7 @@ namespace Siemens.Automation.UI.Controls.Grid
         public Control CellEditorControl { get; private set; }
 
         /// <summary>The control that has the input: the cell editor's while a cell is edited.</summary>
-        public Control ActiveControl => CellEditorControl ?? (m_Owner == null ? (Body as Grid)?.ActiveControl : null);
+        public new Control ActiveControl => CellEditorControl ?? (m_Owner == null ? (Body as Grid)?.ActiveControl : null);
 
         public ICellTable Cells => new CellTable(this);
 

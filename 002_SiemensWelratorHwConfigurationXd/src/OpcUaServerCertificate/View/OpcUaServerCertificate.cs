@@ -637,7 +637,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
                 m_ViewWorkingContext.DlcResolver.Get<ISecurityMessageWriter>(
                     "Siemens.Welrator.HwConfiguration.BusinessLogic.Acf.PlcCertificateManager.CertificateLogWriter")
                     .Log("Certificate {0} assigned to OPC UA Server for {1}.", EventType.Information,
-                        m_OpcUaConfigObject, certificateName);
+                        m_OpcUaConfigObject.ConfigObject, certificateName);
             }
         }
 
@@ -725,7 +725,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
                 m_ViewWorkingContext.DlcResolver.Get<ISecurityMessageWriter>(
                     "Siemens.Welrator.HwConfiguration.BusinessLogic.Acf.PlcCertificateManager.CertificateLogWriter")
                     .Log("Certificate {0} assigned to OPC UA Server for {1}.", EventType.Information,
-                        m_OpcUaConfigObject, certificateName);
+                        m_OpcUaConfigObject.ConfigObject, certificateName);
             }
         }
 
