@@ -26,5 +26,11 @@ namespace Siemens.Automation.OnlineHelp
 
         /// <inheritdoc cref="Register(Siemens.Automation.UI.Controls.IToolTipNotifications{Siemens.Automation.UI.Controls.Grid.GridToolTipInfoEventArgs})"/>
         void Register(Siemens.Automation.UI.Controls.IToolTipNotifications<Siemens.Automation.UI.Controls.ToolTipInfoEventArgs> notifications);
+
+        /// <summary>From now on a click on the help link label shows its help link (LinkLabelData) in the help viewer.</summary>
+        void Register(System.Windows.Forms.Control control);
+
+        /// <summary>Ends what <see cref="Register(System.Windows.Forms.Control)"/> started for the control.</summary>
+        void Unregister(System.Windows.Forms.Control control);
     }
 }

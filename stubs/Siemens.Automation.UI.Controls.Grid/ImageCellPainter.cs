@@ -9,6 +9,9 @@ namespace Siemens.Automation.UI.Controls.Grid
         /// <summary>Where the cell's icon stands.</summary>
         public Alignment IconAlignment { get; set; } = Alignment.MiddleCenter;
 
+        /// <summary>Whether the cell's value is drawn in its middle.</summary>
+        public bool ShowCenterArea { get; set; } = true;
+
         protected override void DrawCenterArea()
         {
             base.DrawCenterArea();

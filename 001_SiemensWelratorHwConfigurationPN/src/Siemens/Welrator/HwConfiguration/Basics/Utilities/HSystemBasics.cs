@@ -32,6 +32,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public static bool IsRedundant(IConfigBase deviceItem) => GetRedundantPartner(deviceItem?.CoreObject) != null;
 
+        /// <summary>Whether the CPU can run in an R/H system (its device item features say so).</summary>
+        public static bool IsHardwareRedundantCapable(this IConfigBase deviceItem) => DeviceItemFeature.IsHardwareRedundantCapable(deviceItem?.CoreObject);
+
         /// <summary>Whether the object is the primary of its redundant pair (false outside a pair).</summary>
         public static bool IsRedundantPrimary(ICoreObject deviceItem)
         {
@@ -59,6 +62,16 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         public static bool IsDeviceRedundant(IConfigBase configObject) => FindRedundantController(configObject) != null;
+
+        /// <summary>How many redundant partners the device item has: 1 in a redundant (H) pair, else 0.</summary>
+        public static int GetRedundancy(ICoreObject deviceItem) => GetRedundantPartner(deviceItem) != null ? 1 : 0;
+
+        /// <summary>The node of the redundant partner of the node's interface (its first node); null without a partner.</summary>
+        public static IConfigObject GetRedundantPartnerNode(IConfigBase node)
+        {
+            IConfigObject partnerInterface = GetRedundantPartner(node == null ? null : NavigationUtilities.GetParent(node));
+            return partnerInterface == null ? null : NavigationUtilities.GetFirstNode(partnerInterface);
+        }
 
         /// <summary>The CPUs of the object's device that stand in a redundant pair (two for an R/H system, none otherwise).</summary>
         public static IEnumerable<ICoreObject> GetRedundantCapableCpus(this ICoreObject deviceOrItem)

@@ -7,7 +7,11 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         EsObjectOnly = 1,
         IsPartOfRedundancy = 2,
         IsRedundancyCPU = 3,
+        /// <summary>No feature set.</summary>
+        None = 0,
+        /// <summary>The device item belongs to a redundant (R/H) system.</summary>
+        RedundantSystem = 4,
         /// <summary>The module can run fail-safe (F) programs or signals.</summary>
-        IsFailsafeCapable = 4
+        IsFailsafeCapable = 8
     }
 }
