@@ -8,6 +8,8 @@ namespace Siemens.Automation.CommonServices.SettingsService
     {
         bool SettingExists(string settingPath);
         bool SettingNodeExists(string nodePath);
+        /// <summary>Creates the setting of the path as the template of the name describes it (type, default value).</summary>
+        void CreateSetting(string settingPath, string templateName);
         T GetValue<T>(string settingPath);
         void SetValue<T>(string settingPath, T value);
         void AddSettingChangedEventHandler(string settingPath, EventHandler<SettingChangedEventArgs> handler);

@@ -1,0 +1,15 @@
+// Stand-in for the host framework: Siemens.Automation.CommonServices.BrowsableSelection, an object put in a selection as
+// a browsable (e.g. a row of a browsable grid).
+namespace Siemens.Automation.CommonServices
+{
+    public class BrowsableSelection
+    {
+        public BrowsableSelection(object selectedObject)
+        {
+            SelectedObject = selectedObject;
+        }
+
+        /// <summary>The object selected.</summary>
+        public object SelectedObject { get; }
+    }
+}
