@@ -502,7 +502,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Xdb
             if (target.IsTypeOf(s_AutomationBaseTargetData))
             {
                 // BINARY_DATA attribute is read only in the indirectly linked objects
-                sdmContainer = target.GetLinkedObjects(target.Context.Meta.GetRelation(s_LoadableHwConfiguration).Id, GetLinkedObjectsFlags.AllowBaseTypes);
+                sdmContainer = target.GetLinkedObjects(s_LoadableHwConfiguration, GetLinkedObjectsFlags.AllowBaseTypes);
             }
 
             if (sdmContainer != null)

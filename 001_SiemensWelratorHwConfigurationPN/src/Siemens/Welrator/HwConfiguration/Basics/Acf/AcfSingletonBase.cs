@@ -25,16 +25,6 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Acf
         /// <summary>The ACF's metadata; null where it was created without.</summary>
         protected IAcfInfo AcfInfo { get; }
 
-        /// <summary>The name the ACF is known by: the one its <see cref="AcfAttribute"/> gives (its type's name without one).</summary>
-        protected string Name
-        {
-            get
-            {
-                var attribute = (AcfAttribute)System.Attribute.GetCustomAttribute(GetType(), typeof(AcfAttribute), false);
-                return attribute?.Name ?? GetType().Name;
-            }
-        }
-
         protected IWorkingContext WorkingContext { get; private set; }
 
         /// <summary>
