@@ -3,5 +3,13 @@ namespace Siemens.Automation.CommonServices.IPI.BL
 {
     public interface IIpiExportContext
     {
+        /// <summary>The project object of the IPI file the export writes into (the parent of its targets).</summary>
+        Siemens.Automation.ObjectFrame.ICoreObject IpiProject { get; }
+
+        /// <summary>Which exported objects have which objects in the IPI file.</summary>
+        IIpiObjectMap ObjectMap { get; }
+
+        /// <summary>The log the export writes its messages to.</summary>
+        Siemens.Automation.CommonServices.PersistentLogging.IWriteableLog WriteableLog { get; }
     }
 }

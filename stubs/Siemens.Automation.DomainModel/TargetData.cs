@@ -10,5 +10,7 @@ namespace Siemens.Automation.DomainModel
     {
         public static readonly RelationId Target = GeneratedCodeHelper.CreateRelationId(7700600);
         public static readonly RelationId Container = DeviceItemData.Container;
+        /// <summary>The loadable hardware configurations (system data) of the target.</summary>
+        public static readonly RelationId LoadableHWConfiguration = GeneratedCodeHelper.CreateRelationId(7700601);
     }
 }

@@ -8,6 +8,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ET200SPHA
    using Basics.Contracts;
    using Basics.Meta;
    using Basics.Utilities;
+   using Siemens.Automation.CommonServices;
 
    /// <summary>
    /// This is an ET200S XDD V2 Acf class

@@ -52,7 +52,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Import
 
             if (remoteTarget != null)
             {
-                if (remoteTarget.IsTypeOf(typeof(TargetData).FullName))
+                if (remoteTarget.IsTypeOf(typeof(Siemens.Automation.DomainModel.TargetData).FullName))
                 {
                     compatibility = hwcnUpdateValidator.GetIpiFileUpdateCompatibility(m_TargetProxy, remoteTarget);
                 }

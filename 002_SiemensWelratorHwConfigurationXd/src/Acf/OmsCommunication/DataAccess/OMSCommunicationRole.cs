@@ -31,7 +31,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OmsCommunication
 
         public bool IsUsesOnlyOmsOverTlsCommunications
         {
-            get { return m_CpuCommonModule.AttributeAccess.GetAnyAttribute<bool>(OmsCommunicationConstants.UsesOnlyOMSoverTLSCommunications, new AttributeAccessCode(), false); }
+            get { return m_CpuCommonModule.AttributeAccess.GetAnyAttribute<bool>(OmsCommunicationConstants.UsesOnlyOmsOverTLSCommunications, new AttributeAccessCode(), false); }
         }
     }
 }

@@ -120,6 +120,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             }
         }
 
+        /// <summary>Writes the dictionary (keys and values serializable) as an object (see <see cref="SerializeObject"/>).</summary>
+        public void SerializeDictionary(System.Collections.Generic.Dictionary<string, object> value) => SerializeObject(value);
+
+        /// <summary>Reads a dictionary written by <see cref="SerializeDictionary"/>.</summary>
+        public System.Collections.Generic.IDictionary<TKey, TValue> DeSerializeDictionary<TKey, TValue>() => (System.Collections.Generic.IDictionary<TKey, TValue>)DeSerializeObject();
+
         /// <summary>Reads an object written by <see cref="SerializeObject"/>.</summary>
         public object DeSerializeObject()
         {
