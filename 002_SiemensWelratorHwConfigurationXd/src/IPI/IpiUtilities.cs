@@ -215,7 +215,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
                         .ToString());
             }
 
-            return context.CreateInstance(objType, ipiProject);
+            return context.CreateObject(objType.Id, ipiProject, new CreateParams());
         }
 
         internal static IConfigObject CreateHardwareObject(
@@ -564,7 +564,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
                    && currentIpiPositionNumber == newIpiPositionNumber;
         }
 
-        internal static IConfigBase GetConfigObject(ICoreObject coreObject)
+        internal static IConfigObject GetConfigObject(ICoreObject coreObject)
         {
             if (coreObject == null)
             {
