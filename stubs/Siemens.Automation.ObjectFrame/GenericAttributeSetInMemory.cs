@@ -56,6 +56,8 @@ namespace Siemens.Automation.ObjectFrame
             public int Index => m_Index;
 
             public object Value => m_Set.GetAttribute(Name);
+
+            public AttributeSetEntry Current => new AttributeSetEntry(Name, Index, Value);
         }
     }
 }

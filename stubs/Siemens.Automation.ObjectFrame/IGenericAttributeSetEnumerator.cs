@@ -11,5 +11,8 @@ namespace Siemens.Automation.ObjectFrame
         int Index { get; }
 
         object Value { get; }
+
+        /// <summary>The attribute the enumerator stands on (as a foreach over the set gives it).</summary>
+        AttributeSetEntry Current { get; }
     }
 }
