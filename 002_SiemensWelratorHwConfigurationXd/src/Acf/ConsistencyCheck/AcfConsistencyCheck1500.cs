@@ -674,9 +674,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ConsistencyCheck
 		{
 			// All three must hold. The device is not yet redundant, the item could be its partner
 			// CPU, and the device has a rack for that partner.
-			return !HSystemUtilities.IsDeviceRedundant(device) &&
-				   HSystemUtilities.ContainsPotentialRedundantPartnerCpu(itemToPlug, device, true) &&
-				   HSystemUtilities.ContainsRackForPartnerCpu(device);
+			return !HSystemBasics.IsDeviceRedundant(device) &&
+				   HSystemBasics.ContainsPotentialRedundantPartnerCpu(itemToPlug, device, true) &&
+				   HSystemBasics.ContainsRackForPartnerCpu(device);
 		}
 		/// <summary>
 		/// Determines the number of CPUs or headmodules in the device.

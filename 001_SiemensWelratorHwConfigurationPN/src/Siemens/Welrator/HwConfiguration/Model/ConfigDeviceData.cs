@@ -13,6 +13,9 @@ namespace Siemens.Welrator.HwConfiguration.Model
 
         public static readonly RelationId DeviceItems = GeneratedCodeHelper.CreateRelationId(221188);
 
+        /// <summary>The device items below the device (its children).</summary>
+        public static readonly RelationId Children = DeviceItems;
+
         public static readonly RelationId LogicalElements = GeneratedCodeHelper.CreateRelationId(221217);
 
         public static readonly RelationId AddressManagers = GeneratedCodeHelper.CreateRelationId(221260);

@@ -3,8 +3,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Planning
     /// <summary>A range of allowed values (as the catalog writes them; equal ends give one value).</summary>
     public interface IRangeInfo
     {
-        object MinValue { get; }
+        string MinValue { get; }
 
-        object MaxValue { get; }
+        string MaxValue { get; }
     }
 }

@@ -14,6 +14,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
     /// <summary>Reads and writes the attributes of configuration objects that many parts ask for.</summary>
     public static class AttributeUtilities
     {
+        /// <summary>The kind of PC station the object belongs to (its device's attribute "PCStationType"); 0 where it has none.</summary>
+        public static int GetPcStationType(IConfigBase configObject)
+        {
+            IConfigObject device = NavigationUtilities.GetDevice(configObject);
+            return device == null ? 0 : device.AttributeAccess.GetAnyAttribute<int>("PCStationType", new AttributeAccessCode(), 0);
+        }
+
         /// <summary>Whether one of the PLC's elements synchronises the CPUs of an H system (its persistent attribute "IsHSync").</summary>
         public static bool HasHSyncInterfaces(ICoreObject plc)
         {

@@ -61,6 +61,24 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         public static bool IsDeviceRedundant(IConfigBase configObject) => FindRedundantController(configObject) != null;
 
         /// <summary>The CPUs of the object's device that stand in a redundant pair (two for an R/H system, none otherwise).</summary>
+        /// <summary>
+        /// Whether the device holds a CPU, other than the one to plug and not yet part of a redundant pair, that could be
+        /// its partner (with <paramref name="sameTypeOnly"/>, one of the same type).
+        /// </summary>
+        public static bool ContainsPotentialRedundantPartnerCpu(IConfigBase itemToPlug, IConfigBase device, bool sameTypeOnly)
+        {
+            return device != null && NavigationUtilities.GetCpus(device).Any(cpu =>
+                !Equals(cpu.CoreObject, itemToPlug?.CoreObject)
+                && !IsRedundant(cpu.CoreObject)
+                && (!sameTypeOnly || string.Equals(cpu.ConfigObjectType?.Name, itemToPlug?.ConfigObjectType?.Name, System.StringComparison.Ordinal)));
+        }
+
+        /// <summary>Whether the device has a second rack, for the partner CPU of a redundant pair.</summary>
+        public static bool ContainsRackForPartnerCpu(IConfigBase device)
+        {
+            return device != null && NavigationUtilities.GetRacksOfStation(device).Count > 1;
+        }
+
         public static IEnumerable<ICoreObject> GetRedundantCapableCpus(this ICoreObject deviceOrItem)
         {
             IConfigObject device = (NavigationUtilities.GetDevice(deviceOrItem) ?? deviceOrItem)?.GetConfigObject();

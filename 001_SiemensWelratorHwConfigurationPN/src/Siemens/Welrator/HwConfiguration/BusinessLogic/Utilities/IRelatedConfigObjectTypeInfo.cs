@@ -12,5 +12,8 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Utilities
         int MaximumNumber { get; }
 
         IEnumerable<IRequiredValueInfo> RequiredValues { get; }
+
+        /// <summary>The required value of the attribute of the name, or null.</summary>
+        IRequiredValueInfo GetRequiredValue(string name);
     }
 }

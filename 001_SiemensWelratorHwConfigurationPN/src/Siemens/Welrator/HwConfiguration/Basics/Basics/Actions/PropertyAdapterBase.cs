@@ -188,6 +188,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
             Refresh(PropertyChangedReason.All, true);
         }
 
+        /// <summary>Tells the views that the property changed for the reason.</summary>
+        public void Refresh(PropertyChangedReason reason)
+        {
+            Refresh(reason, true);
+        }
+
         /// <summary>Has the views check the current value again.</summary>
         public virtual void ReValidate()
         {
