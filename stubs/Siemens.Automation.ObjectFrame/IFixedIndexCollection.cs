@@ -4,5 +4,7 @@ namespace Siemens.Automation.ObjectFrame
 {
     public interface IFixedIndexCollection : ICoreObjectCollection
     {
+        /// <summary>Closes the gaps the removed objects left: the objects keep their order, their indexes follow one another.</summary>
+        void Reorganize();
     }
 }

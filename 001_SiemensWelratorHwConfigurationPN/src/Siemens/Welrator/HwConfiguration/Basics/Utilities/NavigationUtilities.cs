@@ -1297,7 +1297,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         public static ICoreObject GetFirstNode(ICoreObject configObject) => GetFirstNode(configObject?.GetConfigObject())?.CoreObject;
 
         /// <summary>The nodes of the object of the node type (3: Ethernet).</summary>
-        public static IConfigObjectCollection GetNodes(IConfigBase configObject, int nodeType)
+        public static IConfigObjectCollection GetNodes(this IConfigBase configObject, int nodeType)
         {
             return ToCollection(configObject, Linked(configObject?.CoreObject, DeviceItemData.DeviceItemNodes)
                 .Where(n => configObject.HwcnBasicsFacade.GetConfigObject(n)?.AttributeAccess.GetAnyAttribute("NodeType", new AttributeAccessCode(), -1) == nodeType));
