@@ -3,5 +3,6 @@ namespace Siemens.Automation.DomainModel
 {
     public class DeviceData
     {
+        public const string FullName = "Siemens.Automation.DomainModel.DeviceData";
     }
 }

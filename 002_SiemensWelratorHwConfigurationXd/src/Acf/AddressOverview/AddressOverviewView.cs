@@ -360,7 +360,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
             // Only SessionReason values 0 and 1 produce a layout state. Other values return null.
             if (reason >= 0 && reason <= 1 && m_Grid != null)
             {
-                return Siemens.Automation.FrameApplication.SessionMemory.SessionMemoryHelper.CreateLayoutSessionState(m_Grid);
+                return Siemens.Automation.UI.Controls.Grid.SessionMemoryHelper.CreateLayoutSessionState(m_Grid);
             }
             return null;
         }
@@ -376,7 +376,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
             int reason = (int)sessionReason;
             if (reason >= 0 && reason <= 1)
             {
-                Siemens.Automation.FrameApplication.SessionMemory.SessionMemoryHelper.ApplyLayoutSessionState(sessionState, m_Grid);
+                Siemens.Automation.UI.Controls.Grid.SessionMemoryHelper.ApplyLayoutSessionState(sessionState, m_Grid);
             }
         }
     }

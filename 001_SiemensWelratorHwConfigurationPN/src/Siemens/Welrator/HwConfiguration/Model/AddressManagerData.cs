@@ -13,5 +13,8 @@ namespace Siemens.Welrator.HwConfiguration.Model
 
         /// <summary>The device items registered at the manager (whose addresses it holds).</summary>
         public static readonly RelationId RegisteredDeviceItems = GeneratedCodeHelper.CreateRelationId(221424);
+
+        /// <summary>The master systems whose addresses the address manager manages.</summary>
+        public static readonly RelationId RegisteredMastersystems = GeneratedCodeHelper.CreateRelationId(221426);
     }
 }

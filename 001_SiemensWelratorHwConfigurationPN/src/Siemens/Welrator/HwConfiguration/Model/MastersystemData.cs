@@ -18,5 +18,8 @@ namespace Siemens.Welrator.HwConfiguration.Model
 
         /// <summary>The subnet the master system runs on.</summary>
         public static readonly RelationId Subnet = GeneratedCodeHelper.CreateRelationId(221421);
+
+        /// <summary>The address managers local to the master system.</summary>
+        public static readonly RelationId LocalAddressManagers = GeneratedCodeHelper.CreateRelationId(221427);
     }
 }
