@@ -125,6 +125,28 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.FilePathValidati
             return Path.IsPathRooted(path) ? Path.GetFullPath(path) : path;
         }
 
+        /// <summary>The undo text of a change of the file's settings: generating the file or not, its path, its password.</summary>
+        protected void ValidationDescriptionProviderCallback(IPropertyAdapter adapter, ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
+        {
+            detailedDescription = null;
+            tooltipText = null;
+            switch (adapter?.PropertyName)
+            {
+                case FileGenerate:
+                    simpleDescription = Convert.ToBoolean(command?.Arguments["value"], CultureInfo.InvariantCulture) ? UndoTextFileGenerate : UndoTextFileDontGenerate;
+                    break;
+                case FilePath:
+                    simpleDescription = UndoTextFilePathChanged;
+                    break;
+                case FilePassword:
+                    simpleDescription = UndoTextFilePasswordChanged;
+                    break;
+                default:
+                    simpleDescription = null;
+                    break;
+            }
+        }
+
         protected abstract string PvcSectionName { get; }
 
         protected abstract string PvcNodeText { get; }
