@@ -2,6 +2,7 @@
 // software side of a device item, e.g. a PLC's controller target): the target an IO controller belongs to, and its
 // container.
 using Siemens.Automation.ObjectFrame.Meta;
+using Siemens.Automation.ObjectFrame.Private;
 
 namespace Siemens.Automation.DomainModel
 {
