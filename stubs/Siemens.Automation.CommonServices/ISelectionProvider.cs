@@ -5,5 +5,8 @@ namespace Siemens.Automation.CommonServices
     public interface ISelectionProvider
     {
         void SetSelectedComponents(ICollection components);
+
+        /// <summary>The selected component shown first (e.g. in the properties); null for none.</summary>
+        object PrimarySelection { get; set; }
     }
 }

@@ -15,7 +15,12 @@ namespace Siemens.Automation.CommonServices
 
         public virtual object WorkedOnObject => null;
 
-        public object PrimarySelection => m_SelectedComponents.Length > 0 ? m_SelectedComponents[0] : null;
+        /// <summary>The first selected component; set, it becomes the first (the selection is the object alone when it held it not).</summary>
+        public object PrimarySelection
+        {
+            get => m_SelectedComponents.Length > 0 ? m_SelectedComponents[0] : null;
+            set => SetSelectedComponents(value == null ? null : new[] { value }.Concat(m_SelectedComponents.Contains(value) ? m_SelectedComponents.Where(component => !Equals(component, value)) : new object[0]).ToArray());
+        }
 
         public int SelectionCount => m_SelectedComponents.Length;
 
