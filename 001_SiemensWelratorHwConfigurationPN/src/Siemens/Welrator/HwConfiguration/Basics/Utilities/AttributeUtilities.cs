@@ -14,6 +14,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
     /// <summary>Reads and writes the attributes of configuration objects that many parts ask for.</summary>
     public static class AttributeUtilities
     {
+        /// <summary>The kind of PC station the object belongs to (its device's attribute "PCStationType"); 0 where it has none.</summary>
+        public static int GetPcStationType(IConfigBase configObject)
+        {
+            IConfigObject device = NavigationUtilities.GetDevice(configObject);
+            return device == null ? 0 : device.AttributeAccess.GetAnyAttribute<int>("PCStationType", new AttributeAccessCode(), 0);
+        }
+
         /// <summary>Whether one of the PLC's elements synchronises the CPUs of an H system (its persistent attribute "IsHSync").</summary>
         public static bool HasHSyncInterfaces(ICoreObject plc)
         {
@@ -672,7 +679,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         // ---- the forms other callers use --------------------------------------------------------------------
 
-        public static bool IsPnInterfaceSubmodule(ICoreObject deviceItem, IHwcnMetaService metaService) => IsPnInterfaceSubmodule(deviceItem?.GetConfigObject());
+        public static bool IsPnInterfaceSubmodule(this ICoreObject deviceItem, IHwcnMetaService metaService) => IsPnInterfaceSubmodule(deviceItem?.GetConfigObject());
 
         public static bool IsPnInterfaceSubmodule(IConfigBase deviceItem, IHwcnMetaService metaService) => IsPnInterfaceSubmodule(deviceItem);
 
@@ -804,6 +811,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         public static bool IsPcModuleWithoutSoftbusConnection(IConfigBase module)
         {
             return module != null && !module.AttributeAccess.GetAnyAttribute("SoftbusConnection", new AttributeAccessCode(), true);
+        }
+
+        /// <summary>The S7 type code of the module ("S7TypeCode"), the module type its system data carry; 0 where it has none.</summary>
+        public static int GetS7TypeCode(this IConfigBase module)
+        {
+            return module == null ? 0 : (int)module.AttributeAccess.GetAnyAttribute<uint>("S7TypeCode", new AttributeAccessCode(), 0);
         }
 
         private static Type FindType(string fullName)

@@ -33,5 +33,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         public bool HardwareRedundantCapable => (Features & DeviceItemFeatures.IsRedundancyCPU) == DeviceItemFeatures.IsRedundancyCPU;
 
         public static bool IsHardwareRedundantCapable(ICoreObject deviceItem) => Get(deviceItem).HardwareRedundantCapable;
+
+        /// <summary>Whether the item can run fail-safe.</summary>
+        public static bool IsFailsafeCapable(IConfigBase deviceItem) => (Get(deviceItem?.CoreObject).Features & DeviceItemFeatures.IsFailsafeCapable) != 0;
     }
 }

@@ -10,6 +10,8 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         /// <summary>No feature set.</summary>
         None = 0,
         /// <summary>The device item belongs to a redundant (R/H) system.</summary>
-        RedundantSystem = 4
+        RedundantSystem = 4,
+        /// <summary>The module can run fail-safe (F) programs or signals.</summary>
+        IsFailsafeCapable = 8
     }
 }
