@@ -15,7 +15,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Import
     /// A proxy object intializer service for Hwcn.
     /// </summary>
     /// <seealso cref="Siemens.Automation.CommonServices.IPI.BL.IPersistenceProxyInitializer" />
-    internal class HwcnIntializer : IPersistenceProxyInitializer, IIpiPersistenceProxyUpdater
+    internal class HwcnIntializer : IPersistenceProxyInitializer, IIpiPersistenceProxyUpdater, IBusinessLogicObject
     {
         /// <summary>
         /// The target proxy

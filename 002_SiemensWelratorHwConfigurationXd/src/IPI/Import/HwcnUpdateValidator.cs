@@ -262,7 +262,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Import
         /// <param name="currentIpiTargetObject">The current ipi target object.</param>
         /// <param name="allModuleData">All module data.</param>
         /// <returns>Returns</returns>
-        private bool IsSubmodulesCompatibleToUpdate(IConfigObject currentIpiTargetObject, IDictionary<string, IDictionary<string, object>> allModuleData)
+        private bool IsSubmodulesCompatibleToUpdate(IConfigBase currentIpiTargetObject, IDictionary<string, IDictionary<string, object>> allModuleData)
         {
             var mpiDpInterfaces = IpiUtilities.GetMpiDpInterfaceSubmodules(currentIpiTargetObject);
             var subModuleData = GetSubmoduleData(allModuleData);
