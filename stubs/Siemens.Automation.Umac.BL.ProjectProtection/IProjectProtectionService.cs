@@ -3,5 +3,7 @@ namespace Siemens.Automation.Umac.BL.ProjectProtection
 {
     public interface IProjectProtectionService
     {
+        /// <summary>Whether the project is protected (users must sign in to change it).</summary>
+        bool IsProjectProtected { get; }
     }
 }

@@ -271,7 +271,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Xdb
                 throw new NotSupportedException();
             }
 
-            IDlc dlc = workingContext.DlcManager.Load("Siemens.Simatic.HwConfiguration.BusinessLogic.Ncm.Sec.PasswordManager.PasswordControl");
+            IDlc dlc = workingContext.DlcManager.Load("Siemens.Simatic.HwConfiguration.BusinessLogic.Ncm.Sec.PasswordManager.PasswordControl") as IDlc;
             if (null == dlc)
             {
                 throw new NotSupportedException();
@@ -318,7 +318,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Xdb
             // Once it is protected, the password panel takes over instead.
             if (!IsProjectProtected() && IsEncryptedXdbRequired())
             {
-                IDlc dlc = workingContext.DlcManager.Load("Siemens.Simatic.HwConfiguration.BusinessLogic.Ncm.Sec.PasswordManager.PasswordControl");
+                IDlc dlc = workingContext.DlcManager.Load("Siemens.Simatic.HwConfiguration.BusinessLogic.Ncm.Sec.PasswordManager.PasswordControl") as IDlc;
                 if (null == dlc)
                 {
                     throw new NotSupportedException();
