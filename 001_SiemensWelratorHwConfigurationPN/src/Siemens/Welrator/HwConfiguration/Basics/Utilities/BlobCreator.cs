@@ -82,6 +82,20 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public void SerializeUInt(uint value) => Write(value, 4);
 
+        public void SerializeULong(ulong value) => Write(value, 8);
+
+        /// <summary>The text's UTF-8 bytes in a field of the length: cut where longer, filled up with zero bytes where shorter.</summary>
+        public void SerializeStringWithExactLength(string value, int length)
+        {
+            byte[] field = new byte[length];
+            byte[] text = System.Text.Encoding.UTF8.GetBytes(value ?? string.Empty);
+            Array.Copy(text, field, Math.Min(text.Length, length));
+            foreach (byte b in field)
+            {
+                SerializeByte(b);
+            }
+        }
+
         /// <summary>Writes the value at <paramref name="index"/> (e.g. a count known only later); <see cref="Index"/> stays where it is.</summary>
         public void SerializeUInt(uint value, int index)
         {
