@@ -29,5 +29,8 @@ namespace Siemens.Automation.FrameApplication.ObjectPicker
 
         /// <summary>Whether the command is given the command object.</summary>
         public bool ProvideCommandObject { get; set; }
+
+        /// <summary>Further arguments the command is given.</summary>
+        public NameObjectCollection AdditionalCommandArguments { get; set; }
     }
 }

@@ -34,6 +34,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Acf
             AcfManager = mgr;
         }
 
+        /// <summary>Whether the ACF keeps an object's manager (from InitAcf until PrepareRemove).</summary>
+        public virtual bool IsValid => AcfManager != null;
+
         public virtual void PostInitAcf(IAcfManager mgr, OperationalModes operationalMode)
         {
         }

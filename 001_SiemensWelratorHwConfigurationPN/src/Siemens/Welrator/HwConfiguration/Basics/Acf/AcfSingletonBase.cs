@@ -45,6 +45,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Acf
             }
         }
 
+        /// <summary>Whether the ACF was initialized (it serves all objects of its working context from then on).</summary>
+        public virtual bool IsValid => WorkingContext != null;
+
         public virtual void PostInitAcf(IAcfManager mgr, OperationalModes operationalMode)
         {
         }

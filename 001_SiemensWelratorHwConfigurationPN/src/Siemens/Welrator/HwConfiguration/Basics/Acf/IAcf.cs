@@ -13,5 +13,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Acf
         void PostInitAcf(IAcfManager mgr, OperationalModes operationalMode);
 
         void PrepareRemove(IAcfManager mgr);
+
+        /// <summary>Whether the ACF is attached (initialized, and not yet removed).</summary>
+        bool IsValid { get; }
     }
 }

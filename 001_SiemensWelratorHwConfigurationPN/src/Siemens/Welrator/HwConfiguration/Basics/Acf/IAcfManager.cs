@@ -19,6 +19,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Acf
 
         IAcf GetAcfByName(string name);
 
+        /// <summary>Removes the ACF from the object: it takes back what it registered.</summary>
+        void RemoveAcf(IAcf acf);
+
+        /// <summary>Adds an ACF of the info to the object and initializes it; null where no ACF class has the info's name.</summary>
+        IAcf AddAcf(Siemens.Welrator.HwConfiguration.Basics.Meta.IAcfInfo acfInfo);
+
         /// <summary>The one ACF that implements the interface, or null.</summary>
         IAcf GetSingleAcfByInterface(Type acfInterface);
 

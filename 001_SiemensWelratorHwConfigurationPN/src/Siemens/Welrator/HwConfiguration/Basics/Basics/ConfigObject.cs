@@ -115,6 +115,25 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             return true;
         }
 
+        public void RemoveAcf(IAcf acf)
+        {
+            int index = m_Acfs.FindIndex(a => ReferenceEquals(a.Value, acf));
+            if (index >= 0)
+            {
+                RemoveAcf(m_Acfs[index].Key);
+            }
+        }
+
+        public IAcf AddAcf(IAcfInfo acfInfo)
+        {
+            IAcf acf = acfInfo == null ? null : Siemens.Welrator.HwConfiguration.Basics.Basics.HwcnBasicsFacade.CreateAcf(acfInfo.Name);
+            if (acf != null)
+            {
+                AddAcf(acfInfo.Name, acf);
+            }
+            return acf;
+        }
+
         public System.Collections.IEnumerable Acfs => m_Acfs.Select(a => a.Value).ToList();
 
         public void LoadAcfs()

@@ -399,6 +399,14 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             return null;
         }
 
+        /// <summary>The info of the ACF of the name (its loaded class); null where no class has the name.</summary>
+        internal static IAcfInfo GetAcfInfo(string acfName)
+        {
+            Type type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(LoadableTypes).FirstOrDefault(t => !t.IsAbstract && typeof(IAcf).IsAssignableFrom(t)
+                && t.GetCustomAttributes<AcfAttribute>(false).Any(a => a.Name == acfName));
+            return type == null ? null : new AcfInfo(acfName, type);
+        }
+
         private static IEnumerable<Type> LoadableTypes(Assembly assembly)
         {
             try
