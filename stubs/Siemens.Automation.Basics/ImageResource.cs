@@ -66,7 +66,7 @@ namespace Siemens.Automation.Basics
         }
 
         /// <summary>The image as an icon; null when there is none.</summary>
-        public Icon Icon => Image is Bitmap bitmap ? Icon.FromHandle(bitmap.GetHicon()) : null;
+        public Icon Icon() => Image is Bitmap bitmap ? System.Drawing.Icon.FromHandle(bitmap.GetHicon()) : null;
 
         /// <summary>The image as a bitmap; null when there is none.</summary>
         public Bitmap Bitmap() => Image as Bitmap ?? (Image == null ? null : new Bitmap(Image));

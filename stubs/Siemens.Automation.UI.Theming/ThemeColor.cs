@@ -15,5 +15,8 @@ namespace Siemens.Automation.UI.Theming
 
         /// <summary>The background of a list's header.</summary>
         public System.Drawing.Color ExListHeader => System.Drawing.SystemColors.Control;
+
+        /// <summary>The colour of a link's text.</summary>
+        public System.Drawing.Color HyperLink => System.Drawing.SystemColors.HotTrack;
     }
 }

@@ -24,7 +24,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaUserManagement
                 columnInfo.Caption = string.Empty;
 
                 // Every row shows the same fixed user icon, loaded from a library resource.
-                return new ImageCellPainter {ShowLeftArea = true, LeftSideImage = new ImageResource("Siemens.Automation.Basics.dll", "Siemens.Automation.Basics.Icons", "ICO_PE_RsecTbUser").Icon};
+                return new ImageCellPainter {ShowLeftArea = true, LeftSideImage = new ImageResource("Siemens.Automation.Basics.dll", "Siemens.Automation.Basics.Icons", "ICO_PE_RsecTbUser").Icon()};
             }
 
             return new StringCellPainter();

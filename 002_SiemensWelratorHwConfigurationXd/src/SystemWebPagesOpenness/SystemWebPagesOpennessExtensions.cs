@@ -105,7 +105,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemWebPagesOpenne
         }
 
         private TCommand PrepareCommand<TCommand>(ICoreObject coreObject)
-            where TCommand : IBaseCommand
+            where TCommand : class, IBaseCommand
         {
             return this.GetCommonCommandFactory(coreObject).CreateCommand<TCommand>();
         }
@@ -172,7 +172,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemWebPagesOpenne
         /// <param name="coreObject">The core object for working context.</param>
         /// <returns>A command of the given type instantiated for use.</returns>
         public static TCommand PrepareCommand<TCommand>(ICoreObject coreObject)
-         where TCommand : IBaseCommand
+         where TCommand : class, IBaseCommand
         {
             return GetCommonCommandFactory(coreObject).CreateCommand<TCommand>();
         }

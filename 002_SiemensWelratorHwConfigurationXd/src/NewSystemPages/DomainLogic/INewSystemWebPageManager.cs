@@ -8,5 +8,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Domai
     internal interface INewSystemWebPageManager
     {
         IPropertyAdapter GetPropertyAdapter(string propertyName);
+
+        /// <summary>The adapters of the system web pages' settings, by name.</summary>
+        IPropertyContainer GetPropertyContainer();
     }
 }

@@ -5,5 +5,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Domai
     /// </summary>
     internal interface INewSystemWebPageManagerFactory
     {
+        /// <summary>The manager of the CPU's system web pages.</summary>
+        INewSystemWebPageManager Create(Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigBase cpu);
     }
 }
