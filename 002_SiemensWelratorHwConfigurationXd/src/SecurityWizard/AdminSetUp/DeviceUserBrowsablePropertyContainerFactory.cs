@@ -5,7 +5,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Admin
     /// </summary>
     internal class DeviceUserBrowsablePropertyContainerFactory : IDeviceUserBrowsablePropertyContainerFactory
     {
-        IDeviceUserBrowsablePropertyContainer IDeviceUserBrowsablePropertyContainerFactory.CreateDeviceUserBrowsablePropertyContainer()
+        public IDeviceUserBrowsablePropertyContainer CreateDeviceUserBrowsablePropertyContainer()
         {
             return new DeviceUserBrowsablePropertyContainer();
         }

@@ -5,5 +5,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Admin
     /// </summary>
     internal interface ISelectOrAddUserButtonAdapterProvider
     {
+        /// <summary>The adapter of the button that opens the dialog to select or add the CPU's administrators.</summary>
+        Siemens.Automation.Basics.DataBinding.IPropertyAdapter SelectOrAddUserButtonAdapter { get; }
     }
 }

@@ -16,5 +16,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Admin
         void AssignFullAccessRoleToUser(IUser user);
 
         IUser GetUserBasedOnTypeAndName(UmcUserType type, string userName);
+
+        /// <summary>The users that can be picked (those of the project, or also the server's).</summary>
+        IEnumerable<IUmcUserHwcnModel> GetAllActiveUsers();
+
+        /// <summary>The users that have the CPU's administrator role.</summary>
+        IEnumerable<IUmcUserHwcnModel> GetUsersWithFullAccessRights();
     }
 }

@@ -7,5 +7,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Admin
         string UmcUserName { get; }
 
         UmcUserType TypeOfUmcUser { get; }
+
+        /// <summary>The icon of the user (online or offline).</summary>
+        Siemens.Automation.Basics.ImageResource UserIcon { get; }
     }
 }

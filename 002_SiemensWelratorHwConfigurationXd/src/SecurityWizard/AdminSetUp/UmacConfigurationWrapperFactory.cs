@@ -19,7 +19,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Admin
             m_UmcUserHwcnModelFactory = umcUserHwcnModelFactory;
         }
 
-        IUmacAdminSetUpConfigurationWrapper IUmacConfigurationWrapperFactory.CreateUmacConfigurationWrapper()
+        public IUmacAdminSetUpConfigurationWrapper CreateUmacConfigurationWrapper()
         {
             // Is UMAC mode supported?
             if (SecurityWizardHelper.IsUmcModeFeatureSupported(m_Cpu.CoreObject))

@@ -20,7 +20,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Roles
         bool ISecurityWizardRole.GetIsMasterSecretSupported(ICoreObject plc)
         {
             // A null type info gives false instead of an exception.
-            IConfigObjectTypeInfo cpuCoT = GeneralUtilities.GetCompatibleConfigObjectTypeInfo(plc);
+            IConfigObjectTypeInfo cpuCoT = GeneralUtilities.GetCompatibleConfigObjectTypeInfo(plc.GetConfigObject());
             bool isInformationAttributeValueInStorage;
             // True only when the type defines the attribute and its value is true. A missing
             // attribute and an explicit false both give false.
@@ -31,7 +31,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Roles
         /// <inheritdoc/>
         bool ISecurityWizardRole.GetIsSecurityWizardSupported(ICoreObject headModule)
         {
-            IConfigObjectTypeInfo plcCoT = GeneralUtilities.GetCompatibleConfigObjectTypeInfo(headModule);
+            IConfigObjectTypeInfo plcCoT = GeneralUtilities.GetCompatibleConfigObjectTypeInfo(headModule.GetConfigObject());
             bool isInformationAttributeValueInStorage;
             // Same rule as above, applied to the security wizard attribute.
             return plcCoT != null &&

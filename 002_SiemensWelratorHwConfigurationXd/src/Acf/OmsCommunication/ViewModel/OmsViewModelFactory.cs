@@ -28,7 +28,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OmsCommunication
         /// Each call returns a new view model with its own command handler and adapter factory,
         /// both bound to the same core object.
         /// </summary>
-        IOmsCommunicationViewModel IOmsViewModelFactory.GetOmsCommunicationViewModel()
+        public IOmsCommunicationViewModel GetOmsCommunicationViewModel()
         {
             return new OmsCommunicationViewModel(new OmsCertificatesCommandHandler(m_CoreObject), new OmsCommunicationPropertyAdapterFactory(m_CoreObject));
         }

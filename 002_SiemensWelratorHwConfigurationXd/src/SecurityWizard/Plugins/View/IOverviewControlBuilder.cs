@@ -14,7 +14,7 @@ using scrolltable = Siemens.Automation.UI.Controls.Layout.TableLayoutPanel;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.ViewModel
 {
-    internal interface IOverviewControlBuilder
+    internal interface IOverviewControlBuilder : System.IDisposable
     {
         TableLayoutPanel CreateOverviewControl();
     }

@@ -24,7 +24,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
         /// <summary>
         /// A dictionary of propertyAdapters based on the position used in tableLayoutPanel
         /// </summary>
-        private readonly Dictionary<int, IList<IPropertyAdapter>> m_PropertyAdapters;
+        private readonly IDictionary<int, IList<IPropertyAdapter>> m_PropertyAdapters;
 
         /// <summary>
         /// List of accessiblenames passed from plugin
@@ -71,7 +71,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
         internal UmcOverviewControlBuilder(
             IEnumerable<string> accessibleNames,
             IEnumerable<Automation.Basics.MultiLanguageString> titleNames,
-            Dictionary<int, IList<IPropertyAdapter>> propertyAdapters)
+            IDictionary<int, IList<IPropertyAdapter>> propertyAdapters)
         {
             if (titleNames == null)
             {

@@ -4,7 +4,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.ViewModel
 {
-    internal interface IOverviewPluginViewModelFor1200
+    internal interface IOverviewPluginViewModelFor1200 : IOverviewPluginUmacViewModel
     {
         IPropertyAdapter AnonymousUserAuthenticationPropertyAdapter { get;}
     }

@@ -69,7 +69,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
 
             // The cast assumes the provider returns an AccessProtectionViewModel for this key;
             // null from an unknown key would throw on the member access that follows.
-            var indentificationAdapter = (AccessProtectionViewModel)validationUmacViewModels.CreateViewModels(plc, "AccessProtectionViewModel");
+            var indentificationAdapter = (IAccessProtectionViewModel)validationUmacViewModels.CreateViewModels(plc, "AccessProtectionViewModel");
             // The initial value is computed once here from the runtime control status and the
             // legacy flag: 0 off, 1 on, 2 on with legacy.
             m_AccessControlPropertyAdapter = new OverviewAccessControlPropertyAdapter(indentificationAdapter.AccessControlAtRuntime, indentificationAdapter.LegacyAccessControlViaAccessLevel, GetAccessControlPropertyValue(indentificationAdapter.AccessControlAtRuntime, indentificationAdapter.LegacyAccessControlViaAccessLevel))

@@ -10,5 +10,14 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
         bool IsDialogValid();
 
         void SetDialogMode();
+
+        Siemens.Automation.Basics.DataBinding.IPropertyAdapter UserName { get; }
+
+        Siemens.Automation.Basics.DataBinding.IPropertyAdapter NewPasswordAdapter { get; }
+
+        Siemens.Automation.Basics.DataBinding.IPropertyAdapter ConfirmPasswordAdapter { get; }
+
+        /// <summary>The adapter of the dialog's Ok button (enabled while the entries are valid).</summary>
+        Siemens.Automation.Basics.DataBinding.IPropertyAdapter OkButtonAdapter { get; }
     }
 }
