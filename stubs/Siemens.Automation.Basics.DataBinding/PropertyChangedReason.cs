@@ -32,10 +32,27 @@ namespace Siemens.Automation.Basics.DataBinding
         RedoStatePush = 16777216,
         RedoStatePop = 33554432,
         RedoStateExecuted = 67108864,
+        DataExchanged = 134217728,
+        PropertiesCreated = 268435456,
+        NeedToReExamineDomain = 536870912,
+        CollectionChanged = 1073741824,
+        // The changes the view tells apart by the kind of state share a bit with the nearest kind above.
+        EnabledChanged = ReadOnly,
+        ReadOnlyChanged = ReadOnly,
+        BrowsableChanged = Model,
+        FormatChanged = NamedValues,
+        TypeConverterChanged = EnumChanged,
+        TypeEditorChanged = EnumChanged,
+        RequiredChanged = Validation,
+        ErrorInfoChanged = ErrorChanged,
+        PropertyValueChanged = ValueChanged,
         Value = ValueChanged,
         PropertyValue = ValueChanged,
+        AttributeChanged = ValueChanged,
         NamedValue = NamedValues,
         NamedValuesChanged = NamedValues,
+        // A change of how the property behaves (enabled, visible ...) as its model tells it: a general change.
+        DynamicBehaviour = General,
         Undefined = None,
         UnknownReason = None,
         Unspecified = None,
@@ -44,10 +61,6 @@ namespace Siemens.Automation.Basics.DataBinding
         Any = All,
         ReasonAll = All,
         AllPropertyChanged = All,
-        EntireObject = All,
-        AnyReason = All,
-        MaskAllManipulationReasons = All,
-        /// <summary>Whether the property is enabled changed (the bit of EnabledChanged).</summary>
-        EnableState = 1 << 27
+        EntireObject = All
     }
 }

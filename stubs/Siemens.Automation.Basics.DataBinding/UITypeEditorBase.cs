@@ -42,7 +42,7 @@ namespace Siemens.Automation.Basics.DataBinding
 
         private IWindowsFormsEditorService m_EditorService;
 
-        /// <summary>Closes the drop-down (e.g. when the hosted control's OK or Cancel is clicked).</summary>
+        /// <summary>Closes the drop-down of the edit in progress (the hosted control's value is then taken).</summary>
         protected void CloseEditor(object sender, EventArgs e)
         {
             m_EditorService?.CloseDropDown();

@@ -3,6 +3,10 @@ namespace Siemens.Automation.OMSPlus.Managed
 {
     public enum PlacementHint
     {
-        APPEND_TO_END
+        APPEND_TO_END,
+        PlaceLast,
+        POSITION_CHILD,
+        /// <summary>The object may go anywhere among its siblings.</summary>
+        DontCare
     }
 }

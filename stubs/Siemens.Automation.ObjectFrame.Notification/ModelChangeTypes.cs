@@ -20,6 +20,9 @@ namespace Siemens.Automation.ObjectFrame.Notification
         ObjectAdded = Created,
         ObjectRemoved = Deleted,
         AttributeChanged = AttributesChanged,
+        AttributeValueChanged = AttributesChanged,
+        // A module was plugged or removed.
+        ModuleChanged = Created | Deleted,
         LinkAdded = LinksChanged,
         LinkRemoved = LinksChanged,
         All = -1,
@@ -30,5 +33,9 @@ namespace Siemens.Automation.ObjectFrame.Notification
         Structure = 2048,
         Updated = 0x1000,
         PropertyChanged = 0x2000,
+        // The names the DP/PA master's ACF gives the changes it hears of: of the objects in a container, of the links and of the attributes.
+        Container = ChildAdded | ChildRemoved,
+        Links = LinksChanged,
+        Attributes = AttributesChanged,
     }
 }

@@ -23,13 +23,33 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Acf
         /// <summary>The ACF's metadata; null where it was created without.</summary>
         protected IAcfInfo AcfInfo { get; }
 
+        /// <summary>The name the ACF is known by: the one its <see cref="AcfAttribute"/> gives (its type's name without one).</summary>
+        protected string Name
+        {
+            get
+            {
+                var attribute = (AcfAttribute)System.Attribute.GetCustomAttribute(GetType(), typeof(AcfAttribute), false);
+                return attribute?.Name ?? GetType().Name;
+            }
+        }
+
         protected IWorkingContext WorkingContext { get; private set; }
+
+        /// <summary>
+        /// The basics facade of the objects the ACF serves (that of the first manager it was attached to). Typed as the
+        /// facade class, so that the class's static members stay reachable under the same name.
+        /// </summary>
+        protected HwcnBasicsFacade HwcnBasicsFacade { get; private set; }
 
         public virtual void InitAcf(IAcfManager mgr)
         {
             if (WorkingContext == null)
             {
                 WorkingContext = mgr.HwcnBasicsFacade.WorkingContext;
+            }
+            if (HwcnBasicsFacade == null)
+            {
+                HwcnBasicsFacade = mgr.HwcnBasicsFacade as HwcnBasicsFacade;
             }
         }
 

@@ -23,6 +23,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         CopyOperation = 1L << 17,
         /// <summary>The device item can switch its IO system type although that type is otherwise unchangeable (read as DeviceItemOperatingModes.SupportingUnchangeableIoSystemTypeSwitching).</summary>
         SupportingUnchangeableIoSystemTypeSwitching = 1L << 18,
+        /// <summary>The configuration is opened to upgrade its project (a temporary context, whose objects are only checked).</summary>
+        ProjectUpgrade = 1L << 31,
         // The modes the ACFs of part 002 test (a module; an exchange; objects that exist only for a paste special
         // or by comment; changes by the PROFINET functions or a hardware update; a replaceable GSD module; a copy
         // by the process automation's update engine).
@@ -33,6 +35,20 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         Profinet = 1L << 23,
         Hardwareupdate = 1L << 24,
         Replaceable = 1L << 25,
-        PEAUpdateEngine = 1L << 26
+        PEAUpdateEngine = 1L << 26,
+        // The modes the interface module ACFs of part 002 test: an object connected online, one of a clone
+        // operation, and a CPU (rack) in production diagnostics or standby.
+        Online = 1L << 27,
+        Clone = 1L << 28,
+        ProdDiag = 1L << 29,
+        Standby = 1L << 30,
+        // The modes the consistency checks of part 002 test: a simulated object, an object being upgraded.
+        SimulationMode = 1L << 31,
+        Upgrade = 1L << 32,
+        // The modes the front panel display tests: an object of the device configuration editor of a CPU or of a
+        // namespace, and a master of the field level (its slave is Slave above).
+        DeviceConfigurationEditorCpu = 1L << 33,
+        DeviceConfigurationEditorNamespace = 1L << 34,
+        Master = 1L << 35
     }
 }

@@ -42,6 +42,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return configObject.HwcnBasicsFacade.CreateLocationNavigator(configObject.CoreObject, section, view);
         }
 
+        /// <summary>A navigator to the object, in no particular view or section.</summary>
+        public static ILocationNavigator GetLocationNavigator(this IConfigBase configObject)
+        {
+            return GetLocationNavigator(configObject, string.Empty, string.Empty, string.Empty);
+        }
+
         public static ILocationNavigator GetLocationNavigator(this IConfigBase configObject, string view, string section)
         {
             return GetLocationNavigator(configObject, view, section, string.Empty);
@@ -108,6 +114,46 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             string[] entry = mapping.Split('|').Select(e => e.Split(';')).FirstOrDefault(parts => parts.Length > 1 && parts[0] == position);
             return entry == null ? position : entry[1];
         }
+        /// <summary>The slot shown for the item's own position in its rack (see <see cref="GetMappedPositionNumber(IConfigBase, int)"/>).</summary>
+        public static string GetMappedPositionNumber(ICoreObject item) => GetMappedPositionNumber(item, AttributeUtilities.GetPositionNumber(item));
+
+        /// <summary>
+        /// Reads a version written as "major.minor.build.revision" (missing parts open, -1); false, with the default
+        /// version (or an open one), where the text is no version.
+        /// </summary>
+        public static bool ParseDlcVersion(out DlcVersion version, string text, DlcVersion defaultVersion)
+        {
+            string[] parts = (text ?? string.Empty).Split('.');
+            var numbers = new int[] { -1, -1, -1, -1 };
+            for (int i = 0; i < parts.Length && i < numbers.Length; i++)
+            {
+                if (!int.TryParse(parts[i], System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out numbers[i]))
+                {
+                    version = defaultVersion ?? new DlcVersion();
+                    return false;
+                }
+            }
+            version = new DlcVersion(numbers[0], numbers[1], numbers[2], numbers[3]);
+            return true;
+        }
+
+        /// <summary>A path in the folder for a new file of the name and extension, numbered where the name is taken (name1.ext, name2.ext ...).</summary>
+        public static string GetTempFileName(string directory, string fileName, string extension)
+        {
+            string path = System.IO.Path.Combine(directory, fileName + extension);
+            for (int number = 1; System.IO.File.Exists(path); number++)
+            {
+                path = System.IO.Path.Combine(directory, fileName + number.ToString(System.Globalization.CultureInfo.InvariantCulture) + extension);
+            }
+            return path;
+        }
+
+        /// <summary>The tag service of the object's working context, or null.</summary>
+        public static Siemens.Automation.DomainServices.ITagService GetTagService(this IConfigBase configObject)
+        {
+            return GetWorkingContext(configObject?.CoreObject)?.DlcManager.Load("Siemens.Automation.DomainServices.TagService", false) as Siemens.Automation.DomainServices.ITagService;
+        }
+
         /// <summary>The configuration object of the object with the id in the context; null when the context holds none.</summary>
         public static IConfigObject GetConfigObjectForCoreId(ObjectId coreId, IHwcnBasicsFacade facade, ICoreContext context)
         {
@@ -146,6 +192,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         public static string EscapePath(string path)
         {
             return string.IsNullOrEmpty(path) ? path : path.Replace("\\", "\\\\").Replace("/", "\\/");
+        }
+
+        /// <summary>The name percent-encoded as one segment of an application URI (e.g. "a b" becomes "a%20b"); empty for none.</summary>
+        public static string EncodeToApplicationURI(string name)
+        {
+            return string.IsNullOrEmpty(name) ? string.Empty : System.Uri.EscapeDataString(name);
         }
 
         // ---- the action cache of a working context ------------------------------------------------------------
@@ -335,7 +387,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         /// <summary>The kind of address manager the object is ("AddressManagerType").</summary>
-        public static AddressManagerTypes GetAddressManagerType(ICoreObject addressManager)
+        public static AddressManagerTypes GetAddressManagerType(this ICoreObject addressManager)
         {
             return (AddressManagerTypes)(addressManager?.GetConfigObject()?.AttributeAccess.GetAnyAttribute("AddressManagerType", new AttributeAccessCode(), 0) ?? 0);
         }
@@ -388,6 +440,97 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
                 result = result / a * value;
             }
             return (int)result;
+        }
+
+        /// <summary>
+        /// The widths of the rack's slots, by slot, from its "SlotWidths" ("slot:width" or "first-last:width", separated by
+        /// ';', e.g. "1:2;2-8:1"); empty where the rack tells none.
+        /// </summary>
+        public static System.Collections.Generic.IDictionary<int, int> GetSlotWidths(IConfigBase rack)
+        {
+            return ParseSlotWidths(rack?.AttributeAccess.GetAnyAttribute("SlotWidths", new AttributeAccessCode(), string.Empty));
+        }
+
+        /// <summary>The widths of the slots of racks of the type, from its type attribute "SlotWidths" (as for a rack).</summary>
+        public static System.Collections.Generic.IDictionary<int, int> GetSlotWidths(IConfigObjectTypeInfo rackType)
+        {
+            string text = null;
+            rackType?.GetTypeAttributeAsString("SlotWidths", out text);
+            return ParseSlotWidths(text);
+        }
+
+        private static System.Collections.Generic.IDictionary<int, int> ParseSlotWidths(string text)
+        {
+            var widths = new System.Collections.Generic.SortedDictionary<int, int>();
+            foreach (string part in (text ?? string.Empty).Split(new[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] slotAndWidth = part.Split(':');
+                if (slotAndWidth.Length != 2 || !int.TryParse(slotAndWidth[1].Trim(), out int width))
+                {
+                    continue;
+                }
+                string[] range = slotAndWidth[0].Split('-');
+                if (!int.TryParse(range[0].Trim(), out int first))
+                {
+                    continue;
+                }
+                int last = range.Length > 1 && int.TryParse(range[1].Trim(), out int end) ? end : first;
+                for (int slot = first; slot <= last; slot++)
+                {
+                    widths[slot] = width;
+                }
+            }
+            return widths;
+        }
+
+        /// <summary>
+        /// Puts the module at the parking place of its rack in the device: the first slot above the rack's highest one
+        /// that no other device item holds (a slot the rack does not offer, see <see cref="IsAtParkingPlace(IConfigBase)"/>).
+        /// With <paramref name="checkOnly"/>, nothing changes; the result tells whether the module can be parked.
+        /// </summary>
+        public static bool MoveToParkingLot(this IConfigBase module, IConfigBase device, bool checkOnly)
+        {
+            IConfigObject rack = module == null ? null : NavigationUtilities.GetRack(module);
+            if (rack == null || device == null || !Equals(NavigationUtilities.GetDevice(rack)?.CoreObject, device.CoreObject))
+            {
+                return false;
+            }
+            if (!checkOnly)
+            {
+                int position = System.Math.Max(AttributeUtilities.GetHighestAvailablePositionNumber(rack), AttributeUtilities.GetPositionNumber(module)) + 1;
+                while (NavigationUtilities.GetElementByPositionNumber(rack, position) != null)
+                {
+                    position++;
+                }
+                module.AttributeAccess.SetAnyAttribute("PositionNumber", position);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Connects the node to the subnet (its link to a former subnet is removed). With <paramref name="checkOnly"/>, nothing
+        /// changes. A node of another type than the subnet's nodes is connected only if <paramref name="allowNodeTypeSwitch"/>.
+        /// </summary>
+        public static bool ConnectNodeToSubnet(IConfigBase node, IConfigBase subnet, bool allowNodeTypeSwitch, bool checkOnly)
+        {
+            if (node == null || subnet == null)
+            {
+                return false;
+            }
+            if (!allowNodeTypeSwitch)
+            {
+                IConfigObject otherNode = NavigationUtilities.GetSubnetNodes(subnet)?.FirstOrDefault(n => !Equals(n.CoreObject, node.CoreObject));
+                if (otherNode != null && AttributeUtilities.GetNodeType(otherNode) != AttributeUtilities.GetNodeType(node))
+                {
+                    return false;
+                }
+            }
+            if (!checkOnly)
+            {
+                node.CoreObject.RemoveLinks(Siemens.Welrator.HwConfiguration.Model.NodeData.Subnet);
+                node.CoreObject.AddLink(Siemens.Welrator.HwConfiguration.Model.NodeData.Subnet, subnet.CoreObject);
+            }
+            return true;
         }
     }
 }

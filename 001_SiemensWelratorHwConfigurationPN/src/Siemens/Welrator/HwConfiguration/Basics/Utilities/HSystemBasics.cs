@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Model;
@@ -60,6 +62,25 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         }
 
         public static bool IsDeviceRedundant(IConfigBase configObject) => FindRedundantController(configObject) != null;
+
+        /// <summary>How many redundant partners the device item has: 1 in a redundant (H) pair, else 0.</summary>
+        public static int GetRedundancy(ICoreObject deviceItem) => GetRedundantPartner(deviceItem) != null ? 1 : 0;
+
+        /// <summary>The node of the redundant partner of the node's interface (its first node); null without a partner.</summary>
+        public static IConfigObject GetRedundantPartnerNode(IConfigBase node)
+        {
+            IConfigObject partnerInterface = GetRedundantPartner(node == null ? null : NavigationUtilities.GetParent(node));
+            return partnerInterface == null ? null : NavigationUtilities.GetFirstNode(partnerInterface);
+        }
+
+        /// <summary>The CPUs of the object's device that stand in a redundant pair (two for an R/H system, none otherwise).</summary>
+        public static IEnumerable<ICoreObject> GetRedundantCapableCpus(this ICoreObject deviceOrItem)
+        {
+            IConfigObject device = (NavigationUtilities.GetDevice(deviceOrItem) ?? deviceOrItem)?.GetConfigObject();
+            return device == null
+                ? Enumerable.Empty<ICoreObject>()
+                : NavigationUtilities.GetCpus(device).Select(cpu => cpu.CoreObject).Where(cpu => IsRedundant(cpu)).ToList();
+        }
 
         /// <summary>As <see cref="GetRedundantPartnerSubmodule(ICoreObject)"/> for a configuration object.</summary>
         public static IConfigObject GetRedundantPartnerSubmodule(this IConfigBase interfaceSubmodule) => GetRedundantPartnerSubmodule(interfaceSubmodule?.CoreObject)?.GetConfigObject();
