@@ -32,7 +32,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic
             // The parameters fill the message placeholders such as [[0]] in order. The result is
             // true only when the context actually produced a message, so false means nothing was
             // logged.
-            FeedbackMessage feedbackMessage = this.m_FeedBackContext.Log(this.m_FeedBackId, messageId, strategy,
+            var feedbackMessage = this.m_FeedBackContext.Log(this.m_FeedBackId, messageId, strategy,
                  new MessageCellParameters(null, parames));
             if (null != feedbackMessage)
                 return true;

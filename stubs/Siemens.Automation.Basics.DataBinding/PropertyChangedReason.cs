@@ -61,6 +61,9 @@ namespace Siemens.Automation.Basics.DataBinding
         Any = All,
         ReasonAll = All,
         AllPropertyChanged = All,
-        EntireObject = All
+        EntireObject = All,
+        AnyReason = All,
+        MaskAllManipulationReasons = All,
+        EnableState = EnabledChanged
     }
 }

@@ -50,7 +50,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.HParameters
 
             // A cached instance whose config object is gone or whose operational mode is None is
             // dropped and rebuilt instead of being reused.
-            if (instance.ConfigObject == null || instance.ConfigObject.OperationalMode == FieldlevelType.None)
+            if (instance.ConfigObject == null || instance.ConfigObject.OperationalMode == OperationalModes.None)
             {
                m_PvcInstances.Remove(subnet.Id);
             }
@@ -70,7 +70,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.HParameters
          Initialize(editData);
 
          // Any missing level of this chain leaves the tree unchanged instead of throwing.
-         var propertyContainer = (((editData as IPvcEditActionData)?.PropertyContainer) as ConfigPropertyContainer)?.ParameterUI?.FirstChild?.FirstChild;
+         var propertyContainer = (((editData as IEditActionData)?.PropertyContainer) as ConfigPropertyContainer)?.ParameterUI?.FirstChild?.FirstChild;
 
          if (propertyContainer != null)
          {

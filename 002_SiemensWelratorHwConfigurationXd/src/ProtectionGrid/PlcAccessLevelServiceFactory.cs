@@ -19,7 +19,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
             if (!supportsAddressingByRuntimeIdentifier)
             {
                 // Devices without runtime identifier addressing get the classic service.
-                return new ClassicPlcAccessLevelService(coreObject);
+                return new RegularPlcAccessLevelService(coreObject);
             }
 
             return new PlcAccessLevelPureService(coreObject);

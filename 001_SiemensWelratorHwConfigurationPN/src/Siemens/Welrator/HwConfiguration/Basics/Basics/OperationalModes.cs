@@ -3,6 +3,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         [System.Flags]
     public enum OperationalModes : long
     {
+        /// <summary>No mode set.</summary>
+        None = 0,
         CheckConsiForwarderOutside = 1L << 0,
         ConfigContextBeingClosed = 1L << 1,
         CopyOrCutPublic = 1L << 2,

@@ -55,6 +55,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         public static IWorkingContext GetWorkingContext(this ICoreContext coreContext) => coreContext?.WorkingContext;
 
+        /// <summary>Whether the object is the station manager of a PC station.</summary>
+        public static bool IsStationManager(this IConfigBase configObject) => Subtype.Get(configObject)?.StationManager == true;
+
         public static ILocationNavigator GetLocationNavigator(this IConfigBase configObject, string view) => GetLocationNavigator(configObject, view, string.Empty, string.Empty);
 
         public static string GetMappedPositionNumber(ICoreObject item, int positionNumber) => GetMappedPositionNumber(item?.GetConfigObject(), positionNumber);
