@@ -5,5 +5,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
     /// </summary>
     internal interface IUmcUIAdaptersFactory
     {
+        /// <summary>The view's adapter of the user management setting (e.g. "LocalUserConfiguration"); null for an unknown one.</summary>
+        Siemens.Automation.Basics.DataBinding.IPropertyAdapter Create(string propertyName);
     }
 }
