@@ -45,8 +45,8 @@ namespace Siemens.Automation.Basics.Browsing
         public bool Contains(IBrowsable item) => m_Items.Contains(item);
         public int IndexOf(IBrowsable item) => m_Items.IndexOf(item);
         public void CopyTo(Array array, int index) => ((ICollection)m_Items).CopyTo(array, index);
-        public IEnumerator GetEnumerator() => m_Items.GetEnumerator();
-        IEnumerator<IBrowsable> IEnumerable<IBrowsable>.GetEnumerator() => m_Items.GetEnumerator();
+        public IEnumerator<IBrowsable> GetEnumerator() => m_Items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => m_Items.GetEnumerator();
 
         public bool Add(IBrowsable item)
         {

@@ -11,5 +11,12 @@ namespace Siemens.Automation.Basics.Extensions
             service = coreObject?.GetCoreService(typeof(T)) as T;
             return service != null;
         }
+
+        /// <summary>The service of type <typeparamref name="T"/> the property adapter offers; false (and null) if none.</summary>
+        public static bool TryGetService<T>(this Siemens.Automation.Basics.DataBinding.IPropertyAdapter propertyAdapter, out T service) where T : class
+        {
+            service = propertyAdapter?.GetService(typeof(T)) as T;
+            return service != null;
+        }
     }
 }

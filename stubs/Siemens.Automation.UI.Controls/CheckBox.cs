@@ -3,5 +3,17 @@ namespace Siemens.Automation.UI.Controls
 {
     public class CheckBox : System.Windows.Forms.CheckBox
     {
+        private Siemens.Automation.Basics.MultiLanguageString m_MultiLanguageText;
+
+        /// <summary>The text in the user's language; setting it shows it as the check box's text.</summary>
+        public Siemens.Automation.Basics.MultiLanguageString MultiLanguageText
+        {
+            get { return m_MultiLanguageText; }
+            set
+            {
+                m_MultiLanguageText = value;
+                Text = value?.ToString() ?? string.Empty;
+            }
+        }
     }
 }

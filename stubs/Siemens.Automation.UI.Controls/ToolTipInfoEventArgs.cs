@@ -6,6 +6,12 @@ namespace Siemens.Automation.UI.Controls
     {
         public string ToolTipText { get; set; }
 
+        /// <summary>The tooltip's text before the handlers changed it.</summary>
+        public string OriginalToolTipText { get; set; }
+
+        /// <summary>The online-help link the tooltip's "more" link leads to.</summary>
+        public string HelpID { get; set; }
+
         public Siemens.Automation.Basics.FormattedText.Model.TipInfo FixedFormattedTipInfo { get; set; }
     }
 }
