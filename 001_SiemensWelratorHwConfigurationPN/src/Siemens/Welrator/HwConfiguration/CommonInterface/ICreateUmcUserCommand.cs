@@ -10,5 +10,8 @@ namespace Siemens.Welrator.HwConfiguration.CommonInterface
     {
         /// <summary>Adds the creation of the user of that name and password.</summary>
         IBaseCommandItem CreateUmcUserCommandItem(ICoreObject cpu, string userName, SecureString password);
+
+        /// <summary>What the command gives back besides its result (e.g. the "User" it created).</summary>
+        Siemens.Automation.Basics.NameObjectCollection Arguments { get; }
     }
 }
