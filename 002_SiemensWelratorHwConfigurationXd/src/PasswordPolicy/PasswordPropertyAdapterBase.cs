@@ -74,7 +74,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.PasswordPolicy
             return true;
         }
 
-        public virtual void GetDescription(PropertyAdapterBase adapter, ICommand command,
+        public virtual void GetDescription(IPropertyAdapter adapter, ICommand command,
          out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
         {
             // The resource key comes from GetDescriptionMessageId and is looked up in

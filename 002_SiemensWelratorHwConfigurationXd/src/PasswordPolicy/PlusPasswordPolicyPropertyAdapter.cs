@@ -30,7 +30,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.PasswordPolicy
             m_PolicyRole.IsPasswordPolicyEnabled = (bool)value;
         }
 
-        public override void GetDescription(PropertyAdapterBase adapter, ICommand command,
+        public override void GetDescription(IPropertyAdapter adapter, ICommand command,
           out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
         {
             // Uses a fixed undo key, so this class never calls GetDescriptionMessageId.
