@@ -15,6 +15,9 @@ namespace Siemens.Automation.Basics
         /// <summary>Whether the context is a view on another one (a view delivers no notifications).</summary>
         bool IsViewContext { get; }
 
+        /// <summary>The business-logic context beside a view context (a business-logic context: itself).</summary>
+        IWorkingContext SiblingInBusinessLogicContext { get; }
+
         /// <summary>The context's scope, e.g. "Project".</summary>
         string Scope { get; }
 
