@@ -148,6 +148,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return path;
         }
 
+        /// <summary>The connection service of the object's working context, or null.</summary>
+        public static Siemens.Welrator.HwConfiguration.Connections.Block.Base.IConnService GetConnectionService(this IConfigBase configObject)
+        {
+            return GetWorkingContext(configObject?.CoreObject)?.DlcManager.Load("Siemens.Welrator.HwConfiguration.Connections.Block.Base.ConnectionService", false) as Siemens.Welrator.HwConfiguration.Connections.Block.Base.IConnService;
+        }
+
         /// <summary>The tag service of the object's working context, or null.</summary>
         public static Siemens.Automation.DomainServices.ITagService GetTagService(this IConfigBase configObject)
         {

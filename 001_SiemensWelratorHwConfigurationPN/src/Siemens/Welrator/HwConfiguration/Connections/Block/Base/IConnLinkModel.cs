@@ -16,6 +16,9 @@ namespace Siemens.Welrator.HwConfiguration.Connections.Block.Base
         IConfigObjectCollection GetConnsFromCp(IConfigBase module, IConfigObjectTypeInfo connectionType);
 
         /// <summary>The end point of the connection on the own station.</summary>
+        /// <summary>The connections of the type whose local end is the target (a CPU, an OPC server).</summary>
+        IConfigObjectCollection GetConnsFromTarget(IConfigBase target, IConfigObjectTypeInfo connectionType);
+
         IConfigBase GetLocalTarget(IConfigBase connection);
 
         /// <summary>The end point of the connection on the partner station.</summary>
