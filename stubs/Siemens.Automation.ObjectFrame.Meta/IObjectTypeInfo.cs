@@ -14,6 +14,9 @@ namespace Siemens.Automation.ObjectFrame.Meta
         /// <summary>The full name of the type's model class; null for a type no model class is known of.</summary>
         string FullName { get; }
 
+        /// <summary>The model class's name without its namespace.</summary>
+        string Name { get; }
+
         /// <summary>The attribute sets objects of the type hold, by the sets' full names.</summary>
         IAttributeSetInfoCollection AttributeSets { get; }
 

@@ -23,6 +23,8 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         public string FullName => MetaInfo.FindModelType(Id)?.FullName;
 
+        public string Name => MetaInfo.FindModelType(Id)?.Name;
+
         public IAttributeSetInfoCollection AttributeSets => AttributeSetInfoCollection.Instance;
 
         public IRelationInfoCollection Relations => new RelationInfoCollection(MetaInfo.RelationsOf(MetaInfo.FindModelType(Id)));

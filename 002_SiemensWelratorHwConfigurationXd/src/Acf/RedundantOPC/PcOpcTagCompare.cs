@@ -14,7 +14,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC
         /// Whether every other OPC server of the group offers the same tags as the server: the same tags (by name)
         /// linked as accessed tags, and the same tag settings; the first server that differs is given back.
         /// </summary>
-        internal bool CompareWithRedundanyGroupOpcs(IConfigObject opcServer, IList<ICoreObject> groupOpcServers, out ICoreObject mismatchOpc)
+        internal bool CompareWithRedundanyGroupOpcs(IConfigBase opcServer, IList<ICoreObject> groupOpcServers, out ICoreObject mismatchOpc)
         {
             mismatchOpc = null;
             HashSet<string> ownTags = GetTagNames(opcServer.CoreObject);

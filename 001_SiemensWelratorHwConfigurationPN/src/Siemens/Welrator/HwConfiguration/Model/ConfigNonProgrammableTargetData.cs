@@ -10,5 +10,8 @@ namespace Siemens.Welrator.HwConfiguration.Model
         public const string FullName = "Siemens.Welrator.HwConfiguration.Model.ConfigNonProgrammableTargetData";
 
         public static readonly RelationId AccessedTags = GeneratedCodeHelper.CreateRelationId(221219);
+
+        /// <summary>The connection points the target (an OPC server) reaches its tags through.</summary>
+        public static readonly RelationId AccessedConnectionPoints = GeneratedCodeHelper.CreateRelationId(221433);
     }
 }

@@ -50,6 +50,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
             }
         }
 
+        public void Log(IConfigBase configObject, string feedbackServiceId, string messageId)
+        {
+            Log(configObject, feedbackServiceId, messageId, null, null);
+        }
+
         public void Log(IConfigBase configObject, string feedbackServiceId, string messageId, MessageCellParameters parameters)
         {
             Log(configObject, feedbackServiceId, messageId, parameters, null);

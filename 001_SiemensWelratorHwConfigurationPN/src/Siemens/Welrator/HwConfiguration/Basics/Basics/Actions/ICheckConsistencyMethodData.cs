@@ -22,6 +22,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
         /// <summary>Logs a message about the object as a whole.</summary>
         void Log(IConfigBase configObject, string feedbackServiceId, string messageId, MessageCellParameters parameters);
 
+        /// <summary>Logs a message without parameters.</summary>
+        void Log(IConfigBase configObject, string feedbackServiceId, string messageId);
+
         /// <summary>Logs the message, with the editor its location is best shown in.</summary>
         void Log(IConfigBase configObject, string feedbackServiceId, string messageId, MessageCellParameters parameters, string attribute, string preferredEditor);
     }
