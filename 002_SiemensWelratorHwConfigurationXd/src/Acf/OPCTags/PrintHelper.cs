@@ -24,6 +24,7 @@ using Siemens.Welrator.HwConfiguration.UI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Siemens.Automation.Basics;
 
@@ -194,7 +195,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
         {
             // Settings entries whose tag does not belong to this CPU's controller tags are
             // skipped, so the one shared tag list can be filtered per CPU.
-            IList temp = GeneralUtilities.GetTagService(cpuConfBase).FindControllerTargetTags(cpuConfBase.CoreObject); //get all tags of type PLC Tag
+            IList temp = GeneralUtilities.GetTagService(cpuConfBase).FindControllerTargetTags(cpuConfBase.CoreObject).ToList(); //get all tags of type PLC Tag
             // The accessibility checks below apply only to ASOM-based controllers; for other
             // controllers every matching configured tag is printed.
             bool ifAsomBased = GeneralUtilities.IsAsomBased(cpuConfBase.CoreObject);

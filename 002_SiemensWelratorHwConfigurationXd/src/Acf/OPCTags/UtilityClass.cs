@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
@@ -594,7 +595,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
 
 		internal static IList GetTagCollection(IConfigBase cpu)
 		{
-			return cpu.GetTagService().FindControllerTargetTags(cpu.CoreObject);
+			return cpu.GetTagService().FindControllerTargetTags(cpu.CoreObject).ToList();
 		}
 
         /// <summary>
