@@ -6,6 +6,23 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Ncm.UI.Dialogs.PcOpcTag
     /// </summary>
     public class NewOpcTagSettings
     {
+        public NewOpcTagSettings()
+        {
+        }
+
+        /// <summary>The settings of a tag as a tag list gives them.</summary>
+        public NewOpcTagSettings(double euLo, double euHi, bool visible, int indexOfConnection, AccessRights tagAccessRights, bool hdaActivated, byte[] commonObjectIdentifier, int indexIntoFixedIndexCollection)
+        {
+            EuLo = euLo;
+            EuHi = euHi;
+            Visible = visible;
+            IndexOfConnection = indexOfConnection;
+            TagAccessRights = tagAccessRights;
+            HdaActivated = hdaActivated;
+            CommonObjectIdentifier = commonObjectIdentifier;
+            IndexIntoFixedIndexCollection = indexIntoFixedIndexCollection;
+        }
+
         public bool Visible { get; set; }
 
         public AccessRights TagAccessRights { get; set; }
