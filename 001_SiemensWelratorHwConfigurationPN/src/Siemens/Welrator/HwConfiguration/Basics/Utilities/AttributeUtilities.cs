@@ -14,6 +14,26 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
     /// <summary>Reads and writes the attributes of configuration objects that many parts ask for.</summary>
     public static class AttributeUtilities
     {
+        /// <summary>The link service access points of the CP as a mask (bit n for point n): reserved, or used by its connections.</summary>
+        public static long GetLsapsReserved(IConfigObject cp, AttributeUtilitiesReservedLsapType type)
+        {
+            if (type == AttributeUtilitiesReservedLsapType.ReservedLsaps)
+            {
+                return cp.AttributeAccess.GetAnyAttribute<long>("PcLsapsReserved", new AttributeAccessCode(), 0L);
+            }
+            long used = 0L;
+            var connections = GeneralUtilities.GetConnectionService(cp)?.ConnLinkModel.GetConnsFromCp(cp, null);
+            foreach (IConfigObject connection in connections ?? Enumerable.Empty<IConfigObject>())
+            {
+                int lsap = connection.AttributeAccess.GetAnyAttribute<int>("ConnLocalLsap", new AttributeAccessCode(), -1);
+                if (lsap >= 0 && lsap < 64)
+                {
+                    used |= 1L << lsap;
+                }
+            }
+            return used;
+        }
+
         /// <summary>The kind of PC station the object belongs to (its device's attribute "PCStationType"); 0 where it has none.</summary>
         public static int GetPcStationType(IConfigBase configObject)
         {
