@@ -610,7 +610,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.FrontPanelDisplay
             bool selected = this.m_UserDefinedLogo.Checked;
             // Model writes and control updates happen only while the engineering system state is
             // not LoadingCompleted. In any other state, the handler does nothing.
-            if (this.m_ConfigObject != null && this.m_ConfigObject.ConfigObject.HwcnBasicsFacade.EngineeringSystemState != EngineeringSystemState.LoadingCompleted)
+            if (this.m_ConfigObject != null && this.m_ConfigObject.ConfigObject.HwcnBasicsFacade.EngineeringSystemState != EngineeringSystemStates.LoadingCompleted)
             {
                 if (!this.IsLoadInProgress)
                 {
@@ -782,7 +782,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.FrontPanelDisplay
 
             // The stretch flag is stored as 1 or 0 and, like the logo flag, only when the
             // engineering system state is not LoadingCompleted.
-            if (this.m_ConfigObject != null && this.m_ConfigObject.ConfigObject.HwcnBasicsFacade.EngineeringSystemState != EngineeringSystemState.LoadingCompleted)
+            if (this.m_ConfigObject != null && this.m_ConfigObject.ConfigObject.HwcnBasicsFacade.EngineeringSystemState != EngineeringSystemStates.LoadingCompleted)
             {
                 foreach (IPropertyAdapter propertyAdapter in this.m_PropertyAdapters)
                 {
