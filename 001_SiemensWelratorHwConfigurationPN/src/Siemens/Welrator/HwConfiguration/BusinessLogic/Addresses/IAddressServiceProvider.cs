@@ -7,5 +7,11 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Addresses
 
         /// <summary>The service that reads the addresses of modules.</summary>
         Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses.IAddressDataAccessService GetDataAccessService();
+
+        /// <summary>Makes the sets of data an address verification works on.</summary>
+        IAddressVerificationSetFactory GetAddressVerificationSetFactory();
+
+        /// <summary>The service that verifies and assigns addresses.</summary>
+        IAddressManagementService GetManagementService();
     }
 }
