@@ -25,8 +25,12 @@ namespace Siemens.Automation.UI.Controls
             get { return null; }
         }
 
+        /// <summary>Raised when the item is chosen (<see cref="Execute"/>).</summary>
+        public event EventHandler Click;
+
         public virtual void Execute()
         {
+            Click?.Invoke(this, EventArgs.Empty);
         }
 
         public override string ToString()
