@@ -15,6 +15,9 @@ namespace Siemens.Automation.Basics
         /// <summary>Whether the context is a view on another one (a view delivers no notifications).</summary>
         bool IsViewContext { get; }
 
+        /// <summary>The business-logic context of the same scope (for a view context; a business-logic context is its own).</summary>
+        IWorkingContext SiblingInBusinessLogicContext { get; }
+
         /// <summary>The context's scope, e.g. "Project".</summary>
         string Scope { get; }
 

@@ -195,6 +195,8 @@ namespace Start.Entries
 
             public bool IsViewContext => false;
 
+            public IWorkingContext SiblingInBusinessLogicContext => this;
+
             public string Scope => "Project";
 
             public WorkingContextEnvironment WorkingContextEnvironment => WorkingContextEnvironment.Project;
