@@ -15,6 +15,8 @@ namespace Tests
             Assert.Contains("DLC classes: 0, attached by the start: 0", result);
             Assert.Contains("  TransferSnapIn: attached for ITransferManager, context the project's snap-in context", result);
             Assert.Contains("  AppTransferSnapIn: attached for IAppTransferManager, context the project's snap-in context", result);
+            Assert.Contains("  TextListSnapIn: attached for HmiTextList, context the project's snap-in context", result);
+            Assert.Contains("  LanguageSnapIn: attached for HmiProjectLanguage, context the project's snap-in context", result);
             Assert.Contains(".Transfer.ITransferManager: Siemens.Welrator.Hmi.Utah.Transfer.TransferSnapIn", result);
             Assert.Contains("Siemens.Welrator.Hmi.Utah.Tag.TagManager: no snap-in", result);
         }
