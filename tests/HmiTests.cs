@@ -22,6 +22,34 @@ namespace Tests
         }
 
         [Fact]
+        public void TransferJobTransfersTheProjectFolderAfterTheVersionCheckAndStopsAtAWrongPasswordOrAMissingProject()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "Screen_1.xml"), "<Screen />");
+
+                string result = Host.Run("hmi-transfer", "panel", folder);
+                string wrong = Host.Run("hmi-transfer", "wrong", folder);
+                string missing = Host.Run("hmi-transfer", "panel", Path.Combine(folder, "missing"));
+
+                Assert.StartsWith("asked for the password", result);
+                Assert.Contains("Device Name: HMI panel (stand-in)", result);
+                Assert.Contains("version check: TransferAllowed", result);
+                Assert.Contains("INSTALLING_PROJECT 100%", result);
+                Assert.EndsWith("finished: succeeded", result);
+                Assert.Contains("asked for the password after LOGIN_ERROR wrong user or password", wrong);
+                Assert.EndsWith("version check: TransferError, LOGIN_ERROR wrong user or password", wrong);
+                Assert.EndsWith("transfer: TransferError, PROJECT_FILE_NOT_EXISTS", missing);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void TagJobTakesValuesWithinTheTagsRulesAndRefusesOthersWithTheirReason()
         {
             string result = Host.Run("hmi-tag", "Motor_1", "ScalingOSHigh=1e39", "LinearScaling=true", "ScalingOSHigh=1e39", "ArrayCount=0", "ArrayCount=1");
