@@ -50,6 +50,18 @@ namespace Tests
         }
 
         [Fact]
+        public void XYCurveJobCopiesCurvesIntoTheTrendViewUpToSixteenAndRefusesMore()
+        {
+            string result = Host.Run("hmi-xycurve", "16");
+
+            string[] lines = result.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            Assert.Equal("XY trend view_1 (sub type XYTrendView): Curve_1 made, at most 16 curves", lines[0]);
+            Assert.Equal("copy 1: Curve_1_1, the view holds 2 curves", lines[1]);
+            Assert.Equal("copy 15: Curve_1_15, the view holds 16 curves", lines[15]);
+            Assert.Equal("copy 16: refused, the view holds 16 curves", lines[16]);
+        }
+
+        [Fact]
         public void TagJobTakesValuesWithinTheTagsRulesAndRefusesOthersWithTheirReason()
         {
             string result = Host.Run("hmi-tag", "Motor_1", "ScalingOSHigh=1e39", "LinearScaling=true", "ScalingOSHigh=1e39", "ArrayCount=0", "ArrayCount=1");

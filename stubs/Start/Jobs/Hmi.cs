@@ -60,6 +60,32 @@ namespace Start.Jobs
             return string.Join(Environment.NewLine, lines);
         }
 
+        [Job("hmi-xycurve", "COUNT - makes an XY trend view and a curve in it through the project's managers, then copies the curve into the view COUNT times through the curve manager: "
+            + "each copy takes a free name, and a copy into a view that holds as many curves as the curve allows (16 where the device tells none) is refused")]
+        static string XYCurve(string[] args)
+        {
+            int count = args.Length > 0 ? int.Parse(args[0], CultureInfo.InvariantCulture) : throw new ArgumentException("usage: hmi-xycurve COUNT");
+            var context = new Context(null, null);
+            var managers = new ManagerHost(context);
+            context.AddService(typeof(IManagerHost), managers);
+            managers.Add(typeof(Siemens.Welrator.Hmi.Utah.GraphXWeb.XYTrendView), new HmiObjectManager(typeof(Siemens.Welrator.Hmi.Utah.GraphXWeb.XYTrendView)));
+            managers.Add(TypeResolver.XYCurve, new Siemens.Welrator.Hmi.Utah.XYCurve.XYCurveManager());
+            var viewManager = (HmiObjectManager)managers[typeof(Siemens.Welrator.Hmi.Utah.GraphXWeb.XYTrendView)];
+            var curveManager = (HmiObjectManager)managers[TypeResolver.XYCurve];
+            IHmiObject view = viewManager.CreateHmiObject(HmiObjectHandle.Empty, "XY trend view_1");
+            var curve = (Siemens.Welrator.Hmi.Utah.XYCurve.IHmiXYCurve)curveManager.CreateHmiObject(view.Handle, "Curve_1");
+            var lines = new List<string> { $"{view.Name} (sub type {view.SubType?.Name}): {curve.Name} made, at most {curve.MaxNumOfCurves} curves" };
+            for (int i = 1; i <= count; i++)
+            {
+                IHmiObject copy = curveManager.CopyHmiObject(curve, view.Handle, null, CopyOptions.Default, null, Guid.Empty, null);
+                int held = curveManager.GetObjectCount(ParentSelector.Create(view.Handle, null));
+                lines.Add(copy == null
+                    ? $"copy {i}: refused, the view holds {held} curves"
+                    : $"copy {i}: {copy.Name}, the view holds {held} curves");
+            }
+            return string.Join(Environment.NewLine, lines);
+        }
+
         /// <summary>Why the service container created no snap-in of the type (it logs what the constructor threw): the constructor is run again for its exception.</summary>
         static string NotCreated(Type type)
         {
