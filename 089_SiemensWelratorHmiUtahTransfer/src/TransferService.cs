@@ -31,7 +31,6 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
         private const string PanelUser = "smart";
 
         private readonly TransferClient client;
-        private readonly Dictionary<IHmiDevice, string> imagePaths = new Dictionary<IHmiDevice, string>();
         private readonly List<string> packages = new List<string>();
         private CancellationTokenSource cancellation;
         private MultiLanguageString lastErrorMessage = new MultiLanguageString(string.Empty);
@@ -234,7 +233,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
             return (stripCRLF ? message.Replace("\r\n", " ").Replace('\r', ' ').Replace('\n', ' ') : message).Trim();
         }
 
-        /// <summary>Deletes the packages made for transfers and forgets the devices' image paths.</summary>
+        /// <summary>Deletes the packages made for transfers.</summary>
         public void CleanUp()
         {
             lock (packages)
@@ -245,7 +244,6 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                 }
                 packages.Clear();
             }
-            imagePaths.Clear();
         }
 
         public async Task<TransferResults> SetBootScreen(Bitmap sourceFile, string transferSettings, string deviceType, string bootScreenName, string hostName)
@@ -279,12 +277,11 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
         }
 
         /// <summary>
-        /// Keeps the device's image path for its transfer. The project's characteristics are written by its
-        /// compile, which is not in this tree.
+        /// The project's characteristics for the device's runtime image are written into the runtime output by
+        /// the project's compile, which is not in this tree; the panel's client sends the package as it is.
         /// </summary>
         public void GenerateProjectCharacteristics(IHmiDevice device, string imagePath)
         {
-            imagePaths[device] = imagePath;
         }
 
         #region ITransferService2
