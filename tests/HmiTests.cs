@@ -37,7 +37,7 @@ namespace Tests
                 Assert.StartsWith("asked for the password", result);
                 Assert.Contains("Device Name: HMI panel (stand-in)", result);
                 Assert.Contains("version check: TransferAllowed", result);
-                Assert.Contains("INSTALLING_PROJECT 100%", result);
+                Assert.Contains("DOWNLOAD_PROJECT_SUCCESSFUL 100%", result);
                 Assert.EndsWith("finished: succeeded", result);
                 Assert.Contains("asked for the password after LOGIN_ERROR wrong user or password", wrong);
                 Assert.EndsWith("version check: TransferError, LOGIN_ERROR wrong user or password", wrong);
