@@ -13,9 +13,9 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
     using PLInternal.BlockInterface;
     using Automation.ObjectFrame;
     using Automation.OMSPlus.Managed;
-    using Model.Blocks;
-    using Model.Idents;
-    using Model.Structures;
+    using Siemens.Welrator.Lang.Model.Blocks;
+    using Siemens.Welrator.Lang.Model.Idents;
+    using Siemens.Welrator.Lang.Model.Structures;
     using PlcLanguages.Online;
     using Platform.DOLExternal.Extensions;
 
