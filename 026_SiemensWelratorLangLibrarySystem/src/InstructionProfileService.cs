@@ -437,7 +437,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                     {
                         ICoreObjectCollection folders;
                         using (folders = coreObject.GetLinkedObjects(
-                            Simatic.Lang.Model.Libraries.InstructionProfileData.InRelations
+                            Welrator.Lang.Model.Libraries.InstructionProfileData.InRelations
                                 .FolderData2InstructionProfileData.Id,
                             GetLinkedObjectsFlags.Destination))
                         {

@@ -76,13 +76,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             // global variable.
             if (callInfo.CalleeData.LocalVariable == null)
             {
-                attributes.Name = ((Simatic.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData.INameDataEOM)callInfo.CalleeData.GlobalVariable).Name;
+                attributes.Name = ((Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData.INameDataEOM)callInfo.CalleeData.GlobalVariable).Name;
                 attributes.IsNameDefined = true;
             }
 
             // A Call that is not IBlockTypeDataEOM, or a null block type, falls back to the enum
             // default.
-            attributes.BlockType = ((Simatic.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData.IBlockTypeDataEOM)callInfo.IdentData.Call)?.BlockType ?? default(DolBlockType);
+            attributes.BlockType = ((Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData.IBlockTypeDataEOM)callInfo.IdentData.Call)?.BlockType ?? default(DolBlockType);
             return attributes;
         }
 
@@ -92,12 +92,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
             if (callInfoData.LocalVariable == null)
             {
-                attributes.Name = ((Simatic.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData.INameDataEOM)callInfoData.Call).Name;
+                attributes.Name = ((Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData.INameDataEOM)callInfoData.Call).Name;
                 attributes.IsNameDefined = true;
             }
 
             // Unlike the overload above, this cast has no null-conditional, so a null Call throws.
-            attributes.BlockType = ((Simatic.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData.IBlockTypeDataEOM)callInfoData.Call).BlockType ?? default(DolBlockType);
+            attributes.BlockType = ((Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData.IBlockTypeDataEOM)callInfoData.Call).BlockType ?? default(DolBlockType);
             return attributes;
         }
 

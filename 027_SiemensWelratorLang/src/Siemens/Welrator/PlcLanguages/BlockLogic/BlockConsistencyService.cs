@@ -1712,7 +1712,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             {
                 m_MaximumLinkIn = -1;
             }
-            var softwareTargetService = Simatic.Lang.Toolbox.ServiceContainer.GetStandardService<ISWTargetResolver>(ILoadConnection.OfflineTarget.GetWorkingContext());
+            var softwareTargetService = Welrator.Lang.Toolbox.ServiceContainer.GetStandardService<ISWTargetResolver>(ILoadConnection.OfflineTarget.GetWorkingContext());
             IMDDService service = ((VELVOTROInfo) IecplUtilities.GetTargetInfo(softwareTargetService.GetSWTarget(ILoadConnection.OfflineTarget))).MDD;
             bool stopConformationSuppressed = service.DownloadAttributes.StopConfirmationSuppressed;
 
@@ -1926,7 +1926,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				CompileSupport.DoMakeCompileBeforeDownload = true;
 
-                ISWTargetResolver targetResolver = Simatic.Lang.Toolbox.ServiceContainer.GetStandardService<ISWTargetResolver>(ILoadConnection.OfflineTarget.GetWorkingContext());
+                ISWTargetResolver targetResolver = Welrator.Lang.Toolbox.ServiceContainer.GetStandardService<ISWTargetResolver>(ILoadConnection.OfflineTarget.GetWorkingContext());
 			    ICoreObject folder = IFolderService.GetAppropriateFolder(targetResolver.GetSWTarget(ILoadConnection.OfflineTarget), CodeBlockData.FullName, false, true);
                 NeedCompile old4newDownload = new NeedCompile(folder, "S7BLOCK");
 
@@ -2157,7 +2157,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     RegenerateLibraryElements(blockAccess, blockList, transformator);
                     
                     // Create the OfflineCoreObjects in which the transformed online objects will be saved
-					var suspensionFactory = new Simatic.Lang.Notification.NotificationSuspensionFactory(ILoadConnection.OfflineTarget);
+					var suspensionFactory = new Welrator.Lang.Notification.NotificationSuspensionFactory(ILoadConnection.OfflineTarget);
                     using (var notify = suspensionFactory.Suspend())
                     {
                         // Any() stops at the first block that fails, so the remaining blocks are

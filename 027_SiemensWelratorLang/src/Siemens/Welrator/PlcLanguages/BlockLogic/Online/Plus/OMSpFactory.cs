@@ -103,7 +103,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
                 // The service is created on first use and reused for the lifetime of the factory.
                 if (this.m_GlobalRidService == null)
                 {
-                    this.m_GlobalRidService = new Simatic.Lang.BlockLogic.DOL.Online.Plus.RidService.RidServiceFactory().GetGlobalRidService();
+                    this.m_GlobalRidService = new Welrator.Lang.BlockLogic.DOL.Online.Plus.RidService.RidServiceFactory().GetGlobalRidService();
                 }
 
                 return this.m_GlobalRidService;
@@ -124,7 +124,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
         {
             this.m_IsInitialized = false;
             this.m_IFRManager = new IFRManagerOnline(workingContext);
-            this.m_ErrorHandling = new Simatic.Lang.BlockLogic.DOL.Online.Plus.OmspErrorHandling();
+            this.m_ErrorHandling = new Welrator.Lang.BlockLogic.DOL.Online.Plus.OmspErrorHandling();
         }
 
         internal void Init(Automation.OMSPlus.Managed.ClientSession clientSession, Automation.Basics.IWorkingContext workingContext, Automation.ObjectFrame.ICoreObject controllerTarget)
@@ -157,11 +157,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
             }
             // Everything from here on is rebuilt on every Init call, even when the stored session
             // was kept. ClientSession must be non-null at this point.
-            m_TrimmerList = new Simatic.Lang.BlockLogic.DOL.Online.Plus.OmsPlusTrimmerList(ClientSession.ServerVersion.ProjectOMS, m_ControllerTarget);
+            m_TrimmerList = new Welrator.Lang.BlockLogic.DOL.Online.Plus.OmsPlusTrimmerList(ClientSession.ServerVersion.ProjectOMS, m_ControllerTarget);
 
 
             this.m_OnlineBlockAccess = PlcLanguages.BlockLogic.Online.OnlineReader.OnlineBlockAccess.GetBlockAccess(ControllerTarget, ClientSession);
-            this.PlcContentFactory = this.m_WorkingContext.DlcManager.Load("Siemens.Simatic.PlcLanguages.BlockLogic.Online.Plus.PlcContentInfo.PlcContentFactory") as Simatic.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo.VelvoTroContentFactory;
+            this.PlcContentFactory = this.m_WorkingContext.DlcManager.Load("Siemens.Simatic.PlcLanguages.BlockLogic.Online.Plus.PlcContentInfo.PlcContentFactory") as Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo.VelvoTroContentFactory;
             // The returned error is not used here; a missing or destroyed session just leaves the
             // byte order unset.
             SetEndianess();
@@ -172,7 +172,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
             {
                 throw new InvalidOperationException("The OMSpFactory is already disposed!");
             }
-            Simatic.Lang.BlockLogic.DOL.Online.Plus.OmspBlock block = new Simatic.Lang.BlockLogic.DOL.Online.Plus.OmspBlock(this, rid, plcEntity);
+            Welrator.Lang.BlockLogic.DOL.Online.Plus.OmspBlock block = new Welrator.Lang.BlockLogic.DOL.Online.Plus.OmspBlock(this, rid, plcEntity);
             // An invalid block gives null, so callers must check the result before adding it.
             if (false == block.Valid)
             {
@@ -220,7 +220,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
                 /* Get all objects of the PLCProgram, to get only the blocks
                    select only the "block rids" by using the filter attribute from OMSPlus and the
                    filter id list. */
-                List<Automation.OMSPlus.Managed.Object> children = Simatic.Lang.BlockLogic.DOL.Online.Plus.OmsPlusBlockUtilities.GetChildObjects(plcProgram.ObjectGuarded);
+                List<Automation.OMSPlus.Managed.Object> children = Welrator.Lang.BlockLogic.DOL.Online.Plus.OmsPlusBlockUtilities.GetChildObjects(plcProgram.ObjectGuarded);
                 foreach (Automation.OMSPlus.Managed.Object blockCandidate in children)
                 {
                     Automation.OMSPlus.Managed.Rid candidierRid = blockCandidate.ClassObject.RID;
@@ -236,8 +236,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
                     || blockCandidate.ClassObject.IsClass((uint)OnlineRid.SPL_OBBLOCK))
                     {
                         // Create Wrapper for PLC Content Infos
-                        Simatic.Lang.BlockLogic.DOL.Online.Plus.OmspBlock block = this.CreateOmspBlockWrapper(blockCandidate.RID,
-                            this.PlcContentInfo == null ? null : this.PlcContentInfo.GetEntity(new Simatic.Lang.Loader.PlcContent.DOLExternal.EntityInstanceRid(blockCandidate.RID.RID)));
+                        Welrator.Lang.BlockLogic.DOL.Online.Plus.OmspBlock block = this.CreateOmspBlockWrapper(blockCandidate.RID,
+                            this.PlcContentInfo == null ? null : this.PlcContentInfo.GetEntity(new Welrator.Lang.Loader.PlcContent.DOLExternal.EntityInstanceRid(blockCandidate.RID.RID)));
                         if (block != null)
                         {
                             convertedBlocks.Add(block);
@@ -247,7 +247,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 
                 // This is set only after a program was found. On the early return above, the out
                 // value stays null while an empty collection is returned.
-                plcTargetEntityInfo = this.PlcContentInfo == null ? null : this.PlcContentInfo.GetEntity(Simatic.Lang.Loader.PlcContent.DOLExternal.EntityInstanceRid.TargetId);
+                plcTargetEntityInfo = this.PlcContentInfo == null ? null : this.PlcContentInfo.GetEntity(Welrator.Lang.Loader.PlcContent.DOLExternal.EntityInstanceRid.TargetId);
             }
 
             return convertedBlocks;
@@ -302,7 +302,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
             Automation.OMSPlus.Managed.Error error = new Automation.OMSPlus.Managed.Error();
             
             //get the operating mode
-            Automation.OMSPlus.IDs.AS_Types_Enumeration.AS_OperatingState operatingState = (Automation.OMSPlus.IDs.AS_Types_Enumeration.AS_OperatingState)Simatic.Lang.BlockLogic.DOL.Online.Plus.OmsPlusBlockUtilitiesLoad.GetOperatingState(ClientSession);
+            Automation.OMSPlus.IDs.AS_Types_Enumeration.AS_OperatingState operatingState = (Automation.OMSPlus.IDs.AS_Types_Enumeration.AS_OperatingState)Welrator.Lang.BlockLogic.DOL.Online.Plus.OmsPlusBlockUtilitiesLoad.GetOperatingState(ClientSession);
             // The operating state is checked before the ES loop, so a stopped controller answers
             // true without any wait.
             switch (operatingState)
@@ -319,7 +319,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
             for (int i = 0; i < 3; ++i)
             {
                 //special case of ES/GD : if ES is consistent, we return true
-                if (Simatic.Lang.BlockLogic.DOL.Online.Plus.OmsPlusBlockUtilities.GetESConsistent(ClientSession))
+                if (Welrator.Lang.BlockLogic.DOL.Online.Plus.OmsPlusBlockUtilities.GetESConsistent(ClientSession))
                 {
                     return true;
                 }
@@ -404,9 +404,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 
             // Only entities whose EntityId is exactly "Block" are wrapped. The comparison is
             // ordinal and case-sensitive.
-            foreach (Simatic.Lang.Loader.PlcContent.DOLExternal.VelvoTroEntityInfo plcEntity in this.PlcContentInfo.GetEntities().Where(x => x.EntityId == "Block"))
+            foreach (Welrator.Lang.Loader.PlcContent.DOLExternal.VelvoTroEntityInfo plcEntity in this.PlcContentInfo.GetEntities().Where(x => x.EntityId == "Block"))
             {
-                Simatic.Lang.BlockLogic.DOL.Online.Plus.OmspBlock block = Simatic.Lang.BlockLogic.DOL.Online.Plus.OmspBlock.CreateOmspBlock(this, plcEntity);
+                Welrator.Lang.BlockLogic.DOL.Online.Plus.OmspBlock block = Welrator.Lang.BlockLogic.DOL.Online.Plus.OmspBlock.CreateOmspBlock(this, plcEntity);
 
                 if (block != null)
                 {
@@ -456,7 +456,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
                 if (error.Succeeded)
                 {
                     List<Automation.OMSPlus.Managed.Object> onlineBlocksCopy = new List<Automation.OMSPlus.Managed.Object>();
-                    List<Automation.OMSPlus.Managed.Object> children = Simatic.Lang.BlockLogic.DOL.Online.Plus.OmsPlusBlockUtilities.GetChildObjects(guardedPLCProgram.ObjectGuarded);
+                    List<Automation.OMSPlus.Managed.Object> children = Welrator.Lang.BlockLogic.DOL.Online.Plus.OmsPlusBlockUtilities.GetChildObjects(guardedPLCProgram.ObjectGuarded);
                     foreach (Automation.OMSPlus.Managed.Object blockCandidate in children)
                     {
                         if (blockCandidate.ClassObject.IsClass((uint)OnlineRid.PROXY_OF_OBDB))
@@ -490,7 +490,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
             {
                 foreach (Automation.OMSPlus.Managed.Object rawblock in onlineBlocks)
                 {
-                    Simatic.Lang.BlockLogic.DOL.Online.Plus.OmspBlock convertedBlock = null;
+                    Welrator.Lang.BlockLogic.DOL.Online.Plus.OmspBlock convertedBlock = null;
                     // Each raw object is disposed as soon as its wrapper is built, so the wrapper
                     // must not keep the raw object.
                     using (rawblock)
@@ -499,7 +499,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
                         {
                             guardedBlock.SetGuardedObject(rawblock);
                             // Copy is done by constructor
-                            convertedBlock = new Simatic.Lang.BlockLogic.DOL.Online.Plus.OmspBlock(this, guardedBlock, this.PlcContentInfo == null ? null : this.PlcContentInfo.GetEntity(new Simatic.Lang.Loader.PlcContent.DOLExternal.EntityInstanceRid(rawblock.RID.RID)));
+                            convertedBlock = new Welrator.Lang.BlockLogic.DOL.Online.Plus.OmspBlock(this, guardedBlock, this.PlcContentInfo == null ? null : this.PlcContentInfo.GetEntity(new Welrator.Lang.Loader.PlcContent.DOLExternal.EntityInstanceRid(rawblock.RID.RID)));
                         }
                     }
 
@@ -545,7 +545,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
             {
                 plcContentObj.GetVariable(new Automation.OMSPlus.Managed.Aid((uint)OnlineAid.SPL_PLC_BYTE_AREA_LOCAL), value);
 
-                Simatic.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo.VelvoTroContentStore store = new Simatic.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo.PlcContentStore(value);
+                Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo.VelvoTroContentStore store = new Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo.PlcContentStore(value);
 
                 // PlcContentFactory comes from DlcManager.Load with an "as" cast, so it is null if
                 // that type was not loaded or does not implement the interface.
@@ -598,7 +598,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
                 this.m_ClientSession.ProxyObjectRoot.GetObjectFromID(omspBlock.OmsObjectProxyRid.RID, ref guardedObject);
                 Automation.OMSPlus.Managed.Object blockObject = guardedObject.ObjectGuarded;
 
-                byte[] BlockAttributesHash = Simatic.Lang.BlockLogic.DOL.Online.Plus.SPLOMSPlus.SPLOMSPlusObject.Create(ref blockObject, false).GetBlockAttributesHash();
+                byte[] BlockAttributesHash = Welrator.Lang.BlockLogic.DOL.Online.Plus.SPLOMSPlus.SPLOMSPlusObject.Create(ref blockObject, false).GetBlockAttributesHash();
                 guardedObject.Dispose();
 
                 // A mismatch is only logged as a corrupted-block message naming the block. The

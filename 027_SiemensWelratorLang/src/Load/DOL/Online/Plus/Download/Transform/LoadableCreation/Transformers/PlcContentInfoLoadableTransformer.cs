@@ -34,7 +34,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Loadable
 
             // The rid is asked for by shape, so it stays apart from the type-instance mapping
             // object, which uses the same builder call.
-            uint rid = (uint)context.RidService.GetEsInfoRid(Simatic.PlcLanguages.Online.RidService.EsSourceInfoShape.OUView);
+            uint rid = (uint)context.RidService.GetEsInfoRid(Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.OUView);
             var asObjectWriter = builder.AddEsSourceInfo(rid);
 
             // No engineering object is passed; the transformer has to fill this object from the

@@ -36,7 +36,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Loadable
 
             // Same builder call as the content info, but a different shape, so it gets a separate
             // rid.
-            uint rid = (uint)context.RidService.GetEsInfoRid(Simatic.PlcLanguages.Online.RidService.EsSourceInfoShape.TypInstMapping);
+            uint rid = (uint)context.RidService.GetEsInfoRid(Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.TypInstMapping);
             var asObjectWriter = builder.AddEsSourceInfo(rid);
 
             return m_Transformer.EStoAS(null, asObjectWriter, context);
