@@ -1,0 +1,16 @@
+// Stand-in for the host framework: Siemens.Automation.Basics.Licensing interface ILicenseManager, as the PLC languages name it:
+// grants the licence of a product (0: granted) and tells the user about a refused or missing one. No licence manager is
+// loaded here, so the parts' licence checks refuse.
+using System.Globalization;
+
+namespace Siemens.Automation.Basics.Licensing
+{
+    public interface ILicenseManager
+    {
+        int GrantLicense(CultureInfo culture, string licenseKey, string licenseVersion, string productName, string productVersion, string editionName, string featureName, LicenseGrantModes grantModes, out byte licenseResult);
+
+        void ShowLicenseFeedback(string editionName, int grantResult);
+
+        void ShowMissingLicenseFeedback(string editionName);
+    }
+}
