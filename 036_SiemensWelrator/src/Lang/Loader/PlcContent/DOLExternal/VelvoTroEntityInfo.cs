@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal
     /// <summary>
     /// The velvo tro entity info, as its users build and read it.
     /// </summary>
-    public class VelvoTroEntityInfo
+    public class VelvoTroEntityInfo : PlcPropertyContainer
     {
     }
 }

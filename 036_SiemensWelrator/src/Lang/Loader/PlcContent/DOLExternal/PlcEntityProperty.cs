@@ -1,0 +1,19 @@
+namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal
+{
+    /// <summary>
+    /// A named property of an entity of the PLC content with a value of type <typeparamref name="T"/> (its default until set).
+    /// </summary>
+    public class PlcEntityProperty<T> : IPlcEntityProperty
+    {
+        public PlcEntityProperty(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; }
+
+        public T Value { get; set; }
+
+        object IPlcEntityProperty.Value => Value;
+    }
+}
