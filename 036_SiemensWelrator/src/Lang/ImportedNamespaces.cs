@@ -163,3 +163,5 @@ namespace Siemens.Welrator.Lang.Toolbox.Workspace { }
 namespace Siemens.Welrator.Lang.Toolbox.Workspace.TargetSpecific { }
 namespace Siemens.Welrator.Lang.Toolbox.Xml { }
 namespace Siemens.Welrator.Lang.Toolbox.XmlSerializer { }
+// The object scope provider named by the watch table's clipboard source stands in the framework (ClipboardService).
+namespace Siemens.Welrator.PlcLanguages.Edit.Symbols { }

@@ -38,6 +38,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using VelvoTroUnit = Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity.PlcContent.VelvoTroUnit;
+using VelvoTroUnitReference = Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity.PlcContent.VelvoTroUnitReference;
 
 namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.OnlineServices
 {
