@@ -19,6 +19,9 @@ namespace Siemens.Automation.Basics.Browsing
 
         public BrowsableCollection(ICollection collection, BrowsableCollectionBehavior behavior) : this(collection, null, null, behavior) { }
 
+        /// <summary>A collection of the browsables given (a copy of their list).</summary>
+        public BrowsableCollection(IEnumerable<IBrowsable> browsables) : this(browsables?.ToList(), null, null, BrowsableCollectionBehavior.None) { }
+
         public BrowsableCollection(ICollection collection, IBrowsingSorter sorter, IBrowsingFilter filter, BrowsableCollectionBehavior behavior)
         {
             Behavior = behavior;
@@ -71,6 +74,17 @@ namespace Siemens.Automation.Basics.Browsing
                     if ((m_Filter == null || m_Filter.MatchesFilter(item)) && Add(item))
                         added++;
             return added;
+        }
+
+        /// <summary>Puts the browsable in place of the one at the index (as a removal and an addition there).</summary>
+        public bool ReplaceAt(int index, IBrowsable item)
+        {
+            if (item == null || index < 0 || index >= m_Items.Count)
+                return false;
+            IBrowsable old = m_Items[index];
+            m_Items[index] = item;
+            InvokeCollectionChangedEvent(new BrowsableCollectionChangedEventArgs(new[] { new BrowsableCollectionEventArgs(old, index, -1), new BrowsableCollectionEventArgs(item, -1, index) }));
+            return true;
         }
 
         public bool RemoveAt(int index)

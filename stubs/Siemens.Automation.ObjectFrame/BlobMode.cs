@@ -3,5 +3,13 @@ namespace Siemens.Automation.ObjectFrame
 {
     public class BlobMode
     {
+        /// <summary>The blob's bytes as they are stored.</summary>
+        public static readonly BlobMode Read = new BlobMode();
+
+        /// <summary>The blob's bytes as one plain block.</summary>
+        public static readonly BlobMode Simple = new BlobMode();
+
+        /// <summary>The name the certificate download reads the blob under; the same as <see cref="Read"/>.</summary>
+        public static readonly BlobMode BlobModeRead = Read;
     }
 }

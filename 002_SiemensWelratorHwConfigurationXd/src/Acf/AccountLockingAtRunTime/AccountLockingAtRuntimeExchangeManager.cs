@@ -1,3 +1,4 @@
+using Siemens.Automation.CommonServices;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
@@ -89,7 +90,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AccountLockingAt
         }
         private static void AddLogMessage(IExchangeActionData actionData, string messageId)
         {
-            actionData.FeedbackContext.Log(StringConstants.AccountLockingAtRuntimeFeedback,
+            actionData.FeedbackContext.Log(AccountLockingAtRuntimeOpenness.AccountLockingAtRuntimeConstants.FeedbackServiceId,
                 messageId,
                 Automation.CommonServices.DisplayStrategy.UserInfo);
         }

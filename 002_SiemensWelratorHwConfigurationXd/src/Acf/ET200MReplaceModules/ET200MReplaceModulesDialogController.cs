@@ -129,7 +129,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
             // removed object is a bus system. Removals replayed during undo are skipped so that
             // undo can bring back the stored value. The attribute is written directly, so
             // m_FlagReplace stays stale until ReplaceValueGet reads it again.
-            if (e.CreatedDuringUndo == false && ((LinkDeletedEventArgs)e).RemovedObject.IsBusSystem())
+            if (e.CreatedDuringUndo == false && Subtype.Get(((LinkDeletedEventArgs)e).RemovedObject)?.BusSystem == true)
             {
                 // reset the replace modules flag
                 m_ConfigObject.AttributeAccess.SetAnyAttribute<bool>("PullPlugAlarm", false);
@@ -145,8 +145,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
             }
             // First pass refreshes with validation, second refreshes again without it. Both use
             // NeedToReExamineDomain so the adapter re-reads its domain.
-            propAdapter.Refresh(PropertyChangedReason.NeedToReExamineDomain, triggerValidation: true);
-            propAdapter.Refresh(PropertyChangedReason.NeedToReExamineDomain, triggerValidation: false);
+            propAdapter.Refresh(PropertyChangedReason.NeedToReExamineDomain, true);
+            propAdapter.Refresh(PropertyChangedReason.NeedToReExamineDomain, false);
         }
         private void Events_UndoEnd(object sender, ConfigObjectEventArgs e)
         {
@@ -351,7 +351,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
         /// <param name="simpleDescription"></param>
         /// <param name="detailedDescription"></param>
         /// <param name="tooltipText"></param>
-        private void DescriptionProviderStartUpCheckboxCallback (PropertyAdapterBase adapter, ICommand command,
+        private void DescriptionProviderStartUpCheckboxCallback (IPropertyAdapter adapter, ICommand command,
                         out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
         {
             simpleDescription = new MultiLanguageString("ReplaceModules_CheckBox_Startup", typeof(DialogResource));
@@ -367,7 +367,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
         /// <param name="simpleDescription"></param>
         /// <param name="detailedDescription"></param>
         /// <param name="tooltipText"></param>
-        private void DescriptionProviderReplaceboxCallback(PropertyAdapterBase adapter, ICommand command,
+        private void DescriptionProviderReplaceboxCallback(IPropertyAdapter adapter, ICommand command,
                         out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
         {
             simpleDescription = new MultiLanguageString("ReplaceModules_CheckBox_ReplaceModules", typeof(DialogResource));
@@ -469,7 +469,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
             // any replace get or set.
             m_PropertyAdapterStartUpCheckbox.PropertyValue = true;
             m_PropertyAdapterStartUpCheckbox.Enable = false;
-            m_PropertyAdapterStartUpCheckbox.Refresh(PropertyChangedReason.CollectionChanged, triggerValidation: false);
+            m_PropertyAdapterStartUpCheckbox.Refresh(PropertyChangedReason.CollectionChanged, false);
         }
 
         /// <summary>

@@ -20,6 +20,8 @@ using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View;
 
+using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
+
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagGrid.Controller
 {
 	internal class TagControllerUtils
@@ -97,7 +99,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagG
 		{
 			List<SystemTagBrowsables> tags = new List<SystemTagBrowsables>();
 			tags.AddRange(RetrieveNonCpuSystemTags(device));
-			foreach (ICoreObject module in device.GetModulesOfDevice(notOnStation: false))
+			foreach (ICoreObject module in device.GetModulesOfDevice())
 			{
 				// CPUs take their tags from the controller target and its auto-created submodules,
 				// while every other module goes through the non-CPU path.
@@ -173,7 +175,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagG
 			{
 				virtualItems = RetrieveNonCpuSystemTags(cpu);
 			}
-			IEnumerable<IBLTag> enumerable = ((ITagsProvider)new ObTagsProvider(m_WorkingContext)).GetSystemTags(cpu);
+			IEnumerable<IBLTag> enumerable = ((ITagsProvider)new ProcessEventTagsProvider()).GetSystemTags(cpu);
 			if (enumerable != null)
 			{
 				tags.AddRange(enumerable);
@@ -698,7 +700,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagG
 			}
 			else if (coreObject.GetObjectType().IsTypeOf(BaseDeviceData.FullName))
 			{
-				List<ICoreObject> moduleHeadModules = coreObject.GetModulesOfDevice(notOnStation: false).Where(DeviceItemType.IsHeadmodule).ToList();
+				List<ICoreObject> moduleHeadModules = coreObject.GetModulesOfDevice().Where(DeviceItemType.IsHeadmodule).ToList();
 				if (moduleHeadModules.Count == 1)
 				{
 					tagName = GetCoreObjectName(moduleHeadModules.First());

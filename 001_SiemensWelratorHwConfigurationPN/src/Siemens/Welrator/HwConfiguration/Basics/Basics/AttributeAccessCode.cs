@@ -13,10 +13,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             Ok = Okay,
             AC_OK = Okay,
             Noerror = Okay,
+            Success = Okay,
             NotExisting,
             DoesNotExist = NotExisting,
             AC_ATTRIBUTE_NOT_FOUND = NotExisting,
             NotAvailable = NotExisting,
+            Access_ErrAttribNotFound = NotExisting,
+            NotSupported = NotExisting,
             DataTypeMismatch,
             TypeMismatch = DataTypeMismatch,
             SpecifiedTypeNotEqual = DataTypeMismatch,
@@ -26,7 +29,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             InvalidAccess,
             READ_PROHIBITED,
             E1,
-            E7
+            E7,
+            /// <summary>The attribute may not be accessed (as an invalid access).</summary>
+            NoAccess = InvalidAccess,
+            /// <summary>The name was set, but changed to keep the names unique.</summary>
+            ConfigObjectNameModified
         }
 
         public AccessCode Code { get; private set; }

@@ -22,9 +22,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         private readonly Dictionary<string, AttributeEntry> m_Attributes = new Dictionary<string, AttributeEntry>(StringComparer.Ordinal);
         private readonly Dictionary<string, List<ConfigObjectEventHandler>> m_AttributeChanged = new Dictionary<string, List<ConfigObjectEventHandler>>(StringComparer.Ordinal);
         private readonly Dictionary<string, List<Delegate>> m_SystemEvents = new Dictionary<string, List<Delegate>>(StringComparer.Ordinal);
+        private readonly Dictionary<string, Notification.IHwcnNotification> m_AcfNotifications = new Dictionary<string, Notification.IHwcnNotification>(StringComparer.Ordinal);
         private readonly Dictionary<string, MethodCallback> m_Methods = new Dictionary<string, MethodCallback>(StringComparer.Ordinal);
         private readonly List<Tuple<string, int, MethodCallback>> m_MulticastMethods = new List<Tuple<string, int, MethodCallback>>();
         private readonly List<Tuple<string, ActionInitEventHandler>> m_EditHandlers = new List<Tuple<string, ActionInitEventHandler>>();
+        private readonly List<Tuple<string, ActionInitEventHandler>> m_PrintHandlers = new List<Tuple<string, ActionInitEventHandler>>();
         private readonly List<KeyValuePair<string, IAcf>> m_Acfs = new List<KeyValuePair<string, IAcf>>();
 
         internal ConfigObject(HwcnBasicsFacade facade, ICoreObject coreObject)
@@ -149,6 +151,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             return ConfigObjectType.TypeAttributeInfos.OfType<ITypeAttributeInfo>().FirstOrDefault(a => a.Name == name);
         }
 
+        public string GetTypeAttributeString(string name)
+        {
+            string value = null;
+            GetTypeAttribute(name)?.GetValueAsString(out value);
+            return value;
+        }
+
         public T GetAnyAttribute<T>(string name, AttributeAccessCode accessCode, T defaultValue)
         {
             accessCode = accessCode ?? new AttributeAccessCode();
@@ -209,7 +218,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         /// Adds an attribute of the ACF: a persistent one is kept with the core object (under its persistent name),
         /// another with this object only; it starts with its default value where it holds none yet.
         /// </summary>
-        public void AddAnyAttribute<T>(string name, string persistentName, T defaultValue, bool isPersistent, bool isWritable)
+        public AddAttributeReturnCode AddAnyAttribute<T>(string name, string persistentName, T defaultValue, bool isPersistent, bool isWritable)
         {
             var entry = new AttributeEntry(name, typeof(T), !isWritable) { PersistentName = isPersistent ? persistentName ?? name : null, Value = defaultValue, DefaultValue = defaultValue };
             if (entry.PersistentName != null)
@@ -217,12 +226,14 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
                 CoreAttributeAccess.AddAttribute(CoreObject, entry.PersistentName, null, defaultValue, false);
             }
             m_Attributes[name] = entry;
+            return AddAttributeReturnCode.Okay;
         }
 
         /// <summary>Adds an attribute whose value the callbacks read and write.</summary>
-        public void AddAnyAttribute<T>(string name, GetAnyAttributeCallback<T> getCallback, SetAnyAttributeCallback<T> setCallback)
+        public AddAttributeReturnCode AddAnyAttribute<T>(string name, GetAnyAttributeCallback<T> getCallback, SetAnyAttributeCallback<T> setCallback)
         {
             m_Attributes[name] = new AttributeEntry(name, typeof(T), setCallback == null) { Getter = getCallback, Setter = setCallback };
+            return AddAttributeReturnCode.Okay;
         }
 
         public void AddAnyAttribute<T>(string name, string persistentName)
@@ -305,6 +316,16 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         public void AddArrayAttribute<T>(string name, IArrayAccess<T> defaultValue, bool isPersistent, string attributeSet)
         {
             m_Attributes[name] = new AttributeEntry(name, typeof(IArrayAccess<T>), false) { Value = defaultValue ?? new ArrayAccess<T>(), DefaultValue = defaultValue };
+        }
+
+        public void AddArrayAttribute<T>(string name, IArrayAccess<T> defaultValue, bool isPersistent, bool isWritable)
+        {
+            m_Attributes[name] = new AttributeEntry(name, typeof(IArrayAccess<T>), !isWritable) { Value = defaultValue ?? new ArrayAccess<T>(), DefaultValue = defaultValue };
+        }
+
+        public AttributeAccessCode SetArrayAttribute<T>(string name, IArrayAccess<T> value)
+        {
+            return SetAnyAttribute(name, value);
         }
 
         private AttributeEntry EntryOf<T>(string name)
@@ -494,6 +515,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
 
         public event ConfigObjectEventHandler ObjectDeleted;
 
+        /// <summary>The type of a config object is the one it was created with (<see cref="ConfigObjectType"/> is fixed), so this is not raised.</summary>
+        public event ConfigObjectEventHandler ConfigObjectTypeChanged
+        {
+            add { }
+            remove { }
+        }
+
         public event ConfigObjectEventHandler UndoEnd;
 
         public void RegisterAttributeChanged(string attribute, ConfigObjectEventHandler handler)
@@ -533,6 +561,35 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             if (m_SystemEvents.TryGetValue(systemEvent, out List<Delegate> handlers))
             {
                 handlers.Remove(handler);
+            }
+        }
+
+        /// <summary>
+        /// Subscribes the ACF of the name to the object's changes at the notification service of its context (once per
+        /// ACF); nothing happens where the object has no such ACF or its context no notification service.
+        /// </summary>
+        public void RegisterAcfNotification(Siemens.Automation.ObjectFrame.Notification.NotificationType notificationType,
+            Siemens.Automation.ObjectFrame.Notification.ModelChangeTypes changesOfInterest, string acfName)
+        {
+            if (acfName == null || m_AcfNotifications.ContainsKey(acfName)
+                || !(GetAcfByName(acfName) is Siemens.Welrator.HwConfiguration.BusinessLogic.XddBusinessLogic.INotificationAcf acf))
+            {
+                return;
+            }
+            Notification.IHwcnNotification subscription = HwcnBasicsFacade.SubscribeHwcnNotification(notificationType, changesOfInterest, CoreObject, acf.OnNotification);
+            if (subscription != null)
+            {
+                m_AcfNotifications[acfName] = subscription;
+            }
+        }
+
+        public void UnregisterAcfNotification(Siemens.Automation.ObjectFrame.Notification.NotificationType notificationType,
+            Siemens.Automation.ObjectFrame.Notification.ModelChangeTypes changesOfInterest, string acfName)
+        {
+            if (acfName != null && m_AcfNotifications.TryGetValue(acfName, out Notification.IHwcnNotification subscription))
+            {
+                subscription.Unsubscribe();
+                m_AcfNotifications.Remove(acfName);
             }
         }
 
@@ -669,6 +726,24 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         public void UnregisterForEditAction(string[] editModes, ActionInitEventHandler handler)
         {
             m_EditHandlers.RemoveAll(h => editModes.Contains(h.Item1) && h.Item2 == handler);
+        }
+
+        public void RegisterForPrintAction(string[] printModes, ActionInitEventHandler handler)
+        {
+            foreach (string mode in printModes)
+            {
+                m_PrintHandlers.Add(Tuple.Create(mode, handler));
+            }
+        }
+
+        public void UnregisterForPrintAction(string[] printModes, ActionInitEventHandler handler)
+        {
+            m_PrintHandlers.RemoveAll(h => printModes.Contains(h.Item1) && h.Item2 == handler);
+        }
+
+        public IEnumerable<string> GetMethods()
+        {
+            return m_Methods.Keys.Concat(m_MulticastMethods.Select(m => m.Item1)).Distinct().ToList();
         }
 
         /// <summary>Has the object's ACFs register their steps of the action with its manager.</summary>

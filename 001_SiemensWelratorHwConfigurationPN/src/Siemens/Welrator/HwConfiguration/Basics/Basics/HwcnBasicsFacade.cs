@@ -111,6 +111,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             }
         }
 
+        public IHwcnCoreObjectCollection GetNodes(ICoreObject coreObject, int nodeType)
+        {
+            return Siemens.Welrator.HwConfiguration.Basics.Utilities.NavigationUtilities.GetNodes(this, coreObject, nodeType);
+        }
+
         public IConfigObject GetConfigObject(ICoreObject coreObject)
         {
             if (coreObject == null)
@@ -254,6 +259,16 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             return CreateObject(objectType, parent, aggregation, parameters, feedbackContext, false);
         }
 
+        /// <summary>
+        /// Whether the object can be created: its type names a model class the parent's context knows, and the context
+        /// can be written.
+        /// </summary>
+        public bool CanCreateObject(IConfigObjectTypeInfo objectType, IConfigBase parent, string aggregation, NameObjectCollection parameters, IFeedbackContext feedbackContext)
+        {
+            ICoreContext context = parent?.CoreObject?.Context;
+            return objectType?.ObjectType != null && context != null && !context.IsReadOnly && context.Meta.GetObjectType(objectType.ObjectType) != null;
+        }
+
         /// <summary>Creates the object; a <paramref name="transient"/> one lives only in memory.</summary>
         internal IConfigObject CreateObject(IConfigObjectTypeInfo objectType, IConfigBase parent, string aggregation, NameObjectCollection parameters, IFeedbackContext feedbackContext, bool transient)
         {
@@ -306,6 +321,16 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             return new ActionManager(this, ActionKind.Exchange);
         }
 
+        public IActionManager CreateCopyActionManager()
+        {
+            return new ActionManager(this, ActionKind.Copy);
+        }
+
+        public IActionManager CreateMoveActionManager()
+        {
+            return new ActionManager(this, ActionKind.Move);
+        }
+
         /// <summary>
         /// Subscribes the handler to the changes of the hardware object at the notification service of its context;
         /// null where the context has none.
@@ -314,6 +339,27 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         {
             var service = (hardwareObject?.Context as IServiceProvider)?.GetService(typeof(INotificationService)) as INotificationService;
             return service == null || handler == null ? null : new HwcnNotification(service, notificationType, changesOfInterest, hardwareObject, handler);
+        }
+
+        /// <summary>
+        /// Subscribes the handler to every change of the hardware object, converted to the hardware configuration's
+        /// form; the flag (whether the changes below the object count as well) changes nothing here, where the
+        /// changes of the object itself are reported.
+        /// </summary>
+        public IHwcnNotification SubscribeHwcnNotification(NotificationType notificationType, NotificationFilterType filterType, ObjectNotificationHandler handler, bool includeChildren, ICoreObject hardwareObject)
+        {
+            return handler == null ? null : SubscribeHwcnNotification(notificationType, ModelChangeTypes.All, hardwareObject, (type, changes) => handler(type, changes));
+        }
+
+        public void RemoveDisposedObjects()
+        {
+            lock (m_Lock)
+            {
+                foreach (ICoreObject coreObject in m_ConfigObjects.Keys.Where(o => o.IsDeleted).ToList())
+                {
+                    m_ConfigObjects.Remove(coreObject);
+                }
+            }
         }
 
         /// <summary>Forgets the configuration object of a deleted core object.</summary>

@@ -21,6 +21,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         /// <summary>The attribute of the object's type, or null.</summary>
         ITypeAttributeInfo GetTypeAttribute(string name);
 
+        /// <summary>The value of the type attribute as text; null where the type has no such attribute.</summary>
+        string GetTypeAttributeString(string name);
+
         /// <summary>The attribute's value, or <paramref name="defaultValue"/> when it can't be read; the outcome goes to <paramref name="accessCode"/>.</summary>
         T GetAnyAttribute<T>(string name, AttributeAccessCode accessCode, T defaultValue);
 
@@ -38,10 +41,10 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         AttributeAccessCode SetGenericAttribute(string name, object value);
 
         /// <summary>Adds an attribute that holds its own value.</summary>
-        void AddAnyAttribute<T>(string name, string persistentName, T defaultValue, bool isPersistent, bool isWritable);
+        AddAttributeReturnCode AddAnyAttribute<T>(string name, string persistentName, T defaultValue, bool isPersistent, bool isWritable);
 
         /// <summary>Adds an attribute whose value comes from, and goes to, the given callbacks.</summary>
-        void AddAnyAttribute<T>(string name, GetAnyAttributeCallback<T> getCallback, SetAnyAttributeCallback<T> setCallback);
+        AddAttributeReturnCode AddAnyAttribute<T>(string name, GetAnyAttributeCallback<T> getCallback, SetAnyAttributeCallback<T> setCallback);
 
         /// <summary>Adds an attribute kept with the core object under the persistent name.</summary>
         void AddAnyAttribute<T>(string name, string persistentName);
@@ -77,5 +80,10 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         void AddArrayAttribute<T>(string name, GetArrayAttributeCallback<T> getCallback, SetArrayAttributeCallback<T> setCallback);
 
         void AddArrayAttribute<T>(string name, IArrayAccess<T> defaultValue, bool isPersistent, string attributeSet);
+
+        /// <summary>Adds an array attribute of the ACF, writable or not.</summary>
+        void AddArrayAttribute<T>(string name, IArrayAccess<T> defaultValue, bool isPersistent, bool isWritable);
+
+        AttributeAccessCode SetArrayAttribute<T>(string name, IArrayAccess<T> value);
     }
 }

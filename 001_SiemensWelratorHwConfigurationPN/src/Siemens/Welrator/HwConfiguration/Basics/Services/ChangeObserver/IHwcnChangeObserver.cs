@@ -7,7 +7,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Services.ChangeObserver
     {
         bool IsClean(ICoreObject device);
 
+        /// <summary>Whether the object is unchanged since the device it belongs to was last checked (compiled).</summary>
+        bool IsCleanAfterDeviceCheck(ICoreObject coreObject);
+
         /// <summary>Marks the configuration as changed.</summary>
         void SetDirty();
+
+        /// <summary>Has the clean checker (a service named by its id) asked whether the observed object of the device is unchanged.</summary>
+        void Register(ICoreObject device, string cleanCheckerServiceId, ICoreObject observedObject);
     }
 }
