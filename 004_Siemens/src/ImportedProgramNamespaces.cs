@@ -938,7 +938,6 @@ namespace Siemens.Welrator.Lang.Context { }
 namespace Siemens.Welrator.Lang.ControlFlow { }
 namespace Siemens.Welrator.Lang.ControllerTarget { }
 namespace Siemens.Welrator.Lang.CopyObjects.DOLInternal { }
-namespace Siemens.Welrator.Lang.CoreObject.DOLExternal.BLExtension.ExpandoStorage { }
 namespace Siemens.Welrator.Lang.Cpu.DOLExternal { }
 namespace Siemens.Welrator.Lang.CpuSpecialties { }
 namespace Siemens.Welrator.Lang.Cr.Tools { }
