@@ -14,9 +14,30 @@ namespace Siemens.Automation.ObjectFrame
 
         public static readonly RelationId Target = GeneratedCodeHelper.CreateRelationId(7700507);
 
+        // The objects created under the object.
+        public static readonly RelationId Children = GeneratedCodeHelper.CreateRelationId(7700520);
+
+        // The object a visible part belongs to (a library type's part to its type, a version to its type ...).
+        public static readonly RelationId VisiblePartInverse = GeneratedCodeHelper.CreateRelationId(7700521);
+
+        // The type an instance was made from (an instance data block to its block, a type instance to its version).
+        public static readonly RelationId IsInstanceOf = GeneratedCodeHelper.CreateRelationId(7700522);
+
+        // The object an object derives from (a copy to its original, a version to the one before).
+        public static readonly RelationId IsDerivedFrom = GeneratedCodeHelper.CreateRelationId(7700523);
+
+        // The type object of a typed object.
+        public static readonly RelationId IsTypeOf = GeneratedCodeHelper.CreateRelationId(7700524);
+
         public static class InRelations
         {
             public static readonly RelationId InverseTarget = GeneratedCodeHelper.CreateRelationId(7700508);
+
+            // Inverse of IsDerivedFrom: the objects derived from the object.
+            public static readonly RelationId DerivesTo = GeneratedCodeHelper.CreateRelationId(7700525);
+
+            // The parts of a library type.
+            public static readonly RelationId Parts = GeneratedCodeHelper.CreateRelationId(7700526);
         }
     }
 }
