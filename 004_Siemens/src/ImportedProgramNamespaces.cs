@@ -1097,7 +1097,6 @@ namespace Siemens.Welrator.Lang.DolUtilities.DOLExternal.Model.Commands { }
 namespace Siemens.Welrator.Lang.DolUtilities.DOLExternal.Model.ObjectMaintenance { }
 namespace Siemens.Welrator.Lang.DolUtilities.DOLExternal.Utilities { }
 namespace Siemens.Welrator.Lang.DolUtilities.DOLInternal.ReleaseManagement { }
-namespace Siemens.Welrator.Lang.DomainModel.DOLExternal { }
 namespace Siemens.Welrator.Lang.Drawing.DOL { }
 namespace Siemens.Welrator.Lang.DtErrorLogging.DOLExternal { }
 namespace Siemens.Welrator.Lang.ECAD.Converter.Wizard.Services { }

@@ -53,7 +53,6 @@ using Siemens.Welrator.Lang.DataMappingFramework.DOLExternal;
 using Siemens.Welrator.Lang.DataValueAccess.DOLExternal;
 using Siemens.Welrator.Lang.DataValueAccess.DOLExternal.Setup;
 using Siemens.Welrator.Lang.Diagnostics.DOLExternal.CallInfo;
-using Siemens.Welrator.Lang.DomainModel.DOLExternal;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Document;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Utilities;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
