@@ -2991,7 +2991,6 @@ namespace Siemens.Welrator.PlcLanguages.Diagnose { }
 namespace Siemens.Welrator.PlcLanguages.Diagnostics { }
 namespace Siemens.Welrator.PlcLanguages.Diagnostics.DataModel.ObjectState { }
 namespace Siemens.Welrator.PlcLanguages.Diagnostics.Messages { }
-namespace Siemens.Welrator.PlcLanguages.Directory.DOLExternal.Directory { }
 namespace Siemens.Welrator.PlcLanguages.DlModeling.Interfaces.OOP.CreateInterface { }
 namespace Siemens.Welrator.PlcLanguages.DlcServices.Online.Classic { }
 namespace Siemens.Welrator.PlcLanguages.Document.Builder { }
@@ -3137,7 +3136,6 @@ namespace Siemens.Welrator.PlcLanguages.Internal.Schemas.ChecksumModel { }
 namespace Siemens.Welrator.PlcLanguages.Internal.Validation { }
 namespace Siemens.Welrator.PlcLanguages.InternalInterface { }
 namespace Siemens.Welrator.PlcLanguages.InternalInterface.Impl { }
-namespace Siemens.Welrator.PlcLanguages.InternalUtilities { }
 namespace Siemens.Welrator.PlcLanguages.Internals.DataTypes.DOLExternal.Extensions { }
 namespace Siemens.Welrator.PlcLanguages.Interpreter { }
 namespace Siemens.Welrator.PlcLanguages.JetbrainsAnnotations.Factory { }

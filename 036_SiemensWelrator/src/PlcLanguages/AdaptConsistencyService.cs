@@ -30,17 +30,17 @@ namespace Siemens.Welrator.PlcLanguages
         /// <summary>
         /// Compiles c =&gt; (T2)((RuntimeType)c).member, where RuntimeType is targetObject's type
         /// or T1. The inner cast is needed because a member cannot be looked up on Object. An
-        /// unknown name makes Expression.PropertyOrField throw ArgumentException.
+        /// unknown name makes System.Linq.Expressions.Expression.PropertyOrField throw ArgumentException.
         /// </summary>
         public static Func<T1, T2> CreateFieldReadAccessor<T1, T2>(String propertyName, Object targetObject = null)
           where T1 : class
           where T2 : struct
         {
           Type containerType = (targetObject != null) ? targetObject.GetType() : typeof(T1);
-          ParameterExpression container = Expression.Parameter(typeof(T1), "container");
-          return (Func<T1, T2>)Expression.Lambda(
-                                                  Expression.Convert(
-                                                                      Expression.PropertyOrField(Expression.Convert(container, containerType), propertyName),
+          ParameterExpression container = System.Linq.Expressions.Expression.Parameter(typeof(T1), "container");
+          return (Func<T1, T2>)System.Linq.Expressions.Expression.Lambda(
+                                                  System.Linq.Expressions.Expression.Convert(
+                                                                      System.Linq.Expressions.Expression.PropertyOrField(System.Linq.Expressions.Expression.Convert(container, containerType), propertyName),
                                                                       typeof(T2)
                                                                     ),
                                                   new ParameterExpression[] { container }
@@ -55,10 +55,10 @@ namespace Siemens.Welrator.PlcLanguages
           where T2 : class
         {
           Type containerType = (targetObject != null) ? targetObject.GetType() : typeof(T1);
-          ParameterExpression container = Expression.Parameter(typeof(T1), "container");
-          return (Func<T1, T2>)Expression.Lambda(
-                                                  Expression.Convert(
-                                                                      Expression.PropertyOrField(Expression.Convert(container, containerType), propertyName),
+          ParameterExpression container = System.Linq.Expressions.Expression.Parameter(typeof(T1), "container");
+          return (Func<T1, T2>)System.Linq.Expressions.Expression.Lambda(
+                                                  System.Linq.Expressions.Expression.Convert(
+                                                                      System.Linq.Expressions.Expression.PropertyOrField(System.Linq.Expressions.Expression.Convert(container, containerType), propertyName),
                                                                       typeof(T2)
                                                                     ),
                                                   new ParameterExpression[] { container }

@@ -36,7 +36,6 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
 using Siemens.Welrator.PlcLanguages.BlockLogic.FunctionalSafety;
 using Siemens.Welrator.PlcLanguages.CompileTimeEvaluation.CTE;
 using Siemens.Welrator.PlcLanguages.CrossReference;
-using Siemens.Welrator.PlcLanguages.InternalUtilities;
 using Siemens.Welrator.PlcLanguages.MC7Plus;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Public.Block.Logic;

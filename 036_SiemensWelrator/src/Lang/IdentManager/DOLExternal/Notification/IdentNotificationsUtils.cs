@@ -15,13 +15,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification
         {
             // With None as flags the mask is zero, so the test would always be true; the assert
             // catches that in debug builds only.
-            Debug.Assert(flags != IdentChangeTypes.None);
+            System.Diagnostics.Debug.Assert(flags != IdentChangeTypes.None);
             return (value & flags) == flags;
         }
 
         public static bool Has(this ExtendedIdentChangeTypes value, ExtendedIdentChangeTypes flags)
         {
-            Debug.Assert(flags != ExtendedIdentChangeTypes.None);
+            System.Diagnostics.Debug.Assert(flags != ExtendedIdentChangeTypes.None);
             return (value & flags) == flags;
         }
 
@@ -32,13 +32,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification
         {
             // With None as flags the result would always be false, which the assert flags in debug
             // builds.
-            Debug.Assert(flags != IdentChangeTypes.None);
+            System.Diagnostics.Debug.Assert(flags != IdentChangeTypes.None);
             return (value & flags) != 0;
         }
 
         public static bool HasAny(this ExtendedIdentChangeTypes value, ExtendedIdentChangeTypes flags)
         {
-            Debug.Assert(flags != ExtendedIdentChangeTypes.None);
+            System.Diagnostics.Debug.Assert(flags != ExtendedIdentChangeTypes.None);
             return (value & flags) != 0;
         }
     }

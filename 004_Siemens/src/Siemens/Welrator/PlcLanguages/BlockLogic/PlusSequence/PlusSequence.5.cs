@@ -6,7 +6,6 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.DOLExternal.DebugInfo;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Extensions;
 using Siemens.Welrator.PlcLanguages.Compiler.BlockCompilation.DOLExternal.BlockCompilation;
 using Siemens.Welrator.PlcLanguages.Compiler.Utilities.DOLExternal;
-using Siemens.Welrator.PlcLanguages.Directory.DOLExternal.Directory;
 using Siemens.Welrator.PlcLanguages.EditCheck.DOL.Const;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.ProDiagCommon.DOLExternal.ProDiag;
