@@ -715,7 +715,6 @@ namespace Siemens.Welrator.Lang.BlockLogic.TIArchives.DOLExternal.DocumentServic
 namespace Siemens.Welrator.Lang.BlockLogic.Test.DOLExternal { }
 namespace Siemens.Welrator.Lang.BlockLogic.Tools { }
 namespace Siemens.Welrator.Lang.BlockLogic.TypeDetails.DOLInternal { }
-namespace Siemens.Welrator.Lang.BlockLogic.Types { }
 namespace Siemens.Welrator.Lang.BlockLogic.UI { }
 namespace Siemens.Welrator.Lang.BlockLogic.UserLibraries.PropertyAdapters { }
 namespace Siemens.Welrator.Lang.BlockLogic.UserLibraries.TIA.Openness { }

@@ -14,7 +14,6 @@ using Siemens.Welrator.Lang.BlockLogic.Openness;
 using Siemens.Welrator.Lang.BlockLogic.PropertyAdapter;
 using Siemens.Welrator.Lang.BlockLogic.TIA;
 using Siemens.Welrator.Lang.BlockLogic.TIA.Openness;
-using Siemens.Welrator.Lang.BlockLogic.Types;
 using Siemens.Welrator.Lang.BlockLogic.UserLibraries.PropertyAdapters;
 using Siemens.Welrator.Lang.BlockLogic.UserLibraries.TIA.Openness;
 using Siemens.Welrator.Lang.BlockLogic.UserLibraries.TIA.Openness.Internal;
