@@ -5,5 +5,10 @@ namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity.PlcContent
     /// </summary>
     public interface IFingerprintFragment
     {
+        /// <summary>The id of the fragment within its fingerprint.</summary>
+        int Id { get; }
+
+        /// <summary>The fragment's share of the fingerprint's data.</summary>
+        byte[] RawData { get; }
     }
 }
