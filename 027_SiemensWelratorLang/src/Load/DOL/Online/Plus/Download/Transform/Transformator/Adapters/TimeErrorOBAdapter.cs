@@ -1,0 +1,24 @@
+using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.SPLOMSPlus;
+using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate;
+using Siemens.Welrator.Lang.Loader.AsomWriter.DAC.Omsp;
+using Siemens.Automation.ObjectFrame;
+
+namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transformator.Adapters
+{
+	/// <summary>
+	/// Maps the ES transformer of the time error OB to the writer for class RID 2656
+	/// (the RID the upload transformator tables key this class by).
+	/// </summary>
+	internal class TimeErrorOBAdapter : AbstractAdapter
+	{
+		public TimeErrorOBAdapter(ASOM_v01.TimeErrorOB transformer)
+			: base(transformer, 2656u)
+		{
+		}
+
+		protected override ASObjectSimpleWriter CreateWriter(IAsDataMapper asObject)
+		{
+			return new TimeErrorOBWriter(asObject);
+		}
+	}
+}
