@@ -8,6 +8,45 @@ namespace Tests
     public class HmiTests
     {
         [Fact]
+        public void DlcsJobAttachesTheSnapInsToTheProjectContextAndGivesNoneForANameNoSnapInHolds()
+        {
+            string result = Host.Run("hmi-dlcs", ".Transfer.ITransferManager", "Siemens.Welrator.Hmi.Utah.Tag.TagManager");
+
+            Assert.Contains("DLC classes: 0, attached by the start: 0", result);
+            Assert.Contains("  TransferSnapIn: attached for ITransferManager, context the project's snap-in context", result);
+            Assert.Contains("  AppTransferSnapIn: attached for IAppTransferManager, context the project's snap-in context", result);
+            Assert.Contains(".Transfer.ITransferManager: Siemens.Welrator.Hmi.Utah.Transfer.TransferSnapIn", result);
+            Assert.Contains("Siemens.Welrator.Hmi.Utah.Tag.TagManager: no snap-in", result);
+        }
+
+        [Fact]
+        public void TagJobTakesValuesWithinTheTagsRulesAndRefusesOthersWithTheirReason()
+        {
+            string result = Host.Run("hmi-tag", "Motor_1", "ScalingOSHigh=1e39", "LinearScaling=true", "ScalingOSHigh=1e39", "ArrayCount=0", "ArrayCount=1");
+
+            string[] lines = result.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            Assert.Equal("tag Motor_1: made by the TagManager, context the project's managers'", lines[0]);
+            Assert.StartsWith("ScalingOSHigh=1e39: taken", lines[1]);
+            Assert.StartsWith("LinearScaling=true: taken", lines[2]);
+            Assert.StartsWith("ScalingOSHigh=1e39: refused: Invalid_ScalingParamterRange", lines[3]);
+            Assert.Equal("ArrayCount=0: refused: Invalid_ScalingParamterRange (1 to 5000) (limits none)", lines[4]);
+            Assert.Equal("ArrayCount=1: taken (limits none)", lines[5]);
+        }
+
+        [Fact]
+        public void ColorDialogJobWorksOutTheHueOfTheValuesSetAndGivesTheColourOnOk()
+        {
+            string result = Host.Run("hmi-color-dialog", "0", "128", "300", "200");
+
+            Assert.Contains("dialog 'Color dialog' shown, tabs Standart, User", result);
+            Assert.Contains("  B 300: refused by the box", result);
+            Assert.Contains("  G: 128 (0 to 255)", result);
+            Assert.Contains("  Hue: 80 (0 to 239)", result);
+            Assert.Contains("  Lum: 60 (0 to 240)", result);
+            Assert.EndsWith("OK pressed: colour R 0 G 128 B 1", result);
+        }
+
+        [Fact]
         public void ValueAxisJobTakesARangeAndRefusesAReversedOne()
         {
             string valid = Host.Run("hmi-value-axis", "0", "100", "25");
