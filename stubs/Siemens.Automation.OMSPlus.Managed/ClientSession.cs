@@ -50,6 +50,19 @@ namespace Siemens.Automation.OMSPlus.Managed
             return NotConnected();
         }
 
+        /// <summary>Reads the device's objects below the id that pass the filters, with the attributes listed; the stand-in reaches no device and fails.</summary>
+        public Error Explore(Rid rid, Aid aid, bool recursive, Filter[] filters, uint[] attributes, ref Object[] foundObjects, ref int count)
+        {
+            return NotConnected();
+        }
+
+        /// <summary>Reads the device's objects below the id that pass the filters, with the attributes listed, also into one root object; the stand-in reaches no device and fails.</summary>
+        public Error Explore(Rid rid, Aid aid, bool recursive, Filter[] filters, uint[] attributes, ref Object[] foundObjects, ref int count,
+            bool withLinks, bool withAttributes, bool asynchronous, ref Object rootObject, bool keepSession)
+        {
+            return NotConnected();
+        }
+
         private static Error NotConnected()
         {
             return new Error { CodeNumber = 1, DebugInfo = "The session is connected to no device." };

@@ -3,6 +3,17 @@ namespace Siemens.Automation.OMSPlus.Managed
 {
     public class Error
     {
+        public Error()
+        {
+        }
+
+        /// <summary>An error with the code (code 0 is success).</summary>
+        public Error(ErrorCode code)
+        {
+            Code = code;
+            CodeNumber = code?.Number ?? 0;
+        }
+
         public ErrorCode Code { get; set; }
 
         public long CodeNumber { get; set; }

@@ -9,6 +9,9 @@ namespace Siemens.Automation.OMSPlus.Managed
         /// <summary>The number of the error (0 for none).</summary>
         public static implicit operator long(ErrorCode code) => code?.Number ?? 0;
 
+        /// <summary>The code of the OMS+ error number.</summary>
+        public static explicit operator ErrorCode(ERROR_CODE code) => new ErrorCode { Number = (long)code };
+
         /// <summary>Codes are equal when their numbers are (no code counts as 0).</summary>
         public static bool operator ==(ErrorCode left, ErrorCode right) => (long)left == (long)right;
 

@@ -20,6 +20,13 @@ namespace Siemens.Automation.OMSPlus.Managed
             return new Error { CodeNumber = 1, DebugInfo = "The value is not of type " + typeof(T).Name + "." };
         }
 
+        /// <summary>Sets the value (as a filter's operation value or an attribute to write).</summary>
+        public Error SetValue<T>(T value)
+        {
+            m_Value = value;
+            return new Error();
+        }
+
         /// <summary>The entry of an array value at the index; an error where the value is no array or too short.</summary>
         public Error GetValue(uint index, ref Value element)
         {
