@@ -2,7 +2,7 @@
 // a member of an OMS+ type info that is an array of a nested structure, whose type info it refers to.
 namespace Siemens.Automation.OMSPlus.Managed
 {
-    public interface IArrayOfStructure : IMember
+    public interface IArrayOfStructure
     {
         uint RidOfNestedTypeInfo { get; }
     }

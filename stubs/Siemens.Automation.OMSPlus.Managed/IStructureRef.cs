@@ -2,7 +2,7 @@
 // a member of an OMS+ type info that refers to the type info of a nested structure.
 namespace Siemens.Automation.OMSPlus.Managed
 {
-    public interface IStructureRef : IMember
+    public interface IStructureRef
     {
         uint RidOfNestedTypeInfo { get; }
     }

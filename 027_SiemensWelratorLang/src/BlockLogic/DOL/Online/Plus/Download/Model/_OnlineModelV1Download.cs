@@ -1,3 +1,5 @@
+// The members of an OMS+ type info are read as block interface members, as part 010 reads them.
+using IMember = Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember;
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model
 {
     using System.Collections.Generic;
