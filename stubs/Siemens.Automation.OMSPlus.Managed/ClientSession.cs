@@ -63,6 +63,12 @@ namespace Siemens.Automation.OMSPlus.Managed
             return NotConnected();
         }
 
+        /// <summary>Reads the variables from the device in one call (their values into VariableValue); the stand-in reaches no device and fails.</summary>
+        public Error GetVariablesRemote(AnyVariableValue[] variables, ref int executed)
+        {
+            return NotConnected();
+        }
+
         private static Error NotConnected()
         {
             return new Error { CodeNumber = 1, DebugInfo = "The session is connected to no device." };
