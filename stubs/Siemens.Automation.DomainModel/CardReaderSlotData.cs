@@ -3,5 +3,8 @@ namespace Siemens.Automation.DomainModel
 {
     public class CardReaderSlotData
     {
+        /// <summary>The full name of the object type.</summary>
+        public const string FullName = "Siemens.Automation.DomainModel.CardReaderSlotData";
+
     }
 }

@@ -3,6 +3,9 @@ namespace Siemens.Automation.DomainModel
 {
     public static class ControllerTargetData
     {
+        /// <summary>The full name of the object type.</summary>
+        public const string FullName = "Siemens.Automation.DomainModel.ControllerTargetData";
+
         public static readonly Siemens.Automation.ObjectFrame.Meta.TypeId TypeId = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateTypeId(7700004);
     }
 }

@@ -3,5 +3,8 @@ namespace Siemens.Automation.DomainModel
 {
     public class EAMTZTagTableData
     {
+        /// <summary>The full name of the object type.</summary>
+        public const string FullName = "Siemens.Automation.DomainModel.EAMTZTagTableData";
+
     }
 }

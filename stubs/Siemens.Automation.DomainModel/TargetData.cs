@@ -8,6 +8,9 @@ namespace Siemens.Automation.DomainModel
 {
     public static class TargetData
     {
+        /// <summary>The full name of the object type.</summary>
+        public const string FullName = "Siemens.Automation.DomainModel.TargetData";
+
         public static readonly RelationId Target = GeneratedCodeHelper.CreateRelationId(7700600);
         public static readonly RelationId Container = DeviceItemData.Container;
     }
