@@ -9,6 +9,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.Lang.Common.BlockInterface;
 using AccessPath = Siemens.Welrator.PlcLanguages.Public.BlockInterface.AccessPath;
+using IStructureItemIndexed = Siemens.Automation.DomainServices.StructureProvider.TypeSystem.IStructureItemIndexed;
 
 namespace Siemens.Welrator.PlcLanguages.Extensions
 {

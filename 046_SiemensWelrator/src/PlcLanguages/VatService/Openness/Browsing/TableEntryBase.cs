@@ -20,6 +20,7 @@ using Siemens.Welrator.PlcLanguages.VatService.Exceptions;
 using Siemens.Welrator.PlcLanguages.VatService.Openness;
 using Siemens.Welrator.PlcLanguages.VatService.Openness.PropertyAdapters;
 using Siemens.Welrator.PlcLanguages.VatService.Openness.Interfaces;
+using ICoreTextCategory = Siemens.Automation.ObjectFrame.ICoreTextCategory;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Openness.Browsing
 {

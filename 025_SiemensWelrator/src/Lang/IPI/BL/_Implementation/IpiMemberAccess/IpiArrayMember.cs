@@ -7,6 +7,7 @@ using Siemens.Welrator.Lang.BlockInterface.MemberStructureProvider;
 using Siemens.Welrator.Lang.Common.BlockInterface.MemberStructureData;
 using Siemens.Welrator.PlcLanguages.BlockInterface.Ipi;
 using Siemens.Welrator.PlcLanguages.BlockInterface.StructureProvider;
+using IStructureItemIndexed = Siemens.Automation.DomainServices.StructureProvider.TypeSystem.IStructureItemIndexed;
 
 namespace Siemens.Welrator.Lang.IPI.BL._Implementation.IpiMemberAccess
 {
