@@ -18,6 +18,7 @@ using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal;
 using Siemens.Welrator.PlcLanguages.PLCrossRef.IdentInfo;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DLCs;
+using Ident = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 
 namespace Siemens.Welrator.PlcLanguages.PLCrossRef.HardwareInfo
 {

@@ -7,6 +7,7 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Xml;
+using Ident = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 {
