@@ -3,5 +3,7 @@ namespace Siemens.Automation.Compression
 {
     public class CompressionLevel
     {
+        /// <summary>The strongest compression.</summary>
+        public static readonly CompressionLevel Maximum = new CompressionLevel();
     }
 }

@@ -126,7 +126,7 @@ namespace Siemens.Welrator.PlcLanguages.Compressing
 				break;
 			}
 			// Reversing assumes a little-endian host, which gives big-endian order in the output.
-			return BitConverter.GetBytes(num).Reverse<byte>().ToArray<byte>();
+			return Enumerable.Reverse(BitConverter.GetBytes(num)).ToArray();
 		}
 
 		/// <summary>
