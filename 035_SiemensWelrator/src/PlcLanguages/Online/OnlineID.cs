@@ -1,8 +1,6 @@
 using System;
 using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
 using Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal;
-using EntityInstanceId = Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.EntityInstanceId;
-using EntityInstanceRid = Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.EntityInstanceRid;
 
 namespace Siemens.Welrator.PlcLanguages.Online
 {
