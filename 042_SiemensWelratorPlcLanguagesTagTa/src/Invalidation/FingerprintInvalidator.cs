@@ -57,7 +57,7 @@ namespace Siemens.Welrator.PlcLanguages.TagTableFingerprints.Invalidation
 			{
 				// The subscription covers only the tag table type, so the handler receives tag
 				// table object IDs alone.
-				NotificationHandleReference notificationID = notificationService.SubscribeNotification(NotificationType.Instance, ModelChangeTypes.Creation | ModelChangeTypes.Long | ModelChangeTypes.Well | ModelChangeTypes.Structure | ModelChangeTypes.Deletion, FingerprintInvalidator.TypeIDsToSubscribeTo, new ModelChangedNotificationHandler(this.ModelChangedNotificationHandler));
+				var notificationID = notificationService.SubscribeNotification(NotificationType.Instance, ModelChangeTypes.Creation | ModelChangeTypes.Long | ModelChangeTypes.Well | ModelChangeTypes.Structure | ModelChangeTypes.Deletion, FingerprintInvalidator.TypeIDsToSubscribeTo, new ModelChangedNotificationHandler(this.ModelChangedNotificationHandler));
 				this.m_NotificationSubscription = new NotificationSubscriptionData(notificationService, notificationID);
 			}
 		}

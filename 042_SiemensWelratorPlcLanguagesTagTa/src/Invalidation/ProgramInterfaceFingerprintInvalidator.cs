@@ -51,11 +51,11 @@ namespace Siemens.Welrator.PlcLanguages.TagTableFingerprints.Invalidation
 			{
 				// For tags only attribute changes are watched; structure changes are left to the
 				// tag table subscription.
-				NotificationHandleReference tagNotificationID = notificationService.SubscribeNotification(NotificationType.Instance, ModelChangeTypes.Long, ProgramInterfaceFingerprintInvalidator.TagTypeIDsToSubscribeTo, new ModelChangedNotificationHandler(this.ModelChangedTagNotificationHandler));
+				var tagNotificationID = notificationService.SubscribeNotification(NotificationType.Instance, ModelChangeTypes.Long, ProgramInterfaceFingerprintInvalidator.TagTypeIDsToSubscribeTo, new ModelChangedNotificationHandler(this.ModelChangedTagNotificationHandler));
 				this.m_TagNotificationSubscription = new NotificationSubscriptionData(notificationService, tagNotificationID);
 				// Tag tables are watched for well and structure changes, so tags added to or
 				// removed from a table can be caught.
-				NotificationHandleReference tagTableNotificationID = notificationService.SubscribeNotification(NotificationType.Instance, ModelChangeTypes.Well | ModelChangeTypes.Structure, ProgramInterfaceFingerprintInvalidator.TagTableTypeIDsToSubscribeTo, new ModelChangedNotificationHandler(this.ModelChangedTagTableNotificationHandler));
+				var tagTableNotificationID = notificationService.SubscribeNotification(NotificationType.Instance, ModelChangeTypes.Well | ModelChangeTypes.Structure, ProgramInterfaceFingerprintInvalidator.TagTableTypeIDsToSubscribeTo, new ModelChangedNotificationHandler(this.ModelChangedTagTableNotificationHandler));
 				this.m_TagTableNotificationSubscription = new NotificationSubscriptionData(notificationService, tagTableNotificationID);
 			}
 		}
