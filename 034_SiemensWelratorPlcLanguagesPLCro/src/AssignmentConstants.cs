@@ -283,5 +283,107 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         }
 
         #endregion
+        #region Constants of the assignment grid's objects (IQMObject)
+
+        // The attribute ids of the grid's cells, as IQMObject switches on them (the same names as IQMColumnNames).
+        internal const string Bit0 = IQMBit0;
+        internal const string Bit1 = IQMBit1;
+        internal const string Bit2 = IQMBit2;
+        internal const string Bit3 = IQMBit3;
+        internal const string Bit4 = IQMBit4;
+        internal const string Bit5 = IQMBit5;
+        internal const string Bit6 = IQMBit6;
+        internal const string Bit7 = IQMBit7;
+        internal const string ByteAccess = IQMByteAccess;
+        internal const string WordAccess1 = IQMWordAccess1;
+        internal const string WordAccess2 = IQMWordAccess2;
+        internal const string DoubleAccess1 = IQMDoubleAccess1;
+        internal const string DoubleAccess2 = IQMDoubleAccess2;
+        internal const string DoubleAccess3 = IQMDoubleAccess3;
+        internal const string DoubleAccess4 = IQMDoubleAccess4;
+        internal const string LWordAccess1 = IQMLWordAccess1;
+        internal const string LWordAccess2 = IQMLWordAccess2;
+        internal const string LWordAccess3 = IQMLWordAccess3;
+        internal const string LWordAccess4 = IQMLWordAccess4;
+        internal const string LWordAccess5 = IQMLWordAccess5;
+        internal const string LWordAccess6 = IQMLWordAccess6;
+        internal const string LWordAccess7 = IQMLWordAccess7;
+        internal const string LWordAccess8 = IQMLWordAccess8;
+
+        /// <summary>
+        /// The grid's address column (the selection provider maps the key "ByteNr" to the address).
+        /// </summary>
+        internal const string ByteNr = "ByteNr";
+
+        /// <summary>
+        /// The length of "Bit": the bit number of a bit cell's id ("Bit0" to "Bit7") follows it.
+        /// </summary>
+        internal const int BIT_CUTTER = 3;
+
+        /// <summary>
+        /// The rows of IQMStructure.TargetWidthMask (new int[8, 2]): one access per row.
+        /// </summary>
+        internal const int TargetWidthHeader = 8;
+
+        /// <summary>
+        /// The column of a TargetWidthMask row holding the start byte of the access (IQFactory reads column 0 so).
+        /// </summary>
+        internal const int WidthColumn = 0;
+
+        /// <summary>
+        /// The column of a TargetWidthMask row holding the access width code (an OperandWidth value; 0 ends the rows).
+        /// </summary>
+        internal const int DataTypeColumn = 1;
+
+        /// <summary>
+        /// The planes of IQMStructure.TargetBitMask: the first and the second bit mask (IQFactory tests [0, 0, bit]
+        /// and [1, 0, bit]).
+        /// </summary>
+        internal const int TARGET_BIT_MASK = 0;
+        internal const int TARGET_BIT_MASK_ONE = 1;
+
+        /// <summary>
+        /// Byte alignment of word accesses (2) and of double word accesses (4), as IQFactory tests the start bytes.
+        /// </summary>
+        internal const int DOUBLE_WORD = 2;
+        internal const int QUARD_WORD = 4;
+
+        /// <summary>
+        /// The width code of a long word access in TargetWidthMask (OperandWidth.LWord).
+        /// </summary>
+        internal const int LWORD_NR = 8;
+
+        /// <summary>
+        /// The indices of the grid's access columns, in the order of IQMColumnNames; WordAccess is the first word
+        /// column (WordAccess1), DWordAccess the double word columns.
+        /// </summary>
+        internal enum ColumnIdx
+        {
+            Bit0 = 0,
+            Bit1,
+            Bit2,
+            Bit3,
+            Bit4,
+            Bit5,
+            Bit6,
+            Bit7,
+            ByteAccess,
+            WordAccess,
+            WordAccess2,
+            DWordAccess1,
+            DWordAccess2,
+            DWordAccess3,
+            DWordAccess4,
+            LWordAccess1,
+            LWordAccess2,
+            LWordAccess3,
+            LWordAccess4,
+            LWordAccess5,
+            LWordAccess6,
+            LWordAccess7,
+            LWordAccess8,
+        }
+
+        #endregion
     }
 }
