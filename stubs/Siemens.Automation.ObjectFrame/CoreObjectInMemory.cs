@@ -42,7 +42,8 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>
         /// Every attribute set is offered, so nothing has to be created: a set with a registered factory
-        /// as that factory creates it, any other as an expando set.
+        /// as that factory creates it, any other as an expando set (one declared as an interface of
+        /// properties is served as that interface too).
         /// </summary>
         public IAttributeSet GetAttributeSet(Type attributeSetType, bool create)
         {
@@ -50,7 +51,7 @@ namespace Siemens.Automation.ObjectFrame
             {
                 return new CoreAttributesInMemory(this);
             }
-            return AttributeSetRegistry.Create(attributeSetType, this) ?? new GenericAttributeSetInMemory(this, attributeSetType);
+            return AttributeSetRegistry.Create(attributeSetType, this) ?? InterfaceAttributeSetInMemory.Create(this, attributeSetType);
         }
 
         public IAttributeSet GetAttributeSet(Type attributeSetType)

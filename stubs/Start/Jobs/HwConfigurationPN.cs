@@ -2,7 +2,7 @@
 // attaches them, and the configuration objects its facade (HwcnBasicsFacade, a DLC) makes over objects of
 // the open project's context, each with the ACFs its type is given, found by their [Acf] name; the domain
 // management of a subnet (sync and media redundancy domains) run through its command target; the
-// addresses of a device's modules.
+// addresses of a device's modules; the consistency check of the MRP roles of a ring.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +14,8 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Welrator.HwConfiguration.Basics.Acf;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
@@ -311,6 +313,106 @@ namespace Start.Jobs
             }
             return $"bandwidth picture {bitmap.Width}x{bitmap.Height}: {(colours.Count > 1 ? colours.Count + " colours drawn" : "nothing drawn")}";
         }
+
+        [Job("hw-mrp-roles", "ROLE[*N]... - a ring of devices on a new subnet, one a ROLE (manager, manager-auto, client or none: not in ring; *N repeats it), "
+            + "each interface with two ring ports interconnected with its neighbours' and added to the subnet's MRP domain through the domain's method; then the part's "
+            + "consistency check (the method CheckConsistency) of each interface and of the domain: the rings it finds and the messages it logs (two managers, more than 50 participants …)")]
+        static string MrpRoles(string[] args)
+        {
+            var roles = new List<PnMrpRole>();
+            foreach (string arg in args)
+            {
+                string[] parts = arg.Split('*');
+                if (parts.Length > 2 || !s_MrpRoles.TryGetValue(parts[0], out PnMrpRole role) || (parts.Length == 2 && !int.TryParse(parts[1], out _)))
+                {
+                    return $"{arg}: not ROLE[*N] (ROLE manager, manager-auto, client or none)";
+                }
+                roles.AddRange(Enumerable.Repeat(role, parts.Length == 2 ? int.Parse(parts[1]) : 1));
+            }
+            HwcnBasicsFacade facade = Facade(out ICoreContext context);
+            facade.RegisterAcfs(SubnetData.FullName, "AcfDomainManagement");
+            facade.RegisterAcfs(DomainData.FullName, "AcfMediaRedDomain");
+            facade.RegisterAcfs("PnInterface", "AcfPnMrpIF");
+            IConfigObject subnet = facade.GetConfigObject(NewObject(context, SubnetData.TypeId, null, SubnetData.FullName, "PN/IE_1"));
+            var management = (IAcfDomainManagement)subnet.AcfManager.GetAcfByName("AcfDomainManagement");
+            management.AddDomain("mrpdomain_1", PnDomainType.DomainTypeMediaRedundancy, true);
+            IConfigBase domain = management.GetDomain("mrpdomain_1", PnDomainType.DomainTypeMediaRedundancy);
+            var interfaces = new List<IConfigObject>();
+            var ports = new List<ICoreObject[]>();
+            for (int i = 0; i < roles.Count; i++)
+            {
+                // The device's head module (a module), its interface submodule on the subnet through a node, its two ports.
+                ICoreObject headModule = NewObject(context, Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, null, "HeadModule", $"Device_{i + 1}");
+                CoreAttributeAccess.SetAttribute(headModule, "DeviceItemType", typeof(IDeviceItemData).FullName, (1L << 11) | (1L << 1));
+                ICoreObject interfaceSubmodule = NewObject(context, Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, headModule, "PnInterface", "PROFINET interface_1");
+                CoreAttributeAccess.SetAttribute(interfaceSubmodule, "DeviceItemType", typeof(IDeviceItemData).FullName, DeviceItemType.PnInterface | 4L);
+                headModule.AddLink(DeviceItemData.Elements, interfaceSubmodule);
+                interfaceSubmodule.AddLink(DeviceItemData.Container, headModule);
+                ICoreObject node = NewObject(context, NodeData.TypeId, interfaceSubmodule, "Node", "PN_Node");
+                interfaceSubmodule.AddLink(DeviceItemData.DeviceItemNodes, node);
+                node.AddLink(NodeData.DeviceItem, interfaceSubmodule);
+                node.AddLink(NodeData.Subnet, subnet.CoreObject);
+                subnet.CoreObject.AddLink(SubnetData.SubnetNodes, node);
+                var ringPorts = new ICoreObject[2];
+                for (int port = 0; port < 2; port++)
+                {
+                    ringPorts[port] = NewObject(context, Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, interfaceSubmodule, "PnPort", $"Port_{port + 1}");
+                    CoreAttributeAccess.SetAttribute(ringPorts[port], "DeviceItemType", typeof(IDeviceItemData).FullName, (1L << 14) | 4L);
+                    CoreAttributeAccess.SetAttribute(ringPorts[port], "PositionNumber", typeof(IDeviceItemData).FullName, 32769 + port);
+                    CoreAttributeAccess.SetAttribute(ringPorts[port], "PnMrpIsDefaultRingPort", null, true);
+                    interfaceSubmodule.AddLink(DeviceItemData.Elements, ringPorts[port]);
+                    ringPorts[port].AddLink(DeviceItemData.Container, interfaceSubmodule);
+                }
+                IConfigObject configInterface = facade.GetConfigObject(interfaceSubmodule);
+                configInterface.AttributeAccess.SetAnyAttribute("PnMrpSupported", true);
+                configInterface.AttributeAccess.SetAnyAttribute("PnMrpRole", (uint)roles[i]);
+                facade.CallMethod("AddInterfaceSubmodule", domain, new NameObjectCollection { ["submodule"] = configInterface }, out _);
+                interfaces.Add(configInterface);
+                ports.Add(ringPorts);
+            }
+            // Each device's second ring port to the next device's first, the last to the first.
+            for (int i = 0; roles.Count > 1 && i < roles.Count; i++)
+            {
+                ICoreObject port = ports[i][1], partner = ports[(i + 1) % roles.Count][0];
+                port.AddLink(DeviceItemData.PortToPorts, partner);
+                partner.AddLink(DeviceItemData.PortToPorts, port);
+            }
+            var lines = new List<string>();
+            IConfigObjectCollection participants = ((AcfDomain)domain.ConfigObject.AcfManager.GetAcfByName("AcfMediaRedDomain")).Participants;
+            lines.Add($"{domain.CoreObject.GetName()}: {participants.Count} participants, rings: "
+                + string.Join("; ", PnTopologyUtilities.GetRings(participants.Cast<IConfigObject>()).Select(ring => string.Join(" - ", ring.Cast<IConfigObject>().Select(Owner)))));
+            var checkData = new CheckConsistencyMethodData();
+            foreach (IConfigObject checkedObject in interfaces.Append(domain.ConfigObject))
+            {
+                checkData.ConfigObject = checkedObject;
+                checkData.InitializeReturnCode(checkedObject);
+                checkedObject.BaseActions.CallMethod(checkData);
+            }
+            for (int i = 0; i < interfaces.Count; i++)
+            {
+                PnMrpRole role = (PnMrpRole)interfaces[i].AttributeAccess.GetAnyAttribute<uint>("PnMrpRole");
+                lines.Add($"{Owner(interfaces[i])}: {s_MrpRoles.First(r => r.Value == role).Key}, ring ports {string.Join(", ", NavigationUtilities.GetPortModules(interfaces[i]).Select(p => p.CoreObject.GetName()))}: {checkData.GetReturnCode(interfaces[i])}");
+            }
+            lines.Add($"{subnet.CoreObject.GetName()}: {checkData.GetReturnCode(subnet)}");
+            foreach (ConsistencyMessage message in checkData.Messages)
+            {
+                lines.Add($"  {message.MessageId} on {message.ConfigObject?.CoreObject.GetName()}"
+                    + (message.Parameters?.Arguments?.Length > 0 ? $" ({string.Join(", ", message.Parameters.Arguments.Where(a => !string.IsNullOrEmpty(a as string) || !(a is string)))})" : string.Empty));
+            }
+            return string.Join(Environment.NewLine, lines);
+        }
+
+        /// <summary>The roles of an MRP interface by the job's names.</summary>
+        static readonly Dictionary<string, PnMrpRole> s_MrpRoles = new Dictionary<string, PnMrpRole>(StringComparer.Ordinal)
+        {
+            ["none"] = PnMrpRole.NotInRing,
+            ["client"] = PnMrpRole.Client,
+            ["manager"] = PnMrpRole.Manager,
+            ["manager-auto"] = PnMrpRole.ManagerAuto,
+        };
+
+        /// <summary>The device an interface is on.</summary>
+        static string Owner(IConfigObject interfaceSubmodule) => interfaceSubmodule.CoreObject.GetParent()?.GetName();
 
         static IEnumerable<Type> Types()
         {

@@ -6,6 +6,9 @@ namespace Siemens.Welrator.HwConfiguration.Model
     /// <summary>Type name and the relations of a network node.</summary>
     public static class NodeData
     {
+        /// <summary>The id of the object type (no number in the tree names it: one not taken).</summary>
+        public static readonly TypeId TypeId = GeneratedCodeHelper.CreateTypeId(221410);
+
         /// <summary>Name of the object type.</summary>
         public const string FullName = "Siemens.Welrator.HwConfiguration.Model.NodeData";
 
