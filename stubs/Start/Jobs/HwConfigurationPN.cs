@@ -337,6 +337,8 @@ namespace Start.Jobs
             var management = (IAcfDomainManagement)subnet.AcfManager.GetAcfByName("AcfDomainManagement");
             management.AddDomain("mrpdomain_1", PnDomainType.DomainTypeMediaRedundancy, true);
             IConfigBase domain = management.GetDomain("mrpdomain_1", PnDomainType.DomainTypeMediaRedundancy);
+            // The domain's end of the subnet's aggregation (the object frame keeps a relation's opposite end; its stand-in keeps none).
+            domain.CoreObject.AddLink(DomainData.Subnet, subnet.CoreObject);
             var interfaces = new List<IConfigObject>();
             var ports = new List<ICoreObject[]>();
             for (int i = 0; i < roles.Count; i++)
