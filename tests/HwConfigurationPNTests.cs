@@ -74,6 +74,22 @@ namespace Tests
         }
 
         [Fact]
+        public void MrpRolesJobFindsTheRingAndReportsASecondManager()
+        {
+            Assert.Equal(Lines(
+                "mrpdomain_1: 3 participants, rings: Device_1 - Device_3 - Device_2",
+                "Device_1: manager, ring ports Port_1, Port_2: NoError",
+                "Device_2: client, ring ports Port_1, Port_2: NoError",
+                "Device_3: client, ring ports Port_1, Port_2: NoError",
+                "PN/IE_1: NoError"),
+                Host.Run("hw-mrp-roles", "manager", "client", "client"));
+
+            string twoManagers = Host.Run("hw-mrp-roles", "manager", "manager", "client");
+            Assert.Contains("PN/IE_1: Fail", twoManagers);
+            Assert.EndsWith("CC_ERROR_MRP_MORE_THAN_ONE_MANAGER on PN/IE_1 (mrpdomain_1)", twoManagers);
+        }
+
+        [Fact]
         public void ADomainNeedsANameAndItsNameIsOnlyUniqueWithinItsKind()
         {
             Host.Run("hw-acfs");
