@@ -78,9 +78,9 @@ namespace Tests
         {
             Assert.Equal(Lines(
                 "mrpdomain_1: 3 participants, rings: Device_1 - Device_3 - Device_2",
-                "Device_1: manager, ring ports Port_1, Port_2: NoError",
-                "Device_2: client, ring ports Port_1, Port_2: NoError",
-                "Device_3: client, ring ports Port_1, Port_2: NoError",
+                "Device_1: manager, ports Port_1, Port_2: NoError",
+                "Device_2: client, ports Port_1, Port_2: NoError",
+                "Device_3: client, ports Port_1, Port_2: NoError",
                 "PN/IE_1: NoError"),
                 Host.Run("hw-mrp-roles", "manager", "client", "client"));
 

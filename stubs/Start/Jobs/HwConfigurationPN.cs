@@ -393,7 +393,7 @@ namespace Start.Jobs
             for (int i = 0; i < interfaces.Count; i++)
             {
                 PnMrpRole role = (PnMrpRole)interfaces[i].AttributeAccess.GetAnyAttribute<uint>("PnMrpRole");
-                lines.Add($"{Owner(interfaces[i])}: {s_MrpRoles.First(r => r.Value == role).Key}, ring ports {string.Join(", ", NavigationUtilities.GetPortModules(interfaces[i]).Select(p => p.CoreObject.GetName()))}: {checkData.GetReturnCode(interfaces[i])}");
+                lines.Add($"{Owner(interfaces[i])}: {s_MrpRoles.First(r => r.Value == role).Key}, ports {string.Join(", ", NavigationUtilities.GetPortModules(interfaces[i]).Select(p => p.CoreObject.GetName()))}: {checkData.GetReturnCode(interfaces[i])}");
             }
             lines.Add($"{subnet.CoreObject.GetName()}: {checkData.GetReturnCode(subnet)}");
             foreach (ConsistencyMessage message in checkData.Messages)
