@@ -6,15 +6,15 @@ namespace Siemens.Automation.UI.Controls
 {
     public class MessageBox
     {
-        public static DialogResult Show(string text, string detailText, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton, IWin32Window owner = null)
+        public static MessageBoxResult Show(string text, string detailText, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton, IWin32Window owner = null)
         {
             string message = string.IsNullOrEmpty(text) ? detailText ?? string.Empty
                 : string.IsNullOrEmpty(detailText) ? text : text + "\n\n" + detailText;
-            return System.Windows.Forms.MessageBox.Show(owner, message, caption ?? string.Empty, ToForms(buttons), ToForms(icon), defaultButton);
+            return new MessageBoxResult(System.Windows.Forms.MessageBox.Show(owner, message, caption ?? string.Empty, ToForms(buttons), ToForms(icon), defaultButton));
         }
 
         /// <summary>The message with the first button as the default.</summary>
-        public static DialogResult Show(string text, string detailText, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
+        public static MessageBoxResult Show(string text, string detailText, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
         {
             return Show(text, detailText, caption, buttons, icon, MessageBoxDefaultButton.Button1);
         }

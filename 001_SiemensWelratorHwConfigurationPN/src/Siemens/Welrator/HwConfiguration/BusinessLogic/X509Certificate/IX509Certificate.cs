@@ -5,5 +5,9 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.X509Certificate
     /// </summary>
     public interface IX509Certificate
     {
+        ICryptographicKey CryptographicKey { get; }
+
+        /// <summary>The certificate, DER encoded.</summary>
+        byte[] Certificate { get; }
     }
 }

@@ -5,5 +5,8 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.X509Certificate
     /// </summary>
     public interface IX509Extension
     {
+        X509ExtensionType ExtensionType { get; }
+        bool IsCritical { get; }
+        string Value { get; }
     }
 }

@@ -5,5 +5,6 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.X509Certificate
     /// </summary>
     public interface IX509Name
     {
+        string CommonName { get; }
     }
 }
