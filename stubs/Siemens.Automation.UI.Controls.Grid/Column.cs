@@ -49,5 +49,12 @@ namespace Siemens.Automation.UI.Controls.Grid
         }
 
         public event System.EventHandler<ColumnVisibilityChangedEventArgs> VisibilityChangedEvent;
+
+        /// <summary>Drops the handlers of the column's events.</summary>
+        public void Dispose()
+        {
+            WidthChangedEvent = null;
+            VisibilityChangedEvent = null;
+        }
     }
 }

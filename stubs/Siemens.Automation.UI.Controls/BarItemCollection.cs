@@ -5,5 +5,8 @@ namespace Siemens.Automation.UI.Controls
     public class BarItemCollection : System.Collections.Generic.List<IBarItem>
     {
         public bool Multiline { get; set; } = true;
+
+        /// <summary>Makes the entries to add to the menu.</summary>
+        public BarItemBuilder BarItemBuilder { get; } = new BarItemBuilder();
     }
 }

@@ -34,6 +34,14 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return used;
         }
 
+        /// <summary>The kind of the connection point, after the name of its object type; Unknown for any other type.</summary>
+        public static ConnPointType GetConnectionType(IConfigBase connectionPoint)
+        {
+            ConnPointType type;
+            string typeName = connectionPoint?.ConfigObjectType?.Name;
+            return typeName != null && Enum.TryParse(typeName, out type) ? type : ConnPointType.Unknown;
+        }
+
         /// <summary>The kind of PC station the object belongs to (its device's attribute "PCStationType"); 0 where it has none.</summary>
         public static int GetPcStationType(IConfigBase configObject)
         {
