@@ -50,7 +50,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Hsystems
                 if (!Equals(own, other))
                 {
                     consistencyData.Log(m_Plc, "AcfConsistencyCheckS71500Feedback", HsystemsConstants.CcErrorModuleParameterNotSynced,
-                        new Siemens.Automation.CommonServices.MessageCellParameters(name));
+                        new Siemens.Automation.CommonServices.MessageCellParameters(null, new object[] { name }));
                 }
             }
         }
