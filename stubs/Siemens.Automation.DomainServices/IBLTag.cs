@@ -8,6 +8,10 @@ namespace Siemens.Automation.DomainServices
         string Name { get; }
         string Value { get; }
         Siemens.Automation.ObjectFrame.ICoreObject TagTable { get; }
+        /// <summary>The kind of CPU the tag belongs to (e.g. "S71500").</summary>
+        string Scope { get; }
+        /// <summary>The tag's object in the project; null for a tag that is none.</summary>
+        Siemens.Automation.ObjectFrame.ICoreObject CoreObject { get; }
         string DataTypeName { get; }
         IBLDataType DataType { get; }
         IAddressDescriptor LogicalAddressDescriptor { get; }

@@ -27,6 +27,14 @@ namespace Siemens.Welrator.PlcLanguages.SplTagService
         /// <summary>The offline tag table of that name, or null.</summary>
         public ICoreObject TagTable { get; set; }
 
+        public string Scope { get; set; }
+
+        /// <summary>None: the tag is read from a device, not an object of the project.</summary>
+        public ICoreObject CoreObject
+        {
+            get { return null; }
+        }
+
         public string DataTypeName { get; set; }
 
         public IBLDataType DataType { get; set; }

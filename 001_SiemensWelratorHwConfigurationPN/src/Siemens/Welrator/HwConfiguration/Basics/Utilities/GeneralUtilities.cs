@@ -346,6 +346,27 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         public static bool IsAsomBased(this ICoreObject coreObject) => IsAsomBased(coreObject?.GetConfigObject());
 
         /// <summary>Whether the object that contains the object (e.g. the CPU of an interface) is built on the advanced object model.</summary>
+        /// <summary>Whether the data block keeps no values over a restart (its block attribute "NonRetain"); false where that isn't set.</summary>
+        public static bool IsDataBlockNonRetain(ICoreObject dataBlock)
+        {
+            bool nonRetain;
+            return dataBlock != null
+                && dataBlock.GetAttribute("NonRetain", "Siemens.Welrator.Lang.Model.Blocks.IExpandoInformationData", out nonRetain, false) == CoreAttributeAccess.AccessCode.Okay
+                && nonRetain;
+        }
+
+        /// <summary>
+        /// Whether OPC clients may reach the data block (its block attribute "DBAccessibleFromOPCUA"); a block without the
+        /// value (a non-optimized one) is reachable.
+        /// </summary>
+        public static bool IsDataBlockAccessibleOpc(ICoreObject dataBlock)
+        {
+            bool accessible;
+            return dataBlock != null
+                && (dataBlock.GetAttribute("DBAccessibleFromOPCUA", "Siemens.Welrator.Lang.Model.Blocks.IExpandoInformationData", out accessible, true) != CoreAttributeAccess.AccessCode.Okay
+                    || accessible);
+        }
+
         public static bool IsContainerAsomBased(ICoreObject coreObject)
         {
             return coreObject != null && IsAsomBased(NavigationUtilities.GetContainer(coreObject));
