@@ -1,21 +1,36 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Numerics;
 using System.Security;
-using System.Security.Cryptography;
-using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using Org.BouncyCastle.Asn1;
+using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Generators;
+using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.OpenSsl;
+using Org.BouncyCastle.Security;
+using Org.BouncyCastle.X509;
+using Org.BouncyCastle.X509.Extension;
 using Siemens.Automation.Basics;
+using BigInteger = System.Numerics.BigInteger;
+using X509Name = Org.BouncyCastle.Asn1.X509.X509Name;
 
 namespace Siemens.Welrator.HwConfiguration.BusinessLogic.X509Certificate
 {
     /// <summary>
-    /// Creates RSA keys and self-signed certificates with the framework's own cryptography.
+    /// Creates RSA keys and self-signed certificates (with the BouncyCastle library).
     /// </summary>
     [DlcServiceId("Siemens.Simatic.HwConfiguration.BusinessLogic.Ncm.Utilities.Certificates.X509CertificateManager")]
     internal class X509CertificateManager : IX509CertificateHandler
     {
+        private static readonly Dictionary<string, int> s_KeyUsages = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "digitalSignature", KeyUsage.DigitalSignature }, { "nonRepudiation", KeyUsage.NonRepudiation },
+            { "keyEncipherment", KeyUsage.KeyEncipherment }, { "dataEncipherment", KeyUsage.DataEncipherment },
+            { "keyAgreement", KeyUsage.KeyAgreement }, { "keyCertSign", KeyUsage.KeyCertSign }, { "cRLSign", KeyUsage.CrlSign }
+        };
+
         public ICryptographicKey GenerateRSACryptography(ref RSAKeySize keySize, ref CipherMode cipherMode, ref Func<SecureString> passwordCallback)
         {
             // Only unencrypted private keys are written.
@@ -23,87 +38,81 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.X509Certificate
             {
                 throw new NotSupportedException(cipherMode.ToString());
             }
-            RSA rsa = RSA.Create();
-            rsa.KeySize = (int)keySize;
-            return new RsaKey(rsa);
+            var generator = new RsaKeyPairGenerator();
+            generator.Init(new KeyGenerationParameters(new SecureRandom(), (int)keySize));
+            return new RsaKey(generator.GenerateKeyPair());
         }
 
         public IX509Certificate GenerateSelfSigned(ref Asn1Type asn1Type, ref BigInteger serialNumber, ref IX509Name subject, ref ICryptographicKey publicKeyInfo,
             ref MessageDigest messageDigest, ref DateTime validFrom, ref DateTime validTo, ref IList<IX509Extension> extensions)
         {
             RsaKey key = (RsaKey)publicKeyInfo;
-            var request = new CertificateRequest(new X500DistinguishedName("CN=" + subject.CommonName), key.Rsa, ToHashAlgorithm(messageDigest), RSASignaturePadding.Pkcs1);
+            X509Name name = new X509Name("CN=" + subject.CommonName);
+            byte[] serial = serialNumber.ToByteArray();
+            Array.Reverse(serial); // System.Numerics writes little-endian, a certificate serial is big-endian
+            var generator = new X509V3CertificateGenerator();
+            generator.SetSerialNumber(new Org.BouncyCastle.Math.BigInteger(serial));
+            generator.SetIssuerDN(name);
+            generator.SetSubjectDN(name);
+            generator.SetNotBefore(validFrom);
+            generator.SetNotAfter(validTo);
+            generator.SetPublicKey(key.KeyPair.Public);
             foreach (IX509Extension extension in extensions ?? new List<IX509Extension>())
             {
-                AddExtension(request, extension);
+                AddExtension(generator, extension, key.KeyPair.Public);
             }
-            byte[] serial = serialNumber.ToByteArray();
-            Array.Reverse(serial); // BigInteger is little-endian, a certificate serial big-endian
-            using (System.Security.Cryptography.X509Certificates.X509Certificate2 certificate = request.Create(request.SubjectName, X509SignatureGenerator.CreateForRSA(key.Rsa, RSASignaturePadding.Pkcs1), validFrom, validTo, serial))
-            {
-                return new SelfSignedCertificate(key, certificate.RawData);
-            }
+            var signer = new Asn1SignatureFactory(messageDigest.ToString().Replace("_", "-") + "WITHRSA", key.KeyPair.Private, new SecureRandom());
+            return new SelfSignedCertificate(key, generator.Generate(signer).GetEncoded());
         }
 
-        private static void AddExtension(CertificateRequest request, IX509Extension extension)
+        private static void AddExtension(X509V3CertificateGenerator generator, IX509Extension extension, AsymmetricKeyParameter publicKey)
         {
             switch (extension.ExtensionType)
             {
                 case X509ExtensionType.BasicConstraints:
-                    request.CertificateExtensions.Add(new X509BasicConstraintsExtension(extension.Value.Contains("CA:TRUE"), false, 0, extension.IsCritical));
+                    generator.AddExtension(X509Extensions.BasicConstraints, extension.IsCritical, new BasicConstraints(extension.Value.Contains("CA:TRUE")));
                     break;
                 case X509ExtensionType.Usage:
-                    X509KeyUsageFlags usage = X509KeyUsageFlags.None;
-                    foreach (string name in Split(extension.Value))
+                    int usage = 0;
+                    foreach (string usageName in Split(extension.Value))
                     {
-                        X509KeyUsageFlags flag;
-                        // The names of the usages as openssl writes them: "digitalSignature", "keyCertSign" ...
-                        if (Enum.TryParse(name, true, out flag))
-                        {
-                            usage |= flag;
-                        }
-                        else if (name == "keyCertSign")
-                        {
-                            usage |= X509KeyUsageFlags.KeyCertSign;
-                        }
+                        int bit;
+                        usage |= s_KeyUsages.TryGetValue(usageName, out bit) ? bit : 0;
                     }
-                    request.CertificateExtensions.Add(new X509KeyUsageExtension(usage, extension.IsCritical));
+                    generator.AddExtension(X509Extensions.KeyUsage, extension.IsCritical, new KeyUsage(usage));
                     break;
                 case X509ExtensionType.ExtendedUsage:
-                    var purposes = new OidCollection();
-                    foreach (string name in Split(extension.Value))
+                    var purposes = new List<DerObjectIdentifier>();
+                    foreach (string purpose in Split(extension.Value))
                     {
-                        purposes.Add(new Oid(name == "serverAuth" ? "1.3.6.1.5.5.7.3.1" : name == "clientAuth" ? "1.3.6.1.5.5.7.3.2" : name));
+                        // "serverAuth", "clientAuth" or an object id.
+                        purposes.Add(new DerObjectIdentifier(purpose == "serverAuth" ? "1.3.6.1.5.5.7.3.1" : purpose == "clientAuth" ? "1.3.6.1.5.5.7.3.2" : purpose));
                     }
-                    request.CertificateExtensions.Add(new X509EnhancedKeyUsageExtension(purposes, extension.IsCritical));
+                    generator.AddExtension(X509Extensions.ExtendedKeyUsage, extension.IsCritical, new ExtendedKeyUsage(purposes));
+                    break;
+                case X509ExtensionType.Comment:
+                    // The Netscape comment, as openssl writes it.
+                    generator.AddExtension("2.16.840.1.113730.1.13", extension.IsCritical, new DerIA5String(extension.Value.Trim('"')));
                     break;
                 case X509ExtensionType.SubjectKeyIdentifier:
-                    request.CertificateExtensions.Add(new X509SubjectKeyIdentifierExtension(request.PublicKey, extension.IsCritical));
+                    generator.AddExtension(X509Extensions.SubjectKeyIdentifier, extension.IsCritical, new SubjectKeyIdentifierStructure(publicKey));
+                    break;
+                case X509ExtensionType.AuthorityKeyIdentifier:
+                    // Self-signed: the authority is the subject's own key.
+                    generator.AddExtension(X509Extensions.AuthorityKeyIdentifier, extension.IsCritical, new AuthorityKeyIdentifierStructure(publicKey));
                     break;
                 case X509ExtensionType.SubjectAlternativeName:
                     // "URI:…, DNS:…, IP:…"
-                    var names = new SubjectAlternativeNameBuilder();
+                    var names = new List<GeneralName>();
                     foreach (string entry in Split(extension.Value))
                     {
                         int colon = entry.IndexOf(':');
                         string kind = colon < 0 ? string.Empty : entry.Substring(0, colon);
                         string value = entry.Substring(colon + 1);
-                        if (kind == "URI")
-                        {
-                            names.AddUri(new Uri(value));
-                        }
-                        else if (kind == "IP")
-                        {
-                            names.AddIpAddress(System.Net.IPAddress.Parse(value));
-                        }
-                        else
-                        {
-                            names.AddDnsName(value);
-                        }
+                        names.Add(new GeneralName(kind == "URI" ? GeneralName.UniformResourceIdentifier : kind == "IP" ? GeneralName.IPAddress : GeneralName.DnsName, value));
                     }
-                    request.CertificateExtensions.Add(names.Build(extension.IsCritical));
+                    generator.AddExtension(X509Extensions.SubjectAlternativeName, extension.IsCritical, new GeneralNames(names.ToArray()));
                     break;
-                // A comment and the authority key of a self-signed certificate add nothing .NET writes.
             }
         }
 
@@ -118,85 +127,26 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.X509Certificate
             }
         }
 
-        private static HashAlgorithmName ToHashAlgorithm(MessageDigest messageDigest)
-        {
-            switch (messageDigest)
-            {
-                case MessageDigest.SHA256:
-                    return HashAlgorithmName.SHA256;
-                case MessageDigest.SHA384:
-                    return HashAlgorithmName.SHA384;
-                case MessageDigest.SHA512:
-                    return HashAlgorithmName.SHA512;
-                case MessageDigest.SHA1:
-                    return HashAlgorithmName.SHA1;
-                case MessageDigest.MD5:
-                    return HashAlgorithmName.MD5;
-                default:
-                    throw new NotSupportedException(messageDigest.ToString());
-            }
-        }
-
         private sealed class RsaKey : ICryptographicKey
         {
-            internal RsaKey(RSA rsa)
+            internal RsaKey(AsymmetricCipherKeyPair keyPair)
             {
-                Rsa = rsa;
+                KeyPair = keyPair;
             }
 
-            internal RSA Rsa { get; }
+            internal AsymmetricCipherKeyPair KeyPair { get; }
 
-            /// <summary>The private key as PEM text of its PKCS#1 form ("RSA PRIVATE KEY").</summary>
+            /// <summary>The private key as PEM text ("RSA PRIVATE KEY").</summary>
             public byte[] PrivateKey
             {
                 get
                 {
-                    RSAParameters p = Rsa.ExportParameters(true);
-                    byte[] der = DerSequence(new byte[] { 0 }, p.Modulus, p.Exponent, p.D, p.P, p.Q, p.DP, p.DQ, p.InverseQ);
-                    string base64 = Convert.ToBase64String(der, Base64FormattingOptions.InsertLineBreaks).Replace("\r\n", "\n");
-                    return Encoding.ASCII.GetBytes("-----BEGIN RSA PRIVATE KEY-----\n" + base64 + "\n-----END RSA PRIVATE KEY-----\n");
-                }
-            }
-
-            private static byte[] DerSequence(params byte[][] unsignedIntegers)
-            {
-                var body = new MemoryStream();
-                foreach (byte[] value in unsignedIntegers)
-                {
-                    int start = 0;
-                    while (start < value.Length - 1 && value[start] == 0)
+                    using (var writer = new StringWriter())
                     {
-                        start++;
+                        new PemWriter(writer).WriteObject(KeyPair.Private);
+                        return Encoding.ASCII.GetBytes(writer.ToString());
                     }
-                    // A leading zero keeps a high first bit from reading as a sign.
-                    bool pad = (value[start] & 0x80) != 0;
-                    body.WriteByte(0x02);
-                    WriteLength(body, value.Length - start + (pad ? 1 : 0));
-                    if (pad)
-                    {
-                        body.WriteByte(0);
-                    }
-                    body.Write(value, start, value.Length - start);
                 }
-                var sequence = new MemoryStream();
-                sequence.WriteByte(0x30);
-                WriteLength(sequence, (int)body.Length);
-                body.WriteTo(sequence);
-                return sequence.ToArray();
-            }
-
-            private static void WriteLength(Stream stream, int length)
-            {
-                if (length < 0x80)
-                {
-                    stream.WriteByte((byte)length);
-                    return;
-                }
-                byte[] bytes = BitConverter.GetBytes(length);
-                Array.Reverse(bytes);
-                int start = Array.FindIndex(bytes, b => b != 0);
-                stream.WriteByte((byte)(0x80 | (4 - start)));
-                stream.Write(bytes, start, 4 - start);
             }
         }
 
@@ -205,11 +155,12 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.X509Certificate
             internal SelfSignedCertificate(ICryptographicKey key, byte[] certificate)
             {
                 CryptographicKey = key;
-                this.Certificate = certificate;
+                Certificate = certificate;
             }
 
             public ICryptographicKey CryptographicKey { get; }
 
+            /// <summary>The certificate, DER encoded.</summary>
             public byte[] Certificate { get; }
         }
     }
