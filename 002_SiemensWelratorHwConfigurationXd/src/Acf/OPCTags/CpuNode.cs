@@ -2,8 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using Siemens.Automation.DomainServices;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Ncm.UI.Dialogs.PcOpcTagDialog;
@@ -119,11 +119,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
         {
             foreach (object tag in UtilityClass.GetAllTagsForPLC(Cpu.CoreObject, m_OpcServer))
             {
-                AddRootSymbol((tag as IBLTag)?.CoreObject, null);
+                AddRootSymbol((tag as IBusinessLogicObject)?.CoreObject, null);
             }
-            foreach (IBLTag dataBlock in UtilityClass.GetAllDataBlocksForPlc(Cpu.CoreObject, m_OpcServer))
+            foreach (object dataBlock in UtilityClass.GetAllDataBlocksForPlc(Cpu.CoreObject, m_OpcServer))
             {
-                AddRootSymbol(dataBlock.CoreObject, null);
+                AddRootSymbol((dataBlock as IBusinessLogicObject)?.CoreObject, null);
             }
         }
 
