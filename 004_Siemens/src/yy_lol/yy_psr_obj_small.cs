@@ -4,7 +4,7 @@ namespace yy_lol
 {
 	///<summary>Variation on the Yacc++ parser object, as the generated grammar parsers derive from it</summary>
 	[GeneratedCode("Yacc++", "2.5.18.0")]
-	public abstract class yy_psr_obj_small : yy_psr_obj, yy_psr_ptr_small
+	public abstract partial class yy_psr_obj_small : yy_psr_obj, yy_psr_ptr_small
 	{
 		protected yy_psr_obj_small(bool yy_new_psr_abort_on_error,
 			bool yy_new_psr_dl_ign,
