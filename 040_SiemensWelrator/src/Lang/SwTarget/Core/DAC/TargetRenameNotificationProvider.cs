@@ -9,7 +9,6 @@ using Siemens.Welrator.Lang.SwTarget.Core.LegacyInternal;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TargetData = Siemens.Welrator.Lang.SwTarget.Core.DACPrivate.TargetData;
 
 namespace Siemens.Welrator.Lang.SwTarget.Core.DAC
 {
