@@ -236,7 +236,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair
             {
                 return true;
             }
-            var syntaxChecker = Common.ValueUtilities.GetSyntaxCheck(Declaration);
+            var syntaxChecker = Siemens.Welrator.Lang.BlockInterface.Common.ValueUtilities.GetSyntaxCheck(Declaration);
             return syntaxChecker.InitValue(constantValue, ident.GetConstantType(), out var valueOfConstantString, false) && valueOfConstantString != null &&
                    valueOfConstantString.Equals(ident.GetInitInfo());
         }

@@ -115,7 +115,7 @@ internal class CheckRepairTypeInfo
             if(IsTypeInfoOfDbOfType(typeInfo))
                 continue;
             uint containerRId = typeInfo.RID.RID;
-            foreach(OMSPlus.Managed.IStructureRefBase structRef in typeInfo.GetMembers<OMSPlus.Managed.IStructureRefBase>())
+            foreach(Siemens.Welrator.Lang.BlockInterface.IStructureRefBase structRef in typeInfo.GetMembers<Siemens.Welrator.Lang.BlockInterface.IStructureRefBase>())
             {
                 uint localId = structRef.Lid;
                 uint nestedRId = structRef.RidOfNestedTypeInfo;

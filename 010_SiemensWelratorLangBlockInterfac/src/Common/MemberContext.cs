@@ -121,7 +121,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
             // depth 1.
             if (RemanenceOwner != null)
             {
-                Debug.Assert(member.MemberID.Depth > 0);
+                System.Diagnostics.Debug.Assert(member.MemberID.Depth > 0);
                 if (member.MemberID.Depth == 1)
                 {
                     RemanenceOwner = member;
@@ -209,7 +209,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
             protected set
             {
                 // The backing field is a byte, so any larger value would be cut down.
-                Debug.Assert(value <= byte.MaxValue, "Set bool bit size is out of range");
+                System.Diagnostics.Debug.Assert(value <= byte.MaxValue, "Set bool bit size is out of range");
                 m_BoolBitSize = (byte)value;
             }
         }

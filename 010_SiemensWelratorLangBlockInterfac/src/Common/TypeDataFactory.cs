@@ -74,7 +74,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
                                               ILine line = null, bool isNamedValueType = false)
         {
             bool isArray = rid.IsArray;
-            bool isRef = rid.RefTo != RuntimeId.RefToKind.None;
+            bool isRef = rid.RefTo != Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.RefToKind.None;
 
             TypeClass type = rid.GetExtendedOperandType();
 
@@ -474,7 +474,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 
                 // A scalar reference gets a RID with the same raw id, no array flag and a Single
                 // reference, with the display name "REF_TO <type>".
-                td.RId = new RuntimeId.RId2(((ITypeDataInitializer) td).GetRawRid(), false, RuntimeId.RefToKind.Single);
+                td.RId = new RuntimeId.RId2(((ITypeDataInitializer) td).GetRawRid(), false, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.RefToKind.Single);
                 td.DisplayName = "REF_TO " + td.DisplayName;
             }
 
@@ -539,7 +539,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
                 {
                     // Counts as an array only when the reference is to an array type, as in
                     // "REF_TO Array[..] of X". An array of references does not count.
-                    var isArray = td.IsArray && td.RefTo == RuntimeId.RefToKind.IsArrayType;
+                    var isArray = td.IsArray && td.RefTo == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.RefToKind.IsArrayType;
 
                     switch (td.OperandType)
                     {
@@ -584,7 +584,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
                 return true;
             }
 
-            if (td.IsArray && td.RefTo == RuntimeId.RefToKind.Single)
+            if (td.IsArray && td.RefTo == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.RefToKind.Single)
             {
                 return true;
             }
@@ -665,18 +665,18 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
                 return td;
             }
 
-            RuntimeId.RefToKind refTo = typeReference
-                                            ? RuntimeId.RefToKind.Single
-                                            : RuntimeId.RefToKind.None;
+            Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.RefToKind refTo = typeReference
+                                            ? Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.RefToKind.Single
+                                            : Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.RefToKind.None;
 
             // A name that starts with "REF_TO " means the reference is to an array type. When the
             // element is also a reference, both flags are set and the type is rejected.
             if (td.DisplayName.StartsWith("REF_TO "))
             {
-                refTo |= RuntimeId.RefToKind.IsArrayType;
+                refTo |= Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.RefToKind.IsArrayType;
             }
 
-            if (refTo == (RuntimeId.RefToKind.Single | RuntimeId.RefToKind.IsArrayType))
+            if (refTo == (Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.RefToKind.Single | Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.RefToKind.IsArrayType))
             {
                 ((ITypeDataInitializer) td).SetToInvalid("MsgTypeRefToMultiple", TypeErrorCategory.Major);
                 return td;

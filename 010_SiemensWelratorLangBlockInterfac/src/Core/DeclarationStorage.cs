@@ -151,7 +151,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
         {
             // Unloading also bumps StructureChangeVersion, so holders of the old version can see
             // that structure data must be read again.
-            Debug.Assert(IsAlive);
+            System.Diagnostics.Debug.Assert(IsAlive);
 
             m_StorageManagerWRef.SetTarget(null);
 
@@ -256,7 +256,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
 
         private BlockTypeFamily GetBlockTypeFamily()
         {
-            Debug.Assert(m_CoreObject != null);
+            System.Diagnostics.Debug.Assert(m_CoreObject != null);
             // The family is resolved lazily from the declaration context. When no context exists
             // yet, NotSet is returned and nothing is cached, so a later call tries again.
             if (m_BlockTypeFamily == BlockTypeFamily.NotSet)
@@ -381,17 +381,17 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
 
         public void InitFromShadowContext(InterfaceContext context)
         {
-            Debug.Assert(m_BlockTypeFamily == BlockTypeFamily.NotSet || Has(MiscFlags.FromLibrary | MiscFlags.UserBlock));
+            System.Diagnostics.Debug.Assert(m_BlockTypeFamily == BlockTypeFamily.NotSet || Has(MiscFlags.FromLibrary | MiscFlags.UserBlock));
             if (m_BlockTypeFamily == BlockTypeFamily.NotSet)
             {
                 InitFromContext(context, setupPlcForLibElements: false);
-                Debug.Assert(m_BlockTypeFamily != BlockTypeFamily.NotSet);
+                System.Diagnostics.Debug.Assert(m_BlockTypeFamily != BlockTypeFamily.NotSet);
             }
         }
 
         public void InitFromContext(InterfaceContext context, bool setupPlcForLibElements = true)
         {
-            Debug.Assert(m_CoreObject != null);
+            System.Diagnostics.Debug.Assert(m_CoreObject != null);
             if (m_BlockTypeFamily == BlockTypeFamily.NotSet)
             {
                 m_BlockTypeFamily = ModelHelper.GetBlockTypeFamily(context);
@@ -1450,7 +1450,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
 
         void IBlockInterfaceOnline.AdaptFromOnline(bool afterUpdateIdents, bool uploadCompleteSw)
         {
-            Debug.Assert(!InterfaceModelHelper.Has(CompileState, InterfaceState.Busy));
+            System.Diagnostics.Debug.Assert(!InterfaceModelHelper.Has(CompileState, InterfaceState.Busy));
 
             using (BlockInterfaceContext.RequireTransaction())
             {
@@ -1928,7 +1928,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
         public virtual void UpdateTimeStamps(Timestamps timestampsToUpdate)
         {
             var storageManager = StorageManager;
-            Debug.Assert(storageManager != null);
+            System.Diagnostics.Debug.Assert(storageManager != null);
             storageManager.UpdateTimeStamps(timestampsToUpdate);
         }
 

@@ -364,7 +364,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
             IXmlStructuralPartBase xmlParentPart = Parent.GetLineContainer().ChildrenPart;
             string uniqueName = xmlParentPart.GetUniqueName(hint);
             // The declaration part is expected to always return a non-empty name.
-            Debug.Assert(!string.IsNullOrEmpty(uniqueName));
+            System.Diagnostics.Debug.Assert(!string.IsNullOrEmpty(uniqueName));
             return uniqueName;
         }
 

@@ -316,7 +316,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online
             // Only the retain and volatile areas follow the declaration's byte order; the classic
             // area is never swapped.
             bool swap = remanence != DOLExternal.ParameterArea.Classic
-                                    && m_Declaration.Endian == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Endian.Little;
+                                    && m_Declaration.Endian == Siemens.Welrator.Lang.BlockInterface.Endian.Little;
 
             EndianBuffer buffer = EndianBuffer.CreateBuffer(swap);
             buffer.Buffer = data;

@@ -2191,7 +2191,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
 		bool IObjectState.IsWriteProtected
 		{
-			get { return ProtectionLevel == Siemens.Welrator.PlcLanguages.PLInterface.ProtectionLevel.WriteProtection; }
+			get { return ProtectionLevel == Siemens.Welrator.PlcLanguages.BlockLogic.ProtectionLevel.WriteProtection; }
 		}
 
 		/// <summary>
@@ -2297,31 +2297,31 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				switch (attributes.Protection)
 				{
 					case ProtectionMode.KnowHowProtected:
-						return Siemens.Welrator.PlcLanguages.PLInterface.ProtectionLevel.WriteProtection;
+						return Siemens.Welrator.PlcLanguages.BlockLogic.ProtectionLevel.WriteProtection;
 
 					case ProtectionMode.PasswordKnowHowProtected:
-						return Siemens.Welrator.PlcLanguages.PLInterface.ProtectionLevel.WriteProtectionWithPassword;
+						return Siemens.Welrator.PlcLanguages.BlockLogic.ProtectionLevel.WriteProtectionWithPassword;
 
 					case ProtectionMode.WriteProtectedExceptInstancesOfTypes:
 						// With this protection, a set password is reported as a read password.
-						return !attributes.Password.IsNullOrEmpty() ? Siemens.Welrator.PlcLanguages.PLInterface.ProtectionLevel.NoReadPassword : Siemens.Welrator.PlcLanguages.PLInterface.ProtectionLevel.NoReadWriteProtection;
+						return !attributes.Password.IsNullOrEmpty() ? Siemens.Welrator.PlcLanguages.BlockLogic.ProtectionLevel.NoReadPassword : Siemens.Welrator.PlcLanguages.BlockLogic.ProtectionLevel.NoReadWriteProtection;
 
 					default:
 						// This case covers every protection mode not handled above.
 						if (this is IBlock && InternalUtilities.IsWriteProtected(CoreObject))
 						{
 							// Do not discriminate read/write protection of regular classic blocks
-							return Siemens.Welrator.PlcLanguages.PLInterface.ProtectionLevel.WriteProtection;
+							return Siemens.Welrator.PlcLanguages.BlockLogic.ProtectionLevel.WriteProtection;
 						}
 
 						// consider the types defined in the library as read-only, although they are physically not!
 						// We should be careful changing this behavior since it is used in many places, especially in the openness scenarios.
 						if (this is SystemDatatype || this is FunctionBlockTemplate)
 						{
-							return Siemens.Welrator.PlcLanguages.PLInterface.ProtectionLevel.NoReadWriteProtection;
+							return Siemens.Welrator.PlcLanguages.BlockLogic.ProtectionLevel.NoReadWriteProtection;
 						}
 
-						return Siemens.Welrator.PlcLanguages.PLInterface.ProtectionLevel.NoProtection;
+						return Siemens.Welrator.PlcLanguages.BlockLogic.ProtectionLevel.NoProtection;
 				}
 			}
 		}

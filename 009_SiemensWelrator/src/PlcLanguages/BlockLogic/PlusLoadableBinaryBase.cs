@@ -337,7 +337,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // The new object takes over the block's Transient flag, so a transient block never
             // gets a persistent binary.
             var createdLoadableBinary = blockObject.Context.CreateInstance(loadableBinaryType, blockObject, new CreateParams() { Transient = blockObject.IsTransient });
-            createdLoadableBinary.GetAttributeSet<Automation.DomainModel.ILoadableObject>().LoadType = "PLUSBLOCK";
+            createdLoadableBinary.GetAttributeSet<Siemens.Automation.ObjectFrame.Models.ILoadableObject>().LoadType = "PLUSBLOCK";
 
             // Only code block and class binaries get a dependent data child, and in library
             // generation also a callee list.

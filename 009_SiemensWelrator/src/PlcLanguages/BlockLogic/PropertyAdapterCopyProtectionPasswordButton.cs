@@ -71,7 +71,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // while the serial number adapter disables itself on 1 instead.
                 if (CopyProtectionAssignmentPropertyAdapter != null && (int)CopyProtectionAssignmentPropertyAdapter.PropertyValue == 2)
                     return false;
-                Siemens.Welrator.Lang.BlockHandling.Internal.IBlock iecplObject = (Siemens.Welrator.Lang.BlockHandling.Internal.IBlock)IECPLObject;
+                Siemens.Welrator.PlcLanguages.BlockLogic.IBlock iecplObject = (Siemens.Welrator.PlcLanguages.BlockLogic.IBlock)IECPLObject;
                 bool flag;
                 // For a know-how protected block with a password already defined, the button stays
                 // usable without the unlock and MAC checks, so an existing password can still be

@@ -86,7 +86,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     return false;
                 if (IECPLObject.IsLockedInstanceOfLibraryUserType)
                     return false;
-                if (IECPLObject.IsKnowHowProtected && !((IIecplObjectProtection)((Siemens.Welrator.Lang.BlockHandling.Internal.IBlock)IECPLObject).CurrentProtectionState).IsUnlocked)
+                if (IECPLObject.IsKnowHowProtected && !((IIecplObjectProtection)((Siemens.Welrator.PlcLanguages.BlockLogic.IBlock)IECPLObject).CurrentProtectionState).IsUnlocked)
                     return false;
                 if (CopyProtectionModePropertyAdapter != null && (BindingMode)CopyProtectionModePropertyAdapter.PropertyValue == BindingMode.BindingMode_None)
                     return false;
@@ -106,7 +106,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         {
             get
             {
-                Siemens.Welrator.Lang.BlockHandling.Internal.IBlock iecplObject = (Siemens.Welrator.Lang.BlockHandling.Internal.IBlock)IECPLObject;
+                Siemens.Welrator.PlcLanguages.BlockLogic.IBlock iecplObject = (Siemens.Welrator.PlcLanguages.BlockLogic.IBlock)IECPLObject;
                 bool flag = true;
                 if (IECPLObject.IsKnowHowProtected)
                     flag = ((IIecplObjectProtection)iecplObject.CurrentProtectionState).IsUnlocked;
@@ -212,7 +212,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             SetErrorInfo(errorInfo);
             // The password test runs before Enable is checked, so the cast to Block happens even
             // when the result is not needed.
-            int num = ManageCopyProtectionCommandContext.IsCopyProtectionPasswordDefined((Siemens.Welrator.Lang.BlockHandling.Impl.IBlock)(Siemens.Welrator.Lang.Model.Blocks.Block)IECPLObject) ? 1 : 0;
+            int num = ManageCopyProtectionCommandContext.IsCopyProtectionPasswordDefined((Siemens.Welrator.PlcLanguages.BlockLogic.IBlock)(Siemens.Welrator.Lang.Model.Blocks.Block)IECPLObject) ? 1 : 0;
             // A disabled status never reports an error; an enabled one fails validation only while
             // no password is defined.
             if (!Enable || num != 0)

@@ -158,7 +158,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     return false;
                 if (IECPLObject.IsLockedInstanceOfLibraryUserType)
                     return false;
-                Siemens.Welrator.Lang.BlockHandling.Internal.IBlock iecplObject = (Siemens.Welrator.Lang.BlockHandling.Internal.IBlock)IECPLObject;
+                Siemens.Welrator.PlcLanguages.BlockLogic.IBlock iecplObject = (Siemens.Welrator.PlcLanguages.BlockLogic.IBlock)IECPLObject;
                 if (IECPLObject.IsKnowHowProtected && !((IIecplObjectProtection)iecplObject.CurrentProtectionState).IsUnlocked)
                     return false;
                 IPropertyContainer service = CoreObject.GetService<IPropertyContainer>();

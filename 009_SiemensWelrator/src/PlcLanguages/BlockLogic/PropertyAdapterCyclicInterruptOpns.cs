@@ -188,7 +188,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				// Versions after V15_00 publish through the published data exchange, and V15_00 or
 				// earlier through the system exchange.
-				if (Siemens.Automation.Openness.ObjectModel.EngineeringVersion.GetCurrentVersion().CompareTo(Siemens.Welrator.Hwcn.ProjectVersionConstants.V15_00) > 0)
+				if (Siemens.Automation.Openness.ObjectModel.EngineeringVersion.GetCurrentVersion().CompareTo(Siemens.Welrator.PlcLanguages.BlockLogic.ProjectVersionConstants.V15_00) > 0)
 				{
 					return Siemens.Automation.Openness.ObjectModel.PublicationProvider.PublishedDataExchange;
 				}
@@ -203,7 +203,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				// Dynamic only from V15_00 on, for Plus PLCs and cyclic interrupt blocks; any
 				// other case falls through to false instead of asking the base class.
-				if (Siemens.Automation.Openness.ObjectModel.EngineeringVersion.GetCurrentVersion().CompareTo(Siemens.Welrator.Hwcn.ProjectVersionConstants.V15_00) >= 0 && ((ITargetInfoProvider)this.IECPLObject).PLC.IsPlusPLC && IECPLObject.Subtype == "OB.CyclicInterrupt")
+				if (Siemens.Automation.Openness.ObjectModel.EngineeringVersion.GetCurrentVersion().CompareTo(Siemens.Welrator.PlcLanguages.BlockLogic.ProjectVersionConstants.V15_00) >= 0 && ((ITargetInfoProvider)this.IECPLObject).PLC.IsPlusPLC && IECPLObject.Subtype == "OB.CyclicInterrupt")
 				{
 					return true;
 				}

@@ -259,7 +259,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
                                 // For an online object, the adapter works on its offline
                                 // counterpart. If the service is missing or finds nothing,
                                 // eventCoreObject becomes null and no adapter is created.
-                                eventCoreObject =eventCoreObject.GetCommonService<Online.ISplOnlineService>()?.FindOfflineObject(eventCoreObject);
+                                eventCoreObject =eventCoreObject.GetCommonService<Siemens.Welrator.PlcLanguages.Online.ISplOnlineService>()?.FindOfflineObject(eventCoreObject);
                             }
                             if (eventCoreObject != null) {
                                 // The served OB is found by following HandledEvent links in

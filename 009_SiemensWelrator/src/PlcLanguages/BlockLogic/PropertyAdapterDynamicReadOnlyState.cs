@@ -60,7 +60,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             IServiceProvider dlc = WorkingContextExtensionFacade.Instance.TryLoadDlc<IServiceProvider>(workingContext, "Siemens.Simatic.Lang.Online.Adapters.OfferedServices.SplOnlineStateChangedProvider");
             // Entries are keyed by the offline target, so online and offline objects for the same
             // target share one state.
-            ICoreObject offlineTargetCoreObject = WorkingContextExtensionFacade.Instance.GetCommonService<Online.ISplOnlineService>(workingContext).FindOfflineTarget(targetCoreObject);
+            ICoreObject offlineTargetCoreObject = WorkingContextExtensionFacade.Instance.GetCommonService<Siemens.Welrator.PlcLanguages.Online.ISplOnlineService>(workingContext).FindOfflineTarget(targetCoreObject);
 
             if (offlineTargetCoreObject != null)
             {

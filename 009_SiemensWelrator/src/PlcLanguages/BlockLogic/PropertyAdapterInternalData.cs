@@ -169,7 +169,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     // true; the cast to ITargetInfoProvider throws if the object does not
                     // implement it.
                     case "PlcLanguages.BlockLogic.Block.OrganizationBlockData":
-                        result = (IECPLObject.Blocktype == TypeSystem.BlockClass.OB &&
+                        result = (IECPLObject.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.OB &&
                                        ((ITargetInfoProvider)IECPLObject).PLC.IsPlusPLC);
                         break;
 
@@ -180,11 +180,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     // Library element data is offered for FC and FB code blocks; UDTs use the
                     // separate PLC data type name below.
                     case "PlcLanguages.BlockLogic.Block.CodeBlockUserLibraryElementData":
-                        result = (IECPLObject.Blocktype == TypeSystem.BlockClass.FC || IECPLObject.Blocktype == TypeSystem.BlockClass.FB  );
+                        result = (IECPLObject.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FC || IECPLObject.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FB  );
                         break;
 
                     case "PlcLanguages.BlockLogic.PLCDatatypes.UDTUserLibraryElementData":
-                        result = IECPLObject.Blocktype == TypeSystem.BlockClass.UDT;
+                        result = IECPLObject.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.UDT;
                         break;
 
                     // Unknown attribute names are never dynamic.

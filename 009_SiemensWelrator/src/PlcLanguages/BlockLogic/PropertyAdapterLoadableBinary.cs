@@ -101,7 +101,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     // A successful import of a valid binary marks the block as changed in code.
                     if (blockObj.LoadableBinary != null && blockObj.LoadableBinary.IsValid)
                     {
-                        this.IECPLObject.CurrentChangeState = Simatic.Lang.BlockHandling.DOLExternal.ChangeState.CodeChanged;
+                        this.IECPLObject.CurrentChangeState = Welrator.Lang.BlockHandling.DOLExternal.ChangeState.CodeChanged;
                     }
                 }
             }

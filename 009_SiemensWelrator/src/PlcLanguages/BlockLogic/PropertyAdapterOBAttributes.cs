@@ -805,7 +805,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			// apply to them.
 			if (EngineeringVersion.GetCurrentVersion().CompareTo(new Version(15, 0, 0, 0)) >= 0)
 			{
-				if (IECPLObject.Blocktype != IEC.BlockClass.OB)
+				if (IECPLObject.Blocktype != Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.OB)
 				{
 					return false;
 				}

@@ -277,7 +277,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
           return false;
         }
         ISwUnitCodeElement cur = iecplObj.UnitCodeElement;
-        if (iecplObj.Blocktype != TypeSystem.BlockClass.OB
+        if (iecplObj.Blocktype != Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.OB
           && !(cur == null || (cur != null && cur.Unit.IsDefaultUnit)))
         {
           return false;
@@ -299,7 +299,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         {
           return false;
         }
-        if (iecplObj.Blocktype == TypeSystem.BlockClass.OB)
+        if (iecplObj.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.OB)
         {
           if (!((ITargetInfoProvider)iecplObj).PLC.IsPlusPLC)
           {

@@ -62,7 +62,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     ((ILibraryTypeHelperExpImportUpDownloadFacade)LibraryTypes.LibraryTypeHelperFacade.Instance).ImportLibraryTypeInformationForOpenness(
                                                         (ICoreObject)PropertyOwner,
                                                         xmlReader,
-                                                        Siemens.Welrator.Lang.BlockLogic.UserLibraries.DependencyInstantiationMode.AlwaysReload,
+                                                        Siemens.Welrator.PlcLanguages.BlockLogic.DependencyInstantiationMode.AlwaysReload,
                                                         this.WorkingContext.GetDefaultFeedbackContext(),
                                                         null);
                 }

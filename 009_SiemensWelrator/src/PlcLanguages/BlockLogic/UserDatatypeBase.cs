@@ -369,11 +369,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 {
                     // The first RId value is used for types not in a PLC library and the second
                     // for types in one; both take the block number cut to ushort.
-                    return new Simatic.Lang.Types.DOLExternal.RuntimeId.RId2(35325, (ushort) Number);
+                    return new Welrator.Lang.Types.DOLExternal.RuntimeId.RId2(35325, (ushort) Number);
                 }
                 else
                 {
-                    return new Simatic.Lang.Types.DOLExternal.RuntimeId.RId2(35364, (ushort) Number);
+                    return new Welrator.Lang.Types.DOLExternal.RuntimeId.RId2(35364, (ushort) Number);
                 }
             }
         }

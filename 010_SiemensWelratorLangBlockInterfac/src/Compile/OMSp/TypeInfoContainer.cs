@@ -196,7 +196,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.OMSp
             // Existing children are removed first, so Init always starts from an empty container.
             Clear();
 
-            Automation.OMSPlus.Managed.TypeInfoContainer typeInfoContainer = new Automation.OMSPlus.Managed.TypeInfoContainer();
+            Siemens.Welrator.Lang.BlockInterface.Compile.OMSp.TypeInfoContainer typeInfoContainer = new Siemens.Welrator.Lang.BlockInterface.Compile.OMSp.TypeInfoContainer();
             Error error = typeInfoContainer.SetObject(m_TypeInfoContainer);
             if (error.Failed)
             {

@@ -701,7 +701,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 				return;
 			}
 
-			Debug.Assert(m_StartOffsets.m_VolatileRealmBitSize == 32 || !os.Has(OffsetContext.DB));
+			System.Diagnostics.Debug.Assert(m_StartOffsets.m_VolatileRealmBitSize == 32 || !os.Has(OffsetContext.DB));
 
 			// Retain entries occupy the first m_RetainLineCount sorted positions, and volatile
 			// entries come right after them.

@@ -113,7 +113,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                         RegenerateCommentsExtensionPartsFromIFR(xrs);
                         break;
                     default:
-                        Debug.Assert(false,
+                        System.Diagnostics.Debug.Assert(false,
                             "CommentPartManager.ReadCommentsFromIFR: invalid node name=" + nodeName +
                             "in" + xrs.Value);
                         xrs.Skip();
@@ -142,7 +142,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                         RegenerateSingleComment(m_CommentPartManager, reader, textualEditorEnabled);
                         break;
                     default:
-                        Debug.Assert(false,
+                        System.Diagnostics.Debug.Assert(false,
                             "CommentPartManager.RegenerateCommentsPartsFromIFR: invalid node name=" + nodeName);
                         reader.Skip();
                         break;
@@ -156,7 +156,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             bool textualEditorEnabled)
         {
             var path = new MemberID(reader.ParseStringAttribute("Path"));
-            Debug.Assert(path.IsValid);
+            System.Diagnostics.Debug.Assert(path.IsValid);
 
             foreach (var nodeName in reader.EnumerateSubElements())
             {
@@ -180,7 +180,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                         }
                         break;
                     default:
-                        Debug.Assert(false,
+                        System.Diagnostics.Debug.Assert(false,
                             "CommentPartManager.RegenerateSingleComment: Invalid node name=" + nodeName);
                         reader.Skip();
                         break;

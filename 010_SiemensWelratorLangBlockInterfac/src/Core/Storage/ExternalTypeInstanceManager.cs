@@ -254,7 +254,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         // [Bug 255178] sync logic to handle (know-how protected) PLC library types like System library types
         //   (compare DeleteAttribute:IIC)
         var iec = StorageManager.Declaration.BlockLogicObject as IIECPLObject;
-        iec.PLC.Services.Get<Make.IMakeInternal>().AddDependency(iec.CoreObject, externalType);
+        iec.PLC.Services.Get<Siemens.Welrator.Lang.Make.IMakeInternal>().AddDependency(iec.CoreObject, externalType);
       }
 
       return result;
@@ -410,7 +410,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       if (updateKind.Has(UpdateKind.ExternalRenumbered) || updateKind.Has(UpdateKind.NewVersion) || updateKind.Has(UpdateKind.ExternalModified))
       {
         blockInterface.BlockLogicObject.BuildInfo.SetMakeBody(false);
-        StorageManager.UpdateTimeStamps(BlockLogic.Timestamps.ExternalTypes);
+        StorageManager.UpdateTimeStamps(Siemens.Welrator.PlcLanguages.BlockLogic.Timestamps.ExternalTypes);
         // Property is added on purpose, so that the later HandleNormalUpdate records an external
         // type update even when no other kind remains.
         updateKind |= UpdateKind.Property; // Force signlist update

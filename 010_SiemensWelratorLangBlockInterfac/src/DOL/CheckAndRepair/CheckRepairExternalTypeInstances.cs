@@ -94,7 +94,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
             Common.IInterfaceObjectWrapper interfaceObjectWrapper = ServiceProvider.InterfaceObjectWrapper;
 
             // All replacements and the final timestamp update share one transaction.
-            using (((Declaration.IDeclarationStorage)declaration).Transaction())
+            using (((Siemens.Welrator.Lang.BlockInterface.IDeclarationStorage)declaration).Transaction())
             {
                 foreach (IExternalType externalType in inconsistentExternalTypes)
                 {

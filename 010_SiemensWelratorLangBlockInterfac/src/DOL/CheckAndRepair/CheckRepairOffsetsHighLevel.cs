@@ -387,8 +387,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
 
             switch (decl.BlockType)
             {
-                case TypeSystem.BlockClass.OrganizationBlock:
-                case TypeSystem.BlockClass.ExtensionBlock:
+                case Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.OrganizationBlock:
+                case Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.ExtensionBlock:
                     return;
             }
 
@@ -581,7 +581,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
                         {
                             var member_ML = memoryLayout.Member;
                             // The TCom bounds check is skipped for arrays.
-                            if (member.TypeData.OperandType != TypeSystem.TypeClass.Array)
+                            if (member.TypeData.OperandType != Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Array)
                             {
                                 result &= CheckMemberOffset(member.Name, member_ML.TComOffset + member_ML.TComSize,
                                     blockSizes.TComSize, "TCom");

@@ -190,7 +190,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
                     continue;
                 }
                 uint rid = typeInfo.RID.RID;
-                foreach( var member in typeInfo.GetMembers<Automation.OMSPlus.Managed.IStructureRefBase>() )
+                foreach( var member in typeInfo.GetMembers<Siemens.Welrator.Lang.BlockInterface.IStructureRefBase>() )
                 {
                     uint lid = member.Lid;
                     uint ridOfNestedTypeInfo = member.RidOfNestedTypeInfo;

@@ -296,7 +296,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
          // The default name formatted with 1 is made unique among method blocks by the factory, so
          // the proposal does not clash with an existing block.
-         OldMethodName = m_PLC.Factory.GetUniqueName(string.Format(m_DefaultMethodBlockName, 1), TypeSystem.BlockClass.Method, null);
+         OldMethodName = m_PLC.Factory.GetUniqueName(string.Format(m_DefaultMethodBlockName, 1), Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.Method, null);
          panelName.TextBoxName.Text = OldMethodName;
          // Validates at once so that the error state matches the proposed name before the user
          // types.
@@ -321,10 +321,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       {
          if (m_ActiveButton == iconicButtonMth)
          {
-            return TypeSystem.BlockClass.Method;
+            return Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.Method;
          }
 
-         return TypeSystem.BlockClass.OB;
+         return Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.OB;
       }
 
 

@@ -103,7 +103,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         // This is called before new is executed
         public bool FillNewBlockCommand(ICommand cmdNewBlock)
         {
-            cmdNewBlock.Arguments.Add("Type", TypeSystem.BlockClass.METHOD);
+            cmdNewBlock.Arguments.Add("Type", Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.METHOD);
             cmdNewBlock.Arguments.Add("Number", -1);
             cmdNewBlock.Arguments.Add("Language", ProgrammingLanguage.LAD);
             return true;

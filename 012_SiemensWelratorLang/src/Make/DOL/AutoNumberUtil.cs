@@ -28,22 +28,22 @@ namespace Siemens.Welrator.Lang.Make.DOL
             Lang.Model.Blocks.IGeneralBlockSourceData generalBlockSourceData = coreObject.GetAttributeSet<Lang.Model.Blocks.IGeneralBlockSourceData>();
             switch (generalBlockSourceData.BlockType)
             {
-                case TypeSystem.BlockClass.DataBlock: // always renumber DB on compile
+                case Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.DataBlock: // always renumber DB on compile
                     return true;
 
                 // On classic or old-scope PLCs these blocks never renumber; otherwise evaluation
                 // falls through to the protection checks below.
-                case TypeSystem.BlockClass.DataBlockOrInstanceDataBlock: //only Classic
+                case Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.DataBlockOrInstanceDataBlock: //only Classic
                     if (classicOrOldPlcScope)
                     {
                         return false;
                     }
                     break;
 
-                case TypeSystem.BlockClass.DataBlockUdt: // always renumber UDT on compile
+                case Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.DataBlockUdt: // always renumber UDT on compile
                 // The user's AutoNumber setting is returned directly, so protection never blocks
                 // renumbering for these types.
-                case TypeSystem.BlockClass.OptimizedDataBlock: // Overridable by user. Consistent with StartValuesNeedUpdate, see AttributeEditorDb.StartValuesNeedUpdate  
+                case Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.OptimizedDataBlock: // Overridable by user. Consistent with StartValuesNeedUpdate, see AttributeEditorDb.StartValuesNeedUpdate  
                     return generalBlockSourceData.AutoNumber;
             }
 

@@ -11,19 +11,19 @@ namespace Siemens.Welrator.Lang.Make.DOL
     {
         bool IBlockPatcher.PatchBlock(IBlock block, IMakeContext makeContext, ref IList<IdentCheckResult> identsToCheck)
         {
-            return global::Siemens.Welrator.Lang.Make.Support.BlockPatcher.BlockPatcher.PatchBlock(block, makeContext, ref identsToCheck);
+            return Siemens.Welrator.Lang.Make.DOL.BlockPatcher.PatchBlock(block, makeContext, ref identsToCheck);
         }
 
         Func<bool> IBlockPatcher.TryAdaptInterface(IBlock block, IMakeContext makeContext)
         {
-            return global::Siemens.Welrator.Lang.Make.Support.BlockPatcher.BlockPatcher.TryAdaptInterface(block, makeContext);
+            return Siemens.Welrator.Lang.Make.DOL.BlockPatcher.TryAdaptInterface(block, makeContext);
         }
 
         public bool TryAdaptInterface(IBlock block)
         {
             // Without a make context the adaptation either needs no follow-up step, which counts
             // as success, or returns a step that is run at once and whose result is returned.
-            var postPatch = global::Siemens.Welrator.Lang.Make.Support.BlockPatcher.BlockPatcher.TryAdaptInterface(block, null);
+            var postPatch = Siemens.Welrator.Lang.Make.DOL.BlockPatcher.TryAdaptInterface(block, null);
             if (postPatch == null)
             {
                 return true;

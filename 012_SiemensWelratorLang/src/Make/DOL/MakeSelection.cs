@@ -99,7 +99,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
       // flag.
       this.MakeMode = this.DetermineMakeMode();
 
-      this.m_MakeSelectionFilter = new MakeSelectionFilter( this, Simatic.PlcLanguages.Utilities.Toolbox.Extensions.CoreExtensionFacade.Instance );
+      this.m_MakeSelectionFilter = new MakeSelectionFilter( this, Welrator.PlcLanguages.Utilities.Toolbox.Extensions.CoreExtensionFacade.Instance );
     }
 
     internal MakeSelection( VELVOTROInfo plc, MakeScope scope = MakeScope.System, MakeMode mode = MakeMode.UpdateDependencies | MakeMode.IsConsistentCompile, List<ICoreObject> selection = null )
@@ -126,7 +126,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
 
       this.OriginalSelection = this.SelectedObjects;
 
-      this.m_MakeSelectionFilter = new MakeSelectionFilter( this, Simatic.PlcLanguages.Utilities.Toolbox.Extensions.CoreExtensionFacade.Instance );
+      this.m_MakeSelectionFilter = new MakeSelectionFilter( this, Welrator.PlcLanguages.Utilities.Toolbox.Extensions.CoreExtensionFacade.Instance );
     }
 
     public List<ICoreObject> SelectedObjects { get; }

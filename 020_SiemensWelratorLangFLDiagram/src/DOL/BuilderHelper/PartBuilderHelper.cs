@@ -257,7 +257,7 @@ internal class PartBuilderHelper : SE.IFLDNetUpdatePartBuilderHelper, IFLDPartBu
         // builder and returns false instead.
         if (this.Net == null) // intern, da merkwuerdigerweise Gate den NetBuilder kennt, aber nicht das Net
         {
-            throw new Exceptions.NetException("Part.Net is null");
+            throw new Siemens.Welrator.Lang.FLDiagram.DOL.NetException("Part.Net is null");
         }
 
         // All three flags are passed through unchanged; defaults of true keep existing callers

@@ -30,7 +30,7 @@ internal class PartConnectionBuilderHelper : IFLDNetUpdatePartConnectionBuilderH
     public void AddReferenceAndWireToConnection(WireDirection direction, ElementLayer layer = ElementLayer.Wire | ElementLayer.Reference, IIdent ident = null, int? newReferenceUId = null, int? newWireUId = null)
     {
         // A connection may hold only one wire; an existing link must be removed first.
-        if (this.Connection.Wire != null) throw new Exceptions.NetException("Connection.Wire is not null; " +
+        if (this.Connection.Wire != null) throw new Siemens.Welrator.Lang.FLDiagram.DOL.NetException("Connection.Wire is not null; " +
                 "this means this connection is already connected, remove the existing connection first");
 
         var newRef = this.NetBuilder.CreateReference(newReferenceUId);

@@ -38,7 +38,7 @@ internal class ReferenceBuilderHelper : SE.IFLDNetUpdateReferenceBuilderHelper, 
         // Throwing counterpart of TryDelete; a reference without a net cannot be removed.
         if (this.Net == null) // ehemals intern, da merkwuerdigerweise Gate die NetBuilder kennt, aber nicht das Net
         {
-            throw new Exceptions.NetException("Reference.Net is null");
+            throw new Siemens.Welrator.Lang.FLDiagram.DOL.NetException("Reference.Net is null");
         }
 
         this.NetBuilder.Delete(this.Reference, deleteIdentXRef, unconnect);

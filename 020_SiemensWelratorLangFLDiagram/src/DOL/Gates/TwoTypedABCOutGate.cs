@@ -57,7 +57,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
                                                                                     IFLDPlusFragment frag)
         {
             // The statement's condition is taken from the EN pin.
-            PlusGenerator.PlusGenerator.SetCondFromPin(con, st, FLD.PinNames.EN, frag);
+            PlusGenerator.PlusGenerator.SetCondFromPin(con, st, Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.EN, frag);
             // ENO stays enabled unless the part explicitly disables it.
             st.Eno = !con.Part.DisableENO;
         }

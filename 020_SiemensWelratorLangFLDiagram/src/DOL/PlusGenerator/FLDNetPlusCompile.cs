@@ -1031,7 +1031,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                     priorPartConnection = part.FirstConnection(type);
                     break;
                 default:
-                    Debug.Assert(false, "index out of bounds");
+                    System.Diagnostics.Debug.Assert(false, "index out of bounds");
                     break;
             }
 

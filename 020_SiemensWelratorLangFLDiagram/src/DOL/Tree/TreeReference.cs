@@ -426,15 +426,15 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree
       if (this.Operand is ISimpleAccess)
       {
         ISimpleAccess access = this.Operand as ISimpleAccess;
-        isLBit = access.Range == OperandRange.IsBit && access.Type.TypeClass == Simatic.Lang.Types.DOLExternal.TypeSystem.TypeClass.Bool;
+        isLBit = access.Range == OperandRange.IsBit && access.Type.TypeClass == Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Bool;
       }
 
       if (this.Operand is IInterfaceAccess)
       {
         IInterfaceAccess access = this.Operand as IInterfaceAccess;
         isLBit = access.AccessObjects == null
-          && this.Net.Dependency.IdentInfo.TopSection(access) == Simatic.Lang.BlockInterface.DOLExternal.Section.BlockInterfaceInOut
-          && access.Type.TypeClass == Simatic.Lang.Types.DOLExternal.TypeSystem.TypeClass.Bool;
+          && this.Net.Dependency.IdentInfo.TopSection(access) == Welrator.Lang.BlockInterface.DOLExternal.Section.BlockInterfaceInOut
+          && access.Type.TypeClass == Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Bool;
       }
 
       return isLBit;

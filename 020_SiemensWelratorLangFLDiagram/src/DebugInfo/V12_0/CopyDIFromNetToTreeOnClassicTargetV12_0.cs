@@ -831,7 +831,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0
                     if (diFLD.IsValid && diFLD.GetLookAtPointStatus() != null)
                     {
                         if (diFLD.GetLookAtPointStatus().SAC >= 0)
-                            node.AwlStatements.AddSAC(Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.StatementsVectorType.Part, diFLD.GetLookAtPointStatus().SAC);
+                            node.AwlStatements.AddSAC(Siemens.Welrator.Lang.FLDiagram.DebugInfo.StatementsVectorType.Part, diFLD.GetLookAtPointStatus().SAC);
                     }
                     node.Visited = true;
                     node = node.Parent;

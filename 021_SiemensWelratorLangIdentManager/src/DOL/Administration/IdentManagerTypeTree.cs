@@ -32,11 +32,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
             AddNode(typeof(IdentBl.Ident), typeof(IdentBl.NativeAreaAccess), typeof(INativeAreaAccess));
 
             AddNode(typeof(IdentBl.Operand), typeof(IdentBl.TypeOperand), typeof(ExternalIdent.ITypeOperand));
-            AddNode(typeof(IdentBl.Operand), typeof(IdentBl.Expression), typeof(ExternalIdent.IExpression));
+            AddNode(typeof(IdentBl.Operand), typeof(Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident.Expression), typeof(ExternalIdent.IExpression));
             AddNode(typeof(IdentBl.Operand), typeof(IdentBl.Constant), typeof(ExternalIdent.IConstant));
             AddNode(typeof(IdentBl.Operand), typeof(IdentBl.Storage), typeof(ExternalIdent.IStorage));
             AddNode(typeof(IdentBl.Operand), typeof(IdentBl.ThisBlock), typeof(ExternalIdent.IThisBlock));
-            AddNode(typeof(IdentBl.Operand), typeof(IdentBl.DirectType), typeof(IDirectType));
+            AddNode(typeof(IdentBl.Operand), typeof(Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident.DirectType), typeof(IDirectType));
             AddNode(typeof(IdentBl.Operand), typeof(IdentBl.ReferenceOperand), typeof(IReferenceOperand));
             AddNode(typeof(IdentBl.Operand), typeof(IdentBl.NamedValueTypeIdent), typeof(ExternalIdent.INamedValueTypeIdent));
 

@@ -520,7 +520,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 					attribute = reader["Usage"];
 					if (attribute != null)
 					{
-						CrossRefAccessKind crossRefAccessKind = (CrossRefAccessKind)Enum.Parse(typeof(CrossRefAccessKind), attribute);
+						CrossRefAccessKind crossRefAccessKind = (CrossRefAccessKind)System.Enum.Parse(typeof(CrossRefAccessKind), attribute);
 						item.AccessKind = crossRefAccessKind;
 					}
 

@@ -801,7 +801,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
                     Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass blockClass;
                     // An unknown name leaves blockClass at its default value, which is then
                     // written.
-                    Enum.TryParse<Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass>(range, true, out blockClass);
+                    System.Enum.TryParse<Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass>(range, true, out blockClass);
                     range = blockClass.ToString();
                     break;
             }

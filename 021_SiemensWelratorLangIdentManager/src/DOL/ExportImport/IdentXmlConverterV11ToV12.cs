@@ -115,7 +115,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 
             // Missing or empty attributes keep their defaults: Undef type, null name, RId 0.
             if (string.IsNullOrEmpty(ssAccessReader["Type"]) == false)
-                typeOfWelratorStorage = (TypeClass)Enum.Parse(typeof(TypeClass), ssAccessReader["Type"]);
+                typeOfWelratorStorage = (TypeClass)System.Enum.Parse(typeof(TypeClass), ssAccessReader["Type"]);
             if (string.IsNullOrEmpty(ssAccessReader["TypeName"]) == false)
                 typeNameOfWelratorStorage = ssAccessReader["TypeName"];
             if (string.IsNullOrEmpty(ssAccessReader["RId"]) == false)
@@ -127,7 +127,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
                 ssAccessReaderData.AbsOffset = uint.Parse(ssAccessReader["AbsOffset"]);
 
             if (string.IsNullOrEmpty(ssAccessReader["AccessModifier"]) == false)
-                ssAccessReaderData.AccessModifier = (AccessModifier)Enum.Parse(typeof(AccessModifier), ssAccessReader["AccessModifier"]);
+                ssAccessReaderData.AccessModifier = (AccessModifier)System.Enum.Parse(typeof(AccessModifier), ssAccessReader["AccessModifier"]);
 
             bool accessObjectFound = false;
 
@@ -151,7 +151,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
                     // the outer element.
                     ssAccessReaderData.AbsOffset = uint.Parse(ssAccessReader["AbsOffset"]);
 
-                    TypeClass typeFromXml = (TypeClass)Enum.Parse(typeof(TypeClass), ssAccessReader["Type"]);
+                    TypeClass typeFromXml = (TypeClass)System.Enum.Parse(typeof(TypeClass), ssAccessReader["Type"]);
                     ssAccessReaderData.ImType = ImTypeFactory.CreateImTypeFromOperandType(typeFromXml);
 
                     // access object found, so write it out and we are done.

@@ -18,7 +18,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
             {
                 return FormatFlags.NoFlag;
             }
-            return (FormatFlags)Enum.Parse(typeof(FormatFlags), formatFlagsString);
+            return (FormatFlags)System.Enum.Parse(typeof(FormatFlags), formatFlagsString);
         }
 
         internal static SimpleAccessModifier SimpleAccessModifierFromXmlValue(string samValue)

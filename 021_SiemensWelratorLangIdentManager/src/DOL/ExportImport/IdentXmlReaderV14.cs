@@ -179,7 +179,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
             TypeClass constantType;
             // A missing or unknown Type leaves constantType at default(TypeClass); TryParse does
             // not throw here.
-            Enum.TryParse(reader["Type"], true, out constantType);
+            System.Enum.TryParse(reader["Type"], true, out constantType);
             var constantFormat = GeneralIdentManagerXml.ParseFormat(reader["Format"]);
             var formatFlags = IdentXmlReaderUtils.ReadFormatFlags(reader["FormatFlags"]);
             var initInfo = parseConstants.CreateInitInfo();
@@ -499,7 +499,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 
         SimpleAccessXmlType ReadSimpleAccessData(XmlReader reader, SimpleAccessXmlType simpleAccessData)
         {
-            simpleAccessData.Range = (OperandRange)Enum.Parse(typeof(OperandRange), reader["Range"]);
+            simpleAccessData.Range = (OperandRange)System.Enum.Parse(typeof(OperandRange), reader["Range"]);
             var simpleAccessModifierString = reader["SimpleAccessModifier"];
             // A missing or empty modifier counts as BitAccess, the same as the literal value in
             // any case.
@@ -543,7 +543,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 
             if(!String.IsNullOrEmpty(reader["AccessedArea"]))
             {
-                globalAccessData.AccessedArea = (ParameterArea)Enum.Parse(typeof(ParameterArea), reader["AccessedArea"], true);
+                globalAccessData.AccessedArea = (ParameterArea)System.Enum.Parse(typeof(ParameterArea), reader["AccessedArea"], true);
             }
             
             ReadWelratorStorageData(reader, globalAccessData);
@@ -563,7 +563,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
             uint rId = 0;
             if (!String.IsNullOrEmpty(reader["Type"]))
             {
-                type = (TypeClass)Enum.Parse(typeof(TypeClass), reader["Type"]);
+                type = (TypeClass)System.Enum.Parse(typeof(TypeClass), reader["Type"]);
             }
 
             if (!String.IsNullOrEmpty(reader["TypeName"]))
@@ -587,7 +587,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 
             if (!String.IsNullOrEmpty(reader["AccessModifier"]))
             {
-                welratorStorageData.AccessModifier = (AccessModifier)Enum.Parse(typeof(AccessModifier), reader["AccessModifier"]);
+                welratorStorageData.AccessModifier = (AccessModifier)System.Enum.Parse(typeof(AccessModifier), reader["AccessModifier"]);
             }
             
             welratorStorageData.AccessObjects = ReadAccessObjects(reader);
@@ -638,7 +638,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 			{
 				DerefFlags derefFlags = 0;
 				// An unparsable DerefFlags value is ignored and the value stays 0.
-				if(Enum.TryParse(derefFlagsString, true, out derefFlags))
+				if(System.Enum.TryParse(derefFlagsString, true, out derefFlags))
 				{
 					accessObject.DerefFlagsValue = derefFlags;
 				}
@@ -796,7 +796,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 
 			if (!String.IsNullOrEmpty(reader["BlockType"]))
 			{
-				typeOperandXmlType.BlockType = (BlockClass)Enum.Parse(typeof(BlockClass), reader["BlockType"]);
+				typeOperandXmlType.BlockType = (BlockClass)System.Enum.Parse(typeof(BlockClass), reader["BlockType"]);
 			}
 
             TypeClass type = TypeClass.UNDEFINED;
@@ -806,8 +806,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 			{
 				// The attribute is parsed twice: once for the stored Type field and once for the
 				// local value used to build ImType.
-				typeOperandXmlType.Type = (TypeClass) Enum.Parse(typeof (TypeClass), reader["Type"]);
-				type = (TypeClass)Enum.Parse(typeof(TypeClass), reader["Type"]);
+				typeOperandXmlType.Type = (TypeClass) System.Enum.Parse(typeof (TypeClass), reader["Type"]);
+				type = (TypeClass)System.Enum.Parse(typeof(TypeClass), reader["Type"]);
 			}
 
 			if (!String.IsNullOrEmpty(reader["TypeName"]))
@@ -917,7 +917,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 			};
 
 			BlockClass blockclass;
-			if (Enum.TryParse(reader["BlockType"], true, out blockclass))
+			if (System.Enum.TryParse(reader["BlockType"], true, out blockclass))
 			{
 				instructionData.BlockType = blockclass;
 			}
@@ -947,7 +947,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 			string typeString = reader["Type"];
 			type = (String.IsNullOrEmpty(typeString))
 							? undefImType.TypeClass
-							: (TypeClass)Enum.Parse(typeof(TypeClass), typeString);
+							: (TypeClass)System.Enum.Parse(typeof(TypeClass), typeString);
 
 			typeString = reader["TypeName"];
 			typeName = (String.IsNullOrEmpty(typeString)) ? undefImType.Name : typeString;
@@ -970,7 +970,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 			};
 
 			BlockClass blockType;
-			if (Enum.TryParse(reader["BlockType"], true, out blockType))
+			if (System.Enum.TryParse(reader["BlockType"], true, out blockType))
 			{
 				paramInfo.BlockType = blockType;
 			}
@@ -1011,15 +1011,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 		{
 			var param = new ParameterXmlType();
 			param.Name = XmlConvert.DecodeName(reader["Name"]);
-			param.Section = (Section)Enum.Parse(typeof(Section), reader["Section"]);
+			param.Section = (Section)System.Enum.Parse(typeof(Section), reader["Section"]);
 			if(!String.IsNullOrEmpty(reader["Area"]))
 			{
-				param.Area = (ParameterArea)Enum.Parse(typeof(ParameterArea), reader["Area"], true);
+				param.Area = (ParameterArea)System.Enum.Parse(typeof(ParameterArea), reader["Area"], true);
 			}
 
-			var paramType = (TypeClass)Enum.Parse(typeof(TypeClass), reader["Type"]);
+			var paramType = (TypeClass)System.Enum.Parse(typeof(TypeClass), reader["Type"]);
 			param.ImType = ImTypeFactory.CreateImTypeFromOperandType(paramType);
-			param.InterfaceFlags = (InterfaceFlags)Enum.Parse(typeof(InterfaceFlags), reader["InterfaceFlags"]);
+			param.InterfaceFlags = (InterfaceFlags)System.Enum.Parse(typeof(InterfaceFlags), reader["InterfaceFlags"]);
 
 			return param;
 		}
@@ -1027,7 +1027,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 		protected void ReadIdentAttributes(IdentXmlType identData, XmlReader reader)
 		{
 			identData.Name = XmlConvert.DecodeName(reader["Name"]);
-			identData.Scope = (OperandScope)Enum.Parse(typeof(OperandScope), reader["Scope"]);
+			identData.Scope = (OperandScope)System.Enum.Parse(typeof(OperandScope), reader["Scope"]);
 
 		    int refId;
 		    // A missing or non-numeric RefId becomes 0.
@@ -1041,7 +1041,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 		    // A missing IdentState means Actual.
 		    identData.IdentState = String.IsNullOrEmpty(identState)
 		                               ? IdentStates.Actual
-		                               : (IdentStates) Enum.Parse(typeof (IdentStates), identState);
+		                               : (IdentStates) System.Enum.Parse(typeof (IdentStates), identState);
 
 		    var failsafeString = reader["FailSafe"];
 		    // A missing FailSafe means false; any value other than true or false throws

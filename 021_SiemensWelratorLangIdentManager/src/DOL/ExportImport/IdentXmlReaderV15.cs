@@ -152,7 +152,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
         internal static IInitInfo GetInitInfofromXml(XmlReader reader, IParseConstants parseConstants)
             {
             TypeClass tc;
-            Enum.TryParse(reader[IdentXmlConstants.Typeattr], true, out tc);
+            System.Enum.TryParse(reader[IdentXmlConstants.Typeattr], true, out tc);
             Format format = GeneralIdentManagerXml.ParseFormat(reader[IdentXmlConstants.Formatattr]);
             FormatFlags formatFlags = IdentXmlReaderUtils.ReadFormatFlags(reader[IdentXmlConstants.FormatFlagsattr]);
 
@@ -440,14 +440,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
             {
             // Range is required. Enum.Parse throws on a missing value or on a name it does not
             // know.
-            simpleAccessData.Range = (OperandRange)Enum.Parse(typeof(OperandRange), reader[IdentXmlConstants.Rangeattr]);
+            simpleAccessData.Range = (OperandRange)System.Enum.Parse(typeof(OperandRange), reader[IdentXmlConstants.Rangeattr]);
             string simpleAccessModifierAttrVal = reader[IdentXmlConstants.SimpleAccessModifierattr];
             // An empty modifier or "BitAccess", in any letter case, maps to None. Any other value
             // must be an exact enum name.
             simpleAccessData.SimpleAccessModifier = string.IsNullOrEmpty(simpleAccessModifierAttrVal) ||
                     simpleAccessModifierAttrVal.Equals("BitAccess", StringComparison.InvariantCultureIgnoreCase)
                 ? SimpleAccessModifier.None
-                : (SimpleAccessModifier)Enum.Parse(typeof(SimpleAccessModifier), simpleAccessModifierAttrVal);
+                : (SimpleAccessModifier)System.Enum.Parse(typeof(SimpleAccessModifier), simpleAccessModifierAttrVal);
             this.ReadSimaticStorageData(reader, simpleAccessData);
             simpleAccessData.ImType = GetImType(reader);
             return simpleAccessData;
@@ -485,7 +485,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
                 }
             if (!string.IsNullOrEmpty(reader[IdentXmlConstants.AccessedAreaattr]))
                 {
-                globalAccessData.AccessedArea = (ParameterArea)Enum.Parse(typeof(ParameterArea), reader[IdentXmlConstants.AccessedAreaattr]);
+                globalAccessData.AccessedArea = (ParameterArea)System.Enum.Parse(typeof(ParameterArea), reader[IdentXmlConstants.AccessedAreaattr]);
                 }
             this.ReadSimaticStorageData(reader, globalAccessData);
             globalAccessData.ImType = GetImType(reader);
@@ -506,7 +506,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
                 }
             if (!string.IsNullOrEmpty(reader[IdentXmlConstants.AccessModifierattr]))
                 {
-                simaticStorageData.AccessModifier = (AccessModifier)Enum.Parse(typeof(AccessModifier), reader[IdentXmlConstants.AccessModifierattr]);
+                simaticStorageData.AccessModifier = (AccessModifier)System.Enum.Parse(typeof(AccessModifier), reader[IdentXmlConstants.AccessModifierattr]);
                 }
             // This consumes child elements up to TypeData, so it has to run before GetImType,
             // which expects the reader to be on TypeData or just before it.
@@ -561,7 +561,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
             accessObject.Name = XmlConvert.DecodeName(reader[IdentXmlConstants.Name]);
             accessObject.DerefFlagsValue = DerefFlags.None;
             DerefFlags derefFlags;
-            if (Enum.TryParse(reader[IdentXmlConstants.DerefFlags], true, out derefFlags))
+            if (System.Enum.TryParse(reader[IdentXmlConstants.DerefFlags], true, out derefFlags))
                 {
                 accessObject.DerefFlagsValue = derefFlags;
                 }
@@ -783,7 +783,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
             typeOperandXmlType.BlockNumber = int.Parse(reader[IdentXmlConstants.BlockNumberattr]);
             if (!string.IsNullOrEmpty(reader[IdentXmlConstants.BlockTypeattr]))
                 {
-                typeOperandXmlType.BlockType = (BlockClass)Enum.Parse(typeof(BlockClass), reader[IdentXmlConstants.BlockTypeattr]);
+                typeOperandXmlType.BlockType = (BlockClass)System.Enum.Parse(typeof(BlockClass), reader[IdentXmlConstants.BlockTypeattr]);
                 }
             if (!string.IsNullOrEmpty(reader[IdentXmlConstants.TrackingGuid]))
                 {
@@ -946,7 +946,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
                 OriginPartName = reader[IdentXmlConstants.MigrationOrigPartName]
             };
             BlockClass blockClass;
-            if (Enum.TryParse(reader[IdentXmlConstants.BlockTypeattr], true, out blockClass))
+            if (System.Enum.TryParse(reader[IdentXmlConstants.BlockTypeattr], true, out blockClass))
                 {
                 migrationInstrXmlType.BlockType = blockClass;
                 }
@@ -986,7 +986,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
                         CreationId = 0
                     };
             BlockClass blockClass;
-            if (Enum.TryParse(reader[IdentXmlConstants.BlockTypeattr], true, out blockClass))
+            if (System.Enum.TryParse(reader[IdentXmlConstants.BlockTypeattr], true, out blockClass))
                 {
                 biInfo.BlockType = blockClass;
                 }
@@ -1023,13 +1023,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
             ParameterXmlType parameterXmlType = new ParameterXmlType
             {
                 Name = XmlConvert.DecodeName(reader[IdentXmlConstants.Name]),
-                Section = (Section)Enum.Parse(typeof(Section), reader[IdentXmlConstants.Section])
+                Section = (Section)System.Enum.Parse(typeof(Section), reader[IdentXmlConstants.Section])
             };
             if (!string.IsNullOrEmpty(reader[IdentXmlConstants.Area]))
                 {
-                parameterXmlType.Area = (ParameterArea)Enum.Parse(typeof(ParameterArea), reader[IdentXmlConstants.Area]);
+                parameterXmlType.Area = (ParameterArea)System.Enum.Parse(typeof(ParameterArea), reader[IdentXmlConstants.Area]);
                 }
-            parameterXmlType.InterfaceFlags = (InterfaceFlags)Enum.Parse(typeof(InterfaceFlags), reader[IdentXmlConstants.InterfaceFlags]);
+            parameterXmlType.InterfaceFlags = (InterfaceFlags)System.Enum.Parse(typeof(InterfaceFlags), reader[IdentXmlConstants.InterfaceFlags]);
             parameterXmlType.ImType = GetImType(reader);
             return parameterXmlType;
             }
@@ -1042,7 +1042,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
         protected void ReadIdentAttributes(IdentXmlType identData, XmlReader reader)
             {
             identData.Name = XmlConvert.DecodeName(reader[IdentXmlConstants.Name]);
-            identData.Scope = (OperandScope)Enum.Parse(typeof(OperandScope), reader[IdentXmlConstants.Scopeattr]);
+            identData.Scope = (OperandScope)System.Enum.Parse(typeof(OperandScope), reader[IdentXmlConstants.Scopeattr]);
             int id;
             // A missing or non-numeric RefId gives 0.
             int.TryParse(reader[IdentXmlConstants.Refid], out id);
@@ -1052,7 +1052,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
             identData.Version = new Version(reader[IdentXmlConstants.VersionAttr] ?? "0.0.0");
             string identStateString = reader[IdentXmlConstants.IdentStateAttr];
             // An empty IdentState maps to None.
-            identData.IdentState = string.IsNullOrEmpty(identStateString) ? IdentStates.None : (IdentStates)Enum.Parse(typeof(IdentStates), identStateString);
+            identData.IdentState = string.IsNullOrEmpty(identStateString) ? IdentStates.None : (IdentStates)System.Enum.Parse(typeof(IdentStates), identStateString);
             string failsafestring = reader[IdentXmlConstants.FailSafe];
             // Failsafe is false when the attribute is absent. Otherwise Convert.ToBoolean accepts
             // only "True" or "False" in any letter case and throws on other text.

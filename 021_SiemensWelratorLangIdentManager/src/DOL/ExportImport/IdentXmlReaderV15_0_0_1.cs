@@ -166,7 +166,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
         {
             // Matching ignores case. An unknown or missing Type leaves the default TypeClass,
             // which falls into the binary branch below.
-            Enum.TryParse(reader["Type"], true, out TypeClass dataType);
+            System.Enum.TryParse(reader["Type"], true, out TypeClass dataType);
             var constantFormat = GeneralIdentManagerXml.ParseFormat(reader["Format"]);
             FormatFlags constantFormatFlags = 0;
             string formatFlags = reader["FormatFlags"];
@@ -533,7 +533,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 
         private SimpleAccessXmlType ReadSimpleAccessData(XmlReader reader, SimpleAccessXmlType simpleAccessData)
         {
-            simpleAccessData.Range = (OperandRange)Enum.Parse(typeof(OperandRange), reader["Range"]);
+            simpleAccessData.Range = (OperandRange)System.Enum.Parse(typeof(OperandRange), reader["Range"]);
 
             string simpleAccessModifier = reader["SimpleAccessModifier"];
             // A missing value, or "BitAccess" in any case, gives BitAccess. Every other value goes
@@ -592,7 +592,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
     
             if (!string.IsNullOrEmpty(reader["AccessedArea"]))
             {
-                globalAccessData.AccessedArea = (ParameterArea)Enum.Parse(typeof(ParameterArea), reader["AccessedArea"], true);
+                globalAccessData.AccessedArea = (ParameterArea)System.Enum.Parse(typeof(ParameterArea), reader["AccessedArea"], true);
             }
 
             globalAccessData.ImType = this.CreateImTypeFromXml(reader);
@@ -619,7 +619,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 
             if (!string.IsNullOrEmpty(reader["AccessModifier"]))
             {
-                welratorStorageData.AccessModifier = (AccessModifier)Enum.Parse(typeof(AccessModifier), reader["AccessModifier"]);
+                welratorStorageData.AccessModifier = (AccessModifier)System.Enum.Parse(typeof(AccessModifier), reader["AccessModifier"]);
             }
             
             welratorStorageData.AccessObjects = ReadAccessObjects(reader);
@@ -681,7 +681,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
             accessObject.DerefFlagsValue = DerefFlags.None;
 
             // A missing or unknown DerefFlags value keeps DerefFlags.None.
-            if (Enum.TryParse(reader["DerefFlags"], true, out DerefFlags derefFlagsValue))
+            if (System.Enum.TryParse(reader["DerefFlags"], true, out DerefFlags derefFlagsValue))
             {
                 accessObject.DerefFlagsValue = derefFlagsValue;
             }
@@ -877,7 +877,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 
             if (!string.IsNullOrEmpty(reader["BlockType"]))
             {
-                typeOperandXmlType.BlockType = (BlockClass)Enum.Parse(typeof(BlockClass), reader["BlockType"]);
+                typeOperandXmlType.BlockType = (BlockClass)System.Enum.Parse(typeof(BlockClass), reader["BlockType"]);
             }
 
             // optional: TrackingGuid
@@ -1050,7 +1050,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
                 OriginPartName = reader["MigrationOrigPartName"]
             };
 
-            if (Enum.TryParse(reader["BlockType"], true, out BlockClass OriginBlockClass))
+            if (System.Enum.TryParse(reader["BlockType"], true, out BlockClass OriginBlockClass))
             {
                 migrationInstructionXmlType.BlockType = OriginBlockClass;
             }
@@ -1087,7 +1087,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
                 CreationId = 0
             };
 
-            if (Enum.TryParse(reader["BlockType"], true, out BlockClass blockClass))
+            if (System.Enum.TryParse(reader["BlockType"], true, out BlockClass blockClass))
             {
                 blockInterfaceInfoXmlType.BlockType = blockClass;
             }
@@ -1135,13 +1135,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
             parameterXmlType.Name = XmlConvert.DecodeName(reader["Name"]);
             // Section is required. A missing Area gives StackInOut, and missing InterfaceFlags
             // give Content.
-            parameterXmlType.Section = (Section)Enum.Parse(typeof(Section), reader["Section"]);
+            parameterXmlType.Section = (Section)System.Enum.Parse(typeof(Section), reader["Section"]);
             parameterXmlType.Area = !string.IsNullOrEmpty(reader["Area"])
-                                        ? (ParameterArea)Enum.Parse(typeof(ParameterArea), reader["Area"])
+                                        ? (ParameterArea)System.Enum.Parse(typeof(ParameterArea), reader["Area"])
                                         : ParameterArea.StackInOut;
             string interfaceFlags = reader["InterfaceFlags"];
             parameterXmlType.InterfaceFlags = !string.IsNullOrEmpty(interfaceFlags)
-                                                  ? (InterfaceFlags)Enum.Parse(typeof(InterfaceFlags), interfaceFlags)
+                                                  ? (InterfaceFlags)System.Enum.Parse(typeof(InterfaceFlags), interfaceFlags)
                                                   : Siemens.Welrator.Lang.BlockInterface.DOLExternal.InterfaceFlags.Content;
             parameterXmlType.ImType = this.CreateImTypeFromXml(reader);
             return parameterXmlType;
@@ -1152,7 +1152,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
             identData.Name = XmlConvert.DecodeName(reader["Name"]);
             // Scope is required, and Enum.Parse throws when it is missing or unknown. The match is
             // case-sensitive.
-            identData.Scope = (OperandScope)Enum.Parse(typeof(OperandScope), reader["Scope"]);
+            identData.Scope = (OperandScope)System.Enum.Parse(typeof(OperandScope), reader["Scope"]);
 
             // A missing or non-numeric RefId gives 0.
             int.TryParse(reader["RefId"], out int refId);
@@ -1166,7 +1166,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
             // A missing IdentState gives Normal.
             identData.IdentState = string.IsNullOrEmpty(identState)
                 ? IdentStates.Normal
-                : (IdentStates)Enum.Parse(typeof(IdentStates), identState);
+                : (IdentStates)System.Enum.Parse(typeof(IdentStates), identState);
 
             string failsafe = reader["FailSafe"];
             // A missing FailSafe gives false. A value that is present must be "true" or "false",
@@ -1179,7 +1179,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
             NamedValueTypeXmlType namedValueTypeXmlType = new NamedValueTypeXmlType();
             // Type is required for a named value type. Matching ignores case, and a failure throws
             // IdentManagerException.
-            if (!Enum.TryParse(reader["Type"], true, out TypeClass typeClass))
+            if (!System.Enum.TryParse(reader["Type"], true, out TypeClass typeClass))
             {
                 throw new IdentManagerException("Parsing NamedValueType failed");
             }
@@ -1191,7 +1191,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
             if (!string.IsNullOrEmpty(accessQualifier))
             {
                 namedValueTypeXmlType.AccessQualifier =
-                    (UnitElementAccess)Enum.Parse(typeof(UnitElementAccess), accessQualifier);
+                    (UnitElementAccess)System.Enum.Parse(typeof(UnitElementAccess), accessQualifier);
             }
 
             // ReadSubtree limits the search for DefaultValue to this NamedValueType element, so it

@@ -51,7 +51,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
         // text must name a TypeOfSymbolInformation member or Enum.Parse throws.
         return symbolInfoString.IsNullOrEmpty()
           ? TypeOfSymbolInformation.NoSymbolInformation
-          : (TypeOfSymbolInformation) Enum.Parse(typeof(TypeOfSymbolInformation), symbolInfoString);
+          : (TypeOfSymbolInformation) System.Enum.Parse(typeof(TypeOfSymbolInformation), symbolInfoString);
       }
     }
 
@@ -95,12 +95,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
       return new LibParameter
       {
         Name = XmlConvert.DecodeName(reader["Name"]),
-        Section = (Section)Enum.Parse(typeof(Section), reader["Section"]),
+        Section = (Section)System.Enum.Parse(typeof(Section), reader["Section"]),
         Type = parameterType.TypeClass,
         TypeName = parameterType.Name,
         TemplateReference = reader["TemplateReference"],
         Cardinality = reader["TemplateCardinality"],
-        Flags = (InterfaceFlags)Enum.Parse(typeof(InterfaceFlags), reader["InterfaceFlags"]),
+        Flags = (InterfaceFlags)System.Enum.Parse(typeof(InterfaceFlags), reader["InterfaceFlags"]),
         UICommentId = -1,
         UsedPayLoadBool = new ArrayOfPayLoadBool(),
         UsedPayLoadInt = new ArrayOfPayLoadInt(),
@@ -111,7 +111,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 
     private ISplSwType GetOperandSoftwareType(XmlReader reader)
     {
-      TypeClass parameterTypeClass = (TypeClass)Enum.Parse(typeof(TypeClass), reader["Type"]);
+      TypeClass parameterTypeClass = (TypeClass)System.Enum.Parse(typeof(TypeClass), reader["Type"]);
       return TypeSystemUtilities.ToOperandSoftwareType(parameterTypeClass, false);
     }
 
@@ -146,8 +146,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
         Max = int.Parse(reader["Max"]),
         Min = int.Parse(reader["Min"]),
         Name = reader["Name"],
-        Pos = (TemplatePos)Enum.Parse(typeof(TemplatePos), reader["Pos"], true),
-        Type = (TemplateType)Enum.Parse(typeof(TemplateType), reader["Type"], true),
+        Pos = (TemplatePos)System.Enum.Parse(typeof(TemplatePos), reader["Pos"], true),
+        Type = (TemplateType)System.Enum.Parse(typeof(TemplateType), reader["Type"], true),
         Visible = bool.Parse(reader["Visible"])
       };
     }

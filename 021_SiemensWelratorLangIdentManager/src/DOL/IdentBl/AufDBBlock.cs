@@ -74,7 +74,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             IIECPLObject iECPLObject = Siemens.Welrator.PlcLanguages.BlockLogic.IecplUtilities.GetIECPLObject(dbSourceBlock);
             // A source block that is derived from another object, or that is not an FB, SFB or
             // TEC, gives no type reference, and DataTypeReference is then null.
-            if (iECPLObject != null && (iECPLObject.Blocktype == TypeSystem.BlockClass.FB || iECPLObject.Blocktype == TypeSystem.BlockClass.SFB || iECPLObject.Blocktype == TypeSystem.BlockClass.TEC) && dbSourceBlock.GetLinkedObject(SWObjectData.IsDerivedFrom) == null)
+            if (iECPLObject != null && (iECPLObject.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FB || iECPLObject.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.SFB || iECPLObject.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.TEC) && dbSourceBlock.GetLinkedObject(SWObjectData.IsDerivedFrom) == null)
             {
                 return IdentManagerInternalHelper.FindBlockInCache(BaseIdentManagerPrivate, dbSourceBlock, isCallerBlock: false) as ITypeOperand;
             }

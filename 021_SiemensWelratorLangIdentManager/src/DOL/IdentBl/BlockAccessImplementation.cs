@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
       DOLExternal.Ident.HasIndex hasIndex;
       // The returned state is tested only for OffsetInvalid and then discarded.
       // StorageIdent.TempIdentState is not updated by this call.
-      if ((Utilities.IdentManagerInternalHelper.CalculateOffsets(this.StorageIdent.BaseIdentManagerPrivate,
+      if ((Siemens.Welrator.Lang.IdentManager.DOL.Utilities.IdentManagerInternalHelper.CalculateOffsets(this.StorageIdent.BaseIdentManagerPrivate,
                                                                  member,
                                                                  DOLInternal.Utilities.IdentManagerStaticHelper.
                                                                    AccessObjects2PathElements(this.StorageIdent.AccessObjects),
@@ -58,7 +58,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
       // Only accesses without an explicit access modifier take their size from the member. With a
       // modifier the bit size stays as it is.
       if (this.StorageIdent.AccessModifier == AccessModifiers.None)
-        this.StorageIdent.BitSize = Utilities.IdentManagerInternalHelper.GetBitSizeFromMember(member, this.StorageIdent.AccessedArea);
+        this.StorageIdent.BitSize = Siemens.Welrator.Lang.IdentManager.DOL.Utilities.IdentManagerInternalHelper.GetBitSizeFromMember(member, this.StorageIdent.AccessedArea);
 
 
       return true;
@@ -327,7 +327,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
       // Here the state is IdentState, not TempIdentState. A committed missing interface, or a link
       // to another block, marks the type operand as modified even if the temporary state no longer
       // shows it.
-      if (!((Simatic.Lang.IdentManager.DOL.IdentBl.Interfaces.ITypeOperandPrivate)typeOperand).IsStillLinkedToTheSameBlock || ((typeOperand.IdentState & DOLExternal.Ident.IdentStates.InterfaceDoesNotExists) ==
+      if (!((Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces.ITypeOperandPrivate)typeOperand).IsStillLinkedToTheSameBlock || ((typeOperand.IdentState & DOLExternal.Ident.IdentStates.InterfaceDoesNotExists) ==
                                                                                 DOLExternal.Ident.IdentStates.InterfaceDoesNotExists))
       {
         this.StorageIdent.IdentModifiedState |= DOLExternal.Workflow.IdentModified.TypeOperand;
@@ -350,7 +350,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 
       // A mismatch in symbolic-only state between block and access is only flagged here.
       // AdaptIdent does the toggle later.
-      if (this.StorageIdent.IsSymbolicOnly != Utilities.IdentManagerInternalHelper.IsSymbolicOnlyBlock(((TypeOperand) typeOperand).GetBlock()))
+      if (this.StorageIdent.IsSymbolicOnly != Siemens.Welrator.Lang.IdentManager.DOL.Utilities.IdentManagerInternalHelper.IsSymbolicOnlyBlock(((TypeOperand) typeOperand).GetBlock()))
       {
         this.StorageIdent.IdentModifiedState |= DOLExternal.Workflow.IdentModified.SymbolicOnly;
       }
@@ -461,7 +461,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         return;
       }
 
-      Simatic.PlcLanguages.Public.BlockInterface.IMember member = null;
+      Welrator.PlcLanguages.Public.BlockInterface.IMember member = null;
       this.StorageIdent.TempMember = null;
       if (!this.StorageIdent.TempIdentState.HasFlag(DOLExternal.Ident.IdentStates.InterfaceDoesNotExists))
       {
@@ -489,7 +489,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         if (this.StorageIdent.AccessObjects == null)
         {
           DOLExternal.Ident.IdentStates identState;
-          if (Utilities.IdentManagerInternalHelper.IsSymbolicOnlyBlock(typeOperand.GetBlock()))
+          if (Siemens.Welrator.Lang.IdentManager.DOL.Utilities.IdentManagerInternalHelper.IsSymbolicOnlyBlock(typeOperand.GetBlock()))
           {
             identState = DOLExternal.Ident.IdentStates.SymbolicOnly;
           }
@@ -538,7 +538,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
       }
       else if (this.StorageIdent.AccessObjects != null)
       {
-        this.StorageIdent.TempIdentState = Utilities.IdentManagerInternalHelper.CalculateOffsets(this.StorageIdent.BaseIdentManagerPrivate,
+        this.StorageIdent.TempIdentState = Siemens.Welrator.Lang.IdentManager.DOL.Utilities.IdentManagerInternalHelper.CalculateOffsets(this.StorageIdent.BaseIdentManagerPrivate,
                                                                                   member,
                                                                                   DOLInternal.Utilities.IdentManagerStaticHelper.
                                                                                     AccessObjects2PathElements(this.StorageIdent.
@@ -562,8 +562,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
           // Remanence is worked out from the member here. AdaptIdent uses the stored AccessedArea,
           // so a remanence change also shows up as a bit size difference.
           if (this.StorageIdent.BitSize !=
-              Utilities.IdentManagerInternalHelper.GetBitSizeFromMember(member,
-                                                                 Simatic.PlcLanguages.Public.BlockInterface.MemberUtilities.GetRemanenceForCompiler(member)))
+              Siemens.Welrator.Lang.IdentManager.DOL.Utilities.IdentManagerInternalHelper.GetBitSizeFromMember(member,
+                                                                 Welrator.PlcLanguages.Public.BlockInterface.MemberUtilities.GetRemanenceForCompiler(member)))
           {
             this.StorageIdent.IdentModifiedState |= DOLExternal.Workflow.IdentModified.IdentBitSize;
           }
@@ -571,11 +571,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         this.StorageIdent.TempIdentState &= ~DOLExternal.Ident.IdentStates.OffsetInvalid;
       }
 
-      if (Utilities.IdentManagerInternalHelper.IsSymbolicOnlyBlock(typeOperand.GetBlock()) != this.StorageIdent.IsSymbolicOnly)
+      if (Siemens.Welrator.Lang.IdentManager.DOL.Utilities.IdentManagerInternalHelper.IsSymbolicOnlyBlock(typeOperand.GetBlock()) != this.StorageIdent.IsSymbolicOnly)
       {
         this.StorageIdent.IdentModifiedState |= DOLExternal.Workflow.IdentModified.SymbolicOnly;
       }
-      if (Utilities.IdentManagerInternalHelper.GetParentSpecificStatement(member, typeOperand) !=
+      if (Siemens.Welrator.Lang.IdentManager.DOL.Utilities.IdentManagerInternalHelper.GetParentSpecificStatement(member, typeOperand) !=
           this.StorageIdent.ParentSpecificStatement)
       {
         this.StorageIdent.IdentModifiedState |= DOLExternal.Workflow.IdentModified.Domain;
@@ -635,12 +635,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
       {
         return true;
       }
-      if ((((Simatic.Lang.IdentManager.DOL.IdentBl.Interfaces.IIdentPrivate)typeOperand).TempIdentState & DOLExternal.Ident.IdentStates.Indexed) ==
+      if ((((Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces.IIdentPrivate)typeOperand).TempIdentState & DOLExternal.Ident.IdentStates.Indexed) ==
           DOLExternal.Ident.IdentStates.Indexed)
       {
         return true;
       }
-      if ((((Simatic.Lang.IdentManager.DOL.IdentBl.Interfaces.IIdentPrivate)typeOperand).TempIdentState & DOLExternal.Ident.IdentStates.Compared) ==
+      if ((((Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces.IIdentPrivate)typeOperand).TempIdentState & DOLExternal.Ident.IdentStates.Compared) ==
           DOLExternal.Ident.IdentStates.Compared)
       {
         return true;
@@ -754,7 +754,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         // so the Name change is reported only once. If the recompute sets neither flag again, the
         // index counts as settled and a full internal check runs.
         this.StorageIdent.TempIdentState &= ~(DOLExternal.Ident.IdentStates.NewIndex | DOLExternal.Ident.IdentStates.NewPointerSyntax); // only adapt the change type once
-        this.StorageIdent.TempIdentState |= Utilities.IdentManagerInternalHelper.CheckIndexState(this.StorageIdent.AccessObjects, this.StorageIdent.BaseIdentManagerPrivate, false);
+        this.StorageIdent.TempIdentState |= Siemens.Welrator.Lang.IdentManager.DOL.Utilities.IdentManagerInternalHelper.CheckIndexState(this.StorageIdent.AccessObjects, this.StorageIdent.BaseIdentManagerPrivate, false);
 
         IndexStateChanged = !this.StorageIdent.TempIdentState.HasFlag(DOLExternal.Ident.IdentStates.NewIndex) &&
                             !this.StorageIdent.TempIdentState.HasFlag(DOLExternal.Ident.IdentStates.NewPointerSyntax);
@@ -769,7 +769,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
       if (typeOperand != null)
       {
         if ((this.StorageIdent.IdentModifiedState & DOLExternal.Workflow.IdentModified.SymbolicOnly) != 0 ||
-            Utilities.IdentManagerInternalHelper.IsSymbolicOnlyBlock(typeOperand.GetBlock()) != this.StorageIdent.IsSymbolicOnly)
+            Siemens.Welrator.Lang.IdentManager.DOL.Utilities.IdentManagerInternalHelper.IsSymbolicOnlyBlock(typeOperand.GetBlock()) != this.StorageIdent.IsSymbolicOnly)
         {
           // This toggles and does not assign. It relies on the flag meaning the stored value
           // disagrees with the block; a SymbolicOnly flag without a real mismatch would invert a
@@ -794,14 +794,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 
       // from here the typeOperand isn't null until the end, so use this informations for the next steps
 
-      Simatic.PlcLanguages.Public.BlockInterface.IMember member;
+      Welrator.PlcLanguages.Public.BlockInterface.IMember member;
       if ((this.StorageIdent.IdentModifiedState & (DOLExternal.Workflow.IdentModified.TypeOperand)) ==
           DOLExternal.Workflow.IdentModified.TypeOperand && this.StorageIdent.AccessObjects != null)
       {
         member = this.StorageIdent.GetMemberByNameAndAdaptAccessObjects(mergedIdentList);
         if (member != null)
         {
-          this.StorageIdent.IdPath = ((Simatic.PlcLanguages.Public.BlockInterface.IMemberBase) member).MemberID.IdPathArray;
+          this.StorageIdent.IdPath = ((Welrator.PlcLanguages.Public.BlockInterface.IMemberBase) member).MemberID.IdPathArray;
           this.StorageIdent.Check(true, false);
 
           Notification.Broker.OverallChangeType idPathChange = this.StorageIdent.GetIdentChangeTypeForNewIdPath();
@@ -836,7 +836,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         // ident valid. Otherwise the absolute-access adapt handles it.
         if (this.StorageIdent.AccessObjects == null || this.StorageIdent.AccessObjects.Length == 0)
         {
-          if (Utilities.IdentManagerInternalHelper.IsSymbolicOnlyBlock(typeOperand.GetBlock()) && this.StorageIdent.AccessObjects == null)
+          if (Siemens.Welrator.Lang.IdentManager.DOL.Utilities.IdentManagerInternalHelper.IsSymbolicOnlyBlock(typeOperand.GetBlock()) && this.StorageIdent.AccessObjects == null)
           {
             this.StorageIdent.TempIdentState = DOLExternal.Ident.IdentStates.SymbolicOnly | this.StorageIdent.TempIdentState.UnitStates();
             return;
@@ -856,7 +856,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         if (member != null)
         {
           this.StorageIdent.TempIdentState &= ~DOLExternal.Ident.IdentStates.BlockDeleted;
-          this.StorageIdent.IdPath = ((Simatic.PlcLanguages.Public.BlockInterface.IMemberBase) member).MemberID.IdPathArray;
+          this.StorageIdent.IdPath = ((Welrator.PlcLanguages.Public.BlockInterface.IMemberBase) member).MemberID.IdPathArray;
           this.StorageIdent.ChangeTypes |= DOLExternal.Notification.IdentChangeTypes.IdPath;
           this.CurrentIdent.RecheckIdent(false);
           memberFoundByName = true;
@@ -918,7 +918,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
       {
         if ((typeOperand.TempIdentState & DOLExternal.Ident.IdentStates.OffsetInvalid) == 0)
         {
-          this.StorageIdent.TempIdentState = Utilities.IdentManagerInternalHelper.CalculateOffsets(this.StorageIdent.BaseIdentManagerPrivate,
+          this.StorageIdent.TempIdentState = Siemens.Welrator.Lang.IdentManager.DOL.Utilities.IdentManagerInternalHelper.CalculateOffsets(this.StorageIdent.BaseIdentManagerPrivate,
                                                                                   member,
                                                                                   DOLInternal.Utilities.IdentManagerStaticHelper.
                                                                                     AccessObjects2PathElements(this.StorageIdent.
@@ -934,7 +934,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
           this.StorageIdent.ChangeTypes |= DOLExternal.Notification.IdentChangeTypes.Name; // adapt the changetypes
           if (this.StorageIdent.AccessModifier == AccessModifiers.None)
           {
-            this.StorageIdent.BitSize = Utilities.IdentManagerInternalHelper.GetBitSizeFromMember(member, this.StorageIdent.AccessedArea);
+            this.StorageIdent.BitSize = Siemens.Welrator.Lang.IdentManager.DOL.Utilities.IdentManagerInternalHelper.GetBitSizeFromMember(member, this.StorageIdent.AccessedArea);
           }
         }
         else
@@ -962,7 +962,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 
       if ((this.StorageIdent.IdentModifiedState & DOLExternal.Workflow.IdentModified.Domain) == DOLExternal.Workflow.IdentModified.Domain)
       {
-        this.StorageIdent.ParentSpecificStatement = Utilities.IdentManagerInternalHelper.GetParentSpecificStatement(member, typeOperand);
+        this.StorageIdent.ParentSpecificStatement = Siemens.Welrator.Lang.IdentManager.DOL.Utilities.IdentManagerInternalHelper.GetParentSpecificStatement(member, typeOperand);
         this.StorageIdent.IdentModifiedState &= ~DOLExternal.Workflow.IdentModified.Domain;
       }
       
@@ -998,7 +998,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
     uint GetBitSize(Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember member)
     {
       if (!this.StorageIdent.AccessModifier.IsSet())
-        return Utilities.IdentManagerInternalHelper.GetBitSizeFromMember(member, this.StorageIdent.AccessedArea);
+        return Siemens.Welrator.Lang.IdentManager.DOL.Utilities.IdentManagerInternalHelper.GetBitSizeFromMember(member, this.StorageIdent.AccessedArea);
 
       return this.StorageIdent.AccessModifier.ToBitSize();
     }

@@ -704,7 +704,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                     crossRefToDelete = it.Current;
                     // More than one match is an error except during check-and-repair or RefId
                     // creation, where the first match is used.
-                    if (it.MoveNext() && !ActionContext<Consistency.CheckAndRepairContext>.IsActive && GlobalContext.CurrentContext != OperationContext.CreateRefId)
+                    if (it.MoveNext() && !ActionContext<Siemens.Welrator.Lang.Consistency.CheckAndRepairContext>.IsActive && GlobalContext.CurrentContext != OperationContext.CreateRefId)
                     {
                         throw new IdentManagerException("Could not delete XRefLocation because XRefLocation to delete could not be determined.");
                     }

@@ -736,7 +736,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             // e.g. "A B" gives two entries; a doubled space yields an empty token and any unknown
             // name makes Enum.Parse throw.
             string[] conditions = conditionsAttribute.Value.Split(' ');
-            retList.AddRange(conditions.Select(cond => (DataTypeConditions)Enum.Parse(typeof(DataTypeConditions), cond, true)));
+            retList.AddRange(conditions.Select(cond => (DataTypeConditions)System.Enum.Parse(typeof(DataTypeConditions), cond, true)));
 
             return retList;
         }

@@ -121,7 +121,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 if ((this.IdentState & IdentStates.Id_DEFINITION_DELETED) == 0)
                 {
                     this.IdPath = null;
-                    ChangeTypes |= Notification.IdentChangeTypes.ALL_CHANGEABLE_PROPERTIES;
+                    ChangeTypes |= Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification.IdentChangeTypes.ALL_CHANGEABLE_PROPERTIES;
                 }
                 return;
             }
@@ -148,7 +148,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 member = GetMember(LookUpKind.Name);
                 IdPath = member.MemberID.IdPathArray;
 
-                ChangeTypes |= Notification.IdentChangeTypes.ALL_PROPERTIES;
+                ChangeTypes |= Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification.IdentChangeTypes.ALL_PROPERTIES;
             }
             else
             {
@@ -158,14 +158,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             {
                 this.MergeAfterNameChange(member.Name, adaptedIdentList, mergedIdentList);
                 this.Name = member.Name;
-                ChangeTypes |= Notification.IdentChangeTypes.IDENT_CHANGE_NAME;
+                ChangeTypes |= Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification.IdentChangeTypes.IDENT_CHANGE_NAME;
                 this.IdentModifiedState &= ~IdentModified.LocalConstantName;
             }
             if ((this.IdentModifiedState & IdentModified.LocalConstantTypeChange) != 0)
             {
                 this.ImType = ImTypeFactory.CreateImTypeSpecific(member.TypeData.OperandType, member.TypeData.DisplayName, (uint)member.TypeData.RId);
                 this.OperandBitSize = GetBitSize(member);
-                ChangeTypes |= Notification.IdentChangeTypes.IDENT_CHANGE_TYPE;
+                ChangeTypes |= Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification.IdentChangeTypes.IDENT_CHANGE_TYPE;
                 this.IdentModifiedState &= ~IdentModified.LocalConstantTypeChange;
             }
             if ((this.IdentModifiedState & IdentModified.LocalConstantValueChanged) != 0)
@@ -178,13 +178,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 {
                     this.ReparseWithNewOperandType(member.TypeData.OperandType);
                 }
-                ChangeTypes |= Notification.IdentChangeTypes.IDENT_CHANGE_VALUE;
+                ChangeTypes |= Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification.IdentChangeTypes.IDENT_CHANGE_VALUE;
                 this.IdentModifiedState &= ~IdentModified.LocalConstantValueChanged;
             }
             if ((this.IdentModifiedState & IdentModified.FailSafe) != 0)
             {
                 this.FailSafe = !this.FailSafe;
-                ChangeTypes |= Notification.IdentChangeTypes.IDENT_CHANGE_FAILSAFE;
+                ChangeTypes |= Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification.IdentChangeTypes.IDENT_CHANGE_FAILSAFE;
                 this.IdentModifiedState &= ~IdentModified.FailSafe;
             }
         }
@@ -196,7 +196,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             {
                 this.IdPath = null;
                 this.IdentState = IdentStates.Id_DEFINITION_DELETED;
-                myEventDispatcher.AddChangedIdent(this, NotificationType.ObjectModified, Notification.IdentChangeTypes.ALL_CHANGEABLE_PROPERTIES);
+                myEventDispatcher.AddChangedIdent(this, NotificationType.ObjectModified, Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification.IdentChangeTypes.ALL_CHANGEABLE_PROPERTIES);
                 myEventDispatcher.AddChangedIdent(this, NotificationType.ObjectModified, ExtendedIdentChangeTypes.ExtendedIdentChange_CompareState);
                 return;
             }
@@ -210,7 +210,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 }
                 this.IdPath = member.MemberID.IdPathArray;
 
-                myChanges |= Notification.IdentChangeTypes.ALL_PROPERTIES;
+                myChanges |= Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification.IdentChangeTypes.ALL_PROPERTIES;
             }
             IdentStates memberError;
             if (this.IdentState == IdentStates.Id_DEFINITION_DELETED)
@@ -240,7 +240,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             if (changes.Contains(NotificationChangeTypes.Name) && Name != member.Name)
             {
                 this.Name = member.Name;
-                myChanges |= Notification.IdentChangeTypes.IDENT_CHANGE_NAME;
+                myChanges |= Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification.IdentChangeTypes.IDENT_CHANGE_NAME;
             }
 
             bool typeChanged = false;
@@ -253,7 +253,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 {
                     this.ImType = newImType;
                     this.OperandBitSize = GetBitSize(member);
-                    myChanges |= Notification.IdentChangeTypes.IDENT_CHANGE_TYPE;
+                    myChanges |= Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification.IdentChangeTypes.IDENT_CHANGE_TYPE;
                     typeChanged = true;
                 }
             }
@@ -267,13 +267,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 {
                     ReparseWithNewOperandType(member.TypeData.OperandType);
                 }
-                myChanges |= Notification.IdentChangeTypes.IDENT_CHANGE_VALUE;
+                myChanges |= Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification.IdentChangeTypes.IDENT_CHANGE_VALUE;
             }
             IBlock iBlock = IecplUtilities.GetIECPLObject(BaseIdentManagerPrivate.ExternalContext.ContextObject) as IBlock;
             if (((DOL.Workflow.IdentManager)BaseIdentManagerPrivate).IsFailsafeBlock(iBlock) ^ FailSafe)
             {
                 this.FailSafe = !this.FailSafe;
-                myChanges |= Notification.IdentChangeTypes.IDENT_CHANGE_FAILSAFE;
+                myChanges |= Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification.IdentChangeTypes.IDENT_CHANGE_FAILSAFE;
             }
             if (memberError == 0)
             {
@@ -282,7 +282,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             if (this.IdentState != memberError)
             {
                 this.IdentState = memberError;
-                myChanges |= Notification.IdentChangeTypes.ALL_CHANGEABLE_PROPERTIES;
+                myChanges |= Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification.IdentChangeTypes.ALL_CHANGEABLE_PROPERTIES;
             }
             myEventDispatcher.AddChangedIdent(this, NotificationType.ObjectModified, myChanges);
             myEventDispatcher.AddChangedIdent(this, NotificationType.ObjectModified, this.ExtendedChangeTypes);

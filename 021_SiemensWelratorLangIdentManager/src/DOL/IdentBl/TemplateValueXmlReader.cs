@@ -104,7 +104,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         {
             // Template types are parsed ignoring case, because the writer stores them through
             // TemplateTypeXmlValueConvert rather than plain enum names.
-            if (Enum.TryParse(m_XmlReader["TemplateType"], true, out TemplateType type))
+            if (System.Enum.TryParse(m_XmlReader["TemplateType"], true, out TemplateType type))
             {
                 return type;
             }
@@ -135,7 +135,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         {
             // Unlike template types, implementation types are parsed case-sensitively, matching
             // the enum ToString used by the writer.
-            if (Enum.TryParse(m_XmlReader["Type"], out TypeOfInstructionImplementation implementation))
+            if (System.Enum.TryParse(m_XmlReader["Type"], out TypeOfInstructionImplementation implementation))
             {
                 return implementation;
             }

@@ -1585,7 +1585,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
             TempIdentData identData = new TempIdentData(expression.Name, expression.Scope, refIdTemp, expression.FailSafe, 0);
             TempOperandData operandData = IdentModelDataProvider.CreateTempOperandData(type, expression.DataTypeReference, expression.BitSize, identData);
 
-            IdentBl.Expression internalExpression = new IdentBl.Expression(IdentModelDataProvider.CreateTempExpressionData(expression.BRIVOBEX_UID, null, operandData));
+            Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident.Expression internalExpression = new Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident.Expression(IdentModelDataProvider.CreateTempExpressionData(expression.BRIVOBEX_UID, null, operandData));
             internalExpression.SetIdentManager(this);
 
             IExpression iExpression = new ExpressionDeposit(internalExpression, this);

@@ -37,7 +37,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Tools
 			s_Type_To_DumpFunction.Add(typeof(ISplSwType),
 				delegate(object actualValue) { return OperandSoftwareType((ISplSwType)actualValue); });
 			s_Type_To_DumpFunction.Add(typeof(Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates),
-				delegate(object actualValue) { return ((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates)Enum.Parse(typeof(Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates), actualValue.ToString(), true)).ToString(); });
+				delegate(object actualValue) { return ((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates)System.Enum.Parse(typeof(Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates), actualValue.ToString(), true)).ToString(); });
 			s_Type_To_DumpFunction.Add(typeof(AccessObject[]),
 				delegate(object actualValue) { return AccessObjects((AccessObject[])actualValue); });
 			s_Type_To_DumpFunction.Add(typeof(StorageIdentifier),

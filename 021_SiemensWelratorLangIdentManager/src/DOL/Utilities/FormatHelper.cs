@@ -84,7 +84,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
             // lets FormatConstant switch mnemonics per call.
             FormatHelper formatHelper = new FormatHelper(factory.CreateValueFormatter(mnemonicProvider, factory.GetDefaultSymbolProvider()), mnemonicProvider);
 
-            Debug.Assert(formatHelper != null, "Post-condition failed. return value.");
+            System.Diagnostics.Debug.Assert(formatHelper != null, "Post-condition failed. return value.");
             return formatHelper;
         }
 

@@ -112,7 +112,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
                 IStorageManager storageManager = Declaration.StorageManager;
                 if (Declaration.IsReadOnly) {
                     throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                        Util.XmlExportImport.CreateExceptionLocation(View), GetOpennessString("MsgBlockReadOnly"));
+                        Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(View), GetOpennessString("MsgBlockReadOnly"));
                 }
 
                 // Bulk mode covers the structure check and all section imports.
@@ -185,7 +185,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
             // here. Subclasses that accept it must override this method.
             if (section.Equals(this.View)) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(this.View), GetOpennessString("MsgSectionIsNotValidInThisBlock", section.Name));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(this.View), GetOpennessString("MsgSectionIsNotValidInThisBlock", section.Name));
             }
             this.ImportChildren(section, memberList, createMember);
         }
@@ -266,7 +266,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
 
             if (!member.TypeData.IsValid) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgSubElementsForInvalidDataType",member.Name));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgSubElementsForInvalidDataType",member.Name));
             }
 
             foreach (XPathNavigator subelement in subelements) {
@@ -339,14 +339,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
                         break;
                     }
                     if (!officialImportExtender.SetInfo(member, xPathNavigator.Value)) {
-                        throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage, Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeNotSupported", officialImportExtender.AttributeName));
+                        throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage, Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeNotSupported", officialImportExtender.AttributeName));
                     }
                 } catch (UserException ex) {
                     IFeedbackService commonService = Declaration.CoreObject.GetCommonService<IFeedbackService>();
                     // UserException text is turned into the current UI culture and rewrapped, so
                     // the caller always receives a RecoverableOpennessXmlException.
                     string message = commonService.CreateMessageCell(ex).Text.ToString(Thread.CurrentThread.CurrentUICulture);
-                    throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage, Util.XmlExportImport.CreateExceptionLocation(member), message);
+                    throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage, Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), message);
                 }
             }
         }
@@ -368,7 +368,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
             // applied.
             if (!(overridable ?? false)) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgSystemDefinedFlagCannotBeSet", "At"));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgSystemDefinedFlagCannotBeSet", "At"));
             }
 
             if (systemDefined ?? false)
@@ -382,7 +382,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
                 member.IsOverlayMember = true;
                 if (member.OverlayOfMember != null && !member.OverlayOfMember.Name.Equals(at)) {
                     throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                        Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgInvalidOverlayMember", at));
+                        Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgInvalidOverlayMember", at));
                 }
             }
         }
@@ -404,7 +404,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
                         SetRawHmiFlag((IMemberPrivate)member, MemberFlags.HmiAccessible, MemberProperty.HmiAccessible, accessible.Value);
                     } else {
                         throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                            Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeNotSettable", accessibility));
+                            Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeNotSettable", accessibility));
                     }
                 }
             } else if (this.SetHMIAccessibleSetting.HasValue && member.IsChangeable(MemberProperty.HmiAccessible)) {
@@ -428,7 +428,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
                         SetRawHmiFlag((IMemberPrivate)member, MemberFlags.IsHmiVisible, MemberProperty.IsHMIVisible, visible.Value);
                     } else {
                         throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                            Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeNotSettable", visibility));
+                            Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeNotSettable", visibility));
                     }
                 }
             }
@@ -457,7 +457,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
                             SetRawHmiFlag((IMemberPrivate)member, MemberFlags.IsReadOnly, MemberProperty.IsReadOnly, readOnly.Value);
                         } else {
                             throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                                Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeNotSettable", writable));
+                                Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeNotSettable", writable));
                         }
                     }
                 }
@@ -541,7 +541,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
                     // block-upgrade import. There it returns quietly.
                     if (node.HasChildren && !this.ImportOptions.HasFlag(BlockInterfaceImportOptions.ImportWithDLCBlockUpgradeSupport)) {
                         throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                            Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgInvalidDataType", member.Name));
+                            Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgInvalidDataType", member.Name));
                     } else {
                         return;
                     }
@@ -603,7 +603,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
 
                 if (!member.TypeData.IsValid) {
                     throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                        Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgValuesNotSetDueToInvalidType", member.Name));
+                        Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgValuesNotSetDueToInvalidType", member.Name));
                 }
 
                 if (bulk) {
@@ -613,7 +613,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
                     // A member that already has errors cannot take a start value.
                     if (errors != null && errors.HasErrors) {
                         throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                            Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgValueIsNotChangable"));
+                            Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgValueIsNotChangable"));
                     }
 
                     var dataMember = LookupMemberInDataView(member, node);
@@ -637,7 +637,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
             var errors = dataMember.GetErrors(MemberProperty.All);
             if (errors != null && errors.HasErrors) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(dataMember), GetOpennessString("MsgValueIsNotChangable"));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(dataMember), GetOpennessString("MsgValueIsNotChangable"));
             } else {
                 var startValue = GetStartValue(startValueNode);
                 SetStartValue(dataMember, startValue);
@@ -671,7 +671,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
         public bool VerifyStartValueImportAtMember(IMember dataViewMember) {
             if (!dataViewMember.IsChangeable(MemberProperty.StartValue)) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(dataViewMember), GetOpennessString("MsgValueIsNotChangable"));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(dataViewMember), GetOpennessString("MsgValueIsNotChangable"));
             } else if (dataViewMember.IsUserReadOnly && !BlockInterfaceContext.IsCreateSysLibActive) {
                 return false;
             }
@@ -689,7 +689,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
             // succeeds.
             if (dataMember != null && dataMember.IsPartialArrayAccess()) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeValueInvalid", "Path"));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeValueInvalid", "Path"));
             }
 
             return dataMember;
@@ -710,7 +710,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
             // ahead of a value that is not changeable.
             if (!member.IsChangeable(MemberProperty.BulkStartvalue)) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgValueIsNotChangable"));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgValueIsNotChangable"));
             }
             member.SetValue(arr);
         }
@@ -725,7 +725,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
 
                 if (!member.IsChangeable(MemberProperty.Comment)) {
                     throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                        Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeNotSettable", "Comment"));
+                        Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeNotSettable", "Comment"));
                 }
 
                 var comment = CoreTextAttribute.CreateInstance(Utilities.GetDeclaration(member).CommentManager.GetOrCreateCommentCategory());
@@ -737,7 +737,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
 
                     if (languageName.IsEmpty()) {
                         throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                            Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeValueInvalid", "Lang"));
+                            Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeValueInvalid", "Lang"));
                     }
 
                     CultureInfo ci;
@@ -747,7 +747,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
                         ci = CultureInfo.GetCultureInfo(new CultureInfo(languageName).LCID);
                     } catch (CultureNotFoundException) {
                         throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                            Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeValueInvalid", "Lang"));
+                            Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeValueInvalid", "Lang"));
                     }
 
                     EnsureCultureExists(ci);
@@ -781,7 +781,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
                     } else {
                         if (!member.IsChangeable(MemberProperty.Remanence)) {
                             throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                                Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeNotSettable", "Remanence"));
+                                Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeNotSettable", "Remanence"));
                         }
                         member.Remanence = pa;
                     }
@@ -790,7 +790,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
                         this.SwitchGlobalRemanence(member, pa);
                     } else {
                         throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                                Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeNotSettable", "Remanence"));
+                                Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeNotSettable", "Remanence"));
                     }
                 }
             }
@@ -810,7 +810,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
                     break;
                 default:
                     throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                        Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgInvalidAttribute", "Remanence"));
+                        Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgInvalidAttribute", "Remanence"));
             }
             return pa;
         }
@@ -826,7 +826,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
 
         private static void ThrowODKException(string msg, IMember member) {
             throw new RecoverableOpennessXmlException("MsgUnknownOpennessError",
-                Util.XmlExportImport.CreateExceptionLocation(member), msg);
+                Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), msg);
         }
 
         internal void ProcessSlotNumberAnnotation(XPathNavigator node, IMember member) {
@@ -835,7 +835,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
             if (member.ParameterAccess != ParameterAccess.Input && member.ParameterAccess != ParameterAccess.InOut && member.ParameterAccess != ParameterAccess.In_) {
                 if (node.HasAnyAttributeListEntries("SlotDefault")) {
                     throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                        Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgSlotNumberNotSupported", member.Name));
+                        Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgSlotNumberNotSupported", member.Name));
                 }
                 return;
             }
@@ -901,7 +901,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
             } else {
                 if (structPaddedSize.HasValue) {
                     throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                        Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgStructPaddedSizeNotAllowed"));
+                        Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgStructPaddedSizeNotAllowed"));
                 }
             }
         }
@@ -944,7 +944,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
             var attrList = Navigator.SelectSingleNode("//SPL:Sections/SPL:AttributeList", OpennessXmlHandling.Instance);
             if (attrList != null) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(View), OfficialImporterBase.GetOpennessString("MsgAttributeList", "AttributeList", "Sections"));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(View), OfficialImporterBase.GetOpennessString("MsgAttributeList", "AttributeList", "Sections"));
             }
         }
 
@@ -955,27 +955,27 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
         protected void CheckNodeIsMemberElement(XPathNavigator node) {
             if (!node.Name.Equals("Member")) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(View), GetOpennessString("MsgNoAddToParent", node.Name));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(View), GetOpennessString("MsgNoAddToParent", node.Name));
             }
         }
 
         private static void CheckString(IMemberContainer parent, string value, string propertyName) {
             if (value.IsEmpty()) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgIsEmpty", propertyName));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgIsEmpty", propertyName));
             }
 
             // Name and Datatype values are limited to 4096 characters.
             if (value.Length > 4096) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgTooLong", propertyName));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgTooLong", propertyName));
             }
         }
 
         protected static void CheckSectionNameValid(IMemberContainer parent, IMemberContainer section, string xmlSectionName) {
             if (section == null) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgSectionIsNotValidInThisBlock", xmlSectionName));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgSectionIsNotValidInThisBlock", xmlSectionName));
             }
         }
 
@@ -984,14 +984,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
             sourceName = sourceName.Trim();
             if (destName != sourceName) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgMemberIsNotUnique", sourceName));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgMemberIsNotUnique", sourceName));
             }
         }
 
         private static void CheckAt(IMember member) {
             if (!member.CanOverlayOtherMember()) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeNotSettable", "At"));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeNotSettable", "At"));
             }
         }
 
@@ -1029,7 +1029,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
             }
 
             throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                Util.XmlExportImport.CreateExceptionLocation(member.MemberView.Name, member.Name),
+                Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member.MemberView.Name, member.Name),
                 feedback.ToString(Thread.CurrentThread.CurrentUICulture));
         }
 
@@ -1066,7 +1066,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
             if (!isValid && !this.ImportOptions.HasFlag(BlockInterfaceImportOptions.ImportWithDLCBlockUpgradeSupport)) {
                 var errors = member.GetErrors(MemberProperty.Type, false);
                 throw new RecoverableOpennessXmlException("MsgOpennessImportFailed",
-                    Util.XmlExportImport.CreateExceptionLocation(member), (errors == null ? OfficialImporterBase.GetOpennessString("MsgInvalidDataType", member.Name) : errors[0].Description.ToString(Thread.CurrentThread.CurrentUICulture)));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), (errors == null ? OfficialImporterBase.GetOpennessString("MsgInvalidDataType", member.Name) : errors[0].Description.ToString(Thread.CurrentThread.CurrentUICulture)));
             }
             return isValid;
         }
@@ -1096,7 +1096,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
 
                 if (!typesEqual && !ImportOptions.HasFlag(BlockInterfaceImportOptions.AllowDivergentDatatype)) {
                     throw new RecoverableOpennessXmlException("MsgOpennessImportFailed",
-                        Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgInvalidDataType", member.Name));
+                        Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgInvalidDataType", member.Name));
                 }
             }
 
@@ -1113,7 +1113,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
 
             if (blockVersion != version) {
                 throw new RecoverableOpennessXmlException("MsgOpennessImportFailed",
-                    Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgInvalidDataType", cps.Name ?? cps.Type ?? ""));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgInvalidDataType", cps.Name ?? cps.Type ?? ""));
             }
 
             return typesEqual;
@@ -1169,7 +1169,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
 
             if (!OfficialImporterBase.s_AllowedAttributes.TryGetValue(name, out _) && !memberAttrService.IsAttributeSupported(name)) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgInvalidAttribute", name));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgInvalidAttribute", name));
             }
 
             var isInformative = attributeNode.IsInformative(member) ?? false;
@@ -1177,7 +1177,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
             // block-upgrade import.
             if (!isInformative && !member.TypeData.IsValid && !this.ImportOptions.HasFlag(BlockInterfaceImportOptions.ImportWithDLCBlockUpgradeSupport)) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeForConcreteInvalidType", name, member.TypeData));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeForConcreteInvalidType", name, member.TypeData));
             }
         }
 
@@ -1188,7 +1188,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
 
             if (accessibility != member.Accessibility) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeNotSettable", "Accessibility"));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeNotSettable", "Accessibility"));
             }
         }
         #endregion
@@ -1240,15 +1240,15 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
             // because the parent block type is usually not known based on the import action.
             if (parent == null) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(cps.Type, cps.Name), GetOpennessString("MsgParentNotFound"));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(cps.Type, cps.Name), GetOpennessString("MsgParentNotFound"));
             }
             if (string.IsNullOrEmpty(cps.Name)) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgIsEmpty", "Name"));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgIsEmpty", "Name"));
             }
             if (!parent.IsChangeable(MemberProperty.AddChild)) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgNoAddToParent", cps.Name));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgNoAddToParent", cps.Name));
             }
 
             IMember member;
@@ -1267,14 +1267,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
                 Declaration.UpdateStructureChangeVersion();
             } catch {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgInternalCreateError", cps.Name));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgInternalCreateError", cps.Name));
             }
 
             cps.Type = type;
 
             if (member == null) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgInternalCreateError", cps.Name));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgInternalCreateError", cps.Name));
             }
 
             return member;
@@ -1283,11 +1283,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
         protected IMember FindMember(CreationParameters cps, IMemberContainer parent) {
             if (parent == null) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(cps.Type, cps.Name), GetOpennessString("MsgParentNotFound"));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(cps.Type, cps.Name), GetOpennessString("MsgParentNotFound"));
             }
             if (string.IsNullOrEmpty(cps.Name)) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgIsEmpty", "Name"));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgIsEmpty", "Name"));
             }
 
             IMember member;
@@ -1295,14 +1295,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
                 member = parent.Children[cps.Name];
             } catch {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgInternalFindError", cps.Name));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgInternalFindError", cps.Name));
             }
 
             // Under AllowDivergentDatatype a missing member returns null, and the caller then
             // skips that node and its subtree.
             if (member == null && !this.ImportOptions.HasFlag(BlockInterfaceImportOptions.AllowDivergentDatatype)) { //i.e. Tolerate InterfaceUpdate
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgInternalFindError", cps.Name));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgInternalFindError", cps.Name));
             }
 
             return member;
@@ -1312,7 +1312,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
             var type = Utilities.GetTypeStringForVersion(cps.Type, version, View.BlockBL);
             if (type == null) {
                 throw new RecoverableOpennessXmlException("MsgOpennessImportFailed",
-                           Util.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgInvalidDataType", cps.Name));
+                           Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgInvalidDataType", cps.Name));
             }
 
             return type;
@@ -1336,13 +1336,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
             if (!element.Name.Equals("BooleanAttribute") || supportedMemberAttribute.Type != UdaType.Bool) {
                 if (!element.Name.Equals("StringAttribute") || supportedMemberAttribute.Type != UdaType.String) {
                     throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                        Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgInvalidAttributeType", importedAttribute, element.Name));
+                        Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgInvalidAttributeType", importedAttribute, element.Name));
                 }
             }
 
             if (!memberAttrService.SetAttributeValue(supportedMemberAttribute.Name, attributeValue)) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeValueInvalid", importedAttribute));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeValueInvalid", importedAttribute));
             }
         }
 
@@ -1352,7 +1352,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
                 accessPath = AccessPath.FromString(lookupName);
             } catch (ArgumentException) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgMemberNotFoundViaLookup", lookupName));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgMemberNotFoundViaLookup", lookupName));
             }
 
             var accessResult = this.DataView.Lookup(accessPath);
@@ -1361,7 +1361,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
             // start value or subelement is skipped.
             if (lookupDataMember == null && !this.ImportOptions.HasFlag(BlockInterfaceImportOptions.AllowDivergentDatatype)) { //i.e. Tolerate InterfaceUpdate
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgMemberNotFoundViaLookup", lookupName));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgMemberNotFoundViaLookup", lookupName));
             }
             return lookupDataMember;
         }
@@ -1431,7 +1431,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
             } else {
                 if (this.GlobalRemanence != pa) {
                     throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                        Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeNotSettable", "Remanence"));
+                        Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeNotSettable", "Remanence"));
                 }
             }
         }
@@ -1449,7 +1449,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
                 var sectionName = sectionNode.ParseStringAttribute("Name");
                 if (sectionNames.Contains(sectionName)) {
                     throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                        Util.XmlExportImport.CreateExceptionLocation(this.View), GetOpennessString("MsgSectionIsNotUnique", sectionName));
+                        Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(this.View), GetOpennessString("MsgSectionIsNotUnique", sectionName));
                 }
                 sectionNames.Add(sectionName);
             }
@@ -1478,7 +1478,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
             // value "Offset" is recognized.
             if (al.HasAnyAttributeListEntries("ImportMode")) {
                 throw new RecoverableOpennessXmlException("MsgUnknownOpennessError",
-                    Util.XmlExportImport.CreateExceptionLocation(View), GetOpennessString("MsgImportModeSupportDeactivated"));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(View), GetOpennessString("MsgImportModeSupportDeactivated"));
             }
 
             var importMode = GetSystemAttribute<string>(al, View, "ImportMode", true);
@@ -1492,7 +1492,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
             }
 
             throw new RecoverableOpennessXmlException("MsgUnknownOpennessError",
-                Util.XmlExportImport.CreateExceptionLocation(View), GetOpennessString("MsgUnknownImportMode", importMode));
+                Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(View), GetOpennessString("MsgUnknownImportMode", importMode));
         }
 
         /// <summary>
@@ -1522,11 +1522,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
                 } else if (!this.ImportOptions.HasFlag(BlockInterfaceImportOptions.ImportWithDLCBlockUpgradeSupport)) {
                     if (member.TypeData.Kind == TypeDataKind.Undefined) {
                         throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                            Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeForInvalidType", attribute));
+                            Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeForInvalidType", attribute));
                     }
                     if (!systemDefinedVal.Value.Equals(propertyInfo.GetValue(member, null))) {
                         throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                            Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeNotSettable", attribute));
+                            Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeNotSettable", attribute));
                     }
                 }
             }
@@ -1545,7 +1545,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
             // informative, and only when it is settable.
             if (!(systemDefined ?? false)) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgSystemDefinedFlagCannotBeSet", attribute));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgSystemDefinedFlagCannotBeSet", attribute));
             }
 
             var isInformative = this.CheckIsInformativeAttribute(att, member, attribute);
@@ -1553,7 +1553,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
             if (!isInformative) {
                 if (!isSettable) {
                     throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                                Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgInformativeFlagValueInvalid", attribute));
+                                Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgInformativeFlagValueInvalid", attribute));
                 }
                 return value;
             }
@@ -1571,7 +1571,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
                 // An interceptor can require an attribute to be informative.
                 if (item.IsInformativeAttribute(member, attributeName) && !isInformative) {
                     throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgInformativeFlagValueInvalid", attributeName));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgInformativeFlagValueInvalid", attributeName));
                 }
             }
 
@@ -1584,14 +1584,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
             if (returnValue != null) {
                 if (!(systemDefined ?? false)) {
                     throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                        Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgSystemDefinedFlagCannotBeSet", attribute));
+                        Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgSystemDefinedFlagCannotBeSet", attribute));
                 }
 
                 // Inheritable entries yield null, as if the entry were absent.
                 if (!(inheritable ?? false)) {
                     if (!isSettable) {
                         throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                            Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgInformativeFlagValueInvalid", attribute));
+                            Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgInformativeFlagValueInvalid", attribute));
                     }
                     return returnValue;
                 }
@@ -1634,7 +1634,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
                 // be re-imported under its existing id.
                 if (member.Id == (uint)internalId && member.Name != cps.Name) {
                     throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                        Util.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgDuplicatedAttributeValue", "Id", Util.XmlExportImport.CreateExceptionLocation(member)));
+                        Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgDuplicatedAttributeValue", "Id", Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member)));
                 }
             }
         }
@@ -1644,7 +1644,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
             // imported members.
             if (internalId < 49) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgAttributeValueInvalid", "Id"));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgAttributeValueInvalid", "Id"));
             }
         }
 
@@ -1663,7 +1663,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
             // Local ids 0 through 8 are rejected. Only values of 9 and above are accepted.
             if (localId <= 8) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeValueInvalid", "LocalId"));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeValueInvalid", "LocalId"));
             }
             this.CheckLocalId(localId, member);
             Utilities.GetLine(member).LocalId = (uint)localId;
@@ -1673,8 +1673,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
             IMember memberWithSameId;
             if (OfficialImporterBase.IsLocalIdDuplicated(localId, member, out memberWithSameId)) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                    Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgDuplicatedAttributeValue", "LocalId",
-                     Util.XmlExportImport.CreateExceptionLocation(memberWithSameId)));
+                    Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgDuplicatedAttributeValue", "LocalId",
+                     Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(memberWithSameId)));
             }
         }
 
@@ -1739,7 +1739,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
 
         private static void ThrowTypeRidException(IMember member) {
             throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-                Util.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeValueInvalid", "TypeRID"));
+                Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeValueInvalid", "TypeRID"));
         }
         #endregion
         #region External type processing

@@ -672,7 +672,7 @@ namespace Siemens.Welrator.Lang.Debug.DOL
       {
         // Null switches broadcast off; otherwise a copy is passed to the TIS job.
         if (value != null)
-          TisTraceJob.BroadcastConfiguration = new TisServer.BroadcastConfiguration(value.TraceGroupIdentifier, value.NetworkInterface, value.PortNumber);
+          TisTraceJob.BroadcastConfiguration = new Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.BroadcastConfiguration(value.TraceGroupIdentifier, value.NetworkInterface, value.PortNumber);
         else
           TisTraceJob.BroadcastConfiguration = null;
       }

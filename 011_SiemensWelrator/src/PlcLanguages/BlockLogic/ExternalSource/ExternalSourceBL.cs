@@ -111,7 +111,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.ExternalSource
             {
                 // The name service is resolved on every access from the core object's working
                 // context.
-                return ((Simatic.PlcLanguages.Utilities.Toolbox.Extensions.IWorkingContextServiceFacade)Simatic.PlcLanguages.Utilities.Toolbox.Extensions.WorkingContextExtensionFacade.Instance).GetCommonService<Automation.ObjectFrame.NameService.INameService>(m_CoreObject.GetWorkingContext());
+                return ((Welrator.PlcLanguages.Utilities.Toolbox.Extensions.IWorkingContextServiceFacade)Welrator.PlcLanguages.Utilities.Toolbox.Extensions.WorkingContextExtensionFacade.Instance).GetCommonService<Automation.ObjectFrame.NameService.INameService>(m_CoreObject.GetWorkingContext());
             }
         }
 

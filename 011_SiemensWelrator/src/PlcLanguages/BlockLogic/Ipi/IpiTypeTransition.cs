@@ -407,7 +407,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Ipi
         private void InitialiseTypeBuilder(IIpiTypeBuilder builder)
         {
             ICoreAttributes coreAttributes = m_Block.As<ICoreAttributes>();
-            Model.Structures.ITimestampData timestampData = m_Block.As<Model.Structures.ITimestampData>();
+            Siemens.Welrator.Lang.Model.Structures.ITimestampData timestampData = m_Block.As<Siemens.Welrator.Lang.Model.Structures.ITimestampData>();
             Siemens.Welrator.Lang.Model.Blocks.IGeneralBlockSourceData generalBlockSourceData = m_Block.As<Siemens.Welrator.Lang.Model.Blocks.IGeneralBlockSourceData>();
             Guid instanceId = CreateInstanceId(generalBlockSourceData.CreationId);
             var blockInterface = (Siemens.Welrator.Lang.PLInternal.BlockInterface.IBLBlockInterfaceInternal)IecplUtilities.GetIECPLObject(m_Block.CoreObject).BlockInterface;
@@ -415,7 +415,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Ipi
             DateTime interfaceModified = timestampData.InterfaceModified;
             DateTime omsptypeModified = timestampData.OMSpTypeModified;
 
-            Model.Blocks.IObjectOriginInfoData originInfoData = m_Block.As<Model.Blocks.IObjectOriginInfoData>();
+            Siemens.Welrator.Lang.Model.Blocks.IObjectOriginInfoData originInfoData = m_Block.As<Siemens.Welrator.Lang.Model.Blocks.IObjectOriginInfoData>();
 
             builder
                 .SetName(coreAttributes.Name)
@@ -462,7 +462,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Ipi
         {
             if (m_Block is CodeBlock || m_Block is DataBlock)
             {
-                var generalBlockSourceData = m_Block.As<Model.Blocks.IGeneralBlockSourceData>();
+                var generalBlockSourceData = m_Block.As<Siemens.Welrator.Lang.Model.Blocks.IGeneralBlockSourceData>();
                 // This is a numeric cast between the two enums, so it relies on both sharing the
                 // same values.
                 int blockLanguage = (int)generalBlockSourceData.BlockLanguage;

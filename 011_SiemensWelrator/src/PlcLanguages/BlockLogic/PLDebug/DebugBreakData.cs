@@ -50,11 +50,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
       DebugDataAddress dataAddress = new DebugDataAddress(m_DebugDevice);
       dataAddress.Register = iRegister;
 
-      TisServer.RegisterMask tisRegister;
+      Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.RegisterMask tisRegister;
       // A register that resolves to a status bit is read through the RLO register; any other mask
       // is cast straight to the server enum, which relies on both enums sharing numeric values.
-      if (dataAddress.StatusBit != null) tisRegister = TisServer.RegisterMask.RLO;
-      else                              tisRegister = (TisServer.RegisterMask)iRegister;
+      if (dataAddress.StatusBit != null) tisRegister = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.RegisterMask.RLO;
+      else                              tisRegister = (Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.RegisterMask)iRegister;
 
       ITisValue iTisValue = null;
       TisResult result = m_TisBreakData.GetRegisterValue(tisRegister, out iTisValue);

@@ -243,7 +243,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
          {
             if (m_ConnectionState == ConnectionState.Connected && m_TisDevice is ITisClassicDevice classicDevice)
             {
-               TisServer.TisCapabilities tisCaps = classicDevice.GetTisCapabilities();
+               Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.TisCapabilities tisCaps = classicDevice.GetTisCapabilities();
                TisCapabilities caps = new TisCapabilities
                {
                   iForceSize = tisCaps.ForceSize,

@@ -84,7 +84,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
             byte[] clientData;
             TisJobType tisType;
             ushort tisNumber;
-            TisServer.JobCut tisCut;
+            Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.JobCut tisCut;
             PLInterface.PLDebug.JobState tisState;
             // GetNext, GetNextJobData and GetNextName all call the same m_TisJobList.GetNext.
             // Mixing them while walking the list therefore moves through whatever position that
@@ -154,7 +154,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
             // Retrieve the next data pertinent to the referenced job.
             TisJobType tisType;
             ushort tisNumber;
-            TisServer.JobCut tisCut;
+            Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.JobCut tisCut;
             PLInterface.PLDebug.JobState tisState;
             // name, jobRid and clientData are handed straight to the server call, so on success
             // they hold exactly what it returned. On failure they are reset below to "", 0 and
@@ -219,7 +219,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
             // Retrieve the next data pertinent to the referenced job.
             TisJobType tisType;
             ushort tisNumber;
-            TisServer.JobCut tisCut;
+            Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.JobCut tisCut;
             PLInterface.PLDebug.JobState tisState;
             byte[] clientData;
             // clientData is requested here only because the server call needs the out parameter;

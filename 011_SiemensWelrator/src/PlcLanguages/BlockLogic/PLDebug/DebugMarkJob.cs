@@ -119,7 +119,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 
             List<IDebugMarkValue> list = new List<IDebugMarkValue>();
 
-            ITisValueList valueList = ((ITisMarkJob)TisJob).GetMarks(tisDataAddress, out TisServer.Marks marks);
+            ITisValueList valueList = ((ITisMarkJob)TisJob).GetMarks(tisDataAddress, out Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.Marks marks);
 
             if (valueList != null)
             {
@@ -147,10 +147,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
             ITisDataAddress complementaryTisDataAddress = FindComplementaryTisAddress(tisDataAddress);
             if (complementaryTisDataAddress != null)
             {
-                ITisValueList complementaryList = ((ITisMarkJob)TisJob).GetMarks(complementaryTisDataAddress, out TisServer.Marks secondMarks);
+                ITisValueList complementaryList = ((ITisMarkJob)TisJob).GetMarks(complementaryTisDataAddress, out Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.Marks secondMarks);
                 // Only the complementary mark bits are taken from the counterpart; its other flags
                 // are dropped, so they cannot override the marks of the address itself.
-                marks |= (secondMarks & TisServer.Marks.ComplementaryMargMarks);
+                marks |= (secondMarks & Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.Marks.ComplementaryMargMarks);
 
                 if (complementaryList != null)
                 {
@@ -365,7 +365,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                 return;
             }
 
-            TisServer.MarkJobResultArgs resultArgs = args as TisServer.MarkJobResultArgs;
+            Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.MarkJobResultArgs resultArgs = args as Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.MarkJobResultArgs;
 
             // Failed results and results that are not mark job results go to the base handler
             // unchanged.

@@ -450,7 +450,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
             {
                 if (value != null)
                 {
-                    TisTraceJob.BroadcastConfiguration = new TisServer.BroadcastConfiguration(
+                    TisTraceJob.BroadcastConfiguration = new Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.BroadcastConfiguration(
                         value.TraceGroupIdentifier, value.NetworkInterface, value.PortNumber);
                 }
                 else

@@ -607,12 +607,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                         return;
                     }
 
-                    TisServer.RegisterMask mask = TisServer.RegisterMask.RegGrp_None;
+                    Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.RegisterMask mask = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.RegisterMask.RegGrp_None;
 
                     // A classic PLC on a PLUS device still records Accu1. Its value is cast byte
                     // by byte between the two mask types.
                     if (m_CodeBlock.PLC.IsClassicPLC)
-                        mask = (TisServer.RegisterMask)((byte)PLInterface.PLDebug.RegisterMask.Accu1);
+                        mask = (Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.RegisterMask)((byte)PLInterface.PLDebug.RegisterMask.Accu1);
 
 
                     TisResult tisRetVal = tisJob.AppendWatchPoint(this.BeginCodeAddress.TisCodeAddress, mask, out tisWatchPoint);
@@ -719,7 +719,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
             watchPoint = null;
 
             TisServer.ITisWatchPoint tisWatchPoint = null;
-            TisServer.RegisterMask mask = TisServer.RegisterMask.RegGrp_None;
+            Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.RegisterMask mask = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.RegisterMask.RegGrp_None;
 
             TisServer.ITisCodeAddress tisCodeAddress = ((DebugCodeAddress)codeAddress).TisCodeAddress;
             if (!Device.IsPlusDevice)
@@ -730,11 +730,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                     registerMask |= PLInterface.PLDebug.RegisterMask.Accu1;
                 }
 
-                mask = (TisServer.RegisterMask)((byte)registerMask);
+                mask = (Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.RegisterMask)((byte)registerMask);
                 // An empty mask on a classic device is replaced by a default group, so the point
                 // still records status and accumulators.
-                if (mask == TisServer.RegisterMask.RegGrp_None)
-                    mask = TisServer.RegisterMask.Extern_AndStatusAndAcc;
+                if (mask == Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.RegisterMask.RegGrp_None)
+                    mask = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.RegisterMask.Extern_AndStatusAndAcc;
             }
 
             TisResult tisRetVal = ((ITisWatchJob)TisJob).AppendWatchPoint(tisCodeAddress, mask, out tisWatchPoint);

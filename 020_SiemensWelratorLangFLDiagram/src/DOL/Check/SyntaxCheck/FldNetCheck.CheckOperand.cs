@@ -45,7 +45,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
         private bool CheckOperand(IFLDReference r, IFLDPart part, IFLDPinInstance pin, IFLDPartConnectionInternalUId fldConnectionUId)
         {
             IPossiblePinTypesResult pptRes = GetPinType(part.Gate, part, pin, fldConnectionUId, r.UId);
-            if (pptRes.GateException == PLInterface.GateCheckExceptionRule.DynamicContent)
+            if (pptRes.GateException == Siemens.Welrator.PlcLanguages.PLInterface.GateCheckExceptionRule.DynamicContent)
             {
                 // Dynamic-content pins only get the label checks; every operand check in the else
                 // branch is skipped for them.
@@ -57,9 +57,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                 // BOOL pins always get NO_TYPECHECK, and it is added before CheckIdent and the
                 // type checks below run. The Contains test keeps the condition from being added
                 // twice.
-                if (pin.Type == TypeClass.BOOL_TYPE && !pptRes.DataTypeConditionsList.Contains(PLInterface.DataTypeConditions.NO_TYPECHECK))
+                if (pin.Type == TypeClass.BOOL_TYPE && !pptRes.DataTypeConditionsList.Contains(Siemens.Welrator.PlcLanguages.PLInterface.DataTypeConditions.NO_TYPECHECK))
                 {
-                    pptRes.DataTypeConditionsList.Add(PLInterface.DataTypeConditions.NO_TYPECHECK);
+                    pptRes.DataTypeConditionsList.Add(Siemens.Welrator.PlcLanguages.PLInterface.DataTypeConditions.NO_TYPECHECK);
                 }
                 if (!CheckIdent(pp, r.DisplayName)) return false;
                 // The pin name and section are filled in only after CheckIdent succeeds, and
@@ -100,14 +100,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                         return false;
                     }
                 }
-                if(pptRes.GateException == PLInterface.GateCheckExceptionRule.IECCounterAndTimer)
+                if(pptRes.GateException == Siemens.Welrator.PlcLanguages.PLInterface.GateCheckExceptionRule.IECCounterAndTimer)
                 {
                     if(!CheckIecCounterTimerBlock(pp))
                     {
                         return false;
                     }
                 }
-                if (pptRes.GateException == PLInterface.GateCheckExceptionRule.SetResetBitField)
+                if (pptRes.GateException == Siemens.Welrator.PlcLanguages.PLInterface.GateCheckExceptionRule.SetResetBitField)
                 {
                   // The set/reset bit field check needs the referenced value of the part's
                   // instance, so it is read before the check runs.
@@ -130,7 +130,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                     outCard = cardinality;
                 }
 
-                if(pptRes.GateException==PLInterface.GateCheckExceptionRule.DbTypeMismatch)
+                if(pptRes.GateException==Siemens.Welrator.PlcLanguages.PLInterface.GateCheckExceptionRule.DbTypeMismatch)
                 {
                     if(r.Ident is IDBBlockInternal dbBlockInternal)
                     {
@@ -140,14 +140,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                         // on a classic PLC, or on a pin that is not OUT.
                         if (typeOfBlock!= DatablockType.Global && typeOfBlock != DatablockType.MultilevelInstance)
                         {
-                            if (!(typeOfBlock == DatablockType.Instance && pp.CheckTypeException == PLInterface.CheckTypeExceptionRule.INSTANCE_ONLY_IN_OPTIMIZED))
+                            if (!(typeOfBlock == DatablockType.Instance && pp.CheckTypeException == Siemens.Welrator.PlcLanguages.PLInterface.CheckTypeExceptionRule.INSTANCE_ONLY_IN_OPTIMIZED))
                             {
                                 if(((ITargetInfoProvider)Parent).PLC.IsClassicPLC || pp.PinDirection != PinDirection.OUT)
                                 {
                                     // With several outputs and a non-extensible type, the more
                                     // specific array error is reported in place of the general
                                     // interface error.
-                                    if (pptRes.GateException == PLInterface.GateCheckExceptionRule.DbTypeMismatch && outCard > 1 && IdentInfo.IsNotExtensibleType(pp.IdentType))
+                                    if (pptRes.GateException == Siemens.Welrator.PlcLanguages.PLInterface.GateCheckExceptionRule.DbTypeMismatch && outCard > 1 && IdentInfo.IsNotExtensibleType(pp.IdentType))
                                     {
                                         NetCheckErrorLogger.GenerateError(r.UId, BlockLogicError.PlcArrayInvalidTypeForBlockType);
                                     }
@@ -171,7 +171,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
             
                 // These array rules apply only to DB-type pins with an OUT cardinality above 1.
                 // String char accesses and non-extensible types are not valid elements there.
-                if(pptRes.GateException == PLInterface.GateCheckExceptionRule.DbTypeMismatch && outCard > 1)
+                if(pptRes.GateException == Siemens.Welrator.PlcLanguages.PLInterface.GateCheckExceptionRule.DbTypeMismatch && outCard > 1)
                 {
                     if (IdentInfo.CheckIsStringChar(r.Ident))
                     {
@@ -185,7 +185,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                     }
                     // For a DB on an INOUT block pin, every possible pin type must be extensible;
                     // the first one that is not fails the check.
-                    if (pp.IdentType ==  TypeClass.BLOCK_TYPE && pp.PinDirection == PinDirection.INOUT && r.Ident is IDBBlock && pp.CheckTypeException == PLInterface.CheckTypeExceptionRule.INSTANCE_ONLY_IN_OPTIMIZED)
+                    if (pp.IdentType ==  TypeClass.BLOCK_TYPE && pp.PinDirection == PinDirection.INOUT && r.Ident is IDBBlock && pp.CheckTypeException == Siemens.Welrator.PlcLanguages.PLInterface.CheckTypeExceptionRule.INSTANCE_ONLY_IN_OPTIMIZED)
                     {
                         for (int i = 0; i < pptRes.PossibleTypes.Length; i++){
                             if (IdentInfo.IsNotExtensibleType(pptRes.PossibleTypes[i].TypeClass)){

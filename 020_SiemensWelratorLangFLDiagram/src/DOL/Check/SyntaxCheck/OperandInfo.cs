@@ -87,7 +87,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 			         == GateCheckExceptionRule.CallOfFunction)
 			        || (((this.PossiblePinTypesResult.GateException == GateCheckExceptionRule.CallOfFunctionBlock)
 			             || (this.PossiblePinTypesResult.GateException == GateCheckExceptionRule.CallOfMultiInstance))
-			            && (this.PossiblePinTypesResult.BlockType != TypeSystem.TypeClass.Invalid))
+			            && (this.PossiblePinTypesResult.BlockType != Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Invalid))
 			        || (this.PossiblePinTypesResult.GateException == GateCheckExceptionRule.CallOfInterfaceMethod);
 	        }
         }
@@ -102,7 +102,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 			{
 				// The possible types are cast to IList, so the PossibleTypes collection must also
 				// implement that interface, or an InvalidCastException is thrown here.
-				return this.IdentInfo.GetSectionFromIdent(this.Ident, this.PossiblePinTypesResult.IsPlusTarget, (IList<TypeSystem.ISplSwType>)this.PossiblePinTypesResult.PossibleTypes, IsCallBox);
+				return this.IdentInfo.GetSectionFromIdent(this.Ident, this.PossiblePinTypesResult.IsPlusTarget, (IList<Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.ISplSwType>)this.PossiblePinTypesResult.PossibleTypes, IsCallBox);
 			}
 		}
 

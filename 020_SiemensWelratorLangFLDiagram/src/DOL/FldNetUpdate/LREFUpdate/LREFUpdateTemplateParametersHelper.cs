@@ -235,7 +235,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
                     }
                     else
                     {
-                        Debug.Assert(updateMode.Check);
+                        System.Diagnostics.Debug.Assert(updateMode.Check);
                     }
                 }
             }
@@ -269,7 +269,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
                     }
                     else
                     {
-                        Debug.Assert(updateMode.Check);
+                        System.Diagnostics.Debug.Assert(updateMode.Check);
                     }
                 }
             }
@@ -299,7 +299,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
                     }
                     else
                     {
-                        Debug.Assert(updateMode.Check);
+                        System.Diagnostics.Debug.Assert(updateMode.Check);
                     }
                 }
             }
@@ -413,7 +413,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
                     }
                     else
                     {
-                        Debug.Assert(updateMode.Check);
+                        System.Diagnostics.Debug.Assert(updateMode.Check);
                     }
                 }
             }
@@ -484,7 +484,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
                     }
                     else
                     {
-                        Debug.Assert(updateMode.Check);
+                        System.Diagnostics.Debug.Assert(updateMode.Check);
                     }
                 }
             }
@@ -638,7 +638,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
                     }
                     else
                     {
-                        Debug.Assert(updateMode.Check);
+                        System.Diagnostics.Debug.Assert(updateMode.Check);
                     }
                 }
             }

@@ -118,7 +118,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates
 
             IFLDWire wire;
             part.AccessHelper.TryGetWire(PinNames.ENO, out wire);
-            Simatic.Lang.IdentManager.DOLExternal.Ident.IIdent enableReference = null;
+            Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent enableReference = null;
             // A temporary wire is only needed under the old compile rules, when ENO is wired and
             // its reference is a native ident. In that case no separate enable bit is saved
             // further down.
@@ -182,7 +182,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates
                     // temp constant holding the call parameter index of the member, and UId 0
                     // drops the link to the original operand. An index of -1 means the member is
                     // not a call parameter and aborts the compile.
-                    if (datCon.Pin.LibParameter.Type.TypeClass == Simatic.Lang.Types.DOLExternal.TypeSystem.TypeClass.PARAMETER)
+                    if (datCon.Pin.LibParameter.Type.TypeClass == Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.PARAMETER)
                     {
                         var paraNumber = ((ISimaticStorage)(newActual.Operand as IInterfaceAccess)).GetMember().GetCallParameterIndex();
                         if (paraNumber == -1)
@@ -237,7 +237,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates
                         // Inputs take the default constant directly. Other sections need a
                         // writable location, so the constant is copied with MOVE_STRING into a
                         // WCHAR native temp and that temp is passed instead.
-                        if (formalPara.Section == Simatic.Lang.BlockInterface.DOLExternal.Section.Input)
+                        if (formalPara.Section == Welrator.Lang.BlockInterface.DOLExternal.Section.Input)
                         {
                             newActual = idwceIdent.ToReference(0);
                         }
@@ -283,7 +283,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates
 
                                     var newldd = compIProvider.GetTempPtrRef(
                                         0,
-                                        Simatic.Lang.IdentManager.DOLExternal.Ident.OperandScope.TEMP,
+                                        Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope.TEMP,
                                         tempVarIndex);
 
                                     if (newActual != null)
@@ -307,7 +307,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates
 
                                     var newldd = compIProvider.GetTempPtrRef(
                                         0,
-                                        Simatic.Lang.IdentManager.DOLExternal.Ident.OperandScope.TEMP,
+                                        Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope.TEMP,
                                         tempVarIndex);
 
                                     if (newActual != null)
@@ -454,16 +454,16 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates
             var instructionPart = current.Part.AsInstructionPart;
             var calleeIdent = instructionPart.CreateBlockInterfaceIdent();
 
-            var containingBlock = (instructionPart as Simatic.Lang.FLDiagram.DOL.NetElement.PolymorphicPart)?.CodeBlock?.Ident;
+            var containingBlock = (instructionPart as Welrator.Lang.FLDiagram.DOL.NetElement.PolymorphicPart)?.CodeBlock?.Ident;
 
             var identInfo = current.Tree.Net.Dependency.IdentInfo;
             // Calls to timer or counter types and calls placed inside an FC block are not treated
             // as an access violation; every other call is passed to the common parser as one.
             if (calleeIdent != null &&
                 (identInfo.GetCalleeType(current.Tree.Net.Dependency.IdentManager, calleeIdent) ==
-                 Simatic.Lang.Types.DOLExternal.TypeSystem.TypeClass.TIMER
+                 Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.TIMER
                  || identInfo.GetCalleeType(current.Tree.Net.Dependency.IdentManager, calleeIdent) ==
-                 Simatic.Lang.Types.DOLExternal.TypeSystem.TypeClass.COUNTER))
+                 Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.COUNTER))
             {
                 cfbAccessViolation = false;
             }
@@ -495,7 +495,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates
                     // The call UId and the UId of operand 0 are both mapped back to the
                     // instruction part, so that messages about either point at the box.
                     callInfo.GenericInterface =
-                    new ClassicGenerator.InstructionDecorator.InstructionDecoratorUIdMapper((Simatic.Lang.IdentManager.DOLInternal.Ident.IInstructionInternal)inst)
+                    new ClassicGenerator.InstructionDecorator.InstructionDecoratorUIdMapper((Welrator.Lang.IdentManager.DOLInternal.Ident.IInstructionInternal)inst)
                     .AddUIdMapping(callInfo.UId, instructionPart.UId)
                     .AddUIdMapping(((IBaseStatement)stmt).Operands[0].UId, instructionPart.UId);
 

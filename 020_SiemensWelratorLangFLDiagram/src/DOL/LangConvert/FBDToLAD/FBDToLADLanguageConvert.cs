@@ -536,9 +536,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
         private bool DI_ReduceChainedGate_UpdateDIForNewPartDuringRewire(IFLDPart oldPart, IFLDPart newPart, IFLDWire oldWire)
         {
             bool couldUpdateDebugInformation = true;
-            if (Net.DebugUnitInformationCreator is DebugInfo.IDebugInformationLangConvInsideFBD)
+            if (Net.DebugUnitInformationCreator is Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)
             {
-                couldUpdateDebugInformation = ((DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).ReduceChainedGate_UpdateDIForNewPartDuringRewire(oldPart, newPart, oldWire);
+                couldUpdateDebugInformation = ((Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).ReduceChainedGate_UpdateDIForNewPartDuringRewire(oldPart, newPart, oldWire);
             }
             return couldUpdateDebugInformation;
         }
@@ -559,9 +559,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
         private bool DI_FdToLdDone()
         {
             bool couldUpdateDebugInformation = true;
-            if (Net.DebugUnitInformationCreator is DebugInfo.IDebugInformationLangConvInsideFBD)
+            if (Net.DebugUnitInformationCreator is Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)
             {
-                couldUpdateDebugInformation = ((DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).FdToLdDone();
+                couldUpdateDebugInformation = ((Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).FdToLdDone();
             }
             return couldUpdateDebugInformation;
         }        
@@ -569,12 +569,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
         private bool DI_FdToLdConvertCheckSucceeded(CheckTreeForKopWiring wiring)
         {
             bool couldUpdateDebugInformation = true;
-            if (Net.DebugUnitInformationCreator is DebugInfo.IDebugInformationLangConvInsideFBD)
+            if (Net.DebugUnitInformationCreator is Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)
             {
                 // The flag is true for classic wiring and false for IEC, whatever its name
                 // suggests.
                 bool bkopClassicIEC = (wiring == CheckTreeForKopWiring.Classic);
-                couldUpdateDebugInformation = ((DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).FdToLdConvertCheckSucceeded(bkopClassicIEC);
+                couldUpdateDebugInformation = ((Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).FdToLdConvertCheckSucceeded(bkopClassicIEC);
             }
             return couldUpdateDebugInformation;
         }
@@ -743,9 +743,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
             IFLDWire last)
         {
             bool couldUpdateDebugInformation = true;
-            if (Net.DebugUnitInformationCreator is DebugInfo.IDebugInformationLangConvInsideFBD)
+            if (Net.DebugUnitInformationCreator is Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)
             {
-                couldUpdateDebugInformation = ((DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).TransformAnds_AfterTransformInner(and, origWireOut, negWireCon, connections, last);
+                couldUpdateDebugInformation = ((Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).TransformAnds_AfterTransformInner(and, origWireOut, negWireCon, connections, last);
             }
             return couldUpdateDebugInformation;
         }
@@ -828,9 +828,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
         private bool DI_TransformInner_AfterTransformationOfANDConnectionSons(IFLDPart andPart)
         {
             bool couldUpdateDebugInformation = true;
-            if (Net.DebugUnitInformationCreator is DebugInfo.IDebugInformationLangConvInsideFBD)
+            if (Net.DebugUnitInformationCreator is Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)
             {
-                couldUpdateDebugInformation = ((DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).TransformInner_AfterTransformationOfANDConnectionSons(andPart);
+                couldUpdateDebugInformation = ((Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).TransformInner_AfterTransformationOfANDConnectionSons(andPart);
             }
             return couldUpdateDebugInformation;
         }
@@ -1145,9 +1145,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
         private bool DI_BuildContact_AfterContactPartAndWireInstanceCreation(IFLDWire start, IFLDPart contact, IFLDWire wire)
         {
             bool couldUpdateDebugInformation = true;
-            if (Net.DebugUnitInformationCreator is DebugInfo.IDebugInformationLangConvInsideFBD)
+            if (Net.DebugUnitInformationCreator is Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)
             {
-                couldUpdateDebugInformation = ((DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).BuildContact_AfterContactPartAndWireInstanceCreation(start, contact, wire);
+                couldUpdateDebugInformation = ((Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).BuildContact_AfterContactPartAndWireInstanceCreation(start, contact, wire);
             }
             return couldUpdateDebugInformation;
         }
@@ -1155,9 +1155,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
         private bool DI_BuildContact_AfterContactPartIsWired(IFLDPart contact)
         {
             bool couldUpdateDebugInformation = true;
-            if (Net.DebugUnitInformationCreator is DebugInfo.IDebugInformationLangConvInsideFBD)
+            if (Net.DebugUnitInformationCreator is Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)
             {
-                couldUpdateDebugInformation = ((DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).BuildContact_AfterContactPartIsWired(contact);
+                couldUpdateDebugInformation = ((Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).BuildContact_AfterContactPartIsWired(contact);
             }
             return couldUpdateDebugInformation;
         }
@@ -1182,9 +1182,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
         private bool DI_BuildNot_AfterNotPartInstanceCreation(IFLDPartConnection connection, IFLDPart notPart)
         {
             bool couldUpdateDebugInformation = true;
-            if (Net.DebugUnitInformationCreator is DebugInfo.IDebugInformationLangConvInsideFBD)
+            if (Net.DebugUnitInformationCreator is Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)
             {
-                couldUpdateDebugInformation = ((DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).BuildNot_AfterNotPartInstanceCreation(connection, notPart);
+                couldUpdateDebugInformation = ((Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).BuildNot_AfterNotPartInstanceCreation(connection, notPart);
             }
             return couldUpdateDebugInformation;
         }
@@ -1192,9 +1192,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
         private bool DI_BuildNot_AfterNotPartIsWired(IFLDPartConnection connection)
         {
             bool couldUpdateDebugInformation = true;
-            if (Net.DebugUnitInformationCreator is DebugInfo.IDebugInformationLangConvInsideFBD)
+            if (Net.DebugUnitInformationCreator is Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)
             {
-                couldUpdateDebugInformation = ((DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).BuildNot_AfterNotPartIsWired(connection);
+                couldUpdateDebugInformation = ((Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).BuildNot_AfterNotPartIsWired(connection);
             }
             return couldUpdateDebugInformation;
         }

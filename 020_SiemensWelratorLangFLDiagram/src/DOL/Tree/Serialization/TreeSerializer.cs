@@ -34,9 +34,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.Serialization
             {
                 // Both Undef and the raw value 255 mean "no type" and are skipped; ReadXml stores
                 // 255 when a Src or Dest attribute is present but has no value.
-                if (node.SrcType != TypeSystem.TypeClass.Undef && node.SrcType != (TypeSystem.TypeClass)255)
+                if (node.SrcType != Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Undef && node.SrcType != (Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass)255)
                     writer.WriteAttributeString("Src", node.SrcType.ToString());
-                if (node.DestType != TypeSystem.TypeClass.Undef && node.DestType != (TypeSystem.TypeClass)255)
+                if (node.DestType != Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Undef && node.DestType != (Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass)255)
                     writer.WriteAttributeString("Dest", node.DestType.ToString());
             }
         }
@@ -361,18 +361,18 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.Serialization
                 {
                     string strSrc = xe.Attributes["Src"].Value;
                     if (strSrc != null)
-                        node.SrcType = (TypeSystem.TypeClass)Enum.Parse(typeof(TypeSystem.TypeClass), strSrc);
+                        node.SrcType = (Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass)Enum.Parse(typeof(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass), strSrc);
                     else
-                        node.SrcType = (TypeSystem.TypeClass)255;
+                        node.SrcType = (Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass)255;
                 }
 
                 if (xe.HasAttribute("Dest"))
                 {
                     string strDest = xe.Attributes["Dest"].Value;
                     if (strDest != null)
-                        node.DestType = (TypeSystem.TypeClass)Enum.Parse(typeof(TypeSystem.TypeClass), strDest);
+                        node.DestType = (Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass)Enum.Parse(typeof(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass), strDest);
                     else
-                        node.DestType = (TypeSystem.TypeClass)255;
+                        node.DestType = (Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass)255;
                 }
 
                 if (xe.HasAttribute("Negated"))

@@ -554,7 +554,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.TreeToFup
                         + " is already connected to Wire " + reference.Wire.UId.ToString()
                         + " but we try to connect it to Wire " + wire.UId.ToString()
                         + ", too. That's not okay. Aborting to FUP!";
-                    Debug.Assert(reference.Wire.UId == wire.UId, message);
+                    System.Diagnostics.Debug.Assert(reference.Wire.UId == wire.UId, message);
                     ret = false;
                 }
                 // The links are still moved to this wire even when a clash is reported, so the
@@ -571,7 +571,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.TreeToFup
                 {
                     // NOTE: 2017-10-20: FixedIssue-FI-48195-XPLUS-Tree-to-Fup_-doppelter-Operand-auf-FMDLG-Bausteinaufruf 
                     // FBFCCALL
-                    Debug.Assert(node.FldParts.SymbolList.Count <= 1);
+                    System.Diagnostics.Debug.Assert(node.FldParts.SymbolList.Count <= 1);
                     ret = false;
                 }
             }

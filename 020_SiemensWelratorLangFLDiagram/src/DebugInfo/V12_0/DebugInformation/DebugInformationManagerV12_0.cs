@@ -174,7 +174,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugInformation
       protected override bool ReadPrologCheckRootTag(XmlReader contentReader)
       {
          if (contentReader.Name != "DebugInfo")
-            throw new Compiler.Exceptions.DebugInformationException("Root Tag 'DebugInfo' not found");
+            throw new Siemens.Welrator.Lang.FLDiagram.DebugInfo.DebugInformationException("Root Tag 'DebugInfo' not found");
          return true;
       }
       protected override bool ReadPrologCheckVersionString(XmlReader contentReader, out string versionString)
@@ -262,7 +262,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugInformation
          }
          catch (Exception exc)
          {
-            throw new Compiler.Exceptions.DebugInformationException("Debug Information Language Check failed", exc);
+            throw new Siemens.Welrator.Lang.FLDiagram.DebugInfo.DebugInformationException("Debug Information Language Check failed", exc);
          }
          return true;
       }

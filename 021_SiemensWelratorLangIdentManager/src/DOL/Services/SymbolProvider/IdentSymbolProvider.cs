@@ -93,7 +93,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider
 
             // CheckForRelevance reports relevance exactly when it found at least one ident, so
             // UpdateSymbols may index the first element.
-            Debug.Assert(!(isRelevant && relevantIdents.Count == 0));
+            System.Diagnostics.Debug.Assert(!(isRelevant && relevantIdents.Count == 0));
 
             if (!isRelevant)
             {

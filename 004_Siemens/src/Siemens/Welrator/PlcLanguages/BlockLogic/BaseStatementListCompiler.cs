@@ -310,7 +310,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <returns>The current representation as XML format described in <see cref="IBaseStatementListCompiler"/>.</returns>
         public string GetXml()
         {
-            Automation.Basics.Collections.PEStringBuilder sb = new Automation.Basics.Collections.PEStringBuilder(100);
+            Siemens.Automation.Basics.PEStringBuilder sb = new Siemens.Automation.Basics.PEStringBuilder(100);
             Automation.Basics.IO.PEStringBuilderWriter peWriter = new Automation.Basics.IO.PEStringBuilderWriter(sb);
             System.Xml.XmlTextWriter writer = new System.Xml.XmlTextWriter(peWriter);
             GetXml(writer);

@@ -287,7 +287,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     {
                         m_CurrentBlock.SetExpandoBlockAttribute("CallPatchTimeBeeingUpToDate", enhancedUtcNow.Ticks);
                     }
-                    m_CurrentBlock.TimeStamps.Set(Siemens.Welrator.Lang.BlockHandling.DOLExternal.Timestamps.CallPatchTime, enhancedUtcNow);
+                    m_CurrentBlock.TimeStamps.Set(Siemens.Welrator.PlcLanguages.BlockLogic.Timestamps.CallPatchTime, enhancedUtcNow);
                 }
             }
             return flag;

@@ -476,7 +476,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                     default(DisplayStrategy), messageCellParameters);
                                 return false;
                             }
-                            catch (Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.CompilerException exc)
+                            catch (Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.CompilerException exc)
                             {
                                 MessageCellParameters messageCellParameters = new MessageCellParameters(null,
                                     new object[] {exc.Message});
@@ -1647,7 +1647,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     PlusOperator.DI_PTR,
                 };
 
-            return new Siemens.Welrator.Lang.CodeGenPlus.DOL.InstructionDetector(output, usesSignatureTriggerList);
+            return new Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.InstructionDetector(output, usesSignatureTriggerList);
         }
 
         private InstructionDetector GetLocalErrorHandlingDetector(IMC7plusExchange2 output)
@@ -1657,7 +1657,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 PlusOperator.DB_NO,
                 PlusOperator.DI_NO,
             };
-            return new Siemens.Welrator.Lang.CodeGenPlus.DOL.InstructionDetector(output, localErrorHandlingTriggerList);
+            return new Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.InstructionDetector(output, localErrorHandlingTriggerList);
         }
 
         private bool IsTargetSupportingArrayLengthCodingInOptimizationInfo()

@@ -17,43 +17,43 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// restricted here.
     /// </summary>
     private readonly static Dictionary<S7Enums.PlusOperator, Lang.Types.DOLExternal.TypeSystem.TypeClass[][]> s_AllowedTypes =
-    new Dictionary<S7Enums.PlusOperator, TypeSystem.TypeClass[][]>
+    new Dictionary<S7Enums.PlusOperator, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass[][]>
     {
-      { S7Enums.PlusOperator.D_TO_S5TIME, new TypeSystem.TypeClass[][]{
-        new TypeSystem.TypeClass[2]{TypeSystem.TypeClass.DInt, TypeSystem.TypeClass.Dword}, // Source
-        new TypeSystem.TypeClass[1]{TypeSystem.TypeClass.S5Time}, // Destination
+      { S7Enums.PlusOperator.D_TO_S5TIME, new Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass[][]{
+        new Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass[2]{Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.DInt, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Dword}, // Source
+        new Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass[1]{Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.S5Time}, // Destination
       } },
-      { S7Enums.PlusOperator.PEEK, new TypeSystem.TypeClass[][]{
+      { S7Enums.PlusOperator.PEEK, new Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass[][]{
         // Source -> Peek in any kind of memory.
         null,
         // Offset. Address area will be read from this byte (Memory address as OFFSET + BYTE).
-        new TypeSystem.TypeClass[1]{TypeSystem.TypeClass.Byte}, // Offset
+        new Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass[1]{Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Byte}, // Offset
         // Data access size (byte, word, dword).
-        new TypeSystem.TypeClass[1]{TypeSystem.TypeClass.Byte}, // Size
+        new Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass[1]{Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Byte}, // Size
         // Destination, its type should correspond to the size.
         null,
       } },
-      { S7Enums.PlusOperator.POKE, new TypeSystem.TypeClass[][]{
+      { S7Enums.PlusOperator.POKE, new Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass[][]{
         // Source -> Peek in any kind of memory.
         null,
         // Offset. Address area will be read from this byte (Memory address as OFFSET + BYTE).
-        new TypeSystem.TypeClass[1]{TypeSystem.TypeClass.Byte}, // Offset
+        new Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass[1]{Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Byte}, // Offset
         // Data access size (byte, word, dword).
-        new TypeSystem.TypeClass[1]{TypeSystem.TypeClass.Byte}, // Size
+        new Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass[1]{Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Byte}, // Size
         // Destination, its type should correspond to the size.
         null,
       } },
-      { S7Enums.PlusOperator.DT_TO_DATE, new TypeSystem.TypeClass[][]{
-        new TypeSystem.TypeClass[1]{TypeSystem.TypeClass.DTime}, // Source
-        new TypeSystem.TypeClass[1]{TypeSystem.TypeClass.Date}, // Destination
+      { S7Enums.PlusOperator.DT_TO_DATE, new Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass[][]{
+        new Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass[1]{Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.DTime}, // Source
+        new Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass[1]{Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Date}, // Destination
       } },
-      { S7Enums.PlusOperator.DT_TO_TOD, new TypeSystem.TypeClass[][]{
-        new TypeSystem.TypeClass[1]{TypeSystem.TypeClass.DTime}, // Source
-        new TypeSystem.TypeClass[1]{TypeSystem.TypeClass.Tod}, // Destination
+      { S7Enums.PlusOperator.DT_TO_TOD, new Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass[][]{
+        new Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass[1]{Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.DTime}, // Source
+        new Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass[1]{Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Tod}, // Destination
       } },
-      { S7Enums.PlusOperator.DT_TO_DT_DAY, new TypeSystem.TypeClass[][]{
-        new TypeSystem.TypeClass[1]{TypeSystem.TypeClass.DTime}, // Source
-        new TypeSystem.TypeClass[1]{TypeSystem.TypeClass.DtDay}, // Destination
+      { S7Enums.PlusOperator.DT_TO_DT_DAY, new Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass[][]{
+        new Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass[1]{Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.DTime}, // Source
+        new Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass[1]{Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.DtDay}, // Destination
       } },
     };
     #endregion
@@ -83,7 +83,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       // Throws KeyNotFoundException for an operator not in the table, and IndexOutOfRangeException
       // when typeOpdNumber is outside its operand list (for example 2 for DT_TO_DATE, which has
       // only operands 0 and 1).
-      TypeSystem.TypeClass[] allowedTypes = s_AllowedTypes[plusOperation][typeOpdNumber];
+      Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass[] allowedTypes = s_AllowedTypes[plusOperation][typeOpdNumber];
       if (allowedTypes == null)
       {
         // Null passes on "no restriction" for operands such as the PEEK/POKE source and
@@ -91,7 +91,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         return null;
       }
       // A new list is returned each call so callers cannot alter the shared static table.
-      List<TypeSystem.TypeClass> list = new List<TypeSystem.TypeClass>();
+      List<Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass> list = new List<Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass>();
       list.AddRange(allowedTypes);
       return list;
     }

@@ -117,7 +117,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 case Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefAccessKind.Write:
                 case Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefAccessKind.BCDtoTemp:
                     // these are only checked when unresolved
-                    if ((instruction.IdentState & (ulong)Simatic.Lang.IdentManager.DOLExternal.Ident.ManagedIdentState.IdentResolved) == (ulong)Simatic.Lang.IdentManager.DOLExternal.Ident.ManagedIdentState.IdentResolved)
+                    if ((instruction.IdentState & (ulong)Welrator.Lang.IdentManager.DOLExternal.Ident.ManagedIdentState.IdentResolved) == (ulong)Welrator.Lang.IdentManager.DOLExternal.Ident.ManagedIdentState.IdentResolved)
                         return false;
                     return true;
 
@@ -172,7 +172,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         {
             // Yields an empty string when the manager or its context does not lead to an IBlock,
             // so building a message never fails here.
-            IBlock block = (identManager as Simatic.Lang.IdentManager.DOLExternal.Workflow.IBaseIdentManager)?.ExternalContext?.ContextBL as IBlock;
+            IBlock block = (identManager as Welrator.Lang.IdentManager.DOLExternal.Workflow.IBaseIdentManager)?.ExternalContext?.ContextBL as IBlock;
             if (block != null)
             {
                 return string.Format(" BlockInformation (Language: '{0}', Name: '{1}', Type: '{2}', Number: '{3}')",
@@ -183,7 +183,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         private static string GetCompileUnitInformation(Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow.IIdentManager identManager, Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation xRef)
         {
-            IBlock block = (identManager as Simatic.Lang.IdentManager.DOLExternal.Workflow.IBaseIdentManager)?.ExternalContext?.ContextBL as IBlock;
+            IBlock block = (identManager as Welrator.Lang.IdentManager.DOLExternal.Workflow.IBaseIdentManager)?.ExternalContext?.ContextBL as IBlock;
             // Looks up the compile unit by the location's network id; any missing link gives an
             // empty string.
             ICompileUnit compileUnit = (block?.CompileUnits?.GetCompileUnit(xRef.NetId));

@@ -1057,7 +1057,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			// Any input still attached from an earlier call is closed before the file is opened.
 			yy_inp.yy_inp_close(close: true);
 
-			CultureInfo batchFileCulture = Simatic.Lang.Toolbox.CommentUtilities.CurrentProjectLanguage(folderBlocks.Context);
+			CultureInfo batchFileCulture = Welrator.Lang.Toolbox.CommentUtilities.CurrentProjectLanguage(folderBlocks.Context);
 			// The file is read with the ANSI code page of the project language. A culture whose
 			// TextInfo.ANSICodePage is 1252 reads the file as Windows-1252.
 			Encoding iEncoding = Encoding.GetEncoding(batchFileCulture.TextInfo.ANSICodePage);

@@ -2151,7 +2151,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
 
                 BlockEditorLogicBase.MonitorValue = monitoringStructuresProxy;
                 m_MonitoringStructuresController = new MonitoringStructuresController(monitoringStructuresProxy);
-                m_MonitoringStructuresController.Attach(new Utilities.MonitoringStructuresSelectionProvider(SelectionDistributor));
+                m_MonitoringStructuresController.Attach(new Siemens.Welrator.PlcLanguages.BlockEditorFrame.MonitoringStructuresSelectionProvider(SelectionDistributor));
             }
         }
 

@@ -465,7 +465,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 
 			public Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.RefToKind RefTo
 			{
-				get { return Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId.RefToKind.Application; }
+				get { return Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.RefToKind.Application; }
 			}
 
 			public TypeDataKind Kind

@@ -85,13 +85,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.SearchReplace
             // says; other kinds follow that flag.
             bool isReadOnly = m_BlockEditorLogic.KindOfBlock switch
             {
-                Editor.Logic.BlockKind.Structure or
-                Editor.Logic.BlockKind.Alias or
-                Editor.Logic.BlockKind.Udt or
-                Editor.Logic.BlockKind.BlockComment or
-                Editor.Logic.BlockKind.HeaderComment or
-                Editor.Logic.BlockKind.Variable or
-                Editor.Logic.BlockKind.StaticLocal => true,
+                Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind.Structure or
+                Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind.Alias or
+                Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind.Udt or
+                Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind.BlockComment or
+                Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind.HeaderComment or
+                Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind.Variable or
+                Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind.StaticLocal => true,
                 _ => m_BlockEditorLogic.ReadOnly,
             };
 

@@ -87,7 +87,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
             // not read as a keyword.
             if (isRestrictedSymbolsProvider.IsRestrictedSymbol(@namespace))
             {
-                @namespace = Toolbox.StringExtensions.SurroundWith(@namespace, "\"");
+                @namespace = Siemens.Welrator.PlcLanguages.Utilities.Toolbox.StringExtensions.SurroundWith(@namespace, "\"");
             }
 
             builder.AppendLine("NAMESPACE " + @namespace);

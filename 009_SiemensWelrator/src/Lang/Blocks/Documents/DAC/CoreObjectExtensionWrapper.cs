@@ -15,7 +15,7 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DAC
 
         public bool IsFailSafeUDT(Siemens.Welrator.PlcLanguages.BlockLogic.IIECPLObject businessLogicObject)
         {
-            return Simatic.PlcLanguages.BlockLogic.InternalUtilities.IsFailSafeUDT(businessLogicObject.CoreObject);
+            return Welrator.PlcLanguages.BlockLogic.InternalUtilities.IsFailSafeUDT(businessLogicObject.CoreObject);
         }
 
         public string GetFolderPath(Siemens.Welrator.PlcLanguages.BlockLogic.IIECPLObject businessLogicObject)
@@ -25,7 +25,7 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DAC
 
         public Siemens.Welrator.Lang.PLInternal.BlockInterface.IBLBlockInterfaceInternal GetBlockInterfaceInternal(Siemens.Welrator.PlcLanguages.BlockLogic.IIECPLObject businessLogicObject)
         {
-            return Simatic.PlcLanguages.BlockLogic.BlockUtil.GetBusinessLogicBlockInterfacePlus(businessLogicObject.CoreObject);
+            return Welrator.PlcLanguages.BlockLogic.BlockUtil.GetBusinessLogicBlockInterfacePlus(businessLogicObject.CoreObject);
         }
 
         private string AppendFolderPath(ICoreObject coreObject)

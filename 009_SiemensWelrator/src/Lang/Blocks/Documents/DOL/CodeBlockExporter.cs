@@ -107,7 +107,7 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
             blockTextBuilder.Append(GetBlockTypeText());
             blockTextBuilder.Append(DocumentConstants.Space + DocumentConstants.DoubleQuotes + m_NamespaceBuilder.EntityName + DocumentConstants.DoubleQuotes);
 
-            if (CodeBlock.Blocktype == TypeSystem.BlockClass.Function)
+            if (CodeBlock.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.Function)
             {
                 // A function takes its return type from the first Return entry; First throws if
                 // there is none.
@@ -140,17 +140,17 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
             // any other block type throws.
             switch (CodeBlock.Blocktype)
             {
-                case TypeSystem.BlockClass.OB:
+                case Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.OB:
                     {
                         return "ORGANIZATION_BLOCK";
                     }
-                case TypeSystem.BlockClass.FunctionBlock:
-                case TypeSystem.BlockClass.TechnologyObject:
+                case Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FunctionBlock:
+                case Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.TechnologyObject:
 				{
 					return "FUNCTION_BLOCK";
 				}
-				case TypeSystem.BlockClass.Function:
-				case TypeSystem.BlockClass.SubInterface: //subinterface blocktype used only for header file
+				case Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.Function:
+				case Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.SubInterface: //subinterface blocktype used only for header file
 				{
 					return "FUNCTION";
 				}

@@ -64,7 +64,7 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
         {
           // Input, output and in/out sections are skipped only for OBs. Other block types still
           // write them.
-          if (IsOBSystemSection(member) && this.BusinessLogicObject.Blocktype == TypeSystem.BlockClass.OB)
+          if (IsOBSystemSection(member) && this.BusinessLogicObject.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.OB)
           {
             continue;    //System Part: Don't display it
           }

@@ -30,7 +30,7 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
             AddHeaderTitle(resourceDocumentContent);
             AddHeaderComment(resourceDocumentContent);
             // Only functions and function blocks export a block number.
-            if (BusinessLogicObject.Blocktype == TypeSystem.BlockClass.FunctionBlock || BusinessLogicObject.Blocktype == TypeSystem.BlockClass.Function)
+            if (BusinessLogicObject.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FunctionBlock || BusinessLogicObject.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.Function)
             {
                 AddBlockNumber();
             }

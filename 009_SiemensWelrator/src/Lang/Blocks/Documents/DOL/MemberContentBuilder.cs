@@ -26,7 +26,7 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
             m_Content = new StringBuilder();
             // The view of all interface elements is taken once here; PrepareContent reads from it
             // later and adds to one StringBuilder, so a second call repeats the output.
-            m_DataView = m_BusinessLogicObject.BlockInterface.CreateDataView(Simatic.PlcLanguages.Public.BlockInterface.ViewElements.All);
+            m_DataView = m_BusinessLogicObject.BlockInterface.CreateDataView(Welrator.PlcLanguages.Public.BlockInterface.ViewElements.All);
             m_PropertyHandler = propertyHandler;
             m_MemberAttributeContentBuilder = m_SplDocumentFactory.GetMemberAttributeBuilder(m_BusinessLogicObject);
             m_AttributeOrder = m_SplDocumentFactory.AttributeOrder;

@@ -225,9 +225,9 @@ namespace Siemens.Welrator.Lang.Blocks.Services.Notification
 
                             // Only FCs, FBs and OBs are reported, because these are the blocks
                             // that own an interface that data blocks derive from.
-                            if (iecplObject != null && (iecplObject.Blocktype == TypeSystem.BlockClass.Function
-                                || iecplObject.Blocktype == TypeSystem.BlockClass.FunctionBlock
-                                || iecplObject.Blocktype == TypeSystem.BlockClass.OrganizationBlock))
+                            if (iecplObject != null && (iecplObject.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.Function
+                                || iecplObject.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FunctionBlock
+                                || iecplObject.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.OrganizationBlock))
                             {
                                 // Added links are routed by whether the same change also renamed
                                 // the block. A single object can end up both here and in the
@@ -382,9 +382,9 @@ namespace Siemens.Welrator.Lang.Blocks.Services.Notification
                         var iecplObject = coreObject.GetIECPLObject();
                         if (iecplObject != null)
                         {
-                            if (iecplObject.Blocktype == TypeSystem.BlockClass.Function
-                                || iecplObject.Blocktype == TypeSystem.BlockClass.FunctionBlock
-                                || iecplObject.Blocktype == TypeSystem.BlockClass.OrganizationBlock)
+                            if (iecplObject.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.Function
+                                || iecplObject.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FunctionBlock
+                                || iecplObject.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.OrganizationBlock)
                             {
                                 if (iecplObject.InstanceDBs.Any())
                                 {

@@ -325,7 +325,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOLInternal.KnowHowProtection
       var macCalculator = m_Mc7PlusFactory.CreateMacCalculator();
 
       // Create TargetInfo:
-      var targetInfo = new Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.TargetInfo(versionInfo.TargetId, versionInfo.PublicId, versionInfo.CsiMode);
+      var targetInfo = new Siemens.Welrator.Lang.BlockInterface.Compile.OMSp.TargetInfo(versionInfo.TargetId, versionInfo.PublicId, versionInfo.CsiMode);
       return macCalculator.CalcMac(targetInfo, data);
     }
 

@@ -147,7 +147,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.LivePropagation
             var makeSystem = WorkingContext.DlcResolver.Get<IMakeSystem>();
             var namedValueTypesServiceFactory = WorkingContext.DlcResolver.Get<INamedValueTypesServiceFactory>();
             var coreObjectSupport = (Automation.DomainObject.ObjectFrameLegacy.IDomainToCoreObjectSupport)WorkingContext.DlcManager.Load("Siemens.Welrator.Lang.SwTarget.SplSwTargetProvider");
-            var persistentMakeModelInfoProvider = WorkingContext.DlcResolver.Get<Siemens.Welrator.Lang.Build.DOLInternal.MakeModel.IPersistentMakeModelInfoProvider>();
+            var persistentMakeModelInfoProvider = WorkingContext.DlcResolver.Get<Siemens.Welrator.Lang.SwTarget.DOLInternal.TargetService.IPersistentMakeModelInfoProvider>();
 
             // Replaces any previous handler without unregistering its targets, so Stop should run
             // before a repeated Start.

@@ -60,7 +60,7 @@ namespace Siemens.Welrator.Lang.Make.DOL.DataCollection.Tasks
     {
       get
       {
-        Debug.Assert(m_MakeDataCollector.MakeContext != null, "m_MakeDataCollector.MakeContext != null");
+        System.Diagnostics.Debug.Assert(m_MakeDataCollector.MakeContext != null, "m_MakeDataCollector.MakeContext != null");
         return m_MakeDataCollector.MakeContext;
       }
     }
@@ -72,7 +72,7 @@ namespace Siemens.Welrator.Lang.Make.DOL.DataCollection.Tasks
     {
       get
       {
-        Debug.Assert(m_MakeDataCollector.BlockCompileSupport != null, "m_MakeDataCollector.BlockCompileSupport != null");
+        System.Diagnostics.Debug.Assert(m_MakeDataCollector.BlockCompileSupport != null, "m_MakeDataCollector.BlockCompileSupport != null");
         return m_MakeDataCollector.BlockCompileSupport;
       }
     }

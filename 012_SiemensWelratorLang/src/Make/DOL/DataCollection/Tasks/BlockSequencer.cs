@@ -135,8 +135,8 @@ namespace Siemens.Welrator.Lang.Make.DOL.DataCollection.Tasks {
 			}
 
 			// store sequencer data in the object using appropriate indexing methods 'PEDictionary' instead of Dictionary
-			m_MapRootToBlock = new Siemens.Automation.Basics.Collections.Generic.PEDictionary<Siemens.Automation.ObjectFrame.ICoreObject, Siemens.Welrator.Lang.Make.DOL.DataCollection.Tasks.Compilable>(blockCount);
-			m_AllBlocks = new Siemens.Automation.Basics.Collections.Generic.PEDictionary<Siemens.Welrator.Lang.Make.DOL.DataCollection.Tasks.Compilable, Siemens.Welrator.Lang.Make.DOL.DataCollection.Tasks.Sequence>(blockCount);
+			m_MapRootToBlock = new Siemens.Automation.Basics.Collections.Generic.PEDictionary<Siemens.Automation.ObjectFrame.ICoreObject, Siemens.Welrator.Lang.Make.DOL.Compilable>(blockCount);
+			m_AllBlocks = new Siemens.Automation.Basics.Collections.Generic.PEDictionary<Siemens.Welrator.Lang.Make.DOL.Compilable, Siemens.Welrator.Lang.Make.DOL.DataCollection.Tasks.Sequence>(blockCount);
 			m_DefaultSeqLibCodeBlock = new Sequence(0, m_AllBlocks);
 			m_DefaultSeqLibIDB = new Sequence(1, m_AllBlocks);
 			m_DefaultSeq = new Sequence(2, m_AllBlocks);

@@ -23,14 +23,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
         /// </summary>
         private void CheckDbAnyOnMove(IIdent ident, ISplSwType[] pinTypeArray, int uid, TypeClass identType, ISplSwType originalPinType, ref bool result, out Siemens.Welrator.PlcLanguages.PLInterface.ErrorInfo errorInfo)
         {
-            errorInfo = default(Simatic.PlcLanguages.PLInterface.ErrorInfo);
+            errorInfo = default(Welrator.PlcLanguages.PLInterface.ErrorInfo);
 
             if (originalPinType.TypeClass == TypeClass.ANYDBType && !(ident is IDBBlock) &&
                 identType != TypeClass.DANYType && identType != TypeClass.ANYDBType)
             {
                 // The message names the first entry of pinTypeArray, so the array must hold at
                 // least one type when this branch is reached.
-                errorInfo = new Simatic.PlcLanguages.PLInterface.ErrorInfo(uid, BlockLogicError.FLGCHERR_waz_assignment, pinTypeArray[0].Name, IdentInfo.GetTypeNameFromIdentForSyntaxCheck(ident));
+                errorInfo = new Welrator.PlcLanguages.PLInterface.ErrorInfo(uid, BlockLogicError.FLGCHERR_waz_assignment, pinTypeArray[0].Name, IdentInfo.GetTypeNameFromIdentForSyntaxCheck(ident));
                 result = false;
             }
         }
@@ -94,7 +94,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
             Guid instanceVersionGuid = IdentInfo.GetVersionGuidFromIdent(ident);
             string instanceName = ((IOperand)ident).Type.Name;
 
-            Simatic.PlcLanguages.PLInterface.ErrorInfo errorInfo;
+            Welrator.PlcLanguages.PLInterface.ErrorInfo errorInfo;
             // ignoreSectionCheck is set by CheckInstanceOnCall, and the caller reads it even when
             // the check fails.
             if (!SyntaxChecker.CheckInstanceOnCall(checkPin.Operand.UId, isPolymorphicBox, ident, isPlusTarget, identType, identBlockNumber, identVersionGuid, identName, instanceType, instanceBlockNumber, instanceVersionGuid, instanceName, out ignoreSectionCheck, out errorInfo))
@@ -325,7 +325,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
 
                     // A missing usage gives a null codeObject through the null-conditional, so the
                     // defaults are kept.
-                    Simatic.PlcLanguages.BlockLogic.IIECPLObject codeObject = usage?.InstructionImplementation.GetCodeBlock("Siemens.Simatic.IECPL", false);
+                    Welrator.PlcLanguages.BlockLogic.IIECPLObject codeObject = usage?.InstructionImplementation.GetCodeBlock("Siemens.Simatic.IECPL", false);
                     if (codeObject != null)
                     {
                         blockNr = (int)codeObject.RId;
@@ -485,7 +485,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
                             case 4306:
                                 // For Safety scope this message does not return here, so constant
                                 // parsing still gets a chance.
-                                if (Parent.PLC.PlcScope != Simatic.PlcLanguages.BlockLogic.PlcScope.Safety)
+                                if (Parent.PLC.PlcScope != Welrator.PlcLanguages.BlockLogic.PlcScope.Safety)
                                 {
                                     //not a standard error -> the check continues
                                     return ident;

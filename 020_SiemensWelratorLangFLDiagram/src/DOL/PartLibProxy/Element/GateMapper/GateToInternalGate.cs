@@ -106,8 +106,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.GateMapper
         /// </summary>
         private static string GetPlusOperatorAsString(int command)
         {
-            MC7plus.PlusOperator plusOperator = (MC7plus.PlusOperator)command;
-            if (plusOperator == MC7plus.PlusOperator.UNDEF)
+            Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator plusOperator = (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)command;
+            if (plusOperator == Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.UNDEF)
             {
                 return string.Empty;
             }
@@ -116,8 +116,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.GateMapper
 
         private static string GetAwlOperatorAsString(int command)
         {
-            PLInterface.AwlOperator awlOperator = (PLInterface.AwlOperator)command;
-            if (awlOperator == PLInterface.AwlOperator.Undef)
+            Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator awlOperator = (Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator)command;
+            if (awlOperator == Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.Undef)
             {
                 return string.Empty;
             }

@@ -134,9 +134,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Text.Import.Impl
     {
       switch (deRefFlag)
       {
-        case Lang.FLD.Text.DOLInternal.Parser.DomainObjects.DeRefFlag.NoDeRef:
+        case Siemens.Welrator.PlcLanguages.BlockLogic.DeRefFlag.NoDeRef:
           return DerefFlags.NoDeref;
-        case Lang.FLD.Text.DOLInternal.Parser.DomainObjects.DeRefFlag.DeRef:
+        case Siemens.Welrator.PlcLanguages.BlockLogic.DeRefFlag.DeRef:
           return DerefFlags.Deref;
         default:
           return DerefFlags.None;

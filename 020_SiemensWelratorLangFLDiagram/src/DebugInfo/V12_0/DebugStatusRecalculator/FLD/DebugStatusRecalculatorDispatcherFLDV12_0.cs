@@ -136,8 +136,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugStatusRecalculato
             // The network is cast through object to the concrete V12_0 net wrapper, so Create only
             // works with networks of that type; any other implementation throws
             // InvalidCastException here.
-            debugStatusRecalculatorV4_0.m_Target = ((NetWrapperV12_0.DebugInformationNetV12_0)(object)recalculationNetwork).Target;
-            debugStatusRecalculatorV4_0.m_TargetType = ((NetWrapperV12_0.DebugInformationNetV12_0)(object)recalculationNetwork).TargetType;
+            debugStatusRecalculatorV4_0.m_Target = ((Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugInformationNetV12_0)(object)recalculationNetwork).Target;
+            debugStatusRecalculatorV4_0.m_TargetType = ((Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugInformationNetV12_0)(object)recalculationNetwork).TargetType;
 
             // A null target is mapped to the empty string so that ToLowerInvariant is never called
             // on null; that value then falls into the default branch and throws.

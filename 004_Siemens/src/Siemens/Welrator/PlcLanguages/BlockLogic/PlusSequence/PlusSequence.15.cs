@@ -15,7 +15,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             {
                 AddBreakInstruction(Statement);
             }
-            Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.IPlusStatement THERE_IS_NO_RLO = null;
+            Siemens.Welrator.PlcLanguages.BlockLogic.IPlusStatement THERE_IS_NO_RLO = null;
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.INativeIdent POINTER_REG = GetLocalPtr();
             // The area is taken from the statement with index 0. The MOVPTR below writes it into
             // the pointer register.
@@ -23,7 +23,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
                 Statement,
                 (uint)0
             );
-            Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.IPlusStatement CALCULATE_ADDRESS_OFFSET = null;
+            Siemens.Welrator.PlcLanguages.BlockLogic.IPlusStatement CALCULATE_ADDRESS_OFFSET = null;
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.INativeIdent DUMMY_LC_SLOT = GetLocalSlot(
                 Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Location.PointerOffset
             );
@@ -34,7 +34,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
                 (long)16777215
             );
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent ADDRESS = Statement.Operands[0].Operand;
-            Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.IPlusStatement LOAD_ARRAY_ELEMENT = null;
+            Siemens.Welrator.PlcLanguages.BlockLogic.IPlusStatement LOAD_ARRAY_ELEMENT = null;
             // The element is addressed through the pointer register plus the offset slot. It only
             // reads a meaningful value after both MOVPTR and AUF1 have run, so those two
             // statements must stay ahead of the load.
@@ -120,13 +120,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             {
                 AddBreakInstruction(Statement);
             }
-            Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.IPlusStatement THERE_IS_NO_RLO = null;
+            Siemens.Welrator.PlcLanguages.BlockLogic.IPlusStatement THERE_IS_NO_RLO = null;
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.INativeIdent POINTER_REG = GetLocalPtr();
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent S_AREA = SIMATIC_AREA(
                 Statement,
                 (uint)0
             );
-            Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.IPlusStatement CALCULATE_ADDRESS_OFFSET = null;
+            Siemens.Welrator.PlcLanguages.BlockLogic.IPlusStatement CALCULATE_ADDRESS_OFFSET = null;
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.INativeIdent DUMMY_LC_SLOT = GetLocalSlot(
                 Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Location.PointerOffset
             );
@@ -135,7 +135,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
                 (long)16777215
             );
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent ADDRESS = Statement.Operands[0].Operand;
-            Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.IPlusStatement LOAD_ARRAY_ELEMENT = null;
+            Siemens.Welrator.PlcLanguages.BlockLogic.IPlusStatement LOAD_ARRAY_ELEMENT = null;
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.INativeIndirect ARRAY_ELEMENT = INDIRECT_PTR_SLOT_OFFSET(
                 POINTER_REG,
                 DUMMY_LC_SLOT
@@ -207,13 +207,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             {
                 AddBreakInstruction(Statement);
             }
-            Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.IPlusStatement THERE_IS_NO_RLO = null;
+            Siemens.Welrator.PlcLanguages.BlockLogic.IPlusStatement THERE_IS_NO_RLO = null;
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.INativeIdent POINTER_REG = GetLocalPtr();
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent S_AREA = SIMATIC_AREA(
                 Statement,
                 (uint)0
             );
-            Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.IPlusStatement CALCULATE_ADDRESS_OFFSET = null;
+            Siemens.Welrator.PlcLanguages.BlockLogic.IPlusStatement CALCULATE_ADDRESS_OFFSET = null;
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.INativeIdent DUMMY_LC_SLOT = GetLocalSlot(
                 Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Location.PointerOffset
             );
@@ -223,7 +223,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             // "as" yields null when the operand is not a constant, and that null is passed on
             // unchanged as operand 2 of LAR2P.
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IConstant ADDRESS = (Statement.Operands[0].Operand as Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IConstant);
-            Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.IPlusStatement LOAD_ARRAY_ELEMENT = null;
+            Siemens.Welrator.PlcLanguages.BlockLogic.IPlusStatement LOAD_ARRAY_ELEMENT = null;
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.INativeIndirect ARRAY_ELEMENT = INDIRECT_PTR_SLOT_OFFSET(
                 POINTER_REG,
                 DUMMY_LC_SLOT
@@ -305,7 +305,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             {
                 AddBreakInstruction(Statement);
             }
-            Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.IPlusStatement CALCULATE_ADDRESS_OFFSET = null;
+            Siemens.Welrator.PlcLanguages.BlockLogic.IPlusStatement CALCULATE_ADDRESS_OFFSET = null;
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.INativeIdent DUMMY_LC_SLOT = GetLocalSlot(
                 Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Location.PointerOffset
             );
@@ -314,7 +314,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
                 (long)16777215
             );
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent ADDRESS = Statement.Operands[0].Operand;
-            Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.IPlusStatement LOAD_ARRAY_ELEMENT = null;
+            Siemens.Welrator.PlcLanguages.BlockLogic.IPlusStatement LOAD_ARRAY_ELEMENT = null;
             // The statement's range selects the DB or the DI register. That register becomes the
             // base of the element address.
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.INativeIdent DB_DI_REG = GetDB_DI_Reg(Statement.Range);
@@ -377,7 +377,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             {
                 AddBreakInstruction(Statement);
             }
-            Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.IPlusStatement CALCULATE_ADDRESS_OFFSET = null;
+            Siemens.Welrator.PlcLanguages.BlockLogic.IPlusStatement CALCULATE_ADDRESS_OFFSET = null;
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.INativeIdent DUMMY_LC_SLOT = GetLocalSlot(
                 Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Location.PointerOffset
             );
@@ -386,7 +386,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
                 (long)16777215
             );
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent ADDRESS = Statement.Operands[0].Operand;
-            Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.IPlusStatement LOAD_ARRAY_ELEMENT = null;
+            Siemens.Welrator.PlcLanguages.BlockLogic.IPlusStatement LOAD_ARRAY_ELEMENT = null;
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.INativeIdent DB_DI_REG = GetDB_DI_Reg(Statement.Range);
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.INativeIndirect ARRAY_ELEMENT = INDIRECT_PTR_SLOT_OFFSET(
                 DB_DI_REG,
@@ -446,14 +446,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             {
                 AddBreakInstruction(Statement);
             }
-            Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.IPlusStatement CALCULATE_ADDRESS_OFFSET = null;
+            Siemens.Welrator.PlcLanguages.BlockLogic.IPlusStatement CALCULATE_ADDRESS_OFFSET = null;
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.INativeIdent DUMMY_LC_SLOT = GetLocalSlot(
                 Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Location.PointerOffset
             );
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.INativeIdent DUMMY_LC_SLOT2 = LOCAL_SLOT32_AR_OFFSET(Statement);
             // A non-constant operand gives null here, as in the other constant-address variants.
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IConstant ADDRESS = (Statement.Operands[0].Operand as Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IConstant);
-            Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.IPlusStatement LOAD_ARRAY_ELEMENT = null;
+            Siemens.Welrator.PlcLanguages.BlockLogic.IPlusStatement LOAD_ARRAY_ELEMENT = null;
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.INativeIdent DB_DI_REG = GetDB_DI_Reg(Statement.Range);
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.INativeIndirect ARRAY_ELEMENT = INDIRECT_PTR_SLOT_OFFSET(
                 DB_DI_REG,
@@ -518,7 +518,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             {
                 AddBreakInstruction(Statement);
             }
-            Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.IPlusStatement COPY_ARRAY_ELEMENT = null;
+            Siemens.Welrator.PlcLanguages.BlockLogic.IPlusStatement COPY_ARRAY_ELEMENT = null;
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.INativeIdent POINTER_REG = GetLocalPtr();
             // The same 8-bit slot is given to BLKMOV as its length and later read as the displayed
             // range. Both uses therefore see one value.
@@ -531,13 +531,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             );
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.INativeIdent DB_REG = GetDB_REG();
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.INativeIdent DI_REG = GetDI_REG();
-            Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.IPlusStatement STORE_INDIRECT_ARRAY_ELEMENT = null;
+            Siemens.Welrator.PlcLanguages.BlockLogic.IPlusStatement STORE_INDIRECT_ARRAY_ELEMENT = null;
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.INativeIdent DUMMY_LC_SLOT = GetLocalSlot(
                 Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Location.PointerOffset
             );
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.INativeIdent DUMMY_LC_SLOT2 = LOCAL_SLOT32_AR_OFFSET(Statement);
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IConstant ADDRESS = (Statement.Operands[0].Operand as Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IConstant);
-            Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.IPlusStatement LOAD_ARRAY_ELEMENT = null;
+            Siemens.Welrator.PlcLanguages.BlockLogic.IPlusStatement LOAD_ARRAY_ELEMENT = null;
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.INativeIndirect ARRAY_ELEMENT = INDIRECT_PTR_SLOT_OFFSET(
                 POINTER_REG,
                 DUMMY_LC_SLOT
@@ -631,7 +631,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             {
                 AddBreakInstruction(Statement);
             }
-            Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.IPlusStatement LOAD_VALUE = null;
+            Siemens.Welrator.PlcLanguages.BlockLogic.IPlusStatement LOAD_VALUE = null;
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent STARTUP_INFORMATION_OP_CLASS = Statement.Operands[0].Operand;
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.INativeIdent ACCU1 = GetACCU(
                 1

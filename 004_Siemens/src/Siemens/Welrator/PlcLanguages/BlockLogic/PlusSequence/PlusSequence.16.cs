@@ -52,17 +52,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
 
             // The order must stay: ptr has to hold the area address and slot has to hold the
             // offset before the indirect load reads through them, or the load uses stale values.
-            stmt = NewPlusStatement(Statement, MC7plus.PlusOperator.T_LD_ADR);
+            stmt = NewPlusStatement(Statement, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.T_LD_ADR);
             stmt.SetOperand(0, ptr);
             // Only the area address and the indirect load take debug info uids here, unlike S41,
             // which also gives one to the operand of the addition.
             stmt.SetOperand(1, GetNextDebugInfoUid(Statement.UId), slot_area_addr);
-            stmt1 = NewPlusStatement(Statement, MC7plus.PlusOperator.T_ADD_I32);
+            stmt1 = NewPlusStatement(Statement, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.T_ADD_I32);
             stmt1.Types[0] = typeClass.cDInt;
             stmt1.SetOperand(0, slot);
             stmt1.SetOperand(1, constant);
             stmt1.SetOperand(2, operand);
-            stmt2 = NewPlusStatement(Statement, MC7plus.PlusOperator.T_L);
+            stmt2 = NewPlusStatement(Statement, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.T_L);
             stmt2.Types[0] = typeClass.cDInt;
             stmt2.SetOperand(0, GetNextDebugInfoUid(Statement.UId), ind_ptr);
             stmt2.SetOperand(1, accu);
@@ -105,17 +105,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             Ident.INativeIndirect ind_ptr = INDIRECT_PTR_SLOT_OFFSET(ptr, slot);
             Ident.INativeIdent accu = GetACCU(1);
 
-            stmt = NewPlusStatement(Statement, MC7plus.PlusOperator.T_LD_ADR);
+            stmt = NewPlusStatement(Statement, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.T_LD_ADR);
             stmt.SetOperand(0, ptr);
             stmt.SetOperand(1, GetNextDebugInfoUid(Statement.UId), slot_area_addr);
-            stmt1 = NewPlusStatement(Statement, MC7plus.PlusOperator.T_ADD_I32);
+            stmt1 = NewPlusStatement(Statement, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.T_ADD_I32);
             stmt1.Types[0] = typeClass.cDInt;
             stmt1.SetOperand(0, slot);
             stmt1.SetOperand(1, constant);
             // Here the added operand carries its own debug info uid, so three uids are drawn in
             // this sequence against two in S40; each call takes the next one in order.
             stmt1.SetOperand(2, GetNextDebugInfoUid(Statement.UId), operand);
-            stmt2 = NewPlusStatement(Statement, MC7plus.PlusOperator.T_L);
+            stmt2 = NewPlusStatement(Statement, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.T_L);
             stmt2.Types[0] = typeClass.cDInt;
             stmt2.SetOperand(0, GetNextDebugInfoUid(Statement.UId), ind_ptr);
             stmt2.SetOperand(1, accu);
@@ -161,17 +161,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             // debugger can show which area the register points into next to the offset.
             Ident.INativeIdent range = LOCAL_SLOT8_AR_RANGE(Statement);
 
-            stmt = NewPlusStatement(Statement, MC7plus.PlusOperator.T_LD_ADR);
+            stmt = NewPlusStatement(Statement, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.T_LD_ADR);
             stmt.SetOperand(0, ptr);
             stmt.SetOperand(1, GetNextDebugInfoUid(Statement.UId), slot_area_addr);
             // A pointer move replaces the addition used for data-block offsets: the address
             // register offset r1 and the constant operand are combined into the slot.
-            stmt1 = NewPlusStatement(Statement, MC7plus.PlusOperator.T_MOVE_ANY);
+            stmt1 = NewPlusStatement(Statement, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.T_MOVE_ANY);
             stmt1.Types[0] = typeClass.cPointer;
             stmt1.SetOperand(0, slot);
             stmt1.SetOperand(1, r1);
             stmt1.SetOperand(2, operand);
-            stmt2 = NewPlusStatement(Statement, MC7plus.PlusOperator.T_L);
+            stmt2 = NewPlusStatement(Statement, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.T_L);
             stmt2.Types[0] = typeClass.cDInt;
             stmt2.SetOperand(0, GetNextDebugInfoUid(Statement.UId), ind_ptr);
             stmt2.SetOperand(1, accu);
@@ -220,12 +220,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
 
             // Only two operations are emitted here because the base register already holds the
             // area address; the addition must come before the load that reads through slot.
-            stmt = NewPlusStatement(Statement, MC7plus.PlusOperator.T_ADD_I32);
+            stmt = NewPlusStatement(Statement, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.T_ADD_I32);
             stmt.Types[0] = typeClass.cDInt;
             stmt.SetOperand(0, slot);
             stmt.SetOperand(1, constant);
             stmt.SetOperand(2, operand);
-            stmt1 = NewPlusStatement(Statement, MC7plus.PlusOperator.T_L);
+            stmt1 = NewPlusStatement(Statement, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.T_L);
             stmt1.Types[0] = typeClass.cDInt;
             stmt1.SetOperand(0, GetNextDebugInfoUid(Statement.UId), ind_ptr);
             stmt1.SetOperand(1, accu);
@@ -262,12 +262,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             Ident.INativeIndirect ind_ptr = INDIRECT_PTR_SLOT_OFFSET(didb_reg, slot);
             Ident.INativeIdent accu = GetACCU(1);
 
-            stmt = NewPlusStatement(Statement, MC7plus.PlusOperator.T_ADD_I32);
+            stmt = NewPlusStatement(Statement, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.T_ADD_I32);
             stmt.Types[0] = typeClass.cDInt;
             stmt.SetOperand(0, slot);
             stmt.SetOperand(1, constant);
             stmt.SetOperand(2, GetNextDebugInfoUid(Statement.UId), operand);
-            stmt1 = NewPlusStatement(Statement, MC7plus.PlusOperator.T_L);
+            stmt1 = NewPlusStatement(Statement, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.T_L);
             stmt1.Types[0] = typeClass.cDInt;
             stmt1.SetOperand(0, GetNextDebugInfoUid(Statement.UId), ind_ptr);
             stmt1.SetOperand(1, accu);
@@ -305,12 +305,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             Ident.INativeIdent accu = GetACCU(1);
             Ident.INativeIdent range = LOCAL_SLOT8_AR_RANGE(Statement);
 
-            stmt = NewPlusStatement(Statement, MC7plus.PlusOperator.T_MOVE_ANY);
+            stmt = NewPlusStatement(Statement, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.T_MOVE_ANY);
             stmt.Types[0] = typeClass.cPointer;
             stmt.SetOperand(0, slot);
             stmt.SetOperand(1, r1);
             stmt.SetOperand(2, operand);
-            stmt1 = NewPlusStatement(Statement, MC7plus.PlusOperator.T_L);
+            stmt1 = NewPlusStatement(Statement, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.T_L);
             stmt1.Types[0] = typeClass.cDInt;
             stmt1.SetOperand(0, GetNextDebugInfoUid(Statement.UId), ind_ptr);
             stmt1.SetOperand(1, accu);
@@ -366,7 +366,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             // This move builds ptr from the range byte, a zero offset and both data-block
             // registers, so that a range naming either data block resolves through the matching
             // register.
-            stmt = NewPlusStatement(Statement, MC7plus.PlusOperator.T_MOVE_R_ANY);
+            stmt = NewPlusStatement(Statement, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.T_MOVE_R_ANY);
             stmt.SetOperand(0, ptr);
             stmt.SetOperand(1, slot);
             stmt.SetOperand(2, constant);
@@ -374,12 +374,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             stmt.SetOperand(4, didi_reg);
             // The offset has to be moved into timesSlot before the load, since ind_ptr adds
             // timesSlot to ptr.
-            stmt1 = NewPlusStatement(Statement, MC7plus.PlusOperator.T_MOVE_ANY);
+            stmt1 = NewPlusStatement(Statement, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.T_MOVE_ANY);
             stmt1.Types[0] = typeClass.cPointer;
             stmt1.SetOperand(0, timesSlot);
             stmt1.SetOperand(1, r1);
             stmt1.SetOperand(2, operand);
-            stmt2 = NewPlusStatement(Statement, MC7plus.PlusOperator.T_L);
+            stmt2 = NewPlusStatement(Statement, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.T_L);
             stmt2.Types[0] = typeClass.cDInt;
             stmt2.SetOperand(0, GetNextDebugInfoUid(Statement.UId), ind_ptr);
             stmt2.SetOperand(1, accu);

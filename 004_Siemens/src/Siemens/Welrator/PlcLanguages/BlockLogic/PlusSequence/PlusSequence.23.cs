@@ -53,13 +53,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             P82.SetOperand(2, 0, VIT149);
             // The debug read is taken from the result slot right after the operation and before
             // the copy back, so the shown value is the real result rather than the raw ACCU bits.
-            Compiler.IDebugValue VD61 = DebugInfo.Read(VIT153, TypeClass.REAL);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue VD61 = DebugInfo.Read(VIT153, TypeClass.REAL);
             P83 = NewPlusStatement(Statement, PlusOperator.MOVE);
             P83.Types[0] = TypeClass.DWORD;
             P83.SetOperand(0, 0, VIT150);
             P83.SetOperand(1, 0, VIT153);
 
-            Compiler.IDebugValue VD62 = CalcStw(Statement, new Compiler.IDebugValue[]{VD61});
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue VD62 = CalcStw(Statement, new Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue[]{VD61});
             DisplayRlo(Statement, RLO_INFO);
             DisplayValue(Statement, OPERAND_INFO, VD61, TypeClass.REAL);
             DisplayStw(Statement, EXTRA_INFO, VD62, new string[]{"OS","OV","A0","A1"});
@@ -90,7 +90,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             P85.Types[0] = TypeClass.REAL;
             P85.SetOperand(0, 0, VIT154);
             P85.SetOperand(1, 0, VIT154);
-            Compiler.IDebugValue VD63 = DebugInfo.Read(VIT154, TypeClass.REAL);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue VD63 = DebugInfo.Read(VIT154, TypeClass.REAL);
             P86 = NewPlusStatement(Statement, PlusOperator.MOVE);
             P86.Types[0] = TypeClass.DWORD;
             P86.SetOperand(0, 0, VIT155);
@@ -126,13 +126,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             P88.Types[0] = TypeClass.REAL;
             P88.SetOperand(0, 0, VIT156);
             P88.SetOperand(1, 0, VIT156);
-            Compiler.IDebugValue VD64 = DebugInfo.Read(VIT156, TypeClass.REAL);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue VD64 = DebugInfo.Read(VIT156, TypeClass.REAL);
             P89 = NewPlusStatement(Statement, PlusOperator.MOVE);
             P89.Types[0] = TypeClass.DWORD;
             P89.SetOperand(0, 0, VIT157);
             P89.SetOperand(1, 0, VIT156);
 
-            Compiler.IDebugValue VD65 = CalcStw(Statement, new Compiler.IDebugValue[]{VD64});
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue VD65 = CalcStw(Statement, new Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue[]{VD64});
             DisplayRlo(Statement, RLO_INFO);
             DisplayValue(Statement, OPERAND_INFO, VD64, TypeClass.REAL);
             DisplayStw(Statement, EXTRA_INFO, VD65, new string[]{"OS","OV","A0","A1"});
@@ -159,7 +159,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             P90.Types[1] = TypeClass.DINT;
             P90.SetOperand(0, 0, VIT158);
             P90.SetOperand(1, 0, VIT159);
-            Compiler.IDebugValue VD66 = DebugInfo.Read(VIT158, TypeClass.REAL);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue VD66 = DebugInfo.Read(VIT158, TypeClass.REAL);
             P91 = NewPlusStatement(Statement, PlusOperator.MOVE);
             P91.Types[0] = TypeClass.DWORD;
             P91.SetOperand(0, 0, VIT159);
@@ -193,14 +193,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             P92.SetOperand(1, 0, VIT161);
             // The input is read as INT before the conversion overwrites the same slot; CalcITB
             // needs this pre-conversion value to work out OS and OV.
-            Compiler.IDebugValue VD67 = DebugInfo.Read(VIT160, TypeClass.INT);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue VD67 = DebugInfo.Read(VIT160, TypeClass.INT);
             P93 = NewPlusStatement(Statement, PlusOperator.CONVERT);
             P93.STW = true;
             P93.Types[0] = TypeClass.BCD16;
             P93.Types[1] = TypeClass.INT;
             P93.SetOperand(0, 0, VIT160);
             P93.SetOperand(1, 0, VIT160);
-            Compiler.IDebugValue VD68 = DebugInfo.Read(VIT160, TypeClass.BCD16);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue VD68 = DebugInfo.Read(VIT160, TypeClass.BCD16);
             P94 = NewPlusStatement(Statement, PlusOperator.CAST);
             P94.Types[0] = TypeClass.DWORD;
             P94.Types[1] = TypeClass.WORD;
@@ -209,7 +209,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
 
             // Status bits come from the input value, not the BCD result, because the conversion
             // writes into the same slot and the original value is no longer there.
-            Compiler.IDebugValue VD69 = CalcITB(new Compiler.IDebugValue[]{VD67});
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue VD69 = CalcITB(new Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue[]{VD67});
             DisplayRlo(Statement, RLO_INFO);
             DisplayValue(Statement, OPERAND_INFO, VD68, TypeClass.BCD16);
             DisplayStw(Statement, EXTRA_INFO, VD69, new string[]{"OS","OV"});
@@ -231,20 +231,20 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
 
             IPlusStatement P96 = null;
 
-            Compiler.IDebugValue VD70 = DebugInfo.Read(VIT162, TypeClass.DINT);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue VD70 = DebugInfo.Read(VIT162, TypeClass.DINT);
             P95 = NewPlusStatement(Statement, PlusOperator.CONVERT);
             P95.STW = true;
             P95.Types[0] = TypeClass.BCD32;
             P95.Types[1] = TypeClass.DINT;
             P95.SetOperand(0, 0, VIT163);
             P95.SetOperand(1, 0, VIT162);
-            Compiler.IDebugValue VD71 = DebugInfo.Read(VIT163, TypeClass.BCD32);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue VD71 = DebugInfo.Read(VIT163, TypeClass.BCD32);
             P96 = NewPlusStatement(Statement, PlusOperator.MOVE);
             P96.Types[0] = TypeClass.DWORD;
             P96.SetOperand(0, 0, VIT162);
             P96.SetOperand(1, 0, VIT163);
 
-            Compiler.IDebugValue VD72 = CalcDTB(new Compiler.IDebugValue[]{VD70});
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue VD72 = CalcDTB(new Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue[]{VD70});
             DisplayRlo(Statement, RLO_INFO);
             DisplayValue(Statement, OPERAND_INFO, VD71, TypeClass.BCD32);
             DisplayStw(Statement, EXTRA_INFO, VD72, new string[]{"OS","OV"});
@@ -274,21 +274,21 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             P97.SetOperand(1, 0, VIT165);
             // The debug input is read from the whole of ACCU 1 as a DWORD, not from the narrowed
             // word, and it is read before the write-back replaces ACCU 1.
-            Compiler.IDebugValue VD73 = DebugInfo.Read(VIT165, TypeClass.DWORD);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue VD73 = DebugInfo.Read(VIT165, TypeClass.DWORD);
             P98 = NewPlusStatement(Statement, PlusOperator.CONVERT);
             P98.STW = true;
             P98.Types[0] = TypeClass.INT;
             P98.Types[1] = TypeClass.BCD16;
             P98.SetOperand(0, 0, VIT164);
             P98.SetOperand(1, 0, VIT164);
-            Compiler.IDebugValue VD74 = DebugInfo.Read(VIT164, TypeClass.INT);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue VD74 = DebugInfo.Read(VIT164, TypeClass.INT);
             P99 = NewPlusStatement(Statement, PlusOperator.CAST);
             P99.Types[0] = TypeClass.DWORD;
             P99.Types[1] = TypeClass.WORD;
             P99.SetOperand(0, 0, VIT165);
             P99.SetOperand(1, 0, VIT164);
 
-            Compiler.IDebugValue VD75 = CalcBTI(new Compiler.IDebugValue[]{VD73});
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue VD75 = CalcBTI(new Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue[]{VD73});
             DisplayRlo(Statement, RLO_INFO);
             DisplayValue(Statement, OPERAND_INFO, VD74, TypeClass.INT);
             DisplayStw(Statement, EXTRA_INFO, VD75, new string[]{"OS","OV"});
@@ -309,16 +309,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
 
             // This read must stay before the conversion; afterwards ACCU 1 holds the DINT result
             // and the BCD input is lost.
-            Compiler.IDebugValue VD76 = DebugInfo.Read(VIT166, TypeClass.BCD32);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue VD76 = DebugInfo.Read(VIT166, TypeClass.BCD32);
             P100 = NewPlusStatement(Statement, PlusOperator.CONVERT);
             P100.STW = true;
             P100.Types[0] = TypeClass.DINT;
             P100.Types[1] = TypeClass.BCD32;
             P100.SetOperand(0, 0, VIT166);
             P100.SetOperand(1, 0, VIT166);
-            Compiler.IDebugValue VD77 = DebugInfo.Read(VIT166, TypeClass.DINT);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue VD77 = DebugInfo.Read(VIT166, TypeClass.DINT);
 
-            Compiler.IDebugValue VD78 = CalcBTD(new Compiler.IDebugValue[]{VD76});
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue VD78 = CalcBTD(new Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue[]{VD76});
             DisplayRlo(Statement, RLO_INFO);
             DisplayValue(Statement, OPERAND_INFO, VD77, TypeClass.DINT);
             DisplayStw(Statement, EXTRA_INFO, VD78, new string[]{"OS","OV"});
@@ -352,7 +352,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             P102.Types[1] = TypeClass.INT;
             P102.SetOperand(0, 0, VIT168);
             P102.SetOperand(1, 0, VIT167);
-            Compiler.IDebugValue VD79 = DebugInfo.Read(VIT168, TypeClass.DINT);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue VD79 = DebugInfo.Read(VIT168, TypeClass.DINT);
 
             DisplayRlo(Statement, RLO_INFO);
             DisplayValue(Statement, OPERAND_INFO, VD79, TypeClass.DINT);

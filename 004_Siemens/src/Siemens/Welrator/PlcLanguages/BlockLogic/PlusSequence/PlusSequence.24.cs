@@ -55,8 +55,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             // These reads must come before the shift statement so they capture the word and the
             // count as they were before shifting. CalcSLW needs these inputs to predict the status
             // bits.
-            Compiler.IDebugValue iw4 = DebugInfo.Read(Iw4, TypeClass.Word);
-            Compiler.IDebugValue r154 = DebugInfo.Read(R154, TypeClass.Dint);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue iw4 = DebugInfo.Read(Iw4, TypeClass.Word);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue r154 = DebugInfo.Read(R154, TypeClass.Dint);
 
             // Operand 0 is the destination and operand 1 the source, both the same slot, so the
             // shift overwrites it. Operand 2 is the count. STW is set so the status word is
@@ -71,7 +71,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
 
             // Read after the shift statement, so it holds the shifted word shown as the operand
             // value.
-            Compiler.IDebugValue s = DebugInfo.Read(Iw4, TypeClass.Word);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue s = DebugInfo.Read(Iw4, TypeClass.Word);
 
             // Writes the shifted word back into accumulator 1.
             Compare = this.NewPlusStatement(Statement, PlusOperator.BR);
@@ -81,7 +81,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             Compare.SetOperand(1, 0, Iw4);
 
             // The status bits are computed from the pre-shift word and count, not from the result.
-            Compiler.IDebugValue s_slw = CalcSLW(r154, iw4);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue s_slw = CalcSLW(r154, iw4);
 
             DisplayRlo(Statement, RLO_INFO);
             DisplayValue(Statement, OPERAND_INFO, s, TypeClass.Word);
@@ -126,8 +126,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             WriteR.SetOperand(0, 0, R154);
             WriteR.SetOperand(1, 0, Accu2);
 
-            Compiler.IDebugValue iw4 = DebugInfo.Read(Iw4, TypeClass.Word);
-            Compiler.IDebugValue r154 = DebugInfo.Read(R154, TypeClass.Dint);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue iw4 = DebugInfo.Read(Iw4, TypeClass.Word);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue r154 = DebugInfo.Read(R154, TypeClass.Dint);
 
             ReadS = this.NewPlusStatement(Statement, PlusOperator.RW);
             ReadS.STW = true;
@@ -137,7 +137,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             ReadS.SetOperand(1, 0, Iw4);
             ReadS.SetOperand(2, 0, R154);
 
-            Compiler.IDebugValue s = DebugInfo.Read(Iw4, TypeClass.Word);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue s = DebugInfo.Read(Iw4, TypeClass.Word);
 
             Compare = this.NewPlusStatement(Statement, PlusOperator.BR);
             Compare.Types[0] = TypeClass.AccuBase;
@@ -145,7 +145,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             Compare.SetOperand(0, 0, Accu1);
             Compare.SetOperand(1, 0, Iw4);
 
-            Compiler.IDebugValue s_srw = CalcSRW(r154, iw4);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue s_srw = CalcSRW(r154, iw4);
 
             DisplayRlo(Statement, RLO_INFO);
             DisplayValue(Statement, OPERAND_INFO, s, TypeClass.Word);
@@ -189,8 +189,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             WriteR.SetOperand(0, 0, R154);
             WriteR.SetOperand(1, 0, Accu2);
 
-            Compiler.IDebugValue iw4 = DebugInfo.Read(Iw4, TypeClass.Word);
-            Compiler.IDebugValue r154 = DebugInfo.Read(R154, TypeClass.Dint);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue iw4 = DebugInfo.Read(Iw4, TypeClass.Word);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue r154 = DebugInfo.Read(R154, TypeClass.Dint);
 
             ReadS = this.NewPlusStatement(Statement, PlusOperator.RW);
             ReadS.STW = true;
@@ -202,7 +202,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             ReadS.SetOperand(1, 0, Iw4);
             ReadS.SetOperand(2, 0, R154);
 
-            Compiler.IDebugValue s = DebugInfo.Read(Iw4, TypeClass.Word);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue s = DebugInfo.Read(Iw4, TypeClass.Word);
 
             Compare = this.NewPlusStatement(Statement, PlusOperator.BR);
             Compare.Types[0] = TypeClass.AccuBase;
@@ -210,7 +210,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             Compare.SetOperand(0, 0, Accu1);
             Compare.SetOperand(1, 0, Iw4);
 
-            Compiler.IDebugValue s_ssi = CalcSSI(r154, iw4);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue s_ssi = CalcSSI(r154, iw4);
 
             DisplayRlo(Statement, RLO_INFO);
             DisplayValue(Statement, OPERAND_INFO, s, TypeClass.Word);
@@ -246,10 +246,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             WriteP.SetOperand(0, 0, Iw4);
             WriteP.SetOperand(1, 0, Accu1);
 
-            Compiler.IDebugValue iw4 = DebugInfo.Read(Iw4, TypeClass.Word);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue iw4 = DebugInfo.Read(Iw4, TypeClass.Word);
 
             // The count is read as Dint to match the count type of the shift statement.
-            Compiler.IDebugValue s = DebugInfo.Read(Operand, TypeClass.Dint);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue s = DebugInfo.Read(Operand, TypeClass.Dint);
 
 
             ReadS = this.NewPlusStatement(Statement, PlusOperator.RW);
@@ -263,7 +263,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             ReadS.SetOperand(2, 0, Operand);
 
             // Read after the shift, so it holds the result word.
-            Compiler.IDebugValue dinta = DebugInfo.Read(Iw4, TypeClass.Word);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue dinta = DebugInfo.Read(Iw4, TypeClass.Word);
 
             Compare = this.NewPlusStatement(Statement, PlusOperator.BR);
             Compare.Types[0] = TypeClass.AccuBase;
@@ -273,7 +273,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
 
             // The inputs are the count and the pre-shift word, both read before the shift
             // statement was emitted.
-            Compiler.IDebugValue ssi = CalcSSI(s, iw4);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue ssi = CalcSSI(s, iw4);
 
             DisplayRlo(Statement, RLO_INFO);
             DisplayValue(Statement, OPERAND_INFO, dinta, TypeClass.Word);
@@ -315,9 +315,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             WriteP.SetOperand(0, 0, Iw4);
             WriteP.SetOperand(1, 0, Accu1);
 
-            Compiler.IDebugValue iw4 = DebugInfo.Read(Iw4, TypeClass.Word);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue iw4 = DebugInfo.Read(Iw4, TypeClass.Word);
 
-            Compiler.IDebugValue s = DebugInfo.Read(Operand, TypeClass.Dint);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue s = DebugInfo.Read(Operand, TypeClass.Dint);
 
 
             ReadS = this.NewPlusStatement(Statement, PlusOperator.LW);
@@ -328,7 +328,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             ReadS.SetOperand(1, 0, Iw4);
             ReadS.SetOperand(2, 0, Operand);
 
-            Compiler.IDebugValue dinta = DebugInfo.Read(Iw4, TypeClass.Word);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue dinta = DebugInfo.Read(Iw4, TypeClass.Word);
 
             Compare = this.NewPlusStatement(Statement, PlusOperator.BR);
             Compare.Types[0] = TypeClass.AccuBase;
@@ -336,7 +336,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             Compare.SetOperand(0, 0, Accu1);
             Compare.SetOperand(1, 0, Iw4);
 
-            Compiler.IDebugValue slw = CalcSLW(s, iw4);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue slw = CalcSLW(s, iw4);
 
             DisplayRlo(Statement, RLO_INFO);
             DisplayValue(Statement, OPERAND_INFO, dinta, TypeClass.Word);
@@ -372,9 +372,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             WriteP.SetOperand(0, 0, Iw4);
             WriteP.SetOperand(1, 0, Accu1);
 
-            Compiler.IDebugValue iw4 = DebugInfo.Read(Iw4, TypeClass.Word);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue iw4 = DebugInfo.Read(Iw4, TypeClass.Word);
 
-            Compiler.IDebugValue s = DebugInfo.Read(Operand, TypeClass.Dint);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue s = DebugInfo.Read(Operand, TypeClass.Dint);
 
 
             ReadS = this.NewPlusStatement(Statement, PlusOperator.RW);
@@ -385,7 +385,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             ReadS.SetOperand(1, 0, Iw4);
             ReadS.SetOperand(2, 0, Operand);
 
-            Compiler.IDebugValue dinta = DebugInfo.Read(Iw4, TypeClass.Word);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue dinta = DebugInfo.Read(Iw4, TypeClass.Word);
 
             Compare = this.NewPlusStatement(Statement, PlusOperator.BR);
             Compare.Types[0] = TypeClass.AccuBase;
@@ -393,7 +393,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             Compare.SetOperand(0, 0, Accu1);
             Compare.SetOperand(1, 0, Iw4);
 
-            Compiler.IDebugValue srw = CalcSRW(s, iw4);
+            Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue srw = CalcSRW(s, iw4);
 
             DisplayRlo(Statement, RLO_INFO);
             DisplayValue(Statement, OPERAND_INFO, dinta, TypeClass.Word);

@@ -116,12 +116,12 @@ namespace Siemens.Welrator.Lang.Code.Services.ProjectOptions.Impl
 
 		private static ICorePersistence GetCorePersistence(IWorkingContext workingContext)
 		{
-			return workingContext.DlcManager.LoadByDlcId<ICorePersistence>(Simatic.PlcLanguages.Utilities.DlcIds.Platform.ObjectFrame.CorePersistence, true);
+			return workingContext.DlcManager.LoadByDlcId<ICorePersistence>(Welrator.PlcLanguages.Utilities.DlcIds.Platform.ObjectFrame.CorePersistence, true);
 		}
 
 		private static ICoreContext GetCoreContext(IWorkingContext workingContext)
 		{
-			return workingContext.DlcManager.LoadByDlcId<ICoreContext>(Simatic.PlcLanguages.Utilities.DlcIds.Platform.ObjectFrame.CoreContext, false);
+			return workingContext.DlcManager.LoadByDlcId<ICoreContext>(Welrator.PlcLanguages.Utilities.DlcIds.Platform.ObjectFrame.CoreContext, false);
 		}
 
 		private static IProjectOptionLoader CreateLoader(ICoreContext coreContext, ProjectOptionStorage storage, IProjectOptionPersistence persistence)

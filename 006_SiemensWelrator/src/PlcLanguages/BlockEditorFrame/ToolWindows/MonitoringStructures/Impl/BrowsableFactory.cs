@@ -187,7 +187,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.ToolWindows.MonitoringS
 
             BrowsableGrid.ViewPropertyContainer container = ExtendPropertyContainer(originalContainer, additionalPropertyAdapters);
 
-            var serviceContainer = new BrowsableGrid.ServiceContainer();
+            var serviceContainer = new Siemens.Welrator.Lang.Toolbox.ServiceContainer();
             serviceContainer.AddService(typeof (IPrepareJob), prepareJob);
             serviceContainer.AddService(typeof (IPropertyContainer), container);
             serviceContainer.AddService(typeof (INavigationAction), navigationAction);
@@ -221,16 +221,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.ToolWindows.MonitoringS
             IPropertyContainer innerContainer = GetPropertyContainer(member);
 
             BrowsableGrid.ViewPropertyContainer container = ExtendPropertyContainer(innerContainer, additionalPropertyAdapters);
-            var serviceContainer = new BrowsableGrid.ServiceContainer();
+            var serviceContainer = new Siemens.Welrator.Lang.Toolbox.ServiceContainer();
             serviceContainer.AddService(typeof (IPrepareJob), prepareJob);
             serviceContainer.AddService(typeof (IPropertyContainer), container);
             // Service lookups fall back to the parent only when the parent is a MemberBrowsable;
             // children of the root get no parent provider.
-            var parentMember = parent as BrowsableGrid.MemberBrowsable;
+            var parentMember = parent as Siemens.Welrator.PlcLanguages.BlockLogic.MemberBrowsable;
             if (parentMember != null)
                 serviceContainer.ParentServiceProvider = parentMember.ServiceProvider;
 
-            return new BrowsableGrid.MemberBrowsable(member, parent, serviceContainer, this, debugFactory);
+            return new Siemens.Welrator.PlcLanguages.BlockLogic.MemberBrowsable(member, parent, serviceContainer, this, debugFactory);
         }
 
         private static BrowsableGrid.ViewPropertyContainer ExtendPropertyContainer([NotNull] IPropertyContainer propertyContainer, Dictionary<string, IPropertyAdapter> additionalPropertyAdapters)

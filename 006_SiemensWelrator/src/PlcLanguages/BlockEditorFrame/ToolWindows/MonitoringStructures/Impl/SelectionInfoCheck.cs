@@ -116,19 +116,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.ToolWindows.MonitoringS
 				return true;
 			}
 
-			if (typeData.Kind == Simatic.Lang.BlockInterface.DOLExternal.TypeDataKind.Structured
-			|| typeData.Kind == Simatic.Lang.BlockInterface.DOLExternal.TypeDataKind.Anonymous)
+			if (typeData.Kind == Welrator.Lang.BlockInterface.DOLExternal.TypeDataKind.Structured
+			|| typeData.Kind == Welrator.Lang.BlockInterface.DOLExternal.TypeDataKind.Anonymous)
 			{
 				return true;
 			}
 
-			if (typeData.OperandType == Simatic.Lang.Types.DOLExternal.TypeSystem.TypeClass.ANY)
+			if (typeData.OperandType == Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.ANY)
 			{
 				return true;
 			}
 
 			// POINTER is accepted only in the Any kind; other pointer forms are rejected.
-			if (typeData.OperandType == Simatic.Lang.Types.DOLExternal.TypeSystem.TypeClass.POINTER &&  typeData.Kind == Simatic.Lang.BlockInterface.DOLExternal.TypeDataKind.Any)
+			if (typeData.OperandType == Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.POINTER &&  typeData.Kind == Welrator.Lang.BlockInterface.DOLExternal.TypeDataKind.Any)
 			{
 				return true;
 			}

@@ -212,7 +212,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             ExpandedLinkList.InitPtr = ExpandedLinkList.CopyIn;
             // The caller is always treated as an FB here. The callee block class is derived from
             // the type class resolved above.
-            ExpandCallParameter(TypeSystem.BlockClass.FB, BlockUtilities.OperandTypeToBlockType(typeClass),
+            ExpandCallParameter(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FB, BlockUtilities.OperandTypeToBlockType(typeClass),
                 formalparameters, actualparameters, convertHelper, callParameterConvertResultCollector, callInfo);
             if (isFcCall)
             {
@@ -253,9 +253,9 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 int sequenceNumber = -1;
                 switch (calleeType)
                 {
-                    case TypeSystem.BlockClass.FB:
+                    case Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FB:
                         {
-                            if (callerType == TypeSystem.BlockClass.FC)
+                            if (callerType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FC)
                             {
                                 sequenceNumber = PlusExpandSequences.GetSequenceFC_FB(access.ActualMatrixType, formalParameter.FormalMatrixType);
                             }
@@ -265,10 +265,10 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                             }
                         }break;
 
-                    case TypeSystem.BlockClass.FC:
-                    case TypeSystem.BlockClass.SFC_TYPE:
+                    case Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FC:
+                    case Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.SFC_TYPE:
                         {
-                            if (callerType == TypeSystem.BlockClass.FC)
+                            if (callerType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FC)
                             {
                                 sequenceNumber = PlusExpandSequences.GetSequenceFC_FC(access.ActualMatrixType, formalParameter.FormalMatrixType);
                             }
@@ -278,9 +278,9 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                             }
                         }break;
 
-                    case TypeSystem.BlockClass.SFB:
+                    case Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.SFB:
                         {
-                            if (callerType == TypeSystem.BlockClass.FC)
+                            if (callerType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FC)
                             {
                                 sequenceNumber = PlusExpandSequences.GetSequenceFC_SFB(access.ActualMatrixType, formalParameter.FormalMatrixType);
                             }
@@ -290,9 +290,9 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                             }
                         }break;
 
-                    case TypeSystem.BlockClass.SFC:
+                    case Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.SFC:
                         {
-                            if (callerType == TypeSystem.BlockClass.FC)
+                            if (callerType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FC)
                             {
                                 sequenceNumber = PlusExpandSequences.GetSequenceFC_SFC(access.ActualMatrixType, formalParameter.FormalMatrixType);
                             }

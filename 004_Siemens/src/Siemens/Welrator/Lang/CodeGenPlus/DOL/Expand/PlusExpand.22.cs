@@ -159,7 +159,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                         // expected. Any other area adds nothing to relOffset for this level.
                         if(accArea == MemoryArea.Default)
                         {
-                            relOffset = (int)Simatic.PlcLanguages.Utilities.PlusExpandStaticUtilities.GetOffsetForAccessLevel(structAccessObject);
+                            relOffset = (int)Welrator.PlcLanguages.Utilities.PlusExpandStaticUtilities.GetOffsetForAccessLevel(structAccessObject);
                             if (createRelGrant)
                                 relativeOffset = structAccessObject.GetMember().MemoryLayout.Member.Relative;
                         }
@@ -168,7 +168,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                         {
                             if(operand is Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident.IDataTypeAccess)
                             {
-                                relOffset = (int)Simatic.PlcLanguages.Utilities.PlusExpandStaticUtilities.GetOffsetForAccessLevel(operand as Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident.IDataTypeAccess, structAccessObject, true);
+                                relOffset = (int)Welrator.PlcLanguages.Utilities.PlusExpandStaticUtilities.GetOffsetForAccessLevel(operand as Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident.IDataTypeAccess, structAccessObject, true);
                             }
                             else if (structAccessObject.ArrayType.TypeClass == TypeClass.ARRAY ||
                                 structAccessObject.ArrayType.TypeClass == TypeClass.AnyType ||
@@ -196,7 +196,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                         {
                             if (operand is Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident.IDataTypeAccess)
                             {
-                                relOffset = (int)Simatic.PlcLanguages.Utilities.PlusExpandStaticUtilities.GetOffsetForAccessLevel(operand as Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident.IDataTypeAccess, structAccessObject, false);
+                                relOffset = (int)Welrator.PlcLanguages.Utilities.PlusExpandStaticUtilities.GetOffsetForAccessLevel(operand as Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident.IDataTypeAccess, structAccessObject, false);
                             }
                             else if (structAccessObject.ArrayType.TypeClass == TypeClass.ARRAY ||
                                 structAccessObject.ArrayType.TypeClass == TypeClass.AnyType ||
@@ -452,7 +452,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                             }
                             else
                             {
-                                throw new Simatic.PlcLanguages.BlockLogic.PlusExpandException("Must be array but it is not.");
+                                throw new Welrator.PlcLanguages.BlockLogic.PlusExpandException("Must be array but it is not.");
                             }
                         }
 

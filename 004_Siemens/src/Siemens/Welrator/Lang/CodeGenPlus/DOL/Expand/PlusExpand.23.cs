@@ -294,7 +294,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand {
       }
 
       ITypeData td = member.TypeData;
-      if (td.RefTo == Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId.RefToKind.None) {
+      if (td.RefTo == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.RefToKind.None) {
         return false;
       }
       if (m_block.Blocktype == BlockClass.FunctionBlock && m_block.Blocktype == BlockClass.OrganizationBlock) {
@@ -321,7 +321,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand {
                (ident as ISimaticStorage)?.GetMember();
 
       return (ident is IReferenceOperand) ||
-              (member != null && member.TypeData.RefTo != Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId.RefToKind.None);
+              (member != null && member.TypeData.RefTo != Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.RefToKind.None);
     }
 
 

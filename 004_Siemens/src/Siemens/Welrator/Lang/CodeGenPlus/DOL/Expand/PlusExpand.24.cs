@@ -48,7 +48,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             ITypeData actualIdentType = actualIdentMember.TypeData;
 
             // Special case Destination is a variant -> convert the address part into a REF
-            if (actualParameter.Type == TypeSystem.TypeClass.VARIANT)
+            if (actualParameter.Type == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.VARIANT)
             {
                 // A VARIANT actual is handled completely here, so none of the persistence, array
                 // or string rules below apply to it.
@@ -57,7 +57,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             }
 
             // Special case source is a Variant in a CALL FC
-            if (formalType.OperandType == TypeSystem.TypeClass.VARIANT)
+            if (formalType.OperandType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.VARIANT)
             {
                 // Checked after the VARIANT actual case, so when both sides are VARIANT the
                 // actual-side conversion wins.
@@ -75,7 +75,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             bool isFormalPersistent = IsPersistent(formalParameter.Member);
             // A formal counts as a reference whenever RefTo is anything other than NONE, whatever
             // kind of reference it is.
-            bool isFormalRef = (formalType.RefTo != RuntimeId.RefToKind.NONE);
+            bool isFormalRef = (formalType.RefTo != Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.RefToKind.NONE);
             bool isActualArray = actualIdentType.IsArray;
             bool isFormalContainsDyn = TypeDataUtilities.ContainsDynamicDimensions(formalType);
             bool isActualIdentContainsDyn = TypeDataUtilities.ContainsDynamicDimensions(actualIdentType);
@@ -368,9 +368,9 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             bool isFormalContainsDyn = TypeDataUtilities.ContainsDynamicDimensions(formalType);
             bool isFormalPersistent = IsPersistent(formalParameter.Member);
             bool isActualIdentPersistent = IsPersistent(actualIdentMember);
-            bool isFormalRef = (formalType.RefTo != RuntimeId.RefToKind.NONE);
+            bool isFormalRef = (formalType.RefTo != Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.RefToKind.NONE);
             // Special case Destination is a variant -> convert the address part into a REF
-            if (actualParameter.Type == TypeSystem.TypeClass.VARIANT)
+            if (actualParameter.Type == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.VARIANT)
             {
                 // The VARIANT conversion also runs on copy-out, with the same destination and
                 // source order as in the IN pass.
@@ -379,7 +379,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             }
 
             // Special case source is a Variant in a CALL FC
-            if (formalType.OperandType == TypeSystem.TypeClass.VARIANT)
+            if (formalType.OperandType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.VARIANT)
             {
                 // Source and destination are swapped compared with the IN pass: the result flows
                 // from the formal back to the actual.
@@ -491,7 +491,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             ITypeData actualIdentType = actualIdentMember.TypeData;
 
             // Special case Destination is a variant -> convert the address part into a REF
-            if (actualParameter.Type == TypeSystem.TypeClass.VARIANT)
+            if (actualParameter.Type == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.VARIANT)
             {
                 // FB calls use the FB-specific VARIANT handler, which does no work for local
                 // formals.
@@ -500,7 +500,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             }
 
             // Special case source is a Variant in a CALL FC
-            if (formalType.OperandType == TypeSystem.TypeClass.VARIANT)
+            if (formalType.OperandType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.VARIANT)
             {
                 VariantFromRef(formalIdent, actualParameter.AccessIdent, actualIdentMember, InsertPos.CopyIn);
                 return;
@@ -513,7 +513,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 ThrowCompilerError("Destination not allowed");
             }
 
-            bool isFormalRef = (formalType.RefTo != RuntimeId.RefToKind.NONE);
+            bool isFormalRef = (formalType.RefTo != Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.RefToKind.NONE);
             bool isFormalPersistent = IsPersistent(formalParameter.Member);
             bool isActualArray = actualIdentType.IsArray;
             bool isFormalContainsDyn = TypeDataUtilities.ContainsDynamicDimensions(formalType);
@@ -630,7 +630,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                                 INativeIdent sourceIdent1 = NewPtrIndirectAccess((INativeIdent)actualParameter.AccessIdent, true);
                                 // The block length is ten times the formal's size in bytes; for an
                                 // 8-byte formal that is 80.
-                                ExpandedLinkList.AddPStmntCopyIn(CreateMOVE_BLOCK(TypeSystem.TypeClass.SPTR, destIdent1, sourceIdent1, 10 * formalParameter.SizeInBytes));
+                                ExpandedLinkList.AddPStmntCopyIn(CreateMOVE_BLOCK(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.SPTR, destIdent1, sourceIdent1, 10 * formalParameter.SizeInBytes));
                             }
                         }
                         return;
@@ -731,7 +731,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             }
 
             // Special case source is a Variant in a CALL FC
-            if (actualIdentType.OperandType == TypeSystem.TypeClass.VARIANT)
+            if (actualIdentType.OperandType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.VARIANT)
             {
                 // A VARIANT actual is passed by reference, so no copy-out is produced.
                 return; // Variant => by ref => copy out in GetFbCallInSequence
@@ -742,7 +742,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 
             ITypeData formalParamType = formalParameter.Member.TypeData;
             // Special case Destination is a variant -> convert the address part into a REF
-            if (formalParamType.OperandType == TypeSystem.TypeClass.VARIANT)
+            if (formalParamType.OperandType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.VARIANT)
             {
                 VariantFromRef(actualParameter.AccessIdent as INativeIdent, formalIdent, actualIdentMember, InsertPos.CopyOut);
                 return;
@@ -759,7 +759,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             bool isActualIdentContainsDyn = TypeDataUtilities.ContainsDynamicDimensions(actualIdentType);
             bool isFormalContainsDyn = TypeDataUtilities.ContainsDynamicDimensions(formalParamType);
             // Despite its name, this flag is true when the formal is NOT a reference.
-            bool isFormalParamRef = formalParamType.RefTo == RuntimeId.RefToKind.NONE;
+            bool isFormalParamRef = formalParamType.RefTo == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.RefToKind.NONE;
             if (isActualIdentPersistent)
             {
                 if (isFormalPersistent)
@@ -805,7 +805,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                     // The copy runs from the formal to the actual, inserted through
                     // AddPStmntCopyIn, with a block length of ten times the formal's size in
                     // bytes.
-                    ExpandedLinkList.AddPStmntCopyIn(CreateMOVE_BLOCK(TypeSystem.TypeClass.SPTR, tmpIdent1, tmpIdent0, 10 * formalParameter.SizeInBytes));
+                    ExpandedLinkList.AddPStmntCopyIn(CreateMOVE_BLOCK(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.SPTR, tmpIdent1, tmpIdent0, 10 * formalParameter.SizeInBytes));
                 }
                 else
                 {
@@ -849,7 +849,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             // A source that is already a REF is passed on unchanged; only non-REF sources get an
             // address, a type tag and bounds.
             ITypeData srcTypeData = srcMember.TypeData;
-            if (srcTypeData.RefTo != RuntimeId.RefToKind.NONE)
+            if (srcTypeData.RefTo != Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.RefToKind.NONE)
             {
                 return; // Copy the REF without change
             }

@@ -122,7 +122,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
       bool timerReadExpanded = false;
       ActualAccessInfo actualParameter = actualInfos[index];
       // Always starts as NULL here, so the TIMER branch below always falls back to NTT.
-      MC7plus.PlusOperator mc7CompatibleOperator = MC7plus.PlusOperator.NULL;
+      Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator mc7CompatibleOperator = Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.NULL;
       bool mustBeFirstOperand;
       bool needsReadAccess;
       if (PlusExpandUtilities.isIEC_TimerReadHandlingNecessary(plusStatement, actualParameter, out mustBeFirstOperand, out needsReadAccess))
@@ -140,10 +140,10 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         }
         if (actualParameter.Type == TypeClass.TIMER)
         {
-          if (mc7CompatibleOperator == MC7plus.PlusOperator.NULL)
+          if (mc7CompatibleOperator == Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.NULL)
           {
             // "No conversion needed" result optimization handled. Set Default OP
-            mc7CompatibleOperator = MC7plus.PlusOperator.NTT;
+            mc7CompatibleOperator = Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.NTT;
           }
           // The CALL and SFB must calc I16 fom U16, some SFB need a len and TypeInfo.
           INativeIdent tempIdent = NewLocalSlot(TypeClass.TIMER);
@@ -173,7 +173,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             if (needsReadAccess)
             {
               // Restores the accumulator value saved in tempIdent before the timer read.
-              ExpandedLinkList.AddPStmntEnd(NewPlusStatement(MC7plus.PlusOperator.L, null, tempIdent));
+              ExpandedLinkList.AddPStmntEnd(NewPlusStatement(Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.L, null, tempIdent));
             }
           }
         }
@@ -188,7 +188,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
       }
       // This runs whether or not timer handling took place: an NTT on an operand whose parent is a
       // block DB is narrowed to INT.
-      if (plusStatement.Operation == MC7plus.PlusOperator.NTT && actualParameter.Operand is ISimaticStorage &&
+      if (plusStatement.Operation == Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.NTT && actualParameter.Operand is ISimaticStorage &&
           ((ISimaticStorage) actualParameter.Operand).ParentOperandType == TypeClass.BLOCK_DB)
       {
         plusStatement.Types[0] = TypeClass.INT; //change the I32 to I16

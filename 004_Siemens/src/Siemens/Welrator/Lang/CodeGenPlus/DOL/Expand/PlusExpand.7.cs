@@ -197,7 +197,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             UInt32 ownSymbolOffset;
             UInt32 ownSymbolSize;
 
-            MC7plus.Area area = PlusExpandUtilities.BlockTypeToMC7PlusArea(this.Caller.Blocktype, true);
+            Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Area area = PlusExpandUtilities.BlockTypeToMC7PlusArea(this.Caller.Blocktype, true);
 
             // Only when FillSymbolInformation reports data was written are the pointer chains
             // emitted; ownSymbolOffset and ownSymbolSize are read only inside this branch.
@@ -595,7 +595,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 
                 // The converted pointer is addressed in area P with a zero offset; the access
                 // offset is applied on the indirect access returned below.
-                AddPStmnt(CreateNADDR(ptr, convertedPointer, MC7plus.Area.P, NewNativeConstant(TypeClass.DWORD, OperandWidth.DWORD, 0)), insertPos);
+                AddPStmnt(CreateNADDR(ptr, convertedPointer, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Area.P, NewNativeConstant(TypeClass.DWORD, OperandWidth.DWORD, 0)), insertPos);
             }
 
             return NewLocalPtrIndirectConstOffset(ptr, actualParameter.GetOffset(), false, false, false);

@@ -541,10 +541,10 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         {
             switch (area)
             {
-                case Simatic.Lang.CodeGenPlus.DOLExternal.MC7plus.Area.DB:
-                case Simatic.Lang.CodeGenPlus.DOLExternal.MC7plus.Area.LocalpointerIndirect:
-                case Simatic.Lang.CodeGenPlus.DOLExternal.MC7plus.Area.Function: 
-                case Simatic.Lang.CodeGenPlus.DOLExternal.MC7plus.Area.MultiInstance:
+                case Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Area.DB:
+                case Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Area.LocalpointerIndirect:
+                case Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Area.Function: 
+                case Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Area.MultiInstance:
                     break;
                 default:
                     throw new PlusExpandException("Area not allowed: " + area.ToString());

@@ -684,7 +684,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         protected IPlusStatement CreateMOVE_INDEX(IIdent type, IIdent area, IIdent number, IIdent stamp, IIdent index)
         {
             // All five operands are idents, and no hardware types are given.
-            return NewPlusStatement(PlusOperator.MOVE_INDEX, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.OperationFlag.Undef, null, type, area, number, stamp, index);
+            return NewPlusStatement(PlusOperator.MOVE_INDEX, Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand.OperationFlag.Undef, null, type, area, number, stamp, index);
         }
 
         /// <summary>

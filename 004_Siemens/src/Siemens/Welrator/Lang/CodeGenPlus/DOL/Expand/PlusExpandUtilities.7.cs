@@ -272,7 +272,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 case Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.ARRAY_OF_STRING:
                     return true;
                 default:
-                    return Simatic.Lang.Types.DOLExternal.TypeSystem.TypeClassExtensions.IsSystemDataType(type);
+                    return Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClassExtensions.IsSystemDataType(type);
             }
         }
         /// <summary>

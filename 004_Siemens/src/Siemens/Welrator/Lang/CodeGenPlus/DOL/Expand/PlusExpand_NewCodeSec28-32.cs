@@ -129,8 +129,8 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             // formal's and that is not copied with a block move. The other is a comparable I/IO/O
             // struct passed as a struct. Both reach the actual through a fresh local pointer, not
             // a direct block pointer.
-            if (((actualParameter.IsTypeSafe != formalParameter.IsTypeSafe) && actualParameter.Type == Types.TypeClass.TC_ARRAY && !PlusExpandUtilities.UseMoveBlockForArrayCopy(actualParameter.ArrayMemberType, LanguageLevel))
-                || (PlusExpandUtilities.IsStructI_IO_O_Comp(actualParameter.ActualMatrixType) && (actualParameter.Type == Types.TypeClass.TC_STRUCT || actualParameter.Type == Types.TypeClass.TC_STRUCT_COMPARABLE)))
+            if (((actualParameter.IsTypeSafe != formalParameter.IsTypeSafe) && actualParameter.Type == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.TC_ARRAY && !PlusExpandUtilities.UseMoveBlockForArrayCopy(actualParameter.ArrayMemberType, LanguageLevel))
+                || (PlusExpandUtilities.IsStructI_IO_O_Comp(actualParameter.ActualMatrixType) && (actualParameter.Type == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.TC_STRUCT || actualParameter.Type == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.TC_STRUCT_COMPARABLE)))
             {
                 isSpecialStr = true;
             }
@@ -203,8 +203,8 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 
             // This must stay the same condition as in ExpSequence30In. Otherwise copy-in and
             // copy-out would address the actual in different ways.
-            if (((actualParameter.IsTypeSafe != formalParameter.IsTypeSafe) && actualParameter.Type == Types.TypeClass.TC_ARRAY && !PlusExpandUtilities.UseMoveBlockForArrayCopy(actualParameter.ArrayMemberType, LanguageLevel))
-                || (PlusExpandUtilities.IsStructI_IO_O_Comp(actualParameter.ActualMatrixType) && (actualParameter.Type == Types.TypeClass.TC_STRUCT || actualParameter.Type == Types.TypeClass.TC_STRUCT_COMPARABLE)))
+            if (((actualParameter.IsTypeSafe != formalParameter.IsTypeSafe) && actualParameter.Type == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.TC_ARRAY && !PlusExpandUtilities.UseMoveBlockForArrayCopy(actualParameter.ArrayMemberType, LanguageLevel))
+                || (PlusExpandUtilities.IsStructI_IO_O_Comp(actualParameter.ActualMatrixType) && (actualParameter.Type == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.TC_STRUCT || actualParameter.Type == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.TC_STRUCT_COMPARABLE)))
             {
                 isSpecialStr = true;
             }
@@ -543,7 +543,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                         ExpandedLinkList.AddPStmntCopyIn(CreateMOVE_MREF(NewLocalPtrCallInstIndirectConstOffset(formalParameter.ParameterArea, formalParameter.Offset, formalParameter.IsByteBool), tmpFormalTypePointer));
                         // Common DB/DI: Add relative index to PA/DBX/DIX offset within FB-Parameter-object
                         ExpandedLinkList.AddPStmntCopyIn(
-                            CreateINC_REF(Types.TypeClass.TC_POINTER,
+                            CreateINC_REF(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.TC_POINTER,
                                 NewLocalPtrCallInstIndirectConstOffset(formalParameter.ParameterArea, formalParameter.Offset, formalParameter.IsByteBool),
                                 NewLocalPtrCallInstIndirectConstOffset(formalParameter.ParameterArea, formalParameter.Offset, formalParameter.IsByteBool)));
                     }
@@ -631,7 +631,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 ExpandedLinkList.AddPStmntCopyIn(CreateMOVE_MREF(NewLocalPtrCallInstIndirectConstOffset(formalParameter.ParameterArea, formalParameter.Offset, formalParameter.IsByteBool), NewCallPointer(formalParameter.NativeLocation)));
                 // Common DB/DI: Add relative index to PA/DBX/DIX offset within FB-Parameter-object
                 ExpandedLinkList.AddPStmntCopyIn(
-                    CreateINC_REF(Types.TypeClass.TC_POINTER,
+                    CreateINC_REF(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.TC_POINTER,
                         NewLocalPtrCallInstIndirectConstOffset(formalParameter.ParameterArea, formalParameter.Offset, formalParameter.IsByteBool),
                         NewLocalPtrCallInstIndirectConstOffset(formalParameter.ParameterArea, formalParameter.Offset, formalParameter.IsByteBool)));
             }
@@ -707,7 +707,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                     // stored reference.
                     if (actualParameter.Operand is IInterfaceAccess && actualParameter.Section == BDBlock.Section.TEMP)
                     {
-                        ExpandedLinkList.AddPStmntCopyIn(CreateINC_REF(Types.TypeClass.TC_POINTER, tmpFormal, tmpFormal));
+                        ExpandedLinkList.AddPStmntCopyIn(CreateINC_REF(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.TC_POINTER, tmpFormal, tmpFormal));
                     }
                 }
                 else

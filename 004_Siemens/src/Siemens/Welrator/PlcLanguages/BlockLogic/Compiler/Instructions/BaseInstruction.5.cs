@@ -160,7 +160,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                                 {
                                     IConstant temp_offset = CompilerTempIdentProvider.CreateTempConstant(ifAccOp.RelOffset, TypeClass.DINT);
                                     offsetRef = new InstructionCompilerReference(varOrArray.UId, temp_offset);
-                                    instructionCompilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(MC7plus.PlusOperator.PointerInc);
+                                    instructionCompilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.PointerInc);
                                     instructionCompilerStatement.Types = new TypeClass[] { TypeClass.DINT };
                                     instructionCompilerStatement.AddReference(pointer);
                                     instructionCompilerStatement.AddReference(sourcePointer);
@@ -175,7 +175,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                                 dbNumberRef = CompilerTempIdentProvider.GetNativeRef(varOrArray.UId, TypeClass.WORD);
                                 areaRef = CompilerTempIdentProvider.GetNativeRef(varOrArray.UId, TypeClass.BYTE);
                                 offsetRef = CompilerTempIdentProvider.GetNativeRef(varOrArray.UId, TypeClass.UDINT);
-                                instructionCompilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(MC7plus.PlusOperator.NaddrGetHeader);
+                                instructionCompilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.NaddrGetHeader);
                                 instructionCompilerStatement.AddReference(dbNumberRef);
                                 instructionCompilerStatement.AddReference(areaRef);
                                 instructionCompilerStatement.AddReference(offsetRef);
@@ -212,7 +212,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                                     TypeClass.UDINT);
                             
                             instructionCompilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(
-                                MC7plus.PlusOperator.PointerInc
+                                Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.PointerInc
                                 );
                             instructionCompilerStatement.Types = new []{TypeClass.DINT};
 
@@ -229,7 +229,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                             offsetRef = CompilerTempIdentProvider.GetNativeRef(varOrArray.UId,  TypeClass.UDINT);
  
                             instructionCompilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(
-                                MC7plus.PlusOperator.NaddrGetHeader);
+                                Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.NaddrGetHeader);
                             instructionCompilerStatement.AddReference(dbNumberRef);
                             instructionCompilerStatement.AddReference(areaRef);
                             instructionCompilerStatement.AddReference(offsetRef);
@@ -289,7 +289,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                                 CompilerTempIdentProvider.CreateTempConstant(ifAccOp.RelOffset, TypeClass.DINT);
                             offsetRef = new InstructionCompilerReference(varOrArray.UId, temp_offset);
                             instructionCompilerStatement =
-                                PlusStatementsGenerator.CreateInstructionCompilerStatement(MC7plus.PlusOperator
+                                PlusStatementsGenerator.CreateInstructionCompilerStatement(Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator
                                     .PointerInc);
                             instructionCompilerStatement.Types = new TypeClass[] {TypeClass.DINT};
                             instructionCompilerStatement.AddReference(pointer);
@@ -306,7 +306,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                         offsetRef =
                             CompilerTempIdentProvider.GetNativeRef(varOrArray.UId, TypeClass.UDINT);
                         instructionCompilerStatement =
-                            PlusStatementsGenerator.CreateInstructionCompilerStatement(MC7plus.PlusOperator
+                            PlusStatementsGenerator.CreateInstructionCompilerStatement(Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator
                                 .NaddrGetHeader);
                         instructionCompilerStatement.AddReference(dbNumberRef);
                         instructionCompilerStatement.AddReference(areaRef);
@@ -461,11 +461,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             {
                 // A non-constant length goes through DChgBuffer followed by NaddrArea, with the
                 // length passed as the last operand.
-                instructionCompilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(MC7plus.PlusOperator.DChgBuffer);
+                instructionCompilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.DChgBuffer);
                 instructionCompilerStatementList.Add(instructionCompilerStatement);
 
                 //assignment pointer
-                instructionCompilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(MC7plus.PlusOperator.NaddrArea);
+                instructionCompilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.NaddrArea);
                 // Write marks pointer, the first reference, as the target that this statement
                 // assigns.
                 instructionCompilerStatement.Write = true;
@@ -497,7 +497,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         protected void GenerateNADDR_GRANT(IList<IInstructionCompilerStatement> instructionCompilerStatementList, IReference grantedLength, IReference pointer,
             IReference dbNumberRef, IReference areaRef, IReference offsetRef)
         {
-            IInstructionCompilerStatement instructionCompilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(MC7plus.PlusOperator.NaddrGrant);
+            IInstructionCompilerStatement instructionCompilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.NaddrGrant);
             // Write is set because the statement assigns to the pointer operand.
             instructionCompilerStatement.Write = true;
             instructionCompilerStatement.AddReference(grantedLength);

@@ -10,7 +10,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         /// </summary>
         /// <param name="dependency">used to initialize the base class</param>
         internal Ceil(BaseInstructionDependency dependency)
-            : base(Simatic.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.CEIL_Real_DInt, dependency)
+            : base(Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.CEIL_Real_DInt, dependency)
         {
         }
     }

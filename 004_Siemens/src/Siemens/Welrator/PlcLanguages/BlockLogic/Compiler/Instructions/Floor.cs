@@ -10,7 +10,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         /// </summary>
         /// <param name="dependency">used to initialize the base class</param>
         internal Floor(BaseInstructionDependency dependency)
-            : base(Simatic.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.FLOOR_Real_DInt, dependency)
+            : base(Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.FLOOR_Real_DInt, dependency)
         {
         }
     }

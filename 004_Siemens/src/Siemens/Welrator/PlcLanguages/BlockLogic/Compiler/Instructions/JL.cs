@@ -54,7 +54,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 throw new BlockLogicException("Wrong amount of operands");
             }
                 IInstructionCompilerStatement instructionCompilerStatement =
-                    PlusStatementsGenerator.CreateInstructionCompilerStatement(DOL.PlusOperator.JumpLabelCondition);
+                    PlusStatementsGenerator.CreateInstructionCompilerStatement(Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.JumpLabelCondition);
                 for (int i = 0; i < ActualValues.Count; i++)
                 {
                     instructionCompilerStatement.AddReference(ActualValues[i]);

@@ -42,7 +42,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 throw new BlockLogicException("Wrong amount of operands");
             }
             IInstructionCompilerStatement instructionCompilerStatement =
-                PlusStatementsGenerator.CreateInstructionCompilerStatement(DOL.PlusOperator.Jump);
+                PlusStatementsGenerator.CreateInstructionCompilerStatement(Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.Jump);
             instructionCompilerStatement.AddReference(ActualValues[0]);
             // Without EN the statement has no condition, so the jump is always taken.
             instructionCompilerStatement.Cond = GenerateEn;

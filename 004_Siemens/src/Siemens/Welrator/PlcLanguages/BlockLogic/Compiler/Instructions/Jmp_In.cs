@@ -35,7 +35,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 throw new BlockLogicException("Wrong amount of operands");
             }
             IInstructionCompilerStatement instructionCompilerStatement =
-                PlusStatementsGenerator.CreateInstructionCompilerStatement(DOL.PlusOperator.JumpIn);
+                PlusStatementsGenerator.CreateInstructionCompilerStatement(Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.JumpIn);
             instructionCompilerStatement.AddReference(ActualValues[0]);
             instructionCompilerStatement.AddReference(ActualValues[1]);
             // Unlike Jmp, no Negated flag is set, so JMP_IN has no negated form.

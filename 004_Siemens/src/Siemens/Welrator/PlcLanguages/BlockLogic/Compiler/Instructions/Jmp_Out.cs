@@ -36,7 +36,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 throw new BlockLogicException("Wrong amount of operands");
             }
             IInstructionCompilerStatement instructionCompilerStatement =
-                PlusStatementsGenerator.CreateInstructionCompilerStatement(DOL.PlusOperator.JumpOut);
+                PlusStatementsGenerator.CreateInstructionCompilerStatement(Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.JumpOut);
             instructionCompilerStatement.AddReference(ActualValues[0]);
             instructionCompilerStatement.Cond = GenerateEn;
             instructionCompilerStatementList.Add(instructionCompilerStatement);

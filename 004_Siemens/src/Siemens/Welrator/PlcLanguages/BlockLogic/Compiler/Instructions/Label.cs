@@ -29,7 +29,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 throw new BlockLogicException("Wrong amount of operands");
             }
             IInstructionCompilerStatement instructionCompilerStatement =
-                PlusStatementsGenerator.CreateInstructionCompilerStatement(DOL.PlusOperator.Label);
+                PlusStatementsGenerator.CreateInstructionCompilerStatement(Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.Label);
             instructionCompilerStatement.AddReference(ActualValues[0]);
             instructionCompilerStatementList.Add(instructionCompilerStatement);
         }

@@ -104,7 +104,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.PlusExpandService.Ex
             // A DB block operand points at the start of the opened block: its number, the DB open
             // request area and offset 0. No statements are needed.
             dbNr = this.CreateConstant((ulong)access.Number, TypeClass.Word);
-            area = this.CreateConstant((ulong)Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Extensions.AreaExtensions.EncodeRegular(Area.DBOpenRequest), TypeClass.Byte);
+            area = this.CreateConstant((ulong)Siemens.Welrator.PlcLanguages.MC7plus.AreaExtensions.EncodeRegular(Area.DBOpenRequest), TypeClass.Byte);
             offset = this.CreateConstant(0UL, TypeClass.UDInt);
 
             return new Sequence(
@@ -438,7 +438,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.PlusExpandService.Ex
                 case Area.DBGlobal:
                 case Area.DBOpenAssociation:
                 case Area.DBOpenRequest:
-                    return (uint)Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Extensions.AreaExtensions.EncodeRegular(area);
+                    return (uint)Siemens.Welrator.PlcLanguages.MC7plus.AreaExtensions.EncodeRegular(area);
                 default:
                     throw new ArgumentException("Area unknown");
             }
@@ -464,7 +464,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.PlusExpandService.Ex
             // Type-safe areas get the safe local stack area code; all others get the plain local
             // stack code.
             Area stackArea = PlusExpandUtilities.IsTypeSafe(area) ? Area.LocalStackSafe : Area.LocalStack;
-            return Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Extensions.AreaExtensions.EncodeRegular(stackArea);
+            return Siemens.Welrator.PlcLanguages.MC7plus.AreaExtensions.EncodeRegular(stackArea);
         }
     }
 }
