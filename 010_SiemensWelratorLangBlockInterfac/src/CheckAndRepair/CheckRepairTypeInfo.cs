@@ -15,6 +15,8 @@ using System.Collections.Generic;
 using static Siemens.Welrator.Lang.BlockInterface.Compile.OMSp.ConfiguredTypes;
 using OMSPlus = Siemens.Automation.OMSPlus;
 using Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair;
+using Siemens.Welrator.Lang.BlockInterface.Common;
+using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 
 namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair;
 

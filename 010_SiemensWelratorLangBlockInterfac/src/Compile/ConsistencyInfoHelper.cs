@@ -1,3 +1,4 @@
+using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 namespace Siemens.Welrator.Lang.BlockInterface.Compile
 {
     using System;

@@ -25,6 +25,7 @@ using Siemens.Welrator.PlcLanguages.FwData;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
+using Siemens.Welrator.Lang.BlockInterface.Core.Offsets;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Compile
 {

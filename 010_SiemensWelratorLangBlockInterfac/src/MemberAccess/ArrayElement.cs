@@ -14,6 +14,7 @@ using Siemens.Automation.DomainServices.StructureProvider;
 using Siemens.Automation.DomainServices.StructureProvider.Util;
 using Siemens.Welrator.Lang.BlockInterface.MemberStructureData;
 using Siemens.Welrator.PlcLanguages.BlockInterface.StructureProvider;
+using Siemens.Automation.DomainServices.StructureProvider.TypeSystem;
 
 namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
 {

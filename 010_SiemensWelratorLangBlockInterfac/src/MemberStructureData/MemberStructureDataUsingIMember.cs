@@ -1,3 +1,4 @@
+using Siemens.Welrator.Lang.BlockInterface.Core.Offsets;
 namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
 {
   using System;

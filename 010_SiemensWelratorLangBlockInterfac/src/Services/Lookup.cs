@@ -14,6 +14,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
 using AccessPath = Siemens.Welrator.PlcLanguages.Public.BlockInterface.AccessPath;
 using AccessResult = Siemens.Welrator.PlcLanguages.Public.BlockInterface.AccessResult;
 using AccessLookupResult = Siemens.Welrator.PlcLanguages.Public.BlockInterface.AccessLookupResult;

@@ -20,6 +20,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using IErrorLogger = Siemens.Welrator.PlcLanguages.BlockLogic.IErrorLogger;
 using Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler;
 using Siemens.Welrator.PlcLanguages.PLInterface;
+using Siemens.Welrator.Lang.BlockLogic.DebugInfo;
 
 namespace Siemens.Welrator.Lang.FLDiagram.UnitCompiler
 {

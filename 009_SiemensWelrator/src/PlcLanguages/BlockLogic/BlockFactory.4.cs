@@ -50,6 +50,7 @@ using Siemens.Welrator.Lang.BlockHandling.Core;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Siemens.Welrator.PlcLanguages.Infrastructure.Impl;
 using Siemens.Welrator.PlcLanguages.Errors;
+using Siemens.Welrator.Lang.Toolbox;
 using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic

@@ -31,6 +31,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Containers;
 using Siemens.Automation.OnlineAccess.OnlineInterface;
 using Siemens.Automation.ObjectFrame.RuleManager;
 using Siemens.Automation.ObjectFrame.RuleManager.Interfaces;
+using Siemens.Automation.DomainServices.StructureProvider;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

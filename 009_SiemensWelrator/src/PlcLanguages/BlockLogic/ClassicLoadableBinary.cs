@@ -1,3 +1,4 @@
+using Siemens.Automation.ObjectFrame.Models;
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
 	using Siemens.Automation.CommonServices;

@@ -106,6 +106,14 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.Safety.Interfaces;
 using Siemens.Welrator.Safety.Runtime.Library.Feedback;
+using Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider;
+using Siemens.Welrator.Lang.Blocks.DOLExternal;
+using Siemens.Welrator.Lang.Blocks.DOLInternal.Plus.OB;
+using Siemens.Welrator.Lang.ProDiagSv.DOLInternal.Services;
+using Siemens.Welrator.Lang.ProgUnit.DOLExternal;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
+using Siemens.Welrator.PlcLanguages.FLGraphicEditor;
+using Siemens.Welrator.PlcLanguages.StatementTextEditor;
 using ILibraryTypeHelper = Siemens.Welrator.PlcLanguages.LibraryTypes.ILibraryTypeHelper;
 
 // ReSharper disable once CheckNamespace

@@ -63,6 +63,7 @@ using Siemens.Automation.Opns.Mapper.PlcLanguages;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.Lang.Library.USI.DOL;
 using Siemens.Automation.Opns.Mapper.PlcLanguages.Attributes;
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using ExternalDatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 using ModelDatablockType = Siemens.Welrator.Lang.Model.Blocks.DatablockType;
 

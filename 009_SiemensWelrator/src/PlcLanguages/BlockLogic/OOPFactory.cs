@@ -1,3 +1,4 @@
+using Siemens.Automation.ObjectFrame.Filter;
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     #region Using directives

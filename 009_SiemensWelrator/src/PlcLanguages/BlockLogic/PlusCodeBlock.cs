@@ -62,6 +62,9 @@ using Siemens.Welrator.PlcLanguages.ProgUnit;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.Safety.Interfaces;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus;
+using Siemens.Automation.Basics;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities.Isochron;
+using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

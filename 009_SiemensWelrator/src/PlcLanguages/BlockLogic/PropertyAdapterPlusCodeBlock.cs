@@ -44,6 +44,7 @@ using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Welrator.Lang.ProDiagSv.Interfaces;
 using Siemens.Welrator.Lang.Workflow;
 using SiemensAcLanguages;
+using Siemens.Automation.DomainServices;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

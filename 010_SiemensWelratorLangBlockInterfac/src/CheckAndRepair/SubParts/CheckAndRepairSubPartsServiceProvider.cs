@@ -1,6 +1,7 @@
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 using Siemens.Welrator.Lang.BlockInterface.CheckAndRepair.Common;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
+using Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair.SubParts;
 
 namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair.SubParts
 {

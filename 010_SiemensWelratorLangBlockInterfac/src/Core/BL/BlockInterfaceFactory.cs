@@ -1,3 +1,4 @@
+using Siemens.Automation.ObjectFrame.Filter;
 namespace Siemens.Welrator.Lang.BlockInterface.Core.BL
 {
   using Siemens.Welrator.Lang.PLInternal.BlockInterface;

@@ -1,3 +1,4 @@
+using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 {
     using BlockInterface.Annotations;

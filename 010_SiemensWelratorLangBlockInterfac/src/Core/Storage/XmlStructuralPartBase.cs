@@ -38,6 +38,7 @@ using Siemens.Welrator.Lang.BlockInterface.DOLInternal;
 using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Types;
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage.RealmsHandling;
 using Siemens.Welrator.PlcLanguages.PLInternal;
+using Siemens.Welrator.Lang.BlockInterface.Core.EventHandling;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 {

@@ -14,6 +14,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Siemens.Welrator.AlarmServices.Interfaces;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Core.Support
 {

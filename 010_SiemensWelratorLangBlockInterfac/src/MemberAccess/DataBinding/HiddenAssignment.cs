@@ -1,3 +1,4 @@
+using Siemens.Welrator.Lang.BlockInterface.Common;
 namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding
 {
     using System;

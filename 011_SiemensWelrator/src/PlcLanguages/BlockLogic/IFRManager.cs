@@ -46,6 +46,7 @@ using Siemens.Welrator.PlcLanguages.SplTagService;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using static Siemens.Welrator.PlcLanguages.Xml;
 using Siemens.Welrator.Safety.Interfaces;
+using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -43,6 +43,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic._Resource;
 using Siemens.Welrator.PlcLanguages.Utilities.Resource;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
+using Siemens.Automation.FrameApplication.Portal;
 using BlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass;
 using ComboBox = Siemens.Automation.UI.Controls.ComboBox;
 using Control = System.Windows.Forms.Control;

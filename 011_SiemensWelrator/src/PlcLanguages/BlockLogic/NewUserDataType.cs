@@ -26,6 +26,7 @@ using Siemens.Welrator.Lang.Blocks.DOLExternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using Siemens.Automation.DomainObject.ObjectFrameLegacy;
+using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -36,6 +36,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLInternal.IdentContainer.Interfaces;
 using Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.PLInterface;
+using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree
 {

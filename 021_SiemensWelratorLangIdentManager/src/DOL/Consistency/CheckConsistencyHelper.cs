@@ -18,6 +18,7 @@ using Siemens.Welrator.Lang.IdentManager.DOL.Workflow;
 using Siemens.Welrator.Lang.IdentManager.DAC.Storage;
 using Siemens.Welrator.Lang.IdentManager.DAC.Storage.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction;
+using Siemens.Welrator.Lang.IdentManager.DOL.Context.Interfaces;
 using OperandScope = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency

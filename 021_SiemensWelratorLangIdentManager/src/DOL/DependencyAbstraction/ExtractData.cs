@@ -13,6 +13,7 @@ using Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.PLInterface;
+using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction
 {

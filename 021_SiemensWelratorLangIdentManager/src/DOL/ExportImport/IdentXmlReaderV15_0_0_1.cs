@@ -21,6 +21,7 @@ using Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.IdentManager;
 using Siemens.Welrator.PlcLanguages.PLInterface;
+using Siemens.Automation.DomainModel;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 {

@@ -68,6 +68,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.XmlUtilities;
 using JetBrains.Annotations;
+using Siemens.Welrator.Lang.Platform.DOLExternal.Namespaces;
 using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
 using Format = Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.Format;
 using OperandScope = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope;

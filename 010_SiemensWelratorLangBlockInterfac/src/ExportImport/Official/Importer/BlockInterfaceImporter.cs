@@ -13,6 +13,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Siemens.Automation.Openness.State;
 
 namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer
 {

@@ -37,6 +37,8 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Xml.XPath;
+using Siemens.Automation.CommonServices;
+using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
     internal abstract class OfficialImporterBase : BlockInterfaceImporter {

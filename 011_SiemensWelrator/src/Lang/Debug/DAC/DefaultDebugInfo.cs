@@ -4,6 +4,7 @@ using Siemens.Automation.Basics.Collections;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Debug.DACPrivate;
 using Siemens.Welrator.PlcLanguages.PLInterface;
+using Siemens.Automation.Basics;
 
 namespace Siemens.Welrator.Lang.Debug.DAC
 {

@@ -8,6 +8,7 @@ using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Welrator.Lang.MC7plus.Meta;
 using System.Globalization;
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.IFRManagement
 {

@@ -20,6 +20,7 @@ using Siemens.Welrator.PlcLanguages.PLInternal.BlockInterface;
 using Siemens.Welrator.PlcLanguages.PLInternal.BlockRuntimeData;
 using Siemens.Welrator.Symbols.Internal;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Ipi
 {

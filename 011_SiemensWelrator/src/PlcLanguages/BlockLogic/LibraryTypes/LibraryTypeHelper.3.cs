@@ -61,6 +61,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.PathManagement;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
+using Siemens.Welrator.Lang.Library.SystemLibrary.DOLExternal.LibraryModel;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 {

@@ -1,3 +1,4 @@
+using Siemens.Welrator.PlcLanguages.DebugShared;
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 {
 	using System;

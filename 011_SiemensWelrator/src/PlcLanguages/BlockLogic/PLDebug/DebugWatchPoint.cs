@@ -1,6 +1,7 @@
 using Siemens.Welrator.PlcLanguages.TisServer;
 using System;
 using System.Linq;
+using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 {

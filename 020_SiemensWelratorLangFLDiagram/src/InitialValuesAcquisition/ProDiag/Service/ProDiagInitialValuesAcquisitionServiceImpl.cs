@@ -18,6 +18,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler;
 using Siemens.Welrator.PlcLanguages.InitialValuesAcquisition.ProDiag;
 using Siemens.Welrator.PlcLanguages.ProDiag;
+using Siemens.Welrator.Lang.BlockLogic.DebugInfo;
 
 namespace Siemens.Welrator.Lang.FLDiagram.InitialValuesAcquisition.ProDiag.Service
 {

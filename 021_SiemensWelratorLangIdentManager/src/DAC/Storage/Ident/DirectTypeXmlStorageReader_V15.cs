@@ -5,6 +5,7 @@ using Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl;
 using Siemens.Welrator.Lang.IdentManager.DOL.Workflow.Interfaces;
+using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
 
 namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
 {

@@ -13,6 +13,7 @@ using Siemens.Welrator.PlcLanguages.PLInterface.Exceptions;
 using Siemens.Welrator.PlcLanguages.SwTarget.Internal.Toolbox;
 using Siemens.Welrator.PlcLanguages.Toolbox.DotNet.Extensions;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Siemens.Automation.DomainModel;
 
 namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
 {

@@ -18,6 +18,7 @@ using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag.Interface
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Siemens.Welrator.Lang.Tags.LegacySupport;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Siemens.Automation.DomainServices.StructureProvider.TypeSystem;
 using ITagService = Siemens.Welrator.Lang.Tags.DOLExternal.ITagService;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.SplTags

@@ -15,6 +15,7 @@ using Siemens.Welrator.PlcLanguages.IdentManager;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Siemens.Welrator.Lang.CrossReference.DOLExternal;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
 {

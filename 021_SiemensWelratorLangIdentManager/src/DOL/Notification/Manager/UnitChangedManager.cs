@@ -15,6 +15,7 @@ using Siemens.Welrator.Lang.ProgUnit.DOLExternal;
 using Siemens.Welrator.Lang.ProgUnit.DOLInternal;
 using Siemens.Welrator.Lang.Tags.DOLExternal;
 using Siemens.Welrator.PlcLanguages.Extensions;
+using Siemens.Welrator.Lang.ProgUnit;
 using BlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager

@@ -10,6 +10,7 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Xml;
+using Siemens.Welrator.Lang.BlockLogic.DebugInfo;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -79,6 +79,7 @@ using Siemens.Automation.ProjectManager.DOLExternal;
 using Siemens.Welrator.Lang.NamedValueTypes.TIA.Internal;
 using System.Xml.Linq;
 using Siemens.Welrator.PlcLanguages.BlockLogic.NamedValueTypeAccess.Plus;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.LongJumpCollector;
 using ExpectedErrorException = Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.PlusOptimizer.ExpectedErrorException;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic

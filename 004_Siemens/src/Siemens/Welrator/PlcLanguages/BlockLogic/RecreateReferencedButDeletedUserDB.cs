@@ -18,6 +18,7 @@ using Siemens.Welrator.Lang.PlcLibrary.DOLExternal;
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
 using Siemens.Welrator.Safety.Interfaces;
+using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

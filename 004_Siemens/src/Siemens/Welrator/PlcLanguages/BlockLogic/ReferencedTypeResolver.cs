@@ -3,6 +3,7 @@ using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.CodeGenPlus.DOLInternal;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

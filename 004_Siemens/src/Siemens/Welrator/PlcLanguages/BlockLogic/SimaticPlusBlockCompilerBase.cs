@@ -61,6 +61,8 @@ using TISHintCollector = Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.TISHi
 using TISHintCollectorOnTcs = Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.TISHintCollectorOnTcs;
 using UnrenumberableBlocksDetector = Siemens.Welrator.PlcLanguages.BlockLogic.UnrenumberableBlocksDetector;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.AssemblyVersion;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.LongJumpCollector;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

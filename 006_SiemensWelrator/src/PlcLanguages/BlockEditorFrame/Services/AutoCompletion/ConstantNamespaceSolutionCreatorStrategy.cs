@@ -11,6 +11,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using System;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+using Siemens.Welrator.Lang.ProgUnit.DOLInternal;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 {

@@ -34,6 +34,7 @@ using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Siemens.Welrator.PlcLanguages.BlockEditorFrame.BlockDebugger.DebugVideo;
 using Condition = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.Condition;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online

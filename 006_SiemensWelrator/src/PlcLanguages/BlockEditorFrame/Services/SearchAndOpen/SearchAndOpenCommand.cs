@@ -24,6 +24,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion.Framework;
+using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.SearchAndOpen
 {

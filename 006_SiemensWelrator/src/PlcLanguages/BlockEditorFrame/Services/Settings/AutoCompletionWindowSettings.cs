@@ -1,3 +1,4 @@
+using Siemens.Welrator.PlcLanguages.BlockLogic;
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Settings
 {
   using System;

@@ -11,6 +11,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using System.ComponentModel;
 using System.Linq;
 using System.Collections.Generic;
+using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.SiVArc
 {

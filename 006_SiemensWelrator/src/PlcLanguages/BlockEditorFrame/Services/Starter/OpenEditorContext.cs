@@ -2,6 +2,7 @@ using System;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.Basics;
+using Siemens.Automation.ObjectFrame.Meta;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter
 {

@@ -12,6 +12,7 @@ using Siemens.Automation.CommonServices;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
+using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Debugging
 {

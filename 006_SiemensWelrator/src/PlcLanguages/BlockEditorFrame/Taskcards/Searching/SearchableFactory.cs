@@ -2,6 +2,7 @@ using System;
 
 using Siemens.Automation.FrameApplication;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Searching
 {

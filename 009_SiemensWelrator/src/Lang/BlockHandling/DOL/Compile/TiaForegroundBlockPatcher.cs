@@ -42,6 +42,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Siemens.Automation.CommonServices.Library;
 
 namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 {

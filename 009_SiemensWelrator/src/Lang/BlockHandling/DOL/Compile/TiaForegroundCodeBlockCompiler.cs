@@ -16,6 +16,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
 using Siemens.Welrator.PlcLanguages.Fingerprints;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Siemens.Welrator.PlcLanguages.Public.BlockInterface.DOLExternal.BlockInterface;
 
 namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 {

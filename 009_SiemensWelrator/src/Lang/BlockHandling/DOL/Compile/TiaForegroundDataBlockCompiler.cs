@@ -13,6 +13,8 @@ using Siemens.Welrator.PlcLanguages.Fingerprints;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Siemens.Welrator.Lang.Model.Blocks;
+using Siemens.Welrator.PlcLanguages.PLInterface;
 
 namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 {

@@ -8,6 +8,7 @@ using Siemens.Welrator.Lang.Build.DOLInternal.TIA.EntityCompiler;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.BlockConsistency;
+using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
 
 namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 {

@@ -3,6 +3,7 @@ using System.Text;
 using Siemens.Welrator.Lang.ResourceHandling.DOLInternal;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Siemens.Automation.ObjectFrame.BusinessLogic;
 
 namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
 {

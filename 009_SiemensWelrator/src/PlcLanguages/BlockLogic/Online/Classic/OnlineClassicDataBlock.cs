@@ -46,6 +46,7 @@ using Siemens.Welrator.Lang.Model.Idents;
 using Siemens.Welrator.Lang.Online;
 using Siemens.Welrator.Lang.Make;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
+using Siemens.Welrator.Lang.Online.DomainModel;
 
 using DatablockKind = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 #endregion

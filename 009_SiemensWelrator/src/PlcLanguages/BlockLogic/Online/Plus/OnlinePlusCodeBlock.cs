@@ -78,6 +78,9 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using OmsPlusObject = Siemens.Automation.OMSPlus.Managed.Object;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
+using Siemens.Welrator.Lang.Online.DomainModel;
+using Siemens.Welrator.Lang.PLInternal.BlockInterface;
+using Siemens.Welrator.PlcLanguages.Consistency;
 using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus

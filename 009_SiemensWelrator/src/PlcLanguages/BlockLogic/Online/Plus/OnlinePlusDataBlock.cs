@@ -37,6 +37,7 @@ using Siemens.Automation.DomainServices;
 using Siemens.Automation.DomainServices.StructureProvider;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.Basics.Browsing;
+using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 
 
 

@@ -97,6 +97,8 @@ using Siemens.Welrator.PlcLanguages.IdentManager.Online;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Siemens.Welrator.Lang.Online.DomainModel;
+using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 {

@@ -12,6 +12,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
+using Siemens.Automation.ObjectFrame.Meta;
 
 namespace Siemens.Welrator.Lang.Make.DOL.DataCollection.Tasks
 {

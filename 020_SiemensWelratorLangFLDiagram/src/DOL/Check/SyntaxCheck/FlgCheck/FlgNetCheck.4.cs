@@ -56,6 +56,8 @@ using Siemens.Welrator.PlcLanguages.Public.Identifiers;
 using Siemens.Welrator.PlcLanguages.Public.Plc;
 using Siemens.Welrator.PlcLanguages.Public.SymbolsAndIdents;
 using Siemens.Welrator.PlcLanguages.Public.Tags;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
 {

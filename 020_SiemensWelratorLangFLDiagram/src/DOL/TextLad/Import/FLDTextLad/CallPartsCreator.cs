@@ -22,6 +22,7 @@ using System.Linq;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
 using System.Globalization;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.ExchangeInterface.Current;
+using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import.FLDTextLad
 {

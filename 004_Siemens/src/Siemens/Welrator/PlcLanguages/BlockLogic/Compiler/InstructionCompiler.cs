@@ -42,6 +42,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.Elements;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Siemens.Welrator.Lang.BlockLogic.DebugInfo;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
 {

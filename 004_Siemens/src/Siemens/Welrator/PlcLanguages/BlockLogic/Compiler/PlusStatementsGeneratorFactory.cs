@@ -8,6 +8,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 
 using System;
+using Siemens.Welrator.Lang.BlockLogic.DebugInfo;
 
 
 

@@ -57,6 +57,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence.DebugInfo;
 using Siemens.Welrator.Lang.BlockLogic.DebugInfo.Plus;
 using Siemens.Welrator.PlcLanguages.Utilities.Tools;
 using Siemens.Welrator.PlcLanguages.Utilities.Tools.IidMeta;
+using Siemens.Welrator.Lang.BlockLogic.DebugInfo;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
 {

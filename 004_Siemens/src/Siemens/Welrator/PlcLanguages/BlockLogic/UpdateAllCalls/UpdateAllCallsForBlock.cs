@@ -14,6 +14,7 @@ using Siemens.Welrator.Lang.Platform.Interfaces;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Siemens.Automation.Basics;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.UpdateAllCalls
 {

@@ -30,6 +30,7 @@ using Siemens.Automation.FrameApplication;
 using Siemens.Automation.FrameApplication.Undo;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ProjectManager;
+using Siemens.Welrator.Lang.BlockEditorFrame.Logic.Compare.Services.StartAndClose;
 
 namespace Siemens.Welrator.Lang.Infrastructure.UI.Services.Starter
 {

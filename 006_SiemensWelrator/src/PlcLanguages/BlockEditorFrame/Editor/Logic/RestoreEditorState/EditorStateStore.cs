@@ -7,6 +7,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic.RestoreEditorState
 {

@@ -6,6 +6,7 @@ using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction.Searc
 using Siemens.Automation.FrameApplication;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Siemens.Welrator.PlcLanguages.PLCheck;
 
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction.Searching

@@ -11,6 +11,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Factory;
 using Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+using Siemens.Welrator.Lang.Model.DOLInternal.CompilerInternals;
 
 
 

@@ -1,4 +1,5 @@
 using System.Linq;
+using Siemens.Welrator.PlcLanguages.BlockLogic;
 
 namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 {

@@ -1,3 +1,4 @@
+using Siemens.Welrator.Lang.BlockLogic.DebugInfo;
 namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 {
     using System;

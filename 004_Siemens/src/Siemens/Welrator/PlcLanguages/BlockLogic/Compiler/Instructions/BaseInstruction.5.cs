@@ -20,6 +20,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal;
 using Siemens.Welrator.PlcLanguages.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.Conversion;
+using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 {

@@ -23,6 +23,7 @@ using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using System;
 using System.Collections.Generic;
+using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
 using SplAPI = Siemens.Welrator.Lang.API;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions

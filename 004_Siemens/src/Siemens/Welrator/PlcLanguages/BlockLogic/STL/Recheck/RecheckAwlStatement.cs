@@ -1,3 +1,4 @@
+using Siemens.Welrator.Lang.BlockHandling.DOLExternal.BlockRecheck;
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Recheck
 {
     using System;

@@ -23,6 +23,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.Utility;
 using Siemens.Welrator.PlcLanguages.Conversion;
 using Siemens.Welrator.PlcLanguages.Expression;
 using Siemens.Welrator.PlcLanguages.Utility;
+using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
 {

@@ -68,6 +68,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.VatService;
 using Siemens.Welrator.Lang.Blocks.DOLExternal;
+using Siemens.Welrator.Lang.FLDiagram.DOLInternal.EOM.Dlc;
 
 namespace Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.Editor.Logic
 {
