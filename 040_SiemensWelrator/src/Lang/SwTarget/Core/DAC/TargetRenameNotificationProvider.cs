@@ -6,6 +6,7 @@ using Siemens.Automation.ObjectFrame.Notification;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.Lang.SwTarget.Core.DACPrivate;
 using Siemens.Welrator.Lang.SwTarget.Core.LegacyInternal;
+using TargetData = Siemens.Welrator.Lang.SwTarget.Core.DACPrivate.TargetData;
 using System;
 using System.Collections.Generic;
 using System.Linq;
