@@ -3,9 +3,6 @@ using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 using Siemens.Welrator.Lang.BlockInterface.CheckAndRepair.Common;
 using Siemens.Welrator.Lang.BlockInterface.CheckAndRepair.TypeLibrary.Dependencies;
 using Siemens.Welrator.Lang.BlockInterface.CheckAndRepair.TypeLibrary.ExternalTypes;
-using Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair.TypeLibrary;
-using Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair.TypeLibrary.Dependencies;
-using Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair.TypeLibrary.ExternalTypes;
 
 namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair.TypeLibrary
 {

@@ -13,7 +13,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
-    public partial class SyntaxCheck : ISyntaxCheck, IDisposable, ISyntaxCheckInternal, IDlc, ISyntaxCheckParserSupplier
+    public partial class SyntaxCheck
     {
         /// <summary>
         /// Special check for constants: a constant can't be written, a bool constant on a line-in pin or EN needs a PLC
