@@ -222,7 +222,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
 
         public static bool InsideExternalType(this IMember member)
         {
-            return member.InsideExternal != DOLExternal.TypeDataKind.Invalid;
+            return member.InsideExternal != Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.Invalid;
         }
 
         public static bool IsInsideParameterInstance(this IMember member)

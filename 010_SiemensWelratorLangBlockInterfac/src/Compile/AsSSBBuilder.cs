@@ -251,7 +251,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
 
             switch (dataType.Kind)
             {
-                case DOLExternal.TypeDataKind.SimpleType:
+                case Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.SimpleType:
                     TypeClass bop = dataType.BaseOperandType;
 
                     // IXSALOR-19679: Special treatment for DCS_Alarm parameter of type DCS_ALARM_HEADER of FB
@@ -277,11 +277,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
 
                     break;
                 
-                case DOLExternal.TypeDataKind.Struct:
+                case Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.Struct:
                     WriteStructItem(item, section, hasValue, dataType.IsArray);
                     break;
 
-                case DOLExternal.TypeDataKind.MultiInstance:
+                case Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.MultiInstance:
                 {
                     // IXSALOR-23179 Process children even if multi-instance is still unresolved.
                     if (item.ChildrenCount > 0)
@@ -304,7 +304,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
                     break;
                 }
 
-                case DOLExternal.TypeDataKind.SmartPointer:
+                case Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.SmartPointer:
                     {
                         // A smart pointer is written as its operand byte and the block number of
                         // its current runtime id, followed by its members as a struct without
@@ -316,8 +316,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
                         break;
                     }
 
-                case DOLExternal.TypeDataKind.BulkType: // IXSALOR-23451 No ASSB(S) entry for Blackboxes
-                case DOLExternal.TypeDataKind.Method: // IXSALOR-24795 No ASSB(S) entry for methods
+                case Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.BulkType: // IXSALOR-23451 No ASSB(S) entry for Blackboxes
+                case Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.Method: // IXSALOR-24795 No ASSB(S) entry for methods
                 default:
                     break;
             }
@@ -435,7 +435,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
 
             if (dataType.IsArray)
             {
-                return dataType.Kind == DOLExternal.TypeDataKind.SimpleType && WriteArrayValues(item);
+                return dataType.Kind == Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.SimpleType && WriteArrayValues(item);
             }
 
             if (dataType.IsType(TypeClass.BOOL))

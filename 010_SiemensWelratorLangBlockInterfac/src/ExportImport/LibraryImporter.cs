@@ -983,7 +983,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
                 // e.g. index 0x05 gives 0x209FF05.
                 requesting_new_rid = new Welrator.Lang.Types.DOLExternal.RuntimeId.RId2(0x209FF00 | elementRid.StructIndex);
             }
-            if (!requesting_new_rid.IsValid && td.IsArray && td.Kind != DOLExternal.TypeDataKind.Simple)
+            if (!requesting_new_rid.IsValid && td.IsArray && td.Kind != Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.Simple)
             {
                 Welrator.Lang.Types.DOLExternal.RuntimeId.RId2 elementRid = td.ElementType.GetCurrentRId();
                 // Element RIds with high word 0x200 need no reserved number, so the check ends
@@ -1146,15 +1146,15 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
 
             switch (line.TypeData.Kind)
             {
-                case DOLExternal.TypeDataKind.Struct:
+                case Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.Struct:
                     flags |= line.MemberFlags & DOLInternal.Members.MemberFlags.InsidePartWithFlag;
-                    goto case DOLExternal.TypeDataKind.Simple;
-                case DOLExternal.TypeDataKind.Parts:
+                    goto case Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.Simple;
+                case Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.Parts:
                     var root = (Core.Storage.XmlPartRoot) line.ChildrenPart;
                     flags |= root.Data.MemberFlags & DOLInternal.Members.MemberFlags.InsidePartWithFlag;
-                    goto case DOLExternal.TypeDataKind.Simple;
+                    goto case Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.Simple;
 
-                case DOLExternal.TypeDataKind.Simple:
+                case Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.Simple:
                     switch (line.Accessibility)
                     {
                         case Accessibility.Internal: return flags | DOLInternal.Members.MemberFlags.HasHmiInternalMember;

@@ -288,7 +288,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
       {
         uint memberSize;
         var t = p.TypeData;
-        if (t.Kind == DOLExternal.TypeDataKind.ExternalBlock)
+        if (t.Kind == Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.ExternalBlock)
         {
           var externalTypeBlock = t.GetExternalBlockLogic().BlockInterface;
           // A nested block type adds its own annotated widest member rather than its total size.

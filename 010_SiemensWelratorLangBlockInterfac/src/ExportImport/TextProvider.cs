@@ -522,7 +522,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
                 }
 
                 // Leave here, as no structure information is to be generated for IDBs, SDBs and members.
-                if (m_Declaration.IsInstanceDB || isDataViewValue || (m_Declaration.IsSharedDB && member.InsideExternal != DOLExternal.TypeDataKind.ExternalMember))
+                if (m_Declaration.IsInstanceDB || isDataViewValue || (m_Declaration.IsSharedDB && member.InsideExternal != Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.ExternalMember))
                 {
                     return false;
                 }

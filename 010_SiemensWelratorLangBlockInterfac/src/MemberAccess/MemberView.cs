@@ -798,8 +798,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
         private static bool IsMemberInsideNestedIoSection(MemberContainer memberContainer, IXmlPartLine line)
         {
             var dekind= memberContainer.TypeDataPrivate.Kind;
-            var isStructOrMulti = dekind == DOLExternal.TypeDataKind.Struct ||
-                                  dekind == DOLExternal.TypeDataKind.Multi;
+            var isStructOrMulti = dekind == Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.Struct ||
+                                  dekind == Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.Multi;
             return isStructOrMulti && line.Section == DOLExternal.Section.OutputSection;
         }
         private bool HideSectionMember(ILineContainer lineContainer)

@@ -279,8 +279,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
                     if (leftMember.TypeData.IsArray)
                     {
                         List<IEditScript> arrayStructResult = new List<IEditScript>();
-                        if (leftMember.TypeData.Kind == Siemens.Welrator.Lang.BlockInterface.DOLExternal.TypeDataKind.Array ||
-                            leftMember.TypeData.Kind == Siemens.Welrator.Lang.BlockInterface.DOLExternal.TypeDataKind.ArrayOfUdt)
+                        if (leftMember.TypeData.Kind == Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.Array ||
+                            leftMember.TypeData.Kind == Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.ArrayOfUdt)
                         {
                             // Compare array of structures
                             if (leftMember.Children == null || rightMember.Children == null)
@@ -309,8 +309,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
 
                         // Values are compared only when the structure matched, or for arrays of
                         // simple types; a structural difference skips the value compare.
-                        if (arrayStructResult.Count == 0 || leftMember.TypeData.Kind != Siemens.Welrator.Lang.BlockInterface.DOLExternal.TypeDataKind.Array
-                                                        && leftMember.TypeData.Kind != Siemens.Welrator.Lang.BlockInterface.DOLExternal.TypeDataKind.ArrayOfUdt)
+                        if (arrayStructResult.Count == 0 || leftMember.TypeData.Kind != Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.Array
+                                                        && leftMember.TypeData.Kind != Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.ArrayOfUdt)
                         {
                             var ac = new ArrayComparer(leftMember, rightMember, comparisonOptions, FeedbackContext, m_CompareCulture);
                             // In classic online mode, array values are compared only in data

@@ -52,8 +52,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Offsets.MemoryLayout
             switch (td.Kind)
             {
                 // Only arrays of strings count 2 bytes; every other type, array or not, counts 1.
-                case Siemens.Welrator.Lang.BlockInterface.DOLExternal.TypeDataKind.String:
-                case Siemens.Welrator.Lang.BlockInterface.DOLExternal.TypeDataKind.WString:
+                case Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.String:
+                case Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.WString:
                     return 2;
 
                 default:

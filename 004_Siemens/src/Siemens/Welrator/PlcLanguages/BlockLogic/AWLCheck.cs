@@ -2466,7 +2466,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         // non-reference block in the callee interface.
                         AccessResult accessResult = (memberView as IMemberContainer).Lookup(new AccessPath { { CallInfo.GetFormalParaSymbol(ParaPos) } });
                         if (accessResult.State == AccessLookupResult.Found
-                            && accessResult.Member.TypeData.Kind == Siemens.Welrator.Lang.BlockInterface.DOLExternal.TypeDataKind.Block
+                            && accessResult.Member.TypeData.Kind == Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.Block
                             && !accessResult.Member.TypeData.IsReference)
                         {
                             return CI_OK;

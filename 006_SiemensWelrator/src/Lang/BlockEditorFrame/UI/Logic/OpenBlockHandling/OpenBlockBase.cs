@@ -372,7 +372,7 @@ namespace Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.OpenBlockHandling
                 // fails.
                 memberContainer = memberContainer.Children?[token];
 
-                if (memberContainer is null || memberContainer.TypeData.Kind is not BlockInterface.DOLExternal.TypeDataKind.UDT)
+                if (memberContainer is null || memberContainer.TypeData.Kind is not Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.UDT)
                 {
                     return TryGetResult.Failure(OpenBlockError.ContainingBlockNotResolvable, out error);
                 }

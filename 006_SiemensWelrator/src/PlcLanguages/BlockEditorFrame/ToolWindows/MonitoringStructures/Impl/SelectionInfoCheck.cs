@@ -116,8 +116,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.ToolWindows.MonitoringS
 				return true;
 			}
 
-			if (typeData.Kind == Welrator.Lang.BlockInterface.DOLExternal.TypeDataKind.Structured
-			|| typeData.Kind == Welrator.Lang.BlockInterface.DOLExternal.TypeDataKind.Anonymous)
+			if (typeData.Kind == Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.Structured
+			|| typeData.Kind == Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.Anonymous)
 			{
 				return true;
 			}
@@ -128,7 +128,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.ToolWindows.MonitoringS
 			}
 
 			// POINTER is accepted only in the Any kind; other pointer forms are rejected.
-			if (typeData.OperandType == Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.POINTER &&  typeData.Kind == Welrator.Lang.BlockInterface.DOLExternal.TypeDataKind.Any)
+			if (typeData.OperandType == Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.POINTER &&  typeData.Kind == Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.Any)
 			{
 				return true;
 			}

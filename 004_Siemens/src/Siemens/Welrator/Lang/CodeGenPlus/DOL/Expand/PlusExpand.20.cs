@@ -1,3 +1,4 @@
+using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
 #pragma warning disable CS1591 // disable documentation warnings 
 namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 {

@@ -609,7 +609,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
         CrossRefLocation loc = new CrossRefLocation();
         loc.NetId = CompileUnit.RefID;
         loc.UId = para.Operand.UId;
-        IdentManager.DeleteLocation(loc, para.Operand.Operand.RefId);
+        Siemens.Welrator.Lang.IdentManager.DOLExternal.Tools.DeleteLocation(loc, para.Operand.Operand.RefId);
       }
     }
 
@@ -618,7 +618,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
       CrossRefLocation loc = new CrossRefLocation();
       loc.NetId = CompileUnit.RefID;
       loc.UId = uID;
-      IdentManager.DeleteLocation(loc, refID);
+      Siemens.Welrator.Lang.IdentManager.DOLExternal.Tools.DeleteLocation(loc, refID);
     }
 
     private bool CheckForComma(TokenList list)
