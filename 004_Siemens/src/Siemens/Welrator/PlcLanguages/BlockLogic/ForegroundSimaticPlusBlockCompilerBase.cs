@@ -79,6 +79,7 @@ using Siemens.Automation.ProjectManager.DOLExternal;
 using Siemens.Welrator.Lang.NamedValueTypes.TIA.Internal;
 using System.Xml.Linq;
 using Siemens.Welrator.PlcLanguages.BlockLogic.NamedValueTypeAccess.Plus;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.LongJumpCollector;
 using ExpectedErrorException = Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.PlusOptimizer.ExpectedErrorException;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
@@ -476,7 +477,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                     default(DisplayStrategy), messageCellParameters);
                                 return false;
                             }
-                            catch (Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.CompilerException exc)
+                            catch (Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.CompilerException exc)
                             {
                                 MessageCellParameters messageCellParameters = new MessageCellParameters(null,
                                     new object[] {exc.Message});
@@ -1647,7 +1648,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     PlusOperator.DI_PTR,
                 };
 
-            return new Siemens.Welrator.Lang.CodeGenPlus.DOL.InstructionDetector(output, usesSignatureTriggerList);
+            return new Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.InstructionDetector(output, usesSignatureTriggerList);
         }
 
         private InstructionDetector GetLocalErrorHandlingDetector(IMC7plusExchange2 output)
@@ -1657,7 +1658,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 PlusOperator.DB_NO,
                 PlusOperator.DI_NO,
             };
-            return new Siemens.Welrator.Lang.CodeGenPlus.DOL.InstructionDetector(output, localErrorHandlingTriggerList);
+            return new Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.InstructionDetector(output, localErrorHandlingTriggerList);
         }
 
         private bool IsTargetSupportingArrayLengthCodingInOptimizationInfo()
