@@ -1176,7 +1176,6 @@ namespace Siemens.Welrator.Lang.FailSafe.DOLInternal.Tools { }
 namespace Siemens.Welrator.Lang.Features { }
 namespace Siemens.Welrator.Lang.Feedback.DOLExternal { }
 namespace Siemens.Welrator.Lang.FeedbackTransactionContext.FeedbackKeys { }
-namespace Siemens.Welrator.Lang.FileAccess.DOLStrings { }
 namespace Siemens.Welrator.Lang.FileModel.Native2SL.int129 { }
 namespace Siemens.Welrator.Lang.Fingerprint.Incubating { }
 namespace Siemens.Welrator.Lang.Fingerprint.Internal { }

@@ -13,7 +13,6 @@ using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Types;
 using Siemens.Welrator.Lang.BlockInterface.Library;
 using Siemens.Welrator.Lang.Compile.Compilers.CodeGenPlus.IntermediateCodeGenerator;
 using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
-using Siemens.Welrator.Lang.FileAccess.DOLStrings;
 using Siemens.Welrator.Lang.Infrastructure.Impl;
 using Siemens.Welrator.Lang.Types.DOLExternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId;

@@ -87,7 +87,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentGeneralTypes { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentLink.Data { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentMain { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentModel { }
-namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentRepository.Interfaces { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentState { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentXRef.Interfaces { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Idents { }

@@ -26,7 +26,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
         {
             AddNode(null, typeof(IdentBl.Ident), typeof(ExternalIdent.IIdent));
             AddNode(typeof(IdentBl.Ident), typeof(IdentBl.Operand), typeof(ExternalIdent.IOperand));
-            AddNode(typeof(IdentBl.Ident), typeof(IdentBl.Label), typeof(ExternalIdent.ILabel));
+            AddNode(typeof(IdentBl.Ident), typeof(Label), typeof(ExternalIdent.ILabel));
             AddNode(typeof(IdentBl.Ident), typeof(IdentBl.Instruction), typeof(ExternalIdent.IInstruction));
             AddNode(typeof(IdentBl.Ident), typeof(IdentBl.BlockInterfaceInfo), typeof(ExternalIdent.IBlockInterfaceInfo));
             AddNode(typeof(IdentBl.Ident), typeof(IdentBl.NativeAreaAccess), typeof(INativeAreaAccess));
@@ -57,7 +57,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
 
             AddNode(typeof(IdentBl.Constant), typeof(IdentBl.Alarm), typeof(ExternalIdent.IAlarm));
             AddNode(typeof(IdentBl.Constant), typeof(IdentBl.LocalConstant), typeof(ILocalConstant));
-            AddNode(typeof(IdentBl.Constant), typeof(IdentBl.LiteralConstant), typeof(ExternalIdent.ILiteralConstant));
+            AddNode(typeof(IdentBl.Constant), typeof(IdentBl.LiteralConstant), typeof(ILiteralConstant));
             AddNode(typeof(IdentBl.Constant), typeof(IdentBl.GlobalConstant), typeof(IGlobalConstant));
 
             AddNode(typeof(IdentBl.LiteralConstant), typeof(IdentBl.Address), typeof(ExternalIdent.IAddress));
@@ -131,7 +131,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
                 && (key == typeof(ExternalIdent.IConstant) || key == typeof(IdentBl.Constant)))
             {
                 var namedConstants = GetObjects(key, false, publicOnly);
-                var literalConstants = GetObjects(typeof(ExternalIdent.ILiteralConstant), false, publicOnly);
+                var literalConstants = GetObjects(typeof(ILiteralConstant), false, publicOnly);
                 var globalConstants = GetObjects(typeof(IGlobalConstant), false, publicOnly);
 
                 return namedConstants.Concat(literalConstants).Concat(globalConstants).ToList();

@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
         /// </summary>
         public bool CheckAndRepairModelConsistency(bool repair)
         {
-            var coreObjectTypes = IdentServiceProvider.IdentServiceProvider_Latest.IdentBLsStoredInXml();
+            var coreObjectTypes = DAC.Storage.IdentServiceProvider.IdentServiceProvider_Latest.IdentBLsStoredInXml();
 
             ModelConsistencyCheckLogic modelConsistencyCheckLogic = new ModelConsistencyCheckLogic(m_CorePersistence, m_CoreContext);
             IList<ICoreObject> obsoleteModelInstances = modelConsistencyCheckLogic.GetObsoleteModelInstances(coreObjectTypes);

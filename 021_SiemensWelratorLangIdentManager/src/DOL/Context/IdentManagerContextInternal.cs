@@ -161,11 +161,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Context
                 // GetIdentManagerRootState.
                 if (GlobalContext.CurrentContext == OperationContext.UpgradingObjects)
                 {
-                    m_IdentServiceProvider = IdentServiceProvider.IdentServiceProvider_ForUpgrade;
+                    m_IdentServiceProvider = DAC.Storage.IdentServiceProvider.IdentServiceProvider_ForUpgrade;
                 }
                 // Outside an upgrade the provider cached so far is kept, even the upgrade one if
                 // it was set earlier.
-                return m_IdentServiceProvider ?? (m_IdentServiceProvider = IdentServiceProvider.IdentServiceProvider_Latest);
+                return m_IdentServiceProvider ?? (m_IdentServiceProvider = DAC.Storage.IdentServiceProvider.IdentServiceProvider_Latest);
             }
         }
 

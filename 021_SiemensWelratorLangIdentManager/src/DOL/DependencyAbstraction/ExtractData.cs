@@ -87,8 +87,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction
                 case TypeClass.WChar:
                     // Character types are parsed again from the display text into constValue
                     // before the check, so the check runs on the string that was actually typed.
-                    Constant.ParseCharString(constValue, display, pu);
-                    state = Constant.CheckParsedCharString(constValue);
+                    IdentBl.Constant.ParseCharString(constValue, display, pu);
+                    state = IdentBl.Constant.CheckParsedCharString(constValue);
                     break;
             }
 
@@ -150,7 +150,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction
                 IdentManagerInternalHelper.GetConstantValues(initInfo, out value, out expValue);
                 // The character string check is OR-ed into the existing flags, so an earlier error
                 // is never lost.
-                initError = initError | Constant.CheckParsedCharString(initInfo);
+                initError = initError | IdentBl.Constant.CheckParsedCharString(initInfo);
                 if (initError != DOLExternal.Ident.IdentStates.validValue)
                 {
                     // If any error bit is set, validValue is cleared so the state never claims

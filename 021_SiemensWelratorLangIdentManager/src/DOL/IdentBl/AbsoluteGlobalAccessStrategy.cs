@@ -203,7 +203,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             }
 
             // A tag whose data type is uninitialized cannot carry the operand's type.
-            bool isDataTypeValid = tag.DataType.Type != DataType.DT_UNINIT;
+            bool isDataTypeValid = tag.DataType.Type != TypeClass.DT_UNINIT;
             return isDataTypeValid;
         }
 

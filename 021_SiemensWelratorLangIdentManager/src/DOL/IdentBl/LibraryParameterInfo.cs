@@ -122,7 +122,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 					if (!TryGetProjectLibraryTypeOffline(out projectLibraryType))
 						return string.Empty;
 				}
-				var commentsCollection = projectLibraryType.GetLinkedObjects(Model.Blocks.IECPLInstructionData.GenericInterfaceComments);
+				var commentsCollection = projectLibraryType.GetLinkedObjects(Lang.Model.Blocks.IECPLInstructionData.GenericInterfaceComments);
 				// UiCommentId is used directly as the index into the linked generic interface
 				// comments.
 				var commentReference = (ICoreText)commentsCollection[UiCommentId];

@@ -320,7 +320,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             ICoreObject contextObject = this.m_IdentManager.ExternalContext.ContextObject;
             XrefObjectDescription destinationObject = new XrefObjectDescription(supportedXRefObjectType, contextObject, absIdPath);
 
-            XRef.Data.UsageKind usageKind = IecplXRefSupportUtil.GetUsageKindFromAccessKind(xrefLocation.AccessKind);
+            UsageKind usageKind = IecplXRefSupportUtil.GetUsageKindFromAccessKind(xrefLocation.AccessKind);
             XRefRelationType localConstRef = LocalConstantReferenceRelation;
             XRefDataSourceServiceCoordinator.AddLocation(sourceObject, destinationObject, localConstRef, usageKind);
         }
@@ -336,7 +336,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             ICoreObject contextObject = this.m_IdentManager.ExternalContext.ContextObject;
             XrefObjectDescription destinationObject = new XrefObjectDescription(supportedXRefObjectType, contextObject, absIdPath);
 
-            XRef.Data.UsageKind usageKind = IecplXRefSupportUtil.GetUsageKindFromAccessKind(xrefLocation.AccessKind);
+            UsageKind usageKind = IecplXRefSupportUtil.GetUsageKindFromAccessKind(xrefLocation.AccessKind);
             XRefRelationType localConstRef = LocalConstantReferenceRelation;
             XRefDataSourceServiceCoordinator.DeleteLocation(sourceObject, destinationObject, localConstRef, usageKind);
         }

@@ -573,7 +573,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
 		{
 			// The display text is built from the slot number, scope and location names, so
 			// deposits of the same slot share one display string.
-			string pointerDisplay = string.Format("\"NativeIdent {0}: {1} {2}", slotNumber, Enum.GetName(typeof(OperandScope), scope), Enum.GetName(typeof(Location), location));
+			string pointerDisplay = string.Format("\"NativeIdent {0}: {1} {2}", slotNumber, System.Enum.GetName(typeof(OperandScope), scope), System.Enum.GetName(typeof(Location), location));
 
             IImType swType = ImTypeFactory.CreateImTypeFromOperandTypeOldTypeSystem(operandType);
 			TempIdentData identData = new TempIdentData(pointerDisplay, scope, RefIdProviderTemp.GetNewRefId(), false, 0);

@@ -4,7 +4,6 @@ using Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction;
 using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Interfaces;
-using Siemens.Welrator.Lang.IdentManager.DOL.IdentRepository.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.PLInterface;

@@ -1378,7 +1378,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
             {
                 if (ident != null &&
                     blockNumber == ident.Number &&
-                    ident.IdentState != IdentState.Deleted)
+                    ident.IdentState != IdentStates.Deleted)
                 {
                     if (searchAbsBlock)
                     {
@@ -1458,7 +1458,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
                 // Blocks with state deleted are skipped unless Global Compile is active
                 bool considerDeleted = !m_ActiveOptions.HasFlag(IdentManagerOptions.GlobalCompile);
 
-                if (((ident.IdentState & IdentState.Deleted) != 0) && considerDeleted)
+                if (((ident.IdentState & IdentStates.Deleted) != 0) && considerDeleted)
                 {
                     continue;
                 }

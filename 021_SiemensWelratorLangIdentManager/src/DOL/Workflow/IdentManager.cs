@@ -335,8 +335,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
 
                 // A label gets a change event only when the new location makes its definition
                 // check return true.
-                if ( ident is IdentBl.Label ) {
-                    if ( ((IdentBl.Label)ident).CheckDefinition(true) == true ) {
+                if ( ident is DOLInternal.Ident.Label ) {
+                    if ( ((DOLInternal.Ident.Label)ident).CheckDefinition(true) == true ) {
                         ActiveEventDispatcher.AddChangedIdent( ident, NotificationType.Compile, IdentChangeTypes.All );
                     }
                 }
@@ -1801,7 +1801,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
         public List<string> GetLabelStrings(string filter)
         {
             List<string> labelStrings = new List<string>();
-            foreach (IdentBl.Label currLabel in IdentDictionaryFacade.GetEnumeratorForPersistentIdents(typeof(ILabel), false))
+            foreach (DOLInternal.Ident.Label currLabel in IdentDictionaryFacade.GetEnumeratorForPersistentIdents(typeof(ILabel), false))
             {
                 string currLabelString = currLabel.Name;
 

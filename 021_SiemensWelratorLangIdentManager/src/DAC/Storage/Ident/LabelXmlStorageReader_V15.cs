@@ -26,7 +26,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
             TempIdentData tempIdentData = LoadTempIdentData(requirements.XmlReader);
             TempLabelData tempLabelData = LoadTempLabelData(requirements.XmlReader, tempIdentData);
 
-            return new Label(tempLabelData);
+            return new DOLInternal.Ident.Label(tempLabelData);
         }
 
         /// <summary>

@@ -230,7 +230,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Block
                 return string.Empty;
             }
 
-            var blockSourceAttribute = businessLogic.GetAttributeSet<Model.Blocks.IGeneralBlockSourceData>();
+            var blockSourceAttribute = businessLogic.GetAttributeSet<Lang.Model.Blocks.IGeneralBlockSourceData>();
             return blockSourceAttribute.OriginalPartName;
         }
 

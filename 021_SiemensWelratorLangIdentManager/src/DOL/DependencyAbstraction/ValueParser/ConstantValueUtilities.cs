@@ -58,7 +58,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.ValuePars
                     string valueString = constData.StringValue;
                     // Only character types are parsed from their string value, because that string
                     // holds the real text.
-                    Constant.ParseCharString(initInfo, valueString, workingContext);
+                    IdentBl.Constant.ParseCharString(initInfo, valueString, workingContext);
                     break;
                 // These types are complex, so special value types must be initialized
                 case TypeClass.DateAndTime:

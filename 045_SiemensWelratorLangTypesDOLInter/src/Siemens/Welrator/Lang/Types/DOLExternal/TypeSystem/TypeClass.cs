@@ -2678,5 +2678,6 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
         FBLOCK_ANY,
         Multi_FB,
         Multi_DB,
+        DT_UNINIT,
     }
 }
