@@ -14,6 +14,7 @@ using Siemens.Welrator.PlcLanguages.SwTarget.Internal.Toolbox;
 using Siemens.Welrator.PlcLanguages.Toolbox.DotNet.Extensions;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Automation.DomainModel;
+using ConstantValueHandling = Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling;
 
 namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
 {
