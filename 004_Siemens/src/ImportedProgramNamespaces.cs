@@ -3045,7 +3045,6 @@ namespace Siemens.Welrator.PlcLanguages.FLGraphicEditor.GraphicNetworks.Model.Gr
 namespace Siemens.Welrator.PlcLanguages.FLGraphicEditor.GraphicNetworks.NetworkManagement { }
 namespace Siemens.Welrator.PlcLanguages.FLGraphicEditor.ModelBase { }
 namespace Siemens.Welrator.PlcLanguages.FLGraphicEditor.ModelBase.Graphic { }
-namespace Siemens.Welrator.PlcLanguages.FLGraphicEditor.Utilities { }
 namespace Siemens.Welrator.PlcLanguages.Facts { }
 namespace Siemens.Welrator.PlcLanguages.FastCodeDomain { }
 namespace Siemens.Welrator.PlcLanguages.FileIO { }

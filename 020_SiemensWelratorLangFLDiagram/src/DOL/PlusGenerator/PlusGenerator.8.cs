@@ -371,7 +371,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 
             // The IN pin's hardware type is mapped to its base type, and Lo and Up are converted
             // to that same type.
-            TypeClass convType = Types.DOLInternal.TypeSystem.HWOperandTypeMapping.HWTypeToBaseType(rloOrOperandCon.Type.TypeClass);
+            TypeClass convType = Lang.Types.DOLInternal.TypeSystem.HWOperandTypeMapping.HWTypeToBaseType(rloOrOperandCon.Type.TypeClass);
             IImplicitConvertHelper convHelper = con.GetNewImplicitConvertHelper(plusFragment, convType);
 
 

@@ -659,14 +659,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.TreeWrapper
 
                 if (Node.HasOperand)
                 {
-                    DOLExternal.Ident.IOperand operand = TreeReference.Operand;
+                    IdentManager.DOLExternal.Ident.IOperand operand = TreeReference.Operand;
                     strBuilder.Append(delim + " Operand = " + operand.Display());
-                    if (operand is DOLExternal.Ident.IStorage
-                        && !String.IsNullOrEmpty(((DOLExternal.Ident.IStorage)operand).AbsDispString))
-                        strBuilder.Append(" (" + ((DOLExternal.Ident.IStorage)operand).AbsDispString + ")");
-                    if (operand is DOLExternal.Ident.ITypeOperand
-                        && !String.IsNullOrEmpty(((DOLExternal.Ident.ITypeOperand)operand).AbsDispString))
-                        strBuilder.Append(" (" + ((DOLExternal.Ident.ITypeOperand)operand).AbsDispString + ")");
+                    if (operand is IdentManager.DOLExternal.Ident.IStorage
+                        && !String.IsNullOrEmpty(((IdentManager.DOLExternal.Ident.IStorage)operand).AbsDispString))
+                        strBuilder.Append(" (" + ((IdentManager.DOLExternal.Ident.IStorage)operand).AbsDispString + ")");
+                    if (operand is IdentManager.DOLExternal.Ident.ITypeOperand
+                        && !String.IsNullOrEmpty(((IdentManager.DOLExternal.Ident.ITypeOperand)operand).AbsDispString))
+                        strBuilder.Append(" (" + ((IdentManager.DOLExternal.Ident.ITypeOperand)operand).AbsDispString + ")");
                     delim = ",";
                 }
 

@@ -26,7 +26,6 @@ namespace Siemens.Welrator.Lang.Symbols.DOLInternal.ReleaseSwitch { }
 namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration.Namespace { }
 namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration.Signal { }
 namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration.Structure.Typed { }
-namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration.VariableTable { }
 namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration.Variables.Infrastructure { }
 namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Framework { }
 namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Navigation { }

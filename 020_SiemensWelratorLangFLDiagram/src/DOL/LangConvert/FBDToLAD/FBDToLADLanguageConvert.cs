@@ -88,7 +88,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
                     foreach (IFLDPartConnection con in part.AccessHelper.GetConnections())
                     {
                         /* no negation at PbS|PbR to avoid runtime E_INSUFFICIENT_RLO */
-                        if (con.Pin.Dir == PinDirection.Out && con.Pin.Type == DOLExternal.TypeSystem.TypeClass.Bool
+                        if (con.Pin.Dir == PinDirection.Out && con.Pin.Type == Types.DOLExternal.TypeSystem.TypeClass.Bool
                             && !con.Part.AsCallPart.IsPartPin(con.Pin) && con.Negated)
                         {
                             return false;
@@ -1092,7 +1092,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
 
             IFLDPartConnection ipc = wire.Connections[1] as IFLDPartConnection;
             if (ipc.Pin.Dir != PinDirection.In
-                || ipc.Pin.Type != DOLExternal.TypeSystem.TypeClass.Bool
+                || ipc.Pin.Type != Types.DOLExternal.TypeSystem.TypeClass.Bool
                 || !ipc.Negated)
             {
                 return false;
@@ -1273,7 +1273,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
             foreach (IFLDPartConnection connection in part.Connections.Values)
             {
                 if (connection.Wire == null && connection.Negated
-                    && connection.Pin.Type == DOLExternal.TypeSystem.TypeClass.Bool)
+                    && connection.Pin.Type == Types.DOLExternal.TypeSystem.TypeClass.Bool)
                 {
                     connections.Add(connection);
                 }
@@ -1281,7 +1281,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
                     && !connection.Pin.UId.Equals(PinNames.Neg)
                     && (connection.Wire.AccessHelper.ConnectionCount == 2
                             || connection.Wire.AccessHelper.ConnectionCount >= 3)
-                    && connection.Pin.Type == DOLExternal.TypeSystem.TypeClass.Bool)
+                    && connection.Pin.Type == Types.DOLExternal.TypeSystem.TypeClass.Bool)
                 {
                     connections.Add(connection);
                 }

@@ -52,30 +52,30 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.DebugInfo
       switch (constantType)
       {
         case TypeClass.BOOL:
-          // Convert.ChangeType throws if the value cannot be converted or, for the integer types,
+          // System.Convert.ChangeType throws if the value cannot be converted or, for the integer types,
           // is out of range for the target, so a failed conversion throws rather than returning
           // false.
-          var tBool = (bool)Convert.ChangeType(value, TypeCode.Boolean);
+          var tBool = (bool)System.Convert.ChangeType(value, TypeCode.Boolean);
           constantDebugValue = debugInfoCreator.Get<IConstant>().GetBit(tBool, ageValue);
           break;
         case TypeClass.BYTE:
         case TypeClass.USINT:
-          var tByte = (byte)Convert.ChangeType(value, TypeCode.Byte);
+          var tByte = (byte)System.Convert.ChangeType(value, TypeCode.Byte);
           constantDebugValue = debugInfoCreator.Get<IConstant>().GetByte(tByte, ageValue);
           break;
         case TypeClass.SINT:
-          var tSInt = (sbyte)Convert.ChangeType(value, TypeCode.SByte);
+          var tSInt = (sbyte)System.Convert.ChangeType(value, TypeCode.SByte);
           // The signed byte is widened to short and the low byte of its two's complement form is
           // kept, so -1 becomes 0xFF and 5 stays 0x05.
           constantDebugValue = debugInfoCreator.Get<IConstant>().GetByte(BitConverter.GetBytes((short)tSInt)[0], ageValue);
           break;
         case TypeClass.WORD:
         case TypeClass.UINT:
-          var tWord = (ushort)Convert.ChangeType(value, TypeCode.UInt16);
+          var tWord = (ushort)System.Convert.ChangeType(value, TypeCode.UInt16);
           constantDebugValue = debugInfoCreator.Get<IConstant>().GetWord(tWord, ageValue);
           break;
         case TypeClass.INT:
-          var t = (short)Convert.ChangeType(value, TypeCode.Int16);
+          var t = (short)System.Convert.ChangeType(value, TypeCode.Int16);
           // The signed bits are reinterpreted as unsigned without a range check, so -2 becomes
           // 0xFFFE (65534) for GetWord.
           var constant = BitConverter.GetBytes(t);
@@ -84,12 +84,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.DebugInfo
           break;
         case TypeClass.DWORD:
         case TypeClass.UDINT:
-          var tDWord = (uint)Convert.ChangeType(value, TypeCode.UInt32);
+          var tDWord = (uint)System.Convert.ChangeType(value, TypeCode.UInt32);
           constantDebugValue = debugInfoCreator.Get<IConstant>().GetDWord(tDWord, ageValue);
           break;
         case TypeClass.DINT:
         case TypeClass.TIME:
-          var dIntVal = (int)Convert.ChangeType(value, TypeCode.Int32);
+          var dIntVal = (int)System.Convert.ChangeType(value, TypeCode.Int32);
           // The same bit reinterpretation at 32 bits, so a DINT or TIME of -1 becomes 0xFFFFFFFF;
           // TIME is treated as a 32-bit signed value here.
           constant = BitConverter.GetBytes(dIntVal);
@@ -100,18 +100,18 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.DebugInfo
         case TypeClass.LWORD:
         case TypeClass.LTIME:
         case TypeClass.LDT:
-          var tLWord = (ulong)Convert.ChangeType(value, TypeCode.UInt64);
+          var tLWord = (ulong)System.Convert.ChangeType(value, TypeCode.UInt64);
           constantDebugValue = debugInfoCreator.Get<IConstant>().GetLWord(tLWord, ageValue);
           break;
         case TypeClass.LINT:
-          var lIntVal = (long)Convert.ChangeType(value, TypeCode.Int64);
+          var lIntVal = (long)System.Convert.ChangeType(value, TypeCode.Int64);
           constant = BitConverter.GetBytes(lIntVal);
           // 64-bit two's complement reinterpretation, so LINT -1 becomes 0xFFFFFFFFFFFFFFFF.
           ulong l = BitConverter.ToUInt64(constant, 0);
           constantDebugValue = debugInfoCreator.Get<IConstant>().GetLWord(l, ageValue);
           break;
         case TypeClass.LREAL:
-          var doubleValue = (double)Convert.ChangeType(value, TypeCode.Double);
+          var doubleValue = (double)System.Convert.ChangeType(value, TypeCode.Double);
           // The IEEE 754 bit pattern of the double is passed as an LWORD, so 1.0 becomes
           // 0x3FF0000000000000.
           constant = BitConverter.GetBytes(doubleValue);

@@ -216,7 +216,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.DebugInfo
     private static RId2 TypeToRid(TypeClass operandType)
     {
       // The second argument tells GetRId whether the type is an array.
-      return new RId2((uint)Types.DOLInternal.TypeSystem.TypeSystemUtilities.GetRId(operandType, operandType == TypeClass.ARRAY));
+      return new RId2((uint)Lang.Types.DOLInternal.TypeSystem.TypeSystemUtilities.GetRId(operandType, operandType == TypeClass.ARRAY));
     }
   }
 }

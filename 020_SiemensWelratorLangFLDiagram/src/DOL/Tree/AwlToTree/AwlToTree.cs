@@ -721,7 +721,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
         {
             if (!InNUnitConsole && m_ShowDebugInfo)
             {
-                Debug.WriteLine(strToWrite);
+                System.Diagnostics.Debug.WriteLine(strToWrite);
             }
         }
 

@@ -123,7 +123,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Text.Import.Impl
             if (!resourceStringValues.TryGetValue(cultureManager.EditingCulture, out value))
             {
                 throw new TextLadDocumentException("CultureInfoNotFoundForTheProvidedLangMessage",
-                    new List<string>() { Convert.ToString(cultureManager.EditingCulture.Name) }, null);
+                    new List<string>() { System.Convert.ToString(cultureManager.EditingCulture.Name) }, null);
             }
 
             if (!string.IsNullOrWhiteSpace(value))

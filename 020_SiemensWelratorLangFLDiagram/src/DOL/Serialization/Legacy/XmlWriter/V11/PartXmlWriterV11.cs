@@ -83,7 +83,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.XmlWriter.V11
 
                 // The text is encoded here and XmlWriter escapes it again, so the stored text is
                 // what the encoder produces.
-                stringValue = Utilities.Xml.EncodeString(stringValue);
+                stringValue = PlcLanguages.FLGraphicEditor.Utilities.Xml.EncodeString(stringValue);
 
                 XmlWriter.WriteString(stringValue);
 
@@ -231,7 +231,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.XmlWriter.V11
                         stringValue = "LTIME_OF_DAY";
                     }
 
-                    var encodedString = Utilities.Xml.EncodeString(stringValue);
+                    var encodedString = PlcLanguages.FLGraphicEditor.Utilities.Xml.EncodeString(stringValue);
 
                     XmlWriter.WriteAttributeString("StringValue", encodedString);
                 }
@@ -251,7 +251,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.XmlWriter.V11
                 {
                     XmlWriter.WriteStartElement("Operation");
 
-                    var encodedString = Utilities.Xml.EncodeString(templateData.Name);
+                    var encodedString = PlcLanguages.FLGraphicEditor.Utilities.Xml.EncodeString(templateData.Name);
 
                     XmlWriter.WriteAttributeString("Name", encodedString);
                     // Unlike Name, PinName is not passed through the encoder first.

@@ -51,7 +51,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.SortTemplateVariable
         private IEnumerable<BaseTemplateCurrent> Sort(IEnumerable<BaseTemplateCurrent> templateVariables,
             IDictionary<string, int> templateNameToIndex)
         {
-            return SortTemplateVariables.Sort(templateVariables, templateNameToIndex);
+            return Algo.SortTemplateVariables.Sort(templateVariables, templateNameToIndex);
         }
     }
 }
