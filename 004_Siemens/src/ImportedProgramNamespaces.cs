@@ -353,7 +353,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common.MemberCategories.ValueBloc
 namespace Siemens.Welrator.Lang.BlockInterface.Common.MemberConstraints { }
 namespace Siemens.Welrator.Lang.BlockInterface.Common.Output.AsSSB { }
 namespace Siemens.Welrator.Lang.BlockInterface.Common.Types { }
-namespace Siemens.Welrator.Lang.BlockInterface.Common.Utilities { }
 namespace Siemens.Welrator.Lang.BlockInterface.Common.VersionElement { }
 namespace Siemens.Welrator.Lang.BlockInterface.Common._InterfaceExtensionManager { }
 namespace Siemens.Welrator.Lang.BlockInterface.Compile.Exceptions { }
@@ -516,7 +515,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.Library { }
 namespace Siemens.Welrator.Lang.BlockInterface.LogicInterface { }
 namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.Comment { }
 namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureProvider { }
-namespace Siemens.Welrator.Lang.BlockInterface.ModelHelper { }
 namespace Siemens.Welrator.Lang.BlockInterface.NamedValueTypes { }
 namespace Siemens.Welrator.Lang.BlockInterface.Notifications { }
 namespace Siemens.Welrator.Lang.BlockInterface.ObjectModel { }
@@ -938,7 +936,6 @@ namespace Siemens.Welrator.Lang.Context { }
 namespace Siemens.Welrator.Lang.ControlFlow { }
 namespace Siemens.Welrator.Lang.ControllerTarget { }
 namespace Siemens.Welrator.Lang.CopyObjects.DOLInternal { }
-namespace Siemens.Welrator.Lang.CoreObject.DOLExternal.BLExtension.ExpandoStorage { }
 namespace Siemens.Welrator.Lang.Cpu.DOLExternal { }
 namespace Siemens.Welrator.Lang.CpuSpecialties { }
 namespace Siemens.Welrator.Lang.Cr.Tools { }

@@ -14,7 +14,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
   using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
   using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Block;
   using Siemens.Welrator.Lang.BlockInterface.Extensions;
-  using Siemens.Welrator.Lang.BlockInterface.ModelHelper;
   using Siemens.Welrator.Lang.BlockInterface.Services.XmlExportImport;
   using Siemens.Welrator.Lang.BlockInterface.Validation;
   using Siemens.Welrator.Lang.CrossReference.Interfaces.CrossReference;

@@ -1297,15 +1297,15 @@ internal abstract class MemberContainer : IMemberContainerPrivate, IEquatable<Me
             {
                switch(decl.GetError(container.MemberID, MemberProperty.Changeable)?.FeedbackMessageId)
                {
-                  case nameof(Siemens.Welrator.Lang.BlockInterface.Messages.MsgNoOfStructsExceedsLimit):
-                  case nameof(Siemens.Welrator.Lang.BlockInterface.Messages.MsgTypeDimensionLowerBoundTooLow):
-                  case nameof(Siemens.Welrator.Lang.BlockInterface.Messages.MsgTypeDimensionConstInvalidType):
-                  case nameof(Siemens.Welrator.Lang.BlockInterface.Messages.MsgTypeDimensionUpperBoundTooHigh):
-                  case nameof(Siemens.Welrator.Lang.BlockInterface.Messages.MsgTypeDimensionUpperBoundLower):
-                  case nameof(Siemens.Welrator.Lang.BlockInterface.Messages.MsgTypeDimensionInvalidConstant):
-                  case nameof(Siemens.Welrator.Lang.BlockInterface.Messages.MsgTypeDimensionConstNotFound):
-                  case nameof(Siemens.Welrator.Lang.BlockInterface.Messages.MsgSizeOfTypeTooLarge):
-                  case nameof(Siemens.Welrator.Lang.BlockInterface.Messages.MsgTooManyArrayElements):
+                  case nameof(Siemens.Welrator.Lang.BlockInterface.MessageTextKeys.MsgNoOfStructsExceedsLimit):
+                  case nameof(Siemens.Welrator.Lang.BlockInterface.MessageTextKeys.MsgTypeDimensionLowerBoundTooLow):
+                  case nameof(Siemens.Welrator.Lang.BlockInterface.MessageTextKeys.MsgTypeDimensionConstInvalidType):
+                  case nameof(Siemens.Welrator.Lang.BlockInterface.MessageTextKeys.MsgTypeDimensionUpperBoundTooHigh):
+                  case nameof(Siemens.Welrator.Lang.BlockInterface.MessageTextKeys.MsgTypeDimensionUpperBoundLower):
+                  case nameof(Siemens.Welrator.Lang.BlockInterface.MessageTextKeys.MsgTypeDimensionInvalidConstant):
+                  case nameof(Siemens.Welrator.Lang.BlockInterface.MessageTextKeys.MsgTypeDimensionConstNotFound):
+                  case nameof(Siemens.Welrator.Lang.BlockInterface.MessageTextKeys.MsgSizeOfTypeTooLarge):
+                  case nameof(Siemens.Welrator.Lang.BlockInterface.MessageTextKeys.MsgTooManyArrayElements):
                      break;
                   default:
                      decl.SetError(container.MemberID, MemberProperty.Changeable, null);

@@ -90,7 +90,6 @@ namespace Siemens.Welrator.Lang.Toolbox.DOLExternal.Utilities.Assertions.Excepti
 namespace Siemens.Welrator.Lang.Toolbox.DOLInternal { }
 namespace Siemens.Welrator.Lang.Toolbox.DOLInternal.Diagnostic { }
 namespace Siemens.Welrator.Lang.Toolbox.DOLInternal.Support.Sequence { }
-namespace Siemens.Welrator.Lang.Toolbox.Diagnostics { }
 namespace Siemens.Welrator.Lang.Toolbox.DocHandling { }
 namespace Siemens.Welrator.Lang.Toolbox.DotLib { }
 namespace Siemens.Welrator.Lang.Toolbox.DotNet.Bool { }

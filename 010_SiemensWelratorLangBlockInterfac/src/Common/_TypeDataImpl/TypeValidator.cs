@@ -10,7 +10,6 @@ using Siemens.Welrator.Lang.BlockInterface.Common._InterfaceExtensionManager;
 using Siemens.Welrator.Lang.BlockInterface.Common.Corx;
 using Siemens.Welrator.Lang.BlockInterface.Common.External;
 using Siemens.Welrator.Lang.BlockInterface.Common.TypeByContextValidation;
-using Siemens.Welrator.Lang.BlockInterface.Common.Utilities;
 using Siemens.Welrator.Lang.BlockInterface.Compile;
 using Siemens.Welrator.Lang.BlockInterface.Core;
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage;

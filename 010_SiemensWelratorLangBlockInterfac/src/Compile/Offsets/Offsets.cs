@@ -2,7 +2,6 @@ using System;
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Types;
-using Siemens.Welrator.Lang.Toolbox.Diagnostics;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
 using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;

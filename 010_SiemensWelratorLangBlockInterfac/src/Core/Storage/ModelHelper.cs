@@ -184,7 +184,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                     var result = partContainer[fixedIndex];
                     if (!replace)
                     {
-                        Diagnostics.Verify(result == null, "content of m_subParts and SubParts differ!");
+                        Lang.Toolbox.Diagnostics.Verify(result == null, "content of m_subParts and SubParts differ!");
                     }
                     partContainer[fixedIndex] = part;
 
@@ -215,7 +215,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                     var result = refBlockContainer[fixedIndex];
                     if (!replace)
                     {
-                        Diagnostics.Verify(result == null, "content of m_subParts and SubParts differ!");
+                        Lang.Toolbox.Diagnostics.Verify(result == null, "content of m_subParts and SubParts differ!");
                     }
                     refBlockContainer[fixedIndex] = newBlock;
 

@@ -841,7 +841,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             }
             if (overallVolatileBitSize >= 0)
             {
-                Diagnostics.Verify(Part.IsRootPart, "setting the overallVolatileBitSize is only supported for the root part: " + Declaration, new object[0]);
+                Lang.Toolbox.Diagnostics.Verify(Part.IsRootPart, "setting the overallVolatileBitSize is only supported for the root part: " + Declaration, new object[0]);
                 // The volatile size is stored rounded up to whole bytes. For example, 33 bits are
                 // stored as 40.
                 OverallVolatileBitSize = TypeDataUtilities.RoundUpByte(overallVolatileBitSize);
@@ -1331,7 +1331,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         public static int ReadOptimizedOffset(XmlReader reader)
         {
             // Must be positioned on an "o" element written by WriteOffset with optimized = true.
-            Diagnostics.Verify(reader.Name == "o",
+            Lang.Toolbox.Diagnostics.Verify(reader.Name == "o",
                                 "XML reader: wrong element '{0}'", reader.Name);
             int slotNo = reader.ParseIntAttribute("SlotNo", int.MinValue);
             if (slotNo != int.MinValue)
@@ -1454,33 +1454,33 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             void ISlotUsage.AssignSlot(ILine line)
             {
                 int slotNo;
-                MC7plus.Location slotType = CalcUtils.GetSlotType(line);
+                CodeGenPlus.DOLExternal.MC7plus.Location slotType = CalcUtils.GetSlotType(line);
                 switch (slotType)
                 {
-                    case MC7plus.Location.None:
+                    case CodeGenPlus.DOLExternal.MC7plus.Location.None:
                         // Location None allocates slot pointers from the owning storage. The other
                         // locations count slots per kind.
                         slotNo = m_OffsetStorage.AllocateSlotPointer(line, 0, 0);
                         break;
-                    case MC7plus.Location.FlagRelative:
+                    case CodeGenPlus.DOLExternal.MC7plus.Location.FlagRelative:
                         slotNo = GetSlot(line, "Bit ", SlotBitCount++);
                         break;
-                    case MC7plus.Location.Slot8:
+                    case CodeGenPlus.DOLExternal.MC7plus.Location.Slot8:
                         slotNo = GetSlot(line, "8   ", Slot8Count++);
                         break;
-                    case MC7plus.Location.Slot16:
+                    case CodeGenPlus.DOLExternal.MC7plus.Location.Slot16:
                         slotNo = GetSlot(line, "16  ", Slot16Count++);
                         break;
-                    case MC7plus.Location.Slot32:
+                    case CodeGenPlus.DOLExternal.MC7plus.Location.Slot32:
                         slotNo = GetSlot(line, "32  ", Slot32Count++);
                         break;
-                    case MC7plus.Location.Slot64:
+                    case CodeGenPlus.DOLExternal.MC7plus.Location.Slot64:
                         slotNo = GetSlot(line, "64  ", Slot64Count++);
                         break;
-                    case MC7plus.Location.RealFlagRelative:
+                    case CodeGenPlus.DOLExternal.MC7plus.Location.RealFlagRelative:
                         slotNo = GetSlot(line, "Real", SlotRealCount++);
                         break;
-                    case MC7plus.Location.Literal:
+                    case CodeGenPlus.DOLExternal.MC7plus.Location.Literal:
                         // Literals use the fixed encoded value -1, which equals slot 0 with
                         // relative 0.
                         slotNo = -1;

@@ -212,7 +212,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 				m_SubParts.Add(null);
 
 			m_SubParts.Add(partBL);
-			Diagnostics.Verify(ReferenceEquals(m_SubParts[fixedIndex], partBL));
+			Lang.Toolbox.Diagnostics.Verify(ReferenceEquals(m_SubParts[fixedIndex], partBL));
 		}
 
 		public virtual void DeletePartAt(int fixedIndex, MemberID memberID, bool removeIdents)

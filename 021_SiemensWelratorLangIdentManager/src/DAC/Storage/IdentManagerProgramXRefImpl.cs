@@ -28,7 +28,6 @@ using Siemens.Welrator.PlcLanguages.IdentManager.Basics;
 using Siemens.Welrator.PlcLanguages.BrivobexMultiplexer;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.Safety.Interfaces;
-using Siemens.Welrator.Lang.Toolbox.Diagnostics;
 using System.Collections.Concurrent;
 
 namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage {

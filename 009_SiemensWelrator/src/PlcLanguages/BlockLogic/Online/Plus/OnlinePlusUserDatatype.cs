@@ -46,7 +46,6 @@ using Siemens.Welrator.Lang.BlockLogic.Legacy;
 using Siemens.Welrator.Lang.BlockLogic.Legacy.Load;
 using Siemens.Welrator.Lang.BlockLogic.OperandMirror;
 using Siemens.Welrator.Lang.BlockProviderMetaData.DOLExternal;
-using Siemens.Welrator.Lang.CoreObject.DOLExternal.BLExtension.ExpandoStorage;
 using Siemens.Welrator.Lang.CrossReference.DOLExternal;
 using Siemens.Welrator.Lang.CrossReference.Internal;
 using Siemens.Welrator.Lang.DataBags.DOLInternal;
