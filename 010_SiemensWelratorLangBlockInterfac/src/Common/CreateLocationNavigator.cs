@@ -82,7 +82,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 						// for library types. A message without a column names the block.
 						if (m_Property != MemberProperty.None)
 						{
-							m_LocationText = type == Types.DOLExternal.TypeSystem.BlockClass.F_library_type
+							m_LocationText = type == Lang.Types.DOLExternal.TypeSystem.BlockClass.F_library_type
 																	 ? Feedback.ClassLocationText
 							                 : Feedback.DefaultLocationText;
 						}
@@ -90,7 +90,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 						{
 							// For F_SLib_depent_type types the number is left out, so only the
 							// block type is shown.
-							var blockType = type + (type == Types.DOLExternal.TypeSystem.BlockClass.F_SLib_depent_type ? null : piBlock.Number.ToString());
+							var blockType = type + (type == Lang.Types.DOLExternal.TypeSystem.BlockClass.F_SLib_depent_type ? null : piBlock.Number.ToString());
 							m_LocationText = new MultiLanguageString("HeadingBlockLocationText",
 								"Siemens.Simatic.Lang.BlockLogic", "Siemens.Simatic.PlcLanguages.BlockLogic.MenuService",
 								new object[] { piBlock.Name, blockType });

@@ -336,9 +336,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
       this.m_Offset -= elementSize;
       // After the header the characters form a one-dimensional array indexed from 1 to
       // MaxStringLength.
-      _TypeDataImpl.Dimension[] dimensions = new _TypeDataImpl.Dimension[1]
+      Common._TypeDataImpl.Dimension[] dimensions = new Common._TypeDataImpl.Dimension[1]
       {
-        new _TypeDataImpl.Dimension(1, ((ITypeData) typeData).MaxStringLength)
+        new Common._TypeDataImpl.Dimension(1, ((ITypeData) typeData).MaxStringLength)
       };
       TypeClass subType = flag ? TypeClass.Char : TypeClass.WChar;
       return this.LookInsideArray(member, charSize, subType, (IDimension[]) dimensions);
@@ -563,9 +563,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
         throw new ArgumentOutOfRangeException(nameof (index), "Index must have an absolute value.");
       if (!typeData.IsArray && !typeData.IsAnyString)
         throw new ArgumentException("Expected type: Array or String", nameof (typeData));
-      IDimension[] dimensionArray = typeData.IsArray ? typeData.ArrayDimensions : (IDimension[]) new _TypeDataImpl.Dimension[1]
+      IDimension[] dimensionArray = typeData.IsArray ? typeData.ArrayDimensions : (IDimension[]) new Common._TypeDataImpl.Dimension[1]
       {
-        new _TypeDataImpl.Dimension(1, typeData.MaxStringLength)
+        new Common._TypeDataImpl.Dimension(1, typeData.MaxStringLength)
       };
       int length = dimensionArray.Length;
       int[] indices = new int[length];

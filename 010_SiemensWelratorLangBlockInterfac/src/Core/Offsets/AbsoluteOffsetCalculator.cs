@@ -331,7 +331,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Offsets
             int elementBitSize = (int)typeData.ElementBitSize;
             if (typeData.IsAnyString && !typeData.IsArray)
             {
-                elementBitSize = typeData.IsType(Types.DOLExternal.TypeSystem.TypeClass.CHAR)
+                elementBitSize = typeData.IsType(Lang.Types.DOLExternal.TypeSystem.TypeClass.CHAR)
                     ? 8
                     : 16;
 
@@ -343,7 +343,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Offsets
             if (elementBitSize == 0)
             {
                 // string out of array of struct, AoS, etc.:
-                elementBitSize = typeData.Kind == TypeDataKind.Fbt || typeData.OperandType == Types.DOLExternal.TypeSystem.TypeClass.FB_T
+                elementBitSize = typeData.Kind == TypeDataKind.Fbt || typeData.OperandType == Lang.Types.DOLExternal.TypeSystem.TypeClass.FB_T
                     ? GetSizeForMultiFb(member, parameterArea, optimized)
                     : GetStructSize(member, parameterArea, optimized);
             }

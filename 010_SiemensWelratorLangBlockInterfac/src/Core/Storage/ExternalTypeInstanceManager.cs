@@ -314,7 +314,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       if (section == Section.Static || section == Section.Constant)
       {
         if (!Declaration.IsFailsafe &&
-            !line.TypeData.IsType(Types.DOLExternal.TypeSystem.TypeClass.PLINT) &&
+            !line.TypeData.IsType(Lang.Types.DOLExternal.TypeSystem.TypeClass.PLINT) &&
             et.GetSubPart(false).HasSetPoint)
         {
           result.HasSetPoint = true;

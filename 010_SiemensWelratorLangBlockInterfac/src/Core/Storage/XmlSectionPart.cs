@@ -57,7 +57,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 		{
 			// An empty section is finalized and then removed, except in library blocks. Offsets
 			// are stored before DeletePart, because deleting drops the part's data.
-			if (TotalMemberCount == 0 && Declaration.BlockType != Types.DOLExternal.TypeSystem.BlockClass.Library)
+			if (TotalMemberCount == 0 && Declaration.BlockType != Lang.Types.DOLExternal.TypeSystem.BlockClass.Library)
 			{
 				if (IsVirtual)
 					return;

@@ -423,8 +423,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
 			{
 				return true;
 			}
-			_TypeDataImpl.Boundary stringLength = typeDataPrivate.StringLength;
-			_TypeDataImpl.Boundary otherStringLength = ((Siemens.Welrator.Lang.BlockInterface.Common.ITypeDataPrivate)((IMemberBase)rhs.InterfaceItem).TypeData).StringLength;
+			Common._TypeDataImpl.Boundary stringLength = typeDataPrivate.StringLength;
+			Common._TypeDataImpl.Boundary otherStringLength = ((Siemens.Welrator.Lang.BlockInterface.Common.ITypeDataPrivate)((IMemberBase)rhs.InterfaceItem).TypeData).StringLength;
 			// Lengths match when both are null or both are set and equal; a null on only one side
 			// is a conflict.
 			if (stringLength == null && otherStringLength == null)

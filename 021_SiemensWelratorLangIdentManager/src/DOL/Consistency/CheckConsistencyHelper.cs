@@ -319,7 +319,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
 
       m_TypeTree = new IdentManagerTypeTree();
       m_InterfaceAccTree = new InterfaceAccessTree();
-      m_WelratorStorageTree = new WelratorStorageTree();
+      m_SimaticStorageTree = new SimaticStorageTree();
     }
   }
 }

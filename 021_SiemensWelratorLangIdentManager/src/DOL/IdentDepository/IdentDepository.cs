@@ -1631,7 +1631,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
             internalWelratorStorage.SetIdentManager(this);
             internalWelratorStorage.AccessObjects = CloneAccessObjects(ident, internalWelratorStorage);
 
-            WelratorStorageDeposit clonedStorage = new WelratorStorageDeposit(internalWelratorStorage, this);
+            SimaticStorageDeposit clonedStorage = new SimaticStorageDeposit(internalWelratorStorage, this);
             StoreIdent(clonedStorage);
             return clonedStorage;
         }

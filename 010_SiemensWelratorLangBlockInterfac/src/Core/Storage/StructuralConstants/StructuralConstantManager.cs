@@ -586,7 +586,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage.StructuralConstants
         private bool AdaptMembers(IEnumerable<KeyValuePair<string, IdentChange>> changedMembers)
         {
             var structView = (IMemberStructuralView)Declaration.GetService(typeof(IMemberStructuralView));
-            _TypeDataImpl.TypeValidator typeValidator = StorageRootPart.StorageManager.TypeValidator;
+            Common._TypeDataImpl.TypeValidator typeValidator = StorageRootPart.StorageManager.TypeValidator;
 
             bool errorStateChanged = false;
             foreach (KeyValuePair<string, IdentChange> changedMember in changedMembers)
