@@ -80,7 +80,7 @@ namespace	Siemens.Welrator.Lang.IdentManager				.DOL				.Utilities
 			if					(name.Contains('.'))
 				return						false;
 
-			INameConstraintValidator				validator								= ((INameConstraintFactory)ContextObject
+			INameConstraintsValidator				validator								= ((INameConstraintFactory)ContextObject
 																														 .GetWorkingContext()
 																														 .DlcManager
 																														 .Load("Lang.Platform.Namespaces.NameConstraintFactory"))

@@ -16,6 +16,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Welrator.Lang.CrossReference.DOLExternal;
+using Siemens.Automation.Basics.Collections.Generic;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
 {

@@ -25,6 +25,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Siemens.Automation.ObjectFrame.Meta;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler.Blocks
 {
