@@ -18,6 +18,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
   using Siemens.Welrator.Lang.BlockInterface.Core.Offsets.MemoryLayout;
   using Siemens.Welrator.Lang.BlockInterface.Core.Support;
   using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
+  using Siemens.Welrator.PlcLanguages.Edit.Symbols;
   using Siemens.Welrator.Lang.BlockInterface.Services.BrowsableInterface;
   using Siemens.Welrator.Lang.BlockInterface.Services.MemberStructureData;
   using Siemens.Welrator.Lang.Common.BlockInterface.CopyPaste;

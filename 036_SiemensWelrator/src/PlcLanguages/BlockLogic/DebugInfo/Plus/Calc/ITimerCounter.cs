@@ -1,0 +1,15 @@
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+using Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler;
+
+namespace Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Calc
+{
+    /// <summary>
+    /// Calculates the debug state of a timer or a counter.
+    /// </summary>
+    public interface ITimerCounter
+    {
+        IDebugValue CalculateTimerState(IDebugValue timer);
+
+        IDebugValue CalculateCounterState(IDebugValue counter);
+    }
+}
