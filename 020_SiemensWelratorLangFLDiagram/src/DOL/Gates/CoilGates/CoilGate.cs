@@ -47,7 +47,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CoilGates
             if (parentConnection.Wire != null)
             {
                 // Assign reference here for debug generation - this is independent of the plus generation
-                PlusGeneratorWireData wireData = parentConnection.Wire.PlusGeneratorWireData();
+                IPlusGeneratorWireData wireData = parentConnection.Wire.PlusGeneratorWireData();
                 // An existing reference on the wire is never overwritten; only an empty one is
                 // filled from the tree reference.
                 if (wireData.Reference == null && current.TreeReference != null)

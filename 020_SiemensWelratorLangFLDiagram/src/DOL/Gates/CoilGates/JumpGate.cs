@@ -72,7 +72,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CoilGates
             if (parentConnection.Wire != null)
             {
                 // Assign reference here for debug generation - this is independent of the plus generation
-                PlusGeneratorWireData wireData = parentConnection.Wire.PlusGeneratorWireData();
+                IPlusGeneratorWireData wireData = parentConnection.Wire.PlusGeneratorWireData();
                 // A reference already placed on the wire is kept; the tree reference only fills a
                 // missing one.
                 if (wireData.Reference == null && current.TreeReference != null)

@@ -1,6 +1,7 @@
 using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.DataContainer.Current;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.ExchangeInterface.Current;
 using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.Serialization.FLG.Exchange;
+using Connection = Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.DataContainer.Current.Connection;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLG.ToFLG.Impl
 {

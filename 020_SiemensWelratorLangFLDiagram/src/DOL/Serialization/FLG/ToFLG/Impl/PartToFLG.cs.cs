@@ -4,6 +4,8 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.ExchangeInterface.Curren
 using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.From.V11;
 using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.Serialization.FLG.Exchange;
 using Siemens.Welrator.PlcLanguages.FLGraphicEditor;
+using Connection = Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.DataContainer.Current.Connection;
+using TemplateVariable = Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.DataContainer.Current.TemplateVariable;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLG.ToFLG.Impl
 {
