@@ -77,7 +77,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 			m_ElementType = m_Input;
 			// On return m_ElementType holds the element type and m_Input the text left after
 			// parsing.
-			var dimensions = TypeSystem.TypeParser.ParseArray(ref m_ElementType, out m_Input);
+			var dimensions = Lang.Types.DOLInternal.TypeSystem.TypeParser.ParseArray(ref m_ElementType, out m_Input);
 			if (dimensions == null) { return; }
 			var boundaries = new _TypeDataImpl.Dimension[dimensions.Length];
 			// Counts only fixed bounds, so dynamic dimensions use no index; for Array[*, 1..N] the
@@ -85,7 +85,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 			int i = 0;
 			for (var index = 0; index < dimensions.Length; index++)
 			{
-				if (dimensions[index] == TypeSystem.ArrayDimension.DynamicArrayDimension)
+				if (dimensions[index] == Lang.Types.DOLInternal.TypeSystem.ArrayDimension.DynamicArrayDimension)
 				{
 					boundaries[index] = _TypeDataImpl.Dimension.DynamicDimension;
 					continue;

@@ -200,7 +200,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 
                         default:
                         m_BoolBitSize = 1;
-                        Debug.Fail("Illegal code detected");
+                        System.Diagnostics.Debug.Fail("Illegal code detected");
                         break;
                     }
                 }

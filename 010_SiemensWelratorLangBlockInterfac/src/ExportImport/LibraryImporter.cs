@@ -304,7 +304,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
         private void CheckOffsetOrder(Core.Storage.IXmlPartRoot rootPart)
         {
             Core.Storage.LineCollection lc = rootPart.LineCollection;
-            DOLInternal.Common.ITypeDataPrivate elementType = lc[0].TypeData;
+            Lang.BlockInterface.Common.ITypeDataPrivate elementType = lc[0].TypeData;
             uint iStandardIncrement = elementType.ElementBitSize; //the element bit size
             uint iOptimizedIncrement = iStandardIncrement;
             // Byte-bools advance 1 bit in the standard layout but 8 bits, one byte each, in the

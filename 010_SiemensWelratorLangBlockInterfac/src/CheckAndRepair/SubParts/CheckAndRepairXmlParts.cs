@@ -104,7 +104,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair.SubParts
 					{
 						// The new part takes the place of the virtual one under the line's RefId
 						// in the root part.
-						childrenPart.PartCoreObject = CheckAndRepairSubPartsServiceProvider.XmlPartFactoryInstance.CreatePart(storageManager, Types.Model.Structures.InterfacePartKind.S, false);
+						childrenPart.PartCoreObject = CheckAndRepairSubPartsServiceProvider.XmlPartFactoryInstance.CreatePart(storageManager, Lang.Model.Structures.InterfacePartKind.S, false);
 						CoreObjectExtensionWrapper.SetPartAt(rootPart.PartCoreObject, ((IXmlPartLine)line).RefId, childrenPart.PartCoreObject, false);
 						// For this block family the time stamps are updated as well, so the change
 						// counts as an external type change.

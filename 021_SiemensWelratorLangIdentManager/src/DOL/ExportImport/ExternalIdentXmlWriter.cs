@@ -462,7 +462,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
             // open.
             Visit_TypeOperand(ident);
             m_Writer.WriteAttributeString("InterfaceModifiedTS", XmlConvert.ToString(ident.InterfaceModified, XmlDateTimeSerializationMode.Utc));
-            DBBlockBase dbBlockBase = (DBBlock)ident;
+            DBBlock dbBlockBase = (DBBlock)ident;
             WriteImTypeToXml(dbBlockBase.ImType);
         }
 

@@ -397,7 +397,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
         {
             // The state starts as the caller's lookup state; an empty state is turned into ok only
             // at the end, after tag validity and length checks have had their chance to add flags.
-            SimpleEvtaLinttributesStruct retVal = new SimpleEvtaLinttributesStruct { BaseAttributes = new CommonIdentAttributes { IdentState = identState, AbsOffset = address } };
+            SimpleEvtaLinttributesStruct retVal = new SimpleEvtaLinttributesStruct { BaseAttributes = new BaseEvtaLinttributes { IdentState = identState, AbsOffset = address } };
             if (imTag != null)
             {
                 retVal.BaseAttributes.CoreObject = imTag.StorageObject;
