@@ -115,6 +115,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
 using Siemens.Welrator.PlcLanguages.FLGraphicEditor;
 using Siemens.Welrator.PlcLanguages.StatementTextEditor;
 using ILibraryTypeHelper = Siemens.Welrator.PlcLanguages.LibraryTypes.ILibraryTypeHelper;
+using EnumConverter = Siemens.Welrator.Lang.Toolbox.EnumConverter;
 
 // ReSharper disable once CheckNamespace
 
