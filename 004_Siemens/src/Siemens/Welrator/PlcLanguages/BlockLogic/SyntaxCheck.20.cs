@@ -173,7 +173,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
 
             errorInfo = new ErrorInfo(uid, BlockLogicError.DATA_TYPES_NOT_COMPATIBLE,
-                GetStringTypeNameWithLength(IdentInfo.GetTypeNameFromIdentForSyntaxCheck(ident), identStringLen),
+                GetStringTypeNameWithLength(IdentInfo.GetTypeNameFromIdentForSyntaxCheck(ident, identNavItem), identStringLen),
                 GetStringTypeNameWithLength(pinTypeName, pinStringLen), pinName);
             return false;
         }
