@@ -126,6 +126,25 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLInternal.Block
         PLCPROGRAM,
         SharedDataBlock,
         InstanceFamilyCreatorDataType,
-        FunctionblockSource
+        FunctionblockSource,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        ArrayDb = 122,
+        ArraySpecificInstance = 123,
+        B_UDFB = 124,
+        Block = 125,
+        BlockTypeUDT = 126,
+        DATABASE = 127,
+        DATA_BLOC = 128,
+        DataTypeDB = 129,
+        GlobalDataBlock = 130,
+        IndirectCallable = 131,
+        Library = 132,
+        Normal = 133,
+        SafetyOB = 134,
+        StandardOB = 135,
+        StdType = 136,
+        Structural = 137,
+        UdiType = 138,
+        UserTypeDefinition = 139,
     }
 }

@@ -29,6 +29,9 @@ namespace Siemens.Welrator.Lang.BlockInterface
         Type,
         ParameterArea,
         Accessibilty,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        ChangedStructureInterface = 18,
+        ChangedSymbols = 19,
     }
 
     internal enum Endian : byte

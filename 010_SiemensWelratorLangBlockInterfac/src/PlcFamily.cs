@@ -29,6 +29,9 @@ namespace Siemens.Welrator.Lang.BlockInterface
         RefToTwo,
         RefToTwoArray,
         RefToThree,
-        RefToThreeArray
+        RefToThreeArray,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Direct = 8,
+        STNested = 9,
     }
 }

@@ -9,5 +9,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
         RIdDiffers,
         StructRidBlockNumberError,
         StructRidSlotError,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Ok = 4,
     }
 }

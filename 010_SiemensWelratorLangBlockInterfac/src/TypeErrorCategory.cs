@@ -8,5 +8,10 @@ namespace Siemens.Welrator.Lang.BlockInterface
         Minor,
         Medium,
         Major,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Critical = 3,
+        External = 4,
+        None = 5,
+        Normal = 6,
     }
 }

@@ -24,6 +24,11 @@ namespace Siemens.Welrator.Lang.Platform.DOLInternal
 		/// <summary>
 		/// Mandatory
 		/// </summary>
-		Mandatory = 4
+		Mandatory = 4,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		IllegalCharacterInName = 5,
+		InvalidInput = 6,
+		NamespaceViolation = 7,
+		OK = 8,
 	}
 }

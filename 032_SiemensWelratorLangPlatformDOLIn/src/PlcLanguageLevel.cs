@@ -44,5 +44,26 @@ namespace Siemens.Welrator.Lang.Platform.DOLInternal
 		/// WELRATOR SAT-Level 
 		/// </summary>
 		Level7 = 0x07,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		INVALID = 8,
+		Ieclevel_1 = 9,
+		Ieclevel_11 = 10,
+		Ieclevel_111 = 11,
+		Ieclevel_1111 = 12,
+		Ieclevel_11111 = 13,
+		Ieclevel_111111 = 14,
+		InlineST = 15,
+		LL1 = 16,
+		LNG_DB = 17,
+		LNG_FB = 18,
+		SetPlcr_v13 = 19,
+		Unknown = 20,
+		V1 = 21,
+		V11 = 22,
+		V17 = 23,
+		V4 = 24,
+		V4E1 = 25,
+		V6 = 26,
+		ll3_0_0 = 27,
 	}
 }

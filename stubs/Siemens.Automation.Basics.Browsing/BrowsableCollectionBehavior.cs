@@ -15,6 +15,12 @@ namespace Siemens.Automation.Basics.Browsing
         KeepListReference = 512,
         KeepRootItemsStatic = 1024,
         LiveData = 2048,
-        UseEquals = 4096
+        UseEquals = 4096,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        BrowseNothing = 4097,
+        Internal = 4098,
+        ReadOnly = 4099,
+        Static = 4100,
+        TreeChildCollection = 4101,
     }
 }

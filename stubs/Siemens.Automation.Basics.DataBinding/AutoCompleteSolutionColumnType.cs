@@ -3,6 +3,12 @@ namespace Siemens.Automation.Basics.DataBinding
 {
     public enum AutoCompleteSolutionColumnType
     {
-        UserDefinedObject
+        UserDefinedObject,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Icon = 1,
+        Normal = 2,
+        ProposedText = 3,
+        Text = 4,
+        Value = 5,
     }
 }

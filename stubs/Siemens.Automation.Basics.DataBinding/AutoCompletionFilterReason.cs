@@ -3,6 +3,14 @@ namespace Siemens.Automation.Basics.DataBinding
 {
     public enum AutoCompletionFilterReason
     {
-        UserInput
+        UserInput,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Character = 1,
+        Component = 2,
+        Dynamic = 3,
+        Modified = 4,
+        Open = 5,
+        Request = 6,
+        ShortCut = 7,
     }
 }

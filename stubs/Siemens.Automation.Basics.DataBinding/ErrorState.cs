@@ -27,6 +27,25 @@ namespace Siemens.Automation.Basics.DataBinding
         NotSpecified,
         OK,
         UserInputError,
-        Valid
+        Valid,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Bad = 27,
+        ConversionOk = 28,
+        DefinedByUser = 29,
+        ErrorDecoration = 30,
+        ErrorInvalidValue = 31,
+        ErrorOccured = 32,
+        HTMLDecode = 33,
+        Hint = 34,
+        Invalid = 35,
+        InvalidFormat = 36,
+        IsValid = 37,
+        None = 38,
+        ObjectInvalid = 39,
+        Success = 40,
+        TypeMismatch = 41,
+        ValidValue = 42,
+        ValueInvalid = 43,
+        WarningInvalidValue = 44,
     }
 }

@@ -18,6 +18,21 @@ namespace Siemens.Automation.Basics
         OkToDetach,
         Okay,
         Perform,
-        Success
+        Success,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        AllowUnload = 16,
+        ApproveDetach = 17,
+        DetachSuccess = 18,
+        Disposable = 19,
+        LetMeGo = 20,
+        NoHandling = 21,
+        None = 22,
+        NotUnloadable = 23,
+        OkToProceed = 24,
+        Ready = 25,
+        Unload = 26,
+        Yes = 27,
+        YesNoCancelEnabled = 28,
+        canUnload = 29,
     }
 }

@@ -5,6 +5,24 @@ namespace Siemens.Automation.Basics
     public enum WorkingContextEnvironment
     {
         Project = 0,
-        LibraryWorkingContext = 5
+        LibraryWorkingContext = 5,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        DocumentEnvironment = 6,
+        Engineering = 7,
+        FactoryCacheBuilder = 8,
+        ForceMonitoring = 9,
+        GlobalLibrary = 10,
+        HostArea = 11,
+        InternalLibrary = 12,
+        Live = 13,
+        NortaVel = 14,
+        PLCSIM = 15,
+        ProblemContext = 16,
+        ProjectView = 17,
+        Server = 18,
+        SharedLibrary = 19,
+        StandaloneLibraryEnvironment = 20,
+        TIA = 21,
+        VBEApplication = 22,
     }
 }

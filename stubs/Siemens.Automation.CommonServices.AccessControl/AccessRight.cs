@@ -3,6 +3,9 @@ namespace Siemens.Automation.CommonServices.AccessControl
 {
     public enum AccessRight
     {
-        None, Read, Write, Granted, GrantedWithClaim, Denied, DeniedPurelyByClaim, Undefined
+        None, Read, Write, Granted, GrantedWithClaim, Denied, DeniedPurelyByClaim, Undefined,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Full = 8,
+        NoAccess = 9,
     }
 }

@@ -10,6 +10,10 @@ namespace Siemens.Automation.CommonServices.FeedbackService
         Ok,
         User,
         /// <summary>The feedback was closed without any of its buttons.</summary>
-        NoButtonClicked
+        NoButtonClicked,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Abort = 6,
+        Option2 = 7,
+        YesToAll = 8,
     }
 }

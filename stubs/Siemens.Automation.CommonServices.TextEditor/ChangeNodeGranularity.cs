@@ -6,6 +6,9 @@ namespace Siemens.Automation.CommonServices.TextEditor
     {
         Line,
         TokenGranularity,
-        UnitGranularity
+        UnitGranularity,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Character = 3,
+        ResultUnknown = 4,
     }
 }

@@ -5,6 +5,8 @@ namespace Siemens.Automation.CommonServices.TextEditor
     public enum ChangeNodeOrientation
     {
         Before,
-        After
+        After,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Left = 2,
     }
 }

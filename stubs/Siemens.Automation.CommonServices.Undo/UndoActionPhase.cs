@@ -4,6 +4,9 @@ namespace Siemens.Automation.CommonServices.Undo
     public enum UndoActionPhase
     {
         Idle, GlobalUndoExecuting,
-        NoRecording
+        NoRecording,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Redo = 3,
+        Undo = 4,
     }
 }

@@ -20,6 +20,23 @@ namespace Siemens.Automation.CommonServices
         CriticalError,
         ModalError,
         Fatal,
-        FatalError
+        FatalError,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        BlockDoesNotExist = 17,
+        BlockError = 18,
+        CommentGenerated = 19,
+        DEF_MSGCLASS_Error = 20,
+        DEF_MSGCLASS_Info = 21,
+        DEF_MSGCLASS_Warning = 22,
+        ERROR = 23,
+        Feasibility = 24,
+        Internal = 25,
+        LEOrderInfo = 26,
+        NotSupportedInClassic = 27,
+        OutOfMemory = 28,
+        ProgrammingLanguageConflict = 29,
+        ReferenceNotFound = 30,
+        Reject = 31,
+        WARNING = 32,
     }
 }

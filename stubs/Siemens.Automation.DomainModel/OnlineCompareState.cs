@@ -6,6 +6,18 @@ namespace Siemens.Automation.DomainModel
     {
         InSync,
         OutOfSync,
-        PartiallyInSync
+        PartiallyInSync,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        DifferenceOrNotComparable = 3,
+        Equal = 4,
+        Missing = 5,
+        None = 6,
+        NotChecked = 7,
+        NotCompared = 8,
+        NotYetCompared = 9,
+        OfflineOnly = 10,
+        OnlineOffline = 11,
+        OnlineOnly = 12,
+        Unknown = 13,
     }
 }

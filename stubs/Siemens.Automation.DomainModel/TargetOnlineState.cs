@@ -13,6 +13,12 @@ namespace Siemens.Automation.DomainModel
         Tracked,
         Undefined,
         Untracked,
-        VerifyTarget
+        VerifyTarget,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        ConflictExists = 14,
+        ConnectedWithConflict = 15,
+        InconsistentTime = 16,
+        NotConnected = 17,
+        Transition = 18,
     }
 }

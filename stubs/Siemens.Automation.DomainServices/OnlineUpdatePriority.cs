@@ -3,6 +3,10 @@ namespace Siemens.Automation.DomainServices
 {
     public enum OnlineUpdatePriority
     {
-        LowPriority
+        LowPriority,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Fast = 1,
+        High = 2,
+        Inactive = 3,
     }
 }

@@ -39,6 +39,11 @@ namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
         // The supports the PLC languages' monitoring structures grid adds; past the 32 bits above, hence the long.
         UndoRedo = 0x80000000L,
         ColumnChooser = 0x100000000L,
-        PropertyGrid = 0x200000000L
+        PropertyGrid = 0x200000000L,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        All = 8589934593,
+        Columns = 8589934594,
+        CurrentRelatedElement = 8589934595,
+        GridActions = 8589934596,
     }
 }

@@ -11,5 +11,15 @@ namespace Siemens.Automation.FrameApplication.FindReplace
         Scope,
         Case,
         FindInHiddenText,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        FindInHiddenTexts = 8,
+        FindInSubstructures = 9,
+        MatchAsIs = 10,
+        MatchCase = 11,
+        MatchWholeWord_WholeWordsOnly = 12,
+        SearchScope = 13,
+        SupportedOptionsMask = 14,
+        UseRegEx = 15,
+        UseWildcards = 16,
     }
 }

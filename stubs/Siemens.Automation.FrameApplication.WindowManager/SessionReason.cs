@@ -9,6 +9,16 @@ namespace Siemens.Automation.FrameApplication.WindowManager
         LayoutSwitch,
         Project,
         SaveSession,
-        ViewSwitch
+        ViewSwitch,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        ChangeEditor = 8,
+        Close = 9,
+        CloseView = 10,
+        Creation = 11,
+        DeactivateView = 12,
+        Hide = 13,
+        ProjectLoad = 14,
+        RequiredData = 15,
+        Show = 16,
     }
 }

@@ -4,6 +4,8 @@ namespace Siemens.Automation.OMSPlus.Managed
     public enum StorageFormat
     {
         XML,
-        StorageXma = XML
+        StorageXma = XML,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        OMS = 1,
     }
 }

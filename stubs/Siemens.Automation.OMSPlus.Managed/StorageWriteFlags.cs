@@ -5,6 +5,8 @@ namespace Siemens.Automation.OMSPlus.Managed
     public enum StorageWriteFlags
     {
         None = 0,
-        StorageWriteNone = None
+        StorageWriteNone = None,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        NONE = 1,
     }
 }

@@ -3,6 +3,9 @@ namespace Siemens.Automation.ObjectFrame.BusinessLogic
 {
     public enum FlushAction
     {
-        Unknown
+        Unknown,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        NoAction = 1,
+        None = 2,
     }
 }

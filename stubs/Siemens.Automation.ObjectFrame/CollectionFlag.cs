@@ -8,6 +8,10 @@ namespace Siemens.Automation.ObjectFrame
         LazyLoading = 1,
         FillCollectionAsynchronous = 2,
         Default = 4,
-        Evaluated = 8
+        Evaluated = 8,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        CorrectResultsOnly = 9,
+        EnableNotification = 10,
+        ObjectBasedQuery = 11,
     }
 }

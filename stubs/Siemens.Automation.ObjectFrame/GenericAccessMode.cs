@@ -9,6 +9,10 @@ namespace Siemens.Automation.ObjectFrame
         ReadOnly,
         Safe,
         Set,
-        MandatoryMode
+        MandatoryMode,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        NotSet = 6,
+        Read = 7,
+        openForRead = 8,
     }
 }

@@ -8,6 +8,9 @@ namespace Siemens.Automation.ObjectFrame
         Writeable,
         ByName,
         AutoCreate,
-        GenericOnly
+        GenericOnly,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        NotSet = 5,
+        Read = 6,
     }
 }

@@ -5,6 +5,8 @@ namespace Siemens.Automation.Openness.ObjectModel
     public enum PublicationLevel
     {
         Private,
-        Public
+        Public,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        SYSTEM = 2,
     }
 }

@@ -5,6 +5,11 @@ namespace Siemens.Automation.UI.Controls.Grid
     {
         Default,
         Normal,
-        TabularList
+        TabularList,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        BODY = 3,
+        GridView = 4,
+        List = 5,
+        Tree = 6,
     }
 }

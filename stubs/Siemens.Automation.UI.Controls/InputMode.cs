@@ -5,6 +5,9 @@ namespace Siemens.Automation.UI.Controls
     {
         AllValid,
         Numeric,
-        NumberOnly
+        NumberOnly,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        NumericOnly = 3,
+        Text = 4,
     }
 }

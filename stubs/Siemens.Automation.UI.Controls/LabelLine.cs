@@ -14,6 +14,10 @@ namespace Siemens.Automation.UI.Controls
         DoubleLine = Double,
         MultiLine,
         DownLine,
-        NonSelectable
+        NonSelectable,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        One = 6,
+        SingleLineEllipsis = 7,
+        Two = 8,
     }
 }

@@ -4,6 +4,11 @@ namespace Siemens.Automation.UI.Controls
     public enum LabelStyle
     {
         Standard,
-        OnlineHelp
+        OnlineHelp,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        DarkUtility = 2,
+        Default = 3,
+        Label = 4,
+        Normal = 5,
     }
 }

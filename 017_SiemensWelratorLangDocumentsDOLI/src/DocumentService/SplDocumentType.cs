@@ -18,6 +18,9 @@ namespace Siemens.Welrator.Lang.Documents.DOLInternal.DocumentService
 		/// <summary>
 		/// A "Types" document.
 		/// </summary>
-		Types = 1
+		Types = 1,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		Inline = 2,
+		PlcBlock = 3,
 	}
 }

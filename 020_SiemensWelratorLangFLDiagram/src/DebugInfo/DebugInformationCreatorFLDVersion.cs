@@ -14,6 +14,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
     /// <summary>
     /// Adding a version changes which format the creators may choose.
     /// </summary>
-    V12
+    V12,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    FLD1 = 3,
   }
 }

@@ -18,5 +18,19 @@ namespace Siemens.Welrator.Lang.Platform.DOLInternal.DisplayStringProvider
 		FullyQualifiedForNamespaces,
 		// example: TypeNamespaceScope.A.Type
 		FullyQualifiedWithoutScopeIdentifier,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		AttachConversionSuffixToName = 7,
+		ContextSpecificName = 8,
+		Default = 9,
+		DefaultValueAsTypedConstant = 10,
+		DisplayFullStandardVariableName = 11,
+		External = 12,
+		FullyQualifiedWithoutStructureInfo = 13,
+		LocalName = 14,
+		NamedValueConstant = 15,
+		OriginalName = 16,
+		PrefixNotInUserVisibleResults = 17,
+		RelativeFullyQualified = 18,
+		SplVisu = 19,
 	}
 }

@@ -11,5 +11,7 @@ namespace Siemens.Welrator.Lang.Platform.DOLInternal.LanguageSupport
 		Local = 1,
 		Global = 2,
 		All = Local | Global,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		Unspecified = 4,
 	}
 }

@@ -7,6 +7,8 @@ namespace Siemens.Welrator.Lang.Platform.DOLInternal.Tasks
 	{
 		Skip = 0,
 		Run = 1,
-		RunOutsideTransaction = 2
+		RunOutsideTransaction = 2,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		SynchronousPrepareAndFinish = 3,
 	}
 }

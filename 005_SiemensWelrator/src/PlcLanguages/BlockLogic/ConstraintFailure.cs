@@ -12,5 +12,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         MinMax,
         RegularExpression,
         Length,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        HasWrongLength = 4,
+        HasWrongRegEx = 5,
+        InvalidCharacter = 6,
+        InvalidChars = 7,
+        MaximumLengthExceeded = 8,
+        NoFailure = 9,
+        None = 10,
+        RegexMismatch = 11,
+        TooLarge = 12,
     }
 }

@@ -813,5 +813,15 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         /// for NoErrorFound to mean "no problem" does not match this member.
         /// </summary>
         NoErrorExpected, //< No Error expected
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Dummy = 4,
+        ERROR = 5,
+        EnumTypeRequiresSplTypeConversion = 6,
+        Failed = 7,
+        INCONSISTENT = 8,
+        Incompatible = 9,
+        NOTCHECKED_MAIN_ID = 10,
+        NoProblems = 11,
+        VALID = 12,
     }
 }

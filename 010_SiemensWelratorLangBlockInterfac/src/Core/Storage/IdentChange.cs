@@ -22,5 +22,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         /// &amp; BlobRelevant) != 0.
         /// </summary>
         BlobRelevant    = TypeChanged | ValueChanged | ObjectCreated,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        GlobalScopeChanged = 225,
+        LocalScopeChanged = 226,
     }
 }

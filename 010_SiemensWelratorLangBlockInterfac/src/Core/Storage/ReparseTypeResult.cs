@@ -10,5 +10,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         ReassignArrayRId        = 0x01,
         RIdIsValid              = 0x02,
         TypeReparsed            = 0x03,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        NotSet = 4,
     }
 }

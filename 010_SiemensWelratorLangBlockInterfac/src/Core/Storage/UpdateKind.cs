@@ -90,6 +90,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         /// None. <br />
         /// This means explicitly, that there is absolutely no reason for recalculation
         /// </summary>
-        None = 0x00000000
+        None = 0x00000000,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Interface,
+        InternalIDModified,
+        Local,
+        OMSpType,
+        Unit,
+        VersionUnknown,
     }
 }

@@ -16,6 +16,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.BuilderHelper
     /// <summary>
     /// Information flow is indicated from the connection to the reference.
     /// </summary>
-    InformationFlowFromConnectionToWireToReference
+    InformationFlowFromConnectionToWireToReference,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    Out = 3,
   }
 }

@@ -10,6 +10,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.CompilerSettings
 		MC7 = 1,
 		MC7Plus,
 		IL,
-		MAP
+		MAP,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		GD = 5,
+		NOT_PLUS = 6,
+		None = 7,
+		PLUS = 8,
+		S7Classic = 9,
+		S7_1200_Plus = 10,
 	}
 }

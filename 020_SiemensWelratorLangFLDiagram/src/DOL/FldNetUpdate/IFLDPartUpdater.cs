@@ -14,7 +14,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate
 	{
 		Updated,
 		UpdateNotPossible,
-		NotNecessary
+		NotNecessary,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		Changes = 3,
+		NoChange = 4,
 	}
 
 	/// <summary>

@@ -5,6 +5,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Fragment
         AWL,
         MC7Plus,
         IL,
-        UNDEF
+        UNDEF,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Awl = 4,
+        LastType = 5,
     };
 }

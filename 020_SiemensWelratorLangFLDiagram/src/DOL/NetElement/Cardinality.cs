@@ -12,5 +12,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
         ZeroOrMany,     // 0..n       (kein Anschluss oder mehrere)
         OneOrMany,      // 1..n       (mindestens ein Anschluss)
         TwoOrMany,      // 2..*
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        AddressInfo = 6,
+        None = 7,
+        One = 8,
+        Optional = 9,
+        XOneOrMany = 10,
+        Zero = 11,
     }
 }

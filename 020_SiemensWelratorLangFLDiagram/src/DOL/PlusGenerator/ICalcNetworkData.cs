@@ -84,7 +84,16 @@ public enum OperatorLogicType
     OrType = 4,
     OrNotType = 5,
     XorType = 6,
-    XorNotType = 7
+    XorNotType = 7,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    A = 8,
+    AN = 9,
+    L = 10,
+    O = 11,
+    OL = 12,
+    ON = 13,
+    X = 14,
+    XN = 15,
 }
 
 /// <summary>

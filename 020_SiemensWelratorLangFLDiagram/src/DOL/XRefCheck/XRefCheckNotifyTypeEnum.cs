@@ -18,6 +18,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.XRefCheck
         None = 0,
         Exception = 1,
         InfoBox = 2,
-        Question = 4
+        Question = 4,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Nothing = 5,
     }
 }

@@ -17,6 +17,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.LangConvertBlock
   {
     None,
     DeleteSTLComments,
-    KeepSTLComments
+    KeepSTLComments,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    AsConverted = 3,
   }
 }

@@ -39,6 +39,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0
     NOT_LE,
     NOT_UO,
     NOT_NU,
-    BigOr
+    BigOr,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    Undef = 34,
   }
 }

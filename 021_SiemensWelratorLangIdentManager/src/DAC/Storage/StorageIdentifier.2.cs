@@ -163,7 +163,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
     UserConstants = 0x1,
     Tags = 0x2,
     UserObjects = 0x4,
-    LibraryBlocks = 0x8
+    LibraryBlocks = 0x8,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    BlockFoldersAndBlock = 9,
+    LoadFolderAndIECPLInstructionProxies = 10,
+    TagConstantFolderAndTags = 11,
+    TagFolderAndTags = 12,
   }
   #endregion // RelationIdentifier
   #region IdentManagerRootState

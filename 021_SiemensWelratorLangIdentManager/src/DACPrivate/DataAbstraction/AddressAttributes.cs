@@ -11,6 +11,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// <summary>
       /// Equals 0x01; only one attribute is tracked.
       /// </summary>
-      Address_Attributes = Address_SimaticStorageRefId
+      Address_Attributes = Address_SimaticStorageRefId,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      SSRID = 2,
+      WelratorStorageRefId = 3,
    }
 }

@@ -12,6 +12,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// <summary>
       /// 0x01 | 0x02 = 0x03.
       /// </summary>
-      Alarm_Attributes = Alarm_InstanceRefId | Alarm_IdPath
+      Alarm_Attributes = Alarm_InstanceRefId | Alarm_IdPath,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      IdPath = 4,
+      RefId = 5,
    }
 }

@@ -11,6 +11,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// <summary>
       /// Equals 0x01.
       /// </summary>
-      BlockAccess_Attributes = BlockAccess_BlockIdentRefID
+      BlockAccess_Attributes = BlockAccess_BlockIdentRefID,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      BlockIdentRefId = 2,
+      Pragma = 3,
+      TypeOperandRefId = 4,
    }
 }

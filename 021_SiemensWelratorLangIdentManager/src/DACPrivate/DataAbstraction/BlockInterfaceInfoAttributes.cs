@@ -17,6 +17,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// <summary>
       /// 0x01 through 0x40 together give 0x7F; one bit of the byte is left.
       /// </summary>
-      BlockInterfaceInfo_Attributes = TypeOperandRefId | ParameterModified | StructureModified | BlockParameterInfos | InterfaceModified | BlockType | CreationId
+      BlockInterfaceInfo_Attributes = TypeOperandRefId | ParameterModified | StructureModified | BlockParameterInfos | InterfaceModified | BlockType | CreationId,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      BlockParameterInfo = 128,
+      EnumName = 129,
+      EnumValue = 130,
+      InterfaceTRef = 131,
+      InterfaceType = 132,
+      ParameterType = 133,
    }
 }

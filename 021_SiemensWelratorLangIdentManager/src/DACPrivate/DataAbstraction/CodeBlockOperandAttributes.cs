@@ -15,6 +15,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// 0x01 | 0x02 | 0x04 | 0x08 = 0x0F; four bits of the byte are left.
       /// </summary>
       CodeBlockOperand_Attributes = CodeBlockOperand_ImplicitRegisterPassing | CodeBlockOperand_SymbolInformationRequested |
-                                     CodeBlockOperand_SymbolInformationPathRequested | CodeBlockOperand_ParameterModified
+                                     CodeBlockOperand_SymbolInformationPathRequested | CodeBlockOperand_ParameterModified,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      BlockFullQualification,
+      ImplictRegisterPassing,
+      IndirectBlockTrace,
+      LocalBlockReference,
+      NwInSrc,
+      ParameterModified,
+      SymbolInformationPathRequested,
+      SymbolInformationRequested,
    }
 }

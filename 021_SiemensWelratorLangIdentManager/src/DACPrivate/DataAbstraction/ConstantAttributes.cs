@@ -15,6 +15,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// <summary>
       /// 0x01 through 0x10 together give 0x1F.
       /// </summary>
-      Constant_Attributes = Constant_Format | Constant_Value | Constant_ComplexValue | Constant_FormatFlags | Constant_StringValue
+      Constant_Attributes = Constant_Format | Constant_Value | Constant_ComplexValue | Constant_FormatFlags | Constant_StringValue,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      FormatFlags = 32,
+      IdentInitInfo = 33,
+      InitInfo = 34,
+      OperandValue = 35,
+      SourceRId = 36,
+      StringValue = 37,
+      Value = 38,
+      ValueLong = 39,
    }
 }

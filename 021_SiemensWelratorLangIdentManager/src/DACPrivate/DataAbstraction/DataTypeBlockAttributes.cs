@@ -11,6 +11,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// <summary>
       /// Equals 0x01.
       /// </summary>
-      DataTypeBlock_Attributes = DataTypeBlock_InterfaceModified
+      DataTypeBlock_Attributes = DataTypeBlock_InterfaceModified,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      InterfaceModified = 2,
+      InterfaceType = 3,
    }
 }

@@ -14,6 +14,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// <summary>
       /// 0x01 | 0x02 | 0x04 | 0x08 = 0x0F.
       /// </summary>
-      DBBlock_Attributes = DBBlock_InterfaceModified | DBBlock_ReadOnly | DBBlock_UnLinked | DBBlock_NonRetain
+      DBBlock_Attributes = DBBlock_InterfaceModified | DBBlock_ReadOnly | DBBlock_UnLinked | DBBlock_NonRetain,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      DataKind = 16,
+      InterfaceModified = 17,
+      InterfaceTRef = 18,
+      NonRetain = 19,
+      OptimizedAccess = 20,
+      ReadOnly = 21,
+      SourceDbRefId = 22,
+      Unlinked = 23,
    }
 }

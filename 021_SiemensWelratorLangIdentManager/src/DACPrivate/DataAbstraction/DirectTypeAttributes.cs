@@ -11,6 +11,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// <summary>
       /// Equals 0x01.
       /// </summary>
-      DirectType_Attributes = DirectType_TypeRId
+      DirectType_Attributes = DirectType_TypeRId,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      DirectTypeRId = 2,
    }
 }

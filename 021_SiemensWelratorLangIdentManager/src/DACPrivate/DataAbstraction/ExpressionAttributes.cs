@@ -12,6 +12,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// <summary>
       /// 0x01 | 0x02 = 0x03.
       /// </summary>
-      Expression_Attributes = Expression_SCLUID | Expression_ConstantValue
+      Expression_Attributes = Expression_SCLUID | Expression_ConstantValue,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      BRIVOBEX_UID = 4,
+      ConstantValue = 5,
    }
 }

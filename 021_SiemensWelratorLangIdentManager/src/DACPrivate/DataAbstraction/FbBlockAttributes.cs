@@ -11,6 +11,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// <summary>
       /// Equals 0x01.
       /// </summary>
-      FBBlock_Attributes = FBBlock_InterfaceModified
+      FBBlock_Attributes = FBBlock_InterfaceModified,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      InstanceReuse = 2,
+      InterfaceModified = 3,
+      InterfaceTimeStamp = 4,
    }
 }

@@ -11,6 +11,20 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// <summary>
       /// Equals 0x01.
       /// </summary>
-      General_Attributes = General_LinkedChanged
+      General_Attributes = General_LinkedChanged,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      BlockChanged = 2,
+      CStyle = 3,
+      CoreLinkDirty = 4,
+      Existence = 5,
+      ExternalLink = 6,
+      IdentVersionModified = 7,
+      Overall = 8,
+      ParentLink = 9,
+      Reference = 10,
+      Remark = 11,
+      TagRef = 12,
+      TimeStampCode = 13,
+      UsedValue = 14,
    }
 }

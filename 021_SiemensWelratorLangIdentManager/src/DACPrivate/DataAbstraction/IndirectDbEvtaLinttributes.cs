@@ -11,6 +11,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// </summary>
       IndirectDbAccess_InterfaceAccessRefID = 0x01,
 
-      IndirectDbAccess_Attributes = IndirectDbAccess_InterfaceAccessRefID
+      IndirectDbAccess_Attributes = IndirectDbAccess_InterfaceAccessRefID,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      InForm = 2,
+      InterfaceAcesssRefId = 3,
+      RawStorage = 4,
    }
 }

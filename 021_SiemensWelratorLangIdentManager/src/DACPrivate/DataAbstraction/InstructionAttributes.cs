@@ -13,6 +13,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// <summary>
       /// 0x01 | 0x02 | 0x04 = 0x07.
       /// </summary>
-      Instruction_Attributes = Usages | GenericInterface | SymbolInformation
+      Instruction_Attributes = Usages | GenericInterface | SymbolInformation,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      Address = 8,
+      ComponentName = 9,
+      HasGenericInformation = 10,
+      HasStaticData = 11,
+      HasXrefInformation = 12,
+      InstructionNameModified = 13,
+      InstructionUsageModified = 14,
+      LibParameterModified = 15,
    }
 }

@@ -12,6 +12,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// <summary>
       /// 0x01 | 0x02 = 0x03.
       /// </summary>
-      InterfaceAccess_Attributes = InterfaceAccess_RelOffset | InterfaceAccess_ParaNum
+      InterfaceAccess_Attributes = InterfaceAccess_RelOffset | InterfaceAccess_ParaNum,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      InterfaceAccessEntry = 4,
+      ParaNum = 5,
+      RelOffset = 6,
    }
 }

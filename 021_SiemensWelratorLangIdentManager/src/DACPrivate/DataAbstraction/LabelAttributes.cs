@@ -11,6 +11,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// <summary>
       /// Equals 0x01.
       /// </summary>
-      Label_Attributes = Label_Id
+      Label_Attributes = Label_Id,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      LabelId = 2,
    }
 }

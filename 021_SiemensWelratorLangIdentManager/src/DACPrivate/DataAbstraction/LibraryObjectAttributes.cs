@@ -12,6 +12,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// <summary>
       /// 0x01 | 0x02 = 0x03.
       /// </summary>
-      LibraryObject_Attributes = LibraryObject_TypeGuid | LibraryObject_VersionGuid
+      LibraryObject_Attributes = LibraryObject_TypeGuid | LibraryObject_VersionGuid,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      TypeGuid = 4,
+      TypeGuidChanged = 5,
+      VersionGuid = 6,
+      VersionGuidChanged = 7,
    }
 }

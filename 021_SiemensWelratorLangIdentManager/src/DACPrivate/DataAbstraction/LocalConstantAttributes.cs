@@ -11,6 +11,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// <summary>
       /// Equals 0x01.
       /// </summary>
-      LocalConstant_Attributes = LocalConstant_IdPath
+      LocalConstant_Attributes = LocalConstant_IdPath,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      IdPath = 2,
+      InitValue = 3,
    }
 }

@@ -18,6 +18,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// 0x01 through 0x40 together give 0x7F; only bit 0x80 of the byte is left for another flag.
       /// </summary>
       MultInstAccess_Attributes = MultInstAccess_MfbUDTRefId | MultInstAccess_ClassicAbsOffset | MultInstAccess_RetainAbsOffset |
-                                  MultInstAccess_VolatileAbsOffset | MultInstAccess_ClassicBitSize | MultInstAccess_RetainBitSize | MultInstAccess_VolatileBitSize
+                                  MultInstAccess_VolatileAbsOffset | MultInstAccess_ClassicBitSize | MultInstAccess_RetainBitSize | MultInstAccess_VolatileBitSize,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      ClassicAbsOffset,
+      ClassicBitSize,
+      MfbUDTRefId,
+      RetainAbsOffset,
+      RetainBitSize,
+      VolatileAbsOffset,
+      VolatileBitSize,
    }
 }

@@ -10,6 +10,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// </summary>
       None = 0x00,
       NamedValueTypeName = 0x01,
-      NamedValueTypeRefId = 0x02
+      NamedValueTypeRefId = 0x02,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      AccessQualifier = 3,
+      ParameterKind = 4,
    }
 }

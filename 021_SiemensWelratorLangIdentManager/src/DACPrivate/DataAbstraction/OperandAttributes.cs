@@ -15,6 +15,16 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// <summary>
       /// 0x01 | 0x02 | 0x04 | 0x08 = 0x0F.
       /// </summary>
-      Operand_Attributes = Operand_TypeName | Operand_Type | Operand_DataTypeReference | Operand_BitSize
+      Operand_Attributes = Operand_TypeName | Operand_Type | Operand_DataTypeReference | Operand_BitSize,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      BitSize = 16,
+      DataTypeReference = 17,
+      ElementaryTypeValueReference = 18,
+      ExternalOperandValue = 19,
+      OperandType = 20,
+      TrueStateLinkChanged = 21,
+      TypeData = 22,
+      TypeName = 23,
+      TypeRId = 24,
    }
 }

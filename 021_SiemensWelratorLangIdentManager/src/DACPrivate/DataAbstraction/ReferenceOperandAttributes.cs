@@ -11,6 +11,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// <summary>
       /// Equals 0x01.
       /// </summary>
-      ReferenceOperand_Attributes = ReferenceOperand_ReferenceRefID
+      ReferenceOperand_Attributes = ReferenceOperand_ReferenceRefID,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      ReferenceRefIdAttribute = 2,
    }
 }

@@ -13,6 +13,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// <summary>
       /// 0x01 | 0x02 | 0x04 = 0x07.
       /// </summary>
-      SimpleAccess_Attributes = SimpleAccess_Range | SimpleAccess_ModificationTime | SimpleAccess_Modifier
+      SimpleAccess_Attributes = SimpleAccess_Range | SimpleAccess_ModificationTime | SimpleAccess_Modifier,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      InterfaceAccessEntry = 8,
+      ModificationTime = 9,
+      OperandRange = 10,
+      Range = 11,
+      SimAccModifier = 12,
+      SimpleAccessModifier = 13,
    }
 }

@@ -12,6 +12,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// <summary>
       /// 0x02 | 0x01 = 0x03.
       /// </summary>
-      Storage_Attributes = Storage_IsByteBool | Storage_ParentSpecificStatement
+      Storage_Attributes = Storage_IsByteBool | Storage_ParentSpecificStatement,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      ByteBool = 4,
+      IsByteBool = 5,
+      IsByteBoolChanged = 6,
+      ParentSpecificStatement = 7,
+      ParentSpecificStatementChanged = 8,
+      StorageOffset = 9,
+      StorageType = 10,
    }
 }

@@ -11,6 +11,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// <summary>
       /// Equals 0x01.
       /// </summary>
-      StructuredTagAccess_Attributes = StructuredTagAccess_TypeIdentRefId
+      StructuredTagAccess_Attributes = StructuredTagAccess_TypeIdentRefId,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      TypeIdentRef = 2,
+      TypeIdentRefIdChanged = 3,
    }
 }

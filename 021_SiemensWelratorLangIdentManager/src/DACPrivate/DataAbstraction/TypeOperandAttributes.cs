@@ -16,6 +16,21 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// 0x01 through 0x10 together give 0x1F.
       /// </summary>
       TypeOperand_Attributes = TypeOperand_Number | TypeOperand_StructureModified | TypeOperand_BlockType | TypeOperand_CreationId |
-                               TypeOperand_TrackingGuid
+                               TypeOperand_TrackingGuid,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      BlockType,
+      BlockTypeChanged,
+      ComplexAccessType,
+      CreationiId,
+      ElementaryAccessType,
+      IndirectOperandTrace,
+      Number,
+      StructureModified,
+      StructureModifiedRefChanged,
+      TrackingGuid,
+      TrackingGuidChanged,
+      TypeCreationIdChanged,
+      TypeIndexReferenceChanged,
+      TypeRId,
    }
 }

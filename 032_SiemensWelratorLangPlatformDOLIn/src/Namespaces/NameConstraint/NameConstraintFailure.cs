@@ -10,6 +10,13 @@ namespace Siemens.Welrator.Lang.Platform.DOLInternal.Namespaces.NameConstraint
 		Uniqueness,
 		InvalidCharacterInEntityName,
 		InvalidCharacterInNameSpace,
-		Ambiguous
+		Ambiguous,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		ImplicitRename = 6,
+		InvalidName = 7,
+		MaxLength = 8,
+		NoFailure = 9,
+		None = 10,
+		OK = 11,
 	}
 }

@@ -33,5 +33,8 @@ namespace Siemens.Welrator.Lang.Make
         /// Compilation done and Syslib is done
         /// </summary>
         CompileDone, // Compilation was already done before (syslib compilation).
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Make = 5,
+        MakeAll = 6,
     }
 }

@@ -103,7 +103,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// Invisible
         /// </summary>
-        Invisible
+        Invisible,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Allowed = 3,
+        Hidden = 4,
+        InvisibleLine = 5,
+        None = 6,
+        RESULT_TRUE = 7,
+        Visible = 8,
     }
 
     /// <summary>
@@ -125,7 +132,30 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// Guid text
         /// </summary>
-        Guid
+        Guid,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Application = 3,
+        AutomationSystem = 4,
+        Blocks = 5,
+        BuildingBlock = 6,
+        Data = 7,
+        FBD_IEC = 8,
+        Global = 9,
+        IEC = 10,
+        Instruction = 11,
+        Interface = 12,
+        Invalid = 13,
+        LibraryElementOB = 14,
+        LibraryElementSystem = 15,
+        LibraryInstance = 16,
+        Local = 17,
+        Platform = 18,
+        Project = 19,
+        Public = 20,
+        Standard = 21,
+        Target = 22,
+        Types = 23,
+        WELRATOR = 24,
     }
 
     /// <summary>
@@ -348,6 +378,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// as time error: end of month
         /// </summary>
         End_of_month,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        None = 9,
     }
 
     /// <summary>
@@ -401,6 +433,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// ORGMAN cannot be used currently e.g. because the SDB / SFB, the "powers-up" the ORGMAN, is missing
         /// </summary>
         NotAvailable,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        None = 4,
     }
 
     /// <summary>
@@ -422,7 +456,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// Current time type
         /// </summary>
-        System
+        System,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        LocalSystemtime = 3,
     }
 
     /// <summary>
@@ -450,6 +486,24 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// Denied - this should not happen, but if it does we are not allowed near this block
         /// </summary>
         OpenDenied,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Denied = 4,
+        Disabled = 5,
+        EditAccess = 6,
+        Editable = 7,
+        KnowHowProtected = 8,
+        KnowHowProtectedButForcedKHFrameOpened = 9,
+        LockedByUserInOtherApplication = 10,
+        LockedByUserInOtherSession = 11,
+        NoAccess = 12,
+        None = 13,
+        ProjectConnectionLost = 14,
+        Protected = 15,
+        ProtectedInUse = 16,
+        ReadOnly = 17,
+        ReadOnlyExclusive = 18,
+        ReadWrite = 19,
+        Repository = 20,
     }
 
     /// <summary>
@@ -466,7 +520,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// Absolute or direct addressing, e.g. data.offset.bit, no longer possible to have structure
         /// </summary>
-        Optimized
+        Optimized,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        ClassicOb = 2,
+        ClassicPlusOb = 3,
+        MemberValueUnknown = 4,
+        ON = 5,
+        UNSET = 6,
+        Unoptimized = 7,
     }
 
     /// <summary>
@@ -503,7 +564,110 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// PLC scope S71200G2
         /// </summary>
-        S71200G2
+        S71200G2,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        ADVANCED_CONTROLLER = 6,
+        AWL_PROGRAM_BLOCK = 7,
+        AWL_TRANSACTION_UNIT = 8,
+        AirCodeGenerator = 9,
+        Algorithm = 10,
+        Archive = 11,
+        Automation400Compact = 12,
+        BRIVOBEX_S7_1500 = 13,
+        BlockLogic = 14,
+        CapPlc = 15,
+        Classic = 16,
+        Controller = 17,
+        DlogBilTab = 18,
+        DlogPrdCon = 19,
+        FailSafePLCOnly = 20,
+        FamilyS7_1200 = 21,
+        FamilyS7_1500 = 22,
+        Firmware = 23,
+        GlobalLibrary = 24,
+        Hardware = 25,
+        HardwareCarrier = 26,
+        HmiTarget = 27,
+        IPAS = 28,
+        IXRORIO7 = 29,
+        InstanceDB = 30,
+        Instance_DLC = 31,
+        Instance_LC = 32,
+        Isa88 = 33,
+        Library = 34,
+        Local = 35,
+        LocalHost = 36,
+        LogicModule = 37,
+        MDD3 = 38,
+        MDD3k = 39,
+        MDD4 = 40,
+        Major2 = 41,
+        Mc = 42,
+        MultiDomain = 43,
+        NONE = 44,
+        None = 45,
+        Nortavel = 46,
+        OB_BI_NotPossible = 47,
+        OP = 48,
+        OnlineOfflineLibrary = 49,
+        OpcUa = 50,
+        Plc1200 = 51,
+        Plc1200G2 = 52,
+        Plc1500 = 53,
+        Plc400V1 = 54,
+        Plc400V2 = 55,
+        Plus = 56,
+        PlusPLC = 57,
+        Project = 58,
+        S1500 = 59,
+        S71200G = 60,
+        S71500MP = 61,
+        S7200 = 62,
+        S7300EX = 63,
+        S7300OrEarlier = 64,
+        S7400EX = 65,
+        S7STEP7V58OrHigher = 66,
+        S7UnknownPlc = 67,
+        S7WinAC = 68,
+        S7_1200 = 69,
+        S7_1200_BASIC = 70,
+        S7_1200_G2 = 71,
+        S7_1200_RB = 72,
+        S7_1500 = 73,
+        S7_1CPU = 74,
+        S7_300 = 75,
+        S7_400 = 76,
+        S7plus = 77,
+        S7plus_1500 = 78,
+        S7plus_HMI = 79,
+        SPL_PROGRAM_BLOCK = 80,
+        SW400 = 81,
+        Safety = 82,
+        Simulated = 83,
+        SimulationS7Advanced = 84,
+        Simulator = 85,
+        SoScW = 86,
+        StandardPLC = 87,
+        TC_HG_AsyncNotSupported = 88,
+        TIA_1200_1500 = 89,
+        TIA_1500 = 90,
+        TargetSIMATIC_C7 = 91,
+        TargetTIS7 = 92,
+        TargetTIS7v14 = 93,
+        URTS300 = 94,
+        Ultra = 95,
+        V = 96,
+        V15 = 97,
+        V63S = 98,
+        VPlc = 99,
+        VirtualBasedPlc = 100,
+        XPRODUCT = 101,
+        machSpecific = 102,
+        pdev = 103,
+        plc1200 = 104,
+        plc1200G2 = 105,
+        plc1500 = 106,
+        tiaIxsaLorPLC = 107,
     }
 
     /// <summary>
@@ -656,6 +820,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         VPlc,
         ToSimulation,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Compiled = 5,
+        LowPerformance = 6,
+        Sim = 7,
+        SimLibrary = 8,
+        SimulationSupportBinary = 9,
+        SoftwareProgrammableController = 10,
+        Unencrypted = 11,
+        VPLC = 12,
+        VPLCUnencrypted = 13,
+        VPlcSupportBinary = 14,
+        VirtualPlc = 15,
+        VirtualProgrammableController = 16,
     }
 
     /// <summary>
@@ -880,7 +1057,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// All
         /// </summary>
-        All = Download | Upload | Edit | UseInProgram
+        All = Download | Upload | Edit | UseInProgram,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        BlockExportToXmlFilePossibleConstraint = 16,
+        DisplayOnlyMode = 17,
+        DownloadInModifiedStateAction = 18,
+        EditInProgrammingEditor = 19,
+        EditSupport = 20,
+        InstanceReferenceConstraint = 21,
+        OnlineSupport = 22,
+        OpenMode = 23,
+        PlaceholderSupport = 24,
+        SaveAction = 25,
+        UseInUserProgram = 26,
     }
 
     /// <summary>
@@ -944,7 +1133,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// The current version
         /// </summary>
-        Current = 0x15000000
+        Current = 0x15000000,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        PV14_06 = 4294967040,
+        PV14_0A = 4294967041,
+        PV15_00 = 4294967042,
+        PV15_01 = 4294967043,
+        PV16_00 = 4294967044,
+        PV17_00 = 4294967045,
+        PV18_00 = 4294967046,
+        PV18_0A = 4294967047,
+        PV19_00 = 4294967048,
+        PV20_00 = 4294967049,
+        PV21_00 = 4294967050,
     }
 
 
@@ -989,7 +1190,27 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// Block's source code will not be written to the target
         /// </summary>
-        UserKnowHowProtected = 4
+        UserKnowHowProtected = 4,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        ActiveIsolation = 5,
+        CopyProtect = 6,
+        Encrypted = 7,
+        ExecuteOnly = 8,
+        Frozen = 9,
+        KH = 10,
+        KnowHow = 11,
+        KnowHowProtect = 12,
+        KnowHowProtected = 13,
+        NoProtection = 14,
+        NoReadPassword = 15,
+        NoReadWriteProtection = 16,
+        Optimized = 17,
+        READ_PROTECTION = 18,
+        SP7KHE2 = 19,
+        SystemGenerated = 20,
+        WRITE_PROTECTION = 21,
+        WriteProtection = 22,
+        WriteProtectionWithPassword = 23,
     }
 
     internal enum Role
@@ -998,7 +1219,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         Step7SDTInUDT = 5,
 
-        SafetyCodedBlock = 6
+        SafetyCodedBlock = 6,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        ObjectHandling = 7,
     }
 
     /// <summary>
@@ -1026,7 +1249,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// Ignore user attributes which may not exist deut to different versions
         /// </summary>
-        IgnoreUnitAttributes = 4
+        IgnoreUnitAttributes = 4,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Flags_ImportIntoSourceGroupInsteadOfLibrary = 5,
+        WithoutInterface = 6,
     }
 
     /// <summary>
@@ -1038,7 +1264,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// The setting is not defined
         /// </summary>
-        TargetDefault = 0
+        TargetDefault = 0,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        DefaultSettings = 1,
     }
 
     /// <summary>
@@ -1055,7 +1283,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// StreamId is an ID GUIDCHANGED_ELEMENT_xxx
         /// </summary>
-        ELEMENT = 1
+        ELEMENT = 1,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        LibraryTypeOrGlobal = 2,
+        Storage = 3,
     }
 
     /// <summary>
@@ -1093,7 +1324,21 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// either a code or an interface modification
         /// </summary>
-        LoadRelevant = 2
+        LoadRelevant = 2,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        BilblockRelevant = 7,
+        Close = 8,
+        Comments = 9,
+        Implicitly = 10,
+        Invalid = 11,
+        Logic = 12,
+        MemberChangesWithSideEffectOnInstances = 13,
+        NoUploadOrCompile_Open = 14,
+        NoUploadOrCompile_Write = 15,
+        TimestampRelevant = 16,
+        TypeConsistency = 17,
+        UploadRelevantOpen = 18,
+        UploadRelevantWrite = 19,
     }
 
     /// <summary>
@@ -1217,7 +1462,110 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         All = Modified | LoadRelevant | CodeModified | InterfaceModified |
               ParameterModified | StructureModified | OMSpTypeModified |
               OffsetRelevantModified | OffsetsValid,
-        all = All
+        all = All,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        AnyValueModified,
+        BBCode,
+        BBCompile,
+        BBIfc,
+        BBInterface,
+        BBOffsets,
+        BBRev,
+        BLOCK_DATA_TIME_STAMP,
+        BlockInterface,
+        BlockLogic,
+        BlockRidConsistent,
+        Body,
+        BodyStructure,
+        CODE_ONLY_PROVIDING_OFFSETS,
+        CallPatchTime,
+        Change,
+        ClassicPlcCompatible,
+        Comments,
+        Compile,
+        CompileChecksum,
+        Compiled,
+        ConstMemberVersion,
+        CreationTimestamp,
+        DataSource,
+        DebugInfoVersion,
+        DeclStructureVersion,
+        Declaration,
+        DefaultValueVersion,
+        EditMask,
+        EliminatedStructArrayCCheck,
+        Error,
+        ExternalModified,
+        ExternalStructureVersion,
+        ExternalTypes,
+        FamilyVersion,
+        Generated,
+        GlReSVTables,
+        Header,
+        HierarchyAndAttributes,
+        INTERFACE,
+        Implementation,
+        Interface,
+        InterfaceAndHeader,
+        InterfaceHash,
+        InterfaceHierarchyBuilt,
+        InterfaceTimestamp,
+        InterfaceUpdateDate,
+        InterfaceVersion,
+        Interface_OffsetTimeStamps,
+        InvalidateBaPoMemoryLayout,
+        Layout,
+        LoadRelevantModified,
+        LoadableBinaryCreationDate,
+        LoadableModified,
+        LocalModificationFlags,
+        LogicData,
+        Make,
+        MakeBody,
+        MakeBodyS7Plus,
+        MakeStructure,
+        MakeStructureS7Plus,
+        MasterBlockModified,
+        MemberModified,
+        MemberVersion,
+        Meta,
+        OPTIMIZED_NUMBER_ASSIGNED_VALUE,
+        OfflineGenerated,
+        OffsetModified,
+        Offsets,
+        OffsetsModified,
+        OffsetsUpdated,
+        OmspTypeModified,
+        Output,
+        PLC_PROGRAM_GLOBAL,
+        PlcModified,
+        PropertiesLastModified,
+        PublicAttributes,
+        REBUILD_OFFSETS,
+        RECORDSET_LAYOUT,
+        RuntimeIdModified,
+        Signature,
+        StructModified,
+        StructureAndOffsets,
+        StructureVersion,
+        TS_CODE,
+        TS_GENERATED,
+        TimestampInterface,
+        TimestampMemberInterfaceData,
+        TimestampOffline,
+        TimestampOfflineOnline,
+        TimestampVersionInterface,
+        TitleModified,
+        UI,
+        Undefined,
+        Unknown,
+        UnlinkedChanged,
+        Unsafe,
+        Update,
+        Usage,
+        ValueVersion,
+        Values,
+        idxTypeConsistency,
     }
 
     /// <summary>

@@ -16,5 +16,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         InternalFormatWithStatementNode = 4,
         OpennessFormatWithDefaults = 8,
         OpennessFormatWithReadOnly = 16,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        ContentOnly = 17,
+        Expand = 18,
+        ExportCommentsOfNetworkElements = 19,
+        ExportIntermediateFile = 20,
+        ExportToBaseline = 21,
+        ExportToDiff = 22,
+        NodeOnly = 23,
     }
 }

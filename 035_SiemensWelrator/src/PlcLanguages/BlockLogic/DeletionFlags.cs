@@ -11,6 +11,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     public enum DeletionFlags : byte
     {
         None = 0,
-        IsEmptyFolder = 1
+        IsEmptyFolder = 1,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        OnlyIfEmpty = 2,
     }
 }

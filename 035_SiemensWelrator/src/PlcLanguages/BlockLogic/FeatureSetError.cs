@@ -15,5 +15,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Library = 1,
         Convert = 2,
         WrongEdition = 4,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        InvalidVersion = 5,
+        OfflineUnsupportedTIA = 6,
+        Ok = 7,
+        UnsupportedFLGFeatures = 8,
+        WarningFlag = 9,
     }
 }

@@ -54,5 +54,22 @@ namespace Siemens.Welrator.PlcLanguages.Compiler
 		/// Value per Time Counter.
 		/// </summary>
 		TimeCountValue = 0x0080,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		AfterStatement = 129,
+		BeforeStatement = 130,
+		Constant = 131,
+		CopyIn = 132,
+		CopyOut = 133,
+		DebugType = 134,
+		DoReadBeforeWrite = 135,
+		DoWriteAfterRead = 136,
+		KnowledgeBase = 137,
+		OperationRead = 138,
+		OperationWrite = 139,
+		Read = 140,
+		RightSide = 141,
+		WatchValue = 142,
+		Write = 143,
+		none = 144,
 	}
 }

@@ -845,7 +845,29 @@ namespace Siemens.Welrator.PlcLanguages.Compiler
 		/// <summary>
 		/// call a build in function to modify data of variable
 		/// </summary>
-		MoveToResolvedSymbol
+		MoveToResolvedSymbol,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		AddT = 279,
+		Combine = 280,
+		Diff = 281,
+		EQTypeofDB = 282,
+		FillBlockI = 283,
+		FillBlockU = 284,
+		Gather = 285,
+		GatherBlk = 286,
+		INVALID = 287,
+		LowerBound = 288,
+		MoveBlockI = 289,
+		MoveBlockU = 290,
+		NETypeofDB = 291,
+		Norm = 292,
+		Rl = 293,
+		Rr = 294,
+		Scale = 295,
+		Scatter = 296,
+		ScatterBlk = 297,
+		SubT = 298,
+		UpperBound = 299,
 
 
 	}

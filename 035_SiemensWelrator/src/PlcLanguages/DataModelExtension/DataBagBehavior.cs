@@ -34,5 +34,9 @@ namespace Siemens.Welrator.PlcLanguages.DataModelExtension
 		/// The data bag is unsupported if the client is missing.
 		/// </summary>
 		UnsupportedIfClientMissing = 0x8000000000000000,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		MLC = 9223372036854775809,
+		NonSemanticObjectData = 9223372036854775810,
+		Reduced = 9223372036854775811,
 	}
 }

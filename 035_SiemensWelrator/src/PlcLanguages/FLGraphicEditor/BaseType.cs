@@ -57,7 +57,11 @@ namespace Siemens.Welrator.PlcLanguages.FLGraphicEditor
 		Calculate,
 		
 		/// <summary>Function</summary>
-		Function
+		Function,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		Call = 17,
+		EnoCoil = 18,
+		GenericNetworkLabelControl = 19,
    		
    	};
 }

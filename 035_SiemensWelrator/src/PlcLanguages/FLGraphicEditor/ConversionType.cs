@@ -21,6 +21,9 @@ namespace Siemens.Welrator.PlcLanguages.FLGraphicEditor
 		/// <summary>
 		/// Conversion is performed and causes error ENO = 0 (e.g. SW002) when occured.
 		/// </summary>
-		ImplicitErrorPossible
+		ImplicitErrorPossible,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		LossyImplicit = 3,
+		Unknown = 4,
 	}
 }

@@ -437,7 +437,18 @@ namespace Siemens.Welrator.PlcLanguages.FLGraphicEditor
         Valid = 0x01,
         NewSymbol = 0x02,
         Link = 0x04,
-        Warning = 0x08
+        Warning = 0x08,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Error = 9,
+        IdentErrorFlag = 10,
+        Ignore = 11,
+        Normal = 12,
+        NotAssigned = 13,
+        Ok = 14,
+        Uninitialized = 15,
+        Unknown = 16,
+        UnknownNameError = 17,
+        Write = 18,
     }
 
     /// <summary>
@@ -461,7 +472,21 @@ namespace Siemens.Welrator.PlcLanguages.FLGraphicEditor
         /// AllGatePins is 0x7F, the OR of all seven single bits, so it must be extended whenever a
         /// new specifier bit is added.
         /// </summary>
-        AllGatePins = Instance | In | Out | InOut | LineIn | LineOut | Operator
+        AllGatePins = Instance | In | Out | InOut | LineIn | LineOut | Operator,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        BOOL_OUT = 128,
+        DefinableFlag = 129,
+        Enable = 130,
+        EnableOut = 131,
+        In_out = 132,
+        Input = 133,
+        Output = 134,
+        RawNameUnknown = 135,
+        Read = 136,
+        Type = 137,
+        Value = 138,
+        Write = 139,
+        ei = 140,
     }
 
     [PublicUse]
@@ -469,6 +494,11 @@ namespace Siemens.Welrator.PlcLanguages.FLGraphicEditor
     {
         Undefined = 0,
         Normal,
-        Hard
+        Hard,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Iec = 3,
+        None = 4,
+        Strong = 5,
+        Weak = 6,
     }
 }

@@ -55,7 +55,35 @@ namespace Siemens.Welrator.PlcLanguages.Fingerprints
         /// <summary>
         /// The fingerprint computation is not supported.
         /// </summary>
-        FingerprintNotSupported
+        FingerprintNotSupported,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        ArtifactNotSupported = 5,
+        CONTENT_PROVIDED = 6,
+        DataProviderExecuted = 7,
+        DataProviderInvalid = 8,
+        DataProviderValid = 9,
+        DataUnchanged = 10,
+        Error = 11,
+        ForwardFailureToInvoker = 12,
+        InvalidData = 13,
+        LegacyFeature = 14,
+        NOT_AVAILABLE = 15,
+        NOT_SUPPORTED = 16,
+        NoDataNeeded = 17,
+        NoDataProviderAvailable = 18,
+        NoErrors = 19,
+        NoMembers = 20,
+        NotAvailable = 21,
+        NotSupported = 22,
+        OK = 23,
+        Ok = 24,
+        OtherError = 25,
+        RetryLater = 26,
+        RetryNextTime = 27,
+        ReturnToUserContext = 28,
+        Success = 29,
+        Valid = 30,
+        ValidData = 31,
     }
 
     /// <summary>

@@ -23,6 +23,9 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         /// test.
         /// </summary>
         DoCompile = 0x03,   // Fully compile
-        LogMessage = 0x04   // Only report found run-time errors
+        LogMessage = 0x04,   // Only report found run-time errors
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Keep = 5,
+        None = 6,
     }
 }

@@ -48,6 +48,16 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         /// <summary>
         /// Retentive memory is not in range.
         /// </summary>
-        RetentiveMemory = 0x20
+        RetentiveMemory = 0x20,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        CodeMemory = 33,
+        CodeSizeRange = 34,
+        DataMemory = 35,
+        DataSegSizeRange = 36,
+        InRange = 37,
+        LoadMemRange = 38,
+        None = 39,
+        RentMemRange = 40,
+        WorkMemRange = 41,
     }
 }

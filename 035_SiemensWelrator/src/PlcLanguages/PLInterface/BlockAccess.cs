@@ -13,5 +13,8 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         /// </summary>
         Standard = 0,   // Standard
         Optimized = 1,  // optimized access
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        StandardAccess = 2,
+        SymbolicAccess = 3,
     }
 }

@@ -16,5 +16,19 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         OptimizedExecution = 1,
         FastCodeExecution = 2,
         GraphPrivate = 3,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Debug = 4,
+        DebugOnly = 5,
+        FastCode = 6,
+        FastUpdate = 7,
+        FastUpdateTCS = 8,
+        Implicit = 9,
+        NoDebugWithInterpreter = 10,
+        None = 11,
+        Off = 12,
+        On = 13,
+        OnEx = 14,
+        WithDebug = 15,
+        WithDebugLimitedWithInterpreter = 16,
     }
 }

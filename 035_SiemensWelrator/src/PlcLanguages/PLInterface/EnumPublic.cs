@@ -23,7 +23,20 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		/// InOut has its own value and cannot be built by combining others: Input | Output = 2 | 3
 		/// = 3, which is just Output.
 		/// </summary>
-		InOut = 4
+		InOut = 4,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		DataflowOutput = 5,
+		IN = 6,
+		INOUT = 7,
+		IN_OUT = 8,
+		InstanceInput = 9,
+		NONE = 10,
+		OUT = 11,
+		Undefined = 12,
+		Unknown = 13,
+		UselessInput = 14,
+		UselessOutput = 15,
+		UselessReference = 16,
 	}
 
 	/// <summary>
@@ -56,7 +69,9 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		/// <summary>
 		/// Label is not existing.
 		/// </summary>
-		LabelNotFound = 3
+		LabelNotFound = 3,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		FlError = 4,
 	}
 
 	/// <summary>
@@ -84,7 +99,26 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		OperandPos = 7,
 		IndirectEndPos = 8,
 		IDBPos = 9,
-		SemicolonPos = 10
+		SemicolonPos = 10,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		BegIndirect = 11,
+		Colon = 12,
+		Comma = 13,
+		EndIndirect = 14,
+		IDB = 15,
+		IndirectIdent = 16,
+		Label = 17,
+		LabelColon = 18,
+		LeftAccessBrace = 19,
+		Operand = 20,
+		Operation = 21,
+		PosMethod = 22,
+		Range = 23,
+		RangeBrace = 24,
+		RightAccessBrace = 25,
+		Statement = 26,
+		StatementOperation = 27,
+		Termination = 28,
 	}
 
 	/// <summary>
@@ -119,7 +153,19 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		/// <summary>
 		/// Flag parameter.
 		/// </summary>
-		Flag = 4
+		Flag = 4,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		ICONST,
+		Identifier,
+		OPERAND,
+		Operand,
+		Output,
+		ParamCount,
+		Parameter,
+		Pointer,
+		TEMPLATE,
+		Variable,
+		stBlock,
 	}
 
 	/// <summary>
@@ -201,7 +247,30 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		/// <summary>
 		/// Search BlockInterfaceItems in static section which are read only
 		/// </summary>
-		ReadOnlyBlockInterfaceItemsInStaticSection = 4096
+		ReadOnlyBlockInterfaceItemsInStaticSection = 4096,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		BlockEditorIntellisense,
+		Called,
+		CodeBlock,
+		Constant,
+		Constants,
+		CustomSolutions,
+		DataBlock,
+		DefinedBlocks,
+		Instruction,
+		Keyword,
+		Label,
+		Local,
+		MethodBlock,
+		NamesDB,
+		None,
+		OrganizationBlock,
+		PlcTagByName,
+		SigDef,
+		SlrcCallableFB,
+		SlrcConfigureFurnish,
+		Symbols,
+		Tag,
 	}
 
 	/// <summary>
@@ -265,7 +334,21 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		/// <summary>
 		/// Call instruction code.
 		/// </summary>
-		Call = 2
+		Call = 2,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		CallExtern = 3,
+		Code = 4,
+		Ecl = 5,
+		Empty = 6,
+		FUNCTION = 7,
+		FUNCTION_BLOCK = 8,
+		GeneratedInterFace = 9,
+		IEC = 10,
+		InstructionSequence = 11,
+		Library = 12,
+		NONE = 13,
+		None = 14,
+		Nothing = 15,
 	}
 
 	/// <summary>
@@ -322,7 +405,41 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		/// <summary>
 		/// IEC Check reason.
 		/// </summary>
-		IECCheckChange = 10
+		IECCheckChange = 10,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		ArrayIndexOutOfRange = 11,
+		BlockPartialRename = 12,
+		BlockStructureNotUpdated = 13,
+		CallUpdate = 14,
+		CheckModules = 15,
+		Compile = 16,
+		CompileUnitSyntaxChecked = 17,
+		CopyPaste = 18,
+		Edit = 19,
+		ElementWrongDatatype = 20,
+		IdentMerged = 21,
+		IdentModified = 22,
+		IdentsMerged = 23,
+		ImportFromIEC = 24,
+		LabelHasChanged = 25,
+		LocalSymbolOutOfDate = 26,
+		Modified = 27,
+		NewCreatedByImportFile = 28,
+		None = 29,
+		Open = 30,
+		OperandUpdate = 31,
+		OtherEdit = 32,
+		Paste = 33,
+		PropertyChanged = 34,
+		ReplacedByTargetLocal = 35,
+		Save = 36,
+		StringWrongElementLength = 37,
+		SymbolOrTypeMerge = 38,
+		TypeCheckOptionChanged = 39,
+		TypesChanged = 40,
+		UserCheck = 41,
+		ValueChangeWithoutNotification = 42,
+		XRef_ReferencingIdentChanged = 43,
 	}
 
 	/// <summary>
@@ -372,7 +489,58 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		/// <summary>
 		/// Incomplete code segment
 		/// </summary>
-		InComplete = (1 << 7)
+		InComplete = (1 << 7),
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		ABSOLUTE_VAR = 129,
+		AwlForC = 130,
+		CONST = 131,
+		CONSTANT = 132,
+		Dereference = 133,
+		EDITABLE = 134,
+		ErrBlockNotAvail = 135,
+		ErrValueNotAvail = 136,
+		Erroneous = 137,
+		Error = 138,
+		INVALID = 139,
+		Inactive = 140,
+		Incorrect = 141,
+		IncorrectCall = 142,
+		Invalid = 143,
+		IsNotValid = 144,
+		IsNotValidInFB = 145,
+		IsNotValidLabel = 146,
+		IsNotValidOperand = 147,
+		IsValid = 148,
+		LV = 149,
+		MISSING = 150,
+		MissingMandatory = 151,
+		NO_ERROR = 152,
+		NoWorkflow = 153,
+		NotSuccess = 154,
+		NotUsed = 155,
+		NotValid = 156,
+		OK = 157,
+		OP_ARRAY = 158,
+		OP_ID = 159,
+		OP_SIZE_CONST = 160,
+		OP_STRUCT = 161,
+		OP_SYMBOL = 162,
+		Operand = 163,
+		PropertyMultInstanceNotFoundError = 164,
+		ReservedWord = 165,
+		STAT_KOP_FBD = 166,
+		STAT_OK = 167,
+		SYNTAX_ERROR = 168,
+		StorageInvalid = 169,
+		Success = 170,
+		TOP_BAD = 171,
+		TOP_DETAIL_BAD = 172,
+		UNKNOWN = 173,
+		Undefined = 174,
+		VALID = 175,
+		VAR_OR_CONST = 176,
+		WARNING = 177,
+		WV = 178,
 	}
 
 	/// <summary>
@@ -527,7 +695,16 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		/// <summary>
 		/// Array member.
 		/// </summary>
-		ArrayMember = 3
+		ArrayMember = 3,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		ArrayValue = 4,
+		BracketedSubchain = 5,
+		NewChainMember = 6,
+		NoSubChain = 7,
+		RepeatedSequence = 8,
+		RepeatedSubChain = 9,
+		StartValue = 10,
+		StructValue = 11,
 	}
 
 	/// <summary>
@@ -560,6 +737,11 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		/// <summary>
 		/// System KH protection.
 		/// </summary>
-		System = 4
+		System = 4,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		KH_V70 = 5,
+		KH_V75 = 6,
+		ReadWriteProtected = 7,
+		WriteProtected = 8,
 	}
 }

@@ -11,6 +11,9 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         /// <summary>
         /// None is 0 and is the default.
         /// </summary>
-        None, Level1
+        None, Level1,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Disabled = 2,
+        Enabled = 3,
     }
 }

@@ -60,7 +60,26 @@ using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
         True,
         False,
         NotDeterminable,
-        Unhandled
+        Unhandled,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        AuthorizationToCallNOK = 4,
+        Done = 5,
+        Error = 6,
+        FAIL = 7,
+        IsInDomain = 8,
+        None = 9,
+        NotApplicable = 10,
+        OK = 11,
+        Ok = 12,
+        PropertyExists = 13,
+        Safety = 14,
+        SafetyAndStandardCallGeneratingWarning = 15,
+        Success = 16,
+        Successful = 17,
+        Unreliable = 18,
+        Valid = 19,
+        WARNING = 20,
+        Yes = 21,
     }
 
     /// <summary>

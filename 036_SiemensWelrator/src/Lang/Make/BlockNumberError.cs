@@ -18,5 +18,11 @@ public enum BlockNumberError
     /// <summary>
     /// If this enum is used as out parameter then this indicates a problem which might make a compile fail.
     /// </summary>
-    Warning = 2
+    Warning = 2,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    Conflict = 3,
+    ExportNeeded = 4,
+    NoAutoRenumbering = 5,
+    NumberConflict = 6,
+    NumberConflictWarning = 7,
 }

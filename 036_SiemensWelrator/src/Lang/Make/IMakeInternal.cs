@@ -51,6 +51,24 @@ namespace Siemens.Welrator.Lang.Make
 		CompletePLC,
 		AllSoftwareUnits,
 		ProgramBlocksFolder,
-		SomeUnits
+		SomeUnits,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		AllProjectObjects = 5,
+		Complete = 6,
+		DynamicSection = 7,
+		IncrementalWithExistingPlcUnits = 8,
+		IncrementalWithoutPlcUnits = 9,
+		Invalid = 10,
+		LibraryProject = 11,
+		LibraryStandard = 12,
+		PLC = 13,
+		Plc = 14,
+		PlcDataTypes = 15,
+		ProgramBlocks = 16,
+		ScopeOfDependentProjectObjects = 17,
+		TestEnvironmentResource = 18,
+		Unit = 19,
+		Units = 20,
+		Unknown = 21,
 	}
 }

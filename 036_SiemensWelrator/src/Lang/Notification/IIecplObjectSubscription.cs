@@ -131,6 +131,11 @@ namespace Siemens.Welrator.Lang.Notification
         /// <summary>
         /// Data Offset marked as valid
         /// </summary>
-        MakeDataOffsetsValid
+        MakeDataOffsetsValid,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        ExpandoInformationData = 18,
+        HasFailSafeIntent = 19,
+        Header = 20,
+        ProtectionLevel = 21,
     }
 }

@@ -17,6 +17,13 @@ namespace Siemens.Welrator.Lang.Online
         ConfirmationWasNotGiven = 4,
         WrongOnlineState = 5,
         OnlineTokenForSoftwareDownloadCantBeAquired = 6,
-        RemoteDataWritingError = 7
+        RemoteDataWritingError = 7,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        ControllerNotOnline = 8,
+        FromUser = 9,
+        MissingSourceBlock = 10,
+        NoOnlineBinary = 11,
+        NoStartValues = 12,
+        Ok = 13,
     }
 }

@@ -30,6 +30,10 @@ namespace Siemens.Welrator.Lang.UserInputHandling
         /// <summary>
         /// Rule set for name parameterized by literal constants (e.g. in BRIVOBEX exchange file representing literalConstant#name pair) - checks and repairs forbidden characters in Name.
         /// </summary>
-        SingleLineAllowSpecifiedText
+        SingleLineAllowSpecifiedText,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Default = 6,
+        PLCOpenXML = 7,
+        SingleLine = 8,
     }
 }

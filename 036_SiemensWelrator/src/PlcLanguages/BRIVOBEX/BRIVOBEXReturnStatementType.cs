@@ -18,5 +18,7 @@ namespace Siemens.Welrator.PlcLanguages.BRIVOBEX
      /// Return is ExecuteOn.Execute
      /// </summary>
      Unconditional = 2,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    Return = 3,
   }
 }

@@ -44,6 +44,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
         /// </summary>
         SearchTriggeredByReplace,
         FindNext,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        NextAction = 3,
+        None = 4,
+        Replace = 5,
     }
 
     /// <summary>

@@ -23,6 +23,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
         /// position, field He, ...
         /// the changes made by RestoreLastSelection will stored in the object database not in (*.lay)!
         /// </summary>
-        RestoreLastSelection = 2
+        RestoreLastSelection = 2,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        ChangeEditor = 3,
+        Close = 4,
+        FocusChange = 5,
+        FullTextChange = 6,
+        SessionSave = 7,
+        Shutdown = 8,
+        ViewSwitch = 9,
     }
 }

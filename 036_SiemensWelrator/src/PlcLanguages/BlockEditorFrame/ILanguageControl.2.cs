@@ -390,7 +390,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
     {
         SymbolicWithAbsolute,
         Symbolic,
-        Absolute
+        Absolute,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        FullQualified = 3,
+        Symbol = 4,
     }
 
 
@@ -419,7 +422,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
         /// <summary>
         /// Defines a TextBox selection point.
         /// </summary>
-        TextBox
+        TextBox,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Item = 4,
+        NullDummy = 5,
     };
 
 
@@ -446,6 +452,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
         /// section.
         /// </summary>
         ShowHierarchy,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Hierarchical = 3,
+        NoComment = 4,
+        None = 5,
+        NotHierarchical = 6,
+        WithBlockAttribute = 7,
+        enTcmNo = 8,
+        never = 9,
     }
 
 
@@ -464,7 +478,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
         /// <summary>
         /// Display the tag comment directly at the tag variable location.
         /// </summary>
-        DisplayAtAddress
+        DisplayAtAddress,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Position = 2,
     }
 
 
@@ -743,7 +759,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
         MaxToNormalPosition,
         ForceMinToOpen,
         ForceMaxToOpen,
-        ForceMinAndMaxToOpen
+        ForceMinAndMaxToOpen,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Bottom = 5,
+        Maximize = 6,
+        Minimize = 7,
+        ToBothEnds = 8,
+        ToBottom = 9,
+        ToInputSplitter = 10,
+        ToTop = 11,
+        ToTreeSplitter = 12,
     }
 
 
@@ -799,7 +824,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
         Undef = 0,
         Multi = 1,
         Single = 2,
-        Parameter = 3
+        Parameter = 3,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        MultiInstance = 4,
+        Multiple = 5,
+        ParameterInstance = 6,
+        SingleInstance = 7,
     }
 
 
@@ -854,7 +884,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
         Position,
         Rectangle,
         PageUp,
-        PageDown
+        PageDown,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Document = 4,
+        Regions = 5,
+        Selected = 6,
     }
 
     /// <summary>
@@ -872,6 +906,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
 
         HCenter = 0x10,
         VCenter = 0x20,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Center = 33,
+        TopLeft = 34,
     }
 
 

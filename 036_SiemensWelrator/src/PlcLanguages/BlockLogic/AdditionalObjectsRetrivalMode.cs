@@ -6,6 +6,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     public enum AdditionalObjectsRetrivalMode
     {
         CreateOrRelease,
-        PLCUpdate
+        PLCUpdate,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        DuringReleaseForLibraryType = 2,
+        ForRelease = 3,
+        IdentAdditionalDependency = 4,
+        Normal = 5,
+        OnlyExisting = 6,
+        Update = 7,
     }
 }

@@ -8,6 +8,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 	{ 
 		Create,
 		Check,
-		Release
+		Release,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		Build = 3,
+		BuildWithForceRebuild = 4,
+		CanRelease = 5,
+		CheckConsistency = 6,
+		Consistency = 7,
+		Prepare = 8,
+		PrepareFailure = 9,
 	}
 }

@@ -24,6 +24,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// Object instance type which represents the combination
         /// <see cref="Alive"/> | <see cref="TRef"/>.
         /// </summary>
-        AliveOrTRef = Alive | TRef
+        AliveOrTRef = Alive | TRef,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        InstanceOrInterface = 4,
+        Main = 5,
+        MainInstance = 6,
     }
 }

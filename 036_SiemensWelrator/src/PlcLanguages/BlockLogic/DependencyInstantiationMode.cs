@@ -11,5 +11,18 @@ public enum DependencyInstantiationMode
     Discard,
     Upload,
     Import,
-    Compile
+    Compile,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    AlwaysLinking = 6,
+    AlwaysReload = 7,
+    CheckFromIIT = 8,
+    Extend = 9,
+    InstanceTypeVersion = 10,
+    InstantiateAllVersionsWhichAreNotInstantiated = 11,
+    Replace = 12,
+    SourceToLatest = 13,
+    SourceToProtected = 14,
+    SystemDefault = 15,
+    Undefined = 16,
+    WithoutApproval = 17,
 }

@@ -7,6 +7,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     {
         Define,
         Change,
-        Remove
+        Remove,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        AddDynamicPasswordBinding = 3,
+        ChangeDynamicPasswordBinding = 4,
     }
 }

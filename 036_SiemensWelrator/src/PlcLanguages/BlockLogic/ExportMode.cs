@@ -7,6 +7,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     {
         Export,
         ExportInLibrary,
-        Download
+        Download,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        COMMON = 3,
+        EditableStorage = 4,
+        Library = 5,
+        SaveToIFR = 6,
+        Stand_Alone = 7,
+        UserLibraryElementRootObject = 8,
     }
 }

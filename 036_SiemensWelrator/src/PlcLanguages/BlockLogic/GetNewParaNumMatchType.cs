@@ -26,6 +26,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// Match in full id path of the old id
         /// </summary>
-        IdPath = 0x4
+        IdPath = 0x4,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Destroyed = 5,
+        Reordered = 6,
     }
 }

@@ -34,6 +34,31 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// Block is a part of library that was archived in TIA V13
         /// </summary>
-        LibraryOffsetsV13 = 0x20
+        LibraryOffsetsV13 = 0x20,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        AllowForceImport = 33,
+        ConvertFlag = 34,
+        Default = 35,
+        ExecuteCheck = 36,
+        FirstImport = 37,
+        FromMlfb = 38,
+        FromTLib = 39,
+        FromYAMLFile = 40,
+        ImportUnitTypes = 41,
+        IsBlockValidationNeeded = 42,
+        IsLibraryElement = 43,
+        IsPartialSource = 44,
+        KeepName = 45,
+        LibraryCreation = 46,
+        ModifiableProperties = 47,
+        New = 48,
+        PlainXml = 49,
+        PlcUserLibrary = 50,
+        PrimaryLoadableBinary = 51,
+        S7pImport = 52,
+        Scratch = 53,
+        SkipTypeCreateHooks = 54,
+        ToolData = 55,
+        UpdateMemoryLayout = 56,
     }
 }

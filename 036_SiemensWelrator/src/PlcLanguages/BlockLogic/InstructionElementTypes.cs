@@ -12,6 +12,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Version,
         Implementation,
         VersionContainer,
-        Unknown
+        Unknown,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        BlockAlias = 8,
+        InstructionBlock = 9,
+        InstructionCategory = 10,
+        InstructionElement = 11,
+        InstructionVersion = 12,
+        PseudoInstruction = 13,
+        TechnologicalObject = 14,
     }
 }

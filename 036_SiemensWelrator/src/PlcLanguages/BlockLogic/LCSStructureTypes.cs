@@ -9,6 +9,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// Folder is zero, so it is the default for an unset field.
         /// </summary>
         Folder = 0,
-        Category = 1
+        Category = 1,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Element = 2,
+        LibraryFolder = 3,
+        Structured = 4,
     }
 }

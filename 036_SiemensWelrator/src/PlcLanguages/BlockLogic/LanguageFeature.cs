@@ -227,6 +227,20 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// Support for code offsets of arrays (structured variables)
         /// </summary>
-        CodeOffsetArray = 0x31
+        CodeOffsetArray = 0x31,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        ArrayLengthCodingInOptimizationInfo = 50,
+        ArrayTypeCodingInOptimizationInfo = 51,
+        DBAccessibleFromWebServer = 52,
+        InstanceDbAccessibilityFromWebserver = 53,
+        InstanceDbOpcUaAvailable = 54,
+        LDTStringConstants = 55,
+        LibraryOrInstructionsArrayLength = 56,
+        OPCUA_ACCESSIBLE_DB = 57,
+        OpcUaAccess = 58,
+        Opcua = 59,
+        OpcuaViaDB = 60,
+        WebAccessForDBs = 61,
+        WebserverForDB = 62,
     }
 }

@@ -23,6 +23,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// Link has been changed
         /// </summary>
-        Changed = 4
+        Changed = 4,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        All = 5,
+        Attaching = 6,
+        Detaching = 7,
+        Other = 8,
+        Undefined = 9,
     }
 }

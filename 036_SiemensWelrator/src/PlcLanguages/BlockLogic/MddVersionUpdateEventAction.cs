@@ -28,6 +28,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// Internal plc exchange fired by SPL.
         /// </summary>
-        PlcExchangeInternal = 6
+        PlcExchangeInternal = 6,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        UpdateDependingProjectVersion_ChangeDetected = 7,
     }
 }

@@ -15,6 +15,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         RebuildAfterPlcMigration = 4,
 
-        RebuildAfterObfuscation = 5
+        RebuildAfterObfuscation = 5,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        BUILD = 6,
+        DOWNLOAD = 7,
+        FirstCompile = 8,
+        Forced = 9,
+        GenerateInstanceDbAndRebuild = 10,
+        Level4 = 11,
+        Offline = 12,
+        RebuildIfNotForceDeepCheck = 13,
+        S7_1200_RuntimeFramework = 14,
     }
 }

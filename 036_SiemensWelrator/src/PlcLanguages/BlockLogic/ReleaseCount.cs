@@ -20,6 +20,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// Current SPL-Version
         /// </summary>
-        Current = V21PreRelease
+        Current = V21PreRelease,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        V17 = 52,
+        V18 = 53,
     }
 }

@@ -14,6 +14,23 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Milliseconds = 3,
         Seconds = 4,
         Minutes = 5,
-        Hours = 6
+        Hours = 6,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Hour = 7,
+        MICROS_TIME_UNIT = 8,
+        MS_TIME_UNIT = 9,
+        MicroSecond = 10,
+        Microsecond = 11,
+        MilliSecond = 12,
+        Millisecond = 13,
+        Minute = 14,
+        Nanosecond = 15,
+        Second = 16,
+        US = 17,
+        Undefined = 18,
+        microSeconds = 19,
+        nanoSeconds = 20,
+        seconds = 21,
+        undefined = 22,
     }
 }

@@ -39,7 +39,10 @@ namespace Siemens.Welrator.PlcLanguages.Consistency
     public enum MessageContext
     {
         Check = 0,
-        Repair = 1
+        Repair = 1,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        check = 2,
+        repair = 3,
     }
 
     /// <summary>
@@ -368,6 +371,19 @@ namespace Siemens.Welrator.PlcLanguages.Consistency
         /// master copy for standard blocks
         /// </summary>
         MasterCopy,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        DataBlock = 7,
+        InLibrayElement = 8,
+        LanguageLibraryBlock = 9,
+        LibrarySwappingCopy = 10,
+        MasterData = 11,
+        None = 12,
+        ProjectElement = 13,
+        ProjectLibraryElement = 14,
+        ProjectSwappingCopy = 15,
+        RuntimeCreatedObject = 16,
+        TechnologicalObject = 17,
+        TypeLibrary = 18,
     }
 
     /// <summary>

@@ -17,7 +17,14 @@ namespace Siemens.Welrator.PlcLanguages.CrossReference
     public enum XRefUpdateContext
     {
         Edit, 
-        Notification
+        Notification,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Default = 2,
+        FullCompilation = 3,
+        LengthValidation = 4,
+        NotSpecified = 5,
+        Online = 6,
+        XRef = 7,
     }
 
     /// <summary>

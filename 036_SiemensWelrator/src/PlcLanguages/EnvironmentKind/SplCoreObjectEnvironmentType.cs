@@ -48,5 +48,8 @@ namespace Siemens.Welrator.PlcLanguages.EnvironmentKind
         MasterCopy = 0x00020000,
 
         SystemLibraryType = 0x00040000,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        All = 262145,
+        HardwareSoftwareUmac = 262146,
     }
 }

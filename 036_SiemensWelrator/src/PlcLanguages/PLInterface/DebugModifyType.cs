@@ -7,6 +7,9 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         /// </summary>
         None,
         Binary,
-        Value
+        Value,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        ModifyToValue = 3,
+        ModifyToZeroOrOne = 4,
     }
 }

@@ -49,7 +49,42 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         DICT_IDENTES,
         /// <summary>Compiler settings</summary>
         /// <remarks>Language independant dictionary</remarks>
-        DICT_COMPSETTINGS
+        DICT_COMPSETTINGS,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        DCOM_XML = 18,
+        DICT_BodyDescription = 19,
+        DICT_DescriptionIdentES = 20,
+        DICT_InterfaceDescription = 21,
+        DICT_LineComment = 22,
+        DTB_COMPILERSETTINGS = 23,
+        DTB_IDENTEXT = 24,
+        DTB_UUCFLDATA = 25,
+        DT_COMPILE_UNIT = 26,
+        DT_COMPILE_UNIT4 = 27,
+        DT_COMPILE_UNIT_COMMENTS = 28,
+        DT_INTERFACE = 29,
+        DT_INTERFACE_IDENTS = 30,
+        DT_NETWORK_COMMENT = 31,
+        DT_NETWORK_TITLE = 32,
+        DT_TAGS_AND_AREAS_INTERFACE = 33,
+        DT_TAGS_LINE_COMMENTS = 34,
+        IECFBS = 35,
+        IdentES = 36,
+        Interface = 37,
+        InterfaceDescription = 38,
+        LinComments = 39,
+        OMS_DICT_SERVERING = 40,
+        UDM_BODYDESCRIPTION = 41,
+        UDM_COMPOPT = 42,
+        UDM_DBINFO = 43,
+        UDM_IDENTES = 44,
+        UDM_INTREFDATA = 45,
+        UDM_LINECOMMENT = 46,
+        UDM_NETWORKCOMMENT = 47,
+        UDM_NETWORKTITLE = 48,
+        UDM_XREFINFO = 49,
+        XDBDICT_XrefInfo = 50,
+        eDebugData = 51,
     }
 
     /// <summary>

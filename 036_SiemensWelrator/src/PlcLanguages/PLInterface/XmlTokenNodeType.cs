@@ -69,6 +69,36 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         /// <summary>
         /// Code block data: template arguments
         /// </summary>
-        TemplateParameter
+        TemplateParameter,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        BC = 13,
+        BasicAwlToken = 14,
+        CALLINFO = 15,
+        CallParameter = 16,
+        Comment = 17,
+        Dereference = 18,
+        ELEMENT = 19,
+        IDENT_INFORMATION = 20,
+        Instance = 21,
+        InstanceTokenNode = 22,
+        Invalid = 23,
+        LABEL = 24,
+        LC = 25,
+        LargePeTokenNode = 26,
+        LocationInfo = 27,
+        NameOfConstantToken = 28,
+        OPDACCESS = 29,
+        PARAEXPR = 30,
+        STATEMENT = 31,
+        StandardIdentifier = 32,
+        StringToken = 33,
+        TEMPLET = 34,
+        TOKEN = 35,
+        TOKEN_USER = 36,
+        TokenSave = 37,
+        TypeOfBlockToken = 38,
+        USERTOKEN = 39,
+        Unknown = 40,
+        WordToken = 41,
     }
 }

@@ -21,6 +21,17 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
 		Automatic,
 		Temporary,
 		InLocalStack,
-		L_64bit
+		L_64bit,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		Classic = 8,
+		Indirect = 9,
+		L = 10,
+		MC7LOCAL = 11,
+		NotPaged = 12,
+		OPERANDLOCAL = 13,
+		PoolVarMemCstRam = 14,
+		SymbolicBytesRestOfBitAddressed = 15,
+		TypeSafe = 16,
+		Unknown = 17,
 	}
 }

@@ -34,6 +34,27 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
 		ModelConvert = 0x100,
 		
 		/// <summary>Same as <see cref="ProjectImport"/>.</summary>
-		Import = ProjectImport
+		Import = ProjectImport,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		BackEnd = 257,
+		Browsing = 258,
+		CONVERTPROJECT = 259,
+		Copy = 260,
+		CoreObjectUsedWOBinding = 261,
+		CreateRefId = 262,
+		IdeSymbolImportExport = 263,
+		ImportExport = 264,
+		LibraryRegeneration = 265,
+		Online = 266,
+		PIComp = 267,
+		PasteDuringCopy = 268,
+		PasteTypeOrIdbFromImportExport = 269,
+		Shell = 270,
+		SourceInitValFull = 271,
+		SplImportFromPlc = 272,
+		StructuralView = 273,
+		SymbolConversion = 274,
+		UpgradingObjects = 275,
+		User = 276,
 	}
 }

@@ -78,6 +78,12 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
         None = 0x00,
         CallToUserBlockFound = 0x01,
         WrongDependency = 0x02,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        CheckNamespaceOfTargetArtifactBlock = 3,
+        CheckPackageAndProvider = 4,
+        InstanceMismatch = 5,
+        PlatformDisabled = 6,
+        Undefined = 7,
     }
 
     /// <summary>

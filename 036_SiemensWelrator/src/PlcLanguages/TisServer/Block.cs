@@ -15,5 +15,10 @@ namespace Siemens.Welrator.PlcLanguages.TisServer {
         Sfc = 13,
         Fb = 14,
         Sfb = 15,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        DataBlock = 16,
+        ExtDB = 17,
+        Factory = 18,
+        InstanceDB = 19,
     }
 }

@@ -6,6 +6,8 @@ namespace Siemens.Welrator.PlcLanguages.Upgrade
     public enum DeferredUpgradeScenario
     {
         General,
-        OnlineUpgradeWhileLoad
+        OnlineUpgradeWhileLoad,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        BlockCompare = 2,
     }
 }

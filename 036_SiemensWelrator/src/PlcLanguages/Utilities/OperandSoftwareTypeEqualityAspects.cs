@@ -24,6 +24,10 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
     /// <summary>
     /// The numbers have to be identical
     /// </summary>
-    Number = 4     
+    Number = 4,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    ContainedElements = 5,
+    Name = 6,
+    TypeClass = 7,     
   }  
 }

@@ -16,6 +16,10 @@ namespace Siemens.Welrator.Lang.Tags.DOLExternal.GlobalConst
         /// <summary>
         /// All combines every failure bit, 15 in total. A new flag has to be added here as well.
         /// </summary>
-        All = NameInvalid | TypeInvalid | ValueInvalid | TypeNotSupportedOnTarget
+        All = NameInvalid | TypeInvalid | ValueInvalid | TypeNotSupportedOnTarget,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Undefined = 16,
+        UnknownTypeIsUsed = 17,
+        ValueRangeError = 18,
     }
 }

@@ -29,5 +29,9 @@ namespace Siemens.Welrator.Lang.Tags.DOLExternal.Notification
 
         TagTableName = 1 << 10,
         TagTable = 1 << 11,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Create = 2049,
+        Delete = 2050,
+        FailSafe = 2051,
     }
 }

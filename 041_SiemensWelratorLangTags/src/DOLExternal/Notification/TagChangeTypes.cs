@@ -28,5 +28,7 @@ namespace Siemens.Welrator.Lang.Tags.DOLExternal.Notification
 
         TagTableName = 1 << 10,
         TagTable = 1 << 11,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Unspecific = 2049,
     }
 }

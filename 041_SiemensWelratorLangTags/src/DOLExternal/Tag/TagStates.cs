@@ -33,6 +33,22 @@ namespace Siemens.Welrator.Lang.Tags.DOLExternal.Tag
         All = NameInvalid | TypeInvalid | AddressInvalid | AddressOverlap | 
             AddressDuplicate | TypeAddressMismatch | UnitAccessImpossible |
             UnitsUnrelated | TypeUnpublished | TypeUnpublishedInstancePublished | TypeSizeInvalid | 
-            TypeNotSupportedOnTarget | UdtOffsetsAreInvalid | AddressOutOfRange
+            TypeNotSupportedOnTarget | UdtOffsetsAreInvalid | AddressOutOfRange,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        AddressStoredInFileSystem,
+        BitInByteAddressOutOfRange,
+        BitInWordAddressInvalidForByte,
+        ByteAddressOutOfRange,
+        DataBlockNotFound,
+        DataType_NOT_LABEL_TYPE,
+        DoubleWordAddressInvalidForWord,
+        Duplicate,
+        LABELTYPE_IS_UDT,
+        LDF_EXISTS,
+        None,
+        SharedDBByteAddressOutOfRange,
+        Undefined,
+        UnknownTagType,
+        WordAddressInvalidForWord,
     }
 }

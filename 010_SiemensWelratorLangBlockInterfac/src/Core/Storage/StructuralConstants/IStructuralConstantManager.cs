@@ -93,5 +93,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage.StructuralConstants
     {
         Member = 0x01,
         Children = 0x02,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        DimensionString = 3,
+        MembersOnly = 4,
     }
 }

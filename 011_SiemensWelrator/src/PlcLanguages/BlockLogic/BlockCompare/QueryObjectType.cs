@@ -16,6 +16,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.BlockCompare
         CB,
         MTH,
         Document,
-        Undef
+        Undef,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        All = 12,
     }
 }

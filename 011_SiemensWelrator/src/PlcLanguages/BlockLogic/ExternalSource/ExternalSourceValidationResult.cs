@@ -10,6 +10,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.ExternalSource
         Empty,
         ContainInvalidCharacter,
         TooLong,
-        NameNotUnique
+        NameNotUnique,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Successful = 6,
+        Valid = 7,
     }
 }

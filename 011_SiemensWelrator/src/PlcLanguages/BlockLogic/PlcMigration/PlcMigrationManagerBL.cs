@@ -58,7 +58,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlcMigration {
         None,
         Warnings,
         Errors,
-        ErrorsAndWarnings
+        ErrorsAndWarnings,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        FatalErrors = 4,
     }
 
 }

@@ -82,6 +82,27 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface
 		/// <summary>
 		/// Kept last, so every real family has a lower value than Undef.
 		/// </summary>
-		Undef
+		Undef,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		CLASSIC_TOF = 73,
+		CLASSIC_TON = 74,
+		Call = 75,
+		Call_out = 76,
+		Comparator = 77,
+		FBJMP = 78,
+		FCConditionalCallBox = 79,
+		Gate = 80,
+		Invalid = 81,
+		KOPFUP_ASSIGNMENT = 82,
+		LabeledJump = 83,
+		MCOJump = 84,
+		Misc = 85,
+		None = 86,
+		OneBitArithmetic = 87,
+		ProductFamily = 88,
+		PubJMP = 89,
+		TwoBitArithmetic = 90,
+		Undefined = 91,
+		VFCallBox = 92,
 	};
 } // namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface

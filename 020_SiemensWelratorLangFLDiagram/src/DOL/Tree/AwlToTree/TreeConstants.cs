@@ -216,7 +216,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
         /// Root = 240 and Uroot = 241. New opcodes need explicit values that avoid every range
         /// listed above.
         /// </summary>
-        Root = 240, Uroot
+        Root = 240, Uroot,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        MidOline = 242,
+        MidOlinen = 243,
 
     }
 

@@ -89,7 +89,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory
         SystemTypeCanNotBeResolved,
         SystemTypeFoundTypeHasWrongBlockType,
         SystemTypeFoundTypeHasWrongBlockNumber,
-        ExpressionMissingBrivobexUId
+        ExpressionMissingBrivobexUId,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        NoError = 66,
+        SystemReferenceBlockNumberIsMissing = 67,
+        SystemReferenceBlockTypeIsMissing = 68,
+        UserReferenceBlockNumberIsMissing = 69,
+        UserReferenceBlockTypeIsMissing = 70,
     }
 
     /// <summary>

@@ -11,6 +11,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugInformation
     None = 0x00,
     NegResult = 0x01,
     ValidIfNoOR = 0x02,
-    DIInvalidForKop = 0x04
+    DIInvalidForKop = 0x04,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    Undef = 5,
   }
 }

@@ -28,5 +28,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugInformation
     OperandStatus = 0x10000000,
     OperandValue = 0x20000000,
     Jump = 0x40000000,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    ENEnable = 1073741825,
+    ReadCycleController = 1073741826,
+    Sequence = 1073741827,
   }
 }

@@ -28,7 +28,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Enums
     {
         ValidModifier = 0,
         InvalidModifier = 1,
-        IsNoModifier = 2
+        IsNoModifier = 2,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Correct = 3,
+        OK = 4,
     }
 
     /// <summary>
@@ -40,6 +43,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Enums
         TypeIsNotSet = 0,
         NoSymbolInformation = 1,
         SymbolInformationRequested = 2,
-        SymbolInformationPathRequested = 4
+        SymbolInformationPathRequested = 4,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        None = 5,
     }
 }

@@ -82,6 +82,18 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
         StructureItem = 1 << 1,
         Editor = 1 << 2,
         StringChars = 1 << 3,
-        UserHiddenMember = 1 << 4
+        UserHiddenMember = 1 << 4,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        ArrayElement = 17,
+        Conversion = 18,
+        CopyData = 19,
+        Declaration = 20,
+        In_Out = 21,
+        Members = 22,
+        Out = 23,
+        Parameter = 24,
+        Structure = 25,
+        StructureElement = 26,
+        UnifiedView = 27,
     }
 }

@@ -28,6 +28,9 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         /// <summary>
         /// File.
         /// </summary>
-        File
+        File,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        S71200 = 4,
+        SimulationS7_1200 = 5,
     }
 }

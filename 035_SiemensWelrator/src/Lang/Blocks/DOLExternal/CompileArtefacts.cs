@@ -54,7 +54,15 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         /// <summary>
         /// Comments artifact flag.
         /// </summary>
-        Comments = 0x80,        
+        Comments = 0x80,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        CompiledStillOutOfDate = 129,
+        DLModuleInfo = 130,
+        Interface = 131,
+        InterfaceCompiled = 132,
+        KnowHowProtection = 133,
+        MustMake = 134,
+        Success = 135,        
 
     }
 }

@@ -35,5 +35,8 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         OBInterfaceKindNone,
         OBInterfaceKindOptimized,
         OBInterfaceKindStandard,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        DiagnosticRepair_Secondary = 8,
+        Undefined = 9,
     }
 }

@@ -137,6 +137,11 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         /// <summary>
         /// IO access error.
         /// </summary>
-        IOAccessError = 122
+        IOAccessError = 122,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        OB55StatusInterrupt = 123,
+        OB57UpdateInterrupt = 124,
+        PlusOBSyncCycle = 125,
+        SyncCycleOb = 126,
     }
 }

@@ -41,7 +41,20 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         /// <summary>
         /// Represents pre-defined data types folder.
         /// </summary>
-        SystemResourcesDatatypes
+        SystemResourcesDatatypes,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Block = 7,
+        Blocks = 8,
+        GraphicsIcons = 9,
+        ProgramResources = 10,
+        SafetyCompilerBlocksFolder = 11,
+        Sources = 12,
+        System = 13,
+        SystemBlocks = 14,
+        SystemBlocksFolder = 15,
+        SystemDatatypes = 16,
+        Types = 17,
+        UnitSources = 18,
 
     }
 }

@@ -48,6 +48,18 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
         /// <summary>
         /// The full update build consists of those flags.
         /// </summary>
-        RebuildAll = Rebuild | IsConsistentCompile | UpdateDependencies 
+        RebuildAll = Rebuild | IsConsistentCompile | UpdateDependencies,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Build = 17,
+        CBlock = 18,
+        COMPILE = 19,
+        CheckTemporaryInterface = 20,
+        Compile = 21,
+        ForceRecalculateRelevantOffsets = 22,
+        LIBRARY = 23,
+        Library = 24,
+        MakeCRC = 25,
+        Normal = 26,
+        RepairMode = 27, 
     }
 }

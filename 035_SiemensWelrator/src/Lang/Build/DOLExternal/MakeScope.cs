@@ -40,5 +40,24 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
         /// </summary>
         WholePLC = 5,
         System = 6,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        AdHoc = 7,
+        AllBlocks = 8,
+        Block = 9,
+        DefaultUnit = 10,
+        Entire = 11,
+        ExternalMemory = 12,
+        Folder = 13,
+        Module = 14,
+        PLC = 15,
+        Plc = 16,
+        Program = 17,
+        Project = 18,
+        SelectedObjects = 19,
+        Selection = 20,
+        SingleBlock = 21,
+        Software = 22,
+        TransmitCodeStage = 23,
+        Unit = 24,
     }
 }

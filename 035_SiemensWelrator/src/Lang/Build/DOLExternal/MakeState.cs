@@ -54,6 +54,38 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
         /// <summary>
         /// Make program broken.
         /// </summary>
-        Exception = 0xC0 | Cancel 
+        Exception = 0xC0 | Cancel,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        AbortedByUser = 256,
+        AdditionalSequenceNecessary = 257,
+        AllRequiredBlocksAreCreated = 258,
+        BlocksAdapted = 259,
+        BlocksAreMissing = 260,
+        ChangesWasCancelled = 261,
+        ChangesWithCriticalErrors = 262,
+        ChangesWithErrors = 263,
+        ChangesWithWarnings = 264,
+        CheckError = 265,
+        CheckException = 266,
+        CheckSuccess = 267,
+        CompileFailed = 268,
+        CompileSuccessful = 269,
+        ContextDisposing = 270,
+        Fail = 271,
+        HasErrors = 272,
+        IdbReferenceError = 273,
+        MakeCanceled_WaitForTestSet = 274,
+        NewPreferablyRenumberedBlockAndNoReinitializationAllowed = 275,
+        None = 276,
+        Nothing = 277,
+        NumberOfBlocksRemovedDueToConflicts = 278,
+        Ok = 279,
+        Succeeded = 280,
+        Success = 281,
+        SuccessWithWarnings = 282,
+        Successful = 283,
+        Unused = 284,
+        abortedForUsedVersions = 285,
+        ok = 286, 
     }
 }

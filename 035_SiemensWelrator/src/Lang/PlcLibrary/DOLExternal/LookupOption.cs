@@ -46,5 +46,26 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
         /// </summary>
         LookupInSafetyContext = 0x20,
         NotFoundIsError = 0x40,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        AccessReadOnly = 65,
+        AllowAutoUpdate = 66,
+        CacheOnlyMasterCopy2338 = 67,
+        CreateFB = 68,
+        Default = 69,
+        DoNotLoadFromLibrary = 70,
+        Exact = 71,
+        ForceProposalUsage = 72,
+        IncludeProject = 73,
+        KnowhowProtectIgnore = 74,
+        LoadFromLibrary = 75,
+        NotFoundIsNoError = 76,
+        OnlyFailsafeProductFunctions = 77,
+        PreferBlockVersionInLibrary = 78,
+        Released = 79,
+        Retrieve = 80,
+        SubstituteIfNotFound = 81,
+        SuppressLeadingZeroCheck = 82,
+        TIA_DbAttributes_Support = 83,
+        UsePreverifiedLibVersion = 84,
     }
 }

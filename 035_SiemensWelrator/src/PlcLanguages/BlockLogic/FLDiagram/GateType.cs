@@ -671,6 +671,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram
         Gather_Blk,
 
 		/// <summary>Undefined</summary>
-		Undef
+		Undef,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		BE = 198,
+		NegConnection = 199,
+		e_Scale = 200,
     }
 }

@@ -13,7 +13,14 @@ public enum IgnoreCycleTimeViolation
 {
     None = 0,
     MaxCycleTime = 0x00000001,
-    DynamicBehavior = 0x00000002
+    DynamicBehavior = 0x00000002,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    DynamicLoadedTimeViolation = 3,
+    IgnoreCycleTimeViolations = 4,
+    IgnoreRTErrors = 5,
+    IgnoreWarning = 6,
+    MaxCycleTimeViolation = 7,
+    Off = 8,
 };
 
 [PublicUse()]

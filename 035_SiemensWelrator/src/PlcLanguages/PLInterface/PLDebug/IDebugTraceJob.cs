@@ -108,7 +108,19 @@ public enum TriggerMode
     CyclicAutonom,
     OnceAutonom,
     OnceKeeping = 5,
-    OnceAutonomKeeping = 6
+    OnceAutonomKeeping = 6,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    AfterXOnlineCycle = 7,
+    BreakBeforeDelete = 8,
+    ConditionOnce = 9,
+    Continuous = 10,
+    ContinuousAllOff = 11,
+    Permanent = 12,
+    Polling = 13,
+    TriggerCyclic = 14,
+    TriggerOnceAppend = 15,
+    TriggerOnceReplace = 16,
+    TriggerPermanent = 17,
 }
 
 /// <summary>
@@ -124,7 +136,11 @@ public enum TrickyTriggerLevel
     EventNumber = 0x04,
     Simple = 0x08,
     Edges = 0x10,
-    Signatures = 0x20
+    Signatures = 0x20,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    ComplexConditions = 33,
+    SignatureVerification = 34,
+    TriggerEvent = 35,
 }
 
 /// <summary>
@@ -136,7 +152,9 @@ public enum TriggerAccess
     None = 0x0000,
     Write = 0x0001,
     Read = 0x0002,
-    ReadWrite = 0x0003
+    ReadWrite = 0x0003,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    ReadOnly = 4,
 }
 
 [PublicUse()]
@@ -154,7 +172,20 @@ public enum TriggerConditionType
     TagMatchesPattern,
     TagNotMatchesPattern,
     ValueChange,
-    Never
+    Never,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    ComparatorEquals = 13,
+    Falling = 14,
+    FallingWaitFor = 15,
+    InRange = 16,
+    IsNotPatternMatch = 17,
+    IsPatternMatch = 18,
+    None = 19,
+    NotEquals = 20,
+    OutOfRange = 21,
+    Rising = 22,
+    RisingWaitFor = 23,
+    ValueChanged = 24,
 }
 
 /// <summary>
@@ -230,5 +261,31 @@ public enum TriggerEvent
     Time,
     TimeChange,
     StartTime,
-    TimeInterval
+    TimeInterval,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    AfterOnlineCycle = 22,
+    BeforeOnlineCycle = 23,
+    BlockStackDepth = 24,
+    ClassicCycleBegin = 25,
+    ClassicCycleEnd = 26,
+    CpuLwlChanged = 27,
+    CycleEnd = 28,
+    CycleStart = 29,
+    CyclicActivityMainPartAll = 30,
+    CyclicExecutionPoll = 31,
+    CyclicInterruptAllOB = 32,
+    EqualOrGreater = 33,
+    Less = 34,
+    None = 35,
+    OnCpuCyclicCallback = 36,
+    OnCpuStateChanged = 37,
+    Program = 38,
+    ReadAccessData = 39,
+    ReadValueOnChangeData = 40,
+    SignalFallingEdge = 41,
+    SignalRisingEdge = 42,
+    SignalValueWhileFalling = 43,
+    SignalValueWhileRising = 44,
+    WriteAccessData = 45,
+    WriteValueOnChangeData = 46,
 };

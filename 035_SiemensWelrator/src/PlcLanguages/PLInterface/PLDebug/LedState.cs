@@ -38,7 +38,9 @@ public enum KeyState
     Run,
     RunP,
     Stop,
-    Mres
+    Mres,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    Off = 5,
 }
 
 /// <summary>

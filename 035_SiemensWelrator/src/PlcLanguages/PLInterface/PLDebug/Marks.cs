@@ -19,7 +19,19 @@ public enum MarkJobChanges
     NumberOfForceChanged = 0x00000020,
     ForceJobUserChanged = 0x00000040,
     NumberOfTraceChanged = 0x00000080,
-    NumberOfTraceMeasurementChanged = 0x00000100
+    NumberOfTraceMeasurementChanged = 0x00000100,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    BreakpointInfo = 257,
+    CATriggerInfo = 258,
+    ClearInfo = 259,
+    ExtendedInfo = 260,
+    FlagInfo = 261,
+    ForceValues = 262,
+    Identifier = 263,
+    MarkState = 264,
+    MonitorValues = 265,
+    NumberOfModifiersChanged = 266,
+    NumberOfPLCTriggersChanged = 267,
 }
 
 /// <summary>
@@ -38,5 +50,15 @@ public enum Marks
     ModFully = 0x00000020,
     ModSelf = 0x00000040,
     ModConflict = 0x00000080,
-    ModSave = 0x00000100
+    ModSave = 0x00000100,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    AccessPath = 257,
+    Breakpoint = 258,
+    ComplementaryMargMarks = 259,
+    Execution = 260,
+    Forced = 261,
+    NONE = 262,
+    P0Forced = 263,
+    P1Forced = 264,
+    TEMP = 265,
 }

@@ -18,7 +18,9 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		/// <summary>
 		/// Failed to get all headers.
 		/// </summary>
-		GettingHeadersFailed
+		GettingHeadersFailed,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		Failure = 2,
 	}
 
 	/// <summary>
@@ -40,7 +42,11 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		/// <summary>
 		/// Detecting changes of the current trace state failed.
 		/// </summary>
-		DetectingChangesFailed
+		DetectingChangesFailed,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		Failure = 3,
+		NoMeasurementAvailable = 4,
+		Success = 5,
 	}
 
 	/// <summary>
@@ -58,7 +64,9 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		/// <summary>
 		/// Some measurements could not have been deleted.
 		/// </summary>
-		DeletionFailed
+		DeletionFailed,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		Failure = 2,
 	}
 
 	/// <summary>
@@ -76,7 +84,9 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		/// <summary>
 		/// The trace-data could not have been read successfully.
 		/// </summary>
-		ReadFailed
+		ReadFailed,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		Failure = 2,
 	}
 
 	/// <summary>
@@ -116,8 +126,21 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		Signature = (1 << 17),
 		Constant = (1 << 18),
 		HaveIntegerValue = (1 << 19),
-		BooleanLogic = (1 << 20)
+		BooleanLogic = (1 << 20),
 		#pragma warning restore CS1591
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		AccessResultConnectionError,
+		AccessResultDenied,
+		AccessResultOk,
+		ContinueLogicFlow,
+		Invalid,
+		JobReadingSucceeded,
+		JobSucceeded,
+		SetContinueLogicFlowFromV13_0,
+		SkippedDueToWriteAccessError,
+		StatusInformationValid,
+		StructureChanged,
+		SubstitutedOnPlc,
 	}
 
 	/// <summary>

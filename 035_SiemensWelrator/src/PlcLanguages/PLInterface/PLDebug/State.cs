@@ -27,7 +27,11 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		/// <summary>
 		/// Compare result - part of first covered by second.
 		/// </summary>
-		Partly
+		Partly,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		AddressTypeEqual = 4,
+		NoCollision = 5,
+		SameAdress = 6,
 	}
 
 	/// <summary>
@@ -60,7 +64,48 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		/// <summary>
 		/// Append job result state - operand collision.
 		/// </summary>
-		Collision
+		Collision,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		ADDRESS_INVALID = 5,
+		AddedJobLimitMaybeReached = 6,
+		AppendJobResultFlagsInvalidArguments = 7,
+		Appended = 8,
+		ERROR = 9,
+		ErrValue = 10,
+		Error = 11,
+		ErrorInvalidDataAddress = 12,
+		ErrorTooMuchValues = 13,
+		FailedTisValueError = 14,
+		Failure = 15,
+		HardwareConfigurationChanged = 16,
+		INITIALIZING = 17,
+		IdentNotFound = 18,
+		JobNotExisting = 19,
+		NetworkError = 20,
+		NoMemory = 21,
+		NotAllowed = 22,
+		NotAppendedDueToMaximumJobNumber = 23,
+		NotAppendedDueToMaximumTotalDataTypeSize = 24,
+		NotAvailable = 25,
+		NotCreated = 26,
+		NotFound = 27,
+		NotSupported = 28,
+		OK = 29,
+		OtherError = 30,
+		PermanentFailure = 31,
+		S_OK = 32,
+		Succeeded = 33,
+		Success = 34,
+		Sucess = 35,
+		TemporaryFailure = 36,
+		TisLimitationError = 37,
+		TransferCanceled = 38,
+		Undefined = 39,
+		UnknownAddress = 40,
+		WrongAddress = 41,
+		WrongJobType = 42,
+		WrongParameter = 43,
+		ok = 44,
 	}
 
 	/// <summary>
@@ -101,7 +146,10 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		/// <summary>
 		/// There is no code documentation yet.
 		/// </summary>
-		Details
+		Details,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		AllowedWithoutTest = 3,
+		NotAllowed = 4,
 	}
 
 	/// <summary>

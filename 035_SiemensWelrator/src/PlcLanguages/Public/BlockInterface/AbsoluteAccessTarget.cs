@@ -32,5 +32,17 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       /// A local variable of the block.
       /// </summary>
       Local = 4,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      Any = 5,
+      Counters = 6,
+      DeclarationDictionary = 7,
+      GlobalDataBlock = 8,
+      InputOutput = 9,
+      InstanceDataBlock = 10,
+      LDMarker = 11,
+      LocalStack = 12,
+      Markers = 13,
+      ProcessData = 14,
+      Timers = 15,
    }
 }

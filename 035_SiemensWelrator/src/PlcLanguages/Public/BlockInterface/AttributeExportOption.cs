@@ -74,5 +74,11 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       /// All user flags are exported.
       /// </summary>
       UserFlags = 448,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      HMIFlags = 1024,
+      HmiVisibile = 1025,
+      InitialValues = 1026,
+      RemanentFlags = 1027,
+      Start = 1028,
    }
 }

@@ -25,5 +25,22 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       /// </summary>
       Inherited = 2,
       Document = 4,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      All = 5,
+      Comment = 6,
+      DataType = 7,
+      Declaration = 8,
+      Default = 9,
+      Element = 10,
+      Enhanced_Comment = 11,
+      External = 12,
+      InterfaceMember = 13,
+      LocalComment = 14,
+      Member = 15,
+      Operand = 16,
+      Original = 17,
+      Public = 18,
+      Self = 19,
+      Source = 20,
    }
 }

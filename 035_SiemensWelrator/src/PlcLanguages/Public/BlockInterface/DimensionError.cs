@@ -47,5 +47,9 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       /// A boundary constant has an invalid type.
       /// </summary>
       InvalidConstType = 7,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      LowerHigher = 8,
+      TooHigh = 9,
+      TooLow = 10,
    }
 }

@@ -27,5 +27,11 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       /// The extension handled the call with an error.
       /// </summary>
       HandledWithError = 3,
+      // Members the PLC languages name that this copy lacked (values follow the last one).
+      Error = 4,
+      Exception = 5,
+      Failed = 6,
+      OK_NO_MORE_EXTENSIONS = 7,
+      Success = 8,
    }
 }

@@ -14,6 +14,14 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         Bool,
         /// <summary>UDA is of unknown type.</summary>
         Undefined,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        BOOL = 3,
+        Boolean = 4,
+        Enum = 5,
+        Null = 6,
+        Other = 7,
+        OtherSimpleType = 8,
+        UdtUnknown = 9,
     }
 
     /// <summary>User defined attributes.</summary>

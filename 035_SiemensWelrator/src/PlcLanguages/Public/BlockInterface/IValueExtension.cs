@@ -49,6 +49,10 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
 
         /// <summary>Copy operation from SetPointValue.</summary>
         SetPoint,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        FromDialog = 6,
+        UploadDataClient = 7,
+        UploadSetPointsClient = 8,
     }
 
     /// <summary>Extension Interface for extended Block Interface value handling.</summary>

@@ -21,6 +21,9 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         /// <summary>
         /// Export as informative only.
         /// </summary>
-        InformativeOnly = 1
+        InformativeOnly = 1,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        ExportInAsDeclared = 3,
+        ExportReferencedAttributesOnly = 4,
     }
 }

@@ -13,5 +13,9 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
 
         /// <summary>Import context.</summary>
         ImportContext = 1,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        AccessBlockPropertiesRegardless = 2,
+        AllowChangesOnProtectedBlock = 3,
+        Default = 4,
     }
 }

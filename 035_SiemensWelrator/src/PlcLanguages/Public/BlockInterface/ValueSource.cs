@@ -31,5 +31,23 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
 
         /// <summary>All sources.</summary>
         ALL = Any | Snapshot | Documentary,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        All = 32,
+        Block = 33,
+        BulkValue = 34,
+        DB = 35,
+        Declaration = 36,
+        Default = 37,
+        DefaultValue = 38,
+        Export = 39,
+        LocalInterface = 40,
+        MemberType = 41,
+        OnlineValue = 42,
+        Projection = 43,
+        SetPoint = 44,
+        StartValue = 45,
+        ValSrcNominalValue = 46,
+        ValSrcOrgStartValue = 47,
+        ValSrcStartValue = 48,
     }
 }

@@ -10,6 +10,15 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
         Energy = 2,
         CFC = 3,
         Failsafe = 4,
-        ProDiag = 5
+        ProDiag = 5,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        All = 6,
+        ModelControllerGenerator = 7,
+        None = 8,
+        ProDiagGenerator = 9,
+        SOURCEFILE_CFC = 10,
+        UNKNOWN = 11,
+        UnresolvedBlocks = 12,
+        User = 13,
     }
 }

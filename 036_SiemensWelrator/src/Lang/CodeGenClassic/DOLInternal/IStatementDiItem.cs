@@ -60,5 +60,12 @@ namespace Siemens.Welrator.Lang.CodeGenClassic.DOLInternal
         SingleStepInto      = 0x00002000,
         SingleStepOver      = 0x00004000,
         StatementAfterCall  = 0x00008000,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        OperandRefId = 536870913,
+        OperandSpecial = 536870914,
+        Register = 536870915,
+        SAC = 536870916,
+        SingleStepIntoBreakPoint = 536870917,
+        SingleStepOverBreakPoint = 536870918,
     }
 }

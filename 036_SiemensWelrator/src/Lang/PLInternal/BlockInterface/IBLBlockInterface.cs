@@ -432,6 +432,15 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
         /// The corresponding member should be bound to a internal accessibility column.
         /// </summary>
         ContainsInternalAccessibility = 8,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        HideInAggregatedBlock = 9,
+        IsShareableOp = 10,
+        MakeAssignableInAggregatedBlock = 11,
+        MakeVisibleInAggregatedBlock = 12,
+        UntaggedInternal = 13,
+        UntaggedPrivate = 14,
+        UntaggedProtected = 15,
+        UntaggedReadonly = 16,
     }
 
     public static class ParameterAttributeConstants

@@ -7,6 +7,8 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
   public enum PayloadStringParameters
   {
     GenericName,
-    None
+    None,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    generic_name = 2,
   }
 }

@@ -20,7 +20,10 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLInternal
 		ValidReferences = 1 << 2,
 		Recreatables = 1 << 3,
 
-		Default = NoPlaceholders
+		Default = NoPlaceholders,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		Unilateral = 9,
+		WithCount = 10,
 	}
 
 	/// <summary>
@@ -49,7 +52,10 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLInternal
 		ReferenceNotSupported_BlockIsUnderUnit      = 1 << 14,
 		ReferenceNotSupported_BlockHasUdtMember     = 1 << 15,
 		ReferenceNotSupported_TONotAtTopLevel       = 1 << 16,
-		OnlineContext                               = 1 << 17
+		OnlineContext                               = 1 << 17,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		Allowed = 131073,
+		Exists = 131074,
 	}
 
 	public interface ISplSwUnitReferenceManager : ISwUnitReferenceManager, IBrowsable

@@ -29,6 +29,18 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLInternal
 		///     The combination of the ISplBlockOfConsumerUnit and the hosting
 		///     SW-Unit/Program are impossible to access.
 		/// </summary>
-		Impossible
+		Impossible,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		MismatchingUnitAccessModifier = 5,
+		MismatchingUnitAccessQualifier = 6,
+		MissingUnitReference = 7,
+		NotAccessible = 8,
+		NotCallable = 9,
+		NotOverlappingAddressRange = 10,
+		NotWritable = 11,
+		Ok = 12,
+		RelationExistAndValid = 13,
+		Undefined = 14,
+		Unspecific = 15,
 	}
 }

@@ -21,6 +21,20 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLInternal
 		CodeElementCreated = 0x000200,
 		UnitCreated = 0x000400,
 		UnitNamespaceChanged = 0x000800,
-		UnitDeleted = 0x001000
+		UnitDeleted = 0x001000,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		AccessQualifier = 4097,
+		CodeAffected = 4098,
+		ElementCreated = 4099,
+		LocalAccessList = 4100,
+		LocalName = 4101,
+		MasterCopyChanged = 4102,
+		Name = 4103,
+		Namespace = 4104,
+		ProgressionInformation = 4105,
+		StatementsCode = 4106,
+		TypeReferencesChanged = 4107,
+		UnitAccessible = 4108,
+		Write = 4109,
 	}
 }

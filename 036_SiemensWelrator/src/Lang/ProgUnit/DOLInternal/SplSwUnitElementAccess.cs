@@ -9,6 +9,9 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLInternal
 		Undefined = 0,
 		Internal = 1,
 		Public = 2,
-		Global = 3
+		Global = 3,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		ReadAccess = 4,
+		Write = 5,
 	}
 }

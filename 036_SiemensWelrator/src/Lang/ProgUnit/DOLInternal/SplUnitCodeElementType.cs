@@ -11,6 +11,10 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLInternal
 		None = 0x0,
 		Block = 0x1,
 		UserDefinedType = 0x2,
-		TagTable = 0x4
+		TagTable = 0x4,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		LOB = 5,
+		Rung = 6,
+		SourceElement = 7,
 	}
 }

@@ -22,6 +22,13 @@ namespace Siemens.Welrator.Lang.SharedServices.FeatureToggles
 		TextBRIVOBEX,
 		TextFBD,
 		S7Templates,
-		CardinalityRemoval
+		CardinalityRemoval,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		FbdClassic = 6,
+		MlcDeployment = 7,
+		S7TemplateImport = 8,
+		SplMultiInstanceSupport = 9,
+		TextLad = 10,
+		ZI_Order_In_Branched_Wire = 11,
 	}
 }

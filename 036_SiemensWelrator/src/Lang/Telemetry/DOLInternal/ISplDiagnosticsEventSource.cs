@@ -10,7 +10,9 @@ namespace Siemens.Welrator.Lang.Telemetry.DOLInternal
         None,
         Info = 2,
         Warning,
-        Error
+        Error,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Information = 5,
     }
 
 

@@ -14,6 +14,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Navigation
         NetworkHeader = 1,
         NetworkContent = 2,
         BlockHeader = 3,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        BlockInstance = 4,
+        CurrentBlock = 5,
     }
 
 
@@ -28,7 +31,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Navigation
         PageUp = 5,
         PageDown = 6,
         UpMost = 7,
-        DownMost = 8
+        DownMost = 8,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Next = 9,
+        Prev = 10,
+        SearchResult = 11,
     }
 
 
@@ -40,6 +47,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Navigation
         /// </summary>
         Unhandled = 0,
         Handled = 1,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Exist = 2,
+        NoNavigation = 3,
+        NoNext = 4,
     }
 
 

@@ -8,6 +8,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.TriggerConditionDialog
     {
         None = 0,
         InstanceDB,
-        CallPath
+        CallPath,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        InstanceDb = 3,
     }
 }

@@ -45,7 +45,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.BlockCompare
         /// <summary>
         /// Network numbers of corresponding networks are different.
         /// </summary>
-        ConflictingNetworkNumbers = 7
+        ConflictingNetworkNumbers = 7,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Add = 8,
+        Delete = 9,
+        Deleted = 10,
+        Insert = 11,
+        Insert_Delete = 12,
+        Inserted = 13,
+        Modify = 14,
+        Moved = 15,
+        NotComparableValue = 16,
+        StructuralDifferencesInTheStartValue = 17,
     }
 
    /// <summary>

@@ -14,6 +14,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.GenerateSource
         /// Undefined comes last with value 2. WithoutDependencies is zero and therefore the
         /// default.
         /// </summary>
-        Undefined
+        Undefined,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        DependentBlocks = 3,
+        DependentObjectsExhaustive = 4,
+        WithoutDependence = 5,
     }
 }

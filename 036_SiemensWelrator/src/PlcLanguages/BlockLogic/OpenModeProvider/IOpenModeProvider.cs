@@ -43,5 +43,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.OpenModeProvider
         /// Indicates no caching at all.
         /// </summary>
         None = 1,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Block = 2,
+        CrossOpenMode = 3,
+        Disabled = 4,
+        Online = 5,
     }
 }

@@ -79,6 +79,21 @@ namespace Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription
         /// <summary>
         /// Only member outside the 0x1000 range.
         /// </summary>
-        ControllerTagsFolder = 0x00000014
+        ControllerTagsFolder = 0x00000014,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Access = 4673,
+        BlockTagAccess = 4674,
+        DB = 4675,
+        DataBlock = 4676,
+        GA = 4677,
+        GenericTag = 4678,
+        GlobalConstant = 4679,
+        GlobalOrDataTypeDbMember = 4680,
+        InstructionType = 4681,
+        InterfaceDbMember = 4682,
+        Label = 4683,
+        Offset = 4684,
+        StatusAccess = 4685,
+        WELRATOR_IC_BLOCK_INSTANCE = 4686,
     }
 }

@@ -79,7 +79,23 @@ namespace Siemens.Welrator.PlcLanguages.InitialValuesAcquisition.ProDiag
         /// <summary>
         /// The network contains single operands only
         /// </summary>
-        NetworkContainsSingleOperandOnly
+        NetworkContainsSingleOperandOnly,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        AccessToInstanceDataBlock = 14,
+        AccessToInterface = 15,
+        BlockCallSubNetworkFound = 16,
+        ContainsJmpLikeElement = 17,
+        DoesNotSupportInitialValues = 18,
+        ExceptionWhileReplacingIdents = 19,
+        NetworkIsConnectedToOtherPowerRail = 20,
+        NotAllowedLanguageElement = 21,
+        NotExecutedCall = 22,
+        OperandInNotIdentified = 23,
+        OperandNotFoundAtBlockCall = 24,
+        OperandNotIdentified = 25,
+        SourceStatementListContainsStatementOutOfRange = 26,
+        SupportsInitialValues = 27,
+        Unknown = 28,
     }
     /// <summary>
     /// Interface for the <see cref="ProDiagInitialValuesAcquisitionService"/>.

@@ -21,7 +21,11 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
         /// <summary>
         /// Reported when the set of breakpoints changed rather than when execution stopped.
         /// </summary>
-        ListChanged = 3
+        ListChanged = 3,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        BreakpointReached = 4,
+        None = 5,
+        RunTo = 6,
     }
 
     /// <summary>
@@ -39,7 +43,9 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
         Active,
 
         /// <summary>The breakpoint service is active with support for patching and setting a break point on any location.</summary>
-        Enabled
+        Enabled,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Runtime_Normal = 4,
     }
 
     /// <summary>
@@ -328,6 +334,17 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
         /// Written as 0x010, which is 16, the next free bit after Invalid.
         /// </summary>
         Blocked = 0x010,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Disabled = 17,
+        Enabled = 18,
+        Error = 19,
+        INVALID = 20,
+        InActive = 21,
+        InstalledAndStarted = 22,
+        InvalidatedQualifier = 23,
+        NotInstalled = 24,
+        Stopped = 25,
+        Undefined = 26,
     }
 
 

@@ -34,6 +34,10 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
         A0 = 1 << (int)AwlRequestIndex.A0,
         A1 = 1 << (int)AwlRequestIndex.A1,
         BR = 1 << (int)AwlRequestIndex.BR,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        FlagExtra,
+        FlagOperand,
+        FlagStatement,
     }
 
     /// <summary>
@@ -64,7 +68,23 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
         OV,
         A0,
         A1,
-        BR
+        BR,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        RegA0 = 28,
+        RegA1 = 29,
+        RegAR1 = 30,
+        RegAR2 = 31,
+        RegBR = 32,
+        RegCC0 = 33,
+        RegCC1 = 34,
+        RegDB = 35,
+        RegDI = 36,
+        RegFC = 37,
+        RegISTA = 38,
+        RegNER = 39,
+        RegOR = 40,
+        RegOS = 41,
+        RegOV = 42,
     }
 
     /// <summary>
@@ -74,7 +94,15 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
     {
         Valid = 0,
         Invalid = 1,
-        UseBreakPointAfterThisNet = 2
+        UseBreakPointAfterThisNet = 2,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Error = 3,
+        Failed = 4,
+        Found = 5,
+        FoundSAC = 6,
+        FoundSACIsFirstInNextUnit = 7,
+        NotFound = 8,
+        NotFoundSAC = 9,
     }
 
     /// <summary>
@@ -85,6 +113,9 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
         Automatic = 0,
         Decimal = 1,
         Hexadecimal = 2,
-        FloatingPoint = 3
+        FloatingPoint = 3,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Hex = 4,
+        Unknown = 5,
     }
 }

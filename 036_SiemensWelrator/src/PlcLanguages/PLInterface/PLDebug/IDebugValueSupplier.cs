@@ -15,7 +15,20 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
         Element,
         InParameter,
         OutParameter,
-        Conversion
+        Conversion,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        ActualPinNumber = 4,
+        CopyIn = 5,
+        CopyOut = 6,
+        DateandTime = 7,
+        InValue = 8,
+        Info = 9,
+        OperationResult = 10,
+        OutValue = 11,
+        Pointer32 = 12,
+        STA_REG_DEST_VAL = 13,
+        STA_REG_SRC_VAL = 14,
+        cConvertedValue = 15,
     }
 
     /// <summary>

@@ -20,6 +20,9 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.SyntaxCheck
         /// </summary>
         Valid = 0,
         Error = 1,
-        Warning = 2
+        Warning = 2,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        NotValid = 3,
+        ValidWithWarning = 4,
     }
 }

@@ -47,6 +47,11 @@ namespace Siemens.Welrator.PlcLanguages.Services.AutoCompletion
         /// <summary>
         /// T Only static variables are of interest.
         /// </summary>
-        OnlyStatic
+        OnlyStatic,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        InOut = 3,
+        OldLocalSection = 4,
+        OldSectionsWithStatic = 5,
+        Static = 6,
     }
 }

@@ -18,5 +18,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         NumberIn,
         Instance_Of,
         REF_TO,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        FormParaChar = 13,
+        FormParaDynChar = 14,
+        FormParaLChar = 15,
+        FormParaString = 16,
+        FormParaWChar = 17,
+        FormParaWString = 18,
     }
 }

@@ -41,6 +41,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         REDUCED = 2097152,
         EXPANDED = 4194304,
         KL_AUF = 8388608,
-        KL_ZU = 16777216
+        KL_ZU = 16777216,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        ACCU = 16777217,
+        AwlInvalidOperandset = 16777218,
+        Null = 16777219,
     }
 }

@@ -18,5 +18,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOLInternal.Utilities
         ProDiag,
         CB,
         CEM,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Ladder = 10,
     }
 }

@@ -32,6 +32,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PartLibProxy
         CanUseAsContact                  = 0x00000800,
         IsMath                           = 0x00001000,
         AlwaysGenerateEnoForCanFailImplicitConverts = 0x00002000, // if a can fail implicit convert is used generate ENO even if the gate does not support ENO generation
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        IsComact = 8193,
+        IsHiddenGate = 8194,
+        NONE = 8195,
     }
 
     /// <summary>
@@ -46,6 +50,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PartLibProxy
         s7Classic                        = 1,
         s71200                           = 2,
         s71500                           = 3,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        ET_200PRO = 4,
+        ET_200SP = 5,
+        EZ_ET_ES = 6,
+        None = 7,
+        Unknown = 8,
     }
 
     /// <summary>
@@ -62,5 +72,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PartLibProxy
         /// </summary>
         SupportsDeactivatedEnoGeneration = 0x00000001,
         SupportsAutoMode                 = 0x00000002,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        SupportsEnoDeactivation = 3,
     }
 }

@@ -45,5 +45,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PartLibProxy
         /// FLGWire.
         /// </summary>
         Wire,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Box = 8,
+        CallStatement = 9,
+        Coil = 10,
+        ContextMenuInstruction = 11,
+        DuplicateOutput = 12,
+        Gate = 13,
+        Instruction = 14,
+        JumpDest = 15,
+        Unknown = 16,
     }
 }

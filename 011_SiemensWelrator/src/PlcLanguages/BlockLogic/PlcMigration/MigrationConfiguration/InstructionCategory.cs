@@ -6,6 +6,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlcMigration.MigrationConfigu
         Central = 0,
         Decentral = 1,
         V14 = 4,
-        NotOnRH = 5
+        NotOnRH = 5,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        UseDecentralHardware = 6,
+        UseDecentralPeripheral = 7,
     }
 }

@@ -6,6 +6,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.CheckUnconnectedConn
 	internal enum CheckPosition
 	{
 		BeforeUpdate,
-		AfterDone
+		AfterDone,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		AfterFldData = 2,
+		CheckOnRead = 3,
 	}
 }

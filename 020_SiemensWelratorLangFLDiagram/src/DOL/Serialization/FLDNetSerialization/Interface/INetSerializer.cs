@@ -56,7 +56,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLDNetSerialization.
         /// <summary>
         /// Scenario for use with synthetic tests and text parser output
         /// </summary>
-        TextFLD
+        TextFLD,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        EOM = 6,
     }
 
     /// <summary>

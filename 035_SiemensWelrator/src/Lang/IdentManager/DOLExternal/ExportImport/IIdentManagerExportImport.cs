@@ -184,5 +184,21 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.ExportImport
         NoExtended = 0x0080,
         CreateXrefs = 0x0100,
         Idents = 0x0200,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        CopyPasteFormatVersion1 = 513,
+        CreateLinksUnconvertible = 514,
+        DiscardHistoryVersions = 515,
+        Embedded = 516,
+        FKeepLocalNumbers = 517,
+        FRegenerationContextIsOnlineTarget = 518,
+        ImportIdents = 519,
+        MarkMissingInstructionsAsPartiallyDefined = 520,
+        None = 521,
+        OnlineUpload = 522,
+        OnlyDirectIdents = 523,
+        RenumberUIds = 524,
+        TriggerCompilation = 525,
+        Upload = 526,
+        UseLatestVersions = 527,
     }
 }

@@ -36,6 +36,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory
         /// <summary>
         /// ident manager context type for trace container.
         /// </summary>
-        Trace = 5
+        Trace = 5,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Default = 6,
+        Undefined = 7,
     }
 }

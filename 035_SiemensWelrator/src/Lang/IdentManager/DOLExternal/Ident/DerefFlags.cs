@@ -24,5 +24,26 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         ///  dereference an array (use it as a pointer)
         /// </summary>
         DerefArray = 2,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        ARRAY = 3,
+        AccessedObjectIsReferencedByPointerOrReference = 4,
+        ArrayElementDereferenceable = 5,
+        AutoDeref = 6,
+        DeArray = 7,
+        DePointer = 8,
+        DeRefAddress = 9,
+        DeRefDereference = 10,
+        DerefIndexed = 11,
+        DerefNone = 12,
+        DerefReference = 13,
+        Dereferenceable = 14,
+        Direct = 15,
+        IgnoreNextIndirection = 16,
+        Index = 17,
+        NONE = 18,
+        NoDeref = 19,
+        NonIndirect = 20,
+        Value = 21,
+        none = 22,
     }
 }

@@ -38,6 +38,26 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         A0,
         A1,
         BR,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        ACCU1 = 34,
+        ACCU1H = 35,
+        ACCU1L = 36,
+        ACCU2 = 37,
+        ADR1 = 38,
+        ADR2 = 39,
+        AKKU1 = 40,
+        AKKU2 = 41,
+        F2 = 42,
+        LAR1 = 43,
+        LAR2 = 44,
+        LDB_RB = 45,
+        QClient1 = 46,
+        QWSClient1 = 47,
+        RT = 48,
+        STATUSD1 = 49,
+        STATUSD2 = 50,
+        Status0 = 51,
+        UNKNOWN = 52,
     }
 #pragma warning restore 1591
 }

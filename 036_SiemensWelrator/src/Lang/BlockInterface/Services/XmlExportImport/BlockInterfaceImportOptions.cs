@@ -11,6 +11,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services.XmlExportImport
         None = 0,
         IgnoreStructuralChanges = 1,
         IgnoreMissingReferencedObjects = 2,
-        IgnoreUnitAttributes = 4
+        IgnoreUnitAttributes = 4,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        AllowDivergentDatatype = 5,
+        AppendStructuralChangesInTref = 6,
+        ImportWithDLCBlockUpgradeSupport = 7,
+        ReadBlockInterfaceSource = 8,
+        SkipUnnamedMember = 9,
     }
 }

@@ -43,6 +43,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Factory {
         /// The code block ident belongs to a different ident manager context object than the
         /// current one.
         /// </summary>
-        CreationFailedBecauseOf_NotMatchingIdentManagerContextObject_FromCodeBlockToCurrent
+        CreationFailedBecauseOf_NotMatchingIdentManagerContextObject_FromCodeBlockToCurrent,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        DifferentIdentManagerSelected = 4,
+        InterfaceNotCreatable = 5,
+        NoCodeBlockIdentAvailable = 6,
+        NotBlockInterface = 7,
+        Success = 8,
     }
 }

@@ -20,6 +20,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Tools
         CodeBlock,
         DataBlock,
         UserDataType,
-        Member
+        Member,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Constant = 8,
+        Instruction = 9,
+        Internal = 10,
     }
 }

@@ -50,7 +50,21 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities
         /// Use this one to show fully qualified names, knowing about namespaces
         /// </summary>
         /// <remarks>Used for compile errors (not all though) and in instruction repair dialog</remarks>
-        FullyQualifiedForNamespaces = 6
+        FullyQualifiedForNamespaces = 6,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        BitlessValue = 7,
+        ClassicWithAttributesNoQuotes = 8,
+        Default = 9,
+        FullQualifiedLegacyWithGlobalIdentifier = 10,
+        FullyQualifiedClassic = 11,
+        FullyQualifiedWithoutStructureInfo = 12,
+        NonaliasValue = 13,
+        Recursive = 14,
+        RelativeFullyQualified = 15,
+        Simple = 16,
+        Verbatim = 17,
+        Writable = 18,
+        XRef = 19,
     }
 
     /// <summary>

@@ -14,5 +14,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow
         /// This will find also TempReference type operands!
         /// </summary>
         FindTRefTypeOperands = 1,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        GlobalCompile = 2,
     }
 }

@@ -20,6 +20,12 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
         PointerTo,
         ReferenceTo,
         NotYetDetermined,
-        REF_TO_FIXED_ARRAY
+        REF_TO_FIXED_ARRAY,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Application = 16,
+        IsArrayType = 17,
+        NameType = 18,
+        Single = 19,
+        Void = 20,
     }
 }

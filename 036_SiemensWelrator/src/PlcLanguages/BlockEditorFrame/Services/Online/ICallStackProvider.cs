@@ -10,7 +10,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
     public enum CallStackItemType
     {
         Call,
-        Statement
+        Statement,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        CallNode = 2,
+        EnCallSubstitute = 3,
+        ReturnNode = 4,
     }
 
 

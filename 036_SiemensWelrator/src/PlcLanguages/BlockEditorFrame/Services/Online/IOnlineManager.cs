@@ -19,7 +19,21 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
         Stop,
         Restart,
         UpdateWithChanges,
-        UpdateWithoutChanges
+        UpdateWithoutChanges,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        ActiveStateChanged = 5,
+        CallStackChanged = 6,
+        MainViewAttached = 7,
+        Off = 8,
+        On = 9,
+        Restarted = 10,
+        Started = 11,
+        Stopped = 12,
+        UpdateAll = 13,
+        UpdateChanged = 14,
+        UpdateTransaction = 15,
+        ViewAttached = 16,
+        ViewDetached = 17,
     }
 
 
@@ -31,6 +45,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
         Unknown,
         PossibleCycleTimeViolation,
         Executed,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        CheckSyntacticCorrectness = 3,
+        CycleTimeExceeded = 4,
+        Startup = 5,
+        UserRequest = 6,
+        UserStop = 7,
     }
 
 
@@ -42,7 +62,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
         Undefined,
         OnlySpecifiedElements,
         FromSpecifiedElement,
-        All
+        All,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        AddElement = 4,
+        FullStateChanged = 5,
+        RemoveElement = 6,
     }
 
 

@@ -17,7 +17,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Searching
         /// </summary>
         FromStart       = 0x00,
         FromSelection   = 0x01,
-        FromEnd         = 0x02
+        FromEnd         = 0x02,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        All = 3,
+        AllReverse = 4,
+        IncludeCurrentFocus = 5,
+        IncludeFirstFocus = 6,
+        IncludeLastFocus = 7,
+        Selection = 8,
     }
 
 

@@ -18,6 +18,8 @@ namespace Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.OpenBlockHandling
         ContainingBlockNotOpenable,
         OperandMissing,
         WriteAccessNotResolvable,
-        InstanceDBNotResolvable
+        InstanceDBNotResolvable,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        NoError = 13,
     }
 }

@@ -7,6 +7,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
     {
         None,
         Local,
-        Absolute
+        Absolute,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Complete = 3,
     }
 }

@@ -12,5 +12,9 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.MakeScope
         Blocks = 1,
         Units = 2,
         Plc = 3,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Controller = 4,
+        None = 5,
+        Nothing = 6,
     }
 }

@@ -16,6 +16,18 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         Auto = 1,
         
         Manual = 2,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        ActualSerialNumber = 3,
+        Automatic = 4,
+        AutomaticAssignment = 5,
+        Automatically = 6,
+        ByCopyProtection = 7,
+        CurrentRTCTime = 8,
+        Dynamic = 9,
+        ForEachModified = 10,
+        FromIm = 11,
+        Manually = 12,
+        Password = 13,
     }
     
     /// <summary>
@@ -38,6 +50,15 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         BindDynamicToPLC = 5,
         
         BindDynamicToSDCard = 6,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        BindingMode_None = 7,
+        BindingToMemoryConfiguration = 8,
+        CpuSerial = 9,
+        MemoryCard = 10,
+        MemoryCardProtection = 11,
+        ModuleProtection = 12,
+        None = 13,
+        UuidIdent = 14,
     }
     
     /// <summary>
@@ -67,6 +88,30 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         Source = 64,
         
         Comments = 128,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        All = 129,
+        AllArtifacts = 130,
+        Block = 131,
+        Code = 132,
+        Coding = 133,
+        CompileBodyOnly = 134,
+        CompiledSourceBase = 135,
+        Complete = 136,
+        ControlData = 137,
+        Error = 138,
+        ExternalCode = 139,
+        Interface = 140,
+        InternalCode = 141,
+        Library = 142,
+        Loadable = 143,
+        OmsOperands = 144,
+        Runtime = 145,
+        Simulation = 146,
+        Static = 147,
+        Structure = 148,
+        Type = 149,
+        UnspecifiedForBlock = 150,
+        Up2Date = 151,
     }
     
     /// <summary>

@@ -41,6 +41,12 @@ namespace Siemens.Welrator.Lang.Model.Blocks
         NotCounted = 1,
         LowLatency = 2,
         NativeBlobs = 4,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Cpu = 5,
+        RunAsLowlatency = 6,
+        RunAsStandard = 7,
+        TechnologyObject = 8,
+        TimeResource = 9,
     }
 
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
@@ -49,6 +55,32 @@ namespace Siemens.Welrator.Lang.Model.Blocks
         Undef = 0,
         Classic = 1,
         Plus = 2,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        AllStandardFamilies = 3,
+        CrossPlattformTargetGroup = 4,
+        Default = 5,
+        DiagBlock = 6,
+        General = 7,
+        IEC_LANGUAGES = 8,
+        MasterCopy = 9,
+        None = 10,
+        PLCUser = 11,
+        PlcContentConvetorOfflineOnlineCode = 12,
+        PlcLanguage = 13,
+        PlcPlus = 14,
+        PlusLib = 15,
+        Program = 16,
+        S7 = 17,
+        S71500 = 18,
+        SE71 = 19,
+        STANDARD = 20,
+        SimpleTarget = 21,
+        Standard = 22,
+        TIA_LIBRARY = 23,
+        Target = 24,
+        Undefined = 25,
+        Unspecified = 26,
+        multi = 27,
     }
 
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
@@ -57,6 +89,9 @@ namespace Siemens.Welrator.Lang.Model.Blocks
         Undef = 0,
         Visible = 1,
         Invisible = 2,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Network = 3,
+        Standard = 4,
     }
 
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]

@@ -110,6 +110,14 @@ namespace Siemens.Welrator.Lang.Model.Idents
         Enum = 2,
         CB = 16,
         MTH = 17,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Class = 259,
+        CodeBlock = 260,
+        DataBlock = 261,
+        Organization = 262,
+        SCLFB = 263,
+        Unspecific = 264,
+        Unspecified = 265,
     }
 
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]

@@ -10,6 +10,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.Services.MemoryLayoutSignatur
         DerivedFrom = 2,
         Fingerprint = 3,
         FixedTimeStamp = 4,
-        FingerprintExtended = 5
+        FingerprintExtended = 5,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Derived = 6,
+        Nonvolatile = 7,
+        OptimizedInterface = 8,
+        Standard = 9,
+        Strict = 10,
+        SystemEmpty = 11,
+        Unknown = 12,
     }
 }

@@ -22,6 +22,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
         ReadAccess = 1,
         WriteAccess = 2,
         Unreachable = 4,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Default = 5,
     }
 
     public enum DisplayFormat 

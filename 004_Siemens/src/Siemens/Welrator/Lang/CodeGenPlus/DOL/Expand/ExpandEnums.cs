@@ -17,7 +17,18 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         Default = 1,
         Nena_Retain = 2,
         Nena_Volatile = 3,
-        Classic = 4
+        Classic = 4,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Block = 5,
+        Counter = 6,
+        FunctionWordType = 7,
+        InputTypeSafe = 8,
+        Local = 9,
+        LocalTypeSafe = 10,
+        MarkerNonTypeSafe = 11,
+        OutputTypeSafe = 12,
+        Timer = 13,
+        Undefined = 14,
     };
 
     /// <summary>

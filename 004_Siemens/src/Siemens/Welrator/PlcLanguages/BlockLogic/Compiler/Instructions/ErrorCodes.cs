@@ -9,7 +9,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         Default = 0,
         DbDoesNotExist = 32817,
         DbSignatureMismatch = 32804,
-        TypeMismatchForCopy = 32948
+        TypeMismatchForCopy = 32948,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        NoError = 32949,
     };
 
     /// <summary>
@@ -46,7 +48,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         IndexPlusSizeOutOfRange_Deserialize = 33107,
         DestArrayNull = 33360,
         SrcNull = 33104,
-        UnknownTypeCode = 33109
+        UnknownTypeCode = 33109,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        COD_DESERIALIZE_UNSERIALZABLE = 33667,
+        COD_SERIALIZE_UNSERIALZABLE = 33668,
     };
 
     internal enum ErrorIDs

@@ -903,7 +903,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
         RightAccessBrace,
         IDBSeparationComma,
         SecondOperand,
-        CallInfo
+        CallInfo,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        CommaCall = 13,
+        IDB = 14,
+        IndirectBracketClose = 15,
+        IndirectBracketOpen = 16,
+        IndirectComma = 17,
+        IndirectRegister = 18,
+        Label = 19,
+        LabelColon = 20,
+        Semicolon = 21,
     }
     #endregion
 

@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus
     /// </summary>
     public enum PlusCondition
     {
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    CC_UC = 0,
     }
 }

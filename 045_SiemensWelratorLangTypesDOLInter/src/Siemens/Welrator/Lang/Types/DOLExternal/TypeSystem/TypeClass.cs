@@ -2678,5 +2678,15 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
         FBLOCK_ANY,
         Multi_FB,
         Multi_DB,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        DB_BLOCK_FB = 2671,
+        END_OF_LIST_MARKER = 2672,
+        HARDWARE_DATA_TYPE = 2673,
+        STRING_VARSIZE = 2674,
+        cByte = 2675,
+        cDInt = 2676,
+        cInt = 2677,
+        cPointer = 2678,
+        @string = 2679,
     }
 }

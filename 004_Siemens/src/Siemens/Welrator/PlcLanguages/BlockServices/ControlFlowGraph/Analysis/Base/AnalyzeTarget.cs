@@ -8,6 +8,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.
         Undef,
         Plus,
         Classic300,
-        Classic400
+        Classic400,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Fld = 4,
+        Stl = 5,
     }
 }

@@ -23,6 +23,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.
         AR2     = 0x0400,
         DB      = 0x0800,
         DI      = 0x1000,
-        RLO     = 0x2000
+        RLO     = 0x2000,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        BIE = 8193,
+        CC0 = 8194,
+        CC1 = 8195,
+        DB_NUM = 8196,
+        DI_NUM = 8197,
+        NFL = 8198,
+        NONE = 8199,
+        OVERFLOW = 8200,
+        STATUS = 8201,
     }
 }
