@@ -111,11 +111,11 @@ internal class CheckRepairStructDepth
             // Complex InOut parameters, and non-value Input or Output parameters of library
             // blocks, are skipped at the top level, so their structure does not add to this
             // block's depth.
-            if (line.MemberID.Depth == 1 && (line.Section == Section.InOut && Public.BlockInterface.TypeDataUtilities.IsComplexType(line.TypeData) ||
+            if (line.MemberID.Depth == 1 && (line.Section == Section.InOut && Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataUtilities.IsComplexType(line.TypeData) ||
                 FromSystemLibrary && (line.Section == Section.Input || line.Section == Section.Output) && ((XmlPartLine)line).ParameterAccess != ParameterAccess.Value))
                 continue;
             ushort occupiedDepth = childrenpart.StructDepth;
-            if (Public.BlockInterface.TypeDataUtilities.IsPlainStruct(line.TypeData))
+            if (Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataUtilities.IsPlainStruct(line.TypeData))
             {
                 occupiedDepth = CalculateStructDepthOverLines(childrenpart.LineCollection, checkedRootParts);
                 CheckRepairSubPartStructDepth(occupiedDepth, childrenpart, Repair && !FromSystemLibrary);
