@@ -5,6 +5,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence.DebugInfo;
+using IConstant = Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Calc.IConstant;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
 {
