@@ -255,7 +255,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DAC
                 ? CalcUtils.GetVolatileTypeCodingSize(declaration)
                 : -1); // must contain something for LOCAL UDT as well!
 
-            IBlCommonInterface blInterface = declaration.BlockLogicObject as IBlCommonInterface;
+            IBlockBase blInterface = declaration.BlockLogicObject as IBlockBase;
             // Non-common-interface blocks count as not optimized; otherwise optimized means the
             // StandardLayout attribute is off.
             bool isOptimized = blInterface != null && !blInterface.GetBlockAttribute(BlockAttribute.StandardLayout);

@@ -72,11 +72,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair.TypeLibrary
 			// Two views are built: the current block's interface for the visible parts, and the
 			// latest visible version for the actual blocks.
 			IMemberStructuralView lookupView =
-				((IBlockInterface)CoreObjectExtensionWrapper.GetIECPLObject(currentBlock).BlockInterface).CreateStructuralView(ViewElements.StructureBlockTypes);
+				((IDeclaration)CoreObjectExtensionWrapper.GetIECPLObject(currentBlock).BlockInterface).CreateStructuralView(ViewElements.StructureBlockTypes);
 			lookupView.DisableVersioningChecks = true;
 
 			IMemberStructuralView actualView =
-				((IBlockInterface)CoreObjectExtensionWrapper.GetIECPLObject(latestVisible).BlockInterface).CreateStructuralView(ViewElements.StructureBlockTypes);
+				((IDeclaration)CoreObjectExtensionWrapper.GetIECPLObject(latestVisible).BlockInterface).CreateStructuralView(ViewElements.StructureBlockTypes);
 			actualView.DisableVersioningChecks = true;
 
 			// Each depending block is checked through its visible part and through every actual
