@@ -366,9 +366,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
                     return;
 
                 var typeData = member.TypeData;
-                if (typeData.RId.Kind == RuntimeId.RIdKind.Struct && WritePlusAttributes(member))
+                if (typeData.RId.Kind == Types.DOLExternal.RuntimeId.RIdKind.Struct && WritePlusAttributes(member))
                 {
-                    RuntimeId.RId2 rId = typeData.GetCurrentRId();
+                    Types.DOLExternal.RuntimeId.RId2 rId = typeData.GetCurrentRId();
                     var strRId = ((ushort)rId.High == 0x0209 || (ushort)rId.High == 0x0200 || (ushort)rId.High == 0x0201) ?
                         rId.ToString() : XmlExportConstants.MissingStructRuntimeIDString;
                     _XW.WriteAttribute("RuntimeID", strRId);
