@@ -7,6 +7,7 @@ using Siemens.Welrator.Lang.CrossReference.DOLExternal;
 using Siemens.Welrator.Lang.FLD.TextLad.DOLExternal;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Check.DependencyTreeCheck;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Check.ZIOrder;
+using Siemens.Welrator.Lang.FLDiagram.DOL.Check.ZIOrder.Interface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Dependency;
 using Siemens.Welrator.Lang.FLDiagram.DOL.IdentEventHandler;
@@ -315,7 +316,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.ServicesForFLG
             dependency.FixZIOrderIfPossible = true;
             dependency.SortPartsConnectedToORWire = true;
             dependency.SortORInTABWire = true;
-            ZIOrderCheckResult result = ZIOrderCheck.RunZIOrderCheck(dependency);
+            IZICheckResult result = ZIOrderCheck.RunZIOrderCheck(dependency);
             return !result.Error;
         }
 

@@ -126,7 +126,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.GateMapper
             m_InstanceNameToClassFactory.Add("SelGate", (family, gateType) => { return new SelGate(family, gateType); });
             m_InstanceNameToClassFactory.Add("BitfieldCoilGate", (family, gateType) => { return new BitfieldCoilGate(family, gateType); });
             m_InstanceNameToClassFactory.Add("MidlineSuperCoilGate", (family, gateType) => { return new MidlineSuperCoilGate(family, gateType); });
-            m_InstanceNameToClassFactory.Add("WelratorCounterCoilGate", (family, gateType) => { return new WelratorCounterCoilGate(family, gateType); });
+            m_InstanceNameToClassFactory.Add("WelratorCounterCoilGate", (family, gateType) => { return new SimaticCounterCoilGate(family, gateType); });
             m_InstanceNameToClassFactory.Add("FenroViaimerCoilGate", (family, gateType) => { return new FenroViaimerCoilGate(family, gateType); });
             m_InstanceNameToClassFactory.Add("SuperCoilGate", (family, gateType) => { return new SuperCoilGate(family, gateType); });
             m_InstanceNameToClassFactory.Add("IecTimerStartCoilGate", (family, gateType) => { return new IecTimerStartCoilGate(family, gateType); });
