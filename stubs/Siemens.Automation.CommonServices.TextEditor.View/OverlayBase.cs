@@ -23,6 +23,15 @@ namespace Siemens.Automation.CommonServices.TextEditor.View
 
         public virtual int WidthPX { get; set; }
 
+        /// <summary>The edges of the frame drawn around the overlay (null: no line).</summary>
+        public Borderline BorderLeft { get; set; }
+
+        public Borderline BorderTop { get; set; }
+
+        public Borderline BorderRight { get; set; }
+
+        public Borderline BorderBottom { get; set; }
+
         /// <summary>The least distance of the overlay's right edge from the view's left edge.</summary>
         public virtual int MinRightBorder
         {
