@@ -1094,7 +1094,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
       {
         if (!hasChangesFromEnvironment)
         {
-          hasChangesFromEnvironment = checkedIdents.Any(identResult => identResult.IdentState != IdentState.Changed);
+          hasChangesFromEnvironment = checkedIdents.Any(identResult => identResult.IdentState != IdentStates.Changed);
         }
 
         if (hasChangesFromEnvironment)

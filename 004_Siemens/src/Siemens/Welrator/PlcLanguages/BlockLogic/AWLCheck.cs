@@ -921,7 +921,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // Invalid ENO accesses are forgiven and their errors cleared. The exception is a
                 // label ident that is a DB or code block, whose errors are still processed.
                 if (!(ident is Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimpleAccess) || ((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimpleAccess)ident).Range != Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.ENO ||
-                    (ident.IdentState == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentState.IDENT_LABEL
+                    (ident.IdentState == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates.IDENT_LABEL
                     && (ident is Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IDBBlock || ident is Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ICodeBlockOperand)))
                 {
                     foreach (var errorInfo in errorInfoList)
@@ -1912,7 +1912,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         && ((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IDBBlock)ActPara).TypeOfDB != Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType.STD
                         && ((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IDBBlock)ActPara).TypeOfDB != Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType.HEAP
                         && ((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IDBBlock)ActPara).TypeOfDB != Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType.MULTI_INSTANCE
-                        && ((ActPara.IdentState & Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentState.IDENT_NOT_FOUND) == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentState.UNDEF
+                        && ((ActPara.IdentState & Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates.IDENT_NOT_FOUND) == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates.UNDEF
                         || ((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IDBBlock)ActPara).TypeOfDB != Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType.UNDEF)))
                     {
                         isOK = false;
@@ -2119,7 +2119,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         && ((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IDBBlock)ActPara).TypeOfDB != Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType.STD
                         && ((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IDBBlock)ActPara).TypeOfDB != Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType.HEAP
                         && ((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IDBBlock)ActPara).TypeOfDB != Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType.MULTI_INSTANCE
-                        && ((ActPara.IdentState & Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentState.IDENT_NOT_FOUND) == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentState.UNDEF
+                        && ((ActPara.IdentState & Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates.IDENT_NOT_FOUND) == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates.UNDEF
                         || ((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IDBBlock)ActPara).TypeOfDB != Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType.UNDEF)))
                     {
                         isOK = false;
@@ -2778,7 +2778,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         {
                             // Block-to-pointer and FB-to-FB-family pairs are accepted unless the
                             // block is unresolved.
-                            if ((ActPara.IdentState & Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentState.IDENT_NOT_FOUND) != Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentState.UNDEF)
+                            if ((ActPara.IdentState & Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates.IDENT_NOT_FOUND) != Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates.UNDEF)
                             {
                                 return (int)BlockLogicError.CONSTANT_BLOCK_UNKNOWN;
                             }
@@ -2828,7 +2828,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                         return (int)BlockLogicError.IO_TYPE_NOT_IDENTICAL;
                                     }
 
-                                    if ((ActPara.IdentState & Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentState.IDENT_NOT_FOUND) == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentState.UNDEF)
+                                    if ((ActPara.IdentState & Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates.IDENT_NOT_FOUND) == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates.UNDEF)
                                     {
                                         break;
                                     }
@@ -2860,7 +2860,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                             return (int)BlockLogicError.PARAMETER_MAY_NOT_BE_BLOCK_DB;
                         }
 
-                        if ((ActPara.IdentState & Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentState.IDENT_NOT_FOUND) != Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentState.UNDEF)
+                        if ((ActPara.IdentState & Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates.IDENT_NOT_FOUND) != Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates.UNDEF)
                         {
                             return (int)BlockLogicError.CONSTANT_BLOCK_UNKNOWN;
                         }

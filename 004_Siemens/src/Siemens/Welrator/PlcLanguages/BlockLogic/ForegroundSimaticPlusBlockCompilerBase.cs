@@ -788,7 +788,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // Check Inout-Params: In case of AT's only 8 Byte are on Lstack 
             foreach (IIdent ident in this.CodeBlock.IdentManager.GetIdentsByType(typeof (IInterfaceAccess), true, IdentSearchMode.StaticAndNonStatic))
             {
-                if ((((IInterfaceAccess)ident).IdentState & IdentState.IsConnected) == IdentState.IsConnected)
+                if ((((IInterfaceAccess)ident).IdentState & IdentStates.IsConnected) == IdentStates.IsConnected)
                 {
                     this.LogLStackError();
                     return false;
@@ -829,7 +829,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     IdentSearchMode.None))
                 {
                     // If the ident is used anyway 
-                    if (ident.RefId > 0 && (ident.IdentState & IdentState.DBNumberLinkAllowed) != 0)
+                    if (ident.RefId > 0 && (ident.IdentState & IdentStates.DBNumberLinkAllowed) != 0)
                     {
                         return true;
                     }

@@ -170,7 +170,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // [...]
 
                 // [...]
-                if (ident.IdentState.HasFlag(IdentState.IsLocationRelevant) &&
+                if (ident.IdentState.HasFlag(IdentStates.IsLocationRelevant) &&
                     Scope == OperandScope.None &&
                     ParserUtilities.ParseAbsoluteAccess(Name, Oposite(mnemonic), out ope, out peration, out block, out offset, out quoted, out error))
                 {

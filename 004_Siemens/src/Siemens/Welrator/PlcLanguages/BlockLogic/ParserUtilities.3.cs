@@ -923,7 +923,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // A reference is an interface access that is not calibration data and not in a DB
             // section. It must also be indexed or have more than one access object, and be either
             // an FC parameter access or a constant.
-            if (reference != null && (reference.IdentState & Ident.IdentState.Calib) != Ident.IdentState.Calib && reference.Section != BlockInterface.Section.DB)
+            if (reference != null && (reference.IdentState & Ident.IdentStates.Calib) != Ident.IdentStates.Calib && reference.Section != BlockInterface.Section.DB)
             {
                 if ((reference.HasIndex != Ident.HasIndex.NoIndex || reference.AccessObjects.Length > 1))
                 {

@@ -906,7 +906,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             {
                 // Any interface access with a dynamic index is also reported as an L stack
                 // overflow.
-                if ((((IInterfaceAccess)iface).IdentState & IdentState.DynamicIndexUsed) == IdentState.DynamicIndexUsed)
+                if ((((IInterfaceAccess)iface).IdentState & IdentStates.DynamicIndexUsed) == IdentStates.DynamicIndexUsed)
                 {
                     LogLStackError();
 
@@ -945,7 +945,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 foreach (IIdent ident in CodeBlock.IdentManager.GetIdentsByType(identSearchType, true))
                 {
                     // Temporary idents have negative RefIds, so only real references count here.
-                    if (ident.RefId > 0 && (ident.IdentState & IdentState.NoOffset) == IdentState.NoOffset)
+                    if (ident.RefId > 0 && (ident.IdentState & IdentStates.NoOffset) == IdentStates.NoOffset)
                     {
                         return true;
                     }

@@ -164,7 +164,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                             result = false;
                         }
                     }
-                    else if(0 != (ident.IdentState & IdentState.MISSING))
+                    else if(0 != (ident.IdentState & IdentStates.MISSING))
                     {
                         if (ident is ILabel)
                         {
@@ -178,7 +178,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                             errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E4514_INV_REQ_USES_VAR, GetIdentDisplay(ident, identDisplayName)));
                         }
                     }
-                    else if(0 != (ident.IdentState & IdentState.OFFSET_MISSING))
+                    else if(0 != (ident.IdentState & IdentStates.OFFSET_MISSING))
                     {
                         if(ident is IGlobalAccess)
                         {
@@ -190,7 +190,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                             errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E4540_MISSING_IDENT, new object[] { }));
                         }
                     }
-                    else if(0 != (ident.IdentState & IdentState.MISSING_RT_INFO))
+                    else if(0 != (ident.IdentState & IdentStates.MISSING_RT_INFO))
                     {
                         if (ident is ILabel)
                         {
@@ -229,7 +229,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                             result = false;
                         }
                     }
-                    else if(0 != (ident.IdentState & IdentState.INDIRECT))
+                    else if(0 != (ident.IdentState & IdentStates.INDIRECT))
                     {
                         // An indirect constant records E4568 and keeps the result true. Only a
                         // non-constant indirect ident fails.
@@ -306,7 +306,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if(isCompileTimeCheck)
                 {
                     //E4482_POINTER_TO_DB_NOT_PERMITTED: const pointer of type DBxxx
-                    if(result && ident is IConstant && (IdentState.MISSING_RT_INFO & ident.IdentState) != 0)
+                    if(result && ident is IConstant && (IdentStates.MISSING_RT_INFO & ident.IdentState) != 0)
                     {
                         // The text stays empty unless the type is ANY or POINTER.
                         var dbNumberString = "";
@@ -347,7 +347,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     }
 
                     //E5136_ABSOLUTE_ACCESS_HAS_NO_FIXED_OFFSETS: absolute access @ symbol in IN and INOUT declaration section with no offset
-                    if(result && 0 != (ident.IdentState & IdentState.ABSOLUT_ACCESS) &&
+                    if(result && 0 != (ident.IdentState & IdentStates.ABSOLUT_ACCESS) &&
                         ProgrammingLanguage.BRIVOBEX == convertToLanguage)
                     {
                         if(ident is IGlobalAccess || ident is ITypeOperand)
@@ -365,7 +365,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     }
 
                     // E0172_MODIFIER_NOT_ALLOWED: the operand carries a modifier.
-                    if(result && 0 != (ident.IdentState & IdentState.MODIFIER))
+                    if(result && 0 != (ident.IdentState & IdentStates.MODIFIER))
                     {
                         errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E0172_MODIFIER_NOT_ALLOWED, GetIdentDisplay(ident, identDisplayName)));
                         result = false;
@@ -529,9 +529,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
                 else
                 //---------------------  note ident states -------------------
-                if(0 != (ident.IdentState & IdentState.MISSING_RT_INFO) &&
-                    0 != (ident.IdentState & IdentState.MISSING) ||
-                    0 != (ident.IdentState & IdentState.MISSING))
+                if(0 != (ident.IdentState & IdentStates.MISSING_RT_INFO) &&
+                    0 != (ident.IdentState & IdentStates.MISSING) ||
+                    0 != (ident.IdentState & IdentStates.MISSING))
                 {
                     if(ident is ILabel)
                     {
@@ -549,7 +549,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E4512_UNDEFINED_MISSING_SYMBOL, identDisplayName));
                     }
                 }
-                else if(0 != (ident.IdentState & IdentState.PROTECTED))
+                else if(0 != (ident.IdentState & IdentStates.PROTECTED))
                 {
                     if(ident is ISimaticStorage)
                     {
@@ -560,7 +560,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E0278_INV_REF, identDisplayName));
                     }
                 }
-                else if(0 != (ident.IdentState & IdentState.TYPE_SAFE))
+                else if(0 != (ident.IdentState & IdentStates.TYPE_SAFE))
                 {
                     ErrorInfo errorInfo = new ErrorInfo(uid, BlockLogicError.E5195_INVALID_ELEMENT_DETECTED0N_0S, identDisplayName);
 
@@ -607,7 +607,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         errorInfoList.Add(errorInfo);
                     }
                 }
-                else if(0 != (ident.IdentState & IdentState.IN_SCOPE))
+                else if(0 != (ident.IdentState & IdentStates.IN_SCOPE))
                 {
                     // Without a working context, or for a non-constant, the ident is reported as
                     // an invalid symbol or label.
@@ -635,8 +635,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E4436_INV_SYMBOL_LABEL, identDisplayName));
                     }
                 }
-                else if((0 != (ident.IdentState & IdentState.MISSING_RT_INFO)) && (0 != (ident.IdentState & IdentState.INDIRECT)) ||
-                    0 != (ident.IdentState & IdentState.INDIRECT))
+                else if((0 != (ident.IdentState & IdentStates.MISSING_RT_INFO)) && (0 != (ident.IdentState & IdentStates.INDIRECT)) ||
+                    0 != (ident.IdentState & IdentStates.INDIRECT))
                 {
                     if(ident is ILabel)
                     {
@@ -665,7 +665,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 //----------------
                 //Datablocks are undefined if not existing and wrong name
                 //Instructtions are undefined in normal case because cause no datablock file
-                else if(0 != (ident.IdentState & IdentState.ELEMENT_REQUIRED))
+                else if(0 != (ident.IdentState & IdentStates.ELEMENT_REQUIRED))
                 {
                     if(ident is IDirectType)
                     {
@@ -683,7 +683,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     else
                     {
                         bool isAlreadyUsed = false;
-                        if(0 != (ident.IdentState & IdentState.ABSOLUT_ACCESS))
+                        if(0 != (ident.IdentState & IdentStates.ABSOLUT_ACCESS))
                         {
                             var interfaceMember = GetInterfaceMember(ident);
                             // An absolute access below a VARIANT parent has no numeric offset. It
@@ -701,31 +701,31 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         }
                     }
                 }
-                else if(0 != (ident.IdentState & IdentState.HAS_RT_INFORMATION) ||
-                    0 != (ident.IdentState & IdentState.INV_ACCESS_WIDTH) ||
-                    0 != (ident.IdentState & IdentState.MODIFIER) ||
-                    0 != (ident.IdentState & IdentState.INV_OFFSET))
+                else if(0 != (ident.IdentState & IdentStates.HAS_RT_INFORMATION) ||
+                    0 != (ident.IdentState & IdentStates.INV_ACCESS_WIDTH) ||
+                    0 != (ident.IdentState & IdentStates.MODIFIER) ||
+                    0 != (ident.IdentState & IdentStates.INV_OFFSET))
                 {
                     errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E0178_INV_ACCESS));
                 }
-                else if(0 != (ident.IdentState & IdentState.INV_ACCESS_MODIFIER) ||
-                    0 != (ident.IdentState & IdentState.ACCESS_MODIFIER_NOT_SUPPORTED))
+                else if(0 != (ident.IdentState & IdentStates.INV_ACCESS_MODIFIER) ||
+                    0 != (ident.IdentState & IdentStates.ACCESS_MODIFIER_NOT_SUPPORTED))
                 {
                     // "??" stands in for the modifier when the ident is not a storage.
                     string accessModifier = ident is ISimaticStorage ? ((ISimaticStorage)ident).AccessModifier.ToString() : "??";
 
                     // When both bits are set, ACCESS_MODIFIER_NOT_SUPPORTED takes precedence over
                     // INV_ACCESS_MODIFIER.
-                    if(0 != (ident.IdentState & IdentState.ACCESS_MODIFIER_NOT_SUPPORTED))
+                    if(0 != (ident.IdentState & IdentStates.ACCESS_MODIFIER_NOT_SUPPORTED))
                     {
                         errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E4541_INV_ACCESS_MODIFIER, accessModifier));
                     }
-                    else if(0 != (ident.IdentState & IdentState.INV_ACCESS_MODIFIER))
+                    else if(0 != (ident.IdentState & IdentStates.INV_ACCESS_MODIFIER))
                     {
                         errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E4509_ACCESS_NOT_POSSIBLE_HERE, accessModifier, identDisplayName));
                     }
                 }
-                else if(0 != (ident.IdentState & IdentState.INV_SIMPLE_ACCESS_MODIFIER))
+                else if(0 != (ident.IdentState & IdentStates.INV_SIMPLE_ACCESS_MODIFIER))
                 {
                     // Only a peripheral simple access can be named in the message. For anything
                     // else "??" is shown.
@@ -738,7 +738,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E4509_ACCESS_NOT_POSSIBLE_HERE, "??", identDisplayName));
                     }
                 }
-                else if(0 != (ident.IdentState & IdentState.INV_TYPE))
+                else if(0 != (ident.IdentState & IdentStates.INV_TYPE))
                 {
                     // A type error on an interface or global access is reported as an invalid or
                     // missing ident, not as an operand type.
@@ -752,11 +752,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                             IdentInfo.GetTypeNameFromIdentForSyntaxCheck(ident, null)));
                     }
                 }
-                else if(0 != (ident.IdentState & IdentState.INV_OPERAND))
+                else if(0 != (ident.IdentState & IdentStates.INV_OPERAND))
                 {
                     errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E4471_INV_OPERAND, "", identDisplayName));
                 }
-                else if(0 != (ident.IdentState & IdentState.INV_RANGE))
+                else if(0 != (ident.IdentState & IdentStates.INV_RANGE))
                 {
                     // Range_Interface is also assumed for an interface access with no access
                     // objects. This is the same condition that triggers E5153 on the valid path.
@@ -779,11 +779,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E4517_UNCHECKED_ADDRESS_POINTERS_NOT_POSSIBLE));
                     }
                 }
-                else if(0 != (ident.IdentState & IdentState.INV_ADDRESS))
+                else if(0 != (ident.IdentState & IdentStates.INV_ADDRESS))
                 {
                     errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E4350_INV_ADDRESS_RANGE, identDisplayName));
                 }
-                else if(0 != (ident.IdentState & IdentState.INV_BLOCK_USAGE))
+                else if(0 != (ident.IdentState & IdentStates.INV_BLOCK_USAGE))
                 {
                     // The error text depends on the kind of block. Alarms report an ambiguous
                     // reference, and anything else reports an unknown constant type.
@@ -804,7 +804,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E4342_CONSTANT_TYPE_UNKNOWN, identDisplayName));
                     }
                 }
-                else if(0 != (ident.IdentState & IdentState.MISSING_RT_INFO))
+                else if(0 != (ident.IdentState & IdentStates.MISSING_RT_INFO))
                 {
                     if(ident is ILabel)
                     {
@@ -881,17 +881,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E4351_INSTANCE_DB_ACCESS_NOT_POSSIBLE));
                     }
                 }
-                else if(0 != (ident.IdentState & IdentState.HAS_RT_INFORMATION))
+                else if(0 != (ident.IdentState & IdentStates.HAS_RT_INFORMATION))
                 {
                     result = true;
                 }
                 else
-                        if(0 != (ident.IdentState & IdentState.INHIBIT))
+                        if(0 != (ident.IdentState & IdentStates.INHIBIT))
                 {
                     errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E5135_INV_LIB_REFERENCE, identDisplayName));
                 }
                 else
-                    if(0 != (ident.IdentState & IdentState.PARENT_VERSION_CONFLICT))
+                    if(0 != (ident.IdentState & IdentStates.PARENT_VERSION_CONFLICT))
                 {
                     string sourceBlockName = null;
                     var typeOperand = ident as ITypeOperand;
@@ -913,16 +913,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     var blockName = !string.IsNullOrEmpty(sourceBlockName) ? sourceBlockName : IdentInfo.GetTypeNameFromIdentForSyntaxCheck(ident, null);
                     errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E4543_INV_BLOCK_REFERENCE, blockName));
                 }
-                else if(0 != (ident.IdentState & IdentState.NO_TYPE) && !(ident is IInstruction))
+                else if(0 != (ident.IdentState & IdentStates.NO_TYPE) && !(ident is IInstruction))
                 {
                     errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E4544_INV_BLOCK_TYPE_LINK,
                         IdentInfo.GetTypeNameFromIdentForSyntaxCheck(ident, null)));
                 }
-                else if(0 != (ident.IdentState & IdentState.SYMFILE_ERROR))
+                else if(0 != (ident.IdentState & IdentStates.SYMFILE_ERROR))
                 {
                     errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E4545_INV_REQ_USES_DECL));
                 }
-                else if(0 != (ident.IdentState & IdentState.SYNTAX_ERROR) || (0 != (ident.IdentState & IdentState.NO_TYPE) && ident is IInstruction))
+                else if(0 != (ident.IdentState & IdentStates.SYNTAX_ERROR) || (0 != (ident.IdentState & IdentStates.NO_TYPE) && ident is IInstruction))
                 {
                     if(ident is IInstruction)
                     {
@@ -968,7 +968,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         }
                     }
                 }
-                else if(0 != (ident.IdentState & IdentState.SYMBOLS_FROM_MULTIPLE_PROJECTS))
+                else if(0 != (ident.IdentState & IdentStates.SYMBOLS_FROM_MULTIPLE_PROJECTS))
                 {
                     if(ident is IInstruction)
                     {
@@ -997,24 +997,24 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E5001_LIB_ELEMENT_NOT_FOUND));
                     }
                 }
-                else if(0 != (ident.IdentState & IdentState.MULTIPLE_DEFINITION))
+                else if(0 != (ident.IdentState & IdentStates.MULTIPLE_DEFINITION))
                 {
                     errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E4360_AMBIGUOUS_REFERENCE, identDisplayName));
                 }
-                else if(0 != (ident.IdentState & IdentState.UNKNOWN_UDT))
+                else if(0 != (ident.IdentState & IdentStates.UNKNOWN_UDT))
                 {
                     errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E5145_UNKNOWN_UDT_OR_FUN));
                 }
-                else if(0 != (ident.IdentState & IdentState.TYPE_UNKNOWN))
+                else if(0 != (ident.IdentState & IdentStates.TYPE_UNKNOWN))
                 {
                     errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E4342_CONSTANT_TYPE_UNKNOWN, identDisplayName));
                 }
                 else
-                    if(0 != (ident.IdentState & IdentState.DECL_NOT_RELEVANT))
+                    if(0 != (ident.IdentState & IdentStates.DECL_NOT_RELEVANT))
                 {
                     errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E4542_INV_MISSING_IDENT));
                 }
-                else if(0 != (ident.IdentState & IdentState.INH_BY_LIB_VERSION))
+                else if(0 != (ident.IdentState & IdentStates.INH_BY_LIB_VERSION))
                 {
                     errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E4196_INV_USE_OF_OPERAND, identDisplayName));
                 }

@@ -274,8 +274,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // Unresolved external or DITEM data blocks return false, and the caller reports them
             // as not existing.
             if ((parentDB != null) &&
-                 (!((parentDB.IdentState & IdentState.UNRESOLVEDEXTERNAL) == IdentState.UNRESOLVEDEXTERNAL)) &&
-                 (!((parentDB.IdentState & IdentState.DITEM) == IdentState.DITEM)))
+                 (!((parentDB.IdentState & IdentStates.UNRESOLVEDEXTERNAL) == IdentStates.UNRESOLVEDEXTERNAL)) &&
+                 (!((parentDB.IdentState & IdentStates.DITEM) == IdentStates.DITEM)))
             {                                
                 if (((ITargetInfoProvider)IECPLObject).PLC.IsClassicPLC == true)
                 {
@@ -284,7 +284,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                 IBlockMemoryLayout parentMemoryLayout = parentBlock?.BlockInterface?.BlockMemoryLayout;
                 if (parentMemoryLayout == null ||
-                    ((parentDB.IdentState & IdentState.DBREFVALID) == IdentState.DBREFVALID))
+                    ((parentDB.IdentState & IdentStates.DBREFVALID) == IdentStates.DBREFVALID))
                 {
                     if (isCompileTimeCheck == true)
                     {
@@ -361,7 +361,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // is "DB" followed by the DB number.
                 string dbName = "DB" + globalAccess.DBNumber.ToString();
                 if ((parentDB != null) &&
-                    ((parentDB.IdentState & IdentState.DITEM) == IdentState.DITEM))
+                    ((parentDB.IdentState & IdentStates.DITEM) == IdentStates.DITEM))
                 {
                     string displayName = parentDB.Display();
                     if (!string.IsNullOrEmpty(displayName))

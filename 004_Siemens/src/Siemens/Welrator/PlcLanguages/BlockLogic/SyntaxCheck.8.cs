@@ -820,7 +820,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (interfaceAccess != null)
                 {
                     // skip check for parameter that reference to symbolic memory
-                    if ((interfaceAccess.IdentState & IdentState.INDIRECT_VERIFIED) != IdentState.INDIRECT_VERIFIED)
+                    if ((interfaceAccess.IdentState & IdentStates.INDIRECT_VERIFIED) != IdentStates.INDIRECT_VERIFIED)
                     {
                         // only check for reference parameter
                         if (ParserUtilities.IsReference(interfaceAccess))

@@ -20,12 +20,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.TagComments
                 throw new global::System.ArgumentNullException("ident");
             }
 
-            if ((ident.IdentState & global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentState.ResolvePartAccess) != 0)
+            if ((ident.IdentState & global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates.ResolvePartAccess) != 0)
             {
                 return null;
             }
 
-            if ((ident.IdentState & global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentState.Unknown) != 0)
+            if ((ident.IdentState & global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates.Unknown) != 0)
             {
                 return null;
             }

@@ -361,7 +361,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Analysis {
 
             // Flags an OPEN of a DB whose identity is only known at run time through a typed
             // indirect operand.
-            return op is IDBBlock && op.IdentState == IdentState.IndirectTypeOperand;
+            return op is IDBBlock && op.IdentState == IdentStates.IndirectTypeOperand;
         }
 
         /// <summary>

@@ -330,7 +330,7 @@ namespace Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.PropertyPageSelection 
         private bool IsOutdatedSingleInstance(ITypeOperand typeOperand) {
             // Both tests must hold: the outdated state alone, or the block class alone, is not
             // enough.
-            return typeOperand.IdentState == IdentState.OutdatedSingleInstance && typeOperand.BlockType == BlockClass.ObjectTypeDef;
+            return typeOperand.IdentState == IdentStates.OutdatedSingleInstance && typeOperand.BlockType == BlockClass.ObjectTypeDef;
         }
 
         private bool IsMultiOrParameterInstance(IInterfaceAccess interfaceAccess) {

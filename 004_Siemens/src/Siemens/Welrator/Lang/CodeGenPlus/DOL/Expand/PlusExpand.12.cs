@@ -224,7 +224,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 }
                 else
                 {
-                    if (callee.IdentState.HasFlag(IdentState.NeedsImplicitRegisterPassing))
+                    if (callee.IdentState.HasFlag(IdentStates.NeedsImplicitRegisterPassing))
                     {
                         return true; // because the source code was not analyzed
                     }

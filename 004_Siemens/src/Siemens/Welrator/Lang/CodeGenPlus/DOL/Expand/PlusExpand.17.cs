@@ -224,7 +224,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             var destinationPointerParameter = NewCallPointer(formalParameter.NativeLocation);
             ExpandedLinkList.AddPStmntCopyIn(CreateMOVE_BLOCK(TypeClass.TE_WORD, NewLocalPtrCallInstIndirectConstOffset(formalParameter.ParameterArea, formalParameter.Offset, formalParameter.IsByteBool), NewAnyConstant(actualParameter), 10));
             //update time stamp for GLOBAL DB
-            if (actualParameter.Operand is IDBBlock && ((IDBBlock)actualParameter.Operand).IdentState.HasFlag(IdentState.GlobalDBUnspecfic))
+            if (actualParameter.Operand is IDBBlock && ((IDBBlock)actualParameter.Operand).IdentState.HasFlag(IdentStates.GlobalDBUnspecfic))
             {
                 // The word at offset 16 of the ANY slot takes the DB timestamp, which only a
                 // global DB of unspecific state needs filled in here.
@@ -392,7 +392,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             // A temp ANY is filled first, so the pointer below has a valid target even when the
             // actual is a temp pointer location that is invalid at block entry.
             ExpandedLinkList.AddPStmntCopyIn(CreateMOVE_BLOCK(TypeClass.TE_WORD, operandParameter, NewAnyConstant(actualParameter), 10));
-            if (actualParameter.Operand is IDBBlock && ((IDBBlock)actualParameter.Operand).IdentState.HasFlag(IdentState.GlobalDBUnspecfic))
+            if (actualParameter.Operand is IDBBlock && ((IDBBlock)actualParameter.Operand).IdentState.HasFlag(IdentStates.GlobalDBUnspecfic))
             {
                 // The timestamp sits 16 bytes into the temp ANY; for a temp at offset 40 it is
                 // written at 56.

@@ -105,7 +105,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 // A data block that is itself a parameter has no length known at compile time, so
                 // the length is read from the block at run time and the grant is made conditional
                 // on it.
-                if ((IdentState.IsParameter & dbBlockActual.IdentState) != 0) {
+                if ((IdentStates.IsParameter & dbBlockActual.IdentState) != 0) {
                     var dbNumberArgument = this.NewNativeConstant(TypeClass.WORD, OperandWidth.WORD, dbBlockActual.Number);
                     var intPos = this.NewNativeConstant(TypeClass.BYTE, OperandWidth.BYTE, PlusExpandUtilities.AreaToBitCoding(OperandRange.DB));
                     // The shifted length argument is zero here because the actual length comes

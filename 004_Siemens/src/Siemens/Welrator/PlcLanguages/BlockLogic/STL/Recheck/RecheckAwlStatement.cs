@@ -2367,7 +2367,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Recheck
             // The same RefId means no new instruction was created; a large-table write failure is
             // handled as a failed lookup.
             if (instruction == null || instruction.RefId == callInfo.GenericInterface.RefId ||
-                instruction.IdentState == IdentState.LargeTableWriteFailure)
+                instruction.IdentState == IdentStates.LargeTableWriteFailure)
             {
                 // template or type retrieval failed
                 if (instruction != null)

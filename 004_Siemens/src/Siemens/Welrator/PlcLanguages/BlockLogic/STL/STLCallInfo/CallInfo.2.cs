@@ -151,7 +151,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
             // A change of block type, or a callee marked as missing, makes the call unusable. An
             // error is logged and true is returned so no parameter matching is tried against the
             // new interface.
-            if (newCallee.BlockType != oldBlockInterface.BlockType || ((newCallee.IdentState & IdentState.ErrorBlockMissing) != 0))
+            if (newCallee.BlockType != oldBlockInterface.BlockType || ((newCallee.IdentState & IdentStates.ErrorBlockMissing) != 0))
             {
                 LogError(UId, BlockLogicError.BLS_E_BLOCK_NOT_AVAIL_CHANGED_BLOCK, "", newCallee.Display());
                 // Only a valid call is downgraded. An earlier error state is kept, not
@@ -166,9 +166,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
             // While the old POU is erased or being processed, a new interface that resolves to the
             // same type operand means the block is still not available, so it is reported as an
             // error instead of being matched.
-            if (((oldBlockInterface.IdentState & IdentState.POU_Erased_O) > 0)
-                || ((oldBlockInterface.IdentState & IdentState.POU_In_Process_I) > 0)
-                || ((oldBlockInterface.IdentState & IdentState.VISU_In_Process_I) > 0))
+            if (((oldBlockInterface.IdentState & IdentStates.POU_Erased_O) > 0)
+                || ((oldBlockInterface.IdentState & IdentStates.POU_In_Process_I) > 0)
+                || ((oldBlockInterface.IdentState & IdentStates.VISU_In_Process_I) > 0))
             {
 
                 ITypeOperand newBlockICallee = IdentManager.Get(newBlockI.TypeOperandRefId) as ITypeOperand;
@@ -188,9 +188,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
 
             // When both the old and the new interface are new idents, the update is left to the
             // frontend, and true is returned so nothing is done here.
-            if ((oldBlockInterface.IdentState & IdentState.NewIdent_O) > 0)
+            if ((oldBlockInterface.IdentState & IdentStates.NewIdent_O) > 0)
             {
-                if ((newBlockI.IdentState & IdentState.NewIdent_O) > 0)
+                if ((newBlockI.IdentState & IdentStates.NewIdent_O) > 0)
                 {
                     // updates are done by the frontend
                     return true;

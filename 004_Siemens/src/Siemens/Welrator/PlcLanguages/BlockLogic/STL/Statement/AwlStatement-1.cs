@@ -322,7 +322,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
 					Valid = validState;
 				}
 			}
-			else if (m_LabelOp.Operand.IdentState == IdentState.RCALL)
+			else if (m_LabelOp.Operand.IdentState == IdentStates.RCALL)
 			{
 				LogError(m_LabelOp.UId, BlockLogicError.RCallLabelMustBeReachableByBackwardJump, errorObject, StringUtilities.GetMnemonicDependentUtilities(mnemonic).GetLexicalIdentString(m_LabelOp.Operand));
 				Valid = TokenProperty.IsNotValidLabel;

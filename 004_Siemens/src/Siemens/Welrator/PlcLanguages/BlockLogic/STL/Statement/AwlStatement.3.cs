@@ -295,7 +295,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
                 // On non-Plus PLCs, a high-priority warning on a called block is downgraded to one
                 // user-defined warning. The collected errors and the operand property are
                 // discarded, and the call is accepted.
-                if (isCodeBlockCallOp && (ident.IdentState & IdentState.WarningHighPriority) > 0 && !IsPlusPlc())
+                if (isCodeBlockCallOp && (ident.IdentState & IdentStates.WarningHighPriority) > 0 && !IsPlusPlc())
                 {
                     LogError(uid, BlockLogicError.UserDefinedWarning, errorObject);
                     operandProperty = TokenProperty.NotUsed;

@@ -41,7 +41,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic._BusinessLogic.Utilities
 
                 // Only invalid structure members are candidates; every other entry stays in the
                 // list.
-                if (identCheckResult.IdentState == IdentState.InvalidStructureMember)
+                if (identCheckResult.IdentState == IdentStates.InvalidStructureMember)
                 {
                     // An entry is dropped only if all its cross references are hidden and all lie
                     // in BRIVOBEX networks. An ident with no locations passes both All checks and is
