@@ -14,7 +14,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
   using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
   using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Block;
   using Siemens.Welrator.Lang.BlockInterface.Extensions;
-  using Siemens.Welrator.Lang.BlockInterface.ModelHelper;
   using Siemens.Welrator.Lang.BlockInterface.Services.XmlExportImport;
   using Siemens.Welrator.Lang.BlockInterface.Validation;
   using Siemens.Welrator.Lang.CrossReference.Interfaces.CrossReference;
@@ -288,7 +287,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
       {
         uint memberSize;
         var t = p.TypeData;
-        if (t.Kind == DOLExternal.TypeDataKind.ExternalBlock)
+        if (t.Kind == Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.ExternalBlock)
         {
           var externalTypeBlock = t.GetExternalBlockLogic().BlockInterface;
           // A nested block type adds its own annotated widest member rather than its total size.

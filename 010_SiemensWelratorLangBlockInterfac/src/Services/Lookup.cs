@@ -14,6 +14,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
 using AccessPath = Siemens.Welrator.PlcLanguages.Public.BlockInterface.AccessPath;
 using AccessResult = Siemens.Welrator.PlcLanguages.Public.BlockInterface.AccessResult;
 using AccessLookupResult = Siemens.Welrator.PlcLanguages.Public.BlockInterface.AccessLookupResult;
@@ -335,9 +336,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
       this.m_Offset -= elementSize;
       // After the header the characters form a one-dimensional array indexed from 1 to
       // MaxStringLength.
-      _TypeDataImpl.Dimension[] dimensions = new _TypeDataImpl.Dimension[1]
+      Common._TypeDataImpl.Dimension[] dimensions = new Common._TypeDataImpl.Dimension[1]
       {
-        new _TypeDataImpl.Dimension(1, ((ITypeData) typeData).MaxStringLength)
+        new Common._TypeDataImpl.Dimension(1, ((ITypeData) typeData).MaxStringLength)
       };
       TypeClass subType = flag ? TypeClass.Char : TypeClass.WChar;
       return this.LookInsideArray(member, charSize, subType, (IDimension[]) dimensions);
@@ -562,9 +563,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
         throw new ArgumentOutOfRangeException(nameof (index), "Index must have an absolute value.");
       if (!typeData.IsArray && !typeData.IsAnyString)
         throw new ArgumentException("Expected type: Array or String", nameof (typeData));
-      IDimension[] dimensionArray = typeData.IsArray ? typeData.ArrayDimensions : (IDimension[]) new _TypeDataImpl.Dimension[1]
+      IDimension[] dimensionArray = typeData.IsArray ? typeData.ArrayDimensions : (IDimension[]) new Common._TypeDataImpl.Dimension[1]
       {
-        new _TypeDataImpl.Dimension(1, typeData.MaxStringLength)
+        new Common._TypeDataImpl.Dimension(1, typeData.MaxStringLength)
       };
       int length = dimensionArray.Length;
       int[] indices = new int[length];

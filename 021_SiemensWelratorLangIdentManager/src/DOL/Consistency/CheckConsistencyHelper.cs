@@ -18,6 +18,7 @@ using Siemens.Welrator.Lang.IdentManager.DOL.Workflow;
 using Siemens.Welrator.Lang.IdentManager.DAC.Storage;
 using Siemens.Welrator.Lang.IdentManager.DAC.Storage.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction;
+using Siemens.Welrator.Lang.IdentManager.DOL.Context.Interfaces;
 using OperandScope = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
@@ -318,7 +319,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
 
       m_TypeTree = new IdentManagerTypeTree();
       m_InterfaceAccTree = new InterfaceAccessTree();
-      m_WelratorStorageTree = new WelratorStorageTree();
+      m_SimaticStorageTree = new SimaticStorageTree();
     }
   }
 }

@@ -88,7 +88,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
                     foreach (IFLDPartConnection con in part.AccessHelper.GetConnections())
                     {
                         /* no negation at PbS|PbR to avoid runtime E_INSUFFICIENT_RLO */
-                        if (con.Pin.Dir == PinDirection.Out && con.Pin.Type == DOLExternal.TypeSystem.TypeClass.Bool
+                        if (con.Pin.Dir == PinDirection.Out && con.Pin.Type == Types.DOLExternal.TypeSystem.TypeClass.Bool
                             && !con.Part.AsCallPart.IsPartPin(con.Pin) && con.Negated)
                         {
                             return false;
@@ -536,9 +536,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
         private bool DI_ReduceChainedGate_UpdateDIForNewPartDuringRewire(IFLDPart oldPart, IFLDPart newPart, IFLDWire oldWire)
         {
             bool couldUpdateDebugInformation = true;
-            if (Net.DebugUnitInformationCreator is DebugInfo.IDebugInformationLangConvInsideFBD)
+            if (Net.DebugUnitInformationCreator is Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)
             {
-                couldUpdateDebugInformation = ((DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).ReduceChainedGate_UpdateDIForNewPartDuringRewire(oldPart, newPart, oldWire);
+                couldUpdateDebugInformation = ((Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).ReduceChainedGate_UpdateDIForNewPartDuringRewire(oldPart, newPart, oldWire);
             }
             return couldUpdateDebugInformation;
         }
@@ -559,9 +559,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
         private bool DI_FdToLdDone()
         {
             bool couldUpdateDebugInformation = true;
-            if (Net.DebugUnitInformationCreator is DebugInfo.IDebugInformationLangConvInsideFBD)
+            if (Net.DebugUnitInformationCreator is Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)
             {
-                couldUpdateDebugInformation = ((DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).FdToLdDone();
+                couldUpdateDebugInformation = ((Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).FdToLdDone();
             }
             return couldUpdateDebugInformation;
         }        
@@ -569,12 +569,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
         private bool DI_FdToLdConvertCheckSucceeded(CheckTreeForKopWiring wiring)
         {
             bool couldUpdateDebugInformation = true;
-            if (Net.DebugUnitInformationCreator is DebugInfo.IDebugInformationLangConvInsideFBD)
+            if (Net.DebugUnitInformationCreator is Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)
             {
                 // The flag is true for classic wiring and false for IEC, whatever its name
                 // suggests.
                 bool bkopClassicIEC = (wiring == CheckTreeForKopWiring.Classic);
-                couldUpdateDebugInformation = ((DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).FdToLdConvertCheckSucceeded(bkopClassicIEC);
+                couldUpdateDebugInformation = ((Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).FdToLdConvertCheckSucceeded(bkopClassicIEC);
             }
             return couldUpdateDebugInformation;
         }
@@ -743,9 +743,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
             IFLDWire last)
         {
             bool couldUpdateDebugInformation = true;
-            if (Net.DebugUnitInformationCreator is DebugInfo.IDebugInformationLangConvInsideFBD)
+            if (Net.DebugUnitInformationCreator is Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)
             {
-                couldUpdateDebugInformation = ((DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).TransformAnds_AfterTransformInner(and, origWireOut, negWireCon, connections, last);
+                couldUpdateDebugInformation = ((Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).TransformAnds_AfterTransformInner(and, origWireOut, negWireCon, connections, last);
             }
             return couldUpdateDebugInformation;
         }
@@ -828,9 +828,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
         private bool DI_TransformInner_AfterTransformationOfANDConnectionSons(IFLDPart andPart)
         {
             bool couldUpdateDebugInformation = true;
-            if (Net.DebugUnitInformationCreator is DebugInfo.IDebugInformationLangConvInsideFBD)
+            if (Net.DebugUnitInformationCreator is Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)
             {
-                couldUpdateDebugInformation = ((DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).TransformInner_AfterTransformationOfANDConnectionSons(andPart);
+                couldUpdateDebugInformation = ((Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).TransformInner_AfterTransformationOfANDConnectionSons(andPart);
             }
             return couldUpdateDebugInformation;
         }
@@ -1092,7 +1092,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
 
             IFLDPartConnection ipc = wire.Connections[1] as IFLDPartConnection;
             if (ipc.Pin.Dir != PinDirection.In
-                || ipc.Pin.Type != DOLExternal.TypeSystem.TypeClass.Bool
+                || ipc.Pin.Type != Types.DOLExternal.TypeSystem.TypeClass.Bool
                 || !ipc.Negated)
             {
                 return false;
@@ -1145,9 +1145,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
         private bool DI_BuildContact_AfterContactPartAndWireInstanceCreation(IFLDWire start, IFLDPart contact, IFLDWire wire)
         {
             bool couldUpdateDebugInformation = true;
-            if (Net.DebugUnitInformationCreator is DebugInfo.IDebugInformationLangConvInsideFBD)
+            if (Net.DebugUnitInformationCreator is Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)
             {
-                couldUpdateDebugInformation = ((DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).BuildContact_AfterContactPartAndWireInstanceCreation(start, contact, wire);
+                couldUpdateDebugInformation = ((Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).BuildContact_AfterContactPartAndWireInstanceCreation(start, contact, wire);
             }
             return couldUpdateDebugInformation;
         }
@@ -1155,9 +1155,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
         private bool DI_BuildContact_AfterContactPartIsWired(IFLDPart contact)
         {
             bool couldUpdateDebugInformation = true;
-            if (Net.DebugUnitInformationCreator is DebugInfo.IDebugInformationLangConvInsideFBD)
+            if (Net.DebugUnitInformationCreator is Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)
             {
-                couldUpdateDebugInformation = ((DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).BuildContact_AfterContactPartIsWired(contact);
+                couldUpdateDebugInformation = ((Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).BuildContact_AfterContactPartIsWired(contact);
             }
             return couldUpdateDebugInformation;
         }
@@ -1182,9 +1182,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
         private bool DI_BuildNot_AfterNotPartInstanceCreation(IFLDPartConnection connection, IFLDPart notPart)
         {
             bool couldUpdateDebugInformation = true;
-            if (Net.DebugUnitInformationCreator is DebugInfo.IDebugInformationLangConvInsideFBD)
+            if (Net.DebugUnitInformationCreator is Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)
             {
-                couldUpdateDebugInformation = ((DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).BuildNot_AfterNotPartInstanceCreation(connection, notPart);
+                couldUpdateDebugInformation = ((Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).BuildNot_AfterNotPartInstanceCreation(connection, notPart);
             }
             return couldUpdateDebugInformation;
         }
@@ -1192,9 +1192,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
         private bool DI_BuildNot_AfterNotPartIsWired(IFLDPartConnection connection)
         {
             bool couldUpdateDebugInformation = true;
-            if (Net.DebugUnitInformationCreator is DebugInfo.IDebugInformationLangConvInsideFBD)
+            if (Net.DebugUnitInformationCreator is Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)
             {
-                couldUpdateDebugInformation = ((DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).BuildNot_AfterNotPartIsWired(connection);
+                couldUpdateDebugInformation = ((Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInformationLangConvInsideFBD)Net.DebugUnitInformationCreator).BuildNot_AfterNotPartIsWired(connection);
             }
             return couldUpdateDebugInformation;
         }
@@ -1273,7 +1273,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
             foreach (IFLDPartConnection connection in part.Connections.Values)
             {
                 if (connection.Wire == null && connection.Negated
-                    && connection.Pin.Type == DOLExternal.TypeSystem.TypeClass.Bool)
+                    && connection.Pin.Type == Types.DOLExternal.TypeSystem.TypeClass.Bool)
                 {
                     connections.Add(connection);
                 }
@@ -1281,7 +1281,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
                     && !connection.Pin.UId.Equals(PinNames.Neg)
                     && (connection.Wire.AccessHelper.ConnectionCount == 2
                             || connection.Wire.AccessHelper.ConnectionCount >= 3)
-                    && connection.Pin.Type == DOLExternal.TypeSystem.TypeClass.Bool)
+                    && connection.Pin.Type == Types.DOLExternal.TypeSystem.TypeClass.Bool)
                 {
                     connections.Add(connection);
                 }

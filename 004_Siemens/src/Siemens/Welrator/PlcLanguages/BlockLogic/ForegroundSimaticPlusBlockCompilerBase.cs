@@ -79,6 +79,7 @@ using Siemens.Automation.ProjectManager.DOLExternal;
 using Siemens.Welrator.Lang.NamedValueTypes.TIA.Internal;
 using System.Xml.Linq;
 using Siemens.Welrator.PlcLanguages.BlockLogic.NamedValueTypeAccess.Plus;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.LongJumpCollector;
 using ExpectedErrorException = Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.PlusOptimizer.ExpectedErrorException;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
@@ -476,7 +477,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                     default(DisplayStrategy), messageCellParameters);
                                 return false;
                             }
-                            catch (Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.CompilerException exc)
+                            catch (Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.CompilerException exc)
                             {
                                 MessageCellParameters messageCellParameters = new MessageCellParameters(null,
                                     new object[] {exc.Message});
@@ -787,7 +788,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // Check Inout-Params: In case of AT's only 8 Byte are on Lstack 
             foreach (IIdent ident in this.CodeBlock.IdentManager.GetIdentsByType(typeof (IInterfaceAccess), true, IdentSearchMode.StaticAndNonStatic))
             {
-                if ((((IInterfaceAccess)ident).IdentState & IdentState.IsConnected) == IdentState.IsConnected)
+                if ((((IInterfaceAccess)ident).IdentState & IdentStates.IsConnected) == IdentStates.IsConnected)
                 {
                     this.LogLStackError();
                     return false;
@@ -828,7 +829,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     IdentSearchMode.None))
                 {
                     // If the ident is used anyway 
-                    if (ident.RefId > 0 && (ident.IdentState & IdentState.DBNumberLinkAllowed) != 0)
+                    if (ident.RefId > 0 && (ident.IdentState & IdentStates.DBNumberLinkAllowed) != 0)
                     {
                         return true;
                     }
@@ -1647,7 +1648,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     PlusOperator.DI_PTR,
                 };
 
-            return new Siemens.Welrator.Lang.CodeGenPlus.DOL.InstructionDetector(output, usesSignatureTriggerList);
+            return new Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.InstructionDetector(output, usesSignatureTriggerList);
         }
 
         private InstructionDetector GetLocalErrorHandlingDetector(IMC7plusExchange2 output)
@@ -1657,7 +1658,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 PlusOperator.DB_NO,
                 PlusOperator.DI_NO,
             };
-            return new Siemens.Welrator.Lang.CodeGenPlus.DOL.InstructionDetector(output, localErrorHandlingTriggerList);
+            return new Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.InstructionDetector(output, localErrorHandlingTriggerList);
         }
 
         private bool IsTargetSupportingArrayLengthCodingInOptimizationInfo()

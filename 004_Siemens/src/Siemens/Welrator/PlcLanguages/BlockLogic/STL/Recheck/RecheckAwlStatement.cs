@@ -1,3 +1,4 @@
+using Siemens.Welrator.Lang.BlockHandling.DOLExternal.BlockRecheck;
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Recheck
 {
     using System;
@@ -2366,7 +2367,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Recheck
             // The same RefId means no new instruction was created; a large-table write failure is
             // handled as a failed lookup.
             if (instruction == null || instruction.RefId == callInfo.GenericInterface.RefId ||
-                instruction.IdentState == IdentState.LargeTableWriteFailure)
+                instruction.IdentState == IdentStates.LargeTableWriteFailure)
             {
                 // template or type retrieval failed
                 if (instruction != null)
