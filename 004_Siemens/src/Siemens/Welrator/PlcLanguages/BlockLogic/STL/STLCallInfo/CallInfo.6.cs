@@ -46,6 +46,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
         private const string m_XmlName = "Name";
 
         private Parameter[] m_Para;
+
+        // The parameters as the other parts of the class read them.
+        private Parameter[] Para
+        {
+            get { return m_Para; }
+        }
         private IBlock m_Block;
         private IIdent m_Callee;
         private IIdent m_IDB;
