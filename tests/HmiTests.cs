@@ -134,5 +134,39 @@ namespace Tests
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void WindowJobShowsTheExportDialogsChoicesAndListsTheWindowsForAnUnknownName()
+        {
+            string result = Host.Run("hmi-window", "export", "200");
+            string unknown = Host.Run("hmi-window", "screen");
+
+            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.Text.TextImportExport.ExportDialog: 'Project_1' shown for 200 ms", result);
+            Assert.Contains("  RadioButton - 'Overwrite' visible", result);
+            Assert.Contains("  RadioButton - 'Add' visible", result);
+            Assert.Contains("    Button - 'Cancel' visible", result);
+            Assert.StartsWith("no window screen; the windows: export, tools-options, color", unknown);
+        }
+
+        [Fact]
+        public void TextListJobAddsEntriesFlagsOverlappingRangesAndRefusesRangesTheListsKindDoesNotAllow()
+        {
+            string dynamic = Host.Run("hmi-textlist", "Dynamic", "1-3", "5", "3-4", "7-6", "Default");
+            string free = Host.Run("hmi-textlist", "Free", "0", "1", "Default");
+
+            Assert.Equal(string.Join(Environment.NewLine,
+                "text list HmiTextList_1 (Dynamic): made by the TextListManager",
+                "1-3: entry 1, range 1 - 3",
+                "5: entry 2, range 5",
+                "3-4: entry 3, range 3 - 4",
+                "7-6: refused, no range as typed",
+                "Default: entry 4, range default",
+                "entry 1 (1 - 3): invalid, InvalidRange.InvalidReason, its range overlaps another",
+                "entry 2 (5): valid",
+                "entry 3 (3 - 4): invalid, InvalidRange.InvalidReason, its range overlaps another",
+                "entry 4 (default): valid"), dynamic);
+            Assert.Contains("Default: refused, not a range of a Free list", free);
+            Assert.EndsWith("entry 2 (1): valid", free);
+        }
     }
 }

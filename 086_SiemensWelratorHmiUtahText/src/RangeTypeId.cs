@@ -17,10 +17,13 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 		DefaultTypeRangeValues2,
 		NoRange,
 		NoRangeTrackingPrimaryValue,
-		NonDefault,
-		Number,
-		Range,
-		Result,
-		UnsignedInt
+		// The text lists' files name the value range (Effective) under other versions' names: the
+		// list (NonDefault), its entries (Range), the range (Result), the tags' enums (Number) and
+		// the import (UnsignedInt) mean the same range type.
+		NonDefault = Effective,
+		Number = Effective,
+		Range = Effective,
+		Result = Effective,
+		UnsignedInt = Effective
 	}
 }

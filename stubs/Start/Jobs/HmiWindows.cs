@@ -1,0 +1,102 @@
+// The HMI group's windows (Windows Forms): a dialog, editor form or editor control of the group made by its own
+// constructor, shown under Xvfb (xvfb-run -a) for a while, and the controls it shows. A control is shown in a form
+// of its own, as the frame would dock it.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace Start.Jobs
+{
+    static class HmiWindows
+    {
+        /// <summary>The windows the start can make: each by the group's constructor, with what the start has to give it.</summary>
+        static readonly Dictionary<string, Func<Control>> s_Windows = new Dictionary<string, Func<Control>>
+        {
+            ["export"] = () => new Siemens.Welrator.Hmi.Utah.Text.TextImportExport.ExportDialog("Project_1"),
+            ["tools-options"] = () => new Siemens.Welrator.Hmi.Utah.Framework.Resources.ToolsOptionsForm(new Siemens.Welrator.Hmi.Utah.Framework.Resources.OptionsManager()),
+            ["color"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorPaletDialog(),
+            ["language"] = () => new Siemens.Welrator.Hmi.Utah.Text.LanguageView(),
+            ["password"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.PasswordControl(),
+            ["range"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.RangeControl(),
+            ["hex-bin-dec"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.HexBinDecControl(),
+            ["ip-address"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.IPAddressBox(),
+            ["size"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.SizeControl(),
+            ["point"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.PointControl(),
+            ["time"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.TimeEditControl(),
+            ["date-time"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.DateTimePickerControl(),
+            ["explorer"] = () => new Siemens.Welrator.Hmi.Utah.Common.Utils.HmiObjectExplorer.HmiObjectExplorerForm(null),
+            ["culture-text"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.CultureTextControl(),
+            ["boolean"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.BooleanControl(),
+        };
+
+        [Job("hmi-window", "NAME [MILLISECONDS] - makes one of the HMI group's windows by its own constructor (a dialog or editor form, or an editor control in a form of its own), shows it under xvfb-run -a "
+            + "for a while (1000 ms), prints its controls as shown (type, name, text, visible or hidden) and closes it; an unknown NAME lists the names it knows")]
+        static string Window(string[] args)
+        {
+            if (args.Length == 0 || !s_Windows.ContainsKey(args[0]))
+            {
+                return (args.Length == 0 ? "usage: hmi-window NAME [MILLISECONDS]" : $"no window {args[0]}") + "; the windows: " + string.Join(", ", s_Windows.Keys);
+            }
+            int milliseconds = args.Length > 1 ? int.Parse(args[1], CultureInfo.InvariantCulture) : 1000;
+            return WindowsFormsTools.OnUiThread(() =>
+            {
+                Control made = s_Windows[args[0]]();
+                Form form = made as Form ?? new Form { Text = made.GetType().Name, ClientSize = new System.Drawing.Size(Math.Max(200, made.Width), Math.Max(100, made.Height)) };
+                if (form != made)
+                {
+                    made.Dock = DockStyle.Fill;
+                    form.Controls.Add(made);
+                }
+                form.StartPosition = FormStartPosition.Manual;
+                form.Location = new System.Drawing.Point(10, 10);
+                using (form)
+                {
+                    var lines = new List<string>();
+                    var timer = new Timer { Interval = Math.Max(1, milliseconds) };
+                    timer.Tick += (s, e) =>
+                    {
+                        timer.Stop();
+                        lines.Add($"{made.GetType().FullName}: '{form.Text}' shown for {milliseconds} ms, {form.ClientSize.Width}x{form.ClientSize.Height}");
+                        Describe(made, 1, lines);
+                        form.Close();
+                    };
+                    form.Shown += (s, e) => timer.Start();
+                    Exception failure = null;
+                    System.Threading.ThreadExceptionEventHandler failed = (s, e) =>
+                    {
+                        failure = failure ?? e.Exception;
+                        form.Close();
+                    };
+                    Application.ThreadException += failed;
+                    try
+                    {
+                        Application.Run(form);
+                    }
+                    finally
+                    {
+                        Application.ThreadException -= failed;
+                        timer.Dispose();
+                    }
+                    if (failure != null)
+                    {
+                        throw new InvalidOperationException("the window failed while shown: " + (failure.InnerException ?? failure).Message, failure);
+                    }
+                    return string.Join(Environment.NewLine, lines);
+                }
+            });
+        }
+
+        /// <summary>The controls of a control, one a line, indented by depth.</summary>
+        static void Describe(Control control, int depth, List<string> lines)
+        {
+            foreach (Control child in control.Controls)
+            {
+                string text = child.Text.Replace("\r", "").Replace("\n", " ");
+                lines.Add($"{new string(' ', 2 * depth)}{child.GetType().Name} {(string.IsNullOrEmpty(child.Name) ? "-" : child.Name)} '{(text.Length > 40 ? text.Substring(0, 40) + "…" : text)}' {(child.Visible ? "visible" : "hidden")}");
+                Describe(child, depth + 1, lines);
+            }
+        }
+    }
+}
