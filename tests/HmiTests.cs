@@ -153,6 +153,7 @@ namespace Tests
         {
             string dynamic = Host.Run("hmi-textlist", "Dynamic", "1-3", "5", "3-4", "7-6", "Default");
             string free = Host.Run("hmi-textlist", "Free", "0", "1", "Default");
+            string graphic = Host.Run("hmi-textlist", "image", "Dynamic", "0-9", "10", "9-12");
 
             Assert.Equal(string.Join(Environment.NewLine,
                 "text list HmiTextList_1 (Dynamic): made by the TextListManager",
@@ -167,6 +168,8 @@ namespace Tests
                 "entry 4 (default): valid"), dynamic);
             Assert.Contains("Default: refused, not a range of a Free list", free);
             Assert.EndsWith("entry 2 (1): valid", free);
+            Assert.StartsWith("graphic list HmiImageList_1 (Dynamic): made by the ImageListManager", graphic);
+            Assert.Contains("entry 2 (10): invalid, InvalidRange.InvalidReason, its range overlaps another", graphic);
         }
     }
 }

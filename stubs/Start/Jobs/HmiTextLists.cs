@@ -11,28 +11,32 @@ namespace Start.Jobs
 {
     static class HmiTextLists
     {
-        [Job("hmi-textlist", "KIND RANGE... - makes a text list of the KIND (Dynamic: value ranges, Fixed: bit numbers 0-31, Free: 0 or 1) through the text list manager and one entry a RANGE (\"1 - 3\", \"5\", \"Default\") through the range manager: "
+        [Job("hmi-textlist", "[image] KIND RANGE... - makes a text list (with image: a graphic list, through the image list manager) of the KIND (Dynamic: value ranges, Fixed: bit numbers 0-31, Free: 0 or 1) through the text list manager and one entry a RANGE (\"1 - 3\", \"5\", \"Default\") through the range manager: "
             + "a range the list's kind does not allow (from above to in a Dynamic list, a span or bit above 31 in a Fixed one, a default in a Free one) is refused as typed, and the entries whose ranges overlap are named by the list")]
         static string TextList(string[] args)
         {
             if (args.Length < 2)
             {
-                throw new ArgumentException("usage: hmi-textlist KIND RANGE...");
+                throw new ArgumentException("usage: hmi-textlist [image] KIND RANGE...");
             }
+            // A graphic list: the same list and entries (HmiTextImageList, HmiTextImageRange), made by the image lists' manager.
+            bool image = args[0] == "image";
+            args = args.Skip(image ? 1 : 0).ToArray();
             var kind = (ListRange)Enum.Parse(typeof(ListRange), args[0], true);
             // The project's manager context and its manager host with the text lists' managers.
             var context = new Context(null, null);
             var managers = new ManagerHost(context);
             context.AddService(typeof(IManagerHost), managers);
             managers.Add(typeof(HmiTextList), new TextListManager());
+            managers.Add(typeof(HmiImageList), new ImageListManager());
             managers.Add(TypeResolver.TextImageRange, new TextImageRangeManager());
             // The texts of the entries.
             managers.Add(TypeResolver.TextObject, new TextManager());
-            var listManager = (HmiObjectManager)managers[typeof(HmiTextList)];
+            var listManager = (HmiObjectManager)managers[image ? typeof(HmiImageList) : typeof(HmiTextList)];
             var rangeManager = (HmiObjectManager)managers[TypeResolver.TextImageRange];
-            var list = (HmiTextList)listManager.CreateHmiObject(HmiObjectHandle.Empty, null).BaseHmiObject;
+            var list = (HmiTextImageList)listManager.CreateHmiObject(HmiObjectHandle.Empty, null).BaseHmiObject;
             list.ListRange = kind;
-            var lines = new List<string> { $"text list {list.Name} ({list.ListRange}): made by the {listManager.GetType().Name}" };
+            var lines = new List<string> { $"{(image ? "graphic" : "text")} list {list.Name} ({list.ListRange}): made by the {listManager.GetType().Name}" };
             var entries = new List<HmiTextImageRange>();
             foreach (string typed in args.Skip(1))
             {
