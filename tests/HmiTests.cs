@@ -145,7 +145,7 @@ namespace Tests
             Assert.Contains("  RadioButton - 'Overwrite' visible", result);
             Assert.Contains("  RadioButton - 'Add' visible", result);
             Assert.Contains("    Button - 'Cancel' visible", result);
-            Assert.StartsWith("no window screen; the windows: export, tools-options, color", unknown);
+            Assert.StartsWith("no window screen; the windows: ole-pref, export, tools-options, color", unknown);
         }
 
         [Fact]

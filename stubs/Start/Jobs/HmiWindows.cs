@@ -14,6 +14,7 @@ namespace Start.Jobs
         /// <summary>The windows the start can make: each by the group's constructor, with what the start has to give it.</summary>
         static readonly Dictionary<string, Func<Control>> s_Windows = new Dictionary<string, Func<Control>>
         {
+            ["ole-pref"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.OlePrefControl(),
             ["export"] = () => new Siemens.Welrator.Hmi.Utah.Text.TextImportExport.ExportDialog("Project_1"),
             ["tools-options"] = () => new Siemens.Welrator.Hmi.Utah.Framework.Resources.ToolsOptionsForm(new Siemens.Welrator.Hmi.Utah.Framework.Resources.OptionsManager()),
             ["color"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorPaletDialog(),
