@@ -70,6 +70,10 @@ namespace Siemens.Automation.ObjectFrame
         ReturnReadable = ActiveAndReadable,
         OnlyActiveLinks = ActiveObject,
         GetTarget = GetTargetObject,
+        /// <summary>The elements that are targets of a subnet (the CPU common module among a CPU's). All 64 bits are
+        /// taken, so it shares the bit of SuppressTranslation: that one is for looking up texts, a disjoint kind of
+        /// lookup that never meets it in one call.</summary>
+        SubNetTarget = SuppressTranslation,
         AnyInstance = 72057594037927936,
         DisableChanges = 144115188075855872,
         RoleInversion = 288230376151711744,

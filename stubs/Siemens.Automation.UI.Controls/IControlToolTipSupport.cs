@@ -3,5 +3,7 @@ namespace Siemens.Automation.UI.Controls
 {
     public interface IControlToolTipSupport
     {
+        /// <summary>The tool tip support a control has of its own (null for none).</summary>
+        ControlToolTipSupport ControlToolTipSupport { get; set; }
     }
 }

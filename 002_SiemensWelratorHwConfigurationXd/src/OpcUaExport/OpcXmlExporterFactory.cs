@@ -154,25 +154,24 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaExport
             // cannot be exported, and an unknown range indicates an enum value not handled here.
             if (si.IsTag())
             {
-                SimaticAddressRange simaticAddressRange = si.GetSimaticAddressRange();
-                switch (simaticAddressRange)
+                WelratorAddressRange addressRange = si.GetWelratorAddressRange();
+                switch (addressRange)
                 {
-                    case SimaticAddressRange.Invalid:
+                    case WelratorAddressRange.AddressRangeInvalid:
                         break;
-                    case SimaticAddressRange.Input:
-                    case SimaticAddressRange.Output:
-                    case SimaticAddressRange.Memory:
-                    case SimaticAddressRange.DBArea:
+                    case WelratorAddressRange.I:
+                    case WelratorAddressRange.E:
+                    case WelratorAddressRange.Q:
+                    case WelratorAddressRange.A:
+                    case WelratorAddressRange.MK:
+                    case WelratorAddressRange.DB:
                         parentNodeIdLocal = OpcUAKnownNodes.PlcName;
                         break;
-                    case SimaticAddressRange.Peripheral:
-                        parentNodeIdLocal = OpcUAKnownNodes.PlcName;
-                        break;
-                    case SimaticAddressRange.Timer:
-                    case SimaticAddressRange.Counter:
+                    case WelratorAddressRange.Timer:
+                    case WelratorAddressRange.Counter:
                         throw new OpcException(Feedback.MessageId.CC_OPC_UA_EXPORT_FAILED);
                     default:
-                        throw new NotImplementedException(String.Format("Unknown value {0} in {1}", simaticAddressRange.ToString(), nameof(SimaticAddressRange)));
+                        throw new NotImplementedException(String.Format("Unknown value {0} in {1}", addressRange.ToString(), nameof(WelratorAddressRange)));
                 }
             }
 
@@ -392,25 +391,24 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaExport
                 {
                     if (si.IsTag())
                     {
-                        SimaticAddressRange simaticAddressRange = si.GetSimaticAddressRange();
-                        switch (simaticAddressRange)
+                        WelratorAddressRange addressRange = si.GetWelratorAddressRange();
+                        switch (addressRange)
                         {
-                            case SimaticAddressRange.Invalid:
+                            case WelratorAddressRange.AddressRangeInvalid:
                                 break;
-                            case SimaticAddressRange.Input:
-                            case SimaticAddressRange.Output:
-                            case SimaticAddressRange.Memory:
-                            case SimaticAddressRange.DBArea:
+                            case WelratorAddressRange.I:
+                            case WelratorAddressRange.E:
+                            case WelratorAddressRange.Q:
+                            case WelratorAddressRange.A:
+                            case WelratorAddressRange.MK:
+                            case WelratorAddressRange.DB:
                                 parentNodeIdLocal = OpcUAKnownNodes.PlcName;
                                 break;
-                            case SimaticAddressRange.Peripheral:
-                                parentNodeIdLocal = OpcUAKnownNodes.PlcName;
-                                break;
-                            case SimaticAddressRange.Timer:
-                            case SimaticAddressRange.Counter:
+                            case WelratorAddressRange.Timer:
+                            case WelratorAddressRange.Counter:
                                 throw new OpcException(Feedback.MessageId.CC_OPC_UA_EXPORT_FAILED);
                             default:
-                                throw new NotImplementedException(String.Format("Unknown value {0} in {1}", simaticAddressRange.ToString(), nameof(SimaticAddressRange)));
+                                throw new NotImplementedException(String.Format("Unknown value {0} in {1}", addressRange.ToString(), nameof(WelratorAddressRange)));
                         }
                     }
                     // The exporter is chosen by the CTS type name; Multi_FBT items produce no

@@ -146,6 +146,18 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
         }
 
         /// <summary>
+        /// Gives a server module this helper plugged the path of its system tag ("FullPath": "head~module", or
+        /// "Local~module" when the device is not connected to another rack), as the tag table names it.
+        /// </summary>
+        private static void CreateSytemTagForServermodule(IConfigObject serverModule)
+        {
+            using (IConfigLinkCollection heads = serverModule.LinkAccess.GetLinkCollection((int)DeviceItemBaseData.Heads))
+            {
+                serverModule.AttributeAccess.SetAnyAttribute("FullPath", GetFullPath(heads, serverModule));
+            }
+        }
+
+        /// <summary>
         /// Removes the server module.
         /// </summary>
         /// <param name="rack">The rack.</param>

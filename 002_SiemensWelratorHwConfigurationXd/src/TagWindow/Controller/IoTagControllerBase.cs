@@ -288,7 +288,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.Controller
 
             // In the global properties dialog the grid is refreshed even when the name is
             // unchanged.
-            if ((m_view as IView)?.ViewFrame.Id == "Global_Properties_Dialog")
+            if ((m_view as IView)?.ViewFrame.ViewId == "Global_Properties_Dialog")
             {
                 m_view.RefreshGrid();
             }
@@ -916,7 +916,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.Controller
 
         internal string GetViewFrameID()
         {
-            return (m_view as IView)?.ViewFrame.Id;
+            return (m_view as IView)?.ViewFrame.ViewId;
         }
 
         /// <summary>

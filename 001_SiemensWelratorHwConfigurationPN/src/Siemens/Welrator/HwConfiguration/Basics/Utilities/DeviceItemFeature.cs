@@ -36,5 +36,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         /// <summary>Whether the item can run fail-safe.</summary>
         public static bool IsFailsafeCapable(IConfigBase deviceItem) => (Get(deviceItem?.CoreObject).Features & DeviceItemFeatures.IsFailsafeCapable) != 0;
+
+        /// <summary>Whether the item has the integrated security functions.</summary>
+        public static bool IsSecurityCapable(IConfigBase deviceItem) => (Get(deviceItem?.CoreObject).Features & DeviceItemFeatures.IsSecurityCapable) != 0;
     }
 }

@@ -12,6 +12,8 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         /// <summary>The device item belongs to a redundant (R/H) system.</summary>
         RedundantSystem = 4,
         /// <summary>The module can run fail-safe (F) programs or signals.</summary>
-        IsFailsafeCapable = 8
+        IsFailsafeCapable = 8,
+        /// <summary>The device item has the integrated security functions (certificates, secure communication).</summary>
+        IsSecurityCapable = 16
     }
 }
