@@ -5,6 +5,7 @@ using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.FrameApplication;
 using Siemens.Automation.FrameApplication.ObjectPicker;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OmsCommunication.Browsables;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OmsCommunication.ViewModel
 {
