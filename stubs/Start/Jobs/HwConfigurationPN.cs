@@ -36,7 +36,7 @@ namespace Start.Jobs
         const string DeleteDomain = "Hwcn.PN.NetDialogControllerDomainManagement.DeleteDomain";
 
         /// <summary>The project's context, and the facade of the working context (loaded as a DLC, by its class name).</summary>
-        static HwcnBasicsFacade Facade(out ICoreContext context)
+        internal static HwcnBasicsFacade Facade(out ICoreContext context)
         {
             lock (s_Lock)
             {
@@ -52,7 +52,7 @@ namespace Start.Jobs
         }
 
         /// <summary>A new object of the context of the model type, with the configuration type and name given.</summary>
-        static ICoreObject NewObject(ICoreContext context, Siemens.Automation.ObjectFrame.Meta.TypeId typeId, ICoreObject parent, string configType, string name)
+        internal static ICoreObject NewObject(ICoreContext context, Siemens.Automation.ObjectFrame.Meta.TypeId typeId, ICoreObject parent, string configType, string name)
         {
             ICoreObject coreObject = context.CreateObject(typeId, parent, new CreateParams());
             CoreAttributeAccess.SetAttribute(coreObject, "ConfigObjectTypeName", null, configType);

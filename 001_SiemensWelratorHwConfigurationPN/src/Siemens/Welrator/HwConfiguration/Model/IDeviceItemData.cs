@@ -1,7 +1,7 @@
 namespace Siemens.Welrator.HwConfiguration.Model
 {
     /// <summary>The attribute set of a device item: its type name that does not depend on the language.</summary>
-    public interface IDeviceItemData
+    public interface IDeviceItemData : Siemens.Automation.ObjectFrame.IAttributeSet
     {
         string InvariantTypeName { get; }
 

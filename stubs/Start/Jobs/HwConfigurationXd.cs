@@ -1,0 +1,171 @@
+// Jobs of the hardware configuration's business logic part (part 002), over configuration objects made through
+// part 001's facade (see HwConfigurationPN): the power balance of a rack, as its power usage page lists and validates
+// it; the PLC communication settings of a CPU (secure-only switch and communication certificate) as the security
+// wizard's page and view model hold them. The part's classes are internal: the jobs reach them by name.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using Siemens.Automation.Basics.Browsing;
+using Siemens.Automation.Basics.DataBinding;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.Model;
+using Start.Entries;
+
+namespace Start.Jobs
+{
+    static class HwConfigurationXd
+    {
+        const string PartName = "002_SiemensWelratorHwConfigurationXd";
+        const string Namespace = "Siemens.Welrator.HwConfiguration.XddBusinessLogic.";
+
+        /// <summary>The part's assembly, as the start loaded it.</summary>
+        static Assembly Part()
+        {
+            Host.Load();
+            return Host.Parts.FirstOrDefault(p => p.GetName().Name == PartName) ?? throw new InvalidOperationException($"part {PartName} is not in the build");
+        }
+
+        static object New(string typeName, params object[] args)
+        {
+            Type type = Part().GetType(Namespace + typeName, true);
+            return Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args, CultureInfo.InvariantCulture);
+        }
+
+        static object Call(object target, string method, params object[] args)
+        {
+            try
+            {
+                return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                throw;
+            }
+        }
+
+        /// <summary>A new device item of the kind (its "DeviceItemType" bits), an element of the parent.</summary>
+        static IConfigObject NewDeviceItem(HwcnBasicsFacade facade, ICoreContext context, ICoreObject parent, string configType, string name, long deviceItemType)
+        {
+            ICoreObject coreObject = context.CreateObject(Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, parent, new CreateParams { ChildRelationId = DeviceItemData.Elements });
+            CoreAttributeAccess.SetAttribute(coreObject, "ConfigObjectTypeName", null, configType);
+            CoreAttributeAccess.SetAttribute(coreObject, "Name", null, name);
+            IConfigObject configObject = facade.GetConfigObject(coreObject);
+            configObject.AttributeAccess.SetAnyAttribute("DeviceItemType", deviceItemType);
+            return configObject;
+        }
+
+        // The "DeviceItemType" bits of a rack, a module, a submodule, a CPU and a power supply module.
+        const long Rack = 1, Module = 2, Submodule = 4, Cpu = 8, PowerSupply = 64;
+
+        [Job("hw-xd-power-usage", "MODULE:SLOT:SUPPLY:CONSUMPTION... - a rack of the modules (watts fed into and taken from the backplane bus; a module that "
+            + "supplies power is a power supply and starts a power segment), and the rows of its power usage page: each module's balance, then the rack's; "
+            + "a row of a segment that takes more than is fed into it fails the page's validation (\"overloaded\")")]
+        static string PowerUsage(string[] args)
+        {
+            HwcnBasicsFacade facade = HwConfigurationPN.Facade(out ICoreContext context);
+            ICoreObject device = HwConfigurationPN.NewObject(context, DeviceData.TypeId, null, "Device", "Station_1");
+            IConfigObject rack = NewDeviceItem(facade, context, device, "Rack", "Rack_0", Rack);
+            var lines = new List<string>();
+            foreach (string arg in args)
+            {
+                string[] parts = arg.Split(':');
+                if (parts.Length != 4 || !int.TryParse(parts[1], out int slot)
+                    || !double.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out double supply)
+                    || !double.TryParse(parts[3], NumberStyles.Float, CultureInfo.InvariantCulture, out double consumption))
+                {
+                    lines.Add($"{arg}: not MODULE:SLOT:SUPPLY:CONSUMPTION");
+                    continue;
+                }
+                IConfigObject module = NewDeviceItem(facade, context, rack.CoreObject, "Module", parts[0], supply > 0 ? Module | PowerSupply : Module);
+                module.AttributeAccess.SetAnyAttribute("TypeName", parts[0]);
+                module.AttributeAccess.SetAnyAttribute("PositionNumber", slot);
+                module.AttributeAccess.SetAnyAttribute("PowerSupply", supply);
+                module.AttributeAccess.SetAnyAttribute("PowerConsumption", consumption);
+            }
+
+            object calculator = New("Acf.PowerUsageCalculation.PowerUsageCalculator");
+            var rows = (IList<IBrowsable>)Call(calculator, "GetBrowsablesOfPluggedModuleDetails", rack);
+            foreach (IPropertyContainer row in rows.Cast<IPropertyContainer>())
+            {
+                IPropertyAdapter supplyCell = row["SupplyConsumption"];
+                var validation = (IPropertyValidateValue)supplyCell.GetService(typeof(IPropertyValidateValue));
+                var error = new ErrorInfo();
+                bool valid = validation.ValidateValue(supplyCell.PropertyValue, null, CultureInfo.InvariantCulture, error);
+                string slot = (string)row["Slot"].PropertyValue;
+                lines.Add($"{(slot.Length == 0 ? "rack" : "slot " + slot)} {row["Module"].PropertyValue}: {supplyCell.PropertyValue}{(valid ? string.Empty : " (overloaded)")}");
+            }
+            return string.Join(Environment.NewLine, lines);
+        }
+
+        [Job("hw-xd-communication", "STEP... - the PG/PC and HMI communication settings of a new CPU (its CPU common submodule, slot 5), through the view model "
+            + "the security wizard's page binds: secure-only | legacy sets the page's switch, mode=N writes the mode the business logic stores (0 secure and legacy, "
+            + "1 secure only); after each step the switch, the stored mode and the communication certificate's id. A mode that is no unsigned number is refused")]
+        static string Communication(string[] args)
+        {
+            HwcnBasicsFacade facade = HwConfigurationPN.Facade(out ICoreContext context);
+            // The project is open in the project manager (its telemetry id is read with the settings).
+            var projectManager = (Siemens.Automation.ProjectManager.ProjectTelemetryIdProvider)Dlc.Load<Siemens.Automation.ProjectManager.IProjectTelemetryIdProvider>();
+            projectManager.ProjectPath = projectManager.ProjectPath ?? "Project_1";
+            ICoreObject device = HwConfigurationPN.NewObject(context, DeviceData.TypeId, null, "Device", "S71500_1");
+            IConfigObject rack = NewDeviceItem(facade, context, device, "Rack", "Rack_0", Rack);
+            IConfigObject cpu = NewDeviceItem(facade, context, rack.CoreObject, "Cpu", "PLC_1", Module | Cpu);
+            IConfigObject cpuCommon = NewDeviceItem(facade, context, cpu.CoreObject, "CpuCommon", "PLC_1 common", Submodule);
+            cpuCommon.AttributeAccess.SetAnyAttribute("PositionNumber", 5);
+
+            object viewModel = Call(New("Acf.OmsCommunication.ViewModel.OmsViewModelFactory", cpuCommon.CoreObject), "GetOmsCommunicationViewModel");
+            Type viewModelType = Part().GetType(Namespace + "Acf.OmsCommunication.ViewModel.IOmsCommunicationViewModel", true);
+            var mode = (IPropertyAdapter)viewModelType.GetProperty("OmsCommunicationModeAdapter").GetValue(viewModel);
+            var certificate = (IPropertyAdapter)viewModelType.GetProperty("OmsCertificateIdAdapter").GetValue(viewModel);
+            // The business logic's own adapters, as the certificate commands read them.
+            object commands = New("Acf.OmsCommunication.Commands.OmsCertificatesCommandHandler", cpuCommon.CoreObject);
+            var settings = (IPropertyContainer)Part().GetType(Namespace + "Acf.OmsCommunication.Commands.IOmsCertificatesCommandHandler", true)
+                .GetMethod("CallCommandGetProperties").Invoke(commands, new object[] { new[] { "OmsCommunicationMode" } });
+
+            var lines = new List<string> { "new: " + Show(mode, certificate, cpuCommon) };
+            foreach (string step in args)
+            {
+                string result;
+                try
+                {
+                    if (step == "secure-only" || step == "legacy")
+                    {
+                        mode.PropertyValue = step == "secure-only";
+                    }
+                    else if (step.StartsWith("mode=", StringComparison.Ordinal))
+                    {
+                        settings["OmsCommunicationMode"].PropertyValue = step.Substring(5);
+                    }
+                    else
+                    {
+                        throw new FormatException("a step is secure-only, legacy or mode=N");
+                    }
+                    result = Show(mode, certificate, cpuCommon);
+                }
+                catch (Exception e) when (e is FormatException || e is OverflowException || e is InvalidCastException)
+                {
+                    result = $"refused, {e.GetType().Name}: {e.Message}";
+                }
+                lines.Add($"{step}: {result}");
+            }
+            return string.Join(Environment.NewLine, lines);
+        }
+
+        static string Show(IPropertyAdapter mode, IPropertyAdapter certificate, IConfigObject cpuCommon)
+        {
+            return $"secure only {mode.PropertyValue}, stored mode {cpuCommon.AttributeAccess.GetAnyAttribute<uint>("OmsCommunicationMode", new AttributeAccessCode(), 0)}, "
+                + $"certificate {certificate.PropertyValue}";
+        }
+
+        /// <summary>The error state a validation reports.</summary>
+        sealed class ErrorInfo : IErrorInfo
+        {
+            public string ErrorDescription { get; set; }
+
+            public ErrorState ErrorState { get; set; }
+        }
+    }
+}
