@@ -296,7 +296,7 @@ namespace Start.Jobs
             }
         }
 
-        [Job("lang-command", "COMMANDID... - hands each command to the command targets of the loaded parts as the framework's command processor does: each target updates the command's UI state, the first that is responsible executes it")]
+        [Job("lang-command", "COMMANDID... - hands each command to the command targets of the loaded parts as the framework's command processor does: each target updates the command's UI state, the first of those that claim it that is responsible executes it")]
         static string Command(string[] args)
         {
             ICommandTarget[] targets = Host.Entries.Keys.Where(t => typeof(ICommandTarget).IsAssignableFrom(t)).OrderBy(t => t.FullName)
@@ -305,8 +305,11 @@ namespace Start.Jobs
             {
                 var command = new Command(id);
                 var ui = new CommandUIUpdate();
-                int updated = targets.Count(t => t.UpdateCommandUI(command, ui));
-                ICommandTarget target = targets.FirstOrDefault(t => t.IsResponsible(command));
+                // As the framework routes a command only to the targets registered for it, only a target that claims the
+                // command's UI is asked to execute it.
+                ICommandTarget[] claiming = targets.Where(t => t.UpdateCommandUI(command, ui)).ToArray();
+                int updated = claiming.Length;
+                ICommandTarget target = claiming.FirstOrDefault(t => t.IsResponsible(command));
                 string executed = target == null ? "no target responsible" : $"{target.GetType().Name} executed it: {target.Execute(command).ReturnCode}, undo {target.GetUndoBehavior(command)}";
                 return $"{id}: UI updated by {updated} target(s), {(ui.Enabled ? "enabled" : "disabled")}; {executed}";
             }));
