@@ -1,0 +1,39 @@
+using System;
+using Start;
+using Xunit;
+
+namespace Tests
+{
+    public class HwConfigurationXdTests
+    {
+        static string Lines(params string[] lines) => string.Join(Environment.NewLine, lines);
+
+        [Fact]
+        public void PowerUsageJobBalancesEachPowerSegmentAndFailsTheRowsOfAnOverloadedOne()
+        {
+            string result = Host.Run("hw-xd-power-usage", "PM_1:1:10:0", "CPU:2:0:4", "DI_1:3:0:1.5", "PM_2:4:5:0", "AI_1:5:0:7");
+
+            // The second segment (PM_2's 5 W against AI_1's 7 W) is overloaded; the rack as a whole is not.
+            Assert.Equal(Lines(
+                "slot 1 PM_1: 10 W",
+                "slot 2 CPU: -4 W",
+                "slot 3 DI_1: -1.5 W",
+                "slot 4 PM_2: 5 W (overloaded)",
+                "slot 5 AI_1: -7 W (overloaded)",
+                "rack Txt_Summary: 2.5 W"), result);
+        }
+
+        [Fact]
+        public void CommunicationJobSwitchesBetweenSecureOnlyAndLegacyAndRefusesANegativeMode()
+        {
+            string result = Host.Run("hw-xd-communication", "secure-only", "legacy", "mode=1", "mode=-1");
+
+            Assert.Equal(Lines(
+                "new: secure only False, stored mode 0, certificate 0",
+                "secure-only: secure only True, stored mode 1, certificate 0",
+                "legacy: secure only False, stored mode 0, certificate 0",
+                "mode=1: secure only True, stored mode 1, certificate 0",
+                "mode=-1: refused, OverflowException: Value was either too large or too small for a UInt32."), result);
+        }
+    }
+}
