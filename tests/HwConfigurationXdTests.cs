@@ -35,5 +35,22 @@ namespace Tests
                 "mode=1: secure only True, stored mode 1, certificate 0",
                 "mode=-1: refused, OverflowException: Value was either too large or too small for a UInt32."), result);
         }
+            [Fact]
+        public void PasswordPolicyJobSetsTheClassicPolicyAndRefusesAMinimumLengthShorterThanItsRequiredCharacters()
+        {
+            string result = Host.Run("hw-xd-password-policy", "on", "length=8", "digits=2", "special=1", "case=on", "length=4", "length=5", "off", "length=6");
+
+            // 2 digits, 1 special character and upper and lower case need at least 5 characters; a policy that is off takes no settings.
+            Assert.Equal(Lines(
+                "on: policy on, length 0, digits 0, special 0, case off",
+                "length=8: policy on, length 8, digits 0, special 0, case off",
+                "digits=2: policy on, length 8, digits 2, special 0, case off",
+                "special=1: policy on, length 8, digits 2, special 1, case off",
+                "case=on: policy on, length 8, digits 2, special 1, case on",
+                "length=4: refused, OPN_MinimumLengthConfigurationError; policy on, length 8, digits 2, special 1, case on",
+                "length=5: policy on, length 5, digits 2, special 1, case on",
+                "off: policy off, length 5, digits 2, special 1, case on",
+                "length=6: refused, OPN_MinimumLengthConfigurationError; policy off, length 5, digits 2, special 1, case on"), result);
+        }
     }
 }

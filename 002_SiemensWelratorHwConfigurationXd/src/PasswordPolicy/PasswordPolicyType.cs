@@ -6,10 +6,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionPasswordVa
         StrongPassword,
         Extended,
         Web,
-        Classic,
         ClassicPLC,
         PlusPLC,
-        Plus,
-        DeviceUse
+        DeviceUse,
+        /// <summary>The classic PLCs' policy under its other name (the policy factory knows it as ClassicPLC).</summary>
+        Classic = ClassicPLC,
+        /// <summary>The newer PLCs' policy under its other name (the policy factory knows it as PlusPLC).</summary>
+        Plus = PlusPLC
     }
 }

@@ -1,7 +1,7 @@
 // Jobs of the hardware configuration's business logic part (part 002), over configuration objects made through
 // part 001's facade (see HwConfigurationPN): the power balance of a rack, as its power usage page lists and validates
 // it; the PLC communication settings of a CPU (secure-only switch and communication certificate) as the security
-// wizard's page and view model hold them. The part's classes are internal: the jobs reach them by name.
+// wizard's page and view model hold them; the classic PLCs' password policy of the project, as scripting sets it. The part's classes are internal: the jobs reach them by name.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -158,6 +158,81 @@ namespace Start.Jobs
         {
             return $"secure only {mode.PropertyValue}, stored mode {cpuCommon.AttributeAccess.GetAnyAttribute<uint>("OmsCommunicationMode", new AttributeAccessCode(), 0)}, "
                 + $"certificate {certificate.PropertyValue}";
+        }
+
+        [Job("hw-xd-password-policy", "STEP... - the classic PLCs' password policy of the open project, set as the scripting interface does (on the project's "
+            + "attributes): on | off, length=N (the minimum length), digits=N, special=N, case=on|off; after each step the policy. A minimum length shorter "
+            + "than the characters it requires (digits, special characters, and 2 for upper and lower case) is refused, as are settings while the policy is off")]
+        static string PasswordPolicy(string[] args)
+        {
+            HwConfigurationPN.Facade(out ICoreContext context);
+            // The project is open: its root object holds the project's attributes.
+            if (context.EnvironmentRootObject == null)
+            {
+                HwConfigurationPN.NewObject(context, Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, null, "Project", "Project_1");
+            }
+            var factory = (Siemens.Automation.Basics.IAttachable)New("PasswordPolicy.SecuritySettingsPasswordPolicyServiceFactory");
+            factory.Attach(Dlc.WorkingContext);
+            Type factoryInterface = Part().GetType(Namespace + "Acf.ProtectionPassword.PasswordValidator.ClassicPlcValidator.ISecuritySettingsPasswordPolicyServiceFactory", true);
+            Type policyType = Part().GetType(Namespace + "ProtectionPasswordValidator.PasswordPolicyType", true);
+            object service = factoryInterface.GetMethod("Create").Invoke(factory, new[] { Enum.Parse(policyType, "Classic") });
+            Type setter = Part().GetType(Namespace + "PasswordPolicy.ISecuritySettingsPasswordPolicyService", true);
+            Type getter = Part().GetType(Namespace + "PasswordPolicy.ISecuritySettingsPasswordPolicyGetService", true);
+            Func<string, object> get = name => getter.GetMethod(name).Invoke(service, null);
+            Func<string> show = () => $"policy {((bool)get("IsPasswordPolicyEnable") ? "on" : "off")}, length {get("GetMinimumLength")}, digits {get("GetMinimumNumericCharacterLength")}, "
+                + $"special {get("GetMinimumSpecialCharacterLength")}, case {((bool)get("IsCapitalSmallCaseEnable") ? "on" : "off")}";
+
+            var lines = new List<string>();
+            foreach (string step in args)
+            {
+                string[] parts = step.Split('=');
+                string result;
+                try
+                {
+                    switch (parts[0])
+                    {
+                        case "on":
+                        case "off":
+                            Call(service, setter, "SetPasswordPolicyEnable", parts[0] == "on");
+                            break;
+                        case "case":
+                            Call(service, setter, "SetCapitalSmallCaseEnable", parts.Length == 2 && parts[1] == "on");
+                            break;
+                        case "length":
+                        case "digits":
+                        case "special":
+                            ushort value = parts.Length == 2 && ushort.TryParse(parts[1], out ushort number) ? number : throw new FormatException($"{parts[0]}=N, N a number");
+                            Call(service, setter, parts[0] == "length" ? "SetMinimumLength" : parts[0] == "digits" ? "SetMinimumNumericCharacterLength" : "SetMinimumSpecialCharacterLength", value);
+                            break;
+                        default:
+                            throw new FormatException("a step is on, off, length=N, digits=N, special=N or case=on|off");
+                    }
+                    result = show();
+                }
+                catch (Siemens.Welrator.HwConfiguration.Basics.Services.Openness.ConfigOpennessUserException e)
+                {
+                    result = $"refused, {e.MessageId}; {show()}";
+                }
+                catch (FormatException e)
+                {
+                    result = $"refused, {e.Message}";
+                }
+                lines.Add($"{step}: {result}");
+            }
+            return string.Join(Environment.NewLine, lines);
+        }
+
+        /// <summary>Calls the method of the interface the object implements (explicitly, as the part's classes do).</summary>
+        static void Call(object target, Type declaringInterface, string method, object argument)
+        {
+            try
+            {
+                declaringInterface.GetMethod(method).Invoke(target, new[] { argument });
+            }
+            catch (TargetInvocationException e)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+            }
         }
 
         /// <summary>The error state a validation reports.</summary>
