@@ -35,7 +35,8 @@ namespace Tests
                 "mode=1: secure only True, stored mode 1, certificate 0",
                 "mode=-1: refused, OverflowException: Value was either too large or too small for a UInt32."), result);
         }
-            [Fact]
+
+        [Fact]
         public void PasswordPolicyJobSetsTheClassicPolicyAndRefusesAMinimumLengthShorterThanItsRequiredCharacters()
         {
             string result = Host.Run("hw-xd-password-policy", "on", "length=8", "digits=2", "special=1", "case=on", "length=4", "length=5", "off", "length=6");
