@@ -53,5 +53,16 @@ namespace Tests
                 "off: policy off, length 5, digits 2, special 1, case on",
                 "length=6: refused, OPN_MinimumLengthConfigurationError; policy off, length 5, digits 2, special 1, case on"), result);
         }
+
+        [Fact]
+        public void CertificatePageJobShowsTheCertificateManagementPageAndItsSwitchSetsTheCpusSetting()
+        {
+            Assert.Equal(Lines(
+                "page 'CertificateManagement' shown for 300 ms",
+                "switch 'Text_UseGlobalSecuritySettings' enabled, clicked: on",
+                "UseGlobalSecuritySettings of PLC_2 common: True"), Host.Run("hw-xd-certificate-page", "CertificateManagement", "300"));
+            // The factory knows no page of that name.
+            Assert.Equal("no page 'NoSuchPage'", Host.Run("hw-xd-certificate-page", "NoSuchPage"));
+        }
     }
 }

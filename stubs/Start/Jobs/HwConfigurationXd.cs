@@ -1,7 +1,8 @@
 // Jobs of the hardware configuration's business logic part (part 002), over configuration objects made through
 // part 001's facade (see HwConfigurationPN): the power balance of a rack, as its power usage page lists and validates
 // it; the PLC communication settings of a CPU (secure-only switch and communication certificate) as the security
-// wizard's page and view model hold them; the classic PLCs' password policy of the project, as scripting sets it. The part's classes are internal: the jobs reach them by name.
+// wizard's page and view model hold them; the classic PLCs' password policy of the project, as scripting sets it;
+// the certificate management page, shown in a form. The part's classes are internal: the jobs reach them by name.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -11,6 +12,7 @@ using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Model;
 using Start.Entries;
 
@@ -220,6 +222,65 @@ namespace Start.Jobs
                 lines.Add($"{step}: {result}");
             }
             return string.Join(Environment.NewLine, lines);
+        }
+
+        [Job("hw-xd-certificate-page", "[PAGE] [MILLISECONDS] - the certificate pages' factory creates the page (CertificateManagement if none is named) for a new CPU, "
+            + "the page is shown in a form for a while (1000 ms, under xvfb-run -a) and its switch \"use the global security settings\" is clicked; prints the page, "
+            + "the switch and the CPU's setting then. A page the factory does not know gives none")]
+        static string CertificatePage(string[] args)
+        {
+            string pageId = args.Length > 0 ? args[0] : "CertificateManagement";
+            int milliseconds = args.Length > 1 ? int.Parse(args[1], CultureInfo.InvariantCulture) : 1000;
+            HwcnBasicsFacade facade = HwConfigurationPN.Facade(out ICoreContext context);
+            ICoreObject device = HwConfigurationPN.NewObject(context, DeviceData.TypeId, null, "Device", "S71500_2");
+            IConfigObject rack = NewDeviceItem(facade, context, device, "Rack", "Rack_0", Rack);
+            IConfigObject cpu = NewDeviceItem(facade, context, rack.CoreObject, "Cpu", "PLC_2", Module | Cpu);
+            IConfigObject cpuCommon = NewDeviceItem(facade, context, cpu.CoreObject, "CpuCommon", "PLC_2 common", Submodule);
+            // The page's adapter of the setting, as the property page hands it: the attribute of the CPU common module.
+            var useGlobalSettings = new Siemens.Welrator.HwConfiguration.Basics.Basics.Actions.ThinPropertyAdapter(cpuCommon, cpuCommon.CoreObject)
+            {
+                PropertyName = "UseGlobalSecuritySettings",
+                PropertyType = typeof(bool),
+                GetHandler = adapter => cpuCommon.AttributeAccess.GetAnyAttribute("UseGlobalSecuritySettings", new AttributeAccessCode(), false),
+                SetHandler = (adapter, value) => cpuCommon.AttributeAccess.SetAnyAttribute("UseGlobalSecuritySettings", Convert.ToBoolean(value, CultureInfo.InvariantCulture))
+            };
+            var factory = (IUserControlFactory)Dlc.Load(Namespace + "OpcUaServerCertificate.OpcUaServerCertificateFactory");
+            if (!(factory.CreateUserControl(pageId) is System.Windows.Forms.Control page))
+            {
+                return $"no page '{pageId}'";
+            }
+            ((IUserControlInit)page).Initialize(new List<IPropertyAdapter> { useGlobalSettings },
+                new Siemens.Automation.Basics.NameObjectCollection { ["ConfigObject"] = cpuCommon, ["WorkingContext"] = Dlc.WorkingContext });
+            return WindowsFormsTools.OnUiThread(() =>
+            {
+                using (var form = new System.Windows.Forms.Form { Text = pageId, ClientSize = new System.Drawing.Size(500, 200) })
+                {
+                    form.Controls.Add(page);
+                    string shown = null;
+                    var timer = new System.Windows.Forms.Timer { Interval = Math.Max(1, milliseconds) };
+                    timer.Tick += (sender, e) =>
+                    {
+                        timer.Stop();
+                        var checkBox = page.Controls.OfType<System.Windows.Forms.CheckBox>().First();
+                        // The user clicks the switch.
+                        checkBox.Checked = !checkBox.Checked;
+                        shown = $"page '{pageId}' shown for {milliseconds} ms" + Environment.NewLine
+                            + $"switch '{checkBox.Text}' {(checkBox.Enabled ? "enabled" : "disabled")}, clicked: {(checkBox.Checked ? "on" : "off")}" + Environment.NewLine
+                            + $"UseGlobalSecuritySettings of {cpuCommon.CoreObject.GetName()}: {cpuCommon.AttributeAccess.GetAnyAttribute("UseGlobalSecuritySettings", new AttributeAccessCode(), false)}";
+                        form.Close();
+                    };
+                    form.Shown += (sender, e) => timer.Start();
+                    try
+                    {
+                        System.Windows.Forms.Application.Run(form);
+                    }
+                    finally
+                    {
+                        timer.Dispose();
+                    }
+                    return shown;
+                }
+            });
         }
 
         /// <summary>Calls the method of the interface the object implements (explicitly, as the part's classes do).</summary>
