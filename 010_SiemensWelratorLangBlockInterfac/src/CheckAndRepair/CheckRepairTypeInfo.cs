@@ -15,6 +15,8 @@ using System.Collections.Generic;
 using static Siemens.Welrator.Lang.BlockInterface.Compile.OMSp.ConfiguredTypes;
 using OMSPlus = Siemens.Automation.OMSPlus;
 using Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair;
+using Siemens.Welrator.Lang.BlockInterface.Common;
+using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 
 namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair;
 
@@ -115,7 +117,7 @@ internal class CheckRepairTypeInfo
             if(IsTypeInfoOfDbOfType(typeInfo))
                 continue;
             uint containerRId = typeInfo.RID.RID;
-            foreach(OMSPlus.Managed.IStructureRefBase structRef in typeInfo.GetMembers<OMSPlus.Managed.IStructureRefBase>())
+            foreach(Siemens.Welrator.Lang.BlockInterface.IStructureRefBase structRef in typeInfo.GetMembers<Siemens.Welrator.Lang.BlockInterface.IStructureRefBase>())
             {
                 uint localId = structRef.Lid;
                 uint nestedRId = structRef.RidOfNestedTypeInfo;
