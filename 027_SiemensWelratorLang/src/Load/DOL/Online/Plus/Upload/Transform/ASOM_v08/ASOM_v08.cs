@@ -375,9 +375,9 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v08
                 { 2602u,   new MArea()                },
                 { 2627u,   new S7Timers()               },
                 { 2625u,   new S7Counters()             },
-                { (uint)Siemens.Welrator.PlcLanguages.Online.RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.Info),   new ConstantsGlobal()        },
-                { (uint)Siemens.Welrator.PlcLanguages.Online.RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.TypeInst),   new TypeInstanceMapping()  },
-                { (uint)Siemens.Welrator.PlcLanguages.Online.RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.ContentInfo),   new PlcContentInfo()       },
+                { (uint)RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.Info),   new ConstantsGlobal()        },
+                { (uint)RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.TypeInst),   new TypeInstanceMapping()  },
+                { (uint)RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.ContentInfo),   new PlcContentInfo()       },
                 { 0x1f40u, new PlcProgramChange() }
             };
         }
