@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo
     using BlockLogic.DOL.Online.Plus.RidService;
     using Loader.PlcContent.DOLExternal;
     using Loader.PlcContent.DOLInternal;
-    using Model.Blocks;
+    using Lang.Model.Blocks;
     using PlcLanguages.PLInterface;
     using Siemens.Automation.ObjectFrame;
     using Siemens.Automation.ObjectFrame.Extensions;

@@ -53,7 +53,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo
 
         private VelvoTroEntityProvider CreatePlcEntityProviderImpl(VelvoTroEntityInfo plcEntity, ICoreObject coreObject)
         {
-            if (coreObject.IsTypeOf(typeof(Model.Blocks.OrganizationBlockEventData)))
+            if (coreObject.IsTypeOf(typeof(Lang.Model.Blocks.OrganizationBlockEventData)))
             {
                 return PlcEntityEvent.CreateInstance(plcEntity, coreObject);
             }

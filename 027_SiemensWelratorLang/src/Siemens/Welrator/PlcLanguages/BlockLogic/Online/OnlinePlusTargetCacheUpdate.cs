@@ -172,7 +172,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
           }
         }
       }
-      catch (DataCorruptedException dataCorruptedException)
+      catch (PlcLanguages.Consistency.DataCorruptedException dataCorruptedException)
       {
         // Even if this shouldn't happen, at least make sure the VM doesn't crash
         // because we try to read from an OM which is in an invalid state.

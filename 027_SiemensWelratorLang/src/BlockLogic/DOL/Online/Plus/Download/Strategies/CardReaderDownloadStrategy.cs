@@ -76,7 +76,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
 
                 // The download time is taken as UTC ticks and converted to controller time before
                 // it is written.
-                Value value = new Value(Siemens.Welrator.Lang.Platform.DOLExternal.Extensions.DateTimeExtensions.ConvertESToPLCTime(Siemens.Welrator.PlcLanguages.PLInterface.DateTimeExtensions.EnhancedUtcNow));  // ticks in UTC
+                Value value = new Value(Siemens.Welrator.PlcLanguages.PLInterface.DateTimeExtensions.ConvertESToPLCTime(Siemens.Welrator.PlcLanguages.PLInterface.DateTimeExtensions.EnhancedUtcNow));  // ticks in UTC
                 err = m_guardedPlcProgramFolder.ObjectGuarded.SetVariable(new Aid(3746), value);
                 value.Dispose();
                 if (err.Failed)

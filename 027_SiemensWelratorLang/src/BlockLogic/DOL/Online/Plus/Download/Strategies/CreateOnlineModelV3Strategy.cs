@@ -205,7 +205,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
                         {
                             onlineModelV3.PlcContent = onlineModelV3.ContentFactory.CreatePlcContent(new PlcContentInfo.PlcContentStore(topAttribute));
                         }
-                        catch (Automation.Basics.DataCorruptedException)
+                        catch (PlcLanguages.Consistency.DataCorruptedException)
                         {
                             // Corrupt content data is turned into an error so that the upload
                             // below is skipped.

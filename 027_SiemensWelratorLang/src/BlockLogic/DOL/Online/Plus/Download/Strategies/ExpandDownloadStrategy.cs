@@ -35,12 +35,12 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
                 if(obj == null)
                     continue;
 
-                var attrSet = obj.GetAttributeSet(typeof(Model.Blocks.IGeneralBlockSourceData), false) as Model.Blocks.IGeneralBlockSourceData;
+                var attrSet = obj.GetAttributeSet(typeof(Lang.Model.Blocks.IGeneralBlockSourceData), false) as Lang.Model.Blocks.IGeneralBlockSourceData;
 
                 if (attrSet == null)
                     continue;
 
-                if (attrSet.BlockType == Model.Idents.BlockType.DB ||
+                if (attrSet.BlockType == Lang.Model.Idents.BlockType.DB ||
                     item.CompareDescription == PlusDownloadCompareDescription.SpecializedArray)
                 {
                     // Only code blocks from the cross reference are considered; other using
@@ -48,7 +48,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
                     var listOfUsages = xref.DetermineUsagesOfBlock(obj);
                     foreach (var temp in listOfUsages)
                     {
-                        if(!temp.IsTypeOf(typeof(Model.Blocks.CodeBlockData)))
+                        if(!temp.IsTypeOf(typeof(Lang.Model.Blocks.CodeBlockData)))
                             continue;
                         var tmpRid = loadContext.RidService.GetBlockRid(temp);
                         var tmpItem = downloadData.GetItem(tmpRid);

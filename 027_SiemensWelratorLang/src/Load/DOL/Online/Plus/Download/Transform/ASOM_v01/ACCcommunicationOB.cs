@@ -30,7 +30,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v01
         /// </summary>
         public ACCcommunicationOB()
         {
-            Parent = new Model.Blocks.OB();
+            Parent = new OB();
         }
 
         #endregion

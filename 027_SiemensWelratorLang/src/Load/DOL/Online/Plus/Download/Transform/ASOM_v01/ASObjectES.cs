@@ -24,7 +24,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v01
         /// </summary>
         public ASObjectES()
         {
-            Parent = new Model.Blocks.ASObjectSimple();
+            Parent = new ASObjectSimple();
         }
 
         #endregion

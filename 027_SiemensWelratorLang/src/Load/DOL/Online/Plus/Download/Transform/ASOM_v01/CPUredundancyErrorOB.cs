@@ -28,7 +28,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v01
         /// </summary>
         public CPUredundancyErrorOB()
         {
-            Parent = new Model.Blocks.OB();
+            Parent = new OB();
         }
 
         #endregion

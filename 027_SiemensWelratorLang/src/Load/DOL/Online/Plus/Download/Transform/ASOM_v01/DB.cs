@@ -64,7 +64,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v01
         {
             // Uses offset 0, with the false flag, for the Db kind. The result is narrowed to uint
             // for the writer.
-            var blockRid = (uint)RIdCreationHelper.CreateRidFromBlock(plusDataBlock, 0, false, Types.DOLExternal.RuntimeId.RefToKind.Db);
+            var blockRid = (uint)RIdCreationHelper.CreateRidFromBlock(plusDataBlock, 0, false, Types.DOLExternal.TypeSystem.RefToKind.Db);
             // Also yields the substitute ID through the out parameter, which is passed on together
             // with the RID.
             var structureRid = (uint)transformator.RidService.GetDbSubstituteRid(((IBusinessLogicObject)plusDataBlock).CoreObject, out ulong substituteId);

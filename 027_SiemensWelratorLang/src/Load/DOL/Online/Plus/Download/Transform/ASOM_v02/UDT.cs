@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v02
         /// </summary>
         public UDT()
         {
-            Parent = new Model.Blocks.DataType();
+            Parent = new DataType();
         }
 
         #endregion

@@ -21,7 +21,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v02
         {
             // Assigned after the base constructor runs, so this OB model replaces whatever Parent
             // the base set.
-            Parent = new Model.Blocks.OB();
+            Parent = new OB();
         }
 
         #endregion

@@ -802,7 +802,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transforma
                 if (error.Failed)
                     return error;
                 string ifrString = list.Count == 0 ? (string)null : list[0];
-                if (!((Siemens.Welrator.Lang.BlockInterface.DOLInternal.Online.IBlockInterfaceOnline)iecplObject.BlockInterface).RegenerateFromIFR(byteArray, ifrString))
+                if (!((Siemens.Welrator.Lang.PLInternal.BlockInterface.IBlockInterfaceOnline)iecplObject.BlockInterface).RegenerateFromIFR(byteArray, ifrString))
                 {
                     error.CompleteCode = -21L;
                     return error;
@@ -1037,7 +1037,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transforma
                         else
                             aid = (uint)blockBinary.ActualClassicBuffer.Length;
                         iecplExpandoData.SetAttribute("TargetFamily", (object)Siemens.Welrator.PlcLanguages.BlockLogic.InternalUtilities.AsString(((Siemens.Welrator.PlcLanguages.BlockLogic.ITargetInfoProvider)iblock).PLC.PlcScope));
-                        if (!((Siemens.Welrator.Lang.BlockInterface.DOLInternal.Online.IBlockInterfaceOnline)blockInterface).RegenerateCpuDbFromMc7(aid))
+                        if (!((Siemens.Welrator.Lang.PLInternal.BlockInterface.IBlockInterfaceOnline)blockInterface).RegenerateCpuDbFromMc7(aid))
                         {
                             error.CompleteCode = -21L;
                             return error;
@@ -1465,9 +1465,9 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transforma
             }
             else
             {
-                uint[] relationIds = Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.OmsPlusBlockUtilities.GetRelationIDs(splAsObject.ClassRID.RID);
+                uint[] relationIds = Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.OmsPlusBlockUtilitiesLoad.GetRelationIDs(splAsObject.ClassRID.RID);
                 Siemens.Automation.OMSPlus.Managed.Object asSwEvent = (Siemens.Automation.OMSPlus.Managed.Object)null;
-                error = Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.OmsPlusBlockUtilities.GetAsSwEvent(this.ClientSession, splAsObject.AsObject, relationIds, ref asSwEvent);
+                error = Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.OmsPlusBlockUtilitiesLoad.GetAsSwEvent(this.ClientSession, splAsObject.AsObject, relationIds, ref asSwEvent);
                 if (error.Failed)
                     return error;
                 Siemens.Welrator.PlcLanguages.BlockLogic.Online.IInitializationData esInitializer = (Siemens.Welrator.PlcLanguages.BlockLogic.Online.IInitializationData)new Siemens.Welrator.PlcLanguages.BlockLogic.Online.InitializationData();

@@ -70,7 +70,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Loadable
         {
             // An interface that lacks online support gives null, which the caller takes as no
             // types.
-            if (!(offlineObject?.BlockInterface is Siemens.Welrator.Lang.BlockInterface.DOLInternal.Online.IBlockInterfaceOnline dataManager))
+            if (!(offlineObject?.BlockInterface is Siemens.Welrator.Lang.PLInternal.BlockInterface.IBlockInterfaceOnline dataManager))
                 return null;
             return dataManager.GetOMSpBinaries();
         }
