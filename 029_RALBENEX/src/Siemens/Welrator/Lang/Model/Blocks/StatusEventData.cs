@@ -1,0 +1,15 @@
+using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.Private;
+
+namespace Siemens.Welrator.Lang.Model.Blocks
+{
+    /// <summary>
+    /// The type of the OB event data of status events, as the download tells the OB events apart. The meta
+    /// model's number of the type is not in this tree; this one is free in it.
+    /// </summary>
+    public static class StatusEventData
+    {
+        public static readonly TypeId TypeId = GeneratedCodeHelper.CreateTypeId(2232403);
+        public static readonly string FullName = "Siemens.Welrator.Lang.Model.Blocks.StatusEventData";
+    }
+}
