@@ -1,0 +1,15 @@
+// Stand-in for the host framework: Siemens.Automation.Basics exception DlcManagerInitException, raised when a DLC
+// cannot be initialized while the DLC manager loads it.
+namespace Siemens.Automation.Basics
+{
+    public class DlcManagerInitException : DlcManagerException
+    {
+        public DlcManagerInitException()
+        {
+        }
+
+        public DlcManagerInitException(string message) : base(message)
+        {
+        }
+    }
+}

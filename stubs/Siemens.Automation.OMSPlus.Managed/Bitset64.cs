@@ -1,0 +1,7 @@
+// Stand-in for the host framework: Siemens.Automation.OMSPlus.Managed class Bitset64, a 64-bit OMS+ attribute value.
+namespace Siemens.Automation.OMSPlus.Managed
+{
+    public class Bitset64
+    {
+    }
+}
