@@ -167,7 +167,7 @@ namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity
 
                 // The cast assumes every named value type returned by the support object also
                 // implements the internal interface; any other type throws InvalidCastException.
-                namedValueTypes = support.GetNamedValues().Where(x => ((INamedValueTypeInternal)x).AccessQualifier == NamedValueTypes.DOLInternal.DomainObjects.UnitElementAccess.PublicAndEditable);
+                namedValueTypes = support.GetNamedValues().Where(x => ((INamedValueTypeInternal)x).AccessQualifier == UnitElementAccess.PublicAndEditable);
             }
             else
             {

@@ -57,6 +57,7 @@ using Siemens.Welrator.Lang.Toolbox.Tia;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Online;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Online.OfflineOnlineStatusObserver;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Online.OnlineReader;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus;
 using Siemens.Welrator.PlcLanguages.InfrastructureClasses.Online;

@@ -738,7 +738,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model
       {
          foreach (VelvoTroDocument onlineDocument in onlineDocuments)
          {
-            var documentId = new DocumentID(onlineDocument);
+            var documentId = new Load.DOL.Online.Plus.DocumentID(onlineDocument);
             m_OnlineOnlyDocuments.Add(documentId, onlineDocument);
             AddDownloadDocumentItems(documentId, PlusDownloadCompareState.ONLINE_ONLY);
          }
@@ -751,7 +751,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model
             VelvoTroDocument onlineDocument = GetMatchedDocument(onlineDocuments, offlineDocument);
             if (onlineDocument != null)
             {
-               var documentId = new DocumentID(offlineDocument);
+               var documentId = new Load.DOL.Online.Plus.DocumentID(offlineDocument);
                m_DifferentDocuments.Add(documentId, offlineDocument);
                AddDownloadDocumentItems(documentId, PlusDownloadCompareState.DIFFERENT);
 
@@ -759,7 +759,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model
             }
             else
             {
-               var documentId = new DocumentID(offlineDocument);
+               var documentId = new Load.DOL.Online.Plus.DocumentID(offlineDocument);
                m_OfflineOnlyDocuments.Add(documentId, offlineDocument);
                AddDownloadDocumentItems(documentId, PlusDownloadCompareState.OFFLINE_ONLY);
             }
