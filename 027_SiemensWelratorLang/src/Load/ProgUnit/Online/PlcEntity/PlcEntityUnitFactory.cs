@@ -146,7 +146,7 @@ namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity
             // are not chained with else.
             if (entityType == EntityIdTarget)
             {
-                result = new PlcEntityUnitTargetProvider(m_CoreExtensionAccessor, m_IecplFacadeAccessor, XmlSerializerFactory.Create<VelvoTroUnitManager>());
+                result = new PlcEntityUnitTargetProvider(m_CoreExtensionAccessor, m_IecplFacadeAccessor, XmlSerializerFactory.Create<PlcContent.VelvoTroUnitManager>());
             }
             if (entityType == EntityIdBlock)
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Siemens.Automation.Basics;
+using Siemens.Automation.DomainObject.ObjectFrameLegacy;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.RidService;
 using Siemens.Welrator.Lang.Load.ProgUnit.Online.OnlineServices;

@@ -474,7 +474,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo
             {
                 var prefoundObject = loadContext.LoadContextData.OfflineModel.GetOfflineObject(item.Id);
                 IBlockBase offlineBlock = IecplBusinessLogicFacade.GetBlockBL(prefoundObject);
-                if (offlineBlock != null && offlineBlock.Blocktype == TypeSystem.BlockClass.OB)
+                if (offlineBlock != null && offlineBlock.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.OB)
                 {
                     IOBEventManager eventManager = offlineBlock.GetLanguageService<IOBEventManager>();
                     if (eventManager != null)

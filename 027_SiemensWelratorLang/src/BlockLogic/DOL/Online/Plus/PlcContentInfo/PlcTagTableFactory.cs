@@ -8,6 +8,7 @@ using Siemens.Automation.DomainServices;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal;
+using Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity.PlcContent;
 using Siemens.Welrator.Lang.ProgUnit.DOLInternal;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Fingerprints.Discovery;

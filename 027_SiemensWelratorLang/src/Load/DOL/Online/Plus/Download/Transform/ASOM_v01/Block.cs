@@ -162,7 +162,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v01
             // System blocks have no body description written, except event-class blocks, which
             // always get one.
             if ( !iecplBlock.IsSystem ||
-                  iecplBlock.Blocktype == TypeSystem.BlockClass.Event )
+                  iecplBlock.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.Event )
             {
                 var bodyIfrDict = transformator.IfrManager.GetIfrForBodyDescription( iecplBlock,
                                                                                      plusBinaryType );
