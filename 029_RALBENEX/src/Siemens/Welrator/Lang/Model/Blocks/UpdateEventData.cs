@@ -1,4 +1,4 @@
-using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Automation.ObjectFrame.Private;
 
 namespace Siemens.Welrator.Lang.Model.Blocks

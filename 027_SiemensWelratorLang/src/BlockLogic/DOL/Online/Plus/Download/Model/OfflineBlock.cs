@@ -55,7 +55,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model
                 !block.IsTypeOf(typeof (UserTypeData)) &&
                 !block.IsTypeOf(typeof (SystemDatatypeData)) &&
                 !block.IsTypeOf(typeof (FunctionBlockTemplateData)) &&
-                !block.IsTypeOf(typeof (Model.OOP.ClassData))
+                !block.IsTypeOf(typeof (Lang.Model.OOP.ClassData))
                 )
             {
                 throw new ArgumentException("ICoreObject is no SW block.");
