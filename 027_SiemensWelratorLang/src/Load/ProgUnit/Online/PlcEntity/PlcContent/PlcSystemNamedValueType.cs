@@ -1,3 +1,5 @@
+using Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal;
+
 namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity.PlcContent
 {
     /// <summary>

@@ -6,6 +6,7 @@ using System.Linq;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate;
 using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v01;
+using IControllerAreaWriter = Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v02.IControllerAreaWriter;
 using Siemens.Welrator.Lang.Utilities;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Types.ST;

@@ -2,6 +2,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate;
 using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v01;
+using IDataInterfaceWriter = Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v06.IDataInterfaceWriter;
 using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transformator;
 using Siemens.Welrator.Lang.Utilities;
 using Siemens.Welrator.PlcLanguages.BlockLogic;

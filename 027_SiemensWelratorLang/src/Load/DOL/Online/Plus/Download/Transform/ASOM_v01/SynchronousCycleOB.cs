@@ -2,6 +2,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Bsm;
 using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate;
 using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v01;
+using ISynchronousCycleOBWriter = Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v03.ISynchronousCycleOBWriter;
 using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transformator;
 using Siemens.Welrator.Lang.Utilities;
 

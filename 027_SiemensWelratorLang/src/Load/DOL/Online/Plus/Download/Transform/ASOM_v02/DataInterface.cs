@@ -5,6 +5,7 @@ using Siemens.Welrator.Lang;
 using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transformator;
 using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate;
 using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v01;
+using IDataInterfaceWriter = Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v06.IDataInterfaceWriter;
 using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v02;
 using Siemens.Welrator.Lang.ModelAccess;
 using Siemens.Welrator.Lang.ModelAccess.Blocks;

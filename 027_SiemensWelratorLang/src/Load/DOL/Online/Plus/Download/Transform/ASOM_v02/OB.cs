@@ -4,6 +4,7 @@ using Siemens.Welrator.Lang;
 using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transformator;
 using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate;
 using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v01;
+using IOBWriter = Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v03.IOBWriter;
 using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v02;
 using Siemens.Welrator.Lang.Utilities;
 using Siemens.Welrator.PlcLanguages.BlockLogic;

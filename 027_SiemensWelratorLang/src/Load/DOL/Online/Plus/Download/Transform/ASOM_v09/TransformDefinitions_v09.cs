@@ -9,6 +9,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v09
     using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate;
     using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v01;
     using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v09;
+    using ILookAheadEventWriter = Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v07.ILookAheadEventWriter;
     using Siemens.Welrator.Lang.Model.Blocks;
     using Siemens.Welrator.Lang.Utilities;
     using Siemens.Welrator.PlcLanguages.BlockLogic;

@@ -1,0 +1,9 @@
+namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v01
+{
+    /// <summary>
+    /// The TimeDelayOBWriter of the AS object model (version 1), as its users name it.
+    /// </summary>
+    public interface ITimeDelayOBWriter : IASObjectSimpleWriter
+    {
+    }
+}
