@@ -2,7 +2,7 @@
 // cannot be initialized while the DLC manager loads it.
 namespace Siemens.Automation.Basics
 {
-    public class DlcManagerInitException : DlcManagerException
+    public class DlcManagerInitException : System.Exception
     {
         public DlcManagerInitException()
         {

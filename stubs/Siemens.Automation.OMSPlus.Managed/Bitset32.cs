@@ -3,5 +3,15 @@ namespace Siemens.Automation.OMSPlus.Managed
 {
     public class Bitset32
     {
+        public Bitset32()
+        {
+        }
+
+        public Bitset32(uint value)
+        {
+            UInt32Value = value;
+        }
+
+        public uint UInt32Value { get; set; }
     }
 }

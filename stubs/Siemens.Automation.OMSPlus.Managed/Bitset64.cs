@@ -3,5 +3,15 @@ namespace Siemens.Automation.OMSPlus.Managed
 {
     public class Bitset64
     {
+        public Bitset64()
+        {
+        }
+
+        public Bitset64(ulong value)
+        {
+            UInt64Value = value;
+        }
+
+        public ulong UInt64Value { get; set; }
     }
 }

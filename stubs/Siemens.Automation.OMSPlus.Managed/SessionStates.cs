@@ -6,5 +6,6 @@ namespace Siemens.Automation.OMSPlus.Managed
     {
         NONE = 0,
         ACTIVE,
+        Online,
     }
 }

@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal
     /// <summary>
     /// The fingerprint info, as its users build and read it.
     /// </summary>
-    public class FingerprintInfo
+    public class FingerprintInfo : IFingerprintInfo
     {
     }
 }

@@ -1,0 +1,17 @@
+// Stand-in for the host framework: Siemens.Automation.DomainServices exception ConnectException, raised when the
+// connection service cannot connect to an online target; it names the service and the code of the failure.
+namespace Siemens.Automation.DomainServices
+{
+    public class ConnectException : System.Exception
+    {
+        public ConnectException(int errorServiceID, int errorCode, string message) : base(message)
+        {
+            ErrorServiceID = errorServiceID;
+            ErrorCode = errorCode;
+        }
+
+        public int ErrorServiceID { get; }
+
+        public int ErrorCode { get; }
+    }
+}
