@@ -15,8 +15,50 @@ namespace Tests
             Assert.Contains("DLC classes: 0, attached by the start: 0", result);
             Assert.Contains("  TransferSnapIn: attached for ITransferManager, context the project's snap-in context", result);
             Assert.Contains("  AppTransferSnapIn: attached for IAppTransferManager, context the project's snap-in context", result);
+            Assert.Contains("  TextListSnapIn: attached for HmiTextList, context the project's snap-in context", result);
+            Assert.Contains("  LanguageSnapIn: attached for HmiProjectLanguage, context the project's snap-in context", result);
             Assert.Contains(".Transfer.ITransferManager: Siemens.Welrator.Hmi.Utah.Transfer.TransferSnapIn", result);
             Assert.Contains("Siemens.Welrator.Hmi.Utah.Tag.TagManager: no snap-in", result);
+        }
+
+        [Fact]
+        public void TransferJobTransfersTheProjectFolderAfterTheVersionCheckAndStopsAtAWrongPasswordOrAMissingProject()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "Screen_1.xml"), "<Screen />");
+
+                string result = Host.Run("hmi-transfer", "panel", folder);
+                string wrong = Host.Run("hmi-transfer", "wrong", folder);
+                string missing = Host.Run("hmi-transfer", "panel", Path.Combine(folder, "missing"));
+
+                Assert.StartsWith("asked for the password", result);
+                Assert.Contains("Device Name: HMI panel (stand-in)", result);
+                Assert.Contains("version check: TransferAllowed", result);
+                Assert.Contains("DOWNLOAD_PROJECT_SUCCESSFUL 100%", result);
+                Assert.EndsWith("finished: succeeded", result);
+                Assert.Contains("asked for the password after LOGIN_ERROR wrong user or password", wrong);
+                Assert.EndsWith("version check: TransferError, LOGIN_ERROR wrong user or password", wrong);
+                Assert.EndsWith("transfer: TransferError, PROJECT_FILE_NOT_EXISTS", missing);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void XYCurveJobCopiesCurvesIntoTheTrendViewUpToSixteenAndRefusesMore()
+        {
+            string result = Host.Run("hmi-xycurve", "16");
+
+            string[] lines = result.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            Assert.Equal("XY trend view_1 (sub type XYTrendView): Curve_1 made, at most 16 curves", lines[0]);
+            Assert.Equal("copy 1: Curve_1_1, the view holds 2 curves", lines[1]);
+            Assert.Equal("copy 15: Curve_1_15, the view holds 16 curves", lines[15]);
+            Assert.Equal("copy 16: refused, the view holds 16 curves", lines[16]);
         }
 
         [Fact]

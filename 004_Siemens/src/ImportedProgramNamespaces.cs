@@ -715,7 +715,6 @@ namespace Siemens.Welrator.Lang.BlockLogic.TIArchives.DOLExternal.DocumentServic
 namespace Siemens.Welrator.Lang.BlockLogic.Test.DOLExternal { }
 namespace Siemens.Welrator.Lang.BlockLogic.Tools { }
 namespace Siemens.Welrator.Lang.BlockLogic.TypeDetails.DOLInternal { }
-namespace Siemens.Welrator.Lang.BlockLogic.Types { }
 namespace Siemens.Welrator.Lang.BlockLogic.UI { }
 namespace Siemens.Welrator.Lang.BlockLogic.UserLibraries.PropertyAdapters { }
 namespace Siemens.Welrator.Lang.BlockLogic.UserLibraries.TIA.Openness { }
@@ -938,7 +937,6 @@ namespace Siemens.Welrator.Lang.Context { }
 namespace Siemens.Welrator.Lang.ControlFlow { }
 namespace Siemens.Welrator.Lang.ControllerTarget { }
 namespace Siemens.Welrator.Lang.CopyObjects.DOLInternal { }
-namespace Siemens.Welrator.Lang.CoreObject.DOLExternal.BLExtension.ExpandoStorage { }
 namespace Siemens.Welrator.Lang.Cpu.DOLExternal { }
 namespace Siemens.Welrator.Lang.CpuSpecialties { }
 namespace Siemens.Welrator.Lang.Cr.Tools { }
@@ -1098,7 +1096,6 @@ namespace Siemens.Welrator.Lang.DolUtilities.DOLExternal.Model.Commands { }
 namespace Siemens.Welrator.Lang.DolUtilities.DOLExternal.Model.ObjectMaintenance { }
 namespace Siemens.Welrator.Lang.DolUtilities.DOLExternal.Utilities { }
 namespace Siemens.Welrator.Lang.DolUtilities.DOLInternal.ReleaseManagement { }
-namespace Siemens.Welrator.Lang.DomainModel.DOLExternal { }
 namespace Siemens.Welrator.Lang.Drawing.DOL { }
 namespace Siemens.Welrator.Lang.DtErrorLogging.DOLExternal { }
 namespace Siemens.Welrator.Lang.ECAD.Converter.Wizard.Services { }
@@ -2993,7 +2990,6 @@ namespace Siemens.Welrator.PlcLanguages.Diagnose { }
 namespace Siemens.Welrator.PlcLanguages.Diagnostics { }
 namespace Siemens.Welrator.PlcLanguages.Diagnostics.DataModel.ObjectState { }
 namespace Siemens.Welrator.PlcLanguages.Diagnostics.Messages { }
-namespace Siemens.Welrator.PlcLanguages.Directory.DOLExternal.Directory { }
 namespace Siemens.Welrator.PlcLanguages.DlModeling.Interfaces.OOP.CreateInterface { }
 namespace Siemens.Welrator.PlcLanguages.DlcServices.Online.Classic { }
 namespace Siemens.Welrator.PlcLanguages.Document.Builder { }
@@ -3139,7 +3135,6 @@ namespace Siemens.Welrator.PlcLanguages.Internal.Schemas.ChecksumModel { }
 namespace Siemens.Welrator.PlcLanguages.Internal.Validation { }
 namespace Siemens.Welrator.PlcLanguages.InternalInterface { }
 namespace Siemens.Welrator.PlcLanguages.InternalInterface.Impl { }
-namespace Siemens.Welrator.PlcLanguages.InternalUtilities { }
 namespace Siemens.Welrator.PlcLanguages.Internals.DataTypes.DOLExternal.Extensions { }
 namespace Siemens.Welrator.PlcLanguages.Interpreter { }
 namespace Siemens.Welrator.PlcLanguages.JetbrainsAnnotations.Factory { }

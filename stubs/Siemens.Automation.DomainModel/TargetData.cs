@@ -8,6 +8,9 @@ namespace Siemens.Automation.DomainModel
 {
     public static class TargetData
     {
+        /// <summary>The full name of the object type.</summary>
+        public const string FullName = "Siemens.Automation.DomainModel.TargetData";
+
         public static readonly RelationId Target = Siemens.Automation.ObjectFrame.CoreObject.Target;
         public static readonly RelationId Container = DeviceItemData.Container;
         /// <summary>The loadable hardware configurations (system data) of the target.</summary>
