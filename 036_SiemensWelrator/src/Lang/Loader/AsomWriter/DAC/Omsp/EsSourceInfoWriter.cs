@@ -1,0 +1,20 @@
+using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.SPLOMSPlus;
+
+namespace Siemens.Welrator.Lang.Loader.AsomWriter.DAC.Omsp
+{
+    /// <summary>
+    /// The writer of the AS object of a EsSourceInfo, over the object's data mapper (its download adapter creates it).
+    /// </summary>
+    public class EsSourceInfoWriter : ASObjectSimpleWriter,
+        Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v02.IEsSourceInfoWriter,
+        Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v04.IEsSourceInfoWriter
+    {
+        public EsSourceInfoWriter(IAsDataMapper asObject)
+        {
+            AsObject = asObject;
+        }
+
+        /// <summary>The AS object written.</summary>
+        public IAsDataMapper AsObject { get; }
+    }
+}
