@@ -6,6 +6,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo
     using Lang.Load.DOL.Online.Plus;
     using Loader.PlcContent.DOLExternal;
     using Loader.PlcContent.DOLInternal;
+    using Lang.Load.ProgUnit.Online.PlcEntity.PlcContent;
     using PLInterface;
     using PLInternal.Documents.Tia;
     using PlcLanguages.BlockLogic;

@@ -2,6 +2,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.DomainModel;
 using Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal;
 using Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal;
+using Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity.PlcContent;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Model.Idents;
 using Siemens.Welrator.Lang.Toolbox.Utilities;

@@ -11,6 +11,7 @@ using Siemens.Welrator.Lang.Documents.DOLInternal.DocumentService;
 using Siemens.Welrator.Lang.Documents.DOLInternal.TIA.DocumentService.Handles;
 using Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal;
 using Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal;
+using Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity.PlcContent;
 using Siemens.Welrator.PlcLanguages.Fingerprints;
 using Siemens.Welrator.PlcLanguages.XmlUtilities;
 using FeatureToggles=Siemens.Welrator.Lang.SharedServices.FeatureToggles;

@@ -5,9 +5,7 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DAC.Omsp
     /// <summary>
     /// The writer of the AS object of a EsSourceInfo, over the object's data mapper (its download adapter creates it).
     /// </summary>
-    public class EsSourceInfoWriter : ASObjectSimpleWriter,
-        Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v02.IEsSourceInfoWriter,
-        Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v04.IEsSourceInfoWriter
+    public class EsSourceInfoWriter : ASObjectSimpleWriter, Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v02.IEsSourceInfoWriter
     {
         public EsSourceInfoWriter(IAsDataMapper asObject)
         {

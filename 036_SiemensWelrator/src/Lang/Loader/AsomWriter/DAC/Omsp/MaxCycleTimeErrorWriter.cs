@@ -5,7 +5,7 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DAC.Omsp
     /// <summary>
     /// The writer of the AS object of a MaxCycleTimeError, over the object's data mapper (its download adapter creates it).
     /// </summary>
-    public class MaxCycleTimeErrorWriter : ASObjectSimpleWriter, Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v03.IMaxCycleTimeErrorWriter
+    public class MaxCycleTimeErrorWriter : ASObjectSimpleWriter
     {
         public MaxCycleTimeErrorWriter(IAsDataMapper asObject)
         {

@@ -5,9 +5,7 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DAC.Omsp
     /// <summary>
     /// The writer of the AS object of a SynchronousCycleOB, over the object's data mapper (its download adapter creates it).
     /// </summary>
-    public class SynchronousCycleOBWriter : ASObjectSimpleWriter,
-        Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v03.ISynchronousCycleOBWriter,
-        Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v05.ISynchronousCycleOBWriter
+    public class SynchronousCycleOBWriter : ASObjectSimpleWriter
     {
         public SynchronousCycleOBWriter(IAsDataMapper asObject)
         {

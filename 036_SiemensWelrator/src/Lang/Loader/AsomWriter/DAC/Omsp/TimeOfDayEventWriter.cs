@@ -5,7 +5,7 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DAC.Omsp
     /// <summary>
     /// The writer of the AS object of a TimeOfDayEvent, over the object's data mapper (its download adapter creates it).
     /// </summary>
-    public class TimeOfDayEventWriter : ASObjectSimpleWriter, Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v01.ITimeOfDayEventWriter
+    public class TimeOfDayEventWriter : ASObjectSimpleWriter
     {
         public TimeOfDayEventWriter(IAsDataMapper asObject)
         {
