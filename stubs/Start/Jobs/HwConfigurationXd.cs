@@ -283,6 +283,58 @@ namespace Start.Jobs
             });
         }
 
+        [Job("hw-xd-opc-certificate", "IP... - the redundant OPC server page of a PC station's OPC UA server: each IP is typed into its redundancy group's IP "
+            + "address box; the page's check refuses an address that is invalid, empty or a loopback one, else the address is stored and the page has 001's "
+            + "certificate manager (BouncyCastle) make a new self-signed certificate of the server; prints its subject, alternative names, key, digest, "
+            + "validity and whether its signature verifies with its own key")]
+        static string OpcCertificate(string[] args)
+        {
+            HwcnBasicsFacade facade = HwConfigurationPN.Facade(out ICoreContext context);
+            ICoreObject device = HwConfigurationPN.NewObject(context, DeviceData.TypeId, null, "PC", "PC-System_1");
+            IConfigObject rack = NewDeviceItem(facade, context, device, "Rack", "Rack_0", Rack);
+            IConfigObject server = NewDeviceItem(facade, context, rack.CoreObject, "OpcServer", "OPC server", Module);
+            // The page as the ACF's dialog controller builds it for the property view (the controller keeps no service provider).
+            object controller = New("Acf.RedundantOPC.RedundantOpcDialogController", server, null);
+            var page = new ConfigPropertyContainer();
+            controller.GetType().GetMethod("CreatePropertyAdapters", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(controller, new object[] { page });
+            IPropertyAdapter address = page["PcOpcUaRedundancyGroupIp"];
+            var validation = (IPropertyValidateValue)address.GetService(typeof(IPropertyValidateValue));
+
+            var lines = new List<string>();
+            foreach (string ip in args)
+            {
+                var error = new ErrorInfo();
+                if (!validation.ValidateValue(ip, null, CultureInfo.InvariantCulture, error))
+                {
+                    lines.Add($"{ip}: refused, {error.ErrorState}: {error.ErrorDescription}");
+                    continue;
+                }
+                address.PropertyValue = ip;
+                string stored = server.AttributeAccess.GetAnyAttribute("PcOpcUaCertificate", new AttributeAccessCode(), string.Empty);
+                var certificate = new Org.BouncyCastle.X509.X509CertificateParser().ReadCertificate(Convert.FromBase64String(stored));
+                var key = (Org.BouncyCastle.Crypto.Parameters.RsaKeyParameters)certificate.GetPublicKey();
+                string names = string.Join(", ", certificate.GetSubjectAlternativeNames().Select(name => ((int)name[0] == 2 ? "DNS:" : "URI:")
+                    + System.Text.RegularExpressions.Regex.Replace(name[1].ToString(), "\\{[0-9a-f-]{36}\\}$", "{GUID}")));
+                bool verifies;
+                try
+                {
+                    certificate.Verify(key);
+                    verifies = true;
+                }
+                catch (Org.BouncyCastle.Security.InvalidKeyException)
+                {
+                    verifies = false;
+                }
+                catch (Org.BouncyCastle.Security.Certificates.CertificateException)
+                {
+                    verifies = false;
+                }
+                lines.Add($"{ip}: certificate {certificate.SubjectDN}, {names}; RSA {key.Modulus.BitLength} bit, {certificate.SigAlgName}, "
+                    + $"valid {certificate.NotAfter.Year - certificate.NotBefore.Year} years, self-signed {(verifies ? "verified" : "not verified")}");
+            }
+            return string.Join(Environment.NewLine, lines);
+        }
+
         /// <summary>Calls the method of the interface the object implements (explicitly, as the part's classes do).</summary>
         static void Call(object target, Type declaringInterface, string method, object argument)
         {

@@ -51,7 +51,8 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.X509Certificate
             byte[] serial = serialNumber.ToByteArray();
             Array.Reverse(serial); // System.Numerics writes little-endian, a certificate serial is big-endian
             var generator = new X509V3CertificateGenerator();
-            generator.SetSerialNumber(new Org.BouncyCastle.Math.BigInteger(serial));
+            // The bytes as an unsigned number: a serial is positive, and callers make it of random bytes.
+            generator.SetSerialNumber(new Org.BouncyCastle.Math.BigInteger(1, serial));
             generator.SetIssuerDN(name);
             generator.SetSubjectDN(name);
             generator.SetNotBefore(validFrom);
