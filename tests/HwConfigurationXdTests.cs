@@ -73,5 +73,20 @@ namespace Tests
                     + "RSA 1024 bit, SHA-256withRSA, valid 15 years, self-signed verified",
                 "127.0.0.1: refused, UserInputError: Msg_ValidationErrorIE_IPLoopbackAddress"), Host.Run("hw-xd-opc-certificate", "192.0.2.10", "127.0.0.1"));
         }
+
+        [Fact]
+        public void CompareMenuIdsJobFindsTheFirstEditorOfEachMenuAndReportsAMissingMenuArgument()
+        {
+            Assert.Equal(Lines(
+                "executed True, both menus given True",
+                "parameters: editor 'ParamEditor', title 'Parameters'",
+                "commissioning: editor 'CommEditor', title 'Commissioning'"),
+                Host.Run("hw-xd-compare-menu-ids", "Params=ParamEditor:Parameters", "Comm=CommEditor:Commissioning", "parameters=Params", "commissioning=Comm"));
+            // No commissioning menu named: that editor stays empty and the method says not both were given.
+            Assert.Equal(Lines(
+                "executed True, both menus given False",
+                "parameters: editor 'ParamEditor', title 'Parameters'",
+                "commissioning: editor '', title ''"), Host.Run("hw-xd-compare-menu-ids", "Params=ParamEditor:Parameters", "parameters=Params"));
+        }
     }
 }

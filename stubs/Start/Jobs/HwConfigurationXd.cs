@@ -335,6 +335,45 @@ namespace Start.Jobs
             return string.Join(Environment.NewLine, lines);
         }
 
+        [Job("hw-xd-compare-menu-ids", "STEP... - the lean method GetCompareMenuIds of a new module, as the detailed compare asks it for the editors it compares "
+            + "the module's settings in: MENU=EDITOR:LABEL gives the module's device description the menu MENU with its first editor, parameters=MENU and "
+            + "commissioning=MENU are the method's arguments; prints the editor ids and titles found and whether both arguments were given")]
+        static string CompareMenuIds(string[] args)
+        {
+            HwcnBasicsFacade facade = HwConfigurationPN.Facade(out ICoreContext context);
+            ICoreObject device = HwConfigurationPN.NewObject(context, DeviceData.TypeId, null, "Device", "Station_3");
+            IConfigObject rack = NewDeviceItem(facade, context, device, "Rack", "Rack_0", Rack);
+            IConfigObject module = NewDeviceItem(facade, context, rack.CoreObject, "Module", "Drive_1", Module);
+            var arguments = new Dictionary<string, object>();
+            foreach (string step in args)
+            {
+                int equals = step.IndexOf('=');
+                string name = equals < 0 ? step : step.Substring(0, equals), value = equals < 0 ? string.Empty : step.Substring(equals + 1);
+                if (name == "parameters" || name == "commissioning")
+                {
+                    arguments[name == "parameters" ? "ParameterizationPropertyViewMenuId" : "CommissioningPropertyViewMenuId"] = value;
+                }
+                else if (equals > 0 && value.Contains(':'))
+                {
+                    // The menu's items: the first editor, its entry and the entry's LABEL.
+                    string[] editor = value.Split(new[] { ':' }, 2);
+                    var label = new CompositeAttribute("LABEL", editor[1], null);
+                    var items = new CompositeAttribute("ITEMS", null, new[] { new CompositeAttribute(editor[0], null, new[] { new CompositeAttribute("ENTRY", null, new[] { label }) }) });
+                    module.AttributeAccess.SetAnyAttribute<ICompositeAttribute>("Xdd:" + name + "/ITEMS", items);
+                }
+                else
+                {
+                    return $"{step}: a step is MENU=EDITOR:LABEL, parameters=MENU or commissioning=MENU";
+                }
+            }
+            var provider = (ILeanMethodProvider)Dlc.Load(Namespace + "Compare.DetailedCompareLeanMethodProvider");
+            var method = new MethodData { Name = PublicConstants.s_LeanBLMethodGetCompareMenuIds, ConfigObject = module };
+            bool executed = provider.TryExecute(new LeanProviderContext(typeof(bool), arguments), method);
+            return $"executed {executed}, both menus given {method.ReturnValue}" + Environment.NewLine
+                + $"parameters: editor '{method.Arguments[PublicConstants.s_GetCompareMenuIdsArgumentNameParametersId]}', title '{method.Arguments[PublicConstants.s_GetCompareMenuIdsArgumentNameParametersTitle]}'" + Environment.NewLine
+                + $"commissioning: editor '{method.Arguments[PublicConstants.s_GetCompareMenuIdsArgumentNameCommissioningId]}', title '{method.Arguments[PublicConstants.s_GetCompareMenuIdsArgumentNameCommissioningTitle]}'";
+        }
+
         /// <summary>Calls the method of the interface the object implements (explicitly, as the part's classes do).</summary>
         static void Call(object target, Type declaringInterface, string method, object argument)
         {
