@@ -2,7 +2,9 @@
 // part 001's facade (see HwConfigurationPN): the power balance of a rack, as its power usage page lists and validates
 // it; the PLC communication settings of a CPU (secure-only switch and communication certificate) as the security
 // wizard's page and view model hold them; the classic PLCs' password policy of the project, as scripting sets it;
-// the certificate management page, shown in a form. The part's classes are internal: the jobs reach them by name.
+// the certificate management page, shown in a form; the redundant OPC server page's address and the self-signed certificate
+// it has made for it; the detailed compare's lean method that finds a module's compare editors. The part's classes are
+// internal: the jobs reach them by name.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
