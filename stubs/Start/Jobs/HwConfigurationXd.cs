@@ -2,7 +2,9 @@
 // part 001's facade (see HwConfigurationPN): the power balance of a rack, as its power usage page lists and validates
 // it; the PLC communication settings of a CPU (secure-only switch and communication certificate) as the security
 // wizard's page and view model hold them; the classic PLCs' password policy of the project, as scripting sets it;
-// the certificate management page, shown in a form. The part's classes are internal: the jobs reach them by name.
+// the certificate management page, shown in a form; the redundant OPC server page's address and the self-signed certificate
+// it has made for it; the detailed compare's lean method that finds a module's compare editors. The part's classes are
+// internal: the jobs reach them by name.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -281,6 +283,97 @@ namespace Start.Jobs
                     return shown;
                 }
             });
+        }
+
+        [Job("hw-xd-opc-certificate", "IP... - the redundant OPC server page of a PC station's OPC UA server: each IP is typed into its redundancy group's IP "
+            + "address box; the page's check refuses an address that is invalid, empty or a loopback one, else the address is stored and the page has 001's "
+            + "certificate manager (BouncyCastle) make a new self-signed certificate of the server; prints its subject, alternative names, key, digest, "
+            + "validity and whether its signature verifies with its own key")]
+        static string OpcCertificate(string[] args)
+        {
+            HwcnBasicsFacade facade = HwConfigurationPN.Facade(out ICoreContext context);
+            ICoreObject device = HwConfigurationPN.NewObject(context, DeviceData.TypeId, null, "PC", "PC-System_1");
+            IConfigObject rack = NewDeviceItem(facade, context, device, "Rack", "Rack_0", Rack);
+            IConfigObject server = NewDeviceItem(facade, context, rack.CoreObject, "OpcServer", "OPC server", Module);
+            // The page as the ACF's dialog controller builds it for the property view (the controller keeps no service provider).
+            object controller = New("Acf.RedundantOPC.RedundantOpcDialogController", server, null);
+            var page = new ConfigPropertyContainer();
+            controller.GetType().GetMethod("CreatePropertyAdapters", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(controller, new object[] { page });
+            IPropertyAdapter address = page["PcOpcUaRedundancyGroupIp"];
+            var validation = (IPropertyValidateValue)address.GetService(typeof(IPropertyValidateValue));
+
+            var lines = new List<string>();
+            foreach (string ip in args)
+            {
+                var error = new ErrorInfo();
+                if (!validation.ValidateValue(ip, null, CultureInfo.InvariantCulture, error))
+                {
+                    lines.Add($"{ip}: refused, {error.ErrorState}: {error.ErrorDescription}");
+                    continue;
+                }
+                address.PropertyValue = ip;
+                string stored = server.AttributeAccess.GetAnyAttribute("PcOpcUaCertificate", new AttributeAccessCode(), string.Empty);
+                var certificate = new Org.BouncyCastle.X509.X509CertificateParser().ReadCertificate(Convert.FromBase64String(stored));
+                var key = (Org.BouncyCastle.Crypto.Parameters.RsaKeyParameters)certificate.GetPublicKey();
+                string names = string.Join(", ", certificate.GetSubjectAlternativeNames().Select(name => ((int)name[0] == 2 ? "DNS:" : "URI:")
+                    + System.Text.RegularExpressions.Regex.Replace(name[1].ToString(), "\\{[0-9a-f-]{36}\\}$", "{GUID}")));
+                bool verifies;
+                try
+                {
+                    certificate.Verify(key);
+                    verifies = true;
+                }
+                catch (Org.BouncyCastle.Security.InvalidKeyException)
+                {
+                    verifies = false;
+                }
+                catch (Org.BouncyCastle.Security.Certificates.CertificateException)
+                {
+                    verifies = false;
+                }
+                lines.Add($"{ip}: certificate {certificate.SubjectDN}, {names}; RSA {key.Modulus.BitLength} bit, {certificate.SigAlgName}, "
+                    + $"valid {certificate.NotAfter.Year - certificate.NotBefore.Year} years, self-signed {(verifies ? "verified" : "not verified")}");
+            }
+            return string.Join(Environment.NewLine, lines);
+        }
+
+        [Job("hw-xd-compare-menu-ids", "STEP... - the lean method GetCompareMenuIds of a new module, as the detailed compare asks it for the editors it compares "
+            + "the module's settings in: MENU=EDITOR:LABEL gives the module's device description the menu MENU with its first editor, parameters=MENU and "
+            + "commissioning=MENU are the method's arguments; prints the editor ids and titles found and whether both arguments were given")]
+        static string CompareMenuIds(string[] args)
+        {
+            HwcnBasicsFacade facade = HwConfigurationPN.Facade(out ICoreContext context);
+            ICoreObject device = HwConfigurationPN.NewObject(context, DeviceData.TypeId, null, "Device", "Station_3");
+            IConfigObject rack = NewDeviceItem(facade, context, device, "Rack", "Rack_0", Rack);
+            IConfigObject module = NewDeviceItem(facade, context, rack.CoreObject, "Module", "Drive_1", Module);
+            var arguments = new Dictionary<string, object>();
+            foreach (string step in args)
+            {
+                int equals = step.IndexOf('=');
+                string name = equals < 0 ? step : step.Substring(0, equals), value = equals < 0 ? string.Empty : step.Substring(equals + 1);
+                if (name == "parameters" || name == "commissioning")
+                {
+                    arguments[name == "parameters" ? "ParameterizationPropertyViewMenuId" : "CommissioningPropertyViewMenuId"] = value;
+                }
+                else if (equals > 0 && value.Contains(':'))
+                {
+                    // The menu's items: the first editor, its entry and the entry's LABEL.
+                    string[] editor = value.Split(new[] { ':' }, 2);
+                    var label = new CompositeAttribute("LABEL", editor[1], null);
+                    var items = new CompositeAttribute("ITEMS", null, new[] { new CompositeAttribute(editor[0], null, new[] { new CompositeAttribute("ENTRY", null, new[] { label }) }) });
+                    module.AttributeAccess.SetAnyAttribute<ICompositeAttribute>("Xdd:" + name + "/ITEMS", items);
+                }
+                else
+                {
+                    return $"{step}: a step is MENU=EDITOR:LABEL, parameters=MENU or commissioning=MENU";
+                }
+            }
+            var provider = (ILeanMethodProvider)Dlc.Load(Namespace + "Compare.DetailedCompareLeanMethodProvider");
+            var method = new MethodData { Name = PublicConstants.s_LeanBLMethodGetCompareMenuIds, ConfigObject = module };
+            bool executed = provider.TryExecute(new LeanProviderContext(typeof(bool), arguments), method);
+            return $"executed {executed}, both menus given {method.ReturnValue}" + Environment.NewLine
+                + $"parameters: editor '{method.Arguments[PublicConstants.s_GetCompareMenuIdsArgumentNameParametersId]}', title '{method.Arguments[PublicConstants.s_GetCompareMenuIdsArgumentNameParametersTitle]}'" + Environment.NewLine
+                + $"commissioning: editor '{method.Arguments[PublicConstants.s_GetCompareMenuIdsArgumentNameCommissioningId]}', title '{method.Arguments[PublicConstants.s_GetCompareMenuIdsArgumentNameCommissioningTitle]}'";
         }
 
         /// <summary>Calls the method of the interface the object implements (explicitly, as the part's classes do).</summary>
