@@ -61,6 +61,8 @@ using TISHintCollector = Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.TISHi
 using TISHintCollectorOnTcs = Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.TISHintCollectorOnTcs;
 using UnrenumberableBlocksDetector = Siemens.Welrator.PlcLanguages.BlockLogic.UnrenumberableBlocksDetector;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.AssemblyVersion;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.LongJumpCollector;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
@@ -904,7 +906,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             {
                 // Any interface access with a dynamic index is also reported as an L stack
                 // overflow.
-                if ((((IInterfaceAccess)iface).IdentState & IdentState.DynamicIndexUsed) == IdentState.DynamicIndexUsed)
+                if ((((IInterfaceAccess)iface).IdentState & IdentStates.DynamicIndexUsed) == IdentStates.DynamicIndexUsed)
                 {
                     LogLStackError();
 
@@ -943,7 +945,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 foreach (IIdent ident in CodeBlock.IdentManager.GetIdentsByType(identSearchType, true))
                 {
                     // Temporary idents have negative RefIds, so only real references count here.
-                    if (ident.RefId > 0 && (ident.IdentState & IdentState.NoOffset) == IdentState.NoOffset)
+                    if (ident.RefId > 0 && (ident.IdentState & IdentStates.NoOffset) == IdentStates.NoOffset)
                     {
                         return true;
                     }
