@@ -2688,5 +2688,6 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
         cInt = 2677,
         cPointer = 2678,
         @string = 2679,
+        DT_UNINIT = 2680,
     }
 }
