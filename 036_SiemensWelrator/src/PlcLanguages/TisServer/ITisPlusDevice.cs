@@ -1,0 +1,15 @@
+namespace Siemens.Welrator.PlcLanguages.TisServer
+{
+    /// <summary>
+    /// The tis device of a PLUS controller: its capabilities, taken from the MDD description.
+    /// </summary>
+    public interface ITisPlusDevice : ITisDevice
+    {
+        ITisPlusCapabilities TisCapabilities { get; }
+
+        /// <summary>
+        /// Tells the device whether the PLCSIM adjustment (big-endian controller on a PLCSIM board) applies.
+        /// </summary>
+        void UpdatePlcSimFixNeeded(bool plcSimFixNeeded);
+    }
+}
