@@ -538,7 +538,7 @@ namespace Siemens.Welrator.Lang.Documents.DOL.ImportStrategy
 
         private bool IsTextualInterfaceView(IIECPLObject iecplObject)
         {
-            return Utilities.IsTextualInterfaceSupported(iecplObject) && Utilities.IsTextualView(iecplObject);
+            return PLInternal.BlockInterface.Utilities.IsTextualInterfaceSupported(iecplObject) && PLInternal.BlockInterface.Utilities.IsTextualView(iecplObject);
         }
     }
 }
