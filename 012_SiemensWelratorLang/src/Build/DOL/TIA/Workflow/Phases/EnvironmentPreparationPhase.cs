@@ -4,6 +4,7 @@ using Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake;
 using Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.DataCollection;
 using Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.DataCollection.Detection;
 using Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Progress;
+using Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks;
 using Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.EnvironmentModifying;
 using Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.TargetBased;
 using Siemens.Welrator.PlcLanguages.Utilities;
