@@ -97,12 +97,12 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Strategy
 
         private void ResetMakeLevelBody(IIECPLObject iecplObject)
         {
-            iecplObject.CoreObject.SetMakeLevel(MakeLevels.Body, false);
+            iecplObject.CoreObject.SetMakeLevel(MakeLevel.Body, false);
         }
 
         private void SetMakeLevelBody(IIECPLObject iecplObject)
         {
-            iecplObject.CoreObject.SetMakeLevel(MakeLevels.Body);
+            iecplObject.CoreObject.SetMakeLevel(MakeLevel.Body);
         }
 
         private void SetCompileStateToUpToDate(IIECPLObject iecplObject)

@@ -263,7 +263,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.TargetBased
                     foreach (var callingCoreObject in xrefManager.DetermineUsagesOfInstructionProxy(linkedProxy))
                     {
                         // Callers get only symbolic recompile, not a full body compile.
-                        callingCoreObject.SetMakeLevel(Model.Structures.MakeLevels.SymbolicInformation);
+                        callingCoreObject.SetMakeLevel(Model.Structures.MakeLevel.SymbolicInformation);
                         var blockInfo = new BlockInfo(IecplUtilities.GetIECPLObject(callingCoreObject));
                         blockContainer.AddBlockRelevantForMake(blockInfo);
                     }
