@@ -14,6 +14,25 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
     public static class EnumerableExtensions
     {
         /// <summary>
+        /// Tells whether the untyped enumerable holds the item (by Equals); a null enumerable holds nothing.
+        /// </summary>
+        public static bool Contains(System.Collections.IEnumerable items, object item)
+        {
+            if (items == null)
+            {
+                return false;
+            }
+            foreach (object element in items)
+            {
+                if (Equals(element, item))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
         /// Joins a string IEnumerable type to a single string value, using the specified separator.
         /// </summary>
         /// <typeparam name="T">Generic type of elements to join.</typeparam>

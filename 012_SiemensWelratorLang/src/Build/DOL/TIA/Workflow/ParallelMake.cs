@@ -66,7 +66,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow
       m_Progress = (Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Progress.IProgress) new Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Progress.Progress(domainServiceProcessState);
       // "FirstInitExecute" is set at the end of the first full Init. On a later Init with a
       // single-phase controller, setup is skipped and the state from the first call is reused.
-      if (Siemens.Welrator.PlcLanguages.Utilities.EnumerableExtensions.Contains((IEnumerable) compileCommonData.Arguments, (object) "FirstInitExecute"))
+      if (Siemens.Welrator.PlcLanguages.Utilities.Toolbox.EnumerableExtensions.Contains((IEnumerable) compileCommonData.Arguments, (object) "FirstInitExecute"))
       {
         Siemens.Welrator.Lang.Make.CompileController compileController = (Siemens.Welrator.Lang.Make.CompileController) compileCommonData.Arguments["STEP7CompileFilter"];
         if (compileController.SinglePhaseCompile)
