@@ -992,7 +992,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
             // DetermineDeletableInstanceCoreObjects always creates one.
             ICommand command = CommandProcessor.CreateCommand("Common.Delete", (List<ICoreObject>)deletableInstanceCoreObjects);
             command.CommandTarget = ((ICoreObject)Device).Persistence as ICommandTarget;
-            ICommandResult result = CommandProcessor.Execute(command);
+            ICommandExecutionResult result = CommandProcessor.Execute(command);
             // Each object is checked with IsDeleted afterwards because success of the command does
             // not say which of the objects it removed.
             if (result.CommandResult.ReturnCode == CommandReturnCodes.Succeeded)
