@@ -766,7 +766,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
         // null if no entity found
         public static INamespaceEntity GetNamespaceEntity(ICoreObject coreObject)
         {
-            IECPLObject iecplObject = coreObject.GetIECPLObject();
+            IIECPLObject iecplObject = coreObject.GetIECPLObject();
             return iecplObject.GetService<INamespaceEntity>();
         }
 
