@@ -5,5 +5,6 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.DocumentBased.MakeModel.MakeEntity
     /// </summary>
     public interface IHashCalculator
     {
+        byte[] Calculate(string text);
     }
 }
