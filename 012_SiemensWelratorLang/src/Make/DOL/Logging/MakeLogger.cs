@@ -779,7 +779,7 @@ sealed internal class MakeLogger : IMakeLoggingInternal, IMakeLogging, IMakeDyna
   if (message.ParentMessage != null)
   {
    var updateParams =
-    new FeedbackService.NotificationUpdateParameters()
+    new Automation.CommonServices.FeedbackService.NotificationUpdateParameters()
     {
      AlternateMessageName = "AlternateMessagePlaceholder",
      CoreTextParams = new MultiLanguageString[] { messageString }
