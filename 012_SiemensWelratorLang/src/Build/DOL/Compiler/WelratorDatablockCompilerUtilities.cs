@@ -11,6 +11,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.Compiler
     using Siemens.Automation.ObjectFrame.Meta;
     using Siemens.Welrator.Lang.Model.Blocks;
     using Siemens.Welrator.Lang.PlcLibrary.DOLExternal;
+    using Siemens.Welrator.Lang.Library.SystemLibrary.DOL;
     using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
     using Siemens.Welrator.PlcLanguages.BlockLogic;
     using Siemens.Welrator.PlcLanguages.PLInternal;
