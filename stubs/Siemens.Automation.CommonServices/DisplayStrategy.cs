@@ -60,7 +60,6 @@ namespace Siemens.Automation.CommonServices
         AcceptedWithError = 51,
         AddMessageWindow = 52,
         Advanced = 53,
-        All = 54,
         AllowAbandon = 55,
         AllowMultiple = 56,
         AlwaysShow = 57,
