@@ -9,6 +9,7 @@ using Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService;
 using Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryInfo;
 using Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryModel;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Siemens.Welrator.Lang.Library.SystemLibrary.DOLExternal.LibraryModel;
 using DlcBase = Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DlcBase;
 using Toolbox = Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 

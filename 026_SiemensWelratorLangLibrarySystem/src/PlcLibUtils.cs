@@ -18,6 +18,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Siemens.Automation.CommonServices.Library.Model;
 using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 
 namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL

@@ -6,6 +6,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transformator;
 
 namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
 {

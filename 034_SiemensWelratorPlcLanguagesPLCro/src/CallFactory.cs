@@ -2,6 +2,7 @@ using System;
 using Siemens.Automation.DomainServices;
 using Siemens.Automation.DomainServices.DomainGrid;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.CommonServices;
 
 namespace Siemens.Welrator.PlcLanguages.PLCrossRef
 {

@@ -19,6 +19,7 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Globalization;
 using System.Windows.Forms;
+using Siemens.Automation.CommonServices.Printing.Content;
 
 namespace Siemens.Welrator.PlcLanguages.PLCrossRef
 {

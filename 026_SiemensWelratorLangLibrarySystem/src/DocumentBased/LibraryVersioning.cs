@@ -8,6 +8,7 @@ using Siemens.Welrator.Lang.Library.SystemLibrary.DOLInternal;
 using Siemens.Welrator.Lang.SwTarget.DOLExternal;
 using Siemens.Welrator.Lang.SwTarget.DOLExternal.SwTarget;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
+using Siemens.Welrator.Lang.Library.SystemLibrary.DOLExternal.LibraryModel;
 
 namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.DocumentBased
 {

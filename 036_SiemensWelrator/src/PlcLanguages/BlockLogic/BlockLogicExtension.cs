@@ -22,6 +22,7 @@ using Siemens.Welrator.PlcLanguages.PLInternal;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.Lang.Platform.DOLInternal;
 using Siemens.Welrator.Lang.Platform.Internal;
+using Siemens.Welrator.PlcLanguages.Consistency;
 using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 using DataBlockTechnology = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DataBlockTechnology;
 

@@ -13,6 +13,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
   using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DLCs;
   using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
   using System;
+  using Siemens.Automation.FeatureContracts;
 
   /// <summary>
   /// An implementation of IFeatureSetProvider 

@@ -9,6 +9,7 @@ using Siemens.Automation.ObjectFrame.Filter;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Welrator.Lang.IPI.File.Model;
 using Siemens.Welrator.Lang.IPI.Utilities;
+using Siemens.Welrator.PlcLanguages.PLInternal;
 
 namespace Siemens.Welrator.Lang.IPI.Upgrade
 {

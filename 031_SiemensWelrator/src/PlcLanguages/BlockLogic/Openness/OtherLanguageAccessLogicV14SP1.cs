@@ -8,6 +8,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
   using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
   using Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM;
   using Siemens.Welrator.PlcLanguages.Utilities;
+  using Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData;
 
   /// <summary>
   /// OtherLanguageAccessLogicV14SP1 class

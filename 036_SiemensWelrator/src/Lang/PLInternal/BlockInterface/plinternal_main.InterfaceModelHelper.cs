@@ -10,6 +10,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using Siemens.Welrator.PlcLanguages.PLInternal;
 
 namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 {

@@ -15,6 +15,8 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.InterfaceEditor.InterfaceGrid;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Siemens.Welrator.Lang.BlockInterface.MemberStructureData;
+using Siemens.Welrator.PlcLanguages.Utilities.Clipboard;
 using BlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass;
 
 namespace Siemens.Welrator.PlcLanguages.InterfaceEditor.CopyPaste

@@ -15,6 +15,7 @@ using Siemens.Automation.ObjectFrame.Notification;
 using Siemens.Welrator.Common.Toolbox;
 using Siemens.Welrator.Lang.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
+using Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes;
 namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
 {
     [Obsolete("In v16, static utility methods are going to be replaced by their counterpart facades. Please use ICoreExtensionFacade or one of its base interfaces")]

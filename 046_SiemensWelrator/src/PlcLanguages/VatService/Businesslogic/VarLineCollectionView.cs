@@ -4,6 +4,7 @@ using Siemens.Automation.CommonServices;
 using Siemens.Automation.DomainServices;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Welrator.PlcLanguages.VatService.Exceptions;
+using Siemens.Welrator.PlcLanguages.VatService.Views;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 {

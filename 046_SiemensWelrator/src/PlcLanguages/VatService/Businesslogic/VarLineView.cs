@@ -21,6 +21,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Model.Debugging;
+using Siemens.Welrator.PlcLanguages.BlockEditorFrame;
 
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic

@@ -21,6 +21,7 @@ using Siemens.Welrator.PlcLanguages.Online;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.PlcLanguages.VatService.Exceptions;
 using Siemens.Welrator.PlcLanguages.VatService.Jobs;
+using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 {

@@ -9,6 +9,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Model.Debugging;
 using Siemens.Welrator.PlcLanguages.VatService.DataExchange;
 using Siemens.Welrator.PlcLanguages.VatService.Exceptions;
+using Siemens.Automation.Basics.Browsing;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Commands
 {

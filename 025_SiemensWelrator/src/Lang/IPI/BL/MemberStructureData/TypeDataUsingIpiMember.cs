@@ -7,6 +7,7 @@ namespace Siemens.Welrator.Lang.IPI.BL.MemberStructureData
     using Siemens.Welrator.PlcLanguages.BlockInterface.Ipi;
     using System;
     using System.Collections.Generic;
+    using Siemens.Welrator.PlcLanguages.BlockInterface.Diagnostics;
 
     /// <summary>
     /// Implements a unified typeData on top of <see cref="IpiTypeData"/>

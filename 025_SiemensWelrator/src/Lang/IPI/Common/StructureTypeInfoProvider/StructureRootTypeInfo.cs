@@ -10,6 +10,7 @@ using Siemens.Welrator.Lang.IPI.DOLExternal;
 using Siemens.Welrator.Lang.IPI.DOLInternal.StructureTypeInfoProvider;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
+using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 
 namespace Siemens.Welrator.Lang.IPI.Common.StructureTypeInfoProvider
 {

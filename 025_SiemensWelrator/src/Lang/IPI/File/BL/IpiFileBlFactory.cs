@@ -1,3 +1,4 @@
+using Siemens.Automation.CommonServices.IPI.File.Model;
 namespace Siemens.Welrator.Lang.IPI.File.BL
 {
     /// <summary>

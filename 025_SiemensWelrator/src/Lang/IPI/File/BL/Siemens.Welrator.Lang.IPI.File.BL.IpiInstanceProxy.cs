@@ -16,6 +16,7 @@ namespace Siemens.Welrator.Lang.IPI.File.BL
     using Siemens.Welrator.PlcLanguages.BlockInterface.Ipi;
     using Siemens.Welrator.PlcLanguages.BlockInterface.StructureProvider;
     using System;
+    using Siemens.Welrator.PlcLanguages.BlockInterface.Diagnostics;
 
     /// <summary>
     /// Implementation of a browsable IPI instance proxy.

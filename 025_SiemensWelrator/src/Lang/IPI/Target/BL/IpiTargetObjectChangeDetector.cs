@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
+using Siemens.Welrator.Lang.IPI.Utilities.DeviceModelView;
 
 namespace Siemens.Welrator.Lang.IPI.Target.BL
 {

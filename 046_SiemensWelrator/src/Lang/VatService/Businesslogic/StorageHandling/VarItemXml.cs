@@ -6,6 +6,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Welrator.Lang.Model.Debugging;
 using Siemens.Welrator.PlcLanguages.VatService.Businesslogic.StorageHandling;
+using Siemens.Welrator.PlcLanguages.VatService.Businesslogic.Xml;
 
 namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
 {

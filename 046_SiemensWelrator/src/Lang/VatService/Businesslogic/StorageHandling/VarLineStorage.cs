@@ -11,6 +11,7 @@ using Siemens.Welrator.PlcLanguages.VatService.Businesslogic.StorageHandling;
 using Siemens.Welrator.PlcLanguages.VatService.Businesslogic.Xml;
 using Siemens.Welrator.PlcLanguages.VatService.Exceptions;
 using Siemens.Welrator.Lang.Model.Debugging;
+using Siemens.Welrator.PlcLanguages.VatService.Businesslogic.Adapters;
 using Format = Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.Format;
 
 namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling

@@ -17,6 +17,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Openness.Commands
     using Siemens.Welrator.PlcLanguages.VatService.Openness.PropertyAdapters;
     using Siemens.Welrator.PlcLanguages.BlockLogic;
     using Siemens.Welrator.PlcLanguages.VatService.Exceptions;
+    using Siemens.Welrator.PlcLanguages.VatService.Openness.PropertyAdapters.OpnsTypeConverter;
 
     /// <summary>
     /// Handles "Common.SetProperties" for a table entry. Properties are written directly through
