@@ -70,7 +70,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
 
                 // In this case an ISystemLibraryElementSelectionService is returned as the
                 // ILibraryVersionHandler.
-                return workingContext.DlcResolver.Get <LibraryInfo.ISystemLibraryElementSelectionService>();
+                return workingContext.DlcResolver.Get <DOLExternal.LibraryInfo.ISystemLibraryElementSelectionService>();
             }
             else
             {

@@ -431,7 +431,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
 
         public VelvoTroLibTargetAccess CreateTargetAccessor(VELVOTROInfo plc)
         {
-            PlcLibServiceProvider targetAccessorProvider = new PlcLibServiceProvider(plc, this, new Toolbox.DlcLocater(WorkingContext));
+            PlcLibServiceProvider targetAccessorProvider = new PlcLibServiceProvider(plc, this, new Lang.Toolbox.DlcLocater(WorkingContext));
             return new PlcLibTargetAccessor(targetAccessorProvider);
         }
 

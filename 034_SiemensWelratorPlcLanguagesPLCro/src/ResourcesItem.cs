@@ -623,7 +623,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
             string blockAddress = string.Empty;
             if (IecplObjectBL != null)
             {
-                if (IecplObjectBL.Blocktype != TypeSystem.BlockClass.DataType)
+                if (IecplObjectBL.Blocktype != Lang.Types.DOLExternal.TypeSystem.BlockClass.DataType)
                 {
                     blockAddress = "[" + InternalUtilities.AsString(IecplObjectBL.Blocktype)
                        + IecplObjectBL.Number.ToString() + "]";

@@ -4,6 +4,7 @@ using System.Linq;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Notification;
 using Siemens.Welrator.Lang.Online.RequiredServices;
+using Siemens.Automation.ObjectFrame.Meta;
 
 namespace Siemens.Welrator.Lang.Online.Adapters
 {

@@ -321,7 +321,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             // The member must be a single FB instance, not an array, and must not sit inside
             // external type data.
-            if (m_Member.TypeData.IsArray || m_Member.TypeData.BaseOperandType != TypeSystem.TypeClass.FB)
+            if (m_Member.TypeData.IsArray || m_Member.TypeData.BaseOperandType != Lang.Types.DOLExternal.TypeSystem.TypeClass.FB)
             {
                 return false;
             }
@@ -336,7 +336,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         private bool AreValuesSupportedByMember()
         {
-            if (m_Member.ChildrenCount == 0 || m_Member.TypeData.OperandType == TypeSystem.TypeClass.PVAR)
+            if (m_Member.ChildrenCount == 0 || m_Member.TypeData.OperandType == Lang.Types.DOLExternal.TypeSystem.TypeClass.PVAR)
             {
                 return true;
             }

@@ -80,7 +80,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
          var number = (ushort)blockInfo.Number;
          // The second argument is fixed at 0 and the reference kind at its default value.
          return new Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId.RId2(blockInfo.BlockType, 0, number, false, isLibBlock,
-            default(Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId.RefToKind));
+            default(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.RefToKind));
       }
 
       /// <summary>

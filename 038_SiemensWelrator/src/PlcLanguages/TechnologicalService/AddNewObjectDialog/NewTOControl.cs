@@ -1106,7 +1106,7 @@ namespace Siemens.Welrator.PlcLanguages.TechnologicalService.AddNewObjectDialog
             tocResult.Add("Name", LastNewAddedToName);
             // XmlTagsType doubles as the key "Type"; both regular and shared TOs are passed with
             // the FB block class.
-            tocResult.Add(XmlTagsType, TypeSystem.BlockClass.FB);
+            tocResult.Add(XmlTagsType, Lang.Types.DOLExternal.TypeSystem.BlockClass.FB);
             tocResult.Add("Title", textBoxTitle.Text);
             tocResult.Add("Comment", textBoxComment.Text);
 

@@ -2212,7 +2212,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Views
             this.GridActionHandler.InvokeGridAction("EditReferenceCell");
 
             // Set cursor for Append in currently selected Grid Cell:
-            VatHelpers.Grid.GridUtilities gridUtilities = new Lang.VatService.Helpers.Grid.GridUtilities();
+            GridUtilities gridUtilities = new GridUtilities();
             // Runs after the edit action, so the cursor lands in the cell that is being edited.
             gridUtilities.SetCursorForAppendInCurrentlySelectedGridCell(DomainGrid);
         }

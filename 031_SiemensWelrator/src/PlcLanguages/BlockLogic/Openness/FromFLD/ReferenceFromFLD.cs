@@ -82,7 +82,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness.FromFLD
                     // The index is passed by ref, so it starts at 1 for each reference and is not
                     // shared across them.
                     int index = 1;
-                    partsTypeOpns.Access = Siemens.Welrator.PlcLanguages.BlockLogic.Openness.FromFLD.
+                    partsTypeOpns.Access = Siemens.Welrator.PlcLanguages.BlockLogic.Openness.
                         AccessOpns.Fill(dependency,
                         UId.GetValueOrDefault(), IdentData, ref index, null, true,
                         ProgrammingLanguage.FBD);
