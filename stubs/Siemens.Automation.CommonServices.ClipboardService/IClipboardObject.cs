@@ -5,5 +5,10 @@ namespace Siemens.Automation.CommonServices.ClipboardService
     public interface IClipboardObject
     {
         object RealObject { get; }
+
+        /// <summary>The clipboard type of the object.</summary>
+        IClipboardTypeDescriptor TypeDescriptor { get; }
+
+        ClipboardObjectRoles Roles { get; }
     }
 }

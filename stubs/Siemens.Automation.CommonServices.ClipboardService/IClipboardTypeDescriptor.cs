@@ -3,5 +3,7 @@ namespace Siemens.Automation.CommonServices.ClipboardService
 {
     public interface IClipboardTypeDescriptor
     {
+        /// <summary>The name of the clipboard type, e.g. "CF_TAGS".</summary>
+        string Type { get; }
     }
 }
