@@ -164,7 +164,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
             // null instead of being searched for.
             if (DisableInvalidVersionIdLookup)
             {
-                VersionCheckResult check = this.CheckElementVersion(controllerTarget, PlcLibElementTypeId.Empty, versionGuid, null);
+                LVSDefines.VersionCheckResult check = this.CheckElementVersion(controllerTarget, PlcLibElementTypeId.Empty, versionGuid, null);
                 if (check != VersionCheckResult.Ok)
                 {
                     /* ignore this byversion search, cause the version or type is unknown. */

@@ -20,6 +20,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.Notifications;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
+using Siemens.Automation.DomainServices.FolderService.Meta;
 
 namespace Siemens.Welrator.PlcLanguages.PLCrossRef.Make
 {

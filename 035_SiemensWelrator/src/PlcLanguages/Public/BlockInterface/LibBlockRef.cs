@@ -4,6 +4,7 @@ using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
 using Siemens.Welrator.Lang.Model.Idents;
 using Siemens.Welrator.Lang.PlcLibrary.DOLExternal;
+using Siemens.Welrator.Lang.Model.Structures;
 
 namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
 {

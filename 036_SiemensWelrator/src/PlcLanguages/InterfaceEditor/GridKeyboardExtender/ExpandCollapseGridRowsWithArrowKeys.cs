@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Siemens.Automation.UI.Controls.Grid;
+using Siemens.Automation.DomainServices.DomainGrid;
 
 namespace Siemens.Welrator.PlcLanguages.InterfaceEditor.GridKeyboardExtender
 {

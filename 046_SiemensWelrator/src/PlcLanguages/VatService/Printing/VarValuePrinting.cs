@@ -11,6 +11,7 @@ using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.PlcLanguages.VatService.Businesslogic;
 using Siemens.Welrator.PlcLanguages.VatService.Converter;
 using Siemens.Welrator.PlcLanguages.VatService.Exceptions;
+using Siemens.Automation.Basics;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Printing
 {

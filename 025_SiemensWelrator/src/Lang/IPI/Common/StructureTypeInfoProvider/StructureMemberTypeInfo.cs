@@ -5,6 +5,7 @@ using Siemens.Automation.DomainServices.StructureProvider;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Spl;
 using Siemens.Welrator.Lang.BlockInterface.MemberStructureData;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
+using Siemens.Welrator.Lang.IPI.DOLInternal.StructureTypeInfoProvider;
 
 namespace Siemens.Welrator.Lang.IPI.Common.StructureTypeInfoProvider
 {

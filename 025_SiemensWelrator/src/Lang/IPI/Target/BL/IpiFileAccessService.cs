@@ -11,6 +11,7 @@ using Siemens.Welrator.Lang.IPI.BL;
 using Siemens.Welrator.Lang.IPI.File.BL;
 using Siemens.Welrator.Lang.IPI.File.Model;
 using Siemens.Welrator.Lang.IPI.Utilities.Toggles;
+using Siemens.Automation.DomainModel;
 
 namespace Siemens.Welrator.Lang.IPI.Target.BL
 {
