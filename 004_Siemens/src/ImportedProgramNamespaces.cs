@@ -353,7 +353,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common.MemberCategories.ValueBloc
 namespace Siemens.Welrator.Lang.BlockInterface.Common.MemberConstraints { }
 namespace Siemens.Welrator.Lang.BlockInterface.Common.Output.AsSSB { }
 namespace Siemens.Welrator.Lang.BlockInterface.Common.Types { }
-namespace Siemens.Welrator.Lang.BlockInterface.Common.Utilities { }
 namespace Siemens.Welrator.Lang.BlockInterface.Common.VersionElement { }
 namespace Siemens.Welrator.Lang.BlockInterface.Common._InterfaceExtensionManager { }
 namespace Siemens.Welrator.Lang.BlockInterface.Compile.Exceptions { }
@@ -516,7 +515,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.Library { }
 namespace Siemens.Welrator.Lang.BlockInterface.LogicInterface { }
 namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.Comment { }
 namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureProvider { }
-namespace Siemens.Welrator.Lang.BlockInterface.ModelHelper { }
 namespace Siemens.Welrator.Lang.BlockInterface.NamedValueTypes { }
 namespace Siemens.Welrator.Lang.BlockInterface.Notifications { }
 namespace Siemens.Welrator.Lang.BlockInterface.ObjectModel { }
@@ -1173,7 +1171,6 @@ namespace Siemens.Welrator.Lang.FailSafe.DOLInternal.Tools { }
 namespace Siemens.Welrator.Lang.Features { }
 namespace Siemens.Welrator.Lang.Feedback.DOLExternal { }
 namespace Siemens.Welrator.Lang.FeedbackTransactionContext.FeedbackKeys { }
-namespace Siemens.Welrator.Lang.FileAccess.DOLStrings { }
 namespace Siemens.Welrator.Lang.FileModel.Native2SL.int129 { }
 namespace Siemens.Welrator.Lang.Fingerprint.Incubating { }
 namespace Siemens.Welrator.Lang.Fingerprint.Internal { }
@@ -3042,7 +3039,6 @@ namespace Siemens.Welrator.PlcLanguages.FLGraphicEditor.GraphicNetworks.Model.Gr
 namespace Siemens.Welrator.PlcLanguages.FLGraphicEditor.GraphicNetworks.NetworkManagement { }
 namespace Siemens.Welrator.PlcLanguages.FLGraphicEditor.ModelBase { }
 namespace Siemens.Welrator.PlcLanguages.FLGraphicEditor.ModelBase.Graphic { }
-namespace Siemens.Welrator.PlcLanguages.FLGraphicEditor.Utilities { }
 namespace Siemens.Welrator.PlcLanguages.Facts { }
 namespace Siemens.Welrator.PlcLanguages.FastCodeDomain { }
 namespace Siemens.Welrator.PlcLanguages.FileIO { }
