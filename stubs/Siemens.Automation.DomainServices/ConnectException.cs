@@ -2,16 +2,13 @@
 // connection service cannot connect to an online target; it names the service and the code of the failure.
 namespace Siemens.Automation.DomainServices
 {
-    public class ConnectException : System.Exception
+    public class ConnectException : OnlineException
     {
-        public ConnectException(int errorServiceID, int errorCode, string message) : base(message)
+        public ConnectException(int errorServiceID, int errorCode, string message) : base(errorCode, 0, message)
         {
             ErrorServiceID = errorServiceID;
-            ErrorCode = errorCode;
         }
 
         public int ErrorServiceID { get; }
-
-        public int ErrorCode { get; }
     }
 }
