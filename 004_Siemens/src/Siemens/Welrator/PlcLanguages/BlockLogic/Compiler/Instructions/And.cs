@@ -59,26 +59,26 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 if (GenerateEn)
                 {
                     labelConstant = ((IIECPLObject)this.CompileUnit.Parent).IdentManager.IdentFactory.CreateIdent(null, null, OperandScope.Label, AccessModifier.None) as ILabel;
-                    IInstructionCompilerStatement instructionCompilerStatement1 = DOL.PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.Jump);
+                    IInstructionCompilerStatement instructionCompilerStatement1 = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.Jump);
                     instructionCompilerStatement1.Negated = true;
                     instructionCompilerStatement1.Cond = true;
                     instructionCompilerStatement1.AddReference(new InstructionCompilerReference(this.GetEnUid(), (IIdent)labelConstant));
                     instructionCompilerStatementList.Add(instructionCompilerStatement1);
                 }
-                IInstructionCompilerStatement instructionCompilerStatement2 = DOL.PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.LoadOp);
+                IInstructionCompilerStatement instructionCompilerStatement2 = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.LoadOp);
                 instructionCompilerStatement2.AddReference(ActualValues[0]);
                 instructionCompilerStatementList.Add(instructionCompilerStatement2);
-                IInstructionCompilerStatement instructionCompilerStatement3 = DOL.PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.AndOp);
+                IInstructionCompilerStatement instructionCompilerStatement3 = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.AndOp);
                 instructionCompilerStatement3.AddReference(ActualValues[1]);
                 instructionCompilerStatementList.Add(instructionCompilerStatement3);
-                IInstructionCompilerStatement instructionCompilerStatement4 = DOL.PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.AssignOp);
+                IInstructionCompilerStatement instructionCompilerStatement4 = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.AssignOp);
                 instructionCompilerStatement4.AddReference(ActualValues[2]);
                 instructionCompilerStatementList.Add(instructionCompilerStatement4);
                 // Closes the EN skip with the same labelConstant, which is only non-null when
                 // GenerateEn is true.
                 if (GenerateEn)
                 {
-                    IInstructionCompilerStatement instructionCompilerStatement1 = DOL.PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.Label);
+                    IInstructionCompilerStatement instructionCompilerStatement1 = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.Label);
                     instructionCompilerStatement1.AddReference(new InstructionCompilerReference(this.GetEnUid(), (IIdent)labelConstant));
                     instructionCompilerStatementList.Add(instructionCompilerStatement1);
                 }

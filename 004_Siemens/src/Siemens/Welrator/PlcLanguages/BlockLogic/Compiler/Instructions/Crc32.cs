@@ -43,7 +43,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			// every operand type the auto mode allows.
 			outputType = Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.CompilerUtility.GetAutoModeType(operandTypes);
 
-			IInstructionCompilerStatement calc = Compiler.Utility.PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.CALC_CRC32);
+			IInstructionCompilerStatement calc = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.CALC_CRC32);
 			calc.Cond = this.GenerateEn;
 			// ENO is produced either on request or when the base class generates it automatically.
 			calc.Eno = this.GenerateEno || this.AutomaticalENOGeneration;

@@ -66,7 +66,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			if (GenerateEn)
 			{
 				labelConstant = ((IIECPLObject)this.CompileUnit.Parent).IdentManager.IdentFactory.CreateIdent(null, null, OperandScope.Label, AccessModifier.None) as ILabel;
-				IInstructionCompilerStatement instructionCompilerStatement1 = DOL.PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.Jump);
+				IInstructionCompilerStatement instructionCompilerStatement1 = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.Jump);
 				instructionCompilerStatement1.Negated = true;
 				instructionCompilerStatement1.Cond = true;
 				instructionCompilerStatement1.AddReference(new InstructionCompilerReference(this.GetEnUid(), (IIdent)labelConstant));
@@ -260,7 +260,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			// false.
 			if (GenerateEn)
 			{
-				IInstructionCompilerStatement instructionCompilerStatement = DOL.PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.Label);
+				IInstructionCompilerStatement instructionCompilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.Label);
 				instructionCompilerStatement.AddReference(new InstructionCompilerReference(this.GetEnUid(), (IIdent)labelConstant));
 				instructionCompilerStatementList.Add(instructionCompilerStatement);
 			}

@@ -31,7 +31,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			//	LAR3 RET_VAL
 			//	ADF-D
 
-			IInstructionCompilerStatement statementInt2Real = Compiler.Utility.PlusStatementsGenerator.CreateInstructionCompilerStatement(
+			IInstructionCompilerStatement statementInt2Real = PlusStatementsGenerator.CreateInstructionCompilerStatement(
 				PlusOperator.ADD_F);
 			// The DINT type selects the 32-bit form of ADD_F, which is the only difference from
 			// F_ADD_L.

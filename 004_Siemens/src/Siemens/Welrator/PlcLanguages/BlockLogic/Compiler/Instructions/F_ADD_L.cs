@@ -30,7 +30,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			//	LAR2 IN2
 			//	LAR3 RET_VAL
 
-			IInstructionCompilerStatement statementInt2Real = Compiler.Utility.PlusStatementsGenerator.CreateInstructionCompilerStatement(
+			IInstructionCompilerStatement statementInt2Real = PlusStatementsGenerator.CreateInstructionCompilerStatement(
 				PlusOperator.ADD_F);
 			// The LINT type selects the 64-bit form of ADD_F, which is the only difference from
 			// F_ADD_D.

@@ -30,7 +30,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			//	LAR2 IN2
 			//	LAR3 RET_VAL
 
-			IInstructionCompilerStatement statementInt2Real = Compiler.Utility.PlusStatementsGenerator.CreateInstructionCompilerStatement(
+			IInstructionCompilerStatement statementInt2Real = PlusStatementsGenerator.CreateInstructionCompilerStatement(
 				PlusOperator.AND_B);
 			// No Types are set here, unlike the other F_ statements. The order is 3, 0, 1, 2.
 			statementInt2Real.AddReference(this.ActualValues[3]);

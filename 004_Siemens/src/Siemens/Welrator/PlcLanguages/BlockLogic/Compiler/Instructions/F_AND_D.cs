@@ -37,7 +37,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			IList<Siemens.Welrator.PlcLanguages.BlockLogic.IReference> bitPattern = this.ActualValues.GetRange(3, 8);
 			var ca = this.ConstArrayPointerReferenceCreator.CreateConstArrayPointerReference(TypeClass.DINT, bitPattern);
 
-			IInstructionCompilerStatement statementInt2Real = Compiler.Utility.PlusStatementsGenerator.CreateInstructionCompilerStatement(
+			IInstructionCompilerStatement statementInt2Real = PlusStatementsGenerator.CreateInstructionCompilerStatement(
 				PlusOperator.AND_W);
 			statementInt2Real.Types = new TypeClass[] { TypeClass.DINT };
 			statementInt2Real.AddReference(this.ActualValues[0]); //Eingang 1

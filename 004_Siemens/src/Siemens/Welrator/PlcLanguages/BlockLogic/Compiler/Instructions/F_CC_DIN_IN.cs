@@ -36,7 +36,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			var ca = this.ConstArrayPointerReferenceCreator.CreateConstArrayPointerReference(TypeClass.DINT, dwPattern);
 			var cb = this.ConstArrayPointerReferenceCreator.CreateConstArrayPointerReference(TypeClass.LINT, inPattern);
 
-			IInstructionCompilerStatement cc = Compiler.Utility.PlusStatementsGenerator.CreateInstructionCompilerStatement(
+			IInstructionCompilerStatement cc = PlusStatementsGenerator.CreateInstructionCompilerStatement(
 				PlusOperator.CC_DW_I);
 			// The result comes first, then the input, then the two arrays, in the operand order
 			// CC_DW_I expects.

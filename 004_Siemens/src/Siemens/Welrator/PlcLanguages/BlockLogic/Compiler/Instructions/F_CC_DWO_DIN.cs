@@ -33,7 +33,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			IList<Siemens.Welrator.PlcLanguages.BlockLogic.IReference> inPattern = this.ActualValues.GetRange(1, 4);
 			var ca = this.ConstArrayPointerReferenceCreator.CreateConstArrayPointerReference(TypeClass.LINT, inPattern);
 
-			IInstructionCompilerStatement cc = Compiler.Utility.PlusStatementsGenerator.CreateInstructionCompilerStatement(
+			IInstructionCompilerStatement cc = PlusStatementsGenerator.CreateInstructionCompilerStatement(
 				PlusOperator.CC_DW);
 
 			// The result comes first, then the input, then the array, in the operand order CC_DW

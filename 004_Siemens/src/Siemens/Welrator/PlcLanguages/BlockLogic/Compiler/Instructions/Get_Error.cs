@@ -41,7 +41,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			// CLR -> BR-Bit
 			// ====== end
 
-			IInstructionCompilerStatement getErrorIS = Utility.PlusStatementsGenerator.CreateInstructionCompilerStatement(
+			IInstructionCompilerStatement getErrorIS = PlusStatementsGenerator.CreateInstructionCompilerStatement(
 				PlusOperator.GET_ERR);
 			// GET_ERR takes only the output operand and has no condition set, so it is emitted
 			// whether or not EN is used.

@@ -64,7 +64,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 					false);
 			}
 
-			IInstructionCompilerStatement getErrorIdIS = Utility.PlusStatementsGenerator.CreateInstructionCompilerStatement(
+			IInstructionCompilerStatement getErrorIdIS = PlusStatementsGenerator.CreateInstructionCompilerStatement(
 				PlusOperator.GET_ERRID);
 			getErrorIdIS.AddReference(this.ActualValues[0]); //Output
 			instructionCompilerStatementList.Add(getErrorIdIS);

@@ -97,7 +97,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			// Exit
 			// ====== end
 
-			IInstructionCompilerStatement throwIS = Utility.PlusStatementsGenerator.CreateInstructionCompilerStatement(
+			IInstructionCompilerStatement throwIS = PlusStatementsGenerator.CreateInstructionCompilerStatement(
 				PlusOperator.THROW);
 			// The exception operand is followed by a BYTE constant 0 that shares its UId, which is
 			// the MOVE 0 -> ProgError step.
