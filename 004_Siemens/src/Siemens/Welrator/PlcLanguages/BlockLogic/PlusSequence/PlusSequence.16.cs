@@ -3,13 +3,14 @@
 using System;
 using Ident = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using CodeGenPlus = Siemens.Welrator.Lang.CodeGenPlus.DOLExternal;
-using MC7plus = Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
 using typeClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass;
 using DebugCompiler = Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler;
 
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
 {
+    // Inside the namespace: the group's namespace BlockLogic.MC7plus would hide it outside.
+    using MC7plus = Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
     /// *********************************************************************************
     ///                              Exported Functions
     /// *********************************************************************************

@@ -132,7 +132,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         // Only a direct (non-indirect) OUTPUT location is rewritten; an ident that is already
         // indirect is used as it stands.
         if (readFrom is
-          INativeIdent && !(readFrom is INativeIndirect) && ((INativeIdent) readFrom).Location == MC7plus.Location.OUTPUT)
+          INativeIdent && !(readFrom is INativeIndirect) && ((INativeIdent) readFrom).Location == Location.OUTPUT)
         {
           //make it an indirect because we are going to write to it, not only read from it. Outputs cannot be read directly
           readFrom = NewPtrIndirectAccess(readFrom as INativeIdent, PlusExpandUtilities.IsTypeSafe(actualParameter.ParameterArea), actualParameter.GetOffset(),
