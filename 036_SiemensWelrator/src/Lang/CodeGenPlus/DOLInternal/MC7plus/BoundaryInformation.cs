@@ -5,5 +5,10 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.MC7plus
     /// </summary>
     public class BoundaryInformation
     {
+        /// <summary>The number of dimensions.</summary>
+        public int dimensions;
+
+        /// <summary>The bounds of each dimension.</summary>
+        public DimensionBounds[] bounds;
     }
 }
