@@ -5,6 +5,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Settings
   using System.Collections.Generic;
   using System.Drawing;
   using Automation.UI.Controls;
+  using Utils = Automation.UI.Controls.Utils;
 
   /// <summary>
   /// Implementation of <see cref="IAutoCompletionWindowSettings"/>
