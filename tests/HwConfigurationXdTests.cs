@@ -88,5 +88,17 @@ namespace Tests
                 "parameters: editor 'ParamEditor', title 'Parameters'",
                 "commissioning: editor '', title ''"), Host.Run("hw-xd-compare-menu-ids", "Params=ParamEditor:Parameters", "parameters=Params"));
         }
+
+        [Fact]
+        public void InterfaceModuleJobAllowsDisconnectingAHandMadeConnectionAndRefusesAnAutomaticOneOrAPortWithoutPartner()
+        {
+            Assert.Equal(Lines(
+                "connected: PartnerPortNullRule passed, AutoConnectModuleRule passed; disconnect allowed",
+                "auto: PartnerPortNullRule passed, AutoConnectModuleRule failed (FeedbackMsgOpnsImConnectionDisconnectNotAllowed); "
+                    + "disconnect refused, ImFeedback: FeedbackMsgOpnsImConnectionDisconnectNotAllowed",
+                "unconnected: PartnerPortNullRule failed (FeedbackMsgOpnsImConnectionNotAvailable), AutoConnectModuleRule passed; "
+                    + "disconnect refused, ImFeedback: FeedbackMsgOpnsImConnectionNotAvailable"),
+                Host.Run("hw-xd-interface-module", "connected", "auto", "unconnected"));
+        }
     }
 }
