@@ -100,5 +100,19 @@ namespace Tests
                     + "disconnect refused, ImFeedback: FeedbackMsgOpnsImConnectionNotAvailable"),
                 Host.Run("hw-xd-interface-module", "connected", "auto", "unconnected"));
         }
+
+        [Fact]
+        public void ProcessEventsJobDeletesTheEventsBeyondTheLastChannelAndThoseOfAPrefixAndRefusesAPrefixThatIsNoNumber()
+        {
+            Assert.Equal(Lines(
+                "add=10003:3: 00010003 channel 3",
+                "add=20009:9: 00010003 channel 3, 00020009 channel 9",
+                "add=20005:5: 00010003 channel 3, 00020009 channel 9, 00020005 channel 5",
+                "check: 00010003 channel 3, 00020005 channel 5",
+                "remove=2: removed True; 00010003 channel 3",
+                "remove=x: refused, FormatException: Input string was not in a correct format.",
+                "remove=0: removed True; no events"),
+                Host.Run("hw-xd-process-events", "8", "add=10003:3", "add=20009:9", "add=20005:5", "check", "remove=2", "remove=x", "remove=0"));
+        }
     }
 }

@@ -1,6 +1,7 @@
 // Jobs of part 002 on the modules of a rack, over configuration objects made through part 001's facade (see
 // HwConfigurationPN): the interface modules' rules for disconnecting an IM port from its partner port on another
-// rack, as the openness IM port checks them. The part's classes are internal: the jobs reach them by name.
+// rack, as the openness IM port checks them; a submodule's process events (HwProcessEvent objects of its ProcessEvents
+// relation), which the process event service removes. The part's classes are internal: the jobs reach them by name.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,6 +10,7 @@ using System.Linq;
 using System.Reflection;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
 using Siemens.Welrator.HwConfiguration.Model;
 using Start.Entries;
 
@@ -20,7 +22,7 @@ namespace Start.Jobs
         const string Namespace = "Siemens.Welrator.HwConfiguration.XddBusinessLogic.";
 
         // The "DeviceItemType" bits of a rack, a module, a head module (an interface module) and a port.
-        const long Rack = 1, HeadModule = 0x802, Port = 1L << 14;
+        const long Rack = 1, Module = 2, Submodule = 4, HeadModule = 0x802, Port = 1L << 14;
 
         /// <summary>The part's assembly, as the start loaded it.</summary>
         static Assembly Part()
@@ -85,6 +87,97 @@ namespace Start.Jobs
                 lines.Add($"{step}: {string.Join(", ", results)}; {result}");
             }
             return string.Join(Environment.NewLine, lines);
+        }
+
+        [Job("hw-xd-process-events", "CHANNELS STEP... - the process events of a submodule with channels 0 to CHANNELS-1 of a new module: add=RID:CHANNEL "
+            + "links a new process event (RID a hex number: its upper 16 bits are the prefix) with its description, check runs the process event "
+            + "service's cleanup after the submodule changes (an event beyond the last channel is deleted), remove=PREFIX calls the service's method "
+            + "RemoveProcessEvent (prefix 0: all); after each step the submodule's events. A prefix that is no number is refused")]
+        static string ProcessEvents(string[] args)
+        {
+            if (args.Length == 0 || !uint.TryParse(args[0], out uint channels))
+            {
+                return "CHANNELS STEP...: CHANNELS a number";
+            }
+            HwcnBasicsFacade facade = HwConfigurationPN.Facade(out ICoreContext context);
+            ICoreObject device = HwConfigurationPN.NewObject(context, DeviceData.TypeId, null, "Device", "Station_1");
+            IConfigObject rack = NewDeviceItem(facade, context, device, "Rack", "Rack_0", Rack);
+            IConfigObject module = NewDeviceItem(facade, context, rack.CoreObject, "Module", "DI_1", Module);
+            IConfigObject submodule = NewDeviceItem(facade, context, module.CoreObject, "Submodule", "DI_1 channels", Submodule);
+            IArrayAccess<uint> channelNumbers = submodule.AttributeAccess.CreateEmptyArray<uint>();
+            for (uint channel = 0; channel < channels; channel++)
+            {
+                channelNumbers.SetValue((int)channel, channel);
+            }
+            submodule.AttributeAccess.SetArrayAttribute("ChannelNumber", channelNumbers);
+            Type serviceType = Part().GetType(Namespace + "Acf.ProcessEvent.ProcessEventService", true);
+            Type helperType = Part().GetType(Namespace + "Acf.ProcessEvent.ProcessEventServiceHelper", true);
+            object service = Activator.CreateInstance(serviceType, true);
+
+            var lines = new List<string>();
+            foreach (string step in args.Skip(1))
+            {
+                string[] parts = step.Split('=', ':');
+                string result;
+                try
+                {
+                    if (parts[0] == "add" && parts.Length == 3 && uint.TryParse(parts[1], NumberStyles.HexNumber, CultureInfo.InvariantCulture, out uint rid)
+                        && uint.TryParse(parts[2], out uint channel))
+                    {
+                        ICoreObject processEvent = HwConfigurationPN.NewObject(context, Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, null, HwProcessEvent.FullName, $"Event_{rid:X8}");
+                        CoreAttributeAccess.SetAttribute(processEvent, "RID", null, rid);
+                        CoreAttributeAccess.SetAttribute(processEvent, "ChannelNumber", null, channel);
+                        processEvent.AddLink(HwProcessEvent.ConstantTag, HwConfigurationPN.NewObject(context, Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, null, "ConstantTag", $"Event_{rid:X8} tag"));
+                        submodule.CoreObject.AddLink(DeviceItemData.ProcessEvents, processEvent);
+                        result = Events(submodule);
+                    }
+                    else if (parts[0] == "check" && parts.Length == 1)
+                    {
+                        Invoke(helperType.GetMethod("HandleProcessEvents"), null, submodule);
+                        result = Events(submodule);
+                    }
+                    else if (parts[0] == "remove" && parts.Length == 2)
+                    {
+                        var method = new MethodData { Name = "RemoveProcessEvent", ConfigObject = submodule };
+                        method.Arguments["RidPrefix"] = parts[1];
+                        Invoke(serviceType.GetMethod("DoMethod"), service, submodule, null, method, 0);
+                        result = $"removed {method.ReturnValue}; {Events(submodule)}";
+                    }
+                    else
+                    {
+                        result = "a step is add=RID:CHANNEL, check or remove=PREFIX";
+                    }
+                }
+                catch (Exception e) when (e is FormatException || e is OverflowException)
+                {
+                    result = $"refused, {e.GetType().Name}: {e.Message}";
+                }
+                lines.Add($"{step}: {result}");
+            }
+            return string.Join(Environment.NewLine, lines);
+        }
+
+        /// <summary>Calls the part's method, throwing what it throws.</summary>
+        static void Invoke(MethodInfo method, object target, params object[] args)
+        {
+            try
+            {
+                method.Invoke(target, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+            }
+        }
+
+        /// <summary>The process events of the submodule: each one's RID and channel.</summary>
+        static string Events(IConfigObject submodule)
+        {
+            var events = submodule.LinkAccess.GetLinkedObjects(DeviceItemData.ProcessEvents.Id, null).Cast<IConfigBase>()
+                .Select(e => $"{((IProcessEventAttributes)e.CoreObject.GetAttributeSet(typeof(IProcessEventAttributes))).RID:X8} channel "
+                    + $"{e.AttributeAccess.GetAnyAttribute<uint>("ChannelNumber", new AttributeAccessCode(), 0)}")
+                .ToList();
+            return events.Count == 0 ? "no events" : string.Join(", ", events);
         }
 
         /// <summary>A rack of the device with an interface module in slot 0 and its IM port.</summary>
