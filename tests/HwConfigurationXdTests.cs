@@ -88,5 +88,16 @@ namespace Tests
                 "parameters: editor 'ParamEditor', title 'Parameters'",
                 "commissioning: editor '', title ''"), Host.Run("hw-xd-compare-menu-ids", "Params=ParamEditor:Parameters", "parameters=Params"));
         }
+
+        [Fact]
+        public void WindowJobShowsAViewTheFactoryMakesWithItsControlsAndListsTheKnownNamesForAnUnknownOne()
+        {
+            string result = Host.Run("hw-window", "start-security-wizard", "200");
+            string unknown = Host.Run("hw-window", "security-page");
+
+            Assert.StartsWith("Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.StartPvc.View.PvcStartSecurityWizardView: 'PvcStartSecurityWizardView' shown for 200 ms", result);
+            Assert.Contains("  Button - 'WizardButtonText' visible", result);
+            Assert.Equal("no window security-page; the windows: certificate-management, start-security-wizard, user-defined-logo", unknown);
+        }
     }
 }

@@ -52,7 +52,7 @@ namespace Start.Jobs
         }
 
         /// <summary>A new device item of the kind (its "DeviceItemType" bits), an element of the parent.</summary>
-        static IConfigObject NewDeviceItem(HwcnBasicsFacade facade, ICoreContext context, ICoreObject parent, string configType, string name, long deviceItemType)
+        internal static IConfigObject NewDeviceItem(HwcnBasicsFacade facade, ICoreContext context, ICoreObject parent, string configType, string name, long deviceItemType)
         {
             ICoreObject coreObject = context.CreateObject(Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, parent, new CreateParams { ChildRelationId = DeviceItemData.Elements });
             CoreAttributeAccess.SetAttribute(coreObject, "ConfigObjectTypeName", null, configType);
@@ -63,7 +63,7 @@ namespace Start.Jobs
         }
 
         // The "DeviceItemType" bits of a rack, a module, a submodule, a CPU and a power supply module.
-        const long Rack = 1, Module = 2, Submodule = 4, Cpu = 8, PowerSupply = 64;
+        internal const long Rack = 1, Module = 2, Submodule = 4, Cpu = 8, PowerSupply = 64;
 
         [Job("hw-xd-power-usage", "MODULE:SLOT:SUPPLY:CONSUMPTION... - a rack of the modules (watts fed into and taken from the backplane bus; a module that "
             + "supplies power is a power supply and starts a power segment), and the rows of its power usage page: each module's balance, then the rack's; "

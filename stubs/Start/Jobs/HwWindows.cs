@@ -1,0 +1,159 @@
+// The hardware configuration's windows (Windows Forms, part 002): a view of the part made as the frame makes it, by the
+// part's user control factory (a DLC, loaded by its name) for the view's id, or else by the view's own constructor;
+// shown in a form of its own under Xvfb (xvfb-run -a) for a while, with the controls it shows. The part's classes are
+// internal: the job reaches them by name. Part 001 has no Windows Forms views of its own (its dialogs are WPF, and
+// its sync domain dialog is shown by hw-sync-bandwidth).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Siemens.Automation.Basics.DataBinding;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
+using Siemens.Welrator.HwConfiguration.Model;
+using Start.Entries;
+
+namespace Start.Jobs
+{
+    static class HwWindows
+    {
+        const string PartName = "002_SiemensWelratorHwConfigurationXd";
+        const string Namespace = "Siemens.Welrator.HwConfiguration.XddBusinessLogic.";
+
+        /// <summary>The windows the start can make: by the part's factory and the view's id, or by the view's constructor. Not here:
+        /// the other certificate pages, the OPC UA user management, the protection grids and the channels overview (their
+        /// Initialize needs framework services the start has not: generic browser, modules framework's protection and
+        /// channel grids), the protection password and legacy access pages (their resources are not in the build).</summary>
+        static readonly Dictionary<string, Func<Control>> s_Windows = new Dictionary<string, Func<Control>>
+        {
+            ["certificate-management"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "CertificateManagement"),
+            ["start-security-wizard"] = () => ByFactory("SecurityWizard.StartPvc.PvcStartSecurityWizardFactory", "StartSecurityWizard"),
+            ["user-defined-logo"] = () => (Control)New("FrontPanelDisplay.UserDefinedLogoPage"),
+        };
+
+        /// <summary>The part's assembly, as the start loaded it.</summary>
+        static Assembly Part()
+        {
+            Host.Load();
+            return Host.Parts.FirstOrDefault(p => p.GetName().Name == PartName) ?? throw new InvalidOperationException($"part {PartName} is not in the build");
+        }
+
+        /// <summary>The view the part's user control factory makes for the id.</summary>
+        static Control ByFactory(string factoryName, string userControlId)
+        {
+            Part();
+            var factory = (IUserControlFactory)Dlc.Load(Namespace + factoryName);
+            return factory.CreateUserControl(userControlId) as Control ?? throw new InvalidOperationException($"the factory {factoryName} made no view '{userControlId}'");
+        }
+
+        /// <summary>The common submodule of a new CPU in the rack of a new device.</summary>
+        static IConfigObject NewCpuCommon()
+        {
+            HwcnBasicsFacade facade = HwConfigurationPN.Facade(out ICoreContext context);
+            ICoreObject device = HwConfigurationPN.NewObject(context, DeviceData.TypeId, null, "Device", "S71500_1");
+            IConfigObject rack = HwConfigurationXd.NewDeviceItem(facade, context, device, "Rack", "Rack_0", HwConfigurationXd.Rack);
+            IConfigObject cpu = HwConfigurationXd.NewDeviceItem(facade, context, rack.CoreObject, "Cpu", "PLC_1", HwConfigurationXd.Module | HwConfigurationXd.Cpu);
+            return HwConfigurationXd.NewDeviceItem(facade, context, cpu.CoreObject, "CpuCommon", "PLC_1 common", HwConfigurationXd.Submodule);
+        }
+
+        /// <summary>A view (or its view model) by its own constructor.</summary>
+        static object New(string typeName, params object[] args)
+        {
+            Type type = Part().GetType(Namespace + typeName, true);
+            try
+            {
+                return Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args, CultureInfo.InvariantCulture);
+            }
+            catch (TargetInvocationException e)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                throw;
+            }
+        }
+
+        [Job("hw-window", "NAME [MILLISECONDS] - makes one of the hardware configuration's Windows Forms views (part 002) as the frame does, by the part's user control "
+            + "factory for the view's id (or by the view's own constructor), shows it in a form of its own under xvfb-run -a for a while (1000 ms), prints its controls "
+            + "as shown (type, name, text, visible or hidden) and closes it; an unknown NAME lists the names it knows")]
+        static string Window(string[] args)
+        {
+            if (args.Length == 0 || !s_Windows.ContainsKey(args[0]))
+            {
+                return (args.Length == 0 ? "usage: hw-window NAME [MILLISECONDS]" : $"no window {args[0]}") + "; the windows: " + string.Join(", ", s_Windows.Keys);
+            }
+            int milliseconds = args.Length > 1 ? int.Parse(args[1], CultureInfo.InvariantCulture) : 1000;
+            return WindowsFormsTools.OnUiThread(() =>
+            {
+                Control made = s_Windows[args[0]]();
+                // As the property page hands it over: the configuration object the view edits (the common submodule
+                // of a new CPU), the working context, and not read-only.
+                var parameters = new Siemens.Automation.Basics.NameObjectCollection { ["WorkingContext"] = Dlc.WorkingContext, ["ReadOnly"] = false };
+                if (made is IUserControlInit init)
+                {
+                    parameters["ConfigObject"] = NewCpuCommon();
+                    init.Initialize(new List<IPropertyAdapter>(), parameters);
+                }
+                else if (made is ICustomControlInitialize customInit)
+                {
+                    parameters["ConfigObject"] = NewCpuCommon();
+                    customInit.Initialize((IPropertyContainer)New("ProtectionGrid.PropertyContainer", new List<IPropertyAdapter>()), parameters);
+                }
+                Form form = made as Form ?? new Form { Text = made.GetType().Name, ClientSize = new System.Drawing.Size(Math.Max(200, made.Width), Math.Max(100, made.Height)) };
+                if (form != made)
+                {
+                    made.Dock = DockStyle.Fill;
+                    form.Controls.Add(made);
+                }
+                form.StartPosition = FormStartPosition.Manual;
+                form.Location = new System.Drawing.Point(10, 10);
+                using (form)
+                {
+                    var lines = new List<string>();
+                    var timer = new Timer { Interval = Math.Max(1, milliseconds) };
+                    timer.Tick += (s, e) =>
+                    {
+                        timer.Stop();
+                        lines.Add($"{made.GetType().FullName}: '{form.Text}' shown for {milliseconds} ms, {form.ClientSize.Width}x{form.ClientSize.Height}");
+                        Describe(made, 1, lines);
+                        form.Close();
+                    };
+                    form.Shown += (s, e) => timer.Start();
+                    Exception failure = null;
+                    System.Threading.ThreadExceptionEventHandler failed = (s, e) =>
+                    {
+                        failure = failure ?? e.Exception;
+                        form.Close();
+                    };
+                    Application.ThreadException += failed;
+                    try
+                    {
+                        Application.Run(form);
+                    }
+                    finally
+                    {
+                        Application.ThreadException -= failed;
+                        timer.Dispose();
+                    }
+                    if (failure != null)
+                    {
+                        throw new InvalidOperationException("the window failed while shown: " + (failure.InnerException ?? failure).Message, failure);
+                    }
+                    return string.Join(Environment.NewLine, lines);
+                }
+            });
+        }
+
+        /// <summary>The controls of a control, one a line, indented by depth.</summary>
+        static void Describe(Control control, int depth, List<string> lines)
+        {
+            foreach (Control child in control.Controls)
+            {
+                string text = child.Text.Replace("\r", "").Replace("\n", " ");
+                lines.Add($"{new string(' ', 2 * depth)}{child.GetType().Name} {(string.IsNullOrEmpty(child.Name) ? "-" : child.Name)} '{(text.Length > 40 ? text.Substring(0, 40) + "…" : text)}' {(child.Visible ? "visible" : "hidden")}");
+                Describe(child, depth + 1, lines);
+            }
+        }
+    }
+}
