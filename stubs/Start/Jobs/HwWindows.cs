@@ -1,8 +1,8 @@
 // The hardware configuration's windows (Windows Forms, part 002): a view of the part made as the frame makes it, by the
 // part's user control factory (a DLC, loaded by its name) for the view's id, or else by the view's own constructor;
 // shown in a form of its own under Xvfb (xvfb-run -a) for a while, with the controls it shows. The part's classes are
-// internal: the job reaches them by name. Part 001 has no Windows Forms views of its own (its dialogs are WPF, and
-// its sync domain dialog is shown by hw-sync-bandwidth).
+// internal: the job reaches them by name. Part 001 has no Windows Forms view class of its own: its domain dialogs are
+// the frame's property views, which its controllers fill (hw-sync-bandwidth shows the sync domain's bandwidth picture).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
