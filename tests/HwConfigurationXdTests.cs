@@ -114,5 +114,16 @@ namespace Tests
                 "remove=0: removed True; no events"),
                 Host.Run("hw-xd-process-events", "8", "add=10003:3", "add=20009:9", "add=20005:5", "check", "remove=2", "remove=x", "remove=0"));
         }
+
+        [Fact]
+        public void WindowJobShowsAViewTheFactoryMakesWithItsControlsAndListsTheKnownNamesForAnUnknownOne()
+        {
+            string result = Host.Run("hw-window", "start-security-wizard", "200");
+            string unknown = Host.Run("hw-window", "security-page");
+
+            Assert.StartsWith("Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.StartPvc.View.PvcStartSecurityWizardView: 'PvcStartSecurityWizardView' shown for 200 ms", result);
+            Assert.Contains("  Button - 'WizardButtonText' visible", result);
+            Assert.Equal("no window security-page; the windows: certificate-management, start-security-wizard, user-defined-logo", unknown);
+        }
     }
 }
