@@ -39,6 +39,8 @@ using System.Collections.Generic;
 using System.Linq;
 using VelvoTroUnit = Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity.PlcContent.VelvoTroUnit;
 using VelvoTroUnitReference = Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity.PlcContent.VelvoTroUnitReference;
+using VelvoTroUnitReferenceContainer = Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity.PlcContent.VelvoTroUnitReferenceContainer;
+using PlcUnitReference = Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity.PlcContent.PlcUnitReference;
 
 namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.OnlineServices
 {

@@ -42,6 +42,8 @@ using Siemens.Welrator.Lang.Platform.Implementation;
 using Siemens.Welrator.Lang.PLInterface;
 using Siemens.Welrator.Lang.PLInternal;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;
+using Siemens.Welrator.PlcLanguages.PLInternal;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Online.OfflineOnlineStatusObserver;
 using Siemens.Welrator.Lang.Platform.Implementation.SoftwareTarget;
 using Siemens.Welrator.Lang.Symbols;
 using Siemens.Welrator.Lang.SwTarget.DOLExternal;

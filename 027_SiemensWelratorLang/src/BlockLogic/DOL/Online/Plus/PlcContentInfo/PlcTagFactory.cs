@@ -70,13 +70,13 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo
       if (coreObject.IsTypeOf(typeof(EAMTZTagData)))
       {
         // Let GlobalDataAreaIndicator point to external flash data area
-        plcTag.Area = (Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal.WelratorAddressRange)address.Part4;
+        plcTag.Area = (Siemens.Automation.DomainServices.WelratorAddressRange)address.Part4;
       }
       else
       {
         // Fixed area 100 for all tags not of that type, so they are grouped together in the
         // table's area dictionary.
-        plcTag.Area = (Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal.WelratorAddressRange)100; // Currently it is guaranteed, that the value really falls within the intended value range.
+        plcTag.Area = (Siemens.Automation.DomainServices.WelratorAddressRange)100; // Currently it is guaranteed, that the value really falls within the intended value range.
       }
 
       // Adjusts the last modification in dependency to the implemented plc tags.

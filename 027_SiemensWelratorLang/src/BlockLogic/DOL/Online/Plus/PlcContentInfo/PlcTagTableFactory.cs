@@ -87,7 +87,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo
       var swUnitCodeElement = coreExtensionFacade.GetUnitService<ISplSwUnitCodeElement>(tagTable);
 
       // Stays null when the table has no unit code element service.
-      plcTagTable.AccessQualifier = (Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal.UnitElementAccess?)swUnitCodeElement?.AccessQualifier;
+      plcTagTable.AccessQualifier = (Siemens.Automation.DomainModel.UnitElementAccess?)swUnitCodeElement?.AccessQualifier;
 
       plcTagTable.Name = tagTable.GetAttributeSet<ICoreAttributes>().Name;
 

@@ -226,7 +226,7 @@ namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity.PlcContent
             }
 
             VelvoTroUnitBlockInfo plcUnitBlockInfo = this.m_PlcContentObjectCreator.CreatePlcUnitBlockInfo();
-            var blockNumberInfo = new Dictionary<Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal.BlockClass, System.Collections.Generic.List<int>>();
+            var blockNumberInfo = new Dictionary<Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass, System.Collections.Generic.List<int>>();
 
             var sourceInfo = blockInformationProvider.GetBlockNumberInfo(unit, this.m_IecplFacade);
             foreach(var blockClass in sourceInfo.Keys)
@@ -234,7 +234,7 @@ namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity.PlcContent
                 // BlockClass values are matched by name: a source block class with no member of
                 // the same name in the loader's BlockClass makes Enum.Parse throw and aborts
                 // building the whole unit block info.
-                var blockClassToCollectionItem = (Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal.BlockClass)System.Enum.Parse(typeof(Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal.BlockClass), blockClass.ToString());
+                var blockClassToCollectionItem = (Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass)System.Enum.Parse(typeof(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass), blockClass.ToString());
                 // Only the block numbers, the keys of each class's map, are kept, copied into a
                 // new list so the record doesn't share the provider's collection.
                 blockNumberInfo[blockClassToCollectionItem] = new List<int>(sourceInfo[blockClass].Keys);
