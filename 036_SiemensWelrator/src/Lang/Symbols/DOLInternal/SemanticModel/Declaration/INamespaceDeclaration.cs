@@ -1,7 +1,7 @@
 namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration
 {
     /// <summary>The declaration of a namespace in the semantic model; it holds other declarations and is no merge target.</summary>
-    public interface INamespaceDeclaration : IDeclaration
+    public interface INamespaceDeclaration : IScopeGivingDeclaration
     {
     }
 }

@@ -1,7 +1,7 @@
 namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration.NamedValues
 {
     /// <summary>The declaration of a named value type (a type whose values have names) in the semantic model.</summary>
-    public interface INamedValueTypeDeclaration : IDeclaration
+    public interface INamedValueTypeDeclaration : IScopeGivingDeclaration
     {
         /// <summary>The type's name with its namespace.</summary>
         string FullyQualifiedName { get; }
