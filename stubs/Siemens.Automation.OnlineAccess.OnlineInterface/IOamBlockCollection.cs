@@ -1,0 +1,13 @@
+// Stand-in for the host framework: Siemens.Automation.OnlineAccess.OnlineInterface interface IOamBlockCollection, as the
+// PLC languages name it: the blocks of a classic controller's block directory that a filter selects.
+using System.Collections;
+
+namespace Siemens.Automation.OnlineAccess.OnlineInterface
+{
+    public interface IOamBlockCollection : IEnumerable
+    {
+        int Count { get; }
+
+        IOamBlock this[int index] { get; }
+    }
+}
