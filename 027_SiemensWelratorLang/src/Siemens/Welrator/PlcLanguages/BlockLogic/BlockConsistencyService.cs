@@ -42,7 +42,7 @@ using Siemens.Welrator.Lang.Platform.Implementation;
 using Siemens.Welrator.Lang.PLInterface;
 using Siemens.Welrator.Lang.PLInternal;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;
-using Siemens.Welrator.PlcLanguages.PLInternal;
+using PlcLibraryPartInformation = Siemens.Welrator.PlcLanguages.PLInternal.PlcLibraryPartInformation;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Online.OfflineOnlineStatusObserver;
 using Siemens.Welrator.Lang.Platform.Implementation.SoftwareTarget;
 using Siemens.Welrator.Lang.Symbols;

@@ -467,7 +467,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transforma
                     }
                     System.Xml.Linq.XElement element;
                     if (extensionDataBags.TryGetValue(unitId, out element))
-                        Siemens.Welrator.PlcLanguages.BlockLogic.DataModelExtension.IFRProviders.DataBagHostSerializationSupport.Deserialize((Siemens.Welrator.PlcLanguages.BlockLogic.IDataBagHost)instance, element);
+                        Siemens.Welrator.PlcLanguages.BlockLogic.DataModelExtension.IFRProviders.DataBagHostSerializationSupport.Deserialize(instance, element);
                     setIfrOfCompileUnitList.Add(new SetIfrOfCompileUnit(instance, networkXml, debugInfo));
                 }
             }
