@@ -30,6 +30,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.From.V11;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.ExchangeInterface.V11;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.ExchangeInterface.V12;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.ExchangeInterface.V14;
+using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14.Impl;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.ExchangeInterface.Current;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.FLDNetSerialization
@@ -76,7 +77,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.FLDNetSeriali
         )
         {
             var dependency = new DependencyXmlReaderV11(
-                new XmlReaderAccessV11(reader), errorFeedbackProvider);
+                new XmlReaderAccessV14(reader), errorFeedbackProvider);
             return new FLDXmlReaderV11(netWriterV11, dependency);
         }
 
@@ -90,7 +91,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.FLDNetSeriali
         )
         {
             var dependency = new DependencyXmlReaderV12(
-                new XmlReaderAccessV12(reader), errorFeedbackProvider);
+                new XmlReaderAccessV14(reader), errorFeedbackProvider);
             return new FLDXmlReaderV12(netWriter, dependency);
         }
 
