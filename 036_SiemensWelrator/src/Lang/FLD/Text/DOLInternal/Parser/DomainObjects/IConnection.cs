@@ -5,5 +5,9 @@ namespace Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser.DomainObjects
     /// </summary>
     public interface IConnection
     {
+        /// <summary>
+        /// Whether the wire of this connection is a power line.
+        /// </summary>
+        bool IsPowerLine { get; }
     }
 }
