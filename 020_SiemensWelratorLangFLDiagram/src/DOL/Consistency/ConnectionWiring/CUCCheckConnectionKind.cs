@@ -66,7 +66,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.ConnectionWiring
                 }
                 else
                 {
-                    net = new Internal.PLogic.Net(m_CompileUnit);
+                    net = new Net(m_CompileUnit);
                     if (net.Serialization.TryReadXmlFromCompileUnit().Error)
                     {
                         net = null;

@@ -81,7 +81,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.FloatingComment
                     }
                     else
                     {
-                        net = new Internal.PLogic.Net(compileUnit);
+                        net = new Net(compileUnit);
                         net.Serialization.ReadXmlFromCompileUnit();
                     }
 
