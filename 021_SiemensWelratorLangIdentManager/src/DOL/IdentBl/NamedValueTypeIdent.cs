@@ -24,7 +24,6 @@ using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
 using Siemens.Automation.DomainModel;
-using Siemens.Welrator.Lang.FLDiagram.DOL.NetElement;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 {
