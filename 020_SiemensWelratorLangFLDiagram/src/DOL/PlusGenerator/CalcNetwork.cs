@@ -333,7 +333,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                 {
                     case PinDirection.Output:
                         {
-                            GateInterface.GateTypeInternal gateType = part.GateFacade.GateType;
+                            DOLPrivate.GateInterface.GateTypeInternal gateType = part.GateFacade.GateType;
                             // A coil output marks the source of its wire. This assumes the output
                             // is wired; an unwired coil output throws on connection.Wire.
                             if (gateType == GateInterface.GateTypeInternal.Coil || gateType == GateInterface.GateTypeInternal.FcCoil)

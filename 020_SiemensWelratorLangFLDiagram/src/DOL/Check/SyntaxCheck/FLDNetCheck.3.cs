@@ -651,7 +651,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
             // Whitespace is trimmed and XML entities are decoded before tokenizing. The decoded
             // text is what the caller receives and what error messages show.
             input = input.Trim();
-            dispName = input = Xml.DecodeString(input);
+            dispName = input = Siemens.Welrator.PlcLanguages.FLGraphicEditor.Utilities.Xml.DecodeString(input);
 
             // When tokenizing fails, the syntax error is logged here and the token checks below
             // are skipped.

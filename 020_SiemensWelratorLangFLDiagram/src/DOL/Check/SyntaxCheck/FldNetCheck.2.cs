@@ -330,7 +330,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 				if (!flag && NetCheckErrorLogger.ErrorLogContainsError())
 				{
 					string gateName = con?.Part?.GateName?.ToUpperInvariant();
-					FLDInterface.FamilyType familyType = con?.Part?.GateFacade?.FamilyFacade?.FamilyType ?? FLDInterface.FamilyType.Undef;
+					DOLPrivate.FLDInterface.FamilyType familyType = con?.Part?.GateFacade?.FamilyFacade?.FamilyType ?? DOLPrivate.FLDInterface.FamilyType.Undef;
 					if (gateName == "TP" || gateName == "TON" || gateName == "TOFF" || gateName == "TONR")
 					{
 						familyType = FLDInterface.FamilyType.IecTimer;

@@ -134,7 +134,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.UpdateConstantType
                     initInfo.DataType = pinType;
                     initInfo.Value64 = constantValue.Value;
 
-                    resultIdent = this.IdentManager.IdentFactory.CreateConstant(currentXRefLocation, null, initInfo, default(ConstantValueHandling.FormatFlags));
+                    resultIdent = this.IdentManager.IdentFactory.CreateConstant(currentXRefLocation, null, initInfo, default(Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.FormatFlags));
                 }
             }
 
