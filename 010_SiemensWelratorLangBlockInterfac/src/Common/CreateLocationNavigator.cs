@@ -74,7 +74,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 						{
 							// In case we couldn't check the object we return the default
 							// message silently, re-throwing an exception here would not be user friendly
-							return Feedback.DefaultLocationText;
+							return Definitions.Feedback.DefaultLocationText;
 						}
 
 						var type = piBlock.Blocktype;
@@ -83,8 +83,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 						if (m_Property != MemberProperty.None)
 						{
 							m_LocationText = type == Lang.Types.DOLExternal.TypeSystem.BlockClass.F_library_type
-																	 ? Feedback.ClassLocationText
-							                 : Feedback.DefaultLocationText;
+																	 ? Definitions.Feedback.ClassLocationText
+							                 : Definitions.Feedback.DefaultLocationText;
 						}
 						else
 						{

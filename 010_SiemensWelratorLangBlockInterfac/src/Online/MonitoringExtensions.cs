@@ -67,7 +67,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online
 		{
 			IFeedbackService feedback = WorkingContextExtensionFacade.Instance.GetCommonService<IFeedbackService>(decl.WorkingContext);
 			IFeedbackContext context = feedback.DefaultContext;
-			MultiLanguageString text = Utilities.GetFeedbackString(Feedback.MsgMonitoring_StoppedBySignature, decl.Name);
+			MultiLanguageString text = Utilities.GetFeedbackString(Definitions.Feedback.MsgMonitoring_StoppedBySignature, decl.Name);
 
 			// Logged as an error with the declaration name and flushed right away so it is shown
 			// without waiting for a later flush.

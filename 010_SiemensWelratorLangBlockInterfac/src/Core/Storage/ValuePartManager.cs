@@ -1884,7 +1884,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       ISnapshotDataProvider snapshotProvider = this.SnapshotProvider;
       if (!snapshotProvider.HasSnapshot() || snapshotProvider.HasInconsistentSnapshot())
       {
-        messageId = Feedback.MsgNoSnapshotAvailable;
+        messageId = Definitions.Feedback.MsgNoSnapshotAvailable;
         return false;
       }
       return true;
