@@ -169,7 +169,7 @@ internal sealed class BISAsSSB {
         // Without a feedback context, the default context of the service is used, except in unit
         // tests.
         if (context == null && !Siemens.Welrator.Lang.BlockInterface.BlockInterfaceContext.NUnitTest) {
-            var service = Siemens.Welrator.PlcLanguages.Utilities.ServiceProviderExtensions.GetService<Siemens.Automation.CommonServices.IFeedbackService>(decl);
+            var service = Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DlcExtensions.GetService<Siemens.Automation.CommonServices.IFeedbackService>(decl);
             context = service.DefaultContext;
         }
 
