@@ -77,7 +77,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.TemplateVariablesOfPar
                         // compile unit.
                         net = new Net(compileUnit, Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage.FLD, null, null);
 
-                        OperationResult result = net.Serialization.TryReadXmlFromCompileUnit();
+                        Serialization.Feedback.Interface.ISerializationResult result = net.Serialization.TryReadXmlFromCompileUnit();
                         if (result.Error)
                         {
                             // XML that cannot be read is treated as having no network. From here

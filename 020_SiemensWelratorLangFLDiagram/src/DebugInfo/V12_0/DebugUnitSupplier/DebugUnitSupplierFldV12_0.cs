@@ -128,7 +128,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugUnitSupplier
           {
              var fldNet = new Net(CompileUnit, ProgrammingLanguage.FunctionBlockDiagram);
              // get network in one pass to avoid self references to network
-             TryReadXmlFromCompileUnitResult xmlReadingErrors = fldNet.Serialization.TryReadXmlFromCompileUnit();
+             DOL.Serialization.Feedback.Interface.ISerializationResult xmlReadingErrors = fldNet.Serialization.TryReadXmlFromCompileUnit();
 
              if (xmlReadingErrors.Success)
              {
