@@ -37,7 +37,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.AccessHelper
                 // in the summary applies per helper. The check is not thread safe.
                 if (m_GateTypeMapper == null)
                 {
-                    m_GateTypeMapper = GateTypeMapper.Factory.GetNewGateTypeMapper();
+                    m_GateTypeMapper = DOL.GateTypeMapper.Factory.GetNewGateTypeMapper();
                 }
 
                 return m_GateTypeMapper;
