@@ -823,7 +823,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 		{
 			if (Declaration.HasOffsets)
 			{
-				((Model.Declaration)Declaration).ResetOffsetState();
+				((Core.Declaration)Declaration).ResetOffsetState();
 				this.BlockTimestamps.OffsetsValid = false;
 				this.Declaration.EventBroker.RaiseOffsetsChangedEvent(EventCause.OffsetCalculation);
 			}
