@@ -48,7 +48,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
                 }
 
                 // Only external types whose block is written in BRIVOBEX or STL are considered.
-                if (externalTypeBlock.Language != Language.Brivobex && externalTypeBlock.Language != Language.Stl)
+                if (externalTypeBlock.Language != Lang.BlockHandling.DOLExternal.ProgrammingLanguage.Brivobex && externalTypeBlock.Language != Lang.BlockHandling.DOLExternal.ProgrammingLanguage.Stl)
                 {
                     continue;
                 }
