@@ -1,9 +1,0 @@
-namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
-{
-    /// <summary>
-    /// The debug block ident cache cookie, as its users call it.
-    /// </summary>
-    public interface IDebugBlockIdentCacheCookie
-    {
-    }
-}
