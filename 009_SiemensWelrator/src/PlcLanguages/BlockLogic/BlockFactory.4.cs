@@ -530,7 +530,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         case "HasNamespace":
           BlockDeclarationRelevantChangeBroker.OnBlockHasNamespaceChanged(changedObject);
           break;
-        case nameof(CodeBlock.BlockType):
+        case nameof(IGeneralBlockSourceData.BlockType):
           // OldValue is assumed to box a BlockType. Any other type throws InvalidCastException.
           BlockDeclarationRelevantChangeBroker.OnBlockTypeChanged(changedObject, (BlockType)eventArg.OldValue);
           break;

@@ -220,7 +220,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 						return;
 					}
 
-					CoreObject.InvalidateFingerprint(Fingerprints.FingerprintId.General);
+					CoreObject.InvalidateFingerprint(PlcLanguages.Fingerprints.FingerprintId.General);
 					SetBlockAttribute(BlockAttribute.IsWriteProtectedInAs, isWriteProtected);
 					// After setting IsWriteProtectedInAs we must call SetMakeBlock to be able to continue editing!
 					SetMakeBlock(false);
@@ -268,7 +268,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					this.TriggerTimestamp(TimestampType.OM);
 					// Invalidate fingerprints of block in program interface 
 					// to clear all fingerprints and cross reference information for code blocks.
-					CoreObject.InvalidateFingerprint(Fingerprints.FingerprintId.General);
+					CoreObject.InvalidateFingerprint(PlcLanguages.Fingerprints.FingerprintId.General);
 					return;
 
 				case ("DBAccessibleFromWebserver"):
@@ -282,7 +282,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					this.TriggerTimestamp(TimestampType.OM);
 					// Invalidate fingerprints of block in program interface
 					// to clear all fingerprints and cross reference information for code blocks.
-					CoreObject.InvalidateFingerprint(Fingerprints.FingerprintId.General);
+					CoreObject.InvalidateFingerprint(PlcLanguages.Fingerprints.FingerprintId.General);
 					return;
 
 				case ("OnlySymbolicAccess"):

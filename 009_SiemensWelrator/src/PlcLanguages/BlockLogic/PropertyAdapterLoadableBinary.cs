@@ -80,7 +80,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                 // value has an XML declaration, the reader is still on it at that
                                 // point.
                                 reader.Read();
-                                loadableBinary.ImportXML(reader, Siemens.Welrator.Lang.Interface.BlockLogic.ImportFlags.None);
+                                loadableBinary.ImportXML(reader, Siemens.Welrator.PlcLanguages.BlockLogic.ImportFlags.None);
                                 // A LoadableBinaries node may hold a further LoadableBinary element;
                                 // closing elements and whitespace in between are skipped.
                                 do
@@ -92,7 +92,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                 // follows the first; any further elements are ignored.
                                 if (reader.Name == "LoadableBinary")
                                 {
-                                    loadableBinary.ImportXML(reader, Siemens.Welrator.Lang.Interface.BlockLogic.ImportFlags.None);
+                                    loadableBinary.ImportXML(reader, Siemens.Welrator.PlcLanguages.BlockLogic.ImportFlags.None);
                                 }
                             }
                         }

@@ -42,7 +42,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DAC
         internal AdaptBlockAndTypeNamespaceHandler(IWorkingContext workingContext)
         {
             m_WorkingContext = workingContext ?? throw new ArgumentNullException(nameof(workingContext));
-            m_BlockService = Services.Instance.GetCommonService<IBlockService>(workingContext);
+            m_BlockService = WorkingContextExtensionFacade.Instance.GetCommonService<IBlockService>(workingContext);
         }
 
         /// <summary>
@@ -72,7 +72,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DAC
             {
                 if (!string.IsNullOrEmpty(sourceNamespaceEntity.Namespace))
                 {
-                    ICoreObject appropriateFolder = Services.Instance.GetCommonService<IFolderService>(m_WorkingContext).GetAppropriateFolder(targetObject.GetTarget(), targetObject.GetObjectType().FullName, false, true);
+                    ICoreObject appropriateFolder = WorkingContextExtensionFacade.Instance.GetCommonService<IFolderService>(m_WorkingContext).GetAppropriateFolder(targetObject.GetTarget(), targetObject.GetObjectType().FullName, false, true);
                     SetFullyQualifiedNameWithEmptyNamespace(sourceNamespaceEntity.EntityName, targetNamespaceEntity, appropriateFolder);
                     return true;
                 }

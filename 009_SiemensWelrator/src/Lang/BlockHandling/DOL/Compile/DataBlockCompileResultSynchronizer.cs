@@ -123,7 +123,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 
             // Fails only when the block has the low latency resource and it is not supported;
             // blocks without it always pass.
-            if (block.Has(Model.Blocks.ResourceType.LowLatency) && !block.IsLowLatencySupported())
+            if (block.Has(Lang.Model.Blocks.ResourceType.LowLatency) && !block.IsLowLatencySupported())
             {
                 return false;
             }

@@ -51,7 +51,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
                     using (WriteNamespace(sb, Namespace))
                     {
 
-                        if (Utilities.IsTextualView(CodeBlock))
+                        if (Siemens.Welrator.Lang.PLInternal.BlockInterface.Utilities.IsTextualView(CodeBlock))
                         {
                             string syntaxtext = BlockWorkingContext.DlcResolver.Get<IExtractSyntacticalText>().ExtractSyntaxText(CodeBlock);
                             // Leading line breaks are dropped so the text starts right after any

@@ -121,7 +121,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.Support
          }
 
          MultiLanguageString errMessage;
-         if ( Utilities.ContainsInvalidChars
+         if ( Siemens.Automation.Basics.DataBinding.Utilities.ContainsInvalidChars
             ( name, out errMessage ) )
          {
             return errMessage;
@@ -132,7 +132,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.Support
          ICoreObject co = iecplObject.CoreObject;
          IAttributeInfo attributeInfo = co.Context.Meta
             .GetObjectType( CodeBlockData.TypeId ).AttributeSets[typeof( ICoreAttributes ).FullName].Attributes["Name"];
-         TReturnError result = iecplObject.PLC.Services.Get<INameService>().IsUniqueValue
+         NameServiceResult result = iecplObject.PLC.Services.Get<INameService>().IsUniqueValue
             ( co, attributeInfo, name );
 
          if ( ReturnCode.NotUnique == result.Return )

@@ -230,7 +230,7 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
             
             // The plain default-language comment is written as a trailing "//" comment only in the
             // textual interface view; other views rely on the S7_MLC attribute instead.
-            if (Utilities.IsTextualInterfaceSupported(m_BusinessLogicObject) && Utilities.IsTextualView(m_BusinessLogicObject))
+            if (PLInternal.BlockInterface.Utilities.IsTextualInterfaceSupported(m_BusinessLogicObject) && PLInternal.BlockInterface.Utilities.IsTextualView(m_BusinessLogicObject))
             {
                 string memberComment = member.GetComments(CommentSource.InterfaceMember)?.DefaultText;
                 if (!string.IsNullOrEmpty(memberComment))

@@ -692,7 +692,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 			add
 			{
 				base.BlockDeleted += value;
-				if (PLC.Environment == Blocks.DOLExternal.TargetEnvironment.GarnovioFull || PLC.Environment == Blocks.DOLExternal.TargetEnvironment.GARNOVIO_ONLY)
+				if (PLC.Environment == Welrator.Lang.Blocks.DOLExternal.TargetEnvironment.GarnovioFull || PLC.Environment == Welrator.Lang.Blocks.DOLExternal.TargetEnvironment.GARNOVIO_ONLY)
 				{
 					var coreObjectEvents = CoreObject as Automation.ObjectFrame.Events.ICoreObjectEvents;
 					if (coreObjectEvents != null)
@@ -705,7 +705,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 			remove
 			{
 				base.BlockDeleted -= value;
-				if (PLC.Environment == Blocks.DOLExternal.TargetEnvironment.GarnovioFull || PLC.Environment == Blocks.DOLExternal.TargetEnvironment.GARNOVIO_ONLY)
+				if (PLC.Environment == Welrator.Lang.Blocks.DOLExternal.TargetEnvironment.GarnovioFull || PLC.Environment == Welrator.Lang.Blocks.DOLExternal.TargetEnvironment.GARNOVIO_ONLY)
 				{
 					var coreObjectEvents = CoreObject as Automation.ObjectFrame.Events.ICoreObjectEvents;
 					if (coreObjectEvents != null)
