@@ -265,7 +265,6 @@ namespace Siemens.Automation.DomainModel.Interfaces { }
 namespace Siemens.Automation.DomainModel.Internal { }
 namespace Siemens.Automation.DomainModel.Library.Update { }
 namespace Siemens.Automation.DomainModel.ObjectFrame.Extensions { }
-namespace Siemens.Automation.DomainModel.OnlineObjectData { }
 namespace Siemens.Automation.DomainModel.QueryObjects { }
 namespace Siemens.Automation.DomainModel.Sio { }
 namespace Siemens.Automation.DomainModel.Tools { }

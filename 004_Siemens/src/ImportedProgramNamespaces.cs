@@ -2467,7 +2467,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Utils { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompilerSupport.SplSupport.ExtendedDebug.Entities { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Config.Services.BusinessLogic { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.ConsistencyCheck { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.Constants { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Converter { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Core { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Core.BlockContextual.LogicBlock { }
@@ -3079,7 +3078,6 @@ namespace Siemens.Welrator.PlcLanguages.HmiTags { }
 namespace Siemens.Welrator.PlcLanguages.Hwcn { }
 namespace Siemens.Welrator.PlcLanguages.Hwcn.Itf { }
 namespace Siemens.Welrator.PlcLanguages.Hwsw.VariantManager { }
-namespace Siemens.Welrator.PlcLanguages.IEC { }
 namespace Siemens.Welrator.PlcLanguages.IEC61131Interface.UniqueIdGeneration { }
 namespace Siemens.Welrator.PlcLanguages.IPI.Common { }
 namespace Siemens.Welrator.PlcLanguages.IPI.TypeAccess.Instruction.Internal { }

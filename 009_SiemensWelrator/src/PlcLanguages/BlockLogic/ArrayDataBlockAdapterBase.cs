@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.AwcBridge;
 using Siemens.Automation.Basics.DataBinding;
-using Siemens.Automation.DomainModel.OnlineObjectData;
+using static Siemens.Automation.DomainModel.OnlineObjectData;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Automation.DomainServices.Online.Interfaces;

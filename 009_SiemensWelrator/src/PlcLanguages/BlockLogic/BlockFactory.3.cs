@@ -113,7 +113,7 @@ using Siemens.Welrator.PlcLanguages.BlockHandling.Generation.Helpers;
 using Siemens.Welrator.PlcLanguages.BlockHandling.Generation.Misc;
 using Siemens.Welrator.PlcLanguages.BlockHandling.Generation.Symbols;
 using Siemens.Welrator.PlcLanguages.BlockLogic.ABContainerHandling;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Constants;
+using static Siemens.Welrator.PlcLanguages.BlockLogic.Constants;
 using Siemens.Welrator.PlcLanguages.BlockLogic.CrossReferences;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Files.DPB;
 using Siemens.Welrator.PlcLanguages.BlockLogic.SourceServices;
