@@ -113,7 +113,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
 		public override String SyntacticalText
 		{
-			get { return new BlockSyntacticalTextProvider.BlockSyntacticalTextProviderForPlusCodeBlock(this).SyntacticalText; }
+			get { return new Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider.BlockSyntacticalTextProviderForPlusCodeBlock(this).SyntacticalText; }
 		}
 
 		public long LoadMemoryCorrectionValue
