@@ -301,7 +301,6 @@ namespace Siemens.Automation.DomainServices.Checks { }
 namespace Siemens.Automation.DomainServices.Common { }
 namespace Siemens.Automation.DomainServices.CompileService { }
 namespace Siemens.Automation.DomainServices.ConsistencyLib { }
-namespace Siemens.Automation.DomainServices.ConvertSync { }
 namespace Siemens.Automation.DomainServices.CoreAccess { }
 namespace Siemens.Automation.DomainServices.DLBase.State { }
 namespace Siemens.Automation.DomainServices.DOLInternalInterface.Errornumber { }
