@@ -212,7 +212,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             SetErrorInfo(errorInfo);
             // The password test runs before Enable is checked, so the cast to Block happens even
             // when the result is not needed.
-            int num = ManageCopyProtectionCommandContext.IsCopyProtectionPasswordDefined((Siemens.Welrator.PlcLanguages.BlockLogic.IBlock)(Siemens.Welrator.Lang.Model.Blocks.Block)IECPLObject) ? 1 : 0;
+            int num = ManageCopyProtectionCommandContext.IsCopyProtectionPasswordDefined((Siemens.Welrator.PlcLanguages.BlockLogic.IBlock)(Siemens.Welrator.PlcLanguages.BlockLogic.Block)IECPLObject) ? 1 : 0;
             // A disabled status never reports an error; an enabled one fails validation only while
             // no password is defined.
             if (!Enable || num != 0)

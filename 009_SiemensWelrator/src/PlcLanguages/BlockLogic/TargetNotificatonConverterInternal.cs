@@ -157,7 +157,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		public override void ProcessCreation(IecplObjectChanges iecplObjectChanges, ICoreObject createdObject)
 		{
 			// Objects with no IECPL counterpart are not reported.
-			IECPLObject iecplObject = IecplConverter.GetIecplObject(createdObject);
+			IIECPLObject iecplObject = IecplConverter.GetIecplObject(createdObject);
 			if (iecplObject == null)
 				return;
 
