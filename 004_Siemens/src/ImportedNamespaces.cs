@@ -606,7 +606,6 @@ namespace Siemens.Automation.Openness.Mapper.Exceptions { }
 namespace Siemens.Automation.Openness.ObjectModel.UnitFieldLogger { }
 namespace Siemens.Automation.Openness.ServerAdapter { }
 namespace Siemens.Automation.Openness.Services { }
-namespace Siemens.Automation.Openness.Session { }
 namespace Siemens.Automation.OperationHandling.DOLExternal.Interface { }
 namespace Siemens.Automation.Opns.CoreObjectHandling.Extensions { }
 namespace Siemens.Automation.Opns.Data.ObjectModel { }

@@ -794,7 +794,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         //expando: SPL-20926. For export-messages needed:
         private static void SaveOBConstantAsExpando(ICoreObject sourceObject, ICoreObject targetObject)
         {
-            IObManager l_ObManager = GetObManager(sourceObject);
+            IOBConstantManger l_ObManager = GetObManager(sourceObject);
             String l_OBConstant = GetOBConstantFromManager(l_ObManager, sourceObject);
             if (string.IsNullOrEmpty(l_OBConstant) == false)
             {

@@ -452,7 +452,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     {
       foreach (ObjectId changedObject in modelChanges.GetChangedObjects(m_NotificationIdLinkChanged))
       {
-        IModelObjectChanges objectChanges = modelChanges.GetObjectChanges(changedObject);
+        IObjectChanges objectChanges = modelChanges.GetObjectChanges(changedObject);
 
         foreach (ILinkChange linkChange in objectChanges.GetChangedLinks())
         {

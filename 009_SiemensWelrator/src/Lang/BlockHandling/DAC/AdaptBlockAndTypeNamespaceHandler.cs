@@ -262,7 +262,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DAC
         {
             INameConstraintFactory nameConstraintFactory = (INameConstraintFactory)CoreExtensionFacade.Instance.GetWorkingContext(targetCoreObject).DlcManager.Load("Lang.Platform.Namespaces.NameConstraintFactory");
             IUniquenessValidator uniquenessValidator = targetCoreObject.GetIECPLObject().GetService<IUniquenessValidator>();
-            NamespaceValidationResult validateResult = nameConstraintFactory.CreateValidatorInstance().ValidateEntityNameInNamespace(entityNameToValidate, namespaceValue, uniquenessValidator);
+            INameConstraintValidationResult validateResult = nameConstraintFactory.CreateValidatorInstance().ValidateEntityNameInNamespace(entityNameToValidate, namespaceValue, uniquenessValidator);
             // Only InvalidInput rejects the name. Other error results, such as a uniqueness
             // conflict, still count as valid, because GetUniqueName resolves clashes afterwards.
             return validateResult.ErrorEnum != ErrorEnum.InvalidInput;
