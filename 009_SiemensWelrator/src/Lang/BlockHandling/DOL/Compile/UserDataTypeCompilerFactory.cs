@@ -54,7 +54,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
         {
             // Rejects entities that are not UserDataType before the collector sees them.
             IUserDataType iecplObject = VerifyAndGetUserDataType(compileEntity);
-            IUserDataTypeCompileData compileData = m_UserDataTypeDataCollector.Collect(iecplObject);
+            IUserDataTypeDataProvider compileData = m_UserDataTypeDataCollector.Collect(iecplObject);
             return UserDataTypeCompilerBootstrap.CreateUserDataTypeCompiler(compileData, compileSession);
         }
 
