@@ -11,7 +11,7 @@ using Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration;
 using Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Type;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 
-using DOLSemantic = Siemens.Welrator.Lang.Symbols.DOL.SemanticModel;
+using DOLSemantic = Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel;
 
 namespace Siemens.Welrator.Lang.Blocks.DOL.Build.MakeEntityProviders
 {
