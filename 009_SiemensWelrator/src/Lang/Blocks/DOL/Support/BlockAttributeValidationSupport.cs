@@ -299,11 +299,11 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.Support
          }
 
          IGeneralBindingData generalBindingData = plusCodeBlock.GeneralBindingData;
-         // A given value is cast to CopyProtectionMode, while the assignment check below always
+         // A given value is cast to BindingMode, while the assignment check below always
          // reads the stored binding data.
          bool copyProtectionModeChecked = null != inputValue
-            ? CopyProtectionMode.None != (CopyProtectionMode)inputValue
-            : CopyProtectionMode.None != generalBindingData.CopyProtectionMode;
+            ? BindingMode.NoBinding != (BindingMode)inputValue
+            : BindingMode.NoBinding != generalBindingData.CopyProtectionMode;
 
          if ( !copyProtectionModeChecked )
          {
