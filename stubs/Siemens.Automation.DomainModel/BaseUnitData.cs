@@ -6,5 +6,8 @@ namespace Siemens.Automation.DomainModel
     {
         /// <summary>The full name of the object type.</summary>
         public const string FullName = "Siemens.Automation.DomainModel.BaseUnitData";
+
+        /// <summary>From a unit to the software objects whose unit element attributes name it (the inverse of their relation).</summary>
+        public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId SWObjectData_IUnitElementAttributes_BaseUnitData_Inverse = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateRelationId(159789);
     }
 }

@@ -1,14 +1,12 @@
-// Stand-in for the host framework: Siemens.Automation.Openness.ObjectModel.DataExchange enum BlockExportOptions, which
-// values of a block's instances an export through the open interface writes.
-using System;
-
+// Stand-in for the host framework: Siemens.Automation.Openness.ObjectModel.DataExchange BlockExportOptions, the options of an
+// export through the open interface that concern blocks: which values of a block's instances it writes. They are bits
+// of the export's DataExchangeOptions, beside the general ones.
 namespace Siemens.Automation.Openness.ObjectModel.DataExchange
 {
-    [Flags]
-    public enum BlockExportOptions
+    public static class BlockExportOptions
     {
-        None = 0,
-        WithInstanceActualValues = 0x1,
-        WithInstanceStartValues = 0x2
+        public const DataExchangeOptions WithInstanceActualValues = (DataExchangeOptions)0x100;
+
+        public const DataExchangeOptions WithInstanceStartValues = (DataExchangeOptions)0x200;
     }
 }

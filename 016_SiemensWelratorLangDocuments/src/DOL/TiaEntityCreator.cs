@@ -95,7 +95,7 @@ internal partial class TiaEntityCreator : ITiaEntityCreator
 		ICompilerSettings compilerSettings = ((IBlock)obj).GetCompilerSettings();
 		// SetEnoFlagAutomatically is written as text; when it is missing, "false" is stored, so
 		// the setting is always written.
-		if (EnumerableExtensions.Contains((IEnumerable)blockAttributes, (object)"SetEnoFlagAutomatically"))
+		if (Siemens.Welrator.PlcLanguages.Utilities.Toolbox.EnumerableExtensions.Contains((IEnumerable)blockAttributes, (object)"SetEnoFlagAutomatically"))
 		{
 			compilerSettings.Set("BRIVOBEX.SetFlagAutomatically", blockAttributes["SetEnoFlagAutomatically"].ToString());
 			compilerSettings.WriteXml();

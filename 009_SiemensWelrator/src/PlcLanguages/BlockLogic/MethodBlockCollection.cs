@@ -47,7 +47,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             get
             {
                 var methodBlocks = new List<IMethodBlock>();
-                using (ICoreObjectCollection linkedObjects = ClassCoreObject.GetLinkedObjects(ClassData.Methods, GetLinkedObjectsFlags.ReadWrite))
+                using (ICoreObjectCollection linkedObjects = ClassCoreObject.GetLinkedObjects(ClassData.Methods, GetLinkedObjectsFlags.None))
                 {
                     foreach (ICoreObject linkedObject in linkedObjects)
                     {

@@ -34,7 +34,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         public object PropertyValue
         {
             get { return ((IBlockBase)IECPLObject).LanguageString; }
-            set { m_CoreObject.GetWorkingContext().GetCommonService<ICommandProcessor>().ExecuteSetPropertyCommand(this, value); }
+            set { ((IWorkingContextServiceFacade)WorkingContextExtensionFacade.Instance).GetCommonService<ICommandProcessor>(m_CoreObject.GetWorkingContext()).ExecuteSetPropertyCommand(this, value); }
         }
 
         public void SetValueWithoutCommand(object value)

@@ -97,7 +97,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
             set
             {
-                WorkingContext.GetCommonService<ICommandProcessor>().ExecuteSetPropertyCommand(this, value);
+                ((IWorkingContextServiceFacade)WorkingContextExtensionFacade.Instance).GetCommonService<ICommandProcessor>(WorkingContext).ExecuteSetPropertyCommand(this, value);
             }
         }
 
