@@ -149,6 +149,46 @@ namespace Tests
         }
 
         [Fact]
+        public void TableColumnsJobCopiesColumnsUpToTheViewsLimitNumbersThemAnewAfterADeleteAndChecksEachSource()
+        {
+            string result = Host.Run("hmi-table-columns", "8", "Column_1_3", "Column_9");
+            string archive = Host.Run("hmi-table-columns", "archive", "1");
+
+            string[] lines = result.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            Assert.Equal("Table view_1 (PulseTriggeredRealTime, sub type TableView): Column_1 made by the TableColumnManager, at most 8 columns", lines[0]);
+            Assert.Equal("copy 7: Column_1_7, the view holds 8 columns", lines[7]);
+            Assert.Equal("copy 8: refused, the view holds 8 columns", lines[8]);
+            Assert.Equal("delete Column_1_3: deleted", lines[9]);
+            Assert.Equal("delete Column_9: no such column", lines[10]);
+            Assert.Equal("  3: Column_1_4, Tag invalid: InvalidMessage_TagCannotBeEmpty", lines[14]);
+            Assert.EndsWith("  6: Column_1_7, Tag invalid: InvalidMessage_TagCannotBeEmpty", result);
+            Assert.EndsWith("Column_1_1, Archive invalid: InvalidMessage_ArchiveCannotBeEmpty", archive);
+        }
+
+        [Fact]
+        public void TableColumnFollowsItsViewsSourceTypeAndDropsItsTagWhenTheViewShowsALog()
+        {
+            var context = new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null);
+            var managers = new Siemens.Welrator.Hmi.Utah.Framework.ManagerHost(context);
+            context.AddService(typeof(Siemens.Welrator.Hmi.Utah.Common.Base.IManagerHost), managers);
+            managers.Add(typeof(Siemens.Welrator.Hmi.Utah.Tag.HmiTag), new Siemens.Welrator.Hmi.Utah.Tag.TagManager());
+            managers.Add(typeof(Siemens.Welrator.Hmi.Utah.TableColumn.TableView), new Siemens.Welrator.Hmi.Utah.Common.Base.HmiObjectManager(typeof(Siemens.Welrator.Hmi.Utah.TableColumn.TableView)));
+            managers.Add(typeof(Siemens.Welrator.Hmi.Utah.TableColumn.HmiTableColumn), new Siemens.Welrator.Hmi.Utah.TableColumn.TableColumnManager());
+            var view = (Siemens.Welrator.Hmi.Utah.TableColumn.TableView)managers[typeof(Siemens.Welrator.Hmi.Utah.TableColumn.TableView)].CreateHmiObject(Siemens.Welrator.Hmi.Utah.Common.Base.HmiObjectHandle.Empty, "Table view_1");
+            var column = (Siemens.Welrator.Hmi.Utah.TableColumn.HmiTableColumn)managers[typeof(Siemens.Welrator.Hmi.Utah.TableColumn.HmiTableColumn)].CreateHmiObject(view.Handle, "Column_1");
+            var tag = managers[typeof(Siemens.Welrator.Hmi.Utah.Tag.HmiTag)].CreateHmiObject(Siemens.Welrator.Hmi.Utah.Common.Base.HmiObjectHandle.Empty, "Motor_1");
+
+            column.Tag = tag.Handle;
+            Assert.Equal(tag.Handle, column.Tag);
+            view.Pulse = 2.5m;
+            view.SourceType = Siemens.Welrator.Hmi.Utah.TableColumn.TableColumnType.Archive;
+
+            Assert.Equal(Siemens.Welrator.Hmi.Utah.TableColumn.TableColumnType.Archive, column.SourceType);
+            Assert.Equal(2.5m, column.Pulse);
+            Assert.True(column.Tag.IsEmpty);
+        }
+
+        [Fact]
         public void TextListJobAddsEntriesFlagsOverlappingRangesAndRefusesRangesTheListsKindDoesNotAllow()
         {
             string dynamic = Host.Run("hmi-textlist", "Dynamic", "1-3", "5", "3-4", "7-6", "Default");

@@ -14,7 +14,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// the events it raises when it changes. The Do... methods and the virtual members are the
 	/// places a derived object hooks in.
 	/// </summary>
-	public abstract partial class HmiObject : IInternalHmiObject, IHmiObjectEvents, IPropertyTable, ICustomTypeDescriptor, IHmiObjectState, IHmiObjectResources, IInternalObjectAccess
+	public abstract partial class HmiObject : IInternalHmiObject, IHmiObjectEvents, IPropertyTable, IPropertyAccess, ICustomTypeDescriptor, IHmiObjectState, IHmiObjectResources, IInternalObjectAccess
 	{
 		protected internal IHmiObjects manager;
 		private Guid id;
@@ -919,10 +919,81 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			return this.DoSetProperty(propertyName, propertyValue, false);
 		}
 
-		/// <summary>Reads the public property of the name.</summary>
+		public object GetProperty(string propertyName, out PropertyResults propertyResult)
+		{
+			return this.DoGetProperty(propertyName, out propertyResult, false, false);
+		}
+
+		public object GetProperty(string propertyName, out PropertyResults propertyResult, bool cloneReference)
+		{
+			return this.DoGetProperty(propertyName, out propertyResult, cloneReference, false);
+		}
+
+		/// <summary>The names of the object's properties.</summary>
+		[Browsable(false)]
+		public ICollection PropertyNames
+		{
+			get
+			{
+				ArrayList names = new ArrayList();
+				foreach (PropertyDescriptor descriptor in TypeDescriptor.GetProperties(this))
+				{
+					names.Add(descriptor.Name);
+				}
+				return names;
+			}
+		}
+
+		/// <summary>The values of the named properties; the result of each read by its name.</summary>
+		public IDictionary GetProperties(ICollection propertyNames, out IDictionary propertyNameResult)
+		{
+			Hashtable values = new Hashtable();
+			propertyNameResult = new Hashtable();
+			foreach (string propertyName in propertyNames)
+			{
+				values[propertyName] = this.DoGetProperty(propertyName, out PropertyResults result, false, false);
+				propertyNameResult[propertyName] = result;
+			}
+			return values;
+		}
+
+		/// <summary>Sets each named property; the result of each by its name, and the first that failed (OK where none did).</summary>
+		public PropertyResults SetProperties(IDictionary propertyNameValue, out IDictionary propertyNameResult)
+		{
+			PropertyResults first = PropertyResults.OK;
+			propertyNameResult = new Hashtable();
+			foreach (DictionaryEntry entry in propertyNameValue)
+			{
+				PropertyResults result = this.DoSetProperty((string)entry.Key, entry.Value, false);
+				propertyNameResult[entry.Key] = result;
+				if (first == PropertyResults.OK)
+				{
+					first = result;
+				}
+			}
+			return first;
+		}
+
+		/// <summary>The default value of the property (its DefaultValue attribute).</summary>
+		public object GetDefaultProperty(string propertyName, out PropertyResults propertyResult, bool cloneReference)
+		{
+			DefaultValueAttribute defaultValue = TypeDescriptor.GetProperties(this)[propertyName]?.Attributes[typeof(DefaultValueAttribute)] as DefaultValueAttribute;
+			propertyResult = defaultValue == null ? PropertyResults.PropertyNotFound : PropertyResults.OK;
+			return cloneReference ? CloneReferenceType(defaultValue?.Value) : defaultValue?.Value;
+		}
+
+		public bool IsValid(string propertyName)
+		{
+			return this.DoIsValid(propertyName, false, false, out MultiLanguageStringData invalidReason);
+		}
+
+		/// <summary>
+		/// Reads the public property of the name; the static ones too, which give the type's limits (e.g. a table
+		/// column's MaxNrOfColumns) where no device proxy tells them.
+		/// </summary>
 		protected virtual object DoGetProperty(string propertyName, out PropertyResults propertyResult, bool cloneReference, bool raw)
 		{
-			PropertyInfo info = this.GetType().GetProperty(propertyName, BindingFlags.Public | BindingFlags.Instance);
+			PropertyInfo info = this.GetType().GetProperty(propertyName, BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy);
 			if (info == null || !info.CanRead || info.GetIndexParameters().Length > 0)
 			{
 				propertyResult = PropertyResults.PropertyNotFound;
