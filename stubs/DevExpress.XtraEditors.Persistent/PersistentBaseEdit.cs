@@ -4,9 +4,19 @@ using System;
 using DevExpress.XtraEditors.Controls;
 namespace DevExpress.XtraEditors.Persistent
 {
-    public class PersistentBaseEdit
+    public class PersistentBaseEdit : System.ComponentModel.ISupportInitialize
     {
         private bool enabled = true;
+
+        // The designer code brackets its settings with these: each setting takes effect as it is set, nothing
+        // waits for the end.
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
+        }
 
         public bool ReadOnly { get; set; }
 
