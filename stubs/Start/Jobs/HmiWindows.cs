@@ -33,19 +33,14 @@ namespace Start.Jobs
             ["y-axes"] = () => new Siemens.Welrator.Hmi.Utah.ValueAxis.YAxisListCtrl(false),
             ["gradient"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorGradientVertical(),
             ["gradient-horizontal"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorGradientHorizontal(),
-            ["property-dialog"] = () =>
-            {
-                // The dialog takes the application's frame as its owner, through the application's snap-in context.
-                Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.SnapinContext = Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.SnapinContext
-                    ?? new Siemens.Welrator.Hmi.Utah.Framework.SnapInContext(null, null, new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null));
-                return new Siemens.Welrator.Hmi.Utah.Framework.PropertyDialog();
-            },
             ["reconnect"] = () => new Siemens.Welrator.Hmi.Utah.Tag.Reconnect(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null)),
             ["certificate-password"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Dialog.CertificateValidatePasswordDialog(),
             ["object-picker"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.ObjectPicker.ObjectPicker(),
             ["spin"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.SpinControl(false),
             ["font-family"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.DefaultFontFamilyPickerControl(),
             ["visible-items"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.VisibleItemsControl(),
+            // An in-place editor holds the value the property grid starts it with.
+            ["value"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ValueControl { Value = 50 },
             ["polygon-movement"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorDynamics.PolygonalMovementControl(),
         };
 

@@ -624,9 +624,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
         ColumnAndRowHeaders,
         FullSurface,
         Layout2,
-        None,
         RowHeader,
-        TrackBar
+        TrackBar,
+        // No stock layout: the grid's own start state, in which the layout manager builds and places nothing.
+        None = UserDefinedLayout
     }
 
     /// <summary>

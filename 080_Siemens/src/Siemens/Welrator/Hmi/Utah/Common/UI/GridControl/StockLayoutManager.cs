@@ -51,23 +51,24 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
         {
             if (grid.StockLayout != StockLayout.None)
             {
-                foreach (Grid g in grid.gridRowHeaders)
+                // Over copies: a grid that is disposed takes itself out of its container's lists.
+                foreach (Grid g in grid.gridRowHeaders.ToArray())
                     g.Dispose();
                 grid.gridRowHeaders.Clear();
 
-                foreach (Grid g in grid.gridColumnHeaders)
+                foreach (Grid g in grid.gridColumnHeaders.ToArray())
                     g.Dispose();
                 grid.gridColumnHeaders.Clear();
 
-                foreach (Grid g in grid.horizSyncGrids)
+                foreach (Grid g in grid.horizSyncGrids.ToArray())
                     g.Dispose();
                 grid.horizSyncGrids.Clear();
 
-                foreach (Grid g in grid.vertSyncGrids)
+                foreach (Grid g in grid.vertSyncGrids.ToArray())
                     g.Dispose();
                 grid.vertSyncGrids.Clear();
 
-                foreach (Grid g in grid.gridBodies)
+                foreach (Grid g in grid.gridBodies.ToArray())
                     g.Dispose();
                 grid.gridBodies.Clear();
 
