@@ -41,6 +41,11 @@ namespace Start.Jobs
             ["visible-items"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.VisibleItemsControl(),
             // An in-place editor holds the value the property grid starts it with.
             ["value"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ValueControl { Value = 50 },
+            ["range-ex"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.RangeControlEx(),
+            ["grid-size"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.GridSizeControl(),
+            ["text-image-list"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.TextImageListControlInplace(),
+            ["image"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.ImageControlInplace(),
+            ["internal-image"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.InternalImageControl(),
             ["polygon-movement"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorDynamics.PolygonalMovementControl(),
         };
 
