@@ -2655,7 +2655,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.MddPersistentCache.DOLExterna
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Merker { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Metadata { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.MigrationFinalize { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.Misc { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.ModelInternal { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.ModuleInfo { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.MultiInstance { }
@@ -2871,7 +2870,6 @@ namespace Siemens.Welrator.PlcLanguages.CodeGenPlus.Service { }
 namespace Siemens.Welrator.PlcLanguages.CodeGenerator.Interface { }
 namespace Siemens.Welrator.PlcLanguages.CodeGeneratorLib { }
 namespace Siemens.Welrator.PlcLanguages.CodeTransformationInterface { }
-namespace Siemens.Welrator.PlcLanguages.Collections.Generic { }
 namespace Siemens.Welrator.PlcLanguages.Command.Implementation { }
 namespace Siemens.Welrator.PlcLanguages.Commands { }
 namespace Siemens.Welrator.PlcLanguages.CommentsService.Model { }
@@ -3675,7 +3673,6 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Alarm { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.BlockStructure { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.CLogging { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.CheckedAccess { }
-namespace Siemens.Welrator.PlcLanguages.Utilities.Collections { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Containers { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Core { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Diag { }

@@ -28,7 +28,6 @@ using Siemens.Welrator.Lang.Types;
 using Siemens.Welrator.Lang.Types.DOLExternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.Types.Interfaces;
-using Siemens.Welrator.PlcLanguages.Collections.Generic;
 using Siemens.Welrator.PlcLanguages.LibraryServices.Client.Interface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.Extensions;

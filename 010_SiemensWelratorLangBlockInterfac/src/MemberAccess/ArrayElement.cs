@@ -6,7 +6,6 @@ using Siemens.Welrator.Lang.BlockInterface.Common;
 using Siemens.Welrator.Lang.BlockInterface.Common._TypeDataImpl;
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Members;
-using Siemens.Welrator.Lang.Toolbox.Misc.Diagnostics;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;

@@ -1,7 +1,7 @@
 using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Members;
-using Siemens.Welrator.Lang.Toolbox.Misc;
+using static Siemens.Welrator.Lang.Toolbox.Misc;
 using Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;

@@ -118,8 +118,6 @@ namespace Siemens.Welrator.Lang.Toolbox.General.Main { }
 namespace Siemens.Welrator.Lang.Toolbox.InSession { }
 namespace Siemens.Welrator.Lang.Toolbox.Interface { }
 namespace Siemens.Welrator.Lang.Toolbox.Legacy.ExceptionHandling { }
-namespace Siemens.Welrator.Lang.Toolbox.Misc { }
-namespace Siemens.Welrator.Lang.Toolbox.Misc.Diagnostics { }
 namespace Siemens.Welrator.Lang.Toolbox.Model.Utilities { }
 namespace Siemens.Welrator.Lang.Toolbox.MultiLanguage { }
 namespace Siemens.Welrator.Lang.Toolbox.NetService { }

@@ -4,7 +4,7 @@ using Siemens.Welrator.Lang.BlockInterface.CheckAndRepair.Common;
 using Siemens.Welrator.Lang.Model.Structures;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 using Siemens.Automation.Basics.Collections.Generic;
-using Siemens.Welrator.Lang.Toolbox.Misc;
+using static Siemens.Welrator.Lang.Toolbox.Misc;
 using Siemens.Welrator.PlcLanguages.PLInternal;
 
 
@@ -132,7 +132,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair.PartContainer
             if (existingRootPartLibElement != null && existingRootPartLibElement.GetTarget() == null)
             {
                 existingElements[name] = existingRootPart;
-                DeclarationFormHelper.Swap(ref existingRootPart, ref duplicatedRootPart);
+                Swap(ref existingRootPart, ref duplicatedRootPart);
             }
 
             Logger.LogDuplicateLibPartInContainer(existingRootPart, Repair);

@@ -28,7 +28,7 @@ using Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.CrossReference;
 using Siemens.Welrator.PlcLanguages.LibraryTypes;
-using Siemens.Welrator.PlcLanguages.Utilities.Collections;
+using static Siemens.Welrator.PlcLanguages.Utilities.Collections;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using ICoreObject = Siemens.Automation.ObjectFrame.ICoreObject;

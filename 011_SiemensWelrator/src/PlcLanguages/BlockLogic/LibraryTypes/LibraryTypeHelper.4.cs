@@ -55,7 +55,7 @@ using Siemens.Welrator.PlcLanguages.PLCrossRef;
 using Siemens.Welrator.PlcLanguages.Toolbox.SPL.Legacy.DomainModel.DomainEntities.DlcDebug.Data;
 using Siemens.Welrator.PlcLanguages.Toolbox.SPL.Legacy.DomainModel.DomainEntities.DlcDebug.Data.DocumentPatch;
 using Siemens.Welrator.PlcLanguages.Utilities;
-using Siemens.Welrator.PlcLanguages.Utilities.Collections;
+using static Siemens.Welrator.PlcLanguages.Utilities.Collections;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.CrossReference;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DependencyAnalysis;

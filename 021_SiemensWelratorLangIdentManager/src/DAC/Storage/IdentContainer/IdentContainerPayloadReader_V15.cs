@@ -14,7 +14,7 @@ using Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction;
 using Siemens.Welrator.Lang.BlockHandling.Interfaces.DOL.Workflow;
 using Siemens.Welrator.Lang.BlockHandling.Interfaces.LightObjects;
 using Siemens.Welrator.Lang.Symbols.Internal.Adapter;
-using Siemens.Welrator.PlcLanguages.Utilities.Collections;
+using static Siemens.Welrator.PlcLanguages.Utilities.Collections;
 
 namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.IdentContainer
 {

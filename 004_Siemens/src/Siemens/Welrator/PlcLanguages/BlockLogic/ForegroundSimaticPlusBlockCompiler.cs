@@ -79,7 +79,7 @@ using Siemens.Welrator.PlcLanguages.Toolbox.DotNet;
 using Siemens.Welrator.PlcLanguages.Toolbox.Runtime;
 using Siemens.Welrator.PlcLanguages.UnitCompiler;
 using Siemens.Welrator.PlcLanguages.Utilities;
-using Siemens.Welrator.PlcLanguages.Utilities.Collections;
+using static Siemens.Welrator.PlcLanguages.Utilities.Collections;
 using Siemens.Welrator.PlcLanguages.Utilities.Diagnostics;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using System;

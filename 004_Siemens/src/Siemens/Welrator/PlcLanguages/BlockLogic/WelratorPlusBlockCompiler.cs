@@ -39,7 +39,7 @@ using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.PlcFunctions;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
-using Siemens.Welrator.PlcLanguages.Utilities.Collections;
+using static Siemens.Welrator.PlcLanguages.Utilities.Collections;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using IBlock = Siemens.Welrator.PlcLanguages.BlockLogic.IBlock;
 using PlusExpand = Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand.PlusExpand;

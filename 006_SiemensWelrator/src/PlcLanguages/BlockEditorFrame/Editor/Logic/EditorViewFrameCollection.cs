@@ -4,7 +4,7 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.FrameApplication;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.SearchReplace;
-using Siemens.Welrator.PlcLanguages.Utilities.Collections;
+using static Siemens.Welrator.PlcLanguages.Utilities.Collections;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using System.Linq;
 using DynamicActiveViewFrameDetourFactory = Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.DynamicActiveViewFrameDetourFactory;

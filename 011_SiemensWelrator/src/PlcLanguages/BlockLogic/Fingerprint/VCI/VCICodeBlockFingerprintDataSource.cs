@@ -13,7 +13,6 @@ using Siemens.Welrator.Lang.ProDiagSv.DOLInternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic.BlockCompare.DetailedView;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.General;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Misc;
 using Siemens.Welrator.PlcLanguages.GraphBlockLogic;
 using Siemens.Welrator.PlcLanguages.Fingerprints;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;

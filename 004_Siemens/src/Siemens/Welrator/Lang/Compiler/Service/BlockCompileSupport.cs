@@ -83,7 +83,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
 using Siemens.Welrator.PlcLanguages.Release;
 using Siemens.Welrator.PlcLanguages.SimulationInterface.BusinessLogic;
 using Siemens.Welrator.PlcLanguages.Utilities;
-using Siemens.Welrator.PlcLanguages.Utilities.Collections;
+using static Siemens.Welrator.PlcLanguages.Utilities.Collections;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 // The languages' DLC base; 001's hardware-configuration namespace keeps one of the same name.

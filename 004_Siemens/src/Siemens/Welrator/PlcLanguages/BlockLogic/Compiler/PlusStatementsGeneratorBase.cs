@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo;
 using Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler;
-using Siemens.Welrator.PlcLanguages.BlockLogic.Misc;
 using Siemens.Welrator.PlcLanguages.Compiler;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;

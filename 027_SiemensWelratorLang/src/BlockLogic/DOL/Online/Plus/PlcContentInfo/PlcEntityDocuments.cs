@@ -12,7 +12,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo
     using PlcLanguages.BlockLogic;
     using PlcLanguages.BlockLogic.Online;
     using PlcLanguages.Fingerprints;
-    using PlcLanguages.Utilities.Collections;
+    using static PlcLanguages.Utilities.Collections;
     using PlcLanguages.Utilities.Toolbox;
     using PlcLanguages.Utilities.Toolbox.IEPCL;
     using System;
