@@ -84,7 +84,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 				else
 				{
 					IConstant constOffset = NewNativeConstant(TypeClass.Byte, OperandWidth.Word, 4);
-					PlusExpressionStatement plusStatement = NewPlusStatement(PlusOperator.AddInt, TypeArray(PlusExpandUtilities.GetBasicType(TypeClass.Int32)), constOffset, formalPointer, headerIdent);
+					IPlusStatement plusStatement = NewPlusStatement(PlusOperator.AddInt, TypeArray(PlusExpandUtilities.GetBasicType(TypeClass.Int32)), constOffset, formalPointer, headerIdent);
 					ExpandedLinkList.AddPStmntCopyIn(plusStatement);
 				}
 				ExpandedLinkList.AddPStmntCopyIn(CreateMOVE_MREF(assumedTypePointer, parameterPointerHelper));
@@ -439,7 +439,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 				else
 				{
 					IConstant constOffset = NewNativeConstant(TypeClass.Byte, OperandWidth.Word, 4);
-					PlusExpressionStatement plusStatement = NewPlusStatement(PlusOperator.AddInt, TypeArray(PlusExpandUtilities.GetBasicType(TypeClass.Int32)), constOffset, sourcePointer, headerIdent);
+					IPlusStatement plusStatement = NewPlusStatement(PlusOperator.AddInt, TypeArray(PlusExpandUtilities.GetBasicType(TypeClass.Int32)), constOffset, sourcePointer, headerIdent);
 					ExpandedLinkList.AddPStmntCopyIn(plusStatement);
 				}
 

@@ -510,7 +510,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             /// </summary>
             public BehindTcsInfo(IEnumerable<IPlusStatement> plusStatements)
             {
-                var referencingTcsSts = plusStatements.Where(stmt => stmt.Operation == PlcLanguages.PLInterface.Operation.MOVE && stmt.RealStatUId != -1 && stmt.RealStatOpdNumber != -1 && !stmt.Operands[0].KeepAlive);
+                var referencingTcsSts = plusStatements.Where(stmt => stmt.Operation == PlusOperator.MOVE && stmt.RealStatUId != -1 && stmt.RealStatOpdNumber != -1 && !stmt.Operands[0].KeepAlive);
                 foreach (IPlusStatement tcs in referencingTcsSts)
                 {
                     Add(tcs.RealStatUId, tcs.RealStatOpdNumber, tcs.UId);

@@ -77,7 +77,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         {
             // 29
             ExpandedLinkList.AddPStmntCopyIn(CreateMOVE_BLOCK(
-                PLTypes.BYTE
+                Types.TypeClass.BYTE
                 , NewLocalPtrCallInstIndirectConstOffset(formalParameter.ParameterArea, formalParameter.Offset, formalParameter.IsByteBool)
                 , actualParameter.Operand, 10, true));
 
