@@ -2640,7 +2640,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     // formal, or any type mismatch, goes through the checks below.
                     if (!IsPlusTarget && FormalType.TypeClass != TypeClass.T_POINTER || ActType.TypeClass != FormalType.TypeClass)
                     {
-                        if (Siemens.Welrator.Lang.STL.DOL.SyntaxCheck.IsIdentMultiInstance(ActPara)
+                        if (Siemens.Welrator.PlcLanguages.BlockLogic.SyntaxCheck.IsIdentMultiInstance(ActPara)
                             && FormalType.TypeClass != TypeClass.T_REF_TO
                             && FormalType.TypeClass != TypeClass.T_FBT
                             && FormalType.TypeClass != TypeClass.T_SFB

@@ -550,7 +550,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             uint localStackUnpaddedSize = 0;
 
             // Initialize local stack size from the block interface
-            IBlockInterface interfaceTemp = ((IBlockBase)this.m_PlusBlock).BlockInterface;
+            IBLBlockInterface interfaceTemp = ((IBlockBase)this.m_PlusBlock).BlockInterface;
             IBlockMemoryLayout layout = interfaceTemp.BlockMemoryLayout;
 
             // Without offsets or a local stack the default stays 0.

@@ -1260,7 +1260,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 return System.Text.Encoding.UTF7;
 
             // 2. ANSI encoding code of current Stl project if available
-            PrimaryProject.IPrimaryProjectManager manager = workingContext.DlcResolver.Get<PrimaryProject.IPrimaryProjectManager>();
+            Siemens.Automation.UserProjectManagement.BL.PrimaryProject.IPrimaryProjectManager manager = workingContext.DlcResolver.Get<Siemens.Automation.UserProjectManagement.BL.PrimaryProject.IPrimaryProjectManager>();
             var corePeristence = (ICorePersistence)manager.PrimaryProject.WorkingContext.GetService("Siemens.Automation.ObjectFrame.CorePersistence");
             if (corePeristence?.ProjectContext == null)
                 return System.Text.Encoding.Default;
