@@ -12,6 +12,6 @@ namespace Siemens.Welrator.Lang.BlockLogic.DebugInfo
         IDebugInfoCreator GetDebugInfoCreator();
 
         /// <summary>The integrator reads the current statement address through <paramref name="getCurrentSac"/>.</summary>
-        IBlockDebugInfoIntegrator GetDebugInfoIntegrator(Func<long> getCurrentSac);
+        IDebugInfoIntegrator GetDebugInfoIntegrator(Func<long> getCurrentSac);
     }
 }

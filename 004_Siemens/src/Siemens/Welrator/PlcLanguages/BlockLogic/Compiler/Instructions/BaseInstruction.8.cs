@@ -281,7 +281,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 
             // Local native idents are addressed indirectly through the member offset; typeSafe is
             // derived from paramArea as passed in.
-            if((operand is INativeIdent) && ((INativeIdent)operand).Location == CodeGenPlus.DOLExternal.MC7plus.Location.L)
+            if((operand is INativeIdent) && ((INativeIdent)operand).Location == Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Location.L)
             {
                 bool typeSafe = PlusExpandUtilities.IsTypeSafe(paramArea);
                 var nativeIndirect = CompileUnit.Parent.IdentManager.IdentFactory.CreateNativeIndirect(

@@ -23,7 +23,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         protected override void GenerateMC7p(IList<IInstructionCompilerStatement> instructionCompilerStatementList)
         {
             // JMP_IN is not permitted at V5 and later versions
-            if (Dependency.TargetLanguageLevel >= CodeGenPlus.Plc.Compiler.API.SimaticLanguageLevel.V5)
+            if (Dependency.TargetLanguageLevel >= Siemens.Welrator.Lang.Platform.DOLInternal.PlcLanguageLevel.Level5)
             {
                 throw new InstructionCompilerException(string.Format(@"The JMP_IN instruction is not permitted at the current language lever {0}",
                     this.Dependency.TargetLanguageLevel));

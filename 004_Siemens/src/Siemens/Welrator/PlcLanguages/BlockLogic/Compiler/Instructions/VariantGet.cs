@@ -31,7 +31,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 return;
             }
 
-            var destType = ((IOperand)ActualValues[1].Operand).Type;
+            var destType = ((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IOperand)ActualValues[1].Operand).Type;
 
             IReference ridReference;
             bool isStringRid = false;
