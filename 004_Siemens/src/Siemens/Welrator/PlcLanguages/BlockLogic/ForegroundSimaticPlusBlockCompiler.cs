@@ -202,7 +202,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       else
       {
         WorkingContext = workingContext;
-        var idlc_result = new SimaticPlusBlockCompiler();
+        var idlc_result = new ForegroundSimaticPlusBlockCompiler();
         ((IDlc)idlc_result).Attach(workingContext);
         return idlc_result;
       }

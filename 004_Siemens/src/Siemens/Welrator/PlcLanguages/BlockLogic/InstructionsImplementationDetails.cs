@@ -117,7 +117,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 case Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefAccessKind.Write:
                 case Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefAccessKind.BCDtoTemp:
                     // these are only checked when unresolved
-                    if ((instruction.IdentState & (ulong)Welrator.Lang.IdentManager.DOLExternal.Ident.ManagedIdentState.IdentResolved) == (ulong)Welrator.Lang.IdentManager.DOLExternal.Ident.ManagedIdentState.IdentResolved)
+                    if (((ulong)instruction.IdentState & (ulong)Welrator.Lang.IdentManager.DOLExternal.Ident.ManagedIdentState.IdentResolved) == (ulong)Welrator.Lang.IdentManager.DOLExternal.Ident.ManagedIdentState.IdentResolved)
                         return false;
                     return true;
 
