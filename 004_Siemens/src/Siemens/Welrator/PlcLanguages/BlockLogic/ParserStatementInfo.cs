@@ -897,9 +897,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                case 345:
                   if (this.AnyLength < 0 || this.AnyLength > 65535)
-                     this.ErrorObject.yy_err_report((int)Errors.WRONG_ANY_OPERAND_LENGTH);
+                     this.ErrorObject.yy_err_report((int)BlockLogicError.WRONG_ANY_OPERAND_LENGTH);
                   if (this.AnyLength != 0 && this.Operation == AwlOperator.S)
-                     this.ErrorObject.yy_err_report((int)Errors.ANY_LEN_WITH_S);
+                     this.ErrorObject.yy_err_report((int)BlockLogicError.ANY_LEN_WITH_S);
 
                   if (this.Operation == AwlOperator.REPL_BLK)
                   {
@@ -918,7 +918,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                      }
                      else if (this.ConstantUIntValue != 0)
                      {
-                        this.ErrorObject.yy_err_report((int)Errors.UNEXPECTED_RB_OPERAND_VALUE);
+                        this.ErrorObject.yy_err_report((int)BlockLogicError.UNEXPECTED_RB_OPERAND_VALUE);
                         this.Valid = TokenProperty.SYNTAX_ERROR;
                      }
 
@@ -1060,7 +1060,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         {
                            if (!this.MakeLocalOrGlobalPointer(this.ParserIdentInfo.Name, identManager, compileUnit))
                            {
-                              this.ErrorObject.yy_err_report((int)Errors.POINTER_NOT_FOUND, this.ParserIdentInfo.Name);
+                              this.ErrorObject.yy_err_report((int)BlockLogicError.POINTER_NOT_FOUND, this.ParserIdentInfo.Name);
                               ret = false;
                            }
 
@@ -1643,7 +1643,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                            if (this.CallInfo.BlockInterfaceInfo != null
                                && this.CallInfo.BlockInterfaceInfo.IsValid() == false )
                            {
-                              this.ErrorObject.yy_err_report((int)Errors.INSTRUCTION_REG_STRICT, StringUtilities.GetMnemonicDependentUtilities(mnemonic).GetLexicalIdentString(Operands[0].Operand));
+                              this.ErrorObject.yy_err_report((int)BlockLogicError.INSTRUCTION_REG_STRICT, StringUtilities.GetMnemonicDependentUtilities(mnemonic).GetLexicalIdentString(Operands[0].Operand));
                               this.MakeStatementAllWrong(identManager, compileUnit);
                               return;
                            }
@@ -1657,7 +1657,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
          }
          else
          {
-            this.ErrorObject.yy_err_report((int)Errors.UNDEFINED_FUNC_CALL, functionName);
+            this.ErrorObject.yy_err_report((int)BlockLogicError.UNDEFINED_FUNC_CALL, functionName);
 
             this.Valid = TokenProperty.WARNING;
             this.CallInfo = new CallInfo(compileUnit);
@@ -1678,7 +1678,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 (this.CallInfo.LibraryParameterExpanded == null ||
                     this.CallInfo.LibraryParameterExpanded.Length < modeIndex)))
             {
-               ErrorObject.yy_err_report((int)Errors.INSTRUCTION_PARAMETER_ERROR, assignment.FormalParameterName);
+               ErrorObject.yy_err_report((int)BlockLogicError.INSTRUCTION_PARAMETER_ERROR, assignment.FormalParameterName);
                MakeStatementAllWrong(identManager, compileUnit);
                return;
             }
@@ -1692,7 +1692,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                if (iFormalAssignment == -1)
                {
                   bOK = false;
-                  this.ErrorObject.yy_err_report((int)Errors.INSTRUCTION_PARAMETER_ERROR, assignment.FormalParameterName);
+                  this.ErrorObject.yy_err_report((int)BlockLogicError.INSTRUCTION_PARAMETER_ERROR, assignment.FormalParameterName);
                   break;
                }
 
@@ -2375,7 +2375,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                // modifier. Anything deeper, or a non-bit modifier, is a syntax error.
                if (this.ParserIdentInfo.NextComponent.NextComponent != null)
                {
-                  this.ErrorObject.yy_err_report((int)Errors.INSTRUCTION_PARAMETER_ERROR, this.ParserIdentInfo.NextComponent.NextComponent.Name);
+                  this.ErrorObject.yy_err_report((int)BlockLogicError.INSTRUCTION_PARAMETER_ERROR, this.ParserIdentInfo.NextComponent.NextComponent.Name);
                   this.Valid = TokenProperty.SYNTAX_ERROR;
                   return false;
                }
@@ -2392,7 +2392,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                   }
                   else
                   {
-                     this.ErrorObject.yy_err_report((int)Errors.ACCESSMODIFIER_SYNTAXERROR, nextComponent);
+                     this.ErrorObject.yy_err_report((int)BlockLogicError.ACCESSMODIFIER_SYNTAXERROR, nextComponent);
                      this.Operands[0] = null;
                      this.Valid = TokenProperty.SYNTAX_ERROR;
                      return false;
@@ -2400,7 +2400,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                }
                else
                {
-                  this.ErrorObject.yy_err_report((int)Errors.INSTRUCTION_PARAMETER_ERROR, nextComponent);
+                  this.ErrorObject.yy_err_report((int)BlockLogicError.INSTRUCTION_PARAMETER_ERROR, nextComponent);
                   this.Valid = TokenProperty.SYNTAX_ERROR;
                   return false;
                }
@@ -2453,7 +2453,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
             else
             {
-               this.ErrorObject.yy_err_report((int)Errors.INSTRUCTION_WRONG_OPERAND_AREA, "P", StringUtilities.GetAbsString(
+               this.ErrorObject.yy_err_report((int)BlockLogicError.INSTRUCTION_WRONG_OPERAND_AREA, "P", StringUtilities.GetAbsString(
                   this.DbNo,
                   this.OperandRange,
                   this.OperandWidth,

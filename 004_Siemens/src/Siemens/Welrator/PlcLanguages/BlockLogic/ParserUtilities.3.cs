@@ -9,11 +9,13 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
-using BlockInterface = Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Ident = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
+    // Inside the namespace, so that the namespace Siemens.Welrator.PlcLanguages.BlockLogic.BlockInterface does not hide it.
+    using BlockInterface = Siemens.Welrator.Lang.BlockInterface.DOLExternal;
+
     /// <summary>
     /// class Parserutilities
     /// Class provides methods to evaluate the values of an AWL/KOP/FUP literal constant. It also provide
