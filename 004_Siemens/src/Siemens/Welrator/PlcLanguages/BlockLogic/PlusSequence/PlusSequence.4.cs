@@ -307,13 +307,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             var returnList = new List<IReference>();
             formalUIds = new List<int>();
             var libParameterArrayOriginal = GetInstructionLibParameter(Statement);
-            var libParameterArray = ((STLCallInfo.ICallInfoInternal)Statement.CallInfo).LibraryParameterExpanded;
+            var libParameterArray = ((STL.STLCallInfo.ICallInfoInternal)Statement.CallInfo).LibraryParameterExpanded;
 
 
             if (libParameterArrayOriginal != null)
             {
                 var legacyReferences = new IReference[libParameterArrayOriginal.Length];
-                var legacyParameterArray = ((STLCallInfo.ICallInfoInternal)Statement.CallInfo).GetParameterArray();
+                var legacyParameterArray = ((STL.STLCallInfo.ICallInfoInternal)Statement.CallInfo).GetParameterArray();
 
                 // Each library parameter is matched by name against the expanded list, so the
                 // result follows library order, not the order the call was written in. Without a
