@@ -609,7 +609,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
         CrossRefLocation loc = new CrossRefLocation();
         loc.NetId = CompileUnit.RefID;
         loc.UId = para.Operand.UId;
-        Siemens.Welrator.Lang.IdentManager.DOLExternal.Tools.DeleteLocation(loc, para.Operand.Operand.RefId);
+        IdentManager.DeleteLocation(loc, para.Operand.Operand.RefId);
       }
     }
 
@@ -618,7 +618,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
       CrossRefLocation loc = new CrossRefLocation();
       loc.NetId = CompileUnit.RefID;
       loc.UId = uID;
-      Siemens.Welrator.Lang.IdentManager.DOLExternal.Tools.DeleteLocation(loc, refID);
+      IdentManager.DeleteLocation(loc, refID);
     }
 
     private bool CheckForComma(TokenList list)

@@ -53,6 +53,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
             get { return m_Para; }
         }
         private IBlock m_Block;
+
+        // The ident manager of the calling block, as the pieces look up, create and delete idents through it.
+        private IIdentManager IdentManager
+        {
+            get { return (m_Block as IIECPLObject)?.IdentManager as IIdentManager; }
+        }
+
         private IIdent m_Callee;
         private IIdent m_IDB;
         private int m_IDB_UId;
