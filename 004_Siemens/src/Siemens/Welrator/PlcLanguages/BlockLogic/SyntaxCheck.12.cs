@@ -754,7 +754,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       var blockSourceData = (container?.TypeData?.GetExternalType()?.GetAttributeSet(typeof(Siemens.Welrator.Lang.Model.Blocks.IGeneralBlockSourceData))) as Siemens.Welrator.Lang.Model.Blocks.IGeneralBlockSourceData;
 
       // The result is true only when the type carries block source data whose language is ST.
-      return blockSourceData != null && blockSourceData.BlockLanguage == Siemens.Welrator.Lang.Model.Blocks.BlockLanguage.ST;
+      return blockSourceData != null && blockSourceData.BlockLanguage == Siemens.Welrator.Lang.Model.Blocks.ProgrammingLanguage.ST;
     }
 
     public bool IsTypeOnCPUSupported(TypeClass type)

@@ -185,7 +185,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       // implicit conversion table.
       if (HWOperandTypeMapping.IsHWOperandType(expectedType) || HWOperandTypeMapping.IsHWOperandType(identTypeClass))
       {
-        SplType splExpectedType = GetSplType(0, expectedType, expectedType.ToString());
+        ISplSwType splExpectedType = GetSplType(0, expectedType, expectedType.ToString());
 
         // check hw types
         if (CheckHWTypes(0, identTypeClass, splExpectedType, true,
