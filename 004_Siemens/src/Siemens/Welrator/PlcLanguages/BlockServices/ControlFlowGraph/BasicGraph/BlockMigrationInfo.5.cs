@@ -65,7 +65,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.BasicGrap
                         AddDirectOPNSTL(stl, compileUnit.RefID, compileUnitIndex);
                         AddGlobalAccessOPNSTL(stl, compileUnit.RefID, compileUnitIndex);
                     }
-                    else if (IsClassicFLD(compileUnit.ProgrammingLanguage) && block.Language != ProgrammingLanguage.AF && block.Language != (ProgrammingLanguage)Languages.Graph)
+                    else if (IsClassicFLD(compileUnit.ProgrammingLanguage) && block.Language != ProgrammingLanguage.AF && block.Language != ProgrammingLanguage.GRAPH)
                     {
                         var treeInfo = m_StatementProvider.FldStatementProvider.GetTreeInfoForCompileUnit(compileUnit);
                         // An empty tree has no open coils and no nodes to map global access
