@@ -9,13 +9,11 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using BlockInterface = Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Ident = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
-    // Inside the namespace, so that the namespace Siemens.Welrator.PlcLanguages.BlockLogic.BlockInterface does not hide it.
-    using BlockInterface = Siemens.Welrator.Lang.BlockInterface.DOLExternal;
-
     /// <summary>
     /// class Parserutilities
     /// Class provides methods to evaluate the values of an AWL/KOP/FUP literal constant. It also provide
@@ -925,11 +923,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // A reference is an interface access that is not calibration data and not in a DB
             // section. It must also be indexed or have more than one access object, and be either
             // an FC parameter access or a constant.
-            if (reference != null && (reference.IdentState & Ident.IdentStates.Calib) != Ident.IdentStates.Calib && reference.Section != BlockInterface.Section.DB)
+            if (reference != null && (reference.IdentState & Ident.IdentStates.Calib) != Ident.IdentStates.Calib && reference.Section != Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.DB)
             {
                 if ((reference.HasIndex != Ident.HasIndex.NoIndex || reference.AccessObjects.Length > 1))
                 {
-                    if (Compiler.Util.Extensions.IdentFactoryExtensions.IsFCParaAccess(reference) || reference.Section == BlockInterface.Section.CONSTANT)
+                    if (Compiler.Util.Extensions.IdentFactoryExtensions.IsFCParaAccess(reference) || reference.Section == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.CONSTANT)
                     {
                         return true;
                     }

@@ -1,3 +1,5 @@
+using Siemens.Welrator.PlcLanguages.PLInterface;
+
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     /// <summary>

@@ -77,7 +77,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         {
             // 29
             ExpandedLinkList.AddPStmntCopyIn(CreateMOVE_BLOCK(
-                Types.TypeClass.BYTE
+                Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.BYTE
                 , NewLocalPtrCallInstIndirectConstOffset(formalParameter.ParameterArea, formalParameter.Offset, formalParameter.IsByteBool)
                 , actualParameter.Operand, 10, true));
 
