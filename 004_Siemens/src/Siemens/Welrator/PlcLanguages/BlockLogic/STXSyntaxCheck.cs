@@ -1,3 +1,5 @@
+using Siemens.Automation.CommonServices;
+using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
@@ -8,6 +10,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// </summary>
     public partial class STXSyntaxCheck
     {
+        /// <summary>
+        /// The ident manager of the block the check works for, as the block sets it.
+        /// </summary>
+        public IIdentManager IdentManager { get; set; }
+
+        /// <summary>
+        /// The feedback context the block's messages go to, as the block sets it.
+        /// </summary>
+        public IFeedbackContext FeedbackContext { get; set; }
+
         /// <summary>
         /// A comment item is returned as it is; any other comment token becomes a comment item at the given
         /// token position with its text, spacing and UId, a line comment (COMMENTLINE) as LC, a block comment
