@@ -265,7 +265,6 @@ namespace Siemens.Automation.DomainModel.Interfaces { }
 namespace Siemens.Automation.DomainModel.Internal { }
 namespace Siemens.Automation.DomainModel.Library.Update { }
 namespace Siemens.Automation.DomainModel.ObjectFrame.Extensions { }
-namespace Siemens.Automation.DomainModel.OnlineObjectData { }
 namespace Siemens.Automation.DomainModel.QueryObjects { }
 namespace Siemens.Automation.DomainModel.Sio { }
 namespace Siemens.Automation.DomainModel.Tools { }
@@ -302,7 +301,6 @@ namespace Siemens.Automation.DomainServices.Checks { }
 namespace Siemens.Automation.DomainServices.Common { }
 namespace Siemens.Automation.DomainServices.CompileService { }
 namespace Siemens.Automation.DomainServices.ConsistencyLib { }
-namespace Siemens.Automation.DomainServices.ConvertSync { }
 namespace Siemens.Automation.DomainServices.CoreAccess { }
 namespace Siemens.Automation.DomainServices.DLBase.State { }
 namespace Siemens.Automation.DomainServices.DOLInternalInterface.Errornumber { }
@@ -608,7 +606,6 @@ namespace Siemens.Automation.Openness.Mapper.Exceptions { }
 namespace Siemens.Automation.Openness.ObjectModel.UnitFieldLogger { }
 namespace Siemens.Automation.Openness.ServerAdapter { }
 namespace Siemens.Automation.Openness.Services { }
-namespace Siemens.Automation.Openness.Session { }
 namespace Siemens.Automation.OperationHandling.DOLExternal.Interface { }
 namespace Siemens.Automation.Opns.CoreObjectHandling.Extensions { }
 namespace Siemens.Automation.Opns.Data.ObjectModel { }
