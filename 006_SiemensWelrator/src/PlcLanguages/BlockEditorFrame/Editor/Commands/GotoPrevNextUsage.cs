@@ -120,7 +120,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Commands
     private CommandResult ExecuteCommandGotoDefinition(ICommand command)
     {
       ICommand gotoDefinitionCommand = BlockEditorLogicBase.BlockEditorControlBase.CommandProcessor.CreateCommand("IECPL.BlockEditorFrame.GotoDefinition");
-      CommandProcessorExecutionResult result = BlockEditorLogicBase.BlockEditorControlBase.CommandProcessor.Execute(gotoDefinitionCommand);
+      ICommandExecutionResult result = BlockEditorLogicBase.BlockEditorControlBase.CommandProcessor.Execute(gotoDefinitionCommand);
 
       CommandResult commandResult = result.CommandResult;
       return commandResult;

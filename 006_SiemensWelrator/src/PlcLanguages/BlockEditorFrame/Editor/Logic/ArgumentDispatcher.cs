@@ -46,7 +46,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic
         return;
       }
       // Opens the project navigator at the editor's core object with its tree expanded.
-      m_CommandProcessor.Execute(Command.WithId("Application.GotoNavigation").AndObject(editor.CoreObject)
+      m_CommandProcessor.Execute(PlcLanguages.Utilities.Command.WithId("Application.GotoNavigation").AndObject(editor.CoreObject)
                                                                       .AndArgument("GenericBrowser.ID", "ProjectNavigator")
                                                                       .AndArgument("Expand", "true"));
     }

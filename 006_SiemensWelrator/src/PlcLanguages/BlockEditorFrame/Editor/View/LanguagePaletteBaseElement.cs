@@ -208,7 +208,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
                     m_TitleElement.PromptText = TitleDefaultText;
                     m_TitleElement.ShowPromptText = true;
                     m_TitleElement.BorderColor = ThemeManager.Instance.DefaultTheme.Color.PaletteHeader;
-                    m_TitleElement.BorderWidth = new NCPaintSupport.BorderWidth(0, 0, 0, 0);
+                    m_TitleElement.BorderWidth = new Siemens.Automation.UI.Controls.NCPaintSupport.BorderWidth(0, 0, 0, 0);
                     m_TitleElement.Multiline = false;
                     m_TitleElement.AccessibleName = "Title";
                     if (Font != null)

@@ -161,7 +161,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolServi
         private static bool UpdatePropertyValue(ICommandProcessor commandProcessor, IPropertyAdapter propertyAdapter, object newPropertyValue)
         {
             var result = CommandProcessorExtensions.Execute(commandProcessor,
-                                                            Command.WithId("Common.SetProperty")
+                                                            PlcLanguages.Utilities.Command.WithId("Common.SetProperty")
                                                                    .AndArgument("PropertyAdapter", propertyAdapter)
                                                                    .AndArgument("Value", newPropertyValue));
 
