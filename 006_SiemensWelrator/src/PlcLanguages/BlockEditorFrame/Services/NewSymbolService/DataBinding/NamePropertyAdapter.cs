@@ -92,7 +92,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolServi
 		{
 			MultiLanguageString invalidCharacters;
 			if (!string.IsNullOrEmpty(val) &&
-				Utilities.ContainsInvalidChars(val, out invalidCharacters))
+				Siemens.Automation.Basics.DataBinding.Utilities.ContainsInvalidChars(val, out invalidCharacters))
 			{
 				// set error info
 				if (errorInfo != null)
