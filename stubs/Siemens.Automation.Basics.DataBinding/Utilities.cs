@@ -1,5 +1,5 @@
-// Stand-in for the host framework: Siemens.Automation.Basics.DataBinding.Utilities, checks of the values entered
-// through property adapters. A name may hold no control characters (line breaks, tabs ...).
+// Stands in for the host framework's Siemens.Automation.Basics.DataBinding class Utilities: the check of a name that is
+// entered for an object against the characters no object name may hold.
 using System.Linq;
 
 namespace Siemens.Automation.Basics.DataBinding
@@ -7,19 +7,22 @@ namespace Siemens.Automation.Basics.DataBinding
     public static class Utilities
     {
         /// <summary>
-        /// True when the value holds a character a name may not hold; the message then names the characters found.
+        /// Whether the name holds a character no object name may hold (a control character such as a line break or
+        /// tab); the message then names the characters found (else it is null). Quotes are the callers' own checks.
         /// </summary>
-        public static bool ContainsInvalidChars(string value, out MultiLanguageString message)
+        public static bool ContainsInvalidChars(string name, out MultiLanguageString message)
         {
-            var invalidCharacters = (value ?? string.Empty).Where(char.IsControl).Distinct().ToArray();
-            if (invalidCharacters.Length == 0)
+            message = null;
+            if (string.IsNullOrEmpty(name))
             {
-                message = null;
                 return false;
             }
-
-            message = new MultiLanguageString("The name contains characters that are not allowed: {0}",
-                string.Join(" ", invalidCharacters.Select(character => "U+" + ((int)character).ToString("X4"))));
+            char[] found = name.Where(char.IsControl).Distinct().ToArray();
+            if (found.Length == 0)
+            {
+                return false;
+            }
+            message = new MultiLanguageString("The name contains characters that are not allowed: " + string.Join(" ", found.Select(c => "0x" + ((int)c).ToString("X2"))));
             return true;
         }
     }
