@@ -4,6 +4,21 @@ namespace Siemens.Automation.UI.Controls
 {
     public class ToolTipInfoEventArgs : System.EventArgs
     {
+        public ToolTipInfoEventArgs()
+        {
+        }
+
+        public ToolTipInfoEventArgs(ToolTipReason reason)
+        {
+            Reason = reason;
+        }
+
+        /// <summary>Why the tooltip is asked for.</summary>
+        public ToolTipReason Reason { get; set; }
+
+        /// <summary>Set by a handler: the tooltip is not shown.</summary>
+        public bool Cancel { get; set; }
+
         public string ToolTipText { get; set; }
 
         /// <summary>The tooltip's text before the handlers changed it.</summary>

@@ -206,7 +206,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Debugging
 
       private bool GetNetworkAndUId( ICoreObject onlineBlock, int instruction, bool isCallNode, out int netId, out int uid )
       {
-         IIecplUtilitiesFacade plutil = IecplUtilitiesFacade.Instance;
+         IIecplFacade plutil = IecplUtilitiesFacade.Instance;
          ICodeBlock onlineCodeBlock = (ICodeBlock)plutil.GetBusinessLogicBlock(onlineBlock);
 
          bool ok = GetCompileUnitIndex(onlineCodeBlock, instruction, isCallNode, out netId, out uid);

@@ -208,7 +208,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Debugging
         /// </summary>
         private void m_ChangeButton_Click(object sender, EventArgs e)
         {
-            var commandProcessor = (Siemens.Automation.CommonServices.ICommandProcessor)m_EditorLogic.WorkingContext.DlcManager.Load(Utilities.DlcIds.Platform.CommonServices.CommandProcessor);
+            var commandProcessor = (Siemens.Automation.CommonServices.ICommandProcessor)m_EditorLogic.WorkingContext.DlcManager.Load(PlcLanguages.Utilities.DlcIds.Platform.CommonServices.CommandProcessor);
             var command = commandProcessor.CreateCommand("IECPL.BlockEditorFrame.ShowFrame.ChangeCallEnvironment");
             commandProcessor.Execute(command);
         }
