@@ -192,7 +192,6 @@ namespace Siemens.Automation.CommonServices.Library.ReleaseInternal { }
 namespace Siemens.Automation.CommonServices.Library.Reproduction { }
 namespace Siemens.Automation.CommonServices.Library.Selection.Interfaces { }
 namespace Siemens.Automation.CommonServices.Library.Trace { }
-namespace Siemens.Automation.CommonServices.Library.UI.EditorSupport { }
 namespace Siemens.Automation.CommonServices.Library.Utilities.ReleaseManagement { }
 namespace Siemens.Automation.CommonServices.Location { }
 namespace Siemens.Automation.CommonServices.Log { }
@@ -698,7 +697,6 @@ namespace Siemens.Automation.Umac.BL.ReleasePolicy.Management.PublicState { }
 namespace Siemens.Automation.Umac.BL.Services.RepresentationHandling { }
 namespace Siemens.Automation.Umac.BL.Transport { }
 namespace Siemens.Automation.Umac.BL.UserRoleService { }
-namespace Siemens.Automation.Umac.UI.EditorReadonlySupport { }
 namespace Siemens.Automation.Umac.UI.Wizard { }
 namespace Siemens.Automation.UserInterface { }
 namespace Siemens.Automation.UserProjectManagement.BL.Internal { }

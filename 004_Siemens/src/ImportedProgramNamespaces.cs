@@ -2307,7 +2307,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.EditorPresentati
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Host { }
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Interactive { }
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic.Impl.BRIVOBEX { }
-namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Panes.Ladder.Services { }
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.UIControls { }
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.ErrorList { }
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Extensions { }

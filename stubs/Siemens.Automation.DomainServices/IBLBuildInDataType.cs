@@ -1,7 +1,7 @@
 // Stands in for the host framework's Siemens.Automation.DomainServices interface IBLBuildInDataType, as the PLC languages name it.
 namespace Siemens.Automation.DomainServices
 {
-    public interface IBLBuildInDataType
+    public interface IBLBuildInDataType : IBLDataType
     {
     }
 }
