@@ -1,5 +1,5 @@
-// Stand-in for the host framework: Siemens.Automation.FrameApplication interface IFrameGroup, a group of frames the
-// view manager shows together (an editor's frames, a dialog's); it knows the working context its frames work in.
+// Stands in for the host framework's Siemens.Automation.FrameApplication interface IFrameGroup: a group of frames of a
+// working context in which views are shown (e.g. a dialog's frame).
 using Siemens.Automation.Basics;
 
 namespace Siemens.Automation.FrameApplication
@@ -7,5 +7,8 @@ namespace Siemens.Automation.FrameApplication
     public interface IFrameGroup
     {
         IWorkingContext WorkingContext { get; }
+
+        /// <summary>Shows the view of the id with the payload in a frame of the group; gives the frame.</summary>
+        object Show(string viewId, object payload);
     }
 }
