@@ -164,7 +164,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree
                                 }
                                 else if (coilSonGn.TreeReference != null)
                                 {
-                                    ITreeReference<Ident> treeReference = coilSonGn.TreeReference;
+                                    IFLDTreeReference treeReference = coilSonGn.TreeReference;
                                     Ident ident = treeReference.Ident;
                                 }
                                 // The debug parts, wire key and part key move from the coil to the
@@ -418,7 +418,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree
             // Only the first label of the net is used. It gets a new statement UID and is attached
             // to the first statement.
             uint statementWithLabelId = fragment.Compiler.GetNextStatementUID();
-            IConstantIdent networkLabelIdent = Net.Labels.Values.First<IFLDLabel>().Ident;
+            IIdent networkLabelIdent = Net.Labels.Values.First<IFLDLabel>().Ident;
             statementWithLabel.Label = Net.Dependency.BlockLogicExtractionInterface.CreateAwlReference(statementWithLabelId, networkLabelIdent);
             if (Net != null && Net.DebugUnitInformationCreator is IDebugInformationCreatorFLDClassicCompiler)
             {

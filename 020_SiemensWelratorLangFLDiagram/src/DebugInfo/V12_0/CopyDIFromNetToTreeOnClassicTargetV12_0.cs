@@ -681,7 +681,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0
                     case FamilyType.Contact:
                         {
                             //is Operand update only if there is multiple(processed from left to right) logic A/O/X combo
-                            TreeReferenceClassicV12_0 reference = node.TreeReference;
+                            DebugInformationTreeReferenceClassicV12_0 reference = node.TreeReference;
                             if ((reference != null) && reference.DebugInformationFLDRef != null && reference.DebugInformationFLDRef.FldDIElementClassic != null)
                             {
                                 DebugInformationFLDClassicV12_0 diOperand = reference.DebugInformationFLDRef.FldDIElementClassic;

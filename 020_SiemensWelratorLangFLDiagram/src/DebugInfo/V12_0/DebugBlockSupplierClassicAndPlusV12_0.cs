@@ -58,7 +58,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0
       if (this.CodeBlock != null && this.CodeBlock != null
         && this.CodeBlock.DebugBlockInformation != null)
       {
-        IdentifierCache identCache = this.CodeBlock.DebugBlockInformation.DebugBlockIdentCache;
+        IDebugBlockIdentCache identCache = this.CodeBlock.DebugBlockInformation.DebugBlockIdentCache;
         identXml = identCache.IdentXml;
       }
       string debugXml = this.WriteXml(identXml);
@@ -509,8 +509,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0
       ISplOnlineService onlineService = (codeBlock.DlcLocater().WorkingContext.DlcManager.Load("Siemens.Welrator.Lang.Online.Adapters.OfferedServices.SplOnlineServiceProvider") as IServiceProvider)
         ?.GetService(typeof(ISplOnlineService)) as ISplOnlineService;
       ICoreObject coreTarget = onlineService != null ? codeBlock.ControllerTarget : null;
-      SplOnlineState splOnlineState = coreTarget != null ? onlineService.GetOnlineState(coreTarget) : SplOnlineState.Offline;
-      return (splOnlineState == SplOnlineState.Offline);
+      TargetOnlineState splOnlineState = coreTarget != null ? onlineService.GetOnlineState(coreTarget) : TargetOnlineState.Offline;
+      return (splOnlineState == TargetOnlineState.Offline);
     }
 
     #region IDebugBlockSupplier Members

@@ -87,7 +87,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.LogicGates
 
         // The current node's own gate type is reported as the parent in the input errors below.
         GateTypeInternal parentGate = current.GateType;
-        FldFamilyType parentFamily = current.FamilyType;
+        FamilyType parentFamily = current.FamilyType;
 
         // Weniger als 2 Eingänge
         if (iSonCount < 2)

@@ -215,7 +215,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Text.Import.Impl
 
         private ICallPartIdentInfo GetCallPartIdentInfo(IIdent instanceIdent, ICompileUnit compileUnit, ICallPart callPart, int callPartUId, int calleeUId)
         {
-            IIdentState identState = instanceIdent.IdentState;
+            IdentStates identState = instanceIdent.IdentState;
             ICallPartIdentFactory callPartIdentFactory = TextFldIdentProvider.Instance.GetCallPartIdentFactory(compileUnit, identState);
 
             // The callee source comes from the instance DB when there is one, otherwise from the

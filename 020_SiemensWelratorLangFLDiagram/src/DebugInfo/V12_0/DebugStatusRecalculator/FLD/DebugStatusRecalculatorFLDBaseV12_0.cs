@@ -1766,9 +1766,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugStatusRecalculato
                     inValue = inCon.GetWireStatusValue();
 
                     // fall back to the value of the reference if the wire has no data source
-                    if (inValue == null || inValue.DataSource == default(DebugValueDataSource))
+                    if (inValue == null || inValue.DataSource == default(DebugValueFldDataSourceV12_0))
                     {
-                        if (inReference.DebugValueStatus != null && inReference.DebugValueStatus.DataSource != default(DebugValueDataSource))
+                        if (inReference.DebugValueStatus != null && inReference.DebugValueStatus.DataSource != default(DebugValueFldDataSourceV12_0))
                         {
                             inValue = inReference.DebugValueStatus;
                         }
