@@ -112,7 +112,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL
 				if (m_NetCheck == null)
 				{
 					IFLDNetDependency dependency = Dependency;
-					m_NetCheck = FldNetCheck.Create(dependency.IdentManager, dependency.CompileUnit, this, dependency.ErrorLogger, dependency.SyntaxCheckAndParserContainer);
+					m_NetCheck = Check.SyntaxCheck.FldNetCheck.Create(dependency.IdentManager, dependency.CompileUnit, this, dependency.ErrorLogger, dependency.SyntaxCheckAndParserContainer);
 				}
 				return m_NetCheck;
 			}

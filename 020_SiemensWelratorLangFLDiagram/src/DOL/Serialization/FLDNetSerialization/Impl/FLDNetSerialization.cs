@@ -117,7 +117,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLDNetSerialization.
         private INetReader FactoryMethodForNetReader(IErrorFeedback errorFeedback, IExchangeFLDContentCurrent exchangeClient,
             SerializationSzenario szenario)
         {
-            INetReader reader = NetReader.Create(Net, errorFeedback, exchangeClient, szenario);
+            INetReader reader = NetReader.Current.NetReader.Create(Net, errorFeedback, exchangeClient, szenario);
             return reader;
         }
 
