@@ -264,8 +264,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 								}
 								else
 								{
-									Siemens.Welrator.Lang.FLDiagram.DOL.TypedLists.IHasKey<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDWireInternalUId>.InternalUId uid = lineOutWire.UId;
-									wireUId = ((uid != null) ? new int?(uid.Id) : null);
+									wireUId = lineOutWire.UId;
 								}
 								// Prefer the wire's id so the error points at the negated output;
 								// fall back to the part when the output is unwired.

@@ -122,7 +122,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates
                return new Pin(id, false)
                {
                   Card = Cardinality.ZeroOrOne,
-                  Dir = Siemens.Welrator.Lang.BlockInterface.DOLInternal.PinDirection.Out,
+                  Dir = PinDirection.Output,
                   Type = Lang.Types.DOLExternal.TypeSystem.TypeClass.Void
                };
             }

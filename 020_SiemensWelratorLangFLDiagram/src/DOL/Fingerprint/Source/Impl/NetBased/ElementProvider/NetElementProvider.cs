@@ -7,6 +7,9 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Fingerprint.Source.Impl.NetBased.ElementProvider
 {
+    // The net reader's pin (the namespace Siemens.Welrator.Lang.FLDiagram holds a pin type of the same name).
+    using IPin = Siemens.Welrator.Lang.FLDiagram.DOL.Fingerprint.Source.Impl.Common.SemanticAwareNetReader.IPin;
+
     internal class NetElementProvider : INetElementsProvider
     {
         private readonly IFLDNet m_Net;
