@@ -1,5 +1,6 @@
 using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
+using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
 {
