@@ -165,7 +165,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree
                                 else if (coilSonGn.TreeReference != null)
                                 {
                                     IFLDTreeReference treeReference = coilSonGn.TreeReference;
-                                    Ident ident = treeReference.Ident;
+                                    Ident ident = treeReference.Ident as Ident;
                                 }
                                 // The debug parts, wire key and part key move from the coil to the
                                 // node on the output pin, so debug info still points at the coil.
