@@ -342,7 +342,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
             }
             case TypeClass.POINTER:
             {
-               S7AnyPointer value5 = reader.ReadPointer();
+               S7Pointer value5 = reader.ReadPointer();
                buffer.WritePointer(value5);
                break;
             }
