@@ -26,7 +26,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer.Cl
     {
       // The helper gets this importer as its callback target, so it can call back into the base
       // import logic for nested members.
-      this._genericMigrationImporter = new GenericMigrationImporter((ISVImporter) this);
+      this._genericMigrationImporter = new GenericMigrationImporter(this);
     }
 
     protected override string GetTypeStringForVersion(

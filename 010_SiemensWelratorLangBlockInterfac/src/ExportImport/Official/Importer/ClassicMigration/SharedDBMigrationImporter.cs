@@ -28,7 +28,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer.Cl
     {
       // The helper keeps a reference to this importer and calls back into it, so it must be built
       // after the base constructor has run.
-      this._genericMigrationImporter = new GenericMigrationImporter((ISVImporter) this);
+      this._genericMigrationImporter = new GenericMigrationImporter(this);
     }
 
     public override void ProcessChildren(
