@@ -278,7 +278,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
         /// </summary>
         private bool CanUpdateInterface(IIECPLObject iecplObject)
         {
-            return m_ReleasedVersionProvider.GetReleasedCopyVersionElement((iecplObject as IIECPLObjectBase).CoreObject) == null &&
+            return m_ReleasedVersionProvider.GetReleasedCopyVersionElement(iecplObject.CoreObject) == null &&
                    ((iecplObject is IUserDataType) || !iecplObject.IsKnowHowProtectionActive());
         }
 
