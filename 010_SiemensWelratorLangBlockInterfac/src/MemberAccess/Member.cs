@@ -220,7 +220,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
                 case BlockTypeFamily.PLC:
                     return decl.IsClassicPLC;
                 case BlockTypeFamily.DataBlock:
-                    if (Context.InsideSymbolicAccessBlock)
+                    if (((IMemberPrivate)this).Context.InsideSymbolicAccessBlock)
                         return false;
                     return !td.IsMultiInstance || (!td.IsSymbolicAccessBlock && ParameterAccess == ParameterAccess.NetInOut);
                 case BlockTypeFamily.ClassicDataBlock:
