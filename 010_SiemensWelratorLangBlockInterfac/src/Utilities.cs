@@ -1097,7 +1097,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
             // Read-only only for the inconsistent-identifiers case; other read-only open modes
             // return false.
             return descriptor?.MessageId == "BL_BLOCK_READONLY_IDENTS_INCONSISTENT"
-                   && openMode.State == OpenMode.ReadOnly;
+                   && openMode.State == PlcLanguages.BlockLogic.OpenMode.ReadOnly;
         }
 
         #endregion
