@@ -405,7 +405,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                 (memberInterfaceAccess != null
                     && con.Net.Dependency.IdentInfo.TopSection(memberInterfaceAccess) == Section.STATIC))
             {
-                IParameterArea pArea = GetParameterArea(memberComplexAccess, out locationType);
+                ParameterArea pArea = GetParameterArea(memberComplexAccess, out locationType);
                 IIdent stat = con.Net.Dependency.IdentFactoryExtensions.CreateNativeIdentFromParameterArea(pArea);
                 var tempAccess = con.Net.Dependency.IdentFactoryExtensions.GetTempParentIdent(memberComplexAccess) as IInterfaceAccess;
 

@@ -63,7 +63,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 			int languageElementID = inCon.GetLanguageElementId();
 
 			// Get the nametag for the original wire
-			INameTag originalWireName = kCon.Wire.PlusGeneratorWireData().Reference;
+			IFLDReference originalWireName = kCon.Wire.PlusGeneratorWireData().Reference;
 			// 3. Create the Jumps to the False Case.
 			TypeClass inputType = inCon.Type.TypeClass; // get input type from 'in'
 			var convertHelper = kCon.GetNewImplicitConvertHelper(fragment2, inputType);

@@ -196,7 +196,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization
             if(m_Szenario!= FLDNetSerialization.Interface.SerializationSzenario.Openness)
             {
                 CheckUnconnectedConnections check = new CheckUnconnectedConnections(Net, true);
-                CheckResult result = check.Check();
+                CheckUnconnectedConnectionsResult result = check.Check();
                 return result.ErrorExists();
             }
             else

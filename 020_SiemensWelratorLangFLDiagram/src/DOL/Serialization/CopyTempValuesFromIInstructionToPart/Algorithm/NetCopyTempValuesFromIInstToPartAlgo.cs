@@ -108,7 +108,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.CopyTempValuesFromII
             return success;
           }
 
-          InstructionUsageLocation instructionUsageForLocation = instruction.GetInstructionUsageForLocation(m_CompileUnit.RefID, (int) instructionPartUId);
+          IInstructionUsage instructionUsageForLocation = instruction.GetInstructionUsageForLocation(m_CompileUnit.RefID, (int) instructionPartUId);
           // When there is no usage for this compile unit and part, this yields null, and the
           // replacement step below turns it into an empty list.
           templateValues = instructionUsageForLocation?.TemplateValueHandler.GetTemplateValues();
