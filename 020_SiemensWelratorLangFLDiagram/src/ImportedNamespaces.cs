@@ -31,7 +31,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TextBlocks { }
 namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.ConvertHelpers { }
 namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Group { }
 namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.Containers { }
-namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.Converters { }
 namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.PairConverters.IncompatibleTypeConverters { }
 namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.PairConverters.OperationalConverters { }
 namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.PairConverters.ThrowAwayConverters { }
