@@ -169,7 +169,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 
             // A bit-string literal is skipped here, so only non-bit-string literals reach the DInt
             // type check in the caller.
-            if ((constantValue.ConstantFormatFlags & PlcLanguages.PLInterface.ConstantFormatFlags.BIT_STRING) == 0)
+            if ((constantValue.ConstantFormatFlags & Lang.Platform.DOLExternal.ConstantValueHandling.FormatFlags.BIT_STRING) == 0)
             {
                 return true;
             }

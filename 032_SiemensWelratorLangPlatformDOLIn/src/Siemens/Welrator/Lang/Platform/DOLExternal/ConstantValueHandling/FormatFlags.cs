@@ -33,6 +33,8 @@ namespace Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling
 		ShowTypeReference = 1 << 14,
 		ExplicitType = 1 << 15,
 		GlobalConstant = 1 << 16,
-		TypeQualified = 1 << 17
+		TypeQualified = 1 << 17,
+		// The literal is written as a bit string (e.g. 16#..., 2#...).
+		BIT_STRING = 1 << 18
 	}
 }
