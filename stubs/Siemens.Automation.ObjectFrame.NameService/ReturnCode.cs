@@ -1,0 +1,10 @@
+// Stands in for the host framework's Siemens.Automation.ObjectFrame.NameService.ReturnCode: how the name service judged a value.
+namespace Siemens.Automation.ObjectFrame.NameService
+{
+    public enum ReturnCode
+    {
+        Valid,
+        Invalid,
+        NotOK
+    }
+}
