@@ -3,7 +3,7 @@
 // cell's data container.
 namespace Siemens.Automation.CommonServices
 {
-    public class MessageCellUISimple
+    public class MessageCellUISimple : MessageCellUI
     {
         public MessageCellUISimple(object dataContainer, string controlAssembly, string controlType)
         {

@@ -35,7 +35,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.BlockCompare.DetailedView
 
             // ProDiag needs the block to be a data block; a block of any other kind fails this
             // flag.
-            if (features.HasFlag(Features.ProDiagAssignedFb) && !IsProDiagAssignedFbSupported(iecplObject as Siemens.Welrator.Lang.Blocks.DOLInternal.BL.IDataBlock, false))
+            if (features.HasFlag(Features.ProDiagAssignedFb) && !IsProDiagAssignedFbSupported(iecplObject as Siemens.Welrator.PlcLanguages.BlockLogic.IDataBlock, false))
             {
                 return false;
             }

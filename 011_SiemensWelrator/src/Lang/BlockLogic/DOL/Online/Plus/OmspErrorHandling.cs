@@ -481,7 +481,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
             }
 
             string header = "OMS Error (Extended)";
-            UI.Controls.MessageBox.Show(caption, errorText + "\n" + message, header);
+            UI::Controls.MessageBox.Show(caption, errorText + "\n" + message, header);
         }
 
         /// <summary>
