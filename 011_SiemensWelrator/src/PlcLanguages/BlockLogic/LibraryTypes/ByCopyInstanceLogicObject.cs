@@ -190,7 +190,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 
 			// User data types have no block cross references, so only interface usages count as
 			// dependents for them.
-			if (!CoreObject.IsExactTypeOf(Automation.ObjectFrame.Meta.Type.From(UserTypeData.TypeId)))
+			if (!CoreObject.IsExactTypeOf(UserTypeData.TypeId))
 			{
 				IIdentManagerProgramXRef xRef = CoreObject.GetCommonService<IIdentManagerProgramXRef>();
 				foreach (var xRefEntry in xRef.DetermineUsagesOfBlock(CoreObject))
