@@ -31,7 +31,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
       {
          // Library type data keeps a dotted name, and only the last segment is used as the type
          // name, so "A.B.MyType" becomes "MyType".
-         if (InstanceObject.CoreObject.GetAttributeSet<IGeneralBlockSourceData>().BlockLanguage == Siemens.Welrator.Lang.BlockInterface.Internal.BlockLanguage.IecPlLibraryTypeData)
+         if (InstanceObject.CoreObject.GetAttributeSet<IGeneralBlockSourceData>().BlockLanguage == ProgrammingLanguage.IecPlLibraryTypeData)
          {
             // A name without a dot is returned whole.
             string name = InstanceObject.CoreObject.GetAttributeSet<Siemens.Automation.ObjectFrame.ICoreAttributes>().Name.Split('.').Last();

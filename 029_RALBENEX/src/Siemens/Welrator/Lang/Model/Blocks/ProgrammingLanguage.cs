@@ -82,6 +82,9 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         
         Stl,
         
-        Uni
+        Uni,
+        
+        // The language of a user data type kept as a library type's data (named by the library type support of 011).
+        IecPlLibraryTypeData
     }
 }
