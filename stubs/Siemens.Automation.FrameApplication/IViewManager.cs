@@ -3,5 +3,7 @@ namespace Siemens.Automation.FrameApplication
 {
     public interface IViewManager
     {
+        /// <summary>A new group of frames beside the given one (none: a group of its own).</summary>
+        IFrameGroup CreateFrameGroup(IFrameGroup parentGroup);
     }
 }

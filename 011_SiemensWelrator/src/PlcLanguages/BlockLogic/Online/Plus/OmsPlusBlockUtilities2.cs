@@ -304,7 +304,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 
         if (m_OmsPlusObj != null)
         {
-          UploadDownload.AOB.IOBConstantManger obConstantManager = InternalUtilities.GetLanguageService<UploadDownload.AOB.IOBConstantManger>(m_OmsPlusObj);
+          IOBConstantManger obConstantManager = InternalUtilities.GetLanguageService<IOBConstantManger>(m_OmsPlusObj);
           if (obConstantManager != null)
           {
             Siemens.Automation.DomainServices.IBLTag obConstTag = obConstantManager.GetConstantTag(coreObj);
