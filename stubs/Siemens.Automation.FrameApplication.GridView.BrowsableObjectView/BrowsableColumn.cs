@@ -3,5 +3,16 @@ namespace Siemens.Automation.FrameApplication.GridView.BrowsableObjectView
 {
     public class BrowsableColumn
     {
+        public BrowsableColumn(string name, string propertyName)
+        {
+            Name = name;
+            PropertyName = propertyName;
+        }
+
+        /// <summary>The column's name (its header).</summary>
+        public string Name { get; }
+
+        /// <summary>The property of the browsable objects the column shows.</summary>
+        public string PropertyName { get; }
     }
 }

@@ -3,5 +3,12 @@ namespace Siemens.Automation.FrameApplication.GridView.BrowsableObjectView
 {
     public class BrowsableViewData
     {
+        public BrowsableViewData(BrowsableViewDataParams parameters)
+        {
+            Parameters = parameters ?? throw new System.ArgumentNullException(nameof(parameters));
+        }
+
+        /// <summary>The collection and columns the grid shows.</summary>
+        public BrowsableViewDataParams Parameters { get; }
     }
 }
