@@ -24,8 +24,8 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.MakeModel
             {
                 // Both conditions must fail to return 0, so matching either language is enough to
                 // give order 1.
-                if (!(IecplObject is ICodeBlock block && block.Language == PlcLanguages.CompilerInterface.CodeBlocks.Language.BRIVOBEX)
-                    && !(IecplObject is ICodeBlock blockStl && blockStl.Language == PlcLanguages.CompilerInterface.CodeBlocks.Language.STL))
+                if (!(IecplObject is ICodeBlock block && block.Language == Lang.BlockHandling.DOLExternal.ProgrammingLanguage.BRIVOBEX)
+                    && !(IecplObject is ICodeBlock blockStl && blockStl.Language == Lang.BlockHandling.DOLExternal.ProgrammingLanguage.STL))
                 {
                     return 0;
                 }
