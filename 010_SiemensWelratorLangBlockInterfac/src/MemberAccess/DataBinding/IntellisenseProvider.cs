@@ -381,7 +381,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding
           return false;
         }
 
-        if (!Utilities.AreOverlayMembersAllowed(m_Declaration))
+        if (!BlockInterface.Utilities.AreOverlayMembersAllowed(m_Declaration))
         {
           return false;
         }
