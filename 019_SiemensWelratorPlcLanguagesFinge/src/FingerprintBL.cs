@@ -23,8 +23,6 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService
     {
         private const string ClassNameForTrace = "FingerprintService.FingerprintBL";
 
-        private static readonly DlcLoadFilter s_InfrastructureServiceLoadFilter = new DlcLoadFilter { InterfaceIds = new[] { typeof(IFingerprintInfrastructureServices).FullName } };
-
         /// <summary>The version of the data stores written (the only serializer is that of major version 1).</summary>
         private static readonly Version s_DataStoreVersion = new Version(1, 0, 0, 0);
 
@@ -86,7 +84,7 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService
             {
                 if (m_Container == null)
                 {
-                    var infrastructureServices = (IFingerprintInfrastructureServices)m_WorkingContext.DlcManager.Load(s_InfrastructureServiceLoadFilter).Single();
+                    var infrastructureServices = m_WorkingContext.DlcResolver.Get<IFingerprintInfrastructureServices>();
                     var container = new FingerprintContainer(m_DataLayer.ConfigurationData, infrastructureServices, m_GetNewDataVersion, m_OperationModeProvider,
                                                              dataSaveRequest: _ => FlushCoordinator.RequestDataFlush())
                     {
