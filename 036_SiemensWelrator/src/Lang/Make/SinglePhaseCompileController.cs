@@ -61,8 +61,8 @@ namespace Siemens.Welrator.Lang.Make
         public override bool CanCompileObject(ICoreObject subject)
         {
             // A block is compiled when its membership differs from the default
-            // DomainMembershipState value. Without a filter, every object qualifies.
-            return m_FilterFBlocks == null || m_FilterFBlocks.IsInDomain(subject) != default(DomainMembershipState);
+            // ClassifierResult value. Without a filter, every object qualifies.
+            return m_FilterFBlocks == null || m_FilterFBlocks.IsInDomain(subject) != default(ClassifierResult);
         }
 
         /// <summary>

@@ -99,9 +99,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities
                 ICoreObject fbBlock = coreObject.GetLinkedObject(SupervisionContainerData.ParentSupervisionFB);
                 if (fbBlock != null)
                 {
-                    PLSourceLanguage blkLanguage = fbBlock.GetAttributeSet<IGeneralBlockSourceData>().BlockLanguage;
+                    ProgrammingLanguage blkLanguage = fbBlock.GetAttributeSet<IGeneralBlockSourceData>().BlockLanguage;
 
-                    if (blkLanguage == PLSourceLanguage.BRIVOBEX_U)
+                    if (blkLanguage == ProgrammingLanguage.BRIVOBEX_U)
                     {
                         isSupervisionContainerNotHostingIdentManager = true;
                     }

@@ -82,6 +82,9 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         
         Stl,
         
-        Uni
+        Uni,
+        
+        // The language the ident manager's supervision check names (a supervision FB written in it hosts no ident manager).
+        BRIVOBEX_U
     }
 }
