@@ -48,7 +48,6 @@ using Siemens.Welrator.Lang.Model.Structures;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 using Siemens.Welrator.Lang.SharedServices.Transactions;
 using Siemens.Welrator.Lang.Toolbox;
-using Siemens.Welrator.Lang.Toolbox.SharedBuffer;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;

@@ -137,7 +137,6 @@ namespace Siemens.Welrator.Lang.Toolbox.SPL.Model { }
 namespace Siemens.Welrator.Lang.Toolbox.SPL.Utilities { }
 namespace Siemens.Welrator.Lang.Toolbox.SafeHandling { }
 namespace Siemens.Welrator.Lang.Toolbox.Security.AuditLog { }
-namespace Siemens.Welrator.Lang.Toolbox.SharedBuffer { }
 namespace Siemens.Welrator.Lang.Toolbox.Symbols { }
 namespace Siemens.Welrator.Lang.Toolbox.Symbols.Entities { }
 namespace Siemens.Welrator.Lang.Toolbox.Tia.Blocks.Naming { }

@@ -1,0 +1,33 @@
+// Stand-in for the host framework: Siemens.Automation.XRef.Data.PlainHierarchyObject, a cross-reference hierarchy
+// object that only holds what it was created with: its kind, its scope object, its primary object and three runs of
+// data (the last one the location in the primary object).
+using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.Utilities;
+
+namespace Siemens.Automation.XRef.Data
+{
+    public class PlainHierarchyObject : IXRefHierarchyObject
+    {
+        public PlainHierarchyObject(XRefObjectType objectType, ICoreObject scopeObject, ICoreObject primaryObject, Binary primaryData, Binary secondaryData, Binary locationData)
+        {
+            ObjectType = objectType;
+            ScopeObject = scopeObject;
+            PrimaryObject = primaryObject;
+            PrimaryData = primaryData;
+            SecondaryData = secondaryData;
+            LocationData = locationData;
+        }
+
+        public XRefObjectType ObjectType { get; }
+
+        public ICoreObject ScopeObject { get; }
+
+        public ICoreObject PrimaryObject { get; }
+
+        public Binary PrimaryData { get; }
+
+        public Binary SecondaryData { get; }
+
+        public Binary LocationData { get; }
+    }
+}
