@@ -424,7 +424,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 				bool flag3 = this.LoadConnection.OfflineTarget != null;
 				if (flag3)
 				{
-					IIecplTargetInfo targetInfo = IecplUtilities.GetTargetInfo(LoadConnection.OfflineTarget);
+					ITargetInfoContainer targetInfo = IecplUtilities.GetTargetInfo(LoadConnection.OfflineTarget);
 					IMDDService mdd = targetInfo.MDD;
 					IMDDPlusServiceTis iMDDPlusServiceTis = (IMDDPlusServiceTis)mdd.TisAttributes;
 					flag2 = iMDDPlusServiceTis.LittleEndian;

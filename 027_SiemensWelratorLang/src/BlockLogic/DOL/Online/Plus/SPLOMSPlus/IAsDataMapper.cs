@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.SPLOMSPlus
     /// </summary>
     public interface IAsDataMapper
     {
+        /// <summary>The object of the AS object model the mapper reads and writes.</summary>
+        Siemens.Automation.OMSPlus.Managed.Object AsObject { get; }
     }
 }

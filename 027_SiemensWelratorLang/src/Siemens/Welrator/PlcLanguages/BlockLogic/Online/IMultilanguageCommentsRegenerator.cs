@@ -15,8 +15,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
         /// </summary>
         void RegenerateNetworkCommentsAndTitles(IList<string> networkTitlesOrNetworkComments, ICompileUnitCollection compileUnits, bool isTitle);
         /// <summary>
-        /// Result is keyed by tag id, then by culture; only cultures present in loadedCultures can
-        /// be mapped.
+        /// Result is keyed by tag id, then by culture; loadedCultures holds the cultures by language
+        /// name, and cultures not in it yet are added.
         /// </summary>
         IDictionary<uint, IDictionary<CultureInfo, string>> RegenerateTagComments(string tagComments, IDictionary<string, CultureInfo> loadedCultures);
     }

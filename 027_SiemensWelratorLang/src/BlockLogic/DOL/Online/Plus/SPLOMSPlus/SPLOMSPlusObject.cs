@@ -1,0 +1,32 @@
+using Siemens.Automation.OMSPlus.Managed;
+
+namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.SPLOMSPlus
+{
+    /// <summary>
+    /// The data mapper over an object of the AS object model (an OMS+ object), which the transformators read and write
+    /// the object through.
+    /// </summary>
+    public class SPLOMSPlusObject : IAsDataMapper
+    {
+        private SPLOMSPlusObject(Object asObject)
+        {
+            AsObject = asObject;
+        }
+
+        public Object AsObject { get; }
+
+        /// <summary>
+        /// Creates the mapper over the object. Where it takes the object over, the caller's reference is cleared, so
+        /// the object is used (and disposed) through the mapper alone; else the caller keeps it.
+        /// </summary>
+        public static IAsDataMapper Create(ref Object asObject, bool takeOver)
+        {
+            var mapper = new SPLOMSPlusObject(asObject);
+            if (takeOver)
+            {
+                asObject = null;
+            }
+            return mapper;
+        }
+    }
+}
