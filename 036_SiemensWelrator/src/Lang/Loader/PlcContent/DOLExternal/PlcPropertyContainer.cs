@@ -12,6 +12,11 @@ namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal
         private readonly List<IPlcEntityProperty> m_Properties = new List<IPlcEntityProperty>();
 
         /// <summary>
+        /// All properties, in the order added.
+        /// </summary>
+        public IEnumerable<IPlcEntityProperty> Properties => m_Properties.AsReadOnly();
+
+        /// <summary>
         /// Adds the property; one of the same name is replaced.
         /// </summary>
         public void AddProperty(IPlcEntityProperty property)

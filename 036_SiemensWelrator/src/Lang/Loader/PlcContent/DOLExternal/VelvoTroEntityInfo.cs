@@ -1,9 +1,41 @@
+using System.Collections.Generic;
+
 namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal
 {
     /// <summary>
-    /// The velvo tro entity info, as its users build and read it.
+    /// The velvo tro entity info, as its users build and read it: an entity of the PLC content (its kind by EntityId,
+    /// e.g. "Block" or "Target"), its properties and the providers of its data.
     /// </summary>
     public class VelvoTroEntityInfo : PlcPropertyContainer
     {
+        private readonly List<VelvoTroEntityProvider> m_EntityProviders = new List<VelvoTroEntityProvider>();
+
+        public VelvoTroEntityInfo()
+        {
+        }
+
+        /// <summary>
+        /// An entity that starts with the properties of the container given.
+        /// </summary>
+        public VelvoTroEntityInfo(PlcPropertyContainer properties)
+        {
+            foreach (IPlcEntityProperty property in properties.Properties)
+            {
+                AddProperty(property);
+            }
+        }
+
+        public string EntityId { get; set; }
+
+        public void AddEntityProvider(VelvoTroEntityProvider entityProvider)
+        {
+            m_EntityProviders.Add(entityProvider);
+        }
+
+        /// <summary>The providers added, in their order.</summary>
+        public IEnumerable<VelvoTroEntityProvider> GetEntityProvider()
+        {
+            return m_EntityProviders.AsReadOnly();
+        }
     }
 }

@@ -518,7 +518,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo
             {
                 // A fresh entity is built for each candidate id, so providers created for an id
                 // that is then skipped never reach the result.
-                var entity = new PlcEntityInfo(new PlcPropertyContainer()) { EntityId = entityId };
+                var entity = new VelvoTroEntityInfo(new PlcPropertyContainer()) { EntityId = entityId };
 
                 foreach (var factory in this.GetEntityProviderFactories(entityId))
                 {
