@@ -1081,7 +1081,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
       if (connectionLoss)
         return OnlineErrorState.NotConnected;
       this.m_LastReadWithReadAccess = hasReadAccess;
-      return !this.CacheUpdate.GetOnlineBlocks(this.OMSPlusFactory, (ITargetCacheScheduler) this, hasReadAccess) ? OnlineErrorState.GenErr : OnlineErrorState.Success;
+      return !this.CacheUpdate.GetOnlineBlocks(this.OMSPlusFactory, this, hasReadAccess) ? OnlineErrorState.GenErr : OnlineErrorState.Success;
     }
 
     private bool TryLegitimate()
