@@ -2563,7 +2563,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
                 {
                     if (0 < Line.Address.ForceCheckedCollisions.CollisionsDictionary.Count)
                     {
-                        foreach (KeyValuePair<IVarLineInternal, PLDebug.ModifyCollision> collision
+                        foreach (KeyValuePair<IVarLineInternal, PLInterface.PLDebug.ModifyCollision> collision
                             in Line.Address.ForceCheckedCollisions.CollisionsDictionary)
                         {
                             IVarLineInternal varLineInternal = collision.Key;
@@ -2647,7 +2647,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
                 {
                     if (0 < Line.Address.ModifyCheckedCollisions.CollisionsDictionary.Count)
                     {
-                        foreach (KeyValuePair<IVarLineInternal, PLDebug.ModifyCollision> collision
+                        foreach (KeyValuePair<IVarLineInternal, PLInterface.PLDebug.ModifyCollision> collision
                             in Line.Address.ModifyCheckedCollisions.CollisionsDictionary)
                         {
                             IVarLineInternal varLineInternal = collision.Key;
