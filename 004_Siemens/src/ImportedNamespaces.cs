@@ -64,7 +64,6 @@ namespace Siemens.Automation.Basics.Expressions { }
 namespace Siemens.Automation.Basics.ExtendedDiagnostics { }
 namespace Siemens.Automation.Basics.Extensibility { }
 namespace Siemens.Automation.Basics.Feature { }
-namespace Siemens.Automation.Basics.FileService { }
 namespace Siemens.Automation.Basics.Forms { }
 namespace Siemens.Automation.Basics.General { }
 namespace Siemens.Automation.Basics.GenericDataTypes { }
