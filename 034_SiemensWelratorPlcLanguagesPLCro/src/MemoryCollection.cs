@@ -1595,17 +1595,17 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
          /// <returns>Found IQM structure</returns>
          public override IDomainGridObject Lookup(object findInfos)
          {
-             var findInfo = findInfos as IDictionary<FindReplace.FindReplaceDataContainerDefault, IDomainGridObject>;
+             var findInfo = findInfos as IDictionary<Automation.FrameApplication.FindReplace.FindReplaceDataContainerDefault, IDomainGridObject>;
 
              // Exactly one entry is expected, holding the search arguments and an optional start
              // row.
              if (findInfo != null && findInfo.Count == 1)
              {
-                 FindReplace.FindReplaceDataContainerDefault findArgs = null;
+                 Automation.FrameApplication.FindReplace.FindReplaceDataContainerDefault findArgs = null;
                  IDomainGridObject startObject = null;
 
                  int startDataIndex = 0;
-                 foreach (KeyValuePair<FindReplace.FindReplaceDataContainerDefault, IDomainGridObject> kvp in findInfo)
+                 foreach (KeyValuePair<Automation.FrameApplication.FindReplace.FindReplaceDataContainerDefault, IDomainGridObject> kvp in findInfo)
                  {
                      findArgs = kvp.Key;
 

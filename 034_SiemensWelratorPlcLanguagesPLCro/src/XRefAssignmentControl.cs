@@ -282,7 +282,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
             // the grids receive the frame information as their context object.
             if (this.m_IQDomainGrid == null)
             {
-                FrameInformations fi = this.View.FrameInformations;
+                IFrameInformation fi = this.View.FrameInformations;
                 if (fi != null)
                 {
                     fi.Control = this;

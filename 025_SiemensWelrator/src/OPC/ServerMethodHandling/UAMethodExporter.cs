@@ -149,7 +149,7 @@ namespace Siemens.Welrator.OPC.ServerMethodHandling
         /// </summary>
         private string GetDataType(IStructureItem variable)
         {
-            DataTypeDescription getDataType = variable.GetDataType();
+            Automation.DomainServices.StructureProvider.TypeSystem.IDataType getDataType = variable.GetDataType();
             string text = variable.GetDataTypeNodeIdLocal();
             if (OpcUAKnownNodes.m_IdentityService.IsPotentialComplexType(variable, false))
             {
@@ -195,7 +195,7 @@ namespace Siemens.Welrator.OPC.ServerMethodHandling
                 // REAL, and returns without visiting the children.
                 if (OpcUAKnownNodes.m_IdentityService.IsDynamicArray(si, out opcVersion))
                 {
-                    DataTypeDescription getDataType2 = si.Children[1].GetDataType();
+                    Automation.DomainServices.StructureProvider.TypeSystem.IDataType getDataType2 = si.Children[1].GetDataType();
                     type = getDataType2.CtsDataType.RealName().ToUpper(CultureInfo.InvariantCulture);
                     return type;
                 }
