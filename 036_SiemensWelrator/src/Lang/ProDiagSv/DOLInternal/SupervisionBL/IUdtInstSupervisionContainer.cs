@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+namespace Siemens.Welrator.Lang.ProDiagSv.DOLInternal.SupervisionBL
+{
+    /// <summary>
+    /// The instance supervisions of the PLC data type instances of a tag table or block.
+    /// </summary>
+    public interface IUdtInstSupervisionContainer : IInstSupervisionContainer
+    {
+        IEnumerable<IUdtInstSupervisionGroup> AggregatedUdtInstSupervisionGroups { get; }
+    }
+}
