@@ -11,7 +11,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
     /// exchanged. Each hook does nothing unless the service overrides it.
     /// </summary>
     /// <typeparam name="T">The service itself.</typeparam>
-    public abstract class ConfigServiceBase<T> : DlcBase where T : ConfigServiceBase<T>
+    public abstract class ConfigServiceBase<T> : DlcBase, IConfigActionService where T : ConfigServiceBase<T>
     {
         /// <summary>A link of the object was created; the business logic may update what depends on it.</summary>
         public virtual void OnLinkCreatedForUpdateBL(ObjectId objectId, ICoreObject coreObject, string tag, IChangedLinks changedLinks)
