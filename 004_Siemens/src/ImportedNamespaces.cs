@@ -204,7 +204,6 @@ namespace Siemens.Automation.CommonServices.Navigate.ObjectHandlers { }
 namespace Siemens.Automation.CommonServices.OfflineOnlineLink.Interfaces { }
 namespace Siemens.Automation.CommonServices.OpnsPropertyDescription { }
 namespace Siemens.Automation.CommonServices.Parity { }
-namespace Siemens.Automation.CommonServices.Printing.Client { }
 namespace Siemens.Automation.CommonServices.Printing.Service.ClientImpl { }
 namespace Siemens.Automation.CommonServices.ProjectManagement { }
 namespace Siemens.Automation.CommonServices.Projects { }

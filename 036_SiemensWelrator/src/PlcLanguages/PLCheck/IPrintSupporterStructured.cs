@@ -5,5 +5,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCheck
     /// </summary>
     public interface IPrintSupporterStructured
     {
+        /// <summary>The extractor of the printable content of the grids.</summary>
+        Siemens.Automation.CommonServices.Printing.Content.IDocumentationContentExtractor DomainGridPrintContentExtractor { get; }
     }
 }
