@@ -740,7 +740,7 @@ internal class DependencyCollection : PSCollectionBase
 					throw new CrossRefException("could not load block BL - TRef?", "callerBlock");
 				// The registration holds the ident manager for the queries below and is disposed
 				// at the end of the using block.
-				using (IIdentManagerExternalDisposable registration = callerBlock.IdentManager.Register(IdentManagerRegisterMode.HoldVolatileAndWritable))
+				using (IIdentManagerCookie registration = callerBlock.IdentManager.Register(IdentManagerRegisterMode.HoldVolatileAndWritable))
 				{
 					Type[] types = new Type[] { typeof(ITypeOperand) };
 					bool bResult = m_IdentQueryService.TryGetAllIdentsReferencingToBlock(types,

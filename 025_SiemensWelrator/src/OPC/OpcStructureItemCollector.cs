@@ -144,7 +144,7 @@ namespace Siemens.Welrator.OPC
                             var wc = coreObj.GetWorkingContext();
                             var serviceBrowser = wc.DlcManager.Load("Siemens.Welrator.OpcUa.BusinessLogic.Services.OpcUaDataTypeIdentityServiceProvider");
                             IOpcUaDataTypeIdentityServiceProvider serviceItr = serviceBrowser as IOpcUaDataTypeIdentityServiceProvider;
-                            IIdentityService service = serviceItr?.GetDataTypeService();
+                            IOpcUaDataTypeIdentityService service = serviceItr?.GetDataTypeService();
                             OpcUAKnownNodes.m_IdentityService = service;
                         }
 
