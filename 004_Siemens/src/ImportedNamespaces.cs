@@ -160,7 +160,6 @@ namespace Siemens.Automation.CommonServices.Feedback { }
 namespace Siemens.Automation.CommonServices.GenericBrowser.Extensions { }
 namespace Siemens.Automation.CommonServices.IPI.Core { }
 namespace Siemens.Automation.CommonServices.IPI.Interfaces { }
-namespace Siemens.Automation.CommonServices.IPI.Model { }
 namespace Siemens.Automation.CommonServices.IPI.Plugin { }
 namespace Siemens.Automation.CommonServices.Implementation.CommandQueryTarget { }
 namespace Siemens.Automation.CommonServices.Implementation.Core { }
