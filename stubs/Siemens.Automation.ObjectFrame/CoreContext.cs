@@ -15,7 +15,7 @@ using Siemens.Automation.ObjectFrame.Notification;
 namespace Siemens.Automation.ObjectFrame
 {
     [DlcServiceId("Siemens.Automation.ObjectFrame.CoreContext")]
-    public sealed class CoreContext : ICoreContext, IServiceProvider, IDlc
+    public sealed class CoreContext : ICoreContext, IServiceProvider, IDlc, IQuerySerializerExceptionControlProvider
     {
         readonly Dictionary<ObjectId, CoreObjectInMemory> m_Objects = new Dictionary<ObjectId, CoreObjectInMemory>();
         // Every object created, in order.
@@ -188,6 +188,12 @@ namespace Siemens.Automation.ObjectFrame
         public ICoreObjectCollection GetCoreObjectCollection(Filter.IQueryExpression query, ICoreObject[] startObjects, CollectionFlag flags, bool useCache)
         {
             return GetCoreObjectCollection(query, startObjects, flags);
+        }
+
+        /// <summary>The objects the query selects in the whole context; the stand-in's queries raise no serializer exception.</summary>
+        public ICoreObjectCollection GetCoreObjectCollectionWithoutQuerySerializerException(Filter.IQueryExpression query, CollectionFlag flags)
+        {
+            return GetCoreObjectCollection(query, new ICoreObject[0], flags);
         }
 
         public Filter.IQueryEnumerator GetQueryEnumerator(Filter.IQueryExpression query, params ICoreObject[] startObjects)
