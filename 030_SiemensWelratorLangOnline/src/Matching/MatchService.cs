@@ -1,4 +1,5 @@
 using Siemens.Automation.Basics.Collections;
+using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Welrator.Lang.Online.RequiredServices;
 using System;
 using System.Collections.Generic;

@@ -70,8 +70,8 @@ namespace Siemens.Welrator.Lang.Platform.DOL.Tasks
         {
             public event EventHandler Event
             {
-                add => Application.Idle += value;
-                remove => Application.Idle -= value;
+                add => System.Windows.Forms.Application.Idle += value;
+                remove => System.Windows.Forms.Application.Idle -= value;
             }
         }
         #endregion

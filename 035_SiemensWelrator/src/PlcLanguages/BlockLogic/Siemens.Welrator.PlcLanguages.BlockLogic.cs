@@ -557,6 +557,6 @@ public static class IecplUtilities
 	[Conditional("DEBUG")]
 	public static void LAUNCH_DEBUGGER()
 	{
-		Debugger.Launch();
+		System.Diagnostics.Debugger.Launch();
 	}
 }
