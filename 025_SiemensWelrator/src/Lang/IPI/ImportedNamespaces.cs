@@ -23,4 +23,3 @@ namespace Siemens.Welrator.Lang.IPI.UserType { }
 namespace Siemens.Welrator.Lang.IPI.Utilities { }
 namespace Siemens.Welrator.Lang.IPI.Utilities.IpiModelView { }
 namespace Siemens.Welrator.Lang.IPI.Utilities.Multiplex { }
-namespace Siemens.Welrator.Lang.IPI.Utilities.Toggles { }
