@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Lang.IPI.Target.Notification
     /// <summary>
     /// The target notification service internal, as its users call it.
     /// </summary>
-    public interface ITargetNotificationServiceInternal
+    public interface ITargetNotificationServiceInternal : ITargetNotificationService
     {
     }
 }
