@@ -3,5 +3,7 @@ namespace Siemens.Automation.CommonServices.SettingsService
 {
     public class SettingChangedEventArgs : System.EventArgs
     {
+        /// <summary>The state of the setting after the change.</summary>
+        public SettingState NewState { get; set; }
     }
 }
