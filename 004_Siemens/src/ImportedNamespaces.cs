@@ -45,7 +45,6 @@ namespace Siemens.Automation.Basics.Controls.TypeConverters { }
 namespace Siemens.Automation.Basics.Core.Extensions { }
 namespace Siemens.Automation.Basics.Core.Meta { }
 namespace Siemens.Automation.Basics.DLC { }
-namespace Siemens.Automation.Basics.DataBinding.TypeConverters { }
 namespace Siemens.Automation.Basics.DataConversion { }
 namespace Siemens.Automation.Basics.DataModule.Frame { }
 namespace Siemens.Automation.Basics.DataType.DOLExternal { }
