@@ -19,7 +19,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
     /// and the operand's force and modify marks in the controller. The printing counterpart is
     /// VarAddressPrinting.
     /// </summary>
-    internal class VarAddress : IVarAddress, IVarAddressInternal, IDisposable
+    internal class VarAddress : IVarAddress, IVarAddressInternal, IVarAddressDataBlockOrUdtProvider, IDisposable
     {
         #region Private member variables
 
@@ -482,6 +482,20 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
         public bool IsModified
         {
             get { return MaxModifyMark != Marks.None; }
+        }
+
+        #endregion
+
+        #region IVarAddressDataBlockOrUdtProvider
+
+        /// <summary>
+        /// The data block the operand accesses, as the expansion of structured operands finds it;
+        /// null where the operand is no global access or the block can't be read.
+        /// </summary>
+        ICoreObject IVarAddressDataBlockOrUdtProvider.GetDataBlockOrUdtCoreObject()
+        {
+            var globalAccess = Operand as IGlobalAccess;
+            return globalAccess == null ? null : new Helpers.AccessBlocks().GetDataBlockCoreObjectFrom(globalAccess);
         }
 
         #endregion
