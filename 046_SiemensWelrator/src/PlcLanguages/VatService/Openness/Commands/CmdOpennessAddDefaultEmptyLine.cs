@@ -7,6 +7,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Openness.Commands
     using Siemens.Welrator.PlcLanguages.VatService.Businesslogic;
     using Siemens.Welrator.PlcLanguages.VatService.Openness.Browsing;
     using Siemens.Welrator.PlcLanguages.VatService.Exceptions;
+    using Siemens.Welrator.PlcLanguages.BlockLogic;
 
     /// <summary>
     /// Handles the "IECPL.VatService.AddDefaultEmptyLine" command for a watch or force table: the
