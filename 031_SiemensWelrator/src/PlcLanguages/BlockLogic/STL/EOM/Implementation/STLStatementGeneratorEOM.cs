@@ -59,7 +59,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.Implementation
     {
       if (LoggerConfig.LogDataIsActive)
       {
-        IErrorLogger<STLLoggingError<SerializationElementType, SerializationError>> logger = new STLLoggerEOM($"Import_STL_Netowrk{m_CompileUnit.RefID}", LogSzenario.Import);
+        STLLoggerEOM logger = new STLLoggerEOM($"Import_STL_Netowrk{m_CompileUnit.RefID}", LogSzenario.Import);
         logger.Log(m_CompileUnit.Title, statementDataList);
       }
 
