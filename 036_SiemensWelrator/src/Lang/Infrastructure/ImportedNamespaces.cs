@@ -12,7 +12,6 @@ namespace Siemens.Welrator.Lang.Infrastructure.DI.BlockInterface { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.BlockInterface.Compile { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.ConstantValueHandling { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.IntellisenseProvider { }
-namespace Siemens.Welrator.Lang.Infrastructure.DI.LanguageSupport { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.NamedValueTypes.Rename { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.Tasks { }
 namespace Siemens.Welrator.Lang.Infrastructure.DOL.Services.CompareService { }
