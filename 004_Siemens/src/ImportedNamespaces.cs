@@ -45,7 +45,6 @@ namespace Siemens.Automation.Basics.Controls.TypeConverters { }
 namespace Siemens.Automation.Basics.Core.Extensions { }
 namespace Siemens.Automation.Basics.Core.Meta { }
 namespace Siemens.Automation.Basics.DLC { }
-namespace Siemens.Automation.Basics.DataBinding.TypeConverters { }
 namespace Siemens.Automation.Basics.DataConversion { }
 namespace Siemens.Automation.Basics.DataModule.Frame { }
 namespace Siemens.Automation.Basics.DataType.DOLExternal { }
@@ -64,7 +63,6 @@ namespace Siemens.Automation.Basics.Expressions { }
 namespace Siemens.Automation.Basics.ExtendedDiagnostics { }
 namespace Siemens.Automation.Basics.Extensibility { }
 namespace Siemens.Automation.Basics.Feature { }
-namespace Siemens.Automation.Basics.FileService { }
 namespace Siemens.Automation.Basics.Forms { }
 namespace Siemens.Automation.Basics.General { }
 namespace Siemens.Automation.Basics.GenericDataTypes { }
@@ -161,7 +159,6 @@ namespace Siemens.Automation.CommonServices.Feedback { }
 namespace Siemens.Automation.CommonServices.GenericBrowser.Extensions { }
 namespace Siemens.Automation.CommonServices.IPI.Core { }
 namespace Siemens.Automation.CommonServices.IPI.Interfaces { }
-namespace Siemens.Automation.CommonServices.IPI.Model { }
 namespace Siemens.Automation.CommonServices.IPI.Plugin { }
 namespace Siemens.Automation.CommonServices.Implementation.CommandQueryTarget { }
 namespace Siemens.Automation.CommonServices.Implementation.Core { }
@@ -204,7 +201,6 @@ namespace Siemens.Automation.CommonServices.Navigate.ObjectHandlers { }
 namespace Siemens.Automation.CommonServices.OfflineOnlineLink.Interfaces { }
 namespace Siemens.Automation.CommonServices.OpnsPropertyDescription { }
 namespace Siemens.Automation.CommonServices.Parity { }
-namespace Siemens.Automation.CommonServices.Printing.Client { }
 namespace Siemens.Automation.CommonServices.Printing.Service.ClientImpl { }
 namespace Siemens.Automation.CommonServices.ProjectManagement { }
 namespace Siemens.Automation.CommonServices.Projects { }
