@@ -2307,7 +2307,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.EditorPresentati
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Host { }
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Interactive { }
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic.Impl.BRIVOBEX { }
-namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Panes.Ladder.Services { }
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.UIControls { }
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.ErrorList { }
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Extensions { }
@@ -2654,7 +2653,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.MddPersistentCache.DOLExterna
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Merker { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Metadata { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.MigrationFinalize { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.Misc { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.ModelInternal { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.ModuleInfo { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.MultiInstance { }
@@ -2870,7 +2868,6 @@ namespace Siemens.Welrator.PlcLanguages.CodeGenPlus.Service { }
 namespace Siemens.Welrator.PlcLanguages.CodeGenerator.Interface { }
 namespace Siemens.Welrator.PlcLanguages.CodeGeneratorLib { }
 namespace Siemens.Welrator.PlcLanguages.CodeTransformationInterface { }
-namespace Siemens.Welrator.PlcLanguages.Collections.Generic { }
 namespace Siemens.Welrator.PlcLanguages.Command.Implementation { }
 namespace Siemens.Welrator.PlcLanguages.Commands { }
 namespace Siemens.Welrator.PlcLanguages.CommentsService.Model { }
@@ -3673,7 +3670,6 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Alarm { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.BlockStructure { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.CLogging { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.CheckedAccess { }
-namespace Siemens.Welrator.PlcLanguages.Utilities.Collections { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Containers { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Core { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Diag { }

@@ -118,8 +118,6 @@ namespace Siemens.Welrator.Lang.Toolbox.General.Main { }
 namespace Siemens.Welrator.Lang.Toolbox.InSession { }
 namespace Siemens.Welrator.Lang.Toolbox.Interface { }
 namespace Siemens.Welrator.Lang.Toolbox.Legacy.ExceptionHandling { }
-namespace Siemens.Welrator.Lang.Toolbox.Misc { }
-namespace Siemens.Welrator.Lang.Toolbox.Misc.Diagnostics { }
 namespace Siemens.Welrator.Lang.Toolbox.Model.Utilities { }
 namespace Siemens.Welrator.Lang.Toolbox.MultiLanguage { }
 namespace Siemens.Welrator.Lang.Toolbox.NetService { }
@@ -137,7 +135,6 @@ namespace Siemens.Welrator.Lang.Toolbox.SPL.Model { }
 namespace Siemens.Welrator.Lang.Toolbox.SPL.Utilities { }
 namespace Siemens.Welrator.Lang.Toolbox.SafeHandling { }
 namespace Siemens.Welrator.Lang.Toolbox.Security.AuditLog { }
-namespace Siemens.Welrator.Lang.Toolbox.SharedBuffer { }
 namespace Siemens.Welrator.Lang.Toolbox.Symbols { }
 namespace Siemens.Welrator.Lang.Toolbox.Symbols.Entities { }
 namespace Siemens.Welrator.Lang.Toolbox.Tia.Blocks.Naming { }
