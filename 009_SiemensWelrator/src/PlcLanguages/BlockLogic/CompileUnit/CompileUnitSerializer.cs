@@ -1927,7 +1927,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
 					return null;
 				}
 
-				VelvoTroLibElementDefinitionInfo plcLibElementDefinitionInfo = targetInfo.PlcLibrary.LookupInLibrary(plcLibElementInstanceInfoName);
+				VelvoTroLibElement plcLibElementDefinitionInfo = targetInfo.PlcLibrary.LookupInLibrary(new LookupByTypeName(plcLibElementInstanceInfoName));
 				if (plcLibElementDefinitionInfo == null)
 				{
 					return null;
