@@ -188,6 +188,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.Tables
                     TypeClass.S5TIME,
                     new Dictionary<TypeClass, ConvertiblePairFactory>
                     {
+                        // The other version's cell factory took a second argument (true) here; this version's has none.
                         {TypeClass.TIME, Pair(d => new ConvertCannotFailPair(d, TypeClass.S5TIME, TypeClass.TIME))},
                     }
                 },
