@@ -10,7 +10,6 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.XmlReader.V11.Dep
 using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.XmlStrings;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14.Impl;
 using Siemens.Welrator.PlcLanguages.FLGraphicEditor;
-using Utilities = Siemens.Welrator.PlcLanguages.FLGraphicEditor.Utilities;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.XmlReader.V11
 {
@@ -141,7 +140,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.XmlReader.V11
             }
             else if (stringValue != null)
             {
-                template.StringValue = Utilities.Xml.DecodeString(stringValue);
+                template.StringValue = Siemens.Welrator.PlcLanguages.FLGraphicEditor.Utilities.Xml.DecodeString(stringValue);
             }
             else
             {
@@ -175,7 +174,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.XmlReader.V11
                         string name = XmlReader.GetAttribute(XmlStringsV11.Attributes.Name);
                         m_PartData.TemplateOperation.Add(new TemplateOperationV11()
                         {
-                            Name = name == null ? null : Utilities.Xml.DecodeString(name),
+                            Name = name == null ? null : Siemens.Welrator.PlcLanguages.FLGraphicEditor.Utilities.Xml.DecodeString(name),
                             PinName = XmlReader.GetAttribute(XmlStringsV11.Attributes.PinName)
                         });
                         SkipElement();
@@ -217,7 +216,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.XmlReader.V11
                 XmlReader.ReadAndMoveToContent();
                 if (XmlReader.NodeType == XmlNodeType.Text)
                 {
-                    value = Utilities.Xml.DecodeString(XmlReader.Value);
+                    value = Siemens.Welrator.PlcLanguages.FLGraphicEditor.Utilities.Xml.DecodeString(XmlReader.Value);
                     XmlReader.ReadAndMoveToContent();
                 }
                 XmlReader.ReadEndElementAndMoveToContent();
