@@ -1,7 +1,25 @@
-// Stands in for the host framework's Siemens.Automation.Basics.Collections.Generic class PEHashSet, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.Basics.Collections.Generic class PEHashSet, as the PLC languages name it:
+// a hash set (the callers add, look up and enumerate as on HashSet).
+using System.Collections.Generic;
+
 namespace Siemens.Automation.Basics.Collections.Generic
 {
-    public class PEHashSet<T>
+    public class PEHashSet<T> : HashSet<T>
     {
+        public PEHashSet()
+        {
+        }
+
+        public PEHashSet(int capacity) : base(capacity)
+        {
+        }
+
+        public PEHashSet(IEnumerable<T> collection) : base(collection)
+        {
+        }
+
+        public PEHashSet(IEqualityComparer<T> comparer) : base(comparer)
+        {
+        }
     }
 }
