@@ -273,7 +273,7 @@ internal class PlcEntityAllTagTables : VelvoTroEntityAllTagTables {
             return false;
         }
 
-        var lazyPlcEntityWithTagTables = plcEntity.GetEntityProvider<VelvoTroEntityAllTagTables>();
+        var lazyPlcEntityWithTagTables = PlcContentFactory.GetEntityProvider<VelvoTroEntityAllTagTables>(plcEntity);
         if (lazyPlcEntityWithTagTables == null) {
             return false;
         }

@@ -1,4 +1,6 @@
+using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.OMSPlus.Managed;
+using Siemens.Welrator.PlcLanguages.Online.RidService;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.SPLOMSPlus
 {
@@ -27,6 +29,19 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.SPLOMSPlus
                 asObject = null;
             }
             return mapper;
+        }
+
+        /// <summary>
+        /// Creates the mapper over the object of the device (under the proxy root) that stands for the ES object, found
+        /// by the ES object's rid. Where the device has no such object the result tells why, and the mapper stands
+        /// over none.
+        /// </summary>
+        public static Error Create(IRidService ridService, ProxyRoot proxyRoot, ICoreObject esObject, out IAsDataMapper asDataMapper, bool takeOver)
+        {
+            Object asObject = null;
+            Error error = proxyRoot.GetObjectFromID((uint)ridService.GetBlockRid(esObject), ref asObject);
+            asDataMapper = Create(ref asObject, takeOver);
+            return error;
         }
     }
 }
