@@ -60,9 +60,9 @@ namespace Siemens.Welrator.Lang.Make
         /// <returns>True if object can be compiled.</returns>
         public override bool CanCompileObject(ICoreObject subject)
         {
-            // A block is compiled when its membership differs from the default
-            // ClassifierResult value. Without a filter, every object qualifies.
-            return m_FilterFBlocks == null || m_FilterFBlocks.IsInDomain(subject) != default(ClassifierResult);
+            // Safety blocks are ignored: a block is compiled unless the safety classifier puts it in
+            // its domain. Without a filter, every object qualifies.
+            return m_FilterFBlocks == null || m_FilterFBlocks.IsInDomain(subject) != ClassifierResult.True;
         }
 
         /// <summary>
