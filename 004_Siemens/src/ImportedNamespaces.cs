@@ -45,7 +45,6 @@ namespace Siemens.Automation.Basics.Controls.TypeConverters { }
 namespace Siemens.Automation.Basics.Core.Extensions { }
 namespace Siemens.Automation.Basics.Core.Meta { }
 namespace Siemens.Automation.Basics.DLC { }
-namespace Siemens.Automation.Basics.DataBinding.TypeConverters { }
 namespace Siemens.Automation.Basics.DataConversion { }
 namespace Siemens.Automation.Basics.DataModule.Frame { }
 namespace Siemens.Automation.Basics.DataType.DOLExternal { }
@@ -64,7 +63,6 @@ namespace Siemens.Automation.Basics.Expressions { }
 namespace Siemens.Automation.Basics.ExtendedDiagnostics { }
 namespace Siemens.Automation.Basics.Extensibility { }
 namespace Siemens.Automation.Basics.Feature { }
-namespace Siemens.Automation.Basics.FileService { }
 namespace Siemens.Automation.Basics.Forms { }
 namespace Siemens.Automation.Basics.General { }
 namespace Siemens.Automation.Basics.GenericDataTypes { }
@@ -161,7 +159,6 @@ namespace Siemens.Automation.CommonServices.Feedback { }
 namespace Siemens.Automation.CommonServices.GenericBrowser.Extensions { }
 namespace Siemens.Automation.CommonServices.IPI.Core { }
 namespace Siemens.Automation.CommonServices.IPI.Interfaces { }
-namespace Siemens.Automation.CommonServices.IPI.Model { }
 namespace Siemens.Automation.CommonServices.IPI.Plugin { }
 namespace Siemens.Automation.CommonServices.Implementation.CommandQueryTarget { }
 namespace Siemens.Automation.CommonServices.Implementation.Core { }
@@ -192,7 +189,6 @@ namespace Siemens.Automation.CommonServices.Library.ReleaseInternal { }
 namespace Siemens.Automation.CommonServices.Library.Reproduction { }
 namespace Siemens.Automation.CommonServices.Library.Selection.Interfaces { }
 namespace Siemens.Automation.CommonServices.Library.Trace { }
-namespace Siemens.Automation.CommonServices.Library.UI.EditorSupport { }
 namespace Siemens.Automation.CommonServices.Library.Utilities.ReleaseManagement { }
 namespace Siemens.Automation.CommonServices.Location { }
 namespace Siemens.Automation.CommonServices.Log { }
@@ -205,7 +201,6 @@ namespace Siemens.Automation.CommonServices.Navigate.ObjectHandlers { }
 namespace Siemens.Automation.CommonServices.OfflineOnlineLink.Interfaces { }
 namespace Siemens.Automation.CommonServices.OpnsPropertyDescription { }
 namespace Siemens.Automation.CommonServices.Parity { }
-namespace Siemens.Automation.CommonServices.Printing.Client { }
 namespace Siemens.Automation.CommonServices.Printing.Service.ClientImpl { }
 namespace Siemens.Automation.CommonServices.ProjectManagement { }
 namespace Siemens.Automation.CommonServices.Projects { }
@@ -265,7 +260,6 @@ namespace Siemens.Automation.DomainModel.Interfaces { }
 namespace Siemens.Automation.DomainModel.Internal { }
 namespace Siemens.Automation.DomainModel.Library.Update { }
 namespace Siemens.Automation.DomainModel.ObjectFrame.Extensions { }
-namespace Siemens.Automation.DomainModel.OnlineObjectData { }
 namespace Siemens.Automation.DomainModel.QueryObjects { }
 namespace Siemens.Automation.DomainModel.Sio { }
 namespace Siemens.Automation.DomainModel.Tools { }
@@ -302,7 +296,6 @@ namespace Siemens.Automation.DomainServices.Checks { }
 namespace Siemens.Automation.DomainServices.Common { }
 namespace Siemens.Automation.DomainServices.CompileService { }
 namespace Siemens.Automation.DomainServices.ConsistencyLib { }
-namespace Siemens.Automation.DomainServices.ConvertSync { }
 namespace Siemens.Automation.DomainServices.CoreAccess { }
 namespace Siemens.Automation.DomainServices.DLBase.State { }
 namespace Siemens.Automation.DomainServices.DOLInternalInterface.Errornumber { }
@@ -608,7 +601,6 @@ namespace Siemens.Automation.Openness.Mapper.Exceptions { }
 namespace Siemens.Automation.Openness.ObjectModel.UnitFieldLogger { }
 namespace Siemens.Automation.Openness.ServerAdapter { }
 namespace Siemens.Automation.Openness.Services { }
-namespace Siemens.Automation.Openness.Session { }
 namespace Siemens.Automation.OperationHandling.DOLExternal.Interface { }
 namespace Siemens.Automation.Opns.CoreObjectHandling.Extensions { }
 namespace Siemens.Automation.Opns.Data.ObjectModel { }
@@ -698,7 +690,6 @@ namespace Siemens.Automation.Umac.BL.ReleasePolicy.Management.PublicState { }
 namespace Siemens.Automation.Umac.BL.Services.RepresentationHandling { }
 namespace Siemens.Automation.Umac.BL.Transport { }
 namespace Siemens.Automation.Umac.BL.UserRoleService { }
-namespace Siemens.Automation.Umac.UI.EditorReadonlySupport { }
 namespace Siemens.Automation.Umac.UI.Wizard { }
 namespace Siemens.Automation.UserInterface { }
 namespace Siemens.Automation.UserProjectManagement.BL.Internal { }

@@ -2307,7 +2307,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.EditorPresentati
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Host { }
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Interactive { }
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic.Impl.BRIVOBEX { }
-namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Panes.Ladder.Services { }
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.UIControls { }
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.ErrorList { }
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Extensions { }
@@ -2467,7 +2466,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Utils { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompilerSupport.SplSupport.ExtendedDebug.Entities { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Config.Services.BusinessLogic { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.ConsistencyCheck { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.Constants { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Converter { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Core { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Core.BlockContextual.LogicBlock { }
@@ -2655,7 +2653,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.MddPersistentCache.DOLExterna
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Merker { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Metadata { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.MigrationFinalize { }
-namespace Siemens.Welrator.PlcLanguages.BlockLogic.Misc { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.ModelInternal { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.ModuleInfo { }
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.MultiInstance { }
@@ -2871,7 +2868,6 @@ namespace Siemens.Welrator.PlcLanguages.CodeGenPlus.Service { }
 namespace Siemens.Welrator.PlcLanguages.CodeGenerator.Interface { }
 namespace Siemens.Welrator.PlcLanguages.CodeGeneratorLib { }
 namespace Siemens.Welrator.PlcLanguages.CodeTransformationInterface { }
-namespace Siemens.Welrator.PlcLanguages.Collections.Generic { }
 namespace Siemens.Welrator.PlcLanguages.Command.Implementation { }
 namespace Siemens.Welrator.PlcLanguages.Commands { }
 namespace Siemens.Welrator.PlcLanguages.CommentsService.Model { }
@@ -3079,7 +3075,6 @@ namespace Siemens.Welrator.PlcLanguages.HmiTags { }
 namespace Siemens.Welrator.PlcLanguages.Hwcn { }
 namespace Siemens.Welrator.PlcLanguages.Hwcn.Itf { }
 namespace Siemens.Welrator.PlcLanguages.Hwsw.VariantManager { }
-namespace Siemens.Welrator.PlcLanguages.IEC { }
 namespace Siemens.Welrator.PlcLanguages.IEC61131Interface.UniqueIdGeneration { }
 namespace Siemens.Welrator.PlcLanguages.IPI.Common { }
 namespace Siemens.Welrator.PlcLanguages.IPI.TypeAccess.Instruction.Internal { }
@@ -3675,7 +3670,6 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Alarm { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.BlockStructure { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.CLogging { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.CheckedAccess { }
-namespace Siemens.Welrator.PlcLanguages.Utilities.Collections { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Containers { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Core { }
 namespace Siemens.Welrator.PlcLanguages.Utilities.Diag { }

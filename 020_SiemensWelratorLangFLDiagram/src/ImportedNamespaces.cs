@@ -31,7 +31,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TextBlocks { }
 namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.ConvertHelpers { }
 namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Group { }
 namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.Containers { }
-namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.Converters { }
 namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.PairConverters.IncompatibleTypeConverters { }
 namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.PairConverters.OperationalConverters { }
 namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.PairConverters.ThrowAwayConverters { }
@@ -196,7 +195,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FLDescription { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Facade { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.FacadeInternal { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Fingerprint.Source.Impl.Common.DataSource { }
-namespace Siemens.Welrator.Lang.FLDiagram.DOL.Fingerprint.Source.Impl.Common.ElementProvider { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Fingerprint.Source.Impl.Common.Reader { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetCheck { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetCheck.ErrorInfo { }

@@ -1,49 +1,81 @@
-// Stand-in for the host framework: Siemens.Automation.ObjectFrame.CopyParams, what a copy of objects is asked to do:
-// the parent the copies go under, the objects to copy (each under the relation of the parent it is to join) and the
-// options of the copy.
+// Stands in for the host framework's Siemens.Automation.ObjectFrame class CopyParams: the objects to copy under a target,
+// each with the relation its copy is to hang by, and the options of the copy.
 using System;
 using System.Collections.Generic;
 using Siemens.Automation.ObjectFrame.Meta;
+using Action = Siemens.Automation.ObjectFrame.Meta.Action;
 
 namespace Siemens.Automation.ObjectFrame
 {
-    public class CopyParams
+    public class CopyParams : ICopyParams
     {
-        private readonly List<KeyValuePair<ICoreObject, RelationId?>> m_Objects = new List<KeyValuePair<ICoreObject, RelationId?>>();
+        private readonly List<ICoreObject> m_CopyObjects = new List<ICoreObject>();
+        private readonly Dictionary<ICoreObject, RelationId> m_Relations = new Dictionary<ICoreObject, RelationId>();
 
-        public CopyParams(ICoreObject targetParent)
+        public CopyParams(ICoreObject target)
         {
-            TargetParent = targetParent ?? throw new ArgumentNullException(nameof(targetParent));
+            Target = target ?? throw new ArgumentNullException(nameof(target));
+            Action = Action.Copy;
         }
 
-        public ICoreObject TargetParent { get; }
+        public ICoreObject Target { get; }
 
-        /// <summary>Whether transient objects are copied too (else only persistent ones).</summary>
-        public bool CopyTransientObjects { get; set; }
+        public IList<ICoreObject> CopyObjectList => m_CopyObjects.AsReadOnly();
 
-        /// <summary>Whether the copies keep the hierarchy of their parents.</summary>
+        public Action Action { get; set; }
+
         public bool ParentHierarchy { get; set; }
 
-        /// <summary>Whether the copy and paste hooks of the objects are asked before the copy.</summary>
         public bool InvokeCanHooks { get; set; }
 
-        /// <summary>The kind of operation the hooks are told of.</summary>
-        public Meta.Action Action { get; set; } = Meta.Action.Copy;
+        public bool CopyTransientObjects { get; set; }
 
-        /// <summary>The objects to copy, in the order added, with the relation each joins the parent under (null: the default one).</summary>
-        public IList<KeyValuePair<ICoreObject, RelationId?>> Objects => m_Objects;
+        public CoreCopyLookupContainer CopyLookupContainer { get; private set; }
 
-        public void Add(ICoreObject objectToCopy)
+        public void Add(ICoreObject source)
         {
-            m_Objects.Add(new KeyValuePair<ICoreObject, RelationId?>(objectToCopy ?? throw new ArgumentNullException(nameof(objectToCopy)), null));
+            Add(source, CoreObject.Children);
         }
 
-        public void Add(IEnumerable<ICoreObject> objectsToCopy, RelationId relation)
+        public void Add(IEnumerable<ICoreObject> sources)
         {
-            foreach (ICoreObject objectToCopy in objectsToCopy)
+            Add(sources, CoreObject.Children);
+        }
+
+        public void Add(ICoreObject source, RelationId relation)
+        {
+            if (source == null)
             {
-                m_Objects.Add(new KeyValuePair<ICoreObject, RelationId?>(objectToCopy ?? throw new ArgumentNullException(nameof(objectsToCopy)), relation));
+                throw new ArgumentNullException(nameof(source));
             }
+            if (!m_Relations.ContainsKey(source))
+            {
+                m_CopyObjects.Add(source);
+            }
+            m_Relations[source] = relation;
+        }
+
+        public void Add(IEnumerable<ICoreObject> sources, RelationId relation)
+        {
+            if (sources == null)
+            {
+                throw new ArgumentNullException(nameof(sources));
+            }
+            foreach (ICoreObject source in sources)
+            {
+                Add(source, relation);
+            }
+        }
+
+        public RelationId GetRelation(ICoreObject source)
+        {
+            RelationId relation;
+            return source != null && m_Relations.TryGetValue(source, out relation) ? relation : CoreObject.Children;
+        }
+
+        public void SetCopyLookupContainer(CoreCopyLookupContainer lookupContainer)
+        {
+            CopyLookupContainer = lookupContainer;
         }
     }
 }

@@ -164,8 +164,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree
                                 }
                                 else if (coilSonGn.TreeReference != null)
                                 {
-                                    ITreeReference<Ident> treeReference = coilSonGn.TreeReference;
-                                    Ident ident = treeReference.Ident;
+                                    IFLDTreeReference treeReference = coilSonGn.TreeReference;
+                                    Ident ident = treeReference.Ident as Ident;
                                 }
                                 // The debug parts, wire key and part key move from the coil to the
                                 // node on the output pin, so debug info still points at the coil.
@@ -418,7 +418,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree
             // Only the first label of the net is used. It gets a new statement UID and is attached
             // to the first statement.
             uint statementWithLabelId = fragment.Compiler.GetNextStatementUID();
-            IConstantIdent networkLabelIdent = Net.Labels.Values.First<IFLDLabel>().Ident;
+            IIdent networkLabelIdent = Net.Labels.Values.First<IFLDLabel>().Ident;
             statementWithLabel.Label = Net.Dependency.BlockLogicExtractionInterface.CreateAwlReference(statementWithLabelId, networkLabelIdent);
             if (Net != null && Net.DebugUnitInformationCreator is IDebugInformationCreatorFLDClassicCompiler)
             {

@@ -121,7 +121,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.Support
          }
 
          MultiLanguageString errMessage;
-         if ( Utilities.ContainsInvalidChars
+         if ( Siemens.Automation.Basics.DataBinding.Utilities.ContainsInvalidChars
             ( name, out errMessage ) )
          {
             return errMessage;
@@ -132,7 +132,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.Support
          ICoreObject co = iecplObject.CoreObject;
          IAttributeInfo attributeInfo = co.Context.Meta
             .GetObjectType( CodeBlockData.TypeId ).AttributeSets[typeof( ICoreAttributes ).FullName].Attributes["Name"];
-         TReturnError result = iecplObject.PLC.Services.Get<INameService>().IsUniqueValue
+         NameServiceResult result = iecplObject.PLC.Services.Get<INameService>().IsUniqueValue
             ( co, attributeInfo, name );
 
          if ( ReturnCode.NotUnique == result.Return )
@@ -299,11 +299,11 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.Support
          }
 
          IGeneralBindingData generalBindingData = plusCodeBlock.GeneralBindingData;
-         // A given value is cast to CopyProtectionMode, while the assignment check below always
+         // A given value is cast to BindingMode, while the assignment check below always
          // reads the stored binding data.
          bool copyProtectionModeChecked = null != inputValue
-            ? CopyProtectionMode.None != (CopyProtectionMode)inputValue
-            : CopyProtectionMode.None != generalBindingData.CopyProtectionMode;
+            ? BindingMode.NoBinding != (BindingMode)inputValue
+            : BindingMode.NoBinding != generalBindingData.CopyProtectionMode;
 
          if ( !copyProtectionModeChecked )
          {

@@ -84,6 +84,9 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         
         Uni,
         
+        // The language of a user data type kept as a library type's data (named by the library type support of 011).
+        IecPlLibraryTypeData,
+        
         // The language the ident manager's supervision check names (a supervision FB written in it hosts no ident manager).
         BRIVOBEX_U
     }
