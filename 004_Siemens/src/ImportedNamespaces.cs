@@ -127,7 +127,6 @@ namespace Siemens.Automation.Common.MDD { }
 namespace Siemens.Automation.Common.Parameter { }
 namespace Siemens.Automation.Common.ResourceManager { }
 namespace Siemens.Automation.CommonHelpers { }
-namespace Siemens.Automation.CommonModel.ReleaseManagement { }
 namespace Siemens.Automation.CommonServices.ApplicationStatus.ProgressService { }
 namespace Siemens.Automation.CommonServices.Assertions { }
 namespace Siemens.Automation.CommonServices.Attributes { }
@@ -414,7 +413,6 @@ namespace Siemens.Automation.Metadata { }
 namespace Siemens.Automation.MissingPieces.DlcUtilities { }
 namespace Siemens.Automation.Model.Interfaces { }
 namespace Siemens.Automation.Model.Utilities { }
-namespace Siemens.Automation.Multiuser.AutoMark { }
 namespace Siemens.Automation.Multiuser.UI.EditorUtilities { }
 namespace Siemens.Automation.Multiuser.UI.Framework.ObjectReferencing { }
 namespace Siemens.Automation.Multiuser.UI.Framework.Services { }
