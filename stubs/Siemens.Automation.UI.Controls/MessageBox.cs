@@ -19,6 +19,12 @@ namespace Siemens.Automation.UI.Controls
             return Show(text, detailText, caption, buttons, icon, MessageBoxDefaultButton.Button1);
         }
 
+        /// <summary>The message with an OK button and no icon.</summary>
+        public static MessageBoxResult Show(string text, string detailText, string caption)
+        {
+            return Show(text, detailText, caption, MessageBoxButtons.OK, MessageBoxIcon.None);
+        }
+
         private static System.Windows.Forms.MessageBoxButtons ToForms(MessageBoxButtons buttons)
         {
             switch (buttons)
