@@ -69,7 +69,6 @@ namespace Siemens.Welrator.HwConfiguration.Basics.OmsKeyManager { }
 namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Iecpl._Interfaces { }
 namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Iecpl._Structs { }
 namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Iecpl._Types { }
-namespace Siemens.Welrator.HwConfiguration.IPI.Core.Model { }
 namespace Siemens.Welrator.HwConfiguration.Internal.DiagSrv { }
 namespace Siemens.Welrator.HwConfiguration.Messages { }
 namespace Siemens.Welrator.HwConfiguration.Model.Equipment.Equipment { }
@@ -1269,7 +1268,6 @@ namespace Siemens.Welrator.Lang.Identifiers.Idents { }
 namespace Siemens.Welrator.Lang.Import.DOLExternal.BlockImport { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.BlockInterface { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.BlockInterface.Compile { }
-namespace Siemens.Welrator.Lang.Infrastructure.DI.BuildSystem { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.NamedValueTypes.Rename { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.SwTarget { }
 namespace Siemens.Welrator.Lang.Infrastructure.DOLInternal.LibraryConformance { }
@@ -3039,7 +3037,6 @@ namespace Siemens.Welrator.PlcLanguages.Facts { }
 namespace Siemens.Welrator.PlcLanguages.FastCodeDomain { }
 namespace Siemens.Welrator.PlcLanguages.FileIO { }
 namespace Siemens.Welrator.PlcLanguages.FileIO.TiaXml { }
-namespace Siemens.Welrator.PlcLanguages.Fingerprint { }
 namespace Siemens.Welrator.PlcLanguages.FingerprintCalculator { }
 namespace Siemens.Welrator.PlcLanguages.FingerprintToUI { }
 namespace Siemens.Welrator.PlcLanguages.Fingerprints.Extensions { }
