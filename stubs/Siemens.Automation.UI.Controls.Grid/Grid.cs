@@ -10,7 +10,7 @@ using System.Windows.Forms;
 
 namespace Siemens.Automation.UI.Controls.Grid
 {
-    public class Grid : System.Windows.Forms.ContainerControl, IGrid, IGridTreeListView, IGridStockLayout
+    public class Grid : System.Windows.Forms.ContainerControl, IGrid, IGridTreeListView, IGridStockLayout, IGridElementAccess
     {
         private readonly Grid m_Owner;
         private readonly ColumnCollection m_Columns;
@@ -505,6 +505,9 @@ namespace Siemens.Automation.UI.Controls.Grid
             public IEnumerator<Column> GetEnumerator() => m_List.GetEnumerator();
 
             IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
+            /// <summary>The columns' identifiers in order, each followed by a comma (e.g. "Name,Value,").</summary>
+            public override string ToString() => string.Concat(m_List.Select(c => c.Identifier + ","));
         }
     }
 }

@@ -32,7 +32,57 @@ namespace Start.Jobs
             ["certificate-management"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "CertificateManagement"),
             ["start-security-wizard"] = () => ByFactory("SecurityWizard.StartPvc.PvcStartSecurityWizardFactory", "StartSecurityWizard"),
             ["user-defined-logo"] = () => (Control)New("FrontPanelDisplay.UserDefinedLogoPage"),
+            ["opc-ua-server-certificate"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "OpcUaServerCertificate"),
+            ["trusted-clients"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "OpcUaTrustedClients"),
+            ["current-certificate-manager"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "CurrentCertificateManager"),
+            ["partner-certificate-manager"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "PartnerCertificateManager"),
+            ["certificate-authentication"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "CertificateAuthentification"),
+            ["opc-ua-user-management"] = () => ByFactory("OpcUaUserManagement.OpcUserManagementFactory", "UserManagement"),
+            ["protection-grid"] = () => ByFactory("ProtectionGrid.ProtectionWrapperFactory", "ProtectionGrid"),
+            ["ncm-protection-grid"] = () => ByFactory("ProtectionGrid.ProtectionWrapperFactory", "NcmProtectionGrid"),
+            ["channels-overview"] = () => ByFactory("ChannelsOverview.Factories.ChannelsOverviewFactory", "ChannelsOverviewMenu"),
+            ["umc-connection"] = () => ByFactory("ConnectionToUmcServer.ConnectionToUmcServerPageFactory", "ConnectionToUmcServerId"),
         };
+
+        /// <summary>The attributes of the common submodule that a view is handed as property adapters, with the value an attribute
+        /// not set reads as (the frame makes the adapters from the property page's definition, which is not here).</summary>
+        static readonly Dictionary<string, Dictionary<string, object>> s_Attributes = new Dictionary<string, Dictionary<string, object>>
+        {
+            ["opc-ua-server-certificate"] = new Dictionary<string, object> { ["ServerCertificateId"] = 0u },
+            ["current-certificate-manager"] = new Dictionary<string, object> { ["CurrentDeviceCertificateManagementIds"] = null },
+            ["partner-certificate-manager"] = new Dictionary<string, object> { ["PartnerDeviceCertificateManagementIds"] = null, ["UseGlobalSecuritySettings"] = false },
+            ["certificate-authentication"] = new Dictionary<string, object> { ["AuthenticationCertificatesIds"] = null },
+            ["opc-ua-user-management"] = new Dictionary<string, object> { ["OpcUaUserContainer"] = null },
+        };
+
+        /// <summary>The init data of a view's section in the property page's definition (INITDATA), where it needs one: the
+        /// certificate usage of the server certificate page, the channels grid's layout of the channels overview.</summary>
+        static readonly Dictionary<string, string> s_InitData = new Dictionary<string, string>
+        {
+            ["opc-ua-server-certificate"] = "CertificateUsage_OpcUA_Server",
+            ["channels-overview"] = "HasGrouping-false;Rows-4;Columns-3",
+        };
+
+        /// <summary>The property adapters of a view over the attributes of the configuration object.</summary>
+        static List<IPropertyAdapter> Adapters(string name, IConfigObject configObject)
+        {
+            var adapters = new List<IPropertyAdapter>();
+            if (!s_Attributes.TryGetValue(name, out Dictionary<string, object> attributes))
+            {
+                return adapters;
+            }
+            foreach (KeyValuePair<string, object> attribute in attributes)
+            {
+                adapters.Add(new ThinPropertyAdapter(configObject, configObject.CoreObject)
+                {
+                    PropertyName = attribute.Key,
+                    PropertyType = attribute.Value?.GetType() ?? typeof(object),
+                    GetHandler = adapter => configObject.AttributeAccess.GetAnyAttribute(attribute.Key, new AttributeAccessCode(), attribute.Value),
+                    SetHandler = (adapter, value) => configObject.AttributeAccess.SetAnyAttribute(attribute.Key, value)
+                });
+            }
+            return adapters;
+        }
 
         /// <summary>The part's assembly, as the start loaded it.</summary>
         static Assembly Part()
@@ -74,14 +124,15 @@ namespace Start.Jobs
             }
         }
 
-        [Job("hw-window", "NAME [MILLISECONDS] - makes one of the hardware configuration's Windows Forms views (part 002) as the frame does, by the part's user control "
-            + "factory for the view's id (or by the view's own constructor), shows it in a form of its own under xvfb-run -a for a while (1000 ms), prints its controls "
+        [Job("hw-window", "NAME [MILLISECONDS] [INITDATA] - makes one of the hardware configuration's Windows Forms views (part 002) as the frame does, by the part's user control "
+            + "factory for the view's id (or by the view's own constructor), handed the attributes of a new CPU's common submodule it edits and the "
+            + "init data of its section (INITDATA, e.g. the channels overview's grid layout 'Rows-4;Columns-3'), shows it in a form of its own under xvfb-run -a for a while (1000 ms), prints its controls "
             + "as shown (type, name, text, visible or hidden) and closes it; an unknown NAME lists the names it knows")]
         static string Window(string[] args)
         {
             if (args.Length == 0 || !s_Windows.ContainsKey(args[0]))
             {
-                return (args.Length == 0 ? "usage: hw-window NAME [MILLISECONDS]" : $"no window {args[0]}") + "; the windows: " + string.Join(", ", s_Windows.Keys);
+                return (args.Length == 0 ? "usage: hw-window NAME [MILLISECONDS] [INITDATA]" : $"no window {args[0]}") + "; the windows: " + string.Join(", ", s_Windows.Keys);
             }
             int milliseconds = args.Length > 1 ? int.Parse(args[1], CultureInfo.InvariantCulture) : 1000;
             return WindowsFormsTools.OnUiThread(() =>
@@ -90,15 +141,23 @@ namespace Start.Jobs
                 // As the property page hands it over: the configuration object the view edits (the common submodule
                 // of a new CPU), the working context, and not read-only.
                 var parameters = new Siemens.Automation.Basics.NameObjectCollection { ["WorkingContext"] = Dlc.WorkingContext, ["ReadOnly"] = false };
+                if (args.Length > 2 || s_InitData.ContainsKey(args[0]))
+                {
+                    parameters["INITDATA"] = args.Length > 2 ? args[2] : s_InitData[args[0]];
+                }
                 if (made is IUserControlInit init)
                 {
-                    parameters["ConfigObject"] = NewCpuCommon();
-                    init.Initialize(new List<IPropertyAdapter>(), parameters);
+                    IConfigObject configObject = NewCpuCommon();
+                    parameters["ConfigObject"] = configObject;
+                    init.Initialize(Adapters(args[0], configObject), parameters);
                 }
                 else if (made is ICustomControlInitialize customInit)
                 {
-                    parameters["ConfigObject"] = NewCpuCommon();
-                    customInit.Initialize((IPropertyContainer)New("ProtectionGrid.PropertyContainer", new List<IPropertyAdapter>()), parameters);
+                    IConfigObject configObject = NewCpuCommon();
+                    parameters["ConfigObject"] = configObject;
+                    var container = new ConfigPropertyContainer();
+                    Adapters(args[0], configObject).ForEach(container.Add);
+                    customInit.Initialize(container, parameters);
                 }
                 Form form = made as Form ?? new Form { Text = made.GetType().Name, ClientSize = new System.Drawing.Size(Math.Max(200, made.Width), Math.Max(100, made.Height)) };
                 if (form != made)

@@ -1,0 +1,19 @@
+// Stand-in for the host framework: the generic browser DLC, loaded under GenericBrowserConstants.ServiceId. It
+// keeps the name of the browser definition it was initialised with (the definitions themselves, views and
+// columns, are the framework's and not here).
+using Siemens.Automation.Basics;
+
+namespace Siemens.Automation.CommonServices.GenericBrowser
+{
+    [DlcServiceId(GenericBrowserConstants.ServiceId)]
+    public sealed class GenericBrowserDlc : IGenericBrowser
+    {
+        /// <summary>The browser definition named at InitBrowser, or null.</summary>
+        public string BrowserName { get; private set; }
+
+        public void InitBrowser(string browserName)
+        {
+            BrowserName = browserName;
+        }
+    }
+}
