@@ -102,6 +102,25 @@ namespace Tests
         }
 
         [Fact]
+        public void InterfaceModuleJobAllowsConnectingASenderToAReceiverAndRefusesTwoReceiversAnotherGroupOrATakenPartner()
+        {
+            const string Checked = "InvalidDeviceItemRule passed, PortNotExistRule passed, ";
+            Assert.Equal(Lines(
+                "connect: " + Checked + "ImFamilyRule passed, ConnectionAvailabilityRule passed, ConnectionPossibilityRule passed, "
+                    + "ConnectionPossibilityForSamePortTypeRule passed, ConnectionPossibilityForRackLevelRule passed; connect allowed",
+                "connect-receivers: " + Checked + "ImFamilyRule passed, ConnectionAvailabilityRule passed, ConnectionPossibilityRule passed, "
+                    + "ConnectionPossibilityForSamePortTypeRule failed (FeedbackMsgOpnsImConnectionNotValidPort), ConnectionPossibilityForRackLevelRule passed; "
+                    + "connect refused, ImFeedback: FeedbackMsgOpnsImConnectionNotValidPort",
+                "connect-family: " + Checked + "ImFamilyRule failed (FeedbackMsgOpnsImConnectionNotValidPort), ConnectionAvailabilityRule passed, "
+                    + "ConnectionPossibilityRule passed, ConnectionPossibilityForSamePortTypeRule passed, ConnectionPossibilityForRackLevelRule passed; "
+                    + "connect refused, ImFeedback: FeedbackMsgOpnsImConnectionNotValidPort",
+                "connect-taken: " + Checked + "ImFamilyRule passed, ConnectionAvailabilityRule failed (FeedbackMsgOpnsImConnectionAlreadyAvailable), "
+                    + "ConnectionPossibilityRule passed, ConnectionPossibilityForSamePortTypeRule passed, ConnectionPossibilityForRackLevelRule passed; "
+                    + "connect refused, ImFeedback: FeedbackMsgOpnsImConnectionAlreadyAvailable"),
+                Host.Run("hw-xd-interface-module", "connect", "connect-receivers", "connect-family", "connect-taken"));
+        }
+
+        [Fact]
         public void ProcessEventsJobDeletesTheEventsBeyondTheLastChannelAndThoseOfAPrefixAndRefusesAPrefixThatIsNoNumber()
         {
             Assert.Equal(Lines(
@@ -123,7 +142,19 @@ namespace Tests
 
             Assert.StartsWith("Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.StartPvc.View.PvcStartSecurityWizardView: 'PvcStartSecurityWizardView' shown for 200 ms", result);
             Assert.Contains("  Button - 'WizardButtonText' visible", result);
-            Assert.Equal("no window security-page; the windows: certificate-management, start-security-wizard, user-defined-logo", unknown);
+            Assert.Equal("no window security-page; the windows: certificate-management, start-security-wizard, user-defined-logo, opc-ua-server-certificate, "
+                + "opc-ua-user-management, channels-overview", unknown);
+        }
+
+        [Fact]
+        public void WindowJobShowsTheServerCertificatePageOverTheCpusAttributeAndRefusesAChannelsGridLayoutWithoutAValue()
+        {
+            string result = Host.Run("hw-window", "opc-ua-server-certificate", "200");
+
+            Assert.Contains("  TextBox m_OpcUaServerCertificateTextbox '' visible", result);
+            // The channels overview's own parser checks each part of the layout for a value.
+            var refused = Assert.Throws<Siemens.Welrator.HwConfiguration.Basics.Basics.ConfigException>(() => Host.Run("hw-window", "channels-overview", "200", "Rows-4;Columns"));
+            Assert.Equal("Invalid Channels grid Information which is sent via InitData", refused.Message);
         }
     }
 }

@@ -46,9 +46,13 @@ namespace Siemens.Automation.UI.Controls
 
         public event EventHandler<LinkClickedEventArgs> LinkClicked;
 
-        /// <summary>Shows the tooltip over the control, asking the handlers for its text each time it shows.</summary>
+        /// <summary>Shows the tooltip over the control, asking the handlers for its text each time it shows; no control (null): shown nowhere.</summary>
         public void AutoConnect(Control control)
         {
+            if (control == null)
+            {
+                return;
+            }
             SetToolTip(control);
             m_ToolTip.Popup += (sender, e) =>
             {

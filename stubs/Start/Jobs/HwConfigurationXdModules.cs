@@ -1,6 +1,6 @@
 // Jobs of part 002 on the modules of a rack, over configuration objects made through part 001's facade (see
-// HwConfigurationPN): the interface modules' rules for disconnecting an IM port from its partner port on another
-// rack, as the openness IM port checks them; a submodule's process events (HwProcessEvent objects of its ProcessEvents
+// HwConfigurationPN): the interface modules' rules for connecting an IM port to a partner port on another rack and for
+// disconnecting it, as the openness IM port checks them; a submodule's process events (HwProcessEvent objects of its ProcessEvents
 // relation), which the process event service removes. The part's classes are internal: the jobs reach them by name.
 using System;
 using System.Collections;
@@ -44,8 +44,10 @@ namespace Start.Jobs
 
         [Job("hw-xd-interface-module", "CASE... - the rules the interface modules' openness port checks before an IM port of rack 0 is disconnected "
             + "from its partner port on rack 1: connected (the ports are connected by hand), auto (connected automatically: IsImAutoConnect), "
-            + "unconnected (the port has no partner); prints each rule's result, then whether the disconnect is allowed or refused with the "
-            + "first failing rule's message")]
+            + "unconnected (the port has no partner); or connected to it, the ports' and modules' IM 400 ACFs attached: connect (rack 0 sends, "
+            + "rack 1 receives), connect-receivers (rack 1 to rack 2: both receive), connect-family (the partner's module of another IM group), "
+            + "connect-taken (the partner has a sender already); prints each rule's result, then whether the disconnect or connect is allowed "
+            + "or refused with the first failing rule's message")]
         static string InterfaceModule(string[] args)
         {
             HwcnBasicsFacade facade = HwConfigurationPN.Facade(out ICoreContext context);
@@ -55,9 +57,15 @@ namespace Start.Jobs
             int station = 0;
             foreach (string step in args)
             {
+                if (step.StartsWith("connect-", StringComparison.Ordinal) || step == "connect")
+                {
+                    station++;
+                    lines.Add(Connect(facade, context, step, station, ruleType, serviceType));
+                    continue;
+                }
                 if (step != "connected" && step != "auto" && step != "unconnected")
                 {
-                    lines.Add($"{step}: a case is connected, auto or unconnected");
+                    lines.Add($"{step}: a case is connected, auto, unconnected, connect, connect-receivers, connect-family or connect-taken");
                     continue;
                 }
                 station++;
@@ -87,6 +95,72 @@ namespace Start.Jobs
                 lines.Add($"{step}: {string.Join(", ", results)}; {result}");
             }
             return string.Join(Environment.NewLine, lines);
+        }
+
+        /// <summary>A connect case: the IM port of rack 0 (or, for connect-receivers, of rack 1) is to be connected to the IM port of the
+        /// next rack, both IM ports of interface modules with the IM 400 ACFs attached, as the device description's types give them:
+        /// ports that send in the central rack and receive in the others, modules of the IM group 400 CBus with a chain length of up to
+        /// 7; connect-family: the partner's module is of the far distance link group; connect-taken: the partner port has a sender
+        /// already. Prints each connect rule's result, then whether the connection is allowed or refused with the first failing rule's
+        /// message.</summary>
+        static string Connect(HwcnBasicsFacade facade, ICoreContext context, string step, int station, Type ruleType, Type serviceType)
+        {
+            if (step != "connect" && step != "connect-receivers" && step != "connect-family" && step != "connect-taken")
+            {
+                return $"{step}: a connect case is connect, connect-receivers, connect-family or connect-taken";
+            }
+            facade.RegisterAcfs("ImModule400", "AcfImModule400");
+            facade.RegisterAcfs("ImPort400", "AcfImPort400");
+            ICoreObject device = HwConfigurationPN.NewObject(context, DeviceData.TypeId, null, "Device", "Station_" + station);
+            int sourceRack = step == "connect-receivers" ? 1 : 0;
+            IConfigObject sourcePort = NewImPort400(facade, context, device, sourceRack, ImTypeGroupIdIm400CBus);
+            IConfigObject partnerPort = NewImPort400(facade, context, device, sourceRack + 1, step == "connect-family" ? ImTypeGroupIdIm400FarDistanceLink : ImTypeGroupIdIm400CBus);
+            if (step == "connect-taken")
+            {
+                partnerPort.LinkAccess.GetObjectLink((int)DeviceItemBaseData.Sender).LinkedObject = NewImPort400(facade, context, device, 0, ImTypeGroupIdIm400CBus);
+            }
+            object service = Activator.CreateInstance(Part().GetType(Namespace + "Acf.Im.ImConnectionValidationService", true),
+                BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { sourcePort }, CultureInfo.InvariantCulture);
+            var rules = (IList)serviceType.GetMethod("GetConnectRules").Invoke(service, new object[] { partnerPort });
+            var results = new List<string>();
+            foreach (object rule in rules)
+            {
+                bool valid = (bool)ruleType.GetMethod("Validate").Invoke(rule, null);
+                results.Add($"{rule.GetType().Name} {(valid ? "passed" : "failed (" + ruleType.GetProperty("ErrorMessageId").GetValue(rule) + ")")}");
+            }
+            string result;
+            try
+            {
+                serviceType.GetMethod("Validate").Invoke(service, new[] { rules });
+                result = "connect allowed";
+            }
+            catch (TargetInvocationException e) when (e.InnerException is Siemens.Welrator.HwConfiguration.Basics.Services.Openness.ConfigOpennessUserException refused)
+            {
+                result = $"connect refused, {refused.FeedbackServiceId}: {refused.MessageId}";
+            }
+            return $"{step}: {string.Join(", ", results)}; {result}";
+        }
+
+        // The IM type groups of part 002's ImTypeGroupId that the connect cases give the modules.
+        const long ImTypeGroupIdIm400CBus = 1L << 0, ImTypeGroupIdIm400FarDistanceLink = 1L << 1;
+
+        /// <summary>A rack of the device with an IM 400 interface module in slot 0 (of the IM group, with a chain length of up to 7)
+        /// and its IM port, which sends in the central rack and receives in the others; their types carry the IM 400 ACFs.</summary>
+        static IConfigObject NewImPort400(HwcnBasicsFacade facade, ICoreContext context, ICoreObject device, int rackNumber, long imTypeGroupId)
+        {
+            IConfigObject rack = NewDeviceItem(facade, context, device, "Rack", "Rack_" + rackNumber, Rack);
+            rack.AttributeAccess.SetAnyAttribute("PositionNumber", rackNumber);
+            IConfigObject interfaceModule = NewDeviceItem(facade, context, rack.CoreObject, "ImModule400", "IM_" + rackNumber, HeadModule);
+            interfaceModule.AttributeAccess.SetAnyAttribute("PositionNumber", 0);
+            interfaceModule.AttributeAccess.SetAnyAttribute("ImTypeGroupId", imTypeGroupId);
+            interfaceModule.AttributeAccess.SetAnyAttribute("ImMaxChainLength", 7);
+            interfaceModule.AttributeAccess.SetAnyAttribute("Subtype", "IM");
+            IConfigObject port = NewDeviceItem(facade, context, interfaceModule.CoreObject, "ImPort400", "IM_" + rackNumber + " port", Port);
+            port.AttributeAccess.SetAnyAttribute("Subtype", "IM.IMSend.IMReceive");
+            // The other end of each element link, as the object model keeps it: the port's container is the module, the module's the rack.
+            interfaceModule.CoreObject.AddLink(DeviceItemData.Container, rack.CoreObject);
+            port.CoreObject.AddLink(DeviceItemData.Container, interfaceModule.CoreObject);
+            return port;
         }
 
         [Job("hw-xd-process-events", "CHANNELS STEP... - the process events of a submodule with channels 0 to CHANNELS-1 of a new module: add=RID:CHANNEL "

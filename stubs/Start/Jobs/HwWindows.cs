@@ -24,24 +24,20 @@ namespace Start.Jobs
         const string Namespace = "Siemens.Welrator.HwConfiguration.XddBusinessLogic.";
 
         /// <summary>The windows the start can make: by the part's factory and the view's id, or by the view's constructor. Not here:
-        /// the other certificate pages, the OPC UA user management, the protection grids and the channels overview (their
-        /// Initialize needs framework services the start has not: generic browser, modules framework's protection and
-        /// channel grids), the protection password and legacy access pages (their resources are not in the build).</summary>
+        /// the current and partner device certificate pages, the trusted clients page, the security wizard's communication mode and
+        /// user management pages, the protection password and legacy access pages (their resources are not in the build); the
+        /// certificate authentication page (its certificates come from the PKI container cache's method, which nothing in the tree
+        /// serves); the protection grid and the UMC connection page (made by the modules framework's user control factories); the
+        /// NCM protection grid (the hardware model's link navigator); the other security wizard pages (the hardware configuration's
+        /// common command factory, the UMAC configuration and UMC command handler services).</summary>
         static readonly Dictionary<string, Func<Control>> s_Windows = new Dictionary<string, Func<Control>>
         {
             ["certificate-management"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "CertificateManagement"),
             ["start-security-wizard"] = () => ByFactory("SecurityWizard.StartPvc.PvcStartSecurityWizardFactory", "StartSecurityWizard"),
             ["user-defined-logo"] = () => (Control)New("FrontPanelDisplay.UserDefinedLogoPage"),
             ["opc-ua-server-certificate"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "OpcUaServerCertificate"),
-            ["trusted-clients"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "OpcUaTrustedClients"),
-            ["current-certificate-manager"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "CurrentCertificateManager"),
-            ["partner-certificate-manager"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "PartnerCertificateManager"),
-            ["certificate-authentication"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "CertificateAuthentification"),
             ["opc-ua-user-management"] = () => ByFactory("OpcUaUserManagement.OpcUserManagementFactory", "UserManagement"),
-            ["protection-grid"] = () => ByFactory("ProtectionGrid.ProtectionWrapperFactory", "ProtectionGrid"),
-            ["ncm-protection-grid"] = () => ByFactory("ProtectionGrid.ProtectionWrapperFactory", "NcmProtectionGrid"),
             ["channels-overview"] = () => ByFactory("ChannelsOverview.Factories.ChannelsOverviewFactory", "ChannelsOverviewMenu"),
-            ["umc-connection"] = () => ByFactory("ConnectionToUmcServer.ConnectionToUmcServerPageFactory", "ConnectionToUmcServerId"),
         };
 
         /// <summary>The attributes of the common submodule that a view is handed as property adapters, with the value an attribute
@@ -49,9 +45,6 @@ namespace Start.Jobs
         static readonly Dictionary<string, Dictionary<string, object>> s_Attributes = new Dictionary<string, Dictionary<string, object>>
         {
             ["opc-ua-server-certificate"] = new Dictionary<string, object> { ["ServerCertificateId"] = 0u },
-            ["current-certificate-manager"] = new Dictionary<string, object> { ["CurrentDeviceCertificateManagementIds"] = null },
-            ["partner-certificate-manager"] = new Dictionary<string, object> { ["PartnerDeviceCertificateManagementIds"] = null, ["UseGlobalSecuritySettings"] = false },
-            ["certificate-authentication"] = new Dictionary<string, object> { ["AuthenticationCertificatesIds"] = null },
             ["opc-ua-user-management"] = new Dictionary<string, object> { ["OpcUaUserContainer"] = null },
         };
 
