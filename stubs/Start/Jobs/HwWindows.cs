@@ -24,15 +24,58 @@ namespace Start.Jobs
         const string Namespace = "Siemens.Welrator.HwConfiguration.XddBusinessLogic.";
 
         /// <summary>The windows the start can make: by the part's factory and the view's id, or by the view's constructor. Not here:
-        /// the other certificate pages, the OPC UA user management, the protection grids and the channels overview (their
-        /// Initialize needs framework services the start has not: generic browser, modules framework's protection and
-        /// channel grids), the protection password and legacy access pages (their resources are not in the build).</summary>
+        /// the current and partner device certificate pages, the trusted clients page, the security wizard's communication mode and
+        /// user management pages, the protection password and legacy access pages (their resources are not in the build); the
+        /// certificate authentication page (its certificates come from the PKI container cache's method, which nothing in the tree
+        /// serves); the protection grid and the UMC connection page (made by the modules framework's user control factories); the
+        /// NCM protection grid (the hardware model's link navigator); the other security wizard pages (the hardware configuration's
+        /// common command factory, the UMAC configuration and UMC command handler services).</summary>
         static readonly Dictionary<string, Func<Control>> s_Windows = new Dictionary<string, Func<Control>>
         {
             ["certificate-management"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "CertificateManagement"),
             ["start-security-wizard"] = () => ByFactory("SecurityWizard.StartPvc.PvcStartSecurityWizardFactory", "StartSecurityWizard"),
             ["user-defined-logo"] = () => (Control)New("FrontPanelDisplay.UserDefinedLogoPage"),
+            ["opc-ua-server-certificate"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "OpcUaServerCertificate"),
+            ["opc-ua-user-management"] = () => ByFactory("OpcUaUserManagement.OpcUserManagementFactory", "UserManagement"),
+            ["channels-overview"] = () => ByFactory("ChannelsOverview.Factories.ChannelsOverviewFactory", "ChannelsOverviewMenu"),
         };
+
+        /// <summary>The attributes of the common submodule that a view is handed as property adapters, with the value an attribute
+        /// not set reads as (the frame makes the adapters from the property page's definition, which is not here).</summary>
+        static readonly Dictionary<string, Dictionary<string, object>> s_Attributes = new Dictionary<string, Dictionary<string, object>>
+        {
+            ["opc-ua-server-certificate"] = new Dictionary<string, object> { ["ServerCertificateId"] = 0u },
+            ["opc-ua-user-management"] = new Dictionary<string, object> { ["OpcUaUserContainer"] = null },
+        };
+
+        /// <summary>The init data of a view's section in the property page's definition (INITDATA), where it needs one: the
+        /// certificate usage of the server certificate page, the channels grid's layout of the channels overview.</summary>
+        static readonly Dictionary<string, string> s_InitData = new Dictionary<string, string>
+        {
+            ["opc-ua-server-certificate"] = "CertificateUsage_OpcUA_Server",
+            ["channels-overview"] = "HasGrouping-false;Rows-4;Columns-3",
+        };
+
+        /// <summary>The property adapters of a view over the attributes of the configuration object.</summary>
+        static List<IPropertyAdapter> Adapters(string name, IConfigObject configObject)
+        {
+            var adapters = new List<IPropertyAdapter>();
+            if (!s_Attributes.TryGetValue(name, out Dictionary<string, object> attributes))
+            {
+                return adapters;
+            }
+            foreach (KeyValuePair<string, object> attribute in attributes)
+            {
+                adapters.Add(new ThinPropertyAdapter(configObject, configObject.CoreObject)
+                {
+                    PropertyName = attribute.Key,
+                    PropertyType = attribute.Value?.GetType() ?? typeof(object),
+                    GetHandler = adapter => configObject.AttributeAccess.GetAnyAttribute(attribute.Key, new AttributeAccessCode(), attribute.Value),
+                    SetHandler = (adapter, value) => configObject.AttributeAccess.SetAnyAttribute(attribute.Key, value)
+                });
+            }
+            return adapters;
+        }
 
         /// <summary>The part's assembly, as the start loaded it.</summary>
         static Assembly Part()
@@ -74,14 +117,15 @@ namespace Start.Jobs
             }
         }
 
-        [Job("hw-window", "NAME [MILLISECONDS] - makes one of the hardware configuration's Windows Forms views (part 002) as the frame does, by the part's user control "
-            + "factory for the view's id (or by the view's own constructor), shows it in a form of its own under xvfb-run -a for a while (1000 ms), prints its controls "
+        [Job("hw-window", "NAME [MILLISECONDS] [INITDATA] - makes one of the hardware configuration's Windows Forms views (part 002) as the frame does, by the part's user control "
+            + "factory for the view's id (or by the view's own constructor), handed the attributes of a new CPU's common submodule it edits and the "
+            + "init data of its section (INITDATA, e.g. the channels overview's grid layout 'Rows-4;Columns-3'), shows it in a form of its own under xvfb-run -a for a while (1000 ms), prints its controls "
             + "as shown (type, name, text, visible or hidden) and closes it; an unknown NAME lists the names it knows")]
         static string Window(string[] args)
         {
             if (args.Length == 0 || !s_Windows.ContainsKey(args[0]))
             {
-                return (args.Length == 0 ? "usage: hw-window NAME [MILLISECONDS]" : $"no window {args[0]}") + "; the windows: " + string.Join(", ", s_Windows.Keys);
+                return (args.Length == 0 ? "usage: hw-window NAME [MILLISECONDS] [INITDATA]" : $"no window {args[0]}") + "; the windows: " + string.Join(", ", s_Windows.Keys);
             }
             int milliseconds = args.Length > 1 ? int.Parse(args[1], CultureInfo.InvariantCulture) : 1000;
             return WindowsFormsTools.OnUiThread(() =>
@@ -90,15 +134,23 @@ namespace Start.Jobs
                 // As the property page hands it over: the configuration object the view edits (the common submodule
                 // of a new CPU), the working context, and not read-only.
                 var parameters = new Siemens.Automation.Basics.NameObjectCollection { ["WorkingContext"] = Dlc.WorkingContext, ["ReadOnly"] = false };
+                if (args.Length > 2 || s_InitData.ContainsKey(args[0]))
+                {
+                    parameters["INITDATA"] = args.Length > 2 ? args[2] : s_InitData[args[0]];
+                }
                 if (made is IUserControlInit init)
                 {
-                    parameters["ConfigObject"] = NewCpuCommon();
-                    init.Initialize(new List<IPropertyAdapter>(), parameters);
+                    IConfigObject configObject = NewCpuCommon();
+                    parameters["ConfigObject"] = configObject;
+                    init.Initialize(Adapters(args[0], configObject), parameters);
                 }
                 else if (made is ICustomControlInitialize customInit)
                 {
-                    parameters["ConfigObject"] = NewCpuCommon();
-                    customInit.Initialize((IPropertyContainer)New("ProtectionGrid.PropertyContainer", new List<IPropertyAdapter>()), parameters);
+                    IConfigObject configObject = NewCpuCommon();
+                    parameters["ConfigObject"] = configObject;
+                    var container = new ConfigPropertyContainer();
+                    Adapters(args[0], configObject).ForEach(container.Add);
+                    customInit.Initialize(container, parameters);
                 }
                 Form form = made as Form ?? new Form { Text = made.GetType().Name, ClientSize = new System.Drawing.Size(Math.Max(200, made.Width), Math.Max(100, made.Height)) };
                 if (form != made)
