@@ -47,6 +47,26 @@ namespace Start.Jobs
             ["image"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.ImageControlInplace(),
             ["internal-image"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.InternalImageControl(),
             ["polygon-movement"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorDynamics.PolygonalMovementControl(),
+            ["about"] = () => new Siemens.Welrator.Hmi.Utah.Framework.AboutDialog(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null)),
+            ["progress"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Dialog.ProgressDialog("Progress_1"),
+            ["property-view"] = () => new Siemens.Welrator.Hmi.Utah.Framework.PropertyView(),
+            ["device-language-font"] = () => new Siemens.Welrator.Hmi.Utah.Text.DeviceLanguageFontSettingView(),
+            ["points"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.PointsControlInplace(),
+            ["image-browser"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ImageBrowserControl(),
+            // The copy's replacement choice lists the entries of the types being pasted over.
+            ["replacement-selection"] = () => new Siemens.Welrator.Hmi.Utah.Framework.ReplacementSelectionControl(new System.Collections.Hashtable
+            {
+                ["HmiTag"] = new Siemens.Welrator.Hmi.Utah.Common.Services.ReplacementSelectionEntry("HmiTag", true, false),
+                ["HmiTextList"] = new Siemens.Welrator.Hmi.Utah.Common.Services.ReplacementSelectionEntry("HmiTextList", true, true),
+            }),
+            ["object-picker-drop-down"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.ObjectPickerDropDown(typeof(Siemens.Welrator.Hmi.Utah.Tag.HmiTag), default(Siemens.Welrator.Hmi.Utah.Common.Base.ObjectPickerTypes)),
+            ["online-setting-info"] = () => new Siemens.Welrator.Hmi.Utah.Transfer.OnlineSettingInfoBlock(),
+            ["os-update"] = () => new Siemens.Welrator.Hmi.Utah.Transfer.ProOSUpdateControl(),
+            ["restore"] = () => new Siemens.Welrator.Hmi.Utah.Transfer.ProRestoreControl(),
+            ["date-time-setting"] = () => new Siemens.Welrator.Hmi.Utah.Transfer.DeviceDateTimeSetting(),
+            ["start-screen-setting"] = () => new Siemens.Welrator.Hmi.Utah.Transfer.DeviceStartScreenSetting(),
+            ["ntp-setting"] = () => new Siemens.Welrator.Hmi.Utah.Transfer.NTPSettingControl(),
+            ["device-connection"] = () => new Siemens.Welrator.Hmi.Utah.Transfer.DeviceConnectionControl(),
         };
 
         [Job("hmi-window", "NAME [MILLISECONDS] - makes one of the HMI group's windows by its own constructor (a dialog or editor form, or an editor control in a form of its own), shows it under xvfb-run -a "
