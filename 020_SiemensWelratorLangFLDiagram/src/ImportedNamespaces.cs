@@ -194,7 +194,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FLDRefs { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.FLDescription { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Facade { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.FacadeInternal { }
-namespace Siemens.Welrator.Lang.FLDiagram.DOL.Fingerprint.Source.Impl.Common.DataSource { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Fingerprint.Source.Impl.Common.Reader { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetCheck { }
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetCheck.ErrorInfo { }

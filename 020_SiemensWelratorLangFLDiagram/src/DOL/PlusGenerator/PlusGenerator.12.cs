@@ -64,7 +64,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
             if( onPowerline )
             {
                 if( ( rightPart != null )
-                    && ( (GateFamilyLFBoxType)rightPart.GateFacade.FamilyFacade.FamilyType == GateFamilyLFBoxType.NFConness )
+                    && ( rightPart.GateFacade.FamilyFacade.FamilyType == FamilyType.Logic )
                 )
                 {
                     // FirstLogicInGenerated is inverted here. While the box has no generated logic

@@ -447,7 +447,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.TreeToFup
                     // Wird sie dort nicht gefunden, muss es bein Operanden die Verbindung
                     // auf den Ausgang geben (und natürlich umgekehrt)
                     IFLDPartConnection connection2;
-                    part.AccessHelper.TryGetConnection((PinNames)AccessHelper.OutIDPartConnectionKey, out connection2);
+                    part.AccessHelper.TryGetConnection(PinNames.pn_q, out connection2);
                     if (connection2 != null)
                     {
                         connection2.Visible = node.Visible;
