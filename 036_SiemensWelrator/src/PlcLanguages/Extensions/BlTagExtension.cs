@@ -92,7 +92,7 @@ namespace Siemens.Welrator.PlcLanguages.Extensions
             }
 
             //Check if the tag is a structure
-            if (tag.DataType.Id == Automation.DomainServices.TypeId.Structure)
+            if (tag.DataType.Id == Automation.DomainServices.IBLDataType.TypeId.Structure)
             {
                 return true;
             }
