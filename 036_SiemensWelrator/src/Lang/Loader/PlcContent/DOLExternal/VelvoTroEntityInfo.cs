@@ -25,6 +25,11 @@ namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal
             }
         }
 
+        /// <summary>
+        /// The id of the entity instance in the content (e.g. the RID of a block, or the target's id).
+        /// </summary>
+        public EntityInstanceId Id { get; set; }
+
         public string EntityId { get; set; }
 
         public void AddEntityProvider(VelvoTroEntityProvider entityProvider)
