@@ -19,6 +19,7 @@ using Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
 using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram;
+using Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence;
 using Siemens.Welrator.PlcLanguages.Compiler;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
