@@ -156,12 +156,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     IDataBlock dataBlock = IECPLObject as IDataBlock;
                     if (dataBlock != null)
                     {
-                        // A plain DB written in the data block language with the DT_DEF_OPN type
-                        // kind can never change Unlinked or write protection. Enable applies the
+                        // A plain shared (global) DB written in the data block language can
+                        // never change Unlinked or write protection. Enable applies the
                         // same test to write protection.
                         if ((dataBlock.Technology == Siemens.Welrator.Lang.BlockHandling.DOLExternal.DataBlockTechnology.DB) &&
-                            (dataBlock.Language == Siemens.Welrator.Lang.BlockInterface.Model.Types.InLanguage.PLC_DATA_BLOCK) &&
-                            (dataBlock.DatablockType.Type == Siemens.Welrator.Lang.BlockInterface.Model.Types.DatablockTypeKind.DT_DEF_OPN))
+                            (dataBlock.Language == Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage.DB) &&
+                            (dataBlock.DatablockType.Type == Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType.SharedDB))
                         {
                             return true;
                         }
@@ -402,8 +402,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     if (dataBlock != null)
                     {
                         if ((dataBlock.Technology == Siemens.Welrator.Lang.BlockHandling.DOLExternal.DataBlockTechnology.DB) &&
-                            (dataBlock.Language == Siemens.Welrator.Lang.BlockInterface.Model.Types.InLanguage.PLC_DATA_BLOCK) &&
-                            (dataBlock.DatablockType.Type == Siemens.Welrator.Lang.BlockInterface.Model.Types.DatablockTypeKind.DT_DEF_OPN))
+                            (dataBlock.Language == Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage.DB) &&
+                            (dataBlock.DatablockType.Type == Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType.SharedDB))
                         {
                             return false;
                         }

@@ -136,7 +136,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             var newSession = blockProtectionService.CreateCryptSession(protectionInfo, password, protectionInfo.Version, checkPassword);
             // A failed session is disposed here because it never gets stored in
             // m_BlockCryptSession.
-            if (newSession.ErrorState != BlockCryptSession.ErrorStates.None)
+            if (newSession.ErrorState != BlockCryptSession.ErrorStates.NoError)
             {
                 newSession.Dispose();
                 return false;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Siemens.Welrator.Lang.Blocks.DOLInternal.KnowHowProtection;
 
 namespace Siemens.Welrator.Lang.KnowHowProtection
@@ -26,5 +27,11 @@ namespace Siemens.Welrator.Lang.KnowHowProtection
     public byte[] Salt { get; }
 
     public byte[] PasswordHash { get; }
+
+    EncryptionModes IKeyInfo.Version => Mode;
+
+    byte[] IKeyInfo.IvValue => Iv;
+
+    IReadOnlyCollection<byte> IKeyInfo.PasswordHash => PasswordHash;
   }
 }
