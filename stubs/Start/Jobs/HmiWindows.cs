@@ -67,6 +67,7 @@ namespace Start.Jobs
             ["start-screen-setting"] = () => new Siemens.Welrator.Hmi.Utah.Transfer.DeviceStartScreenSetting(),
             ["ntp-setting"] = () => new Siemens.Welrator.Hmi.Utah.Transfer.NTPSettingControl(),
             ["device-connection"] = () => new Siemens.Welrator.Hmi.Utah.Transfer.DeviceConnectionControl(),
+            ["remote-security"] = RemoteSecurity,
         };
 
         [Job("hmi-window", "NAME [MILLISECONDS] - makes one of the HMI group's windows by its own constructor (a dialog or editor form, or an editor control in a form of its own), shows it under xvfb-run -a "
@@ -126,12 +127,54 @@ namespace Start.Jobs
             });
         }
 
+        /// <summary>
+        /// The device maintenance's remote security page, handed what the maintenance hands each of its pages: the
+        /// selected device (none: the project is not in this tree), the project's context with the transfer service,
+        /// and the device type of the panel (the stand-in panel's).
+        /// </summary>
+        static Control RemoteSecurity()
+        {
+            var context = new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null);
+            var service = new Siemens.Welrator.Hmi.Utah.Transfer.TransferService();
+            context.AddService(typeof(Siemens.Welrator.Hmi.Utah.Transfer.ITransferService), service);
+            context.AddService(typeof(Siemens.Welrator.Hmi.Utah.Transfer.ITransferService2), service);
+            var page = new Siemens.Welrator.Hmi.Utah.Transfer.RemoteSecurityControl();
+            page.ShowActionControl(null, context, new PanelType());
+            return page;
+        }
+
+        /// <summary>The type of the stand-in panel (stubs/Devices/HmiPanel), as its device information names it; the device type catalogue is not in this tree.</summary>
+        sealed class PanelType : Siemens.Welrator.Hmi.Utah.Device.IDeviceTypeInfo
+        {
+            public Type DeviceType => null;
+
+            public string InternalName => "HMI panel (stand-in)";
+
+            public string InternalVersionAndName => InternalVersion + " " + InternalName;
+
+            public string OfficialDeviceName => "HMI panel (stand-in)";
+
+            public string OfficialDisplayDeviceName => OfficialDeviceName;
+
+            public string OfficialVersion => InternalVersion;
+
+            public string MLFBNumber => "-";
+
+            public bool ProxyExists() => false;
+
+            public string DeliveryVersion => InternalVersion;
+
+            public System.Drawing.Image DeviceImagePreview => null;
+
+            const string InternalVersion = "1.0";
+        }
+
         /// <summary>The controls of a control, one a line, indented by depth.</summary>
         static void Describe(Control control, int depth, List<string> lines)
         {
             foreach (Control child in control.Controls)
             {
-                string text = child.Text.Replace("\r", "").Replace("\n", " ");
+                string text = (child.Text ?? "").Replace("\r", "").Replace("\n", " ");
                 lines.Add($"{new string(' ', 2 * depth)}{child.GetType().Name} {(string.IsNullOrEmpty(child.Name) ? "-" : child.Name)} '{(text.Length > 40 ? text.Substring(0, 40) + "…" : text)}' {(child.Visible ? "visible" : "hidden")}");
                 Describe(child, depth + 1, lines);
             }

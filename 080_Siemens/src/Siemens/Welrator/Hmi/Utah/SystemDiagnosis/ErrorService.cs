@@ -97,7 +97,7 @@ namespace Siemens.Welrator.Hmi.Utah.SystemDiagnosis
 			{
 				text.Append(": ").Append(ex.Message);
 			}
-			int number = category is Enum || category is IConvertible ? Convert.ToInt32(category, CultureInfo.InvariantCulture) : 0;
+			int number = category is Enum || category is IConvertible && !(category is string) ? Convert.ToInt32(category, CultureInfo.InvariantCulture) : 0;
 			lock (sync) { messages.Add(new KeyValuePair<int, string>(number, text.ToString())); }
 			if (ex != null)
 			{
