@@ -149,6 +149,16 @@ namespace Tests
         }
 
         [Fact]
+        public void WindowJobShowsTheRemoteSecurityPageRefusingAPanelWhoseTypeIsNotKnownToOfferRemoteSecurity()
+        {
+            string result = Host.Run("hmi-window", "remote-security", "200");
+
+            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.Transfer.RemoteSecurityControl: 'RemoteSecurityControl' shown for 200 ms", result);
+            Assert.Contains("      CheckBox chkPasswordState '' visible", result);
+            Assert.Contains("    targetWrongVersio", result);
+        }
+
+        [Fact]
         public void TableColumnsJobCopiesColumnsUpToTheViewsLimitNumbersThemAnewAfterADeleteAndChecksEachSource()
         {
             string result = Host.Run("hmi-table-columns", "8", "Column_1_3", "Column_9");

@@ -130,7 +130,8 @@ namespace Start.Jobs
         /// <summary>
         /// The device maintenance's remote security page, handed what the maintenance hands each of its pages: the
         /// selected device (none: the project is not in this tree), the project's context with the transfer service,
-        /// and the device type of the panel (the stand-in panel's).
+        /// and the device type of the panel (the stand-in panel's). Selected, the page checks that the panel's type
+        /// offers remote security (the device type catalogue, which tells, is not here: refused, the page disabled).
         /// </summary>
         static Control RemoteSecurity()
         {
@@ -139,7 +140,12 @@ namespace Start.Jobs
             context.AddService(typeof(Siemens.Welrator.Hmi.Utah.Transfer.ITransferService), service);
             context.AddService(typeof(Siemens.Welrator.Hmi.Utah.Transfer.ITransferService2), service);
             var page = new Siemens.Welrator.Hmi.Utah.Transfer.RemoteSecurityControl();
-            page.ShowActionControl(null, context, new PanelType());
+            var type = new PanelType();
+            page.ShowActionControl(null, context, type);
+            // As the maintenance does when the page is selected: the panel as the connection page found it (online, its
+            // type and firmware as its device information gives them), then the change of action to this page's.
+            page.CurrentDeviceOnlineAccess = new Siemens.Welrator.Hmi.Utah.Transfer.DeviceOnlineAccess { IPAddress = "localhost", Online = true, DeviceType = type.OfficialDeviceName, FWVersion = type.OfficialVersion };
+            page.NotifyActionChanged(0, page.TransferAction);
             return page;
         }
 
