@@ -23,7 +23,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ChannelsOverview
         /// </summary>
         IPropertyContainer IChannelsOverviewCommandHandler.GetPropertyContainer(string identifierOfProperties)
         {
-            IGetPropertiesCommand command = (Siemens.Welrator.HwConfiguration.Basics.Utilities.GeneralUtilities.GetWorkingContext(m_CpuCommonModule).DlcManager.Load("Siemens.Simatic.HwConfiguration.Basics.CommonInterface.HwcnCommonCommandFactory", true) as IHwcnCommonCommandFactory)?.CreateCommand<IGetPropertiesCommand>();
+            IGetPropertiesCommand command = (Siemens.Welrator.HwConfiguration.Basics.Utilities.GeneralUtilities.GetWorkingContext(m_CpuCommonModule).DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.CommonInterface.HwcnCommonCommandFactory", true) as IHwcnCommonCommandFactory)?.CreateCommand<IGetPropertiesCommand>();
             IGetPropertiesCommandItem item = command?.AddGetPropertiesItem(m_CpuCommonModule, identifierOfProperties);
             if (command?.Execute() != CommonCommandResult.Okay)
             {

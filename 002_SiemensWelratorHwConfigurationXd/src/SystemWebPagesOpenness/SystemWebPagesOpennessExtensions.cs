@@ -117,7 +117,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemWebPagesOpenne
                 return null;
             }
 
-            return coreObject.GetWorkingContext().DlcManager.Load("Siemens.Simatic.HwConfiguration.Basics.CommonInterface.HwcnCommonCommandFactory", true) as IHwcnCommonCommandFactory;
+            return coreObject.GetWorkingContext().DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.CommonInterface.HwcnCommonCommandFactory", true) as IHwcnCommonCommandFactory;
         }
     }
 
@@ -186,7 +186,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemWebPagesOpenne
                 throw new ArgumentNullException(nameof(coreObject), "Core object or its context is null.");
             }
 
-            return context.WorkingContext.DlcManager.Load("Siemens.Simatic.HwConfiguration.Basics.CommonInterface.HwcnCommonCommandFactory", true) as IHwcnCommonCommandFactory;
+            return context.WorkingContext.DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.CommonInterface.HwcnCommonCommandFactory", true) as IHwcnCommonCommandFactory;
         }
 
         /// <summary>

@@ -46,6 +46,7 @@ namespace Start.Jobs
                 {
                     Dlc.AddService(new MetaService());
                     Dlc.AddService(new FeedbackService());
+                    Dlc.AddService(new HwAccessControl());
                     s_ServicesAdded = true;
                 }
             }

@@ -38,6 +38,20 @@ namespace Start.Jobs
             ["opc-ua-server-certificate"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "OpcUaServerCertificate"),
             ["opc-ua-user-management"] = () => ByFactory("OpcUaUserManagement.OpcUserManagementFactory", "UserManagement"),
             ["channels-overview"] = () => ByFactory("ChannelsOverview.Factories.ChannelsOverviewFactory", "ChannelsOverviewMenu"),
+            ["wizard-master-secret"] = () => WizardPage("MasterSecretSecurityWizardPageFactory"),
+            ["wizard-overview"] = () => WizardPage("OverviewSecurityWizardPageFactory"),
+            ["wizard-protection-password"] = () => WizardPage("ProtectionPasswordSecurityWizardFactory", s_Protection),
+            ["wizard-administrator-setup"] = () => WizardPage("AdministratorSetUpSecurityWizardPageFactory"),
+            ["wizard-anonymous-user"] = () => WizardPage("AnonymousUserAuthenticationFactory"),
+            ["wizard-connection-server"] = () => WizardPage("ConnectionServerFactory"),
+            ["wizard-plc-access"] = () => WizardPage("PlcAccessProtectionPageFactory"),
+        };
+
+        /// <summary>The protection of a new CPU, as its common submodule holds it: full access (1), no password configured.</summary>
+        static readonly Dictionary<string, object> s_Protection = new Dictionary<string, object>
+        {
+            ["AccessLevelProtection"] = 1u,
+            ["IsAccessLevelPasswordConfigured"] = false,
         };
 
         /// <summary>The attributes of the common submodule that a view is handed as property adapters, with the value an attribute
@@ -92,6 +106,34 @@ namespace Start.Jobs
             return factory.CreateUserControl(userControlId) as Control ?? throw new InvalidOperationException($"the factory {factoryName} made no view '{userControlId}'");
         }
 
+        /// <summary>The content of the security wizard's page that the page factory (attached to the project's working context, as
+        /// the wizard's DLC resolver does) makes for a new CPU.</summary>
+        static Control WizardPage(string factoryName, Dictionary<string, object> attributes = null)
+        {
+            object factory = New("SecurityWizard.Plugins.Factories." + factoryName);
+            ((Siemens.Automation.Basics.IAttachable)factory).Attach(Dlc.WorkingContext);
+            // The project is open in the project manager (the pages' telemetry reads its id).
+            var projectManager = (Siemens.Automation.ProjectManager.ProjectTelemetryIdProvider)Dlc.Load<Siemens.Automation.ProjectManager.IProjectTelemetryIdProvider>();
+            projectManager.ProjectPath = projectManager.ProjectPath ?? "Project_1";
+            IConfigObject cpuCommon = NewCpuCommon();
+            foreach (KeyValuePair<string, object> attribute in attributes ?? new Dictionary<string, object>())
+            {
+                cpuCommon.AttributeAccess.SetGenericAttribute(attribute.Key, attribute.Value);
+            }
+            ICoreObject plc = cpuCommon.CoreObject.GetParent();
+            object page;
+            try
+            {
+                page = factory.GetType().GetMethod("CreateSecurityWizardPage").Invoke(factory, new object[] { plc });
+            }
+            catch (TargetInvocationException e)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                throw;
+            }
+            return (Control)page?.GetType().GetProperty("ContentControl").GetValue(page) ?? throw new InvalidOperationException($"the factory {factoryName} made no page");
+        }
+
         /// <summary>The common submodule of a new CPU in the rack of a new device.</summary>
         static IConfigObject NewCpuCommon()
         {
@@ -99,7 +141,11 @@ namespace Start.Jobs
             ICoreObject device = HwConfigurationPN.NewObject(context, DeviceData.TypeId, null, "Device", "S71500_1");
             IConfigObject rack = HwConfigurationXd.NewDeviceItem(facade, context, device, "Rack", "Rack_0", HwConfigurationXd.Rack);
             IConfigObject cpu = HwConfigurationXd.NewDeviceItem(facade, context, rack.CoreObject, "Cpu", "PLC_1", HwConfigurationXd.Module | HwConfigurationXd.Cpu);
-            return HwConfigurationXd.NewDeviceItem(facade, context, cpu.CoreObject, "CpuCommon", "PLC_1 common", HwConfigurationXd.Submodule);
+            IConfigObject common = HwConfigurationXd.NewDeviceItem(facade, context, cpu.CoreObject, "CpuCommon", "PLC_1 common", HwConfigurationXd.Submodule);
+            // The CPU's common submodule, at its position.
+            common.AttributeAccess.SetAnyAttribute("Subtype", "CpuCommon");
+            common.AttributeAccess.SetAnyAttribute("PositionNumber", 5);
+            return common;
         }
 
         /// <summary>A view (or its view model) by its own constructor.</summary>

@@ -30,7 +30,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Vie
                 // IHwcnCommonCommandFactory, nothing is cached, so the next access tries the load
                 // again.
                 return m_CommonCommandFactory ?? (m_CommonCommandFactory =
-                            GeneralUtilities.GetWorkingContext(m_CpuCommonModule).DlcManager.Load("Siemens.Simatic.HwConfiguration.Basics.CommonInterface.HwcnCommonCommandFactory", true)
+                            GeneralUtilities.GetWorkingContext(m_CpuCommonModule).DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.CommonInterface.HwcnCommonCommandFactory", true)
                             as IHwcnCommonCommandFactory);
             }
         }

@@ -113,7 +113,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Vie
             get
             {
                 return m_CommonCommandFactory ?? (m_CommonCommandFactory =
-                            GeneralUtilities.GetWorkingContext(m_ControllerTarget).DlcManager.Load("Siemens.Simatic.HwConfiguration.Basics.CommonInterface.HwcnCommonCommandFactory", true)
+                            GeneralUtilities.GetWorkingContext(m_ControllerTarget).DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.CommonInterface.HwcnCommonCommandFactory", true)
                             as IHwcnCommonCommandFactory);
             }
         }

@@ -125,7 +125,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
         {
             // The command factory is loaded by type name, and the chained call needs the loaded
             // object to implement IHwcnCommonCommandFactory.
-            IGetPropertiesCommand getPropertiesCommand = (cpuCommon.ConfigObject.GetWorkingContext().DlcManager.Load("Siemens.Simatic.HwConfiguration.Basics.CommonInterface.HwcnCommonCommandFactory", true)
+            IGetPropertiesCommand getPropertiesCommand = (cpuCommon.ConfigObject.GetWorkingContext().DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.CommonInterface.HwcnCommonCommandFactory", true)
                 as IHwcnCommonCommandFactory).CreateCommand<IGetPropertiesCommand>();
             IGetSelectedPropertiesCommandItem selectedPropertiesCommand = getPropertiesCommand.AddGetSelectedPropertiesCommandItem(cpuCommon.ConfigObject.CoreObject, m_RequiredProperties);
             CommonCommandResult commandResult = getPropertiesCommand.Execute();

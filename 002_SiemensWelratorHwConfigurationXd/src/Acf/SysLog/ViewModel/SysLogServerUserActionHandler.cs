@@ -17,7 +17,7 @@ internal class SysLogServerUserActionHandler : ISysLogServerUserActionHandler
 
     private readonly ICoreObject m_CpuCommonModule;
     private IHwcnCommonCommandFactory m_CommonCommandFactory;
-    internal const string CommonCommandFactoryDlcId = "Siemens.Simatic.HwConfiguration.Basics.CommonInterface.HwcnCommonCommandFactory";
+    internal const string CommonCommandFactoryDlcId = "Siemens.Welrator.HwConfiguration.Basics.CommonInterface.HwcnCommonCommandFactory";
 
     internal IHwcnCommonCommandFactory CommonCommandFactory
     {
