@@ -227,10 +227,11 @@ namespace Start.Entries
             }
         }
 
-        /// <summary>The classes that can be loaded: those of the parts and of the framework stand-ins.</summary>
+        /// <summary>The classes that can be loaded: those of the parts and of the framework stand-ins (those that implement a
+        /// part's interface stand in the start).</summary>
         static IEnumerable<Type> Classes()
         {
-            return Host.Parts.Concat(new[] { typeof(DlcServiceIdAttribute).Assembly }).SelectMany(a =>
+            return Host.Parts.Concat(new[] { typeof(DlcServiceIdAttribute).Assembly, typeof(Dlc).Assembly }).SelectMany(a =>
             {
                 try
                 {

@@ -24,12 +24,11 @@ namespace Start.Jobs
         const string Namespace = "Siemens.Welrator.HwConfiguration.XddBusinessLogic.";
 
         /// <summary>The windows the start can make: by the part's factory and the view's id, or by the view's constructor. Not here:
-        /// the current and partner device certificate pages, the trusted clients page, the security wizard's communication mode and
-        /// user management pages, the protection password and legacy access pages (their resources are not in the build); the
-        /// certificate authentication page (its certificates come from the PKI container cache's method, which nothing in the tree
-        /// serves); the protection grid and the UMC connection page (made by the modules framework's user control factories); the
-        /// NCM protection grid (the hardware model's link navigator); the other security wizard pages (the hardware configuration's
-        /// common command factory, the UMAC configuration and UMC command handler services).</summary>
+        /// the current and partner device certificate pages, the trusted clients page, the security wizard's pages (master secret,
+        /// overview, protection password, PLC access, administrator setup, anonymous user, connection server, communication mode,
+        /// user management) and the legacy access page (their resources are not in the build); the UMC connection page (it holds the
+        /// trusted clients page); the certificate authentication page (nothing serves the PKI container cache's item list, and the
+        /// page walks the list it gets, which is then none); the NCM protection grid (the hardware model's link navigator).</summary>
         static readonly Dictionary<string, Func<Control>> s_Windows = new Dictionary<string, Func<Control>>
         {
             ["certificate-management"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "CertificateManagement"),
@@ -38,13 +37,7 @@ namespace Start.Jobs
             ["opc-ua-server-certificate"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "OpcUaServerCertificate"),
             ["opc-ua-user-management"] = () => ByFactory("OpcUaUserManagement.OpcUserManagementFactory", "UserManagement"),
             ["channels-overview"] = () => ByFactory("ChannelsOverview.Factories.ChannelsOverviewFactory", "ChannelsOverviewMenu"),
-            ["wizard-master-secret"] = () => WizardPage("MasterSecretSecurityWizardPageFactory"),
-            ["wizard-overview"] = () => WizardPage("OverviewSecurityWizardPageFactory"),
-            ["wizard-protection-password"] = () => WizardPage("ProtectionPasswordSecurityWizardFactory", s_Protection),
-            ["wizard-administrator-setup"] = () => WizardPage("AdministratorSetUpSecurityWizardPageFactory"),
-            ["wizard-anonymous-user"] = () => WizardPage("AnonymousUserAuthenticationFactory"),
-            ["wizard-connection-server"] = () => WizardPage("ConnectionServerFactory"),
-            ["wizard-plc-access"] = () => WizardPage("PlcAccessProtectionPageFactory"),
+            ["protection-grid"] = () => ByFactory("ProtectionGrid.ProtectionWrapperFactory", "ProtectionGrid"),
         };
 
         /// <summary>The protection of a new CPU, as its common submodule holds it: full access (1), no password configured.</summary>
@@ -60,6 +53,7 @@ namespace Start.Jobs
         {
             ["opc-ua-server-certificate"] = new Dictionary<string, object> { ["ServerCertificateId"] = 0u },
             ["opc-ua-user-management"] = new Dictionary<string, object> { ["OpcUaUserContainer"] = null },
+            ["protection-grid"] = s_Protection,
         };
 
         /// <summary>The init data of a view's section in the property page's definition (INITDATA), where it needs one: the
@@ -106,34 +100,6 @@ namespace Start.Jobs
             return factory.CreateUserControl(userControlId) as Control ?? throw new InvalidOperationException($"the factory {factoryName} made no view '{userControlId}'");
         }
 
-        /// <summary>The content of the security wizard's page that the page factory (attached to the project's working context, as
-        /// the wizard's DLC resolver does) makes for a new CPU.</summary>
-        static Control WizardPage(string factoryName, Dictionary<string, object> attributes = null)
-        {
-            object factory = New("SecurityWizard.Plugins.Factories." + factoryName);
-            ((Siemens.Automation.Basics.IAttachable)factory).Attach(Dlc.WorkingContext);
-            // The project is open in the project manager (the pages' telemetry reads its id).
-            var projectManager = (Siemens.Automation.ProjectManager.ProjectTelemetryIdProvider)Dlc.Load<Siemens.Automation.ProjectManager.IProjectTelemetryIdProvider>();
-            projectManager.ProjectPath = projectManager.ProjectPath ?? "Project_1";
-            IConfigObject cpuCommon = NewCpuCommon();
-            foreach (KeyValuePair<string, object> attribute in attributes ?? new Dictionary<string, object>())
-            {
-                cpuCommon.AttributeAccess.SetGenericAttribute(attribute.Key, attribute.Value);
-            }
-            ICoreObject plc = cpuCommon.CoreObject.GetParent();
-            object page;
-            try
-            {
-                page = factory.GetType().GetMethod("CreateSecurityWizardPage").Invoke(factory, new object[] { plc });
-            }
-            catch (TargetInvocationException e)
-            {
-                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-                throw;
-            }
-            return (Control)page?.GetType().GetProperty("ContentControl").GetValue(page) ?? throw new InvalidOperationException($"the factory {factoryName} made no page");
-        }
-
         /// <summary>The common submodule of a new CPU in the rack of a new device.</summary>
         static IConfigObject NewCpuCommon()
         {
@@ -141,11 +107,7 @@ namespace Start.Jobs
             ICoreObject device = HwConfigurationPN.NewObject(context, DeviceData.TypeId, null, "Device", "S71500_1");
             IConfigObject rack = HwConfigurationXd.NewDeviceItem(facade, context, device, "Rack", "Rack_0", HwConfigurationXd.Rack);
             IConfigObject cpu = HwConfigurationXd.NewDeviceItem(facade, context, rack.CoreObject, "Cpu", "PLC_1", HwConfigurationXd.Module | HwConfigurationXd.Cpu);
-            IConfigObject common = HwConfigurationXd.NewDeviceItem(facade, context, cpu.CoreObject, "CpuCommon", "PLC_1 common", HwConfigurationXd.Submodule);
-            // The CPU's common submodule, at its position.
-            common.AttributeAccess.SetAnyAttribute("Subtype", "CpuCommon");
-            common.AttributeAccess.SetAnyAttribute("PositionNumber", 5);
-            return common;
+            return HwConfigurationXd.NewDeviceItem(facade, context, cpu.CoreObject, "CpuCommon", "PLC_1 common", HwConfigurationXd.Submodule);
         }
 
         /// <summary>A view (or its view model) by its own constructor.</summary>
