@@ -40,6 +40,13 @@ namespace Start.Jobs
             ["protection-grid"] = () => ByFactory("ProtectionGrid.ProtectionWrapperFactory", "ProtectionGrid"),
         };
 
+        /// <summary>The dialogs the start can open: each shown modally by its own method, as its caller does, given the
+        /// dialog's mode (INITDATA).</summary>
+        static readonly Dictionary<string, Action<string>> s_Dialogs = new Dictionary<string, Action<string>>
+        {
+            ["master-secret-password"] = MasterSecretPassword,
+        };
+
         /// <summary>The protection of a new CPU, as its common submodule holds it: full access (1), no password configured.</summary>
         static readonly Dictionary<string, object> s_Protection = new Dictionary<string, object>
         {
@@ -100,6 +107,35 @@ namespace Start.Jobs
             return factory.CreateUserControl(userControlId) as Control ?? throw new InvalidOperationException($"the factory {factoryName} made no view '{userControlId}'");
         }
 
+        /// <summary>The master secret's password dialog in the mode named (NewPassword when none is), without password policies,
+        /// laid out as its layout selector lays out that mode.</summary>
+        static void MasterSecretPassword(string mode)
+        {
+            const string Dialog = "Acf.MasterSecret.View.PasswordDialog.";
+            Type modes = Part().GetType(Namespace + "Acf.MasterSecret.View.MasterSecretDialogMode", true);
+            object dialogMode = Enum.Parse(modes, mode ?? "NewPassword");
+            object window = Call(New(Dialog + "PasswordDialogWindowFactory"), "CreatePasswordDialog", Dlc.WorkingContext, false);
+            object layout = Call(New(Dialog + "LayoutDefinitionSelector"), "GetLayoutDefinitions", dialogMode);
+            Call(window, "ShowDialog", dialogMode, layout);
+        }
+
+        /// <summary>Calls the method of the name (an interface's, implemented explicitly, too) on the target.</summary>
+        static object Call(object target, string name, params object[] args)
+        {
+            MethodInfo method = target.GetType().GetInterfaces().Concat(new[] { target.GetType() })
+                .SelectMany(t => t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                .First(m => (m.Name == name || m.Name.EndsWith("." + name, StringComparison.Ordinal)) && m.GetParameters().Length == args.Length);
+            try
+            {
+                return method.Invoke(target, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                throw;
+            }
+        }
+
         /// <summary>The common submodule of a new CPU in the rack of a new device.</summary>
         static IConfigObject NewCpuCommon()
         {
@@ -128,14 +164,40 @@ namespace Start.Jobs
         [Job("hw-window", "NAME [MILLISECONDS] [INITDATA] - makes one of the hardware configuration's Windows Forms views (part 002) as the frame does, by the part's user control "
             + "factory for the view's id (or by the view's own constructor), handed the attributes of a new CPU's common submodule it edits and the "
             + "init data of its section (INITDATA, e.g. the channels overview's grid layout 'Rows-4;Columns-3'), shows it in a form of its own under xvfb-run -a for a while (1000 ms), prints its controls "
-            + "as shown (type, name, text, visible or hidden) and closes it; an unknown NAME lists the names it knows")]
+            + "as shown (type, name, text, visible or hidden) and closes it; a dialog (master-secret-password) is shown modally by its own method in the mode INITDATA "
+            + "names (NewPassword, ChangePassword, ResetPassword, ProtectAllPlcConfigDataMode); an unknown NAME lists the names it knows")]
         static string Window(string[] args)
         {
-            if (args.Length == 0 || !s_Windows.ContainsKey(args[0]))
+            if (args.Length == 0 || !s_Windows.ContainsKey(args[0]) && !s_Dialogs.ContainsKey(args[0]))
             {
-                return (args.Length == 0 ? "usage: hw-window NAME [MILLISECONDS] [INITDATA]" : $"no window {args[0]}") + "; the windows: " + string.Join(", ", s_Windows.Keys);
+                return (args.Length == 0 ? "usage: hw-window NAME [MILLISECONDS] [INITDATA]" : $"no window {args[0]}") + "; the windows: " + string.Join(", ", s_Windows.Keys.Concat(s_Dialogs.Keys));
             }
             int milliseconds = args.Length > 1 ? int.Parse(args[1], CultureInfo.InvariantCulture) : 1000;
+            if (s_Dialogs.TryGetValue(args[0], out Action<string> dialog))
+            {
+                return WindowsFormsTools.OnUiThread(() =>
+                {
+                    // The dialog runs its own modal loop: the timer, ticking in it, describes the dialog shown and closes it.
+                    var lines = new List<string>();
+                    using (var timer = new Timer { Interval = Math.Max(1, milliseconds) })
+                    {
+                        timer.Tick += (s, e) =>
+                        {
+                            timer.Stop();
+                            Form shown = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+                            if (shown != null)
+                            {
+                                lines.Add($"{shown.GetType().FullName}: '{shown.Text}' shown for {milliseconds} ms, {shown.ClientSize.Width}x{shown.ClientSize.Height}");
+                                Describe(shown, 1, lines);
+                                shown.Close();
+                            }
+                        };
+                        timer.Start();
+                        dialog(args.Length > 2 ? args[2] : null);
+                    }
+                    return string.Join(Environment.NewLine, lines);
+                });
+            }
             return WindowsFormsTools.OnUiThread(() =>
             {
                 Control made = s_Windows[args[0]]();
