@@ -45,6 +45,7 @@ namespace Start.Jobs
         static readonly Dictionary<string, Action<string>> s_Dialogs = new Dictionary<string, Action<string>>
         {
             ["master-secret-password"] = MasterSecretPassword,
+            ["full-access-users"] = FullAccessUsers,
         };
 
         /// <summary>The protection of a new CPU, as its common submodule holds it: full access (1), no password configured.</summary>
@@ -119,6 +120,14 @@ namespace Start.Jobs
             Call(window, "ShowDialog", dialogMode, layout);
         }
 
+        /// <summary>The security wizard's dialog that gives users full access to a new CPU (the administrator setup page's
+        /// "select or add user"), as that page opens it.</summary>
+        static void FullAccessUsers(string initData)
+        {
+            ICoreObject cpu = NewCpuCommon().CoreObject.GetParent();
+            Call(New("SecurityWizard.Plugins.View.AdminSetupPage.AssignFullAccessToUserDialog.UserFullAccessDialogWindow", cpu, Dlc.WorkingContext), "ShowDialog");
+        }
+
         /// <summary>Calls the method of the name (an interface's, implemented explicitly, too) on the target.</summary>
         static object Call(object target, string name, params object[] args)
         {
@@ -164,8 +173,8 @@ namespace Start.Jobs
         [Job("hw-window", "NAME [MILLISECONDS] [INITDATA] - makes one of the hardware configuration's Windows Forms views (part 002) as the frame does, by the part's user control "
             + "factory for the view's id (or by the view's own constructor), handed the attributes of a new CPU's common submodule it edits and the "
             + "init data of its section (INITDATA, e.g. the channels overview's grid layout 'Rows-4;Columns-3'), shows it in a form of its own under xvfb-run -a for a while (1000 ms), prints its controls "
-            + "as shown (type, name, text, visible or hidden) and closes it; a dialog (master-secret-password) is shown modally by its own method in the mode INITDATA "
-            + "names (NewPassword, ChangePassword, ResetPassword, ProtectAllPlcConfigDataMode); an unknown NAME lists the names it knows")]
+            + "as shown (type, name, text, visible or hidden) and closes it; a dialog (master-secret-password, full-access-users) is shown modally by its own method, the master "
+            + "secret's password dialog in the mode INITDATA names (NewPassword, ChangePassword, ResetPassword, ProtectAllPlcConfigDataMode); an unknown NAME lists the names it knows")]
         static string Window(string[] args)
         {
             if (args.Length == 0 || !s_Windows.ContainsKey(args[0]) && !s_Dialogs.ContainsKey(args[0]))
