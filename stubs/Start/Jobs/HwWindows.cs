@@ -46,6 +46,7 @@ namespace Start.Jobs
         {
             ["master-secret-password"] = MasterSecretPassword,
             ["full-access-users"] = FullAccessUsers,
+            ["new-user"] = NewUser,
         };
 
         /// <summary>The protection of a new CPU, as its common submodule holds it: full access (1), no password configured.</summary>
@@ -128,6 +129,15 @@ namespace Start.Jobs
             Call(New("SecurityWizard.Plugins.View.AdminSetupPage.AssignFullAccessToUserDialog.UserFullAccessDialogWindow", cpu, Dlc.WorkingContext), "ShowDialog");
         }
 
+        /// <summary>The security wizard's dialog that adds a user to the project for a new CPU, as the command processor runs its
+        /// command target (the full access users dialog's "new" command).</summary>
+        static void NewUser(string initData)
+        {
+            ICoreObject cpu = NewCpuCommon().CoreObject.GetParent();
+            var target = (Siemens.Automation.CommonServices.ICommandTarget)Dlc.Load(Namespace + "SecurityWizard.Plugins.View.AdminSetupPage.CommandTarget.AddNewUserFromWizardCommandTarget");
+            target.Execute(new Siemens.Automation.CommonServices.Command(target.GetType().FullName) { Arguments = new Siemens.Automation.Basics.NameObjectCollection { ["Cpu"] = cpu } });
+        }
+
         /// <summary>Calls the method of the name (an interface's, implemented explicitly, too) on the target.</summary>
         static object Call(object target, string name, params object[] args)
         {
@@ -173,7 +183,7 @@ namespace Start.Jobs
         [Job("hw-window", "NAME [MILLISECONDS] [INITDATA] - makes one of the hardware configuration's Windows Forms views (part 002) as the frame does, by the part's user control "
             + "factory for the view's id (or by the view's own constructor), handed the attributes of a new CPU's common submodule it edits and the "
             + "init data of its section (INITDATA, e.g. the channels overview's grid layout 'Rows-4;Columns-3'), shows it in a form of its own under xvfb-run -a for a while (1000 ms), prints its controls "
-            + "as shown (type, name, text, visible or hidden) and closes it; a dialog (master-secret-password, full-access-users) is shown modally by its own method, the master "
+            + "as shown (type, name, text, visible or hidden) and closes it; a dialog (master-secret-password, full-access-users, new-user) is shown modally by its own method, the master "
             + "secret's password dialog in the mode INITDATA names (NewPassword, ChangePassword, ResetPassword, ProtectAllPlcConfigDataMode); an unknown NAME lists the names it knows")]
         static string Window(string[] args)
         {
