@@ -24,12 +24,11 @@ namespace Start.Jobs
         const string Namespace = "Siemens.Welrator.HwConfiguration.XddBusinessLogic.";
 
         /// <summary>The windows the start can make: by the part's factory and the view's id, or by the view's constructor. Not here:
-        /// the current and partner device certificate pages, the trusted clients page, the security wizard's communication mode and
-        /// user management pages, the protection password and legacy access pages (their resources are not in the build); the
-        /// certificate authentication page (its certificates come from the PKI container cache's method, which nothing in the tree
-        /// serves); the protection grid and the UMC connection page (made by the modules framework's user control factories); the
-        /// NCM protection grid (the hardware model's link navigator); the other security wizard pages (the hardware configuration's
-        /// common command factory, the UMAC configuration and UMC command handler services).</summary>
+        /// the current and partner device certificate pages, the trusted clients page, the security wizard's pages (master secret,
+        /// overview, protection password, PLC access, administrator setup, anonymous user, connection server, communication mode,
+        /// user management) and the legacy access page (their resources are not in the build); the UMC connection page (it holds the
+        /// trusted clients page); the certificate authentication page (nothing serves the PKI container cache's item list, and the
+        /// page walks the list it gets, which is then none); the NCM protection grid (the hardware model's link navigator).</summary>
         static readonly Dictionary<string, Func<Control>> s_Windows = new Dictionary<string, Func<Control>>
         {
             ["certificate-management"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "CertificateManagement"),
@@ -38,6 +37,23 @@ namespace Start.Jobs
             ["opc-ua-server-certificate"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "OpcUaServerCertificate"),
             ["opc-ua-user-management"] = () => ByFactory("OpcUaUserManagement.OpcUserManagementFactory", "UserManagement"),
             ["channels-overview"] = () => ByFactory("ChannelsOverview.Factories.ChannelsOverviewFactory", "ChannelsOverviewMenu"),
+            ["protection-grid"] = () => ByFactory("ProtectionGrid.ProtectionWrapperFactory", "ProtectionGrid"),
+        };
+
+        /// <summary>The dialogs the start can open: each shown modally by its own method, as its caller does, given the
+        /// dialog's mode (INITDATA).</summary>
+        static readonly Dictionary<string, Action<string>> s_Dialogs = new Dictionary<string, Action<string>>
+        {
+            ["master-secret-password"] = MasterSecretPassword,
+            ["full-access-users"] = FullAccessUsers,
+            ["new-user"] = NewUser,
+        };
+
+        /// <summary>The protection of a new CPU, as its common submodule holds it: full access (1), no password configured.</summary>
+        static readonly Dictionary<string, object> s_Protection = new Dictionary<string, object>
+        {
+            ["AccessLevelProtection"] = 1u,
+            ["IsAccessLevelPasswordConfigured"] = false,
         };
 
         /// <summary>The attributes of the common submodule that a view is handed as property adapters, with the value an attribute
@@ -46,6 +62,7 @@ namespace Start.Jobs
         {
             ["opc-ua-server-certificate"] = new Dictionary<string, object> { ["ServerCertificateId"] = 0u },
             ["opc-ua-user-management"] = new Dictionary<string, object> { ["OpcUaUserContainer"] = null },
+            ["protection-grid"] = s_Protection,
         };
 
         /// <summary>The init data of a view's section in the property page's definition (INITDATA), where it needs one: the
@@ -92,6 +109,52 @@ namespace Start.Jobs
             return factory.CreateUserControl(userControlId) as Control ?? throw new InvalidOperationException($"the factory {factoryName} made no view '{userControlId}'");
         }
 
+        /// <summary>The master secret's password dialog in the mode named (NewPassword when none is), without password policies,
+        /// laid out as its layout selector lays out that mode.</summary>
+        static void MasterSecretPassword(string mode)
+        {
+            const string Dialog = "Acf.MasterSecret.View.PasswordDialog.";
+            Type modes = Part().GetType(Namespace + "Acf.MasterSecret.View.MasterSecretDialogMode", true);
+            object dialogMode = Enum.Parse(modes, mode ?? "NewPassword");
+            object window = Call(New(Dialog + "PasswordDialogWindowFactory"), "CreatePasswordDialog", Dlc.WorkingContext, false);
+            object layout = Call(New(Dialog + "LayoutDefinitionSelector"), "GetLayoutDefinitions", dialogMode);
+            Call(window, "ShowDialog", dialogMode, layout);
+        }
+
+        /// <summary>The security wizard's dialog that gives users full access to a new CPU (the administrator setup page's
+        /// "select or add user"), as that page opens it.</summary>
+        static void FullAccessUsers(string initData)
+        {
+            ICoreObject cpu = NewCpuCommon().CoreObject.GetParent();
+            Call(New("SecurityWizard.Plugins.View.AdminSetupPage.AssignFullAccessToUserDialog.UserFullAccessDialogWindow", cpu, Dlc.WorkingContext), "ShowDialog");
+        }
+
+        /// <summary>The security wizard's dialog that adds a user to the project for a new CPU, as the command processor runs its
+        /// command target (the full access users dialog's "new" command).</summary>
+        static void NewUser(string initData)
+        {
+            ICoreObject cpu = NewCpuCommon().CoreObject.GetParent();
+            var target = (Siemens.Automation.CommonServices.ICommandTarget)Dlc.Load(Namespace + "SecurityWizard.Plugins.View.AdminSetupPage.CommandTarget.AddNewUserFromWizardCommandTarget");
+            target.Execute(new Siemens.Automation.CommonServices.Command(target.GetType().FullName) { Arguments = new Siemens.Automation.Basics.NameObjectCollection { ["Cpu"] = cpu } });
+        }
+
+        /// <summary>Calls the method of the name (an interface's, implemented explicitly, too) on the target.</summary>
+        static object Call(object target, string name, params object[] args)
+        {
+            MethodInfo method = target.GetType().GetInterfaces().Concat(new[] { target.GetType() })
+                .SelectMany(t => t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                .First(m => (m.Name == name || m.Name.EndsWith("." + name, StringComparison.Ordinal)) && m.GetParameters().Length == args.Length);
+            try
+            {
+                return method.Invoke(target, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                throw;
+            }
+        }
+
         /// <summary>The common submodule of a new CPU in the rack of a new device.</summary>
         static IConfigObject NewCpuCommon()
         {
@@ -120,14 +183,40 @@ namespace Start.Jobs
         [Job("hw-window", "NAME [MILLISECONDS] [INITDATA] - makes one of the hardware configuration's Windows Forms views (part 002) as the frame does, by the part's user control "
             + "factory for the view's id (or by the view's own constructor), handed the attributes of a new CPU's common submodule it edits and the "
             + "init data of its section (INITDATA, e.g. the channels overview's grid layout 'Rows-4;Columns-3'), shows it in a form of its own under xvfb-run -a for a while (1000 ms), prints its controls "
-            + "as shown (type, name, text, visible or hidden) and closes it; an unknown NAME lists the names it knows")]
+            + "as shown (type, name, text, visible or hidden) and closes it; a dialog (master-secret-password, full-access-users, new-user) is shown modally by its own method, the master "
+            + "secret's password dialog in the mode INITDATA names (NewPassword, ChangePassword, ResetPassword, ProtectAllPlcConfigDataMode); an unknown NAME lists the names it knows")]
         static string Window(string[] args)
         {
-            if (args.Length == 0 || !s_Windows.ContainsKey(args[0]))
+            if (args.Length == 0 || !s_Windows.ContainsKey(args[0]) && !s_Dialogs.ContainsKey(args[0]))
             {
-                return (args.Length == 0 ? "usage: hw-window NAME [MILLISECONDS] [INITDATA]" : $"no window {args[0]}") + "; the windows: " + string.Join(", ", s_Windows.Keys);
+                return (args.Length == 0 ? "usage: hw-window NAME [MILLISECONDS] [INITDATA]" : $"no window {args[0]}") + "; the windows: " + string.Join(", ", s_Windows.Keys.Concat(s_Dialogs.Keys));
             }
             int milliseconds = args.Length > 1 ? int.Parse(args[1], CultureInfo.InvariantCulture) : 1000;
+            if (s_Dialogs.TryGetValue(args[0], out Action<string> dialog))
+            {
+                return WindowsFormsTools.OnUiThread(() =>
+                {
+                    // The dialog runs its own modal loop: the timer, ticking in it, describes the dialog shown and closes it.
+                    var lines = new List<string>();
+                    using (var timer = new Timer { Interval = Math.Max(1, milliseconds) })
+                    {
+                        timer.Tick += (s, e) =>
+                        {
+                            timer.Stop();
+                            Form shown = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+                            if (shown != null)
+                            {
+                                lines.Add($"{shown.GetType().FullName}: '{shown.Text}' shown for {milliseconds} ms, {shown.ClientSize.Width}x{shown.ClientSize.Height}");
+                                Describe(shown, 1, lines);
+                                shown.Close();
+                            }
+                        };
+                        timer.Start();
+                        dialog(args.Length > 2 ? args[2] : null);
+                    }
+                    return string.Join(Environment.NewLine, lines);
+                });
+            }
             return WindowsFormsTools.OnUiThread(() =>
             {
                 Control made = s_Windows[args[0]]();
