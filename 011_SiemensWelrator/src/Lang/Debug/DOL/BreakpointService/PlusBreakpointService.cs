@@ -85,7 +85,7 @@ namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
 
         protected override bool IsBreakpointSupportedVersionDependent(IDebugDevice debugDevice, ICoreObject controllerTarget)
         {
-            return PlusBreakpointSupportOption.AreBreakpointsEnabled((VELVOTROInfo)IecplUtilities.GetTargetInfo(controllerTarget));
+            return Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug.PlusBreakpointSupportOption.AreBreakpointsEnabled((VELVOTROInfo)IecplUtilities.GetTargetInfo(controllerTarget));
         }
 
         protected override bool CheckBeforeBlockStatus(IWorkingContext viewWorkingContext)
