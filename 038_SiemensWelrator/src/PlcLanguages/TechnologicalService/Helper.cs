@@ -39,7 +39,8 @@ namespace Siemens.Welrator.PlcLanguages.TechnologicalService
 
         /// <summary>
         /// Empty where new technological objects can be added under the parent; otherwise the text
-        /// that says why not: the button files are not installed, or the parent has no target family.
+        /// that says why not: the button files of the dialog are not installed. (Buttons of other
+        /// target families are left out when the files are read.)
         /// </summary>
         internal static string GetEnvironmentStatus(ICoreObject parent)
         {
@@ -47,11 +48,6 @@ namespace Siemens.Welrator.PlcLanguages.TechnologicalService
             if (!FileServiceFacade.FileService.ExistsDirectory(buttonXmlDir))
             {
                 return Resource.MsgNoToInstall;
-            }
-
-            if (String.IsNullOrEmpty(GetControllerTargetFamily(parent)))
-            {
-                return Resource.MsgNoRightTargetFamily;
             }
 
             return String.Empty;
