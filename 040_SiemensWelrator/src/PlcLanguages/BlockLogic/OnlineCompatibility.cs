@@ -29,7 +29,7 @@ internal static class OnlineCompatibility
 
             // Relies on the enum ordering: only Smart200 and later environments get the two
             // fixed-range messages.
-            bool isAdvancedEnvironment = onlineTarget.Environment >= PlcEnvironment.Smart200;
+            bool isAdvancedEnvironment = onlineTarget.Environment >= Welrator.Lang.Blocks.DOLExternal.TargetEnvironment.Smart200;
             string messageId;
             object[] messageParam;
 

@@ -91,5 +91,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         TechnologyPackage = 46,
         Unknown = 47,
         UserLibrary = 48,
+        // The newest PLC environment: an online target compares its environment with it (>=).
+        Smart200 = 49,
     }
 }
