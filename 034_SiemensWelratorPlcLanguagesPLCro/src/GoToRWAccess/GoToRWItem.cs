@@ -450,7 +450,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.GoToRWAccess
                     // The external enum value is obtained by casting the internal enum values
                     // through int, so both enums must keep the same numeric values.
                     if (blsBlockData.Language == (Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage)((int)(Siemens.Welrator.Lang.BlockHandling.DOLInternal.ProgrammingLanguageInternal.CFC)) ||
-                        blsBlockData.Language == (Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage)((int)(Siemens.Welrator.Lang.BlockHandling.DOLInternal.ProgrammingLanguage7.AWL_collaborative2)))
+                        blsBlockData.Language == (Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage)((int)(Siemens.Welrator.Lang.BlockHandling.DOLInternal.ProgrammingLanguageInternal.AWL_collaborative2)))
                     {
                         // The ident manager stays registered for reading while the provider
                         // resolves the net id and UId into text.

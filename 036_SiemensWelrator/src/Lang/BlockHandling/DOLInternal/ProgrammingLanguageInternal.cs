@@ -8,5 +8,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLInternal
     public enum ProgrammingLanguageInternal
     {
         CFC = DOLExternal.ProgrammingLanguage.CFC,
+        // The sequence (GRAPH) language: its cross-reference locations come from the graph block logic.
+        AWL_collaborative2 = DOLExternal.ProgrammingLanguage.GRAPH,
     }
 }
