@@ -42,15 +42,15 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.IdentInfo.ImplUsingIdentManag
 			switch (addressRange)
 			{
 				case (int)AssignmentConstants.IQMAddressRange.I:
-				case (int)Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.SimaticAddressRange.INPUT:
+				case (int)Siemens.Automation.DomainServices.SimaticAddressRange.Input:
 					peripheralAddressRange = (int)AssignmentConstants.IQMAddressRange.IP;
 					break;
 				case (int)AssignmentConstants.IQMAddressRange.Q:
-				case (int)Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.SimaticAddressRange.OUTPUT:
+				case (int)Siemens.Automation.DomainServices.SimaticAddressRange.Output:
 					peripheralAddressRange = (int)AssignmentConstants.IQMAddressRange.QP;
 					break;
 				case (int)AssignmentConstants.IQMAddressRange.M:
-				case (int)Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.SimaticAddressRange.MEMORY:
+				case (int)Siemens.Automation.DomainServices.SimaticAddressRange.Memory:
 					peripheralAddressRange = (int)AssignmentConstants.IQMAddressRange.MP;
 					break;
 				default:
