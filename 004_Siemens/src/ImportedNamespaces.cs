@@ -9,7 +9,6 @@ namespace Siemens.AnimationDataStruct.DOLExternal { }
 namespace Siemens.Automation.AbstractBase { }
 namespace Siemens.Automation.AccessService.LinkedDownload.Data.Serialization { }
 namespace Siemens.Automation.AccessService.LinkedDownload.Data.UserInterface { }
-namespace Siemens.Automation.AdvancedProtection.BL { }
 namespace Siemens.Automation.AdvancedProtection.ExportFlags { }
 namespace Siemens.Automation.Api.BlockCompiler { }
 namespace Siemens.Automation.AppModeling.Api { }

@@ -61,5 +61,6 @@ namespace Siemens.Automation.CommonServices
         UndoableCommand = 54,
         Unsupported = 55,
         Virtual = 56,
+        DeleteTargetStack = 57,
     }
 }
