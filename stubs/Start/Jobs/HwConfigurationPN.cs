@@ -47,6 +47,7 @@ namespace Start.Jobs
                     Dlc.AddService(new MetaService());
                     Dlc.AddService(new FeedbackService());
                     Dlc.AddService(new HwAccessControl());
+                    Dlc.AddService(new Siemens.Automation.CommonServices.AccessControl.AccessControlCheckFacade());
                     Dlc.AddService(new Siemens.Automation.Umac.BL.ConfigurationFacade.ConfigurationManager());
                     s_ServicesAdded = true;
                 }

@@ -31,6 +31,7 @@ namespace Start.Jobs
         /// page walks the list it gets, which is then none); the NCM protection grid (the hardware model's link navigator).</summary>
         static readonly Dictionary<string, Func<Control>> s_Windows = new Dictionary<string, Func<Control>>
         {
+            ["wizard-anonymous-user"] = () => WizardPage("AnonymousUserAuthenticationFactory"),
             ["certificate-management"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "CertificateManagement"),
             ["start-security-wizard"] = () => ByFactory("SecurityWizard.StartPvc.PvcStartSecurityWizardFactory", "StartSecurityWizard"),
             ["user-defined-logo"] = () => (Control)New("FrontPanelDisplay.UserDefinedLogoPage"),
@@ -38,6 +39,9 @@ namespace Start.Jobs
             ["opc-ua-user-management"] = () => ByFactory("OpcUaUserManagement.OpcUserManagementFactory", "UserManagement"),
             ["channels-overview"] = () => ByFactory("ChannelsOverview.Factories.ChannelsOverviewFactory", "ChannelsOverviewMenu"),
             ["protection-grid"] = () => ByFactory("ProtectionGrid.ProtectionWrapperFactory", "ProtectionGrid"),
+            ["current-certificate-manager"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "CurrentCertificateManager"),
+            ["partner-certificate-manager"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "PartnerCertificateManager"),
+            ["opc-ua-trusted-clients"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "OpcUaTrustedClients"),
         };
 
         /// <summary>The dialogs the start can open: each shown modally by its own method, as its caller does, given the
@@ -47,6 +51,7 @@ namespace Start.Jobs
             ["master-secret-password"] = MasterSecretPassword,
             ["full-access-users"] = FullAccessUsers,
             ["new-user"] = NewUser,
+            ["certificate-runtime"] = CertificateRuntime,
         };
 
         /// <summary>The protection of a new CPU, as its common submodule holds it: full access (1), no password configured.</summary>
@@ -63,6 +68,9 @@ namespace Start.Jobs
             ["opc-ua-server-certificate"] = new Dictionary<string, object> { ["ServerCertificateId"] = 0u },
             ["opc-ua-user-management"] = new Dictionary<string, object> { ["OpcUaUserContainer"] = null },
             ["protection-grid"] = s_Protection,
+            ["current-certificate-manager"] = new Dictionary<string, object> { ["CurrentDeviceCertificateManagementIds"] = null },
+            ["partner-certificate-manager"] = new Dictionary<string, object> { ["PartnerDeviceCertificateManagementIds"] = null, ["UseGlobalSecuritySettings"] = false },
+            ["opc-ua-trusted-clients"] = new Dictionary<string, object> { ["TrustedClientCertificatesIds"] = null, ["AutoAcceptClient"] = false },
         };
 
         /// <summary>The init data of a view's section in the property page's definition (INITDATA), where it needs one: the
@@ -109,6 +117,48 @@ namespace Start.Jobs
             return factory.CreateUserControl(userControlId) as Control ?? throw new InvalidOperationException($"the factory {factoryName} made no view '{userControlId}'");
         }
 
+        /// <summary>The content of the security wizard's page that the page factory (attached to the project's working context, as
+        /// the wizard's DLC resolver does) makes for a new CPU, its common submodule holding the attributes given.</summary>
+        static readonly string[] s_PartServices =
+        {
+            "ProtectionAndSecurity.UMC.UmcDataAccessFactory",
+            "ProtectionAndSecurity.AccessControl.AccessControlConfigurationDataAccessFactory",
+            "ModulesFramework.HwcnNotificationService",
+        };
+
+        static bool s_PartServicesServed;
+
+        static Control WizardPage(string factoryName, Dictionary<string, object> attributes = null)
+        {
+            object factory = New("SecurityWizard.Plugins.Factories." + factoryName);
+            ((Siemens.Automation.Basics.IAttachable)factory).Attach(Dlc.WorkingContext);
+            if (!s_PartServicesServed)
+            {
+                // The part's services the pages ask the working context for (UMC data access, access control data access, the
+                // notification service), attached and served to it as the frame's DLC configuration serves them.
+                foreach (string service in s_PartServices)
+                {
+                    var attachable = (Siemens.Automation.Basics.IAttachable)New(service);
+                    attachable.Attach(Dlc.WorkingContext);
+                    Dlc.AddService(attachable);
+                }
+                s_PartServicesServed = true;
+            }
+            // The project is open in the project manager (the pages' telemetry reads its id).
+            var projectManager = (Siemens.Automation.ProjectManager.ProjectTelemetryIdProvider)Dlc.Load<Siemens.Automation.ProjectManager.IProjectTelemetryIdProvider>();
+            projectManager.ProjectPath = projectManager.ProjectPath ?? "Project_1";
+            IConfigObject cpuCommon = NewCpuCommon();
+            // The CPU's common submodule, at its position (the page factories look for it by its subtype).
+            cpuCommon.AttributeAccess.SetAnyAttribute("Subtype", "CpuCommon");
+            cpuCommon.AttributeAccess.SetAnyAttribute("PositionNumber", 5);
+            foreach (KeyValuePair<string, object> attribute in attributes ?? new Dictionary<string, object>())
+            {
+                cpuCommon.AttributeAccess.SetAnyAttribute(attribute.Key, attribute.Value);
+            }
+            object page = Call(factory, "CreateSecurityWizardPage", cpuCommon.CoreObject.GetParent());
+            return (Control)page?.GetType().GetProperty("ContentControl").GetValue(page) ?? throw new InvalidOperationException($"the factory {factoryName} made no page");
+        }
+
         /// <summary>The master secret's password dialog in the mode named (NewPassword when none is), without password policies,
         /// laid out as its layout selector lays out that mode.</summary>
         static void MasterSecretPassword(string mode)
@@ -136,6 +186,15 @@ namespace Start.Jobs
             ICoreObject cpu = NewCpuCommon().CoreObject.GetParent();
             var target = (Siemens.Automation.CommonServices.ICommandTarget)Dlc.Load(Namespace + "SecurityWizard.Plugins.View.AdminSetupPage.CommandTarget.AddNewUserFromWizardCommandTarget");
             target.Execute(new Siemens.Automation.CommonServices.Command(target.GetType().FullName) { Arguments = new Siemens.Automation.Basics.NameObjectCollection { ["Cpu"] = cpu } });
+        }
+
+        /// <summary>The runtime certificate management's warning, as the dynamic certificates' page opens it when runtime management is
+        /// switched on, over the names of the modules that support it (INITDATA).</summary>
+        static void CertificateRuntime(string moduleNames)
+        {
+            var window = (Form)New("Acf.DynamicCertificate.View.CertificateManagementRuntimeWindow", new Siemens.Automation.Basics.MultiLanguageString(moduleNames ?? string.Empty));
+            window.StartPosition = FormStartPosition.CenterParent;
+            window.ShowDialog();
         }
 
         /// <summary>Calls the method of the name (an interface's, implemented explicitly, too) on the target.</summary>
