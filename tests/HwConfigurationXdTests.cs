@@ -143,7 +143,8 @@ namespace Tests
             Assert.StartsWith("Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.StartPvc.View.PvcStartSecurityWizardView: 'PvcStartSecurityWizardView' shown for 200 ms", result);
             Assert.Contains("  Button - 'WizardButtonText' visible", result);
             Assert.Equal("no window security-page; the windows: certificate-management, start-security-wizard, user-defined-logo, opc-ua-server-certificate, "
-                + "opc-ua-user-management, channels-overview, protection-grid, master-secret-password, full-access-users, new-user", unknown);
+                + "opc-ua-user-management, channels-overview, protection-grid, current-certificate-manager, partner-certificate-manager, opc-ua-trusted-clients, "
+                + "wizard-anonymous-user, wizard-overview, umc-connection, master-secret-password, full-access-users, new-user, certificate-runtime", unknown);
         }
 
         [Fact]

@@ -23,15 +23,15 @@ namespace Start.Jobs
         const string PartName = "002_SiemensWelratorHwConfigurationXd";
         const string Namespace = "Siemens.Welrator.HwConfiguration.XddBusinessLogic.";
 
-        /// <summary>The windows the start can make: by the part's factory and the view's id, or by the view's constructor. Not here:
-        /// the current and partner device certificate pages, the trusted clients page, the security wizard's pages (master secret,
-        /// overview, protection password, PLC access, administrator setup, anonymous user, connection server, communication mode,
-        /// user management) and the legacy access page (their resources are not in the build); the UMC connection page (it holds the
-        /// trusted clients page); the certificate authentication page (nothing serves the PKI container cache's item list, and the
-        /// page walks the list it gets, which is then none); the NCM protection grid (the hardware model's link navigator).</summary>
+        /// <summary>The windows the start can make: by the part's factory and the view's id, or by the view's constructor; the
+        /// security wizard's pages by their page factories for a new CPU. Not here: the security wizard's master secret, protection
+        /// password, PLC access, administrator setup, connection server, communication mode and user management pages and the legacy
+        /// access page (their text groups read each text of the wizard's resources, which hold none here, and a missing text converts
+        /// to no text object, which the panel then reads); the certificate authentication page (nothing serves the PKI container
+        /// cache's item list, and the page walks the list it gets, which is then none); the NCM protection grid (the hardware
+        /// model's link navigator).</summary>
         static readonly Dictionary<string, Func<Control>> s_Windows = new Dictionary<string, Func<Control>>
         {
-            ["wizard-anonymous-user"] = () => WizardPage("AnonymousUserAuthenticationFactory"),
             ["certificate-management"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "CertificateManagement"),
             ["start-security-wizard"] = () => ByFactory("SecurityWizard.StartPvc.PvcStartSecurityWizardFactory", "StartSecurityWizard"),
             ["user-defined-logo"] = () => (Control)New("FrontPanelDisplay.UserDefinedLogoPage"),
@@ -42,6 +42,13 @@ namespace Start.Jobs
             ["current-certificate-manager"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "CurrentCertificateManager"),
             ["partner-certificate-manager"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "PartnerCertificateManager"),
             ["opc-ua-trusted-clients"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "OpcUaTrustedClients"),
+            ["wizard-anonymous-user"] = () => WizardPage("AnonymousUserAuthenticationFactory"),
+            ["wizard-overview"] = () => WizardPage("OverviewSecurityWizardPageFactory", s_Protection),
+            ["umc-connection"] = () =>
+            {
+                ServePartServices();
+                return ByFactory("ConnectionToUmcServer.ConnectionToUmcServerPageFactory", "ConnectionToUmcServerId");
+            },
         };
 
         /// <summary>The dialogs the start can open: each shown modally by its own method, as its caller does, given the
@@ -71,6 +78,7 @@ namespace Start.Jobs
             ["current-certificate-manager"] = new Dictionary<string, object> { ["CurrentDeviceCertificateManagementIds"] = null },
             ["partner-certificate-manager"] = new Dictionary<string, object> { ["PartnerDeviceCertificateManagementIds"] = null, ["UseGlobalSecuritySettings"] = false },
             ["opc-ua-trusted-clients"] = new Dictionary<string, object> { ["TrustedClientCertificatesIds"] = null, ["AutoAcceptClient"] = false },
+            ["umc-connection"] = new Dictionary<string, object> { ["UmcServerAddress"] = string.Empty, ["UmcServerID"] = string.Empty, ["UmcTrustedCertificateIds"] = string.Empty },
         };
 
         /// <summary>The init data of a view's section in the property page's definition (INITDATA), where it needs one: the
@@ -117,8 +125,23 @@ namespace Start.Jobs
             return factory.CreateUserControl(userControlId) as Control ?? throw new InvalidOperationException($"the factory {factoryName} made no view '{userControlId}'");
         }
 
-        /// <summary>The content of the security wizard's page that the page factory (attached to the project's working context, as
-        /// the wizard's DLC resolver does) makes for a new CPU, its common submodule holding the attributes given.</summary>
+        /// <summary>Serves the part's services the security pages ask the working context for (UMC data access, access control
+        /// data access, the notification service), attached, as the frame's DLC configuration serves them; once.</summary>
+        static void ServePartServices()
+        {
+            if (!s_PartServicesServed)
+            {
+                foreach (string service in s_PartServices)
+                {
+                    var attachable = (Siemens.Automation.Basics.IAttachable)New(service);
+                    attachable.Attach(Dlc.WorkingContext);
+                    Dlc.AddService(attachable);
+                }
+                s_PartServicesServed = true;
+            }
+        }
+
+        /// <summary>The part's services (its classes, by name) that the working context serves to the security pages.</summary>
         static readonly string[] s_PartServices =
         {
             "ProtectionAndSecurity.UMC.UmcDataAccessFactory",
@@ -128,22 +151,13 @@ namespace Start.Jobs
 
         static bool s_PartServicesServed;
 
+        /// <summary>The content of the security wizard's page that the page factory (attached to the project's working context, as
+        /// the wizard's DLC resolver does) makes for a new CPU, its common submodule holding the attributes given.</summary>
         static Control WizardPage(string factoryName, Dictionary<string, object> attributes = null)
         {
             object factory = New("SecurityWizard.Plugins.Factories." + factoryName);
             ((Siemens.Automation.Basics.IAttachable)factory).Attach(Dlc.WorkingContext);
-            if (!s_PartServicesServed)
-            {
-                // The part's services the pages ask the working context for (UMC data access, access control data access, the
-                // notification service), attached and served to it as the frame's DLC configuration serves them.
-                foreach (string service in s_PartServices)
-                {
-                    var attachable = (Siemens.Automation.Basics.IAttachable)New(service);
-                    attachable.Attach(Dlc.WorkingContext);
-                    Dlc.AddService(attachable);
-                }
-                s_PartServicesServed = true;
-            }
+            ServePartServices();
             // The project is open in the project manager (the pages' telemetry reads its id).
             var projectManager = (Siemens.Automation.ProjectManager.ProjectTelemetryIdProvider)Dlc.Load<Siemens.Automation.ProjectManager.IProjectTelemetryIdProvider>();
             projectManager.ProjectPath = projectManager.ProjectPath ?? "Project_1";
@@ -242,8 +256,9 @@ namespace Start.Jobs
         [Job("hw-window", "NAME [MILLISECONDS] [INITDATA] - makes one of the hardware configuration's Windows Forms views (part 002) as the frame does, by the part's user control "
             + "factory for the view's id (or by the view's own constructor), handed the attributes of a new CPU's common submodule it edits and the "
             + "init data of its section (INITDATA, e.g. the channels overview's grid layout 'Rows-4;Columns-3'), shows it in a form of its own under xvfb-run -a for a while (1000 ms), prints its controls "
-            + "as shown (type, name, text, visible or hidden) and closes it; a dialog (master-secret-password, full-access-users, new-user) is shown modally by its own method, the master "
-            + "secret's password dialog in the mode INITDATA names (NewPassword, ChangePassword, ResetPassword, ProtectAllPlcConfigDataMode); an unknown NAME lists the names it knows")]
+            + "as shown (type, name, text, visible or hidden) and closes it; a dialog (master-secret-password, full-access-users, new-user, certificate-runtime) is shown modally by its own "
+            + "method, the master secret's password dialog in the mode INITDATA names (NewPassword, ChangePassword, ResetPassword, ProtectAllPlcConfigDataMode), the runtime "
+            + "certificate warning over the module names INITDATA gives; an unknown NAME lists the names it knows")]
         static string Window(string[] args)
         {
             if (args.Length == 0 || !s_Windows.ContainsKey(args[0]) && !s_Dialogs.ContainsKey(args[0]))
