@@ -26,8 +26,9 @@ namespace Start.Jobs
         /// <summary>The windows the start can make: by the part's factory and the view's id, or by the view's constructor; the
         /// security wizard's pages by their page factories for a new CPU. Not here: the security wizard's master secret, protection
         /// password, PLC access, administrator setup, connection server, communication mode and user management pages and the legacy
-        /// access page (their text groups read each text of the wizard's resources, which hold none here, and a missing text converts
-        /// to no text object, which the panel then reads); the certificate authentication page (nothing serves the PKI container
+        /// access page (their text groups read each text of the wizard's resources, which hold none here, and the framework stand-in
+        /// converts a missing text to no text object, which the group then reads; the legacy access page also needs the modules
+        /// framework's protection access command handler); the certificate authentication page (nothing serves the PKI container
         /// cache's item list, and the page walks the list it gets, which is then none); the NCM protection grid (the hardware
         /// model's link navigator).</summary>
         static readonly Dictionary<string, Func<Control>> s_Windows = new Dictionary<string, Func<Control>>
