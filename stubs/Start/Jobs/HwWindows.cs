@@ -23,12 +23,14 @@ namespace Start.Jobs
         const string PartName = "002_SiemensWelratorHwConfigurationXd";
         const string Namespace = "Siemens.Welrator.HwConfiguration.XddBusinessLogic.";
 
-        /// <summary>The windows the start can make: by the part's factory and the view's id, or by the view's constructor. Not here:
-        /// the current and partner device certificate pages, the trusted clients page, the security wizard's pages (master secret,
-        /// overview, protection password, PLC access, administrator setup, anonymous user, connection server, communication mode,
-        /// user management) and the legacy access page (their resources are not in the build); the UMC connection page (it holds the
-        /// trusted clients page); the certificate authentication page (nothing serves the PKI container cache's item list, and the
-        /// page walks the list it gets, which is then none); the NCM protection grid (the hardware model's link navigator).</summary>
+        /// <summary>The windows the start can make: by the part's factory and the view's id, or by the view's constructor; the
+        /// security wizard's pages by their page factories for a new CPU. Not here: the security wizard's master secret, protection
+        /// password, PLC access, administrator setup, connection server, communication mode and user management pages and the legacy
+        /// access page (their text groups read each text of the wizard's resources, which hold none here, and the framework stand-in
+        /// converts a missing text to no text object, which the group then reads; the legacy access page also needs the modules
+        /// framework's protection access command handler); the certificate authentication page (nothing serves the PKI container
+        /// cache's item list, and the page walks the list it gets, which is then none); the NCM protection grid (the hardware
+        /// model's link navigator).</summary>
         static readonly Dictionary<string, Func<Control>> s_Windows = new Dictionary<string, Func<Control>>
         {
             ["certificate-management"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "CertificateManagement"),
@@ -38,6 +40,16 @@ namespace Start.Jobs
             ["opc-ua-user-management"] = () => ByFactory("OpcUaUserManagement.OpcUserManagementFactory", "UserManagement"),
             ["channels-overview"] = () => ByFactory("ChannelsOverview.Factories.ChannelsOverviewFactory", "ChannelsOverviewMenu"),
             ["protection-grid"] = () => ByFactory("ProtectionGrid.ProtectionWrapperFactory", "ProtectionGrid"),
+            ["current-certificate-manager"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "CurrentCertificateManager"),
+            ["partner-certificate-manager"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "PartnerCertificateManager"),
+            ["opc-ua-trusted-clients"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "OpcUaTrustedClients"),
+            ["wizard-anonymous-user"] = () => WizardPage("AnonymousUserAuthenticationFactory"),
+            ["wizard-overview"] = () => WizardPage("OverviewSecurityWizardPageFactory", s_Protection),
+            ["umc-connection"] = () =>
+            {
+                ServePartServices();
+                return ByFactory("ConnectionToUmcServer.ConnectionToUmcServerPageFactory", "ConnectionToUmcServerId");
+            },
         };
 
         /// <summary>The dialogs the start can open: each shown modally by its own method, as its caller does, given the
@@ -47,6 +59,7 @@ namespace Start.Jobs
             ["master-secret-password"] = MasterSecretPassword,
             ["full-access-users"] = FullAccessUsers,
             ["new-user"] = NewUser,
+            ["certificate-runtime"] = CertificateRuntime,
         };
 
         /// <summary>The protection of a new CPU, as its common submodule holds it: full access (1), no password configured.</summary>
@@ -63,6 +76,10 @@ namespace Start.Jobs
             ["opc-ua-server-certificate"] = new Dictionary<string, object> { ["ServerCertificateId"] = 0u },
             ["opc-ua-user-management"] = new Dictionary<string, object> { ["OpcUaUserContainer"] = null },
             ["protection-grid"] = s_Protection,
+            ["current-certificate-manager"] = new Dictionary<string, object> { ["CurrentDeviceCertificateManagementIds"] = null },
+            ["partner-certificate-manager"] = new Dictionary<string, object> { ["PartnerDeviceCertificateManagementIds"] = null, ["UseGlobalSecuritySettings"] = false },
+            ["opc-ua-trusted-clients"] = new Dictionary<string, object> { ["TrustedClientCertificatesIds"] = null, ["AutoAcceptClient"] = false },
+            ["umc-connection"] = new Dictionary<string, object> { ["UmcServerAddress"] = string.Empty, ["UmcServerID"] = string.Empty, ["UmcTrustedCertificateIds"] = string.Empty },
         };
 
         /// <summary>The init data of a view's section in the property page's definition (INITDATA), where it needs one: the
@@ -109,6 +126,54 @@ namespace Start.Jobs
             return factory.CreateUserControl(userControlId) as Control ?? throw new InvalidOperationException($"the factory {factoryName} made no view '{userControlId}'");
         }
 
+        /// <summary>Serves the part's services the security pages ask the working context for (UMC data access, access control
+        /// data access, the notification service), attached, as the frame's DLC configuration serves them; once.</summary>
+        static void ServePartServices()
+        {
+            if (!s_PartServicesServed)
+            {
+                foreach (string service in s_PartServices)
+                {
+                    var attachable = (Siemens.Automation.Basics.IAttachable)New(service);
+                    attachable.Attach(Dlc.WorkingContext);
+                    Dlc.AddService(attachable);
+                }
+                s_PartServicesServed = true;
+            }
+        }
+
+        /// <summary>The part's services (its classes, by name) that the working context serves to the security pages.</summary>
+        static readonly string[] s_PartServices =
+        {
+            "ProtectionAndSecurity.UMC.UmcDataAccessFactory",
+            "ProtectionAndSecurity.AccessControl.AccessControlConfigurationDataAccessFactory",
+            "ModulesFramework.HwcnNotificationService",
+        };
+
+        static bool s_PartServicesServed;
+
+        /// <summary>The content of the security wizard's page that the page factory (attached to the project's working context, as
+        /// the wizard's DLC resolver does) makes for a new CPU, its common submodule holding the attributes given.</summary>
+        static Control WizardPage(string factoryName, Dictionary<string, object> attributes = null)
+        {
+            object factory = New("SecurityWizard.Plugins.Factories." + factoryName);
+            ((Siemens.Automation.Basics.IAttachable)factory).Attach(Dlc.WorkingContext);
+            ServePartServices();
+            // The project is open in the project manager (the pages' telemetry reads its id).
+            var projectManager = (Siemens.Automation.ProjectManager.ProjectTelemetryIdProvider)Dlc.Load<Siemens.Automation.ProjectManager.IProjectTelemetryIdProvider>();
+            projectManager.ProjectPath = projectManager.ProjectPath ?? "Project_1";
+            IConfigObject cpuCommon = NewCpuCommon();
+            // The CPU's common submodule, at its position (the page factories look for it by its subtype).
+            cpuCommon.AttributeAccess.SetAnyAttribute("Subtype", "CpuCommon");
+            cpuCommon.AttributeAccess.SetAnyAttribute("PositionNumber", 5);
+            foreach (KeyValuePair<string, object> attribute in attributes ?? new Dictionary<string, object>())
+            {
+                cpuCommon.AttributeAccess.SetAnyAttribute(attribute.Key, attribute.Value);
+            }
+            object page = Call(factory, "CreateSecurityWizardPage", cpuCommon.CoreObject.GetParent());
+            return (Control)page?.GetType().GetProperty("ContentControl").GetValue(page) ?? throw new InvalidOperationException($"the factory {factoryName} made no page");
+        }
+
         /// <summary>The master secret's password dialog in the mode named (NewPassword when none is), without password policies,
         /// laid out as its layout selector lays out that mode.</summary>
         static void MasterSecretPassword(string mode)
@@ -136,6 +201,15 @@ namespace Start.Jobs
             ICoreObject cpu = NewCpuCommon().CoreObject.GetParent();
             var target = (Siemens.Automation.CommonServices.ICommandTarget)Dlc.Load(Namespace + "SecurityWizard.Plugins.View.AdminSetupPage.CommandTarget.AddNewUserFromWizardCommandTarget");
             target.Execute(new Siemens.Automation.CommonServices.Command(target.GetType().FullName) { Arguments = new Siemens.Automation.Basics.NameObjectCollection { ["Cpu"] = cpu } });
+        }
+
+        /// <summary>The runtime certificate management's warning, as the dynamic certificates' page opens it when runtime management is
+        /// switched on, over the names of the modules that support it (INITDATA).</summary>
+        static void CertificateRuntime(string moduleNames)
+        {
+            var window = (Form)New("Acf.DynamicCertificate.View.CertificateManagementRuntimeWindow", new Siemens.Automation.Basics.MultiLanguageString(moduleNames ?? string.Empty));
+            window.StartPosition = FormStartPosition.CenterParent;
+            window.ShowDialog();
         }
 
         /// <summary>Calls the method of the name (an interface's, implemented explicitly, too) on the target.</summary>
@@ -183,8 +257,9 @@ namespace Start.Jobs
         [Job("hw-window", "NAME [MILLISECONDS] [INITDATA] - makes one of the hardware configuration's Windows Forms views (part 002) as the frame does, by the part's user control "
             + "factory for the view's id (or by the view's own constructor), handed the attributes of a new CPU's common submodule it edits and the "
             + "init data of its section (INITDATA, e.g. the channels overview's grid layout 'Rows-4;Columns-3'), shows it in a form of its own under xvfb-run -a for a while (1000 ms), prints its controls "
-            + "as shown (type, name, text, visible or hidden) and closes it; a dialog (master-secret-password, full-access-users, new-user) is shown modally by its own method, the master "
-            + "secret's password dialog in the mode INITDATA names (NewPassword, ChangePassword, ResetPassword, ProtectAllPlcConfigDataMode); an unknown NAME lists the names it knows")]
+            + "as shown (type, name, text, visible or hidden) and closes it; a dialog (master-secret-password, full-access-users, new-user, certificate-runtime) is shown modally by its own "
+            + "method, the master secret's password dialog in the mode INITDATA names (NewPassword, ChangePassword, ResetPassword, ProtectAllPlcConfigDataMode), the runtime "
+            + "certificate warning over the module names INITDATA gives; an unknown NAME lists the names it knows")]
         static string Window(string[] args)
         {
             if (args.Length == 0 || !s_Windows.ContainsKey(args[0]) && !s_Dialogs.ContainsKey(args[0]))
