@@ -6,6 +6,6 @@ namespace Siemens.Automation.CommonServices.ReleaseManagement
 {
     public interface IMissingProductsInfoProvider
     {
-        IEnumerable<IProductVersion> GetMandatoryProducts();
+        IList<IProductVersion> GetMandatoryProducts();
     }
 }

@@ -1,6 +1,7 @@
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Threading;
 using Siemens.Automation.CommonServices;
+using Siemens.Automation.CommonServices.ReleaseManagement;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ProjectManager;
 using Siemens.Welrator.Lang.Library.SystemLibrary.DOLInternal;
