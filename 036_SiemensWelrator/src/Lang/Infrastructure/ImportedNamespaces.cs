@@ -10,8 +10,6 @@ namespace Siemens.Welrator.Lang.Infrastructure.DI { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.BlockHandling { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.BlockInterface { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.BlockInterface.Compile { }
-namespace Siemens.Welrator.Lang.Infrastructure.DI.ConstantValueHandling { }
-namespace Siemens.Welrator.Lang.Infrastructure.DI.IntellisenseProvider { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.NamedValueTypes.Rename { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.Tasks { }
 namespace Siemens.Welrator.Lang.Infrastructure.DOL.Services.CompareService { }

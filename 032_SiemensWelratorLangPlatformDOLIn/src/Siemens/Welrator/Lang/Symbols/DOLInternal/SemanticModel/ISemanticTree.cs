@@ -6,5 +6,7 @@ namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel
 	/// </summary>
 	public interface ISemanticTree
 	{
+		/// <summary>The declaration of the program, whose scope holds the global declarations.</summary>
+		Declaration.IDeclaration RootDeclaration { get; }
 	}
 }

@@ -6,5 +6,10 @@ namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration
 	/// </summary>
 	public interface IDeclaration
 	{
+		string Name { get; }
+
+		string FullyQualifiedName { get; }
+
+		DeclarationKind Kind { get; }
 	}
 }
