@@ -15,8 +15,9 @@ namespace Siemens.Welrator.Lang.Platform.DOLInternal.Namespaces.NameConstraint
 		ImplicitRename = 6,
 		InvalidName = 7,
 		MaxLength = 8,
-		NoFailure = 9,
-		None = 10,
-		OK = 11,
+		// The other names of no failure, which Undefined (zero) names.
+		NoFailure = Undefined,
+		None = Undefined,
+		OK = Undefined,
 	}
 }
