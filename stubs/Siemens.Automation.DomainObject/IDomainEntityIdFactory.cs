@@ -6,6 +6,6 @@ namespace Siemens.Automation.DomainObject
     public interface IDomainEntityIdFactory
     {
         /// <summary>The id of the entity the given provider DLC knows by the given data.</summary>
-        DomainEntityId Create(IWorkingContext workingContext, string providerServiceId, byte[] data);
+        DomainEntityId Create<T>(IWorkingContext workingContext, string providerServiceId, T data);
     }
 }
