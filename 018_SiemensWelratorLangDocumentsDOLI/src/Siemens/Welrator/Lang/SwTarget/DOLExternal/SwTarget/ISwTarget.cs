@@ -6,5 +6,8 @@ namespace Siemens.Welrator.Lang.SwTarget.DOLExternal.SwTarget
 	/// </summary>
 	public interface ISwTarget
 	{
+		ISwTargetId Id { get; }
+
+		string Name { get; }
 	}
 }
