@@ -6,8 +6,6 @@ namespace Siemens.Welrator.Lang.SwTarget.DOLExternal.SwTarget
 	/// </summary>
 	public interface ISwTarget
 	{
-		ISwTargetId Id { get; }
-
 		string Name { get; }
 	}
 }
