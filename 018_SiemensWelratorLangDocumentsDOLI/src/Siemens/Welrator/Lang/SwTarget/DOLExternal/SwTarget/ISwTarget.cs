@@ -6,5 +6,6 @@ namespace Siemens.Welrator.Lang.SwTarget.DOLExternal.SwTarget
 	/// </summary>
 	public interface ISwTarget
 	{
+		string Name { get; }
 	}
 }
