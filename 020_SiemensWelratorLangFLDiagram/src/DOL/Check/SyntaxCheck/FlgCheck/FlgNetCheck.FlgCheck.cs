@@ -520,7 +520,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
 
         private PinDirection ConvertXRefAccessKindToPinDirection(CrossRefAccessKind xRefAccessKind, GateCheckExceptionRule gateException)
         {
-            return this.IdentInfoForSyntaxCheck.ConvertXRefAccessKindToPinDirection(xRefAccessKind, gateException,
+            return IdentInfoForSyntaxCheck.ConvertXRefAccessKindToPinDirection(xRefAccessKind, gateException,
                 (origAccessKind, isSymbolPathRequested) => BlockLogicExtractionInterface.GetBasicOrAndSymbolAccessKind(origAccessKind, isSymbolPathRequested));
         }
 
