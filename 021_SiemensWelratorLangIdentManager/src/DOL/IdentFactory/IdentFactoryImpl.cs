@@ -9,9 +9,11 @@ using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
 using Siemens.Welrator.Lang.CrossReference.DOLExternal;
 using Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction;
 using Siemens.Welrator.Lang.IdentManager.DOL.Administration.Interfaces;
+using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Alarming;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Block;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Member;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag;
+using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Enums;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Interfaces;
@@ -467,7 +469,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
             TempOperandData operandData = IdentModelDataProvider.CreateTempOperandData(ImTypeFactory.CreateImTypeFromOperandType(TypeClass.Pointer), null, TypeClass.Pointer.TypeToBitsize(), identData);
             TempConstantData constantData = IdentModelDataProvider.CreateTempConstantData(value, name, false, default(FormatFlags), operandData);
 
-            return Register(new Address(IdentModelDataProvider.CreateTempAddressData(simaticStorageRefID, constantData)), xrefLocation);
+            return Register(new IdentBl.Address(IdentModelDataProvider.CreateTempAddressData(simaticStorageRefID, constantData)), xrefLocation);
         }
 
         /// <summary>
