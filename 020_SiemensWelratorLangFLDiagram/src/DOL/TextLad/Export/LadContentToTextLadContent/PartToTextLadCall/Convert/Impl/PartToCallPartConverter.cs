@@ -58,7 +58,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
         {
             List<TypeClass> types = new List<TypeClass>();
 
-            var gateAllowedTypes = isPlusTarget ? SupportedGateTypes.GateAllowedTypesPlus : SupportedGateTypes.GateAllowedTypesClassic;
+            var gateAllowedTypes = isPlusTarget ? Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.SyntaxCheckConstants.GateAllowedTypesPlus : Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.SyntaxCheckConstants.GateAllowedTypesClassic;
             if (gateAllowedTypes.TryGetValue(gate, out TypeClass[][] allowedOperandTypes))
             {
                 // Throws if the table row for this gate has fewer slots than typeOpdNumber + 1.
