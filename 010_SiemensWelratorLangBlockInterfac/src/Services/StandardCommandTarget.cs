@@ -31,6 +31,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
 	using Siemens.Welrator.PlcLanguages.BlockLogic.Online;
 	using Siemens.Welrator.PlcLanguages.Online;
 	using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+	using DataBlockTechnology = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DataBlockTechnology;
 
 	/// <summary>
 	/// Block interface target implementation

@@ -22,6 +22,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.GoToRWAccess
   using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
   using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DLCs;
   using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
+  using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
   /// <summary>
   /// This Dlc adds RW-access functionality to the PLCrossRef plugin.

@@ -79,6 +79,7 @@ using BlockCryptSession = Siemens.Welrator.PlcLanguages.BlockLogic.KnowHowProtec
 using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 using TimestampType = Siemens.Welrator.Lang.Model.Blocks.TimestampType;
+using DataBlockTechnology = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DataBlockTechnology;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -12,6 +12,7 @@ using Siemens.Welrator.Lang.Model.Infrastructure2;
 using Siemens.Welrator.Lang.Platform.Internal.Engine;
 using Siemens.Welrator.Lang.Platform.Internal.Utilities;
 using Siemens.Welrator.Lang.Platform.UserInterface;
+using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

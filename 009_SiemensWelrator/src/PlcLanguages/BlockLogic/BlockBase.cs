@@ -109,6 +109,7 @@ using NamespaceDataAccessTypeLibrary = Siemens.Welrator.Lang.Blocks.DAC.Namespac
 using NamespaceNotificationStrategyDefault = Siemens.Welrator.Lang.Blocks.DOL.Namespaces.NamespaceNotificationStrategyDefault;
 using NamespaceNotificationStrategyOnlineCodeBlock = Siemens.Welrator.Lang.Blocks.DOL.Namespaces.NamespaceNotificationStrategyOnlineCodeBlock;
 using BlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass;
+using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -63,6 +63,7 @@ using Siemens.Welrator.PlcLanguages.Where;
 using BlockId = Siemens.Welrator.Lang.Blocks.BlockId;
 using BlockType = Siemens.Welrator.Lang.Model.Idents.BlockType;
 using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
+using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

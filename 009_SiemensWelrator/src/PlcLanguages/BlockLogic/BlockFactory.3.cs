@@ -113,6 +113,8 @@ using Siemens.Welrator.PlcLanguages.BlockHandling.Generation.Helpers;
 using Siemens.Welrator.PlcLanguages.BlockHandling.Generation.Misc;
 using Siemens.Welrator.PlcLanguages.BlockHandling.Generation.Symbols;
 using Siemens.Welrator.PlcLanguages.BlockLogic.ABContainerHandling;
+using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
+using DataBlockTechnology = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DataBlockTechnology;
 using static Siemens.Welrator.PlcLanguages.BlockLogic.Constants;
 using Siemens.Welrator.PlcLanguages.BlockLogic.CrossReferences;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Files.DPB;

@@ -68,6 +68,7 @@ using Siemens.Welrator.Tags.DOL;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Openness;
 using Siemens.Welrator.PlcLanguages.PLInternal;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -132,6 +132,7 @@ using Siemens.Automation.OnlineHelp;
 using Siemens.Automation.FrameApplication;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow.Configuration.HardwareIdentification;
 using Siemens.Automation.CommonServices.DOLExternal;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

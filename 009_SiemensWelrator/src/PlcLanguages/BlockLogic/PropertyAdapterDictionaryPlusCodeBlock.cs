@@ -19,6 +19,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
     using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
     using Siemens.Welrator.Lang.Blocks.BlockLogic._BusinessLogic._PropertyAdapter.Plus;
     using Siemens.Welrator.Lang.Blocks.DOL.OB;
+    using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
     /// <summary>
     /// This dictionary serves property adapters for a code block. It creates adapters on demand by
     /// attribute key, caches them, and forwards change notifications, including to adapters whose

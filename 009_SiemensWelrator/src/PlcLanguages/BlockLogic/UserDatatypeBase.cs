@@ -88,6 +88,7 @@ using TargetGroup = Siemens.Welrator.Lang.Model.Blocks.TargetGroup;
 using StandardLocationNavigator = Siemens.Welrator.PlcLanguages.BlockLogic.StandardLocationNavigator;
 using TargetContextUtilities = Siemens.Welrator.PlcLanguages.BlockLogic.TargetContextUtilities;
 using ExpandoAttributeSet = Siemens.Welrator.PlcLanguages.BlockLogic.ExpandoAttributeSet;
+using ProgrammingLanguage = Siemens.Welrator.Lang.Model.Blocks.ProgrammingLanguage;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

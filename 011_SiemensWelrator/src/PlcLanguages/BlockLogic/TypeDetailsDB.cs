@@ -51,6 +51,7 @@ using Panel = System.Windows.Forms.Panel;
 using PictureBox = System.Windows.Forms.PictureBox;
 using Control = System.Windows.Forms.Control;
 using ImageList = System.Windows.Forms.ImageList;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

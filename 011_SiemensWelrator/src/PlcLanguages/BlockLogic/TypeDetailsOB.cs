@@ -28,6 +28,7 @@ using System.Xml;
 using TextBox = Siemens.Automation.UI.Controls.TextBox;
 using TreeNode = Siemens.Automation.UI.Controls.TreeNode;
 using UserControl = Siemens.Automation.UI.Controls.UserControl;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

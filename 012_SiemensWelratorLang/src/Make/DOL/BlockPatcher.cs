@@ -44,6 +44,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
     using Compiler = Siemens.Welrator.Lang;
     using IBlock = Siemens.Welrator.PlcLanguages.BlockLogic.IBlock;
     using IIdentManager = Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow.IIdentManager;
+    using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
     [DebuggerDisplay("{DebuggerDisplay(),nq}")]
     internal sealed class BlockPatcher : ITestInspectionBlockPatcher, ITestsForOopPatch, IMakeLogger, VELVOTROLibraryUtilities

@@ -61,6 +61,8 @@ namespace Siemens.Welrator.Lang.Make.DOL
   using CompileScopeImpl = Siemens.Welrator.Lang.Build.DOL.TIA.MakeScope.CompileScopeImpl;
   using VELVOTROInfo = Siemens.Welrator.PlcLanguages.BlockLogic.VELVOTROInfo;
   using ITargetInfoContainer = Siemens.Welrator.PlcLanguages.BlockLogic.ITargetInfoContainer;
+  using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
+  using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
   /// <summary>
   /// Has the ability to compile a block, a FB group, a whole PLC program

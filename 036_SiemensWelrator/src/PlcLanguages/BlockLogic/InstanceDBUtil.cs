@@ -45,6 +45,7 @@ using Siemens.Welrator.Safety.Interfaces;
 using Siemens.Automation.DomainServices.StructureProvider;
 using DataBlockTechnology = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DataBlockTechnology;
 using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     public static partial class InstanceDBUtil

@@ -37,6 +37,7 @@ using Siemens.Welrator.PlcLanguages.TechnologicalService.Logging;
 using Siemens.Welrator.PlcLanguages.TechnologicalService.MultiUser;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 
 namespace Siemens.Welrator.PlcLanguages.TechnologicalService

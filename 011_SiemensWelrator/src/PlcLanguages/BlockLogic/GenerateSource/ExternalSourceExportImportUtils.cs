@@ -22,6 +22,7 @@ using Siemens.Welrator.Lang.Toolbox.Tia.DOLInternal;
 using Siemens.Welrator.PlcLanguages.BlockLogic.ExternalSource;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.GenerateSource
 {

@@ -7,6 +7,7 @@ using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Model.Structures;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.PLInterface;
+using DatablockType = Siemens.Welrator.Lang.Model.Blocks.DatablockType;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Ipi
 {

@@ -17,6 +17,8 @@ namespace Siemens.Welrator.Lang.Build.DOL.Compiler
     using Siemens.Welrator.PlcLanguages.PLInternal;
     using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
     using VersionCheckResult = Siemens.Welrator.PlcLanguages.BlockLogic.LVSDefines.VersionCheckResult;
+    using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
+    using DataBlockTechnology = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DataBlockTechnology;
 
     /// <summary>
     /// Class for welrator datablock compiler utilities.

@@ -20,6 +20,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness {
     using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
     using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
     using System;
+    using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
     internal partial class OpnsImportFinalizer: DlcBase, IImportFinalize {
 

@@ -11,6 +11,7 @@ using Siemens.Welrator.Lang.PlcLibrary.DOLExternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using DatablockType = Siemens.Welrator.Lang.Model.Blocks.DatablockType;
 
 namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 {

@@ -38,6 +38,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Resource;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using Siemens.Automation.CommonServices.SettingsService;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.PlcLanguages.TechnologicalService.AddNewObjectDialog
 {

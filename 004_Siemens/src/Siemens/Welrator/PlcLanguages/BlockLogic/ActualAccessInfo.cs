@@ -18,6 +18,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Util.Extensions;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -9,6 +9,7 @@ using Siemens.Welrator.Lang.Platform.DOLInternal.Namespaces.NameConstraint;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using global::Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 {

@@ -17,6 +17,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
 using Siemens.Welrator.PlcLanguages.Fingerprints;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.DOLExternal.BlockInterface;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 {

@@ -12,6 +12,7 @@ using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.Lang.Blocks.Documents.DOLInternal;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
 {

@@ -49,6 +49,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
 using Siemens.Welrator.Lang.Online.DomainModel;
 
 using DatablockKind = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 #endregion
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic

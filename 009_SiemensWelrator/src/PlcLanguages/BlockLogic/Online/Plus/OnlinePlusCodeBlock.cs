@@ -82,6 +82,7 @@ using Siemens.Welrator.Lang.Online.DomainModel;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Consistency;
 using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
+using DataBlockTechnology = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DataBlockTechnology;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 {

@@ -22,6 +22,8 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.BlockCompare.DetailedView;
 using Siemens.Welrator.PlcLanguages.Fingerprints;
 using Siemens.Welrator.PlcLanguages.Fingerprints.Extensions;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
+using ProgrammingLanguage = Siemens.Welrator.Lang.Model.Blocks.ProgrammingLanguage;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.General
 {

@@ -34,6 +34,8 @@ using Siemens.Welrator.PlcLanguages.Model;
 using Siemens.Welrator.PlcLanguages.Model.Blocks;
 using Siemens.Welrator.PlcLanguages.Model.ProgramBlocks.DataSets;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 // ReSharper disable once CheckNamespace
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.General

@@ -27,6 +27,8 @@ using Siemens.Welrator.PlcLanguages.PLInternal;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using System;
+using DatablockType = Siemens.Welrator.Lang.Model.Blocks.DatablockType;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Classic.Transform;
 

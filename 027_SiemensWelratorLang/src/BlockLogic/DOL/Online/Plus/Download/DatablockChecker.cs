@@ -19,6 +19,8 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
     using Siemens.Welrator.Lang.Model.Structures;
     using PlcLanguages.Online;
     using Platform.DOLExternal.Extensions;
+    using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
+    using DataBlockTechnology = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DataBlockTechnology;
 
     /// <summary>
     /// Provides a class to check the datablock before download

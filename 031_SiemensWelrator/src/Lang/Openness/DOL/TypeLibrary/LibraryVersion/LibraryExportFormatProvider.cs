@@ -6,6 +6,7 @@ using Siemens.Welrator.Lang.Model.Documents;
 using Siemens.Welrator.Lang.Openness.DOL.DOL.Openness.TypeLibrary.Utility;
 using System.Collections.Generic;
 using System.Linq;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.LibraryVersion
 {
