@@ -53,6 +53,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Public.TisObject;
 using Siemens.Welrator.PlcLanguages.Utilities.Core;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Accessibility = Siemens.Welrator.PlcLanguages.Public.BlockInterface.Accessibility;
 
 namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
 {

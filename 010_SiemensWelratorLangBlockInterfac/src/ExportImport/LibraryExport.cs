@@ -36,6 +36,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 
 using BlockTypeFamily = Siemens.Welrator.Lang.BlockInterface.DOLInternal.Block.BlockTypeFamily;
+using Accessibility = Siemens.Welrator.PlcLanguages.Public.BlockInterface.Accessibility;
 
 namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
 {

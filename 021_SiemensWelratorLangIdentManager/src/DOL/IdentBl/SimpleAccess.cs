@@ -49,6 +49,7 @@ using SimpleAccessModifier = Siemens.Welrator.Lang.IdentManager.DOLExternal.Iden
 using ParentSpecificStatement = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ParentSpecificStatement;
 using OperandRange = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange;
 using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
+using Accessibility = Siemens.Welrator.PlcLanguages.Public.BlockInterface.Accessibility;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 {

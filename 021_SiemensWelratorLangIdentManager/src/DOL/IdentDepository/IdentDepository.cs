@@ -39,6 +39,7 @@ using IDataTypeBlockInternal = Siemens.Welrator.Lang.IdentManager.DOLInternal.Id
 using IDepDBBlockInternal = Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident.IDepDBBlock;
 using IIdentManagerInternal = Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow.IIdentManager;
 using IStructuredTagAccessInternal = Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident.IStructuredTagAccess;
+using Accessibility = Siemens.Welrator.PlcLanguages.Public.BlockInterface.Accessibility;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
 {

@@ -38,6 +38,7 @@ using Siemens.Welrator.Lang.IdentManager.DOL.Administration.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Enums;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ExternalSimpleAccessIdent;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
+using Accessibility = Siemens.Welrator.PlcLanguages.Public.BlockInterface.Accessibility;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
 {

@@ -18,6 +18,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.Lang.BlockInterface.MemberStructureData;
 using Siemens.Welrator.PlcLanguages.Utilities.Clipboard;
 using BlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass;
+using Accessibility = Siemens.Welrator.PlcLanguages.Public.BlockInterface.Accessibility;
 
 namespace Siemens.Welrator.PlcLanguages.InterfaceEditor.CopyPaste
 {

@@ -31,6 +31,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using SplTypeSystem = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+using Accessibility = Siemens.Welrator.PlcLanguages.Public.BlockInterface.Accessibility;
 
 #nullable enable
 
