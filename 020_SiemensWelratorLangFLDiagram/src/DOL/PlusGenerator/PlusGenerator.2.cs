@@ -37,6 +37,7 @@ using Siemens.Welrator.Lang.FLDiagram.TechTransfer.GeneratorHelper;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.Lang.FLDiagram.Gates;
+using Condition = Siemens.Welrator.PlcLanguages.PLInterface.Condition;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 {

@@ -21,6 +21,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 	using Siemens.Welrator.PlcLanguages.PLInterface;
 	using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 	using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.NativeTypes;
+	using Condition = Siemens.Welrator.PlcLanguages.PLInterface.Condition;
 
 	internal static partial class PlusGenerator
 	{

@@ -11,6 +11,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using GateInterface = Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface;
+using Condition = Siemens.Welrator.PlcLanguages.PLInterface.Condition;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator;
 internal static partial class PlusGenerator

@@ -11,6 +11,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
+using Condition = Siemens.Welrator.PlcLanguages.PLInterface.Condition;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 {

@@ -62,6 +62,7 @@ using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.PlcLanguages.Services.AutoCompletion;
 using Siemens.Welrator.PlcLanguages.StatementTextEditor;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Condition = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.Condition;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
 {

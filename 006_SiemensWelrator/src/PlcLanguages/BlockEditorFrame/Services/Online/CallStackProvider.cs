@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
+using Condition = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.Condition;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
 {
