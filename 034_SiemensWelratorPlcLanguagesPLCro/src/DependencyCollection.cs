@@ -30,6 +30,7 @@ using Siemens.Welrator.PlcLanguages.PLCrossRef.IdentInfo;
 using Siemens.Automation.DomainModel;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using OperandScope = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope;
 using static Siemens.Welrator.PlcLanguages.Utilities.IecplUtilitiesFacade;
 using Siemens.Automation.Umac.BL.Services;
 namespace Siemens.Welrator.PlcLanguages.PLCrossRef;

@@ -11,6 +11,8 @@ using Siemens.Welrator.Lang.Model.Idents;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem;
 using TemplateParameter = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.TemplateParameter;
+using TemplatePos = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.TemplatePos;
+using TemplateType = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.TemplateType;
 
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport

@@ -39,6 +39,8 @@ using Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using OperandWidth = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth;
+using OperandRange = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl {
   [System.Diagnostics.DebuggerDisplay("[GlobalAccess] {Name}  refId={RefId}  state={IdentState}")]

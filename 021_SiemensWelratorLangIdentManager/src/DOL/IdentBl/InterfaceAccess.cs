@@ -39,6 +39,9 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
+using OperandScope = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope;
+using SimpleAccessModifier = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.SimpleAccessModifier;
+using OperandWidth = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 {

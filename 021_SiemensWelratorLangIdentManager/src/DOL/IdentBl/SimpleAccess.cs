@@ -50,6 +50,8 @@ using ParentSpecificStatement = Siemens.Welrator.Lang.IdentManager.DOLExternal.I
 using OperandRange = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange;
 using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
 using Accessibility = Siemens.Welrator.PlcLanguages.Public.BlockInterface.Accessibility;
+using OperandScope = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope;
+using OperandWidth = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 {

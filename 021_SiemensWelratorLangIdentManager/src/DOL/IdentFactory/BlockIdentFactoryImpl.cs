@@ -46,6 +46,7 @@ using Siemens.Welrator.PlcLanguages.TIA.NamedValueTypes;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using OperandScope = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope;
+using AccessModifier = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.AccessModifier;
 #pragma warning disable 618
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory

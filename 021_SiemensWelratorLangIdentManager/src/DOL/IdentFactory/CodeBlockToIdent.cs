@@ -17,6 +17,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
     using global::Siemens.Welrator.PlcLanguages.BlockLogic;
 
     using ICoreObject = Siemens.Automation.ObjectFrame.ICoreObject;
+    using OperandScope = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope;
 
     /// <summary>
     /// Maps a code block core object to a code block operand ident, reusing a cached one when it

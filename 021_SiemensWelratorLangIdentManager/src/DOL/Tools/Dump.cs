@@ -16,6 +16,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.API.TypeSystem;
 using Siemens.Welrator.Lang.IdentManager.DOL.TypeSystem;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using TemplateParameter = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.TemplateParameter;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Tools
 {

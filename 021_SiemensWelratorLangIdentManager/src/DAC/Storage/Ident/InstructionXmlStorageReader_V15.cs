@@ -17,6 +17,7 @@ using Siemens.Welrator.PlcLanguages.IdentManager;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using TemplateParameter = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.TemplateParameter;
 using TemplateType = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.TemplateType;
+using TemplatePos = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.TemplatePos;
 
 namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
 {

@@ -12,6 +12,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
     using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
     using System;
     using System.Xml;
+    using TemplatePos = Siemens.Welrator.Lang.Model.Idents.TemplatePos;
+    using TemplateParameter = Siemens.Welrator.Lang.Model.Idents.TemplateParameter;
     using static XRefConvert;
     using TypeConverter = Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.TypeConverter;
     using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;

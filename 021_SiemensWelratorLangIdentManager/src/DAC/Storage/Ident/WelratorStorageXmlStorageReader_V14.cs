@@ -15,6 +15,7 @@ using Siemens.Welrator.Lang.Model.Idents;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Accessibility = Siemens.Welrator.PlcLanguages.Public.BlockInterface.Accessibility;
+using AccessModifier = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.AccessModifier;
 
 namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
 {

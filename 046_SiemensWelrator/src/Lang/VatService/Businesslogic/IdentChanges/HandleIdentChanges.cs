@@ -31,6 +31,8 @@ using Siemens.Welrator.PlcLanguages.VatService.Exceptions;
 using IOperand = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IOperand;
 using Format = Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.Format;
 using VatValidator = Siemens.Welrator.PlcLanguages.VatService.Businesslogic.VatValidator;
+using SimpleAccessModifier = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.SimpleAccessModifier;
+using OperandRange = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange;
 
 namespace Siemens.Welrator.Lang.VatService.Businesslogic.IdentChanges
 {

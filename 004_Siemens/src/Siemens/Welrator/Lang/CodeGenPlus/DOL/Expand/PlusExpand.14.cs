@@ -20,6 +20,8 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Diagnostics.Messages;
 using Siemens.Welrator.PlcLanguages.PLInterface;
+using OperandScope = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope;
+using OperandWidth = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth;
 
 namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 {
