@@ -41,6 +41,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using OperandWidth = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth;
 using OperandRange = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange;
+using ParameterArea = Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl {
   [System.Diagnostics.DebuggerDisplay("[GlobalAccess] {Name}  refId={RefId}  state={IdentState}")]

@@ -74,6 +74,7 @@ using Siemens.Welrator.PlcLanguages.CrossReference.Containers;
 using Siemens.Welrator.Lang.Types.DOL.RuntimeId;
 using OperandRange = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange;
 using ParentSpecificStatement = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ParentSpecificStatement;
+using ParameterArea = Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 {

@@ -16,6 +16,8 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Accessibility = Siemens.Welrator.PlcLanguages.Public.BlockInterface.Accessibility;
 using AccessModifier = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.AccessModifier;
+using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
+using ParameterArea = Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea;
 
 namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
 {

@@ -20,6 +20,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using Siemens.Welrator.Tech.MultiInstanceSupport.DAC;
 using Siemens.Welrator.Tech.MultiInstanceSupport.DOLExternal;
+using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
 
 namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
 {

@@ -19,6 +19,7 @@ using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using ICallParameterInfo = Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser.DomainObjects.ICallParameterInfo;
+using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Text.Ident.Impl.Factory
 {

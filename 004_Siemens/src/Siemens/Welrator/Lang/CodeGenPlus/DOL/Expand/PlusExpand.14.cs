@@ -22,6 +22,8 @@ using Siemens.Welrator.PlcLanguages.Diagnostics.Messages;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using OperandScope = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope;
 using OperandWidth = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth;
+using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
+using ParameterArea = Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea;
 
 namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 {
