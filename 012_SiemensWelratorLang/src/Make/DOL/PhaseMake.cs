@@ -63,6 +63,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
   using ITargetInfoContainer = Siemens.Welrator.PlcLanguages.BlockLogic.ITargetInfoContainer;
   using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
   using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
+  using TimestampType = Siemens.Welrator.PlcLanguages.BlockLogic.TimestampType;
 
   /// <summary>
   /// Has the ability to compile a block, a FB group, a whole PLC program

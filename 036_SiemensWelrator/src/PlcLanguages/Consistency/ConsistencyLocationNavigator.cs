@@ -7,6 +7,7 @@ using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using System;
 using System.Collections;
+using StandardLocationNavigator = Siemens.Automation.Basics.Goto.StandardLocationNavigator;
 
 namespace Siemens.Welrator.PlcLanguages.Consistency
 {

@@ -14,6 +14,7 @@ using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.Tech.MultiInstanceSupport.DOLExternal;
+using StandardLocationNavigator = Siemens.Automation.Basics.Goto.StandardLocationNavigator;
 
 namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
 {

@@ -19,6 +19,8 @@ using Siemens.Welrator.PlcLanguages.Fingerprints;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.DOLExternal.BlockInterface;
+using TimestampType = Siemens.Welrator.PlcLanguages.BlockLogic.TimestampType;
+using StandardLocationNavigator = Siemens.Welrator.PlcLanguages.BlockLogic.StandardLocationNavigator;
 namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 {
     /// <summary>

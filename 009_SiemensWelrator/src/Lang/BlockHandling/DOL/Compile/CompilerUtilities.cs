@@ -6,6 +6,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.Lang.Blocks.DOLExternal;
 using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
 using Siemens.Welrator.Lang.Model.Blocks;
+using TimestampType = Siemens.Welrator.PlcLanguages.BlockLogic.TimestampType;
 
 namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 {

@@ -18,6 +18,7 @@ using Siemens.Welrator.PlcLanguages.Fingerprints;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.DOLExternal.BlockInterface;
 using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
+using StandardLocationNavigator = Siemens.Welrator.PlcLanguages.BlockLogic.StandardLocationNavigator;
 
 namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 {

@@ -84,6 +84,7 @@ using System.Globalization;
 using System.Linq;
 using IDownloadSetService = Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.IDownloadSetService;
 using DatablockType = Siemens.Welrator.Lang.Model.Blocks.DatablockType;
+using TimestampType = Siemens.Welrator.PlcLanguages.BlockLogic.TimestampType;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload
 {

@@ -83,6 +83,8 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
 using Siemens.Welrator.PlcLanguages.Release;
 using Siemens.Welrator.PlcLanguages.SimulationInterface.BusinessLogic;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using TimestampType = Siemens.Welrator.PlcLanguages.BlockLogic.TimestampType;
+using StandardLocationNavigator = Siemens.Welrator.PlcLanguages.BlockLogic.StandardLocationNavigator;
 using static Siemens.Welrator.PlcLanguages.Utilities.Collections;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
