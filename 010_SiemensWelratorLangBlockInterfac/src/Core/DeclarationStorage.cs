@@ -65,6 +65,7 @@ using System.Globalization;
 using System.IO;
 using System.Xml;
 using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
+using Action = System.Action;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Core
 {

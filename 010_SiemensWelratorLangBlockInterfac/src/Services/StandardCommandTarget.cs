@@ -32,6 +32,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
 	using Siemens.Welrator.PlcLanguages.Online;
 	using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 	using DataBlockTechnology = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DataBlockTechnology;
+	using Utilities = Siemens.Welrator.Lang.BlockInterface.Utilities;
 
 	/// <summary>
 	/// Block interface target implementation

@@ -35,6 +35,7 @@ using System.Text;
 using System.Xml;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus;
 using DataBlockKind = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
+using Value = Siemens.Automation.OMSPlus.Managed.Value;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -89,6 +89,7 @@ using StandardLocationNavigator = Siemens.Welrator.PlcLanguages.BlockLogic.Stand
 using TargetContextUtilities = Siemens.Welrator.PlcLanguages.BlockLogic.TargetContextUtilities;
 using ExpandoAttributeSet = Siemens.Welrator.PlcLanguages.BlockLogic.ExpandoAttributeSet;
 using ProgrammingLanguage = Siemens.Welrator.Lang.Model.Blocks.ProgrammingLanguage;
+using Value = Siemens.Automation.OMSPlus.Managed.Value;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -39,6 +39,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding {
     using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
     using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
     using Siemens.Welrator.PlcLanguages.Utilities;
+    using Utilities = Siemens.Welrator.Lang.BlockInterface.Utilities;
     
     
     /// <summary>

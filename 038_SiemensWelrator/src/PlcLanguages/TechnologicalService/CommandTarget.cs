@@ -25,6 +25,7 @@ using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Automation.Umac.BL.AccessControl.Authorization.AccessControlProvider;
 using Siemens.Welrator.Lang.Model.Blocks;
 using System.Linq;
+using CommandUIUpdate = Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Commands.CommandUIUpdate;
 
 #endregion << Usings >>
 

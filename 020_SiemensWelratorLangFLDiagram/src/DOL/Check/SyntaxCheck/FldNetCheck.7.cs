@@ -30,6 +30,7 @@ using Siemens.Welrator.Lang.Platform.DOLExternal.Workflow;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Public.Core.TypeSystem;
 using IdentStates = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates;
+using DummyErrorLogger = Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.ErrorLogger.DummyErrorLogger;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 {

@@ -41,6 +41,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using Siemens.Welrator.Lang.CodeGenClassic.DOLInternal;
+using DummyErrorLogger = Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.ErrorLogger.DummyErrorLogger;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 {

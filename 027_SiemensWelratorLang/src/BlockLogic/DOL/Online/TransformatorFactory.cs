@@ -63,6 +63,7 @@ using Siemens.Automation.DomainObject.ObjectFrameLegacy.Extensions;
 using Siemens.Welrator.Lang.Model;
 using Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal;
 using PlcContentProviders = Siemens.Welrator.Lang.Loader.PlcContent.Providers;
+using IConnectionService = Siemens.Welrator.Lang.Online.RequiredServices.IConnectionService;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online
 {

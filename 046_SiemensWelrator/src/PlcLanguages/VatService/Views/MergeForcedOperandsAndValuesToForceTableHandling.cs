@@ -3,6 +3,7 @@ using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Commands;
 using Siemens.Welrator.PlcLanguages.VatService.ApplicationServices.ViewFrameDetour;
 using Siemens.Welrator.PlcLanguages.VatService.Businesslogic;
 using Siemens.Welrator.PlcLanguages.VatService.Feedback;
+using CommandUIUpdate = Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Commands.CommandUIUpdate;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Views
 {

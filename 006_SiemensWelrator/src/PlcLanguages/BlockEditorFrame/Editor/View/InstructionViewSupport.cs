@@ -7,6 +7,7 @@ using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Commands;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
+using CommandUIUpdate = Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Commands.CommandUIUpdate;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
 {

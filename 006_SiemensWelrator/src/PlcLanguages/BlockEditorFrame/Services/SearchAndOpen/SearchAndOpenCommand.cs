@@ -25,6 +25,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion.Framework;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion;
+using DeviceData = Siemens.Automation.DomainModel.DeviceData;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.SearchAndOpen
 {

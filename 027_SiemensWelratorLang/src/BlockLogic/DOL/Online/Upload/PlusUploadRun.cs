@@ -85,6 +85,7 @@ using System.Linq;
 using IDownloadSetService = Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.IDownloadSetService;
 using DatablockType = Siemens.Welrator.Lang.Model.Blocks.DatablockType;
 using TimestampType = Siemens.Welrator.PlcLanguages.BlockLogic.TimestampType;
+using Action = System.Action;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload
 {

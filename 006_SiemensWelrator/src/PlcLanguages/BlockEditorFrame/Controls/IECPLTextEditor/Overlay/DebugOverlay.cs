@@ -13,6 +13,7 @@ using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEditor.De
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Commands;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using CommandUIUpdate = Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Commands.CommandUIUpdate;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEditor.Overlay
 {

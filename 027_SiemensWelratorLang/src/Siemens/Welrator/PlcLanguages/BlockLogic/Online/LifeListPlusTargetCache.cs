@@ -74,6 +74,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using IConnectionService = Siemens.Welrator.Lang.Online.RequiredServices.IConnectionService;
 using DataBlockTechnology = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DataBlockTechnology;
 using Globals = Siemens.Welrator.PlcLanguages.Online.Globals;
+using Action = System.Action;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 {

@@ -13,6 +13,7 @@ using Siemens.Welrator.PlcLanguages.Online;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using IOnlineService = Siemens.Welrator.Lang.Online.RequiredServices.IOnlineService;
+using IConnectionService = Siemens.Welrator.Lang.Online.RequiredServices.IConnectionService;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online {
     /// <summary>

@@ -8,6 +8,7 @@ using Siemens.Automation.Openness.ObjectModel;
 using Siemens.Automation.Openness.ObjectModel.DataExchange;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using IAttribute = Siemens.Automation.Openness.ObjectModel.IAttribute;
+using PublicationProvider = Siemens.Welrator.PlcLanguages.BlockLogic.PublicationProvider;
 
 namespace Siemens.Welrator.Lang.Blocks.BlockLogic._BusinessLogic._PropertyAdapter.Plus
 {
