@@ -14,6 +14,7 @@ using Siemens.Welrator.Lang.Symbols.Internal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using AccessPath = Siemens.Welrator.PlcLanguages.Public.BlockInterface.AccessPath;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Common
 {

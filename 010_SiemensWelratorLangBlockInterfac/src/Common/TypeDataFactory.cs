@@ -31,6 +31,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using RuntimeId = Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId;
 using RIdKind = Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId.RIdKind;
 using TypeClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass;
+using ImportContext = Siemens.Welrator.Lang.Toolbox.ImportContext;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Common
 {

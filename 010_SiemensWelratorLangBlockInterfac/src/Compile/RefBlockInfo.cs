@@ -10,6 +10,7 @@ using Siemens.Welrator.Lang.Platform.DOLExternal.Namespaces;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
+using ValidationResult = Siemens.Welrator.Lang.PlcLibrary.DOLExternal.ValidationResult;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Compile
 {

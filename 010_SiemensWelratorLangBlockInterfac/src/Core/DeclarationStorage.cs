@@ -66,6 +66,7 @@ using System.IO;
 using System.Xml;
 using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 using Action = System.Action;
+using DlcIds = Siemens.Welrator.PlcLanguages.Utilities.DlcIds;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Core
 {

@@ -37,6 +37,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using CommonObjectIdInstance = Siemens.Welrator.PlcLanguages.BlockInterface.CommonObjectIdInstance;
 
 namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
 {

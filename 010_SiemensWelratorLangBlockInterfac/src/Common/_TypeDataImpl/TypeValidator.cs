@@ -42,6 +42,7 @@ using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.PLInternal;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using ValidationResult = Siemens.Welrator.Lang.BlockInterface.Core.Storage.ValidationResult;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Common._TypeDataImpl
 {

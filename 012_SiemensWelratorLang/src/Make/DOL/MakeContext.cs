@@ -19,6 +19,7 @@ using Siemens.Welrator.PlcLanguages.PLInterface;
 using System.Globalization;
 using Siemens.Welrator.Lang.Make.DOL.Support;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
+using IServiceContainer = Siemens.Welrator.Lang.Toolbox.IServiceContainer;
 
 namespace Siemens.Welrator.Lang.Make.DOL
 {

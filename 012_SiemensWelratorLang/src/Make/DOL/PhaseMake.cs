@@ -64,6 +64,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
   using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
   using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
   using TimestampType = Siemens.Welrator.PlcLanguages.BlockLogic.TimestampType;
+  using MakeReason = Siemens.Welrator.Lang.Build.DOLExternal.MakeReason;
 
   /// <summary>
   /// Has the ability to compile a block, a FB group, a whole PLC program

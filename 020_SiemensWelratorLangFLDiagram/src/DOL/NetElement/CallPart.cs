@@ -16,6 +16,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOLInternal.PLCMigration;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
 using STD = Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames;
+using HandleConstantUpdateToCorrectType = Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.UpdateConstantType.HandleConstantUpdateToCorrectType;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement;
 

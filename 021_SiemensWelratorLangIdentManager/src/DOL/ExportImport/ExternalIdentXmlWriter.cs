@@ -21,6 +21,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
 using Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using PlcXmlConvert = Siemens.Welrator.PlcLanguages.XmlUtilities.XmlConvert;
+using BlockAccess = Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.BlockAccess;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 {

@@ -83,6 +83,7 @@ using OperandRange = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.Operan
 using ParentSpecificStatement = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ParentSpecificStatement;
 using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
+using XmlConvert = Siemens.Welrator.PlcLanguages.XmlUtilities.XmlConvert;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
 {

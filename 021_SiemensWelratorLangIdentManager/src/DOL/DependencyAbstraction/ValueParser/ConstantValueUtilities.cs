@@ -12,6 +12,7 @@ using Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.PLInterface;
+using Format = Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.Format;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.ValueParser
 {

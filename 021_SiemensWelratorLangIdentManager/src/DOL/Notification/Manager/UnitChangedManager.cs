@@ -17,6 +17,7 @@ using Siemens.Welrator.Lang.Tags.DOLExternal;
 using Siemens.Welrator.PlcLanguages.Extensions;
 using Siemens.Welrator.Lang.ProgUnit;
 using BlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass;
+using ITagService = Siemens.Welrator.Lang.Tags.DOLExternal.ITagService;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager
 {

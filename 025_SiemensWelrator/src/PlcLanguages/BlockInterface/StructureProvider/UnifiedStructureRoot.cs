@@ -23,6 +23,7 @@ using Siemens.Welrator.Lang.IPI.DOLExternal;
 using Siemens.Welrator.Lang.IPI.DOLInternal.StructureTypeInfoProvider;
 using Siemens.Welrator.PlcLanguages.BlockInterface.StructureProvider;
 using Siemens.Welrator.PlcLanguages.IPI.Utilities;
+using IStructureRootTypeInfo = Siemens.Automation.DomainServices.StructureProvider.TypeSystem.IStructureRootTypeInfo;
 
 namespace Siemens.Welrator.PlcLanguages.BlockInterface.StructureProvider
 {

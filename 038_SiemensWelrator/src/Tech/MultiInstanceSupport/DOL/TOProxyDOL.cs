@@ -16,6 +16,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.Tech.MultiInstanceSupport.DAC;
 using Siemens.Welrator.Tech.MultiInstanceSupport.DOLExternal;
+using CreateParams = Siemens.Automation.ObjectFrame.CreateParams;
 
 namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
 {

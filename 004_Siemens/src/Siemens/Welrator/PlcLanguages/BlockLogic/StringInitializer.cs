@@ -22,6 +22,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
 using ParameterArea = Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea;
+using Location = Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Location;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -14,6 +14,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Text.Import.Impl
     using Siemens.Welrator.PlcLanguages.PLInterface;
     using Siemens.Welrator.Lang.Types.DOLExternal;
     using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+    using ILabel = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ILabel;
 
     /// <summary>
     /// Turns parsed operand references into reference entries on the network writer, each carrying

@@ -86,6 +86,7 @@ using IDownloadSetService = Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.IDo
 using DatablockType = Siemens.Welrator.Lang.Model.Blocks.DatablockType;
 using TimestampType = Siemens.Welrator.PlcLanguages.BlockLogic.TimestampType;
 using Action = System.Action;
+using IDownloadSetServiceFactory = Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.IDownloadSetServiceFactory;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload
 {

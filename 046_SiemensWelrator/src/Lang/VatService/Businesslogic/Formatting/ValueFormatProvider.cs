@@ -9,6 +9,7 @@ using Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem;
 using Siemens.Welrator.Lang.ValueFormatting;
+using SplTypeInfo = Siemens.Welrator.Lang.BlockLogic.SplTypeInfo.SplTypeInfo;
 
 namespace Siemens.Welrator.Lang.VatService.Businesslogic.Formatting
 {

@@ -30,6 +30,7 @@ using Siemens.Welrator.Lang.Toolbox.DotNet;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
+using TextLocationNavigator = Siemens.Welrator.Lang.Make.DOL.Logging.TextLocationNavigator;
 
 namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Logging
 {

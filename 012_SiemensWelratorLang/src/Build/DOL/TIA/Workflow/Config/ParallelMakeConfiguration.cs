@@ -15,6 +15,8 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow.Config
     using TIA.ParallelMake.Tasks.EnvironmentModifying.RestoreEnvironment;
     using TIA.ParallelMake.Tasks.EnvironmentModifying.CleanUpEnvironment;
     using TIA.ParallelMake.Tasks.TargetBased;
+    using LibraryBlocksUpdaterTask = Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.EnvironmentModifying.RestoreEnvironment.LibraryBlocksUpdaterTask;
+    using ResolveDuplicateNumbers = Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.EnvironmentModifying.ResolveDuplicateNumbers;
 
     /// <summary>
     /// Builds the fixed, priority-ordered task lists for one make pass. The lists are made once in

@@ -1,5 +1,6 @@
 using System;
 using Siemens.Automation.OMSPlus.Managed;
+using ValueType = Siemens.Automation.OMSPlus.Managed.ValueType;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo
 {

@@ -14,6 +14,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Automation.DomainModel;
+using BlockInfo = Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.DataCollection.BlockInfo;
 
 namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.TargetBased
 {

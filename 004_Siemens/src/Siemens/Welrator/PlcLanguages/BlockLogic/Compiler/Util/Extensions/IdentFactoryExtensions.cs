@@ -14,6 +14,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using AccessModifier = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.AccessModifier;
 using DerefFlags = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.DerefFlags;
 using IIdentManager = Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow.IIdentManager;
+using Location = Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Location;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Util.Extensions
 {

@@ -11,6 +11,7 @@ using Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.Regi
 using Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Framework;
 using Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Framework.Analyzer;
 using Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Framework.Config;
+using FldPlusStatementTfc = Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.Registers.Liveness.FldPlusStatementTfc;
 
 namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.Registers
 {

@@ -8,6 +8,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v03
     using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v03;
     using Siemens.Welrator.Lang.Model.Blocks;
     using Siemens.Welrator.Lang.Utilities;
+    using IEventDefinitionWriter = Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v03.IEventDefinitionWriter;
 
     /// <summary>
     /// Event-definition mapping that writes the event settings from the block's event data
