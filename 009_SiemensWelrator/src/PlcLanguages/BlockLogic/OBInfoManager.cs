@@ -44,7 +44,7 @@ using Siemens.Welrator.PlcLanguages.Public;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Public.Exceptions;
 using Siemens.Welrator.PlcLanguages.SplTagService;
-using DeviceItemData = Siemens.Automation.DomainModel.DeviceItemData;
+using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
 using static Siemens.Welrator.PlcLanguages.StringDefs;
 using Siemens.Welrator.PlcLanguages.TargetSystem;
 using Siemens.Welrator.PlcLanguages.Utilities;

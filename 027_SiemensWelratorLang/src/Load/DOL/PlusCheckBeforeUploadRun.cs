@@ -21,7 +21,7 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Welrator.PlcLanguages.Online.RidService;
 using UploadActionEnum = Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Upload.PlusBlockConsistencyService.UploadActionEnum;
-using DeviceData = Siemens.Automation.DomainModel.DeviceData;
+using DeviceData = Siemens.Welrator.HwConfiguration.Model.DeviceData;
 
 namespace Siemens.Welrator.Lang.Load.DOL
 {

@@ -15,7 +15,7 @@ namespace Siemens.Welrator.PlcLanguages.Consistency
     using Siemens.Welrator.Lang.Model.Libraries;
     using Siemens.Welrator.Lang.Model.ProgUnit;
     using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
-    using DeviceData = Siemens.Automation.DomainModel.DeviceData;
+    using DeviceData = Siemens.Welrator.HwConfiguration.Model.DeviceData;
 
     /// <summary>
     /// Gives access to the consistency messages. Is initialized from meta directory MD/Components/Messages.

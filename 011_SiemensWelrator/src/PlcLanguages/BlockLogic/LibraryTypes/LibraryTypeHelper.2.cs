@@ -44,8 +44,8 @@ using Siemens.Welrator.Lang.Compile.Make;
 using Omt;
 using Siemens.Welrator.PlcLanguages.PLInternal;
 using Siemens.Welrator.PlcLanguages.OM;
-using DeviceData = Siemens.Automation.DomainModel.DeviceData;
-using DeviceItemData = Siemens.Automation.DomainModel.DeviceItemData;
+using DeviceData = Siemens.Welrator.HwConfiguration.Model.DeviceData;
+using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 {

@@ -15,8 +15,8 @@ using Siemens.Welrator.PlcLanguages.EnvironmentKind;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
-using DeviceData = Siemens.Automation.DomainModel.DeviceData;
-using DeviceItemData = Siemens.Automation.DomainModel.DeviceItemData;
+using DeviceData = Siemens.Welrator.HwConfiguration.Model.DeviceData;
+using DeviceItemData = Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.PortalView
 {

@@ -16,7 +16,7 @@ using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
-using DeviceData = Siemens.Automation.DomainModel.DeviceData;
+using DeviceData = Siemens.Welrator.HwConfiguration.Model.DeviceData;
 
 namespace Siemens.Welrator.Lang.Infrastructure.DAC.EntityNames {
 	/// <summary>

@@ -25,7 +25,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion.Framework;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion;
-using DeviceData = Siemens.Automation.DomainModel.DeviceData;
+using DeviceData = Siemens.Welrator.HwConfiguration.Model.DeviceData;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.SearchAndOpen
 {

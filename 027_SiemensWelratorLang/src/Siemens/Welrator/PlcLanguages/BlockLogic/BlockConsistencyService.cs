@@ -67,7 +67,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using ProgrammingLanguage = Siemens.Welrator.Lang.Model.Blocks.ProgrammingLanguage;
 using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
-using DeviceData = Siemens.Automation.DomainModel.DeviceData;
+using DeviceData = Siemens.Welrator.HwConfiguration.Model.DeviceData;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

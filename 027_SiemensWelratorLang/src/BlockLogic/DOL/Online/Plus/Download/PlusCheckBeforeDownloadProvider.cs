@@ -23,7 +23,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;
-using DeviceData = Siemens.Automation.DomainModel.DeviceData;
+using DeviceData = Siemens.Welrator.HwConfiguration.Model.DeviceData;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 {

@@ -23,7 +23,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo
     using System.Collections;
     using System.Collections.Generic;
     using System.Linq;
-    using DeviceData = Siemens.Automation.DomainModel.DeviceData;
+    using DeviceData = Siemens.Welrator.HwConfiguration.Model.DeviceData;
 
     /// <summary>
     /// Builds, restores and merges controller content descriptions. Entity provider factories are
