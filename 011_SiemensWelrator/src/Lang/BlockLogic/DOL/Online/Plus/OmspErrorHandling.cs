@@ -13,7 +13,7 @@ using CommonServices = Siemens.Automation.CommonServices;
 using ObjectFrame = Siemens.Automation.ObjectFrame;
 using Basics = Siemens.Automation.Basics;
 using UI = Siemens.Automation.UI;
-using StandardLocationNavigator = Siemens.Welrator.PlcLanguages.BlockLogic.StandardLocationNavigator;
+using StandardLocationNavigator = Siemens.Automation.Basics.Goto.StandardLocationNavigator;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
 {
