@@ -88,6 +88,8 @@ using TargetGroup = Siemens.Welrator.Lang.Model.Blocks.TargetGroup;
 using StandardLocationNavigator = Siemens.Welrator.PlcLanguages.BlockLogic.StandardLocationNavigator;
 using TargetContextUtilities = Siemens.Welrator.PlcLanguages.BlockLogic.TargetContextUtilities;
 using ExpandoAttributeSet = Siemens.Welrator.PlcLanguages.BlockLogic.ExpandoAttributeSet;
+using ProgrammingLanguage = Siemens.Welrator.Lang.Model.Blocks.ProgrammingLanguage;
+using Value = Siemens.Automation.OMSPlus.Managed.Value;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -49,6 +49,9 @@ using SimpleAccessModifier = Siemens.Welrator.Lang.IdentManager.DOLExternal.Iden
 using ParentSpecificStatement = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ParentSpecificStatement;
 using OperandRange = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange;
 using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
+using Accessibility = Siemens.Welrator.PlcLanguages.Public.BlockInterface.Accessibility;
+using OperandScope = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope;
+using OperandWidth = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 {

@@ -84,6 +84,9 @@ using System.Globalization;
 using System.Linq;
 using IDownloadSetService = Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.IDownloadSetService;
 using DatablockType = Siemens.Welrator.Lang.Model.Blocks.DatablockType;
+using TimestampType = Siemens.Welrator.PlcLanguages.BlockLogic.TimestampType;
+using Action = System.Action;
+using IDownloadSetServiceFactory = Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.IDownloadSetServiceFactory;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload
 {

@@ -66,6 +66,8 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using ProgrammingLanguage = Siemens.Welrator.Lang.Model.Blocks.ProgrammingLanguage;
+using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
+using DeviceData = Siemens.Welrator.HwConfiguration.Model.DeviceData;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
