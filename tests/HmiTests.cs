@@ -221,5 +221,15 @@ namespace Tests
             Assert.StartsWith("graphic list HmiImageList_1 (Dynamic): made by the ImageListManager", graphic);
             Assert.Contains("entry 2 (10): invalid, InvalidRange.InvalidReason, its range overlaps another", graphic);
         }
+
+        [Fact]
+        public void RepairTrendViewJobNumbersTheResolvedCurvesInListOrderSkippingAnUnresolvedHandleAndRepairsNothingWithoutManagerHost()
+        {
+            string result = Host.Run("hmi-repair-trend-view", "5", "3", "x", "9");
+            string noHost = Host.Run("hmi-repair-trend-view", "nohost", "5", "3", "x", "9");
+
+            Assert.Equal("Trend view_1 (sub type TrendView): 0 1 - 2", result);
+            Assert.Equal("Trend view_1 (sub type TrendView): no manager host in the context, nothing repaired: 5 3 - 9", noHost);
+        }
     }
 }

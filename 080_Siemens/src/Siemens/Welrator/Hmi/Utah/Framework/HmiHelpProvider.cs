@@ -1185,7 +1185,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework {
             // On a single monitor the primary working area is used. On several monitors, the
             // working area of the screen under refPoint is used.
             if (SystemInformation.MonitorCount > 1) {
-                workRect = Screen.FromPoint(refPoint).WorkingArea;
+                workRect = System.Windows.Forms.Screen.FromPoint(refPoint).WorkingArea;
             }
             return workRect;
         }

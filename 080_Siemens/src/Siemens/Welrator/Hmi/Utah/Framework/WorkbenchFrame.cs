@@ -1794,7 +1794,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
             }
 
             Rectangle bounds = GetLastFrameRect();
-            Rectangle workArea = Screen.FromPoint(bounds.Location).WorkingArea;
+            Rectangle workArea = System.Windows.Forms.Screen.FromPoint(bounds.Location).WorkingArea;
             // The saved size is cut to the work area of the screen that holds its top-left corner.
             int width = (workArea.Width < bounds.Width) ? workArea.Width : bounds.Width;
             int height = (workArea.Height < bounds.Height) ? workArea.Height : bounds.Height;
@@ -1862,7 +1862,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
         {
             // When nothing was saved, the window is centred on the screen that holds the mouse
             // pointer, at its current size clipped to that screen.
-            Rectangle area = Screen.FromPoint(Cursor.Position).WorkingArea;
+            Rectangle area = System.Windows.Forms.Screen.FromPoint(Cursor.Position).WorkingArea;
             int width = Size.Width <= area.Width ? Size.Width : area.Width;
             int height = Size.Height <= area.Height ? Size.Height : area.Height;
 

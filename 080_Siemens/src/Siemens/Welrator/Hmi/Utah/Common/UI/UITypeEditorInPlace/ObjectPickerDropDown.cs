@@ -2879,7 +2879,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 				{
 					Width += extendedTreeView.Width;
 					
-					Rectangle rectPossible = Screen.FromControl(this).WorkingArea;
+					Rectangle rectPossible = System.Windows.Forms.Screen.FromControl(this).WorkingArea;
 
 					// Parent is dereferenced here before the null check below, so this path
 					// requires a parent control.

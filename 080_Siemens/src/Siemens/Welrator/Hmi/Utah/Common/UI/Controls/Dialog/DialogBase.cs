@@ -340,7 +340,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Dialog
                     return workBenchFrame.MainFrame.RectangleToScreen(workBenchFrame.MainFrame.ClientRectangle);
                 }
             }
-            return Screen.PrimaryScreen.WorkingArea;
+            return System.Windows.Forms.Screen.PrimaryScreen.WorkingArea;
         }
 
         //---------------------------------------------------------------------------

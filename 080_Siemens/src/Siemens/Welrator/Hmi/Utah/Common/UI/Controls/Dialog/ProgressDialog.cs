@@ -167,7 +167,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Dialog
 
 				// Translate the passed location to stay within the current monitor (if multiple monitors are present)
 				int centerOffset = 10;
-				Rectangle monitorBounds = Screen.FromRectangle(parentBounds).WorkingArea;
+				Rectangle monitorBounds = System.Windows.Forms.Screen.FromRectangle(parentBounds).WorkingArea;
 				// Clamps the dialog to the parent's monitor with a 10 px margin, so it stays fully
 				// visible on multi-monitor setups.
 				if (dlgLocation.X < monitorBounds.X + centerOffset)
