@@ -8,6 +8,16 @@ namespace Tests
     public class HmiTests
     {
         [Fact]
+        public void RepairTextsJobDeletesTheFormattedTextsOfAMissingParentNamedTwiceAndRepairsNothingWithoutManagerHost()
+        {
+            string result = Host.Run("hmi-repair-texts", "a", "a", "a:plain", "b");
+            string noHost = Host.Run("hmi-repair-texts", "nohost", "a", "a", "b");
+
+            Assert.Equal("a=deleted a=deleted a:plain=kept b=kept", result);
+            Assert.Equal("no manager host in the context, nothing repaired: a=kept a=kept b=kept", noHost);
+        }
+
+        [Fact]
         public void DlcsJobAttachesTheSnapInsToTheProjectContextAndGivesNoneForANameNoSnapInHolds()
         {
             string result = Host.Run("hmi-dlcs", ".Transfer.ITransferManager", "Siemens.Welrator.Hmi.Utah.Tag.TagManager");

@@ -834,17 +834,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		{
 			get
 			{
-				if (this.persistObject == null)
-				{
-					this.persistObject = this.GetHmiObjectPersistObject();
-				}
-				this.persistObject.Name = this.name;
-				if (this.persistObject is IDictionary table)
-				{
-					table["Id"] = this.id;
-					table["Parent"] = this.parent;
-				}
-				return this.persistObject;
+				return this.StampedPersistObject();
 			}
 			set
 			{
@@ -871,7 +861,24 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		[Browsable(false)]
 		public IHmiPersistObject PersistObject
 		{
-			get { return this.Properties; }
+			// Not through the derived Properties: a text's Properties reads its PersistObject.
+			get { return this.StampedPersistObject(); }
+		}
+
+		/// <summary>The persisted properties, made on first use, with the object's name, id and parent.</summary>
+		private IHmiPersistObject StampedPersistObject()
+		{
+			if (this.persistObject == null)
+			{
+				this.persistObject = this.GetHmiObjectPersistObject();
+			}
+			this.persistObject.Name = this.name;
+			if (this.persistObject is IDictionary table)
+			{
+				table["Id"] = this.id;
+				table["Parent"] = this.parent;
+			}
+			return this.persistObject;
 		}
 
 		protected virtual HmiObjectPersistObject GetHmiObjectPersistObject()
