@@ -231,5 +231,18 @@ namespace Tests
             Assert.Equal("Trend view_1 (sub type TrendView): 0 1 - 2", result);
             Assert.Equal("Trend view_1 (sub type TrendView): no manager host in the context, nothing repaired: 5 3 - 9", noHost);
         }
+
+        [Fact]
+        public void RepairTagsJobWorksOutAConvertedProjectsTagFlagsAgainAndRepairsNothingUnconvertedOrWithoutManagerHost()
+        {
+            string converted = Host.Run("hmi-repair-tags", "converted", "a=IsArray,IsStructureElement", "b");
+            string unconverted = Host.Run("hmi-repair-tags", "a=IsArray");
+            string noHost = Host.Run("hmi-repair-tags", "nohost", "converted", "a=IsArray");
+
+            Assert.Equal(string.Join(Environment.NewLine, "made: a IsArray, a IsStructureElement", "RepairHmiTag: nothing changed",
+                "RepairHmiTagFlags: a IsArray True -> False, a IsStructureElement True -> False"), converted);
+            Assert.EndsWith("RepairHmiTagFlags: nothing changed", unconverted);
+            Assert.EndsWith("RepairHmiTagFlags: nothing changed" + Environment.NewLine + "no manager host in the context: nothing repaired", noHost);
+        }
     }
 }
