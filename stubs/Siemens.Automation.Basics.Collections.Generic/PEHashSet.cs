@@ -14,10 +14,6 @@ namespace Siemens.Automation.Basics.Collections.Generic
         {
         }
 
-        public PEHashSet(IEnumerable<T> collection) : base(collection)
-        {
-        }
-
         public PEHashSet(IEqualityComparer<T> comparer) : base(comparer)
         {
         }
