@@ -126,5 +126,28 @@ namespace Tests
             Assert.True(AddressUtility.IsAddressFree(first, 10, 8, IoType.Input));
             Assert.False(AddressUtility.IsAddressFree(second, -1, 8, IoType.Input));
         }
+        [Fact]
+        public void IDeviceGsdJobWritesTheWritableImRecordsForSubslotsBelow1001AndRefusesAVersionWithoutV()
+        {
+            string file = System.IO.Path.GetTempFileName();
+            string[] lines = Host.Run("hw-idevice-gsd", "V2.32", file, "im=1,2,3", "im5", "1.1", "2.1001").Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+
+            Assert.Equal(file + ": GSDML V2.32, 71 lines", lines[0]);
+            Assert.Equal("  <VirtualSubmoduleItem SubmoduleIdentNumber=\"0x0\" FixedInSubslots=\"1\" ID=\"VSM_1_1\" Writeable_IM_Records=\"1 2 3\" IM5_Supported=\"true\" MayIssueProcessAlarm=\"false\">", lines[1]);
+            // A port's subslot (1001 and above) gets no I&M records.
+            Assert.Equal("  <VirtualSubmoduleItem SubmoduleIdentNumber=\"0x0\" FixedInSubslots=\"1001\" ID=\"VSM_2_1001\" IM5_Supported=\"true\" MayIssueProcessAlarm=\"false\">", lines[2]);
+            Assert.Equal("2.32: refused, ArgumentException: Invalid GSDML version", Host.Run("hw-idevice-gsd", "2.32", file, "1.1"));
+            System.IO.File.Delete(file);
+        }
+
+        [Fact]
+        public void IDeviceGsdWritesImRecordsFromV231AndIm5FromV232()
+        {
+            string file = System.IO.Path.GetTempFileName();
+
+            Assert.EndsWith("ID=\"VSM_1_1\">", Host.Run("hw-idevice-gsd", "V2.3", file, "im=1,2", "im5", "1.1"));
+            Assert.EndsWith("ID=\"VSM_1_1\" Writeable_IM_Records=\"1 2\">", Host.Run("hw-idevice-gsd", "V2.31", file, "im=1,2", "im5", "1.1"));
+            System.IO.File.Delete(file);
+        }
     }
 }
