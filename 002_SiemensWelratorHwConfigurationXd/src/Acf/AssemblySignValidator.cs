@@ -10,6 +10,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf
     /// Validates the signatures of the loaded assembly set. Validation runs at most once per
     /// instance.
     /// </summary>
+    [Siemens.Automation.Basics.DlcServiceId("Siemens.Simatic.HwConfiguration.XddBusinessLogic.Acf.AssemblySignValidator")]
     internal class AssemblySignValidator : DlcBase, IAssemblySignValidator
     {
         private bool m_CheckRequired;

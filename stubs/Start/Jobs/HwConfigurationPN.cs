@@ -1,4 +1,4 @@
-// Jobs of the hardware configuration's PROFINET part (part 001): its DLCs as the start creates and
+// Jobs of the hardware configuration's PROFINET part (part 001): its DLCs and part 002's as the start creates and
 // attaches them, and the configuration objects its facade (HwcnBasicsFacade, a DLC) makes over objects of
 // the open project's context, each with the ACFs its type is given, found by their [Acf] name; the domain
 // management of a subnet (sync and media redundancy domains) run through its command target; the
@@ -65,7 +65,8 @@ namespace Start.Jobs
             return coreObject;
         }
 
-        [Job("hw-acfs", "[TYPE ACF...] - the part's DLCs that the start created and attached (or that failed to load), and how many ACF classes its [Acf] names give; "
+        [Job("hw-acfs", "[TYPE ACF...] - the DLCs of the hardware configuration's parts (001 and 002) that the start created and attached (or that failed to load, "
+            + "or whose constructors it can't serve), and how many ACF classes their [Acf] names give; "
             + "with TYPE, the ACFs are registered for that configuration type with the facade, an object of the type is made and the ACFs it got are listed (a name no class carries gives none)")]
         static string Acfs(string[] args)
         {
@@ -82,6 +83,10 @@ namespace Start.Jobs
                     else if (Dlc.Failed.TryGetValue(type.FullName, out Exception failure))
                     {
                         lines.Add($"{type.Name}: not loaded, {failure.GetType().Name}: {failure.Message}");
+                    }
+                    else
+                    {
+                        lines.Add($"{type.Name}: not created, the start serves no constructor's parameters (or it refused to attach)");
                     }
                 }
                 Type[] acfs = Types().Where(t => !t.IsAbstract && typeof(IAcf).IsAssignableFrom(t) && t.GetCustomAttributes<AcfAttribute>(false).Any()).ToArray();
@@ -419,16 +424,10 @@ namespace Start.Jobs
         /// <summary>The device an interface is on.</summary>
         static string Owner(IConfigObject interfaceSubmodule) => interfaceSubmodule.CoreObject.GetParent()?.GetName();
 
+        /// <summary>The types of the hardware configuration's parts: this part's and those of part 002 (as the start loaded it).</summary>
         static IEnumerable<Type> Types()
         {
-            try
-            {
-                return s_Part.GetTypes();
-            }
-            catch (ReflectionTypeLoadException e)
-            {
-                return e.Types.Where(t => t != null);
-            }
+            return Host.Parts.Where(p => p.GetName().Name == "002_SiemensWelratorHwConfigurationXd").Concat(new[] { s_Part }).SelectMany(Host.Types);
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ using Start.Entries;
 
 namespace Start.Jobs
 {
-    static class HwWindows
+    static partial class HwWindows
     {
         const string PartName = "002_SiemensWelratorHwConfigurationXd";
         const string Namespace = "Siemens.Welrator.HwConfiguration.XddBusinessLogic.";
@@ -28,8 +28,7 @@ namespace Start.Jobs
         /// password, PLC access, administrator setup, connection server, communication mode and user management pages and the legacy
         /// access page (their text groups read each text of the wizard's resources, which hold none here, and the framework stand-in
         /// converts a missing text to no text object, which the group then reads; the legacy access page also needs the modules
-        /// framework's protection access command handler); the certificate authentication page (nothing serves the PKI container
-        /// cache's item list, and the page walks the list it gets, which is then none); the NCM protection grid (the hardware
+        /// framework's protection access command handler); the NCM protection grid (the hardware
         /// model's link navigator).</summary>
         static readonly Dictionary<string, Func<Control>> s_Windows = new Dictionary<string, Func<Control>>
         {
