@@ -27,6 +27,11 @@ namespace Tests
             Assert.Contains("HwcnBasicsFacade: attached, working context the project's", dlcs);
             // A DLC that asks for a framework service the start lacks stays unloaded; the others load.
             Assert.Contains("ForcedRedundancyConverterDlc: not loaded, InvalidOperationException: Could not get RequestCollector", dlcs);
+            // Part 002's DLCs too; its ACF factory's check of the assemblies' signatures needs the framework's native loader.
+            Assert.Contains("OpcUaServerCertificateFactory: attached, working context the project's", dlcs);
+            Assert.Contains("AcfFactory: not loaded, DllNotFoundException: Siemens.Automation.ObjectFrame.Loader.dll", dlcs);
+            // A DLC whose constructor takes what no service of the context serves (the table service that makes it) is not created.
+            Assert.Contains("PnDxTableServiceCollection: not created", dlcs);
             Assert.Matches("ACF classes: [1-9][0-9]*, names: [1-9][0-9]*", dlcs);
 
             Assert.Equal(Lines(
@@ -34,6 +39,10 @@ namespace Tests
                 "  AcfDomainManagement: Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.AcfDomainManagement",
                 "  AcfNoSuchName: no class carries the name"),
                 Host.Run("hw-acfs", "Subnet", "AcfDomainManagement", "AcfNoSuchName"));
+            Assert.Equal(Lines(
+                "Rack_1 (Rack)",
+                "  AcfPowerUsage: Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.PowerUsageCalculation.AcfPowerUsage"),
+                Host.Run("hw-acfs", "Rack", "AcfPowerUsage"));
         }
 
         [Fact]

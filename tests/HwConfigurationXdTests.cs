@@ -1,6 +1,14 @@
 using System;
+using System.Linq;
+using System.Reflection;
+using Siemens.Automation.Basics.Browsing;
+using Siemens.Automation.CommonServices.GenericBrowser.Extensions;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Start;
+using Start.Entries;
 using Xunit;
+using CertificateKeyType = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Methods.PkiContainerCacheMethods.CertificateKeyType;
 
 namespace Tests
 {
@@ -144,7 +152,7 @@ namespace Tests
             Assert.Contains("  Button - 'WizardButtonText' visible", result);
             Assert.Equal("no window security-page; the windows: certificate-management, start-security-wizard, user-defined-logo, opc-ua-server-certificate, "
                 + "opc-ua-user-management, channels-overview, protection-grid, current-certificate-manager, partner-certificate-manager, opc-ua-trusted-clients, "
-                + "wizard-anonymous-user, wizard-overview, umc-connection, master-secret-password, full-access-users, new-user, certificate-runtime", unknown);
+                + "wizard-anonymous-user, wizard-overview, umc-connection, certificate-authentication, master-secret-password, full-access-users, new-user, certificate-runtime", unknown);
         }
 
         [Fact]
@@ -156,6 +164,28 @@ namespace Tests
             // The channels overview's own parser checks each part of the layout for a value.
             var refused = Assert.Throws<Siemens.Welrator.HwConfiguration.Basics.Basics.ConfigException>(() => Host.Run("hw-window", "channels-overview", "200", "Rows-4;Columns"));
             Assert.Equal("Invalid Channels grid Information which is sent via InitData", refused.Message);
+        }
+
+        [Fact]
+        public void WindowJobShowsTheCertificateAuthenticationPageAndThePickerListsTheProjectsCertificatesOfTheKindAsked()
+        {
+            string result = Host.Run("hw-window", "certificate-authentication", "200");
+
+            Assert.StartsWith("Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertificate.CertificateControls.CertificateAuthentification: 'CertificateAuthentification' shown for 200 ms", result);
+            Assert.Contains("  Label m_CertificatesLabel 'Certificates:' visible", result);
+            // The certificate picker's list of a CPU (002's SecurityHelper): the machine certificates the project keeps (the
+            // page's CPU's own, its subject the applicant, its usage the service), none of a kind the project keeps none of.
+            var facade = (HwcnBasicsFacade)Dlc.Load(HwcnBasicsFacade.ModelLoaderId);
+            ICoreObject coreObject = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext.CreateObject(Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, null, new CreateParams());
+            CoreAttributeAccess.SetAttribute(coreObject, "ConfigObjectTypeName", null, "CpuCommon");
+            Type helper = Host.Parts.Single(p => p.GetName().Name == "002_SiemensWelratorHwConfigurationXd").GetType("Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertificate.Helper.SecurityHelper", true);
+            MethodInfo certificates = helper.GetMethod("GetCertificates", BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(IConfigBase), typeof(CertificateKeyType), typeof(bool) }, null);
+            var machine = (BrowsableCollection)certificates.Invoke(null, new object[] { facade.GetConfigObject(coreObject), CertificateKeyType.MachineCertificate, false });
+            var trusted = (BrowsableCollection)certificates.Invoke(null, new object[] { facade.GetConfigObject(coreObject), CertificateKeyType.TrustedCertificate, false });
+
+            Assert.NotEmpty(machine);
+            Assert.All(machine, row => Assert.Equal("PLC_1 Application", row.PropertyContainer()["OpcCertificateApplicant"].PropertyValue + " " + row.PropertyContainer()["CertificateService"].PropertyValue));
+            Assert.Empty(trusted);
         }
     }
 }
