@@ -68,6 +68,30 @@ namespace Start.Jobs
             ["ntp-setting"] = () => new Siemens.Welrator.Hmi.Utah.Transfer.NTPSettingControl(),
             ["device-connection"] = () => new Siemens.Welrator.Hmi.Utah.Transfer.DeviceConnectionControl(),
             ["remote-security"] = RemoteSecurity,
+            // The colour drop-down's "more colours" dialog, as it opens it: the kind of colour, the colour, the custom
+            // colours and the device's theme colours (none: no device here).
+            ["color-dialog"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorDialog(Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorDialogType.Gradient,
+                new Siemens.Welrator.Hmi.Utah.Common.Base.ComplexColor(new Siemens.Welrator.Hmi.Utah.Common.Base.SimpleColor(System.Drawing.Color.Red)),
+                new List<Siemens.Welrator.Hmi.Utah.Common.Base.ComplexColor>(), new List<Siemens.Welrator.Hmi.Utah.Common.Base.SimpleColor>()),
+            ["font"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.FontDialog(),
+            ["table-columns"] = () => new Siemens.Welrator.Hmi.Utah.TableColumn.TableColumnListCtrl(false),
+            ["xy-curves"] = () => new Siemens.Welrator.Hmi.Utah.XYCurve.XYCurveListCtrl(false),
+            // The version grid started as the version tree starts it, with the list the version service gives (no
+            // such service here: an empty list, a grid without columns).
+            ["version-info"] = () =>
+            {
+                var grid = new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.VersionInfoControl();
+                grid.Start(null, new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null), new System.Collections.ArrayList());
+                return grid;
+            },
+            // The about dialog's version store: the tree and the version grid.
+            ["version-store"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.FullVersionInfoControl(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null)),
+            ["multiplex"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.MultiplexList(),
+            ["button-list"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.ButtonListControl(),
+            ["backup"] = () => new Siemens.Welrator.Hmi.Utah.Transfer.ProBackupControl(),
+            ["password-box"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.YCSBox.YCSBox(),
+            ["authorize"] = () => new Siemens.Welrator.Hmi.Utah.Transfer.ProAuthorizeControl(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null)),
+            ["vnc-server"] = () => new Siemens.Welrator.Hmi.Utah.Transfer.VNCServerSettingControl(),
         };
 
         [Job("hmi-window", "NAME [MILLISECONDS] - makes one of the HMI group's windows by its own constructor (a dialog or editor form, or an editor control in a form of its own), shows it under xvfb-run -a "
