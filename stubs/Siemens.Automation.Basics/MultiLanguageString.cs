@@ -75,7 +75,8 @@ namespace Siemens.Automation.Basics
             }
         }
 
-        public static implicit operator MultiLanguageString(string text) => text == null ? null : new MultiLanguageString(text);
+        /// <summary>The text as a text object; a missing text (null, e.g. a resource not found) shows as empty and is not valid.</summary>
+        public static implicit operator MultiLanguageString(string text) => new MultiLanguageString(text);
 
         /// <summary>The text in the UI culture, where a plain text is expected (e.g. an error description).</summary>
         public static implicit operator string(MultiLanguageString text) => text?.ToString();

@@ -1,8 +1,11 @@
 // Stands in for the host framework's Siemens.Automation.UI.Controls control Button, as the PLC languages name it.
 namespace Siemens.Automation.UI.Controls
 {
-    public class Button : System.Windows.Forms.Button
+    public class Button : System.Windows.Forms.Button, IControlToolTipSupport
     {
+        /// <summary>The tool tip support the control has of its own (none until one is set).</summary>
+        public ControlToolTipSupport ControlToolTipSupport { get; set; }
+
         /// <summary>The icon the button shows while disabled.</summary>
         public System.Drawing.Image IconDisabled { get; set; }
 

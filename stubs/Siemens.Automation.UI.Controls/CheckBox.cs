@@ -1,8 +1,11 @@
 // Stands in for the host framework's Siemens.Automation.UI.Controls control CheckBox, as the PLC languages name it.
 namespace Siemens.Automation.UI.Controls
 {
-    public class CheckBox : System.Windows.Forms.CheckBox
+    public class CheckBox : System.Windows.Forms.CheckBox, IControlToolTipSupport
     {
+        /// <summary>The tool tip support the control has of its own (none until one is set).</summary>
+        public ControlToolTipSupport ControlToolTipSupport { get; set; }
+
         private Siemens.Automation.Basics.MultiLanguageString m_MultiLanguageText;
 
         /// <summary>The text in the user's language; setting it shows it as the check box's text.</summary>

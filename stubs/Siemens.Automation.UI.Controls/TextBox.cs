@@ -4,8 +4,11 @@ using System.Windows.Forms;
 
 namespace Siemens.Automation.UI.Controls
 {
-    public class TextBox : System.Windows.Forms.TextBox
+    public class TextBox : System.Windows.Forms.TextBox, IControlToolTipSupport
     {
+        /// <summary>The tool tip support the control has of its own (none until one is set).</summary>
+        public ControlToolTipSupport ControlToolTipSupport { get; set; }
+
         private bool m_DisplayContextMenu = true;
 
         /// <summary>Whether the text box takes digits only (and control keys).</summary>

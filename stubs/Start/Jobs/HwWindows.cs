@@ -45,6 +45,14 @@ namespace Start.Jobs
             ["opc-ua-trusted-clients"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "OpcUaTrustedClients"),
             ["wizard-anonymous-user"] = () => WizardPage("AnonymousUserAuthenticationFactory"),
             ["wizard-overview"] = () => WizardPage("OverviewSecurityWizardPageFactory", s_Protection),
+            ["wizard-master-secret"] = () => WizardPage("MasterSecretSecurityWizardPageFactory"),
+            ["wizard-protection-password"] = () => WizardPage("ProtectionPasswordSecurityWizardFactory", s_Protection),
+            ["wizard-plc-access"] = () => WizardPage("PlcAccessProtectionPageFactory", s_Protection),
+            ["wizard-administrator"] = () => WizardPage("AdministratorSetUpSecurityWizardPageFactory"),
+            ["wizard-connection-server"] = () => WizardPage("ConnectionServerFactory"),
+            ["wizard-communication-mode"] = () => WizardPage("CommunicationModeWizardPageFactory"),
+            ["wizard-user-management"] = () => WizardPage("UserManagementFactory"),
+            ["wizard-legacy-access"] = () => WizardPage("LegacyAccessControlSecurityWizardFactory", s_Protection),
             ["umc-connection"] = () =>
             {
                 ServePartServices();
