@@ -134,8 +134,9 @@ namespace Start.Jobs
             return factory.CreateUserControl(userControlId) as Control ?? throw new InvalidOperationException($"the factory {factoryName} made no view '{userControlId}'");
         }
 
-        /// <summary>Serves the part's services the security pages ask the working context for (UMC data access, access control
-        /// data access, the notification service), attached, as the frame's DLC configuration serves them; once.</summary>
+        /// <summary>Serves the part's services the security pages ask the working context for (UMC data access and manager, access
+        /// control data access, the notification service), attached, as the frame's DLC configuration serves them, and the modules
+        /// framework's UMC command handler; once.</summary>
         static void ServePartServices()
         {
             if (!s_PartServicesServed)
@@ -146,6 +147,7 @@ namespace Start.Jobs
                     attachable.Attach(Dlc.WorkingContext);
                     Dlc.AddService(attachable);
                 }
+                Dlc.AddService(new HwUmcCommandHandler());
                 s_PartServicesServed = true;
             }
         }
@@ -154,6 +156,7 @@ namespace Start.Jobs
         static readonly string[] s_PartServices =
         {
             "ProtectionAndSecurity.UMC.UmcDataAccessFactory",
+            "ProtectionAndSecurity.UMC.UmcManagerFactory",
             "ProtectionAndSecurity.AccessControl.AccessControlConfigurationDataAccessFactory",
             "ModulesFramework.HwcnNotificationService",
         };
