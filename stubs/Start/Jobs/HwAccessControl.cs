@@ -1,7 +1,9 @@
 // Stand-in for the host framework: the modules framework's access control configuration service, which the security
 // pages of a CPU read its access control settings through. Here the settings are the CPU common module's attributes of
 // the same names (not set: off); it reads and writes them and signs no one in.
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
@@ -13,8 +15,13 @@ namespace Start.Jobs
 {
     sealed class HwAccessControl : IAccessControlConfigCommandHandlerFactory
     {
-        /// <summary>The access control settings of a CPU.</summary>
-        static readonly string[] s_Properties = { "AccessControlAtRuntime", "EnableLegacyAccessControlViaAccessLevel" };
+        /// <summary>The access control settings of a CPU, with the value a setting not set reads as (access control at runtime is
+        /// a number, as the part's own adapter of it reads it: 0 off).</summary>
+        static readonly Dictionary<string, object> s_Properties = new Dictionary<string, object>
+        {
+            ["AccessControlAtRuntime"] = 0,
+            ["EnableLegacyAccessControlViaAccessLevel"] = false,
+        };
 
         public IAccessControlConfigCommandHandler Create(ICoreObject cpuCommon) => new Handler(cpuCommon);
 
@@ -31,14 +38,14 @@ namespace Start.Jobs
             {
                 IConfigObject configObject = m_CpuCommon.GetConfigObject();
                 var properties = new Dictionary<string, IPropertyAdapter>();
-                foreach (string property in s_Properties)
+                foreach (KeyValuePair<string, object> property in s_Properties)
                 {
-                    properties[property] = new ThinPropertyAdapter(configObject, m_CpuCommon)
+                    properties[property.Key] = new ThinPropertyAdapter(configObject, m_CpuCommon)
                     {
-                        PropertyName = property,
-                        PropertyType = typeof(bool),
-                        GetHandler = adapter => configObject.AttributeAccess.GetAnyAttribute(property, new AttributeAccessCode(), false),
-                        SetHandler = (adapter, value) => configObject.AttributeAccess.SetAnyAttribute(property, (bool)value)
+                        PropertyName = property.Key,
+                        PropertyType = property.Value.GetType(),
+                        GetHandler = adapter => configObject.AttributeAccess.GetAnyAttribute(property.Key, new AttributeAccessCode(), property.Value),
+                        SetHandler = (adapter, value) => configObject.AttributeAccess.SetAnyAttribute(property.Key, Convert.ChangeType(value, property.Value.GetType(), CultureInfo.InvariantCulture))
                     };
                 }
                 return properties;

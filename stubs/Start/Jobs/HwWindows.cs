@@ -24,13 +24,9 @@ namespace Start.Jobs
         const string Namespace = "Siemens.Welrator.HwConfiguration.XddBusinessLogic.";
 
         /// <summary>The windows the start can make: by the part's factory and the view's id, or by the view's constructor; the
-        /// security wizard's pages by their page factories for a new CPU. Not here: the security wizard's master secret, protection
-        /// password, PLC access, administrator setup, connection server, communication mode and user management pages and the legacy
-        /// access page (their text groups read each text of the wizard's resources, which hold none here, and the framework stand-in
-        /// converts a missing text to no text object, which the group then reads; the legacy access page also needs the modules
-        /// framework's protection access command handler); the certificate authentication page (nothing serves the PKI container
-        /// cache's item list, and the page walks the list it gets, which is then none); the NCM protection grid (the hardware
-        /// model's link navigator).</summary>
+        /// security wizard's pages by their page factories for a new CPU (their texts, which the wizard's resources don't hold here,
+        /// show empty). Not here: the certificate authentication page (nothing serves the PKI container cache's item list, and the
+        /// page walks the list it gets, which is then none); the NCM protection grid (the hardware model's link navigator).</summary>
         static readonly Dictionary<string, Func<Control>> s_Windows = new Dictionary<string, Func<Control>>
         {
             ["certificate-management"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "CertificateManagement"),
@@ -135,8 +131,8 @@ namespace Start.Jobs
         }
 
         /// <summary>Serves the part's services the security pages ask the working context for (UMC data access and manager, access
-        /// control data access, the notification service), attached, as the frame's DLC configuration serves them, and the modules
-        /// framework's UMC command handler; once.</summary>
+        /// control data access, the notification service, the password type editor factory), attached, as the frame's DLC
+        /// configuration serves them, and the modules framework's UMC and protection access command handlers; once.</summary>
         static void ServePartServices()
         {
             if (!s_PartServicesServed)
@@ -148,6 +144,7 @@ namespace Start.Jobs
                     Dlc.AddService(attachable);
                 }
                 Dlc.AddService(new HwUmcCommandHandler());
+                Dlc.AddService(new HwProtectionAccess());
                 s_PartServicesServed = true;
             }
         }
@@ -159,6 +156,7 @@ namespace Start.Jobs
             "ProtectionAndSecurity.UMC.UmcManagerFactory",
             "ProtectionAndSecurity.AccessControl.AccessControlConfigurationDataAccessFactory",
             "ModulesFramework.HwcnNotificationService",
+            "ProtectionPasswordValidator.PasswordConfigurationTypeEditorFactory",
         };
 
         static bool s_PartServicesServed;

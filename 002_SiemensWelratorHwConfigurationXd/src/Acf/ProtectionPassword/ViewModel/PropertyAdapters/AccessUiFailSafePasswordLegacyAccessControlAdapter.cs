@@ -12,6 +12,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.ModulesFramework;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.PlcProtection;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.Resources;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionPasswordValidator;
 
 #endregion
 

@@ -10,6 +10,7 @@ using System;
 using System.ComponentModel;
 using System.Globalization;
 using System.Security;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionPasswordValidator;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.ViewModel.PropertyAdapters
 {

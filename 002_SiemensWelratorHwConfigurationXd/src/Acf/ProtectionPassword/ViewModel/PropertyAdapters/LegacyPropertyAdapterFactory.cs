@@ -11,6 +11,7 @@ using Siemens.Welrator.HwConfiguration.EditorSupport.PvcUI;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard;
 using Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins._Factories;
+using Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionPasswordValidator;
 
 namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.ViewModel.PropertyAdapters
 {
