@@ -144,7 +144,23 @@ namespace Tests
             Assert.Contains("  Button - 'WizardButtonText' visible", result);
             Assert.Equal("no window security-page; the windows: certificate-management, start-security-wizard, user-defined-logo, opc-ua-server-certificate, "
                 + "opc-ua-user-management, channels-overview, protection-grid, current-certificate-manager, partner-certificate-manager, opc-ua-trusted-clients, "
-                + "wizard-anonymous-user, wizard-overview, umc-connection, master-secret-password, full-access-users, new-user, certificate-runtime", unknown);
+                + "wizard-anonymous-user, wizard-overview, wizard-master-secret, wizard-protection-password, wizard-plc-access, wizard-administrator, "
+                + "wizard-connection-server, wizard-communication-mode, wizard-user-management, wizard-legacy-access, umc-connection, master-secret-password, "
+                + "full-access-users, new-user, certificate-runtime", unknown);
+        }
+
+        [Fact]
+        public void WindowJobShowsTheWizardsConnectionServerPageWithTheUmcPageInItAndTheLegacyAccessPageWithItsPasswordBoxes()
+        {
+            // The connection server page takes the trusted certificates from the part's UMC manager; the legacy access page's
+            // password adapters take their editors from the part's password type editor factory.
+            string server = Host.Run("hw-window", "wizard-connection-server", "200");
+            string legacy = Host.Run("hw-window", "wizard-legacy-access", "200");
+
+            Assert.StartsWith("Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View.ConnectionToUmcServerView: 'ConnectionToUmcServerView' shown for 200 ms", server);
+            Assert.Contains("  ConnectionToUmcServerPageView - '' visible", server);
+            Assert.StartsWith("Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View.LegacyAccessControlPluginView: 'LegacyAccessControlPluginView' shown for 200 ms", legacy);
+            Assert.Contains("  SecureTextBox - '' visible", legacy);
         }
 
         [Fact]
