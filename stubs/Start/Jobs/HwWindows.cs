@@ -24,12 +24,8 @@ namespace Start.Jobs
         const string Namespace = "Siemens.Welrator.HwConfiguration.XddBusinessLogic.";
 
         /// <summary>The windows the start can make: by the part's factory and the view's id, or by the view's constructor; the
-        /// security wizard's pages by their page factories for a new CPU. Not here: the security wizard's master secret, protection
-        /// password, PLC access, administrator setup, connection server, communication mode and user management pages and the legacy
-        /// access page (their text groups read each text of the wizard's resources, which hold none here, and the framework stand-in
-        /// converts a missing text to no text object, which the group then reads; the legacy access page also needs the modules
-        /// framework's protection access command handler); the NCM protection grid (the hardware
-        /// model's link navigator).</summary>
+        /// security wizard's pages by their page factories for a new CPU (their texts, which the wizard's resources don't hold here,
+        /// show empty). Not here: the NCM protection grid (the hardware model's link navigator).</summary>
         static readonly Dictionary<string, Func<Control>> s_Windows = new Dictionary<string, Func<Control>>
         {
             ["certificate-management"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "CertificateManagement"),
@@ -44,6 +40,14 @@ namespace Start.Jobs
             ["opc-ua-trusted-clients"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "OpcUaTrustedClients"),
             ["wizard-anonymous-user"] = () => WizardPage("AnonymousUserAuthenticationFactory"),
             ["wizard-overview"] = () => WizardPage("OverviewSecurityWizardPageFactory", s_Protection),
+            ["wizard-master-secret"] = () => WizardPage("MasterSecretSecurityWizardPageFactory"),
+            ["wizard-protection-password"] = () => WizardPage("ProtectionPasswordSecurityWizardFactory", s_Protection),
+            ["wizard-plc-access"] = () => WizardPage("PlcAccessProtectionPageFactory", s_Protection),
+            ["wizard-administrator"] = () => WizardPage("AdministratorSetUpSecurityWizardPageFactory"),
+            ["wizard-connection-server"] = () => WizardPage("ConnectionServerFactory"),
+            ["wizard-communication-mode"] = () => WizardPage("CommunicationModeWizardPageFactory"),
+            ["wizard-user-management"] = () => WizardPage("UserManagementFactory"),
+            ["wizard-legacy-access"] = () => WizardPage("LegacyAccessControlSecurityWizardFactory", s_Protection),
             ["umc-connection"] = () =>
             {
                 ServePartServices();
@@ -125,8 +129,9 @@ namespace Start.Jobs
             return factory.CreateUserControl(userControlId) as Control ?? throw new InvalidOperationException($"the factory {factoryName} made no view '{userControlId}'");
         }
 
-        /// <summary>Serves the part's services the security pages ask the working context for (UMC data access, access control
-        /// data access, the notification service), attached, as the frame's DLC configuration serves them; once.</summary>
+        /// <summary>Serves the part's services the security pages ask the working context for (UMC data access and manager, access
+        /// control data access, the notification service, the password type editor factory), attached, as the frame's DLC
+        /// configuration serves them, and the modules framework's UMC and protection access command handlers; once.</summary>
         static void ServePartServices()
         {
             if (!s_PartServicesServed)
@@ -137,6 +142,8 @@ namespace Start.Jobs
                     attachable.Attach(Dlc.WorkingContext);
                     Dlc.AddService(attachable);
                 }
+                Dlc.AddService(new HwUmcCommandHandler());
+                Dlc.AddService(new HwProtectionAccess());
                 s_PartServicesServed = true;
             }
         }
@@ -145,8 +152,10 @@ namespace Start.Jobs
         static readonly string[] s_PartServices =
         {
             "ProtectionAndSecurity.UMC.UmcDataAccessFactory",
+            "ProtectionAndSecurity.UMC.UmcManagerFactory",
             "ProtectionAndSecurity.AccessControl.AccessControlConfigurationDataAccessFactory",
             "ModulesFramework.HwcnNotificationService",
+            "ProtectionPasswordValidator.PasswordConfigurationTypeEditorFactory",
         };
 
         static bool s_PartServicesServed;
