@@ -108,6 +108,30 @@ namespace Tests
         }
 
         [Fact]
+        public void TheLinkNavigatorFindsTheOnlineTargetThroughTheStationsCpuAndServesNoOtherMethod()
+        {
+            Host.Run("hw-acfs");
+            var facade = (HwcnBasicsFacade)Dlc.Load(HwcnBasicsFacade.ModelLoaderId);
+            ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+            ICoreObject DeviceItem(ICoreObject parent, long deviceItemType)
+            {
+                ICoreObject item = context.CreateObject(Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, parent, new CreateParams { ChildRelationId = DeviceItemData.Elements });
+                facade.GetConfigObject(item).AttributeAccess.SetAnyAttribute("DeviceItemType", deviceItemType);
+                return item;
+            }
+            ICoreObject plcRack = DeviceItem(context.CreateObject(DeviceData.TypeId, null, new CreateParams()), 1);
+            ICoreObject cpu = DeviceItem(plcRack, 2 | 8);
+            ICoreObject cp = DeviceItem(DeviceItem(plcRack, 2), 4);
+            ICoreObject pcStationCp = DeviceItem(DeviceItem(context.CreateObject(DeviceData.TypeId, null, new CreateParams()), 1), 2);
+            var navigator = new Siemens.Welrator.HwConfiguration.Basics.LinkNavigator.LinkNavigator();
+
+            Assert.Equal(new[] { cpu }, navigator.GetObjects(cp, "LinkNavigator", "GetOnlineTarget"));
+            // A station without a CPU or head module is reached online through none.
+            Assert.Empty(navigator.GetObjects(pcStationCp, "LinkNavigator", "GetOnlineTarget"));
+            Assert.Null(navigator.GetObjects(cp, "LinkNavigator", "GetDevicesExt"));
+        }
+
+        [Fact]
         public void AnAddressRangeCoversWholeBytesAndInputsAndOutputsLieApart()
         {
             Host.Run("hw-acfs");

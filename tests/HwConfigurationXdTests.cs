@@ -143,8 +143,20 @@ namespace Tests
             Assert.StartsWith("Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.StartPvc.View.PvcStartSecurityWizardView: 'PvcStartSecurityWizardView' shown for 200 ms", result);
             Assert.Contains("  Button - 'WizardButtonText' visible", result);
             Assert.Equal("no window security-page; the windows: certificate-management, start-security-wizard, user-defined-logo, opc-ua-server-certificate, "
-                + "opc-ua-user-management, channels-overview, protection-grid, current-certificate-manager, partner-certificate-manager, opc-ua-trusted-clients, "
+                + "opc-ua-user-management, channels-overview, protection-grid, ncm-protection-grid, current-certificate-manager, partner-certificate-manager, opc-ua-trusted-clients, "
                 + "wizard-anonymous-user, wizard-overview, umc-connection, master-secret-password, full-access-users, new-user, certificate-runtime", unknown);
+        }
+
+        [Fact]
+        public void WindowJobShowsTheNcmProtectionGridOfANewCpAtFullAccess()
+        {
+            string result = Host.Run("hw-window", "ncm-protection-grid", "200");
+
+            Assert.StartsWith("Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid.NcmProtectionGridWrapper: 'NcmProtectionGridWrapper' shown for 200 ms", result);
+            // Full access (level 1) needs no password: the password notes stay hidden.
+            Assert.Contains("  Label - 'FullAccessNoProtection' visible", result);
+            Assert.Contains("  Label - 'MandatoryPassword' hidden", result);
+            Assert.Contains("  Grid ProtectionGrid '' visible", result);
         }
 
         [Fact]

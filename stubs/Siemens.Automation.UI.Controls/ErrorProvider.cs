@@ -14,11 +14,11 @@ namespace Siemens.Automation.UI.Controls
         public event EventHandler<RolloutInfoEventArgs> RolloutInfoRequested;
         public event EventHandler<LinkClickedEventArgs> LinkClicked;
 
-        /// <summary>The provider that shows the control's errors from now on (one per control).</summary>
+        /// <summary>The provider that shows the control's errors from now on (one per control); nothing for no control.</summary>
         public static void RegisterErrorProvider(Control control, ErrorProvider errorProvider)
         {
             if (control == null)
-                throw new ArgumentNullException(nameof(control));
+                return;
             lock (s_Registered)
             {
                 UnRegisterErrorProvider(control);

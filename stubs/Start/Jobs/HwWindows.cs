@@ -18,7 +18,7 @@ using Start.Entries;
 
 namespace Start.Jobs
 {
-    static class HwWindows
+    static partial class HwWindows
     {
         const string PartName = "002_SiemensWelratorHwConfigurationXd";
         const string Namespace = "Siemens.Welrator.HwConfiguration.XddBusinessLogic.";
@@ -40,6 +40,7 @@ namespace Start.Jobs
             ["opc-ua-user-management"] = () => ByFactory("OpcUaUserManagement.OpcUserManagementFactory", "UserManagement"),
             ["channels-overview"] = () => ByFactory("ChannelsOverview.Factories.ChannelsOverviewFactory", "ChannelsOverviewMenu"),
             ["protection-grid"] = () => ByFactory("ProtectionGrid.ProtectionWrapperFactory", "ProtectionGrid"),
+            ["ncm-protection-grid"] = NcmProtectionGrid,
             ["current-certificate-manager"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "CurrentCertificateManager"),
             ["partner-certificate-manager"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "PartnerCertificateManager"),
             ["opc-ua-trusted-clients"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "OpcUaTrustedClients"),
@@ -76,6 +77,7 @@ namespace Start.Jobs
             ["opc-ua-server-certificate"] = new Dictionary<string, object> { ["ServerCertificateId"] = 0u },
             ["opc-ua-user-management"] = new Dictionary<string, object> { ["OpcUaUserContainer"] = null },
             ["protection-grid"] = s_Protection,
+            ["ncm-protection-grid"] = new Dictionary<string, object> { ["ProtectionLevel"] = 1u, ["EncryptedPassword1"] = null, ["EncryptedPassword2"] = null },
             ["current-certificate-manager"] = new Dictionary<string, object> { ["CurrentDeviceCertificateManagementIds"] = null },
             ["partner-certificate-manager"] = new Dictionary<string, object> { ["PartnerDeviceCertificateManagementIds"] = null, ["UseGlobalSecuritySettings"] = false },
             ["opc-ua-trusted-clients"] = new Dictionary<string, object> { ["TrustedClientCertificatesIds"] = null, ["AutoAcceptClient"] = false },
@@ -310,7 +312,7 @@ namespace Start.Jobs
                 }
                 else if (made is ICustomControlInitialize customInit)
                 {
-                    IConfigObject configObject = NewCpuCommon();
+                    IConfigObject configObject = s_ConfigObjects.TryGetValue(args[0], out Func<IConfigObject> configObjectOf) ? configObjectOf() : NewCpuCommon();
                     parameters["ConfigObject"] = configObject;
                     var container = new ConfigPropertyContainer();
                     Adapters(args[0], configObject).ForEach(container.Add);
