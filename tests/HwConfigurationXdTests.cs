@@ -143,7 +143,7 @@ namespace Tests
             Assert.StartsWith("Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.StartPvc.View.PvcStartSecurityWizardView: 'PvcStartSecurityWizardView' shown for 200 ms", result);
             Assert.Contains("  Button - 'WizardButtonText' visible", result);
             Assert.Equal("no window security-page; the windows: certificate-management, start-security-wizard, user-defined-logo, opc-ua-server-certificate, "
-                + "opc-ua-user-management, channels-overview, protection-grid, ncm-protection-grid, current-certificate-manager, partner-certificate-manager, opc-ua-trusted-clients, "
+                + "opc-ua-user-management, channels-overview, protection-grid, ncm-protection-grid, protection-password, protection-grid-password, current-certificate-manager, partner-certificate-manager, opc-ua-trusted-clients, "
                 + "wizard-anonymous-user, wizard-overview, umc-connection, master-secret-password, full-access-users, new-user, certificate-runtime", unknown);
         }
 
@@ -157,6 +157,19 @@ namespace Tests
             Assert.Contains("  Label - 'FullAccessNoProtection' visible", result);
             Assert.Contains("  Label - 'MandatoryPassword' hidden", result);
             Assert.Contains("  Grid ProtectionGrid '' visible", result);
+        }
+
+        [Fact]
+        public void WindowJobShowsThePasswordDropDownsOfTheCpuProtectionAndTheProtectionGrid()
+        {
+            string protection = Host.Run("hw-window", "protection-password", "200");
+            string grid = Host.Run("hw-window", "protection-grid-password", "200");
+
+            // Each drop-down: the password and its confirmation above the OK and cancel buttons.
+            Assert.StartsWith("Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.View.PasswordUserControl: 'PasswordUserControl' shown for 200 ms", protection);
+            Assert.Contains("    SecureTextBox - '' visible", protection);
+            Assert.StartsWith("Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid.EditUserControl: 'EditUserControl' shown for 200 ms", grid);
+            Assert.Contains("    Button - '' visible", grid);
         }
 
         [Fact]

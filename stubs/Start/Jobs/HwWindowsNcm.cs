@@ -1,6 +1,7 @@
 // The hardware configuration's NCM protection grid (part 002's protection view of a CP/NCM module), as hw-window shows it:
 // the view asks the hardware model's link navigator for the online target of the object it edits, which the frame serves
-// to the working context; the start serves part 001's navigator when it makes this view.
+// to the working context; the start serves part 001's navigator when it makes this view. And the password drop-downs of the
+// CPU protection's property grid and of the protection grid, as their type editors make them.
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -30,6 +31,19 @@ namespace Start.Jobs
                 s_LinkNavigatorServed = true;
             }
             return ByFactory("ProtectionGrid.ProtectionWrapperFactory", "NcmProtectionGrid");
+        }
+
+        /// <summary>The drop-down of the CPU protection's password cells (its type editor's control, in the project's working context).</summary>
+        static Control ProtectionPassword()
+        {
+            return (Control)Call(New("Acf.ProtectionPassword.View.PasswordTypeEditor", Dlc.WorkingContext), "HostedControl", (object)null);
+        }
+
+        /// <summary>The drop-down of the protection grid's first password cell (the type editor of the cell's adapter).</summary>
+        static Control ProtectionGridPassword()
+        {
+            var adapter = (Siemens.Automation.Basics.DataBinding.IPropertyAdapter)New("ProtectionGrid.GenPropertyAdapter", "TPassword0", string.Empty, true, Dlc.WorkingContext);
+            return (Control)Call(adapter.TypeEditor, "HostedControl", (object)null);
         }
 
         /// <summary>The submodule of a new CP in the rack of a new PC station that holds the CP's protection: full access (1), its
