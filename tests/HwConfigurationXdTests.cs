@@ -151,7 +151,7 @@ namespace Tests
             Assert.StartsWith("Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.StartPvc.View.PvcStartSecurityWizardView: 'PvcStartSecurityWizardView' shown for 200 ms", result);
             Assert.Contains("  Button - 'WizardButtonText' visible", result);
             Assert.Equal("no window security-page; the windows: certificate-management, start-security-wizard, user-defined-logo, opc-ua-server-certificate, "
-                + "opc-ua-user-management, channels-overview, protection-grid, current-certificate-manager, partner-certificate-manager, opc-ua-trusted-clients, "
+                + "opc-ua-user-management, channels-overview, protection-grid, ncm-protection-grid, protection-password, protection-grid-password, current-certificate-manager, partner-certificate-manager, opc-ua-trusted-clients, "
                 + "wizard-anonymous-user, wizard-overview, wizard-master-secret, wizard-protection-password, wizard-plc-access, wizard-administrator, "
                 + "wizard-connection-server, wizard-communication-mode, wizard-user-management, wizard-legacy-access, umc-connection, certificate-authentication, master-secret-password, "
                 + "full-access-users, new-user, certificate-runtime", unknown);
@@ -169,6 +169,31 @@ namespace Tests
             Assert.Contains("  ConnectionToUmcServerPageView - '' visible", server);
             Assert.StartsWith("Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View.LegacyAccessControlPluginView: 'LegacyAccessControlPluginView' shown for 200 ms", legacy);
             Assert.Contains("  SecureTextBox - '' visible", legacy);
+        }
+
+        [Fact]
+        public void WindowJobShowsTheNcmProtectionGridOfANewCpAtFullAccess()
+        {
+            string result = Host.Run("hw-window", "ncm-protection-grid", "200");
+
+            Assert.StartsWith("Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid.NcmProtectionGridWrapper: 'NcmProtectionGridWrapper' shown for 200 ms", result);
+            // Full access (level 1) needs no password: the password notes stay hidden.
+            Assert.Contains("  Label - 'FullAccessNoProtection' visible", result);
+            Assert.Contains("  Label - 'MandatoryPassword' hidden", result);
+            Assert.Contains("  Grid ProtectionGrid '' visible", result);
+        }
+
+        [Fact]
+        public void WindowJobShowsThePasswordDropDownsOfTheCpuProtectionAndTheProtectionGrid()
+        {
+            string protection = Host.Run("hw-window", "protection-password", "200");
+            string grid = Host.Run("hw-window", "protection-grid-password", "200");
+
+            // Each drop-down: the password and its confirmation above the OK and cancel buttons.
+            Assert.StartsWith("Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPassword.View.PasswordUserControl: 'PasswordUserControl' shown for 200 ms", protection);
+            Assert.Contains("    SecureTextBox - '' visible", protection);
+            Assert.StartsWith("Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid.EditUserControl: 'EditUserControl' shown for 200 ms", grid);
+            Assert.Contains("    Button - '' visible", grid);
         }
 
         [Fact]

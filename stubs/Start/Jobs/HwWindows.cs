@@ -25,7 +25,7 @@ namespace Start.Jobs
 
         /// <summary>The windows the start can make: by the part's factory and the view's id, or by the view's constructor; the
         /// security wizard's pages by their page factories for a new CPU (their texts, which the wizard's resources don't hold here,
-        /// show empty). Not here: the NCM protection grid (the hardware model's link navigator).</summary>
+        /// show empty).</summary>
         static readonly Dictionary<string, Func<Control>> s_Windows = new Dictionary<string, Func<Control>>
         {
             ["certificate-management"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "CertificateManagement"),
@@ -35,6 +35,9 @@ namespace Start.Jobs
             ["opc-ua-user-management"] = () => ByFactory("OpcUaUserManagement.OpcUserManagementFactory", "UserManagement"),
             ["channels-overview"] = () => ByFactory("ChannelsOverview.Factories.ChannelsOverviewFactory", "ChannelsOverviewMenu"),
             ["protection-grid"] = () => ByFactory("ProtectionGrid.ProtectionWrapperFactory", "ProtectionGrid"),
+            ["ncm-protection-grid"] = NcmProtectionGrid,
+            ["protection-password"] = ProtectionPassword,
+            ["protection-grid-password"] = ProtectionGridPassword,
             ["current-certificate-manager"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "CurrentCertificateManager"),
             ["partner-certificate-manager"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "PartnerCertificateManager"),
             ["opc-ua-trusted-clients"] = () => ByFactory("OpcUaServerCertificate.OpcUaServerCertificateFactory", "OpcUaTrustedClients"),
@@ -79,6 +82,7 @@ namespace Start.Jobs
             ["opc-ua-server-certificate"] = new Dictionary<string, object> { ["ServerCertificateId"] = 0u },
             ["opc-ua-user-management"] = new Dictionary<string, object> { ["OpcUaUserContainer"] = null },
             ["protection-grid"] = s_Protection,
+            ["ncm-protection-grid"] = new Dictionary<string, object> { ["ProtectionLevel"] = 1u, ["EncryptedPassword1"] = null, ["EncryptedPassword2"] = null },
             ["current-certificate-manager"] = new Dictionary<string, object> { ["CurrentDeviceCertificateManagementIds"] = null },
             ["partner-certificate-manager"] = new Dictionary<string, object> { ["PartnerDeviceCertificateManagementIds"] = null, ["UseGlobalSecuritySettings"] = false },
             ["opc-ua-trusted-clients"] = new Dictionary<string, object> { ["TrustedClientCertificatesIds"] = null, ["AutoAcceptClient"] = false },
@@ -318,7 +322,7 @@ namespace Start.Jobs
                 }
                 else if (made is ICustomControlInitialize customInit)
                 {
-                    IConfigObject configObject = NewCpuCommon();
+                    IConfigObject configObject = s_ConfigObjects.TryGetValue(args[0], out Func<IConfigObject> configObjectOf) ? configObjectOf() : NewCpuCommon();
                     parameters["ConfigObject"] = configObject;
                     var container = new ConfigPropertyContainer();
                     Adapters(args[0], configObject).ForEach(container.Add);
