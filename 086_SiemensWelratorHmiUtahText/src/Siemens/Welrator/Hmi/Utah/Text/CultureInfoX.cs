@@ -24,7 +24,12 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 		/// <summary>Whether the culture is installed on this machine.</summary>
 		public bool IsInstalledCulture
 		{
-			get { return GetCultures(CultureTypes.InstalledWin32Cultures).Any(c => string.Equals(c.Name, Name, StringComparison.OrdinalIgnoreCase)); }
+			get
+			{
+				// Mono lists no Win32 cultures: there each culture the runtime knows counts as installed.
+				CultureInfo[] installed = GetCultures(CultureTypes.InstalledWin32Cultures);
+				return (installed.Length > 0 ? installed : GetCultures(CultureTypes.AllCultures)).Any(c => string.Equals(c.Name, Name, StringComparison.OrdinalIgnoreCase));
+			}
 		}
 
 		/// <summary>The culture of the given name.</summary>

@@ -111,9 +111,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			return this.GetCopyScenario(source, copier);
 		}
 
-		/// <summary>Makes sure the objects the selector chooses are loaded.</summary>
+		/// <summary>Makes sure the manager's data access is set up and the objects the selector chooses are loaded.</summary>
 		public void EnsureObjectsLoaded(IHmiObjectMemberSelector memberSelector)
 		{
+			this.InitializeDataAccess();
 			this.LoadObjects(0, -1, memberSelector, true, false, false);
 		}
 

@@ -97,10 +97,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			get { return InstanceIconUsages.None; }
 		}
 
+		/// <summary>
+		/// Attaches the manager to its context. Its data access is set up when first asked for
+		/// (EnsureObjectsLoaded, the managers' own calls), not here: setting it up looks up other
+		/// managers, which the host does not attach while it attaches this one.
+		/// </summary>
 		public bool Attach(IContext context)
 		{
 			this.context = context;
-			this.InitializeDataAccess();
 			return true;
 		}
 
@@ -231,19 +235,43 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			return deviceOrObject == null ? null : this.GetDefaultSystemFolder(deviceOrObject.Handle);
 		}
 
+		/// <summary>The first system folder of the manager's type on the device of the object of the handle.</summary>
 		public IHmiObject GetDefaultSystemFolder(HmiObjectHandle handle)
 		{
-			return null;
+			IList folders = this.GetSystemFolders(handle);
+			return folders.Count == 0 ? null : (IHmiObject)folders[0];
 		}
 
+		/// <summary>
+		/// The system folders of the manager's type on the device of the object of the handle (the
+		/// project's own ones where the object is on no device, or is none of the project's).
+		/// </summary>
 		public IList GetSystemFolders(HmiObjectHandle handle)
 		{
-			return new ArrayList();
+			IHmiObject device = handle.GetHmiBaseObject(this.Context)?.Device;
+			ArrayList folders = new ArrayList();
+			foreach (IHmiFolder folder in this.GetAllSystemFolders())
+			{
+				if (folder.Device?.Id == device?.Id)
+				{
+					folders.Add(folder);
+				}
+			}
+			return folders;
 		}
 
+		/// <summary>The system folders of the manager's type among the project's folders, on every device.</summary>
 		public IList GetAllSystemFolders()
 		{
-			return new ArrayList();
+			ArrayList folders = new ArrayList();
+			foreach (object each in this.ManagerHost?[TypeResolver.Folder]?.GetStaticCollection(null, null, false) ?? (IEnumerable)new ArrayList())
+			{
+				if (each is IHmiFolder folder && folder.IsRoot && folder.SourceHmiType == this.hmiType)
+				{
+					folders.Add(folder);
+				}
+			}
+			return folders;
 		}
 
 		public virtual IMemberSelectorFilter GetMemberSelectorFilter(string type, params object[] parameters)
