@@ -38,7 +38,20 @@ namespace Start.Jobs
             }
             string[] languages = args[0].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             // The user interface's language, as the workbench sets it: the project's first language is made in it.
+            CultureInfo uiCulture = Thread.CurrentThread.CurrentUICulture;
             Thread.CurrentThread.CurrentUICulture = new CultureInfo(languages[0]);
+            try
+            {
+                return Repair(noHost, languages, args.Skip(1));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentUICulture = uiCulture;
+            }
+        }
+
+        static string Repair(bool noHost, string[] languages, IEnumerable<string> projectArgs)
+        {
 
             // The project's manager context with its configuration, culture mapping and manager host: the folders, the
             // devices, the languages and their settings, the UI texts, the online languages and the font settings.
@@ -77,7 +90,7 @@ namespace Start.Jobs
 
             var devices = new List<IHmiObject>();
             var texts = new List<BaseText>();
-            foreach (string arg in args.Skip(1))
+            foreach (string arg in projectArgs)
             {
                 if (!arg.Contains("="))
                 {
