@@ -270,5 +270,34 @@ namespace Tests
             Assert.Contains("RepairOnlineLanguages: Panel_1 HmiOnlineLanguage: none", noHost);
             Assert.EndsWith("no manager host or culture mapping in the context: nothing repaired", noHost);
         }
+
+        [Fact]
+        public void RepairTagArraysJobKeepsOneElementOfAnIndexRenamesTheOthersToTheArraysNamesAndRepairsNothingWithoutManagerHost()
+        {
+            string result = Host.Run("hmi-repair-tag-arrays", "a=3", "a[0]@0", "x@1", "a[1]@1", "y@2");
+            string single = Host.Run("hmi-repair-tag-arrays", "b=1", "x@0", "y@0");
+            string noHost = Host.Run("hmi-repair-tag-arrays", "nohost", "a=3", "x@1", "a[1]@1");
+
+            Assert.Equal(string.Join(Environment.NewLine, "a (array count 3): a[0]@0 x@1 a[1]@1 y@2",
+                "RepairHmiTagArrayElements: x@1 -> destroyed, y@2 -> a[2]@2", "RepairTagArrayElements: nothing changed"), result);
+            Assert.EndsWith("RepairHmiTagArrayElements: nothing changed" + Environment.NewLine + "RepairTagArrayElements: nothing changed", single);
+            Assert.EndsWith("RepairHmiTagArrayElements: nothing changed" + Environment.NewLine + "RepairTagArrayElements: nothing changed"
+                + Environment.NewLine + "no manager host in the context: nothing repaired", noHost);
+        }
+
+        [Fact]
+        public void RepairStructuresJobNumbersAStructuresEntriesInOrderOnlyInAnEngineeringProjectWithManagerHost()
+        {
+            string result = Host.Run("hmi-repair-structures", "UDT_1=a@0,b@2,c@2,d@5", "UDT_2=e@0,f@1");
+            string runtime = Host.Run("hmi-repair-structures", "runtime", "UDT_1=a@0,b@2");
+            string noHost = Host.Run("hmi-repair-structures", "nohost", "UDT_1=a@0,b@2");
+
+            Assert.Equal(string.Join(Environment.NewLine, "made (engineering project): UDT_1.a@0 UDT_1.b@2 UDT_1.c@2 UDT_1.d@5 UDT_2.e@0 UDT_2.f@1",
+                "RepairHmiStructure: UDT_1.b@2 -> UDT_1.b@1, UDT_1.d@5 -> UDT_1.d@3", "RepairHmiStructureInstanceTags: nothing changed"), result);
+            Assert.Contains("RepairHmiStructure: nothing changed", runtime);
+            Assert.EndsWith("a project of the runtime target: nothing repaired", runtime);
+            Assert.Contains("RepairHmiStructure: nothing changed", noHost);
+            Assert.EndsWith("no manager host in the context: nothing repaired", noHost);
+        }
     }
 }

@@ -319,8 +319,60 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			return hmiObject == null ? Guid.Empty : hmiObject.Id;
 		}
 
-		/// <summary>The live objects the selector chooses, in the order they were created.</summary>
+		/// <summary>
+		/// The live objects the selector chooses, in the order of its sorter (properties, each
+		/// "ASC" or "DESC", e.g. "SortIndex ASC, LastModified DESC"), else in the order they were created.
+		/// </summary>
 		protected IList Select(IHmiObjectMemberSelector memberSelector)
+		{
+			IList selected = this.SelectUnsorted(memberSelector);
+			string sorter = memberSelector?.Sorter;
+			if (string.IsNullOrEmpty(sorter) || selected.Count < 2)
+			{
+				return selected;
+			}
+			// A stable sort: objects the sorter can't tell apart keep their order.
+			ArrayList sorted = new ArrayList();
+			foreach (int each in System.Linq.Enumerable.OrderBy(System.Linq.Enumerable.Range(0, selected.Count), i => i, new SorterComparer(selected, sorter)))
+			{
+				sorted.Add(selected[each]);
+			}
+			return sorted;
+		}
+
+		private sealed class SorterComparer : System.Collections.Generic.IComparer<int>
+		{
+			private readonly IList objects;
+			private readonly string[] sortKeys;
+
+			public SorterComparer(IList objects, string sorter)
+			{
+				this.objects = objects;
+				this.sortKeys = sorter.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+			}
+
+			public int Compare(int x, int y)
+			{
+				foreach (string sortKey in this.sortKeys)
+				{
+					string[] parts = sortKey.Trim().Split(' ');
+					int result = Comparer.Default.Compare(Value(this.objects[x], parts[0]), Value(this.objects[y], parts[0]));
+					if (result != 0)
+					{
+						return parts.Length > 1 && parts[parts.Length - 1].Equals("DESC", StringComparison.OrdinalIgnoreCase) ? -result : result;
+					}
+				}
+				return x.CompareTo(y);
+			}
+
+			/// <summary>The object's property of the name; null where it has none (e.g. a database column).</summary>
+			private static object Value(object hmiObject, string propertyName)
+			{
+				return System.ComponentModel.TypeDescriptor.GetProperties(hmiObject)[propertyName]?.GetValue(hmiObject) as IComparable;
+			}
+		}
+
+		private IList SelectUnsorted(IHmiObjectMemberSelector memberSelector)
 		{
 			ArrayList result = new ArrayList();
 			foreach (IHmiObject each in this.order)

@@ -1,0 +1,160 @@
+// Jobs of the HMI group's tags (083): the project's repair steps of array tags' elements and of structures, run on
+// tags and structures made through the project's managers as an older project stores them, as the host runs them
+// when a project is opened.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Siemens.Welrator.Hmi.Utah.Common.Base;
+using Siemens.Welrator.Hmi.Utah.Framework;
+using Siemens.Welrator.Hmi.Utah.Project;
+using Siemens.Welrator.Hmi.Utah.Repair;
+using Siemens.Welrator.Hmi.Utah.Tag;
+
+namespace Start.Jobs
+{
+    static class HmiRepairTagTypes
+    {
+        [Job("hmi-repair-tag-arrays", "[nohost] ARRAY=COUNT [ELEMENT@INDEX]... - makes an array tag ARRAY through the tag manager of the project's managers, holding the array count COUNT "
+            + "and under it an element tag ELEMENT of each sort index INDEX, as an older project stores them (the tags' data types and addresses are not in this tree), "
+            + "then runs the project's repairs of array elements as the host runs them on opening the project and prints what each changed of the elements (name@index): "
+            + "RepairHmiTagArrayElements (of an array tag of more than one element: of the elements of one index the one changed last is kept, the others destroyed; an element not named "
+            + "ARRAY[INDEX] is renamed so), RepairTagArrayElements (rebuilds the elements an older version marked by their date of change: none a tag made here has); "
+            + "with nohost the repairs are given a context without the project's managers and repair nothing")]
+        static string RepairTagArrays(string[] args)
+        {
+            bool noHost = args.Length > 0 && args[0] == "nohost";
+            args = args.Skip(noHost ? 1 : 0).ToArray();
+            string[] array = args.Length > 0 ? args[0].Split('=') : new string[0];
+            if (array.Length != 2 || args.Skip(1).Any(a => !a.Contains("@")))
+            {
+                throw new ArgumentException("usage: hmi-repair-tag-arrays [nohost] ARRAY=COUNT [ELEMENT@INDEX]...");
+            }
+            // The project's manager context and its manager host with the tag manager.
+            var context = new Context(null, null);
+            var managers = new ManagerHost(context);
+            context.AddService(typeof(IManagerHost), managers);
+            managers.Add(TypeResolver.Tag, new TagManager());
+            IHmiObjects tagManager = managers[TypeResolver.Tag];
+            IHmiObject arrayTag = tagManager.CreateHmiObject(HmiObjectHandle.Empty, array[0]);
+            ((IDictionary)arrayTag.BaseHmiObject.PersistObject)["ArrayCount"] = int.Parse(array[1], CultureInfo.InvariantCulture);
+            var elements = new List<HmiTag>();
+            foreach (string arg in args.Skip(1))
+            {
+                string[] parts = arg.Split('@');
+                var element = (HmiTag)tagManager.CreateHmiObject(arrayTag.Handle, parts[0]).BaseHmiObject;
+                ((IDictionary)element.PersistObject)["SortIndex"] = int.Parse(parts[1], CultureInfo.InvariantCulture);
+                elements.Add(element);
+            }
+            string[] State() => elements.Select(e => e.Destroyed ? "destroyed" : string.Format(CultureInfo.InvariantCulture, "{0}@{1}", e.Name, e.SortIndex)).ToArray();
+            string[] made = State();
+            var lines = new List<string> { $"{arrayTag.Name} (array count {((HmiTag)arrayTag.BaseHmiObject).ArrayCount}): {string.Join(" ", made.DefaultIfEmpty("no elements"))}" };
+            IContext repairContext = noHost ? new Context(null, null) : context;
+            foreach (IProjectRepairService repair in new IProjectRepairService[] { new RepairHmiTagArrayElements(), new RepairTagArrayElements() })
+            {
+                string[] before = State();
+                repair.Repair(repairContext, false, null, null);
+                string[] after = State();
+                string changed = string.Join(", ", Enumerable.Range(0, after.Length).Where(i => before[i] != after[i]).Select(i => before[i] + " -> " + after[i]));
+                lines.Add($"{repair.GetType().Name}: {(changed.Length > 0 ? changed : "nothing changed")}");
+            }
+            if (noHost)
+            {
+                lines.Add("no manager host in the context: nothing repaired");
+            }
+            return string.Join(Environment.NewLine, lines);
+        }
+
+        [Job("hmi-repair-structures", "[nohost] [runtime] STRUCTURE=ENTRY@INDEX[,ENTRY@INDEX...]... - makes a structure STRUCTURE through the structure manager of the project's managers "
+            + "and in it an entry ENTRY of each index INDEX, as an older project stores them, in a project of the engineering target (runtime: of the runtime target), "
+            + "then runs the project's repairs of structures as the host runs them on opening the project and prints what each changed: RepairHmiStructure (a structure whose "
+            + "entries' indexes are not 0, 1, 2 ... in order gets them so, keeping the entries' order), RepairHmiStructureInstanceTags (the tags of a structure that lack members: "
+            + "none made here); a project of another target than the engineering one is left as it is; with nohost the repairs are given a context without the project's managers and repair nothing")]
+        static string RepairStructures(string[] args)
+        {
+            bool noHost = args.Length > 0 && args[0] == "nohost";
+            args = args.Skip(noHost ? 1 : 0).ToArray();
+            bool runtime = args.Length > 0 && args[0] == "runtime";
+            args = args.Skip(runtime ? 1 : 0).ToArray();
+            if (args.Length == 0 || args.Any(a => !a.Contains("=")))
+            {
+                throw new ArgumentException("usage: hmi-repair-structures [nohost] [runtime] STRUCTURE=ENTRY@INDEX[,ENTRY@INDEX...]...");
+            }
+            // The project's manager context, of the project, and its manager host with the tags', structures' and entries' managers.
+            var project = new HmiProject(runtime ? ProjectTargets.Runtime : ProjectTargets.Engineering);
+            var context = new Context(null, project);
+            project.ProjectContext = context;
+            var managers = new ManagerHost(context);
+            context.AddService(typeof(IManagerHost), managers);
+            managers.Add(TypeResolver.Tag, new TagManager());
+            managers.Add(TypeResolver.Structure, new StructureManager());
+            managers.Add(TypeResolver.StructureEntry, new StructureEntryManager());
+            var entries = new List<KeyValuePair<string, HmiStructureEntry>>();
+            foreach (string arg in args)
+            {
+                string[] parts = arg.Split('=');
+                IHmiObject structure = managers[TypeResolver.Structure].CreateHmiObject(HmiObjectHandle.Empty, parts[0]);
+                foreach (string entry in parts[1].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    string[] nameIndex = entry.Split('@');
+                    var structureEntry = (HmiStructureEntry)managers[TypeResolver.StructureEntry].CreateHmiObject(structure.Handle, nameIndex[0]).BaseHmiObject;
+                    structureEntry.StructIndex = int.Parse(nameIndex[1], CultureInfo.InvariantCulture);
+                    entries.Add(new KeyValuePair<string, HmiStructureEntry>(structure.Name, structureEntry));
+                }
+            }
+            string[] State() => entries.Select(e => string.Format(CultureInfo.InvariantCulture, "{0}.{1}@{2}", e.Key, e.Value.Name, e.Value.StructIndex)).ToArray();
+            var lines = new List<string> { $"made ({(runtime ? "runtime" : "engineering")} project): {string.Join(" ", State())}" };
+            IContext repairContext = noHost ? new Context(null, project) : context;
+            foreach (IProjectRepairService repair in new IProjectRepairService[] { new RepairHmiStructure(), new RepairHmiStructureInstanceTags() })
+            {
+                string[] before = State();
+                repair.Repair(repairContext, false, null, null);
+                string[] after = State();
+                string changed = string.Join(", ", Enumerable.Range(0, after.Length).Where(i => before[i] != after[i]).Select(i => before[i] + " -> " + after[i]));
+                lines.Add($"{repair.GetType().Name}: {(changed.Length > 0 ? changed : "nothing changed")}");
+            }
+            if (noHost)
+            {
+                lines.Add("no manager host in the context: nothing repaired");
+            }
+            if (runtime)
+            {
+                lines.Add("a project of the runtime target: nothing repaired");
+            }
+            return string.Join(Environment.NewLine, lines);
+        }
+
+        /// <summary>The HMI project (the project's own class is not in this tree): of a target, regular, not a template, in no file.</summary>
+        sealed class HmiProject : HmiObject, IHmiProject
+        {
+            public HmiProject(ProjectTargets projectTarget)
+            {
+                Create(null, HmiObjectHandle.Empty, Guid.Empty, "Project", null);
+                ProjectTarget = projectTarget;
+            }
+
+            public IContext ProjectContext { get; set; }
+
+            public string FilePath => null;
+
+            public string FileName => null;
+
+            public bool IsDefaultName => false;
+
+            public ProjectTargets ProjectTarget { get; }
+
+            public ProjectTypes ProjectType => ProjectTypes.RegularProject;
+
+            public string ProjectPurpose => null;
+
+            public bool IsCompressImages { get; set; }
+
+            public Guid GuidOfStartFolder => Guid.Empty;
+
+            public IInfoPool ManagersInfoPool => null;
+
+            public bool IsTemplate => false;
+        }
+    }
+}
