@@ -52,7 +52,6 @@ namespace Start.Jobs
 
         static string Repair(bool noHost, string[] languages, IEnumerable<string> projectArgs)
         {
-
             // The project's manager context with its configuration, culture mapping and manager host: the folders, the
             // devices, the languages and their settings, the UI texts, the online languages and the font settings.
             var context = new Context(null, null);
@@ -136,7 +135,7 @@ namespace Start.Jobs
 
         static string DeviceObjects(SystemFolderManager folders, IHmiObject device) => string.Join("; ", new[] { TypeResolver.OnlineLanguage, TypeResolver.DeviceLanguageFontSetting }.Select(t => DeviceObjects(folders, device, t)));
 
-        /// <summary>The names of the objects in the device's system folder of the type (those not deleted).</summary>
+        /// <summary>The names of the objects in the device's system folder of the type.</summary>
         static string DeviceObjects(SystemFolderManager folders, IHmiObject device, Type hmiType)
         {
             IHmiFolder folder = folders.GetStaticCollection(null, null, false).Cast<IHmiFolder>().First(f => f.Parent == device.Handle && f.SourceHmiType == hmiType);
