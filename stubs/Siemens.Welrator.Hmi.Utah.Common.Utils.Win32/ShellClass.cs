@@ -34,10 +34,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils.Win32
             }
         }
 
+        // The user's folder under the desktop; where the file system lacks it (a machine without a desktop), an
+        // empty folder of its name, as the shell always has one.
         private static Folder SpecialFolder(Environment.SpecialFolder which)
         {
             string path = Environment.GetFolderPath(which);
-            return Directory.Exists(path) ? DirectoryFolder(new DirectoryInfo(path), Desktop) : null;
+            if (path.Length == 0) return null;
+            return Directory.Exists(path) ? DirectoryFolder(new DirectoryInfo(path), Desktop) : new Folder(Path.GetFileName(path), Desktop, () => new List<FolderItem>());
         }
 
         private static Folder Desktop()

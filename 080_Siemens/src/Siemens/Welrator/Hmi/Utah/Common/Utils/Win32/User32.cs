@@ -262,9 +262,19 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils.Win32
 			SendMessage(hWnd, WindowsMessages.EM_SETSEL, start, end);
 		}
 
+		/// <summary>
+		/// Whether the control's windows are Win32 windows that take these messages; elsewhere (Mono's Windows Forms
+		/// on X11) the rich text box helpers read the control's own lines and selection instead.
+		/// </summary>
+		static bool NativeWindows => Environment.OSVersion.Platform == PlatformID.Win32NT;
+
 		/// <summary>The text of a rich text box, read from the window instead of the control's cache.</summary>
 		public static string RichTextBoxTextNative(System.Windows.Forms.RichTextBox richTextBox)
 		{
+			if (!NativeWindows)
+			{
+				return string.Join("\n", richTextBox.Lines);
+			}
 			int length = RichTextBoxTextLengthNative(richTextBox);
 			StringBuilder text = new StringBuilder(length + 1);
 			SendMessage(richTextBox.Handle, WM_GETTEXT, text.Capacity, text);
@@ -273,11 +283,19 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils.Win32
 
 		public static int RichTextBoxTextLengthNative(System.Windows.Forms.RichTextBox richTextBox)
 		{
+			if (!NativeWindows)
+			{
+				return RichTextBoxTextNative(richTextBox).Length;
+			}
 			return SendMessage(richTextBox.Handle, (uint)WM_GETTEXTLENGTH, IntPtr.Zero, IntPtr.Zero);
 		}
 
 		public static int RichTextBoxSelectionLengthNative(System.Windows.Forms.RichTextBox richTextBox)
 		{
+			if (!NativeWindows)
+			{
+				return richTextBox.SelectedText.Length;
+			}
 			CHARRANGE range = new CHARRANGE();
 			SendMessage(richTextBox.Handle, EM_EXGETSEL, IntPtr.Zero, ref range);
 			return range.cpMax - range.cpMin;
