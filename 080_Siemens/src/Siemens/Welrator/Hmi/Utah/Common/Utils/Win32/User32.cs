@@ -157,14 +157,71 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils.Win32
 		[DllImport("user32.dll")]
 		public static extern bool LockWindowUpdate(IntPtr hWndLock);
 
-		[DllImport("user32.dll", CharSet = CharSet.Auto)]
-		public static extern bool SetProp(IntPtr hWnd, string name, IntPtr data);
+		[DllImport("user32.dll", CharSet = CharSet.Auto, EntryPoint = "SetProp")]
+		private static extern bool SetPropNative(IntPtr hWnd, string name, IntPtr data);
 
-		[DllImport("user32.dll", CharSet = CharSet.Auto)]
-		public static extern IntPtr GetProp(IntPtr hWnd, string name);
+		[DllImport("user32.dll", CharSet = CharSet.Auto, EntryPoint = "GetProp")]
+		private static extern IntPtr GetPropNative(IntPtr hWnd, string name);
 
-		[DllImport("user32.dll", CharSet = CharSet.Auto)]
-		public static extern IntPtr RemoveProp(IntPtr hWnd, string name);
+		[DllImport("user32.dll", CharSet = CharSet.Auto, EntryPoint = "RemoveProp")]
+		private static extern IntPtr RemovePropNative(IntPtr hWnd, string name);
+
+		/// <summary>The windows' properties where the windows are no Win32 windows: by window, by name (case-insensitive, as Win32's atoms).</summary>
+		private static readonly System.Collections.Generic.Dictionary<IntPtr, System.Collections.Generic.Dictionary<string, IntPtr>> windowProperties =
+			new System.Collections.Generic.Dictionary<IntPtr, System.Collections.Generic.Dictionary<string, IntPtr>>();
+
+		/// <summary>Sets a property of the window (kept until removed).</summary>
+		public static bool SetProp(IntPtr hWnd, string name, IntPtr data)
+		{
+			if (NativeWindows)
+			{
+				return SetPropNative(hWnd, name, data);
+			}
+			lock (windowProperties)
+			{
+				if (!windowProperties.TryGetValue(hWnd, out System.Collections.Generic.Dictionary<string, IntPtr> properties))
+				{
+					properties = windowProperties[hWnd] = new System.Collections.Generic.Dictionary<string, IntPtr>(StringComparer.OrdinalIgnoreCase);
+				}
+				properties[name] = data;
+				return true;
+			}
+		}
+
+		/// <summary>A property of the window; zero when it has none of the name.</summary>
+		public static IntPtr GetProp(IntPtr hWnd, string name)
+		{
+			if (NativeWindows)
+			{
+				return GetPropNative(hWnd, name);
+			}
+			lock (windowProperties)
+			{
+				return windowProperties.TryGetValue(hWnd, out System.Collections.Generic.Dictionary<string, IntPtr> properties) && properties.TryGetValue(name, out IntPtr data) ? data : IntPtr.Zero;
+			}
+		}
+
+		/// <summary>Removes a property of the window and gives its value; zero when it had none of the name.</summary>
+		public static IntPtr RemoveProp(IntPtr hWnd, string name)
+		{
+			if (NativeWindows)
+			{
+				return RemovePropNative(hWnd, name);
+			}
+			lock (windowProperties)
+			{
+				if (!windowProperties.TryGetValue(hWnd, out System.Collections.Generic.Dictionary<string, IntPtr> properties) || !properties.TryGetValue(name, out IntPtr data))
+				{
+					return IntPtr.Zero;
+				}
+				properties.Remove(name);
+				if (properties.Count == 0)
+				{
+					windowProperties.Remove(hWnd);
+				}
+				return data;
+			}
+		}
 
 		[DllImport("user32.dll")]
 		public static extern bool EnableWindow(IntPtr hWnd, int enable);
