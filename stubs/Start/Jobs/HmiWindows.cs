@@ -50,6 +50,12 @@ namespace Start.Jobs
             ["about"] = () => new Siemens.Welrator.Hmi.Utah.Framework.AboutDialog(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null)),
             ["progress"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Dialog.ProgressDialog("Progress_1"),
             ["property-view"] = () => new Siemens.Welrator.Hmi.Utah.Framework.PropertyView(),
+            // The text editors (a rich text box) started with the text the property grid gives them; the folder tree of
+            // the shell's namespace; the check list of the project's message classes (no alarm part here: none listed).
+            ["text"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.TextControl { Value = "Text_1" },
+            ["hmi-text"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.HmiTextControl { Value = "Text_1" },
+            ["folder-browser"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.FolderBrowserControl.FolderBrowser(),
+            ["grid-check-list"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.GridCheckList(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null)),
             ["device-language-font"] = () => new Siemens.Welrator.Hmi.Utah.Text.DeviceLanguageFontSettingView(),
             ["points"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.PointsControlInplace(),
             ["image-browser"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ImageBrowserControl(),
