@@ -169,6 +169,17 @@ namespace Tests
         }
 
         [Fact]
+        public void WindowJobShowsTheTextEditorsTextAndTheGridCheckListsGridAndClosesThem()
+        {
+            // The rich text box reads its text from its window; the check list's grid keeps its test id as a window property.
+            string text = Host.Run("hmi-window", "text", "200");
+            string checkList = Host.Run("hmi-window", "grid-check-list", "200");
+
+            Assert.Contains("  RichTextBox textBox1 'Text_1' visible", text);
+            Assert.Contains("  Grid grid1 '' visible", checkList);
+        }
+
+        [Fact]
         public void TableColumnsJobCopiesColumnsUpToTheViewsLimitNumbersThemAnewAfterADeleteAndChecksEachSource()
         {
             string result = Host.Run("hmi-table-columns", "8", "Column_1_3", "Column_9");
