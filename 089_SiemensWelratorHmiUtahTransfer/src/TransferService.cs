@@ -438,9 +438,54 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
             return TransferResults.Failed;
         }
 
+        /// <summary>
+        /// Runs an operation and waits for it; meanwhile the input it asks for (the panel's login) is asked on
+        /// this, the waiting thread (the transfer snap-in's input dialog is a window of its caller's thread).
+        /// </summary>
         private bool Run(Func<Task<bool>> operation)
         {
-            return Task.Run(() => RunAsync(operation)).GetAwaiter().GetResult();
+            var requests = new System.Collections.Concurrent.BlockingCollection<Action>();
+            callerRequests = requests;
+            Task<bool> running = Task.Run(() => RunAsync(operation));
+            running.ContinueWith(task => requests.CompleteAdding());
+            foreach (Action request in requests.GetConsumingEnumerable())
+            {
+                request();
+            }
+            return running.GetAwaiter().GetResult();
+        }
+
+        /// <summary>The requests to run on the thread that waits for the operation running (none for an operation awaited).</summary>
+        private System.Collections.Concurrent.BlockingCollection<Action> callerRequests;
+
+        /// <summary>The input asked for: on the thread waiting in Run, where one waits for the operation, else here.</summary>
+        private string Input(string reason, string caption)
+        {
+            var requests = callerRequests;
+            string answer = null;
+            using (var answered = new ManualResetEventSlim())
+            {
+                Action ask = () =>
+                {
+                    try
+                    {
+                        answer = TransferServiceInput?.Invoke(reason, caption);
+                    }
+                    finally
+                    {
+                        answered.Set();
+                    }
+                };
+                if (requests != null && !requests.IsAddingCompleted && requests.TryAdd(ask))
+                {
+                    answered.Wait();
+                }
+                else
+                {
+                    ask();
+                }
+            }
+            return answer;
         }
 
         /// <summary>
@@ -515,7 +560,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
             {
                 lastErrorMessage = new MultiLanguageString(reason);
             }
-            string password = TransferServiceInput?.Invoke(reason, "Password");
+            string password = Input(reason, "Password");
             return password == null || password == InputCanceled
                 ? new AuthorizationResult { Result = TransferClient.AUTHORIZATION_CANCELLED, User = PanelUser, Password = ServiceHelper.CANCEL_FLAG }
                 : new AuthorizationResult { User = PanelUser, Password = password };

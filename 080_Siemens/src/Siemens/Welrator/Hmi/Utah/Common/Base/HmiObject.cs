@@ -162,9 +162,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			get { return this.ParentObject?.Device; }
 		}
 
+		/// <summary>The device type of the object's device (the device's DeviceType).</summary>
 		public Type GetDeviceType()
 		{
-			return this.Device?.GetType();
+			return (this.Device as Siemens.Welrator.Hmi.Utah.Device.IHmiDevice)?.DeviceType;
 		}
 
 		[Browsable(false)]
