@@ -81,5 +81,35 @@ namespace Tests
 
             Assert.Contains($"finished: RESTORE_FAILED{NL}not restored{NL}NetworkDiscovery=False", result);
         }
+
+        [Fact]
+        public void TransferDialogJobCompilesAndTransfersTheProjectThroughThePasswordDialogAndRefusesAnEmptyPasswordAndAnAddressThatIsNoHost()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                System.IO.File.WriteAllText(Path.Combine(folder, "Screen_1.xml"), "<Screen />");
+
+                string result = Host.Run("hmi-transfer-dialog", Password, folder);
+                string empty = Host.Run("hmi-transfer-dialog", "", folder);
+                string address = Host.Run("hmi-transfer-dialog", Password, folder, "no panel");
+
+                Assert.Contains("output: Info: compile: 1 files compiled into", result);
+                Assert.Contains("password dialog 'Password' shown: '', Label lblError, YCSBox txtInput, Label lblMessage; typed '*****', OK", result);
+                Assert.Contains("progress: DOWNLOAD_PROJECT_SUCCESSFUL 100", result);
+                Assert.Contains($"the transfer has ended{NL}device: ETHERNET 127.", result);
+                Assert.Contains("last download now", result);
+                Assert.Contains($"typed '', OK{NL}  refused by the dialog (it stays open); Cancel", empty);
+                Assert.Contains("the transfer stays: its progress dialog shows nothing new for 5 s", empty);
+                Assert.EndsWith("output: Info: TransferNotNeeded", empty);
+                Assert.DoesNotContain("progress dialog", address);
+                Assert.EndsWith($"last download none{NL}output: Info: InvalidTransferSettingsForDevices", address);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }

@@ -1,12 +1,13 @@
-// Job of the HMI group's transfer as the transfer snap-in (090) runs it for a device, with its dialogs: the
-// framework's call of the snap-in's transfer manager for the project's device, the transfer settings dialog
-// (090's device communication control) driven as a user would (the mode and address typed, OK pressed), the
-// snap-in's checks of the settings, its progress dialog, its compile queue through the runtime compiler (the
-// host program's: stand-in Siemens.Welrator.Hmi.Utah.ES2RT.Es2rtService, which compiles the project folder given)
-// and the transfer through 089's transfer service and 091's client to the stand-in panel (stubs/Devices/HmiPanel,
-// on a loopback address), whose login the snap-in's password dialog asks for (PASSWORD typed, OK pressed; asked
-// again, Cancel). The job does the framework's part: the snap-in's contexts and host, the main window, the
-// progress dialog service (080's progress dialog), the device type catalogue and the application's configuration.
+// Job of the HMI group's transfer as the transfer snap-in (090) runs it: the frame's Transfer command for the
+// project, whose devices (080's HmiDevice, in the project's device manager) that take part are checked (their
+// transfer settings: an Ethernet address that is no host name is refused), compiled through the snap-in's compile
+// queue by the runtime compiler (the host program's: stand-in Siemens.Welrator.Hmi.Utah.ES2RT.Es2rtService, which
+// compiles the project folder given) and transferred through 089's transfer service and 091's client to the stand-in
+// panel (stubs/Devices/HmiPanel, on a loopback address), with the snap-in's progress dialog and its password dialog
+// for the panel's login, worked as a user would (PASSWORD typed and OK; asked again, Cancel). The snap-in's settings
+// dialogs (device list, communication settings) can't open under Mono: their device grid's cell editor rests on UI
+// automation types Mono lacks. The job does the framework's part: the snap-in's contexts and host, the main window,
+// the progress dialog service (080's progress dialog), the device type catalogue and the application's configuration.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -33,10 +34,10 @@ namespace Start.Jobs
 {
     static class HmiTransferDialog
     {
-        [Job("hmi-transfer-dialog", "PASSWORD PROJECTFOLDER [ADDRESS] - (under xvfb-run -a) the transfer snap-in's transfer of the project's panel: its transfer settings dialog, in which the mode ETHERNET and the address "
-            + "(ADDRESS, else the stand-in panel's) are typed and OK pressed; the snap-in's check of the settings (an address that is no host name is refused); its progress dialog; the compile of the project "
-            + "(the runtime compiler's stand-in copies the files of PROJECTFOLDER as the runtime output; a missing or empty folder fails the compile); the transfer to the stand-in panel (password "
-            + HmiPanelTransfer.StandInPassword + "), whose login the snap-in's password dialog asks for (PASSWORD typed and OK, asked again: Cancel); then the snap-in's output")]
+        [Job("hmi-transfer-dialog", "PASSWORD PROJECTFOLDER [ADDRESS] - (under xvfb-run -a) the transfer snap-in's Transfer command for a project whose panel is reached over Ethernet at ADDRESS (else at the stand-in panel's): "
+            + "the snap-in checks the settings (an address that is no host name is refused), opens its progress dialog, compiles the project (the runtime compiler's stand-in copies the files of PROJECTFOLDER as the "
+            + "runtime output; a missing or empty folder fails the compile) and transfers it to the stand-in panel (password " + HmiPanelTransfer.StandInPassword + "), whose login its password dialog asks for: "
+            + "PASSWORD is typed and OK pressed (an empty one the dialog refuses), asked again Cancel; then the snap-in's output")]
         static string Transfer(string[] args)
         {
             if (args.Length < 2)
@@ -92,14 +93,23 @@ namespace Start.Jobs
                                 var snapIn = (TransferSnapIn)host[typeof(ITransferManager).FullName];
                                 log.Add($"command Transfer.Transfer: the project's device {device.Name} ({device.DeviceInterface.InterfaceType} '{device.DeviceInterface.Parameter2}'), by the {snapIn.GetType().Name}");
                                 snapIn.OnCommand(frame, new CommandArgs("Transfer.Transfer"));
-                                // The run has ended when no dialog of it is open any more, or a minute on.
+                                // The run has ended when no dialog of it is open any more; it stays when only its progress
+                                // dialog is open and shows nothing new for 5 s (or a minute on).
+                                string last = null;
+                                DateTime since = DateTime.Now;
                                 watch.Tick += (s, t) =>
                                 {
                                     bool ended = !progress.Open && Application.OpenForms.Count == 1;
-                                    if (ended || DateTime.Now > until)
+                                    if (log.ToString() != last)
+                                    {
+                                        last = log.ToString();
+                                        since = DateTime.Now;
+                                    }
+                                    bool stays = progress.Open && Application.OpenForms.Count == 2 && DateTime.Now > since.AddSeconds(5);
+                                    if (ended || stays || DateTime.Now > until)
                                     {
                                         watch.Stop();
-                                        log.Add(ended ? "the transfer has ended" : "the transfer has not ended after a minute");
+                                        log.Add(ended ? "the transfer has ended" : stays ? "the transfer stays: its progress dialog shows nothing new for 5 s" : "the transfer has not ended after a minute");
                                         frame.Close();
                                     }
                                 };
@@ -255,20 +265,26 @@ namespace Start.Jobs
                     if (answer != null)
                     {
                         password.Input = answer;
-                        ((IDialogBase)dialog).SimulateDialogButtonActivity(DialogButtons.OK);
+                        Press(all, DialogResult.OK);
                         if (dialog.DialogResult == DialogResult.OK)
                         {
                             return;
                         }
                         log.Add("  refused by the dialog (it stays open); Cancel");
                     }
-                    ((IDialogBase)dialog).SimulateDialogButtonActivity(DialogButtons.Cancel);
+                    Press(all, DialogResult.Cancel);
                 }
                 else
                 {
                     log.Add($"dialog '{dialog.Text}' shown; Cancel");
-                    ((IDialogBase)dialog).SimulateDialogButtonActivity(DialogButtons.Cancel);
+                    Press(all, DialogResult.Cancel);
                 }
+            }
+
+            /// <summary>Clicks the dialog's button of the result.</summary>
+            static void Press(Control[] all, DialogResult result)
+            {
+                all.OfType<Button>().Single(b => b.DialogResult == result).PerformClick();
             }
 
             static IEnumerable<Control> Descendants(Control control)

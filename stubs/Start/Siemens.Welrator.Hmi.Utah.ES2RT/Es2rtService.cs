@@ -1,15 +1,18 @@
 // Stand-in for the host program: its runtime compiler (ES2RT), which compiles a device's configuration into the
 // runtime data the transfer sends to the panel. The project's configuration is not in this tree: the project's
 // folder stands for it, and compiling copies its files into a new target folder (TargetPathName), telling the
-// progress file by file and the end (with its result) on the caller's thread, as the compiler's events come. A
-// project folder that is missing or holds no file fails the compile, with the reason in the compiler's output.
+// progress file by file and the end (with its result) on the thread of the frame's main window, as the compiler's
+// events come. A project folder that is missing or holds no file fails the compile, with the reason in the
+// compiler's output.
 using System;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows.Forms;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Device;
 using Siemens.Welrator.Hmi.Utah.ES2RT.Interfaces;
+using Siemens.Welrator.Hmi.Utah.Framework;
 using Siemens.Welrator.Hmi.Utah.SystemDiagnosis;
 
 namespace Siemens.Welrator.Hmi.Utah.ES2RT
@@ -38,7 +41,7 @@ namespace Siemens.Welrator.Hmi.Utah.ES2RT
 
         public void FinalizeTargetDevice(bool rebuild, Guid[] deviceIds)
         {
-            SynchronizationContext caller = SynchronizationContext.Current;
+            Form caller = (UtahApplication.SnapinContext?.GetService(typeof(IWorkbenchFrame)) as IWorkbenchFrame)?.MainFrame;
             var cancel = running = new CancellationTokenSource();
             Task.Run(() =>
             {
@@ -72,7 +75,7 @@ namespace Siemens.Welrator.Hmi.Utah.ES2RT
         }
 
         /// <summary>Copies the project folder's files into a new target folder; false where there are none or it is stopped.</summary>
-        bool Compile(SynchronizationContext caller, CancellationToken cancel)
+        bool Compile(Form caller, CancellationToken cancel)
         {
             string[] files = Directory.Exists(projectFolder) ? Directory.GetFiles(projectFolder, "*", SearchOption.AllDirectories) : new string[0];
             if (files.Length == 0)
@@ -99,11 +102,11 @@ namespace Siemens.Welrator.Hmi.Utah.ES2RT
             return true;
         }
 
-        static void Post(SynchronizationContext caller, Action action)
+        static void Post(Form caller, Action action)
         {
-            if (caller != null)
+            if (caller != null && caller.IsHandleCreated)
             {
-                caller.Post(state => action(), null);
+                caller.BeginInvoke(action);
             }
             else
             {
