@@ -83,7 +83,7 @@ namespace Start.Jobs
                         device.DeviceType = typeof(PanelProxy);
                         device.GoOnline = true;
                         device.DeviceInterface = new DeviceInterfaceInfo { InterfaceType = "ETHERNET", Parameter1 = "IP", Parameter2 = address, Parameter3 = "", Parameter4 = "" };
-                        using (var driver = new Driver(log, address, passwords))
+                        using (var driver = new Driver(log, passwords))
                         {
                             var watch = new System.Windows.Forms.Timer { Interval = 200 };
                             DateTime until = DateTime.Now.AddMinutes(1);
@@ -205,22 +205,20 @@ namespace Start.Jobs
 
         /// <summary>
         /// The user: watches the windows open and works the transfer's dialogs as they come (on each dialog's own
-        /// thread): the settings dialog gets the mode and address typed and OK; the password dialog the next
-        /// password and OK, or Cancel once they are used up.
+        /// thread), clicking their buttons: the password dialog gets the next password typed and OK (Cancel where it
+        /// refuses it), or Cancel once they are used up; another dialog Cancel.
         /// </summary>
         sealed class Driver : IDisposable
         {
             readonly Log log;
-            readonly string address;
             readonly Queue<string> passwords;
             readonly HashSet<Form> seen = new HashSet<Form>();
             readonly Thread thread;
             volatile bool stop;
 
-            public Driver(Log log, string address, Queue<string> passwords)
+            public Driver(Log log, Queue<string> passwords)
             {
                 this.log = log;
-                this.address = address;
                 this.passwords = passwords;
                 thread = new Thread(Watch) { IsBackground = true };
                 thread.Start();
