@@ -550,12 +550,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Dialog
 
                 switch (dlgStyle)
                 {
-                    // The styles the callers name besides these two (a user control's dialog, the standard
-                    // and the application-modal one) are shown modally: their callers wait for the result.
                     case DialogStyle.Modal:
-                    case DialogStyle.ModalApplication:
-                    case DialogStyle.Standard:
-                    case DialogStyle.User:
                         {
                             IWin32Window ownerWindow = DialogParentWindow();
 

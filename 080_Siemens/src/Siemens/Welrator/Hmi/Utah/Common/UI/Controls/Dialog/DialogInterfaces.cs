@@ -38,9 +38,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Dialog
     {
         Modeless = 0,
         Modal = 1,
-        ModalApplication,
-        Standard,
-        User
+        // Other names of the modal style (the callers that show a dialog with them wait for its result).
+        ModalApplication = Modal,
+        Standard = Modal,
+        User = Modal
     }
 
     public interface IDialog : IDialogBase
