@@ -296,18 +296,25 @@ namespace Start.Jobs
             }
         }
 
-        [Job("lang-command", "COMMANDID... - hands each command to the command targets of the loaded parts as the framework's command processor does: each target updates the command's UI state, the first of those that claim it that is responsible executes it")]
+        [Job("lang-command", "COMMANDID... - hands each command to the command targets of the loaded parts as the framework's command processor does: each target it is routed to (the target its id names, else the others) updates the command's UI state, the first of those that claim it that is responsible executes it")]
         static string Command(string[] args)
         {
             ICommandTarget[] targets = Host.Entries.Keys.Where(t => typeof(ICommandTarget).IsAssignableFrom(t)).OrderBy(t => t.FullName)
                 .Select(t => Dlc.Load(t.FullName) as ICommandTarget ?? (ICommandTarget)Host.Entries[t]).ToArray();
+            // The command ids the parts declare (their ...CommandId constants) that are a target's DLC id, its class name: the
+            // command processor resolves such an id to that target (002's security wizard command), which gets no other command.
+            var named = new HashSet<string>(targets.Select(t => t.GetType().Assembly).Distinct().SelectMany(Host.Types)
+                .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                .Where(f => f.IsLiteral && f.Name.EndsWith("CommandId", StringComparison.Ordinal)).Select(f => f.GetRawConstantValue() as string)
+                .Intersect(targets.Select(t => t.GetType().FullName)));
             return string.Join(Environment.NewLine, args.Select(id =>
             {
                 var command = new Command(id);
                 var ui = new CommandUIUpdate();
-                // As the framework routes a command only to the targets registered for it, only a target that claims the
-                // command's UI is asked to execute it.
-                ICommandTarget[] claiming = targets.Where(t => t.UpdateCommandUI(command, ui)).ToArray();
+                // As the framework routes a command only to the targets registered for it (the target its id names, else the
+                // others), only a target that claims the command's UI is asked to execute it.
+                ICommandTarget[] claiming = targets.Where(t => named.Contains(id) ? t.GetType().FullName == id : !named.Contains(t.GetType().FullName))
+                    .Where(t => t.UpdateCommandUI(command, ui)).ToArray();
                 int updated = claiming.Length;
                 ICommandTarget target = claiming.FirstOrDefault(t => t.IsResponsible(command));
                 string executed = target == null ? "no target responsible" : $"{target.GetType().Name} executed it: {target.Execute(command).ReturnCode}, undo {target.GetUndoBehavior(command)}";

@@ -1,0 +1,125 @@
+// Stand-in for the host framework: the settings service DLC ("Siemens.Automation.CommonServices.SettingsService"). It keeps
+// the settings of the session in memory, by path ("Node/Name"): a setting is there once it is created (from a template, whose
+// definitions are not here: with no value) or a value is set; a node is there while a setting lies below it. A changed value is
+// reported to the handlers added for its path.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Siemens.Automation.Basics;
+
+namespace Siemens.Automation.CommonServices.SettingsService
+{
+    [DlcServiceId("Siemens.Automation.CommonServices.SettingsService")]
+    public sealed class SettingsServiceDlc : ISettingsService, IDlc
+    {
+        readonly Dictionary<string, object> m_Values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+        readonly Dictionary<string, EventHandler<SettingChangedEventArgs>> m_Handlers = new Dictionary<string, EventHandler<SettingChangedEventArgs>>(StringComparer.OrdinalIgnoreCase);
+
+        public bool SettingExists(string settingPath)
+        {
+            lock (m_Values)
+            {
+                return m_Values.ContainsKey(settingPath);
+            }
+        }
+
+        public bool SettingNodeExists(string nodePath)
+        {
+            lock (m_Values)
+            {
+                return m_Values.Keys.Any(path => path.StartsWith(nodePath.TrimEnd('/') + "/", StringComparison.OrdinalIgnoreCase));
+            }
+        }
+
+        public void CreateSetting(string settingPath, string templateName)
+        {
+            lock (m_Values)
+            {
+                if (!m_Values.ContainsKey(settingPath))
+                {
+                    m_Values[settingPath] = null;
+                }
+            }
+        }
+
+        /// <summary>The value of the setting as <typeparamref name="T"/> (the default of the type while it has none); a setting
+        /// that is not there is refused.</summary>
+        public T GetValue<T>(string settingPath)
+        {
+            object value;
+            lock (m_Values)
+            {
+                if (!m_Values.TryGetValue(settingPath, out value))
+                {
+                    throw new SettingsServiceException();
+                }
+            }
+            return value == null ? default(T) : new SettingState(value).GetValue<T>();
+        }
+
+        /// <summary>Sets the value, creating the setting where it is not there, and tells the handlers of the path.</summary>
+        public void SetValue<T>(string settingPath, T value)
+        {
+            EventHandler<SettingChangedEventArgs> handler;
+            lock (m_Values)
+            {
+                m_Values[settingPath] = value;
+                m_Handlers.TryGetValue(settingPath, out handler);
+            }
+            handler?.Invoke(this, new SettingChangedEventArgs { NewState = new SettingState(value) });
+        }
+
+        public void AddSettingChangedEventHandler(string settingPath, EventHandler<SettingChangedEventArgs> handler)
+        {
+            lock (m_Values)
+            {
+                m_Handlers.TryGetValue(settingPath, out EventHandler<SettingChangedEventArgs> handlers);
+                m_Handlers[settingPath] = handlers + handler;
+            }
+        }
+
+        public void RemoveSettingChangedEventHandler(string settingPath, EventHandler<SettingChangedEventArgs> handler)
+        {
+            lock (m_Values)
+            {
+                if (m_Handlers.TryGetValue(settingPath, out EventHandler<SettingChangedEventArgs> handlers))
+                {
+                    m_Handlers[settingPath] = handlers - handler;
+                }
+            }
+        }
+
+        public IWorkingContext WorkingContext { get; private set; }
+
+        public string ClassName => GetType().FullName;
+
+        public PreDetachResults CanUnload => PreDetachResults.Allow;
+
+        public bool Attach(IWorkingContext workingContext)
+        {
+            WorkingContext = workingContext;
+            return workingContext != null;
+        }
+
+        public void PostAttach()
+        {
+        }
+
+        public void PreDetach()
+        {
+        }
+
+        public void Detach()
+        {
+            WorkingContext = null;
+        }
+
+        /// <summary>A service of its own for the context, with no settings.</summary>
+        public IDlc Clone(IWorkingContext workingContext)
+        {
+            var clone = new SettingsServiceDlc();
+            clone.Attach(workingContext);
+            return clone;
+        }
+    }
+}
