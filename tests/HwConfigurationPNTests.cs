@@ -29,6 +29,8 @@ namespace Tests
             Assert.Contains("ForcedRedundancyConverterDlc: not loaded, InvalidOperationException: Could not get RequestCollector", dlcs);
             // Part 002's DLCs too; its ACF factory's check of the assemblies' signatures needs the framework's native loader.
             Assert.Contains("OpcUaServerCertificateFactory: attached, working context the project's", dlcs);
+            // The security wizard's command target loads the framework's settings service when it attaches.
+            Assert.Contains("OmsSecurityWizardCommandTarget: attached, working context the project's", dlcs);
             Assert.Contains("AcfFactory: not loaded, DllNotFoundException: Siemens.Automation.ObjectFrame.Loader.dll", dlcs);
             // A DLC whose constructor takes what no service of the context serves (the table service that makes it) is not created.
             Assert.Contains("PnDxTableServiceCollection: not created", dlcs);

@@ -93,6 +93,9 @@ namespace Tests
                 "IECPL.BlockLogic.SelectComboBoxFilters: UI updated by 1 target(s), disabled; CommandSelectComboBoxFilters executed it: Ok, undo None",
                 "Common.Interfaces.ComboBoxSelectionTexts: UI updated by 1 target(s), disabled; no target responsible"),
                 Host.Run("lang-command", "IECPL.BlockLogic.SelectComboBoxFilters", "Common.Interfaces.ComboBoxSelectionTexts"));
+            // A command whose id a part declares as a target's class name goes to that target alone: 002's security wizard
+            // target reads the object the command acts on, and lang-command's commands carry none.
+            Assert.Throws<NullReferenceException>(() => Host.Run("lang-command", "Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.CommandTarget.OmsSecurityWizardCommandTarget"));
         }
     }
 }

@@ -119,7 +119,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Vie
         internal void CallDisplaySecurityWizardCommand(IWorkingContext viewWorkingContext, ICommandProcessor commandProcessor)
         {
             // If the wizard command cannot be created, nothing happens and no error is shown.
-            ICommand command = commandProcessor.CreateCommand("Siemens.Simatic.HwConfiguration.XddBusinessLogic.SecurityWizard.CommandTarget.OmsSecurityWizardCommandTarget");
+            ICommand command = commandProcessor.CreateCommand("Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.CommandTarget.OmsSecurityWizardCommandTarget");
             if (command != null)
             {
                 // The wizard is run on the parent of the CPU common module, not on the module

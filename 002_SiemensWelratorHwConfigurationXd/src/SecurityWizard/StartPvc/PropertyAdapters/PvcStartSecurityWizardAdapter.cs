@@ -29,7 +29,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Start
         /// <summary>
         /// The command processor resolves this id to the wizard command target.
         /// </summary>
-        private const string StartWizardCommandId = "Siemens.Simatic.HwConfiguration.XddBusinessLogic.SecurityWizard.CommandTarget.OmsSecurityWizardCommandTarget";
+        private const string StartWizardCommandId = "Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.CommandTarget.OmsSecurityWizardCommandTarget";
         /// <summary>
         /// Argument key added to the command so the target can tell the launch came from the
         /// property view.
