@@ -301,8 +301,8 @@ namespace Start.Jobs
         {
             ICommandTarget[] targets = Host.Entries.Keys.Where(t => typeof(ICommandTarget).IsAssignableFrom(t)).OrderBy(t => t.FullName)
                 .Select(t => Dlc.Load(t.FullName) as ICommandTarget ?? (ICommandTarget)Host.Entries[t]).ToArray();
-            // The command ids the parts declare (their ...CommandId constants) that are a target's DLC id, its class name: the
-            // command processor resolves such an id to that target (002's security wizard command), which gets no other command.
+            // The command processor resolves a command id that is a target's DLC id (its class name) to that target, as the parts
+            // declare such ids (their ...CommandId constants, e.g. 002's security wizard command): that target gets no other command.
             var named = new HashSet<string>(targets.Select(t => t.GetType().Assembly).Distinct().SelectMany(Host.Types)
                 .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                 .Where(f => f.IsLiteral && f.Name.EndsWith("CommandId", StringComparison.Ordinal)).Select(f => f.GetRawConstantValue() as string)
