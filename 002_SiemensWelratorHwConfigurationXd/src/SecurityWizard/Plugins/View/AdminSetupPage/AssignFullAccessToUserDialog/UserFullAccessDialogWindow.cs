@@ -335,7 +335,7 @@ internal class UserFullAccessDialogWindow : DialogWindow, IUserFullAcessDialogWi
         // The new-user command runs modally with the CPU's parent as its command object and the
         // CPU as the "Cpu" argument.
         ICommandProcessor commandProcessor = (ICommandProcessor)m_ViewWorkingContext.DlcManager.Load("Siemens.Automation.CommonServices.CommandProcessor", true);
-        ICommand command = commandProcessor.CreateCommand("Siemens.Simatic.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View.AdminSetupPage.CommandTarget");
+        ICommand command = commandProcessor.CreateCommand("Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View.AdminSetupPage.CommandTarget");
         command.CommandObjects = new ICoreObject[]
         {
             NavigationUtilities.GetParent(m_Cpu)
