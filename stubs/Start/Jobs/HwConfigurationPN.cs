@@ -448,10 +448,10 @@ namespace Start.Jobs
             public IGenericInfo GetGenericData(string category, string name) => null;
         }
 
-        /// <summary>The framework's feedback service: the start shows no message list, so it has no default context.</summary>
+        /// <summary>The framework's feedback service: the start shows no message list, its default context keeps the messages logged.</summary>
         sealed class FeedbackService : IFeedbackService
         {
-            public IFeedbackContext DefaultContext => null;
+            public IFeedbackContext DefaultContext { get; } = new FeedbackLog();
         }
     }
 }

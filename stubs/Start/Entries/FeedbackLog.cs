@@ -1,0 +1,164 @@
+// Stands in for the framework's feedback context (its message list): the messages the parts log are kept, in order,
+// with their parameters, for the jobs to print. It shows no message box and no view.
+using System;
+using System.Collections.Generic;
+using Siemens.Automation.Basics;
+using Siemens.Automation.CommonServices;
+
+namespace Start.Entries
+{
+    public sealed class FeedbackLog : IFeedbackContext
+    {
+        readonly List<Message> m_Messages = new List<Message>();
+
+        /// <summary>The messages logged so far.</summary>
+        public IList<Message> Messages => m_Messages;
+
+        public IMessageList ActiveMessageList { get; set; }
+
+        public IMessageCell LastMessage => m_Messages.Count == 0 ? null : m_Messages[m_Messages.Count - 1];
+
+        public string Name { get; set; }
+
+        public bool SilentMode { get; set; }
+
+        public string Title { get; private set; }
+
+        public MultiLanguageString TitleMultiLanguageString { get; set; }
+
+        public IMessageCell Log(string feedbackServiceId, string messageId, DisplayStrategy displayStrategy, MessageCellParameters parameters)
+        {
+            return Log(feedbackServiceId, messageId, displayStrategy, parameters, null, null);
+        }
+
+        public IMessageCell Log(string feedbackServiceId, string messageId, DisplayStrategy displayStrategy, MessageCellParameters parameters,
+            string[] attributes, IMessageCell parentCell)
+        {
+            var message = new Message(new FeedbackId(feedbackServiceId, messageId), parameters?.Arguments ?? new object[0]);
+            m_Messages.Add(message);
+            return message;
+        }
+
+        public IMessageCell LogDirect(MessageClass type, int serviceNumber, int feedbackNumber, MultiLanguageString coreText,
+            MultiLanguageString detailedText, bool detailedTextContainsCoreinfo, ILocationNavigator messageOrigin)
+        {
+            var message = new Message(new FeedbackId(serviceNumber.ToString(), feedbackNumber.ToString()), new object[] { coreText?.ToString() });
+            m_Messages.Add(message);
+            return message;
+        }
+
+        public IMessageCell LogDirect(MessageClass type, int serviceNumber, int feedbackNumber, MultiLanguageString coreText,
+            MultiLanguageString detailedText, bool detailedTextContainsCoreinfo, ILocationNavigator messageOrigin, int helpId,
+            string helpFile, bool doNotShowAgainCheckBox, MultiLanguageString checkboxLabel, string buttonCombination,
+            int buttonDefault, int selectionIfInvisible, MultiLanguageString[] buttons)
+        {
+            return LogDirect(type, serviceNumber, feedbackNumber, coreText, detailedText, detailedTextContainsCoreinfo, messageOrigin);
+        }
+
+        public IMessageCell LogDirect(MessageClass type, int serviceNumber, int feedbackNumber, MultiLanguageString coreText,
+            MultiLanguageString detailedText, bool detailedTextContainsCoreinfo, ILocationNavigator messageOrigin, int helpId,
+            string helpFile, bool doNotShowAgainCheckBox, MultiLanguageString checkboxLabel, string buttonCombination,
+            int buttonDefault, int selectionIfInvisible, MultiLanguageString[] buttons, string[] attributes, IMessageCell parentCell)
+        {
+            return LogDirect(type, serviceNumber, feedbackNumber, coreText, detailedText, detailedTextContainsCoreinfo, messageOrigin);
+        }
+
+        public IMessageList CreateMessageList() => throw new NotSupportedException("the start keeps no message lists");
+
+        public IMessageList InitActiveMessageList() => ActiveMessageList;
+
+        public IFeedbackContext CreateSubcontext() => this;
+
+        public void FlushDelayed(IMessageCell messageCell, DisplayStrategy displayStrategy)
+        {
+        }
+
+        public void FlushDelayed(DisplayStrategy displayStrategy)
+        {
+        }
+
+        public bool GetShallAddToMessageList(MessageClass messageClass) => true;
+
+        public bool GetShallDisplayMessageBox(MessageClass messageClass) => false;
+
+        public void LanguageHasBeenSwitched()
+        {
+        }
+
+        public void SetShallAddToMessageList(bool newValue)
+        {
+        }
+
+        public void SetShallAddToMessageList(MessageClass messageClass, bool newValue)
+        {
+        }
+
+        public void SetShallDisplayMessageBox(bool newValue)
+        {
+        }
+
+        public void SetShallDisplayMessageBox(MessageClass messageClass, bool newValue)
+        {
+        }
+
+        public void SetTitle(string id, Type resourceClass, params object[] parameters)
+        {
+            Title = id;
+        }
+
+        public void EndMassLog()
+        {
+        }
+
+        public void FlushMassLog()
+        {
+        }
+
+        public void StartMassLog()
+        {
+        }
+
+        public void MakeMessageListViewsVisible()
+        {
+        }
+
+        public void RegisterMessageListView(IMessageListView messageListView)
+        {
+        }
+
+        public void UnregisterMessageListView(IMessageListView messageListView)
+        {
+        }
+
+        public IBulkLoggingGate CreateBulkLoggingGate() => new Gate();
+
+        /// <summary>A message logged: its id and parameters.</summary>
+        public sealed class Message : IMessageCell
+        {
+            internal Message(FeedbackId id, object[] parameters)
+            {
+                Id = id;
+                Parameters = parameters;
+            }
+
+            public FeedbackId Id { get; }
+
+            public object[] Parameters { get; }
+
+            public Siemens.Automation.CommonServices.FeedbackService.ConfirmationResult ConfirmationResult => default(Siemens.Automation.CommonServices.FeedbackService.ConfirmationResult);
+
+            public override string ToString() => Id.MessageId + (Parameters.Length == 0 ? string.Empty : " (" + string.Join(", ", Parameters) + ")");
+        }
+
+        sealed class Gate : IBulkLoggingGate
+        {
+            public void RefreshMessageListView()
+            {
+            }
+
+            public void Dispose()
+            {
+            }
+        }
+    }
+}
