@@ -228,5 +228,60 @@ namespace Tests
             Assert.All(machine, row => Assert.Equal("PLC_1 Application", row.PropertyContainer()["OpcCertificateApplicant"].PropertyValue + " " + row.PropertyContainer()["CertificateService"].PropertyValue));
             Assert.Empty(trusted);
         }
+
+        [Fact]
+        public void XdbJobWritesTheModulesSystemDataBlocksInTheirContainersAndRefusesAStationNameTooLongForTheHeader()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "hw-xdb-test.xdb");
+            string result = Host.Run("hw-xdb", file, "author=Engineer", "WinLC:2:1:2:1=0001aabb:1001=000000080051c001cafe", "OPC:3:2:1:2=0021");
+            string tooLong = Host.Run("hw-xdb", file, "station=PC-System_of_the_assembly_line", "WinLC:2:1:2:1=0001aabb", "OPC:3:2:2:2=0021");
+
+            Assert.Equal(Lines(
+                "check: NoError",
+                "generated: yes, CC_XDB_GENERATE_SUCESS",
+                "file: 784 bytes",
+                "header: tag 175, id 4, length 460, version 0xFECA, containers 2, station 'PC-System_1', project 'Project_1', author 'Engineer'",
+                "container 2 (tag 255): 112 bytes, VMD 3, index of 1 entries",
+                "  SDB 2: content 0xFFFF, at 38, 74 bytes; record: sync 0x7070, number 2, length 74",
+                "container 1 (tag 255): 212 bytes, VMD 2, index of 2 entries",
+                "  SDB 1: content 0xFFFF, at 54, 76 bytes; record: sync 0x7070, number 1, length 76",
+                "  SDB 1001: content 0xC001, at 130, 82 bytes; record: sync 0x7070, number 1001, length 82"), result);
+            Assert.Equal(Lines("check: Inconsistency, PC_Warning_Long_StationName", "not generated: the check found errors"), tooLong);
+        }
+
+        [Fact]
+        public void XdbOfAProtectedProjectIsTheVersion2ContentEncryptedWithAesGcmUnderAKeyDerivedFromThePassword()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "hw-xdb-test-encrypted.xdb");
+            Assert.EndsWith("content 686 bytes encrypted to 686", Host.Run("hw-xdb", file, "protected", "WinLC:2:1:3:1=0001aabb", "OPC:3:2:2:2=0021"));
+
+            // The blob (big-endian): id, version, size, digest and cipher names, IV, salt, iterations, authenticated data, tag, length, cipher text.
+            var blob = new Siemens.Welrator.HwConfiguration.Basics.Utilities.BlobCreator(System.IO.File.ReadAllBytes(file)) { Index = 8 + 64 };
+            Func<byte[]> part = () => blob.DeSerializeByteArrayOfKnownSize((ushort)blob.DeSerializeShort());
+            byte[] iv = part(), salt = part();
+            int iterations = blob.DeSerializeInt();
+            byte[] aad = part(), tag = part();
+            int length = blob.DeSerializeInt();
+            byte[] encrypted = blob.DeSerializeByteArrayOfKnownSize(blob.DeSerializeInt());
+            // No password is set: the key is derived from an empty one (PBKDF2, HMAC-SHA512).
+            var keys = new Org.BouncyCastle.Crypto.Generators.Pkcs5S2ParametersGenerator(new Org.BouncyCastle.Crypto.Digests.Sha512Digest());
+            keys.Init(new byte[0], salt, iterations);
+            var cipher = new Org.BouncyCastle.Crypto.Modes.GcmBlockCipher(new Org.BouncyCastle.Crypto.Engines.AesEngine());
+            cipher.Init(false, new Org.BouncyCastle.Crypto.Parameters.AeadParameters((Org.BouncyCastle.Crypto.Parameters.KeyParameter)keys.GenerateDerivedMacParameters(256), 128, iv, aad));
+            byte[] plain = new byte[length];
+            int done = cipher.ProcessBytes(encrypted.Concat(tag).ToArray(), 0, encrypted.Length + tag.Length, plain, 0);
+            done += cipher.DoFinal(plain, done);
+
+            Assert.Equal(686, done);
+            Assert.Equal(new byte[] { 175, 4 }, plain.Take(2).ToArray());
+        }
+
+        [Fact]
+        public void SystemDataBlockFactoryRefusesABinaryWithoutTheSyncMarkOfABlock()
+        {
+            var factory = (Siemens.Welrator.HwConfiguration.Basics.SystemData.ISystemDataBlockFactory)Dlc.Load("Siemens.Welrator.HwConfiguration.Basics.SystemData.SystemDataBlockFactory");
+
+            Assert.Throws<ArgumentException>(() => factory.CreateSystemDataBlock(new byte[72]));
+        }
     }
 }

@@ -2,8 +2,9 @@
 // its compile writes it. The station gets the ACF AcfXdbGeneration; its modules are targets whose loadable hardware
 // configurations hold their system data blocks (as the compile stores them), which the XDB manager reads through 001's
 // SystemDataBlockFactory; a version 3 XDB of a protected project is encrypted through 001's OpenSslManager
-// (BouncyCastle). The start runs the station's consistency check and, where it finds no error, its method
-// PostGenerate, as a compile does, and prints what the file holds.
+// (BouncyCastle) under the station's XDB password (none: the NCM user management, UmService, that keeps it encrypted is
+// not in the tree, so the job sets none). The start runs the station's consistency check and, where it finds no error,
+// its method PostGenerate, as a compile does, and prints what the file holds.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -30,7 +31,7 @@ namespace Start.Jobs
 
         [Job("hw-xdb", "FILE [station=NAME] [project=NAME] [author=NAME] [protected] MODULE:SLOT:CONTAINER:VERSION[:NUMBER=HEX...]... - a PC station "
             + "(its XDB file FILE) with the modules: each is a target in the slot, added to the XDB's container CONTAINER (0 leaves it out), needing "
-            + "XDB version VERSION (1, 2, 3 encrypted), with system data blocks NUMBER whose section 1 holds the bytes HEX (a block from 1000 up starts "
+            + "XDB version VERSION (1, 2, 3 encrypted where the project is protected, else left empty), with system data blocks NUMBER whose section 1 holds the bytes HEX (a block from 1000 up starts "
             + "with its parameter block: length (4 bytes), module type, content). The station's consistency check runs, then its PostGenerate; prints the "
             + "check's and the generation's messages and what the file holds. A station, project or author name too long for the XDB header fails the check")]
         static string Xdb(string[] args)
@@ -39,7 +40,6 @@ namespace Start.Jobs
             {
                 return "usage: hw-xdb FILE [station=NAME] [project=NAME] [author=NAME] [protected] MODULE:SLOT:CONTAINER:VERSION[:NUMBER=HEX...]...";
             }
-            string file = Path.GetFullPath(args[0]);
             var options = args.Skip(1).Where(a => !a.Contains(':') && a.Contains('=')).Select(a => a.Split(new[] { '=' }, 2)).ToDictionary(a => a[0], a => a[1]);
             HwcnBasicsFacade facade = HwConfigurationPN.Facade(out ICoreContext context);
             lock (s_ProjectProtection)
@@ -50,9 +50,22 @@ namespace Start.Jobs
                     s_ProtectionAdded = true;
                 }
             }
-            s_ProjectProtection.IsProjectProtected = args.Contains("protected");
             facade.RegisterAcfs(StationType, "AcfXdbGeneration");
+            // The project is protected for this run only.
+            s_ProjectProtection.IsProjectProtected = args.Contains("protected");
+            try
+            {
+                return Generate(args, options, facade, context);
+            }
+            finally
+            {
+                s_ProjectProtection.IsProjectProtected = false;
+            }
+        }
 
+        static string Generate(string[] args, Dictionary<string, string> options, HwcnBasicsFacade facade, ICoreContext context)
+        {
+            string file = Path.GetFullPath(args[0]);
             ICoreObject project = HwConfigurationPN.NewObject(context, Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, null, "Project",
                 options.TryGetValue("project", out string projectName) ? projectName : "Project_1");
             ICoreObject stationObject = HwConfigurationPN.NewObject(context, Siemens.Welrator.HwConfiguration.Model.DeviceData.TypeId, project, StationType,
@@ -97,7 +110,7 @@ namespace Start.Jobs
             check.InitializeReturnCode(station);
             station.BaseActions.CallMethod(check);
             lines.Add($"check: {check.GetReturnCode(station)}" + string.Concat(check.Messages.Select(m => ", " + m.MessageId)));
-            if (check.GetReturnCode(station) == ActionReturnCode.Error)
+            if (check.GetReturnCode(station) >= ActionReturnCode.Error)
             {
                 lines.Add("not generated: the check found errors");
                 return string.Join(Environment.NewLine, lines);
