@@ -237,7 +237,7 @@ namespace Tests
             string tooLong = Host.Run("hw-xdb", file, "station=PC-System_of_the_assembly_line", "WinLC:2:1:2:1=0001aabb", "OPC:3:2:2:2=0021");
 
             Assert.Equal(Lines(
-                "check: NoError",
+                "check: okay",
                 "generated: yes, CC_XDB_GENERATE_SUCESS",
                 "file: 784 bytes",
                 "header: tag 175, id 4, length 460, version 0xFECA, containers 2, station 'PC-System_1', project 'Project_1', author 'Engineer'",
@@ -246,7 +246,7 @@ namespace Tests
                 "container 1 (tag 255): 212 bytes, VMD 2, index of 2 entries",
                 "  SDB 1: content 0xFFFF, at 54, 76 bytes; record: sync 0x7070, number 1, length 76",
                 "  SDB 1001: content 0xC001, at 130, 82 bytes; record: sync 0x7070, number 1001, length 82"), result);
-            Assert.Equal(Lines("check: Inconsistency, PC_Warning_Long_StationName", "not generated: the check found errors"), tooLong);
+            Assert.Equal(Lines("check: error, PC_Warning_Long_StationName", "not generated: the check found errors"), tooLong);
         }
 
         [Fact]

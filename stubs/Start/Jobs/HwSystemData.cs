@@ -85,7 +85,8 @@ namespace Start.Jobs
                 {
                     return $"{arg}: not MODULE:SLOT:CONTAINER:VERSION[:NUMBER=HEX...]";
                 }
-                ICoreObject moduleObject = context.CreateObject(Siemens.Automation.DomainModel.BaseTargetData.TypeId, rack.CoreObject, new CreateParams { ChildRelationId = Siemens.Welrator.HwConfiguration.Model.DeviceItemData.Elements });
+                ICoreObject moduleObject = context.CreateObject(Siemens.Automation.DomainModel.BaseTargetData.TypeId, rack.CoreObject,
+                    new CreateParams { ChildRelationId = Siemens.Welrator.HwConfiguration.Model.DeviceItemData.Elements });
                 CoreAttributeAccess.SetAttribute(moduleObject, "ConfigObjectTypeName", null, "Module");
                 CoreAttributeAccess.SetAttribute(moduleObject, "Name", null, parts[0]);
                 IConfigObject module = facade.GetConfigObject(moduleObject);
@@ -96,7 +97,7 @@ namespace Start.Jobs
                 foreach (string sdb in parts.Skip(4))
                 {
                     string[] block = sdb.Split('=');
-                    if (block.Length != 2 || !ushort.TryParse(block[0], out ushort number) || block[1].Length % 2 != 0)
+                    if (block.Length != 2 || !ushort.TryParse(block[0], out ushort number) || block[1].Length % 2 != 0 || !block[1].All(Uri.IsHexDigit))
                     {
                         return $"{sdb}: not NUMBER=HEX";
                     }
@@ -109,8 +110,10 @@ namespace Start.Jobs
             var check = new CheckConsistencyMethodData();
             check.InitializeReturnCode(station);
             station.BaseActions.CallMethod(check);
-            lines.Add($"check: {check.GetReturnCode(station)}" + string.Concat(check.Messages.Select(m => ", " + m.MessageId)));
-            if (check.GetReturnCode(station) >= ActionReturnCode.Error)
+            ActionReturnCode outcome = check.GetReturnCode(station);
+            lines.Add($"check: {(outcome >= ActionReturnCode.Error ? "error" : outcome == ActionReturnCode.Warning ? "warning" : "okay")}"
+                + string.Concat(check.Messages.Select(m => ", " + m.MessageId)));
+            if (outcome >= ActionReturnCode.Error)
             {
                 lines.Add("not generated: the check found errors");
                 return string.Join(Environment.NewLine, lines);
