@@ -115,7 +115,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.SystemData
 
         /// <summary>
         /// The parameter block that leads Section1 of a block numbered 1000 and above: its length in bytes (4 bytes, itself
-        /// included), the module type and the content (2 bytes each), numbers big-endian as in the block header.
+        /// included), the module type and the content (2 bytes each), numbers big-endian as in the block header (Guess:
+        /// nothing in the tree gives this layout; it follows the interface's names).
         /// </summary>
         public ISystemDataBlockExtendedHeader GetExtendedHeader()
         {
