@@ -625,9 +625,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		#endregion
 
 		#region create and copy
+		/// <summary>A new object of the manager's default name: a top-level one (the const value manager refuses Default, a local copy's option).</summary>
 		public IHmiObject CreateHmiObject(HmiObjectHandle parent)
 		{
-			return this.CreateHmiObject(parent, null, null, CopyOptions.Default, Guid.Empty, null);
+			return this.CreateHmiObject(parent, null, null, CopyOptions.TopLevel, Guid.Empty, null);
 		}
 
 		public IHmiObject CreateHmiObject(HmiObjectHandle parent, string name)
