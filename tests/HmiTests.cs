@@ -254,6 +254,31 @@ namespace Tests
         }
 
         [Fact]
+        public void TrendViewPropertiesJobConvertsTheAxisValuesCurvesAndButtonsThroughTheirConvertersAndRefusesACurveAsAxisValue()
+        {
+            string result = Host.Run("hmi-trend-view-properties", "tag:Tag_1", "ValueAxis1Begin=10", "ValueAxis1End=Tag_1", "Curves=Curve_1,Curve_2:Tag_1",
+                "ButtonBarStyle=32", "ButtonBarElements=1,3", "ValueAxis1Begin=@Curve_1");
+
+            string[] lines = result.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            Assert.Equal("ValueAxis1Begin=10 (TrendViewAxisValueTypeConverter): \"10\" (HmiConstValue)", lines[2]);
+            Assert.Equal("ValueAxis1End=Tag_1 (TrendViewAxisValueTypeConverter): \"Tag_1\" (HmiTag)", lines[3]);
+            Assert.Equal("Curves=Curve_1,Curve_2:Tag_1 (TrendViewCurvesTypeConverter): \"Trend view_1\\Curve_1, Trend view_1\\Curve_2 (TrendTag)\"", lines[4]);
+            Assert.Equal("ButtonBarElements=1,3 (TrendViewButtonBarElementsTypeConverter): takes no text, set by its editor; \"Start/Stop, Scroll backward\"", lines[6]);
+            Assert.StartsWith("ValueAxis1Begin=@Curve_1 (TrendViewAxisValueTypeConverter): refused: ", lines[7]);
+            Assert.Contains("HmiCurve", lines[7]);
+        }
+
+        [Fact]
+        public void TrendViewPropertiesJobListsNoButtonsOutsideTheButtonStyleAndClearsAnAxisValueOnEmptyText()
+        {
+            string result = Host.Run("hmi-trend-view-properties", "ButtonBarElements=1,3", "ValueAxis1Begin=10", "ValueAxis1Begin=");
+
+            string[] lines = result.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            Assert.Equal("ButtonBarElements=1,3 (TrendViewButtonBarElementsTypeConverter): takes no text, set by its editor; \"\"", lines[1]);
+            Assert.Equal("ValueAxis1Begin= (TrendViewAxisValueTypeConverter): \"\" (empty)", lines[3]);
+        }
+
+        [Fact]
         public void RepairTagsJobWorksOutAConvertedProjectsTagFlagsAgainAndRepairsNothingUnconvertedOrWithoutManagerHost()
         {
             string converted = Host.Run("hmi-repair-tags", "converted", "a=IsArray,IsStructureElement", "b");
