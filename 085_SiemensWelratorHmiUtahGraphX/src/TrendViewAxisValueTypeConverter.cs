@@ -189,7 +189,8 @@ namespace Siemens.Welrator.Hmi.Utah.GraphX
                 // at Tag or ConstValue use standard functionality
                 HmiObjectHandle handle;
                 // The base converter resolves the text to an existing tag by name; no handle (null)
-                // means no match, taken as the empty handle, and the text is then treated as a constant or a new tag.
+                // means no match, taken as the empty handle, and the text is then treated as a
+                // constant or a new tag.
                 handle = (HmiObjectHandle)(base.ConvertFrom(context, culture, value) ?? HmiObjectHandle.Empty);
 
                 // check if value is empty -> this means new ConstValue
