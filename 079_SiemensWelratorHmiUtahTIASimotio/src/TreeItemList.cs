@@ -208,14 +208,16 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
             if (root == System.Guid.Empty || device == System.Guid.Empty || root == device)
                 throw new ArgumentException("root or device is incorrect", "");
 
-            // Iterates backwards because SetParent moves items, which would shift the positions of
-            // items not yet visited; a folder that cannot be re-parented is skipped silently.
+            // Iterates backwards; SetParent can move a folder before items not yet visited and
+            // shift them, so after each move the walk starts again from the end (moved folders no
+            // longer hang under root). A folder that cannot be re-parented is skipped silently.
             for (int i = base.Count - 1; i > 0; i--)
                 if ((base[i] as TreeItem).IsUtahFolder && !(base[i] as TreeItem).IsDeviceFolder)
                     if ((base[i] as TreeItem).ParentID == root)
                         try
                         {
                             SetParent(i, device);
+                            i = base.Count;
                         }
                         catch (ArgumentException)
                         { }
