@@ -310,5 +310,30 @@ namespace Tests
             Assert.Contains("RepairHmiStructure: nothing changed", noHost);
             Assert.EndsWith("no manager host in the context: nothing repaired", noHost);
         }
+
+        [Fact]
+        public void MotionTreeJobPlacesEachItemAfterItsParentAndSiblingsRefusesAHeldIdAndDropsDescendants()
+        {
+            string result = Host.Run("hmi-motion-tree", "Panel_1=device", "Tags@Panel_1", "Motion@Panel_1", "Motor_1=tag@Tags", "Tags@Panel_1", "-Motion");
+
+            Assert.Equal(string.Join(Environment.NewLine, "Panel_1=device: added at 2", "Tags@Panel_1: added at 3", "Motion@Panel_1: added at 4",
+                "Motor_1=tag@Tags: added at 4", "Tags@Panel_1: refused by the list", "-Motion: removed with 0 descendants",
+                "1: HMI (project) under the workbench, deletable", "2: Panel_1 (device folder) under HMI, deletable, renamable",
+                "3: Tags (folder) under Panel_1, deletable, renamable", "4: Motor_1 (instance) under Tags, deletable, renamable"), result);
+        }
+
+        [Fact]
+        public void MotionTreeJobMapsEveryTopLevelFolderOfASymbolicProjectUnderTheDeviceFolderAndRefusesAProjectWithoutOne()
+        {
+            string mapped = Host.Run("hmi-motion-tree", "symbolic", "Panel_1=device", "Tags", "Screens", "Motor_1=tag@Tags");
+            string noDevice = Host.Run("hmi-motion-tree", "symbolic", "Tags");
+
+            Assert.Contains("1: Panel_1 (device folder) under the workbench", mapped);
+            Assert.Contains("Tags (folder) under Panel_1", mapped);
+            Assert.Contains("Screens (folder) under Panel_1", mapped);
+            Assert.EndsWith("4: Motor_1 (instance) under Tags, deletable, renamable", mapped);
+            Assert.Contains("top-level folders not mapped: root or device is incorrect", noDevice);
+            Assert.EndsWith("1: Tags (folder) under HMI, deletable, renamable", noDevice);
+        }
     }
 }
