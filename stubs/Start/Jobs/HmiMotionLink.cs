@@ -18,8 +18,8 @@ namespace Start.Jobs
         [Job("hmi-motion-tree", "[symbolic] ITEM... - the HMI items of the motion workbench's navigator in the tree handler's item list: ITEM is NAME[=KIND][@PARENT] (KIND device, folder "
             + "(the default) or tag; PARENT a NAME given before, else the HMI root folder, or in a symbolic project the workbench's global node for a device folder) and is added as a created object is shown, the list placing it after its parent and its "
             + "siblings' subtrees (an id the list holds already is refused); -NAME drops the item with its descendants as a deleted object is. A regular project shows the HMI project "
-            + "item for the root folder first; with symbolic there is none, and the root folder's top-level folders are then moved under the device folder (one that holds the device "
-            + "folder can't be: it stays), a project without a device folder is refused. The list is printed in its order")]
+            + "item for the root folder first; with symbolic there is none, and the root folder's top-level folders are then moved under the device folder with their subtrees; a project "
+            + "without a device folder is refused. The list is printed in its order")]
         static string MotionTree(string[] args)
         {
             bool symbolic = args.Length > 0 && args[0] == "symbolic";
