@@ -1,0 +1,9 @@
+// Stand-in for the .NET Framework's UI automation types (UIAutomationTypes): Mono lacks it.
+namespace System.Windows.Automation
+{
+    /// <summary>The grid pattern, by its UI Automation id.</summary>
+    public static class GridPatternIdentifiers
+    {
+        public static readonly AutomationPattern Pattern = new AutomationPattern(10006);
+    }
+}
