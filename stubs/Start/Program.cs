@@ -123,9 +123,8 @@ namespace Start
         }
 
         /// <summary>
-        /// Whether the runtime can set the type up: under Mono a type that implements the UI automation
-        /// provider interfaces (an assembly Mono lacks), or holds such a type in a field, can't be, and is
-        /// no entry class.
+        /// Whether the runtime can set the type up: a type that implements an interface of an assembly the
+        /// runtime can't load, or holds such a type in a field, can't be, and is no entry class.
         /// </summary>
         internal static bool Loads(Type type)
         {

@@ -98,6 +98,35 @@ namespace Start.Jobs
             ["password-box"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.YCSBox.YCSBox(),
             ["authorize"] = () => new Siemens.Welrator.Hmi.Utah.Transfer.ProAuthorizeControl(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null)),
             ["vnc-server"] = () => new Siemens.Welrator.Hmi.Utah.Transfer.VNCServerSettingControl(),
+            // Those whose controls implement the UI automation provider interfaces (stand-in assemblies under stubs/, as Mono
+            // lacks them): the template editor hosts, the options' frame layout page, the property grid, the colour drop-down
+            // with its colour panel, the message indicator and text check lists (no alarm or text part gives rows).
+            ["template-host"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.TemplateUIEditorHost(),
+            ["template-layout"] = () => new Siemens.Welrator.Hmi.Utah.Framework.TemplateLayout(),
+            ["formatted-text-host"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.FormattedTextControlEditorHost(),
+            ["frame-layout"] = () => new Siemens.Welrator.Hmi.Utah.Framework.Resources.FrameLayout(),
+            ["property-grid"] = () => new Siemens.Welrator.Hmi.Utah.Framework.PropertyGrid(),
+            ["color-picker"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorPickerDropDown(),
+            ["message-indicator-check-list"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.MessageIndicatorCheckList(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null)),
+            ["grid-check-list-text"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.GridCheckListText(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null)),
+            // The version grid started with a row: the group's assembly, as a version service would list it (its file's name,
+            // version, time and size).
+            ["version-info-assembly"] = () =>
+            {
+                var file = new System.IO.FileInfo(typeof(Siemens.Welrator.Hmi.Utah.Framework.Context).Assembly.Location);
+                var grid = new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.VersionInfoControl();
+                grid.Start(null, new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null), new System.Collections.ArrayList
+                {
+                    new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.AssemblyVersionInfo
+                    {
+                        Name = file.Name,
+                        Version = typeof(Siemens.Welrator.Hmi.Utah.Framework.Context).Assembly.GetName().Version.ToString(),
+                        CreationTime = file.CreationTime.ToString(CultureInfo.InvariantCulture),
+                        Size = file.Length.ToString(CultureInfo.InvariantCulture),
+                    },
+                });
+                return grid;
+            },
         };
 
         [Job("hmi-window", "NAME [MILLISECONDS] - makes one of the HMI group's windows by its own constructor (a dialog or editor form, or an editor control in a form of its own), shows it under xvfb-run -a "
