@@ -180,6 +180,42 @@ namespace Tests
         }
 
         [Fact]
+        public void WindowJobShowsTheColourDropDownsPanelAndTheVersionGridStartedWithARow()
+        {
+            // Both implement or hold the UI automation provider interfaces (stand-in assemblies); the version grid's row
+            // sets up its columns and cell editors through the grid adapter.
+            string colors = Host.Run("hmi-window", "color-picker", "200");
+            string versions = Host.Run("hmi-window", "version-info-assembly", "200");
+
+            Assert.Contains("  ColorPanel colorPanel '' visible", colors);
+            Assert.Contains("  MoreColorsButton moreColorsButton '' visible", colors);
+            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.VersionInfoControl: 'VersionInfoControl' shown for 200 ms", versions);
+            Assert.Contains("  Grid grid '' visible", versions);
+        }
+
+        [Fact]
+        public void VersionGridTakesItsColumnsFromTheKindOfItsFirstRowAndHasNoneWithoutRows()
+        {
+            var context = new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null);
+            using (var assemblies = new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.VersionInfoControl())
+            using (var empty = new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.VersionInfoControl())
+            {
+                assemblies.Start(null, context, new System.Collections.ArrayList
+                {
+                    new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.AssemblyVersionInfo { Name = "HmiGroup.dll", Version = "1.0.0.0", CreationTime = "-", Size = "1" },
+                });
+                empty.Start(null, context, new System.Collections.ArrayList());
+
+                var grid = (Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Grid)assemblies.Controls[0];
+                var none = (Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Grid)empty.Controls[0];
+                Assert.NotNull(grid.Bodies[0].Columns["Version"]);
+                Assert.NotNull(grid.Bodies[0].Columns["Size"]);
+                Assert.Null(grid.Bodies[0].Columns["ReleaseNumber"]);
+                Assert.Null(none.Bodies[0].Columns["Version"]);
+            }
+        }
+
+        [Fact]
         public void TableColumnsJobCopiesColumnsUpToTheViewsLimitNumbersThemAnewAfterADeleteAndChecksEachSource()
         {
             string result = Host.Run("hmi-table-columns", "8", "Column_1_3", "Column_9");
