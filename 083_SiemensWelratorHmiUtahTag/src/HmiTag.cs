@@ -32,7 +32,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
     [ComparisonStyle(ComparisonStyles.DoNotCompareSubtypes, "ModifiedProperties;tagCore;deviceDefaultsSet;" +
         "persistObject;AreaPointerValid;TrendBufferValid;ArrayValid;IsArray;IsArrayElement;IsStructure;" +
         "IsStructureElement;IsPowerTag;AddressString;MultiplexEntries;ConnectableSymbol;PersistObject;ChildGuids")]
-    public partial class HmiTag : HmiObject, IHmiTag, IHmiTagInternal
+    public partial class HmiTag : HmiObject, IHmiTag, IHmiTagInternal, IServiceProvider
     {
         /// <summary>
         /// Tag core.

@@ -15,11 +15,13 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 		ASType,
 		Enum,
 		Array,
-		ArrayType,
+		// The parts name one kind under several names (one sets it, another tests it): one value each.
+		ArrayType = Array,
+		// The class the data type manager gives a driver's own types (signed, limits, an internal data type): not a structure.
 		Struct,
-		StructType,
 		Structure,
-		StructureType,
+		StructType = Structure,
+		StructureType = Structure,
 		FunctionBlockType,
 		VariantType,
 		REF,

@@ -14,7 +14,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// the events it raises when it changes. The Do... methods and the virtual members are the
 	/// places a derived object hooks in.
 	/// </summary>
-	public abstract partial class HmiObject : IInternalHmiObject, IHmiObjectEvents, IPropertyTable, IPropertyAccess, ICustomTypeDescriptor, IHmiObjectState, IHmiObjectResources, IInternalObjectAccess
+	public abstract partial class HmiObject : IInternalHmiObject, IHmiObjectEvents, IPropertyTable, IPropertyAccess, ICustomTypeDescriptor, IHmiObjectState, IHmiObjectResources, IInternalObjectAccess, ICachedObject
 	{
 		protected internal IHmiObjects manager;
 		private Guid id;
@@ -872,7 +872,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			{
 				this.persistObject = this.GetHmiObjectPersistObject();
 			}
-			this.persistObject.Name = this.name;
+			// An object without a name of its own (a tag's member proxy) keeps the name put in its persisted properties.
+			if (this.name != null)
+			{
+				this.persistObject.Name = this.name;
+			}
 			if (this.persistObject is IDictionary table)
 			{
 				table["Id"] = this.id;
@@ -1007,7 +1011,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 				return null;
 			}
 			propertyResult = PropertyResults.OK;
-			return info.GetValue(this, null);
+			object value = info.GetValue(this, null);
+			// The persisted properties are read as a copy: a caller merges its values into them.
+			return propertyName == "Properties" && value is ICloneable properties ? properties.Clone() : value;
 		}
 
 		/// <summary>Writes the public property of the name.</summary>

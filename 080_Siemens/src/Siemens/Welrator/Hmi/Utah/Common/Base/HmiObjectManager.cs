@@ -662,7 +662,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			{
 				foreach (DictionaryEntry entry in initData)
 				{
-					hmiObject.SetProperty((string)entry.Key, entry.Value);
+					// The object's place and identity are the manager's (another object's properties can be the init data).
+					if (!(entry.Key is "Parent" || entry.Key is "Id" || entry.Key is "HmiType"))
+					{
+						hmiObject.SetProperty((string)entry.Key, entry.Value);
+					}
 				}
 			}
 			this.Add(hmiObject);

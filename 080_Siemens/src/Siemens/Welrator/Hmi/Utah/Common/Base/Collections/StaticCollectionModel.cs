@@ -37,15 +37,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base.Collections
 			this.manager = manager;
 			this.memberSelector = memberSelector;
 			this.members = new MemberList(this);
-			IHmiObjectCollection collection = manager?.GetHmiObjectCollection(null, memberSelector);
-			if (collection != null)
-			{
-				for (int i = 0; i < collection.Count; i++)
-				{
-					this.Add(collection[i]);
-				}
-			}
-			this.ConnectToEvent("ObjectCreated");
+			// Made on a manager (by a tag for its child tags), the model holds the objects its owner adds: deleted ones leave it.
 			this.ConnectToEvent("ObjectDeleted");
 		}
 
