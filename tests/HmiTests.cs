@@ -286,18 +286,19 @@ namespace Tests
         }
 
         [Fact]
-        public void RepairStructuresJobNumbersAStructuresEntriesInOrderOnlyInAnEngineeringProjectWithManagerHost()
+        public void RepairStructuresJobNumbersAStructuresEntriesInOrderAndGivesItsInstanceTagsTheMissingMembersOnlyInAnEngineeringProjectWithManagerHost()
         {
-            string result = Host.Run("hmi-repair-structures", "UDT_1=a@0,b@2,c@2,d@5", "UDT_2=e@0,f@1");
-            string runtime = Host.Run("hmi-repair-structures", "runtime", "UDT_1=a@0,b@2");
-            string noHost = Host.Run("hmi-repair-structures", "nohost", "UDT_1=a@0,b@2");
+            string result = Host.Run("hmi-repair-structures", "UDT_1=a@0,b@2,c@2,d@5", "UDT_2=e@0,f@1,+g@2", "t:UDT_2");
+            string runtime = Host.Run("hmi-repair-structures", "runtime", "UDT_1=a@0,b@2,+c@3", "t:UDT_1");
+            string noHost = Host.Run("hmi-repair-structures", "nohost", "UDT_1=a@0,b@2,+c@3", "t:UDT_1");
 
-            Assert.Equal(string.Join(Environment.NewLine, "made (engineering project): UDT_1.a@0 UDT_1.b@2 UDT_1.c@2 UDT_1.d@5 UDT_2.e@0 UDT_2.f@1",
-                "RepairHmiStructure: UDT_1.b@2 -> UDT_1.b@1, UDT_1.d@5 -> UDT_1.d@3", "RepairHmiStructureInstanceTags: nothing changed"), result);
-            Assert.Contains("RepairHmiStructure: nothing changed", runtime);
+            Assert.Equal(string.Join(Environment.NewLine, "made (engineering project): UDT_1.a@0 UDT_1.b@2 UDT_1.c@2 UDT_1.d@5 UDT_2.e@0 UDT_2.f@1 UDT_2.g@2 t:e,f",
+                "RepairHmiStructure: UDT_1.b@2 -> UDT_1.b@1, UDT_1.d@5 -> UDT_1.d@3", "RepairHmiStructureInstanceTags: t:e,f -> t:e,f,g"), result);
+            Assert.Contains("RepairHmiStructure: nothing changed" + Environment.NewLine + "RepairHmiStructureInstanceTags: nothing changed", runtime);
             Assert.EndsWith("a project of the runtime target: nothing repaired", runtime);
-            Assert.Contains("RepairHmiStructure: nothing changed", noHost);
+            Assert.Contains("RepairHmiStructure: nothing changed" + Environment.NewLine + "RepairHmiStructureInstanceTags: nothing changed", noHost);
             Assert.EndsWith("no manager host in the context: nothing repaired", noHost);
+            Assert.Throws<ArgumentException>(() => Host.Run("hmi-repair-structures", "UDT_1=a@0", "t:UDT_9"));
         }
     }
 }

@@ -66,20 +66,25 @@ namespace Start.Jobs
             return string.Join(Environment.NewLine, lines);
         }
 
-        [Job("hmi-repair-structures", "[nohost] [runtime] STRUCTURE=ENTRY@INDEX[,ENTRY@INDEX...]... - makes a structure STRUCTURE through the structure manager of the project's managers "
+        [Job("hmi-repair-structures", "[nohost] [runtime] STRUCTURE=[+]ENTRY@INDEX[,[+]ENTRY@INDEX...]... [TAG:STRUCTURE]... - makes a structure STRUCTURE through the structure manager of the project's managers "
             + "and in it an entry ENTRY of each index INDEX, as an older project stores them, in a project of the engineering target (runtime: of the runtime target), "
+            + "and a structure instance tag TAG of the structure through the tag manager, its members made from the structure's entries as the tag makes them; an entry marked + is added "
+            + "to the structure after the tags were made, as an older version did without giving its instance tags the member; "
             + "then runs the project's repairs of structures as the host runs them on opening the project and prints what each changed: RepairHmiStructure (a structure whose "
-            + "entries' indexes are not 0, 1, 2 ... in order gets them so, keeping the entries' order), RepairHmiStructureInstanceTags (the tags of a structure that lack members: "
-            + "none made here); a project of another target than the engineering one is left as it is; with nohost the repairs are given a context without the project's managers and repair nothing")]
+            + "entries' indexes are not 0, 1, 2 ... in order gets them so, keeping the entries' order), RepairHmiStructureInstanceTags (a structure instance tag with fewer or more members "
+            + "than its structure has entries gets its members made anew from them); a project of another target than the engineering one is left as it is; "
+            + "with nohost the repairs are given a context without the project's managers and repair nothing")]
         static string RepairStructures(string[] args)
         {
             bool noHost = args.Length > 0 && args[0] == "nohost";
             args = args.Skip(noHost ? 1 : 0).ToArray();
             bool runtime = args.Length > 0 && args[0] == "runtime";
             args = args.Skip(runtime ? 1 : 0).ToArray();
+            string[] instanceArgs = args.Where(a => !a.Contains("=") && a.Contains(":")).ToArray();
+            args = args.Except(instanceArgs).ToArray();
             if (args.Length == 0 || args.Any(a => !a.Contains("=")))
             {
-                throw new ArgumentException("usage: hmi-repair-structures [nohost] [runtime] STRUCTURE=ENTRY@INDEX[,ENTRY@INDEX...]...");
+                throw new ArgumentException("usage: hmi-repair-structures [nohost] [runtime] STRUCTURE=[+]ENTRY@INDEX[,[+]ENTRY@INDEX...]... [TAG:STRUCTURE]...");
             }
             // The project's manager context, of the project, and its manager host with the tags', structures' and entries' managers.
             var project = new HmiProject(runtime ? ProjectTargets.Runtime : ProjectTargets.Engineering);
@@ -91,19 +96,53 @@ namespace Start.Jobs
             managers.Add(TypeResolver.Structure, new StructureManager());
             managers.Add(TypeResolver.StructureEntry, new StructureEntryManager());
             var entries = new List<KeyValuePair<string, HmiStructureEntry>>();
+            var structures = new Dictionary<string, IHmiObject>();
+            var laterEntries = new List<KeyValuePair<IHmiObject, string>>();
+            void AddEntry(IHmiObject structure, string entry)
+            {
+                string[] nameIndex = entry.Split('@');
+                var structureEntry = (HmiStructureEntry)managers[TypeResolver.StructureEntry].CreateHmiObject(structure.Handle, nameIndex[0]).BaseHmiObject;
+                structureEntry.StructIndex = int.Parse(nameIndex[1], CultureInfo.InvariantCulture);
+                entries.Add(new KeyValuePair<string, HmiStructureEntry>(structure.Name, structureEntry));
+            }
             foreach (string arg in args)
             {
                 string[] parts = arg.Split('=');
                 IHmiObject structure = managers[TypeResolver.Structure].CreateHmiObject(HmiObjectHandle.Empty, parts[0]);
+                structures[structure.Name] = structure;
                 foreach (string entry in parts[1].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
                 {
-                    string[] nameIndex = entry.Split('@');
-                    var structureEntry = (HmiStructureEntry)managers[TypeResolver.StructureEntry].CreateHmiObject(structure.Handle, nameIndex[0]).BaseHmiObject;
-                    structureEntry.StructIndex = int.Parse(nameIndex[1], CultureInfo.InvariantCulture);
-                    entries.Add(new KeyValuePair<string, HmiStructureEntry>(structure.Name, structureEntry));
+                    if (entry.StartsWith("+", StringComparison.Ordinal))
+                    {
+                        laterEntries.Add(new KeyValuePair<IHmiObject, string>(structure, entry.Substring(1)));
+                        continue;
+                    }
+                    AddEntry(structure, entry);
                 }
             }
-            string[] State() => entries.Select(e => string.Format(CultureInfo.InvariantCulture, "{0}.{1}@{2}", e.Key, e.Value.Name, e.Value.StructIndex)).ToArray();
+            // The structure instance tags, in the project's folder of tags: a tag given a structure as its data type makes its members
+            // from the structure's entries (as the tag editor makes them, an array count of 1).
+            var folders = new HmiObjectManager(TypeResolver.Folder);
+            managers.Add(TypeResolver.Folder, folders);
+            IHmiObject tagFolder = folders.CreateHmiObject(HmiObjectHandle.Empty, "Tags");
+            var tags = new List<HmiTag>();
+            foreach (string arg in instanceArgs)
+            {
+                string[] parts = arg.Split(':');
+                if (!structures.TryGetValue(parts[1], out IHmiObject structure))
+                {
+                    throw new ArgumentException($"no structure {parts[1]} is made for the tag {parts[0]}");
+                }
+                var tag = (HmiTag)managers[TypeResolver.Tag].CreateHmiObject(tagFolder.Handle, parts[0], new Hashtable { ["ArrayCount"] = 1, ["DataType"] = structure.Handle }, CopyOptions.Default, Guid.Empty, null).BaseHmiObject;
+                Members(managers[TypeResolver.Tag], tag).ToArray();
+                tags.Add(tag);
+            }
+            foreach (KeyValuePair<IHmiObject, string> entry in laterEntries)
+            {
+                AddEntry(entry.Key, entry.Value);
+            }
+            string[] State() => entries.Select(e => string.Format(CultureInfo.InvariantCulture, "{0}.{1}@{2}", e.Key, e.Value.Name, e.Value.StructIndex))
+                .Concat(tags.Select(t => t.Name + ":" + string.Join(",", Members(managers[TypeResolver.Tag], t)))).ToArray();
             var lines = new List<string> { $"made ({(runtime ? "runtime" : "engineering")} project): {string.Join(" ", State())}" };
             IContext repairContext = noHost ? new Context(null, project) : context;
             foreach (IProjectRepairService repair in new IProjectRepairService[] { new RepairHmiStructure(), new RepairHmiStructureInstanceTags() })
@@ -123,6 +162,14 @@ namespace Start.Jobs
                 lines.Add("a project of the runtime target: nothing repaired");
             }
             return string.Join(Environment.NewLine, lines);
+        }
+
+        /// <summary>The names of the tag's member tags by the ids of its members, as the project's tree reads them (the members become tags of their own).</summary>
+        static IEnumerable<string> Members(IHmiObjects tagManager, HmiTag tag)
+        {
+            Guid[] ids = tag.ChildGuids;
+            return tagManager.GetStaticCollection(null, null, false).Cast<IHmiObject>().Select(o => (HmiTag)o.BaseHmiObject)
+                .Where(m => ids.Contains(m.Id) && !m.Deleted && !m.Destroyed).OrderBy(m => m.SortIndex).Select(m => m.Name);
         }
 
         /// <summary>The HMI project (the project's own class is not in this tree): of a target, regular, not a template, in no file.</summary>

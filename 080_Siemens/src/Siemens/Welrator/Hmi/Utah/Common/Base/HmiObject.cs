@@ -92,7 +92,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		[Browsable(false)]
 		public Guid Id
 		{
-			get { return this.id; }
+			// An object the manager did not create (a tag's member proxy) has the id put in its persisted properties.
+			get { return this.id == Guid.Empty && this.persistObject is IDictionary table && table["Id"] is Guid persistedId ? persistedId : this.id; }
 		}
 
 		[Browsable(false)]
@@ -872,14 +873,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			{
 				this.persistObject = this.GetHmiObjectPersistObject();
 			}
-			// An object without a name of its own (a tag's member proxy) keeps the name put in its persisted properties.
+			// An object without a name or id of its own (a tag's member proxy) keeps the ones put in its persisted properties.
 			if (this.name != null)
 			{
 				this.persistObject.Name = this.name;
 			}
 			if (this.persistObject is IDictionary table)
 			{
-				table["Id"] = this.id;
+				table["Id"] = this.Id;
 				table["Parent"] = this.parent;
 			}
 			return this.persistObject;
