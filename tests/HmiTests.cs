@@ -258,14 +258,15 @@ namespace Tests
         [Fact]
         public void RepairLanguagesJobMovesUITextsToTheProjectsNameOfTheirCultureFillsTheDevicesLanguageFoldersAndRepairsNothingWithoutManagerHost()
         {
-            string result = Host.Run("hmi-repair-languages", "de-DE,zh-Hans", "Panel_1", "zh-CHS=Start,de-DE=Anfang", "fr-FR=Fin");
+            string result = Host.Run("hmi-repair-languages", "de-DE,zh-Hans", "Panel_1", "zh-CHS=Start,de-DE=Anfang", "fr-FR=Fin", "text:zh-CHS=Tor");
             string noHost = Host.Run("hmi-repair-languages", "nohost", "de-DE,zh-Hans", "Panel_1", "zh-CHS=Start");
 
             string[] lines = result.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
             Assert.Equal("project languages: de-DE, zh-Hans (editing de-DE)", lines[0]);
             Assert.Equal("RepairUITexts: HmiUIText_1 de-DE=Anfang zh-Hans=Start; HmiUIText_2 fr-FR=Fin", lines[2]);
-            Assert.Equal("RepairOnlineLanguages: Panel_1 HmiOnlineLanguage: de-DE", lines[3]);
-            Assert.Equal("RepairDeviceLanguageFontSettings: Panel_1 HmiDeviceLanguageFontSetting: de-DE, zh-Hans", lines[4]);
+            Assert.Equal("RepairTexts: HmiText_1 zh-Hans=Tor", lines[3]);
+            Assert.Equal("RepairOnlineLanguages: Panel_1 HmiOnlineLanguage: de-DE", lines[4]);
+            Assert.Equal("RepairDeviceLanguageFontSettings: Panel_1 HmiDeviceLanguageFontSetting: de-DE, zh-Hans", lines[5]);
             Assert.Contains("RepairUITexts: HmiUIText_1 zh-CHS=Start", noHost);
             Assert.Contains("RepairOnlineLanguages: Panel_1 HmiOnlineLanguage: none", noHost);
             Assert.EndsWith("no manager host or culture mapping in the context: nothing repaired", noHost);

@@ -21,11 +21,11 @@ namespace Start.Jobs
 {
     static class HmiRepairLanguages
     {
-        [Job("hmi-repair-languages", "[nohost] LANGUAGE[,LANGUAGE...] [DEVICE | CULTURE=TEXT[,CULTURE=TEXT...]]... - makes a project through its managers: its languages LANGUAGE "
+        [Job("hmi-repair-languages", "[nohost] LANGUAGE[,LANGUAGE...] [DEVICE | [text:]CULTURE=TEXT[,CULTURE=TEXT...]]... - makes a project through its managers: its languages LANGUAGE "
             + "(the first the user interface's, the editing one), a device DEVICE with the system folders of its online languages and language font settings "
-            + "(empty, as made while those managers were not loaded), a UI text with a text in each CULTURE (stored as an older project holds them), "
+            + "(empty, as made while those managers were not loaded), a UI text (text: a text of the screens) with a text in each CULTURE (stored as an older project holds them), "
             + "then runs the project's repairs as the host runs them on opening the project and prints what each changed: RepairUITexts (the project's culture mapping moves "
-            + "a text of another name of a language's culture, e.g. zh-CHS of zh-Hans, to the language), RepairOnlineLanguages (loads the devices' online languages: "
+            + "a text of another name of a language's culture, e.g. zh-CHS of zh-Hans, to the language), RepairTexts (the same for the texts of the screens), RepairOnlineLanguages (loads the devices' online languages: "
             + "an empty folder gets the editing language), RepairDeviceLanguageFontSettings (loads the devices' font settings: one for each language); "
             + "with nohost the repairs are given a context without the project's managers and services and repair nothing")]
         static string RepairLanguages(string[] args)
@@ -34,7 +34,7 @@ namespace Start.Jobs
             args = args.Skip(noHost ? 1 : 0).ToArray();
             if (args.Length == 0)
             {
-                throw new ArgumentException("usage: hmi-repair-languages [nohost] LANGUAGE[,LANGUAGE...] [DEVICE | CULTURE=TEXT[,CULTURE=TEXT...]]...");
+                throw new ArgumentException("usage: hmi-repair-languages [nohost] LANGUAGE[,LANGUAGE...] [DEVICE | [text:]CULTURE=TEXT[,CULTURE=TEXT...]]...");
             }
             string[] languages = args[0].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             // The user interface's language, as the workbench sets it: the project's first language is made in it.
@@ -71,6 +71,7 @@ namespace Start.Jobs
             managers.Add(TypeResolver.TextLanguage, languageManager);
             managers.Add(TypeResolver.TextLanguageSettings, settingsManager);
             managers.Add(TypeResolver.UITextObject, uiTextManager);
+            managers.Add(TypeResolver.TextObject, new TextManager());
             managers.Add(TypeResolver.OnlineLanguage, onlineLanguageManager);
             managers.Add(TypeResolver.DeviceLanguageFontSetting, fontSettingManager);
 
@@ -89,6 +90,7 @@ namespace Start.Jobs
 
             var devices = new List<IHmiObject>();
             var texts = new List<BaseText>();
+            var screenTexts = new List<BaseText>();
             foreach (string arg in projectArgs)
             {
                 if (!arg.Contains("="))
@@ -99,15 +101,16 @@ namespace Start.Jobs
                     devices.Add(device);
                     continue;
                 }
-                // A UI text is made from the manager's prototype with its texts by culture.
+                // A UI text (text: a text of the screens) is made from the manager's prototype with its texts by culture.
+                bool screenText = arg.StartsWith("text:", StringComparison.Ordinal);
                 var table = new Hashtable();
-                foreach (string entry in arg.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                foreach (string entry in arg.Substring(screenText ? 5 : 0).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
                 {
                     string[] parts = entry.Split('=');
                     table[parts[0]] = parts[1];
                 }
-                IHmiObjects uiTexts = managers[TypeResolver.UITextObject];
-                texts.Add((BaseText)uiTexts.CopyHmiObject(uiTexts.GetHmiPrototype(), HmiObjectHandle.Empty, null, new Hashtable { ["formattedTextHashtable"] = new Hashtable(), ["plainTextHashtable"] = table }));
+                IHmiObjects textObjects = managers[screenText ? TypeResolver.TextObject : TypeResolver.UITextObject];
+                (screenText ? screenTexts : texts).Add((BaseText)textObjects.CopyHmiObject(textObjects.GetHmiPrototype(), HmiObjectHandle.Empty, null, new Hashtable { ["formattedTextHashtable"] = new Hashtable(), ["plainTextHashtable"] = table }));
             }
             // The project's language manager has the culture mapping note the cultures of its languages and of the user
             // interface as it starts on a project that has languages.
@@ -115,11 +118,12 @@ namespace Start.Jobs
             cultureMapping.ExploreUICultures();
 
             IContext repairContext = noHost ? new Context(null, null) : context;
-            lines.Add("before: " + string.Join("; ", texts.Select(Table).Concat(devices.Select(d => DeviceObjects(folders, d)))));
-            foreach (IProjectRepairService repair in new IProjectRepairService[] { new RepairUITexts(), new RepairOnlineLanguages(), new RepairDeviceLanguageFontSettings() })
+            lines.Add("before: " + string.Join("; ", texts.Concat(screenTexts).Select(Table).Concat(devices.Select(d => DeviceObjects(folders, d)))));
+            foreach (IProjectRepairService repair in new IProjectRepairService[] { new RepairUITexts(), new RepairTexts(), new RepairOnlineLanguages(), new RepairDeviceLanguageFontSettings() })
             {
                 repair.Repair(repairContext, false, null, null);
-                IEnumerable<string> state = repair is RepairUITexts ? texts.Select(Table) : devices.Select(d => DeviceObjects(folders, d, repair is RepairOnlineLanguages ? onlineLanguageManager.HmiType : fontSettingManager.HmiType));
+                IEnumerable<string> state = repair is RepairUITexts ? texts.Select(Table) : repair is RepairTexts ? screenTexts.Select(Table)
+                    : devices.Select(d => DeviceObjects(folders, d, repair is RepairOnlineLanguages ? onlineLanguageManager.HmiType : fontSettingManager.HmiType));
                 lines.Add($"{repair.GetType().Name}: {string.Join("; ", state.DefaultIfEmpty("-"))}");
             }
             if (noHost)
