@@ -273,17 +273,19 @@ namespace Tests
         }
 
         [Fact]
-        public void RepairTagArraysJobKeepsOneElementOfAnIndexRenamesTheOthersToTheArraysNamesAndRepairsNothingWithoutManagerHost()
+        public void RepairTagArraysJobKeepsOneElementOfAnIndexRenamesTheOthersToTheArraysNamesMakesShadowCopyElementsAnewAndRepairsNothingWithoutManagerHost()
         {
             string result = Host.Run("hmi-repair-tag-arrays", "a=3", "a[0]@0", "x@1", "a[1]@1", "y@2");
             string single = Host.Run("hmi-repair-tag-arrays", "b=1", "x@0", "y@0");
-            string noHost = Host.Run("hmi-repair-tag-arrays", "nohost", "a=3", "x@1", "a[1]@1");
+            string shadowCopy = Host.Run("hmi-repair-tag-arrays", "shadowcopy", "a=3", "a[0]@0", "a[1]@1", "a[1]@1");
+            string noHost = Host.Run("hmi-repair-tag-arrays", "nohost", "shadowcopy", "a=3", "x@1", "a[1]@1");
 
             Assert.Equal(string.Join(Environment.NewLine, "a (array count 3): a[0]@0 x@1 a[1]@1 y@2",
-                "RepairHmiTagArrayElements: x@1 -> destroyed, y@2 -> a[2]@2", "RepairTagArrayElements: nothing changed"), result);
-            Assert.EndsWith("RepairHmiTagArrayElements: nothing changed" + Environment.NewLine + "RepairTagArrayElements: nothing changed", single);
+                "RepairHmiTagArrayElements: x@1 -> destroyed, y@2 -> a[2]@2", "RepairTagArrayElements: nothing changed", "elements after the repairs: a[0]@0 a[1]@1 a[2]@2"), result);
+            Assert.Contains("RepairHmiTagArrayElements: nothing changed" + Environment.NewLine + "RepairTagArrayElements: nothing changed", single);
+            Assert.EndsWith("RepairTagArrayElements: a[0]@0 -> destroyed, a[1]@1 -> destroyed" + Environment.NewLine + "elements after the repairs: a[0]@0 (new) a[1]@1 (new)", shadowCopy);
             Assert.EndsWith("RepairHmiTagArrayElements: nothing changed" + Environment.NewLine + "RepairTagArrayElements: nothing changed"
-                + Environment.NewLine + "no manager host in the context: nothing repaired", noHost);
+                + Environment.NewLine + "elements after the repairs: x@1 a[1]@1" + Environment.NewLine + "no manager host in the context: nothing repaired", noHost);
         }
 
         [Fact]

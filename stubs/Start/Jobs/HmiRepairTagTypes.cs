@@ -16,20 +16,22 @@ namespace Start.Jobs
 {
     static class HmiRepairTagTypes
     {
-        [Job("hmi-repair-tag-arrays", "[nohost] ARRAY=COUNT [ELEMENT@INDEX]... - makes an array tag ARRAY through the tag manager of the project's managers, holding the array count COUNT "
-            + "and under it an element tag ELEMENT of each sort index INDEX, as an older project stores them (the tags' data types and addresses are not in this tree), "
+        [Job("hmi-repair-tag-arrays", "[nohost] [shadowcopy] ARRAY=COUNT [ELEMENT@INDEX]... - makes an array tag ARRAY through the tag manager of the project's managers, holding the array count COUNT "
+            + "and under it an element tag ELEMENT of each sort index INDEX, as an older project stores them (the tags' data types and addresses are not in this tree; shadowcopy: with the change date 30.03.1952 an older version's shadow copy gave its elements), "
             + "then runs the project's repairs of array elements as the host runs them on opening the project and prints what each changed of the elements (name@index): "
             + "RepairHmiTagArrayElements (of an array tag of more than one element: of the elements of one index the one changed last is kept, the others destroyed; an element not named "
-            + "ARRAY[INDEX] is renamed so), RepairTagArrayElements (rebuilds the elements an older version marked by their date of change: none a tag made here has); "
+            + "ARRAY[INDEX] is renamed so), RepairTagArrayElements (the elements marked by that change date are made anew as copies of the first of each name, the marked ones destroyed); "
             + "with nohost the repairs are given a context without the project's managers and repair nothing")]
         static string RepairTagArrays(string[] args)
         {
             bool noHost = args.Length > 0 && args[0] == "nohost";
             args = args.Skip(noHost ? 1 : 0).ToArray();
+            bool shadowCopy = args.Length > 0 && args[0] == "shadowcopy";
+            args = args.Skip(shadowCopy ? 1 : 0).ToArray();
             string[] array = args.Length > 0 ? args[0].Split('=') : new string[0];
             if (array.Length != 2 || args.Skip(1).Any(a => !a.Contains("@")))
             {
-                throw new ArgumentException("usage: hmi-repair-tag-arrays [nohost] ARRAY=COUNT [ELEMENT@INDEX]...");
+                throw new ArgumentException("usage: hmi-repair-tag-arrays [nohost] [shadowcopy] ARRAY=COUNT [ELEMENT@INDEX]...");
             }
             // The project's manager context and its manager host with the tag manager.
             var context = new Context(null, null);
@@ -45,6 +47,11 @@ namespace Start.Jobs
                 string[] parts = arg.Split('@');
                 var element = (HmiTag)tagManager.CreateHmiObject(arrayTag.Handle, parts[0]).BaseHmiObject;
                 ((IDictionary)element.PersistObject)["SortIndex"] = int.Parse(parts[1], CultureInfo.InvariantCulture);
+                ((IDictionary)element.PersistObject)["IsArrayElement"] = true;
+                if (shadowCopy)
+                {
+                    ((IDictionary)element.PersistObject)["LastModified"] = new DateTime(1952, 3, 30);
+                }
                 elements.Add(element);
             }
             string[] State() => elements.Select(e => e.Destroyed ? "destroyed" : string.Format(CultureInfo.InvariantCulture, "{0}@{1}", e.Name, e.SortIndex)).ToArray();
@@ -59,6 +66,11 @@ namespace Start.Jobs
                 string changed = string.Join(", ", Enumerable.Range(0, after.Length).Where(i => before[i] != after[i]).Select(i => before[i] + " -> " + after[i]));
                 lines.Add($"{repair.GetType().Name}: {(changed.Length > 0 ? changed : "nothing changed")}");
             }
+            // The array's elements now: those made anew by a repair marked "new".
+            IEnumerable<string> now = tagManager.GetStaticCollection(null, null, false).Cast<IHmiObject>().Select(o => (HmiTag)o.BaseHmiObject)
+                .Where(t => t.Parent == arrayTag.Handle && !t.Destroyed).OrderBy(t => t.SortIndex)
+                .Select(t => string.Format(CultureInfo.InvariantCulture, "{0}@{1}{2}", t.Name, t.SortIndex, elements.Contains(t) ? "" : " (new)"));
+            lines.Add("elements after the repairs: " + string.Join(" ", now.DefaultIfEmpty("none")));
             if (noHost)
             {
                 lines.Add("no manager host in the context: nothing repaired");

@@ -54,6 +54,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			this.modified = true;
 			this.flushed = false;
 			this.lastModified = DateTime.Now;
+			(this.persistObject as IDictionary)?.Remove("LastModified");
 		}
 
 		/// <summary>SYSTEM: marks the object as a prototype (or not).</summary>

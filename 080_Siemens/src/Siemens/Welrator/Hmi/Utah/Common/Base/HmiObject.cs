@@ -346,7 +346,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		[Browsable(false)]
 		public DateTime LastModified
 		{
-			get { return this.lastModified; }
+			// The date of the last change the persisted properties hold (stored by an older project) until the object changes.
+			get { return this.persistObject is IDictionary table && table["LastModified"] is DateTime stored ? stored : this.lastModified; }
 		}
 
 		[Browsable(false)] public virtual bool Created { get { return this.created; } }
@@ -576,6 +577,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			this.modified = true;
 			this.flushed = false;
 			this.lastModified = DateTime.Now;
+			(this.persistObject as IDictionary)?.Remove("LastModified");
 			this.ObjectChangedEvent?.Invoke(this, new ObjectChangedEventArgs(this, propertyName, oldValue));
 		}
 

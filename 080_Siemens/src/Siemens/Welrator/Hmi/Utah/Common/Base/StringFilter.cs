@@ -37,7 +37,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			}
 			foreach (string part in Regex.Split(this.Condition, @"\s+AND\s+", RegexOptions.IgnoreCase))
 			{
-				Match match = Comparison.Match(part);
+				Match match = Comparison.Match(part.Trim().TrimStart('(').TrimEnd(')'));
 				if (!match.Success)
 				{
 					continue;
@@ -64,7 +64,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		private static bool Compare(object value, string op, string literal)
 		{
 			int result;
-			if (literal.Length > 1 && literal[0] == '\'' && literal[literal.Length - 1] == '\'')
+			if (value is DateTime date && literal.Length > 1 && literal[0] == '\'' && DateTime.TryParse(literal.Trim('\''), CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime wanted))
+			{
+				// A date without a time of day stands for the day.
+				result = (wanted.TimeOfDay == TimeSpan.Zero ? date.Date : date).CompareTo(wanted);
+			}
+			else if (literal.Length > 1 && literal[0] == '\'' && literal[literal.Length - 1] == '\'')
 			{
 				result = string.Compare(Convert.ToString(value, CultureInfo.InvariantCulture), literal.Substring(1, literal.Length - 2).Replace("''", "'"), StringComparison.OrdinalIgnoreCase);
 			}
