@@ -330,46 +330,50 @@ namespace Tests
         [Fact]
         public void RepairLanguagesJobMovesUITextsToTheProjectsNameOfTheirCultureFillsTheDevicesLanguageFoldersAndRepairsNothingWithoutManagerHost()
         {
-            string result = Host.Run("hmi-repair-languages", "de-DE,zh-Hans", "Panel_1", "zh-CHS=Start,de-DE=Anfang", "fr-FR=Fin");
+            string result = Host.Run("hmi-repair-languages", "de-DE,zh-Hans", "Panel_1", "zh-CHS=Start,de-DE=Anfang", "fr-FR=Fin", "text:zh-CHS=Tor");
             string noHost = Host.Run("hmi-repair-languages", "nohost", "de-DE,zh-Hans", "Panel_1", "zh-CHS=Start");
 
             string[] lines = result.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
             Assert.Equal("project languages: de-DE, zh-Hans (editing de-DE)", lines[0]);
             Assert.Equal("RepairUITexts: HmiUIText_1 de-DE=Anfang zh-Hans=Start; HmiUIText_2 fr-FR=Fin", lines[2]);
-            Assert.Equal("RepairOnlineLanguages: Panel_1 HmiOnlineLanguage: de-DE", lines[3]);
-            Assert.Equal("RepairDeviceLanguageFontSettings: Panel_1 HmiDeviceLanguageFontSetting: de-DE, zh-Hans", lines[4]);
+            Assert.Equal("RepairTexts: HmiText_1 zh-Hans=Tor", lines[3]);
+            Assert.Equal("RepairOnlineLanguages: Panel_1 HmiOnlineLanguage: de-DE", lines[4]);
+            Assert.Equal("RepairDeviceLanguageFontSettings: Panel_1 HmiDeviceLanguageFontSetting: de-DE, zh-Hans", lines[5]);
             Assert.Contains("RepairUITexts: HmiUIText_1 zh-CHS=Start", noHost);
             Assert.Contains("RepairOnlineLanguages: Panel_1 HmiOnlineLanguage: none", noHost);
             Assert.EndsWith("no manager host or culture mapping in the context: nothing repaired", noHost);
         }
 
         [Fact]
-        public void RepairTagArraysJobKeepsOneElementOfAnIndexRenamesTheOthersToTheArraysNamesAndRepairsNothingWithoutManagerHost()
+        public void RepairTagArraysJobKeepsOneElementOfAnIndexRenamesTheOthersToTheArraysNamesMakesShadowCopyElementsAnewAndRepairsNothingWithoutManagerHost()
         {
             string result = Host.Run("hmi-repair-tag-arrays", "a=3", "a[0]@0", "x@1", "a[1]@1", "y@2");
             string single = Host.Run("hmi-repair-tag-arrays", "b=1", "x@0", "y@0");
-            string noHost = Host.Run("hmi-repair-tag-arrays", "nohost", "a=3", "x@1", "a[1]@1");
+            string shadowCopy = Host.Run("hmi-repair-tag-arrays", "shadowcopy", "a=3", "a[0]@0", "a[1]@1", "a[1]@1");
+            string noHost = Host.Run("hmi-repair-tag-arrays", "nohost", "shadowcopy", "a=3", "x@1", "a[1]@1");
 
             Assert.Equal(string.Join(Environment.NewLine, "a (array count 3): a[0]@0 x@1 a[1]@1 y@2",
-                "RepairHmiTagArrayElements: x@1 -> destroyed, y@2 -> a[2]@2", "RepairTagArrayElements: nothing changed"), result);
-            Assert.EndsWith("RepairHmiTagArrayElements: nothing changed" + Environment.NewLine + "RepairTagArrayElements: nothing changed", single);
+                "RepairHmiTagArrayElements: x@1 -> destroyed, y@2 -> a[2]@2", "RepairTagArrayElements: nothing changed", "elements after the repairs: a[0]@0 a[1]@1 a[2]@2"), result);
+            Assert.Contains("RepairHmiTagArrayElements: nothing changed" + Environment.NewLine + "RepairTagArrayElements: nothing changed", single);
+            Assert.EndsWith("RepairTagArrayElements: a[0]@0 -> destroyed, a[1]@1 -> destroyed" + Environment.NewLine + "elements after the repairs: a[0]@0 (new) a[1]@1 (new)", shadowCopy);
             Assert.EndsWith("RepairHmiTagArrayElements: nothing changed" + Environment.NewLine + "RepairTagArrayElements: nothing changed"
-                + Environment.NewLine + "no manager host in the context: nothing repaired", noHost);
+                + Environment.NewLine + "elements after the repairs: x@1 a[1]@1" + Environment.NewLine + "no manager host in the context: nothing repaired", noHost);
         }
 
         [Fact]
-        public void RepairStructuresJobNumbersAStructuresEntriesInOrderOnlyInAnEngineeringProjectWithManagerHost()
+        public void RepairStructuresJobNumbersAStructuresEntriesInOrderAndGivesItsInstanceTagsTheMissingMembersOnlyInAnEngineeringProjectWithManagerHost()
         {
-            string result = Host.Run("hmi-repair-structures", "UDT_1=a@0,b@2,c@2,d@5", "UDT_2=e@0,f@1");
-            string runtime = Host.Run("hmi-repair-structures", "runtime", "UDT_1=a@0,b@2");
-            string noHost = Host.Run("hmi-repair-structures", "nohost", "UDT_1=a@0,b@2");
+            string result = Host.Run("hmi-repair-structures", "UDT_1=a@0,b@2,c@2,d@5", "UDT_2=e@0,f@1,+g@2", "t:UDT_2");
+            string runtime = Host.Run("hmi-repair-structures", "runtime", "UDT_1=a@0,b@2,+c@3", "t:UDT_1");
+            string noHost = Host.Run("hmi-repair-structures", "nohost", "UDT_1=a@0,b@2,+c@3", "t:UDT_1");
 
-            Assert.Equal(string.Join(Environment.NewLine, "made (engineering project): UDT_1.a@0 UDT_1.b@2 UDT_1.c@2 UDT_1.d@5 UDT_2.e@0 UDT_2.f@1",
-                "RepairHmiStructure: UDT_1.b@2 -> UDT_1.b@1, UDT_1.d@5 -> UDT_1.d@3", "RepairHmiStructureInstanceTags: nothing changed"), result);
-            Assert.Contains("RepairHmiStructure: nothing changed", runtime);
+            Assert.Equal(string.Join(Environment.NewLine, "made (engineering project): UDT_1.a@0 UDT_1.b@2 UDT_1.c@2 UDT_1.d@5 UDT_2.e@0 UDT_2.f@1 UDT_2.g@2 t:e,f",
+                "RepairHmiStructure: UDT_1.b@2 -> UDT_1.b@1, UDT_1.d@5 -> UDT_1.d@3", "RepairHmiStructureInstanceTags: t:e,f -> t:e,f,g"), result);
+            Assert.Contains("RepairHmiStructure: nothing changed" + Environment.NewLine + "RepairHmiStructureInstanceTags: nothing changed", runtime);
             Assert.EndsWith("a project of the runtime target: nothing repaired", runtime);
-            Assert.Contains("RepairHmiStructure: nothing changed", noHost);
+            Assert.Contains("RepairHmiStructure: nothing changed" + Environment.NewLine + "RepairHmiStructureInstanceTags: nothing changed", noHost);
             Assert.EndsWith("no manager host in the context: nothing repaired", noHost);
+            Assert.Throws<ArgumentException>(() => Host.Run("hmi-repair-structures", "UDT_1=a@0", "t:UDT_9"));
         }
 
         [Fact]

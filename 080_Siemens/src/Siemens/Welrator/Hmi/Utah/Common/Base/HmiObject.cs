@@ -14,7 +14,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 	/// the events it raises when it changes. The Do... methods and the virtual members are the
 	/// places a derived object hooks in.
 	/// </summary>
-	public abstract partial class HmiObject : IInternalHmiObject, IHmiObjectEvents, IPropertyTable, IPropertyAccess, ICustomTypeDescriptor, IHmiObjectState, IHmiObjectResources, IInternalObjectAccess
+	public abstract partial class HmiObject : IInternalHmiObject, IHmiObjectEvents, IPropertyTable, IPropertyAccess, ICustomTypeDescriptor, IHmiObjectState, IHmiObjectResources, IInternalObjectAccess, ICachedObject
 	{
 		protected internal IHmiObjects manager;
 		private Guid id;
@@ -92,7 +92,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		[Browsable(false)]
 		public Guid Id
 		{
-			get { return this.id; }
+			// An object the manager did not create (a tag's member proxy) has the id put in its persisted properties.
+			get { return this.id == Guid.Empty && this.persistObject is IDictionary table && table["Id"] is Guid persistedId ? persistedId : this.id; }
 		}
 
 		[Browsable(false)]
@@ -346,7 +347,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		[Browsable(false)]
 		public DateTime LastModified
 		{
-			get { return this.lastModified; }
+			// The date of the last change the persisted properties hold (stored by an older project) until the object changes.
+			get { return this.persistObject is IDictionary table && table["LastModified"] is DateTime stored ? stored : this.lastModified; }
 		}
 
 		[Browsable(false)] public virtual bool Created { get { return this.created; } }
@@ -576,6 +578,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			this.modified = true;
 			this.flushed = false;
 			this.lastModified = DateTime.Now;
+			(this.persistObject as IDictionary)?.Remove("LastModified");
 			this.ObjectChangedEvent?.Invoke(this, new ObjectChangedEventArgs(this, propertyName, oldValue));
 		}
 
@@ -873,10 +876,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			{
 				this.persistObject = this.GetHmiObjectPersistObject();
 			}
-			this.persistObject.Name = this.name;
+			// An object without a name or id of its own (a tag's member proxy) keeps the ones put in its persisted properties.
+			if (this.name != null)
+			{
+				this.persistObject.Name = this.name;
+			}
 			if (this.persistObject is IDictionary table)
 			{
-				table["Id"] = this.id;
+				table["Id"] = this.Id;
 				table["Parent"] = this.parent;
 			}
 			return this.persistObject;
@@ -1008,7 +1015,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 				return null;
 			}
 			propertyResult = PropertyResults.OK;
-			return info.GetValue(this, null);
+			object value = info.GetValue(this, null);
+			// The persisted properties are read as a copy: a caller merges its values into them.
+			return propertyName == "Properties" && value is ICloneable properties ? properties.Clone() : value;
 		}
 
 		/// <summary>Writes the public property of the name.</summary>
