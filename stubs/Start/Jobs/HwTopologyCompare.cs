@@ -1,0 +1,184 @@
+// Job of the hardware configuration's PROFINET part (part 001): the topology comparison (TopologyCompareService, a DLC)
+// of planned devices, made as configuration objects (head module with its order number, PROFINET interface with its
+// vendor and device id, node, ports), with the devices the topology detection found online, given as the detection
+// hands them (device, one module, its ports): the online device each planned one is paired with, or why none.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Application.UserInterface.Basics.TopologicalDetection;
+using Siemens.Welrator.HwConfiguration.Basics.Basics;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities;
+using Siemens.Welrator.HwConfiguration.Model;
+using Siemens.Welrator.HwConfiguration.PNFunctions.Topology;
+using Start.Entries;
+
+namespace Start.Jobs
+{
+    static class HwTopologyCompare
+    {
+        const string Usage = "NAME:ORDER:TYPEID:IP:PORTS (ORDER may hold the wildcards x, y, z, * for one character and % for any; TYPEID 0xVVVVDDDD, vendor and device id; IP may be empty)";
+
+        [Job("hw-topology-compare", "OFFLINE... -- ONLINE... - planned devices (each a head module with its order number, a PROFINET interface with its vendor and device id, "
+            + "its node with the IP address, its ports) and devices found online, both " + Usage + "; the topology comparison pairs each planned device with "
+            + "an online one (order number, then type id and station name, then IP address) or says why none; a paired device's differences and ports; the online devices left over")]
+        static string Compare(string[] args)
+        {
+            int separator = Array.IndexOf(args, "--");
+            if (separator < 0)
+            {
+                return "usage: OFFLINE... -- ONLINE...";
+            }
+            var offline = new List<Planned>();
+            var online = new List<OnlineDevice>();
+            foreach (string arg in args.Take(separator).Concat(args.Skip(separator + 1)))
+            {
+                if (!TryParse(arg, out string name, out string order, out int typeId, out long ip, out int ports))
+                {
+                    return $"{arg}: not " + Usage;
+                }
+                if (offline.Count + online.Count < separator)
+                {
+                    offline.Add(new Planned { Name = name, Order = order, TypeId = typeId, Ip = ip, Ports = ports });
+                }
+                else
+                {
+                    online.Add(new OnlineDevice(name, order, string.Format(CultureInfo.InvariantCulture, "0x{0:X8}", typeId), ip == 0 ? string.Empty : Ip(ip), ports));
+                }
+            }
+
+            HwcnBasicsFacade facade = HwConfigurationPN.Facade(out ICoreContext context);
+            var service = (ITopologyCompareService)Dlc.Load(typeof(TopologyCompareService).FullName);
+            var available = new List<IOnlineDeviceData>(online);
+            var lines = new List<string>();
+            foreach (Planned planned in offline)
+            {
+                var interfaceSubmodule = (ILeanConfigObject)facade.GetConfigObject(NewDevice(context, planned));
+                string head = $"{planned.Name} ({planned.Order}, {TopologyCompareService.GetTypeIdAsString(interfaceSubmodule)})";
+                IOnlineDeviceData paired = service.GetUniqueOnlineDeviceData(interfaceSubmodule, available);
+                if (paired == null)
+                {
+                    IEnumerable<IOnlineDeviceData> possible = service.GetPossibleOnlineDeviceData(interfaceSubmodule, available);
+                    lines.Add(head + ": not paired, " + (possible == null
+                        ? "no online device's order number matches"
+                        : $"order number matches {string.Join(", ", possible.Select(d => d.Name))}, but none with the same type id and station name"));
+                    continue;
+                }
+                available.Remove(paired);
+                IDeviceMatchInfo match = service.GetMatchInfo(interfaceSubmodule, paired);
+                string differences = string.Join(", ", match.PropertyMatchInfo.Where(p => !p.IsEqual).Select(p => $"{p.Name.Replace("TopoTable_OnlineObject_", string.Empty)} {p.CompareState}"));
+                lines.Add($"{head}: paired with {paired.Name} ({paired.Mlfb}, {paired.Type}), device {(match.AreDevicesMatching ? "matches" : "differs")}, "
+                    + $"differences: {(differences.Length == 0 ? "none" : differences)}, ports {(match.ArePortsMatching ? "match" : "differ")}: "
+                    + string.Join(", ", match.PortMatchInfo.Select(p => $"{p.OfflinePort.CoreObject.GetName()}-{p.OnlinePortData?.Name ?? "none"}")));
+            }
+            lines.Add("online, not paired: " + (available.Count == 0 ? "none" : string.Join(", ", available.Select(d => d.Name))));
+            return string.Join(Environment.NewLine, lines);
+        }
+
+        static bool TryParse(string arg, out string name, out string order, out int typeId, out long ip, out int ports)
+        {
+            string[] parts = arg.Split(':');
+            name = parts[0];
+            order = parts.Length == 5 ? parts[1] : null;
+            typeId = 0;
+            ip = 0;
+            ports = 0;
+            return parts.Length == 5 && name.Length > 0
+                && parts[2].StartsWith("0x", StringComparison.OrdinalIgnoreCase) && int.TryParse(parts[2].Substring(2), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out typeId)
+                && (parts[3].Length == 0 || IPAddressNumber(parts[3], out ip))
+                && int.TryParse(parts[4], NumberStyles.None, CultureInfo.InvariantCulture, out ports);
+        }
+
+        /// <summary>An IPv4 address as the node holds it: the first octet in the highest byte.</summary>
+        static bool IPAddressNumber(string text, out long ip)
+        {
+            ip = 0;
+            if (text == null || !System.Net.IPAddress.TryParse(text, out System.Net.IPAddress address) || address.AddressFamily != System.Net.Sockets.AddressFamily.InterNetwork)
+            {
+                return false;
+            }
+            ip = address.GetAddressBytes().Aggregate(0L, (sum, octet) => (sum << 8) | octet);
+            return true;
+        }
+
+        static string Ip(long ip) => $"{(ip >> 24) & 0xFF}.{(ip >> 16) & 0xFF}.{(ip >> 8) & 0xFF}.{ip & 0xFF}";
+
+        /// <summary>A planned device: its head module (named as the device, with the order number), the PROFINET interface in it, the interface's node and ports.</summary>
+        static ICoreObject NewDevice(ICoreContext context, Planned planned)
+        {
+            ICoreObject headModule = HwConfigurationPN.NewObject(context, Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, null, "HeadModule", planned.Name);
+            CoreAttributeAccess.SetAttribute(headModule, "DeviceItemType", typeof(IDeviceItemData).FullName, (1L << 11) | (1L << 1));
+            CoreAttributeAccess.SetAttribute(headModule, "OrderNumber", null, planned.Order);
+            ICoreObject interfaceSubmodule = HwConfigurationPN.NewObject(context, Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, headModule, "PnInterface", "PROFINET interface_1");
+            CoreAttributeAccess.SetAttribute(interfaceSubmodule, "DeviceItemType", typeof(IDeviceItemData).FullName, DeviceItemType.PnInterface | 4L);
+            CoreAttributeAccess.SetAttribute(interfaceSubmodule, "PnVendorId", null, (planned.TypeId >> 16) & 0xFFFF);
+            CoreAttributeAccess.SetAttribute(interfaceSubmodule, "PnDeviceId", null, planned.TypeId & 0xFFFF);
+            headModule.AddLink(DeviceItemData.Elements, interfaceSubmodule);
+            interfaceSubmodule.AddLink(DeviceItemData.Container, headModule);
+            ICoreObject node = HwConfigurationPN.NewObject(context, NodeData.TypeId, interfaceSubmodule, "Node", "PN_Node");
+            CoreAttributeAccess.SetAttribute(node, "NodeIPAddress", null, planned.Ip);
+            interfaceSubmodule.AddLink(DeviceItemData.DeviceItemNodes, node);
+            node.AddLink(NodeData.DeviceItem, interfaceSubmodule);
+            for (int i = 0; i < planned.Ports; i++)
+            {
+                ICoreObject port = HwConfigurationPN.NewObject(context, Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, interfaceSubmodule, "PnPort", $"Port_{i + 1}");
+                CoreAttributeAccess.SetAttribute(port, "DeviceItemType", typeof(IDeviceItemData).FullName, (1L << 14) | 4L);
+                CoreAttributeAccess.SetAttribute(port, "PositionNumber", typeof(IDeviceItemData).FullName, 32769 + i);
+                CoreAttributeAccess.SetAttribute(port, "PnPortNumber", null, i + 1);
+                interfaceSubmodule.AddLink(DeviceItemData.Elements, port);
+                port.AddLink(DeviceItemData.Container, interfaceSubmodule);
+            }
+            return interfaceSubmodule;
+        }
+
+        sealed class Planned
+        {
+            public string Name;
+            public string Order;
+            public int TypeId;
+            public long Ip;
+            public int Ports;
+        }
+
+        /// <summary>A device as the topology detection reports it: its station name, order number, type id and addresses, and one module with its ports (no partners seen).</summary>
+        sealed class OnlineDevice : IOnlineDeviceData, IOnlineModuleData
+        {
+            public OnlineDevice(string name, string mlfb, string type, string ipAddress, int ports)
+            {
+                Name = name;
+                Mlfb = mlfb;
+                Type = type;
+                IPAddress = ipAddress;
+                Ports = Enumerable.Range(1, ports).Select(number => new OnlinePort(this, number)).ToList();
+            }
+
+            public string Name { get; }
+            public string TypeName => string.Empty;
+            public string Type { get; }
+            public string Mlfb { get; }
+            public string IPAddress { get; }
+            public string MacAddress => TopologyCompareService.m_EmptyMac;
+            public IEnumerable<IOnlineModuleData> Modules => new IOnlineModuleData[] { this };
+            IOnlineDeviceData IOnlineModuleData.Parent => this;
+            public int ModuleNumber => 0;
+            public IEnumerable<IOnlinePortData> Ports { get; }
+        }
+
+        sealed class OnlinePort : IOnlinePortData
+        {
+            public OnlinePort(IOnlineModuleData parent, int number)
+            {
+                Parent = parent;
+                PortNumberInModule = number;
+            }
+
+            public IOnlineModuleData Parent { get; }
+            public string Name => $"Port {PortNumberInModule}";
+            public int ModuleNumber => Parent.ModuleNumber;
+            public int PortNumberInModule { get; }
+            public int CableLength => -1;
+            public IEnumerable<IOnlineRemotePartnerData> RemotePartners => Enumerable.Empty<IOnlineRemotePartnerData>();
+        }
+    }
+}
