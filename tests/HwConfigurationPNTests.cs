@@ -184,5 +184,31 @@ namespace Tests
             Assert.EndsWith("ID=\"VSM_1_1\" Writeable_IM_Records=\"1 2\">", Host.Run("hw-idevice-gsd", "V2.31", file, "im=1,2", "im5", "1.1"));
             System.IO.File.Delete(file);
         }
+
+        [Fact]
+        public void TopologyCompareJobPairsByOrderNumberWildcardTypeIdAndNameAndKeepsAnUppercaseXLiteral()
+        {
+            // No IP addresses: the planned and the online devices have none, which the comparison lists as a difference.
+            Assert.Equal(Lines(
+                "io1 (1AB2 345-6CD78-9EF0, 0x002A0301): paired with io1 (1AB2 345-6CD78-9EF0, 0x002A0301), device matches, differences: IPAddress Error, ports differ: Port_1-Port 1, Port_2-Port 2",
+                "io2 (1AB2 345-6CDx8-9EF0, 0x002A0301): paired with io2 (1AB2 345-6CD98-9EF0, 0x002A0301), device matches, differences: IPAddress Error, ports match: Port_1-Port 1, Port_2-Port 2",
+                // Only lowercase x, y and z stand for one character: an uppercase X is a letter of the order number.
+                "io3 (1AB2 345-6CDX8-9EF0, 0x002A0301): not paired, no online device's order number matches",
+                "online, not paired: io3"),
+                Host.Run("hw-topology-compare", "io1:1AB2 345-6CD78-9EF0:0x002A0301::2", "io2:1AB2 345-6CDx8-9EF0:0x002A0301::2", "io3:1AB2 345-6CDX8-9EF0:0x002A0301::2",
+                    "--", "io2:1AB2 345-6CD98-9EF0:0x002A0301::2", "io1:1AB2 345-6CD78-9EF0:0x002A0301::3", "io3:1AB2 345-6CD58-9EF0:0x002A0301::2"));
+        }
+
+        [Fact]
+        public void TopologyComparePairsAPassiveDeviceByNameAndNeedsTheTypeIdOnceTheOrderNumberMatches()
+        {
+            Assert.Equal(Lines(
+                // No order number and a PC system's type id: a passive device, paired among the online devices without order number.
+                "pc1 (, 0x002A0202): paired with pc1 (, 0x002A0202), device matches, differences: none, ports match: Port_1-Port 1",
+                "io4 (1AB2 345-6CD78-9EF0, 0x002A0301): not paired, order number matches io4, but none with the same type id and station name",
+                "online, not paired: io4"),
+                Host.Run("hw-topology-compare", "pc1::0x002A0202::1", "io4:1AB2 345-6CD78-9EF0:0x002A0301::1",
+                    "--", "pc1::0x002A0202::1", "io4:1AB2 345-6CD78-9EF0:0x002A0302::1"));
+        }
     }
 }
