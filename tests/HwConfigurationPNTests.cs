@@ -210,5 +210,13 @@ namespace Tests
                 Host.Run("hw-topology-compare", "pc1::0x002A0202::1", "io4:1AB2 345-6CD78-9EF0:0x002A0301::1",
                     "--", "pc1::0x002A0202::1", "io4:1AB2 345-6CD78-9EF0:0x002A0302::1"));
         }
+
+        [Fact]
+        public void OpcTagCompareJobFindsTheGroupsServerWithOtherTags()
+        {
+            // The tags are compared by name, in any order.
+            Assert.Equal("OPC_1: the group's servers offer the same tags", Host.Run("hw-opc-tag-compare", "OPC_1=t1,t2", "OPC_2=t2,t1"));
+            Assert.Equal("OPC_1: OPC_3 offers other tags", Host.Run("hw-opc-tag-compare", "OPC_1=t1,t2", "OPC_2=t1,t2", "OPC_3=t1"));
+        }
     }
 }

@@ -1,7 +1,8 @@
 // Job of the hardware configuration's PROFINET part (part 001): the topology comparison (TopologyCompareService, a DLC)
 // of planned devices, made as configuration objects (head module with its order number, PROFINET interface with its
 // vendor and device id, node, ports), with the devices the topology detection found online, given as the detection
-// hands them (device, one module, its ports): the online device each planned one is paired with, or why none.
+// hands them (device, one module, its ports): the online device each planned one is paired with, or why none. And part
+// 002's comparison of the tags the OPC servers of a redundancy group offer (PcOpcTagCompare, as the group's check calls it).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -74,6 +75,38 @@ namespace Start.Jobs
             }
             lines.Add("online, not paired: " + (available.Count == 0 ? "none" : string.Join(", ", available.Select(d => d.Name))));
             return string.Join(Environment.NewLine, lines);
+        }
+
+        [Job("hw-opc-tag-compare", "SERVER=TAG,TAG... - OPC servers of one redundancy group, each with the tags it accesses; part 002's tag comparison "
+            + "of the first server with the group's others: the same tags, or the first server whose tags differ")]
+        static string OpcTagCompare(string[] args)
+        {
+            HwcnBasicsFacade facade = HwConfigurationPN.Facade(out ICoreContext context);
+            var servers = new List<ICoreObject>();
+            foreach (string arg in args)
+            {
+                string[] parts = arg.Split('=');
+                if (parts.Length != 2 || parts[0].Length == 0)
+                {
+                    return $"{arg}: not SERVER=TAG,TAG...";
+                }
+                ICoreObject server = HwConfigurationPN.NewObject(context, Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, null, "OPCServer", parts[0]);
+                foreach (string tag in parts[1].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    server.AddLink(ConfigNonProgrammableTargetData.AccessedTags, HwConfigurationPN.NewObject(context, Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, null, "Tag", tag));
+                }
+                servers.Add(server);
+            }
+            if (servers.Count == 0)
+            {
+                return "usage: SERVER=TAG,TAG...";
+            }
+            Type compareType = typeof(Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC.AcfRedundantOpc).Assembly
+                .GetType("Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC.PcOpcTagCompare");
+            object compare = Activator.CreateInstance(compareType, true);
+            var arguments = new object[] { facade.GetConfigObject(servers[0]), servers, null };
+            bool same = (bool)compareType.GetMethod("CompareWithRedundanyGroupOpcs", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(compare, arguments);
+            return $"{servers[0].GetName()}: " + (same ? "the group's servers offer the same tags" : $"{((ICoreObject)arguments[2]).GetName()} offers other tags");
         }
 
         static bool TryParse(string arg, out string name, out string order, out int typeId, out long ip, out int ports)
