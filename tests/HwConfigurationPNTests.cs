@@ -212,6 +212,18 @@ namespace Tests
         }
 
         [Fact]
+        public void TopologyCompareJobTakesTheMeasuredCableDelayOverIntoBothPlannedPorts()
+        {
+            string result = Host.Run("hw-topology-compare", "io5:1AB2 345-6CD78-9EF0:0x002A0301::2", "io6:1AB2 345-6CD78-9EF0:0x002A0302::2",
+                "--", "io5:1AB2 345-6CD78-9EF0:0x002A0301::2", "io6:1AB2 345-6CD78-9EF0:0x002A0302::2", "--", "io5.2-io6.1@1200", "io5.1-io6.2");
+
+            // A cable without a measured delay gives both its ports none.
+            Assert.EndsWith(Lines(
+                "io5 after take-over: Port_1 to none, 0 ns, Port_2 to none, 1200 ns",
+                "io6 after take-over: Port_1 to none, 1200 ns, Port_2 to none, 0 ns"), result);
+        }
+
+        [Fact]
         public void OpcTagCompareJobFindsTheGroupsServerWithOtherTags()
         {
             // The tags are compared by name, in any order.

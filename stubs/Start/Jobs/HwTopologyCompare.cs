@@ -23,14 +23,20 @@ namespace Start.Jobs
 
         [Job("hw-topology-compare", "OFFLINE... -- ONLINE... - planned devices (each a head module with its order number, a PROFINET interface with its vendor and device id, "
             + "its node with the IP address, its ports) and devices found online, both " + Usage + "; the topology comparison pairs each planned device with "
-            + "an online one (order number, then type id and station name, then IP address) or says why none; a paired device's differences and ports; the online devices left over")]
+            + "an online one (order number, then type id and station name, then IP address) or says why none; a paired device's differences and ports; the online devices left over; "
+            + "with -- LINK... (DEV.PORT-DEV.PORT[@NS], online devices' ports the detection saw interconnected, with the signal delay it measured), the paired devices' "
+            + "interconnections are taken over into the planned ports: each port's partners and cable delay after (the interconnection itself is made by the port's "
+            + "method CreatePortInterconnection of the framework's device model, which nothing here serves: the partners stay none, the delays are set)")]
         static string Compare(string[] args)
         {
             int separator = Array.IndexOf(args, "--");
             if (separator < 0)
             {
-                return "usage: OFFLINE... -- ONLINE...";
+                return "usage: OFFLINE... -- ONLINE... [-- LINK...]";
             }
+            int linkSeparator = Array.IndexOf(args, "--", separator + 1);
+            string[] links = linkSeparator < 0 ? new string[0] : args.Skip(linkSeparator + 1).ToArray();
+            args = linkSeparator < 0 ? args : args.Take(linkSeparator).ToArray();
             var offline = new List<Planned>();
             var online = new List<OnlineDevice>();
             foreach (string arg in args.Take(separator).Concat(args.Skip(separator + 1)))
@@ -49,10 +55,25 @@ namespace Start.Jobs
                 }
             }
 
+            foreach (string link in links)
+            {
+                string[] ends = link.Split('@')[0].Split('-');
+                OnlinePort[] ports = ends.Select(end => end.Split('.')).Where(end => end.Length == 2)
+                    .Select(end => online.FirstOrDefault(d => d.Name == end[0])?.Ports.Cast<OnlinePort>().FirstOrDefault(p => p.PortNumberInModule.ToString(CultureInfo.InvariantCulture) == end[1])).ToArray();
+                int delay = -1;
+                if (ends.Length != 2 || ports.Length != 2 || ports.Contains(null) || (link.Contains("@") && !int.TryParse(link.Split('@')[1], out delay)))
+                {
+                    return $"{link}: not DEV.PORT-DEV.PORT[@NS] of online devices' ports";
+                }
+                ports[0].See(ports[1], delay);
+                ports[1].See(ports[0], delay);
+            }
+
             HwcnBasicsFacade facade = HwConfigurationPN.Facade(out ICoreContext context);
             var service = (ITopologyCompareService)Dlc.Load(typeof(TopologyCompareService).FullName);
             var available = new List<IOnlineDeviceData>(online);
             var lines = new List<string>();
+            var assignments = new List<Assignment>();
             foreach (Planned planned in offline)
             {
                 var interfaceSubmodule = (ILeanConfigObject)facade.GetConfigObject(NewDevice(context, planned));
@@ -67,6 +88,7 @@ namespace Start.Jobs
                     continue;
                 }
                 available.Remove(paired);
+                assignments.Add(new Assignment(interfaceSubmodule, paired));
                 IDeviceMatchInfo match = service.GetMatchInfo(interfaceSubmodule, paired);
                 string differences = string.Join(", ", match.PropertyMatchInfo.Where(p => !p.IsEqual).Select(p => $"{p.Name.Replace("TopoTable_OnlineObject_", string.Empty)} {p.CompareState}"));
                 lines.Add($"{head}: paired with {paired.Name} ({paired.Mlfb}, {paired.Type}), device {(match.AreDevicesMatching ? "matches" : "differs")}, "
@@ -74,6 +96,20 @@ namespace Start.Jobs
                     + string.Join(", ", match.PortMatchInfo.Select(p => $"{p.OfflinePort.CoreObject.GetName()}-{p.OnlinePortData?.Name ?? "none"}")));
             }
             lines.Add("online, not paired: " + (available.Count == 0 ? "none" : string.Join(", ", available.Select(d => d.Name))));
+            if (links.Length > 0)
+            {
+                // As the compare dialog's take-over: every paired device with all connections its online ports report.
+                service.TakeOverAssignments(assignments, null);
+                foreach (Assignment assignment in assignments)
+                {
+                    lines.Add($"{assignment.OfflineDeviceItem.CoreObject.GetParent().GetName()} after take-over: " + string.Join(", ", NavigationUtilities.GetPortModules(assignment.OfflineDeviceItem).Select(port =>
+                    {
+                        string partners = string.Join(" ", port.CoreObject.GetLinkedObjects(DeviceItemData.PortToPorts, GetLinkedObjectsFlags.None).Select(p => $"{p.GetParent()?.GetParent()?.GetName()}.{p.GetName()}"));
+                        uint delay = port.AttributeAccess.GetAnyAttribute<uint>("PnIrtSignalDelayTime", new AttributeAccessCode(), 0u);
+                        return $"{port.CoreObject.GetName()} to {(partners.Length == 0 ? "none" : partners)}, {delay} ns";
+                    })));
+                }
+            }
             return string.Join(Environment.NewLine, lines);
         }
 
@@ -210,8 +246,49 @@ namespace Start.Jobs
             public string Name => $"Port {PortNumberInModule}";
             public int ModuleNumber => Parent.ModuleNumber;
             public int PortNumberInModule { get; }
-            public int CableLength => -1;
-            public IEnumerable<IOnlineRemotePartnerData> RemotePartners => Enumerable.Empty<IOnlineRemotePartnerData>();
+            public int CableLength => m_RemotePartners.Select(p => p.CableLength).DefaultIfEmpty(-1).Max();
+            public IEnumerable<IOnlineRemotePartnerData> RemotePartners => m_RemotePartners;
+
+            /// <summary>The detection saw the partner port at this one, over a cable of the delay measured (negative: none).</summary>
+            public void See(OnlinePort partner, int delay) => m_RemotePartners.Add(new OnlineRemotePartner(this, partner, delay));
+
+            readonly List<IOnlineRemotePartnerData> m_RemotePartners = new List<IOnlineRemotePartnerData>();
+        }
+
+        sealed class OnlineRemotePartner : IOnlineRemotePartnerData
+        {
+            readonly IOnlinePortData m_PartnerPort;
+
+            public OnlineRemotePartner(IOnlinePortData parent, IOnlinePortData partnerPort, int cableLength)
+            {
+                Parent = parent;
+                m_PartnerPort = partnerPort;
+                CableLength = cableLength;
+            }
+
+            public IOnlinePortData Parent { get; }
+            public IOnlineDeviceData Device => m_PartnerPort.Parent.Parent;
+            public string DeviceName => Device.Name;
+            public string DeviceIPAddress => Device.IPAddress;
+            public string MacAddress => Device.MacAddress;
+            public string PortName => m_PartnerPort.Name;
+            public int ModuleNumber => m_PartnerPort.ModuleNumber;
+            public int PortNumberInModule => m_PartnerPort.PortNumberInModule;
+            public int CableLength { get; }
+        }
+
+        /// <summary>A planned device paired with an online one, to take over all connections its online ports report.</summary>
+        sealed class Assignment : IOnlineDeviceToDeviceItemAssignment
+        {
+            public Assignment(ILeanConfigObject offlineDeviceItem, IOnlineDeviceData onlineDeviceData)
+            {
+                OfflineDeviceItem = offlineDeviceItem;
+                OnlineDeviceData = onlineDeviceData;
+            }
+
+            public ILeanConfigObject OfflineDeviceItem { get; }
+            public IOnlineDeviceData OnlineDeviceData { get; }
+            public IEnumerable<IOnlineRemotePartnerData> TakeOverConnections => OnlineDeviceData.Modules.SelectMany(m => m.Ports).SelectMany(p => p.RemotePartners);
         }
     }
 }
