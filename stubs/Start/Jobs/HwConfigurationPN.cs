@@ -433,15 +433,20 @@ namespace Start.Jobs
         /// <summary>
         /// The hardware configuration's meta data, which the framework reads from the types' descriptions: none ship
         /// here, so a configuration type is known by its name alone, its objects of the model class of that name
-        /// where the object frame knows one; no dialog or generic data is described.
+        /// where the object frame knows one, with the type attributes a job gives it; no dialog or generic data is described.
         /// </summary>
-        sealed class MetaService : IHwcnMetaService
+        internal sealed class MetaService : IHwcnMetaService
         {
             public IConfigObjectTypeInfo GetConfigObjectTypeInfo(string typeName, DlcVersion version = null)
             {
                 ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
-                return new ConfigObjectTypeInfo(typeName, context.Meta.GetObjectType(typeName) != null ? typeName : null, null);
+                TypeAttributes.TryGetValue(typeName, out IDictionary<string, object> typeAttributes);
+                return new ConfigObjectTypeInfo(typeName, context.Meta.GetObjectType(typeName) != null ? typeName : null, typeAttributes);
             }
+
+            /// <summary>The type attributes a job gives a configuration type (as its device description would), by the type's name.</summary>
+            internal static readonly System.Collections.Concurrent.ConcurrentDictionary<string, IDictionary<string, object>> TypeAttributes =
+                new System.Collections.Concurrent.ConcurrentDictionary<string, IDictionary<string, object>>(StringComparer.Ordinal);
 
             public XmlNode GetDialog(string dialogName) => null;
 
