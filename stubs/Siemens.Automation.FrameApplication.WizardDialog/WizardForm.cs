@@ -1,10 +1,11 @@
 // Stand-in for the host framework: the modal wizard dialog the wizard factory makes. It shows the pages it is given one after
 // another (the page's title, hint and content), with the check box of its initialization below them; Back goes to the page
 // before, Next to the page after while the page's input is valid, Finish (on the last page, while valid) closes it finished,
-// Cancel or the window's close button closes it cancelled.
+// Cancel or the window's close button closes it cancelled. Closed, it disposes the pages (those that can be).
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace Siemens.Automation.FrameApplication.WizardDialog
@@ -78,13 +79,17 @@ namespace Siemens.Automation.FrameApplication.WizardDialog
         {
             DialogResult result = m_Pages.Count == 0 ? DialogResult.Cancel : ShowDialog();
             var wizardResult = new WizardResult(result == DialogResult.OK ? WizardResultType.Finish : WizardResultType.Cancel, m_CheckBox.Checked);
-            // The pages own their content: it leaves the dialog before the dialog goes.
+            // The pages own their content: it leaves the dialog before the dialog goes, and the pages, done with, go with it.
             if (m_PageIndex >= 0)
             {
                 CurrentPage.IsValidChanged -= OnIsValidChanged;
             }
             m_ContentPanel.Controls.Clear();
             Dispose();
+            foreach (IDisposable page in m_Pages.OfType<IDisposable>())
+            {
+                page.Dispose();
+            }
             return wizardResult;
         }
 

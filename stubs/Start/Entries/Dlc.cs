@@ -1,7 +1,8 @@
 // Stands in for the framework's DLC manager: creates the DlcServiceId classes of the parts the way the
 // framework loads a DLC. One instance per service id; a constructor's parameters are served by the
 // DLCs whose service id their type carries (a DLC of the parts or a framework stand-in in stubs/),
-// loaded first where needed. A class that implements IDlc is known by its full name too, and by the
+// loaded first where needed. A class that implements IDlc (or IAttachable, as the DLCs a part's
+// configuration names by class, e.g. 002's security wizard page factories) is known by its full name too, and by the
 // id a part's DlcIds class gives under the class's name; it is attached to the project's working
 // context and post-attached when created (one that throws meanwhile stays unloaded, kept in Failed), and
 // pre-detached and detached when unloaded. The context's
@@ -127,6 +128,14 @@ namespace Start.Entries
                                 }
                                 attached.PostAttach();
                             }
+                            else if (dlc is IAttachable attachable)
+                            {
+                                if (!attachable.Attach(WorkingContext))
+                                {
+                                    return null;
+                                }
+                                attachable.PostAttach();
+                            }
                         }
                         catch (Exception e)
                         {
@@ -160,7 +169,7 @@ namespace Start.Entries
             {
                 yield return serviceId;
             }
-            if (!typeof(IDlc).IsAssignableFrom(type))
+            if (!typeof(IDlc).IsAssignableFrom(type) && !typeof(IAttachable).IsAssignableFrom(type))
             {
                 yield break;
             }

@@ -166,7 +166,7 @@ namespace Start.Jobs
             Button button = Find(s_WizardButtons[name]);
             if (!button.Enabled)
             {
-                lines.Add($"  {name}: refused, the button is disabled{(name == "next" || name == "finish" ? " (the page's input is not valid)" : string.Empty)}");
+                lines.Add($"  {name}: refused, the button is disabled");
                 if (steps.Count == 0)
                 {
                     lines.Add("  cancel");
