@@ -172,6 +172,36 @@ namespace Tests
         }
 
         [Fact]
+        public void SecurityWizardJobWalksThePagesOfACpuThatSupportsTheMasterSecretAndIsNotClaimedForOneThatDoesNot()
+        {
+            string[] walked = Host.Run("hw-security-wizard", "IsMasterSecretSupported=true", "finish", "next", "back", "next", "next", "next", "next", "finish")
+                .Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            string refused = Host.Run("hw-security-wizard", "IsMasterSecretSupported=false");
+
+            // A new CPU supports the UMAC mode: the master secret, communication, access protection, legacy access and overview pages.
+            Assert.Equal(Lines(
+                "OmsSecurityWizardCommandTarget claims the command, enabled",
+                "  page 'ProtectionDataDisplayHeader' MasterSecretPluginView: buttons - next - cancel",
+                "  finish: refused, the button is disabled",
+                "  page 'ProtectionDataDisplayHeader' MasterSecretPluginView: buttons - next - cancel",
+                "  next",
+                "  page 'CommunicationDisplayHeader' CommunicationModeWizardPageView: buttons back next - cancel",
+                "  back",
+                "  page 'ProtectionDataDisplayHeader' MasterSecretPluginView: buttons - next - cancel",
+                "  next",
+                "  page 'CommunicationDisplayHeader' CommunicationModeWizardPageView: buttons back next - cancel",
+                "  next",
+                "  page 'PLCAccessDisplayHeader' AccessProtectionView: buttons back next - cancel",
+                "  next",
+                "  page 'LegacyAccessControlDisplayHeader' LegacyAccessControlPluginView: buttons back next - cancel",
+                "  next",
+                "  page 'OverviewDisplayHeader' OverviewPluginUmacView: buttons back - finish cancel",
+                "  finish",
+                "result: Successful"), string.Join(Environment.NewLine, walked.Skip(1)));
+            Assert.EndsWith("OmsSecurityWizardCommandTarget does not claim the command: the CPU's type doesn't support the master secret (IsMasterSecretSupported)", refused);
+        }
+
+        [Fact]
         public void WindowJobShowsTheNcmProtectionGridOfANewCpAtFullAccess()
         {
             string result = Host.Run("hw-window", "ncm-protection-grid", "200");
