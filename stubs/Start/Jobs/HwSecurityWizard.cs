@@ -21,6 +21,7 @@ namespace Start.Jobs
 {
     static partial class HwWindows
     {
+        static readonly object s_WizardFactoryLock = new object();
         static bool s_WizardFactoryServed;
         static int s_SecurityWizardCpus;
 
@@ -81,7 +82,7 @@ namespace Start.Jobs
             ServePartServices();
             var projectManager = (Siemens.Automation.ProjectManager.ProjectTelemetryIdProvider)Dlc.Load<Siemens.Automation.ProjectManager.IProjectTelemetryIdProvider>();
             projectManager.ProjectPath = projectManager.ProjectPath ?? "Project_1";
-            lock (s_WizardButtons)
+            lock (s_WizardFactoryLock)
             {
                 if (!s_WizardFactoryServed)
                 {
