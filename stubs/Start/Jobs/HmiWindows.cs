@@ -127,7 +127,62 @@ namespace Start.Jobs
                 });
                 return grid;
             },
+            // The instance object picker as a tag property's drop-down makes it on the project open (the application's main
+            // project context); the device grid of the transfer settings, started on its context; the property grid given a
+            // tag of the project; the about dialog's version store with the version service in its context, a node selected.
+            ["instance-object-picker"] = InstanceObjectPicker,
+            ["device-grid"] = () =>
+            {
+                var grid = new Siemens.Welrator.Hmi.Utah.Transfer.DeviceGridControl();
+                grid.InitializeDeviceGridControl(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null));
+                return grid;
+            },
+            ["property-grid-tag"] = () => new Siemens.Welrator.Hmi.Utah.Framework.PropertyGrid(ProjectTag()),
+            ["version-store-operating-system"] = () => VersionStore(null),
+            ["version-store-assemblies"] = () => VersionStore(3),
         };
+
+        /// <summary>A project's manager context (its manager host, the folders and the tags) and a tag made in it by its tag manager.</summary>
+        static Siemens.Welrator.Hmi.Utah.Tag.HmiTag ProjectTag()
+        {
+            var project = new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null);
+            var managers = new Siemens.Welrator.Hmi.Utah.Framework.ManagerHost(project);
+            project.AddService(typeof(Siemens.Welrator.Hmi.Utah.Common.Base.IManagerHost), managers);
+            managers.Add(Siemens.Welrator.Hmi.Utah.Common.Base.TypeResolver.Folder, new Siemens.Welrator.Hmi.Utah.Common.Base.HmiObjectManager(Siemens.Welrator.Hmi.Utah.Common.Base.TypeResolver.Folder));
+            managers.Add(typeof(Siemens.Welrator.Hmi.Utah.Tag.HmiTag), new Siemens.Welrator.Hmi.Utah.Tag.TagManager());
+            return (Siemens.Welrator.Hmi.Utah.Tag.HmiTag)managers[typeof(Siemens.Welrator.Hmi.Utah.Tag.HmiTag)].CreateHmiObject(Siemens.Welrator.Hmi.Utah.Common.Base.HmiObjectHandle.Empty, "Tag_1");
+        }
+
+        /// <summary>
+        /// The instance object picker of a tag property (e.g. a trend's tag), as the object picker drop-down makes it: on the
+        /// application's main project context, which is set as the project is opened (here: a project with a tag).
+        /// </summary>
+        static Control InstanceObjectPicker()
+        {
+            Siemens.Welrator.Hmi.Utah.Tag.HmiTag tag = ProjectTag();
+            Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.MainProjectContext = tag.Context;
+            var picker = new Siemens.Welrator.Hmi.Utah.Common.UI.InstanceViewGrid.InstanceViewObjectPicker(tag.Context, true, "Tag", Siemens.Welrator.Hmi.Utah.Common.Base.ValidationStyle.Default, null, false, false);
+            picker.Disposed += (s, e) => Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.MainProjectContext = null;
+            return picker;
+        }
+
+        /// <summary>
+        /// The about dialog's version store on the application's snap-in context, whose services include the version service
+        /// (attached as the context attaches its services); its tree selects the operating system's node as it starts, and
+        /// then the node at INDEX under the root where one is given (3: the assemblies).
+        /// </summary>
+        static Control VersionStore(int? index)
+        {
+            var context = new Siemens.Welrator.Hmi.Utah.Framework.SnapInContext(null, null, new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null));
+            context.AttachServices(new System.Collections.ArrayList { new Siemens.Welrator.Hmi.Utah.Framework.ServiceStartupEntry(typeof(Siemens.Welrator.Hmi.Utah.Common.Services.VersionInfoService)) }, true);
+            var store = new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.FullVersionInfoControl(context);
+            if (index != null)
+            {
+                var tree = store.Controls.OfType<Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.VersionInfoTree>().Single();
+                tree.SelectedNode = tree.Nodes[0].Nodes[index.Value];
+            }
+            return store;
+        }
 
         [Job("hmi-window", "NAME [MILLISECONDS] - makes one of the HMI group's windows by its own constructor (a dialog or editor form, or an editor control in a form of its own), shows it under xvfb-run -a "
             + "for a while (1000 ms), prints its controls as shown (type, name, text, visible or hidden) and closes it; an unknown NAME lists the names it knows")]

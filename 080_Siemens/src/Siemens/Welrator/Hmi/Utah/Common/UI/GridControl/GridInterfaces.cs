@@ -625,7 +625,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
         FullSurface,
         Layout2,
         RowHeader,
-        TrackBar,
+        // The device grid's layout (090): a column header on top of its one body, as the grid's code reads ColumnHeaders[0].
+        TrackBar = TopColumnHeaderSingleBody,
         // No stock layout: the grid's own start state, in which the layout manager builds and places nothing.
         None = UserDefinedLayout
     }
