@@ -216,6 +216,40 @@ namespace Tests
         }
 
         [Fact]
+        public void VersionTreeSelectsItsNodesWithTheVersionServiceOfItsContextAndNoneWithoutIt()
+        {
+            // The version service, attached as the context attaches its services, is registered under its interface.
+            var context = new Siemens.Welrator.Hmi.Utah.Framework.SnapInContext(null, null, new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null));
+            context.AttachServices(new System.Collections.ArrayList { new Siemens.Welrator.Hmi.Utah.Framework.ServiceStartupEntry(typeof(Siemens.Welrator.Hmi.Utah.Common.Services.VersionInfoService)) }, true);
+            var service = (Siemens.Welrator.Hmi.Utah.Common.Services.IVersionInfoService)context.GetService(typeof(Siemens.Welrator.Hmi.Utah.Common.Services.IVersionInfoService));
+            using (var store = new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.FullVersionInfoControl(context))
+            using (var none = new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.FullVersionInfoControl(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null)))
+            {
+                var tree = System.Linq.Enumerable.Single(System.Linq.Enumerable.OfType<Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.VersionInfoTree>(store.Controls));
+                var versions = System.Linq.Enumerable.Single(System.Linq.Enumerable.OfType<Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.VersionInfoControl>(store.Controls));
+                Assert.Same(tree.Nodes[0].Nodes[0], tree.SelectedNode);
+                Assert.NotNull(((Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Grid)versions.Controls[0]).Bodies[0].Columns["Description"]);
+                tree.SelectedNode = tree.Nodes[0].Nodes[3];
+                Assert.NotNull(((Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Grid)versions.Controls[0]).Bodies[0].Columns["Size"]);
+                Assert.Null(System.Linq.Enumerable.Single(System.Linq.Enumerable.OfType<Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.VersionInfoTree>(none.Controls)).SelectedNode);
+            }
+            Assert.Contains(System.Linq.Enumerable.Cast<Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.AssemblyVersionInfo>(service.GetUtahAssemblyVersionInfo()), a => a.Name == "HmiGroup.dll");
+            Assert.Contains(System.Linq.Enumerable.Cast<Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.ComponentVersionInfo>(service.GetComponentVersionInfos()), c => c.Name == "HmiGroup");
+            Assert.Equal(3, service.GetOSVersionInfo().Count);
+        }
+
+        [Fact]
+        public void WindowJobShowsTheDeviceGridWithItsColumnHeaderAndTheObjectPickerOnTheProjectOpen()
+        {
+            string devices = Host.Run("hmi-window", "device-grid", "200");
+            string picker = Host.Run("hmi-window", "instance-object-picker", "200");
+
+            Assert.Contains("        GridColumnHeader GridColumnHeader '' visible", devices);
+            Assert.Contains("  FloatingButton floatingButton '' visible", picker);
+            Assert.Null(Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.MainProjectContext);
+        }
+
+        [Fact]
         public void TableColumnsJobCopiesColumnsUpToTheViewsLimitNumbersThemAnewAfterADeleteAndChecksEachSource()
         {
             string result = Host.Run("hmi-table-columns", "8", "Column_1_3", "Column_9");

@@ -128,8 +128,8 @@ namespace Start.Jobs
                 return grid;
             },
             // The instance object picker as a tag property's drop-down makes it on the project open (the application's main
-            // project context); the device grid of the transfer settings, started on its context; the property grid given a
-            // tag of the project; the about dialog's version store with the version service in its context, a node selected.
+            // project context); the device grid of the transfer settings, started on its context; the about dialog's version
+            // store with the version service in its context, the operating system's or the assemblies' node selected.
             ["instance-object-picker"] = InstanceObjectPicker,
             ["device-grid"] = () =>
             {
@@ -137,7 +137,6 @@ namespace Start.Jobs
                 grid.InitializeDeviceGridControl(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null));
                 return grid;
             },
-            ["property-grid-tag"] = () => new Siemens.Welrator.Hmi.Utah.Framework.PropertyGrid(ProjectTag()),
             ["version-store-operating-system"] = () => VersionStore(null),
             ["version-store-assemblies"] = () => VersionStore(3),
         };
