@@ -619,10 +619,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
         TopColumnHeaderSingleBody = 2,
         LeftRowHeaderSingleBody = 3,
         TopColumnHeaderLeftRowHeaderSingleBody = 4,
-        Body,
+        // The text views' layout (088, the last they set), the XY curve list's (095) and the table column list's (082): a
+        // column header on top and a row header left of the one body, as their code reads ColumnHeaders[0] and RowHeaders[0].
+        Body = TopColumnHeaderLeftRowHeaderSingleBody,
         Click,
-        ColumnAndRowHeaders,
-        FullSurface,
+        ColumnAndRowHeaders = TopColumnHeaderLeftRowHeaderSingleBody,
+        FullSurface = TopColumnHeaderLeftRowHeaderSingleBody,
         Layout2,
         RowHeader,
         TrackBar,

@@ -1,0 +1,176 @@
+// The HMI group's grid views (Windows Forms): an editor's list of HMI objects (its grid adapter's view data on the
+// collection of a manager), started on a project made through the project's managers as the frame starts it, shown
+// under Xvfb (xvfb-run -a) for a while, and the rows its grid shows.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.Linq;
+using System.Windows.Forms;
+using Siemens.Welrator.Hmi.Utah.Common.Base;
+using Siemens.Welrator.Hmi.Utah.Common.Services;
+using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl;
+using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.UtahDependencies;
+using Siemens.Welrator.Hmi.Utah.Framework;
+using Siemens.Welrator.Hmi.Utah.TableColumn;
+
+namespace Start.Jobs
+{
+    static class HmiViews
+    {
+        /// <summary>The views the start can make: each on the project's context, with the objects named on the command line.</summary>
+        static readonly Dictionary<string, Func<Context, string[], Control>> s_Views = new Dictionary<string, Func<Context, string[], Control>>
+        {
+            ["table-columns"] = TableColumns,
+        };
+
+        [Job("hmi-view", "KIND NAME... - makes a project through its managers (its workbench context with the event manager, the project's context with the managers), the objects NAME "
+            + "of the view's KIND in it, and the view as the frame starts it; shows it under xvfb-run -a for a while and prints the rows its grid shows (the view data's rows, by name); "
+            + "an unknown KIND lists the kinds")]
+        static string View(string[] args)
+        {
+            if (args.Length == 0 || !s_Views.ContainsKey(args[0]))
+            {
+                return (args.Length == 0 ? "usage: hmi-view KIND NAME..." : $"no view {args[0]}") + "; the views: " + string.Join(", ", s_Views.Keys);
+            }
+            // The workbench's context holds the event manager; the project's context (its child) the managers.
+            var workbench = new Context(null, null);
+            workbench.AddService(typeof(IEventManager), new EventManager());
+            var project = new Context(workbench, null);
+            project.AddService(typeof(IManagerHost), new ManagerHost(project));
+            project.AddService(typeof(IEventManager), new EventManager());
+            return WindowsFormsTools.OnUiThread(() =>
+            {
+                Control made = s_Views[args[0]](project, args.Skip(1).ToArray());
+                using (var form = new Form { Text = made.GetType().Name, ClientSize = new System.Drawing.Size(640, 300), StartPosition = FormStartPosition.Manual, Location = new System.Drawing.Point(10, 10) })
+                {
+                    made.Dock = DockStyle.Fill;
+                    form.Controls.Add(made);
+                    var lines = new List<string>();
+                    var timer = new Timer { Interval = 1000 };
+                    timer.Tick += (s, e) =>
+                    {
+                        timer.Stop();
+                        lines.Add($"{made.GetType().FullName}: shown, {form.ClientSize.Width}x{form.ClientSize.Height}");
+                        Rows(made, lines);
+                        form.Close();
+                    };
+                    form.Shown += (s, e) => timer.Start();
+                    Exception failure = null;
+                    System.Threading.ThreadExceptionEventHandler failed = (s, e) =>
+                    {
+                        failure = failure ?? e.Exception;
+                        form.Close();
+                    };
+                    Application.ThreadException += failed;
+                    try
+                    {
+                        Application.Run(form);
+                    }
+                    finally
+                    {
+                        Application.ThreadException -= failed;
+                        timer.Dispose();
+                    }
+                    if (failure != null)
+                    {
+                        throw new InvalidOperationException("the view failed while shown: " + (failure.InnerException ?? failure).Message, failure);
+                    }
+                    return string.Join(Environment.NewLine, lines);
+                }
+            });
+        }
+
+        /// <summary>
+        /// The table view's column list, as the property grid starts it on the view's columns: a table view made by its
+        /// manager, its columns NAME made by the column manager under it.
+        /// </summary>
+        static Control TableColumns(Context project, string[] names)
+        {
+            var managers = (ManagerHost)project.GetService(typeof(IManagerHost));
+            managers.Add(typeof(TableView), new HmiObjectManager(typeof(TableView)));
+            managers.Add(TypeResolver.TableColumn, new TableColumnManager());
+            var view = (TableView)managers[typeof(TableView)].CreateHmiObject(HmiObjectHandle.Empty, "Table view_1");
+            foreach (string name in names)
+            {
+                managers[TypeResolver.TableColumn].CreateHmiObject(view.Handle, name);
+            }
+            var list = new TableColumnListCtrl(false);
+            list.Start(new DescriptorContext(new SitedObject(view), null), project, null);
+            return list;
+        }
+
+        /// <summary>The rows of the grids the view shows: each grid's body's view data, its objects' names.</summary>
+        static void Rows(Control control, List<string> lines)
+        {
+            foreach (Control child in control.Controls)
+            {
+                if (child is Grid grid)
+                {
+                    for (int body = 0; body < grid.Bodies.Count; body++)
+                    {
+                        if (grid.Bodies[body].GridData is HmiObjectViewData data)
+                        {
+                            var rows = Enumerable.Range(0, data.GetRowCount()).Select(i => (data.RowFromIndex(i) as IHmiObject)?.Name ?? Convert.ToString(data.RowFromIndex(i), CultureInfo.InvariantCulture)).ToList();
+                            lines.Add($"  {grid.Name} body {body}: {rows.Count} rows{(rows.Count == 0 ? "" : ": " + string.Join(", ", rows))}");
+                        }
+                    }
+                }
+                Rows(child, lines);
+            }
+        }
+
+        /// <summary>The object the property grid edits: the HMI object its site holds (as the frame's designer sites it).</summary>
+        sealed class SitedObject : Component
+        {
+            public SitedObject(IHmiObject hmiObject)
+            {
+                Site = new UtahSite(hmiObject, this);
+            }
+        }
+
+        sealed class UtahSite : IUtahSite
+        {
+            public UtahSite(IHmiObject hmiObject, IComponent component)
+            {
+                HmiObject = hmiObject;
+                Component = component;
+            }
+
+            public IHmiObject HmiObject { get; }
+
+            public IComponent Component { get; }
+
+            public IContainer Container => null;
+
+            public bool DesignMode => false;
+
+            public string Name { get => HmiObject.Name; set { } }
+
+            public object GetService(Type serviceType) => null;
+        }
+
+        /// <summary>The descriptor context the property grid gives an editor: the object and the property edited.</summary>
+        sealed class DescriptorContext : ITypeDescriptorContext
+        {
+            public DescriptorContext(object instance, PropertyDescriptor propertyDescriptor)
+            {
+                Instance = instance;
+                PropertyDescriptor = propertyDescriptor;
+            }
+
+            public IContainer Container => null;
+
+            public object Instance { get; }
+
+            public PropertyDescriptor PropertyDescriptor { get; }
+
+            public object GetService(Type serviceType) => null;
+
+            public void OnComponentChanged() { }
+
+            public bool OnComponentChanging() => true;
+        }
+    }
+}
