@@ -22,7 +22,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
             None = 0x00,
             Top = 0x01,
             Bottom = 0x02,
-            Neutral
+            // A flag of its own: as 3 (after Bottom) it held the Top bit, and the loops below made a second header.
+            Neutral = 0x04
         };
 
         [Flags]
@@ -31,7 +32,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
             None = 0x00,
             Left = 0x01,
             Right = 0x02,
-            Neutral
+            Neutral = 0x04
         };
 
         protected internal TopBottomPos columnHeaderPos;
