@@ -23,6 +23,8 @@ namespace Start.Jobs
         static readonly Dictionary<string, Func<Context, string[], Control>> s_Views = new Dictionary<string, Func<Context, string[], Control>>
         {
             ["table-columns"] = TableColumns,
+            ["xy-curves"] = XYCurves,
+            ["multiplex"] = Multiplex,
         };
 
         [Job("hmi-view", "KIND NAME... - makes a project through its managers (its workbench context with the event manager, the project's context with the managers), the objects NAME "
@@ -98,6 +100,38 @@ namespace Start.Jobs
             }
             var list = new TableColumnListCtrl(false);
             list.Start(new DescriptorContext(new SitedObject(view), null), project, null);
+            return list;
+        }
+
+        /// <summary>The XY trend view's curve list, as the property grid starts it on the view's curves: the view and its curves NAME made by their managers.</summary>
+        static Control XYCurves(Context project, string[] names)
+        {
+            var managers = (ManagerHost)project.GetService(typeof(IManagerHost));
+            managers.Add(typeof(Siemens.Welrator.Hmi.Utah.GraphXWeb.XYTrendView), new HmiObjectManager(typeof(Siemens.Welrator.Hmi.Utah.GraphXWeb.XYTrendView)));
+            managers.Add(TypeResolver.XYCurve, new Siemens.Welrator.Hmi.Utah.XYCurve.XYCurveManager());
+            IHmiObject view = managers[typeof(Siemens.Welrator.Hmi.Utah.GraphXWeb.XYTrendView)].CreateHmiObject(HmiObjectHandle.Empty, "XY trend view_1");
+            foreach (string name in names)
+            {
+                managers[TypeResolver.XYCurve].CreateHmiObject(view.Handle, name);
+            }
+            var list = new Siemens.Welrator.Hmi.Utah.XYCurve.XYCurveListCtrl(false);
+            list.Start(new DescriptorContext(new SitedObject(view), null), project, null);
+            return list;
+        }
+
+        /// <summary>A multiplexed tag's list of entries, as the property grid starts it on the tag: the tag made by the tag manager, its entries NAME by the entry manager under it.</summary>
+        static Control Multiplex(Context project, string[] names)
+        {
+            var managers = (ManagerHost)project.GetService(typeof(IManagerHost));
+            managers.Add(typeof(Siemens.Welrator.Hmi.Utah.Tag.HmiTag), new Siemens.Welrator.Hmi.Utah.Tag.TagManager());
+            managers.Add(TypeResolver.MultiplexEntry, new Siemens.Welrator.Hmi.Utah.Tag.MultiplexEntryManager());
+            IHmiObject tag = managers[typeof(Siemens.Welrator.Hmi.Utah.Tag.HmiTag)].CreateHmiObject(HmiObjectHandle.Empty, "Tag_1");
+            foreach (string name in names)
+            {
+                managers[TypeResolver.MultiplexEntry].CreateHmiObject(tag.Handle, name);
+            }
+            var list = new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.MultiplexList();
+            list.Start(new DescriptorContext(tag, null), project, null);
             return list;
         }
 
