@@ -14,6 +14,7 @@ using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.UtahDependencies;
 using Siemens.Welrator.Hmi.Utah.Framework;
 using Siemens.Welrator.Hmi.Utah.TableColumn;
+using Siemens.Welrator.Hmi.Utah.Text;
 
 namespace Start.Jobs
 {
@@ -25,6 +26,8 @@ namespace Start.Jobs
             ["table-columns"] = TableColumns,
             ["xy-curves"] = XYCurves,
             ["multiplex"] = Multiplex,
+            ["text-lists"] = (project, names) => TextImageLists(project, names, false),
+            ["image-lists"] = (project, names) => TextImageLists(project, names, true),
         };
 
         [Job("hmi-view", "KIND NAME... - makes a project through its managers (its workbench context with the event manager, the project's context with the managers), the objects NAME "
@@ -45,10 +48,18 @@ namespace Start.Jobs
             return WindowsFormsTools.OnUiThread(() =>
             {
                 Control made = s_Views[args[0]](project, args.Skip(1).ToArray());
-                using (var form = new Form { Text = made.GetType().Name, ClientSize = new System.Drawing.Size(640, 300), StartPosition = FormStartPosition.Manual, Location = new System.Drawing.Point(10, 10) })
+                // A view of the frame is a form of its own; an editor of the property grid is shown in one.
+                Form form = made as Form ?? new Form { Text = made.GetType().Name };
+                if (form != made)
                 {
                     made.Dock = DockStyle.Fill;
                     form.Controls.Add(made);
+                }
+                form.ClientSize = new System.Drawing.Size(640, 300);
+                form.StartPosition = FormStartPosition.Manual;
+                form.Location = new System.Drawing.Point(10, 10);
+                using (form)
+                {
                     var lines = new List<string>();
                     var timer = new Timer { Interval = 1000 };
                     timer.Tick += (s, e) =>
@@ -133,6 +144,36 @@ namespace Start.Jobs
             var list = new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.MultiplexList();
             list.Start(new DescriptorContext(tag, null), project, null);
             return list;
+        }
+
+        /// <summary>
+        /// The editor of the project's text lists (graphic lists with image), as its snap-in opens it on the lists' type: the
+        /// lists NAME made by the list manager, each with an entry made by the range manager.
+        /// </summary>
+        static Control TextImageLists(Context project, string[] names, bool image)
+        {
+            var managers = (ManagerHost)project.GetService(typeof(IManagerHost));
+            managers.Add(typeof(HmiTextList), new TextListManager());
+            managers.Add(typeof(HmiImageList), new ImageListManager());
+            managers.Add(TypeResolver.TextImageRange, new TextImageRangeManager());
+            managers.Add(TypeResolver.TextObject, new TextManager());
+            Type listType = image ? typeof(HmiImageList) : typeof(HmiTextList);
+            var rangeManager = (HmiObjectManager)managers[TypeResolver.TextImageRange];
+            var lists = new List<IHmiObject>();
+            foreach (string name in names)
+            {
+                IHmiObject list = managers[listType].CreateHmiObject(HmiObjectHandle.Empty, name);
+                rangeManager.CopyHmiObject(rangeManager.GetHmiPrototypeProxy(list.Handle), list.Handle, null, CopyOptions.Default, null, Guid.Empty, null);
+                lists.Add(list);
+            }
+            TextImageListControl view = image ? (TextImageListControl)new ImageListControl() : new TextListControl();
+            view.DoInitialize(project, HmiObjectHandle.Empty, listType, null, null);
+            // As the snap-in does when the editor opens on a list: the list selected, its entries in the right grid.
+            if (lists.Count > 0)
+            {
+                view.SelectedHandle = lists[0].Handle;
+            }
+            return view;
         }
 
         /// <summary>The rows of the grids the view shows: each grid's body's view data, its objects' names.</summary>
