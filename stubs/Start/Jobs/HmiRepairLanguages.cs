@@ -152,7 +152,7 @@ namespace Start.Jobs
         /// own), named by the manager's default folder name, as the project tree makes them from the managers' folder
         /// information.
         /// </summary>
-        sealed class SystemFolderManager : HmiObjectManager
+        internal sealed class SystemFolderManager : HmiObjectManager
         {
             private Type sourceHmiType;
             private FolderTypes folderType;
@@ -202,7 +202,7 @@ namespace Start.Jobs
         }
 
         /// <summary>The configuration the engineering runs with (given by the application as it starts): the start's directory, the default mode, no template creation.</summary>
-        sealed class EngineeringConfiguration : IConfiguration
+        internal sealed class EngineeringConfiguration : IConfiguration
         {
             public IVersionInfo VersionInfo => null;
             public ISmartStartState SmartStartState => null;

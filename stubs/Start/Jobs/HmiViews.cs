@@ -13,6 +13,7 @@ using Siemens.Welrator.Hmi.Utah.Common.Services;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.UtahDependencies;
 using Siemens.Welrator.Hmi.Utah.Framework;
+using Siemens.Welrator.Hmi.Utah.Project;
 using Siemens.Welrator.Hmi.Utah.TableColumn;
 using Siemens.Welrator.Hmi.Utah.Text;
 
@@ -28,6 +29,7 @@ namespace Start.Jobs
             ["multiplex"] = Multiplex,
             ["text-lists"] = (project, names) => TextImageLists(project, names, false),
             ["image-lists"] = (project, names) => TextImageLists(project, names, true),
+            ["texts"] = (project, texts) => Texts(project, texts, false),
         };
 
         [Job("hmi-view", "KIND NAME... - makes a project through its managers (its workbench context with the event manager, the project's context with the managers), the objects NAME "
@@ -173,6 +175,47 @@ namespace Start.Jobs
             {
                 view.SelectedHandle = lists[0].Handle;
             }
+            return view;
+        }
+
+        /// <summary>
+        /// The editor of the project's texts (of the screens, or the UI texts), as its snap-in opens it on the texts' type: the
+        /// project's language (the user interface's, made by the language manager as it starts), and a text made from the
+        /// text manager's prototype for each TEXT, in that language.
+        /// </summary>
+        static Control Texts(Context project, string[] texts, bool uiTexts)
+        {
+            // The user interface's language, as the workbench sets it: the project's first language is made in it.
+            System.Threading.Thread.CurrentThread.CurrentUICulture = new CultureInfo("en-US");
+            var managers = (ManagerHost)project.GetService(typeof(IManagerHost));
+            project.AddService(typeof(IConfiguration), new HmiRepairLanguages.EngineeringConfiguration());
+            // The project's configuration and folders, as the languages' job makes them.
+            var folders = new HmiRepairLanguages.SystemFolderManager();
+            managers.Add(TypeResolver.Folder, folders);
+            var languageManager = new HmiProjectLanguageManager();
+            var settingsManager = new HmiProjectLanguageSettingsManager();
+            managers.Add(TypeResolver.TextLanguage, languageManager);
+            managers.Add(TypeResolver.TextLanguageSettings, settingsManager);
+            // The project's system folders of the languages and their settings.
+            folders.AddSystemFolder(HmiObjectHandle.Empty, languageManager, FolderTypes.Project);
+            folders.AddSystemFolder(HmiObjectHandle.Empty, settingsManager, FolderTypes.TypeDefaultOneTime);
+            managers.Add(TypeResolver.UITextObject, new UITextManager());
+            managers.Add(TypeResolver.TextObject, new TextManager());
+            ((ILanguageManager)managers[TypeResolver.TextLanguage]).GetLanguages();
+            // The project's reference language (of its language settings): the editing one.
+            languageManager.ReferenceLanguage = (IProjectLanguage)languageManager.EditingLanguage;
+            Type textType = uiTexts ? TypeResolver.UITextObject : TypeResolver.TextObject;
+            IHmiObjects textObjects = managers[textType];
+            foreach (string text in texts)
+            {
+                var table = new Hashtable { [languageManager.EditingLanguageName] = text };
+                textObjects.CopyHmiObject(textObjects.GetHmiPrototype(), HmiObjectHandle.Empty, null, new Hashtable { ["formattedTextHashtable"] = new Hashtable(), ["plainTextHashtable"] = table });
+            }
+            // The view as its snap-in opens it: the snap-in attached to the project's context.
+            BaseTextSnapIn snapIn = uiTexts ? (BaseTextSnapIn)new UITextSnapIn() : new TextSnapIn();
+            snapIn.Attach(project);
+            BaseTextView view = uiTexts ? (BaseTextView)new UITextView() : new TextView();
+            view.DoInitialize(project, HmiObjectHandle.Empty, textType, snapIn, null);
             return view;
         }
 
