@@ -402,17 +402,19 @@ namespace Tests
         }
 
         [Fact]
-        public void ViewJobShowsTheColumnListsAndTextListEditorsRowsAndListsTheViewsForAnUnknownKind()
+        public void ViewJobShowsTheColumnListsTextListAndTextEditorsRowsAndListsTheViewsForAnUnknownKind()
         {
             // The grids' view data read the managers' collections, which follow the managers' events (delayed events).
             string columns = Host.Run("hmi-view", "table-columns", "Column_1", "Column_2");
             string lists = Host.Run("hmi-view", "text-lists", "List_1", "List_2");
+            string texts = Host.Run("hmi-view", "texts", "Motor on");
             string unknown = Host.Run("hmi-view", "screens");
 
             Assert.StartsWith("Siemens.Welrator.Hmi.Utah.TableColumn.TableColumnListCtrl: shown", columns);
             Assert.Contains("grid body 0: 2 rows: Column_1, Column_2", columns);
             Assert.Contains("GridTitle body 0: 2 rows: List_1, List_2", lists);
-            Assert.StartsWith("no view screens; the views: table-columns, xy-curves, multiplex, text-lists, image-lists", unknown);
+            Assert.Contains("TableControl body 0: 1 rows: HmiText_1", texts);
+            Assert.StartsWith("no view screens; the views: table-columns, xy-curves, multiplex, text-lists, image-lists, texts", unknown);
         }
     }
 }
