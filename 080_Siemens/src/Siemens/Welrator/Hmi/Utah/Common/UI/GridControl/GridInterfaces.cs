@@ -619,13 +619,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
         TopColumnHeaderSingleBody = 2,
         LeftRowHeaderSingleBody = 3,
         TopColumnHeaderLeftRowHeaderSingleBody = 4,
-        // The text views' layout (088, the last they set), the XY curve list's (095) and the table column list's (082): a
-        // column header on top and a row header left of the one body, as their code reads ColumnHeaders[0] and RowHeaders[0].
+        // The text views' layout (088, the last they set), the XY curve list's (095), the table column list's (082) and the
+        // value axis list's (093): a column header on top and a row header left of the one body, as their code reads
+        // ColumnHeaders[0] and RowHeaders[0].
         Body = TopColumnHeaderLeftRowHeaderSingleBody,
         Click,
         ColumnAndRowHeaders = TopColumnHeaderLeftRowHeaderSingleBody,
         FullSurface = TopColumnHeaderLeftRowHeaderSingleBody,
-        Layout2,
+        Layout2 = TopColumnHeaderLeftRowHeaderSingleBody,
         RowHeader,
         // The device grid's layout (090): a column header on top of its one body, as the grid's code reads ColumnHeaders[0].
         TrackBar = TopColumnHeaderSingleBody,
