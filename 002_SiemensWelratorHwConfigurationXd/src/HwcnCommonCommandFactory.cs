@@ -8,7 +8,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic
 {
     /// <summary>
     /// The common command factory of the hardware configuration, a DLC of the working context: it makes the commands that
-    /// the views of a CPU run (reading the master secret properties of its common module, reading selected properties of
+    /// the views of a CPU run (reading the master secret properties of its common module, turning its protection of the configuration data on or off, reading selected properties of
     /// an object). A command it makes none of is null, as the interface says.
     /// </summary>
     [DlcServiceId("Siemens.Welrator.HwConfiguration.Basics.CommonInterface.HwcnCommonCommandFactory")]
@@ -24,6 +24,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic
             if (typeof(T) == typeof(IGetMasterSecretPropertiesCommand))
             {
                 return new GetMasterSecretPropertiesCommand() as T;
+            }
+            if (typeof(T) == typeof(IChangeProtectdranoTorSecretCommand))
+            {
+                return new ChangeProtectdranoTorSecretCommand() as T;
             }
             if (typeof(T) == typeof(IGetPropertiesCommand))
             {

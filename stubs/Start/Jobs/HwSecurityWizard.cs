@@ -52,13 +52,13 @@ namespace Start.Jobs
                     string value = arg.Substring(equals + 1);
                     typeAttributes[arg.Substring(0, equals)] = bool.TryParse(value, out bool flag) ? (object)flag : value;
                 }
-                else if (s_WizardButtons.ContainsKey(arg) || arg == "check")
+                else if (s_WizardButtons.ContainsKey(arg) || arg == "check" || arg == "protect")
                 {
                     steps.Add(arg);
                 }
                 else
                 {
-                    return $"{arg}: a step is next, back, finish, cancel or check; a type attribute is ATTRIBUTE=VALUE";
+                    return $"{arg}: a step is next, back, finish, cancel, check or protect; a type attribute is ATTRIBUTE=VALUE";
                 }
             }
 
@@ -134,6 +134,7 @@ namespace Start.Jobs
                         Application.ThreadException -= failed;
                     }
                 }
+                lines.Add($"{cpuCommon.CoreObject.GetName()}: ProtectPlcConfiguration {cpuCommon.AttributeAccess.GetAnyAttribute<bool>("ProtectPlcConfiguration", new AttributeAccessCode(), false)}");
                 if (failure != null)
                 {
                     throw new InvalidOperationException("the wizard failed while shown: " + (failure.InnerException ?? failure).Message, failure);
@@ -157,11 +158,29 @@ namespace Start.Jobs
             lines.Add($"  page '{wizard.Controls.Find("m_TitleLabel", true).Single().Text}' {content?.GetType().Name ?? "(no content)"}: "
                 + $"buttons {Enabled("back")} {Enabled("next")} {Enabled("finish")} {Enabled("cancel")}");
             string name = steps.Count == 0 ? (Find("m_NextButton").Enabled ? "next" : "finish") : step < steps.Count ? steps[step++] : "cancel";
-            while (name == "check")
+            while (name == "check" || name == "protect")
             {
-                var checkBox = (CheckBox)wizard.Controls.Find("m_CheckBox", true).Single();
-                checkBox.Checked = !checkBox.Checked;
-                lines.Add($"  check: do not show again {(checkBox.Checked ? "checked" : "unchecked")}");
+                if (name == "check")
+                {
+                    var checkBox = (CheckBox)wizard.Controls.Find("m_CheckBox", true).Single();
+                    checkBox.Checked = !checkBox.Checked;
+                    lines.Add($"  check: do not show again {(checkBox.Checked ? "checked" : "unchecked")}");
+                }
+                else
+                {
+                    // The master secret page's box that protects the PLC configuration data (its accessible name).
+                    CheckBox protect = content?.Controls.OfType<CheckBox>().FirstOrDefault(c => c.AccessibleName == "MasterSecretPluginProtectPlc");
+                    if (protect == null)
+                    {
+                        lines.Add("  protect: refused, the page has no box to protect the PLC configuration data");
+                    }
+                    else
+                    {
+                        protect.Checked = !protect.Checked;
+                        lines.Add($"  protect: protect the PLC configuration data {(protect.Checked ? "checked" : "unchecked")}, buttons "
+                            + $"{Enabled("back")} {Enabled("next")} {Enabled("finish")} {Enabled("cancel")}");
+                    }
+                }
                 name = step < steps.Count ? steps[step++] : "cancel";
             }
             Button button = Find(s_WizardButtons[name]);
