@@ -197,8 +197,31 @@ namespace Tests
                 "  next",
                 "  page 'OverviewDisplayHeader' OverviewPluginUmacView: buttons back - finish cancel",
                 "  finish",
-                "result: Successful"), string.Join(Environment.NewLine, walked.Skip(1)));
+                "result: Successful",
+                $"{walked[0].Split(' ')[0]} common: ProtectPlcConfiguration False"), string.Join(Environment.NewLine, walked.Skip(1)));
             Assert.EndsWith("OmsSecurityWizardCommandTarget does not claim the command: the CPU's type doesn't support the master secret (IsMasterSecretSupported)", refused);
+        }
+
+        [Fact]
+        public void SecurityWizardJobProtectsThePlcConfigurationOnTheMasterSecretPageWhichRefusesNextWithNoMasterSecretSetUp()
+        {
+            string[] refused = Host.Run("hw-security-wizard", "IsMasterSecretSupported=true", "protect", "next")
+                .Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            string[] undone = Host.Run("hw-security-wizard", "IsMasterSecretSupported=true", "protect", "protect", "next")
+                .Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+
+            // Ticking the box turns the protection on at once (the common command on the CPU's common submodule); with no
+            // master secret set up the page then refuses Next until the box is unticked again.
+            Assert.Equal(Lines(
+                "  protect: protect the PLC configuration data checked, buttons - - - cancel",
+                "  next: refused, the button is disabled"), string.Join(Environment.NewLine, refused.Skip(3).Take(2)));
+            Assert.Equal($"{refused[0].Split(' ')[0]} common: ProtectPlcConfiguration True", refused.Last());
+            Assert.Equal(Lines(
+                "  protect: protect the PLC configuration data checked, buttons - - - cancel",
+                "  protect: protect the PLC configuration data unchecked, buttons - next - cancel",
+                "  next",
+                "  page 'CommunicationDisplayHeader' CommunicationModeWizardPageView: buttons back next - cancel"), string.Join(Environment.NewLine, undone.Skip(3).Take(4)));
+            Assert.Equal($"{undone[0].Split(' ')[0]} common: ProtectPlcConfiguration False", undone.Last());
         }
 
         [Fact]

@@ -37,9 +37,10 @@ namespace Start.Jobs
         [Job("hw-security-wizard", "[ATTRIBUTE=VALUE...] [STEP...] - runs the security wizard for a new CPU, whose type (its device description) has the "
             + "type attributes given (IsMasterSecretSupported=true lets the wizard's command target claim it): the command as the CPU's property view "
             + "makes it goes to the target, which opens the wizard's pages in the wizard dialog under xvfb-run -a; the steps press the dialog's "
-            + "buttons as a user would (next, back, finish, cancel; check toggles its \"do not show again\" box), with none Next on each page and "
-            + "Finish on the last; prints each page shown with its buttons, each step, and the command's result. A step on a disabled button is "
-            + "refused, a CPU whose type doesn't support the master secret is not claimed")]
+            + "buttons as a user would (next, back, finish, cancel; check toggles its \"do not show again\" box, protect the master secret page's box that protects the PLC configuration data), with "
+            + "none Next on each page and Finish on the last; prints each page shown with its buttons, each step, the command's result and the "
+            + "CPU's protection of its configuration data. A step on a disabled button is refused (the master secret page refuses Next while the "
+            + "protection is on with no master secret set up), a CPU whose type doesn't support the master secret is not claimed")]
         static string SecurityWizard(string[] args)
         {
             var typeAttributes = new Dictionary<string, object>(StringComparer.Ordinal);
