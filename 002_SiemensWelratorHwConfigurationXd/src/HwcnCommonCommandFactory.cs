@@ -8,7 +8,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic
 {
     /// <summary>
     /// The common command factory of the hardware configuration, a DLC of the working context: it makes the commands that
-    /// the views of a CPU run (reading the master secret properties of its common module, turning its protection of the configuration data on or off, reading selected properties of
+    /// the views of a CPU run (reading the master secret properties of its common module, setting up, changing or resetting its master secret, turning its protection of the configuration data on or off, reading selected properties of
     /// an object). A command it makes none of is null, as the interface says.
     /// </summary>
     [DlcServiceId("Siemens.Welrator.HwConfiguration.Basics.CommonInterface.HwcnCommonCommandFactory")]
@@ -28,6 +28,18 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic
             if (typeof(T) == typeof(IChangeProtectdranoTorSecretCommand))
             {
                 return new ChangeProtectdranoTorSecretCommand() as T;
+            }
+            if (typeof(T) == typeof(ISetupMasterSecretCommand))
+            {
+                return new SetupMasterSecretCommand() as T;
+            }
+            if (typeof(T) == typeof(IChangeMasterSecretCommand))
+            {
+                return new ChangeMasterSecretCommand() as T;
+            }
+            if (typeof(T) == typeof(IResetMasterSecretCommand))
+            {
+                return new ResetMasterSecretCommand() as T;
             }
             if (typeof(T) == typeof(IGetPropertiesCommand))
             {
