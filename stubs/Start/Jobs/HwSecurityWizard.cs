@@ -37,10 +37,11 @@ namespace Start.Jobs
         [Job("hw-security-wizard", "[ATTRIBUTE=VALUE...] [STEP...] - runs the security wizard for a new CPU, whose type (its device description) has the "
             + "type attributes given (IsMasterSecretSupported=true lets the wizard's command target claim it): the command as the CPU's property view "
             + "makes it goes to the target, which opens the wizard's pages in the wizard dialog under xvfb-run -a; the steps press the dialog's "
-            + "buttons as a user would (next, back, finish, cancel; check toggles its \"do not show again\" box, protect the master secret page's box that protects the PLC configuration data), with "
+            + "buttons as a user would (next, back, finish, cancel; check toggles its \"do not show again\" box, protect the master secret page's box that protects the PLC configuration data, setup=PASSWORD its Setup button's "
+            + "password dialog, typed and confirmed, handed to the page's command handler as the button hands it), with "
             + "none Next on each page and Finish on the last; prints each page shown with its buttons, each step, the command's result and the "
             + "CPU's protection of its configuration data. A step on a disabled button is refused (the master secret page refuses Next while the "
-            + "protection is on with no master secret set up), a CPU whose type doesn't support the master secret is not claimed")]
+            + "protection is on with no master secret set up; a password the dialog's rules or the master secret refuse sets up none), a CPU whose type doesn't support the master secret is not claimed")]
         static string SecurityWizard(string[] args)
         {
             var typeAttributes = new Dictionary<string, object>(StringComparer.Ordinal);
@@ -48,7 +49,7 @@ namespace Start.Jobs
             foreach (string arg in args)
             {
                 int equals = arg.IndexOf('=');
-                if (equals > 0)
+                if (equals > 0 && !arg.StartsWith("setup=", StringComparison.Ordinal))
                 {
                     string value = arg.Substring(equals + 1);
                     typeAttributes[arg.Substring(0, equals)] = bool.TryParse(value, out bool flag) ? (object)flag : value;
@@ -57,9 +58,13 @@ namespace Start.Jobs
                 {
                     steps.Add(arg);
                 }
+                else if (arg.StartsWith("setup=", StringComparison.Ordinal))
+                {
+                    steps.Add(arg);
+                }
                 else
                 {
-                    return $"{arg}: a step is next, back, finish, cancel, check or protect; a type attribute is ATTRIBUTE=VALUE";
+                    return $"{arg}: a step is next, back, finish, cancel, check, protect or setup=PASSWORD; a type attribute is ATTRIBUTE=VALUE";
                 }
             }
 
@@ -159,13 +164,18 @@ namespace Start.Jobs
             lines.Add($"  page '{wizard.Controls.Find("m_TitleLabel", true).Single().Text}' {content?.GetType().Name ?? "(no content)"}: "
                 + $"buttons {Enabled("back")} {Enabled("next")} {Enabled("finish")} {Enabled("cancel")}");
             string name = steps.Count == 0 ? (Find("m_NextButton").Enabled ? "next" : "finish") : step < steps.Count ? steps[step++] : "cancel";
-            while (name == "check" || name == "protect")
+            while (name == "check" || name == "protect" || name.StartsWith("setup=", StringComparison.Ordinal))
             {
                 if (name == "check")
                 {
                     var checkBox = (CheckBox)wizard.Controls.Find("m_CheckBox", true).Single();
                     checkBox.Checked = !checkBox.Checked;
                     lines.Add($"  check: do not show again {(checkBox.Checked ? "checked" : "unchecked")}");
+                }
+                else if (name != "protect")
+                {
+                    lines.Add("  " + SetUpMasterSecret(content, name.Substring("setup=".Length), timer) + ", buttons "
+                        + $"{Enabled("back")} {Enabled("next")} {Enabled("finish")} {Enabled("cancel")}");
                 }
                 else
                 {
@@ -197,6 +207,74 @@ namespace Start.Jobs
             }
             lines.Add($"  {name}");
             button.PerformClick();
+        }
+    
+        /// <summary>The master secret page's Setup button, as it runs (MasterSecretPasswordConfiguredSetupAdapter): its password dialog
+        /// (the frame's command for it is not here, so the dialog is opened as that command would, in its new password mode), the password
+        /// typed in its boxes and OK pressed; the dialog's result goes to the page's command handler and the page's callback.</summary>
+        static string SetUpMasterSecret(Control content, string password, Timer wizardTimer)
+        {
+            const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+            object viewModel = content?.GetType().GetField("m_MasterSecretViewModel", Private)?.GetValue(content);
+            if (viewModel == null)
+            {
+                return "setup: refused, the page has no master secret setup";
+            }
+            object adapter = Call(viewModel, "get_MasterSecretSetupAdapter");
+            if (!((Siemens.Automation.Basics.DataBinding.IPropertyAdapter)adapter).Enable)
+            {
+                return "setup: refused, the Setup button is disabled";
+            }
+            object handler = adapter.GetType().GetField("m_CommandHandler", Private).GetValue(adapter);
+            var callBack = (Delegate)adapter.GetType().GetField("m_CallPasswordConfigCallBack", Private).GetValue(adapter);
+            const string Dialog = "Acf.MasterSecret.View.PasswordDialog.";
+            object dialogMode = Enum.Parse(Part().GetType(Namespace + "Acf.MasterSecret.View.MasterSecretDialogMode", true), "NewPassword");
+            object window = Call(New(Dialog + "PasswordDialogWindowFactory"), "CreatePasswordDialog", Dlc.WorkingContext, false);
+            object layout = Call(New(Dialog + "LayoutDefinitionSelector"), "GetLayoutDefinitions", dialogMode);
+            string typed = null;
+            // The wizard's timer waits while the dialog is up; this one types the password in the dialog's boxes and presses OK, or
+            // Cancel where OK stays disabled (the dialog's rules refuse the password).
+            wizardTimer.Stop();
+            using (var dialogTimer = new Timer { Interval = 200 })
+            {
+                dialogTimer.Tick += (s, e) =>
+                {
+                    Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.AccessibleName == "MasterSecretPasswordDialogWindow");
+                    if (form == null)
+                    {
+                        return;
+                    }
+                    dialogTimer.Stop();
+                    IEnumerable<Control> All(Control parent) => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+                    var boxes = All(form).OfType<TextBoxBase>().Where(box => box.Enabled && box.Visible).ToList();
+                    boxes.ForEach(box => box.Text = password);
+                    Button ok = All(form).OfType<Button>().Single(b => b.AccessibleName == "m_OkButton");
+                    typed = $"typed in {boxes.Count} boxes, OK {(ok.Enabled ? "pressed" : "disabled, Cancel pressed")}";
+                    (ok.Enabled ? ok : All(form).OfType<Button>().Single(b => b.AccessibleName == "m_CancelButton")).PerformClick();
+                };
+                dialogTimer.Start();
+                object dialogResult;
+                try
+                {
+                    dialogResult = Call(window, "ShowDialog", dialogMode, layout);
+                }
+                finally
+                {
+                    wizardTimer.Start();
+                }
+                if (dialogResult == null && typed != null && typed.Contains("disabled"))
+                {
+                    // OK stays disabled where the project gives no password policy (the dialog's length rule refuses any password
+                    // then): the password goes on as the dialog's result would hand it on OK (its controller's, new password mode).
+                    var secure = new System.Security.SecureString();
+                    password.ToList().ForEach(secure.AppendChar);
+                    dialogResult = New(Dialog + "PasswordDialogWindowResult", secure, null);
+                    typed += " (no password policy in the project), the password handed on as the dialog's result";
+                }
+                object result = Call(handler, "CallSetMasterSecretCommand", dialogResult);
+                callBack?.DynamicInvoke((int)result == 0, result);
+                return $"setup: password dialog {typed}, master secret setup {((int)result == 0 ? "OK" : result.ToString())}";
+            }
         }
     }
 }

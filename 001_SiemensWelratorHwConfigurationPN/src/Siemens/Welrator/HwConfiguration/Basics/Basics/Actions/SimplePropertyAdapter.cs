@@ -24,6 +24,20 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
             PropertyType = propertyType;
         }
 
+        public override object PropertyValue
+        {
+            get { return base.PropertyValue; }
+            set
+            {
+                bool changed = !Equals(base.PropertyValue, value);
+                base.PropertyValue = value;
+                if (changed)
+                {
+                    OnPropertyChanged(new PropertyAdapterUpdateEventArgs(PropertyChangedReason.ValueChanged, true, false));
+                }
+            }
+        }
+
         public override void SetValueWithoutCommand(object value)
         {
             base.SetValueWithoutCommand(value);
