@@ -225,6 +225,27 @@ namespace Tests
         }
 
         [Fact]
+        public void SecurityWizardJobSetsUpTheMasterSecretOnTheMasterSecretPageSoThatItsNextIsNoLongerRefused()
+        {
+            string[] setUp = Host.Run("hw-security-wizard", "IsMasterSecretSupported=true", "protect", "setup=Secret_123", "setup=Other_456", "next")
+                .Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            string[] refused = Host.Run("hw-security-wizard", "IsMasterSecretSupported=true", "setup=Secret_123")
+                .Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+
+            // The Setup button's password dialog, typed (its OK stays disabled: the project gives no password policy), hands the
+            // password to the setup command through the page's handler; once set up, Setup is disabled and Next taken.
+            Assert.Equal(Lines(
+                "  protect: protect the PLC configuration data checked, buttons - - - cancel",
+                "  setup: password dialog typed in 2 boxes, OK disabled, Cancel pressed (no password policy in the project), the password handed on as the dialog's result, master secret setup OK, buttons - next - cancel",
+                "  setup: refused, the Setup button is disabled, buttons - next - cancel",
+                "  next",
+                "  page 'CommunicationDisplayHeader' CommunicationModeWizardPageView: buttons back next - cancel"), string.Join(Environment.NewLine, setUp.Skip(3).Take(5)));
+            Assert.Equal($"{setUp[0].Split(' ')[0]} common: ProtectPlcConfiguration True", setUp.Last());
+            // With the protection off there is no master secret to set up.
+            Assert.Equal("  setup: refused, the Setup button is disabled, buttons - next - cancel", refused[3]);
+        }
+
+        [Fact]
         public void WindowJobShowsTheNcmProtectionGridOfANewCpAtFullAccess()
         {
             string result = Host.Run("hw-window", "ncm-protection-grid", "200");
