@@ -62,37 +62,13 @@ namespace Start.Jobs
                 form.Location = new System.Drawing.Point(10, 10);
                 using (form)
                 {
-                    var lines = new List<string>();
-                    var timer = new Timer { Interval = 1000 };
-                    timer.Tick += (s, e) =>
+                    return WindowsFormsTools.ShowFor(form, 1000, "view", () =>
                     {
-                        timer.Stop();
+                        var lines = new List<string>();
                         lines.Add($"{made.GetType().FullName}: shown, {form.ClientSize.Width}x{form.ClientSize.Height}");
                         Rows(made, lines);
-                        form.Close();
-                    };
-                    form.Shown += (s, e) => timer.Start();
-                    Exception failure = null;
-                    System.Threading.ThreadExceptionEventHandler failed = (s, e) =>
-                    {
-                        failure = failure ?? e.Exception;
-                        form.Close();
-                    };
-                    Application.ThreadException += failed;
-                    try
-                    {
-                        Application.Run(form);
-                    }
-                    finally
-                    {
-                        Application.ThreadException -= failed;
-                        timer.Dispose();
-                    }
-                    if (failure != null)
-                    {
-                        throw new InvalidOperationException("the view failed while shown: " + (failure.InnerException ?? failure).Message, failure);
-                    }
-                    return string.Join(Environment.NewLine, lines);
+                        return string.Join(Environment.NewLine, lines);
+                    });
                 }
             });
         }

@@ -232,6 +232,45 @@ namespace Start.Jobs
             return string.Join(", ", tabs.TabPages.Cast<TabPageAdv>().Select(p => p.TabEnabled ? p.Text : p.Text + " (disabled)"));
         }
 
+        /// <summary>
+        /// Shows the form in a message loop of its own until a timer of the given milliseconds ticks (after the form is
+        /// shown), then describes it and closes it; an exception the loop catches meanwhile closes it and is thrown as
+        /// "the WHAT failed while shown".
+        /// </summary>
+        internal static string ShowFor(Form form, int milliseconds, string what, Func<string> describe)
+        {
+            string shown = null;
+            var timer = new System.Windows.Forms.Timer { Interval = Math.Max(1, milliseconds) };
+            timer.Tick += (s, e) =>
+            {
+                timer.Stop();
+                shown = describe();
+                form.Close();
+            };
+            form.Shown += (s, e) => timer.Start();
+            Exception failure = null;
+            ThreadExceptionEventHandler failed = (s, e) =>
+            {
+                failure = failure ?? e.Exception;
+                form.Close();
+            };
+            Application.ThreadException += failed;
+            try
+            {
+                Application.Run(form);
+            }
+            finally
+            {
+                Application.ThreadException -= failed;
+                timer.Dispose();
+            }
+            if (failure != null)
+            {
+                throw new InvalidOperationException($"the {what} failed while shown: " + (failure.InnerException ?? failure).Message, failure);
+            }
+            return shown;
+        }
+
         /// <summary>Runs window work on a thread of its own, as a program's UI thread.</summary>
         internal static string OnUiThread(Func<string> work)
         {
