@@ -34,22 +34,25 @@ namespace Start.Jobs
                 m_CpuCommon = cpuCommon;
             }
 
-            public IDictionary<string, IPropertyAdapter> GetProperties()
+            public IDictionary<string, IPropertyAdapter> GetProperties() => Adapters(m_CpuCommon, s_Properties);
+        }
+
+        /// <summary>An adapter a setting over the CPU common module's attribute of the same name, the default its value when not set.</summary>
+        internal static IDictionary<string, IPropertyAdapter> Adapters(ICoreObject cpuCommon, IDictionary<string, object> settings)
+        {
+            IConfigObject configObject = cpuCommon.GetConfigObject();
+            var properties = new Dictionary<string, IPropertyAdapter>();
+            foreach (KeyValuePair<string, object> property in settings)
             {
-                IConfigObject configObject = m_CpuCommon.GetConfigObject();
-                var properties = new Dictionary<string, IPropertyAdapter>();
-                foreach (KeyValuePair<string, object> property in s_Properties)
+                properties[property.Key] = new ThinPropertyAdapter(configObject, cpuCommon)
                 {
-                    properties[property.Key] = new ThinPropertyAdapter(configObject, m_CpuCommon)
-                    {
-                        PropertyName = property.Key,
-                        PropertyType = property.Value.GetType(),
-                        GetHandler = adapter => configObject.AttributeAccess.GetAnyAttribute(property.Key, new AttributeAccessCode(), property.Value),
-                        SetHandler = (adapter, value) => configObject.AttributeAccess.SetAnyAttribute(property.Key, Convert.ChangeType(value, property.Value.GetType(), CultureInfo.InvariantCulture))
-                    };
-                }
-                return properties;
+                    PropertyName = property.Key,
+                    PropertyType = property.Value.GetType(),
+                    GetHandler = adapter => configObject.AttributeAccess.GetAnyAttribute(property.Key, new AttributeAccessCode(), property.Value),
+                    SetHandler = (adapter, value) => configObject.AttributeAccess.SetAnyAttribute(property.Key, Convert.ChangeType(value, property.Value.GetType(), CultureInfo.InvariantCulture))
+                };
             }
+            return properties;
         }
     }
 }

@@ -5,9 +5,6 @@
 using System.Collections.Generic;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.ObjectFrame;
-using Siemens.Welrator.HwConfiguration.Basics.Basics;
-using Siemens.Welrator.HwConfiguration.Basics.Basics.Actions;
-using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.HwConfiguration.ModulesFramework;
 
 namespace Start.Jobs
@@ -36,22 +33,7 @@ namespace Start.Jobs
                 m_CpuCommon = cpuCommon;
             }
 
-            public IDictionary<string, IPropertyAdapter> GetProperties()
-            {
-                IConfigObject configObject = m_CpuCommon.GetConfigObject();
-                var properties = new Dictionary<string, IPropertyAdapter>();
-                foreach (KeyValuePair<string, object> property in s_Properties)
-                {
-                    properties[property.Key] = new ThinPropertyAdapter(configObject, m_CpuCommon)
-                    {
-                        PropertyName = property.Key,
-                        PropertyType = property.Value.GetType(),
-                        GetHandler = adapter => configObject.AttributeAccess.GetAnyAttribute(property.Key, new AttributeAccessCode(), property.Value),
-                        SetHandler = (adapter, value) => configObject.AttributeAccess.SetAnyAttribute(property.Key, value)
-                    };
-                }
-                return properties;
-            }
+            public IDictionary<string, IPropertyAdapter> GetProperties() => HwAccessControl.Adapters(m_CpuCommon, s_Properties);
         }
     }
 }
