@@ -62,7 +62,7 @@ namespace Start.Jobs
             context.AddService(typeof(ICultureMappingService), cultureMapping);
             managers.Add(TypeResolver.Folder, new SystemFolderManager());
             var folders = (SystemFolderManager)managers[TypeResolver.Folder];
-            managers.Add(typeof(ProjectDevice), new HmiObjectManager(typeof(ProjectDevice)));
+            managers.Add(typeof(Siemens.Welrator.Hmi.Utah.Device.HmiDevice), new HmiObjectManager(typeof(Siemens.Welrator.Hmi.Utah.Device.HmiDevice)));
             var languageManager = new HmiProjectLanguageManager();
             var settingsManager = new HmiProjectLanguageSettingsManager();
             var uiTextManager = new UITextManager();
@@ -95,7 +95,7 @@ namespace Start.Jobs
             {
                 if (!arg.Contains("="))
                 {
-                    IHmiObject device = managers[typeof(ProjectDevice)].CreateHmiObject(HmiObjectHandle.Empty, arg);
+                    IHmiObject device = managers[typeof(Siemens.Welrator.Hmi.Utah.Device.HmiDevice)].CreateHmiObject(HmiObjectHandle.Empty, arg);
                     folders.AddSystemFolder(device.Handle, onlineLanguageManager, FolderTypes.System);
                     folders.AddSystemFolder(device.Handle, fontSettingManager, FolderTypes.System);
                     devices.Add(device);
@@ -169,36 +169,6 @@ namespace Start.Jobs
             }
 
             protected override IInternalHmiObject DoCreateHmiObject(IPropertyTable data) => new HmiFolder(sourceHmiType, 0, folderType, false);
-        }
-
-        /// <summary>An HMI device of the project (the devices' own class is not in this tree): the device of the objects under it.</summary>
-        sealed class ProjectDevice : HmiObject, IHmiDevice
-        {
-            public override IHmiObject Device => this;
-
-            public IDeviceTypeInfo GetDeviceTypeInfo() => null;
-
-            public object GetDeviceTypeInfo(string name) => null;
-
-            public bool IsDeviceTypeValid() => true;
-
-            public Type DeviceType { get; set; }
-
-            public string DeviceTypeName => DeviceType?.Name;
-
-            public Size ScreenSize => Size.Empty;
-
-            public Screen_Layout[] GetTrueLayoutInfo() => new Screen_Layout[0];
-
-            public HmiObjectHandle Theme => HmiObjectHandle.Empty;
-
-            public bool GoOnline { get; set; }
-
-            public DateTime DateLastDownload { get; set; }
-
-            public object RdfAttributeDic { get; } = new Dictionary<string, object>();
-
-            public DeviceInterfaceInfo DeviceInterface { get; set; }
         }
 
         /// <summary>The configuration the engineering runs with (given by the application as it starts): the start's directory, the default mode, no template creation.</summary>
