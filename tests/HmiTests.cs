@@ -250,6 +250,18 @@ namespace Tests
         }
 
         [Fact]
+        public void WindowAndViewJobsShowTheDeviceLanguageFontGridAndTheTextsGridWithTheirColumnAndRowHeaders()
+        {
+            // 088's grids set the stock layouts Click and RowHeader (then Body): both with a row header the views read.
+            string fonts = Host.Run("hmi-window", "device-language-font", "200");
+            string texts = Host.Run("hmi-view", "texts", "Motor on");
+
+            Assert.Contains("    GridColumnHeader GridColumnHeader '' visible", fonts);
+            Assert.Contains("    GridRowHeader GridRowHeader '' visible", fonts);
+            Assert.Contains("TableControl headers shown: 1 column, 1 row", texts);
+        }
+
+        [Fact]
         public void TableColumnsJobCopiesColumnsUpToTheViewsLimitNumbersThemAnewAfterADeleteAndChecksEachSource()
         {
             string result = Host.Run("hmi-table-columns", "8", "Column_1_3", "Column_9");

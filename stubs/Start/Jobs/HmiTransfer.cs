@@ -3,11 +3,11 @@
 // snap-in's DoTransfer (090) uses it for a device: the service by the device's generation, its events bound,
 // the project's characteristics, the version check, then the transfer of the project, whose end is the
 // service's finished event. The snap-in reaches DoTransfer only through its compile queue (the project's
-// compiler is not in this tree), so the job makes these calls; the project's runtime output is the folder given.
+// compiler is not in this tree), so the job makes these calls; the project's runtime output is the folder given,
+// its device 080's HmiDevice, made by the project's device manager.
 // The start runs the stand-in panel (stubs/Devices/HmiPanel) on a loopback address for the job.
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.Linq;
 using System.Threading;
 using Devices;
@@ -51,7 +51,14 @@ namespace Start.Jobs
                 var service = new TransferService();
                 context.AddService(typeof(ITransferService), service);
                 context.AddService(typeof(ITransferService2), service);
-                var device = new PanelDevice(panel.Address);
+                // The project's device (the project is not in this tree: its device manager only), an HMI panel that takes part
+                // in transfers, reached over Ethernet at the address.
+                var managers = new ManagerHost(context);
+                context.AddService(typeof(IManagerHost), managers);
+                managers.Add(typeof(HmiDevice), new HmiObjectManager(typeof(HmiDevice)));
+                var device = (HmiDevice)managers[TypeResolver.Device].CreateHmiObject(HmiObjectHandle.Empty, "HMI_1");
+                device.GoOnline = true;
+                device.DeviceInterface = new DeviceInterfaceInfo { InterfaceType = "ETHERNET", Parameter1 = "IP", Parameter2 = panel.Address };
 
                 ITransferService transferService = TransferServiceExtensions.GetTransferService(context, device.DeviceType);
                 var answers = new Queue<string>(new[] { args[0] });
@@ -114,43 +121,6 @@ namespace Start.Jobs
             {
                 return string.Join(Environment.NewLine, lines);
             }
-        }
-
-        /// <summary>
-        /// The project's device (the project is not in this tree): an HMI panel reached over Ethernet at the
-        /// address, to be transferred to.
-        /// </summary>
-        sealed class PanelDevice : HmiObject, IHmiDevice
-        {
-            public PanelDevice(string address)
-            {
-                Create(null, HmiObjectHandle.Empty, Guid.Empty, "HMI_1", null);
-                DeviceInterface = new DeviceInterfaceInfo { InterfaceType = "ETHERNET", Parameter1 = "IP", Parameter2 = address };
-            }
-
-            public IDeviceTypeInfo GetDeviceTypeInfo() => null;
-
-            public object GetDeviceTypeInfo(string name) => null;
-
-            public bool IsDeviceTypeValid() => true;
-
-            public Type DeviceType { get; set; }
-
-            public string DeviceTypeName => DeviceType?.Name;
-
-            public Size ScreenSize => Size.Empty;
-
-            public Screen_Layout[] GetTrueLayoutInfo() => new Screen_Layout[0];
-
-            public HmiObjectHandle Theme => HmiObjectHandle.Empty;
-
-            public bool GoOnline { get; set; } = true;
-
-            public DateTime DateLastDownload { get; set; }
-
-            public object RdfAttributeDic { get; } = new Dictionary<string, object>();
-
-            public DeviceInterfaceInfo DeviceInterface { get; set; }
         }
     }
 }

@@ -195,7 +195,7 @@ namespace Start.Jobs
             return view;
         }
 
-        /// <summary>The rows of the grids the view shows: each grid's body's view data, its objects' names.</summary>
+        /// <summary>The rows of the grids the view shows: each grid's body's view data, its objects' names; and the grid's headers shown.</summary>
         static void Rows(Control control, List<string> lines)
         {
             foreach (Control child in control.Controls)
@@ -209,6 +209,13 @@ namespace Start.Jobs
                             var rows = Enumerable.Range(0, data.GetRowCount()).Select(i => (data.RowFromIndex(i) as IHmiObject)?.Name ?? Convert.ToString(data.RowFromIndex(i), CultureInfo.InvariantCulture)).ToList();
                             lines.Add($"  {grid.Name} body {body}: {rows.Count} rows{(rows.Count == 0 ? "" : ": " + string.Join(", ", rows))}");
                         }
+                    }
+                    // The headers its stock layout built, those shown.
+                    int columnHeaders = grid.ColumnHeaders.Cast<IGridColumnHeader>().Count(header => header.BaseControl.Visible);
+                    int rowHeaders = grid.RowHeaders.Cast<IGridRowHeader>().Count(header => header.BaseControl.Visible);
+                    if (columnHeaders + rowHeaders > 0)
+                    {
+                        lines.Add($"  {grid.Name} headers shown: {columnHeaders} column, {rowHeaders} row");
                     }
                 }
                 Rows(child, lines);

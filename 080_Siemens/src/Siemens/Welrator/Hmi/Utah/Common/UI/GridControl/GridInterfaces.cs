@@ -623,11 +623,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
         // value axis list's (093): a column header on top and a row header left of the one body, as their code reads
         // ColumnHeaders[0] and RowHeaders[0].
         Body = TopColumnHeaderLeftRowHeaderSingleBody,
-        Click,
+        // The device language font settings view's (088): the user clicks its rows, numbered in a row header (read as
+        // RowHeaders[0], with its context menu), under a column header whose captions it numbers (ColumnHeaders).
+        Click = TopColumnHeaderLeftRowHeaderSingleBody,
         ColumnAndRowHeaders = TopColumnHeaderLeftRowHeaderSingleBody,
         FullSurface = TopColumnHeaderLeftRowHeaderSingleBody,
         Layout2 = TopColumnHeaderLeftRowHeaderSingleBody,
-        RowHeader,
+        // The text views' first layout (088's BaseTextView, set before Body): a row header left of the one body.
+        RowHeader = LeftRowHeaderSingleBody,
         // The device grid's layout (090): a column header on top of its one body, as the grid's code reads ColumnHeaders[0].
         TrackBar = TopColumnHeaderSingleBody,
         // No stock layout: the grid's own start state, in which the layout manager builds and places nothing.
