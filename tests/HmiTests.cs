@@ -450,5 +450,22 @@ namespace Tests
             Assert.Contains("TableControl body 0: 1 rows: HmiText_1", texts);
             Assert.StartsWith("no view screens; the views: table-columns, xy-curves, multiplex, text-lists, image-lists, texts", unknown);
         }
+
+        [Fact]
+        public void PropertiesJobOpensNoDialogForAnObjectNoSnapInGivesSheetsAndTheWindowHidesItsTreeForMoreThan500Objects()
+        {
+            string tag = Host.Run("hmi-properties", "tag", "Tag_1", "1", "200");
+            string many = Host.Run("hmi-properties", "text-list", "Text list_1", "501", "200");
+            string unknown = Host.Run("hmi-properties", "screen", "Screen_1");
+
+            Assert.StartsWith("HmiTag Tag_1 made by TagManager (sub type HmiTag); its property categories: ", tag);
+            Assert.Contains("  snap-in for PropertySnapIn: PropertySnapIn gives no sheets (no IPropertyViewSupport)", tag);
+            Assert.Contains("property dialog: Tag_1 supports no property view, not opened", tag);
+            Assert.Contains("    PropertyTree propertyTree '' visible", tag);
+            Assert.Contains("  snap-in for HmiTextList: TextListSnapIn gives no sheets (no IPropertyViewSupport)", many);
+            Assert.Contains("    PropertyTree propertyTree '' hidden", many);
+            Assert.StartsWith("no kind screen; the kinds: tag, text-list, image-list", unknown);
+            Assert.Null(Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.SnapinContext);
+        }
     }
 }
