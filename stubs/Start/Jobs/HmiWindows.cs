@@ -106,6 +106,8 @@ namespace Start.Jobs
             ["formatted-text-host"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.FormattedTextControlEditorHost(),
             ["frame-layout"] = () => new Siemens.Welrator.Hmi.Utah.Framework.Resources.FrameLayout(),
             ["property-grid"] = () => new Siemens.Welrator.Hmi.Utah.Framework.PropertyGrid(),
+            // The property grid given an object: a tag made through its project's tag manager.
+            ["property-grid-object"] = () => new Siemens.Welrator.Hmi.Utah.Framework.PropertyGrid(ProjectTag()),
             ["color-picker"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorPickerDropDown(),
             ["message-indicator-check-list"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.MessageIndicatorCheckList(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null)),
             ["grid-check-list-text"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.GridCheckListText(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null)),
@@ -210,6 +212,7 @@ namespace Start.Jobs
                         var lines = new List<string>();
                         lines.Add($"{made.GetType().FullName}: '{form.Text}' shown for {milliseconds} ms, {form.ClientSize.Width}x{form.ClientSize.Height}");
                         Describe(made, 1, lines);
+                        PropertyRows(made, lines);
                         return string.Join(Environment.NewLine, lines);
                     });
                 }
@@ -262,6 +265,36 @@ namespace Start.Jobs
             public System.Drawing.Image DeviceImagePreview => null;
 
             const string InternalVersion = "1.0";
+        }
+
+        /// <summary>
+        /// The rows of a property grid's body (080's property view data), a line a category: the category row's name, then
+        /// its property rows, each its property's caption and value as its cells read them.
+        /// </summary>
+        static void PropertyRows(Control control, List<string> lines)
+        {
+            foreach (Control child in control.Controls)
+            {
+                if (child is Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Grid grid && grid.Bodies.Count > 0
+                    && grid.Bodies[0].GridData is Siemens.Welrator.Hmi.Utah.Framework.GridViewData data)
+                {
+                    lines.Add($"  {grid.Name} rows: {data.GetRowCount()}");
+                    for (int index = 0; index < data.GetRowCount(); index++)
+                    {
+                        object row = data.RowFromIndex(index);
+                        var cells = new Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.AreaData(data, new[] { row }, new[] { "PropertyName", "PropertyValue", "_categorycolumn_" });
+                        if (row is Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.IGridPropertyViewLine)
+                        {
+                            lines[lines.Count - 1] += $" {cells["PropertyName", row].Content.ReadAttribute()}={Convert.ToString(cells["PropertyValue", row].Content.ReadAttribute(), CultureInfo.InvariantCulture)};";
+                        }
+                        else
+                        {
+                            lines.Add($"    [{cells["_categorycolumn_", row].Content.ReadAttribute()}]");
+                        }
+                    }
+                }
+                PropertyRows(child, lines);
+            }
         }
 
         /// <summary>The controls of a control, one a line, indented by depth.</summary>

@@ -16,7 +16,9 @@ public class PropertyViewCellPainter : UITypeCellPainter
 
     protected override void InitializeOnPaint()
     {
-        IGridPropertyViewLine pvLine = base.AssociatedCell.CellData.Content.ReferringObject as IGridPropertyViewLine;
+        // A cell without data (the grid's margin cell, painted with a clone of this painter) is left to the base,
+        // which paints it without data.
+        IGridPropertyViewLine pvLine = base.AssociatedCell.CellData?.Content?.ReferringObject as IGridPropertyViewLine;
         if (pvLine != null)
         {
             // The painter reads the selected object's named property rather than the cell's bound
