@@ -450,5 +450,19 @@ namespace Tests
             Assert.Contains("TableControl body 0: 1 rows: HmiText_1", texts);
             Assert.StartsWith("no view screens; the views: table-columns, xy-curves, multiplex, text-lists, image-lists, texts", unknown);
         }
+
+        [Fact]
+        public void WindowJobShowsATagsPropertiesByCategoryInThePropertyGridAndNoRowsWithoutAnObject()
+        {
+            // The grid's right margin is painted with a clone of the value column's painter on a cell without data.
+            string tag = Host.Run("hmi-window", "property-grid-object", "200");
+            string empty = Host.Run("hmi-window", "property-grid", "200");
+
+            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.Framework.PropertyGrid: 'PropertyGrid' shown for 200 ms", tag);
+            Assert.Contains("    [Addressing] Address=", tag);
+            Assert.Contains(" AccessMode=Any;", tag);
+            Assert.Contains(" FullName=Tag_1;", tag);
+            Assert.DoesNotContain("rows:", empty);
+        }
     }
 }
