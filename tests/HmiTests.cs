@@ -464,5 +464,22 @@ namespace Tests
             Assert.Contains(" FullName=Tag_1;", tag);
             Assert.DoesNotContain("rows:", empty);
         }
+
+        [Fact]
+        public void WindowJobShowsTheColourDropDownStartedOnATableColumnsColourWhichKeepsItsValueWhenGivenNone()
+        {
+            string started = Host.Run("hmi-window", "color-picker-started", "200");
+            string unstarted = Host.Run("hmi-window", "color-picker", "200");
+
+            Assert.Contains("  ColorPanel colorPanel '' visible", started);
+            Assert.EndsWith("  value Color [Red]", started);
+            Assert.EndsWith("  value ", unstarted);
+            using (var picker = new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorPickerDropDown(null, null, Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorDialogType.Solid))
+            {
+                picker.Value = System.Drawing.Color.Blue;
+                picker.Value = null;
+                Assert.Equal(System.Drawing.Color.Blue, picker.Value);
+            }
+        }
     }
 }

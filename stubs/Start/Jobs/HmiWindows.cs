@@ -109,6 +109,7 @@ namespace Start.Jobs
             // The property grid given an object: a tag made through its project's tag manager.
             ["property-grid-object"] = () => new Siemens.Welrator.Hmi.Utah.Framework.PropertyGrid(ProjectTag()),
             ["color-picker"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorPickerDropDown(),
+            ["color-picker-started"] = ColorPickerStarted,
             ["message-indicator-check-list"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.MessageIndicatorCheckList(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null)),
             ["grid-check-list-text"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.GridCheckListText(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null)),
             // The version grid started with a row: the group's assembly, as a version service would list it (its file's name,
@@ -152,6 +153,28 @@ namespace Start.Jobs
             managers.Add(Siemens.Welrator.Hmi.Utah.Common.Base.TypeResolver.Folder, new Siemens.Welrator.Hmi.Utah.Common.Base.HmiObjectManager(Siemens.Welrator.Hmi.Utah.Common.Base.TypeResolver.Folder));
             managers.Add(typeof(Siemens.Welrator.Hmi.Utah.Tag.HmiTag), new Siemens.Welrator.Hmi.Utah.Tag.TagManager());
             return (Siemens.Welrator.Hmi.Utah.Tag.HmiTag)managers[typeof(Siemens.Welrator.Hmi.Utah.Tag.HmiTag)].CreateHmiObject(Siemens.Welrator.Hmi.Utah.Common.Base.HmiObjectHandle.Empty, "Tag_1");
+        }
+
+        /// <summary>
+        /// The colour drop-down as a table column's colour property opens it: its editor's control (made as the editor makes
+        /// it, by the property's name), started with the property's type adapter, the column's context and its colour (red);
+        /// the column made by its manager under a table view made by its own.
+        /// </summary>
+        static Control ColorPickerStarted()
+        {
+            var project = new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null);
+            var managers = new Siemens.Welrator.Hmi.Utah.Framework.ManagerHost(project);
+            project.AddService(typeof(Siemens.Welrator.Hmi.Utah.Common.Base.IManagerHost), managers);
+            managers.Add(typeof(Siemens.Welrator.Hmi.Utah.TableColumn.TableView), new Siemens.Welrator.Hmi.Utah.Common.Base.HmiObjectManager(typeof(Siemens.Welrator.Hmi.Utah.TableColumn.TableView)));
+            managers.Add(Siemens.Welrator.Hmi.Utah.Common.Base.TypeResolver.TableColumn, new Siemens.Welrator.Hmi.Utah.TableColumn.TableColumnManager());
+            var view = managers[typeof(Siemens.Welrator.Hmi.Utah.TableColumn.TableView)].CreateHmiObject(Siemens.Welrator.Hmi.Utah.Common.Base.HmiObjectHandle.Empty, "Table view_1");
+            var column = (Siemens.Welrator.Hmi.Utah.TableColumn.HmiTableColumn)managers[Siemens.Welrator.Hmi.Utah.Common.Base.TypeResolver.TableColumn].CreateHmiObject(view.Handle, "Column_1");
+            // Its colour follows its theme colour, which no device gives here: set as its property grid sets it.
+            column.UpperLimitColor = System.Drawing.Color.Red;
+            const string property = nameof(Siemens.Welrator.Hmi.Utah.TableColumn.HmiTableColumn.UpperLimitColor);
+            var picker = new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorPickerDropDown(column.Context, null, Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorDialogType.Solid, property, property);
+            picker.Start(new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeAdapter.UITypeAdapter(null, column.Context, column, property), column.Context, column.UpperLimitColor);
+            return picker;
         }
 
         /// <summary>
@@ -213,6 +236,11 @@ namespace Start.Jobs
                         lines.Add($"{made.GetType().FullName}: '{form.Text}' shown for {milliseconds} ms, {form.ClientSize.Width}x{form.ClientSize.Height}");
                         Describe(made, 1, lines);
                         PropertyRows(made, lines);
+                        if (made is Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorPickerDropDown picker)
+                        {
+                            // The colour drop-down's value (none before it is started).
+                            lines.Add($"  value {picker.Value}");
+                        }
                         return string.Join(Environment.NewLine, lines);
                     });
                 }
