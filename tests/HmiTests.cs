@@ -481,5 +481,15 @@ namespace Tests
                 Assert.Equal(System.Drawing.Color.Blue, picker.Value);
             }
         }
+
+        [Fact]
+        public void WindowJobShowsTheBackupPagesTypesAsThePanelsTypeListsThemAndNoneWithoutTheDeviceTypeCatalogue()
+        {
+            string modes = Host.Run("hmi-window", "backup-modes", "200");
+            string none = Host.Run("hmi-window", "backup", "200");
+
+            Assert.Contains("    ComboBox cbBackupType 'FULL' visible", modes);
+            Assert.Contains("    ComboBox cbBackupType '' visible", none);
+        }
     }
 }

@@ -512,7 +512,7 @@ namespace Start.Jobs
         }
 
         /// <summary>The type of the stand-in panel (stubs/Devices/HmiPanel), as its device information names it.</summary>
-        sealed class PanelType : IDeviceTypeInfo
+        internal sealed class PanelType : IDeviceTypeInfo
         {
             public Type DeviceType => typeof(PanelProxy);
 
@@ -537,14 +537,19 @@ namespace Start.Jobs
             const string InternalVersion = "1.0";
         }
 
-        /// <summary>The properties of the stand-in panel's type that the transfer reads: the engineering interfaces it is reached through.</summary>
+        /// <summary>
+        /// The properties of the stand-in panel's type that the transfer reads: the engineering interfaces it is reached
+        /// through, the backups it makes (a full one).
+        /// </summary>
         sealed class PanelTypeProperties : HmiObject
         {
             public string[] Transfer_ESInterfaces => new[] { "ethernet" };
+
+            public string[] Transfer_ESBackupModes => new[] { "FULL" };
         }
 
         /// <summary>The device type catalogue (not in this tree): the stand-in panel's type alone.</summary>
-        sealed class PanelTypes : IDeviceTypeService
+        internal sealed class PanelTypes : IDeviceTypeService
         {
             public static readonly PanelType Info = new PanelType();
 

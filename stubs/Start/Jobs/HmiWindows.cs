@@ -95,6 +95,20 @@ namespace Start.Jobs
             ["multiplex"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.MultiplexList(),
             ["button-list"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.ButtonListControl(),
             ["backup"] = () => new Siemens.Welrator.Hmi.Utah.Transfer.ProBackupControl(),
+            // The device maintenance's backup page as the maintenance shows it: on the application's (manager) context with the
+            // device type catalogue (the stand-in panel's type alone), for the panel's type; its backup types are the modes the
+            // type lists.
+            ["backup-modes"] = () =>
+            {
+                var context = new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null);
+                context.AddService(typeof(Siemens.Welrator.Hmi.Utah.Device.IDeviceTypeService), new HmiTransferDialog.PanelTypes());
+                var application = Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.ManagerContext;
+                Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.ManagerContext = context;
+                var page = new Siemens.Welrator.Hmi.Utah.Transfer.ProBackupControl();
+                page.Disposed += (s, e) => Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.ManagerContext = application;
+                page.ShowActionControl(null, context, HmiTransferDialog.PanelTypes.Info);
+                return page;
+            },
             ["password-box"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.YCSBox.YCSBox(),
             ["authorize"] = () => new Siemens.Welrator.Hmi.Utah.Transfer.ProAuthorizeControl(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null)),
             ["vnc-server"] = () => new Siemens.Welrator.Hmi.Utah.Transfer.VNCServerSettingControl(),
