@@ -223,7 +223,8 @@ namespace Start.Jobs
         }
 
         [Job("hmi-window", "NAME [MILLISECONDS] - makes one of the HMI group's windows by its own constructor (a dialog or editor form, or an editor control in a form of its own), shows it under xvfb-run -a "
-            + "for a while (1000 ms), prints its controls as shown (type, name, text, visible or hidden) and closes it; an unknown NAME lists the names it knows")]
+            + "for a while (1000 ms), prints its controls as shown (type, name, text, visible or hidden), a property grid's rows (by category) and a colour drop-down's value, and closes it; "
+            + "an unknown NAME lists the names it knows")]
         static string Window(string[] args)
         {
             if (args.Length == 0 || !s_Windows.ContainsKey(args[0]))
