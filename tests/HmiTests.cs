@@ -479,5 +479,46 @@ namespace Tests
             Assert.StartsWith("no kind screen; the kinds: tag, text-list, image-list", unknown);
             Assert.Null(Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.SnapinContext);
         }
+
+        [Fact]
+        public void WindowJobShowsATagsPropertiesByCategoryInThePropertyGridAndNoRowsWithoutAnObject()
+        {
+            // The grid's right margin is painted with a clone of the value column's painter on a cell without data.
+            string tag = Host.Run("hmi-window", "property-grid-object", "200");
+            string empty = Host.Run("hmi-window", "property-grid", "200");
+
+            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.Framework.PropertyGrid: 'PropertyGrid' shown for 200 ms", tag);
+            Assert.Contains("    [Addressing] Address=", tag);
+            Assert.Contains(" AccessMode=Any;", tag);
+            Assert.Contains(" FullName=Tag_1;", tag);
+            Assert.DoesNotContain("rows:", empty);
+        }
+
+        [Fact]
+        public void WindowJobShowsTheColourDropDownStartedOnATableColumnsColourWhichKeepsItsValueWhenGivenNone()
+        {
+            string started = Host.Run("hmi-window", "color-picker-started", "200");
+            string unstarted = Host.Run("hmi-window", "color-picker", "200");
+
+            Assert.Contains("  ColorPanel colorPanel '' visible", started);
+            Assert.EndsWith("  value Color [Red]", started);
+            Assert.EndsWith("  value ", unstarted);
+            using (var picker = new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorPickerDropDown(null, null, Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorDialogType.Solid))
+            {
+                picker.Value = System.Drawing.Color.Blue;
+                picker.Value = null;
+                Assert.Equal(System.Drawing.Color.Blue, picker.Value);
+            }
+        }
+
+        [Fact]
+        public void WindowJobShowsTheBackupPagesTypesAsThePanelsTypeListsThemAndNoneWithoutTheDeviceTypeCatalogue()
+        {
+            string modes = Host.Run("hmi-window", "backup-modes", "200");
+            string none = Host.Run("hmi-window", "backup", "200");
+
+            Assert.Contains("    ComboBox cbBackupType 'FULL' visible", modes);
+            Assert.Contains("    ComboBox cbBackupType '' visible", none);
+        }
     }
 }

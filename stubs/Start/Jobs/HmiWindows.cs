@@ -95,6 +95,20 @@ namespace Start.Jobs
             ["multiplex"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.MultiplexList(),
             ["button-list"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.ButtonListControl(),
             ["backup"] = () => new Siemens.Welrator.Hmi.Utah.Transfer.ProBackupControl(),
+            // The device maintenance's backup page as the maintenance shows it: on the application's (manager) context with the
+            // device type catalogue (the stand-in panel's type alone), for the panel's type; its backup types are the modes the
+            // type lists.
+            ["backup-modes"] = () =>
+            {
+                var context = new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null);
+                context.AddService(typeof(Siemens.Welrator.Hmi.Utah.Device.IDeviceTypeService), new HmiTransferDialog.PanelTypes());
+                var application = Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.ManagerContext;
+                Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.ManagerContext = context;
+                var page = new Siemens.Welrator.Hmi.Utah.Transfer.ProBackupControl();
+                page.Disposed += (s, e) => Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.ManagerContext = application;
+                page.ShowActionControl(null, context, HmiTransferDialog.PanelTypes.Info);
+                return page;
+            },
             ["password-box"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.YCSBox.YCSBox(),
             ["authorize"] = () => new Siemens.Welrator.Hmi.Utah.Transfer.ProAuthorizeControl(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null)),
             ["vnc-server"] = () => new Siemens.Welrator.Hmi.Utah.Transfer.VNCServerSettingControl(),
@@ -106,7 +120,10 @@ namespace Start.Jobs
             ["formatted-text-host"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.FormattedTextControlEditorHost(),
             ["frame-layout"] = () => new Siemens.Welrator.Hmi.Utah.Framework.Resources.FrameLayout(),
             ["property-grid"] = () => new Siemens.Welrator.Hmi.Utah.Framework.PropertyGrid(),
+            // The property grid given an object: a tag made through its project's tag manager.
+            ["property-grid-object"] = () => new Siemens.Welrator.Hmi.Utah.Framework.PropertyGrid(ProjectTag()),
             ["color-picker"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorPickerDropDown(),
+            ["color-picker-started"] = ColorPickerStarted,
             ["message-indicator-check-list"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.MessageIndicatorCheckList(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null)),
             ["grid-check-list-text"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.GridCheckListText(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null)),
             // The version grid started with a row: the group's assembly, as a version service would list it (its file's name,
@@ -153,6 +170,28 @@ namespace Start.Jobs
         }
 
         /// <summary>
+        /// The colour drop-down as a table column's colour property opens it: its editor's control (made as the editor makes
+        /// it, by the property's name), started with the property's type adapter, the column's context and its colour (red);
+        /// the column made by its manager under a table view made by its own.
+        /// </summary>
+        static Control ColorPickerStarted()
+        {
+            var project = new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null);
+            var managers = new Siemens.Welrator.Hmi.Utah.Framework.ManagerHost(project);
+            project.AddService(typeof(Siemens.Welrator.Hmi.Utah.Common.Base.IManagerHost), managers);
+            managers.Add(typeof(Siemens.Welrator.Hmi.Utah.TableColumn.TableView), new Siemens.Welrator.Hmi.Utah.Common.Base.HmiObjectManager(typeof(Siemens.Welrator.Hmi.Utah.TableColumn.TableView)));
+            managers.Add(Siemens.Welrator.Hmi.Utah.Common.Base.TypeResolver.TableColumn, new Siemens.Welrator.Hmi.Utah.TableColumn.TableColumnManager());
+            var view = managers[typeof(Siemens.Welrator.Hmi.Utah.TableColumn.TableView)].CreateHmiObject(Siemens.Welrator.Hmi.Utah.Common.Base.HmiObjectHandle.Empty, "Table view_1");
+            var column = (Siemens.Welrator.Hmi.Utah.TableColumn.HmiTableColumn)managers[Siemens.Welrator.Hmi.Utah.Common.Base.TypeResolver.TableColumn].CreateHmiObject(view.Handle, "Column_1");
+            // Its colour follows its theme colour, which no device gives here: set as its property grid sets it.
+            column.UpperLimitColor = System.Drawing.Color.Red;
+            const string property = nameof(Siemens.Welrator.Hmi.Utah.TableColumn.HmiTableColumn.UpperLimitColor);
+            var picker = new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorPickerDropDown(column.Context, null, Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorDialogType.Solid, property, property);
+            picker.Start(new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeAdapter.UITypeAdapter(null, column.Context, column, property), column.Context, column.UpperLimitColor);
+            return picker;
+        }
+
+        /// <summary>
         /// The instance object picker of a tag property (e.g. a trend's tag), as the object picker drop-down makes it: on the
         /// application's main project context, which is set as the project is opened (here: a project with a tag).
         /// </summary>
@@ -184,7 +223,8 @@ namespace Start.Jobs
         }
 
         [Job("hmi-window", "NAME [MILLISECONDS] - makes one of the HMI group's windows by its own constructor (a dialog or editor form, or an editor control in a form of its own), shows it under xvfb-run -a "
-            + "for a while (1000 ms), prints its controls as shown (type, name, text, visible or hidden) and closes it; an unknown NAME lists the names it knows")]
+            + "for a while (1000 ms), prints its controls as shown (type, name, text, visible or hidden), a property grid's rows (by category) and a colour drop-down's value, and closes it; "
+            + "an unknown NAME lists the names it knows")]
         static string Window(string[] args)
         {
             if (args.Length == 0 || !s_Windows.ContainsKey(args[0]))
@@ -210,6 +250,12 @@ namespace Start.Jobs
                         var lines = new List<string>();
                         lines.Add($"{made.GetType().FullName}: '{form.Text}' shown for {milliseconds} ms, {form.ClientSize.Width}x{form.ClientSize.Height}");
                         Describe(made, 1, lines);
+                        PropertyRows(made, lines);
+                        if (made is Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorPickerDropDown picker)
+                        {
+                            // The colour drop-down's value (none before it is started).
+                            lines.Add($"  value {picker.Value}");
+                        }
                         return string.Join(Environment.NewLine, lines);
                     });
                 }
@@ -262,6 +308,36 @@ namespace Start.Jobs
             public System.Drawing.Image DeviceImagePreview => null;
 
             const string InternalVersion = "1.0";
+        }
+
+        /// <summary>
+        /// The rows of a property grid's body (080's property view data), a line a category: the category row's name, then
+        /// its property rows, each its property's caption and value as its cells read them.
+        /// </summary>
+        static void PropertyRows(Control control, List<string> lines)
+        {
+            foreach (Control child in control.Controls)
+            {
+                if (child is Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Grid grid && grid.Bodies.Count > 0
+                    && grid.Bodies[0].GridData is Siemens.Welrator.Hmi.Utah.Framework.GridViewData data)
+                {
+                    lines.Add($"  {grid.Name} rows: {data.GetRowCount()}");
+                    for (int index = 0; index < data.GetRowCount(); index++)
+                    {
+                        object row = data.RowFromIndex(index);
+                        var cells = new Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.AreaData(data, new[] { row }, new[] { "PropertyName", "PropertyValue", "_categorycolumn_" });
+                        if (row is Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.IGridPropertyViewLine)
+                        {
+                            lines[lines.Count - 1] += $" {cells["PropertyName", row].Content.ReadAttribute()}={Convert.ToString(cells["PropertyValue", row].Content.ReadAttribute(), CultureInfo.InvariantCulture)};";
+                        }
+                        else
+                        {
+                            lines.Add($"    [{cells["_categorycolumn_", row].Content.ReadAttribute()}]");
+                        }
+                    }
+                }
+                PropertyRows(child, lines);
+            }
         }
 
         /// <summary>The controls of a control, one a line, indented by depth.</summary>
