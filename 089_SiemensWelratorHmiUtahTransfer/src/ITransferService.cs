@@ -34,7 +34,9 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
         TransferAllowed,
         TransferError,
         TransferStarted,
-        TransferSuccess
+        // A passed version check (or transfer): the transfer snap-in reads it as TransferAllowed, the motion link's
+        // online manager as TransferSuccess.
+        TransferSuccess = TransferAllowed
     }
 
     /// <summary>

@@ -8,9 +8,10 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 		E_CM_OK = 0,
 		E_CM_CHECK_CONSISTENCY_ERROR = 1,
 		E_CM_COMPILE_ERROR = 2,
-		OK,
-		S_OK,
-		ServerChecksNotExecuted,
+		// The success code under the names the online manager gives it.
+		OK = E_CM_OK,
+		S_OK = E_CM_OK,
+		ServerChecksNotExecuted = 3,
 		ServerChecksPerhapsExecuted
 	}
 }
