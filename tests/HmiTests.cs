@@ -46,7 +46,8 @@ namespace Tests
 
                 Assert.StartsWith("asked for the password", result);
                 Assert.Contains("Device Name: HMI panel (stand-in)", result);
-                Assert.Contains("version check: TransferAllowed", result);
+                // TransferAllowed, which the motion link's online manager names TransferSuccess (one value, two names).
+                Assert.Contains("version check: " + Siemens.Welrator.Hmi.Utah.Transfer.TransferResults.TransferAllowed, result);
                 Assert.Contains("DOWNLOAD_PROJECT_SUCCESSFUL 100%", result);
                 Assert.EndsWith("finished: succeeded", result);
                 Assert.Contains("asked for the password after LOGIN_ERROR wrong user or password", wrong);
@@ -449,6 +450,50 @@ namespace Tests
             Assert.Contains("GridTitle body 0: 2 rows: List_1, List_2", lists);
             Assert.Contains("TableControl body 0: 1 rows: HmiText_1", texts);
             Assert.StartsWith("no view screens; the views: table-columns, xy-curves, multiplex, text-lists, image-lists, texts", unknown);
+        }
+    }
+
+    public class HmiMotionLinkTests
+    {
+        [Fact]
+        public void MotionLinkJobChecksCompilesAndTakesTheProjectOnlineAndOfflineTakesTheDropOfAnHmiItemAndDeletesADeviceFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "Screen_1.xml"), "<Screen />");
+
+                string result = Host.Run("hmi-motion-link", "--project", folder, "--password", "panel", "HMI_1", "HMI_2=offline",
+                    "check", "compile", "online", "offline", "drop=HMI_1", "delete=HMI_2");
+
+                Assert.StartsWith("connected: tree handler True, online manager True (1 interface registered), compile manager True, drag-and-drop manager True", result);
+                Assert.Contains("check: OK", result);
+                Assert.Contains("output: Info: HMI project: consistent", result);
+                Assert.Contains("output: Info: compile: 1 files compiled into", result);
+                Assert.Contains("  online state of HMI_1: OnlineSuccessful" + Environment.NewLine + "  online state of HMI_2: OnlineWillNotNotGoOnline", result);
+                Assert.Contains("  online state of HMI_2: OnlineStopped", result);
+                Assert.Contains("  progress 100%" + Environment.NewLine + "  finished: OK (0)" + Environment.NewLine + "offline: OK" + Environment.NewLine + "  abort button: released", result);
+                Assert.Contains("drop HMI_1 (copy): effect Copy, taken by the HMI link", result);
+                Assert.Contains("  workbench command 57632 (Delete): navigator item HMI_2 deleted", result);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void MotionLinkJobFindsTheProjectInconsistentAndTheDeviceNotOnlineAtAWrongPasswordFailsACompileWithoutProjectAndRefusesADropOfNoHmiItem()
+        {
+            string result = Host.Run("hmi-motion-link", "--password", "wrong", "HMI_1", "check", "compile", "online", "drop=Nothing,move", "delete=Nothing");
+
+            Assert.Contains("  finished: E_CM_CHECK_CONSISTENCY_ERROR (1)" + Environment.NewLine + "check: E_CM_CHECK_CONSISTENCY_ERROR", result);
+            Assert.Contains("  finished: E_CM_COMPILE_ERROR (2)", result);
+            Assert.Contains("  online state of HMI_1: OnlineNotPossibleTransferError", result);
+            Assert.Contains("drop Nothing (move): effect Move, not taken by the HMI link", result);
+            Assert.Contains("delete Nothing: not an item of the HMI link", result);
+            Assert.Throws<ArgumentException>(() => Host.Run("hmi-motion-link", "HMI_1"));
         }
     }
 }

@@ -102,7 +102,7 @@ namespace Start.Jobs
                         var dragDrop = new TreeDragDropManager();
                         workbench.TreeDragDropManager = dragDrop;
                         ((IOEMConnection)dragDrop).Connect(workbench);
-                        log.Add($"connected: tree handler {((IOEMConnection)tree).IsConnected}, online manager {((IOEMConnection)online).IsConnected} "
+                        Add(log, $"connected: tree handler {((IOEMConnection)tree).IsConnected}, online manager {((IOEMConnection)online).IsConnected} "
                             + $"({workbench.Host.Registered.Count} interface registered), compile manager {((IOEMConnection)compiler).IsConnected}, drag-and-drop manager {((IOEMConnection)dragDrop).IsConnected}");
 
                         // The project's devices, each with its folder in the navigator under the HMI project's item.
@@ -125,7 +125,7 @@ namespace Start.Jobs
                             folder.HmiObjectId = device.Id;
                             tree.ItemList.Add(folder);
                             tree.InsertItem(folder, true);
-                            log.Add($"device {name}: {(device.GoOnline ? "goes online" : "stays offline")}{(spec.Contains("@") ? " at " + address : "")}, folder {workbench.Navigator.NameOf(folder.ObjectID)} in the navigator");
+                            Add(log, $"device {name}: {(device.GoOnline ? "goes online" : "stays offline")}{(spec.Contains("@") ? " at " + address : "")}, folder {workbench.Navigator.NameOf(folder.ObjectID)} in the navigator");
                         }
 
                         var progress = new MotionWorkbench.ProgressDisplay();
@@ -137,33 +137,52 @@ namespace Start.Jobs
                             {
                                 case "check":
                                     ((IMCOEM_OemCompiler)compiler).CheckProjectAsynch(progress, out ret);
-                                    log.Add($"check: {(ErrorCodes)ret}");
+                                    Add(log, $"check: {(ErrorCodes)ret}");
                                     break;
                                 case "compile":
                                     ((IMCOEM_OemCompiler)compiler).BuildProjectAsynch(progress, out ret);
-                                    log.Add($"compile: {(ErrorCodes)ret}");
+                                    Add(log, $"compile: {(ErrorCodes)ret}");
                                     WaitForFinish(workbench, finished, log);
                                     break;
                                 case "rebuild":
                                     ((IMCOEM_OemCompiler)compiler).RebuildProjectAsynch(progress, out ret);
-                                    log.Add($"rebuild: {(ErrorCodes)ret}");
+                                    Add(log, $"rebuild: {(ErrorCodes)ret}");
                                     WaitForFinish(workbench, finished, log);
                                     break;
                                 case "online":
                                     ((IMCOEM_OemOnline)online).EnableOnlineProject(progress, out ret);
                                     workbench.Host.OnlineState = 1;
-                                    log.Add($"online: {(ErrorCodes)ret}");
+                                    Add(log, $"online: {(ErrorCodes)ret}");
                                     break;
                                 case "offline":
                                     ((IMCOEM_OemOnline)online).DisableOnlineProject(progress, out ret);
                                     workbench.Host.OnlineState = 0;
-                                    log.Add($"offline: {(ErrorCodes)ret}");
+                                    Add(log, $"offline: {(ErrorCodes)ret}");
                                     break;
                                 case "drop":
                                     Drop(step.Substring(5), workbench, dragDrop, project, log);
                                     break;
+                                case "delete":
+                                    // The user deletes the item in the navigator: the workbench tells the tree's sinks.
+                                    Guid item = MotionWorkbench.IdOf("folder " + step.Substring(7));
+                                    Guid type = workbench.Navigator.TypeOf(item);
+                                    workbench.Navigator.Selected = item;
+                                    Add(log, $"delete {step.Substring(7)}: {(tree.ItemList.GetTreeItem(item) == null ? "not an item of the HMI link" : "the workbench tells the tree")}");
+                                    foreach (IMCOEM_TreeEvents sink in workbench.Navigator.Sinks.OfType<IMCOEM_TreeEvents>().ToArray())
+                                    {
+                                        sink.ItemDeleted(ref item, ref type);
+                                    }
+                                    Add(log, $"  {step.Substring(7)} {(workbench.Navigator.NameOf(item) == null ? "not" : "still")} in the navigator");
+                                    break;
                             }
-                            log.Add($"  abort button: {(progress.Sinks.Any() ? "connected" : "released")}");
+                            if (Steps.Contains(step))
+                            {
+                                if ((step == "check" || step == "online" || step == "offline") && workbench.Finished.Count == finished)
+                                {
+                                    Add(log, "  no finish reported");
+                                }
+                                Add(log, $"  abort button: {(progress.Sinks.Any() ? "connected" : "released")}");
+                            }
                         }
                     }
                     finally
@@ -171,14 +190,26 @@ namespace Start.Jobs
                         UtahApplication.MainProjectContext = null;
                     }
                     // The output: the link's and the compiler's messages.
-                    return string.Join(Environment.NewLine, log.Concat(Output().Select(line => "output: " + line)));
+                    lock (log)
+                    {
+                        return string.Join(Environment.NewLine, log.Concat(Output().Select(line => "output: " + line)));
+                    }
                 });
+            }
+        }
+
+        /// <summary>Adds a line to the job's log (the compiler's finish comes on its own thread).</summary>
+        static void Add(List<string> log, string line)
+        {
+            lock (log)
+            {
+                log.Add(line);
             }
         }
 
         static bool IsStep(string arg)
         {
-            return Steps.Contains(arg) || arg.StartsWith("drop=", StringComparison.Ordinal);
+            return Steps.Contains(arg) || arg.StartsWith("drop=", StringComparison.Ordinal) || arg.StartsWith("delete=", StringComparison.Ordinal);
         }
 
         /// <summary>Waits for the command's finish (the compiler ends on its own thread).</summary>
@@ -194,7 +225,7 @@ namespace Start.Jobs
             }
             if (workbench.Finished.Count == finished)
             {
-                log.Add("  no finish within 30 s");
+                Add(log, "  no finish within 30 s");
             }
         }
 
@@ -226,7 +257,7 @@ namespace Start.Jobs
             UtahClipboard.SetDataObject(data);
             DragDropEffects effect = ((ITreeDragDropManager)dragDrop).GetDragDropEffect();
             bool taken = ((IMergerPlugin)dragDrop).CanHandle(data, project, string.Empty);
-            log.Add($"drop {name} ({(move ? "move" : "copy")}): effect {effect}, {(taken ? "taken by the HMI link" : "not taken by the HMI link")}");
+            Add(log, $"drop {name} ({(move ? "move" : "copy")}): effect {effect}, {(taken ? "taken by the HMI link" : "not taken by the HMI link")}");
         }
 
         static IEnumerable<string> Output()

@@ -22,8 +22,11 @@ using Siemens.Welrator.Hmi.Utah.TIA.Simotion;
 namespace Start.Jobs
 {
     /// <summary>The workbench's side of the snap-in's integration, as the link's parts get it on Connect.</summary>
-    sealed class MotionWorkbench : IOEMSimotion, IOEMSimotionIntegration, IUtahInterfaces, IMCOEM_SnapIn
+    sealed class MotionWorkbench : IOEMSimotion, IOEMSimotionIntegration, IUtahInterfaces, IMCOEM_SnapIn, IMessageTarget
     {
+        /// <summary>The workbench's own Delete command (the frame's Edit/Delete; the id is the standard one of Windows frames).</summary>
+        public const int DeleteCommand = 0xE120;
+
         /// <summary>The storage error of a stream the project doesn't hold, and of one it can't store.</summary>
         const int StreamNotFound = unchecked((int)0x80030002), AccessDenied = unchecked((int)0x80030005);
 
@@ -225,6 +228,22 @@ namespace Start.Jobs
         #endregion
 
         public IContext ApplicationContext => applicationContext;
+
+        /// <summary>The workbench's own commands sent to it: Delete removes the item selected in the navigator, with its children.</summary>
+        public bool ProcessWMCommand(ref System.Windows.Forms.Message m)
+        {
+            int id = m.WParam.ToInt32();
+            if (id != DeleteCommand)
+            {
+                Log($"  workbench command {id}: no command of the workbench");
+                return false;
+            }
+            Guid selected = Navigator.Selected;
+            string name = Navigator.NameOf(selected);
+            Navigator.DelItemWithGUIDs(ref selected);
+            Log($"  workbench command {id} (Delete): navigator item {name} deleted");
+            return true;
+        }
 
         void IMCOEM_SnapIn.GetCLSID(out string clsid)
         {
