@@ -110,7 +110,7 @@ namespace Start.Jobs
         }
 
         /// <summary>An id made from the name (the same name gives the same id).</summary>
-        static Guid IdOf(string name)
+        internal static Guid IdOf(string name)
         {
             using (MD5 md5 = MD5.Create())
             {

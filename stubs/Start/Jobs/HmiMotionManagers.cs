@@ -5,7 +5,8 @@
 // through the runtime compiler, the start's stand-in Es2rtService), take it online and offline (OnlineManager:
 // each HMI device's version check through the transfer service, the devices' online states) and drop objects of
 // its navigator onto the HMI project (TreeDragDropManager: the workbench's object record on the clipboard, whether
-// the link takes it). The HMI project is the project context's device manager with 080's HmiDevice objects, each
+// the link takes it) and delete a device folder (the tree handler, through the workbench's Delete command as
+// the command map gives its id). The HMI project is the project context's device manager with 080's HmiDevice objects, each
 // reached at the stand-in panel (stubs/Devices/HmiPanel) unless an address is given; the device folders are shown
 // in the navigator as the tree handler shows a created device's folder (the project's folder tree is no part here).
 using System;
@@ -37,8 +38,9 @@ namespace Start.Jobs
         [Job("hmi-motion-link", "[--project FOLDER] [--password PASSWORD] DEVICE... STEP... - (under xvfb-run -a) the motion workbench's commands to the HMI link's managers: DEVICE is NAME[@ADDRESS][=offline], an HMI device of the project, "
             + "reached at the stand-in panel (password " + HmiPanelTransfer.StandInPassword + ") or at ADDRESS, going online unless =offline; the panel's login is answered with PASSWORD (none, or asked again, cancels it); STEP is check (the consistency check: each device going online is checked at its panel, one that doesn't answer is "
             + "inconsistent), compile or rebuild (the runtime compiler's stand-in compiles FOLDER; none, or an empty one, fails), online (each device going online has its version checked at its panel; "
-            + "one not going online is told so), offline, or drop=NAME[,move] (the workbench puts its navigator item NAME on the clipboard, copied or moved: the effect the link reads and whether it takes "
-            + "the objects: only HMI items of its tree or the workbench's technology objects and programs). Each command's result, progress, finish code and online states are printed as the workbench gets them")]
+            + "one not going online is told so), offline, drop=NAME[,move] (the workbench puts its navigator item NAME on the clipboard, copied or moved: the effect the link reads and whether it takes "
+            + "the objects: only HMI items of its tree or the workbench's technology objects and programs) or delete=NAME (the navigator's delete of the device folder NAME: the tree handler has the "
+            + "workbench delete it by its own Delete command, the command map's static id). Each command's result, progress, finish code and online states are printed as the workbench gets them")]
         static string MotionLink(string[] args)
         {
             string projectFolder = null, password = null;
@@ -58,7 +60,7 @@ namespace Start.Jobs
             string[] steps = args.Where(IsStep).ToArray();
             if (devices.Length == 0 || steps.Length == 0)
             {
-                throw new ArgumentException("usage: hmi-motion-link [--project FOLDER] [--password PASSWORD] NAME[@ADDRESS][=offline]... check|compile|rebuild|online|offline|drop=NAME[,move]...");
+                throw new ArgumentException("usage: hmi-motion-link [--project FOLDER] [--password PASSWORD] NAME[@ADDRESS][=offline]... check|compile|rebuild|online|offline|drop=NAME[,move]|delete=NAME...");
             }
             var log = new List<string>();
             using (HmiPanel panel = new HmiPanel(HmiPanelTransfer.StandInPassword).Start())
@@ -106,8 +108,8 @@ namespace Start.Jobs
                             + $"({workbench.Host.Registered.Count} interface registered), compile manager {((IOEMConnection)compiler).IsConnected}, drag-and-drop manager {((IOEMConnection)dragDrop).IsConnected}");
 
                         // The project's devices, each with its folder in the navigator under the HMI project's item.
-                        Guid root = MotionWorkbench.IdOf("HMI root folder");
-                        var projectItem = new TreeItem(MotionWorkbench.IdOf("HMI project"), root, TreeHandler.CLSID_TYPE_HmiPROJECT, TreeItem.HmiProjectLevel, tree.OEM_ESObjectID_PmGlobCommon,
+                        Guid root = HmiMotionLink.IdOf("HMI root folder");
+                        var projectItem = new TreeItem(HmiMotionLink.IdOf("HMI project"), root, TreeHandler.CLSID_TYPE_HmiPROJECT, TreeItem.HmiProjectLevel, tree.OEM_ESObjectID_PmGlobCommon,
                             "HMI", "HMI", TreeItem.HmiProject, null, null, null, FolderEditorTypes.None);
                         tree.ItemList.Add(projectItem);
                         tree.InsertItem(projectItem, true);
@@ -120,7 +122,7 @@ namespace Start.Jobs
                             device.DeviceInterface = new DeviceInterfaceInfo { InterfaceType = "ETHERNET", Parameter1 = "IP", Parameter2 = address, Parameter3 = "", Parameter4 = "" };
                             // The device's folder as CreateFolder makes it: its type from the type map, the device as its instance.
                             string folderType = TypeResolver.Device + TreeItem.FolderInstanceSystem + "(0)";
-                            var folder = new TreeItem(projectItem.ProjectID, MotionWorkbench.IdOf("folder " + name), tree.ItemTypes.CreateSimotionTypeGuid(folderType), 1, root,
+                            var folder = new TreeItem(projectItem.ProjectID, HmiMotionLink.IdOf("folder " + name), tree.ItemTypes.CreateSimotionTypeGuid(folderType), 1, root,
                                 name, name, folderType, null, null, null, FolderEditorTypes.None);
                             folder.HmiObjectId = device.Id;
                             tree.ItemList.Add(folder);
@@ -164,7 +166,7 @@ namespace Start.Jobs
                                     break;
                                 case "delete":
                                     // The user deletes the item in the navigator: the workbench tells the tree's sinks.
-                                    Guid item = MotionWorkbench.IdOf("folder " + step.Substring(7));
+                                    Guid item = HmiMotionLink.IdOf("folder " + step.Substring(7));
                                     Guid type = workbench.Navigator.TypeOf(item);
                                     workbench.Navigator.Selected = item;
                                     Add(log, $"delete {step.Substring(7)}: {(tree.ItemList.GetTreeItem(item) == null ? "not an item of the HMI link" : "the workbench tells the tree")}");
@@ -237,7 +239,7 @@ namespace Start.Jobs
         {
             string name = what.Split(',')[0];
             bool move = what.EndsWith(",move", StringComparison.Ordinal);
-            Guid id = MotionWorkbench.IdOf("folder " + name);
+            Guid id = HmiMotionLink.IdOf("folder " + name);
             var record = new MemoryStream();
             using (var writer = new BinaryWriter(record, System.Text.Encoding.ASCII, true))
             {

@@ -12,8 +12,6 @@ using System.Globalization;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
-using System.Security.Cryptography;
-using System.Text;
 using MCOEMWorkbenchLib;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Framework.Resources;
@@ -32,7 +30,6 @@ namespace Start.Jobs
 
         readonly IContext applicationContext;
         readonly List<string> log;
-        readonly Dictionary<uint, Guid[]> instances = new Dictionary<uint, Guid[]>();
 
         public MotionWorkbench(IContext applicationContext, IntegratedUtahProjectList projects, List<string> log)
         {
@@ -60,23 +57,6 @@ namespace Start.Jobs
         /// <summary>The result codes of the finished commands, in order.</summary>
         public List<uint> Finished { get; } = new List<uint>();
 
-        /// <summary>The node types the link took responsibility for.</summary>
-        public Dictionary<Guid, string> NodeTypes { get; } = new Dictionary<Guid, string>();
-
-        /// <summary>The workbench's own objects of a kind (2 technology objects, 5 programs): none unless set.</summary>
-        public void SetInstances(uint kind, Guid[] ids)
-        {
-            instances[kind] = ids;
-        }
-
-        /// <summary>An id of the workbench made from a name (the same name gives the same id).</summary>
-        public static Guid IdOf(string name)
-        {
-            using (MD5 md5 = MD5.Create())
-            {
-                return new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes(name)));
-            }
-        }
 
         void Log(string line)
         {
@@ -153,12 +133,12 @@ namespace Start.Jobs
 
         public Guid GetGUIDForType(uint oemType)
         {
-            return IdOf("workbench type " + oemType.ToString(CultureInfo.InvariantCulture));
+            return HmiMotionLink.IdOf("workbench type " + oemType.ToString(CultureInfo.InvariantCulture));
         }
 
         public Guid GetGuidForPmGlobCommon()
         {
-            return IdOf("workbench global object");
+            return HmiMotionLink.IdOf("workbench global object");
         }
 
         public int MessageBox(MsgBoxCaptions caption, uint type, uint icon, MsgBoxMessages[] lines)
@@ -181,9 +161,10 @@ namespace Start.Jobs
 
         public bool HasProjectNavigatorFocus => true;
 
+        /// <summary>The workbench's own objects of a kind (2 technology objects, 5 programs): the project here has none.</summary>
         public Guid[] GetBasisESInstances(uint kind)
         {
-            return instances.TryGetValue(kind, out Guid[] ids) ? ids : new Guid[0];
+            return new Guid[0];
         }
 
         public string GetObjectName(Guid id)
@@ -219,10 +200,10 @@ namespace Start.Jobs
 
         public int Dirty { get; set; }
 
+        /// <summary>The workbench would draw the nodes of the type with the icons given: nothing is drawn here.</summary>
         public void SetTypeResponsibility(Guid typeId, Guid parentTypeId, string enhancedHmiType, System.Drawing.Icon closedIcon, System.Drawing.Icon openIcon,
             System.Drawing.Icon overlayIcon, System.Drawing.Icon openOverlayIcon, uint flags, bool isDeviceFolder)
         {
-            NodeTypes[typeId] = enhancedHmiType;
         }
 
         #endregion
