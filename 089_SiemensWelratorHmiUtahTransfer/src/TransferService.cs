@@ -122,6 +122,9 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
         public TransferResults Backup(string deviceType, string deviceLink, string backupType, string backupFile)
         {
             string address = Address(deviceLink);
+            // The backup page's tokens (FULL_BACKUP, RECEIPES, PASSWORDS, RECIPES_CSV) to the panel client's two types;
+            // Guess: the others are setting backups, as the client reports any restore type but a full one.
+            backupType = backupType == "FULL_BACKUP" ? "fullbackup" : "settingbackup";
             return Result(Run(() => client.GetBackupFileAsync(address, backupType, backupFile, cancellationToken: cancellation.Token)));
         }
 
