@@ -247,7 +247,15 @@ namespace Start.Jobs
                 shown = describe();
                 form.Close();
             };
-            form.Shown += (s, e) => timer.Start();
+            // Started as the loop shows the form: not on Shown, which a form shown (and hidden again) while it was laid out
+            // has raised already (080's grid shows its hidden parents while it removes a scroll bar).
+            form.VisibleChanged += (s, e) =>
+            {
+                if (form.Visible)
+                {
+                    timer.Start();
+                }
+            };
             Exception failure = null;
             ThreadExceptionEventHandler failed = (s, e) =>
             {

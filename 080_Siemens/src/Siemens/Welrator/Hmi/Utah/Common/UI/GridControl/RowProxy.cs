@@ -24,7 +24,7 @@ public class RowProxy : IRowAccess {
   public Row this[object rowIdent] {
     get {
       Row row = null;
-      if (grid.RowCache != null)
+      if (grid.GridData == null && grid.RowCache != null)
         row = grid.RowCache[rowIdent];
       else
         row = grid.rows[rowIdent];
@@ -35,7 +35,7 @@ public class RowProxy : IRowAccess {
 
   public int Count {
     get {
-      if (grid.RowCache != null)
+      if (grid.GridData == null && grid.RowCache != null)
         return grid.RowCache.Count;
       else
         return grid.rows.Count;
@@ -45,7 +45,7 @@ public class RowProxy : IRowAccess {
   public Row this[int idx] {
     get {
       try {
-        if (grid.RowCache != null)
+        if (grid.GridData == null && grid.RowCache != null)
           return grid.RowCache[idx];
 
         return grid.rows[idx];
@@ -58,21 +58,21 @@ public class RowProxy : IRowAccess {
   }
 
   public int IndexOf(Row row) {
-    if (grid.RowCache != null)
+    if (grid.GridData == null && grid.RowCache != null)
       return grid.RowCache.IndexOf(row);
 
     return grid.rows.IndexOf(row);
   }
 
   public int IndexOf(object rowIdentifier) {
-    if (grid.RowCache != null)
+    if (grid.GridData == null && grid.RowCache != null)
       return grid.RowCache.IndexOf(rowIdentifier);
 
     return grid.rows.IndexOf(rowIdentifier);
   }
 
   public IEnumerator GetEnumerator() {
-    if (grid.RowCache != null)
+    if (grid.GridData == null && grid.RowCache != null)
       return grid.RowCache.GetEnumerator();
 
     return grid.rows.GetEnumerator();
