@@ -206,13 +206,23 @@ namespace Start.Jobs
                     {
                         if (grid.Bodies[body].GridData is HmiObjectViewData data)
                         {
-                            var rows = Enumerable.Range(0, data.GetRowCount()).Select(i => (data.RowFromIndex(i) as IHmiObject)?.Name ?? Convert.ToString(data.RowFromIndex(i), CultureInfo.InvariantCulture)).ToList();
+                            var rows = Enumerable.Range(0, data.GetRowCount()).Select(i => RowName(data.RowFromIndex(i))).ToList();
                             lines.Add($"  {grid.Name} body {body}: {rows.Count} rows{(rows.Count == 0 ? "" : ": " + string.Join(", ", rows))}");
                         }
                     }
                 }
                 Rows(child, lines);
             }
+        }
+
+        /// <summary>A row as the job names it: an HMI object by its name, a list's entry (which has none) by its range as the list's editor shows it, and its list.</summary>
+        static string RowName(object row)
+        {
+            if (row is HmiTextImageRange entry)
+            {
+                return "range " + (entry.Default ? "default" : entry.RangeValue.ToString()) + " of " + (entry.ListParent as IHmiObject)?.Name;
+            }
+            return (row as IHmiObject)?.Name ?? Convert.ToString(row, CultureInfo.InvariantCulture);
         }
 
         /// <summary>The object the property grid edits: the HMI object its site holds (as the frame's designer sites it).</summary>

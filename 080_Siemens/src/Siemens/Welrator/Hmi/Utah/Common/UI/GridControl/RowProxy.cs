@@ -18,8 +18,8 @@ public class RowProxy : IRowAccess {
   public RowProxy(Grid g) => grid = g;
 
   /// <summary>
-  /// Rows come from the row cache of the grid's data where it has one, otherwise from the grid's own
-  /// rows collection; every member here follows that same switch.
+  /// In the unbound state (no grid data) rows come from RowCache, otherwise from the bound rows collection;
+  /// every member here follows that same switch.
   /// </summary>
   public Row this[object rowIdent] {
     get {
