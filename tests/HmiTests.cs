@@ -436,6 +436,17 @@ namespace Tests
         }
 
         [Fact]
+        public void ViewJobShowsTheSelectedTextOrGraphicListsEntriesInTheListEditorsRightGrid()
+        {
+            // The left grid's selection is handed on to the entries grid through the rows the left grid shows.
+            string lists = Host.Run("hmi-view", "text-lists", "List_1", "List_2");
+            string images = Host.Run("hmi-view", "image-lists", "Images_1");
+
+            Assert.Contains("GridTitle body 0: 1 rows: range 0 of List_1", lists);
+            Assert.Contains("GridTitle body 0: 1 rows: range 0 of Images_1", images);
+        }
+
+        [Fact]
         public void ViewJobShowsTheColumnListsTextListAndTextEditorsRowsAndListsTheViewsForAnUnknownKind()
         {
             // The grids' view data read the managers' collections, which follow the managers' events (delayed events).
