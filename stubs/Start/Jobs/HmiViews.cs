@@ -33,7 +33,7 @@ namespace Start.Jobs
         };
 
         [Job("hmi-view", "KIND NAME... - makes a project through its managers (its workbench context with the event manager, the project's context with the managers), the objects NAME "
-            + "of the view's KIND in it, and the view as the frame starts it; shows it under xvfb-run -a for a while and prints the rows its grid shows (the view data's rows, by name); "
+            + "of the view's KIND in it, and the view as the frame starts it; shows it under xvfb-run -a for a while and prints the rows its grid shows (the view data's rows, by name; a list's entries by their range and list); "
             + "an unknown KIND lists the kinds")]
         static string View(string[] args)
         {
