@@ -33,7 +33,7 @@ namespace Start.Jobs
         };
 
         [Job("hmi-view", "KIND NAME... - makes a project through its managers (its workbench context with the event manager, the project's context with the managers), the objects NAME "
-            + "of the view's KIND in it, and the view as the frame starts it; shows it under xvfb-run -a for a while and prints the rows its grid shows (the view data's rows, by name); "
+            + "of the view's KIND in it, and the view as the frame starts it; shows it under xvfb-run -a for a while and prints the rows its grid shows (the view data's rows, by name; a list's entries by their range and list); "
             + "an unknown KIND lists the kinds")]
         static string View(string[] args)
         {
@@ -206,7 +206,7 @@ namespace Start.Jobs
                     {
                         if (grid.Bodies[body].GridData is HmiObjectViewData data)
                         {
-                            var rows = Enumerable.Range(0, data.GetRowCount()).Select(i => (data.RowFromIndex(i) as IHmiObject)?.Name ?? Convert.ToString(data.RowFromIndex(i), CultureInfo.InvariantCulture)).ToList();
+                            var rows = Enumerable.Range(0, data.GetRowCount()).Select(i => RowName(data.RowFromIndex(i))).ToList();
                             lines.Add($"  {grid.Name} body {body}: {rows.Count} rows{(rows.Count == 0 ? "" : ": " + string.Join(", ", rows))}");
                         }
                     }
@@ -220,6 +220,16 @@ namespace Start.Jobs
                 }
                 Rows(child, lines);
             }
+        }
+
+        /// <summary>A row as the job names it: an HMI object by its name, a list's entry (which has none) by its range as the list's editor shows it, and its list.</summary>
+        static string RowName(object row)
+        {
+            if (row is HmiTextImageRange entry)
+            {
+                return "range " + (entry.Default ? "default" : entry.RangeValue.ToString()) + " of " + (entry.ListParent as IHmiObject)?.Name;
+            }
+            return (row as IHmiObject)?.Name ?? Convert.ToString(row, CultureInfo.InvariantCulture);
         }
 
         /// <summary>The object the property grid edits: the HMI object its site holds (as the frame's designer sites it).</summary>

@@ -18,13 +18,13 @@ public class RowProxy : IRowAccess {
   public RowProxy(Grid g) => grid = g;
 
   /// <summary>
-  /// Rows come from the row cache of the grid's data where it has one, otherwise from the grid's own
-  /// rows collection; every member here follows that same switch.
+  /// In the unbound state (no grid data) rows come from RowCache, otherwise from the bound rows collection;
+  /// every member here follows that same switch.
   /// </summary>
   public Row this[object rowIdent] {
     get {
       Row row = null;
-      if (grid.RowCache != null)
+      if (grid.GridData == null && grid.RowCache != null)
         row = grid.RowCache[rowIdent];
       else
         row = grid.rows[rowIdent];
@@ -35,7 +35,7 @@ public class RowProxy : IRowAccess {
 
   public int Count {
     get {
-      if (grid.RowCache != null)
+      if (grid.GridData == null && grid.RowCache != null)
         return grid.RowCache.Count;
       else
         return grid.rows.Count;
@@ -45,7 +45,7 @@ public class RowProxy : IRowAccess {
   public Row this[int idx] {
     get {
       try {
-        if (grid.RowCache != null)
+        if (grid.GridData == null && grid.RowCache != null)
           return grid.RowCache[idx];
 
         return grid.rows[idx];
@@ -58,21 +58,21 @@ public class RowProxy : IRowAccess {
   }
 
   public int IndexOf(Row row) {
-    if (grid.RowCache != null)
+    if (grid.GridData == null && grid.RowCache != null)
       return grid.RowCache.IndexOf(row);
 
     return grid.rows.IndexOf(row);
   }
 
   public int IndexOf(object rowIdentifier) {
-    if (grid.RowCache != null)
+    if (grid.GridData == null && grid.RowCache != null)
       return grid.RowCache.IndexOf(rowIdentifier);
 
     return grid.rows.IndexOf(rowIdentifier);
   }
 
   public IEnumerator GetEnumerator() {
-    if (grid.RowCache != null)
+    if (grid.GridData == null && grid.RowCache != null)
       return grid.RowCache.GetEnumerator();
 
     return grid.rows.GetEnumerator();
