@@ -108,7 +108,7 @@ namespace Start.Jobs
         {
             string name = args.FirstOrDefault(a => !a.Contains("="));
             args = args.Where(a => a != name).ToArray();
-            if (args.Length == 0)
+            if (args.Length == 0 || args.Any(a => !a.Contains("=")))
             {
                 throw new ArgumentException("usage: hmi-tag [NAME] PROPERTY=VALUE...");
             }
@@ -144,7 +144,7 @@ namespace Start.Jobs
             return string.Join(Environment.NewLine, lines);
         }
 
-        [Job("hmi-color-dialog", "R G B [MILLISECONDS] - opens the HMI editors' colour dialog (under xvfb-run -a), types the red, green and blue values into its boxes (each box keeps to 0-255: a value above is taken as 255), "
+        [Job("hmi-color-dialog", "R G B [MILLISECONDS] - opens the HMI editors' colour dialog (under xvfb-run -a), types the red, green and blue values into its boxes (each box keeps to 0-255: a value outside it the box refuses, keeping its value), "
             + "lets the dialog work out hue, saturation and luminance, prints its controls, then presses OK after a while (1000 ms) and prints the colour it gives")]
         static string ColorDialog(string[] args)
         {

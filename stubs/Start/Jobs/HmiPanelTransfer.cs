@@ -6,6 +6,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Devices;
 using TransferClientLib;
@@ -23,7 +25,7 @@ namespace Start.Jobs
         [Job("panel-info", "[--panel ADDRESS] PASSWORD - tests the panel's port and reads its device information")]
         static string Info(string[] args)
         {
-            return Run(args, 1, async (client, ip, rest, log) =>
+            return Run(args, 1, 1, async (client, ip, rest, log) =>
             {
                 log($"port: {await client.DeviceConnectableTestAsync(ip)}");
                 Tuple<bool, DeviceInfo> info = await client.GetDeviceInformationAsync(ip);
@@ -34,7 +36,7 @@ namespace Start.Jobs
         [Job("panel-login", "[--panel ADDRESS] PASSWORD... - logs in to the panel, trying the passwords in turn")]
         static string Login(string[] args)
         {
-            return Run(args, int.MaxValue, async (client, ip, rest, log) =>
+            return Run(args, int.MaxValue, 1, async (client, ip, rest, log) =>
             {
                 log(await client.GetSettingAsync(ip) != null ? "logged in" : "not logged in");
             });
@@ -43,7 +45,7 @@ namespace Start.Jobs
         [Job("panel-transfer", "[--panel ADDRESS] PASSWORD PROJECT [SOURCE] - transfers a project file (and its source) to the panel, following its progress")]
         static string Transfer(string[] args)
         {
-            return Run(args, 1, async (client, ip, rest, log) =>
+            return Run(args, 1, 2, async (client, ip, rest, log) =>
             {
                 bool done = await client.UploadProjectAsync(ip, rest[0], rest.ElementAtOrDefault(1) ?? "", false, false);
                 log(done ? "transferred" : "not transferred");
@@ -53,7 +55,7 @@ namespace Start.Jobs
         [Job("panel-backup", "[--panel ADDRESS] PASSWORD fullbackup|settingbackup FILE - backs the panel up into FILE")]
         static string Backup(string[] args)
         {
-            return Run(args, 1, async (client, ip, rest, log) =>
+            return Run(args, 1, 3, async (client, ip, rest, log) =>
             {
                 log(await client.GetBackupFileAsync(ip, rest[0], rest[1]) ? $"backed up to {rest[1]}" : "not backed up");
             });
@@ -62,7 +64,7 @@ namespace Start.Jobs
         [Job("panel-restore", "[--panel ADDRESS] PASSWORD FILE fullbackup|settingbackup [SOURCE] - restores the panel from a backup FILE and reads its settings")]
         static string Restore(string[] args)
         {
-            return Run(args, 1, async (client, ip, rest, log) =>
+            return Run(args, 1, 3, async (client, ip, rest, log) =>
             {
                 log(await client.UploadRestoreFileAsync(ip, rest[0], rest.ElementAtOrDefault(2) ?? "", rest[1]) ? "restored" : "not restored");
                 log(Settings(await client.GetSettingAsync(ip)));
@@ -72,7 +74,7 @@ namespace Start.Jobs
         [Job("panel-setting", "[--panel ADDRESS] PASSWORD [NAME=VALUE...] - writes the panel's settings given and reads them")]
         static string Setting(string[] args)
         {
-            return Run(args, 1, async (client, ip, rest, log) =>
+            return Run(args, 1, 1, async (client, ip, rest, log) =>
             {
                 if (rest.Length > 0)
                 {
@@ -92,6 +94,10 @@ namespace Start.Jobs
         static string Member(string pair)
         {
             int at = pair.IndexOf('=');
+            if (at < 0)
+            {
+                throw new ArgumentException($"'{pair}': NAME=VALUE expected");
+            }
             string name = pair.Substring(0, at), value = pair.Substring(at + 1);
             bool plain = value == "true" || value == "false" || long.TryParse(value, out _);
             return $"\"{name}\":" + (plain ? value : "\"" + value.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"");
@@ -99,17 +105,23 @@ namespace Start.Jobs
 
         /// <summary>
         /// Runs a job against the panel with the client as the framework holds it, answering its login
-        /// prompts with the first <paramref name="passwords"/> arguments and logging its progress.
+        /// prompts with the first <paramref name="passwords"/> arguments and logging its progress;
+        /// fewer than <paramref name="needed"/> arguments besides --panel ADDRESS print the job's usage.
         /// </summary>
-        static string Run(string[] args, int passwords, Func<TransferClient, string, string[], Action<string>, Task> job)
+        static string Run(string[] args, int passwords, int needed, Func<TransferClient, string, string[], Action<string>, Task> job, [CallerMemberName] string caller = null)
         {
             List<string> rest = args.ToList();
             int option = rest.IndexOf("--panel");
             string address = null;
             if (option >= 0)
             {
-                address = rest[option + 1];
-                rest.RemoveRange(option, 2);
+                address = rest.ElementAtOrDefault(option + 1);
+                rest.RemoveRange(option, Math.Min(2, rest.Count - option));
+            }
+            if (rest.Count < needed || option >= 0 && address == null)
+            {
+                JobAttribute usage = typeof(HmiPanelTransfer).GetMethod(caller, BindingFlags.Static | BindingFlags.NonPublic).GetCustomAttribute<JobAttribute>();
+                throw new ArgumentException($"usage: {usage.Name} {usage.Usage.Substring(0, usage.Usage.IndexOf(" - ", StringComparison.Ordinal))}");
             }
             var answers = new Queue<string>(rest.Take(passwords));
             var lines = new List<string>();

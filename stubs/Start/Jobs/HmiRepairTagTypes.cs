@@ -94,7 +94,7 @@ namespace Start.Jobs
             args = args.Skip(runtime ? 1 : 0).ToArray();
             string[] instanceArgs = args.Where(a => !a.Contains("=") && a.Contains(":")).ToArray();
             args = args.Except(instanceArgs).ToArray();
-            if (args.Length == 0 || args.Any(a => !a.Contains("=")))
+            if (args.Length == 0 || args.Any(a => !a.Contains("=") || a.Substring(a.IndexOf('=') + 1).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Any(e => !e.Contains("@"))))
             {
                 throw new ArgumentException("usage: hmi-repair-structures [nohost] [runtime] STRUCTURE=[+]ENTRY@INDEX[,[+]ENTRY@INDEX...]... [TAG:STRUCTURE]...");
             }
