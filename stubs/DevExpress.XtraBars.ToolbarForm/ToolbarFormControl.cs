@@ -3,7 +3,7 @@
 using System.Windows.Forms;
 namespace DevExpress.XtraBars.ToolbarForm
 {
-    public class ToolbarFormControl : Control
+    public class ToolbarFormControl : Control, System.ComponentModel.ISupportInitialize
     {
         public ToolbarFormControl()
         {
@@ -12,7 +12,14 @@ namespace DevExpress.XtraBars.ToolbarForm
             Height = 31;
         }
 
-        public virtual BarManager Manager { get; set; }
+        private BarManager manager;
+
+        // The control's own manager (a toolbar form manager, made on first use) until another is set.
+        public virtual BarManager Manager
+        {
+            get { return manager ?? (manager = new ToolbarFormManager()); }
+            set { manager = value; }
+        }
 
         public ToolbarForm ToolbarForm { get; set; }
 
@@ -20,6 +27,15 @@ namespace DevExpress.XtraBars.ToolbarForm
 
         // Shows the hints of the title bar's links.
         public DevExpress.Utils.ToolTipController ToolTipController { get; set; }
+
+        // The designer code's initialization brackets: the control lays out nothing of its own, so they hold nothing back.
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
+        }
 
         private ToolbarFormControlViewInfo viewInfo;
 

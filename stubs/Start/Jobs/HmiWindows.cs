@@ -50,6 +50,8 @@ namespace Start.Jobs
             ["about"] = () => new Siemens.Welrator.Hmi.Utah.Framework.AboutDialog(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null)),
             ["progress"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Dialog.ProgressDialog("Progress_1"),
             ["property-view"] = () => new Siemens.Welrator.Hmi.Utah.Framework.PropertyView(),
+            // The application's main window, attached as the application attaches it.
+            ["workbench-frame"] = () => WorkbenchFrame(AppDomain.CurrentDomain.BaseDirectory).MainFrame,
             // The text editors (a rich text box) started with the text the property grid gives them; the folder tree of
             // the shell's namespace; the check list of the project's message classes (no alarm part here: none listed).
             ["text"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.TextControl { Value = "Text_1" },
@@ -181,6 +183,27 @@ namespace Start.Jobs
                 tree.SelectedNode = tree.Nodes[0].Nodes[index.Value];
             }
             return store;
+        }
+
+        /// <summary>
+        /// The workbench frame as the application starts it: the application's snap-in context (set as the application's) with
+        /// the configuration service (the program's folder DIRECTORY, whose language folders give the frame's cultures; a normal
+        /// start, no smart start), and the frame, a global snap-in service, attached to it as the context attaches its services.
+        /// </summary>
+        internal static Siemens.Welrator.Hmi.Utah.Framework.IWorkbenchFrame WorkbenchFrame(string directory)
+        {
+            var configuration = new Siemens.Welrator.Hmi.Utah.Framework.ConfigurationService();
+            configuration.SetBaseDirectory(directory);
+            configuration.SetOtherArgs(new System.Collections.Hashtable());
+            configuration.SmartStartState = new Siemens.Welrator.Hmi.Utah.Framework.SmartStartState();
+            var context = new Siemens.Welrator.Hmi.Utah.Framework.SnapInContext(null, null, new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null));
+            context.AddService(typeof(Siemens.Welrator.Hmi.Utah.Common.Base.IConfiguration), configuration);
+            context.AddService(typeof(Siemens.Welrator.Hmi.Utah.Common.Services.IEventManager), new Siemens.Welrator.Hmi.Utah.Common.Services.EventManager());
+            Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.SnapinContext = context;
+            context.AttachServices(new System.Collections.ArrayList { new Siemens.Welrator.Hmi.Utah.Framework.ServiceStartupEntry(typeof(Siemens.Welrator.Hmi.Utah.Framework.WorkbenchFrame)) }, true);
+            var frame = (Siemens.Welrator.Hmi.Utah.Framework.IWorkbenchFrame)context.GetService(typeof(Siemens.Welrator.Hmi.Utah.Framework.IWorkbenchFrame));
+            frame.MainFrame.Disposed += (s, e) => Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.SnapinContext = null;
+            return frame;
         }
 
         [Job("hmi-window", "NAME [MILLISECONDS] - makes one of the HMI group's windows by its own constructor (a dialog or editor form, or an editor control in a form of its own), shows it under xvfb-run -a "

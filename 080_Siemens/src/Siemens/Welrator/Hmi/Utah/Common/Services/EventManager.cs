@@ -68,7 +68,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Services
 			/// <summary>The delay in ms of a delayed event; 0 for a plain one.</summary>
 			public int Delay { get; }
 
-			public EventTargets Targets { get; set; }
+			public EventTargets Targets { get; set; } = EventTargets.Empty;
 
 			public bool HasTargets
 			{

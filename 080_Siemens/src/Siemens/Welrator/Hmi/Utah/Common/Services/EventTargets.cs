@@ -17,6 +17,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Services
 			this.handlers = handlers;
 		}
 
+		/// <summary>No handlers: what an event holds before any is added (its senders invoke it without a check).</summary>
+		public static EventTargets Empty { get; } = new EventTargets(new List<Delegate>());
+
 		public int Count { get { return this.handlers.Count; } }
 
 		/// <summary>Calls the handlers in the order they were added.</summary>

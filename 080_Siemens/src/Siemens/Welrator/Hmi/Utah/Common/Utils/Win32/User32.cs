@@ -151,8 +151,29 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils.Win32
 		[DllImport("user32.dll")]
 		public static extern bool SendNotifyMessageA(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
 
-		[DllImport("user32.dll", CharSet = CharSet.Auto)]
-		public static extern int RegisterWindowMessage(string message);
+		[DllImport("user32.dll", CharSet = CharSet.Auto, EntryPoint = "RegisterWindowMessage")]
+		private static extern int RegisterWindowMessageNative(string message);
+
+		/// <summary>The messages registered where the windows are no Win32 windows: by name (case-insensitive, as Win32's), in Win32's range from 0xC000.</summary>
+		private static readonly System.Collections.Generic.Dictionary<string, int> registeredMessages =
+			new System.Collections.Generic.Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+
+		/// <summary>The id of the message of the name: the same for each call with the name (off Windows, within this process only).</summary>
+		public static int RegisterWindowMessage(string message)
+		{
+			if (NativeWindows)
+			{
+				return RegisterWindowMessageNative(message);
+			}
+			lock (registeredMessages)
+			{
+				if (!registeredMessages.TryGetValue(message, out int id))
+				{
+					id = registeredMessages[message] = 0xC000 + registeredMessages.Count;
+				}
+				return id;
+			}
+		}
 
 		[DllImport("user32.dll")]
 		public static extern bool LockWindowUpdate(IntPtr hWndLock);
