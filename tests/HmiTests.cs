@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Start;
 using Xunit;
 
@@ -166,6 +167,54 @@ namespace Tests
             Assert.StartsWith("Siemens.Welrator.Hmi.Utah.Transfer.RemoteSecurityControl: 'RemoteSecurityControl' shown for 200 ms", result);
             Assert.Contains("      CheckBox chkPasswordState '' visible", result);
             Assert.Contains("    targetWrongVersio", result);
+        }
+
+        [Fact]
+        public void WindowJobShowsTheWorkbenchFrameAttachedToTheApplicationsContextWithItsTitleBar()
+        {
+            // The frame registers its window messages as it is made and is attached (as a loadable service) before it is shown.
+            string result = Host.Run("hmi-window", "workbench-frame", "200");
+
+            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.Framework.WorkbenchFrame: '", result);
+            Assert.Contains("  ToolbarFormControlX - '' visible", result);
+            Assert.Contains("  MdiClient - '' visible", result);
+        }
+
+        [Fact]
+        public void UITextViewJobShowsAUITextsRowWithAColumnPerCultureOfTheFramesLanguageFolders()
+        {
+            // The frame's language controller gives the specific cultures of the program folder's language folders; a neutral
+            // culture's folder gives none (the UI culture's language, the first, is made by the language settings).
+            string result = Host.Run("hmi-view", "ui-texts", "en-US,de-DE,fr-FR", "Start", "de-DE=Halt");
+            string neutral = Host.Run("hmi-view", "ui-texts", "en-US,de", "Start");
+
+            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.Text.UITextView: shown", result);
+            Assert.Contains("TableControl body 0: 2 rows: HmiUIText_1, HmiUIText_2", result);
+            Assert.Contains("TableControl body 0 columns: en-US, ReferenceHost, de-DE, fr-FR", result);
+            Assert.Contains("TableControl body 0 columns: en-US, ReferenceHost" + Environment.NewLine, neutral + Environment.NewLine);
+        }
+
+        [Fact]
+        public void LanguageControllerTakesTheSpecificCulturesOfFoldersHoldingSatelliteAssemblies()
+        {
+            string directory = Path.Combine(Path.GetTempPath(), "languages-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                foreach (string folder in new[] { "de-DE", "fr-FR", "de", "Tools" })
+                {
+                    Directory.CreateDirectory(Path.Combine(directory, folder));
+                    File.WriteAllText(Path.Combine(directory, folder, "HmiGroup.resources.dll"), "");
+                }
+                Directory.CreateDirectory(Path.Combine(directory, "it-IT"));
+
+                var cultures = Siemens.Welrator.Hmi.Utah.Framework.LanguageController.ReadCulturesFromSatelliteAssemblies(directory);
+
+                Assert.Equal(new[] { "de-DE", "fr-FR" }, Array.ConvertAll(cultures, c => c.Name).OrderBy(n => n, StringComparer.Ordinal));
+            }
+            finally
+            {
+                Directory.Delete(directory, true);
+            }
         }
 
         [Fact]

@@ -6,7 +6,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
 using System.Windows.Forms;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.Services;
@@ -30,6 +33,7 @@ namespace Start.Jobs
             ["text-lists"] = (project, names) => TextImageLists(project, names, false),
             ["image-lists"] = (project, names) => TextImageLists(project, names, true),
             ["texts"] = (project, texts) => Texts(project, texts, false),
+            ["ui-texts"] = UITexts,
         };
 
         [Job("hmi-view", "KIND NAME... - makes a project through its managers (its workbench context with the event manager, the project's context with the managers), the objects NAME "
@@ -195,6 +199,65 @@ namespace Start.Jobs
             return view;
         }
 
+        /// <summary>
+        /// The editor of the project's UI texts, as its snap-in opens it: the workbench frame, attached as the application attaches
+        /// it, on a program folder holding a language folder for each CULTURE of the first argument (the group's satellite
+        /// assembly in it, with no resources: the tree holds no translations), whose specific cultures its language controller
+        /// gives as the frame's possible cultures; the project's UI languages, one for each of them, made by the UI language
+        /// manager as it starts; a UI text made from the UI text manager's prototype for each further argument, TEXT in the
+        /// editing language or CULTURE=TEXT,… in those cultures.
+        /// </summary>
+        static Control UITexts(Context project, string[] args)
+        {
+            if (args.Length == 0)
+            {
+                throw new ArgumentException("usage: hmi-view ui-texts CULTURE[,CULTURE...] [TEXT | CULTURE=TEXT[,CULTURE=TEXT...]]...");
+            }
+            string directory = Path.Combine(Path.GetTempPath(), "hmi-view-" + Guid.NewGuid().ToString("N"));
+            string group = typeof(UITextView).Assembly.GetName().Name + ".resources";
+            foreach (string culture in args[0].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string folder = Directory.CreateDirectory(Path.Combine(directory, culture)).FullName;
+                var satellite = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName(group) { CultureInfo = new CultureInfo(culture) }, AssemblyBuilderAccess.Save, folder);
+                satellite.DefineDynamicModule(group, group + ".dll");
+                satellite.Save(group + ".dll");
+            }
+            IWorkbenchFrame frame = HmiWindows.WorkbenchFrame(directory);
+            // The application's configuration, as the project's context finds it; the project's folders, the UI languages and their settings with their system folders, the UI texts.
+            project.AddService(typeof(IConfiguration), UtahApplication.SnapinContext.GetService(typeof(IConfiguration)));
+            var managers = (ManagerHost)project.GetService(typeof(IManagerHost));
+            var folders = new HmiRepairLanguages.SystemFolderManager();
+            managers.Add(TypeResolver.Folder, folders);
+            var languageManager = new HmiUiLanguageManager();
+            var settingsManager = new HmiUiLanguageSettingsManager();
+            managers.Add(TypeResolver.TextHmiUiLanguage, languageManager);
+            managers.Add(TypeResolver.TextHmiUiLanguageSettings, settingsManager);
+            folders.AddSystemFolder(HmiObjectHandle.Empty, languageManager, FolderTypes.AddNode);
+            folders.AddSystemFolder(HmiObjectHandle.Empty, settingsManager, FolderTypes.Project);
+            managers.Add(TypeResolver.UITextObject, new UITextManager());
+            ((ILanguageManager)managers[TypeResolver.TextHmiUiLanguage]).GetLanguages();
+            IHmiObjects textObjects = managers[TypeResolver.UITextObject];
+            foreach (string text in args.Skip(1))
+            {
+                var table = new Hashtable();
+                foreach (string entry in text.Contains("=") ? text.Split(',') : new[] { languageManager.EditingLanguageName + "=" + text })
+                {
+                    table[entry.Substring(0, entry.IndexOf('='))] = entry.Substring(entry.IndexOf('=') + 1);
+                }
+                textObjects.CopyHmiObject(textObjects.GetHmiPrototype(), HmiObjectHandle.Empty, null, new Hashtable { ["formattedTextHashtable"] = new Hashtable(), ["plainTextHashtable"] = table });
+            }
+            var snapIn = new UITextSnapIn();
+            snapIn.Attach(project);
+            var view = new UITextView();
+            view.DoInitialize(project, HmiObjectHandle.Empty, TypeResolver.UITextObject, snapIn, null);
+            view.Disposed += (sender, e) =>
+            {
+                frame.MainFrame.Dispose();
+                Directory.Delete(directory, true);
+            };
+            return view;
+        }
+
         /// <summary>The rows of the grids the view shows: each grid's body's view data, its objects' names.</summary>
         static void Rows(Control control, List<string> lines)
         {
@@ -208,6 +271,7 @@ namespace Start.Jobs
                         {
                             var rows = Enumerable.Range(0, data.GetRowCount()).Select(i => (data.RowFromIndex(i) as IHmiObject)?.Name ?? Convert.ToString(data.RowFromIndex(i), CultureInfo.InvariantCulture)).ToList();
                             lines.Add($"  {grid.Name} body {body}: {rows.Count} rows{(rows.Count == 0 ? "" : ": " + string.Join(", ", rows))}");
+                            lines.Add($"  {grid.Name} body {body} columns: {string.Join(", ", data.ColumnIdentifiers)}");
                         }
                     }
                 }

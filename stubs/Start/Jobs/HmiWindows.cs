@@ -186,7 +186,7 @@ namespace Start.Jobs
         }
 
         /// <summary>
-        /// The workbench frame as the application starts it: the application's snap-in context (set as the application's) with
+        /// The workbench frame as the application starts it: the application's snap-in and manager contexts (set as the application's), the first with
         /// the configuration service (the program's folder DIRECTORY, whose language folders give the frame's cultures; a normal
         /// start, no smart start), and the frame, a global snap-in service, attached to it as the context attaches its services.
         /// </summary>
@@ -196,13 +196,15 @@ namespace Start.Jobs
             configuration.SetBaseDirectory(directory);
             configuration.SetOtherArgs(new System.Collections.Hashtable());
             configuration.SmartStartState = new Siemens.Welrator.Hmi.Utah.Framework.SmartStartState();
-            var context = new Siemens.Welrator.Hmi.Utah.Framework.SnapInContext(null, null, new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null));
+            var managerContext = new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null);
+            var context = new Siemens.Welrator.Hmi.Utah.Framework.SnapInContext(null, null, managerContext);
             context.AddService(typeof(Siemens.Welrator.Hmi.Utah.Common.Base.IConfiguration), configuration);
             context.AddService(typeof(Siemens.Welrator.Hmi.Utah.Common.Services.IEventManager), new Siemens.Welrator.Hmi.Utah.Common.Services.EventManager());
             Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.SnapinContext = context;
+            Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.ManagerContext = managerContext;
             context.AttachServices(new System.Collections.ArrayList { new Siemens.Welrator.Hmi.Utah.Framework.ServiceStartupEntry(typeof(Siemens.Welrator.Hmi.Utah.Framework.WorkbenchFrame)) }, true);
             var frame = (Siemens.Welrator.Hmi.Utah.Framework.IWorkbenchFrame)context.GetService(typeof(Siemens.Welrator.Hmi.Utah.Framework.IWorkbenchFrame));
-            frame.MainFrame.Disposed += (s, e) => Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.SnapinContext = null;
+            frame.MainFrame.Disposed += (s, e) => Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.SnapinContext = Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.ManagerContext = null;
             return frame;
         }
 
