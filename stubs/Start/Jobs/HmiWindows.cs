@@ -196,6 +196,10 @@ namespace Start.Jobs
             configuration.SetBaseDirectory(directory);
             configuration.SetOtherArgs(new System.Collections.Hashtable());
             configuration.SmartStartState = new Siemens.Welrator.Hmi.Utah.Framework.SmartStartState();
+            // The frame switches the cultures (the thread's and new threads') to the user interface's as it is attached: the
+            // job's come back as it goes.
+            CultureInfo culture = CultureInfo.CurrentCulture, uiCulture = CultureInfo.CurrentUICulture;
+            CultureInfo defaultCulture = CultureInfo.DefaultThreadCurrentCulture, defaultUICulture = CultureInfo.DefaultThreadCurrentUICulture;
             var managerContext = new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null);
             var context = new Siemens.Welrator.Hmi.Utah.Framework.SnapInContext(null, null, managerContext);
             context.AddService(typeof(Siemens.Welrator.Hmi.Utah.Common.Base.IConfiguration), configuration);
@@ -204,7 +208,14 @@ namespace Start.Jobs
             Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.ManagerContext = managerContext;
             context.AttachServices(new System.Collections.ArrayList { new Siemens.Welrator.Hmi.Utah.Framework.ServiceStartupEntry(typeof(Siemens.Welrator.Hmi.Utah.Framework.WorkbenchFrame)) }, true);
             var frame = (Siemens.Welrator.Hmi.Utah.Framework.IWorkbenchFrame)context.GetService(typeof(Siemens.Welrator.Hmi.Utah.Framework.IWorkbenchFrame));
-            frame.MainFrame.Disposed += (s, e) => Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.SnapinContext = Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.ManagerContext = null;
+            frame.MainFrame.Disposed += (s, e) =>
+            {
+                Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.SnapinContext = Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.ManagerContext = null;
+                CultureInfo.CurrentCulture = culture;
+                CultureInfo.CurrentUICulture = uiCulture;
+                CultureInfo.DefaultThreadCurrentCulture = defaultCulture;
+                CultureInfo.DefaultThreadCurrentUICulture = defaultUICulture;
+            };
             return frame;
         }
 
