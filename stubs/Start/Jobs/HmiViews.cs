@@ -223,7 +223,8 @@ namespace Start.Jobs
                 satellite.Save(group + ".dll");
             }
             IWorkbenchFrame frame = HmiWindows.WorkbenchFrame(directory);
-            // The application's configuration, as the project's context finds it; the project's folders, the UI languages and their settings with their system folders, the UI texts.
+            // The application's configuration, as the project's context finds it; the project's folders, the UI languages and
+            // their settings with their system folders, the UI texts.
             project.AddService(typeof(IConfiguration), UtahApplication.SnapinContext.GetService(typeof(IConfiguration)));
             var managers = (ManagerHost)project.GetService(typeof(IManagerHost));
             var folders = new HmiRepairLanguages.SystemFolderManager();
