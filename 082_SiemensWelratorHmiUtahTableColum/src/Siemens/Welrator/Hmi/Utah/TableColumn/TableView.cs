@@ -15,15 +15,6 @@ namespace Siemens.Welrator.Hmi.Utah.TableColumn
 		private TableColumnType sourceType = TableColumnType.PulseTriggeredRealTime;
 		private decimal pulse = Decimal.One;
 
-		/// <summary>
-		/// The view is created as the screen item sub type of its own where its manager gives none: the column
-		/// manager tells a table view from a screen module view by the sub type of the columns' parent.
-		/// </summary>
-		public override void Create(IHmiObjects manager, HmiObjectHandle parent, Guid id, string name, Type subType)
-		{
-			base.Create(manager, parent, id, name, subType ?? typeof(TableView));
-		}
-
 		/// <summary>Where the view's columns take their values from.</summary>
 		[DefaultValue(typeof(TableColumnType), "PulseTriggeredRealTime")]
 		public TableColumnType SourceType

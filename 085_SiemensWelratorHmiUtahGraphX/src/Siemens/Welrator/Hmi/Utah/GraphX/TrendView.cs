@@ -1,4 +1,3 @@
-using System;
 using System.ComponentModel;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Screen;
@@ -17,12 +16,6 @@ namespace Siemens.Welrator.Hmi.Utah.GraphX
 		private short[] buttonBarElements = new short[0];
 		private HmiObjectHandle valueAxis1Begin = HmiObjectHandle.Empty;
 		private HmiObjectHandle valueAxis1End = HmiObjectHandle.Empty;
-
-		/// <summary>The item is of the sub type of its own where its manager gives none.</summary>
-		public override void Create(IHmiObjects manager, HmiObjectHandle parent, Guid id, string name, Type subType)
-		{
-			base.Create(manager, parent, id, name, subType ?? typeof(TrendView));
-		}
 
 		[TypeConverter(typeof(TrendViewCurvesTypeConverter))]
 		public HmiObjectHandleList Curves

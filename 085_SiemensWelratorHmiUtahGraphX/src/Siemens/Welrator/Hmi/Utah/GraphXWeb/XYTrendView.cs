@@ -1,4 +1,3 @@
-using System;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.XYCurve;
 
@@ -13,15 +12,6 @@ namespace Siemens.Welrator.Hmi.Utah.GraphXWeb
 		private IHmiObjectHandleList curves = new HmiObjectHandleList();
 		private IHmiObjectHandleList yAxes = new HmiObjectHandleList();
 		private XYTrendType dataSourceType = XYTrendType.Tag;
-
-		/// <summary>
-		/// The view is created as the screen item sub type of its own where its manager gives none: the curve
-		/// and axis managers tell a trend view from a screen module view by the sub type of the curves' parent.
-		/// </summary>
-		public override void Create(IHmiObjects manager, HmiObjectHandle parent, Guid id, string name, Type subType)
-		{
-			base.Create(manager, parent, id, name, subType ?? typeof(XYTrendView));
-		}
 
 		public IHmiObjectHandleList Curves
 		{

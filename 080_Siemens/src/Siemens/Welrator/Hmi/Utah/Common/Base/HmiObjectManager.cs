@@ -643,10 +643,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 
 		/// <summary>
 		/// Creates an object of the manager's type under the parent: named as given, or by the type
-		/// name and a number that is free; the init data set as its properties.
+		/// name and a number that is free; the init data set as its properties. Its sub type is the one
+		/// given where that differs from the manager's type, else the manager's type.
 		/// </summary>
 		public virtual IHmiObject CreateHmiObject(HmiObjectHandle parent, string name, IDictionary initData, CopyOptions options, Guid id, Type subType)
 		{
+			subType = subType ?? this.hmiType;
 			PropertyTable data = new PropertyTable();
 			data["Name"] = name;
 			data["ParentHmiType"] = this.TypeOf(parent);
@@ -773,7 +775,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		{
 			if (this.prototype == null && Activator.CreateInstance(this.hmiType, true) is HmiObject created)
 			{
-				created.CreatePrototype(this, HmiObjectHandle.Empty, Guid.Empty, device, subType);
+				created.CreatePrototype(this, HmiObjectHandle.Empty, Guid.Empty, device, subType ?? this.hmiType);
 				this.prototype = created;
 			}
 			return this.prototype;
