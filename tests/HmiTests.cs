@@ -576,5 +576,34 @@ namespace Tests
             Assert.Contains("delete Nothing: not an item of the HMI link", result);
             Assert.Throws<ArgumentException>(() => Host.Run("hmi-motion-link", "HMI_1"));
         }
+
+        [Fact]
+        public void MotionLinkJobReportsTheOnlineFinishDownloadsTheCompiledProjectAndStopsTheDownloadAtAWrongPasswordOrWithoutCompile()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "Screen_1.xml"), "<Screen />");
+
+                string online = Host.Run("hmi-motion-link", "--project", folder, "--password", "panel", "HMI_1", "compile", "online", "download");
+                string wrong = Host.Run("hmi-motion-link", "--project", folder, "--password", "wrong", "HMI_1", "compile", "download");
+                string noCompile = Host.Run("hmi-motion-link", "--project", folder, "--password", "panel", "HMI_1", "download");
+
+                // The version check's end is the online finish.
+                Assert.Contains("  finished: OK (0)" + Environment.NewLine + "  online state of HMI_1: OnlineSuccessful" + Environment.NewLine + "online: OK", online);
+                Assert.Contains("  finished: OK (0)" + Environment.NewLine + "download: OK", online);
+                Assert.Contains("output: Information: DOWNLOAD_PROJECT_SUCCESSFUL", online);
+                Assert.DoesNotContain("no finish reported", online);
+                Assert.Contains("  password dialog 'Password' shown: 'LOGIN_ERROR wrong user or password'", wrong);
+                Assert.Contains("download: ServerChecksNotExecuted", wrong);
+                Assert.Contains("  finished: ServerChecksNotExecuted (3)" + Environment.NewLine + "download: ServerChecksNotExecuted", noCompile);
+                Assert.Contains("output: Error: PROJECT_FILE_NOT_EXISTS", noCompile);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }

@@ -10,6 +10,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Siemens.Welrator.Hmi.Utah.Common.Services;
 using Siemens.Welrator.Hmi.Utah.Device;
+using Siemens.Welrator.Hmi.Utah.ES2RT.Interfaces;
+using Siemens.Welrator.Hmi.Utah.Framework;
 using TransferClientLib;
 
 namespace Siemens.Welrator.Hmi.Utah.Transfer
@@ -65,7 +67,10 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
             return Run(async () => (await client.GetDeviceInformationAsync(Address(device))).Item1);
         }
 
-        /// <summary>A transfer is allowed when the panel's port answers and it gives its device information.</summary>
+        /// <summary>
+        /// A transfer is allowed when the panel's port answers and it gives its device information. The check ends
+        /// with the finished event, as a transfer does (the motion link's online manager counts its devices down by it).
+        /// </summary>
         public TransferResults CheckVersion(IHmiDevice device)
         {
             string address = Address(device);
@@ -81,6 +86,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                 Message(MessageSeverity.Information, info.Item1 ? info.Item2.ToString() : string.Empty);
                 return info.Item1;
             });
+            TransferServiceFinished?.Invoke(allowed);
             return allowed ? TransferResults.TransferAllowed : TransferResults.TransferError;
         }
 
@@ -106,12 +112,19 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
             return TransferResults.TransferStarted;
         }
 
-        /// <summary>Transfers the project (as Transfer does) and returns when it has ended.</summary>
+        /// <summary>
+        /// Transfers the project (as Transfer does) and returns when it has ended. Without an output file (the motion
+        /// link's online manager gives none) the package is the runtime output of the project's compile, the target
+        /// folder of the project's runtime compiler. A transfer that can't start ends with the finished event too, as
+        /// the panel's client ends one.
+        /// </summary>
         public TransferResults TransferSync(IHmiDevice device, string sOutputFile)
         {
-            string package = Package(sOutputFile, string.Empty);
+            IEs2rtService compiler = UtahApplication.MainProjectContext?.GetService(typeof(IEs2rtService)) as IEs2rtService;
+            string package = Package(sOutputFile, compiler == null ? string.Empty : "PATH*" + compiler.TargetPathName);
             if (package == null)
             {
+                TransferServiceFinished?.Invoke(false);
                 return TransferResults.TransferError;
             }
             string address = Address(device);

@@ -3,13 +3,16 @@
 // and its command map and connects each to the snap-in's integration; then it hands them its commands: check
 // and compile the project (CompileManager: the consistency check through 089's transfer service, the compile
 // through the runtime compiler, the start's stand-in Es2rtService), take it online and offline (OnlineManager:
-// each HMI device's version check through the transfer service, the devices' online states) and drop objects of
+// each HMI device's version check through the transfer service, the devices' online states), download it (the
+// OnlineManager: the compile's runtime output through the transfer service to each device going online, the
+// panel's login asked by the HMI application's transfer manager, 090's transfer snap-in) and drop objects of
 // its navigator onto the HMI project (TreeDragDropManager: the workbench's object record on the clipboard, whether
 // the link takes it) and delete a device folder (the tree handler, through the workbench's Delete command as
 // the command map gives its id). The HMI project is the project context's device manager with 080's HmiDevice objects, each
 // reached at the stand-in panel (stubs/Devices/HmiPanel) unless an address is given; the device folders are shown
 // in the navigator as the tree handler shows a created device's folder (the project's folder tree is no part here).
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -33,12 +36,13 @@ namespace Start.Jobs
 {
     static class HmiMotionManagers
     {
-        static readonly string[] Steps = { "check", "compile", "rebuild", "online", "offline" };
+        static readonly string[] Steps = { "check", "compile", "rebuild", "online", "offline", "download" };
 
         [Job("hmi-motion-link", "[--project FOLDER] [--password PASSWORD] DEVICE... STEP... - (under xvfb-run -a) the motion workbench's commands to the HMI link's managers: DEVICE is NAME[@ADDRESS][=offline], an HMI device of the project, "
             + "reached at the stand-in panel (password " + HmiPanelTransfer.StandInPassword + ") or at ADDRESS, going online unless =offline; the panel's login is answered with PASSWORD (none, or asked again, cancels it); STEP is check (the consistency check: each device going online is checked at its panel, one that doesn't answer is "
             + "inconsistent), compile or rebuild (the runtime compiler's stand-in compiles FOLDER; none, or an empty one, fails), online (each device going online has its version checked at its panel; "
-            + "one not going online is told so), offline, drop=NAME[,move] (the workbench puts its navigator item NAME on the clipboard, copied or moved: the effect the link reads and whether it takes "
+            + "one not going online is told so), offline, download (the project's compiled runtime output transferred to each device going online; the panel's login asked by the HMI application's transfer manager, "
+            + "the transfer snap-in, whose password dialog gets PASSWORD typed and OK, asked again Cancel; without a compile before there is nothing to transfer), drop=NAME[,move] (the workbench puts its navigator item NAME on the clipboard, copied or moved: the effect the link reads and whether it takes "
             + "the objects: only HMI items of its tree or the workbench's technology objects and programs) or delete=NAME (the navigator's delete of the device folder NAME: the tree handler has the "
             + "workbench delete it by its own Delete command, the command map's static id). Each command's result, progress, finish code and online states are printed as the workbench gets them")]
         static string MotionLink(string[] args)
@@ -60,7 +64,7 @@ namespace Start.Jobs
             string[] steps = args.Where(IsStep).ToArray();
             if (devices.Length == 0 || steps.Length == 0)
             {
-                throw new ArgumentException("usage: hmi-motion-link [--project FOLDER] [--password PASSWORD] NAME[@ADDRESS][=offline]... check|compile|rebuild|online|offline|drop=NAME[,move]|delete=NAME...");
+                throw new ArgumentException("usage: hmi-motion-link [--project FOLDER] [--password PASSWORD] NAME[@ADDRESS][=offline]... check|compile|rebuild|online|offline|download|drop=NAME[,move]|delete=NAME...");
             }
             var log = new List<string>();
             using (HmiPanel panel = new HmiPanel(HmiPanelTransfer.StandInPassword).Start())
@@ -70,8 +74,15 @@ namespace Start.Jobs
                 ErrorService.Clear();
                 return WindowsFormsTools.OnUiThread(() =>
                 {
-                    // The HMI project: its context with the device manager, the transfer service and the runtime compiler.
-                    var project = new Context(null, null);
+                    // The HMI application's snap-in context with its snap-in host and the transfer snap-in (090), the
+                    // application's transfer manager, whose password dialog a download's login is asked with.
+                    var snapIns = new SnapInContext(null, null, new Context(null, null));
+                    var snapInHost = new SnapInHost(snapIns);
+                    snapIns.AddService(typeof(ISnapInHost), snapInHost);
+                    snapIns.AttachServices(new ArrayList { new ServiceStartupEntry(typeof(Siemens.Welrator.Hmi.Utah.Framework.Resources.ResourceManager)) }, true);
+                    snapInHost.AttachServices(new ArrayList { new ServiceStartupEntry(typeof(TransferSnapIn)) }, true);
+                    // The HMI project: its context (under the application's) with the device manager, the transfer service and the runtime compiler.
+                    var project = new Context(snapIns, null);
                     var managers = new ManagerHost(project);
                     project.AddService(typeof(IManagerHost), managers);
                     managers.Add(typeof(HmiDevice), new HmiObjectManager(typeof(HmiDevice)));
@@ -161,6 +172,19 @@ namespace Start.Jobs
                                     workbench.Host.OnlineState = 0;
                                     Add(log, $"offline: {(ErrorCodes)ret}");
                                     break;
+                                case "download":
+                                    // The transfer snap-in's password dialog, worked as a user would.
+                                    var dialogs = new HmiTransferDialog.Log();
+                                    using (new HmiTransferDialog.Driver(dialogs, new Queue<string>(password == null ? new string[0] : new[] { password })))
+                                    {
+                                        ((IMCOEM_OemDownload)online).DownloadProject(progress, out ret);
+                                    }
+                                    if (dialogs.ToString().Length > 0)
+                                    {
+                                        Add(log, "  " + dialogs.ToString().Replace(Environment.NewLine, Environment.NewLine + "  "));
+                                    }
+                                    Add(log, $"download: {(ErrorCodes)ret}");
+                                    break;
                                 case "drop":
                                     Drop(step.Substring(5), workbench, dragDrop, project, log);
                                     break;
@@ -179,7 +203,7 @@ namespace Start.Jobs
                             }
                             if (Steps.Contains(step))
                             {
-                                if ((step == "check" || step == "online" || step == "offline") && workbench.Finished.Count == finished)
+                                if ((step == "check" || step == "online" || step == "offline" || step == "download") && workbench.Finished.Count == finished)
                                 {
                                     Add(log, "  no finish reported");
                                 }
@@ -189,6 +213,8 @@ namespace Start.Jobs
                     }
                     finally
                     {
+                        snapInHost.DetachServices();
+                        transfer.CleanUp();
                         UtahApplication.MainProjectContext = null;
                     }
                     // The output: the link's and the compiler's messages.

@@ -93,6 +93,8 @@ namespace Start.Jobs
                 {
                     transferService.GenerateProjectCharacteristics(device, "");
                     TransferResults version = transferService.CheckVersion(device);
+                    // The check ends with its own finished event: the transfer's is waited for.
+                    finished.Reset();
                     log($"version check: {version}" + (version == TransferResults.TransferAllowed ? "" : $", {transferService.GetLastErrorMessage()}"));
                     if (version == TransferResults.TransferAllowed)
                     {

@@ -159,7 +159,7 @@ namespace Start.Jobs
         }
 
         /// <summary>The lines of the job, from any thread.</summary>
-        sealed class Log
+        internal sealed class Log
         {
             readonly List<string> lines = new List<string>();
 
@@ -208,7 +208,7 @@ namespace Start.Jobs
         /// thread), clicking their buttons: the password dialog gets the next password typed and OK (Cancel where it
         /// refuses it), or Cancel once they are used up; another dialog Cancel.
         /// </summary>
-        sealed class Driver : IDisposable
+        internal sealed class Driver : IDisposable
         {
             readonly Log log;
             readonly Queue<string> passwords;
