@@ -139,7 +139,30 @@ namespace Start.Jobs
             },
             ["version-store-operating-system"] = () => VersionStore(null),
             ["version-store-assemblies"] = () => VersionStore(3),
+            ["instance-list"] = InstanceList,
+            ["file-combo"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls.FileComboBox(),
+            ["file-name-combo"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls.FileAutoCompleteCombobox(),
+            ["open-dialog"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls.OpenDialogControl(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null), Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls.BrowseModes.StandAlone),
         };
+
+        /// <summary>
+        /// The instance list started as its owner starts it: the column names and the rows (the cache by row index, a
+        /// string a column), the columns made for a folder, the number of rows set.
+        /// </summary>
+        static Control InstanceList()
+        {
+            var list = new Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl.InstanceControl
+            {
+                ColumnsList = new System.Collections.ArrayList { "Name", "Type" },
+                ColumnsTable = new System.Collections.Hashtable(),
+                VirtualCache = new System.Collections.Hashtable { [0] = new[] { "Tag_1", "Int" }, [1] = new[] { "Tag_2", "Bool" } },
+                HashIconTable = new System.Collections.Hashtable(),
+                MaxItems = 2,
+            };
+            list.ChangeColumnHeaders(Guid.Empty);
+            list.RefreshControl(false);
+            return list;
+        }
 
         /// <summary>A project's manager context (its manager host, the folders and the tags) and a tag made in it by its tag manager.</summary>
         static Siemens.Welrator.Hmi.Utah.Tag.HmiTag ProjectTag()
@@ -264,13 +287,14 @@ namespace Start.Jobs
             const string InternalVersion = "1.0";
         }
 
-        /// <summary>The controls of a control, one a line, indented by depth.</summary>
+        /// <summary>The controls of a control, one a line, indented by depth (a list view with its columns).</summary>
         static void Describe(Control control, int depth, List<string> lines)
         {
             foreach (Control child in control.Controls)
             {
                 string text = (child.Text ?? "").Replace("\r", "").Replace("\n", " ");
-                lines.Add($"{new string(' ', 2 * depth)}{child.GetType().Name} {(string.IsNullOrEmpty(child.Name) ? "-" : child.Name)} '{(text.Length > 40 ? text.Substring(0, 40) + "…" : text)}' {(child.Visible ? "visible" : "hidden")}");
+                string columns = child is ListView list && list.Columns.Count > 0 ? " columns " + string.Join(", ", list.Columns.Cast<ColumnHeader>().Select(c => c.Text)) : "";
+                lines.Add($"{new string(' ', 2 * depth)}{child.GetType().Name} {(string.IsNullOrEmpty(child.Name) ? "-" : child.Name)} '{(text.Length > 40 ? text.Substring(0, 40) + "…" : text)}' {(child.Visible ? "visible" : "hidden")}{columns}");
                 Describe(child, depth + 1, lines);
             }
         }

@@ -114,9 +114,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl
 			item.pszText = "i";
 			item.puColumns = new uint[4];
 			lParam = Marshal.AllocHGlobal(Marshal.SizeOf(item.GetType()));
-			// fDeleteOld is true while the block is freshly allocated, so it frees nested data
-			// from garbage memory.
-			Marshal.StructureToPtr(item, lParam, true);
+			Marshal.StructureToPtr(item, lParam, false);
 			Message styleMessage = Message.Create(
 				this.Handle,
 				(int)ListViewMessages.LVM_SETITEMSTATE,

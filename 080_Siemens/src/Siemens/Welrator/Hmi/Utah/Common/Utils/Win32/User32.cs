@@ -323,7 +323,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils.Win32
 		/// Whether the control's windows are Win32 windows that take these messages; elsewhere (Mono's Windows Forms
 		/// on X11) the rich text box helpers read the control's own lines and selection instead.
 		/// </summary>
-		static bool NativeWindows => Environment.OSVersion.Platform == PlatformID.Win32NT;
+		internal static bool NativeWindows => Environment.OSVersion.Platform == PlatformID.Win32NT;
 
 		/// <summary>The text of a rich text box, read from the window instead of the control's cache.</summary>
 		public static string RichTextBoxTextNative(System.Windows.Forms.RichTextBox richTextBox)

@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using Siemens.Welrator.Hmi.Utah.Common.Utils.Win32;
 
 
 namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls
@@ -13,7 +14,16 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls
 		[DllImport("shlwapi.dll")]
 		public static extern int SHAutoComplete(IntPtr hwndEdit, AutoCompleteFlags flags);
 
-		[DllImport("user32.dll", CharSet = CharSet.Auto)]
-		public static extern IntPtr FindWindowEx(IntPtr hwndParent, IntPtr hwndChildAfter, string lpszClass, IntPtr lpszWindow);
+		/// <summary>
+		/// A child window by its window class. Off Windows (Mono's Windows Forms on X11) a control's windows have no
+		/// Win32 window classes, so there is no such child: none is found.
+		/// </summary>
+		public static IntPtr FindWindowEx(IntPtr hwndParent, IntPtr hwndChildAfter, string lpszClass, IntPtr lpszWindow)
+		{
+			return User32.NativeWindows ? FindWindowExNative(hwndParent, hwndChildAfter, lpszClass, lpszWindow) : IntPtr.Zero;
+		}
+
+		[DllImport("user32.dll", EntryPoint = "FindWindowEx", CharSet = CharSet.Auto)]
+		static extern IntPtr FindWindowExNative(IntPtr hwndParent, IntPtr hwndChildAfter, string lpszClass, IntPtr lpszWindow);
 	}
 }
