@@ -50,6 +50,33 @@ namespace Start.Jobs
             ["about"] = () => new Siemens.Welrator.Hmi.Utah.Framework.AboutDialog(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null)),
             ["progress"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Dialog.ProgressDialog("Progress_1"),
             ["property-view"] = () => new Siemens.Welrator.Hmi.Utah.Framework.PropertyView(),
+            // The instance list (080's virtual list view under its own header) started with columns and rows as its owner
+            // gives them; the file combo (a folder box with its tool bar) and the file name combo of the open dialog.
+            ["instance-list"] = InstanceList,
+            ["file-combo"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls.FileComboBox(),
+            ["file-name-combo"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls.FileAutoCompleteCombobox(),
+            // The transfer's device interface box, its communication settings page started as the transfer snap-in starts
+            // it (no device selected); the text export's choice of text types.
+            ["device-interface"] = () => new Siemens.Welrator.Hmi.Utah.Device.DeviceInterfaceControl(),
+            ["device-communication"] = () =>
+            {
+                var page = new Siemens.Welrator.Hmi.Utah.Transfer.DeviceCommunicationControl();
+                page.InitDeviceCommunicationControl(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null), null, false, true, false);
+                return page;
+            },
+            ["export-selection"] = () => new Siemens.Welrator.Hmi.Utah.Text.TextImportExport.ExportSelectionDialog("Project_1", new System.Collections.Specialized.StringCollection { "HmiText", "HmiTextList" }),
+            // In-place editors of the property grid, as their type editors make them (the radio buttons without the
+            // template's button list keep their own texts, the check list has no entries).
+            ["boolean-check-box"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.BooleanCheckBoxControl(),
+            ["bool-radio"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.BoolRadioButtonControl(null),
+            ["checked-list"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.CheckedListControl(null),
+            ["container"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.ContainerControl(),
+            ["formatted-text"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.FormattedTextControl(true),
+            ["formatted-text-change-log"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.FormattedTextControlChangeLog(true),
+            ["single-line-text"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.SingleLineTextControl(true),
+            ["spin-prx-limit"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.SpinControlPrxLimit(false),
+            ["cycle"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.CycleControl(new[] { Siemens.Welrator.Hmi.Utah.Common.Base.TypeResolver.Cycle }),
+            ["object-picker-control"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ObjectPickerControl(),
             // The text editors (a rich text box) started with the text the property grid gives them; the folder tree of
             // the shell's namespace; the check list of the project's message classes (no alarm part here: none listed).
             ["text"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.TextControl { Value = "Text_1" },
@@ -139,10 +166,6 @@ namespace Start.Jobs
             },
             ["version-store-operating-system"] = () => VersionStore(null),
             ["version-store-assemblies"] = () => VersionStore(3),
-            ["instance-list"] = InstanceList,
-            ["file-combo"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls.FileComboBox(),
-            ["file-name-combo"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls.FileAutoCompleteCombobox(),
-            ["open-dialog"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls.OpenDialogControl(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null), Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls.BrowseModes.StandAlone),
         };
 
         /// <summary>
