@@ -250,6 +250,37 @@ namespace Tests
         }
 
         [Fact]
+        public void WindowJobShowsTheInstanceListsColumnsAndTheFileCombosAndClosesThem()
+        {
+            // The list view's handle, destroyed as the window closes, unselects its rows by a list-view message (marshalled
+            // into fresh memory); the file name combo finds no edit window to hand the shell's completion off Windows.
+            string list = Host.Run("hmi-window", "instance-list", "200");
+            string combo = Host.Run("hmi-window", "file-combo", "200");
+            string names = Host.Run("hmi-window", "file-name-combo", "200");
+
+            Assert.Contains("  VirtualListView virtualListView '' visible columns Name, Type", list);
+            Assert.Contains("  HeaderControl OwnerDrawHeader '' visible", list);
+            Assert.Contains("    TextBox textBox '' visible", combo);
+            Assert.Contains("  ToolBar fileBrowseToolBar '' visible", combo);
+            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls.FileAutoCompleteCombobox: 'FileAutoCompleteCombobox' shown for 200 ms", names);
+        }
+
+        [Fact]
+        public void WindowJobShowsTheDeviceCommunicationPagesGridTheExportsTypeChoiceAndInPlaceEditors()
+        {
+            string page = Host.Run("hmi-window", "device-communication", "200");
+            string types = Host.Run("hmi-window", "export-selection", "200");
+            string radio = Host.Run("hmi-window", "bool-radio", "200");
+            string container = Host.Run("hmi-window", "container", "200");
+
+            Assert.Contains("          GridColumnHeader GridColumnHeader '' visible", page);
+            Assert.Contains("      CheckBox cacheCheckBox '' visible", page);
+            Assert.Contains("    Button - 'Cancel' visible", types);
+            Assert.Contains("  RadioButton rbOne 'True' visible", radio);
+            Assert.Contains("    Label label2 'FileName' visible", container);
+        }
+
+        [Fact]
         public void TableColumnsJobCopiesColumnsUpToTheViewsLimitNumbersThemAnewAfterADeleteAndChecksEachSource()
         {
             string result = Host.Run("hmi-table-columns", "8", "Column_1_3", "Column_9");
