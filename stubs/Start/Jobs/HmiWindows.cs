@@ -64,6 +64,21 @@ namespace Start.Jobs
                 page.InitDeviceCommunicationControl(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null), null, false, true, false);
                 return page;
             },
+            // The USB function package page on the application's snap-in context with its help provider (attached as the
+            // context attaches its services) and the manager context (no saved settings or device type service here: no
+            // device types listed).
+            ["usb-function-package"] = () =>
+            {
+                var context = new Siemens.Welrator.Hmi.Utah.Framework.SnapInContext(null, null, new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null));
+                context.AttachServices(new System.Collections.ArrayList { new Siemens.Welrator.Hmi.Utah.Framework.ServiceStartupEntry(typeof(Siemens.Welrator.Hmi.Utah.Framework.HmiHelpProvider)) }, true);
+                Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.SnapinContext = Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.ManagerContext = context;
+                var page = new Siemens.Welrator.Hmi.Utah.Transfer.USBFunctionPackageControl();
+                page.Disposed += (s, e) => Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.SnapinContext = Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.ManagerContext = null;
+                return page;
+            },
+            // The text import's choice of language, as the import dialog opens it: the project's name, the languages of
+            // the file read.
+            ["import-languages"] = () => new Siemens.Welrator.Hmi.Utah.Text.TextImportExport.ImportDialog("Project_1", new List<string> { "en-US", "de-DE" }, new Siemens.Welrator.Hmi.Utah.Text.TextImportExport.ExpImpHelper()),
             ["export-selection"] = () => new Siemens.Welrator.Hmi.Utah.Text.TextImportExport.ExportSelectionDialog("Project_1", new System.Collections.Specialized.StringCollection { "HmiText", "HmiTextList" }),
             // In-place editors of the property grid, as their type editors make them (the radio buttons without the
             // template's button list keep their own texts, the check list has no entries).

@@ -241,8 +241,34 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils.Win32
 		[DllImport("user32.dll")]
 		public static extern IntPtr GetFocus();
 
+		/// <summary>
+		/// The window at a point of the screen. Off Windows (Mono's Windows Forms on X11, which has no such call) the
+		/// deepest visible control there of the open forms, the last opened first.
+		/// </summary>
+		public static IntPtr WindowFromPoint(int x, int y)
+		{
+			if (NativeWindows)
+			{
+				return WindowFromPoint(new POINT { x = x, y = y });
+			}
+			for (int index = Application.OpenForms.Count - 1; index >= 0; index--)
+			{
+				Control control = Application.OpenForms[index];
+				if (!control.Visible || !control.Bounds.Contains(x, y))
+				{
+					continue;
+				}
+				for (Control child = control; child != null; child = child.GetChildAtPoint(child.PointToClient(new Point(x, y)), GetChildAtPointSkip.Invisible))
+				{
+					control = child;
+				}
+				return control.Handle;
+			}
+			return IntPtr.Zero;
+		}
+
 		[DllImport("user32.dll")]
-		public static extern IntPtr WindowFromPoint(int x, int y);
+		static extern IntPtr WindowFromPoint(POINT point);
 
 		[DllImport("user32.dll")]
 		public static extern bool ShowWindow(IntPtr hWnd, ShowWindowCommands command);
