@@ -266,18 +266,23 @@ namespace Tests
         }
 
         [Fact]
-        public void WindowJobShowsTheDeviceCommunicationPagesGridTheExportsTypeChoiceAndInPlaceEditors()
+        public void WindowJobShowsTheTransferPagesTheTextExportAndImportChoicesAndInPlaceEditors()
         {
             string page = Host.Run("hmi-window", "device-communication", "200");
             string types = Host.Run("hmi-window", "export-selection", "200");
             string radio = Host.Run("hmi-window", "bool-radio", "200");
             string container = Host.Run("hmi-window", "container", "200");
+            string usb = Host.Run("hmi-window", "usb-function-package", "200");
+            string languages = Host.Run("hmi-window", "import-languages", "200");
 
             Assert.Contains("          GridColumnHeader GridColumnHeader '' visible", page);
             Assert.Contains("      CheckBox cacheCheckBox '' visible", page);
             Assert.Contains("    Button - 'Cancel' visible", types);
             Assert.Contains("  RadioButton rbOne 'True' visible", radio);
             Assert.Contains("    Label label2 'FileName' visible", container);
+            Assert.Contains("  ComboBox cmbDeviceType '' visible", usb);
+            Assert.Contains("  ComboBox comboBox1 'en-US' visible", languages);
+            Assert.Null(Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.SnapinContext);
         }
 
         [Fact]
