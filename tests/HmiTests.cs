@@ -274,6 +274,7 @@ namespace Tests
             string container = Host.Run("hmi-window", "container", "200");
             string usb = Host.Run("hmi-window", "usb-function-package", "200");
             string languages = Host.Run("hmi-window", "import-languages", "200");
+            string options = Host.Run("hmi-window", "set-language", "200");
 
             Assert.Contains("          GridColumnHeader GridColumnHeader '' visible", page);
             Assert.Contains("      CheckBox cacheCheckBox '' visible", page);
@@ -282,6 +283,7 @@ namespace Tests
             Assert.Contains("    Label label2 'FileName' visible", container);
             Assert.Contains("  ComboBox cmbDeviceType '' visible", usb);
             Assert.Contains("  ComboBox comboBox1 'en-US' visible", languages);
+            Assert.Contains("    UITypeControl uiTypeControl4 '' visible", options);
             Assert.Null(Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.SnapinContext);
         }
 

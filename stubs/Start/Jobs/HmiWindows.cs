@@ -79,6 +79,10 @@ namespace Start.Jobs
             // The text import's choice of language, as the import dialog opens it: the project's name, the languages of
             // the file read.
             ["import-languages"] = () => new Siemens.Welrator.Hmi.Utah.Text.TextImportExport.ImportDialog("Project_1", new List<string> { "en-US", "de-DE" }, new Siemens.Welrator.Hmi.Utah.Text.TextImportExport.ExpImpHelper()),
+            // The options' language page (the frame adds it to Tools/Options); 079's developer form of the project's memory
+            // (Ctrl+Alt on the motion navigator).
+            ["set-language"] = () => new Siemens.Welrator.Hmi.Utah.Framework.SetLanguage(),
+            ["garbage-collector-test"] = () => new GarbageCollectorTest.Form1(),
             ["export-selection"] = () => new Siemens.Welrator.Hmi.Utah.Text.TextImportExport.ExportSelectionDialog("Project_1", new System.Collections.Specialized.StringCollection { "HmiText", "HmiTextList" }),
             // In-place editors of the property grid, as their type editors make them (the radio buttons without the
             // template's button list keep their own texts, the check list has no entries).
