@@ -51,12 +51,13 @@ namespace Start.Jobs
             ["progress"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Dialog.ProgressDialog("Progress_1"),
             ["property-view"] = () => new Siemens.Welrator.Hmi.Utah.Framework.PropertyView(),
             // The instance list (080's virtual list view under its own header) started with columns and rows as its owner
-            // gives them; the file combo (a folder box with its tool bar) and the file name combo of the open dialog.
+            // gives them (Mono's list view neither takes the row count message nor asks for owner-drawn rows: none drawn);
+            // the file combo (a folder box with its tool bar) and the file name combo of the open dialog.
             ["instance-list"] = InstanceList,
             ["file-combo"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls.FileComboBox(),
             ["file-name-combo"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls.FileAutoCompleteCombobox(),
             // The transfer's device interface box, its communication settings page started as the transfer snap-in starts
-            // it (no device selected); the text export's choice of text types.
+            // it (no device selected).
             ["device-interface"] = () => new Siemens.Welrator.Hmi.Utah.Device.DeviceInterfaceControl(),
             ["device-communication"] = () =>
             {
@@ -76,14 +77,14 @@ namespace Start.Jobs
                 page.Disposed += (s, e) => Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.SnapinContext = Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.ManagerContext = null;
                 return page;
             },
-            // The text import's choice of language, as the import dialog opens it: the project's name, the languages of
-            // the file read.
+            // The text import's choice of language, as the import dialog opens it (the project's name, the languages of
+            // the file read); the text export's choice of text types (the project's name, the text types exported).
             ["import-languages"] = () => new Siemens.Welrator.Hmi.Utah.Text.TextImportExport.ImportDialog("Project_1", new List<string> { "en-US", "de-DE" }, new Siemens.Welrator.Hmi.Utah.Text.TextImportExport.ExpImpHelper()),
+            ["export-selection"] = () => new Siemens.Welrator.Hmi.Utah.Text.TextImportExport.ExportSelectionDialog("Project_1", new System.Collections.Specialized.StringCollection { "HmiText", "HmiTextList" }),
             // The options' language page (the frame adds it to Tools/Options); 079's developer form of the project's memory
             // (Ctrl+Alt on the motion navigator).
             ["set-language"] = () => new Siemens.Welrator.Hmi.Utah.Framework.SetLanguage(),
             ["garbage-collector-test"] = () => new GarbageCollectorTest.Form1(),
-            ["export-selection"] = () => new Siemens.Welrator.Hmi.Utah.Text.TextImportExport.ExportSelectionDialog("Project_1", new System.Collections.Specialized.StringCollection { "HmiText", "HmiTextList" }),
             // In-place editors of the property grid, as their type editors make them (the radio buttons without the
             // template's button list keep their own texts, the check list has no entries).
             ["boolean-check-box"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.BooleanCheckBoxControl(),
