@@ -52,6 +52,53 @@ namespace Start.Jobs
             ["property-view"] = () => new Siemens.Welrator.Hmi.Utah.Framework.PropertyView(),
             // The application's main window, attached as the application attaches it.
             ["workbench-frame"] = () => WorkbenchFrame(AppDomain.CurrentDomain.BaseDirectory).MainFrame,
+            // The instance list (080's virtual list view under its own header) started with columns and rows as its owner
+            // gives them (Mono's list view neither takes the row count message nor asks for owner-drawn rows: none drawn);
+            // the file combo (a folder box with its tool bar) and the file name combo of the open dialog.
+            ["instance-list"] = InstanceList,
+            ["file-combo"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls.FileComboBox(),
+            ["file-name-combo"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls.FileAutoCompleteCombobox(),
+            // The transfer's device interface box, its communication settings page started as the transfer snap-in starts
+            // it (no device selected).
+            ["device-interface"] = () => new Siemens.Welrator.Hmi.Utah.Device.DeviceInterfaceControl(),
+            ["device-communication"] = () =>
+            {
+                var page = new Siemens.Welrator.Hmi.Utah.Transfer.DeviceCommunicationControl();
+                page.InitDeviceCommunicationControl(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null), null, false, true, false);
+                return page;
+            },
+            // The USB function package page on the application's snap-in context with its help provider (attached as the
+            // context attaches its services) and the manager context (no saved settings or device type service here: no
+            // device types listed).
+            ["usb-function-package"] = () =>
+            {
+                var context = new Siemens.Welrator.Hmi.Utah.Framework.SnapInContext(null, null, new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null));
+                context.AttachServices(new System.Collections.ArrayList { new Siemens.Welrator.Hmi.Utah.Framework.ServiceStartupEntry(typeof(Siemens.Welrator.Hmi.Utah.Framework.HmiHelpProvider)) }, true);
+                Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.SnapinContext = Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.ManagerContext = context;
+                var page = new Siemens.Welrator.Hmi.Utah.Transfer.USBFunctionPackageControl();
+                page.Disposed += (s, e) => Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.SnapinContext = Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.ManagerContext = null;
+                return page;
+            },
+            // The text import's choice of language, as the import dialog opens it (the project's name, the languages of
+            // the file read); the text export's choice of text types (the project's name, the text types exported).
+            ["import-languages"] = () => new Siemens.Welrator.Hmi.Utah.Text.TextImportExport.ImportDialog("Project_1", new List<string> { "en-US", "de-DE" }, new Siemens.Welrator.Hmi.Utah.Text.TextImportExport.ExpImpHelper()),
+            ["export-selection"] = () => new Siemens.Welrator.Hmi.Utah.Text.TextImportExport.ExportSelectionDialog("Project_1", new System.Collections.Specialized.StringCollection { "HmiText", "HmiTextList" }),
+            // The options' language page (the frame adds it to Tools/Options); 079's developer form of the project's memory
+            // (Ctrl+Alt on the motion navigator).
+            ["set-language"] = () => new Siemens.Welrator.Hmi.Utah.Framework.SetLanguage(),
+            ["garbage-collector-test"] = () => new GarbageCollectorTest.Form1(),
+            // In-place editors of the property grid, as their type editors make them (the radio buttons without the
+            // template's button list keep their own texts, the check list has no entries).
+            ["boolean-check-box"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.BooleanCheckBoxControl(),
+            ["bool-radio"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.BoolRadioButtonControl(null),
+            ["checked-list"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.CheckedListControl(null),
+            ["container"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.ContainerControl(),
+            ["formatted-text"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.FormattedTextControl(true),
+            ["formatted-text-change-log"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.FormattedTextControlChangeLog(true),
+            ["single-line-text"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.SingleLineTextControl(true),
+            ["spin-prx-limit"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.SpinControlPrxLimit(false),
+            ["cycle"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.CycleControl(new[] { Siemens.Welrator.Hmi.Utah.Common.Base.TypeResolver.Cycle }),
+            ["object-picker-control"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ObjectPickerControl(),
             // The text editors (a rich text box) started with the text the property grid gives them; the folder tree of
             // the shell's namespace; the check list of the project's message classes (no alarm part here: none listed).
             ["text"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.TextControl { Value = "Text_1" },
@@ -159,6 +206,25 @@ namespace Start.Jobs
             ["version-store-operating-system"] = () => VersionStore(null),
             ["version-store-assemblies"] = () => VersionStore(3),
         };
+
+        /// <summary>
+        /// The instance list started as its owner starts it: the column names and the rows (the cache by row index, a
+        /// string a column), the columns made for a folder, the number of rows set.
+        /// </summary>
+        static Control InstanceList()
+        {
+            var list = new Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl.InstanceControl
+            {
+                ColumnsList = new System.Collections.ArrayList { "Name", "Type" },
+                ColumnsTable = new System.Collections.Hashtable(),
+                VirtualCache = new System.Collections.Hashtable { [0] = new[] { "Tag_1", "Int" }, [1] = new[] { "Tag_2", "Bool" } },
+                HashIconTable = new System.Collections.Hashtable(),
+                MaxItems = 2,
+            };
+            list.ChangeColumnHeaders(Guid.Empty);
+            list.RefreshControl(false);
+            return list;
+        }
 
         /// <summary>A project's manager context (its manager host, the folders and the tags) and a tag made in it by its tag manager.</summary>
         static Siemens.Welrator.Hmi.Utah.Tag.HmiTag ProjectTag()
@@ -376,13 +442,14 @@ namespace Start.Jobs
             }
         }
 
-        /// <summary>The controls of a control, one a line, indented by depth.</summary>
+        /// <summary>The controls of a control, one a line, indented by depth (a list view with its columns).</summary>
         static void Describe(Control control, int depth, List<string> lines)
         {
             foreach (Control child in control.Controls)
             {
                 string text = (child.Text ?? "").Replace("\r", "").Replace("\n", " ");
-                lines.Add($"{new string(' ', 2 * depth)}{child.GetType().Name} {(string.IsNullOrEmpty(child.Name) ? "-" : child.Name)} '{(text.Length > 40 ? text.Substring(0, 40) + "…" : text)}' {(child.Visible ? "visible" : "hidden")}");
+                string columns = child is ListView list && list.Columns.Count > 0 ? " columns " + string.Join(", ", list.Columns.Cast<ColumnHeader>().Select(c => c.Text)) : "";
+                lines.Add($"{new string(' ', 2 * depth)}{child.GetType().Name} {(string.IsNullOrEmpty(child.Name) ? "-" : child.Name)} '{(text.Length > 40 ? text.Substring(0, 40) + "…" : text)}' {(child.Visible ? "visible" : "hidden")}{columns}");
                 Describe(child, depth + 1, lines);
             }
         }

@@ -262,8 +262,34 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils.Win32
 		[DllImport("user32.dll")]
 		public static extern IntPtr GetFocus();
 
+		/// <summary>
+		/// The window at a point of the screen. Off Windows (Mono's Windows Forms on X11, which has no such call) the
+		/// deepest visible control there of the open forms, the last opened first.
+		/// </summary>
+		public static IntPtr WindowFromPoint(int x, int y)
+		{
+			if (NativeWindows)
+			{
+				return WindowFromPoint(new POINT { x = x, y = y });
+			}
+			for (int index = Application.OpenForms.Count - 1; index >= 0; index--)
+			{
+				Control control = Application.OpenForms[index];
+				if (!control.Visible || !control.Bounds.Contains(x, y))
+				{
+					continue;
+				}
+				for (Control child = control; child != null; child = child.GetChildAtPoint(child.PointToClient(new Point(x, y)), GetChildAtPointSkip.Invisible))
+				{
+					control = child;
+				}
+				return control.Handle;
+			}
+			return IntPtr.Zero;
+		}
+
 		[DllImport("user32.dll")]
-		public static extern IntPtr WindowFromPoint(int x, int y);
+		static extern IntPtr WindowFromPoint(POINT point);
 
 		[DllImport("user32.dll")]
 		public static extern bool ShowWindow(IntPtr hWnd, ShowWindowCommands command);
@@ -344,7 +370,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils.Win32
 		/// Whether the control's windows are Win32 windows that take these messages; elsewhere (Mono's Windows Forms
 		/// on X11) the rich text box helpers read the control's own lines and selection instead.
 		/// </summary>
-		static bool NativeWindows => Environment.OSVersion.Platform == PlatformID.Win32NT;
+		internal static bool NativeWindows => Environment.OSVersion.Platform == PlatformID.Win32NT;
 
 		/// <summary>The text of a rich text box, read from the window instead of the control's cache.</summary>
 		public static string RichTextBoxTextNative(System.Windows.Forms.RichTextBox richTextBox)
