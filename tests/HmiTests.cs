@@ -312,6 +312,44 @@ namespace Tests
         }
 
         [Fact]
+        public void WindowJobShowsTheInstanceListsColumnsAndTheFileCombosAndClosesThem()
+        {
+            // The list view's handle, destroyed as the window closes, unselects its rows by a list-view message (marshalled
+            // into fresh memory); the file name combo finds no edit window to hand the shell's completion off Windows.
+            string list = Host.Run("hmi-window", "instance-list", "200");
+            string combo = Host.Run("hmi-window", "file-combo", "200");
+            string names = Host.Run("hmi-window", "file-name-combo", "200");
+
+            Assert.Contains("  VirtualListView virtualListView '' visible columns Name, Type", list);
+            Assert.Contains("  HeaderControl OwnerDrawHeader '' visible", list);
+            Assert.Contains("    TextBox textBox '' visible", combo);
+            Assert.Contains("  ToolBar fileBrowseToolBar '' visible", combo);
+            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls.FileAutoCompleteCombobox: 'FileAutoCompleteCombobox' shown for 200 ms", names);
+        }
+
+        [Fact]
+        public void WindowJobShowsTheTransferPagesTheTextExportAndImportChoicesAndInPlaceEditors()
+        {
+            string page = Host.Run("hmi-window", "device-communication", "200");
+            string types = Host.Run("hmi-window", "export-selection", "200");
+            string radio = Host.Run("hmi-window", "bool-radio", "200");
+            string container = Host.Run("hmi-window", "container", "200");
+            string usb = Host.Run("hmi-window", "usb-function-package", "200");
+            string languages = Host.Run("hmi-window", "import-languages", "200");
+            string options = Host.Run("hmi-window", "set-language", "200");
+
+            Assert.Contains("          GridColumnHeader GridColumnHeader '' visible", page);
+            Assert.Contains("      CheckBox cacheCheckBox '' visible", page);
+            Assert.Contains("    Button - 'Cancel' visible", types);
+            Assert.Contains("  RadioButton rbOne 'True' visible", radio);
+            Assert.Contains("    Label label2 'FileName' visible", container);
+            Assert.Contains("  ComboBox cmbDeviceType '' visible", usb);
+            Assert.Contains("  ComboBox comboBox1 'en-US' visible", languages);
+            Assert.Contains("    UITypeControl uiTypeControl4 '' visible", options);
+            Assert.Null(Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.SnapinContext);
+        }
+
+        [Fact]
         public void TableColumnsJobCopiesColumnsUpToTheViewsLimitNumbersThemAnewAfterADeleteAndChecksEachSource()
         {
             string result = Host.Run("hmi-table-columns", "8", "Column_1_3", "Column_9");
@@ -624,6 +662,35 @@ namespace Tests
             Assert.Contains("drop Nothing (move): effect Move, not taken by the HMI link", result);
             Assert.Contains("delete Nothing: not an item of the HMI link", result);
             Assert.Throws<ArgumentException>(() => Host.Run("hmi-motion-link", "HMI_1"));
+        }
+
+        [Fact]
+        public void MotionLinkJobReportsTheOnlineFinishDownloadsTheCompiledProjectAndStopsTheDownloadAtAWrongPasswordOrWithoutCompile()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "Screen_1.xml"), "<Screen />");
+
+                string online = Host.Run("hmi-motion-link", "--project", folder, "--password", "panel", "HMI_1", "compile", "online", "download");
+                string wrong = Host.Run("hmi-motion-link", "--project", folder, "--password", "wrong", "HMI_1", "compile", "download");
+                string noCompile = Host.Run("hmi-motion-link", "--project", folder, "--password", "panel", "HMI_1", "download");
+
+                // The version check's end is the online finish.
+                Assert.Contains("  finished: OK (0)" + Environment.NewLine + "  online state of HMI_1: OnlineSuccessful" + Environment.NewLine + "online: OK", online);
+                Assert.Contains("  finished: OK (0)" + Environment.NewLine + "download: OK", online);
+                Assert.Contains("output: Information: DOWNLOAD_PROJECT_SUCCESSFUL", online);
+                Assert.DoesNotContain("no finish reported", online);
+                Assert.Contains("  password dialog 'Password' shown: 'LOGIN_ERROR wrong user or password'", wrong);
+                Assert.Contains("download: ServerChecksNotExecuted", wrong);
+                Assert.Contains("  finished: ServerChecksNotExecuted (3)" + Environment.NewLine + "download: ServerChecksNotExecuted", noCompile);
+                Assert.Contains("output: Error: PROJECT_FILE_NOT_EXISTS", noCompile);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
 
         [Fact]
