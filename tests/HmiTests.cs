@@ -619,6 +619,16 @@ namespace Tests
             Assert.Contains("    ComboBox cbBackupType 'FULL' visible", modes);
             Assert.Contains("    ComboBox cbBackupType '' visible", none);
         }
+
+        [Fact]
+        public void JobsGivenTooFewOrMalformedArgumentsPrintTheirUsage()
+        {
+            Assert.StartsWith("usage: hmi-tag ", Assert.Throws<ArgumentException>(() => Host.Run("hmi-tag", "Motor_1", "LinearScaling")).Message);
+            Assert.StartsWith("usage: hmi-repair-structures ", Assert.Throws<ArgumentException>(() => Host.Run("hmi-repair-structures", "UDT_1=a")).Message);
+            Assert.Equal("usage: panel-transfer [--panel ADDRESS] PASSWORD PROJECT [SOURCE]", Assert.Throws<ArgumentException>(() => Host.Run("panel-transfer", "panel")).Message);
+            Assert.StartsWith("usage: panel-info ", Assert.Throws<ArgumentException>(() => Host.Run("panel-info", "--panel")).Message);
+            Assert.Equal("'NetworkDiscovery': NAME=VALUE expected", Assert.Throws<ArgumentException>(() => Host.Run("panel-setting", "panel", "NetworkDiscovery")).Message);
+        }
     }
 
     public class HmiMotionLinkTests
@@ -691,16 +701,6 @@ namespace Tests
             {
                 Directory.Delete(folder, true);
             }
-        }
-
-        [Fact]
-        public void JobsGivenTooFewOrMalformedArgumentsPrintTheirUsage()
-        {
-            Assert.StartsWith("usage: hmi-tag ", Assert.Throws<ArgumentException>(() => Host.Run("hmi-tag", "Motor_1", "LinearScaling")).Message);
-            Assert.StartsWith("usage: hmi-repair-structures ", Assert.Throws<ArgumentException>(() => Host.Run("hmi-repair-structures", "UDT_1=a")).Message);
-            Assert.Equal("usage: panel-transfer [--panel ADDRESS] PASSWORD PROJECT [SOURCE]", Assert.Throws<ArgumentException>(() => Host.Run("panel-transfer", "panel")).Message);
-            Assert.StartsWith("usage: panel-info ", Assert.Throws<ArgumentException>(() => Host.Run("panel-info", "--panel")).Message);
-            Assert.Equal("'NetworkDiscovery': NAME=VALUE expected", Assert.Throws<ArgumentException>(() => Host.Run("panel-setting", "panel", "NetworkDiscovery")).Message);
         }
     }
 }
