@@ -19,7 +19,7 @@ using Siemens.Welrator.Hmi.Utah.Text;
 
 namespace Start.Jobs
 {
-    static class HmiViews
+    static partial class HmiViews
     {
         /// <summary>The views the start can make: each on the project's context, with the objects named on the command line.</summary>
         static readonly Dictionary<string, Func<Context, string[], Control>> s_Views = new Dictionary<string, Func<Context, string[], Control>>
@@ -30,6 +30,7 @@ namespace Start.Jobs
             ["text-lists"] = (project, names) => TextImageLists(project, names, false),
             ["image-lists"] = (project, names) => TextImageLists(project, names, true),
             ["texts"] = (project, texts) => Texts(project, texts, false),
+            ["y-axes"] = YAxes,
         };
 
         [Job("hmi-view", "KIND NAME... - makes a project through its managers (its workbench context with the event manager, the project's context with the managers), the objects NAME "
@@ -67,6 +68,7 @@ namespace Start.Jobs
                         var lines = new List<string>();
                         lines.Add($"{made.GetType().FullName}: shown, {form.ClientSize.Width}x{form.ClientSize.Height}");
                         Rows(made, lines);
+                        Checks(made, lines);
                         return string.Join(Environment.NewLine, lines);
                     });
                 }
