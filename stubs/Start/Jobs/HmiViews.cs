@@ -31,6 +31,7 @@ namespace Start.Jobs
             ["image-lists"] = (project, names) => TextImageLists(project, names, true),
             ["texts"] = (project, texts) => Texts(project, texts, false),
             ["y-axes"] = YAxes,
+            ["languages"] = Languages,
         };
 
         [Job("hmi-view", "KIND NAME... - makes a project through its managers (its workbench context with the event manager, the project's context with the managers), the objects NAME "

@@ -12,6 +12,8 @@ using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.UtahDependencies;
 using Siemens.Welrator.Hmi.Utah.Framework;
+using Siemens.Welrator.Hmi.Utah.Project;
+using Siemens.Welrator.Hmi.Utah.Text;
 using Siemens.Welrator.Hmi.Utah.GraphXWeb;
 using Siemens.Welrator.Hmi.Utah.ValueAxis;
 
@@ -71,6 +73,55 @@ namespace Start.Jobs
             list.Start(new DescriptorContext(new SitedObject(view), TypeDescriptor.GetProperties(view)["YAxes"]), project, view.YAxes);
             s_Checks[list] = lines => InvalidCellsAndInputRow(list, lines, "axes");
             return list;
+        }
+
+        /// <summary>
+        /// The project's language view, as its snap-in (`LanguageSnapIn`) opens it: the project's languages made by the
+        /// language manager as it starts (in the user interface's language), then each CULTURE added through the view's data as
+        /// the user checks it in the culture list. Its check: a name that is no installed culture is not added.
+        /// </summary>
+        static Control Languages(Context project, string[] cultures)
+        {
+            // As the texts' view: the user interface's language, the project's configuration, folders and language managers.
+            System.Threading.Thread.CurrentThread.CurrentUICulture = new CultureInfo("en-US");
+            var managers = (ManagerHost)project.GetService(typeof(IManagerHost));
+            project.AddService(typeof(IConfiguration), new HmiRepairLanguages.EngineeringConfiguration());
+            var folders = new HmiRepairLanguages.SystemFolderManager();
+            managers.Add(TypeResolver.Folder, folders);
+            var languageManager = new HmiProjectLanguageManager();
+            var settingsManager = new HmiProjectLanguageSettingsManager();
+            managers.Add(TypeResolver.TextLanguage, languageManager);
+            managers.Add(TypeResolver.TextLanguageSettings, settingsManager);
+            folders.AddSystemFolder(HmiObjectHandle.Empty, languageManager, FolderTypes.Project);
+            folders.AddSystemFolder(HmiObjectHandle.Empty, settingsManager, FolderTypes.TypeDefaultOneTime);
+            ((ILanguageManager)managers[TypeResolver.TextLanguage]).GetLanguages();
+            languageManager.ReferenceLanguage = (IProjectLanguage)languageManager.EditingLanguage;
+            var snapIn = new LanguageSnapIn();
+            snapIn.Attach(project);
+            foreach (string culture in cultures)
+            {
+                snapIn.LanguageViewData.CreateProjectLanguage(culture);
+            }
+            var view = new LanguageView();
+            view.DoInitialize(project, HmiObjectHandle.Empty, TypeResolver.TextLanguage, snapIn, null);
+            s_Checks[view] = lines =>
+            {
+                var list = Descendants(view).OfType<CultureListView>().First();
+                var checkedItems = list.Items.Cast<ListViewItem>().Where(item => item.Checked).Select(item => item.Text).ToList();
+                lines.Add($"  {list.Name}: {list.Items.Count} cultures, {checkedItems.Count} checked: {string.Join(", ", checkedItems)}");
+                var languages = snapIn.LanguageViewData.ProjectLanguages.Cast<CultureInfoX>().Select(culture => culture.Name).ToList();
+                lines.Add($"  project languages: {string.Join(", ", languages)} (editing {snapIn.LanguageViewData.EditingLanguage}, reference {snapIn.LanguageViewData.ReferenceLanguage})");
+                foreach (string culture in cultures.Where(culture => !languages.Contains(culture)))
+                {
+                    lines.Add($"  {culture}: not added (no installed culture)");
+                }
+            };
+            return view;
+        }
+
+        static IEnumerable<Control> Descendants(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(Descendants(child)));
         }
 
         /// <summary>
