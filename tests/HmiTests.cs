@@ -479,5 +479,27 @@ namespace Tests
             Assert.StartsWith("no kind screen; the kinds: tag, text-list, image-list", unknown);
             Assert.Null(Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.SnapinContext);
         }
+
+        [Fact]
+        public void ViewJobShowsTheValueAxisListWithTheCellsOfARangeItsAxesRefuse()
+        {
+            // 093's list as its editor opens it on an XY trend view's axes; the grid marks the cells the axis's validation refuses.
+            string axes = Host.Run("hmi-view", "y-axes", "Axis_1", "Axis_2:100:100");
+
+            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.ValueAxis.YAxisListCtrl: shown", axes);
+            Assert.Contains("grid body 0: 2 rows: Axis_1, Axis_2", axes);
+            Assert.Contains("grid body 0: invalid: Axis_2.AxisStart (InvalidMessage_SameValues), Axis_2.AxisEnd (InvalidMessage_SameValues); new axes: the input row offered", axes);
+        }
+
+        [Fact]
+        public void ViewJobShowsTheLanguageViewWithTheCulturesAddedAndNotANameOfNoCulture()
+        {
+            string languages = Host.Run("hmi-view", "languages", "de-DE", "xx-YY");
+
+            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.Text.LanguageView: shown", languages);
+            Assert.Contains("project languages: en-US, de-DE (editing en-US, reference en-US)", languages);
+            Assert.Contains("2 checked: English (United States), German (Germany)", languages);
+            Assert.Contains("xx-YY: not added (no installed culture)", languages);
+        }
     }
 }
