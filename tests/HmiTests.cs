@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Start;
 using Xunit;
 
@@ -46,7 +47,8 @@ namespace Tests
 
                 Assert.StartsWith("asked for the password", result);
                 Assert.Contains("Device Name: HMI panel (stand-in)", result);
-                Assert.Contains("version check: TransferAllowed", result);
+                // TransferAllowed, which the motion link's online manager names TransferSuccess (one value, two names).
+                Assert.Contains("version check: " + Siemens.Welrator.Hmi.Utah.Transfer.TransferResults.TransferAllowed, result);
                 Assert.Contains("DOWNLOAD_PROJECT_SUCCESSFUL 100%", result);
                 Assert.EndsWith("finished: succeeded", result);
                 Assert.Contains("asked for the password after LOGIN_ERROR wrong user or password", wrong);
@@ -169,6 +171,54 @@ namespace Tests
         }
 
         [Fact]
+        public void WindowJobShowsTheWorkbenchFrameAttachedToTheApplicationsContextWithItsTitleBar()
+        {
+            // The frame registers its window messages as it is made and is attached (as a loadable service) before it is shown.
+            string result = Host.Run("hmi-window", "workbench-frame", "200");
+
+            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.Framework.WorkbenchFrame: '", result);
+            Assert.Contains("  ToolbarFormControlX - '' visible", result);
+            Assert.Contains("  MdiClient - '' visible", result);
+        }
+
+        [Fact]
+        public void UITextViewJobShowsAUITextsRowWithAColumnPerCultureOfTheFramesLanguageFolders()
+        {
+            // The frame's language controller gives the specific cultures of the program folder's language folders; a neutral
+            // culture's folder gives none (the UI culture's language, the first, is made by the language settings).
+            string result = Host.Run("hmi-view", "ui-texts", "en-US,de-DE,fr-FR", "Start", "de-DE=Halt");
+            string neutral = Host.Run("hmi-view", "ui-texts", "en-US,de", "Start");
+
+            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.Text.UITextView: shown", result);
+            Assert.Contains("TableControl body 0: 2 rows: HmiUIText_1, HmiUIText_2", result);
+            Assert.Contains("TableControl body 0 columns: en-US, ReferenceHost, de-DE, fr-FR", result);
+            Assert.Contains("TableControl body 0 columns: en-US, ReferenceHost" + Environment.NewLine, neutral + Environment.NewLine);
+        }
+
+        [Fact]
+        public void LanguageControllerTakesTheSpecificCulturesOfFoldersHoldingSatelliteAssemblies()
+        {
+            string directory = Path.Combine(Path.GetTempPath(), "languages-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                foreach (string folder in new[] { "de-DE", "fr-FR", "de", "Tools" })
+                {
+                    Directory.CreateDirectory(Path.Combine(directory, folder));
+                    File.WriteAllText(Path.Combine(directory, folder, "HmiGroup.resources.dll"), "");
+                }
+                Directory.CreateDirectory(Path.Combine(directory, "it-IT"));
+
+                var cultures = Siemens.Welrator.Hmi.Utah.Framework.LanguageController.ReadCulturesFromSatelliteAssemblies(directory);
+
+                Assert.Equal(new[] { "de-DE", "fr-FR" }, Array.ConvertAll(cultures, c => c.Name).OrderBy(n => n, StringComparer.Ordinal));
+            }
+            finally
+            {
+                Directory.Delete(directory, true);
+            }
+        }
+
+        [Fact]
         public void WindowJobShowsTheTextEditorsTextAndTheGridCheckListsGridAndClosesThem()
         {
             // The rich text box reads its text from its window; the check list's grid keeps its test id as a window property.
@@ -259,6 +309,44 @@ namespace Tests
             Assert.Contains("    GridColumnHeader GridColumnHeader '' visible", fonts);
             Assert.Contains("    GridRowHeader GridRowHeader '' visible", fonts);
             Assert.Contains("TableControl headers shown: 1 column, 1 row", texts);
+        }
+
+        [Fact]
+        public void WindowJobShowsTheInstanceListsColumnsAndTheFileCombosAndClosesThem()
+        {
+            // The list view's handle, destroyed as the window closes, unselects its rows by a list-view message (marshalled
+            // into fresh memory); the file name combo finds no edit window to hand the shell's completion off Windows.
+            string list = Host.Run("hmi-window", "instance-list", "200");
+            string combo = Host.Run("hmi-window", "file-combo", "200");
+            string names = Host.Run("hmi-window", "file-name-combo", "200");
+
+            Assert.Contains("  VirtualListView virtualListView '' visible columns Name, Type", list);
+            Assert.Contains("  HeaderControl OwnerDrawHeader '' visible", list);
+            Assert.Contains("    TextBox textBox '' visible", combo);
+            Assert.Contains("  ToolBar fileBrowseToolBar '' visible", combo);
+            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls.FileAutoCompleteCombobox: 'FileAutoCompleteCombobox' shown for 200 ms", names);
+        }
+
+        [Fact]
+        public void WindowJobShowsTheTransferPagesTheTextExportAndImportChoicesAndInPlaceEditors()
+        {
+            string page = Host.Run("hmi-window", "device-communication", "200");
+            string types = Host.Run("hmi-window", "export-selection", "200");
+            string radio = Host.Run("hmi-window", "bool-radio", "200");
+            string container = Host.Run("hmi-window", "container", "200");
+            string usb = Host.Run("hmi-window", "usb-function-package", "200");
+            string languages = Host.Run("hmi-window", "import-languages", "200");
+            string options = Host.Run("hmi-window", "set-language", "200");
+
+            Assert.Contains("          GridColumnHeader GridColumnHeader '' visible", page);
+            Assert.Contains("      CheckBox cacheCheckBox '' visible", page);
+            Assert.Contains("    Button - 'Cancel' visible", types);
+            Assert.Contains("  RadioButton rbOne 'True' visible", radio);
+            Assert.Contains("    Label label2 'FileName' visible", container);
+            Assert.Contains("  ComboBox cmbDeviceType '' visible", usb);
+            Assert.Contains("  ComboBox comboBox1 'en-US' visible", languages);
+            Assert.Contains("    UITypeControl uiTypeControl4 '' visible", options);
+            Assert.Null(Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.SnapinContext);
         }
 
         [Fact]
@@ -448,6 +536,17 @@ namespace Tests
         }
 
         [Fact]
+        public void ViewJobShowsTheSelectedTextOrGraphicListsEntriesInTheListEditorsRightGrid()
+        {
+            // The left grid's selection is handed on to the entries grid through the rows the left grid shows.
+            string lists = Host.Run("hmi-view", "text-lists", "List_1", "List_2");
+            string images = Host.Run("hmi-view", "image-lists", "Images_1");
+
+            Assert.Contains("GridTitle body 0: 1 rows: range 0 of List_1", lists);
+            Assert.Contains("GridTitle body 0: 1 rows: range 0 of Images_1", images);
+        }
+
+        [Fact]
         public void ViewJobShowsTheColumnListsTextListAndTextEditorsRowsAndListsTheViewsForAnUnknownKind()
         {
             // The grids' view data read the managers' collections, which follow the managers' events (delayed events).
@@ -478,6 +577,120 @@ namespace Tests
             Assert.Contains("    PropertyTree propertyTree '' hidden", many);
             Assert.StartsWith("no kind screen; the kinds: tag, text-list, image-list", unknown);
             Assert.Null(Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.SnapinContext);
+        }
+
+        [Fact]
+        public void WindowJobShowsATagsPropertiesByCategoryInThePropertyGridAndNoRowsWithoutAnObject()
+        {
+            // The grid's right margin is painted with a clone of the value column's painter on a cell without data.
+            string tag = Host.Run("hmi-window", "property-grid-object", "200");
+            string empty = Host.Run("hmi-window", "property-grid", "200");
+
+            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.Framework.PropertyGrid: 'PropertyGrid' shown for 200 ms", tag);
+            Assert.Contains("    [Addressing] Address=", tag);
+            Assert.Contains(" AccessMode=Any;", tag);
+            Assert.Contains(" FullName=Tag_1;", tag);
+            Assert.DoesNotContain("rows:", empty);
+        }
+
+        [Fact]
+        public void WindowJobShowsTheColourDropDownStartedOnATableColumnsColourWhichKeepsItsValueWhenGivenNone()
+        {
+            string started = Host.Run("hmi-window", "color-picker-started", "200");
+            string unstarted = Host.Run("hmi-window", "color-picker", "200");
+
+            Assert.Contains("  ColorPanel colorPanel '' visible", started);
+            Assert.EndsWith("  value Color [Red]", started);
+            Assert.EndsWith("  value ", unstarted);
+            using (var picker = new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorPickerDropDown(null, null, Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorDialogType.Solid))
+            {
+                picker.Value = System.Drawing.Color.Blue;
+                picker.Value = null;
+                Assert.Equal(System.Drawing.Color.Blue, picker.Value);
+            }
+        }
+
+        [Fact]
+        public void WindowJobShowsTheBackupPagesTypesAsThePanelsTypeListsThemAndNoneWithoutTheDeviceTypeCatalogue()
+        {
+            string modes = Host.Run("hmi-window", "backup-modes", "200");
+            string none = Host.Run("hmi-window", "backup", "200");
+
+            Assert.Contains("    ComboBox cbBackupType 'FULL' visible", modes);
+            Assert.Contains("    ComboBox cbBackupType '' visible", none);
+        }
+    }
+
+    public class HmiMotionLinkTests
+    {
+        [Fact]
+        public void MotionLinkJobChecksCompilesAndTakesTheProjectOnlineAndOfflineTakesTheDropOfAnHmiItemAndDeletesADeviceFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "Screen_1.xml"), "<Screen />");
+
+                string result = Host.Run("hmi-motion-link", "--project", folder, "--password", "panel", "HMI_1", "HMI_2=offline",
+                    "check", "compile", "online", "offline", "drop=HMI_1", "delete=HMI_2");
+
+                Assert.StartsWith("connected: tree handler True, online manager True (1 interface registered), compile manager True, drag-and-drop manager True", result);
+                Assert.Contains("check: OK", result);
+                Assert.Contains("output: Info: HMI project: consistent", result);
+                Assert.Contains("output: Info: compile: 1 files compiled into", result);
+                Assert.Contains("  online state of HMI_1: OnlineSuccessful" + Environment.NewLine + "  online state of HMI_2: OnlineWillNotNotGoOnline", result);
+                Assert.Contains("  online state of HMI_2: OnlineStopped", result);
+                Assert.Contains("  progress 100%" + Environment.NewLine + "  finished: OK (0)" + Environment.NewLine + "offline: OK" + Environment.NewLine + "  abort button: released", result);
+                Assert.Contains("drop HMI_1 (copy): effect Copy, taken by the HMI link", result);
+                Assert.Contains("  workbench command 57632 (Delete): navigator item HMI_2 deleted", result);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void MotionLinkJobFindsTheProjectInconsistentAndTheDeviceNotOnlineAtAWrongPasswordFailsACompileWithoutProjectAndRefusesADropOfNoHmiItem()
+        {
+            string result = Host.Run("hmi-motion-link", "--password", "wrong", "HMI_1", "check", "compile", "online", "drop=Nothing,move", "delete=Nothing");
+
+            Assert.Contains("  finished: E_CM_CHECK_CONSISTENCY_ERROR (1)" + Environment.NewLine + "check: E_CM_CHECK_CONSISTENCY_ERROR", result);
+            Assert.Contains("  finished: E_CM_COMPILE_ERROR (2)", result);
+            Assert.Contains("  online state of HMI_1: OnlineNotPossibleTransferError", result);
+            Assert.Contains("drop Nothing (move): effect Move, not taken by the HMI link", result);
+            Assert.Contains("delete Nothing: not an item of the HMI link", result);
+            Assert.Throws<ArgumentException>(() => Host.Run("hmi-motion-link", "HMI_1"));
+        }
+
+        [Fact]
+        public void MotionLinkJobReportsTheOnlineFinishDownloadsTheCompiledProjectAndStopsTheDownloadAtAWrongPasswordOrWithoutCompile()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "Screen_1.xml"), "<Screen />");
+
+                string online = Host.Run("hmi-motion-link", "--project", folder, "--password", "panel", "HMI_1", "compile", "online", "download");
+                string wrong = Host.Run("hmi-motion-link", "--project", folder, "--password", "wrong", "HMI_1", "compile", "download");
+                string noCompile = Host.Run("hmi-motion-link", "--project", folder, "--password", "panel", "HMI_1", "download");
+
+                // The version check's end is the online finish.
+                Assert.Contains("  finished: OK (0)" + Environment.NewLine + "  online state of HMI_1: OnlineSuccessful" + Environment.NewLine + "online: OK", online);
+                Assert.Contains("  finished: OK (0)" + Environment.NewLine + "download: OK", online);
+                Assert.Contains("output: Information: DOWNLOAD_PROJECT_SUCCESSFUL", online);
+                Assert.DoesNotContain("no finish reported", online);
+                Assert.Contains("  password dialog 'Password' shown: 'LOGIN_ERROR wrong user or password'", wrong);
+                Assert.Contains("download: ServerChecksNotExecuted", wrong);
+                Assert.Contains("  finished: ServerChecksNotExecuted (3)" + Environment.NewLine + "download: ServerChecksNotExecuted", noCompile);
+                Assert.Contains("output: Error: PROJECT_FILE_NOT_EXISTS", noCompile);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
 
         [Fact]

@@ -159,7 +159,7 @@ namespace Start.Jobs
         }
 
         /// <summary>The lines of the job, from any thread.</summary>
-        sealed class Log
+        internal sealed class Log
         {
             readonly List<string> lines = new List<string>();
 
@@ -208,7 +208,7 @@ namespace Start.Jobs
         /// thread), clicking their buttons: the password dialog gets the next password typed and OK (Cancel where it
         /// refuses it), or Cancel once they are used up; another dialog Cancel.
         /// </summary>
-        sealed class Driver : IDisposable
+        internal sealed class Driver : IDisposable
         {
             readonly Log log;
             readonly Queue<string> passwords;
@@ -512,7 +512,7 @@ namespace Start.Jobs
         }
 
         /// <summary>The type of the stand-in panel (stubs/Devices/HmiPanel), as its device information names it.</summary>
-        sealed class PanelType : IDeviceTypeInfo
+        internal sealed class PanelType : IDeviceTypeInfo
         {
             public Type DeviceType => typeof(PanelProxy);
 
@@ -537,14 +537,19 @@ namespace Start.Jobs
             const string InternalVersion = "1.0";
         }
 
-        /// <summary>The properties of the stand-in panel's type that the transfer reads: the engineering interfaces it is reached through.</summary>
+        /// <summary>
+        /// The properties of the stand-in panel's type that the transfer reads: the engineering interfaces it is reached
+        /// through, the backups it makes (a full one).
+        /// </summary>
         sealed class PanelTypeProperties : HmiObject
         {
             public string[] Transfer_ESInterfaces => new[] { "ethernet" };
+
+            public string[] Transfer_ESBackupModes => new[] { "FULL" };
         }
 
         /// <summary>The device type catalogue (not in this tree): the stand-in panel's type alone.</summary>
-        sealed class PanelTypes : IDeviceTypeService
+        internal sealed class PanelTypes : IDeviceTypeService
         {
             public static readonly PanelType Info = new PanelType();
 

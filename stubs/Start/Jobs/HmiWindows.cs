@@ -50,6 +50,55 @@ namespace Start.Jobs
             ["about"] = () => new Siemens.Welrator.Hmi.Utah.Framework.AboutDialog(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null)),
             ["progress"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Dialog.ProgressDialog("Progress_1"),
             ["property-view"] = () => new Siemens.Welrator.Hmi.Utah.Framework.PropertyView(),
+            // The application's main window, attached as the application attaches it.
+            ["workbench-frame"] = () => WorkbenchFrame(AppDomain.CurrentDomain.BaseDirectory).MainFrame,
+            // The instance list (080's virtual list view under its own header) started with columns and rows as its owner
+            // gives them (Mono's list view neither takes the row count message nor asks for owner-drawn rows: none drawn);
+            // the file combo (a folder box with its tool bar) and the file name combo of the open dialog.
+            ["instance-list"] = InstanceList,
+            ["file-combo"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls.FileComboBox(),
+            ["file-name-combo"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls.FileAutoCompleteCombobox(),
+            // The transfer's device interface box, its communication settings page started as the transfer snap-in starts
+            // it (no device selected).
+            ["device-interface"] = () => new Siemens.Welrator.Hmi.Utah.Device.DeviceInterfaceControl(),
+            ["device-communication"] = () =>
+            {
+                var page = new Siemens.Welrator.Hmi.Utah.Transfer.DeviceCommunicationControl();
+                page.InitDeviceCommunicationControl(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null), null, false, true, false);
+                return page;
+            },
+            // The USB function package page on the application's snap-in context with its help provider (attached as the
+            // context attaches its services) and the manager context (no saved settings or device type service here: no
+            // device types listed).
+            ["usb-function-package"] = () =>
+            {
+                var context = new Siemens.Welrator.Hmi.Utah.Framework.SnapInContext(null, null, new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null));
+                context.AttachServices(new System.Collections.ArrayList { new Siemens.Welrator.Hmi.Utah.Framework.ServiceStartupEntry(typeof(Siemens.Welrator.Hmi.Utah.Framework.HmiHelpProvider)) }, true);
+                Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.SnapinContext = Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.ManagerContext = context;
+                var page = new Siemens.Welrator.Hmi.Utah.Transfer.USBFunctionPackageControl();
+                page.Disposed += (s, e) => Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.SnapinContext = Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.ManagerContext = null;
+                return page;
+            },
+            // The text import's choice of language, as the import dialog opens it (the project's name, the languages of
+            // the file read); the text export's choice of text types (the project's name, the text types exported).
+            ["import-languages"] = () => new Siemens.Welrator.Hmi.Utah.Text.TextImportExport.ImportDialog("Project_1", new List<string> { "en-US", "de-DE" }, new Siemens.Welrator.Hmi.Utah.Text.TextImportExport.ExpImpHelper()),
+            ["export-selection"] = () => new Siemens.Welrator.Hmi.Utah.Text.TextImportExport.ExportSelectionDialog("Project_1", new System.Collections.Specialized.StringCollection { "HmiText", "HmiTextList" }),
+            // The options' language page (the frame adds it to Tools/Options); 079's developer form of the project's memory
+            // (Ctrl+Alt on the motion navigator).
+            ["set-language"] = () => new Siemens.Welrator.Hmi.Utah.Framework.SetLanguage(),
+            ["garbage-collector-test"] = () => new GarbageCollectorTest.Form1(),
+            // In-place editors of the property grid, as their type editors make them (the radio buttons without the
+            // template's button list keep their own texts, the check list has no entries).
+            ["boolean-check-box"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.BooleanCheckBoxControl(),
+            ["bool-radio"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.BoolRadioButtonControl(null),
+            ["checked-list"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.CheckedListControl(null),
+            ["container"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.ContainerControl(),
+            ["formatted-text"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.FormattedTextControl(true),
+            ["formatted-text-change-log"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.FormattedTextControlChangeLog(true),
+            ["single-line-text"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.SingleLineTextControl(true),
+            ["spin-prx-limit"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.SpinControlPrxLimit(false),
+            ["cycle"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.CycleControl(new[] { Siemens.Welrator.Hmi.Utah.Common.Base.TypeResolver.Cycle }),
+            ["object-picker-control"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ObjectPickerControl(),
             // The text editors (a rich text box) started with the text the property grid gives them; the folder tree of
             // the shell's namespace; the check list of the project's message classes (no alarm part here: none listed).
             ["text"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.TextControl { Value = "Text_1" },
@@ -95,6 +144,20 @@ namespace Start.Jobs
             ["multiplex"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.MultiplexList(),
             ["button-list"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.ButtonListControl(),
             ["backup"] = () => new Siemens.Welrator.Hmi.Utah.Transfer.ProBackupControl(),
+            // The device maintenance's backup page as the maintenance shows it: on the application's (manager) context with the
+            // device type catalogue (the stand-in panel's type alone), for the panel's type; its backup types are the modes the
+            // type lists.
+            ["backup-modes"] = () =>
+            {
+                var context = new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null);
+                context.AddService(typeof(Siemens.Welrator.Hmi.Utah.Device.IDeviceTypeService), new HmiTransferDialog.PanelTypes());
+                var application = Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.ManagerContext;
+                Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.ManagerContext = context;
+                var page = new Siemens.Welrator.Hmi.Utah.Transfer.ProBackupControl();
+                page.Disposed += (s, e) => Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.ManagerContext = application;
+                page.ShowActionControl(null, context, HmiTransferDialog.PanelTypes.Info);
+                return page;
+            },
             ["password-box"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.YCSBox.YCSBox(),
             ["authorize"] = () => new Siemens.Welrator.Hmi.Utah.Transfer.ProAuthorizeControl(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null)),
             ["vnc-server"] = () => new Siemens.Welrator.Hmi.Utah.Transfer.VNCServerSettingControl(),
@@ -106,7 +169,10 @@ namespace Start.Jobs
             ["formatted-text-host"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.FormattedTextControlEditorHost(),
             ["frame-layout"] = () => new Siemens.Welrator.Hmi.Utah.Framework.Resources.FrameLayout(),
             ["property-grid"] = () => new Siemens.Welrator.Hmi.Utah.Framework.PropertyGrid(),
+            // The property grid given an object: a tag made through its project's tag manager.
+            ["property-grid-object"] = () => new Siemens.Welrator.Hmi.Utah.Framework.PropertyGrid(ProjectTag()),
             ["color-picker"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorPickerDropDown(),
+            ["color-picker-started"] = ColorPickerStarted,
             ["message-indicator-check-list"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.MessageIndicatorCheckList(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null)),
             ["grid-check-list-text"] = () => new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.GridCheckListText(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null)),
             // The version grid started with a row: the group's assembly, as a version service would list it (its file's name,
@@ -141,6 +207,25 @@ namespace Start.Jobs
             ["version-store-assemblies"] = () => VersionStore(3),
         };
 
+        /// <summary>
+        /// The instance list started as its owner starts it: the column names and the rows (the cache by row index, a
+        /// string a column), the columns made for a folder, the number of rows set.
+        /// </summary>
+        static Control InstanceList()
+        {
+            var list = new Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl.InstanceControl
+            {
+                ColumnsList = new System.Collections.ArrayList { "Name", "Type" },
+                ColumnsTable = new System.Collections.Hashtable(),
+                VirtualCache = new System.Collections.Hashtable { [0] = new[] { "Tag_1", "Int" }, [1] = new[] { "Tag_2", "Bool" } },
+                HashIconTable = new System.Collections.Hashtable(),
+                MaxItems = 2,
+            };
+            list.ChangeColumnHeaders(Guid.Empty);
+            list.RefreshControl(false);
+            return list;
+        }
+
         /// <summary>A project's manager context (its manager host, the folders and the tags) and a tag made in it by its tag manager.</summary>
         static Siemens.Welrator.Hmi.Utah.Tag.HmiTag ProjectTag()
         {
@@ -150,6 +235,28 @@ namespace Start.Jobs
             managers.Add(Siemens.Welrator.Hmi.Utah.Common.Base.TypeResolver.Folder, new Siemens.Welrator.Hmi.Utah.Common.Base.HmiObjectManager(Siemens.Welrator.Hmi.Utah.Common.Base.TypeResolver.Folder));
             managers.Add(typeof(Siemens.Welrator.Hmi.Utah.Tag.HmiTag), new Siemens.Welrator.Hmi.Utah.Tag.TagManager());
             return (Siemens.Welrator.Hmi.Utah.Tag.HmiTag)managers[typeof(Siemens.Welrator.Hmi.Utah.Tag.HmiTag)].CreateHmiObject(Siemens.Welrator.Hmi.Utah.Common.Base.HmiObjectHandle.Empty, "Tag_1");
+        }
+
+        /// <summary>
+        /// The colour drop-down as a table column's colour property opens it: its editor's control (made as the editor makes
+        /// it, by the property's name), started with the property's type adapter, the column's context and its colour (red);
+        /// the column made by its manager under a table view made by its own.
+        /// </summary>
+        static Control ColorPickerStarted()
+        {
+            var project = new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null);
+            var managers = new Siemens.Welrator.Hmi.Utah.Framework.ManagerHost(project);
+            project.AddService(typeof(Siemens.Welrator.Hmi.Utah.Common.Base.IManagerHost), managers);
+            managers.Add(typeof(Siemens.Welrator.Hmi.Utah.TableColumn.TableView), new Siemens.Welrator.Hmi.Utah.Common.Base.HmiObjectManager(typeof(Siemens.Welrator.Hmi.Utah.TableColumn.TableView)));
+            managers.Add(Siemens.Welrator.Hmi.Utah.Common.Base.TypeResolver.TableColumn, new Siemens.Welrator.Hmi.Utah.TableColumn.TableColumnManager());
+            var view = managers[typeof(Siemens.Welrator.Hmi.Utah.TableColumn.TableView)].CreateHmiObject(Siemens.Welrator.Hmi.Utah.Common.Base.HmiObjectHandle.Empty, "Table view_1");
+            var column = (Siemens.Welrator.Hmi.Utah.TableColumn.HmiTableColumn)managers[Siemens.Welrator.Hmi.Utah.Common.Base.TypeResolver.TableColumn].CreateHmiObject(view.Handle, "Column_1");
+            // Its colour follows its theme colour, which no device gives here: set as its property grid sets it.
+            column.UpperLimitColor = System.Drawing.Color.Red;
+            const string property = nameof(Siemens.Welrator.Hmi.Utah.TableColumn.HmiTableColumn.UpperLimitColor);
+            var picker = new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorPickerDropDown(column.Context, null, Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorDialogType.Solid, property, property);
+            picker.Start(new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeAdapter.UITypeAdapter(null, column.Context, column, property), column.Context, column.UpperLimitColor);
+            return picker;
         }
 
         /// <summary>
@@ -183,8 +290,43 @@ namespace Start.Jobs
             return store;
         }
 
+        /// <summary>
+        /// The workbench frame as the application starts it: the application's snap-in and manager contexts (set as the application's), the first with
+        /// the configuration service (the program's folder DIRECTORY, whose language folders give the frame's cultures; a normal
+        /// start, no smart start), and the frame, a global snap-in service, attached to it as the context attaches its services.
+        /// </summary>
+        internal static Siemens.Welrator.Hmi.Utah.Framework.IWorkbenchFrame WorkbenchFrame(string directory)
+        {
+            var configuration = new Siemens.Welrator.Hmi.Utah.Framework.ConfigurationService();
+            configuration.SetBaseDirectory(directory);
+            configuration.SetOtherArgs(new System.Collections.Hashtable());
+            configuration.SmartStartState = new Siemens.Welrator.Hmi.Utah.Framework.SmartStartState();
+            // The frame switches the cultures (the thread's and new threads') to the user interface's as it is attached: the
+            // job's come back as it goes.
+            CultureInfo culture = CultureInfo.CurrentCulture, uiCulture = CultureInfo.CurrentUICulture;
+            CultureInfo defaultCulture = CultureInfo.DefaultThreadCurrentCulture, defaultUICulture = CultureInfo.DefaultThreadCurrentUICulture;
+            var managerContext = new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null);
+            var context = new Siemens.Welrator.Hmi.Utah.Framework.SnapInContext(null, null, managerContext);
+            context.AddService(typeof(Siemens.Welrator.Hmi.Utah.Common.Base.IConfiguration), configuration);
+            context.AddService(typeof(Siemens.Welrator.Hmi.Utah.Common.Services.IEventManager), new Siemens.Welrator.Hmi.Utah.Common.Services.EventManager());
+            Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.SnapinContext = context;
+            Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.ManagerContext = managerContext;
+            context.AttachServices(new System.Collections.ArrayList { new Siemens.Welrator.Hmi.Utah.Framework.ServiceStartupEntry(typeof(Siemens.Welrator.Hmi.Utah.Framework.WorkbenchFrame)) }, true);
+            var frame = (Siemens.Welrator.Hmi.Utah.Framework.IWorkbenchFrame)context.GetService(typeof(Siemens.Welrator.Hmi.Utah.Framework.IWorkbenchFrame));
+            frame.MainFrame.Disposed += (s, e) =>
+            {
+                Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.SnapinContext = Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.ManagerContext = null;
+                CultureInfo.CurrentCulture = culture;
+                CultureInfo.CurrentUICulture = uiCulture;
+                CultureInfo.DefaultThreadCurrentCulture = defaultCulture;
+                CultureInfo.DefaultThreadCurrentUICulture = defaultUICulture;
+            };
+            return frame;
+        }
+
         [Job("hmi-window", "NAME [MILLISECONDS] - makes one of the HMI group's windows by its own constructor (a dialog or editor form, or an editor control in a form of its own), shows it under xvfb-run -a "
-            + "for a while (1000 ms), prints its controls as shown (type, name, text, visible or hidden) and closes it; an unknown NAME lists the names it knows")]
+            + "for a while (1000 ms), prints its controls as shown (type, name, text, visible or hidden), a property grid's rows (by category) and a colour drop-down's value, and closes it; "
+            + "an unknown NAME lists the names it knows")]
         static string Window(string[] args)
         {
             if (args.Length == 0 || !s_Windows.ContainsKey(args[0]))
@@ -210,6 +352,12 @@ namespace Start.Jobs
                         var lines = new List<string>();
                         lines.Add($"{made.GetType().FullName}: '{form.Text}' shown for {milliseconds} ms, {form.ClientSize.Width}x{form.ClientSize.Height}");
                         Describe(made, 1, lines);
+                        PropertyRows(made, lines);
+                        if (made is Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorPickerDropDown picker)
+                        {
+                            // The colour drop-down's value (none before it is started).
+                            lines.Add($"  value {picker.Value}");
+                        }
                         return string.Join(Environment.NewLine, lines);
                     });
                 }
@@ -264,13 +412,44 @@ namespace Start.Jobs
             const string InternalVersion = "1.0";
         }
 
-        /// <summary>The controls of a control, one a line, indented by depth.</summary>
+        /// <summary>
+        /// The rows of a property grid's body (080's property view data), a line a category: the category row's name, then
+        /// its property rows, each its property's caption and value as its cells read them.
+        /// </summary>
+        static void PropertyRows(Control control, List<string> lines)
+        {
+            foreach (Control child in control.Controls)
+            {
+                if (child is Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Grid grid && grid.Bodies.Count > 0
+                    && grid.Bodies[0].GridData is Siemens.Welrator.Hmi.Utah.Framework.GridViewData data)
+                {
+                    lines.Add($"  {grid.Name} rows: {data.GetRowCount()}");
+                    for (int index = 0; index < data.GetRowCount(); index++)
+                    {
+                        object row = data.RowFromIndex(index);
+                        var cells = new Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.AreaData(data, new[] { row }, new[] { "PropertyName", "PropertyValue", "_categorycolumn_" });
+                        if (row is Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.IGridPropertyViewLine)
+                        {
+                            lines[lines.Count - 1] += $" {cells["PropertyName", row].Content.ReadAttribute()}={Convert.ToString(cells["PropertyValue", row].Content.ReadAttribute(), CultureInfo.InvariantCulture)};";
+                        }
+                        else
+                        {
+                            lines.Add($"    [{cells["_categorycolumn_", row].Content.ReadAttribute()}]");
+                        }
+                    }
+                }
+                PropertyRows(child, lines);
+            }
+        }
+
+        /// <summary>The controls of a control, one a line, indented by depth (a list view with its columns).</summary>
         static void Describe(Control control, int depth, List<string> lines)
         {
             foreach (Control child in control.Controls)
             {
                 string text = (child.Text ?? "").Replace("\r", "").Replace("\n", " ");
-                lines.Add($"{new string(' ', 2 * depth)}{child.GetType().Name} {(string.IsNullOrEmpty(child.Name) ? "-" : child.Name)} '{(text.Length > 40 ? text.Substring(0, 40) + "…" : text)}' {(child.Visible ? "visible" : "hidden")}");
+                string columns = child is ListView list && list.Columns.Count > 0 ? " columns " + string.Join(", ", list.Columns.Cast<ColumnHeader>().Select(c => c.Text)) : "";
+                lines.Add($"{new string(' ', 2 * depth)}{child.GetType().Name} {(string.IsNullOrEmpty(child.Name) ? "-" : child.Name)} '{(text.Length > 40 ? text.Substring(0, 40) + "…" : text)}' {(child.Visible ? "visible" : "hidden")}{columns}");
                 Describe(child, depth + 1, lines);
             }
         }

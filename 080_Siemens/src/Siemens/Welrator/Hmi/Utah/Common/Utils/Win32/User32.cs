@@ -151,8 +151,29 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils.Win32
 		[DllImport("user32.dll")]
 		public static extern bool SendNotifyMessageA(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
 
-		[DllImport("user32.dll", CharSet = CharSet.Auto)]
-		public static extern int RegisterWindowMessage(string message);
+		[DllImport("user32.dll", CharSet = CharSet.Auto, EntryPoint = "RegisterWindowMessage")]
+		private static extern int RegisterWindowMessageNative(string message);
+
+		/// <summary>The messages registered where the windows are no Win32 windows: by name (case-insensitive, as Win32's), in Win32's range from 0xC000.</summary>
+		private static readonly System.Collections.Generic.Dictionary<string, int> registeredMessages =
+			new System.Collections.Generic.Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+
+		/// <summary>The id of the message of the name: the same for each call with the name (off Windows, within this process only).</summary>
+		public static int RegisterWindowMessage(string message)
+		{
+			if (NativeWindows)
+			{
+				return RegisterWindowMessageNative(message);
+			}
+			lock (registeredMessages)
+			{
+				if (!registeredMessages.TryGetValue(message, out int id))
+				{
+					id = registeredMessages[message] = 0xC000 + registeredMessages.Count;
+				}
+				return id;
+			}
+		}
 
 		[DllImport("user32.dll")]
 		public static extern bool LockWindowUpdate(IntPtr hWndLock);
@@ -241,8 +262,34 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils.Win32
 		[DllImport("user32.dll")]
 		public static extern IntPtr GetFocus();
 
+		/// <summary>
+		/// The window at a point of the screen. Off Windows (Mono's Windows Forms on X11, which has no such call) the
+		/// deepest visible control there of the open forms, the last opened first.
+		/// </summary>
+		public static IntPtr WindowFromPoint(int x, int y)
+		{
+			if (NativeWindows)
+			{
+				return WindowFromPoint(new POINT { x = x, y = y });
+			}
+			for (int index = Application.OpenForms.Count - 1; index >= 0; index--)
+			{
+				Control control = Application.OpenForms[index];
+				if (!control.Visible || !control.Bounds.Contains(x, y))
+				{
+					continue;
+				}
+				for (Control child = control; child != null; child = child.GetChildAtPoint(child.PointToClient(new Point(x, y)), GetChildAtPointSkip.Invisible))
+				{
+					control = child;
+				}
+				return control.Handle;
+			}
+			return IntPtr.Zero;
+		}
+
 		[DllImport("user32.dll")]
-		public static extern IntPtr WindowFromPoint(int x, int y);
+		static extern IntPtr WindowFromPoint(POINT point);
 
 		[DllImport("user32.dll")]
 		public static extern bool ShowWindow(IntPtr hWnd, ShowWindowCommands command);
@@ -323,7 +370,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils.Win32
 		/// Whether the control's windows are Win32 windows that take these messages; elsewhere (Mono's Windows Forms
 		/// on X11) the rich text box helpers read the control's own lines and selection instead.
 		/// </summary>
-		static bool NativeWindows => Environment.OSVersion.Platform == PlatformID.Win32NT;
+		internal static bool NativeWindows => Environment.OSVersion.Platform == PlatformID.Win32NT;
 
 		/// <summary>The text of a rich text box, read from the window instead of the control's cache.</summary>
 		public static string RichTextBoxTextNative(System.Windows.Forms.RichTextBox richTextBox)
