@@ -714,5 +714,19 @@ namespace Tests
             Assert.Contains("2 checked: English (United States), German (Germany)", languages);
             Assert.Contains("xx-YY: not added (no installed culture)", languages);
         }
+
+        [Fact]
+        public void ViewJobShowsTheObjectPickersInstancesOfTheFolderSelectedAndTheValueAxisListRefusesASeventhAxis()
+        {
+            // The picker's grid gets its view data (InstanceGridViewData) as the drop-down selects a folder node.
+            string instances = Host.Run("hmi-view", "instances", "Tag_1", "Tag_2");
+            string axes = Host.Run("hmi-view", "y-axes", "A1", "A2", "A3", "A4", "A5", "A6");
+
+            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.Common.UI.InstanceViewGrid.InstanceViewObjectPicker: shown", instances);
+            Assert.Contains("InstanceGridViewData of HmiTag: 2 rows: Tag_1, Tag_2", instances);
+            Assert.Null(Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.MainProjectContext);
+            Assert.Contains("grid body 0: 6 rows: A1, A2, A3, A4, A5, A6", axes);
+            Assert.Contains("new axes: refused, no input row", axes);
+        }
     }
 }

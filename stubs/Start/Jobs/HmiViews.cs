@@ -36,6 +36,7 @@ namespace Start.Jobs
             ["ui-texts"] = UITexts,
             ["y-axes"] = YAxes,
             ["languages"] = Languages,
+            ["instances"] = Instances,
         };
 
         [Job("hmi-view", "KIND NAME... - makes a project through its managers (its workbench context with the event manager, the project's context with the managers), the objects NAME "

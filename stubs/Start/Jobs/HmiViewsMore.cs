@@ -22,12 +22,12 @@ namespace Start.Jobs
     static partial class HmiViews
     {
         /// <summary>What a view made here reports after its rows (its own checks), by the view.</summary>
-        static readonly Dictionary<Control, Action<List<string>>> s_Checks = new Dictionary<Control, Action<List<string>>>();
+        static readonly Dictionary<Control, System.Action<List<string>>> s_Checks = new Dictionary<Control, System.Action<List<string>>>();
 
         /// <summary>The view's checks, where its kind gave any.</summary>
         static void Checks(Control made, List<string> lines)
         {
-            if (s_Checks.TryGetValue(made, out Action<List<string>> check))
+            if (s_Checks.TryGetValue(made, out System.Action<List<string>> check))
             {
                 s_Checks.Remove(made);
                 check(lines);
@@ -122,6 +122,38 @@ namespace Start.Jobs
         static IEnumerable<Control> Descendants(Control control)
         {
             return control.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(Descendants(child)));
+        }
+
+        /// <summary>
+        /// The object picker's instance grid (`InstanceViewObjectPicker`, as hmi-window's `instance-object-picker`: a tag
+        /// property's picker on the project opened), as its drop-down fills it when the user selects a folder node: the tags'
+        /// folder, with the tags NAME made in it by the tag manager, its rows the grid's view data (`InstanceGridViewData`).
+        /// </summary>
+        static Control Instances(Context project, string[] names)
+        {
+            var managers = (ManagerHost)project.GetService(typeof(IManagerHost));
+            var folders = new HmiRepairLanguages.SystemFolderManager();
+            managers.Add(TypeResolver.Folder, folders);
+            var tags = new Siemens.Welrator.Hmi.Utah.Tag.TagManager();
+            managers.Add(typeof(Siemens.Welrator.Hmi.Utah.Tag.HmiTag), tags);
+            var folder = (IHmiFolder)folders.AddSystemFolder(HmiObjectHandle.Empty, tags, FolderTypes.Project);
+            foreach (string name in names)
+            {
+                managers[typeof(Siemens.Welrator.Hmi.Utah.Tag.HmiTag)].CreateHmiObject(folder.Handle, name);
+            }
+            UtahApplication.MainProjectContext = project;
+            var picker = new Siemens.Welrator.Hmi.Utah.Common.UI.InstanceViewGrid.InstanceViewObjectPicker(project, true, "Tag", ValidationStyle.Default, null, false, false);
+            picker.Disposed += (sender, e) => UtahApplication.MainProjectContext = null;
+            // As the drop-down's PopulateInstanceView on a folder node: no empty item, the picker's own selector, its name column.
+            picker.NewNodeSelected(folder, null, null, TypeResolver.Tag, null, string.Empty);
+            // The picker is the grid itself (the rows printed are those of the grids it holds): its body's rows.
+            s_Checks[picker] = lines =>
+            {
+                IViewData data = picker.Bodies[0].GridData;
+                var rows = Enumerable.Range(0, data?.GetRowCount() ?? 0).Select(i => HmiObjectViewData.ConvertToIHmiObject(data.RowFromIndex(i), project)?.Name ?? Convert.ToString(data.RowFromIndex(i), CultureInfo.InvariantCulture)).ToList();
+                lines.Add($"  {data?.GetType().Name} of {folder.Name}: {rows.Count} rows{(rows.Count == 0 ? "" : ": " + string.Join(", ", rows))}");
+            };
+            return picker;
         }
 
         /// <summary>
