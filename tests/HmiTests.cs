@@ -619,6 +619,42 @@ namespace Tests
             Assert.Contains("    ComboBox cbBackupType 'FULL' visible", modes);
             Assert.Contains("    ComboBox cbBackupType '' visible", none);
         }
+
+        [Fact]
+        public void ViewJobShowsTheValueAxisListWithTheCellsOfARangeItsAxesRefuse()
+        {
+            // 093's list as its editor opens it on an XY trend view's axes; the grid marks the cells the axis's validation refuses.
+            string axes = Host.Run("hmi-view", "y-axes", "Axis_1", "Axis_2:100:100");
+
+            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.ValueAxis.YAxisListCtrl: shown", axes);
+            Assert.Contains("grid body 0: 2 rows: Axis_1, Axis_2", axes);
+            Assert.Contains("grid body 0: invalid: Axis_2.AxisStart (InvalidMessage_SameValues), Axis_2.AxisEnd (InvalidMessage_SameValues); new axes: the input row offered", axes);
+        }
+
+        [Fact]
+        public void ViewJobShowsTheLanguageViewWithTheCulturesAddedAndNotANameOfNoCulture()
+        {
+            string languages = Host.Run("hmi-view", "languages", "de-DE", "xx-YY");
+
+            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.Text.LanguageView: shown", languages);
+            Assert.Contains("project languages: en-US, de-DE (editing en-US, reference en-US)", languages);
+            Assert.Contains("2 checked: English (United States), German (Germany)", languages);
+            Assert.Contains("xx-YY: not added (no installed culture)", languages);
+        }
+
+        [Fact]
+        public void ViewJobShowsTheObjectPickersInstancesOfTheFolderSelectedAndTheValueAxisListRefusesASeventhAxis()
+        {
+            // The picker's grid gets its view data (InstanceGridViewData) as the drop-down selects a folder node.
+            string instances = Host.Run("hmi-view", "instances", "Tag_1", "Tag_2");
+            string axes = Host.Run("hmi-view", "y-axes", "A1", "A2", "A3", "A4", "A5", "A6");
+
+            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.Common.UI.InstanceViewGrid.InstanceViewObjectPicker: shown", instances);
+            Assert.Contains("InstanceGridViewData of HmiTag: 2 rows: Tag_1, Tag_2", instances);
+            Assert.Null(Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.MainProjectContext);
+            Assert.Contains("grid body 0: 6 rows: A1, A2, A3, A4, A5, A6", axes);
+            Assert.Contains("new axes: refused, no input row", axes);
+        }
     }
 
     public class HmiMotionLinkTests
@@ -691,42 +727,6 @@ namespace Tests
             {
                 Directory.Delete(folder, true);
             }
-        }
-
-        [Fact]
-        public void ViewJobShowsTheValueAxisListWithTheCellsOfARangeItsAxesRefuse()
-        {
-            // 093's list as its editor opens it on an XY trend view's axes; the grid marks the cells the axis's validation refuses.
-            string axes = Host.Run("hmi-view", "y-axes", "Axis_1", "Axis_2:100:100");
-
-            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.ValueAxis.YAxisListCtrl: shown", axes);
-            Assert.Contains("grid body 0: 2 rows: Axis_1, Axis_2", axes);
-            Assert.Contains("grid body 0: invalid: Axis_2.AxisStart (InvalidMessage_SameValues), Axis_2.AxisEnd (InvalidMessage_SameValues); new axes: the input row offered", axes);
-        }
-
-        [Fact]
-        public void ViewJobShowsTheLanguageViewWithTheCulturesAddedAndNotANameOfNoCulture()
-        {
-            string languages = Host.Run("hmi-view", "languages", "de-DE", "xx-YY");
-
-            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.Text.LanguageView: shown", languages);
-            Assert.Contains("project languages: en-US, de-DE (editing en-US, reference en-US)", languages);
-            Assert.Contains("2 checked: English (United States), German (Germany)", languages);
-            Assert.Contains("xx-YY: not added (no installed culture)", languages);
-        }
-
-        [Fact]
-        public void ViewJobShowsTheObjectPickersInstancesOfTheFolderSelectedAndTheValueAxisListRefusesASeventhAxis()
-        {
-            // The picker's grid gets its view data (InstanceGridViewData) as the drop-down selects a folder node.
-            string instances = Host.Run("hmi-view", "instances", "Tag_1", "Tag_2");
-            string axes = Host.Run("hmi-view", "y-axes", "A1", "A2", "A3", "A4", "A5", "A6");
-
-            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.Common.UI.InstanceViewGrid.InstanceViewObjectPicker: shown", instances);
-            Assert.Contains("InstanceGridViewData of HmiTag: 2 rows: Tag_1, Tag_2", instances);
-            Assert.Null(Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.MainProjectContext);
-            Assert.Contains("grid body 0: 6 rows: A1, A2, A3, A4, A5, A6", axes);
-            Assert.Contains("new axes: refused, no input row", axes);
         }
     }
 }
