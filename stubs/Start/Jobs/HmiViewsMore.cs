@@ -1,5 +1,6 @@
-// More of the HMI group's grid views for `hmi-view` (see HmiViews.cs): the XY trend view's value axis list; and for each
-// such view, after its rows, what its own checks say of the rows (cells the grid marks invalid, new rows it refuses).
+// More of the HMI group's views for `hmi-view` (see HmiViews.cs): the XY trend view's value axis list, the project's
+// language view, the object picker's instance grid; and for each such view, after its rows, what its own checks say of
+// them (cells the grid marks invalid, new rows it refuses, names it doesn't take).
 using System;
 using System.Collections;
 using System.Collections.Generic;
