@@ -292,7 +292,7 @@ namespace Start.Jobs
         }
 
         /// <summary>The frame's main window (the workbench is not in this tree): the owner of the dialogs, on the job's UI thread.</summary>
-        sealed class Frame : Form, IWorkbenchFrame
+        internal sealed class Frame : Form, IWorkbenchFrame
         {
             public Frame()
             {
@@ -347,7 +347,7 @@ namespace Start.Jobs
         /// The frame's progress dialog service: 080's progress dialog per resource id, shown (over the main window) on
         /// the main window's thread; what it shows goes to the job's lines.
         /// </summary>
-        sealed class ProgressDialogs : IProgressDialogService
+        internal sealed class ProgressDialogs : IProgressDialogService
         {
             const string Default = "Create.New.ProgressDialog";
             readonly Form frame;
