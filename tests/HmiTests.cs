@@ -619,6 +619,108 @@ namespace Tests
             Assert.Contains("    ComboBox cbBackupType 'FULL' visible", modes);
             Assert.Contains("    ComboBox cbBackupType '' visible", none);
         }
+
+        [Fact]
+        public void TextExportJobWritesTheProjectTextsWithTheirTranslationsToAWorkbookAndRefusesAFolderThatIsNoRootedPath()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                string result = Host.Run("hmi-text-export", folder, "en-US:de-DE", "en-US=Start,de-DE=", "en-US=Stop,de-DE=Halt");
+                string relative = Host.Run("hmi-text-export", "out", "en-US:de-DE", "en-US=Start");
+
+                Assert.Contains("dialog ExportTextDialog 'Project': folder '" + folder + "', format .xls, source en-US (of 2), target de-DE; OK", result);
+                Assert.Contains("output: Success: SettingValue 9(1) English (United States) 7(1) German (Germany)", result);
+                Assert.Contains("file Others.xls" + Environment.NewLine + "  sheet Others: 4 rows" + Environment.NewLine + "  languages: 9(1) English (United States) | 7(1) German (Germany)", result);
+                // An untranslated text goes out with its source text as translation.
+                Assert.Contains("  row 2: Start | Start" + Environment.NewLine + "  row 3: Stop | Halt", result);
+                Assert.Contains("  message box (ErrorNonFatal) 'MessageTitle': ExportPathValid out; OK" + Environment.NewLine + "  refused by the dialog (it stays open); Cancel", relative);
+                Assert.EndsWith("no file written", relative);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void TextImportJobSetsTheTranslationsOfTheFileAddsItsTargetLanguageAndRefusesAFileThatIsNoWorkbook()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllLines(Path.Combine(folder, "Others.csv"), new[] { "9(1) English (United States),7(1) German (Germany)", "ExportStart 14.12.26 06:44:50,", "Start,Anfang", "Stop,Halt" });
+                File.WriteAllText(Path.Combine(folder, "Others.xls"), "not a workbook");
+
+                string result = Host.Run("hmi-text-import", folder, "csv", "en-US=Start", "en-US=Stop", "en-US=Go");
+                string noWorkbook = Host.Run("hmi-text-import", folder, "en-US=Start");
+
+                Assert.Contains("project: languages en-US (editing en-US)", result);
+                Assert.Contains("output: Info: LanguageSetting 9(1) English (United States) 7(1) German (Germany)", result);
+                Assert.Contains("output: Error: NoTranslation", result);
+                Assert.Contains("project languages: de-DE, en-US" + Environment.NewLine + "HmiText_1 de-DE=Anfang en-US=Start" + Environment.NewLine + "HmiText_2 de-DE=Halt en-US=Stop"
+                    + Environment.NewLine + "HmiText_3 en-US=Go", result);
+                Assert.Contains("output: Error: ContainInvalidLanguage " + Path.Combine(folder, "Others.xls"), noWorkbook);
+                Assert.EndsWith("project languages: en-US" + Environment.NewLine + "HmiText_1 en-US=Start", noWorkbook);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void TextExportFileHoldsTheLanguageRowAndTheImportReadsTranslationsWithoutMarkerOrIgnoredRows()
+        {
+            var helper = new Siemens.Welrator.Hmi.Utah.Text.TextImportExport.ExpImpHelper();
+            string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xls");
+            try
+            {
+                var table = helper.CreateTemplateTable("Others", "9(1) English;7(1) German", ".xls");
+                table.Rows.Add("ExportStart 14.12.26", "");
+                table.Rows.Add("Start", "Anfang");
+                table.Rows.Add("Stop", "$_ignore");
+                helper.NPOICreateTable(table, "Others", file);
+
+                string settings = helper.CreateExcelData("Others", file, out string source, out var targets);
+                helper.GetSourceAndTargetCultures(settings, out var sourceCulture, out var targetCultures);
+                helper.GetSourceAndTargetCultures("English;x(1) German", out var noSource, out var noTarget);
+                var workbook = helper.ImportExcel.Single();
+                workbook.DataTable = helper.CheckImportFile(workbook.DataTable, file);
+
+                Assert.Equal("9(1) English;7(1) German", settings);
+                Assert.Equal("en-US", sourceCulture.Name);
+                Assert.Equal("de-DE", targetCultures.Single().Name);
+                Assert.Null(noSource);
+                Assert.Null(noTarget.Single());
+                Assert.Equal("Anfang", helper.GetTranslationText("Others", "Start", null));
+                Assert.Null(helper.GetTranslationText("Others", "Stop", null));
+                Assert.Null(helper.GetTranslationText("Screens", "Start", null));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void TextExportServiceGroupsTheTextTypesIntoFilesAndRefusesTheSameOrAMissingLanguage()
+        {
+            var service = new Siemens.Welrator.Hmi.Utah.Text.TextImportExport.TextExportImportService(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null));
+
+            Assert.Equal("Messages", service.ConvertUtahTextTypeToPrimaryTextType("MessagesInfoText"));
+            Assert.Equal("Others", service.ConvertUtahTextTypeToPrimaryTextType("Others"));
+            Assert.Null(service.ConvertUtahTextTypeToPrimaryTextType("SimpleSystemMessageText"));
+            Assert.Null(service.ConvertUtahTextTypeToPrimaryTextType("Alarms"));
+            Assert.Equal(new[] { "Screens" }, service.ConvertPrimaryTextTypeToUtahTextType(new System.Collections.Specialized.StringCollection { "Screens" }).Cast<string>());
+            Assert.True(service.CheckSourceAndTargetCultures(new System.Globalization.CultureInfo("en-US"), new System.Globalization.CultureInfo("de-DE")));
+            Assert.False(service.CheckSourceAndTargetCultures(new System.Globalization.CultureInfo("en-US"), new System.Globalization.CultureInfo("en-US")));
+            Assert.False(service.CheckSourceAndTargetCultures(new System.Globalization.CultureInfo("en-US"), null));
+            Assert.Equal(0, service.GetAllTextExportImportCollection().Count);
+            Assert.Equal("NoTextObjectsForExport", service.ResourceManager.GetString("NoTextObjectsForExport"));
+        }
     }
 
     public class HmiMotionLinkTests
