@@ -244,6 +244,8 @@ namespace Siemens.Welrator.Hmi.Utah.Text.TextImportExport
 			DataTable table = new DataTable(type);
 			table.Columns.Add("Source", typeof(string));
 			table.Columns.Add("Target", typeof(string));
+			// Where the text is used (the dialog fills it where the export names the locations).
+			table.Columns.Add("Location", typeof(string));
 			string[] parts = (settings ?? string.Empty).Split(';');
 			table.ExtendedProperties["SourceSetting"] = parts[0];
 			table.ExtendedProperties["TargetSetting"] = parts.Length > 1 ? parts[1] : string.Empty;
@@ -263,7 +265,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text.TextImportExport
 					writer.WriteLine(CsvLine(sourceSetting, targetSetting));
 					foreach (DataRow row in table.Rows)
 					{
-						writer.WriteLine(CsvLine(row[0].ToString(), row[1].ToString()));
+						writer.WriteLine(CsvLine(row[0].ToString(), row[1].ToString()) + (table.Columns.Count > 2 && row[2].ToString().Length != 0 ? "," + Quote(row[2].ToString()) : string.Empty));
 					}
 				}
 				return;
@@ -278,6 +280,10 @@ namespace Siemens.Welrator.Hmi.Utah.Text.TextImportExport
 				IRow row = sheet.CreateRow(i + 1);
 				row.CreateCell(0).SetCellValue(table.Rows[i][0].ToString());
 				row.CreateCell(1).SetCellValue(table.Rows[i][1].ToString());
+				if (table.Columns.Count > 2 && table.Rows[i][2].ToString().Length != 0)
+				{
+					row.CreateCell(2).SetCellValue(table.Rows[i][2].ToString());
+				}
 			}
 			using (FileStream stream = new FileStream(fileFullPath, FileMode.Create, FileAccess.Write))
 			{
