@@ -161,7 +161,9 @@ namespace Start.Jobs
                                 throw new InvalidOperationException("the text snap-in was not attached");
                             }
                             var user = new System.Windows.Forms.Timer { Interval = 200 };
-                            var worked = new HashSet<Form>();
+                            // Forms an earlier job left open in this process are no part of this command.
+                            var earlier = new HashSet<Form>(Application.OpenForms.Cast<Form>());
+                            var worked = new HashSet<Form>(earlier);
                             bool queued = false;
                             user.Tick += (sender, e) =>
                             {
@@ -173,7 +175,7 @@ namespace Start.Jobs
                                 }
                                 // The command's work has run once no window but the main one is shown (a dialog worked in this
                                 // tick returns to its caller only after it).
-                                if (!acted && queued && Application.OpenForms.Cast<Form>().All(f => f == frame || !f.Visible))
+                                if (!acted && queued && Application.OpenForms.Cast<Form>().All(f => f == frame || !f.Visible || earlier.Contains(f)))
                                 {
                                     user.Stop();
                                     frame.Close();
