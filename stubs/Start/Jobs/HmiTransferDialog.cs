@@ -539,13 +539,16 @@ namespace Start.Jobs
 
         /// <summary>
         /// The properties of the stand-in panel's type that the transfer reads: the engineering interfaces it is reached
-        /// through, the backups it makes (a full one).
+        /// through, the backups it makes (a full one), the device maintenance's actions it answers (backup, restore, OS
+        /// update, clock, start screen, NTP: the routes the stand-in panel serves).
         /// </summary>
         sealed class PanelTypeProperties : HmiObject
         {
             public string[] Transfer_ESInterfaces => new[] { "ethernet" };
 
             public string[] Transfer_ESBackupModes => new[] { "FULL" };
+
+            public string Transfer_ProSaveCaps => "BACKUP;RESTORE;OSUPDATE;DATETIMESETTING;STARTUPSCREENSETTING;NTPSETTING";
         }
 
         /// <summary>The device type catalogue (not in this tree): the stand-in panel's type alone.</summary>

@@ -205,6 +205,11 @@ namespace Start.Jobs
             },
             ["version-store-operating-system"] = () => VersionStore(null),
             ["version-store-assemblies"] = () => VersionStore(3),
+            // The transfer's device list, device maintenance and project upload as the transfer snap-ins open them: the
+            // project's panel selected, the device type catalogue and the transfer service to the stand-in panel.
+            ["device-list"] = HmiDeviceMaintenance.DeviceList,
+            ["device-maintenance"] = HmiDeviceMaintenance.Maintenance,
+            ["project-upload"] = HmiDeviceMaintenance.ProjectUpload,
         };
 
         /// <summary>

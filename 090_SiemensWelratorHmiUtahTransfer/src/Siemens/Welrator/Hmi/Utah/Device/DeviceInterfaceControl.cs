@@ -149,11 +149,11 @@ namespace Siemens.Welrator.Hmi.Utah.Device
 			}
 		}
 
-		/// <summary>Whether the settings differ from the ones shown last.</summary>
+		/// <summary>Whether the settings differ from the ones shown last (an empty address box is no address).</summary>
 		public bool IsDirty()
 		{
 			DeviceInterfaceInfo current = GetSettings();
-			return current.InterfaceType != this.shownSettings.InterfaceType || AddressOf(current) != AddressOf(this.shownSettings);
+			return current.InterfaceType != this.shownSettings.InterfaceType || (AddressOf(current) ?? string.Empty) != (AddressOf(this.shownSettings) ?? string.Empty);
 		}
 
 		/// <summary>The settings as edited: the address goes to Parameter2 for Ethernet, to Parameter1 otherwise.</summary>
