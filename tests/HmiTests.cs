@@ -619,6 +619,47 @@ namespace Tests
             Assert.Contains("    ComboBox cbBackupType 'FULL' visible", modes);
             Assert.Contains("    ComboBox cbBackupType '' visible", none);
         }
+
+        [Fact]
+        public void WindowJobOpensTheTransfersDeviceListMaintenanceAndProjectUploadWithThePanelSelectedAndClosesThem()
+        {
+            string list = Host.Run("hmi-window", "device-list", "200");
+            string maintenance = Host.Run("hmi-window", "device-maintenance", "200");
+            string upload = Host.Run("hmi-window", "project-upload", "200");
+
+            // The panel's interface shown; the device browser hidden (it is for MPI, and the panel's type identifies no device).
+            Assert.Contains("  DeviceInterfaceControl deviceSettingsCtl '' visible" + Environment.NewLine + "    ComboBox - 'ETHERNET' visible", list);
+            Assert.Contains("  DeviceGridControl deviceGridControl '' hidden", list);
+            // The connection page selected, the others hidden until their action is.
+            Assert.Contains("      DeviceCommunicationControl deviceCommunicationControl '' visible", maintenance);
+            Assert.Contains("      ProRestoreControl proRestoreSetting '' hidden", maintenance);
+            Assert.Contains("  DeviceCommunicationControl deviceCommunicationControl '' visible", upload);
+        }
+
+        [Fact]
+        public void DeviceMaintenanceJobRestoresThePanelFromItsBackupAndNotAtAWrongPassword()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".psb");
+            try
+            {
+                Assert.EndsWith("backed up to " + file, Host.Run("panel-backup", "panel", "settingbackup", file));
+
+                string restored = Host.Run("hmi-device-maintenance", "panel", file);
+                string wrong = Host.Run("hmi-device-maintenance", "wrong", file);
+
+                Assert.Contains("actions: DeviceCommunicationControl, ProBackupControl, ProRestoreControl, ProOSUpdateControl, DeviceDateTimeSetting, DeviceStartScreenSetting, NTPSettingControl", restored);
+                Assert.Contains(";INTERFACE=ETHERNET;PARAMS=IPADDRESS#127.", restored);
+                Assert.Contains(" / RESTORING_DATA / RESTORED_SUCCESSFULLY", restored);
+                Assert.DoesNotContain("RestoreFailed", restored);
+                Assert.Contains("password dialog 'Password' shown: 'LOGIN_ERROR wrong user or password'", wrong);
+                Assert.EndsWith("output: Debug: RestoreFailed", wrong);
+                Assert.Throws<ArgumentException>(() => Host.Run("hmi-device-maintenance", "panel"));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 
     public class HmiMotionLinkTests

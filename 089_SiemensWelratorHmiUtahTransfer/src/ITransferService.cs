@@ -25,18 +25,19 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
         Error,
         FailedWithoutActivityInfo,
         InternalError,
-        OK,
         OSUpdateRequired,
-        Ok,
-        Success,
         Success_without_Transfer,
-        Successful,
         TransferAllowed,
         TransferError,
         TransferStarted,
         // A passed version check (or transfer): the transfer snap-in reads it as TransferAllowed, the motion link's
         // online manager as TransferSuccess.
-        TransferSuccess = TransferAllowed
+        TransferSuccess = TransferAllowed,
+        // Other names of success (the transfer pages test a restore's or a query's result as one or another of them).
+        OK = Succeeded,
+        Ok = Succeeded,
+        Success = Succeeded,
+        Successful = Succeeded
     }
 
     /// <summary>

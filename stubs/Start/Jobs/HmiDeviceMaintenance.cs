@@ -127,7 +127,7 @@ namespace Start.Jobs
 
         [Job("hmi-device-maintenance", "PASSWORD FILE - (under xvfb-run -a) the device maintenance of the project's panel (the stand-in panel, password " + HmiPanelTransfer.StandInPassword + "), its restore: "
             + "the restore page selected in its action tree, FILE (a backup of a panel, e.g. panel-backup's) typed as the file to restore from and the restore started, the panel's login answered "
-            + "in its password dialog with PASSWORD (asked again: Cancel); then the page's information text, the output's messages and the panel's settings")]
+            + "in its password dialog with PASSWORD (asked again: Cancel); then the page's information text and the output's messages")]
         static string Restore(string[] args)
         {
             if (args.Length < 2)
@@ -160,7 +160,25 @@ namespace Start.Jobs
                         log.Add("information: " + string.Join(" / ", info.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries)));
                         form.Close();
                     }));
-                    System.Windows.Forms.Application.Run(form);
+                    Exception failure = null;
+                    System.Threading.ThreadExceptionEventHandler failed = (s, e) =>
+                    {
+                        failure = failure ?? e.Exception;
+                        form.Close();
+                    };
+                    System.Windows.Forms.Application.ThreadException += failed;
+                    try
+                    {
+                        System.Windows.Forms.Application.Run(form);
+                    }
+                    finally
+                    {
+                        System.Windows.Forms.Application.ThreadException -= failed;
+                    }
+                    if (failure != null)
+                    {
+                        throw new InvalidOperationException("the maintenance failed while shown: " + failure.Message, failure);
+                    }
                 }
                 return null;
             });

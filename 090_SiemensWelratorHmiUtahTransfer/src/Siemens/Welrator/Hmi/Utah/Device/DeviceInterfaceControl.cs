@@ -168,13 +168,26 @@ namespace Siemens.Welrator.Hmi.Utah.Device
 			return info;
 		}
 
-		/// <summary>The settings as text, e.g. "Ethernet; 192.168.0.2", the mode's name from the transfer's resources.</summary>
+		/// <summary>
+		/// The settings as the communication link the transfer reads (as the transfer snap-in builds a device's): the
+		/// device type shown, its version, the mode and its address, e.g.
+		/// "DEVICE=1.0 Panel;IMAGE=1.0;INTERFACE=ETHERNET;PARAMS=IPADDRESS#192.168.0.2;".
+		/// </summary>
 		public string GetSettingString()
 		{
 			DeviceInterfaceInfo info = GetSettings();
-			string mode = ModeText(info.InterfaceType);
-			string address = AddressOf(info);
-			return string.IsNullOrEmpty(address) ? mode : mode + "; " + address;
+			string link = $"DEVICE={this.deviceTypeInfo?.InternalVersionAndName};IMAGE={this.deviceTypeInfo?.OfficialVersion};INTERFACE={info.InterfaceType};";
+			switch (info.InterfaceType)
+			{
+				case DEVICEMODEUSB:
+					return link;
+				case DEVICEMODEETHERNET:
+					return link + $"PARAMS={(info.Parameter1 == "IP" ? "IPADDRESS" : "PCNAME")}#{info.Parameter2};";
+				case DEVICEMODESERIAL:
+					return link + $"PARAMS={info.Parameter1}#{info.Parameter2};";
+				default:
+					return link + $"PARAMS={info.Parameter1};";
+			}
 		}
 
 		protected override void Dispose(bool disposing)
@@ -191,27 +204,6 @@ namespace Siemens.Welrator.Hmi.Utah.Device
 			if (info.InterfaceType == DEVICEMODEETHERNET)
 				return info.Parameter2;
 			return info.InterfaceType == DEVICEMODEUSB ? null : info.Parameter1;
-		}
-
-		private static string ModeText(string interfaceType)
-		{
-			string key;
-			switch (interfaceType)
-			{
-				case DEVICEMODEMPI: key = "ModeMPI.Text"; break;
-				case DEVICEMODEETHERNET: key = "ModeEthernet.Text"; break;
-				case DEVICEMODEUSB: key = "ModeUSB.Text"; break;
-				case DEVICEMODEUSBSTICK: key = "ModeUSBStick.Text"; break;
-				default: return interfaceType;
-			}
-			try
-			{
-				return new ResourceManager(typeof(TransferResources)).GetString(key) ?? interfaceType;
-			}
-			catch (MissingManifestResourceException)
-			{
-				return interfaceType;
-			}
 		}
 
 		private static NETWORK_TYPE NetworkTypeOf(string interfaceType)

@@ -27,10 +27,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Dialog
         /// test against All therefore also succeeds for unnamed bits.
         /// </summary>
         All = 4095u,
-        CANCEL = 0x1000,
+        // Other names of the Cancel button and of the OK and Cancel pair (the device list's and the password dialog's).
+        CANCEL = Cancel,
         Custom = 0x2000,
         Help = 0x4000,
-        OkCancel = 0x8000,
+        OkCancel = OK | Cancel,
         OnlineError = 0x10000
     }
 
