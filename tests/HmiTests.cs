@@ -621,6 +621,52 @@ namespace Tests
         }
 
         [Fact]
+        public void JobsGivenTooFewOrMalformedArgumentsPrintTheirUsage()
+        {
+            Assert.StartsWith("usage: hmi-tag ", Assert.Throws<ArgumentException>(() => Host.Run("hmi-tag", "Motor_1", "LinearScaling")).Message);
+            Assert.StartsWith("usage: hmi-repair-structures ", Assert.Throws<ArgumentException>(() => Host.Run("hmi-repair-structures", "UDT_1=a")).Message);
+            Assert.Equal("usage: panel-transfer [--panel ADDRESS] PASSWORD PROJECT [SOURCE]", Assert.Throws<ArgumentException>(() => Host.Run("panel-transfer", "panel")).Message);
+            Assert.StartsWith("usage: panel-info ", Assert.Throws<ArgumentException>(() => Host.Run("panel-info", "--panel")).Message);
+            Assert.Equal("'NetworkDiscovery': NAME=VALUE expected", Assert.Throws<ArgumentException>(() => Host.Run("panel-setting", "panel", "NetworkDiscovery")).Message);
+        }
+
+        [Fact]
+        public void ViewJobShowsTheValueAxisListWithTheCellsOfARangeItsAxesRefuse()
+        {
+            // 093's list as its editor opens it on an XY trend view's axes; the grid marks the cells the axis's validation refuses.
+            string axes = Host.Run("hmi-view", "y-axes", "Axis_1", "Axis_2:100:100");
+
+            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.ValueAxis.YAxisListCtrl: shown", axes);
+            Assert.Contains("grid body 0: 2 rows: Axis_1, Axis_2", axes);
+            Assert.Contains("grid body 0: invalid: Axis_2.AxisStart (InvalidMessage_SameValues), Axis_2.AxisEnd (InvalidMessage_SameValues); new axes: the input row offered", axes);
+        }
+
+        [Fact]
+        public void ViewJobShowsTheLanguageViewWithTheCulturesAddedAndNotANameOfNoCulture()
+        {
+            string languages = Host.Run("hmi-view", "languages", "de-DE", "xx-YY");
+
+            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.Text.LanguageView: shown", languages);
+            Assert.Contains("project languages: en-US, de-DE (editing en-US, reference en-US)", languages);
+            Assert.Contains("2 checked: English (United States), German (Germany)", languages);
+            Assert.Contains("xx-YY: not added (no installed culture)", languages);
+        }
+
+        [Fact]
+        public void ViewJobShowsTheObjectPickersInstancesOfTheFolderSelectedAndTheValueAxisListRefusesASeventhAxis()
+        {
+            // The picker's grid gets its view data (InstanceGridViewData) as the drop-down selects a folder node.
+            string instances = Host.Run("hmi-view", "instances", "Tag_1", "Tag_2");
+            string axes = Host.Run("hmi-view", "y-axes", "A1", "A2", "A3", "A4", "A5", "A6");
+
+            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.Common.UI.InstanceViewGrid.InstanceViewObjectPicker: shown", instances);
+            Assert.Contains("InstanceGridViewData of HmiTag: 2 rows: Tag_1, Tag_2", instances);
+            Assert.Null(Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.MainProjectContext);
+            Assert.Contains("grid body 0: 6 rows: A1, A2, A3, A4, A5, A6", axes);
+            Assert.Contains("new axes: refused, no input row", axes);
+        }
+
+        [Fact]
         public void WindowJobOpensTheTransfersDeviceListMaintenanceAndProjectUploadWithThePanelSelectedAndClosesThem()
         {
             string list = Host.Run("hmi-window", "device-list", "200");
