@@ -36,24 +36,34 @@ namespace Siemens.Welrator.Hmi.Utah.XYCurve
 		private XYCurveDotsStyle dotsStyle;
 		private XYTrendSource trendSource;
 
+		[TypeConverter(typeof(HmiObjectHandleTypeConverter))]
 		public HmiObjectHandle XAxisTrendTag { get { return xAxisTrendTag; } set { Set(ref xAxisTrendTag, value, "XAxisTrendTag"); } }
 
+		[TypeConverter(typeof(HmiObjectHandleTypeConverter))]
 		public HmiObjectHandle YAxisTrendTag { get { return yAxisTrendTag; } set { Set(ref yAxisTrendTag, value, "YAxisTrendTag"); } }
 
+		[TypeConverter(typeof(HmiObjectHandleTypeConverter))]
 		public HmiObjectHandle XAxisArchiveEntry { get { return xAxisArchiveEntry; } set { Set(ref xAxisArchiveEntry, value, "XAxisArchiveEntry"); } }
 
+		[TypeConverter(typeof(HmiObjectHandleTypeConverter))]
 		public HmiObjectHandle YAxisArchiveEntry { get { return yAxisArchiveEntry; } set { Set(ref yAxisArchiveEntry, value, "YAxisArchiveEntry"); } }
 
+		[TypeConverter(typeof(HmiObjectHandleTypeConverter))]
 		public HmiObjectHandle XAxisArrayTag { get { return xAxisArrayTag; } set { Set(ref xAxisArrayTag, value, "XAxisArrayTag"); } }
 
+		[TypeConverter(typeof(HmiObjectHandleTypeConverter))]
 		public HmiObjectHandle YAxisArrayTag { get { return yAxisArrayTag; } set { Set(ref yAxisArrayTag, value, "YAxisArrayTag"); } }
 
+		[TypeConverter(typeof(HmiObjectHandleTypeConverter))]
 		public HmiObjectHandle Archive { get { return archive; } set { Set(ref archive, value, "Archive"); } }
 
+		[TypeConverter(typeof(HmiObjectHandleTypeConverter))]
 		public HmiObjectHandle XAxisDisplayName { get { return xAxisDisplayName; } set { Set(ref xAxisDisplayName, value, "XAxisDisplayName"); } }
 
+		[TypeConverter(typeof(HmiObjectHandleTypeConverter))]
 		public HmiObjectHandle YAxisDisplayName { get { return yAxisDisplayName; } set { Set(ref yAxisDisplayName, value, "YAxisDisplayName"); } }
 
+		[TypeConverter(typeof(HmiObjectHandleTypeConverter))]
 		public HmiObjectHandle YAxis { get { return yAxis; } set { Set(ref yAxis, value, "YAxis"); } }
 
 		public XYTrendType TrendType { get { return trendType; } set { Set(ref trendType, value, "TrendType"); } }
@@ -75,6 +85,16 @@ namespace Siemens.Welrator.Hmi.Utah.XYCurve
 		public XYCurveLine Line { get { return line; } set { Set(ref line, value, "Line"); } }
 
 		public XYCurveDotsStyle DotsStyle { get { return dotsStyle; } set { Set(ref dotsStyle, value, "DotsStyle"); } }
+
+		/// <summary>
+		/// The curve's source as the curve list's SourceProp column shows it, edited in the curve's control (UIXYCurveEditor).
+		/// Guess: the trend source's placeholder info text; the control takes no value back (its Value is a dummy).
+		/// </summary>
+		[Editor(typeof(UIXYCurveEditor), typeof(System.Drawing.Design.UITypeEditor))]
+		public string SourceProp
+		{
+			get { return "[...]"; }
+		}
 
 		/// <summary>The kind of the curve as its device proxy tells it; the curve's own where the proxy tells none.</summary>
 		[Browsable(false)]

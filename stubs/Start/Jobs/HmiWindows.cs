@@ -210,6 +210,9 @@ namespace Start.Jobs
             ["device-list"] = HmiDeviceMaintenance.DeviceList,
             ["device-maintenance"] = HmiDeviceMaintenance.Maintenance,
             ["project-upload"] = HmiDeviceMaintenance.ProjectUpload,
+            // The source editors of a table column and of an XY curve, as the property grid opens them on the selected one.
+            ["table-column-source"] = HmiColumnCurveControls.TableColumnSource,
+            ["xy-curve-source"] = HmiColumnCurveControls.XYCurveSource,
         };
 
         /// <summary>
