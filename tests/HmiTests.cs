@@ -808,6 +808,22 @@ namespace Tests
             Assert.Equal(0, service.GetAllTextExportImportCollection().Count);
             Assert.Equal("NoTextObjectsForExport", service.ResourceManager.GetString("NoTextObjectsForExport"));
         }
+
+        [Fact]
+        public void WindowJobOpensTheSourceEditorsOfATableColumnAndAnXYCurveWithTheirSourcesFields()
+        {
+            string column = Host.Run("hmi-window", "table-column-source", "200");
+            string curve = Host.Run("hmi-window", "xy-curve-source", "200");
+
+            // A real-time column: its tag and pulse fields; a curve of tags: its values, display names and update cycle.
+            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.TableColumn.TableColumnControl:", column);
+            Assert.Contains("    UITypeControl uiTCTag '' visible", column);
+            Assert.Contains("    UITypeControl uiTCPulse ''", column);
+            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.XYCurve.XYCurveControl:", curve);
+            Assert.Contains("    UITypeControl uiTypeControl_xValues '' visible", curve);
+            Assert.Contains("    UITypeControl uiTypeControl_xUpdateCycle '' visible" + Environment.NewLine + "      TypeControlTextBox - '1' visible", curve);
+            Assert.DoesNotContain("uiTypeControl_dataLog", curve);
+        }
     }
 
     public class HmiMotionLinkTests
@@ -880,22 +896,6 @@ namespace Tests
             {
                 Directory.Delete(folder, true);
             }
-        }
-
-        [Fact]
-        public void WindowJobOpensTheSourceEditorsOfATableColumnAndAnXYCurveWithTheirSourcesFields()
-        {
-            string column = Host.Run("hmi-window", "table-column-source", "200");
-            string curve = Host.Run("hmi-window", "xy-curve-source", "200");
-
-            // A real-time column: its tag and pulse fields; a curve of tags: its values, display names and update cycle.
-            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.TableColumn.TableColumnControl:", column);
-            Assert.Contains("    UITypeControl uiTCTag '' visible", column);
-            Assert.Contains("    UITypeControl uiTCPulse ''", column);
-            Assert.StartsWith("Siemens.Welrator.Hmi.Utah.XYCurve.XYCurveControl:", curve);
-            Assert.Contains("    UITypeControl uiTypeControl_xValues '' visible", curve);
-            Assert.Contains("    UITypeControl uiTypeControl_xUpdateCycle '' visible" + Environment.NewLine + "      TypeControlTextBox - '1' visible", curve);
-            Assert.DoesNotContain("uiTypeControl_dataLog", curve);
         }
     }
 }
