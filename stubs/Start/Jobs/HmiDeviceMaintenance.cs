@@ -160,21 +160,7 @@ namespace Start.Jobs
                         log.Add("information: " + string.Join(" / ", info.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries)));
                         form.Close();
                     }));
-                    Exception failure = null;
-                    System.Threading.ThreadExceptionEventHandler failed = (s, e) =>
-                    {
-                        failure = failure ?? e.Exception;
-                        form.Close();
-                    };
-                    System.Windows.Forms.Application.ThreadException += failed;
-                    try
-                    {
-                        System.Windows.Forms.Application.Run(form);
-                    }
-                    finally
-                    {
-                        System.Windows.Forms.Application.ThreadException -= failed;
-                    }
+                    Exception failure = WindowsFormsTools.RunLoop(form);
                     if (failure != null)
                     {
                         throw new InvalidOperationException("the maintenance failed while shown: " + failure.Message, failure);

@@ -189,20 +189,13 @@ namespace Start.Jobs
                                 // The command queues its work on the main window: the window closes once it has run.
                                 frame.BeginInvoke((System.Action)(() => queued = true));
                             }));
-                            Exception failure = null;
-                            ThreadExceptionEventHandler failed = (sender, e) =>
-                            {
-                                failure = failure ?? e.Exception;
-                                frame.Close();
-                            };
-                            Application.ThreadException += failed;
+                            Exception failure;
                             try
                             {
-                                Application.Run(frame);
+                                failure = WindowsFormsTools.RunLoop(frame);
                             }
                             finally
                             {
-                                Application.ThreadException -= failed;
                                 user.Dispose();
                                 host.DetachServices();
                                 UtahApplication.SnapinContext = UtahApplication.ManagerContext = UtahApplication.MainProjectContext = null;

@@ -115,20 +115,13 @@ namespace Start.Jobs
                                 };
                                 watch.Start();
                             }));
-                            Exception failure = null;
-                            ThreadExceptionEventHandler failed = (sender, e) =>
-                            {
-                                failure = failure ?? e.Exception;
-                                frame.Close();
-                            };
-                            Application.ThreadException += failed;
+                            Exception failure;
                             try
                             {
-                                Application.Run(frame);
+                                failure = WindowsFormsTools.RunLoop(frame);
                             }
                             finally
                             {
-                                Application.ThreadException -= failed;
                                 watch.Dispose();
                                 host.DetachServices();
                                 UtahApplication.SnapinContext = UtahApplication.ManagerContext = UtahApplication.MainProjectContext = null;

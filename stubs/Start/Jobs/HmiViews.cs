@@ -163,31 +163,39 @@ namespace Start.Jobs
         }
 
         /// <summary>
-        /// The editor of the project's texts (of the screens, or the UI texts), as its snap-in opens it on the texts' type: the
-        /// project's language (the user interface's, made by the language manager as it starts), and a text made from the
-        /// text manager's prototype for each TEXT, in that language.
+        /// The project's languages as opening it makes them: the user interface's language as the workbench sets it (the first
+        /// language is made in it), the project's configuration and folders as the languages' job makes them, the language
+        /// and language settings managers with their system folders; the reference language (of its settings) the editing one.
         /// </summary>
-        static Control Texts(Context project, string[] texts, bool uiTexts)
+        static HmiProjectLanguageManager ProjectLanguages(Context project)
         {
-            // The user interface's language, as the workbench sets it: the project's first language is made in it.
             System.Threading.Thread.CurrentThread.CurrentUICulture = new CultureInfo("en-US");
             var managers = (ManagerHost)project.GetService(typeof(IManagerHost));
             project.AddService(typeof(IConfiguration), new HmiRepairLanguages.EngineeringConfiguration());
-            // The project's configuration and folders, as the languages' job makes them.
             var folders = new HmiRepairLanguages.SystemFolderManager();
             managers.Add(TypeResolver.Folder, folders);
             var languageManager = new HmiProjectLanguageManager();
             var settingsManager = new HmiProjectLanguageSettingsManager();
             managers.Add(TypeResolver.TextLanguage, languageManager);
             managers.Add(TypeResolver.TextLanguageSettings, settingsManager);
-            // The project's system folders of the languages and their settings.
             folders.AddSystemFolder(HmiObjectHandle.Empty, languageManager, FolderTypes.Project);
             folders.AddSystemFolder(HmiObjectHandle.Empty, settingsManager, FolderTypes.TypeDefaultOneTime);
+            ((ILanguageManager)managers[TypeResolver.TextLanguage]).GetLanguages();
+            languageManager.ReferenceLanguage = (IProjectLanguage)languageManager.EditingLanguage;
+            return languageManager;
+        }
+
+        /// <summary>
+        /// The editor of the project's texts (of the screens, or the UI texts), as its snap-in opens it on the texts' type: the
+        /// project's language (the user interface's, made by the language manager as it starts), and a text made from the
+        /// text manager's prototype for each TEXT, in that language.
+        /// </summary>
+        static Control Texts(Context project, string[] texts, bool uiTexts)
+        {
+            var managers = (ManagerHost)project.GetService(typeof(IManagerHost));
             managers.Add(TypeResolver.UITextObject, new UITextManager());
             managers.Add(TypeResolver.TextObject, new TextManager());
-            ((ILanguageManager)managers[TypeResolver.TextLanguage]).GetLanguages();
-            // The project's reference language (of its language settings): the editing one.
-            languageManager.ReferenceLanguage = (IProjectLanguage)languageManager.EditingLanguage;
+            HmiProjectLanguageManager languageManager = ProjectLanguages(project);
             Type textType = uiTexts ? TypeResolver.UITextObject : TypeResolver.TextObject;
             IHmiObjects textObjects = managers[textType];
             foreach (string text in texts)

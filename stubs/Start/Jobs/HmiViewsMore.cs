@@ -83,20 +83,8 @@ namespace Start.Jobs
         /// </summary>
         static Control Languages(Context project, string[] cultures)
         {
-            // As the texts' view: the user interface's language, the project's configuration, folders and language managers.
-            System.Threading.Thread.CurrentThread.CurrentUICulture = new CultureInfo("en-US");
-            var managers = (ManagerHost)project.GetService(typeof(IManagerHost));
-            project.AddService(typeof(IConfiguration), new HmiRepairLanguages.EngineeringConfiguration());
-            var folders = new HmiRepairLanguages.SystemFolderManager();
-            managers.Add(TypeResolver.Folder, folders);
-            var languageManager = new HmiProjectLanguageManager();
-            var settingsManager = new HmiProjectLanguageSettingsManager();
-            managers.Add(TypeResolver.TextLanguage, languageManager);
-            managers.Add(TypeResolver.TextLanguageSettings, settingsManager);
-            folders.AddSystemFolder(HmiObjectHandle.Empty, languageManager, FolderTypes.Project);
-            folders.AddSystemFolder(HmiObjectHandle.Empty, settingsManager, FolderTypes.TypeDefaultOneTime);
-            ((ILanguageManager)managers[TypeResolver.TextLanguage]).GetLanguages();
-            languageManager.ReferenceLanguage = (IProjectLanguage)languageManager.EditingLanguage;
+            // As the texts' view: the project's languages.
+            HmiProjectLanguageManager languageManager = ProjectLanguages(project);
             var snapIn = new LanguageSnapIn();
             snapIn.Attach(project);
             foreach (string culture in cultures)

@@ -256,6 +256,25 @@ namespace Start.Jobs
                     timer.Start();
                 }
             };
+            Exception failure;
+            try
+            {
+                failure = RunLoop(form);
+            }
+            finally
+            {
+                timer.Dispose();
+            }
+            if (failure != null)
+            {
+                throw new InvalidOperationException($"the {what} failed while shown: " + (failure.InnerException ?? failure).Message, failure);
+            }
+            return shown;
+        }
+
+        /// <summary>Runs the form in a message loop of its own; the first exception the loop catches closes it and is returned.</summary>
+        internal static Exception RunLoop(Form form)
+        {
             Exception failure = null;
             ThreadExceptionEventHandler failed = (s, e) =>
             {
@@ -270,13 +289,8 @@ namespace Start.Jobs
             finally
             {
                 Application.ThreadException -= failed;
-                timer.Dispose();
             }
-            if (failure != null)
-            {
-                throw new InvalidOperationException($"the {what} failed while shown: " + (failure.InnerException ?? failure).Message, failure);
-            }
-            return shown;
+            return failure;
         }
 
         /// <summary>Runs window work on a thread of its own, as a program's UI thread.</summary>
