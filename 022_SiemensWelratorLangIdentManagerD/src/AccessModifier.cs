@@ -179,5 +179,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		NONE = undef,
 		NoSlice = undef,
 		Default = undef,
+		// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+		NotSet = 1026,
+		PUBLIC = 1027,
+		Symbolic = 1028,
 	}
 }

@@ -189,5 +189,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		/// Value to which only Any can spec to.
 		/// </summary>
 		V = 64,
+		// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+		DataBlock = 65,
+		INVALID = 66,
+		Invalid = INVALID,
+		LocalDataBlock = 67,
+		MW = 68,
+		PeripheralInput = 69,
+		PeripheralOutput = 70,
+		SharedDataBlock = 71,
+		undef = 72,
 	}
 }

@@ -100,6 +100,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		/// <summary>Names its users give: no scope (Undef), a symbolic name and a literal.</summary>
 		SymbolicName,
 		Literal,
-		None = Undef
+		None = Undef,
+		// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+		Instance = 21,
 	}
 }

@@ -51,6 +51,18 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		/// <summary>
 		/// Width is a quad word.
 		/// </summary>
-		LWord
+		LWord,
+		// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+		A = 9,
+		B = 10,
+		D = 11,
+		DEFAULT = 12,
+		I = 13,
+		L = 14,
+		P = 15,
+		U = 16,
+		W = 17,
+		X = 18,
+		undef = 19,
 	}
 }

@@ -18,6 +18,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     /// <summary>modifier quality</summary>
     Quality = 2,
     /// <summary>No modifier, as its users name it.</summary>
-    Default = None
+    Default = None,
+    // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+    Byte = 4,
+    NotSet = 8,
+    Peripherie = 16,
+    PeripheryAccess = 32,
+    QualityInformation = 64,
+    Unknown = 128,
   }
 }

@@ -26,6 +26,27 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		/// <summary>
 		/// Operation field.
 		/// </summary>
-		Operation = 3
+		Operation = 3,
+		// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+		AnyInteger = 4,
+		CARDINALITY = Cardinality,
+		CARDINALITY_PARAMETER = 5,
+		CardinalityTemplate = 6,
+		CardinalityType = 7,
+		DataType = 8,
+		OPERATION = Operation,
+		OPERATION_PARAMETER = 9,
+		OperationTemplate = 10,
+		OperationType = 11,
+		Raw = 12,
+		TYPE = Type,
+		TypeCardinality = 13,
+		TypeOperation = 14,
+		TypeTemplate = 15,
+		TypeType = 16,
+		VARIABLE_PARAMETER = 17,
+		eCardinality = 18,
+		ePlcOperation = 19,
+		eType = 20,
 	}
 }

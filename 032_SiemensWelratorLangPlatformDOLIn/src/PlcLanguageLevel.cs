@@ -65,5 +65,8 @@ namespace Siemens.Welrator.Lang.Platform.DOLInternal
 		V4E1 = 25,
 		V6 = 26,
 		ll3_0_0 = 27,
+		// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+		CODE_LEVEL = 28,
+		SW_LEVEL = 29,
 	}
 }

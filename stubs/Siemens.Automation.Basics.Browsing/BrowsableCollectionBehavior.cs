@@ -22,5 +22,8 @@ namespace Siemens.Automation.Basics.Browsing
         ReadOnly = 4099,
         Static = 4100,
         TreeChildCollection = 4101,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        AllowSingleElement = 8192,
+        Eager = 16384,
     }
 }

@@ -34,5 +34,9 @@ namespace Siemens.Automation.Basics
         Yes = 27,
         YesNoCancelEnabled = 28,
         canUnload = 29,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        AllowDetach = 30,
+        CanDetach = 31,
+        Undecided = 32,
     }
 }

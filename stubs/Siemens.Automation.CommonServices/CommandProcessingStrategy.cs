@@ -6,6 +6,8 @@ namespace Siemens.Automation.CommonServices
     {
         Execute,
         Synchron,
-        Synchronous
+        Synchronous,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Sync = 3,
     }
 }

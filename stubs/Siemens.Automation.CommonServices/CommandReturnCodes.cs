@@ -68,5 +68,9 @@ namespace Siemens.Automation.CommonServices
         Unhandled = 61,
         Unknown = 62,
         Unsupported = 63,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        RetCodeOK = 64,
+        RetCodeOpenCommandError = 65,
+        RetCodeUndefined = 66,
     }
 }

@@ -62,5 +62,10 @@ namespace Siemens.Automation.CommonServices
         Unsupported = 55,
         Virtual = 56,
         DeleteTargetStack = 57,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        AffectsUndoScope = 58,
+        CloseDocumentOrReload = 59,
+        ConditionalUndoable = 60,
+        UndoPreventsCommitAndSave = 61,
     }
 }

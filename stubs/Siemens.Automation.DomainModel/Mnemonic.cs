@@ -45,5 +45,7 @@ namespace Siemens.Automation.DomainModel
         Absolute,
         English,
         CONTACT,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        GetErstesOperandRechtsString = 40,
     }
 }

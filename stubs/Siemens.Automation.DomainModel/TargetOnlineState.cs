@@ -20,5 +20,12 @@ namespace Siemens.Automation.DomainModel
         InconsistentTime = 16,
         NotConnected = 17,
         Transition = 18,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Ambiguous = 19,
+        Connected = 20,
+        Disconnecting = 21,
+        Off = 22,
+        OfflineNotReachable = 23,
+        OnlineConnected = 24,
     }
 }

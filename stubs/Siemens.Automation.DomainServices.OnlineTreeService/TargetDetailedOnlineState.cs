@@ -3,6 +3,8 @@ namespace Siemens.Automation.DomainServices.OnlineTreeService
 {
     public enum TargetDetailedOnlineState
     {
-        Offline, OnlineUpDevice, OnlingDown
+        Offline, OnlineUpDevice, OnlingDown,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        OnlineConnected = 3,
     }
 }

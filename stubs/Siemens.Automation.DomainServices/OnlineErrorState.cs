@@ -31,5 +31,11 @@ namespace Siemens.Automation.DomainServices
         NoOnlineInformation,
         Failed,
         StoppedLowPriorityError,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        CardWriteProtectionIsSet = 28,
+        Failure = 29,
+        LegitimationFailureNeedProgramOrKnowHowProtectionPassword = 30,
+        Okay = 31,
+        UserAbort = 32,
     }
 }

@@ -8,5 +8,7 @@ namespace Siemens.Automation.DomainServices
         Fast = 1,
         High = 2,
         Inactive = 3,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Mirror = 4,
     }
 }

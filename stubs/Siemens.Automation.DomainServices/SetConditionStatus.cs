@@ -21,6 +21,14 @@ namespace Siemens.Automation.DomainServices
         StartOnlineCopyOverAndOffline,
         StartOnlineCopyOver,
     NOT_ALLOWED,
-    NOT_RESOLVABLE
+    NOT_RESOLVABLE,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Downgraded = 19,
+        Fulfilled = 20,
+        Violated = 21,
+        notActive = 22,
+        notActiveOrActive = 23,
+        trueInRun = 24,
+        wouldBeTrue = 25,
     }
 }

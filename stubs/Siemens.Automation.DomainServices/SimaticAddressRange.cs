@@ -28,6 +28,18 @@ namespace Siemens.Automation.DomainServices
     DBArea,
     Invalid,
     Peripheral,
-    Timer
+    Timer,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        CArea = 26,
+        IArea = 27,
+        IPN = 28,
+        MARKER = 29,
+        MArea = 30,
+        MPB = 31,
+        Other = 32,
+        PQPN = 33,
+        QArea = 34,
+        QPB = 35,
+        TArea = 36,
     }
 }

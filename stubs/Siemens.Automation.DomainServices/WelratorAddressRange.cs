@@ -14,5 +14,11 @@ namespace Siemens.Automation.DomainServices
         MK,
         DB,
         L,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        BITMEMORY = 11,
+        DATA = 12,
+        IECTIMER = 13,
+        INPUT = 14,
+        OUTPUT = 15,
     }
 }

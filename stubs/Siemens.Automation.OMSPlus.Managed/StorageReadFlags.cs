@@ -7,6 +7,8 @@ namespace Siemens.Automation.OMSPlus.Managed
     {
         None = 0,
         StorageGeneric = 512,
-        StorageAddTrailing = 1024
+        StorageAddTrailing = 1024,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Default = 1,
     }
 }

@@ -81,5 +81,14 @@ namespace Siemens.Automation.ObjectFrame.Notification
         UpdatedInTransient = 8233,
         UserModified = 8234,
         ValueSet = 8235,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        IncludeAttributeChanges = 16384,
+        IncludeChanges = 32768,
+        IncludeFrameworkObjectChanges = 65536,
+        Modified = 131072,
+        ObjectChanged = 262144,
+        ObjectCreated = 524288,
+        ObjectLinksChanged = 1048576,
+        Update = 2097152,
     }
 }

@@ -24,6 +24,12 @@ namespace Siemens.Automation.ObjectFrame.Notification
         PropertyChange,
         ValueChanged,
         // The hardware configuration's ACFs ask for the updates of the hardware objects under this name.
-        HardwareConfiguration = Updates
+        HardwareConfiguration = Updates,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Immediate = 6,
+        ModelChangedNotification = 7,
+        ModelNotification = 8,
+        Persistence = 9,
+        Undo = 10,
     }
 }

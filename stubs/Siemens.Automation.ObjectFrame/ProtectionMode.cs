@@ -58,5 +58,8 @@ namespace Siemens.Automation.ObjectFrame
         SiemensPrivate = 51,
         SystemProtection = 52,
         SystemWriteProtection = 53,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        WriteAndKnowhowLocked = 54,
+        WriteLocked = 55,
     }
 }

@@ -11,6 +11,8 @@ namespace Siemens.Automation.OnlineAccess.OnlineInterface
         Ex = 1 << 1,
         OamBLS = 1 << 2,
         OnDevice = Ram | Ex,
-        All = Ram | Ex | OamBLS
+        All = Ram | Ex | OamBLS,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        OamBLS7RAM = 8,
     }
 }

@@ -23,5 +23,10 @@ namespace Siemens.Automation.OnlineAccess.OnlineInterface
         TYPE_SYSDAT,
         SFB,
         SFC,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Db = DB,
+        Fb = FB,
+        Fc = FC,
+        Ob = OB,
     }
 }

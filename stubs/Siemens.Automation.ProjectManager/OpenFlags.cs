@@ -9,5 +9,7 @@ namespace Siemens.Automation.ProjectManager
     {
         SilentOpen = 0x1,
         SetDefaultCultures = 0x2,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        DoNotCheckHash = 4,
     }
 }

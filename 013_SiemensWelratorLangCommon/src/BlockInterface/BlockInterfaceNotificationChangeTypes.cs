@@ -139,8 +139,17 @@ namespace Siemens.Welrator.Lang.Common.BlockInterface
         /// <summary>
         /// All notifications
         /// </summary>
-        All = -1
+        All = -1,
 
 
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        ChangeComment = 1,
+        ChangeStructureType = 262144,
+        DeleteObject = 16777216,
+        IsNewObject = 33554432,
+        NoChanges = 67108864,
+        RedefineDataBlockAttributes = 134217728,
+        RedefineRootStructure = 268435456,
+        RenameObject = 536870912,
     }
 }

@@ -22,5 +22,9 @@ namespace Siemens.Welrator.Lang.Documents.DOLInternal.DocumentService
 		// Members the PLC languages name that this copy lacked (values follow the last one).
 		Inline = 2,
 		PlcBlock = 3,
+		// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+		Current = 4,
+		PathForward = 5,
+		Program = 6,
 	}
 }

@@ -84,5 +84,9 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         ePartiallyCompiled = 189,
         new_changed = 190,
         offline = 191,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        InSync = 256,
+        New = 512,
+        Offline = offline,
     }
 }

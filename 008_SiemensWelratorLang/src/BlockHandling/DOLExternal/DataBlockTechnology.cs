@@ -14,5 +14,12 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         AccessDB = 0x03,   /* array, structure, bitfield access  */
         DiagnosticDB = 0x04,   /* diagnostic or load block  */
         VariableLink = 0x05,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        ACCESS = 6,
+        BtStandard = 7,
+        BtTechnology = 8,
+        BtTechnologyGeneric = 9,
+        DATA_BST_NORMAL = 10,
+        NOT_OPTIMIZED = 11,
     }
 }

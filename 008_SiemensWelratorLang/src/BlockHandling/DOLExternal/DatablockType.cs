@@ -21,5 +21,11 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         Unknown = Undef,
         /// <summary>Any data block type (a filter that matches all).</summary>
         Any = 0xFFFF,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        GlobalDataBlock = 65536,
+        InstanceDataBlock = 65537,
+        NotTechnological = 65538,
+        REPEAT_RETENTIVE_DB = 65539,
+        UDT_INSTANCE_IDB = 65540,
     }
 }

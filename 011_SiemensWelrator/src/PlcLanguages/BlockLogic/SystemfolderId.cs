@@ -48,6 +48,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// Folder for all web server objects
         /// </summary>
-        WebServerFolder = 14
+        WebServerFolder = 14,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Global = 15,
+        ProgramBlocks = 16,
+        TechnologyObjects = 17,
+        UserDataTypes = 18,
     }   
 }

@@ -156,6 +156,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Target = 22,
         Types = 23,
         WELRATOR = 24,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Derived = 25,
+        Identifer = 26,
+        Program = 27,
+        SystemSimatic = 28,
+        eNone = 29,
+        eTIA = 30,
     }
 
     /// <summary>
@@ -173,6 +180,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// Content was found but there was an error reading it
         /// </summary>
         Readerror,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Ok = 2,
     }
 
     /// <summary>
@@ -668,6 +677,20 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         plc1200G2 = 105,
         plc1500 = 106,
         tiaIxsaLorPLC = 107,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        CPU = 108,
+        Control = 109,
+        Failsafe = 110,
+        HwStation = 111,
+        Motion = 112,
+        MotionDrive = 113,
+        OpenModbusClient = 114,
+        PLCSCOPE_LIVA = 115,
+        Plc1200Sim = 116,
+        ProjectLibrary = 117,
+        SERIE = 118,
+        Undefined = 119,
+        V1_SERIE = 120,
     }
 
     /// <summary>
@@ -833,6 +856,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         VPlcSupportBinary = 14,
         VirtualPlc = 15,
         VirtualProgrammableController = 16,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        AdvancedSimulation = 17,
+        AdvancedSimulationCode = 18,
+        LinkTable = 19,
+        None = 20,
+        PlcBinary = 21,
+        Regular = 22,
+        SimBinary = 23,
+        Simulated = 24,
+        SimulationBinary = 25,
+        VPlcBinary = 26,
+        Virtual = 27,
+        VirtualPlcBinary = 28,
     }
 
     /// <summary>
@@ -874,7 +910,83 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// The action is not decided yet.
         /// </summary>
-        Unknown
+        Unknown,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        ACTINGAS_Delete = 7,
+        ACTINGAS_Unknown = 8,
+        ACTION_DELETE = 9,
+        ACTION_UNKNOWN = 10,
+        Add = 11,
+        Both = 12,
+        ChangeAttributes = 13,
+        CombiUpDownload = 14,
+        ConfiguredTypeDelete = 15,
+        DELETE = Delete,
+        DOWNLOAD = 16,
+        DOWNLOADACTION_REDOWNLOAD_BLOCK = 17,
+        DeleteAnyway = 18,
+        DeleteDeltaDownload = 19,
+        DeleteEvents = 20,
+        DeleteModifyOnlineAndLoad = 21,
+        DeleteOnline = 22,
+        Download = DOWNLOAD,
+        DownloadBlockOnly = 23,
+        DownloadOnly = 24,
+        EditAndLoad = 25,
+        EquivalentObjectNoAction = 26,
+        Fail = 27,
+        ForceDownload = 28,
+        ForceReinit = 29,
+        INSERT = 30,
+        Initial = 31,
+        Insert = INSERT,
+        Load = 32,
+        LoadForce = 33,
+        LoadOffline = 34,
+        ModificationImpossible = 35,
+        Modified = 36,
+        Move = 37,
+        NONE = None,
+        NOTHING = 38,
+        NO_CHANGE = 39,
+        NoAction = 40,
+        NoDownload = 41,
+        NoOnlineData = 42,
+        Nothing = NOTHING,
+        OFFLINE = 43,
+        OVERWRITE = Overwrite,
+        OverwriteCompatible = 44,
+        OverwriteWithBody = 45,
+        OverwriteWithData = 46,
+        REPLACE = Replace,
+        Reinitial = 47,
+        Reload = 48,
+        Rename = 49,
+        ReplaceDeleted = 50,
+        ReplaceInPlc = 51,
+        ReplaceLowLatencyInPlc = 52,
+        ReplaceWithCold = 53,
+        ReplaceWithReboot = 54,
+        SKIP = 55,
+        Set = 56,
+        StopDownload = 57,
+        StructureTraverse = 58,
+        Transient = 59,
+        Treat = 60,
+        UPDATE = 61,
+        UPLOAD_AND_COMPARE = 62,
+        Unchanged = 63,
+        Update = UPDATE,
+        UpdateObject = 64,
+        created = 65,
+        deleted = 66,
+        dlAdd = 67,
+        dlDelete = 68,
+        dlDeleteAndDLPendingMove = 69,
+        dlReplace = 70,
+        mlfbChangedRecreateOnlyInOffline = 71,
+        recreated = 72,
+        written = 73,
     }
 
     /// <summary>
@@ -897,6 +1009,30 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// Try to transmit the program block in several telegrams. If the size of the program to to big, then complete computing of all binaries is needed.
         /// </summary>
         Delta,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        AllBlocks = 3,
+        CHANGE_ON_CPU = 4,
+        ChangedBlocks = 5,
+        CompleteDownload = 6,
+        CompleteLoad = 7,
+        Delete = 8,
+        DeltaDownload = 9,
+        Download = 10,
+        DownloadDataBlockGoOnline = 11,
+        DownloadEverything = 12,
+        Incremental = 13,
+        Initial = 14,
+        LOADALL = 15,
+        Load = 16,
+        LoadCompleteToCpu = 17,
+        LoadOffline = 18,
+        None = 19,
+        Reload = 20,
+        ReplacePlc = 21,
+        Reset = 22,
+        UPLOAD = 23,
+        Unknown = 24,
+        nocommand = 25,
     }
 
     /// <summary>
@@ -958,7 +1094,36 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// Initial value of a DB has been changed
         /// </summary>
-        InitialChangedDB
+        InitialChangedDB,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        COMPAREDESC_BLOCK_DBWRITDBL_LCOMPILERUSEDATE = 11,
+        COMPAREDESC_BLOCK_DBWRITDBL_STEPVERSION = 12,
+        COMPAREDESC_BLOCK_LOADRELEVANT = 13,
+        COMPAREDESC_BLOCK_NUMBER = 14,
+        COMPARE_DESC_SKIP_NOD_TYPE_DEL_AND_INS = 15,
+        ChangeInterfaceAttributesWithoutValues = 16,
+        Consistent = 17,
+        Deleted = 18,
+        DependenceHasChanged = 19,
+        DifferentAttributes = 20,
+        DifferentLowLatencyAttribute = 21,
+        IgnoreCPUDB = 22,
+        KeepValueBlock = 23,
+        LTR_CHANGED = 24,
+        MarkedForDelete = 25,
+        MissingReinitRights = 26,
+        Modified = 27,
+        ModifiedDependantComponent = 28,
+        NONE = None,
+        NoCompatible = 29,
+        NoCompatibleLanguage = 30,
+        NoCompatibleMemoryLayout = 31,
+        NotSupported = 32,
+        RelatedToArraySpecialization = 33,
+        SpecializedArray = 34,
+        TypeId = 35,
+        Undefined = 36,
+        UnknownObject = 37,
     }
 
     /// <summary>
@@ -992,7 +1157,57 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// Not compared yet.
         /// </summary>
-        Unchecked
+        Unchecked,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        AlwaysInTarget = 6,
+        BlockMissing = 7,
+        BlockSourceDifferent = 8,
+        COMPARESTATE_DifferentState = 9,
+        COMPARESTATE_OfflineBeforeOnline = 10,
+        COMPARESTATE_OfflineOnly = 11,
+        COMPARESTATE_OnlineBeforeOffline = 12,
+        COMPARESTATE_OnlineOnly = 13,
+        ChangedOfflToTarget = 14,
+        DIFFERENT = Different,
+        Delete = 15,
+        Deleted = 16,
+        DeletedOnline = 17,
+        Differ = 18,
+        DifferentBlock = 19,
+        DifferentCompilationSource = 20,
+        DifferentEvent = 21,
+        DifferentSemantic = 22,
+        EQUAL = Equal,
+        Error = 23,
+        Existing = 24,
+        IdenticalOnline = 25,
+        InstanceAssigned = 26,
+        IntentionallyDifferent = 27,
+        LocalMissingTrgFound = 28,
+        LocalMissingTrgOnly = 29,
+        Modified = 30,
+        NONE = None,
+        New = 31,
+        NotInController = 32,
+        OFFLINE_ONLY = OfflineOnly,
+        ONLINE_OFFLINE_EQUAL = 33,
+        ONLINE_OFFLINE_NAME = 34,
+        ONLINE_ONLY = OnlineOnly,
+        ONLY_OFFLINE = 35,
+        ONLY_ONLINE = 36,
+        OfflineOnlineDifferenceMinor = 37,
+        OfflineOnlineEqual = 38,
+        OnlyOffline = ONLY_OFFLINE,
+        OnlyOnline = ONLY_ONLINE,
+        PropertyChange = 39,
+        SYNC = 40,
+        Same = 41,
+        SameBlockContentOnlySignature = 42,
+        SourceMissing = 43,
+        StateRelevant = 44,
+        TargOnlyTRGNotEqual = 45,
+        Unknown = 46,
+        dlModified = 47,
     }
 
     /// <summary>
@@ -1019,7 +1234,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// No synchronisation.
         /// </summary>
-        NoSync
+        NoSync,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Merged = 4,
+        NONE = None,
+        Replaced = 5,
+        SYNCDESCR_NoNewExist = 6,
+        SYNCDESCR_OnlineOnly = 7,
+        SYNCDESCR_Unsynchronized = 8,
+        Undefined = 9,
+        Unknown = 10,
+        UseConnectionDataForSync = 11,
     }
 
     /// <summary>
@@ -1146,6 +1371,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         PV19_00 = 4294967048,
         PV20_00 = 4294967049,
         PV21_00 = 4294967050,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Invalid = 4294967051,
     }
 
 
@@ -1253,6 +1480,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         // Members the PLC languages name that this copy lacked (values follow the last one).
         Flags_ImportIntoSourceGroupInsteadOfLibrary = 5,
         WithoutInterface = 6,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        CreateMissingCalls = 8,
     }
 
     /// <summary>
@@ -1391,7 +1620,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// last compiled time.
         /// </summary>
-        LastCompile = 8
+        LastCompile = 8,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        IE = 9,
+        InterfaceHash = 10,
     }
 
     /// <summary>
@@ -1566,6 +1798,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         ValueVersion,
         Values,
         idxTypeConsistency,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        OfStructureModified = 512,
     }
 
     /// <summary>

@@ -24,5 +24,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         ExportToBaseline = 21,
         ExportToDiff = 22,
         NodeOnly = 23,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Attributes = 32,
+        SpecificInfo = 64,
+        StoreInfo = 128,
+        SuppressDefaultAssignments = 256,
+        TreatOutputSpecAsInputOutput = 512,
     }
 }

@@ -21,5 +21,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Ok = 7,
         UnsupportedFLGFeatures = 8,
         WarningFlag = 9,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        NoError = 16,
     }
 }

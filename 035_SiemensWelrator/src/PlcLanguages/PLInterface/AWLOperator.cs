@@ -1343,5 +1343,15 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         not = 1402,
         rnd = 1403,
         setindjl = 1404,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        C_CONST = 1405,
+        C_DINT = 1406,
+        C_DTIME = 1407,
+        C_INT = 1408,
+        C_REAL = 1409,
+        C_TIME = 1410,
+        NO_OP = 1411,
+        O_CALL = 1412,
+        O_CC = 1413,
     }
 }

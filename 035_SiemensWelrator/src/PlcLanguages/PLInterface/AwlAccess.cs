@@ -94,5 +94,11 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         WRITE = 75,
         WholeAccess = 76,
         Z = 77,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        RegisterIndirect_RI_1 = 78,
+        RegisterIndirect_RI_1_RangeTimer = 79,
+        RegisterIndirect_RI_2 = 80,
+        RegisterIndirect_RI_2_RangeCounter = 81,
+        undef = UNDEF,
     }
 }

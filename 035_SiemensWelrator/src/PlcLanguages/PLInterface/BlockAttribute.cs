@@ -159,5 +159,20 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         make_block = 143,
         noDBInFB = 144,
         zzzKnowHowProtectAware = 145,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        ASOM_BCORE_CREATE_MC_FOR_CPU = 146,
+        ASOM_BCORE_ISSTANDARD_DB = 147,
+        BA_INITIAL_VALUES = 148,
+        DIS_HTTP = 149,
+        DIS_OPC_UA = 150,
+        ExcludeInExtensionLimit = 151,
+        ISPRODIAGFB = 152,
+        NotLinked = 153,
+        NotRetentive = 154,
+        OWN_ERROR_REACTION = 155,
+        READONLY = Readonly,
+        UdtInstanceIdb = 156,
+        nonretain_dbase = 157,
+        retain = Retain,
     };
 }

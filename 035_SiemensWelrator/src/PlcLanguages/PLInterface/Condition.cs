@@ -48,5 +48,18 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         NOT_LE,
         NOT_UO,
         NOT_NU,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        B = 33,
+        EQ_0 = 34,
+        EQ_1 = 35,
+        GE_0 = 36,
+        GE_1 = 37,
+        GT_0 = 38,
+        GT_1 = 39,
+        LE_0 = 40,
+        LE_1 = 41,
+        LT_0 = 42,
+        LT_1 = 43,
+        None = 44,
     }
 }

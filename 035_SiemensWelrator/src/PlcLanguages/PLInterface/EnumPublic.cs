@@ -119,6 +119,22 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		Statement = 26,
 		StatementOperation = 27,
 		Termination = 28,
+		// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+		AutomaticNumbering = 29,
+		BRIVOBEXBlk_INSTRUCTION_OPEN_PARENTHESIS = 30,
+		BrivobexCallInfo = 31,
+		BrivobexFirstNumber = 32,
+		CrTextInformationReferences = 33,
+		DotCr = 34,
+		EMPTY_BRIVOBEX = 35,
+		FBDBlk_INSTRUCTION_COMMA = 36,
+		Instruction = 37,
+		KeyValue = 38,
+		NumBlCrIndexUndefinied = 39,
+		OpeningBracket = 40,
+		RegisterIndirect = 41,
+		StlCallInfo = 42,
+		Token = 43,
 	}
 
 	/// <summary>
@@ -643,7 +659,13 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 
 		TemplateCompiler = 22,
 
-		TemplateOperation = 23
+		TemplateOperation = 23,
+		// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+		CMLComment = 24,
+		CSLComment = 25,
+		STLOperation = 26,
+		eCommentBlock = 27,
+		eCommentLine = 28,
 	}
 
 	/// <summary>

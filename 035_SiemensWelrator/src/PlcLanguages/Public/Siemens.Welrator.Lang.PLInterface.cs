@@ -99,6 +99,8 @@ namespace Siemens.Welrator.PlcLanguages.Public
             Variant = 79,
             WString = 80,
             typedataDariableLengthType = 81,
+            // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+            Normal = 82,
         }
     }
 }

@@ -80,6 +80,9 @@ using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
         Valid = 19,
         WARNING = 20,
         Yes = 21,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        InDomain = 22,
+        On = 23,
     }
 
     /// <summary>

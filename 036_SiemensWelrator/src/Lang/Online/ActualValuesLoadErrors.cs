@@ -25,5 +25,7 @@ namespace Siemens.Welrator.Lang.Online
         NoOnlineBinary = 11,
         NoStartValues = 12,
         Ok = 13,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        NoConnection = 14,
     }
 }

@@ -25,7 +25,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
         /// <summary>
         /// Indicates an unknown content.
         /// </summary>
-        Unknown = Int32.MaxValue
+        Unknown = Int32.MaxValue,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Full = 3,
     }
 
 

@@ -25,4 +25,7 @@ public enum DependencyInstantiationMode
     SystemDefault = 15,
     Undefined = 16,
     WithoutApproval = 17,
+    // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+    ForceDependent = 18,
+    ManuallyScheduled = 19,
 }

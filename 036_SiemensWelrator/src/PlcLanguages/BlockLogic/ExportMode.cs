@@ -15,5 +15,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         SaveToIFR = 6,
         Stand_Alone = 7,
         UserLibraryElementRootObject = 8,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Binary = 9,
+        InstanceSpecificForDownloadAdvanced = 10,
     }
 }

@@ -12,6 +12,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// All combines the three retain bits, which gives 0x07 (7).
         /// </summary>
-        All = RetainMarker | RetainTimer | RetainCounter
+        All = RetainMarker | RetainTimer | RetainCounter,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Internal = 8,
+        S5Counter = 16,
+        S5Timer = 32,
     }
 }

@@ -51,5 +51,8 @@ namespace Siemens.Welrator.PlcLanguages.EnvironmentKind
         // Members the PLC languages name that this copy lacked (values follow the last one).
         All = 262145,
         HardwareSoftwareUmac = 262146,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        TypeGlobalLib = 524288,
+        TypeUserLib = 1048576,
     }
 }

@@ -85,6 +85,26 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         UDM_XREFINFO = 49,
         XDBDICT_XrefInfo = 50,
         eDebugData = 51,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        ASOMContextDict = 52,
+        CompilerSettings = 53,
+        GlobalInTagDict = 54,
+        IFR_INTERFACEDESCRIPTION = 55,
+        IFR_LINECOMMENT = 56,
+        IdentCommentDict = 57,
+        IdentESDict = 58,
+        THT_BLOCK_IFR = 59,
+        THT_GLOBDECL_IFR = 60,
+        THT_INIT_IFR = 61,
+        THT_INSTOP_TYPES_IFR = 62,
+        THT_NETWORK_COMMENT_IFR = 63,
+        THT_NETWORK_IFR = 64,
+        THT_NETWORK_TITLE_IFR = 65,
+        THT_PLC_ALARM_IFR = 66,
+        THT_STEPBYSTEP_IFR = 67,
+        THT_XREF_IFR = 68,
+        bdt_identES = 69,
+        dtIdentPart = 70,
     }
 
     /// <summary>

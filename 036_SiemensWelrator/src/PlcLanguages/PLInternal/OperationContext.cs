@@ -56,5 +56,9 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
 		SymbolConversion = 274,
 		UpgradingObjects = 275,
 		User = 276,
+		// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+		CoolingStore = 2,
+		Load = 4,
+		UfadLoad = 16,
 	}
 }

@@ -20,6 +20,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.GenerateSource
     internal enum UIMode
     {
         Openness,
-        GUI
+        GUI,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        WithDialogsAndUserInteractionAndRunInCommandProcessor = 2,
     }    
 }

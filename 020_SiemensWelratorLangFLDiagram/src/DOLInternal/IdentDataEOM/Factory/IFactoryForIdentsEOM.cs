@@ -96,6 +96,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory
         SystemReferenceBlockTypeIsMissing = 68,
         UserReferenceBlockNumberIsMissing = 69,
         UserReferenceBlockTypeIsMissing = 70,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        ConstantCanNotBeParsedException = 71,
+        LocalVariableTypeCanNotBeUsed = 72,
+        UserTypeCanNotBeAnalyzed = 73,
     }
 
     /// <summary>

@@ -22,7 +22,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData
         TypeOperand = 1,
         SimpleAccess = 2,
         GlobalAccess = 4,
-        AufDBBlock = 8
+        AufDBBlock = 8,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        DataBlock = 16,
+        GlobalInstanceVariable = 32,
+        NamedConstant = 64,
     }
 
     /// <summary>
@@ -40,7 +44,19 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData
         LocalConstant,
         AddressConstant,
         AlarmConstant,
-        NamedValueConstant
+        NamedValueConstant,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Block = 8,
+        Immediate = 9,
+        Instance = 10,
+        Literal = 11,
+        NotDefined = 12,
+        Parameter = 13,
+        Predefined = 14,
+        Symbol = 15,
+        Symbolic = 16,
+        TypeReference = 17,
+        Typed = 18,
     }
 
     /// <summary>
@@ -53,6 +69,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData
         None = 0,
         Deref = 1,
         DerefArray = 2,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        ArrayOfReferences = 4,
+        Reference = 8,
     }
 
     /// <summary>

@@ -1030,7 +1030,9 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online
                 V9,
                 V10,
                 V11,
-                V12
+                V12,
+                // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+                V13 = 13,
             }
 
             #endregion

@@ -30,6 +30,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         UserType,
         Reference,
         PredefinedVariable,
-        NamedValueConstant
+        NamedValueConstant,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        GlobalInstance = 22,
+        LocalInstance = 23,
     }
 }

@@ -17,6 +17,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         Pointer,
         Long,
         Any,
-        Block
+        Block,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        UNDEF = 10,
     }
 }

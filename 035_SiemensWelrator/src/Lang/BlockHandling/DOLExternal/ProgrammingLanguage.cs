@@ -310,6 +310,10 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         ZenFBD,
         ZenFBD_2,
         ZenLAD,
-        ZenLAD_2
+        ZenLAD_2,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        ASCL = 302,
+        GRAPH_MULTILEVEL = 303,
+        GRAPH_SINGLELEVEL = 304,
     }
 }

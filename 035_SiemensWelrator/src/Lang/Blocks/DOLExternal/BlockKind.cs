@@ -120,5 +120,9 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         Undefined = 81,
         Unknown = 82,
         Variable = 83,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        ExtendedInstanceDataBlock = 84,
+        SysLibBlock = 85,
+        SystemKnowHowProtectedInstanceDataBlock = 86,
     }
 }

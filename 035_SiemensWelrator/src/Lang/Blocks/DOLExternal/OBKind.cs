@@ -143,5 +143,9 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         OB57UpdateInterrupt = 124,
         PlusOBSyncCycle = 125,
         SyncCycleOb = 126,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        MC_AxCycleTimeOB = 127,
+        MC_IpoCycleTimeOB = 128,
+        MC_ServoCycleTimeOB = 129,
     }
 }

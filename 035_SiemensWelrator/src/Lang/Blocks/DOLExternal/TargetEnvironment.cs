@@ -93,5 +93,9 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         UserLibrary = 48,
         // The newest PLC environment: an online target compares its environment with it (>=).
         Smart200 = 49,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        DirectOnline = 50,
+        IXSALOR = 51,
+        MC = 52,
     }
 }

@@ -34,6 +34,14 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLExternal
         // The kinds of unit elements its users name besides.
         Block = 1 << 3,
         UserDefinedType = 1 << 4,
-        VariableTable = 1 << 5
+        VariableTable = 1 << 5,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        BlockTypeDbReference = 64,
+        Counter = 128,
+        Fb = 256,
+        Header = 512,
+        Referenced = 1024,
+        TargetPlc = 2048,
+        Timer = 4096,
     }
 }

@@ -14,6 +14,35 @@ namespace Siemens.Welrator.PlcLanguages.Online.RidService
 
         PlcContent,
 
-        TypeInstanceMapping
+        TypeInstanceMapping,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        AlignedShape = 3,
+        Array = 4,
+        CONTENTHEADER = 5,
+        ContentInfo = 6,
+        Default = 7,
+        ESINFO_CONSTANTS = 8,
+        ESINFO_CONTENT = 9,
+        ESINFO_RELATION = 10,
+        ES_Compile = 11,
+        ES_ControllerSpecificTypeInfos = 12,
+        GLOBALCONSTANTS = 13,
+        Global = 14,
+        GlobalConstantsGlobalProtectionLevel = 15,
+        GlobalConstantsSystem = 16,
+        GlobalConstantsUser = 17,
+        Info = 18,
+        NonAlignedShape = 19,
+        OUView = 20,
+        Pc = 21,
+        PlcContentInfo = 22,
+        ROOT = 23,
+        Raw = 24,
+        TYPEINSTANCEMAPPING = TypeInstanceMapping,
+        Ti = 25,
+        TypInstMapping = 26,
+        TypeInst = 27,
+        Vs = 28,
+        fs_sti = 29,
     }
 }

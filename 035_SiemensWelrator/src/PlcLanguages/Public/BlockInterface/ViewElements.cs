@@ -91,5 +91,11 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         Members = 0x800000,
         ShowBase = 0x1000000,
         All = 0xFFFFFFFF,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Array = 1024,
+        Misc = 33554432,
+        PlcBlockInterface = 67108864,
+        StartValues = 134217728,
+        Structure = 268435456,
     }
 }

@@ -24,6 +24,8 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLInternal
 		// Members the PLC languages name that this copy lacked (values follow the last one).
 		Unilateral = 9,
 		WithCount = 10,
+		// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+		ExceptActiveRevisions = 16,
 	}
 
 	/// <summary>

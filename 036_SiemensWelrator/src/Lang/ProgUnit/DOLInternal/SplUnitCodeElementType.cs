@@ -16,5 +16,9 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLInternal
 		LOB = 5,
 		Rung = 6,
 		SourceElement = 7,
+		// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+		DataBlock = 8,
+		FunctionBlock = 16,
+		LogicalBlock = 32,
 	}
 }

@@ -7,6 +7,11 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLInternal
 	{
 		Equal = 0,
 		Different = 1,
-		Invalid = 2
+		Invalid = 2,
+		// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+		CantCompare = 3,
+		InterfaceChangedLegacy = 4,
+		NoInterfaceChange = 5,
+		NotEqual = 6,
 	}
 }

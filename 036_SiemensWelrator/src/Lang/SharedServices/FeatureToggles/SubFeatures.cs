@@ -6,7 +6,9 @@ namespace Siemens.Welrator.Lang.SharedServices.FeatureToggles
 	public enum SubFeatureDocuments
 	{
 		None,
-		PlcDataExportImportSupport
+		PlcDataExportImportSupport,
+		// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+		FeatureDoc_MigrationOfUserLibraries = 2,
 	}
 
 	public enum SubFeatureTagTable
@@ -30,5 +32,7 @@ namespace Siemens.Welrator.Lang.SharedServices.FeatureToggles
 		SplMultiInstanceSupport = 9,
 		TextLad = 10,
 		ZI_Order_In_Branched_Wire = 11,
+		// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+		Step2 = 12,
 	}
 }

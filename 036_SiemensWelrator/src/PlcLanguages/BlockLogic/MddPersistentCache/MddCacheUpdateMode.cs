@@ -10,6 +10,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.MddPersistentCache
         /// </summary>
         UpdateAlways = 0,
         UpdateIfHwcnChanged = 1,
-        UpdateIfPortalMddVersionAndHwcnChanged = 2
+        UpdateIfPortalMddVersionAndHwcnChanged = 2,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        InAutoLoad = 3,
     }
 }

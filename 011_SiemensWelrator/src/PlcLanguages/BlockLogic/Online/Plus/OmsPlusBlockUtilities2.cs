@@ -51,7 +51,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
       OnlineTree = 0x01,
       Both = 0x02,
       MemoryCard = 0x04,
-      MicroMemoryCard = 0x08
+      MicroMemoryCard = 0x08,
+      // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+      Ignore = 16,
+      Reset = 32,
+      SetBoth = 64,
+      SetFalse = 128,
+      SetTrue = 256,
+      TrustAll = 512,
+      TrustOnline = 1024,
     }
 
     #endregion constants

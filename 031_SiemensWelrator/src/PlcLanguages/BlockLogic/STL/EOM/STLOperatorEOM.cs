@@ -121,6 +121,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM
         SAVE, BE, NOP_0, NOP_1, MCR_BRACK, BRACK_MCR, MCRA, MCRD,
         ENT,LAR1_ACCU1,LAR1_AR2,LAR2_ACCU1,TAR1_AR2,
         CAR, CDB,
-        COMMENT, EMPTY_LINE, PSEUDO, MOVE, MOVE_BLOCK, BEA
+        COMMENT, EMPTY_LINE, PSEUDO, MOVE, MOVE_BLOCK, BEA,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Undefined = 241,
     }
 }

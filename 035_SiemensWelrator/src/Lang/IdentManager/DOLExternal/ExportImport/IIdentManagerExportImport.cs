@@ -200,5 +200,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.ExportImport
         TriggerCompilation = 525,
         Upload = 526,
         UseLatestVersions = 527,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        KeepConnectors = 1024,
     }
 }

@@ -635,6 +635,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         VISU_In_Process_I = 35184372089397,
         WarningHighPriority = 35184372089398,
         instDB = 35184372089399,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        eNotFound = 70368744177664,
     }
 #pragma warning restore 1591
 }

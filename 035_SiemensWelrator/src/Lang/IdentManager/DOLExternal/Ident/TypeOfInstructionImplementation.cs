@@ -41,6 +41,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         TiaSfb = 25,
         TiaSfc = 26,
         Undefined = 27,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        LinkedExternalLibrary = 28,
+        OriginSystemLibrarian = 29,
+        Spl = 30,
+        SplLib = 31,
     }
 #pragma warning restore 1591
 }

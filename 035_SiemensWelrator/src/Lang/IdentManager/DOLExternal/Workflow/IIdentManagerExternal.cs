@@ -431,6 +431,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         Writeable = 125,
         XRefCalculation = 126,
         ldrcmComplete = 127,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        AccessingBlock = 128,
+        IsAlreadyRegistered = 129,
+        ODK_SYNTAX_UPLOAD = 130,
+        WriterWithCheck = 131,
     }
 
     /// <summary>

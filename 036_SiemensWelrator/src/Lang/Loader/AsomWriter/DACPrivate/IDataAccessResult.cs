@@ -1,3 +1,5 @@
+using Siemens.Automation.OMSPlus.Managed;
+
 namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate
 {
     /// <summary>
@@ -7,5 +9,8 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate
     {
         /// <summary>Whether the write failed; the transformations then hand the result on unchanged.</summary>
         bool Failed { get; }
+
+        /// <summary>The OMS+ error the result stands for.</summary>
+        Error ToOmspError();
     }
 }

@@ -27,5 +27,7 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
         NameType = 18,
         Single = 19,
         Void = 20,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Db = 21,
     }
 }

@@ -59,6 +59,12 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
         /// Artifact that contains the SM4F0x data.
         /// </summary>
         ClosedImmediateData,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Code = 5,
+        EncryptedLongConstantsData = 6,
+        Mc7PlusData = Mc7plusData,
+        None = 7,
+        OptimizeInfo = 8,
     }
 
     /// <summary>

@@ -26,6 +26,18 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.EOM.Interfaces.ExchangeInterface.R
 		DefinedButUnusedReference,
 		InstructionIdentCanNotBeUsedAtLREF,
 		IdentCreationError,
+		// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+		FalseIdentCon = 18,
+		FalseNameCon = 19,
+		MoreThanOneConnection = 20,
+		NotConnectedConnection = 21,
+		NotExistingConnection = 22,
+		NotExistingPart = 23,
+		NotMatchingConnectionTypes = 24,
+		NotSupportedAutomaticTyped = 25,
+		NotSupportedIdentCon = 26,
+		UnusedReferenceDefinition = 27,
+		WrongConnectionNameOrType = 28,
 	}
 
 	/// <summary>

@@ -30,7 +30,10 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
     {
         NotSupported = 0,
         RestartRequired = 1,
-        NoRestartNecessary = 2
+        NoRestartNecessary = 2,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        RestartNecessary = 3,
+        Unknown = 4,
     }
 
     /// <summary>

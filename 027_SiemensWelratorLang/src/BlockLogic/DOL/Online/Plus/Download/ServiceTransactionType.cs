@@ -13,6 +13,8 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
         SerialSequenceVoidObject,
         ConnectionDeleteOffline,
         DeleteObject,
-        DownloadObject
+        DownloadObject,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        cDeleteTrans = 9,
     }
 }

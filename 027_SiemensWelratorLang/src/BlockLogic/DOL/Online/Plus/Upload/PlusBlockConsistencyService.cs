@@ -304,7 +304,9 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Upload
 			SwComplete = 1,
 			OverwriteBlocks = 3,
 			RenameBlocks,
-			Unit = 6
+			Unit = 6,
+			// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+			Delta = 7,
 		}
 	}
 }

@@ -28,6 +28,12 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         FromIm = 11,
         Manually = 12,
         Password = 13,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        AutomaticWhileCompiling = 14,
+        EnteredHere = 15,
+        FromOfflineTarget = 16,
+        SerialNumber = 17,
+        SpecificClient = 18,
     }
     
     /// <summary>
@@ -59,6 +65,11 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         ModuleProtection = 12,
         None = 13,
         UuidIdent = 14,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Cpu = 15,
+        OnCard = 16,
+        OnSDCard = 17,
+        StructureBinding = 18,
     }
     
     /// <summary>
@@ -112,6 +123,9 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         Type = 149,
         UnspecifiedForBlock = 150,
         Up2Date = 151,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        KeepAlive = 256,
+        Logic = 512,
     }
     
     /// <summary>
@@ -143,6 +157,8 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         StepSkipping = 2048,
         
         WithAlarmHandling = 4096,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        MakeProgram = 32,
     }
     
     /// <summary>
@@ -219,6 +235,21 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         IDBofSDT = 258,
         
         ArrayDB = 259,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        CpuProvided = 260,
+        DI_Enumeration = 261,
+        ExternDb = 262,
+        FbTemplate = 263,
+        GlobalDatablock = 264,
+        GlobalDatablockWithoutModificationTimestamp = 265,
+        InstTypeDb = 266,
+        ProgramInstanceDataBlock = 267,
+        ProgramSharedDataBlock = 268,
+        TypeV4Db = 269,
+        Udt = 270,
+        Undefined = 271,
+        UserDb = 272,
+        VatTemplate = 273,
     }
     
     /// <summary>

@@ -47,6 +47,10 @@ namespace Siemens.Welrator.Lang.Model.Blocks
         RunAsStandard = 7,
         TechnologyObject = 8,
         TimeResource = 9,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Highspeed = 16,
+        LL = 32,
+        MemoryAllocationCategory0XML = 64,
     }
 
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
@@ -81,6 +85,8 @@ namespace Siemens.Welrator.Lang.Model.Blocks
         Undefined = 25,
         Unspecified = 26,
         multi = 27,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        OnlyHMI = 28,
     }
 
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]

@@ -88,6 +88,8 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         IecPlLibraryTypeData,
         
         // The language the ident manager's supervision check names (a supervision FB written in it hosts no ident manager).
-        BRIVOBEX_U
+        BRIVOBEX_U,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        k_dbMotion = 40,
     }
 }

@@ -118,6 +118,16 @@ namespace Siemens.Welrator.Lang.Model.Idents
         SCLFB = 263,
         Unspecific = 264,
         Unspecified = 265,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        BlockContainer = 266,
+        DATA_BLOCK = DataBlock,
+        GlobalDB = 267,
+        GlobalLibTypeInstance = 268,
+        LgcSysTimeOfDay = 269,
+        LgcTimeOfDay = 270,
+        None = 271,
+        Undefined = 272,
+        UserLibTypeInstance = 273,
     }
 
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]

@@ -2063,6 +2063,8 @@ namespace Siemens.Welrator.Lang.Model.Structures
         WrongTempSectionOffsets,
         sameOnTarget,
 
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Unavailable = 8,
     }
 
     /// <summary>
@@ -2253,6 +2255,10 @@ namespace Siemens.Welrator.Lang.Model.Structures
         regenerate,
         toRegenerate,
         touch,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        AddOn = 16,
+        BusinessLogic = 512,
+        Editor = 1024,
     }
 
 }

@@ -19,5 +19,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.Services.MemoryLayoutSignatur
         Strict = 10,
         SystemEmpty = 11,
         Unknown = 12,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Default = 13,
+        Manual = 14,
     }
 }

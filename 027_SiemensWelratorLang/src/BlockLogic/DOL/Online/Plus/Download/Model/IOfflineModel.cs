@@ -20,7 +20,9 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model
         /// <summary>
         /// Should be set if we have at least one duplicate block for a given name
         /// </summary>
-        DuplicateBlocks
+        DuplicateBlocks,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Invalid = 3,
     }
 
     /// <summary>

@@ -688,5 +688,8 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
         Fbt,
         DatatypeElemental,
         SDataBlock,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        FunctionBlockInDB = 682,
+        FunctionInDB = 683,
     }
 }
