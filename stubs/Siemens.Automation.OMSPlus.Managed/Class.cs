@@ -3,6 +3,15 @@ namespace Siemens.Automation.OMSPlus.Managed
 {
     public class Class : System.IDisposable
     {
+        /// <summary>The id of the class.</summary>
+        public uint ClassRID { get; set; }
+
+        /// <summary>Whether the class is the one of the id.</summary>
+        public bool IsClass(uint classRid)
+        {
+            return ClassRID == classRid;
+        }
+
         /// <summary>Releases the object's connection to the device's object model (the stand-in holds none).</summary>
         /// <summary>A new object of the class, not yet in the device.</summary>
         public Error CreateObject(ref Object newObject)

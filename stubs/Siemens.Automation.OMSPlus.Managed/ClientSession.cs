@@ -69,6 +69,66 @@ namespace Siemens.Automation.OMSPlus.Managed
             return NotConnected();
         }
 
+        /// <summary>The state of the session object.</summary>
+        public ObjectStateType ObjectState { get; set; }
+
+        /// <summary>The state of the session (the stand-in's is never active: it reaches no device).</summary>
+        public SessionStates SessionState { get; set; }
+
+        /// <summary>Whether the user of the session is legitimated on the device.</summary>
+        public bool IsLegitimated { get; set; }
+
+        /// <summary>The version of the device's object model.</summary>
+        public OMSVersion ServerVersion { get; set; } = new OMSVersion();
+
+        /// <summary>The version of the object model the session works with.</summary>
+        public OMSVersion ClientVersion { get; set; } = new OMSVersion();
+
+        /// <summary>The id of the session on the device.</summary>
+        public Rid ServerSessionRID { get; set; } = new Rid();
+
+        /// <summary>Reads the attribute of the device's object; the stand-in reaches no device and fails.</summary>
+        public Error GetVariableRemote<T>(Rid rid, Aid aid, ref Value value, ref T requestData)
+        {
+            return NotConnected();
+        }
+
+        /// <summary>Writes the attribute of the device's object; the stand-in reaches no device and fails.</summary>
+        public Error SetVariableRemote<T>(Rid rid, Aid aid, Value value, int mode, ref T requestData)
+        {
+            return NotConnected();
+        }
+
+        /// <summary>Reads part of the attribute of the device's object; the stand-in reaches no device and fails.</summary>
+        public Error GetVariableSubrangeRemote<T1, T2>(Rid rid, uint[] path, ref T1 value, ref T2 requestData)
+        {
+            return NotConnected();
+        }
+
+        /// <summary>Reads part of the attribute of the device's object; the stand-in reaches no device and fails.</summary>
+        public Error GetVariableSubrangeRemote<T1, T2, T3>(Rid rid, uint[] path, ref T1 value, ref T2 index, ref T3 requestData, uint options, bool recursive)
+        {
+            return NotConnected();
+        }
+
+        /// <summary>Deletes the device's object; the stand-in reaches no device and fails.</summary>
+        public Error DeleteObjectRemote<T>(Rid rid, byte deleteMode, ref T requestData)
+        {
+            return NotConnected();
+        }
+
+        /// <summary>Begins a sequence of requests on the device; the stand-in reaches no device and fails.</summary>
+        public Error BeginSequence<TType, TId, TError>(TType sequenceType, ref TId sequenceId, ref TError error)
+        {
+            return NotConnected();
+        }
+
+        /// <summary>Begins a sequence of requests with a parameter on the device; the stand-in reaches no device and fails.</summary>
+        public Error BeginSequence<TType, TParameter, TId, TError, TResponse>(TType sequenceType, TParameter parameter, ref TId sequenceId, ref TError error, ref TResponse response)
+        {
+            return NotConnected();
+        }
+
         private static Error NotConnected()
         {
             return new Error { CodeNumber = 1, DebugInfo = "The session is connected to no device." };

@@ -6,5 +6,8 @@ namespace Siemens.Automation.OMSPlus.Managed
         public uint ProjectOMS { get; set; }
 
         public uint ProjectVersion { get; set; }
+
+        /// <summary>The version text of the device's system.</summary>
+        public string SystemVersionString { get; set; } = string.Empty;
     }
 }

@@ -68,6 +68,111 @@ namespace Siemens.Automation.OMSPlus.Managed
             return new Error { CodeNumber = 1, DebugInfo = "Load from a stream: no stored object model can be read." };
         }
 
+        /// <summary>The object's id (as the loader names it).</summary>
+        public Rid RID => Rid;
+
+        /// <summary>The class of the object.</summary>
+        public Class ClassObject { get; set; } = new Class();
+
+        /// <summary>The object above this one (null for a root).</summary>
+        public Object Parent { get; set; }
+
+        /// <summary>The state of the object in the session.</summary>
+        public ObjectStateType ObjectState { get; set; }
+
+        /// <summary>Whether the object is fixed by the device (it can't be deleted).</summary>
+        public bool FlagObjectNativeFixed { get; set; }
+
+        private readonly System.Collections.Generic.Dictionary<uint, System.Collections.Generic.List<Object>> m_Links =
+            new System.Collections.Generic.Dictionary<uint, System.Collections.Generic.List<Object>>();
+
+        private readonly System.Collections.Generic.List<Object> m_Children = new System.Collections.Generic.List<Object>();
+
+        /// <summary>Links the object to this one.</summary>
+        public Error AddLink(Object linkedObject)
+        {
+            if (linkedObject == null)
+            {
+                return new Error { CodeNumber = -1, DebugInfo = "No object to link." };
+            }
+            if (!m_Links.TryGetValue(0, out var links))
+            {
+                m_Links[0] = links = new System.Collections.Generic.List<Object>();
+            }
+            links.Add(linkedObject);
+            return new Error();
+        }
+
+        /// <summary>Reads the links of the attribute into the value; the stand-in's objects come from no device and hold none.</summary>
+        public Error GetLink(Aid aid, Value value)
+        {
+            return NotConnected(aid);
+        }
+
+        /// <summary>The links not yet resolved (none: the stand-in resolves no links).</summary>
+        public IncompleteLink[] GetIncompleteLinks()
+        {
+            return new IncompleteLink[0];
+        }
+
+        /// <summary>Reads a part of the attribute (the path of attribute ids) into the value; the stand-in is connected to no device.</summary>
+        public Error GetVariableSubrange(uint[] path, Value value)
+        {
+            return new Error { CodeNumber = 1, DebugInfo = "The object is connected to no device." };
+        }
+
+        /// <summary>Writes the attribute; the stand-in is connected to no device.</summary>
+        public Error SetVariable(Aid aid, Value value)
+        {
+            return NotConnected(aid);
+        }
+
+        /// <summary>The value of the attribute (null: the stand-in is connected to no device).</summary>
+        public object GetAttributeValue(Aid aid)
+        {
+            return null;
+        }
+
+        /// <summary>Makes this object stand for the other one (its id, name, class and state).</summary>
+        public Error SetObject(Object other)
+        {
+            if (other == null)
+            {
+                return new Error { CodeNumber = -1, DebugInfo = "No object to set." };
+            }
+            Rid = other.Rid;
+            Name = other.Name;
+            ClassObject = other.ClassObject;
+            Parent = other.Parent;
+            ObjectState = other.ObjectState;
+            FlagObjectNativeFixed = other.FlagObjectNativeFixed;
+            return new Error();
+        }
+
+        /// <summary>Creates a child object of the class below this one.</summary>
+        public Error CreateChildObject(Rid classRid, ref Object childObject)
+        {
+            return CreateChildObject(classRid, ref childObject, null, default(ObjectPlacement), null);
+        }
+
+        /// <summary>Creates a child object of the class below this one, with the id given (or none).</summary>
+        public Error CreateChildObject(Rid classRid, ref Object childObject, Composition composition, ObjectPlacement placement, Rid childRid)
+        {
+            childObject = new Object { ClassObject = new Class { ClassRID = classRid?.RID ?? 0 }, Parent = this };
+            if (childRid != null)
+            {
+                childObject.SetRID(childRid);
+            }
+            m_Children.Add(childObject);
+            return new Error();
+        }
+
+        /// <summary>Deletes the child object.</summary>
+        public Error DeleteChildObject(IObject childObject)
+        {
+            return m_Children.Remove(childObject as Object) ? new Error() : new Error { CodeNumber = -12, DebugInfo = "No such child object." };
+        }
+
         private static Error NotConnected(Aid aid)
         {
             return new Error { CodeNumber = 1, DebugInfo = "Attribute " + aid?.AID + ": the object is connected to no device." };

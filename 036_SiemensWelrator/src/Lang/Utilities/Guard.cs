@@ -19,6 +19,14 @@ namespace Siemens.Welrator.Lang.Utilities
         }
 
         /// <summary>
+        /// Throws an <see cref="ArgumentNullException"/> for the named argument when it is null.
+        /// </summary>
+        public static void ThrowIfArgumentIsNull<T>(T argument, string argumentName) where T : class
+        {
+            ThrowIfArgumentIsNull((object)argument, argumentName);
+        }
+
+        /// <summary>
         /// Returns the argument as <typeparamref name="T"/>; throws when it is null or of another type.
         /// </summary>
         public static T ThrowIfArgumentIsNotOfType<T>(object argument, string argumentName) where T : class

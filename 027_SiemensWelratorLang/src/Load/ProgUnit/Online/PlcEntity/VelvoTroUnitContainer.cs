@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using System.Linq;
+using Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity.PlcContent;
+
 namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity
 {
     /// <summary>
@@ -5,5 +9,7 @@ namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity
     /// </summary>
     public class VelvoTroUnitContainer
     {
+        /// <summary>The software units of the PLC content.</summary>
+        public IEnumerable<VelvoTroUnit> Units { get; set; } = Enumerable.Empty<VelvoTroUnit>();
     }
 }

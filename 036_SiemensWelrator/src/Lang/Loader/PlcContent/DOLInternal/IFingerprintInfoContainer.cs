@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal
 {
     /// <summary>
@@ -5,5 +7,7 @@ namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal
     /// </summary>
     public interface IFingerprintInfoContainer
     {
+        /// <summary>The fingerprints the container holds.</summary>
+        IEnumerable<IFingerprintInfo> FingerprintInfos { get; set; }
     }
 }

@@ -1,3 +1,5 @@
+using Siemens.Automation.DomainServices;
+
 namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal
 {
     /// <summary>
@@ -5,5 +7,15 @@ namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal
     /// </summary>
     public class VelvoTroTag
     {
+        public string Name { get; set; }
+
+        /// <summary>The tag table the tag stands in.</summary>
+        public VelvoTroTagTable TagTable { get; set; }
+
+        /// <summary>The area of the tag.</summary>
+        public WelratorAddressRange Area { get; set; }
+
+        /// <summary>The name of the tag's user data type (null for any other type).</summary>
+        public string UserDefinedTypeName { get; set; }
     }
 }

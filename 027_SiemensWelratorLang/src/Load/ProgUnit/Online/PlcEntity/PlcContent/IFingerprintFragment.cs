@@ -6,9 +6,9 @@ namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity.PlcContent
     public interface IFingerprintFragment
     {
         /// <summary>The id of the fragment within its fingerprint.</summary>
-        int Id { get; }
+        int Id { get; set; }
 
         /// <summary>The fragment's share of the fingerprint's data.</summary>
-        byte[] RawData { get; }
+        byte[] RawData { get; set; }
     }
 }

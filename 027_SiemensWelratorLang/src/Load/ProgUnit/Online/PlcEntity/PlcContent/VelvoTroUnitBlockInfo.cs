@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+
 namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity.PlcContent
 {
     /// <summary>
@@ -5,5 +8,10 @@ namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity.PlcContent
     /// </summary>
     public class VelvoTroUnitBlockInfo
     {
+        /// <summary>The numbers of the unit's blocks by block class.</summary>
+        public Dictionary<BlockClass, List<int>> BlockNumbers { get; set; }
+
+        /// <summary>How many organization blocks of each kind the unit holds.</summary>
+        public Dictionary<string, int> OBCardinality { get; set; }
     }
 }
