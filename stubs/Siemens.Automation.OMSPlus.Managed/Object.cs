@@ -173,6 +173,39 @@ namespace Siemens.Automation.OMSPlus.Managed
             return m_Children.Remove(childObject as Object) ? new Error() : new Error { CodeNumber = -12, DebugInfo = "No such child object." };
         }
 
+        private uint m_Flags;
+
+        /// <summary>Reads the object's flag.</summary>
+        public Error GetFlag(FlagsObject flag, out bool value)
+        {
+            value = (m_Flags & (uint)flag) != 0;
+            return new Error();
+        }
+
+        /// <summary>Sets or clears the object's flags of the mask.</summary>
+        public Error SetFlag(uint flagMask, bool apply)
+        {
+            m_Flags = apply ? m_Flags | flagMask : m_Flags & ~flagMask;
+            return new Error();
+        }
+
+        /// <summary>The hash the device keeps over the block's attributes; the stand-in hashes what it holds: the id, class and name.</summary>
+        public byte[] GetBlockAttributesHash()
+        {
+            using (var sha = System.Security.Cryptography.SHA256.Create())
+            {
+                string text = (Rid?.RID ?? 0) + "/" + (ClassObject?.ClassRID ?? 0) + "/" + Name;
+                return sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(text));
+            }
+        }
+
+        /// <summary>The size the object takes in the device's load memory; the stand-in's objects take none.</summary>
+        public Error CalculateLoadMemorySize(out uint loadSize)
+        {
+            loadSize = 0;
+            return new Error();
+        }
+
         private static Error NotConnected(Aid aid)
         {
             return new Error { CodeNumber = 1, DebugInfo = "Attribute " + aid?.AID + ": the object is connected to no device." };

@@ -6,6 +6,7 @@ using System.Xml;
 using DOLExternal = Siemens.Welrator.Lang.BlockHandling.DOLExternal;
 using STLEOM = Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM;
 using Siemens.Automation.CommonServices;
+using Siemens.Welrator.PlcLanguages.BlockLogic.OpennessInterface;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 {

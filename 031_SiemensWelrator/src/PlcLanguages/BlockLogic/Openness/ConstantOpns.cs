@@ -13,6 +13,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.BRIVOBEX.OpennessSupport;
+using Siemens.Welrator.PlcLanguages.BlockLogic.OpennessInterface;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 {

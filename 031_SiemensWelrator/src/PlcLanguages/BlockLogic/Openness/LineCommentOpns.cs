@@ -10,6 +10,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData;
 using Siemens.Welrator.PlcLanguages.BlockLogic.BRIVOBEX.OpennessSupport;
 using Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM;
 using Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.Implementation;
+using Siemens.Welrator.PlcLanguages.BlockLogic.OpennessInterface;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 {

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Text;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
+using Siemens.Welrator.PlcLanguages.BlockLogic.OpennessInterface;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 {

@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Xml;
+using Siemens.Welrator.PlcLanguages.BlockLogic.OpennessInterface;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 {

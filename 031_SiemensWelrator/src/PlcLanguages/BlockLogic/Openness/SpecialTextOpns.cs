@@ -1,3 +1,5 @@
+using Siemens.Welrator.PlcLanguages.BlockLogic.OpennessInterface;
+
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 {
     using System;

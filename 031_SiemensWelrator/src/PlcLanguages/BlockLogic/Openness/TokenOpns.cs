@@ -17,6 +17,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.BRIVOBEX.DOLInternal;
 using Siemens.Automation.Opns.ObjectModel.Extensions;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Unb = Siemens.Automation.CommonServices.Workaround.UnitTestBreaker;
+using Siemens.Welrator.PlcLanguages.BlockLogic.OpennessInterface;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 {

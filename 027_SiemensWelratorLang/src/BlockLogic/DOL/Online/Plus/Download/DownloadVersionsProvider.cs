@@ -4,6 +4,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
     using Automation.OMSPlus.Managed;
     using Platform.DOLExternal.Extensions;
     using PlcLanguages.BlockLogic;
+    using Siemens.Welrator.PlcLanguages.PLInterface;
 
     /// <summary>
     /// This class encapsulates logic for providing current firmware versions of online and offline PLC.

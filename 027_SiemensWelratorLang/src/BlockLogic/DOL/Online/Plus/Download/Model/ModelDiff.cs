@@ -26,6 +26,7 @@ using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo;
 using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download;
 using Siemens.Welrator.Lang.ProgUnit.DOLInternal;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions.UnitDetection;
+using Siemens.Welrator.PlcLanguages.PLInterface;
    
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model
 {

@@ -17,6 +17,7 @@ using Siemens.Welrator.PlcLanguages.Online;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using OMS = Siemens.Automation.OMSPlus.Managed;
+using Siemens.Welrator.PlcLanguages.PLInterface;
 
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Rules

@@ -1,5 +1,14 @@
+using Siemens.Automation.DomainModel;
+using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
+using Siemens.Welrator.Lang.FLDiagram.DOL;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
+using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
+using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Awl;
 using Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement;
+using Siemens.Welrator.PlcLanguages.PLInterface;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.Implementation.Interface
 {
@@ -16,5 +25,48 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.Implementation.Interf
         ParserOperandClass GetParserOperandClass();
 
         bool IsComplete(CompletionState state);
+
+        // The statement's members the EOM generator and validators read and set (AwlStatement has them public).
+        IReference Label { get; }
+
+        IReference[] Operands { get; }
+
+        IReference IndirectIdent { get; }
+
+        AwlOperator Operation { get; }
+
+        Condition StatementCondition { get; }
+
+        OperandWidth Width { get; }
+
+        OperandRange Range { get; }
+
+        AwlAccess Access { get; }
+
+        AwlAccess OperandAccess { get; set; }
+
+        ICallInfo CallInfo { get; }
+
+        ICommentItem[] Comments { get; }
+
+        string AbsOperandString { get; }
+
+        int UId { get; }
+
+        int CurrentTokenNumber { get; }
+
+        int[] NumBLs { get; }
+
+        TokenBase OperationToken { get; }
+
+        TokenBase OperandToken { get; set; }
+
+        IUIdProvider UIdProvider { get; set; }
+
+        IIdentManager IdentManager { get; set; }
+
+        string GetLeftOfOperand(Mnemonic mnemonic);
+
+        void CreateSpecialIndirektIdentIfNeeded(IIdentManagerExternal identManager);
     }
 }

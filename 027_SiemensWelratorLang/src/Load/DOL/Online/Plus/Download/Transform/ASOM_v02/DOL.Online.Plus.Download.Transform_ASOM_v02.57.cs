@@ -79,9 +79,9 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v02
                 new Adapters.SynchronousCycleEventAdapter(new SynchronousCycleEvent()),
                 new Adapters.SWEventDefinitionAdapter(new SWEventDefinition()),
                 new Adapters.UDTAdapter(new UDT()),
-                new Adapters.EsSourceInfoAdapter(new PlcContentInfo(), (uint)RidService.GetEsInfoRid(RidService.EsSourceInfoShape.PlcContentInfo)),
-                new Adapters.EsSourceInfoAdapter(new TypeInstanceMapping(), (uint)RidService.GetEsInfoRid(RidService.EsSourceInfoShape.TypeInstanceMapping)),
-                new Adapters.EsSourceInfoAdapter(new ConstantsGlobal(), (uint)RidService.GetEsInfoRid(RidService.EsSourceInfoShape.ConstantsGlobal)),
+                new Adapters.EsSourceInfoAdapter(new PlcContentInfo(), (uint)RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.PlcContentInfo)),
+                new Adapters.EsSourceInfoAdapter(new TypeInstanceMapping(), (uint)RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.TypeInstanceMapping)),
+                new Adapters.EsSourceInfoAdapter(new ConstantsGlobal(), (uint)RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.ConstantsGlobal)),
                 new Adapters.IAreaAdapter(new IArea()),
                 new Adapters.QAreaAdapter(new QArea()),
                 new Adapters.MAreaAdapter(new MArea()),
@@ -182,14 +182,14 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v02
 
             // PLC content info is always forced; the type-instance mapping is added only for
             // project library targets.
-            var classesRids = new List<OnlineRid>() { RidService.GetEsInfoRid(RidService.EsSourceInfoShape.PlcContentInfo) };
+            var classesRids = new List<OnlineRid>() { RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.PlcContentInfo) };
             ITargetInfoContainer targetInfo = IecplUtilities.GetTargetInfo(LoadContext.LoadConnection.OfflineTarget);
             // A null target info makes the comparison false, so the download is then treated as
             // one that is not a project library download.
             Boolean isProjectLibraryDownload = targetInfo?.PlcScope == PlcScope.ProjectLibrary;
             if (isProjectLibraryDownload)
             {
-                classesRids.Add(RidService.GetEsInfoRid(RidService.EsSourceInfoShape.TypeInstanceMapping));
+                classesRids.Add(RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.TypeInstanceMapping));
             }
             foreach (var classRid in classesRids)
             {

@@ -81,9 +81,9 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v03
 				new UDTAdapter(new UDT()),
 
 				// EsSourceInfo Adapter
-				new EsSourceInfoAdapter(new PlcContentInfo(), (uint)RidService.GetEsInfoRid(RidService.EsSourceInfoShape.ezSI_PlcContentInfo)),
-				new EsSourceInfoAdapter(new TypeInstanceMapping(), (uint)RidService.GetEsInfoRid(RidService.EsSourceInfoShape.ezSI_TypeInstanceMapping)),
-				new EsSourceInfoAdapter(new ConstantsGlobal(), (uint)RidService.GetEsInfoRid(RidService.EsSourceInfoShape.ezSI_ConstantsGlobal)),
+				new EsSourceInfoAdapter(new PlcContentInfo(), (uint)RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.ezSI_PlcContentInfo)),
+				new EsSourceInfoAdapter(new TypeInstanceMapping(), (uint)RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.ezSI_TypeInstanceMapping)),
+				new EsSourceInfoAdapter(new ConstantsGlobal(), (uint)RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.ezSI_ConstantsGlobal)),
 
 				// areas
 				new IAreaAdapter(new IArea()),
@@ -395,11 +395,11 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v03
 
 			// PlcContentInfo is always downloaded; TypeInstanceMapping only for the
 			// OpenModbusClient scope.
-			var toAdd = new List<OnlineRid> { RidService.GetEsInfoRid(RidService.EsSourceInfoShape.ezSI_PlcContentInfo) };
+			var toAdd = new List<OnlineRid> { RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.ezSI_PlcContentInfo) };
 			var scope = LoadContext.LoadConnection.OfflineTarget.GetPlcScope();
 			bool isOM = scope == PlcScope.OpenModbusClient;
 			if (isOM)
-				toAdd.Add(RidService.GetEsInfoRid(RidService.EsSourceInfoShape.ezSI_TypeInstanceMapping));
+				toAdd.Add(RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.ezSI_TypeInstanceMapping));
 
 			foreach (var rid in toAdd)
 			{

@@ -63,9 +63,9 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v04
                 new SynchronousCycleEventAdapter(new SynchronousCycleEvent()),
                 new SWEventDefinitionAdapter(new SWEventDefinition()),
                 new UDTAdapter(new UDT()),
-                new EsSourceInfoAdapter(new PlcContentInfo(), (uint)RidService.GetEsInfoRid(RidService.EsSourceInfoShape.NaviFileInfo)),
-                new EsSourceInfoAdapter(new TypeInstanceMapping(), (uint)RidService.GetEsInfoRid(RidService.EsSourceInfoShape.ObjectMapping)),
-                new EsSourceInfoAdapter(new ConstantsGlobal(), (uint)RidService.GetEsInfoRid(RidService.EsSourceInfoShape.GlobalConstants)),
+                new EsSourceInfoAdapter(new PlcContentInfo(), (uint)RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.NaviFileInfo)),
+                new EsSourceInfoAdapter(new TypeInstanceMapping(), (uint)RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.ObjectMapping)),
+                new EsSourceInfoAdapter(new ConstantsGlobal(), (uint)RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.GlobalConstants)),
                 new IAreaAdapter(new IArea()),
                 new QAreaAdapter(new QArea()),
                 new MAreaAdapter(new MArea()),
@@ -382,7 +382,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v04
 
             List<OnlineRid> infoRidsToAdd = new List<OnlineRid>()
             {
-                RidService.GetEsInfoRid(RidService.EsSourceInfoShape.NaviFileInfo),
+                RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.NaviFileInfo),
             };
 
             ITargetInfoContainer targetInfo = IecplUtilities.GetTargetInfo(LoadContext.LoadConnection.OfflineTarget);
@@ -391,7 +391,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v04
             bool targetIsPlcLiva = targetInfo?.PlcScope == PlcScope.PLCSCOPE_LIVA;
             if (targetIsPlcLiva)
             {
-                infoRidsToAdd.Add(RidService.GetEsInfoRid(RidService.EsSourceInfoShape.ObjectMapping));
+                infoRidsToAdd.Add(RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.ObjectMapping));
             }
 
             foreach (var esInfoRid in infoRidsToAdd)

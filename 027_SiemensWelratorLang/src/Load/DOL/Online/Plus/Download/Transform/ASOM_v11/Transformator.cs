@@ -116,15 +116,15 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v11
                                      // Transformator for PLP_V02 PlcContentInfo
                                      new EsSourceInfoAdapter(
                                         new PlcContentInfo(), 
-                                        (uint)RidService.GetEsInfoRid(RidService.EsSourceInfoShape.PlcContentInfo)),
+                                        (uint)RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.PlcContentInfo)),
                                      // Transformator for PLP_V02 TypeInstanceMapping
                                      new EsSourceInfoAdapter(
                                         new TypeInstanceMapping(),
-                                        (uint)RidService.GetEsInfoRid(RidService.EsSourceInfoShape.SwSourceInfoData)),
+                                        (uint)RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.SwSourceInfoData)),
                                      // Transformator for PLP_V02 ProgramProperties
                                      new EsSourceInfoAdapter(
                                         new ConstantsGlobal(), 
-                                        (uint)RidService.GetEsInfoRid(RidService.EsSourceInfoShape.ProgramProperties)),
+                                        (uint)RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.ProgramProperties)),
                                       // Transformator for SW Documents
                                      new EsSourceInfoAdapter(
                                         new Documents(), 

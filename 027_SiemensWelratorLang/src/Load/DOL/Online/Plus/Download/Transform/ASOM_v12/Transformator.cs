@@ -88,9 +88,9 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v12
                 new SWEventDefinitionAdapter(new SWEventDefinition()),
                 new UDTAdapter(new UDT()),
                 
-                new EsSourceInfoAdapter(new PlcContentInfo(), RidService.GetEsInfoRid(RidService.EsSourceInfoShape.ProjectRevisionInfo)),
-                new EsSourceInfoAdapter(new TypeInstanceMapping(), RidService.GetEsInfoRid(RidService.EsSourceInfoShape.PlcCanonicalSymbol)),
-                new EsSourceInfoAdapter(new ConstantsGlobal(), RidService.GetEsInfoRid(RidService.EsSourceInfoShape.StorageInfo)),
+                new EsSourceInfoAdapter(new PlcContentInfo(), RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.ProjectRevisionInfo)),
+                new EsSourceInfoAdapter(new TypeInstanceMapping(), RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.PlcCanonicalSymbol)),
+                new EsSourceInfoAdapter(new ConstantsGlobal(), RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.StorageInfo)),
                 
                 new EsSourceInfoAdapter(new Documents(), DocumentRidManager.GetDocumentContainerEsSourceInfoRid()),
 

@@ -68,9 +68,9 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v02
                 {(uint)RID_DEM.MPB, new ASOM_v02.MArea()},
                 {(uint)RID_DEM.QT, new ASOM_v02.S7Timers()},
                 {(uint)RID_DEM.QC, new ASOM_v02.S7Counters()},
-                {(uint)RidService.GetEsInfoRid(RidService.EsSourceInfoShape.ProgUnitGlobalConstants), new ASOM_v02.ConstantsGlobal()},
-                {(uint)RidService.GetEsInfoRid(RidService.EsSourceInfoShape.ProgUnitInstanceMapping), new ASOM_v02.TypeInstanceMapping()},
-                {(uint)RidService.GetEsInfoRid(RidService.EsSourceInfoShape.ProgUnitPlcContent), new ASOM_v02.PlcContentInfo()}
+                {(uint)RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.ProgUnitGlobalConstants), new ASOM_v02.ConstantsGlobal()},
+                {(uint)RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.ProgUnitInstanceMapping), new ASOM_v02.TypeInstanceMapping()},
+                {(uint)RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.ProgUnitPlcContent), new ASOM_v02.PlcContentInfo()}
             };
         }
 

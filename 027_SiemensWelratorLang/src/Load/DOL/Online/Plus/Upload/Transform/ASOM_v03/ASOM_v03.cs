@@ -333,9 +333,9 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v03
             { 2602u, new MArea() },
             { 2627u, new S7Timers() },
             { 2625u, new S7Counters() },
-            { (uint)RidService.GetEsInfoRid(RidService.EsSourceInfoShape.Constants), new ConstantsGlobal() },
-            { (uint)RidService.GetEsInfoRid(RidService.EsSourceInfoShape.TypeInstanceMapping), new TypeInstanceMapping() },
-            { (uint)RidService.GetEsInfoRid(RidService.EsSourceInfoShape.PlcInfo), new PlcContentInfo() },
+            { (uint)RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.Constants), new ConstantsGlobal() },
+            { (uint)RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.TypeInstanceMapping), new TypeInstanceMapping() },
+            { (uint)RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.PlcInfo), new PlcContentInfo() },
             };
         }
 

@@ -54,9 +54,9 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v05
                 { (uint)EsRID.MArea, new MArea() },
                 { (uint)EsRID.S7Timers, new S7Timers() },
                 { (uint)EsRID.S7Counters, new S7Counters() },
-                { (uint)RidService.GetEsInfoRid(RidService.EsSourceInfoShape.ConstantGlobal), new ConstantsGlobal() },
-                { (uint)RidService.GetEsInfoRid(RidService.EsSourceInfoShape.TypeInstanceMapping), new TypeInstanceMapping() },
-                { (uint)RidService.GetEsInfoRid(RidService.EsSourceInfoShape.PlcContentInfo), new PlcContentInfo() },
+                { (uint)RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.ConstantGlobal), new ConstantsGlobal() },
+                { (uint)RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.TypeInstanceMapping), new TypeInstanceMapping() },
+                { (uint)RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.PlcContentInfo), new PlcContentInfo() },
                 { (uint)EsRID.PlcProgramChange, new PlcProgramChange() },
             };
         }

@@ -84,9 +84,9 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v09
 				{ 2602u, new MArea() },
 				{ 2627u, new S7Timers() },
 				{ 2625u, new S7Counters() },
-				{ (uint)RidService.GetEsInfoRid(RidService.EsSourceInfoShape.ConstantsGlobal), new ConstantsGlobal() },
-				{ (uint)RidService.GetEsInfoRid(RidService.EsSourceInfoShape.TypeInstanceMapping), new TypeInstanceMapping() },
-				{ (uint)RidService.GetEsInfoRid(RidService.EsSourceInfoShape.PlcContentInfo), new PlcContentInfo() },
+				{ (uint)RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.ConstantsGlobal), new ConstantsGlobal() },
+				{ (uint)RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.TypeInstanceMapping), new TypeInstanceMapping() },
+				{ (uint)RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.PlcContentInfo), new PlcContentInfo() },
 				{ 8040u, new PlcProgramChange() }
 			};
 		}// InitInstance

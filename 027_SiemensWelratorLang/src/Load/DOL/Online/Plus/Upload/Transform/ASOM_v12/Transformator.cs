@@ -364,9 +364,9 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v12
                     {0xa2a, new MArea()},
                     {0xa43, new S7Timers()},
                     {0xa41, new S7Counters()},
-                    {(uint) RidService.GetEsInfoRid(RidService.EsSourceInfoShape.CONSTANTSINFO), new ConstantsGlobal()},
-                    {(uint) RidService.GetEsInfoRid(RidService.EsSourceInfoShape.TYPEINSTANCEMAPPING), new TypeInstanceMapping()},
-                    {(uint) RidService.GetEsInfoRid(RidService.EsSourceInfoShape.PLCCONTENTINFO), new PlcContentInfo()},
+                    {(uint) RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.CONSTANTSINFO), new ConstantsGlobal()},
+                    {(uint) RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.TYPEINSTANCEMAPPING), new TypeInstanceMapping()},
+                    {(uint) RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.PLCCONTENTINFO), new PlcContentInfo()},
                     {0x1F68, new PlcProgramChange()},
                 };
             }

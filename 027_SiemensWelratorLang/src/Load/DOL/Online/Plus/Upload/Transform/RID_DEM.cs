@@ -1,0 +1,51 @@
+namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform
+{
+    /// <summary>
+    /// The classes of the AS object model the upload transformers tell apart.
+    /// </summary>
+    public enum RID_DEM : uint
+    {
+        ACC_OB = 1,
+        CYCLIC_INTR = 2,
+        CYCL_OB = 3,
+        DB = 4,
+        DIAG_OB = 5,
+        DIAG_OBJECT = 6,
+        EA = 7,
+        ESDEF_PROG_OB = 8,
+        ES_DEF = 9,
+        ES_PROG_OB_SHAPE = 10,
+        FB = 11,
+        FC = 12,
+        IOAC_OB = 13,
+        ME = 14,
+        MPB = 15,
+        P = 16,
+        PB = 17,
+        PN = 18,
+        PRAC_OB = 19,
+        PRAC_ST = 20,
+        PROC_EVENT_OB = 21,
+        PROFILE_OB = 22,
+        PROGRAM_CYCLE_OB = 23,
+        PULLPLUG_OB = 24,
+        QC = 25,
+        QPB = 26,
+        QPN = 27,
+        QT = 28,
+        RACK_OB = 29,
+        REDCPU_OB = 30,
+        REDCY_OB = 31,
+        REDIO_OB = 32,
+        STARTUP_OB = 33,
+        STATUS_OB = 34,
+        SYNC_CYC = 35,
+        TD_OB = 36,
+        TECH_EVENT_OB = 37,
+        TIMEERROR_OB = 38,
+        TODEV_ST = 39,
+        TOD_OB = 40,
+        UDT = 41,
+        UPDT_OB = 42,
+    }
+}
