@@ -9,6 +9,19 @@ namespace Siemens.Automation.DomainServices
         /// <summary>Sets a condition of the load (e.g. that a server restarts), shown under the headline.</summary>
         SetConditionStatus SetCondition(string conditionName, ILoadConnection loadConnection, ILoadMessageHeadline headline);
 
+        /// <summary>Sets a condition of the load with the supplements it needs (e.g. the feedback context of a password).</summary>
+        SetConditionStatus SetCondition(string conditionName, ILoadConnection loadConnection, ILoadMessageHeadline headline, Siemens.Automation.Basics.NameObjectCollection supplements);
+
+        /// <summary>
+        /// Sets a condition of the load that a client checks: the message (of the feedback service or condition given)
+        /// shows under the headline; the cookie names the condition to <see cref="ChangeClientConditionStatus"/>.
+        /// </summary>
+        SetConditionStatus SetCondition(string conditionName, ILoadConnection loadConnection, ILoadMessageHeadline headline, string conditionSource,
+            string messageId, Siemens.Automation.Basics.NameObjectCollection supplements, out int cookie);
+
+        /// <summary>Tells whether the client's condition of the cookie is needed.</summary>
+        void ChangeClientConditionStatus(int cookie, bool isNeeded);
+
         /// <summary>Whether the condition (e.g. "DeleteStore") can be set for the load.</summary>
         SetConditionStatus GetSetConditionStatus(string conditionName, ILoadConnection loadConnection);
     }

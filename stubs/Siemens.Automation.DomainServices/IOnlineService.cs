@@ -9,6 +9,26 @@ namespace Siemens.Automation.DomainServices
         Siemens.Automation.ObjectFrame.ICoreObject FindOnlineTarget(Siemens.Automation.ObjectFrame.ICoreObject offlineTarget);
         TargetOnlineState GetOnlineState(Siemens.Automation.ObjectFrame.ICoreObject target);
         bool IsOfflineTarget(Siemens.Automation.ObjectFrame.ICoreObject target);
+        /// <summary>Whether the online connection of the project was broken off.</summary>
+        bool IsOnlineDisconnected { get; }
+        void AddOffline2OnlineLink(Siemens.Automation.ObjectFrame.ICoreObject offline, Siemens.Automation.ObjectFrame.ICoreObject online);
+        void RemoveOffline2OnlineLink(Siemens.Automation.ObjectFrame.ICoreObject offline, Siemens.Automation.ObjectFrame.ICoreObject online);
+        bool CanGoOffline(Siemens.Automation.ObjectFrame.ICoreObject offlineTarget);
+        void GoOffline(Siemens.Automation.ObjectFrame.ICoreObject offlineTarget);
+        void GoOnline(Siemens.Automation.ObjectFrame.ICoreObject offlineTarget);
+        Siemens.Automation.ObjectFrame.ICoreObject CreateOnlineObject(Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo onlineType, Siemens.Automation.ObjectFrame.ICoreObject onlineParent, bool initializeState);
+        Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo GetOnlineType(Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo offlineType);
+        Siemens.Automation.ObjectFrame.ICoreObject FindOfflineController(Siemens.Automation.ObjectFrame.ICoreObject startObject);
+        Siemens.Automation.ObjectFrame.ICoreObject FindOnlineController(Siemens.Automation.ObjectFrame.ICoreObject startObject);
+        Siemens.Automation.ObjectFrame.ICoreObject FindOfflineObject(Siemens.Automation.ObjectFrame.ICoreObject onlinePartner);
+        Siemens.Automation.ObjectFrame.ICoreObject FindOnlineObject(Siemens.Automation.ObjectFrame.ICoreObject offlinePartner);
+        IOnlineItemAccess FindOnlineItemProxy(Siemens.Automation.ObjectFrame.ICoreObject startObject);
+        bool HasOnlinePartnerType(Siemens.Automation.ObjectFrame.ICoreObject offlineObject);
+        bool IsInCompareMode(Siemens.Automation.ObjectFrame.ICoreObject offlineItem);
+        bool IsLifelistNode(Siemens.Automation.ObjectFrame.ICoreObject instance);
+        bool IsOnlineController(Siemens.Automation.ObjectFrame.ICoreObject instance);
+        bool IsOnlineObject(Siemens.Automation.ObjectFrame.ICoreObject instance);
+        bool IsOnlineTarget(Siemens.Automation.ObjectFrame.ICoreObject instance);
         /// <summary>Raised when a target goes online or offline.</summary>
         event System.EventHandler<OnlineStateChangedEventArgs> OnlineStateChanged;
     }

@@ -38,6 +38,30 @@ namespace Siemens.Automation.OMSPlus.Managed
             return new Error { CodeNumber = 1, DebugInfo = "The value has no entry " + index + "." };
         }
 
+        /// <summary>Sets the entry of an array value at the index (the array grows to hold it).</summary>
+        public Error SetValue(long index, Value element)
+        {
+            if (index < 0)
+            {
+                return new Error { CodeNumber = -1, DebugInfo = "No entry " + index + "." };
+            }
+            var entries = new System.Collections.Generic.List<object>();
+            if (m_Value is System.Array array)
+            {
+                foreach (object entry in array)
+                {
+                    entries.Add(entry);
+                }
+            }
+            while (entries.Count <= index)
+            {
+                entries.Add(null);
+            }
+            entries[(int)index] = element?.m_Value;
+            m_Value = entries.ToArray();
+            return new Error();
+        }
+
         /// <summary>Releases the object's connection to the device's object model (the stand-in holds none).</summary>
         public void Dispose()
         {

@@ -3,5 +3,13 @@ namespace Siemens.Automation.OnlineAccess.OnlineInterface
 {
     public interface IOMSConnection
     {
+        /// <summary>The name of the connection.</summary>
+        string Name { get; }
+
+        /// <summary>The session of the device's object model.</summary>
+        Siemens.Automation.OMSPlus.Managed.ClientSession ClientSession { get; }
+
+        /// <summary>The operating state of the device.</summary>
+        IOamNodeControl NodeControl { get; }
     }
 }

@@ -3,5 +3,16 @@ namespace Siemens.Automation.OnlineAccess.OnlineInterface
 {
     public interface ISPS7Connection
     {
+        /// <summary>The state of the connection.</summary>
+        OamConnectionState State { get; }
+
+        /// <summary>The blocks on the device.</summary>
+        IOamBlockDirectory Blocks { get; }
+
+        /// <summary>The diagnostics of the device.</summary>
+        IOamDiagnostics Diagnose { get; }
+
+        /// <summary>The operating state of the device.</summary>
+        IOamNodeControl NodeControl { get; }
     }
 }

@@ -1,3 +1,6 @@
+using Siemens.Welrator.Lang.Online.DomainModel;
+using Siemens.Welrator.Lang.Online.Notifications.NotificationTypes;
+
 namespace Siemens.Welrator.Lang.Online.Notifications
 {
     /// <summary>
@@ -5,5 +8,7 @@ namespace Siemens.Welrator.Lang.Online.Notifications
     /// </summary>
     public interface IOnlineNotificationBrokerService
     {
+        /// <summary>The broker that hands the notifications of the type about the target to their consumers.</summary>
+        INotificationBroker<TNotification> GetNotificationBroker<TNotification>(ISwControllerTarget onlineTarget);
     }
 }

@@ -1,3 +1,5 @@
+using Siemens.Welrator.Lang.Online.DomainModel;
+
 namespace Siemens.Welrator.Lang.Online.Notifications
 {
     /// <summary>
@@ -5,5 +7,10 @@ namespace Siemens.Welrator.Lang.Online.Notifications
     /// </summary>
     public interface IOnlineNotificationRegistryService
     {
+        /// <summary>Lets the consumer receive the notifications of the type about the target.</summary>
+        void Subscribe<TNotification>(ISwControllerTarget onlineTarget, INotificationConsumer<TNotification> consumer);
+
+        /// <summary>Ends what <see cref="Subscribe{TNotification}"/> began.</summary>
+        void Unsubscribe<TNotification>(ISwControllerTarget onlineTarget, INotificationConsumer<TNotification> consumer);
     }
 }

@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.Online.Notifications.NotificationTypes
     /// </summary>
     public interface INotificationBroker<TNotification>
     {
+        /// <summary>Hands the notification to the consumers subscribed to it.</summary>
+        void Notify(TNotification notification);
     }
 }

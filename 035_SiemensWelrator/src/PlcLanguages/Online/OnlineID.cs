@@ -73,6 +73,37 @@ namespace Siemens.Welrator.PlcLanguages.Online
   [PublicUse]
   public class OnlineRid : OnlineID
   {
+    // The object classes and areas of the device the loader names, each with a number of its own.
+    public static readonly OnlineRid Counter = new OnlineRid(2130706433u);
+    public static readonly OnlineRid CounterFirmware = new OnlineRid(2130706434u);
+    public static readonly OnlineRid DB = new OnlineRid(2130706435u);
+    public static readonly OnlineRid EventHandlerClass = new OnlineRid(2130706436u);
+    public static readonly OnlineRid HMIEvR = new OnlineRid(2130706437u);
+    public static readonly OnlineRid IecplSystemLibraryConstants = new OnlineRid(2130706438u);
+    public static readonly OnlineRid MemoryArea = new OnlineRid(2130706439u);
+    public static readonly OnlineRid MemoryAreaFirmware = new OnlineRid(2130706440u);
+    public static readonly OnlineRid OB_PLC_CONTENT = new OnlineRid(2130706441u);
+    public static readonly OnlineRid OM_GLOBALCONSTANTS_NAMIDXKOMP = new OnlineRid(2130706442u);
+    public static readonly OnlineRid PROXY_OF_DB = new OnlineRid(2130706443u);
+    public static readonly OnlineRid PROXY_OF_OBBLOCK = new OnlineRid(2130706444u);
+    public static readonly OnlineRid PROXY_OF_OBDB = new OnlineRid(2130706445u);
+    public static readonly OnlineRid PROXY_OF_STDB = new OnlineRid(2130706446u);
+    public static readonly OnlineRid PROXY_OF_TOPOLOGYDB = new OnlineRid(2130706447u);
+    public static readonly OnlineRid PlcProgramFolder = new OnlineRid(2130706448u);
+    public static readonly OnlineRid ProcessImageInputAreaFirmware = new OnlineRid(2130706449u);
+    public static readonly OnlineRid ProcessImageoutputFirmware = new OnlineRid(2130706450u);
+    public static readonly OnlineRid SPL_OBBLOCK = new OnlineRid(2130706451u);
+    public static readonly OnlineRid SPL_PLC_CHANGESTAMP = new OnlineRid(2130706452u);
+    public static readonly OnlineRid SPL_PLC_CONTENT = new OnlineRid(2130706453u);
+    public static readonly OnlineRid Timers = new OnlineRid(2130706454u);
+    public static readonly OnlineRid TimersFirmware = new OnlineRid(2130706455u);
+    public static readonly OnlineRid UserDefBooleanTagsArea = new OnlineRid(2130706456u);
+    public static readonly OnlineRid UserDefByteTagsArea = new OnlineRid(2130706457u);
+    public static readonly OnlineRid UserDefDWordTagsArea = new OnlineRid(2130706458u);
+    public static readonly OnlineRid UserDefLWordTagsArea = new OnlineRid(2130706459u);
+    public static readonly OnlineRid UserDefWordTagsArea = new OnlineRid(2130706460u);
+    public static readonly OnlineRid getHashCode = new OnlineRid(2130706461u);
+
     private readonly uint m_Rid;
 
     private OnlineRid()

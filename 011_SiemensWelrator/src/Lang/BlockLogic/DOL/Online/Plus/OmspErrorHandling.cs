@@ -195,6 +195,14 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
 
 
         /// <summary>
+        /// shows the oms/rpc error of a call that has no response extensions, as the last error of its response
+        /// </summary>
+        public CommonServices.IMessageCell ShowError(Error error)
+        {
+            return ShowError(error, null, true);
+        }
+
+        /// <summary>
         /// throws the error report as feedback service output
         /// </summary>
         /// <param name="responseExtensionObject"> </param>
