@@ -12,6 +12,10 @@ namespace Siemens.Automation.DomainServices
         /// <summary>Sets a condition of the load with the supplements it needs (e.g. the feedback context of a password).</summary>
         SetConditionStatus SetCondition(string conditionName, ILoadConnection loadConnection, ILoadMessageHeadline headline, Siemens.Automation.Basics.NameObjectCollection supplements);
 
+        /// <summary>Sets a condition of the load that a client checks, with the supplements it needs; the cookie names it.</summary>
+        SetConditionStatus SetCondition(string conditionName, ILoadConnection loadConnection, ILoadMessageHeadline headline,
+            Siemens.Automation.Basics.NameObjectCollection supplements, out int cookie);
+
         /// <summary>
         /// Sets a condition of the load that a client checks: the message (of the feedback service or condition given)
         /// shows under the headline; the cookie names the condition to <see cref="ChangeClientConditionStatus"/>.

@@ -1,10 +1,14 @@
 // Stands in for the host framework's Siemens.Automation.OMSPlus.Managed class Class, as the PLC languages name it.
 namespace Siemens.Automation.OMSPlus.Managed
 {
-    public class Class : System.IDisposable
+    public class Class : Object
     {
-        /// <summary>The id of the class.</summary>
-        public uint ClassRID { get; set; }
+        /// <summary>The id of the class (the id of the class object).</summary>
+        public uint ClassRID
+        {
+            get => Rid?.RID ?? 0;
+            set => SetRID(new Rid(value));
+        }
 
         /// <summary>Whether the class is the one of the id.</summary>
         public bool IsClass(uint classRid)
@@ -18,10 +22,6 @@ namespace Siemens.Automation.OMSPlus.Managed
         {
             newObject = new Object();
             return new Error();
-        }
-
-        public void Dispose()
-        {
         }
     }
 }

@@ -71,8 +71,14 @@ namespace Siemens.Automation.OMSPlus.Managed
         /// <summary>The object's id (as the loader names it).</summary>
         public Rid RID => Rid;
 
-        /// <summary>The class of the object.</summary>
-        public Class ClassObject { get; set; } = new Class();
+        private Class m_ClassObject;
+
+        /// <summary>The class of the object (the class object is an object too).</summary>
+        public Class ClassObject
+        {
+            get => m_ClassObject ?? (m_ClassObject = new Class());
+            set => m_ClassObject = value;
+        }
 
         /// <summary>The object above this one (null for a root).</summary>
         public Object Parent { get; set; }

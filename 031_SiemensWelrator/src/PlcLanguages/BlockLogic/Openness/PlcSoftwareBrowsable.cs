@@ -12,6 +12,7 @@ using Siemens.Automation.Umac.BL;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Openness;
+using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 {

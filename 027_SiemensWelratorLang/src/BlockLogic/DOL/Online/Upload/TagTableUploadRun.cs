@@ -4,6 +4,7 @@ using Siemens.Automation.Basics.Extensions;
 using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Welrator.Lang.Platform.DOLExternal.Extensions;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Siemens.Welrator.PlcLanguages.PLInterface;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload {
     internal class TagTableUploadRun {

@@ -41,6 +41,7 @@ using VelvoTroUnit = Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity.PlcCon
 using VelvoTroUnitReference = Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity.PlcContent.VelvoTroUnitReference;
 using VelvoTroUnitReferenceContainer = Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity.PlcContent.VelvoTroUnitReferenceContainer;
 using PlcUnitReference = Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity.PlcContent.PlcUnitReference;
+using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 
 namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.OnlineServices
 {

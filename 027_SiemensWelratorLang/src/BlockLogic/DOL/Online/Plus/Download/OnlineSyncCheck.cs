@@ -8,6 +8,7 @@ using Siemens.Welrator.Lang.Platform.DOLExternal.Extensions;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.DOL.Download;
 using Siemens.Welrator.PlcLanguages.Online;
+using Siemens.Welrator.PlcLanguages.PLInterface;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 {

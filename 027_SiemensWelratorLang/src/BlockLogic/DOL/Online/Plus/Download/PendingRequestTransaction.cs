@@ -10,6 +10,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Error = Siemens.Automation.OMSPlus.Managed.Error;
 using Object = Siemens.Automation.OMSPlus.Managed.Object;
 using ValueType = Siemens.Automation.OMSPlus.Managed.ValueType;
+using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 {

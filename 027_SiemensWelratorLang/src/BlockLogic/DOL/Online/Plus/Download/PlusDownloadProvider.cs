@@ -19,6 +19,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using DateTimeExtensions = Siemens.Welrator.PlcLanguages.PLInterface.DateTimeExtensions;
 using AuditLogEventCategory = Siemens.Automation.Security.AuditLog.EventCategory;
+using Siemens.Welrator.PlcLanguages.PLInterface;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 {

@@ -23,6 +23,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
     using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.IdentMgmt;
     using Siemens.Welrator.PlcLanguages.BlockLogic;
     using Siemens.Welrator.PlcLanguages.Online;
+    using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 
     /// <summary>
     /// Implementation of the <see cref="IUnitLoadContext"/>

@@ -17,6 +17,7 @@ using Siemens.Welrator.PlcLanguages.XmlUtilities;
 using FeatureToggles=Siemens.Welrator.Lang.SharedServices.FeatureToggles;
 using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download;
 using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo;
+using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 
 namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.PlcContentInfo
 {

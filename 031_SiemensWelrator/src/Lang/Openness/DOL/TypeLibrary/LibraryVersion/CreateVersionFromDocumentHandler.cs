@@ -17,6 +17,7 @@ using Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ImportSupport;
 using Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ImportSupport.ImportParsers;
 using Siemens.Welrator.Lang.Model.Blocks;
 using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
+using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 
 namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.LibraryVersion
 {

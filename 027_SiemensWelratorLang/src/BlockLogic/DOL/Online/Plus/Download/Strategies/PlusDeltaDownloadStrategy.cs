@@ -12,6 +12,7 @@ using Siemens.Welrator.Lang.Platform.DOLExternal.Extensions;
 
 using LOD               = Siemens.Welrator.Lang.Load;
 using BlockLogicDOL     = Siemens.Welrator.Lang.BlockLogic.DOL;
+using Siemens.Welrator.PlcLanguages.PLInterface;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
 {

@@ -13,6 +13,7 @@ using Siemens.Welrator.Resources;
 using System;
 using System.Linq;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus;
+using Siemens.Welrator.PlcLanguages.PLInterface;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
 {

@@ -7,6 +7,7 @@ using System.Linq;
 using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Siemens.Welrator.PlcLanguages.BlockLogic;
 
 namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transformator
 {
