@@ -24,7 +24,8 @@ namespace Siemens.Automation.UI.Controls
                 if (m_Adapter != null)
                 {
                     m_Adapter.PropertyChanged += OnAdapterChanged;
-                    if (Control != null) Control.TextChanged += OnControlChanged;
+                    // A derived facade hands what the user enters on itself (ValidateSaveValue), when its own check lets it.
+                    if (Control != null && GetType() == typeof(SecureTextBoxFacade)) Control.TextChanged += OnControlChanged;
                     Show();
                 }
             }

@@ -1,7 +1,7 @@
 // Stand-in for the host framework: the user and access configuration of the open project (UMAC), kept in memory. It
 // holds the project's own users (the anonymous user once activated) and the roles the project defines; the framework's
-// system roles, a password policy and the device function rights are not described here (none), and no UMC server is
-// connected (no UMC users). It signs no one in.
+// password complexity settings at their defaults; the framework's system roles and the device function rights are not
+// described here (none), and no UMC server is connected (no UMC users). It signs no one in.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,6 +16,7 @@ namespace Siemens.Automation.Umac.BL.ConfigurationFacade
     {
         private readonly List<ProjectUser> m_Users = new List<ProjectUser>();
         private readonly List<CustomRole> m_Roles = new List<CustomRole>();
+        private readonly PasswordComplexitySettings m_PasswordComplexitySettings = new PasswordComplexitySettings();
 
         /// <summary>Adds the anonymous user; refused when it is active already.</summary>
         public void ActivateAnonymousUser()
@@ -68,7 +69,7 @@ namespace Siemens.Automation.Umac.BL.ConfigurationFacade
 
         public IEnumerable<IRole> GetAllSystemRoles() => Enumerable.Empty<IRole>();
 
-        public IPasswordComplexitySettings GetPasswordComplexitySettings() => null;
+        public IPasswordComplexitySettings GetPasswordComplexitySettings() => m_PasswordComplexitySettings;
 
         public IEnumerable<IDeviceFunctionRight> GetAvailableDeviceFunctionRightsForDevice(IUmacDevice device) => Enumerable.Empty<IDeviceFunctionRight>();
     }

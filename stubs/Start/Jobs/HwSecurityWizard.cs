@@ -210,8 +210,9 @@ namespace Start.Jobs
         }
     
         /// <summary>The master secret page's Setup button, as it runs (MasterSecretPasswordConfiguredSetupAdapter): its password dialog
-        /// (the frame's command for it is not here, so the dialog is opened as that command would, in its new password mode), the password
-        /// typed in its boxes and OK pressed; the dialog's result goes to the page's command handler and the page's callback.</summary>
+        /// (the frame's command for it is not here, so the dialog is opened as that command would, in its new password mode, with the
+        /// project's password policies: the dialog exempts only the old password from them), the password typed in its boxes (the key
+        /// released after it) and OK pressed; the dialog's result goes to the page's command handler and the page's callback.</summary>
         static string SetUpMasterSecret(Control content, string password, Timer wizardTimer)
         {
             const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
@@ -229,7 +230,7 @@ namespace Start.Jobs
             var callBack = (Delegate)adapter.GetType().GetField("m_CallPasswordConfigCallBack", Private).GetValue(adapter);
             const string Dialog = "Acf.MasterSecret.View.PasswordDialog.";
             object dialogMode = Enum.Parse(Part().GetType(Namespace + "Acf.MasterSecret.View.MasterSecretDialogMode", true), "NewPassword");
-            object window = Call(New(Dialog + "PasswordDialogWindowFactory"), "CreatePasswordDialog", Dlc.WorkingContext, false);
+            object window = Call(New(Dialog + "PasswordDialogWindowFactory"), "CreatePasswordDialog", Dlc.WorkingContext, true);
             object layout = Call(New(Dialog + "LayoutDefinitionSelector"), "GetLayoutDefinitions", dialogMode);
             string typed = null;
             // The wizard's timer waits while the dialog is up; this one types the password in the dialog's boxes and presses OK, or
@@ -247,7 +248,12 @@ namespace Start.Jobs
                     dialogTimer.Stop();
                     IEnumerable<Control> All(Control parent) => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
                     var boxes = All(form).OfType<TextBoxBase>().Where(box => box.Enabled && box.Visible).ToList();
-                    boxes.ForEach(box => box.Text = password);
+                    MethodInfo keyUp = typeof(Control).GetMethod("OnKeyUp", BindingFlags.Instance | BindingFlags.NonPublic);
+                    boxes.ForEach(box =>
+                    {
+                        box.Text = password;
+                        keyUp.Invoke(box, new object[] { new KeyEventArgs((Keys)char.ToUpperInvariant(password.LastOrDefault())) });
+                    });
                     Button ok = All(form).OfType<Button>().Single(b => b.AccessibleName == "m_OkButton");
                     typed = $"typed in {boxes.Count} boxes, OK {(ok.Enabled ? "pressed" : "disabled, Cancel pressed")}";
                     (ok.Enabled ? ok : All(form).OfType<Button>().Single(b => b.AccessibleName == "m_CancelButton")).PerformClick();
@@ -261,15 +267,6 @@ namespace Start.Jobs
                 finally
                 {
                     wizardTimer.Start();
-                }
-                if (dialogResult == null && typed != null && typed.Contains("disabled"))
-                {
-                    // OK stays disabled where the project gives no password policy (the dialog's length rule refuses any password
-                    // then): the password goes on as the dialog's result would hand it on OK (its controller's, new password mode).
-                    var secure = new System.Security.SecureString();
-                    password.ToList().ForEach(secure.AppendChar);
-                    dialogResult = New(Dialog + "PasswordDialogWindowResult", secure, null);
-                    typed += " (no password policy in the project), the password handed on as the dialog's result";
                 }
                 object result = Call(handler, "CallSetMasterSecretCommand", dialogResult);
                 callBack?.DynamicInvoke((int)result == 0, result);

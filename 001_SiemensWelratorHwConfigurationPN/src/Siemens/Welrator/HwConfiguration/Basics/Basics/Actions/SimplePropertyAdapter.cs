@@ -5,7 +5,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
 {
     /// <summary>
     /// A property adapter that holds its value itself (set by its owner), of a name and type given; a value
-    /// set through the adapter is checked by its validation service first, and each change is reported.
+    /// set through the adapter is checked by its validation service first, and each change (of its value or its enable state) is reported.
     /// </summary>
     public class SimplePropertyAdapter : PropertyAdapterBase
     {
@@ -34,6 +34,20 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Actions
                 if (changed)
                 {
                     OnPropertyChanged(new PropertyAdapterUpdateEventArgs(PropertyChangedReason.ValueChanged, true, false));
+                }
+            }
+        }
+
+        public override bool Enable
+        {
+            get { return base.Enable; }
+            set
+            {
+                bool changed = base.Enable != value;
+                base.Enable = value;
+                if (changed)
+                {
+                    OnPropertyChanged(new PropertyAdapterUpdateEventArgs(PropertyChangedReason.EnableState, true, false));
                 }
             }
         }
