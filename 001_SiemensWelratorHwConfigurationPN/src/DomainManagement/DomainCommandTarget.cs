@@ -6,6 +6,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
     using Siemens.Automation.CommonServices;
     using Siemens.Welrator.HwConfiguration.Basics.Basics;
     using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
+    using Siemens.Welrator.HwConfiguration.Model;
 
     /// <summary>
     /// The command target of the domain management of a subnet: it creates, renames and deletes domains as the
@@ -50,7 +51,17 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
                     break;
                 case RenameDomainCommandId:
                     var renamed = (IConfigBase)arguments["Domain"];
-                    renamed.AttributeAccess.SetAnyAttribute("Name", (string)arguments["NewDomainName"]);
+                    string newName = (string)arguments["NewDomainName"];
+                    // A name another domain of the type has is refused, as the create path and the domain dialogs refuse it (the
+                    // domain management given, else the domain's subnet's).
+                    var management = arguments["AcfDomainManagement"] as IAcfDomainManagement
+                        ?? renamed.LinkAccess.GetLinkedObject(DomainData.Subnet)?.AcfManager.GetAcfByName("AcfDomainManagement") as IAcfDomainManagement;
+                    IConfigBase namesake = management?.GetDomain(newName, domainType);
+                    if (namesake != null && namesake != renamed)
+                    {
+                        throw new ArgumentException("The subnet has a domain named " + newName + " already.", "NewDomainName");
+                    }
+                    renamed.AttributeAccess.SetAnyAttribute("Name", newName);
                     result.ReturnValue = renamed;
                     break;
                 case DeleteDomainCommandId:
