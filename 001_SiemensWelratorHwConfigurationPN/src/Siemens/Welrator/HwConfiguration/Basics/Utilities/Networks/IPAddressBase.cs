@@ -118,10 +118,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Networks
                 return IPAddressErrorCodes.WrongFormat;
             foreach (string part in parts)
             {
-                if (part.Length == 0 || !part.All(char.IsDigit) || !int.TryParse(part, NumberStyles.None, CultureInfo.InvariantCulture, out int b))
+                // A part past 255 is no part of an address: the text is malformed as one with letters.
+                if (part.Length == 0 || !part.All(char.IsDigit) || !int.TryParse(part, NumberStyles.None, CultureInfo.InvariantCulture, out int b) || b > 255)
                     return IPAddressErrorCodes.WrongFormat;
-                if (b > 255)
-                    return IPAddressErrorCodes.OutOfRange;
                 value = (value << 8) | (uint)b;
             }
             return IPAddressErrorCodes.Valid;

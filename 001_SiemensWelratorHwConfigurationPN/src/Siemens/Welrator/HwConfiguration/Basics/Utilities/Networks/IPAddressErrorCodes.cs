@@ -6,7 +6,6 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.Networks
         Valid,
         Empty,
         WrongFormat,
-        OutOfRange,
         // An address no node may have: the broadcast address, a multicast address, a loopback address.
         HasBroadcastBits,
         HasIpMulticastBits,
