@@ -226,35 +226,31 @@ namespace Start.Jobs
             return string.Join(Environment.NewLine, lines);
         }
 
-        [Job("hw-xd-certificate-page", "[PAGE] [MILLISECONDS] - the certificate pages' factory creates the page (CertificateManagement if none is named) for a new CPU, "
-            + "the page is shown in a form for a while (1000 ms, under xvfb-run -a) and its switch \"use the global security settings\" is clicked; prints the page, "
-            + "the switch and the CPU's setting then. A page the factory does not know gives none")]
+        /// <summary>The certificate pages' factory's page ids and the windows of hw-window that make them.</summary>
+        static readonly Dictionary<string, string> s_CertificatePages = new Dictionary<string, string>
+        {
+            ["CertificateManagement"] = "certificate-management",
+            ["OpcUaServerCertificate"] = "opc-ua-server-certificate",
+            ["CurrentCertificateManager"] = "current-certificate-manager",
+            ["PartnerCertificateManager"] = "partner-certificate-manager",
+            ["OpcUaTrustedClients"] = "opc-ua-trusted-clients",
+            ["CertificateAuthentification"] = "certificate-authentication",
+        };
+
+        [Job("hw-xd-certificate-page", "[PAGE] [MILLISECONDS] - the certificate pages' factory creates the page (CertificateManagement if none is named) for a new CPU "
+            + "and the page is handed what the frame hands it (as hw-window does), shown in a form for a while (1000 ms, under xvfb-run -a) and its switch \"use the "
+            + "global security settings\", where it has one, is clicked; prints the page, the switch and the CPU's setting then. A page the factory does not know gives none")]
         static string CertificatePage(string[] args)
         {
             string pageId = args.Length > 0 ? args[0] : "CertificateManagement";
             int milliseconds = args.Length > 1 ? int.Parse(args[1], CultureInfo.InvariantCulture) : 1000;
-            HwcnBasicsFacade facade = HwConfigurationPN.Facade(out ICoreContext context);
-            ICoreObject device = HwConfigurationPN.NewObject(context, DeviceData.TypeId, null, "Device", "S71500_2");
-            IConfigObject rack = NewDeviceItem(facade, context, device, "Rack", "Rack_0", Rack);
-            IConfigObject cpu = NewDeviceItem(facade, context, rack.CoreObject, "Cpu", "PLC_2", Module | Cpu);
-            IConfigObject cpuCommon = NewDeviceItem(facade, context, cpu.CoreObject, "CpuCommon", "PLC_2 common", Submodule);
-            // The page's adapter of the setting, as the property page hands it: the attribute of the CPU common module.
-            var useGlobalSettings = new Siemens.Welrator.HwConfiguration.Basics.Basics.Actions.ThinPropertyAdapter(cpuCommon, cpuCommon.CoreObject)
-            {
-                PropertyName = "UseGlobalSecuritySettings",
-                PropertyType = typeof(bool),
-                GetHandler = adapter => cpuCommon.AttributeAccess.GetAnyAttribute("UseGlobalSecuritySettings", new AttributeAccessCode(), false),
-                SetHandler = (adapter, value) => cpuCommon.AttributeAccess.SetAnyAttribute("UseGlobalSecuritySettings", Convert.ToBoolean(value, CultureInfo.InvariantCulture))
-            };
-            var factory = (IUserControlFactory)Dlc.Load(Namespace + "OpcUaServerCertificate.OpcUaServerCertificateFactory");
-            if (!(factory.CreateUserControl(pageId) is System.Windows.Forms.Control page))
+            if (!s_CertificatePages.TryGetValue(pageId, out string window))
             {
                 return $"no page '{pageId}'";
             }
-            ((IUserControlInit)page).Initialize(new List<IPropertyAdapter> { useGlobalSettings },
-                new Siemens.Automation.Basics.NameObjectCollection { ["ConfigObject"] = cpuCommon, ["WorkingContext"] = Dlc.WorkingContext });
             return WindowsFormsTools.OnUiThread(() =>
             {
+                var page = HwWindows.MakeView(window, null, out IConfigObject cpuCommon);
                 using (var form = new System.Windows.Forms.Form { Text = pageId, ClientSize = new System.Drawing.Size(500, 200) })
                 {
                     form.Controls.Add(page);
@@ -263,11 +259,14 @@ namespace Start.Jobs
                     timer.Tick += (sender, e) =>
                     {
                         timer.Stop();
-                        var checkBox = page.Controls.OfType<System.Windows.Forms.CheckBox>().First();
+                        var checkBox = page.Controls.OfType<System.Windows.Forms.CheckBox>().FirstOrDefault(box => box.AccessibleName == "UseGlobalSecuritySettings");
                         // The user clicks the switch.
-                        checkBox.Checked = !checkBox.Checked;
+                        if (checkBox != null)
+                        {
+                            checkBox.Checked = !checkBox.Checked;
+                        }
                         shown = $"page '{pageId}' shown for {milliseconds} ms" + Environment.NewLine
-                            + $"switch '{checkBox.Text}' {(checkBox.Enabled ? "enabled" : "disabled")}, clicked: {(checkBox.Checked ? "on" : "off")}" + Environment.NewLine
+                            + (checkBox == null ? "no switch" : $"switch '{checkBox.Text}' {(checkBox.Enabled ? "enabled" : "disabled")}, clicked: {(checkBox.Checked ? "on" : "off")}") + Environment.NewLine
                             + $"UseGlobalSecuritySettings of {cpuCommon.CoreObject.GetName()}: {cpuCommon.AttributeAccess.GetAnyAttribute("UseGlobalSecuritySettings", new AttributeAccessCode(), false)}";
                         form.Close();
                     };

@@ -79,6 +79,7 @@ namespace Start.Jobs
         /// not set reads as (the frame makes the adapters from the property page's definition, which is not here).</summary>
         static readonly Dictionary<string, Dictionary<string, object>> s_Attributes = new Dictionary<string, Dictionary<string, object>>
         {
+            ["certificate-management"] = new Dictionary<string, object> { ["UseGlobalSecuritySettings"] = false },
             ["opc-ua-server-certificate"] = new Dictionary<string, object> { ["ServerCertificateId"] = 0u },
             ["opc-ua-user-management"] = new Dictionary<string, object> { ["OpcUaUserContainer"] = null },
             ["protection-grid"] = s_Protection,
@@ -306,28 +307,7 @@ namespace Start.Jobs
             }
             return WindowsFormsTools.OnUiThread(() =>
             {
-                Control made = s_Windows[args[0]]();
-                // As the property page hands it over: the configuration object the view edits (the common submodule
-                // of a new CPU), the working context, and not read-only.
-                var parameters = new Siemens.Automation.Basics.NameObjectCollection { ["WorkingContext"] = Dlc.WorkingContext, ["ReadOnly"] = false };
-                if (args.Length > 2 || s_InitData.ContainsKey(args[0]))
-                {
-                    parameters["INITDATA"] = args.Length > 2 ? args[2] : s_InitData[args[0]];
-                }
-                if (made is IUserControlInit init)
-                {
-                    IConfigObject configObject = NewCpuCommon();
-                    parameters["ConfigObject"] = configObject;
-                    init.Initialize(Adapters(args[0], configObject), parameters);
-                }
-                else if (made is ICustomControlInitialize customInit)
-                {
-                    IConfigObject configObject = s_ConfigObjects.TryGetValue(args[0], out Func<IConfigObject> configObjectOf) ? configObjectOf() : NewCpuCommon();
-                    parameters["ConfigObject"] = configObject;
-                    var container = new ConfigPropertyContainer();
-                    Adapters(args[0], configObject).ForEach(container.Add);
-                    customInit.Initialize(container, parameters);
-                }
+                Control made = MakeView(args[0], args.Length > 2 ? args[2] : null, out IConfigObject _);
                 Form form = made as Form ?? new Form { Text = made.GetType().Name, ClientSize = new System.Drawing.Size(Math.Max(200, made.Width), Math.Max(100, made.Height)) };
                 if (form != made)
                 {
@@ -347,6 +327,35 @@ namespace Start.Jobs
                     });
                 }
             });
+        }
+
+        /// <summary>The view of the window NAME as the frame makes it (on the UI thread), handed what the property page hands it: the
+        /// configuration object it edits (the common submodule of a new CPU), the working context, not read-only, the init data of its
+        /// section (INITDATA, else the view's own) and its property adapters, in a property container for a custom-init view.</summary>
+        internal static Control MakeView(string name, string initData, out IConfigObject configObject)
+        {
+            Control made = s_Windows[name]();
+            configObject = null;
+            var parameters = new Siemens.Automation.Basics.NameObjectCollection { ["WorkingContext"] = Dlc.WorkingContext, ["ReadOnly"] = false };
+            if (initData != null || s_InitData.ContainsKey(name))
+            {
+                parameters["INITDATA"] = initData ?? s_InitData[name];
+            }
+            if (made is IUserControlInit init)
+            {
+                configObject = NewCpuCommon();
+                parameters["ConfigObject"] = configObject;
+                init.Initialize(Adapters(name, configObject), parameters);
+            }
+            else if (made is ICustomControlInitialize customInit)
+            {
+                configObject = s_ConfigObjects.TryGetValue(name, out Func<IConfigObject> configObjectOf) ? configObjectOf() : NewCpuCommon();
+                parameters["ConfigObject"] = configObject;
+                var container = new ConfigPropertyContainer();
+                Adapters(name, configObject).ForEach(container.Add);
+                customInit.Initialize(container, parameters);
+            }
+            return made;
         }
 
         /// <summary>The controls of a control, one a line, indented by depth.</summary>
