@@ -51,13 +51,14 @@ namespace Tests
         public void DomainsJobCreatesRenamesAndDeletesDomainsAndRefusesAUsedName()
         {
             string result = Host.Run("hw-domains", "+sync:Sync-Domain_1", "+sync:SD_2", "+sync:SD_2", "+mrp:mrpdomain-1",
-                "sync:SD_2=SD_3", "default:sync:SD_3", "-sync:SD_3");
+                "sync:SD_2=Sync-Domain_1", "sync:SD_2=SD_3", "default:sync:SD_3", "-sync:SD_3");
 
             Assert.Equal(Lines(
                 "+sync:Sync-Domain_1: Sync-Domain_1 (default)",
                 "+sync:SD_2: SD_2, Sync-Domain_1 (default)",
                 "+sync:SD_2: refused, ArgumentException: The subnet has a domain named SD_2 already.",
                 "+mrp:mrpdomain-1: mrpdomain-1 (default)",
+                "sync:SD_2=Sync-Domain_1: refused, ArgumentException: The subnet has a domain named Sync-Domain_1 already.",
                 "sync:SD_2=SD_3: SD_3, Sync-Domain_1 (default)",
                 "default:sync:SD_3: SD_3 (default), Sync-Domain_1",
                 "-sync:SD_3: Sync-Domain_1 (default)"), result);

@@ -68,7 +68,12 @@ namespace Tests
             Assert.Equal(Lines(
                 "page 'CertificateManagement' shown for 300 ms",
                 "switch 'Text_UseGlobalSecuritySettings' enabled, clicked: on",
-                "UseGlobalSecuritySettings of PLC_2 common: True"), Host.Run("hw-xd-certificate-page", "CertificateManagement", "300"));
+                "UseGlobalSecuritySettings of PLC_1 common: True"), Host.Run("hw-xd-certificate-page", "CertificateManagement", "300"));
+            // Each page is handed what the frame hands it: the server certificate page its adapters in a container (custom init),
+            // the current certificate manager its certificates' adapter; neither has the switch.
+            Assert.Equal(Lines("page 'OpcUaServerCertificate' shown for 200 ms", "no switch", "UseGlobalSecuritySettings of PLC_1 common: False"),
+                Host.Run("hw-xd-certificate-page", "OpcUaServerCertificate", "200"));
+            Assert.StartsWith(Lines("page 'CurrentCertificateManager' shown for 200 ms", "no switch"), Host.Run("hw-xd-certificate-page", "CurrentCertificateManager", "200"));
             // The factory knows no page of that name.
             Assert.Equal("no page 'NoSuchPage'", Host.Run("hw-xd-certificate-page", "NoSuchPage"));
         }
@@ -79,7 +84,8 @@ namespace Tests
             Assert.Equal(Lines(
                 "192.0.2.10: certificate CN=OPC.SimaticNET.S7.Red, URI:urn:192.0.2.10:Siemens.Automation.SimaticNET.S7:{GUID}, DNS:192.0.2.10; "
                     + "RSA 1024 bit, SHA-256withRSA, valid 15 years, self-signed verified",
-                "127.0.0.1: refused, UserInputError: Msg_ValidationErrorIE_IPLoopbackAddress"), Host.Run("hw-xd-opc-certificate", "192.0.2.10", "127.0.0.1"));
+                "127.0.0.1: refused, UserInputError: Msg_ValidationErrorIE_IPLoopbackAddress",
+                "256.0.0.1: refused, UserInputError: Msg_ValidationErrorIE_IPWrong"), Host.Run("hw-xd-opc-certificate", "192.0.2.10", "127.0.0.1", "256.0.0.1"));
         }
 
         [Fact]
@@ -227,19 +233,21 @@ namespace Tests
         [Fact]
         public void SecurityWizardJobSetsUpTheMasterSecretOnTheMasterSecretPageSoThatItsNextIsNoLongerRefused()
         {
-            string[] setUp = Host.Run("hw-security-wizard", "IsMasterSecretSupported=true", "protect", "setup=Secret_123", "setup=Other_456", "next")
+            string[] setUp = Host.Run("hw-security-wizard", "IsMasterSecretSupported=true", "protect", "setup=a", "setup=Secret_123", "setup=Other_456", "next")
                 .Split(new[] { Environment.NewLine }, StringSplitOptions.None);
             string[] refused = Host.Run("hw-security-wizard", "IsMasterSecretSupported=true", "setup=Secret_123")
                 .Split(new[] { Environment.NewLine }, StringSplitOptions.None);
 
-            // The Setup button's password dialog, typed (its OK stays disabled: the project gives no password policy), hands the
-            // password to the setup command through the page's handler; once set up, Setup is disabled and Next taken.
+            // The Setup button's password dialog, typed, keeps OK disabled for a password shorter than the project's policy allows
+            // (cancelled: nothing set up); a longer one goes to the setup command through the page's handler; once set up, Setup is
+            // disabled and Next taken.
             Assert.Equal(Lines(
                 "  protect: protect the PLC configuration data checked, buttons - - - cancel",
-                "  setup: password dialog typed in 2 boxes, OK disabled, Cancel pressed (no password policy in the project), the password handed on as the dialog's result, master secret setup OK, buttons - next - cancel",
+                "  setup: password dialog typed in 2 boxes, OK disabled, Cancel pressed, master secret setup UserCanceled, buttons - - - cancel",
+                "  setup: password dialog typed in 2 boxes, OK pressed, master secret setup OK, buttons - next - cancel",
                 "  setup: refused, the Setup button is disabled, buttons - next - cancel",
                 "  next",
-                "  page 'CommunicationDisplayHeader' CommunicationModeWizardPageView: buttons back next - cancel"), string.Join(Environment.NewLine, setUp.Skip(3).Take(5)));
+                "  page 'CommunicationDisplayHeader' CommunicationModeWizardPageView: buttons back next - cancel"), string.Join(Environment.NewLine, setUp.Skip(3).Take(6)));
             Assert.Equal($"{setUp[0].Split(' ')[0]} common: ProtectPlcConfiguration True", setUp.Last());
             // With the protection off there is no master secret to set up.
             Assert.Equal("  setup: refused, the Setup button is disabled, buttons - next - cancel", refused[3]);
