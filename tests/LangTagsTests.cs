@@ -22,6 +22,7 @@ namespace Tests
                 Filter("area=Memory&address=%MW10", "byte,bit,width-"));
             Assert.Equal(string.Join(Environment.NewLine, "Stop %I0.1 Bool", "Flag %M10.1 Bool Tank"), Filter("area=Input&address=%I0.1|area=Memory&start=%M10.1"));
             Assert.Equal("Run %T5 S5Time", Filter("used&number=5"));
+            Assert.Equal("no tag matches", Filter("address=%T7|start=%T9"));
             Assert.Equal("no tag matches", Filter("name=Nothing|table=Tank&type=Byte"));
         }
 

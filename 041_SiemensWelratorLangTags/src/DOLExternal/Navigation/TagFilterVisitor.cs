@@ -88,13 +88,13 @@ namespace Siemens.Welrator.Lang.Tags.DOLExternal.Navigation
         {
             TagAddress[] addresses = Parse(filter);
             m_Condition = tag => tag.Address.IsValid && addresses.Any(address => address.Area == tag.Address.Area
-                && address.ByteAddress == tag.Address.ByteAddress && address.BitOffset == tag.Address.BitOffset);
+                && address.ByteAddress == tag.Address.ByteAddress && address.BitOffset == tag.Address.BitOffset && address.Number == tag.Address.Number);
         }
 
         public void Filter(AddressOverlapFilter filter)
         {
             TagAddress[] addresses = Parse(filter);
-            m_Condition = tag => tag.Address.IsValid && addresses.Any(address => address.Area == tag.Address.Area
+            m_Condition = tag => tag.Address.IsValid && addresses.Any(address => address.Area == tag.Address.Area && address.Number == tag.Address.Number
                 && new Range(address.ByteAddress, address.ByteAddress + (uint)(address.SizeInBits + 7) / 8 - 1).Intersects(tag.GetRange())
                 && (address.SizeInBits != 1 || tag.DataType.SizeInBits != 1 || address.BitOffset == tag.Address.BitOffset));
         }
