@@ -25,6 +25,8 @@ namespace Tests
         {
             Assert.Equal("TimeFormatter: T#1h_2m_3s_4ms", Host.Run("trace-format", "Default", "Int32", "3723004", "Time"));
             Assert.Equal("TimeOfDayFormatter: TOD#01:02:03.004", Host.Run("trace-format", "Default", "Int32", "3723004", "Tod"));
+            Assert.Equal("LTODFormatter: LTOD#01:02:03.000000123", Host.Run("trace-format", "Default", "ULInt", "3723000000123", "Todl"));
+            Assert.Equal("LDTFormatter: LDT#2024-02-29-12:00:00.500", Host.Run("trace-format", "Default", "ULInt", "1709208000500000000", "Dt"));
         }
 
         [Fact]
@@ -42,6 +44,7 @@ namespace Tests
             Assert.Equal("On (16#0001)", Host.Run("trace-named", "Hex", "Int", "1", "On=1", "Off=0"));
             Assert.Equal("2", Host.Run("trace-named", "Default", "Int", "2", "On=1", "Off=0"));
             Assert.Equal("Neg (-1)", Host.Run("trace-named", "Default", "Int", "-1", "Neg=-1"));
+            Assert.Equal("On (1)", Host.Run("trace-named", "Bool", "Int", "1", "On=1", "Off=0"));
         }
 
         [Theory]

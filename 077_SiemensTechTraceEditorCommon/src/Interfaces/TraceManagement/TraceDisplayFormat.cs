@@ -19,20 +19,20 @@ namespace Siemens.TechTrace.Editor.Interfaces.TraceManagement
         TimeOfDay,
         LTimeOfDay,
         Date,
-        DateAndTime,
-        DateAndTimeLong,
-        DateAndTimeLongNano,
         LDateAndTime,
-        TimeOfDayLongNano,
         Milliseconds,
+        Integer,
         Decimal = DecimalSigned,
-        Integer = DecimalSigned,
         UnsignedDecimal = DecimalUnsigned,
         Hexadecimal = Hex,
         Octal = Oct,
         Binary = Bin,
         Float = DecimalFloat,
         Boolean = Bool,
-        Dec = DecimalSigned
+        Dec = DecimalSigned,
+        DateAndTime = LDateAndTime,
+        DateAndTimeLong = LDateAndTime,
+        DateAndTimeLongNano = LDateAndTime,
+        TimeOfDayLongNano = LTimeOfDay
     }
 }
