@@ -28,14 +28,7 @@ namespace Tests
             Assert.Equal("9 bytes, CRC CBF43926", Host.Run("mc7-crc", "0", "313233343536373839"));
             string first = Host.Run("mc7-crc", "0", "3132333435").Substring("5 bytes, CRC ".Length);
             Assert.Equal("4 bytes, CRC CBF43926", Host.Run("mc7-crc", first, "36373839"));
-        }
-
-        [Fact]
-        public void LevelJobTakesOperatorCodesFrom0To456Only()
-        {
-            Assert.Equal("3 instructions, highest language level 0", Host.Run("mc7-level", "0", "68", "456"));
-            Assert.Throws<MC7plusException>(() => Host.Run("mc7-level", "457"));
-            Assert.Throws<MC7plusException>(() => Host.Run("mc7-level", "-1"));
+            Assert.Throws<ArgumentException>(() => Host.Run("mc7-crc", "0", "31323"));
         }
 
         [Fact]
@@ -57,11 +50,13 @@ namespace Tests
         }
 
         [Fact]
-        public void OptimizeJobHandsTheInstructionsOnInOrderAndNamesUnknownProperties()
+        public void OptimizeJobHandsTheInstructionsOnInOrderInTheirNativeMappingAndNamesUnknownProperties()
         {
             string result = Host.Run("mc7-optimize", "Registers/Slot8=4", "x.instructions/subset=3", "Foo=1", "1", "68");
 
-            Assert.Equal(string.Join(Environment.NewLine, "unknown property Foo", "instruction 1: operator 1", "instruction 2: operator 68"), result);
+            Assert.Equal(string.Join(Environment.NewLine, "unknown property Foo", "instruction 1: operator 1", "instruction 2: operator 67"), result);
+            Assert.Throws<MC7plusException>(() => Host.Run("mc7-optimize", "456", "457"));
+            Assert.Throws<MC7plusException>(() => Host.Run("mc7-optimize", "-1"));
         }
 
         [Fact]

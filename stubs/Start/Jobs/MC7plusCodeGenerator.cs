@@ -38,31 +38,12 @@ namespace Start.Jobs
         [Job("mc7-crc", "START HEX - writes the bytes through the factory's CRC stream, continuing the CRC-32 START; prints the bytes passed on and the CRC")]
         static string Crc(string[] args)
         {
-            byte[] bytes = Enumerable.Range(0, args[1].Length / 2).Select(i => Convert.ToByte(args[1].Substring(2 * i, 2), 16)).ToArray();
+            byte[] bytes = args[1].Length % 2 != 0 ? throw new ArgumentException($"'{args[1]}' has an odd number of hex digits") : Enumerable.Range(0, args[1].Length / 2).Select(i => Convert.ToByte(args[1].Substring(2 * i, 2), 16)).ToArray();
             var output = new MemoryStream();
             CrcStream crc = new Factory().CreateCrcStream(output, Convert.ToUInt32(args[0], 16));
             crc.Write(bytes, 0, bytes.Length);
             crc.Flush();
             return $"{output.Length} bytes, CRC {crc.Crc:X8}";
-        }
-
-        [Job("mc7-level", "OPERATOR... - gives instructions with these operator codes (0-456) to the factory's language level detector; prints the highest level")]
-        static string Level(string[] args)
-        {
-            IMC7plusUsedLanguageLevelDetector detector = new Factory().CreateMc7PlusUsedLanguageLevelDetector();
-            try
-            {
-                int uid = 0;
-                foreach (string op in args)
-                {
-                    detector.BeginInstruction(++uid, (PlusOperator)int.Parse(op), 0, false, false, false, false, false, false);
-                }
-                return $"{args.Length} instructions, highest language level {detector.HighestLanguageLevel}";
-            }
-            finally
-            {
-                ((IDisposable)detector).Dispose();
-            }
         }
 
         [Job("mc7-tis", "AREA - the data address encoder for a timer or counter area (COUNTER, TIMER)")]
@@ -107,7 +88,7 @@ namespace Start.Jobs
         }
 
         [Job("mc7-optimize", "[NAME=VALUE...] [OPERATOR...] - an optimizer from its factory: sets the properties (e.g. Registers/Slot8=4, "
-            + "DBNumberDynRange/Min=1, Instructions/LanguageLevel=3), gives it instructions with these operator codes and prints what it hands on")]
+            + "DBNumberDynRange/Min=1, Instructions/LanguageLevel=3), gives it instructions with these operator codes (0-456) and prints what it hands on")]
         static string Optimize(string[] args)
         {
             var lines = new List<string>();
