@@ -22,10 +22,11 @@ namespace Tests
         }
 
         [Fact]
-        public void CompileResultRefusesAMissingErrorMessage()
+        public void CompileResultRefusesAMissingErrorMessageAndAnOddHexBlob()
         {
             Assert.Throws<ArgumentNullException>(() => Host.Run("compile-result", "code", "error"));
             Assert.Throws<ArgumentNullException>(() => Host.Run("compile-result", "db", "error"));
+            Assert.Throws<ArgumentException>(() => Host.Run("compile-result", "db", "retain:00F"));
         }
     }
 }

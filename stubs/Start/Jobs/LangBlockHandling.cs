@@ -60,7 +60,7 @@ namespace Start.Jobs
         }
 
         static byte[] Bytes(string hex) =>
-            hex == null ? null : Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(2 * i, 2), 16)).ToArray();
+            hex == null ? null : hex.Length % 2 != 0 ? throw new ArgumentException($"'{hex}' has an odd number of hex digits") : Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(2 * i, 2), 16)).ToArray();
 
         static string List(IEnumerable<string> items) => items.Any() ? string.Join(" | ", items) : "-";
 
