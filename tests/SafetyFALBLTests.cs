@@ -26,6 +26,8 @@ namespace Tests
             // Version 1 knows no online/offline difference; an unknown version is refused.
             Assert.Throws<FAL_Exception>(() => Host.Run("fal-parse", "moduleinfo", "9898 0006 0100 00000007"));
             Assert.Throws<FAL_Exception>(() => Host.Run("fal-parse", "moduleinfo", "0101 0006 0400 00000007"));
+            // A record of an odd number of hex digits is refused, not cut.
+            Assert.Throws<ArgumentException>(() => Host.Run("fal-parse", "moduleinfo", "9898 0006 0200 0000007"));
         }
 
         [Fact]

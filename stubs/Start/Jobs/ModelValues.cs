@@ -72,7 +72,7 @@ namespace Start.Jobs
             }
             if (type == typeof(CoreBlob) || type == typeof(byte[]))
             {
-                byte[] bytes = Enumerable.Range(0, text.Length / 2).Select(i => Convert.ToByte(text.Substring(2 * i, 2), 16)).ToArray();
+                byte[] bytes = text.Length % 2 != 0 ? throw new ArgumentException($"'{text}' has an odd number of hex digits") : Enumerable.Range(0, text.Length / 2).Select(i => Convert.ToByte(text.Substring(2 * i, 2), 16)).ToArray();
                 return type == typeof(CoreBlob) ? new CoreBlob(bytes) : (object)bytes;
             }
             if (typeof(IConvertible).IsAssignableFrom(type))

@@ -95,7 +95,7 @@ namespace Start.Jobs
         internal static List<byte> Bytes(string hex)
         {
             string digits = new string(hex.Where(Uri.IsHexDigit).ToArray());
-            return Enumerable.Range(0, digits.Length / 2).Select(i => Convert.ToByte(digits.Substring(2 * i, 2), 16)).ToList();
+            return digits.Length % 2 != 0 ? throw new ArgumentException($"'{hex}' has an odd number of hex digits") : Enumerable.Range(0, digits.Length / 2).Select(i => Convert.ToByte(digits.Substring(2 * i, 2), 16)).ToList();
         }
 
         internal static string Hex(IEnumerable<byte> bytes) => string.Join(" ", bytes.Select(b => b.ToString("X2")));
