@@ -16,6 +16,7 @@ namespace Siemens.Automation.ObjectFrame
 
         public string Name { get => (string)m_Values.GetAttribute(nameof(Name)); set => m_Values.SetAttribute(nameof(Name), value); }
         public string Author { get => (string)m_Values.GetAttribute(nameof(Author)); set => m_Values.SetAttribute(nameof(Author), value); }
+        public bool IsReadOnly { get => m_Values.GetAttribute(nameof(IsReadOnly)) is bool readOnly && readOnly; set => m_Values.SetAttribute(nameof(IsReadOnly), value); }
         public string Comment { get => (string)m_Values.GetAttribute(nameof(Comment)); set => m_Values.SetAttribute(nameof(Comment), value); }
         public string Subtype { get => (string)m_Values.GetAttribute(nameof(Subtype)); set => m_Values.SetAttribute(nameof(Subtype), value); }
         public ICoreObject Parent => m_CoreObject.Parent;

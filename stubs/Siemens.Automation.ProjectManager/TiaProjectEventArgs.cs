@@ -3,5 +3,12 @@ namespace Siemens.Automation.ProjectManager
 {
     public class TiaProjectEventArgs : System.EventArgs
     {
+        public TiaProjectEventArgs(ITiaProject tiaProject)
+        {
+            TiaProject = tiaProject;
+        }
+
+        /// <summary>The project the event is about.</summary>
+        public ITiaProject TiaProject { get; }
     }
 }

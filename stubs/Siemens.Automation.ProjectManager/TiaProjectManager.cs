@@ -27,6 +27,7 @@ namespace Siemens.Automation.ProjectManager
 
             public string Name { get; }
             public string DirectoryPath { get; }
+            public Siemens.Automation.Basics.IWorkingContext WorkingContext { get; set; }
 
             public event System.EventHandler<TiaProjectEventArgs> SavedAs;
         }

@@ -3,6 +3,9 @@ namespace Siemens.Automation.Umac.BL.AccessControl.Authorization.AccessControlPr
 {
     public class AcpRootObject
     {
+        /// <summary>The root object of no name (access control over no object).</summary>
+        public static readonly AcpRootObject Empty = new AcpRootObject(string.Empty);
+
         public AcpRootObject(string name)
         {
             Name = name;

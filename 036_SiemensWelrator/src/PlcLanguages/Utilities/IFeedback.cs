@@ -1,3 +1,6 @@
+using Siemens.Automation.Basics;
+using Siemens.Automation.CommonServices;
+
 namespace Siemens.Welrator.PlcLanguages.Utilities
 {
     /// <summary>
@@ -5,5 +8,10 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
     /// </summary>
     public interface IFeedback
     {
+        /// <summary>Logs the feedback in the context.</summary>
+        IMessageCell Log(IFeedbackContext feedbackContext);
+
+        /// <summary>Logs the feedback in the working context's feedback context.</summary>
+        IMessageCell Log(IWorkingContext workingContext);
     }
 }
