@@ -3,5 +3,7 @@ namespace Siemens.Automation.CommonServices.CommonObjectIdService.Provider
 {
     public interface ICommonObjectIdWriter
     {
+        /// <summary>Writes a text part of the id.</summary>
+        void WriteString(string value);
     }
 }

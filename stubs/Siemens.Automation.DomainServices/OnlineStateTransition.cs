@@ -1,7 +1,27 @@
-// Stands in for the host framework's Siemens.Automation.DomainServices class OnlineStateTransition, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.DomainServices enum OnlineStateTransition, as the PLC languages name it: how a target's online state changed.
 namespace Siemens.Automation.DomainServices
 {
-    public class OnlineStateTransition
+    public enum OnlineStateTransition
     {
+        CheckingCompleted,
+        Connect,
+        Connected,
+        ConnectionClosed,
+        Disconnect,
+        Disconnected,
+        Disconnecting,
+        DownloadToPLC,
+        GoingOffline,
+        GoingOnline,
+        HSystemConnected,
+        HSystemDisconnected,
+        Offline,
+        OfflineToOnline,
+        OnlineActive,
+        OnlineChanged,
+        OnlineStatusActivated,
+        OnlineToOffline,
+        ToDisconnected,
+        TransitionedToOnline,
     }
 }

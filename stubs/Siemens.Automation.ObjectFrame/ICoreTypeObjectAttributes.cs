@@ -3,5 +3,10 @@ namespace Siemens.Automation.ObjectFrame
 {
     public interface ICoreTypeObjectAttributes
     {
+        /// <summary>The id of the library type the object is an instance of (empty for none).</summary>
+        System.Guid TypeObjectId { get; set; }
+
+        /// <summary>The id of the type's version (empty for none).</summary>
+        System.Guid VersionId { get; set; }
     }
 }

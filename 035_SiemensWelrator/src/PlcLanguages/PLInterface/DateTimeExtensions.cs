@@ -65,7 +65,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         }
 
         /// <summary>Converts a PLC time (nanoseconds since 1970-01-01 UTC) to a UTC engineering time.</summary>
-        public static DateTime ConvertPLCToESTime(ulong plcTime)
+        public static DateTime ConvertPLCToESTime(this ulong plcTime)
         {
             return s_PlcEpoch.AddTicks((long)(plcTime / 100UL));
         }

@@ -139,7 +139,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 				createParams2.Uid = createParams.Uid;
 			}
 			createParams2.IsIndexCreating = true;
-			if (language == ProgrammingLanguage.STL || OpnsStaticHelper.IsKopFup(language))
+			if (language == ProgrammingLanguage.STL || OpnsStaticHelper2.IsKopFup(language))
 			{
 				// In STL, LAD and FBD, these access kinds are not allowed as an array index. If
 				// several are set, the last one checked is the one reported.

@@ -89,7 +89,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 			{
 				if (!int.TryParse(attribute2, out outBlockNumber))
 				{
-					OpnsStaticHelper.ThrowWrongTypeException("BlockNumber", typeof(int).ToString(), attribute2, parentUId);
+					OpnsStaticHelper2.ThrowWrongTypeException("BlockNumber", typeof(int).ToString(), attribute2, parentUId);
 				}
 				else
 				{
@@ -109,7 +109,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 			{
 				// The return is reached only if the helper does not throw; the offset then stays
 				// at whatever TryParse left, which is 0.
-				OpnsStaticHelper.ThrowWrongTypeException("BitOffset", typeof(int).ToString(), attribute3, parentUId);
+				OpnsStaticHelper2.ThrowWrongTypeException("BitOffset", typeof(int).ToString(), attribute3, parentUId);
 				return;
 			}
 			outIsBitOffsetDefined = true;

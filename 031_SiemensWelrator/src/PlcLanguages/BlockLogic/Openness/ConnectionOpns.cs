@@ -84,7 +84,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                                 string linkTypeStr = xmlReader.Value;
                                 if (!Enum.TryParse(linkTypeStr, out result.linkType))
                                 {
-                                    OpnsStaticHelper.ThrowWrongTypeException("LinkType", typeof(LinkType).ToString(), linkTypeStr, parentUId);
+                                    OpnsStaticHelper2.ThrowWrongTypeException("LinkType", typeof(LinkType).ToString(), linkTypeStr, parentUId);
                                 }
                                 break;
                             }

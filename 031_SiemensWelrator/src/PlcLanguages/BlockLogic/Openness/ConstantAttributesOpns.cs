@@ -304,9 +304,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                     {
                         // A name that is null, empty or only whitespace is ignored, so Name stays
                         // empty. Export then writes neither Name nor Scope for this constant.
-                        if (!string.IsNullOrWhiteSpace(constantBusinessLogic.WelratorStorageName))
+                        if (!string.IsNullOrWhiteSpace(constantBusinessLogic.SimaticStorageName))
                         {
-                            attributes.Name = constantBusinessLogic.WelratorStorageName;
+                            attributes.Name = constantBusinessLogic.SimaticStorageName;
                         }
 
                         // The local variable is checked first, so if both storages were present

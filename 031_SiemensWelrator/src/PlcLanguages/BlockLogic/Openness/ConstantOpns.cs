@@ -558,7 +558,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             var localKind = ConstantOperand.Kind;
             // A parameter constant with no storage name is handled as a literal, so its type and
             // value stay editable and are not marked informative.
-            if(ConstantOperand.Kind.Value == ConstantKindEOM.Parameter && String.IsNullOrWhiteSpace(ConstantOperand.WelratorStorageName))
+            if(ConstantOperand.Kind.Value == ConstantKindEOM.Parameter && String.IsNullOrWhiteSpace(ConstantOperand.SimaticStorageName))
             {
                 localKind = ConstantKindEOM.Literal;
             }

@@ -138,7 +138,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                 OpnsOperandScope operandScope = OpnsOperandScopeMapper.GetOpnsOperandScope(identData.Constant.Kind.Value);
                 var constantOperand = identData.Constant;
                 // A typed constant without a storage name is exported as a literal constant.
-                if (constantOperand.Kind.Value == Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData.ConstantKindEOM.TypedConstant && String.IsNullOrWhiteSpace(constantOperand.WelratorStorageName))
+                if (constantOperand.Kind.Value == Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData.ConstantKindEOM.TypedConstant && String.IsNullOrWhiteSpace(constantOperand.SimaticStorageName))
                     operandScope = OpnsOperandScope.LiteralConstant;
 
                 return Fill(operandScope, identUId);
@@ -214,7 +214,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                     {
                         OpnsOperandScope operandScope = OpnsOperandScopeMapper.GetOpnsOperandScope(identData.Constant.Kind.Value);
                         var constantOperand = identData.Constant;
-                        if (constantOperand.Kind.Value == Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData.ConstantKindEOM.TypedConstant && String.IsNullOrWhiteSpace(constantOperand.WelratorStorageName))
+                        if (constantOperand.Kind.Value == Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData.ConstantKindEOM.TypedConstant && String.IsNullOrWhiteSpace(constantOperand.SimaticStorageName))
                             operandScope = OpnsOperandScope.LiteralConstant;
 
                         return Fill(operandScope, identUId);

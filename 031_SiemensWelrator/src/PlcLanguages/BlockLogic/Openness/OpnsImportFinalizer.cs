@@ -170,7 +170,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness {
 
                         // A graph block needs at least one compile unit that is not empty; zero
                         // units, or a single empty unit, is rejected.
-                        if (OpnsStaticHelper.IsGraph(imported.Language)) {
+                        if (OpnsStaticHelper2.IsGraph(imported.Language)) {
                             if (!imported.HasCompileUnits
                             || imported.CompileUnits.Count == 0
                             || ((imported.CompileUnits.Count == 1)

@@ -72,7 +72,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
          OpnsOperandScope retScope;
          if (!s_StringToOpnsOperandScope.TryGetValue(scope, out retScope))
          {
-            OpnsStaticHelper.ThrowWrongTypeException("Scope", "Scope", scope, uid);
+            OpnsStaticHelper2.ThrowWrongTypeException("Scope", "Scope", scope, uid);
          }
 
          return retScope;

@@ -115,7 +115,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                         smc |= SimpleAccessModifier.QualityInformation;
                         break;
                     default:
-                        OpnsStaticHelper.ThrowWrongTypeException("SimpleAccessModifier", typeof(SimpleAccessModifier).ToString(), trimmed, uId);
+                        OpnsStaticHelper2.ThrowWrongTypeException("SimpleAccessModifier", typeof(SimpleAccessModifier).ToString(), trimmed, uId);
                         break;
                 }
             }
@@ -160,7 +160,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                 }
                 else
                 {
-                    OpnsStaticHelper.ThrowWrongTypeException("SliceAccessModifier", typeof(AccessModifier).ToString(), sliceAccessModifier, parentUId);
+                    OpnsStaticHelper2.ThrowWrongTypeException("SliceAccessModifier", typeof(AccessModifier).ToString(), sliceAccessModifier, parentUId);
                 }
             }
             return result;

@@ -81,6 +81,11 @@ namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary
         /// </summary>
         internal const string c_ImportNotAllowedForClassicCpu = "Openness_FeedBack_ImportNotAllowedForClassicCpuSimaticSD";
 
+        /// <summary>
+        /// The feedback service whose catalog holds the messages above (the importers name it).
+        /// </summary>
+        internal const string OfflineMessageCatalog = c_ServiceId;
+
 
         /// <summary>
         /// Constructor 1

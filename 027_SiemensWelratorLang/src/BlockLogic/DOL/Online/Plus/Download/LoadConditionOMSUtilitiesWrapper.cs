@@ -2,6 +2,7 @@ using Siemens.Automation.OMSPlus.Managed;
 using Siemens.Welrator.Lang.Platform.DOLExternal.Extensions;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus;
 using System;
+using Siemens.Welrator.PlcLanguages.PLInterface;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 {

@@ -12,6 +12,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.Online.ControllerTargets;
 using Siemens.Welrator.PlcLanguages.Online;
 using Siemens.Welrator.PlcLanguages.SplTagService;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Siemens.Welrator.PlcLanguages.PLInterface;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 {

@@ -60,7 +60,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.In
                   IConstantDataEOM oldConstantData = oldIdentData.Constant;
                   // Every field is copied from the old constant except the type, which becomes the
                   // DInt name; if creation fails the result stays null and the original is kept.
-                  m_IdentDataFactory.TryCreateConstantData( oldConstantData.Kind, oldConstantData.ConstantFormat, oldConstantData.ConstantFormatFlags, oldConstantData.Value, TypeClass.DInt.ToString(), oldConstantData.WelratorStorageName, oldConstantData.Symbol, oldConstantData.BitOffset, oldConstantData.SimaticStorage, out updatedIdentData );
+                  m_IdentDataFactory.TryCreateConstantData( oldConstantData.Kind, oldConstantData.ConstantFormat, oldConstantData.ConstantFormatFlags, oldConstantData.Value, TypeClass.DInt.ToString(), oldConstantData.SimaticStorageName, oldConstantData.Symbol, oldConstantData.BitOffset, oldConstantData.SimaticStorage, out updatedIdentData );
                }
                else // try to fix in other ways
                {
@@ -77,7 +77,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.In
                IIdentDataEOM updatedIndexIdentData = UpdateIndexIdentIfRequired( oldConstantData.SimaticStorage, isIndex: false );
 
                if( updatedIndexIdentData != null )
-                  m_IdentDataFactory.TryCreateConstantData( oldConstantData.Kind, oldConstantData.ConstantFormat, oldConstantData.ConstantFormatFlags, oldConstantData.Value, oldConstantData.Type, oldConstantData.WelratorStorageName, oldConstantData.Symbol, oldConstantData.BitOffset, updatedIndexIdentData, out updatedIdentData );
+                  m_IdentDataFactory.TryCreateConstantData( oldConstantData.Kind, oldConstantData.ConstantFormat, oldConstantData.ConstantFormatFlags, oldConstantData.Value, oldConstantData.Type, oldConstantData.SimaticStorageName, oldConstantData.Symbol, oldConstantData.BitOffset, updatedIndexIdentData, out updatedIdentData );
             }
             else if( oldIdentData.LocalVariable != null )
             {

@@ -5,6 +5,7 @@ using Siemens.Welrator.Lang.Platform.DOLExternal.Extensions;
 using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transformator;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Online;
 using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v03;
+using Siemens.Welrator.PlcLanguages.PLInterface;
 
 
 
