@@ -427,6 +427,14 @@ namespace TransferClientLib
         /// <returns>True/False</returns>
         public async Task<bool> GetBackupFileAsync(string ip, string backupType, string backupFile, string progressId = PROGRESS_ID, CancellationToken? cancellationToken = null)
         {
+            // The settings request runs first, which also triggers any login prompt (as the uploads
+            // do): a login while the progress is polled can lose its session cookie, as the poll reads
+            // the shared cookie container while the login's cookie is added.
+            if (await GetSettingAsync(ip) == null)
+            {
+                this.TransferFinishedEvent?.Invoke(this, MessageCodes.BACKUP_FAILED);
+                return false;
+            }
             // Starts progress polling before the download, so progress is reported while the
             // transfer runs. StopGettingProgress must run before the final event, or the timer
             // could send a stale progress after it.

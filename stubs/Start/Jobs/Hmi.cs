@@ -33,21 +33,31 @@ namespace Start.Jobs
             {
                 lines.Add($"  {type.Name}: not loaded, {Dlc.Failed[type.FullName].Message}");
             }
-            // The project's contexts: the snap-in context over its manager context, and the snap-in host of it.
-            var context = new SnapInContext(null, null, new Context(null, null));
+            // The project's contexts: the snap-in context with the event manager over its manager context with the manager host, and the snap-in host of it.
+            var managers = new Context(null, null);
+            managers.AddService(typeof(IManagerHost), new ManagerHost(managers));
+            var context = new SnapInContext(null, null, managers);
             var host = new SnapInHost(context);
             context.AddService(typeof(ISnapInHost), host);
+            context.AddService(typeof(Siemens.Welrator.Hmi.Utah.Common.Services.IEventManager), new Siemens.Welrator.Hmi.Utah.Common.Services.EventManager());
             // The frame's resource manager (menus and tool bars of the snap-ins), a service of the context.
             context.AttachServices(new ArrayList { new ServiceStartupEntry(typeof(Siemens.Welrator.Hmi.Utah.Framework.Resources.ResourceManager)) }, true);
             Type[] snapIns = types.Where(t => t.IsClass && !t.IsAbstract && typeof(ISnapIn).IsAssignableFrom(t) && typeof(SnapInBase).IsAssignableFrom(t)).OrderBy(t => t.Name).ToArray();
+            // The container logs what an attach threw (ErrorService's log file) and goes on: what it logs meanwhile tells of the snap-ins' failures.
+            string log = Path.Combine(Path.GetTempPath(), "Utah.log");
+            long logged = File.Exists(log) ? new FileInfo(log).Length : 0;
             host.AttachServices(new ArrayList(snapIns.Select(t => new ServiceStartupEntry(t)).ToArray()), true);
             lines.Add($"snap-ins: {snapIns.Length}");
             // What each snap-in took responsibility for when attached: the types the host holds it under.
             var held = host.GetTypesFullName().Cast<string>().Select(key => new { key, snapIn = host.GetSnapIn(key, LoadOptions.DoNotForceLoad) }).Where(h => h.snapIn != null).ToArray();
+            string[] failures = Failures(log, logged);
             foreach (Type type in snapIns)
             {
                 var mine = held.Where(h => h.snapIn.GetType() == type).ToArray();
-                lines.Add(mine.Length > 0
+                string failure = failures.FirstOrDefault(f => f.Contains(" at " + type.FullName + "."));
+                lines.Add(failure != null
+                    ? $"  {type.Name}: attach failed, {Reason(failure)}"
+                    : mine.Length > 0
                     ? $"  {type.Name}: attached for {string.Join(", ", mine.Select(h => h.key.Substring(h.key.LastIndexOf('.') + 1)))}, context {(mine[0].snapIn.Context == context ? "the project's snap-in context" : "none")}"
                     : $"  {type.Name}: not attached, {NotCreated(type)}");
             }
@@ -84,6 +94,28 @@ namespace Start.Jobs
                     : $"copy {i}: {copy.Name}, the view holds {held} curves");
             }
             return string.Join(Environment.NewLine, lines);
+        }
+
+        /// <summary>The entries of the log file written after its first <paramref name="from"/> bytes (each starts with its time, e.g. 2026-12-14T10:00:00).</summary>
+        static string[] Failures(string log, long from)
+        {
+            if (!File.Exists(log))
+            {
+                return new string[0];
+            }
+            using (var file = new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            {
+                file.Seek(from, SeekOrigin.Begin);
+                return System.Text.RegularExpressions.Regex.Split(new StreamReader(file).ReadToEnd(), @"^(?=\d{4}-\d\d-\d\dT)", System.Text.RegularExpressions.RegexOptions.Multiline);
+            }
+        }
+
+        /// <summary>A logged exception as the reason of a failure: its type and message, and where it was thrown.</summary>
+        static string Reason(string failure)
+        {
+            string[] entry = failure.Split('\n').Select(l => l.Trim()).ToArray();
+            string at = entry.Skip(1).FirstOrDefault(l => l.StartsWith("at ", StringComparison.Ordinal)) ?? "";
+            return $"{entry[0].Substring(entry[0].IndexOf(": ", StringComparison.Ordinal) + 2)} ({at.Split(' ').ElementAtOrDefault(1)})";
         }
 
         /// <summary>Why the service container created no snap-in of the type (it logs what the constructor threw): the constructor is run again for its exception.</summary>

@@ -649,6 +649,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		public virtual IHmiObject CreateHmiObject(HmiObjectHandle parent, string name, IDictionary initData, CopyOptions options, Guid id, Type subType)
 		{
 			subType = subType ?? this.hmiType;
+			// Where the manager's names are unique, a name taken under the parent gets a number (as a renamed object's does).
+			string given = name;
+			for (int i = 1; name != null && this.HasUniqueNames && this.Select(ParentSelector.Create(new NameFilter(name), parent, null, null, null, null)).Count > 0; i++)
+			{
+				name = given + "_" + i;
+			}
 			PropertyTable data = new PropertyTable();
 			data["Name"] = name;
 			data["ParentHmiType"] = this.TypeOf(parent);
