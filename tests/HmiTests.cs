@@ -28,6 +28,8 @@ namespace Tests
             Assert.Contains("  AppTransferSnapIn: attached for IAppTransferManager, context the project's snap-in context", result);
             Assert.Contains("  TextListSnapIn: attached for HmiTextList, context the project's snap-in context", result);
             Assert.Contains("  LanguageSnapIn: attached for HmiProjectLanguage, context the project's snap-in context", result);
+            // Its tool bar's description (FontSnapIn.xml) is not in the tree.
+            Assert.Contains("  FontSnapIn: attach failed, NullReferenceException in UtahFontToolBar..ctor", result);
             Assert.Contains(".Transfer.ITransferManager: Siemens.Welrator.Hmi.Utah.Transfer.TransferSnapIn", result);
             Assert.Contains("Siemens.Welrator.Hmi.Utah.Tag.TagManager: no snap-in", result);
         }
@@ -655,12 +657,13 @@ namespace Tests
         [Fact]
         public void ViewJobShowsTheObjectPickersInstancesOfTheFolderSelectedAndTheValueAxisListRefusesASeventhAxis()
         {
-            // The picker's grid gets its view data (InstanceGridViewData) as the drop-down selects a folder node.
-            string instances = Host.Run("hmi-view", "instances", "Tag_1", "Tag_2");
+            // The picker's grid gets its view data (InstanceGridViewData) as the drop-down selects a folder node; a name
+            // taken in the folder gets a number, as the tags' names are unique.
+            string instances = Host.Run("hmi-view", "instances", "Tag_1", "Tag_2", "Tag_1");
             string axes = Host.Run("hmi-view", "y-axes", "A1", "A2", "A3", "A4", "A5", "A6");
 
             Assert.StartsWith("Siemens.Welrator.Hmi.Utah.Common.UI.InstanceViewGrid.InstanceViewObjectPicker: shown", instances);
-            Assert.Contains("InstanceGridViewData of HmiTag: 2 rows: Tag_1, Tag_2", instances);
+            Assert.Contains("InstanceGridViewData of HmiTag: 3 rows: Tag_1, Tag_1_1, Tag_2", instances);
             Assert.Null(Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.MainProjectContext);
             Assert.Contains("grid body 0: 6 rows: A1, A2, A3, A4, A5, A6", axes);
             Assert.Contains("new axes: refused, no input row", axes);

@@ -114,8 +114,9 @@ namespace Start.Jobs
         static string Reason(string failure)
         {
             string[] entry = failure.Split('\n').Select(l => l.Trim()).ToArray();
-            string at = entry.Skip(1).FirstOrDefault(l => l.StartsWith("at ", StringComparison.Ordinal)) ?? "";
-            return $"{entry[0].Substring(entry[0].IndexOf(": ", StringComparison.Ordinal) + 2)} ({at.Split(' ').ElementAtOrDefault(1)})";
+            string[] exception = entry[0].Substring(entry[0].IndexOf(": ", StringComparison.Ordinal) + 2).Split(new[] { ": " }, 2, StringSplitOptions.None);
+            string at = entry.Skip(1).FirstOrDefault(l => l.StartsWith("at ", StringComparison.Ordinal))?.Split(' ')[1] ?? "";
+            return $"{exception[0].Substring(exception[0].LastIndexOf('.') + 1)} in {System.Text.RegularExpressions.Regex.Match(at, @"[^.]+\.\.?[^.]+$").Value}: {exception.ElementAtOrDefault(1)}";
         }
 
         /// <summary>Why the service container created no snap-in of the type (it logs what the constructor threw): the constructor is run again for its exception.</summary>
