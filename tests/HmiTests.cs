@@ -678,6 +678,8 @@ namespace Tests
             {
                 string result = Host.Run("hmi-text-export", folder, "en-US:de-DE", "en-US=Start,de-DE=", "en-US=Stop,de-DE=Halt");
                 string relative = Host.Run("hmi-text-export", "out", "en-US:de-DE", "en-US=Start");
+                // The folder holds Others.xls now: the dialog asks whether to overwrite or add, and the job cancels.
+                string again = Host.Run("hmi-text-export", folder, "en-US:de-DE", "en-US=Start");
 
                 Assert.Contains("dialog ExportTextDialog 'Project': folder '" + folder + "', format .xls, source en-US (of 2), target de-DE; OK", result);
                 Assert.Contains("output: Success: SettingValue 9(1) English (United States) 7(1) German (Germany)", result);
@@ -686,6 +688,7 @@ namespace Tests
                 Assert.Contains("  row 2: Start | Start" + Environment.NewLine + "  row 3: Stop | Halt", result);
                 Assert.Contains("  message box (ErrorNonFatal) 'MessageTitle': ExportPathValid out; OK" + Environment.NewLine + "  refused by the dialog (it stays open); Cancel", relative);
                 Assert.EndsWith("no file written", relative);
+                Assert.Contains("dialog ExportDialog 'Project' shown; Cancel", again);
             }
             finally
             {

@@ -287,13 +287,16 @@ namespace Start.Jobs
                         entered += $", source {(source.SelectedItem as CultureInfo)?.Name ?? "none"} (of {source.Items.Count}), target {(target.SelectedItem as CultureInfo)?.Name ?? "none"}";
                     }
                     Log.Add($"dialog {dialog.GetType().Name} '{dialog.Text}': {entered}; OK");
-                    Press(all, "btn_OK");
-                    if (dialog.DialogResult != DialogResult.None)
+                    // Pressed after the tick: a question its OK asks (overwrite or add) is worked by a later tick.
+                    dialog.BeginInvoke((System.Action)(() =>
                     {
-                        return;
-                    }
-                    Log.Add("  refused by the dialog (it stays open); Cancel");
-                    Press(all, "btn_Cancel");
+                        Press(all, "btn_OK");
+                        if (dialog.DialogResult == DialogResult.None)
+                        {
+                            Log.Add("  refused by the dialog (it stays open); Cancel");
+                            Press(all, "btn_Cancel");
+                        }
+                    }));
                     return;
                 }
                 Log.Add($"dialog {dialog.GetType().Name} '{dialog.Text}' shown; Cancel");

@@ -108,9 +108,15 @@ namespace Start.Jobs
                                     bool stays = progress.Open && Application.OpenForms.Count == 2 && DateTime.Now > since.AddSeconds(5);
                                     if (ended || stays || DateTime.Now > until)
                                     {
+                                        // Inside a dialog's loop (a password dialog closed, its loop not yet left) the frame stays
+                                        // open, and the run may go on: the next tick looks again.
+                                        frame.Close();
+                                        if (frame.Visible)
+                                        {
+                                            return;
+                                        }
                                         watch.Stop();
                                         log.Add(ended ? "the transfer has ended" : stays ? "the transfer stays: its progress dialog shows nothing new for 5 s" : "the transfer has not ended after a minute");
-                                        frame.Close();
                                     }
                                 };
                                 watch.Start();
