@@ -783,6 +783,7 @@ namespace Tests
 
                 string restored = Host.Run("hmi-device-maintenance", "panel", file);
                 string wrong = Host.Run("hmi-device-maintenance", "wrong", file);
+                string missing = Host.Run("hmi-device-maintenance", "panel", file + ".missing");
 
                 Assert.Contains("actions: DeviceCommunicationControl, ProBackupControl, ProRestoreControl, ProOSUpdateControl, DeviceDateTimeSetting, DeviceStartScreenSetting, NTPSettingControl", restored);
                 Assert.Contains(";INTERFACE=ETHERNET;PARAMS=IPADDRESS#127.", restored);
@@ -790,6 +791,8 @@ namespace Tests
                 Assert.DoesNotContain("RestoreFailed", restored);
                 Assert.Contains("password dialog 'Password' shown: 'LOGIN_ERROR wrong user or password'", wrong);
                 Assert.EndsWith("output: Debug: RestoreFailed", wrong);
+                Assert.Contains("message box (error) 'Restore': PathNotFound; OK", missing);
+                Assert.DoesNotContain("password dialog", missing);
                 Assert.Throws<ArgumentException>(() => Host.Run("hmi-device-maintenance", "panel"));
             }
             finally

@@ -142,6 +142,8 @@ namespace Start.Jobs
                 using (var form = new Form { Text = "maintenance", ClientSize = new System.Drawing.Size(720, 600), StartPosition = FormStartPosition.Manual, Location = new System.Drawing.Point(10, 10) })
                 using (var driver = new HmiTransferDialog.Driver(log, new Queue<string>(new[] { args[0] })))
                 {
+                    // The frame's message boxes: a page's refusal is told in one.
+                    application.Context.AddService(typeof(Siemens.Welrator.Hmi.Utah.Common.Services.IUIErrorService), new HmiTextExportImport.MessageBoxes(log));
                     DeviceMaintenanceControl maintenance = Maintenance(application);
                     maintenance.Dock = DockStyle.Fill;
                     form.Controls.Add(maintenance);

@@ -337,7 +337,7 @@ namespace Start.Jobs
         }
 
         /// <summary>The frame's message boxes: what they say goes to the job's lines; the user answers OK.</summary>
-        sealed class MessageBoxes : IUIErrorService
+        internal sealed class MessageBoxes : IUIErrorService
         {
             readonly HmiTransferDialog.Log log;
 
