@@ -93,30 +93,25 @@ namespace Start.Jobs
                                 var snapIn = (TransferSnapIn)host[typeof(ITransferManager).FullName];
                                 log.Add($"command Transfer.Transfer: the project's device {device.Name} ({device.DeviceInterface.InterfaceType} '{device.DeviceInterface.Parameter2}'), by the {snapIn.GetType().Name}");
                                 snapIn.OnCommand(frame, new CommandArgs("Transfer.Transfer"));
-                                // The run has ended when no dialog of it is open any more; it stays when only its progress
+                                // The run has ended when no dialog of it is open any more and nothing new is shown for 2 s (between
+                                // the password dialog and the next progress dialog none is open); it stays when only its progress
                                 // dialog is open and shows nothing new for 5 s (or a minute on).
                                 string last = null;
                                 DateTime since = DateTime.Now;
                                 watch.Tick += (s, t) =>
                                 {
-                                    bool ended = !progress.Open && Application.OpenForms.Count == 1;
                                     if (log.ToString() != last)
                                     {
                                         last = log.ToString();
                                         since = DateTime.Now;
                                     }
+                                    bool ended = !progress.Open && Application.OpenForms.Count == 1 && DateTime.Now > since.AddSeconds(2);
                                     bool stays = progress.Open && Application.OpenForms.Count == 2 && DateTime.Now > since.AddSeconds(5);
                                     if (ended || stays || DateTime.Now > until)
                                     {
-                                        // Inside a dialog's loop (a password dialog closed, its loop not yet left) the frame stays
-                                        // open, and the run may go on: the next tick looks again.
-                                        frame.Close();
-                                        if (frame.Visible)
-                                        {
-                                            return;
-                                        }
                                         watch.Stop();
                                         log.Add(ended ? "the transfer has ended" : stays ? "the transfer stays: its progress dialog shows nothing new for 5 s" : "the transfer has not ended after a minute");
+                                        frame.Close();
                                     }
                                 };
                                 watch.Start();
