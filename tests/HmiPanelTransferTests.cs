@@ -67,7 +67,7 @@ namespace Tests
                 Assert.Contains($"saved{NL}NetworkDiscovery=True", Host.Run("panel-setting", "--panel", address, Password, "NetworkDiscovery=true"));
                 Assert.Contains($"not saved{NL}NetworkDiscovery=True", Host.Run("panel-setting", "--panel", address, Password, "NetworkDiscovery=maybe"));
                 // The backup logs in first, as the uploads do: a wrong password starts none.
-                Assert.EndsWith($"finished: BACKUP_FAILED{NL}not backed up", Host.Run("panel-backup", "--panel", address, "wrong", "settingbackup", backup));
+                Assert.EndsWith($"finished: BACKUP_FAILED{NL}not backed up", Host.Run("panel-backup", "wrong", "settingbackup", backup));
                 Assert.Contains("finished: BACKUP_END", Host.Run("panel-backup", "--panel", address, Password, "settingbackup", backup));
             }
 
