@@ -174,10 +174,10 @@ namespace Start.Jobs
                                     acted = true;
                                 }
                                 // The command's work has run once no window but the main one is shown (a dialog worked in this
-                                // tick returns to its caller only after it).
-                                if (!acted && queued && Application.OpenForms.Cast<Form>().All(f => f == frame || !f.Visible || earlier.Contains(f)))
+                                // tick returns to its caller only after it). Inside a closed dialog's loop, not yet left, the main
+                                // window stays open: each later tick closes it again.
+                                if (!acted && queued && !frame.IsDisposed && Application.OpenForms.Cast<Form>().All(f => f == frame || !f.Visible || earlier.Contains(f)))
                                 {
-                                    user.Stop();
                                     frame.Close();
                                 }
                             };
