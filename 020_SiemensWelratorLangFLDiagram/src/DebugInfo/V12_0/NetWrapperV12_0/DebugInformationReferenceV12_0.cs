@@ -1,9 +1,51 @@
+using System.Collections.Generic;
+using Siemens.Welrator.Lang.FLDiagram.DebugInfo.NetWrapper;
+using Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugInformation;
+using Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugUnitSupplier;
+using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
+
 namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.NetWrapperV12_0
 {
     /// <summary>
-    /// The debug information reference v12 0, as its users build and read it.
+    /// A reference (operand or label) of the recalculation net with its status debug value,
+    /// whether the recalculation has determined it, and the debug values and editor requests read
+    /// for it.
     /// </summary>
-    public class DebugInformationReferenceV12_0
+    internal class DebugInformationReferenceV12_0 : DebugInformationReferenceBase, IRecalculationElementV12_0
     {
+        private readonly RecalculationStateV12_0 m_State = new RecalculationStateV12_0();
+
+        public DebugInformationReferenceV12_0(IFLDReference reference, DebugInformationNetBase debugInformationNet)
+            : base(reference, debugInformationNet)
+        {
+        }
+
+        /// <summary>The classic FLD debug information of this reference, if the block has one.</summary>
+        public DebugInformationFLDClassicV12_0 FldDIElementClassic { get; set; }
+
+        /// <summary>The status debug value; by default the one read under the status look-at key.</summary>
+        public IDebugValueRecalculateableV12_0 DebugValueStatus
+        {
+            get { return m_State.GetDebugValueStatus(); }
+            set { m_State.DebugValueStatus = value; }
+        }
+
+        public bool DebugStatusDetermined { get; set; }
+
+        public IDictionary<object, IDebugValueRecalculateableV12_0> DebugValueList
+        {
+            get { return m_State.DebugValueList; }
+        }
+
+        public IDictionary<FLDRequestV12_0, IDebugValueRecalculateableV12_0> DebugRequestsValuesEditor
+        {
+            get { return m_State.DebugRequestsValuesEditor; }
+        }
+
+        /// <summary>The wire of this reference, or null.</summary>
+        public DebugInformationWireV12_0 RecalculationWire
+        {
+            get { return DebugInformationWire as DebugInformationWireV12_0; }
+        }
     }
 }
