@@ -5,5 +5,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler
     /// </summary>
     public interface IDebugInfoCreator
     {
+        /// <summary>The creator's calculation of the given kind (call, convert, compare ...).</summary>
+        T Get<T>();
     }
 }
