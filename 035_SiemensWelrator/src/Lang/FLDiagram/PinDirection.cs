@@ -26,5 +26,21 @@ namespace Siemens.Welrator.Lang.FLDiagram
         /// The direction is IN_OUT.
         /// </summary>
         InOut = 4,
+        /// <summary>
+        /// INPUT, as the FLD diagram's checks, gates and language converts name it.
+        /// </summary>
+        In = Input,
+        IN = Input,
+        Inp = Input,
+        /// <summary>
+        /// OUTPUT, as the FLD diagram names it.
+        /// </summary>
+        Out = Output,
+        OUT = Output,
+        /// <summary>
+        /// IN_OUT, as the FLD diagram names it.
+        /// </summary>
+        INOUT = InOut,
+        Inout = InOut,
     }
 }
