@@ -23,6 +23,50 @@ namespace Siemens.Automation.CommonServices.TextEditor.View
 
         public virtual int WidthPX { get; set; }
 
+        public virtual int HeightPX { get; set; }
+
+        /// <summary>The space between the overlay's edges and its content.</summary>
+        public int PaddingLeftPX { get; set; }
+
+        public int PaddingRightPX { get; set; }
+
+        public int PaddingTopPX { get; set; }
+
+        public int PaddingBottomPX { get; set; }
+
+        /// <summary>The bounds the user may move or size the overlay within.</summary>
+        public int MinLeftPX { get; set; }
+
+        public int MinWidthPX { get; set; }
+
+        public int MaxWidthPX { get; set; }
+
+        public AdjustTo AdjustHeightTo { get; set; }
+
+        public DockedFlags Docked { get; set; }
+
+        public bool IsMoveable { get; set; }
+
+        public bool IsResizeable { get; set; }
+
+        public virtual bool IsVisible { get; set; } = true;
+
+        public Color BackColor { get; set; }
+
+        /// <summary>Draws the overlay's fills, frames, icons and text.</summary>
+        protected OverlayRenderer Renderer { get; } = new OverlayRenderer();
+
+        /// <summary>Whether the point (in the view's pixels) lies on the overlay.</summary>
+        public virtual bool IsOverlayUnderMouse(Point location)
+        {
+            return IsVisible && new Rectangle(LeftPX, TopPX, WidthPX, HeightPX).Contains(location);
+        }
+
+        public virtual bool IsOverlayUnderMouse(MouseEventArgs e)
+        {
+            return IsOverlayUnderMouse(e.Location);
+        }
+
         /// <summary>The edges of the frame drawn around the overlay (null: no line).</summary>
         public Borderline BorderLeft { get; set; }
 

@@ -4,5 +4,8 @@ namespace Siemens.Automation.CommonServices.TextEditor
 {
     public class ChangeNode : IChangeNode
     {
+        public IPLINode Node { get; set; }
+
+        public int NodeOffset { get; set; }
     }
 }

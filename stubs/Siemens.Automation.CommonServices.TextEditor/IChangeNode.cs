@@ -4,5 +4,10 @@ namespace Siemens.Automation.CommonServices.TextEditor
 {
     public interface IChangeNode
     {
+        /// <summary>The node of the position.</summary>
+        IPLINode Node { get; }
+
+        /// <summary>The offset of the position in the node's text.</summary>
+        int NodeOffset { get; }
     }
 }

@@ -1,7 +1,47 @@
 // Stands in for the host framework's Siemens.Automation.CommonServices.TextEditor interface IPLINode, as the PLC languages name it.
+using Siemens.Automation.CommonServices.TextEditor.Compare;
+
 namespace Siemens.Automation.CommonServices.TextEditor
 {
     public interface IPLINode
     {
+        int UId { get; }
+
+        string Text { get; }
+
+        int TextLength { get; }
+
+        bool IsRoot { get; }
+
+        bool IsBlank { get; }
+
+        /// <summary>Whether the node is the end of the text.</summary>
+        bool IsEoT { get; }
+
+        int LineNumber { get; }
+
+        int VisibleLineNumber { get; }
+
+        bool HasGap { get; }
+
+        int GapLines { get; }
+
+        CompareStatus LineStatus { get; set; }
+
+        bool CompareModified { get; set; }
+
+        string TestNodeSignature { get; }
+
+        string TestTreeString { get; }
+
+        bool IsChildOf(IPLINode parent);
+
+        IPLINode NextEditNode();
+
+        IPLINode PrevEditNode();
+
+        IPLINode NextEditVisibleNode();
+
+        IPLINode LastLineNode();
     }
 }

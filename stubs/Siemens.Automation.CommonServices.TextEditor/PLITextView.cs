@@ -1,12 +1,74 @@
 // Stands in for the host framework's Siemens.Automation.CommonServices.TextEditor class PLITextView, as the PLC languages name it: the control that shows a PL tree as text; the PLC languages' text editor derives from it.
 using System.Drawing;
 using System.Windows.Forms;
+using Siemens.Automation.CommonServices.TextEditor.View;
 
 namespace Siemens.Automation.CommonServices.TextEditor
 {
     public class PLITextView : Control, IPLITextView
     {
         private object m_WorkedOnObject;
+        private readonly PLIDrawSettings m_DrawSettings = new PLIDrawSettings();
+        private readonly OverlayManager m_OverlayManager = new OverlayManager();
+        private readonly PLIViewLogic m_ViewLogic = new PLIViewLogic();
+        private readonly SelectionHandling m_SelectionHandler = new SelectionHandling();
+
+        /// <summary>The height of a line's text, in pixels.</summary>
+        public virtual int LineHeightPX => Font.Height;
+
+        /// <summary>The height of a line with its spacing, in pixels.</summary>
+        public virtual int LineHeightTotalPX => LineHeightPX;
+
+        /// <summary>The size of one character of the view's (fixed-width) font, in pixels.</summary>
+        public virtual Size CharSizePX => TextRenderer.MeasureText("W", Font, Size.Empty, TextFormatFlags.NoPadding);
+
+        public float ScaleFactor { get; set; } = 1f;
+
+        /// <summary>The first shown column and visible line.</summary>
+        public Point VisibleLocationRC { get; set; }
+
+        /// <summary>How many columns and lines the view shows.</summary>
+        public virtual Size VisibleSizeRC
+        {
+            get
+            {
+                Size charSize = CharSizePX;
+                return new Size(charSize.Width == 0 ? 0 : ClientSize.Width / charSize.Width, LineHeightTotalPX == 0 ? 0 : ClientSize.Height / LineHeightTotalPX);
+            }
+        }
+
+        public Point CaretPositionRC => CaretHandler == null ? Point.Empty : CaretHandler.CaretPositionRC;
+
+        public bool HasActiveCursorLine { get; set; }
+
+        public Color ActiveCursorLineColor { get; set; }
+
+        public bool CompareMode { get; set; }
+
+        public IPLICaretHandler CaretHandler { get; protected set; }
+
+        public SelectionHandling SelectionHandler => m_SelectionHandler;
+
+        public PLIDrawSettings DrawSettings => m_DrawSettings;
+
+        public OverlayManager OverlayManager => m_OverlayManager;
+
+        public PLIViewLogic ViewLogic => m_ViewLogic;
+
+        public IPLIMergeSupport MergeSupport { get; set; }
+
+        public ICommandProcessor CommandProcessor { get; set; }
+
+        public ICommandTarget CommandTarget { get; set; }
+
+        /// <summary>Whether the view is being resized (it then draws no overlays).</summary>
+        public bool IsInResizeMode { get; private set; }
+
+        public void HandleResizeMode(bool resizing)
+        {
+            IsInResizeMode = resizing;
+            Invalidate();
+        }
 
         /// <summary>The size the content needs.</summary>
         public virtual Size ContentSize => CalculateWantedSize();

@@ -1,0 +1,52 @@
+// Stands in for the host framework's manager of the overlays drawn over a text view (PLITextView.OverlayManager): the
+// overlays it holds and the frame they are drawn in.
+using System.Collections.Generic;
+
+namespace Siemens.Automation.CommonServices.TextEditor.View
+{
+    public class OverlayManager
+    {
+        private readonly List<OverlayBase> m_Overlays = new List<OverlayBase>();
+
+        /// <summary>The width of the view's left and top frame, in pixels.</summary>
+        public int BorderLeftPX { get; set; }
+
+        public int BorderTopPX { get; set; }
+
+        /// <summary>Whether a drag and drop is being painted over the view.</summary>
+        public bool DragDropPaint { get; set; }
+
+        /// <summary>Adds an overlay that is drawn after the view's text.</summary>
+        public void AddPostDraws(OverlayBase overlay)
+        {
+            if (!m_Overlays.Contains(overlay))
+            {
+                m_Overlays.Add(overlay);
+            }
+        }
+
+        public void RemoveOverlay(OverlayBase overlay)
+        {
+            m_Overlays.Remove(overlay);
+        }
+
+        public IList<OverlayBase> GetAllOverlays()
+        {
+            return m_Overlays.AsReadOnly();
+        }
+
+        /// <summary>The width the overlays need: the right edge of the farthest visible one.</summary>
+        public int CalculateWantedWidth()
+        {
+            int width = 0;
+            foreach (OverlayBase overlay in m_Overlays)
+            {
+                if (overlay.IsVisible && overlay.LeftPX + overlay.WidthPX > width)
+                {
+                    width = overlay.LeftPX + overlay.WidthPX;
+                }
+            }
+            return width;
+        }
+    }
+}
