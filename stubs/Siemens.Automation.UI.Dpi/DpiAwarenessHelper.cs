@@ -58,6 +58,12 @@ namespace Siemens.Automation.UI.Dpi
         public static Point GetScaledPoint(Point point) => new Point(GetScaledValue(point.X), GetScaledValue(point.Y));
 
         /// <summary>The size on the display of a logical size (FromLogic), or the logical size of a size on the display (ToLogic).</summary>
+        /// <summary>The logical size at the device's resolution.</summary>
+        public static Size LogicalToDeviceSize(Size size)
+        {
+            return LogicalToDeviceSize(size, ZoomMode.FromLogic);
+        }
+
         public static Size LogicalToDeviceSize(Size size, ZoomMode zoomMode)
         {
             if (!IsDpiAwarenessEnabled)

@@ -7,5 +7,10 @@ namespace Siemens.Automation.UI.Theming
 
         /// <summary>The colours of the theme.</summary>
         public ThemeColor Color => new ThemeColor(this);
+
+        /// <summary>Pens and brushes of the theme's colours.</summary>
+        public ThemePen Pen => new ThemePen(Color);
+
+        public ThemeBrush Brush => new ThemeBrush(Color);
     }
 }

@@ -12,6 +12,15 @@ namespace Siemens.Automation.UI.Theming
         public System.Drawing.Font DialogText { get; } = System.Drawing.SystemFonts.DefaultFont;
 
         /// <summary>The font of a link: the default one, underlined.</summary>
+        /// <summary>The font of a palette's title: the default one, bold.</summary>
+        public System.Drawing.Font PaletteTitle { get; } = new System.Drawing.Font(System.Drawing.SystemFonts.DefaultFont, System.Drawing.FontStyle.Bold);
+
+        /// <summary>The font of a property view's headline: the default one, bold.</summary>
+        public System.Drawing.Font PVHeadline { get; } = new System.Drawing.Font(System.Drawing.SystemFonts.DefaultFont, System.Drawing.FontStyle.Bold);
+
+        /// <summary>The font of a message's core text.</summary>
+        public System.Drawing.Font MsgCore { get; } = System.Drawing.SystemFonts.DefaultFont;
+
         public System.Drawing.Font HyperLink { get; } = new System.Drawing.Font(System.Drawing.SystemFonts.DefaultFont, System.Drawing.FontStyle.Underline);
     }
 }

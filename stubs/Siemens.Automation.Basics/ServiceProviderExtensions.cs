@@ -1,0 +1,15 @@
+// Stands in for the host framework's Siemens.Automation.Basics typed service lookup on a service provider
+// (GetService<T>()), as the PLC languages call it.
+using System;
+
+namespace Siemens.Automation.Basics
+{
+    public static class ServiceProviderExtensions
+    {
+        /// <summary>The provider's service of the type, or null.</summary>
+        public static T GetService<T>(this IServiceProvider serviceProvider) where T : class
+        {
+            return serviceProvider.GetService(typeof(T)) as T;
+        }
+    }
+}
