@@ -1,7 +1,14 @@
-// Stands in for the host framework's Siemens.Automation.UI.Controls class IconicButtonLayout, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.UI.Controls enum IconicButtonLayout: what an iconic button shows.
 namespace Siemens.Automation.UI.Controls
 {
-    public class IconicButtonLayout
+    public enum IconicButtonLayout
     {
+        Default,
+        IconAndText,
+        IconOnly,
+        OnlyText,
+        ImageTop,
+        Right,
+        IconStringBasedButton
     }
 }
