@@ -1,8 +1,11 @@
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
+using Siemens.Automation.CommonServices.SettingsService;
 using Siemens.Welrator.Lang.Blocks.DOLExternal;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services;
+using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online;
+using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online.Interlock;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Settings;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.PLInterface;
@@ -35,5 +38,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic
         EditorMode EditorMode { get; set; }
 
         ICommandTarget CommandTarget { get; }
+
+        IOnlineManager OnlineManager { get; }
+
+        IOnlineInterlock OnlineInterlock { get; }
+
+        IFeedbackContext FeedbackContext { get; }
+
+        ISettingsService SettingsService { get; }
+
+        string FindUsageCommandID { get; }
+
+        void FlushContents();
     }
 }
