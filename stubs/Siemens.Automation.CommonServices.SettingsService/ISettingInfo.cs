@@ -6,6 +6,8 @@ namespace Siemens.Automation.CommonServices.SettingsService
     {
         string Id { get; }
 
+        string Name { get; }
+
         SettingType Type { get; }
     }
 }

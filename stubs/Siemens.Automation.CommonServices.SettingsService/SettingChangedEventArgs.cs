@@ -5,5 +5,8 @@ namespace Siemens.Automation.CommonServices.SettingsService
     {
         /// <summary>The state of the setting after the change.</summary>
         public SettingState NewState { get; set; }
+
+        /// <summary>The setting that changed.</summary>
+        public ISettingInfo SettingInfo { get; set; }
     }
 }

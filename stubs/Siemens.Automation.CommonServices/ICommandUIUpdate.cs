@@ -5,5 +5,9 @@ namespace Siemens.Automation.CommonServices
     {
         bool Enabled { get; set; }
         bool Visible { get; set; }
+        /// <summary>Whether the menu entry or button shows a check mark (or a radio mark).</summary>
+        bool Checked { get; set; }
+        bool RadioChecked { get; set; }
+        System.Drawing.Icon Icon { get; set; }
     }
 }

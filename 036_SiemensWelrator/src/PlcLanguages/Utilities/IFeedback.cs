@@ -1,3 +1,6 @@
+using Siemens.Automation.Basics;
+using Siemens.Automation.CommonServices;
+
 namespace Siemens.Welrator.PlcLanguages.Utilities
 {
     /// <summary>
@@ -5,5 +8,9 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
     /// </summary>
     public interface IFeedback
     {
+        /// <summary>Logs the feedback in the context and returns its message.</summary>
+        IMessageCell Log(IFeedbackContext feedbackContext);
+
+        IMessageCell Log(IWorkingContext workingContext);
     }
 }

@@ -1,3 +1,6 @@
+using Siemens.Automation.Basics;
+using Siemens.Automation.CommonServices;
+
 namespace Siemens.Welrator.PlcLanguages.Utilities
 {
     /// <summary>
@@ -5,5 +8,19 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
     /// </summary>
     public interface IFeedbackBuilder
     {
+        IFeedbackBuilder SetTitle(MultiLanguageString title);
+
+        IFeedbackBuilder SetServiceId(string serviceId);
+
+        IFeedbackBuilder SetMessageId(string messageId);
+
+        IFeedbackBuilder SetDisplayStrategy(DisplayStrategy displayStrategy);
+
+        IFeedbackBuilder SetLocationNavigator(ILocationNavigator locationNavigator);
+
+        FeedbackBuilder SetArguments(params object[] arguments);
+
+        /// <summary>The feedback of what was set.</summary>
+        IFeedback Build();
     }
 }
