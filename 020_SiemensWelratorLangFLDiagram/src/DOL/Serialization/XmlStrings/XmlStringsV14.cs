@@ -8,6 +8,34 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlStrings
     /// </summary>
     internal static class XmlStringsV14
     {
+        // The names the V14 readers use for the attributes and nodes below.
+        public const string AttributeDictId = Attributes.CommentId;
+        public const string AttributeDictString = Attributes.CommentString;
+        public const string AttributeDisableEno = Attributes.DisableENO;
+        public const string AttributeDisplayName = Attributes.DisplayName;
+        public const string AttributeGate = Attributes.Gate;
+        public const string AttributeName = Attributes.Name;
+        public const string AttributeOpenBranch = Nodes.Openbranch;
+        public const string AttributeParaNum = Attributes.ParaNum;
+        public const string AttributePinName = Attributes.PinName;
+        public const string AttributeRefId = Attributes.RefId;
+        public const string AttributeType = Attributes.Type;
+        public const string AttributeUId = Attributes.UId;
+        public const string AttributeValid = Attributes.Valid;
+        public const string NodeAbsoluteReference = Nodes.AbsoluteReference;
+        public const string NodeAutomaticTyped = Nodes.AutomaticTyped;
+        public const string NodeCConnection = Nodes.CCon;
+        public const string NodeEquation = Nodes.Equation;
+        public const string NodeNegated = Nodes.Negated;
+        public const string NodeOConnection = Nodes.OCon;
+        public const string NodeORef = Nodes.ORef;
+        public const string NodeOpenBranch = Nodes.Openbranch;
+        public const string NodePConnection = Nodes.PCon;
+        public const string NodePart = Nodes.Part;
+        public const string NodePowerrail = Nodes.Powerrail;
+        public const string NodeTemplateValue = Nodes.TemplateValue;
+        public const string NodeWire = Nodes.Wire;
+
         internal static class Values
         {
             /// <summary>

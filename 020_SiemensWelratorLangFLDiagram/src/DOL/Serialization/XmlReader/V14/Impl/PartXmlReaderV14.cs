@@ -6,6 +6,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.DataContainer.V14.Templa
 using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.ExchangeInterface.V14;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Feedback.Interface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14.Dependency;
+using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlStrings;
 using static Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlStrings.XmlStringsV14;
 using static Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlStrings.XmlStringsV14.Values;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
