@@ -269,6 +269,15 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL
 			ConvertToLanguage = convertToLanguage;
 		}
 
+		/// <summary>
+		/// A net of the compile unit, with the compile unit's dependencies (and the given feedback
+		/// context and error logger).
+		/// </summary>
+		public Net(ICompileUnit compileUnit, ProgrammingLanguage convertToLanguage = ProgrammingLanguage.Undefined, IFeedbackContext feedbackContext = null, IErrorLogger errorLogger = null)
+			: this(global::Siemens.Welrator.Lang.FLDiagram.DOL.Dependency.DependencyContainer.Create(compileUnit, errorLogger, feedbackContext), convertToLanguage)
+		{
+		}
+
 		public static bool NewCompileRules()
 		{
 			return NewCompilerRules;

@@ -25,7 +25,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.DebugBlockIdentCache.Frame
 	/// counting down from -1; positive ids belong to the ident manager, and 0 means no ident. The
 	/// cache is only usable between Register and the last Unregister.
 	/// </summary>
-	internal sealed class DebugBlockIdentCacheV13_0: IDebugBlockIdentCacheInternal
+	internal sealed class DebugBlockIdentCacheV13_0: IDebugBlockIdentCacheInternal, IDebugBlockIdentCacheForIdentHelper
 	{
 		internal class xmlTags
 		{
