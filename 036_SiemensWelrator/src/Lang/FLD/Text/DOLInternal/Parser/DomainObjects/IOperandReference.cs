@@ -1,3 +1,5 @@
+using Siemens.Welrator.PlcLanguages.BlockLogic;
+
 namespace Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser.DomainObjects
 {
     /// <summary>
@@ -5,5 +7,25 @@ namespace Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser.DomainObjects
     /// </summary>
     public interface IOperandReference : INetworkElement
     {
+        /// <summary>The operand's name (for a label, the label).</summary>
+        string Name { get; }
+
+        OperandsScope Scope { get; }
+
+        DeRefFlag DerefFlag { get; }
+
+        /// <summary>The array index and the bit slice written after the name, or null.</summary>
+        string ArrayIndex { get; }
+
+        string Slice { get; }
+
+        /// <summary>The next component of a structured operand, or null.</summary>
+        IOperandReference NextComponent { get; }
+
+        bool IsConstant { get; }
+
+        bool IsNamedValue { get; }
+
+        bool IsAddressIdentifier { get; }
     }
 }
