@@ -71,13 +71,6 @@ namespace Siemens.Automation.Basics
         /// <summary>The image as a bitmap; null when there is none.</summary>
         public Bitmap Bitmap() => Image as Bitmap ?? (Image == null ? null : new Bitmap(Image));
 
-        /// <summary>The image drawn at the size, as an icon; null when there is none.</summary>
-        public Icon Icon(Size size)
-        {
-            Bitmap bitmap = Bitmap(size);
-            return bitmap == null ? null : System.Drawing.Icon.FromHandle(bitmap.GetHicon());
-        }
-
         /// <summary>The image drawn at the size, as a bitmap; null when there is none.</summary>
         public Bitmap Bitmap(Size size) => Image == null ? null : new Bitmap(Image, size);
 
