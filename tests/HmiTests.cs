@@ -28,6 +28,8 @@ namespace Tests
             Assert.Contains("  AppTransferSnapIn: attached for IAppTransferManager, context the project's snap-in context", result);
             Assert.Contains("  TextListSnapIn: attached for HmiTextList, context the project's snap-in context", result);
             Assert.Contains("  LanguageSnapIn: attached for HmiProjectLanguage, context the project's snap-in context", result);
+            // Its tool bar's description (FontSnapIn.xml) is not in the tree.
+            Assert.Contains("  FontSnapIn: attach failed, NullReferenceException in UtahFontToolBar..ctor", result);
             Assert.Contains(".Transfer.ITransferManager: Siemens.Welrator.Hmi.Utah.Transfer.TransferSnapIn", result);
             Assert.Contains("Siemens.Welrator.Hmi.Utah.Tag.TagManager: no snap-in", result);
         }
@@ -655,12 +657,13 @@ namespace Tests
         [Fact]
         public void ViewJobShowsTheObjectPickersInstancesOfTheFolderSelectedAndTheValueAxisListRefusesASeventhAxis()
         {
-            // The picker's grid gets its view data (InstanceGridViewData) as the drop-down selects a folder node.
-            string instances = Host.Run("hmi-view", "instances", "Tag_1", "Tag_2");
+            // The picker's grid gets its view data (InstanceGridViewData) as the drop-down selects a folder node; a name
+            // taken in the folder gets a number, as the tags' names are unique.
+            string instances = Host.Run("hmi-view", "instances", "Tag_1", "Tag_2", "Tag_1");
             string axes = Host.Run("hmi-view", "y-axes", "A1", "A2", "A3", "A4", "A5", "A6");
 
             Assert.StartsWith("Siemens.Welrator.Hmi.Utah.Common.UI.InstanceViewGrid.InstanceViewObjectPicker: shown", instances);
-            Assert.Contains("InstanceGridViewData of HmiTag: 2 rows: Tag_1, Tag_2", instances);
+            Assert.Contains("InstanceGridViewData of HmiTag: 3 rows: Tag_1, Tag_1_1, Tag_2", instances);
             Assert.Null(Siemens.Welrator.Hmi.Utah.Framework.UtahApplication.MainProjectContext);
             Assert.Contains("grid body 0: 6 rows: A1, A2, A3, A4, A5, A6", axes);
             Assert.Contains("new axes: refused, no input row", axes);
@@ -675,6 +678,8 @@ namespace Tests
             {
                 string result = Host.Run("hmi-text-export", folder, "en-US:de-DE", "en-US=Start,de-DE=", "en-US=Stop,de-DE=Halt");
                 string relative = Host.Run("hmi-text-export", "out", "en-US:de-DE", "en-US=Start");
+                // The folder holds Others.xls now: the dialog asks whether to overwrite or add, and the job cancels.
+                string again = Host.Run("hmi-text-export", folder, "en-US:de-DE", "en-US=Start");
 
                 Assert.Contains("dialog ExportTextDialog 'Project': folder '" + folder + "', format .xls, source en-US (of 2), target de-DE; OK", result);
                 Assert.Contains("output: Success: SettingValue 9(1) English (United States) 7(1) German (Germany)", result);
@@ -683,6 +688,7 @@ namespace Tests
                 Assert.Contains("  row 2: Start | Start" + Environment.NewLine + "  row 3: Stop | Halt", result);
                 Assert.Contains("  message box (ErrorNonFatal) 'MessageTitle': ExportPathValid out; OK" + Environment.NewLine + "  refused by the dialog (it stays open); Cancel", relative);
                 Assert.EndsWith("no file written", relative);
+                Assert.Contains("dialog ExportDialog 'Project' shown; Cancel", again);
             }
             finally
             {
@@ -777,6 +783,7 @@ namespace Tests
 
                 string restored = Host.Run("hmi-device-maintenance", "panel", file);
                 string wrong = Host.Run("hmi-device-maintenance", "wrong", file);
+                string missing = Host.Run("hmi-device-maintenance", "panel", file + ".missing");
 
                 Assert.Contains("actions: DeviceCommunicationControl, ProBackupControl, ProRestoreControl, ProOSUpdateControl, DeviceDateTimeSetting, DeviceStartScreenSetting, NTPSettingControl", restored);
                 Assert.Contains(";INTERFACE=ETHERNET;PARAMS=IPADDRESS#127.", restored);
@@ -784,6 +791,8 @@ namespace Tests
                 Assert.DoesNotContain("RestoreFailed", restored);
                 Assert.Contains("password dialog 'Password' shown: 'LOGIN_ERROR wrong user or password'", wrong);
                 Assert.EndsWith("output: Debug: RestoreFailed", wrong);
+                Assert.Contains("message box (error) 'Restore': PathNotFound; OK", missing);
+                Assert.DoesNotContain("password dialog", missing);
                 Assert.Throws<ArgumentException>(() => Host.Run("hmi-device-maintenance", "panel"));
             }
             finally
