@@ -9,7 +9,9 @@ namespace Siemens.Welrator.Lang.BlockInterface
         Classic,
         Plc1200,
         Plc1500,
-        Plc1200G2
+        Plc1200G2,
+        // Members the callers name that this copy lacked.
+        Unknown = 5,
     }
 
     /// <summary>

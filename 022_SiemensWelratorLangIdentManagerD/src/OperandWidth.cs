@@ -51,6 +51,31 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		/// <summary>
 		/// Width is a quad word.
 		/// </summary>
-		LWord
+		LWord,
+		// Members the callers name that this copy lacked.
+		Array = 9,
+		B = 10,
+		BYTE = Byte,
+		D = 11,
+		DWORD = DWord,
+		Dw = 12,
+		L = 13,
+		LWORD = LWord,
+		Lb = 14,
+		Ld = 15,
+		Lw = 16,
+		OperandWidth1 = 17,
+		String = 18,
+		StringChar = 19,
+		Struct = 20,
+		Undefined = 21,
+		Unknown = 22,
+		W = 23,
+		W8 = 24,
+		WORD = Word,
+		X = 25,
+		_ = 26,
+		bit = Bit,
+		none = None,
 	}
 }

@@ -27,6 +27,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		/// <summary>
 		/// Statement is a CHAR.
 		/// </summary>
-		StringChar
+		StringChar,
+		// Members the callers name that this copy lacked.
+		BrivobexIecCounter = 4,
+		BrivobexIecTimer = 5,
+		BrivobexStringOrWstring = 6,
+		IEC_COUNTER = 7,
+		IEC_TIMER = 8,
+		NONE = None,
+		NotDefined = 9,
+		STRING_WSTRING = 10,
 	}
 }

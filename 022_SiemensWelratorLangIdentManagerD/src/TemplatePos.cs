@@ -26,6 +26,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		/// <summary>
 		/// Operation.
 		/// </summary>
-		Operation = 3
+		Operation = 3,
+		// Members the callers name that this copy lacked.
+		dest = Dest,
+		operation = Operation,
+		source = Source,
+		undef = Undef,
 	}
 }

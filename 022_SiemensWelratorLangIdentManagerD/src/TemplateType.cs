@@ -26,6 +26,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		/// <summary>
 		/// Operation field.
 		/// </summary>
-		Operation = 3
+		Operation = 3,
+		// Members the callers name that this copy lacked.
+		Operations = 4,
+		String = 5,
+		Types = 6,
+		cardinality = Cardinality,
+		operation = Operation,
+		type = Type,
+		undef = Undef,
 	}
 }

@@ -64,6 +64,13 @@ namespace Siemens.Automation.Basics.DataBinding
         EntireObject = All,
         AnyReason = All,
         MaskAllManipulationReasons = All,
-        EnableState = EnabledChanged
+        EnableState = EnabledChanged,
+        // Members the callers name that this copy lacked.
+        AllPropertiesChanged = 3,
+        EditorSynchronize = 5,
+        ErrorStateChanged = 6,
+        MultipleChanges = 7,
+        Name = 9,
+        Values = 10,
     }
 }

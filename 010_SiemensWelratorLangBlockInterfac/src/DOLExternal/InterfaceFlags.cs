@@ -26,5 +26,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         OneEdge = 16,
         ParamTrigger = 16,
         DefaultValueModified = 32,
+        // Members the callers name that this copy lacked.
+        Content = 64,
+        S7_BP_ISMANDATORY = 128,
+        S7_BP_ISREADONLY = 256,
+        S7_BP_ISVISIBLE = 512,
     }
 }

@@ -140,6 +140,19 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         Actual,
         Regional,
         Param,
-        ToAccess
+        ToAccess,
+        // Members the callers name that this copy lacked.
+        ClassicArea = 136,
+        LocalArea = 137,
+        ReferenceArea = 138,
+        TemporaryVariable = 139,
+        VolatileArea = 140,
+        eClassic = 141,
+        eRetain = 142,
+        eTemp = 143,
+        eVolatile = 144,
+        iDB = 145,
+        ldDB = 146,
+        vdDB = 147,
     }
 }

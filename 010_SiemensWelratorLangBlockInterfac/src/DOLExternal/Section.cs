@@ -172,6 +172,16 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         ModuleInterface,
         GlobalDB,
         none,
-        AK_VAR_STAT
+        AK_VAR_STAT,
+        // Members the callers name that this copy lacked.
+        CONSTANT = Constant,
+        COUNTER = 168,
+        Error = 169,
+        InterfaceSection = 170,
+        PARAM = Param,
+        TEMPORARY = Temporary,
+        TIMER = 171,
+        VAR_IN_OUT = Var_In_Out,
+        Value = 172,
     }
 }

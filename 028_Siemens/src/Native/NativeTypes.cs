@@ -88,7 +88,15 @@ internal static class UmLifeTimes
         Real,
         Counter,
         Timer,
-        Pointer
+        Pointer,
+        // Members the callers name that this copy lacked.
+        FlagRelative = 11,
+        Literal = 12,
+        RealFlagRelative = 13,
+        Slot16 = 14,
+        Slot32 = 15,
+        Slot64 = 16,
+        Slot8 = 17,
     }
 }
 

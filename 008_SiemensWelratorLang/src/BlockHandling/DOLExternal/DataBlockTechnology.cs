@@ -14,5 +14,9 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         AccessDB = 0x03,   /* array, structure, bitfield access  */
         DiagnosticDB = 0x04,   /* diagnostic or load block  */
         VariableLink = 0x05,
+        // Members the callers name that this copy lacked.
+        Engineering = 6,
+        OPN = 7,
+        Unknown = 8,
     }
 }

@@ -21,5 +21,18 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         Unknown = Undef,
         /// <summary>Any data block type (a filter that matches all).</summary>
         Any = 0xFFFF,
+        // Members the callers name that this copy lacked.
+        ArrayDatablock = 65536,
+        DataDB = 65537,
+        Global = 65538,
+        InconsistentType = 65539,
+        InstanceDatablock = 65540,
+        IsInstanceDB = 65541,
+        IsInstanceDBofFBTemplate = 65542,
+        SHARED = 65543,
+        SHARED_ARRAY = 65544,
+        Symbolic = 65545,
+        Undefined = 65546,
+        Unspecific = 65547,
     }
 }

@@ -177,7 +177,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.OMSp
                 {
                     return SoftDataType.UINT;
                 }
-                return m_BaseType.OperandType;
+                return (SoftDataType)m_BaseType.OperandType;
             }
         }
 

@@ -14,5 +14,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         OutOfDate = 1 << 1,
         RecursionError = 1 << 2,
         UnitAccessError = 1 << 4,
+        // Members the callers name that this copy lacked.
+        Ok = OK,
+        UpToDate = 1,
     }
 }

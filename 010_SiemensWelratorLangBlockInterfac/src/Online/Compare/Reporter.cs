@@ -271,7 +271,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
 			ExternalTypeInitialValue = 4194304,
 			StringLength = 8388608,
 			HmiReadonly = 16777216,
-			Udas = 33554432
+			Udas = 33554432,
+			// Members the callers name that this copy lacked.
+			NoConflict = 16384,
+			None = 0x4000000,
 		}
 	}
 }

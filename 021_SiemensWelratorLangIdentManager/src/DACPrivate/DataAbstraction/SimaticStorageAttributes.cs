@@ -20,6 +20,16 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// </summary>
       SimaticStorage_Attributes = SimaticStorage_AbsOffset | SimaticStorage_IdPath | SimaticStorage_AccessedArea |
                                   SimaticStorage_AccessModifier | SimaticStorage_IsSymbolicOnly | SimaticStorage_IsReadOnly | SimaticStorage_AccessObjects |
-                                  SimaticStorage_Accessibility
+                                  SimaticStorage_Accessibility,
+                                  // Members the callers name that this copy lacked.
+                                  ABS_OFFSET = 129,
+                                  ACCESSED_AREA = 130,
+                                  ACCESSIBILITY = 131,
+                                  ACCESS_MODIFIER = 132,
+                                  ACCESS_OBJECTS = 133,
+                                  DataAbstraction = 134,
+                                  ID_PATH = 135,
+                                  IS_READ_ONLY = 136,
+                                  IS_SYMBOLIC_ONLY = 137,
    }
 }

@@ -55,7 +55,29 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Tools
         XmlHandling = 17,
         TypeSystemCompare = 18,
         Misc = 99,
-        Test = 255
+        Test = 255,
+        // Members the callers name that this copy lacked.
+        Any = 19,
+        Configuration = 20,
+        CoreObjectDeserialization = 21,
+        DeclarationDispatcher = 22,
+        DeclarationDispatcher_BRIVOBEX = 23,
+        DeclarationDispatcher_DMA = 24,
+        DeclarationDispatcher_InlineComments = 25,
+        DeclarationDispatcher_LD = 26,
+        DeclarationDispatcher_Label = 27,
+        DeclarationDispatcher_Segment = 28,
+        GeneralMessages = 29,
+        IMInternalError = 30,
+        IMServices = 31,
+        IdentManager = 32,
+        NullMCAccess = 33,
+        Persistency = 34,
+        ServiceProvider = 35,
+        Subsystems = 36,
+        UpdateAccidentalInstructions = 37,
+        UpdateManager = 38,
+        VisibilitiesAfterDeclarationDispatcher = 39,
     }
 
     /// <summary>

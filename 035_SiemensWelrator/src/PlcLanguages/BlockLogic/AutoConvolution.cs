@@ -1391,7 +1391,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// last compiled time.
         /// </summary>
-        LastCompile = 8
+        LastCompile = 8,
+        // Members the callers name that this copy lacked.
+        BlockRidVal = 9,
+        CodeModified = 10,
+        CpuSN = 11,
+        INTERFACE_MODIFIED = 12,
+        LastModified = 13,
+        LoadRelevantModified = 14,
+        Modified = 15,
+        None = 16,
+        TimestampInterfaceModified = 17,
     }
 
     /// <summary>

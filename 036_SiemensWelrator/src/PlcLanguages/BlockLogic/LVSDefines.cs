@@ -15,7 +15,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             /// <summary>Library version mismatching the dependance.</summary>
             MISMATCH_DEPENDANCE,
             /// <summary>Library version mismatching the compatible version.</summary>
-            MISMATCH_COMPATIBLE
+            MISMATCH_COMPATIBLE,
+            // Members the callers name that this copy lacked.
+            CheckInFromOriginatorLibrary = 4,
+            DifferentVersion = 5,
+            Equal = 6,
+            NotFound = 7,
+            Ok = 8,
+            SameTypeOldVersion = 9,
+            VersionFitting = 10,
         }
     }
 }

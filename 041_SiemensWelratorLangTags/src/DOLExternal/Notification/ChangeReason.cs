@@ -7,6 +7,9 @@ namespace Siemens.Welrator.Lang.Tags.DOLExternal.Notification
     {
         Undef = 0,
         Do,
-        Undo
+        Undo,
+        // Members the callers name that this copy lacked.
+        Commit = 3,
+        UserModification = 4,
     }
 }

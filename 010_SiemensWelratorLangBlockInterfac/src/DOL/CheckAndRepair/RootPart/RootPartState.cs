@@ -7,6 +7,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair.RootPart
   {
     Valid,
     Invalid,
-    Repaired
+    Repaired,
+    // Members the callers name that this copy lacked.
+    Ok = 3,
   }
 }

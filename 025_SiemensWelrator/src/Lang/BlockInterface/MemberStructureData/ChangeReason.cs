@@ -16,6 +16,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
         HmiVisible = 1 << 3,
         HmiReadonly = 1 << 4,
         Comment = 1 << 5,
-        Everything = Name | Type | HmiAccessible | HmiVisible | HmiReadonly | Comment
+        Everything = Name | Type | HmiAccessible | HmiVisible | HmiReadonly | Comment,
+        // Members the callers name that this copy lacked.
+        HasChildren = 64,
+        Offset = 128,
+        TypeData = 64,
+        Unknown = 65,
+        Value = 66,
     }
 }

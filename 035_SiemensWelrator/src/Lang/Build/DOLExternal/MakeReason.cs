@@ -15,7 +15,11 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
         /// <summary>
         /// Type library generation.
         /// </summary>
-        TypeLibraryGeneration = 1
+        TypeLibraryGeneration = 1,
+        // Members the callers name that this copy lacked.
+        DataTypeCreation = 2,
+        ScsImport = 3,
+        WhileImport = 4,
 
     }
 }

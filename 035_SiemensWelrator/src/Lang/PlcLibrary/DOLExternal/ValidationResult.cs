@@ -23,6 +23,8 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
         /// <summary>
         /// Requires updated target.
         /// </summary>
-        UnsupportedDependance
+        UnsupportedDependance,
+        // Members the callers name that this copy lacked.
+        IsValid = 4,
     }
 }

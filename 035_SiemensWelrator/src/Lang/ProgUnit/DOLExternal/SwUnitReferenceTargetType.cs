@@ -34,6 +34,10 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLExternal
         // The kinds of unit elements its users name besides.
         Block = 1 << 3,
         UserDefinedType = 1 << 4,
-        VariableTable = 1 << 5
+        VariableTable = 1 << 5,
+        // Members the callers name that this copy lacked.
+        SplSwUnitAttributeHolder = 64,
+        SwUnit = 128,
+        Unknown = 256,
     }
 }

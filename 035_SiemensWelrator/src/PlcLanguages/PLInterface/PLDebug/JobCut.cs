@@ -37,7 +37,14 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		/// <summary>
 		/// For PG Routing channel objects
 		/// </summary>
-		Reused = Used + 2
+		Reused = Used + 2,
+		// Members the callers name that this copy lacked.
+		Connected = 7,
+		Disconnected = 8,
+		InConnection = 9,
+		StartUnknownState = 10,
+		StopUnknownState = 11,
+		Unknown = 12,
 	}
 
 	/// <summary>

@@ -70,6 +70,20 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Notifications
         AttributesChangedDirectly = 0x10000000,
         BlDeleted = 0x20000000,
         Any = 0x7FFFFFFF,
+        // Members the callers name that this copy lacked.
+        BlocklogicObjectRevisionChanged = 3,
+        BlocklogicObjectStructureModified = 5,
+        CaseSensitiveNameChanged = 6,
+        Change = 7,
+        ContentChange = 9,
+        Create = 10,
+        DataModified = 11,
+        Delete = 12,
+        InterfaceChanged = 13,
+        Merge = 14,
+        Property = 15,
+        TargetStructure = 17,
+        UnitCodeChanged = 18,
     }
 
 

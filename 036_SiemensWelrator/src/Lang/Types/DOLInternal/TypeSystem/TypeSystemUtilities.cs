@@ -212,7 +212,10 @@ namespace Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem
 			TON = 4,
 			TOF = 5,
 			TONR = 6,
-			TP = 7
+			TP = 7,
+			// Members the callers name that this copy lacked.
+			TIMER_COUNTER = 8,
+			Type_NoTimerCounter = 9,
 		}
 
 

@@ -357,7 +357,10 @@ namespace Siemens.Welrator.Lang.Model.Idents
 
         ToAccess = 5,
 
-        NotFixed = 255
+        NotFixed = 255,
+        // Members the callers name that this copy lacked.
+        InputOutput = 256,
+        Remanent = 257,
     }
 
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
@@ -401,7 +404,14 @@ namespace Siemens.Welrator.Lang.Model.Idents
         
         Constant = 9,
 
-        Methods = 10
+        Methods = 10,
+        // Members the callers name that this copy lacked.
+        AbstractTempSection = 11,
+        ArgumentRangeCheck = 12,
+        PublicVN = 13,
+        StaticRangeCheckOut = 14,
+        StaticVariables = 15,
+        Vn = 16,
     }
 
 
@@ -536,7 +546,10 @@ namespace Siemens.Welrator.Lang.Model.Idents
         Parameterinstance = 0x21,
         ParameterinstanceAndSymbol = 34,
         CreateReference = 0x23,
-        CreateReferenceAndSymbol = 0x24
+        CreateReferenceAndSymbol = 0x24,
+        // Members the callers name that this copy lacked.
+        Direct = 37,
+        Indirect = 38,
     }
 }
 
@@ -1784,6 +1797,95 @@ namespace Siemens.Welrator.Lang.Model.Structures
         Constants = ConstantSection,
 
         SubClass = 255,
+        // Members the callers name that this copy lacked.
+        Attributes = 5,
+        BitArrayValues = 6,
+        Body = 7,
+        BufferedParameter = 8,
+        CalParams = 9,
+        CalStructParams = 10,
+        Comment = 11,
+        CommentPart = 12,
+        ComplexComposite = 13,
+        ConstantLocal = 14,
+        CrossReferenceMask = 15,
+        Datatype = 16,
+        DefaultValue = 17,
+        EmbraceProcl = 18,
+        ExtendClassification = 19,
+        Extension = 20,
+        ExtensionMemory = 21,
+        ExtensionPart = 22,
+        ExternalTypeReferenceCache = 23,
+        ExternalTypes = 24,
+        FB = 25,
+        FC = 26,
+        FcParamReturn = 27,
+        FcParamTemp = 28,
+        FunctionBlockInterface = 29,
+        HierarchicalIds = 37,
+        IDB = 38,
+        Idb = 40,
+        IdbBlockData = 41,
+        IdbDataBlockData = 42,
+        InOut = 43,
+        InputOutputInout = 44,
+        InputOutputInoutReturn = 45,
+        InputOutputInoutUpwardCompatibility = 46,
+        InstanceDB = 47,
+        InstanceDBImports = 48,
+        InstanceDBOutdatedImports = 49,
+        Interface = 50,
+        LOCAL_STATIC = 51,
+        LOCAL_TEMP = 52,
+        Libblock = 53,
+        Library = 54,
+        LibraryTemplate = 55,
+        Metadata = 56,
+        None = 57,
+        NotSet = 58,
+        OMSpType = 59,
+        OT = 60,
+        OriginalConstants = 61,
+        Output = 62,
+        PARAMETER_COUNTER = 63,
+        PARAMETER_INPUT = 64,
+        PARAMETER_OUTPUT = 65,
+        PARAMETER_PARAM = 66,
+        PARAMETER_TIMER = 67,
+        Parameter = 68,
+        ProjectLib = 69,
+        PublicVariants = 70,
+        RETURN = 71,
+        ReturnValueDefinition = 72,
+        Root = 73,
+        SFB = 74,
+        STRUCT = 75,
+        Section = 76,
+        SectionAndRoot = 77,
+        SimpleComposite = 78,
+        SourceCommentSuccessors = 79,
+        SourceDefinition = 80,
+        Static = 81,
+        StaticInterface = 82,
+        StaticTemparyConst = 83,
+        StaticTemparyConstUpwardCompatibility = 84,
+        Struct = 85,
+        StructureRoot = 86,
+        TechnologyObject = 87,
+        Temp = 88,
+        TypeExtension = 89,
+        TypeOfType = 90,
+        UDAsPart = 91,
+        Uda = 92,
+        UdtDeclarationPart = 93,
+        UserDefinedAttribute = 94,
+        VTableWithLibrariesUpwardCompatibility = 95,
+        Value = 96,
+        Variants = 97,
+        Version = 98,
+        VersionedPB = 99,
+        Virtual = 103,
     }
 
 

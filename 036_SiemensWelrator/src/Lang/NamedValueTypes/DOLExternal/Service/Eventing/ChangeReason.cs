@@ -8,5 +8,7 @@ namespace Siemens.Welrator.Lang.NamedValueTypes.DOLExternal.Service.Eventing
         Add,
         Changed,
         FileChange,
+        // Members the callers name that this copy lacked.
+        Reassigned = 3,
     }
 }

@@ -8,5 +8,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
     {
         Undefined,
         InputOutput,
+        // Members the callers name that this copy lacked.
+        Internal = 2,
+        NotDefined = 3,
+        Private = 4,
+        Protected = 5,
+        Public = 6,
+        ReadWrite = 7,
+        VISIBILITY_UNKNOWN = 8,
+        VISIBLE_IN_PARENT = 9,
     }
 }
