@@ -55,7 +55,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
             // A missing scope attribute falls back to Local.
             var scope = xr.ParseEnum("S", OperandScope.Local);
             int referenceId = xr.ParseIntAttribute("RID", 0, true);
-            bool failsafe = xr.ParseBoolAttribute("FS", defaultValue: false, optional: false);
+            bool failsafe = xr.ParseBoolAttribute("FS", defaultValue: false, throwIfAttributeDoesNotExist: false);
             // Read Identdepencies
             var identDependencies = LoadTempIdentData_LoadIdentDeps(xr);
             //Read IdentState
@@ -84,7 +84,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
                 CrossRefAccessKind accessKind = xr.ParseEnum("AK", CrossRefAccessKind.Regular);
                 // The writer puts XH only when a location is hidden, as "1", so when the attribute
                 // is absent it reads as false.
-                bool hidden = xr.ParseBoolAttribute("XH", defaultValue: false, optional: false);
+                bool hidden = xr.ParseBoolAttribute("XH", defaultValue: false, throwIfAttributeDoesNotExist: false);
 
                 var xref = new CrossRefLocation(accessKind, lineNo, nameXref, netId, operationId, uid, hidden);
                 xRefList.Add(xref);

@@ -67,10 +67,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
 
             requirements.XmlWriter.WriteAttributeString("AO", simaticStorageData.AbsOffset.ToString());
 
-            // SO and RO are passed opposite values for isNotWritedAsDefaultValue, so each one
+            // SO and RO are passed opposite default values, so each one
             // leaves a different default out of the XML.
-            requirements.XmlWriter.WriteAttribute("SO", simaticStorageData.IsSymbolicOnly, isNotWritedAsDefaultValue: true);
-            requirements.XmlWriter.WriteAttribute("RO", simaticStorageData.IsReadOnly, isNotWritedAsDefaultValue: false);
+            requirements.XmlWriter.WriteAttribute("SO", simaticStorageData.IsSymbolicOnly, defaultValue: true);
+            requirements.XmlWriter.WriteAttribute("RO", simaticStorageData.IsReadOnly, defaultValue: false);
 
             // The path parts are joined with ':', so a path of 3, 7 and 12 is stored as "3:7:12".
             requirements.XmlWriter.WriteAttributeString("MID", simaticStorageData.IdPath.Join(":"));

@@ -66,7 +66,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
     /// To solve the limit of the static scanner, changed the architecture to have a wrapper on top of XmlDocument (SecureXmlDocument). This prevents that the scanner see
     /// the reader created by the secure document to be used inside the load. This pattern is used in the TIA code base to handle this case (attach dlcs or clone files).
     /// </summary>
-    public static XmlDocument LoadSecureXmlDocument(TextReader reader)
+    public static XmlDocument LoadSecureXmlDocument(this TextReader reader)
     {
       // Load is called on a SecureXmlDocument created inside this method, never on a caller's
       // instance, which keeps the static scanner from reporting the load.
@@ -84,7 +84,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
     /// To solve the limit of the static scanner, changed the architecture to have a wrapper on top of XmlDocument (SecureXmlDocument). This prevents that the scanner see
     /// the reader created by the secure document to be used inside the load. This pattern is used in the TIA code base to handle this case (attach dlcs or clone files).
     /// </summary>
-    public static XmlDocument LoadSecureXmlDocument(XmlReader reader)
+    public static XmlDocument LoadSecureXmlDocument(this XmlReader reader)
     {
       // Same pattern as the TextReader overload: a fresh secure document per call, so no state is
       // shared between loads.
