@@ -10,5 +10,91 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
 		{
 			return string.IsNullOrEmpty(value);
 		}
+
+		/// <summary>Whether <paramref name="value"/> is null or the empty string.</summary>
+		public static bool IsEmpty(this string value)
+		{
+			return string.IsNullOrEmpty(value);
+		}
+
+		/// <summary>Whether <paramref name="value"/> holds at least one character.</summary>
+		public static bool IsNotEmpty(this string value)
+		{
+			return !string.IsNullOrEmpty(value);
+		}
+
+		/// <summary>Whether <paramref name="value"/> holds at least one character.</summary>
+		public static bool IsNotNullOrEmpty(this string value)
+		{
+			return !string.IsNullOrEmpty(value);
+		}
+
+		/// <summary>Whether <paramref name="value"/> reads as true: "true" in any case, or "1".</summary>
+		public static bool IsTrue(this string value)
+		{
+			if (value == null)
+			{
+				return false;
+			}
+			string text = value.Trim();
+			return text == "1" || string.Equals(text, bool.TrueString, System.StringComparison.OrdinalIgnoreCase);
+		}
+
+		/// <summary>Whether <paramref name="value"/> equals <paramref name="other"/>, ordinal.</summary>
+		public static bool EqualsTo(this string value, string other)
+		{
+			return string.Equals(value, other, System.StringComparison.Ordinal);
+		}
+
+		/// <summary>Whether <paramref name="value"/> stands in double quotes ("name").</summary>
+		public static bool IsDoubleQuoted(this string value)
+		{
+			return value != null && value.Length >= 2 && value[0] == '"' && value[value.Length - 1] == '"';
+		}
+
+		/// <summary><paramref name="value"/> without the double quotes at its ends; null or blank stays as it is.</summary>
+		public static string RemoveDoubleQuotes(this string value)
+		{
+			return string.IsNullOrWhiteSpace(value) ? value : value.Trim('"');
+		}
+
+		/// <summary>Whether <paramref name="value"/> is a GUID.</summary>
+		public static bool IsGuid(this string value)
+		{
+			System.Guid guid;
+			return System.Guid.TryParse(value, out guid);
+		}
+
+		/// <summary>The part of <paramref name="value"/> after the last <paramref name="separator"/> (all of it without one).</summary>
+		public static string LastPart(this string value, char separator = '.')
+		{
+			if (value == null)
+			{
+				return null;
+			}
+			return value.Substring(value.LastIndexOf(separator) + 1);
+		}
+
+		/// <summary>
+		/// <paramref name="value"/> without the characters XML can't hold (control characters); new lines and
+		/// tabs stay where <paramref name="keepNewlineAndTabs"/> is set.
+		/// </summary>
+		public static string RemoveInvalidCharacters(this string value, bool keepNewlineAndTabs = false)
+		{
+			if (value == null)
+			{
+				return null;
+			}
+			var result = new System.Text.StringBuilder(value.Length);
+			foreach (char c in value)
+			{
+				bool keep = keepNewlineAndTabs && (c == '\n' || c == '\r' || c == '\t');
+				if (keep || (!char.IsControl(c) && c != '\uFFFE' && c != '\uFFFF'))
+				{
+					result.Append(c);
+				}
+			}
+			return result.ToString();
+		}
 	}
 }
