@@ -270,5 +270,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		X7 = x7,
 		X8 = x8,
 		X9 = x9,
+		// Members the callers name that this copy lacked.
+		NoModifier = 1038,
 	}
 }

@@ -47,5 +47,8 @@ namespace Siemens.Automation.Basics.DataBinding
         ValidValue = 42,
         ValueInvalid = 43,
         WarningInvalidValue = 44,
+        // Members the callers name that this copy lacked.
+        Illegal = 45,
+        InformationValue = 46,
     }
 }

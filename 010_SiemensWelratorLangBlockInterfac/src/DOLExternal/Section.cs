@@ -183,5 +183,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         TIMER = 171,
         VAR_IN_OUT = Var_In_Out,
         Value = 172,
+        // Members the callers name that this copy lacked.
+        NOT_RELEVANT = 173,
+        empty = Empty,
     }
 }

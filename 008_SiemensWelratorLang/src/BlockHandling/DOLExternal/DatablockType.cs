@@ -34,5 +34,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         Symbolic = 65545,
         Undefined = 65546,
         Unspecific = 65547,
+        // Members the callers name that this copy lacked.
+        None = 65548,
     }
 }

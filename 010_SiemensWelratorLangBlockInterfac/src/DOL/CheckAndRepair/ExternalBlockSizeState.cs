@@ -10,6 +10,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
     {
         Ok = 0x0,
         InvalidBlockSize = 0x1,
-        InvalidTComSize = 0x2
+        InvalidTComSize = 0x2,
+        // Members the callers name that this copy lacked.
+        Valid = 4,
     }
 }

@@ -95,5 +95,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
         Structure = 25,
         StructureElement = 26,
         UnifiedView = 27,
+        // Members the callers name that this copy lacked.
+        Block = 32,
+        Context = 64,
+        IncludesAllArrayElements = 128,
+        Return = 256,
+        Section = 512,
     }
 }

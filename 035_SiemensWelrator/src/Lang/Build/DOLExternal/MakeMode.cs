@@ -60,6 +60,12 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
         Library = 24,
         MakeCRC = 25,
         Normal = 26,
-        RepairMode = 27, 
+        RepairMode = 27,
+        // Members the callers name that this copy lacked.
+        Consistency = 32,
+        ForcedRebuild = 64,
+        InterfaceOnly = 128,
+        RecalculateExtensionMemory = 28,
+        RecalculateOffsets = 29, 
     }
 }

@@ -98,5 +98,18 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         VariableRecord = 66,
         VariantPointer = 67,
         Write = 68,
+        // Members the callers name that this copy lacked.
+        INPUT = Input,
+        INPUT_OUTPUT = InputOutput,
+        INPUT_VARIABLE_ANY = 69,
+        INPUT_VARIABLE_DB = 70,
+        INPUT_VARIABLE_OPT = 71,
+        INPUT_VARIABLE_REF = 72,
+        INPUT_VARIABLE_STD = 73,
+        NOT_ASSIGNED = 74,
+        NetInOut = 75,
+        NetOut = 76,
+        Static = 77,
+        SymbolicAccessDB = 78,
     }
 }

@@ -26,28 +26,28 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         }
 
         /// <summary>A bit size rounded up to whole bytes (a multiple of 8).</summary>
-        public static int RoundUpByte(int bitSize) { return RoundUp(bitSize, 8); }
+        public static int RoundUpByte(this int bitSize) { return RoundUp(bitSize, 8); }
 
-        public static uint RoundUpByte(uint bitSize) { return RoundUp(bitSize, 8u); }
+        public static uint RoundUpByte(this uint bitSize) { return RoundUp(bitSize, 8u); }
 
-        public static long RoundUpByte(long bitSize) { return RoundUp(bitSize, 8L); }
+        public static long RoundUpByte(this long bitSize) { return RoundUp(bitSize, 8L); }
 
         /// <summary>A bit size rounded up to whole words (a multiple of 16).</summary>
-        public static int RoundUpWord(int bitSize) { return RoundUp(bitSize, 16); }
+        public static int RoundUpWord(this int bitSize) { return RoundUp(bitSize, 16); }
 
-        public static uint RoundUpWord(uint bitSize) { return RoundUp(bitSize, 16u); }
+        public static uint RoundUpWord(this uint bitSize) { return RoundUp(bitSize, 16u); }
 
-        public static long RoundUpWord(long bitSize) { return RoundUp(bitSize, 16L); }
+        public static long RoundUpWord(this long bitSize) { return RoundUp(bitSize, 16L); }
 
         /// <summary>A bit size rounded up to a multiple of 64.</summary>
-        public static int RoundUp64(int bitSize) { return RoundUp(bitSize, 64); }
+        public static int RoundUp64(this int bitSize) { return RoundUp(bitSize, 64); }
 
-        public static uint RoundUp64(uint bitSize) { return RoundUp(bitSize, 64u); }
+        public static uint RoundUp64(this uint bitSize) { return RoundUp(bitSize, 64u); }
 
-        public static long RoundUp64(long bitSize) { return RoundUp(bitSize, 64L); }
+        public static long RoundUp64(this long bitSize) { return RoundUp(bitSize, 64L); }
 
         /// <summary>A block name in the quotes of a global name.</summary>
-        public static string QuoteBlockName(string name)
+        public static string QuoteBlockName(this string name)
         {
             return "\"" + name + "\"";
         }
@@ -88,32 +88,131 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
             return RoundUpByte(count * elementBitSize);
         }
 
-        public static bool IsElementary(ITypeData typeData)
+        public static bool IsElementary(this ITypeData typeData)
         {
             return typeData.Kind == TypeDataKind.Elementary;
         }
 
         /// <summary>An anonymous STRUCT, not a data type.</summary>
-        public static bool IsPlainStruct(ITypeData typeData)
+        public static bool IsPlainStruct(this ITypeData typeData)
         {
             return typeData.Kind == TypeDataKind.Struct;
         }
 
-        public static bool IsFBT(ITypeData typeData)
+        public static bool IsFBT(this ITypeData typeData)
         {
             return typeData.Kind == TypeDataKind.FBT;
         }
 
         /// <summary>Whether members of the type may have children: arrays and every kind but an elementary type.</summary>
-        public static bool CanHaveChildren(ITypeData typeData)
+        public static bool CanHaveChildren(this ITypeData typeData)
         {
             return typeData.IsArray || typeData.Kind != TypeDataKind.Elementary;
         }
 
         /// <summary>The operand type of an array's elements (of the type itself where it is no array).</summary>
-        public static TypeClass GetArrayOperandType(ITypeData typeData)
+        public static TypeClass GetArrayOperandType(this ITypeData typeData)
         {
             return typeData.IsArray && typeData.ElementType != null ? typeData.ElementType.OperandType : typeData.OperandType;
+        }
+
+        /// <summary>A byte-sized bool (BBOOL).</summary>
+        public static bool IsByteBool(this ITypeData typeData)
+        {
+            return typeData.OperandType == TypeClass.BBOOL;
+        }
+
+        /// <summary>A type whose members have children, strings aside (their children are characters).</summary>
+        public static bool IsComplexType(this ITypeData typeData)
+        {
+            return typeData.CanHaveChildren() && !typeData.IsAnyString;
+        }
+
+        /// <summary>A type of an external block, the DTL (which stands as an external type too) aside.</summary>
+        public static bool IsExternalTypeExceptOfDtl(this ITypeData typeData)
+        {
+            return typeData.IsExternalType && typeData.OperandType != TypeClass.DTL;
+        }
+
+        /// <summary>A system data type: the type flags of the block interface's type mark it.</summary>
+        public static bool IsSystemDataType(this ITypeData typeData)
+        {
+            var privateTypeData = typeData as Siemens.Welrator.Lang.BlockInterface.Common.ITypeDataPrivate;
+            return privateTypeData != null && (privateTypeData.TypeFlags & Siemens.Welrator.Lang.BlockInterface.DOLInternal.Types.TypeFlags.IsSDT) != 0;
+        }
+
+        /// <summary>An array of elementary elements, whose values are kept as a whole.</summary>
+        public static bool SupportsBulkValues(this ITypeData typeData)
+        {
+            return typeData.IsArray && typeData.ElementType != null && typeData.ElementType.IsElementary();
+        }
+
+        /// <summary>An array with a dimension of unknown bounds (ARRAY[*]).</summary>
+        public static bool ContainsDynamicDimensions(this ITypeData typeData)
+        {
+            return typeData.IsArray && typeData.ArrayDimensions != null && typeData.ArrayDimensions.Any(dimension => dimension.IsDynamic);
+        }
+
+        /// <summary>Whether each index stands at the lower bound of its dimension.</summary>
+        public static bool IsFirstArrayElement(IDimension[] dimensions, int[] indices)
+        {
+            if (dimensions == null)
+            {
+                return indices == null;
+            }
+            if (indices == null || indices.Length != dimensions.Length)
+            {
+                throw new System.ArgumentException("Argument indices has not the same dims as the array.", nameof(indices));
+            }
+            for (int i = 0; i < dimensions.Length; i++)
+            {
+                if (indices[i] != dimensions[i].LowerBound)
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>The indices of every element of an array, the last dimension counting fastest.</summary>
+        public static IEnumerable<int[]> GenerateIndices(IDimension[] dimensions)
+        {
+            if (dimensions == null || dimensions.Length == 0 || dimensions.Any(dimension => dimension.UpperBound < dimension.LowerBound))
+            {
+                yield break;
+            }
+            int[] index = dimensions.Select(dimension => dimension.LowerBound).ToArray();
+            while (true)
+            {
+                yield return (int[])index.Clone();
+                int i = index.Length - 1;
+                while (i >= 0 && index[i] == dimensions[i].UpperBound)
+                {
+                    index[i] = dimensions[i].LowerBound;
+                    i--;
+                }
+                if (i < 0)
+                {
+                    yield break;
+                }
+                index[i]++;
+            }
+        }
+
+        /// <summary>A bit offset as byte.bit.</summary>
+        public static string AsOffsetString(this int bitOffset)
+        {
+            return AsOffsetString((long)bitOffset);
+        }
+
+        public static string AsOffsetString(this uint bitOffset)
+        {
+            return AsOffsetString((long)bitOffset);
+        }
+
+        public static string AsOffsetString(this long bitOffset)
+        {
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}.{1}", bitOffset / 8, bitOffset % 8);
         }
     }
 }

@@ -51,5 +51,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         Variable = 28,
         VariableIndex = 29,
         Yes = 30,
+        // Members the callers name that this copy lacked.
+        HasIndexAccess = 31,
+        Immediate = 32,
+        InvalidSyntax = 33,
     }
 }

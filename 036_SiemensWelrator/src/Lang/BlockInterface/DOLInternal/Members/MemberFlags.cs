@@ -90,5 +90,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLInternal.Members
         makeAssignableInAggregatedBlock = 33554487,
         makeVisibleInAggregatedBlock = 33554488,
         noComplexAccess = 33554489,
+        // Members the callers name that this copy lacked.
+        BaseParentValid = 0x4000000,
+        DuplicateName = 0x8000000,
+        HasExtensionMemoryUpdateInfo = 0x10000000,
+        InvalidDatablockName = 0x20000000,
+        InvalidLocalName = 0x40000000,
+        InvalidType = 33554490,
+        IsSetPoint = 33554491,
+        IsUserData = 33554492,
     }
 }

@@ -1692,6 +1692,14 @@ namespace Siemens.Welrator.Lang.Model.Structures
         VERSION_MASK = 1048683,
         ValueType = 1048684,
         ViewOfSnapshot = 1048685,
+        // Members the callers name that this copy lacked.
+        CheckBitOffsetCompatibility = 512,
+        GenerateVersion12002 = 1024,
+        HasSymbols = 2048,
+        HasUserAdministration = 4096,
+        InLibrary = 8192,
+        IsFromLib = 16384,
+        NonPartition = 0x200000,
     }
 
     /// <summary>
