@@ -72,5 +72,7 @@ namespace Siemens.Automation.Basics.DataBinding
         MultipleChanges = 7,
         Name = 9,
         Values = 10,
+        // Members the callers name that this copy lacked.
+        ListContent = 11,
     }
 }

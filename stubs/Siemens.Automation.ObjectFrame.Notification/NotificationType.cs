@@ -69,5 +69,9 @@ namespace Siemens.Automation.ObjectFrame.Notification
         UndoRedoPerformed = 46,
         UpdateBL = 47,
         Updated = 48,
+        // Members the callers name that this copy lacked.
+        Deleted = 49,
+        Notify = 50,
+        ReUseDeleted = 51,
     }
 }

@@ -1,5 +1,5 @@
 // Stands in for the host framework's object frame: the core attributes (name, author, comment,
-// subtype) of an object in memory, kept as its expando attributes of those names (what GetName and
+// subtype, times, version ...) of an object in memory, kept as its expando attributes of those names (what GetName and
 // GetCoreSubtype read); the parent is the object it was created under.
 namespace Siemens.Automation.ObjectFrame
 {
@@ -18,6 +18,13 @@ namespace Siemens.Automation.ObjectFrame
         public string Author { get => (string)m_Values.GetAttribute(nameof(Author)); set => m_Values.SetAttribute(nameof(Author), value); }
         public string Comment { get => (string)m_Values.GetAttribute(nameof(Comment)); set => m_Values.SetAttribute(nameof(Comment), value); }
         public string Subtype { get => (string)m_Values.GetAttribute(nameof(Subtype)); set => m_Values.SetAttribute(nameof(Subtype), value); }
+        public System.DateTime CreationTime { get => m_Values.GetAttribute(nameof(CreationTime)) as System.DateTime? ?? System.DateTime.MinValue; set => m_Values.SetAttribute(nameof(CreationTime), value); }
+        public System.DateTime ModifiedTime { get => m_Values.GetAttribute(nameof(ModifiedTime)) as System.DateTime? ?? System.DateTime.MinValue; set => m_Values.SetAttribute(nameof(ModifiedTime), value); }
+        public ICoreObject DerivedFrom => m_Values.GetAttribute(nameof(DerivedFrom)) as ICoreObject;
+        public bool IsConstant { get => m_Values.GetAttribute(nameof(IsConstant)) as bool? ?? false; set => m_Values.SetAttribute(nameof(IsConstant), value); }
+        public string Password => (string)m_Values.GetAttribute(nameof(Password));
+        public ProtectionMode Protection => m_Values.GetAttribute(nameof(Protection)) as ProtectionMode? ?? default(ProtectionMode);
+        public string Version { get => (string)m_Values.GetAttribute(nameof(Version)); set => m_Values.SetAttribute(nameof(Version), value); }
         public ICoreObject Parent => m_CoreObject.Parent;
         public ICoreObject Environment => (m_CoreObject.Context as CoreContext)?.EnvironmentRootObject;
 

@@ -10,5 +10,13 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>The root object of the environment the object lives in (the project); null where there is none.</summary>
         Siemens.Automation.ObjectFrame.ICoreObject Environment { get; }
         string Subtype { get; set; }
+        System.DateTime CreationTime { get; set; }
+        System.DateTime ModifiedTime { get; set; }
+        /// <summary>The object this one was derived from (a library master's copy); null where there is none.</summary>
+        Siemens.Automation.ObjectFrame.ICoreObject DerivedFrom { get; }
+        bool IsConstant { get; set; }
+        string Password { get; }
+        ProtectionMode Protection { get; }
+        string Version { get; set; }
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.ObjectFrame
 {
     public interface ICoreTypeObjectAttributes
     {
+        System.Guid TypeObjectId { get; set; }
+        System.Guid VersionId { get; set; }
     }
 }
