@@ -272,5 +272,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		X9 = x9,
 		// Members the callers name that this copy lacked.
 		NoModifier = 1038,
+		// Members the callers name that this copy lacked.
+		Nonspecific = 1039,
 	}
 }

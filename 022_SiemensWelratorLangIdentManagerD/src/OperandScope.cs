@@ -154,5 +154,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		constVal = 70,
 		globalOp = 71,
 		local = Local,
+		// Members the callers name that this copy lacked.
+		All = 72,
+		GlobalOnly = 73,
 	}
 }

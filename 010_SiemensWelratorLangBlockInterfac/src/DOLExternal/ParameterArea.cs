@@ -154,5 +154,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         iDB = 145,
         ldDB = 146,
         vdDB = 147,
+        // Members the callers name that this copy lacked.
+        Remanent = 148,
     }
 }

@@ -186,5 +186,22 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         // Members the callers name that this copy lacked.
         NOT_RELEVANT = 173,
         empty = Empty,
+        // Members the callers name that this copy lacked.
+        AK_INOUT = 174,
+        AK_INPUT = 175,
+        CallInterface = 176,
+        InoutSection = InOutSection,
+        RetainSection = 177,
+        VarConstant = 178,
+        // Members the callers name that this copy lacked.
+        OBSystemConstant = 179,
+        OBSystemInitial = 180,
+        OBSystemInput = 181,
+        SectionState = 182,
+        VAR_External = 183,
+        ConstantParameter = 184,
+        ConstantWithProxyList = 185,
+        ParameterWithProxyList = 186,
+        VirtualParameterWithProxyList = 187,
     }
 }

@@ -33,6 +33,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Definitions
 		/// freely, never the string.
 		/// </summary>
 		public const string MsgExtMemConstUpdatedWhileLocked = "MsgExtensionMemoryConstUpdatedWhileLocked";
+		/// <summary>The same key under the name the external type manager gives it.</summary>
+		public const string MsgExtensionMemoryConstUpdatedWhileLocked = MsgExtMemConstUpdatedWhileLocked;
 
 		public const string MsgTypeUnknown = "MsgTypeUnknown";
         public const string MsgTypeEmpty = "MsgTypeEmpty";

@@ -36,5 +36,17 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         Unspecific = 65547,
         // Members the callers name that this copy lacked.
         None = 65548,
+        // Members the callers name that this copy lacked.
+        DB = 65549,
+        GlobalComplex = 65550,
+        IDB = 65551,
+        ILADB = 65552,
+        InstanceDB = 65553,
+        InstanceLoadMemoryDB = 65554,
+        LADB = 65555,
+        NONE = None,
+        NONE_PRESERVE = 65556,
+        PovDB = 65557,
+        SDB = 65558,
     }
 }

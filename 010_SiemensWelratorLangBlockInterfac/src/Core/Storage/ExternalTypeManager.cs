@@ -17,6 +17,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using CompilerError = Siemens.Welrator.Lang.BlockInterface.Definitions.Feedback;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 {

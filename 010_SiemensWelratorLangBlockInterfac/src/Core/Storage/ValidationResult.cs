@@ -17,5 +17,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         // Members the callers name that this copy lacked.
         Ok = OK,
         UpToDate = 1,
+        // Members the callers name that this copy lacked.
+        Latest = 32,
+        Compatible = 64,
     }
 }

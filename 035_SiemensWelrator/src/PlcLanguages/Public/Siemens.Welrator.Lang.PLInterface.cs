@@ -10,7 +10,20 @@ namespace Siemens.Welrator.PlcLanguages.Public
             Public,
             Internal,
             Protected,
-            Private
+            Private,
+            // Members the callers name that this copy lacked.
+            Accessible = 4,
+            AspOnly = 5,
+            Default = 6,
+            Invisible = 7,
+            NOT_SPECIFIED = 8,
+            NOT_SUPPORTED = 9,
+            PRIVATE = Private,
+            READ_ONLY = 10,
+            READ_WRITE = 11,
+            Unknown = 12,
+            Visible = 13,
+            WRITE_ONLY = 14,
         }
 
         [PublicUse]

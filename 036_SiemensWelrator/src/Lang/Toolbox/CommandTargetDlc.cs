@@ -10,6 +10,11 @@ namespace Siemens.Welrator.Lang.Toolbox
     {
         private CommandDispatcher m_Commands;
 
+        /// <summary>The results its command handlers return, as the toolbox's command target base has them.</summary>
+        protected static readonly CommandResult Handled = CommandResults.Handled();
+
+        protected static readonly CommandResult NotHandled = CommandResults.NotHandled();
+
         /// <summary>
         /// The dispatcher is created on first access and reused afterwards. This is not guarded
         /// against concurrent first access.

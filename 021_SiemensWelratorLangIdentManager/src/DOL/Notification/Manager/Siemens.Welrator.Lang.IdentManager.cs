@@ -9,6 +9,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager
     using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
     using Siemens.Welrator.PlcLanguages.BlockLogic;
     using Siemens.Welrator.PlcLanguages.BlockLogic.Notifications;
+    using PlChanges = Siemens.Welrator.PlcLanguages.BlockLogic.Notifications.IecplObjectChangeTypes;
     using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
     using System;
     using System.Collections.Generic;
@@ -281,6 +282,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager
 {
     using Siemens.Automation.ObjectFrame;
+    using PlChanges = Siemens.Welrator.PlcLanguages.BlockLogic.Notifications.IecplObjectChangeTypes;
     using Siemens.Automation.ObjectFrame.Notification;    
     using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager.Interfaces;
     using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;

@@ -27,6 +27,9 @@ namespace Siemens.Welrator.PlcLanguages.IPI.Utilities
         /// member offset is inside the cache member.
         /// To resolve correct offset information for that member, find the corresponding top-level member instead.
         /// </summary>
-        InsideMember
+        InsideMember,
+        // Members the callers name that this copy lacked.
+        ArrayAccess = 5,
+        DataNotAvailable = 6,
     }
 }

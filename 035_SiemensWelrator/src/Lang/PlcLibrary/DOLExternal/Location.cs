@@ -21,6 +21,8 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
         /// <summary>
         /// From the PLC directly - read-only, for debugging only!
         /// </summary>
-        PLC
+        PLC,
+        // Members the callers name that this copy lacked.
+        Library = 3,
     }
 }

@@ -26,5 +26,12 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
         UnsupportedDependance,
         // Members the callers name that this copy lacked.
         IsValid = 4,
+        // Members the callers name that this copy lacked.
+        DisabledVersion = 5,
+        OK = 6,
+        OutOfDate = 7,
+        // Members the callers name that this copy lacked.
+        BlockNotFound = 8,
+        Deviation = 9,
     }
 }

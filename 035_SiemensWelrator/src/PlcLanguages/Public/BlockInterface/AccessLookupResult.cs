@@ -65,5 +65,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         SizeMismatch = 28,
         SoftwareError = 29,
         Success = 30,
+        // Members the callers name that this copy lacked.
+        Subamounted = 31,
    }
 }

@@ -1894,6 +1894,8 @@ namespace Siemens.Welrator.Lang.Model.Structures
         Version = 98,
         VersionedPB = 99,
         Virtual = 103,
+        // Members the callers name that this copy lacked.
+        S = 104,
     }
 
 
@@ -2363,6 +2365,8 @@ namespace Siemens.Welrator.Lang.Model.Structures
         regenerate,
         toRegenerate,
         touch,
+        // Members the callers name that this copy lacked.
+        SymbolicInformation = 512,
     }
 
 }

@@ -77,5 +77,7 @@ namespace Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling
 		UncheckedBinary = 57,
 		Undefined = 58,
 		ValueFollowsDataType = 59,
+		// Members the callers name that this copy lacked.
+		FmtmXOffsetChnXaddr = 60,
 	}
 }
