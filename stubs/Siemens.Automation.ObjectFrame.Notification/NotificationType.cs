@@ -73,5 +73,7 @@ namespace Siemens.Automation.ObjectFrame.Notification
         Deleted = 49,
         Notify = 50,
         ReUseDeleted = 51,
+        // Members the callers name that this copy lacked.
+        CHANGED = Changed,
     }
 }
