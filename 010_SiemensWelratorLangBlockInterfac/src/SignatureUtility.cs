@@ -4,6 +4,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.BlockInterface.DOL.Services.MemoryLayoutSignature;
 using Siemens.Welrator.Lang.Platform.DOLExternal.Extensions;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using DateTimeExtensions = Siemens.Welrator.PlcLanguages.PLInterface.DateTimeExtensions;
 
 namespace Siemens.Welrator.Lang.BlockInterface
 {

@@ -129,7 +129,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core {
         /// <summary>
         /// Returns a <see cref="IdentInfo"/> for the given input or one holding the raw input in case of an invalid input.
         /// </summary>
-        public static IdentInfo ParseIdentInfo(string input) {
+        public static IdentInfo ParseIdentInfo(this string input) {
             var parser = new IdentInfoParser();
             return parser.Parse(input);
         }

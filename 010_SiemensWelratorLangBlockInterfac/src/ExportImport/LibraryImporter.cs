@@ -24,6 +24,7 @@ using System.Reflection;
 using System.Xml;
 using System.Xml.Schema;
 using Accessibility = Siemens.Welrator.PlcLanguages.Public.BlockInterface.Accessibility;
+using ChangeState = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ChangeState;
 
 namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
 {

@@ -15,6 +15,7 @@ using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Block;
 using Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Exporter;
 using Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer;
 using Siemens.Welrator.Lang.Documents.DocumentService.Public;
+using SetValueContext = Siemens.Welrator.PlcLanguages.Public.BlockInterface.SetValueContext;
 
 namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
 {

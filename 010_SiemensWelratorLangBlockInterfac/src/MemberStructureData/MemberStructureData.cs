@@ -361,7 +361,7 @@ internal abstract class TypeDataBase : IUnifiedTypeData, IOpcUaUnifiedTypeData
 		}
 		if (externalType != null)
 		{
-			IDeclaration declaration = Utilities.GetDeclaration(externalType);
+			IDeclaration declaration = Siemens.Welrator.Lang.BlockInterface.Utilities.GetDeclaration(externalType);
 			return MemberStructureDataFactory.Instance.Wrap(declaration, MsdViewElements.Members);
 		}
 		return null;

@@ -57,7 +57,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
             if (!CoreExtensionFacade.IsValidObject(root))
                 return null;
 
-            IDeclaration declaration = Utilities.GetDeclaration(root);
+            IDeclaration declaration = Siemens.Welrator.Lang.BlockInterface.Utilities.GetDeclaration(root);
             if (declaration == null || !declaration.IsAlive)
                 return null;
 

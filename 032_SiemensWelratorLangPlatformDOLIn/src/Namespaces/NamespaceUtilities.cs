@@ -117,7 +117,7 @@ namespace Siemens.Welrator.Lang.Platform.DOLInternal.Namespaces
 		/// <exception cref="ArgumentException">
 		/// <para><paramref name="namespaceValue"/> is an empty string</para>
 		/// </exception>
-		public static string[] SplitNamespaceToParts(string namespaceValue)
+		public static string[] SplitNamespaceToParts(this string namespaceValue)
 		{
 			// Null is checked before the empty case so each gets its own exception type.
 			if (namespaceValue == null)

@@ -3,6 +3,7 @@ using System;
 using Siemens.Automation.OMSPlus.Managed;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
+using MemoryLayout = Siemens.Welrator.Lang.BlockInterface.Core.Offsets.MemoryLayout.MemoryLayout;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Compile.OMSp
 {

@@ -709,7 +709,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.BL
             if (major is object)
             {
               var index = referencedBlocks.IndexOf(tRef);
-              Utilities.GetDeclaration(major).RootPart.ExternalTypeReferenceManager.MergeReferencedTypes(index, closingBlock);
+              Siemens.Welrator.Lang.BlockInterface.Utilities.GetDeclaration(major).RootPart.ExternalTypeReferenceManager.MergeReferencedTypes(index, closingBlock);
               referencedBlocks[index] = tRef; //keep order of relation set - it might be relevant for fingerprint
             }
           }
@@ -727,7 +727,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.BL
           if (!(configurationData.RawObject is ICoreObject theObject))
             throw new ArgumentException("unsupported RawObject", "configurationData");
 
-          var decl = Utilities.GetDeclaration(theObject);
+          var decl = Siemens.Welrator.Lang.BlockInterface.Utilities.GetDeclaration(theObject);
           if (decl is null)
           {
             if (theObject.GetIECPLObject() is null)
@@ -788,7 +788,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.BL
             case NotificationType.ImportIdentsFinish:
               {
                 var targetInterface = ((IBaseIdentManager)identChanges.IdentManager).ExternalContext.ContextObject;
-                var decl = Utilities.GetDeclaration(targetInterface);
+                var decl = Siemens.Welrator.Lang.BlockInterface.Utilities.GetDeclaration(targetInterface);
                 if (decl != null && ((IDeclarationBuilder)decl).Has(InterfaceState.OverwriteIdents))
                 {
                   var identsMap = new IdentsMergesFromIdentChangeHandler(identChanges);

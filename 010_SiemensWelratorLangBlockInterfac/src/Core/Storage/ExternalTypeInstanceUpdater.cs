@@ -32,6 +32,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.MonoStructure;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using BlockAttribute = Siemens.Welrator.PlcLanguages.PLInterface.BlockAttribute;
 #endregion
 
 namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage

@@ -65,7 +65,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             IXmlPartRoot subPartForConvert = (IXmlPartRoot)XmlPartBase.CreateInstance(this.StorageManager, root, this.StorageRootPart, -1, false);
             if (subPartForConvert != null && subPartForConvert.MemberContext == null)
             {
-                IDeclaration declaration = Utilities.GetDeclaration(referencedBlock);
+                IDeclaration declaration = Siemens.Welrator.Lang.BlockInterface.Utilities.GetDeclaration(referencedBlock);
                 if (declaration != null)
                 {
                     subPartForConvert.MemberContext = new MemberContextShadow(declaration, subPartForConvert, declaration.CoreObject);
@@ -482,7 +482,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                         ModelHelper.SetReferencedBlockAt(StorageRootPart.PartCoreObject, et.SubPartIndex,
                                 toSet, true);
 
-                        var decl = Utilities.GetDeclaration(toSet);
+                        var decl = Siemens.Welrator.Lang.BlockInterface.Utilities.GetDeclaration(toSet);
                         ExternalTypeReferenceUpdater.AdaptLineOfTypeDataExternal(StorageManager.Declaration, et, decl, UpdateKind.NewVersion);
                     }
                     else

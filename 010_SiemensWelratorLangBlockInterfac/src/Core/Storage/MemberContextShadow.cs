@@ -9,6 +9,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
     using Siemens.Welrator.Lang.Model.Structures;
     using Siemens.Welrator.Lang.PLInternal.BlockInterface;
     using Siemens.Welrator.Lang.Toolbox;
+    using TypeDataKind = Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind;
 
     /// <summary>
     /// Member context built from a stored interface version: it carries that version's context and

@@ -83,7 +83,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 
         private static IDeclaration GetOrCreateDeclaration(ICoreObject block, ICoreObject root)
         {
-            IDeclaration decl = Utilities.GetDeclaration(block);
+            IDeclaration decl = Siemens.Welrator.Lang.BlockInterface.Utilities.GetDeclaration(block);
             if (decl == null)
             {
                 // When no declaration is registered for the block, a new one is built from the
@@ -533,7 +533,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             // error explains it yet, so an earlier, more specific error is kept.
             if (update != ValidationResult.OK && !decl.IsLibraryBlockOrIDB && decl.GetErrors(MemberProperty.Interface).Count == 0)
             {
-                var mDecl = Utilities.GetDeclaration(masterBlock) ?? decl;
+                var mDecl = Siemens.Welrator.Lang.BlockInterface.Utilities.GetDeclaration(masterBlock) ?? decl;
                 var message = CompilerErrorFactory.CreateOffsetsMissingError(mDecl);
                 decl.SetError(MemberID.Root, MemberProperty.Interface, message);
             }
@@ -550,7 +550,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             if (IsParallelMake(masterBlock) && CheckIfMasterBlockHasAnyTypeError(masterBlock)
                 && decl.GetErrors(MemberProperty.Interface).Count == 0)
             {
-                IDeclaration mDecl = Utilities.GetDeclaration(masterBlock);
+                IDeclaration mDecl = Siemens.Welrator.Lang.BlockInterface.Utilities.GetDeclaration(masterBlock);
                 var message = CompilerErrorFactory.CreateNotCompiledError(mDecl);
                 decl.SetError(MemberID.Root, MemberProperty.Interface, message);
             }
@@ -564,7 +564,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 
         private bool SourceBlockHasValueErrors(IDeclaration idbDeclaration, ICoreObject sourceBlock)
         {
-            var srcDecl = Utilities.GetDeclaration(sourceBlock);
+            var srcDecl = Siemens.Welrator.Lang.BlockInterface.Utilities.GetDeclaration(sourceBlock);
             bool hasValueError = Utilities.CheckHasValueErrors(srcDecl);
             if (!hasValueError)
             {
@@ -729,7 +729,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             bool recreated = true;
             bool? hasSymbolicAccessChanged = null;
 
-            var masterDecl = Utilities.GetDeclaration(masterBlock);
+            var masterDecl = Siemens.Welrator.Lang.BlockInterface.Utilities.GetDeclaration(masterBlock);
             if (!masterDecl.IsLibraryBlockOrIDB)
             {
                 if (!decl.IsConsistentCompile)
@@ -1421,7 +1421,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 
         private static bool CheckIfMasterBlockHasAnyTypeError(ICoreObject masterBlock)
         {
-            return Utilities.GetDeclaration(masterBlock).GetErrors(MemberProperty.Interface).Count > 0;
+            return Siemens.Welrator.Lang.BlockInterface.Utilities.GetDeclaration(masterBlock).GetErrors(MemberProperty.Interface).Count > 0;
         }
 
         private static bool IsParallelMake(ICoreObject masterBlock)

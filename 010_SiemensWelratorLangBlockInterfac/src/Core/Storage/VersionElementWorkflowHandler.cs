@@ -152,7 +152,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage {
 						// locked name is rebuilt from that block and the private sub-part names
 						// are renamed to match.
 						if (sourceBlock.Id.ToString() != sourceId) {
-							IDeclaration sourceDecl = Utilities.GetDeclaration(sourceBlock);
+							IDeclaration sourceDecl = Siemens.Welrator.Lang.BlockInterface.Utilities.GetDeclaration(sourceBlock);
 							name = GetVersionElementName(sourceDecl, true);
 							UpdateOwnSubPartNames(root, name);
 						}
@@ -176,7 +176,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage {
 				SetBlockAttributesToInterfaceVersionRoot(coBlock, root, false, name);
 				if (!BlockInterfaceContext.IsCreateSysLibActive) {
 					InterfaceModelHelper.SetBlockToVersionElementLink(coBlock, root);
-					IDeclaration declBlock = Utilities.GetDeclaration(coBlock);
+					IDeclaration declBlock = Siemens.Welrator.Lang.BlockInterface.Utilities.GetDeclaration(coBlock);
 					// The tracking guid is refreshed only for blocks whose interface is not
 					// frozen.
 					if (!declBlock.IsFreezedInterface) {
@@ -207,7 +207,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage {
 				infoList.Add(new AttributeValueInfo(attsInfo, "Name", name));
 				infoList.Add(new AttributeValueInfo(attsInfo, "IsConstant", true));
 				infoList.Add(new AttributeValueInfo(versionDataMeta, "SourceObjectID", block.Id.ToString()));
-				INamespaceInfo declInfo = (INamespaceInfo)Utilities.GetDeclaration(block);
+				INamespaceInfo declInfo = (INamespaceInfo)Siemens.Welrator.Lang.BlockInterface.Utilities.GetDeclaration(block);
 				infoList.Add(new AttributeValueInfo(versionDataMeta, "BlockName", declInfo.FullyQualifiedName));
 				infoList.Add(new AttributeValueInfo(versionDataMeta, "HasNamespace", declInfo.HasNamespace));
 				// Do not set the following attributes if the block is a DB!

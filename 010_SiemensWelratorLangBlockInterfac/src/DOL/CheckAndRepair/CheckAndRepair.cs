@@ -59,6 +59,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using Siemens.Welrator.Safety.Interfaces;
+using OperandType = Siemens.Welrator.Lang.Model.Idents.OperandType;
 
 
 namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair

@@ -61,7 +61,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
         /// Splits at the first two colons only, so the name may itself contain colons. A string
         /// with fewer than two colons makes Substring throw.
         /// </summary>
-        internal static OperandSoftwareType DeserializeToOperandSoftwareType(string operandSwTypeString)
+        internal static OperandSoftwareType DeserializeToOperandSoftwareType(this string operandSwTypeString)
         {
             //Kind:rid:name
             int i = operandSwTypeString.IndexOf(':');

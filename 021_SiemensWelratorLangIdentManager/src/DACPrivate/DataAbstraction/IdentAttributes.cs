@@ -336,6 +336,24 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
         }
 
         /// <summary>
+        /// The storage flags under their older names: each is marked in the storage category under its
+        /// current name, as the overload below does.
+        /// </summary>
+        public void SetDirty(SimaticStorageAttributes dirtyAttribute)
+        {
+            var current = WelratorStorageAttributes.None;
+            if ((dirtyAttribute & SimaticStorageAttributes.SimaticStorage_AbsOffset) != 0) current |= WelratorStorageAttributes.AbsOffset;
+            if ((dirtyAttribute & SimaticStorageAttributes.SimaticStorage_IdPath) != 0) current |= WelratorStorageAttributes.IdPath;
+            if ((dirtyAttribute & SimaticStorageAttributes.SimaticStorage_AccessedArea) != 0) current |= WelratorStorageAttributes.AccessedArea;
+            if ((dirtyAttribute & SimaticStorageAttributes.SimaticStorage_AccessModifier) != 0) current |= WelratorStorageAttributes.AccessModifier;
+            if ((dirtyAttribute & SimaticStorageAttributes.SimaticStorage_IsSymbolicOnly) != 0) current |= WelratorStorageAttributes.IsSymbolicOnly;
+            if ((dirtyAttribute & SimaticStorageAttributes.SimaticStorage_IsReadOnly) != 0) current |= WelratorStorageAttributes.IsReadOnly;
+            if ((dirtyAttribute & SimaticStorageAttributes.SimaticStorage_AccessObjects) != 0) current |= WelratorStorageAttributes.AccessObjects;
+            if ((dirtyAttribute & SimaticStorageAttributes.SimaticStorage_Accessibility) != 0) current |= WelratorStorageAttributes.Accessibility;
+            SetDirty(current);
+        }
+
+        /// <summary>
         /// This merges the WelratorStorageAttributes category, which is kept separate from
         /// StorageAttributes. None is ignored.
         /// </summary>

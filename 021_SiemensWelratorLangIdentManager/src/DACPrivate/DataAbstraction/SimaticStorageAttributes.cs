@@ -21,15 +21,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       SimaticStorage_Attributes = SimaticStorage_AbsOffset | SimaticStorage_IdPath | SimaticStorage_AccessedArea |
                                   SimaticStorage_AccessModifier | SimaticStorage_IsSymbolicOnly | SimaticStorage_IsReadOnly | SimaticStorage_AccessObjects |
                                   SimaticStorage_Accessibility,
-                                  // Members the callers name that this copy lacked.
-                                  ABS_OFFSET = 129,
-                                  ACCESSED_AREA = 130,
-                                  ACCESSIBILITY = 131,
-                                  ACCESS_MODIFIER = 132,
-                                  ACCESS_OBJECTS = 133,
-                                  DataAbstraction = 134,
-                                  ID_PATH = 135,
-                                  IS_READ_ONLY = 136,
-                                  IS_SYMBOLIC_ONLY = 137,
+                                  // The names its users give the flags (an access object's type change is one of its access objects).
+                                  ABS_OFFSET = SimaticStorage_AbsOffset,
+                                  ACCESSED_AREA = SimaticStorage_AccessedArea,
+                                  ACCESSIBILITY = SimaticStorage_Accessibility,
+                                  ACCESS_MODIFIER = SimaticStorage_AccessModifier,
+                                  ACCESS_OBJECTS = SimaticStorage_AccessObjects,
+                                  DataAbstraction = SimaticStorage_AccessObjects,
+                                  ID_PATH = SimaticStorage_IdPath,
+                                  IS_READ_ONLY = SimaticStorage_IsReadOnly,
+                                  IS_SYMBOLIC_ONLY = SimaticStorage_IsSymbolicOnly,
    }
 }

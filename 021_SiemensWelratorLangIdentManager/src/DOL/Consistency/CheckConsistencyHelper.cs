@@ -20,6 +20,8 @@ using Siemens.Welrator.Lang.IdentManager.DAC.Storage.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction;
 using Siemens.Welrator.Lang.IdentManager.DOL.Context.Interfaces;
 using OperandScope = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope;
+using TagServiceEncapsulatingModule = Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag.TagServiceEncapsulatingModule;
+using AlarmSubsystem = Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Alarming.AlarmSubsystem;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
 {

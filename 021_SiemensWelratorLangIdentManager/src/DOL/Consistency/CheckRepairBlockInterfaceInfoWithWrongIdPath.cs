@@ -9,6 +9,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
+using Ident = Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Ident;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
 {

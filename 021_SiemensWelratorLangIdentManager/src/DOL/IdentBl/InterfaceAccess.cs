@@ -42,6 +42,7 @@ using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
 using OperandScope = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope;
 using SimpleAccessModifier = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.SimpleAccessModifier;
 using OperandWidth = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth;
+using NotificationType = Siemens.Automation.ObjectFrame.Notification.NotificationType;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 {

@@ -128,7 +128,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
 
         public virtual bool IsDeepCheckRequired { get; set; }
         public bool CanDeepCheckRequiredFlagBeResetInThisTransaction { get; set; }
-        public IImTypeFactory ImTypeFactory => m_TypeFactory;
+        // Typed as the factory class, so that ImTypeFactory.X in the managers also reaches its static members.
+        public ImTypeFactory ImTypeFactory => (ImTypeFactory)m_TypeFactory;
+
+        IImTypeFactory IBaseIdentManagerPrivate.ImTypeFactory => m_TypeFactory;
 
         /// <summary>
         /// Options combine by OR with the active set. Disposing the result restores exactly the

@@ -90,6 +90,8 @@ using Siemens.Welrator.Lang.IdentManager.DOL.Services;
 using Siemens.Welrator.PlcLanguages.SharedServices;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Enums;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces;
+using GlobalContext = Siemens.Welrator.PlcLanguages.PLInternal.GlobalContext;
+using OperationContext = Siemens.Welrator.PlcLanguages.PLInternal.OperationContext;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
 {

@@ -15,7 +15,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
        /// </summary>
        /// <param name="input"></param>
        /// <returns></returns>
-       public static bool HasSpecialCharacter(string input)
+       public static bool HasSpecialCharacter(this string input)
        {
           return SpecialCharacterDetector.IsMatch(input);
        }

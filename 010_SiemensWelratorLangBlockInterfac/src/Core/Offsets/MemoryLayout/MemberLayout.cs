@@ -18,6 +18,7 @@ using MemoryLayoutKind = Siemens.Welrator.PlcLanguages.Public.BlockInterface.Mem
 namespace Siemens.Welrator.Lang.BlockInterface.Core.Offsets.MemoryLayout
 {
     using IMemberLayout = Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout.IMemberLayout;
+    using BlockType = Siemens.Welrator.Lang.Model.Idents.BlockType;
     
     internal class MemberLayout : MemoryLayoutBase, IMemberLayout
     {

@@ -18,7 +18,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
     /// Reads one identifier from the project XML; the attribute names and element order must match
     /// what the V15 writer emits.
     /// </summary>
-    class IdentXmlStorageReader_V15 : ILoadIdentBLFromXmlImpl
+    class IdentXmlStorageReader_V15 : ILoadIdentBLFromXml, ILoadIdentBLFromXmlImpl
     {
         #region Constructor
 

@@ -8,6 +8,7 @@ using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using CrossRefAccessKind = Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefAccessKind;
 
 
 namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
@@ -15,7 +16,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
     /// <summary>
     /// Earlier writer. Unlike V15, it does not reload an external object that is already deleted.
     /// </summary>
-    class IdentXmlStorageWriter_V14 : IStoreIdentBLToXmlPartImpl
+    class IdentXmlStorageWriter_V14 : IStoreIdentBLToXmlPart, IStoreIdentBLToXmlPartImpl
     {
         protected IdentXmlStorageWriter_V14() { }
 

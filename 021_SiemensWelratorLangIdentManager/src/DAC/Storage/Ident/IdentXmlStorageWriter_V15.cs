@@ -8,6 +8,7 @@ using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using CrossRefAccessKind = Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefAccessKind;
 
 
 namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
@@ -15,7 +16,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
     /// <summary>
     /// Writes one identifier in the format IdentXmlStorageReader_V15 reads.
     /// </summary>
-    class IdentXmlStorageWriter_V15 : IStoreIdentBLToXmlPartImpl
+    class IdentXmlStorageWriter_V15 : IStoreIdentBLToXmlPart, IStoreIdentBLToXmlPartImpl
     {
         // force factory to use Instance property
         protected IdentXmlStorageWriter_V15() { }

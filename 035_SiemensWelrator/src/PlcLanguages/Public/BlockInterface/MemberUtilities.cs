@@ -118,7 +118,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         /// </summary>
         /// <param name="section">Name of the section, not null</param>
         /// <returns>The matching section; NotSet if the name matches no section.</returns>
-        public static Section TryParseSection(string section)
+        public static Section TryParseSection(this string section)
         {
             foreach (var kvp in s_Section2String)
             {

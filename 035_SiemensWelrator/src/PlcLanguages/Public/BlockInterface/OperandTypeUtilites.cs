@@ -146,7 +146,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         ///</summary>
         ///<param name="s">String representation of an operand type.</param>
         ///<returns>the operand type instance.</returns>
-        public static TypeClass AsOperandType(string s)
+        public static TypeClass AsOperandType(this string s)
         {
             // The parse result is ignored: an unknown or empty name yields TypeClass.lower instead
             // of an exception.

@@ -6,6 +6,7 @@ using Siemens.Welrator.PlcLanguages.GraphBlockLogic;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using BlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass;
 
 namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.TargetBased
 {
