@@ -11,5 +11,17 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>The name the certificate download reads the blob under; the same as <see cref="Read"/>.</summary>
         public static readonly BlobMode BlobModeRead = Read;
+
+        /// <summary>The other modes the PLC languages open a blob in; here each reads (or, with write access, writes) its bytes.</summary>
+        public static readonly BlobMode ReadOnly = new BlobMode();
+
+        public static readonly BlobMode ReadBinary = new BlobMode();
+
+        public static readonly BlobMode Restricted = new BlobMode();
+
+        public static readonly BlobMode AccessInside = new BlobMode();
+
+        /// <summary>Opens the blob for writing: its stream replaces the blob's data when it is closed.</summary>
+        public static readonly BlobMode Write = new BlobMode();
     }
 }

@@ -29,11 +29,43 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>
         /// A stream over the blob's data: to read it (any access but Write), or, with FileAccess.Write, an empty stream whose
-        /// bytes replace the blob's data when it is closed.
+        /// bytes replace the blob's data when it is closed; with FileAccess.ReadWrite a stream holding the data, written
+        /// back when it is closed.
         /// </summary>
         public System.IO.Stream GetStream(BlobMode mode, System.IO.FileAccess access)
         {
+            if (access == System.IO.FileAccess.ReadWrite)
+            {
+                var stream = new WriteBackStream(this);
+                stream.Write(m_Data, 0, m_Data.Length);
+                stream.Position = 0;
+                return stream;
+            }
             return access == System.IO.FileAccess.Write ? new WriteBackStream(this) : GetStream();
+        }
+
+        /// <summary>A stream to read the blob's data, or to replace it in <see cref="BlobMode.Write"/>.</summary>
+        public System.IO.Stream GetStream(BlobMode mode)
+        {
+            return GetStream(mode, mode == BlobMode.Write ? System.IO.FileAccess.Write : System.IO.FileAccess.Read);
+        }
+
+        /// <summary>Sets the number of bytes: added bytes are zero, a shorter blob loses its last ones.</summary>
+        public void SetLength(long length)
+        {
+            var data = new byte[length];
+            Array.Copy(m_Data, data, Math.Min(length, m_Data.Length));
+            m_Data = data;
+        }
+
+        /// <summary>Replaces the blob's data with the rest of the stream.</summary>
+        public void WriteFromStream(System.IO.Stream stream)
+        {
+            using (var copy = new System.IO.MemoryStream())
+            {
+                stream.CopyTo(copy);
+                SetData(copy.ToArray());
+            }
         }
 
         private sealed class WriteBackStream : System.IO.MemoryStream
