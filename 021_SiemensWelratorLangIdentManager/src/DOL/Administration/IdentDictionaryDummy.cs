@@ -130,12 +130,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
 			}
 		}
 
-		void IIdentAdministrationFacade.Remove(IIdent ident)
+		public void Remove(IIdent ident)
 		{
 			ThrowNoOneIsRegisteredToTheIdentDictionaryFacadeException();
 		}
 
-		void IIdentAdministrationFacade.Add(IIdent ident)
+		public void Add(IIdent ident)
 		{
 			ThrowNoOneIsRegisteredToTheIdentDictionaryFacadeException();
 		}

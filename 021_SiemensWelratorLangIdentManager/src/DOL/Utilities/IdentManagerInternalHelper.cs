@@ -783,7 +783,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
         /// <summary>
         /// Gets the relative offset of an IMember, depending on the given parameter area kind.
         /// </summary>
-        public static UInt32 GetRelOffset(IMember member, ParameterArea area)
+        public static UInt32 GetRelOffset(this IMember member, ParameterArea area)
         {
             var memoryLayout = member.MemoryLayout;
 
@@ -1262,7 +1262,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
             return true;
         }
 
-        internal static bool IsLocalConstantMember(IMember member)
+        internal static bool IsLocalConstantMember(this IMember member)
         {
             if (member == null)
             {
@@ -1488,7 +1488,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
             return IdentStates.IdentInvalidRange;
         }
 
-        public static bool IsSimpleMemberNavigator(IMember member)
+        public static bool IsSimpleMemberNavigator(this IMember member)
         {
             if (member == null)
             {
@@ -2233,7 +2233,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
             return Math.Abs(sourceTimeStamps.StructureModified.Ticks - dataBlock.TimeStamps.StructureModified.Ticks) < 4;
         }
 
-        internal static bool HasValidMemberIndices(IMember member, IList<Tuple<int, int>> indicesToCheck)
+        internal static bool HasValidMemberIndices(this IMember member, IList<Tuple<int, int>> indicesToCheck)
         {
             if (indicesToCheck == null)
                 return true;
@@ -2526,7 +2526,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
             return typeBitSize;
         }
 
-        public static uint GetBitSizeFromMember(IMember member, ParameterArea area)
+        public static uint GetBitSizeFromMember(this IMember member, ParameterArea area)
         {
             if (member == null)
             {

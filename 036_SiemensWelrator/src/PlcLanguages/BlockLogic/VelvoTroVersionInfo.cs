@@ -5,5 +5,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// </summary>
     public interface VelvoTroVersionInfo
     {
+        PlcScope PlcScope { get; }
+
+        string SubType { get; }
+
+        bool IsClassicPLC { get; }
+
+        /// <summary>Compares the firmware version with the one given: less than, equal to or greater than zero.</summary>
+        int CheckVersion(int majorTarget, int minorTarget = -1);
     }
 }

@@ -15,5 +15,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration.Interfaces {
         ISimaticStorageTree SimaticStorageTree { get; }
         void RemoveFromRefIdDictionary(int refId);
         void RemoveFromConstDbAccDictionary(int dbnum, IIdent ident);
+        // The idents themselves register and unregister through it, as through the administration facade.
+        void Remove(IIdent ident);
+        void Add(IIdent ident);
     }
 }

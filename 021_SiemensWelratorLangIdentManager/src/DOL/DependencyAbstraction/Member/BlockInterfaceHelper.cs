@@ -65,7 +65,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Member
 			return member.MemberView.Find(firstLevelMemberId);
 		}
 
-		internal static Section GetSectionOfFirstLevelMember(IMember member)
+		internal static Section GetSectionOfFirstLevelMember(this IMember member)
 		{
 			return GetFirstLevelMember(member).Section;
 		}
@@ -144,7 +144,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Member
 			return GetBasicInterfaceErrors(member) | GetSingleErrorOfMember(member, MemberProperty.Init);
 		}
 
-		public static IdentStates GetBasicInterfaceErrors(IMember member)
+		public static IdentStates GetBasicInterfaceErrors(this IMember member)
 		{
 			// The flags are ORed, so one result can report errors in both name and type.
 			return GetSingleErrorOfMember(member, MemberProperty.Name) | GetSingleErrorOfMember(member, MemberProperty.Type);

@@ -8,5 +8,12 @@ namespace Siemens.Welrator.Lang.Build.DOLInternal.TIA.MakeWorkflow.CompilerRunne
     public interface ICompilationServiceFactory
     {
         ICompilerHandle CreateEntityCompiler(ICompileEntity compileEntity, ICompileSession compileSession);
+
+        // The entity services its implementers create and the make workflow asks for.
+        Siemens.Welrator.Lang.Build.DOLInternal.TIA.EntityCompiler.IEntityInterfaceCompiler CreateEntityInterfaceCompiler(ICompileEntity compileEntity);
+        Siemens.Welrator.Lang.Build.DOLInternal.EntityCompiler.IEntityCompileWorkflow GetEntityCompileWorkflow(ICompileEntity compileEntity);
+        Siemens.Welrator.Lang.Build.DOLInternal.TIA.EntityCompiler.IEntityEnvironmentRestorer CreateEntityEnvironmentRestorer(ICompileEntity compileEntity);
+        Siemens.Welrator.Lang.Build.DOLInternal.TIA.EntityCompiler.IEntityBodyPreparer CreateEntityBodyPreparer(ICompileEntity compileEntity);
+        Siemens.Welrator.Lang.Build.DOLInternal.TIA.EntityCompiler.IEntityForegroundCompiler CreateEntityForegroundCompiler(ICompileEntity compileEntity);
     }
 }

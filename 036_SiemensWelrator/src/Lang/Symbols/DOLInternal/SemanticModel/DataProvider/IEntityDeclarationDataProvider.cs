@@ -12,5 +12,11 @@ namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.DataProvider
     public interface IEntityDeclarationDataProvider
     {
         IEnumerable<DeclarationData> GetDeclarationData(ISwTarget swTarget);
+
+        /// <summary>Forgets what the provider cached for the target.</summary>
+        void ResetCachesForTarget(ISwTarget target);
+
+        /// <summary>Forgets what the provider cached.</summary>
+        void ResetCaches();
     }
 }
