@@ -5,5 +5,10 @@ namespace Siemens.Welrator.Lang.BlockInterface
     /// </summary>
     public interface IStructureRefBase
     {
+        /// <summary>The local id of the member.</summary>
+        uint Lid { get; }
+
+        /// <summary>The runtime id of the type info of the nested structure.</summary>
+        uint RidOfNestedTypeInfo { get; }
     }
 }

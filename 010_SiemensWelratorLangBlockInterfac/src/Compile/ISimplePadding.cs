@@ -5,5 +5,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
     /// </summary>
     public interface ISimplePadding
     {
+        /// <summary>Padded byte size in the classic layout.</summary>
+        uint SizeClassic { get; }
+
+        /// <summary>Padded byte size in the old ("Nena") layout.</summary>
+        uint SizeNena { get; }
     }
 }

@@ -25,6 +25,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
+using DisplayStringProvider = Siemens.Welrator.Lang.Platform.DOLInternal.DisplayStringProvider;
 
 namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
 {

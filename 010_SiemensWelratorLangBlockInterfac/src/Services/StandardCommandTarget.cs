@@ -33,6 +33,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
 	using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 	using DataBlockTechnology = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DataBlockTechnology;
 	using Utilities = Siemens.Welrator.Lang.BlockInterface.Utilities;
+	using FeedbackService = Siemens.Automation.CommonServices.FeedbackService;
 
 	/// <summary>
 	/// Block interface target implementation

@@ -27,6 +27,7 @@ using SemanticDeclaration = Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticMo
 using Thread = System.Threading.Thread;
 using BlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass;
 using TypeClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass;
+using TypeByContextValidation = Siemens.Welrator.Lang.BlockInterface.Common.TypeByContextValidation;
 
 namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding
 {

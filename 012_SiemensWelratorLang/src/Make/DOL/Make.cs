@@ -18,6 +18,7 @@ using Siemens.Welrator.PlcLanguages.PLCrossRef;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using Siemens.Welrator.Lang.Toolbox;
+using FeatureToggles = Siemens.Welrator.Lang.SharedServices.FeatureToggles;
 
 namespace Siemens.Welrator.Lang.Make.DOL
 {

@@ -161,7 +161,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow.Interfaces
         /// Returns idents of type T; with findAlsoSubclasses set, derived ident types match as
         /// well. The default search mode applies merge state to both search areas.
         /// </summary>
-        IEnumerable<T> GetIdentsByType<T>(bool findAlsoSubclasses, IdentSearchMode searchMode = IdentSearchMode.BothSubjectToMerge) where T : IIdent;
+        IEnumerable<T> GetIdentsByType<T>(bool findAlsoSubclasses = false, IdentSearchMode searchMode = IdentSearchMode.BothSubjectToMerge) where T : IIdent;
         
         /// <summary>
         /// Flag indicating whether a transaction is currently open or not.

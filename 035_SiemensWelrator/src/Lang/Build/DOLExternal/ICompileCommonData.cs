@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
     /// </summary>
     public interface ICompileCommonData
     {
+        /// <summary>Values the compile steps hand each other by name.</summary>
+        System.Collections.Generic.IDictionary<string, object> Arguments { get; }
     }
 }

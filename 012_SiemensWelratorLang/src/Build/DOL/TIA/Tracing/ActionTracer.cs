@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Welrator.Lang.SharedServices;
+using FeatureToggles = Siemens.Welrator.Lang.SharedServices.FeatureToggles;
 
 namespace Siemens.Welrator.Lang.Build.DOL.TIA.Tracing
 {

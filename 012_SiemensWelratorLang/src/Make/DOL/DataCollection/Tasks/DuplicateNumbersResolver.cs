@@ -14,6 +14,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using Siemens.Automation.ObjectFrame.Meta;
 using BlockKind = Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind;
+using FeedbackService = Siemens.Automation.CommonServices.FeedbackService;
 
 namespace Siemens.Welrator.Lang.Make.DOL.DataCollection.Tasks
 {

@@ -8,6 +8,7 @@ using Siemens.Automation.ObjectFrame.Notification;
 using Siemens.Welrator.Lang.IdentManager.DAC.Storage.Interfaces;
 using Siemens.Welrator.Lang.Model;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Idents = Siemens.Welrator.Lang.Model.Idents;
 
 namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Notification.Read
 {

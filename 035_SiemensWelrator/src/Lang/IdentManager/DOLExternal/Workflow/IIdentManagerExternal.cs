@@ -156,7 +156,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         [ReaderMode_CallAllowed]
         [UseCase(UseCaseName = "GetProgramObjectReferences_ForSpecificType", UseCaseDescription = "As a client I want to get all program object references by type.",
             Requirement = "GetProgramObjectReference", RequirementDescription = "Get program object reference.")]
-        IEnumerable<IIdent> GetIdentsByType(Type identType, bool deep, IdentSearchMode searchMode);
+        IEnumerable<IIdent> GetIdentsByType(Type identType, bool deep = false, IdentSearchMode searchMode = IdentSearchMode.PersistentIdents);
 
         /// <summary>
         /// Adapts the idents.

@@ -1,9 +1,18 @@
+using System.Collections.Generic;
+
 namespace Siemens.Welrator.Lang.NamedValueTypes.DOLExternal.DomainObjects
 {
-    /// <summary>
-    /// The named value type, as its users call it.
-    /// </summary>
+    /// <summary>A named value type: its name in its namespace, its comment, default value and named values.</summary>
     public interface INamedValueType
     {
+        string Name { get; }
+
+        string Namespace { get; }
+
+        string Comment { get; }
+
+        IDefaultValueInfo DefaultValue { get; }
+
+        IEnumerable<INamedValue> NamedValues { get; }
     }
 }

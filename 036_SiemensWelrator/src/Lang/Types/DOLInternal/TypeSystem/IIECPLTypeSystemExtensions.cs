@@ -157,7 +157,7 @@ namespace Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem
     /// Maps OperandWidths to a certain Type
     /// </summary>
     /// <param name="width">Width to convert</param>
-    public static TypeClass WidthToUnorderedType( OperandWidth width )
+    public static TypeClass WidthToUnorderedType( this OperandWidth width )
     {
       // This picks one representative type per width, so TypeToWidth(WidthToUnorderedType(w))
       // returns w for every defined width. The reverse does not hold; INT maps to Word, which maps
@@ -188,7 +188,7 @@ namespace Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem
     /// </summary>
     /// <param name="width">Width to convert</param>
     /// <returns>Bitsize of operand</returns>
-    public static uint WidthToBitsize( OperandWidth width )
+    public static uint WidthToBitsize( this OperandWidth width )
     {
       // These sizes must stay the inverse of BitsizeToWidth; for example Tword is 48 and 48 maps
       // back to Tword. Block and Undefined widths return 0.
