@@ -2421,7 +2421,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
             return structurePath.ToArray();
         }
 
-        internal static IdentStates CleanUpIdentState(IdentStates identState)
+        internal static IdentStates CleanUpIdentState(this IdentStates identState)
         {
             var result = identState;
             if ((identState & IdentStates.IdentNotValid) == IdentStates.IdentNotValid)

@@ -159,5 +159,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         make_block = 143,
         noDBInFB = 144,
         zzzKnowHowProtectAware = 145,
+        // Members the callers name that this copy lacked.
+        CYCLE_SAFE = 146,
     };
 }

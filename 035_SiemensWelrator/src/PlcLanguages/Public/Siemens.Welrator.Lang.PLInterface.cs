@@ -112,6 +112,9 @@ namespace Siemens.Welrator.PlcLanguages.Public
             Variant = 79,
             WString = 80,
             typedataDariableLengthType = 81,
+            // Members the callers name that this copy lacked.
+            BlockInterfaceData = 82,
+            DefinitionTypeData = 83,
         }
     }
 }

@@ -56,5 +56,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
 		SymbolConversion = 274,
 		UpgradingObjects = 275,
 		User = 276,
+		// Members the callers name that this copy lacked.
+		DoBatchOnly = 64,
 	}
 }

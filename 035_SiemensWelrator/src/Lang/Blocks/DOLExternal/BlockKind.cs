@@ -120,5 +120,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         Undefined = 81,
         Unknown = 82,
         Variable = 83,
+        // Members the callers name that this copy lacked.
+        Ordinary = 84,
     }
 }

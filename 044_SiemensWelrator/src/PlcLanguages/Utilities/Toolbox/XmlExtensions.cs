@@ -27,6 +27,16 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
             return text != null && int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
         }
 
+        /// <summary>An int written signed, or unsigned (its bits kept: a value past int.MaxValue turns negative); 0 when missing.</summary>
+        public static int ParseIntAttribute(this XmlReader reader, string name, bool isSigned)
+        {
+            if (isSigned)
+            {
+                return ParseIntAttribute(reader, name, 0, false);
+            }
+            return unchecked((int)ParseUIntAttribute(reader, name, 0u, false));
+        }
+
         public static uint ParseUIntAttribute(this XmlReader reader, string name, uint defaultValue = 0, bool throwIfAttributeDoesNotExist = false)
         {
             string text = GetAttribute(reader, name, throwIfAttributeDoesNotExist);

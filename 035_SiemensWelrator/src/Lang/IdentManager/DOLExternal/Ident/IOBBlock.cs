@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     /// <summary>
     /// The obblock, as its users call it.
     /// </summary>
-    public interface IOBBlock
+    public interface IOBBlock : ICodeBlockOperand
     {
     }
 }

@@ -85,7 +85,7 @@ namespace Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem
     /// </summary>
     /// <param name="type">Type to convert</param>
     /// <returns>OperandWidth</returns>
-    public static OperandWidth TypeToWidth( TypeClass type )
+    public static OperandWidth TypeToWidth( this TypeClass type )
     {
       // Unlike MapOperandTypeToLocation, unmapped types yield OperandWidth.Undefined instead of
       // throwing, so callers must check for it.

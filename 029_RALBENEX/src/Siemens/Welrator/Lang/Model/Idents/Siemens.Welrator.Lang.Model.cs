@@ -310,7 +310,9 @@ namespace Siemens.Welrator.Lang.Model.Idents
 
         Undef = 0xFF,
 
-        NotChosen = 0x100
+        NotChosen = 0x100,
+        // Members the callers name that this copy lacked.
+        Unknown = 257,
     }
 
     /// <summary>
