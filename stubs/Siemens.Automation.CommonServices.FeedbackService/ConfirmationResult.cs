@@ -15,5 +15,7 @@ namespace Siemens.Automation.CommonServices.FeedbackService
         Abort = 6,
         Option2 = 7,
         YesToAll = 8,
+        /// <summary>The name the make gives <see cref="Ok"/>.</summary>
+        Okay = Ok,
     }
 }

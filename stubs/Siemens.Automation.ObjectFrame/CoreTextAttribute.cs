@@ -1,5 +1,5 @@
 // Stands in for the host framework's Siemens.Automation.ObjectFrame.CoreTextAttribute: a text in
-// several cultures.
+// several cultures, with a default text, the category (text list object) it uses and an internal mark.
 using System.Collections.Generic;
 using System.Globalization;
 
@@ -16,5 +16,21 @@ namespace Siemens.Automation.ObjectFrame
             get => m_Texts.TryGetValue(culture, out string text) ? text : null;
             set => m_Texts[culture] = value;
         }
+
+        /// <summary>The text where no culture's text is asked for.</summary>
+        public string DefaultText { get; set; }
+
+        public bool IsInternal { get; set; }
+
+        /// <summary>The cultures the text holds a text in.</summary>
+        public IEnumerable<CultureInfo> GetAllCultures() => new List<CultureInfo>(m_Texts.Keys);
+
+        ICoreObject m_Category;
+
+        /// <summary>Files the text under the category.</summary>
+        public void UseCategory(ICoreObject category) => m_Category = category;
+
+        /// <summary>The category the text is filed under for the object that holds it; null when there is none.</summary>
+        public ICoreObject GetCategory(ICoreObject owner) => m_Category;
     }
 }
