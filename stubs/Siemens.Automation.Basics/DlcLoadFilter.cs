@@ -1,7 +1,10 @@
-// Stands in for the host framework's Siemens.Automation.Basics class DlcLoadFilter, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.Basics class DlcLoadFilter, as the PLC languages name it:
+// which DLCs to load, by the interfaces they offer.
 namespace Siemens.Automation.Basics
 {
     public class DlcLoadFilter
     {
+        /// <summary>The full names of the interfaces a DLC offers to pass the filter.</summary>
+        public System.Collections.Generic.IEnumerable<string> InterfaceIds { get; set; }
     }
 }
