@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     /// <summary>
     /// The fbtblock, as its users call it.
     /// </summary>
-    public interface IFBTBlock
+    public interface IFBTBlock : ITypeOperand
     {
     }
 }

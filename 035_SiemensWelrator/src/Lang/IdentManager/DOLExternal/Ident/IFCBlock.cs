@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     /// <summary>
     /// The fcblock, as its users call it.
     /// </summary>
-    public interface IFCBlock
+    public interface IFCBlock : ICodeBlockOperand
     {
     }
 }
