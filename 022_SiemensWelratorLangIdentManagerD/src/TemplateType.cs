@@ -48,5 +48,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		eCardinality = 18,
 		ePlcOperation = 19,
 		eType = 20,
+		Operations = 21,
+		String = 22,
+		Types = 23,
+		cardinality = Cardinality,
+		operation = Operation,
+		type = Type,
+		undef = Undef,
 	}
 }

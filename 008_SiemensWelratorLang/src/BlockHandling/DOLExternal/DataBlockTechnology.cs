@@ -21,5 +21,8 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         BtTechnologyGeneric = 9,
         DATA_BST_NORMAL = 10,
         NOT_OPTIMIZED = 11,
+        Engineering = 12,
+        OPN = 13,
+        Unknown = 14,
     }
 }

@@ -1624,6 +1624,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         IE = 9,
         InterfaceHash = 10,
+        BlockRidVal = 1 << 10,
+        CpuSN = 1 << 11,
+        INTERFACE_MODIFIED = 1 << 12,
+        LastModified = 1 << 13,
+        TimestampInterfaceModified = 1 << 15,
     }
 
     /// <summary>

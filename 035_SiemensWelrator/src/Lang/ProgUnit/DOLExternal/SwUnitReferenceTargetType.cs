@@ -43,5 +43,8 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLExternal
         Referenced = 1024,
         TargetPlc = 2048,
         Timer = 4096,
+        SplSwUnitAttributeHolder = 1 << 13,
+        SwUnit = 1 << 14,
+        Unknown = 1 << 15,
     }
 }

@@ -70,6 +70,33 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Notifications
         AttributesChangedDirectly = 0x10000000,
         BlDeleted = 0x20000000,
         Any = 0x7FFFFFFF,
+        // Kinds its users name under other names, and the changes an identifier manager asks after (its
+        // PlChanges): no bit is left, so each stands for the change above it is.
+        BlocklogicObjectRevisionChanged = OtherAttributeChanged,
+        BlocklogicObjectStructureModified = StructureModifiedChanged,
+        CaseSensitiveNameChanged = NameChanged,
+        Change = AttributeChanged,
+        ContentChange = CodeModifiedChanged,
+        Create = ObjectCreated,
+        DataModified = OtherAttributeChanged,
+        Delete = ObjectDeleted,
+        InterfaceChanged = InterfaceModifiedChanged,
+        Merge = OtherAttributeChanged,
+        Property = AttributeChanged,
+        TargetStructure = StructureModifiedChanged,
+        UnitCodeChanged = CodeModifiedChanged,
+        Address = AddressChanged,
+        CompilerInputInterface = InterfaceModifiedChanged,
+        CompilerMachinecode = CodeModifiedChanged,
+        CurrentVersion = OtherAttributeChanged,
+        DataOffsets = MakeDataOffsetsValidChanged,
+        ExecutionBehaviour = OtherAttributeChanged,
+        FailsafeIntent = HasFailsafeIntentChanged,
+        IsFailSafe = IsFailSafeChanged,
+        MemoryLayout = StructureModifiedChanged,
+        Name = NameChanged,
+        NamespaceId = HasNamespaceChanged,
+        Settings = OtherAttributeChanged,
     }
 
 
