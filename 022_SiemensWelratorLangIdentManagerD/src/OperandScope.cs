@@ -100,6 +100,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		/// <summary>Names its users give: no scope (Undef), a symbolic name and a literal.</summary>
 		SymbolicName,
 		Literal,
-		None = Undef
+		None = Undef,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		Remote = 21,
 	}
 }

@@ -51,6 +51,32 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		/// <summary>
 		/// Width is a quad word.
 		/// </summary>
-		LWord
+		LWord,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		ByteChar = 9,
+		WordIntHex = 10,
+		DoubleWordsIntTimeHexRealSPFP = 11,
+		L8 = 12,
+		L = 13,
+		Double = 14,
+		Date8 = 15,
+		Void = 16,
+		OPWIDTH_DOUBLEWORD = 17,
+		OPWIDTH_LONGWORD = 18,
+		OPWIDTH_WORD = 19,
+		OPWIDTH_BYTE = 20,
+		Long = 21,
+		BIT = 22,
+		LBIT = 23,
+		KB = 24,
+		Unknown = 25,
+		Dword = 26,
+		LongWord = 27,
+		Variable = 28,
+		Undefined = 0,
+		UNDEFINED = 29,
+		ONE_BIT = 30,
+		EIGHT_BIT = 31,
+		NO_BIT = 32,
 	}
 }

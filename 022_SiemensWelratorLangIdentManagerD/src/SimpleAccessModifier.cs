@@ -18,6 +18,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     /// <summary>modifier quality</summary>
     Quality = 2,
     /// <summary>No modifier, as its users name it.</summary>
-    Default = None
+    Default = None,
+    // Members the PLC languages name that this copy lacked (the next free bits).
+    Imprefect = 4,
+    P = 8,
   }
 }

@@ -10,5 +10,6 @@ namespace Siemens.Automation.Basics.DataBinding
         ProposedText = 3,
         Text = 4,
         Value = 5,
+        TextColumn = 6,
     }
 }

@@ -47,5 +47,7 @@ namespace Siemens.Automation.Basics.DataBinding
         ValidValue = 42,
         ValueInvalid = 43,
         WarningInvalidValue = 44,
+        StrongError = 45,
+        Default = 46,
     }
 }

@@ -2,7 +2,7 @@
 namespace Siemens.Automation.Basics.DataBinding
 {
     [System.Flags]
-    public enum PropertyChangedReason
+    public enum PropertyChangedReason : long
     {
         None = 0,
         ValueChanged = 1,
@@ -64,6 +64,10 @@ namespace Siemens.Automation.Basics.DataBinding
         EntireObject = All,
         AnyReason = All,
         MaskAllManipulationReasons = All,
-        EnableState = EnabledChanged
+        EnableState = EnabledChanged,
+        // Members the PLC languages name that this copy lacked (the next free bits).
+        ItemEnableChanged = 2147483648,
+        SettingChanged = 4294967296,
+        PropertyVisualizationChanged = 8589934592,
     }
 }

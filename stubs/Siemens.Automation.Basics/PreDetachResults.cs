@@ -34,5 +34,11 @@ namespace Siemens.Automation.Basics
         Yes = 27,
         YesNoCancelEnabled = 28,
         canUnload = 29,
+        PreDetachOk = 30,
+        CanUnloadWithoutDirtyCheck = 31,
+        Successful = 32,
+        Free = 33,
+        Detach = 34,
+        NoErrors = 35,
     }
 }

@@ -24,5 +24,9 @@ namespace Siemens.Automation.Basics
         StandaloneLibraryEnvironment = 20,
         TIA = 21,
         VBEApplication = 22,
+        Offline = 23,
+        Persistence = 24,
+        MaxEnvironment = 25,
+        ViewFrame = 26,
     }
 }

@@ -8,5 +8,7 @@ namespace Siemens.Automation.CommonServices.Undo
         // Members the PLC languages name that this copy lacked (values follow the last one).
         Redo = 3,
         Undo = 4,
+        ExecutingUndo = 5,
+        ExecutingRedo = 6,
     }
 }

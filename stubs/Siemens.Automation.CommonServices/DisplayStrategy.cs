@@ -152,5 +152,8 @@ namespace Siemens.Automation.CommonServices
         WithoutPrefix = 144,
         rich = 145,
         statistic = 146,
+        Sync = 147,
+        PopUpClosingFeedback = 148,
+        EmitMessageBox = 149,
     }
 }

@@ -38,5 +38,6 @@ namespace Siemens.Automation.CommonServices
         ReferenceNotFound = 30,
         Reject = 31,
         WARNING = 32,
+        CompilerError = 33,
     }
 }

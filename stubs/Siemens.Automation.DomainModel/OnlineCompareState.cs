@@ -19,5 +19,8 @@ namespace Siemens.Automation.DomainModel
         OnlineOffline = 11,
         OnlineOnly = 12,
         Unknown = 13,
+        UnmodifiedS7Optimized = 14,
+        OnlineUnmodified = 15,
+        NotIdentical = 16,
     }
 }

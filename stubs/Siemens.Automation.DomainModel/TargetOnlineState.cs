@@ -20,5 +20,11 @@ namespace Siemens.Automation.DomainModel
         InconsistentTime = 16,
         NotConnected = 17,
         Transition = 18,
+        Connecting = 19,
+        Failed = 20,
+        Bailable = 21,
+        Connected = 22,
+        OnlineButExternalDataChange = 23,
+        OnlineButALLOverviewMaintenance = 24,
     }
 }

@@ -5,6 +5,8 @@ namespace Siemens.Automation.DomainServices.OnlineTreeService
     {
         None,
         Cascaded,
-        Hint
+        Hint,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Default = 3,
     }
 }

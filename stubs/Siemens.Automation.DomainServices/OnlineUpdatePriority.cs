@@ -8,5 +8,6 @@ namespace Siemens.Automation.DomainServices
         Fast = 1,
         High = 2,
         Inactive = 3,
+        Normal = 4,
     }
 }

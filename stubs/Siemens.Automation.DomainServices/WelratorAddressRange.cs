@@ -14,5 +14,11 @@ namespace Siemens.Automation.DomainServices
         MK,
         DB,
         L,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Memory = 11,
+        Input = 12,
+        InputPeriphery = 13,
+        Output = 14,
+        OutputPeriphery = 15,
     }
 }

@@ -81,5 +81,14 @@ namespace Siemens.Automation.ObjectFrame.Notification
         UpdatedInTransient = 8233,
         UserModified = 8234,
         ValueSet = 8235,
+        Loaded = 8236,
+        Objects = 8237,
+        Long = 8238,
+        Well = 8239,
+        LinkedObjects = 8240,
+        MembershipChanges = 8241,
+        CoreObject = 8242,
+        CoreAttribute = 8243,
+        ObjectChanged = 8244,
     }
 }

@@ -24,6 +24,23 @@ namespace Siemens.Automation.ObjectFrame.Notification
         PropertyChange,
         ValueChanged,
         // The hardware configuration's ACFs ask for the updates of the hardware objects under this name.
-        HardwareConfiguration = Updates
+        HardwareConfiguration = Updates,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        OfflineProject = 6,
+        World = 7,
+        Project = 8,
+        UNDO_PLCEXCHANGE = 9,
+        PLCEXCHANGE = 10,
+        Instance = 11,
+        AfterCommit = 12,
+        AfterUpdate = 13,
+        OfflineToOnline = 14,
+        UpdateBackground = 15,
+        UpdateBLNotification = 16,
+        WriteNotification = 17,
+        Modified = 18,
+        LastChanged = 19,
+        CommandOfOtherTarget = 20,
+        Before = 21,
     }
 }

@@ -58,5 +58,6 @@ namespace Siemens.Automation.ObjectFrame
         SiemensPrivate = 51,
         SystemProtection = 52,
         SystemWriteProtection = 53,
+        WriteProtect = 54,
     }
 }

@@ -6,6 +6,8 @@ namespace Siemens.Automation.UI.Controls.Grid
         SelectAll,
         BeginEdit,
         PropertyPage,
-        EmbeddedPropertyPage
+        EmbeddedPropertyPage,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Modify = 4,
     }
 }

@@ -21,5 +21,13 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         Unknown = Undef,
         /// <summary>Any data block type (a filter that matches all).</summary>
         Any = 0xFFFF,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        TechnologyObjectDBStoredInUDT = 65536,
+        HighLevelIdentDatablock = 65537,
+        DBFromUDT = 65538,
+        MultiInstanceDB = 65539,
+        FBDepDatablock = 65540,
+        Global = 65541,
+        Array = 65542,
     }
 }

@@ -81,7 +81,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// Get entries that may be system internal and user accessible
         /// </summary>
-        Unfiltered
+        Unfiltered,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        RemoteReachable = 3,
+        SystemReachable = 4,
+        All = 5,
     }
 
     /// <summary>
@@ -173,6 +177,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// Content was found but there was an error reading it
         /// </summary>
         Readerror,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Succeeded = 2,
+        PropertyNotAvailableInCurrentContext = 3,
+        Success = 4,
     }
 
     /// <summary>
@@ -668,6 +676,23 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         plc1200G2 = 105,
         plc1500 = 106,
         tiaIxsaLorPLC = 107,
+        g1500 = 108,
+        g1500v2 = 109,
+        g1500v3 = 110,
+        g1500PlcSim = 111,
+        s7AdvancedExPlcSim = 112,
+        BlockLocal = 113,
+        IxsaLor_V17_Update3 = 114,
+        IxsaLor = 115,
+        S7_300PLUS = 116,
+        Asypt = 117,
+        Mini = 118,
+        SIMATIC_S7_300 = 119,
+        SIMATIC_S7_400 = 120,
+        SIMATIC_S7_1500 = 121,
+        SIMATIC_S7_1200 = 122,
+        SIMATIC_S7_SF = 123,
+        PlcS7300 = 124,
     }
 
     /// <summary>
@@ -833,6 +858,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         VPlcSupportBinary = 14,
         VirtualPlc = 15,
         VirtualProgrammableController = 16,
+        SimulationSupport = 17,
     }
 
     /// <summary>
@@ -1070,6 +1096,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         PlaceholderSupport = 24,
         SaveAction = 25,
         UseInUserProgram = 26,
+        StartProgNormal = 27,
+        Backup = 28,
+        GoOffline = 29,
+        StartProgDebug = 30,
     }
 
     /// <summary>
@@ -1146,6 +1176,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         PV19_00 = 4294967048,
         PV20_00 = 4294967049,
         PV21_00 = 4294967050,
+        Version_Mask = 4294967051,
+        Augmentation_Mask = 4294967052,
     }
 
 

@@ -21,5 +21,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Ok = 7,
         UnsupportedFLGFeatures = 8,
         WarningFlag = 9,
+        NoError = 0,
+        GlobalLibMaster = 10,
+        TargetVersion = 11,
+        ProjectConversion = 12,
+        TargetProtocolVersionOutdated = 13,
+        PluginDestroyed = 14,
+        TargetProtocolVersionDeprecated = 15,
     }
 }

@@ -84,6 +84,7 @@ namespace Siemens.Welrator.PlcLanguages.Fingerprints
         Success = 29,
         Valid = 30,
         ValidData = 31,
+        NoContent = 32,
     }
 
     /// <summary>

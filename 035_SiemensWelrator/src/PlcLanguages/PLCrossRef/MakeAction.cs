@@ -27,5 +27,16 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         // Members the PLC languages name that this copy lacked (values follow the last one).
         Keep = 5,
         None = 6,
+        MakeSingle = 7,
+        Consistent = 8,
+        Build = 9,
+        Download = 10,
+        RecompileAll = 11,
+        FullDownload = 12,
+        NONE = 0,
+        TechnologicalHierarchies = 13,
+        Code = 14,
+        Objects = 15,
+        GenerateSimulationSupportBinary = 16,
     }
 }

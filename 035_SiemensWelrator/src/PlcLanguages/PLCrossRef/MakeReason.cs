@@ -19,5 +19,9 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         /// confuse the two.
         /// </summary>
         Body = 0x03, // body has changed and section is program
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Time = 4,
+        None = 0,
+        Consistency = 5,
     }
 }

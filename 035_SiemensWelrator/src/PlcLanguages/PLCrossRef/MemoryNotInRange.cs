@@ -59,5 +59,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         None = 39,
         RentMemRange = 40,
         WorkMemRange = 41,
+        Clear = 0,
+        OneMemoryOutOfRange = 42,
     }
 }

@@ -271,6 +271,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		SlrcConfigureFurnish,
 		Symbols,
 		Tag,
+		All = 8191,
 	}
 
 	/// <summary>
@@ -440,6 +441,9 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		UserCheck = 41,
 		ValueChangeWithoutNotification = 42,
 		XRef_ReferencingIdentChanged = 43,
+		ParseOnOpen = 44,
+		OperandMerged = 45,
+		RefIdValid = 46,
 	}
 
 	/// <summary>

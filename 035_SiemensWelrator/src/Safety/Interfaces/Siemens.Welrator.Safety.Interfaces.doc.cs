@@ -80,6 +80,7 @@ using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
         Valid = 19,
         WARNING = 20,
         Yes = 21,
+        ClassOrItsbase = 22,
     }
 
     /// <summary>

@@ -15,7 +15,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             /// <summary>Library version mismatching the dependance.</summary>
             MISMATCH_DEPENDANCE,
             /// <summary>Library version mismatching the compatible version.</summary>
-            MISMATCH_COMPATIBLE
+            MISMATCH_COMPATIBLE,
+            // Members the PLC languages name that this copy lacked (values follow the last one).
+            Ok = 4,
         }
     }
 }

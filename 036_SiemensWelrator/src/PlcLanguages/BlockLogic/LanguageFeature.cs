@@ -242,5 +242,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         OpcuaViaDB = 60,
         WebAccessForDBs = 61,
         WebserverForDB = 62,
+        ProgUnit = 63,
+        OnlineTagTable = 64,
+        BumplessDownload = 65,
+        ArrayDb = 66,
     }
 }

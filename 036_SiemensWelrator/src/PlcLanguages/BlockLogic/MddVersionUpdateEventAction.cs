@@ -31,5 +31,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         PlcExchangeInternal = 6,
         // Members the PLC languages name that this copy lacked (values follow the last one).
         UpdateDependingProjectVersion_ChangeDetected = 7,
+        INIT_MDD_FROM_TARGET_DATA = 8,
+        INIT_MDD_AND_UPDATE_HANDLES = 9,
+        UPDATE_PLCSCOPE_AND_INIT_MDD_AND_UPDATE_HANDLES = 10,
+        PLCEXCHANGE = 11,
+        PLCEXCHANGE_UNDO_REDO = 12,
+        PERSISTENCE_IMPORT_FINISHED = 13,
     }
 }

@@ -26,5 +26,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Offline = 12,
         RebuildIfNotForceDeepCheck = 13,
         S7_1200_RuntimeFramework = 14,
+        RecreateProxies = 15,
     }
 }

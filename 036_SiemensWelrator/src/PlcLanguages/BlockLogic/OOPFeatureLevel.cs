@@ -15,5 +15,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Extended = 5,
         NoOOP = 6,
         V3 = 7,
+        Disabled = 8,
+        SubClasses = 9,
+        BasicOOP = 10,
     }
 }

@@ -46,6 +46,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// STEP 7 internal 
         /// </summary>
-        Maximum = 20
+        Maximum = 20,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        LowerBound = 21,
+        UpperBound = 22,
     }
 }

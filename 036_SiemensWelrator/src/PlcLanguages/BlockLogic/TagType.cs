@@ -15,6 +15,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// All sets bits 0 to 5, which gives 0x3F (63).
         /// </summary>
-        All = Input | Output | Marker | Timer | Counter | Constant
+        All = Input | Output | Marker | Timer | Counter | Constant,
+        // Members the PLC languages name that this copy lacked (the next free bits).
+        LoadMemory = 64,
+        WorkLocalMemory = 128,
     }
 }

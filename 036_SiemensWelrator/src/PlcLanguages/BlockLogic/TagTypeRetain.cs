@@ -12,6 +12,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// All combines the three retain bits, which gives 0x07 (7).
         /// </summary>
-        All = RetainMarker | RetainTimer | RetainCounter
+        All = RetainMarker | RetainTimer | RetainCounter,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        ProgramRetain = 8,
+        CycleRetain = 9,
+        RestartRetain = 10,
     }
 }

@@ -51,5 +51,9 @@ namespace Siemens.Welrator.PlcLanguages.EnvironmentKind
         // Members the PLC languages name that this copy lacked (values follow the last one).
         All = 262145,
         HardwareSoftwareUmac = 262146,
+        TypeEditor_UserLib = 524288,
+        TypeEditor_GlobalLib = 1048576,
+        MasterCopy_UserLib = 2097152,
+        MasterCopy_GlobalLib = 4194304,
     }
 }

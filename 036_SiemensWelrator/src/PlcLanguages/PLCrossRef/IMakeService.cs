@@ -6,7 +6,7 @@ using System;
 namespace Siemens.Welrator.PlcLanguages.PLCrossRef
 {
   [System.FlagsAttribute]
-  public enum ConsistencyCheckResult
+  public enum ConsistencyCheckResult : long
   {
     None                      = 0,
     /// <summary>
@@ -36,7 +36,22 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
     /// <summary>
     /// Highest bit in use; a new flag needs the next free power of two, 0x00040000.
     /// </summary>
-    NotMakeRelevant           = 0x00020000
+    NotMakeRelevant           = 0x00020000,
+    // Members the PLC languages name that this copy lacked (the next free bits).
+    NotAnalyzed = 262144,
+    CoreMemoryExceeded = 524288,
+    OtherMakeClient = 1048576,
+    CodeState = 2097152,
+    PrepareMemoryReset = 4194304,
+    InterfaceState = 8388608,
+    SysLibModified = 16777216,
+    CodePage = 33554432,
+    TimeStamps = 67108864,
+    InvalidPassword = 134217728,
+    OBCorrupted = 268435456,
+    IncorrectAttributes = 536870912,
+    TagErrorReason = 1073741824,
+    TargetVersion = 2147483648,
   }
 
   /// <summary>

@@ -56,5 +56,6 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
 		SymbolConversion = 274,
 		UpgradingObjects = 275,
 		User = 276,
+		MigratingFile = 277,
 	}
 }

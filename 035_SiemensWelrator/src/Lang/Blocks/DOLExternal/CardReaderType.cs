@@ -32,5 +32,9 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         // Members the PLC languages name that this copy lacked (values follow the last one).
         S71200 = 4,
         SimulationS7_1200 = 5,
+        Online = 6,
+        Simatic400 = 7,
+        Simatic300 = 8,
+        SdCard = 9,
     }
 }

@@ -55,6 +55,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         SystemDatatypes = 16,
         Types = 17,
         UnitSources = 18,
+        PlcDataTypes = 19,
 
     }
 }

@@ -93,5 +93,10 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         UserLibrary = 48,
         // The newest PLC environment: an online target compares its environment with it (>=).
         Smart200 = 49,
+        Offline = 50,
+        NA = 51,
+        OfflineLibrary = 52,
+        LibraryMasterCopy = 53,
+        OnlineScratchPad = 54,
     }
 }

@@ -121,6 +121,14 @@ public enum TriggerMode
     TriggerOnceAppend = 15,
     TriggerOnceReplace = 16,
     TriggerPermanent = 17,
+    MODIFY_ONCE = 18,
+    SINGLE_SHOT = 19,
+    NORMAL = 20,
+    MODIFY_WRITECONTEXT = 21,
+    Startup = 22,
+    Change = 23,
+    Slotted = 24,
+    Single = 25,
 }
 
 /// <summary>
@@ -288,4 +296,17 @@ public enum TriggerEvent
     SignalValueWhileRising = 44,
     WriteAccessData = 45,
     WriteValueOnChangeData = 46,
+    Undefined = 0,
+    Cyclic20ms = 47,
+    Cyclic50ms = 48,
+    Cyclic100ms = 49,
+    Cyclic200ms = 50,
+    StartProgram = 51,
+    RestartProgram = 52,
+    UpdateProgram = 53,
+    PlcRunning = 54,
+    PlcStop = 55,
+    Cyclic = 56,
+    PlcStartup = 57,
+    Free = 58,
 };

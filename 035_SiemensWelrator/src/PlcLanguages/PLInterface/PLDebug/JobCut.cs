@@ -37,7 +37,34 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		/// <summary>
 		/// For PG Routing channel objects
 		/// </summary>
-		Reused = Used + 2
+		Reused = Used + 2,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		Connected = 7,
+		ConnectionError = 8,
+		Disconnected = 9,
+		StateGoOffline = 10,
+		NotConnected = 11,
+		StateGoOnline = 12,
+		MemoryReset = 13,
+		Forcing = 14,
+		ConnectFailure = 15,
+		OfflineByPrio = 16,
+		ModeChange = 17,
+		ConnectionBroken = 18,
+		InConfigChange = 19,
+		UpdatingSymbolTables = 20,
+		Reconnecting = 21,
+		Closed = 22,
+		DownloadRun = 23,
+		OnlineCpuRun = 24,
+		OnlineCpuStop = 25,
+		CLOSED = 26,
+		CONNECTED = 27,
+		CONNECTING = 28,
+		OFF = 29,
+		INACCESSIBLE = 30,
+		SUSPENDED = 31,
+		Ready = 32,
 	}
 
 	/// <summary>

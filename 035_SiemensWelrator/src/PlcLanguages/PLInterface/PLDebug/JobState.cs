@@ -25,5 +25,8 @@ public enum JobState
     Occupied = 1 << 9,
     Replacing = 1 << 10,
     Suspended = 1 << 11,
-    Aborted = 1 << 12
+    Aborted = 1 << 12,
+    // Members the PLC languages name that this copy lacked (the next free bits).
+    INSTALLED = 8192,
+    ENABLED = 16384,
 }

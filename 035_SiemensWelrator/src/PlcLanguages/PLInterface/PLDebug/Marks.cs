@@ -32,6 +32,9 @@ public enum MarkJobChanges
     MonitorValues = 265,
     NumberOfModifiersChanged = 266,
     NumberOfPLCTriggersChanged = 267,
+    DeviceConditionsChanged = 268,
+    FailsafeModeChanged = 269,
+    OutputsEnabledChanged = 270,
 }
 
 /// <summary>
@@ -61,4 +64,8 @@ public enum Marks
     P0Forced = 263,
     P1Forced = 264,
     TEMP = 265,
+    NoMark = 0,
+    TaskFastForced = 266,
+    TaskSlowForced = 267,
+    TaskSystemForced = 268,
 }

@@ -96,7 +96,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 	[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1008:EnumsShouldHaveZeroValue")]
 	[System.Flags]
 	[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Usage", "CA2217:DoNotMarkEnumsWithFlags")] // Mark enums with FlagsAttribute - this is a bug in FXCop
-	public enum DebugValueJobFlags
+	public enum DebugValueJobFlags : long
 	{
 		/// <summary>
 		/// None.
@@ -141,6 +141,32 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		StatusInformationValid,
 		StructureChanged,
 		SubstitutedOnPlc,
+		Drive = 2097152,
+		Counter = 4194304,
+		Timer = 8388608,
+		Struct = 16777216,
+		Variant = 33554432,
+		Array = 67108864,
+		Unit = 134217728,
+		Ascii = 268435456,
+		P = 536870912,
+		FastDT = 1073741824,
+		IndirectAddrDB_NotFoundFlag = 2147483648,
+		WriteLockedFlag = 4294967296,
+		AccessSendStatusErrorFlag = 8589934592,
+		PersistenceFlag = 17179869184,
+		PersistenceValueIsntPresentFlag = 34359738368,
+		Overflow = 68719476736,
+		StartAddressLacksPermissionForMonitorJob = 137438953472,
+		AddressErrorForMonitorJob = 274877906944,
+		ParsingError = 549755813888,
+		MonitorJobValueNotAllowed = 1099511627776,
+		StartAddressLacksPermission = 2199023255552,
+		CaCtFreField = 4398046511104,
+		CaCtSet = 8796093022208,
+		CaCtClr = 17592186044416,
+		CaCtTri = 35184372088832,
+		CaCtForce = 70368744177664,
 	}
 
 	/// <summary>

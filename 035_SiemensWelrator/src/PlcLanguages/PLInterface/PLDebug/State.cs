@@ -32,6 +32,8 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		AddressTypeEqual = 4,
 		NoCollision = 5,
 		SameAdress = 6,
+		Complete = 7,
+		COMPLETE = 8,
 	}
 
 	/// <summary>
@@ -106,6 +108,43 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		WrongJobType = 42,
 		WrongParameter = 43,
 		ok = 44,
+		PDUTooSmall = 45,
+		InvalidLinesInCollection = 46,
+		InvalidLinesInAlreadyCreatedCollection = 47,
+		JobNotAvailable = 48,
+		IllegalAddress = 49,
+		PlcNotAvailable = 50,
+		AppendJobMissing = 51,
+		None = 0,
+		OrderToSoftPLCFailed = 52,
+		INVALID_JOB = 53,
+		NoConnectionToIO = 54,
+		ERR_NO_LEGITIMATION_FOR_JOB = 55,
+		NotApplicable = 56,
+		SUCCESS = 57,
+		UNKNOWN = 58,
+		JOB_VALUE_LIMIT_EXCEEDED = 59,
+		ADDRESS_UNUSABLE = 60,
+		NODEBUGJOB = 61,
+		InvalidAddress = 62,
+		ModifyCheckedCollision = 63,
+		PduOverload = 64,
+		InstructionNotSupported = 65,
+		Denied = 66,
+		LimitExceeded = 67,
+		AlreadyAdded = 68,
+		InWork = 69,
+		Failed = 70,
+		SizeExceeded = 71,
+		ErrorCPUStopped = 72,
+		ErrorDeviceMalfunctionlHW = 73,
+		ErrorGeneralInvalidValue = 74,
+		ErrorGeneralCommunicationException = 75,
+		ErrorGeneralResourceUnavailable = 76,
+		ErrorJobAlreadyStarted = 77,
+		StandardizedForceButForceSettingDisabled = 78,
+		StandardizedForceButProcessImageInputNotSupported = 79,
+		StandardizedForceButProcessImageOutputNotSupported = 80,
 	}
 
 	/// <summary>
@@ -198,7 +237,16 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		HaltTis = 8, 
 		RunMsg = 9, 
 		RunTis = 10
-		#pragma warning restore CS1591
+		#pragma warning restore CS1591,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		Starting = 11,
+		Control = 12,
+		RunRedundant = 13,
+		Hold = 14,
+		Startup = 15,
+		StartupError = 16,
+		Invalid = 17,
+		SimuliertStop = 18,
 	}
 
 	/// <summary>

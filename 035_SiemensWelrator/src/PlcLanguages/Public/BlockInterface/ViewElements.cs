@@ -6,7 +6,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
     /// <summary>Elements of a block interface that can be shown or filtered by a member view.</summary>
     [Flags]
     [PublicUse]
-    public enum ViewElements : uint
+    public enum ViewElements : ulong
     {
         /// <summary>No elements.</summary>
         None = 0,
@@ -91,5 +91,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         Members = 0x800000,
         ShowBase = 0x1000000,
         All = 0xFFFFFFFF,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Offsets = 4294967296,
     }
 }

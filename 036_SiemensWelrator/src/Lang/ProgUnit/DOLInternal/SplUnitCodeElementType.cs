@@ -16,5 +16,6 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLInternal
 		LOB = 5,
 		Rung = 6,
 		SourceElement = 7,
+		CodeBlock = 8,
 	}
 }

@@ -19,7 +19,19 @@ namespace Siemens.Welrator.Lang.VatService.VatMonitoring
 		MonitorStopped,
 		MonitorError,
 		JobLimitationExceeded,
-		MonitorButtonChanged
+		MonitorButtonChanged,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		MonitorStateChange = 11,
+		FullyStopped = 12,
+		TemporaryStopped = 13,
+		UpdateMonitorItems = 14,
+		Unknown = 15,
+		UpdateMonitorItemsButANewHandlingIsRequired = 16,
+		JobAndMonitoringStopped = 17,
+		MonitorRunningButNotPossible = 18,
+		ConnectedToAS = 19,
+		ConnectionValidationFailed = 20,
+		Disconnected = 21,
 	}
 
 	/// <summary>

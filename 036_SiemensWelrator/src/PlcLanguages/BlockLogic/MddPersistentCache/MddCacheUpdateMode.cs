@@ -10,6 +10,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.MddPersistentCache
         /// </summary>
         UpdateAlways = 0,
         UpdateIfHwcnChanged = 1,
-        UpdateIfPortalMddVersionAndHwcnChanged = 2
+        UpdateIfPortalMddVersionAndHwcnChanged = 2,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        ForceForChangedHardware = 3,
+        Versions = 4,
+        Full = 5,
     }
 }

@@ -10,7 +10,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Notifications
     /// with one mask.
     /// </summary>
     [Flags]
-    public enum IecplObjectChangeTypes
+    public enum IecplObjectChangeTypes : long
     {
         /// <summary>
         /// Zero means no change kind; it matches no flag when tested with a bitwise AND.
@@ -70,6 +70,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Notifications
         AttributesChangedDirectly = 0x10000000,
         BlDeleted = 0x20000000,
         Any = 0x7FFFFFFF,
+        // Members the PLC languages name that this copy lacked (the next free bits).
+        IecplObjectCreated = 2147483648,
+        IecplObjectDeleted = 4294967296,
+        IecplObjectAddressChanged = 8589934592,
     }
 
 

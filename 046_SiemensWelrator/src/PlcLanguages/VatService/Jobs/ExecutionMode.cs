@@ -12,6 +12,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
 		/// 3 equals Cyclic | Once (1 | 2), so a flag test for either of them also matches
 		/// SingleShot.
 		/// </summary>
-		SingleShot = 3
+		SingleShot = 3,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		Continuous = 4,
 	}
 }

@@ -200,5 +200,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.ExportImport
         TriggerCompilation = 525,
         Upload = 526,
         UseLatestVersions = 527,
+        Online = 528,
+        CheckForOverwrite = 529,
+        ForceSameNameResolution = 530,
     }
 }

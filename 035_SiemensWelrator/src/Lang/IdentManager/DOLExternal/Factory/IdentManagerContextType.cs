@@ -40,5 +40,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory
         // Members the PLC languages name that this copy lacked (values follow the last one).
         Default = 6,
         Undefined = 7,
+        CommandOfDomainService = 8,
     }
 }

@@ -102,7 +102,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification
     /// </summary>
     [Flags]
     [PublicUse]
-    public enum IdentChangeTypes
+    public enum IdentChangeTypes : long
     {
         /// <summary />
         None = 0,
@@ -329,5 +329,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification
         ValuesAll,
         WidthDiffers,
         WriteProtectedChanged,
+        MergedIdents = 2147483648,
+        CreatedIdents = 4294967296,
+        DeletedIdents = 8589934592,
+        PlcLanguageRefreshNeeded = 17179869184,
+        DeleteReferences = 34359738368,
     }
 }

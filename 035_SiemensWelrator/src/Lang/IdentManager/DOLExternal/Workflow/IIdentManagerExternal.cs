@@ -431,6 +431,23 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         Writeable = 125,
         XRefCalculation = 126,
         ldrcmComplete = 127,
+        IdentManagerRegisteredForReadingWithDeepContext = 128,
+        IdentManagerRegisteredForReadingWithTextualReferences = 129,
+        Maintain = 130,
+        HoldVolatileAndWritable = 131,
+        HoldVolatile = 132,
+        NotRelevantForCrossRef = 133,
+        CleanupOnDispose = 134,
+        Incremental = 135,
+        DontCommitChanges = 136,
+        Create = 137,
+        Odbc = 138,
+        SetNeedCompile = 139,
+        DoNotSynchronizeWithServices = 140,
+        NoEvent = 141,
+        OnlyInterface = 142,
+        RegisterWithLearningMode = 143,
+        Readonly = 144,
     }
 
     /// <summary>

@@ -7,6 +7,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.DataExchange.Import
     {
         None,
         Override,
-        AppendTo
+        AppendTo,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Cancel = 3,
     }
 }

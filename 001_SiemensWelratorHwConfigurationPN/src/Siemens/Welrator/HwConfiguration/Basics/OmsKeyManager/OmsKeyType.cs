@@ -10,5 +10,6 @@ namespace Siemens.Welrator.HwConfiguration.Basics.OmsKeyManager
         CpuFamilyKey = 4,
         FamilyKey = 5,
         Vplc1Key = 6,
+        Establish = 7,
     }
 }

@@ -112,6 +112,7 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         Type = 149,
         UnspecifiedForBlock = 150,
         Up2Date = 151,
+        MnC = 152,
     }
     
     /// <summary>

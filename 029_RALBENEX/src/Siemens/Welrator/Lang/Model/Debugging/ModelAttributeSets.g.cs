@@ -19,6 +19,8 @@ namespace Siemens.Welrator.Lang.Model.Debugging
         Dword = 5,
         Noper = 14,
         Full = 15,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Default = 16,
     }
 
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
@@ -27,6 +29,24 @@ namespace Siemens.Welrator.Lang.Model.Debugging
         Monitor = 0,
         Modify = 1,
         Force = 2,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        MonitorJob = 3,
+        ForceJob = 4,
+        UserJob = 5,
+        ContinuousWrite = 6,
+        DeviceJob = 7,
+        ModifyTagViaDebuginfo = 8,
+        ForceValues = 9,
+        Read = 10,
+        Monitoring = 11,
+        MonitorWithValidStatusBits = 12,
+        FreeSelect = 13,
+        PresetToMonitoredValues = 14,
+        VarMonitor = 15,
+        All = 16,
+        Forcing = 17,
+        MON = 18,
+        ForceOperation = 19,
     }
 
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]

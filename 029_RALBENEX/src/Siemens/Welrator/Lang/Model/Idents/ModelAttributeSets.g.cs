@@ -118,6 +118,7 @@ namespace Siemens.Welrator.Lang.Model.Idents
         SCLFB = 263,
         Unspecific = 264,
         Unspecified = 265,
+        GLOBALDB = 266,
     }
 
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]

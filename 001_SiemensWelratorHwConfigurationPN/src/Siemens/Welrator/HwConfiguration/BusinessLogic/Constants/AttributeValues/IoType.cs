@@ -65,6 +65,8 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         VirtualAddress = 524288,
         VirtualSubDevice = 1048576,
         TransferArea = 2097152,
-        Invalid = 4194304
+        Invalid = 4194304,
+        // Members the PLC languages name that this copy lacked (the next free bits).
+        Io = 8388608,
     }
 }
