@@ -18,6 +18,26 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         internal const string s_GridLayoutCodeData = "GridLayoutCodeData";
         internal const string s_Bytes = "Bytes";
 
+        // The grid objects name the sizes, the column ids and the value of a memory that was not
+        // measured directly on this class.
+        internal const int KilobyteToByte = s_KilobyteSize;
+        internal const int MegabyteToByte = s_MegabyteSize;
+        internal const int GigabyteToByte = s_GigabyteSize;
+        internal const long NotMeasured = -1;
+        internal const string Objects = ColumnId.Objects;
+        internal const string LoadMemory = ColumnId.LoadMemory;
+        internal const string WorkMemory = ColumnId.WorkMemory;
+        internal const string CodeWorkMemory = ColumnId.CodeWorkMemory;
+        internal const string DataWorkMemory = ColumnId.DataWorkMemory;
+        internal const string Retentive = ColumnId.Retentive;
+        internal const string SMCWeight = ColumnId.SmcWeight;
+        internal const string SMCExtWeight = ColumnId.SmcExtWeight;
+        internal const string IO = ColumnId.IO;
+        internal const string DI = ColumnId.DI;
+        internal const string DO = ColumnId.DO;
+        internal const string AI = ColumnId.AI;
+        internal const string AO = ColumnId.AO;
+
         internal class ColumnId
         {
             internal const string Objects = "Objects";
