@@ -52,7 +52,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		/// Width is a quad word.
 		/// </summary>
 		LWord,
-		// Members the PLC languages name that this copy lacked (values follow the last one).
+		// Members the PLC languages name that this copy lacked: the other names of the widths above (the assignment list stores
+		// the width codes 1 to 4 and compares them under these), the rest with values after the highest.
 		ByteChar = 9,
 		WordIntHex = 10,
 		DoubleWordsIntTimeHexRealSPFP = 11,
@@ -60,18 +61,18 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		L = 13,
 		Double = 14,
 		Date8 = 15,
-		Void = 16,
-		OPWIDTH_DOUBLEWORD = 17,
-		OPWIDTH_LONGWORD = 18,
-		OPWIDTH_WORD = 19,
-		OPWIDTH_BYTE = 20,
+		Void = None,
+		OPWIDTH_DOUBLEWORD = DWord,
+		OPWIDTH_LONGWORD = LWord,
+		OPWIDTH_WORD = Word,
+		OPWIDTH_BYTE = Byte,
 		Long = 21,
-		BIT = 22,
+		BIT = Bit,
 		LBIT = 23,
 		KB = 24,
 		Unknown = 25,
-		Dword = 26,
-		LongWord = 27,
+		Dword = DWord,
+		LongWord = LWord,
 		Variable = 28,
 		Undefined = 0,
 		UNDEFINED = 29,

@@ -236,8 +236,8 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		HaltMsg = 7, 
 		HaltTis = 8, 
 		RunMsg = 9, 
-		RunTis = 10
-		#pragma warning restore CS1591,
+		RunTis = 10,
+		#pragma warning restore CS1591
 		// Members the PLC languages name that this copy lacked (values follow the last one).
 		Starting = 11,
 		Control = 12,
