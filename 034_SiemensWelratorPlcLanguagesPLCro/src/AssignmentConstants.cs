@@ -45,6 +45,44 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         internal const string s_ClockFlag = "ToolTip.ClockFlag";
         internal const string s_TCRetain = "ToolTip.TCRetain";
 
+        // The area labels of an address text (label, "B", byte number): input and output rows take
+        // theirs from the mnemonic, the assignment one when it is ASSIGNMENT.
+        internal const string INPUT = "I";
+        internal const string OUTPUT = "Q";
+        internal const string MEMORY = "M";
+        internal const string INPUT_TARGET_RANGE_ITEM = "E";
+        internal const string OUTPUT_TARGET_RANGE_ITEM = "A";
+
+        /// <summary>
+        /// An entry of a target bit mask that maps the bit onto itself (no other access covers it).
+        /// </summary>
+        internal const int ITENTITY_BIT_MASK = 255;
+
+        /// <summary>
+        /// The target range of an assignment list row (IQMStructure.TargetRange).
+        /// </summary>
+        internal enum OperandArea
+        {
+            Undef = 0,
+            Input = 1,
+            Output = 2,
+            Memory = 3
+        }
+
+        /// <summary>
+        /// The address areas of tags as the tag queries compare them (ITagAddress.Part4), each with
+        /// its peripheral area; no value is one of SimaticAddressRange's Input, Output or Memory.
+        /// </summary>
+        internal enum IQMAddressRange
+        {
+            I = 1,
+            IP = 2,
+            Q = 3,
+            QP = 4,
+            M = 5,
+            MP = 6
+        }
+
         /// <summary>
         /// Order must match IQMColumnIndices: position N here is the column whose index value is N,
         /// so Bit0 is 0, ByteAccess is 8 and LWordAccess8 is 22.

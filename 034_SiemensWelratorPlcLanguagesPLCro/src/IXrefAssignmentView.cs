@@ -27,5 +27,6 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         /// </summary>
         void On_FindReplaceDataContainer_ButtonClicked(object sender, ButtonClickedEventArgs e);
 
+        object GetService(System.Type serviceType);
     }
 }
