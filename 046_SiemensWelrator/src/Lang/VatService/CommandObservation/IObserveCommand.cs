@@ -1,3 +1,5 @@
+using Siemens.Automation.CommonServices;
+
 namespace Siemens.Welrator.Lang.VatService.CommandObservation
 {
     /// <summary>
@@ -5,5 +7,7 @@ namespace Siemens.Welrator.Lang.VatService.CommandObservation
     /// </summary>
     public interface IObserveCommand
     {
+        void OnCommandStarted(ICommand command);
+        void OnCommandExecuted(ICommand command);
     }
 }

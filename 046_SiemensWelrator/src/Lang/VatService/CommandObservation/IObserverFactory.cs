@@ -1,3 +1,5 @@
+using Siemens.Automation.CommonServices;
+
 namespace Siemens.Welrator.Lang.VatService.CommandObservation
 {
     /// <summary>
@@ -5,5 +7,6 @@ namespace Siemens.Welrator.Lang.VatService.CommandObservation
     /// </summary>
     public interface IObserverFactory
     {
+        IObserveCommand GetObserverFor(ICommand command);
     }
 }

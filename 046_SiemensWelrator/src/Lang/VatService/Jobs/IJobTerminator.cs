@@ -1,3 +1,6 @@
+using Siemens.Welrator.PlcLanguages.VatService;
+using System.Collections.Generic;
+
 namespace Siemens.Welrator.Lang.VatService.Jobs
 {
     /// <summary>
@@ -5,5 +8,6 @@ namespace Siemens.Welrator.Lang.VatService.Jobs
     /// </summary>
     public interface IJobTerminator
     {
+        bool TryTerminatingRunningJobsWithUserFeedback(IList<IVarTable> peripheralOutputTables, IList<IVarTable> modifyJobTables, IList<IVarTable> modifyFailsafeOperandTables);
     }
 }

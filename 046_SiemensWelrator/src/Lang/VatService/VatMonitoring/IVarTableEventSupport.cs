@@ -1,3 +1,5 @@
+using Siemens.Welrator.PlcLanguages.VatService.Businesslogic;
+
 namespace Siemens.Welrator.Lang.VatService.VatMonitoring
 {
     /// <summary>
@@ -5,5 +7,12 @@ namespace Siemens.Welrator.Lang.VatService.VatMonitoring
     /// </summary>
     public interface IVarTableEventSupport
     {
+        bool SignInForLegitimationErrors { get; }
+        IVarTableInternal Table { get; }
+        bool SignInForDeviceResult { get; }
+        bool SignInForDeviceConditionChanged { get; }
+        bool SignInForMonitorJobResults { get; }
+        bool SignInForJobLimitationExceeded { get; }
+        bool SignInForMarkJobResults { get; }
     }
 }

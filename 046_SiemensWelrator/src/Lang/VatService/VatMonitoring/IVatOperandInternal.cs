@@ -1,3 +1,5 @@
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+
 namespace Siemens.Welrator.Lang.VatService.VatMonitoring
 {
     /// <summary>
@@ -5,5 +7,6 @@ namespace Siemens.Welrator.Lang.VatService.VatMonitoring
     /// </summary>
     public interface IVatOperandInternal
     {
+        IIdent Ident { get; }
     }
 }

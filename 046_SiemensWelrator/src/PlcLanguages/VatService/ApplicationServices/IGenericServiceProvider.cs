@@ -5,5 +5,6 @@ namespace Siemens.Welrator.PlcLanguages.VatService.ApplicationServices
     /// </summary>
     public interface IGenericServiceProvider
     {
+        TService GetService<TService>(object serviceSource) where TService : class;
     }
 }

@@ -5,5 +5,11 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
     /// </summary>
     public interface ISwitch
     {
+        bool Enabled { get; }
+        void SwitchOn();
+        void Disable();
+        void SwitchOff();
+        void Enable();
+        bool IsActive { get; }
     }
 }

@@ -1,6 +1,7 @@
 using Siemens.Welrator.Lang.VatService.Businesslogic.OperandMarks;
 using Siemens.Welrator.PlcLanguages.VatService.Businesslogic.PropertyAdapters.Line;
 using INamedValueType = Siemens.Welrator.Lang.NamedValueTypes.DOLExternal.DomainObjects.INamedValueType;
+using Siemens.Welrator.PlcLanguages.VatService.Converter;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 {
@@ -62,5 +63,20 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
         bool CanForceAddress();
 
         bool IsEmpty { get; }
+        void CleanMonitorValue();
+        void FireOperandObjectExchanged();
+        void UpdateVarValuesOnAddressChange();
+        Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling.IVarLineStorage Storage { get; }
+        bool IsReadOnlyAddress { get; }
+        bool IsReadOnlyForceValueCheckBox { get; }
+        bool IsReadOnlyDisplayFormat { get; }
+        VatFormatTypeConverter FormatTypeConverter { get; }
+        bool IsReadOnlyModifyTrigger { get; }
+        bool IsReadOnlyModifyValueCheckBox { get; }
+        bool IsReadOnlyMonitorTrigger { get; }
+        bool IsReadOnlyForceValue { get; }
+        bool IsReadOnlyModifyValue { get; }
+        void ApplyUnderlayingObjects();
+        bool IsDisposed { get; set; }
     }
 }

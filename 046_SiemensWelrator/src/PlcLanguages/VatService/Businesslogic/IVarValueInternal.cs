@@ -82,5 +82,6 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
         void SetCheckedFlagsToTrueForForceValue();
         IDebugValue GetDebugJobValueSingleShot();
         void CreateJobValue();
+        void Dispose();
     }
 }

@@ -9,6 +9,7 @@ using Siemens.Welrator.Lang.VatService.Businesslogic;
 using Siemens.Welrator.Lang.VatService.Businesslogic.Device;
 using Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
+using Mark = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.Marks;
 using Siemens.Welrator.PlcLanguages.VatService.AccessControl;
 using Siemens.Welrator.PlcLanguages.VatService.AutoFill;
 using Siemens.Welrator.PlcLanguages.VatService.Businesslogic.DisplayAttributes;
@@ -22,6 +23,7 @@ using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Model.Debugging;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame;
+using IdentState = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates;
 
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic

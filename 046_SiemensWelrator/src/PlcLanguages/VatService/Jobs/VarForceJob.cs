@@ -11,6 +11,7 @@ using Siemens.Automation.Basics.DataBinding;
 using DebugExternal = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Format = Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.Format;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using IdentState_Flags = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates;
 namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
 {
     internal class VarForceJob : VarJob,IVarForceJob

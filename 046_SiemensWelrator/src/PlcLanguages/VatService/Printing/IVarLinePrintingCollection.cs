@@ -5,5 +5,6 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Printing
     /// </summary>
     public interface IVarLinePrintingCollection
     {
+        int Count { get; }
     }
 }

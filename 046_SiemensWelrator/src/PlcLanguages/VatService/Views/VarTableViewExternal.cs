@@ -25,6 +25,7 @@ using Siemens.Welrator.Lang.VatService.Helpers.Timer;
 using Siemens.Welrator.PlcLanguages.Extensions;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
+using Mark = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.Marks;
 using Siemens.Welrator.PlcLanguages.VatService.Businesslogic;
 using Siemens.Welrator.PlcLanguages.VatService.Common;
 using Siemens.Welrator.PlcLanguages.VatService.Exceptions;

@@ -33,6 +33,7 @@ using Format = Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.
 using VatValidator = Siemens.Welrator.PlcLanguages.VatService.Businesslogic.VatValidator;
 using SimpleAccessModifier = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.SimpleAccessModifier;
 using OperandRange = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange;
+using IdentState = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates;
 
 namespace Siemens.Welrator.Lang.VatService.Businesslogic.IdentChanges
 {

@@ -5,6 +5,7 @@ using Siemens.Welrator.PlcLanguages.VatService.Businesslogic;
 using Siemens.Welrator.PlcLanguages.VatService.Exceptions;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
+using IIdentState = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates;
 
 namespace Siemens.Welrator.Lang.VatService.Businesslogic.IdentChanges
 {

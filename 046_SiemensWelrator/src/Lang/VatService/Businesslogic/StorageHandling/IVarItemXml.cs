@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
 {
     /// <summary>
@@ -5,5 +7,14 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
     /// </summary>
     public interface IVarItemXml
     {
+        void GetChangedItems(string changedObjectName, out SortedList<int, IVarLineStorage> addedItems, out IList<IVarLineStorage> deletedItems, out IDictionary<IVarLineStorage, IList<string>> changedItems);
+        void Delete(IVarLineStorage varLineStorage);
+        void Insert(int index, IVarLineStorage varLineStorage);
+        int PartId { get; }
+        bool Dirty { get; }
+        void WriteXmlItems();
+        IList<IVarLineStorage> ReadXmlItems();
+        int BaseIndex { get; }
+        IVarItemXmlNotifications Notifications { get; }
     }
 }

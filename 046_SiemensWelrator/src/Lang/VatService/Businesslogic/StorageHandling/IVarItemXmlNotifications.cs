@@ -5,5 +5,8 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
     /// </summary>
     public interface IVarItemXmlNotifications
     {
+        IVarItemXml VarItemXml { get; }
+        event VarLineXmlDataChanged VarLineXmlDataChangedWrite;
+        event VarLineXmlDataChanged VarLineXmlDataChangedUpdateBL;
     }
 }

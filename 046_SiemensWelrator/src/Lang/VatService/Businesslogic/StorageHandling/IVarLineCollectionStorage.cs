@@ -1,3 +1,6 @@
+using Siemens.Automation.ObjectFrame;
+using System.Collections.Generic;
+
 namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
 {
     /// <summary>
@@ -5,5 +8,14 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
     /// </summary>
     public interface IVarLineCollectionStorage
     {
+        int Count { get; }
+        IEnumerable<IVarLineStorage> GetAllLineStorages();
+        bool IsReadOnly { get; }
+        void DeleteRange(IList<IVarLineStorage> varLinesToDelete);
+        IVarLineStorage InsertNewItemAt(int index, int lineUid);
+        IVarLineCollectionStorageNotifications StorageNotifications { get; }
+        Dictionary<int, ICoreTextDataAccess> GetLineComments();
+        void Insert(int index, IVarLineStorage varLineStorage);
+        int IndexOf(IVarLineStorage varLineStorage);
     }
 }

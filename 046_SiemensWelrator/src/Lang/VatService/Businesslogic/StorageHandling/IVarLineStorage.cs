@@ -1,3 +1,7 @@
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.Model.Idents;
+using Siemens.Welrator.PlcLanguages.VatService.Businesslogic.Xml;
+
 namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
 {
     /// <summary>
@@ -5,5 +9,24 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
     /// </summary>
     public interface IVarLineStorage
     {
+        int RefId { get; set; }
+        string DisplayAddressString { get; set; }
+        string DisplayTagString { get; set; }
+        int UId { get; }
+        bool IsPersistent { get; }
+        bool Dirty { get; }
+        bool IsEmpty { get; }
+        bool IsCommentLine { get; set; }
+        Siemens.Welrator.Lang.Model.Idents.Format Format { get; set; }
+        bool Mute { get; set; }
+        IVarValueStorage MonitorValueStorage { get; }
+        IVarValueStorage UserValueStorage { get; }
+        ICoreTextDataAccess Comment { get; set; }
+        ICoreObject GetCommentCategory();
+        ICoreObject GetParent();
+        IVarLineStorageNotifications Notifications { get; }
+        void ForceCreationOfUnderlayingObjects();
+        bool IsDeleted { get; }
+        ICoreContext Context { get; }
     }
 }

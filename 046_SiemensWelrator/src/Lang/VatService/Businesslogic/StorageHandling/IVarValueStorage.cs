@@ -1,3 +1,5 @@
+using Siemens.Welrator.Lang.Model.Debugging;
+
 namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
 {
     /// <summary>
@@ -5,5 +7,14 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
     /// </summary>
     public interface IVarValueStorage
     {
+        bool HasCheckedCollision { get; set; }
+        bool Dirty { get; }
+        bool IsEmpty { get; }
+        int UId { get; }
+        VatJob Job { get; }
+        string TriggerName { get; set; }
+        bool CheckedIntention { get; set; }
+        int RefId { get; set; }
+        string InputString { get; set; }
     }
 }

@@ -1,3 +1,6 @@
+using Siemens.Welrator.PlcLanguages.VatService.Businesslogic.StorageHandling;
+using Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling;
+
 namespace Siemens.Welrator.Lang.VatService.Businesslogic.TextBrowsables
 {
     /// <summary>
@@ -5,5 +8,7 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.TextBrowsables
     /// </summary>
     public interface ICommentBrowsable
     {
+        IVarLineStorage VarLineStorage { get; }
+        IVarTableStorage VarTableStorage { get; }
     }
 }

@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.VatService.Consistency.Repairer
     /// </summary>
     public interface IVatRepairer
     {
+        bool Check(out string message);
+        bool Repair();
     }
 }

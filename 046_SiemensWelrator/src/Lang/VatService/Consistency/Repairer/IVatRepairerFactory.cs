@@ -1,3 +1,5 @@
+using Siemens.Welrator.PlcLanguages.VatService.Businesslogic.StorageHandling;
+
 namespace Siemens.Welrator.Lang.VatService.Consistency.Repairer
 {
     /// <summary>
@@ -5,5 +7,6 @@ namespace Siemens.Welrator.Lang.VatService.Consistency.Repairer
     /// </summary>
     public interface IVatRepairerFactory
     {
+        IVatRepairer CreateRepairer(IVarTableStorage storage);
     }
 }

@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.VatService.Helpers.Timer
     /// </summary>
     public interface ISynchronizedSingleshotTimer
     {
+        void Stop();
+        void Start(long period);
     }
 }

@@ -1,3 +1,5 @@
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+
 namespace Siemens.Welrator.PlcLanguages.VatService.ApplicationServices.TagComments
 {
     /// <summary>
@@ -5,5 +7,6 @@ namespace Siemens.Welrator.PlcLanguages.VatService.ApplicationServices.TagCommen
     /// </summary>
     public interface IPropertyLoader
     {
+        IPropertyWrapper LoadCommentAdapterFrom(IOperand operand);
     }
 }

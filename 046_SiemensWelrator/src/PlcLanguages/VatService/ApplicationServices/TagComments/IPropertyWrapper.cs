@@ -1,3 +1,5 @@
+using Siemens.Automation.Basics.DataBinding;
+
 namespace Siemens.Welrator.PlcLanguages.VatService.ApplicationServices.TagComments
 {
     /// <summary>
@@ -5,5 +7,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.ApplicationServices.TagCommen
     /// </summary>
     public interface IPropertyWrapper
     {
+        IPropertyAdapter PropertyAdapter { get; }
+        bool IsStillAlive();
     }
 }

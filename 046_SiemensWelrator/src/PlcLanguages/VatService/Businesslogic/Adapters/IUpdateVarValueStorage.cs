@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.Adapters
 {
     /// <summary>
@@ -5,5 +7,6 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.Adapters
     /// </summary>
     public interface IUpdateVarValueStorage
     {
+        IList<string> UpdateStorage(IVarValueStorage currStorage);
     }
 }

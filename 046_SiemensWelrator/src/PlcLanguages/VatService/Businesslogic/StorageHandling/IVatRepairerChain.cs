@@ -5,5 +5,6 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.StorageHandling
     /// </summary>
     public interface IVatRepairerChain
     {
+        void Add(IVatRepairer repairer);
     }
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.Xml
 {
     /// <summary>
@@ -5,5 +7,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.Xml
     /// </summary>
     public interface IUpdateVarLineStorage
     {
+        void SetIsDeleted();
+        IList<string> UpdateStorage(IVarLineStorage currStorage, string changedObjectName);
     }
 }
