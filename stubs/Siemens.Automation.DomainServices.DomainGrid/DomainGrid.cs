@@ -30,5 +30,127 @@ namespace Siemens.Automation.DomainServices.DomainGrid
         {
             return null;
         }
+
+        private readonly System.Collections.Generic.HashSet<string> m_HiddenColumns = new System.Collections.Generic.HashSet<string>();
+        private string m_ColumnSettings;
+
+        public string ConfigurationPath { get; private set; }
+
+        public Siemens.Automation.Basics.IWorkingContext WorkingContext { get; private set; }
+
+        public Siemens.Automation.FrameApplication.IViewFrame ViewFrame { get; private set; }
+
+        public object ContextObject { get; private set; }
+
+        public string CollectionServiceId { get; private set; }
+
+        public string CollectionPolicy { get; private set; }
+
+        public object FilterCondition { get; private set; }
+
+        public System.Drawing.Rectangle Bounds { get; private set; }
+
+        /// <summary>The stand-in keeps the path and settings it is configured with; it reads no file.</summary>
+        public bool ConfigureGrid(string configurationPath)
+        {
+            return ConfigureGrid(configurationPath, null);
+        }
+
+        public bool ConfigureGrid(string configurationPath, string columnSettings)
+        {
+            ConfigurationPath = configurationPath;
+            m_ColumnSettings = columnSettings;
+            return true;
+        }
+
+        public void CreateGrid(System.Resources.ResourceManager resourceManager)
+        {
+        }
+
+        public void RecreateGrid(string configurationPath)
+        {
+            ConfigureGrid(configurationPath, m_ColumnSettings);
+        }
+
+        public void DisposeGrid()
+        {
+        }
+
+        public void DoOperation()
+        {
+        }
+
+        public void SetWorkingContext(Siemens.Automation.Basics.IWorkingContext workingContext)
+        {
+            WorkingContext = workingContext;
+        }
+
+        public void SetViewFrame(Siemens.Automation.FrameApplication.IViewFrame viewFrame)
+        {
+            ViewFrame = viewFrame;
+        }
+
+        public void SetContextObject(object contextObject)
+        {
+            ContextObject = contextObject;
+        }
+
+        public void SetCollectionPolicy(string serviceId, string policy)
+        {
+            CollectionServiceId = serviceId;
+            CollectionPolicy = policy;
+        }
+
+        public void SetFilterCondition(string serviceId, object filterCondition)
+        {
+            CollectionServiceId = serviceId;
+            FilterCondition = filterCondition;
+        }
+
+        public void SetLocation(int top, int left, int width, int height)
+        {
+            Bounds = new System.Drawing.Rectangle(left, top, width, height);
+        }
+
+        public void ShowColumn(string columnId)
+        {
+            m_HiddenColumns.Remove(columnId);
+        }
+
+        public void HideColumn(string columnId)
+        {
+            m_HiddenColumns.Add(columnId);
+        }
+
+        public bool IsColumnVisible(string columnId)
+        {
+            return !m_HiddenColumns.Contains(columnId);
+        }
+
+        /// <summary>The stand-in grid has no actions of its own.</summary>
+        public void InvokeAction(string actionId)
+        {
+        }
+
+        public void InvokeGridAction(string actionId)
+        {
+        }
+
+        /// <summary>The column settings the grid was configured with (the stand-in has no other layout).</summary>
+        public string StoreLayout()
+        {
+            return m_ColumnSettings ?? string.Empty;
+        }
+
+        public System.Xml.XmlDocument GetDOM()
+        {
+            return new System.Xml.XmlDocument();
+        }
+
+        /// <summary>The stand-in grid offers no services.</summary>
+        public object GetService(System.Type serviceType)
+        {
+            return null;
+        }
     }
 }

@@ -6,5 +6,11 @@ namespace Siemens.Automation.FrameApplication
         string ViewId { get; }
         void Activate(bool setFocus);
         void UpdateToolbar();
+        bool Visible { get; }
+        Siemens.Automation.Basics.IWorkingContext WorkingContext { get; }
+        void Close();
+        event System.EventHandler Activated;
+        event System.EventHandler VisibleChanged;
+        event System.EventHandler Closed;
     }
 }
