@@ -5,7 +5,7 @@ namespace Siemens.Welrator.Lang.VatService.VatMonitoring
     /// <summary>
     /// The var table event support, as its users call it.
     /// </summary>
-    public interface IVarTableEventSupport
+    internal interface IVarTableEventSupport
     {
         bool SignInForLegitimationErrors { get; }
         IVarTableInternal Table { get; }

@@ -3,7 +3,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
     /// <summary>
     /// The store checked collisions of the PLC languages (named by StoreCheckedCollisions).
     /// </summary>
-    public interface IStoreCheckedCollisions
+    internal interface IStoreCheckedCollisions
     {
         void StoreCheckedCollisons(IVarTableInternal table);
     }

@@ -6,7 +6,7 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.TextBrowsables
     /// <summary>
     /// The comment browsable, as its users call it.
     /// </summary>
-    public interface ICommentBrowsable
+    internal interface ICommentBrowsable
     {
         IVarLineStorage VarLineStorage { get; }
         IVarTableStorage VarTableStorage { get; }

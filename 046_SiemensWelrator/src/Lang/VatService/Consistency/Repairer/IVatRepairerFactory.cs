@@ -5,7 +5,7 @@ namespace Siemens.Welrator.Lang.VatService.Consistency.Repairer
     /// <summary>
     /// The vat repairer factory, as its users call it.
     /// </summary>
-    public interface IVatRepairerFactory
+    internal interface IVatRepairerFactory
     {
         IVatRepairer CreateRepairer(IVarTableStorage storage);
     }

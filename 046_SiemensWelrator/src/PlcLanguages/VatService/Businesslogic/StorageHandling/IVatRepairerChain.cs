@@ -1,3 +1,5 @@
+using Siemens.Welrator.Lang.VatService.Consistency.Repairer;
+
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.StorageHandling
 {
     /// <summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.Xml
 {
