@@ -8,5 +8,13 @@ namespace Siemens.Automation.CommonServices
 
         /// <summary>Whether the menu entry or button shows at all; shown until a target hides it.</summary>
         public bool Visible { get; set; } = true;
+
+        public bool Checked { get; set; }
+
+        public bool RadioChecked { get; set; }
+
+        public System.Drawing.Icon Icon { get; set; }
+
+        public Siemens.Automation.Basics.MultiLanguageString Text { get; set; }
     }
 }

@@ -5,5 +5,9 @@ namespace Siemens.Automation.CommonServices
     {
         bool Enabled { get; set; }
         bool Visible { get; set; }
+        bool Checked { get; set; }
+        bool RadioChecked { get; set; }
+        System.Drawing.Icon Icon { get; set; }
+        Siemens.Automation.Basics.MultiLanguageString Text { get; set; }
     }
 }
