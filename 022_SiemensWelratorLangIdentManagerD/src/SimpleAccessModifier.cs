@@ -21,6 +21,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     Default = None,
     // Members the PLC languages name that this copy lacked (the next free bits).
     Imprefect = 4,
-    P = 8,
+    P = Periphery,
   }
 }

@@ -14,6 +14,22 @@ using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.VatService.Businesslogic;
 using Siemens.Welrator.PlcLanguages.VatService.Businesslogic.StorageHandling;
+using Siemens.Automation.Basics.Online;
+using Siemens.Automation.Basics.Synchronizer;
+using Siemens.Automation.CommonServices.Undo;
+using Siemens.Automation.DomainServices;
+using Siemens.Automation.DomainServices.FolderService;
+using Siemens.Automation.ObjectFrame.Meta;
+using Siemens.Automation.ObjectFrame.NameService;
+using Siemens.Automation.ObjectFrame.Notification;
+using Siemens.Welrator.Lang.Documents.DOLInternal.TIA.DocumentService.Online;
+using Siemens.Welrator.Lang.VatService.ApplicationServices;
+using Siemens.Welrator.Lang.VatService.Businesslogic.Formatting;
+using Siemens.Welrator.Lang.VatService.Helpers.Timer;
+using Siemens.Welrator.PlcLanguages.Online;
+using Siemens.Welrator.PlcLanguages.VatService.AutoFill;
+using Siemens.Welrator.PlcLanguages.VatService.DataExchange;
+using Siemens.Welrator.PlcLanguages.VatService.Navigator;
 
 namespace Siemens.Welrator.PlcLanguages.VatService
 {
@@ -200,6 +216,129 @@ namespace Siemens.Welrator.PlcLanguages.VatService
     public void SetAccessControl(NameObjectCollection arguments)
     {
       AccessControlArguments = arguments;
+    }
+
+    private ITimerFactory m_TimerFactory;
+    private IUndoState m_UndoState;
+    private IValueFormatProviderAccess m_FormatProviderAccess;
+    private IVatDataExchangeService m_DataExchangeService;
+    private VatServiceAutoFill m_VatServiceAutoFill;
+    private VatServiceNavigator m_Navigator;
+
+    /// <summary>
+    /// Whether the autofill steps through the members of structured operands (true) or through
+    /// absolute addresses (false, the default).
+    /// </summary>
+    internal static bool UseStructuredOperands { get; set; }
+
+    // The services of the working context the tables and their views use.
+    public IAddressService AddressService => GetCommonService<IAddressService>();
+
+    public IElementaryDataTypeService DataTypeService => GetCommonService<IElementaryDataTypeService>();
+
+    public IFolderService FolderService => GetCommonService<IFolderService>();
+
+    public ICommandProcessor CommandProcessor => GetCommonService<ICommandProcessor>();
+
+    public ISplOnlineService OnlineService => GetCommonService<ISplOnlineService>();
+
+    public INotificationService NotificationService => GetCommonService<INotificationService>();
+
+    public ISplDocumentOfflineOnlineStatusService SplDocumentOfflineOnlineStatusService => GetCommonService<ISplDocumentOfflineOnlineStatusService>();
+
+    public IFailsafeDebugFacade FailsafeDebugFacade => GetCommonService<IFailsafeDebugFacade>();
+
+    public ISynchronizer ThreadSynchronizer => GetCommonService<ISynchronizer>();
+
+    // What the core object factory holds for the project the service works in.
+    public ICoreContext Context => CoreObjectFactory.CoreContext;
+
+    public INameService NameService => CoreObjectFactory.NameService;
+
+    public IObjectTypeInfo VarTableTypeInfo => CoreObjectFactory.VarTableTypeInfo;
+
+    public IAttributeInfo CoreNameAttributeInfo => CoreObjectFactory.CoreNameAttributeInfo;
+
+    public IObjectTypeInfo VarTableForceTypeInfo => CoreObjectFactory.VarTableForceTypeInfo;
+
+    public IAttributeInfo CoreNameAttributeInfoForce => CoreObjectFactory.CoreNameAttributeInfoForce;
+
+    /// <summary>
+    /// Creates the timers of the tables; synchronized timers call back in the scope of the working context.
+    /// </summary>
+    public ITimerFactory TimerFactory
+    {
+      get { return m_TimerFactory ?? (m_TimerFactory = new TimerFactory(GetCommonService<ICallbackScope>())); }
+    }
+
+    /// <summary>
+    /// Whether the undo manager of the working context is undoing or redoing.
+    /// </summary>
+    public IUndoState UndoState
+    {
+      get { return m_UndoState ?? (m_UndoState = new UndoState(GetCommonService<IUndoManager>())); }
+    }
+
+    public IValueFormatProviderAccess FormatProviderAccess
+    {
+      get { return m_FormatProviderAccess ?? (m_FormatProviderAccess = ValueFormatProviderAccess.Create(DlcManager)); }
+    }
+
+    /// <summary>
+    /// Imports and exports the tables.
+    /// </summary>
+    public IVatDataExchangeService DataExchangeService
+    {
+      get { return m_DataExchangeService ?? (m_DataExchangeService = new VatDataExchangeService(new VatDataExchangerFactory(this, WorkingContext))); }
+    }
+
+    public VatServiceAutoFill VatServiceAutoFill
+    {
+      get { return m_VatServiceAutoFill ?? (m_VatServiceAutoFill = new VatServiceAutoFill(this)); }
+    }
+
+    private VatServiceNavigator Navigator
+    {
+      get { return m_Navigator ?? (m_Navigator = new VatServiceNavigator(this)); }
+    }
+
+    /// <summary>
+    /// The force table of the controller target, as its navigator finds it below the target.
+    /// </summary>
+    public ICoreObject GetForceTableCoreObject(ICoreObject controllerTarget)
+    {
+      return Navigator.GetForceTableCoreObject(controllerTarget);
+    }
+
+    /// <summary>
+    /// The type of the given name in the meta of the context.
+    /// </summary>
+    internal static IObjectTypeInfo GetObjectTypeInfo(ICoreContext context, string typeName)
+    {
+      if (context == null)
+      {
+        throw new ArgumentNullException("context");
+      }
+      return context.Meta.GetObjectType(typeName);
+    }
+
+    /// <summary>
+    /// The string of the given id from the resources of the named assembly (the service's own
+    /// assembly where none of that name is loaded).
+    /// </summary>
+    internal static MultiLanguageString GetMultiLanguageString(string stringId, string assemblyName, string resourceName)
+    {
+      System.Reflection.Assembly assembly = null;
+      foreach (System.Reflection.Assembly loaded in AppDomain.CurrentDomain.GetAssemblies())
+      {
+        if (string.Equals(loaded.GetName().Name + ".dll", assemblyName, StringComparison.OrdinalIgnoreCase))
+        {
+          assembly = loaded;
+          break;
+        }
+      }
+      var resources = new System.Resources.ResourceManager(resourceName, assembly ?? typeof(VatService).Assembly);
+      return new MultiLanguageString(resources.GetString(stringId) ?? stringId);
     }
   }
 }

@@ -1,12 +1,15 @@
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
+using System.Collections;
+using Siemens.Welrator.Lang.CrossReference.DOLExternal;
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 {
     /// <summary>
     /// The var address internal of the PLC languages (named by IsFitForJobHandling, MonitorValueAttributeHandling, UpdateAddressBase).
     /// </summary>
-    public interface IVarAddressInternal
+    internal interface IVarAddressInternal
     {
         IDebugDataAddress DebugDataAddress { get; set; }
         ISimaticStorage Operand { get; }
@@ -32,5 +35,20 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
         bool IsForced { get; }
         Marks MaxForceMark { get; }
         string DataBlockName { get; }
+        OperandRange Range { get; }
+        bool IsPeripheryAccess { get; }
+        SimpleAccessModifier SimpleAccessModifier { get; }
+        TypeClass OperandType { get; }
+        VarLine Line { get; }
+        bool IsMemoryOperand { get; }
+        bool IsDisposed { get; }
+        IVarTableInternal Table { get; }
+        VatDevice VatDevice { get; }
+        DebugValueJobFlags MaxForceDebugValueFlags { get; }
+        IList ForcingAddresses { get; }
+        string ForcingValue { get; }
+        IVatCollisionHandlerInternal ModifyCheckedCollisions { get; }
+        IVatCollisionHandlerInternal ForceCheckedCollisions { get; }
+        CrossRefLocation? XRefLocation { get; set; }
     }
 }

@@ -11,6 +11,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
     using Siemens.Welrator.PlcLanguages.BlockLogic;
     using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
     using Siemens.Welrator.PlcLanguages.VatService.Exceptions;
+    using Siemens.Welrator.Lang.Model.Debugging;
+    using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 
     /// <summary>
     /// The address part of a watch or force table line (see <see cref="IVarAddress"/>): the operand the line
@@ -34,6 +36,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
         private IDebugDataAddress m_DebugDataAddress;
         private IOperandMark m_OperandMark;
         private bool m_HasDataBlockReference;
+        private IVatCollisionHandlerInternal m_ModifyCheckedCollisions;
+        private IVatCollisionHandlerInternal m_ForceCheckedCollisions;
 
         #endregion
 
@@ -67,16 +71,83 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
             m_IsDisposed = true;
         }
 
-        internal bool IsDisposed
+        public bool IsDisposed
         {
             get { return m_IsDisposed; }
         }
 
         #endregion
 
+        #region Operand data
+
+        /// <summary>
+        /// The operand range of the address (input, output, memory ...); None for an address that is no simple access.
+        /// </summary>
+        public OperandRange Range
+        {
+            get
+            {
+                var simpleAccess = Operand as ISimpleAccess;
+                return simpleAccess == null ? OperandRange.None : simpleAccess.Range;
+            }
+        }
+
+        public SimpleAccessModifier SimpleAccessModifier
+        {
+            get
+            {
+                var simpleAccess = Operand as ISimpleAccess;
+                return simpleAccess == null ? SimpleAccessModifier.None : simpleAccess.SimAccModifier;
+            }
+        }
+
+        /// <summary>
+        /// Whether the address accesses the periphery directly (:P).
+        /// </summary>
+        public bool IsPeripheryAccess
+        {
+            get { return (SimpleAccessModifier & SimpleAccessModifier.Periphery) != 0; }
+        }
+
+        public bool IsMemoryOperand
+        {
+            get { return Range == OperandRange.Memory; }
+        }
+
+        /// <summary>
+        /// The type of the operand; Unknown while the address names none.
+        /// </summary>
+        public TypeClass OperandType
+        {
+            get { return Operand == null ? TypeClass.Unknown : Operand.TopType; }
+        }
+
+        public IdentStates IdentState
+        {
+            get { return Ident == null ? default(IdentStates) : Ident.IdentState; }
+        }
+
+        /// <summary>
+        /// The collisions of the line's checked modify value with other lines.
+        /// </summary>
+        public IVatCollisionHandlerInternal ModifyCheckedCollisions
+        {
+            get { return m_ModifyCheckedCollisions ?? (m_ModifyCheckedCollisions = new VatCollisionHandler(m_Line, VatJob.Modify)); }
+        }
+
+        /// <summary>
+        /// The collisions of the line's checked force value with other lines.
+        /// </summary>
+        public IVatCollisionHandlerInternal ForceCheckedCollisions
+        {
+            get { return m_ForceCheckedCollisions ?? (m_ForceCheckedCollisions = new VatCollisionHandler(m_Line, VatJob.Force)); }
+        }
+
+        #endregion
+
         #region Line, table and device
 
-        internal VarLine Line
+        public VarLine Line
         {
             get { return m_Line; }
         }
@@ -86,12 +157,12 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
             get { return m_Line; }
         }
 
-        internal IVarTableInternal Table
+        public IVarTableInternal Table
         {
             get { return m_Line == null ? null : m_Line.Table; }
         }
 
-        internal VatDevice VatDevice
+        public VatDevice VatDevice
         {
             get { return Table == null ? null : Table.Device as VatDevice; }
         }
@@ -159,7 +230,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
         /// <summary>
         /// The cross reference location of the line's operand usage; null while the line has none.
         /// </summary>
-        internal CrossRefLocation? XRefLocation { get; set; }
+        public CrossRefLocation? XRefLocation { get; set; }
 
         /// <summary>
         /// The tag the operand refers to; null for operands without a tag (and when a textual
@@ -456,6 +527,72 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
                 if ((flag & Marks.ForceFully) != 0) return Marks.ForceFully;
                 if ((flag & Marks.ForcePartly) != 0) return Marks.ForcePartly;
                 return Marks.None;
+            }
+        }
+
+        /// <summary>
+        /// The flags of the force values the controller reports for the operand, together.
+        /// </summary>
+        public DebugValueJobFlags MaxForceDebugValueFlags
+        {
+            get
+            {
+                DebugValueJobFlags flags = DebugValueJobFlags.None;
+                foreach (IDebugMarkValue value in ForceMarkValues)
+                {
+                    flags |= value.JobFlags;
+                }
+                return flags;
+            }
+        }
+
+        /// <summary>
+        /// The addresses the controller forces for the operand.
+        /// </summary>
+        public IList ForcingAddresses
+        {
+            get
+            {
+                var addresses = new ArrayList();
+                foreach (IDebugMarkValue value in ForceMarkValues)
+                {
+                    addresses.Add(value.AddressString);
+                }
+                return addresses;
+            }
+        }
+
+        /// <summary>
+        /// The value the operand is forced to; null while no force value is reported.
+        /// </summary>
+        public string ForcingValue
+        {
+            get
+            {
+                foreach (IDebugMarkValue value in ForceMarkValues)
+                {
+                    return value.OutputString;
+                }
+                return null;
+            }
+        }
+
+        private System.Collections.Generic.IEnumerable<IDebugMarkValue> ForceMarkValues
+        {
+            get
+            {
+                IDebugMarkValue[] values = OperandMark == null ? null : OperandMark.Values;
+                if (values == null)
+                {
+                    yield break;
+                }
+                foreach (IDebugMarkValue value in values)
+                {
+                    if (value != null && value.JobType == JobType.Force)
+                    {
+                        yield return value;
+                    }
+                }
             }
         }
 

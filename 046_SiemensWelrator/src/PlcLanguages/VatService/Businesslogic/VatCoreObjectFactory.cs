@@ -88,6 +88,11 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 			}
 		}
 
+		/// <summary>
+		/// The context the tables are created in.
+		/// </summary>
+		public ICoreContext CoreContext { get { return m_CoreContext; } }
+
 		public IObjectTypeInfo VarTableForceTypeInfo { get { return m_VarTableForceTypeInfo; } }
 
 		public IAttributeInfo CoreNameAttributeInfoForce { get { return m_CoreNameAttributeInfoForce; } }

@@ -657,6 +657,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         InconsistancyPossible = 35184372089419,
         MultipleCreatedVersions = 35184372089420,
         NamingError = 35184372089421,
+        O_Constant = 35184372089422,
+        SyntacticallySymbolic = 35184372089423,
+        Symbolic = 35184372089424,
+        DBIsTRef = 35184372089425,
+        ReservedFromSimVariableStore = 35184372089426,
+        Error = 35184372089427,
+        AddressInvalidDataType = 35184372089428,
+        AddressDeleted = 35184372089429,
+        VariableDeleted = 35184372089430,
     }
 #pragma warning restore 1591
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System;
 
 namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
 {
@@ -16,5 +17,6 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
         IList<IVarLineStorage> ReadXmlItems();
         int BaseIndex { get; }
         IVarItemXmlNotifications Notifications { get; }
+        DateTime ModifiedTime { get; }
     }
 }

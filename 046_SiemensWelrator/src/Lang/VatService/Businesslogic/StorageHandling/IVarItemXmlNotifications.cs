@@ -8,5 +8,7 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
         IVarItemXml VarItemXml { get; }
         event VarLineXmlDataChanged VarLineXmlDataChangedWrite;
         event VarLineXmlDataChanged VarLineXmlDataChangedUpdateBL;
+        event CollectionChanged CollectionChangedUpdateBL;
+        event CollectionChanged CollectionChangedWrite;
     }
 }

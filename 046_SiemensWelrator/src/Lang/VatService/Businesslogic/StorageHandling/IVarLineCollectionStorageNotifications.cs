@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
     /// </summary>
     public interface IVarLineCollectionStorageNotifications
     {
+        event CollectionChanged CollectionChangedUpdateBL;
+        event CollectionChanged CollectionChangedWrite;
     }
 }

@@ -5,5 +5,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.Xml
     /// </summary>
     public interface IVarLineStorageNotifications
     {
+        event VarLineStorageChanged ChangedWrite;
+        event VarLineStorageChanged ChangedUpdateBL;
     }
 }
