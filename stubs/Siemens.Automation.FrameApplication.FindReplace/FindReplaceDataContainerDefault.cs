@@ -3,6 +3,23 @@ namespace Siemens.Automation.FrameApplication.FindReplace
 {
     public class FindReplaceDataContainerDefault : FindReplaceDataContainerBase
     {
+        public string FindText { get; set; }
+
+        public SearchDirection SearchDirection { get; set; }
+
+        public bool MatchCase { get; set; }
+
+        public bool WholeWordsOnly { get; set; }
+
+        public bool UseWildcards { get; set; }
+
+        public FindReplaceDisabledButton DisabledButtons { get; set; }
+
+        /// <summary>Whether the dialog offers the option and whether it is set; the stand-in has no dialog to set them in.</summary>
+        public void SetSearchOptions(FindReplaceOption option, bool supported, bool enabled)
+        {
+        }
+
         /// <summary>Raised when a button of the find-replace dialog is clicked.</summary>
         public event ButtonClickedEventHandler ButtonClicked;
 

@@ -42,5 +42,6 @@ namespace Siemens.Automation.ObjectFrame.Notification
         LastChanged = 19,
         CommandOfOtherTarget = 20,
         Before = 21,
+        Delete = 22,
     }
 }
