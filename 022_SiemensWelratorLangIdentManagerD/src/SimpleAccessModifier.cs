@@ -22,5 +22,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     // Members the PLC languages name that this copy lacked (the next free bits).
     Imprefect = 4,
     P = Periphery,
+    Bit = 8,
+    Peripheral = 16,
   }
 }

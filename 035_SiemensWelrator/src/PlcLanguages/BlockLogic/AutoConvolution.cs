@@ -693,6 +693,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         SIMATIC_S7_1200 = 122,
         SIMATIC_S7_SF = 123,
         PlcS7300 = 124,
+        S73xx = 125,
+        S74xx = 126,
+        Undefined = 0,
     }
 
     /// <summary>

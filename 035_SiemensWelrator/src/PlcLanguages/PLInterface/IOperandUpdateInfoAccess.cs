@@ -1,3 +1,7 @@
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
+using System.Collections.Generic;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification;
+
 namespace Siemens.Welrator.PlcLanguages.PLInterface
 {
     /// <summary>
@@ -5,5 +9,6 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
     /// </summary>
     public interface IOperandUpdateInfoAccess
     {
+        IEnumerable<OperandUpdateInfo> ConvertFrom(IIdentChangeCollection identChanges);
     }
 }

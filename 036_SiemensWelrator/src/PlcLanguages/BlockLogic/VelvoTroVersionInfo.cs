@@ -1,3 +1,5 @@
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Iecpl._Enums;
+
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     /// <summary>
@@ -5,5 +7,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// </summary>
     public interface VelvoTroVersionInfo
     {
+        int CheckVersion(int majorTarget, int minorTarget = -1);
+        PlcScope PlcScope { get; }
+        bool IsClassicPLC { get; }
+        bool IsPlcSupported { get; }
+        PlcFamily PlcLibraryFamily { get; set; }
+        string ConfigTypeName { get; }
+        string ConfigTypeVersion { get; }
+        string Mlfb { get; }
     }
 }

@@ -1,3 +1,5 @@
+using Siemens.Automation.Basics.DataBinding;
+
 namespace Siemens.Welrator.PlcLanguages.PLCheck
 {
     /// <summary>
@@ -5,5 +7,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCheck
     /// </summary>
     public interface ICommandUIUpdateData
     {
+        IPropertyContainer PropertyContainer { get; set; }
+        string PropertyName { get; set; }
     }
 }

@@ -54,5 +54,6 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
         bool IsScopeMemoryCardFile(ICoreObject scopeObject);
 
         bool IsWelratorMemoryCardContext(ICoreObject contextObject);
+        bool IsScopeOffline(ICoreObject scopeObject);
     }
 }

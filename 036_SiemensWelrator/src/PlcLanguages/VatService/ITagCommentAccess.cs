@@ -1,3 +1,5 @@
+using System;
+
 namespace Siemens.Welrator.PlcLanguages.VatService
 {
     /// <summary>
@@ -5,5 +7,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService
     /// </summary>
     public interface ITagCommentAccess
     {
+        event EventHandler CommentChanged;
+        string Comment { get; }
     }
 }

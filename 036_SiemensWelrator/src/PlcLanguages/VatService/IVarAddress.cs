@@ -2,6 +2,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using System.Collections;
+using Siemens.Welrator.Lang.CrossReference.DOLExternal;
 
 namespace Siemens.Welrator.PlcLanguages.VatService
 {
@@ -211,5 +212,6 @@ namespace Siemens.Welrator.PlcLanguages.VatService
     /// Deletes the ident, so that the operand no longer references the table entry and its core data are no longer used.
     /// </summary>
     void DeleteIdent();
+      CrossRefLocation? XRefLocation { get; set; }
   }
 }

@@ -7,6 +7,7 @@ using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using System;
 using System.Collections;
 using System.Globalization;
+using Siemens.Welrator.Lang.VatService.Helpers.Timer;
 namespace Siemens.Welrator.PlcLanguages.VatService
 {
     public interface IVatService
@@ -51,5 +52,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService
         /// </summary>
         IVarTable GetOpenedVarTable(ICoreObject coreObject);
         void SetAccessControl(NameObjectCollection arguments);
+        ICommandProcessor CommandProcessor { get; }
+        ITimerFactory TimerFactory { get; }
     }
 }

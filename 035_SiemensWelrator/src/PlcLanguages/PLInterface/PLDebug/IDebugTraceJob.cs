@@ -129,6 +129,9 @@ public enum TriggerMode
     Change = 23,
     Slotted = 24,
     Single = 25,
+    Undefined = 0,
+    Backup = 26,
+    Write = 27,
 }
 
 /// <summary>

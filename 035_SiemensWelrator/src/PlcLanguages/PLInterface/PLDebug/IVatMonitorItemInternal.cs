@@ -1,9 +1,14 @@
+using Siemens.Welrator.PlcLanguages.VatService.Businesslogic;
+
 namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 {
     /// <summary>
     /// The vat monitor item internal of the PLC languages (named by VatMonitorItem).
     /// </summary>
-    public interface IVatMonitorItemInternal
+    internal interface IVatMonitorItemInternal
     {
+        IVarLineInternal Line { get; }
+        bool Update(bool triggerNow, JobResult jobResult);
+        bool UpdateOnMarkChange();
     }
 }

@@ -5,5 +5,6 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
     /// </summary>
     public interface IVatValueStatusInternal
     {
+        void Update(bool triggerNow, JobResult jobResult);
     }
 }

@@ -29,4 +29,13 @@ public enum JobState
     // Members the PLC languages name that this copy lacked (the next free bits).
     INSTALLED = 8192,
     ENABLED = 16384,
+    Added = 32768,
+    Running = 65536,
+    PollingStarted = 131072,
+    SingleShot = 262144,
+    InstalledAndStarted = 524288,
+    ProcessingNewData = 1048576,
+    ReadyForStartup = 2097152,
+    None = 0,
+    Undefined = 0,
 }

@@ -15,5 +15,6 @@ namespace Siemens.Welrator.Lang.BlockLogic.SplTypeInfo
         void InitializeTranslation(INamedValueType newNamedValueType = null);
 
         void DisableTranslation();
+        string ToFullQualifiedName(long key);
     }
 }

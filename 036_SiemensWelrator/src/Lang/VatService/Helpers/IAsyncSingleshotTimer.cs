@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.VatService.Helpers
     /// </summary>
     public interface IAsyncSingleshotTimer
     {
+        void Start(long period, object externalCookie);
+        void Stop();
     }
 }

@@ -279,6 +279,28 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
             public const long Offline = 19007;
             public const long ModifyJobLimitation = 19008;
 
+            // The states of a modify the line views show, after ModifyValuePlcCanNotModify.
+            public const long OneTimeOperation = 3082;
+            public const long ModifyNowAppliedSuccessfully = 3083;
+            public const long AppliedPermanently = 3084;
+            public const long PermanentModifyLimitedSupport = 3085;
+            public const long CpuMustBeInRun = 3086;
+
+        }
+        #endregion
+
+        #region modify value check box
+        /// <summary>
+        /// The states of a line's modify value check box, from the check box base in Default (19000).
+        /// </summary>
+        internal struct ModifyValueCheckBox
+        {
+            public const long UnChecked = 19001;
+            public const long Checked = 19002;
+            public const long Disabled = 19003;
+            public const long Invalid = 19009;
+            public const long NotSupported = 19010;
+            public const long CanNotBeVarified = 19011;
         }
         #endregion
 
@@ -323,6 +345,24 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
             public const long OperandsWithInValidOffsetNotMonitorable = 17017;
             public const long ProcessModeCannotMonitorPI = 17018;
             public const long TableBasicModeCannotMonitorPI = 17019;
+
+            // The force states under the names the line views give them (the same codes as above),
+            // then the states of the job the views show.
+            public const long OperandForced = Forced;
+            public const long OperandForcedNoValueS71200 = ForcedNoValueS71200;
+            public const long OperandForcedNoValueS7300400 = ForcedNoValueS7300400;
+            public const long OperandForcedNoModule = ForcedNoModule;
+            public const long OperandForcedImplicite = ForcedImplicte;
+            public const long OperandForcedImplicitePartly = ForcedImplicitePartly;
+            public const long OperandForcedImpliciteNoValueS71200 = ForcedImpliciteNoValueS71200;
+            public const long OperandForcedImpliciteNoValueS7300400 = ForcedImpliciteNoValueS7300400;
+            public const long OperandForcedImpliciteNoModule = ForcedImpliciteNoModule;
+            public const long Default = 17032;
+            public const long InvalidVat = 17033;
+            public const long ValidOperand = 17034;
+            public const long TooManyJobs = 17035;
+            public const long Stopped = 17036;
+            public const long Halted = 17037;
         }
         #endregion
 

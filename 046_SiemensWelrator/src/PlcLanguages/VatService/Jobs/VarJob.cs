@@ -9,6 +9,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
   using Siemens.Welrator.PlcLanguages.VatService.Exceptions;
   using System.Linq;
   using Debug = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
+  using JobState = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.JobState;
   using Veh = Siemens.Welrator.PlcLanguages.PLInterface.VariableHandling;
 
 

@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
     /// </summary>
     public interface ISplTypeInfo
     {
+        TypeClass TypeClass { get; }
+        ISymbolicTypeInfo SymbolicTypeInfo { get; }
     }
 }

@@ -7,5 +7,7 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
     {
         event CollectionChanged CollectionChangedUpdateBL;
         event CollectionChanged CollectionChangedWrite;
+        event CollectionChanged CollectionChangedUpdateBL;
+        event CollectionChanged CollectionChangedWrite;
     }
 }
