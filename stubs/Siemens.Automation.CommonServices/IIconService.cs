@@ -3,5 +3,13 @@ namespace Siemens.Automation.CommonServices
 {
     public interface IIconService
     {
+        /// <summary>The icon of the object as the navigator shows it.</summary>
+        Siemens.Automation.Basics.ImageResource GetIcon(Siemens.Automation.Basics.Browsing.IBrowsable browsable);
+
+        /// <summary>The icon of the object's type, without the overlays of its state.</summary>
+        Siemens.Automation.Basics.ImageResource GetBaseIcon(Siemens.Automation.Basics.Browsing.IBrowsable browsable);
+
+        /// <summary>The first icon with the second drawn over it.</summary>
+        Siemens.Automation.Basics.ImageResource Merge(Siemens.Automation.Basics.ImageResource baseIcon, Siemens.Automation.Basics.ImageResource overlayIcon);
     }
 }

@@ -2,7 +2,7 @@
 // the PLC languages' views create and configure (its base control is the grid they show).
 namespace Siemens.Automation.DomainServices.DomainGrid
 {
-    public class DomainGrid : Siemens.Automation.CommonServices.AbstractCommandTarget, IDomainGrid
+    public class DomainGrid : Siemens.Automation.CommonServices.AbstractCommandTarget, IDomainGrid, System.IServiceProvider
     {
         /// <summary>The stand-in grid shows no rows, so it takes no command of its own.</summary>
         public override bool IsResponsible(Siemens.Automation.CommonServices.ICommand command)

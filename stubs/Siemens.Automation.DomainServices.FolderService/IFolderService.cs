@@ -3,5 +3,14 @@ namespace Siemens.Automation.DomainServices.FolderService
 {
     public interface IFolderService
     {
+        /// <summary>The folder below the object where objects of the named type belong; null where there is none (with create, it is made).</summary>
+        Siemens.Automation.ObjectFrame.ICoreObject GetAppropriateFolder(Siemens.Automation.ObjectFrame.ICoreObject parent, string typeName, bool create, bool checkAccess);
+
+        Siemens.Automation.ObjectFrame.ICoreObject GetAppropriateFolder(Siemens.Automation.ObjectFrame.ICoreObject parent, Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo objectType, bool create);
+
+        /// <summary>Whether the meta of the project defines the folder type.</summary>
+        bool IsDefinedInMeta(string folderTypeName);
+
+        Siemens.Automation.Basics.Browsing.IBrowsable[] GetVirtualFolders(Siemens.Automation.Basics.Browsing.IBrowsable parent, string relationName);
     }
 }

@@ -10,6 +10,12 @@ namespace Siemens.Automation.ObjectFrame.Extensions
             return (T)coreObject.GetAttributeSet(typeof(T));
         }
 
+        /// <summary>The attribute set of the type; with create false, null where the object has none yet.</summary>
+        public static T GetAttributeSet<T>(this ICoreObject coreObject, bool create) where T : IAttributeSet
+        {
+            return (T)coreObject.GetAttributeSet(typeof(T), create);
+        }
+
         public static ICoreObject GetLinkedObject(this ICoreObject coreObject, RelationId relation)
         {
             return coreObject.GetLinkedObject(relation, GetLinkedObjectsFlags.GetDestObjects);

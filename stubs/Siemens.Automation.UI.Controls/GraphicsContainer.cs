@@ -4,5 +4,19 @@ namespace Siemens.Automation.UI.Controls
 {
     public class GraphicsContainer : System.Windows.Forms.PictureBox
     {
+        /// <summary>The image shown; the one under the mouse is OverImage.</summary>
+        public System.Drawing.Image NormalImage { get; set; }
+
+        public System.Drawing.Image OverImage { get; set; }
+
+        public bool ButtonMode { get; set; }
+
+        public bool AllowImageDragDrop { get; set; }
+
+        public bool CanDrawFocusLine { get; set; }
+
+        public bool UseMnemonic { get; set; }
+
+        public bool UseVisualStyleBackColor { get; set; }
     }
 }

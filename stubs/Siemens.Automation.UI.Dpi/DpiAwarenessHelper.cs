@@ -58,6 +58,9 @@ namespace Siemens.Automation.UI.Dpi
         public static Point GetScaledPoint(Point point) => new Point(GetScaledValue(point.X), GetScaledValue(point.Y));
 
         /// <summary>The size on the display of a logical size (FromLogic), or the logical size of a size on the display (ToLogic).</summary>
+        /// <summary>The size on the display of a logical size.</summary>
+        public static Size LogicalToDeviceSize(Size size) => LogicalToDeviceSize(size, ZoomMode.FromLogic);
+
         public static Size LogicalToDeviceSize(Size size, ZoomMode zoomMode)
         {
             if (!IsDpiAwarenessEnabled)

@@ -303,6 +303,14 @@ namespace Siemens.Welrator.PlcLanguages.VatService
     }
 
     /// <summary>
+    /// The folder of the controller target that holds the tables of the given type; null where it has none.
+    /// </summary>
+    public ICoreObject LoadParentFolder(ICoreObject controllerTarget, IObjectTypeInfo tableTypeInfo)
+    {
+      return FolderService.GetAppropriateFolder(controllerTarget, tableTypeInfo, false);
+    }
+
+    /// <summary>
     /// The force table of the controller target, as its navigator finds it below the target.
     /// </summary>
     public ICoreObject GetForceTableCoreObject(ICoreObject controllerTarget)

@@ -1,9 +1,11 @@
 namespace Siemens.Welrator.Lang.VatService.CommandObservation
 {
     /// <summary>
-    /// The observation event, as its users build and read it.
+    /// When an observer of a command is called: as the command starts or after it was executed.
     /// </summary>
-    public class ObservationEvent
+    public enum ObservationEvent
     {
+        CommandStarted,
+        CommandExecuted
     }
 }

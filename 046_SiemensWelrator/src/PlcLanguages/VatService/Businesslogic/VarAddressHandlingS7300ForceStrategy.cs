@@ -5,6 +5,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.CrossReference.DOLExternal;
 using Siemens.Welrator.Lang.BlockInterface.Internal;
 using Siemens.Welrator.Lang.VatService.Businesslogic;
+using IdentState = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates;
 
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic

@@ -31,6 +31,25 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
     internal partial class VarLineView : IVarLineViewInternal, IVarLineView, IDomainGridObject, IDomainGridObjectEvents,
         IDomainGridObjectAutoFillWithFinal, IDomainGridObjectAutoFill, IServiceProvider
     {
+        // The ids of the line's attributes (the grid's columns and the line's property adapters).
+        private const string AddressPropertyName = "Address";
+        private const string TagNamePropertyName = "TagName";
+        private const string CommentPropertyName = "Comment";
+        private const string TagCommentPropertyName = "TagComment";
+        private const string FormatPropertyName = "Format";
+        private const string ValuePropertyName = "Value";
+        private const string MonitorValuePropertyName = "MonitorValue";
+        private const string MonitorTriggerPropertyName = "MonitorTrigger";
+        private const string ModifyValuePropertyName = "ModifyValue";
+        private const string ModifyValueCheckBoxPropertyName = "ModifyValueCheckBox";
+        private const string ModifyValueBMP2PropertyName = "ModifyValueBMP2";
+        private const string ModifyTriggerPropertyName = "ModifyTrigger";
+        private const string ForceValuePropertyName = "ForceValue";
+        private const string ForceValueCheckBoxPropertyName = "ForceValueCheckBox";
+        private const string ForceValueBMP2PropertyName = "ForceValueBMP2";
+        private const string Status1BMPPropertyName = "Status1BMP";
+        private const string Status2BMPPropertyName = "Status2BMP";
+
 
         internal static class AttributeChangedUpdateDefinitions
         {

@@ -27,6 +27,33 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 #pragma warning disable 618
     private Siemens.Welrator.Lang.VatService.Businesslogic.IdentAccess.IIdentAccess m_IdentAccess;
 #pragma warning restore 618
+    private readonly SwitchStateNotifcation m_Monitor = new SwitchStateNotifcation();
+    private Func<bool> m_MonitorCyclicIsActivIndicator;
+
+    #endregion
+
+    #region Monitoring
+
+    /// <summary>
+    /// Tells the table's monitoring switch when the monitor job is enabled or disabled.
+    /// </summary>
+    internal ISwitchStateNotifcation Monitor
+    {
+      get { return m_Monitor; }
+    }
+
+    /// <summary>
+    /// Whether the table is monitored cyclically, as the monitoring that set the indicator tells; false before one is set.
+    /// </summary>
+    internal bool MonitorCyclicIsActiv
+    {
+      get { return m_MonitorCyclicIsActivIndicator != null && m_MonitorCyclicIsActivIndicator(); }
+    }
+
+    internal void SetMonitorCyclicIsActivIndicator(Func<bool> indicator)
+    {
+      m_MonitorCyclicIsActivIndicator = indicator;
+    }
 
     #endregion
 

@@ -9,6 +9,7 @@ using Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
+using IdentState = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 {

@@ -256,9 +256,9 @@ namespace Siemens.Welrator.PlcLanguages.VatService.ModifyHandling
             if (AccessControl != null)
                 if (!AccessControl.CheckFunctionRight(Automation.Security.AccessControl.FunctionRight.Test)) return false;
             // Checks are ordered from cheap local ones to ones that need the connected device.
-            if (VatService.Businesslogic.VatValidator.IsSyntaxErrorOperand(operand.Display(), operand)) return false;
-            if (VatService.Businesslogic.VatValidator.IsDataTypeErrorOperand(operand)) return false;
-            if (!VatService.Businesslogic.VatValidator.IsOperandTypeSupported(operand.Type.TypeClass)) return false;
+            if (Businesslogic.VatValidator.IsSyntaxErrorOperand(operand.Display(), operand)) return false;
+            if (Businesslogic.VatValidator.IsDataTypeErrorOperand(operand)) return false;
+            if (!Businesslogic.VatValidator.IsOperandTypeSupported(operand.Type.TypeClass)) return false;
             if (DebugDevice.ConnectionState != ConnectionState.Connected) return false; // not online
             // Operands with global access are never forced.
             if (operand is Welrator.Lang.IdentManager.DOLExternal.Ident.IGlobalAccess)  return false;

@@ -1,3 +1,5 @@
+using Siemens.Welrator.Lang.BlockLogic.SplTypeInfo;
+
 namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
 {
     /// <summary>

@@ -10,7 +10,5 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
         event VarLineXmlDataChanged VarLineXmlDataChangedUpdateBL;
         event CollectionChanged CollectionChangedUpdateBL;
         event CollectionChanged CollectionChangedWrite;
-        event CollectionChanged CollectionChangedUpdateBL;
-        event CollectionChanged CollectionChangedWrite;
     }
 }

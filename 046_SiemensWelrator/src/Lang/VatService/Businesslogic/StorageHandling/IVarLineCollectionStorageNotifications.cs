@@ -7,7 +7,5 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
     {
         event CollectionChanged CollectionChangedUpdateBL;
         event CollectionChanged CollectionChangedWrite;
-        event CollectionChanged CollectionChangedUpdateBL;
-        event CollectionChanged CollectionChangedWrite;
     }
 }

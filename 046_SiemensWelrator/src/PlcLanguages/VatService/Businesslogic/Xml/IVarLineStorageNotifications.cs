@@ -7,7 +7,5 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.Xml
     {
         event VarLineStorageChanged ChangedWrite;
         event VarLineStorageChanged ChangedUpdateBL;
-        event VarLineStorageChanged ChangedWrite;
-        event VarLineStorageChanged ChangedUpdateBL;
     }
 }
