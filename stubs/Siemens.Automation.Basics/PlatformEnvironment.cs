@@ -3,5 +3,14 @@ namespace Siemens.Automation.Basics
 {
     public class PlatformEnvironment
     {
+        /// <summary>The folder the platform runs from: here, the folder of the running program.</summary>
+        public static string RootDirectory => System.AppDomain.CurrentDomain.BaseDirectory;
+
+        public static string BinDirectory => RootDirectory;
+
+        /// <summary>The folder of the platform's meta files.</summary>
+        public static string MetaDirectory => System.IO.Path.Combine(RootDirectory, "Meta");
+
+        public static string CurrentUserApplicationDataPath => System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
     }
 }

@@ -12,6 +12,31 @@ namespace Siemens.Automation.UI.Controls
         /// <summary>Whether the combo box only shows its value: the user can't type or choose another.</summary>
         public bool ReadOnly { get; set; }
 
+        public ComboBoxDropDownListWidth ComoBoxDropDownListWidth { get; set; }
+
+        public bool DisplayContextMenu { get; set; }
+
+        public ImageList ImageList { get; set; }
+
+        public Siemens.Automation.Basics.MultiLanguageString MultiLanguageText { get; set; }
+
+        /// <summary>The text shown while nothing is chosen (with ShowPromptText).</summary>
+        public string PromptText { get; set; }
+
+        public bool ShowPromptText { get; set; }
+
+        public string UnitText { get; set; }
+
+        public bool ShowUnitText { get; set; }
+
+        /// <summary>The indexes of the items a separator line is drawn after.</summary>
+        public System.Collections.Generic.IList<int> SeparatorsList { get; set; }
+
+        /// <summary>Shows the image of the image list at imageIndex before the item at itemIndex; the stand-in draws no item images.</summary>
+        public void AddImageToItem(int imageIndex, int itemIndex)
+        {
+        }
+
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
             if (ReadOnly)

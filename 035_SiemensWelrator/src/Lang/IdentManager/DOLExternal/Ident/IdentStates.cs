@@ -666,6 +666,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         AddressInvalidDataType = 35184372089428,
         AddressDeleted = 35184372089429,
         VariableDeleted = 35184372089430,
+        Paa_Missing = 35184372089431,
+        ADDRESS_INVALID = 35184372089432,
+        PARENT_NOT_FOUND = 35184372089433,
+        ADDRESS_OUT_OF_RANGE = 35184372089434,
     }
 #pragma warning restore 1591
 }
