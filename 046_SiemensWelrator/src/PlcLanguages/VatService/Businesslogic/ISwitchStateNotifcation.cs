@@ -5,5 +5,6 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
     /// </summary>
     public interface ISwitchStateNotifcation
     {
+        event SwitchStateChanged Changed;
     }
 }

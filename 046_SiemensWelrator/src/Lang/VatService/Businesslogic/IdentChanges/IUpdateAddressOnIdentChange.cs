@@ -1,9 +1,9 @@
 namespace Siemens.Welrator.Lang.VatService.Businesslogic.IdentChanges
 {
     /// <summary>
-    /// The update address on ident change, as its users call it.
+    /// How an address follows the changes of its ident: whether it can handle a change, and its update.
     /// </summary>
-    public interface IUpdateAddressOnIdentChange
+    internal interface IUpdateAddressOnIdentChange : ICanHandleUpdateOnIdentChange, IUpdateOnIdentChange
     {
     }
 }

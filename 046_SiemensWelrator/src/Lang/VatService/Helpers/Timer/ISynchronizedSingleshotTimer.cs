@@ -7,5 +7,7 @@ namespace Siemens.Welrator.Lang.VatService.Helpers.Timer
     {
         void Stop();
         void Start(long period);
+        bool Enabled { get; }
+        event SynchronizedTimerTick Tick;
     }
 }
