@@ -3,7 +3,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
     /// <summary>
     /// The switch state notifcation of the PLC languages (implemented by SwitchStateNotifcation).
     /// </summary>
-    public interface ISwitchStateNotifcation
+    internal interface ISwitchStateNotifcation
     {
         event SwitchStateChanged Changed;
     }
