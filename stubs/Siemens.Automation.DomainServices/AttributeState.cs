@@ -1,15 +1,14 @@
-// Stands in for the host framework's Siemens.Automation.DomainServices enum AttributeState: the state bits a domain
-// grid object gives an attribute (a cell) in GetAttributeState.
+// Stands in for the host framework's Siemens.Automation.DomainServices AttributeState: the state bits a domain grid
+// object gives an attribute (a cell) in GetAttributeState, as longs to combine with its result.
 namespace Siemens.Automation.DomainServices
 {
-    [System.Flags]
-    public enum AttributeState : long
+    public static class AttributeState
     {
-        None = 0,
-        Readable = 1,
-        Enabled = 2,
-        ReadOnly = 4,
-        On = 8,
-        Invalid = 16,
+        public const long None = 0;
+        public const long Readable = 1;
+        public const long Enabled = 2;
+        public const long ReadOnly = 4;
+        public const long On = 8;
+        public const long Invalid = 16;
     }
 }
