@@ -19,6 +19,10 @@ namespace Siemens.Automation.ObjectFrame
         public string Comment { get => (string)m_Values.GetAttribute(nameof(Comment)); set => m_Values.SetAttribute(nameof(Comment), value); }
         public string Subtype { get => (string)m_Values.GetAttribute(nameof(Subtype)); set => m_Values.SetAttribute(nameof(Subtype), value); }
         public ICoreObject Parent => m_CoreObject.Parent;
+        public ICoreObject CoreObject => m_CoreObject;
+        /// <summary>The times written under these names; the in-memory store keeps no others (default before one is written).</summary>
+        public System.DateTime CreationTime => m_Values.GetAttribute(nameof(CreationTime)) as System.DateTime? ?? default(System.DateTime);
+        public System.DateTime ModifiedTime => m_Values.GetAttribute(nameof(ModifiedTime)) as System.DateTime? ?? default(System.DateTime);
         public ICoreObject Environment => (m_CoreObject.Context as CoreContext)?.EnvironmentRootObject;
 
         public object GetAttribute(string name) => name == nameof(Parent) ? Parent : m_Values.GetAttribute(name);

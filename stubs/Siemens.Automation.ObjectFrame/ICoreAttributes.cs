@@ -10,5 +10,9 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>The root object of the environment the object lives in (the project); null where there is none.</summary>
         Siemens.Automation.ObjectFrame.ICoreObject Environment { get; }
         string Subtype { get; set; }
+        /// <summary>The object the attributes belong to.</summary>
+        Siemens.Automation.ObjectFrame.ICoreObject CoreObject { get; }
+        System.DateTime CreationTime { get; }
+        System.DateTime ModifiedTime { get; }
     }
 }

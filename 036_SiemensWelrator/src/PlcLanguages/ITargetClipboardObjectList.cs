@@ -5,5 +5,7 @@ namespace Siemens.Welrator.PlcLanguages
     /// </summary>
     public interface ITargetClipboardObjectList
     {
+        int Count { get; }
+        Siemens.Welrator.PlcLanguages.Utilities.Clipboard.ITargetClipboardObject this[int index] { get; }
     }
 }

@@ -65,7 +65,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService
     /// <summary>
     /// Creates the table objects in the project the service works in.
     /// </summary>
-    private VatCoreObjectFactory CoreObjectFactory
+    internal VatCoreObjectFactory CoreObjectFactory
     {
       get { return m_CoreObjectFactory ?? (m_CoreObjectFactory = new VatCoreObjectFactory(WorkingContext)); }
     }

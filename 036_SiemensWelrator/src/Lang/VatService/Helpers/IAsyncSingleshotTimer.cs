@@ -7,6 +7,6 @@ namespace Siemens.Welrator.Lang.VatService.Helpers
     {
         void Start(long period, object externalCookie);
         void Stop();
-        event AsyncTimerTick Tick;
+        event Siemens.Welrator.Lang.VatService.Helpers.Timer.AsyncTimerTick Tick;
     }
 }

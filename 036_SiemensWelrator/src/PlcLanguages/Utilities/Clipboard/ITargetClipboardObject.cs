@@ -5,5 +5,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Clipboard
     /// </summary>
     public interface ITargetClipboardObject
     {
+        /// <summary>The object the clipboard entry was read back into.</summary>
+        object RealObject { get; }
     }
 }

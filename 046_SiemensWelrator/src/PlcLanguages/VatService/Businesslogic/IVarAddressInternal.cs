@@ -9,7 +9,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
     /// <summary>
     /// The var address internal of the PLC languages (named by IsFitForJobHandling, MonitorValueAttributeHandling, UpdateAddressBase).
     /// </summary>
-    internal interface IVarAddressInternal
+    internal interface IVarAddressInternal : IVarAddress
     {
         IDebugDataAddress DebugDataAddress { get; set; }
         ISimaticStorage Operand { get; }

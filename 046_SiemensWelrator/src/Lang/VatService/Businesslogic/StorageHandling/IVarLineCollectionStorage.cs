@@ -9,6 +9,7 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
     public interface IVarLineCollectionStorage
     {
         int Count { get; }
+        IVarLineStorage this[int index] { get; }
         IEnumerable<IVarLineStorage> GetAllLineStorages();
         bool IsReadOnly { get; }
         void DeleteRange(IList<IVarLineStorage> varLinesToDelete);

@@ -377,7 +377,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Openness.PropertyAdapters
             this.ValidateValueForOpns(inputValue);
             // The cast requires the wrapped adapter to be a line adapter that also validates
             // values; any other adapter throws InvalidCastException.
-            return ((IPropertyValidateValue)(VatService.Businesslogic.PropertyAdapters.Line.IVarLinePropertyAdapter)m_BlPropertyAdapter).ValidateValue(inputValue, typeContext, cultureInfo, errorInfo);
+            return ((IPropertyValidateValue)(Businesslogic.PropertyAdapters.Line.IVarLinePropertyAdapter)m_BlPropertyAdapter).ValidateValue(inputValue, typeContext, cultureInfo, errorInfo);
         }
 
         /// <summary>

@@ -94,7 +94,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Openness.PropertyAdapters
             {
                 // The business logic is looked up on every read, so the value always reflects the
                 // table's current consistency.
-                VatService.Businesslogic.IVarTableInternal varTable = ((IBusinessLogicConnector)m_CoreObject).GetBusinessLogic("PlcLanguages.VatService") as VatService.Businesslogic.IVarTableInternal;
+                Businesslogic.IVarTableInternal varTable = ((IBusinessLogicConnector)m_CoreObject).GetBusinessLogic("PlcLanguages.VatService") as Businesslogic.IVarTableInternal;
                 if (varTable == null)
                 {
                     // Thrown when the core object does not carry table business logic under the

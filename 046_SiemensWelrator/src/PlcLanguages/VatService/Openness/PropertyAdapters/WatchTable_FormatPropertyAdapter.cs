@@ -192,7 +192,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Openness.PropertyAdapters
 
             string tmpValue = m_OurTypeConverter.ConvertFromOpennessName(inputValue.ToString());
 
-            return ((IPropertyValidateValue)(VatService.Businesslogic.PropertyAdapters.Line.IVarLinePropertyAdapter)m_BlPropertyAdapter).ValidateValue(tmpValue, typeContext, cultureInfo, errorInfo);
+            return ((IPropertyValidateValue)(Businesslogic.PropertyAdapters.Line.IVarLinePropertyAdapter)m_BlPropertyAdapter).ValidateValue(tmpValue, typeContext, cultureInfo, errorInfo);
         }
     }
 }

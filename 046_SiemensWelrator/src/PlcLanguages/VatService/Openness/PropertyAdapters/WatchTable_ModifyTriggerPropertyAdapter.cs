@@ -178,7 +178,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Openness.PropertyAdapters
             // A null input throws here, after the Openness validation has run.
             string tmpValue = m_OurTypeConverter.ConvertFromOpennessName(inputValue.ToString());
 
-            return ((IPropertyValidateValue)(VatService.Businesslogic.PropertyAdapters.Line.IVarLinePropertyAdapter)m_BlPropertyAdapter).ValidateValue(tmpValue, typeContext, cultureInfo, errorInfo);
+            return ((IPropertyValidateValue)(Businesslogic.PropertyAdapters.Line.IVarLinePropertyAdapter)m_BlPropertyAdapter).ValidateValue(tmpValue, typeContext, cultureInfo, errorInfo);
         }
     }
 }

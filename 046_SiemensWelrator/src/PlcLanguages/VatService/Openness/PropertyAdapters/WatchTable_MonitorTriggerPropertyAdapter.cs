@@ -182,7 +182,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Openness.PropertyAdapters
             // Business-logic validation receives the converted name, not the Openness value.
             string tmpValue = m_OurTypeConverter.ConvertFromOpennessName(inputValue.ToString());
 
-            return ((IPropertyValidateValue)(VatService.Businesslogic.PropertyAdapters.Line.IVarLinePropertyAdapter)m_BlPropertyAdapter).ValidateValue(tmpValue, typeContext, cultureInfo, errorInfo);
+            return ((IPropertyValidateValue)(Businesslogic.PropertyAdapters.Line.IVarLinePropertyAdapter)m_BlPropertyAdapter).ValidateValue(tmpValue, typeContext, cultureInfo, errorInfo);
         }
     }
 }
