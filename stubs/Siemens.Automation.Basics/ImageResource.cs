@@ -74,13 +74,6 @@ namespace Siemens.Automation.Basics
         /// <summary>The image as a bitmap of the given size; null when there is none.</summary>
         public Bitmap Bitmap(Size size) => Image == null ? null : new Bitmap(Image, size);
 
-        /// <summary>The image as an icon of the given size; null when there is none.</summary>
-        public Icon Icon(Size size)
-        {
-            Bitmap bitmap = Bitmap(size);
-            return bitmap == null ? null : System.Drawing.Icon.FromHandle(bitmap.GetHicon());
-        }
-
         private Image Load()
         {
             try
