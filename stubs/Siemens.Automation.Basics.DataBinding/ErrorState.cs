@@ -50,5 +50,7 @@ namespace Siemens.Automation.Basics.DataBinding
         // Members the callers name that this copy lacked.
         Illegal = 45,
         InformationValue = 46,
+        StrongError = 47,
+        Default = 48,
     }
 }

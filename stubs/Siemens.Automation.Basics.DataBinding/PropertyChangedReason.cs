@@ -2,7 +2,7 @@
 namespace Siemens.Automation.Basics.DataBinding
 {
     [System.Flags]
-    public enum PropertyChangedReason
+    public enum PropertyChangedReason : long
     {
         None = 0,
         ValueChanged = 1,
@@ -74,5 +74,8 @@ namespace Siemens.Automation.Basics.DataBinding
         Values = 10,
         // Members the callers name that this copy lacked.
         ListContent = 11,
+        ItemEnableChanged = 2147483648,
+        SettingChanged = 4294967296,
+        PropertyVisualizationChanged = 8589934592,
     }
 }

@@ -38,5 +38,11 @@ namespace Siemens.Automation.Basics
         AllowDetach = 30,
         CanDetach = 31,
         Undecided = 32,
+        PreDetachOk = 33,
+        CanUnloadWithoutDirtyCheck = 34,
+        Successful = 35,
+        Free = 36,
+        Detach = 37,
+        NoErrors = 38,
     }
 }

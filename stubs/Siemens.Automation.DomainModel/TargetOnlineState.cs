@@ -27,5 +27,10 @@ namespace Siemens.Automation.DomainModel
         Off = 22,
         OfflineNotReachable = 23,
         OnlineConnected = 24,
+        Connecting = 25,
+        Failed = 26,
+        Bailable = 27,
+        OnlineButExternalDataChange = 28,
+        OnlineButALLOverviewMaintenance = 29,
     }
 }

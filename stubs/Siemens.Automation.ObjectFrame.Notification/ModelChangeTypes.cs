@@ -90,5 +90,13 @@ namespace Siemens.Automation.ObjectFrame.Notification
         ObjectCreated = 524288,
         ObjectLinksChanged = 1048576,
         Update = 2097152,
+        Loaded = 8236,
+        Objects = 8237,
+        Long = 8238,
+        Well = 8239,
+        LinkedObjects = 8240,
+        MembershipChanges = 8241,
+        CoreObject = 8242,
+        CoreAttribute = 8243,
     }
 }

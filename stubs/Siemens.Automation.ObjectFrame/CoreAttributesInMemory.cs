@@ -27,6 +27,7 @@ namespace Siemens.Automation.ObjectFrame
         public bool IsConstant { get => m_Values.GetAttribute(nameof(IsConstant)) as bool? ?? false; set => m_Values.SetAttribute(nameof(IsConstant), value); }
         public string Version { get => (string)m_Values.GetAttribute(nameof(Version)); set => m_Values.SetAttribute(nameof(Version), value); }
         public ICoreObject Parent => m_CoreObject.Parent;
+        public ICoreObject CoreObject => m_CoreObject;
         public ICoreObject Environment => (m_CoreObject.Context as CoreContext)?.EnvironmentRootObject;
 
         public object GetAttribute(string name) => name == nameof(Parent) ? Parent : m_Values.GetAttribute(name);

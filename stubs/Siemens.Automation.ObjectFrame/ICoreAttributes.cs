@@ -23,5 +23,7 @@ namespace Siemens.Automation.ObjectFrame
         Siemens.Automation.ObjectFrame.ICoreObject DerivedFrom { get; }
         bool IsConstant { get; set; }
         string Version { get; set; }
+        /// <summary>The object the attributes belong to.</summary>
+        Siemens.Automation.ObjectFrame.ICoreObject CoreObject { get; }
     }
 }

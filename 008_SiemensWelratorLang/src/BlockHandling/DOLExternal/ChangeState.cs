@@ -88,5 +88,6 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         InSync = 256,
         New = 512,
         Offline = offline,
+        cHasNotBeenChanged = 192,
     }
 }

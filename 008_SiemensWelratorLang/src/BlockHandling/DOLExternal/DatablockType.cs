@@ -51,5 +51,11 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         NONE_PRESERVE = 65561,
         PovDB = 65562,
         SDB = 65563,
+        TechnologyObjectDBStoredInUDT = 65564,
+        HighLevelIdentDatablock = 65565,
+        DBFromUDT = 65566,
+        MultiInstanceDB = 65567,
+        FBDepDatablock = 65568,
+        Array = 65569,
     }
 }

@@ -81,7 +81,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// Get entries that may be system internal and user accessible
         /// </summary>
-        Unfiltered
+        Unfiltered,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        RemoteReachable = 3,
+        SystemReachable = 4,
+        All = 5,
     }
 
     /// <summary>
@@ -182,6 +186,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Readerror,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         Ok = 2,
+        Succeeded = 3,
+        PropertyNotAvailableInCurrentContext = 4,
+        Success = 5,
     }
 
     /// <summary>
@@ -691,6 +698,25 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         SERIE = 118,
         Undefined = 119,
         V1_SERIE = 120,
+        g1500 = 121,
+        g1500v2 = 122,
+        g1500v3 = 123,
+        g1500PlcSim = 124,
+        s7AdvancedExPlcSim = 125,
+        BlockLocal = 126,
+        IxsaLor_V17_Update3 = 127,
+        IxsaLor = 128,
+        S7_300PLUS = 129,
+        Asypt = 130,
+        Mini = 131,
+        SIMATIC_S7_300 = 132,
+        SIMATIC_S7_400 = 133,
+        SIMATIC_S7_1500 = 134,
+        SIMATIC_S7_1200 = 135,
+        SIMATIC_S7_SF = 136,
+        PlcS7300 = 137,
+        S73xx = 138,
+        S74xx = 139,
     }
 
     /// <summary>
@@ -869,6 +895,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         VPlcBinary = 26,
         Virtual = 27,
         VirtualPlcBinary = 28,
+        SimulationSupport = 29,
     }
 
     /// <summary>
@@ -1295,6 +1322,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         PlaceholderSupport = 24,
         SaveAction = 25,
         UseInUserProgram = 26,
+        StartProgNormal = 27,
+        Backup = 28,
+        GoOffline = 29,
+        StartProgDebug = 30,
     }
 
     /// <summary>
@@ -1373,6 +1404,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         PV21_00 = 4294967050,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         Invalid = 4294967051,
+        Version_Mask = 4294967052,
+        Augmentation_Mask = 4294967053,
     }
 
 

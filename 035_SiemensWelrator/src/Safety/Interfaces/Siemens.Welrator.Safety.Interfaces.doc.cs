@@ -83,6 +83,7 @@ using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         InDomain = 22,
         On = 23,
+        ClassOrItsbase = 24,
     }
 
     /// <summary>

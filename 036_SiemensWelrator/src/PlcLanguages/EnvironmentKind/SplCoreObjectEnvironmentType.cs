@@ -54,5 +54,9 @@ namespace Siemens.Welrator.PlcLanguages.EnvironmentKind
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         TypeGlobalLib = 524288,
         TypeUserLib = 1048576,
+        TypeEditor_UserLib = 1 << 21,
+        TypeEditor_GlobalLib = 1 << 22,
+        MasterCopy_UserLib = 1 << 23,
+        MasterCopy_GlobalLib = 1 << 24,
     }
 }

@@ -61,5 +61,6 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
 		Load = 4,
 		UfadLoad = 16,
 		DoBatchOnly = 64,
+		MigratingFile = 277,
 	}
 }

@@ -97,5 +97,10 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         DirectOnline = 50,
         IXSALOR = 51,
         MC = 52,
+        Offline = 53,
+        NA = 54,
+        OfflineLibrary = 55,
+        LibraryMasterCopy = 56,
+        OnlineScratchPad = 57,
     }
 }

@@ -25,5 +25,17 @@ public enum JobState
     Occupied = 1 << 9,
     Replacing = 1 << 10,
     Suspended = 1 << 11,
-    Aborted = 1 << 12
+    Aborted = 1 << 12,
+    // Members the PLC languages name that this copy lacked (the next free bits).
+    INSTALLED = 8192,
+    ENABLED = 16384,
+    Added = 32768,
+    Running = 65536,
+    PollingStarted = 131072,
+    SingleShot = 262144,
+    InstalledAndStarted = 524288,
+    ProcessingNewData = 1048576,
+    ReadyForStartup = 2097152,
+    None = 0,
+    Undefined = 0,
 }

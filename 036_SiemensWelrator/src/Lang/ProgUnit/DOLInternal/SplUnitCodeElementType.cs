@@ -20,5 +20,6 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLInternal
 		DataBlock = 8,
 		FunctionBlock = 16,
 		LogicalBlock = 32,
+		CodeBlock = 1 << 6,
 	}
 }

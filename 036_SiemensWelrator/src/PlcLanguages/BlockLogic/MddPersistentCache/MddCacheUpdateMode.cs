@@ -13,5 +13,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.MddPersistentCache
         UpdateIfPortalMddVersionAndHwcnChanged = 2,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         InAutoLoad = 3,
+        ForceForChangedHardware = 4,
+        Versions = 5,
+        Full = 6,
     }
 }

@@ -202,5 +202,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.ExportImport
         UseLatestVersions = 527,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         KeepConnectors = 1024,
+        Online = 528,
+        CheckForOverwrite = 529,
+        ForceSameNameResolution = 530,
     }
 }

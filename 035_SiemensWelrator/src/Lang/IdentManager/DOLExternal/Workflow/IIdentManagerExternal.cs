@@ -436,6 +436,23 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         IsAlreadyRegistered = 129,
         ODK_SYNTAX_UPLOAD = 130,
         WriterWithCheck = 131,
+        IdentManagerRegisteredForReadingWithDeepContext = 132,
+        IdentManagerRegisteredForReadingWithTextualReferences = 133,
+        Maintain = 134,
+        HoldVolatileAndWritable = 135,
+        HoldVolatile = 136,
+        NotRelevantForCrossRef = 137,
+        CleanupOnDispose = 138,
+        Incremental = 139,
+        DontCommitChanges = 140,
+        Create = 141,
+        Odbc = 142,
+        SetNeedCompile = 143,
+        DoNotSynchronizeWithServices = 144,
+        NoEvent = 145,
+        OnlyInterface = 146,
+        RegisterWithLearningMode = 147,
+        Readonly = 148,
     }
 
     /// <summary>

@@ -1,3 +1,5 @@
+using Siemens.Welrator.Lang.VatService.Consistency.Repairer;
+
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.StorageHandling
 {
     /// <summary>
@@ -5,5 +7,6 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.StorageHandling
     /// </summary>
     public interface IVatRepairerChain
     {
+        void Add(IVatRepairer repairer);
     }
 }

@@ -91,5 +91,6 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         BRIVOBEX_U,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         k_dbMotion = 40,
+        CPUDB = 41,
     }
 }

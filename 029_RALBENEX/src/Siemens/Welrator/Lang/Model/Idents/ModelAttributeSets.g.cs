@@ -128,6 +128,7 @@ namespace Siemens.Welrator.Lang.Model.Idents
         None = 271,
         Undefined = 272,
         UserLibTypeInstance = 273,
+        GLOBALDB = 274,
     }
 
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
