@@ -126,22 +126,35 @@ namespace Tests
         }
 
         [Fact]
-        public void TextListReadJobReadsListsAndEntriesAndReportsABadLine()
+        public void TextListReadJobImportsListsWithEntriesAndTextsAndRefusesWhatTheMapperRefuses()
         {
             string file = Path.GetTempFileName();
             try
             {
-                File.WriteAllText(file, "//Name\tListRange\tComment\tValue\tEntry[en-US]\n"
-                    + "PumpState\tR\tstates of the pump\t\t\n"
-                    + "\t\t\t1 - 3\ten-US=running\\tfast\n"
-                    + "\t\t\t0\ten-US=off\textra\n");
+                File.WriteAllText(file, "//Name\tListRange\tComment\tValue\tEntry[en-US]\tEntry[de-DE]\tEntry[fr-FR]\n"
+                    + "PumpState\tR\tstates of the pump\t\t\t\t\n"
+                    + "PumpState\t\t\t1\trunning\tläuft\tmarche\n"
+                    + "PumpState\t\t\t0\toff\taus\t\textra\n"
+                    + "PumpState\t\t\t2 - 3\tfault\t\t\n"
+                    + "PumpState\t\t\t*\tunknown\t\t\n"
+                    + "Valve\tB\t\t\t\t\t\n"
+                    + "Valve\t\t\t*\tshut\t\t\n"
+                    + "Valve\t\t\t*\topen\t\t\n"
+                    + "Gate\t\t\t2\topen\t\t\n");
 
                 string result = Host.Run("hmi-textlist-read", file);
 
-                Assert.Contains("line 2: text list PumpState ListRange=Range Comment=states of the pump", result);
-                Assert.Contains("line 3:   entry", result);
-                Assert.Contains("Value=1 - 3 Entry[en-US]=running\tfast", result);
-                Assert.Contains("line 4: BadLine", result);
+                // The bad line, the range a Range list refuses, the second default and the entry of no list.
+                Assert.StartsWith("Error: line 4: 8 cells, 7 columns" + Environment.NewLine + "Error: BadValue", result);
+                Assert.Contains("Error: DuplicateDefault", result);
+                Assert.Contains("Error: NoTextlistForTheListEntry", result);
+                Assert.EndsWith(string.Join(Environment.NewLine,
+                    "imported: 5, failed: 4",
+                    "text list PumpState (Range) 'states of the pump'",
+                    "  1: de-DE=<text>läuft</text> en-US=<text>running</text>",
+                    "  default: de-DE=<text /> en-US=<text>unknown</text>",
+                    "text list Valve (MaskedBits)",
+                    "  default: de-DE=<text /> en-US=<text>shut</text>"), result);
             }
             finally
             {

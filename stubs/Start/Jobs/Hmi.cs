@@ -283,32 +283,94 @@ namespace Start.Jobs
             return string.Join(Environment.NewLine, lines);
         }
 
-        [Job("hmi-textlist-read", "FILE - reads a text list export file (tab-separated; a // line names the columns, else Name, ListRange, Comment, Value) with the text lists' import reader and prints each text list and its entries; a line with more cells than columns is reported as a bad line")]
+        [Job("hmi-textlist-read", "FILE - imports a text list export file (tab-separated; a // line names the columns, else Name, ListRange, Comment, Value; a row without a value is a text list, one with a value an entry of the list it names) "
+            + "into the panel of a project made through its managers (languages en-US, the editing one, and de-DE) with 087's import mapper and its reader, as the text list snap-in's import runs them; "
+            + "prints what the import logs (a line with more cells than columns, a value the list's range does not take, an entry of a list not imported), its counts, and each text list it made with its entries and their texts")]
         static string TextListRead(string[] args)
         {
             if (args.Length != 1)
             {
                 throw new ArgumentException("usage: hmi-textlist-read FILE");
             }
-            var lines = new List<string>();
-            using (var file = new StreamReader(args[0]))
+            // The project's first language is made in the user interface's language, as the workbench sets it.
+            CultureInfo uiCulture = System.Threading.Thread.CurrentThread.CurrentUICulture;
+            System.Threading.Thread.CurrentThread.CurrentUICulture = new CultureInfo("en-US");
+            try
             {
-                var reader = new TextlistImportReader(file, null);
-                while (reader.Read())
+                // The project's manager context: its folders, languages, the panel, the text lists with their entries and texts.
+                var context = new Context(null, null);
+                var managers = new ManagerHost(context);
+                context.AddService(typeof(IManagerHost), managers);
+                context.AddService(typeof(IConfiguration), new HmiRepairLanguages.EngineeringConfiguration());
+                context.AddService(typeof(Siemens.Welrator.Hmi.Utah.Common.Services.INameService), new NameService());
+                var folders = new HmiRepairLanguages.SystemFolderManager();
+                managers.Add(TypeResolver.Folder, folders);
+                managers.Add(TypeResolver.Device, new HmiObjectManager(TypeResolver.Device));
+                var languages = new HmiProjectLanguageManager();
+                var settings = new HmiProjectLanguageSettingsManager();
+                var lists = new TextListManager();
+                managers.Add(TypeResolver.TextLanguage, languages);
+                managers.Add(TypeResolver.TextLanguageSettings, settings);
+                managers.Add(TypeResolver.TextList, lists);
+                managers.Add(TypeResolver.TextImageRange, new TextImageRangeManager());
+                managers.Add(TypeResolver.TextObject, new TextManager());
+                folders.AddSystemFolder(HmiObjectHandle.Empty, languages, FolderTypes.Project);
+                folders.AddSystemFolder(HmiObjectHandle.Empty, settings, FolderTypes.TypeDefaultOneTime);
+                var languageObjects = (ILanguageManager)managers[TypeResolver.TextLanguage];
+                languageObjects.GetLanguages();
+                languages.CreateHmiObject(languages.FolderHandle, "de-DE");
+                IHmiObject device = managers[TypeResolver.Device].CreateHmiObject(HmiObjectHandle.Empty, "HMI_1");
+                folders.AddSystemFolder(device.Handle, lists, FolderTypes.System);
+                var log = new ImportLog();
+                ImportExportStatistics statistics;
+                using (var file = new StreamReader(args[0]))
                 {
-                    ImportResult row = reader.Result;
-                    if (row.ErrorType != ImportErrorType.None)
-                    {
-                        lines.Add($"line {row.LineNumber}: {row.ErrorType}");
-                        continue;
-                    }
-                    string cells = string.Join(" ", row.Properties.Where(p => p.Key != "Name" || !reader.IsTextList).Select(p => $"{p.Key}={p.Value.Value}"));
-                    lines.Add(reader.IsTextList
-                        ? $"line {row.LineNumber}: text list {Value(row, "Name")} {cells}".TrimEnd()
-                        : $"line {row.LineNumber}:   entry {cells}".TrimEnd());
+                    statistics = new TextlistImportToObjectModelMapper().Import(file, device, log, null, false);
                 }
+                var lines = new List<string>(log.Lines) { $"imported: {statistics.SucceededCount}, failed: {statistics.FailedCount}" };
+                foreach (HmiTextList list in lists.LoadObjects(0, 0, null, true, true, false))
+                {
+                    lines.Add($"text list {list.Name} ({list.ListRange}){(string.IsNullOrEmpty(list.Comment) ? "" : " '" + list.Comment + "'")}");
+                    foreach (HmiTextImageRange entry in ((HmiObjectManager)managers[TypeResolver.TextImageRange]).LoadObjects(0, 0, ParentSelector.Create(list.Handle), true, true, false))
+                    {
+                        var text = (BaseText)entry.Entry;
+                        lines.Add($"  {(entry.Default ? "default" : entry.RangeValue.ToString())}: {string.Join(" ", languageObjects.GetLanguageNames().Cast<string>().Select(l => l + "=" + text[l]))}");
+                    }
+                }
+                return string.Join(Environment.NewLine, lines);
             }
-            return lines.Count == 0 ? "no text list" : string.Join(Environment.NewLine, lines);
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentUICulture = uiCulture;
+            }
+        }
+
+        /// <summary>The project's name service (the project's own is not in this tree): a name keeps the naming rules the tree holds (the structures').</summary>
+        sealed class NameService : Siemens.Welrator.Hmi.Utah.Common.Services.INameService
+        {
+            public bool CheckNameRules(string name, Type hmiType) => new HmiStructureNameCheckRule().Check(name, hmiType);
+
+            public IEnumerator GetValidHmiTypes(HmiObjectHandle parent) => throw new NotSupportedException("no caller");
+
+            public bool CheckIfTypeIsValid4Parent(HmiObjectHandle parent, Type hmiType) => throw new NotSupportedException("no caller");
+
+            public string GetFullDisplayPath(IHmiObject hmiObject) => throw new NotSupportedException("no caller");
+
+            public bool CheckFileExtension(string fileName) => throw new NotSupportedException("no caller");
+
+            public string CheckUniqueName4Rename(IHmiObject hmiObject, string name) => throw new NotSupportedException("no caller");
+
+            public HmiObjectHandle ResolvePath(string path) => throw new NotSupportedException("no caller");
+        }
+
+        /// <summary>The import's log, as the snap-in's import gives one: its lines, with their level.</summary>
+        sealed class ImportLog : ILogging
+        {
+            public readonly List<string> Lines = new List<string>();
+
+            public void WriteLine(string message, LogLevel level) => Lines.Add($"{level}: {message}");
+
+            public void WriteLine(MultiLanguageStringData message, LogLevel level) => WriteLine(message?.ToString(), level);
         }
 
         [Job("hmi-udt-name", "NAME... - checks each name as the name of a user data type (structure) or of one of its elements with the structures' name rule: names with punctuation or spaces, the data type names (int, dword, string ...) and names starting with sys_ (any case) are refused")]
@@ -322,11 +384,6 @@ namespace Start.Jobs
             return string.Join(Environment.NewLine, args.Select(name => rule.Check(name, TypeResolver.Structure)
                 ? $"{name}: valid"
                 : $"{name}: invalid: {rule.RuleDescription}"));
-        }
-
-        static string Value(ImportResult row, string column)
-        {
-            return row.Properties.TryGetValue(column, out PropertyInfoValue value) ? Convert.ToString(value.Value, CultureInfo.InvariantCulture) : "";
         }
 
         static string Limits(IUserInputConstraints limits)

@@ -30,6 +30,18 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 			this.referenceHostIconCache = new IconCache(this);
 		}
 
+		/// <summary>The texts' prototype: a new text has its tables of texts by language (formatted and plain), empty.</summary>
+		public override IHmiObject GetHmiPrototype(IHmiObject device, Type subType, IDictionary initData)
+		{
+			IHmiObject prototype = base.GetHmiPrototype(device, subType, initData);
+			if (prototype?.BaseHmiObject is BaseText text && text.PersistObject is BaseTextPersistObject texts && texts.PlainTextTable == null)
+			{
+				texts.FormattedTextTable = new Hashtable();
+				texts.PlainTextTable = new Hashtable();
+			}
+			return prototype;
+		}
+
 		/// <summary>The type of the languages of the texts.</summary>
 		public abstract Type LanguageType { get; }
 

@@ -46,6 +46,8 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 			string[] cells = line.Split('\t');
 			if (cells.Length > this.columns.Length)
 			{
+				// Reported here: the mapper only counts a row the reader could not read.
+				this.logger?.WriteLine($"line {lineNumber}: {cells.Length} cells, {this.columns.Length} columns", LogLevel.Error);
 				return new ImportResult(lineNumber, ImportErrorType.BadLine, null);
 			}
 			Dictionary<string, PropertyInfoValue> properties = new Dictionary<string, PropertyInfoValue>();

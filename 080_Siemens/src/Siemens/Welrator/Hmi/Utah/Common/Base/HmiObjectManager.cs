@@ -22,6 +22,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		private IHmiObject prototype;
 		private HmiDataAccess dataAccess;
 		private int suspendCount;
+		private bool copying;
 
 		/// <summary>The manager's settings by name (e.g. "VisibleInInstanceView"), as its snap-in sets them.</summary>
 		public IDictionary Info { get; } = new Hashtable();
@@ -649,6 +650,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		public virtual IHmiObject CreateHmiObject(HmiObjectHandle parent, string name, IDictionary initData, CopyOptions options, Guid id, Type subType)
 		{
 			subType = subType ?? this.hmiType;
+			bool copying = this.copying;
+			this.copying = false;
 			// Where the manager's names are unique, a name taken under the parent gets a number (as a renamed object's does).
 			string given = name;
 			for (int i = 1; name != null && this.HasUniqueNames && this.Select(ParentSelector.Create(new NameFilter(name), parent, null, null, null, null)).Count > 0; i++)
@@ -667,7 +670,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 				return created;
 			}
 			hmiObject.Create(this, parent, id, name ?? this.FreeName(this.hmiType.Name), subType);
-			if (initData != null)
+			// A new object is an instance of the manager's prototype for the parent: it takes the prototype's properties and
+			// the init data as a copy of it (a copy takes its source's, CopyHmiObject).
+			IHmiObject prototype = copying ? null : this.GetHmiPrototypeProxy(parent);
+			if (prototype != null)
+			{
+				hmiObject.CopyProperties(prototype.BaseHmiObject ?? prototype, initData, null);
+			}
+			else if (initData != null)
 			{
 				foreach (DictionaryEntry entry in initData)
 				{
@@ -751,6 +761,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 				return copied;
 			}
 			string newName = name ?? (this.GetHmiObject(source.Name, true) == null ? source.Name : this.FreeName(source.Name));
+			this.copying = true;
 			IHmiObject target = this.CreateHmiObject(parentHandle, newName, null, options, id, source.SubType);
 			if (target is HmiObject hmiObject)
 			{
