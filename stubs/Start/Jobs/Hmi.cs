@@ -1,7 +1,6 @@
 // Jobs of the HMI group (HmiGroup: 079, 080, 082-090, 092, 093, 095): a trend view's y value axis
-// (093) checks its range and tick interval; the text lists' import reader (087) reads an exported
-// text list file; the structures' name rule (083) checks names of user data types. The project, its managers and the screens are no part here: the jobs use the
-// group's objects and readers on their own.
+// (093) checks its range and tick interval; the text lists' import mapper (087) imports an exported
+// text list file into a project made through its managers; the structures' name rule (083) checks names of user data types.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1177,7 +1177,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			{
 				foreach (DictionaryEntry entry in initData)
 				{
-					this.SetProperty(entry.Key as string, entry.Value);
+					// The object's place and identity are its manager's (another object's properties can be the init data).
+					if (!(entry.Key is "Parent" || entry.Key is "Id" || entry.Key is "HmiType"))
+					{
+						this.SetProperty(entry.Key as string, entry.Value);
+					}
 				}
 			}
 		}

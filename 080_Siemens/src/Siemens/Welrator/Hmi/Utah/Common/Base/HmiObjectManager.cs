@@ -670,23 +670,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 				return created;
 			}
 			hmiObject.Create(this, parent, id, name ?? this.FreeName(this.hmiType.Name), subType);
-			// A new object is an instance of the manager's prototype for the parent: it takes the prototype's properties and
-			// the init data as a copy of it (a copy takes its source's, CopyHmiObject).
-			IHmiObject prototype = copying ? null : this.GetHmiPrototypeProxy(parent);
-			if (prototype != null)
+			// A new object is an instance of the manager's prototype for the parent: it takes the prototype's properties, then
+			// the init data, as a copy of it (a copy takes its source's instead, CopyHmiObject).
+			if (!copying)
 			{
-				hmiObject.CopyProperties(prototype.BaseHmiObject ?? prototype, initData, null);
-			}
-			else if (initData != null)
-			{
-				foreach (DictionaryEntry entry in initData)
-				{
-					// The object's place and identity are the manager's (another object's properties can be the init data).
-					if (!(entry.Key is "Parent" || entry.Key is "Id" || entry.Key is "HmiType"))
-					{
-						hmiObject.SetProperty((string)entry.Key, entry.Value);
-					}
-				}
+				hmiObject.CopyProperties(this.GetHmiPrototypeProxy(parent)?.BaseHmiObject, initData, null);
 			}
 			this.Add(hmiObject);
 			this.OnObjectCreated(hmiObject);
@@ -763,6 +751,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			string newName = name ?? (this.GetHmiObject(source.Name, true) == null ? source.Name : this.FreeName(source.Name));
 			this.copying = true;
 			IHmiObject target = this.CreateHmiObject(parentHandle, newName, null, options, id, source.SubType);
+			this.copying = false;
 			if (target is HmiObject hmiObject)
 			{
 				hmiObject.CopyProperties(source.BaseHmiObject ?? source, initData, copier);
