@@ -18,6 +18,26 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     /// <summary>modifier quality</summary>
     Quality = 2,
     /// <summary>No modifier, as its users name it.</summary>
-    Default = None
+    Default = None,
+    // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+    Byte = 4,
+    NotSet = 8,
+    Peripherie = 16,
+    PeripheryAccess = 32,
+    QualityInformation = 64,
+    Unknown = 128,
+    BitAccess = 1 << 8,
+    NONE = None,
+    PERIPHERAL = 1 << 9,
+    Periph = 1 << 10,
+    Peripheral = 1 << 11,
+    Type_Safe = 1 << 12,
+    Undefined = 1 << 13,
+    Unspecified = 1 << 14,
+    maxReadLength = 1 << 15,
+    noComponentAccess = 1 << 16,
+    Imprefect = 1 << 17,
+    P = Periphery,
+    Bit = 1 << 18,
   }
 }

@@ -47,5 +47,10 @@ namespace Siemens.Automation.Basics.DataBinding
         ValidValue = 42,
         ValueInvalid = 43,
         WarningInvalidValue = 44,
+        // Members the callers name that this copy lacked.
+        Illegal = 45,
+        InformationValue = 46,
+        StrongError = 47,
+        Default = 48,
     }
 }

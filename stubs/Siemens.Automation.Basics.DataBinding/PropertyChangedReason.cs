@@ -2,7 +2,7 @@
 namespace Siemens.Automation.Basics.DataBinding
 {
     [System.Flags]
-    public enum PropertyChangedReason
+    public enum PropertyChangedReason : long
     {
         None = 0,
         ValueChanged = 1,
@@ -64,6 +64,18 @@ namespace Siemens.Automation.Basics.DataBinding
         EntireObject = All,
         AnyReason = All,
         MaskAllManipulationReasons = All,
-        EnableState = EnabledChanged
+        EnableState = EnabledChanged,
+        // Members the callers name that this copy lacked.
+        AllPropertiesChanged = 3,
+        EditorSynchronize = 5,
+        ErrorStateChanged = 6,
+        MultipleChanges = 7,
+        Name = 9,
+        Values = 10,
+        // Members the callers name that this copy lacked.
+        ListContent = 11,
+        ItemEnableChanged = 2147483648,
+        SettingChanged = 4294967296,
+        PropertyVisualizationChanged = 8589934592,
     }
 }

@@ -172,6 +172,36 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         ModuleInterface,
         GlobalDB,
         none,
-        AK_VAR_STAT
+        AK_VAR_STAT,
+        // Members the callers name that this copy lacked.
+        CONSTANT = Constant,
+        COUNTER = 168,
+        Error = 169,
+        InterfaceSection = 170,
+        PARAM = Param,
+        TEMPORARY = Temporary,
+        TIMER = 171,
+        VAR_IN_OUT = Var_In_Out,
+        Value = 172,
+        // Members the callers name that this copy lacked.
+        NOT_RELEVANT = 173,
+        empty = Empty,
+        // Members the callers name that this copy lacked.
+        AK_INOUT = 174,
+        AK_INPUT = 175,
+        CallInterface = 176,
+        InoutSection = InOutSection,
+        RetainSection = 177,
+        VarConstant = 178,
+        // Members the callers name that this copy lacked.
+        OBSystemConstant = 179,
+        OBSystemInitial = 180,
+        OBSystemInput = 181,
+        SectionState = 182,
+        VAR_External = 183,
+        ConstantParameter = 184,
+        ConstantWithProxyList = 185,
+        ParameterWithProxyList = 186,
+        VirtualParameterWithProxyList = 187,
     }
 }

@@ -21,5 +21,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Ok = 7,
         UnsupportedFLGFeatures = 8,
         WarningFlag = 9,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        NoError = 16,
+        GlobalLibMaster = 10,
+        TargetVersion = 11,
+        ProjectConversion = 12,
+        TargetProtocolVersionOutdated = 13,
+        PluginDestroyed = 14,
+        TargetProtocolVersionDeprecated = 15,
     }
 }

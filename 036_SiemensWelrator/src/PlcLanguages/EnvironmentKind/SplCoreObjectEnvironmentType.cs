@@ -51,5 +51,12 @@ namespace Siemens.Welrator.PlcLanguages.EnvironmentKind
         // Members the PLC languages name that this copy lacked (values follow the last one).
         All = 262145,
         HardwareSoftwareUmac = 262146,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        TypeGlobalLib = 524288,
+        TypeUserLib = 1048576,
+        TypeEditor_UserLib = 1 << 21,
+        TypeEditor_GlobalLib = 1 << 22,
+        MasterCopy_UserLib = 1 << 23,
+        MasterCopy_GlobalLib = 1 << 24,
     }
 }

@@ -37,7 +37,38 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		/// <summary>
 		/// For PG Routing channel objects
 		/// </summary>
-		Reused = Used + 2
+		Reused = Used + 2,
+		// Members the callers name that this copy lacked.
+		Connected = 7,
+		Disconnected = 8,
+		InConnection = 9,
+		StartUnknownState = 10,
+		StopUnknownState = 11,
+		Unknown = 12,
+		ConnectionError = 13,
+		StateGoOffline = 14,
+		NotConnected = 15,
+		StateGoOnline = 16,
+		MemoryReset = 17,
+		Forcing = 18,
+		ConnectFailure = 19,
+		OfflineByPrio = 20,
+		ModeChange = 21,
+		ConnectionBroken = 22,
+		InConfigChange = 23,
+		UpdatingSymbolTables = 24,
+		Reconnecting = 25,
+		Closed = 26,
+		DownloadRun = 27,
+		OnlineCpuRun = 28,
+		OnlineCpuStop = 29,
+		CLOSED = 30,
+		CONNECTED = 31,
+		CONNECTING = 32,
+		OFF = 33,
+		INACCESSIBLE = 34,
+		SUSPENDED = 35,
+		Ready = 36,
 	}
 
 	/// <summary>

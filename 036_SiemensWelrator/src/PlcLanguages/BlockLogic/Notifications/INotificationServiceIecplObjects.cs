@@ -10,7 +10,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Notifications
     /// with one mask.
     /// </summary>
     [Flags]
-    public enum IecplObjectChangeTypes
+    public enum IecplObjectChangeTypes : long
     {
         /// <summary>
         /// Zero means no change kind; it matches no flag when tested with a bitwise AND.
@@ -70,6 +70,36 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Notifications
         AttributesChangedDirectly = 0x10000000,
         BlDeleted = 0x20000000,
         Any = 0x7FFFFFFF,
+        // Kinds its users name under other names, and the changes an identifier manager asks after (its
+        // PlChanges): no bit is left, so each stands for the change above it is.
+        BlocklogicObjectRevisionChanged = OtherAttributeChanged,
+        BlocklogicObjectStructureModified = StructureModifiedChanged,
+        CaseSensitiveNameChanged = NameChanged,
+        Change = AttributeChanged,
+        ContentChange = CodeModifiedChanged,
+        Create = ObjectCreated,
+        DataModified = OtherAttributeChanged,
+        Delete = ObjectDeleted,
+        InterfaceChanged = InterfaceModifiedChanged,
+        Merge = OtherAttributeChanged,
+        Property = AttributeChanged,
+        TargetStructure = StructureModifiedChanged,
+        UnitCodeChanged = CodeModifiedChanged,
+        Address = AddressChanged,
+        CompilerInputInterface = InterfaceModifiedChanged,
+        CompilerMachinecode = CodeModifiedChanged,
+        CurrentVersion = OtherAttributeChanged,
+        DataOffsets = MakeDataOffsetsValidChanged,
+        ExecutionBehaviour = OtherAttributeChanged,
+        FailsafeIntent = HasFailsafeIntentChanged,
+        IsFailSafe = IsFailSafeChanged,
+        MemoryLayout = StructureModifiedChanged,
+        Name = NameChanged,
+        NamespaceId = HasNamespaceChanged,
+        Settings = OtherAttributeChanged,
+        IecplObjectCreated = 2147483648,
+        IecplObjectDeleted = 4294967296,
+        IecplObjectAddressChanged = 8589934592,
     }
 
 

@@ -156,7 +156,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         [ReaderMode_CallAllowed]
         [UseCase(UseCaseName = "GetProgramObjectReferences_ForSpecificType", UseCaseDescription = "As a client I want to get all program object references by type.",
             Requirement = "GetProgramObjectReference", RequirementDescription = "Get program object reference.")]
-        IEnumerable<IIdent> GetIdentsByType(Type identType, bool deep, IdentSearchMode searchMode);
+        IEnumerable<IIdent> GetIdentsByType(Type identType, bool deep = false, IdentSearchMode searchMode = IdentSearchMode.PersistentIdents);
 
         /// <summary>
         /// Adapts the idents.
@@ -431,6 +431,28 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         Writeable = 125,
         XRefCalculation = 126,
         ldrcmComplete = 127,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        AccessingBlock = 128,
+        IsAlreadyRegistered = 129,
+        ODK_SYNTAX_UPLOAD = 130,
+        WriterWithCheck = 131,
+        IdentManagerRegisteredForReadingWithDeepContext = 132,
+        IdentManagerRegisteredForReadingWithTextualReferences = 133,
+        Maintain = 134,
+        HoldVolatileAndWritable = 135,
+        HoldVolatile = 136,
+        NotRelevantForCrossRef = 137,
+        CleanupOnDispose = 138,
+        Incremental = 139,
+        DontCommitChanges = 140,
+        Create = 141,
+        Odbc = 142,
+        SetNeedCompile = 143,
+        DoNotSynchronizeWithServices = 144,
+        NoEvent = 145,
+        OnlyInterface = 146,
+        RegisterWithLearningMode = 147,
+        Readonly = 148,
     }
 
     /// <summary>

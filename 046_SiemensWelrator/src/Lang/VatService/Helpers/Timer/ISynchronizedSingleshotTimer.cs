@@ -5,5 +5,9 @@ namespace Siemens.Welrator.Lang.VatService.Helpers.Timer
     /// </summary>
     public interface ISynchronizedSingleshotTimer
     {
+        void Stop();
+        void Start(long period);
+        bool Enabled { get; }
+        event SynchronizedTimerTick Tick;
     }
 }

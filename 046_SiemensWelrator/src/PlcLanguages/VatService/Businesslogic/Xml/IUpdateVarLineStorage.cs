@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling;
+
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.Xml
 {
     /// <summary>
@@ -5,5 +8,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.Xml
     /// </summary>
     public interface IUpdateVarLineStorage
     {
+        void SetIsDeleted();
+        IList<string> UpdateStorage(IVarLineStorage currStorage, string changedObjectName);
     }
 }
