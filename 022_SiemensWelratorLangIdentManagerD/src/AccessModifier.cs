@@ -179,5 +179,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		NONE = undef,
 		NoSlice = undef,
 		Default = undef,
+		// Names the block logic's checks give.
+		RW = 1026,
+		Empty = 1027,
+		NORMAL = 1028,
+		Public = 1029,
+		Relevant = 1030,
+		Proper = 1031,
+		BlockParameter = 1032,
+		Unmodified = 1033,
+		Fixed = 1034
 	}
 }

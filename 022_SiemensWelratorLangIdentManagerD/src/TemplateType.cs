@@ -26,6 +26,23 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		/// <summary>
 		/// Operation field.
 		/// </summary>
-		Operation = 3
+		Operation = 3,
+		// Names the block logic's STL templates give.
+		DATATYPE = Type,
+		DType = Type,
+		OperationType = Operation,
+		LOperation = Operation,
+		None = Undef,
+		CONDITION_DATATYPE = 4,
+		ParameterType = 5,
+		Data = 6,
+		Integer = 7,
+		Constant = 8,
+		Number = 9,
+		Cardinal = 10,
+		Operand = 11,
+		Parameter = 12,
+		S7PARA = 13,
+		Auto = 14
 	}
 }

@@ -21,5 +21,30 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         Unknown = Undef,
         /// <summary>Any data block type (a filter that matches all).</summary>
         Any = 0xFFFF,
+        // Names the block logic gives.
+        Shared = SharedDB,
+        GlobalDB = SharedDB,
+        Instance = IDBofFB,
+        InstanceOfFB = IDBofFB,
+        InstanceOfUDT = IDBofSDT,
+        BlockDB_Instance = IDBofFB,
+        BlockSDB_Pointer_32 = 260,
+        BlockUDT = 261,
+        Classic = 262,
+        BlockSDT_Pointer_32 = 263,
+        This = 264,
+        BlockUDT_Pointer_32 = 265,
+        BlockSDT_Pointer_48 = 266,
+        Strukt = 267,
+        InstanceDBWithOpenType = 268,
+        GlobalWriteProtected = 269,
+        ElectricalDatasheetTA = 270,
+        GlobalTemp = 271,
+        FAILSAFE = 272,
+        FAILSAFE_DB = 273,
+        BrivobexFunction = 274,
+        BrivobexFunctionBlock = 275,
+        ParamDB = 276,
+        Sdt = 277
     }
 }

@@ -26,5 +26,24 @@ namespace Siemens.Welrator.Lang.FLDiagram
         /// The direction is IN_OUT.
         /// </summary>
         InOut = 4,
+        // Names the block logic's diagram compile gives.
+        Both = 5,
+        OutIn = 6,
+        IN = 7,
+        OUT = 8,
+        None = 9,
+        Undefined = 10,
+        InIn = 11,
+        PinOut = 12,
+        INOUT = InOut,
+        IN_OUT = InOut,
+        NONE = None,
+        PinDirectionIn = 13,
+        PinDirectionInOut = 14,
+        PinDirectionInOutDynamicType = 15,
+        Unspecified = 16,
+        Inout = InOut,
+        out_ = OUT,
+        in_ = IN
     }
 }

@@ -1391,7 +1391,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// last compiled time.
         /// </summary>
-        LastCompile = 8
+        LastCompile = 8,
+        // Names the block logic gives.
+        Symbols = 9,
+        Permanent = 10,
+        CompileTime = 11,
+        BlockInterfaceAssignment = 12,
+        OriginalBody = 13,
+        CodeTimestamp = 14,
+        ExternalMessageTimestamp = 15,
+        AutoReload = 16,
+        Offline = 17
     }
 
     /// <summary>

@@ -91,5 +91,25 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         Members = 0x800000,
         ShowBase = 0x1000000,
         All = 0xFFFFFFFF,
+        // Names the block logic gives.
+        Static = StaticSection,
+        InOut = ParameterSections,
+        Input = ParameterSections,
+        Output = ParameterSections,
+        External = ExternalTypes,
+        IsHiddenElement = HiddenMembers,
+        GlobalConstants = ConstantSection,
+        OnlyInterfaceMembersEverything = AllElements,
+        Root = None,
+        MemberView = Members,
+        Interface = AllSections,
+        DefaultBlockInterfacePublic = AllStructuralElements,
+        Retain = 0x2000000,
+        Content = 0x4000000,
+        NotKnowToAwl = 0x8000000,
+        IsCollapsedPlus = 0x10000000,
+        MinimumLimit = 0x20000000,
+        MemoryLayoutInformation = 0x40000000,
+        WithAddress = 0x400
     }
 }
