@@ -1,3 +1,4 @@
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 
@@ -15,5 +16,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         ICallInfo CallInfo { get; set; }
 
         Condition StatementCondition { get; set; }
+
+        /// <summary>
+        /// Sets a new reference with the given uid and ident for the given operand number.
+        /// </summary>
+        bool SetOperand(int operandNumber, int uid, IIdent ident);
     }
 }

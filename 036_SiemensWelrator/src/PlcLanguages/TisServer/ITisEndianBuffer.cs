@@ -5,5 +5,26 @@ namespace Siemens.Welrator.PlcLanguages.TisServer
     /// </summary>
     public interface ITisEndianBuffer
     {
+        /// <summary>The bytes written so far, or the bytes to read.</summary>
+        byte[] Buffer { get; set; }
+
+        /// <summary>The position of the next read or write.</summary>
+        int Pos { get; set; }
+
+        void WriteInt8(sbyte value);
+
+        void WriteUInt16(ushort value);
+
+        void WriteUInt32(uint value);
+
+        void WriteUInt64(ulong value);
+
+        void WriteByteArray(byte[] value);
+
+        ushort ReadUInt16();
+
+        uint ReadUInt32();
+
+        ulong ReadUInt64();
     }
 }

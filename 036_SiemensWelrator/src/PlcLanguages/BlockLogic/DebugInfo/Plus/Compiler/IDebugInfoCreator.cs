@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler
 {
     /// <summary>
@@ -5,5 +7,24 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler
     /// </summary>
     public interface IDebugInfoCreator
     {
+        /// <summary>
+        /// The creator of the given kind of debug instruction (constant, and, convert ...).
+        /// </summary>
+        T Get<T>() where T : class;
+
+        /// <summary>
+        /// The MC7plus uid of a language element of a compile unit.
+        /// </summary>
+        int CreateMc7PlusUid(int compileUnitRefId, int languageElementId);
+
+        /// <summary>
+        /// The language elements an MC7plus uid stands for.
+        /// </summary>
+        IEnumerable<LanguageElement> GetLanguageElements(int mc7PlusUid);
+
+        /// <summary>
+        /// A new debug value of the given bit size.
+        /// </summary>
+        IDebugValue CreateDebugValue(uint bitSize);
     }
 }

@@ -89,7 +89,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
         /// <summary>
         /// Errors of the call are only logged, the call info itself is left as it is.
         /// </summary>
-        internal bool LogOnlyError
+        public bool LogOnlyError
         {
             get { return m_LogOnlyError; }
             set { m_LogOnlyError = value; }

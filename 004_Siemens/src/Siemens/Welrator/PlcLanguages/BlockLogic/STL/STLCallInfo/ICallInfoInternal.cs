@@ -25,5 +25,67 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
         bool BlockInterface_ParameterChanged(IIdent oldCallee, IBlockInterfaceInfo newBlockI);
 
         void UpdateTemplateCardinality();
+
+        IBlockInterfaceInfo BlockInterfaceInfo { get; set; }
+
+        IIdent Callee { get; set; }
+
+        void CheckAndSetTemplateValuesAndImplementationForTheOperand();
+
+        ICompileUnit CompileUnit { get; set; }
+
+        bool ENOConnected { get; set; }
+
+        IInstruction GenericInterface { get; set; }
+
+        IReference GetActPara(int num);
+
+        string GetFormalParaSymbol(int num);
+
+        ISplSwType GetFormalSWType(int num);
+
+        bool HasEN { get; set; }
+
+        bool HasENO { get; set; }
+
+        IIdent IDB { get; set; }
+
+        bool IsCompile { get; }
+
+        bool IsFB { get; set; }
+
+        bool IsSpecialCallInfo { get; set; }
+
+        ILibraryParameterInfo[] LibraryParameterExpanded { get; }
+
+        bool LogOnlyError { get; set; }
+
+        int ParaNum { get; set; }
+
+        bool SetActPara(int num, IReference parameter);
+
+        bool SetActParaComment(int num, ICommentItem commentItem);
+
+        void SetDefaultTemplateParameters();
+
+        bool SetTemplateParameterWithCheckParameterType();
+
+        void SetTemplateValuesOperands(Siemens.Welrator.PlcLanguages.BlockLogic.IReference[] op);
+
+        IDictionary<string, int> TemplateCardinality { get; set; }
+
+        string TemplateCompiler { get; set; }
+
+        IDictionary<string, string> TemplateOperation { get; set; }
+
+        IDictionary<string, ISplSwType> TemplateType { get; set; }
+
+        int UId { get; set; }
+
+        void UpdateLibraryParameterExpanded();
+
+        TokenProperty Valid { get; set; }
+
+        string Xml { get; set; }
     }
 }
