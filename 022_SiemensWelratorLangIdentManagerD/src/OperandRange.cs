@@ -370,6 +370,19 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		OperandV = 220,
 		OperandB = 221,
 		Db = DB,
-		Status = 222
+		Status = 222,
+		// Names the block logic's STL check gives.
+		NoOperand = None,
+		UNDEF = None,
+		CC = 223,
+		LCLPTR = 224,
+		GLOBPTR = 225,
+		POE = 226,
+		IOE = 227,
+		DIW = 228,
+		CodeBlock = 229,
+		LOCPTR = 230,
+		RP_SB = 231,
+		ENO = 232
 	}
 }

@@ -181,6 +181,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		Scope_LocalTemp = 88,
 		Scope_PlcDependent = 89,
 		IMPORTED = 90,
-		Vbvp = 91
+		Vbvp = 91,
+		// Names the STL lexers and instructions give.
+		CONSTANT = Constant,
+		INTERNAL_SECTION = 92,
+		SymbolicVariable = 93,
+		Value = 94
 	}
 }

@@ -138,6 +138,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		oneBy16 = 57,
 		twoBy16 = 58,
 		fourBy16 = 59,
-		eightBy16 = 60
+		eightBy16 = 60,
+		// Names the code generation gives.
+		WVoid = None,
+		WDInt = DWord,
+		x16 = Word,
+		x32 = DWord,
+		x24 = 61
 	}
 }

@@ -140,6 +140,17 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         Actual,
         Regional,
         Param,
-        ToAccess
+        ToAccess,
+        // Names the block logic gives.
+        none = None,
+        PA_TEMP = Temp,
+        TempUninit = 136,
+        DB_Optimized = 137,
+        Local_Optimized = 138,
+        L = 139,
+        L_64 = 140,
+        ClassicRealm = 141,
+        RetainRealm = 142,
+        VolatileRealm = 143
     }
 }

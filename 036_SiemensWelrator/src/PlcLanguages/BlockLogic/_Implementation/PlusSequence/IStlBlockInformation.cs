@@ -15,7 +15,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic._Implementation.PlusSequence
 
         int ClosingBracketBeforeOpenBracketStatementUId { get; set; }
 
-        BracketStack CurrentBracketStack { get; set; }
+        BracketStack CurrentBracketStack { get; }
 
         IList<IIdent> IdentReleaseList { get; }
 

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using Siemens.Automation.DomainModel;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
+using Siemens.Welrator.PlcLanguages.PLInterface;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
 {
@@ -52,7 +54,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
 
         bool IsCompile { get; }
 
-        bool IsFB { get; set; }
+        bool IsFB { get; }
 
         bool IsSpecialCallInfo { get; set; }
 

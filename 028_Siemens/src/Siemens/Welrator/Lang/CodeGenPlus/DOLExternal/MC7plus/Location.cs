@@ -108,6 +108,12 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus
 		BOOL = 93,
 		ACCU = 94,
 		Register = 95,
-		PARAM_TASK_STRING = 96
+		PARAM_TASK_STRING = 96,
+		// Names the code generation gives.
+		PointerOffset = 97,
+		LocalVariableSize = 98,
+		LocalIec = 99,
+		LocalFB = 100,
+		HEADER = 101
     }
 }

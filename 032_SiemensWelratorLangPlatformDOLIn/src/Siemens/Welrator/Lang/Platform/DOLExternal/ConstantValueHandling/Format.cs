@@ -100,6 +100,19 @@ namespace Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling
 		Counter = COUNTER,
 		TimeOfDay = 66,
 		DateTime = 67,
-		None = 68
+		None = 68,
+		// Names the STL lexers and syntax check give.
+		OctalNumber = OCTAL,
+		HexNumber = HEX,
+		BinaryValue = BINARY,
+		Integer = INT,
+		ComTimeIEC = 69,
+		ComTime = 70,
+		WChar_4HexDigits = 71,
+		Naturalnumber = 72,
+		Duration = 73,
+		DateAndTime = 74,
+		HW = 75,
+		StringWithUnicode4 = 76
 	}
 }

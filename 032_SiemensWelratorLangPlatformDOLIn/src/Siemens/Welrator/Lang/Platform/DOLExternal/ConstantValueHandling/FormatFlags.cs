@@ -35,6 +35,8 @@ namespace Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling
 		GlobalConstant = 1 << 16,
 		TypeQualified = 1 << 17,
 		// The literal is written as a bit string (e.g. 16#..., 2#...).
-		BIT_STRING = 1 << 18
+		BIT_STRING = 1 << 18,
+		// Names the block logic gives.
+		TypedConstant = 0x80000
 	}
 }
