@@ -11,8 +11,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.PlcMigration.Interface
     {
         bool UpdateXRefLocations();
 
-        impl: ['004_Siemens/src/Siemens/Welrator/PlcLanguages/BlockServices/ControlFlowGraph/Analysis/StatementProvider/StlStatementDataCache.cs', '004_Siemens/src/Siemens/Welrator/PlcLanguages/BlockLogic/STL/Statement/AwlStatement.4.cs', '004_Siemens/src/Siemens/Welrator/PlcLanguages/BlockLogic/STL/Statement/AwlStatement.5.cs', '004_Siemens/src/Siemens/Welrator/PlcLanguages/BlockLogic/STL/Statement/AwlStatement.6.cs', '004_Siemens/src/Siemens/Welrator/PlcLanguages/BlockLogic/STL/Statement/AwlStatement.2.cs', '004_Siemens/src/Siemens/Welrator/PlcLanguages/BlockLogic/STL/Statement/AwlStatement.9.cs', '004_Siemens/src/Siemens/Welrator/PlcLanguages/BlockLogic/STL/Statement/AwlStatement.cs', '004_Siemens/src/Siemens/Welrator/PlcLanguages/BlockLogic/STL/Statement/AwlStatement.3.cs', '004_Siemens/src/Siemens/Welrator/PlcLanguages/BlockLogic/STL/Statement/AwlStatement.8.cs', '004_Siemens/src/Siemens/Welrator/PlcLanguages/BlockLogic/STL/Statement/AwlStatement-1.cs']
-
         ICallInfo CallInfo { get; set; }
 
         AwlOperator Operation { get; set; }
