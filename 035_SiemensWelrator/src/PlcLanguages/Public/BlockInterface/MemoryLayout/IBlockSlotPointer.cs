@@ -1,3 +1,5 @@
+using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
+
 namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout
 {
     /// <summary>
@@ -5,5 +7,18 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout
     /// </summary>
     public interface IBlockSlotPointer
     {
+        int VolatileSlotNumber { get; }
+
+        int ClassicSlotNumber { get; }
+
+        int RetainSlotNumber { get; }
+
+        int VolatileAreaSize { get; }
+
+        int GetAreaSize(ParameterArea area);
+
+        int ClassicAreaSize { get; }
+
+        int RetainAreaSize { get; }
     }
 }

@@ -1,3 +1,6 @@
+using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions;
+
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Implementation.Compiler.Instructions
 {
     /// <summary>
@@ -5,5 +8,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Implementation.Compiler.Instr
     /// </summary>
     public interface ICalleeListIndexRetriever
     {
+        bool IsBlockUDT(uint typeRID);
+
+        int GetCalleeListIndexOfUDT(IIdentManager identManager, IPlusCodeBlock plusCodeBlock, uint typeRID);
+
+        bool IsBlockFBT(uint typeRID);
+
+        int GetCalleeListIndexOfFB(IIdentManager identManager, IPlusCodeBlock plusCodeBlock, uint typeRID);
     }
 }
