@@ -1,3 +1,5 @@
+using Siemens.Welrator.PlcLanguages.PLInterface;
+
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
   using System;
@@ -156,6 +158,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// Gets a value indicating whether the block is unprotected.
     /// </summary>
     bool IsUnprotected { get; }
+
+    bool Compile();
+
+    bool IsDeleted { get; }
+
+    bool Update(Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.OperandUpdateInfo[] updateInfos);
+
+    bool UpdateAllCalls(CallUpdateType callUpdateType, IUpdateAllCallsStructure updateAllCallsStructure, out bool modified);
 
   }
 }

@@ -6,5 +6,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     public interface ICommentItem
     {
         int CommentPosition { get; set; }
+
+        int DictID { get; set; }
+
+        string CommentString { get; set; }
     }
 }

@@ -37,5 +37,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Int32 SymbolInformationRequested { get; set; }
 
         Int32 SymbolInformationPathRequested { get; set; }
+
+        uint LocalTypesafeDataLength { get; set; }
+
+        uint LocalClassicDataLength { get; set; }
     }
 }

@@ -1,3 +1,8 @@
+using Siemens.Automation.Basics;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     /// <summary>
@@ -5,5 +10,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// </summary>
     public interface IBlockFactoryLegacy
     {
+        IDataBlock CreateDatablock(ICoreObject parent, string name, int number, ICoreObject ofBlock, ProgrammingLanguage language, NameObjectCollection initialValues);
+
+        ICodeBlock CreateCodeblock(ICoreObject parent, string name, BlockClass type, int number, ProgrammingLanguage language, NameObjectCollection initialValues);
+
+        string GetUniqueName(ICoreObject parent, string proposedName, ExtendedBlockType trefType);
     }
 }

@@ -1,3 +1,5 @@
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+
 namespace Siemens.Welrator.Lang.Toolbox.IxsaLor
 {
     /// <summary>
@@ -5,5 +7,6 @@ namespace Siemens.Welrator.Lang.Toolbox.IxsaLor
     /// </summary>
     public interface ISplTypeCompatibilityWrapperFactory
     {
+        ISplSwType CreateType(TypeClass type, uint number, string name);
     }
 }

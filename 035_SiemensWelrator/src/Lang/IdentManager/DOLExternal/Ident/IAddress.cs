@@ -35,5 +35,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
             Requirement = "IAddress_Data", RequirementDescription = "Data to represent a Address ident.")]
         [ValueVariance("OperandScope.Undef", "SimaticStorageRefID == 0")]
         OperandScope GetScopeOfPointerDestination();
+
+        int WelratorStorageRefID { get; }
     }
 }

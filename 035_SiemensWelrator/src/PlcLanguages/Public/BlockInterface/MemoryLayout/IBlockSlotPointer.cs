@@ -1,24 +1,10 @@
-using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
-
 namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout
 {
     /// <summary>
-    /// The block slot pointer of the PLC languages (implemented by BlockSlotLayout).
+    /// The block slot pointer of the PLC languages (implemented by BlockSlotLayout): its slot
+    /// numbers and area sizes are those of the FB type's slot numbers.
     /// </summary>
-    public interface IBlockSlotPointer
+    public interface IBlockSlotPointer : IFBTSlotNumbers
     {
-        int VolatileSlotNumber { get; }
-
-        int ClassicSlotNumber { get; }
-
-        int RetainSlotNumber { get; }
-
-        int VolatileAreaSize { get; }
-
-        int GetAreaSize(ParameterArea area);
-
-        int ClassicAreaSize { get; }
-
-        int RetainAreaSize { get; }
     }
 }

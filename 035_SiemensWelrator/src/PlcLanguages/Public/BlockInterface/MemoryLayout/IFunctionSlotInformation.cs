@@ -5,5 +5,6 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout
     /// </summary>
     public interface IFunctionSlotInformation
     {
+        int SlotPointerCount { get; }
     }
 }

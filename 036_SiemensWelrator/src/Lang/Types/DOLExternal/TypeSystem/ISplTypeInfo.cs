@@ -1,3 +1,4 @@
+
 namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
 {
     /// <summary>
@@ -5,5 +6,8 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
     /// </summary>
     public interface ISplTypeInfo
     {
+        TypeClass TypeClass { get; }
+
+        ISymbolicTypeInfo SymbolicTypeInfo { get; }
     }
 }

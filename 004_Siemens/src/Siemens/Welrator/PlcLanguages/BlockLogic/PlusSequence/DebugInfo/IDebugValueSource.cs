@@ -17,5 +17,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence.DebugInfo
         IDebugValue Read(INativeIdent native);
 
         IDebugValue ReadRlo();
+
+        IDebugValue CreateDebugValue(IPlusStatement tcsStatement);
+
+        IAwlStatement Context { get; set; }
     }
 }

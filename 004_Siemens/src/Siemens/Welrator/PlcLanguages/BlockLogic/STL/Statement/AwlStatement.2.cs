@@ -1,3 +1,5 @@
+using Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.Implementation.Interface;
+
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
 {
     public partial class AwlStatement : Siemens.Welrator.PlcLanguages.BlockLogic.IAwlStatement, Siemens.Welrator.PlcLanguages.BlockLogic.IStatement, Siemens.Welrator.PlcLanguages.BlockLogic.IBaseStatement, Siemens.Welrator.PlcLanguages.BlockLogic.STL.PlcMigration.Interface.VelvoTroMigrationStlStatement, Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.Implementation.Interface.IEOMSTLStatement, IAwlStatementInternal, Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugInfoSTLStatement
