@@ -11,6 +11,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     {
         int Count { get; }
 
+        ICompileUnit this[int index] { get; set; }
+
         IBlock Parent { get; }
 
         int IndexOf(ICompileUnit unit);

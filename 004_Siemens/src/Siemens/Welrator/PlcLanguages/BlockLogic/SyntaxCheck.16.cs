@@ -651,7 +651,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             return true;
         }
 
-		private static IIECPLObject GetIdentBlock(IIdent ident)
+		private IIECPLObject GetIdentBlock(IIdent ident)
 		{
             IIECPLObject result = null;
 			if (ident is ITypeOperand)

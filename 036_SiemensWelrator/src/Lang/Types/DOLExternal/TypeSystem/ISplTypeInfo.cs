@@ -1,4 +1,6 @@
 
+using Siemens.Welrator.Lang.BlockLogic.SplTypeInfo;
+
 namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
 {
     /// <summary>

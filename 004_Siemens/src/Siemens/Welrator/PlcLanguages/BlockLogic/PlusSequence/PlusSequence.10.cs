@@ -346,7 +346,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
         /// <summary>calculates the StatementCondition based on the Condition of the AWL-Statement</summary>
         /// <param name="Statement">the Statement to examine</param>
         /// <param name="PlusOperation">the PlusOperation type the  condition should apply to</param>
-        private static Condition GetStatementCondition(IAwlStatement Statement, PlusOperator PlusOperation)
+        private Condition GetStatementCondition(IAwlStatement Statement, PlusOperator PlusOperation)
         {
             AwlOperator OriginalOperation = Statement.Operation;
             Condition condition = Statement.StatementCondition;

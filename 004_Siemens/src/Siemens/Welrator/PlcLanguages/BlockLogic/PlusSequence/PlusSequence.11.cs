@@ -178,7 +178,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
         /// </summary>
         /// <param name="debugValue">The debug value.</param>
         /// <returns>Operand type.</returns>
-        private static TypeClass GetOperandTypeFromDebugValue(IDebugValue debugValue)
+        private TypeClass GetOperandTypeFromDebugValue(IDebugValue debugValue)
         {
             // Debug values that are not DebugValueWithTcs have no suggested type and fall back to
             // TypeClassInvalid rather than throwing.
@@ -203,7 +203,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
         /// <param name="realStatement">Real statement.</param>
         /// <param name="operandIndex">Index of result in list; currently is 0 for ALL ops.</param>
         /// <param name="linkMode">Link mode.</param>
-        private static void SetRealStatement(IDebugValue debugValue, IPlusStatement realStatement, int operandIndex, RealStatementLinkMode linkMode)
+        private void SetRealStatement(IDebugValue debugValue, IPlusStatement realStatement, int operandIndex, RealStatementLinkMode linkMode)
         {
             // Only DebugValueWithTcs can be linked to a real statement; any other debug value, or
             // null, is left unchanged without error.

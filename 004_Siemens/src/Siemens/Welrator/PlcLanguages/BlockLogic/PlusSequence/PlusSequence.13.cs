@@ -233,7 +233,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
 			return DebugInfoCreator.Get<IConstant>().GetBit(false, RloDebugValue.GetDecorated()!);
 		}
 
-		private static IDebugValue CalcST(IDebugValue operand)
+		private IDebugValue CalcST(IDebugValue operand)
 		{
 			// A store does not change the RLO; the operand value is passed on as it is.
 			return operand;

@@ -664,7 +664,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
         /// <param name="Statement">The current statement.</param>
         /// <param name="Sequence">The next step.</param>
         /// <returns>The next step.</returns>
-        private static Sequence CreateSequence(IAwlStatement Statement, Sequence Sequence)
+        private Sequence CreateSequence(IAwlStatement Statement, Sequence Sequence)
         {
             // A null step ends the chain, and the null is passed on unchanged.
             if (Sequence != null)

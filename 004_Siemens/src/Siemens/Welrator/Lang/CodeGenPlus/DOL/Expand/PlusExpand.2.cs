@@ -92,7 +92,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         /// deemed to be allowed.
         /// </summary>
         /// <param name="plusStatement">The statement to be checked and converted where necessary</param>
-        private static void CheckAndConvertTypes(PlanguagesBlockLogic.IPlusStatement plusStatement)
+        private void CheckAndConvertTypes(PlanguagesBlockLogic.IPlusStatement plusStatement)
         {
             if (plusStatement.Types == null)
                 return;

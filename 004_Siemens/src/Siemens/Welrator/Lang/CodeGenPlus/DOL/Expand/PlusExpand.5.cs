@@ -77,7 +77,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             return false;
         }
 
-        private static int GetTcsStatementUId(Siemens.Welrator.PlcLanguages.BlockLogic.IPlusStatement plusStatement, BehindTcsInfo behindTcsInfo, int opndNr)
+        private int GetTcsStatementUId(Siemens.Welrator.PlcLanguages.BlockLogic.IPlusStatement plusStatement, BehindTcsInfo behindTcsInfo, int opndNr)
         {
             // Address-of statements get no tcs conversion, so their own uid stands in for the tcs
             // uid.

@@ -422,7 +422,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         /// <exception cref="T:System.ArgumentNullException">if dest, src is null.</exception>
         /// <returns>the decoded part of the entry.</returns>
         /// <exception cref="T:Siemens.Welrator.PlcLanguages.BlockLogic.PlusExpandException">thrown, if count less than 1.</exception>
-        protected IPlusStatement CreateMOVE_BLOCK(TypeClass elemType, IIdent dest, IIdent src, int count, bool moveMemAllowed)
+        protected IPlusStatement CreateMOVE_BLOCK(TypeClass elemType, IIdent dest, IIdent src, int count, bool moveMemAllowed = true)
         {
             if (dest == null)
             {

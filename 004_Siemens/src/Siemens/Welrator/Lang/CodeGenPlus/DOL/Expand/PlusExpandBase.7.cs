@@ -116,7 +116,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         /// <param name="paramArea">The parameter area the pointer points to.</param>
         /// <param name="releaseManually">Is the pointer released manually.</param>
         /// <returns></returns>
-        protected INativeIdent NewLocalPtrCalleeInst(ParameterArea paramArea, bool releaseManually)
+        protected INativeIdent NewLocalPtrCalleeInst(ParameterArea paramArea, bool releaseManually = false)
         {
             switch (paramArea)
             {
@@ -139,7 +139,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         /// <param name="offset"> The offset from the pointer. </param>
         /// <param name="isByteBool"> Indicates, whether the access is a byte bool that needs a read or write with byte-offset.</param>
         /// <returns> A newly created indirect access. </returns>
-        protected INativeIndirect NewPtrIndirectAccess(INativeIdent ptr, bool typesafe, int offset, bool isByteBool)
+        protected INativeIndirect NewPtrIndirectAccess(INativeIdent ptr, bool typesafe, int offset = 0, bool isByteBool = false)
         {
             // Only pointer-location idents are accepted; parameter scope maps to a local pointer
             // and instance-variable scope to a block pointer through its number.

@@ -136,7 +136,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             return PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.MOVE);
         }
 
-        protected IInstructionCompilerStatement GenerateMove(IList<IInstructionCompilerStatement> instructionCompilerStatementList, TypeClass destType, IReference destOperandReference, IReference srcOperandReference, bool ignoreEnEno)
+        protected IInstructionCompilerStatement GenerateMove(IList<IInstructionCompilerStatement> instructionCompilerStatementList, TypeClass destType, IReference destOperandReference, IReference srcOperandReference, bool ignoreEnEno = false)
         {
             // A move carries a single type, and that type is the unordered form of the destination
             // type.
