@@ -3,5 +3,6 @@ namespace Siemens.Automation.Basics.Synchronizer
 {
     public interface ISynchronizer
     {
+        bool IsOperational { get; }
     }
 }

@@ -62,5 +62,7 @@ namespace Siemens.Automation.CommonServices
         Unsupported = 55,
         Virtual = 56,
         DeleteTargetStack = 57,
+        // Names the platform's rename gives.
+        FullyManagedUndo = 58
     }
 }

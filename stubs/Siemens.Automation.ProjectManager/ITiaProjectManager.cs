@@ -4,5 +4,7 @@ namespace Siemens.Automation.ProjectManager
     public interface ITiaProjectManager
     {
         System.Collections.Generic.IEnumerable<ITiaProject> OpenedProjects { get; }
+
+        event System.EventHandler<TiaProjectEventArgs> Opened;
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.ProjectManager
 {
     public class TiaProjectEventArgs : System.EventArgs
     {
+        public ITiaProject TiaProject { get; set; }
     }
 }

@@ -1,5 +1,5 @@
 // Stands in for the host framework's project manager: the projects opened, each with its name and
-// folder.
+// folder, and its event on each one opened.
 using System.Collections.Generic;
 
 namespace Siemens.Automation.ProjectManager
@@ -10,10 +10,13 @@ namespace Siemens.Automation.ProjectManager
 
         public IEnumerable<ITiaProject> OpenedProjects => m_Opened;
 
+        public event System.EventHandler<TiaProjectEventArgs> Opened;
+
         public ITiaProject Open(string name, string directoryPath)
         {
             var project = new TiaProject(name, directoryPath);
             m_Opened.Add(project);
+            Opened?.Invoke(this, new TiaProjectEventArgs { TiaProject = project });
             return project;
         }
 
