@@ -32,5 +32,7 @@ namespace Siemens.Welrator.Lang.Platform.DOLInternal.DisplayStringProvider
 		PrefixNotInUserVisibleResults = 17,
 		RelativeFullyQualified = 18,
 		SplVisu = 19,
+		// Names the platform's display-string provider gives.
+		None = Undef
 	}
 }

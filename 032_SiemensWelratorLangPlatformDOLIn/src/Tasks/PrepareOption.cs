@@ -10,5 +10,7 @@ namespace Siemens.Welrator.Lang.Platform.DOLInternal.Tasks
 		RunOutsideTransaction = 2,
 		// Members the PLC languages name that this copy lacked (values follow the last one).
 		SynchronousPrepareAndFinish = 3,
+		// Names the platform's scheduler gives.
+		NonTransactional = RunOutsideTransaction
 	}
 }

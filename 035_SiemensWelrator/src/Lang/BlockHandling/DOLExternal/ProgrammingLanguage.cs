@@ -310,6 +310,8 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         ZenFBD,
         ZenFBD_2,
         ZenLAD,
-        ZenLAD_2
+        ZenLAD_2,
+        // Names the block logic gives.
+        UNI_ST_LANG = 302
     }
 }

@@ -41,6 +41,14 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
 		{
 			return new CommandResult(CommandReturnCodes.ErrorAbort, returnValue);
 		}
+
+		/// <summary>
+		/// Error occurred.
+		/// </summary>
+		public static CommandResult Error(object returnValue = null)
+		{
+			return new CommandResult(CommandReturnCodes.Error, returnValue);
+		}
 		#endregion
 	}
 }

@@ -431,6 +431,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         Writeable = 125,
         XRefCalculation = 126,
         ldrcmComplete = 127,
+        // Names the platform's rename gives.
+        Modify = 128
     }
 
     /// <summary>

@@ -10,5 +10,15 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
 		{
 			return string.IsNullOrEmpty(value);
 		}
+
+		/// <summary>The value without the double quotes around it; null or blank values as they are.</summary>
+		public static string RemoveDoubleQuotes(this string value)
+		{
+			if (string.IsNullOrWhiteSpace(value))
+			{
+				return value;
+			}
+			return value.Trim('"');
+		}
 	}
 }
