@@ -10,6 +10,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     [PublicUse]
     public struct HookDownloadAction : IEquatable<HookDownloadAction>
     {
+        private readonly Rid m_Rid;
+
+        private readonly DownloadAction m_DownloadAction;
+
         /// <summary>
         /// Initializes a new instance of the <see cref="HookDownloadAction"/> struct.
         /// </summary>

@@ -12,6 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using SplTypeClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL
 {

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
 {
@@ -17,6 +18,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
         }
 
         public CompilerException(string message, Exception innerException) : base(message, innerException)
+        {
+        }
+
+        protected CompilerException(SerializationInfo info, StreamingContext context) : base(info, context)
         {
         }
     }
