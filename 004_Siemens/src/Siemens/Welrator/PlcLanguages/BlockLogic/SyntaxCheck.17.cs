@@ -555,7 +555,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			return formalSideNavItem != null && actualSideNavItem != null && (formalSideNavItem.IsSection || actualSideNavItem.IsSection) && !this.IsMemberOfSharedDB(formalSideNavItem) && !this.IsMemberOfSharedDB(actualSideNavItem);
 		}
 
-		private ISplSwType GetSplType(int number, TypeClass type, string name)
+		private static ISplSwType GetSplType(int number, TypeClass type, string name)
 		{
 			return SplTypes.GetCompatibilityWrapperFactory().CreateType(type, (uint)number, name);
 		}

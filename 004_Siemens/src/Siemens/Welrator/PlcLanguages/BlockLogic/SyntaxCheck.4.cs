@@ -273,36 +273,36 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			if (((ITargetInfoProvider)IECPLObject).PLC.PlcScope == PlcScope.S7_1500) {
 				result = new ISplSwType[]
 				{
-					this.GetSplType(0, TypeClass.SINT, "SInt"),
-					this.GetSplType(0, TypeClass.INT, "Int"),
-					this.GetSplType(0, TypeClass.DINT, "DInt"),
-					this.GetSplType(0, TypeClass.LINT, "LInt"),
-					this.GetSplType(0, TypeClass.USINT, "USInt"),
-					this.GetSplType(0, TypeClass.UINT, "UInt"),
-					this.GetSplType(0, TypeClass.UDINT, "UDInt"),
-					this.GetSplType(0, TypeClass.ULINT, "ULInt")
+					GetSplType(0, TypeClass.SINT, "SInt"),
+					GetSplType(0, TypeClass.INT, "Int"),
+					GetSplType(0, TypeClass.DINT, "DInt"),
+					GetSplType(0, TypeClass.LINT, "LInt"),
+					GetSplType(0, TypeClass.USINT, "USInt"),
+					GetSplType(0, TypeClass.UINT, "UInt"),
+					GetSplType(0, TypeClass.UDINT, "UDInt"),
+					GetSplType(0, TypeClass.ULINT, "ULInt")
 				};
 			} else if (((ITargetInfoProvider)IECPLObject).PLC.PlcScope == PlcScope.S7_1200) {
 				result = new ISplSwType[]
 				{
-					this.GetSplType(0, TypeClass.SINT, "SInt"),
-					this.GetSplType(0, TypeClass.INT, "Int"),
-					this.GetSplType(0, TypeClass.DINT, "DInt"),
-					this.GetSplType(0, TypeClass.USINT, "USInt"),
-					this.GetSplType(0, TypeClass.UINT, "UInt"),
-					this.GetSplType(0, TypeClass.UDINT, "UDInt")
+					GetSplType(0, TypeClass.SINT, "SInt"),
+					GetSplType(0, TypeClass.INT, "Int"),
+					GetSplType(0, TypeClass.DINT, "DInt"),
+					GetSplType(0, TypeClass.USINT, "USInt"),
+					GetSplType(0, TypeClass.UINT, "UInt"),
+					GetSplType(0, TypeClass.UDINT, "UDInt")
 				};
 			} else if (((ITargetInfoProvider)IECPLObject).PLC.PlcScope == PlcScope.S7_1CPU) {
 				result = new ISplSwType[]
 				{
-					this.GetSplType(0, TypeClass.SINT, "SInt"),
-					this.GetSplType(0, TypeClass.INT, "Int"),
-					this.GetSplType(0, TypeClass.DINT, "DInt"),
-					this.GetSplType(0, TypeClass.LINT, "LInt"),
-					this.GetSplType(0, TypeClass.USINT, "USInt"),
-					this.GetSplType(0, TypeClass.UINT, "UInt"),
-					this.GetSplType(0, TypeClass.UDINT, "UDInt"),
-					this.GetSplType(0, TypeClass.ULINT, "ULInt")
+					GetSplType(0, TypeClass.SINT, "SInt"),
+					GetSplType(0, TypeClass.INT, "Int"),
+					GetSplType(0, TypeClass.DINT, "DInt"),
+					GetSplType(0, TypeClass.LINT, "LInt"),
+					GetSplType(0, TypeClass.USINT, "USInt"),
+					GetSplType(0, TypeClass.UINT, "UInt"),
+					GetSplType(0, TypeClass.UDINT, "UDInt"),
+					GetSplType(0, TypeClass.ULINT, "ULInt")
 				};
 			}
 			return result;
@@ -314,7 +314,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			List<DataTypeConditions> list = new List<DataTypeConditions>();
 			// This overload fills in an unspecified pin direction, an empty condition list, false
 			// and a void type, and discards the exception rule reported back.
-			return this.CompareBasisTypes(ident, identType, pinTypeArray, gateException, defaultPinDirection, list, false, this.GetSplType(0, TypeClass.void_, ""), out checkTypeExceptionRule);
+			return this.CompareBasisTypes(ident, identType, pinTypeArray, gateException, defaultPinDirection, list, false, GetSplType(0, TypeClass.void_, ""), out checkTypeExceptionRule);
 		}
 	}
 }

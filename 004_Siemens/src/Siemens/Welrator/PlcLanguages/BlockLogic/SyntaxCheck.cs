@@ -425,11 +425,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // on these paths. A null list falls through to the controller-based branch.
             if (dataTypeConditionsList != null && dataTypeConditionsList.Contains(DataTypeConditions.InPortVariant))
             {
-                filteredTypeList.Add(this.GetSplType(0, TypeClass.VariantType, "Variant"));
+                filteredTypeList.Add(GetSplType(0, TypeClass.VariantType, "Variant"));
             }
             else if (dataTypeConditionsList != null && dataTypeConditionsList.Contains(DataTypeConditions.InPortVariantWithRemanentArray))
             {
-                filteredTypeList.Add(this.GetSplType(0, TypeClass.ArrayStar, "Array[*]"));
+                filteredTypeList.Add(GetSplType(0, TypeClass.ArrayStar, "Array[*]"));
             }
             else
             {
@@ -524,8 +524,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     filteredTypeList = new List<ISplSwType>(s_TypesForMoveS7300400);
                     if (pinDir == PinDirection.PinOut)
                     {
-                        filteredTypeList.Add(this.GetSplType(0, TypeClass.CounterType, "Counter"));
-                        filteredTypeList.Add(this.GetSplType(0, TypeClass.TimerType, "Timer"));
+                        filteredTypeList.Add(GetSplType(0, TypeClass.CounterType, "Counter"));
+                        filteredTypeList.Add(GetSplType(0, TypeClass.TimerType, "Timer"));
                     }
                 }
                 else
@@ -573,8 +573,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     // library-writer mode.
                     if (this.IsCodedFailsafeBlockOrLibWriterMode)
                     {
-                        filteredTypeList.Add(this.GetSplType(0, TypeClass.FbtRef, "FBTRef"));
-                        filteredTypeList.Add(this.GetSplType(0, TypeClass.VRef, "VRef"));
+                        filteredTypeList.Add(GetSplType(0, TypeClass.FbtRef, "FBTRef"));
+                        filteredTypeList.Add(GetSplType(0, TypeClass.VRef, "VRef"));
                         filteredTypeList.Add(GetSplType(0, TypeClass.RefToOneType, "RefToOne"));
                         filteredTypeList.Add(GetSplType(0, TypeClass.RefToTwoType, "RefToTwo"));
                         filteredTypeList.Add(GetSplType(0, TypeClass.RefToThreeType, "RefToThree"));

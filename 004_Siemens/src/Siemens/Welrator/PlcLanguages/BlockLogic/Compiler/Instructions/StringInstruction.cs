@@ -27,7 +27,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 
             if (operand_type == TypeClass.TypeCHAR || operand_type == TypeClass.TypeWCHAR)
             {
-                ISplSwType splType = this.GetSplType(0, strType, string.Empty);
+                ISplSwType splType = GetSplType(0, strType, string.Empty);
 
                 var tempRef = CompilerTempIdentProvider.GetTempRef(operand.UId, splType as ISplSwType, false);
                 IInstructionCompilerStatement convertStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.S_MOVE);
