@@ -1,3 +1,6 @@
+using System.Globalization;
+using Siemens.Automation.CommonServices;
+
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     /// <summary>
@@ -5,5 +8,28 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// </summary>
     public interface IBlockHeader
     {
+        string Comment { get; set; }
+
+        string Author { get; }
+
+        string Family { get; }
+
+        string Title { get; set; }
+
+        IMessageCell SetHeaderAuthor(string author);
+
+        IMessageCell SetHeaderFamily(string family);
+
+        string HeaderName { get; }
+
+        IMessageCell SetHeaderName(string headerName);
+
+        void SetComment(string comment, CultureInfo cultureInfo = null);
+
+        string GetHeaderFamily(out IMessageCell message);
+
+        string GetHeaderAuthor(out IMessageCell message);
+
+        string Version { get; }
     }
 }

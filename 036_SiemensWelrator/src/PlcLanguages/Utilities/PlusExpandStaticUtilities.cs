@@ -191,7 +191,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
         /// <summary>
         /// Rounds up to whole bytes: 1 to 8 bits give 1, 9 give 2, 0 gives 0.
         /// </summary>
-        public static int CalcSizeInBytes(int bitSize)
+        public static int CalcSizeInBytes(this int bitSize)
         {
             var sizeInByte = bitSize / 8;
             if ((bitSize % 8) != 0)

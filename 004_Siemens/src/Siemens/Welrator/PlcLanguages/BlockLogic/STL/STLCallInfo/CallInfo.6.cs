@@ -95,6 +95,21 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
             set { m_LogOnlyError = value; }
         }
 
+        /// <summary>
+        /// Where the errors of the call are logged (set by the parser and the recheck).
+        /// </summary>
+        public IErrorLogger ErrorObject { get; set; }
+
+        /// <summary>
+        /// Gives the uids of the call's new parameters and operands.
+        /// </summary>
+        public IUIdProvider UidProvider { get; set; }
+
+        /// <summary>
+        /// The parser that reads the call's parameters.
+        /// </summary>
+        public Parser Parser { get; set; }
+
         public bool ENConnected
         {
             get { return m_ENConnected; }

@@ -62,6 +62,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
 
         bool LogOnlyError { get; set; }
 
+        IErrorLogger ErrorObject { get; set; }
+
+        IUIdProvider UidProvider { get; set; }
+
+        Parser Parser { get; set; }
+
         int ParaNum { get; set; }
 
         bool SetActPara(int num, IReference parameter);
