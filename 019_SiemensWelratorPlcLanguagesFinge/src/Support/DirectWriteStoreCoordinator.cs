@@ -57,7 +57,7 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService.Support
 			}
 			if (m_CoordinationObject.IsDeleted)
 			{
-				throw new WriteDataException("Received flush for deleted Object: " + TraceFormatter.BuildTraceInfo(m_CoordinationObject), isFatal: true);
+				throw new WriteDataException("Received flush for deleted Object: " + TraceFormatter.BuildTraceInfo(m_CoordinationObject), isDeletedObject: true);
 			}
 			TraceService?.TraceDebug?.Trace(ClassNameForTrace + "." + nameof(Flush), TraceService.ObjectTraceId + " - Flushing data to database!");
 			FlushData();

@@ -114,7 +114,7 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService.Support
 			}
 			if (m_CoordinationObject.IsDeleted)
 			{
-				throw new WriteDataException("Received flush for deleted Object: " + TraceFormatter.BuildTraceInfo(m_CoordinationObject), isFatal: true);
+				throw new WriteDataException("Received flush for deleted Object: " + TraceFormatter.BuildTraceInfo(m_CoordinationObject), isDeletedObject: true);
 			}
 
 			TraceService?.TraceDebug?.Trace(ClassNameForTrace + nameof(IFlushHook) + "." + nameof(Flush), TraceService.ObjectTraceId + " - Flushing data to database!");

@@ -39,6 +39,11 @@ namespace Siemens.Welrator.PlcLanguages.Fingerprints.Verification
 		/// </summary>
 		/// <param name="id">The fingerprint's id.</param>
 		/// <param name="hasCheckIssues">The check result (<c>true</c> means different, <c>false</c> that both are matching.</param>
+		/// <summary>A failed check of the fingerprint: no data, with check issues.</summary>
+		public FingerprintCheckResult(FingerprintId id) : this(id, true)
+		{
+		}
+
 		public FingerprintCheckResult(FingerprintId id, bool hasCheckIssues)
 		{
 			Id = id;
