@@ -162,5 +162,7 @@ namespace Siemens.Automation.ObjectFrame
         UseSpecializations,
         WorkingVersion,
         resolve,
+        CheckObjectSpecific,
+        HasNoTargetObject,
     }
 }
