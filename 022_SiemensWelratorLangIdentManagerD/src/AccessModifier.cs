@@ -188,6 +188,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		Proper = 1031,
 		BlockParameter = 1032,
 		Unmodified = 1033,
-		Fixed = 1034
+		Fixed = 1034,
+		// Names the block logic gives.
+		WRITE_ACCESS = 1035
 	}
 }

@@ -27,6 +27,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		/// <summary>
 		/// Statement is a CHAR.
 		/// </summary>
-		StringChar
+		StringChar,
+		// Names the block logic gives.
+		IECTIMER_Specials = 4,
+		IECTimer = 5,
+		IEC_TIMER = IECTimer,
+		TypeBox = 6,
+		Unspecified = 7,
+		DB_Slot = 8
 	}
 }

@@ -172,6 +172,20 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         ModuleInterface,
         GlobalDB,
         none,
-        AK_VAR_STAT
+        AK_VAR_STAT,
+        // Names the block logic gives.
+        ikInOut = 168,
+        ikInput = 169,
+        ikOutput = 170,
+        ikReturn = 171,
+        RegInput = 172,
+        RegInOut = 173,
+        RegOutput = 174,
+        RegReturn = 175,
+        RegStat = 176,
+        DB = 177,
+        CONSTANT = Constant,
+        Instance = 178,
+        BlockInputParameter = 179
     }
 }

@@ -14,5 +14,11 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         AccessDB = 0x03,   /* array, structure, bitfield access  */
         DiagnosticDB = 0x04,   /* diagnostic or load block  */
         VariableLink = 0x05,
+        // Names the block logic gives.
+        Standard = StandardDB,
+        TO = TechnologyDB,
+        Nat = 6,
+        Instance = 7,
+        TA = 8
     }
 }

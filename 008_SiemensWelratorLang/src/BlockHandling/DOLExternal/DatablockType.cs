@@ -45,6 +45,20 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         BrivobexFunction = 274,
         BrivobexFunctionBlock = 275,
         ParamDB = 276,
-        Sdt = 277
+        Sdt = 277,
+        // Names the STL syntax check and parser give.
+        STD = SharedDB,
+        UserGlobalDB = SharedDB,
+        UserInstanceDB = IDBofFB,
+        SystemInstanceDB = IDBofSFB,
+        UserDataTypeDB = DBOfType,
+        INSTANCE = IDBofFB,
+        UNDEF = Undef,
+        MULTI_DB = 272,
+        HEAP = 273,
+        MULTI_INSTANCE = 274,
+        InternalTechnologicalDB = 275,
+        ARRAY_DB = ArrayDB,
+        SystemDataTypeDB = 276
     }
 }

@@ -1338,5 +1338,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         stxInvalidTarget = 6313,
         stxKap8StructuredJumpError = 6314,
         stxOperationNotAllowedForSpecifiedParameter = 6315,
+        // Names the block logic gives.
+        POINTER_NOT_FOUND = 6316,
+        INSTRUCTION_REG_STRICT = 6317,
+        UNDEFINED_FUNC_CALL = 6318,
+        INSTRUCTION_WRONG_OPERAND_AREA = 6319,
+        WRONG_ANY_OPERAND_LENGTH = 6320,
+        ANY_LEN_WITH_S = 6321,
+        UNEXPECTED_RB_OPERAND_VALUE = 6322
     }
 }

@@ -310,7 +310,13 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		/// <summary>
 		/// Language construct end.
 		/// </summary>
-		Exp_seq_end = 11
+		Exp_seq_end = 11,
+		// Names the block logic gives.
+		CALL = 12,
+		Call = CALL,
+		StatementWithCallInfo = 13,
+		AwlCallcOperatorStatement = 14,
+		POP = 15
 	}
 
 	/// <summary>

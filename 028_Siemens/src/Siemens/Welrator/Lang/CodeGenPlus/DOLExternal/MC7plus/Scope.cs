@@ -5,5 +5,10 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus
     /// </summary>
     public enum Scope
     {
+		// Names the code generation gives.
+		Local = 0,
+		GlobalWork = 1,
+		TEMPORARY = 2,
+		ACCUMULATOR = 3
     }
 }
