@@ -162,10 +162,5 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     bool Compile();
 
     bool IsDeleted { get; }
-
-    bool Update(Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.OperandUpdateInfo[] updateInfos);
-
-    bool UpdateAllCalls(CallUpdateType callUpdateType, IUpdateAllCallsStructure updateAllCallsStructure, out bool modified);
-
   }
 }

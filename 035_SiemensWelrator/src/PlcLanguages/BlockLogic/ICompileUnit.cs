@@ -2,9 +2,11 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
 using Siemens.Automation.Basics;
+using Siemens.Automation.CommonServices;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.FLDiagram.DebugInfo;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
@@ -84,5 +86,27 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         bool SetAdditionalData(string elementContent, TimestampRelevance timestamp);
 
         MultiLanguageString ProgrammingLanguageString { get; }
+
+        bool UpdateMake(OperandUpdateInfo[] updateInfos, bool updateCalls);
+
+        void LogMessage(string serviceId, string messageId, DisplayStrategy displayStrategy, int uid, params object[] messageArguments);
+
+        void LogMessage(string serviceId, string messageId, DisplayStrategy displayStrategy, IFeedbackContext feedbackContext, params object[] messageArguments);
+
+        void LogMessage(string serviceId, string messageId, DisplayStrategy displayStrategy, int uid, IFeedbackContext feedbackContext, params object[] messageArguments);
+
+        void DeleteElementComment(int dictionaryId);
+
+        string GetElementComment(int dictionaryId);
+
+        UpdateForEditToken PrepareForEdit(IList<IdentCheckResult> invalidIdents);
+
+        bool UpdateForEdit(OperandUpdateInfo[] changedIdents, UpdateForEditToken updateEditToken);
+
+        string Comment { get; }
+
+        bool Update(OperandUpdateInfo[] updateInfos);
+
+        bool UpdateAllCalls(CallUpdateType callUpdateType, IUpdateAllCallsStructure updateAllCallsStructure, out bool modified);
     }
 }
