@@ -8,5 +8,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         int GetNextStatementUID();
 
         IBaseStatement GetStatement(int index);
+
+        bool CreatePlusSequences();
+
+        bool SetXml(string xmlNet);
+
+        void ClearStatements();
+
+        bool HasStatements { get; }
+
+        string SyntacticalText { get; }
+
+        string SyntacticalTextAbsolute { get; }
     }
 }

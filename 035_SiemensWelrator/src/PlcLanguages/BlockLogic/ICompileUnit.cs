@@ -91,10 +91,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         void LogMessage(string serviceId, string messageId, DisplayStrategy displayStrategy, int uid, params object[] messageArguments);
 
-        void LogMessage(string serviceId, string messageId, DisplayStrategy displayStrategy, IFeedbackContext feedbackContext, params object[] messageArguments);
-
-        void LogMessage(string serviceId, string messageId, DisplayStrategy displayStrategy, int uid, IFeedbackContext feedbackContext, params object[] messageArguments);
-
         void DeleteElementComment(int dictionaryId);
 
         string GetElementComment(int dictionaryId);
