@@ -346,7 +346,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				// Error columns were taken just before this in the finally block, so they are
 				// collected and cleared even when parsing throws. Otherwise errors would leak into
 				// the next call on this parser.
-				yy_inp.yy_inp_close(close: true);
+				yy_inp.yy_inp_close(true);
 
 				yy_inp.ParserContext.ReleaseAllListsOfStatements();
 				((ParserContext)yy_inp.ParserContext).CurrentUIdProvider = null;
@@ -355,7 +355,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				// Cleanup runs the same way in every public parse method. Input is closed,
 				// statement lists are released, and the parser's pending state is discarded, so
 				// the next call starts from a rewound parser.
-				yy_parser.yy_psr_dl_ign(no: true);
+				yy_parser.yy_psr_dl_ign(true);
 				yy_parser.yy_psr_ast_final_cleanup();
 			}
 
@@ -433,12 +433,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			}
 			finally
 			{
-				yy_inp.yy_inp_close(close: true);
+				yy_inp.yy_inp_close(true);
 				yy_inp.ParserContext.ReleaseAllListsOfStatements();
 				((ParserContext)yy_inp.ParserContext).CurrentUIdProvider = null;
 				yy_inp.ParserContext.NowState.StatementInfo = null;
 
-				yy_parser.yy_psr_dl_ign(no: true);
+				yy_parser.yy_psr_dl_ign(true);
 				yy_parser.yy_psr_ast_final_cleanup();
 			}
 
@@ -597,11 +597,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			}
 			finally
 			{
-				yy_inp.yy_inp_close(close: true);
+				yy_inp.yy_inp_close(true);
 				yy_inp.ParserContext.ReleaseAllListsOfStatements();
 				((ParserContext)yy_inp.ParserContext).CurrentUIdProvider = null;
 
-				yy_parser.yy_psr_dl_ign(no: true);
+				yy_parser.yy_psr_dl_ign(true);
 				yy_parser.yy_psr_ast_final_cleanup();
 			}
 
@@ -680,9 +680,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			finally
 			{
 				//note that cu must here not be changed (string changed circular reference!):
-				yy_inp.yy_inp_close(close: true);
+				yy_inp.yy_inp_close(true);
 
-				yy_parser.yy_psr_dl_ign(no: true);
+				yy_parser.yy_psr_dl_ign(true);
 				yy_parser.yy_psr_ast_final_cleanup();
 			}
 
@@ -894,7 +894,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
 				// Input is closed before the result is read. The finally block closes nothing for
 				// this method.
-				yy_inp.yy_inp_close(close: true);
+				yy_inp.yy_inp_close(true);
 
 				ok = (status == 0 && ErrorObject.yy_err_total_errors_found() == 0);
 
@@ -1008,9 +1008,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				((ParserContext)yy_inp.ParserContext).ResetForNextBlock();
 				// EndOfBlock runs only when parsing completes without an exception.
 				// ResetForNextBlock always runs.
-				yy_inp.yy_inp_close(close: true);
+				yy_inp.yy_inp_close(true);
 
-				yy_parser.yy_psr_dl_ign(no: true);
+				yy_parser.yy_psr_dl_ign(true);
 				yy_parser.yy_psr_ast_final_cleanup();
 				((IDisposable)importFormatProvider)?.Dispose();
 			}
@@ -1055,7 +1055,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			ErrorObject.yy_err_total_warnings_found(0);
 
 			// Any input still attached from an earlier call is closed before the file is opened.
-			yy_inp.yy_inp_close(close: true);
+			yy_inp.yy_inp_close(true);
 
 			CultureInfo batchFileCulture = Welrator.Lang.Toolbox.CommentUtilities.CurrentProjectLanguage(folderBlocks.Context);
 			// The file is read with the ANSI code page of the project language. A culture whose
@@ -1090,10 +1090,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			}
 			finally
 			{
-				yy_inp.yy_inp_close(close: true);
+				yy_inp.yy_inp_close(true);
 				((ParserContext)yy_inp.ParserContext).ResetForNextBlock();
 
-				yy_parser.yy_psr_dl_ign(no: true);
+				yy_parser.yy_psr_dl_ign(true);
 				yy_parser.yy_psr_ast_final_cleanup();
 				((IDisposable)importFormatProvider)?.Dispose();
 			}
@@ -1180,10 +1180,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			}
 			finally
 			{
-				yy_inp.yy_inp_close(close: true);
+				yy_inp.yy_inp_close(true);
 				yy_inp.ParserContext.ReleaseAllListsOfStatements();
 
-				yy_parser.yy_psr_dl_ign(no: true);
+				yy_parser.yy_psr_dl_ign(true);
 				yy_parser.yy_psr_ast_final_cleanup();
 			}
 

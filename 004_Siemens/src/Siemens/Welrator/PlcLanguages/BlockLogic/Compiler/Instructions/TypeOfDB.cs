@@ -95,7 +95,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             {
                 // Jumps to the end with the cleared result when the runtime block number is zero.
                 GenerateLD_CMP(instructionCompilerStatementList, Condition.NE, TypeClass.WORD, inRef, 0u);
-                GenerateJMP(instructionCompilerStatementList, reference3, isJumpConditional: true, jumpIfFalseCondition: true);
+                GenerateJMP(instructionCompilerStatementList, reference3, cond: true, negated: true);
             }
             IReference tempNativePointerRef = GetTempNativePointerRef(inRef.UId, OperandScope.Temporary, -1);
             ulong num = 4uL;
@@ -124,7 +124,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             GenerateIS_NIL(instructionCompilerStatementList, tempNativePointerRef);
             // A pointer that is not nil after the first grant jumps straight to reading the header
             // and skips the second attempt.
-            GenerateJMP(instructionCompilerStatementList, reference4, isJumpConditional: true, jumpIfFalseCondition: true);
+            GenerateJMP(instructionCompilerStatementList, reference4, cond: true, negated: true);
             num = 139uL;
             IReference reference8 = new InstructionCompilerReference(inRef.UId, CompilerTempIdentProvider.CreateTempConstant(num, TypeClass.BYTE));
             GenerateMove(instructionCompilerStatementList, TypeClass.BYTE, tempRef, reference8, true);
@@ -132,7 +132,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             GenerateIS_NIL(instructionCompilerStatementList, tempNativePointerRef);
             // When the second grant also yields nil, the jump goes to the end and the result stays
             // zero.
-            GenerateJMP(instructionCompilerStatementList, reference3, isJumpConditional: true, jumpIfFalseCondition: false);
+            GenerateJMP(instructionCompilerStatementList, reference3, cond: true, negated: false);
             GenerateLabel(instructionCompilerStatementList, reference4);
             IReference declResultRef = VariantOrPointerToNativeIndirect(tempNativePointerRef, 0u, true);
             INativeIdent nativeIdent = CompilerTempIdentProvider.GetNativeIdent(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.DWORD);
@@ -157,7 +157,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             // the compare above holds. The jump then ends the sequence with that composed result.
             GenerateConvert(instructionCompilerStatementList, TypeClass.UDINT, TypeClass.UINT, reference5, declResultRef2, true, true);
             GenerateOR(instructionCompilerStatementList, TypeClass.DWORD, reference5, reference5, CreateDWordConstantReference(35127296u), true, true);
-            GenerateJMP(instructionCompilerStatementList, reference3, isJumpConditional: true, jumpIfFalseCondition: false);
+            GenerateJMP(instructionCompilerStatementList, reference3, cond: true, negated: false);
             CheckIfTypeSequence(instructionCompilerStatementList, reference9, reference5, reference3, 2319581184u, 2566914048u);
             CheckIfTypeSequence(instructionCompilerStatementList, reference9, reference5, reference3, 50331648u, 2466250752u);
             CheckIfTypeSequence(instructionCompilerStatementList, reference9, reference5, reference3, 134217728u, 2952790016u);
@@ -218,7 +218,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         {
             GenerateLD_CMP(instructionCompilerStatementList, Condition.EQ, TypeClass.DWORD, maskedRef, comparetype);
             GenerateOR(instructionCompilerStatementList, TypeClass.DWORD, typedIdentRef, typedIdentRef, CreateDWordConstantReference(maskType), true, true);
-            GenerateJMP(instructionCompilerStatementList, labelRef, isJumpConditional: true, jumpIfFalseCondition: false);
+            GenerateJMP(instructionCompilerStatementList, labelRef, cond: true, negated: false);
         }
 
         private IReference CreateDWordConstantReference(uint value)
