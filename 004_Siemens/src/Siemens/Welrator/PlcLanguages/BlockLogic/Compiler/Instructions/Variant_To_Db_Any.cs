@@ -130,7 +130,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                     }
                     else if (member.ParameterAccess == ParameterAccess.VALUE)
                     {
-                        src = CompilerTempIdentProvider.GetTempPtrRef(src.UId, OperandScope.FC_BLOCK, slotNumber: -1);
+                        src = CompilerTempIdentProvider.GetTempPtrRef(src.UId, OperandScope.FC_BLOCK, number: -1);
 
                         var operand0 = CompilerTempIdentProvider.CreateTempConstant(0, TypeClass.LINT);
                         var fakeSourceLengthConst = new InstructionCompilerReference(src.UId, operand0);
@@ -144,7 +144,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 IGlobalAccess globalAccess = src.Operand as IGlobalAccess;
                 if (globalAccess != null)
                 {
-                    src = CompilerTempIdentProvider.GetTempPtrRef(src.UId, OperandScope.FC_BLOCK, slotNumber: -1);
+                    src = CompilerTempIdentProvider.GetTempPtrRef(src.UId, OperandScope.FC_BLOCK, number: -1);
 
                     // The bit size is rounded up to whole bytes. For example, 12 bits gives (12 +
                     // 7) / 8 = 2 bytes.
@@ -198,7 +198,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             //3. source actual pointer to be new native ptr
             var BOTriple6 = CompilerTempIdentProvider.CreateTempConstant(4, TypeClass.LINT);
             var bit6 = new InstructionCompilerReference(0, BOTriple6);
-            var IRef = CompilerTempIdentProvider.GetTempPtrRef(src.UId, OperandScope.FC_BLOCK, slotNumber: -1);
+            var IRef = CompilerTempIdentProvider.GetTempPtrRef(src.UId, OperandScope.FC_BLOCK, number: -1);
             var BOTriple139 = CompilerTempIdentProvider.CreateTempConstant(139, TypeClass.BYTE);
             var oprand139 = new InstructionCompilerReference(0, BOTriple139);
             var ConstU32_0 = CompilerTempIdentProvider.CreateTempConstant(0, TypeClass.UDINT);
