@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel
     /// </summary>
     public interface ISemanticTreeFactory
     {
+        /// <summary>The data provider of the given id (a declaration's DeclarationDataProviderId).</summary>
+        DataProvider.IDeclarationDataProvider GetDeclarationDataProvider(System.Guid id);
     }
 }

@@ -11,5 +11,8 @@ namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration
 		string FullyQualifiedName { get; }
 
 		DeclarationKind Kind { get; }
+
+		/// <summary>The id of the data provider the declaration comes from.</summary>
+		System.Guid DeclarationDataProviderId { get; }
 	}
 }
