@@ -5,5 +5,8 @@ namespace Siemens.Welrator.Lang.Documents.DOLInternal.DocumentService.ProjectOpe
     /// </summary>
     public interface INamedValueTypeFingerprintInvalidationSupport
     {
+        void SubscribeToNamedValueTypesNotifications();
+
+        void UnsubscribeFromNamedValueTypesNotifications();
     }
 }
