@@ -186,6 +186,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		CONSTANT = Constant,
 		INTERNAL_SECTION = 92,
 		SymbolicVariable = 93,
-		Value = 94
+		Value = 94,
+		// Names the STL lexer gives.
+		Undefined = Undef,
+		LocalValue = 95,
+		GlobalValue = 96
 	}
 }

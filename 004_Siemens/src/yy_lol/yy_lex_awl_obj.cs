@@ -4,6 +4,10 @@ namespace yy_lol {
     using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
     using Siemens.Welrator.PlcLanguages.BlockLogic;
     using Siemens.Welrator.PlcLanguages.PLInterface;
+    // The constants it makes take the platform's formats and the ident manager's scopes, not the model's.
+    using Format = Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.Format;
+    using FormatFlags = Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.FormatFlags;
+    using OperandScope = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope;
     public partial class yy_lex_awl_obj : yy_lex_obj_small, yy_lex_awl_ptr {
         /// <summary>
         /// This runs the action for one matched lexer rule. Every case returns, so the break

@@ -194,10 +194,6 @@ namespace Siemens.Welrator.Lang.Model.Idents
         Type = 16,
         NativeVirtual = 17,
         Procedure = 18,
-        // Names the block logic gives.
-        Undefined = Undef,
-        LocalValue = 19,
-        GlobalValue = 20
     }
 
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
@@ -231,16 +227,6 @@ namespace Siemens.Welrator.Lang.Model.Idents
         WString = 25,
         Reference = 26,
         Symbolic = 27,
-        // Names the block logic's lexers give.
-        Signed = Dec_signed,
-        Unsigned_NoSign = Dec_unsigned,
-        Octal = Oct,
-        Binary = Bin,
-        Float = Real,
-        Counter = S5count,
-        Text = String,
-        Dtl = 28,
-        S5Time = S5time
     }
 
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
@@ -254,9 +240,6 @@ namespace Siemens.Welrator.Lang.Model.Idents
         Under = 8,
         Exp = 16,
         TypeQualifier = 32,
-        // Names the STL lexer gives.
-        None = No_flag,
-        IECType = 0x40
     }
 
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]

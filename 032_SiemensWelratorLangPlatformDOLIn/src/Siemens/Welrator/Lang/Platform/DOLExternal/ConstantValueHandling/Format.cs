@@ -113,6 +113,13 @@ namespace Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling
 		Duration = 73,
 		DateAndTime = 74,
 		HW = 75,
-		StringWithUnicode4 = 76
+		StringWithUnicode4 = 76,
+		// Names the STL lexer gives.
+		Signed = DecSigned,
+		Unsigned_NoSign = DecUnsigned,
+		Octal = OCTAL,
+		Binary = BINARY,
+		Text = STRING,
+		Dtl = DTL
 	}
 }

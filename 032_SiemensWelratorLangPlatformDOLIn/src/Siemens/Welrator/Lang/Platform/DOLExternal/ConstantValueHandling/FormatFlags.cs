@@ -37,6 +37,8 @@ namespace Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling
 		// The literal is written as a bit string (e.g. 16#..., 2#...).
 		BIT_STRING = 1 << 18,
 		// Names the block logic gives.
-		TypedConstant = 0x80000
+		TypedConstant = 0x80000,
+		// Names the STL lexer gives.
+		IECType = 0x100000
 	}
 }
