@@ -6,6 +6,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.TechnologicalService;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Enumeration = Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Enumeration;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

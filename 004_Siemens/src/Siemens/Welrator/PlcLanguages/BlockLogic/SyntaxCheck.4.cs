@@ -39,6 +39,7 @@ using Siemens.Welrator.PlcLanguages.TechnologicalService;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Alarm;
 using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
+using Enumeration = Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Enumeration;
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
 	public partial class SyntaxCheck : ISyntaxCheck, IDisposable, ISyntaxCheckInternal, IDlc, ISyntaxCheckParserSupplier

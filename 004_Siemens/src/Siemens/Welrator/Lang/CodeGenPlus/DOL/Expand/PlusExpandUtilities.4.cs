@@ -8,6 +8,7 @@ using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using dolInternal = Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
 using IOperand = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IOperand;
+using RefToKind = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.RefToKind;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using dol = Siemens.Welrator.Lang.Types.DOLExternal;
 using dolTypeSystem = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
