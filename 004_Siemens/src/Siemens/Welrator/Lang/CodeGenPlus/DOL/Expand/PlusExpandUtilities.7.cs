@@ -496,7 +496,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
     };
 #endif
 
-        internal static int SimpleTypeToRid(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass simpleType, bool isArray)
+        internal static int SimpleTypeToRid(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass simpleType, bool isArray = false)
         {
             return Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem.TypeSystemUtilities.GetRId(simpleType, isArray);
         }

@@ -88,7 +88,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         /// <param name="scope">The scope.</param>
         /// <param name="number">The number.</param>
         /// <returns></returns>
-        protected IReference GetTempNativePointerRef(int uid, OperandScope scope, int number)
+        protected IReference GetTempNativePointerRef(int uid, OperandScope scope, int number = -1)
         {
             return CompilerTempIdentProvider.GetTempPtrRef(
                 uid,

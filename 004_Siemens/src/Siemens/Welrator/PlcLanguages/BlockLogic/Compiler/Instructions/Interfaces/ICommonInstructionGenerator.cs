@@ -11,7 +11,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions.Interfa
     {
         void GenerateIS_NIL(IList<IInstructionCompilerStatement> instructionCompilerStatementList, IReference ptr);
 
-        void GenerateJMP(IList<IInstructionCompilerStatement> instructionCompilerStatementList, IReference labelRef, bool cond, bool negated);
+        void GenerateJMP(IList<IInstructionCompilerStatement> instructionCompilerStatementList, IReference labelRef, bool cond = true, bool negated = false);
 
         void GenerateLabel(IList<IInstructionCompilerStatement> instructionCompilerStatementList, IReference labelRef);
     }

@@ -358,7 +358,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Util.Extensions
           IIdentManager identManager,
           ISimaticStorage simStorIdent,
           string memberName,
-          int[] indexArray)
+          params int[] indexArray)
     {
       if (identFactory == null)
       {
