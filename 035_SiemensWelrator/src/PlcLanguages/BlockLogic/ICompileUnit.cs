@@ -15,9 +15,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     /// <summary>
     /// One compile unit (network) of a code block: its language, statements, title and comment. It provides the
-    /// language services of its language (its data bags are managed as those of a language service provider).
+    /// language services of its language (its data bags are managed as those of a language service provider) and
+    /// keeps the comments of its elements.
     /// </summary>
-    public interface ICompileUnit : Siemens.Welrator.PlcLanguages.PLInterface.ILanguageServiceProvider
+    public interface ICompileUnit : Siemens.Welrator.PlcLanguages.PLInterface.ILanguageServiceProvider, IElementCommentDictionary
     {
         IUnitCompiler GetUnitCompiler();
 
@@ -90,10 +91,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         bool UpdateMake(OperandUpdateInfo[] updateInfos, bool updateCalls);
 
         void LogMessage(string serviceId, string messageId, DisplayStrategy displayStrategy, int uid, params object[] messageArguments);
-
-        void DeleteElementComment(int dictionaryId);
-
-        string GetElementComment(int dictionaryId);
 
         UpdateForEditToken PrepareForEdit(IList<IdentCheckResult> invalidIdents);
 
