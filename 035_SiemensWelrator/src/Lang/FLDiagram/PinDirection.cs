@@ -44,6 +44,9 @@ namespace Siemens.Welrator.Lang.FLDiagram
         Unspecified = 16,
         Inout = InOut,
         out_ = OUT,
-        in_ = IN
+        in_ = IN,
+        // Names the syntax check gives.
+        Out = OUT,
+        PinDirectionOut = OUT
     }
 }

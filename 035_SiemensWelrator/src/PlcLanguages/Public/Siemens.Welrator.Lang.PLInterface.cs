@@ -99,6 +99,8 @@ namespace Siemens.Welrator.PlcLanguages.Public
             Variant = 79,
             WString = 80,
             typedataDariableLengthType = 81,
+            // Name the operand type utilities give.
+            System = 82
         }
     }
 }

@@ -34,6 +34,10 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLExternal
         // The kinds of unit elements its users name besides.
         Block = 1 << 3,
         UserDefinedType = 1 << 4,
-        VariableTable = 1 << 5
+        VariableTable = 1 << 5,
+        // Names the block compile support gives.
+        DataBlock = GlobalDb,
+        DataTypeOrParameterType = 0x40,
+        HwConfiguration = 0x80
     }
 }

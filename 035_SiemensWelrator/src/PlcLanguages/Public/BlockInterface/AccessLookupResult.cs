@@ -39,5 +39,8 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       InsideMember = 5,
         /// <summary>The lowest state that names a member (its users compare states against it).</summary>
         NormalMatch = Ok,
+        // Names the STL check gives.
+        Found = Ok,
+        FoundInMiddle = InsideMember
    }
 }

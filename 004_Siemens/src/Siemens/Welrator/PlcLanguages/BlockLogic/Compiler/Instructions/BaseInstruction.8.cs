@@ -34,7 +34,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         {
             None,
             Dynamic,
-            Fixed
+            Fixed,
+            // Name the instructions give.
+            NonArray = None
         }
 
         /// <summary>
