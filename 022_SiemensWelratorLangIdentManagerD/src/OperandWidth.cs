@@ -141,7 +141,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		eightBy16 = 60,
 		// Names the code generation gives.
 		WVoid = None,
-		WDInt = DWord,
+		WDInt = LWord,
 		x16 = Word,
 		x32 = DWord,
 		x24 = 61
