@@ -179,17 +179,21 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		NONE = undef,
 		NoSlice = undef,
 		Default = undef,
+		// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+		NotSet = 1026,
+		PUBLIC = 1027,
+		Symbolic = 1028,
 		// Names the block logic's checks give.
-		RW = 1026,
-		Empty = 1027,
-		NORMAL = 1028,
-		Public = 1029,
-		Relevant = 1030,
-		Proper = 1031,
-		BlockParameter = 1032,
-		Unmodified = 1033,
-		Fixed = 1034,
+		RW = 1029,
+		Empty = 1030,
+		NORMAL = 1031,
+		Public = 1032,
+		Relevant = 1033,
+		Proper = 1034,
+		BlockParameter = 1035,
+		Unmodified = 1036,
+		Fixed = 1037,
 		// Names the block logic gives.
-		WRITE_ACCESS = 1035
+		WRITE_ACCESS = 1038,
 	}
 }

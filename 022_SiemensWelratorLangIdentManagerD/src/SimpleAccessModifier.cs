@@ -19,6 +19,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     Quality = 2,
     /// <summary>No modifier, as its users name it.</summary>
     Default = None,
+    // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+    Byte = 4,
+    NotSet = 8,
+    Peripherie = 16,
+    PeripheryAccess = 32,
+    QualityInformation = 64,
+    Unknown = 128,
     // Names the block logic's checks give.
     PERIPHERY = Periphery,
     Peripheral = Periphery,
@@ -26,17 +33,17 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     Unmodified = None,
     NA = None,
     Zero = None,
-    ProcessImage = 0x4,
-    FlatEvtaLinctual = 0x8,
-    AlText = 0x10,
-    REFModifier = 0x20,
-    Relevant = 0x40,
-    DblFixed = 0x80,
-    DotPIntOrQuestion = 0x100,
-    DotPIntOrConstBit = 0x200,
-    eSTD = 0x400,
-    eByVal = 0x800,
-    Address = 0x1000,
-    AccessToFailSafeModuleGivenSymbolically = 0x2000
+    ProcessImage = 0x100,
+    FlatEvtaLinctual = 0x200,
+    AlText = 0x400,
+    REFModifier = 0x800,
+    Relevant = 0x1000,
+    DblFixed = 0x2000,
+    DotPIntOrQuestion = 0x4000,
+    DotPIntOrConstBit = 0x8000,
+    eSTD = 0x10000,
+    eByVal = 0x20000,
+    Address = 0x40000,
+    AccessToFailSafeModuleGivenSymbolically = 0x80000
   }
 }

@@ -16,7 +16,7 @@ namespace Siemens.Automation.ProjectManager
         {
             var project = new TiaProject(name, directoryPath);
             m_Opened.Add(project);
-            Opened?.Invoke(this, new TiaProjectEventArgs { TiaProject = project });
+            Opened?.Invoke(this, new TiaProjectEventArgs(project));
             return project;
         }
 
@@ -30,6 +30,7 @@ namespace Siemens.Automation.ProjectManager
 
             public string Name { get; }
             public string DirectoryPath { get; }
+            public Siemens.Automation.Basics.IWorkingContext WorkingContext { get; set; }
 
             public event System.EventHandler<TiaProjectEventArgs> SavedAs;
         }

@@ -14,11 +14,18 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         AccessDB = 0x03,   /* array, structure, bitfield access  */
         DiagnosticDB = 0x04,   /* diagnostic or load block  */
         VariableLink = 0x05,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        ACCESS = 6,
+        BtStandard = 7,
+        BtTechnology = 8,
+        BtTechnologyGeneric = 9,
+        DATA_BST_NORMAL = 10,
+        NOT_OPTIMIZED = 11,
         // Names the block logic gives.
         Standard = StandardDB,
         TO = TechnologyDB,
-        Nat = 6,
-        Instance = 7,
-        TA = 8
+        Nat = 12,
+        Instance = 13,
+        TA = 14,
     }
 }

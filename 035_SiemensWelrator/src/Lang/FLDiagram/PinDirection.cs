@@ -26,27 +26,38 @@ namespace Siemens.Welrator.Lang.FLDiagram
         /// The direction is IN_OUT.
         /// </summary>
         InOut = 4,
+        /// <summary>
+        /// INPUT, as the FLD diagram's checks, gates and language converts name it.
+        /// </summary>
+        In = Input,
+        IN = Input,
+        Inp = Input,
+        /// <summary>
+        /// OUTPUT, as the FLD diagram names it.
+        /// </summary>
+        Out = Output,
+        OUT = Output,
+        /// <summary>
+        /// IN_OUT, as the FLD diagram names it.
+        /// </summary>
+        INOUT = InOut,
+        Inout = InOut,
         // Names the block logic's diagram compile gives.
         Both = 5,
         OutIn = 6,
-        IN = 7,
-        OUT = 8,
-        None = 9,
-        Undefined = 10,
-        InIn = 11,
-        PinOut = 12,
-        INOUT = InOut,
+        None = 7,
+        Undefined = 8,
+        InIn = 9,
+        PinOut = 10,
         IN_OUT = InOut,
         NONE = None,
-        PinDirectionIn = 13,
-        PinDirectionInOut = 14,
-        PinDirectionInOutDynamicType = 15,
-        Unspecified = 16,
-        Inout = InOut,
+        PinDirectionIn = 11,
+        PinDirectionInOut = 12,
+        PinDirectionInOutDynamicType = 13,
+        Unspecified = 14,
         out_ = OUT,
         in_ = IN,
         // Names the syntax check gives.
-        Out = OUT,
-        PinDirectionOut = OUT
+        PinDirectionOut = OUT,
     }
 }

@@ -99,8 +99,10 @@ namespace Siemens.Welrator.PlcLanguages.Public
             Variant = 79,
             WString = 80,
             typedataDariableLengthType = 81,
+            // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+            Normal = 82,
             // Name the operand type utilities give.
-            System = 82
+            System = 83,
         }
     }
 }

@@ -311,7 +311,11 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         ZenFBD_2,
         ZenLAD,
         ZenLAD_2,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        ASCL = 302,
+        GRAPH_MULTILEVEL = 303,
+        GRAPH_SINGLELEVEL = 304,
         // Names the block logic gives.
-        UNI_ST_LANG = 302
+        UNI_ST_LANG = 305,
     }
 }

@@ -35,9 +35,17 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLExternal
         Block = 1 << 3,
         UserDefinedType = 1 << 4,
         VariableTable = 1 << 5,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        BlockTypeDbReference = 64,
+        Counter = 128,
+        Fb = 256,
+        Header = 512,
+        Referenced = 1024,
+        TargetPlc = 2048,
+        Timer = 4096,
         // Names the block compile support gives.
         DataBlock = GlobalDb,
-        DataTypeOrParameterType = 0x40,
-        HwConfiguration = 0x80
+        DataTypeOrParameterType = 0x2000,
+        HwConfiguration = 0x4000
     }
 }

@@ -7,10 +7,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler
     /// </summary>
     public interface IDebugInfoCreator
     {
-        /// <summary>
-        /// The creator of the given kind of debug instruction (constant, and, convert ...).
-        /// </summary>
-        T Get<T>() where T : class;
+        /// <summary>The creator's calculation of the given kind (call, convert, compare ...).</summary>
+        T Get<T>();
 
         /// <summary>
         /// The MC7plus uid of a language element of a compile unit.
