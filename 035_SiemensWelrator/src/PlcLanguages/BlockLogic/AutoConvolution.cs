@@ -1633,6 +1633,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         ExternalMessageTimestamp = 352321542,
         AutoReload = 352321543,
         Offline = 352321544,
+        // Names the block logic gives.
+        Permanent = 352321545
     }
 
     /// <summary>

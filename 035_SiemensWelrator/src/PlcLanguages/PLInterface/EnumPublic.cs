@@ -730,6 +730,13 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		IDENTIFIER = Identifier,
 		USER_DEFINED = 4144,
 		PARAEXPR_RESULT = 4145,
+		// Names the block logic's tokenizer and STL editor give.
+		Keyword = 4150,
+		CONST = 4146,
+		Instruction = 4147,
+		INVALID = 4148,
+		OPERAND = 4149,
+		Operand = OPERAND
 	}
 
 	/// <summary>
