@@ -1625,16 +1625,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         IE = 9,
         InterfaceHash = 10,
         // Names the block logic gives.
-        Symbols = 352321537,
-        CompileTime = 352321538,
-        BlockInterfaceAssignment = 352321539,
-        OriginalBody = 352321540,
-        CodeTimestamp = 352321541,
-        ExternalMessageTimestamp = 352321542,
-        AutoReload = 352321543,
-        Offline = 352321544,
-        // Names the block logic gives.
-        Permanent = 352321545
+        Symbols = 11,
+        CompileTime = 12,
+        BlockInterfaceAssignment = 13,
+        OriginalBody = 14,
+        CodeTimestamp = 15,
+        ExternalMessageTimestamp = 16,
+        AutoReload = 17,
+        Offline = 18,
+        Permanent = 19
     }
 
     /// <summary>
