@@ -274,5 +274,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		X9 = x9,
 		NoModifier = 1040,
 		Nonspecific = 1041,
+		RW = 1042,
+		Empty = 1043,
+		NORMAL = 1044,
+		Relevant = 1045,
+		Proper = 1046,
+		BlockParameter = 1047,
+		Unmodified = 1048,
+		Fixed = 1049,
+		WRITE_ACCESS = 1050,
 	}
 }

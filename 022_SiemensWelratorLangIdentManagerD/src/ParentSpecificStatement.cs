@@ -37,5 +37,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		NONE = None,
 		NotDefined = 9,
 		STRING_WSTRING = 10,
+		IECTIMER_Specials = 11,
+		IECTimer = 12,
+		TypeBox = 13,
+		Unspecified = 14,
+		DB_Slot = 15,
 	}
 }

@@ -85,5 +85,6 @@ namespace Siemens.Automation.CommonServices
         IsSeparateCommand = 77,
         NonUndoable = 78,
         ApplyChanges = 79,
+        FullyManagedUndo = 80,
     }
 }

@@ -210,5 +210,7 @@ namespace Siemens.Automation.ObjectFrame
         StopRecursion = 4611686018427387923,
         AcceptUnknownTypes = 4611686018427387924,
         DoNotLoad = 4611686018427387925,
+        CheckObjectSpecific = 4611686018427387926,
+        HasNoTargetObject = 4611686018427387927,
     }
 }

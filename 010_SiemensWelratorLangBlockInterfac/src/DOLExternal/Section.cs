@@ -203,5 +203,17 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         ConstantWithProxyList = 185,
         ParameterWithProxyList = 186,
         VirtualParameterWithProxyList = 187,
+        ikInOut = 188,
+        ikInput = 189,
+        ikOutput = 190,
+        ikReturn = 191,
+        RegInput = 192,
+        RegInOut = 193,
+        RegOutput = 194,
+        RegReturn = 195,
+        RegStat = 196,
+        DB = 197,
+        Instance = 198,
+        BlockInputParameter = 199,
     }
 }

@@ -1,3 +1,5 @@
+using Siemens.Welrator.PlcLanguages.PLInterface;
+
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
   using System;
@@ -157,5 +159,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// </summary>
     bool IsUnprotected { get; }
 
+    bool Compile();
+
+    bool IsDeleted { get; }
   }
 }

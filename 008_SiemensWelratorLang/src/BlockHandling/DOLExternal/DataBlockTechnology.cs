@@ -24,5 +24,10 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         Engineering = 12,
         OPN = 13,
         Unknown = 14,
+        Standard = StandardDB,
+        TO = TechnologyDB,
+        Nat = 15,
+        Instance = 16,
+        TA = 17,
     }
 }

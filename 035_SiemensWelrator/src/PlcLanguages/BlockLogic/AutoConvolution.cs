@@ -1662,6 +1662,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         INTERFACE_MODIFIED = 1 << 12,
         LastModified = 1 << 13,
         TimestampInterfaceModified = 1 << 15,
+        Symbols = 11,
+        CompileTime = 12,
+        BlockInterfaceAssignment = 13,
+        OriginalBody = 14,
+        CodeTimestamp = 15,
+        ExternalMessageTimestamp = 16,
+        AutoReload = 17,
+        Offline = 18,
+        Permanent = 19,
     }
 
     /// <summary>

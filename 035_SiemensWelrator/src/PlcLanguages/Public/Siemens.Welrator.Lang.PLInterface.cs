@@ -116,6 +116,7 @@ namespace Siemens.Welrator.PlcLanguages.Public
             Normal = 82,
             BlockInterfaceData = 83,
             DefinitionTypeData = 84,
+            System = 85,
         }
     }
 }

@@ -178,7 +178,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
             return result;
         }
 
-        public static int SimpleTypeToRid(TypeClass simpleType, bool isArray)
+        public static int SimpleTypeToRid(TypeClass simpleType, bool isArray = false)
         {
             // The type class fills the low byte and bit 16 flags an array, e.g. an array of class
             // 5 gives 0x02010005; only the low 8 bits of the type class are kept.
@@ -191,7 +191,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
         /// <summary>
         /// Rounds up to whole bytes: 1 to 8 bits give 1, 9 give 2, 0 gives 0.
         /// </summary>
-        public static int CalcSizeInBytes(int bitSize)
+        public static int CalcSizeInBytes(this int bitSize)
         {
             var sizeInByte = bitSize / 8;
             if ((bitSize % 8) != 0)

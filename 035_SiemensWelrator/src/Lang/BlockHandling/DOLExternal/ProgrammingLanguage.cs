@@ -315,5 +315,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         ASCL = 302,
         GRAPH_MULTILEVEL = 303,
         GRAPH_SINGLELEVEL = 304,
+        // Names the block logic gives.
+        UNI_ST_LANG = 305,
     }
 }

@@ -67,5 +67,6 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         Success = 30,
         // Members the callers name that this copy lacked.
         Subamounted = 31,
+        FoundInMiddle = InsideMember,
    }
 }

@@ -453,6 +453,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         OnlyInterface = 146,
         RegisterWithLearningMode = 147,
         Readonly = 148,
+        Modify = 149,
     }
 
     /// <summary>

@@ -39,5 +39,7 @@ namespace Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling
 		// Members the callers name that this copy lacked.
 		DefaultFormatFlags = 0x80000,
 		IsNotArray = 0x100000,
+		TypedConstant = 1 << 21,
+		IECType = 1 << 22,
 	}
 }
