@@ -5,6 +5,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.StorageHandling
     /// </summary>
     public enum RepairContext
     {
-        ImportExport
+        // The default context (0) is a context of its own: the repairer factory tells it from this one.
+        ImportExport = 1
     }
 }
