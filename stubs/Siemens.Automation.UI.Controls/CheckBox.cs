@@ -6,6 +6,21 @@ namespace Siemens.Automation.UI.Controls
         /// <summary>The tool tip support the control has of its own (none until one is set).</summary>
         public ControlToolTipSupport ControlToolTipSupport { get; set; }
 
+        /// <summary>The area the check box and its text take.</summary>
+        public System.Drawing.Rectangle AreaRectangle { get; set; }
+
+        /// <summary>How many lines the text takes.</summary>
+        public LabelLine LabelLines { get; set; }
+
+        /// <summary>Whether the check box only shows its state: a click doesn't change it.</summary>
+        public bool ReadOnly { get; set; }
+
+        protected override void OnClick(System.EventArgs e)
+        {
+            if (!ReadOnly)
+                base.OnClick(e);
+        }
+
         private Siemens.Automation.Basics.MultiLanguageString m_MultiLanguageText;
 
         /// <summary>The text in the user's language; setting it shows it as the check box's text.</summary>

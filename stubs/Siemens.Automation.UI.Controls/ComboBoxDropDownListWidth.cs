@@ -1,7 +1,10 @@
-// Stands in for the host framework's Siemens.Automation.UI.Controls class ComboBoxDropDownListWidth, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.UI.Controls enum ComboBoxDropDownListWidth, as the PLC languages name it:
+// how wide a combo box's open list is.
 namespace Siemens.Automation.UI.Controls
 {
-    public class ComboBoxDropDownListWidth
+    public enum ComboBoxDropDownListWidth
     {
+        Standard,
+        NormalList,
     }
 }

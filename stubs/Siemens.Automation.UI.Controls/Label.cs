@@ -6,6 +6,11 @@ namespace Siemens.Automation.UI.Controls
         /// <summary>How many lines the label's text takes.</summary>
         public LabelLine LabelLines { get; set; }
 
+        public SchemaType SchemaType { get; set; }
+
+        /// <summary>How the label looks.</summary>
+        public LabelStyle Style { get; set; }
+
         private Siemens.Automation.Basics.MultiLanguageString m_MultiLanguageText;
 
         /// <summary>The label's text in all languages; setting it shows its text.</summary>

@@ -12,6 +12,19 @@ namespace Siemens.Automation.UI.Controls
         /// <summary>How the label looks (e.g. as a link to the online help).</summary>
         public LabelStyle Style { get; set; }
 
+        private Siemens.Automation.Basics.MultiLanguageString m_MultiLanguageText;
+
+        /// <summary>The text in all languages; setting it shows it as the control's text.</summary>
+        public Siemens.Automation.Basics.MultiLanguageString MultiLanguageText
+        {
+            get { return m_MultiLanguageText; }
+            set
+            {
+                m_MultiLanguageText = value;
+                Text = value?.ToString() ?? string.Empty;
+            }
+        }
+
         public new event System.EventHandler<LinkEventArgs> LinkClicked;
 
         protected override void OnLinkClicked(System.Windows.Forms.LinkLabelLinkClickedEventArgs e)

@@ -44,6 +44,28 @@ namespace Siemens.Automation.UI.Controls
         }
 
         /// <summary>The up and down buttons take the text of the next value from the callbacks instead of stepping by Increment.</summary>
+        public void RemoveUpDownCallbacks()
+        {
+            m_IncrementCallback = null;
+            m_DecrementCallback = null;
+        }
+
+        private bool m_DisplayContextMenu = true;
+
+        /// <summary>Whether a right click shows the context menu; without it the box shows an empty one (none).</summary>
+        public bool DisplayContextMenu
+        {
+            get { return m_DisplayContextMenu; }
+            set
+            {
+                m_DisplayContextMenu = value;
+                ContextMenu = value ? null : new System.Windows.Forms.ContextMenu();
+            }
+        }
+
+        /// <summary>Whether a held button steps by growing amounts.</summary>
+        public bool MultipleIncrementValue { get; set; }
+
         public void AddUpDownCallbacks(NumericUpDownIncrementDecrementCallback incrementCallback, NumericUpDownIncrementDecrementCallback decrementCallback)
         {
             m_IncrementCallback = incrementCallback;

@@ -3,5 +3,23 @@ namespace Siemens.Automation.UI.Controls
 {
     public class RadioButton : System.Windows.Forms.RadioButton
     {
+        /// <summary>The area the button and its text take.</summary>
+        public System.Drawing.Rectangle AreaRectangle { get; set; }
+
+        /// <summary>How many lines the text takes.</summary>
+        public LabelLine LabelLines { get; set; }
+
+        private Siemens.Automation.Basics.MultiLanguageString m_MultiLanguageText;
+
+        /// <summary>The text in all languages; setting it shows it as the control's text.</summary>
+        public Siemens.Automation.Basics.MultiLanguageString MultiLanguageText
+        {
+            get { return m_MultiLanguageText; }
+            set
+            {
+                m_MultiLanguageText = value;
+                Text = value?.ToString() ?? string.Empty;
+            }
+        }
     }
 }

@@ -22,6 +22,25 @@ namespace Siemens.Automation.UI.Controls
         public string ErrorDescription { get; set; }
         public ErrorState ErrorState { get; set; }
 
+        private System.Windows.Forms.ToolTip m_ToolTip;
+
+        /// <summary>The text the rollout shows (its description).</summary>
+        public string ErrorText
+        {
+            get { return ErrorDescription; }
+            set { ErrorDescription = value; }
+        }
+
+        /// <summary>The rollout's width (0: as wide as its text).</summary>
+        public int RolloutWidth { get; set; }
+
+        /// <summary>Hides the tip the rollout shows.</summary>
+        public void HideRollOutTip()
+        {
+            m_ToolTip?.Dispose();
+            m_ToolTip = null;
+        }
+
         /// <summary>Shows the description as a tip below the control for a few seconds.</summary>
         public void ShowRollOutTip(System.Windows.Forms.Control control)
         {
@@ -29,7 +48,8 @@ namespace Siemens.Automation.UI.Controls
             {
                 return;
             }
-            var toolTip = new System.Windows.Forms.ToolTip();
+            HideRollOutTip();
+            var toolTip = m_ToolTip = new System.Windows.Forms.ToolTip();
             toolTip.Show(ErrorDescription, control, 0, control.Height, 5000);
         }
     }

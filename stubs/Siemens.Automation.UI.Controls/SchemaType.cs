@@ -1,7 +1,9 @@
-// Stands in for the host framework's Siemens.Automation.UI.Controls class SchemaType, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.UI.Controls enum SchemaType, as the PLC languages name it.
 namespace Siemens.Automation.UI.Controls
 {
-    public class SchemaType
+    public enum SchemaType
     {
+        None,
+        Normal,
     }
 }

@@ -22,6 +22,26 @@ namespace Siemens.Automation.UI.Controls
 
         public InputMode InputMode { get; set; } = InputMode.AllValid;
 
+        /// <summary>The value typed (the box's text).</summary>
+        public string Value
+        {
+            get { return Text; }
+            set { Text = value; }
+        }
+
+        private Siemens.Automation.Basics.MultiLanguageString m_MultiLanguageText;
+
+        /// <summary>The text in all languages; setting it shows it as the control's text.</summary>
+        public Siemens.Automation.Basics.MultiLanguageString MultiLanguageText
+        {
+            get { return m_MultiLanguageText; }
+            set
+            {
+                m_MultiLanguageText = value;
+                Text = value?.ToString() ?? string.Empty;
+            }
+        }
+
         /// <summary>Whether a right click shows the context menu; without it the text box shows an empty one (none).</summary>
         public bool DisplayContextMenu
         {

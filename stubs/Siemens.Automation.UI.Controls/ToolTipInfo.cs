@@ -39,6 +39,12 @@ namespace Siemens.Automation.UI.Controls
 
         public TipInfo CascadedTipInfo { get; set; }
 
+        /// <summary>Where the tooltip shows relative to the cursor.</summary>
+        public ToolTipCursorRelativePosition ToolTipDrawPosition { get; set; }
+
+        /// <summary>The tooltip's width (0: as wide as its text).</summary>
+        public int ToolTipWidth { get; set; }
+
         /// <summary>The online-help link the tooltip's "more" link leads to.</summary>
         public string HelpID { get; set; }
 

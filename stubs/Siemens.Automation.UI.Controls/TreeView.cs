@@ -3,5 +3,59 @@ namespace Siemens.Automation.UI.Controls
 {
     public class TreeView : System.Windows.Forms.TreeView
     {
+        private bool m_DisplayContextMenu = true;
+
+        /// <summary>How folder nodes are drawn unless a node has a style of its own.</summary>
+        public StyleInfo FolderDefaultStyle { get; } = new StyleInfo { FontColor = System.Drawing.SystemColors.WindowText, BackColor = System.Drawing.SystemColors.Window };
+
+        /// <summary>Whether the tree scrolls sideways where a node is wider than the view.</summary>
+        public bool VelrariaeHorizontalScroll
+        {
+            get { return Scrollable; }
+            set { Scrollable = value; }
+        }
+
+        /// <summary>Whether a right click shows the context menu; without it the tree shows an empty one (none).</summary>
+        public bool DisplayContextMenu
+        {
+            get { return m_DisplayContextMenu; }
+            set
+            {
+                m_DisplayContextMenu = value;
+                ContextMenu = value ? null : new System.Windows.Forms.ContextMenu();
+            }
+        }
+
+        /// <summary>Whether the root nodes show their lines and expanders.</summary>
+        public bool RootNodeOn
+        {
+            get { return ShowRootLines; }
+            set { ShowRootLines = value; }
+        }
+
+        public bool ShowObjectIcons { get; set; }
+
+        public bool ShowSelectionAlways
+        {
+            get { return HideSelection == false; }
+            set { HideSelection = !value; }
+        }
+
+        public bool AllowRunTimeDataValidation { get; set; }
+
+        public new TreeNode SelectedNode
+        {
+            get { return base.SelectedNode as TreeNode; }
+            set { base.SelectedNode = value; }
+        }
+
+        /// <summary>Raised after another node is selected.</summary>
+        public event System.EventHandler<System.EventArgs> SelectionChanged;
+
+        protected override void OnAfterSelect(System.Windows.Forms.TreeViewEventArgs e)
+        {
+            base.OnAfterSelect(e);
+            SelectionChanged?.Invoke(this, System.EventArgs.Empty);
+        }
     }
 }

@@ -53,7 +53,7 @@ namespace Siemens.Automation.UI.Dpi
 
         public static bool IsDpiAwarenessEnabled => DeviceDpi != 96f;
 
-        public static int GetScaledValue(int value) => IsDpiAwarenessEnabled ? (int)Math.Round(value * DeviceDpi / 96f) : value;
+        public static int GetScaledValue(this int value) => IsDpiAwarenessEnabled ? (int)Math.Round(value * DeviceDpi / 96f) : value;
 
         public static Point GetScaledPoint(Point point) => new Point(GetScaledValue(point.X), GetScaledValue(point.Y));
 

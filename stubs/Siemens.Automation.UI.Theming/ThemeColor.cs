@@ -18,5 +18,20 @@ namespace Siemens.Automation.UI.Theming
 
         /// <summary>The colour of a link's text.</summary>
         public System.Drawing.Color HyperLink => System.Drawing.SystemColors.HotTrack;
+
+        /// <summary>The colour of ordinary text.</summary>
+        public System.Drawing.Color Font => System.Drawing.SystemColors.ControlText;
+
+        /// <summary>The colour of a text that tells of an error.</summary>
+        public System.Drawing.Color Error => System.Drawing.Color.Red;
+
+        /// <summary>The background of a grid's body.</summary>
+        public System.Drawing.Color GridBody => System.Drawing.SystemColors.Window;
+
+        /// <summary>The background of a grid cell whose input is invalid.</summary>
+        public System.Drawing.Color GridErrorInput => System.Drawing.Color.MistyRose;
+
+        /// <summary>The colour of a warning's rollout.</summary>
+        public System.Drawing.Color RolloutWarning => System.Drawing.Color.DarkOrange;
     }
 }
