@@ -5,5 +5,12 @@ namespace Siemens.Welrator.PlcLanguages.TisServer
     /// </summary>
     public interface ITisLStackElement
     {
+        int BlockType { get; }
+
+        int BlockNumber { get; }
+
+        int Offset { get; }
+
+        ITisValue GetValue(ITisDataAddress dataAddress);
     }
 }

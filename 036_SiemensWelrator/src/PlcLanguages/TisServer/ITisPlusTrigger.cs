@@ -11,6 +11,12 @@ namespace Siemens.Welrator.PlcLanguages.TisServer
 
         TisResult SetOBContext(uint obContext);
 
+        uint OBEventRID { get; }
+
+        TisResult SetOBEventRID(uint obEventRid);
+
+        TisResult SetTimeInterval(ulong timeInterval);
+
         TisResult SetMC7PlusCodeCondition(MC7PlusCodeCondition condition);
     }
 }

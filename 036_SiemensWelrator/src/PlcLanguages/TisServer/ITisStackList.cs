@@ -5,5 +5,8 @@ namespace Siemens.Welrator.PlcLanguages.TisServer
     /// </summary>
     public interface ITisStackList
     {
+        uint Size { get; }
+
+        void SetToFirst();
     }
 }

@@ -5,5 +5,26 @@ namespace Siemens.Welrator.PlcLanguages.TisServer
     /// </summary>
     public interface ITisTraceResultBuffer
     {
+        ulong ReadJobId { get; }
+
+        ulong FirstSample { get; }
+
+        ulong LastSample { get; }
+
+        uint MeasurementCount { get; }
+
+        bool GetTimestampAt(long index, out ulong timestamp);
+
+        bool GetDoubleSampleAt(ITisValue value, long index, out double sample);
+
+        bool GetLongSampleAt(ITisValue value, long index, out long sample);
+
+        bool GetIntSampleAt(ITisValue value, long index, out int sample);
+
+        bool GetULongSampleAt(ITisValue value, long index, out ulong sample);
+
+        bool GetUIntSampleAt(ITisValue value, long index, out uint sample);
+
+        bool GetBoolSampleAt(ITisValue value, long index, out bool sample);
     }
 }

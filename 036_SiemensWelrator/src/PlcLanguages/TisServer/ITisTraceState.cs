@@ -5,5 +5,26 @@ namespace Siemens.Welrator.PlcLanguages.TisServer
     /// </summary>
     public interface ITisTraceState
     {
+        bool StartTriggerFired { get; }
+
+        bool EndTriggerFired { get; }
+
+        bool TracingDone { get; }
+
+        ulong QualifiedSamples { get; }
+
+        ulong LostSamples { get; }
+
+        ulong EndSample { get; }
+
+        uint EndReduction { get; }
+
+        ulong TimeAtStart { get; }
+
+        ulong TimeAtStop { get; }
+
+        ulong TimeAtSync { get; }
+
+        uint MeasurementCount { get; }
     }
 }

@@ -5,5 +5,10 @@ namespace Siemens.Welrator.PlcLanguages.TisServer
     /// </summary>
     public interface ITisValueList
     {
+        void SetToFirst();
+
+        int GetSize(out bool last);
+
+        ITisValue GetNext(out bool last);
     }
 }

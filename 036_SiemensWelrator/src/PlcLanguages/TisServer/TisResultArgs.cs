@@ -12,5 +12,13 @@ namespace Siemens.Welrator.PlcLanguages.TisServer
         }
 
         public TisResult Result { get; }
+
+        /// <summary>How many values changed with the request.</summary>
+        public int ValuesChanged { get; set; }
+
+        public System.DateTime TimeStamp { get; set; }
+
+        /// <summary>The server's error code beside the result.</summary>
+        public long ErrorCode { get; set; }
     }
 }

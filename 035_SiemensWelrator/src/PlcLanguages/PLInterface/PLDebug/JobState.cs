@@ -25,5 +25,11 @@ public enum JobState
     Occupied = 1 << 9,
     Replacing = 1 << 10,
     Suspended = 1 << 11,
-    Aborted = 1 << 12
+    Aborted = 1 << 12,
+    // Members 011's debug jobs name (the next free bits).
+    InError = 1 << 13,
+    Disabled = 1 << 14,
+    Deletable = 1 << 15,
+    TisJob_DoneFlag = 1 << 16,
+    Unknown = 1 << 17
 }
