@@ -6,6 +6,14 @@ namespace Siemens.Automation.Openness.State
     public interface IEngineeringState
     {
         bool ImportMode { get; }
+        bool ExportMode { get; }
+        /// <summary>Whether any engineering mode is active.</summary>
+        bool ModeActive { get; }
+        EngineeringMode ActiveMode { get; }
+        /// <summary>Whether a project migration runs.</summary>
+        bool MigrationMode { get; }
+        /// <summary>Whether an external application (Openness) drives the engineering.</summary>
+        bool ExternalApplicationMode { get; }
         event EventHandler<EngineeringModeEventArgs> ModeChanged;
     }
 }
