@@ -13,7 +13,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>The block or type the data block is an instance of.</summary>
         IIECPLObject SourceObject { get; }
 
-        Siemens.Welrator.Lang.PlcLibrary.DOLExternal.VelvoTroLibraryInfo SourceLibraryInfo { get; }
+        VelvoTroLibraryInfo SourceLibraryInfo { get; }
 
         Siemens.Welrator.Lang.BlockHandling.DOLExternal.DataBlockTechnology Technology { get; }
     }
