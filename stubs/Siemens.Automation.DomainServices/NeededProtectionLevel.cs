@@ -1,24 +1,41 @@
-// Stands in for the host framework's Siemens.Automation.DomainServices class NeededProtectionLevel, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.DomainServices enum NeededProtectionLevel, as the PLC languages name it: the access level a job needs on a device.
 namespace Siemens.Automation.DomainServices
 {
-    public class NeededProtectionLevel
+    public enum NeededProtectionLevel
     {
-        /// <summary>Reading from the device.</summary>
-        public static readonly NeededProtectionLevel Read = new NeededProtectionLevel("Read");
-
-        /// <summary>Writing to the device.</summary>
-        public static readonly NeededProtectionLevel Write = new NeededProtectionLevel("Write");
-
-        private readonly string m_Name;
-
-        private NeededProtectionLevel(string name)
-        {
-            m_Name = name;
-        }
-
-        public override string ToString()
-        {
-            return m_Name;
-        }
+        Read,
+        Write,
+        ChangeProtectionLevel,
+        ComAccess,
+        CompleteAccess,
+        Configure,
+        DbRead_Read,
+        DbRead_Write,
+        Debugging,
+        Full,
+        FullAccess,
+        FullUsageAccessLevel,
+        HmiAccessLevel,
+        LevelA,
+        Level_1,
+        MaxPlusBaseProtlevel,
+        Maximum,
+        MinPlusProtlevel,
+        MonitorValues,
+        NPLConfigRealTime,
+        OMS,
+        ProgramAccessLevel,
+        ProgramUploadLevel,
+        ReadAccess,
+        ReadOnly,
+        ReadPlc,
+        ReadValues,
+        ReadWritePlc,
+        SplLegitimatePlcRead,
+        StackLevel2,
+        Standard,
+        SystemAccessLevel,
+        WRITE,
+        WriteAccess,
     }
 }

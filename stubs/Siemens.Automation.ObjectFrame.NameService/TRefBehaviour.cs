@@ -1,7 +1,24 @@
-// Stands in for the host framework's Siemens.Automation.ObjectFrame.NameService class TRefBehaviour, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.ObjectFrame.NameService enum TRefBehaviour, as the PLC languages name it: how the name service treats textual references.
 namespace Siemens.Automation.ObjectFrame.NameService
 {
-    public class TRefBehaviour
+    public enum TRefBehaviour
     {
+        AutomaticRename,
+        CheckTypesStrictly,
+        ConsiderLongNames,
+        GenerateUniqueName,
+        IgnoringTextualReferences,
+        IncludingTextualReferences,
+        LogAwareUniqueName,
+        NamespaceProtected,
+        NewTRefIfNameIsTaken,
+        Rename,
+        Specific,
+        Strict,
+        TRefIgnor,
+        Tolerant,
+        TrefIndependent,
+        UseSourceContextperetry,
+        ViaParent,
     }
 }
