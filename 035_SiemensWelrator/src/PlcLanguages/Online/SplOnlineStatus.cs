@@ -52,7 +52,9 @@ namespace Siemens.Welrator.PlcLanguages.Online
     public enum NotificationType
     {
         None,
-        Upload
+        Upload,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Ongoing = 2,
     };
 
     [PublicUse]

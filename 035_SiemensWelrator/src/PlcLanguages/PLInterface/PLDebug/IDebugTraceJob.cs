@@ -234,7 +234,15 @@ public enum TraceTimestamps
     None,
     Realtime,
     PROFINETCycleBegin,
-    PROFINETContinuous
+    PROFINETContinuous,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    COUNTER = 4,
+    REAL_TIME = 5,
+    RELATIVE = 6,
+    RELATIVE_TIME = 7,
+    Both = 8,
+    Qualified = 9,
+    Sampling = 10,
 }
 
 /// <summary>

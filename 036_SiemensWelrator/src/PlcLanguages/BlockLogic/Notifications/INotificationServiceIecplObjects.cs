@@ -70,6 +70,22 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Notifications
         AttributesChangedDirectly = 0x10000000,
         BlDeleted = 0x20000000,
         Any = 0x7FFFFFFF,
+        // Names its users give the kinds above (no bit is free for more).
+        Created = ObjectCreated,
+        Deleted = ObjectDeleted,
+        ObjectAdded = Inserted,
+        ObjectRemoved = Removed,
+        Comment = CommentChanged,
+        BlockCommentChanged = CommentChanged,
+        Title = TitelChanged,
+        TitleChanged = TitelChanged,
+        IdChanged = CreationIdChanged,
+        Attributes = AttributeChanged,
+        ObjectAttributeChange = AttributeChanged,
+        ObjectAttributeModified = AttributeChanged,
+        ObjectAttributeInitialized = AttributeChanged,
+        ObjectAttributeUnset = AttributeChanged,
+        CurrentChangeState = AttributeChanged,
     }
 
 

@@ -301,7 +301,20 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
         Activate,
         Deactivate,
         TriggerCondition,
-        Location
+        Location,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        ACTIVATED = 7,
+        BreakpointsChanged = 8,
+        CHANGED = 9,
+        CHANGED_LOCATION = 10,
+        CHANGED_TRIGGER_COND = 11,
+        DEACTIVATED = 12,
+        DEINSTALLED = 13,
+        DeviceDisconnected = 14,
+        INSTALLED = 15,
+        Moved = 16,
+        PLCChanged = 17,
+        ProgramStatusChanged = 18,
     }
 
     /// <summary>

@@ -9,6 +9,17 @@ namespace Siemens.Welrator.Lang.Blocks.DOLInternal.KnowHowProtection
         V1 = 1,
         V2 = 2,
         V3 = 3,
-        Unknown = int.MaxValue
+        Unknown = int.MaxValue,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Aes256Cbc = 4,
+        DeviceBound = 5,
+        EncryptionV1 = 6,
+        EncryptionV2 = 7,
+        Recommended = 8,
+        SAESv1 = 9,
+        SAESv2 = 10,
+        SAESv3 = 11,
+        SystemDefined = 12,
+        UserDefined = 13,
     }
 }

@@ -194,6 +194,12 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         DiagnosticDB = 4,
         
         VariableLink = 5,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        FB_OOC = 6,
+        OpenController = 7,
+        Standard = 8,
+        TECHNOLOGICAL = 9,
+        Technological = 10,
     }
     
     /// <summary>
