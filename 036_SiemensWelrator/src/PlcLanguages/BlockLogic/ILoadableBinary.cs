@@ -8,5 +8,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     public interface ILoadableBinary
     {
         void Dispose();
+
+        /// <summary>Whether the binary holds a block.</summary>
+        bool IsValid { get; }
+
+        /// <summary>The block's assembler stack segment (its code's stack layout), as the binary holds it.</summary>
+        byte[] ASSSB { get; }
+
+        System.DateTime CompileTime { get; set; }
+
+        /// <summary>Takes the whole binary of a block (header, code, additional info, stack segment).</summary>
+        bool SetBinaryData(byte[] loadableBinary);
     }
 }
