@@ -626,7 +626,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
          return FeatureSet.Current.IsEnabled("Simatic-Lang-Retentivity");
       }
 
-      public static Version TransformXmlExportVersion(string exportVersionString)
+      public static Version TransformXmlExportVersion(this string exportVersionString)
       {
          // The major and minor parts each pack two two-digit parts. For example, 1503.204 gives
          // 15.3.2.4. A string that is not a version throws.

@@ -15,7 +15,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
        /// </summary>
        /// <param name="input"></param>
        /// <returns></returns>
-       public static bool HasSpecialCharacter(string input)
+       public static bool HasSpecialCharacter(this string input)
        {
           return SpecialCharacterDetector.IsMatch(input);
        }
@@ -25,7 +25,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
        /// </summary>
        /// <param name="input"></param>
        /// <returns></returns>
-       public static string QuoteString(string input)
+       public static string QuoteString(this string input)
        {
           return TypeDataUtilities.QuoteBlockName(input);
        }

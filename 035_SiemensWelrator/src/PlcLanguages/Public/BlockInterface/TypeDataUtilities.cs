@@ -47,7 +47,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         public static long RoundUp64(long bitSize) { return RoundUp(bitSize, 64L); }
 
         /// <summary>A block name in the quotes of a global name.</summary>
-        public static string QuoteBlockName(string name)
+        public static string QuoteBlockName(this string name)
         {
             return "\"" + name + "\"";
         }
