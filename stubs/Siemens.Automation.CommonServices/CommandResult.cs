@@ -18,5 +18,8 @@ namespace Siemens.Automation.CommonServices
 
         /// <summary>What the command gave (e.g. the object it created), or null.</summary>
         public object ReturnValue { get; set; }
+
+        /// <summary>The exception the command failed with, or null.</summary>
+        public System.Exception Exception { get; set; }
     }
 }

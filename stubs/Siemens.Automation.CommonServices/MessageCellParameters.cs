@@ -25,5 +25,8 @@ namespace Siemens.Automation.CommonServices
         public string Text { get; }
         public bool ShowDetails { get; }
         public object[] Arguments { get; }
+
+        /// <summary>The message's parameters.</summary>
+        public object[] GetParameters() => Arguments ?? new object[0];
     }
 }

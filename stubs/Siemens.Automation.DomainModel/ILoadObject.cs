@@ -3,5 +3,7 @@ namespace Siemens.Automation.DomainModel
 {
     public interface ILoadObject
     {
+        /// <summary>The kind of object a download loads (e.g. a block).</summary>
+        string LoadType { get; set; }
     }
 }

@@ -3,5 +3,19 @@ namespace Siemens.Automation.DomainServices
 {
     public interface IConnectionService
     {
+        /// <summary>A connection of that type to the device, opened in the mode; null where none can be opened.</summary>
+        Siemens.Automation.OnlineAccess.OnlineInterface.IConnection Connect(Siemens.Automation.ObjectFrame.ICoreObject target, string connectionType, OnlineConnectionModes mode, object connectionParameters);
+
+        /// <summary>A connection to the device as <see cref="Connect"/> opens it, without asking the user; null where none can be opened.</summary>
+        Siemens.Automation.OnlineAccess.OnlineInterface.IConnection TryConnect(Siemens.Automation.ObjectFrame.ICoreObject target, string connectionType, OnlineConnectionModes mode);
+
+        /// <summary>Starts to connect to the device; the callback ends it with <see cref="EndTryConnectToOnline"/>.</summary>
+        System.IAsyncResult BeginTryConnectToOnline(Siemens.Automation.ObjectFrame.ICoreObject target, string connectionType, OnlineConnectionModes mode, object connectionParameters, System.AsyncCallback callback, object state);
+
+        Siemens.Automation.OnlineAccess.OnlineInterface.IConnection EndTryConnectToOnline(System.IAsyncResult asyncResult);
+
+        void CloseConnection(Siemens.Automation.OnlineAccess.OnlineInterface.IConnection connection);
+
+        void DisposeConnection(Siemens.Automation.OnlineAccess.OnlineInterface.IConnection connection);
     }
 }

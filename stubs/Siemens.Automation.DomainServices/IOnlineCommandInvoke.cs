@@ -3,5 +3,7 @@ namespace Siemens.Automation.DomainServices
 {
     public interface IOnlineCommandInvoke
     {
+        /// <summary>Runs the action where online commands run (one at a time).</summary>
+        void Invoke(System.Action action);
     }
 }
