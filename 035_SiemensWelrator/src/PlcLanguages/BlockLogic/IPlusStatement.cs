@@ -146,5 +146,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <returns>true if sucessfull else false</returns>
         /// <remarks>Please make sure that the correct type of the operand is set!</remarks>
         bool SetOperand(int operandNumber, IReference reference);
+
+        /// <summary>
+        /// Sets an operand within the statement to a reference to the ident
+        /// </summary>
+        /// <param name="operandNumber">the number of the operand</param>
+        /// <param name="uid">the id of the reference</param>
+        /// <param name="ident">the ident the operand refers to</param>
+        /// <returns>true if sucessfull else false</returns>
+        bool SetOperand(int operandNumber, int uid, IIdent ident);
+
+        /// <summary>
+        /// Creates a reference of the statement to the ident
+        /// </summary>
+        IReference CreateReference(int uid, IIdent operand);
     }
 }
