@@ -71,6 +71,9 @@ namespace Siemens.Automation.Basics
         /// <summary>The image as a bitmap; null when there is none.</summary>
         public Bitmap Bitmap() => Image as Bitmap ?? (Image == null ? null : new Bitmap(Image));
 
+        /// <summary>The image as a bitmap of that size; null when there is none.</summary>
+        public Bitmap Bitmap(Size size) => Image == null ? null : Image.Size == size && Image is Bitmap bitmap ? bitmap : new Bitmap(Image, size);
+
         private Image Load()
         {
             try

@@ -58,7 +58,7 @@ namespace Siemens.Automation.UI.Dpi
         public static Point GetScaledPoint(Point point) => new Point(GetScaledValue(point.X), GetScaledValue(point.Y));
 
         /// <summary>The size on the display of a logical size (FromLogic), or the logical size of a size on the display (ToLogic).</summary>
-        public static Size LogicalToDeviceSize(Size size, ZoomMode zoomMode)
+        public static Size LogicalToDeviceSize(Size size, ZoomMode zoomMode = default(ZoomMode))
         {
             if (!IsDpiAwarenessEnabled)
                 return size;
