@@ -10,6 +10,15 @@ namespace Siemens.Automation.ObjectFrame.Extensions
             return (T)coreObject.GetAttributeSet(typeof(T));
         }
 
+        /// <summary>The attribute set of the object; where the object has none, null, or with <paramref name="throwIfMissing"/> an exception.</summary>
+        public static T GetAttributeSet<T>(this ICoreObject coreObject, bool throwIfMissing) where T : IAttributeSet
+        {
+            var attributeSet = coreObject.GetAttributeSet(typeof(T));
+            if (attributeSet == null && throwIfMissing)
+                throw new System.InvalidOperationException("The object has no attribute set " + typeof(T).Name + ".");
+            return (T)attributeSet;
+        }
+
         public static ICoreObject GetLinkedObject(this ICoreObject coreObject, RelationId relation)
         {
             return coreObject.GetLinkedObject(relation, GetLinkedObjectsFlags.GetDestObjects);

@@ -36,6 +36,23 @@ namespace Siemens.Automation.ObjectFrame
             return access == System.IO.FileAccess.Write ? new WriteBackStream(this) : GetStream();
         }
 
+        /// <summary>
+        /// A stream over the blob's data as the mode opens it: a write mode gives an empty stream whose bytes replace the
+        /// blob's data when it is closed, ReadWrite such a stream holding the data, any other mode a stream that reads it.
+        /// </summary>
+        public System.IO.Stream GetStream(BlobMode mode)
+        {
+            if (mode == BlobMode.ReadWrite)
+            {
+                var stream = new WriteBackStream(this);
+                stream.Write(m_Data, 0, m_Data.Length);
+                stream.Position = 0;
+                return stream;
+            }
+            bool write = mode == BlobMode.WRITE || mode == BlobMode.Write || mode == BlobMode.WriteOnly;
+            return GetStream(mode, write ? System.IO.FileAccess.Write : System.IO.FileAccess.Read);
+        }
+
         private sealed class WriteBackStream : System.IO.MemoryStream
         {
             private readonly CoreBlob m_Blob;
