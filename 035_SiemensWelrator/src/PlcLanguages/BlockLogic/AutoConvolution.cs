@@ -1457,6 +1457,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         UnknownObject = 70,
         UnlinkedChanged = 71,
         Updated = 72,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        TimestampTypeCodeModified = 73,
+        TimestampTypeInvalid = 74,
+        TimestampTypeLoadRelevantModified = 75,
+        TimestampTypeModified = 76,
     }
 
     /// <summary>

@@ -8,6 +8,11 @@ namespace Siemens.Welrator.PlcLanguages.TisServer
         None,
         Sampling,
         Qualified,
-        Both
+        Both,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        COUNTER = 4,
+        REAL_TIME = 5,
+        RELATIVE = 6,
+        RELATIVE_TIME = 7,
     }
 }

@@ -310,6 +310,8 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         ZenFBD,
         ZenFBD_2,
         ZenLAD,
-        ZenLAD_2
+        ZenLAD_2,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        TiaControlStructuredText = 302,
     }
 }

@@ -31,5 +31,12 @@ public enum JobState
     Disabled = 1 << 14,
     Deletable = 1 << 15,
     TisJob_DoneFlag = 1 << 16,
-    Unknown = 1 << 17
+    Unknown = 1 << 17,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    Error = 1 << 18,
+    Pending = 1 << 19,
+    STARTED = 1 << 20,
+    STOPPED_WITH_VALID_RESULTS = 1 << 21,
+    STOP_REQUESTED = 1 << 22,
+    Stopped = 1 << 23,
 }

@@ -91,5 +91,11 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         Members = 0x800000,
         ShowBase = 0x1000000,
         All = 0xFFFFFFFF,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Attachments = 1 << 25,
+        CompleteWithTempVar = 1 << 26,
+        Default = 1 << 27,
+        InterfaceInformationSystemConstant = 1 << 28,
+        UserDefinedMembers = 1 << 29,
     }
 }

@@ -88,6 +88,10 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         IecPlLibraryTypeData,
         
         // The language the ident manager's supervision check names (a supervision FB written in it hosts no ident manager).
-        BRIVOBEX_U
+        BRIVOBEX_U,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        BRIVOBEXDriver = 40,
+        ExternalSource = 41,
+        UnifiedProgrammingLanguage = 42,
     }
 }

@@ -401,7 +401,13 @@ namespace Siemens.Welrator.Lang.Model.Idents
         
         Constant = 9,
 
-        Methods = 10
+        Methods = 10,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        PAI = 11,
+        PAO = 12,
+        SectionReturn = 13,
+        Stat = 14,
+        Temp = 15,
     }
 
 

@@ -44,6 +44,11 @@ namespace Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling
 		DC,
 		COUNTER,
 		P,
-		ANY
+		ANY,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		Automatic = 39,
+		ConstantValueFormatUndefined = 40,
+		FracMsecs = 41,
+		SignedIntegerDecimalFormat = 42,
 	}
 }
