@@ -3,5 +3,7 @@ namespace Siemens.Automation.Basics
 {
     public class DlcLoadFilter
     {
+        /// <summary>The full names of the interfaces the DLCs looked for serve.</summary>
+        public string[] InterfaceIds { get; set; }
     }
 }

@@ -5,5 +5,13 @@ namespace Siemens.Automation.Openness.ObjectModel.DataExchange
     {
         /// <summary>An attribute that can be read whatever the state of the object.</summary>
         public static readonly DataExchangeAttributeAccess AlwaysReadable = new DataExchangeAttributeAccess();
+        // Members the PLC languages name that this copy lacked.
+        public static readonly DataExchangeAttributeAccess None = new DataExchangeAttributeAccess();
+        public static readonly DataExchangeAttributeAccess Read = new DataExchangeAttributeAccess();
+        public static readonly DataExchangeAttributeAccess Write = new DataExchangeAttributeAccess();
+        public static readonly DataExchangeAttributeAccess ReadOnly = new DataExchangeAttributeAccess();
+        public static readonly DataExchangeAttributeAccess ReadWrite = new DataExchangeAttributeAccess();
+        public static readonly DataExchangeAttributeAccess ReadAndSet = new DataExchangeAttributeAccess();
+        public static readonly DataExchangeAttributeAccess ControlYesMonitorYes = new DataExchangeAttributeAccess();
     }
 }
