@@ -70,6 +70,18 @@ namespace Siemens.Automation.ObjectFrame
             });
         }
 
+        public void DeleteObjects(IEnumerable<ICoreObject> objects)
+        {
+            Operation(() =>
+            {
+                foreach (CoreObjectInMemory coreObject in objects.OfType<CoreObjectInMemory>().ToArray())
+                {
+                    Delete(coreObject);
+                }
+                return (ICoreObject)null;
+            });
+        }
+
         /// <summary>Reports a change of an object of this context (not of a transient one); outside an operation it is one.</summary>
         internal void Changed(CoreObjectInMemory coreObject, ObjectChanges changes)
         {

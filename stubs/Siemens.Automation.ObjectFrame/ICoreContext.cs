@@ -29,6 +29,9 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>The object of the id, or null when the context holds none (or it was deleted).</summary>
         ICoreObject LookupInstance(ObjectId id);
 
+        /// <summary>Deletes the objects (in one operation: their deletions are reported together).</summary>
+        void DeleteObjects(System.Collections.Generic.IEnumerable<ICoreObject> objects);
+
         ICoreObject LookupInstance(ObjectId id, ILoadParams loadParams);
 
         Filter.IQueryExpression CreateObjectQuery(Filter.ObjectReferenceExpression select, Filter.Iterator iterator, Filter.FilterCondition filter, Filter.SortCondition sort);

@@ -2,6 +2,7 @@
 // with their parameters, for the jobs to print. It shows no message box and no view.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
 
@@ -146,6 +147,28 @@ namespace Start.Entries
             public object[] Parameters { get; }
 
             public Siemens.Automation.CommonServices.FeedbackService.ConfirmationResult ConfirmationResult => default(Siemens.Automation.CommonServices.FeedbackService.ConfirmationResult);
+
+            public int MessageNumber => int.TryParse(Id.MessageId, out int number) ? number : 0;
+
+            public MessageClass FeedbackMessageClass { get; set; }
+
+            public MultiLanguageString Text => new MultiLanguageString(ToString());
+
+            public ILocationNavigator LocationNavigator { get; set; }
+
+            public IList<IMessageCell> ChildrenMessage { get; } = new List<IMessageCell>();
+
+            public int ErrorCount => (FeedbackMessageClass == MessageClass.Error ? 1 : 0) + ChildrenMessage.Sum(child => child.ErrorCount);
+
+            public bool AlreadyDisplayed { get; set; }
+
+            public bool AlreadyDisplayedInMessageBox { get; set; }
+
+            /// <summary>Logs the message to the context (a log of the start keeps it).</summary>
+            public void FlushDelayed(IFeedbackContext feedbackContext, DisplayStrategy displayStrategy)
+            {
+                (feedbackContext as FeedbackLog)?.m_Messages.Add(this);
+            }
 
             public override string ToString() => Id.MessageId + (Parameters.Length == 0 ? string.Empty : " (" + string.Join(", ", Parameters) + ")");
         }

@@ -457,6 +457,17 @@ namespace Start.Jobs
         sealed class FeedbackService : IFeedbackService
         {
             public IFeedbackContext DefaultContext { get; } = new FeedbackLog();
+
+            readonly HashSet<string> m_DoNotShowAgain = new HashSet<string>();
+
+            public IMessageCell CreateMessageCell(string feedbackServiceId, string messageId, MultiLanguageString title = null, MessageCellParameters parameters = null) =>
+                new FeedbackLog.Message(new FeedbackId(feedbackServiceId, messageId), parameters?.Arguments ?? new object[0]);
+
+            public IFeedbackContext CreateFeedbackContext(string name) => new FeedbackLog { Name = name };
+
+            public void AddDoNotShowAgainEntry(FeedbackId id) => m_DoNotShowAgain.Add(id.ServiceId + "/" + id.MessageId);
+
+            public bool GetDoNotShowAgainState(FeedbackId id) => m_DoNotShowAgain.Contains(id.ServiceId + "/" + id.MessageId);
         }
     }
 }
