@@ -7,5 +7,9 @@ namespace Siemens.Automation.CommonServices.AccessControl
         // Members the PLC languages name that this copy lacked (values follow the last one).
         Full = 8,
         NoAccess = 9,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        FullAccess = 10,
+        MemoryReset = 11,
+        OpennessLight = 12,
     }
 }

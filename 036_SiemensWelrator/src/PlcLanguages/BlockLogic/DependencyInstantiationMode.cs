@@ -25,4 +25,11 @@ public enum DependencyInstantiationMode
     SystemDefault = 15,
     Undefined = 16,
     WithoutApproval = 17,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    Default = 18,
+    DelayedAutomaticRelease = 19,
+    EditedModified = 20,
+    ImmediateAutomaticRelease = 21,
+    PassiveInstantiation = 22,
+    SilentInstantiation = 23,
 }

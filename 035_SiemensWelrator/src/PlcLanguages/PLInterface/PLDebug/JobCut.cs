@@ -75,6 +75,8 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		StopUnknownState = 40,
 		Unknown = 41,
 		UpdatingSymbolTables = 42,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		None = 43,
 	}
 
 	/// <summary>

@@ -46,6 +46,11 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
         Enabled,
         // Members the PLC languages name that this copy lacked (values follow the last one).
         Runtime_Normal = 4,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Busy = 5,
+        InstallBreakpointInstalled = 6,
+        InstallBreakpointNotInstalled = 7,
+        Unavailable = 8,
     }
 
     /// <summary>
