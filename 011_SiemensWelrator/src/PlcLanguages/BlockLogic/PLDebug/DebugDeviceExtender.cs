@@ -1,5 +1,3 @@
-using Siemens.Welrator.PlcLanguages.BlockLogic;
-
 namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 {
     /// <summary>
@@ -24,12 +22,12 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 
         public static bool Is300Plc(this IDebugDevice device)
         {
-            return (device as BlockLogic.PLDebug.DebugDevice)?.PlcInfo?.PlcScope == PlcScope.S7300;
+            return (device as global::Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug.DebugDevice)?.PlcInfo?.PlcScope == global::Siemens.Welrator.PlcLanguages.BlockLogic.PlcScope.S7300;
         }
 
         public static bool Is400Plc(this IDebugDevice device)
         {
-            return (device as BlockLogic.PLDebug.DebugDevice)?.PlcInfo?.PlcScope == PlcScope.S7400;
+            return (device as global::Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug.DebugDevice)?.PlcInfo?.PlcScope == global::Siemens.Welrator.PlcLanguages.BlockLogic.PlcScope.S7400;
         }
     }
 }
