@@ -84,5 +84,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         bool SetAdditionalData(string elementContent, TimestampRelevance timestamp);
 
         MultiLanguageString ProgrammingLanguageString { get; }
+
+        /// <summary>How many elements of the unit have a comment.</summary>
+        int ElementCommmentCount { get; }
+
+        /// <summary>The comments of the unit's elements, by element id.</summary>
+        IEnumerable<KeyValuePair<int, ICoreTextDataAccess>> EnumerateElementComments();
+
+        /// <summary>Updates the unit's operands (and calls) after the named operands changed; false where the unit may not be made.</summary>
+        bool UpdateMake(Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.OperandUpdateInfo[] updateInfos, bool updateCalls);
+
+        void WriteExternalXml(XmlWriter writer);
+
+        void ExportXml(XmlWriter writer, CompileUnitExportFlags exportFlags);
     }
 }
