@@ -10,6 +10,21 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
     /// </summary>
     public static class XmlExtensions
     {
+        /// <summary>Writes the value as an attribute, as invariant text.</summary>
+        public static void WriteAttribute(this XmlWriter writer, string name, object value)
+        {
+            writer.WriteAttributeString(name, Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>Writes the attribute unless its value is null.</summary>
+        public static void WriteNotNullAttribute(this XmlWriter writer, string name, string value)
+        {
+            if (value != null)
+            {
+                writer.WriteAttributeString(name, value);
+            }
+        }
+
         public static bool ParseBoolAttribute(XmlReader reader, string name, bool defaultValue)
         {
             string text = GetAttribute(reader, name);
