@@ -23,5 +23,17 @@ namespace Siemens.Automation.Basics
 
         /// <summary>The kind of environment the context belongs to (the project, or a library).</summary>
         WorkingContextEnvironment WorkingContextEnvironment { get; }
+
+        /// <summary>The context this one was opened in (e.g. the project's, for a library's); null for a context of its own.</summary>
+        IWorkingContext ParentWorkingContext { get; }
+
+        /// <summary>The id of the application the context runs in (e.g. a test or a library build).</summary>
+        object ApplicationId { get; }
+
+        /// <summary>Raised when the context starts to close.</summary>
+        event System.EventHandler WorkingContextClosingEvent;
+
+        /// <summary>Raised when the context has closed.</summary>
+        event System.EventHandler WorkingContextClosedEvent;
     }
 }

@@ -210,6 +210,16 @@ namespace Start.Entries
 
             public WorkingContextEnvironment WorkingContextEnvironment => WorkingContextEnvironment.Project;
 
+            public IWorkingContext ParentWorkingContext => null;
+
+            /// <summary>The start runs as an application of its own, no test or library build.</summary>
+            public object ApplicationId => "Start";
+
+            /// <summary>The project's context stays open while the start runs.</summary>
+            public event EventHandler WorkingContextClosingEvent;
+
+            public event EventHandler WorkingContextClosedEvent;
+
             object IDlcManager.Load(string dlcId) => Dlc.Load(dlcId);
 
             IDlc IDlcManager.Load(string serviceId, bool throwOnError)
