@@ -6,5 +6,11 @@ namespace Siemens.Automation.DomainModel
         /// <summary>The full name of the object type.</summary>
         public const string FullName = "Siemens.Automation.DomainModel.SWObjectData";
 
+        // The relations a software object has as a core object (the object frame's, see CoreObject).
+        public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId Parent = Siemens.Automation.ObjectFrame.CoreObject.Parent;
+        public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId Target = Siemens.Automation.ObjectFrame.CoreObject.Target;
+        public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId IsInstanceOf = Siemens.Automation.ObjectFrame.CoreObject.IsInstanceOf;
+        public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId IsDerivedFrom = Siemens.Automation.ObjectFrame.CoreObject.IsDerivedFrom;
+
     }
 }
