@@ -27,6 +27,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		/// <summary>
 		/// Statement is a CHAR.
 		/// </summary>
-		StringChar
+		StringChar,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		Unknown = 4,
 	}
 }

@@ -64,6 +64,10 @@ namespace Siemens.Automation.Basics.DataBinding
         EntireObject = All,
         AnyReason = All,
         MaskAllManipulationReasons = All,
-        EnableState = EnabledChanged
+        EnableState = EnabledChanged,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        AttributeValueChanged = 1 << 31,
+        TargetValue = 1 << 32,
+        ValidateValue = 1 << 33,
     }
 }

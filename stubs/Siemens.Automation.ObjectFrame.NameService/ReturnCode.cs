@@ -5,6 +5,9 @@ namespace Siemens.Automation.ObjectFrame.NameService
     {
         Valid,
         Invalid,
-        NotOK
+        NotOK,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        NotUnique = 3,
+        Fail = 4,
     }
 }

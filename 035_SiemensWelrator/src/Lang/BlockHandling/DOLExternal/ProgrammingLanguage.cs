@@ -313,5 +313,8 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         ZenLAD_2,
         // Members the PLC languages name that this copy lacked (values follow the last one).
         TiaControlStructuredText = 302,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        BRIVOBEXDriver = 303,
+        ExternalSource = 304,
     }
 }

@@ -93,5 +93,8 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         UserLibrary = 48,
         // The newest PLC environment: an online target compares its environment with it (>=).
         Smart200 = 49,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        GARNOVIO_ONLY = 50,
+        GarnovioFull = 51,
     }
 }

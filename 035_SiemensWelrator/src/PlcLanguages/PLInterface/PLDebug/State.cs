@@ -123,7 +123,10 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		/// <summary>
 		/// There is no code documentation yet.
 		/// </summary>
-		Extended
+		Extended,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		Detailed = 2,
+		FastChange = 3,
 	}
 	
 	/// <summary>
