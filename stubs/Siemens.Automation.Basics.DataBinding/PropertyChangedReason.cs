@@ -65,9 +65,9 @@ namespace Siemens.Automation.Basics.DataBinding
         AnyReason = All,
         MaskAllManipulationReasons = All,
         EnableState = EnabledChanged,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        AttributeValueChanged = 1 << 31,
-        TargetValue = 1 << 32,
-        ValidateValue = 1 << 33,
+        // Names the PLC languages give kinds above (no bit is free for more).
+        AttributeValueChanged = ValueChanged,
+        TargetValue = ValueChanged,
+        ValidateValue = Validation,
     }
 }
