@@ -3,10 +3,10 @@ namespace Siemens.Automation.ObjectFrame
 {
     public interface ICoreTypeObjectAttributes : IAttributeSet
     {
-        /// <summary>The library type the object is a version of.</summary>
+        /// <summary>The id of the library type the object is an instance of (empty for none).</summary>
         System.Guid TypeObjectId { get; set; }
 
-        /// <summary>The library type's version the object is.</summary>
+        /// <summary>The id of the type's version (empty for none).</summary>
         System.Guid VersionId { get; set; }
     }
 }

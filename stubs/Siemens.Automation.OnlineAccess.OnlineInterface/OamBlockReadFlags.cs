@@ -1,20 +1,22 @@
-// Stands in for the host framework's Siemens.Automation.OnlineAccess.OnlineInterface enum OamBlockReadFlags, as the PLC languages name it: what reading a block from a device reads.
-using System;
-
+// Stands in for the host framework's Siemens.Automation.OnlineAccess.OnlineInterface enum OamBlockReadFlags, as the PLC languages name it: what of a block is read from the device.
 namespace Siemens.Automation.OnlineAccess.OnlineInterface
 {
-    [Flags]
+    [System.Flags]
     public enum OamBlockReadFlags
     {
         None = 0,
-        Autosave = 1 << 0,
-        BRF_HEADERONLY = 1 << 1,
-        BRF_UPLOAD = 1 << 2,
-        GT_RETAIN_PROGRAM = 1 << 3,
-        HeaderOnly = 1 << 4,
-        NoHeader = 1 << 5,
-        OAM_READ_HEADER = 1 << 6,
-        ResolveExtendedConnections = 1 << 7,
-        StructView = 1 << 8,
+        AMF_HEADERS_DIREKT = 1,
+        ANW_PROGRAMM_DIREKT = 2,
+        Autosave = 4,
+        BRF_HEADERONLY = 8,
+        BRF_UPLOAD = 16,
+        GT_RETAIN_PROGRAM = 32,
+        HeaderOnly = 64,
+        HeaderOnlyOld = 128,
+        NoHeader = 256,
+        OAM_READ_HEADER = 512,
+        OnlyHeader = 1024,
+        ResolveExtendedConnections = 2048,
+        StructView = 4096,
     }
 }

@@ -25,11 +25,14 @@ public enum DependencyInstantiationMode
     SystemDefault = 15,
     Undefined = 16,
     WithoutApproval = 17,
+    // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+    ForceDependent = 18,
+    ManuallyScheduled = 19,
     // Members the PLC languages name that this copy lacked (values follow the last one).
-    Default = 18,
-    DelayedAutomaticRelease = 19,
-    EditedModified = 20,
-    ImmediateAutomaticRelease = 21,
-    PassiveInstantiation = 22,
-    SilentInstantiation = 23,
+    Default = 20,
+    DelayedAutomaticRelease = 21,
+    EditedModified = 22,
+    ImmediateAutomaticRelease = 23,
+    PassiveInstantiation = 24,
+    SilentInstantiation = 25,
 }

@@ -311,10 +311,13 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         ZenFBD_2,
         ZenLAD,
         ZenLAD_2,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        ASCL = 302,
+        GRAPH_MULTILEVEL = 303,
+        GRAPH_SINGLELEVEL = 304,
         // Members the PLC languages name that this copy lacked (values follow the last one).
-        TiaControlStructuredText = 302,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        BRIVOBEXDriver = 303,
-        ExternalSource = 304,
+        TiaControlStructuredText = 305,
+        BRIVOBEXDriver = 306,
+        ExternalSource = 307,
     }
 }

@@ -93,8 +93,12 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         UserLibrary = 48,
         // The newest PLC environment: an online target compares its environment with it (>=).
         Smart200 = 49,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        DirectOnline = 50,
+        IXSALOR = 51,
+        MC = 52,
         // Members the PLC languages name that this copy lacked (values follow the last one).
-        GARNOVIO_ONLY = 50,
-        GarnovioFull = 51,
+        GARNOVIO_ONLY = 53,
+        GarnovioFull = 54,
     }
 }

@@ -91,11 +91,17 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         Members = 0x800000,
         ShowBase = 0x1000000,
         All = 0xFFFFFFFF,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Array = 1024,
+        Misc = 33554432,
+        PlcBlockInterface = 67108864,
+        StartValues = 134217728,
+        Structure = 268435456,
         // Members the PLC languages name that this copy lacked (values follow the last one).
-        Attachments = 1 << 25,
-        CompleteWithTempVar = 1 << 26,
-        Default = 1 << 27,
-        InterfaceInformationSystemConstant = 1 << 28,
-        UserDefinedMembers = 1 << 29,
+        Attachments = 1 << 29,
+        CompleteWithTempVar = 1 << 30,
+        Default = 1 << 31,
+        InterfaceInformationSystemConstant = 1 << 32,
+        UserDefinedMembers = 1 << 33,
     }
 }

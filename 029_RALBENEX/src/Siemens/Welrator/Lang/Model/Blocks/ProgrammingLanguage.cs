@@ -89,9 +89,11 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         
         // The language the ident manager's supervision check names (a supervision FB written in it hosts no ident manager).
         BRIVOBEX_U,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        k_dbMotion = 40,
         // Members the PLC languages name that this copy lacked (values follow the last one).
-        BRIVOBEXDriver = 40,
-        ExternalSource = 41,
-        UnifiedProgrammingLanguage = 42,
+        BRIVOBEXDriver = 41,
+        ExternalSource = 42,
+        UnifiedProgrammingLanguage = 43,
     }
 }

@@ -11,20 +11,20 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
 			return string.IsNullOrEmpty(value);
 		}
 
-		/// <summary>Whether <paramref name="value"/> has text (is neither null nor empty).</summary>
-		public static bool IsNotNullOrEmpty(this string value)
-		{
-			return !string.IsNullOrEmpty(value);
-		}
-
-		/// <summary>Whether <paramref name="value"/> has no text (null or empty).</summary>
+		/// <summary>Whether <paramref name="value"/> is null or the empty string.</summary>
 		public static bool IsEmpty(this string value)
 		{
 			return string.IsNullOrEmpty(value);
 		}
 
-		/// <summary>Whether <paramref name="value"/> has text.</summary>
+		/// <summary>Whether <paramref name="value"/> has at least one character.</summary>
 		public static bool IsNotEmpty(this string value)
+		{
+			return !string.IsNullOrEmpty(value);
+		}
+
+		/// <summary>Whether <paramref name="value"/> has text (is neither null nor empty).</summary>
+		public static bool IsNotNullOrEmpty(this string value)
 		{
 			return !string.IsNullOrEmpty(value);
 		}
