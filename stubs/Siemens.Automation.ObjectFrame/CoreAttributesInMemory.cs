@@ -26,12 +26,8 @@ namespace Siemens.Automation.ObjectFrame
         public ICoreObject Environment => (m_CoreObject.Context as CoreContext)?.EnvironmentRootObject;
         public ICoreObject CoreObject => m_CoreObject;
         public ICoreObject Target => m_CoreObject.GetTarget();
-        public ProtectionMode Protection { get => m_Values.GetAttribute(nameof(Protection)) is ProtectionMode mode ? mode : ProtectionMode.None; set => m_Values.SetAttribute(nameof(Protection), value); }
-        public string Password { get => (string)m_Values.GetAttribute(nameof(Password)); set => m_Values.SetAttribute(nameof(Password), value); }
         public bool IsKnowHowProtected { get => m_Values.GetAttribute(nameof(IsKnowHowProtected)) is bool b && b; set => m_Values.SetAttribute(nameof(IsKnowHowProtected), value); }
-        public bool IsReadOnly => Protection == ProtectionMode.ReadOnly || Protection == ProtectionMode.WriteProtected;
         public System.DateTime CreationTime { get => m_Values.GetAttribute(nameof(CreationTime)) is System.DateTime t ? t : default; set => m_Values.SetAttribute(nameof(CreationTime), value); }
-        public System.DateTime ModifiedTime { get => m_Values.GetAttribute(nameof(ModifiedTime)) is System.DateTime t ? t : default; set => m_Values.SetAttribute(nameof(ModifiedTime), value); }
         public string Culture { get => (string)m_Values.GetAttribute(nameof(Culture)); set => m_Values.SetAttribute(nameof(Culture), value); }
         public string Version { get => (string)m_Values.GetAttribute(nameof(Version)); set => m_Values.SetAttribute(nameof(Version), value); }
 

@@ -22,12 +22,8 @@ namespace Siemens.Automation.ObjectFrame
         Siemens.Automation.ObjectFrame.ICoreObject CoreObject { get; }
         /// <summary>The device (target) the object lives under; null where there is none.</summary>
         Siemens.Automation.ObjectFrame.ICoreObject Target { get; }
-        ProtectionMode Protection { get; set; }
-        string Password { get; set; }
         bool IsKnowHowProtected { get; set; }
-        bool IsReadOnly { get; }
         System.DateTime CreationTime { get; set; }
-        System.DateTime ModifiedTime { get; set; }
         /// <summary>The name of the culture (code page) the object's texts are in.</summary>
         string Culture { get; set; }
         string Version { get; set; }
