@@ -97,11 +97,12 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         PlcBlockInterface = 67108864,
         StartValues = 134217728,
         Structure = 268435456,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        Attachments = 1 << 29,
-        CompleteWithTempVar = 1 << 30,
-        Default = 1 << 31,
-        InterfaceInformationSystemConstant = 1 << 32,
-        UserDefinedMembers = 1 << 33,
+        // Members the PLC languages name that this copy lacked: the three bits left, then the members' views by the names
+        // their users give them.
+        Attachments = 0x20000000,
+        CompleteWithTempVar = 0x40000000,
+        InterfaceInformationSystemConstant = 0x80000000,
+        Default = Members,
+        UserDefinedMembers = Members,
     }
 }
