@@ -28,7 +28,16 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		/// Statement is a CHAR.
 		/// </summary>
 		StringChar,
+		// Members the callers name that this copy lacked.
+		BrivobexIecCounter = 4,
+		BrivobexIecTimer = 5,
+		BrivobexStringOrWstring = 6,
+		IEC_COUNTER = 7,
+		IEC_TIMER = 8,
+		NONE = None,
+		NotDefined = 9,
+		STRING_WSTRING = 10,
 		// Members the PLC languages name that this copy lacked (values follow the last one).
-		Unknown = 4,
+		Unknown = 11,
 	}
 }

@@ -26,5 +26,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     PeripheryAccess = 32,
     QualityInformation = 64,
     Unknown = 128,
+    BitAccess = 1 << 8,
+    NONE = None,
+    PERIPHERAL = 1 << 9,
+    Periph = 1 << 10,
+    Peripheral = 1 << 11,
+    Type_Safe = 1 << 12,
+    Undefined = 1 << 13,
+    Unspecified = 1 << 14,
+    maxReadLength = 1 << 15,
+    noComponentAccess = 1 << 16,
   }
 }

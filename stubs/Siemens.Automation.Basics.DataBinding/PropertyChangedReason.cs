@@ -65,6 +65,15 @@ namespace Siemens.Automation.Basics.DataBinding
         AnyReason = All,
         MaskAllManipulationReasons = All,
         EnableState = EnabledChanged,
+        // Members the callers name that this copy lacked.
+        AllPropertiesChanged = 3,
+        EditorSynchronize = 5,
+        ErrorStateChanged = 6,
+        MultipleChanges = 7,
+        Name = 9,
+        Values = 10,
+        // Members the callers name that this copy lacked.
+        ListContent = 11,
         // Names the PLC languages give kinds above (no bit is free for more).
         AttributeValueChanged = ValueChanged,
         TargetValue = ValueChanged,

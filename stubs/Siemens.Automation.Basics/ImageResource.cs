@@ -71,8 +71,8 @@ namespace Siemens.Automation.Basics
         /// <summary>The image as a bitmap; null when there is none.</summary>
         public Bitmap Bitmap() => Image as Bitmap ?? (Image == null ? null : new Bitmap(Image));
 
-        /// <summary>The image as a bitmap of that size; null when there is none.</summary>
-        public Bitmap Bitmap(Size size) => Image == null ? null : Image.Size == size && Image is Bitmap bitmap ? bitmap : new Bitmap(Image, size);
+        /// <summary>The image drawn at the size, as a bitmap; null when there is none.</summary>
+        public Bitmap Bitmap(Size size) => Image == null ? null : new Bitmap(Image, size);
 
         private Image Load()
         {

@@ -1,5 +1,5 @@
 // Stands in for the host framework's object frame: the core attributes (name, author, comment,
-// subtype) of an object in memory, kept as its expando attributes of those names (what GetName and
+// subtype, times, version ...) of an object in memory, kept as its expando attributes of those names (what GetName and
 // GetCoreSubtype read); the parent is the object it was created under.
 namespace Siemens.Automation.ObjectFrame
 {
@@ -22,14 +22,16 @@ namespace Siemens.Automation.ObjectFrame
         public System.DateTime ModifiedTime { get => m_Values.GetAttribute(nameof(ModifiedTime)) is System.DateTime time ? time : default(System.DateTime); set => m_Values.SetAttribute(nameof(ModifiedTime), value); }
         public string Comment { get => (string)m_Values.GetAttribute(nameof(Comment)); set => m_Values.SetAttribute(nameof(Comment), value); }
         public string Subtype { get => (string)m_Values.GetAttribute(nameof(Subtype)); set => m_Values.SetAttribute(nameof(Subtype), value); }
+        public System.DateTime CreationTime { get => m_Values.GetAttribute(nameof(CreationTime)) as System.DateTime? ?? System.DateTime.MinValue; set => m_Values.SetAttribute(nameof(CreationTime), value); }
+        public ICoreObject DerivedFrom => m_Values.GetAttribute(nameof(DerivedFrom)) as ICoreObject;
+        public bool IsConstant { get => m_Values.GetAttribute(nameof(IsConstant)) as bool? ?? false; set => m_Values.SetAttribute(nameof(IsConstant), value); }
+        public string Version { get => (string)m_Values.GetAttribute(nameof(Version)); set => m_Values.SetAttribute(nameof(Version), value); }
         public ICoreObject Parent => m_CoreObject.Parent;
         public ICoreObject Environment => (m_CoreObject.Context as CoreContext)?.EnvironmentRootObject;
         public ICoreObject CoreObject => m_CoreObject;
         public ICoreObject Target => m_CoreObject.GetTarget();
         public bool IsKnowHowProtected { get => m_Values.GetAttribute(nameof(IsKnowHowProtected)) is bool b && b; set => m_Values.SetAttribute(nameof(IsKnowHowProtected), value); }
-        public System.DateTime CreationTime { get => m_Values.GetAttribute(nameof(CreationTime)) is System.DateTime t ? t : default; set => m_Values.SetAttribute(nameof(CreationTime), value); }
         public string Culture { get => (string)m_Values.GetAttribute(nameof(Culture)); set => m_Values.SetAttribute(nameof(Culture), value); }
-        public string Version { get => (string)m_Values.GetAttribute(nameof(Version)); set => m_Values.SetAttribute(nameof(Version), value); }
 
         public object GetAttribute(string name) => name == nameof(Parent) ? Parent : m_Values.GetAttribute(name);
         public void SetAttribute(string name, object value) => m_Values.SetAttribute(name, value);

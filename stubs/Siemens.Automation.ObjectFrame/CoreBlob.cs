@@ -29,28 +29,46 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>
         /// A stream over the blob's data: to read it (any access but Write), or, with FileAccess.Write, an empty stream whose
-        /// bytes replace the blob's data when it is closed.
+        /// bytes replace the blob's data when it is closed; with FileAccess.ReadWrite a stream holding the data, written
+        /// back when it is closed.
         /// </summary>
         public System.IO.Stream GetStream(BlobMode mode, System.IO.FileAccess access)
         {
-            return access == System.IO.FileAccess.Write ? new WriteBackStream(this) : GetStream();
-        }
-
-        /// <summary>
-        /// A stream over the blob's data as the mode opens it: a write mode gives an empty stream whose bytes replace the
-        /// blob's data when it is closed, ReadWrite such a stream holding the data, any other mode a stream that reads it.
-        /// </summary>
-        public System.IO.Stream GetStream(BlobMode mode)
-        {
-            if (mode == BlobMode.ReadWrite)
+            if (access == System.IO.FileAccess.ReadWrite)
             {
                 var stream = new WriteBackStream(this);
                 stream.Write(m_Data, 0, m_Data.Length);
                 stream.Position = 0;
                 return stream;
             }
-            bool write = mode == BlobMode.WRITE || mode == BlobMode.Write || mode == BlobMode.WriteOnly;
+            return access == System.IO.FileAccess.Write ? new WriteBackStream(this) : GetStream();
+        }
+
+        /// <summary>A stream to read the blob's data, to replace it in <see cref="BlobMode.Write"/> (or WRITE, WriteOnly), or holding it to be written in <see cref="BlobMode.ReadWrite"/>.</summary>
+        public System.IO.Stream GetStream(BlobMode mode)
+        {
+            if (mode == BlobMode.ReadWrite)
+                return GetStream(mode, System.IO.FileAccess.ReadWrite);
+            bool write = mode == BlobMode.Write || mode == BlobMode.WRITE || mode == BlobMode.WriteOnly;
             return GetStream(mode, write ? System.IO.FileAccess.Write : System.IO.FileAccess.Read);
+        }
+
+        /// <summary>Sets the number of bytes: added bytes are zero, a shorter blob loses its last ones.</summary>
+        public void SetLength(long length)
+        {
+            var data = new byte[length];
+            Array.Copy(m_Data, data, Math.Min(length, m_Data.Length));
+            m_Data = data;
+        }
+
+        /// <summary>Replaces the blob's data with the rest of the stream.</summary>
+        public void WriteFromStream(System.IO.Stream stream)
+        {
+            using (var copy = new System.IO.MemoryStream())
+            {
+                stream.CopyTo(copy);
+                SetData(copy.ToArray());
+            }
         }
 
         private sealed class WriteBackStream : System.IO.MemoryStream

@@ -1,5 +1,5 @@
 // Stands in for the host framework's Siemens.Automation.ObjectFrame.CoreTextAttribute: a text in
-// several cultures.
+// several cultures, with a default text, the category (text list object) it uses and an internal mark.
 using System.Collections.Generic;
 using System.Globalization;
 
@@ -17,37 +17,23 @@ namespace Siemens.Automation.ObjectFrame
             set => m_Texts[culture] = value;
         }
 
-        /// <summary>The text kept for no particular language.</summary>
+        /// <summary>The text where no culture's text is asked for.</summary>
         public string DefaultText { get; set; }
 
-        /// <summary>Whether the text is for internal use (not shown to the user).</summary>
         public bool IsInternal { get; set; }
 
-        private ICoreObject m_Category;
+        /// <summary>The cultures the text holds a text in.</summary>
+        public IEnumerable<CultureInfo> GetAllCultures() => new List<CultureInfo>(m_Texts.Keys);
 
-        /// <summary>The languages the text is kept in.</summary>
-        public CultureInfo[] GetAllCultures()
-        {
-            var cultures = new CultureInfo[m_Texts.Count];
-            m_Texts.Keys.CopyTo(cultures, 0);
-            return cultures;
-        }
+        ICoreObject m_Category;
+
+        /// <summary>Files the text under the category.</summary>
+        public void UseCategory(ICoreObject category) => m_Category = category;
+
+        /// <summary>The category the text is filed under for the object that holds it; null when there is none.</summary>
+        public ICoreObject GetCategory(ICoreObject owner) => m_Category;
 
         /// <summary>The text in the language; where it has none, the text kept for no particular language.</summary>
-        public string GetFormattedText(CultureInfo culture)
-        {
-            return this[culture] ?? DefaultText;
-        }
-
-        /// <summary>The category (kind of text) the text uses, set by <see cref="UseCategory"/>; the owner changes nothing here.</summary>
-        public ICoreObject GetCategory(ICoreObject owner)
-        {
-            return m_Category;
-        }
-
-        public void UseCategory(ICoreObject category)
-        {
-            m_Category = category;
-        }
+        public string GetFormattedText(CultureInfo culture) => this[culture] ?? DefaultText;
     }
 }

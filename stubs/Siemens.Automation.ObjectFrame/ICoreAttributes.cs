@@ -18,14 +18,17 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>The root object of the environment the object lives in (the project); null where there is none.</summary>
         Siemens.Automation.ObjectFrame.ICoreObject Environment { get; }
         string Subtype { get; set; }
+        System.DateTime CreationTime { get; set; }
+        /// <summary>The object this one was derived from (a library master's copy); null where there is none.</summary>
+        Siemens.Automation.ObjectFrame.ICoreObject DerivedFrom { get; }
+        bool IsConstant { get; set; }
+        string Version { get; set; }
         /// <summary>The object the attributes belong to.</summary>
         Siemens.Automation.ObjectFrame.ICoreObject CoreObject { get; }
         /// <summary>The device (target) the object lives under; null where there is none.</summary>
         Siemens.Automation.ObjectFrame.ICoreObject Target { get; }
         bool IsKnowHowProtected { get; set; }
-        System.DateTime CreationTime { get; set; }
         /// <summary>The name of the culture (code page) the object's texts are in.</summary>
         string Culture { get; set; }
-        string Version { get; set; }
     }
 }

@@ -1,81 +1,52 @@
-// Stands in for the host framework's Siemens.Automation.UI.Controls class IconicButton, as the PLC languages name it:
-// a button that shows an icon for each of its states; in switch mode a click keeps it pressed (SwitchState).
+// Stands in for the host framework's Siemens.Automation.UI.Controls class IconicButton: a button that shows an image
+// for each of its states and may stay pressed (switch mode).
 using System.Drawing;
+using System.Windows.Forms;
+using Siemens.Automation.Basics;
 
 namespace Siemens.Automation.UI.Controls
 {
-    public class IconicButton : System.Windows.Forms.Button
+    public class IconicButton : Button
     {
-        private Image m_IconNormal;
-        private Image m_IconDisabled;
-
-        public IconicButtonLayout ButtonLayout { get; set; }
-
-        /// <summary>The icon shown where no icon of the button's state is set.</summary>
         public Image IconDefault { get; set; }
 
-        public Image IconNormal
-        {
-            get { return m_IconNormal; }
-            set
-            {
-                m_IconNormal = value;
-                ShowIcon();
-            }
-        }
+        public Image IconNormal { get; set; }
 
-        public Image IconDisabled
-        {
-            get { return m_IconDisabled; }
-            set
-            {
-                m_IconDisabled = value;
-                ShowIcon();
-            }
-        }
+        public Image IconDisabled { get; set; }
 
         public Image IconDown { get; set; }
 
         public Image IconOver { get; set; }
 
-        /// <summary>Whether a click switches the button on (it stays pressed) rather than just clicking it.</summary>
+        public IconicButtonLayout ButtonLayout { get; set; }
+
+        /// <summary>Whether the button stays pressed when clicked (and SwitchState tells whether it is).</summary>
         public bool SwitchMode { get; set; }
 
-        /// <summary>Whether the button is switched on.</summary>
         public bool SwitchState { get; set; }
 
-        /// <summary>Whether the button is chosen when the dialog opens.</summary>
         public bool EnableAutoPreselect { get; set; }
 
-        private Siemens.Automation.Basics.MultiLanguageString m_MultiLanguageText;
-
-        /// <summary>The button's text in all languages; setting it shows its text.</summary>
-        public Siemens.Automation.Basics.MultiLanguageString MultiLanguageText
+        /// <summary>The button's text in all languages; the text shown is its current one.</summary>
+        public MultiLanguageString MultiLanguageText
         {
             get { return m_MultiLanguageText; }
             set
             {
                 m_MultiLanguageText = value;
-                Text = value?.ToString() ?? string.Empty;
+                Text = value == null ? string.Empty : value.ToString(System.Globalization.CultureInfo.CurrentUICulture);
             }
         }
+
+        private MultiLanguageString m_MultiLanguageText;
 
         protected override void OnClick(System.EventArgs e)
         {
             if (SwitchMode)
-                SwitchState = true;
+            {
+                SwitchState = !SwitchState;
+            }
             base.OnClick(e);
-        }
-
-        protected override void OnEnabledChanged(System.EventArgs e)
-        {
-            base.OnEnabledChanged(e);
-            ShowIcon();
-        }
-
-        private void ShowIcon()
-        {
-            Image = (Enabled ? m_IconNormal : m_IconDisabled) ?? IconDefault;
         }
     }
 }

@@ -1,5 +1,4 @@
-// Stands in for the host framework's Siemens.Automation.UI.Controls enum IconicButtonLayout, as the PLC languages name it:
-// where an iconic button shows its icon and text.
+// Stands in for the host framework's Siemens.Automation.UI.Controls enum IconicButtonLayout: what an iconic button shows.
 namespace Siemens.Automation.UI.Controls
 {
     public enum IconicButtonLayout
@@ -9,7 +8,7 @@ namespace Siemens.Automation.UI.Controls
         IconOnly,
         OnlyText,
         ImageTop,
-        IconStringBasedButton,
-        Right_DownAndOver,
+        Right,
+        IconStringBasedButton
     }
 }

@@ -20,6 +20,16 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// </summary>
       SimaticStorage_Attributes = SimaticStorage_AbsOffset | SimaticStorage_IdPath | SimaticStorage_AccessedArea |
                                   SimaticStorage_AccessModifier | SimaticStorage_IsSymbolicOnly | SimaticStorage_IsReadOnly | SimaticStorage_AccessObjects |
-                                  SimaticStorage_Accessibility
+                                  SimaticStorage_Accessibility,
+                                  // The names its users give the flags (an access object's type change is one of its access objects).
+                                  ABS_OFFSET = SimaticStorage_AbsOffset,
+                                  ACCESSED_AREA = SimaticStorage_AccessedArea,
+                                  ACCESSIBILITY = SimaticStorage_Accessibility,
+                                  ACCESS_MODIFIER = SimaticStorage_AccessModifier,
+                                  ACCESS_OBJECTS = SimaticStorage_AccessObjects,
+                                  DataAbstraction = SimaticStorage_AccessObjects,
+                                  ID_PATH = SimaticStorage_IdPath,
+                                  IS_READ_ONLY = SimaticStorage_IsReadOnly,
+                                  IS_SYMBOLIC_ONLY = SimaticStorage_IsSymbolicOnly,
    }
 }

@@ -174,5 +174,6 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         UdtInstanceIdb = 156,
         nonretain_dbase = 157,
         retain = Retain,
+        CYCLE_SAFE = 158,
     };
 }

@@ -5,6 +5,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// </summary>
     public interface VelvoTroVersionInfo : VelvoTroVersionInfoAllPlcs, IPlusPlcSecurityInfo
     {
+        PlcScope PlcScope { get; }
+
+        string SubType { get; }
+
+        bool IsClassicPLC { get; }
+
+        /// <summary>Compares the firmware version with the one given: less than, equal to or greater than zero.</summary>
+        int CheckVersion(int majorTarget, int minorTarget = -1);
+
         /// <summary>The mode of the device's security integration (0: none).</summary>
         int CsiMode { get; }
 

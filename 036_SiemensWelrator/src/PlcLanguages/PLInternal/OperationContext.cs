@@ -60,5 +60,6 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
 		CoolingStore = 2,
 		Load = 4,
 		UfadLoad = 16,
+		DoBatchOnly = 64,
 	}
 }

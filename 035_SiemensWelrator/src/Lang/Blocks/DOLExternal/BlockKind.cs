@@ -124,5 +124,6 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         ExtendedInstanceDataBlock = 84,
         SysLibBlock = 85,
         SystemKnowHowProtectedInstanceDataBlock = 86,
+        Ordinary = 87,
     }
 }

@@ -39,5 +39,33 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       InsideMember = 5,
         /// <summary>The lowest state that names a member (its users compare states against it).</summary>
         NormalMatch = Ok,
+        // Members the callers name that this copy lacked.
+        AlignmentHole = 6,
+        Ambiguous = 7,
+        ArrayIndexOutOfBoundsMatch = 8,
+        BadBitMatch = 9,
+        BadIndirectMatch = 10,
+        BadMatch = 11,
+        ErrorWithOffset = 12,
+        Failed = 13,
+        FirstPathElementMissing = 14,
+        Found = 15,
+        FoundMember = 16,
+        FullPathFound = 17,
+        Invalid_AmbiguousNameAccess = 18,
+        IsSimpleArray = 19,
+        IsTemplate = 20,
+        Match = 21,
+        MatchAcrossAggregate = 22,
+        MemberFound = 23,
+        MultipleHits = 24,
+        NoMatch = 25,
+        NotPerformed = 26,
+        SUCCESSFUL = 27,
+        SizeMismatch = 28,
+        SoftwareError = 29,
+        Success = 30,
+        // Members the callers name that this copy lacked.
+        Subamounted = 31,
    }
 }
