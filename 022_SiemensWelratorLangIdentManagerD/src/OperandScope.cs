@@ -156,5 +156,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		local = Local,
 		All = 72,
 		GlobalOnly = 73,
+		Remote = 74,
 	}
 }

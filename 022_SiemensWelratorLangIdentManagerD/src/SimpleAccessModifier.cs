@@ -36,5 +36,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     Unspecified = 1 << 14,
     maxReadLength = 1 << 15,
     noComponentAccess = 1 << 16,
+    Imprefect = 1 << 17,
+    P = Periphery,
+    Bit = 1 << 18,
   }
 }

@@ -68,5 +68,7 @@ namespace Siemens.Welrator.Lang.Platform.DOLInternal
 		// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
 		CODE_LEVEL = 28,
 		SW_LEVEL = 29,
+		PlcLanguageLevel_0 = 30,
+		PlcLanguageLevel_3 = 31,
 	}
 }

@@ -7,9 +7,10 @@ namespace Siemens.Automation.CommonServices.AccessControl
         // Members the PLC languages name that this copy lacked (values follow the last one).
         Full = 8,
         NoAccess = 9,
+        Deny = 10,
         // Members the PLC languages name that this copy lacked (values follow the last one).
-        FullAccess = 10,
-        MemoryReset = 11,
-        OpennessLight = 12,
+        FullAccess = 11,
+        MemoryReset = 12,
+        OpennessLight = 13,
     }
 }

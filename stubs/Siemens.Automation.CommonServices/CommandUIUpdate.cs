@@ -14,5 +14,7 @@ namespace Siemens.Automation.CommonServices
         public bool RadioChecked { get; set; }
 
         public System.Drawing.Icon Icon { get; set; }
+
+        public Siemens.Automation.Basics.MultiLanguageString Text { get; set; }
     }
 }

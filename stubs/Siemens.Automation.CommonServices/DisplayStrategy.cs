@@ -171,5 +171,8 @@ namespace Siemens.Automation.CommonServices
         ShowInDialog = 162,
         ToCentralizedFeedback = 163,
         VisualUI = 164,
+        Sync = 165,
+        PopUpClosingFeedback = 166,
+        EmitMessageBox = 167,
     }
 }

@@ -39,5 +39,8 @@ namespace Siemens.Automation.DomainModel
         Uncompilable = 30,
         UncompilableOrDirty = 31,
         Undefined = 32,
+        UnmodifiedS7Optimized = 33,
+        OnlineUnmodified = 34,
+        NotIdentical = 35,
     }
 }

@@ -10,5 +10,6 @@ namespace Siemens.Automation.DomainServices
         Inactive = 3,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         Mirror = 4,
+        Normal = 5,
     }
 }

@@ -41,5 +41,6 @@ namespace Siemens.Automation.DomainServices
         QArea = 34,
         QPB = 35,
         TArea = 36,
+    Marker = 37,
     }
 }

@@ -20,5 +20,10 @@ namespace Siemens.Automation.DomainServices
         IECTIMER = 13,
         INPUT = 14,
         OUTPUT = 15,
+        Memory = 16,
+        Input = 17,
+        InputPeriphery = 18,
+        Output = 19,
+        OutputPeriphery = 20,
     }
 }

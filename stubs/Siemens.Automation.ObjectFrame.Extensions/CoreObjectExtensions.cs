@@ -10,13 +10,10 @@ namespace Siemens.Automation.ObjectFrame.Extensions
             return (T)coreObject.GetAttributeSet(typeof(T));
         }
 
-        /// <summary>The attribute set of the object; where the object has none, null, or with <paramref name="throwIfMissing"/> an exception.</summary>
-        public static T GetAttributeSet<T>(this ICoreObject coreObject, bool throwIfMissing) where T : IAttributeSet
+        /// <summary>The attribute set of the type; with create false, null where the object has none yet.</summary>
+        public static T GetAttributeSet<T>(this ICoreObject coreObject, bool create) where T : IAttributeSet
         {
-            var attributeSet = coreObject.GetAttributeSet(typeof(T));
-            if (attributeSet == null && throwIfMissing)
-                throw new System.InvalidOperationException("The object has no attribute set " + typeof(T).Name + ".");
-            return (T)attributeSet;
+            return (T)coreObject.GetAttributeSet(typeof(T), create);
         }
 
         public static ICoreObject GetLinkedObject(this ICoreObject coreObject, RelationId relation)

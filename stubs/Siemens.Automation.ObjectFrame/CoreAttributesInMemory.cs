@@ -27,8 +27,8 @@ namespace Siemens.Automation.ObjectFrame
         public bool IsConstant { get => m_Values.GetAttribute(nameof(IsConstant)) as bool? ?? false; set => m_Values.SetAttribute(nameof(IsConstant), value); }
         public string Version { get => (string)m_Values.GetAttribute(nameof(Version)); set => m_Values.SetAttribute(nameof(Version), value); }
         public ICoreObject Parent => m_CoreObject.Parent;
-        public ICoreObject Environment => (m_CoreObject.Context as CoreContext)?.EnvironmentRootObject;
         public ICoreObject CoreObject => m_CoreObject;
+        public ICoreObject Environment => (m_CoreObject.Context as CoreContext)?.EnvironmentRootObject;
         public ICoreObject Target => m_CoreObject.GetTarget();
         public bool IsKnowHowProtected { get => m_Values.GetAttribute(nameof(IsKnowHowProtected)) is bool b && b; set => m_Values.SetAttribute(nameof(IsKnowHowProtected), value); }
         public string Culture { get => (string)m_Values.GetAttribute(nameof(Culture)); set => m_Values.SetAttribute(nameof(Culture), value); }

@@ -61,5 +61,6 @@ namespace Siemens.Automation.ObjectFrame
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         WriteAndKnowhowLocked = 54,
         WriteLocked = 55,
+        WriteProtect = 56,
     }
 }

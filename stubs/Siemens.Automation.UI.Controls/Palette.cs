@@ -1,72 +1,57 @@
 // Stands in for the host framework's Siemens.Automation.UI.Controls class Palette, as the PLC languages name it: a
-// control that the block editor's details palettes derive from and that dialogs place their controls in. Under its
-// header (caption, status) it shows its child container unless it is collapsed.
-using System.Drawing;
-using System.Windows.Forms;
-using Siemens.Automation.Basics;
-
+// control that the block editor's details palettes derive from and that dialogs place their controls in.
 namespace Siemens.Automation.UI.Controls
 {
     public class Palette : System.Windows.Forms.UserControl
     {
         private bool m_Collapsed;
-        private Control m_ChildContainer;
-        private MultiLanguageString m_MultiLanguageCaption;
 
-        /// <summary>The control shown below the header.</summary>
-        public Control ChildContainer
-        {
-            get { return m_ChildContainer; }
-            set
-            {
-                m_ChildContainer = value;
-                if (value != null)
-                    value.Visible = !m_Collapsed;
-            }
-        }
+        public string Caption { get; set; }
 
-        /// <summary>Whether only the header shows.</summary>
+        public Siemens.Automation.Basics.MultiLanguageString MultiLanguageCaption { get; set; }
+
+        public string StatusText { get; set; }
+
+        public Siemens.Automation.Basics.MultiLanguageString MultiLanguageStatusText { get; set; }
+
+        public System.Drawing.Image StatusIcon { get; set; }
+
+        /// <summary>The control shown below the header; the palette's content.</summary>
+        public System.Windows.Forms.Control ChildContainer { get; set; }
+
+        public System.Windows.Forms.Control ExtraControl { get; set; }
+
+        public System.Windows.Forms.Control FloatControl { get; set; }
+
+        public Siemens.Automation.UI.Theming.Theme Theme { get; set; }
+
+        public RendererStyles RendererStyle { get; set; }
+
+        public int HeaderHeight { get; set; }
+
+        public int ContainerHeight { get; set; }
+
+        public bool HeaderHotSpot { get; set; }
+
+        public bool Selectable { get; set; }
+
+        public bool Collapsible { get; set; } = true;
+
+        /// <summary>Whether only the header shows; a change raises CollapsedChanged.</summary>
         public bool Collapsed
         {
             get { return m_Collapsed; }
             set
             {
                 if (m_Collapsed == value)
+                {
                     return;
+                }
                 m_Collapsed = value;
-                if (m_ChildContainer != null)
-                    m_ChildContainer.Visible = !value;
                 CollapsedChanged?.Invoke(this, System.EventArgs.Empty);
             }
         }
 
         public event PaletteOnCollapsedChangedEventHandler CollapsedChanged;
-
-        /// <summary>The height of the child container while the palette is open.</summary>
-        public int ContainerHeight { get; set; }
-
-        public int HeaderHeight { get; set; } = 22;
-
-        /// <summary>A control shown in the header, right of the caption.</summary>
-        public Control ExtraControl { get; set; }
-
-        public Control FloatControl { get; set; }
-
-        public Image StatusIcon { get; set; }
-
-        public string StatusText { get; set; }
-
-        public RendererStyles RendererStyle { get; set; }
-
-        /// <summary>The header's caption in all languages; setting it shows it as the palette's text.</summary>
-        public MultiLanguageString MultiLanguageCaption
-        {
-            get { return m_MultiLanguageCaption; }
-            set
-            {
-                m_MultiLanguageCaption = value;
-                Text = value?.ToString() ?? string.Empty;
-            }
-        }
     }
 }

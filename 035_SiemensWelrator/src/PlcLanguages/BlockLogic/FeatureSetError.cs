@@ -23,5 +23,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         WarningFlag = 9,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         NoError = 16,
+        GlobalLibMaster = 10,
+        TargetVersion = 11,
+        ProjectConversion = 12,
+        TargetProtocolVersionOutdated = 13,
+        PluginDestroyed = 14,
+        TargetProtocolVersionDeprecated = 15,
     }
 }

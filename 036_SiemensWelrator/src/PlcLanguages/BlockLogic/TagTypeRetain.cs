@@ -17,5 +17,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Internal = 8,
         S5Counter = 16,
         S5Timer = 32,
+        ProgramRetain = 1 << 6,
+        CycleRetain = 9,
+        RestartRetain = 10,
     }
 }

@@ -1,3 +1,5 @@
+using Siemens.Welrator.HwConfiguration.BusinessLogic.Iecpl._Enums;
+
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     /// <summary>
@@ -14,6 +16,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>Compares the firmware version with the one given: less than, equal to or greater than zero.</summary>
         int CheckVersion(int majorTarget, int minorTarget = -1);
 
+        bool IsPlcSupported { get; }
+        PlcFamily PlcLibraryFamily { get; set; }
+        string ConfigTypeName { get; }
+        string ConfigTypeVersion { get; }
+        string Mlfb { get; }
         /// <summary>The mode of the device's security integration (0: none).</summary>
         int CsiMode { get; }
 

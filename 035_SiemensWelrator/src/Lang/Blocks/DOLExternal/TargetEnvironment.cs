@@ -97,8 +97,13 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         DirectOnline = 50,
         IXSALOR = 51,
         MC = 52,
+        Offline = 53,
+        NA = 54,
+        OfflineLibrary = 55,
+        LibraryMasterCopy = 56,
+        OnlineScratchPad = 57,
         // Members the PLC languages name that this copy lacked (values follow the last one).
-        GARNOVIO_ONLY = 53,
-        GarnovioFull = 54,
+        GARNOVIO_ONLY = 58,
+        GarnovioFull = 59,
     }
 }

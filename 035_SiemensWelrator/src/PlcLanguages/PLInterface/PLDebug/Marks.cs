@@ -32,6 +32,9 @@ public enum MarkJobChanges
     MonitorValues = 265,
     NumberOfModifiersChanged = 266,
     NumberOfPLCTriggersChanged = 267,
+    DeviceConditionsChanged = 268,
+    FailsafeModeChanged = 269,
+    OutputsEnabledChanged = 270,
 }
 
 /// <summary>
@@ -51,14 +54,23 @@ public enum Marks
     ModSelf = 0x00000040,
     ModConflict = 0x00000080,
     ModSave = 0x00000100,
-    // Members the PLC languages name that this copy lacked (values follow the last one).
-    AccessPath = 257,
-    Breakpoint = 258,
-    ComplementaryMargMarks = 259,
-    Execution = 260,
-    Forced = 261,
-    NONE = 262,
-    P0Forced = 263,
-    P1Forced = 264,
-    TEMP = 265,
+    // Members the PLC languages name that this copy lacked (the next free bits; callers test them with a mask).
+    AccessPath = 0x00000200,
+    Breakpoint = 0x00000400,
+    ComplementaryMargMarks = 0x00000800,
+    Execution = 0x00001000,
+    Forced = 0x00002000,
+    P0Forced = 0x00004000,
+    P1Forced = 0x00008000,
+    TEMP = 0x00010000,
+    TaskFastForced = 0x00020000,
+    TaskSlowForced = 0x00040000,
+    TaskSystemForced = 0x00080000,
+    ForcedImplicit = 0x00100000,
+    ForcedImplicitRestricted = 0x00200000,
+    OnlineInput = 0x00400000,
+    OnlineOutput = 0x00800000,
+    PlcOutput = 0x01000000,
+    NONE = None,
+    NoMark = None,
 }

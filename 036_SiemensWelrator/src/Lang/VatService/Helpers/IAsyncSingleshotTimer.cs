@@ -5,5 +5,8 @@ namespace Siemens.Welrator.Lang.VatService.Helpers
     /// </summary>
     public interface IAsyncSingleshotTimer
     {
+        void Start(long period, object externalCookie);
+        void Stop();
+        event Siemens.Welrator.Lang.VatService.Helpers.Timer.AsyncTimerTick Tick;
     }
 }

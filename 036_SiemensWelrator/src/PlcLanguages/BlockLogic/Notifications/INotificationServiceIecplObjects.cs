@@ -10,7 +10,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Notifications
     /// with one mask.
     /// </summary>
     [Flags]
-    public enum IecplObjectChangeTypes
+    public enum IecplObjectChangeTypes : long
     {
         /// <summary>
         /// Zero means no change kind; it matches no flag when tested with a bitwise AND.
@@ -97,6 +97,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Notifications
         Name = NameChanged,
         NamespaceId = HasNamespaceChanged,
         Settings = OtherAttributeChanged,
+        IecplObjectCreated = 2147483648,
+        IecplObjectDeleted = 4294967296,
+        IecplObjectAddressChanged = 8589934592,
         // Names the PLC languages give kinds above (no bit is free for more).
         Created = ObjectCreated,
         Deleted = ObjectDeleted,

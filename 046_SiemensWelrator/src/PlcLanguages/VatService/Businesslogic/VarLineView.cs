@@ -9,6 +9,7 @@ using Siemens.Welrator.Lang.VatService.Businesslogic;
 using Siemens.Welrator.Lang.VatService.Businesslogic.Device;
 using Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
+using Mark = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.Marks;
 using Siemens.Welrator.PlcLanguages.VatService.AccessControl;
 using Siemens.Welrator.PlcLanguages.VatService.AutoFill;
 using Siemens.Welrator.PlcLanguages.VatService.Businesslogic.DisplayAttributes;
@@ -22,6 +23,7 @@ using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Model.Debugging;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame;
+using IdentState = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates;
 
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
@@ -29,6 +31,25 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
     internal partial class VarLineView : IVarLineViewInternal, IVarLineView, IDomainGridObject, IDomainGridObjectEvents,
         IDomainGridObjectAutoFillWithFinal, IDomainGridObjectAutoFill, IServiceProvider
     {
+        // The ids of the line's attributes (the grid's columns and the line's property adapters).
+        private const string AddressPropertyName = "Address";
+        private const string TagNamePropertyName = "TagName";
+        private const string CommentPropertyName = "Comment";
+        private const string TagCommentPropertyName = "TagComment";
+        private const string FormatPropertyName = "Format";
+        private const string ValuePropertyName = "Value";
+        private const string MonitorValuePropertyName = "MonitorValue";
+        private const string MonitorTriggerPropertyName = "MonitorTrigger";
+        private const string ModifyValuePropertyName = "ModifyValue";
+        private const string ModifyValueCheckBoxPropertyName = "ModifyValueCheckBox";
+        private const string ModifyValueBMP2PropertyName = "ModifyValueBMP2";
+        private const string ModifyTriggerPropertyName = "ModifyTrigger";
+        private const string ForceValuePropertyName = "ForceValue";
+        private const string ForceValueCheckBoxPropertyName = "ForceValueCheckBox";
+        private const string ForceValueBMP2PropertyName = "ForceValueBMP2";
+        private const string Status1BMPPropertyName = "Status1BMP";
+        private const string Status2BMPPropertyName = "Status2BMP";
+
 
         internal static class AttributeChangedUpdateDefinitions
         {

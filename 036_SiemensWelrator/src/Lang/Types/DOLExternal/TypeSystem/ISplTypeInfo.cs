@@ -1,3 +1,5 @@
+using Siemens.Welrator.Lang.BlockLogic.SplTypeInfo;
+
 namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
 {
     /// <summary>
@@ -5,5 +7,7 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
     /// </summary>
     public interface ISplTypeInfo
     {
+        TypeClass TypeClass { get; }
+        ISymbolicTypeInfo SymbolicTypeInfo { get; }
     }
 }

@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling;
+
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.Adapters
 {
     /// <summary>
@@ -5,5 +8,6 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.Adapters
     /// </summary>
     public interface IUpdateVarValueStorage
     {
+        IList<string> UpdateStorage(IVarValueStorage currStorage);
     }
 }

@@ -126,6 +126,7 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         KeepAlive = 256,
         Logic = 512,
+        MnC = 152,
     }
     
     /// <summary>

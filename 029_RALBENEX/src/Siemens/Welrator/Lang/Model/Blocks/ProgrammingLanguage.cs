@@ -91,9 +91,10 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         BRIVOBEX_U,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         k_dbMotion = 40,
+        CPUDB = 41,
         // Members the PLC languages name that this copy lacked (values follow the last one).
-        BRIVOBEXDriver = 41,
-        ExternalSource = 42,
-        UnifiedProgrammingLanguage = 43,
+        BRIVOBEXDriver = 42,
+        ExternalSource = 43,
+        UnifiedProgrammingLanguage = 44,
     }
 }
