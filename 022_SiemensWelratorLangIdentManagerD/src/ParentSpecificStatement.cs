@@ -37,7 +37,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		NONE = None,
 		NotDefined = 9,
 		STRING_WSTRING = 10,
+		IECTIMER_Specials = 11,
+		IECTimer = 12,
+		TypeBox = 13,
+		Unspecified = 14,
+		DB_Slot = 15,
 		// Members the PLC languages name that this copy lacked (values follow the last one).
-		Unknown = 11,
+		Unknown = 16,
 	}
 }

@@ -156,5 +156,15 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         vdDB = 147,
         // Members the callers name that this copy lacked.
         Remanent = 148,
+        none = None,
+        PA_TEMP = Temp,
+        TempUninit = 149,
+        DB_Optimized = 150,
+        Local_Optimized = 151,
+        L = 152,
+        L_64 = 153,
+        ClassicRealm = 154,
+        RetainRealm = 155,
+        VolatileRealm = 156,
     }
 }

@@ -42,5 +42,22 @@ namespace Siemens.Welrator.Lang.FLDiagram
         /// </summary>
         INOUT = InOut,
         Inout = InOut,
+        // Names the block logic's diagram compile gives.
+        Both = 5,
+        OutIn = 6,
+        None = 7,
+        Undefined = 8,
+        InIn = 9,
+        PinOut = 10,
+        IN_OUT = InOut,
+        NONE = None,
+        PinDirectionIn = 11,
+        PinDirectionInOut = 12,
+        PinDirectionInOutDynamicType = 13,
+        Unspecified = 14,
+        out_ = OUT,
+        in_ = IN,
+        // Names the syntax check gives.
+        PinDirectionOut = OUT,
     }
 }

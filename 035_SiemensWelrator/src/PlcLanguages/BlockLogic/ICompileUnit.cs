@@ -2,9 +2,11 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
 using Siemens.Automation.Basics;
+using Siemens.Automation.CommonServices;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.FLDiagram.DebugInfo;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
@@ -13,9 +15,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     /// <summary>
     /// One compile unit (network) of a code block: its language, statements, title and comment. It provides the
-    /// language services of its language (its data bags are managed as those of a language service provider).
+    /// language services of its language (its data bags are managed as those of a language service provider) and
+    /// keeps the comments of its elements.
     /// </summary>
-    public interface ICompileUnit : Siemens.Welrator.PlcLanguages.PLInterface.ILanguageServiceProvider
+    public interface ICompileUnit : Siemens.Welrator.PlcLanguages.PLInterface.ILanguageServiceProvider, IElementCommentDictionary
     {
         IUnitCompiler GetUnitCompiler();
 
@@ -85,14 +88,25 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         MultiLanguageString ProgrammingLanguageString { get; }
 
+        bool UpdateMake(OperandUpdateInfo[] updateInfos, bool updateCalls);
+
+        void LogMessage(string serviceId, string messageId, DisplayStrategy displayStrategy, int uid, params object[] messageArguments);
+
+        UpdateForEditToken PrepareForEdit(IList<IdentCheckResult> invalidIdents);
+
+        bool UpdateForEdit(OperandUpdateInfo[] changedIdents, UpdateForEditToken updateEditToken);
+
+        string Comment { get; }
+
+        bool Update(OperandUpdateInfo[] updateInfos);
+
+        bool UpdateAllCalls(CallUpdateType callUpdateType, IUpdateAllCallsStructure updateAllCallsStructure, out bool modified);
+
         /// <summary>How many elements of the unit have a comment.</summary>
         int ElementCommmentCount { get; }
 
         /// <summary>The comments of the unit's elements, by element id.</summary>
         IEnumerable<KeyValuePair<int, ICoreTextDataAccess>> EnumerateElementComments();
-
-        /// <summary>Updates the unit's operands (and calls) after the named operands changed; false where the unit may not be made.</summary>
-        bool UpdateMake(Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.OperandUpdateInfo[] updateInfos, bool updateCalls);
 
         void WriteExternalXml(XmlWriter writer);
 

@@ -327,7 +327,13 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		/// <summary>
 		/// Language construct end.
 		/// </summary>
-		Exp_seq_end = 11
+		Exp_seq_end = 11,
+		// Names the block logic gives.
+		CALL = 12,
+		Call = CALL,
+		StatementWithCallInfo = 13,
+		AwlCallcOperatorStatement = 14,
+		POP = 15
 	}
 
 	/// <summary>
@@ -670,6 +676,71 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		STLOperation = 26,
 		eCommentBlock = 27,
 		eCommentLine = 28,
+		// Names the block logic's tokenizer and STL editor give.
+		Punctuator = 4097,
+		Separator = 4098,
+		InstanceAbsolute = 4099,
+		Operator = 4100,
+		Device = 4101,
+		Comment = 4102,
+		Macro = 4103,
+		OPERATOR = Operator,
+		CMNT = 4104,
+		CMNT_ENDOFLINE = 4105,
+		LC = 4106,
+		AccessModifierAndUnknown = 4107,
+		Reference = 4108,
+		COMMENTLINE = 4109,
+		OPERATION = Operation,
+		KEYWORD = Keyword,
+		TEMPLET_TYPE = 4110,
+		TEMPLET_CARDINALITY = 4111,
+		TEMPLET_OPERATION = 4112,
+		TEMPLET_COMPILER = 4113,
+		Abort = 4114,
+		WHITESPACE = Whitespace,
+		DelimitedComment = 4115,
+		LOP = 4116,
+		IDF = 4117,
+		GlobalIdent = 4118,
+		LocalIdent = 4119,
+		ARITHMETIC_OPERATOR = 4120,
+		Delimiter = 4121,
+		COMMENTBLOCK = CommentBlock,
+		String = 4122,
+		DB = 4123,
+		CMNTBLOCK = 4124,
+		CMNTLINE = 4125,
+		ABSADR = 4126,
+		MODIFIER = Modifier,
+		UNDEFINED = 4127,
+		WSPACE = 4128,
+		STR = 4129,
+		RESW = 4130,
+		PFC = 4131,
+		PARTIALKW = 4132,
+		LTAR = 4133,
+		Literal = 4134,
+		TimerCounter = 4135,
+		LabelDefinition = 4136,
+		TemplateParameterType = 4137,
+		TemplateParameterCardinality = 4138,
+		TemplateParameterCompiler = 4139,
+		TemplateParameterOperation = 4140,
+		UserToken = 4141,
+		CommentFollowing = 4142,
+		COMMENT = Comment,
+		BRACKET_OPEN = 4143,
+		IDENTIFIER = Identifier,
+		USER_DEFINED = 4144,
+		PARAEXPR_RESULT = 4145,
+		// Names the block logic's tokenizer and STL editor give.
+		Keyword = 4150,
+		CONST = 4146,
+		Instruction = 4147,
+		INVALID = 4148,
+		OPERAND = 4149,
+		Operand = OPERAND
 	}
 
 	/// <summary>

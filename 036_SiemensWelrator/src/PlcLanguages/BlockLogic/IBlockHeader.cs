@@ -1,3 +1,6 @@
+using System.Globalization;
+using Siemens.Automation.CommonServices;
+
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     /// <summary>
@@ -5,13 +8,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// </summary>
     public interface IBlockHeader
     {
-        /// <summary>The block's title in the project's editing language.</summary>
-        string Title { get; }
+        string Comment { get; set; }
 
         System.Collections.Generic.IDictionary<System.Globalization.CultureInfo, string> TitleDictionary { get; }
-
-        /// <summary>The block's comment in the project's editing language.</summary>
-        string Comment { get; }
 
         System.Collections.Generic.IDictionary<System.Globalization.CultureInfo, string> CommentDictionary { get; }
 
@@ -19,7 +18,21 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         string Family { get; }
 
+        string Title { get; set; }
+
+        IMessageCell SetHeaderAuthor(string author);
+
+        IMessageCell SetHeaderFamily(string family);
+
         string HeaderName { get; }
+
+        IMessageCell SetHeaderName(string headerName);
+
+        void SetComment(string comment, CultureInfo cultureInfo = null);
+
+        string GetHeaderFamily(out IMessageCell message);
+
+        string GetHeaderAuthor(out IMessageCell message);
 
         string Version { get; }
     }

@@ -5,18 +5,15 @@ namespace Siemens.Welrator.PlcLanguages.TisServer
     /// </summary>
     public interface ITisEndianBuffer
     {
+        /// <summary>The bytes written so far, or the bytes to read.</summary>
         byte[] Buffer { get; set; }
 
-        /// <summary>The position of the next read or write in <see cref="Buffer"/>.</summary>
+        /// <summary>The position of the next read or write.</summary>
         int Pos { get; set; }
 
+        void WriteInt8(sbyte value);
+
         byte ReadUInt8();
-
-        ushort ReadUInt16();
-
-        uint ReadUInt32();
-
-        ulong ReadUInt64();
 
         void WriteUInt8(byte value);
 
@@ -27,5 +24,11 @@ namespace Siemens.Welrator.PlcLanguages.TisServer
         void WriteUInt64(ulong value);
 
         void WriteByteArray(byte[] value);
+
+        ushort ReadUInt16();
+
+        uint ReadUInt32();
+
+        ulong ReadUInt64();
     }
 }

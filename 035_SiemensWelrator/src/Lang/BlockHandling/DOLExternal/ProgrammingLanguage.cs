@@ -315,9 +315,11 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         ASCL = 302,
         GRAPH_MULTILEVEL = 303,
         GRAPH_SINGLELEVEL = 304,
+        // Names the block logic gives.
+        UNI_ST_LANG = 305,
         // Members the PLC languages name that this copy lacked (values follow the last one).
-        TiaControlStructuredText = 305,
-        BRIVOBEXDriver = 306,
-        ExternalSource = 307,
+        TiaControlStructuredText = 306,
+        BRIVOBEXDriver = 307,
+        ExternalSource = 308,
     }
 }

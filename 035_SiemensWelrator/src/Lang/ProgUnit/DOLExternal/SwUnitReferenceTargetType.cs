@@ -46,5 +46,8 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLExternal
         SplSwUnitAttributeHolder = 1 << 13,
         SwUnit = 1 << 14,
         Unknown = 1 << 15,
+        DataBlock = GlobalDb,
+        DataTypeOrParameterType = 1 << 16,
+        HwConfiguration = 1 << 17,
     }
 }

@@ -11,6 +11,16 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
 			return string.IsNullOrEmpty(value);
 		}
 
+		/// <summary>The value without the double quotes around it; null or blank values as they are.</summary>
+		public static string RemoveDoubleQuotes(this string value)
+		{
+			if (string.IsNullOrWhiteSpace(value))
+			{
+				return value;
+			}
+			return value.Trim('"');
+		}
+
 		/// <summary>Whether <paramref name="value"/> is null or the empty string.</summary>
 		public static bool IsEmpty(this string value)
 		{
@@ -50,12 +60,6 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
 		public static bool IsDoubleQuoted(this string value)
 		{
 			return value != null && value.Length >= 2 && value[0] == '"' && value[value.Length - 1] == '"';
-		}
-
-		/// <summary><paramref name="value"/> without the double quotes at its ends; null or blank stays as it is.</summary>
-		public static string RemoveDoubleQuotes(this string value)
-		{
-			return string.IsNullOrWhiteSpace(value) ? value : value.Trim('"');
 		}
 
 		/// <summary>Whether <paramref name="value"/> is a GUID.</summary>

@@ -22,6 +22,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		private IHmiObject prototype;
 		private HmiDataAccess dataAccess;
 		private int suspendCount;
+		private bool copying;
 
 		/// <summary>The manager's settings by name (e.g. "VisibleInInstanceView"), as its snap-in sets them.</summary>
 		public IDictionary Info { get; } = new Hashtable();
@@ -649,6 +650,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		public virtual IHmiObject CreateHmiObject(HmiObjectHandle parent, string name, IDictionary initData, CopyOptions options, Guid id, Type subType)
 		{
 			subType = subType ?? this.hmiType;
+			bool copying = this.copying;
+			this.copying = false;
 			// Where the manager's names are unique, a name taken under the parent gets a number (as a renamed object's does).
 			string given = name;
 			for (int i = 1; name != null && this.HasUniqueNames && this.Select(ParentSelector.Create(new NameFilter(name), parent, null, null, null, null)).Count > 0; i++)
@@ -667,16 +670,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 				return created;
 			}
 			hmiObject.Create(this, parent, id, name ?? this.FreeName(this.hmiType.Name), subType);
-			if (initData != null)
+			// A new object is an instance of the manager's prototype for the parent: it takes the prototype's properties, then
+			// the init data, as a copy of it (a copy takes its source's instead, CopyHmiObject).
+			if (!copying)
 			{
-				foreach (DictionaryEntry entry in initData)
-				{
-					// The object's place and identity are the manager's (another object's properties can be the init data).
-					if (!(entry.Key is "Parent" || entry.Key is "Id" || entry.Key is "HmiType"))
-					{
-						hmiObject.SetProperty((string)entry.Key, entry.Value);
-					}
-				}
+				hmiObject.CopyProperties(this.GetHmiPrototypeProxy(parent)?.BaseHmiObject, initData, null);
 			}
 			this.Add(hmiObject);
 			this.OnObjectCreated(hmiObject);
@@ -751,7 +749,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 				return copied;
 			}
 			string newName = name ?? (this.GetHmiObject(source.Name, true) == null ? source.Name : this.FreeName(source.Name));
+			this.copying = true;
 			IHmiObject target = this.CreateHmiObject(parentHandle, newName, null, options, id, source.SubType);
+			this.copying = false;
 			if (target is HmiObject hmiObject)
 			{
 				hmiObject.CopyProperties(source.BaseHmiObject ?? source, initData, copier);
