@@ -77,5 +77,9 @@ namespace Siemens.Automation.Basics.DataBinding
         ItemEnableChanged = 2147483648,
         SettingChanged = 4294967296,
         PropertyVisualizationChanged = 8589934592,
+        // Names the PLC languages give kinds above (no bit is free for more).
+        AttributeValueChanged = ValueChanged,
+        TargetValue = ValueChanged,
+        ValidateValue = Validation,
     }
 }

@@ -8,5 +8,9 @@ namespace Siemens.Automation.CommonServices.AccessControl
         Full = 8,
         NoAccess = 9,
         Deny = 10,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        FullAccess = 11,
+        MemoryReset = 12,
+        OpennessLight = 13,
     }
 }

@@ -13,6 +13,10 @@ namespace Siemens.Welrator.PlcLanguages.TisServer
 
         void WriteInt8(sbyte value);
 
+        byte ReadUInt8();
+
+        void WriteUInt8(byte value);
+
         void WriteUInt16(ushort value);
 
         void WriteUInt32(uint value);

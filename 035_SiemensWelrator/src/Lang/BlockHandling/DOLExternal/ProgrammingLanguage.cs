@@ -317,5 +317,9 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         GRAPH_SINGLELEVEL = 304,
         // Names the block logic gives.
         UNI_ST_LANG = 305,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        TiaControlStructuredText = 306,
+        BRIVOBEXDriver = 307,
+        ExternalSource = 308,
     }
 }

@@ -305,5 +305,10 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         MinimumLimit = 9223372036854775815,
         MemoryLayoutInformation = 9223372036854775816,
         WithAddress = 9223372036854775817,
+        // Names 009 and 011 give views above (no bit is free for more).
+        Attachments = UDA,
+        CompleteWithTempVar = All,
+        InterfaceInformationSystemConstant = ConstantSection,
+        UserDefinedMembers = Members,
     }
 }

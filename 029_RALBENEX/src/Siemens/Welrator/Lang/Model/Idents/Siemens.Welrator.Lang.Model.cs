@@ -414,6 +414,11 @@ namespace Siemens.Welrator.Lang.Model.Idents
         StaticRangeCheckOut = 14,
         StaticVariables = 15,
         Vn = 16,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        PAI = 17,
+        PAO = 18,
+        SectionReturn = 19,
+        Stat = 20,
     }
 
 
