@@ -11,6 +11,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLInternal.Compile.ConfiguredTyp
         Substitute_Volatile,
         Classic,
         Retain,
-        Volatile
+        Volatile,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        FIXED_OFFSETS = 7,
+        PARTIAL_OPTIMIZED = 8,
+        COMPLETE_STANDARD = 9,
+        NONE = 10,
     }
 }

@@ -189,5 +189,33 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		/// Value to which only Any can spec to.
 		/// </summary>
 		V = 64,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		LocalStack = 65,
+		Qutput = 66,
+		A_Direct = 67,
+		P = 68,
+		EC = 69,
+		AC = 70,
+		E = 71,
+		A = 72,
+		M = 73,
+		T = 74,
+		Z = 75,
+		I = 76,
+		Q = 77,
+		DB = 78,
+		DI = 79,
+		E_Direct = 80,
+		NotSet = 81,
+		Marker = 82,
+		PeripheryByte = 83,
+		PeripheryWord = 84,
+		PII = 85,
+		PIQ = 86,
+		GlobalMemory = 87,
+		BrickExtA = 88,
+		BrickExtE = 89,
+		KH = 90,
+		AA = 91,
 	}
 }

@@ -100,6 +100,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		/// <summary>Names its users give: no scope (Undef), a symbolic name and a literal.</summary>
 		SymbolicName,
 		Literal,
-		None = Undef
+		None = Undef,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		Var = 21,
+		Interrupt = 22,
+		Timer = 23,
+		Counter = 24,
+		Block = 25,
+		Symbol = 26,
+		Unspecified = 27,
+		OrgBlock = 28,
 	}
 }

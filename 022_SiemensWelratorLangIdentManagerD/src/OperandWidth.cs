@@ -51,6 +51,22 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		/// <summary>
 		/// Width is a quad word.
 		/// </summary>
-		LWord
+		LWord,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		Bool = 9,
+		Int = 10,
+		Real = 11,
+		Char = 12,
+		Time = 13,
+		String = 14,
+		Dword = 15,
+		Tword = 16,
+		Qword = 17,
+		Undefined = 18,
+		BitWidth = 19,
+		ByteWidth = 20,
+		WordWidth = 21,
+		DWordWidth = 22,
+		NoWidth = 23,
 	}
 }

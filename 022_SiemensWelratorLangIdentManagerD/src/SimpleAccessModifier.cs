@@ -18,6 +18,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     /// <summary>modifier quality</summary>
     Quality = 2,
     /// <summary>No modifier, as its users name it.</summary>
-    Default = None
+    Default = None,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    P = 4,
+    QI = 8,
+    Constant = 16,
+    UByte = 32,
   }
 }

@@ -26,6 +26,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		/// <summary>
 		/// Operation field.
 		/// </summary>
-		Operation = 3
+		Operation = 3,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		template_type = 4,
 	}
 }

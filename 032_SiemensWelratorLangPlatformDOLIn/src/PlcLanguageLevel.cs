@@ -65,5 +65,7 @@ namespace Siemens.Welrator.Lang.Platform.DOLInternal
 		V4E1 = 25,
 		V6 = 26,
 		ll3_0_0 = 27,
+		V2_R1 = 28,
+		None = 29,
 	}
 }

@@ -64,6 +64,9 @@ namespace Siemens.Automation.Basics.DataBinding
         EntireObject = All,
         AnyReason = All,
         MaskAllManipulationReasons = All,
-        EnableState = EnabledChanged
+        EnableState = EnabledChanged,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        InvalidateAll = 2147483648,
+        Property = 2147483649,
     }
 }

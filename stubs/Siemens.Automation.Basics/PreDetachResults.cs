@@ -34,5 +34,10 @@ namespace Siemens.Automation.Basics
         Yes = 27,
         YesNoCancelEnabled = 28,
         canUnload = 29,
+        Successful = 30,
+        NotNow = 31,
+        SuccessfulDetach = 32,
+        CanAlwaysDetach = 33,
+        Uninterruptible = 34,
     }
 }

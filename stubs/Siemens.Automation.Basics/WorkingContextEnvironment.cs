@@ -24,5 +24,12 @@ namespace Siemens.Automation.Basics
         StandaloneLibraryEnvironment = 20,
         TIA = 21,
         VBEApplication = 22,
+        VC = 23,
+        Standalone = 24,
+        SW_TIA_DimV2 = 25,
+        DesignerView = 26,
+        ExecutionVelraRa = 27,
+        StandardApplication = 28,
+        ProjectNavigation = 29,
     }
 }

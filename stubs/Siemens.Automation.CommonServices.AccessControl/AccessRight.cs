@@ -7,5 +7,6 @@ namespace Siemens.Automation.CommonServices.AccessControl
         // Members the PLC languages name that this copy lacked (values follow the last one).
         Full = 8,
         NoAccess = 9,
+        AccessDeny = 10,
     }
 }

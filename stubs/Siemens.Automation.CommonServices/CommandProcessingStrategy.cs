@@ -6,6 +6,8 @@ namespace Siemens.Automation.CommonServices
     {
         Execute,
         Synchron,
-        Synchronous
+        Synchronous,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        UseNestedCommandProcessor = 3,
     }
 }

@@ -68,5 +68,10 @@ namespace Siemens.Automation.CommonServices
         Unhandled = 61,
         Unknown = 62,
         Unsupported = 63,
+        DisplayFeedback = 64,
+        CommandOk = 65,
+        success = 66,
+        CommandDisabled = 67,
+        InternalError = 68,
     }
 }

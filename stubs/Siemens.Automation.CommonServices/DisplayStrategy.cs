@@ -152,5 +152,14 @@ namespace Siemens.Automation.CommonServices
         WithoutPrefix = 144,
         rich = 145,
         statistic = 146,
+        Export = 147,
+        Whole = 148,
+        WaitForCompletion = 149,
+        Cell = 150,
+        LoggingTable = 151,
+        MessageTableAndStatusbar = 152,
+        Silent = 153,
+        Severe = 154,
+        ResultParentTitle = 155,
     }
 }

@@ -62,5 +62,10 @@ namespace Siemens.Automation.CommonServices
         Unsupported = 55,
         Virtual = 56,
         DeleteTargetStack = 57,
+        Independent = 58,
+        NoRestore = 59,
+        NotRecordable = 60,
+        restriction_not_undoable = 61,
+        VetoUndo = 62,
     }
 }

@@ -7,6 +7,11 @@ namespace Siemens.Automation.DomainServices.StructureProvider
         HMIDevice,
     PeripheralAccess,
     Plc,
-    RemoteConsumer
+    RemoteConsumer,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    OPC = 5,
+    UADataType = 6,
+    Opc = 7,
+    External2020TICE_ETC9TRIAL = 8,
     }
 }

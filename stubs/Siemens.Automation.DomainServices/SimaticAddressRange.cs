@@ -28,6 +28,9 @@ namespace Siemens.Automation.DomainServices
     DBArea,
     Invalid,
     Peripheral,
-    Timer
+    Timer,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    Undefined = 26,
+    Temporary = 27,
     }
 }

@@ -20,5 +20,6 @@ namespace Siemens.Automation.FrameApplication.WindowManager
         ProjectLoad = 14,
         RequiredData = 15,
         Show = 16,
+        AutoCompletion = 17,
     }
 }

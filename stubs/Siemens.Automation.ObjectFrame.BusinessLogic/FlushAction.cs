@@ -7,5 +7,6 @@ namespace Siemens.Automation.ObjectFrame.BusinessLogic
         // Members the PLC languages name that this copy lacked (values follow the last one).
         NoAction = 1,
         None = 2,
+        ST_NoEffect = 3,
     }
 }

@@ -81,5 +81,15 @@ namespace Siemens.Automation.ObjectFrame.Notification
         UpdatedInTransient = 8233,
         UserModified = 8234,
         ValueSet = 8235,
+        DELETED = 8236,
+        BusinessLogic = 8237,
+        Removed = 8238,
+        Added = 8239,
+        Application = 8240,
+        DataLoadStarted = 8241,
+        DataLoadFinished = 8242,
+        Cleared = 8243,
+        ObjectChanged = 8244,
+        ObjectCreated = 8245,
     }
 }

@@ -24,6 +24,24 @@ namespace Siemens.Automation.ObjectFrame.Notification
         PropertyChange,
         ValueChanged,
         // The hardware configuration's ACFs ask for the updates of the hardware objects under this name.
-        HardwareConfiguration = Updates
+        HardwareConfiguration = Updates,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        UndoRedo = 6,
+        Modify = 7,
+        StructureChange = 8,
+        ModelChanges = 9,
+        PreWrite = 10,
+        PostPersist = 11,
+        UpdateBL = 12,
+        AttributeChanged = 13,
+        Updated = 14,
+        Object = 15,
+        Concurrent = 16,
+        DomainObject = 17,
+        ReadOnly = 18,
+        Undo = 19,
+        Ongoing = 20,
+        Basic = 21,
+        Post = 22,
     }
 }

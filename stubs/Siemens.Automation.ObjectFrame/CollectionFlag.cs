@@ -13,5 +13,6 @@ namespace Siemens.Automation.ObjectFrame
         CorrectResultsOnly = 9,
         EnableNotification = 10,
         ObjectBasedQuery = 11,
+        Normal = 16,
     }
 }

@@ -14,5 +14,6 @@ namespace Siemens.Automation.ObjectFrame
         NotSet = 6,
         Read = 7,
         openForRead = 8,
+        FullAccess = 9,
     }
 }

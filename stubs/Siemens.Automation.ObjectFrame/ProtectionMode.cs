@@ -58,5 +58,8 @@ namespace Siemens.Automation.ObjectFrame
         SiemensPrivate = 51,
         SystemProtection = 52,
         SystemWriteProtection = 53,
+        KHProtectedReadable = 54,
+        UnProtected = 55,
+        SystemKnowHowProtection = 56,
     }
 }

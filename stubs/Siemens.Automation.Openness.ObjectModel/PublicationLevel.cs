@@ -8,5 +8,9 @@ namespace Siemens.Automation.Openness.ObjectModel
         Public,
         // Members the PLC languages name that this copy lacked (values follow the last one).
         SYSTEM = 2,
+        None = 3,
+        Published = 4,
+        System = 5,
+        Internal = 6,
     }
 }

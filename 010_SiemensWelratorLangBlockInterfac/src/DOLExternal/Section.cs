@@ -172,6 +172,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         ModuleInterface,
         GlobalDB,
         none,
-        AK_VAR_STAT
+        AK_VAR_STAT,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Cross = 168,
     }
 }

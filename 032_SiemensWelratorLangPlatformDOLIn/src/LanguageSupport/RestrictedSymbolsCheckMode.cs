@@ -13,5 +13,6 @@ namespace Siemens.Welrator.Lang.Platform.DOLInternal.LanguageSupport
 		All = Local | Global,
 		// Members the PLC languages name that this copy lacked (values follow the last one).
 		Unspecified = 4,
+		SystemLibraryType = 8,
 	}
 }

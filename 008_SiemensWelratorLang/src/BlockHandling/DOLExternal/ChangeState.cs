@@ -84,5 +84,6 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         ePartiallyCompiled = 189,
         new_changed = 190,
         offline = 191,
+        OkExceptBodyButInterfaceChanged = 256,
     }
 }

@@ -14,5 +14,11 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         AccessDB = 0x03,   /* array, structure, bitfield access  */
         DiagnosticDB = 0x04,   /* diagnostic or load block  */
         VariableLink = 0x05,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Undefined = 6,
+        Regular = 7,
+        Optimized = 8,
+        OptimizedAccess = 9,
+        NotSpecified = 10,
     }
 }

@@ -21,5 +21,24 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         Unknown = Undef,
         /// <summary>Any data block type (a filter that matches all).</summary>
         Any = 0xFFFF,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Udt = 65536,
+        FB_Template = 65537,
+        SysDT = 65538,
+        Global_FC = 65539,
+        Global_FB = 65540,
+        Instance = 65541,
+        InstanceOfTypeInUDT = 65542,
+        InstanceOfTypeInTypeObject = 65543,
+        InstanceOfTypeInFBT = 65544,
+        GlobalFb = 65545,
+        GlobalSfb = 65546,
+        GlobalIFb = 65547,
+        InstanceDb = 65548,
+        InstanceSfb = 65549,
+        InstanceSfc = 65550,
+        None = 65551,
+        ArrayDb = 65552,
+        GlobalDb = 65553,
     }
 }

@@ -36,5 +36,7 @@ namespace Siemens.Welrator.Lang.Make
         // Members the PLC languages name that this copy lacked (values follow the last one).
         Make = 5,
         MakeAll = 6,
+        MCode = 7,
+        Both = 8,
     }
 }

@@ -111,6 +111,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         None = 6,
         RESULT_TRUE = 7,
         Visible = 8,
+        FilterOut = 9,
+        LibraryContainer = 10,
+        Discard = 11,
+        Accept = 12,
+        Disabled = 13,
+        Enabled = 14,
+        Forbidden = 15,
+        NotVisible = 16,
+        GroupHidden = 17,
     }
 
     /// <summary>
@@ -156,6 +165,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Target = 22,
         Types = 23,
         WELRATOR = 24,
+        Safety = 25,
+        FAILSAFE = 26,
+        classic = 27,
+        UserDefined = 28,
+        System = 29,
+        Plc = 30,
+        ProjectWide = 31,
+        WhiteList = 32,
+        InstructionPart = 33,
+        Extended = 34,
     }
 
     /// <summary>
@@ -173,6 +192,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// Content was found but there was an error reading it
         /// </summary>
         Readerror,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        OK = 2,
+        PopupOccured = 3,
+        SUCCESS = 4,
+        NoObject = 5,
     }
 
     /// <summary>
@@ -435,6 +459,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         NotAvailable,
         // Members the PLC languages name that this copy lacked (values follow the last one).
         None = 4,
+        ClassicInterface = 5,
+        ImprovedInterface = 6,
+        NoInterface = 7,
     }
 
     /// <summary>
@@ -504,6 +531,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         ReadOnlyExclusive = 18,
         ReadWrite = 19,
         Repository = 20,
+        Plain = 21,
+        Debug = 22,
+        DoNotOpen = 23,
     }
 
     /// <summary>
@@ -528,6 +558,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         ON = 5,
         UNSET = 6,
         Unoptimized = 7,
+        NotOptimized = 8,
     }
 
     /// <summary>
@@ -668,6 +699,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         plc1200G2 = 105,
         plc1500 = 106,
         tiaIxsaLorPLC = 107,
+        PlusCode = 108,
+        GDPlc = 109,
+        OdkOffline = 110,
+        Undefined = 111,
+        S7Sim = 112,
+        M7SW = 113,
+        PybindingInteropInterface = 114,
+        Range1500 = 115,
+        Basic = 116,
+        Simulation = 117,
     }
 
     /// <summary>
@@ -833,6 +874,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         VPlcSupportBinary = 14,
         VirtualPlc = 15,
         VirtualProgrammableController = 16,
+        ToPLC = 17,
+        ToVPLC = 18,
     }
 
     /// <summary>
@@ -1391,7 +1434,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// last compiled time.
         /// </summary>
-        LastCompile = 8
+        LastCompile = 8,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Changed = 9,
+        Modified = 10,
     }
 
     /// <summary>

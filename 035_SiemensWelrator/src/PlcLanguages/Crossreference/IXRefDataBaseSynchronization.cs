@@ -56,6 +56,9 @@ namespace Siemens.Welrator.PlcLanguages.Crossreference
 		/// <summary>
 		/// IdentChangedHandler to maintain the cross reference data base is activated.
 		/// </summary>
-		Activated = 1
+		Activated = 1,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		RecreateDatabase = 2,
+		Synchronize = 3,
 	}
 }

@@ -38,5 +38,6 @@ namespace Siemens.Welrator.PlcLanguages.DataModelExtension
 		MLC = 9223372036854775809,
 		NonSemanticObjectData = 9223372036854775810,
 		Reduced = 9223372036854775811,
+		MustBeIncluded = 8,
 	}
 }

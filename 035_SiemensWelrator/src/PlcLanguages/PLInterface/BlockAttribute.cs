@@ -159,5 +159,14 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         make_block = 143,
         noDBInFB = 144,
         zzzKnowHowProtectAware = 145,
+        IecCheckOn = 146,
+        OnlySymbolicAccessOn = 147,
+        INSTANCE_DB = 148,
+        OFFLINE = 149,
+        LastCompileCannotReportIncompletenessOfGlobals = 150,
+        OptimizedBlockAccess = 151,
+        PBKRelevant = 152,
+        bo_BL_PLUS = 153,
+        bo_BL_OPT = 154,
     };
 }

@@ -349,6 +349,8 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		NONE = 13,
 		None = 14,
 		Nothing = 15,
+		LibraryInstruction = 16,
+		CallInstructionImplementation = 17,
 	}
 
 	/// <summary>
@@ -440,6 +442,8 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		UserCheck = 41,
 		ValueChangeWithoutNotification = 42,
 		XRef_ReferencingIdentChanged = 43,
+		IdentAttributeChange = 44,
+		IdentMerge = 45,
 	}
 
 	/// <summary>

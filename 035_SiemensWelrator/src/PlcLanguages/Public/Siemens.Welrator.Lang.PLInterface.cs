@@ -99,6 +99,10 @@ namespace Siemens.Welrator.PlcLanguages.Public
             Variant = 79,
             WString = 80,
             typedataDariableLengthType = 81,
+            UserDataType = 82,
+            FbDi = 83,
+            EnumDecl = 84,
+            StructDecl = 85,
         }
     }
 }

@@ -46,6 +46,8 @@ namespace Siemens.Welrator.PlcLanguages.SharedServices
         AdaptIdents             = 0x200,
 
         /// <summary>A combination of all states.</summary>
-        All                     = 0xFFFFFFFF
+        All                     = 0xFFFFFFFF,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Nothing = 0x100000000,
     }
 }

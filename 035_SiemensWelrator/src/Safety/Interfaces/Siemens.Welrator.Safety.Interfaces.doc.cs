@@ -80,6 +80,8 @@ using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
         Valid = 19,
         WARNING = 20,
         Yes = 21,
+        IrrelevantDomain = 22,
+        ERROR_NONE = 23,
     }
 
     /// <summary>

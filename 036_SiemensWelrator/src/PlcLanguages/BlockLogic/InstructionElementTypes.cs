@@ -21,5 +21,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         InstructionVersion = 12,
         PseudoInstruction = 13,
         TechnologicalObject = 14,
+        Directory = 15,
+        Operation = 16,
+        Function = 17,
+        PlcInstruction = 18,
+        PlcImplementation = 19,
+        Dependent = 20,
+        VersionInstruction = 21,
+        Implicit = 22,
+        ParameterCategory = 23,
     }
 }

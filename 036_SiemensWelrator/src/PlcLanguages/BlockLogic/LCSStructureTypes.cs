@@ -14,5 +14,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Element = 2,
         LibraryFolder = 3,
         Structured = 4,
+        InstructionCategory = 5,
+        CATEGORY = 6,
+        FOLDER = 7,
+        Categories = 8,
     }
 }

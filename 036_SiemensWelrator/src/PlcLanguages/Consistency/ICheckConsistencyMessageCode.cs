@@ -83,6 +83,8 @@ namespace Siemens.Welrator.PlcLanguages.Consistency
         /// A step in a repair action.
         /// </summary>
         Action = 6,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Internal = 7,
     }
 
     /// <summary>

@@ -120,5 +120,9 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         Undefined = 81,
         Unknown = 82,
         Variable = 83,
+        FC = 84,
+        Instance_Datablock = 85,
+        DynamicDataBlock = 86,
+        TanmodScheme = 87,
     }
 }

@@ -38,5 +38,6 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         // Members the PLC languages name that this copy lacked (values follow the last one).
         DiagnosticRepair_Secondary = 8,
         Undefined = 9,
+        NoInterface = 10,
     }
 }

@@ -93,5 +93,8 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         UserLibrary = 48,
         // The newest PLC environment: an online target compares its environment with it (>=).
         Smart200 = 49,
+        Project = 50,
+        LocalB = 51,
+        RemoteB = 52,
     }
 }

@@ -36,6 +36,9 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
         /// <summary>
         /// After all clients
         /// </summary>
-        AfterAllClients = 100
+        AfterAllClients = 100,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        First = 101,
+        None = 102,
     }
 }

@@ -86,6 +86,7 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
         Successful = 283,
         Unused = 284,
         abortedForUsedVersions = 285,
-        ok = 286, 
+        ok = 286,
+        NewHigh = 512,
     }
 }

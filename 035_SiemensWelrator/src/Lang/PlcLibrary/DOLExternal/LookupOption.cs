@@ -67,5 +67,11 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
         SuppressLeadingZeroCheck = 82,
         TIA_DbAttributes_Support = 83,
         UsePreverifiedLibVersion = 84,
+        Internal = 128,
+        Private = 256,
+        IsEditable = 512,
+        AddToObjectFrame = 1024,
+        OnlyInUserLibrary = 2048,
+        NoLoadPart = 4096,
     }
 }

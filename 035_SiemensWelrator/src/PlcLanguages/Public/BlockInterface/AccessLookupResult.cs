@@ -39,5 +39,8 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       InsideMember = 5,
         /// <summary>The lowest state that names a member (its users compare states against it).</summary>
         NormalMatch = Ok,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        FullyResolved = 6,
+        FirstRead = 7,
    }
 }

@@ -42,5 +42,6 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       Public = 18,
       Self = 19,
       Source = 20,
+      DesignTime = 32,
    }
 }

@@ -90,5 +90,6 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       Unknown = 50,
       Update = 51,
       Validate = 52,
+      FormalDeclaration = 53,
    }
 }

@@ -187,5 +187,6 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         Visible,
         Writeable,
         eTypeName,
+        PlainStaticStructureWritable = 0x80000,
     }
 }

@@ -49,5 +49,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         ValSrcNominalValue = 46,
         ValSrcOrgStartValue = 47,
         ValSrcStartValue = 48,
+        DesignTime = 64,
+        Substitution = 128,
     }
 }

@@ -12,7 +12,9 @@ namespace Siemens.Welrator.Lang.Telemetry.DOLInternal
         ProjectClose,
         BlockCreated,
         BlockDeleted,
-        Download
+        Download,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Undefined = 6,
     }
 
     /// <summary>

@@ -13,6 +13,7 @@ namespace Siemens.Welrator.Lang.Telemetry.DOLInternal
         Error,
         // Members the PLC languages name that this copy lacked (values follow the last one).
         Information = 5,
+        Undefined = 6,
     }
 
 

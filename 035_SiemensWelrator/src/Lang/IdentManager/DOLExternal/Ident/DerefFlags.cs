@@ -45,5 +45,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         NonIndirect = 20,
         Value = 21,
         none = 22,
+        LeftDeref = 32,
+        RightDeref = 64,
     }
 }

@@ -51,5 +51,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         Variable = 28,
         VariableIndex = 29,
         Yes = 30,
+        HasHiddenIndex = 31,
+        MultipleIndex = 32,
     }
 }

@@ -70,5 +70,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         dsmTopDown = 56,
         searchAllIdentScopes = 57,
         searchCurrentIdentScopes = 58,
+        Off = 59,
+        BothWithEntireNesting = 60,
     }
 }

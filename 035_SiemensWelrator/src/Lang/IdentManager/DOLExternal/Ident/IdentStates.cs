@@ -635,6 +635,16 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         VISU_In_Process_I = 35184372089397,
         WarningHighPriority = 35184372089398,
         instDB = 35184372089399,
+        UnresolvedObjectNotFound = 0x400000000000,
+        SymIsSymbolized = 0x800000000000,
+        BlockIdMoved = 0x1000000000000,
+        ModIUnknown = 0x2000000000000,
+        ModIUndefinedGlobal = 0x4000000000000,
+        ModILocationInvalid = 0x8000000000000,
+        ModUpdatePlcCallsOnlyModified = 0x10000000000000,
+        ModIParam4Enable = 0x20000000000000,
+        ModIAccessInvalid = 0x40000000000000,
+        ModIAddressInvalid = 0x80000000000000,
     }
 #pragma warning restore 1591
 }

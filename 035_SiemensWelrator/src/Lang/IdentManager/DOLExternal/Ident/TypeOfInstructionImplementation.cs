@@ -41,6 +41,16 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         TiaSfb = 25,
         TiaSfc = 26,
         Undefined = 27,
+        StandardDerivedFunctionBlock = 28,
+        DerivedFunctionBlock = 29,
+        DerivedFunction = 30,
+        StandardDerivedFunction = 31,
+        Built_In = 32,
+        OB_Implementation = 33,
+        CodeBlock = 34,
+        FC_Implementation = 35,
+        DB_Implementation = 36,
+        NONE = 37,
     }
 #pragma warning restore 1591
 }

@@ -431,6 +431,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         Writeable = 125,
         XRefCalculation = 126,
         ldrcmComplete = 127,
+        NameAndInformation = 128,
+        ReadOnlyNoTaskId = 129,
+        Load = 130,
+        Immediate = 131,
+        OnlyForNotification = 132,
     }
 
     /// <summary>

@@ -287,5 +287,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         no = 274877907062,
         notModified = 274877907063,
         notModifiedButFullPageBreakRemoved = 274877907064,
+        Unsupported = 0x40000,
+        IECPLPartSymbolTableInformationNecessary = 0x8000000,
+        IECPLSymbolTableInformationPathNecessary = 0x8000000000,
     }
 }

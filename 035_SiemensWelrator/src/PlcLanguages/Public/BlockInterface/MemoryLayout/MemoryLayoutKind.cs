@@ -53,5 +53,9 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout
         Variable = 36,
         Volatile = 37,
         WordAligned = 38,
+        OptimizedAccess = 39,
+        StandardAccess = 40,
+        TypeSafe = 41,
+        Integrated = 42,
     }
 }

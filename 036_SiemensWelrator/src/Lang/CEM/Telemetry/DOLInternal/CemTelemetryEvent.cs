@@ -140,6 +140,8 @@ namespace Siemens.Welrator.Lang.CEM.Telemetry.DOLInternal
         /// Event for deleting an intersection column
         /// </summary>
         IntersectionColumnDeleted = 34,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        _NOT_SET = 35,
         }
     /// <summary>
     /// The numeric values are fixed and not contiguous (4, 5, 16 to 19, 27 to 29 and 31 are

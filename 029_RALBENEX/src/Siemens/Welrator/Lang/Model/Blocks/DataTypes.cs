@@ -219,6 +219,25 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         IDBofSDT = 258,
         
         ArrayDB = 259,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        BlkIecFbInstanceDB = 260,
+        EnterpriseSupervisionContainer = 261,
+        BlkClassic = 262,
+        BlkScSlClassic = 263,
+        BlkScSlClassicGD = 264,
+        SupervisionContainer = 265,
+        DataBlockStructured = 266,
+        IecDataBlockStructured = 267,
+        DataBlock = 268,
+        IecDataBlock = 269,
+        InstanceDataBlockStructured = 270,
+        InstanceDataBlock = 271,
+        IecInstanceDataBlockStructured = 272,
+        IecInstanceDataBlock = 273,
+        NotExisting = 274,
+        TagDataBlock = 275,
+        InstanceDBUdt = 276,
+        GlobalDB4Udt = 277,
     }
     
     /// <summary>

@@ -81,6 +81,8 @@ namespace Siemens.Welrator.Lang.Model.Blocks
         Undefined = 25,
         Unspecified = 26,
         multi = 27,
+        Ultra = 28,
+        TargetIndependend = 29,
     }
 
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]

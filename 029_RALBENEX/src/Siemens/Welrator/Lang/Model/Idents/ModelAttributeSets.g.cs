@@ -118,6 +118,14 @@ namespace Siemens.Welrator.Lang.Model.Idents
         SCLFB = 263,
         Unspecific = 264,
         Unspecified = 265,
+        Function = 266,
+        FunctionBlock = 267,
+        Undefined = 268,
+        FBD = 269,
+        LAD = 270,
+        FCStandard = 271,
+        Fc = 272,
+        Fb = 273,
     }
 
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]

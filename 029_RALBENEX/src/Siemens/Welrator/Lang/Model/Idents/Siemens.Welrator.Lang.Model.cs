@@ -442,7 +442,10 @@ namespace Siemens.Welrator.Lang.Model.Idents
         
         dest = 2,
 
-        operation = 3
+        operation = 3,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Parameter = 4,
+        Localvariable = 5,
     }
 
     /// <summary>
@@ -458,7 +461,9 @@ namespace Siemens.Welrator.Lang.Model.Idents
         
         cardinality,
 
-        operation
+        operation,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        IOParameterType = 4,
     }
 
     /// <summary>
@@ -1679,6 +1684,25 @@ namespace Siemens.Welrator.Lang.Model.Structures
         VERSION_MASK = 1048683,
         ValueType = 1048684,
         ViewOfSnapshot = 1048685,
+        This_TypeLibrary = 512,
+        Referenced_TypeLibrary = 1024,
+        IdbDefinition_Template = 2048,
+        TypeLibrary_Mask = 4096,
+        OwnedByVersion = 0x2000,
+        FCOrFCSource = 0x4000,
+        GlobalDbOrGlobalDbSourceFB = 0x200000,
+        GlobalDb = 0x400000,
+        LibraryElement = 0x800000,
+        MS10xTarget = 0x1000000,
+        RequiredStepVersion = 0x2000000,
+        GlobalDB_Structured = 0x4000000,
+        GlobalDB_Structured_IEC = 0x8000000,
+        InstanceDB_Structured = 0x10000000,
+        GlobalDbOrGlobalDbSourceFC = 0x20000000,
+        FBSource = 0x40000000,
+        FC_WithParamTypeLibFB = 1048686,
+        NamedValueType = 1048687,
+        Struct = 1048688,
     }
 
     /// <summary>
@@ -1710,6 +1734,7 @@ namespace Siemens.Welrator.Lang.Model.Structures
         TemplateType = 14,
         UseInstrGuid = 15,
         UseInterface = 16,
+        LockConcreteVersion = 32,
     }
 
     /// <summary>
@@ -1784,6 +1809,13 @@ namespace Siemens.Welrator.Lang.Model.Structures
         Constants = ConstantSection,
 
         SubClass = 255,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Container = 256,
+        PlcFunctionBlock = 257,
+        PlcDataType = 258,
+        PlcFunction = 259,
+        GlobalDB = 260,
+        NamedValueType = 261,
     }
 
 
@@ -2253,6 +2285,13 @@ namespace Siemens.Welrator.Lang.Model.Structures
         regenerate,
         toRegenerate,
         touch,
+        NetworkLineOperation,
+        UploadFromControllerUniversal,
+        ExternalSourceReference,
+        GraphicalCodeUsedForGeneration,
+        Code,
+        AbsoluteAccessReferences,
+        Recompile,
     }
 
 }

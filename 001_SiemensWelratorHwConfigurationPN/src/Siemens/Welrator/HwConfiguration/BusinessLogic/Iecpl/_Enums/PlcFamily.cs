@@ -9,6 +9,8 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Iecpl._Enums
         S71200,
         S71500_WarfrontierPLC,
         S71200G2,
-        S7_1500R_H
+        S7_1500R_H,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        S7_1500 = 7,
     }
 }

@@ -326,5 +326,18 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus
         Undef = 317,
         V = 318,
         VIRTUAL_POINTER = 319,
+        PeripheralOutput = 320,
+        Periphery = 321,
+        InputPeripheryByte = 322,
+        OutputPeripheryByte = 323,
+        Root = 324,
+        InputOutputFields = 325,
+        DataBlock = 326,
+        InstanceDataBlock = 327,
+        ReturnValue = 328,
+        InputField = 329,
+        OutputField = 330,
+        MemoryBitField = 331,
+        PeripheralInput = 332,
     }
 }
