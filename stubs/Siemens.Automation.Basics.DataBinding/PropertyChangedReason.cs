@@ -65,8 +65,8 @@ namespace Siemens.Automation.Basics.DataBinding
         AnyReason = All,
         MaskAllManipulationReasons = All,
         EnableState = EnabledChanged,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        InvalidateAll = 2147483648,
-        Property = 2147483649,
+        // Members the PLC languages name that this copy lacked; every bit is taken, so each shares the nearest kind.
+        InvalidateAll = All,
+        Property = ValueChanged,
     }
 }
