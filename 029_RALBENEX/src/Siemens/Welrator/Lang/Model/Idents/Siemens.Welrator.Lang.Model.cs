@@ -1809,13 +1809,13 @@ namespace Siemens.Welrator.Lang.Model.Structures
         Constants = ConstantSection,
 
         SubClass = 255,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        Container = 256,
-        PlcFunctionBlock = 257,
-        PlcDataType = 258,
-        PlcFunction = 259,
-        GlobalDB = 260,
-        NamedValueType = 261,
+        // Members the PLC languages name that this copy lacked (free values of the byte range).
+        Container = 5,
+        PlcFunctionBlock = 6,
+        PlcDataType = 7,
+        PlcFunction = 8,
+        GlobalDB = 9,
+        NamedValueType = 10,
     }
 
 
