@@ -1,7 +1,14 @@
-// Stands in for the host framework's Siemens.Automation.CommonServices.CommonObjectIdService class CommonObjectIdFormat, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.CommonServices.CommonObjectIdService enum CommonObjectIdFormat,
+// as the PLC languages name it: the options a common object id is written with.
 namespace Siemens.Automation.CommonServices.CommonObjectIdService
 {
-    public class CommonObjectIdFormat
+    [System.Flags]
+    public enum CommonObjectIdFormat
     {
+        None = 0,
+        StrongCommonObjectId = 1,
+        NoAuxiliary = 2,
+        Weak = 4,
+        ForceUnencoded = 8,
     }
 }

@@ -7,4 +7,7 @@ namespace Siemens.Automation.DomainModel
         public const string FullName = "Siemens.Automation.DomainModel.EAMTZTagData";
 
     }
+
+
+        public static readonly Siemens.Automation.ObjectFrame.Meta.TypeId TypeId = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateTypeId(7743004);
 }

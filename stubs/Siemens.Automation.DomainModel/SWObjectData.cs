@@ -7,4 +7,8 @@ namespace Siemens.Automation.DomainModel
         public const string FullName = "Siemens.Automation.DomainModel.SWObjectData";
 
     }
+
+
+        /// <summary>The object a software object is derived from.</summary>
+        public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId IsDerivedFrom = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateRelationId(7743007);
 }

@@ -10,5 +10,8 @@ namespace Siemens.Automation.DomainModel
         {
             public static readonly RelationId InverseTarget = Siemens.Automation.ObjectFrame.CoreObject.InRelations.InverseTarget;
         }
+
+        /// <summary>The tags a tag table holds.</summary>
+        public static readonly RelationId Content = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateRelationId(7743010);
     }
 }

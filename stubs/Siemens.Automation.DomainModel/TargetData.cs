@@ -15,5 +15,10 @@ namespace Siemens.Automation.DomainModel
         public static readonly RelationId Container = DeviceItemData.Container;
         /// <summary>The loadable hardware configurations (system data) of the target.</summary>
         public static readonly RelationId LoadableHWConfiguration = GeneratedCodeHelper.CreateRelationId(7700601);
+
+        /// <summary>The software objects that belong to the target.</summary>
+        public static readonly RelationId SWObjectsBelongingToMe = GeneratedCodeHelper.CreateRelationId(7743008);
+        /// <summary>The items of the target.</summary>
+        public static readonly RelationId TargetItems = GeneratedCodeHelper.CreateRelationId(7743009);
     }
 }

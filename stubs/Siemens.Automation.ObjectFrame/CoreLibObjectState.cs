@@ -1,7 +1,10 @@
-// Stands in for the host framework's Siemens.Automation.ObjectFrame class CoreLibObjectState, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.ObjectFrame enum CoreLibObjectState, as the PLC languages name
+// it: the state of a library object's version.
 namespace Siemens.Automation.ObjectFrame
 {
-    public class CoreLibObjectState
+    public enum CoreLibObjectState
     {
+        IN_WORK,
+        Released,
     }
 }

@@ -7,5 +7,13 @@ namespace Siemens.Automation.ObjectFrame
     {
         /// <summary>The type id of the text objects; a number the model's generated types don't take.</summary>
         public static readonly TypeId TypeId = new TypeId(uint.MaxValue);
+
+
+        /// <summary>The full name of the object type.</summary>
+        public const string FullName = "Siemens.Automation.ObjectFrame.CoreText";
+
+        /// <summary>A new text object under the parent.</summary>
+        public static ICoreObject CreateInstance(ICoreContext context, ICoreObject parent, ICreateParams createParams)
+            => Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateInstance(context, TypeId, parent, createParams);
     }
 }

@@ -1,7 +1,9 @@
-// Stands in for the host framework's Siemens.Automation.XRef.Data class XRefObjectType, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.XRef.Data enum XRefObjectType, as the PLC languages name it:
+// the kind of a cross-referenced object (the PLC languages cast their own kinds to it).
 namespace Siemens.Automation.XRef.Data
 {
-    public class XRefObjectType
+    public enum XRefObjectType
     {
+        Unspecified = 0,
     }
 }
