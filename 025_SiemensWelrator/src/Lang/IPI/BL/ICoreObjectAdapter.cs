@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.IPI.BL
     /// </summary>
     public interface ICoreObjectAdapter
     {
+        /// <summary>The object's attribute set of the type; default when the object has none.</summary>
+        T As<T>();
     }
 }

@@ -11,6 +11,7 @@ using Siemens.Welrator.Lang.IPI.BL._Implementation.IpiMemberAccess;
 using Siemens.Welrator.Lang.IPI.Common;
 using Siemens.Welrator.PlcLanguages.BlockInterface.Browsable;
 using Siemens.Welrator.PlcLanguages.BlockInterface.StructureProvider;
+using Siemens.Welrator.PlcLanguages.BlockInterface.Diagnostics;
 using Siemens.Welrator.PlcLanguages.IPI.Utilities;
 using Siemens.Welrator.PlcLanguages.InterfaceEditor.CopyPaste;
 using Siemens.Automation.CommonServices.Browsing;

@@ -2,6 +2,7 @@ using Siemens.Welrator.Common.Toolbox;
 using Siemens.Welrator.Lang.IPI.Common;
 using Siemens.Welrator.Lang.IPI.File.BL;
 using Siemens.Welrator.PlcLanguages.BlockInterface.StructureProvider;
+using Siemens.Welrator.PlcLanguages.BlockInterface.Diagnostics;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -18,6 +18,7 @@ namespace Siemens.Welrator.Lang.IPI.BL.MemberStructureData
     using Siemens.Welrator.PlcLanguages.BlockInterface;
     using Siemens.Welrator.PlcLanguages.BlockInterface.Ipi;
     using Siemens.Welrator.PlcLanguages.BlockInterface.StructureProvider;
+    using Siemens.Welrator.PlcLanguages.BlockInterface.Diagnostics;
     using Siemens.Welrator.PlcLanguages.IPI.Utilities;
     using System;
     using System.Collections.Generic;

@@ -11,6 +11,7 @@ using Siemens.Welrator.Lang.IPI.Common;
 using Siemens.Welrator.Lang.IPI.File;
 using Siemens.Welrator.Lang.IPI.File.BL;
 using Siemens.Welrator.Lang.IPI.Target.Model;
+using Siemens.Welrator.PlcLanguages.BlockInterface.Diagnostics;
 
 namespace Siemens.Welrator.Lang.IPI.Target.BL
 {
