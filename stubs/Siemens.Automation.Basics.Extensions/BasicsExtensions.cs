@@ -1,7 +1,12 @@
-// Stands in for the host framework's Siemens.Automation.Basics.Extensions class BasicsExtensions, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.Basics.Extensions class BasicsExtensions, as the PLC languages name it:
+// a service asked of any object that provides services; null from one that provides none.
+using System;
+
 namespace Siemens.Automation.Basics.Extensions
 {
-    public class BasicsExtensions
+    public static class BasicsExtensions
     {
+        public static T GetService<T>(this object serviceSource) where T : class
+            => (serviceSource as IServiceProvider)?.GetService(typeof(T)) as T;
     }
 }

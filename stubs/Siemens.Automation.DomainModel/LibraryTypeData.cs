@@ -3,11 +3,10 @@ namespace Siemens.Automation.DomainModel
 {
     public class LibraryTypeData
     {
-    }
-
         /// <summary>The parts of the type that are visible (its versions' visible parts).</summary>
         public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId VisibleParts = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateRelationId(7743001);
 
         /// <summary>The objects the type derives to.</summary>
         public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId DerivesTo = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateRelationId(7743002);
+    }
 }

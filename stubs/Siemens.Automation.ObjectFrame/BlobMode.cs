@@ -11,7 +11,6 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>The name the certificate download reads the blob under; the same as <see cref="Read"/>.</summary>
         public static readonly BlobMode BlobModeRead = Read;
-    }
 
 
         /// <summary>The blob opened for reading.</summary>
@@ -22,4 +21,5 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>The blob opened for writing.</summary>
         public static readonly BlobMode Write = new BlobMode();
+    }
 }

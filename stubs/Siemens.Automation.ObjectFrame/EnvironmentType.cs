@@ -11,7 +11,6 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>A temporary context (objects made for a moment, e.g. a clipboard's).</summary>
         public static readonly EnvironmentType TemporaryContext = new EnvironmentType();
-    }
 
 
         /// <summary>The context of a library of the older controllers.</summary>
@@ -37,4 +36,5 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>A library's context.</summary>
         public static readonly EnvironmentType Library = new EnvironmentType();
+    }
 }

@@ -3,8 +3,7 @@ namespace Siemens.Automation.ObjectFrame
 {
     public interface IInitializeParams
     {
-    }
-
         /// <summary>The data the object's creator handed for it (<see cref="CreateParams.CustomInitializer"/>).</summary>
         object CustomInitializer { get; }
+    }
 }
