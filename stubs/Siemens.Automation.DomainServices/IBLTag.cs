@@ -24,5 +24,24 @@ namespace Siemens.Automation.DomainServices
         object GetAttribute(string attributeName);
         /// <summary>The service of the tag of that type (its property container ...); null where it has none.</summary>
         T GetService<T>() where T : class;
+
+        /// <summary>The object type the tag stands for (e.g. "SimaticConstantTagData" for a constant).</summary>
+        string Target { get; }
+        uint LocalIdentifier { get; set; }
+        bool LocalIdentifierIsValid { get; set; }
+        /// <summary>The runtime id of the data the tag addresses (a data block's).</summary>
+        uint RuntimeIdentifier { get; set; }
+        /// <summary>The tag's offset in the structure that holds it.</summary>
+        int AddressOffset { get; set; }
+        System.DateTime LoadRelevantModifiedTime { get; set; }
+        Siemens.Automation.ObjectFrame.CoreTextAttribute CommentObject { get; }
+        bool HmiVisible { get; set; }
+        bool HmiStructureTypeRelevant { get; set; }
+        bool HmiReadOnly { get; set; }
+        bool IsRetained { get; set; }
+        /// <summary>The tag that holds this one as a member; null for a tag of a table.</summary>
+        IBLTag Parent { get; }
+        /// <summary>The outermost tag this one is a member of; the tag itself for a tag of a table.</summary>
+        IBLTag Root { get; }
     }
 }

@@ -3,5 +3,9 @@ namespace Siemens.Automation.ObjectFrame
 {
     public interface ICoreTypeObjectAttributes
     {
+        /// <summary>The library type the object is an instance of; empty for none.</summary>
+        System.Guid TypeObjectId { get; set; }
+        /// <summary>The version of that type; empty for none.</summary>
+        System.Guid VersionId { get; set; }
     }
 }

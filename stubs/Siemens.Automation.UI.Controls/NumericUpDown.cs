@@ -88,5 +88,23 @@ namespace Siemens.Automation.UI.Controls
             Text = text;
             ValidateEditText();
         }
+
+
+        /// <summary>The hint shown in the empty box, when <see cref="ShowPromptText"/> is set.</summary>
+        public string PromptText { get; set; }
+
+        public bool ShowPromptText { get; set; }
+
+        /// <summary>Whether a value entered must lie between Minimum and Maximum.</summary>
+        public bool ShouldValidateValue { get; set; } = true;
+
+        /// <summary>Whether a held button steps by a multiple of Increment.</summary>
+        public bool MultipleIncrementValue { get; set; }
+
+        /// <summary>Whether the value was changed since it was last set so.</summary>
+        public bool Modified { get; set; }
+
+        /// <summary>Whether a right click shows the context menu.</summary>
+        public bool DisplayContextMenu { get; set; } = true;
     }
 }

@@ -63,5 +63,16 @@ namespace Siemens.Automation.UI.Controls
                 e.Handled = true;
             base.OnKeyPress(e);
         }
+
+
+        /// <summary>The unit shown after the text, when <see cref="ShowUnitText"/> is set.</summary>
+        public string UnitText { get; set; }
+
+        public bool ShowUnitText { get; set; }
+
+        /// <summary>The hint shown in the empty box, when <see cref="ShowPromptText"/> is set.</summary>
+        public string PromptText { get; set; }
+
+        public bool ShowPromptText { get; set; }
     }
 }
