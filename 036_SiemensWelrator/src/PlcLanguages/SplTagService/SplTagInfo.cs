@@ -71,5 +71,16 @@ namespace Siemens.Welrator.PlcLanguages.SplTagService
         {
             return this as T;
         }
+
+        public uint RuntimeIdentifier { get; set; }
+
+        public int AddressOffset { get; set; }
+
+        public bool IsRetained { get; set; }
+
+        /// <summary>The tag that holds this one as a member; null for a tag of a table.</summary>
+        public IBLTag Parent { get; set; }
+
+        public IBLTag Root => Parent == null ? this : Parent.Root;
     }
 }

@@ -2,6 +2,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService
 {
 	using System;
 	using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+	using IdentState = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates;
 	using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
 	using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 	using Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem;

@@ -188,5 +188,6 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         Writeable,
         eTypeName,
         PlainStaticStructureWritable = 0x80000,
+        Deleted = 0x100000,
     }
 }

@@ -19,6 +19,7 @@ using Siemens.Automation.Basics.Extensions;
 using Siemens.Automation.ObjectFrame.BusinessLogic.Base;
 using Siemens.Automation.ProjectManager;
 using AccessPath = Siemens.Welrator.PlcLanguages.Public.BlockInterface.AccessPath;
+using ChangedFlags = Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemberProperty;
 
 namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
 {

@@ -645,6 +645,17 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         ModIParam4Enable = 0x20000000000000,
         ModIAccessInvalid = 0x40000000000000,
         ModIAddressInvalid = 0x80000000000000,
+        IsBaseTypeVariableAccess = 0x100000000000000,
+        IsDomainObjectTag = 0x200000000000000,
+        IsMixedPointAccess = 0x400000000000000,
+        IsMixedStandardAccessWithStructuredTagAccess = 0x800000000000000,
+        IsMixedTagAccessWithSlice = 0x1000000000000000,
+        IsMixedTagAccessWithoutSlice = 0x2000000000000000,
+        IsNonLocallyDefinableTag = 0x4000000000000000,
+        IsStructuredVariableAccess = 3,
+        IsSystemReserved = 5,
+        IsTempBeforeInit = 6,
+        TypeCannotBeResolved = 7,
     }
 #pragma warning restore 1591
 }
