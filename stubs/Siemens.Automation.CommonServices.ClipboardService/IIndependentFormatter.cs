@@ -4,5 +4,8 @@ namespace Siemens.Automation.CommonServices.ClipboardService
     public interface IIndependentFormatter
     {
         System.Collections.Generic.IEnumerable<IClipboardObject> GetClipboardObjects();
+
+        /// <summary>The object goes on the clipboard in the role.</summary>
+        void Add(object clipboardObject, ClipboardObjectRoles role);
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.CommonServices.CommonObjectIdService.Provider
 {
     public interface ICommonObjectIdReader
     {
+        string ReadString();
+        byte ReadByte();
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.CommonServices.CommonObjectIdService.Provider
 {
     public interface ICommonObjectIdWriter
     {
+        void WriteString(string value);
+        void WriteByte(byte value);
     }
 }

@@ -7,5 +7,10 @@ namespace Siemens.Automation.CommonServices.ReleaseManagement
 
         /// <summary>The version of the product the open project is kept compatible with.</summary>
         System.Version ProjectCompatibilityVersion { get; }
+
+        /// <summary>Whether the products the targets need are installed.</summary>
+        bool AreProductsInstalled(System.Collections.Generic.IEnumerable<Siemens.Automation.ObjectFrame.ICoreObject> targets);
+        /// <summary>Tells the user, in the feedback context, which products the targets need that are missing.</summary>
+        void ShowMissingProductFeedback(System.Collections.Generic.IEnumerable<Siemens.Automation.ObjectFrame.ICoreObject> targets, Siemens.Automation.CommonServices.IFeedbackContext feedbackContext, Siemens.Automation.CommonServices.IMessageCell parent = null);
     }
 }

@@ -6,7 +6,6 @@ namespace Siemens.Automation.DomainModel
         /// <summary>The full name of the object type.</summary>
         public const string FullName = "Siemens.Automation.DomainModel.LibraryMasterCopyData";
 
-
         public static readonly Siemens.Automation.ObjectFrame.Meta.TypeId TypeId = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateTypeId(7743005);
 
         /// <summary>The master copy a visible part belongs to.</summary>

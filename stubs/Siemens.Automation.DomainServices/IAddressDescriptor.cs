@@ -5,5 +5,8 @@ namespace Siemens.Automation.DomainServices
     {
         /// <summary>The value of one part of the address ("Address", "BitAddress", "OperandRange", "OperandType" ...).</summary>
         int GetDecimalValueByCategory(string category);
+
+        /// <summary>The parts of the address by category, with their values.</summary>
+        System.Collections.IDictionary CategoriesAndValues { get; }
     }
 }

@@ -8,5 +8,8 @@ namespace Siemens.Automation.ObjectFrame.Conversion
 
         /// <summary>The version the object type had in the project before the conversion.</summary>
         System.Version GetOldVersion(Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo objectType);
+
+        /// <summary>How many cycles of conversion hooks the object has passed so far.</summary>
+        int GetAlreadyPassedHookCycle(Siemens.Automation.ObjectFrame.ICoreObject coreObject);
     }
 }

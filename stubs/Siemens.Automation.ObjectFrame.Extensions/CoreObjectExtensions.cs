@@ -32,5 +32,14 @@ namespace Siemens.Automation.ObjectFrame.Extensions
         {
             return (coreObject.GetAttributeSet(typeof(ICoreExpandoAttributes)) as IGenericAttributeSet)?.GetAttribute("Subtype") as string;
         }
+
+        /// <summary>The object's subtype, as <see cref="GetCoreSubtype"/> gives it.</summary>
+        public static string GetSubtype(this ICoreObject coreObject) => coreObject.GetCoreSubtype();
+
+        /// <summary>The object takes the name: its expando attribute "Name".</summary>
+        public static void SetName(this ICoreObject coreObject, string name)
+        {
+            (coreObject.GetAttributeSet(typeof(ICoreExpandoAttributes)) as IGenericAttributeSet)?.SetAttribute("Name", name);
+        }
     }
 }

@@ -12,7 +12,6 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>The name the certificate download reads the blob under; the same as <see cref="Read"/>.</summary>
         public static readonly BlobMode BlobModeRead = Read;
 
-
         /// <summary>The blob opened for reading.</summary>
         public static readonly BlobMode OpenForRead = Read;
 

@@ -8,7 +8,6 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>The type id of the text objects; a number the model's generated types don't take.</summary>
         public static readonly TypeId TypeId = new TypeId(uint.MaxValue);
 
-
         /// <summary>The full name of the object type.</summary>
         public const string FullName = "Siemens.Automation.ObjectFrame.CoreText";
 

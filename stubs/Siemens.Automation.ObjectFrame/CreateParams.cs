@@ -16,7 +16,6 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>The attribute values the object is created with, by attribute set (full name) and attribute.</summary>
         public System.Collections.Generic.IDictionary<string, System.Collections.Generic.IDictionary<string, object>> Initializer { get; set; }
 
-
         /// <summary>The data the created object's business logic initializes itself from, as its creator hands it.</summary>
         public object CustomInitializer { get; set; }
     }

@@ -12,7 +12,6 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>A temporary context (objects made for a moment, e.g. a clipboard's).</summary>
         public static readonly EnvironmentType TemporaryContext = new EnvironmentType();
 
-
         /// <summary>The context of a library of the older controllers.</summary>
         public static readonly EnvironmentType S7Library = new EnvironmentType();
 

@@ -89,7 +89,6 @@ namespace Siemens.Automation.UI.Controls
             ValidateEditText();
         }
 
-
         /// <summary>The hint shown in the empty box, when <see cref="ShowPromptText"/> is set.</summary>
         public string PromptText { get; set; }
 

@@ -64,7 +64,6 @@ namespace Siemens.Automation.UI.Controls
             base.OnKeyPress(e);
         }
 
-
         /// <summary>The unit shown after the text, when <see cref="ShowUnitText"/> is set.</summary>
         public string UnitText { get; set; }
 

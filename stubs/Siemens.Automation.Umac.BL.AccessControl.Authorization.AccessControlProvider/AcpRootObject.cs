@@ -12,7 +12,6 @@ namespace Siemens.Automation.Umac.BL.AccessControl.Authorization.AccessControlPr
 
         public override string ToString() => Name;
 
-
         /// <summary>No object.</summary>
         public static readonly AcpRootObject Empty = new AcpRootObject(string.Empty);
     }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.UserProjectManagement.BL.PrimaryProject
 {
     public interface IPrimaryProjectManager
     {
+        /// <summary>The project open as the primary one; null for none.</summary>
+        Siemens.Automation.ProjectManager.ITiaProject PrimaryProject { get; }
     }
 }
