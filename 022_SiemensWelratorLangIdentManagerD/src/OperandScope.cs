@@ -101,14 +101,16 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		SymbolicName,
 		Literal,
 		None = Undef,
+		// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+		Instance = 21,
 		// Members the PLC languages name that this copy lacked (values follow the last one).
-		Var = 21,
-		Interrupt = 22,
-		Timer = 23,
-		Counter = 24,
-		Block = 25,
-		Symbol = 26,
-		Unspecified = 27,
-		OrgBlock = 28,
+		Var = 22,
+		Interrupt = 23,
+		Timer = 24,
+		Counter = 25,
+		Block = 26,
+		Symbol = 27,
+		Unspecified = 28,
+		OrgBlock = 29,
 	}
 }

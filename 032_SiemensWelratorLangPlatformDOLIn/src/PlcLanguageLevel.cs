@@ -65,7 +65,10 @@ namespace Siemens.Welrator.Lang.Platform.DOLInternal
 		V4E1 = 25,
 		V6 = 26,
 		ll3_0_0 = 27,
-		V2_R1 = 28,
-		None = 29,
+		// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+		CODE_LEVEL = 28,
+		SW_LEVEL = 29,
+		V2_R1 = 30,
+		None = 31,
 	}
 }

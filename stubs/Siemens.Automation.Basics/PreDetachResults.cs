@@ -34,10 +34,14 @@ namespace Siemens.Automation.Basics
         Yes = 27,
         YesNoCancelEnabled = 28,
         canUnload = 29,
-        Successful = 30,
-        NotNow = 31,
-        SuccessfulDetach = 32,
-        CanAlwaysDetach = 33,
-        Uninterruptible = 34,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        AllowDetach = 30,
+        CanDetach = 31,
+        Undecided = 32,
+        Successful = 33,
+        NotNow = 34,
+        SuccessfulDetach = 35,
+        CanAlwaysDetach = 36,
+        Uninterruptible = 37,
     }
 }

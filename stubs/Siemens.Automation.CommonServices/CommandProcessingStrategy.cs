@@ -7,7 +7,9 @@ namespace Siemens.Automation.CommonServices
         Execute,
         Synchron,
         Synchronous,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Sync = 3,
         // Members the PLC languages name that this copy lacked (values follow the last one).
-        UseNestedCommandProcessor = 3,
+        UseNestedCommandProcessor = 4,
     }
 }

@@ -68,10 +68,14 @@ namespace Siemens.Automation.CommonServices
         Unhandled = 61,
         Unknown = 62,
         Unsupported = 63,
-        DisplayFeedback = 64,
-        CommandOk = 65,
-        success = 66,
-        CommandDisabled = 67,
-        InternalError = 68,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        RetCodeOK = 64,
+        RetCodeOpenCommandError = 65,
+        RetCodeUndefined = 66,
+        DisplayFeedback = 67,
+        CommandOk = 68,
+        success = 69,
+        CommandDisabled = 70,
+        InternalError = 71,
     }
 }

@@ -62,10 +62,15 @@ namespace Siemens.Automation.CommonServices
         Unsupported = 55,
         Virtual = 56,
         DeleteTargetStack = 57,
-        Independent = 58,
-        NoRestore = 59,
-        NotRecordable = 60,
-        restriction_not_undoable = 61,
-        VetoUndo = 62,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        AffectsUndoScope = 58,
+        CloseDocumentOrReload = 59,
+        ConditionalUndoable = 60,
+        UndoPreventsCommitAndSave = 61,
+        Independent = 62,
+        NoRestore = 63,
+        NotRecordable = 64,
+        restriction_not_undoable = 65,
+        VetoUndo = 66,
     }
 }

@@ -29,8 +29,20 @@ namespace Siemens.Automation.DomainServices
     Invalid,
     Peripheral,
     Timer,
-    // Members the PLC languages name that this copy lacked (values follow the last one).
-    Undefined = 26,
-    Temporary = 27,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        CArea = 26,
+        IArea = 27,
+        IPN = 28,
+        MARKER = 29,
+        MArea = 30,
+        MPB = 31,
+        Other = 32,
+        PQPN = 33,
+        QArea = 34,
+        QPB = 35,
+        TArea = 36,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Undefined = 37,
+        Temporary = 38,
     }
 }

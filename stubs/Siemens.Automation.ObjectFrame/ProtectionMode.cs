@@ -58,8 +58,11 @@ namespace Siemens.Automation.ObjectFrame
         SiemensPrivate = 51,
         SystemProtection = 52,
         SystemWriteProtection = 53,
-        KHProtectedReadable = 54,
-        UnProtected = 55,
-        SystemKnowHowProtection = 56,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        WriteAndKnowhowLocked = 54,
+        WriteLocked = 55,
+        KHProtectedReadable = 56,
+        UnProtected = 57,
+        SystemKnowHowProtection = 58,
     }
 }

@@ -84,6 +84,10 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         ePartiallyCompiled = 189,
         new_changed = 190,
         offline = 191,
-        OkExceptBodyButInterfaceChanged = 256,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        InSync = 256,
+        New = 512,
+        Offline = offline,
+        OkExceptBodyButInterfaceChanged = 1024,
     }
 }

@@ -14,11 +14,18 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         AccessDB = 0x03,   /* array, structure, bitfield access  */
         DiagnosticDB = 0x04,   /* diagnostic or load block  */
         VariableLink = 0x05,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        ACCESS = 6,
+        BtStandard = 7,
+        BtTechnology = 8,
+        BtTechnologyGeneric = 9,
+        DATA_BST_NORMAL = 10,
+        NOT_OPTIMIZED = 11,
         // Members the PLC languages name that this copy lacked (values follow the last one).
-        Undefined = 6,
-        Regular = 7,
-        Optimized = 8,
-        OptimizedAccess = 9,
-        NotSpecified = 10,
+        Undefined = 12,
+        Regular = 13,
+        Optimized = 14,
+        OptimizedAccess = 15,
+        NotSpecified = 16,
     }
 }

@@ -99,10 +99,12 @@ namespace Siemens.Welrator.PlcLanguages.Public
             Variant = 79,
             WString = 80,
             typedataDariableLengthType = 81,
-            UserDataType = 82,
-            FbDi = 83,
-            EnumDecl = 84,
-            StructDecl = 85,
+            // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+            Normal = 82,
+            UserDataType = 83,
+            FbDi = 84,
+            EnumDecl = 85,
+            StructDecl = 86,
         }
     }
 }

@@ -80,8 +80,11 @@ using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
         Valid = 19,
         WARNING = 20,
         Yes = 21,
-        IrrelevantDomain = 22,
-        ERROR_NONE = 23,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        InDomain = 22,
+        On = 23,
+        IrrelevantDomain = 24,
+        ERROR_NONE = 25,
     }
 
     /// <summary>

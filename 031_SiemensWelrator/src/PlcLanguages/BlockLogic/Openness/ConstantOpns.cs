@@ -13,6 +13,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.BRIVOBEX.OpennessSupport;
+using Siemens.Welrator.PlcLanguages.BlockLogic.OpennessInterface;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 {
@@ -557,7 +558,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             var localKind = ConstantOperand.Kind;
             // A parameter constant with no storage name is handled as a literal, so its type and
             // value stay editable and are not marked informative.
-            if(ConstantOperand.Kind.Value == ConstantKindEOM.Parameter && String.IsNullOrWhiteSpace(ConstantOperand.WelratorStorageName))
+            if(ConstantOperand.Kind.Value == ConstantKindEOM.Parameter && String.IsNullOrWhiteSpace(ConstantOperand.SimaticStorageName))
             {
                 localKind = ConstantKindEOM.Literal;
             }

@@ -120,9 +120,13 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         Undefined = 81,
         Unknown = 82,
         Variable = 83,
-        FC = 84,
-        Instance_Datablock = 85,
-        DynamicDataBlock = 86,
-        TanmodScheme = 87,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        ExtendedInstanceDataBlock = 84,
+        SysLibBlock = 85,
+        SystemKnowHowProtectedInstanceDataBlock = 86,
+        FC = 87,
+        Instance_Datablock = 88,
+        DynamicDataBlock = 89,
+        TanmodScheme = 90,
     }
 }

@@ -93,8 +93,12 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         UserLibrary = 48,
         // The newest PLC environment: an online target compares its environment with it (>=).
         Smart200 = 49,
-        Project = 50,
-        LocalB = 51,
-        RemoteB = 52,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        DirectOnline = 50,
+        IXSALOR = 51,
+        MC = 52,
+        Project = 53,
+        LocalB = 54,
+        RemoteB = 55,
     }
 }

@@ -431,11 +431,16 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         Writeable = 125,
         XRefCalculation = 126,
         ldrcmComplete = 127,
-        NameAndInformation = 128,
-        ReadOnlyNoTaskId = 129,
-        Load = 130,
-        Immediate = 131,
-        OnlyForNotification = 132,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        AccessingBlock = 128,
+        IsAlreadyRegistered = 129,
+        ODK_SYNTAX_UPLOAD = 130,
+        WriterWithCheck = 131,
+        NameAndInformation = 132,
+        ReadOnlyNoTaskId = 133,
+        Load = 134,
+        Immediate = 135,
+        OnlyForNotification = 136,
     }
 
     /// <summary>

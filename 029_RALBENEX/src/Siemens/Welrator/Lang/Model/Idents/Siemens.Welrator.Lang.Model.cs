@@ -1684,25 +1684,25 @@ namespace Siemens.Welrator.Lang.Model.Structures
         VERSION_MASK = 1048683,
         ValueType = 1048684,
         ViewOfSnapshot = 1048685,
-        This_TypeLibrary = 512,
-        Referenced_TypeLibrary = 1024,
-        IdbDefinition_Template = 2048,
-        TypeLibrary_Mask = 4096,
-        OwnedByVersion = 0x2000,
-        FCOrFCSource = 0x4000,
-        GlobalDbOrGlobalDbSourceFB = 0x200000,
-        GlobalDb = 0x400000,
-        LibraryElement = 0x800000,
-        MS10xTarget = 0x1000000,
-        RequiredStepVersion = 0x2000000,
-        GlobalDB_Structured = 0x4000000,
-        GlobalDB_Structured_IEC = 0x8000000,
-        InstanceDB_Structured = 0x10000000,
-        GlobalDbOrGlobalDbSourceFC = 0x20000000,
-        FBSource = 0x40000000,
-        FC_WithParamTypeLibFB = 1048686,
-        NamedValueType = 1048687,
-        Struct = 1048688,
+        This_TypeLibrary = 8,
+        Referenced_TypeLibrary = 512,
+        IdbDefinition_Template = 1024,
+        TypeLibrary_Mask = 2048,
+        OwnedByVersion = 4096,
+        FCOrFCSource = 0x2000,
+        GlobalDbOrGlobalDbSourceFB = 0x4000,
+        GlobalDb = 0x200000,
+        LibraryElement = 0x400000,
+        MS10xTarget = 0x800000,
+        RequiredStepVersion = 0x1000000,
+        GlobalDB_Structured = 0x2000000,
+        GlobalDB_Structured_IEC = 0x4000000,
+        InstanceDB_Structured = 0x8000000,
+        GlobalDbOrGlobalDbSourceFC = 0x10000000,
+        FBSource = 0x20000000,
+        FC_WithParamTypeLibFB = 0x40000000,
+        NamedValueType = 9,
+        Struct = 10,
     }
 
     /// <summary>
@@ -1809,7 +1809,7 @@ namespace Siemens.Welrator.Lang.Model.Structures
         Constants = ConstantSection,
 
         SubClass = 255,
-        // Members the PLC languages name that this copy lacked (free values of the byte range).
+        // Members the PLC languages name that this copy lacked (values follow the last one).
         Container = 5,
         PlcFunctionBlock = 6,
         PlcDataType = 7,
@@ -2095,6 +2095,8 @@ namespace Siemens.Welrator.Lang.Model.Structures
         WrongTempSectionOffsets,
         sameOnTarget,
 
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        Unavailable = 8,
     }
 
     /// <summary>
@@ -2285,13 +2287,17 @@ namespace Siemens.Welrator.Lang.Model.Structures
         regenerate,
         toRegenerate,
         touch,
-        NetworkLineOperation,
-        UploadFromControllerUniversal,
-        ExternalSourceReference,
-        GraphicalCodeUsedForGeneration,
-        Code,
-        AbsoluteAccessReferences,
-        Recompile,
+        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
+        AddOn = 16,
+        BusinessLogic = 512,
+        Editor = 1024,
+        NetworkLineOperation = 2048,
+        UploadFromControllerUniversal = 0x2000,
+        ExternalSourceReference = 3,
+        GraphicalCodeUsedForGeneration = 5,
+        Code = 6,
+        AbsoluteAccessReferences = 7,
+        Recompile = 9,
     }
 
 }
