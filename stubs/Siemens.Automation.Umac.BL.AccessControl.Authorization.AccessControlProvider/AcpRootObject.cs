@@ -14,8 +14,5 @@ namespace Siemens.Automation.Umac.BL.AccessControl.Authorization.AccessControlPr
         public string Name { get; }
 
         public override string ToString() => Name;
-
-        /// <summary>No object.</summary>
-        public static readonly AcpRootObject Empty = new AcpRootObject(string.Empty);
     }
 }
