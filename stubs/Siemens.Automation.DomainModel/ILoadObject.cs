@@ -1,7 +1,7 @@
 // Stands in for the host framework's Siemens.Automation.DomainModel interface ILoadObject, as the PLC languages name it.
 namespace Siemens.Automation.DomainModel
 {
-    public interface ILoadObject
+    public interface ILoadObject : Siemens.Automation.ObjectFrame.IAttributeSet
     {
     }
 }

@@ -1,7 +1,7 @@
 // Stands in for the host framework's Siemens.Automation.DomainModel interface INamespaceElementAttributes, as the PLC languages name it.
 namespace Siemens.Automation.DomainModel
 {
-    public interface INamespaceElementAttributes
+    public interface INamespaceElementAttributes : Siemens.Automation.ObjectFrame.IAttributeSet
     {
     }
 }

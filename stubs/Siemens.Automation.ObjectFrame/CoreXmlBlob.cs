@@ -53,5 +53,22 @@ namespace Siemens.Automation.ObjectFrame
         {
             return new XmlTextReader(new MemoryStream(ReadToArray()));
         }
+
+        /// <summary>The blob's XML as a document; an empty document for an empty blob.</summary>
+        public XmlDocument LoadAsXmlDocument()
+        {
+            var document = new XmlDocument();
+            if (Length > 0)
+                using (var reader = GetXmlReader())
+                    document.Load(reader);
+            return document;
+        }
+
+        /// <summary>The document's XML becomes the blob's data.</summary>
+        public void SaveFromXmlDocument(XmlDocument document)
+        {
+            using (var writer = GetXmlWriter())
+                document.Save(writer);
+        }
     }
 }

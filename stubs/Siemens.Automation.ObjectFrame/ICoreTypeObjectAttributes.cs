@@ -1,7 +1,7 @@
 // Stands in for the host framework's Siemens.Automation.ObjectFrame interface ICoreTypeObjectAttributes, as the PLC languages name it.
 namespace Siemens.Automation.ObjectFrame
 {
-    public interface ICoreTypeObjectAttributes
+    public interface ICoreTypeObjectAttributes : Siemens.Automation.ObjectFrame.IAttributeSet
     {
         /// <summary>The id of the library type the object is an instance of (empty for none).</summary>
         System.Guid TypeObjectId { get; set; }
