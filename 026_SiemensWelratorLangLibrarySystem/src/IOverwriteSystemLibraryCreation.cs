@@ -1,3 +1,13 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Siemens.Automation.Basics;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService;
+using Siemens.Welrator.PlcLanguages.Utilities;
+using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transformator;
+
 namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
 {
     /// <summary>
@@ -5,5 +15,6 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
     /// </summary>
     public interface IOverwriteSystemLibraryCreation
     {
+        void Overwrite(IDocumentLibraryService documentLibraryService);
     }
 }

@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
 
@@ -22,5 +24,6 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
 
         /// <summary>The feedback of the message set, or of the service id and message id set.</summary>
         IFeedback Build();
+        IFeedbackBuilder SetServiceId(string serviceId);
     }
 }

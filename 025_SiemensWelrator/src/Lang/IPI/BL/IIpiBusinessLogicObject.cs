@@ -5,5 +5,6 @@ namespace Siemens.Welrator.Lang.IPI.BL
     /// </summary>
     public interface IIpiBusinessLogicObject
     {
+        Siemens.Automation.ObjectFrame.ICoreObject CoreObject { get; }
     }
 }

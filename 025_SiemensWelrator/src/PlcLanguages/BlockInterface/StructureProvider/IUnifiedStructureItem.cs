@@ -1,3 +1,17 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.Browsing;
+using Siemens.Automation.Basics.DataBinding;
+using Siemens.Automation.Basics.Extensions;
+using Siemens.Automation.CommonServices.Browsing;
+using Siemens.Automation.DomainModel;
+using Siemens.Automation.DomainServices;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.Common.BlockInterface.MemberStructureData;
+using Siemens.Welrator.PlcLanguages.BlockInterface.Browsable;
+using Siemens.Welrator.PlcLanguages.BlockInterface.Ipi;
 using Siemens.Automation.DomainServices.StructureProvider;
 using Siemens.Automation.DomainServices.StructureProvider.TypeSystem;
 using Siemens.Welrator.Lang.BlockInterface.MemberStructureData;
@@ -26,6 +40,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.StructureProvider
         /// </summary>
         /// <returns>Always true</returns>
         bool HasTarget();
+        ITypesafeAddressCRCContributor ArrayElement { get; }
+        string Scope { get; }
+        string Target { get; }
     }
 
     /// <summary>

@@ -1,3 +1,10 @@
+using System;
+using Siemens.Automation.Basics;
+using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
+using Siemens.Welrator.Lang.Messages;
+using Siemens.Welrator.Lang.Toolbox.IxsaLor;
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+
 namespace Siemens.Welrator.Lang.Toolbox.IxsaLor
 {
     /// <summary>
@@ -5,5 +12,6 @@ namespace Siemens.Welrator.Lang.Toolbox.IxsaLor
     /// </summary>
     public interface ISplTypeCompatibilityWrapperFactory
     {
+        ISplSwType CreateType(TypeClass type, uint number, string name);
     }
 }

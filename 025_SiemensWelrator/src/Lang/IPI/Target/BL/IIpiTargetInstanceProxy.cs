@@ -5,5 +5,6 @@ namespace Siemens.Welrator.Lang.IPI.Target.BL
     /// </summary>
     public interface IIpiTargetInstanceProxy
     {
+        Siemens.Automation.ObjectFrame.ICoreObject CoreObject { get; }
     }
 }

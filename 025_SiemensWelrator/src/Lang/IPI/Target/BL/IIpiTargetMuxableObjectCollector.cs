@@ -1,3 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.IPI.File.BL;
+
 namespace Siemens.Welrator.Lang.IPI.Target.BL
 {
     /// <summary>
@@ -5,5 +11,8 @@ namespace Siemens.Welrator.Lang.IPI.Target.BL
     /// </summary>
     public interface IIpiTargetMuxableObjectCollector
     {
+        IDictionary<Guid, IpiTargetObjectData> CollectInstanceObjects(IDictionary<Guid, IpiTargetObjectData> types);
+        IDictionary<Guid, IpiTargetObjectData> CollectTypeObjects();
+        IEnumerable<IIpiTargetTypeProxy> CollectTypeProxies();
     }
 }

@@ -1,3 +1,7 @@
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.IPI.File.BL;
+using Siemens.Welrator.Lang.IPI.Target.Model;
+
 namespace Siemens.Welrator.Lang.IPI.Target.BL
 {
     /// <summary>
@@ -5,5 +9,6 @@ namespace Siemens.Welrator.Lang.IPI.Target.BL
     /// </summary>
     public interface IIpiTargetTypeProxy
     {
+        System.Guid IpiTypeId { get; }
     }
 }

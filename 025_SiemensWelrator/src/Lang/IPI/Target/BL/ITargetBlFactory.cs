@@ -1,3 +1,9 @@
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.IPI.BL;
+using Siemens.Welrator.Lang.IPI.Target.Model;
+using Siemens.Automation.Basics;
+using Siemens.Welrator.Lang.Common.Toolbox;
+
 namespace Siemens.Welrator.Lang.IPI.Target.BL
 {
     /// <summary>
@@ -5,5 +11,7 @@ namespace Siemens.Welrator.Lang.IPI.Target.BL
     /// </summary>
     public interface ITargetBlFactory
     {
+        IIpiTargetInstanceProxy GetTargetInstanceProxy(ObjectId objectId);
+        IIpiBusinessLogicObject CreateBusinessLogicObject(ICoreObject coreObject);
     }
 }

@@ -1,3 +1,8 @@
+using System;
+using System.Collections.Generic;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.IPI.BL;
+
 namespace Siemens.Welrator.Lang.IPI.Target.Model
 {
     /// <summary>
@@ -5,5 +10,6 @@ namespace Siemens.Welrator.Lang.IPI.Target.Model
     /// </summary>
     public interface ICoreObjectAdapterFactory
     {
+        ICoreObjectAdapter Create(ICoreObject coreObject);
     }
 }

@@ -5,5 +5,6 @@ namespace Siemens.Welrator.Lang.IPI.Target.Notification
     /// </summary>
     public interface ITargetChange
     {
+        IIpiTargetNotificationDescription Changes { get; }
     }
 }

@@ -1,3 +1,9 @@
+using Siemens.Automation.ObjectFrame.Notification;
+using Siemens.Welrator.Lang.Common.Notification;
+using Siemens.Welrator.Lang.IPI.Target.BL;
+using System;
+using System.Collections.Generic;
+
 namespace Siemens.Welrator.Lang.IPI.Target.Notification
 {
     /// <summary>
@@ -5,5 +11,12 @@ namespace Siemens.Welrator.Lang.IPI.Target.Notification
     /// </summary>
     public interface ITargetNotificationSubscriber
     {
+        IMetaSubscription MetaSubscription { get; set; }
+        IEnumerable<IpiTargetAttributes> NotifyAttributes { get; }
+        bool NotifyCreated { get; }
+        bool NotifyDeleted { get; }
+        bool NotifyTrefCreated { get; }
+        bool NotifyTrefDeleted { get; }
+        NotificationType TypeOfNotification { get; }
     }
 }

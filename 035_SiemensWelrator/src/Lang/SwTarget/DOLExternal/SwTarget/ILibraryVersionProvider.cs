@@ -1,3 +1,11 @@
+using System;
+using Siemens.Automation.Basics;
+using Siemens.Automation.DomainObject;
+using Siemens.Automation.DomainObject.ObjectFrameLegacy;
+using Siemens.Welrator.Lang.SwTarget.DOLExternal;
+using Siemens.Welrator.Lang.SwTarget.DOLExternal.SwTarget;
+using Siemens.Welrator.PlcLanguages.BlockLogic;
+
 namespace Siemens.Welrator.Lang.SwTarget.DOLExternal.SwTarget
 {
     /// <summary>
@@ -5,5 +13,6 @@ namespace Siemens.Welrator.Lang.SwTarget.DOLExternal.SwTarget
     /// </summary>
     public interface ILibraryVersionProvider
     {
+        LibraryVersion GetSystemLibraryVersion(ISwTarget target, string libraryName);
     }
 }

@@ -1,3 +1,7 @@
+using Siemens.Automation.Basics;
+using Siemens.Welrator.Lang.Infrastructure.DACPrivate.ProjectOptions;
+using Siemens.Welrator.Lang.Infrastructure.DOLInternal.ProjectOptions;
+
 namespace Siemens.Welrator.Lang.Infrastructure.DOLInternal.ProjectOptions
 {
     /// <summary>
@@ -5,5 +9,7 @@ namespace Siemens.Welrator.Lang.Infrastructure.DOLInternal.ProjectOptions
     /// </summary>
     public interface IProjectOptionProvider
     {
+        IProjectOption<bool> SimulationSupported { get; }
+        IProjectOption<bool> VirtualPlcSupported { get; }
     }
 }

@@ -1,3 +1,5 @@
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+
 namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
 {
     /// <summary>
@@ -5,5 +7,6 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
     /// </summary>
     public interface ISplTypeInfo
     {
+        ISymbolicTypeInfo SymbolicTypeInfo { get; }
     }
 }
