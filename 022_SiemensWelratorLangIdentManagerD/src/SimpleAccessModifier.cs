@@ -56,5 +56,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     eByVal = 1 << 28,
     Address = 1 << 29,
     AccessToFailSafeModuleGivenSymbolically = 1 << 30,
+    QI = 1073741825,
+    Constant = 1073741826,
+    UByte = 1073741827,
   }
 }

@@ -70,5 +70,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		Parameter = 32,
 		S7PARA = 33,
 		Auto = 34,
+		template_type = 35,
 	}
 }

@@ -81,5 +81,7 @@ namespace Siemens.Automation.Basics.DataBinding
         AttributeValueChanged = ValueChanged,
         TargetValue = ValueChanged,
         ValidateValue = Validation,
+        InvalidateAll = All,
+        Property = ValueChanged,
     }
 }

@@ -12,5 +12,6 @@ namespace Siemens.Automation.CommonServices.AccessControl
         FullAccess = 11,
         MemoryReset = 12,
         OpennessLight = 13,
+        AccessDeny = 14,
     }
 }

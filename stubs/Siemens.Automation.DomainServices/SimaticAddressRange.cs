@@ -42,5 +42,7 @@ namespace Siemens.Automation.DomainServices
         QPB = 35,
         TArea = 36,
     Marker = 37,
+        Undefined = 38,
+        Temporary = 39,
     }
 }

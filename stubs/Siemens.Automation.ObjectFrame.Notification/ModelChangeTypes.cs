@@ -98,5 +98,13 @@ namespace Siemens.Automation.ObjectFrame.Notification
         MembershipChanges = 8241,
         CoreObject = 8242,
         CoreAttribute = 8243,
+        DELETED = 0x400000,
+        BusinessLogic = 0x800000,
+        Removed = 0x1000000,
+        Added = 0x2000000,
+        Application = 0x4000000,
+        DataLoadStarted = 0x8000000,
+        DataLoadFinished = 0x10000000,
+        Cleared = 0x20000000,
     }
 }

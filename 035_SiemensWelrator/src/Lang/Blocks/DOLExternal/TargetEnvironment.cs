@@ -105,5 +105,8 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         // Members the PLC languages name that this copy lacked (values follow the last one).
         GARNOVIO_ONLY = 58,
         GarnovioFull = 59,
+        Project = 60,
+        LocalB = 61,
+        RemoteB = 62,
     }
 }

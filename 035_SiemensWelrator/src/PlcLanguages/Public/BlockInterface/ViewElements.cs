@@ -310,5 +310,18 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         CompleteWithTempVar = All,
         InterfaceInformationSystemConstant = ConstantSection,
         UserDefinedMembers = Members,
+        AllDynamic = 9223372036854775818,
+        HideInOutOfInstanceDB = 9223372036854775819,
+        EditMode = 9223372036854775820,
+        Editable = 3,
+        Writeable = 5,
+        DisableContextValidation = 6,
+        MemberName = 9,
+        AllWithoutFlatDereference = 10,
+        Positions = 11,
+        LocalDirectMembers = 12,
+        InOut0 = 14,
+        Output0 = 15,
+        Input0 = 19,
     }
 }

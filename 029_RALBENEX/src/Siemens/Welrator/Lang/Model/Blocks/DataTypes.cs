@@ -303,6 +303,14 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         UDT_Instance = 316,
         Unknown = 317,
         UserDataTypeDB = 318,
+        BlkIecFbInstanceDB = 319,
+        EnterpriseSupervisionContainer = 320,
+        BlkClassic = 321,
+        BlkScSlClassic = 322,
+        BlkScSlClassicGD = 323,
+        SupervisionContainer = 324,
+        InstanceDBUdt = 325,
+        GlobalDB4Udt = 326,
     }
     
     /// <summary>
