@@ -24,6 +24,5 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
 
         /// <summary>The feedback of the message set, or of the service id and message id set.</summary>
         IFeedback Build();
-        IFeedbackBuilder SetServiceId(string serviceId);
     }
 }

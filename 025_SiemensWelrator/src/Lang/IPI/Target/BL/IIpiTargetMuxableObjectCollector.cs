@@ -9,7 +9,7 @@ namespace Siemens.Welrator.Lang.IPI.Target.BL
     /// <summary>
     /// The ipi target muxable object collector, as its users call it.
     /// </summary>
-    public interface IIpiTargetMuxableObjectCollector
+    internal interface IIpiTargetMuxableObjectCollector
     {
         IDictionary<Guid, IpiTargetObjectData> CollectInstanceObjects(IDictionary<Guid, IpiTargetObjectData> types);
         IDictionary<Guid, IpiTargetObjectData> CollectTypeObjects();

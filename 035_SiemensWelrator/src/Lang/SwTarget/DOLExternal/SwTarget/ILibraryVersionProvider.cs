@@ -13,6 +13,6 @@ namespace Siemens.Welrator.Lang.SwTarget.DOLExternal.SwTarget
     /// </summary>
     public interface ILibraryVersionProvider
     {
-        LibraryVersion GetSystemLibraryVersion(ISwTarget target, string libraryName);
+        Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryVersion GetSystemLibraryVersion(ISwTarget target, string libraryName);
     }
 }
