@@ -1,7 +1,52 @@
-// Stands in for the host framework's Siemens.Automation.OMSPlus.Managed class TypeInfo, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.OMSPlus.Managed class TypeInfo, as the PLC languages name it:
+// the type information object of a block or structure in the device's object model.
+using System.Collections.Generic;
+using System.Linq;
+
 namespace Siemens.Automation.OMSPlus.Managed
 {
-    public class TypeInfo
+    public class TypeInfo : Object, ITypeInfo
     {
+        public ulong ModificationTime { get; set; }
+
+        public ulong ReserveDataModified { get; set; }
+
+        public uint TComSize { get; set; }
+
+        public TypeInfoStructureType StuctureType { get; set; }
+
+        /// <summary>The area sizes with their reserve, as last set.</summary>
+        public FunctionBlockPadding SizeWithReserve { get; private set; }
+
+        /// <summary>The members of the type information of the type asked for; the stand-in reads no device's type information and holds none.</summary>
+        public IEnumerable<T> GetMembers<T>()
+        {
+            return Enumerable.Empty<T>();
+        }
+
+        public Error SetSizeWithReserve(ref FunctionBlockPadding padding)
+        {
+            SizeWithReserve = padding;
+            return new Error();
+        }
+
+        /// <summary>The classic, retain and volatile sizes last set with their reserve; fails where none were set.</summary>
+        public Error GetTypeInfoLength(ref uint sizeClassic, ref uint sizeRetain, ref uint sizeVolatile)
+        {
+            if (SizeWithReserve == null)
+            {
+                return new Error { CodeNumber = 1, DebugInfo = "No sizes were set." };
+            }
+            sizeClassic = SizeWithReserve.SizeClassic;
+            sizeRetain = SizeWithReserve.SizeRetain;
+            sizeVolatile = SizeWithReserve.SizeVolatile;
+            return new Error();
+        }
+
+        /// <summary>Writes the type information in the format; the stand-in knows none of the device's formats and fails.</summary>
+        public Error SaveToStream(System.IO.Stream stream, StorageFormat format, StorageWriteFlags flags, OMSVersion version)
+        {
+            return new Error { CodeNumber = 1, DebugInfo = "The device's storage format cannot be written here." };
+        }
     }
 }
