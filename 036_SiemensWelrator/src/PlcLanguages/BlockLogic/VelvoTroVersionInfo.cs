@@ -5,7 +5,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// <summary>
     /// The version information of a PLC target (its family and firmware version), as the target information gives it.
     /// </summary>
-    public interface VelvoTroVersionInfo
+    public interface VelvoTroVersionInfo : IPlusPlcSecurityInfo
     {
         PlcScope PlcScope { get; }
 

@@ -31,7 +31,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 				ExpandedLinkList.AddPStmntCopyIn(CreateMOVE_MREF(newAnyLocal, newLocalPtr));
 				IncRefForInterfaceVar(actualParameter, newAnyLocal, InsertPos.CopyIn);
 				// Grant width 6 matches the POINTER temp; ANY-based sequences grant 10.
-				ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(directGrant: true, 6, NewCallPointer(formalParameter.NativeLocation), newAnyLocal));
+				ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(write: true, 6, NewCallPointer(formalParameter.NativeLocation), newAnyLocal));
 			}
 			else
 				throw new PlusExpandException("optimized data not allowed on any or pointer.");
@@ -89,7 +89,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 				}
 				ExpandedLinkList.AddPStmntCopyIn(CreateMOVE_MREF(assumedTypePointer, parameterPointerHelper));
 				IncRefForInterfaceVar(actualParameter, assumedTypePointer, InsertPos.CopyIn);
-				ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(directGrant: true, 10, NewCallPointer(formalParameter.NativeLocation), formalPointer));
+				ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(write: true, 10, NewCallPointer(formalParameter.NativeLocation), formalPointer));
 			}
 			else
 				throw new PlusExpandException("optimized data not allowed on any or pointer.");
@@ -106,7 +106,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 			// The formal's own IsByteBool is used here, while ExpSequence54 and 55 use the
 			// actual's flag.
 			ExpandedLinkList.AddPStmntCopyIn(CreateINC_REF(TypeClass.Pointer, formalPointer, NewBlockPtrOwnInstIndirectConstOffset(actualParameter.ParameterArea, actualParameter.GetOffset(), formalParameter.IsByteBool)));
-			ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(directGrant: true, 6, NewCallPointer(formalParameter.NativeLocation), formalPointer));
+			ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(write: true, 6, NewCallPointer(formalParameter.NativeLocation), formalPointer));
 
 			return;
         }//End of ExpSequence53
@@ -120,7 +120,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 			// The actual is itself an ANY here, so its pointer part is taken 32 past its start,
 			// skipping the header word.
 			ExpandedLinkList.AddPStmntCopyIn(CreateINC_REF(TypeClass.Pointer, formalPointer, NewBlockPtrOwnInstIndirectConstOffset(actualParameter.ParameterArea, actualParameter.GetOffset() + 32, actualParameter.IsByteBool)));
-			ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(directGrant: true, 6, NewCallPointer(formalParameter.NativeLocation), formalPointer));
+			ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(write: true, 6, NewCallPointer(formalParameter.NativeLocation), formalPointer));
 
 			return;
         }//End of ExpSequence54
@@ -132,7 +132,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 			IInterfaceAccess formalPointer = NewTempLocal(formalParameter.ParameterArea, TypeClass.Any);
 			// The whole 10-byte ANY of the actual is copied by reference, including its header.
 			ExpandedLinkList.AddPStmntCopyIn(CreateINC_REF(TypeClass.Any, formalPointer, NewBlockPtrOwnInstIndirectConstOffset(actualParameter.ParameterArea, actualParameter.GetOffset(), actualParameter.IsByteBool)));
-			ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(directGrant: true, 10, NewCallPointer(formalParameter.NativeLocation), formalPointer));
+			ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(write: true, 10, NewCallPointer(formalParameter.NativeLocation), formalPointer));
 
 			return;
         }//End of ExpSequence55
@@ -148,7 +148,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 			ExpandedLinkList.AddPStmntCopyIn(CreateMOVE(formalParameter.Type, newAnyLocalIdent, NewBlockSlot(actualParameter.NativeRange, actualParameter.NativeLocation)));
 			IIdent localIdentOffset = NewTempParentOffset(((IOperand) newAnyLocalIdent).Type.TypeClass, ((ISimaticStorageExtended) newAnyLocalIdent).AbsOffset);
 			ExpandedLinkList.AddPStmntCopyIn(CreateMREF(newPointerToLocalIdent, localIdentOffset));
-			ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(directGrant: true, 6, NewCallPointer(formalParameter.NativeLocation), newPointerToLocalIdent));
+			ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(write: true, 6, NewCallPointer(formalParameter.NativeLocation), newPointerToLocalIdent));
 			// Temp locals are released before the copy-out is queued; the copy-out still reads
 			// newAnyLocalIdent, so the write-back depends on this ordering with the callee's
 			// result already in the local.
@@ -196,7 +196,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 				actualParameterOperand = NewPointerFromARef(arefConstant);
 			}
 			ExpandedLinkList.AddPStmntCopyIn(CreateMOVE_BLOCK(TypeClass.Byte, newPointerToLocalIdent, actualParameterOperand, 6, true));
-			ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(directGrant: true, 6, NewCallPointer(formalParameter.NativeLocation), newPointerToLocalIdent));
+			ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(write: true, 6, NewCallPointer(formalParameter.NativeLocation), newPointerToLocalIdent));
 
 			return;
         }//End of ExpSequence58
@@ -211,7 +211,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 			// view of the location refers to the V area instead of the caller's L area.
 			IConstant destinationAnyPtr = NewAnyConstantWithAreaLChangedToAreaV(anyConstant);
 			ExpandedLinkList.AddPStmntCopyIn(CreateMOVE_BLOCK(TypeClass.Byte, newPointerToLocalIdent, destinationAnyPtr, 10, true));
-			ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(directGrant: true, 10, NewCallPointer(formalParameter.NativeLocation), newPointerToLocalIdent));
+			ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(write: true, 10, NewCallPointer(formalParameter.NativeLocation), newPointerToLocalIdent));
 
 			return;
         }//End of ExpSequence59
@@ -273,7 +273,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 			IConstant anyConstant = actualParameter.Operand as IConstant;
 			IConstant destinationAnyPtr = NewAnyConstantWithAreaLChangedToAreaV(anyConstant);
 			ExpandedLinkList.AddPStmntCopyIn(CreateMOVE_BLOCK(TypeClass.Byte, newPointerLocalIdent, destinationAnyPtr, 10, true));
-			ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(directGrant: true, 10, formalParameterNativeLocation, newPointerLocalIdent));
+			ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(write: true, 10, formalParameterNativeLocation, newPointerLocalIdent));
 
 			// SET_TYPE tags the granted location as ANY, using the actual's penalty bytes.
 			ExpandedLinkList.AddPStmntCopyIn(CreateSET_TYPE(formalParameterNativeLocation, PlusExpandUtilities.SimpleTypeToRid(TypeClass.Any), actualParameter.GetPenaltyBytes()));
@@ -291,7 +291,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 			IIdent actualParamLocalIdent = NewTempLocal(formalParameter.ParameterArea, actualParameter.Type);
 			INativeIdent formalParameterNativeLocation = NewCallPointer(formalParameter.NativeLocation);
 			ExpandedLinkList.AddPStmntCopyIn(CreateMOVE(actualParameter.Type, actualParamLocalIdent, NewBlockSlot(actualParameter.NativeRange, actualParameter.NativeLocation)));
-			ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(directGrant: true, 10, formalParameterNativeLocation, actualParamLocalIdent));
+			ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(write: true, 10, formalParameterNativeLocation, actualParamLocalIdent));
 			// The call pointer carries the actual's own type id rather than ANY, since the temp
 			// holds a copy of the value itself.
 			ExpandedLinkList.AddPStmntCopyIn(CreateSET_TYPE(formalParameterNativeLocation, actualParameter.TypeId, actualParameter.GetPenaltyBytes()));
@@ -325,7 +325,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 			// The actual's ANY is copied into a local so it can be enriched with additional
 			// information before being granted.
 			ExpandedLinkList.AddPStmntCopyIn(CreateINC_REF(TypeClass.Any, newAnyLocalIdent, NewBlockPtrOwnInstIndirectConstOffset(actualParameter.ParameterArea, actualParameter.GetOffset(), actualParameter.IsByteBool)));
-			ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(directGrant: true, 10, nativeLocation, newAnyLocalIdent));
+			ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(write: true, 10, nativeLocation, newAnyLocalIdent));
 			ExpandedLinkList.AddPStmntCopyIn(CreateSET_TYPE(nativeLocation, PlusExpandUtilities.SimpleTypeToRid(TypeClass.Any), actualParameter.GetPenaltyBytes()));
 
 			return;
@@ -375,7 +375,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 			// The block index alone is enough to compute the actual's address, so the offset
 			// passed is 0.
 			ExpandedLinkList.AddPStmntCopyIn(CreateINC_REF(TypeClass.Any, newAnyLocalIdent, NewBlockPtrIndirectConstOffset(actualParameter.NativeLocation, 0L, blockIndexOffset: true, PlusExpandUtilities.IsTypeSafe(actualParameter.ParameterArea), actualParameter.IsByteBool)));
-			ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(directGrant: true, 10, parameterPointer, newAnyLocalIdent));
+			ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(write: true, 10, parameterPointer, newAnyLocalIdent));
 			ExpandedLinkList.AddPStmntCopyIn(CreateSET_TYPE(parameterPointer, PlusExpandUtilities.SimpleTypeToRid(TypeClass.Any), actualParameter.GetPenaltyBytes()));
         }//End of ExpSequence84
 
