@@ -39,5 +39,7 @@ namespace Siemens.Automation.CommonServices
 
         /// <summary>Shows a message that was logged delayed.</summary>
         void FlushDelayed(IFeedbackContext context, DisplayStrategy displayStrategy);
+
+        void FlushDelayed(IFeedbackContext context);
     }
 }
