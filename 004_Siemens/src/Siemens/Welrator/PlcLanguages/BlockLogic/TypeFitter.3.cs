@@ -20,6 +20,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// </summary>
     public abstract partial class TypeFitter : ITypeFitter
     {
+        private sealed partial class TypeFitterDefault : TypeFitter
+        {
             #region Predefined type sequences
 
             #region TypeClass sequences
@@ -1090,5 +1092,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             #endregion  // Minimum precedence rules
             #endregion  // Predefined type sequences
+        }
     }
 }

@@ -152,25 +152,25 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 switch (startType)
                 {
                     case TypeClass.Char:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_CharSequenceClassic, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_CharSequenceClassic, allowedTypes, fallbackType);
                     case TypeClass.DInt:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_DIntSequenceClassic, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_DIntSequenceClassic, allowedTypes, fallbackType);
                     case TypeClass.Int:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_IntSequenceClassic, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_IntSequenceClassic, allowedTypes, fallbackType);
                     case TypeClass.Dword:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_DWordSequenceClassic, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_DWordSequenceClassic, allowedTypes, fallbackType);
                     case TypeClass.Word:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_WordSequenceClassic, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_WordSequenceClassic, allowedTypes, fallbackType);
                     case TypeClass.Byte:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_ByteSequenceClassic, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_ByteSequenceClassic, allowedTypes, fallbackType);
                     case TypeClass.TIME:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_TimeSequenceClassic, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_TimeSequenceClassic, allowedTypes, fallbackType);
                     case TypeClass.S5TIME:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_S5TimeSequenceClassic, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_S5TimeSequenceClassic, allowedTypes, fallbackType);
                     case TypeClass.DATE:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_DateSequenceClassic, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_DateSequenceClassic, allowedTypes, fallbackType);
                     case TypeClass.TOD:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_TODSequenceClassic, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_TODSequenceClassic, allowedTypes, fallbackType);
                     default:
                         return fallbackType;
                 }
@@ -185,33 +185,33 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 switch (startType)
                 {
                     case TypeClass.Char:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_CharSequenceS71200, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_CharSequenceS71200, allowedTypes, fallbackType);
                     case TypeClass.Int:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_IntSequenceS71200, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_IntSequenceS71200, allowedTypes, fallbackType);
                     case TypeClass.DInt:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_DIntSequenceS71200, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_DIntSequenceS71200, allowedTypes, fallbackType);
                     case TypeClass.Byte:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_ByteSequenceS71200, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_ByteSequenceS71200, allowedTypes, fallbackType);
                     case TypeClass.Word:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_WordSequenceS71200, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_WordSequenceS71200, allowedTypes, fallbackType);
                     case TypeClass.Dword:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_DWordSequenceS71200, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_DWordSequenceS71200, allowedTypes, fallbackType);
                     case TypeClass.Real:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_RealSequenceS71200, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_RealSequenceS71200, allowedTypes, fallbackType);
                     case TypeClass.TIME:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_TimeSequenceS71200, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_TimeSequenceS71200, allowedTypes, fallbackType);
                     case TypeClass.DATE:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_DateSequenceS71200, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_DateSequenceS71200, allowedTypes, fallbackType);
                     case TypeClass.TOD:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_TODSequenceS71200, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_TODSequenceS71200, allowedTypes, fallbackType);
                     case TypeClass.SInt:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_SIntSequenceS71200, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_SIntSequenceS71200, allowedTypes, fallbackType);
                     case TypeClass.UInt:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_UIntSequenceS71200, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_UIntSequenceS71200, allowedTypes, fallbackType);
                     case TypeClass.USInt:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_USIntSequenceS71200, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_USIntSequenceS71200, allowedTypes, fallbackType);
                     case TypeClass.UDInt:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_UDIntSequenceS71200, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_UDIntSequenceS71200, allowedTypes, fallbackType);
                     default:
                         return fallbackType;
                 }
@@ -226,53 +226,53 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 switch (startType)
                 {
                     case TypeClass.Char:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_CharSequenceS71500, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_CharSequenceS71500, allowedTypes, fallbackType);
                     case TypeClass.Int:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_IntSequenceS71500, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_IntSequenceS71500, allowedTypes, fallbackType);
                     case TypeClass.DInt:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_DIntSequenceS71500, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_DIntSequenceS71500, allowedTypes, fallbackType);
                     case TypeClass.Byte:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_ByteSequenceS71500, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_ByteSequenceS71500, allowedTypes, fallbackType);
                     case TypeClass.Word:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_WordSequenceS71500, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_WordSequenceS71500, allowedTypes, fallbackType);
                     case TypeClass.Dword:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_DWordSequenceS71500, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_DWordSequenceS71500, allowedTypes, fallbackType);
                     case TypeClass.Real:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_RealSequenceS71500, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_RealSequenceS71500, allowedTypes, fallbackType);
                     case TypeClass.TIME:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_TimeSequenceS71500, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_TimeSequenceS71500, allowedTypes, fallbackType);
                     case TypeClass.WChar:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_WCharSequenceS71500, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_WCharSequenceS71500, allowedTypes, fallbackType);
                     case TypeClass.DATE:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_DateSequenceS71500, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_DateSequenceS71500, allowedTypes, fallbackType);
                     case TypeClass.TOD:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_TODSequenceS71500, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_TODSequenceS71500, allowedTypes, fallbackType);
                     case TypeClass.S5TIME:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_S5TimeSequenceS71500, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_S5TimeSequenceS71500, allowedTypes, fallbackType);
                     case TypeClass.SInt:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_SIntSequenceS71500, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_SIntSequenceS71500, allowedTypes, fallbackType);
                     case TypeClass.UInt:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_UIntSequenceS71500, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_UIntSequenceS71500, allowedTypes, fallbackType);
                     case TypeClass.USInt:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_USIntSequenceS71500, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_USIntSequenceS71500, allowedTypes, fallbackType);
                     case TypeClass.UDInt:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_UDIntSequenceS71500, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_UDIntSequenceS71500, allowedTypes, fallbackType);
                     case TypeClass.LInt:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_LIntSequenceS71500, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_LIntSequenceS71500, allowedTypes, fallbackType);
                     case TypeClass.ULInt:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_ULIntSequenceS71500, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_ULIntSequenceS71500, allowedTypes, fallbackType);
                     case TypeClass.LWord:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_LWordSequenceS71500, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_LWordSequenceS71500, allowedTypes, fallbackType);
                     case TypeClass.LTIME:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_LTimeSequenceS71500, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_LTimeSequenceS71500, allowedTypes, fallbackType);
                     case TypeClass.LDT:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_LDTSequenceS71500, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_LDTSequenceS71500, allowedTypes, fallbackType);
                     case TypeClass.LTOD:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_LTODSequenceS71500, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_LTODSequenceS71500, allowedTypes, fallbackType);
                     case TypeClass.DTL:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_DTLSequenceS71500, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_DTLSequenceS71500, allowedTypes, fallbackType);
                     case TypeClass.DT:
-                        return TypeFitter.FirstFitInList(TypeFitter.s_DTSequenceS71500, allowedTypes, fallbackType);
+                        return TypeFitter.FirstFitInList(TypeFitterV11.s_DTSequenceS71500, allowedTypes, fallbackType);
                     default:
                         return fallbackType;
                 }
@@ -343,7 +343,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     // Real is handled before the integer and bit-string steps. Reordering the
                     // steps changes which step empties the set first, but not the final
                     // intersection, because intersection does not depend on order.
-                    possibleTypes.IntersectWith(TypeFitter.s_RealSequenceS71500);
+                    possibleTypes.IntersectWith(TypeFitterV11.s_RealSequenceS71500);
                     if (possibleTypes.Count == 0 || --num == 0)
                     {
                         return;
@@ -351,7 +351,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
                 if (typeSet.Contains(TypeClass.LTIME))
                 {
-                    possibleTypes.IntersectWith(TypeFitter.s_LTimeSequenceS71500);
+                    possibleTypes.IntersectWith(TypeFitterV11.s_LTimeSequenceS71500);
                     if (possibleTypes.Count == 0 || --num == 0)
                     {
                         return;
@@ -359,7 +359,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
                 if (typeSet.Contains(TypeClass.LTOD))
                 {
-                    possibleTypes.IntersectWith(TypeFitter.s_LTODSequenceS71500);
+                    possibleTypes.IntersectWith(TypeFitterV11.s_LTODSequenceS71500);
                     if (possibleTypes.Count == 0 || --num == 0)
                     {
                         return;
@@ -367,7 +367,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
                 if (typeSet.Contains(TypeClass.LInt))
                 {
-                    possibleTypes.IntersectWith(TypeFitter.s_LIntSequenceS71500);
+                    possibleTypes.IntersectWith(TypeFitterV11.s_LIntSequenceS71500);
                     if (possibleTypes.Count == 0 || --num == 0)
                     {
                         return;
@@ -375,7 +375,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
                 if (typeSet.Contains(TypeClass.LDT))
                 {
-                    possibleTypes.IntersectWith(TypeFitter.s_LDTSequenceS71500);
+                    possibleTypes.IntersectWith(TypeFitterV11.s_LDTSequenceS71500);
                     if (possibleTypes.Count == 0 || --num == 0)
                     {
                         return;
@@ -383,7 +383,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
                 if (typeSet.Contains(TypeClass.DTL))
                 {
-                    possibleTypes.IntersectWith(TypeFitter.s_DTLSequenceS71500);
+                    possibleTypes.IntersectWith(TypeFitterV11.s_DTLSequenceS71500);
                     if (possibleTypes.Count == 0 || --num == 0)
                     {
                         return;
@@ -391,7 +391,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
                 if (typeSet.Contains(TypeClass.DT))
                 {
-                    possibleTypes.IntersectWith(TypeFitter.s_DTSequenceS71500);
+                    possibleTypes.IntersectWith(TypeFitterV11.s_DTSequenceS71500);
                     if (possibleTypes.Count == 0 || --num == 0)
                     {
                         return;
@@ -399,7 +399,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
                 if (typeSet.Contains(TypeClass.ULInt))
                 {
-                    possibleTypes.IntersectWith(TypeFitter.s_ULIntSequenceS71500);
+                    possibleTypes.IntersectWith(TypeFitterV11.s_ULIntSequenceS71500);
                     if (possibleTypes.Count == 0 || --num == 0)
                     {
                         return;
@@ -407,7 +407,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
                 if (typeSet.Contains(TypeClass.LWord))
                 {
-                    possibleTypes.IntersectWith(TypeFitter.s_LWordSequenceS71500);
+                    possibleTypes.IntersectWith(TypeFitterV11.s_LWordSequenceS71500);
                     if (possibleTypes.Count == 0 || --num == 0)
                     {
                         return;
@@ -415,7 +415,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
                 if (typeSet.Contains(TypeClass.DInt))
                 {
-                    possibleTypes.IntersectWith(TypeFitter.s_DIntSequenceS71500);
+                    possibleTypes.IntersectWith(TypeFitterV11.s_DIntSequenceS71500);
                     if (possibleTypes.Count == 0 || --num == 0)
                     {
                         return;
@@ -423,7 +423,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
                 if (typeSet.Contains(TypeClass.TIME))
                 {
-                    possibleTypes.IntersectWith(TypeFitter.s_TimeSequenceS71500);
+                    possibleTypes.IntersectWith(TypeFitterV11.s_TimeSequenceS71500);
                     if (possibleTypes.Count == 0 || --num == 0)
                     {
                         return;
@@ -431,7 +431,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
                 if (typeSet.Contains(TypeClass.TOD))
                 {
-                    possibleTypes.IntersectWith(TypeFitter.s_TODSequenceS71500);
+                    possibleTypes.IntersectWith(TypeFitterV11.s_TODSequenceS71500);
                     if (possibleTypes.Count == 0 || --num == 0)
                     {
                         return;
@@ -439,7 +439,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
                 if (typeSet.Contains(TypeClass.Int))
                 {
-                    possibleTypes.IntersectWith(TypeFitter.s_IntSequenceS71500);
+                    possibleTypes.IntersectWith(TypeFitterV11.s_IntSequenceS71500);
                     if (possibleTypes.Count == 0 || --num == 0)
                     {
                         return;
@@ -447,7 +447,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
                 if (typeSet.Contains(TypeClass.SInt))
                 {
-                    possibleTypes.IntersectWith(TypeFitter.s_SIntSequenceS71500);
+                    possibleTypes.IntersectWith(TypeFitterV11.s_SIntSequenceS71500);
                     if (possibleTypes.Count == 0 || --num == 0)
                     {
                         return;
@@ -455,7 +455,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
                 if (typeSet.Contains(TypeClass.DATE))
                 {
-                    possibleTypes.IntersectWith(TypeFitter.s_DateSequenceS71500);
+                    possibleTypes.IntersectWith(TypeFitterV11.s_DateSequenceS71500);
                     if (possibleTypes.Count == 0 || --num == 0)
                     {
                         return;
@@ -463,7 +463,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
                 if (typeSet.Contains(TypeClass.UDInt))
                 {
-                    possibleTypes.IntersectWith(TypeFitter.s_UDIntSequenceS71500);
+                    possibleTypes.IntersectWith(TypeFitterV11.s_UDIntSequenceS71500);
                     if (possibleTypes.Count == 0 || --num == 0)
                     {
                         return;
@@ -471,7 +471,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
                 if (typeSet.Contains(TypeClass.Dword))
                 {
-                    possibleTypes.IntersectWith(TypeFitter.s_DWordSequenceS71500);
+                    possibleTypes.IntersectWith(TypeFitterV11.s_DWordSequenceS71500);
                     if (possibleTypes.Count == 0 || --num == 0)
                     {
                         return;
@@ -479,7 +479,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
                 if (typeSet.Contains(TypeClass.WChar))
                 {
-                    possibleTypes.IntersectWith(TypeFitter.s_WCharSequenceS71500);
+                    possibleTypes.IntersectWith(TypeFitterV11.s_WCharSequenceS71500);
                     if (possibleTypes.Count == 0 || --num == 0)
                     {
                         return;
@@ -487,7 +487,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
                 if (typeSet.Contains(TypeClass.Char))
                 {
-                    possibleTypes.IntersectWith(TypeFitter.s_CharSequenceS71500);
+                    possibleTypes.IntersectWith(TypeFitterV11.s_CharSequenceS71500);
                     if (possibleTypes.Count == 0 || --num == 0)
                     {
                         return;
@@ -495,7 +495,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
                 if (typeSet.Contains(TypeClass.UInt))
                 {
-                    possibleTypes.IntersectWith(TypeFitter.s_UIntSequenceS71500);
+                    possibleTypes.IntersectWith(TypeFitterV11.s_UIntSequenceS71500);
                     if (possibleTypes.Count == 0 || --num == 0)
                     {
                         return;
@@ -503,7 +503,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
                 if (typeSet.Contains(TypeClass.Word))
                 {
-                    possibleTypes.IntersectWith(TypeFitter.s_WordSequenceS71500);
+                    possibleTypes.IntersectWith(TypeFitterV11.s_WordSequenceS71500);
                     if (possibleTypes.Count == 0 || --num == 0)
                     {
                         return;
@@ -511,7 +511,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
                 if (typeSet.Contains(TypeClass.USInt))
                 {
-                    possibleTypes.IntersectWith(TypeFitter.s_USIntSequenceS71500);
+                    possibleTypes.IntersectWith(TypeFitterV11.s_USIntSequenceS71500);
                     if (possibleTypes.Count == 0 || --num == 0)
                     {
                         return;
@@ -520,7 +520,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (typeSet.Contains(TypeClass.Byte))
                 {
                     // Last step, so no count check or early return is needed afterwards.
-                    possibleTypes.IntersectWith(TypeFitter.s_ByteSequenceS71500);
+                    possibleTypes.IntersectWith(TypeFitterV11.s_ByteSequenceS71500);
                 }
             }
         }
