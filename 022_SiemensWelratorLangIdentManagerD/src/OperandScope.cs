@@ -236,5 +236,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		Value = 142,
 		LocalValue = 143,
 		GlobalValue = 144,
+		Var = 145,
+		Interrupt = 146,
+		Timer = 147,
+		Counter = 148,
+		Unspecified = 149,
+		OrgBlock = 150,
 	}
 }

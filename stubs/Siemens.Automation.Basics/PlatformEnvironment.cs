@@ -9,8 +9,8 @@ namespace Siemens.Automation.Basics
 
         public static string BinDirectory => RootDirectory;
 
-        /// <summary>The folder of the platform's meta files.</summary>
-        public static string MetaDirectory => System.IO.Path.Combine(RootDirectory, "Meta");
+        /// <summary>The folder of the platform's meta files, ending in its separator ("Meta\", as callers cut it off).</summary>
+        public static string MetaDirectory => System.IO.Path.Combine(RootDirectory, "Meta") + System.IO.Path.DirectorySeparatorChar;
 
         public static string CurrentUserApplicationDataPath => System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
     }

@@ -9,37 +9,44 @@ namespace Siemens.Automation.CommonServices
         /// <summary>The answer the user gave to the message, where it asked for one.</summary>
         FeedbackService.ConfirmationResult ConfirmationResult { get; }
 
+        /// <summary>The number of the message in its service.</summary>
+        int MessageNumber { get; }
+
+        MessageClass FeedbackMessageClass { get; }
+
+        /// <summary>The message's text.</summary>
+        Siemens.Automation.Basics.MultiLanguageString Text { get; }
+
+        /// <summary>Where the message leads to (the object it is about).</summary>
+        ILocationNavigator LocationNavigator { get; set; }
+
         /// <summary>The messages logged below this one.</summary>
-        IMessageList ChildrenMessage { get; }
+        System.Collections.Generic.IList<IMessageCell> ChildrenMessage { get; }
+
+        /// <summary>How many errors the message and those below it hold.</summary>
+        int ErrorCount { get; }
+
+        bool AlreadyDisplayed { get; set; }
+
+        bool AlreadyDisplayedInMessageBox { get; set; }
+
+        /// <summary>Logs the message (not yet shown) to the context, shown as the strategy says.</summary>
+        void FlushDelayed(IFeedbackContext feedbackContext, DisplayStrategy displayStrategy);
 
         /// <summary>The message this one was logged below, or null.</summary>
         IMessageCell ParentMessage { get; }
 
-        MessageClass FeedbackMessageClass { get; }
-
         /// <summary>The worst class among the message and its children.</summary>
         MessageClass CollectFeedbackMessageClass { get; }
 
-        Siemens.Automation.Basics.MultiLanguageString Text { get; }
-
         string MessageListViewText { get; }
 
-        ILocationNavigator LocationNavigator { get; set; }
-
         int ServiceNumber { get; }
-
-        int MessageNumber { get; }
-
-        /// <summary>The errors and warnings among the message and its children.</summary>
-        int ErrorCount { get; }
 
         int WarningCount { get; }
 
         object[] DynamicParameters { get; }
 
-        /// <summary>Shows a message that was logged delayed.</summary>
-        void FlushDelayed(IFeedbackContext context, DisplayStrategy displayStrategy);
-
-        void FlushDelayed(IFeedbackContext context);
+        void FlushDelayed(IFeedbackContext feedbackContext);
     }
 }

@@ -44,10 +44,13 @@ namespace Siemens.Automation.ObjectFrame
             return access == System.IO.FileAccess.Write ? new WriteBackStream(this) : GetStream();
         }
 
-        /// <summary>A stream to read the blob's data, or to replace it in <see cref="BlobMode.Write"/>.</summary>
+        /// <summary>A stream to read the blob's data, to replace it in <see cref="BlobMode.Write"/> (or WRITE, WriteOnly), or holding it to be written in <see cref="BlobMode.ReadWrite"/>.</summary>
         public System.IO.Stream GetStream(BlobMode mode)
         {
-            return GetStream(mode, mode == BlobMode.Write ? System.IO.FileAccess.Write : System.IO.FileAccess.Read);
+            if (mode == BlobMode.ReadWrite)
+                return GetStream(mode, System.IO.FileAccess.ReadWrite);
+            bool write = mode == BlobMode.Write || mode == BlobMode.WRITE || mode == BlobMode.WriteOnly;
+            return GetStream(mode, write ? System.IO.FileAccess.Write : System.IO.FileAccess.Read);
         }
 
         /// <summary>Sets the number of bytes: added bytes are zero, a shorter blob loses its last ones.</summary>

@@ -70,6 +70,30 @@ namespace Siemens.Automation.ObjectFrame
             });
         }
 
+        public void DeleteObjects(IEnumerable<ICoreObject> objects)
+        {
+            Operation(() =>
+            {
+                foreach (CoreObjectInMemory coreObject in objects.OfType<CoreObjectInMemory>().ToArray())
+                {
+                    Delete(coreObject);
+                }
+                return (ICoreObject)null;
+            });
+        }
+
+        public void DeleteObjects(IEnumerable<ICoreObject> objects)
+        {
+            foreach (ICoreObject coreObject in objects.ToArray())
+            {
+                coreObject.Delete();
+            }
+        }
+
+        public void PrepareQuery(Filter.IQueryExpression query)
+        {
+        }
+
         /// <summary>Reports a change of an object of this context (not of a transient one); outside an operation it is one.</summary>
         internal void Changed(CoreObjectInMemory coreObject, ObjectChanges changes)
         {

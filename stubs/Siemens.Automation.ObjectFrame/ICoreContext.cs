@@ -4,7 +4,7 @@ using Siemens.Automation.ObjectFrame.Meta;
 
 namespace Siemens.Automation.ObjectFrame
 {
-    public interface ICoreContext
+    public interface ICoreContext : System.IServiceProvider
     {
         ICoreObject CreateObject(TypeId typeId, ICoreObject parent, ICreateParams createParams);
 
@@ -29,6 +29,9 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>The object of the id, or null when the context holds none (or it was deleted).</summary>
         ICoreObject LookupInstance(ObjectId id);
 
+        /// <summary>Deletes the objects (in one operation: their deletions are reported together).</summary>
+        void DeleteObjects(System.Collections.Generic.IEnumerable<ICoreObject> objects);
+
         ICoreObject LookupInstance(ObjectId id, ILoadParams loadParams);
 
         Filter.IQueryExpression CreateObjectQuery(Filter.ObjectReferenceExpression select, Filter.Iterator iterator, Filter.FilterCondition filter, Filter.SortCondition sort);
@@ -41,5 +44,11 @@ namespace Siemens.Automation.ObjectFrame
         ICoreObjectCollection GetCoreObjectCollection(Filter.IQueryExpression query, ICoreObject[] startObjects, CollectionFlag flags, bool useCache);
 
         Filter.IQueryEnumerator GetQueryEnumerator(Filter.IQueryExpression query, params ICoreObject[] startObjects);
+    
+        /// <summary>Deletes the objects from the context; the links to them are removed.</summary>
+        void DeleteObjects(System.Collections.Generic.IEnumerable<ICoreObject> objects);
+
+        /// <summary>Readies a query for running; queries over the objects in memory need nothing readied.</summary>
+        void PrepareQuery(Filter.IQueryExpression query);
     }
 }

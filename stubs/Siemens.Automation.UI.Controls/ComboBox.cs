@@ -18,6 +18,11 @@ namespace Siemens.Automation.UI.Controls
 
         public ImageList ImageList { get; set; }
 
+
+        /// <summary>Whether the items show the icons of <see cref="ImageList"/>.</summary>
+
+        public bool DisplayIcons { get; set; }
+
         public Siemens.Automation.Basics.MultiLanguageString MultiLanguageText { get; set; }
 
         /// <summary>The text shown while nothing is chosen (with ShowPromptText).</summary>

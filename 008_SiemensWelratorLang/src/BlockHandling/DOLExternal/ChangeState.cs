@@ -89,5 +89,6 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         New = 512,
         Offline = offline,
         cHasNotBeenChanged = 192,
+        OkExceptBodyButInterfaceChanged = 1024,
     }
 }

@@ -101,5 +101,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         bool Update(OperandUpdateInfo[] updateInfos);
 
         bool UpdateAllCalls(CallUpdateType callUpdateType, IUpdateAllCallsStructure updateAllCallsStructure, out bool modified);
+
+        /// <summary>How many elements of the unit have a comment.</summary>
+        int ElementCommmentCount { get; }
+
+        /// <summary>The comments of the unit's elements, by element id.</summary>
+        IEnumerable<KeyValuePair<int, ICoreTextDataAccess>> EnumerateElementComments();
+
+        void WriteExternalXml(XmlWriter writer);
+
+        void ExportXml(XmlWriter writer, CompileUnitExportFlags exportFlags);
     }
 }

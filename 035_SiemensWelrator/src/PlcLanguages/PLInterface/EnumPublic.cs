@@ -372,6 +372,8 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		NONE = 13,
 		None = 14,
 		Nothing = 15,
+		LibraryInstruction = 16,
+		CallInstructionImplementation = 17,
 	}
 
 	/// <summary>
@@ -466,6 +468,8 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		ParseOnOpen = 44,
 		OperandMerged = 45,
 		RefIdValid = 46,
+		IdentAttributeChange = 47,
+		IdentMerge = 48,
 	}
 
 	/// <summary>

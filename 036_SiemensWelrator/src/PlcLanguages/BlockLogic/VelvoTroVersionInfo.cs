@@ -5,7 +5,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// <summary>
     /// The version information of a PLC target (its family and firmware version), as the target information gives it.
     /// </summary>
-    public interface VelvoTroVersionInfo : IPlusPlcSecurityInfo
+    public interface VelvoTroVersionInfo : VelvoTroVersionInfoAllPlcs, IPlusPlcSecurityInfo
     {
         PlcScope PlcScope { get; }
 
@@ -21,5 +21,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         string ConfigTypeName { get; }
         string ConfigTypeVersion { get; }
         string Mlfb { get; }
+        /// <summary>The mode of the device's security integration (0: none).</summary>
+        int CsiMode { get; }
+
+        object PublicId { get; }
+
+        object TargetId { get; }
     }
 }

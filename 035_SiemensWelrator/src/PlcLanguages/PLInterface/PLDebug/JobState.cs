@@ -38,4 +38,16 @@ public enum JobState
     ReadyForStartup = 2097152,
     None = 0,
     Undefined = 0,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    InError = 1 << 22,
+    Disabled = 1 << 23,
+    Deletable = 1 << 24,
+    TisJob_DoneFlag = 1 << 25,
+    Unknown = 1 << 26,
+    Error = 1 << 27,
+    Pending = 1 << 28,
+    STARTED = Started,
+    STOPPED_WITH_VALID_RESULTS = 1 << 29,
+    STOP_REQUESTED = Stopping,
+    Stopped = 1 << 30,
 }

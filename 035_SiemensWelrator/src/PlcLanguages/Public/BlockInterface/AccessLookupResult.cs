@@ -68,5 +68,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         // Members the callers name that this copy lacked.
         Subamounted = 31,
         FoundInMiddle = InsideMember,
+        FullyResolved = 32,
+        FirstRead = 33,
    }
 }

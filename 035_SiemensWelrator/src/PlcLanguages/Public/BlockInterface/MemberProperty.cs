@@ -187,5 +187,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         Visible,
         Writeable,
         eTypeName,
+        PlainStaticStructureWritable = 0x80000,
+        Deleted = 0x100000,
     }
 }

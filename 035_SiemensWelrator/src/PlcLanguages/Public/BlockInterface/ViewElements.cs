@@ -305,5 +305,23 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         MinimumLimit = 9223372036854775815,
         MemoryLayoutInformation = 9223372036854775816,
         WithAddress = 9223372036854775817,
+        // Names 009 and 011 give views above (no bit is free for more).
+        Attachments = UDA,
+        CompleteWithTempVar = All,
+        InterfaceInformationSystemConstant = ConstantSection,
+        UserDefinedMembers = Members,
+        AllDynamic = 9223372036854775818,
+        HideInOutOfInstanceDB = 9223372036854775819,
+        EditMode = 9223372036854775820,
+        Editable = 3,
+        Writeable = 5,
+        DisableContextValidation = 6,
+        MemberName = 9,
+        AllWithoutFlatDereference = 10,
+        Positions = 11,
+        LocalDirectMembers = 12,
+        InOut0 = 14,
+        Output0 = 15,
+        Input0 = 19,
     }
 }

@@ -171,5 +171,10 @@ namespace Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling
 		Octal = OCTAL,
 		Text = STRING,
 		Dtl = DTL,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		Automatic = 139,
+		ConstantValueFormatUndefined = 140,
+		FracMsecs = 141,
+		SignedIntegerDecimalFormat = 142,
 	}
 }
