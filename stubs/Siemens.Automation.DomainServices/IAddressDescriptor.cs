@@ -6,6 +6,9 @@ namespace Siemens.Automation.DomainServices
         /// <summary>The value of one part of the address ("Address", "BitAddress", "OperandRange", "OperandType" ...).</summary>
         int GetDecimalValueByCategory(string category);
 
+        /// <summary>Sets the value of one part of the address.</summary>
+        void SetValueByCategory(string category, int value);
+
         /// <summary>The parts of the address by category, with their values.</summary>
         System.Collections.IDictionary CategoriesAndValues { get; }
     }
