@@ -163,9 +163,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 return false;
 
             if (IsIndexed(parentAccessObject))
-                return !parentAccessObject.DerefFlagsValue.HasFlag(PathElement.DerefFlags.deRefArray);
+                return !parentAccessObject.DerefFlagsValue.HasFlag(DerefFlags.deRefArray);
 
-            return !parentAccessObject.DerefFlagsValue.HasFlag(PathElement.DerefFlags.deRefReference);
+            return !parentAccessObject.DerefFlagsValue.HasFlag(DerefFlags.deRefReference);
         }
 
         /// <summary>
@@ -179,7 +179,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             if (!IsParentMemberOfTypeReference(parentMember))
                 return false;
 
-            return !accessObject.DerefFlagsValue.HasFlag(PathElement.DerefFlags.deRefReference);
+            return !accessObject.DerefFlagsValue.HasFlag(DerefFlags.deRefReference);
         }
 
         /// <summary>
@@ -189,16 +189,16 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         /// </summary>
         private bool ContainsInvalidDeref(IBaseAccessObject accessObject, IMember parentMember)
         {
-            if (accessObject.DerefFlagsValue == PathElement.DerefFlags.none)
+            if (accessObject.DerefFlagsValue == DerefFlags.none)
                 return false;
 
             bool isDerefArrayConditionValid = true;
             bool isDerefReferenceConditionValid = true;
 
-            if (accessObject.DerefFlagsValue.HasFlag(PathElement.DerefFlags.deRefReference))
+            if (accessObject.DerefFlagsValue.HasFlag(DerefFlags.deRefReference))
                 isDerefArrayConditionValid = IsDerefPossible(accessObject, parentMember);
 
-            if (accessObject.DerefFlagsValue.HasFlag(PathElement.DerefFlags.deRefArray))
+            if (accessObject.DerefFlagsValue.HasFlag(DerefFlags.deRefArray))
                 isDerefReferenceConditionValid = IsReferenceType(accessObject.Type);
 
             return !isDerefArrayConditionValid || !isDerefReferenceConditionValid;
@@ -266,7 +266,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 
         private bool DoPathElementContainsDerefInformation(PathElement pathElement)
         {
-            return pathElement.DerefFlagsValue != PathElement.DerefFlags.none;
+            return pathElement.DerefFlagsValue != DerefFlags.none;
         }
 
         /// <summary>
@@ -275,7 +275,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         /// </summary>
         private bool DoPathElementContainsInvalidDerefArray(PathElement pathElement)
         {
-            if (!pathElement.DerefFlagsValue.HasFlag(PathElement.DerefFlags.deRefArray))
+            if (!pathElement.DerefFlagsValue.HasFlag(DerefFlags.deRefArray))
                 return false;
 
             if (DoPathElementContainsIndexInformation(pathElement))

@@ -225,7 +225,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                 // Indices or dereferencing on the root element cannot be expressed as a simple
                 // access, so null is returned.
                 if ((structurePath[0].Indices != null && structurePath[0].Indices.Length != 0) ||
-                    structurePath[0].DerefFlagsValue != PathElement.DerefFlags.None)
+                    structurePath[0].DerefFlagsValue != DerefFlags.None)
                 {
                     return null;
                 }
