@@ -106,7 +106,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 
             ssAccessReader.Read(); // to move to 'WelratorStorage' element
 
-            WelratorStorageXmlType ssAccessReaderData = new WelratorStorageXmlType();
+            SimaticStorageXmlType ssAccessReaderData = new SimaticStorageXmlType();
 
             // fetch element containing parmeters of SS
             TypeClass typeOfWelratorStorage = TypeClass.Undef;
@@ -192,7 +192,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
         /// Writes a self-closing InterfaceAccess element that holds the absolute offset, the access
         /// modifier and the type's class, name and RId.
         /// </summary>
-        private static void WriteAbsInterfaceAccess(XmlTextWriter xmlTextWriter, WelratorStorageXmlType data)
+        private static void WriteAbsInterfaceAccess(XmlTextWriter xmlTextWriter, SimaticStorageXmlType data)
         {
             // write out abs. interface access
             xmlTextWriter.WriteStartElement("InterfaceAccess");

@@ -551,12 +551,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 			return globalAccessData;
 		}
 
-        WelratorStorageXmlType ReadWelratorStorageData(XmlReader reader)
+        SimaticStorageXmlType ReadWelratorStorageData(XmlReader reader)
         {
-            var welratorStorageData = new WelratorStorageXmlType();
+            var welratorStorageData = new SimaticStorageXmlType();
             return ReadWelratorStorageData(reader, welratorStorageData);
         }
-        WelratorStorageXmlType ReadWelratorStorageData(XmlReader reader, WelratorStorageXmlType welratorStorageData)
+        SimaticStorageXmlType ReadWelratorStorageData(XmlReader reader, SimaticStorageXmlType welratorStorageData)
         {
             var type = TypeClass.UNDEFINED;
             String typeName = null;

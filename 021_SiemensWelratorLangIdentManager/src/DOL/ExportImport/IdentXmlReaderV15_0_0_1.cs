@@ -603,13 +603,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
             return globalAccessData;
         }
 
-        private WelratorStorageXmlType ReadWelratorStorageData(XmlReader reader)
+        private SimaticStorageXmlType ReadWelratorStorageData(XmlReader reader)
         {
-            WelratorStorageXmlType welratorStorageData = new WelratorStorageXmlType();
+            SimaticStorageXmlType welratorStorageData = new SimaticStorageXmlType();
             return this.ReadWelratorStorageData(reader, welratorStorageData);
         }
 
-        private WelratorStorageXmlType ReadWelratorStorageData(XmlReader reader, WelratorStorageXmlType welratorStorageData)
+        private SimaticStorageXmlType ReadWelratorStorageData(XmlReader reader, SimaticStorageXmlType welratorStorageData)
         {
             // AbsOffset and AccessModifier are optional. Attributes are read before
             // ReadAccessObjects moves the reader away from this element.
