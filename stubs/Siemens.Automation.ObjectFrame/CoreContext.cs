@@ -82,14 +82,6 @@ namespace Siemens.Automation.ObjectFrame
             });
         }
 
-        public void DeleteObjects(IEnumerable<ICoreObject> objects)
-        {
-            foreach (ICoreObject coreObject in objects.ToArray())
-            {
-                coreObject.Delete();
-            }
-        }
-
         public void PrepareQuery(Filter.IQueryExpression query)
         {
         }

@@ -45,9 +45,6 @@ namespace Siemens.Automation.ObjectFrame
 
         Filter.IQueryEnumerator GetQueryEnumerator(Filter.IQueryExpression query, params ICoreObject[] startObjects);
     
-        /// <summary>Deletes the objects from the context; the links to them are removed.</summary>
-        void DeleteObjects(System.Collections.Generic.IEnumerable<ICoreObject> objects);
-
         /// <summary>Readies a query for running; queries over the objects in memory need nothing readied.</summary>
         void PrepareQuery(Filter.IQueryExpression query);
     }
