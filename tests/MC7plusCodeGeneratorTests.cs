@@ -84,6 +84,15 @@ namespace Tests
 
         class ForeignTable : IImmediateLongTable
         {
+            public uint Add(byte[] arr, byte alignment) => 0;
+
+            public void SetSearchPoint()
+            {
+            }
+
+            public void Write(Stream output)
+            {
+            }
         }
     }
 }
