@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
     /// <summary>
     /// The dbblock internal, as its users call it.
     /// </summary>
-    public interface IDBBlockInternal
+    public interface IDBBlockInternal : DOLExternal.Ident.IDBBlock
     {
     }
 }
