@@ -41,9 +41,16 @@ namespace Siemens.Welrator.PlcLanguages.TisServer
 
         public int Pos { get; set; }
 
+        public int RemainingBytes => m_Length - Pos;
+
         public byte ReadUInt8()
         {
             return (byte)Read(1);
+        }
+
+        public sbyte ReadInt8()
+        {
+            return (sbyte)Read(1);
         }
 
         public short ReadInt16()
@@ -64,6 +71,43 @@ namespace Siemens.Welrator.PlcLanguages.TisServer
         public ulong ReadUInt64()
         {
             return Read(8);
+        }
+
+        public int ReadInt32()
+        {
+            return (int)Read(4);
+        }
+
+        public long ReadInt64()
+        {
+            return (long)Read(8);
+        }
+
+        public float ReadFloat32()
+        {
+            return BitConverter.ToSingle(BitConverter.GetBytes((uint)Read(4)), 0);
+        }
+
+        public double ReadDouble64()
+        {
+            return BitConverter.Int64BitsToDouble((long)Read(8));
+        }
+
+        public byte[] ReadByteArray(int byteCount)
+        {
+            if (Pos < 0 || Pos + byteCount > m_Length)
+            {
+                throw new IndexOutOfRangeException("Read past the end of the endian buffer.");
+            }
+            var result = new byte[byteCount];
+            Array.Copy(m_Data, Pos, result, 0, byteCount);
+            Pos += byteCount;
+            return result;
+        }
+
+        public void WriteUInt8(byte value)
+        {
+            Write(value, 1);
         }
 
         public void WriteInt8(sbyte value)
