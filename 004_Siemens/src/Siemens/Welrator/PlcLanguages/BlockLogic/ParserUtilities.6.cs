@@ -26,6 +26,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
             return IsKeywordInInterface(input);
         }
 
+        /// <summary>Whether the text is a keyword of an STL statement or declaration (the parser knows them).</summary>
+        public static bool IsKeywordInInterface(string input) {
+            return Parser.IsKeywordInInterface(input);
+        }
+
         /// <summary>
         /// The explicit interface members throw ArgumentNullException for null text and then
         /// delegate to the class method with the same name.
