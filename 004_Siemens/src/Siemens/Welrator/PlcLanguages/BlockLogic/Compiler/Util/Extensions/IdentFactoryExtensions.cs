@@ -229,7 +229,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Util.Extensions
     /// Returns true only inside an FC, FUNEO or FUNDIS block and only for one of the four FC
     /// parameter sections. A null access gives false.
     /// </summary>
-    internal static bool IsFCParaAccess(IInterfaceAccess interfaceAccess)
+    internal static bool IsFCParaAccess(this IInterfaceAccess interfaceAccess)
     {
       if (interfaceAccess == null)
       {
@@ -261,7 +261,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Util.Extensions
     /// Returns true only inside an FB or FBEO block and only for FB input, output, in-out or static
     /// sections.
     /// </summary>
-    internal static bool IsFBParaStatAccess(IInterfaceAccess interfaceAccess)
+    internal static bool IsFBParaStatAccess(this IInterfaceAccess interfaceAccess)
     {
       if (interfaceAccess == null)
       {
