@@ -581,7 +581,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
 		public IIdentEventDispatcher TEMPORARY_DeleteIdentsUndoRedo(XmlPartIdentChanges changes)
 		{
 			IList<IIdent> deletedIdents = changes.DeletedIdents;
-			foreach (Ident item in deletedIdents.Cast<Ident>())
+			foreach (DOL.IdentBl.Ident item in deletedIdents.Cast<DOL.IdentBl.Ident>())
 			{
 				if (!changes.PartChanges.DeletedParts.Contains(item.StorageIdentifier.PartId))
 				{
@@ -600,8 +600,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
 		{
 			foreach (XmlPartIdentChanges.XmlPartIdentChangeInfo changedIdent in changes.ChangedIdents)
 			{
-				Ident ident = (Ident)changedIdent.NewLoadedIdent;
-				Ident ident2 = (Ident)changedIdent.IdentToBeChanged;
+				DOL.IdentBl.Ident ident = (DOL.IdentBl.Ident)changedIdent.NewLoadedIdent;
+				DOL.IdentBl.Ident ident2 = (DOL.IdentBl.Ident)changedIdent.IdentToBeChanged;
 				UndoIdentChangeEvaluator.EvaluateIdentChanges(eventDispatcher, changedIdent);
 				ident2.CopyDataFrom(ident);
 				// When extended attributes change, the temporary state is reset to Undefined so
@@ -618,7 +618,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
 		public IIdentEventDispatcher TEMPORARY_CreatedIdentsUndoRedo(XmlPartIdentChanges changes)
 		{
 			IList<IIdent> createIdents = changes.CreateIdents;
-			foreach (Ident item in createIdents.Cast<Ident>())
+			foreach (DOL.IdentBl.Ident item in createIdents.Cast<DOL.IdentBl.Ident>())
 			{
 				// Idents in newly created parts are already held by those parts, so only idents
 				// that belong to existing parts are registered again.
@@ -861,7 +861,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
 		/// </summary>
 		public void SynchronizeExternalLinkOfIdent(IIdent identBl, bool isRelevantForNotifications)
 		{
-			Ident ident = (Ident)identBl;
+			DOL.IdentBl.Ident ident = (DOL.IdentBl.Ident)identBl;
 			if (ident.DirtyAttributes.HasFlag(GeneralIdentAttributes.ParentLink))
 			{
 				return;
