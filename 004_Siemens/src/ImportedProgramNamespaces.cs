@@ -466,7 +466,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.DataObjects { }
 namespace Siemens.Welrator.Lang.BlockInterface.DataPathImpl { }
 namespace Siemens.Welrator.Lang.BlockInterface.DebugService { }
 namespace Siemens.Welrator.Lang.BlockInterface.Diagnostics { }
-namespace Siemens.Welrator.Lang.BlockInterface.Error { }
 namespace Siemens.Welrator.Lang.BlockInterface.EventHandling { }
 namespace Siemens.Welrator.Lang.BlockInterface.EventMgmt { }
 namespace Siemens.Welrator.Lang.BlockInterface.Exceptions { }
@@ -1062,7 +1061,6 @@ namespace Siemens.Welrator.Lang.Debug.DOL.TargetServices { }
 namespace Siemens.Welrator.Lang.Debug.DebugInfo.Interfaces { }
 namespace Siemens.Welrator.Lang.Debug.Interfaces { }
 namespace Siemens.Welrator.Lang.DebugInformation.DOLInternal { }
-namespace Siemens.Welrator.Lang.Declaration.Enumerations { }
 namespace Siemens.Welrator.Lang.Definitions { }
 namespace Siemens.Welrator.Lang.Dependency.DOLExternal { }
 namespace Siemens.Welrator.Lang.Destinations.DOLExternal.UserInterface { }

@@ -65,7 +65,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.TargetArc
 namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.TypeInfo { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Unit.Internal { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.XRef { }
-namespace Siemens.Welrator.Lang.IdentManager.DOL.Enum { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Exceptions { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport.Common { }
 namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport.Utilities { }

@@ -4,7 +4,6 @@ using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair.Common;
-using Siemens.Welrator.Lang.BlockInterface.Error;
 using Siemens.Welrator.Lang.Model.Structures;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;

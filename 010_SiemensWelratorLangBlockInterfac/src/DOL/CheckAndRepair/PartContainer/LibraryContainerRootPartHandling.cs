@@ -3,7 +3,6 @@ using Siemens.Automation.CommonServices.Library;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 using Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair.Common;
-using Siemens.Welrator.Lang.BlockInterface.Error;
 using Siemens.Welrator.Lang.Model.Structures;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;

@@ -2,7 +2,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Interfaces
 {
     using Siemens.Welrator.Lang.CrossReference.DOLExternal;
     using static Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.GlobalConstant.ConstantsSubsystem;
-    using Siemens.Welrator.Lang.IdentManager.DOL.Enum;
     using Siemens.Welrator.Lang.IdentManager.DOL.IdentModel;
     using Siemens.Welrator.Lang.IdentManager.DOL.Tools;
     using Siemens.Welrator.Lang.IdentManager.DOL.Workflow.Implementation;

@@ -16,7 +16,6 @@ using Siemens.Welrator.Lang.Model.TypeRelatedAccesses;
 using Siemens.Welrator.Lang.CrossReference.Internal.Services.FIL.XRef;
 using Siemens.Welrator.Lang.IdentManager.DAC.Providers.LinkInformation;
 using Siemens.Welrator.Lang.Model.Proxies;
-using Siemens.Welrator.Lang.Declaration.Enumerations;
 using Siemens.Welrator.PlcLanguages.Internal.Schemas.ChecksumModel;
 using Siemens.Automation.ObjectFrame.Transaction.DO;
 using Siemens.Automation.ObjectFrame.Transaction.DO.Internal;
