@@ -168,7 +168,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
             if (string.IsNullOrEmpty(name))
                 return null;
 
-            IdentManager identManager = (IdentManager)dataTypeBlock.IdentManagerPrivate;
+            Workflow.IdentManager identManager = (Workflow.IdentManager)dataTypeBlock.IdentManagerPrivate;
 
             List<BlockClass> lookupTypes = GetLookupTypes(dataTypeBlock);
 

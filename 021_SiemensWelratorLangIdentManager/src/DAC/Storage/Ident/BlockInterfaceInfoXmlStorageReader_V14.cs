@@ -32,7 +32,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
     public override IIdent LoadData(IRequiredDataAndServicesForLoad requirements)
     {
       TempIdentData tempIdentData = this.LoadTempIdentData(requirements.XmlReader);
-      BlockInterfaceInfo blockInterfaceInfo = new BlockInterfaceInfo(this.LoadTempBlockInterfaceInfoData(requirements.XmlReader, tempIdentData));
+      DOL.IdentBl.BlockInterfaceInfo blockInterfaceInfo = new DOL.IdentBl.BlockInterfaceInfo(this.LoadTempBlockInterfaceInfoData(requirements.XmlReader, tempIdentData));
       // Parameters are created with a null parent, so they are only linked to their interface once
       // it has been built.
       blockInterfaceInfo.SetParentOfBlockParameters();

@@ -30,7 +30,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
       TempIdentData tempIdentData = this.LoadTempIdentData(requirements.XmlReader);
       // The type serializer from the requirements is passed down so that TD elements can be turned
       // back into types.
-      BlockInterfaceInfo blockInterfaceInfo = new BlockInterfaceInfo(this.LoadTempBlockInterfaceInfoData(requirements.XmlReader, tempIdentData, requirements.ImTypeStringSerializer));
+      DOL.IdentBl.BlockInterfaceInfo blockInterfaceInfo = new DOL.IdentBl.BlockInterfaceInfo(this.LoadTempBlockInterfaceInfoData(requirements.XmlReader, tempIdentData, requirements.ImTypeStringSerializer));
       blockInterfaceInfo.SetParentOfBlockParameters();
       return (IIdent) blockInterfaceInfo;
     }

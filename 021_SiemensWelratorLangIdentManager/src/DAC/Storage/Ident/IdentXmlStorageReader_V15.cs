@@ -41,7 +41,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
             // The reader must already stand on the <ID> element, because the attributes are taken
             // from the current node.
             var tempIdentData = this.LoadTempIdentData(requirements.XmlReader);
-            return new Ident(tempIdentData);
+            return new DOL.IdentBl.Ident(tempIdentData);
         }
 
 

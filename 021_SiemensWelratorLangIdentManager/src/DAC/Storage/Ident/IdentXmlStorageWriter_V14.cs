@@ -36,7 +36,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
             var result = new FixedIndex();
             if (relationIdentifier != RelationIdentifier.None)
             {
-                var inner = (iident as Ident)?.GetExternalObject();
+                var inner = (iident as DOL.IdentBl.Ident)?.GetExternalObject();
                 if (inner == null)
                 {   // Without linkage to external object no value is written
                     return result;

@@ -40,7 +40,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
             var result = new FixedIndex();
             if (relationIdentifier != RelationIdentifier.None)
             {
-                var externalObject = (iident as Ident)?.GetExternalObject();
+                var externalObject = (iident as DOL.IdentBl.Ident)?.GetExternalObject();
                 if (externalObject == null)
                 {   // Without linkage to external object no value is written
                     return result;
@@ -51,8 +51,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
                 {   // changes #17811 : issue (also see #17465)
                     // Contract: Externals can change their state into 'deleted' after we have pulled them.
                     // we have to pull them again
-                    (iident as Ident)?.ReloadLink_ToExternalObject();
-                    externalObject = (iident as Ident)?.GetExternalObject();
+                    (iident as DOL.IdentBl.Ident)?.ReloadLink_ToExternalObject();
+                    externalObject = (iident as DOL.IdentBl.Ident)?.GetExternalObject();
                 }
                 // If the reload yields null, this line throws a NullReferenceException.
                 if (externalObject.IsDeleted == false || externalObject.IsTRef)

@@ -28,7 +28,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker
             // The cast assumes the subscription container always returns the concrete
             // IdentManager; any other implementation throws InvalidCastException here. While
             // dispatching is off, Fire does nothing.
-            if (((IdentManager)m_SubscriptionContainer.GetIdentManager()).EventDispatchingActive)
+            if (((Workflow.IdentManager)m_SubscriptionContainer.GetIdentManager()).EventDispatchingActive)
             {
                 DoFire();
             }
