@@ -10,6 +10,12 @@ namespace Siemens.Automation.Basics
         /// <summary>The DLC loaded under <paramref name="serviceId"/>; when none is, null, or with <paramref name="throwOnError"/> an exception.</summary>
         IDlc Load(string serviceId, bool throwOnError);
 
+        /// <summary>As Load(serviceId, throwOnError), of the version given.</summary>
+        IDlc Load(string serviceId, string dlcVersion, bool throwOnError);
+
+        /// <summary>What is known of the DLCs that offer one of the filter's interfaces, without loading them.</summary>
+        System.Collections.Generic.IEnumerable<IDlcMetaInfo> FindDlcMetaInfos(DlcLoadFilter filter);
+
         void Unload(object dlc);
     }
 }

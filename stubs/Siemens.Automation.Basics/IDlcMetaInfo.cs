@@ -3,5 +3,10 @@ namespace Siemens.Automation.Basics
 {
     public interface IDlcMetaInfo
     {
+        /// <summary>The id the DLC is loaded under.</summary>
+        string ServiceId { get; }
+
+        /// <summary>The version of the DLC (none where the DLC names none).</summary>
+        string DlcVersion { get; }
     }
 }

@@ -227,6 +227,16 @@ namespace Start.Entries
                 return Dlc.Load(serviceId) as IDlc ?? (throwOnError ? throw new InvalidOperationException($"no DLC '{serviceId}' in the {Scope} context") : (IDlc)null);
             }
 
+            IDlc IDlcManager.Load(string serviceId, string dlcVersion, bool throwOnError) => ((IDlcManager)this).Load(serviceId, throwOnError);
+
+            IEnumerable<IDlcMetaInfo> IDlcManager.FindDlcMetaInfos(DlcLoadFilter filter)
+            {
+                Host.Load();
+                var interfaceIds = new HashSet<string>(filter?.InterfaceIds ?? Enumerable.Empty<string>(), StringComparer.Ordinal);
+                return Classes().Where(t => t.GetInterfaces().Any(i => interfaceIds.Contains(i.FullName)))
+                    .Select(t => new MetaInfo(ServiceId(t) ?? t.FullName)).ToArray();
+            }
+
             void IDlcManager.Unload(object dlc) => Dlc.Unload(dlc);
 
             public T Get<T>() where T : class
@@ -244,6 +254,18 @@ namespace Start.Entries
                 dlc = Get<T>();
                 return dlc != null;
             }
+        }
+
+        sealed class MetaInfo : IDlcMetaInfo
+        {
+            public MetaInfo(string serviceId)
+            {
+                ServiceId = serviceId;
+            }
+
+            public string ServiceId { get; }
+
+            public string DlcVersion => null;
         }
 
         /// <summary>The classes that can be loaded: those of the parts and of the framework stand-ins (those that implement a
