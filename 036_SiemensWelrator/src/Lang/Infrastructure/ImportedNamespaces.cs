@@ -11,7 +11,6 @@ namespace Siemens.Welrator.Lang.Infrastructure.DI.BlockHandling { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.BlockInterface { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.BlockInterface.Compile { }
 namespace Siemens.Welrator.Lang.Infrastructure.DI.NamedValueTypes.Rename { }
-namespace Siemens.Welrator.Lang.Infrastructure.DI.Tasks { }
 namespace Siemens.Welrator.Lang.Infrastructure.DOL.Services.CompareService { }
 namespace Siemens.Welrator.Lang.Infrastructure.DOLExternal.ProjectOptions { }
 namespace Siemens.Welrator.Lang.Infrastructure.DOLInternal.LibraryConformance { }
