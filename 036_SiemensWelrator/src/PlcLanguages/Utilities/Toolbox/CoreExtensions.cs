@@ -21,7 +21,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
     [Obsolete("In v16, static utility methods are going to be replaced by their counterpart facades. Please use ICoreExtensionFacade or one of its base interfaces")]
     public static class CoreExtensions
     {
-        public static bool IsValidObject(ICoreObject coreObject)
+        public static bool IsValidObject(this ICoreObject coreObject)
         {
             if (coreObject == null) return false;
             // TRefs count as invalid even when they are neither null nor deleted.
