@@ -9,5 +9,8 @@ namespace Siemens.Welrator.Lang.Build.DOLInternal.MakeWorkflow.CompilerRunner
         string FullyQualifiedName { get; }
 
         string EntityType { get; }
+
+        /// <summary>The stage the entity is built in: entities of a lower order are built first.</summary>
+        int GeneratorOrder { get; }
     }
 }

@@ -17,6 +17,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.MakeModel
         public string FullyQualifiedName { get; }
         public string EntityType => "DummyEntity";
         public IIECPLObject IecplObject { get; }
+        public int GeneratorOrder => 0;
 
         public DummyCompileEntity(string fqn, IIECPLObject iecplObject)
         {
