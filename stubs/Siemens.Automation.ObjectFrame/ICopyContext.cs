@@ -11,5 +11,14 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>The copy made of the object in this operation, or null.</summary>
         ICoreObject GetCopy(ICoreObject original);
+
+        /// <summary>Whether the object is a copy made in this operation.</summary>
+        bool IsCopyObject(ICoreObject coreObject);
+
+        /// <summary>Whether the object is one of those this operation copies.</summary>
+        bool IsSourceObject(ICoreObject coreObject);
+
+        /// <summary>Whether the operation was started by the command that updates the user interface's objects.</summary>
+        bool IsCalledFromUpdateUICommand();
     }
 }

@@ -3,5 +3,10 @@ namespace Siemens.Automation.ObjectFrame
 {
     public interface IDeleteContext
     {
+        /// <summary>Whether the object is one of those this operation deletes.</summary>
+        bool IsDeleteObject(ICoreObject coreObject);
+
+        /// <summary>Whether the operation was started by the command that updates the user interface's objects.</summary>
+        bool IsCalledFromUpdateUICommand();
     }
 }
