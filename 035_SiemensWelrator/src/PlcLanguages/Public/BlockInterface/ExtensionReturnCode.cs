@@ -33,5 +33,6 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       Failed = 6,
       OK_NO_MORE_EXTENSIONS = 7,
       Success = 8,
+      HandledNoError = HandledWithSuccess,
    }
 }
