@@ -8,5 +8,8 @@ namespace Siemens.Automation.Basics
 
         /// <summary>The version of the DLC (none where the DLC names none).</summary>
         string DlcVersion { get; }
+
+        /// <summary>The keywords the DLC is registered with.</summary>
+        System.Collections.Generic.IEnumerable<string> KeywordsEnumerable { get; }
     }
 }

@@ -266,6 +266,9 @@ namespace Start.Entries
             public string ServiceId { get; }
 
             public string DlcVersion => null;
+
+            /// <summary>The start reads no registrations, so it knows no keywords.</summary>
+            public IEnumerable<string> KeywordsEnumerable => Enumerable.Empty<string>();
         }
 
         /// <summary>The classes that can be loaded: those of the parts and of the framework stand-ins (those that implement a
