@@ -157,6 +157,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         bool SetOperand(int operandNumber, int uid, IIdent ident);
 
         /// <summary>
+        /// Sets an operand within the statement to a reference to the ident that carries no id (0)
+        /// </summary>
+        bool SetOperand(int operandNumber, IIdent ident);
+
+        /// <summary>
         /// Creates a reference of the statement to the ident
         /// </summary>
         IReference CreateReference(int uid, IIdent operand);

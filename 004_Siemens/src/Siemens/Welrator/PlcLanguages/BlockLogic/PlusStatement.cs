@@ -634,6 +634,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         }
 
         /// <summary>
+        /// Sets a new reference without id (0) to the ident for the given operand number.
+        /// </summary>
+        public bool SetOperand(int operandNumber, IIdent ident)
+        {
+            return SetOperand(operandNumber, 0, ident);
+        }
+
+        /// <summary>
         /// Creates a new call info for the statement.
         /// </summary>
         public ICallInfo AddCallInfo()
