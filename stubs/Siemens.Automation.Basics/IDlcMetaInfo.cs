@@ -3,5 +3,13 @@ namespace Siemens.Automation.Basics
 {
     public interface IDlcMetaInfo
     {
+        /// <summary>The id the DLC is loaded under.</summary>
+        string ServiceId { get; }
+
+        /// <summary>The version of the DLC (none where the DLC names none).</summary>
+        string DlcVersion { get; }
+
+        /// <summary>The keywords the DLC is registered with.</summary>
+        System.Collections.Generic.IEnumerable<string> KeywordsEnumerable { get; }
     }
 }

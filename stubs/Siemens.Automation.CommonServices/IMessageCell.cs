@@ -32,5 +32,21 @@ namespace Siemens.Automation.CommonServices
 
         /// <summary>Logs the message (not yet shown) to the context, shown as the strategy says.</summary>
         void FlushDelayed(IFeedbackContext feedbackContext, DisplayStrategy displayStrategy);
+
+        /// <summary>The message this one was logged below, or null.</summary>
+        IMessageCell ParentMessage { get; }
+
+        /// <summary>The worst class among the message and its children.</summary>
+        MessageClass CollectFeedbackMessageClass { get; }
+
+        string MessageListViewText { get; }
+
+        int ServiceNumber { get; }
+
+        int WarningCount { get; }
+
+        object[] DynamicParameters { get; }
+
+        void FlushDelayed(IFeedbackContext feedbackContext);
     }
 }

@@ -82,6 +82,10 @@ namespace Siemens.Automation.ObjectFrame
             });
         }
 
+        public void PrepareQuery(Filter.IQueryExpression query)
+        {
+        }
+
         /// <summary>Reports a change of an object of this context (not of a transient one); outside an operation it is one.</summary>
         internal void Changed(CoreObjectInMemory coreObject, ObjectChanges changes)
         {

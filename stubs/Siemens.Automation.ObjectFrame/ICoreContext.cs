@@ -4,7 +4,7 @@ using Siemens.Automation.ObjectFrame.Meta;
 
 namespace Siemens.Automation.ObjectFrame
 {
-    public interface ICoreContext
+    public interface ICoreContext : System.IServiceProvider
     {
         ICoreObject CreateObject(TypeId typeId, ICoreObject parent, ICreateParams createParams);
 
@@ -44,5 +44,8 @@ namespace Siemens.Automation.ObjectFrame
         ICoreObjectCollection GetCoreObjectCollection(Filter.IQueryExpression query, ICoreObject[] startObjects, CollectionFlag flags, bool useCache);
 
         Filter.IQueryEnumerator GetQueryEnumerator(Filter.IQueryExpression query, params ICoreObject[] startObjects);
+    
+        /// <summary>Readies a query for running; queries over the objects in memory need nothing readied.</summary>
+        void PrepareQuery(Filter.IQueryExpression query);
     }
 }

@@ -170,6 +170,23 @@ namespace Start.Entries
                 (feedbackContext as FeedbackLog)?.m_Messages.Add(this);
             }
 
+            public void FlushDelayed(IFeedbackContext feedbackContext)
+            {
+                FlushDelayed(feedbackContext, DisplayStrategy.Delayed);
+            }
+
+            public IMessageCell ParentMessage => null;
+
+            public int ServiceNumber => int.TryParse(Id.ServiceId, out int number) ? number : 0;
+
+            public int WarningCount => (FeedbackMessageClass == MessageClass.Warning ? 1 : 0) + ChildrenMessage.Sum(child => child.WarningCount);
+
+            public MessageClass CollectFeedbackMessageClass => ErrorCount > 0 ? MessageClass.Error : WarningCount > 0 ? MessageClass.Warning : FeedbackMessageClass;
+
+            public string MessageListViewText => ToString();
+
+            public object[] DynamicParameters => Parameters;
+
             public override string ToString() => Id.MessageId + (Parameters.Length == 0 ? string.Empty : " (" + string.Join(", ", Parameters) + ")");
         }
 
