@@ -9,5 +9,8 @@ namespace Siemens.Automation.DomainModel
         public const string FullName = "Siemens.Automation.DomainModel.BaseTargetData";
 
         public static readonly Siemens.Automation.ObjectFrame.Meta.TypeId TypeId = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateTypeId(7700006);
+
+        /// <summary>The software objects (blocks, tags, tag tables ...) that belong to the target.</summary>
+        public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId SWObjectsBelongingToMe = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateRelationId(7700610);
     }
 }

@@ -7,5 +7,8 @@ namespace Siemens.Automation.DomainModel
         public const string FullName = "Siemens.Automation.DomainModel.ControllerTargetData";
 
         public static readonly Siemens.Automation.ObjectFrame.Meta.TypeId TypeId = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateTypeId(7700004);
+
+        /// <inheritdoc cref="BaseTargetData.SWObjectsBelongingToMe"/>
+        public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId SWObjectsBelongingToMe = BaseTargetData.SWObjectsBelongingToMe;
     }
 }

@@ -10,5 +10,19 @@ namespace Siemens.Automation.DomainServices
 
         /// <summary>A watcher of the files in the slot, or null when none is available.</summary>
         ICardReaderFileSystemWatcher GetCardReaderFileSystemWatcher(ICardReaderSlotInfo slotInfo);
+
+        /// <summary>Opens the drive of the memory card of a classic device in the card reader slot of the object.</summary>
+        Siemens.Automation.OnlineAccess.OnlineInterface.IEpromS7BlocksDrive GetDrive(ICoreObject cardReaderObject);
+
+        void CloseDrive(Siemens.Automation.OnlineAccess.OnlineInterface.IEpromS7BlocksDrive drive);
+
+        /// <summary>Opens a session to the memory card of a device in the card reader slot of the object.</summary>
+        Siemens.Automation.OMSPlus.Managed.ClientSession GetSession(ICoreObject cardReaderObject);
+
+        void CloseSession(Siemens.Automation.OMSPlus.Managed.ClientSession session);
+
+        event System.EventHandler<CardReaderDriveFormattedEventArgs> CardReaderDriveFormatted;
+
+        event System.EventHandler<CardReaderDrivePluggedEventArgs> CardReaderDrivePlugged;
     }
 }

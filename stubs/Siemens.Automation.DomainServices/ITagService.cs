@@ -12,5 +12,22 @@ namespace Siemens.Automation.DomainServices
         IBLTag FindControllerTargetTagByName(string tagName, Siemens.Automation.ObjectFrame.ICoreObject controllerTarget);
         /// <summary>The tags of the controller whose address lies in the address range (inputs, outputs, memory ...).</summary>
         System.Collections.IList FindEamtzTagsByAddressRange(Siemens.Automation.ObjectFrame.ICoreObject controller, SimaticAddressRange addressRange, bool includeStructured);
+
+        /// <summary>The size of the retentive part of the controller's address range (memory, timers, counters).</summary>
+        int GetRetainMemorySize(Siemens.Automation.ObjectFrame.ICoreObject controllerTarget, SimaticAddressRange addressRange);
+
+        void SetRetainMemorySize(Siemens.Automation.ObjectFrame.ICoreObject controllerTarget, SimaticAddressRange addressRange, int size);
+
+        /// <summary>When a change that matters for loading was last made to the tags of the controller's address range.</summary>
+        System.DateTime GetLoadRelevantModifiedTime(Siemens.Automation.ObjectFrame.ICoreObject controllerTarget, SimaticAddressRange addressRange);
+
+        /// <summary>When a change that matters for loading was last made to the controller's global constants.</summary>
+        System.DateTime GetLoadRelevantModifiedTimeForConstants(Siemens.Automation.ObjectFrame.ICoreObject controllerTarget);
+
+        /// <summary>Whether the tag table is the controller's default one.</summary>
+        bool IsDefaultTagTable(Siemens.Automation.ObjectFrame.ICoreObject tagTable);
+
+        /// <summary>The tag of that name among the objects of the type linked to the controller through the relation (not a member of another); null where none is.</summary>
+        IBLTag FindRootTagByName(string name, Siemens.Automation.ObjectFrame.ICoreObject controllerTarget, Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo objectType, Siemens.Automation.ObjectFrame.Meta.RelationId relation, bool ignoreCase);
     }
 }

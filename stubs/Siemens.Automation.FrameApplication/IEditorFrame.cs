@@ -7,5 +7,10 @@ namespace Siemens.Automation.FrameApplication
         System.Windows.Forms.Control FrameControl { get; }
         bool Visible { get; }
         System.Collections.Generic.IEnumerable<T> GetChildFramesRecursive<T>();
+        /// <summary>The frame's unique name.</summary>
+        string InstanceName { get; }
+        bool IsClosed { get; }
+        void Close();
+        event System.EventHandler Closed;
     }
 }

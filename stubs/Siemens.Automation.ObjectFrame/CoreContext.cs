@@ -112,6 +112,48 @@ namespace Siemens.Automation.ObjectFrame
             }
         }
 
+        public Guid Id { get; } = Guid.NewGuid();
+
+        public ICoreObject CreateInstance(IObjectTypeInfo objectType, ICoreObject parent, ICreateParams createParams = null)
+        {
+            return CreateObject(objectType.Id, parent, createParams);
+        }
+
+        public ICoreObject CreateTextualReference(string name, ICoreObject parent, IObjectTypeInfo objectType, string subType = null)
+        {
+            return Operation(() =>
+            {
+                CoreObjectInMemory reference = (CoreObjectInMemory)CreateObject(objectType.Id, parent, null);
+                reference.IsTRef = true;
+                CoreAttributesInMemory attributes = new CoreAttributesInMemory(reference);
+                attributes.Name = name;
+                attributes.Subtype = subType;
+                return reference;
+            });
+        }
+
+        public void StartSchedulingEvents() => StartTransaction();
+
+        public void StopSchedulingEvents() => Commit();
+
+        ICoreContext ICorePersistence.ProjectContext => CorePersistence.ProjectContext;
+
+        bool ICorePersistence.TryGetService<T>(out T service) => CorePersistence.TryGetService(out service);
+
+        bool ICorePersistence.IsOpen => CorePersistence.IsOpen;
+
+        public ICoreObjectCollection CreateCoreObjectCollection() => CorePersistence.CreateCoreObjectCollection();
+
+        bool ICorePersistence.IsTransactionActive => CorePersistence.IsTransactionActive;
+
+        CommonServices.Transactions.Transaction ICorePersistence.BeginTransaction() => CorePersistence.BeginTransaction();
+
+        public RootObjectCollection RootObjects => CorePersistence.RootObjects;
+
+        public ICoreContext LibraryContext => CorePersistence.LibraryContext;
+
+        public bool IsProjectConversionActive => CorePersistence.IsProjectConversionActive;
+
         /// <summary>Opens a transaction: the updates of the operations in it are reported when it is committed.</summary>
         public void StartTransaction()
         {

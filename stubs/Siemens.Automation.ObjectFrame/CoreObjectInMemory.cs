@@ -28,7 +28,8 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>Given by the context when it adds the object (null for an object outside any context).</summary>
         public ObjectId Id { get; internal set; }
 
-        public bool IsTRef => false;
+        /// <summary>Whether the object is a textual reference (made by <see cref="ICoreContext.CreateTextualReference"/>).</summary>
+        public bool IsTRef { get; internal set; }
 
         public void Delete()
         {

@@ -40,6 +40,18 @@ namespace Siemens.Automation.ObjectFrame
         public Filter.IQueryExpression CreateObjectQuery(Filter.ObjectReferenceExpression select, Filter.Iterator[] iterators, Filter.FilterCondition filter, Filter.SortCondition sort)
             => m_ProjectContext.CreateObjectQuery(select, iterators, filter, sort);
 
+        public RootObjectCollection RootObjects { get; } = new RootObjectCollection();
+
+        /// <summary>The library's context: the stand-in keeps the library in the project's context.</summary>
+        public ICoreContext LibraryContext => m_ProjectContext;
+
+        public IWorkingContext WorkingContext => m_ProjectContext.WorkingContext;
+
+        /// <summary>Whether the project is being converted (set by who converts it).</summary>
+        public bool IsProjectConversionActive { get; set; }
+
+        public object GetService(System.Type serviceType) => m_ProjectContext.GetService(serviceType);
+
         CommonServices.Transactions.Transaction m_ActiveTransaction;
 
         public bool IsTransactionActive => m_ActiveTransaction != null;

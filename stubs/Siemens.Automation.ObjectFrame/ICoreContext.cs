@@ -4,7 +4,7 @@ using Siemens.Automation.ObjectFrame.Meta;
 
 namespace Siemens.Automation.ObjectFrame
 {
-    public interface ICoreContext
+    public interface ICoreContext : ICorePersistence
     {
         ICoreObject CreateObject(TypeId typeId, ICoreObject parent, ICreateParams createParams);
 
@@ -44,5 +44,20 @@ namespace Siemens.Automation.ObjectFrame
         ICoreObjectCollection GetCoreObjectCollection(Filter.IQueryExpression query, ICoreObject[] startObjects, CollectionFlag flags, bool useCache);
 
         Filter.IQueryEnumerator GetQueryEnumerator(Filter.IQueryExpression query, params ICoreObject[] startObjects);
+
+        /// <summary>The id of the context.</summary>
+        System.Guid Id { get; }
+
+        /// <summary>A new object of the type under the parent.</summary>
+        ICoreObject CreateInstance(IObjectTypeInfo objectType, ICoreObject parent, ICreateParams createParams = null);
+
+        /// <summary>A new textual reference under the parent: an object of the type that stands, by its name and subtype, for one not yet resolved.</summary>
+        ICoreObject CreateTextualReference(string name, ICoreObject parent, IObjectTypeInfo objectType, string subType = null);
+
+        /// <summary>Holds back the context's notifications until <see cref="StopSchedulingEvents"/>.</summary>
+        void StartSchedulingEvents();
+
+        /// <summary>Delivers the notifications held back since <see cref="StartSchedulingEvents"/>.</summary>
+        void StopSchedulingEvents();
     }
 }

@@ -26,5 +26,19 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>Opens a transaction; it stays active until its Commit.</summary>
         CommonServices.Transactions.Transaction BeginTransaction();
+
+        /// <summary>The root objects of the persistence, by name.</summary>
+        RootObjectCollection RootObjects { get; }
+
+        /// <summary>The context of the project's library.</summary>
+        ICoreContext LibraryContext { get; }
+
+        Siemens.Automation.Basics.IWorkingContext WorkingContext { get; }
+
+        /// <summary>Whether the project is being converted from an older version.</summary>
+        bool IsProjectConversionActive { get; }
+
+        /// <summary>The service of that type the persistence offers; null if none.</summary>
+        object GetService(System.Type serviceType);
     }
 }

@@ -3,5 +3,10 @@ namespace Siemens.Automation.OnlineAccess.OnlineInterface
 {
     public interface IEpromS7BlocksDrive
     {
+        /// <summary>The blocks on the memory card in the drive.</summary>
+        IOamBlockDirectory Blocks { get; }
+
+        /// <summary>Whether the drive still answers: 0 where it does, else an error code.</summary>
+        uint Ping();
     }
 }

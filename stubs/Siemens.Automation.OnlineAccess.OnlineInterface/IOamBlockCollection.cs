@@ -4,10 +4,8 @@ using System.Collections;
 
 namespace Siemens.Automation.OnlineAccess.OnlineInterface
 {
-    public interface IOamBlockCollection : IEnumerable
+    public interface IOamBlockCollection : ICollection
     {
-        int Count { get; }
-
         IOamBlock this[int index] { get; }
     }
 }

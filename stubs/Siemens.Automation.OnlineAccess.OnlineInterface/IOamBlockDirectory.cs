@@ -3,5 +3,19 @@ namespace Siemens.Automation.OnlineAccess.OnlineInterface
 {
     public interface IOamBlockDirectory
     {
+        /// <summary>Reads the list of the blocks on the device again (only the changes since the last read); 0 where it succeeded, else an error code.</summary>
+        int SmartReadSnapshot();
+
+        /// <summary>A new, empty collection of filters for <see cref="Filter"/>.</summary>
+        IBlockFilterCollection CreateBlockFilterCollection();
+
+        /// <summary>The blocks of the list that the filters select (all where none are given).</summary>
+        IOamBlockCollection Filter(IBlockFilterCollection filters, OamFilterFlags flags);
+
+        /// <summary>Reads the block from the device into <paramref name="block"/>; 0 where it succeeded, else an error code.</summary>
+        int Read(OamBlockType type, int number, OamBlockLocation location, OamBlockReadFlags flags, ref IOamBlock block);
+
+        /// <summary>Deletes the block on the device; 0 where it succeeded, else an error code.</summary>
+        int Delete(OamBlockType type, int number, OamBlockLocation location);
     }
 }
