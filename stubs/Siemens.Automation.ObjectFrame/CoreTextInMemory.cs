@@ -14,5 +14,15 @@ namespace Siemens.Automation.ObjectFrame
         public ICoreObject Category { get; }
 
         public string Text { get; set; }
+
+        readonly System.Collections.Generic.Dictionary<System.Globalization.CultureInfo, string> m_Texts = new System.Collections.Generic.Dictionary<System.Globalization.CultureInfo, string>();
+
+        public string this[System.Globalization.CultureInfo culture]
+        {
+            get => m_Texts.TryGetValue(culture, out string text) ? text : string.Empty;
+            set => m_Texts[culture] = value;
+        }
+
+        public System.Collections.Generic.IEnumerable<System.Globalization.CultureInfo> GetAllCultures() => new System.Collections.Generic.List<System.Globalization.CultureInfo>(m_Texts.Keys);
     }
 }

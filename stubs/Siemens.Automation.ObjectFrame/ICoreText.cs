@@ -9,5 +9,11 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>The text (in the current language).</summary>
         string Text { get; set; }
+
+        /// <summary>The text in the language; empty where the text has none in it.</summary>
+        string this[System.Globalization.CultureInfo culture] { get; set; }
+
+        /// <summary>The languages the text has a text in.</summary>
+        System.Collections.Generic.IEnumerable<System.Globalization.CultureInfo> GetAllCultures();
     }
 }

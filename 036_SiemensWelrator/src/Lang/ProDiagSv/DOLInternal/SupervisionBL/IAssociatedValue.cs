@@ -5,5 +5,10 @@ namespace Siemens.Welrator.Lang.ProDiagSv.DOLInternal.SupervisionBL
     /// </summary>
     public interface IAssociatedValue
     {
+        /// <summary>The operand whose value is shown; null until one is set.</summary>
+        IOperandContainer Operand { get; }
+
+        /// <summary>Sets the operand from its name as the user writes it (with its declaration).</summary>
+        void SetOperand(string operand);
     }
 }

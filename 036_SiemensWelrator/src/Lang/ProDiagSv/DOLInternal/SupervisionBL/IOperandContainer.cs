@@ -5,5 +5,10 @@ namespace Siemens.Welrator.Lang.ProDiagSv.DOLInternal.SupervisionBL
     /// </summary>
     public interface IOperandContainer
     {
+        /// <summary>The operand as it is shown (and written by Openness).</summary>
+        string DisplayString { get; }
+
+        /// <summary>The full path of the operand.</summary>
+        string FullyQualifiedName { get; }
     }
 }

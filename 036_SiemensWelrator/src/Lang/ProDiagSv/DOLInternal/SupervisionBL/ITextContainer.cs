@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.ProDiagSv.DOLInternal.SupervisionBL
     /// </summary>
     public interface ITextContainer
     {
+        /// <summary>The text object (its text in each language).</summary>
+        Siemens.Automation.ObjectFrame.ICoreText CoreText { get; }
     }
 }

@@ -5,7 +5,7 @@ namespace Siemens.Welrator.Lang.ProDiagSv.DOLInternal.SupervisionBL
     /// <summary>
     /// A group of the instance supervisions of one PLC data type instance.
     /// </summary>
-    public interface IUdtInstSupervisionGroup
+    public interface IUdtInstSupervisionGroup : IInstSupervisionGroup
     {
         IEnumerable<IUdtInstSupervision> AssignedUdtInstSupervisions { get; }
     }
