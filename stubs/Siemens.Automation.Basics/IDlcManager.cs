@@ -10,6 +10,7 @@ namespace Siemens.Automation.Basics
         /// <summary>The DLC loaded under <paramref name="serviceId"/>; when none is, null, or with <paramref name="throwOnError"/> an exception.</summary>
         IDlc Load(string serviceId, bool throwOnError);
 
-        void Unload(object dlc);
+        /// <summary>Unloads the DLC; false where it was not loaded.</summary>
+        bool Unload(object dlc);
     }
 }

@@ -6,5 +6,7 @@ namespace Siemens.Automation.DomainModel
         /// <summary>The full name of the object type.</summary>
         public const string FullName = "Siemens.Automation.DomainModel.EAMTZTagTableData";
 
+        public static readonly Siemens.Automation.ObjectFrame.Meta.TypeId TypeId = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateTypeId(7700621);
+
     }
 }

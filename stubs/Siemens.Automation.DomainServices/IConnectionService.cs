@@ -17,5 +17,20 @@ namespace Siemens.Automation.DomainServices
         void CloseConnection(Siemens.Automation.OnlineAccess.OnlineInterface.IConnection connection);
 
         void DisposeConnection(Siemens.Automation.OnlineAccess.OnlineInterface.IConnection connection);
+
+        /// <summary>A connection of that type to the device, opened in the mode for a session of the kind; null where none can be opened.</summary>
+        Siemens.Automation.OnlineAccess.OnlineInterface.IConnection ConnectToOnline(Siemens.Automation.ObjectFrame.ICoreObject target, string connectionType, OnlineConnectionModes mode, object connectionParameters, Siemens.Automation.OnlineAccess.OnlineInterface.OmsSessionType sessionType);
+
+        /// <summary>As <see cref="ConnectToOnline"/>, without asking the user.</summary>
+        Siemens.Automation.OnlineAccess.OnlineInterface.IConnection TryConnectToOnline(Siemens.Automation.ObjectFrame.ICoreObject target, string connectionType, OnlineConnectionModes mode, object connectionParameters, Siemens.Automation.OnlineAccess.OnlineInterface.OmsSessionType sessionType);
+
+        /// <summary>Closes the connection where it is open.</summary>
+        void TryCloseConnection(Siemens.Automation.OnlineAccess.OnlineInterface.IConnection connection);
+
+        /// <summary>Whether the object is of a type one can connect to.</summary>
+        bool IsConnectableType(Siemens.Automation.ObjectFrame.ICoreObject target);
+
+        /// <summary>Whether the object can be connected to with a connection of that type.</summary>
+        bool SupportsConnectionType(Siemens.Automation.ObjectFrame.ICoreObject target, string connectionType);
     }
 }

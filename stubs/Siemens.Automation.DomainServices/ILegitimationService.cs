@@ -3,5 +3,13 @@ namespace Siemens.Automation.DomainServices
 {
     public interface ILegitimationService
     {
+        /// <summary>
+        /// Whether the connection (to a device, its session or its memory card drive) has the access the level needs;
+        /// where it has not, the user is asked for the password only where the flag says so.
+        /// </summary>
+        bool Legitimate(object connection, NeededProtectionLevel neededProtectionLevel, bool requestPasswordFromUser);
+
+        /// <summary>Raised when the connections to a target were given more access rights.</summary>
+        event System.EventHandler<Siemens.Automation.OnlineAccess.OnlineInterface.TargetConnectionsGainedMoreAccessRightsEventArgs> TargetConnectionsGainedMoreAccessRightsEvent;
     }
 }

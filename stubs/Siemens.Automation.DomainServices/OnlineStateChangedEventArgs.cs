@@ -3,5 +3,16 @@ namespace Siemens.Automation.DomainServices
 {
     public class OnlineStateChangedEventArgs : System.EventArgs
     {
+        public OnlineStateChangedEventArgs(OnlineStateTransition stateTransition, Siemens.Automation.ObjectFrame.ICoreObject onlineTarget)
+        {
+            StateTransition = stateTransition;
+            OnlineTarget = onlineTarget;
+        }
+
+        /// <summary>How the target's online state changed.</summary>
+        public OnlineStateTransition StateTransition { get; }
+
+        /// <summary>The online target whose state changed.</summary>
+        public Siemens.Automation.ObjectFrame.ICoreObject OnlineTarget { get; }
     }
 }

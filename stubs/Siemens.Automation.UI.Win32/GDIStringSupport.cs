@@ -6,6 +6,33 @@ namespace Siemens.Automation.UI.Win32
 {
     public class GDIStringSupport
     {
+        /// <summary>The size of the text on one line.</summary>
+        public virtual SizeF Measure(Graphics grfx, string text, Font font)
+        {
+            return grfx.MeasureString(text, font);
+        }
+
+        /// <summary>The flags of Win32 text drawing that give the string format's alignment, wrapping, trimming and hot-key prefix.</summary>
+        protected static System.Windows.Forms.TextFormatFlags GetBaseTextFormatFlags(StringFormat format, System.Windows.Forms.TextFormatFlags flags)
+        {
+            if (format.Alignment == StringAlignment.Center)
+                flags |= System.Windows.Forms.TextFormatFlags.HorizontalCenter;
+            else if (format.Alignment == StringAlignment.Far)
+                flags |= System.Windows.Forms.TextFormatFlags.Right;
+            if (format.LineAlignment == StringAlignment.Center)
+                flags |= System.Windows.Forms.TextFormatFlags.VerticalCenter;
+            else if (format.LineAlignment == StringAlignment.Far)
+                flags |= System.Windows.Forms.TextFormatFlags.Bottom;
+            flags |= (format.FormatFlags & StringFormatFlags.NoWrap) != 0 ? System.Windows.Forms.TextFormatFlags.SingleLine : System.Windows.Forms.TextFormatFlags.WordBreak;
+            if (format.Trimming == StringTrimming.EllipsisCharacter || format.Trimming == StringTrimming.EllipsisWord)
+                flags |= System.Windows.Forms.TextFormatFlags.EndEllipsis;
+            else if (format.Trimming == StringTrimming.EllipsisPath)
+                flags |= System.Windows.Forms.TextFormatFlags.PathEllipsis;
+            if (format.HotkeyPrefix == System.Drawing.Text.HotkeyPrefix.None)
+                flags |= System.Windows.Forms.TextFormatFlags.NoPrefix;
+            return flags;
+        }
+
         public virtual SizeF Measure(Graphics grfx, string text, Font font, int width, StringFormat format)
         {
             return grfx.MeasureString(text, font, width, format);

@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.Online.DomainModel
     /// </summary>
     public interface ISwControllerTarget
     {
+        /// <summary>Raised when the target's object is deleted.</summary>
+        event System.Action<ISwControllerTarget> TargetDeleted;
     }
 }

@@ -5,6 +5,7 @@ using Notifications=Siemens.Welrator.Lang.Online.Notifications;
 using NotificationTypes=Siemens.Welrator.Lang.Online.Notifications.NotificationTypes;
 using Siemens.Welrator.Lang.Online.DomainModel;
 using Siemens.Welrator.Lang.Online.RequiredServices;
+using OnlineStateTransition = Siemens.Automation.DomainServices.OnlineStateTransition;
 
 namespace Siemens.Welrator.Lang.Online.Matching
 {

@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Lang.Online.RequiredServices
     /// <summary>
     /// The sw controller plus target, as its users call it.
     /// </summary>
-    public interface ISwControllerPlusTarget
+    public interface ISwControllerPlusTarget : Siemens.Welrator.Lang.Online.DomainModel.ISwControllerTarget
     {
     }
 }

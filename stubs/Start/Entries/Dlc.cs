@@ -51,12 +51,14 @@ namespace Start.Entries
             }
         }
 
-        /// <summary>Unloads a DLC: it is pre-detached and detached, and a later load creates it anew.</summary>
-        public static void Unload(object dlc)
+        /// <summary>Unloads a DLC: it is pre-detached and detached, and a later load creates it anew; false where it was not loaded.</summary>
+        public static bool Unload(object dlc)
         {
+            string[] ids;
             lock (s_Lock)
             {
-                foreach (string id in s_Loaded.Where(l => ReferenceEquals(l.Value, dlc)).Select(l => l.Key).ToArray())
+                ids = s_Loaded.Where(l => ReferenceEquals(l.Value, dlc)).Select(l => l.Key).ToArray();
+                foreach (string id in ids)
                 {
                     s_Loaded.Remove(id);
                 }
@@ -66,6 +68,7 @@ namespace Start.Entries
                 attached.PreDetach();
                 attached.Detach();
             }
+            return ids.Length > 0;
         }
 
         /// <summary>Hands a service of the framework (e.g. the project manager) to the project's working context.</summary>
@@ -227,7 +230,7 @@ namespace Start.Entries
                 return Dlc.Load(serviceId) as IDlc ?? (throwOnError ? throw new InvalidOperationException($"no DLC '{serviceId}' in the {Scope} context") : (IDlc)null);
             }
 
-            void IDlcManager.Unload(object dlc) => Dlc.Unload(dlc);
+            bool IDlcManager.Unload(object dlc) => Dlc.Unload(dlc);
 
             public T Get<T>() where T : class
             {

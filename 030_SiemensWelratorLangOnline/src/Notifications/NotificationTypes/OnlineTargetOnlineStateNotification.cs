@@ -1,3 +1,7 @@
+using System;
+using Siemens.Automation.DomainServices;
+using Siemens.Welrator.Lang.Online.DomainModel;
+
 namespace Siemens.Welrator.Lang.Online.Notifications.NotificationTypes
 {
     /// <summary>
@@ -5,5 +9,17 @@ namespace Siemens.Welrator.Lang.Online.Notifications.NotificationTypes
     /// </summary>
     public class OnlineTargetOnlineStateNotification
     {
+        public ISwControllerTarget OnlineTarget { get; }
+
+        public OnlineStateTransition Transition { get; }
+
+        public OnlineTargetOnlineStateNotification(ISwControllerTarget onlineTarget, OnlineStateTransition transition)
+        {
+            if (onlineTarget == null)
+                throw new ArgumentNullException("onlineTarget");
+
+            OnlineTarget = onlineTarget;
+            Transition = transition;
+        }
     }
 }

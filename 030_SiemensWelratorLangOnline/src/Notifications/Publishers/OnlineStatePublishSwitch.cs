@@ -1,6 +1,7 @@
 using System;
 using Siemens.Welrator.Lang.Online.DomainModel;
 using Siemens.Welrator.Lang.Online.Notifications.NotificationTypes;
+using OnlineStateTransition = Siemens.Automation.DomainServices.OnlineStateTransition;
 
 namespace Siemens.Welrator.Lang.Online.Notifications.Publishers
 {

@@ -100,5 +100,15 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
 			}
 			return result.ToString();
 		}
+
+		/// <summary>The format with the arguments put in, as <see cref="string.Format(string, object[])"/> does it.</summary>
+		public static string FormatWith(this string format, params object[] args)
+		{
+			if (format == null)
+			{
+				throw new System.ArgumentNullException(nameof(format));
+			}
+			return string.Format(format, args);
+		}
 	}
 }

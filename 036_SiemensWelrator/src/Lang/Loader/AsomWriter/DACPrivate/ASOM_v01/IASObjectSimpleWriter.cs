@@ -5,5 +5,16 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v01
     /// </summary>
     public interface IASObjectSimpleWriter
     {
+        /// <summary>The RID of the object written.</summary>
+        uint GetRid();
+
+        IDataAccessResult SetName(string name);
+
+        IDataAccessResult SetLastModified(System.DateTime lastModified);
+
+        IDataAccessResult SetLoadMemorySize(uint loadMemorySize);
+
+        /// <summary>Sets or clears the flag (a bit of the object's flags).</summary>
+        IDataAccessResult SetFlag(uint flag, bool value);
     }
 }

@@ -8,5 +8,7 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v01
         IDataAccessResult SetEnableInitial(byte enableInitial);
 
         IDataAccessResult SetPriority(byte priority);
+
+        IDataAccessResult SetThreshold(byte threshold);
     }
 }

@@ -5,5 +5,28 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v01
     /// </summary>
     public interface IFunctionalObjectWriter : IASObjectSimpleWriter
     {
+        IDataAccessResult SetCalleeList(byte[] calleeList);
+
+        IDataAccessResult SetCode(byte[] code);
+
+        IDataAccessResult SetDebugInfo(byte[] debugInfo);
+
+        IDataAccessResult SetIntRefData(System.Collections.Generic.Dictionary<uint, byte[]> intRefData);
+
+        IDataAccessResult SetInterfaceSignature(byte[] interfaceSignature);
+
+        IDataAccessResult SetLocalErrorHandling(bool localErrorHandling);
+
+        IDataAccessResult SetLongConstants(byte[] longConstants);
+
+        IDataAccessResult SetLongConstantsEncrypted(byte[] longConstants);
+
+        IDataAccessResult SetNetworkComments(System.Collections.Generic.Dictionary<uint, byte[]> networkComments);
+
+        IDataAccessResult SetNetworkTitles(System.Collections.Generic.Dictionary<uint, byte[]> networkTitles);
+
+        IDataAccessResult SetParameterModified(ulong parameterSignature);
+
+        IDataAccessResult SetRegisterPassing(bool registerPassing);
     }
 }

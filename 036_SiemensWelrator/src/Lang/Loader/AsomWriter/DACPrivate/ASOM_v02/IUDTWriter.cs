@@ -6,5 +6,6 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v02
     /// </summary>
     public interface IUDTWriter : IASObjectSimpleWriter
     {
+        IDataAccessResult SetTypeInfo(byte[] typeInfo);
     }
 }

@@ -5,5 +5,14 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v03
     /// </summary>
     public interface ISynchronousCycleEventWriter : ASOM_v01.IASObjectSimpleWriter
     {
+        IDataAccessResult SetDataCycleFactor(ushort dataCycleFactor);
+
+        IDataAccessResult SetIOsystemNumber(uint ioSystemNumber);
+
+        IDataAccessResult SetTCAStart(uint tcaStart);
+
+        IDataAccessResult SetTCAValid(uint tcaValid);
+
+        IDataAccessResult SetThreshold(byte threshold);
     }
 }

@@ -5,5 +5,6 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v05
     /// </summary>
     public interface IBlockWriter : ASOM_v01.IBlockWriter
     {
+        IDataAccessResult SetLowLatency(bool lowLatency);
     }
 }

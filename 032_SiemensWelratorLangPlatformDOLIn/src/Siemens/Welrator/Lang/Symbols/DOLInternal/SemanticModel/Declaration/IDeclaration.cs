@@ -10,6 +10,9 @@ namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration
 
 		string FullyQualifiedName { get; }
 
+		/// <summary>The name without its namespace.</summary>
+		string EntityName { get; }
+
 		DeclarationKind Kind { get; }
 
 		/// <summary>The id of the data provider the declaration comes from.</summary>
