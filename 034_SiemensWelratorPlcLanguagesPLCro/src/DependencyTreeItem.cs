@@ -474,12 +474,12 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
             if (attributeId == "DependencyStructureTree")
             {
                 // DirtyFlag is a bit set, so each condition tests one flag with a mask.
-                if ((DirtyFlag & (long)DirtyFlags.InterfaceTimestampConflict) > 0)
+                if (((long)DirtyFlag & (long)DirtyFlags.InterfaceTimestampConflict) > 0)
                 {
                     return this.Address + " " + DependencyFactory.ResourceManager.GetString("ToolTip.InterfaceChange");
                 }
 
-                if ((DirtyFlag & (long)DirtyFlags.DateTimeConsistency) > 0)
+                if (((long)DirtyFlag & (long)DirtyFlags.DateTimeConsistency) > 0)
                 {
                     return this.Address + " " + DependencyFactory.ResourceManager.GetString("ToolTip.TimestampConflict");
                 }
@@ -660,13 +660,13 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                     {
                         // An interface conflict takes precedence over the other dirty flags when
                         // choosing the first-level compile icon.
-                        if ((this.DirtyFlag & (long)DirtyFlags.InterfaceTimestampConflict) == (long)DirtyFlags.InterfaceTimestampConflict)
+                        if (((long)this.DirtyFlag & (long)DirtyFlags.InterfaceTimestampConflict) == (long)DirtyFlags.InterfaceTimestampConflict)
                         {
                             return Convert.ToInt64(PSConstants.DependencyIconId.FirstLevelInterfaceConflictAndCompile);
                         }
-                        else if ((this.DirtyFlag & (long)DirtyFlags.DateTimeConsistency) > 0
-                            || (this.DirtyFlag & (long)DirtyFlags.RecursiveCallsInMultiInstance) > 0
-                            || (this.DirtyFlag & (long)DirtyFlags.InstanceDBChanged) > 0)
+                        else if (((long)this.DirtyFlag & (long)DirtyFlags.DateTimeConsistency) > 0
+                            || ((long)this.DirtyFlag & (long)DirtyFlags.RecursiveCallsInMultiInstance) > 0
+                            || ((long)this.DirtyFlag & (long)DirtyFlags.InstanceDBChanged) > 0)
                         {
                             return Convert.ToInt64(PSConstants.DependencyIconId.FirstLevelTimestampConflict);
                         }
@@ -687,15 +687,15 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                             return Convert.ToInt64(PSConstants.DependencyIconId.CompileFirstLevelBlock);
                         }
                     }
-                    else if ((this.DirtyFlag & (long)DirtyFlags.InterfaceTimestampConflict) > 0
-                        || (this.DirtyFlag & (long)DirtyFlags.DateTimeConsistency) > 0
-                        || (this.DirtyFlag & (long)DirtyFlags.RecursiveCallsInMultiInstance) > 0
-                        || (this.DirtyFlag & (long)DirtyFlags.InstanceDBChanged) > 0)
+                    else if (((long)this.DirtyFlag & (long)DirtyFlags.InterfaceTimestampConflict) > 0
+                        || ((long)this.DirtyFlag & (long)DirtyFlags.DateTimeConsistency) > 0
+                        || ((long)this.DirtyFlag & (long)DirtyFlags.RecursiveCallsInMultiInstance) > 0
+                        || ((long)this.DirtyFlag & (long)DirtyFlags.InstanceDBChanged) > 0)
                     {
                         // Among the dirty flags without a compile request, only an interface
                         // conflict has a first-level icon. The others fall through to the checks
                         // after this block.
-                        if ((this.DirtyFlag & (long)DirtyFlags.InterfaceTimestampConflict) > 0)
+                        if (((long)this.DirtyFlag & (long)DirtyFlags.InterfaceTimestampConflict) > 0)
                         {
                             return Convert.ToInt64(PSConstants.DependencyIconId.FirstLevelInterfaceConflict);
                         }
@@ -718,7 +718,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                     // interface conflicts, then the UDT-derived DB case.
                     if (this.TobeCompiled)
                     {
-                        if ((this.DirtyFlag & (long)DirtyFlags.InterfaceTimestampConflict) > 0)
+                        if (((long)this.DirtyFlag & (long)DirtyFlags.InterfaceTimestampConflict) > 0)
                         {
                             if (CoreIecplObject.IsTypeOf(UserTypeData.FullName))
                             {
@@ -740,14 +740,14 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
 
                         return Convert.ToInt64(PSConstants.DependencyIconId.CompileBlock);
                     }
-                    else if ((this.DirtyFlag & (long)DirtyFlags.DateTimeConsistency) > 0
-                         || (this.DirtyFlag & (long)DirtyFlags.RecursiveCallsInMultiInstance) > 0
-                         || (this.DirtyFlag & (long)DirtyFlags.InstanceDBChanged) > 0
+                    else if (((long)this.DirtyFlag & (long)DirtyFlags.DateTimeConsistency) > 0
+                         || ((long)this.DirtyFlag & (long)DirtyFlags.RecursiveCallsInMultiInstance) > 0
+                         || ((long)this.DirtyFlag & (long)DirtyFlags.InstanceDBChanged) > 0
                          )
                     {
                         return Convert.ToInt64(PSConstants.DependencyIconId.TimestampConflict);
                     }
-                    else if ((this.DirtyFlag & (long)DirtyFlags.InterfaceTimestampConflict) > 0)
+                    else if (((long)this.DirtyFlag & (long)DirtyFlags.InterfaceTimestampConflict) > 0)
                     {
                         return Convert.ToInt64(PSConstants.DependencyIconId.InterfaceConflict);
                     }
@@ -772,11 +772,11 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                         }
 
                         if (consistency
-                            || (this.DirtyFlag & (long)DirtyFlags.DateTimeConsistency) > 0
-                            || (this.DirtyFlag & (long)DirtyFlags.RecursiveCallsInMultiInstance) > 0
-                            || (this.DirtyFlag & (long)DirtyFlags.InstanceDBChanged) > 0
-                            || (this.DirtyFlag & (long)DirtyFlags.UDTChanged) > 0
-                            || (this.DirtyFlag & (long)DirtyFlags.InterfaceTimestampConflict) > 0
+                            || ((long)this.DirtyFlag & (long)DirtyFlags.DateTimeConsistency) > 0
+                            || ((long)this.DirtyFlag & (long)DirtyFlags.RecursiveCallsInMultiInstance) > 0
+                            || ((long)this.DirtyFlag & (long)DirtyFlags.InstanceDBChanged) > 0
+                            || ((long)this.DirtyFlag & (long)DirtyFlags.UDTChanged) > 0
+                            || ((long)this.DirtyFlag & (long)DirtyFlags.InterfaceTimestampConflict) > 0
                              )
                         {
                             if (this.HierarchyLevel == 0)

@@ -27,6 +27,21 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
          
         #endregion
 
+        /// <summary>
+        /// Property container
+        /// </summary>
+        internal FilterPropertyContainer FilterPropertyContainer
+        {
+            get
+            {
+                return m_FilterPropertyContainer;
+            }
+            set
+            {
+                m_FilterPropertyContainer = value;
+            }
+        }
+
         #region constructor
         public MemoryCheckBoxAdapter(FilterPropertyContainer propertyContainer)
         {

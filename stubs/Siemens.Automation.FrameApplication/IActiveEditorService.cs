@@ -3,7 +3,5 @@ namespace Siemens.Automation.FrameApplication
 {
     public interface IActiveEditorService
     {
-        /// <summary>The editor frame that is active; null where none is.</summary>
-        IEditorFrame ActiveEditor { get; }
     }
 }

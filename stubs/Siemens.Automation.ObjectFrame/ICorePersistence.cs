@@ -2,7 +2,7 @@
 // context and the services on it (e.g. the notification service).
 namespace Siemens.Automation.ObjectFrame
 {
-    public interface ICorePersistence
+    public interface ICorePersistence : System.IServiceProvider
     {
         ICoreContext ProjectContext { get; }
 
@@ -37,8 +37,5 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>Whether the project is being converted from an older version.</summary>
         bool IsProjectConversionActive { get; }
-
-        /// <summary>The service of that type the persistence offers; null if none.</summary>
-        object GetService(System.Type serviceType);
     }
 }

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.SPLOMSPlus;
+using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate;
 
 namespace Siemens.Welrator.Lang.Loader.AsomWriter.DAC.Omsp
 {
@@ -14,5 +16,17 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DAC.Omsp
 
         /// <summary>The AS object written.</summary>
         public IAsDataMapper AsObject { get; }
+
+        public IDataAccessResult SetConstantsCount(uint constantsCount) => Write("ConstantsCount", constantsCount);
+
+        public IDataAccessResult SetMainContainer(byte[] mainContainer) => Write("MainContainer", mainContainer);
+
+        public IDataAccessResult SetSecondaryContainer(IReadOnlyDictionary<uint, byte[]> secondaryContainer) => Write("SecondaryContainer", secondaryContainer);
+
+        /// <summary>The secondary container as written (empty before it is).</summary>
+        public (IDataAccessResult, IReadOnlyDictionary<uint, byte[]>) GetSecondaryContainer()
+        {
+            return (DataAccessResult.Success(), Values.TryGetValue("SecondaryContainer", out object container) ? (IReadOnlyDictionary<uint, byte[]>)container : new Dictionary<uint, byte[]>());
+        }
     }
 }

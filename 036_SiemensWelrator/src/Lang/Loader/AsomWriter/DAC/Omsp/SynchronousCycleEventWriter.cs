@@ -1,4 +1,5 @@
 using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.SPLOMSPlus;
+using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate;
 
 namespace Siemens.Welrator.Lang.Loader.AsomWriter.DAC.Omsp
 {
@@ -14,5 +15,15 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DAC.Omsp
 
         /// <summary>The AS object written.</summary>
         public IAsDataMapper AsObject { get; }
+
+        public IDataAccessResult SetDataCycleFactor(ushort dataCycleFactor) => Write("DataCycleFactor", dataCycleFactor);
+
+        public IDataAccessResult SetIOsystemNumber(uint ioSystemNumber) => Write("IOsystemNumber", ioSystemNumber);
+
+        public IDataAccessResult SetTCAStart(uint tcaStart) => Write("TCAStart", tcaStart);
+
+        public IDataAccessResult SetTCAValid(uint tcaValid) => Write("TCAValid", tcaValid);
+
+        public IDataAccessResult SetThreshold(byte threshold) => Write("Threshold", threshold);
     }
 }

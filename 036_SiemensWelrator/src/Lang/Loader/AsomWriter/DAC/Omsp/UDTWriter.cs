@@ -1,4 +1,5 @@
 using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.SPLOMSPlus;
+using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate;
 
 namespace Siemens.Welrator.Lang.Loader.AsomWriter.DAC.Omsp
 {
@@ -14,5 +15,7 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DAC.Omsp
 
         /// <summary>The AS object written.</summary>
         public IAsDataMapper AsObject { get; }
+
+        public IDataAccessResult SetTypeInfo(byte[] typeInfo) => Write("TypeInfo", typeInfo);
     }
 }

@@ -5,9 +5,6 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v01
     /// </summary>
     public interface IASObjectSimpleWriter
     {
-        /// <summary>The RID of the object written.</summary>
-        uint GetRid();
-
         IDataAccessResult SetName(string name);
 
         IDataAccessResult SetLastModified(System.DateTime lastModified);

@@ -9,6 +9,9 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v02
         /// <summary>The load memory the area's symbols take.</summary>
         (IDataAccessResult res, uint size) CalculateLoadMemorySize();
 
+        /// <summary>The RID of the object written.</summary>
+        uint GetRid();
+
         IDataAccessResult SetInterfaceDescription(byte[] interfaceDescription);
 
         IDataAccessResult SetLineComments(System.Collections.Generic.Dictionary<uint, byte[]> lineComments);
