@@ -183,5 +183,16 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		x16 = Word,
 		x32 = DWord,
 		x24 = 96,
+		Int = 97,
+		Real = 98,
+		Char = 99,
+		Time = 100,
+		Tword = 101,
+		Qword = 102,
+		BitWidth = 103,
+		ByteWidth = 104,
+		WordWidth = 105,
+		DWordWidth = 106,
+		NoWidth = 107,
 	}
 }

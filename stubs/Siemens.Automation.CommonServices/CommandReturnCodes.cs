@@ -94,5 +94,10 @@ namespace Siemens.Automation.CommonServices
         InvalidArguments = 86,
         FailedInvalid = 87,
         Completed = 88,
+        DisplayFeedback = 89,
+        CommandOk = 90,
+        success = 91,
+        CommandDisabled = 92,
+        InternalError = 93,
     }
 }

@@ -86,5 +86,10 @@ namespace Siemens.Automation.CommonServices
         NonUndoable = 78,
         ApplyChanges = 79,
         FullyManagedUndo = 80,
+        Independent = 81,
+        NoRestore = 82,
+        NotRecordable = 83,
+        restriction_not_undoable = 84,
+        VetoUndo = 85,
     }
 }

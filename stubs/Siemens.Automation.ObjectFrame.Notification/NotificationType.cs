@@ -134,5 +134,6 @@ namespace Siemens.Automation.ObjectFrame.Notification
         UpdateNotify = 109,
         WriteBlockAndUpdateLogicNotification = 110,
         WriteBlockNotification = 111,
+        Ongoing = 112,
     }
 }

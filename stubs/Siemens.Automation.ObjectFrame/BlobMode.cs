@@ -34,5 +34,9 @@ namespace Siemens.Automation.ObjectFrame
         public static readonly BlobMode UseSnapshot = new BlobMode();
         public static readonly BlobMode WRITE = new BlobMode();
         public static readonly BlobMode WriteOnly = new BlobMode();
+        /// <summary>The blob opened for reading.</summary>
+        public static readonly BlobMode OpenForRead = Read;
+        /// <summary>The blob's bytes as one plain block.</summary>
+        public static readonly BlobMode Plain = Simple;
     }
 }

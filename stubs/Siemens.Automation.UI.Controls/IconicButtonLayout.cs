@@ -9,6 +9,7 @@ namespace Siemens.Automation.UI.Controls
         OnlyText,
         ImageTop,
         Right,
-        IconStringBasedButton
+        IconStringBasedButton,
+        Right_DownAndOver = 7,
     }
 }

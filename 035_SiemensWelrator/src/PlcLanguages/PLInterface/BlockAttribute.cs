@@ -175,5 +175,14 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         nonretain_dbase = 157,
         retain = Retain,
         CYCLE_SAFE = 158,
+        IecCheckOn = 159,
+        OnlySymbolicAccessOn = 160,
+        INSTANCE_DB = 161,
+        OFFLINE = 162,
+        LastCompileCannotReportIncompletenessOfGlobals = 163,
+        OptimizedBlockAccess = 164,
+        PBKRelevant = 165,
+        bo_BL_PLUS = 166,
+        bo_BL_OPT = 167,
     };
 }

@@ -84,6 +84,8 @@ using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
         InDomain = 22,
         On = 23,
         ClassOrItsbase = 24,
+        IrrelevantDomain = 25,
+        ERROR_NONE = 26,
     }
 
     /// <summary>

@@ -85,6 +85,7 @@ namespace Siemens.Welrator.PlcLanguages.Consistency
         Action = 6,
         // Members the PLC languages name that this copy lacked (values follow the last one).
         Repair = 7,
+        Internal = 8,
     }
 
     /// <summary>

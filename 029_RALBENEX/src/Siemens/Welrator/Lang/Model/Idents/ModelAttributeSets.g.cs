@@ -129,6 +129,13 @@ namespace Siemens.Welrator.Lang.Model.Idents
         Undefined = 272,
         UserLibTypeInstance = 273,
         GLOBALDB = 274,
+        Function = 275,
+        FunctionBlock = 276,
+        FBD = 277,
+        LAD = 278,
+        FCStandard = 279,
+        Fc = 280,
+        Fb = 281,
     }
 
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]

@@ -459,7 +459,10 @@ namespace Siemens.Welrator.Lang.Model.Idents
         
         dest = 2,
 
-        operation = 3
+        operation = 3,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Parameter = 4,
+        Localvariable = 5,
     }
 
     /// <summary>
@@ -475,7 +478,9 @@ namespace Siemens.Welrator.Lang.Model.Idents
         
         cardinality,
 
-        operation
+        operation,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        IOParameterType = 4,
     }
 
     /// <summary>
@@ -1707,6 +1712,25 @@ namespace Siemens.Welrator.Lang.Model.Structures
         InLibrary = 8192,
         IsFromLib = 16384,
         NonPartition = 0x200000,
+        This_TypeLibrary = 8,
+        Referenced_TypeLibrary = 1 << 22,
+        IdbDefinition_Template = 1 << 23,
+        TypeLibrary_Mask = 1 << 24,
+        OwnedByVersion = 1 << 25,
+        FCOrFCSource = 1 << 26,
+        GlobalDbOrGlobalDbSourceFB = 1 << 27,
+        GlobalDb = 1 << 28,
+        LibraryElement = 1 << 29,
+        MS10xTarget = 1 << 30,
+        RequiredStepVersion = 1073741825,
+        GlobalDB_Structured = 1073741826,
+        GlobalDB_Structured_IEC = 1073741827,
+        InstanceDB_Structured = 1073741828,
+        GlobalDbOrGlobalDbSourceFC = 1073741829,
+        FBSource = 1073741830,
+        FC_WithParamTypeLibFB = 1073741831,
+        NamedValueType = 9,
+        Struct = 10,
     }
 
     /// <summary>
@@ -1738,6 +1762,7 @@ namespace Siemens.Welrator.Lang.Model.Structures
         TemplateType = 14,
         UseInstrGuid = 15,
         UseInterface = 16,
+        LockConcreteVersion = 32,
     }
 
     /// <summary>
@@ -1903,6 +1928,12 @@ namespace Siemens.Welrator.Lang.Model.Structures
         Virtual = 103,
         // Members the callers name that this copy lacked.
         S = 104,
+        Container = 1,
+        PlcFunctionBlock = 30,
+        PlcDataType = 105,
+        PlcFunction = 106,
+        GlobalDB = 107,
+        NamedValueType = 108,
     }
 
 
@@ -2379,6 +2410,13 @@ namespace Siemens.Welrator.Lang.Model.Structures
         BusinessLogic = 512,
         Editor = 1024,
         SymbolicInformation = 2048,
+        NetworkLineOperation = 1 << 13,
+        UploadFromControllerUniversal = 12,
+        ExternalSourceReference = 13,
+        GraphicalCodeUsedForGeneration = 14,
+        Code = 15,
+        AbsoluteAccessReferences = 17,
+        Recompile = 18,
     }
 
 }

@@ -12,5 +12,6 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Iecpl._Enums
         S7_1500R_H,
         // Members the PLC languages name that this copy lacked (values follow the last one).
         S7400 = 7,
+        S7_1500 = 8,
     }
 }
