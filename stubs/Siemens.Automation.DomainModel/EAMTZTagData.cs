@@ -6,11 +6,6 @@ namespace Siemens.Automation.DomainModel
         /// <summary>The full name of the object type.</summary>
         public const string FullName = "Siemens.Automation.DomainModel.EAMTZTagData";
 
-<<<<<<< HEAD
-        public static readonly Siemens.Automation.ObjectFrame.Meta.TypeId TypeId = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateTypeId(7700620);
-
-=======
         public static readonly Siemens.Automation.ObjectFrame.Meta.TypeId TypeId = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateTypeId(7743004);
->>>>>>> main
     }
 }

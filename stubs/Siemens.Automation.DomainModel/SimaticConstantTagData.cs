@@ -3,14 +3,9 @@ namespace Siemens.Automation.DomainModel
 {
     public class SimaticConstantTagData
     {
-<<<<<<< HEAD
-        /// <summary>The type id of a global constant (the older name of <see cref="WelratorConstantTagData"/>).</summary>
-        public static readonly Siemens.Automation.ObjectFrame.Meta.TypeId TypeId = WelratorConstantTagData.TypeId;
-=======
         /// <summary>The full name of the object type.</summary>
         public const string FullName = "Siemens.Automation.DomainModel.SimaticConstantTagData";
 
         public static readonly Siemens.Automation.ObjectFrame.Meta.TypeId TypeId = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateTypeId(7743003);
->>>>>>> main
     }
 }

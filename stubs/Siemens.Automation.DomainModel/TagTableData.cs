@@ -6,9 +6,6 @@ namespace Siemens.Automation.DomainModel
 {
     public class TagTableData
     {
-        /// <summary>The relation from a tag table to the tags and constants it holds.</summary>
-        public static readonly RelationId Content = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateRelationId(7700611);
-
         public static class InRelations
         {
             public static readonly RelationId InverseTarget = Siemens.Automation.ObjectFrame.CoreObject.InRelations.InverseTarget;

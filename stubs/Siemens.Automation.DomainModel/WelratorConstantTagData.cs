@@ -3,7 +3,7 @@ namespace Siemens.Automation.DomainModel
 {
     public class WelratorConstantTagData
     {
-        /// <summary>The type id of a global constant of a tag table.</summary>
-        public static readonly Siemens.Automation.ObjectFrame.Meta.TypeId TypeId = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateTypeId(7700622);
+        /// <summary>The type id of a global constant of a tag table (its older name is <see cref="SimaticConstantTagData"/>).</summary>
+        public static readonly Siemens.Automation.ObjectFrame.Meta.TypeId TypeId = SimaticConstantTagData.TypeId;
     }
 }

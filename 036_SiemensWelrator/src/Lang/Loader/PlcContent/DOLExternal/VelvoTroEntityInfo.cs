@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal
 {
@@ -41,6 +42,12 @@ namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal
         public IEnumerable<VelvoTroEntityProvider> GetEntityProvider()
         {
             return m_EntityProviders.AsReadOnly();
+        }
+
+        /// <summary>The first provider added that is a <typeparamref name="T"/>; null where none is.</summary>
+        public T GetEntityProvider<T>() where T : class, VelvoTroEntityProvider
+        {
+            return m_EntityProviders.OfType<T>().FirstOrDefault();
         }
     }
 }
