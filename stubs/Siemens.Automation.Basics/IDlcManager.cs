@@ -16,6 +16,7 @@ namespace Siemens.Automation.Basics
         /// <summary>What is known of the DLCs that offer one of the filter's interfaces, without loading them.</summary>
         System.Collections.Generic.IEnumerable<IDlcMetaInfo> FindDlcMetaInfos(DlcLoadFilter filter);
 
-        void Unload(object dlc);
+        /// <summary>Unloads the DLC; false where it was not loaded.</summary>
+        bool Unload(object dlc);
     }
 }

@@ -2,7 +2,7 @@
 // context and the services on it (e.g. the notification service).
 namespace Siemens.Automation.ObjectFrame
 {
-    public interface ICorePersistence
+    public interface ICorePersistence : System.IServiceProvider
     {
         ICoreContext ProjectContext { get; }
 
@@ -26,5 +26,16 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>Opens a transaction; it stays active until its Commit.</summary>
         CommonServices.Transactions.Transaction BeginTransaction();
+
+        /// <summary>The root objects of the persistence, by name.</summary>
+        RootObjectCollection RootObjects { get; }
+
+        /// <summary>The context of the project's library.</summary>
+        ICoreContext LibraryContext { get; }
+
+        Siemens.Automation.Basics.IWorkingContext WorkingContext { get; }
+
+        /// <summary>Whether the project is being converted from an older version.</summary>
+        bool IsProjectConversionActive { get; }
     }
 }
