@@ -247,6 +247,8 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		StartupError = 16,
 		Invalid = 17,
 		SimuliertStop = 18,
+		RunOk = Run,
+		Stopped = Stop,
 	}
 
 	/// <summary>
