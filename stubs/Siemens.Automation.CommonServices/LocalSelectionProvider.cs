@@ -11,9 +11,19 @@ namespace Siemens.Automation.CommonServices
     {
         private object[] m_SelectedComponents = new object[0];
 
+        private object m_WorkedOnObject;
+
+        public event EventHandler SelectionChanging;
+
         public event EventHandler SelectionChanged;
 
-        public virtual object WorkedOnObject => null;
+        public event EventHandler DelayedSelectionChanged;
+
+        public virtual object WorkedOnObject => m_WorkedOnObject;
+
+        public IDomainSelectionProvider DomainSelection => this;
+
+        public bool IsPrimaryBasedMultiSelection { get; private set; }
 
         /// <summary>The first selected component; set, it becomes the first (the selection is the object alone when it held it not).</summary>
         public object PrimarySelection
@@ -33,8 +43,24 @@ namespace Siemens.Automation.CommonServices
         /// <summary>Replaces the selection (null empties it) and raises SelectionChanged.</summary>
         public void SetSelectedComponents(ICollection components)
         {
+            SelectionChanging?.Invoke(this, EventArgs.Empty);
             m_SelectedComponents = components == null ? new object[0] : components.Cast<object>().ToArray();
             SelectionChanged?.Invoke(this, EventArgs.Empty);
+            DelayedSelectionChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        public void SetSelectedComponents(ICollection components, System.ComponentModel.Design.SelectionTypes selectionType) => SetSelectedComponents(components);
+
+        /// <summary>Selects the components with the primary one first, and keeps the object worked on.</summary>
+        public void SetSelection(object primarySelection, object workedOnObject, ICollection selectedComponents) =>
+            SetSelection(primarySelection, workedOnObject, selectedComponents, false);
+
+        public void SetSelection(object primarySelection, object workedOnObject, ICollection selectedComponents, bool isPrimaryBasedMultiSelection)
+        {
+            m_WorkedOnObject = workedOnObject;
+            IsPrimaryBasedMultiSelection = isPrimaryBasedMultiSelection;
+            var components = selectedComponents == null ? new object[0] : selectedComponents.Cast<object>().ToArray();
+            SetSelectedComponents(primarySelection == null ? components : new[] { primarySelection }.Concat(components.Where(component => !Equals(component, primarySelection))).ToArray());
         }
 
         public void Dispose()
@@ -48,7 +74,10 @@ namespace Siemens.Automation.CommonServices
             if (disposing)
             {
                 m_SelectedComponents = new object[0];
+                m_WorkedOnObject = null;
+                SelectionChanging = null;
                 SelectionChanged = null;
+                DelayedSelectionChanged = null;
             }
         }
     }

@@ -21,6 +21,21 @@ namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
 
         public string ToolTipText { get; set; }
 
+        public bool CanBeOptimized { get; set; } = true;
+
+        public bool CanChangeVisibility { get; set; } = true;
+
+        public bool DefaultVisibility { get; set; } = true;
+
+        public bool AllowImmediateDragDrop { get; set; }
+
+        /// <summary>Where the caption is read from when it is given by resource: assembly, resource and id.</summary>
+        public string ResourceAssemblyName { get; set; }
+
+        public string ResourceName { get; set; }
+
+        public string ResourceId { get; set; }
+
         public string ToolTipCascadeUri { get; set; }
 
         public ColumnDisplayStyle DisplayStyle { get; set; }

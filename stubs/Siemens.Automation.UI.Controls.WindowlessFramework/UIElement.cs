@@ -39,12 +39,29 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
         public event DragEventHandler DragOver;
         public event CancelEventHandler Validating;
         public event KeyEventHandler KeyDown;
+        public event MouseEventHandler MouseDown;
+        public event MouseEventHandler MouseUp;
+        public event MouseEventHandler MouseMove;
+        public event EventHandler MouseLeave;
+        public event MouseEventHandler MouseClick;
+        public event MouseEventHandler MouseDoubleClick;
 
         public ISite Site { get; set; }
 
         public string Name { get; set; }
 
         public string AccessibleName { get; set; }
+
+        public string AccessibleDescription { get; set; }
+
+        public string AccessibleDefaultActionDescription { get; set; }
+
+        public AccessibleRole AccessibleRole { get; set; } = AccessibleRole.Default;
+
+        public DockStyle Dock { get; set; }
+
+        /// <summary>The zoom of the host the element is shown in (1 without a host).</summary>
+        public float ScaleFactor => FindHostElement()?.ScaleTransform ?? 1f;
 
         public UIElement Parent { get; private set; }
 
@@ -371,29 +388,17 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
         {
         }
 
-        protected virtual void OnMouseDown(MouseEventArgs e)
-        {
-        }
+        protected virtual void OnMouseDown(MouseEventArgs e) => MouseDown?.Invoke(this, e);
 
-        protected virtual void OnMouseUp(MouseEventArgs e)
-        {
-        }
+        protected virtual void OnMouseUp(MouseEventArgs e) => MouseUp?.Invoke(this, e);
 
-        protected virtual void OnMouseMove(MouseEventArgs e)
-        {
-        }
+        protected virtual void OnMouseMove(MouseEventArgs e) => MouseMove?.Invoke(this, e);
 
-        protected virtual void OnMouseLeave(EventArgs e)
-        {
-        }
+        protected virtual void OnMouseLeave(EventArgs e) => MouseLeave?.Invoke(this, e);
 
-        protected virtual void OnMouseClick(MouseEventArgs e)
-        {
-        }
+        protected virtual void OnMouseClick(MouseEventArgs e) => MouseClick?.Invoke(this, e);
 
-        protected virtual void OnMouseDoubleClick(MouseEventArgs e)
-        {
-        }
+        protected virtual void OnMouseDoubleClick(MouseEventArgs e) => MouseDoubleClick?.Invoke(this, e);
 
         #endregion
 

@@ -42,7 +42,8 @@ namespace Start.Entries
         public IMessageCell LogDirect(MessageClass type, int serviceNumber, int feedbackNumber, MultiLanguageString coreText,
             MultiLanguageString detailedText, bool detailedTextContainsCoreinfo, ILocationNavigator messageOrigin)
         {
-            var message = new Message(new FeedbackId(serviceNumber.ToString(), feedbackNumber.ToString()), new object[] { coreText?.ToString() });
+            var message = new Message(new FeedbackId(serviceNumber.ToString(), feedbackNumber.ToString()), new object[] { coreText?.ToString() },
+                type, feedbackNumber, coreText) { LocationNavigator = messageOrigin };
             m_Messages.Add(message);
             return message;
         }
@@ -52,7 +53,10 @@ namespace Start.Entries
             string helpFile, bool doNotShowAgainCheckBox, MultiLanguageString checkboxLabel, string buttonCombination,
             int buttonDefault, int selectionIfInvisible, MultiLanguageString[] buttons)
         {
-            return LogDirect(type, serviceNumber, feedbackNumber, coreText, detailedText, detailedTextContainsCoreinfo, messageOrigin);
+            var message = (Message)LogDirect(type, serviceNumber, feedbackNumber, coreText, detailedText, detailedTextContainsCoreinfo, messageOrigin);
+            message.HelpId = helpId;
+            message.HelpFile = helpFile;
+            return message;
         }
 
         public IMessageCell LogDirect(MessageClass type, int serviceNumber, int feedbackNumber, MultiLanguageString coreText,
@@ -60,7 +64,8 @@ namespace Start.Entries
             string helpFile, bool doNotShowAgainCheckBox, MultiLanguageString checkboxLabel, string buttonCombination,
             int buttonDefault, int selectionIfInvisible, MultiLanguageString[] buttons, string[] attributes, IMessageCell parentCell)
         {
-            return LogDirect(type, serviceNumber, feedbackNumber, coreText, detailedText, detailedTextContainsCoreinfo, messageOrigin);
+            return LogDirect(type, serviceNumber, feedbackNumber, coreText, detailedText, detailedTextContainsCoreinfo, messageOrigin, helpId,
+                helpFile, doNotShowAgainCheckBox, checkboxLabel, buttonCombination, buttonDefault, selectionIfInvisible, buttons);
         }
 
         public IMessageList CreateMessageList() => throw new NotSupportedException("the start keeps no message lists");
@@ -135,11 +140,36 @@ namespace Start.Entries
         /// <summary>A message logged: its id and parameters.</summary>
         public sealed class Message : IMessageCell
         {
-            internal Message(FeedbackId id, object[] parameters)
+            internal Message(FeedbackId id, object[] parameters, MessageClass messageClass = MessageClass.Information, int messageNumber = 0,
+                MultiLanguageString text = null)
             {
                 Id = id;
                 Parameters = parameters;
+                FeedbackMessageClass = messageClass;
+                MessageNumber = messageNumber;
+                Text = text ?? new MultiLanguageString(ToString());
             }
+
+            public MessageClass FeedbackMessageClass { get; }
+
+            public MessageClass CollectFeedbackMessageClass => FeedbackMessageClass;
+
+            public int MessageNumber { get; }
+
+            public MultiLanguageString Text { get; }
+
+            public IMessageList ChildrenMessage => null;
+
+            /// <summary>The start shows no message box.</summary>
+            public bool AlreadyDisplayed => false;
+
+            public bool DisplayAgainCheckValue => false;
+
+            public int HelpId { get; internal set; }
+
+            public string HelpFile { get; internal set; }
+
+            public ILocationNavigator LocationNavigator { get; set; }
 
             public FeedbackId Id { get; }
 

@@ -431,7 +431,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
                 return true;
             if (m_FLDInternalGate == null) return false;
 
-            return (m_FLDInternalGate.Flags & FLDInternalGateFlags.ValidForPlusTarget) == FLDInternalGateFlags.ValidForPlusTarget;
+            return (m_FLDInternalGate.Flags & FLDInternalGateFlag.ValidForPlusTargets) == FLDInternalGateFlag.ValidForPlusTargets;
         }
 
         /// <summary>
@@ -447,7 +447,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
                 return true;
             if (m_FLDInternalGate == null) return false;
 
-            return (m_FLDInternalGate.Flags & FLDInternalGateFlags.ValidForClassicTarget) == FLDInternalGateFlags.ValidForClassicTarget;
+            return (m_FLDInternalGate.Flags & FLDInternalGateFlag.ValidForClassicTargets) == FLDInternalGateFlag.ValidForClassicTargets;
 
         }
 
@@ -465,7 +465,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
                 return ((IFLDLREFGate)this).InnerGate.UseInstructionCompiler();
             if (m_FLDInternalGate == null) return false;
 
-            return (m_FLDInternalGate.Flags & FLDInternalGateFlags.UseInstructionCompiler) == FLDInternalGateFlags.UseInstructionCompiler;
+            return (m_FLDInternalGate.Flags & FLDInternalGateFlag.UseInstructionCompiler) == FLDInternalGateFlag.UseInstructionCompiler;
         }
 
         /// <summary>
@@ -480,7 +480,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
             if (m_FLDInternalGate == null)
                 return false;
 
-            return (m_FLDInternalGate.Flags & FLDInternalGateFlags.AlwaysGenerateEnoForCanFailImplicitConverts) == FLDInternalGateFlags.AlwaysGenerateEnoForCanFailImplicitConverts;
+            return (m_FLDInternalGate.Flags & FLDInternalGateFlag.AlwaysGenerateEnoForCanFailImplicitConverts) == FLDInternalGateFlag.AlwaysGenerateEnoForCanFailImplicitConverts;
         }
 
         /// <summary>
@@ -509,7 +509,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
                 return ((IFLDLREFGate)this).InnerGate.IsMath();
             if (m_FLDInternalGate == null) return false;
 
-            return (m_FLDInternalGate.Flags & FLDInternalGateFlags.IsMath) == FLDInternalGateFlags.IsMath;
+            return (m_FLDInternalGate.Flags & FLDInternalGateFlag.IsMath) == FLDInternalGateFlag.IsMath;
         }
 
         /// <summary>
@@ -520,7 +520,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
         {
             // Unlike the other flag queries, this method has no null check and no inner-gate
             // delegation, so it throws when no internal gate is assigned.
-            return (m_FLDInternalGate.Flags & FLDInternalGateFlags.IsNeedCommentSafeCreation) == FLDInternalGateFlags.IsNeedCommentSafeCreation;
+            return (m_FLDInternalGate.Flags & FLDInternalGateFlag.SupportsFloatingComment) == FLDInternalGateFlag.SupportsFloatingComment;
         }
 
         /// <summary>
@@ -533,7 +533,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
         {
             // This has no null guard for m_FLDInternalGate, the same as the floating comment
             // check.
-            return (m_FLDInternalGate.Flags & FLDInternalGateFlags.IsInternal) == FLDInternalGateFlags.IsInternal;
+            return (m_FLDInternalGate.Flags & FLDInternalGateFlag.InternalGateOnly) == FLDInternalGateFlag.InternalGateOnly;
         }
 
         /// <summary>
@@ -588,7 +588,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
                 return ((IFLDLREFGate)this).InnerGate.CanUseAsContact();
             if (m_FLDInternalGate == null) return false;
 
-            return (m_FLDInternalGate.Flags & FLDInternalGateFlags.CanUseAsContact) == FLDInternalGateFlags.CanUseAsContact;
+            return (m_FLDInternalGate.Flags & FLDInternalGateFlag.CanUseAsContact) == FLDInternalGateFlag.CanUseAsContact;
         }
 
         /// <summary>
@@ -616,7 +616,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
 
             if (m_FLDInternalGate == null) return false;
 
-            return (m_FLDInternalGate.Flags & FLDInternalGateFlags.HasCoilMachine) == FLDInternalGateFlags.HasCoilMachine;
+            return (m_FLDInternalGate.Flags & FLDInternalGateFlag.IsCoilType) == FLDInternalGateFlag.IsCoilType;
         }
 
         /// <summary>
@@ -631,7 +631,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
                 return ((IFLDLREFGate)this).InnerGate.IsBoxType();
             if (m_FLDInternalGate == null) return false;
 
-            return (m_FLDInternalGate.Flags & FLDInternalGateFlags.HasBoxMachine) == FLDInternalGateFlags.HasBoxMachine;
+            return (m_FLDInternalGate.Flags & FLDInternalGateFlag.IsBoxType) == FLDInternalGateFlag.IsBoxType;
         }
 
         /// <summary>
@@ -646,7 +646,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
                 return ((IFLDLREFGate)this).InnerGate.IsLeafType();
             if (m_FLDInternalGate == null) return false;
 
-            return (m_FLDInternalGate.Flags & FLDInternalGateFlags.HasLeafMachine) == FLDInternalGateFlags.HasLeafMachine;
+            return (m_FLDInternalGate.Flags & FLDInternalGateFlag.IsLeafType) == FLDInternalGateFlag.IsLeafType;
         }
 
         /// <summary>
@@ -930,7 +930,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
                 return ((IFLDLREFGate)this).InnerGate.IsSetBox();
             if (m_FLDInternalGate == null) return false;
 
-            return (m_FLDInternalGate.Flags & FLDInternalGateFlags.HasSetResBehavior) == FLDInternalGateFlags.HasSetResBehavior;
+            return (m_FLDInternalGate.Flags & FLDInternalGateFlag.IsSetBox) == FLDInternalGateFlag.IsSetBox;
         }
 
         /// <summary>
@@ -1063,7 +1063,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
                 return ((IFLDLREFGate)this).InnerGate.HasVariablePinCount();
             if (m_FLDInternalGate == null) return false;
 
-            return (m_FLDInternalGate.Flags & FLDInternalGateFlags.HasVariablePinCount) == FLDInternalGateFlags.HasVariablePinCount;
+            return (m_FLDInternalGate.Flags & FLDInternalGateFlag.HasVariablePinCount) == FLDInternalGateFlag.HasVariablePinCount;
         }
 
         /// <summary>
@@ -1285,7 +1285,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
                 return ((IFLDLREFGate)this).InnerGate.NonInteruptable();
             if (m_FLDInternalGate == null) return false;
 
-            return (m_FLDInternalGate.Flags & FLDInternalGateFlags.ForceKBitOperation) == FLDInternalGateFlags.ForceKBitOperation;
+            return (m_FLDInternalGate.Flags & FLDInternalGateFlag.NonInteruptable) == FLDInternalGateFlag.NonInteruptable;
         }
 
 

@@ -6,6 +6,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls {
     using System.Windows.Forms;
 
     using Siemens.Automation.UI.Controls;
+    using PaletteElementPart = Siemens.Automation.UI.Controls.PaletteElement;
     using Siemens.Automation.UI.Controls.WindowlessFramework;
     using Siemens.Welrator.PlcLanguages.Utilities.Drawing;
     using Siemens.Welrator.PlcLanguages.Utilities.UserInterface;
@@ -53,8 +54,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls {
                 (int)Math.Round(PaletteDimensions.Instance.IconSize.Height * this.HostElementScaleFactor));
             // Offsets are added to the stored StatusIcon rectangle, so passing 0, 0 draws at the
             // laid-out spot.
-            int iconX = this.BaseCtrl.ItemRectangle[(int)PaletteElement.StatusIcon].X + xOffset;
-            int iconY = this.BaseCtrl.ItemRectangle[(int)PaletteElement.StatusIcon].Y + yOffset;
+            int iconX = this.BaseCtrl.ItemRectangle[(int)PaletteElementPart.StatusIcon].X + xOffset;
+            int iconY = this.BaseCtrl.ItemRectangle[(int)PaletteElementPart.StatusIcon].Y + yOffset;
             this.m_SizedIconRenderer.DrawScaledIcon(graphics, statusIcon, iconX, iconY, size);
         }
 
@@ -65,7 +66,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls {
             return 255;
         }
 
-        protected virtual Rectangle GetItemRectangle(PaletteElement paletteEnum) {
+        protected virtual Rectangle GetItemRectangle(PaletteElementPart paletteEnum) {
             return this.BaseCtrl.ItemRectangle[(int)paletteEnum];
         }
 
@@ -96,7 +97,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls {
                             titleColor = this.GetTitleColor();
                         }
 
-                        Rectangle stringBounds = captionCtrl.ItemRectangle[(int)PaletteElement.Header];
+                        Rectangle stringBounds = captionCtrl.ItemRectangle[(int)PaletteElementPart.Header];
                         this.DrawCaption(graphics, titleColor, captionFont, stringBounds);
                     }
                 }
@@ -134,7 +135,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls {
             PaletteDimensionsScaled header = new PaletteDimensionsScaled(scaleFactor);
 
             Rectangle convertCaptionRect = this.GetConvertedCaptionRect(captionRect);
-            Rectangle iconRect = this.BaseCtrl.ItemRectangle[(int)PaletteElement.StatusIcon];
+            Rectangle iconRect = this.BaseCtrl.ItemRectangle[(int)PaletteElementPart.StatusIcon];
             // The fill is at least as tall as the status icon, so a tall icon never sticks out
             // below the highlight.
             convertCaptionRect.Height = Math.Max(convertCaptionRect.Height, iconRect.Height);
@@ -191,7 +192,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls {
             if (!(containsFocus || captionFrame)) return;
 
             Rectangle captionRect = this.GetConvertedCaptionRect(rect);
-            Rectangle statusIconRect = this.BaseCtrl.ItemRectangle[(int)PaletteElement.StatusIcon];
+            Rectangle statusIconRect = this.BaseCtrl.ItemRectangle[(int)PaletteElementPart.StatusIcon];
 
             var scaleFactor = this.HostElementScaleFactor;
             var headerScaled = new PaletteDimensionsScaled(scaleFactor);
@@ -267,7 +268,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls {
             if (this.BaseParent.Collapsible) {
                 PaletteDimensionsScaled headerScaled = new PaletteDimensionsScaled(this.HostElementScaleFactor);
 
-                Rectangle arrowRect = this.GetItemRectangle(PaletteElement.Arrow);
+                Rectangle arrowRect = this.GetItemRectangle(PaletteElementPart.Arrow);
                 bool inDesignMode = false;
                 if (this.BaseParent.Site != null) {
                     inDesignMode = this.BaseParent.IsDesignMode;

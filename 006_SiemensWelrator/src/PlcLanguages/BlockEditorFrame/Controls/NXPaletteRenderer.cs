@@ -4,6 +4,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls {
     using System.Windows.Forms;
 
     using Siemens.Automation.UI.Controls;
+    using PaletteElementPart = Siemens.Automation.UI.Controls.PaletteElement;
     using Siemens.Automation.UI.Controls.WindowlessFramework;
 
     using ControlPaint = Siemens.Automation.UI.Controls.Drawing.ControlPaint;
@@ -65,7 +66,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls {
                         // left edge, so this graphics is taken to be in host coordinates. A header
                         // without a host element would throw here.
                         HostElement hostElement = header.FindHostElement();
-                        Rectangle stringBounds = this.BaseCtrl.ItemRectangle[(int)PaletteElement.Header];
+                        Rectangle stringBounds = this.BaseCtrl.ItemRectangle[(int)PaletteElementPart.Header];
                         stringBounds.X = stringBounds.X + hostElement.AutoScrollPosition.X + this.BaseCtrl.Bounds.Left;
                         stringBounds.Y = stringBounds.Y + hostElement.AutoScrollPosition.Y;
                         // 3 extra pixels of width keep the last glyph from being clipped.
@@ -96,12 +97,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls {
         /// </summary>
         protected override void DrawFocusRect(Graphics graphics) {
             PaletteDimensions dims = PaletteDimensions.Instance;
-            Rectangle captionRect = this.BaseCtrl.ItemRectangle[(int)PaletteElement.Header];
+            Rectangle captionRect = this.BaseCtrl.ItemRectangle[(int)PaletteElementPart.Header];
             PaletteHeaderElement header = this.BaseCtrl as PaletteHeaderElement;
             if (header != null) {
                 captionRect = header.CaptionRect;
             }
-            Rectangle statusIconRect = this.BaseCtrl.ItemRectangle[(int)PaletteElement.StatusIcon];
+            Rectangle statusIconRect = this.BaseCtrl.ItemRectangle[(int)PaletteElementPart.StatusIcon];
 
             RectangleF focusRect = new Rectangle(statusIconRect.X - dims.FocusRectXOffset,
                                                statusIconRect.Y - dims.FocusRectYOffset,
@@ -141,7 +142,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls {
         /// </summary>
         private void DrawArrow(Graphics graphics) {
             if (this.BaseParent.Collapsible) {
-                Rectangle headerRect = this.BaseCtrl.ItemRectangle[(int)PaletteElement.Arrow];
+                Rectangle headerRect = this.BaseCtrl.ItemRectangle[(int)PaletteElementPart.Arrow];
                 bool inDesignMode = false;
                 if (this.BaseParent.Site != null) {
                     inDesignMode = this.BaseParent.IsDesignMode;

@@ -5,5 +5,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     /// </summary>
     public interface ICallParameterInfo
     {
+        string Name { get; }
+
+        /// <summary>The data type, as written.</summary>
+        string Type { get; }
+
+        Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Parser.DomainObjects.Section Section { get; }
     }
 }

@@ -5,5 +5,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     /// </summary>
     public interface ITemplateType
     {
+        string Name { get; }
+
+        /// <summary>The data type, as written.</summary>
+        string Value { get; }
+
+        bool IsAuto { get; }
     }
 }

@@ -1,3 +1,4 @@
+using Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser.DomainObjects;
 namespace Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser
 {
     /// <summary>
@@ -5,5 +6,14 @@ namespace Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser
     /// </summary>
     public interface INetworkElementVisitor
     {
+        void VisitLabel(ILabel label, int uId);
+
+        void VisitPart(IPart part, int uId);
+
+        void VisitCallPart(ICallPart callPart, int uId);
+
+        void VisitInstructionPart(IInstructionPart instructionPart, int uId);
+
+        void VisitOperandReference(IOperandReference operandReference, int uId);
     }
 }

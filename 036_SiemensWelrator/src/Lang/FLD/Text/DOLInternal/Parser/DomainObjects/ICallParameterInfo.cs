@@ -5,5 +5,11 @@ namespace Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser.DomainObjects
     /// </summary>
     public interface ICallParameterInfo
     {
+        string Name { get; }
+
+        /// <summary>The data type, as written.</summary>
+        string Type { get; }
+
+        Section Section { get; }
     }
 }

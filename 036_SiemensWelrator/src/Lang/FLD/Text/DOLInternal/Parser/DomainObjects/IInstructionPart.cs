@@ -5,5 +5,9 @@ namespace Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser.DomainObjects
     /// </summary>
     public interface IInstructionPart : IPart
     {
+        /// <summary>The names of the instance path, outermost first.</summary>
+        string[] GetInstanceNames();
+
+        OperandsScope InstanceOperandScope { get; }
     }
 }

@@ -1,3 +1,4 @@
+using Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser;
 namespace Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser.DomainObjects
 {
     /// <summary>
@@ -5,5 +6,7 @@ namespace Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser.DomainObjects
     /// </summary>
     public interface INetworkElement
     {
+        /// <summary>Hands the element to the visitor method of its kind, with its UId.</summary>
+        void Accept(INetworkElementVisitor visitor, int uId);
     }
 }

@@ -5,5 +5,8 @@ namespace Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser.DomainObjects
     /// </summary>
     public interface IPart : INetworkElement
     {
+        string Name { get; }
+
+        IAdditionalAttributes AdditionalAttributes { get; }
     }
 }

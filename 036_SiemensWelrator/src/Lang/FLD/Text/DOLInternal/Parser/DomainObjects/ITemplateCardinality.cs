@@ -5,5 +5,8 @@ namespace Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser.DomainObjects
     /// </summary>
     public interface ITemplateCardinality
     {
+        string Name { get; }
+
+        int Cardinality { get; }
     }
 }

@@ -5,5 +5,8 @@ namespace Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser.DomainObjects
     /// </summary>
     public interface ITemplateEquation
     {
+        bool Valid { get; }
+
+        string Equation { get; }
     }
 }

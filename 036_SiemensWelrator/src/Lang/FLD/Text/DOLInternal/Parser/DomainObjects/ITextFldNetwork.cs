@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser.DomainObjects
 {
     /// <summary>
@@ -5,5 +6,8 @@ namespace Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser.DomainObjects
     /// </summary>
     public interface ITextFldNetwork
     {
+        IEnumerable<INetworkElement> NetworkElements { get; }
+
+        IEnumerable<IWire> Wires { get; }
     }
 }

@@ -1,3 +1,6 @@
+using Siemens.Welrator.PlcLanguages.BlockLogic;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using System.Collections.Generic;
 namespace Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Parser.DomainObjects
 {
     /// <summary>
@@ -5,5 +8,10 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Parser.DomainObjects
     /// </summary>
     public interface ICallPart : IPart
     {
+        string InstanceName { get; }
+
+        OperandsScope OperandScope { get; }
+
+        IEnumerable<ICallParameterInfo> CallParameterInfos { get; }
     }
 }

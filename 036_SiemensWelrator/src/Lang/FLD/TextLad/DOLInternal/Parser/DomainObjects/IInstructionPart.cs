@@ -1,3 +1,4 @@
+using Siemens.Welrator.PlcLanguages.BlockLogic;
 namespace Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Parser.DomainObjects
 {
     /// <summary>
@@ -5,5 +6,9 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Parser.DomainObjects
     /// </summary>
     public interface IInstructionPart : IPart
     {
+        /// <summary>The names of the instance path, outermost first.</summary>
+        string[] GetInstanceNames();
+
+        OperandsScope InstanceOperandScope { get; }
     }
 }

@@ -5,5 +5,8 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Parser.DomainObjects
     /// </summary>
     public interface IPart
     {
+        string Name { get; }
+
+        IAdditionalAttributes AdditionalAttributes { get; }
     }
 }

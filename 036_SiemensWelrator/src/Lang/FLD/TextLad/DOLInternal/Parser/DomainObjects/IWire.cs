@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Parser.DomainObjects
 {
     /// <summary>
@@ -5,5 +6,6 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Parser.DomainObjects
     /// </summary>
     public interface IWire
     {
+        IEnumerable<IConnection> Connections { get; }
     }
 }

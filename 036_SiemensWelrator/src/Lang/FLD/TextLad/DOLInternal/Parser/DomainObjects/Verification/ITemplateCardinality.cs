@@ -5,5 +5,8 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Parser.DomainObjects.Ver
     /// </summary>
     public interface ITemplateCardinality
     {
+        string Name { get; }
+
+        int Cardinality { get; }
     }
 }

@@ -5,5 +5,8 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Parser.DomainObjects.Ver
     /// </summary>
     public interface ITemplateEquation
     {
+        bool Valid { get; }
+
+        string Equation { get; }
     }
 }

@@ -5,5 +5,8 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Parser.DomainObjects.Ver
     /// </summary>
     public interface ITemplateOperation
     {
+        string Name { get; }
+
+        string Value { get; }
     }
 }
