@@ -183,5 +183,16 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		x16 = Word,
 		x32 = DWord,
 		x24 = 96,
+		// Names the LAD/FBD generators and debug values give (aliases of the same members, or values after the highest).
+		OneBit = Bit,
+		TwoBytes = Word,
+		QuadWord = LWord,
+		DOUBLE_BYTE = 97,
+		THREE_BYTE = 98,
+		FOUR_BYTE = 99,
+		EIGHT_BYTE = 100,
+		One = 101,
+		Eight = 102,
+		Invalid = 103,
 	}
 }

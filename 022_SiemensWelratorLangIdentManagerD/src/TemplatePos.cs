@@ -32,5 +32,16 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		operation = Operation,
 		source = Source,
 		undef = Undef,
+		// Names the LAD/FBD part attributes and checks give (aliases of the same members, or values after the highest).
+		Source1 = Source,
+		InputTemplateType = Source,
+		Destination = Dest,
+		OutputTemplateType = Dest,
+		Unknown = Undef,
+		NoPos = Undef,
+		Both = 4,
+		Header = 5,
+		C6 = 6,
+		C7 = 7,
 	}
 }

@@ -1,11 +1,38 @@
 // Stands in for the host framework's Siemens.Automation.CommonServices.TextEditor.PLLogic class PLLogicBase, as the PLC languages name it:
 // the logic behind a text editor view, released by Dispose; a language's logic overrides the steps.
 using System;
+using Siemens.Automation.CommonServices.TextEditor;
 
 namespace Siemens.Automation.CommonServices.TextEditor.PLLogic
 {
     public class PLLogicBase : IDisposable
     {
+        /// <summary>The parsed text the logic works on.</summary>
+        public IPLITree Tree { get; set; }
+
+        public IPLIFoldingManager FoldingManager { get; set; }
+
+        /// <summary>The text without formatting.</summary>
+        public string PlainText { get; set; }
+
+        /// <summary>How inserted code is formatted; null when the language formats nothing.</summary>
+        public CodeFormattingParams CodeFormattingParams { get; set; }
+
+        public bool Disposed { get; private set; }
+
+        /// <summary>Whether auto-completion runs (between StartIntellisenseMode and EndIntellisenseMode).</summary>
+        public bool IntellisenseMode { get; private set; }
+
+        public virtual void StartIntellisenseMode(ChangeRange target, bool startedByShortCut)
+        {
+            IntellisenseMode = true;
+        }
+
+        public virtual void EndIntellisenseMode(string finishText, ChangeRange target)
+        {
+            IntellisenseMode = false;
+        }
+
         /// <summary>Called once the logic is attached to its view and data.</summary>
         public virtual void PostAttach()
         {
@@ -17,6 +44,7 @@ namespace Siemens.Automation.CommonServices.TextEditor.PLLogic
         public void Dispose()
         {
             Dispose(true);
+            Disposed = true;
             GC.SuppressFinalize(this);
         }
 

@@ -1,7 +1,15 @@
-// Stands in for the host framework's Siemens.Automation.FrameApplication interface IActiveEditorService, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.FrameApplication interface IActiveEditorService, as the PLC languages name it:
+// the editor, the docked editor and the view that are active, and the event when the active view changes.
 namespace Siemens.Automation.FrameApplication
 {
     public interface IActiveEditorService
     {
+        IEditorFrame ActiveEditor { get; }
+
+        IEditorFrame DockedEditor { get; }
+
+        IView ActiveView { get; }
+
+        event ActiveViewChangedEventHandler ActiveViewChanged;
     }
 }

@@ -4,6 +4,9 @@ using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.SearchReplace;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Settings;
 using Siemens.Automation.CommonServices;
+using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction;
+using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Utilities;
+using Siemens.Welrator.PlcLanguages.PLInterface;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
 {
@@ -41,5 +44,22 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
         bool IsClosing { get; set; }
 
         ICommandProcessorTopMultiCommandEvents CommandProcessor { get; }
+        bool IsDisposed { get; }
+        Control ParentControl { get; }
+        ILanguageServiceContainer LanguageServiceContainer { get; }
+        IScaleManager ScaleManager { get; }
+        FavouritesManager FavoritesManager { get; }
+        SelectionDistributor PropertiesSelectionDistributor { get; }
+        IUIControl LastActiveUIControlDeep { get; }
+        int GetFocusedIdent();
+        void AddUIControl(IUIControl control);
+        void RemoveUIControl(IUIControl control);
+        void ActivateDebugTaskcard();
+        void ActivateInstructionTaskcard();
+        void UpdateBreakpointControl();
+        void SuspendLayout();
+        void ResumeLayout();
+        void OptimizedSuspendLayout();
+        void OptimizedResumeLayout(bool performLayout);
     }
 }
