@@ -70,6 +70,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		Parameter = 32,
 		S7PARA = 33,
 		Auto = 34,
+		template_type = 35,
 		// Names the LAD/FBD part attributes, serialization and checks give the three kinds (aliases).
 		TY = Type,
 		TypeVariable = Type,

@@ -70,5 +70,7 @@ namespace Siemens.Welrator.Lang.Platform.DOLInternal
 		SW_LEVEL = 29,
 		PlcLanguageLevel_0 = 30,
 		PlcLanguageLevel_3 = 31,
+		V2_R1 = 32,
+		None = 33,
 	}
 }

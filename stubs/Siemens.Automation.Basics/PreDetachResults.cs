@@ -44,5 +44,9 @@ namespace Siemens.Automation.Basics
         Free = 36,
         Detach = 37,
         NoErrors = 38,
+        NotNow = 39,
+        SuccessfulDetach = 40,
+        CanAlwaysDetach = 41,
+        Uninterruptible = 42,
     }
 }

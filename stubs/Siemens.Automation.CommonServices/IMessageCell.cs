@@ -10,21 +10,32 @@ namespace Siemens.Automation.CommonServices
         /// <summary>The answer the user gave to the message, where it asked for one.</summary>
         FeedbackService.ConfirmationResult ConfirmationResult { get; }
 
-        /// <summary>The message's number within its feedback service.</summary>
+        /// <summary>The number of the message in its service.</summary>
         int MessageNumber { get; }
-
-        MultiLanguageString Text { get; }
 
         MessageClass FeedbackMessageClass { get; }
 
-        /// <summary>The most severe class of the message and its children.</summary>
+        /// <summary>The message's text.</summary>
+        Siemens.Automation.Basics.MultiLanguageString Text { get; }
+
+        /// <summary>Where the message leads to (the object it is about).</summary>
+        ILocationNavigator LocationNavigator { get; set; }
+
+        /// <summary>The messages logged below this one.</summary>
+        System.Collections.Generic.IList<IMessageCell> ChildrenMessage { get; }
+
+        /// <summary>How many errors the message and those below it hold.</summary>
+        int ErrorCount { get; }
+
+        bool AlreadyDisplayed { get; set; }
+
+        bool AlreadyDisplayedInMessageBox { get; set; }
+
+        /// <summary>Logs the message (not yet shown) to the context, shown as the strategy says.</summary>
+        void FlushDelayed(IFeedbackContext feedbackContext, DisplayStrategy displayStrategy);
+
+        /// <summary>The most severe class of the message and those below it.</summary>
         MessageClass CollectFeedbackMessageClass { get; }
-
-        /// <summary>The messages logged below this one; null for none.</summary>
-        IMessageList ChildrenMessage { get; }
-
-        /// <summary>Whether the message was already shown in a message box.</summary>
-        bool AlreadyDisplayed { get; }
 
         /// <summary>Whether the user ticked "don't show again".</summary>
         bool DisplayAgainCheckValue { get; }
@@ -32,8 +43,5 @@ namespace Siemens.Automation.CommonServices
         int HelpId { get; }
 
         string HelpFile { get; }
-
-        /// <summary>Where the message points (opened from the message list).</summary>
-        ILocationNavigator LocationNavigator { get; set; }
     }
 }

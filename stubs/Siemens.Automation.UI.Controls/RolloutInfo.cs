@@ -26,34 +26,15 @@ namespace Siemens.Automation.UI.Controls
             new System.Runtime.CompilerServices.ConditionalWeakTable<System.Windows.Forms.Control, RolloutInfo>();
 
         private System.Windows.Forms.Control m_Control;
-        private System.Windows.Forms.ToolTip m_ToolTip;
-        private MultiLanguageString m_ErrorText;
 
         public string AccessibleName { get; set; }
 
-        /// <summary>Whether the tip shows as soon as an error text is set.</summary>
+        /// <summary>Whether the tip shows by itself.</summary>
         public bool AutoShow { get; set; }
 
         public System.Drawing.Point Location { get; set; }
 
         public int LostFocusCount { get; set; }
-
-        public int RolloutWidth { get; set; }
-
-        /// <summary>The text of the tip; the description of the error.</summary>
-        public MultiLanguageString ErrorText
-        {
-            get { return m_ErrorText; }
-            set
-            {
-                m_ErrorText = value;
-                ErrorDescription = value?.ToString();
-                if (AutoShow && m_Control != null)
-                {
-                    ShowRollOutTip(m_Control);
-                }
-            }
-        }
 
         /// <summary>The tip set on the control (SetRollout), or null.</summary>
         public static RolloutInfo GetRollOutInfo(System.Windows.Forms.Control control)
@@ -76,6 +57,25 @@ namespace Siemens.Automation.UI.Controls
             }
         }
 
+        private System.Windows.Forms.ToolTip m_ToolTip;
+
+        /// <summary>The text the rollout shows (its description).</summary>
+        public string ErrorText
+        {
+            get { return ErrorDescription; }
+            set { ErrorDescription = value; }
+        }
+
+        /// <summary>The rollout's width (0: as wide as its text).</summary>
+        public int RolloutWidth { get; set; }
+
+        /// <summary>Hides the tip the rollout shows.</summary>
+        public void HideRollOutTip()
+        {
+            m_ToolTip?.Dispose();
+            m_ToolTip = null;
+        }
+
         /// <summary>Shows the description as a tip below the control for a few seconds.</summary>
         public void ShowRollOutTip(System.Windows.Forms.Control control)
         {
@@ -84,14 +84,8 @@ namespace Siemens.Automation.UI.Controls
                 return;
             }
             HideRollOutTip();
-            m_ToolTip = new System.Windows.Forms.ToolTip();
-            m_ToolTip.Show(ErrorDescription, control, Location.X, Location.Y + control.Height, 5000);
-        }
-
-        public void HideRollOutTip()
-        {
-            m_ToolTip?.Dispose();
-            m_ToolTip = null;
+            var toolTip = m_ToolTip = new System.Windows.Forms.ToolTip();
+            toolTip.Show(ErrorDescription, control, 0, control.Height, 5000);
         }
     }
 }

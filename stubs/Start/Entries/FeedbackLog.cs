@@ -2,6 +2,7 @@
 // with their parameters, for the jobs to print. It shows no message box and no view.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
 
@@ -42,8 +43,11 @@ namespace Start.Entries
         public IMessageCell LogDirect(MessageClass type, int serviceNumber, int feedbackNumber, MultiLanguageString coreText,
             MultiLanguageString detailedText, bool detailedTextContainsCoreinfo, ILocationNavigator messageOrigin)
         {
-            var message = new Message(new FeedbackId(serviceNumber.ToString(), feedbackNumber.ToString()), new object[] { coreText?.ToString() },
-                type, feedbackNumber, coreText) { LocationNavigator = messageOrigin };
+            var message = new Message(new FeedbackId(serviceNumber.ToString(), feedbackNumber.ToString()), new object[] { coreText?.ToString() })
+            {
+                FeedbackMessageClass = type,
+                LocationNavigator = messageOrigin
+            };
             m_Messages.Add(message);
             return message;
         }
@@ -140,42 +144,49 @@ namespace Start.Entries
         /// <summary>A message logged: its id and parameters.</summary>
         public sealed class Message : IMessageCell
         {
-            internal Message(FeedbackId id, object[] parameters, MessageClass messageClass = MessageClass.Information, int messageNumber = 0,
-                MultiLanguageString text = null)
+            internal Message(FeedbackId id, object[] parameters)
             {
                 Id = id;
                 Parameters = parameters;
-                FeedbackMessageClass = messageClass;
-                MessageNumber = messageNumber;
-                Text = text ?? new MultiLanguageString(ToString());
             }
 
-            public MessageClass FeedbackMessageClass { get; }
+            /// <summary>The most severe class of the message and those below it.</summary>
+            public MessageClass CollectFeedbackMessageClass => ChildrenMessage.Select(child => child.CollectFeedbackMessageClass).Concat(new[] { FeedbackMessageClass }).Max();
 
-            public MessageClass CollectFeedbackMessageClass => FeedbackMessageClass;
-
-            public int MessageNumber { get; }
-
-            public MultiLanguageString Text { get; }
-
-            public IMessageList ChildrenMessage => null;
-
-            /// <summary>The start shows no message box.</summary>
-            public bool AlreadyDisplayed => false;
-
+            /// <summary>The start shows no message box, so no "don't show again" was ticked.</summary>
             public bool DisplayAgainCheckValue => false;
 
             public int HelpId { get; internal set; }
 
             public string HelpFile { get; internal set; }
 
-            public ILocationNavigator LocationNavigator { get; set; }
-
             public FeedbackId Id { get; }
 
             public object[] Parameters { get; }
 
             public Siemens.Automation.CommonServices.FeedbackService.ConfirmationResult ConfirmationResult => default(Siemens.Automation.CommonServices.FeedbackService.ConfirmationResult);
+
+            public int MessageNumber => int.TryParse(Id.MessageId, out int number) ? number : 0;
+
+            public MessageClass FeedbackMessageClass { get; set; }
+
+            public MultiLanguageString Text => new MultiLanguageString(ToString());
+
+            public ILocationNavigator LocationNavigator { get; set; }
+
+            public IList<IMessageCell> ChildrenMessage { get; } = new List<IMessageCell>();
+
+            public int ErrorCount => (FeedbackMessageClass == MessageClass.Error ? 1 : 0) + ChildrenMessage.Sum(child => child.ErrorCount);
+
+            public bool AlreadyDisplayed { get; set; }
+
+            public bool AlreadyDisplayedInMessageBox { get; set; }
+
+            /// <summary>Logs the message to the context (a log of the start keeps it).</summary>
+            public void FlushDelayed(IFeedbackContext feedbackContext, DisplayStrategy displayStrategy)
+            {
+                (feedbackContext as FeedbackLog)?.m_Messages.Add(this);
+            }
 
             public override string ToString() => Id.MessageId + (Parameters.Length == 0 ? string.Empty : " (" + string.Join(", ", Parameters) + ")");
         }

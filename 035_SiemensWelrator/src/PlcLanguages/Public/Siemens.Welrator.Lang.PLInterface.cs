@@ -117,6 +117,10 @@ namespace Siemens.Welrator.PlcLanguages.Public
             BlockInterfaceData = 83,
             DefinitionTypeData = 84,
             System = 85,
+            UserDataType = 86,
+            FbDi = 87,
+            EnumDecl = 88,
+            StructDecl = 89,
         }
     }
 }

@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
 

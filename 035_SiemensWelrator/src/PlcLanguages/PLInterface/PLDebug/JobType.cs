@@ -174,4 +174,17 @@ public enum JobType
     ControlTable = 307,
     ForceTable = 308,
     ExternalOutput = 309,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    ReadValues = 310,
+    WriteValues = 311,
+    ForceModify = 312,
+    ForceDeviceLevel = 313,
+    ForceDeviceLevelAlt = 314,
+    ForceDeviceLevelCombined = 315,
+    MultisceneForce = 316,
+    OnlineForce = 317,
+    OptimizedStatus = 318,
+    BREAK_POINT_MODE = 319,
+    TREND = 320,
+    WatchArea = 321,
 };

@@ -100,6 +100,22 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Notifications
         IecplObjectCreated = 2147483648,
         IecplObjectDeleted = 4294967296,
         IecplObjectAddressChanged = 8589934592,
+        // Names the PLC languages give kinds above (no bit is free for more).
+        Created = ObjectCreated,
+        Deleted = ObjectDeleted,
+        ObjectAdded = Inserted,
+        ObjectRemoved = Removed,
+        Comment = CommentChanged,
+        BlockCommentChanged = CommentChanged,
+        Title = TitelChanged,
+        TitleChanged = TitelChanged,
+        IdChanged = CreationIdChanged,
+        Attributes = AttributeChanged,
+        ObjectAttributeChange = AttributeChanged,
+        ObjectAttributeModified = AttributeChanged,
+        ObjectAttributeInitialized = AttributeChanged,
+        ObjectAttributeUnset = AttributeChanged,
+        CurrentChangeState = AttributeChanged,
     }
 
 

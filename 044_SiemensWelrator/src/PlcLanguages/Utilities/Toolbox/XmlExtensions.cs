@@ -296,6 +296,15 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
             writer.WriteAttributeString(name, value.ToString());
         }
 
+        /// <summary>Writes the attribute unless its value is null.</summary>
+        public static void WriteNotNullAttribute(this XmlWriter writer, string name, string value)
+        {
+            if (value != null)
+            {
+                writer.WriteAttributeString(name, value);
+            }
+        }
+
         public static void WriteHexAttribute(this XmlWriter writer, string name, uint value)
         {
             writer.WriteAttributeString(name, "0x" + value.ToString("X", CultureInfo.InvariantCulture));

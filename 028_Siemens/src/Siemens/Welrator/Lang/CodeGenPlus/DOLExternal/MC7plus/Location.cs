@@ -143,5 +143,11 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus
 		LocalIec = 128,
 		LocalFB = 129,
 		HEADER = 130,
+    Out = 131,
+    DBC = 132,
+    DBW = 133,
+    DBD = 134,
+    DBX = 135,
+    In = 136,
     }
 }
