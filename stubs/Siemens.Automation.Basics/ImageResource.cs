@@ -65,8 +65,9 @@ namespace Siemens.Automation.Basics
             }
         }
 
-        /// <summary>The image as an icon; null when there is none.</summary>
-        public Icon Icon() => Image is Bitmap bitmap ? System.Drawing.Icon.FromHandle(bitmap.GetHicon()) : null;
+        /// <summary>The image as an icon, drawn at the size when one is given; null when there is none. One method with the size
+        /// optional, so that the method group still converts to a delegate where callers hand it on.</summary>
+        public Icon Icon(Size size = default(Size)) => (size.IsEmpty ? Image : Bitmap(size)) is Bitmap bitmap ? System.Drawing.Icon.FromHandle(bitmap.GetHicon()) : null;
 
         /// <summary>The image as a bitmap; null when there is none.</summary>
         public Bitmap Bitmap() => Image as Bitmap ?? (Image == null ? null : new Bitmap(Image));

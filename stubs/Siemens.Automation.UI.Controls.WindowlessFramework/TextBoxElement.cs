@@ -62,6 +62,19 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
         /// <summary>The zoom of the host element the text box is drawn on (1 outside a host).</summary>
         public float ScaleFactor => FindHostElement()?.ScaleTransform ?? 1f;
 
+        public System.Drawing.Color BorderColor { get; set; }
+
+        /// <summary>Whether Return starts a new line (in a multiline box).</summary>
+        public bool ProcessNewLineWithReturn { get; set; }
+
+        /// <summary>The text shown greyed while the box is empty (when ShowPromptText is set).</summary>
+        public Siemens.Automation.Basics.MultiLanguageString PromptText { get; set; }
+
+        public bool ShowPromptText { get; set; }
+
+        /// <summary>The theme the box is drawn in.</summary>
+        public Siemens.Automation.UI.Theming.Theme Theme => Siemens.Automation.UI.Theming.ThemeManager.Instance.GetTheme();
+
         /// <summary>
         /// Gives the focus to the next (or previous) sibling of the given element that can take it; false when there is
         /// none.

@@ -45,6 +45,9 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
         public event EventHandler MouseLeave;
         public event MouseEventHandler MouseClick;
         public event MouseEventHandler MouseDoubleClick;
+        public event DragEventHandler DragDrop;
+        public event EventHandler DragLeave;
+        public event EventHandler Validated;
 
         public ISite Site { get; set; }
 
@@ -374,19 +377,17 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
 
         protected virtual void OnValidating(CancelEventArgs e) => Validating?.Invoke(this, e);
 
+        protected virtual void OnValidated(EventArgs e) => Validated?.Invoke(this, e);
+
         protected virtual void OnDragOver(DragEventArgs e) => DragOver?.Invoke(this, e);
 
         protected virtual void OnDragEnter(DragEventArgs e)
         {
         }
 
-        protected virtual void OnDragLeave(EventArgs e)
-        {
-        }
+        protected virtual void OnDragLeave(EventArgs e) => DragLeave?.Invoke(this, e);
 
-        protected virtual void OnDragDrop(DragEventArgs e)
-        {
-        }
+        protected virtual void OnDragDrop(DragEventArgs e) => DragDrop?.Invoke(this, e);
 
         protected virtual void OnMouseDown(MouseEventArgs e) => MouseDown?.Invoke(this, e);
 

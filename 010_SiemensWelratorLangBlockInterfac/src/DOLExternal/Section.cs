@@ -216,5 +216,15 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         Instance = 198,
         BlockInputParameter = 199,
         Cross = 200,
+        // Names the block editor frame's new-symbol service and the LAD/FBD diagrams give (aliases of the same members, or values after the highest).
+        DB_Input = Input,
+        DB_Output = Output,
+        DB_InOut = InOut,
+        DB_Static = Static,
+        DB_Temp = Temp,
+        DB_Return = Return,
+        DB_NoSection = NoSection,
+        BlockInterfaceInOut = InOut,
+        Elementary = 201,
     }
 }

@@ -133,7 +133,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
     /// <summary>
     /// Creates, modifies and steps through breakpoints for one device.
     /// </summary>
-    public interface IBreakpointService
+    public interface IBreakpointService : IBreakpointServiceState, IBreakpointListEvents
     {
         /// <summary>
         /// Run, step and breakpoint results arrive here rather than through the returned

@@ -5,6 +5,7 @@ using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.Openness.State;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Commands;
+using BlockKind = Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Commands
 {

@@ -4,6 +4,7 @@ using Siemens.Automation.CommonServices;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.PLInterface;
+using BlockKind = Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Commands
 {

@@ -2,6 +2,7 @@ using System;
 using Siemens.Automation.CommonServices;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using BlockKind = Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Commands
 {

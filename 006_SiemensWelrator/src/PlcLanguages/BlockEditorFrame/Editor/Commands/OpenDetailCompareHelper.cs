@@ -13,6 +13,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using DebugService = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.IDebugService;
 using IDebugDevice = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.IDebugDevice;
 using DeviceResultArgs = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.DeviceResultArgs;
+using BlockKind = Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind;
 
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Commands

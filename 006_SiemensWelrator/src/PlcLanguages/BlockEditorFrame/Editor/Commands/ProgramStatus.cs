@@ -13,6 +13,7 @@ using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using System;
 using System.Collections.Generic;
+using BlockKind = Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Commands
 {

@@ -20,6 +20,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolServi
         GlobalTimer,
         GlobalCounter,
         GlobalMemory,
-        None
+        None,
+        ClassConstant = ClassConst
     }
 }

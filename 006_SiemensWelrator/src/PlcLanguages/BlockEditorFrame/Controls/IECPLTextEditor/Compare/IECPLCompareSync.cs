@@ -11,6 +11,7 @@ using Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.Editor.Logic;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View;
 using Siemens.Welrator.PlcLanguages.BlockLogic.BlockCompare;
+using BlockKind = Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEditor.Compare
 {
