@@ -594,7 +594,6 @@ namespace Siemens.Automation.OnlineAccess.ServiceSupport.Finger { }
 namespace Siemens.Automation.OnlineDiagnostics.Core { }
 namespace Siemens.Automation.OpenUserAdministration { }
 namespace Siemens.Automation.Openness.Internal { }
-namespace Siemens.Automation.Openness.Mapper.Exceptions { }
 namespace Siemens.Automation.Openness.ObjectModel.UnitFieldLogger { }
 namespace Siemens.Automation.Openness.ServerAdapter { }
 namespace Siemens.Automation.Openness.Services { }

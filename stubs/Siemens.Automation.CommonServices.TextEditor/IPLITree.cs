@@ -15,5 +15,23 @@ namespace Siemens.Automation.CommonServices.TextEditor
         IPLINode FirstVisibleNodeOfLine(int visibleLineNo);
 
         IPLINode LastVisibleNodeOfLine(int visibleLineNo);
+
+        /// <summary>The first node of the text.</summary>
+        IPLINode Root { get; }
+
+        /// <summary>The visible line nearest to the given one that shows content (gaps left out).</summary>
+        int GetActiveVisibleLine(int visibleLineNo, bool upwards);
+
+        /// <summary>The first breakpoint node on the visible line; null for none.</summary>
+        IPLINode GetBreakpointOfLine(int visibleLineNo, bool visibleOnly);
+
+        /// <summary>The breakpoint node after the given one on its line; null for none.</summary>
+        IPLINode GetNextBreakpointOfLine(IPLINode breakpointNode, bool visibleOnly);
+
+        /// <summary>The node of the language element with the id, searched from the start node (the root when null).</summary>
+        IPLINode GetNodeFromUID(int uId, IPLINode startNode, bool visibleOnly);
+
+        /// <summary>The row and column of the node position; the position of the line's start goes to lineStart.</summary>
+        System.Drawing.Point GetPositionRCFromRangeNode(ChangeNode rangeNode, bool visibleOnly, ref ChangeNode lineStart);
     }
 }

@@ -9,6 +9,13 @@ namespace Siemens.Automation.UI.Controls
         /// <summary>The icon the button shows while disabled.</summary>
         public System.Drawing.Image IconDisabled { get; set; }
 
+        /// <summary>The icons the button shows normally, under the mouse and while pressed.</summary>
+        public System.Drawing.Image IconNormal { get; set; }
+
+        public System.Drawing.Image IconOver { get; set; }
+
+        public System.Drawing.Image IconDown { get; set; }
+
         /// <summary>When the button shows its icon.</summary>
         public ShowIcon ShowIcon { get; set; }
 

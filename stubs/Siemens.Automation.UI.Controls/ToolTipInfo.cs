@@ -83,6 +83,53 @@ namespace Siemens.Automation.UI.Controls
             m_ToolTip.SetToolTip(control, ShownText);
         }
 
+        public string AccessibleName { get; set; }
+
+        /// <summary>Whether the tip belongs to a grid cell (shown over the cell rather than at the mouse).</summary>
+        public bool IsCellTip { get; set; }
+
+        /// <summary>Where ShowToolTip shows the tip, in the control's coordinates.</summary>
+        public System.Drawing.Point ToolTipPoint { get; set; }
+
+        /// <summary>Whether a tip shown by ShowToolTip is up.</summary>
+        public bool ToolTipDisplayed { get; private set; }
+
+        /// <summary>Shows the tooltip's text at ToolTipPoint of the control.</summary>
+        public void ShowToolTip(Control control)
+        {
+            if (control == null)
+            {
+                return;
+            }
+            if (m_ToolTip == null)
+            {
+                m_ToolTip = new ToolTip();
+            }
+            m_ToolTip.Show(ShownText, control, ToolTipPoint);
+            ToolTipDisplayed = true;
+        }
+
+        public void HideToolTip(Control control)
+        {
+            if (control != null)
+            {
+                m_ToolTip?.Hide(control);
+            }
+            ToolTipDisplayed = false;
+        }
+
+        /// <summary>Hides the tip after the delay (in milliseconds).</summary>
+        public void HideToolTipWithCustomDelay(Control control, int delay)
+        {
+            var timer = new Timer { Interval = Math.Max(1, delay) };
+            timer.Tick += (sender, e) =>
+            {
+                timer.Dispose();
+                HideToolTip(control);
+            };
+            timer.Start();
+        }
+
         string ShownText => string.IsNullOrEmpty(m_Description) ? Text(ToolTipStandardText) : Text(ToolTipStandardText) + Environment.NewLine + m_Description;
 
         static string Text(MultiLanguageString text) => text?.ToString() ?? string.Empty;

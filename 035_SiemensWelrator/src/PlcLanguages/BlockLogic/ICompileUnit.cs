@@ -90,7 +90,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         bool UpdateMake(OperandUpdateInfo[] updateInfos, bool updateCalls);
 
-        void LogMessage(string serviceId, string messageId, DisplayStrategy displayStrategy, int uid, params object[] messageArguments);
+        /// <summary>Logs the message to the block's feedback context for the element with the uid (-1 when the message names none).</summary>
+        void LogMessage(string serviceId, string messageId, DisplayStrategy displayStrategy, int uid = -1, params object[] messageArguments);
 
         UpdateForEditToken PrepareForEdit(IList<IdentCheckResult> invalidIdents);
 

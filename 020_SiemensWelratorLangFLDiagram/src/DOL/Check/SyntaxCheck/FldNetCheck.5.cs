@@ -11,7 +11,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 			{
 				Siemens.Welrator.PlcLanguages.TechnologicalService.ILibElementSpecificSyntaxCheckData[] checkData;
 				Siemens.Welrator.PlcLanguages.TechnologicalService.ILibElementSpecificSyntaxCheckData[] checkResults;
-				Siemens.Welrator.PlcLanguages.TechnologicalService.ILibElementSpecificSyntaxCheck libSpecificCheck = base.GetLibSpecificCheck(part, out checkData, out checkResults);
+				Siemens.Welrator.PlcLanguages.TechnologicalService.ILibElementSpecificSyntaxCheck libSpecificCheck = this.GetLibSpecificCheck(part, out checkData, out checkResults);
 				int? refId;
 				if (libSpecificCheck != null)
 				{
@@ -124,7 +124,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 						case Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.Cardinality.TwoOrMany:
 							if (reference.Ident == null)
 							{
-								Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass blockType = base.ResolveBlockType(part);
+								Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass blockType = this.ResolveBlockType(part);
 								// On non-Plus targets an instance or parameter DB block reports
 								// the specific cause: first mandatory connection, unresolved
 								// display name, or too few operands.
@@ -142,7 +142,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 										base.NetCheckErrorLogger.GenerateError(reference.UId, Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicError.BLE4196_GateCheck_NullIdentExist, new object[] { reference.DisplayName });
 										break;
 									}
-									base.NetCheckErrorLogger.GenerateError(reference.UId, Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicError.BLE4539_GateCheck_TooLessOperandsForPin, new object[] { base.GetPinName(part, connection.Pin) });
+									base.NetCheckErrorLogger.GenerateError(reference.UId, Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicError.BLE4539_GateCheck_TooLessOperandsForPin, new object[] { this.GetPinName(part, connection.Pin) });
 									break;
 								}
 								this.GenerateErrorNullIdent(reference, reference.UId);
@@ -150,14 +150,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 							}
 							// CheckOperand runs before CheckAlarm, so the alarm type check only
 							// follows the general operand check on the same reference.
-							base.CheckOperand(reference, part, connection.Pin, connection.UId);
+							this.CheckOperand(reference, part, connection.Pin, connection.UId);
 							this.CheckAlarm(connection, reference);
 							break;
 						case Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.Cardinality.ZeroOrOne:
 						case Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.Cardinality.ZeroOrMany:
 							if (reference.Ident != null)
 							{
-								base.CheckOperand(reference, part, connection.Pin, connection.UId);
+								this.CheckOperand(reference, part, connection.Pin, connection.UId);
 								this.CheckAlarm(connection, reference);
 							}
 							else if (reference.Ident == null && !string.IsNullOrEmpty(reference.DisplayName))
@@ -177,7 +177,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 							// at least one operand.
 							if ((pinCard == Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.Cardinality.ExactOne || (uint)(pinCard - Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.Cardinality.OneOrMany) <= 1u) && (connection.Pin.LibParameter == null || connection.Pin.LibParameter.IsRequired))
 							{
-								Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass partBlockType = base.ResolveBlockType(part);
+								Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass partBlockType = this.ResolveBlockType(part);
 								if (!this.IsPlusTarget && (partBlockType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Instance || partBlockType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.ParamDB))
 								{
 									// Reference is always null on this branch, so the else error
@@ -188,7 +188,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 									}
 									else
 									{
-										base.NetCheckErrorLogger.GenerateError(part.UId, Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicError.BLE4539_GateCheck_TooLessOperandsForPin, new object[] { base.GetPinName(part, connection.Pin) });
+										base.NetCheckErrorLogger.GenerateError(part.UId, Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicError.BLE4539_GateCheck_TooLessOperandsForPin, new object[] { this.GetPinName(part, connection.Pin) });
 									}
 								}
 								else
@@ -206,7 +206,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 					base.NetCheckErrorLogger.GenerateError(part.UId, Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicError.BLE4529_GateCheck_OperandTypeNotPermitted, new object[] { "LReal" });
 				}
 				int mixedTypesUId;
-				if (part.PartAttributes.IsAutoModeIsActivatedForAnyTemplateType() && !base.CheckTypesConstantsOnInput(part, out mixedTypesUId))
+				if (part.PartAttributes.IsAutoModeIsActivatedForAnyTemplateType() && !this.CheckTypesConstantsOnInput(part, out mixedTypesUId))
 				{
 					base.NetCheckErrorLogger.GenerateError(mixedTypesUId, Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicError.BLE5154_GateCheck_EntryMixedWildcardAndHardTypes, System.Array.Empty<object>());
 				}
@@ -218,9 +218,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 					case Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.FamilyType.Counter:
 					{
 						int setPinUId;
-						bool setConnected = base.CheckIsPinConnected(part, Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.PinID.Get(Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.S), out setPinUId);
+						bool setConnected = this.CheckIsPinConnected(part, Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.PinID.Get(Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.S), out setPinUId);
 						int presetPinUId;
-						bool presetConnected = base.CheckIsPinConnected(part, Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.PinID.Get(Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.PV), out presetPinUId);
+						bool presetConnected = this.CheckIsPinConnected(part, Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.PinID.Get(Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.PV), out presetPinUId);
 						// Set and preset value must be wired together; whichever is missing is
 						// flagged on its own pin.
 						if (!setConnected && presetConnected)
@@ -275,7 +275,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 						break;
 					case Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.FamilyType.Move:
 					{
-						base.CheckConversionOnMove(part, Siemens.Welrator.PlcLanguages.PLInterface.GateCheckExceptionRule.NotPermittedOperand);
+						this.CheckConversionOnMove(part, Siemens.Welrator.PlcLanguages.PLInterface.GateCheckExceptionRule.NotPermittedOperand);
 						int moveCardinality;
 						// TryGetSingleCard fails when the part has no single cardinality, and then
 						// no limit is checked.
@@ -295,11 +295,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 						{
 						case Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface.GateTypeInternal.ROL:
 						case Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface.GateTypeInternal.ROR:
-							base.CheckConversionOnMove(part, Siemens.Welrator.PlcLanguages.PLInterface.GateCheckExceptionRule.UnsignedLinkageAllowed);
+							this.CheckConversionOnMove(part, Siemens.Welrator.PlcLanguages.PLInterface.GateCheckExceptionRule.UnsignedLinkageAllowed);
 							break;
 						case Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface.GateTypeInternal.SHL:
 						case Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface.GateTypeInternal.SHR:
-							base.CheckConversionOnMove(part, Siemens.Welrator.PlcLanguages.PLInterface.GateCheckExceptionRule.LeadingBitValueAllowed);
+							this.CheckConversionOnMove(part, Siemens.Welrator.PlcLanguages.PLInterface.GateCheckExceptionRule.LeadingBitValueAllowed);
 							break;
 						}
 						break;
@@ -323,9 +323,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 						if (part.GateFacade.GateType == Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface.GateTypeInternal.CTU || part.GateFacade.GateType == Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface.GateTypeInternal.CTUD)
 						{
 							int countUpPinUId;
-							bool countUpConnected = base.CheckIsPinConnected(part, Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.PinID.Get(Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.CU), out countUpPinUId);
+							bool countUpConnected = this.CheckIsPinConnected(part, Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.PinID.Get(Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.CU), out countUpPinUId);
 							int presetValuePinUId;
-							bool presetValueConnected = base.CheckIsPinConnected(part, Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.PinID.Get(Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.PV), out presetValuePinUId);
+							bool presetValueConnected = this.CheckIsPinConnected(part, Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.PinID.Get(Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.PV), out presetValuePinUId);
 							if (!countUpConnected)
 							{
 								base.NetCheckErrorLogger.GenerateError(countUpPinUId, Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicError.BLE5111_CrossReference_OperandRequired, System.Array.Empty<object>());
@@ -338,11 +338,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 						else if (part.GateFacade.GateType == Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface.GateTypeInternal.CTD)
 						{
 							int countDownPinUId;
-							bool countDownConnected = base.CheckIsPinConnected(part, Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.PinID.Get(Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.CD), out countDownPinUId);
+							bool countDownConnected = this.CheckIsPinConnected(part, Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.PinID.Get(Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.CD), out countDownPinUId);
 							int loadPinUId;
-							bool loadConnected = base.CheckIsPinConnected(part, Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.PinID.Get(Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.LOAD), out loadPinUId);
+							bool loadConnected = this.CheckIsPinConnected(part, Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.PinID.Get(Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.LOAD), out loadPinUId);
 							int presetValuePinUId;
-							bool presetValueConnected = base.CheckIsPinConnected(part, Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.PinID.Get(Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.PV), out presetValuePinUId);
+							bool presetValueConnected = this.CheckIsPinConnected(part, Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.PinID.Get(Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.PV), out presetValuePinUId);
 							if (!countDownConnected)
 							{
 								base.NetCheckErrorLogger.GenerateError(countDownPinUId, Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicError.BLE5111_CrossReference_OperandRequired, System.Array.Empty<object>());
@@ -455,7 +455,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 						}
 						else
 						{
-							base.CheckIdent(part.UId, genericInterface, genericInterface.Display(), false, Siemens.Welrator.PlcLanguages.PLInterface.GateCheckExceptionRule.None, true, null);
+							this.CheckIdent(part.UId, genericInterface, genericInterface.Display(), false, Siemens.Welrator.PlcLanguages.PLInterface.GateCheckExceptionRule.None, true, null);
 						}
 					}
 				}
@@ -488,7 +488,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 				}
 			}
 			// Label checks run last, once all operand errors for the net have been logged.
-			base.CheckLabelInNet(false);
+			this.CheckLabelInNet(false);
         }
         /// <summary>
         /// Only pins of an alarm type are checked; the ident's type must match the pin's software

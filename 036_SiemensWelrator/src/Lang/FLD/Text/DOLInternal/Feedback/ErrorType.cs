@@ -7,5 +7,6 @@ namespace Siemens.Welrator.Lang.FLD.Text.DOLInternal.Feedback
     {
         TextError,
         INTERNAL,
+        Parser,
     }
 }

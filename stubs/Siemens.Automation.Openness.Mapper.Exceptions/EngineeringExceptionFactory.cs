@@ -1,0 +1,22 @@
+// Stands in for the host framework's Siemens.Automation.Openness.Mapper.Exceptions class EngineeringExceptionFactory, as the PLC
+// languages name it: the exceptions the engineering interface (Openness) reports to its caller, by feedback domain and message id.
+using System;
+using System.Linq;
+using Siemens.Automation.Basics;
+
+namespace Siemens.Automation.Openness.Mapper.Exceptions
+{
+    public static class EngineeringExceptionFactory
+    {
+        /// <summary>The engineering interface does not support what was asked.</summary>
+        public static NotSupportedException NotSupportedException(string feedbackDomain, string messageId, params MultilingualText[] messageArguments)
+        {
+            string message = feedbackDomain + ": " + messageId;
+            if (messageArguments != null && messageArguments.Length > 0)
+            {
+                message += " (" + string.Join("; ", messageArguments.Select(argument => argument?.ToString())) + ")";
+            }
+            return new NotSupportedException(message);
+        }
+    }
+}
