@@ -194,5 +194,16 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		WordWidth = 105,
 		DWordWidth = 106,
 		NoWidth = 107,
+		// Names the LAD/FBD generators and debug values give (aliases of the same members, or values after the highest).
+		OneBit = Bit,
+		TwoBytes = Word,
+		QuadWord = LWord,
+		DOUBLE_BYTE = 108,
+		THREE_BYTE = 109,
+		FOUR_BYTE = 110,
+		EIGHT_BYTE = 111,
+		One = 112,
+		Eight = 113,
+		Invalid = 114,
 	}
 }

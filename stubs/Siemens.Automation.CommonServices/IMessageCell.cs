@@ -1,4 +1,5 @@
 // Stands in for the host framework's Siemens.Automation.CommonServices.IMessageCell.
+using Siemens.Automation.Basics;
 namespace Siemens.Automation.CommonServices
 {
     public interface IMessageCell
@@ -48,5 +49,12 @@ namespace Siemens.Automation.CommonServices
         object[] DynamicParameters { get; }
 
         void FlushDelayed(IFeedbackContext feedbackContext);
+
+        /// <summary>Whether the user ticked "don't show again".</summary>
+        bool DisplayAgainCheckValue { get; }
+
+        int HelpId { get; }
+
+        string HelpFile { get; }
     }
 }

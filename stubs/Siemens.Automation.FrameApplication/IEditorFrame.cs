@@ -12,5 +12,13 @@ namespace Siemens.Automation.FrameApplication
         bool IsClosed { get; }
         void Close();
         event System.EventHandler Closed;
+        System.Collections.Generic.IEnumerable<T> GetChildFrames<T>();
+        string Id { get; }
+        Siemens.Automation.Basics.MultiLanguageString Caption { get; set; }
+        Siemens.Automation.Basics.MultiLanguageString ShortCaption { get; set; }
+        System.Drawing.Icon Icon { get; set; }
+        EditorState EditorState { get; set; }
+        event System.ComponentModel.CancelEventHandler Closing;
+        void Activate(bool setFocus);
     }
 }

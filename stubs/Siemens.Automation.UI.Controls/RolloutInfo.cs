@@ -22,6 +22,41 @@ namespace Siemens.Automation.UI.Controls
         public string ErrorDescription { get; set; }
         public ErrorState ErrorState { get; set; }
 
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<System.Windows.Forms.Control, RolloutInfo> s_Rollouts =
+            new System.Runtime.CompilerServices.ConditionalWeakTable<System.Windows.Forms.Control, RolloutInfo>();
+
+        private System.Windows.Forms.Control m_Control;
+
+        public string AccessibleName { get; set; }
+
+        /// <summary>Whether the tip shows by itself.</summary>
+        public bool AutoShow { get; set; }
+
+        public System.Drawing.Point Location { get; set; }
+
+        public int LostFocusCount { get; set; }
+
+        /// <summary>The tip set on the control (SetRollout), or null.</summary>
+        public static RolloutInfo GetRollOutInfo(System.Windows.Forms.Control control)
+        {
+            return control != null && s_Rollouts.TryGetValue(control, out RolloutInfo rolloutInfo) ? rolloutInfo : null;
+        }
+
+        /// <summary>Shows the tip at the control from now on.</summary>
+        public void SetRollout(System.Windows.Forms.Control control)
+        {
+            if (m_Control != null)
+            {
+                s_Rollouts.Remove(m_Control);
+            }
+            m_Control = control;
+            if (control != null)
+            {
+                s_Rollouts.Remove(control);
+                s_Rollouts.Add(control, this);
+            }
+        }
+
         private System.Windows.Forms.ToolTip m_ToolTip;
 
         /// <summary>The text the rollout shows (its description).</summary>

@@ -43,7 +43,11 @@ namespace Start.Entries
         public IMessageCell LogDirect(MessageClass type, int serviceNumber, int feedbackNumber, MultiLanguageString coreText,
             MultiLanguageString detailedText, bool detailedTextContainsCoreinfo, ILocationNavigator messageOrigin)
         {
-            var message = new Message(new FeedbackId(serviceNumber.ToString(), feedbackNumber.ToString()), new object[] { coreText?.ToString() });
+            var message = new Message(new FeedbackId(serviceNumber.ToString(), feedbackNumber.ToString()), new object[] { coreText?.ToString() })
+            {
+                FeedbackMessageClass = type,
+                LocationNavigator = messageOrigin
+            };
             m_Messages.Add(message);
             return message;
         }
@@ -53,7 +57,10 @@ namespace Start.Entries
             string helpFile, bool doNotShowAgainCheckBox, MultiLanguageString checkboxLabel, string buttonCombination,
             int buttonDefault, int selectionIfInvisible, MultiLanguageString[] buttons)
         {
-            return LogDirect(type, serviceNumber, feedbackNumber, coreText, detailedText, detailedTextContainsCoreinfo, messageOrigin);
+            var message = (Message)LogDirect(type, serviceNumber, feedbackNumber, coreText, detailedText, detailedTextContainsCoreinfo, messageOrigin);
+            message.HelpId = helpId;
+            message.HelpFile = helpFile;
+            return message;
         }
 
         public IMessageCell LogDirect(MessageClass type, int serviceNumber, int feedbackNumber, MultiLanguageString coreText,
@@ -61,7 +68,8 @@ namespace Start.Entries
             string helpFile, bool doNotShowAgainCheckBox, MultiLanguageString checkboxLabel, string buttonCombination,
             int buttonDefault, int selectionIfInvisible, MultiLanguageString[] buttons, string[] attributes, IMessageCell parentCell)
         {
-            return LogDirect(type, serviceNumber, feedbackNumber, coreText, detailedText, detailedTextContainsCoreinfo, messageOrigin);
+            return LogDirect(type, serviceNumber, feedbackNumber, coreText, detailedText, detailedTextContainsCoreinfo, messageOrigin, helpId,
+                helpFile, doNotShowAgainCheckBox, checkboxLabel, buttonCombination, buttonDefault, selectionIfInvisible, buttons);
         }
 
         public IMessageList CreateMessageList() => throw new NotSupportedException("the start keeps no message lists");
@@ -141,6 +149,16 @@ namespace Start.Entries
                 Id = id;
                 Parameters = parameters;
             }
+
+            /// <summary>The most severe class of the message and those below it.</summary>
+            public MessageClass CollectFeedbackMessageClass => ChildrenMessage.Select(child => child.CollectFeedbackMessageClass).Concat(new[] { FeedbackMessageClass }).Max();
+
+            /// <summary>The start shows no message box, so no "don't show again" was ticked.</summary>
+            public bool DisplayAgainCheckValue => false;
+
+            public int HelpId { get; internal set; }
+
+            public string HelpFile { get; internal set; }
 
             public FeedbackId Id { get; }
 

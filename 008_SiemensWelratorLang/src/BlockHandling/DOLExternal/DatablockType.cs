@@ -222,5 +222,6 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         WizardInstanceDB = 65717,
         dbUnknown = 65718,
         udt = 65719,
+        // Names the block editor frame and the LAD/FBD checks give (aliases of the same members, or values after the highest).
     }
 }
