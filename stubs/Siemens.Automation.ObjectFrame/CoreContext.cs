@@ -180,6 +180,11 @@ namespace Siemens.Automation.ObjectFrame
             return new Filter.QueryExpression(select, filter);
         }
 
+        public ICoreObjectCollectionContainer GetCoreObjectCollectionContainer()
+        {
+            return new CoreObjectCollection();
+        }
+
         public ICoreObjectCollection GetCoreObjectCollection(Filter.IQueryExpression query, ICoreObject[] startObjects, CollectionFlag flags)
         {
             return new CoreObjectCollection(((Filter.QueryExpression)query).Evaluate(this, startObjects));

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace Siemens.Automation.ObjectFrame
 {
-    internal sealed class CoreObjectCollection : List<ICoreObject>, ICoreObjectCollection
+    internal sealed class CoreObjectCollection : List<ICoreObject>, ICoreObjectCollectionContainer
     {
         public CoreObjectCollection()
         {
@@ -12,6 +12,11 @@ namespace Siemens.Automation.ObjectFrame
         public CoreObjectCollection(IEnumerable<ICoreObject> objects)
             : base(objects)
         {
+        }
+
+        public void Add(ICoreObjectCollection collection)
+        {
+            AddRange(collection);
         }
 
         /// <summary>A list in memory holds nothing to release.</summary>

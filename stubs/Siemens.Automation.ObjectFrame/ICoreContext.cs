@@ -35,6 +35,9 @@ namespace Siemens.Automation.ObjectFrame
 
         Filter.IQueryExpression CreateObjectQuery(Filter.ObjectReferenceExpression select, Filter.Iterator[] iterators, Filter.FilterCondition filter, Filter.SortCondition sort);
 
+        /// <summary>An empty list that collects the objects of the lists added to it.</summary>
+        ICoreObjectCollectionContainer GetCoreObjectCollectionContainer();
+
         ICoreObjectCollection GetCoreObjectCollection(Filter.IQueryExpression query, ICoreObject[] startObjects, CollectionFlag flags);
 
         /// <summary>As the overload above; the flag whether the query may be answered from cached results changes nothing here.</summary>
