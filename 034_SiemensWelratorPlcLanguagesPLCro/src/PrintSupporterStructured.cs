@@ -39,5 +39,20 @@ internal sealed class PrintSupporterStructured : IPrintSupporterStructured
         }
 
         internal IReadOnlyList<IDomainGrid> DomainGrids { get; }
+
+        /// <summary>Each grid writes its content through its own extractor, where it offers one.</summary>
+        public void GetContent(object contentProvidingObject, IClientContentDocument contentDocument, Siemens.Automation.CommonServices.Printing.Service.IDocumentationEventLogger eventLogger)
+        {
+            foreach (IDomainGrid domainGrid in DomainGrids)
+            {
+                (domainGrid as IPrintSupporter)?.DomainGridPrintContentExtractor?.GetContent(contentProvidingObject, contentDocument, eventLogger);
+            }
+        }
+
+        /// <summary>The grids are printed as one piece: there is nothing below them.</summary>
+        public object[] GetSubstructure(object contentProvidingObject, Siemens.Automation.CommonServices.Printing.Service.IDocumentationAttributes documentationAttributes)
+        {
+            return new object[0];
+        }
     }
 }
