@@ -188,7 +188,7 @@ namespace Siemens.Welrator.Rse.Logic.Adapter
             return moduleSlot;
         }
 
-        internal override IDictionary<RSE.Interfaces.StlStructures.MessageBandType, RSE.Interfaces.Logic.BusinessLogic.AlarmCategoryTypeId> SupportedMessageTypes
+        internal override IDictionary<Rse.Interfaces.StlStructures.MessageBandType, Rse.Interfaces.Logic.BusinessLogic.AlarmCategoryTypeId> SupportedMessageTypes
         {
             get { return s_SupportedMessageTypes; }
         }

@@ -72,7 +72,7 @@ namespace Siemens.Welrator.Rse.Logic.Adapter
 
             return virtualCollection;
         }
-        internal override IDictionary<RSE.Interfaces.StlStructures.MessageBandType, RSE.Interfaces.Logic.BusinessLogic.AlarmCategoryTypeId> SupportedMessageTypes
+        internal override IDictionary<Rse.Interfaces.StlStructures.MessageBandType, Rse.Interfaces.Logic.BusinessLogic.AlarmCategoryTypeId> SupportedMessageTypes
         {
             get { return s_SupportedMessageTypes; }
         }

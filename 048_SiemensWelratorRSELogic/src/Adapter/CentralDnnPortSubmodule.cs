@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using Siemens.Welrator.Rse.Interfaces.Adapter;
+using Siemens.Welrator.RSE.Interfaces.Adapter;
 using Siemens.Welrator.Rse.Interfaces.Logic.BusinessLogic;
 using Siemens.Welrator.Rse.Interfaces.Logic.Hardware;
 using Siemens.Welrator.Rse.Interfaces.StlStructures;

@@ -32,7 +32,7 @@ namespace Siemens.Welrator.Rse.Logic.Adapter
             // not picked up.
             m_Is300erCP = Siemens.Welrator.Rse.Logic.Hardware.HWCheck.CentralCPMasterPBIs300erCP(nodeBaseInfo);
         }
-        internal override IDictionary<RSE.Interfaces.StlStructures.MessageBandType, RSE.Interfaces.Logic.BusinessLogic.AlarmCategoryTypeId> SupportedMessageTypes
+        internal override IDictionary<Rse.Interfaces.StlStructures.MessageBandType, Rse.Interfaces.Logic.BusinessLogic.AlarmCategoryTypeId> SupportedMessageTypes
         {
             get { return s_SupportedMessageTypes; }
         }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 using Siemens.Welrator.Rse.Interfaces.StlStructures;
 using Siemens.Welrator.Rse.Interfaces.Adapter;
+using Siemens.Welrator.RSE.Interfaces.Adapter;
 using Siemens.Welrator.Rse.Interfaces.Logic.BusinessLogic;
 using Siemens.Welrator.Rse.Interfaces.Logic.Hardware;
 

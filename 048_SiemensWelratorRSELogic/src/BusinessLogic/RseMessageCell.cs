@@ -7,6 +7,7 @@ namespace Siemens.Welrator.RSE.Logic.BusinessLogic
 
     using Siemens.Automation.Basics;
     using Siemens.Automation.CommonServices;
+    using FeedbackService = Siemens.Automation.CommonServices.FeedbackService;
 
     /// <summary>Represents messages created by RSE Server</summary>
     internal class RseMessageCell : IMessageCell

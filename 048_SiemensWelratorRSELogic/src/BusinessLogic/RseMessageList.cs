@@ -3,6 +3,7 @@ namespace Siemens.Welrator.RSE.Logic.BusinessLogic
     using Siemens.Automation.Basics;
     using Siemens.Automation.Basics.Browsing;
     using Siemens.Automation.CommonServices;
+    using FeedbackService = Siemens.Automation.CommonServices.FeedbackService;
     using System;
     using System.Collections;
     using System.Collections.Generic;

@@ -5,6 +5,7 @@ using System.Globalization;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.DomainServices.FolderService;
 using Siemens.Welrator.Lang.BlockHandling;
+using DOLExternal = Siemens.Welrator.Lang.BlockHandling.DOLExternal;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.Rse.Interfaces;
 using Siemens.Welrator.Rse.Interfaces.Exceptions;

@@ -5,6 +5,7 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.DomainServices;
+using Siemens.Welrator.Lang.Build.DOLExternal;
 
 using Siemens.Welrator.Hwcn;
 using Siemens.Welrator.PlcLanguages.BlockLogic;

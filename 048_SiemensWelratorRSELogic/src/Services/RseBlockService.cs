@@ -37,6 +37,7 @@ using IConfiguration = Siemens.Welrator.Rse.Interfaces.Logic.BusinessLogic.IConf
 using IFeedbackLog = Siemens.Welrator.Rse.Interfaces.Logic.BusinessLogic.IFeedbackLog;
 using IRseSettingsProxy = Siemens.Welrator.Rse.Interfaces.Logic.BusinessLogic.IRseSettingsProxy;
 using IRseInstanceData = Siemens.Welrator.Rse.Interfaces.Logic.BusinessLogic.IRseInstanceData;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.Rse.Logic.Services;
 

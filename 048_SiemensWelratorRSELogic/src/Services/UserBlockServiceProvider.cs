@@ -14,7 +14,7 @@ using Siemens.Welrator.RSE.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using static Siemens.Welrator.Rse.Logic.RSECoreObject;
+using static Siemens.Welrator.Rse.Logic.Services.RSECoreObject;
 
 namespace Siemens.Welrator.Rse.Logic.Services
 {

@@ -1,4 +1,5 @@
 using Siemens.Automation.DomainServices;
+using Siemens.Welrator.Lang.Build.DOLExternal;
 
 namespace Siemens.Welrator.Rse.Interfaces.Logic.Services
 {

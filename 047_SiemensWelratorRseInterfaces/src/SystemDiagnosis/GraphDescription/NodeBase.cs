@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+
+namespace Siemens.Welrator.SystemDiagnosis.GraphDescription
+{
+    /// <summary>
+    /// A node of the system diagnosis graph (a station, module or submodule of the hardware): its address in the
+    /// rack, its parameters and logical addresses, and the nodes below it.
+    /// </summary>
+    public class NodeBase
+    {
+        private readonly List<NodeBase> m_ChildNodes = new List<NodeBase>();
+        private readonly List<InstanceParameter> m_InstanceParameters = new List<InstanceParameter>();
+
+        public string Name { get; set; }
+
+        /// <summary>The node's number in the graph (its diagnosis id).</summary>
+        public int DnnId { get; set; }
+
+        public GeoAddress GeoAddress { get; set; }
+
+        public NodeParameters NodeParameters { get; set; }
+
+        public ReadOnlyCollection<NodeBase> ChildNodes => m_ChildNodes.AsReadOnly();
+
+        public LogicalAddressList LogicalAddressList { get; set; }
+
+        public ReadOnlyCollection<InstanceParameter> InstanceParameters => m_InstanceParameters.AsReadOnly();
+
+        public void AddChildNode(NodeBase child)
+        {
+            m_ChildNodes.Add(child);
+        }
+
+        public void AddInstanceParameter(InstanceParameter instanceParameter)
+        {
+            m_InstanceParameters.Add(instanceParameter);
+        }
+    }
+}
