@@ -25,5 +25,7 @@ namespace Siemens.Automation.Basics.Browsing
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         AllowSingleElement = 8192,
         Eager = 16384,
+        // Members the RSE (parts 047, 048) names (values after the highest):
+        Synchronous = 16385,
     }
 }

@@ -52,5 +52,11 @@ namespace Siemens.Automation.Basics.DataBinding
         InformationValue = 46,
         StrongError = 47,
         Default = 48,
+        // Members the RSE (parts 047, 048) names (values after the highest):
+        ConvertingError = 49,
+        Critical = 50,
+        Empty = 51,
+        InputAccepted = 52,
+        eError = 53,
     }
 }

@@ -77,5 +77,8 @@ namespace Siemens.Automation.Basics.DataBinding
         ItemEnableChanged = 2147483648,
         SettingChanged = 4294967296,
         PropertyVisualizationChanged = 8589934592,
+        // Members the RSE (parts 047, 048) names (values after the highest):
+        AlarmMemberChanged = 8589934593,
+        Visualization = 8589934594,
     }
 }

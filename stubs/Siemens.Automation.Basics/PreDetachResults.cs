@@ -44,5 +44,7 @@ namespace Siemens.Automation.Basics
         Free = 36,
         Detach = 37,
         NoErrors = 38,
+        // Members the RSE (parts 047, 048) names (values after the highest):
+        Denied = 39,
     }
 }

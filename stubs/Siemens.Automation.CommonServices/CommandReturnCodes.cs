@@ -94,5 +94,8 @@ namespace Siemens.Automation.CommonServices
         InvalidArguments = 86,
         FailedInvalid = 87,
         Completed = 88,
+        // Members the RSE (parts 047, 048) names (values after the highest):
+        Executed_WithWarnings = 89,
+        UnHandled = 90,
     }
 }

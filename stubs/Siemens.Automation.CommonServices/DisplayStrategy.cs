@@ -174,5 +174,8 @@ namespace Siemens.Automation.CommonServices
         Sync = 165,
         PopUpClosingFeedback = 166,
         EmitMessageBox = 167,
+        // Members the RSE (parts 047, 048) names (values after the highest):
+        Message_FullText = 168,
+        TargetSpecific_AlarmServices = 169,
     }
 }

@@ -86,5 +86,8 @@ namespace Siemens.Automation.CommonServices
         NonUndoable = 78,
         ApplyChanges = 79,
         FullyManagedUndo = 80,
+        // Members the RSE (parts 047, 048) names (values after the highest):
+        FromSnapshot = 81,
+        UseCustomDescription = 82,
     }
 }

@@ -47,5 +47,7 @@ namespace Siemens.Automation.DomainModel
         CONTACT,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         GetErstesOperandRechtsString = 40,
+        // Members the RSE (parts 047, 048) names (values after the highest):
+        SYMBOL = 41,
     }
 }

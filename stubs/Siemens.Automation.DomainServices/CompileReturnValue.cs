@@ -14,5 +14,11 @@ namespace Siemens.Automation.DomainServices
         Nothing,
         CompileCompletedOk,
         CompileFailed,
+        // Members the RSE (parts 047, 048) names (values after the highest):
+        NEEDED_AND_DONE,
+        NEEDED_AND_FAILED,
+        eCompileError,
+        eCompileExeption,
+        eCompileOK,
     }
 }

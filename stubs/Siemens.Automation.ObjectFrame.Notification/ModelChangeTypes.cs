@@ -98,5 +98,11 @@ namespace Siemens.Automation.ObjectFrame.Notification
         MembershipChanges = 8241,
         CoreObject = 8242,
         CoreAttribute = 8243,
+        // The changes the RSE names: an object created, its data, its structure (below it, recursively).
+        New = Created,
+        DataChanged = AttributesChanged,
+        StructureChanged = Structure,
+        RecursiveChildChanged = ChildAdded | ChildRemoved,
+        ModeChanged = 4194304,
     }
 }

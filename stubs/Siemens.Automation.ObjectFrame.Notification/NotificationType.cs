@@ -91,5 +91,7 @@ namespace Siemens.Automation.ObjectFrame.Notification
         LastChanged = 67,
         CommandOfOtherTarget = 68,
         Before = 69,
+        // Members the RSE (parts 047, 048) names (values after the highest):
+        ChangeType = 70,
     }
 }

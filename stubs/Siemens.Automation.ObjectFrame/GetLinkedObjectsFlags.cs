@@ -212,5 +212,9 @@ namespace Siemens.Automation.ObjectFrame
         DoNotLoad = 4611686018427387925,
         CheckObjectSpecific = 4611686018427387926,
         HasNoTargetObject = 4611686018427387927,
+        // The link directions the RSE names.
+        ForwardReferences = Forward,
+        BackReferences = GetReferencingObjects,
+        WeakReferences = Weak,
     }
 }
