@@ -89,5 +89,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         New = 512,
         Offline = offline,
         cHasNotBeenChanged = 192,
+        // Members the RSE (parts 047, 048) names (values after the highest):
+        Latest = 513,
     }
 }

@@ -21,6 +21,10 @@ namespace Siemens.Welrator.HwConfiguration.Application.Services.Printing.Propert
         FieldSet = 15,
         GridItem = 16,
         PropertyCollectionSection = 17,
-        WrapText = 18
+        WrapText = 18,
+        // Members the RSE (parts 047, 048) names (values after the highest):
+        Collapsed = 19,
+        NameOnly = 20,
+        TableRow = 21,
     }
 }
