@@ -10,6 +10,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         Static,
         Temp,
         Input,
+        // The name the RSE gives the input section.
+        Var_Input = Input,
         Output,
         Return,
         TEMP,

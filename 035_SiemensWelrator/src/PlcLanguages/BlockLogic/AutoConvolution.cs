@@ -167,6 +167,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         SystemSimatic = 28,
         eNone = 29,
         eTIA = 30,
+        // Members the RSE (parts 047, 048) names (values after the highest):
+        GlobalLibrary = 31,
     }
 
     /// <summary>

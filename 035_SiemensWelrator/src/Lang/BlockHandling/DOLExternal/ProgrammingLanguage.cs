@@ -317,5 +317,11 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         GRAPH_SINGLELEVEL = 304,
         // Names the block logic gives.
         UNI_ST_LANG = 305,
+        // Members the RSE (parts 047, 048) names (values after the highest):
+        AWL_KOP_FUP = 306,
+        DontCare = 307,
+        RSE = 308,
+        SIMATIC_RSE_DATA = 309,
+        UNDECLARED = 310,
     }
 }

@@ -42,5 +42,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       Public = 18,
       Self = 19,
       Source = 20,
+      // Members the RSE (parts 047, 048) names (values after the highest):
+      Projekt = 21,
    }
 }
