@@ -176,5 +176,16 @@ namespace Siemens.Welrator.RSE.Interfaces
 		DB = 10,
 		FC = 12,
 		FB = 14,
+		// Members the RSE's callers name (values chosen free, bits where the callers combine them):
+		None = 15,
+		SIMATIC_DB = 16,
+		SIMATIC_FB = 17,
+		SIMATIC_FC = 18,
+		SIMATIC_OB = 19,
+		UDT_DEFAULT = 20,
+		Unknown = 21,
+		eRSEDBType = 22,
+		eRSEFBType = 23,
+		eRSEOBType = 24,
 	}
 }

@@ -16,6 +16,19 @@ namespace Siemens.Welrator.Rse.Interfaces.StlStructures
         IDSANWBAUSTVAR11ErrorInformation = 9011, // Fehlerinformation
         IDSANWBAUSTEMPTY = -1,
         None =  0,
+        // Members the RSE's callers name (values chosen free, bits where the callers combine them):
+        ChannelNoLogicalKey = 9012,
+        Channel_ErrorLogicalKey = 9013,
+        EV_CLogicalKey = 9014,
+        EV_IDLogicalKey = 9015,
+        Empty = 9016,
+        ErrClassLogicalKey = 9017,
+        ErrorNoLogicalKey = 9018,
+        HErrClassLogicalKey = 9019,
+        IO_FLAGLogicalKey = 9020,
+        LogAdrLogicalKey = 9021,
+        SFC_RET_VALLogicalKey = 9022,
+        TextlistIdLogicalKey = 9023,
     }
 
     #endregion

@@ -10,6 +10,13 @@ namespace Siemens.Welrator.Rse.Interfaces.Logic.BusinessLogic
         Allgemein,
         Meldungseinstellungen,
         Diagnoseunterstuetzung,
-        Systemdiagnosebausteine
+        Systemdiagnosebausteine,
+        // Members the RSE's callers name (values chosen free, bits where the callers combine them):
+        Blocks = 5,
+        Compilation = 6,
+        DiagnosticStatusDB = 7,
+        LastValidRseSection = 8,
+        No = 9,
+        RseValidationSection = 10,
     }
 }

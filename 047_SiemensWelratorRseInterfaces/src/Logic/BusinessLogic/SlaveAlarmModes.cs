@@ -21,7 +21,28 @@ namespace Siemens.Welrator.Rse.Interfaces.Logic.BusinessLogic
         /// node can match both of them.
         /// </summary>
         AlarmZentral = 0x0040 | 0x0100,
-        AlarmProfinet = 0x0180        // 0x180
+        AlarmProfinet = 0x0180,        // 0x180
+        // Members the RSE's callers name (values chosen free, bits where the callers combine them):
+        AlarmModePnIo = 512,
+        AlarmTypePO = 1024,
+        AlarmTypeStatus = 2048,
+        AlarmsForAllStations = 4096,
+        ByAssemblyAndRepair = 8192,
+        ByEachAssemblyStandby = 16384,
+        CHANNELDIAGNOSTIC = 32768,
+        ConfigurableNumbers = 65536,
+        DIAGNOSTIC = 131072,
+        ErrorMode1 = 262144,
+        ErrorMode3 = 524288,
+        FOR_HARDWARE = 1048576,
+        Legacy = 2097152,
+        MASTER_DEVICE_SIACT = 4194304,
+        NONE = 8388608,
+        PROCESS = 16777216,
+        PULLPLUG = 33554432,
+        SAM_DISABLED = 67108864,
+        SAM_DPV0_ALARM = 134217728,
+        SAM_DPV1_ALARM = 268435456,
     }
 
 }

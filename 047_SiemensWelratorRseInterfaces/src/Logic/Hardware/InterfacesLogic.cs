@@ -46,7 +46,11 @@ namespace Siemens.Welrator.RSE.Interfaces.Logic.Hardware
 		/// </summary>
 		Default = 0,
 		Digital,
-		Analog
+		Analog,
+		// Members the RSE's callers name (values chosen free, bits where the callers combine them):
+		NoneSet = 3,
+		eM200 = 4,
+		eM200D = 5,
 	};
 
 }

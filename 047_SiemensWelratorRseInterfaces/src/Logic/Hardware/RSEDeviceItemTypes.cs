@@ -34,7 +34,9 @@ namespace Siemens.Welrator.Rse.Interfaces.Logic.Hardware
         Virtual = 262144U,
         SubSubModule = 524288U,
         MastersystemCarrier = 1048576U,
-        All = 0xFFFFFFFF
+        All = 0xFFFFFFFF,
+        // Members the RSE's callers name (values chosen free, bits where the callers combine them):
+        Unknown = 4294967296,
     }
     #endregion
 }

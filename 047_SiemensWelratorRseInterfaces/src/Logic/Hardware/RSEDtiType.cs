@@ -15,6 +15,20 @@ namespace Siemens.Welrator.Rse.Interfaces.Logic.Hardware
         SubModule,
         IntelligentChannel,
         IoDeviceAgent = 11,
+        // Members the RSE's callers name (values chosen free, bits where the callers combine them):
+        Dt = 12,
+        HwyIsoMax = 13,
+        Internal = 14,
+        Slave = 15,
+        SpecialComponent = 16,
+        eCommutationECPlatform = 17,
+        eInvalid = 18,
+        eMasterCouplingDevice = 19,
+        ePluggableECPlatform = 20,
+        ePluggableHardwareComponent = 21,
+        ePluggableHardwareComponentAbstraction = 22,
+        eSubModule = 23,
+        eWaysideCoupler = 24,
     }
     #endregion
 }

@@ -14,6 +14,8 @@ namespace Siemens.Welrator.Rse.Interfaces.Logic.Hardware
         Output,
         Diagnostics = 16,
         Substitution = 32,
-        QualityInfo = 64
+        QualityInfo = 64,
+        // Members the RSE's callers name (values chosen free, bits where the callers combine them):
+        Diagnose = 65,
     }
 }

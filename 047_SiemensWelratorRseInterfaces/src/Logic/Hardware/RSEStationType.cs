@@ -13,7 +13,17 @@ namespace Siemens.Welrator.Rse.Interfaces.Logic.Hardware
         ProfibusDP,
         ProfinetIO,
         Asi,
-        Virtual
+        Virtual,
+        // Members the RSE's callers name (values chosen free, bits where the callers combine them):
+        DP_STATION = 8,
+        eCENTRAL = 9,
+        eDEVICE = 10,
+        eDP = 11,
+        eIRT = 12,
+        eInvalid = 13,
+        eRT = 14,
+        eS5 = 15,
+        eTSEND = 16,
     }
     #endregion
 }

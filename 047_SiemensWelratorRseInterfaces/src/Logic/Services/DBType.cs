@@ -40,6 +40,17 @@ namespace Siemens.Welrator.Rse.Interfaces.Logic.Services
         /// <summary>
         /// FB context
         /// </summary>
-        FB
+        FB,
+        // Members the RSE's callers name (values chosen free, bits where the callers combine them):
+        DB = 9,
+        Db = 10,
+        DbDiagnosticStatus = 11,
+        DbGlobal = 12,
+        GlobalDB = 13,
+        NotADB = 14,
+        PB = 15,
+        PN = 16,
+        RSEDB = 17,
+        UserBlockDB = 18,
     }
 }

@@ -10,6 +10,9 @@ namespace Siemens.Welrator.Rse.Interfaces.Logic.Services
         /// </summary>
         StartUpAndCyclicOBs = 0 ,
         ErrorOBs,
-        All
+        All,
+        // Members the RSE's callers name (values chosen free, bits where the callers combine them):
+        Error = 3,
+        Normal = 4,
     }
 }

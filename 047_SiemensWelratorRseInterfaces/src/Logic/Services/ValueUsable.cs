@@ -25,6 +25,10 @@ namespace Siemens.Welrator.Rse.Interfaces.Logic.Services
         /// It cannot be changed but no other block is using it.
         /// This value will become Free, if actual selected FB or Variable object will get a new value.
         /// </summary>
-        Owner
+        Owner,
+        // Members the RSE's callers name (values chosen free, bits where the callers combine them):
+        CreateNew = 4,
+        NotUsable = 5,
+        Reusable = 6,
     }
 }
