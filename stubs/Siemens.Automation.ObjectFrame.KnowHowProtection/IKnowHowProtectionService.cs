@@ -3,5 +3,13 @@ namespace Siemens.Automation.ObjectFrame.KnowHowProtection
 {
     public interface IKnowHowProtectionService
     {
+        /// <summary>The hash of the password that protects an object, as stored with it.</summary>
+        string HashPassword(string password);
+
+        /// <summary>The key of the kind for the object, made from the password.</summary>
+        ICoreKey GenerateDefaultKey(ICoreObject coreObject, CoreKeyType keyType, string password);
+
+        /// <summary>The text encrypted with the key.</summary>
+        string EncryptString(string text, ICoreKey key);
     }
 }
