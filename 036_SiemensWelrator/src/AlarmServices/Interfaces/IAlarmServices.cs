@@ -6,5 +6,7 @@ namespace Siemens.Welrator.AlarmServices.Interfaces
     public interface IAlarmServices
     {
         Alarms.IAlarmManager AlarmManager { get; }
+
+        AlarmClasses.IAlarmClassManager AlarmClassManager { get; }
     }
 }

@@ -6,5 +6,16 @@ namespace Siemens.Welrator.AlarmServices.Interfaces.AlarmClasses
         string Name { get; }
 
         bool Acknowledgement { get; }
+
+        /// <summary>The number that tells the class apart in the project.</summary>
+        int GlobalId { get; }
+
+        int Priority { get; }
+
+        event System.EventHandler<Siemens.Welrator.AlarmServices.EventArgs.AlarmEventArgs> NameChanged;
+
+        event System.EventHandler<Siemens.Welrator.AlarmServices.EventArgs.AlarmEventArgs> AcknowledgementChanged;
+
+        event System.EventHandler<Siemens.Welrator.AlarmServices.EventArgs.AlarmEventArgs> PriorityChanged;
     }
 }

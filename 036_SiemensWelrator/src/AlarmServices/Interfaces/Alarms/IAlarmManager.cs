@@ -14,5 +14,17 @@ namespace Siemens.Welrator.AlarmServices.Interfaces.Alarms
         void ImportIxtaRoML(ICoreObject parent, string memberName, XmlReader reader);
 
         void ExportIxtaRoml(ICoreObject parent, string memberName, XmlWriter writer);
+
+        /// <summary>The alarm of the controller with the number; null if it has none.</summary>
+        IAlarm GetAlarm(ICoreObject controller, uint alarmNumber);
+
+        /// <summary>The alarm of the controller with the unique id; null if it has none.</summary>
+        IAlarm GetAlarm(ICoreObject controller, ulong alarmUid);
+
+        /// <summary>Creates an alarm of a controller of the older kind, reserving the slots for its event messages.</summary>
+        ISimpleControllerAlarm CreateSmallControllerAlarm(ICoreObject controller, string name, uint alarmNumber, int reserveEventMessageSlots);
+
+        /// <summary>Creates a system diagnosis alarm of a controller of the newer kind.</summary>
+        IControllerAlarmPlus CreateSystemDiagnosticsAlarm(ICoreObject controller, string name, AlarmType type, uint alarmNumber, int messageLength);
     }
 }

@@ -1,0 +1,17 @@
+using System.Globalization;
+
+namespace Siemens.Welrator.AlarmServices.Interfaces.Alarms
+{
+    /// <summary>The texts of a controller alarm by their index (0 the info text, 1 the alarm text, 2 and on the additional texts), in each language.</summary>
+    public interface ISimpleControllerAlarmTextCollection
+    {
+        string GetText(int index, CultureInfo culture);
+
+        void SetText(int index, CultureInfo culture, string text);
+
+        /// <summary>Sets the text of the index for the languages that have none of their own.</summary>
+        void SetDefaultText(int index, string text);
+
+        void SetInfoText(CultureInfo culture, string text);
+    }
+}
