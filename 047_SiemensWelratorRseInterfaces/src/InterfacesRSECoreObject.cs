@@ -187,5 +187,13 @@ namespace Siemens.Welrator.RSE.Interfaces
 		eRSEDBType = 22,
 		eRSEFBType = 23,
 		eRSEOBType = 24,
+		ArrayDb = 25,
+		Db = 26,
+		Dbx = 27,
+		Fb = 28,
+		Fc = 29,
+		GlobalDB = 30,
+		GlobalDBx = 31,
+		Version = 32,
 	}
 }

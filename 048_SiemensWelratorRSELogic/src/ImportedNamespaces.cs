@@ -17,9 +17,7 @@ namespace Siemens.Automation.ReleaseManagement.ReleaseCheckInfos { }
 namespace Siemens.Automation.UserManagement.BL { }
 namespace Siemens.Automation.UserProjectManagement.DataAbstraction { }
 // The program's own:
-namespace Siemens.Welrator.AlarmServices.Constants { }
 namespace Siemens.Welrator.AlarmServices.DataBinding.TypeConverters { }
-namespace Siemens.Welrator.AlarmServices.Exceptions { }
 namespace Siemens.Welrator.AlarmServices.Helper { }
 namespace Siemens.Welrator.AlarmServices.Interfaces.Alarm { }
 namespace Siemens.Welrator.AlarmServices.Interfaces.AlarmMessages { }
@@ -52,13 +50,10 @@ namespace Siemens.Welrator.Rse.Interfaces.Logic.Tag { }
 namespace Siemens.Welrator.Rse.Interfaces.Logic.Tags { }
 namespace Siemens.Welrator.Rse.Interfaces.Logic.Validation { }
 namespace Siemens.Welrator.Rse.Interfaces.VariableTable { }
-namespace Siemens.Welrator.Rse.Logic.Adapter.ThreadSave { }
 namespace Siemens.Welrator.Rse.Logic.DataAbstraction { }
 namespace Siemens.Welrator.Rse.Logic.Engineering { }
 namespace Siemens.Welrator.Rse.Logic.Logging { }
 namespace Siemens.Welrator.Rse.Logic.Services.AlarmServices.TextStore { }
-namespace Siemens.Welrator.RSE.Gui.Common { }
-namespace Siemens.Welrator.RSE.Interfaces.Exceptions { }
 namespace Siemens.Welrator.RSE.Locations { }
 namespace Siemens.Welrator.RSE.Logic.Hardware { }
 namespace Siemens.Welrator.SystemDiagnosis.Model { }

@@ -845,7 +845,6 @@ namespace Siemens.Welrator.RSE.Interfaces.Adapter
 		/// Last value is 63; a new member appended after it gets 64.
 		/// </summary>
 		DPSoftStarterDevice3RW5x, //63
-		// Members the RSE's callers name (values chosen free, bits where the callers combine them):
 		ASI_BUS = 64,
 		ASI_BUS_SYSTEM = 65,
 		ASI_STATION = 66,
@@ -965,6 +964,7 @@ namespace Siemens.Welrator.RSE.Interfaces.Adapter
 		SITOP_PSU8600_ILSI_SUBMODULE = 180,
 		SITOP_PSU8600_UPS8600 = 181,
 		Undefined = 182,
+		AT_ASISLAVE = 183,
 	}
 
 	#endregion

@@ -14,11 +14,25 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
         bool ET200AL { get; }
 
+        bool ET200B { get; }
+
+        bool ET200L_SC { get; }
+
         bool ET200Pro { get; }
 
         bool ET200S { get; }
 
         bool ET200SP { get; }
+
+        bool ET200X { get; }
+
+        bool ET200iSP { get; }
+
+        bool Foreign { get; }
+
+        bool GSD { get; }
+
+        bool GSDML { get; }
 
         bool IM { get; }
 

@@ -37,6 +37,11 @@ namespace Siemens.Welrator.Rse.Interfaces.StlStructures
         eBusUnit = 24,
         eModul = 25,
         eSlave = 26,
+        Adapter = 27,
+        ECAddress = 28,
+        FHCAddress = 29,
+        HardwareConfigDevice = 30,
+        Undefined = 31,
     }
     #endregion
 }

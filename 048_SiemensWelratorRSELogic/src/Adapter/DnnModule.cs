@@ -45,6 +45,21 @@ namespace Siemens.Welrator.Rse.Logic.Adapter
 			return text != null && value != null && text.StartsWith(value, false, CultureInfo.InvariantCulture);
 		}
 
+		/// <summary>Whether the text ends with the value, compared with the invariant culture; false for a null text.</summary>
+		public static bool EndsWithInvariantCulture(string text, string value)
+		{
+			return text != null && value != null && text.EndsWith(value, false, CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>
+		/// The address info of an address the module is reached by without an IO address of its own (its DnnId, or
+		/// the base address of a child): of type Other, as for nodes behind a 300 CP.
+		/// </summary>
+		public static ComponentInfoBaseGetAddressReturnValue GetAddress(int address)
+		{
+			return new ComponentInfoBaseGetAddressReturnValue(address, AddressType.Other);
+		}
+
 		/// <summary>Whether the two texts are equal, compared with the invariant culture.</summary>
 		public static bool EqualWithInvariantCulture(string first, string second)
 		{

@@ -232,7 +232,7 @@ namespace Siemens.Welrator.Rse.Logic.BusinessLogic
       }
       // alarm is E4 one
       // put in dictionary
-      new Siemens.Welrator.RSE.Logic.BusinessLogic.RseAlarmNumber(this, alarmNumber, CategoryId, errorTextListID);
+      new Siemens.Welrator.Rse.Logic.BusinessLogic.RseAlarmNumber(this, alarmNumber, CategoryId, errorTextListID);
     }
 
 

@@ -1,6 +1,6 @@
 using Siemens.Welrator.Rse.Interfaces.Adapter;
 using Siemens.Welrator.Rse.Interfaces.Logic.BusinessLogic;
-using Siemens.Welrator.Rse.Logic.Adapter.ThreadSave;
+using Siemens.Welrator.RSE.Logic.Adapter.ThreadSave;
 using System.Threading;
 
 namespace Siemens.Welrator.Rse.Logic.BusinessLogic

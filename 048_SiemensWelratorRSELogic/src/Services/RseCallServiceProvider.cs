@@ -21,7 +21,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.Rse.Interfaces.Logic.BusinessLogic;
 using Siemens.Welrator.Rse.Interfaces.Logic.Services;
 using Siemens.Welrator.RSE.Interfaces;
-using Siemens.Welrator.RSE.Interfaces.Exceptions;
+using Siemens.Welrator.Rse.Interfaces.Exceptions;
 using RSECallServiceProviderRes = Siemens.Welrator.Rse.Logic.__res.General;
 using IdentManagerExternal = Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.IIdentManagerExternal;
 using IdentManagerRegisterMode = Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.IdentManagerRegisterMode;

@@ -12,5 +12,8 @@ namespace Siemens.Welrator.Rse.Interfaces.Logic.BusinessLogic
         /// </summary>
         IStlCodeGenAlarm RegisterAlarm(AlarmCategoryTypeId categoryId, int errorTextListID);
 
+        /// <summary>Writes the registered alarms into the controller's alarms.</summary>
+        void WriteAlarms();
+
     }
 }

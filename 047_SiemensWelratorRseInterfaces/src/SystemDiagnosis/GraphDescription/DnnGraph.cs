@@ -4,5 +4,8 @@ namespace Siemens.Welrator.SystemDiagnosis.GraphDescription
     public class DnnGraph
     {
         public NodeBase ToplevelNode { get; set; }
+
+        /// <summary>The text lists of the whole graph, the manufacturers' among them.</summary>
+        public System.Collections.Generic.IList<TextListInfo> TextListInfo { get; } = new System.Collections.Generic.List<TextListInfo>();
     }
 }

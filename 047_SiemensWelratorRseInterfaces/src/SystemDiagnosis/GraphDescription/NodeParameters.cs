@@ -8,5 +8,8 @@ namespace Siemens.Welrator.SystemDiagnosis.GraphDescription
 
         /// <summary>The kind of hardware object (by the numbers of the RSE device item types).</summary>
         public int DeviceItemType { get; set; }
+
+        /// <summary>The diagnosis keywords of the node (the kinds of diagnosis it reports).</summary>
+        public System.Collections.ObjectModel.ReadOnlyCollection<DiagnosticKeyword> DiagnosticKeyword { get; set; }
     }
 }

@@ -1,0 +1,13 @@
+namespace Siemens.Welrator.SystemDiagnosis.GraphDescription
+{
+    /// <summary>The identification of a node of the system diagnosis graph.</summary>
+    public class IdentData
+    {
+        public string ShortName { get; set; }
+
+        public string OrderId { get; set; }
+
+        /// <summary>The number of channels the node reports diagnosis for.</summary>
+        public byte MaxChannelDiagnostics { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.Linq;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.AlarmServices.Interfaces.AlarmClasses;
+using Siemens.Welrator.Rse.Interfaces.StlStructures;
+
+namespace Siemens.Welrator.Rse.Logic.DataBinding.TypeConverters
+{
+    /// <summary>Converts an alarm's priority for the property grids.</summary>
+    public class PriorityTypeConverter : Int32Converter
+    {
+    }
+}
