@@ -25,5 +25,17 @@ namespace Siemens.Automation.CommonServices
         public string Text { get; }
         public bool ShowDetails { get; }
         public object[] Arguments { get; }
+
+        /// <summary>The arguments the message's text is formatted with.</summary>
+        public object[] GetParameters() => Arguments;
+
+        /// <summary>Where the message points to: the owner, where it is a navigator.</summary>
+        public ILocationNavigator LocationNavigator => Owner as ILocationNavigator;
+
+        /// <summary>Whether the user ticked not to be shown the message again.</summary>
+        public bool DoNotDisplayAgainChecked { get; set; }
+
+        /// <summary>What the user typed in answer to the message.</summary>
+        public string UserInput { get; set; }
     }
 }

@@ -9,5 +9,8 @@ namespace Siemens.Automation.DomainServices
         void RegisterLoadType4Download(ICoreObject coreObject, string loadType);
 
         void RegisterLoadType4Upload(ICoreObject coreObject, string loadType);
+
+        /// <summary>The load types registered for the object's download.</summary>
+        System.Collections.Generic.IList<string> GetLoadTypes4Download(ICoreObject coreObject);
     }
 }

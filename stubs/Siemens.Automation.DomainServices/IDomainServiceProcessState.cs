@@ -3,5 +3,10 @@ namespace Siemens.Automation.DomainServices
 {
     public interface IDomainServiceProcessState
     {
+        /// <summary>The text that tells what the process does now.</summary>
+        string ActionInfo { get; set; }
+
+        /// <summary>Moves the sender's progress on by the step; the sender's progress so far.</summary>
+        long IncreaseProgressValue(object sender, long step);
     }
 }

@@ -3,5 +3,33 @@ namespace Siemens.Automation.ObjectFrame.Events
 {
     public class CoreObjectCollectionEventArgs : System.EventArgs
     {
+        public CoreObjectCollectionEventArgs()
+        {
+        }
+
+        /// <summary>A change of a list of objects: the object, how the list changed, and its position before and after.</summary>
+        public CoreObjectCollectionEventArgs(CoreObjectEventArgs objectEventArgs, CollectionEventReason reason, int oldIndex, int newIndex)
+        {
+            Object = objectEventArgs?.CoreObject;
+            Reason = reason;
+            OldIndex = oldIndex;
+            NewIndex = newIndex;
+        }
+
+        public CoreObjectCollectionEventArgs(ICoreObject coreObject, CollectionEventReason reason, int oldIndex, int newIndex)
+        {
+            Object = coreObject;
+            Reason = reason;
+            OldIndex = oldIndex;
+            NewIndex = newIndex;
+        }
+
+        public ICoreObject Object { get; }
+
+        public CollectionEventReason Reason { get; }
+
+        public int OldIndex { get; }
+
+        public int NewIndex { get; }
     }
 }

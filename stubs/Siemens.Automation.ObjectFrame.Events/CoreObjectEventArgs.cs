@@ -3,5 +3,16 @@ namespace Siemens.Automation.ObjectFrame.Events
 {
     public class CoreObjectEventArgs : System.EventArgs
     {
+        public CoreObjectEventArgs()
+        {
+        }
+
+        public CoreObjectEventArgs(ICoreObject coreObject)
+        {
+            CoreObject = coreObject;
+        }
+
+        /// <summary>The object the event is about.</summary>
+        public ICoreObject CoreObject { get; }
     }
 }

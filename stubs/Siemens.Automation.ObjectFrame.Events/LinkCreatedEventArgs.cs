@@ -3,5 +3,16 @@ namespace Siemens.Automation.ObjectFrame.Events
 {
     public class LinkCreatedEventArgs : System.EventArgs
     {
+        public LinkCreatedEventArgs()
+        {
+        }
+
+        public LinkCreatedEventArgs(ICoreObject addedObject)
+        {
+            AddedObject = addedObject;
+        }
+
+        /// <summary>The object the new link leads to.</summary>
+        public ICoreObject AddedObject { get; }
     }
 }

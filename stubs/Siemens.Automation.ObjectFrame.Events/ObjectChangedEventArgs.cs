@@ -3,5 +3,28 @@ namespace Siemens.Automation.ObjectFrame.Events
 {
     public class ObjectChangedEventArgs : System.EventArgs
     {
+        public ObjectChangedEventArgs()
+        {
+        }
+
+        public ObjectChangedEventArgs(ICoreObject coreObject, object oldValue, string attribute, object newValue)
+        {
+            CoreObject = coreObject;
+            OldValue = oldValue;
+            Attribute = attribute;
+            NewValue = newValue;
+        }
+
+        public ICoreObject CoreObject { get; }
+
+        /// <summary>The name of the attribute that changed.</summary>
+        public string Attribute { get; }
+
+        public object OldValue { get; }
+
+        public object NewValue { get; }
+
+        /// <summary>Whether the change comes from an undo.</summary>
+        public bool CreatedDuringUndo { get; set; }
     }
 }

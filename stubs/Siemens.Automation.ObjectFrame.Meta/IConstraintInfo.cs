@@ -5,5 +5,8 @@ namespace Siemens.Automation.ObjectFrame.Meta
     public interface IConstraintInfo
     {
         string Value { get; }
+
+        /// <summary>What the constraint limits.</summary>
+        ConstraintType ConstraintType { get; }
     }
 }

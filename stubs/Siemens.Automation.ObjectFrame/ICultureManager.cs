@@ -4,5 +4,8 @@ namespace Siemens.Automation.ObjectFrame
     public interface ICultureManager
     {
         System.Globalization.CultureInfo EditingCulture { get; }
+
+        /// <summary>The languages the project uses.</summary>
+        System.Collections.Generic.IList<System.Globalization.CultureInfo> GetUsedCultures();
     }
 }

@@ -3,5 +3,8 @@ namespace Siemens.Automation.UserProjectManagement.BL.PrimaryProject
 {
     public interface IPrimaryProjectManager
     {
+        event System.EventHandler<Siemens.Automation.ProjectManager.TiaProjectEventArgs> ProjectOpened;
+
+        event System.EventHandler ProjectClosed;
     }
 }

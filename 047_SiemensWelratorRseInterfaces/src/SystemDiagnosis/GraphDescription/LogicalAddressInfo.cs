@@ -1,4 +1,4 @@
-using Siemens.Welrator.Rse.Interfaces.Logic.Hardware;
+using Siemens.Welrator.RSE.Interfaces.Logic.Hardware;
 
 namespace Siemens.Welrator.SystemDiagnosis.GraphDescription
 {

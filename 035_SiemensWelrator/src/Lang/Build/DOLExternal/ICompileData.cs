@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
     /// </summary>
     public interface ICompileData
     {
+        /// <summary>The object the compile was started on (a device, a controller ...).</summary>
+        Siemens.Automation.ObjectFrame.ICoreObject CompileBase { get; }
     }
 }

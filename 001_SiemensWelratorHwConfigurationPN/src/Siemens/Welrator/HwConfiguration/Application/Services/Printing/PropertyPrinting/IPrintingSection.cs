@@ -29,5 +29,14 @@ namespace Siemens.Welrator.HwConfiguration.Application.Services.Printing.Propert
         IPrintingSection AddSubSection(string sectionId, string name, int sortIndex, PrintingSectionStyle style, int width = 0, IActionDataPrintItem printItem = null);
 
         void SetSectionValues(string name, int sortIndex, PrintingSectionStyle style, int width = 0);
+
+        /// <summary>The data the section is printed into.</summary>
+        IPrintingData PrintingData { get; }
+
+        /// <summary>Whether the section was written into its printing data.</summary>
+        bool IsSerialized { get; }
+
+        /// <summary>Writes the section into its printing data.</summary>
+        void Serialize();
     }
 }
