@@ -83,5 +83,7 @@ namespace Siemens.Automation.Basics.DataBinding
         ValidateValue = Validation,
         InvalidateAll = All,
         Property = ValueChanged,
+        AlarmMemberChanged = 8589934593,
+        Visualization = 8589934594,
     }
 }

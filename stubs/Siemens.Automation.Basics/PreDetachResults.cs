@@ -48,5 +48,6 @@ namespace Siemens.Automation.Basics
         SuccessfulDetach = 40,
         CanAlwaysDetach = 41,
         Uninterruptible = 42,
+        Denied = 43,
     }
 }

@@ -99,5 +99,7 @@ namespace Siemens.Automation.CommonServices
         success = 91,
         CommandDisabled = 92,
         InternalError = 93,
+        Executed_WithWarnings = 94,
+        UnHandled = 95,
     }
 }

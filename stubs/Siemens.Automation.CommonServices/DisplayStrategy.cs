@@ -183,5 +183,7 @@ namespace Siemens.Automation.CommonServices
         Silent = 174,
         Severe = 175,
         ResultParentTitle = 176,
+        Message_FullText = 177,
+        TargetSpecific_AlarmServices = 178,
     }
 }

@@ -28,5 +28,14 @@ namespace Siemens.Automation.CommonServices
 
         /// <summary>The message's parameters.</summary>
         public object[] GetParameters() => Arguments ?? new object[0];
+
+        /// <summary>Where the message points to: the owner, where it is a navigator.</summary>
+        public ILocationNavigator LocationNavigator => Owner as ILocationNavigator;
+
+        /// <summary>Whether the user ticked not to be shown the message again.</summary>
+        public bool DoNotDisplayAgainChecked { get; set; }
+
+        /// <summary>What the user typed in answer to the message.</summary>
+        public string UserInput { get; set; }
     }
 }

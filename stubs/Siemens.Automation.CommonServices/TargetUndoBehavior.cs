@@ -91,5 +91,7 @@ namespace Siemens.Automation.CommonServices
         NotRecordable = 83,
         restriction_not_undoable = 84,
         VetoUndo = 85,
+        FromSnapshot = 86,
+        UseCustomDescription = 87,
     }
 }

@@ -3,7 +3,17 @@ namespace Siemens.Automation.DomainServices
 {
     public class OnlineStateChangedEventArgs : System.EventArgs
     {
-        public OnlineStateChangedEventArgs(OnlineStateTransition stateTransition, Siemens.Automation.ObjectFrame.ICoreObject onlineTarget)
+        public OnlineStateChangedEventArgs()
+        {
+        }
+
+        public OnlineStateChangedEventArgs(Siemens.Automation.ObjectFrame.ICoreObject onlineTarget, OnlineStateTransition stateTransition)
+        {
+            OnlineTarget = onlineTarget;
+            StateTransition = stateTransition;
+        }
+
+                public OnlineStateChangedEventArgs(OnlineStateTransition stateTransition, Siemens.Automation.ObjectFrame.ICoreObject onlineTarget)
         {
             StateTransition = stateTransition;
             OnlineTarget = onlineTarget;

@@ -106,5 +106,10 @@ namespace Siemens.Automation.ObjectFrame.Notification
         DataLoadStarted = 0x8000000,
         DataLoadFinished = 0x10000000,
         Cleared = 0x20000000,
+        New = Created,
+        DataChanged = AttributesChanged,
+        StructureChanged = Structure,
+        RecursiveChildChanged = ChildAdded | ChildRemoved,
+        ModeChanged = 1 << 30,
     }
 }

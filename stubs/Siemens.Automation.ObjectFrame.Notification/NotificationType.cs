@@ -135,5 +135,6 @@ namespace Siemens.Automation.ObjectFrame.Notification
         WriteBlockAndUpdateLogicNotification = 110,
         WriteBlockNotification = 111,
         Ongoing = 112,
+        ChangeType = 113,
     }
 }

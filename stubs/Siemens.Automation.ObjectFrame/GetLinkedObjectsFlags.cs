@@ -245,5 +245,8 @@ namespace Siemens.Automation.ObjectFrame
         ResolveLibraries = 37,
         ExcludeOnline = 38,
         CollectionAsValue = 39,
+        ForwardReferences = Forward,
+        BackReferences = GetReferencingObjects,
+        WeakReferences = Weak,
     }
 }

@@ -5,5 +5,9 @@ namespace Siemens.Automation.UserProjectManagement.BL.PrimaryProject
     {
         /// <summary>The project open as the primary one; null for none.</summary>
         Siemens.Automation.ProjectManager.ITiaProject PrimaryProject { get; }
+
+        event System.EventHandler<Siemens.Automation.ProjectManager.TiaProjectEventArgs> ProjectOpened;
+
+        event System.EventHandler ProjectClosed;
     }
 }

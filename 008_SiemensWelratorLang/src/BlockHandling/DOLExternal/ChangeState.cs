@@ -90,5 +90,6 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         Offline = offline,
         cHasNotBeenChanged = 192,
         OkExceptBodyButInterfaceChanged = 1024,
+        Latest = 513,
     }
 }

@@ -186,6 +186,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         WhiteList = 38,
         InstructionPart = 39,
         Extended = 40,
+        GlobalLibrary = 41,
     }
 
     /// <summary>

@@ -321,5 +321,10 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         TiaControlStructuredText = 306,
         BRIVOBEXDriver = 307,
         ExternalSource = 308,
+        AWL_KOP_FUP = 309,
+        DontCare = 310,
+        RSE = 311,
+        SIMATIC_RSE_DATA = 312,
+        UNDECLARED = 313,
     }
 }

@@ -43,5 +43,6 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       Self = 19,
       Source = 20,
       DesignTime = 32,
+      Projekt = 21,
    }
 }
