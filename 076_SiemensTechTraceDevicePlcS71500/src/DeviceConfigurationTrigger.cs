@@ -9,6 +9,7 @@ using System.Xml.Serialization;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Automation.Basics.DataBinding;
+using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.CommonServices.ReleaseManagement;
 using Siemens.Automation.UI.Controls.Protocol;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
@@ -934,7 +935,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500
         {
         }
 
-        void IIdentAccess.AdaptIdentIfRequired(Simatic.Lang.IdentManager.DOLExternal.Ident.IIdent ident, int changedIdentXRefLocationUid)
+        void IIdentAccess.AdaptIdentIfRequired(Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent ident, int changedIdentXRefLocationUid)
         {
             int oldRefId = this.DeviceConfigurationTriggerIdent.IdentRefId;
             this.DeviceConfigurationTriggerIdent.AdaptIdentIfRequired(ident, changedIdentXRefLocationUid);
@@ -1022,7 +1023,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500
             }
         }
 
-        Simatic.Lang.IdentManager.DOLExternal.Ident.IIdent IIdentAccess.Ident
+        Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent IIdentAccess.Ident
         {
             get 
             {

@@ -11,6 +11,7 @@ using System.Linq;
 using System.Xml;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.DataBinding;
+using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.Basics.Extensions;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
@@ -24,6 +25,7 @@ using Siemens.TechTrace.Editor.Interfaces.TraceManagement;
 using Siemens.TechTrace.Device.Plc.Interfaces.Symbols;
 using Siemens.TechTrace.Device.Plc.Interfaces;
 using Siemens.TechTrace.Device.Plc.Model;
+using TimeUnit = Siemens.TechTrace.Editor.Interfaces.Presentation.TimeUnit;
 
 namespace Siemens.TechTrace.Device.Plc.S71500.Configuration
 {
@@ -389,7 +391,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Configuration
         }
 
         /// <inheritdoc />
-        public void AdaptIdents(IEnumerable<List<Simatic.Lang.IdentManager.DOLExternal.Workflow.OperandUpdateInfo>> adaptedIdents)
+        public void AdaptIdents(IEnumerable<List<Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.OperandUpdateInfo>> adaptedIdents)
         {
             ExceptionHelper.ThrowIfNull(adaptedIdents, nameof(adaptedIdents));
 

@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using Version = System.Version;
+using TimeUnit = Siemens.TechTrace.Editor.Interfaces.Presentation.TimeUnit;
 
 namespace Siemens.TechTrace.Device.Plc.S71500.Configuration
 {

@@ -144,7 +144,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.IdentHandling
         /// Gets the represented ident.
         /// </summary>
         /// <value>The ident.</value>
-        public Simatic.Lang.IdentManager.DOLExternal.Ident.IIdent Ident
+        public Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent Ident
         {
             get
             {
@@ -192,7 +192,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.IdentHandling
         /// Checks if this instance is up to date and valid.
         /// </summary>
         /// <returns></returns>
-        internal Simatic.Lang.IdentManager.DOLExternal.Ident.IIdent GetIdent(string name, string address)
+        internal Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent GetIdent(string name, string address)
         {
             // A resolved ident is returned as it is; name and address are only parsed when nothing
             // is resolved yet, and the name takes priority over the address.

@@ -24,7 +24,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Online;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
-using Siemens.Welrator.PlcLanguages.StringDefs;
+using static Siemens.Welrator.PlcLanguages.StringDefs;
 using Siemens.Welrator.PlcLanguages.VatService;
 using Siemens.Welrator.Tech.SMC.UI.SmcUiBasic.OrganizationBlock.Servo;
 using Siemens.TechTrace.Device.Plc.CultureVariant;

@@ -8,6 +8,7 @@ using Siemens.Welrator.PlcLanguages.PLInterface.Annotation;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.TechTrace.Device.Plc.S71500.ClientData;
+using Siemens.TechTrace.Device.Plc.S71500.Configuration;
 using Siemens.TechTrace.Device.Plc.S71500.ConfigurationInspector;
 using Siemens.TechTrace.Device.Plc.S71500.Helper;
 using Siemens.TechTrace.Editor.Common;

@@ -31,11 +31,11 @@ namespace Siemens.TechTrace.Device.Plc.S71500.StateHandling
 
             switch (DebugDevice.ConnectionState)
             {
-                case Simatic.PlcLanguages.PLInterface.PLDebug.ConnectionState.Offline:
+                case Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.ConnectionState.Offline:
                     DeviceStrategy.SetState(new OfflineState(this));
                     break;
 
-                case Simatic.PlcLanguages.PLInterface.PLDebug.ConnectionState.Online:
+                case Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.ConnectionState.Online:
                     DeviceStrategy.SetState(new GetJobsPendingState(this));
                     break;
             }

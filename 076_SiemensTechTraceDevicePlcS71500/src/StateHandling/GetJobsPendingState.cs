@@ -14,7 +14,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.StateHandling
         {
             // Offline requests do nothing here; the read waits for the online change handled
             // below.
-            if (DebugDevice.ConnectionState == Simatic.PlcLanguages.PLInterface.PLDebug.ConnectionState.Online)
+            if (DebugDevice.ConnectionState == Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.ConnectionState.Online)
             {
                 this.GetJobsAction();
                 DeviceStrategy.SetState(new OnlineState(this));
@@ -31,12 +31,12 @@ namespace Siemens.TechTrace.Device.Plc.S71500.StateHandling
 
             switch (DebugDevice.ConnectionState)
             {
-                case Simatic.PlcLanguages.PLInterface.PLDebug.ConnectionState.Offline:
+                case Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.ConnectionState.Offline:
                     DeviceStrategy.SetState(new OfflineState(this));
                     break;
 
                 // Reads the jobs before switching, so OnlineState starts with a current job list.
-                case Simatic.PlcLanguages.PLInterface.PLDebug.ConnectionState.Online:
+                case Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.ConnectionState.Online:
                     this.GetJobsAction();
                     DeviceStrategy.SetState(new OnlineState(this));
                     break;

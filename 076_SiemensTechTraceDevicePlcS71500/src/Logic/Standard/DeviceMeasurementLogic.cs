@@ -127,7 +127,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Logic.Standard
     {
       PEDictionary<string, ICollection<string>> traceMeasurementIdsPerPeriod =
         new PEDictionary<string, ICollection<string>>(debugTraceMeasurementHeaders.Count());
-      PEDictionary<string, Simatic.PlcLanguages.PLInterface.PLDebug.IDebugTraceMeasurementHeader> traceMeasurementIds =
+      PEDictionary<string, Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.IDebugTraceMeasurementHeader> traceMeasurementIds =
         new PEDictionary<string, IDebugTraceMeasurementHeader>();
       foreach (IDebugTraceMeasurementHeader traceHeader in
         debugTraceMeasurementHeaders)
