@@ -288,6 +288,15 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		Symbols,
 		Tag,
 		All = 8191,
+		// Members the trace editor's S7-1500 device side (076) names, as aliases of the kinds they search: the trigger
+		// tag in tags (Variable) and block interface items (Input, Output, InOut), the sample event in organization
+		// blocks (Block), the signals in tags, block interface items and data blocks (Signals).
+		Variable = Tags,
+		Input = BlockInterfaceItems,
+		Output = BlockInterfaceItems,
+		InOut = BlockInterfaceItems,
+		Block = OrganizationBlocks,
+		Signals = Tags | BlockInterfaceItems | Datablocks,
 	}
 
 	/// <summary>
