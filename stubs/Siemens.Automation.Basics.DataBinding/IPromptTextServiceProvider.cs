@@ -4,5 +4,6 @@ namespace Siemens.Automation.Basics.DataBinding
     public interface IPromptTextServiceProvider
     {
         object GetPromptText(System.ComponentModel.ITypeDescriptorContext typeDescriptorContext, System.Globalization.CultureInfo cultureInfo);
+        bool IsPromptText(System.ComponentModel.ITypeDescriptorContext typeDescriptorContext);
     }
 }

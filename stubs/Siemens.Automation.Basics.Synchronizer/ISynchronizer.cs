@@ -4,5 +4,11 @@ namespace Siemens.Automation.Basics.Synchronizer
     public interface ISynchronizer
     {
         bool IsOperational { get; }
+
+        /// <summary>A new id for a job (the trace editor's uploads and deletes of measurements).</summary>
+        int CreateJobId();
+
+        /// <summary>A barrier that keeps other jobs out while the job runs; released by disposing it.</summary>
+        IJobBarrier CreateJobBarrierExclusion(int jobId);
     }
 }

@@ -71,5 +71,15 @@ namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
         {
             return null;
         }
+
+        public Siemens.Automation.Basics.Clipboard.IDragDropSupport CreateDragDropSupport()
+        {
+            return OnCreateDragDropSupport();
+        }
+
+        protected virtual Siemens.Automation.Basics.Clipboard.IDragDropSupport OnCreateDragDropSupport()
+        {
+            return null;
+        }
     }
 }

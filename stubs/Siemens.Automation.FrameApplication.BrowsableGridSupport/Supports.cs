@@ -45,5 +45,10 @@ namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
         Columns = 8589934594,
         CurrentRelatedElement = 8589934595,
         GridActions = 8589934596,
+        // Members the trace editor's signal grid names (values follow the last one).
+        MultiCellSupport = 8589934597,
+        ContextMenuSupport = 8589934598,
+        DeleteRowSupport = 8589934599,
+        InsertRowSupport = 8589934600,
     }
 }

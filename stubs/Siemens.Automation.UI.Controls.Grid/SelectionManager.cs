@@ -5,7 +5,7 @@ using System.Collections;
 
 namespace Siemens.Automation.UI.Controls.Grid
 {
-    public class SelectionManager
+    public class SelectionManager : IGridSelection
     {
         public Selection Selection { get; } = new Selection();
 

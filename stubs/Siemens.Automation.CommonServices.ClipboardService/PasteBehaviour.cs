@@ -1,0 +1,9 @@
+// Stands in for the host framework's Siemens.Automation.CommonServices.ClipboardService enum PasteBehaviour: whether a drop copies or moves.
+namespace Siemens.Automation.CommonServices.ClipboardService
+{
+    public enum PasteBehaviour
+    {
+        Copy,
+        Move
+    }
+}
