@@ -463,6 +463,25 @@ namespace Siemens.TechTrace.Device.Plc.S71500
             base.OnLastEventUnregistration();
         }
 
+        ErrorState IIdentAccess.DetermineErrorDescription(ref ICollection<MultiLanguageString> errorStrings)
+        {
+            // A signal's error is the one of its ident: a tag that cannot be resolved or is not supported.
+            ExceptionHelper.ThrowIfNull(errorStrings, "errorStrings");
+
+            if (m_SignalIdent == null)
+            {
+                return ErrorState.NoError;
+            }
+
+            ErrorState errorState = m_SignalIdent.DetermineErrorDescription(out MultiLanguageString errorDescription);
+            if (errorState != ErrorState.NoError)
+            {
+                errorStrings.Add(errorDescription);
+            }
+
+            return errorState;
+        }
+
         IXmlSerializable IIdentAccess.IdentXmlSerializable
         {
             get => m_SignalIdent;        

@@ -7,6 +7,7 @@ using Siemens.Welrator.PlcLanguages.VatService;
 using Siemens.TechTrace.Editor.Common;
 using Siemens.TechTrace.Editor.Interfaces.Presentation;
 using Siemens.TechTrace.Editor.Interfaces.TraceManagement;
+using OperandWidth = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth;
 
 namespace Siemens.TechTrace.Device.Plc.S71500 {
 

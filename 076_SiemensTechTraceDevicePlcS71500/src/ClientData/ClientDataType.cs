@@ -6,6 +6,8 @@ namespace Siemens.TechTrace.Device.Plc.S71500.ClientData
     internal enum ClientDataType
     {
         Standard,
-        Ltt
+        Ltt,
+        // The name the strategy tells a standard trace job's client data by when it finds the jobs on the device.
+        Robust = Standard
     }
 }

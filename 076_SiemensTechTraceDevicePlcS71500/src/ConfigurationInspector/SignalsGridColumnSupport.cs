@@ -6,6 +6,8 @@ using Siemens.Automation.CommonServices;
 using Siemens.Automation.FrameApplication.BrowsableGridSupport;
 using Siemens.Automation.UI.Controls.Grid;
 using Siemens.TechTrace.Device.Plc.CultureVariant;
+using CellEditor = Siemens.Automation.UI.Controls.Grid.CellEditor;
+using CellPainter = Siemens.Automation.UI.Controls.Grid.CellPainter;
 
 namespace Siemens.TechTrace.Device.Plc.S71500.ConfigurationInspector
 {

@@ -1,5 +1,6 @@
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
+using FeedbackService = Siemens.Automation.CommonServices.FeedbackService;
 
 namespace Siemens.TechTrace.Device.Plc.S71500.Helper
 {

@@ -32,6 +32,14 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Logic.Ltt
             ReadConfiguration(record, false);
         }
 
+        /// <summary>
+        /// A record keeps no client data of its own (as the standard record logic's), and its container asks for none.
+        /// </summary>
+        protected override uint GetClientDataLength()
+        {
+            throw new System.NotSupportedException();
+        }
+
         protected override IBaseConfigurationContainer CreateConfigurationContainer()
         {
             return new LttConfigurationContainer(this, TraceDeviceInformation, isReadOnly: true, isOffline: false, addLttConfigurationObserver: true);

@@ -18,6 +18,7 @@ using Siemens.TechTrace.Device.Plc.S71500.Configuration;
 using Siemens.TechTrace.Device.Plc.S71500.ConfigurationInspector;
 using Siemens.TechTrace.Editor.Common;
 using Siemens.TechTrace.Editor.Interfaces.TraceManagement;
+using ITargetClipboardObject = Siemens.Welrator.PlcLanguages.Utilities.Clipboard.ITargetClipboardObject;
 
 namespace Siemens.TechTrace.Device.Plc.Common
 {
