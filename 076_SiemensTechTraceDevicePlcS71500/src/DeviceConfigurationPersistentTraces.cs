@@ -19,6 +19,7 @@ using Siemens.TechTrace.Device.Plc.CultureVariant;
 using Siemens.TechTrace.Device.Plc.CultureInvariant;
 
 using SCCCR = Siemens.TechTrace.Device.Plc.S71500.Configuration.Standard.ConfigurationContainerConstRef;
+using Resources = Siemens.TechTrace.Device.Plc.CultureVariant.Resources;
 
 namespace Siemens.TechTrace.Device.Plc.S71500 {
     /// <summary>

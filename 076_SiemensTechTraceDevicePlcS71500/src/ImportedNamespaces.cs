@@ -86,6 +86,5 @@ namespace Siemens.TechTrace.Editor.Common.TraceConfigurationData { }
 namespace Siemens.TechTrace.Editor.Common.TraceManagement { }
 namespace Siemens.TechTrace.Editor.DistributedTrace.Interfaces.Strategy.Enums { }
 namespace Siemens.TechTrace.Editor.DistributedTrace.Interfaces.Strategy.PropertyAdapterIds { }
-namespace Siemens.TechTrace.Editor.Interfaces.DistributedTrace { }
 namespace Siemens.TechTrace.Editor.Interfaces.Handling { }
 namespace Siemens.TechTrace.Editor.Interfaces.Signals { }

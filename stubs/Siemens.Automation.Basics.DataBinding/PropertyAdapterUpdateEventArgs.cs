@@ -8,6 +8,10 @@ namespace Siemens.Automation.Basics.DataBinding
         public PropertyAdapterUpdateEventArgs()
             : this(null, PropertyChangedReason.ValueChanged, false, false) { }
 
+        /// <summary>A change of the value; whether the control's state is shown anew (not exclusively).</summary>
+        public PropertyAdapterUpdateEventArgs(bool updateControlState)
+            : this(null, PropertyChangedReason.ValueChanged, updateControlState, false) { }
+
         public PropertyAdapterUpdateEventArgs(bool updateControlState, bool updateControlStateExclusive)
             : this(null, PropertyChangedReason.ValueChanged, updateControlState, updateControlStateExclusive) { }
 

@@ -23,6 +23,7 @@ using Siemens.TechTrace.Editor.Common;
 using Siemens.TechTrace.Editor.Common._Helper;
 using Siemens.TechTrace.Editor.Common.ObjectFrame.NotificationService;
 using Siemens.TechTrace.Editor.Interfaces.TraceManagement;
+using Resources = Siemens.TechTrace.Device.Plc.CultureVariant.Resources;
 
 namespace Siemens.TechTrace.Device.Plc.S71500.ConfigurationInspector
 {

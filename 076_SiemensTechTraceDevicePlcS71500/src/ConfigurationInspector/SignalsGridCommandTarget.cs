@@ -30,6 +30,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.ConfigurationInspector
     using Siemens.TechTrace.Editor.Common._Helper;
     using Siemens.TechTrace.Editor.Interfaces.TraceManagement;
     using ITargetClipboardObject = Siemens.Welrator.PlcLanguages.Utilities.Clipboard.ITargetClipboardObject;
+    using Command = Siemens.TechTrace.Editor.Common.Command;
 
     /// <summary>
     /// Command target for copy, paste, delete and subpaste in signals grid.<br />

@@ -520,6 +520,30 @@ namespace Siemens.TechTrace.Editor.Common.DataBinding
         }
 
         /// <summary>
+        /// Called when a property has changed; the control states are updated as asked, not exclusively.
+        /// </summary>
+        protected void OnHostedPropertyChanged(string propertyName, bool updateControlState)
+        {
+            OnHostedPropertyChanged(propertyName, updateControlState, false);
+        }
+
+        /// <summary>
+        /// Called when a property's value has changed; the control states stay.
+        /// </summary>
+        protected void OnHostedPropertyChanged(string propertyName)
+        {
+            OnHostedPropertyChanged(propertyName, false, false);
+        }
+
+        /// <summary>
+        /// Called when all properties have changed (an empty property name stands for all).
+        /// </summary>
+        protected void OnHostedPropertyChanged()
+        {
+            OnHostedPropertyChanged(string.Empty);
+        }
+
+        /// <summary>
         /// Called when a property has changed.
         /// </summary>
         /// <param name="propertyName">Name of the property.</param>
