@@ -42,5 +42,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		TypeBox = 13,
 		Unspecified = 14,
 		DB_Slot = 15,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		Unknown = 16,
 	}
 }

@@ -174,5 +174,14 @@ namespace Siemens.Automation.CommonServices
         Sync = 165,
         PopUpClosingFeedback = 166,
         EmitMessageBox = 167,
+        Export = 168,
+        Whole = 169,
+        WaitForCompletion = 170,
+        Cell = 171,
+        LoggingTable = 172,
+        MessageTableAndStatusbar = 173,
+        Silent = 174,
+        Severe = 175,
+        ResultParentTitle = 176,
     }
 }

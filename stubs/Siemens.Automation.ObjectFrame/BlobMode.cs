@@ -23,5 +23,20 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>Opens the blob for writing: its stream replaces the blob's data when it is closed.</summary>
         public static readonly BlobMode Write = new BlobMode();
+
+        // Modes 009 and 011 open a blob in (CoreBlob.GetStream writes in WRITE and WriteOnly as in Write).
+        public static readonly BlobMode AsText = new BlobMode();
+        public static readonly BlobMode FastestAccess = new BlobMode();
+        public static readonly BlobMode Normal = new BlobMode();
+        public static readonly BlobMode READ = new BlobMode();
+        public static readonly BlobMode ReadWrite = new BlobMode();
+        public static readonly BlobMode Start = new BlobMode();
+        public static readonly BlobMode UseSnapshot = new BlobMode();
+        public static readonly BlobMode WRITE = new BlobMode();
+        public static readonly BlobMode WriteOnly = new BlobMode();
+        /// <summary>The blob opened for reading.</summary>
+        public static readonly BlobMode OpenForRead = Read;
+        /// <summary>The blob's bytes as one plain block.</summary>
+        public static readonly BlobMode Plain = Simple;
     }
 }

@@ -62,5 +62,8 @@ namespace Siemens.Automation.ObjectFrame
         WriteAndKnowhowLocked = 54,
         WriteLocked = 55,
         WriteProtect = 56,
+        KHProtectedReadable = 57,
+        UnProtected = 58,
+        SystemKnowHowProtection = 59,
     }
 }

@@ -115,6 +115,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         None = 6,
         RESULT_TRUE = 7,
         Visible = 8,
+        FilterOut = 9,
+        LibraryContainer = 10,
+        Discard = 11,
+        Accept = 12,
+        Disabled = 13,
+        Enabled = 14,
+        Forbidden = 15,
+        NotVisible = 16,
+        GroupHidden = 17,
     }
 
     /// <summary>
@@ -167,6 +176,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         SystemSimatic = 28,
         eNone = 29,
         eTIA = 30,
+        Safety = 31,
+        FAILSAFE = 32,
+        classic = 33,
+        UserDefined = 34,
+        System = 35,
+        Plc = 36,
+        ProjectWide = 37,
+        WhiteList = 38,
+        InstructionPart = 39,
+        Extended = 40,
     }
 
     /// <summary>
@@ -189,6 +208,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Succeeded = 3,
         PropertyNotAvailableInCurrentContext = 4,
         Success = 5,
+        OK = 6,
+        PopupOccured = 7,
+        SUCCESS = 8,
+        NoObject = 9,
     }
 
     /// <summary>
@@ -451,6 +474,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         NotAvailable,
         // Members the PLC languages name that this copy lacked (values follow the last one).
         None = 4,
+        ClassicInterface = 5,
+        ImprovedInterface = 6,
+        NoInterface = 7,
     }
 
     /// <summary>
@@ -520,6 +546,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         ReadOnlyExclusive = 18,
         ReadWrite = 19,
         Repository = 20,
+        Plain = 21,
+        Debug = 22,
+        DoNotOpen = 23,
     }
 
     /// <summary>
@@ -544,6 +573,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         ON = 5,
         UNSET = 6,
         Unoptimized = 7,
+        NotOptimized = 8,
     }
 
     /// <summary>
@@ -717,6 +747,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         PlcS7300 = 137,
         S73xx = 138,
         S74xx = 139,
+        PlusCode = 140,
+        GDPlc = 141,
+        OdkOffline = 142,
+        S7Sim = 143,
+        M7SW = 144,
+        PybindingInteropInterface = 145,
+        Range1500 = 146,
+        Basic = 147,
+        Simulation = 148,
     }
 
     /// <summary>
@@ -896,6 +935,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Virtual = 27,
         VirtualPlcBinary = 28,
         SimulationSupport = 29,
+        ToPLC = 30,
+        ToVPLC = 31,
     }
 
     /// <summary>
@@ -1671,6 +1712,48 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         AutoReload = 17,
         Offline = 18,
         Permanent = 19,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        BlockCreation = 32769,
+        BuildModelChanged = 32770,
+        CR = 32771,
+        Changed = 32772,
+        CodeChange = 32773,
+        CodeInterface = 32774,
+        CodeLanguage = 32775,
+        CodeObject = 32776,
+        CompileUnit = 32777,
+        ConfigurationModified = 32778,
+        Copied = 32779,
+        GeneralModified = 32780,
+        Idents = 32781,
+        InterfaceCodeModifiedTime = 32782,
+        InterfaceModify = 32783,
+        InterfaceWithoutInvalidationOfSignature = 32784,
+        LastCompileTime = 32785,
+        LoadRelevantOnly = 32786,
+        Loadable = 32787,
+        LoadableCompile = 32788,
+        LogicChanged = 32789,
+        ModelChanged = 32790,
+        Name = 32791,
+        NameChange = 32792,
+        NumberChange = 32793,
+        OM = 32794,
+        OMSpTypeChange = 32795,
+        Parameter = 32796,
+        ProgramStructure = 32797,
+        RecalcInterfaceMade = 32798,
+        RecalcPIPMade = 32799,
+        STN = 32800,
+        StructureModifiedTimestamp = 32801,
+        SubStructureModified = 32802,
+        Symbol = 32803,
+        Updated = 32804,
+        TimestampTypeCodeModified = 32805,
+        TimestampTypeInvalid = 32806,
+        TimestampTypeLoadRelevantModified = 32807,
+        TimestampTypeModified = 32808,
+        Modified = 32809,
     }
 
     /// <summary>

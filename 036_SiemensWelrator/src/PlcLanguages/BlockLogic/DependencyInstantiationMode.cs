@@ -28,4 +28,11 @@ public enum DependencyInstantiationMode
     // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
     ForceDependent = 18,
     ManuallyScheduled = 19,
+    // Members the PLC languages name that this copy lacked (values follow the last one).
+    Default = 20,
+    DelayedAutomaticRelease = 21,
+    EditedModified = 22,
+    ImmediateAutomaticRelease = 23,
+    PassiveInstantiation = 24,
+    SilentInstantiation = 25,
 }

@@ -10,6 +10,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     {
         string Comment { get; set; }
 
+        System.Collections.Generic.IDictionary<System.Globalization.CultureInfo, string> TitleDictionary { get; }
+
+        System.Collections.Generic.IDictionary<System.Globalization.CultureInfo, string> CommentDictionary { get; }
+
         string Author { get; }
 
         string Family { get; }

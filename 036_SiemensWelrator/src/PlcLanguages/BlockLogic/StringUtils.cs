@@ -25,7 +25,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
        /// </summary>
        /// <param name="input"></param>
        /// <returns></returns>
-       public static string QuoteString(string input)
+       public static string QuoteString(this string input)
        {
           return TypeDataUtilities.QuoteBlockName(input);
        }

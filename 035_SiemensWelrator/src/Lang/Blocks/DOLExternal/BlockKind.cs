@@ -125,5 +125,9 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         SysLibBlock = 85,
         SystemKnowHowProtectedInstanceDataBlock = 86,
         Ordinary = 87,
+        FC = 88,
+        Instance_Datablock = 89,
+        DynamicDataBlock = 90,
+        TanmodScheme = 91,
     }
 }

@@ -102,5 +102,11 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         OfflineLibrary = 55,
         LibraryMasterCopy = 56,
         OnlineScratchPad = 57,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        GARNOVIO_ONLY = 58,
+        GarnovioFull = 59,
+        Project = 60,
+        LocalB = 61,
+        RemoteB = 62,
     }
 }

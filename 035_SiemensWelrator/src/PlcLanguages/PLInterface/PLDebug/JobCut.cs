@@ -69,6 +69,14 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		INACCESSIBLE = 34,
 		SUSPENDED = 35,
 		Ready = 36,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		Changing = 37,
+		LOCAL = 38,
+		OFFLINE = 39,
+		ONLINE_VALID = 40,
+		OnlineValidated = 41,
+		Positive = 42,
+		None = 43,
 	}
 
 	/// <summary>

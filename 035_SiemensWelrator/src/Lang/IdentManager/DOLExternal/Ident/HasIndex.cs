@@ -55,5 +55,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         HasIndexAccess = 31,
         Immediate = 32,
         InvalidSyntax = 33,
+        HasHiddenIndex = 34,
+        MultipleIndex = 35,
     }
 }

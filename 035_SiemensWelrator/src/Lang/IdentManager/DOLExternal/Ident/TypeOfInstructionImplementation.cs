@@ -46,6 +46,16 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         OriginSystemLibrarian = 29,
         Spl = 30,
         SplLib = 31,
+        StandardDerivedFunctionBlock = 32,
+        DerivedFunctionBlock = 33,
+        DerivedFunction = 34,
+        StandardDerivedFunction = 35,
+        Built_In = 36,
+        OB_Implementation = 37,
+        CodeBlock = 38,
+        FC_Implementation = 39,
+        DB_Implementation = 40,
+        NONE = 41,
     }
 #pragma warning restore 1591
 }

@@ -87,6 +87,8 @@ namespace Siemens.Welrator.Lang.Model.Blocks
         multi = 27,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         OnlyHMI = 28,
+        Ultra = 29,
+        TargetIndependend = 30,
     }
 
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
