@@ -317,5 +317,8 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         GRAPH_SINGLELEVEL = 304,
         // Names the block logic gives.
         UNI_ST_LANG = 305,
+        // The ladder and function block diagram of the IEC blocks, as the cross-reference's location texts name them.
+        IEC_LAD = 306,
+        IEC_FBD = 307,
     }
 }
