@@ -28,5 +28,12 @@ namespace Siemens.Automation.Basics
         Persistence = 24,
         MaxEnvironment = 25,
         ViewFrame = 26,
+        VC = 27,
+        Standalone = 28,
+        SW_TIA_DimV2 = 29,
+        DesignerView = 30,
+        ExecutionVelraRa = 31,
+        StandardApplication = 32,
+        ProjectNavigation = 33,
     }
 }

@@ -9,5 +9,7 @@ namespace Siemens.Automation.CommonServices
         Synchronous,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         Sync = 3,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        UseNestedCommandProcessor = 4,
     }
 }

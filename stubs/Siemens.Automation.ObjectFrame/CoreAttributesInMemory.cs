@@ -29,6 +29,9 @@ namespace Siemens.Automation.ObjectFrame
         public ICoreObject Parent => m_CoreObject.Parent;
         public ICoreObject CoreObject => m_CoreObject;
         public ICoreObject Environment => (m_CoreObject.Context as CoreContext)?.EnvironmentRootObject;
+        public ICoreObject Target => m_CoreObject.GetTarget();
+        public bool IsKnowHowProtected { get => m_Values.GetAttribute(nameof(IsKnowHowProtected)) is bool b && b; set => m_Values.SetAttribute(nameof(IsKnowHowProtected), value); }
+        public string Culture { get => (string)m_Values.GetAttribute(nameof(Culture)); set => m_Values.SetAttribute(nameof(Culture), value); }
 
         public object GetAttribute(string name) => name == nameof(Parent) ? Parent : m_Values.GetAttribute(name);
         public void SetAttribute(string name, object value) => m_Values.SetAttribute(name, value);

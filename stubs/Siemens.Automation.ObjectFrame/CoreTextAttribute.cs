@@ -32,5 +32,8 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>The category the text is filed under for the object that holds it; null when there is none.</summary>
         public ICoreObject GetCategory(ICoreObject owner) => m_Category;
+
+        /// <summary>The text in the language; where it has none, the text kept for no particular language.</summary>
+        public string GetFormattedText(CultureInfo culture) => this[culture] ?? DefaultText;
     }
 }

@@ -25,5 +25,10 @@ namespace Siemens.Automation.ObjectFrame
         string Version { get; set; }
         /// <summary>The object the attributes belong to.</summary>
         Siemens.Automation.ObjectFrame.ICoreObject CoreObject { get; }
+        /// <summary>The device (target) the object lives under; null where there is none.</summary>
+        Siemens.Automation.ObjectFrame.ICoreObject Target { get; }
+        bool IsKnowHowProtected { get; set; }
+        /// <summary>The name of the culture (code page) the object's texts are in.</summary>
+        string Culture { get; set; }
     }
 }

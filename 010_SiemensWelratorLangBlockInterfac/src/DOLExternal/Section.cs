@@ -215,5 +215,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         DB = 197,
         Instance = 198,
         BlockInputParameter = 199,
+        Cross = 200,
     }
 }

@@ -317,8 +317,12 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         GRAPH_SINGLELEVEL = 304,
         // Names the block logic gives.
         UNI_ST_LANG = 305,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        TiaControlStructuredText = 306,
+        BRIVOBEXDriver = 307,
+        ExternalSource = 308,
         // The ladder and function block diagram of the IEC blocks, as the cross-reference's location texts name them.
-        IEC_LAD = 306,
-        IEC_FBD = 307,
+        IEC_LAD = 309,
+        IEC_FBD = 310,
     }
 }

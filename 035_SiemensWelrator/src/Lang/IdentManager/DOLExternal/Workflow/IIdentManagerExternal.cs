@@ -454,6 +454,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         RegisterWithLearningMode = 147,
         Readonly = 148,
         Modify = 149,
+        NameAndInformation = 150,
+        ReadOnlyNoTaskId = 151,
+        Load = 152,
+        Immediate = 153,
+        OnlyForNotification = 154,
     }
 
     /// <summary>
