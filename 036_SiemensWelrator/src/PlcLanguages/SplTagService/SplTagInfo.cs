@@ -74,6 +74,18 @@ namespace Siemens.Welrator.PlcLanguages.SplTagService
 
         public uint RuntimeIdentifier { get; set; }
 
+        public string DisplayName { get; set; }
+
+        public uint[] LocalIdentifierPath { get; set; }
+
+        public uint LocalIdentifierCrc { get; set; }
+
+        public Siemens.Automation.DomainModel.TagAddressMode AddressMode { get; set; }
+
+        public string AddressStrategy { get; set; }
+
+        public bool SupportsAddressingByOffset { get; set; }
+
         public int AddressOffset { get; set; }
 
         public bool IsRetained { get; set; }
