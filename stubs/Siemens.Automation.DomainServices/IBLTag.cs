@@ -22,8 +22,6 @@ namespace Siemens.Automation.DomainServices
         bool IsSystemDefined { get; }
         /// <summary>The name as shown (quoted where needed).</summary>
         string DisplayName { get; }
-        /// <summary>The tag's runtime id in the PLC (its type-safe address).</summary>
-        uint RuntimeIdentifier { get; }
         /// <summary>The local ids from the tag table down to the tag.</summary>
         uint[] LocalIdentifierPath { get; }
         /// <summary>The checksum over the local ids of the tag path.</summary>
@@ -34,8 +32,6 @@ namespace Siemens.Automation.DomainServices
         string AddressStrategy { get; }
         /// <summary>Whether the tag can be addressed by a byte offset (a classic address).</summary>
         bool SupportsAddressingByOffset { get; }
-        /// <summary>The device the tag belongs to.</summary>
-        string Target { get; }
         /// <summary>The value of the tag's attribute of that name; null where it has none.</summary>
         object GetAttribute(string attributeName);
         /// <summary>The service of the tag of that type (its property container ...); null where it has none.</summary>
