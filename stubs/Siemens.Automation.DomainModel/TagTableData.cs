@@ -1,11 +1,15 @@
 // Stand-in for the host framework: Siemens.Automation.DomainModel.TagTableData, the type of a PLC tag table and the
-// relation from a controller target to its tag tables (the inverse of each table's link to its target).
+// relation from a controller target to its tag tables (the inverse of each table's link to its target), and from a table
+// to its tags.
 using Siemens.Automation.ObjectFrame.Meta;
 
 namespace Siemens.Automation.DomainModel
 {
     public class TagTableData
     {
+        /// <summary>The relation from a tag table to its tags (the object frame's children).</summary>
+        public static readonly RelationId Children = Siemens.Automation.ObjectFrame.CoreObject.Children;
+
         public static class InRelations
         {
             public static readonly RelationId InverseTarget = Siemens.Automation.ObjectFrame.CoreObject.InRelations.InverseTarget;

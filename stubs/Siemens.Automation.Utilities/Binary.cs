@@ -9,9 +9,9 @@ namespace Siemens.Automation.Utilities
     {
         private readonly byte[] m_Bytes;
 
-        private Binary(byte[] bytes)
+        public Binary(byte[] bytes)
         {
-            m_Bytes = bytes;
+            m_Bytes = bytes ?? new byte[0];
         }
 
         /// <summary>The run of no bytes.</summary>
@@ -25,6 +25,17 @@ namespace Siemens.Automation.Utilities
 
         public int Length => m_Bytes.Length;
 
+        public bool IsEmpty => m_Bytes.Length == 0;
+
+        /// <summary>The bytes (a copy).</summary>
+        public byte[] Bytes => ToArray();
+
+        /// <summary>A reader that takes the values (little-endian) from the start on.</summary>
+        public IBinaryReader CreateReader()
+        {
+            return new Reader(m_Bytes);
+        }
+
         /// <summary>A copy of the bytes.</summary>
         public byte[] ToArray()
         {
@@ -37,7 +48,31 @@ namespace Siemens.Automation.Utilities
 
             public void AppendInt32(int value)
             {
-                byte[] bytes = BitConverter.GetBytes(value);
+                AppendLittleEndian(BitConverter.GetBytes(value));
+            }
+
+            public void AppendInt16(short value)
+            {
+                AppendLittleEndian(BitConverter.GetBytes(value));
+            }
+
+            public void AppendUInt16(ushort value)
+            {
+                AppendLittleEndian(BitConverter.GetBytes(value));
+            }
+
+            public void AppendByte(byte value)
+            {
+                m_Stream.WriteByte(value);
+            }
+
+            public void AppendBytes(byte[] values)
+            {
+                m_Stream.Write(values, 0, values.Length);
+            }
+
+            private void AppendLittleEndian(byte[] bytes)
+            {
                 if (!BitConverter.IsLittleEndian)
                 {
                     Array.Reverse(bytes);
@@ -48,6 +83,49 @@ namespace Siemens.Automation.Utilities
             public Binary ToBinary()
             {
                 return m_Stream.Length == 0 ? Empty : new Binary(m_Stream.ToArray());
+            }
+        }
+
+        private sealed class Reader : IBinaryReader
+        {
+            private readonly byte[] m_Bytes;
+            private int m_Position;
+
+            public Reader(byte[] bytes)
+            {
+                m_Bytes = bytes;
+            }
+
+            public int ReadInt32()
+            {
+                return BitConverter.ToInt32(Take(4), 0);
+            }
+
+            public byte ReadByte()
+            {
+                return Take(1)[0];
+            }
+
+            public byte[] ReadBytes()
+            {
+                return Take(m_Bytes.Length - m_Position);
+            }
+
+            /// <summary>The next bytes (little-endian values turned to the machine's order); past the end an InvalidOperationException.</summary>
+            private byte[] Take(int count)
+            {
+                if (m_Position + count > m_Bytes.Length)
+                {
+                    throw new InvalidOperationException("Read past the end of the binary.");
+                }
+                var bytes = new byte[count];
+                Array.Copy(m_Bytes, m_Position, bytes, 0, count);
+                m_Position += count;
+                if (count > 1 && !BitConverter.IsLittleEndian)
+                {
+                    Array.Reverse(bytes);
+                }
+                return bytes;
             }
         }
     }

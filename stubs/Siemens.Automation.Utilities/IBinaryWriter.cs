@@ -5,6 +5,14 @@ namespace Siemens.Automation.Utilities
     {
         void AppendInt32(int value);
 
+        void AppendInt16(short value);
+
+        void AppendUInt16(ushort value);
+
+        void AppendByte(byte value);
+
+        void AppendBytes(byte[] values);
+
         /// <summary>The bytes appended so far.</summary>
         Binary ToBinary();
     }

@@ -18,6 +18,13 @@ namespace Siemens.Automation.XRef.Data
             LocationData = locationData;
         }
 
+        /// <summary>An object with filter data (the array indexes of a member) beside its other runs of data.</summary>
+        public PlainHierarchyObject(XRefObjectType objectType, ICoreObject scopeObject, ICoreObject primaryObject, Binary primaryData, Binary secondaryData, Binary filterData, Binary locationData)
+            : this(objectType, scopeObject, primaryObject, primaryData, secondaryData, locationData)
+        {
+            FilterData = filterData;
+        }
+
         public XRefObjectType ObjectType { get; }
 
         public ICoreObject ScopeObject { get; }
@@ -29,5 +36,19 @@ namespace Siemens.Automation.XRef.Data
         public Binary SecondaryData { get; }
 
         public Binary LocationData { get; }
+
+        public Binary FilterData { get; } = Binary.Empty;
+
+        public XRefObjectType GetXRefObjectType() => ObjectType;
+
+        public ICoreObject GetScopeObject() => ScopeObject;
+
+        public ICoreObject GetPrimaryObject() => PrimaryObject;
+
+        public Binary GetSubObject() => PrimaryData;
+
+        public Binary GetFilterData() => FilterData;
+
+        public Binary GetLocation() => LocationData;
     }
 }
