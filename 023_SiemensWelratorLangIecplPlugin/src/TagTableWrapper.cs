@@ -6,6 +6,7 @@ using Siemens.Welrator.Hmi.Utah.BT.Database.Interface;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame.Extensions;
 using TagTableData = Siemens.Welrator.Hmi.Utah.BT.Database.Interface.TagTableData;
+using TagData = Siemens.Welrator.Hmi.Utah.BT.Database.Interface.TagData;
 
 namespace Siemens.Welrator.Lang.IecplPlugin
 {

@@ -12,6 +12,7 @@ using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Automation.ObjectFrame.Meta.Extensions;
 using Siemens.Automation.XRef;
+using Siemens.Automation.Utilities;
 using Siemens.Automation.XRef.Data;
 using Siemens.Automation.XRef.ExtensionContract.ContainerLogic;
 using Siemens.Automation.XRef.Extensions;

@@ -4,6 +4,7 @@ using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Extensions;
+using Siemens.Automation.Utilities;
 using Siemens.Automation.XRef.Data;
 using Siemens.Welrator.Lang.CrossReference.DisplayInformation._LocationNavigator;
 using Siemens.Welrator.Lang.CrossReference.Services;

@@ -40,7 +40,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
         protected SiMember m_InterfaceMemberFixedIndex;
         protected SiCoreObject m_PrimaryObject;
         protected string m_FullName;
-        protected Simatic.PlcLanguages.CrossReference.XRefIndexInformation m_IndexInformation;
+        protected Siemens.Welrator.PlcLanguages.CrossReference.XRefIndexInformation m_IndexInformation;
         protected uint[] m_IdPath;
         protected SiImageResource m_Icon;
 
@@ -50,7 +50,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
             {
                 return m_Icon ?? (m_Icon =
                     new SiImageResource(
-                        typeof(Simatic.Lang.CrossReference.Resources.Resources),
+                        typeof(Siemens.Welrator.Lang.CrossReference.Resources.Resources),
                         "ico_iecpl_elementInterface"));
             }
         }
@@ -59,21 +59,21 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
 
         private readonly SiBlockCompilerExtractionInterface m_ExtractionInterface;
 
-        public InterfaceMemberDisplayInformation(Basics.IWorkingContext workingContext, SiXRefHierarchyObject hierarchyObject)
+        public InterfaceMemberDisplayInformation(Automation.Basics.IWorkingContext workingContext, SiXRefHierarchyObject hierarchyObject)
             : base(workingContext, hierarchyObject)
         {
             // For a versioned library type the visible part replaces the primary object, and the
             // device name is set to empty so GetDeviceName never looks up a "Target" link for it.
             m_PrimaryObject = hierarchyObject.GetPrimaryObject();
 
-            if (Simatic.PlcLanguages.BlockLogic.IecplLibraryTypeHelper.EnabledVersionCoreObjectType(m_PrimaryObject))
+            if (Siemens.Welrator.PlcLanguages.BlockLogic.IecplLibraryTypeHelper.EnabledVersionCoreObjectType(m_PrimaryObject))
             {
-                m_PrimaryObject = Simatic.PlcLanguages.BlockLogic.IecplLibraryTypeHelper.GetVisiblePartFromCoreObjectInLibrary(m_PrimaryObject);
+                m_PrimaryObject = Siemens.Welrator.PlcLanguages.BlockLogic.IecplLibraryTypeHelper.GetVisiblePartFromCoreObjectInLibrary(m_PrimaryObject);
                 m_DeviceName = String.Empty;
             }
             // ProcessLocation fills m_IdPath as well, so the member lookup on the next line must
             // stay after this call.
-            m_IndexInformation = new Simatic.PlcLanguages.CrossReference.XRefIndexInformation(ProcessLocation(hierarchyObject, out m_IdPath));
+            m_IndexInformation = new Siemens.Welrator.PlcLanguages.CrossReference.XRefIndexInformation(ProcessLocation(hierarchyObject, out m_IdPath));
             // Null when no member matches the id path; GetName, GetObjectType, GetComment and
             // GetAddress each check for that case.
             m_InterfaceMemberFixedIndex = BrowsableHelper.GetInterfaceMember(m_PrimaryObject, new ArrayOfUInt(m_IdPath), m_IndexInformation);
@@ -81,8 +81,8 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
             m_BlockSourceDataAttributes =
                 (SiSimaticBlockSourceDataType)m_PrimaryObject.GetAttributeSet(typeof(SiSimaticBlockSourceDataType));
 
-            m_ExtractionInterface = Simatic.PlcLanguages.Utilities.Toolbox.Extensions.WorkingContextExtensionFacade.Instance
-                .GetCommonService<Simatic.Lang.IdentManager.DOLInternal.Utilities.IBlockCompilerExtractionInterface>(WorkingContext);
+            m_ExtractionInterface = Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions.WorkingContextExtensionFacade.Instance
+                .GetCommonService<Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities.IBlockCompilerExtractionInterface>(WorkingContext);
         }
 
         public override SiBrowsable GetBrowsable()
@@ -95,7 +95,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
             }
             // A variable index access gets its own browsable; only when this returns null is the
             // fixed-index member used.
-            SiBrowsable siBrowsable = Simatic.Lang.CrossReference.XRefBrowsable.UnifiedMemberAccessXRefBrowsable.CreateXRefBrowsableIfVariableIndexAccess(this.m_PrimaryObject, new ArrayOfUInt(this.m_IdPath), this.m_IndexInformation, false);
+            SiBrowsable siBrowsable = Siemens.Welrator.Lang.CrossReference.XRefBrowsable.UnifiedMemberAccessXRefBrowsable.CreateXRefBrowsableIfVariableIndexAccess(this.m_PrimaryObject, new ArrayOfUInt(this.m_IdPath), this.m_IndexInformation, false);
             if (siBrowsable != null)
             {
                 return siBrowsable;
@@ -140,7 +140,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
                 return Automation.Basics.MultilingualTextFactory.CreateResourceBased(nameof(DisplayInformationResources.UnexpectedResultRecreateDatabase), typeof(SiTypeNames)).ToString();
             }
 
-            Simatic.Lang.Common.BlockInterface.AccessPathPart[] accessParts = m_InterfaceMemberFixedIndex.AccessPath.AccessParts;
+            Siemens.Welrator.Lang.Common.BlockInterface.AccessPathPart[] accessParts = m_InterfaceMemberFixedIndex.AccessPath.AccessParts;
             // Parts are joined with the unit and name separators, with "^" used for dereferences.
             var xrefStringBuilder = new XRefStringBuilder(string.Empty, Separator.Unit, Separator.Name, "^", string.Empty);
             if (bIsRootIncluded)
@@ -160,11 +160,11 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
         {
             // Inside the library environment the base navigator is used in place of one created
             // from the member.
-            if (Simatic.PlcLanguages.BlockLogic.IecplUtilities.IsInsideLibaryEnvironment(m_PrimaryObject))
+            if (Siemens.Welrator.PlcLanguages.BlockLogic.IecplUtilities.IsInsideLibaryEnvironment(m_PrimaryObject))
             {
                 return base.GetLocationProvider();
             }
-            return m_InterfaceMemberFixedIndex?.CreateLocationNavigator(Simatic.PlcLanguages.Public.BlockInterface.MemberProperty.Type);
+            return m_InterfaceMemberFixedIndex?.CreateLocationNavigator(Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemberProperty.Type);
         }
 
         public override String GetAddress()
@@ -181,7 +181,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
 
             // Only data block members get an absolute address; any other object type returns the
             // empty string.
-            if (m_PrimaryObject.GetObjectType().FullName == Simatic.Lang.Model.Blocks.DataBlockData.FullName)
+            if (m_PrimaryObject.GetObjectType().FullName == Siemens.Welrator.Lang.Model.Blocks.DataBlockData.FullName)
             {
                 Automation.Basics.DataBinding.IPropertyAdapter offset = m_InterfaceMemberFixedIndex.GetPropertyContainer()[SiBlockInterface.MemberUtilities.AsPropertyName(SiBlockInterface.MemberProperty.OffsetInBytes)];
                 Automation.Basics.DataBinding.IPropertyAdapter typeClass = m_InterfaceMemberFixedIndex.GetPropertyContainer()[SiBlockInterface.MemberUtilities.AsPropertyName(SiBlockInterface.MemberProperty.TypeClass)];
@@ -209,15 +209,15 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
                     }
                 }
 
-                Simatic.Lang.Types.DOLExternal.TypeSystem.TypeClass typeClassValue;
+                Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass typeClassValue;
 
                 // The type class text is parsed into the enum whose width picks the address width;
                 // a failed parse leaves the enum's default value.
                 Enum.TryParse(typeClass.PropertyValue.ToString(), out typeClassValue);
 
-                address = Simatic.Lang.IdentManager.DOLInternal.Utilities.DisplayStringUtilities.GetAbsString(DBNumber,
-                    Simatic.Lang.IdentManager.DOLExternal.Ident.OperandRange.DataBlock,
-                    Simatic.Lang.Types.DOLInternal.TypeSystem.IIECPLTypeSystemExtensions.TypeToWidth(typeClassValue),
+                address = Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities.DisplayStringUtilities.GetAbsString(DBNumber,
+                    Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.DataBlock,
+                    Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem.IIECPLTypeSystemExtensions.TypeToWidth(typeClassValue),
                         dataStackLocation,
                             dataBit,
                             true,
@@ -229,7 +229,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
 
         private static bool IsSymbolicAccessOnly(SiCoreObject rootCoreObject)
         {
-            var iecplNode = Simatic.PlcLanguages.BlockLogic.IecplUtilities.GetIECPLObject(rootCoreObject) as Simatic.PlcLanguages.BlockLogic.IBlock;
+            var iecplNode = Siemens.Welrator.PlcLanguages.BlockLogic.IecplUtilities.GetIECPLObject(rootCoreObject) as Siemens.Welrator.PlcLanguages.BlockLogic.IBlock;
             return iecplNode != null && iecplNode.OnlySymbolicAccess;
         }
 
@@ -251,7 +251,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
             }
             else
             {
-                if (Simatic.PlcLanguages.BlockLogic.IecplUtilities.IsInsideTypeLibrary(m_PrimaryObject))
+                if (Siemens.Welrator.PlcLanguages.BlockLogic.IecplUtilities.IsInsideTypeLibrary(m_PrimaryObject))
                 {
                     typeName = GetTypeNameOfMemberInLibrary(m_InterfaceMemberFixedIndex);
                     // Library type names carry their own quotes around the name and version, so
@@ -308,14 +308,14 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
         private static string GetTypeNameOfMemberInLibrary(SiMember member)
         {
             var typeName = member.TypeData.DisplayName;
-            var libraryInfoProvider = member.TypeData as Simatic.PlcLanguages.Public.BlockInterface.ITypeDataLibraryInfoProvider;
+            var libraryInfoProvider = member.TypeData as Siemens.Welrator.PlcLanguages.Public.BlockInterface.ITypeDataLibraryInfoProvider;
             if (libraryInfoProvider != null)
             {
                 var coreObj = libraryInfoProvider.GetExternalTypeFromLibrary();
                 if (coreObj != null)
                 {
-                    var partOfInLibrary = Simatic.PlcLanguages.BlockLogic.IecplLibraryTypeHelper.GetTypeCoreObjectOfVisiblePart(coreObj);
-                    var partVersionOfInLibrary = Simatic.PlcLanguages.BlockLogic.IecplLibraryTypeHelper.GetVersionCoreObjectOfVisiblePart(coreObj);
+                    var partOfInLibrary = Siemens.Welrator.PlcLanguages.BlockLogic.IecplLibraryTypeHelper.GetTypeCoreObjectOfVisiblePart(coreObj);
+                    var partVersionOfInLibrary = Siemens.Welrator.PlcLanguages.BlockLogic.IecplLibraryTypeHelper.GetVersionCoreObjectOfVisiblePart(coreObj);
 
                     var partVersionOfInLibraryB = partVersionOfInLibrary?.GetService<Automation.Basics.Browsing.IBrowsable>();
                     if (partOfInLibrary != null && partVersionOfInLibraryB != null)

@@ -1,5 +1,6 @@
 using System;
 using Siemens.Automation.Basics;
+using Siemens.Automation.CommonServices;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Automation.ObjectFrame.Extensions;

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 
 using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.Utilities;
 using Siemens.Automation.XRef.Data;
 using Siemens.Welrator.Lang.Model.Idents;
 using Siemens.Welrator.Lang.CrossReference.XRefBrowsable.util;

@@ -10,7 +10,7 @@ using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Model.Idents;
 using Siemens.Welrator.PlcLanguages.CrossReference;
 using Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription;
-using SPLXRefObjectType = Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription.XRefObjectTypeDescription;
+using SPLXRefObjectType = Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription.SPLXRefObjectType;
 
 namespace Siemens.Welrator.Lang.CrossReference.Services
 {

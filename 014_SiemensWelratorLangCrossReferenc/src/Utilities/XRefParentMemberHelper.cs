@@ -1,6 +1,7 @@
 using System;
 using Siemens.Automation.CommonServices;
 using Siemens.Welrator.Lang.XRef;
+using Siemens.Automation.Utilities;
 using Siemens.Automation.XRef.Data;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using System.Collections.Generic;

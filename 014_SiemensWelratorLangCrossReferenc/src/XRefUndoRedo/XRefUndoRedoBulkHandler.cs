@@ -8,7 +8,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Model.Idents;
-using Siemens.Welrator.Lang.PLInternal.BlockInterface.InterfaceModelHelper;
+using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 using Siemens.Welrator.Lang.CrossReference;
 using Siemens.Welrator.Lang.CrossReference.DOLExternal;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;

@@ -3,7 +3,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 
 namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation.DetailInformationService
 {
-    using Simatic.Lang.CrossReference.DOLInternal;
+    using Siemens.Welrator.Lang.CrossReference.DOLInternal;
 
     internal interface IDetailInfoProviderService
     {

@@ -3,6 +3,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.ResultMatching
 	using System;
 
 	using Siemens.Automation.Basics;
+	using Siemens.Automation.Utilities;
 	using Siemens.Automation.XRef.Data;
 	using Siemens.Automation.XRef.ExtensionContract.XRefSupport;
 	using Siemens.Welrator.Lang.CrossReference.Services.IndexInformation;

@@ -5,6 +5,7 @@ using Siemens.Welrator.Lang.Model.Idents;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Model;
 using Siemens.Welrator.Lang.XRef;
+using Siemens.Automation.Utilities;
 using Siemens.Automation.XRef.Data;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.CrossReference;
