@@ -18,8 +18,8 @@ namespace Siemens.Automation.XRef.Data
             LocationData = locationData;
         }
 
-        /// <summary>An object with filter data (the array indexes of a member) beside its other runs of data.</summary>
-        public PlainHierarchyObject(XRefObjectType objectType, ICoreObject scopeObject, ICoreObject primaryObject, Binary primaryData, Binary secondaryData, Binary filterData, Binary locationData)
+        /// <summary>An object with filter data (the array indexes of a member) after its other runs of data.</summary>
+        public PlainHierarchyObject(XRefObjectType objectType, ICoreObject scopeObject, ICoreObject primaryObject, Binary primaryData, Binary secondaryData, Binary locationData, Binary filterData)
             : this(objectType, scopeObject, primaryObject, primaryData, secondaryData, locationData)
         {
             FilterData = filterData;
