@@ -25,7 +25,7 @@ using DOLExtIInterfaceAccess = Siemens.Welrator.Lang.IdentManager.DOLExternal.Id
 using DOLExtGlobalAccess = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IGlobalAccess;
 using DOLExtSimpleAccess = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimpleAccess;
 using IdentFrameworkIdent = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent;
-using DOLExtLocalConstant = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ILocalConstant;
+using DOLExtLocalConstant = Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident.ILocalConstant;
 using DOLExtConstant = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IConstant;
 using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
 using Siemens.Welrator.Lang.Common.Toolbox;
