@@ -3,5 +3,7 @@ namespace Siemens.Automation.DomainModel
 {
     public interface IControllerTarget : Siemens.Automation.ObjectFrame.IAttributeSet
     {
+        /// <summary>The version of the checksum over a member's local ids the controller computes (1: members hidden from HMI count 0).</summary>
+        int LocalIdentifierCrcVersion { get; }
     }
 }
