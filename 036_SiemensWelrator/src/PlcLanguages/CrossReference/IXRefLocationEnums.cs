@@ -11,7 +11,13 @@ namespace Siemens.Welrator.PlcLanguages.CrossReference
     {
         None = 0x00000000,
         SynchronizeIdentXRefLocations = 0x00000001,
-        RecreateDatabase = 0x00000002
+        RecreateDatabase = 0x00000002,
+        // As the cross-reference (014) names them: a recreate run may recreate the table; a model change and the
+        // filling of one object are further kinds (flags after the highest).
+        RecreateTable = RecreateDatabase,
+        XrefRecreate = RecreateDatabase,
+        ModelChange = 0x00000004,
+        Object = 0x00000008
     }
 
     public enum XRefUpdateContext
@@ -25,6 +31,7 @@ namespace Siemens.Welrator.PlcLanguages.CrossReference
         NotSpecified = 5,
         Online = 6,
         XRef = 7,
+        PlcDevelopment = 8,
     }
 
     /// <summary>

@@ -72,5 +72,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         searchCurrentIdentScopes = 58,
         Off = 59,
         BothWithEntireNesting = 60,
+        // Searches across transitive references too (the cross-reference's refill).
+        TransRef = 61,
     }
 }

@@ -81,7 +81,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         [UseCase(UseCaseName = "", UseCaseDescription = "As a client I want to register an application to the IdentManager to be able to"+
                                                         "create references for the program objects in usage.",
             Requirement = "IdentManager_Registration", RequirementDescription = "IdentManager Registration")]
-        IIdentManagerCookie Register(IdentManagerRegisterMode registerMode);
+        IIdentManagerCookie Register(IdentManagerRegisterMode registerMode = IdentManagerRegisterMode.EventingEnabled);
 
         /// <summary>
         /// Gets a specific ident by its refId.

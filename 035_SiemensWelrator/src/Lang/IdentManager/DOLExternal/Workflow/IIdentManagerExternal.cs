@@ -544,5 +544,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         Outputs = 74,
         Timer = 75,
         WordMerkers = 76,
+        // As the cross-reference (014) names them: a registration made on demand, one that always registers a new
+        // ident manager (multi-user commands), one for the cross-reference's reading of idents.
+        RegisterOnDemand = 77,
+        AlwaysRegisterNewIdentManager = 78,
+        Xref = 79,
     }
 }
