@@ -41,5 +41,8 @@ namespace Siemens.Automation.XRef.Data
         TypeOf,
         TypeOfElements,
         Ref,
+        // As the cross-reference of the PLC languages names them: a declaration, a structured control tag's type.
+        Declaration,
+        StructuredControlTag,
     }
 }

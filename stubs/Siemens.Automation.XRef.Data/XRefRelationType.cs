@@ -16,5 +16,9 @@ namespace Siemens.Automation.XRef.Data
         Iecpl,
         AComponent,
         UsedByRelation,
+        // As the cross-reference of the PLC languages names them.
+        Used,
+        UsedByBlockInterface,
+        Unknown,
     }
 }
