@@ -117,7 +117,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
                 // The label counts as deleted when it no longer resolves, is deleted, or is
                 // flagged to be deleted or removed; the ident is fetched again on each call so the
                 // state is current.
-                if (label == null || (label.IdentState & IdentState.ToBeDeleted) > 0 || (label.IdentState & IdentState.ToBeRemoved) > 0 || label.IsDeleted)
+                if (label == null || (label.IdentState & IdentStates.ToBeDeleted) > 0 || (label.IdentState & IdentStates.ToBeRemoved) > 0 || label.IsDeleted)
                     return XRefObjectState.Deleted;
             }
 

@@ -185,7 +185,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
             var idPath = structuredTagAccessIdent.IdPath;
 
             // Accesses that involve the user context get no browsable.
-            if ((structuredTagAccessIdent.IdentState & IdentState.UserContextInvolved) > 0)
+            if ((structuredTagAccessIdent.IdentState & IdentStates.UserContextInvolved) > 0)
             {
                 return null;
             }

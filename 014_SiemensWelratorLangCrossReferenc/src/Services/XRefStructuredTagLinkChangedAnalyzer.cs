@@ -104,8 +104,8 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
 
             XRefDataSourceServiceCoordinator.AddLocation(sourceObject,
                 targetObject,
-                Data.XRefRelationType.Use,
-                Data.UsageKind.StructuredControlTag);
+                Automation.XRef.Data.XRefRelationType.Use,
+                Automation.XRef.Data.UsageKind.StructuredControlTag);
         }
 
         private static void RemoveStructuredTagToUdtRelation(ICoreObject structuredTag, ICoreObject udt)
@@ -135,8 +135,8 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
             var dss = IecplXRefSupportUtil.LoadXRefDataSourceService(structTagRootObject);
                 
             dss.DeleteLocation(sourceObject, targetObject,
-                Data.XRefRelationType.Use,
-                Data.UsageKind.StructuredControlTag);
+                Automation.XRef.Data.XRefRelationType.Use,
+                Automation.XRef.Data.UsageKind.StructuredControlTag);
         }
     }
 }
