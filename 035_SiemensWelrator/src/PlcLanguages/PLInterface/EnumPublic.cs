@@ -288,6 +288,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		Symbols,
 		Tag,
 		All = 8191,
+		SearchAll = All,
 	}
 
 	/// <summary>

@@ -189,5 +189,8 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         eTypeName,
         PlainStaticStructureWritable = 0x80000,
         Deleted = 0x100000,
+        // The properties the cross-reference reads of a member (after the highest).
+        OffsetInBytes = 0x200000,
+        TypeClass = 0x400000,
     }
 }

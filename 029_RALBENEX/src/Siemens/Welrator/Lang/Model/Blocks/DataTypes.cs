@@ -311,6 +311,8 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         SupervisionContainer = 324,
         InstanceDBUdt = 325,
         GlobalDB4Udt = 326,
+        // The array data block of instances, as the cross-reference names it.
+        ArrayOfInstance = ArrayDB,
     }
     
     /// <summary>

@@ -136,6 +136,9 @@ namespace Siemens.Welrator.Lang.Model.Idents
         FCStandard = 279,
         Fc = 280,
         Fb = 281,
+        // As the cross-reference's system blocks folder names them: system functions, and program resources (after the highest).
+        SystemSubroutine = SFC,
+        ProgramResource = 282,
     }
 
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
