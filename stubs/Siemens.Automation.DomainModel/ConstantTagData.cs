@@ -3,5 +3,7 @@ namespace Siemens.Automation.DomainModel
 {
     public class ConstantTagData
     {
+        /// <summary>The full name of the object type.</summary>
+        public const string FullName = "Siemens.Automation.DomainModel.ConstantTagData";
     }
 }

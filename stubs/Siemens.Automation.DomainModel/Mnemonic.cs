@@ -47,5 +47,6 @@ namespace Siemens.Automation.DomainModel
         CONTACT,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         GetErstesOperandRechtsString = 40,
+        AutomationSystemView = 41,
     }
 }

@@ -135,5 +135,8 @@ namespace Siemens.Automation.ObjectFrame.Notification
         WriteBlockAndUpdateLogicNotification = 110,
         WriteBlockNotification = 111,
         Ongoing = 112,
+        // The objects created and deleted (the cross-reference's create and delete analyzer).
+        ObjectCreated = 113,
+        ObjectDeleted = 114,
     }
 }

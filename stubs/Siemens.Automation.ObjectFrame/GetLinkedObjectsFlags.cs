@@ -245,5 +245,10 @@ namespace Siemens.Automation.ObjectFrame
         ResolveLibraries = 37,
         ExcludeOnline = 38,
         CollectionAsValue = 39,
+        // As the cross-reference of the PLC languages names them.
+        FirstLevel = 40,
+        AllObjects = 41,
+        FilterOutDeletedObjects = 42,
+        AddDefaultAddressSpaceObject = 43,
     }
 }
