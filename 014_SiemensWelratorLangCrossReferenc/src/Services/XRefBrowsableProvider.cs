@@ -145,7 +145,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
             }
 
             var type = controllerTarget.Context.Meta.GetObjectType(IECPLInstructionProxyData.TypeId);
-            using (var instructions = controllerTarget.GetProgramBlocksFolder().GetLinkedObjects(Children, type, FirstLevel | AllObjects))
+            using (var instructions = controllerTarget.GetProgramBlocksFolder().GetLinkedObjects(CoreObject.Children, type, FirstLevel | AllObjects))
             {
                 foreach (ICoreObject instruction in instructions)
                 {
