@@ -10,6 +10,12 @@ namespace Siemens.Automation.Basics
 {
     public static class MultilingualTextFactory
     {
+        /// <summary>The texts one after the other.</summary>
+        public static MultilingualText Concat(params MultilingualText[] texts)
+        {
+            return new MultilingualText(string.Concat(texts.Select(text => text?.ToString())));
+        }
+
         public static MultilingualText CreateStringBased(string text)
         {
             return new MultilingualText(text);

@@ -5,5 +5,6 @@ namespace Siemens.Automation.CommonServices.CommonObjectIdService.Provider
     {
         string ReadString();
         byte ReadByte();
+        int ReadInt32();
     }
 }

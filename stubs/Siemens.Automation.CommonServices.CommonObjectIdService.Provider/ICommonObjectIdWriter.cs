@@ -6,5 +6,6 @@ namespace Siemens.Automation.CommonServices.CommonObjectIdService.Provider
         /// <summary>Writes a text part of the id.</summary>
         void WriteString(string value);
         void WriteByte(byte value);
+        void WriteInt32(int value);
     }
 }

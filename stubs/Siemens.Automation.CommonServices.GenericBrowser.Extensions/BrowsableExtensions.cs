@@ -20,5 +20,11 @@ namespace Siemens.Automation.CommonServices.GenericBrowser.Extensions
         {
             return browsable.PropertyContainer()?[propertyName];
         }
+
+        /// <summary>The value of the browsable's Name property as text; null where it has none.</summary>
+        public static string NameValue(this IBrowsable browsable)
+        {
+            return browsable.PropertyAdapter("Name")?.PropertyValue?.ToString();
+        }
     }
 }

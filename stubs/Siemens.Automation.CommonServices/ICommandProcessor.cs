@@ -11,5 +11,9 @@ namespace Siemens.Automation.CommonServices
         ICommandProcessorResult Execute(ICommand command, CommandProcessingStrategy strategy);
         void UpdateUI(ICommandUIUpdate updateUi, ICommand command);
         bool IsCommandBeingExecuted { get; }
+        /// <summary>Raised before a command runs (the root command of the run in the arguments).</summary>
+        event System.EventHandler<CommandCancelEventArgs> Executing;
+        /// <summary>Raised after a command ran.</summary>
+        event System.EventHandler<CommandCancelEventArgs> Executed;
     }
 }

@@ -5,5 +5,7 @@ namespace Siemens.Automation.DomainModel
     {
         /// <summary>The version of the checksum over a member's local ids the controller computes (1: members hidden from HMI count 0).</summary>
         int LocalIdentifierCrcVersion { get; }
+        /// <summary>The scope the controller's addresses are given in.</summary>
+        string AddressScope { get; }
     }
 }

@@ -8,5 +8,8 @@ namespace Siemens.Automation.DomainServices
 
         /// <summary>The parts of the address by category, with their values.</summary>
         System.Collections.IDictionary CategoriesAndValues { get; }
+        /// <summary>A descriptor of the same address that can be changed apart from this one.</summary>
+        object Clone();
+        void SetValueByCategory(string category, object value);
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.DomainServices
 {
     public interface IAddressFinder
     {
+        /// <summary>The tags (and tag members) of the target at the address.</summary>
+        System.Collections.Generic.IList<Siemens.Automation.Basics.Browsing.IBrowsable> FindTagsByAddressDeep(Siemens.Automation.ObjectFrame.ICoreObject target, IAddressDescriptor addressDescriptor);
     }
 }

@@ -4,6 +4,8 @@ namespace Siemens.Automation.DomainServices
     public interface IBLDataType
     {
         string Name { get; }
+        /// <summary>The data type's object in the project (a PLC data type); null for an elementary type.</summary>
+        Siemens.Automation.ObjectFrame.ICoreObject CoreObject { get; }
         bool IsSystemDefined { get; }
         string DisplayName { get; }
         int Length { get; }

@@ -3,7 +3,7 @@ namespace Siemens.Automation.ObjectFrame.BusinessLogic
 {
     public interface IBusinessLogicConnector
     {
-        object GetBusinessLogic(string serviceId);
+        IBusinessLogicObject GetBusinessLogic(string serviceId);
         void SetBusinessLogic(int serviceId, IBusinessLogicObject businessLogic);
     }
 }

@@ -27,6 +27,8 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         public IAttributeSetInfoCollection AttributeSets => AttributeSetInfoCollection.Instance;
 
+        public IPackageInfo Package => new PackageInfo(MetaInfo.FindModelType(Id)?.Assembly.GetName().Name);
+
         public IRelationInfoCollection Relations => new RelationInfoCollection(MetaInfo.RelationsOf(MetaInfo.FindModelType(Id)));
     }
 }

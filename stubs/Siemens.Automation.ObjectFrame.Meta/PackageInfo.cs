@@ -1,0 +1,13 @@
+// Stand-in for the host framework: the package of a model type - here the assembly the model class lives in.
+namespace Siemens.Automation.ObjectFrame.Meta
+{
+    internal sealed class PackageInfo : IPackageInfo
+    {
+        public PackageInfo(string resourceAssembly)
+        {
+            ResourceAssembly = resourceAssembly;
+        }
+
+        public string ResourceAssembly { get; }
+    }
+}
