@@ -126,7 +126,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
             }
             // With a browsable present, the icon comes from its "FinalIcon" property; a missing or
             // non-image value gives null here rather than the default icon.
-            return SiGenericBrowser.Extensions.IBrowsableExtender.PropertyContainer(siBrowsable)["FinalIcon"].PropertyValue as SiImageResource;
+            return SiGenericBrowser.Extensions.BrowsableExtensions.PropertyContainer(siBrowsable)["FinalIcon"].PropertyValue as SiImageResource;
         }
 
         public override string GetName()

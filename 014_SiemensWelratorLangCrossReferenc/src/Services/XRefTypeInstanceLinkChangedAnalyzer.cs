@@ -7,6 +7,7 @@ using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Model.Structures;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.CrossReference;
+using System.Linq;
 
 namespace Siemens.Welrator.Lang.CrossReference.Services
 {

@@ -13,6 +13,7 @@ using Siemens.Welrator.Lang.XRef;
 using Siemens.Welrator.PlcLanguages.CrossReference;
 using Siemens.Welrator.Common.Toolbox;
 using Siemens.Welrator.Lang.XRef.Utilities;
+using Siemens.Automation.ObjectFrame.Extensions;
 
 
 namespace Siemens.Welrator.Lang.CrossReference.XRefBrowsable

@@ -10,6 +10,7 @@ using Siemens.Welrator.Lang.XRef;
 using Siemens.Welrator.Lang.XRef.Utilities;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.CrossReference;
+using Siemens.Automation.Basics;
 
 namespace Siemens.Welrator.Lang.CrossReference.XRefBrowsable
 {

@@ -9,6 +9,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.ResultMatching
 	using Siemens.Welrator.Lang.CrossReference.Services.IndexInformation;
 	using Siemens.Welrator.Lang.CrossReference.Services.IndexReference;
 	using Siemens.Welrator.PlcLanguages.CrossReference;
+	using Siemens.Welrator.PlcLanguages.Consistency;
 
 	/// <summary>
 	/// The filtering of array indexes for XRef matching.

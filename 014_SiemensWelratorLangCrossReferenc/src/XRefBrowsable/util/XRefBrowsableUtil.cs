@@ -18,6 +18,8 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Automation.DomainServices.StructureProvider;
 using Siemens.Welrator.Lang.XRef.Utilities;
+using Siemens.Automation.Basics;
+using Siemens.Automation.ObjectFrame.BusinessLogic;
 
 
 namespace Siemens.Welrator.Lang.CrossReference.XRefBrowsable.util
