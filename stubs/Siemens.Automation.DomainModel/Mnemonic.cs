@@ -49,5 +49,6 @@ namespace Siemens.Automation.DomainModel
         GetErstesOperandRechtsString = 40,
         // Members the RSE (parts 047, 048) names (values after the highest):
         SYMBOL = 41,
+        AutomationSystemView = 42,
     }
 }

@@ -13,7 +13,7 @@ namespace Siemens.Automation.DomainServices
             StateTransition = stateTransition;
         }
 
-                public OnlineStateChangedEventArgs(OnlineStateTransition stateTransition, Siemens.Automation.ObjectFrame.ICoreObject onlineTarget)
+        public OnlineStateChangedEventArgs(OnlineStateTransition stateTransition, Siemens.Automation.ObjectFrame.ICoreObject onlineTarget)
         {
             StateTransition = stateTransition;
             OnlineTarget = onlineTarget;

@@ -136,5 +136,7 @@ namespace Siemens.Automation.ObjectFrame.Notification
         WriteBlockNotification = 111,
         Ongoing = 112,
         ChangeType = 113,
+        ObjectCreated = 114,
+        ObjectDeleted = 115,
     }
 }

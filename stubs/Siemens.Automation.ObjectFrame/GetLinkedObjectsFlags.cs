@@ -248,5 +248,9 @@ namespace Siemens.Automation.ObjectFrame
         ForwardReferences = Forward,
         BackReferences = GetReferencingObjects,
         WeakReferences = Weak,
+        FirstLevel = 40,
+        AllObjects = 41,
+        FilterOutDeletedObjects = 42,
+        AddDefaultAddressSpaceObject = 43,
     }
 }

@@ -25,7 +25,7 @@ using DOLExtIInterfaceAccess = Siemens.Welrator.Lang.IdentManager.DOLExternal.Id
 using DOLExtGlobalAccess = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IGlobalAccess;
 using DOLExtSimpleAccess = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimpleAccess;
 using IdentFrameworkIdent = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent;
-using DOLExtLocalConstant = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ILocalConstant;
+using DOLExtLocalConstant = Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident.ILocalConstant;
 using DOLExtConstant = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IConstant;
 using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
 using Siemens.Welrator.Lang.Common.Toolbox;
@@ -145,7 +145,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
             }
 
             var type = controllerTarget.Context.Meta.GetObjectType(IECPLInstructionProxyData.TypeId);
-            using (var instructions = controllerTarget.GetProgramBlocksFolder().GetLinkedObjects(Children, type, FirstLevel | AllObjects))
+            using (var instructions = controllerTarget.GetProgramBlocksFolder().GetLinkedObjects(CoreObject.Children, type, FirstLevel | AllObjects))
             {
                 foreach (ICoreObject instruction in instructions)
                 {
@@ -185,7 +185,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
             var idPath = structuredTagAccessIdent.IdPath;
 
             // Accesses that involve the user context get no browsable.
-            if ((structuredTagAccessIdent.IdentState & IdentState.UserContextInvolved) > 0)
+            if ((structuredTagAccessIdent.IdentState & IdentStates.UserContextInvolved) > 0)
             {
                 return null;
             }

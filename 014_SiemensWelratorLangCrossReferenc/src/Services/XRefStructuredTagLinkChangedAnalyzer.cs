@@ -10,7 +10,7 @@ using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Model.Idents;
 using Siemens.Welrator.PlcLanguages.CrossReference;
 using Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription;
-using SPLXRefObjectType = Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription.XRefObjectTypeDescription;
+using SPLXRefObjectType = Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription.SPLXRefObjectType;
 
 namespace Siemens.Welrator.Lang.CrossReference.Services
 {
@@ -104,8 +104,8 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
 
             XRefDataSourceServiceCoordinator.AddLocation(sourceObject,
                 targetObject,
-                Data.XRefRelationType.Use,
-                Data.UsageKind.StructuredControlTag);
+                Automation.XRef.Data.XRefRelationType.Use,
+                Automation.XRef.Data.UsageKind.StructuredControlTag);
         }
 
         private static void RemoveStructuredTagToUdtRelation(ICoreObject structuredTag, ICoreObject udt)
@@ -135,8 +135,8 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
             var dss = IecplXRefSupportUtil.LoadXRefDataSourceService(structTagRootObject);
                 
             dss.DeleteLocation(sourceObject, targetObject,
-                Data.XRefRelationType.Use,
-                Data.UsageKind.StructuredControlTag);
+                Automation.XRef.Data.XRefRelationType.Use,
+                Automation.XRef.Data.UsageKind.StructuredControlTag);
         }
     }
 }

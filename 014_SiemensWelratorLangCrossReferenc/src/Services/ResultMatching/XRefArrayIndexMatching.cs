@@ -3,11 +3,13 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.ResultMatching
 	using System;
 
 	using Siemens.Automation.Basics;
+	using Siemens.Automation.Utilities;
 	using Siemens.Automation.XRef.Data;
 	using Siemens.Automation.XRef.ExtensionContract.XRefSupport;
 	using Siemens.Welrator.Lang.CrossReference.Services.IndexInformation;
 	using Siemens.Welrator.Lang.CrossReference.Services.IndexReference;
 	using Siemens.Welrator.PlcLanguages.CrossReference;
+	using Siemens.Welrator.PlcLanguages.Consistency;
 
 	/// <summary>
 	/// The filtering of array indexes for XRef matching.

@@ -5,6 +5,7 @@ using Siemens.Welrator.Lang.Model.Idents;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Model;
 using Siemens.Welrator.Lang.XRef;
+using Siemens.Automation.Utilities;
 using Siemens.Automation.XRef.Data;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.CrossReference;
@@ -17,6 +18,8 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Automation.DomainServices.StructureProvider;
 using Siemens.Welrator.Lang.XRef.Utilities;
+using Siemens.Automation.Basics;
+using Siemens.Automation.ObjectFrame.BusinessLogic;
 
 
 namespace Siemens.Welrator.Lang.CrossReference.XRefBrowsable.util

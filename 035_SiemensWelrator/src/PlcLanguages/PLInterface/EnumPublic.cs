@@ -297,6 +297,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		InOut = BlockInterfaceItems,
 		Block = OrganizationBlocks,
 		Signals = Tags | BlockInterfaceItems | Datablocks,
+		SearchAll = All,
 	}
 
 	/// <summary>

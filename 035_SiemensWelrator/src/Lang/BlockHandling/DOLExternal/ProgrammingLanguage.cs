@@ -326,5 +326,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         RSE = 311,
         SIMATIC_RSE_DATA = 312,
         UNDECLARED = 313,
+        IEC_LAD = 314,
+        IEC_FBD = 315,
     }
 }
