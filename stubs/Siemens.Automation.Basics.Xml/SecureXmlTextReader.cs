@@ -8,9 +8,6 @@ namespace Siemens.Automation.Basics.Xml
 
         public static System.Xml.XmlTextReader Create(System.IO.Stream stream) => new System.Xml.XmlTextReader(stream) { DtdProcessing = System.Xml.DtdProcessing.Prohibit, XmlResolver = null };
 
-        /// <summary>A reader of the text that resolves no DTDs or external entities.</summary>
-        public static System.Xml.XmlTextReader Create(System.IO.TextReader textReader) => new System.Xml.XmlTextReader(textReader) { DtdProcessing = System.Xml.DtdProcessing.Prohibit, XmlResolver = null };
-
         /// <summary>A reader of the XML text (a document or a fragment) that resolves no DTDs or external entities.</summary>
         public static System.Xml.XmlTextReader Create(string xml, System.Xml.XmlNodeType nodeType, System.Xml.XmlParserContext context) => new System.Xml.XmlTextReader(xml, nodeType, context) { DtdProcessing = System.Xml.DtdProcessing.Prohibit, XmlResolver = null };
     }

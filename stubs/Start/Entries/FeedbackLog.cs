@@ -199,8 +199,6 @@ namespace Start.Entries
 
             public int WarningCount => (FeedbackMessageClass == MessageClass.Warning ? 1 : 0) + ChildrenMessage.Sum(child => child.WarningCount);
 
-            public MessageClass CollectFeedbackMessageClass => ErrorCount > 0 ? MessageClass.Error : WarningCount > 0 ? MessageClass.Warning : FeedbackMessageClass;
-
             public string MessageListViewText => ToString();
 
             public object[] DynamicParameters => Parameters;
