@@ -8,5 +8,8 @@ namespace Siemens.Automation.Basics.MetaService
     public interface IMetaAccess : IDisposable
     {
         PlatformStream Open(string fileName);
+
+        /// <summary>The names of the folder's files (none when it does not exist).</summary>
+        string[] GetFiles();
     }
 }

@@ -19,6 +19,9 @@ namespace Siemens.Automation.Basics.MetaService
 
         public IMetaAccess GetServiceMeta(string path) => new FolderAccess(Path.Combine(m_Root, path.Replace('\\', Path.DirectorySeparatorChar)));
 
+        /// <summary>As GetServiceMeta: the start keeps no meta data of its users beside the installation's.</summary>
+        public IMetaAccess GetServiceMetaFromInstallAndAllUsers(string path) => GetServiceMeta(path);
+
         sealed class FolderAccess : IMetaAccess
         {
             readonly string m_Folder;
@@ -29,6 +32,8 @@ namespace Siemens.Automation.Basics.MetaService
             }
 
             public PlatformStream Open(string fileName) => new PlatformStream(File.OpenRead(Path.Combine(m_Folder, fileName)));
+
+            public string[] GetFiles() => Directory.Exists(m_Folder) ? Array.ConvertAll(Directory.GetFiles(m_Folder), Path.GetFileName) : new string[0];
 
             public void Dispose()
             {

@@ -13,6 +13,9 @@ namespace Siemens.Automation.Basics
         /// <summary>As Load(serviceId, throwOnError), of the version given.</summary>
         IDlc Load(string serviceId, string dlcVersion, bool throwOnError);
 
+        /// <summary>The DLCs that offer one of the filter's interfaces, loaded (an empty array when none does).</summary>
+        IDlc[] Load(DlcLoadFilter filter, bool loadOnlyMetaData = false);
+
         /// <summary>What is known of the DLCs that offer one of the filter's interfaces, without loading them.</summary>
         System.Collections.Generic.IEnumerable<IDlcMetaInfo> FindDlcMetaInfos(DlcLoadFilter filter);
 

@@ -4,5 +4,10 @@ namespace Siemens.Automation.CommonServices.Library
 {
     public static class CoreObjectExtensions
     {
+        /// <summary>The library logic object (type, version, instance) of the core object, or null when it is none.</summary>
+        public static T GetLogicObject<T>(this Siemens.Automation.ObjectFrame.ICoreObject coreObject) where T : class
+        {
+            return Siemens.Automation.Basics.ServiceProviderHelper.AccessService<T>(coreObject);
+        }
     }
 }

@@ -4,5 +4,17 @@ namespace Siemens.Automation.CommonServices.Library
     public interface ITypeObject
     {
         Siemens.Automation.ObjectFrame.ICoreObject CoreObject { get; }
+
+        /// <summary>The type's versions.</summary>
+        System.Collections.Generic.IList<IVersionObject> GetVersions();
+
+        /// <summary>The highest version (also one in work).</summary>
+        IVersionObject GetMaxVersion();
+
+        /// <summary>The version the type instantiates by default; false when it has none.</summary>
+        bool TryGetDefaultVersion(out IVersionObject version);
+
+        /// <summary>Sets the highest version that is not in work; false (version unchanged) when there is none.</summary>
+        bool TryGetMaxVersionNotInWork(ref IVersionObject version);
     }
 }

@@ -3,8 +3,17 @@ using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Automation.CommonServices.Library
 {
-    public interface IVersionObject
+    public interface IVersionObject : ILogicObject
     {
-        ICoreObject CoreObject { get; }
+        new ICoreObject CoreObject { get; }
+
+        /// <summary>The library type the version belongs to.</summary>
+        ITypeObject GetTypeObject();
+
+        /// <summary>The versions (of other types) this version depends on.</summary>
+        System.Collections.Generic.IEnumerable<IVersionObject> GetDependencies();
+
+        /// <summary>The names under which the version's parts refer to its dependencies.</summary>
+        DependencyIdentifierCollection DependencyIdentifiers { get; }
     }
 }

@@ -18,5 +18,14 @@ namespace Siemens.Automation.CommonServices.Library
         public LibraryVersion VersionNumber { get; }
 
         public ICoreObject CoreObject { get; }
+
+        public ITypeObject GetTypeObject() => TypeObject;
+
+        /// <summary>The versions this one depends on (as they were added).</summary>
+        public System.Collections.Generic.IList<IVersionObject> Dependencies { get; } = new System.Collections.Generic.List<IVersionObject>();
+
+        public System.Collections.Generic.IEnumerable<IVersionObject> GetDependencies() => Dependencies;
+
+        public DependencyIdentifierCollection DependencyIdentifiers { get; } = new DependencyIdentifierCollection();
     }
 }

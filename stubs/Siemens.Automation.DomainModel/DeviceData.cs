@@ -4,5 +4,8 @@ namespace Siemens.Automation.DomainModel
     public class DeviceData
     {
         public const string FullName = "Siemens.Automation.DomainModel.DeviceData";
+
+        /// <summary>The items of the device (the relation its base device item and hardware objects keep).</summary>
+        public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId DeviceItems = BaseDeviceItemData.DeviceItems;
     }
 }

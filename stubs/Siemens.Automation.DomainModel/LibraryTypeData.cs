@@ -6,6 +6,9 @@ namespace Siemens.Automation.DomainModel
         /// <summary>The parts of the type that are visible (its versions' visible parts).</summary>
         public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId VisibleParts = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateRelationId(7743001);
 
+        /// <summary>The library type version an instance is an instance of.</summary>
+        public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId IsInstanceOf = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateRelationId(7743101);
+
         /// <summary>The objects the type derives to.</summary>
         public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId DerivesTo = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateRelationId(7743002);
     }

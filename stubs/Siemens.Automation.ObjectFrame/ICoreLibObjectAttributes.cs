@@ -4,6 +4,6 @@ namespace Siemens.Automation.ObjectFrame
 {
     public interface ICoreLibObjectAttributes : IAttributeSet
     {
-        CoreLibObjectState State { get; }
+        CoreLibObjectState State { get; set; }
     }
 }

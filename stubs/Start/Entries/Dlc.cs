@@ -240,6 +240,12 @@ namespace Start.Entries
                     .Select(t => new MetaInfo(ServiceId(t) ?? t.FullName)).ToArray();
             }
 
+            /// <summary>The start loads each DLC whole, also where only its meta data is asked for.</summary>
+            IDlc[] IDlcManager.Load(DlcLoadFilter filter, bool loadOnlyMetaData)
+            {
+                return ((IDlcManager)this).FindDlcMetaInfos(filter).Select(info => Dlc.Load(info.ServiceId)).OfType<IDlc>().ToArray();
+            }
+
             bool IDlcManager.Unload(object dlc) => Dlc.Unload(dlc);
 
             public T Get<T>() where T : class
