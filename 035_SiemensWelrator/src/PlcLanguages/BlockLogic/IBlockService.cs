@@ -18,6 +18,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     {
         ICoreObject FindBlockByName(ICoreObject parent, BlockClass type, string name);
 
+        ICoreObject[] FindBlockByAddress(ICoreObject parent, BlockClass type, int number);
+
         int GetNextFreeBlockNumber(ICoreObject parent, BlockClass type, int fromNumber);
 
         IDataBlock CreateDatablock(ICoreObject parent, string name, int number, ICoreObject ofBlock, ProgrammingLanguage language, NameObjectCollection initialValues);

@@ -10,5 +10,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     public interface IBlockLookupLegacy
     {
         ICoreObject[] FindBlockByRID(ICoreObject parent, uint rid);
+
+        ICoreObject FindBlockByName(ICoreObject parent, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass type, string name);
+
+        ICoreObject[] FindBlockByAddress(ICoreObject parent, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass type, int number);
+
+        System.Collections.IList GetBlocksByTypeAndLanguage(ICoreObject parent, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass type, Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage language);
     }
 }

@@ -32,5 +32,35 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
             }
             return false;
         }
+
+        private static readonly System.Collections.Generic.HashSet<TypeClass> s_IecCounterTypes = new System.Collections.Generic.HashSet<TypeClass>
+        {
+            TypeClass.IEC_COUNTER, TypeClass.IEC_SCOUNTER, TypeClass.IEC_DCOUNTER, TypeClass.IEC_LCOUNTER, TypeClass.IEC_UCOUNTER,
+            TypeClass.IEC_USCOUNTER, TypeClass.IEC_UDCOUNTER, TypeClass.IEC_ULCOUNTER, TypeClass.IEC_Counter, TypeClass.IEC_SCounter,
+            TypeClass.IEC_DCounter, TypeClass.IEC_UCounter, TypeClass.IEC_USCounter, TypeClass.IEC_UDCounter,
+        };
+
+        private static readonly System.Collections.Generic.HashSet<TypeClass> s_IecTimerTypes = new System.Collections.Generic.HashSet<TypeClass>
+        {
+            TypeClass.IEC_TIMER, TypeClass.IEC_LTIMER, TypeClass.IEC_Timer, TypeClass.IEC_LTimer,
+        };
+
+        /// <summary>Whether the type class is one of the IEC counters (the system data types of the counter instructions).</summary>
+        public static bool IsIecCounterDataType(this TypeClass type)
+        {
+            return s_IecCounterTypes.Contains(type);
+        }
+
+        /// <summary>Whether the type class is one of the IEC timers (the system data types of the timer instructions).</summary>
+        public static bool IsIecTimerDataType(this TypeClass type)
+        {
+            return s_IecTimerTypes.Contains(type);
+        }
+
+        /// <summary>Whether the type class is a system data type: the IEC counters and timers, the alarms, the DTL and the SDT.</summary>
+        public static bool IsSystemDataType(this TypeClass type)
+        {
+            return type.IsIecCounterDataType() || type.IsIecTimerDataType() || type.IsAlarmDataType() || type == TypeClass.DTL || type == TypeClass.SDT;
+        }
     }
 }

@@ -17,5 +17,8 @@ namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration
 
 		/// <summary>The id of the data provider the declaration comes from.</summary>
 		System.Guid DeclarationDataProviderId { get; }
+
+		/// <summary>Where the declaration stands: the formatted object id of the object that holds it.</summary>
+		string Location { get; }
 	}
 }
