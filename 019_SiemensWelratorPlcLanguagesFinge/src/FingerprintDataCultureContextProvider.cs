@@ -4,6 +4,7 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService
     using System.Globalization;
     using System.Linq;
     using Siemens.Automation.ObjectFrame;
+    using Siemens.Automation.ObjectFrame.Extensions;
     using Siemens.Welrator.Lang.Toolbox.Tia;
     using Siemens.Welrator.PlcLanguages.Fingerprints;
 

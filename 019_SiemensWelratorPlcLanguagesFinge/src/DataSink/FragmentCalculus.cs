@@ -46,7 +46,7 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService.DataSink {
       byte[] keyBuffer = {(byte)((uint)dataKey >> 0), (byte)((uint)dataKey >> 8), (byte)((uint)dataKey >> 16), (byte)((uint)dataKey >> 24)};
       stream.Write(keyBuffer, 0, 4);
       stream.Write(dataValue, 0, dataValue.Length);
-      stream.Write(keyBuffer.Reverse().ToArray(), 0, 4);
+      stream.Write(Enumerable.Reverse(keyBuffer).ToArray(), 0, 4);
     }
 
   }

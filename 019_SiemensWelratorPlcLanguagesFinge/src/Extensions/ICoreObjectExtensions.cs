@@ -19,7 +19,7 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService.Extensions
     /// Unlike IsDeleted, this treats a null object as deleted, and the deleting state counts only
     /// when asked for.
     /// </summary>
-    public static bool IsDeletedOrNull(this ICoreObject coreObject, bool checkForIsDeletingAlso)
+    public static bool IsDeletedOrNull(this ICoreObject coreObject, bool checkForIsDeletingAlso = false)
     {
       if (coreObject == null)
         return true;

@@ -112,7 +112,7 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService.Infrastructure
       IList<IFingerprintDataSource> fingerprintDataSourceList = (IList<IFingerprintDataSource>) new List<IFingerprintDataSource>();
       foreach (string dlcId in (IEnumerable<string>) dlcIds)
       {
-        IDlc dlc = this.WorkingContext.DlcManager.Load(dlcId);
+        IDlc dlc = (IDlc) this.WorkingContext.DlcManager.Load(dlcId);
         if (dlc == null)
         {
           string message = string.Format("Dlc {0} does not exists.", (object) dlcId);

@@ -65,7 +65,7 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService.Serialization
 
 						// The outer version is accepted only when the valid state is Invalid; any
 						// other state makes the mismatch an exception.
-						if (result.DataValidState != ValidityState.Invalid)
+						if (result.DataValidState != (byte)ValidityState.Invalid)
 						{
 							throw new DataIntegrityException("The data-version on the container does not match the expected version!\r\nThis usually indicates a consistency error with flushing the stream and the attributes!\r\n" +
 															 $"DataVersion [Outer]: {result.DataVersionOuter} DataVersion [Inner]: {dataVersionInner}");

@@ -53,7 +53,7 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService.Serialization
         List<KeyValuePair<int, byte[]>> list = fragments != null ? fragments.Select<PlcContentFingerprintFragment, KeyValuePair<int, byte[]>>((Func<PlcContentFingerprintFragment, KeyValuePair<int, byte[]>>) (fragment => new KeyValuePair<int, byte[]>(fragment.Id, fragment.RawData))).ToList<KeyValuePair<int, byte[]>>() : (List<KeyValuePair<int, byte[]>>) null;
         // The data is built from the id alone, with no fingerprint or container attached, so only
         // the stored values travel to the store.
-        FingerprintData fingerprintData = new FingerprintData(new FingerprintId(fingerprintInfo.Id), (IFingerprint) null, (IFingerprintContainer) null)
+        FingerprintData fingerprintData = new FingerprintData(new FingerprintId(fingerprintInfo.Id))
         {
           ValidState = fingerprintInfo.IsValid ? ValidityState.Valid : ValidityState.Invalid,
           RawData = fingerprintInfo.Data,

@@ -104,7 +104,7 @@ namespace Siemens.Welrator.Lang.Platform.DOL.AutoLoad
         /// 
         /// No project merge and creation of a system library is supported.
         /// </summary>
-        private static bool IsSupportedApplication(ApplicationId applicationId)
+        private static bool IsSupportedApplication(object applicationId)
         {
             var id = (string)applicationId;
             // Only these two application ids are excluded; every other id counts as supported.

@@ -44,7 +44,7 @@ namespace Siemens.Welrator.Lang.Platform.DOL.Workflow.DocumentEditor
 			// The clone gets a fresh instance with no context; SetContext has to be called on it,
 			// which the injection DLC does when it attaches.
 			var clonedDlc = new TiaOpenDefaultEditorStrategyDlc();
-			clonedDlc.Attach(workingContext);
+			((IDlc)clonedDlc).Attach(workingContext);
 			return clonedDlc;
 		}
 

@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Lang.Platform.DOL.Workflow.DocumentEditor
 		protected override IDlc Clone(IWorkingContext workingContext)
 		{
 			var clonedDlc = new TiaOpenDefaultEditorStrategyViewContextInjectionDlc();
-			clonedDlc.Attach(workingContext);
+			((IDlc)clonedDlc).Attach(workingContext);
 			return clonedDlc;
 		}
 

@@ -62,12 +62,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             IGeneralBlockSourceData generalBlockAttributes = block.GetAttributeSet<IGeneralBlockSourceData>(false);
             IGeneralDataBlockSourceData generalDataBlockSourceData = block.GetAttributeSet<IGeneralDataBlockSourceData>(false);
 
+            // The model's block type names the same classes as BlockClass, and its technology has the same codes.
             // Missing attribute sets fall back to Undefined and the default technology. The
             // constructor then normalises the technology: a DB with Undef gets Standard, and every
             // class other than DB gets Undef.
             return new ExtendedBlockType(
-                generalBlockAttributes != null ? generalBlockAttributes.BlockType : BlockClass.Undefined,
-                generalDataBlockSourceData != null ? generalDataBlockSourceData.Technology : default(DataBlockTechnology)
+                generalBlockAttributes != null ? (BlockClass)Enum.Parse(typeof(BlockClass), generalBlockAttributes.BlockType.ToString()) : BlockClass.Undefined,
+                generalDataBlockSourceData != null ? (DataBlockTechnology)(int)generalDataBlockSourceData.Technology : default(DataBlockTechnology)
                 );
         }
 

@@ -64,11 +64,13 @@ namespace Siemens.Welrator.PlcLanguages.Fingerprints
 		/// <param name="configurationLevels">The fingerprint path.</param>
 		/// <param name="configurationRawObject">Raw configuration data. </param>
 		/// <param name="configurationValid">Validity information.</param>
+		/// <param name="runDlc">Whether the data is computed anew by the data sources' DLCs.</param>
 		/// <exception cref="System.ArgumentException">
 		/// Fingerprint path must not be null
 		/// </exception>
-		public ConfigurationData(ConfigurationLevels configurationLevels, object configurationRawObject, bool configurationValid)
+		public ConfigurationData(ConfigurationLevels configurationLevels, object configurationRawObject, bool configurationValid = true, bool runDlc = false)
 		{
+			RunDlc = runDlc;
 			// Levels is stored without further checks. Its root rule is enforced by the
 			// ConfigurationLevels constructor, so default(ConfigurationLevels), whose Root is
 			// null, passes through unchanged.
@@ -100,6 +102,12 @@ namespace Siemens.Welrator.PlcLanguages.Fingerprints
 		/// </summary>
 		/// <value><c>true</c> if the data is valid; otherwise <c>false</c>.</value>
 		public bool IsValid
+		{ get; }
+
+		/// <summary>
+		/// Gets whether the data is computed anew by the data sources' DLCs.
+		/// </summary>
+		public bool RunDlc
 		{ get; }
 	}
 }

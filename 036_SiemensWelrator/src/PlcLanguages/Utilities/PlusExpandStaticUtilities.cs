@@ -203,6 +203,14 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
         }
 
         /// <summary>
+        /// The bit size rounded up to whole bytes, as the plus expansion pads it (13 gives 16).
+        /// </summary>
+        public static int GetPaddedSize(this int actualSize)
+        {
+            return Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand.PlusExpandUtilities.GetPaddedSize(actualSize);
+        }
+
+        /// <summary>
         /// Returns false for null type data, non-storage operands and non-arrays; true only when an
         /// array has at least one dynamic dimension.
         /// </summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
+using Siemens.Automation.Basics.Extensions;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Columns;
 using Siemens.Automation.ObjectFrame.Filter;
