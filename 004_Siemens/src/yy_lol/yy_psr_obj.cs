@@ -12,6 +12,17 @@ namespace yy_lol
         yy_ref_memento_ptr, 
         yy_ref_dl_ptr
     {
+        // The backtracking modes and stack states the dumps name, as yy_const numbers them.
+        private const int psr_no_bktrk = yy_const.yy_psr_no_bktrk_;
+        private const int psr_bktrk_ins = yy_const.yy_psr_ins_bktrk_;
+        private const int psr_bktrk_read = yy_const.yy_psr_read_bktrk_;
+        private const int psr_bktrk_copy = yy_const.yy_psr_copy_bktrk_;
+        private const int psr_bktrk_done = yy_const.yy_psr_done_bktrk_;
+        private const int stack_both_empty = yy_const.yy_psr_stack_left_and_rt_empty_;
+        private const int stack_rt_empty = yy_const.yy_psr_stack_rt_empty_;
+        private const int stack_left_rt_joined = yy_const.yy_psr_stack_left_and_rt_joined_;
+        private const int stack_left_rt_split = yy_const.yy_psr_stack_left_and_rt_split_;
+
         protected yy_psr_obj_static yy_psr_static_part;
         protected yy_psr_obj_dynamic yy_psr_dynamic_part;
         protected yy_psr_stack_obj yy_psr_stack_part;

@@ -366,11 +366,11 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                     // offset stays 0 for them.
                     if (area == MemoryArea.Nena_Volatile || area == MemoryArea.Nena_Retain)
                     {
-                        offset += PlusExpandUtilities.GetOffsetForAccessLevel(typeAccess, baseObj, true);
+                        offset += Siemens.Welrator.PlcLanguages.Utilities.PlusExpandStaticUtilities.GetOffsetForAccessLevel(typeAccess, baseObj, true);
                     }
                     else if (area == MemoryArea.Classic)
                     {
-                        offset += PlusExpandUtilities.GetOffsetForAccessLevel(typeAccess, baseObj, false);
+                        offset += Siemens.Welrator.PlcLanguages.Utilities.PlusExpandStaticUtilities.GetOffsetForAccessLevel(typeAccess, baseObj, false);
                     }
                 }
 

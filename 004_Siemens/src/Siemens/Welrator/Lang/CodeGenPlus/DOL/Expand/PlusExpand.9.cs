@@ -19,6 +19,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Util.Extensions;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using System;
 using System.Collections.Generic;
+using Siemens.Welrator.PlcLanguages.Utilities;
 
 namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 {

@@ -18,6 +18,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Util;
 
 using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
+using Siemens.Welrator.PlcLanguages.Utilities;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 {
