@@ -570,7 +570,7 @@ namespace yy_lol
 		    } /* end switch */
 
 		  if (yy_this_buf_obj != null)
-		    yy_this_buf_obj.yy_buf_dmp(yy_new_err_obj);
+		    yy_this_buf_obj.yy_buf_dmp(yy_new_err_obj, null);
 		  yy_new_err_obj.yy_err_atomic_end();
 		 } /* end method yy_inp_dmp */
 

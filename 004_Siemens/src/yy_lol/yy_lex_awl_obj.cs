@@ -369,7 +369,7 @@ namespace yy_lol {
                 string title = ParserUtilities.TitleString(yy_ident);
                 yy_text_acts.IndicateNewLineOrTitleOrLineComment(this.yy_cur_lineno(), title, false);
                 //  make title visible in code preview
-                yy_text_acts.NowState.Add(yy_ident, true);
+                yy_text_acts.NowState.Add(yy_ident, true, false);
                 this.yy_lex_rslt().as_string = title;
                 			return;
             break;
@@ -1059,7 +1059,7 @@ namespace yy_lol {
                 // The dump, the error report and the abort make sure lexing does not continue with
                 // an unknown state.
                 this.yy_lex_dmp(this.yy_lex_cur_err (), "bad lexer opcode");
-                this.yy_err_report(yy_err_num_lex_act_, new object[]{this.yy_err.yy_err_number_string(yy_lex_action_index)});
+                this.yy_err_report(yy_err_num_lex_act_, new object[]{yy_err.yy_err_number_string(yy_lex_action_index)});
                 this.yy_lex_abort();
                 			return;
             break;

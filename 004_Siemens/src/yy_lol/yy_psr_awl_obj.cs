@@ -4,7 +4,7 @@ namespace yy_lol
 	/// Creates, grows and reads the reference objects on the parser's value stack. It keeps no
 	/// extra saved data, so its data size is 0.
 	/// </summary>
-	public class yy_psr_awl_obj : yy_psr_obj_small, yy_psr_awl_ptr, yy_psr_ptr_small, yy_psr_ptr, yy_ref_factory_ptr, yy_ref_access_ptr, yy_ref_memento_ptr, yy_ref_dl_ptr
+	public partial class yy_psr_awl_obj : yy_psr_obj_small, yy_psr_awl_ptr, yy_psr_ptr_small, yy_psr_ptr, yy_ref_factory_ptr, yy_ref_access_ptr, yy_ref_memento_ptr, yy_ref_dl_ptr
 	{
 		public const int SS_ = 169;
 

@@ -34,7 +34,7 @@ namespace yy_lol
        this.yy_ref_stack_area = this.yy_ref_factory.yy_ref_factory_new_array( this.yy_ref_stack_max );
        if( this.yy_ref_stack_area == null )
        {
-          this.yy_err.yy_err_report( (int)yy_err_num_no_memory_ );
+          yy_err.yy_err_report( (int)yy_err_num_no_memory_ );
           return;
        }
        yy_ref_obj yy_area_entry = this.yy_ref_factory.yy_ref_factory_new_obj( (int  ) -2 );
@@ -89,7 +89,7 @@ namespace yy_lol
           this.yy_ref_stack_area = this.yy_ref_factory.yy_ref_factory_new_array( updated_size );
           if( this.yy_ref_stack_area == null )
           {
-             this.yy_err.yy_err_report( (int)yy_err_num_no_memory_ );
+             yy_err.yy_err_report( (int)yy_err_num_no_memory_ );
              return;
           }
           ((yy_ref_access_ptr)yy_ref_factory).yy_ref_factory_array_assign( yy_ref_stack_area, (int)0, this.yy_ref_factory.yy_ref_factory_new_obj( (int  ) -2 ) );
@@ -104,7 +104,7 @@ namespace yy_lol
                                                                  0 );
           if( array == null )
           {
-             this.yy_err.yy_err_report( (int)yy_err_num_no_memory_ );
+             yy_err.yy_err_report( (int)yy_err_num_no_memory_ );
              return;
           }
 

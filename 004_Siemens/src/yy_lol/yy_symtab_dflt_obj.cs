@@ -136,7 +136,7 @@ namespace yy_lol
             string lower_text_ptr = yy_text_ptr;
             if (lower_text_ptr == null)
             {
-                yy_err.yy_err_report((int) enum_yy_err_num.yy_err_num_no_memory_
+                yy_err.yy_err_report(yy_const.yy_err_num_no_memory_
                 );
                 return(null);
             }
@@ -160,7 +160,7 @@ namespace yy_lol
                     {
                         // This error is being routed to the error catching routine
                         // the transferred insensitive keyword depends on the variant
-                        yy_err.yy_err_report((int) enum_yy_err_num.yy_err_num_kw_cfl_
+                        yy_err.yy_err_report(yy_const.yy_err_num_kw_cfl_
                             , yy_text_ptr);
                     }
                     lower_text_ptr = null;
@@ -219,7 +219,7 @@ namespace yy_lol
                     {
                         // This error is being routed to the error catching routine
                         // the transferred insensitive keyword depends on the variant
-                        yy_err.yy_err_report((int) enum_yy_err_num.yy_err_num_kw_cfl_
+                        yy_err.yy_err_report(yy_const.yy_err_num_kw_cfl_
                             , yy_text_ptr);
                     }
                     lower_text_ptr = null;
@@ -544,7 +544,7 @@ namespace yy_lol
                 yy_new_flags);
             if (yy_sym_ptr == null)
             {
-                yy_err.yy_err_report((int) enum_yy_err_num.yy_err_num_no_memory_);
+                yy_err.yy_err_report(yy_const.yy_err_num_no_memory_);
             }
             return(yy_sym_ptr);
         }

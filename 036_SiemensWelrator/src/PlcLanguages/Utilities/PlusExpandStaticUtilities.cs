@@ -178,7 +178,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
             return result;
         }
 
-        public static int SimpleTypeToRid(TypeClass simpleType, bool isArray = false)
+        public static int SimpleTypeToRid(this TypeClass simpleType, bool isArray = false)
         {
             // The type class fills the low byte and bit 16 flags an array, e.g. an array of class
             // 5 gives 0x02010005; only the low 8 bits of the type class are kept.

@@ -81,7 +81,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory
         /// <param name="formatFlags">The constant format for display purposes</param>        
         /// <returns>The created constant ident.</returns>
         [UseCase(UseCaseName = "CreateConstantReferenceWithDisplayNameAndValue", UseCaseDescription = "As a client I want to create a constant reference with displayname and value.", Requirement = "CreateConstantReference", RequirementDescription = "Create constant reference.")]
-        IConstant CreateConstant(CrossRefLocation? xrefLocation, string display, Siemens.Welrator.PlcLanguages.PLInterface.IInitInfo constValue, FormatFlags formatFlags);
+        IConstant CreateConstant(CrossRefLocation? xrefLocation, string display, Siemens.Welrator.PlcLanguages.PLInterface.IInitInfo constValue, FormatFlags formatFlags = FormatFlags.NoFormatOptionSet);
 
         /// <summary>
         /// Creates an adress reference which otherwise points to unspecifed access.
