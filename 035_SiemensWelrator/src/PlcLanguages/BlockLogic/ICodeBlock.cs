@@ -9,6 +9,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// </summary>
     public interface ICodeBlock : IBlock
     {
+        /// <summary>The length of the block's local data in the classic (not type-safe) area.</summary>
+        uint LocalClassicDataLength { get; set; }
+
+        /// <summary>The length of the block's local data in the type-safe area.</summary>
+        uint LocalTypesafeDataLength { get; set; }
+
         List<LabelOffset> Definitions { get; }
 
         IDebugBlockInformation DebugBlockInformation { get; }

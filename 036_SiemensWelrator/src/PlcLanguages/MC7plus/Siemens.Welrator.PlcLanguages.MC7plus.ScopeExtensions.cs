@@ -14,7 +14,7 @@ namespace Siemens.Welrator.PlcLanguages.MC7plus
     /// enumeration type OperandScope used by the Ident Service.
     /// </summary>
     /// <returns>The corresponding enumeration value.</returns>
-    public static IdentScope ToOperandScope(Scope scope)
+    public static IdentScope ToOperandScope(this Scope scope)
     {
       // The two switches are mirror images; a case added here needs its counterpart in
       // FromOperandScope so that a round trip returns the original value.

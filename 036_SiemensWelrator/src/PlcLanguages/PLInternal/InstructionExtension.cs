@@ -506,7 +506,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
     /// are grouped as Input, InOut, Output, Static, then everything else, keeping their original
     /// order within each group.
     /// </summary>
-    public static ILibraryParameterInfo[] GetLibraryParameterInfosAfterExpandBIISorted(IInstruction instruction,
+    public static ILibraryParameterInfo[] GetLibraryParameterInfosAfterExpandBIISorted(this IInstruction instruction,
       string[] paramName, DolTypesystem.ISplSwType[] paramType, string[] cardinalityName, int[] cardinalityValue)
     {
       if (instruction == null)

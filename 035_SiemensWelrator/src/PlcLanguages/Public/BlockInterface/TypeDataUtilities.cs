@@ -134,6 +134,12 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
             return typeData.IsExternalType && typeData.OperandType != TypeClass.DTL;
         }
 
+        /// <summary>The software type of the type data: its type class, its runtime id and its name.</summary>
+        public static ISplSwType OperandSoftwareType(this ITypeData typeData)
+        {
+            return Siemens.Welrator.Lang.API.TypeSystem.SplTypes.GetCompatibilityWrapperFactory().CreateType(typeData.OperandType, typeData.RId, typeData.DisplayName);
+        }
+
         /// <summary>A system data type: the type flags of the block interface's type mark it.</summary>
         public static bool IsSystemDataType(this ITypeData typeData)
         {

@@ -21,6 +21,12 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
 			return value.Trim('"');
 		}
 
+		/// <summary>The value with <paramref name="enclosure"/> before and after it.</summary>
+		public static string SurroundWith(this string value, string enclosure)
+		{
+			return enclosure + value + enclosure;
+		}
+
 		/// <summary>Whether <paramref name="value"/> is null or the empty string.</summary>
 		public static bool IsEmpty(this string value)
 		{
