@@ -276,7 +276,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                             {
                                 IBLTag tag = ((ISimpleAccess)access).TagBL;
 
-                                this.m_VariableType = IdentManagerStaticHelper.GetDataType(tag.DataType);
+                                this.m_VariableType = Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities.IdentManagerStaticHelper.GetDataType(tag.DataType);
                             }
                         }
                     }

@@ -1617,7 +1617,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
 
             var access = UnitElementAccess.Unknown;
-            var srv3 = CoreExtensionFacade.Instance;
+            var srv3 = Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions.CoreExtensionFacade.Instance;
             var swUnitCodeElement = srv3.GetUnitService<ISplSwUnitCodeElement>(CurrentDataBlock.CoreObject);
             if (swUnitCodeElement != null)
                 access = swUnitCodeElement.AccessQualifier;
@@ -3371,7 +3371,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         {
             if (CurrentBlockType == BlockClass.Organization)
                 return;
-            var srv = CoreExtensionFacade.Instance;
+            var srv = Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions.CoreExtensionFacade.Instance;
             ISplSwUnitCodeElement swUnitCodeElement = null;
 
             if (CurrentCodeBlock != null)
@@ -3541,7 +3541,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                 CurrentCodeBlock.ObjectState.CheckSupportState(false);
 
-                if (CurrentCodeBlock.CurrentChangeState == ChangeState.CodeChanged)
+                if (CurrentCodeBlock.CurrentChangeState == Siemens.Welrator.Lang.BlockHandling.DOLExternal.ChangeState.CodeChanged)
                     Siemens.Welrator.Lang.Make.MakeUtilities.SetAbsoluteAccessMarker(CurrentCodeBlock, null, true);
 
                 m_IdentMangerCookie.Dispose();

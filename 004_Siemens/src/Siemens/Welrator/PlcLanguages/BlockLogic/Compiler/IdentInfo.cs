@@ -748,7 +748,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
         }
 
         [Pa_Internal, Pa_Pure]
-        public static TypeClass SignedTypeFromIdent(IIdent iid)
+        public static TypeClass SignedTypeFromIdent(this IIdent iid)
         {
             if (iid != null)
             {
@@ -2595,7 +2595,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
         /// <param name="ident"></param>
         /// <returns></returns>
         [Pa_Internal, Pa_Pure]
-        public static bool IsClassicAccess(IIdent ident)
+        public static bool IsClassicAccess(this IIdent ident)
         {
             if (ident is ISimaticStorage)
             {

@@ -1,5 +1,6 @@
 using System;
 using Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.Base;
+using Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.Instructions;
 using Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.Instructions.Stl;
 using Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.Registers.Utility;
 using Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Framework;
