@@ -49,6 +49,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
     IReference GetTempRef(int uid, TypeClass optype);
     IReference GetTempReferenceIdentForIdent(int uid, IIdent ident);
     IReference GetTempRef(int uid, ISplSwType softwareType, bool canUseShortString = false);
+    IReference GetTempRef(int uid, TypeClass optype, Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea paramArea, int bitSize);
     IReference GetNativeRef(int uid, TypeClass ot);
     /// <summary>
     /// A number of -1 is the default, used when no explicit number is given.

@@ -72,7 +72,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory
         [UseCase(UseCaseName = "CreateNativeIndirectIdent_WithConstantOffset_UsingPointerRefId",
             UseCaseDescription = "As a client I want to create an native indirect Ident with constant offset using the pointer RefId.",
             Requirement = "CreateNativeIndirectResourceReference", RequirementDescription = "Create a temporary reference to a native indirect resource used for Compiling/Debugging.")]
-        INativeIndirect CreateNativeIndirect(int pointerRefID, uint pointerOffset, bool granted, bool typeSafe, ParentSpecificStatement parentSpecificStatement);
+        INativeIndirect CreateNativeIndirect(int pointerRefID, uint pointerOffset, bool granted, bool typeSafe, ParentSpecificStatement parentSpecificStatement = ParentSpecificStatement.None);
 
         /// <summary>
         /// Create a reference to a native indirect resource.
@@ -88,7 +88,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory
         [UseCase(UseCaseName = "CreateNativeIndirectIdent_WithSlotOffset_UsingPointerRefId",
             UseCaseDescription = "As a client I want to create an native indirect Ident with slot offset using pointer RefId.",
             Requirement = "CreateNativeIndirectResourceReference", RequirementDescription = "Create a temporary reference to a native indirect resource used for Compiling/Debugging.")]
-        INativeIndirect CreateNativeIndirect(int pointerRefID, Location slotLocation, OperandScope slotScope, int slotNumber, bool granted, bool typeSafe, ParentSpecificStatement parentSpecificStatement);
+        INativeIndirect CreateNativeIndirect(int pointerRefID, Location slotLocation, OperandScope slotScope, int slotNumber, bool granted, bool typeSafe, ParentSpecificStatement parentSpecificStatement = ParentSpecificStatement.None);
 
         /// <summary>
         /// Create a reference to a native indirect resource.
@@ -104,7 +104,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory
         [UseCase(UseCaseName = "CreateNativeIndirectIdent_WithConstantOffset_UsingPointerProperties",
             UseCaseDescription = "As a client I want to create an native indirect Ident with constant offset using pointer properties.",
             Requirement = "CreateNativeIndirectResourceReference", RequirementDescription = "Create a temporary reference to a native indirect resource used for Compiling/Debugging.")]
-        INativeIndirect CreateNativeIndirect(OperandScope pointerScope, int pointerNumber, Location pointerLocation, uint pointerOffset, bool granted, bool typeSafe, ParentSpecificStatement parentSpecificStatement);
+        INativeIndirect CreateNativeIndirect(OperandScope pointerScope, int pointerNumber, Location pointerLocation, uint pointerOffset, bool granted, bool typeSafe, ParentSpecificStatement parentSpecificStatement = ParentSpecificStatement.None);
 
         /// <summary>
         /// Create a reference to a native indirect resource.
@@ -121,6 +121,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory
         [UseCase(UseCaseName = "CreateNativeIndirectIdent_WithSlotOffset_UsingPointerProperties",
             UseCaseDescription = "As a client I want to create an native indirect Ident with slot offset using pointer properties.",
             Requirement = "CreateNativeIndirectResourceReference", RequirementDescription = "Create a temporary reference to a native indirect resource used for Compiling/Debugging.")]
-        INativeIndirect CreateNativeIndirect(OperandScope pointerScope, int pointerNumber, Location slotLocation, OperandScope slotScope, int slotNumber, bool granted, bool typeSafe, ParentSpecificStatement parentSpecificStatement);
+        INativeIndirect CreateNativeIndirect(OperandScope pointerScope, int pointerNumber, Location slotLocation, OperandScope slotScope, int slotNumber, bool granted, bool typeSafe, ParentSpecificStatement parentSpecificStatement = ParentSpecificStatement.None);
     }
 }

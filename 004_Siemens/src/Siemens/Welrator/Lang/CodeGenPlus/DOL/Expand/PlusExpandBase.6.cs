@@ -483,7 +483,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         }
 
 
-        protected IIdent NewTempGlobal(int dbNo, ParameterArea dbArea, int offset)
+        protected IIdent NewTempGlobal(int dbNo, ParameterArea dbArea, int offset = 0)
         {
             IIdent result = IdentManager.IdentFactory.CreateGlobalAccess(dbNo, (uint)offset, OperandWidth.Byte, dbArea);
 

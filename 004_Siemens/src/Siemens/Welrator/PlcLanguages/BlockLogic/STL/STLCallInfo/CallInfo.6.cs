@@ -86,6 +86,24 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
         private CallInfoTemplateValuesDictionary<string, int> m_templateCardinality;
         private CallInfoTemplateValuesDictionary<string, string> m_templateOperation;
 
+        public CallInfo()
+        {
+        }
+
+        /// <summary>The call info of a call in the compile unit: its block and language are the unit's.</summary>
+        public CallInfo(ICompileUnit compileUnit)
+        {
+            CompileUnit = compileUnit;
+            m_Block = compileUnit?.Parent;
+            m_ProgrammingLanguage = compileUnit?.ProgrammingLanguage ?? default(ProgrammingLanguage);
+        }
+
+        /// <summary>The call info of a call in a block of the language, before it belongs to a compile unit.</summary>
+        public CallInfo(ProgrammingLanguage programmingLanguage)
+        {
+            m_ProgrammingLanguage = programmingLanguage;
+        }
+
         /// <summary>
         /// Errors of the call are only logged, the call info itself is left as it is.
         /// </summary>
@@ -252,7 +270,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
                 m_LibraryParameterExpanded = null;
                 return;
             }
-            m_LibraryParameterExpanded = m_GenericInterface.GetLibraryParameterInfosAfterExpandBIISorted(
+            m_LibraryParameterExpanded = Siemens.Welrator.PlcLanguages.PLInternal.InstructionExtension.GetLibraryParameterInfosAfterExpandBIISorted(m_GenericInterface,
                 TemplateType.Keys.ToArray(), TemplateType.Values.ToArray(),
                 TemplateCardinality.Keys.ToArray(), TemplateCardinality.Values.ToArray());
         }

@@ -8,9 +8,9 @@ using Siemens.Welrator.PlcLanguages.PLInterface;
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
 {
     /// <summary>
-    /// The call info internal of the PLC languages (implemented by CallInfo).
+    /// The call info internal of the PLC languages (implemented by CallInfo): the public call info and what the parts of the block logic add.
     /// </summary>
-    public interface ICallInfoInternal
+    public interface ICallInfoInternal : ICallInfo
     {
         void SetBlockInterfaceInfo(IReference[] op, int uID, bool compile, IIdent oldCallee);
 
