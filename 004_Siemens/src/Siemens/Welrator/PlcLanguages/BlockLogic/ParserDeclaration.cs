@@ -35,7 +35,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             //Retain = S7-1500: Retain is true 
             RETAIN,
 
-            DB_SPECIFIC
+            DB_SPECIFIC,
+
+            // Not retain: the callers' name of NONE.
+            NONRETAIN = NONE
 
         }
 
