@@ -16,6 +16,9 @@ namespace Siemens.Automation.Basics
         /// <summary>What is known of the DLCs that offer one of the filter's interfaces, without loading them.</summary>
         System.Collections.Generic.IEnumerable<IDlcMetaInfo> FindDlcMetaInfos(DlcLoadFilter filter);
 
+        /// <summary>Loads every DLC the filter finds.</summary>
+        IDlc[] Load(DlcLoadFilter filter, bool loadOnlyMetaData = false);
+
         /// <summary>Unloads the DLC; false where it was not loaded.</summary>
         bool Unload(object dlc);
     }

@@ -1,6 +1,8 @@
 // Stands in for the host framework's Siemens.Automation.Basics.ImageResource: an image, given as such or named by
-// the resources (a resource class, or an assembly and its resource set) it is read from when first asked for.
+// the resources (a resource class, or an assembly and its resource set) it is read from when first asked for;
+// one made of pictures under an id is kept, and asked for again, by that id.
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Resources;
@@ -9,6 +11,7 @@ namespace Siemens.Automation.Basics
 {
     public class ImageResource
     {
+        private static readonly Dictionary<string, ImageResource> s_ById = new Dictionary<string, ImageResource>();
         private Image m_Image;
         private bool m_Loaded;
         private readonly Func<ResourceManager> m_ResourceManager;
@@ -23,6 +26,39 @@ namespace Siemens.Automation.Basics
         {
             m_Image = image;
             m_Loaded = true;
+        }
+
+        /// <summary>The pictures (the first is the image), kept under the id.</summary>
+        public ImageResource(Image[] images, string id)
+            : this(images != null && images.Length > 0 ? images[0] : null)
+        {
+            Register(id);
+        }
+
+        /// <summary>The icon's picture, kept under the id.</summary>
+        public ImageResource(Icon icon, string id)
+            : this(icon?.ToBitmap())
+        {
+            Register(id);
+        }
+
+        /// <summary>The image resource kept under the id; null when there is none.</summary>
+        public static ImageResource GetImageResource(string id)
+        {
+            lock (s_ById)
+            {
+                return id != null && s_ById.TryGetValue(id, out ImageResource imageResource) ? imageResource : null;
+            }
+        }
+
+        private void Register(string id)
+        {
+            if (id == null)
+                return;
+            lock (s_ById)
+            {
+                s_ById[id] = this;
+            }
         }
 
         /// <summary>The image of that name in the resources of the resource class.</summary>

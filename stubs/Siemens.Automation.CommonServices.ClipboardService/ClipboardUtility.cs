@@ -40,6 +40,9 @@ namespace Siemens.Automation.CommonServices.ClipboardService
             public IFormatterCache ClipboardData { get; private set; }
 
             public void SetClipboardData(IFormatterCache data) => ClipboardData = data;
+
+            public object GetReadOnlyFormatter(Type formatterType, System.Windows.Forms.IDataObject dataObject) =>
+                (dataObject?.GetData(typeof(IFormatterCache)) as IFormatterCache ?? ClipboardData)?.GetReadOnlyFormatter(formatterType);
         }
 
         /// <summary>The formatters of one copy, by the type they are asked for.</summary>

@@ -7,5 +7,9 @@ namespace Siemens.Automation.CommonServices.ClipboardService
         IFormatterCache ClipboardData { get; }
 
         void SetClipboardData(IFormatterCache data);
+
+        /// <summary>The formatter of that type that the data object carries (the program's clipboard data when it
+        /// carries none); null when there is none.</summary>
+        object GetReadOnlyFormatter(System.Type formatterType, System.Windows.Forms.IDataObject dataObject);
     }
 }

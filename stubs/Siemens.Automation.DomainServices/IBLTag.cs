@@ -43,6 +43,8 @@ namespace Siemens.Automation.DomainServices
         bool LocalIdentifierIsValid { get; set; }
         /// <summary>The runtime id of the data the tag addresses (a data block's).</summary>
         uint RuntimeIdentifier { get; set; }
+        /// <summary>Whether the tag has been given a runtime id.</summary>
+        bool RuntimeIdentifierIsValid { get; }
         /// <summary>The tag's offset in the structure that holds it.</summary>
         int AddressOffset { get; set; }
         System.DateTime LoadRelevantModifiedTime { get; set; }

@@ -26,6 +26,9 @@ namespace Siemens.Automation.ObjectFrame.Meta
         public static readonly AttributeSetId Siemens_Simatic_Lang_Model_Structures_IInterfaceLibraryData = new AttributeSetId(uint.MaxValue - 7);
         public static readonly AttributeSetId Siemens_Simatic_Lang_Model_Structures_IInterfacePartData = new AttributeSetId(uint.MaxValue - 8);
 
+        /// <summary>The id as a signed number (the same bits).</summary>
+        public int Id => unchecked((int)m_Id);
+
         public static explicit operator AttributeSetId(uint id)
         {
             return new AttributeSetId(id);

@@ -6,7 +6,7 @@ namespace Siemens.Automation.ObjectFrame.Notification
     public interface IModelChanges
     {
         /// <summary>The objects whose changes the subscription <paramref name="notificationId"/> asked for.</summary>
-        IEnumerable<ObjectId> GetChangedObjects(NotificationId notificationId);
+        ObjectId[] GetChangedObjects(NotificationId notificationId);
 
         IObjectChanges GetObjectChanges(ObjectId objectId);
     }

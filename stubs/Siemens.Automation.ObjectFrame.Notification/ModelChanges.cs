@@ -20,9 +20,9 @@ namespace Siemens.Automation.ObjectFrame.Notification
 
         internal ModelChangeTypes Kinds => m_Changes.Kinds;
 
-        public IEnumerable<ObjectId> GetChangedObjects(NotificationId notificationId)
+        public ObjectId[] GetChangedObjects(NotificationId notificationId)
         {
-            return notificationId == m_NotificationId ? new[] { m_ObjectId } : Enumerable.Empty<ObjectId>();
+            return notificationId == m_NotificationId ? new[] { m_ObjectId } : new ObjectId[0];
         }
 
         public IObjectChanges GetObjectChanges(ObjectId objectId)

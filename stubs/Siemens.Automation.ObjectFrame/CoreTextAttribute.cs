@@ -2,6 +2,7 @@
 // several cultures, with a default text, the category (text list object) it uses and an internal mark.
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 
 namespace Siemens.Automation.ObjectFrame
 {
@@ -21,6 +22,9 @@ namespace Siemens.Automation.ObjectFrame
         public string DefaultText { get; set; }
 
         public bool IsInternal { get; set; }
+
+        /// <summary>Whether the attribute holds no text, neither a default one nor one of a culture.</summary>
+        public bool IsNull => DefaultText == null && !m_Texts.Values.Any(text => text != null);
 
         /// <summary>The cultures the text holds a text in.</summary>
         public IEnumerable<CultureInfo> GetAllCultures() => new List<CultureInfo>(m_Texts.Keys);

@@ -240,6 +240,9 @@ namespace Start.Entries
                     .Select(t => new MetaInfo(ServiceId(t) ?? t.FullName)).ToArray();
             }
 
+            IDlc[] IDlcManager.Load(DlcLoadFilter filter, bool loadOnlyMetaData) =>
+                ((IDlcManager)this).FindDlcMetaInfos(filter).Select(m => Dlc.Load(m.ServiceId) as IDlc).Where(d => d != null).ToArray();
+
             bool IDlcManager.Unload(object dlc) => Dlc.Unload(dlc);
 
             public T Get<T>() where T : class

@@ -56,6 +56,12 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
 			return string.Equals(value, other, System.StringComparison.Ordinal);
 		}
 
+		/// <summary>Whether <paramref name="value"/> equals one of <paramref name="others"/>, ordinal.</summary>
+		public static bool EqualsTo(this string value, params string[] others)
+		{
+			return others != null && System.Array.IndexOf(others, value) >= 0;
+		}
+
 		/// <summary>Whether <paramref name="value"/> stands in double quotes ("name").</summary>
 		public static bool IsDoubleQuoted(this string value)
 		{
