@@ -12,6 +12,14 @@ namespace Siemens.Automation.Basics.Extensions
             return service != null;
         }
 
+        /// <summary>The service of type <typeparamref name="T"/> the browsable offers (as a service provider, else the browsable
+        /// itself where it is one); false (and null) if none.</summary>
+        public static bool TryGetService<T>(this Siemens.Automation.Basics.Browsing.IBrowsable browsable, out T service) where T : class
+        {
+            service = (browsable as System.IServiceProvider)?.GetService(typeof(T)) as T ?? browsable as T;
+            return service != null;
+        }
+
         /// <summary>The service of type <typeparamref name="T"/> the property adapter offers; false (and null) if none.</summary>
         public static bool TryGetService<T>(this Siemens.Automation.Basics.DataBinding.IPropertyAdapter propertyAdapter, out T service) where T : class
         {

@@ -19,16 +19,47 @@ namespace Siemens.Automation.Basics
         public DictionaryEntry this[int index] => m_Values.Cast<DictionaryEntry>().ElementAt(index);
         public string[] AllKeys => m_Values.Keys.Cast<string>().ToArray();
 
+        /// <summary>The values, in the order added.</summary>
+        public object[] AllValues => m_Values.Values.Cast<object>().ToArray();
+
+        /// <summary>Whether a value of the name is held.</summary>
+        public bool Contains(string name) => m_Values.Contains(name);
+
+        /// <summary>Whether any value is held.</summary>
+        public bool HasKeys => m_Values.Count > 0;
+
         public void Add(string name, object value) => m_Values.Add(name, value);
 
         public int Count => m_Values.Count;
 
-        public ICollection Keys => m_Values.Keys;
+        public KeyCollection Keys => new KeyCollection(this);
 
         public void Remove(string name) => m_Values.Remove(name);
 
         public void Clear() => m_Values.Clear();
 
         public IEnumerator GetEnumerator() => m_Values.GetEnumerator();
+
+        /// <summary>The names of a collection, in the order added.</summary>
+        public sealed class KeyCollection : ICollection, System.Collections.Generic.IEnumerable<string>
+        {
+            readonly NameObjectCollection m_Owner;
+
+            internal KeyCollection(NameObjectCollection owner) => m_Owner = owner;
+
+            public int Count => m_Owner.Count;
+
+            public bool IsSynchronized => false;
+
+            public object SyncRoot => m_Owner;
+
+            public bool Contains(string name) => m_Owner.Contains(name);
+
+            public void CopyTo(System.Array array, int index) => m_Owner.m_Values.Keys.CopyTo(array, index);
+
+            public System.Collections.Generic.IEnumerator<string> GetEnumerator() => m_Owner.m_Values.Keys.Cast<string>().GetEnumerator();
+
+            IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        }
     }
 }

@@ -5,6 +5,9 @@ namespace Siemens.Automation.CommonServices.ClipboardService
     {
         System.Collections.Generic.IEnumerable<IClipboardObject> GetClipboardObjects();
 
+        /// <summary>The clipboard types of the objects the formatter holds.</summary>
+        System.Collections.Generic.ICollection<IClipboardTypeDescriptor> ClipboardTypeDescriptors { get; }
+
         /// <summary>The object goes on the clipboard in the role.</summary>
         void Add(object clipboardObject, ClipboardObjectRoles role);
     }

@@ -7,7 +7,7 @@ using System.Runtime.Serialization;
 namespace Siemens.Automation.CommonServices
 {
     [Serializable]
-    public class UserException : Exception
+    public class UserException : UserExceptionBase
     {
         public UserException()
         {
@@ -35,12 +35,6 @@ namespace Siemens.Automation.CommonServices
             : base(info, context)
         {
         }
-
-        public string FeedbackDomain { get; }
-
-        public string MessageId { get; }
-
-        public object[] MessageParameters { get; }
 
         private static string Text(string feedbackDomain, string messageId, object[] messageParameters)
         {

@@ -11,6 +11,15 @@ namespace Siemens.Automation.DomainServices.FolderService
         /// <summary>Whether the meta of the project defines the folder type.</summary>
         bool IsDefinedInMeta(string folderTypeName);
 
+        /// <summary>Whether a folder can be made below the parent.</summary>
+        bool CanCreateFolder(Siemens.Automation.ObjectFrame.ICoreObject parent);
+
+        /// <summary>Makes a folder below the parent (named afterwards by the caller).</summary>
+        Siemens.Automation.ObjectFrame.ICoreObject CreateFolder(Siemens.Automation.ObjectFrame.ICoreObject parent);
+
+        /// <summary>Deletes the folders with what they hold.</summary>
+        void DeleteFolders(System.Collections.Generic.IEnumerable<Siemens.Automation.ObjectFrame.ICoreObject> folders);
+
         Siemens.Automation.Basics.Browsing.IBrowsable[] GetVirtualFolders(Siemens.Automation.Basics.Browsing.IBrowsable parent, string relationName);
     }
 }

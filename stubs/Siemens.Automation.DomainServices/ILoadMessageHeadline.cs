@@ -16,5 +16,8 @@ namespace Siemens.Automation.DomainServices
 
         /// <summary>The category line of the name (null if there is none).</summary>
         ILoadMessageCategoryLine LookForCategoryLine(string name);
+
+        /// <summary>The category line of the name (null if there is none), as LookForCategoryLine finds it.</summary>
+        ILoadMessageCategoryLine this[string name] { get; }
     }
 }

@@ -30,6 +30,9 @@ namespace Siemens.Automation.DomainServices
         bool IsOnlineObject(Siemens.Automation.ObjectFrame.ICoreObject instance);
         bool IsOnlineTarget(Siemens.Automation.ObjectFrame.ICoreObject instance);
         /// <summary>Raised when a target goes online or offline.</summary>
+        /// <summary>The notification hears of the online changes from now on.</summary>
+        void RegisterForOnline(IOnlineNotification notificationTarget);
+        void UnregisterForOnline(IOnlineNotification notificationTarget);
         event System.EventHandler<OnlineStateChangedEventArgs> OnlineStateChanged;
     }
 }

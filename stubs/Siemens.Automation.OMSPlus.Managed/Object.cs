@@ -46,7 +46,7 @@ namespace Siemens.Automation.OMSPlus.Managed
         }
 
         /// <summary>The object of the id below this one; the stand-in's objects hold no children, so it fails with code -12.</summary>
-        public Error GetObjectFromID(uint rid, ref Object foundObject)
+        public virtual Error GetObjectFromID(uint rid, ref Object foundObject)
         {
             return Error.NoSuchObject(rid);
         }
@@ -162,7 +162,7 @@ namespace Siemens.Automation.OMSPlus.Managed
         }
 
         /// <summary>Creates a child object of the class below this one, with the id given (or none).</summary>
-        public Error CreateChildObject(Rid classRid, ref Object childObject, Composition composition, ObjectPlacement placement, Rid childRid)
+        public virtual Error CreateChildObject(Rid classRid, ref Object childObject, Composition composition, ObjectPlacement placement, Rid childRid)
         {
             childObject = new Object { ClassObject = new Class { ClassRID = classRid?.RID ?? 0 }, Parent = this };
             if (childRid != null)
@@ -173,8 +173,28 @@ namespace Siemens.Automation.OMSPlus.Managed
             return new Error();
         }
 
+        /// <summary>Adds the object as a child of this one: first or last, as the placement says.</summary>
+        public Error AddObject(Object childObject, ObjectPlacement placement, Composition composition)
+        {
+            if (childObject == null)
+            {
+                return new Error { CodeNumber = -1, DebugInfo = "No object to add." };
+            }
+            childObject.Parent = this;
+            PlacementHint position = placement?.NewPosition ?? PlacementHint.AddLast;
+            if (position == PlacementHint.AddFirst || position == PlacementHint.PlaceFirst)
+            {
+                m_Children.Insert(0, childObject);
+            }
+            else
+            {
+                m_Children.Add(childObject);
+            }
+            return new Error();
+        }
+
         /// <summary>Deletes the child object.</summary>
-        public Error DeleteChildObject(IObject childObject)
+        public virtual Error DeleteChildObject(IObject childObject)
         {
             return m_Children.Remove(childObject as Object) ? new Error() : new Error { CodeNumber = -12, DebugInfo = "No such child object." };
         }

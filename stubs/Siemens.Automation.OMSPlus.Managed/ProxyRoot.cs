@@ -1,8 +1,9 @@
-// Stands in for the host framework's Siemens.Automation.OMSPlus.Managed class ProxyRoot, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.OMSPlus.Managed class ProxyRoot, as the PLC languages name it:
+// the root object of a session's proxy objects, which holds them by their ids.
 namespace Siemens.Automation.OMSPlus.Managed
 {
     /// <summary>Root of a local (proxy) object tree whose objects take ids from a set range.</summary>
-    public class ProxyRoot : System.IDisposable
+    public class ProxyRoot : Object
     {
         private uint m_NextRid;
         private uint m_LastRid;
@@ -11,7 +12,7 @@ namespace Siemens.Automation.OMSPlus.Managed
         /// <summary>
         /// The object of the id created below the root; fails with code -12 (no such object) where there is none.
         /// </summary>
-        public Error GetObjectFromID(uint rid, ref Object foundObject)
+        public override Error GetObjectFromID(uint rid, ref Object foundObject)
         {
             if (m_Objects.TryGetValue(rid, out Object existing))
             {
@@ -45,7 +46,7 @@ namespace Siemens.Automation.OMSPlus.Managed
         }
 
         /// <summary>Creates a child object of the given class; fails once the id range is used up.</summary>
-        public Error CreateChildObject(Rid classRid, ref Object newObject, Composition composition, ObjectPlacement placement, Rid compositionRid)
+        public override Error CreateChildObject(Rid classRid, ref Object newObject, Composition composition, ObjectPlacement placement, Rid compositionRid)
         {
             if (m_NextRid >= m_LastRid)
             {
@@ -58,7 +59,39 @@ namespace Siemens.Automation.OMSPlus.Managed
             return new Error();
         }
 
-        public void Dispose()
+        /// <summary>Whether the data the proxy objects read comes little-endian.</summary>
+        public bool SourceIsLittleEndian { get; private set; }
+
+        /// <summary>Whether the data the proxy objects write goes little-endian.</summary>
+        public bool DestinationIsLittleEndian { get; private set; }
+
+        public Error setSourceEndianess(bool isLittleEndian)
+        {
+            SourceIsLittleEndian = isLittleEndian;
+            return new Error();
+        }
+
+        public Error setDestinationEndianess(bool isLittleEndian)
+        {
+            DestinationIsLittleEndian = isLittleEndian;
+            return new Error();
+        }
+
+        /// <summary>Deletes the object of the root.</summary>
+        public override Error DeleteChildObject(IObject childObject)
+        {
+            foreach (var pair in m_Objects)
+            {
+                if (ReferenceEquals(pair.Value, childObject))
+                {
+                    m_Objects.Remove(pair.Key);
+                    return new Error();
+                }
+            }
+            return new Error { CodeNumber = -12, DebugInfo = "No such child object." };
+        }
+
+        public new void Dispose()
         {
         }
     }

@@ -6,6 +6,7 @@ namespace Siemens.Automation.ObjectFrame.Events
         ItemInserted,
         ItemDeleted,
         Add = ItemInserted,
-        Remove = ItemDeleted
+        Remove = ItemDeleted,
+        Removed = ItemDeleted
     }
 }

@@ -26,6 +26,12 @@ namespace Siemens.Automation.ObjectFrame.Events
 
         public ICoreObject Object { get; }
 
+        /// <summary>How many objects the event is about.</summary>
+        public int Count => Object == null ? 0 : 1;
+
+        /// <summary>Whether an undo made the change.</summary>
+        public bool CreatedDuringUndo { get; set; }
+
         public CollectionEventReason Reason { get; }
 
         public int OldIndex { get; }

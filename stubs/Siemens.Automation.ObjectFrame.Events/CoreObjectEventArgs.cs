@@ -14,5 +14,8 @@ namespace Siemens.Automation.ObjectFrame.Events
 
         /// <summary>The object the event is about.</summary>
         public ICoreObject CoreObject { get; }
+
+        /// <summary>The object, as the older callers name it.</summary>
+        public ICoreObject Object => CoreObject;
     }
 }

@@ -36,6 +36,7 @@ namespace Siemens.Automation.ObjectFrame
         public object GetAttribute(string name) => name == nameof(Parent) ? Parent : m_Values.GetAttribute(name);
         public void SetAttribute(string name, object value) => m_Values.SetAttribute(name, value);
         public int AttributeCount => m_Values.AttributeCount;
+        public System.Collections.Generic.ICollection<string> Names => m_Values.Names;
         public IGenericAttributeSetEnumerator GetEnumerator() => m_Values.GetEnumerator();
         public void SetAttribute(int index, object value) => m_Values.SetAttribute(index, value);
     }

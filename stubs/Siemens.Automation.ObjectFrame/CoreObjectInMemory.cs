@@ -221,6 +221,8 @@ namespace Siemens.Automation.ObjectFrame
 
         public object GetCoreService(Type serviceType) => serviceType.IsInstanceOfType(this) ? this : (Context as IServiceProvider)?.GetService(serviceType);
 
+        public object GetService(Type serviceType) => GetCoreService(serviceType);
+
         /// <summary>The objects this object links to, through every relation.</summary>
         internal IEnumerable<ICoreObject> LinkedObjects => m_Links.Values.SelectMany(l => l);
 

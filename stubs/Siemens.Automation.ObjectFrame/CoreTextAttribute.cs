@@ -27,7 +27,17 @@ namespace Siemens.Automation.ObjectFrame
         public bool IsNull => DefaultText == null && !m_Texts.Values.Any(text => text != null);
 
         /// <summary>The cultures the text holds a text in.</summary>
-        public IEnumerable<CultureInfo> GetAllCultures() => new List<CultureInfo>(m_Texts.Keys);
+        public CultureInfo[] GetAllCultures() => new List<CultureInfo>(m_Texts.Keys).ToArray();
+
+        /// <summary>Whether the culture has no text; for no culture (null), whether no culture has one.</summary>
+        public bool IsEmpty(CultureInfo culture) => culture == null ? !m_Texts.Values.Any(text => !string.IsNullOrEmpty(text)) : string.IsNullOrEmpty(this[culture]);
+
+        /// <summary>Removes the text of the culture.</summary>
+        public void ResetToDefault(CultureInfo culture)
+        {
+            if (culture != null)
+                m_Texts.Remove(culture);
+        }
 
         ICoreObject m_Category;
 

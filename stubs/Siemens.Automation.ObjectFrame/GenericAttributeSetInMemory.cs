@@ -29,6 +29,8 @@ namespace Siemens.Automation.ObjectFrame
 
         public int AttributeCount => m_CoreObject.NamesOf(m_AttributeSetType).Count;
 
+        public System.Collections.Generic.ICollection<string> Names => m_CoreObject.NamesOf(m_AttributeSetType).AsReadOnly();
+
         public IGenericAttributeSetEnumerator GetEnumerator() => new Enumerator(this, m_CoreObject.NamesOf(m_AttributeSetType));
 
         public void SetAttribute(int index, object value)

@@ -88,5 +88,8 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>The service of the type the object offers (e.g. its working context provider), or null.</summary>
         object GetCoreService(Type serviceType);
+
+        /// <summary>The service of the type the object offers, as GetCoreService finds it.</summary>
+        object GetService(Type serviceType);
     }
 }

@@ -13,6 +13,9 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>How many attributes the set holds.</summary>
         int AttributeCount { get; }
 
+        /// <summary>The names of the set's attributes.</summary>
+        System.Collections.Generic.ICollection<string> Names { get; }
+
         /// <summary>Walks the attributes the set holds (name, slot and value).</summary>
         IGenericAttributeSetEnumerator GetEnumerator();
 

@@ -264,6 +264,13 @@ namespace Siemens.Automation.UI.Controls.Grid
             Invalidate();
         }
 
+        /// <summary>Collapses the rows of the grid's data (its view data collapses all its rows).</summary>
+        public void CollapseAllRows()
+        {
+            (GridData as ViewData)?.CollapseAllRows();
+            Invalidate();
+        }
+
         /// <summary>The cell under the point: rows of the layout's height from the top visible row, columns by their widths.</summary>
         public Cell HitTest(Point point)
         {

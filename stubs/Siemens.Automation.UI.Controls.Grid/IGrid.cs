@@ -57,6 +57,10 @@ namespace Siemens.Automation.UI.Controls.Grid
         /// <summary>The cell at a point of the base control, null outside the cells.</summary>
         Cell HitTest(Point point);
 
+        void ExpandAllRows();
+
+        void CollapseAllRows();
+
         Column AddColumn(string columnHeading, Column template = null);
 
         /// <summary>Adds a column whose identifier is its heading, painted and edited as given.</summary>

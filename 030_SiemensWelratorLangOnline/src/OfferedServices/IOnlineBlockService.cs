@@ -32,5 +32,10 @@ namespace Siemens.Welrator.Lang.Online.OfferedServices
         void ResumePLCEvents(ISwControllerTarget onlineTarget);
 
         void SuspendPLCEvents(ISwControllerTarget onlineTarget);
+
+        /// <summary>Connects to the online target at the protection level, asking the user for a password where allowed.</summary>
+        ConnectResult Connect(ISwControllerTarget onlineTarget, Siemens.Automation.DomainServices.NeededProtectionLevel protectionLevel, bool askUserForPassword);
+
+        void Disconnect(ISwControllerTarget onlineTarget);
     }
 }

@@ -55,6 +55,12 @@ public static class IecplUtilities
 		return ((IBusinessLogicConnector)block).GetBusinessLogic("PlcLanguages.BlockLogic.BlockService");
 	}
 
+	/// <summary>The block's business logic, as GetBusinessLogicBlock gives it, for the loader's own callers.</summary>
+	public static IBusinessLogicObject GetBusinessLogicBlock_Internal(this ICoreObject block)
+	{
+		return GetBusinessLogicBlock(block);
+	}
+
 	/// <summary>
 	/// Returns null for null or TRef objects instead of throwing, so callers can chain with the
 	/// null-conditional operator.

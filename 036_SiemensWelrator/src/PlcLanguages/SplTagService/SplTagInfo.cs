@@ -22,6 +22,8 @@ namespace Siemens.Welrator.PlcLanguages.SplTagService
 
         public bool LocalIdentifierIsValid { get; set; }
 
+        public bool RuntimeIdentifierIsValid { get; set; }
+
         public string TagTableName { get; set; }
 
         /// <summary>The offline tag table of that name, or null.</summary>

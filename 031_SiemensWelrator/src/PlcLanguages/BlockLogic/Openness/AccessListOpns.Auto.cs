@@ -195,10 +195,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 			{
 				foreach (IdentData.IIdentDataEOM data in accessObject.IndexData)
 				{
-					// The initial value is overwritten by the out parameter; only the returned
-					// access is kept.
+					// The token number starts at 1 for each index; only the returned access is kept.
 					int arrayIndex = 1;
-					AccessOpns item = AccessOpns.Fill(dependency, 0, data, out arrayIndex, null, true, ProgrammingLanguage.None);
+					AccessOpns item = AccessOpns.Fill(dependency, 0, data, ref arrayIndex, null, true, ProgrammingLanguage.None);
 					list.Add(item);
 				}
 			}

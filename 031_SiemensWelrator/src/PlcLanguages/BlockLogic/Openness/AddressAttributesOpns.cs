@@ -47,13 +47,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 		/// Reads the address attributes from the current element. A missing or empty Area throws.
 		/// BlockNumber and BitOffset are optional but throw if present and not an int.
 		/// </summary>
-		internal static void Import(XmlReader xmlReader, string parentUId, out AreaOpns outAreaOpns, out string outType, out int outBlockNumber, out bool outIsBlockNumberDefined, out int outBitOffset, out bool outIsBitOffsetDefined, out bool outInformative, out bool outIsInformativeDefined, out bool outIsUidDefined, out int outUid)
+		internal static void Import(XmlReader xmlReader, string parentUId, ref AreaOpns outAreaOpns, ref string outType, ref int outBlockNumber, ref bool outIsBlockNumberDefined, ref int outBitOffset, ref bool outIsBitOffsetDefined, ref bool outInformative, ref bool outIsInformativeDefined, ref bool outIsUidDefined, ref int outUid)
 		{
 			if (xmlReader == null)
 			{
 				throw new ArgumentNullException("xmlReader");
 			}
-			GeneralAttributesOpns.Import(xmlReader, parentUId, out outIsUidDefined, out outUid);
+			GeneralAttributesOpns.Import(xmlReader, parentUId, ref outIsUidDefined, ref outUid);
 			// When the element carries its own UId, later error messages name that UId instead of
 			// the parent's.
 			if (outIsUidDefined)
@@ -64,7 +64,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 			outIsInformativeDefined = false;
 			// This reuses the UId reader's overload for the Informative flag, so the flag comes
 			// back through the same out pair.
-			GeneralAttributesOpns.Import(xmlReader, parentUId, out outIsInformativeDefined, out outInformative);
+			GeneralAttributesOpns.Import(xmlReader, parentUId, ref outIsInformativeDefined, ref outInformative);
 			string attribute;
 			attribute = xmlReader.GetAttribute("Area");
 			if (string.IsNullOrEmpty(attribute))
@@ -286,7 +286,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 			bool outIsUidDefined = true;
 			int outUid = 0;
 			AreaOpns outAreaOpns = AreaOpns.None;
-			AddressAttributesOpns.Import(xmlReader, parentUId, out outAreaOpns, out outType, out outBlockNumber, out outIsBlockNumberDefined, out outBitOffset, out outIsBitOffsetDefined, out outInformative, out outIsInformativeDefined, out outIsUidDefined, out outUid);
+			AddressAttributesOpns.Import(xmlReader, parentUId, ref outAreaOpns, ref outType, ref outBlockNumber, ref outIsBlockNumberDefined, ref outBitOffset, ref outIsBitOffsetDefined, ref outInformative, ref outIsInformativeDefined, ref outIsUidDefined, ref outUid);
 			this.Area = outAreaOpns;
 			this.Type = outType;
 			this.BlockNumber = outBlockNumber;

@@ -19,7 +19,13 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
   {
     protected VarTableBase(VatService service, IVarTableStorage storage) : base(service, storage)
     {
+      VarMonitorJobExecutionManager = new VarMonitorJobExecutionManager(this);
     }
+
+    /// <summary>
+    /// Starts and stops the table's monitor jobs; made with the table, null once the table is disposed.
+    /// </summary>
+    public VarMonitorJobExecutionManager VarMonitorJobExecutionManager { get; private set; }
 
     #region State
 
@@ -71,6 +77,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
       if (cleanManagedResources)
       {
         (VarLineCollection as System.IDisposable)?.Dispose();
+        VarMonitorJobExecutionManager?.Dispose();
+        VarMonitorJobExecutionManager = null;
       }
       IsDisposed = true;
       IsDisposing = false;

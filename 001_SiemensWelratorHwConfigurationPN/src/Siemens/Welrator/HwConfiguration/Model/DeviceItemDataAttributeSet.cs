@@ -36,6 +36,8 @@ namespace Siemens.Welrator.HwConfiguration.Model
 
         public object GetAttribute(string name) => m_Attributes.GetAttribute(name);
 
+        public System.Collections.Generic.ICollection<string> Names => m_Attributes.Names;
+
         public void SetAttribute(string name, object value) => m_Attributes.SetAttribute(name, value);
 
         public int AttributeCount => m_Attributes.AttributeCount;

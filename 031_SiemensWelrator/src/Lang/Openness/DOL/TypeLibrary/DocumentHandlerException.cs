@@ -93,7 +93,7 @@ namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary
         /// <param name="serviceId">serviceId</param>
         /// <param name="messageId">messageId</param>
         /// <param name="messageParameters">message parameters</param>
-        internal DocumentHandlerException(string serviceId, string messageId, params MultilingualText[] messageParameters)
+        internal DocumentHandlerException(string serviceId, string messageId, params Siemens.Automation.Basics.MultilingualText[] messageParameters)
             : base(serviceId, messageId, messageParameters)
         {
         }
@@ -105,7 +105,7 @@ namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary
         /// <param name="serviceId">serviceId</param>
         /// <param name="messageId">messageId</param>
         /// <param name="messageParameters">message parameters</param>
-        internal DocumentHandlerException(Exception innerException, string serviceId, string messageId, params MultilingualText[] messageParameters)
+        internal DocumentHandlerException(Exception innerException, string serviceId, string messageId, params Siemens.Automation.Basics.MultilingualText[] messageParameters)
             : base(serviceId, messageId, messageParameters, innerException)
         {
         }
@@ -115,7 +115,7 @@ namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary
         /// </summary>
         /// <param name="messageId">messageId</param>
         internal DocumentHandlerException(string messageId)
-            : base(c_ServiceId, messageId, (MultilingualText[])null)
+            : base(c_ServiceId, messageId, (Siemens.Automation.Basics.MultilingualText[])null)
         {
         }
 

@@ -43,7 +43,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.Online.OnlineReader;
 using Siemens.Welrator.PlcLanguages.Online;
 using Siemens.Welrator.PlcLanguages.PLInternal;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
-using IFolderService = Siemens.Welrator.Lang.Online.RequiredServices.IFolderService;
+using IFolderService = Siemens.Automation.DomainServices.FolderService.IFolderService;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 {
