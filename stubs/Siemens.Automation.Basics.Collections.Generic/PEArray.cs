@@ -5,5 +5,13 @@ namespace Siemens.Automation.Basics.Collections.Generic
 {
     public class PEArray<T> : List<T>
     {
+        public PEArray()
+        {
+        }
+
+        /// <summary>An empty array with room for that many items.</summary>
+        public PEArray(int capacity) : base(capacity)
+        {
+        }
     }
 }

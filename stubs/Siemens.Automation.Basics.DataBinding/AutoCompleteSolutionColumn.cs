@@ -12,5 +12,11 @@ namespace Siemens.Automation.Basics.DataBinding
 
         public string Name { get; }
         public AutoCompleteSolutionColumnType Type { get; }
+
+        /// <summary>The column's name, as the auto-completion lists name their columns.</summary>
+        public string ColumnName => Name;
+
+        /// <summary>The width the column is shown in.</summary>
+        public int ColumnWidth { get; set; }
     }
 }

@@ -7,5 +7,8 @@ namespace Siemens.Automation.CommonServices.AccessControl
         public AccessRight Access { get; set; }
 
         public string Token { get; set; }
+
+        /// <summary>What the provider tells of the access it grants (e.g. the function rights the user lacks).</summary>
+        public object AccessInfo { get; set; }
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.CommonServices.CommonObjectIdService
 {
     public class CommonObjectId
     {
+        /// <summary>The id of no item (a whole object rather than one of its members).</summary>
+        public static readonly CommonObjectId EmptyId = new CommonObjectId();
     }
 }

@@ -3,5 +3,6 @@ namespace Siemens.Automation.CommonServices.ReleaseManagement
 {
     public interface IPackageContainer
     {
+        string Name { get; }
     }
 }

@@ -1,9 +1,11 @@
-// Stands in for the host framework's Siemens.Automation.CommonServices.ReleaseManagement.IPackageContainerService.
+// Stands in for the host framework's Siemens.Automation.CommonServices.ReleaseManagement.IPackageContainerService:
+// the package containers the installed products define, by name and version.
 namespace Siemens.Automation.CommonServices.ReleaseManagement
 {
     public interface IPackageContainerService
     {
-        object GetPackageContainer(string packageName, PackageVersion version);
+        IPackageContainer GetPackageContainer(string packageName, PackageVersion version);
         bool PackageContainerExists(string packageName);
+        bool PackageContainerExists(string packageName, PackageVersion version);
     }
 }

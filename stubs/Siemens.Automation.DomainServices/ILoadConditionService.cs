@@ -28,5 +28,14 @@ namespace Siemens.Automation.DomainServices
 
         /// <summary>Whether the condition (e.g. "DeleteStore") can be set for the load.</summary>
         SetConditionStatus GetSetConditionStatus(string conditionName, ILoadConnection loadConnection);
+
+        /// <summary>The callback hears of the user's later choices on the condition of the connection.</summary>
+        void RegisterLoadConditionCallback(string conditionName, ILoadConnection loadConnection, System.Action<LoadConditionModifiedBaseArgs> callback);
+
+        /// <summary>The action of the connection is set to take no action.</summary>
+        void SetActionValueToNoAction(string actionName, ILoadConnection loadConnection);
+
+        /// <summary>Does the action, whatever the user chose for it.</summary>
+        ItemAccessCode DoActionExplicit(string actionName, ILoadConnection loadConnection, Siemens.Automation.Basics.NameObjectCollection parameters);
     }
 }

@@ -32,6 +32,8 @@ namespace Siemens.Automation.DomainServices
         /// <summary>Raised when a target goes online or offline.</summary>
         /// <summary>The notification hears of the online changes from now on.</summary>
         void RegisterForOnline(IOnlineNotification notificationTarget);
+        /// <summary>As RegisterForOnline, heard in the order of the priority.</summary>
+        void RegisterForOnline(IOnlineNotification notificationTarget, int priority);
         void UnregisterForOnline(IOnlineNotification notificationTarget);
         event System.EventHandler<OnlineStateChangedEventArgs> OnlineStateChanged;
     }

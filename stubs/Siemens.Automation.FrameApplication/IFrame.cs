@@ -3,5 +3,9 @@ namespace Siemens.Automation.FrameApplication
 {
     public interface IFrame
     {
+        /// <summary>The frame that holds this one; null for a frame at the top.</summary>
+        IFrame ParentFrame { get; }
+
+        event System.EventHandler Closed;
     }
 }

@@ -129,6 +129,28 @@ namespace Siemens.Automation.OMSPlus.Managed
             return NotConnected();
         }
 
+        /// <summary>Makes a (local) subscription whose notices go to the callback.</summary>
+        public Error CreateSubscription(ref Subscription subscription, SubscriptionRouteMode routeMode, uint blockSize, NoticeCBHandler callback)
+        {
+            if (subscription == null)
+            {
+                subscription = new Subscription();
+            }
+            return new Error();
+        }
+
+        /// <summary>Loads the subscription into the device; the stand-in reaches no device and fails.</summary>
+        public Error DownloadSubscription(Subscription subscription, byte requestCode, ref int position)
+        {
+            return NotConnected();
+        }
+
+        /// <summary>Deletes the subscription of the id on the device; the stand-in reaches no device and fails.</summary>
+        public Error DeleteSubscriptionCB(Rid subscriptionRid, DeleteObjectRemoteCBHandler callback)
+        {
+            return NotConnected();
+        }
+
         private static Error NotConnected()
         {
             return new Error { CodeNumber = 1, DebugInfo = "The session is connected to no device." };

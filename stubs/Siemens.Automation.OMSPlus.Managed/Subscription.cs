@@ -1,8 +1,30 @@
 // Stands in for the host framework's Siemens.Automation.OMSPlus.Managed class Subscription, as the PLC languages name it
-// (a subscription to attribute changes on a device, created through a client session).
+// (a subscription to attribute changes on a device, created through a client session): its name, the attributes it
+// refers to and, once downloaded, the id the device gave it.
+using System.Collections.Generic;
+
 namespace Siemens.Automation.OMSPlus.Managed
 {
-    public class Subscription
+    public class Subscription : System.IDisposable
     {
+        private readonly List<(Rid ObjectRid, Aid AttributeId, Rid RootRid, int Mode)> m_AttributeReferences = new List<(Rid, Aid, Rid, int)>();
+
+        public string Name { get; set; }
+
+        /// <summary>The id the device gave the subscription when it was downloaded; 0 before.</summary>
+        public uint RID { get; internal set; }
+
+        /// <summary>The subscription refers to the attribute of the object; the position is where it stands in the subscription.</summary>
+        public Error AddAttributeReference(ref uint position, Rid objectRid, Aid attributeId, Rid rootRid, int mode)
+        {
+            m_AttributeReferences.Add((objectRid, attributeId, rootRid, mode));
+            position = (uint)(m_AttributeReferences.Count - 1);
+            return new Error();
+        }
+
+        public void Dispose()
+        {
+            m_AttributeReferences.Clear();
+        }
     }
 }

@@ -1,7 +1,7 @@
 // Stands in for the host framework's Siemens.Automation.OMSPlus.Managed class Value, as the PLC languages name it.
 namespace Siemens.Automation.OMSPlus.Managed
 {
-    public class Value : System.IDisposable
+    public class Value : IValue, System.IDisposable
     {
         // The value read from the device; the stand-in is connected to none, so it holds nothing.
         private object m_Value;
@@ -24,6 +24,16 @@ namespace Siemens.Automation.OMSPlus.Managed
         public Error SetValue<T>(T value)
         {
             m_Value = value;
+            return new Error();
+        }
+
+        /// <summary>The entries of an array value; null for any other.</summary>
+        internal System.Array Entries => m_Value as System.Array;
+
+        /// <summary>Makes the value an array of that type with no entry set (room for the size given).</summary>
+        public Error SetEmptyArrayValue(ValueType valueType, uint initialSize)
+        {
+            m_Value = new object[initialSize];
             return new Error();
         }
 

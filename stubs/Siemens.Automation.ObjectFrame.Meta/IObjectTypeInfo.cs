@@ -23,6 +23,9 @@ namespace Siemens.Automation.ObjectFrame.Meta
         /// <summary>The relations objects of the type have (those of its model class, and the parent relation every object has).</summary>
         IRelationInfoCollection Relations { get; }
 
+        /// <summary>This type and the types derived from it.</summary>
+        IObjectTypeInfoCollection AllDerivedTypes { get; }
+
         /// <summary>The package the type comes from (its texts' assembly).</summary>
         IPackageInfo Package { get; }
     }

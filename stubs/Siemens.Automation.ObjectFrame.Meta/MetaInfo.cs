@@ -21,6 +21,10 @@ namespace Siemens.Automation.ObjectFrame.Meta
         /// <summary>The model class whose static TypeId is the id, or null.</summary>
         internal static Type FindModelType(TypeId id) => LoadedTypes.FirstOrDefault(t => ModelTypeId(t) == id);
 
+        /// <summary>The ids of the loaded model classes that are the class or derive from it; none for no class.</summary>
+        internal static IEnumerable<TypeId> DerivedModelTypeIds(Type modelClass) => modelClass == null ? Enumerable.Empty<TypeId>() :
+            LoadedTypes.Where(modelClass.IsAssignableFrom).Select(ModelTypeId).Where(id => id.HasValue).Select(id => id.Value).Distinct();
+
         internal static TypeId? ModelTypeId(Type type)
         {
             var field = type.GetField("TypeId", BindingFlags.Public | BindingFlags.Static);

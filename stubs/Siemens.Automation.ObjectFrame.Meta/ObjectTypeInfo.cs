@@ -1,4 +1,6 @@
 // Stands in for the host framework's object frame: the type of an object created in memory, known by its id.
+using System.Linq;
+
 namespace Siemens.Automation.ObjectFrame.Meta
 {
     internal sealed class ObjectTypeInfo : IObjectTypeInfo
@@ -28,6 +30,9 @@ namespace Siemens.Automation.ObjectFrame.Meta
         public IAttributeSetInfoCollection AttributeSets => AttributeSetInfoCollection.Instance;
 
         public IPackageInfo Package => new PackageInfo(MetaInfo.FindModelType(Id)?.Assembly.GetName().Name);
+
+        /// <summary>The loaded model types of this type and of the types derived from it.</summary>
+        public IObjectTypeInfoCollection AllDerivedTypes => new ObjectTypeInfoCollection(MetaInfo.DerivedModelTypeIds(MetaInfo.FindModelType(Id)).Select(id => (IObjectTypeInfo)new ObjectTypeInfo(id)));
 
         public IRelationInfoCollection Relations => new RelationInfoCollection(MetaInfo.RelationsOf(MetaInfo.FindModelType(Id)));
     }

@@ -19,5 +19,13 @@ namespace Siemens.Automation.Security.AuditLog
 
         /// <summary>Events of no particular category.</summary>
         public static readonly EventCategory Other = new EventCategory("Other");
+
+        /// <summary>Objects loaded to or from a device.</summary>
+        public static readonly EventCategory OBJECT_TRANSFERRED = new EventCategory("ObjectTransferred");
+
+        public static readonly EventCategory DownloadUpload = new EventCategory("DownloadUpload");
+
+        /// <summary>Values forced in a device.</summary>
+        public static readonly EventCategory PlcForce = new EventCategory("PlcForce");
     }
 }

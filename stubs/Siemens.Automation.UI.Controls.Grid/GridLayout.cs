@@ -19,5 +19,10 @@ namespace Siemens.Automation.UI.Controls.Grid
 
         /// <summary>Whether the grid draws a border around itself.</summary>
         public bool GridBorder { get; set; }
+
+        /// <summary>Whether a gap is left between a cell's icon and its text, and how wide it is.</summary>
+        public bool IconGap { get; set; }
+
+        public int IconGapSize { get; set; }
     }
 }

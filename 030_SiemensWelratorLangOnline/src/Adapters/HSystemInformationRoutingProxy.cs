@@ -47,4 +47,12 @@ internal sealed partial class HSystemInformationRoutingProxy : IHSystemInformati
     {
         return GetHSystemInformation(device).IsHSystem(device);
     }
+
+    /// <summary>
+    /// The service the locator picks for the working context the object belongs to.
+    /// </summary>
+    private IHSystemInformation GetHSystemInformation(ICoreObject coreObject)
+    {
+        return m_serviceLocator(Siemens.Welrator.PlcLanguages.Utilities.Toolbox.CoreExtensions.GetWorkingContext(coreObject));
+    }
 }

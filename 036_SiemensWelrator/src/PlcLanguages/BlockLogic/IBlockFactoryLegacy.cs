@@ -15,5 +15,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         ICodeBlock CreateCodeblock(ICoreObject parent, string name, BlockClass type, int number, ProgrammingLanguage language, NameObjectCollection initialValues);
 
         string GetUniqueName(ICoreObject parent, string proposedName, ExtendedBlockType trefType);
+
+        /// <summary>A name below the parent that no object there has yet, made of the proposed one.</summary>
+        string GetUniqueName(ICoreObject parent, string proposedName);
+
+        /// <summary>The first number of a block of that class, from the number upwards, that no block below the parent has.</summary>
+        int GetNextFreeBlockNumber(ICoreObject parent, BlockClass type, int fromNumber);
+
+        /// <summary>The first number of a block of that class, from the number downwards, that no block below the parent has.</summary>
+        int GetPreviousFreeBlockNumber(ICoreObject parent, BlockClass type, int fromNumber);
+
+        IUserDataType CreateUserDataType(ICoreObject parent, string name, NameObjectCollection initialValues);
     }
 }

@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOLInternal
     /// </summary>
     public interface ISystemLibraryPreloader
     {
+        /// <summary>Loads the system library ahead of its first use.</summary>
+        void Preload();
     }
 }
