@@ -1,5 +1,5 @@
 // Stands in for the host framework's Siemens.Automation.Basics.Extensions class BasicsExtensions, as the PLC languages name it:
-// a service asked of any object that provides services; null from one that provides none.
+// a service asked of any object that provides services; null from one that provides none; an object taken as a type.
 using System;
 
 namespace Siemens.Automation.Basics.Extensions
@@ -8,5 +8,9 @@ namespace Siemens.Automation.Basics.Extensions
     {
         public static T GetService<T>(this object serviceSource) where T : class
             => (serviceSource as IServiceProvider)?.GetService(typeof(T)) as T;
+
+        /// <summary>The object as the given type; null where it is none.</summary>
+        public static T As<T>(this object source) where T : class
+            => source as T;
     }
 }

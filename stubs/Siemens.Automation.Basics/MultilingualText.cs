@@ -17,6 +17,9 @@ namespace Siemens.Automation.Basics
 
         public override string ToString() => m_Text ?? string.Empty;
 
+        /// <summary>The text in the given culture's language (here the one plain text).</summary>
+        public string ToString(System.IFormatProvider culture) => ToString();
+
         public static implicit operator MultilingualText(string text) => text == null ? null : new MultilingualText(text);
 
         /// <summary>The text, where a plain string is wanted (e.g. a column caption).</summary>

@@ -10,6 +10,9 @@ namespace Siemens.Automation.Basics
     {
         private static readonly object s_LockObject = new object();
 
+        /// <summary>The application's working context of the business logic, as the host sets it.</summary>
+        public static IWorkingContext ApplicationWorkingContextInBusinessLogic { get; set; }
+
         /// <summary>
         /// The working context the objects belong to: that of the first object which has one (the object's own
         /// provider, else its context's); null for no such object.

@@ -33,7 +33,7 @@ namespace Siemens.Automation.CommonServices
 
         IMessageCell Log(string feedbackServiceId, string messageId, DisplayStrategy displayStrategy, MessageCellParameters parameters);
         IMessageCell Log(string feedbackServiceId, string messageId, DisplayStrategy displayStrategy, MessageCellParameters parameters,
-            string[] attributes, IMessageCell parentCell);
+            string[] attributes = null, IMessageCell parentCell = null);
 
         IMessageCell LogDirect(MessageClass type, int serviceNumber, int feedbackNumber, MultiLanguageString coreText,
             MultiLanguageString detailedText, bool detailedTextContainsCoreinfo, ILocationNavigator messageOrigin);

@@ -28,7 +28,7 @@ namespace Siemens.Automation.CommonServices
         {
             FeedbackDomain = feedbackDomain;
             MessageId = messageId;
-            MessageParameters = messageParameters ?? new object[0];
+            MessageParameters = (messageParameters ?? new object[0]).Select(p => p as Siemens.Automation.Basics.MultilingualText ?? new Siemens.Automation.Basics.MultilingualText(p?.ToString())).ToArray();
         }
 
         protected UserException(SerializationInfo info, StreamingContext context)
@@ -40,7 +40,7 @@ namespace Siemens.Automation.CommonServices
 
         public string MessageId { get; }
 
-        public object[] MessageParameters { get; }
+        public Siemens.Automation.Basics.MultilingualText[] MessageParameters { get; }
 
         private static string Text(string feedbackDomain, string messageId, object[] messageParameters)
         {

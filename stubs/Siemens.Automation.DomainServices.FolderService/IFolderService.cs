@@ -8,6 +8,9 @@ namespace Siemens.Automation.DomainServices.FolderService
 
         Siemens.Automation.ObjectFrame.ICoreObject GetAppropriateFolder(Siemens.Automation.ObjectFrame.ICoreObject parent, Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo objectType, bool create);
 
+        /// <summary>A new folder below the given one.</summary>
+        Siemens.Automation.ObjectFrame.ICoreObject CreateFolder(Siemens.Automation.ObjectFrame.ICoreObject parent);
+
         /// <summary>Whether the meta of the project defines the folder type.</summary>
         bool IsDefinedInMeta(string folderTypeName);
 

@@ -15,6 +15,16 @@ namespace Siemens.Automation.FrameApplication.FindReplace
 
         public FindReplaceDisabledButton DisabledButtons { get; set; }
 
+        public string ReplaceWithText { get; set; }
+
+        public bool UseRegEx { get; set; }
+
+        public bool FindInHiddenTexts { get; set; }
+
+        public bool FindInSubstructures { get; set; }
+
+        public SearchScope SearchScope { get; set; }
+
         /// <summary>Whether the dialog offers the option and whether it is set; the stand-in has no dialog to set them in.</summary>
         public void SetSearchOptions(FindReplaceOption option, bool supported, bool enabled)
         {

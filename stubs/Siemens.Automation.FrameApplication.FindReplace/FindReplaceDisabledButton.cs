@@ -8,5 +8,8 @@ namespace Siemens.Automation.FrameApplication.FindReplace
         None = 0,
         Replace = 1,
         ReplaceAll = 2,
+        ReplaceNext = Replace,
+        FindNext = 4,
+        All = Replace | ReplaceAll | FindNext,
     }
 }

@@ -8,9 +8,11 @@ namespace Siemens.Automation.FrameApplication.FindReplace
         Forward = Down,
         Forwards = Down,
         forward = Down,
+        Next = Down,
         Up = 1,
         Backard = Up,
         Backwards = Up,
         backward = Up,
+        Previous = Up,
     }
 }

@@ -33,14 +33,12 @@ namespace Siemens.Automation.ObjectFrame.Extensions
             return (coreObject.GetAttributeSet(typeof(ICoreExpandoAttributes)) as IGenericAttributeSet)?.GetAttribute("Name") as string;
         }
 
-        /// <summary>The object's subtype (e.g. of a system folder): its expando attribute "Subtype".</summary>
-        public static string GetCoreSubtype(this ICoreObject coreObject)
+        /// <summary>The object's subtype (e.g. of a system folder): its expando attribute "Subtype". (The PLC languages' own
+        /// GetCoreSubtype, in Siemens.Welrator.Lang.Toolbox, reads the same.)</summary>
+        public static string GetSubtype(this ICoreObject coreObject)
         {
             return (coreObject.GetAttributeSet(typeof(ICoreExpandoAttributes)) as IGenericAttributeSet)?.GetAttribute("Subtype") as string;
         }
-
-        /// <summary>The object's subtype, as <see cref="GetCoreSubtype"/> gives it.</summary>
-        public static string GetSubtype(this ICoreObject coreObject) => coreObject.GetCoreSubtype();
 
         /// <summary>The object takes the name: its expando attribute "Name".</summary>
         public static void SetName(this ICoreObject coreObject, string name)

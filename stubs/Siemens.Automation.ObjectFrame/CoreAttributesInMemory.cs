@@ -1,6 +1,6 @@
 // Stands in for the host framework's object frame: the core attributes (name, author, comment,
 // subtype, times, version ...) of an object in memory, kept as its expando attributes of those names (what GetName and
-// GetCoreSubtype read); the parent is the object it was created under.
+// GetSubtype read); the parent is the object it was created under.
 namespace Siemens.Automation.ObjectFrame
 {
     internal sealed class CoreAttributesInMemory : ICoreAttributes, IGenericAttributeSet

@@ -292,7 +292,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
             /// <summary>
             /// all options enabled
             /// </summary>
-            All = WholeWordsOnly | MatchCase | FindInSubStructures | FindInHiddenTexts | UseWildCards | UseRegularExpressions | Scope
+            All = WholeWordsOnly | MatchCase | FindInSubStructures | FindInHiddenTexts | UseWildCards | UseRegularExpressions | Scope,
+
+            Case = MatchCase,
+
+            FindInHiddenText = FindInHiddenTexts
         }
         #endregion
     }

@@ -11,9 +11,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame {
         List<IAdjustedReplacedItem> m_AdjustedReplacedItems;
 
         public enum ActionState { Find, Replace, ReplaceAll }
-        public enum SearchDirection { Up, Down }
+        public enum SearchDirection { Up, Down, Upwards = Up, Downwards = Down }
 
-        public enum SearchScope { WholeDocument, FromCurrentPosition, Selection }
+        public enum SearchScope { WholeDocument, FromCurrentPosition, Selection, CompleteDocument = WholeDocument, CurrentDocument = WholeDocument, Local = FromCurrentPosition, CurrentSelection = Selection }
 
         public ActionState State { get; set; }
 

@@ -30,6 +30,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         void SetComment(string comment, CultureInfo cultureInfo = null);
 
+        void SetTitle(string title, CultureInfo cultureInfo = null);
+
         string GetHeaderFamily(out IMessageCell message);
 
         string GetHeaderAuthor(out IMessageCell message);

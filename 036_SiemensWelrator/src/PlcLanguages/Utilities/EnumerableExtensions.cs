@@ -25,5 +25,19 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
             }
             return -1;
         }
+
+        /// <summary>
+        /// The items that are not null, in their order.
+        /// </summary>
+        public static IEnumerable<T> ExcludeNull<T>(this IEnumerable<T> items)
+        {
+            foreach (T item in items)
+            {
+                if (item != null)
+                {
+                    yield return item;
+                }
+            }
+        }
     }
 }

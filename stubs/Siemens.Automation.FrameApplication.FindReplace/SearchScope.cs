@@ -1,0 +1,12 @@
+// Stands in for the host framework's Siemens.Automation.FrameApplication.FindReplace enum SearchScope: where the
+// find-replace dialog searches (from the current position, in the selection, in the whole document).
+namespace Siemens.Automation.FrameApplication.FindReplace
+{
+    public enum SearchScope
+    {
+        Local = 0,
+        Current = Local,
+        CurrentSelection = 1,
+        CompleteDocument = 2,
+    }
+}
