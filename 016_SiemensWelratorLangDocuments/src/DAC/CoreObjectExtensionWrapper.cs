@@ -33,5 +33,25 @@ namespace Siemens.Welrator.Lang.Documents.DAC
             // Always returns the shared facade instance, not a new object per call.
             return CoreExtensionFacade.Instance;
         }
+
+        public bool IsFolder(ICoreObject coreObject)
+        {
+            return coreObject.IsFolder();
+        }
+
+        public string GetName(ICoreObject coreObject)
+        {
+            return Siemens.Automation.ObjectFrame.Extensions.CoreObjectExtensions.GetName(coreObject);
+        }
+
+        public void SetName(ICoreObject coreObject, string name)
+        {
+            Siemens.Automation.ObjectFrame.Extensions.CoreObjectExtensions.SetName(coreObject, name);
+        }
+
+        public Siemens.Automation.DomainServices.FolderService.IFolderService GetFolderService(ICoreObject coreObject)
+        {
+            return coreObject.DlcLocater().GetCommonService<Siemens.Automation.DomainServices.FolderService.IFolderService>();
+        }
     }
 }

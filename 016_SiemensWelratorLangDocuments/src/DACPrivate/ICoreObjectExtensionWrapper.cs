@@ -18,5 +18,13 @@ namespace Siemens.Welrator.Lang.Documents.DACPrivate
         IWorkingContext GetWorkingContext(ICoreObject coreObject);
 
         ICoreExtensionFacade GetCoreExtensionFacade();
+
+        bool IsFolder(ICoreObject coreObject);
+
+        string GetName(ICoreObject coreObject);
+
+        void SetName(ICoreObject coreObject, string name);
+
+        Siemens.Automation.DomainServices.FolderService.IFolderService GetFolderService(ICoreObject coreObject);
     }
 }

@@ -48,10 +48,15 @@ namespace Siemens.Welrator.Lang.Documents.DOL
         {
             LogError("SyntaxErrorMessage", new[] {documentMessage.Message}, documentMessage.LineNumber);
         }
-		public void LogError(string messageId, string[] parameters, int lineNumber = 0)
+		public void LogError(string messageId, string[] parameters = null, int lineNumber = 0)
 		{
 			StoreMessageOrLogMessage(messageId, parameters, lineNumber);
 			TotalNumberOfErrorsLogged++;
+		}
+
+		public void LogError(string messageId, IEnumerable<string> parameters, int lineNumber = 0)
+		{
+			LogError(messageId, parameters?.ToArray(), lineNumber);
 		}
 
 		public void LogWarning(string messageId, string[] parameters, int lineNumber = 0)
