@@ -1,49 +1,49 @@
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.ConsistencyRes
 {
     /// <summary>
-    /// The message keys of the FBD/LAD consistency checks and repairs, under which the check-and-repair
-    /// logger reports them.
+    /// The local ids of the FBD/LAD consistency check and repair messages (of the component's message
+    /// catalogue), under which the check-and-repair logger reports them; numbered in the order listed.
     /// </summary>
     internal static class ConsistencyKeys
     {
-        public const string CHECK_ALL_TMPL_VAL_DEFINED = "CHECK_ALL_TMPL_VAL_DEFINED";
+        public const int CHECK_ALL_TMPL_VAL_DEFINED = 1;
 
-        public const string CHECK_FLD_CONNECTIONWIRES = "CHECK_FLD_CONNECTIONWIRES";
+        public const int CHECK_FLD_CONNECTIONWIRES = 2;
 
-        public const string CHECK_FLD_TYPEOFCONSTANTS = "CHECK_FLD_TYPEOFCONSTANTS";
+        public const int CHECK_FLD_TYPEOFCONSTANTS = 3;
 
-        public const string CHECK_FLD_ZIORDERCHECK = "CHECK_FLD_ZIORDERCHECK";
+        public const int CHECK_FLD_ZIORDERCHECK = 4;
 
-        public const string CHECK_TEMPLATE_VAR_OF_PARTS = "CHECK_TEMPLATE_VAR_OF_PARTS";
+        public const int CHECK_TEMPLATE_VAR_OF_PARTS = 5;
 
-        public const string DETAIL_NETWORK_LOCATION_COMPARE_ERROR = "DETAIL_NETWORK_LOCATION_COMPARE_ERROR";
+        public const int DETAIL_NETWORK_LOCATION_COMPARE_ERROR = 6;
 
-        public const string DETAIL_NETWORK_LOCATION_COMPARE_WARNING = "DETAIL_NETWORK_LOCATION_COMPARE_WARNING";
+        public const int DETAIL_NETWORK_LOCATION_COMPARE_WARNING = 7;
 
-        public const string DIFFERENT_FLD_DISPLAY_STATES = "DIFFERENT_FLD_DISPLAY_STATES";
+        public const int DIFFERENT_FLD_DISPLAY_STATES = 8;
 
-        public const string FINGERPRINT_ALGO = "FINGERPRINT_ALGO";
+        public const int FINGERPRINT_ALGO = 9;
 
-        public const string FLD_ORDERZI_UNSUPPORTED = "FLD_ORDERZI_UNSUPPORTED";
+        public const int FLD_ORDERZI_UNSUPPORTED = 10;
 
-        public const string FLD_WIRE_CHECK = "FLD_WIRE_CHECK";
+        public const int FLD_WIRE_CHECK = 11;
 
-        public const string FLD_WIRING_NOT_SUPPORTED = "FLD_WIRING_NOT_SUPPORTED";
+        public const int FLD_WIRING_NOT_SUPPORTED = 12;
 
-        public const string INVALID_FLDTEMPLATECARDINALITY = "INVALID_FLDTEMPLATECARDINALITY";
+        public const int INVALID_FLDTEMPLATECARDINALITY = 13;
 
-        public const string INVALID_FLD_VERSION_NETWORK = "INVALID_FLD_VERSION_NETWORK";
+        public const int INVALID_FLD_VERSION_NETWORK = 14;
 
-        public const string INVALID_FLD_VERSION_NETWORK_NOT_COMPILED = "INVALID_FLD_VERSION_NETWORK_NOT_COMPILED";
+        public const int INVALID_FLD_VERSION_NETWORK_NOT_COMPILED = 15;
 
-        public const string INVALID_FLD_VERSION_NETWORK_WARNING = "INVALID_FLD_VERSION_NETWORK_WARNING";
+        public const int INVALID_FLD_VERSION_NETWORK_WARNING = 16;
 
-        public const string INVALID_FLOATING_COMMENT = "INVALID_FLOATING_COMMENT";
+        public const int INVALID_FLOATING_COMMENT = 17;
 
-        public const string INVALID_UID_COMMENT = "INVALID_UID_COMMENT";
+        public const int INVALID_UID_COMMENT = 18;
 
-        public const string REPAIR_FLDTEMPLATECARDINALITY = "REPAIR_FLDTEMPLATECARDINALITY";
+        public const int REPAIR_FLDTEMPLATECARDINALITY = 19;
 
-        public const string TAB_BETWEEN_OR_AND_POWERLINE = "TAB_BETWEEN_OR_AND_POWERLINE";
+        public const int TAB_BETWEEN_OR_AND_POWERLINE = 20;
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
+using GateInterface = Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.NetElement;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Statements;
 using Siemens.Welrator.Lang.FLDiagram.DOL.TypedLists;

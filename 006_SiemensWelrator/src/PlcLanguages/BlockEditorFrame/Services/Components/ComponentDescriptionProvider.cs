@@ -1,6 +1,7 @@
 using Siemens.Automation.Basics.Xml;
 using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Enumeration = Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Enumeration;
 using System;
 using System.Collections.Generic;
 using System.IO;

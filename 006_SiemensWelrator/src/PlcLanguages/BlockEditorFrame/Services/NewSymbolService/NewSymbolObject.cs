@@ -13,6 +13,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolService.DataBinding;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Enumeration = Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Enumeration;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolService
 {

@@ -7,6 +7,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolServi
     using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
     using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
     using Siemens.Welrator.PlcLanguages.Utilities;
+    using Enumeration = Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Enumeration;
     using System.Text.RegularExpressions;
 
     /// <summary>

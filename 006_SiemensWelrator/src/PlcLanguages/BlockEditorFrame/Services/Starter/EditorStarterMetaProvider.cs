@@ -8,6 +8,7 @@ using System.Text;
 using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Enumeration = Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Enumeration;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
+using GateInterface = Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.ZIOrder.FromTreeImpl
 {

@@ -35,5 +35,22 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
         {
             return Storage.GetValueOrDefault<T>(attribute.Name);
         }
+
+        /// <summary>Stores the value for the attribute (in place of any stored before).</summary>
+        protected void SetAttributeValue<T>(NameObjectCollectionAttribute<T> attribute, T value)
+        {
+            Storage.SetValue(attribute, value);
+        }
+
+        /// <summary>The value stored for the attribute; where none is, the created one, stored for later reads.</summary>
+        protected T GetOrCreateAttributeValue<T>(NameObjectCollectionAttribute<T> attribute, Func<T> create)
+        {
+            if (!Storage.TryGetValue(attribute, out T value))
+            {
+                value = create();
+                Storage.SetValue(attribute, value);
+            }
+            return value;
+        }
     }
 }

@@ -9,6 +9,7 @@ using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolService.F
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Enumeration = Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Enumeration;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Resources;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Utilities;
 using CreationParameters = Siemens.Welrator.PlcLanguages.Public.BlockInterface.CreationParameters;
