@@ -23,6 +23,17 @@ namespace Siemens.Automation.CommonServices.TextEditor.Accessibility
 
         public override AccessibleRole Role => AccessibleRole.Client;
 
+        /// <summary>Offscreen where the object's bounds lie outside the editor control's visible part; none otherwise.</summary>
+        public static AccessibleStates GetOffscreenState(PLITextView textViewCtrl, AccessibleObject accessibleObject)
+        {
+            if (textViewCtrl == null || accessibleObject == null)
+            {
+                return AccessibleStates.None;
+            }
+            System.Drawing.Rectangle visible = textViewCtrl.RectangleToScreen(textViewCtrl.ClientRectangle);
+            return visible.IntersectsWith(accessibleObject.Bounds) ? AccessibleStates.None : AccessibleStates.Offscreen;
+        }
+
         public override System.Drawing.Rectangle Bounds => Owner.RectangleToScreen(Owner.ClientRectangle);
 
         public override int GetChildCount() => Children.Count;

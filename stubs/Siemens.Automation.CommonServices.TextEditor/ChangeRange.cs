@@ -34,6 +34,47 @@ namespace Siemens.Automation.CommonServices.TextEditor
 
         public ChangeNodeGranularity Granularity { get; }
 
+        public IChangeNode Start => StartNode;
+
+        public IChangeNode End => EndNode;
+
+        /// <summary>The offset of the start in its node's text.</summary>
+        public int StartOffset => StartNode?.NodeOffset ?? 0;
+
+        /// <summary>Whether an edit changed the text the range covers since it was taken.</summary>
+        public bool IsDisturbed { get; set; }
+
+        /// <summary>The text from the start to the end (following the nodes' order of editing).</summary>
+        public string Text
+        {
+            get
+            {
+                if (StartNode?.Node == null || EndNode?.Node == null)
+                {
+                    return string.Empty;
+                }
+                var text = new System.Text.StringBuilder();
+                int offset = StartNode.NodeOffset;
+                for (IPLINode node = StartNode.Node; node != null; node = node.NextEditNode())
+                {
+                    string nodeText = node.Text ?? string.Empty;
+                    int from = System.Math.Min(System.Math.Max(offset, 0), nodeText.Length);
+                    if (Equals(node, EndNode.Node))
+                    {
+                        int to = System.Math.Min(System.Math.Max(EndNode.NodeOffset, from), nodeText.Length);
+                        text.Append(nodeText, from, to - from);
+                        break;
+                    }
+                    text.Append(nodeText, from, nodeText.Length - from);
+                    offset = 0;
+                }
+                return text.ToString();
+            }
+        }
+
+        /// <summary>The text the range shows (the stand-in shows all of it).</summary>
+        public string VisibleText => Text;
+
         /// <summary>
         /// True when the range covers text: its start and end nodes differ.
         /// </summary>

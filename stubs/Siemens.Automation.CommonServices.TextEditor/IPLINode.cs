@@ -3,7 +3,8 @@ using Siemens.Automation.CommonServices.TextEditor.Compare;
 
 namespace Siemens.Automation.CommonServices.TextEditor
 {
-    public interface IPLINode
+    /// <summary>A node of a PL tree; as a change node it stands for the position at its start.</summary>
+    public interface IPLINode : IChangeNode
     {
         int UId { get; }
 

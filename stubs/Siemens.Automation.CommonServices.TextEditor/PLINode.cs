@@ -22,6 +22,15 @@ namespace Siemens.Automation.CommonServices.TextEditor
 
         public int TextLength => Text == null ? 0 : Text.Length;
 
+        /// <summary>As a change node: the position at the node's start.</summary>
+        IPLINode IChangeNode.Node => this;
+
+        int IChangeNode.NodeOffset => 0;
+
+        bool IChangeNode.IsAtEndOfNode => TextLength == 0;
+
+        int IChangeNode.CompareTo(IChangeNode other) => new ChangeNode { Node = this }.CompareTo(other);
+
         public bool IsRoot => Parent == null;
 
         public bool IsBlank => string.IsNullOrWhiteSpace(Text);

@@ -5,5 +5,11 @@ namespace Siemens.Automation.CommonServices.Undo
     {
         bool ModelChangesAllowed { get; }
         UndoActionPhase UndoActionPhase { get; }
+
+        /// <summary>Raised when an undo or redo changed the data, before the commands are told.</summary>
+        event UndoEventHandler DataChangesExecuted;
+
+        /// <summary>Raised when an undo or redo ran.</summary>
+        event UndoEventHandler Executed;
     }
 }

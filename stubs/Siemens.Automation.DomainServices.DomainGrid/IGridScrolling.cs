@@ -3,5 +3,7 @@ namespace Siemens.Automation.DomainServices.DomainGrid
 {
     public interface IGridScrolling
     {
+        /// <summary>Raised when the horizontal scroll bar shows or hides.</summary>
+        event System.EventHandler HorizontalScrollbarActiveChanged;
     }
 }

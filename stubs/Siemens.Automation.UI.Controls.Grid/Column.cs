@@ -13,6 +13,15 @@ namespace Siemens.Automation.UI.Controls.Grid
         public bool IconicColumn { get; set; }
         public bool ReadOnly { get; set; }
 
+        /// <summary>Whether a click on the column's header sorts by it.</summary>
+        public bool Sorting { get; set; } = true;
+
+        /// <summary>Whether the user may hide or show the column.</summary>
+        public bool CanChangeVisiblity { get; set; } = true;
+
+        /// <summary>Whether the user may resize (and so move) the column.</summary>
+        public bool AllowResize { get; set; } = true;
+
         public int Width
         {
             get => m_Width;

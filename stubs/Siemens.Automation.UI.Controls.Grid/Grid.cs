@@ -99,6 +99,8 @@ namespace Siemens.Automation.UI.Controls.Grid
 
         public event EventHandler HorizontallyRebuiltEvent;
 
+        public event EventHandler<ColumnHeaderGridOperationEventArgs> StartColumnHeaderGridOperation;
+
         public Control BaseControl => this;
 
         public IViewData GridData

@@ -30,6 +30,9 @@ namespace Siemens.Automation.UI.Controls.Grid
 
         /// <summary>Raised after the columns were built anew.</summary>
         event EventHandler HorizontallyRebuiltEvent;
+
+        /// <summary>Raised when the column header starts an operation on columns (which a handler may refuse).</summary>
+        event EventHandler<ColumnHeaderGridOperationEventArgs> StartColumnHeaderGridOperation;
         void EditCell(object columnIdentifier, object rowIdentifier, EditModes editMode, char key = '\0');
 
         /// <summary>The control that shows this grid or part.</summary>

@@ -259,6 +259,23 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
             if (m_LayoutSuspendCount > 0) m_LayoutSuspendCount--;
         }
 
+        /// <summary>The edges of its parent the element keeps its distance to.</summary>
+        public AnchorStyles Anchor { get; set; } = AnchorStyles.Top | AnchorStyles.Left;
+
+        /// <summary>Lays the element out now, unless layout is suspended.</summary>
+        public void PerformLayout()
+        {
+            if (m_LayoutSuspendCount == 0)
+            {
+                OnLayout(new LayoutEventArgs(this, null));
+            }
+        }
+
+        protected virtual void OnLayout(LayoutEventArgs e)
+        {
+            Invalidate();
+        }
+
         #endregion
 
         #region Focus
@@ -307,6 +324,16 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
         #region Drawing
 
         public void Invalidate() => FindHostElement()?.Control.Invalidate(new Rectangle(LocationToHost, Size));
+
+        /// <summary>Redraws the element (its children are drawn with it).</summary>
+        public void Invalidate(bool invalidateChildren) => Invalidate();
+
+        /// <summary>Redraws the given part of the element (in the element's coordinates).</summary>
+        public void Invalidate(Rectangle rectangle)
+        {
+            Point location = LocationToHost;
+            FindHostElement()?.Control.Invalidate(new Rectangle(location.X + rectangle.X, location.Y + rectangle.Y, rectangle.Width, rectangle.Height));
+        }
 
         /// <summary>Graphics of the host's control, or of a one-pixel bitmap while the element is in no host.</summary>
         public Graphics CreateGraphics()

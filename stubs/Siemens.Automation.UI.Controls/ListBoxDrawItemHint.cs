@@ -4,5 +4,7 @@ namespace Siemens.Automation.UI.Controls
 {
     public class ListBoxDrawItemHint
     {
+        /// <summary>Whether the item shows an icon before its text.</summary>
+        public bool DisplayIcons { get; set; }
     }
 }

@@ -9,6 +9,19 @@ namespace Siemens.Automation.UI.Controls
         /// <summary>How many lines the text takes.</summary>
         public LabelLine LabelLines { get; set; }
 
+        private bool m_ReadOnly;
+
+        /// <summary>Whether the user can't change the button's state (it then takes no clicks).</summary>
+        public bool ReadOnly
+        {
+            get { return m_ReadOnly; }
+            set
+            {
+                m_ReadOnly = value;
+                AutoCheck = !value;
+            }
+        }
+
         private Siemens.Automation.Basics.MultiLanguageString m_MultiLanguageText;
 
         /// <summary>The text in all languages; setting it shows it as the control's text.</summary>

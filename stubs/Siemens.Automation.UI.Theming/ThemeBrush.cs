@@ -17,6 +17,8 @@ namespace Siemens.Automation.UI.Theming
 
         public Brush Error => new SolidBrush(m_Color.Error);
 
+        public Brush PaletteHeader => new SolidBrush(m_Color.PaletteHeader);
+
         public Brush Focus => new SolidBrush(m_Color.Focus);
 
         public Brush Font => new SolidBrush(m_Color.Font);
