@@ -54,6 +54,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL
          Addresses,
          Blocks,
          Flags,
+         OtherUnlimited,
       }
 
       public class RegisterType

@@ -22,6 +22,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
     /// aber auf die Definition der Timer-Datenstruktur zu (s. kph_setstrctdefs_datablocks::IsTimerOrCounter()),
     /// die von Timer.FRA_FENROVIAM abweicht.
     /// </summary>
-    FenroViaimerState = 2
+    FenroViaimerState = 2,
+    Counter = WelratorCounterState,
+    Timer = FenroViaimerState
   }
 }

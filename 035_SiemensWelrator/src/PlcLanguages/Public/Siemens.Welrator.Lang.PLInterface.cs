@@ -24,6 +24,9 @@ namespace Siemens.Welrator.PlcLanguages.Public
             Unknown = 12,
             Visible = 13,
             WRITE_ONLY = 14,
+            AccessibleByAll = Accessible,
+            LocalOnly = 15,
+            SemiVisible = 16,
         }
 
         [PublicUse]

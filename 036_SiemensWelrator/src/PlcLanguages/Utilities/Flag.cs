@@ -30,6 +30,9 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
             IsSet = false;
         }
 
+        /// <summary>Whether the flag is set (a null flag counts as not set).</summary>
+        public static implicit operator bool(Flag flag) => flag != null && flag.IsSet;
+
         private sealed class Resetter : IDisposable
         {
             private Flag m_Flag;

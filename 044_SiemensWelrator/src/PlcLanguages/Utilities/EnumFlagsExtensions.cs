@@ -8,11 +8,24 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
     public static class EnumFlagsExtensions
     {
         /// <summary>
-        /// Whether the value has at least one of the given flags set (false for no flags).
+        /// Whether the value has at least one bit of the given flags set; without flags, whether it
+        /// has any bit set at all.
         /// </summary>
-        public static bool HasAnyFlag<T>(this T value, T flags) where T : struct, Enum
+        public static bool HasAnyFlag<T>(this T value, params T[] flags) where T : struct, Enum
         {
-            return (Bits(value) & Bits(flags)) != 0;
+            ulong bits = Bits(value);
+            if (flags == null || flags.Length == 0)
+            {
+                return bits != 0;
+            }
+            foreach (T flag in flags)
+            {
+                if ((bits & Bits(flag)) != 0)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         private static ulong Bits<T>(T value) where T : struct, Enum

@@ -109,7 +109,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler {
 
         string GetTypeNameFromIdentForSyntaxCheck(
             DOLExternalIdent.IIdent iid,
-            Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMemberContainer member);
+            Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMemberContainer member = null);
 
         /// <summary>
         /// The isPlusTarget and gateException arguments can change the type that is reported, so

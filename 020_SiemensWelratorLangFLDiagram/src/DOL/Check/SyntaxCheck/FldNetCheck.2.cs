@@ -18,6 +18,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.ConnectionKindCheck;
 using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Check.ConnectionKind;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface;
+using FLDInterface = Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 {
 	internal partial class FldNetCheck : NetCheckBase, IFLDNetCheck, INetCheckForFLDPossiblePinTypes

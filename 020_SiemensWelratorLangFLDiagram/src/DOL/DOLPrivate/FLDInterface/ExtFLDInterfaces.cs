@@ -1218,6 +1218,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface
 		XOR = 513,
 		eq = 514,
 		gt = 515,
+		NfOperand1 = 516,
+		OverflowOperand1 = 517,
+		Terminal = 518,
 	}
 
 	internal interface IFLDBinaryGate : IFLDEnBoxGate, IFLDBoxGate, IFLDGate

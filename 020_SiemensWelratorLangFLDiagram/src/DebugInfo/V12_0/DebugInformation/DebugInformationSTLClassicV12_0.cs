@@ -1738,6 +1738,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugInformation
             /// </summary>
             Undef,
 
+            UnknownOrNotSet = Undef,
+
             /// <summary>
             /// BreakPointLocation defaults to Undef, which GetXml skips.
             /// </summary>

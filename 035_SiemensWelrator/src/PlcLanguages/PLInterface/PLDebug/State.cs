@@ -166,6 +166,12 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		// Members the PLC languages name that this copy lacked (values follow the last one).
 		Detailed = 2,
 		FastChange = 3,
+		// How far the trigger's call path is defined: not at all, in part, or wholly (given by the user or taken in full).
+		CompletelyUndefined = 4,
+		Partial = 5,
+		CompletelyDefined = 6,
+		Full = CompletelyDefined,
+		Manual = 7,
 	}
 	
 	/// <summary>

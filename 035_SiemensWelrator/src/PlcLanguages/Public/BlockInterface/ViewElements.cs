@@ -323,5 +323,10 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         InOut0 = 14,
         Output0 = 15,
         Input0 = 19,
+        AllStandard = AllElements,
+        AllStandardViewElements = AllElements,
+        StaticOrTempGroup = StaticSection | TempSection,
+        Surface = AllStructuralElements,
+        ManagedMemberView = Members,
     }
 }

@@ -97,6 +97,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Notifications
         Name = NameChanged,
         NamespaceId = HasNamespaceChanged,
         Settings = OtherAttributeChanged,
+        ProgrammingLanguageChanged = LanguageChanged,
+        AllExceptReadOnlyOrModified = Any & ~(InterfaceModifiedChanged | StructureModifiedChanged | CodeModifiedChanged | LoadRelevantModifiedChanged),
         IecplObjectCreated = 2147483648,
         IecplObjectDeleted = 4294967296,
         IecplObjectAddressChanged = 8589934592,

@@ -21,6 +21,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolServi
         GlobalCounter,
         GlobalMemory,
         None,
-        ClassConstant = ClassConst
+        ClassConstant = ClassConst,
+        Input = LocalInput,
+        Output = LocalOutput,
+        InOut = LocalInOut,
+        Static = LocalStatic,
+        Temp = LocalTemp
     }
 }

@@ -12,6 +12,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
         IconForceFully,
         IconForcePartly,
         IconForceSelf,
-        IconForceFailed
+        IconForceFailed,
+        // The force icons under the names of the force marks they show (ForceIconTypeEvaluator).
+        None = IconNone,
+        Forced = IconForceFully,
+        P1Forced = IconForcePartly,
+        P0Forced = IconForceSelf,
+        Error = IconForceFailed
     }
 }

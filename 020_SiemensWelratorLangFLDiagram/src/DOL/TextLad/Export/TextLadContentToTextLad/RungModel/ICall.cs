@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.TextLadContentToTex
     /// <summary>
     /// A call element of a rung.
     /// </summary>
-    public interface ICall
+    internal interface ICall : DataInterface.IRungElement
     {
     }
 }

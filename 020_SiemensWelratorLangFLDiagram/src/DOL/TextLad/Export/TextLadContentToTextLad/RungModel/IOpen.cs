@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.TextLadContentToTex
     /// <summary>
     /// The open, as its users call it.
     /// </summary>
-    public interface IOpen
+    internal interface IOpen : DataInterface.IRungElement
     {
     }
 }

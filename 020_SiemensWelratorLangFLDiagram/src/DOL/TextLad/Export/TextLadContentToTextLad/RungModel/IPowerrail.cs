@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.TextLadContentToTex
     /// <summary>
     /// The powerrail, as its users call it.
     /// </summary>
-    public interface IPowerrail
+    internal interface IPowerrail : DataInterface.IRungElement
     {
     }
 }

@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.TextLadContentToTex
     /// <summary>
     /// A wire element of a rung.
     /// </summary>
-    public interface IWire
+    internal interface IWire : DataInterface.IRungElement
     {
     }
 }

@@ -34,7 +34,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
         Automatic,
         Decimal,
         Hexadecimal,
-        FloatingPoint
+        FloatingPoint,
+        Binary,
+        Default = Automatic,
+        Hex = Hexadecimal
     }
 
     #endregion
