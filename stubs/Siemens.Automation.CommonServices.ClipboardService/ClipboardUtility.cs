@@ -40,6 +40,10 @@ namespace Siemens.Automation.CommonServices.ClipboardService
             public IFormatterCache ClipboardData { get; private set; }
 
             public void SetClipboardData(IFormatterCache data) => ClipboardData = data;
+
+            public System.Windows.Forms.IDataObject GetClipboardData() => System.Windows.Forms.Clipboard.GetDataObject();
+
+            public object GetWritableFormatter(Type formatterType) => (ClipboardData ?? (ClipboardData = new Formatters())).GetWritableFormatter(formatterType);
         }
 
         /// <summary>The formatters of one copy, by the type they are asked for.</summary>

@@ -19,6 +19,9 @@ namespace Siemens.Automation.CommonServices.TextEditor.Accessibility
         /// <summary>The editor control this object stands for.</summary>
         public PLITextView Owner { get; }
 
+        /// <summary>The editor control this object stands for, as the derived editors name it.</summary>
+        protected PLITextView TextEditor => Owner;
+
         protected object Logic { get; }
 
         public override AccessibleRole Role => AccessibleRole.Client;

@@ -16,6 +16,8 @@ namespace Siemens.Automation.CommonServices.TextEditor.PLLogic
 
         public event EventHandler BookmarksCreated;
 
+        public event EventHandler<BookmarkEventArgs> BookmarksRemoved;
+
         public object PLLogic { get; }
 
         public IList<PLLBookmark> BookmarkList { get; }

@@ -10,6 +10,26 @@ namespace Siemens.Automation.CommonServices.TextEditor.PLLogic
         /// <summary>The parsed text the logic works on.</summary>
         public IPLITree Tree { get; set; }
 
+        /// <summary>Runs the commands of the editor (a language's logic sends its commands through it).</summary>
+        public ICommandProcessor CommandProcessor { get; set; }
+
+        /// <summary>The bookmarks of the text; null where the editor keeps none.</summary>
+        public IPLIBookmarkManager BookmarkManager { get; set; }
+
+        /// <summary>The handlers of the editor's commands, by command id.</summary>
+        public System.Collections.Generic.IDictionary<string, ICommandTarget> CommandDictionary { get; } =
+            new System.Collections.Generic.Dictionary<string, ICommandTarget>(StringComparer.Ordinal);
+
+        /// <summary>Raised after the tree changed.</summary>
+        public event EventHandler<PLIChangedEventArgs> PLITreeChanged;
+
+        /// <summary>Raised when the logic sent a command that changes the text.</summary>
+        public event EventHandler<PLICommandSentEventArgs> PLIChangeActionCommandSent;
+
+        protected virtual void OnPLITreeChanged(PLIChangedEventArgs e) => PLITreeChanged?.Invoke(this, e);
+
+        protected virtual void OnPLIChangeActionCommandSent(PLICommandSentEventArgs e) => PLIChangeActionCommandSent?.Invoke(this, e);
+
         public IPLIFoldingManager FoldingManager { get; set; }
 
         /// <summary>The text without formatting.</summary>

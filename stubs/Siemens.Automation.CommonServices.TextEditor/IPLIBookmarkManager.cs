@@ -7,5 +7,7 @@ namespace Siemens.Automation.CommonServices.TextEditor
     public interface IPLIBookmarkManager
     {
         event EventHandler BookmarksCreated;
+
+        event EventHandler<BookmarkEventArgs> BookmarksRemoved;
     }
 }

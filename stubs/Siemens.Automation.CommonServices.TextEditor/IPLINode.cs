@@ -16,6 +16,12 @@ namespace Siemens.Automation.CommonServices.TextEditor
 
         bool IsBlank { get; }
 
+        /// <summary>Whether the node's text is white space only (spaces, tabs, line ends).</summary>
+        bool IsWhitespace { get; }
+
+        /// <summary>Whether the node stands in for text still to be written (e.g. an operand not given yet).</summary>
+        bool IsPlaceHolder { get; }
+
         /// <summary>Whether the node is the end of the text.</summary>
         bool IsEoT { get; }
 

@@ -35,6 +35,10 @@ namespace Siemens.Automation.CommonServices.TextEditor
 
         public bool IsBlank => string.IsNullOrWhiteSpace(Text);
 
+        public bool IsWhitespace => TextLength > 0 && string.IsNullOrWhiteSpace(Text);
+
+        public bool IsPlaceHolder { get; set; }
+
         public bool IsEoT { get; set; }
 
         /// <summary>Whether the node's text was changed since the tree was last formatted.</summary>

@@ -45,6 +45,13 @@ namespace Siemens.Automation.CommonServices.TextEditor
 
         public bool CompareMode { get; set; }
 
+        /// <summary>Whether the view shows its indicator column, its line numbers and its folding marks.</summary>
+        public bool ShowIndicator { get; set; } = true;
+
+        public bool ShowLinenumbers { get; set; }
+
+        public bool ShowFolding { get; set; }
+
         public IPLICaretHandler CaretHandler { get; protected set; }
 
         public SelectionHandling SelectionHandler => m_SelectionHandler;
@@ -60,6 +67,9 @@ namespace Siemens.Automation.CommonServices.TextEditor
         public ICommandProcessor CommandProcessor { get; set; }
 
         public ICommandTarget CommandTarget { get; set; }
+
+        /// <summary>What dispatches the view's commands: the view itself, to its command target.</summary>
+        public PLITextView CmdDispatcher => this;
 
         /// <summary>Whether the view is being resized (it then draws no overlays).</summary>
         public bool IsInResizeMode { get; private set; }
@@ -92,6 +102,22 @@ namespace Siemens.Automation.CommonServices.TextEditor
         }
 
         /// <summary>The size the view wants: its client area.</summary>
+        /// <summary>Raised when an overlay of the view was shown or hidden.</summary>
+        public event System.EventHandler OverlayVisibilityChanged;
+
+        /// <summary>Raised when the view's selection changed.</summary>
+        public event System.EventHandler<PLISelectionEventArgs> PLISelectionChanged;
+
+        protected virtual void OnOverlayVisibilityChanged(System.EventArgs e)
+        {
+            OverlayVisibilityChanged?.Invoke(this, e);
+        }
+
+        protected virtual void OnSelectionChanged(object sender, PLISelectionEventArgs e)
+        {
+            PLISelectionChanged?.Invoke(sender, e);
+        }
+
         protected virtual Size CalculateWantedSize()
         {
             return ClientSize;

@@ -328,6 +328,22 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
         /// <summary>Redraws the element (its children are drawn with it).</summary>
         public void Invalidate(bool invalidateChildren) => Invalidate();
 
+        /// <summary>Redraws the given region of the element (in the element's coordinates).</summary>
+        public void Invalidate(Region region)
+        {
+            Control control = FindHostElement()?.Control;
+            if (control == null || region == null)
+            {
+                return;
+            }
+            using (Region hostRegion = region.Clone())
+            {
+                Point location = LocationToHost;
+                hostRegion.Translate(location.X, location.Y);
+                control.Invalidate(hostRegion);
+            }
+        }
+
         /// <summary>Redraws the given part of the element (in the element's coordinates).</summary>
         public void Invalidate(Rectangle rectangle)
         {
