@@ -70,5 +70,8 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         FoundInMiddle = InsideMember,
         FullyResolved = 32,
         FirstRead = 33,
+        Invalid = 34,
+        Dereferenced = 35,
+        FoundSymbolicAccess = 36,
    }
 }

@@ -5,7 +5,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.Animation
     /// <summary>
     /// The property animation of the PLC languages (implemented by AbstractPropertyAnimation, AnimationDurationComparatorDescending, PropertyAnimationParallel).
     /// </summary>
-    public interface IPropertyAnimation
+    public interface IPropertyAnimation : IDisposable
     {
         event EventHandler AnimationFinished;
 
