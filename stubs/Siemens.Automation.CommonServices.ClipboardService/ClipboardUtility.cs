@@ -43,6 +43,10 @@ namespace Siemens.Automation.CommonServices.ClipboardService
 
             public object GetReadOnlyFormatter(Type formatterType, System.Windows.Forms.IDataObject dataObject) =>
                 (dataObject?.GetData(typeof(IFormatterCache)) as IFormatterCache ?? ClipboardData)?.GetReadOnlyFormatter(formatterType);
+
+            public System.Windows.Forms.IDataObject GetClipboardData() => System.Windows.Forms.Clipboard.GetDataObject();
+
+            public object GetWritableFormatter(Type formatterType) => (ClipboardData ?? (ClipboardData = new Formatters())).GetWritableFormatter(formatterType);
         }
 
         /// <summary>The formatters of one copy, by the type they are asked for.</summary>

@@ -19,9 +19,23 @@ namespace Siemens.Automation.CommonServices.TextEditor.Accessibility
         /// <summary>The editor control this object stands for.</summary>
         public PLITextView Owner { get; }
 
+        /// <summary>The editor control this object stands for, as the derived editors name it.</summary>
+        protected PLITextView TextEditor => Owner;
+
         protected object Logic { get; }
 
         public override AccessibleRole Role => AccessibleRole.Client;
+
+        /// <summary>Offscreen where the object's bounds lie outside the editor control's visible part; none otherwise.</summary>
+        public static AccessibleStates GetOffscreenState(PLITextView textViewCtrl, AccessibleObject accessibleObject)
+        {
+            if (textViewCtrl == null || accessibleObject == null)
+            {
+                return AccessibleStates.None;
+            }
+            System.Drawing.Rectangle visible = textViewCtrl.RectangleToScreen(textViewCtrl.ClientRectangle);
+            return visible.IntersectsWith(accessibleObject.Bounds) ? AccessibleStates.None : AccessibleStates.Offscreen;
+        }
 
         public override System.Drawing.Rectangle Bounds => Owner.RectangleToScreen(Owner.ClientRectangle);
 
