@@ -69,7 +69,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
             return CalcUtils.GetStructInfo(line, out unused, out unused);
         }
 
-        public static TypeFlags GetStructInfo(ILine line, out int classicBitSize, out int plusBitSize)
+        public static TypeFlags GetStructInfo(this ILine line, out int classicBitSize, out int plusBitSize)
         {
             ITypeDataPrivate td = line.TypeData;
             if (td.IsOddStringArray)

@@ -944,7 +944,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
         /// True if HasValue errors, otherwise false. The blocktype Recursion is ignored, this should not open the editor.
         /// If type dependency of DB blocks has errors, these errors will not be shown in the block result.  
         /// </returns>
-        internal static bool CheckHasValueErrors(IDeclaration declaration)
+        internal static bool CheckHasValueErrors(this IDeclaration declaration)
         {
             if (declaration == null)
             {
@@ -1166,7 +1166,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
         }
 
 
-        internal static bool RegenerateDependency(IIECPLObject bl)
+        internal static bool RegenerateDependency(this IIECPLObject bl)
         {
             IBlockInternal blockInternal = bl as IBlockInternal;
             if (blockInternal == null)

@@ -6,6 +6,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 	using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 	using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 	using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+	using Siemens.Welrator.Lang.BlockInterface.Core;
 	using ConstantValue = Siemens.Welrator.Lang.BlockInterface.Core.Storage.ConstantValue;
 	using LiteralValue = Siemens.Welrator.Lang.BlockInterface.Core.Storage.LiteralValue;
 

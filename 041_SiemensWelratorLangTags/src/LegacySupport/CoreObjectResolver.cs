@@ -90,7 +90,7 @@ namespace Siemens.Welrator.Lang.Tags.LegacySupport
         /// -or-<br/>
         /// <paramref name="tagService"/> is <c>null</c>.
         /// </exception>
-        public static IGlobalConstant ToGlobalConstant(ICoreObject constantCoreObject, ITagService tagService)
+        public static IGlobalConstant ToGlobalConstant(this ICoreObject constantCoreObject, ITagService tagService)
         {
             if (constantCoreObject == null)
             {

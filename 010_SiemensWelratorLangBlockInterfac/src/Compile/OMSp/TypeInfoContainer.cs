@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using Siemens.Welrator.Lang.Platform.DOLInternal;
 using Siemens.Welrator.Lang.Platform.DOLExternal.Extensions;
+using Siemens.Welrator.PlcLanguages.PLInterface;
 
 
 namespace Siemens.Welrator.Lang.BlockInterface.Compile.OMSp

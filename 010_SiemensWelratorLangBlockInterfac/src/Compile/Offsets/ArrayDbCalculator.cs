@@ -3,6 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 using Siemens.Welrator.Lang.BlockInterface.Core.Types;
 using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Types;
+using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 {

@@ -85,7 +85,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             }
         }
 
-        public static InterfacePartVersion GetProjectVersion(IIECPLObject block)
+        public static InterfacePartVersion GetProjectVersion(this IIECPLObject block)
         {
             // While the system library is being created, the oldest part version is always used,
             // whatever the PLC's compatibility version.

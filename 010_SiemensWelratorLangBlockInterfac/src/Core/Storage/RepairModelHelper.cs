@@ -14,7 +14,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         /// Gives the root a tracking GUID only when it has none, so an existing GUID is never
         /// replaced.
         /// </summary>
-        public static void RepairMissingTrackingGuid(ICoreObject root)
+        public static void RepairMissingTrackingGuid(this ICoreObject root)
         {
             IInterfaceVersionData versionData = root.GetRootData();
 

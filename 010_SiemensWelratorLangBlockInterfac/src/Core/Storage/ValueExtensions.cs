@@ -30,7 +30,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 
         #region IIdent helpers
 
-        public static ConstantKind GetConstantKind(IIdent ident)
+        public static ConstantKind GetConstantKind(this IIdent ident)
         {
             // The order of the checks matters: an ident that matches several interfaces is
             // classified by the first one that matches.

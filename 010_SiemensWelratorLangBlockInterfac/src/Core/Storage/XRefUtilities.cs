@@ -64,7 +64,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             return source;
         }
 
-        public static CrossRefAccessKind GetXRefAccessKind(Usage u)
+        public static CrossRefAccessKind GetXRefAccessKind(this Usage u)
         {
             // Only multi-instance FBs distinguish input and output; any other external type counts
             // as a block call.

@@ -104,7 +104,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
   static internal class InterfaceModelMeta
   {
     static IAttributeSetInfo s_InterfacePartDataInfo, s_VersionDataInfo, s_CoreAttributesInfo;
-    public static IAttributeSetInfo Prepare(ICoreObject part)
+    public static IAttributeSetInfo Prepare(this ICoreObject part)
     {
       // Only s_VersionDataInfo is checked, so all three sets must be assigned together in this
       // block. The meta info of the first part passed in is cached for every later call.

@@ -19,6 +19,7 @@ using System.Linq;
 using Siemens.Automation.DataServices.VersionElement;
 using Siemens.Welrator.Lang.BlockInterface.Common.VersionElement;
 using Siemens.Welrator.Lang.Model.VersionElement;
+using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 {

@@ -41,6 +41,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
     using System.Diagnostics;
     using System.Diagnostics.CodeAnalysis;
     using System.Linq;
+    using Siemens.Welrator.OPC;
     using Compiler = Siemens.Welrator.Lang;
     using IBlock = Siemens.Welrator.PlcLanguages.BlockLogic.IBlock;
     using IIdentManager = Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow.IIdentManager;

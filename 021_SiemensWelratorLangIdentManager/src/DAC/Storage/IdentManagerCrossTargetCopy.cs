@@ -32,7 +32,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
 			identContainer.SetExpandoAttribute(IdentManagerPLInternalConstants.XPersistenceCopyExpandoName, value);
 		}
 
-		public static CrossTargetCopyState GetCrossTargetCopyFlag_OnIdentContainer(ICoreObject identContainer)
+		public static CrossTargetCopyState GetCrossTargetCopyFlag_OnIdentContainer(this ICoreObject identContainer)
 		{
 			if (identContainer == null)
 			{

@@ -20,6 +20,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage {
     using System.Text;
     using Automation.ObjectFrame.Core;
     using DOLExternal.Ident;
+    using Siemens.Welrator.Lang.IdentManager.DOLExternal.Utilities;
 
     /// <summary>
     /// Finds the external objects that ident entries point to, and the reverse: the ident ref ids

@@ -40,7 +40,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
 
         #region Serialize/Deserialize
 
-        internal static string Serialize(ISplSwType splType)
+        internal static string Serialize(this ISplSwType splType)
         {
             string[] stringifiedOPType;
             if (m_From_OT_To_StringifiedOST.TryGetValue(splType.TypeClass, out stringifiedOPType))

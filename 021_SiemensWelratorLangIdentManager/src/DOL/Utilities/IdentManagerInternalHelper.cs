@@ -479,7 +479,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
             }
         }
 
-        public static ITagService GetTagService(ICoreObject coreObject)
+        public static ITagService GetTagService(this ICoreObject coreObject)
         {
             var workingContext = coreObject.GetWorkingContext();
             var target = coreObject.GetTarget();
@@ -1025,7 +1025,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
             return ParentSpecificStatement.None;
         }
 
-        internal static ParentSpecificStatement OperandRangeToParentSpecificStatement(OperandRange range)
+        internal static ParentSpecificStatement OperandRangeToParentSpecificStatement(this OperandRange range)
         {
             switch (range)
             {
@@ -1556,7 +1556,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
             };
         }
 
-        public static IdentStates CheckForValidType(IImType type)
+        public static IdentStates CheckForValidType(this IImType type)
         {
             if (type.IsValidType == false)
                 return IdentStates.IdentInvalidType;
@@ -1592,7 +1592,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
         /// Should be applied to structure members or array elements right away
         /// Like MyIecTimer.PT or MyArrOfIecTimers[4].IN
         /// </summary>
-        public static ParentSpecificStatement GetParentSpecificStatement(IMember member, ITypeOperand blockIdent)
+        public static ParentSpecificStatement GetParentSpecificStatement(this IMember member, ITypeOperand blockIdent = null)
         {
             if (member == null)
             {
@@ -1695,7 +1695,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
                    parentSpecificStatementFromSDT == ParentSpecificStatement.BrivobexIecTimer;
         }
 
-        internal static TypeClass GetOperandTypeOfIecplObjectBlock(IIECPLObject iecplObject)
+        internal static TypeClass GetOperandTypeOfIecplObjectBlock(this IIECPLObject iecplObject)
         {
             if (iecplObject == null)
                 return TypeClass.Undef;
@@ -1850,7 +1850,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
             }
         }
 
-        internal static AccessPathLookupInformation ConvertPathElementToAccessPath(PathElement[] structurePath, bool cutAwayFirstElement, IBaseIdentManager bim)
+        internal static AccessPathLookupInformation ConvertPathElementToAccessPath(this PathElement[] structurePath, bool cutAwayFirstElement, IBaseIdentManager bim)
         {
             if (bim == null)
             {
@@ -1861,7 +1861,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
                 refId => (IIdentPrivate)bim.Get((int)refId));
         }
 
-        public static AccessPathLookupInformation ConvertPathElementToAccessPath(PathElement[] structurePath, bool cutAwayFirstElement, Func<RefId, IIdentPrivate> getIdentFunc)
+        public static AccessPathLookupInformation ConvertPathElementToAccessPath(this PathElement[] structurePath, bool cutAwayFirstElement, Func<RefId, IIdentPrivate> getIdentFunc)
         {
             var accessPath = new AccessPath();
 
@@ -1998,7 +1998,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
         }
 
         internal static CheckAccessModifierResult CheckAccessModifier(
-            IIECPLObject block,
+            this IIECPLObject block,
             [NotNull] Func<RefId, IIdentPrivate> identByRefId,
             PathElement[] structurePath,
             AccessModifier modifier,
@@ -2378,7 +2378,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
             }
             return accessObjects;
         }
-        internal static PathElement[] CreateStructurePathFromAccessPath(AccessPath accessPath,
+        internal static PathElement[] CreateStructurePathFromAccessPath(this AccessPath accessPath,
             Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation? xrefLocation,
             Func<Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation?, string, IInitInfo, FormatFlags, IConstant> constantIdentCreator,
             IParseConstants parseConstants)
@@ -2459,7 +2459,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
         /// </summary>
         /// <param name="datablock"></param>
         /// <returns></returns>
-        internal static IIECPLObject GetGeneratedFromMasterCoreObject(IIECPLObject datablock)
+        internal static IIECPLObject GetGeneratedFromMasterCoreObject(this IIECPLObject datablock)
         {
             ICoreObject db = null;
 
@@ -2585,7 +2585,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
             return (uint)bitSize;
         }
 
-        internal static bool IsInvalidCoreObject(ICoreObject coreObject)
+        internal static bool IsInvalidCoreObject(this ICoreObject coreObject)
         {
             return coreObject == null || coreObject.IsTRef || coreObject.IsDeleted || coreObject.IsDeleting;
         }
@@ -2719,7 +2719,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
                 ident.BaseIdentManagerPrivate.Context.Target.IsClassicPLC;
         }
 
-        internal static AccessResult BlockInterfaceLookup(IIECPLObject block, AccessPath accessPath,
+        internal static AccessResult BlockInterfaceLookup(this IIECPLObject block, AccessPath accessPath,
             IList<Tuple<int, int>> indicesToCheck = null)
         {
             if (block == null ||
@@ -2737,7 +2737,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
             return lookupResult;
         }
 
-        internal static PathElement[] RemoveFirstPathElement(PathElement[] path)
+        internal static PathElement[] RemoveFirstPathElement(this PathElement[] path)
         {
             PathElement[] cutaway = null;
 

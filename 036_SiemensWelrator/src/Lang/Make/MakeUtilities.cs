@@ -226,7 +226,7 @@ namespace Siemens.Welrator.Lang.Make
     /// </summary>
     /// <param name="idb">The instance DB</param>
     /// <param name="sourceBlock">The corresponding source block</param>
-    public static void SetSequenceIDForIDB(ICoreObject idb, ICoreObject sourceBlock)
+    public static void SetSequenceIDForIDB(this ICoreObject idb, ICoreObject sourceBlock)
     {
       if(idb == null)
         throw new ArgumentNullException("idb");

@@ -91,7 +91,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		/// <param name="block">Block</param>
 		/// <param name="binaryType">Requested binary type</param>
 		/// <returns>True if alternative binary exists</returns>
-		public static bool HasAdditionalBinary(ICoreObject block, PlusBinaryType binaryType)
+		public static bool HasAdditionalBinary(this ICoreObject block, PlusBinaryType binaryType)
 		{
 			if (block == null) throw new ArgumentNullException(nameof(block));
 
@@ -142,7 +142,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		/// <returns>
 		/// True if the block budget and the block settings don't match
 		/// </returns>
-		public static bool NeedToUpdateAdditionalBinary(ICoreObject block, PlusBinaryType binaryType)
+		public static bool NeedToUpdateAdditionalBinary(this ICoreObject block, PlusBinaryType binaryType)
 		{
 			// check if the container objects are existing
 			bool hasAdditionalBinary = HasAdditionalBinary(block, binaryType);
@@ -256,7 +256,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		/// </remarks>
 		/// <param name="block">The block to check</param>
 		/// <returns>true if simulation binary should be kept</returns>
-		public static bool IsSimulationRelevant(IPlusCodeBlock block)
+		public static bool IsSimulationRelevant(this IPlusCodeBlock block)
 		{
 			if (block == null) return false;
 
@@ -300,7 +300,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			return RecodeUtility.IsRecoded(codeBlock, targetSeed ?? codeBlock.PLC.VersionInfo.TargetSeed);
 		}
 
-		public static bool MarkCodeBlockForAdditionalBinary(IPlusCodeBlock plusCodeBlock, byte[] targetSeed = null, PlusBinaryType binaryType = PlusBinaryType.ToSimulation)
+		public static bool MarkCodeBlockForAdditionalBinary(this IPlusCodeBlock plusCodeBlock, byte[] targetSeed = null, PlusBinaryType binaryType = PlusBinaryType.ToSimulation)
 		{
 			if (plusCodeBlock == null) throw new ArgumentNullException(nameof(plusCodeBlock));
 

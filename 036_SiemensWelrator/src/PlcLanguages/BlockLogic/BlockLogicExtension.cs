@@ -297,7 +297,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		/// <param name="numberOfCheckedIdents">he number of the checked idents.</param>
 		/// <param name="forMake">show errors in case of MakeLevel.Recompile not allowed</param>
 		/// <returns></returns>
-		public static bool CheckIdents4Compile(IIECPLObject compileBlock, IBaseIdentManager im, IList<IdentCheckResult> checkedIdents, out int numberOfCheckedIdents, bool forMake = false)
+		public static bool CheckIdents4Compile(this IIECPLObject compileBlock, IBaseIdentManager im, IList<IdentCheckResult> checkedIdents, out int numberOfCheckedIdents, bool forMake = false)
 		{
 			if (compileBlock == null)
 				throw new ArgumentNullException(nameof(compileBlock));

@@ -65,7 +65,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// Returns 'true' if the given CoreObject is a fail-safe UDT.
         /// </summary>
-        public static bool IsFailSafeUDT(ICoreObject userDataType)
+        public static bool IsFailSafeUDT(this ICoreObject userDataType)
         {
             if (userDataType == null)
                 return false;
@@ -94,7 +94,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <param name="propertyName">The name of the property that you want to get from the block.</param>
         /// <param name="defaultValue">Value that is returned when there is no property defined.</param>
         /// <returns>Indicating if the block has a property or not.</returns>
-        public static bool GetFSystemProperty(IBlock block, string propertyName, bool defaultValue = false)
+        public static bool GetFSystemProperty(this IBlock block, string propertyName, bool defaultValue = false)
         {
             if (block == null)
                 throw new ArgumentNullException(nameof(block));
@@ -737,7 +737,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         /// <param name="coreObject">CoreObject to check.</param>
         /// <returns><c>True</c> if <see cref="coreObject"/> is know how protected, and false otherwise.</returns>
-        public static bool IsKnowHowProtected(ICoreObject coreObject)
+        public static bool IsKnowHowProtected(this ICoreObject coreObject)
         {
             // Relies on the protection enum being ordered, so KnowHow and every stronger mode
             // count as protected.

@@ -82,7 +82,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         /// <param name="block">Block to check</param>
         /// <returns>True if protected block is protected with V11-12</returns>
-        public static bool IsSmallerV13SP1KHPBlock(IBlock block)
+        public static bool IsSmallerV13SP1KHPBlock(this IBlock block)
         {
             // A null block or one without know-how protection is reported as not old rather than
             // raising an error.
@@ -103,7 +103,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         /// <param name="block">Block to check</param>
         /// <returns>True if protected block is protected with prior to V14</returns>
-        public static bool IsKhpBeforeV14(IBlock block)
+        public static bool IsKhpBeforeV14(this IBlock block)
         {
             if (block == null || !block.IsKnowHowProtected)
             {

@@ -254,7 +254,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <param name="block">The IEC block for which the load memory size should be cached.</param>
         /// <param name="succeeded">Determines if the block was successfully compiled or not. By default it is true.</param>
         /// <returns>The load memory size of the block. It will be cached at the expando of the block and the property will be intialized with this value.</returns>
-        public static long CacheLoadMemorySize(IIECPLObject block, bool succeeded = true)
+        public static long CacheLoadMemorySize(this IIECPLObject block, bool succeeded = true)
         {
             if (block == null)
             {

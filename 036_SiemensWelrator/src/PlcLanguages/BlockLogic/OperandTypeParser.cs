@@ -6,7 +6,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     public static class OperandTypeParser
     {
-        public static TypeClass? ParseOperandType(string operandType)
+        public static TypeClass? ParseOperandType(this string operandType)
         {
             // Null or empty input gives Undefined, while text that cannot be parsed gives null;
             // callers must tell these two apart.

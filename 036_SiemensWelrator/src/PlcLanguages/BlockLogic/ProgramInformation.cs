@@ -94,7 +94,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         /// <param name="plc"></param>
         /// <returns></returns>
-        public static bool ContainsNotSupportedAfterUploadObjects(VELVOTROInfo plc)
+        public static bool ContainsNotSupportedAfterUploadObjects(this VELVOTROInfo plc)
         {
             if (plc == null) { throw new ArgumentNullException(nameof(plc)); }
 
@@ -140,7 +140,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// Get next build level from expando. Build level tells which steps of compiler chain should be started for complete
         /// compile of project.
         /// </summary>
-        public static NextBuildLevel GetNextBuildLevel(VELVOTROInfo plc)
+        public static NextBuildLevel GetNextBuildLevel(this VELVOTROInfo plc)
         {
             string stringLevel = (string)GetExpandoInformationAttribute(plc.ControllerTarget, s_ExpandoNextBuildLevel);
 

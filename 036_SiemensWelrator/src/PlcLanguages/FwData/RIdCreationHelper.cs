@@ -18,7 +18,7 @@ namespace Siemens.Welrator.PlcLanguages.FwData
     /// <param name="isArray">Indicates if referee is an array.</param>
     /// <param name="refToKind">specifies the storage min usage</param>
     /// <returns>RId2.</returns>
-    public static RId2 CreateRidFromBlock(IIECPLObject block, byte structIndex = 0, bool isArray = false,
+    public static RId2 CreateRidFromBlock(this IIECPLObject block, byte structIndex = 0, bool isArray = false,
        RefToKind refToKind = default(RefToKind))
     {
       if (block == null)

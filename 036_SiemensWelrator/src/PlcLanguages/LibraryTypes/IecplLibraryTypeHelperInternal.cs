@@ -219,7 +219,7 @@ namespace Siemens.Welrator.PlcLanguages.LibraryTypes
         /// Returns null when the instance has no by-copy version. A default
         /// instanceStructureModified disables matching by timestamp.
         /// </summary>
-        public static ICoreObject FindMissingDependencyInProjectLibrary(ICoreObject instanceCoreObject, String name, DateTime instanceStructureModified = default(DateTime))
+        public static ICoreObject FindMissingDependencyInProjectLibrary(this ICoreObject instanceCoreObject, String name, DateTime instanceStructureModified = default(DateTime))
         {
             if (instanceCoreObject == null)
             {
@@ -606,7 +606,7 @@ namespace Siemens.Welrator.PlcLanguages.LibraryTypes
         /// <param name="block">IByCopy library instance</param>
         /// <param name="isCorrectDependencyInstantiated">true if the dependency has the correct Library Type</param>
         /// <returns>True if it has update changes else false.</returns>
-        public static bool CheckLibraryBlockUpdateInterface(ICoreObject block, out bool isCorrectDependencyInstantiated)
+        public static bool CheckLibraryBlockUpdateInterface(this ICoreObject block, out bool isCorrectDependencyInstantiated)
         {
             isCorrectDependencyInstantiated = true;
             IByCopyInstanceObject libraryInstance = IecplLibraryTypeHelper.GetByCopyInstanceObjectFromInstanceCoreObject(block);

@@ -36,7 +36,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
     /// <summary>
     /// Provides helper functions for library operations
     /// </summary>
-    public class PLCLibraryUtilities
+    public static class PLCLibraryUtilities
     {
         /// <summary>
         /// LibraryPartDisplayName as string constant
@@ -331,7 +331,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
         /// </summary>
         /// <param name="instructionOrProxy">instruction or proxy as ICoreObject</param>
         /// <returns>instruction as ICoreObject</returns>
-        public static ICoreObject GetInstructionFromProxy(ICoreObject instructionOrProxy)
+        public static ICoreObject GetInstructionFromProxy(this ICoreObject instructionOrProxy)
         {
             if (null == instructionOrProxy)
             {
@@ -589,7 +589,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
         /// <param name="libraryType">the library type</param>
         /// <returns>the dlc service id</returns>
         /// <exception cref="ArgumentNullException">null param</exception>
-        public static string GetDlcServiceID(ICoreObject libraryType)
+        public static string GetDlcServiceID(this ICoreObject libraryType)
         {
             if (null == libraryType)
             {
@@ -639,7 +639,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
         /// <param name="libraryType">the library type</param>
         /// <returns>the fillword attribute</returns>
         /// <exception cref="ArgumentNullException">null param</exception>
-        public static string GetFillWord(ICoreObject libraryType)
+        public static string GetFillWord(this ICoreObject libraryType)
         {
             if (null == libraryType)
             {

@@ -13,6 +13,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.Platform.DOLExternal.Extensions;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
+using Siemens.Welrator.PlcLanguages.PLInterface;
 using Object = Siemens.Automation.OMSPlus.Managed.Object;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Compile.OMSp.Comparer

@@ -10,6 +10,7 @@ using Siemens.Welrator.Lang.Platform.DOLExternal.Extensions;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;
+using Siemens.Welrator.PlcLanguages.PLInterface;
 using Object = Siemens.Automation.OMSPlus.Managed.Object;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Compile.OMSp.Comparer;

@@ -39,6 +39,7 @@ using System.Threading;
 using System.Xml.XPath;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.PLInternal.BlockInterface.Extensions;
 using Accessibility = Siemens.Welrator.PlcLanguages.Public.BlockInterface.Accessibility;
 
 namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {

@@ -101,7 +101,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Block
 		    return ExternalBlockUsingObjectFrame.FromCoreObject_NullForNull(splObject);
 		}
 
-        internal static IExternalBlock CreateBlockAbstraction_FromIIECPLObject_NullForNull(IIECPLObject splObject)
+        internal static IExternalBlock CreateBlockAbstraction_FromIIECPLObject_NullForNull(this IIECPLObject splObject)
         {
             // A null business-logic object is passed on as null, so the result is null too.
             return ExternalBlockUsingObjectFrame.FromCoreObject_NullForNull(splObject?.CoreObject);

@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
     /// in a separate dispatcher that the caller appends. A null dependency list is treated as
     /// empty, and ids that no longer resolve are skipped.
     /// </summary>
-    public static IIdentEventDispatcher UpdateInternalReferences(IIdentPrivate ident, IIdentEventDispatcher eventDispatcher, IIdentManagerPrivate identManager)
+    public static IIdentEventDispatcher UpdateInternalReferences(this IIdentPrivate ident, IIdentEventDispatcher eventDispatcher, IIdentManagerPrivate identManager)
     {
       var dependentEventDispatcher = identManager.CreateNewDispatcher();
       // ToList takes a snapshot first, so adapting dependents cannot change the sequence while it

@@ -348,7 +348,7 @@ public static partial class InterfaceModelHelper
     }
 
 
-    public static ICoreObject GetMatchingTypeLibElementBelowTarget(ICoreObject root, ICoreObject target, ICoreObject copyVersionElement = null, bool returnTRef = true, bool inverseDependsOn = false)
+    public static ICoreObject GetMatchingTypeLibElementBelowTarget(this ICoreObject root, ICoreObject target, ICoreObject copyVersionElement = null, bool returnTRef = true, bool inverseDependsOn = false)
     {
         if (root == null)
             throw new ArgumentNullException("root");
@@ -431,7 +431,7 @@ public static partial class InterfaceModelHelper
 
 
 
-    public static ICoreObject GetCopyVersionElement(ICoreObject typeLibInstance, bool returnInWork = false, bool returnOnlyNotInWork = false)
+    public static ICoreObject GetCopyVersionElement(this ICoreObject typeLibInstance, bool returnInWork = false, bool returnOnlyNotInWork = false)
     {
         if (typeLibInstance == null)
             throw new ArgumentNullException("typeLibInstance");
@@ -460,7 +460,7 @@ public static partial class InterfaceModelHelper
     }
 
 
-    public static bool IsCopyVersionElementInReleasedState(ICoreObject copyVersionElement)
+    public static bool IsCopyVersionElementInReleasedState(this ICoreObject copyVersionElement)
     {
         if (copyVersionElement == null)
             throw new ArgumentNullException("copyVersionElement");
@@ -612,7 +612,7 @@ public static partial class InterfaceModelHelper
     }
 
 
-    public static ICoreObject CloneTypeLibRootToProject(ICoreObject root, ICoreObject externalRoot, ICoreObject newLibElement, bool targetChanged = false)
+    public static ICoreObject CloneTypeLibRootToProject(this ICoreObject root, ICoreObject externalRoot, ICoreObject newLibElement, bool targetChanged = false)
     {
         if (root == null)
             throw new ArgumentNullException("root");

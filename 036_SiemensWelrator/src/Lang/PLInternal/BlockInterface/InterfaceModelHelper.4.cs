@@ -44,7 +44,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
         /// <summary>
         /// Finds or creates link target.
         /// </summary>
-        public static ICoreObject FindOrCreateLinkTarget(ICoreObject target, string name, BlockClass blockClass, bool forOpenness = false)
+        public static ICoreObject FindOrCreateLinkTarget(this ICoreObject target, string name, BlockClass blockClass, bool forOpenness = false)
         {
             // first try to find an existing UDT with the given name
             var nameService = target.GetCommonService<INameService>();

@@ -383,7 +383,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
             return copyVersionElement.GetFirstLinkedObject(ByCopyVersionObject.VisibleParts, new TypeId[0]);
         }
 
-        public static bool IsByCopyVersionObject(ICoreObject coreObject)
+        public static bool IsByCopyVersionObject(this ICoreObject coreObject)
         {
             return coreObject != null && coreObject.IsTypeOf(ByCopyVersionObject.FullName);
         }

@@ -75,7 +75,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
         /// <summary>
         /// See <see cref="IsTextualView(ICoreObject)"/>
         /// </summary>
-        public static bool IsTextualView(IIECPLObject block)
+        public static bool IsTextualView(this IIECPLObject block)
         {
             return IsTextualView(block?.CoreObject);
         }

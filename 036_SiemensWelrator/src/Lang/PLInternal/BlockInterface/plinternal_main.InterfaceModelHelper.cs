@@ -242,7 +242,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 		/// <param name="subPart">The corresponding subpart root to be verified (e.g. a subpart root array),
 		/// This object might be a version of a library part root.
 		/// The method should also work properly when <code>subPart == null</code></param>
-		public static void VerifyTargetsOfRoots(ICoreObject root, ICoreObject subPart)
+		public static void VerifyTargetsOfRoots(this ICoreObject root, ICoreObject subPart)
 		{
 			if (root == null)
 			{
@@ -408,7 +408,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 			block.AddLink(BlockInterfaceBaseData.BlockToVersionElements, root);
 		}
 
-		public static void UpdateSourceObjectId(ICoreObject block, ICoreObject root)
+		public static void UpdateSourceObjectId(this ICoreObject block, ICoreObject root)
 		{
 			if (block == null)
 			{
@@ -539,7 +539,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 		/// </summary>
 		/// <param name="target">target to get or create the part container.</param>
 		/// <returns>an existing or a new part container</returns>
-		public static ICoreObject GetPartContainer(ICoreObject target)
+		public static ICoreObject GetPartContainer(this ICoreObject target)
 		{
 			if (target == null)
 			{
@@ -573,7 +573,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 		/// <param name="blockType">block type, so container can be provided by some filter</param>
 		/// <returns>an existing or a new part container</returns>
 		/// <exception cref="ArgumentNullException">When context is null</exception>
-		public static ICoreObject GetTypeLibPartContainer(ICoreContext context, InterfaceContext blockType)
+		public static ICoreObject GetTypeLibPartContainer(this ICoreContext context, InterfaceContext blockType)
 		{
 			if (context == null)
 			{
@@ -607,7 +607,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 		/// <param name="context">Create in the controller context</param>
 		/// <returns>new or existing library container</returns>
 		/// <exception cref="ArgumentNullException">When context is null</exception>
-		public static ICoreObject GetLibraryRootContainer(ICoreContext context)
+		public static ICoreObject GetLibraryRootContainer(this ICoreContext context)
 		{
 			if (context == null)
 			{
@@ -655,7 +655,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 			return (flags & aFlag) == aFlag;
 		}
 
-		public static ICoreObject GetLibElementFromRoot(ICoreObject root, ICoreObject blockOrTarget = null, bool returnTRef = true, ICoreObject copyVersionElement = null, bool inverseDependsOn = false)
+		public static ICoreObject GetLibElementFromRoot(this ICoreObject root, ICoreObject blockOrTarget = null, bool returnTRef = true, ICoreObject copyVersionElement = null, bool inverseDependsOn = false)
 		{
 			if (root == null)
 			{

@@ -50,7 +50,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Utilities
 		}
 
 
-		public static IIdentManagerFactory LoadIdentManagerFactory(ICoreObject block)
+		public static IIdentManagerFactory LoadIdentManagerFactory(this ICoreObject block)
 		{
 			// The direct cast requires the object to implement IWorkingContextProvider, otherwise
 			// InvalidCastException.

@@ -42,7 +42,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities
         /// Gets the plc tags business logic from a tag vt object.
         /// </summary>
         /// <param name="tagObj">The tag vt object.</param>
-        public static IBLTag GetBLTag(ICoreObject tagObj)
+        public static IBLTag GetBLTag(this ICoreObject tagObj)
         {
             // Yields null when the object is null, is not a business logic connector, or its tag
             // service logic is not an IBLTag.
@@ -121,7 +121,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities
         /// objects. Returns null when the walk hits the member root or runs out of parents, and
         /// stops at the first container that is neither a section nor a base member.
         /// </summary>
-        public static IMember GetAccessObjectsRelevantMember(IMemberContainer memberContainer)
+        public static IMember GetAccessObjectsRelevantMember(this IMemberContainer memberContainer)
         {
             while (memberContainer != null)
             {
@@ -197,7 +197,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities
         /// for the block's type object id and uses its single visible part, returning null when
         /// there are zero or several parts or when the library element is a TRef.
         /// </summary>
-        public static ICoreObject GetGeneratedFromMasterCoreObject(ICoreObject coDatablock)
+        public static ICoreObject GetGeneratedFromMasterCoreObject(this ICoreObject coDatablock)
         {
             if (coDatablock == null)
             {
@@ -228,7 +228,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities
         /// <summary>
         /// Returns null for null input, so callers can tell a missing array from an empty one.
         /// </summary>
-        public static uint[] GetUIntArray(ArrayOfUInt arrayOfUInt)
+        public static uint[] GetUIntArray(this ArrayOfUInt arrayOfUInt)
         {
             if (arrayOfUInt != null)
             {

@@ -30,7 +30,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities
         /// <summary>
         /// Throws on null. Returns null when the resolved manager is not an IIdentManager.
         /// </summary>
-        public static IIdentManager GetIdentManagerFor(ICoreObject block)
+        public static IIdentManager GetIdentManagerFor(this ICoreObject block)
         {
             if (block == null)
                 throw new ArgumentNullException(nameof(block));

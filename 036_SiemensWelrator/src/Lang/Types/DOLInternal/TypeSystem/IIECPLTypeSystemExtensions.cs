@@ -216,7 +216,7 @@ namespace Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem
     /// <summary>
     /// Converts a Bitsize to a corresponding OperandWidth
     /// </summary>
-    public static OperandWidth BitsizeToWidth( uint bitSize )
+    public static OperandWidth BitsizeToWidth(this  uint bitSize )
     {
       // Only the exact sizes listed map to a width; any other size, such as 24 or 96, yields
       // Undefined.

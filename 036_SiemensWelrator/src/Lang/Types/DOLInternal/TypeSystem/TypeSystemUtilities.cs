@@ -151,7 +151,7 @@ namespace Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem
 			}
 		}
 
-		public static TypeClass BlockType2OperandType(BlockClass blType,
+		public static TypeClass BlockType2OperandType(this BlockClass blType,
 			bool useMultiVariants = false)
 		{
 			switch (blType)
