@@ -43,6 +43,7 @@ using Siemens.Welrator.PlcLanguages.PLInternal;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using ValidationResult = Siemens.Welrator.Lang.BlockInterface.Core.Storage.ValidationResult;
+using RuntimeId = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Common._TypeDataImpl
 {

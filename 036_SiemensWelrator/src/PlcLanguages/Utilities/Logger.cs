@@ -145,5 +145,22 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
       // Silent display strategy: the entry is queued without forcing it in front of the user.
       item.FlushDelayed(_feedbackContext, DisplayStrategy.Silent);
     }
+
+    /// <summary>The feedback categories (message classes) the PLC languages log under.</summary>
+    public static class Categories
+    {
+      public const string FeedbackBlocklogic = "FeedbackBlocklogic";
+    }
+
+    /// <summary>The message codes the PLC languages log, each keyed by its own name.</summary>
+    public static class MessageCodes
+    {
+      public const string BL_CHECK_105F = "BL_CHECK_105F";
+      public const string BL_COPYPROTECTION_NO_KHP = "BL_COPYPROTECTION_NO_KHP";
+      public const string BL_DATATYPE = "BL_DATATYPE";
+      public const string BL_ERROR_BINDING_V1 = "BL_ERROR_BINDING_V1";
+      public const string BL_INT_ERROR = "BL_INT_ERROR";
+      public const string BL_LIBRARYVERSIONCONFLICT_EX = "BL_LIBRARYVERSIONCONFLICT_EX";
+    }
   }
 }

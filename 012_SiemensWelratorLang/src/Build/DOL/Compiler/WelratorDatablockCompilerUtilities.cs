@@ -15,6 +15,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.Compiler
     using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
     using Siemens.Welrator.PlcLanguages.BlockLogic;
     using Siemens.Welrator.PlcLanguages.PLInternal;
+    using Siemens.Welrator.PlcLanguages.Utilities;
     using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
     using VersionCheckResult = Siemens.Welrator.PlcLanguages.BlockLogic.LVSDefines.VersionCheckResult;
     using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;

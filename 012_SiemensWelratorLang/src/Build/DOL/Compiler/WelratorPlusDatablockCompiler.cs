@@ -1,6 +1,7 @@
 namespace Siemens.Welrator.Lang.Build.DOL.Compiler
 {
     using System;
+    using Siemens.Welrator.PlcLanguages.Utilities;
     using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
     using Siemens.Automation.CommonServices;
     using PLInternal = Siemens.Welrator.Lang.PLInternal;

@@ -1,9 +1,14 @@
 namespace Siemens.Welrator.Lang.Debug.DOLExternal
 {
     /// <summary>
-    /// The monitoring optimization level, as its users build and read it.
+    /// How far a monitoring job optimizes its requests (the levels its users set and compare).
     /// </summary>
-    public class MonitoringOptimizationLevel
+    public enum MonitoringOptimizationLevel
     {
+        None,
+        Normal,
+        Disabled,
+        OnRequest2,
+        Off = Disabled,
     }
 }
