@@ -31,7 +31,7 @@ namespace Siemens.Automation.CommonServices
         void MakeMessageListViewsVisible();
         MultiLanguageString TitleMultiLanguageString { get; set; }
 
-        IMessageCell Log(string feedbackServiceId, string messageId, DisplayStrategy displayStrategy, MessageCellParameters parameters);
+        IMessageCell Log(string feedbackServiceId, string messageId, DisplayStrategy displayStrategy = default(DisplayStrategy), MessageCellParameters parameters = null);
         IMessageCell Log(string feedbackServiceId, string messageId, DisplayStrategy displayStrategy, MessageCellParameters parameters,
             string[] attributes, IMessageCell parentCell);
 

@@ -8,7 +8,18 @@ namespace Siemens.Automation.OMSPlus.Managed
         {
             Retain = retain;
             Volatile = @volatile;
+            Classic = 0;
         }
+
+        public MultiInstanceOffset(uint classic, uint retain, uint @volatile)
+        {
+            Classic = classic;
+            Retain = retain;
+            Volatile = @volatile;
+        }
+
+        /// <summary>Where the instance starts in the classic area of its parent.</summary>
+        public uint Classic { get; }
 
         public uint Retain { get; }
 

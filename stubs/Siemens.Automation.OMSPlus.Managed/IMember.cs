@@ -1,0 +1,14 @@
+// Stands in for the host framework's Siemens.Automation.OMSPlus.Managed interface IMember, as the PLC languages name it: a member of a type information, as the online and offline type informations are compared.
+namespace Siemens.Automation.OMSPlus.Managed
+{
+    public interface IMember
+    {
+        uint Lid { get; }
+
+        string Name { get; }
+
+        uint CRC { get; }
+
+        VariableTypeSmallType SmallType { get; }
+    }
+}
