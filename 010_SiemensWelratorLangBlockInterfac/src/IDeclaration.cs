@@ -25,7 +25,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
     /// Central contract for one block interface declaration, combining storage, line container,
     /// builder and service lookup in one object.
     /// </summary>
-    internal interface IDeclaration : IDeclarationStorage, ILineContainer, IDeclarationBuilder, IServiceProvider
+    internal interface IDeclaration : IDeclarationStorage, ILineContainer, IDeclarationBuilder, IServiceProvider, INamespaceInfo
     {
         IBlockInterfaceFeatures Features { get; }
 

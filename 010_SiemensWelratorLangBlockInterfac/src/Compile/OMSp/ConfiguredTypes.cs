@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.OMSPlus.Managed;
+using IMember = Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.FwData;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;

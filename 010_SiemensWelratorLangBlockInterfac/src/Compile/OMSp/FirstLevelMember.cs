@@ -1,4 +1,5 @@
 using Siemens.Automation.OMSPlus.Managed;
+using IMember = Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Public.PLInternal;
 using Siemens.Welrator.PlcLanguages.Public.Types.Interfaces;

@@ -1,5 +1,6 @@
 using System;
 using Siemens.Automation.OMSPlus.Managed;
+using IMember = Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Compile.ConfiguredTypes;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;

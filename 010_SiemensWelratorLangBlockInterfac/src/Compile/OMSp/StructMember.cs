@@ -1,6 +1,7 @@
 using System;
 
 using Siemens.Automation.OMSPlus.Managed;
+using IMember = Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
 using MemoryLayout = Siemens.Welrator.Lang.BlockInterface.Core.Offsets.MemoryLayout.MemoryLayout;

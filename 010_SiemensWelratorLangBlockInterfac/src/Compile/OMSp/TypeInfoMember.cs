@@ -1,6 +1,7 @@
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 using Siemens.Welrator.Lang.MC7plus.External.Extensions;
 using Siemens.Automation.OMSPlus.Managed;
+using IMember = Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember;
 using Siemens.Welrator.Lang.Block.Compiler.Internal;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Siemens.Welrator.Lang.Block.Compiler.DOLExternal;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.OMSPlus.Managed;
+using IMember = Siemens.Automation.OMSPlus.Managed.IMember;
 
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Online;

@@ -1,4 +1,5 @@
 using Siemens.Automation.OMSPlus.Managed;
+using IMember = Siemens.Automation.OMSPlus.Managed.IMember;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Compile.OMSp.Comparer;

@@ -1,9 +1,12 @@
 namespace Siemens.Welrator.Lang.Build.DOLInternal.EntityCompiler
 {
     /// <summary>
-    /// The entity compile workflow, as its users call it.
+    /// Which compile steps an entity goes through: the foreground compile and the background compile.
     /// </summary>
     public interface IEntityCompileWorkflow
     {
+        bool ShouldExecuteForegroundCompile();
+
+        bool ShouldExecuteBackgroundCompile();
     }
 }

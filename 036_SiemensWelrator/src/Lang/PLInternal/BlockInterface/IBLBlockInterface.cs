@@ -5,6 +5,7 @@ using Siemens.Automation.CommonServices.TextEditor;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Automation.OMSPlus.Managed;
+using IMember = Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember;
 using Siemens.Welrator.Lang.Build.DOLExternal;
 using Siemens.Welrator.Lang.Model.Structures;
 using Siemens.Welrator.Lang.Online;

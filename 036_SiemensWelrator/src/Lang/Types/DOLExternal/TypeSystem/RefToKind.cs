@@ -29,5 +29,8 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
         Void = 20,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         Db = 21,
+        // Members the block interface's type validator names.
+        Type = 22,
+        Multiple = 23,
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using Siemens.Automation.OMSPlus.Managed;
+using IMember = Siemens.Automation.OMSPlus.Managed.IMember;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Compile.Output.OMSp.Comparer.KeepValueComparer

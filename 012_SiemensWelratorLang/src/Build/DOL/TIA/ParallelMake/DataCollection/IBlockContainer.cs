@@ -7,7 +7,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.DataCollection
         /// <summary>
         /// forceAdd adds the block even when it would otherwise be filtered out.
         /// </summary>
-        void AddBlock(IBlockInfo block, bool addDependencies, bool forceAdd);
+        void AddBlock(IBlockInfo block, bool addDependencies, bool forceAdd = false);
 
         void RemoveBlock(BlockInfoId id);
     }

@@ -8,6 +8,7 @@ using Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks;
 using Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.EnvironmentModifying;
 using Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.TargetBased;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Siemens.Automation.Basics.Extensions;
 
 namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow.Phases {
    /// <summary>

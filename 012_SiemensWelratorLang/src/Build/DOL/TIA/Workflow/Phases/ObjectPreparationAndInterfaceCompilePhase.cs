@@ -11,6 +11,7 @@ using Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.EnvironmentModifyin
 using Siemens.Welrator.Lang.Build.DOL.TIA.Workflow.Config;
 using Siemens.Welrator.Lang.Build.DOLInternal.MakeWorkflow.Logging;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Siemens.Automation.Basics.Extensions;
 
 namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow.Phases
 {

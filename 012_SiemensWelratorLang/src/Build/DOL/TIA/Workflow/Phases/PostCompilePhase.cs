@@ -16,6 +16,7 @@ using Siemens.Welrator.Lang.Make;
 using Siemens.Welrator.Lang.Model.Structures;
 using Siemens.Welrator.Lang.SharedServices.FeatureToggles;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Siemens.Automation.Basics.Extensions;
 
 namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow.Phases;
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.OMSPlus.Managed;
+using IMember = Siemens.Automation.OMSPlus.Managed.IMember;
 using Siemens.Welrator.Lang.BlockInterface.Compile.Output.OMSp.Comparer.KeepValueComparer.Interface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 
