@@ -694,7 +694,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
                     sb.Append(' ');
                     sb.Append(key[key.Length - 1]);
                     sb.Append(" := ");
-                    sb.Append(StringUtils.EscapeStringAccordingToWelratorRules(uda.Value));
+                    sb.Append(StringUtils.EscapeStringAccordingToSimaticRules(uda.Value));
                     sb.Append(";");
                 }
             }

@@ -178,7 +178,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
         {
             // The path elements are turned into one tree key, the same form Remove in the path
             // tree builds, so lookups and removals match the stored node keys.
-            var key = WelratorStorageTree.GetWelratorStorageTreeKey(pathElements, true);
+            var key = SimaticStorageTree.GetSimaticStorageTreeKey(pathElements, true);
             return m_InterfaceAccessNamePathDictionary.Get(key, accessMode);
         }
 
@@ -195,7 +195,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
 
         public IEnumerable<IIdentAdministrationItem> GetWelratorStorageItemsByPath(IEnumerable<string> pathElements, IdentTreeAccessMode accessMode)
         {
-            var key = WelratorStorageTree.GetWelratorStorageTreeKey(pathElements, true);
+            var key = SimaticStorageTree.GetSimaticStorageTreeKey(pathElements, true);
             return m_WelratorStorageNamePathDictionary.Get(key, accessMode);
         }
 

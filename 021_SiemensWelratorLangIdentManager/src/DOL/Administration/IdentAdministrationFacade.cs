@@ -79,7 +79,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
         public IList<ISimaticStorage> GetPersistentWelratorStorages(string key, IdentTreeAccessMode mode)
         {
             var keyList = new List<string> { key };
-            var items = m_PersIdentAdministration.GetWelratorStorageItemsByPath(keyList, mode);
+            var items = m_PersIdentAdministration.GetSimaticStorageItemsByPath(keyList, mode);
             return items.Select(item => ((IIdentAdministrationItemPrivate)item).Ident).Cast<ISimaticStorage>().ToList();
         }
 

@@ -75,7 +75,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
         /// <param name="identAdministrationItem">Ident administration item</param>
         internal void Remove(IIdentAdministrationItem identAdministrationItem)
         {
-            var key = WelratorStorageTree.GetWelratorStorageTreeKey(identAdministrationItem.NamePathProvider.GetNamePath(), true);
+            var key = SimaticStorageTree.GetSimaticStorageTreeKey(identAdministrationItem.NamePathProvider.GetNamePath(), true);
             RemoveObject(key, identAdministrationItem);            
         } 
 

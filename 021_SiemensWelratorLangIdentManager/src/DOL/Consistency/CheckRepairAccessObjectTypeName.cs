@@ -95,12 +95,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
 
         private void LogErrorTypeName(IAccessObjectPrivate accessObject, string detectedTypeName, string expectedTypeName)
         {
-            m_ConsistencyLogger.LogCheckError_SimaticStorage_AccessObjectTypeName(((IIdent)accessObject.SimaticStorageIdent).RefId, ((IIdent)accessObject.SimaticStorageIdent).Display(), detectedTypeName, expectedTypeName);
+            m_ConsistencyLogger.LogCheckError_WelratorStorage_AccessObjectTypeName(((IIdent)accessObject.WelratorStorageIdent).RefId, ((IIdent)accessObject.WelratorStorageIdent).Display(), detectedTypeName, expectedTypeName);
         }
 
         private void LogRepairTypeName(IAccessObjectPrivate accessObject, string detectedTypeName, string expectedTypeName)
         {
-            m_ConsistencyLogger.LogRepairSuccess_SimaticStorage_AccessObjectTypeName(((IIdent)accessObject.SimaticStorageIdent).RefId, ((IIdent)accessObject.SimaticStorageIdent).Display(), detectedTypeName, expectedTypeName);
+            m_ConsistencyLogger.LogRepairSuccess_WelratorStorage_AccessObjectTypeName(((IIdent)accessObject.WelratorStorageIdent).RefId, ((IIdent)accessObject.WelratorStorageIdent).Display(), detectedTypeName, expectedTypeName);
         }
     }
 }

@@ -182,12 +182,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
 
         private void LogErrorRid(IAccessObjectPrivate accessObject, uint actualRid, uint expectedRid)
         {
-            m_ConsistencyLogger.LogCheckError_SimaticStorage_AccessObjectRid(((IIdent)accessObject.SimaticStorageIdent).RefId, FormatRid(actualRid), FormatRid(expectedRid));
+            m_ConsistencyLogger.LogCheckError_WelratorStorage_AccessObjectRid(((IIdent)accessObject.WelratorStorageIdent).RefId, FormatRid(actualRid), FormatRid(expectedRid));
         }
 
         private void LogRepairRid(IAccessObjectPrivate accessObject, uint actualRid, uint expectedRid)
         {
-            m_ConsistencyLogger.LogRepairSuccess_SimaticStorage_AccessObjectRid(((IIdent)accessObject.SimaticStorageIdent).RefId, FormatRid(actualRid), FormatRid(expectedRid));
+            m_ConsistencyLogger.LogRepairSuccess_WelratorStorage_AccessObjectRid(((IIdent)accessObject.WelratorStorageIdent).RefId, FormatRid(actualRid), FormatRid(expectedRid));
         }
 
         /// <summary>

@@ -121,7 +121,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
                 // The expected constant is derived from the referenced storage; format, format
                 // flags and the 64-bit value must all match, so a difference in any one of them
                 // flags the address.
-                var constantValueExpected = IdentManagerInternalHelper.GetAddressConstantValue(m_IdentManager.Get(address.SimaticStorageRefID) as SimaticStorage,
+                var constantValueExpected = IdentManagerInternalHelper.GetAddressConstantValue(m_IdentManager.Get(address.WelratorStorageRefID) as SimaticStorage,
                                                                     ((IBaseIdentManagerPrivate)m_IdentManager).ExtractionInterface);
                 if (constantValueExpected.Value64 != address.ConstantValue.Value64 
                     || constantValueExpected.ConstantFormat != address.ConstantValue.ConstantFormat
@@ -159,7 +159,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
             {
                 // UpdateOffsets recomputes the constant from the storage, so the value read below
                 // is the value after the repair.
-                IIdent simaticStorage = key.BaseIdentManagerPrivate.Get(key.SimaticStorageRefID);
+                IIdent simaticStorage = key.BaseIdentManagerPrivate.Get(key.WelratorStorageRefID);
                 key.UpdateOffsets(simaticStorage as ISimaticStorageExtended);
 
                 // Every repaired address marks the context block for recompilation, because its

@@ -302,12 +302,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
             foreach (IIdent ident in m_IdentManager.GetIdentsByType(typeof(IAddress), false))
             {
                 IdentBl.Address address = ident as IdentBl.Address;
-                if (address == null || address.SimaticStorageRefID == 0)
+                if (address == null || address.WelratorStorageRefID == 0)
                 {
                     continue;
                 }
 
-                IIdent referencedIdent = GetRefIdent(m_IdentManager, address.SimaticStorageRefID, "SimaticStorage", "Address", address);
+                IIdent referencedIdent = GetRefIdent(m_IdentManager, address.WelratorStorageRefID, "SimaticStorage", "Address", address);
                 if (referencedIdent == null)
                 {
                     ret = false;

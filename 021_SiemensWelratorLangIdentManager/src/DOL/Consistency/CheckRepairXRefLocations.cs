@@ -133,7 +133,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
                 {
                     // A reference id that resolves to nothing or to another type is skipped
                     // silently here, unlike missing index or block idents further down.
-                    var referencedStorage = this.m_IdentManager.Get(address.SimaticStorageRefID) as SimaticStorage;
+                    var referencedStorage = this.m_IdentManager.Get(address.WelratorStorageRefID) as SimaticStorage;
                     if (referencedStorage != null)
                     {
                         success &= this.CheckAndRepairRefIdentXRefLocations(address, referencedStorage, repair, "Address", "SimaticStorage");

@@ -178,7 +178,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         {
             get
             {
-                return AddressData.WelratorStorageRefId;
+                return AddressData.SimaticStorageRefId;
             }
             internal set
             {
@@ -189,7 +189,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                     CheckForLinkToTemporaryIdent(value);
                 }
 
-                AddressData.WelratorStorageRefId = value;
+                AddressData.SimaticStorageRefId = value;
                 DirtyAttributes.SetDirty(AddressAttributes.WelratorStorageRefId);
             }
         }

@@ -438,7 +438,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         internal override void CopyDataFrom( Ident sourceIdent )
         {
             base.CopyDataFrom( sourceIdent );
-            SetWelratorStorageIdentAtAccessObjects();
+            SetSimaticStorageIdentAtAccessObjects();
         }
 
         public override IList<IIdent> GetIdents_ThisIdent_DependsOn(bool withIndexIdents)

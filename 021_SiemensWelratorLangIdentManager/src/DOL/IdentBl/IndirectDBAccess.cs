@@ -141,7 +141,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 
         private void SetGlobalEvtaLinttributes(GlobalEvtaLinttributesStruct globalEvtaLinttributes)
         {
-            m_GlobalAccess.AccessObjects = globalEvtaLinttributes.BaseAttributes.AccessObjects.SetWelratorStorageIdentForAccessObjects(m_GlobalAccess);
+            m_GlobalAccess.AccessObjects = globalEvtaLinttributes.BaseAttributes.AccessObjects.SetSimaticStorageIdentForAccessObjects(m_GlobalAccess);
             m_GlobalAccess.ImType = globalEvtaLinttributes.BaseAttributes.SwType;
             m_GlobalAccess.BitSize = globalEvtaLinttributes.BaseAttributes.BitSize;
             m_GlobalAccess.Accessibility = globalEvtaLinttributes.BaseAttributes.Accessibility;
@@ -188,7 +188,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             : base(tempIndirectDBAccessData)
         {
             IdentBl = IdentBusinessLogics.IndirectDBAccess;
-            SetWelratorStorageIdentAtAccessObjects();
+            SetSimaticStorageIdentAtAccessObjects();
         }
 
         #endregion

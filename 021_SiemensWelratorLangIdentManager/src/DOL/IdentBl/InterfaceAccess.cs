@@ -69,7 +69,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             : base(tempInterfaceAccessData)
         {
             IdentBl = Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.IdentBusinessLogics.InterfaceAccess;
-            SetWelratorStorageIdentAtAccessObjects();
+            SetSimaticStorageIdentAtAccessObjects();
         }
 
         protected Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.TempInterfaceAccessData InterfaceAccessData => (Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.TempInterfaceAccessData)IdentData;
@@ -134,7 +134,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 
                     if (temporarySection == Section.NOT_RELEVANT)
                     {
-                        temporarySection = GetSection_ForWelratorStorage_WithoutMember();
+                        temporarySection = GetSection_ForSimaticStorage_WithoutMember();
                     }
 
                     return temporarySection;
@@ -144,7 +144,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                     var member = GetMember();
                     if (member == null)
                     {
-                        return GetSection_ForWelratorStorage_WithoutMember();
+                        return GetSection_ForSimaticStorage_WithoutMember();
                     }
 
                     return member.Section;
@@ -498,7 +498,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                     var newAccessObjects = ((Workflow.IdentManager)BaseIdentManagerPrivate).MyIdentFactory.Impl.CreateAccessObjects(member, structurePath, null, AccessedArea);
                     // The storage link is set on the new access objects before they are assigned,
                     // so that they never appear without an owner.
-                    IdentManagerInternalHelper.SetWelratorStorageIdentForAccessObjects(newAccessObjects, this);
+                    IdentManagerInternalHelper.SetSimaticStorageIdentForAccessObjects(newAccessObjects, this);
                     AccessObjects = newAccessObjects;
 
                     // Index idents reference this ident by RefId, so that changes to them reach

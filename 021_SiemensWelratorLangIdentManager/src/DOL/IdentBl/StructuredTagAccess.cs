@@ -337,7 +337,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         internal override void CopyDataFrom(Ident sourceIdent)
         {
             base.CopyDataFrom(sourceIdent);
-            SetWelratorStorageIdentAtAccessObjects();
+            SetSimaticStorageIdentAtAccessObjects();
         }
 
         internal override void AdaptInternal(IList<IIdent> adaptedIdentList, IList<IIdent> mergedIdentList, bool adaptDeep = false)

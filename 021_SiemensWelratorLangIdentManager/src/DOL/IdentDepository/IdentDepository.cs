@@ -1431,7 +1431,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
             // A deposit built from attributes rebinds the given access objects to the new access.
             // A copy of an existing access clones them and deposits their index idents.
             var accessObjects = originalInterfaceAccess == null ?
-                                    IdentManagerInternalHelper.SetWelratorStorageIdentForAccessObjects(interfaceAccAttr.BaseAttributes.AccessObjects, interfaceAccess) :
+                                    IdentManagerInternalHelper.SetSimaticStorageIdentForAccessObjects(interfaceAccAttr.BaseAttributes.AccessObjects, interfaceAccess) :
                                     CloneAccessObjects(originalInterfaceAccess, interfaceAccess);
 
             interfaceAccess.AccessObjects = accessObjects;

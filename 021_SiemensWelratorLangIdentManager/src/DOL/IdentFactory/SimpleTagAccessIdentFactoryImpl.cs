@@ -91,7 +91,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                     TempIdentData tempIdentData = IdentModelDataProvider.CreateTempIdentData(name, OperandScope.DB, newRefId_TempSimAcc_CrossRef, false, 0);
                     TempOperandData tempOperandData = IdentModelDataProvider.CreateTempOperandData(ImTypeFactory.CreateUndefType(), null, 0, tempIdentData);
                     TempStorageData tempStorageData = IdentModelDataProvider.CreateTempStorageData(ParentSpecificStatement.NONE, false, tempOperandData);
-                    TempSimaticStorageData tempWelratorStorageData = IdentModelDataProvider.CreateTempWelratorStorageData(0, null, Section.NONE, ParameterArea.NONE, accessModifier, null, false, false, Accessibility.VISIBLE_IN_PARENT, tempStorageData);
+                    TempSimaticStorageData tempWelratorStorageData = IdentModelDataProvider.CreateTempSimaticStorageData(0, null, Section.NONE, ParameterArea.NONE, accessModifier, null, false, false, Accessibility.VISIBLE_IN_PARENT, tempStorageData);
                     TempSimpleAccessData tempSimpleAccessData_CrossRef = IdentModelDataProvider.CreateTempSimpleAccessData(OperandRange.NONE, DateTime.MinValue, simpleAccessModifier, null, tempWelratorStorageData);
                     tempSimpleAccessData_CrossRef.XRefLocationsEnumerable = new List<CrossRefLocation>
                     {
@@ -107,7 +107,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                     TempIdentData tempIdentData = IdentModelDataProvider.CreateTempIdentData(name, OperandScope.DB, newRefId_TempSimAcc, false, 0);
                     TempOperandData tempOperandData = IdentModelDataProvider.CreateTempOperandData(ImTypeFactory.CreateUndefType(), null, 0, tempIdentData);
                     TempStorageData storageData = IdentModelDataProvider.CreateTempStorageData(ParentSpecificStatement.NONE, false, tempOperandData);
-                    TempSimaticStorageData welratorStorageData = IdentModelDataProvider.CreateTempWelratorStorageData(0, null, Section.NONE, ParameterArea.NONE, accessModifier, null, false, false, Accessibility.VISIBLE_IN_PARENT, storageData);
+                    TempSimaticStorageData welratorStorageData = IdentModelDataProvider.CreateTempSimaticStorageData(0, null, Section.NONE, ParameterArea.NONE, accessModifier, null, false, false, Accessibility.VISIBLE_IN_PARENT, storageData);
                     SimpleAccess simpleAccessInfoProvider_WithoutCrossRef = new SimpleAccess(IdentModelDataProvider.CreateTempSimpleAccessData(OperandRange.NONE, DateTime.MinValue, simpleAccessModifier, null, welratorStorageData))
                     {
                         IdentState = IdentStates.REFERENCED
@@ -212,7 +212,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                 TempIdentData tempIdentData = IdentModelDataProvider.CreateTempIdentData(simAccAttr.BaseAttributes.Name, OperandScope.DB, newRefId_TempSimAcc, simAccAttr.BaseAttributes.FailSafe, 0);
                 TempOperandData tempOperandData = IdentModelDataProvider.CreateTempOperandData(simAccAttr.BaseAttributes.SwType, null, simAccAttr.BaseAttributes.BitSize, tempIdentData);
                 TempStorageData storageData = IdentModelDataProvider.CreateTempStorageData(simAccAttr.BaseAttributes.ParentSpecificStatement, false, tempOperandData);
-                TempSimaticStorageData welratorStorageData = IdentModelDataProvider.CreateTempWelratorStorageData(address, null, Section.NONE, IdentManagerInternalHelper.SimpleAccessRange2ParameterArea(range), accModifier, null, false, simAccAttr.IsReadOnly, simAccAttr.BaseAttributes.Accessibility, storageData);
+                TempSimaticStorageData welratorStorageData = IdentModelDataProvider.CreateTempSimaticStorageData(address, null, Section.NONE, IdentManagerInternalHelper.SimpleAccessRange2ParameterArea(range), accModifier, null, false, simAccAttr.IsReadOnly, simAccAttr.BaseAttributes.Accessibility, storageData);
                 TempSimpleAccessData tempSimpleAccessData = IdentModelDataProvider.CreateTempSimpleAccessData(range, simAccAttr.ModifiedTime, simAccModifier, simAccAttr.BaseAttributes.CoreObject, welratorStorageData);
                 
                 SimpleAccess simpleAccess = new SimpleAccess(tempSimpleAccessData)
@@ -244,7 +244,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
             TempIdentData tempIdentData = IdentModelDataProvider.CreateTempIdentData(simAccAttr.BaseAttributes.Name, OperandScope.DB, refId, simAccAttr.BaseAttributes.FailSafe, 0);
             TempOperandData tempOperandData = IdentModelDataProvider.CreateTempOperandData(simAccAttr.BaseAttributes.SwType, null, simAccAttr.BaseAttributes.BitSize, tempIdentData);
             TempStorageData tempStorageData = IdentModelDataProvider.CreateTempStorageData(simAccAttr.BaseAttributes.ParentSpecificStatement, false, tempOperandData);
-            TempSimaticStorageData tempWelratorStorageData = IdentModelDataProvider.CreateTempWelratorStorageData(address, null, Section.NONE, IdentManagerInternalHelper.SimpleAccessRange2ParameterArea(range), accModifier, null, false, simAccAttr.IsReadOnly, simAccAttr.BaseAttributes.Accessibility, tempStorageData);
+            TempSimaticStorageData tempWelratorStorageData = IdentModelDataProvider.CreateTempSimaticStorageData(address, null, Section.NONE, IdentManagerInternalHelper.SimpleAccessRange2ParameterArea(range), accModifier, null, false, simAccAttr.IsReadOnly, simAccAttr.BaseAttributes.Accessibility, tempStorageData);
             return IdentModelDataProvider.CreateTempSimpleAccessData(range, simAccAttr.ModifiedTime, simAccModifier, simAccAttr.BaseAttributes.CoreObject, tempWelratorStorageData);
         }
         #endregion

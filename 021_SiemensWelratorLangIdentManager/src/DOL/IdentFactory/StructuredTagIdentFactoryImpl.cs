@@ -242,14 +242,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
 				// The access objects must be built after the ident exists, because each one is
 				// linked back to it.
 				structuredTagAccess = new StructuredTagAccess(tagAccessData);
-				((StructuredTagAccess)structuredTagAccess).AccessObjects = accessObjArray.SetWelratorStorageIdentForAccessObjects(structuredTagAccess);
+				((StructuredTagAccess)structuredTagAccess).AccessObjects = accessObjArray.SetSimaticStorageIdentForAccessObjects(structuredTagAccess);
 
 				announce((IIdentPrivate)structuredTagAccess);
 			}
 			else
 			{
 				structuredTagAccess = new StructuredTagAccess(tagAccessData) { IdentState = identState };
-				((StructuredTagAccess)structuredTagAccess).AccessObjects = accessObjArray.SetWelratorStorageIdentForAccessObjects(structuredTagAccess);
+				((StructuredTagAccess)structuredTagAccess).AccessObjects = accessObjArray.SetSimaticStorageIdentForAccessObjects(structuredTagAccess);
 				((StructuredTagAccess)structuredTagAccess).IdentState = identState;
 
 				announce((IIdentPrivate)structuredTagAccess);
@@ -301,7 +301,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
 				accessObjArray = m_RequiredServices.InterfaceIdentFactory.CreateAccessObjects(tagData, accessObjArray);
 
 			var tmpLocalAccessData = tagData.Range.CreateTempSimpleAccessData(tagData.ModifiedTime, simpleAccModifier, tagData.BaseAttributes.CoreObject,
-				tmpStructTagData.TmpWelratorStorageData);
+				tmpStructTagData.TmpSimaticStorageData);
 
 			var tmpStructuredTagAccessData = IdentModelDataProvider.CreateTempStructuredTagAccessData(
 				dataTypeBlock != null ? dataTypeBlock.RefId : 0, tmpLocalAccessData);

@@ -169,7 +169,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Services
             var blockIdentRefId = (welratorStorage is BlockAccess) ? (IdentManager.Get(((BlockAccess)welratorStorage).BlockIdentRefID) as DepDBBlock) : null;
             var tmpAccessObjects = IdentManager.MyIdentFactory.Impl.CreateAccessObjects(blockInterfaceMember, structurePath, blockIdentRefId, welratorStorage.AccessedArea);
 
-            newIdentAttributes.AccessObjects = IdentManagerInternalHelper.SetWelratorStorageIdentForAccessObjects(tmpAccessObjects, welratorStorage);
+            newIdentAttributes.AccessObjects = IdentManagerInternalHelper.SetSimaticStorageIdentForAccessObjects(tmpAccessObjects, welratorStorage);
 
             return newIdentAttributes;
         }

@@ -687,7 +687,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Tools
 			if (ident != null)
 			{
 				m_IdentData.AppendLine("\tWelratorStorageRefID: " + (ident.WelratorStorageRefID.ToString() ?? string.Empty));
-				m_IdentData.AppendLine("\tGetWelratorStorage: " + (ident.GetWelratorStorage()?.ToString() ?? string.Empty));
+				m_IdentData.AppendLine("\tGetWelratorStorage: " + (ident.GetSimaticStorage()?.ToString() ?? string.Empty));
 				m_IdentData.AppendLine("\tGetScopeOfPointerDestination: " + (ident.GetScopeOfPointerDestination().ToString() ?? string.Empty));
 			}
 			base.Visit_Address(ident);

@@ -2323,7 +2323,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
         }
 
         public static IAccessObject[] SetSimaticStorageIdentForAccessObjects(
-            IAccessObject[] accessObjects,
+            this IAccessObject[] accessObjects,
             ISimaticStorage simaticStorage)
         {
             if (accessObjects == null)

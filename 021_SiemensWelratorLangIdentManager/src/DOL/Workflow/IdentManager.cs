@@ -1933,7 +1933,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
                 // actually changed get a detail-changed event.
                 foreach ( Address address in IdentDictionaryFacade.GetEnumeratorForPersistentIdents(typeof(IAddress), true) )
                 {
-                    InterfaceAccess ifa = Get(address.SimaticStorageRefID) as InterfaceAccess;
+                    InterfaceAccess ifa = Get(address.WelratorStorageRefID) as InterfaceAccess;
                     if ( ifa != null ) {
                         if ( address.UpdateOffsets(ifa) ) {
                             eventDispatcher.AddChangedIdent(address, NotificationType.Compile, IdentChangeTypes.IdentDetail1Changed);

@@ -9,5 +9,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         {
             return error.ToString();
         }
+
+        /// <summary>The error's text key; false (and null) for a number that names no block logic error.</summary>
+        public static bool TryGetString(BlockLogicError error, out string text)
+        {
+            if (!System.Enum.IsDefined(typeof(BlockLogicError), error))
+            {
+                text = null;
+                return false;
+            }
+            text = GetString(error);
+            return true;
+        }
     }
 }

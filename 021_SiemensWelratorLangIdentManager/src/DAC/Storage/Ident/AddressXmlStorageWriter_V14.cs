@@ -21,7 +21,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
 			// Throws InvalidCastException if the ident data is not TempAddressData.
 			TempAddressData tempAddressData = (TempAddressData)requirements.IdentData;
 			requirements.XmlWriter.WriteStartElement("AD");
-			requirements.XmlWriter.WriteAttributeString("SSRID", tempAddressData.WelratorStorageRefId.ToString());
+			requirements.XmlWriter.WriteAttributeString("SSRID", tempAddressData.SimaticStorageRefId.ToString());
 			requirements.XmlWriter.WriteEndElement();
 		}
 

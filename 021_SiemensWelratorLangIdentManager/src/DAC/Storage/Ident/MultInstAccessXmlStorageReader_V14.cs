@@ -24,7 +24,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
             var iData = LoadTempIdentData(requirements.XmlReader);
             var opData = LoadTempOperandData(requirements.XmlReader, iData);
             var sData = LoadTempStorageData(requirements.XmlReader, opData);
-            var simSData = LoadTempSimaticStorageData(requirements.XmlReader, sData);
+            var simSData = LoadTempWelratorStorageData(requirements.XmlReader, sData);
             var iAData = LoadTempInterfaceAccessData(requirements.XmlReader, simSData);
             return new MultInstAccess(LoadTempMultInstAccessData(requirements.XmlReader, iAData));
         }

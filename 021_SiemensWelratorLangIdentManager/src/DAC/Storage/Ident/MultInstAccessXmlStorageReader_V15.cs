@@ -25,7 +25,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
             var iData = LoadTempIdentData(requirements.XmlReader);
             var opData = LoadTempOperandData(requirements.XmlReader, iData, requirements.ImTypeStringSerializer);
             var sData = LoadTempStorageData(requirements.XmlReader, opData);
-            var simSData = LoadTempSimaticStorageData(requirements.XmlReader, sData, requirements.ImTypeStringSerializer);
+            var simSData = LoadTempWelratorStorageData(requirements.XmlReader, sData, requirements.ImTypeStringSerializer);
             var iAData = LoadTempInterfaceAccessData(requirements.XmlReader, simSData);
             return new MultInstAccess(LoadTempMultInstAccessData(requirements.XmlReader, iAData));
         }

@@ -39,7 +39,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
             // writer emits, and a reader has to consume them in the same order.
             base.StoreIdentData(requirements);
 
-            var asTable = SimaticStorageXmlStorageHelper.Instance;
+            var asTable = WelratorStorageXmlStorageHelper.Instance;
             var simaticStorageData = (TempSimaticStorageData)requirements.IdentData;
 
             requirements.XmlWriter.WriteStartElement("SSD");

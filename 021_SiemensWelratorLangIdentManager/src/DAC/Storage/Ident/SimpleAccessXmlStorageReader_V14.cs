@@ -32,7 +32,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
             var tempKeyIdentData = LoadTempIdentData(requirements.XmlReader);
             var tempOperandData = LoadTempOperandData(requirements.XmlReader, tempKeyIdentData);
             var tempStorageData = LoadTempStorageData(requirements.XmlReader, tempOperandData);
-            var tempSimaticStorageData = LoadTempSimaticStorageData(requirements.XmlReader, tempStorageData);
+            var tempSimaticStorageData = LoadTempWelratorStorageData(requirements.XmlReader, tempStorageData);
             var tempSimpleAccessData = LoadTempSimpleAccessData(requirements.XmlReader, tempSimaticStorageData, requirements.FixedIndexLinkCollectionService);
 
             return new SimpleAccess(tempSimpleAccessData);

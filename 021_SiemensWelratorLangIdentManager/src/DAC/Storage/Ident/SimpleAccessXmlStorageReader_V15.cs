@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
             var tempKeyIdentData = LoadTempIdentData(requirements.XmlReader);
             var tempOperandData = LoadTempOperandData(requirements.XmlReader, tempKeyIdentData, requirements.ImTypeStringSerializer);
             var tempStorageData = LoadTempStorageData(requirements.XmlReader, tempOperandData);
-            var tempSimaticStorageData = LoadTempSimaticStorageData(requirements.XmlReader, tempStorageData, requirements.ImTypeStringSerializer);
+            var tempSimaticStorageData = LoadTempWelratorStorageData(requirements.XmlReader, tempStorageData, requirements.ImTypeStringSerializer);
             var tempSimpleAccessData = LoadTempSimpleAccessData(requirements.XmlReader, tempSimaticStorageData, requirements.FixedIndexLinkCollectionService);
 
             return new SimpleAccess(tempSimpleAccessData);

@@ -111,7 +111,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
                 bool isObjectCreatedNotification = (item.MemberContainer.ChildrenCount != 0);
 
                 //determine welrator storage via identifiers (access objects)
-                string welratorStorageKey = WelratorStorageTree.GetWelratorStorageTreeKey(item.OriginalNamePath, true);
+                string welratorStorageKey = SimaticStorageTree.GetSimaticStorageTreeKey(item.OriginalNamePath, true);
 
                 if (welratorStorageKey != null)
                 {
@@ -146,7 +146,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
                     }
 
                     //check for child welrator storages that are not (yet) in the ident dictionary
-                    foreach (ISimaticStorage foundStorage in IdentDictionaryFacade.GetPersistentWelratorStorages(welratorStorageKey, IdentTreeAccessMode.NodeAndChilds))
+                    foreach (ISimaticStorage foundStorage in IdentDictionaryFacade.GetPersistentSimaticStorages(welratorStorageKey, IdentTreeAccessMode.NodeAndChilds))
                     {
                         // The storage is taken out of the dictionary first so that the new
                         // interface ident for the same path does not collide with it. If no
@@ -231,7 +231,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
             foreach (INotificationProxyItem item in items)
             {
 
-                string welratorStorageKey = WelratorStorageTree.GetWelratorStorageTreeKey(item.OriginalNamePath, true);
+                string welratorStorageKey = SimaticStorageTree.GetSimaticStorageTreeKey(item.OriginalNamePath, true);
 
                 if (welratorStorageKey != null)
                 {
@@ -298,7 +298,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
             // This is a flag test on the item's own Changes value, not on the changes list that is
             // passed in.
             bool isNameChanged = (notificationProxyItem.Changes & NotificationChangeTypes.ItemIdentifier) == NotificationChangeTypes.ItemIdentifier;
-            string welratorStorageOldKey = WelratorStorageTree.GetWelratorStorageTreeKey(notificationProxyItem.OriginalNamePath, true);
+            string welratorStorageOldKey = SimaticStorageTree.GetSimaticStorageTreeKey(notificationProxyItem.OriginalNamePath, true);
             //determine welrator storage via identifiers (access objects)
 
             if (welratorStorageOldKey == null)
@@ -340,7 +340,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
             // as they are in OriginalNamePath.
             newPathNames[newPathNames.GetLength(0) - 1] = notificationProxyItem.Member.Name;
 
-            string newPath = WelratorStorageTree.GetWelratorStorageTreeKey(newPathNames, true);
+            string newPath = SimaticStorageTree.GetSimaticStorageTreeKey(newPathNames, true);
             if (newPath == null)
             {
                 return null;
@@ -466,7 +466,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
         /// <param name="eventDispatcher">The event dispatcher.</param>
         private void HandleChangeNotificationForWelratorStorages(string newPath, IIdentEventDispatcher eventDispatcher)
         {
-            foreach (ISimaticStorage ident in this.IdentDictionaryFacade.GetPersistentWelratorStorages(newPath, IdentTreeAccessMode.NodeAndChilds))
+            foreach (ISimaticStorage ident in this.IdentDictionaryFacade.GetPersistentSimaticStorages(newPath, IdentTreeAccessMode.NodeAndChilds))
             {
                 // Storages are merged into an interface access with the same length, access
                 // modifier and ref id indices, if there is one. Otherwise they are recreated as
@@ -605,7 +605,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
         {
             IInterfaceAccess foundIdent = null;
             // A null key means there is nothing to compare against, so no merge target exists.
-            string foundIdentKey = WelratorStorageTree.GetWelratorStorageTreeKey(ident);
+            string foundIdentKey = SimaticStorageTree.GetSimaticStorageTreeKey(ident);
             if (foundIdentKey == null)
             {
                 return null;

@@ -723,7 +723,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
         private List<Ident> GetWelratorStoragesByFirstAccObjName(string refName)
         {
             var returnVal =
-                new List<Ident>(IdentDictionaryFacade.GetPersistentWelratorStorages(refName.ToLowerInvariant(),
+                new List<Ident>(IdentDictionaryFacade.GetPersistentSimaticStorages(refName.ToLowerInvariant(),
                                                                                    IdentTreeAccessMode.NodeAndChilds)
                                                      .Cast<Ident>());
             return returnVal;

@@ -299,7 +299,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler.Blocks
 					{
 						this.BaseHandlerInstance.AdaptIdentsToBlockNameChange(bobj, eventDispatcher, list, handleUnrelatedIdentsResult);
 					}
-					List<ISimaticStorage> list2 = this.BaseHandlerInstance.FindUnlinkedWelratorStoragesForBlock(bobj);
+					List<ISimaticStorage> list2 = this.BaseHandlerInstance.FindUnlinkedSimaticStoragesForBlock(bobj);
 					if (list2.Count > 0)
 					{
 						this.HandleUnrelatedWelratorStorageIdents(list2, eventDispatcher, handleUnrelatedIdentsResult);
