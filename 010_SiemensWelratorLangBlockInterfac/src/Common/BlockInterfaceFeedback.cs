@@ -44,7 +44,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 			}
 		}
 
-		public IMessageCell LogMessage(string messageId, string[] args, IMessageCell parentCell = null)
+		public IMessageCell LogMessage(string messageId, string[] args = null, IMessageCell parentCell = null)
 		{
 			return Log(m_WorkingContext, messageId, args, parentCell);
 		}

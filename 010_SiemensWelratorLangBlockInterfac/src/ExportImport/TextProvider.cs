@@ -15,6 +15,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
     using Siemens.Welrator.PlcLanguages.BlockLogic;
     using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
     using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+    using RuntimeId = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 
     /// <summary>
     /// Helper class.

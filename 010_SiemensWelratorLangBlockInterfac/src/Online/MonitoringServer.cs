@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
+using System.Linq;
 
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Collections.Generic;

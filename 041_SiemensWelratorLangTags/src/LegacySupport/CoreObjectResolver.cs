@@ -22,7 +22,7 @@ namespace Siemens.Welrator.Lang.Tags.LegacySupport
         /// <param name="toConvert">The object to be converted.</param>
         /// <returns>Resolved core object.</returns>
         /// <exception cref="System.ArgumentNullException"><paramref name="toConvert"/> is <c>null</c>.</exception>
-        public static ICoreObject ToCoreObject(Object toConvert)
+        public static ICoreObject ToCoreObject(this Object toConvert)
         {
             if (toConvert == null)
             {

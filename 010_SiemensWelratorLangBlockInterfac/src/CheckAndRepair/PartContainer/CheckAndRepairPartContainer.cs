@@ -1,4 +1,5 @@
 using Siemens.Automation.ObjectFrame;
+using System.Linq;
 using Siemens.Welrator.Lang.BlockInterface.CheckAndRepair.Common;
 using Siemens.Welrator.Lang.Model.Structures;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;

@@ -15,6 +15,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using ToolboxDiagnostics = Siemens.Welrator.Lang.Toolbox.Diagnostics;
+using RuntimeId = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 {

@@ -4,6 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Welrator.Lang.BlockInterface.Compile.Offsets;
 using Siemens.Welrator.Lang.BlockInterface.Core.EventHandling;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;

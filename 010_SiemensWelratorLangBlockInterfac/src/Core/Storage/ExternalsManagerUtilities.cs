@@ -50,6 +50,7 @@ using Siemens.Welrator.PlcLanguages.Infrastructure.Utilities;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Public.DataModel;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using RuntimeId = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 {

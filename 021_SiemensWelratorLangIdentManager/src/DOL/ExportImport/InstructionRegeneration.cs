@@ -15,6 +15,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.ExportImport;
 using Siemens.Welrator.PlcLanguages.PLInternal;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Instruction;
 using Siemens.Automation.Basics.Collections.Generic;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
+using System.Linq;
 using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Automation.Basics.Extensions;
 using Siemens.Welrator.Lang.IdentManager.DOL.ExportImport;

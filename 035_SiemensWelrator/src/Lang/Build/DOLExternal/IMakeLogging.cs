@@ -199,7 +199,7 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
         /// <param name="msgId">The message ID.</param>
         /// <param name="locNav">The location navigator.</param>
         /// <param name="msgParams">Additional message parameters (e.g. "{Param}" )</param>
-        void RecordAdditionalMessage(IIECPLObject block, string msgId, ILocationNavigator locNav, params object[] msgParams);
+        void RecordAdditionalMessage(IIECPLObject block, string msgId, ILocationNavigator locNav = null, params object[] msgParams);
         
         /// <summary>
         /// Log all messages returned from the block interface doing compile.

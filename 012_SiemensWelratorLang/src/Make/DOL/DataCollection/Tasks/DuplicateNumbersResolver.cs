@@ -13,6 +13,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using Siemens.Automation.ObjectFrame.Meta;
+using Siemens.Automation.ObjectFrame.Extensions;
 using BlockKind = Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind;
 using FeedbackService = Siemens.Automation.CommonServices.FeedbackService;
 

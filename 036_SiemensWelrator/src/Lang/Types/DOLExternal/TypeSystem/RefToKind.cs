@@ -32,5 +32,9 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
         // Members the block interface's type validator names.
         Type = 22,
         Multiple = 23,
+        Constant = 24,
+        ExternalType = 25,
+        InstanceDB = 26,
+        LibraryTypeAlias = 27,
     }
 }
