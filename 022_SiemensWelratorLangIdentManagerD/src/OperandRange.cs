@@ -528,5 +528,19 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		T_TIME_OF_DAY = 373,
 		T_WORD = 374,
 		UseReference = 375,
+		// Names the debug service gives the areas it watches and the calls it breaks at.
+		Flags = Memory,
+		BitMemoryOperand = Memory,
+		DiState = Input,
+		DOState = Output,
+		DiAddress = PInput,
+		DOAddress = POutput,
+		Database = Data,
+		TimerOperand = Timer,
+		CounterOperand = Counter,
+		CallSfc = SFC,
+		CallSfb = SFB,
+		InternalTTerminal = 376,
+		HARD_SERVICE_MEMORY_AREA = 377,
 	}
 }

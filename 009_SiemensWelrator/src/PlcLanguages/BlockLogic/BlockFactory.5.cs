@@ -68,6 +68,7 @@ using Siemens.Welrator.PlcLanguages.UtilitiesCommon.Automation;
 using Siemens.Welrator.PlcLanguages.UtilVariables;
 using Siemens.Welrator.PlcLanguages.UVKernel;
 using Siemens.Welrator.PlcLanguages.Workflow;
+using BlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

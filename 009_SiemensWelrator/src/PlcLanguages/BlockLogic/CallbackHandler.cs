@@ -288,7 +288,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             // The button reads "change" when a password already exists and "define" otherwise.
             // Blocks that are not IBlock get empty text.
-            string resourceKey = ManageCopyProtectionCommandContext.IsCopyProtectionPasswordDefined(block) ? "CopyProtectionChangePasswordResX" : "CopyProtectionDefinePasswordResX";
+            string resourceKey = ManageCopyProtectionBase.IsCopyProtectionPasswordDefined(block) ? "CopyProtectionChangePasswordResX" : "CopyProtectionDefinePasswordResX";
 
             return BlockLogicResource.GetMenuString(resourceKey);
         }

@@ -65,6 +65,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus;
 using Siemens.Automation.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.Isochron;
 using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus;
+using BlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
@@ -2789,7 +2790,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			var dynamicBindingAction = (DynamicBindingAction) dynamicBindingActionParameters["DynamicBindingAction"];
 			if(dynamicBindingAction == DynamicBindingAction.AddDynamicPasswordBinding)
 			{
-				var mac = ManageCopyProtectionCommandContext.GetMAC(this);
+				var mac = ManageCopyProtectionBase.GetMAC(this);
 				SetDynamicBindingWithPassword(dynamicBindingActionParameters, mac);
 			}
 			else if(dynamicBindingAction == DynamicBindingAction.ChangeDynamicPasswordBinding)

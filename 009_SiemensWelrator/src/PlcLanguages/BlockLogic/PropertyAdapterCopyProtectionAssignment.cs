@@ -387,8 +387,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         // password. The error is only raised if the stored assignment is already
                         // Automatic. When the user is switching from Manual to Automatic,
                         // validation still passes even without a password.
-                        if (ManageCopyProtectionCommandContext.IsDynamicBindingWithPasswordSupported(IECPLObject) &&
-                            !ManageCopyProtectionCommandContext.IsCopyProtectionPasswordDefined((IBlock)IECPLObject))
+                        if (ManageCopyProtectionBase.IsDynamicBindingWithPasswordSupported(IECPLObject) &&
+                            !ManageCopyProtectionBase.IsCopyProtectionPasswordDefined((IBlock)IECPLObject))
                         {
                             if (((IPlusCodeBlockInternal)IECPLObject).GeneralBindingData.CopyProtectionAssignment == AssignSerialNumber.Automatic)
                             {

@@ -78,19 +78,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // managed.
                 if (IECPLObject.IsKnowHowProtected)
                 {
-                    if (!ManageCopyProtectionCommandContext.IsCopyProtectionPasswordDefined((IBlock)iecplObject))
+                    if (!ManageCopyProtectionBase.IsCopyProtectionPasswordDefined((IBlock)iecplObject))
                     {
                         // Without a password, a protected block must be unlocked first, and then
                         // it still needs a MAC.
                         if (!((IIecplObjectProtection)iecplObject.CurrentProtectionState).IsUnlocked)
                             return false;
-                        flag = ManageCopyProtectionCommandContext.HasMAC((IBlock)IECPLObject);
+                        flag = ManageCopyProtectionBase.HasMAC((IBlock)IECPLObject);
                     }
                     else
                         return !m_ReadOnly;
                 }
                 else
-                    flag = ManageCopyProtectionCommandContext.HasMAC((IBlock)iecplObject);
+                    flag = ManageCopyProtectionBase.HasMAC((IBlock)iecplObject);
                 if (!flag)
                     return false;
                 return !m_ReadOnly;

@@ -112,7 +112,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     flag = ((IIecplObjectProtection)iecplObject.CurrentProtectionState).IsUnlocked;
                 // When the block is readable but has no MAC, the no-MAC text wins over the
                 // password check; when it is locked, only the password test decides the text.
-                string str = !flag || ManageCopyProtectionCommandContext.HasMAC((IBlock)iecplObject) ? (!ManageCopyProtectionCommandContext.IsCopyProtectionPasswordDefined((IBlock)iecplObject) ? PropertyAdapterCommon.GetMenuString("CopyProtectionPasswordNotDefinedResX") : PropertyAdapterCommon.GetMenuString("CopyProtectionPasswordDefinedResX")) : PropertyAdapterCommon.GetMenuString("CopyProtectionPasswordNotDefinedHasNoMACResX");
+                string str = !flag || ManageCopyProtectionBase.HasMAC((IBlock)iecplObject) ? (!ManageCopyProtectionBase.IsCopyProtectionPasswordDefined((IBlock)iecplObject) ? PropertyAdapterCommon.GetMenuString("CopyProtectionPasswordNotDefinedResX") : PropertyAdapterCommon.GetMenuString("CopyProtectionPasswordDefinedResX")) : PropertyAdapterCommon.GetMenuString("CopyProtectionPasswordNotDefinedHasNoMACResX");
                 return (object)str;
             }
             set
@@ -212,7 +212,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             SetErrorInfo(errorInfo);
             // The password test runs before Enable is checked, so the cast to Block happens even
             // when the result is not needed.
-            int num = ManageCopyProtectionCommandContext.IsCopyProtectionPasswordDefined((Siemens.Welrator.PlcLanguages.BlockLogic.IBlock)(Siemens.Welrator.PlcLanguages.BlockLogic.Block)IECPLObject) ? 1 : 0;
+            int num = ManageCopyProtectionBase.IsCopyProtectionPasswordDefined((Siemens.Welrator.PlcLanguages.BlockLogic.IBlock)(Siemens.Welrator.PlcLanguages.BlockLogic.Block)IECPLObject) ? 1 : 0;
             // A disabled status never reports an error; an enabled one fails validation only while
             // no password is defined.
             if (!Enable || num != 0)

@@ -134,5 +134,27 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             return passwordDefined;
         }
+
+        /// <summary>
+        /// The MAC (the code that binds the block to a device) its loadable binary holds; null where there is none.
+        /// </summary>
+        public static byte[] GetMAC(IBlock block)
+        {
+            if (block == null)
+            {
+                throw new ArgumentNullException("block");
+            }
+
+            return ((block as IIECPLObject)?.LoadableBinary as PlusLoadableBinary)?.MAC;
+        }
+
+        /// <summary>
+        /// Whether the block's loadable binary holds a MAC.
+        /// </summary>
+        public static bool HasMAC(IBlock block)
+        {
+            byte[] mac = GetMAC(block);
+            return mac != null && mac.Length > 0;
+        }
     }
 }

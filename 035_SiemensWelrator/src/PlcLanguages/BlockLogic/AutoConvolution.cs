@@ -1755,6 +1755,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         TimestampTypeLoadRelevantModified = 32807,
         TimestampTypeModified = 32808,
         Modified = 32809,
+        // Members the block logic names: aliases of the changes above, and the stamps it sets on its own.
+        None = Undef,
+        Code = CodeModification,
+        Interface = InterfaceModification,
+        LoadRelevant = LoadRelevantModification,
+        Compile = LastCompile,
+        Header = 32810,
+        UnknownObject = 32811,
+        UnlinkedChanged = 32812,
+        RTSAlive = 32813,
+        Program = 32814,
     }
 
     /// <summary>

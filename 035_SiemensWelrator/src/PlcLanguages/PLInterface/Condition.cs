@@ -212,5 +212,12 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         BI2 = 143,
         BIAnd0 = 144,
         BIAnd1 = 145,
+        // Names the debug trigger's compare and edge statements give.
+        ComparisonEqualThen = EQ,
+        ComparisonNotEqualThen = NE,
+        ComparisonGreaterOrEquaulThen = GE,
+        ComparisonLessOrEqualThen = LE,
+        RisingEdgeBit1 = 146,
+        FallingEdgeBit1 = 147,
     }
 }

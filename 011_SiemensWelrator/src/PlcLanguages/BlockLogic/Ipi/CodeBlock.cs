@@ -4,6 +4,7 @@ using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Model.Structures;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.PLInterface;
+using Siemens.Welrator.PlcLanguages.BlockInterface.Diagnostics;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Ipi
 {

@@ -8,6 +8,7 @@ using Siemens.Welrator.Lang.Model.Structures;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using DatablockType = Siemens.Welrator.Lang.Model.Blocks.DatablockType;
+using Siemens.Welrator.PlcLanguages.BlockInterface.Diagnostics;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Ipi
 {

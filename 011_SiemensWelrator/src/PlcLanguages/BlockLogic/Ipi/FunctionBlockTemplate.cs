@@ -3,6 +3,7 @@ using Siemens.Welrator.Lang.IPI.Common;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Model.Structures;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+using Siemens.Welrator.PlcLanguages.BlockInterface.Diagnostics;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Ipi
 {

@@ -7,6 +7,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.Model.Structures;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Automation.Basics;
+using Siemens.Welrator.PlcLanguages.BlockInterface.Diagnostics;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Ipi
 {

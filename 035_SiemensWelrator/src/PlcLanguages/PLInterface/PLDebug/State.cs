@@ -252,6 +252,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		SimuliertStop = 18,
 		RunOk = Run,
 		Stopped = Stop,
+		Unknown = Undef,
 	}
 
 	/// <summary>

@@ -19,5 +19,15 @@ namespace Siemens.Welrator.Lang.Model.Blocks
 
         public static readonly TypeId TypeId = GeneratedCodeHelper.CreateTypeId(2232390);
         public static readonly RelationId CompileUnitToDebugInformations = GeneratedCodeHelper.CreateRelationId(139390);
+        public const string FullName = "Siemens.Welrator.Lang.Model.Blocks.CompileUnitData";
+
+        // The relations to the unit's comment texts, with the numbers the text type's copy (ProDiag.SpecificText) gives them.
+        public static readonly RelationId CompileUnitComment = GeneratedCodeHelper.CreateRelationId(2236448);
+        public static readonly RelationId ElementComments = GeneratedCodeHelper.CreateRelationId(2236446);
+
+        public static class InRelations
+        {
+            public static readonly RelationId ElementComments2ParentCodeBlock = GeneratedCodeHelper.CreateRelationId(2236447);
+        }
     }
 }

@@ -149,5 +149,10 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus
     DBD = 134,
     DBX = 135,
     In = 136,
+    // The global slots by width, as the debug trigger names them.
+    X = GLOBAL_BIT,
+    B = GS8,
+    W = GS16,
+    D = GS32,
     }
 }
