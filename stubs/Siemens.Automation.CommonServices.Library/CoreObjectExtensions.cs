@@ -1,8 +1,22 @@
 // Stands in for the host framework's Siemens.Automation.CommonServices.Library class CoreObjectExtensions, as the PLC
 // languages name it: the library's extensions of core objects (beside the object frame's own CoreObjectExtensions).
+using Siemens.Automation.Basics.DataBinding;
+using Siemens.Automation.ObjectFrame;
+
 namespace Siemens.Automation.CommonServices.Library
 {
     public static class CoreObjectExtensions
     {
+        /// <summary>The property adapter of the full name among the object's properties; null where it has none.</summary>
+        public static IPropertyAdapter GetAdapter(this ICoreObject coreObject, string name)
+        {
+            return (coreObject?.GetCoreService(typeof(IPropertyContainer)) as IPropertyContainer)?[name];
+        }
+
+        /// <summary>The property adapter of the full name among the properties of the library object's core object.</summary>
+        public static IPropertyAdapter GetAdapter(this ILogicObject logicObject, string name)
+        {
+            return logicObject?.CoreObject.GetAdapter(name);
+        }
     }
 }

@@ -1,7 +1,7 @@
 // Stands in for the host framework's library service: an instance copied from a library type version.
 namespace Siemens.Automation.CommonServices.Library
 {
-    public interface IByCopyInstanceObject
+    public interface IByCopyInstanceObject : IInstanceObject
     {
     }
 }

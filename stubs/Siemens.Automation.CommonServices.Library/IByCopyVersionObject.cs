@@ -2,7 +2,7 @@
 // are copies of it.
 namespace Siemens.Automation.CommonServices.Library
 {
-    public interface IByCopyVersionObject
+    public interface IByCopyVersionObject : IVersionObject
     {
     }
 }

@@ -1,8 +1,7 @@
 // Stands in for the host framework's Siemens.Automation.CommonServices.Library interface IInstanceObject, as the PLC languages name it.
 namespace Siemens.Automation.CommonServices.Library
 {
-    public interface IInstanceObject
+    public interface IInstanceObject : ILogicObject
     {
-        Siemens.Automation.ObjectFrame.ICoreObject CoreObject { get; }
     }
 }

@@ -1,8 +1,7 @@
 // Stands in for the host framework's Siemens.Automation.CommonServices.Library interface ITypeObject, as the PLC languages name it.
 namespace Siemens.Automation.CommonServices.Library
 {
-    public interface ITypeObject
+    public interface ITypeObject : ILogicObject
     {
-        Siemens.Automation.ObjectFrame.ICoreObject CoreObject { get; }
     }
 }

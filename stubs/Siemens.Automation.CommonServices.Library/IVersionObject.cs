@@ -3,8 +3,7 @@ using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Automation.CommonServices.Library
 {
-    public interface IVersionObject
+    public interface IVersionObject : ILogicObject
     {
-        ICoreObject CoreObject { get; }
     }
 }

@@ -20,7 +20,8 @@ namespace Siemens.Automation.ObjectFrame.Meta
         /// <summary>The relation itself, as generated model code names a relation's id (Data.Relation.Id).</summary>
         public RelationId Id => this;
 
-        public static explicit operator int(RelationId relationId)
+        /// <summary>The relation's number, as callers keep it in their tables and compare it (Data.Relation.Id).</summary>
+        public static implicit operator int(RelationId relationId)
         {
             return (int)relationId.m_Id;
         }

@@ -18,6 +18,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     {
         ICoreObject FindBlockByName(ICoreObject parent, BlockClass type, string name);
 
+        /// <summary>A name for a new block under the parent, the proposed one or, where that is taken, one made unique from it.</summary>
+        string GetUniqueName(ICoreObject parent, string proposedName);
+
         int GetNextFreeBlockNumber(ICoreObject parent, BlockClass type, int fromNumber);
 
         IDataBlock CreateDatablock(ICoreObject parent, string name, int number, ICoreObject ofBlock, ProgrammingLanguage language, NameObjectCollection initialValues);

@@ -21,6 +21,29 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
 			return value.Trim('"');
 		}
 
+		/// <summary>
+		/// The value without its double quotes: every one where <paramref name="all"/> is set (a quoted name and its
+		/// quoted parts), else only the pair around it; null as it is.
+		/// </summary>
+		public static string RemoveQuotes(this string value, bool all)
+		{
+			if (value == null)
+			{
+				return null;
+			}
+			if (all)
+			{
+				return value.Replace("\"", string.Empty);
+			}
+			return value.IsDoubleQuoted() ? value.Substring(1, value.Length - 2) : value;
+		}
+
+		/// <summary>The value with <paramref name="enclosure"/> before and after it ("name" from name and a double quote).</summary>
+		public static string SurroundWith(this string value, string enclosure)
+		{
+			return enclosure + value + enclosure;
+		}
+
 		/// <summary>Whether <paramref name="value"/> is null or the empty string.</summary>
 		public static bool IsEmpty(this string value)
 		{
