@@ -3,5 +3,9 @@ namespace Siemens.Automation.DomainModel
 {
     public class FunctionalObjectData
     {
+        public const string FullName = "Siemens.Automation.DomainModel.FunctionalObjectData";
+
+        /// <summary>The relation to the objects made from this one, with the number the generated types that derive from it give it.</summary>
+        public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId GeneratedByThis = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateRelationId(139336);
     }
 }

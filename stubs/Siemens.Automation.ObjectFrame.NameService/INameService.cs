@@ -5,7 +5,7 @@ namespace Siemens.Automation.ObjectFrame.NameService
     {
         NameServiceResult GetUniqueValue(Siemens.Automation.ObjectFrame.ICoreContext context, object scope, Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo objectType, object attributeInfo, string value, object reserved1, object reserved2);
         /// <summary>Whether the value is free for the attribute of the object among its siblings (or in its whole scope).</summary>
-        NameServiceResult IsUniqueValue(Siemens.Automation.ObjectFrame.ICoreObject coreObject, object attributeInfo, string value, bool siblingsOnly, TRefBehaviour trefBehaviour = default(TRefBehaviour));
+        NameServiceResult IsUniqueValue(Siemens.Automation.ObjectFrame.ICoreObject coreObject, object attributeInfo, object value, bool siblingsOnly = true, TRefBehaviour trefBehaviour = default(TRefBehaviour));
         /// <summary>Whether the value is free for the attribute of objects of the type in the scope.</summary>
         NameServiceResult IsUniqueValue(Siemens.Automation.ObjectFrame.ICoreContext context, object scope, Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo objectType, object attributeInfo, string value, bool siblingsOnly, object reserved1, object reserved2, TRefBehaviour trefBehaviour);
         /// <summary>Gives the object's attribute the value, made unique where it is taken (null: the attribute's own value).</summary>

@@ -21,6 +21,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>A name for a new block under the parent, the proposed one or, where that is taken, one made unique from it.</summary>
         string GetUniqueName(ICoreObject parent, string proposedName);
 
+        /// <summary>A name for a new block of the kind under the parent, the proposed one or one made unique from it.</summary>
+        string GetUniqueName(ICoreObject parent, string proposedName, ExtendedBlockType trefType);
+
         int GetNextFreeBlockNumber(ICoreObject parent, BlockClass type, int fromNumber);
 
         IDataBlock CreateDatablock(ICoreObject parent, string name, int number, ICoreObject ofBlock, ProgrammingLanguage language, NameObjectCollection initialValues);

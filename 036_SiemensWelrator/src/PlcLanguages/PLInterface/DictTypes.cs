@@ -120,5 +120,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         /// Version 1.2 supporting also LF - needed for project language
         /// </summary>
         V12Compatible = 2,
+        // The name the block logic's dictionaries give version 1.2.
+        BlockDictionaryVersion_V12 = V12Compatible,
     }
 }

@@ -25,7 +25,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
 		/// The value without its double quotes: every one where <paramref name="all"/> is set (a quoted name and its
 		/// quoted parts), else only the pair around it; null as it is.
 		/// </summary>
-		public static string RemoveQuotes(this string value, bool all)
+		public static string RemoveQuotes(this string value, bool all = true)
 		{
 			if (value == null)
 			{
