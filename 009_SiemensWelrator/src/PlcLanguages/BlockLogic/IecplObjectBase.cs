@@ -133,6 +133,8 @@ using Siemens.Automation.FrameApplication;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow.Configuration.HardwareIdentification;
 using Siemens.Automation.CommonServices.DOLExternal;
 using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
+using GlobalContext = Siemens.Welrator.PlcLanguages.PLInternal.GlobalContext;
+using OperationContext = Siemens.Welrator.PlcLanguages.PLInternal.OperationContext;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

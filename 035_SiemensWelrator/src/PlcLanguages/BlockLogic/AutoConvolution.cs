@@ -500,8 +500,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// Current time type
         /// </summary>
         System,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        LocalSystemtime = 3,
+        // The name the block's time of day property gives local time (the same number as TimeOfDayMode.LocalSystemTime).
+        LocalSystemtime = Local,
     }
 
     /// <summary>

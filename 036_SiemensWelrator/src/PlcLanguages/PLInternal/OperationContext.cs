@@ -62,5 +62,10 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
 		UfadLoad = 16,
 		DoBatchOnly = 64,
 		MigratingFile = 277,
+		// Contexts the block logic checks (values after the highest).
+		CopyInProject = 278,
+		KnowHowProtected = 279,
+		ConvertingWorkingContext = 280,
+		ImportFromProject = 281,
 	}
 }

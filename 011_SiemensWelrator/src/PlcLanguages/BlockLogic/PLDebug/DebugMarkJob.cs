@@ -9,6 +9,7 @@ using Marks = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.Marks;
 using TriggerMode = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.TriggerMode;
 using TriggerEvent = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.TriggerEvent;
 using MarkJobResultArgs = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.MarkJobResultArgs;
+using IPIJobState = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.JobState;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 {

@@ -50,4 +50,6 @@ public enum JobState
     STOPPED_WITH_VALID_RESULTS = 1 << 29,
     STOP_REQUESTED = Stopping,
     Stopped = 1 << 30,
+    // The name the debug mark job gives an installed job.
+    HasBeenInstalled = Installed,
 }
