@@ -1,5 +1,8 @@
 // Stands in for the host framework's Siemens.Automation.CommonServices.Library class CoreObjectExtensions, as the PLC
 // languages name it: the library's extensions of core objects (beside the object frame's own CoreObjectExtensions).
+using Siemens.Automation.Basics.DataBinding;
+using Siemens.Automation.ObjectFrame;
+
 namespace Siemens.Automation.CommonServices.Library
 {
     public static class CoreObjectExtensions
@@ -8,6 +11,18 @@ namespace Siemens.Automation.CommonServices.Library
         public static T GetLogicObject<T>(this Siemens.Automation.ObjectFrame.ICoreObject coreObject) where T : class
         {
             return Siemens.Automation.Basics.ServiceProviderHelper.AccessService<T>(coreObject);
+        }
+
+        /// <summary>The property adapter of the full name among the object's properties; null where it has none.</summary>
+        public static IPropertyAdapter GetAdapter(this ICoreObject coreObject, string name)
+        {
+            return (coreObject?.GetCoreService(typeof(IPropertyContainer)) as IPropertyContainer)?[name];
+        }
+
+        /// <summary>The property adapter of the full name among the properties of the library object's core object.</summary>
+        public static IPropertyAdapter GetAdapter(this ILogicObject logicObject, string name)
+        {
+            return logicObject?.CoreObject.GetAdapter(name);
         }
     }
 }
