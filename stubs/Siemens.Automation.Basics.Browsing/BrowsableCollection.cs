@@ -92,6 +92,12 @@ namespace Siemens.Automation.Basics.Browsing
             return index >= 0 && index < m_Items.Count && Remove(m_Items[index]);
         }
 
+        /// <summary>As <see cref="RemoveAt(int)"/>; the flag the framework takes with it changes nothing here.</summary>
+        public bool RemoveAt(int index, bool flag)
+        {
+            return RemoveAt(index);
+        }
+
         public bool Remove(IBrowsable item)
         {
             int index = m_Items.IndexOf(item);
@@ -151,6 +157,12 @@ namespace Siemens.Automation.Basics.Browsing
                 return;
             }
             CollectionChangedEvent?.Invoke(this, args);
+        }
+
+        /// <summary>A change told in the terms of the component model: the listeners rebuild the collection.</summary>
+        protected void InvokeCollectionChangedEvent(System.ComponentModel.CollectionChangeEventArgs args)
+        {
+            ForceRebuildCollection();
         }
 
         int m_Suspended;

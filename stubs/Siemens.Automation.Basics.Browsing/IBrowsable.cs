@@ -7,6 +7,6 @@ namespace Siemens.Automation.Basics.Browsing
         bool IsLink { get; }
         bool SupportsMultiRelationQuery { get; }
         IBrowsableTypeInfo GetBrowsableType();
-        IBrowsableCollection GetRelatedObjects(string[] relationNames, IBrowsingFilter filter, IBrowsingSorter sorter, string[] preloadAttributes, BrowsableCollectionBehavior collectionBehavior);
+        IBrowsableCollection GetRelatedObjects(string[] relationNames, IBrowsingFilter filter, IBrowsingSorter sorter, string[] preloadAttributes = null, BrowsableCollectionBehavior collectionBehavior = BrowsableCollectionBehavior.None);
     }
 }

@@ -8,5 +8,9 @@ namespace Siemens.Automation.Basics.Extensions
     {
         public static T GetService<T>(this object serviceSource) where T : class
             => (serviceSource as IServiceProvider)?.GetService(typeof(T)) as T;
+
+        /// <summary>The object itself where it is a T, else the service of that type it provides.</summary>
+        public static T GetInterface<T>(this object serviceSource) where T : class
+            => ExtendedServices.GetInterface<T>(serviceSource);
     }
 }

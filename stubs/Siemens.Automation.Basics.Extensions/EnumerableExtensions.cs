@@ -12,6 +12,12 @@ namespace Siemens.Automation.Basics.Extensions
             return items == null || !items.Any();
         }
 
+        /// <summary>The same, for a sequence of objects of no declared type (e.g. a command's objects).</summary>
+        public static bool IsNullOrEmpty(this System.Collections.IEnumerable items)
+        {
+            return items == null || !items.Cast<object>().Any();
+        }
+
         /// <summary>Runs the action on each item, in order.</summary>
         public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
         {

@@ -7,6 +7,6 @@ namespace Siemens.Automation.Basics
 
         /// <summary>The DLC of type <typeparamref name="T"/>; false (and null) if there is none.</summary>
         bool TryGet<T>(out T dlc) where T : class;
-        T Get<T>(string serviceId) where T : class;
+        new T Get<T>(string serviceId) where T : class;
     }
 }

@@ -5,5 +5,8 @@ namespace Siemens.Automation.Basics
     {
         /// <summary>The service of type <typeparamref name="T"/>; null if there is none.</summary>
         T Get<T>() where T : class;
+
+        /// <summary>The service loaded under the id, as a <typeparamref name="T"/>; null if there is none.</summary>
+        T Get<T>(string serviceId) where T : class;
     }
 }

@@ -25,6 +25,12 @@ namespace Siemens.Automation.Basics
             m_Loaded = true;
         }
 
+        /// <summary>The icon, as an image.</summary>
+        public ImageResource(Icon icon)
+            : this(icon?.ToBitmap())
+        {
+        }
+
         /// <summary>The image of that name in the resources of the resource class.</summary>
         public ImageResource(Type resourceType, string iconIdOrFilename)
         {

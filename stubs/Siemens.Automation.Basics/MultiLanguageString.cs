@@ -40,6 +40,9 @@ namespace Siemens.Automation.Basics
         public object[] Substitutions { get; } = new object[0];
 
         public string ResourceId { get; }
+
+        /// <summary>What identifies the text: the resource type's full name and the resource id, or the text given as is.</summary>
+        public string UniqueId => ResourceType != null ? ResourceType.FullName + "." + ResourceId : m_Text;
         public Type ResourceType { get; }
 
         /// <summary>Whether the text is given, or its resource is found.</summary>

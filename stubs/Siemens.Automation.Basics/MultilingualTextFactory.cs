@@ -21,6 +21,12 @@ namespace Siemens.Automation.Basics
             return new MultilingualText(text);
         }
 
+        /// <summary>The text with its placeholders ({0} ...) filled with the arguments.</summary>
+        public static MultilingualText CreateStringBased(string text, MultilingualText[] arguments)
+        {
+            return new MultilingualText(arguments != null && arguments.Length > 0 ? string.Format(CultureInfo.CurrentCulture, text, arguments.Select(argument => (object)argument?.ToString()).ToArray()) : text);
+        }
+
         /// <summary>
         /// The text of the resource, formatted with the arguments if there are any; the resource id
         /// itself where the assembly or the resource is not found.

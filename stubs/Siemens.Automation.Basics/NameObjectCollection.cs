@@ -23,12 +23,28 @@ namespace Siemens.Automation.Basics
 
         public int Count => m_Values.Count;
 
-        public ICollection Keys => m_Values.Keys;
+        public KeysCollection Keys => new KeysCollection(m_Values.Keys);
 
         public void Remove(string name) => m_Values.Remove(name);
 
         public void Clear() => m_Values.Clear();
 
         public IEnumerator GetEnumerator() => m_Values.GetEnumerator();
+
+        /// <summary>The names of the collection, in the order added.</summary>
+        public class KeysCollection : ICollection
+        {
+            readonly ICollection m_Keys;
+
+            internal KeysCollection(ICollection keys) { m_Keys = keys; }
+
+            public bool Contains(string name) => m_Keys.Cast<string>().Contains(name);
+
+            public int Count => m_Keys.Count;
+            public object SyncRoot => m_Keys.SyncRoot;
+            public bool IsSynchronized => m_Keys.IsSynchronized;
+            public void CopyTo(System.Array array, int index) => m_Keys.CopyTo(array, index);
+            public IEnumerator GetEnumerator() => m_Keys.GetEnumerator();
+        }
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.CommonServices.ReleaseManagement
 {
     public interface IProjectCompatibilityForServicePack
     {
+        /// <summary>Enables the feature set of the service pack version in the open project; false where it can't.</summary>
+        bool TryEnableServicePackFeatureSet(System.Version servicePackVersion);
     }
 }

@@ -12,5 +12,8 @@ namespace Siemens.Automation.CommonServices.ReleaseManagement
         bool AreProductsInstalled(System.Collections.Generic.IEnumerable<Siemens.Automation.ObjectFrame.ICoreObject> targets);
         /// <summary>Tells the user, in the feedback context, which products the targets need that are missing.</summary>
         void ShowMissingProductFeedback(System.Collections.Generic.IEnumerable<Siemens.Automation.ObjectFrame.ICoreObject> targets, Siemens.Automation.CommonServices.IFeedbackContext feedbackContext, Siemens.Automation.CommonServices.IMessageCell parent = null);
+
+        /// <summary>The same, as a message of the class given.</summary>
+        void ShowMissingProductFeedback(System.Collections.Generic.IEnumerable<Siemens.Automation.ObjectFrame.ICoreObject> targets, Siemens.Automation.CommonServices.IFeedbackContext feedbackContext, Siemens.Automation.CommonServices.MessageClass messageClass);
     }
 }

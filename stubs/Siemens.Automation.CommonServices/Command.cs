@@ -9,7 +9,7 @@ namespace Siemens.Automation.CommonServices
             CommandID = commandId;
         }
 
-        public string CommandID { get; }
+        public string CommandID { get; set; }
 
         public Siemens.Automation.Basics.NameObjectCollection Arguments { get; set; }
 

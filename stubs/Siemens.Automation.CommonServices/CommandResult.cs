@@ -3,6 +3,10 @@ namespace Siemens.Automation.CommonServices
 {
     public class CommandResult
     {
+        public CommandResult()
+        {
+        }
+
         public CommandResult(CommandReturnCodes returnCode)
         {
             ReturnCode = returnCode;
@@ -12,6 +16,12 @@ namespace Siemens.Automation.CommonServices
             : this(returnCode)
         {
             ReturnValue = returnValue;
+        }
+
+        public CommandResult(CommandReturnCodes returnCode, object returnValue, System.Exception exception)
+            : this(returnCode, returnValue)
+        {
+            Exception = exception;
         }
 
         public CommandReturnCodes ReturnCode { get; set; }

@@ -5,7 +5,7 @@ namespace Siemens.Automation.CommonServices
     {
         CommandResult CommandResult { get; set; }
         object ContextObject { get; set; }
-        string CommandID { get; }
+        string CommandID { get; set; }
         Siemens.Automation.Basics.NameObjectCollection Arguments { get; set; }
         System.Collections.IList CommandObjects { get; set; }
         /// <summary>The target the command is meant for, or null.</summary>

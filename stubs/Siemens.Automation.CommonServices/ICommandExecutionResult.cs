@@ -1,11 +1,8 @@
-// Stands in for the host framework's Siemens.Automation.CommonServices.ICommandExecutionResult.
+// Stands in for the host framework's Siemens.Automation.CommonServices.ICommandExecutionResult: the executed command
+// itself, with its result and the arguments it put there (e.g. the object it made).
 namespace Siemens.Automation.CommonServices
 {
-    public interface ICommandExecutionResult
+    public interface ICommandExecutionResult : ICommand
     {
-        CommandResult CommandResult { get; }
-
-        /// <summary>The arguments of the executed command, with what it put there (e.g. the object it made).</summary>
-        Siemens.Automation.Basics.NameObjectCollection Arguments { get; }
     }
 }

@@ -4,5 +4,7 @@ namespace Siemens.Automation.CommonServices
 {
     public interface ICommandInfo
     {
+        /// <summary>Where the command's target is loaded from.</summary>
+        ICommandRoutingInfo RoutingInfo { get; }
     }
 }

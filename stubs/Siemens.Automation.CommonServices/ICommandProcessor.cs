@@ -11,6 +11,9 @@ namespace Siemens.Automation.CommonServices
         ICommandProcessorResult Execute(ICommand command, CommandProcessingStrategy strategy);
         void UpdateUI(ICommandUIUpdate updateUi, ICommand command);
         bool IsCommandBeingExecuted { get; }
+
+        /// <summary>What is known of the command's id (its routing to its targets); empty for an unknown one.</summary>
+        ICommandInfo[] FindCommandInfo(ICommand command);
         /// <summary>Raised before a command runs (the root command of the run in the arguments).</summary>
         event System.EventHandler<CommandCancelEventArgs> Executing;
         /// <summary>Raised after a command ran.</summary>

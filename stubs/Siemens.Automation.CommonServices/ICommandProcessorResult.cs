@@ -1,9 +1,8 @@
 // Stand-in for the host framework: Siemens.Automation.CommonServices.ICommandProcessorResult, what the command
-// processor gives back for a command it ran.
+// processor gives back for a command it ran: the command, with its result.
 namespace Siemens.Automation.CommonServices
 {
-    public interface ICommandProcessorResult
+    public interface ICommandProcessorResult : ICommand
     {
-        CommandResult CommandResult { get; }
     }
 }

@@ -11,6 +11,32 @@ namespace Siemens.Automation.FrameApplication.ViewManager
     {
         T m_Control;
         bool m_ControlCreated;
+        readonly bool m_NotifyVisibleChanged;
+        bool m_Visible;
+
+        public AbstractViewDlc()
+        {
+        }
+
+        /// <summary>A view that is told (OnVisibleChanged) when the framework shows or hides it.</summary>
+        public AbstractViewDlc(bool notifyVisibleChanged)
+        {
+            m_NotifyVisibleChanged = notifyVisibleChanged;
+        }
+
+        /// <summary>Whether the framework shows the view.</summary>
+        public bool Visible
+        {
+            get { return m_Visible; }
+            set
+            {
+                if (m_Visible == value)
+                    return;
+                m_Visible = value;
+                if (m_NotifyVisibleChanged)
+                    OnVisibleChanged();
+            }
+        }
 
         public IWorkingContext WorkingContext { get; private set; }
 

@@ -4,7 +4,7 @@ using Siemens.Automation.Basics;
 
 namespace Siemens.Automation.Multiuser.Classification
 {
-    public class ObjectClassificationBase
+    public class ObjectClassificationBase : IObjectClassification
     {
         /// <summary>Whether changes to the object may be pended; false comes with the reason.</summary>
         public virtual bool CanPendChange(out MultilingualText rationale)

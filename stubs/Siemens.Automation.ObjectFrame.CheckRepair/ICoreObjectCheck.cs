@@ -3,7 +3,7 @@ using Siemens.Automation.ObjectFrame.Meta;
 using System.Collections.Generic;
 namespace Siemens.Automation.ObjectFrame.CheckRepair
 {
-    public interface ICoreObjectCheck
+    public interface ICoreObjectCheck : ICheck
     {
         IEnumerable<TypeId> ConsideredObjectTypes { get; }
         void Check(ICoreObject coreObject, Siemens.Automation.ObjectFrame.ConsistencyService.IResult result);

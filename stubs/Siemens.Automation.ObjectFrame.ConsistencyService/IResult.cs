@@ -3,5 +3,10 @@ namespace Siemens.Automation.ObjectFrame.ConsistencyService
 {
     public interface IResult
     {
+        /// <summary>Reports an error of the check (its message id and text).</summary>
+        void AddError(string id, string text);
+
+        /// <summary>Reports a warning of the check (its message id and text).</summary>
+        void AddWarning(string id, string text);
     }
 }

@@ -34,13 +34,11 @@ namespace Siemens.Automation.ObjectFrame.Extensions
         }
 
         /// <summary>The object's subtype (e.g. of a system folder): its expando attribute "Subtype".</summary>
-        public static string GetCoreSubtype(this ICoreObject coreObject)
+        /// <remarks>Generic, so that where the program's own GetCoreSubtype of an ICoreObject is in scope too, that one is taken.</remarks>
+        public static string GetCoreSubtype<TCoreObject>(this TCoreObject coreObject) where TCoreObject : ICoreObject
         {
             return (coreObject.GetAttributeSet(typeof(ICoreExpandoAttributes)) as IGenericAttributeSet)?.GetAttribute("Subtype") as string;
         }
-
-        /// <summary>The object's subtype, as <see cref="GetCoreSubtype"/> gives it.</summary>
-        public static string GetSubtype(this ICoreObject coreObject) => coreObject.GetCoreSubtype();
 
         /// <summary>The object takes the name: its expando attribute "Name".</summary>
         public static void SetName(this ICoreObject coreObject, string name)

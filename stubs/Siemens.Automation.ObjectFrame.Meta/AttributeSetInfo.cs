@@ -30,6 +30,10 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         public AttributeInfoCollection Attributes { get; }
 
+        /// <summary>The package of the loaded interface type of the set's name (no assembly where none is loaded).</summary>
+        public IPackageInfo Package => new PackageInfo(FullName == null ? null
+            : AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(FullName)).FirstOrDefault(t => t != null)?.Assembly.GetName().Name);
+
         /// <summary>The attribute set of the interface type <paramref name="attributeSetType"/>: one with generated code, else an expando set.</summary>
         public static IAttributeSetInfo Of(Type attributeSetType)
         {

@@ -18,5 +18,8 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         /// <summary>The attributes by name, and by their slot in the set.</summary>
         AttributeInfoCollection Attributes { get; }
+
+        /// <summary>The package the attribute set comes from (the assembly of its interface).</summary>
+        IPackageInfo Package { get; }
     }
 }

@@ -25,5 +25,8 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         /// <summary>The package the type comes from (its texts' assembly).</summary>
         IPackageInfo Package { get; }
+
+        /// <summary>Whether objects of this type may link to objects of the type given.</summary>
+        bool CanLinkTo(IObjectTypeInfo targetType);
     }
 }

@@ -5,5 +5,8 @@ namespace Siemens.Automation.ObjectFrame.Meta
     public interface IPackageInfo
     {
         string ResourceAssembly { get; }
+
+        /// <summary>The assembly that holds the package's interfaces (e.g. its attribute sets).</summary>
+        string InterfaceAssembly { get; }
     }
 }

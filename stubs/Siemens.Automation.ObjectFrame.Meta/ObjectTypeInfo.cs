@@ -29,6 +29,9 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         public IPackageInfo Package => new PackageInfo(MetaInfo.FindModelType(Id)?.Assembly.GetName().Name);
 
+        /// <summary>The objects in memory link to objects of any known type.</summary>
+        public bool CanLinkTo(IObjectTypeInfo targetType) => targetType != null;
+
         public IRelationInfoCollection Relations => new RelationInfoCollection(MetaInfo.RelationsOf(MetaInfo.FindModelType(Id)));
     }
 }

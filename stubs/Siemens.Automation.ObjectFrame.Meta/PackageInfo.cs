@@ -9,5 +9,8 @@ namespace Siemens.Automation.ObjectFrame.Meta
         }
 
         public string ResourceAssembly { get; }
+
+        /// <summary>The model's interfaces live in the same assembly as its classes.</summary>
+        public string InterfaceAssembly => ResourceAssembly;
     }
 }

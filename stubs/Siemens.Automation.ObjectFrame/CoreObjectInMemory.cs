@@ -96,6 +96,17 @@ namespace Siemens.Automation.ObjectFrame
             (Context as CoreContext)?.Changed(this, ObjectChanges.Link(new LinkChange(relation, target, true)));
         }
 
+        /// <summary>Adds the link at the position among the relation's links (at the end for a position past them).</summary>
+        internal void InsertLink(RelationId relation, ICoreObject target, int index)
+        {
+            if (!m_Links.TryGetValue(relation, out List<ICoreObject> linked))
+            {
+                m_Links[relation] = linked = new List<ICoreObject>();
+            }
+            linked.Insert(Math.Max(0, Math.Min(index, linked.Count)), target);
+            (Context as CoreContext)?.Changed(this, ObjectChanges.Link(new LinkChange(relation, target, true)));
+        }
+
         /// <summary>Removes the links to <paramref name="target"/> (deleted), reporting each.</summary>
         internal void RemoveLinks(ICoreObject target)
         {
@@ -155,6 +166,8 @@ namespace Siemens.Automation.ObjectFrame
         public bool IsDeleted { get; internal set; }
 
         public bool IsDeleting => false;
+
+        public bool IsValid => !IsDeleted;
 
         public ICoreObject GetParent() => Parent;
 

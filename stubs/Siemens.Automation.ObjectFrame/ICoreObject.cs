@@ -43,6 +43,9 @@ namespace Siemens.Automation.ObjectFrame
 
         bool IsDeleting { get; }
 
+        /// <summary>Whether the object may still be used (it was not deleted).</summary>
+        bool IsValid { get; }
+
         /// <summary>The object this object was created under, or null.</summary>
         ICoreObject GetParent();
 

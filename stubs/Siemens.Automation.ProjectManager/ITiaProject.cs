@@ -10,5 +10,17 @@ namespace Siemens.Automation.ProjectManager
 
         /// <summary>Raised after the project was saved under another name or in another folder.</summary>
         event System.EventHandler<TiaProjectEventArgs> SavedAs;
+
+        /// <summary>Raised when the project is about to close.</summary>
+        event System.EventHandler Closing;
+
+        /// <summary>The persistence holding the project's objects.</summary>
+        Siemens.Automation.ObjectFrame.ICorePersistence MainPersistence { get; }
+
+        /// <summary>The project's root object.</summary>
+        object RootObject { get; }
+
+        /// <summary>Whether the project is a library (opened as a project).</summary>
+        bool IsLibrary { get; }
     }
 }

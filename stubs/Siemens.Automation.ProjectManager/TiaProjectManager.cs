@@ -33,6 +33,14 @@ namespace Siemens.Automation.ProjectManager
             public Siemens.Automation.Basics.IWorkingContext WorkingContext { get; set; }
 
             public event System.EventHandler<TiaProjectEventArgs> SavedAs;
+
+            public event System.EventHandler Closing;
+
+            public Siemens.Automation.ObjectFrame.ICorePersistence MainPersistence { get; set; }
+
+            public object RootObject { get; set; }
+
+            public bool IsLibrary { get; set; }
         }
     }
 }

@@ -50,6 +50,18 @@ namespace Siemens.Automation.UI.Controls
                 return control != null && s_Registered.TryGetValue(control, out ErrorProvider provider) ? provider : null;
         }
 
+        /// <summary>The error info (rollout) last set for the control, null when there is none.</summary>
+        public static RolloutInfo GetErrorInfo(Control control) => RolloutInfo.GetRollOutInfo(control);
+
+        /// <summary>Keeps the error info for the control; the provider registered for it shows its description unless it is Ok.</summary>
+        public static void SetErrorInfo(Control control, RolloutInfo errorInfo)
+        {
+            errorInfo?.SetRollout(control);
+            bool showsError = errorInfo != null && errorInfo.ErrorState != Siemens.Automation.Basics.DataBinding.ErrorState.Ok
+                && errorInfo.ErrorState != Siemens.Automation.Basics.DataBinding.ErrorState.NoError;
+            GetErrorProvider(control)?.SetError(control, showsError ? errorInfo.ErrorDescription ?? string.Empty : string.Empty);
+        }
+
         /// <summary>Shows the error of the control with the text the listeners give for its rollout.</summary>
         public void ShowError(Control control, object errorText, Siemens.Automation.Basics.DataBinding.ErrorState errorState)
         {

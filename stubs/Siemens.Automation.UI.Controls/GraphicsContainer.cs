@@ -18,5 +18,12 @@ namespace Siemens.Automation.UI.Controls
         public bool UseMnemonic { get; set; }
 
         public bool UseVisualStyleBackColor { get; set; }
+
+        /// <summary>Whether the control takes the size of its image.</summary>
+        public GraphicsContainerResizeModes ResizeMode
+        {
+            get { return SizeMode == System.Windows.Forms.PictureBoxSizeMode.AutoSize ? GraphicsContainerResizeModes.ResizeControltoBitmap : GraphicsContainerResizeModes.NoResize; }
+            set { SizeMode = value == GraphicsContainerResizeModes.ResizeControltoBitmap ? System.Windows.Forms.PictureBoxSizeMode.AutoSize : System.Windows.Forms.PictureBoxSizeMode.Normal; }
+        }
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.Umac.BL.UserManagement.Authentication
 {
     public class CurrentUserChangedEventArgs : System.EventArgs
     {
+        /// <summary>The user signed in now; null where nobody is.</summary>
+        public System.Security.Principal.IIdentity UserIdentity { get; set; }
     }
 }

@@ -13,6 +13,7 @@ namespace Siemens.Welrator.Common.Toolbox
         private readonly int m_Upper;
 
         public ArrayDimensionUsingInts(int lower, int upper)
+            : base(lower, upper)
         {
             m_Lower = lower;
             m_Upper = upper;

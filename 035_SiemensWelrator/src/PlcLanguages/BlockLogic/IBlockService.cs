@@ -24,7 +24,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         IDataBlock CreateDatablock(ICoreObject parent, string name, int number, DatablockTypeStructure datablockType, ProgrammingLanguage language, NameObjectCollection initialValues);
 
-        bool IsNameUnique(ICoreObject scopeObject, string proposedName, ExtendedBlockType trefType, TRefBehaviour trefBehaviour);
+        // Without a behaviour the check is the one the new technology object dialog makes for its data blocks.
+        bool IsNameUnique(ICoreObject scopeObject, string proposedName, ExtendedBlockType trefType, TRefBehaviour trefBehaviour = TRefBehaviour.NamespaceProtected);
+
+        string GetUniqueName(ICoreObject parent, string proposedName);
 
         int GetPreviousFreeBlockNumber(ICoreObject parent, BlockClass type, int fromNumber);
 

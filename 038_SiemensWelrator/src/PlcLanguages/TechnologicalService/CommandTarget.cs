@@ -196,7 +196,7 @@ namespace Siemens.Welrator.PlcLanguages.TechnologicalService
                 string errorMsg = string.Empty;
                 // If the dialog cannot initialise, the error text is logged and the command still
                 // reports Handled.
-                if (dialog.Init(ref errorMsg) != InitStatus.Init_Ok)
+                if (dialog.Init(ref errorMsg) != NewToInfo.OK)
                 {
                   if (m_FeedbackContext != null)
                   {

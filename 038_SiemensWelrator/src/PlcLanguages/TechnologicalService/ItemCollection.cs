@@ -10,7 +10,7 @@ namespace Siemens.Welrator.PlcLanguages.TechnologicalService
     /// give their items typed (CollectionItems); the XML serializer fills a collection through Add.
     /// </summary>
     [Serializable]
-    public abstract class ItemCollection<TParent, TItem> : ICollection<TItem>
+    public abstract class ItemCollection<TParent, TItem> : IList<TItem>
     {
         private readonly List<TItem> m_Items = new List<TItem>();
 
@@ -81,6 +81,27 @@ namespace Siemens.Welrator.PlcLanguages.TechnologicalService
         public bool Remove(TItem item)
         {
             return m_Items.Remove(item);
+        }
+
+        public TItem this[int index]
+        {
+            get { return CollectionItems[index]; }
+            set { CollectionItems[index] = value; }
+        }
+
+        public int IndexOf(TItem item)
+        {
+            return CollectionItems.IndexOf(item);
+        }
+
+        public void Insert(int index, TItem item)
+        {
+            CollectionItems.Insert(index, item);
+        }
+
+        public void RemoveAt(int index)
+        {
+            CollectionItems.RemoveAt(index);
         }
 
         public IEnumerator<TItem> GetEnumerator()

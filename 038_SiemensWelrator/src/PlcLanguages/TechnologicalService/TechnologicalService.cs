@@ -772,7 +772,7 @@ namespace Siemens.Welrator.PlcLanguages.TechnologicalService
                 ICoreObject createdObject = blockService.CreateDatablock(folderData, name, -1, newImplementation,
                         ProgrammingLanguage.UNDEFINED,
                     // NameService attributes:
-                        null);
+                        null)?.CoreObject;
 
                 return createdObject;
             }
@@ -968,7 +968,7 @@ namespace Siemens.Welrator.PlcLanguages.TechnologicalService
             string serviceId = GetServiceId(coreObject);
             if (!string.IsNullOrEmpty(serviceId))
             {
-                IDlc dlc = this.m_WorkingContext.DlcManager.Load(serviceId);
+                IDlc dlc = this.m_WorkingContext.DlcManager.Load(serviceId) as IDlc;
                 IObjectClassifier objectClassifier= GetInterface<IObjectClassifier>(dlc);
                 IObjectClassification objectClassification;
                 if (objectClassifier != null)

@@ -916,6 +916,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online
             string ICommand.CommandID
             {
                 get => throw new NotImplementedException();
+                set => throw new NotImplementedException();
             }
 
             ICommandInfo ICommand.CommandInfo

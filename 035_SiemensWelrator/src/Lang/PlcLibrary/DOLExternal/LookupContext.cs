@@ -20,6 +20,10 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
         // Fields
         private LookupOption m_Options;
 
+        // Contexts callers name: searching the PLC first and loading the concrete part are what no option changes.
+        public const LookupOption SearchPlc = LookupOption.None;
+        public const LookupOption LoadConcreteInfo = LookupOption.None;
+
         // Properties
         public IIECPLObject Block { get; private set; }        
 

@@ -167,11 +167,11 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
                     for (int i = parentTO.ChildrenMessage.Count - 1; i >= 0; i--)
                     {
                         IMessageCell pbMsg = parentTO.ChildrenMessage[i];
-                        MemberID mid = (pbMsg.LocationNavigator as ILocationNavigatorInternal)?.MemberID;
+                        MemberID? mid = (pbMsg.LocationNavigator as ILocationNavigatorInternal)?.MemberID;
                         // Any message whose location member path lies under this technology
                         // object's member is dropped, including messages on nested members,
                         // because those errors are reported through the block interface instead.
-                        if (mid != null && mid.StartsWithIdPath(toProxyDOL.Member.MemberID))
+                        if (mid != null && mid.Value.StartsWithIdPath(toProxyDOL.Member.MemberID))
                         {
                             parentTO.ChildrenMessage.Remove(pbMsg);
                         }

@@ -314,7 +314,7 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
             var tosorted = TOProxy.GetTOProxies(Block);
             // The proxies are kept in declaration order, so a binary search finds where this one
             // goes; AppendIndex places it after entries that compare equal.
-            var index = tosorted.BinarySearchInline(new TOProxyMemberComparer(this), BinarySearchType.AppendIndex);
+            var index = tosorted.BinarySearchInline<ICoreObject, TOProxyMemberComparer>(new TOProxyMemberComparer(this), BinarySearchType.AppendIndex);
             Block.CoreObject.InsertLink(TechnologicalDataBlockProxyData.InRelations.TOProxy, TOProxyDAC.CoreObject, index);
             TOProxyDAC.CoreObject.AddLink(TechnologicalDataBlockProxyData.TOProxySource, TOProxyDAC.ProxySourceCoreObject);
 

@@ -10,5 +10,8 @@ namespace Siemens.Welrator.HwConfiguration.Model
         public const string FullName = "Siemens.Welrator.HwConfiguration.Model.S7ControllerTargetData";
 
         public static readonly TypeId TypeId = GeneratedCodeHelper.CreateTypeId(221405);
+
+        /// <summary>The objects whose target the controller target is.</summary>
+        public static readonly RelationId InverseTarget = Siemens.Automation.ObjectFrame.CoreObject.InRelations.InverseTarget;
     }
 }

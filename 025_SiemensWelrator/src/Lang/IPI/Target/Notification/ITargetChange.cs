@@ -6,5 +6,9 @@ namespace Siemens.Welrator.Lang.IPI.Target.Notification
     public interface ITargetChange
     {
         IIpiTargetNotificationDescription Changes { get; }
+
+        Siemens.Automation.ObjectFrame.Notification.NotificationType NotificationType { get; }
+
+        Siemens.Welrator.Lang.IPI.Target.BL.IIpiTargetInstanceProxy ChangedObject { get; }
     }
 }

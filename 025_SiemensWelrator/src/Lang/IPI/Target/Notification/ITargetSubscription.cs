@@ -12,6 +12,11 @@ namespace Siemens.Welrator.Lang.IPI.Target.Notification
     public interface ITargetSubscription
     {
         ITargetSubscription AddInstanceCreation();
+        ITargetSubscription AddInstanceDeletion();
+        ITargetSubscription AddTrefCreation();
+        ITargetSubscription AddTrefDeletion();
+        ITargetSubscription AddNotifyAttribute(IpiTargetAttributes attribute);
+        void Subscribe(Action<ITargetChanges> callback);
         void Unsubscribe();
     }
 }

@@ -1,0 +1,10 @@
+// Stands in for the host framework's Siemens.Automation.UI.Controls enum GraphicsContainerResizeModes, as the PLC
+// languages name it: whether an image control keeps its size or takes the size of its image.
+namespace Siemens.Automation.UI.Controls
+{
+    public enum GraphicsContainerResizeModes
+    {
+        NoResize,
+        ResizeControltoBitmap,
+    }
+}
