@@ -12,5 +12,9 @@ namespace OpcUa.Itf.Interfaces.Services
         bool IsByteString(IStructureItem item, out uint value);
         bool IsGuid(IStructureItem item, out uint value);
         bool IsDynamicArray(IStructureItem item, out uint value);
+
+        /// <summary>The name of the OPC UA data type the item stands for (LocalizedText, ByteString, Guid,
+        /// DynamicArray), or null; a code other than 0 where the item can't be told.</summary>
+        string GetComplexDataType(IStructureItem item, out uint errorCode);
     }
 }

@@ -11,6 +11,18 @@ namespace Siemens.Automation.Basics.Browsing
             Hints = hints;
         }
 
+        /// <summary>No change told: the listeners rebuild all.</summary>
+        public BrowsableCollectionChangedEventArgs()
+            : this(new BrowsableCollectionEventArgs[0])
+        {
+        }
+
+        /// <summary>The change of one element.</summary>
+        public BrowsableCollectionChangedEventArgs(BrowsableCollectionEventArgs hint)
+            : this(new[] { hint })
+        {
+        }
+
         public IList<BrowsableCollectionEventArgs> Hints { get; }
         public bool HasHints => Hints != null && Hints.Count > 0;
     }

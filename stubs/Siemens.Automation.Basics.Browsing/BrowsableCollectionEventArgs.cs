@@ -4,11 +4,12 @@ namespace Siemens.Automation.Basics.Browsing
 {
     public class BrowsableCollectionEventArgs : System.EventArgs
     {
-        public BrowsableCollectionEventArgs(IBrowsable browsable, int oldIndex, int newIndex)
+        /// <summary>The element, the index it was found at (filter index) and the one it was put at (insert index).</summary>
+        public BrowsableCollectionEventArgs(IBrowsable browsable, int filterIndex, int insertIndex)
         {
             Browsable = browsable;
-            OldIndex = oldIndex;
-            NewIndex = newIndex;
+            OldIndex = filterIndex;
+            NewIndex = insertIndex;
         }
 
         public IBrowsable Browsable { get; }

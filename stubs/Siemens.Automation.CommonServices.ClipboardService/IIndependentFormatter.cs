@@ -7,5 +7,8 @@ namespace Siemens.Automation.CommonServices.ClipboardService
 
         /// <summary>The object goes on the clipboard in the role.</summary>
         void Add(object clipboardObject, ClipboardObjectRoles role);
+
+        /// <summary>Where the copied objects come from (the scope a paste resolves their references in).</summary>
+        ScopePath SourceScopePath { get; set; }
     }
 }

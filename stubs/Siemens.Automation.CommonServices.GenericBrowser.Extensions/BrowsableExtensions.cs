@@ -15,6 +15,12 @@ namespace Siemens.Automation.CommonServices.GenericBrowser.Extensions
                 ?? (browsable as IServiceProvider)?.GetService(typeof(IPropertyContainer)) as IPropertyContainer;
         }
 
+        /// <summary>A service of the browsable: the browsable itself where it is of the type asked, else the service it provides.</summary>
+        public static T GetService<T>(this IBrowsable browsable) where T : class
+        {
+            return browsable as T ?? (browsable as IServiceProvider)?.GetService(typeof(T)) as T;
+        }
+
         /// <summary>The adapter of the named property, null if the browsable has no such property.</summary>
         public static IPropertyAdapter PropertyAdapter(this IBrowsable browsable, string propertyName)
         {

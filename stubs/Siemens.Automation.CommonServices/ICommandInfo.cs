@@ -6,5 +6,8 @@ namespace Siemens.Automation.CommonServices
     {
         /// <summary>Where the command's target is loaded from.</summary>
         ICommandRoutingInfo RoutingInfo { get; }
+
+        /// <summary>Whether the command acts on objects (and can't run without them).</summary>
+        bool RequiresCommandObjects { get; }
     }
 }

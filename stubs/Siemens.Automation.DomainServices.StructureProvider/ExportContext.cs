@@ -13,6 +13,9 @@ namespace Siemens.Automation.DomainServices.StructureProvider
         TypeExportSDT,
         TypeExportUDT,
         Inline,
-    NULL
+    NULL,
+        // The whole PLC, and the dictionary of its data types.
+        PLC,
+        DataTypeDictionaryExport,
     }
 }

@@ -14,5 +14,8 @@ namespace Siemens.Automation.ObjectFrame.Events
 
         /// <summary>The object the event is about.</summary>
         public ICoreObject CoreObject { get; }
+
+        /// <summary>The same object, under the name some listeners read it by.</summary>
+        public ICoreObject Object => CoreObject;
     }
 }

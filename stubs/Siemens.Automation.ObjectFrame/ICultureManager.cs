@@ -1,7 +1,7 @@
 // Stands in for the host framework's Siemens.Automation.ObjectFrame.ICultureManager.
 namespace Siemens.Automation.ObjectFrame
 {
-    public interface ICultureManager
+    public interface ICultureManager : System.IServiceProvider
     {
         System.Globalization.CultureInfo EditingCulture { get; }
         /// <summary>The cultures the project's texts are kept in.</summary>

@@ -3,5 +3,7 @@ namespace Siemens.Automation.ObjectFrame
 {
     public interface ICultureManagerReadEvents
     {
+        /// <summary>Raised when the culture texts are edited in changes.</summary>
+        event System.EventHandler EditingCultureChangedEvent;
     }
 }

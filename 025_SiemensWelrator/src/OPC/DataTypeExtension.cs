@@ -24,7 +24,7 @@ namespace Siemens.Welrator.OPC
             return TryGetMappedDataTypeName(name) ?? name;
         }
 
-        public static string RealName(string fenroViaypeName)
+        public static string RealName(this string fenroViaypeName)
         {
             return TryGetMappedDataTypeName(fenroViaypeName) ?? fenroViaypeName;
         }

@@ -453,6 +453,11 @@ namespace Siemens.Welrator.OPC
                 SimaticStructuresType = 2400,
                 SimaticSystemStructures = 3500,
                 SimaticSystemStructuresType = 2500,
+                // The structure types as the exporters name them.
+                WelratorStructures = SimaticStructures,
+                WelratorStructuresType = SimaticStructuresType,
+                WelratorSystemStructures = SimaticSystemStructures,
+                WelratorSystemStructuresType = SimaticSystemStructuresType,
             }
 
             /// <summary>

@@ -35,6 +35,11 @@ namespace Siemens.Welrator.OPC
         /// <summary>
         /// Passing the same index twice makes the browse name use the main index.
         /// </summary>
+        // Without a namespace the node is in the Siemens namespace, as the method declarations whose arguments ask for it.
+        public static OpcUANodeIdAttributeString CreateStringNodeId(string name, string displayName)
+        {
+            return CreateStringNodeId(name, displayName, OpcConstants.OpcNamespaces.NamespaceIndex.Siemens);
+        }
         public static OpcUANodeIdAttributeString CreateStringNodeId(string name, string displayName, OpcConstants.OpcNamespaces.NamespaceIndex nameSpaceIndex)
         {
             return CreateStringNodeId(name, displayName, nameSpaceIndex, nameSpaceIndex);

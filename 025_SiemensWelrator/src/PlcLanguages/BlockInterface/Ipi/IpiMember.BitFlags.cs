@@ -15,4 +15,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.Ipi
         ThisMember = 0x01,
         Initialized = 0x80,
     }
+
+    internal static class IpiMemberFlagsExtensions
+    {
+        /// <summary>
+        /// Returns true only when every bit in values is set, so HasAll(None) is always true.
+        /// </summary>
+        public static bool HasAll(this IpiMemberFlags flags, IpiMemberFlags values)
+        {
+            return (flags & values) == values;
+        }
+    }
 }

@@ -138,7 +138,7 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
         }
 
         public static ICoreObjectCollection GetAllObjects(ICorePersistence persistence,
-            string[] types)
+            params string[] types)
         {
             var queryString =
                 ("USING Siemens.Automation.ObjectFrame " +

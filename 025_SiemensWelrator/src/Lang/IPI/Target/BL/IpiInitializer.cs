@@ -9,6 +9,7 @@ using Siemens.Welrator.Lang.IPI.DOLInternal.Notifications;
 using Siemens.Welrator.Lang.IPI.File.BL;
 using Siemens.Welrator.Lang.IPI.Target.Notification;
 using Siemens.Welrator.Lang.IPI.Utilities;
+using Toggles = Siemens.Welrator.Lang.IPI.Utilities.Toggles;
 
 namespace Siemens.Welrator.Lang.IPI.Target.BL
 {
