@@ -8,5 +8,6 @@ namespace Siemens.Automation.Basics.Collections.Generic
         public PEDictionary() { }
         public PEDictionary(int capacity) : base(capacity) { }
         public PEDictionary(IDictionary<TKey, TValue> items) : base(items) { }
+        public PEDictionary(IEqualityComparer<TKey> comparer) : base(comparer) { }
     }
 }
