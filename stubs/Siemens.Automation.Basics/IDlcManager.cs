@@ -16,6 +16,9 @@ namespace Siemens.Automation.Basics
         /// <summary>What is known of the DLCs that offer one of the filter's interfaces, without loading them.</summary>
         System.Collections.Generic.IEnumerable<IDlcMetaInfo> FindDlcMetaInfos(DlcLoadFilter filter);
 
+        /// <summary>The DLCs that offer one of the filter's interfaces, loaded.</summary>
+        System.Collections.Generic.IEnumerable<object> Load(DlcLoadFilter filter);
+
         /// <summary>Unloads the DLC; false where it was not loaded.</summary>
         bool Unload(object dlc);
     }

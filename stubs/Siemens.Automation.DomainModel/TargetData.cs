@@ -20,5 +20,7 @@ namespace Siemens.Automation.DomainModel
         public static readonly RelationId SWObjectsBelongingToMe = GeneratedCodeHelper.CreateRelationId(7743008);
         /// <summary>The items of the target.</summary>
         public static readonly RelationId TargetItems = GeneratedCodeHelper.CreateRelationId(7743009);
+        /// <summary>The folders of the target (e.g. its program blocks folder).</summary>
+        public static readonly RelationId Folders = GeneratedCodeHelper.CreateRelationId(7743022);
     }
 }

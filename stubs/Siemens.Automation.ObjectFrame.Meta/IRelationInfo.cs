@@ -7,6 +7,9 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         string Name { get; }
 
+        /// <summary>The name a query names the relation by.</summary>
+        string FullName { get; }
+
         /// <summary>Whether the relation is abstract (only its specializations hold links).</summary>
         bool IsAbstract { get; }
 

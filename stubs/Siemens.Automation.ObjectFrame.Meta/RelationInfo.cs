@@ -14,6 +14,9 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         public string Name { get; }
 
+        /// <summary>Queries name the relation of the objects in memory by its name.</summary>
+        public string FullName => Name;
+
         /// <summary>The relations of the model classes hold links themselves: none is abstract.</summary>
         public bool IsAbstract => false;
 

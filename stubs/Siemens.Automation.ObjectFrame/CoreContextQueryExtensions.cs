@@ -36,6 +36,12 @@ namespace Siemens.Automation.ObjectFrame
             return context.GetCoreObjectCollection(query, startObjects, CollectionFlag.Default);
         }
 
+        /// <summary>The objects the query selects in the whole context, as the context fills a collection by default.</summary>
+        public static ICoreObjectCollection GetCoreObjectCollection(this ICoreContext context, IQueryExpression query)
+        {
+            return context.GetCoreObjectCollection(query, new ICoreObject[0], CollectionFlag.Default);
+        }
+
         /// <summary>The objects the query selects in the whole context.</summary>
         public static ICoreObjectCollection GetCoreObjectCollection(this ICoreContext context, IQueryExpression query, CollectionFlag flags)
         {

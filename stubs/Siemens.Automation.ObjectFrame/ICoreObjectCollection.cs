@@ -9,6 +9,6 @@ namespace Siemens.Automation.ObjectFrame
     {
         new int Count { get; }
 
-        new ICoreObject this[int index] { get; }
+        new ICoreObject this[int index] { get; set; }
     }
 }

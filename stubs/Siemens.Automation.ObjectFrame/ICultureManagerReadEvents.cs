@@ -4,6 +4,6 @@ namespace Siemens.Automation.ObjectFrame
     public interface ICultureManagerReadEvents
     {
         /// <summary>Raised when the culture texts are edited in changes.</summary>
-        event System.EventHandler EditingCultureChangedEvent;
+        event System.EventHandler<System.EventArgs> EditingCultureChangedEvent;
     }
 }

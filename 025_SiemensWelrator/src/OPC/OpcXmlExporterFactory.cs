@@ -239,7 +239,7 @@ namespace Siemens.Welrator.OPC
             // above, e.g. Input becomes "Inputs", and Memory stays "Memory".
             if (si.IsTag())
             {
-                var range = si.GetWelratorAddressRange();
+                var range = si.GetSimaticAddressRange();
                 switch (range)
                 {
                     case SimaticAddressRange.Undefined:
@@ -450,7 +450,7 @@ namespace Siemens.Welrator.OPC
                     Feedback.MessageId message = Feedback.MessageId.CC_OPC_UA_EXPORT_FAILED;
                     if (si.IsTag())
                     {
-                        var range = si.GetWelratorAddressRange();
+                        var range = si.GetSimaticAddressRange();
                         switch (range)
                         {
                             case SimaticAddressRange.Undefined:

@@ -240,6 +240,11 @@ namespace Start.Entries
                     .Select(t => new MetaInfo(ServiceId(t) ?? t.FullName)).ToArray();
             }
 
+            IEnumerable<object> IDlcManager.Load(DlcLoadFilter filter)
+            {
+                return ((IDlcManager)this).FindDlcMetaInfos(filter).Select(info => Dlc.Load(info.ServiceId)).Where(dlc => dlc != null).ToArray();
+            }
+
             bool IDlcManager.Unload(object dlc) => Dlc.Unload(dlc);
 
             public T Get<T>() where T : class

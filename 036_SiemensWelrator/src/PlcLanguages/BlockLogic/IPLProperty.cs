@@ -360,7 +360,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     {
       // Every member of Is needs a case here, otherwise the new member falls through to the
       // exception below.
-      switch (property)
+      switch ((Is)property)
       {
         case IecplProperty.Is.None:
           return IecplObjectChangeTypes.None;

@@ -655,7 +655,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 			return (flags & aFlag) == aFlag;
 		}
 
-		public static ICoreObject GetLibElementFromRoot(ICoreObject root, ICoreObject blockOrTarget = null, bool returnTRef = true, ICoreObject copyVersionElement = null, bool inverseDependsOn = false)
+		public static ICoreObject GetLibElementFromRoot(this ICoreObject root, ICoreObject blockOrTarget = null, bool returnTRef = true, ICoreObject copyVersionElement = null, bool inverseDependsOn = false)
 		{
 			if (root == null)
 			{

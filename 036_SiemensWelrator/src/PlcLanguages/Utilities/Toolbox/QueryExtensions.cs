@@ -440,7 +440,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
                                  "OR folder." + typeof(ICoreAttributes).FullName + ".Subtype = 'ProgramUnitsFolder' ";
             
             var select = "SELECT target.OBJECTS FROM DERIVED(" + ControllerTargetData.FullName + ") target, " +
-                         "target->" + meta.GetRelation(DomainModel.TargetData.Folders).FullName + " folder " + 
+                         "target->" + meta.GetRelation(Siemens.Automation.DomainModel.TargetData.Folders).FullName + " folder " + 
                          whereClause;
             
             IQueryExpression q = persistence.CreateQuery(select);
@@ -478,7 +478,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
                 "OR folder." + typeof(ICoreAttributes).FullName + ".Subtype = 'ProgramUnitsFolder' ";
 
             var select = "SELECT target.OBJECTS FROM DERIVED(" + ControllerTargetData.FullName + ") target, " +
-                         "target->" + meta.GetRelation(DomainModel.TargetData.Folders).FullName + " folder " + whereClause;
+                         "target->" + meta.GetRelation(Siemens.Automation.DomainModel.TargetData.Folders).FullName + " folder " + whereClause;
 
             IQueryExpression q = persistence.CreateQuery(select);
 
@@ -507,7 +507,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
                 "WHERE folder." + typeof(ICoreAttributes).FullName + ".Subtype = 'ProgramUnitsFolder' ";
 
             var select = "SELECT target.OBJECTS FROM DERIVED(" + ControllerTargetData.FullName + ") target, " +
-                         "target->" + meta.GetRelation(DomainModel.TargetData.Folders).FullName + " folder " + whereClause;
+                         "target->" + meta.GetRelation(Siemens.Automation.DomainModel.TargetData.Folders).FullName + " folder " + whereClause;
 
             // This query is created on the project context, while the other persistence queries
             // are created on the persistence itself.
@@ -562,7 +562,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
         /// </summary>
         private static bool HasAnyFolder(ICoreObject coreObject, params string[] folderSubtypes)
         {
-            using (var folders = coreObject.GetLinkedObjects(DomainModel.TargetData.Folders))
+            using (var folders = coreObject.GetLinkedObjects(Siemens.Automation.DomainModel.TargetData.Folders))
             {
                 return folders.Cast<ICoreObject>()
                     .Any(folder => folderSubtypes
