@@ -23,6 +23,9 @@ namespace Siemens.Automation.Basics
 
         public int Count => m_Values.Count;
 
+        /// <summary>Whether the collection holds any named value.</summary>
+        public bool HasKeys => m_Values.Count > 0;
+
         public KeysCollection Keys => new KeysCollection(m_Values.Keys);
 
         public void Remove(string name) => m_Values.Remove(name);

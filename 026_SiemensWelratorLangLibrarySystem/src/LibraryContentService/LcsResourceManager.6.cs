@@ -151,7 +151,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
                             }
                             // newEntry: true marks this as the creating version. UsingByLibVersion
                             // versions are saved with false.
-                            SaveLibVersionsForLibGuid(internalElementNode.TreeType, majorVersion, minorVersion, internalElementNode.LibGuid, newEntry: true, internalElementNode.TypeGuid, plcList, internalElementNode.PlcSpecificaHt, libGuidMajorMinorVersionHtPlcContainedLanguageLevelHt);
+                            SaveLibVersionsForLibGuid(internalElementNode.TreeType, majorVersion, minorVersion, internalElementNode.LibGuid, createdBy: true, internalElementNode.TypeGuid, plcList, internalElementNode.PlcSpecificaHt, libGuidMajorMinorVersionHtPlcContainedLanguageLevelHt);
                             if (TypeGuidPlcHtTypeInfoHt.TryGetValue(internalElementNode.TypeGuid, out var plcTypeInfoHt))
                             {
                                 // For a known type GUID, every PLC of this element must have an
@@ -218,7 +218,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
                                         SaveLibVersionsForTypeGuid(usingMajorVersion, usingMinorVersion, internalElementNode.LibGuid, usingPlcTypeInfoHt[plc].LibVersionsList);
                                     }
                                 }
-                                SaveLibVersionsForLibGuid(internalElementNode.TreeType, usingMajorVersion, usingMinorVersion, internalElementNode.LibGuid, newEntry: false, internalElementNode.TypeGuid, plcList, internalElementNode.PlcSpecificaHt, libGuidMajorMinorVersionHtPlcContainedLanguageLevelHt);
+                                SaveLibVersionsForLibGuid(internalElementNode.TreeType, usingMajorVersion, usingMinorVersion, internalElementNode.LibGuid, createdBy: false, internalElementNode.TypeGuid, plcList, internalElementNode.PlcSpecificaHt, libGuidMajorMinorVersionHtPlcContainedLanguageLevelHt);
                             }
                         }
                     }

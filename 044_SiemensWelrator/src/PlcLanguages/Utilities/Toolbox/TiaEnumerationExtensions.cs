@@ -1,5 +1,5 @@
 using System;
-using Siemens.Automation.Basics.Collections.Generic;
+using System.Collections.Generic;
 
 namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
 {
@@ -11,7 +11,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
     /// <summary>
     /// Tries to get a given value from a dictionary.
     /// </summary>
-    public static V TryGetValue<K, V>(this PEDictionary<K, V> dict, K key)
+    public static V TryGetValue<K, V>(this IDictionary<K, V> dict, K key)
     {
       // A null dictionary is a caller error, unlike a missing key.
       if (dict == null)

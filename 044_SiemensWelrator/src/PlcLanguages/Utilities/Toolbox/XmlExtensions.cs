@@ -113,7 +113,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
         }
 
         /// <summary>The attribute read by the caller's parser; the default when it is missing.</summary>
-        public static T ParseAttribute<T>(this XmlReader reader, string name, Func<string, T> parse, T defaultValue)
+        public static T ParseAttribute<T>(this XmlReader reader, string name, Func<string, T> parse, T defaultValue = default(T))
         {
             if (parse == null)
             {

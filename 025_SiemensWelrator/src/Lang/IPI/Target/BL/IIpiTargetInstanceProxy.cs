@@ -6,5 +6,13 @@ namespace Siemens.Welrator.Lang.IPI.Target.BL
     public interface IIpiTargetInstanceProxy
     {
         Siemens.Automation.ObjectFrame.ICoreObject CoreObject { get; }
+
+        System.Guid IpiInstanceId { get; }
+
+        string InstanceType { get; }
+
+        string Name { get; }
+
+        uint RId { get; }
     }
 }

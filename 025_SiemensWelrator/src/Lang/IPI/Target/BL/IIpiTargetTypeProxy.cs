@@ -10,5 +10,7 @@ namespace Siemens.Welrator.Lang.IPI.Target.BL
     public interface IIpiTargetTypeProxy
     {
         System.Guid IpiTypeId { get; }
+
+        string Name { get; }
     }
 }

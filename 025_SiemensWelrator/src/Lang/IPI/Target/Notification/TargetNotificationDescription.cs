@@ -9,11 +9,11 @@ namespace Siemens.Welrator.Lang.IPI.Target.Notification
     {
         private readonly IList<IpiTargetAttributes> m_Attributes;
 
-        public TargetNotificationDescription(NotificationType notificationType, bool objectCreated, bool objectDeleted, bool isTRef, params IpiTargetAttributes[] attributes)
+        public TargetNotificationDescription(NotificationType notificationType, bool notifyCreated, bool notifyDeleted, bool isTRef, params IpiTargetAttributes[] attributes)
         {
             NotificationType = notificationType;
-            ObjectCreated = objectCreated;
-            ObjectDeleted = objectDeleted;
+            ObjectCreated = notifyCreated;
+            ObjectDeleted = notifyDeleted;
             IsTRef = isTRef;
             // A null params array gives an empty list, and the list is copied so later additions
             // do not change the caller's array.
