@@ -17,7 +17,7 @@ namespace Siemens.Automation.Basics
         System.Collections.Generic.IEnumerable<IDlcMetaInfo> FindDlcMetaInfos(DlcLoadFilter filter);
 
         /// <summary>The DLCs that offer one of the filter's interfaces, loaded.</summary>
-        System.Collections.Generic.IEnumerable<object> Load(DlcLoadFilter filter);
+        IDlc[] Load(DlcLoadFilter filter);
 
         /// <summary>Unloads the DLC; false where it was not loaded.</summary>
         bool Unload(object dlc);

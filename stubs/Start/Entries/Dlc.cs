@@ -240,9 +240,9 @@ namespace Start.Entries
                     .Select(t => new MetaInfo(ServiceId(t) ?? t.FullName)).ToArray();
             }
 
-            IEnumerable<object> IDlcManager.Load(DlcLoadFilter filter)
+            IDlc[] IDlcManager.Load(DlcLoadFilter filter)
             {
-                return ((IDlcManager)this).FindDlcMetaInfos(filter).Select(info => Dlc.Load(info.ServiceId)).Where(dlc => dlc != null).ToArray();
+                return ((IDlcManager)this).FindDlcMetaInfos(filter).Select(info => Dlc.Load(info.ServiceId)).OfType<IDlc>().ToArray();
             }
 
             bool IDlcManager.Unload(object dlc) => Dlc.Unload(dlc);
