@@ -31,5 +31,8 @@ namespace Siemens.Automation.CommonServices
 
         /// <summary>The exception the command ended with (null where it ended without one).</summary>
         public System.Exception Exception { get; set; }
+
+        /// <summary>The feedback (messages) the command gave back, or null.</summary>
+        public object ReturnFeedback { get; set; }
     }
 }

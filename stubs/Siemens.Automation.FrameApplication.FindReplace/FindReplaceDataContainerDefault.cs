@@ -15,6 +15,12 @@ namespace Siemens.Automation.FrameApplication.FindReplace
 
         public FindReplaceDisabledButton DisabledButtons { get; set; }
 
+        /// <summary>The texts searched for last, most recent first, as the dialog offers them.</summary>
+        public System.Collections.Generic.List<string> FindMRUList { get; } = new System.Collections.Generic.List<string>();
+
+        /// <summary>The replacement texts used last, most recent first.</summary>
+        public System.Collections.Generic.List<string> ReplaceWithMRUList { get; } = new System.Collections.Generic.List<string>();
+
         /// <summary>Whether the dialog offers the option and whether it is set; the stand-in has no dialog to set them in.</summary>
         public void SetSearchOptions(FindReplaceOption option, bool supported, bool enabled)
         {
