@@ -12,5 +12,9 @@ namespace Siemens.Automation.Basics.Extensions
         /// <summary>The object as the given type; null where it is none.</summary>
         public static T As<T>(this object source) where T : class
             => source as T;
+
+        /// <summary>The object itself where it is a T, else the service of that type it provides.</summary>
+        public static T GetInterface<T>(this object serviceSource) where T : class
+            => ExtendedServices.GetInterface<T>(serviceSource);
     }
 }

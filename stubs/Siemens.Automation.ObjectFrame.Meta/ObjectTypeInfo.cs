@@ -34,6 +34,9 @@ namespace Siemens.Automation.ObjectFrame.Meta
         /// <summary>The loaded model types of this type and of the types derived from it.</summary>
         public IObjectTypeInfoCollection AllDerivedTypes => new ObjectTypeInfoCollection(MetaInfo.DerivedModelTypeIds(MetaInfo.FindModelType(Id)).Select(id => (IObjectTypeInfo)new ObjectTypeInfo(id)));
 
+        /// <summary>The objects in memory link to objects of any known type.</summary>
+        public bool CanLinkTo(IObjectTypeInfo targetType) => targetType != null;
+
         public IRelationInfoCollection Relations => new RelationInfoCollection(MetaInfo.RelationsOf(MetaInfo.FindModelType(Id)));
     }
 }
