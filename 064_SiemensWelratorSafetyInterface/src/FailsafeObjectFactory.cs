@@ -53,7 +53,7 @@ namespace Siemens.Welrator.Safety.Interface
 
         // create method for FBlock from automation interface
         /// <inheritdoc/>
-        public T CreateBlock<T>(Simatic.PlcLanguages.BlockLogic.IBlock block, FBlockExtensions.FBlockIdentity blockIdentity)
+        public T CreateBlock<T>(Siemens.Welrator.PlcLanguages.BlockLogic.IBlock block, FBlockExtensions.FBlockIdentity blockIdentity)
             where T : class, IFObject
         {
             if (block == null)

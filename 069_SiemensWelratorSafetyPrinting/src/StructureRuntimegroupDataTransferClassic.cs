@@ -151,7 +151,7 @@ namespace Siemens.Welrator.Safety.Printing
             }
         }
 
-        private void TableTransferGetLeafRowContent(Simatic.HwConfiguration.FHwcn.Safety.Printing.IPrintNode printNode, XmlWriter xw)
+        private void TableTransferGetLeafRowContent(Siemens.Welrator.HwConfiguration.FHwcn.Safety.Printing.IPrintNode printNode, XmlWriter xw)
         {
             if (printNode is null)
             {

@@ -21,7 +21,7 @@ namespace Siemens.Welrator.Safety.Common.BlockGeneration
 	{
 		private IFCodeBlock SourceBlock { get; }
 
-		internal BlockCopyCreator(IFCodeBlock sourceBlock, IFailsafeObjectFactory objectFactory, IBlocksFinder blocksFinder, Simatic.Safety.Interface.Feedback.ICompileFeedbackProvider feedbackProvider, IBlockService blockService, IBlockClassificationHeaderDecorator classificationHeaderDecorator) : base(objectFactory, blocksFinder, feedbackProvider, blockService, classificationHeaderDecorator, sourceBlock.FCpu)
+		internal BlockCopyCreator(IFCodeBlock sourceBlock, IFailsafeObjectFactory objectFactory, IBlocksFinder blocksFinder, Siemens.Welrator.Safety.Interface.Feedback.ICompileFeedbackProvider feedbackProvider, IBlockService blockService, IBlockClassificationHeaderDecorator classificationHeaderDecorator) : base(objectFactory, blocksFinder, feedbackProvider, blockService, classificationHeaderDecorator, sourceBlock.FCpu)
 		{
 			SourceBlock = sourceBlock;
 		}

@@ -36,7 +36,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
         private readonly Dictionary<IUnspecificCpu, IFolder> m_SystemSafetyCompilerFolder;
         private readonly Dictionary<IUnspecificCpu, IFolder> m_SystemSafetyIODriverFolder;
 
-        private Simatic.PlcLanguages.BlockLogic.IBlockService m_BlockService;
+        private Siemens.Welrator.PlcLanguages.BlockLogic.IBlockService m_BlockService;
         private IDefaultBlocknameService m_DefaultBlocknameService;
 
         private IClassicCompileFactory CompileFactory { get; set; }

@@ -11,7 +11,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CompileSignature
     using Siemens.Welrator.Safety.Interface.FOM;
     using Siemens.Welrator.Safety.Interface.FOM.Supplements;
     using Siemens.Welrator.Safety.Interface.Trees.Coded;
-    using KeyValuePair = System.Collections.Generic.KeyValuePair<Simatic.Safety.Interface.Compiler.Plus.CompileSignature.CodeBlockExpectationKind, Simatic.Safety.Interface.Compiler.Plus.CompileSignature.ICodeBlockExpectationDataElement>;
+    using KeyValuePair = System.Collections.Generic.KeyValuePair<Siemens.Welrator.Safety.Interface.Compiler.Plus.CompileSignature.CodeBlockExpectationKind, Siemens.Welrator.Safety.Interface.Compiler.Plus.CompileSignature.ICodeBlockExpectationDataElement>;
 
     /// <summary>
     /// Collects propagation-expectation values for a whole block and for each call to a block; both

@@ -18,7 +18,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Library.Data
     internal class StackData : IStackData
     {
         private readonly Stack<IIfElement> m_PositionsStack;
-        private Simatic.Safety.Compiler.Plus.CodedProtection.Tracer.ITracerDescription m_LastTracerDescription;
+        private Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Tracer.ITracerDescription m_LastTracerDescription;
         /// <summary>
         /// Guards AssignTracerAktValue so the start value is written only once per instance.
         /// </summary>

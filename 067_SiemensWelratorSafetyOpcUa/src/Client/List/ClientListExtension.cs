@@ -15,12 +15,12 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.List
     using global::OpcUa.Itf.Interfaces.ProductExtension.Client;
     using global::OpcUa.Itf.Interfaces.ProductExtension.Server.CompileExtension;
     using OpcUa.Base.Feedback;
-    using Simatic.OpcUa.Base.Types;
+    using Siemens.Welrator.OpcUa.Base.Types;
     using Server.ConsistencyCheck;
-    using Simatic.OpcUa.BusinessLogic;
-    using Simatic.OpcUa.BusinessLogic.Nodes;
-    using Simatic.OpcUa.Base.Types.UaDataTypeMapper;
-    using Simatic.Lang.Types.DOLExternal.TypeSystem;
+    using Siemens.Welrator.OpcUa.BusinessLogic;
+    using Siemens.Welrator.OpcUa.BusinessLogic.Nodes;
+    using Siemens.Welrator.OpcUa.Base.Types.UaDataTypeMapper;
+    using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
     using Opc = OpcUa.Base.ConsistencyCheck;
 
     internal class ClientListExtension : AbstractDlc, IClientListExtension

@@ -1,16 +1,16 @@
 namespace Siemens.Welrator.Safety.Tia.AccessControl.SpecialAccessUseCases;
 
-using Simatic.HwConfiguration.Model;
-using Simatic.Safety.Interface.FOM;
+using Siemens.Welrator.HwConfiguration.Model;
+using Siemens.Welrator.Safety.Interface.FOM;
 using System.Collections.Generic;
 using System.Linq;
 using Automation.ObjectFrame;
 using Automation.ObjectFrame.DomainModel;
-using Simatic.HwConfiguration.FHwcn.Safety;
+using Siemens.Welrator.HwConfiguration.FHwcn.Safety;
 using Automation.CommonServices;
-using Simatic.PlcLanguages.InterfaceEditor.InterfaceGrid;
-using Simatic.Lang.Model.Libraries;
-using Simatic.Safety.Interface.Utilities;
+using Siemens.Welrator.PlcLanguages.InterfaceEditor.InterfaceGrid;
+using Siemens.Welrator.Lang.Model.Libraries;
+using Siemens.Welrator.Safety.Interface.Utilities;
 
 /// <summary>
 /// Base class that provides already implemented methods for derived classes.

@@ -1,11 +1,11 @@
 namespace Siemens.Welrator.Safety.Tia.AccessControl.SpecialAccessUseCases;
 
 using Automation.CommonServices;
-using Simatic.PlcLanguages.InterfaceEditor.InterfaceGrid;
-using Simatic.Safety.Interface.FOM;
+using Siemens.Welrator.PlcLanguages.InterfaceEditor.InterfaceGrid;
+using Siemens.Welrator.Safety.Interface.FOM;
 using System.Collections.Generic;
 using System.Linq;
-using Simatic.HwConfiguration.FHwcn.Safety;
+using Siemens.Welrator.HwConfiguration.FHwcn.Safety;
 
 /// <summary>
 /// Use case for determining the touched fCpus when deleting fObjects on core level such as a folder instead of the deletion command on fObject level.

@@ -1,12 +1,12 @@
 namespace Siemens.Welrator.Safety.Tia.AccessControl.SpecialAccessUseCases;
 
-using Simatic.Safety.Interface;
+using Siemens.Welrator.Safety.Interface;
 using System.Collections.Generic;
 using Automation.CommonServices;
-using Simatic.HwConfiguration.FHwcn.Safety;
-using Simatic.Safety.Interface.FOM;
-using Simatic.Safety.Interface.ServiceContainer;
-using Simatic.Safety.Interface.Utilities;
+using Siemens.Welrator.HwConfiguration.FHwcn.Safety;
+using Siemens.Welrator.Safety.Interface.FOM;
+using Siemens.Welrator.Safety.Interface.ServiceContainer;
+using Siemens.Welrator.Safety.Interface.Utilities;
 
 /// <summary>
 /// SpecialAccessUseCaseFactory.

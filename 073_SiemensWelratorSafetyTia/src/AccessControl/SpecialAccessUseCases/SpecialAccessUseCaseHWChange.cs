@@ -5,7 +5,7 @@ using Interface.FOM;
 using System.Collections.Generic;
 using System.Linq;
 using Automation.ObjectFrame;
-using Simatic.HwConfiguration.FHwcn.Safety;
+using Siemens.Welrator.HwConfiguration.FHwcn.Safety;
 
 /// <summary>
 /// Use case for HW config changes where Command.CommandObjects are retrieved differently.

@@ -3,12 +3,12 @@ namespace Siemens.Welrator.Safety.Tia.AccessControl.SpecialAccessUseCases;
 using Automation.CommonServices;
 using Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Model;
-using Simatic.Safety.Interface.FOM;
+using Siemens.Welrator.Safety.Interface.FOM;
 using System.Collections.Generic;
 using System.Linq;
-using Simatic.HwConfiguration.FHwcn.Safety;
-using Simatic.Lang.Model.Libraries;
-using Simatic.Safety.Interface.Utilities;
+using Siemens.Welrator.HwConfiguration.FHwcn.Safety;
+using Siemens.Welrator.Lang.Model.Libraries;
+using Siemens.Welrator.Safety.Interface.Utilities;
 
 /// <summary>
 /// Use case for InstructionProfile commands where Command.CommandObjects are retrieved differently.

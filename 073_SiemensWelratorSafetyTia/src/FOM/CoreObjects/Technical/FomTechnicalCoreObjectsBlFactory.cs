@@ -179,7 +179,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical
         /// <see cref="IFomTechnicalCoreObjectsBlFactory.CreateInterfaceSection(Siemens.Simatic.Lang.BlockInterface.DOLExternal.Section, Additionals.IBlockRootMemberProvider)"/>.
         /// </summary>
         public IInterfaceSection CreateInterfaceSection(
-            Simatic.Lang.BlockInterface.DOLExternal.Section section, IBlockRootMemberProvider parent)
+            Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section section, IBlockRootMemberProvider parent)
         {
             // Each interface section receives a newly created multi-language text resolver.
             return new InterfaceSection(section, parent, this, CreateMultiLanguageBlockTextResolver());
@@ -196,7 +196,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical
         /// <summary>
         /// <see cref="IFomTechnicalCoreObjectsBlFactory.CreateFDataMember(IMember)"/>
         /// </summary>
-        public IFDataMember CreateFDataMember(Simatic.PlcLanguages.Public.BlockInterface.IMember member)
+        public IFDataMember CreateFDataMember(Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember member)
         {
             return BlockInterfaceFactory.CreateFDataMember(member, SyntaxCheck);
         }
@@ -205,7 +205,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical
         /// <see cref="IFomTechnicalCoreObjectsBlFactory.CreateFDataMember(IMember, IInterface)"/>
         /// </summary>
         public IFDataMember CreateFDataMember(
-            Simatic.PlcLanguages.Public.BlockInterface.IMember member, IInterface @interface)
+            Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember member, IInterface @interface)
         {
             return BlockInterfaceFactory.CreateFDataMember(member, @interface, SyntaxCheck);
         }
@@ -786,7 +786,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical
 	    /// <summary>
 	    /// <see cref="IFomTechnicalCoreObjectsBlFactory.CreateFEventData(ICoreObject, Lang.Blocks.DOLExternal.IOBEventBase)"/>
 	    /// </summary>
-	    public IFEventData CreateFEventData(ICoreObject coreObj, Simatic.Lang.Blocks.DOLExternal.IOBEventBase eventBase)
+	    public IFEventData CreateFEventData(ICoreObject coreObj, Siemens.Welrator.Lang.Blocks.DOLExternal.IOBEventBase eventBase)
 	    {
 		    // Every event base passed in is modelled as cyclic-interrupt event data, whatever its
 		    // actual kind.

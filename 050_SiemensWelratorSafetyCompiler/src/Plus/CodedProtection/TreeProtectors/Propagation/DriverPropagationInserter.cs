@@ -3,8 +3,8 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.P
 	using BSignature.Interface;
 	using Factory;
 	using Interface.Trees.Coded;
-	using Simatic.Safety.Interface.FOM.Supplements;
-	using Simatic.Safety.Interface.Trees.Coded;
+	using Siemens.Welrator.Safety.Interface.FOM.Supplements;
+	using Siemens.Welrator.Safety.Interface.Trees.Coded;
 
 	/// <summary>
 	/// Used when a block contains only calls, so StartBlock and FinishBlock have no work to do.

@@ -9,8 +9,8 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.P
 	using ParameterDefinitions.BSignature;
 	using ParameterDefinitions.DSignature;
 
-	using Simatic.Safety.Interface.Trees.Coded;
-	using Simatic.Safety.Interface.Trees.Coded.Factory;
+	using Siemens.Welrator.Safety.Interface.Trees.Coded;
+	using Siemens.Welrator.Safety.Interface.Trees.Coded.Factory;
 
 
 	/// <summary>

@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.P
 	using BSignature.Interface;
 	using Factory;
 
-	using Simatic.Safety.Interface.Trees.Coded;
+	using Siemens.Welrator.Safety.Interface.Trees.Coded;
 
 	internal class GlobalPropagationInfo : IGlobalPropagationInfo
 	{

@@ -26,7 +26,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.P
 		internal GlobalPropagationSumConnecter(
 			IIdentifierMappingFactory identifierMappingFactory,
 			ICodedProtectionValueFactory valueCreatorFactory,
-			Simatic.Safety.Interface.Trees.Coded.Factory.IInterfaceValueFactory interfaceValueFactory,
+			Siemens.Welrator.Safety.Interface.Trees.Coded.Factory.IInterfaceValueFactory interfaceValueFactory,
 			PropagationSumConnection propagationSumConnection)
 			: base(valueCreatorFactory, interfaceValueFactory, propagationSumConnection.Macro, propagationSumConnection.Call)
 		{

@@ -9,7 +9,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.P
 	using ParameterDefinitions.BSignature;
 	using ParameterDefinitions.Propagation;
 
-	using Simatic.Safety.Interface.Trees.Coded;
+	using Siemens.Welrator.Safety.Interface.Trees.Coded;
 
 	/// <summary>
 	/// Cover variant: it also wires the global expectation and input 3 with block signature 3,
@@ -23,7 +23,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.P
 		internal GlobalPropagationSumCoverConnecter(
 			IIdentifierMappingFactory identifierMappingFactory,
 			ICodedProtectionValueFactory valueCreatorFactory,
-			Simatic.Safety.Interface.Trees.Coded.Factory.IInterfaceValueFactory interfaceValueFactory,
+			Siemens.Welrator.Safety.Interface.Trees.Coded.Factory.IInterfaceValueFactory interfaceValueFactory,
 			PropagationSumCoverConnection propagationSumConnection)
 			: base(identifierMappingFactory, valueCreatorFactory, interfaceValueFactory, propagationSumConnection)
 		{

@@ -2,8 +2,8 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.P
 {
 	using Interface.Trees.Coded;
 
-	using Simatic.Safety.Interface.CompileInterface;
-	using Simatic.Safety.Interface.Trees.Coded;
+	using Siemens.Welrator.Safety.Interface.CompileInterface;
+	using Siemens.Welrator.Safety.Interface.Trees.Coded;
 
 	using System.Collections.Generic;
 	using System.Linq;

@@ -1,7 +1,7 @@
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.Propagation
 {
 	using Interface.Trees.Coded;
-	using Simatic.Safety.Interface.Trees.Coded;
+	using Siemens.Welrator.Safety.Interface.Trees.Coded;
 
 	/// <summary>
 	/// Adds the data that only the cover macro needs.

@@ -4,6 +4,6 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
 {
     internal interface ILibElementGuidExtractor
     {
-        Guid GetVersionGuidOfLibraryBlock(Simatic.Safety.Interface.FOM.IFBlock libraryBlock);
+        Guid GetVersionGuidOfLibraryBlock(Siemens.Welrator.Safety.Interface.FOM.IFBlock libraryBlock);
     }
 }

@@ -5,9 +5,9 @@ using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components
 {
-    using Simatic.Safety.Interface.Trees.Coded;
-    using Simatic.Safety.Interface;
-    using Simatic.Safety.Interface.FOM;
+    using Siemens.Welrator.Safety.Interface.Trees.Coded;
+    using Siemens.Welrator.Safety.Interface;
+    using Siemens.Welrator.Safety.Interface.FOM;
 
     /// <summary>
     /// Signature data for a block call instruction. Most call-specific properties give false, an

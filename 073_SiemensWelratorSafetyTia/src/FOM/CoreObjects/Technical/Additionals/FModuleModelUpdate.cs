@@ -309,9 +309,9 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
 
         private IFModuleModel ModuleModel { get; }
 
-        private Simatic.Safety.Model.IFModuleInfo ModuleInfo => ModuleModel.ModuleInfo;
+        private Siemens.Welrator.Safety.Model.IFModuleInfo ModuleInfo => ModuleModel.ModuleInfo;
 
-        private Simatic.Safety.Model.IFIODataStructure DataStructure => ModuleModel.DataStructure;
+        private Siemens.Welrator.Safety.Model.IFIODataStructure DataStructure => ModuleModel.DataStructure;
 
         public event EventHandler ModuleChanged;
 

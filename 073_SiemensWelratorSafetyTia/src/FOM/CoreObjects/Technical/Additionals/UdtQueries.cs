@@ -8,7 +8,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
     using Siemens.Automation.DomainModel;
     using Automation.ObjectFrame.Extensions;
     using Automation.ObjectFrame.Filter;
-    using Simatic.Safety.Tia.FOM.Supplements.Functional;
+    using Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional;
     using Siemens.Welrator.Lang.Model.Blocks;
 
     /// <summary>

@@ -45,7 +45,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
       }
     }
 
-    public Simatic.Lang.PlcLibrary.DOLExternal.VelvoTroLibTargetAccess LibTargetAccess
+    public Siemens.Welrator.Lang.PlcLibrary.DOLExternal.VelvoTroLibTargetAccess LibTargetAccess
     {
       get
       {

@@ -20,9 +20,9 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
     {
         #region Fields
 
-        private readonly Simatic.Safety.Interface.FOM.IFChannelAddressing m_ChannelAddressing;
-        private readonly Simatic.Safety.Interface.FOM.IFSubChannels m_SubChannels;
-        private readonly Simatic.Safety.Interface.FOM.IFChannelType m_ChannelType;
+        private readonly Siemens.Welrator.Safety.Interface.FOM.IFChannelAddressing m_ChannelAddressing;
+        private readonly Siemens.Welrator.Safety.Interface.FOM.IFSubChannels m_SubChannels;
+        private readonly Siemens.Welrator.Safety.Interface.FOM.IFChannelType m_ChannelType;
         private IFModule m_FModule;
         #endregion
 

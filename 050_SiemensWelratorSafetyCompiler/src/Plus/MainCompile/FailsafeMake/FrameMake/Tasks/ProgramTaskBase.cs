@@ -81,7 +81,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
         /// <summary>
         ///     Ensures that the passed libraryBlock's block number is valid in the fCpu blocknumber areas
         /// </summary>
-        protected void AdaptBlockNumber(Simatic.Safety.Interface.FOM.IFBlock fBlock, DOLExternal.TypeSystem.BlockClass blockType, string blockName)
+        protected void AdaptBlockNumber(Siemens.Welrator.Safety.Interface.FOM.IFBlock fBlock, DOLExternal.TypeSystem.BlockClass blockType, string blockName)
         {
             // Only data blocks, functions and function blocks have a block number range; any other
             // class throws.

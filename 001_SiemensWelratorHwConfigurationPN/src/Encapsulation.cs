@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Hwcn.Basics.Utilities
+{
+    public class Encapsulation
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Hwcn
+{
+    public interface IFailsafeDevice
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Modification
+{
+    public interface IOpcUaClientInterfaceNotificationService
+    {
+    }
+}

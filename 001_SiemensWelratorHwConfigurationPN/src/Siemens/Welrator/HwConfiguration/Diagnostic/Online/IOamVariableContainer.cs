@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.Diagnostic.Online
+{
+    public interface IOamVariableContainer
+    {
+    }
+}

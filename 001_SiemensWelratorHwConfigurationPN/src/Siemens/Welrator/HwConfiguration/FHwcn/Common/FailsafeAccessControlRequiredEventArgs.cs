@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.FHwcn.Common
+{
+    public class FailsafeAccessControlRequiredEventArgs : System.EventArgs
+    {
+    }
+}

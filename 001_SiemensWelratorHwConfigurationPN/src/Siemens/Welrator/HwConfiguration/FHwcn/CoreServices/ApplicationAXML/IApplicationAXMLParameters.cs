@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.FHwcn.CoreServices.ApplicationAXML
+{
+    public interface IApplicationAXMLParameters
+    {
+    }
+}

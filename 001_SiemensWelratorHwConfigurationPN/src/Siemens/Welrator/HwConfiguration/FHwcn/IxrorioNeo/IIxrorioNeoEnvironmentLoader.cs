@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.FHwcn.IxrorioNeo
+{
+    public interface IIxrorioNeoEnvironmentLoader
+    {
+    }
+}

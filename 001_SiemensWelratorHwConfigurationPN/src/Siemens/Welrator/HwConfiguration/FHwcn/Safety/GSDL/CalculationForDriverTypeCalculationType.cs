@@ -1,0 +1,29 @@
+namespace Siemens.Welrator.HwConfiguration.FHwcn.Safety.GSDL
+{
+    public enum CalculationForDriverTypeCalculationType
+    {
+        AddVariable1Constant,
+        AddVariable1VariableNToP_IfVariable2True,
+        AddVariable1VariableNToP_IfVariable2True_True,
+        OnesComplementVariable1,
+        PointerPVBoolInCDVDB,
+        PointerPVBoolOutCDVDB,
+        PointerPVDIntInCDVDB,
+        PointerPVDIntOutCDVDB,
+        PointerPVIntInCDVDB,
+        PointerPVIntOutCDVDB,
+        PointerQBADBoolInCDVDB,
+        PointerQBADBoolOutCDVDB,
+        PointerQBADDIntInCDVDB,
+        PointerQBADDIntOutCDVDB,
+        PointerQBADIntInCDVDB,
+        PointerQBADIntOutCDVDB,
+        SubVar1Var3toNConst_VarNToP_IfVar2True,
+        SubVar1Var3toNConst_VarNToP_IfVar2True_True,
+        Variable1EQConstant_0F0F,
+        Variable1EQConstant_True,
+        Variable1GEConstant_True,
+        Variable1NEConstant_True,
+        Variable1NEConstant_Variable3toMNEZero_True
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.FHwcn.Safety.GSDL
+{
+    public class ModuleAttributeTypeModuleAttributeName
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.FHwcn.Safety
+{
+    public interface IFEngine
+    {
+    }
+}

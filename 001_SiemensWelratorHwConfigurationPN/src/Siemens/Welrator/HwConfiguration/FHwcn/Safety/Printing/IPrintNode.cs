@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.FHwcn.Safety.Printing
+{
+    public interface IPrintNode
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.HwConfiguration.FHwcn.Utilities
+{
+    public interface IFAddressUtilities
+    {
+    }
+}

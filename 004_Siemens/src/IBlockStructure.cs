@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Lang.BlockInterface.Interfaces
+{
+    public interface IBlockStructure
+    {
+    }
+}

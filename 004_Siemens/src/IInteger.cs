@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Lang.NamedValueTypes.Interfaces
+{
+    public interface IInteger
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Lang.Compare.DOLExternal
+{
+    public interface ISplDocumentCompareEntity
+    {
+    }
+}

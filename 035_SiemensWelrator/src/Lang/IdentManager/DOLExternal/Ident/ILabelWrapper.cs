@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
+{
+    public interface ILabelWrapper
+    {
+    }
+}

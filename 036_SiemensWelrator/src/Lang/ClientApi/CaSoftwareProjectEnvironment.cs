@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Lang.ClientApi
+{
+    public class CaSoftwareProjectEnvironment
+    {
+    }
+}

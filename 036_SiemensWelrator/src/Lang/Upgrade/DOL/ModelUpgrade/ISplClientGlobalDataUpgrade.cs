@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Lang.Upgrade.DOL.ModelUpgrade
+{
+    public interface ISplClientGlobalDataUpgrade
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Lang.Upgrade.DOL.UpgradeService.Configuration.ModelMapping
+{
+    public interface INullConverter
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    public interface IFLADObjectFactory
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.PlcLanguages.GlobalSearch.Notification
+{
+    public class SPLSearchDataDistributor
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
+{
+    public interface ICategoryBase
+    {
+    }
+}

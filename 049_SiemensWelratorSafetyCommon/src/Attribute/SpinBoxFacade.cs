@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Common.Attribute
+{
+    public class SpinBoxFacade
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Common.Extensions
+{
+    public interface IWaitCursorService
+    {
+    }
+}

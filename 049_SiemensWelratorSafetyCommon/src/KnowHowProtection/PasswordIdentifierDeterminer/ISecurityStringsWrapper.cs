@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Common.KnowHowProtection.PasswordIdentifierDeterminer
+{
+    public interface ISecurityStringsWrapper
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Common.TestFramework.Utilities
+{
+    public interface ITfsFileAccess
+    {
+    }
+}

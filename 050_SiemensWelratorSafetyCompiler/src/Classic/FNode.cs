@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Compiler.Classic
+{
+    public class FNode
+    {
+    }
+}

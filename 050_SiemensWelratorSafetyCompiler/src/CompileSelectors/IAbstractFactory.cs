@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Compiler.CompileSelectors
+{
+    public interface IAbstractFactory
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Macros
+{
+    public class CompiledMacroGenerator
+    {
+    }
+}

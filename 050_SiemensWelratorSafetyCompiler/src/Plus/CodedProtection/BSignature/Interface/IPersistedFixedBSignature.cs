@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.BSignature.Interface
+{
+    public interface IPersistedFixedBSignature
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Interface
+{
+    public interface IPrepareCompile
+    {
+    }
+}

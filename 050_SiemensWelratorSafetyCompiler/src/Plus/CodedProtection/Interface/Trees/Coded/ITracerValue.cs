@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Interface.Trees.Coded
+{
+    public interface ITracerValue
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Compiler.Plus
+{
+    public class DirectiveInformationMergerEx
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.CodeObjectRepresentation.OrganizationBlocks.Visitor
+{
+    public class ServerSupplement
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.BlocksFinder
+{
+    public interface IPlainBlocksToCreateCodedsFinderExtension
+    {
+    }
+}

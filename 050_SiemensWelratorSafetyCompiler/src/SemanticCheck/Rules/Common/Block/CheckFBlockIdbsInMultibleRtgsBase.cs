@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block
+{
+    public class CheckFBlockIdbsInMultibleRtgsBase
+    {
+    }
+}

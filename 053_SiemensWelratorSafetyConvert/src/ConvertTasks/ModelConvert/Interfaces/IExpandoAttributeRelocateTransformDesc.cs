@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.Interfaces
+{
+    public interface IExpandoAttributeRelocateTransformDesc
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.FPlus.FEngine.Interface.Model
+{
+    public interface IRuntimegroupExtensionInfoExpando
+    {
+    }
+}

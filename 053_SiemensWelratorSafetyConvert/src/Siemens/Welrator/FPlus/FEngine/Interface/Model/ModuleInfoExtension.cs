@@ -1,0 +1,8 @@
+namespace Siemens.Welrator.FPlus.FEngine.Interface.Model
+{
+    public enum ModuleInfoExtension
+    {
+        ModuleFunctionBlock,
+        ModuleInfoExtensionToModuleInfo
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Core.Log.Formatter
+{
+    public interface ILogEntry
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Core.Log.Module
+{
+    public interface IModuleManager
+    {
+    }
+}

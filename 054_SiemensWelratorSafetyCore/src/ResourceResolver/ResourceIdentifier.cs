@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Core.ResourceResolver
+{
+    public class ResourceIdentifier
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Core.SignatureService.FccSignature
+{
+    public class CalculationData
+    {
+    }
+}

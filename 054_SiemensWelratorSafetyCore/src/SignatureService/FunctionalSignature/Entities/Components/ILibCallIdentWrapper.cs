@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components
+{
+    public interface ILibCallIdentWrapper
+    {
+    }
+}

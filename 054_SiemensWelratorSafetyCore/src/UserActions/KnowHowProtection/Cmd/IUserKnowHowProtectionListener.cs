@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Core.UserActions.KnowHowProtection.Cmd
+{
+    public interface IUserKnowHowProtectionListener
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Editors.BlockFilterService
+{
+    public interface ICompareBlockFilter
+    {
+    }
+}

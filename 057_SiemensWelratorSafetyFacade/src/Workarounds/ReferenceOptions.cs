@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Facade.Workarounds
+{
+    public class ReferenceOptions
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Interfaces
+{
+    public interface IMainPresenter
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.FPlugin.Integration.ChangeBridge
+{
+    public class ChangeBridgeContainer
+    {
+    }
+}

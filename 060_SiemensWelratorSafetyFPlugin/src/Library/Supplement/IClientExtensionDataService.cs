@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.FPlugin.Library.Supplement
+{
+    public interface IClientExtensionDataService
+    {
+    }
+}

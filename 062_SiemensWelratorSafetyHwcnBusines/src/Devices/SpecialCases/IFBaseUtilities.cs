@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Devices.SpecialCases
+{
+    public interface IFBaseUtilities
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Proxies
+{
+    public interface INoDilProxyBase
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Proxies.ReaderWriter
+{
+    public class NoDilProxyBase
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Interface.Common.FailsafeSyntaxCheck
+{
+    public interface IFlgSyntaxCheckFactory
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Interface.Common.Idents
+{
+    public interface IInterfaceAccessWrapper
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Interface.CompileInterface
+{
+    public interface ICompileInterfaceEditSession
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Interface.Compiler.Plus.CompileSignature
+{
+    public interface ICodeBlockExpectationData
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Interface.DataContracts
+{
+    public class GlobalContextAccessSubRecordWithTypeStorageBase
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Interface.FOM
+{
+    public class DigitalSignValidRangeAttribute : System.Attribute
+    {
+    }
+}

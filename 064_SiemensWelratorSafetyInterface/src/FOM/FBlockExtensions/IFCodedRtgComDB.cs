@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions
+{
+    public interface IFCodedRtgComDB
+    {
+    }
+}

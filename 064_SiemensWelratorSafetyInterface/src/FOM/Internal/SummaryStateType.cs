@@ -1,0 +1,8 @@
+namespace Siemens.Welrator.Safety.Interface.FOM.Internal
+{
+    public enum SummaryStateType
+    {
+        OnlineConfiguration,
+        Validation
+    }
+}

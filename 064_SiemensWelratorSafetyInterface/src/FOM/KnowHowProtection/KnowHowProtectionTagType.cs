@@ -1,0 +1,7 @@
+namespace Siemens.Welrator.Safety.Interface.FOM.KnowHowProtection
+{
+    public enum KnowHowProtectionTagType
+    {
+        ReadProtection
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.Classic
+{
+    public interface IClassicDriverInstance
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER
+{
+    public interface IChannelDriverSchema
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Interface.KnowHow
+{
+    public interface IValueSupplyInfo
+    {
+    }
+}

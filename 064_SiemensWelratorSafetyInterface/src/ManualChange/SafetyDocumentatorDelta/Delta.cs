@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Interface.ManualChange.SafetyDocumentatorDelta
+{
+    public class Delta
+    {
+    }
+}

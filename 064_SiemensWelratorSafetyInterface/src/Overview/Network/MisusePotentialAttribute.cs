@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Interface.Overview.Network
+{
+    public class MisusePotentialAttribute : System.Attribute
+    {
+    }
+}

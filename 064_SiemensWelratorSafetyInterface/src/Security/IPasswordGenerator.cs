@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Interface.Security
+{
+    public interface IPasswordGenerator
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Interface.ServiceContainer.Storages
+{
+    public interface IMultipleDlcStorage
+    {
+    }
+}

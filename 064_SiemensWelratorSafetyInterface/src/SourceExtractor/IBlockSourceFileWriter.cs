@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Interface.SourceExtractor
+{
+    public interface IBlockSourceFileWriter
+    {
+    }
+}

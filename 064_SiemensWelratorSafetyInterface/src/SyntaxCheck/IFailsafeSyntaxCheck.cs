@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Interface.SyntaxCheck
+{
+    public interface IFailsafeSyntaxCheck
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Interface.Trees.Coded
+{
+    public interface IDataMembersToEdit
+    {
+    }
+}

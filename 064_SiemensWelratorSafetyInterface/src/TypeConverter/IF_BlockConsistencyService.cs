@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Interface.TypeConverter
+{
+    public interface IF_BlockConsistencyService
+    {
+    }
+}

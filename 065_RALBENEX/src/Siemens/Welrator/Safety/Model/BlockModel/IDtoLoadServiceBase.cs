@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Model.BlockModel
+{
+    public interface IDtoLoadServiceBase
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.Safety.Model
+{
+    public enum FModuleInfo
+    {
+        FModuleInfoToCoverFunctionBlock,
+        FModuleInfoToSecondCoverFunctionBlock,
+        FModuleInfoToSecondCoverInstanceDataBlock,
+        FModuleInfosToBlockInfoDriverSchema
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Model
+{
+    public class RuntimegroupInfo
+    {
+    }
+}

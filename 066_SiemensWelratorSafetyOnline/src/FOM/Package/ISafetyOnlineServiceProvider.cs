@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Online.FOM.Package
+{
+    public interface ISafetyOnlineServiceProvider
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Online.OnlineService.DictionaryBlob
+{
+    public interface IFFingerprintData
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.OpcUa.Base.FunctionalSignature.Entities
+{
+    public interface IOpcUaProviderContainerFunctionalElement
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.OpcUa.Client.FunctionalSignature.Entities
+{
+    public interface IOpcUaConsumerContainerFunctionalElement
+    {
+    }
+}

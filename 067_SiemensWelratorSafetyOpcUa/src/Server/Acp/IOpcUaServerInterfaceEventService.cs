@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.OpcUa.Server.Acp
+{
+    public interface IOpcUaServerInterfaceEventService
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.OpcUa.Shared.Interface
+{
+    public class PrintDataChecker
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Siemens.Welrator.OpcUa.Base.Types
+{
+    public enum OpcUaModelState
+    {
+        InstanceRestored
+    }
+}

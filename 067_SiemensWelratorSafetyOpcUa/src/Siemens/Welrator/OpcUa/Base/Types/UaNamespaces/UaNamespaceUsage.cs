@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.OpcUa.Base.Types.UaNamespaces
+{
+    public class UaNamespaceUsage
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.OpcUa.Base.Types
+{
+    public class UaVariable
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.OpcUa.BusinessLogic.Base
+{
+    public interface IOpcUaService
+    {
+    }
+}

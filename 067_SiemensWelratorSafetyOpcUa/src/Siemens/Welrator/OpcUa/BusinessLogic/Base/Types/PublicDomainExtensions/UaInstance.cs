@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.OpcUa.BusinessLogic.Base.Types.PublicDomainExtensions
+{
+    public class UaInstance
+    {
+    }
+}

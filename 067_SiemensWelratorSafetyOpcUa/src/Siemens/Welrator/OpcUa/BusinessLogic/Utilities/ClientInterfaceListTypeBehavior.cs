@@ -1,0 +1,7 @@
+namespace Siemens.Welrator.OpcUa.BusinessLogic.Utilities
+{
+    public enum ClientInterfaceListTypeBehavior
+    {
+        ConsumerList
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.OpcUa.BusinessLogic.Utilities
+{
+    public class ClientInterfaceListTypeResourcesBase
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Openness.PropertyAdapter
+{
+    public interface ILoadSettingSelection
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Printing
+{
+    public class ClientContentItem
+    {
+    }
+}

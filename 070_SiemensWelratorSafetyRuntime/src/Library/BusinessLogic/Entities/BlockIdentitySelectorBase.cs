@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Runtime.Library.BusinessLogic.Entities
+{
+    public class BlockIdentitySelectorBase
+    {
+    }
+}

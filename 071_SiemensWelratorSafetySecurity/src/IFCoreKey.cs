@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Security
+{
+    public interface IFCoreKey
+    {
+    }
+}

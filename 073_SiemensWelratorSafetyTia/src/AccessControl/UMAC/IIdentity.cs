@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Tia.AccessControl.UMAC
+{
+    public interface IIdentity
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Tia.Common.Euro4Diac
+{
+    public interface IFProgramCycleOrganisationBlock
+    {
+    }
+}

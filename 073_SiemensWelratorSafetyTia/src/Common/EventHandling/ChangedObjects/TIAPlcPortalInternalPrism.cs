@@ -1,0 +1,7 @@
+namespace Siemens.Welrator.Safety.Tia.Common.EventHandling.ChangedObjects
+{
+    public enum TIAPlcPortalInternalPrism
+    {
+        Main
+    }
+}

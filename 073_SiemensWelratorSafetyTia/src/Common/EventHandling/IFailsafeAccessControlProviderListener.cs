@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Tia.Common.EventHandling
+{
+    public interface IFailsafeAccessControlProviderListener
+    {
+    }
+}

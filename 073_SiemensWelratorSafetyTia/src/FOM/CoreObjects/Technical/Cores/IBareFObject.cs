@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
+{
+    public interface IBareFObject
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Common.Utils.Tia_Ambient
+{
+    public class FOMCacheDecorator
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional
+{
+    public interface IFomFunctionalObjectsBlFactory
+    {
+    }
+}

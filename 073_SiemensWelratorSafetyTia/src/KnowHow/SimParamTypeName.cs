@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Tia.KnowHow
+{
+    public class SimParamTypeName
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Siemens.Welrator.Safety.Tia.KnowHow
+{
+    public enum TypeType
+    {
+        IN
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Tia.KnowHow.Utilities
+{
+    public interface IKnowledgebaseFile
+    {
+    }
+}

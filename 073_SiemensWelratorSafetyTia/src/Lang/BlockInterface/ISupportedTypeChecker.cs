@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Tia.Lang.BlockInterface
+{
+    public interface ISupportedTypeChecker
+    {
+    }
+}

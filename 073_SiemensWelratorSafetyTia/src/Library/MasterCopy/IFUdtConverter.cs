@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Tia.Library.MasterCopy
+{
+    public interface IFUdtConverter
+    {
+    }
+}

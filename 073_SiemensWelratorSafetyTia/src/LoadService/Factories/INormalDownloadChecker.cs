@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Tia.LoadService.Factories
+{
+    public interface INormalDownloadChecker
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Tia.LoadService
+{
+    public interface IFLoadData
+    {
+    }
+}

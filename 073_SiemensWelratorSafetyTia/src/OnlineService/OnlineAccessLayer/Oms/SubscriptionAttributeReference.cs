@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oms
+{
+    public class SubscriptionAttributeReference
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.SystemDiagnosis.Basics
+{
+    public class CompositeName
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Telemetry
+{
+    public class MetricTimerAttribute : System.Attribute
+    {
+    }
+}

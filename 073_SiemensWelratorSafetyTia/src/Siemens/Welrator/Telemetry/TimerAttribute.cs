@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Telemetry
+{
+    public class TimerAttribute : System.Attribute
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.UI
+{
+    public class BlockTypeChangedEventArgs : System.EventArgs
+    {
+    }
+}

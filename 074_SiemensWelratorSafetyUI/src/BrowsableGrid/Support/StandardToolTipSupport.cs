@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.UI.BrowsableGrid.Support
+{
+    public class StandardToolTipSupport
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.UI.Clipboard
+{
+    public class EmptyRowPropertyAdapter
+    {
+    }
+}

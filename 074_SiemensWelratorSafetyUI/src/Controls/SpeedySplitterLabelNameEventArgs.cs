@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.UI.Controls
+{
+    public class SpeedySplitterLabelNameEventArgs : System.EventArgs
+    {
+    }
+}

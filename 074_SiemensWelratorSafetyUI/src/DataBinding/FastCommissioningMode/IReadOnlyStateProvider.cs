@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.UI.DataBinding.FastCommissioningMode
+{
+    public interface IReadOnlyStateProvider
+    {
+    }
+}

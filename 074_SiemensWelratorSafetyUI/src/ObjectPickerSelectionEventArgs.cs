@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.UI
+{
+    public class ObjectPickerSelectionEventArgs : System.EventArgs
+    {
+    }
+}

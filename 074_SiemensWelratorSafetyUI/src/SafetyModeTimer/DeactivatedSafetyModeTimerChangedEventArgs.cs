@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.UI.SafetyModeTimer
+{
+    public class DeactivatedSafetyModeTimerChangedEventArgs : System.EventArgs
+    {
+    }
+}

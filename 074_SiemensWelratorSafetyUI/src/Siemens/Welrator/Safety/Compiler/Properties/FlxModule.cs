@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Compiler.Properties
+{
+    public class FlxModule
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Extension
+{
+    public interface IF_BlockConsistencyServiceRun1
+    {
+    }
+}

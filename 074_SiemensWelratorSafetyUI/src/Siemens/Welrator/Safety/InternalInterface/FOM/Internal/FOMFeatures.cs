@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.InternalInterface.FOM.Internal
+{
+    public class FOMFeatures
+    {
+    }
+}

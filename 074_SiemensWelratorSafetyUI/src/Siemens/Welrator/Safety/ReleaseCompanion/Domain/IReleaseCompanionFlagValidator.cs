@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.ReleaseCompanion.Domain
+{
+    public interface IReleaseCompanionFlagValidator
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.SignatureService.FunctionalSignature.Telemetry
+{
+    public class HighFrequentTelemetryAttribute : System.Attribute
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.UI.View
+{
+    public class NodeEditEventArgs : System.EventArgs
+    {
+    }
+}

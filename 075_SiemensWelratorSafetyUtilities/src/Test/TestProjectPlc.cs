@@ -1,0 +1,6 @@
+namespace Siemens.Welrator.Safety.Utilities.Test
+{
+    public class TestProjectPlc
+    {
+    }
+}

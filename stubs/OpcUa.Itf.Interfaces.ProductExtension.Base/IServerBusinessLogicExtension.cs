@@ -1,0 +1,7 @@
+// Stands in for the OPC UA interface library's OpcUa.Itf.Interfaces.ProductExtension.Base interface IServerBusinessLogicExtension.
+namespace OpcUa.Itf.Interfaces.ProductExtension.Base
+{
+    public interface IServerBusinessLogicExtension
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the OPC UA interface library's OpcUa.Itf.Interfaces.PublicDomainObjects class OpcUaStructuredDataType.
+namespace OpcUa.Itf.Interfaces.PublicDomainObjects
+{
+    public class OpcUaStructuredDataType
+    {
+    }
+}

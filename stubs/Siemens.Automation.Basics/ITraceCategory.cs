@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.Basics interface ITraceCategory.
+namespace Siemens.Automation.Basics
+{
+    public interface ITraceCategory
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.DomainServices.OnlineAccess.OnlineInterface interface ISummaryStateProvider.
+namespace Siemens.Automation.DomainServices.OnlineAccess.OnlineInterface
+{
+    public interface ISummaryStateProvider
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.Openness.OnlineServices.Properties interface IDownloadConfiguration.
+namespace Siemens.Automation.Openness.OnlineServices.Properties
+{
+    public interface IDownloadConfiguration
+    {
+    }
+}

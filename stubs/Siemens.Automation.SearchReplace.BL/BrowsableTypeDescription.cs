@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.SearchReplace.BL class BrowsableTypeDescription.
+namespace Siemens.Automation.SearchReplace.BL
+{
+    public class BrowsableTypeDescription
+    {
+    }
+}

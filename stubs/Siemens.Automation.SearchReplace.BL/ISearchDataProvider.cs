@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.SearchReplace.BL interface ISearchDataProvider.
+namespace Siemens.Automation.SearchReplace.BL
+{
+    public interface ISearchDataProvider
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's Siemens.Automation.SearchReplace.Util.BL.Notifications.Filtering interface ILinkChangedNotificationFilter.
+namespace Siemens.Automation.SearchReplace.Util.BL.Notifications.Filtering
+{
+    public interface ILinkChangedNotificationFilter
+    {
+    }
+}
