@@ -414,7 +414,6 @@ namespace Siemens.Welrator.OpcUa.Base.Types.Exceptions { }
 namespace Siemens.Welrator.OpcUa.BusinessLogic.Client.ServiceParameters { }
 namespace Siemens.Welrator.OpcUa.BusinessLogic.Extensions { }
 namespace Siemens.Welrator.OpcUa.BusinessLogic.Nodes { }
-namespace Siemens.Welrator.OpcUa.BusinessLogic.Notifications { }
 namespace Siemens.Welrator.OpcUa.BusinessLogic.PublicDomainObjects { }
 namespace Siemens.Welrator.OpcUa.Common { }
 namespace Siemens.Welrator.OpcUa.Model { }
@@ -535,16 +534,10 @@ namespace Siemens.Welrator.Safety.Compiler.Common.WiringValuesPackages.LogicFunc
 namespace Siemens.Welrator.Safety.Compiler.Common.WiringValuesPackages.ValueSetFactory { }
 namespace Siemens.Welrator.Safety.Compiler.CompileMessage { }
 namespace Siemens.Welrator.Safety.Compiler.CompileSelectors.General { }
-namespace Siemens.Welrator.Safety.Compiler.Core.Extensions { }
 namespace Siemens.Welrator.Safety.Compiler.Data.Verify { }
 namespace Siemens.Welrator.Safety.Compiler.ErrorReporting { }
 namespace Siemens.Welrator.Safety.Compiler.FCpu.ConsistencyCheckService { }
 namespace Siemens.Welrator.Safety.Compiler.Factories.TreeBuilder.KopFup.Entities { }
-namespace Siemens.Welrator.Safety.Compiler.Interface.Commands { }
-namespace Siemens.Welrator.Safety.Compiler.Interface.Compiler.Common { }
-namespace Siemens.Welrator.Safety.Compiler.Interface.Compiler.Common.dto { }
-namespace Siemens.Welrator.Safety.Compiler.Interface.Trees.Coded { }
-namespace Siemens.Welrator.Safety.Compiler.Interfaces.Common { }
 namespace Siemens.Welrator.Safety.Compiler.Interfaces.Entities { }
 namespace Siemens.Welrator.Safety.Compiler.Interfaces.ErrorHandling { }
 namespace Siemens.Welrator.Safety.Compiler.Interfaces.Exception { }
@@ -562,7 +555,6 @@ namespace Siemens.Welrator.Safety.Compiler.Interfaces.Services.TypeCheck.Contain
 namespace Siemens.Welrator.Safety.Compiler.Interfaces.Services.TypeCheck.Member { }
 namespace Siemens.Welrator.Safety.Compiler.Interfaces.Services.TypeCheck.Member.Adapters { }
 namespace Siemens.Welrator.Safety.Compiler.Interfaces.Services.TypeCheck.Rendering { }
-namespace Siemens.Welrator.Safety.Compiler.Interfaces.System { }
 namespace Siemens.Welrator.Safety.Compiler.Interfaces.Toolchain { }
 namespace Siemens.Welrator.Safety.Compiler.Interfaces.Tree { }
 namespace Siemens.Welrator.Safety.Compiler.Interfaces.Trees.Coded.Transformations { }
@@ -589,7 +581,6 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.P
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.ProtectionBase { }
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeStatus { }
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.ValueSupplier { }
-namespace Siemens.Welrator.Safety.Compiler.Plus.Common { }
 namespace Siemens.Welrator.Safety.Compiler.Plus.CompilerInterface { }
 namespace Siemens.Welrator.Safety.Compiler.Plus.CrossReference { }
 namespace Siemens.Welrator.Safety.Compiler.Plus.DataStructures { }
@@ -608,8 +599,6 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Instructions { }
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Misc { }
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Tasks.Supplier { }
-namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Trees.Coded { }
-namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Trees.Coded.CommunicationElements { }
 namespace Siemens.Welrator.Safety.Compiler.Plus.Messages { }
 namespace Siemens.Welrator.Safety.Compiler.Plus.PLLanguages.CompileInterface { }
 namespace Siemens.Welrator.Safety.Compiler.Plus.PostCompile.PlainCode { }
@@ -680,7 +669,6 @@ namespace Siemens.Welrator.Safety.Core.Models { }
 namespace Siemens.Welrator.Safety.Core.ModuleStates { }
 namespace Siemens.Welrator.Safety.Core.Parser.Structures { }
 namespace Siemens.Welrator.Safety.Core.Plus { }
-namespace Siemens.Welrator.Safety.Core.Resources { }
 namespace Siemens.Welrator.Safety.Core.Rpig { }
 namespace Siemens.Welrator.Safety.Core.SignatureService.Exceptions { }
 namespace Siemens.Welrator.Safety.Core.SignatureService.Factories { }
@@ -746,7 +734,6 @@ namespace Siemens.Welrator.Safety.Editors.KopFup.SyntaxCheck.Rules.Util { }
 namespace Siemens.Welrator.Safety.FLX { }
 namespace Siemens.Welrator.Safety.FPlugin.CodeStatistics.Macros { }
 namespace Siemens.Welrator.Safety.FPlugin.Common { }
-namespace Siemens.Welrator.Safety.FPlugin.Core { }
 namespace Siemens.Welrator.Safety.FPlugin.Diagnostics { }
 namespace Siemens.Welrator.Safety.FPlugin.FContainer.PouArt { }
 namespace Siemens.Welrator.Safety.FPlugin.FTag { }
@@ -1032,7 +1019,6 @@ namespace Siemens.Welrator.Safety.Interface.Restorer.FailsafeFOM { }
 namespace Siemens.Welrator.Safety.Interface.RuntimeGroups { }
 namespace Siemens.Welrator.Safety.Interface.Runtimegroup { }
 namespace Siemens.Welrator.Safety.Interface.SSignature { }
-namespace Siemens.Welrator.Safety.Interface.Safety.Server { }
 namespace Siemens.Welrator.Safety.Interface.SafetyDiversity { }
 namespace Siemens.Welrator.Safety.Interface.SafetyFilesService { }
 namespace Siemens.Welrator.Safety.Interface.Security.AssemblyLoading { }
@@ -1243,7 +1229,6 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Workarounds { }
 namespace Siemens.Welrator.Safety.Tia.FOM.DataHandler.Static { }
 namespace Siemens.Welrator.Safety.Tia.FOM.ExcludableFeatures { }
 namespace Siemens.Welrator.Safety.Tia.FOM.Internal { }
-namespace Siemens.Welrator.Safety.Tia.FOM.Lang { }
 namespace Siemens.Welrator.Safety.Tia.FOM.Q2R { }
 namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.SchemaBlocks { }
 namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Structural { }
@@ -1257,7 +1242,6 @@ namespace Siemens.Welrator.Safety.Tia.Flx.Forcing { }
 namespace Siemens.Welrator.Safety.Tia.FrameApplication.Dialogs { }
 namespace Siemens.Welrator.Safety.Tia.FrameApplication.Dialogs.General { }
 namespace Siemens.Welrator.Safety.Tia.Internal.Managed { }
-namespace Siemens.Welrator.Safety.Tia.Lang.BlockHandling.DOLExternal { }
 namespace Siemens.Welrator.Safety.Tia.Lang.Types.DOLExternal.TypeSystem { }
 namespace Siemens.Welrator.Safety.Tia.LanguagePlugin.ErrorHandling { }
 namespace Siemens.Welrator.Safety.Tia.LibraryRelease { }
@@ -1320,3 +1304,4 @@ namespace Siemens.Welrator.SystemDiagnosis.Basics.Decode { }
 namespace Siemens.Welrator.SystemDiagnosis.Basics.OMS { }
 namespace Siemens.Welrator.SystemDiagnosis.Sdal.SdalPE { }
 namespace System.ComponentModel.Composition { }
+namespace TIAPlcPortalInternalPrism.Main { }

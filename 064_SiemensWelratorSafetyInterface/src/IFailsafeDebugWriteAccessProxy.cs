@@ -3,6 +3,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.Safety.Interface.KnowHow.ModuleAddressMapping;
+using DRAPI = global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.DRAPI;
 
 namespace Siemens.Welrator.Safety.Interface
 {

@@ -8,6 +8,7 @@ using Siemens.Welrator.Lang.NamedValueTypes.Interfaces;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.Basics;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
+using ICompile = global::Siemens.Welrator.Lang.Build.DOLExternal.ICompile;
 
 namespace Siemens.Welrator.Safety.Interface
 {

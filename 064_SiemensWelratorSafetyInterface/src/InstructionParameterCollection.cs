@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using IInstructionParameter = global::Siemens.Welrator.Safety.Interface.Trees.Coded.IInstructionParameter;
 
 namespace Siemens.Welrator.Safety.Interface
 {

@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Welrator.Safety.Interface.DataContracts;
+using IInstructionParameter = global::Siemens.Welrator.Safety.Interface.Trees.Coded.IInstructionParameter;
 
 namespace Siemens.Welrator.Safety.Interface
 {

@@ -1,5 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
+using CodedType = global::Siemens.Welrator.Safety.Interface.Trees.Coded.CodedType;
+using IInterfaceParameter = global::Siemens.Welrator.Safety.Interface.Trees.Coded.IInterfaceParameter;
+using IInterfaceValue = global::Siemens.Welrator.Safety.Interface.Trees.Coded.IInterfaceValue;
+using ILabelValue = global::Siemens.Welrator.Safety.Interface.Trees.Coded.ILabelValue;
+using InterfaceSection = global::Siemens.Welrator.Safety.Interface.Trees.Coded.InterfaceSection;
+using InterfaceType = global::Siemens.Welrator.Safety.Interface.Trees.Coded.InterfaceType;
 
 namespace Siemens.Welrator.Safety.Interface
 {

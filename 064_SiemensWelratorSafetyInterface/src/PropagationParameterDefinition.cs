@@ -1,3 +1,5 @@
+using IPropagationParameter = global::Siemens.Welrator.Safety.Interface.Trees.Coded.IPropagationParameter;
+using PropagationParameterType = global::Siemens.Welrator.Safety.Interface.Trees.Coded.PropagationParameterType;
 namespace Siemens.Welrator.Safety.Interface
 {
     internal class PropagationParameterDefinition : InstructionParameterDefinitionBase<IPropagationParameter>

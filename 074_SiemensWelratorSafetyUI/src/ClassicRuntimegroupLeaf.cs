@@ -18,6 +18,7 @@ namespace Siemens.Welrator.Safety.UI
     using Siemens.Welrator.Safety.UI.DataBinding;
     using Siemens.Welrator.Safety.UI.Properties;
     using Siemens.Welrator.Safety.UI.RuntimeGroup;
+    using ICoreObject = global::Siemens.Automation.ObjectFrame.ICoreObject;
 
     /// <summary>
     /// Shows the classic runtimegroup.

@@ -8,6 +8,7 @@ using Siemens.Automation.FrameApplication;
 using Siemens.Automation.FrameApplication.FindReplace;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.UI.DomainGrid;
+using FailsafeLeafControlBase = global::Siemens.Welrator.Safety.UI.Controls.FailsafeLeafControlBase;
 #endregion
 
 namespace Siemens.Welrator.Safety.UI

@@ -19,6 +19,7 @@ using Siemens.Welrator.Safety.Interface.TIAIntegration.Interfaces;
 using BlockName = Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions.BlockName;
 using BlockMainRole = Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions.BlockMainRole;
 using BlockOrigin = Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions.BlockOrigin;
+using UsedImplicitlyAttribute = global::Siemens.Welrator.Safety.Interface.InternalQuality.Annotations.UsedImplicitlyAttribute;
 
 namespace Siemens.Welrator.Safety.Common.BlockGeneration
 {

@@ -39,6 +39,7 @@ using Siemens.Welrator.Safety.Interface.KnowHow;
 using Siemens.Welrator.Safety.Interface.KnowHow.ModuleAddressMapping;
 using Siemens.Welrator.Safety.Interface.KnowHow.ParameterRanges;
 using Siemens.Welrator.Safety.Interface.Platform.Diagnostics;
+using ICompile = global::Siemens.Welrator.Lang.Build.DOLExternal.ICompile;
 
 namespace Siemens.Welrator.Safety.Compiler.Classic
 {

@@ -20,6 +20,9 @@ using Siemens.Welrator.Safety.Interface.TypeConverter;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ICompile = global::Siemens.Welrator.Lang.Build.DOLExternal.ICompile;
+using ICompileCommonData = global::Siemens.Welrator.Lang.Build.DOLExternal.ICompileCommonData;
+using ICompileData = global::Siemens.Welrator.Lang.Build.DOLExternal.ICompileData;
 
 namespace Siemens.Welrator.Safety.Compiler.Classic
 {

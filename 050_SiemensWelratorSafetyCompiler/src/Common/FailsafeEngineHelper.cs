@@ -10,6 +10,12 @@ namespace Siemens.Welrator.Safety.Compiler.Common
     using Interface.Compiler.Classic;
     using Interface.FOM;
     using Jobs;
+    using IFCpu = global::Siemens.Welrator.Safety.Interface.FOM.IFCpu;
+    using IFDataBlock = global::Siemens.Welrator.Safety.Interface.FOM.IFDataBlock;
+    using IFailsafeBlockManager = global::Siemens.Welrator.Safety.Interface.Compiler.Classic.IFailsafeBlockManager;
+    using IFailsafeData = global::Siemens.Welrator.Safety.Interface.IFailsafeData;
+    using IFailsafeEngineHelper = global::Siemens.Welrator.Safety.Core.Migration.IFailsafeEngineHelper;
+    using IUnspecificCpu = global::Siemens.Welrator.Safety.Interface.FOM.IUnspecificCpu;
     
     /// <summary>
     /// This class implements the standard interface {@link IFailsafeEngineHelper} for usage by the failsafe engine.

@@ -7,6 +7,10 @@ namespace Siemens.Welrator.Safety.Compiler.Interfaces
     using Interface.Compiler.BlockSupply;
     using Plus.MainCompile.FailsafeMake.FrameMake.Tasks;
     using Plus.MainCompile.FailsafeMake.FrameMake.WiringValuesPackages.Factory;
+    using ICallValueSupply = global::Siemens.Welrator.Safety.Interface.Compiler.BlockSupply.ICallValueSupply;
+    using ICallWiringValuesSupply = global::Siemens.Welrator.Safety.Interface.Compiler.BlockSupply.ICallWiringValuesSupply;
+    using ISafetyExtension = global::Siemens.Welrator.Safety.Interface.ISafetyExtension;
+    using ValueDbMemberSupply = global::Siemens.Welrator.Safety.Interface.Compiler.BlockSupply.ValueDbMemberSupply;
 
     /// <summary>
     /// Extension point that adds DSL wiring behaviour to the safety compiler.

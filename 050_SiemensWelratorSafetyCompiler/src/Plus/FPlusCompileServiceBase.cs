@@ -13,6 +13,9 @@ using Siemens.Welrator.Safety.Interface.KnowHowProtection;
 using Siemens.Automation.Basics.Extensions;
 using Siemens.Welrator.Safety.Interface.Services;
 using System.Linq;
+using ICompile = global::Siemens.Welrator.Lang.Build.DOLExternal.ICompile;
+using ICompileCommonData = global::Siemens.Welrator.Lang.Build.DOLExternal.ICompileCommonData;
+using ICompileData = global::Siemens.Welrator.Lang.Build.DOLExternal.ICompileData;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus
 {

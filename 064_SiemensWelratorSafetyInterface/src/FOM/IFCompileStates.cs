@@ -4,6 +4,7 @@ using Siemens.Welrator.Safety.Interface.ConsistencyCheckService;
 using Siemens.Welrator.Safety.Interface.FOM.KnowHowProtection;
 using Siemens.Welrator.Safety.Interface.SignatureService;
 using Siemens.Welrator.Safety.Interface.TreeBuilder;
+using Protection = global::Siemens.Welrator.Safety.UI.Protection;
 
 namespace Siemens.Welrator.Safety.Interface.FOM
 {

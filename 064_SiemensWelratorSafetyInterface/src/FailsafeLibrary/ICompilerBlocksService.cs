@@ -1,5 +1,6 @@
 using Siemens.Welrator.Safety.Interface.CodeGeneration;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
+using IFBlock = global::Siemens.Welrator.Safety.Interface.FOM.IFBlock;
 
 namespace Siemens.Welrator.Safety.Interface.FailsafeLibrary
 {

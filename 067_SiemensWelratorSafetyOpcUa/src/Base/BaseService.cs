@@ -5,6 +5,7 @@ using Siemens.Welrator.Safety.OpcUa.Server.Compile;
 using Siemens.Welrator.Safety.OpcUa.Base;
 using Siemens.Welrator.Safety.OpcUa.Server;
 using System.Collections.Generic;
+using INodesetAccess = global::Siemens.Welrator.OpcUa.Base.Types.INodesetAccess;
 
 namespace Siemens.Welrator.Safety.OpcUa.Base
 {

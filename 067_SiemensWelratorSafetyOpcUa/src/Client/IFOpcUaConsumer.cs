@@ -4,6 +4,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.OpcUa.Base;
 using System.Collections.Generic;
+using IBaseData = global::Siemens.Welrator.OpcUa.Base.Types.IBaseData;
 
 namespace Siemens.Welrator.Safety.OpcUa.Client
 {

@@ -5,6 +5,7 @@ using Siemens.Automation.CommonServices;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Openness.Exceptions;
 using Siemens.Welrator.Safety.Openness.PropertyAdapter;
+using IWorkingContext = global::Siemens.Automation.Basics.IWorkingContext;
 
 namespace Siemens.Welrator.Safety.Openness.Browsable
 {

@@ -4,6 +4,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Tia.AccessControl.UMAC;
 using Siemens.Welrator.Safety.Tia.LoadService.Factories;
 using Siemens.Welrator.Safety.Interfaces;
+using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {

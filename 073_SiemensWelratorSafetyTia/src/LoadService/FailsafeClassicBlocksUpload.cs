@@ -1,3 +1,4 @@
+using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {
     internal class FailsafeClassicBlocksUpload : FailsafeBlocksUploadBase

@@ -6,6 +6,8 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using System;
 using System.Collections.Generic;
+using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
+using S7DownloadDescriptionModifiedEventArgs = global::Siemens.Welrator.PlcLanguages.BlockLogic.S7DownloadDescriptionModifiedEventArgs;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {

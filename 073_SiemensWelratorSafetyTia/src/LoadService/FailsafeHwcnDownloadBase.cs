@@ -17,6 +17,7 @@ using HwDownload = Siemens.Welrator.HwCn.Basics.DownloadDialog.Download;
 using Siemens.Welrator.Safety.Tia;
 using Siemens.Welrator.Lang.LoadService;
 using Siemens.Welrator.Hwcn.Api;
+using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {/*============================================================================*/

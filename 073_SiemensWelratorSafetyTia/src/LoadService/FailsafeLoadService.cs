@@ -13,6 +13,8 @@ using Siemens.Automation.CommonServices;
 using ClientSession = Siemens.Automation.OMSPlus.Managed.ClientSession;
 using Siemens.Welrator.Safety.Tia.OnlineService.Connections;
 using Error = Siemens.Automation.OMSPlus.Managed.Error;
+using ICheckBeforeUpload = global::Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload.ICheckBeforeUpload;
+using IPreDownload = global::Siemens.Welrator.Lang.Platform.Implementation.IPreDownload;
 
 
 namespace Siemens.Welrator.Safety.Tia.LoadService

@@ -1,6 +1,7 @@
 using Siemens.Automation.OMSPlus.Managed;
 using Siemens.Automation.ObjectFrame;
 using System;
+using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {

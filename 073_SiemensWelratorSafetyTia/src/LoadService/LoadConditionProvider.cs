@@ -12,6 +12,8 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
     using Siemens.Welrator.Safety.Tia.Resources;
     using System;
     using System.Linq;
+    using ILoadCondition = global::Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.ILoadCondition;
+    using ILoadConditionHelper = global::Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.ILoadConditionHelper;
 
     internal class LoadConditionProvider : AbstractDlc, ILoadCondition
     {

@@ -4,6 +4,7 @@ using Siemens.Automation.OMSPlus.Managed;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Safety.Interface;
 using FOM = Siemens.Welrator.Safety.Interface.FOM;
+using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {

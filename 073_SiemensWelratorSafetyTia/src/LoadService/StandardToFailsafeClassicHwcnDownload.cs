@@ -1,5 +1,6 @@
 using Siemens.Automation.DomainServices;
 using Siemens.Automation.ObjectFrame.Core;
+using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {

@@ -8,6 +8,7 @@ using Siemens.Automation.DomainServices;
 using Siemens.Welrator.Safety.Interface.Exceptions;
 using Siemens.Welrator.Safety.Tia.Services;
 using Siemens.Welrator.Safety.Interfaces;
+using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {

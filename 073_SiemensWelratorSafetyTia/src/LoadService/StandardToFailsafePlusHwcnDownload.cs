@@ -3,6 +3,7 @@ using Siemens.Welrator.Safety.Tia.Services;
 using Siemens.Automation.DomainObject;
 using Siemens.Automation.DomainServices;
 using Siemens.Automation.ObjectFrame.Core;
+using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {

@@ -10,6 +10,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER;
 using Siemens.Welrator.Safety.UI.BrowsableGrid.Support;
 using Siemens.Welrator.Safety.UI.PropertyAdapter.TypeConverters;
+using ITextGridFormatter = global::Siemens.Automation.UI.Controls.Grid.ITextGridFormatter;
 
 namespace Siemens.Welrator.Safety.UI.BrowsableGrid
 {

@@ -9,6 +9,8 @@ namespace Siemens.Welrator.Safety.Compiler.Common.WiringValuesPackages
     using Interface.FOM;
     using Interface.FOM.FBlockExtensions;
     using Interface.KnowHow;
+    using FailsafeLibraryPlusBlockParamType = global::Siemens.Welrator.Safety.Interface.FailsafeLibraryPlusBlockParamType;
+    using ICompileInterfaceMember = global::Siemens.Welrator.Safety.Interface.CompileInterface.ICompileInterfaceMember;
 
     /// <summary>
     /// Value supplier for getting the sum of the array b signatures.

@@ -11,6 +11,11 @@ namespace Siemens.Welrator.Safety.Compiler.Common.WiringValuesPackages
     using Interface.KnowHow;
 
     using Plus.CodedProtection.IdentifierMapping;
+    using FailsafeLibraryPlusBlockParamType = global::Siemens.Welrator.Safety.Interface.FailsafeLibraryPlusBlockParamType;
+    using ICompileInterfaceMember = global::Siemens.Welrator.Safety.Interface.CompileInterface.ICompileInterfaceMember;
+    using IFModuleDataStructure = global::Siemens.Welrator.Safety.Interface.FOM.IFModuleDataStructure;
+    using IFModuleDataStructureExtension = global::Siemens.Welrator.Safety.Interface.FOM.IFModuleDataStructureExtension;
+    using IFModuleInformationExtension = global::Siemens.Welrator.Safety.Interface.FOM.IFModuleInformationExtension;
 
     /// <summary>
     /// Value supplier for getting the b signature of a module data member.

@@ -10,6 +10,8 @@ namespace Siemens.Welrator.Safety.Compiler.Common.WiringValuesPackages
     using Interface.KnowHow;
 
     using Plus.CodedProtection.IdentifierMapping;
+    using FailsafeFixedBSignatureType = global::Siemens.Welrator.Safety.Interface.Compiler.Plus.CodedProtection.FailsafeFixedBSignatureType;
+    using ICompileInterfaceMember = global::Siemens.Welrator.Safety.Interface.CompileInterface.ICompileInterfaceMember;
 
     /// <summary>
     /// Base class for b signature module wiring values.

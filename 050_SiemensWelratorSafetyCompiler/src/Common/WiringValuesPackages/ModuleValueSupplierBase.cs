@@ -3,6 +3,7 @@ namespace Siemens.Welrator.Safety.Compiler.Common.WiringValuesPackages
     using Interface.FOM;
 
     using Plus.CodedProtection.ValueSupplier;
+    using IFModule = global::Siemens.Welrator.Safety.Interface.FOM.IFModule;
 
     /// <summary>
     /// Base class for module no wiring values.

@@ -1,6 +1,7 @@
 namespace Siemens.Welrator.Safety.Compiler.Common.WiringValuesPackages
 {
     using Interface.FOM;
+    using IFModule = global::Siemens.Welrator.Safety.Interface.FOM.IFModule;
 
     /// <summary>
     /// Value selector that always selects the value 1.

@@ -2,6 +2,7 @@ namespace Siemens.Welrator.Safety.Compiler.Common.WiringValuesPackages
 {
     using Interface;
     using Interface.FOM;
+    using FailsafeLibraryPlusBlockParamType = global::Siemens.Welrator.Safety.Interface.FailsafeLibraryPlusBlockParamType;
 
     /// <summary>
     /// Module Wiring value supplier for receive data lengths.

@@ -6,6 +6,7 @@ namespace Siemens.Welrator.Safety.Compiler.Common.WiringValuesPackages
     using Interface.Compiler.Common;
     using Interface.FOM;
     using Interface.KnowHow;
+    using FailsafeLibraryPlusBlockParamType = global::Siemens.Welrator.Safety.Interface.FailsafeLibraryPlusBlockParamType;
 
     /// <summary>
     /// Module Wiring value supplier for send data lengths.

@@ -9,6 +9,9 @@ namespace Siemens.Welrator.Safety.Compiler.Common.WiringValuesPackages
     using Interface.FOM;
     using Interface.FOM.Supplements.DriverConcepts.F_COVER;
     using Interface.FOM.Supplements.DriverConcepts.F_COVER.Implementation;
+    using IDataMemberResolver = global::Siemens.Welrator.Safety.Interface.Common.IDataMemberResolver;
+    using IFModule = global::Siemens.Welrator.Safety.Interface.FOM.IFModule;
+    using IFModuleInformationExtension = global::Siemens.Welrator.Safety.Interface.FOM.IFModuleInformationExtension;
 
     /// <summary>
     /// Service for calculating pdu values.

@@ -14,6 +14,9 @@ namespace Siemens.Welrator.Safety.Compiler.Common.WiringValuesPackages
     using Interface.KnowHow;
 
     using Interfaces.Compiler.BlockSupply;
+    using FailsafeLibraryPlusBlockParamType = global::Siemens.Welrator.Safety.Interface.FailsafeLibraryPlusBlockParamType;
+    using IFModule = global::Siemens.Welrator.Safety.Interface.FOM.IFModule;
+    using ValueDbMemberSupply = global::Siemens.Welrator.Safety.Interface.Compiler.BlockSupply.ValueDbMemberSupply;
 
     /// <summary>
     /// Value supplier for getting the pdu init array.

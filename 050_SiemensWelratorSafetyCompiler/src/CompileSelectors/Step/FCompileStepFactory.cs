@@ -18,6 +18,9 @@ using Siemens.Welrator.Safety.Interface.KnowHow;
 using Siemens.Welrator.Safety.Interfaces;
 using Siemens.Welrator.Safety.Compiler.Classic;
 using Siemens.Welrator.Safety.Tia;
+using ICompile = global::Siemens.Welrator.Lang.Build.DOLExternal.ICompile;
+using ICompileCommonData = global::Siemens.Welrator.Lang.Build.DOLExternal.ICompileCommonData;
+using ICompileData = global::Siemens.Welrator.Lang.Build.DOLExternal.ICompileData;
 
 namespace Siemens.Welrator.Safety.Compiler.CompileSelectors.Step
 {

@@ -1,4 +1,6 @@
 using Siemens.Automation.DomainServices;
+using ICompile = global::Siemens.Welrator.Lang.Build.DOLExternal.ICompile;
+using ICompileData = global::Siemens.Welrator.Lang.Build.DOLExternal.ICompileData;
 
 namespace Siemens.Welrator.Safety.Compiler.CompileSelectors.Step
 {

@@ -1,5 +1,6 @@
 using Siemens.Welrator.Safety.Interface.Feedback;
 using System.Collections.Generic;
+using ISemanticContext = global::Siemens.Welrator.Safety.Compiler.SemanticCheck.ISemanticContext;
 
 namespace Siemens.Welrator.Safety.Compiler.Interfaces.SemanticCheck
 {

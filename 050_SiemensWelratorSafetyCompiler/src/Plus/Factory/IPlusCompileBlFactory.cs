@@ -6,6 +6,8 @@ using System.Collections.Generic;
 using Siemens.Welrator.Safety.Compiler.Plus.PreCompile.PreCompileConditionChecks;
 using Siemens.Welrator.Safety.Interface.Feedback;
 using Siemens.Welrator.Safety.Interface.FOM;
+using ICompileCommonData = global::Siemens.Welrator.Lang.Build.DOLExternal.ICompileCommonData;
+using ICompileData = global::Siemens.Welrator.Lang.Build.DOLExternal.ICompileData;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.Factory
 {

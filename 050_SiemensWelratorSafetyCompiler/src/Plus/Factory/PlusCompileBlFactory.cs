@@ -45,6 +45,8 @@ using Siemens.Welrator.Safety.Interface.TreeBuilder;
 using Siemens.Welrator.Lang.Make;
 using FOMFactory = Siemens.Welrator.Safety.Interface.FOM.IFailsafeObjectFactory;
 using Siemens.Welrator.Safety.Interface.Classifier;
+using ICompileCommonData = global::Siemens.Welrator.Lang.Build.DOLExternal.ICompileCommonData;
+using ICompileData = global::Siemens.Welrator.Lang.Build.DOLExternal.ICompileData;
 
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.Factory

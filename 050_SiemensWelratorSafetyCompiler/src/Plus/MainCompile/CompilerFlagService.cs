@@ -2,6 +2,7 @@ using System;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.Compiler;
 using Siemens.Welrator.Safety.Interface.FOM;
+using ICompilerFlagFactory = global::Siemens.Welrator.Safety.Compiler.Plus.MainCompile.Additionals.ICompilerFlagFactory;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile
 {

@@ -3,6 +3,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Safety.Interface.FailsafeLibrary;
 using Siemens.Welrator.Safety.Interface.FOM;
 using System;
+using ILibBlockSelectionStrategy = global::Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities.ILibBlockSelectionStrategy;
 
 namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup
 {

@@ -6,6 +6,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.CrcSignature {
     using Siemens.Welrator.Safety.Interface.Common;
     using Siemens.Welrator.Safety.Interface.FOM;
     using Siemens.Welrator.Safety.Interface.SignatureService;
+    using IFailsafeConnection = global::Siemens.Welrator.Safety.Interface.IFailsafeConnection;
 
     /// <summary>
     /// Base calculator to calculate the overall crc for code and data blocks. Subclasses can be

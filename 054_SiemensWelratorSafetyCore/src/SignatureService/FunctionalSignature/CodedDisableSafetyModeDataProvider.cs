@@ -2,6 +2,7 @@ using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.Pathes;
 using System;
+using DisableSafetyModeDataProviderBase = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.DisableSafetyModeDataProviderBase;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature
 {

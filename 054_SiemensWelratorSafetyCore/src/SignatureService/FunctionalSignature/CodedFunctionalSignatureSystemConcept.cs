@@ -3,6 +3,7 @@ using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Extensio
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using System.Collections.Generic;
+using IFunctionalSignatureSystemConcept = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.IFunctionalSignatureSystemConcept;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature
 {

@@ -4,6 +4,7 @@ using Siemens.Welrator.Safety.Interface.Trees.Coded;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ICodedInstructionsListBuilder = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.ICodedInstructionsListBuilder;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature
 {

@@ -67,6 +67,7 @@ using MessageBox = Siemens.Automation.UI.Controls.MessageBox;
 using MessageBoxIcon = Siemens.Automation.UI.Controls.MessageBoxIcon;
 using NVBinary = Siemens.Welrator.Lang.NamedValueTypes.Interfaces.IBinary;
 using NVInteger = Siemens.Welrator.Lang.NamedValueTypes.Interfaces.IInteger;
+using UsedImplicitlyAttribute = global::Siemens.Welrator.Safety.Interface.InternalQuality.Annotations.UsedImplicitlyAttribute;
 
 namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
 {

@@ -3,6 +3,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.OpcUa.Client;
 using OpcUa.Itf.Interfaces.PublicDomainObjects;
+using IBaseData = global::Siemens.Welrator.OpcUa.Base.Types.IBaseData;
 
 namespace Siemens.Welrator.Safety.OpcUa.Base.ConsistencyCheck
 {

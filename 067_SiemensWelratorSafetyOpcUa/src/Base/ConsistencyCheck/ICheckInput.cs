@@ -6,6 +6,7 @@ using Siemens.Welrator.Safety.OpcUa.Base.UI.PropertyAdapter;
 using OpcUa.Itf.Interfaces.PublicDomainObjects;
 using Siemens.Welrator.Safety.OpcUa.Base.Integration;
 using Siemens.Welrator.Safety.OpcUa.Client;
+using IBaseData = global::Siemens.Welrator.OpcUa.Base.Types.IBaseData;
 
 namespace Siemens.Welrator.Safety.OpcUa.Base.ConsistencyCheck
 {

@@ -5,6 +5,7 @@ using Siemens.Automation.DomainServices.Interfaces;
 using Siemens.Welrator.Safety.Common;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.OpcUa.Base;
+using IBaseData = global::Siemens.Welrator.OpcUa.Base.Types.IBaseData;
 
 namespace Siemens.Welrator.Safety.OpcUa.Client.ConsistencyCheck
 {

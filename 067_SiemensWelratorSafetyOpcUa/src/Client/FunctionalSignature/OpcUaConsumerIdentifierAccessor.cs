@@ -3,6 +3,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.FunctionalSignature
     using System.Collections.Generic;
     using Core.SignatureService.FunctionalSignature;
     using Core.SignatureService.FunctionalSignature.ElementCreation;
+    using BaseIdentifierAccessor = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Extension.BaseIdentifierAccessor;
 
     /// <summary>
     /// Implements the <see cref="IIdentifierAccessor"/> interface and handles the

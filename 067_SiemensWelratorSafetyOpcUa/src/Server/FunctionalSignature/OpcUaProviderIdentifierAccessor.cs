@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature;
 using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation;
+using BaseIdentifierAccessor = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Extension.BaseIdentifierAccessor;
 
 namespace Siemens.Welrator.Safety.OpcUa.Server.FunctionalSignature
 {

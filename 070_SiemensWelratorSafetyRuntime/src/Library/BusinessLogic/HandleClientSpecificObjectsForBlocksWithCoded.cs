@@ -9,6 +9,7 @@ namespace Siemens.Welrator.Safety.Runtime.Library.BusinessLogic
   using Interface.FOM;
   using Interface.FOM.FBlockExtensions;
   using Interfaces;
+  using IClassifier = global::Siemens.Welrator.Safety.Interfaces.IClassifier;
 
   #endregion
 

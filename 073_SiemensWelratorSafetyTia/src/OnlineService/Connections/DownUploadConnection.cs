@@ -5,6 +5,8 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.OnlineAccess.OnlineInterface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer;
+using IFailsafeConnection = global::Siemens.Welrator.Safety.Interface.IFailsafeConnection;
+using IHFCapableOnlineService = global::Siemens.Welrator.Safety.Interface.IHFCapableOnlineService;
 
 namespace Siemens.Welrator.Safety.Tia.OnlineService.Connections
 {

@@ -6,6 +6,9 @@ using System.Xml.Linq;
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Macros
 {
     using Interface.CodeGeneration;
+    using CompilerMacroPreInformation = global::Siemens.Welrator.Safety.Interface.CodeGeneration.CompilerMacroPreInformation;
+    using ICompilerMacroPropagation = global::Siemens.Welrator.Safety.Interface.CodeGeneration.ICompilerMacroPropagation;
+    using PropagationUsageType = global::Siemens.Welrator.Safety.Interface.CodeGeneration.PropagationUsageType;
 
     /// <summary>
     /// Table of propagation macros keyed by data type, loaded lazily from an XML document on first

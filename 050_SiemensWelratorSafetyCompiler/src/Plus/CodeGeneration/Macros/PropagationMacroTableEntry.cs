@@ -5,6 +5,8 @@ using System.Linq;
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Macros
 {
     using Interface.CodeGeneration;
+    using CompilerMacroPreInformation = global::Siemens.Welrator.Safety.Interface.CodeGeneration.CompilerMacroPreInformation;
+    using PropagationUsageType = global::Siemens.Welrator.Safety.Interface.CodeGeneration.PropagationUsageType;
 
     internal class PropagationMacroTableEntry
     {

@@ -5,6 +5,7 @@ using Siemens.Welrator.Safety.Compiler.Interfaces.Compiler;
 using Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Factory;
 using Siemens.Welrator.Safety.Interface.CodeGeneration;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
+using IFCompilerIntrinsicInstruction = global::Siemens.Welrator.Safety.Interface.FailsafeLibrary.IFCompilerIntrinsicInstruction;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.BasicBlock
 {

@@ -1,3 +1,4 @@
+using ITracerState = global::Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Interface.Trees.Coded.ITracerState;
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.BasicBlock
 {
     /// <summary>

@@ -9,6 +9,7 @@ using Siemens.Welrator.Safety.Interface.CompileInterface;
 using Siemens.Welrator.Safety.Interface.FOM.Supplements;
 using Siemens.Welrator.Safety.Interface.ServiceContainer;
 using Siemens.Welrator.Safety.Interface.Trees.Coded.Factory;
+using IEvtalinbleValue = global::Siemens.Welrator.Safety.Interface.Trees.Coded.IEvtalinbleValue;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors
 {

@@ -10,6 +10,7 @@ using System.Linq;
 using System.Collections.Generic;
 using Siemens.Welrator.Safety.Compiler.Plus.MainCompile.Factories;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
+using IInterfaceCreator = global::Siemens.Welrator.Safety.Compiler.Plus.MainCompile.Blocks.BlockCreators.IInterfaceCreator;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.CodedBlocks
 {

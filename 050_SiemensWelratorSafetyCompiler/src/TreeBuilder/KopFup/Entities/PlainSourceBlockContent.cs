@@ -10,6 +10,7 @@ using Siemens.Welrator.Safety.Interface.FOM.KnowHowProtection;
 using Siemens.Welrator.Safety.Interface.KnowHowProtection;
 using Siemens.Welrator.Safety.Interface.TreeBuilder;
 using Siemens.Welrator.Safety.Interface.TreeBuilder.Nodes;
+using DisposableObjectBase = global::Siemens.Welrator.Safety.Interface.DisposableObjectBase;
 
 namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
 {

@@ -5,6 +5,10 @@ using System.Text;
 using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities;
 using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities.Factories;
 using Siemens.Welrator.Safety.Interface;
+using CodeTemplate = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.CodeTemplate;
+using LogicGroup = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.LogicGroup;
+using OperandExpressionInfo = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.OperandExpressionInfo;
+using Operator = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.Operator;
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.ElementCreation
 {
     /// <summary>

@@ -1,3 +1,6 @@
+using CodeTemplate = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.CodeTemplate;
+using LogicGroup = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.LogicGroup;
+using Operator = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.Operator;
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.ElementCreation
 {
     /// <summary>

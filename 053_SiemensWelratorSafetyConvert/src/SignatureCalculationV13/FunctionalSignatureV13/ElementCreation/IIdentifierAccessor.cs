@@ -1,3 +1,4 @@
+using OperandExpressionInfo = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.OperandExpressionInfo;
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.ElementCreation
 {
     internal interface IIdentifierAccessor

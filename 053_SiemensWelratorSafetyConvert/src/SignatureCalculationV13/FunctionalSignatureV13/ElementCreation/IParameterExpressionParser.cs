@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ParameterExpressionParser = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.ParameterExpressionParser;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.ElementCreation
 {

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Calculation.LibAccess;
 using Siemens.Welrator.Safety.Interface.Common;
+using OperandExpressionInfo = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.OperandExpressionInfo;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.ElementCreation
 {

@@ -3,6 +3,7 @@ using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatur
 using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities.Components;
 using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Factories;
 using Siemens.Welrator.Safety.Interface.TreeBuilder.Nodes;
+using IFunctionalElementFactory = global::Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities.Factories.IFunctionalElementFactory;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.ElementCreation
 {

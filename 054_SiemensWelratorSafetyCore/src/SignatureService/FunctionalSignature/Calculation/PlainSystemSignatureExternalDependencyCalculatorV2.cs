@@ -5,6 +5,11 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
     using FOM;
     using Interface.FOM.FBlockExtensions;
     using Interface.FOM.SafetyDiversity;
+    using IFBlockReference = global::Siemens.Welrator.Safety.Interface.FOM.IFBlockReference;
+    using IFBlockReferences = global::Siemens.Welrator.Safety.Interface.FOM.IFBlockReferences;
+    using IFCodeBlock = global::Siemens.Welrator.Safety.Interface.FOM.IFCodeBlock;
+    using IOfflineBlockBase = global::Siemens.Welrator.Safety.Interface.FOM.IOfflineBlockBase;
+    using IUdt = global::Siemens.Welrator.Safety.Interface.FOM.IUdt;
 
     /// <summary>
     /// Extends the V1 external dependency signature with references to data blocks of user data

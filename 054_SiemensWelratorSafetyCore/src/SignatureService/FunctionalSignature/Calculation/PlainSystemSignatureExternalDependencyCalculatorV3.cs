@@ -6,6 +6,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
     using NamedValueTypes;
     using Interface.Common;
     using Interface.FOM.SafetyDiversity;
+    using IFBlock = global::Siemens.Welrator.Safety.Interface.FOM.IFBlock;
 
     /// <summary>
     /// Extends V2 with the named value types that the block uses.

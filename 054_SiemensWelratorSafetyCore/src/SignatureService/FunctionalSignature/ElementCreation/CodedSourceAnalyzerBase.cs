@@ -17,6 +17,9 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
 
     using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ProtectionSignature;
     using Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts;
+    using IBlockFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.IBlockFunctionalElement;
+    using ICodeBlockFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.ICodeBlockFunctionalElement;
+    using IFProgramFETree = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.IFProgramFETree;
 
     internal abstract class CodedSourceAnalyzerBase : SourceAnalyzerBase, ISourceAnalyzer
     {

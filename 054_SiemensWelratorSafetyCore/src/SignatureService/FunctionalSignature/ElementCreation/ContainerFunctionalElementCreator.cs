@@ -3,6 +3,8 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
   using System.Collections.Generic;
   using Entities;
   using Entities.Factories;
+  using IContainerFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.IContainerFunctionalElement;
+  using IFunctionalElementFactory = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Factories.IFunctionalElementFactory;
 
   /// <summary>
   /// Responsible for creation of all created Container-FE (Group logic).

@@ -3,6 +3,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
     using Entities.Components;
     using Entities;
     using Siemens.Welrator.Safety.Interface.Common.Idents;
+    using ISourceElement = global::Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities.ISourceElement;
 
     /// <summary>
     /// Base functional element detection based on further parameter information

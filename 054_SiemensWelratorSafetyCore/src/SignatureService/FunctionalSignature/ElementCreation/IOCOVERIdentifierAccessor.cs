@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.LibAccess;
+using BaseIdentifierAccessor = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Extension.BaseIdentifierAccessor;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation
 {

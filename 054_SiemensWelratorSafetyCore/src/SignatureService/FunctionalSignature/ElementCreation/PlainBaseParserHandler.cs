@@ -7,6 +7,10 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
     using Entities.Factories;
     using Factories;
     using Interface.TreeBuilder.Nodes;
+    using IFNodeInfo = global::Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities.Components.IFNodeInfo;
+    using IFNodeInfoFactory = global::Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities.Components.IFNodeInfoFactory;
+    using IFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.IFunctionalElement;
+    using IFunctionalElementFactory = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Factories.IFunctionalElementFactory;
 
     /// <summary>
     /// Base for plain parser handlers; it needs a plain signature factory and checks this at

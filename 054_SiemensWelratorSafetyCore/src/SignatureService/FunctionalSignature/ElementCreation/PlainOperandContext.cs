@@ -4,6 +4,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
   using System.Linq;
   using Entities.Components;
   using Siemens.Welrator.Safety.Interface.TreeBuilder.Nodes;
+  using IFNodeInfo = global::Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities.Components.IFNodeInfo;
 
   internal class PlainOperandContext : OperandContext<IFNode>, IPlainOperandContext
   {

@@ -12,6 +12,9 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
     using Interface.TreeBuilder;
     using ProtectionSignature;
     using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
+    using IBlockFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.IBlockFunctionalElement;
+    using ICodeBlockFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.ICodeBlockFunctionalElement;
+    using IFProgramFETree = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.IFProgramFETree;
 
     /// <summary>
     /// Builds the functional element tree of the fail-safe program, one runtime group after

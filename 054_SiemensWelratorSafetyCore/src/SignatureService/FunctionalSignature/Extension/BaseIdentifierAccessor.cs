@@ -2,6 +2,10 @@ using Siemens.Welrator.Lang.Types.Interfaces;
 using Siemens.Welrator.Safety.Interface.Common;
 using System.Globalization;
 using System.Text;
+using IIdentifierAccessor = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.IIdentifierAccessor;
+using IIdentifierContext = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.IIdentifierContext;
+using IIdentifierDetermination = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.IIdentifierDetermination;
+using ParameterType = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.ParameterType;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Extension
 {

@@ -3,6 +3,9 @@ using Siemens.Welrator.Safety.Interface.Common;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using IIdentifierContext = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.IIdentifierContext;
+using IIdentifierDetermination = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.IIdentifierDetermination;
+using ParameterType = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.ParameterType;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Extension
 {

@@ -4,6 +4,8 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Exte
   using System.Collections.Generic;
   using System.Globalization;
   using System.Linq;
+  using IIdentifierContext = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.IIdentifierContext;
+  using ParameterType = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.ParameterType;
 
   /// <summary>
   /// Provides the core function to parameter resolution from xml meta file.

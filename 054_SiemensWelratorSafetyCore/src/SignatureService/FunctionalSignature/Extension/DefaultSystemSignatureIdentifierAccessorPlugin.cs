@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using IIdentifierAccessor = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.IIdentifierAccessor;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Extension
 {

@@ -6,6 +6,10 @@ using Siemens.Welrator.Safety.Interface.CompileInterface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
+using ICodedIdentDataAccessBuilder = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components.ICodedIdentDataAccessBuilder;
+using IIdentDataAccess = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components.IIdentDataAccess;
+using IIdentDataAccessFactory = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components.IIdentDataAccessFactory;
+using IIdentWrapperFactory = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components.IIdentWrapperFactory;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Factories
 {

@@ -3,6 +3,7 @@ using System.Linq;
 using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram;
 using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
+using IDataTypeMapper = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.IDataTypeMapper;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Factories
 {

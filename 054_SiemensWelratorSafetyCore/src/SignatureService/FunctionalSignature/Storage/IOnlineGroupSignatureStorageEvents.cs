@@ -1,5 +1,6 @@
 using Siemens.Automation.Basics;
 using System;
+using RepositoryUpdatedEventArgs = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Cache.RepositoryUpdatedEventArgs;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Storage
 {

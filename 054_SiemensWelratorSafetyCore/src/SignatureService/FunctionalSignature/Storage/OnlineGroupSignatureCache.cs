@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Siemens.Automation.Basics;
 using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.FOM.Immutable;
 using Siemens.Welrator.Safety.Interface.Common.SafetyClient;
+using RepositoryUpdatedEventArgs = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Cache.RepositoryUpdatedEventArgs;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Storage
 {

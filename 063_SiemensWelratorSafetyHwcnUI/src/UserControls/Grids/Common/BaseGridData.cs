@@ -12,6 +12,7 @@ using Siemens.Welrator.HwConfiguration.Basics.Basics;
 
 using Siemens.Welrator.Safety.Hwcn.UI.Resources;
 using ICell = Siemens.Automation.UI.Controls.Grid.ICell;
+using UsedImplicitlyAttribute = global::Siemens.Welrator.Safety.Interface.InternalQuality.Annotations.UsedImplicitlyAttribute;
 
 
 

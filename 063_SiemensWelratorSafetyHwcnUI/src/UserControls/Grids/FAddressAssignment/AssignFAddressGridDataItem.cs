@@ -10,6 +10,7 @@ namespace Siemens.Welrator.Safety.Hwcn.UI.UserControls.Grids.FAddressAssignment
     using Siemens.Welrator.Safety.Hwcn.BusinessLogic.Devices;
     using Siemens.Welrator.Safety.Hwcn.UI.UserControls.Grids.Common;
     using Siemens.Welrator.Safety.Hwcn.UI.UserControls.Grids.FAddressAssignment.Relation;
+    using UsedImplicitlyAttribute = global::Siemens.Welrator.Safety.Interface.InternalQuality.Annotations.UsedImplicitlyAttribute;
 
     /// <summary>
     /// Grid row for one device or module; the parent/child hierarchy lives in the shared relation

@@ -5,6 +5,7 @@ using Siemens.Automation.UI.Controls.Grid;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.Safety.Hwcn.UI.Resources;
 using Siemens.Welrator.Safety.Hwcn.UI.UserControls.Grids.Common;
+using UsedImplicitlyAttribute = global::Siemens.Welrator.Safety.Interface.InternalQuality.Annotations.UsedImplicitlyAttribute;
 
 
 namespace Siemens.Welrator.Safety.Hwcn.UI.UserControls.Grids.OnlineStateInfo

@@ -15,6 +15,7 @@ using Siemens.Welrator.Safety.Interface.Compiler.CodeElements;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
 using Siemens.Welrator.Safety.OpcUa.Server.Compile.ValueSelector;
+using ISystemCallWiringFactory = global::Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.WiringValuesPackages.Factory.ISystemCallWiringFactory;
 
 namespace Siemens.Welrator.Safety.OpcUa.Server.Compile.BlockSupply
 {

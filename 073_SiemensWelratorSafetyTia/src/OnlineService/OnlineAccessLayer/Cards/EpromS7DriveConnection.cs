@@ -11,6 +11,7 @@ using Siemens.Welrator.Safety.Model.ProxesFactory;
 using Siemens.Welrator.Safety.Tia.OnlineService.Blocks;
 using Siemens.Welrator.Safety.Tia.OnlineService.Factories;
 using Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oam.OnlineOperands;
+using OamConnectionBase = global::Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oam.OamConnectionBase;
 
 namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Cards
 {

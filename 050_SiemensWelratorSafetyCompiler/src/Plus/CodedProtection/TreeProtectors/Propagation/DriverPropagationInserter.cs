@@ -5,6 +5,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.P
 	using Interface.Trees.Coded;
 	using Siemens.Welrator.Safety.Interface.FOM.Supplements;
 	using Siemens.Welrator.Safety.Interface.Trees.Coded;
+	using IPropagationExpectationSignature = global::Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.BSignature.Interface.IPropagationExpectationSignature;
 
 	/// <summary>
 	/// Used when a block contains only calls, so StartBlock and FinishBlock have no work to do.

@@ -11,6 +11,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.P
 
 	using Siemens.Welrator.Safety.Interface.Trees.Coded;
 	using Siemens.Welrator.Safety.Interface.Trees.Coded.Factory;
+	using IPropagationExpectationSignature = global::Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.BSignature.Interface.IPropagationExpectationSignature;
 
 
 	/// <summary>

@@ -4,6 +4,8 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.P
 	using Factory;
 
 	using Siemens.Welrator.Safety.Interface.Trees.Coded;
+	using ICodedProtectionBlockExtension = global::Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.BSignature.Interface.ICodedProtectionBlockExtension;
+	using IPropagationExpectationSignature = global::Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.BSignature.Interface.IPropagationExpectationSignature;
 
 	internal class GlobalPropagationInfo : IGlobalPropagationInfo
 	{

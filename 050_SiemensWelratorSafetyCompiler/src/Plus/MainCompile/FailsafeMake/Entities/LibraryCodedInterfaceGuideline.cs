@@ -16,6 +16,7 @@ using ICodedInterfaceGuideline = Siemens.Welrator.Safety.Compiler.Plus.MainCompi
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entities
 {
     using MemberSection = Siemens.Welrator.Safety.Interface.KnowHow.MemberSection;
+    using CodedInterfaceGuidelineBase = global::Siemens.Welrator.Safety.Compiler.Trees.Coded.CodedInterfaceGuidelineBase;
 
     /// <summary>
     /// Implementierung einer CodedInterfaceGuideline, welche es ermöglicht Daten aus den MemberInfos

@@ -1,6 +1,8 @@
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
+using CodedInterfaceGuidelineBase = global::Siemens.Welrator.Safety.Compiler.Trees.Coded.CodedInterfaceGuidelineBase;
+using IDataMemberResolverInternal = global::Siemens.Welrator.Safety.Compiler.Interfaces.Trees.Coded.IDataMemberResolverInternal;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entities
 {

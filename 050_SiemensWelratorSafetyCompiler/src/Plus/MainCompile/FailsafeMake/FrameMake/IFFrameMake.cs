@@ -5,6 +5,8 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
     using Interface.FOM.FBlockExtensions;
     using Interface.Trees.Coded;
     using System.Collections.Generic;
+    using ICodedTree = global::Siemens.Welrator.Safety.Interface.Trees.Coded.ICodedTree;
+    using IFPlainBlock = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions.IFPlainBlock;
 
     /// <summary>
     /// This Interface creates and generates frame blocks and all blocks which are attached to the frame.

@@ -2,6 +2,8 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
 {
     using Interface.FOM;
     using Interface.Trees.Coded;
+    using ICodedTree = global::Siemens.Welrator.Safety.Interface.Trees.Coded.ICodedTree;
+    using IFBlock = global::Siemens.Welrator.Safety.Interface.FOM.IFBlock;
 
     /// <summary>
     /// For generating the ob fail safe 

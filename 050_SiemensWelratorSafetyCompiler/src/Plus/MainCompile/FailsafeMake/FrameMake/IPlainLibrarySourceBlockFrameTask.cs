@@ -4,6 +4,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
     using Interface.FOM;
     using Interface.FOM.FBlockExtensions;
     using System.Collections.Generic;
+    using IFPlainBlock = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions.IFPlainBlock;
 
     /// <summary>
     /// This interface is used to generate the plain logic of library and frames.

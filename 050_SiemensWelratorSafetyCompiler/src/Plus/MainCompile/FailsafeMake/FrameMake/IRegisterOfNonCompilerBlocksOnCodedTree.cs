@@ -1,6 +1,7 @@
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake
 {
     using Interface.Trees.Coded;
+    using ICodedTree = global::Siemens.Welrator.Safety.Interface.Trees.Coded.ICodedTree;
 
     /// <summary>
     /// It is responsible to register blocks on the coded tree for non compiler blocks.

@@ -8,6 +8,8 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Program
     using Interface.Extensions;
     using Interface.Feedback;
     using Interface.FOM;
+    using ICodeBlockBase = global::Siemens.Welrator.Safety.Interface.FOM.ICodeBlockBase;
+    using IFeedbackEntry = global::Siemens.Welrator.Safety.Interface.Feedback.IFeedbackEntry;
 
     /// <summary>
     /// Prüft ob das Interface der Pre- und PostProcessingBlöcke korrekt sind (keine Schnittstelle)

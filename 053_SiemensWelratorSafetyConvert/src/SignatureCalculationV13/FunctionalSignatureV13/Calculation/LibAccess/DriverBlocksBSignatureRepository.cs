@@ -9,6 +9,8 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.SafetyDiversity;
 using Siemens.Welrator.Safety.Interface.FOM.FCommunication.DatatypeConversion;
 using Siemens.Welrator.Safety.Interface.KnowHow;
+using ChannelCompositeKey = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.LibAccess.ChannelCompositeKey;
+using ChannelSignatures = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.LibAccess.ChannelSignatures;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Calculation.LibAccess
 {

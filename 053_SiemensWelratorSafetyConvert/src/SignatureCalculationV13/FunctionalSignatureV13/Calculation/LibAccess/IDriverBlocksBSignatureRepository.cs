@@ -1,4 +1,5 @@
 using Siemens.Welrator.Safety.Interface.FOM.SafetyDiversity;
+using ChannelCompositeKey = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.LibAccess.ChannelCompositeKey;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Calculation.LibAccess
 {

@@ -4,6 +4,7 @@ using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatur
 using Siemens.Welrator.Safety.Interface.Common.Idents;
 using Siemens.Welrator.Safety.Interface.FOM;
 using IPeripheryIdentificationAccessor = Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Calculation.LibAccess.IPeripheryIdentificationAccessor;
+using BaseIdentDataAccess = global::Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Factories.IdentDataAccess.BaseIdentDataAccess;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities.Components
 {

@@ -1,3 +1,4 @@
+using IDebugInfoData = global::Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities.Components.IDebugInfoData;
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Factories.Components
 {
     internal class DebugInfoData : IDebugInfoData

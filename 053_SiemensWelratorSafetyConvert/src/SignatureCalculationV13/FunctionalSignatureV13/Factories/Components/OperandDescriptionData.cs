@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using IOperandDescriptionData = global::Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities.Components.IOperandDescriptionData;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Factories.Components
 {

@@ -1,3 +1,4 @@
+using IOperatorDescriptionData = global::Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities.Components.IOperatorDescriptionData;
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Factories.Components
 {
     internal class OperatorDescriptionData: DebugInfoData, IOperatorDescriptionData

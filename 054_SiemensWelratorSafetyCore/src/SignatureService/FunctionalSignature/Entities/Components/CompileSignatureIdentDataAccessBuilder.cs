@@ -5,6 +5,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
     using Siemens.Welrator.Safety.Interface.Common.Idents;
     using Siemens.Welrator.Safety.Interface.Trees.Coded;
     using System.Linq;
+    using CodedIdentDataAccessBuilder = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Factories.CodedIdentDataAccessBuilder;
 
     internal class CompileSignatureIdentDataAccessBuilder : CodedIdentDataAccessBuilder
     {

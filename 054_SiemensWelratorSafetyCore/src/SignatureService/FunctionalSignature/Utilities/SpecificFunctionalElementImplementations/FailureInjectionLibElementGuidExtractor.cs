@@ -1,5 +1,6 @@
 using System;
 using Siemens.Welrator.Safety.Interface.FOM;
+using LibElementGuidExtractor = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components.LibElementGuidExtractor;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Utilities.SpecificFunctionalElementImplementations
 {

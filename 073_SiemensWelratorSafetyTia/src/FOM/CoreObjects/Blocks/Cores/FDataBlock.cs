@@ -8,6 +8,7 @@ using Siemens.Welrator.Safety.Tia.CompilerSettings;
 using Siemens.Welrator.Safety.Tia.FOM.CodeGeneration.ACG.Compiler.Generator;
 using Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals;
 using Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals.SafetyTables.DataTypes.ManicplDB;
+using BlockData = global::Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores.BlockData;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Blocks.Cores {
     /// <summary>

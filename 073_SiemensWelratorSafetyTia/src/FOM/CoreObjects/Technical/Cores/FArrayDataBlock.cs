@@ -1,5 +1,6 @@
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Safety.Interface.FOM;
+using FDataBlock = global::Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Blocks.Cores.FDataBlock;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
 {

@@ -21,6 +21,7 @@ using Siemens.Welrator.PlcLanguages.Lang.Types;
 using Siemens.Welrator.Safety.Interface.SourceExtractor;
 using Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals;
 using GetSourceCode = Siemens.Welrator.Safety.Interface.SourceExtractor.IBlockSourceFileWriter;
+using FDataBlock = global::Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Blocks.Cores.FDataBlock;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
 {

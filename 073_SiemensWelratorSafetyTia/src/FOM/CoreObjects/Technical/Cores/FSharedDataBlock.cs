@@ -4,6 +4,7 @@ using Siemens.Welrator.Hwcn;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.Utilities;
 using Siemens.Welrator.Safety.Model;
+using FDataBlock = global::Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Blocks.Cores.FDataBlock;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.SwUnit;
 using Siemens.Automation.ObjectFrame;
+using ISwUnitFacade = global::Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals.ISwUnitFacade;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
 {

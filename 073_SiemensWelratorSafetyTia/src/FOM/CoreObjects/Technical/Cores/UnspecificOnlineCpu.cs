@@ -5,6 +5,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.Internal;
 using System;
 using System.Linq;
+using IFOnlineDlc = global::Siemens.Welrator.Safety.Interface.IFOnlineDlc;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
 {

@@ -1,6 +1,7 @@
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Factories
 {
     using Interface.Trees.Coded;
+    using ICodedIdentification = global::Siemens.Welrator.Safety.Interface.Trees.Coded.ICodedIdentification;
 
     /// <summary>
     /// This factory create a system info db structure based on the current operation mode of compiler

@@ -3,6 +3,9 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
     using Interface.CompileInterface;
     using Interface.FOM.Supplements.DriverConcepts.F_COVER;
     using Interface.Trees.Coded;
+    using ICallable = global::Siemens.Welrator.Safety.Interface.Trees.Coded.ICallable;
+    using ICompileInterfaceMember = global::Siemens.Welrator.Safety.Interface.CompileInterface.ICompileInterfaceMember;
+    using ICoverChannel = global::Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER.ICoverChannel;
 
     /// <summary>
     /// Wiring support for special covers

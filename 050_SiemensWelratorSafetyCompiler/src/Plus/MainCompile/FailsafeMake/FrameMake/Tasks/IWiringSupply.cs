@@ -8,6 +8,11 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
     using Lang.Types.DOLExternal.TypeSystem;
     using Flx.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Tasks;
     using System.Collections.Generic;
+    using ICompileInterfaceMember = global::Siemens.Welrator.Safety.Interface.CompileInterface.ICompileInterfaceMember;
+    using IInstructionBlock = global::Siemens.Welrator.Safety.Interface.Trees.Coded.IInstructionBlock;
+    using IMacroInstruction = global::Siemens.Welrator.Safety.Interface.Trees.Coded.IMacroInstruction;
+    using ISystemMacroInserter = global::Siemens.Welrator.Safety.Interface.Compiler.BlockSupply.ISystemMacroInserter;
+    using MacroLookupIds = global::Siemens.Welrator.Safety.Interface.CodeGeneration.MacroLookupIds;
 
     /// <summary>
     ///  This class is responsable to create "wiring" which means it

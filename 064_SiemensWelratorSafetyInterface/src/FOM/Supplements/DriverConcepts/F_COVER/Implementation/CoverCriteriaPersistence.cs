@@ -6,6 +6,7 @@ namespace Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COV
     using Siemens.Automation.ObjectFrame.MetaObjectModelLite;
     using Model;
     using Safety.Model;
+    using IFCoverInformation = global::Siemens.Welrator.Safety.Model.IFCoverInformation;
 
     #endregion
 

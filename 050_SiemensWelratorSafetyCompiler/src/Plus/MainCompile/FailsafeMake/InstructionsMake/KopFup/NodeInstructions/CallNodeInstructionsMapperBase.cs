@@ -7,6 +7,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Instruc
     using Siemens.Welrator.Safety.Interface.TreeBuilder.Nodes;
     using Siemens.Welrator.Safety.Interface.FOM;
     using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
+    using IFMakeBlFactory = global::Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Factories.IFMakeBlFactory;
 
     /// <summary>
     /// Builds a call instruction for the code block that the node calls, looked up in the coded

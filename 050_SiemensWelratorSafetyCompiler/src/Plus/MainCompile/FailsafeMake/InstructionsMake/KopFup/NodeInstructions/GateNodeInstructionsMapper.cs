@@ -5,6 +5,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Instruc
     using Siemens.Welrator.Safety.Interface.FailsafeLibrary;
     using Siemens.Welrator.Safety.Interface.Trees.Coded;
     using Siemens.Welrator.Safety.Interface.TreeBuilder.Nodes;
+    using IFMakeBlFactory = global::Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Factories.IFMakeBlFactory;
 
     /// <summary>
     /// Node Instructions Mapper for a VKN Gate or Box

@@ -6,6 +6,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Interfaces;
 using Siemens.Welrator.Safety.Rallalia.FClassifier.InternalClassifier;
+using IInternalClassifier = global::Siemens.Welrator.Safety.Tia.FClassifier.InternalClassifier.IInternalClassifier;
 
 namespace Siemens.Welrator.Safety.Rallalia.FClassifier.DomainProperties
 {

@@ -5,6 +5,7 @@ using Siemens.Welrator.Safety.Interface.Trees.Coded;
 using Siemens.Welrator.Safety.Interface.Trees.Coded.Factory;
 using Siemens.Welrator.Safety.Interface.TreeBuilder.Nodes;
 using System;
+using ICompileInterfaceMember = global::Siemens.Welrator.Safety.Interface.CompileInterface.ICompileInterfaceMember;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.InstructionsMake.KopFup.ValueHandling.BuildingStrategies
 {

@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.Safety.Interface.FOM
-{
-    public class NotNullAttribute : System.Attribute
-    {
-    }
-}

@@ -1,7 +1,0 @@
-namespace Siemens.Welrator.Safety.Tia.Common.EventHandling.ChangedObjects
-{
-    public enum TIAPlcPortalInternalPrism
-    {
-        Main
-    }
-}
