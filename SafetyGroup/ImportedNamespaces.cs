@@ -201,7 +201,6 @@ namespace Siemens.Welrator.BlockLogic { }
 namespace Siemens.Welrator.CPU.SPL.UserConfiguration { }
 namespace Siemens.Welrator.Ce.SDP { }
 namespace Siemens.Welrator.CommunicationInterfaces.xml { }
-namespace Siemens.Welrator.DataType.SelectionBlocks.SymbolReferences { }
 namespace Siemens.Welrator.Diag.HWAPI { }
 namespace Siemens.Welrator.EngineeringDB { }
 namespace Siemens.Welrator.Force { }
@@ -1235,7 +1234,6 @@ namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Structural { }
 namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Technical.Utils { }
 namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Technical.Verifier { }
 namespace Siemens.Welrator.Safety.Tia.FOM.Verifier { }
-namespace Siemens.Welrator.Safety.Tia.FProgram { }
 namespace Siemens.Welrator.Safety.Tia.Facades.Meta { }
 namespace Siemens.Welrator.Safety.Tia.FailsafeObjectFactoryWithErrorCollection { }
 namespace Siemens.Welrator.Safety.Tia.Flx.Forcing { }
@@ -1294,7 +1292,6 @@ namespace Siemens.Welrator.Safety.UI.Support { }
 namespace Siemens.Welrator.Safety.UI.Utilities { }
 namespace Siemens.Welrator.Safety.UI.ViewInterface { }
 namespace Siemens.Welrator.Safety.UIControllerInterface { }
-namespace Siemens.Welrator.Safety.Utilities.Common.DevelopmentSettings { }
 namespace Siemens.Welrator.Safety.Utilities.FOMLink { }
 namespace Siemens.Welrator.Safety.Utilities.IxsaLor { }
 namespace Siemens.Welrator.Safety.Utilities.UI.Controls { }

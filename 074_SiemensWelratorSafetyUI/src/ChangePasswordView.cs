@@ -7,6 +7,8 @@ using Siemens.Automation.OnlineHelp;
 using Siemens.Automation.UI.Controls;
 using Siemens.Automation.UI.Dpi;
 using Siemens.Welrator.Safety.UI.Resources;
+using ErrorProvider = global::Siemens.Automation.UI.Controls.ErrorProvider;
+using Label = global::Siemens.Automation.UI.Controls.Label;
 
 namespace Siemens.Welrator.Safety.UI
 {

@@ -9,6 +9,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.Utilities;
 using System;
 using System.Collections.Generic;
+using NotificationType = global::Siemens.Automation.ObjectFrame.Notification.NotificationType;
 
 namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable
 {

@@ -38,6 +38,7 @@ using BlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass
 using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
 using Siemens.Welrator.Safety.Interface.KnowHowProtection;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
+using ProgrammingLanguage = global::Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.Safety.Compiler.Classic
 {

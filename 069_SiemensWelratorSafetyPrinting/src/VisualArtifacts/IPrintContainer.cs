@@ -5,7 +5,7 @@ namespace Siemens.Welrator.Safety.Printing.VisualArtifacts
     /// <summary>
     /// Artifact that holds other artifacts; Add appends a sequence of them.
     /// </summary>
-    internal interface IPrintContainer : IList<IPrintArtifact>, IPrintArtifact
+    internal partial interface IPrintContainer : IList<IPrintArtifact>, IPrintArtifact
     {
         void Add(IEnumerable<IPrintArtifact> artifacts);
     }

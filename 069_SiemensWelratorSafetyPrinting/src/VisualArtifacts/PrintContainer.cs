@@ -5,7 +5,7 @@ namespace Siemens.Welrator.Safety.Printing.VisualArtifacts
     /// <summary>
     /// Interface of a print container
     /// </summary>
-    internal interface IPrintContainer : IEnumerable<IPrintArtifact>, IPrintArtifact
+    internal partial interface IPrintContainer : IEnumerable<IPrintArtifact>, IPrintArtifact
     {
     }
 

@@ -24,6 +24,7 @@ using Siemens.Welrator.Safety.Interface.Utilities;
 using Siemens.Welrator.Safety.Model;
 using Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical;
 using Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals;
+using ProgrammingLanguage = global::Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.Safety.Tia.BlockLogic
 {

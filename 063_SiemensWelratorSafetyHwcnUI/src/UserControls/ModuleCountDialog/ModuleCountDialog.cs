@@ -12,6 +12,7 @@ using Panel = Siemens.Automation.UI.Controls.Panel;
 using Button = Siemens.Automation.UI.Controls.Button;
 using Label = Siemens.Automation.UI.Controls.Label;
 using NumericUpDown = Siemens.Automation.UI.Controls.NumericUpDown;
+using PictureBox = global::Siemens.Automation.UI.Controls.PictureBox;
 
 namespace Siemens.Welrator.Safety.Hwcn.UI.UserControls.ModuleCountDialog
 {

@@ -18,7 +18,7 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
 {
   #region InstructionBlock
 
-  internal interface IBlockContextGroup : IGlobalContextGroup
+  internal partial interface IBlockContextGroup : IGlobalContextGroup
   {
     IGlobalContextLocalAccessSubRecordBase LastItem { get; }
   }
@@ -633,14 +633,14 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
   /// IsFirstWiring tells whether this is the first wiring between the caller and called
   /// evtalinbles.
   /// </summary>
-  internal interface IReferenceWiringContext
+  internal partial interface IReferenceWiringContext
   {
     bool IsFirstWiring { get; }
     IBlockEvtalinble CallerEvtalinble { get; }
     IBlockEvtalinble CalledEvtalinble { get; }
   }
 
-  internal interface IArrayReferenceGlobalFProgramContext
+  internal partial interface IArrayReferenceGlobalFProgramContext
   {
     uint ArrayElementCount { get; }
     IBlockEvtalinble CallEvtalinble { get; }

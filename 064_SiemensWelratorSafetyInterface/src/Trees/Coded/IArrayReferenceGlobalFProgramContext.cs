@@ -6,7 +6,7 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
     /// This category of hardcoded context represents a special case of program context.
     /// The coder is responsible of creating all contexts.
     /// </summary>
-    internal interface IArrayReferenceGlobalFProgramContext
+    internal partial interface IArrayReferenceGlobalFProgramContext
     {
         /// <summary>
         /// The accessed array and the group that holds its coder-created records.

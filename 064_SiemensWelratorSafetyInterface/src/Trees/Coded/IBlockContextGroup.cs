@@ -9,7 +9,7 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
     /// 1: DynamicArrayReferences (Minor some)
     /// 2: Artificial Global Contexts (Programs or Functions (CalcCRC, CalcRunTime and other categories))
     /// </summary>
-    internal interface IBlockContextGroup : IEnumerable<IGlobalContextGroup>
+    internal partial interface IBlockContextGroup : IEnumerable<IGlobalContextGroup>
     {
         /// <summary>
         /// Block whose global context groups this set enumerates.

@@ -9,6 +9,7 @@ using Siemens.Welrator.Safety.OpcUa.Base;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
+using NotNull = global::JetBrains.Annotations.NotNullAttribute;
 
 namespace Siemens.Welrator.Safety.OpcUa.Client.Compile
 {

@@ -7,6 +7,7 @@ using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Interface.FOM.Internal;
+using DatablockType = global::Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 
 namespace Siemens.Welrator.Safety.Tia.BlockLogic.FBlockIdentityStorage
 {

@@ -9,6 +9,8 @@ using Siemens.Automation.UI.Controls.Grid;
 using Siemens.Welrator.Safety.UI.BrowsableGrid.Sorter;
 using Siemens.Welrator.Safety.UI.Controls;
 using Siemens.Welrator.Safety.UI.PropertyAdapter.TypeConverters;
+using CellEditor = global::Siemens.Automation.UI.Controls.Grid.CellEditor;
+using CellPainter = global::Siemens.Automation.UI.Controls.Grid.CellPainter;
 
 namespace Siemens.Welrator.Safety.UI.BrowsableGrid.Support
 {

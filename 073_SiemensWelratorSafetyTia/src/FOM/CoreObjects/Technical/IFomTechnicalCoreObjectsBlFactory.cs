@@ -69,6 +69,7 @@ using Siemens.Welrator.Safety.Tia.FOM.Q2R;
 using Siemens.Welrator.Safety.Tia.FOM.ExcludableFeatures;
 using Siemens.Welrator.SystemDiagnosis;
 using Siemens.Welrator.Safety.Interface.FOM.IntegratedTypes;
+using NotNull = global::JetBrains.Annotations.NotNullAttribute;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical
 {

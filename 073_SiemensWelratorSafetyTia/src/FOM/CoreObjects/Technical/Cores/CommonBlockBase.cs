@@ -11,6 +11,7 @@ using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.Common;
 using Siemens.Welrator.Safety.Interface.Extensions;
+using ProgrammingLanguage = global::Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
 {
