@@ -28,7 +28,6 @@ namespace Siemens.Automation.UI.Win32.FolderSelection { }
 // The PLC languages' (the group's, and assemblies of theirs that are not in this tree):
 namespace Siemens.Welrator.Hwcn.Basics.Utilities { }
 namespace Siemens.Welrator.Hwcn.IdentManager { }
-namespace Siemens.Welrator.Lang.Assembly.BlockInterface { }
 namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal.Address { }
 namespace Siemens.Welrator.Lang.CrossReference.Interfaces { }
 namespace Siemens.Welrator.Lang.ExecutionContext { }
@@ -43,7 +42,6 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.Special { }
 namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeKey { }
 namespace Siemens.Welrator.PlcLanguages.BlockAddress { }
 namespace Siemens.Welrator.PlcLanguages.Bridge { }
-namespace Siemens.Welrator.PlcLanguages.DOLExternal { }
 namespace Siemens.Welrator.PlcLanguages.PLInterface.Annotation { }
 namespace Siemens.Welrator.PlcLanguages.PLInterface.Exceptions { }
 namespace Siemens.Welrator.PlcLanguages.PLInterface.Interfaces { }

@@ -13,7 +13,6 @@ using Siemens.Automation.DomainServices.Interfaces;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ReleaseManagement;
 using Siemens.Welrator.HwConfiguration.Model;
-using Siemens.Welrator.Lang.Assembly.BlockInterface;
 using Siemens.Welrator.Lang.Debug.DOLExternal;
 using Siemens.Welrator.Lang.ExecutionContext;
 using Siemens.Welrator.Lang.Status.Interfaces;

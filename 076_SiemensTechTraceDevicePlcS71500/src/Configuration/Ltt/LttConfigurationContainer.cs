@@ -4,7 +4,6 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.UI.Controls.TypeEditors;
 using Siemens.Welrator.PlcLanguages.Bridge;
-using Siemens.Welrator.PlcLanguages.DOLExternal;
 using Siemens.Welrator.PlcLanguages.TypeSystem;
 using Siemens.TechTrace.Device.Plc.CultureVariant;
 using Siemens.TechTrace.Device.Plc.Model.PropertiesExtension;
