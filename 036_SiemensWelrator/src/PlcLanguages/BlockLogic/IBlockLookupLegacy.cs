@@ -10,5 +10,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     public interface IBlockLookupLegacy
     {
         ICoreObject[] FindBlockByRID(ICoreObject parent, uint rid);
+
+        /// <summary>The block of the name and class below the parent; null where there is none.</summary>
+        ICoreObject FindBlockByName(ICoreObject parent, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass type, string name);
     }
 }

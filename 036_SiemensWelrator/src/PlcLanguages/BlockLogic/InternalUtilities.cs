@@ -127,7 +127,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         /// <param name="block">the block that is checked</param>
         /// <returns>true: a sync with the XRef database has to be suppressed, false: not</returns>
-        public static bool SuppressionOfXRefDataBaseSynchronizationForFailsafeBlockNecessary(IBlock block)
+        public static bool SuppressionOfXRefDataBaseSynchronizationForFailsafeBlockNecessary(this IBlock block)
         {
             return GetFSystemProperty(block, "XRefDataBaseSynchronizationSuppression");
         }

@@ -459,6 +459,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         Load = 152,
         Immediate = 153,
         OnlyForNotification = 154,
+        // As the cross-reference (014) names them: a registration made on demand, one that always registers a new
+        // ident manager (multi-user commands), one for the cross-reference's reading of idents.
+        RegisterOnDemand = 155,
+        AlwaysRegisterNewIdentManager = 156,
+        Xref = 157,
     }
 
     /// <summary>
@@ -544,10 +549,5 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         Outputs = 74,
         Timer = 75,
         WordMerkers = 76,
-        // As the cross-reference (014) names them: a registration made on demand, one that always registers a new
-        // ident manager (multi-user commands), one for the cross-reference's reading of idents.
-        RegisterOnDemand = 77,
-        AlwaysRegisterNewIdentManager = 78,
-        Xref = 79,
     }
 }

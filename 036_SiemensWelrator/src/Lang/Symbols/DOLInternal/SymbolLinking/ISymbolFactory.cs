@@ -5,5 +5,10 @@ namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SymbolLinking
     /// </summary>
     public interface ISymbolFactory
     {
+        /// <summary>A condition that matches declarations of the given kinds (the callers pass false for the flag).</summary>
+        ISymbolLinkerMatchCondition CreateDeclarationKindMatchCondition(System.Collections.Generic.IList<SemanticModel.Declaration.DeclarationKind> declarationKinds, bool negate);
+
+        /// <summary>A symbol linker over the semantic tree.</summary>
+        ISymbolLinker CreateLinkerInstance(SemanticModel.ISemanticTree semanticTree);
     }
 }
