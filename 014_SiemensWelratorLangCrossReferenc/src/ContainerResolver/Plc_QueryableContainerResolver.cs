@@ -75,7 +75,7 @@ namespace Siemens.Welrator.Lang.CrossReference.ContainerResolver
 
             var coreObject = browsable.GetService<ICoreObject>();
 
-            return new PlainHierarchyObject(SPLXRefObjectType.PlcTarget, coreObject, (ICoreObject)null, Binary.Empty, Binary.Empty, Binary.Empty, Binary.Empty);
+            return new PlainHierarchyObject((XRefObjectType)SPLXRefObjectType.PlcTarget, coreObject, (ICoreObject)null, Binary.Empty, Binary.Empty, Binary.Empty, Binary.Empty);
         }
     }
     #endregion

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Linq;
 
 using Siemens.Automation.CommonServices.GenericBrowser.Extensions;
+using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Welrator.Lang.CrossReference.CrossReferenceComputationEnvironment.Interfaces;
 using Siemens.Welrator.Lang.CrossReference.Resources;

@@ -16,6 +16,7 @@ using Siemens.Welrator.PlcLanguages.XRefAsyncImpl.MetaObjects;
 using Siemens.Welrator.PlcLanguages.XRefAsyncImpl.MetaObjects.CodeBlockXRef;
 using System;
 using System.Linq;
+using StandardLocationNavigator = Siemens.Automation.Basics.Goto.StandardLocationNavigator;
 
 namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
 {

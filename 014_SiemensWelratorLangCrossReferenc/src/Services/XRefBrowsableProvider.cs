@@ -197,7 +197,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
         internal static IBrowsable GetMemberBrowsableFromIdent(ISimaticStorage welratorStorageIdent, ICoreObject coreBlock)
         {
             IMember member;
-            var iecplObject = GetIECPLObject(coreBlock);
+            var iecplObject = IecplUtilities.GetIECPLObject(coreBlock);
             // Read-only, write-protected and locked library instances are resolved through their
             // interface by path and index, not through the ident's own member.
             bool isObjectWriteProtected = coreBlock.IsReadOnly || (iecplObject != null && (iecplObject.IsWriteProtected || iecplObject.IsLockedInstanceOfLibraryUserType));

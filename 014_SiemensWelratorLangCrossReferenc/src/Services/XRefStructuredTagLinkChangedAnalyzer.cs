@@ -97,7 +97,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
         private static void AddStructuredTagToUdtRelation(ICoreObject structuredTag, ICoreObject udt)
         {
             var sourceObject =
-                new XrefSourceObjectDescription(SPLXRefObjectType.StructuredTag, structuredTag);
+                new XrefSourceObjectDescription((Siemens.Automation.XRef.Data.XRefObjectType)SPLXRefObjectType.StructuredTag, structuredTag);
 
             var targetObject = new XrefObjectDescription(
                 IecplXRefSupportUtil.GetSupportedXRefObjectType(udt as IBrowsable, null), udt);
@@ -123,7 +123,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
                 return; //If the udt is deleted, structuredTag.GetTarget() is null
             }
 
-            var sourceObject = new XrefSourceObjectDescription(SPLXRefObjectType.StructuredTag,
+            var sourceObject = new XrefSourceObjectDescription((Siemens.Automation.XRef.Data.XRefObjectType)SPLXRefObjectType.StructuredTag,
                 structTagRootObject, structuredTag);
 
             var targetObject = new XrefObjectDescription(
@@ -136,7 +136,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
                 
             dss.DeleteLocation(sourceObject, targetObject,
                 Automation.XRef.Data.XRefRelationType.Use,
-                Automation.XRef.Data.UsageKind.StructuredControlTag);
+                Automation.XRef.Data.UsageKind.StructuredControlTag, XRefUpdateContext.Edit);
         }
     }
 }

@@ -129,9 +129,9 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefBrowsable
 				// itself.
 				if (m_IdPath.Count == 1)
 				{
-					var result = new BrowsableCollection(default(BrowsableCollectionBehavior));
-					result.Add((IBrowsable)RootObject);
-					return result;
+					var rootResult = new BrowsableCollection(default(BrowsableCollectionBehavior));
+					rootResult.Add((IBrowsable)RootObject);
+					return rootResult;
 				}
 
 				var newIdPath = m_IdPath;

@@ -34,7 +34,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
             if (identMgr == null)
                 throw new ArgumentException(@"Couldn't retrieve ident manager for given source object '" + sourceObject + "'");
 
-            XRefObjectType sourceObjectType = IecplXRefSupportUtil.GetSupportedXRefObjectType(sourceObject, null);
+            XRefObjectType sourceObjectType = IecplXRefSupportUtil.GetSupportedXRefObjectType(sourceObject as IBrowsable, null);
 
             var entriesCount = 0;
 
@@ -58,7 +58,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
             if (references == null)
                 return 0;
 
-            XRefObjectType sourceObjectType = IecplXRefSupportUtil.GetSupportedXRefObjectType(sourceObject, null);
+            XRefObjectType sourceObjectType = IecplXRefSupportUtil.GetSupportedXRefObjectType(sourceObject as IBrowsable, null);
             // Any set RecreateTable bit in the flags turns on table recreation for every insert
             // made in this pass.
             var allowRecreateDbTable = (synchronizeTypes & XrefModelChangeSynchronizeTypes.RecreateTable) > 0;
@@ -120,7 +120,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
 
         public int AddXRefLocationsByIdent(ICoreObject sourceObject, IIdent ident, XrefModelChangeSynchronizeTypes synchronizeTypes)
         {
-            XRefObjectType sourceObjectType = IecplXRefSupportUtil.GetSupportedXRefObjectType(sourceObject, null);
+            XRefObjectType sourceObjectType = IecplXRefSupportUtil.GetSupportedXRefObjectType(sourceObject as IBrowsable, null);
             return AddXRefLocationsByIdent(sourceObject, sourceObjectType, ident, synchronizeTypes);
         }
 
@@ -190,7 +190,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
                         indexInfo,      // additional info to uniquely identify relation needed
                         loc)
                     : new XrefSourceObjectDescription(
-                        IecplXRefSupportUtil.GetSupportedXRefObjectType(sourceObject, null),
+                        IecplXRefSupportUtil.GetSupportedXRefObjectType(sourceObject as IBrowsable, null),
                         sourceObject,
                         loc);
 
@@ -301,7 +301,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
         /// </summary>
         private static InsertDelegate GetDelegateForInstruction(ICoreObject sourceObject, XRefObjectType sourceObjectType, IInstructionInternal instruction)
         {
-            XRefObjectType referencedObjectType = SPLXRefObjectType.PASInstructionOrLibBlockCall;
+            XRefObjectType referencedObjectType = (XRefObjectType)SPLXRefObjectType.PASInstructionOrLibBlockCall;
             var calledObjDesc = instruction.GetLinkedLibraryProxy();
             var referenceDescription = new XrefObjectDescription(referencedObjectType, calledObjDesc, instruction.RefId);
 
@@ -310,7 +310,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
                 var callerDesc = new XrefSourceObjectDescription(sourceObjectType, sourceObject, xrefLoc);
 
                 // delete dummy relation
-                XRefDataSourceServiceCoordinator.DeleteSourceEntryWithLocation(callerDesc, SPLXRefObjectType.PASInstructionOrLibBlockCall, XRefUpdateContext.PlcDevelopment);
+                XRefDataSourceServiceCoordinator.DeleteSourceEntryWithLocation(callerDesc, (XRefObjectType)SPLXRefObjectType.PASInstructionOrLibBlockCall, XRefUpdateContext.PlcDevelopment);
 
                 // add real relation
                 var usageKind = IecplXRefSupportUtil.GetUsageKindFromAccessKind(xrefLoc.AccessKind);
@@ -338,7 +338,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
         {
             const SPLXRefObjectType refObjType = SPLXRefObjectType.ConstDefinitionOrGlobalSymVarDecl;
             var sourceBlock = globalConst.TagRef;
-            var referenceDescription = new XrefObjectDescription(refObjType, sourceBlock);
+            var referenceDescription = new XrefObjectDescription((XRefObjectType)refObjType, sourceBlock);
 
             return (xrefLoc, recreateDatabase) =>
             {
@@ -385,7 +385,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
 
                 // For a constant inside a block, a second relation is recorded against the whole
                 // source object, so the usage is found both under the member and under the block.
-                if (objectType == SPLXRefObjectType.ConstantInBlock)
+                if (objectType == (XRefObjectType)SPLXRefObjectType.ConstantInBlock)
                 {
                     XRefDataSourceServiceCoordinator.ReaddLocation(
                         new XrefSourceObjectDescription(sourceObjectType, sourceObject, sourceIdPath, indexInfo, xrefLoc),
@@ -444,7 +444,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
 
                 const SPLXRefObjectType referenceObjectType = SPLXRefObjectType.ConstantInBlock;
                 var referenceIdPath = new ArrayOfUInt(member.MemberID.IdPathArray);
-                var referenceDescription = new XrefObjectDescription(referenceObjectType, member.MemberView.Block, referenceIdPath);
+                var referenceDescription = new XrefObjectDescription((XRefObjectType)referenceObjectType, member.MemberView.Block, referenceIdPath);
 
                 var usage = IecplXRefSupportUtil.GetUsageKindFromAccessKind(xrefLoc.AccessKind);
                 XRefDataSourceServiceCoordinator.ReaddLocation(localConstDesc, referenceDescription, XRefRelationType.Used, usage,
@@ -483,10 +483,10 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
             // The relation hangs on the array-of-instance DB as a whole, so the source description
             // has no location; every call records the same declaration relation, whatever the
             // location says.
-            var sourceDesc = new XrefSourceObjectDescription(sourceObjType, sourceObject, default(CrossRefLocation?));
+            var sourceDesc = new XrefSourceObjectDescription((XRefObjectType)sourceObjType, sourceObject, default(CrossRefLocation?));
 
             const SPLXRefObjectType referencedObjType = SPLXRefObjectType.UserDefinedDataType;
-            var refDesc = new XrefObjectDescription(referencedObjType, xrefUsage.ReferencedBlock);
+            var refDesc = new XrefObjectDescription((XRefObjectType)referencedObjType, xrefUsage.ReferencedBlock);
 
             return (xrefLoc, recreateDatabase) =>
                 XRefDataSourceServiceCoordinator.ReaddLocation(sourceDesc, refDesc, XRefRelationType.UsedByBlockInterface,
@@ -504,7 +504,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
             if (IecplXRefSupportUtil.HasLinkedInstructionType(referencedObject))
             {
                 var linkedInstruction = referencedObject.GetLinkedObject(CoreObject.IsDerivedFrom);
-                referenceDescription = new XrefObjectDescription(SPLXRefObjectType.PASInstructionOrLibBlockCall, linkedInstruction);
+                referenceDescription = new XrefObjectDescription((XRefObjectType)SPLXRefObjectType.PASInstructionOrLibBlockCall, linkedInstruction);
             }
 
             var usage = IecplXRefSupportUtil.GetUsageKindFromAccessKind(xrefUsage.AccessKind);
@@ -537,7 +537,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
                     recreateDatabase, XRefUpdateContext.PlcDevelopment);
 
                 // additional redundant entry for reverse lookup
-                if (sourceObjectType != SPLXRefObjectType.ArrayOfInstance && sourceObjectType != SPLXRefObjectType.UserDefinedDataType) // no relation needed
+                if (sourceObjectType != (XRefObjectType)SPLXRefObjectType.ArrayOfInstance && sourceObjectType != (XRefObjectType)SPLXRefObjectType.UserDefinedDataType) // no relation needed
                 {
                     sourceDescription = new XrefSourceObjectDescription(sourceObjectType, sourceObject, idPath, xrefLoc);
                     XRefDataSourceServiceCoordinator.ReaddLocation(sourceDescription, referenceDescription,
@@ -556,7 +556,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
 
             const SPLXRefObjectType referencedObjectType = SPLXRefObjectType.NortaVelStructTagAccessComponentDecl;
             var referencedObject = structuredTagAccess.TagRef;
-            var referenceDescription = new XrefObjectDescription(referencedObjectType, referencedObject, idPath, indexInfo);
+            var referenceDescription = new XrefObjectDescription((XRefObjectType)referencedObjectType, referencedObject, idPath, indexInfo);
 
             return (xrefLoc, recreateDatabase) =>
             {
@@ -591,7 +591,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
         {
             const SPLXRefObjectType referencedObjectType = SPLXRefObjectType.NortaVelSymTagAccessComponentDecl;
             var referencedObject = simpleAccess.TagRef;
-            var referenceDescription = new XrefObjectDescription(referencedObjectType, referencedObject);
+            var referenceDescription = new XrefObjectDescription((XRefObjectType)referencedObjectType, referencedObject);
 
             return (xrefLoc, recreateDatabase) =>
             {
@@ -607,7 +607,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
             var referencedObject = sourceObject;
             // Labels are local, so the reference is the source object plus the label's ref id, and
             // labels with the same name in different blocks stay apart.
-            var referenceDescription = new XrefObjectDescription(SPLXRefObjectType.JumpLabel, referencedObject, label.RefId);
+            var referenceDescription = new XrefObjectDescription((XRefObjectType)SPLXRefObjectType.JumpLabel, referencedObject, label.RefId);
 
             return (xrefLoc, recreateDatabase) =>
             {
