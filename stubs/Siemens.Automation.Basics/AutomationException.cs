@@ -10,5 +10,25 @@ namespace Siemens.Automation.Basics
             : base(message)
         {
         }
+
+        public AutomationException()
+        {
+        }
+
+        public AutomationException(string message, Exception innerException)
+            : base(message, innerException)
+        {
+        }
+
+        /// <summary>An exception about the argument (the object the message is about).</summary>
+        public AutomationException(string message, object argument)
+            : base(message)
+        {
+        }
+
+        protected AutomationException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+            : base(info, context)
+        {
+        }
     }
 }

@@ -8,5 +8,8 @@ namespace Siemens.Automation.ObjectFrame.Events
 
         /// <summary>Raised when the object was deleted.</summary>
         event CoreObjectEventHandler ObjectDeletedEvent;
+
+        /// <summary>Raised when a link from the object was created (the event data are LinkCreatedEventArgs).</summary>
+        event CoreObjectEventHandler LinkCreatedEvent;
     }
 }

@@ -1,7 +1,7 @@
 // Stands in for the host framework's Siemens.Automation.ObjectFrame.Events event data LinkCreatedEventArgs, as the PLC languages name it.
 namespace Siemens.Automation.ObjectFrame.Events
 {
-    public class LinkCreatedEventArgs : System.EventArgs
+    public class LinkCreatedEventArgs : CoreObjectEventArgs
     {
         public LinkCreatedEventArgs()
         {

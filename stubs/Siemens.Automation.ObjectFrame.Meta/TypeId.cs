@@ -17,6 +17,12 @@ namespace Siemens.Automation.ObjectFrame.Meta
             m_Id = id;
         }
 
+        /// <summary>The type id of the number (as the generated model code's ids are).</summary>
+        public static explicit operator TypeId(uint id)
+        {
+            return new TypeId(id);
+        }
+
         public static bool operator ==(TypeId left, TypeId right)
         {
             return left.Equals(right);

@@ -18,5 +18,8 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>The data the created object's business logic initializes itself from, as its creator hands it.</summary>
         public object CustomInitializer { get; set; }
+
+        /// <summary>The subtype the object is created with.</summary>
+        public string Subtype { get; set; }
     }
 }

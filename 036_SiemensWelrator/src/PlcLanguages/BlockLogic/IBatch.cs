@@ -5,5 +5,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// </summary>
     public interface IBatch
     {
+        /// <summary>The mnemonic the batch's sources are written in.</summary>
+        Siemens.Automation.DomainModel.Mnemonic Mnemonic { get; set; }
+
+        /// <summary>Where the batch reports its messages.</summary>
+        Siemens.Automation.CommonServices.IFeedbackContext FeedbackContext { get; set; }
+
+        /// <summary>Compiles the source file into blocks; false on errors.</summary>
+        bool ParseFile(string file, out int lines, out int errors, out int warnings, out Siemens.Automation.ObjectFrame.ICoreObject[] blockList);
+
+        /// <summary>Compiles the source text into blocks; false on errors.</summary>
+        bool ParseBuffer(string buf, out int lines, out int errors, out int warnings, out Siemens.Automation.ObjectFrame.ICoreObject[] blockList);
+
+        /// <summary>Reads the source file's blocks ahead of compiling them; false on errors.</summary>
+        bool PreParseFile(string file, out int lines, out int errors, out int warnings, out Siemens.Automation.ObjectFrame.ICoreObject[] blockList, out System.Collections.Generic.IDictionary<string, IPreParseResultBlock> preParseResult, bool blankVarSections = false);
     }
 }

@@ -15,5 +15,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         ICodeBlock CreateCodeblock(ICoreObject parent, string name, BlockClass type, int number, ProgrammingLanguage language, NameObjectCollection initialValues);
 
         string GetUniqueName(ICoreObject parent, string proposedName, ExtendedBlockType trefType);
+
+        /// <summary>The first number from the given one on that no block of the class below the parent holds.</summary>
+        int GetNextFreeBlockNumber(ICoreObject parent, BlockClass type, int fromNumber);
     }
 }

@@ -13,5 +13,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         /// <summary>The block of the name and class below the parent; null where there is none.</summary>
         ICoreObject FindBlockByName(ICoreObject parent, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass type, string name);
+
+        /// <summary>The blocks of the class and language below the parent.</summary>
+        System.Collections.IList GetBlocksByTypeAndLanguage(ICoreObject parent, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass type, Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage language);
     }
 }

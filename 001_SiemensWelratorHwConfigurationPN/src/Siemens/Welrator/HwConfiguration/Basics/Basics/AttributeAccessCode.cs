@@ -19,6 +19,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             AC_ATTRIBUTE_NOT_FOUND = NotExisting,
             NotAvailable = NotExisting,
             Access_ErrAttribNotFound = NotExisting,
+            AttributeNotFound = NotExisting,
+            OptionNotAvailable = NotExisting,
             NotSupported = NotExisting,
             DataTypeMismatch,
             TypeMismatch = DataTypeMismatch,
