@@ -24,7 +24,7 @@ namespace Siemens.Welrator.Rse.Logic.BusinessLogic
         /// </summary>
         public static T GetAttributeSet<T>(this IRSECoreObject coreObject) where T : IAttributeSet
         {
-            return (T)coreObject.TheObject.GetAttributeSet(typeof(T));
+            return (T)((Siemens.Automation.ObjectFrame.ICoreObject)coreObject.TheObject).GetAttributeSet(typeof(T));
         }
     }
 }

@@ -3,6 +3,7 @@ namespace Siemens.Welrator.RSE.Logic.BusinessLogic
     using Siemens.Automation.Basics;
     using System;
     using Siemens.Automation.CommonServices;
+    using FeedbackService = Siemens.Automation.CommonServices.FeedbackService;
     using Siemens.Welrator.Rse.Logic.Adapter;
 
     /// <summary>

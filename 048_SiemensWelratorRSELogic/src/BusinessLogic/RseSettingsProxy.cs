@@ -230,7 +230,7 @@ namespace Siemens.Welrator.Rse.Logic.BusinessLogic {
                 bool isCpuOffline = true;
                 // Counts as offline unless the online service exists and reports Online.
                 // m_CpuCoreObject must not be null when the service exists.
-                if (OnlineService != null && OnlineService.GetOnlineState(m_CpuCoreObject.TheObject) == Siemens.Automation.DomainModel.TargetOnlineState.Online) {
+                if (OnlineService != null && OnlineService.GetOnlineState((Siemens.Automation.ObjectFrame.ICoreObject)m_CpuCoreObject.TheObject) == Siemens.Automation.DomainModel.TargetOnlineState.Online) {
                     isCpuOffline = false;
                 }
                 return isCpuOffline;
@@ -1811,7 +1811,7 @@ namespace Siemens.Welrator.Rse.Logic.BusinessLogic {
                 // Holds the settings core object from before the reload; it is null when the proxy
                 // was using defaults.
                 object cpuSetting = m_RseCpuSettingsCoreObject;
-                ObjectChangedEventArgs objChangeEvent = new ObjectChangedEventArgs(m_CpuCoreObject.TheObject, null, "RSE", cpuSetting);
+                ObjectChangedEventArgs objChangeEvent = new ObjectChangedEventArgs((Siemens.Automation.ObjectFrame.ICoreObject)m_CpuCoreObject.TheObject, null, "RSE", cpuSetting);
 
                 IRSECoreObject rseObject;
                 // Switches the proxy from defaults to the settings that were just linked.

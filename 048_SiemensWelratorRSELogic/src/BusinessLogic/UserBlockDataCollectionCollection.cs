@@ -528,7 +528,7 @@ namespace Siemens.Welrator.Rse.Logic.BusinessLogic
 			foreach (IUserBlockInterfaceDataPropertyContainer entry in interfaceData)
 			{
 				CoreObjectCollectionEventArgs userBlockInterfaceDataEventArgs = new CoreObjectCollectionEventArgs(
-					new CoreObjectEventArgs(m_InstanceData.CpuCoreObject.TheObject), CollectionEventReason.ItemInserted, 0, elementIndex++);
+					new CoreObjectEventArgs((Siemens.Automation.ObjectFrame.ICoreObject)m_InstanceData.CpuCoreObject.TheObject), CollectionEventReason.ItemInserted, 0, elementIndex++);
 
 				argsList.Add(userBlockInterfaceDataEventArgs);
 				Add(entry);
@@ -543,7 +543,7 @@ namespace Siemens.Welrator.Rse.Logic.BusinessLogic
 			foreach (IUserBlockInterfaceDataPropertyContainer entry in this)
 			{
 				CoreObjectCollectionEventArgs userBlockInterfaceDataEventArgs = new CoreObjectCollectionEventArgs(
-					new CoreObjectEventArgs(m_InstanceData.CpuCoreObject.TheObject), CollectionEventReason.ItemDeleted, elementIndex++, 0);
+					new CoreObjectEventArgs((Siemens.Automation.ObjectFrame.ICoreObject)m_InstanceData.CpuCoreObject.TheObject), CollectionEventReason.ItemDeleted, elementIndex++, 0);
 				argsList.Add(userBlockInterfaceDataEventArgs);
 			}
 			return argsList;

@@ -7,6 +7,7 @@ using Siemens.Welrator.RSE.Interfaces.Logic.Hardware;
 using Siemens.Welrator.Rse.Logic.Adapter;
 using Siemens.Welrator.Rse.Interfaces.StlStructures;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
+using Subtype = Siemens.Welrator.RSE.Logic.Services.Subtype;
 using Siemens.Welrator.RSE.Logic.Services;
 
 namespace Siemens.Welrator.Rse.Logic.Hardware

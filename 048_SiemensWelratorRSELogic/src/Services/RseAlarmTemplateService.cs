@@ -191,7 +191,7 @@ namespace Siemens.Welrator.Rse.Logic.Services
             foreach (IAlarmDataTemplateDefaults defaults in metaDataService.AlarmTextTemplates)
             {
                 // Needs CpuCoreObject to be set; a null core object throws.
-                var alarmTemplateV12 = new AlarmTemplateV12(defaults, instanceData.CpuCoreObject.TheObject, instanceData, instanceData.SettingsProxy);
+                var alarmTemplateV12 = new AlarmTemplateV12(defaults, (Siemens.Automation.ObjectFrame.ICoreObject)instanceData.CpuCoreObject.TheObject, instanceData, instanceData.SettingsProxy);
                 alarmTemplateV12?.EnableEvents();
                 alarmTextTemplates.Add(defaults.id, alarmTemplateV12);
             }
@@ -259,11 +259,11 @@ namespace Siemens.Welrator.Rse.Logic.Services
             AlarmSendAndAcknowledgeTemplate templateSendAndAck = null;
             if (isV13SP1orNewer)
             {
-                templateSendAndAck = new AlarmSendAndAcknowledgeTemplateV14(template, instanceData.CpuCoreObject.TheObject, instanceData, instanceData.SettingsProxy);
+                templateSendAndAck = new AlarmSendAndAcknowledgeTemplateV14(template, (Siemens.Automation.ObjectFrame.ICoreObject)instanceData.CpuCoreObject.TheObject, instanceData, instanceData.SettingsProxy);
             }
             else
             {
-                templateSendAndAck = new AlarmSendAndAcknowledgeTemplateV12(template, instanceData.CpuCoreObject.TheObject, instanceData, instanceData.SettingsProxy);
+                templateSendAndAck = new AlarmSendAndAcknowledgeTemplateV12(template, (Siemens.Automation.ObjectFrame.ICoreObject)instanceData.CpuCoreObject.TheObject, instanceData, instanceData.SettingsProxy);
             }
             templateSendAndAck?.EnableEvents();
             return templateSendAndAck;

@@ -38,6 +38,7 @@ using IFeedbackLog = Siemens.Welrator.Rse.Interfaces.Logic.BusinessLogic.IFeedba
 using IRseSettingsProxy = Siemens.Welrator.Rse.Interfaces.Logic.BusinessLogic.IRseSettingsProxy;
 using IRseInstanceData = Siemens.Welrator.Rse.Interfaces.Logic.BusinessLogic.IRseInstanceData;
 using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
+using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 
 namespace Siemens.Welrator.Rse.Logic.Services;
 

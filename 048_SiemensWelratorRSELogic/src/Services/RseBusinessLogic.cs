@@ -443,7 +443,7 @@ namespace Siemens.Welrator.Rse.Logic.Services
 			IStation result = null;
 			if (!canceled && success)
 			{
-				rseAlarmManager = new RseAlarmManager(instanceData.CpuCoreObject.TheObject, instanceData, instanceData.SettingsProxy, RseAlarmTemplateService.GetSupportedAlarmCategories(instanceData));
+				rseAlarmManager = new RseAlarmManager((Siemens.Automation.ObjectFrame.ICoreObject)instanceData.CpuCoreObject.TheObject, instanceData, instanceData.SettingsProxy, RseAlarmTemplateService.GetSupportedAlarmCategories(instanceData));
 				rseAlarmManager.Attach(WorkingContext);
 				result = instanceData.CreateStation(rseAlarmManager, compileOutputLog, out success);
 			}
@@ -639,7 +639,7 @@ namespace Siemens.Welrator.Rse.Logic.Services
 			new List<int>();
 			if (RseAlarmService != null)
 			{
-				ICoreObjectCollection allSysDiagAlarms = RseAlarmService.GetAllSysDiagAlarms(cpuCoreObject.TheObject);
+				ICoreObjectCollection allSysDiagAlarms = RseAlarmService.GetAllSysDiagAlarms((Siemens.Automation.ObjectFrame.ICoreObject)cpuCoreObject.TheObject);
 				if (allSysDiagAlarms != null && allSysDiagAlarms.Count > 0)
 				{
 					flag = true;
@@ -824,7 +824,7 @@ namespace Siemens.Welrator.Rse.Logic.Services
 				flag3 = ShowHeaderIfNecessary(flag3, progressWrapper, compileOutputLog.Parent);
 				flag = progressWrapper.UpdateProgress("MsgDeletingRseBlocks");
 			}
-			if (!flag && flag2 && ServiceProvider.GetService<IRseAlarmService>().DeleteAllRseAlarms(instanceData.CpuCoreObject.TheObject))
+			if (!flag && flag2 && ServiceProvider.GetService<IRseAlarmService>().DeleteAllRseAlarms((Siemens.Automation.ObjectFrame.ICoreObject)instanceData.CpuCoreObject.TheObject))
 			{
 				flag3 = ShowHeaderIfNecessary(flag3, progressWrapper, compileOutputLog.Parent);
 				flag = progressWrapper.UpdateProgress("MsgDeletingRseAlarms");

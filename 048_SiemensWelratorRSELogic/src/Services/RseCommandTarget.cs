@@ -5,6 +5,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Core;
 using Siemens.Welrator.RSE.Interfaces;
 using Siemens.Welrator.Rse.Interfaces.Logic;
+using Siemens.Welrator.Rse.Interfaces.Logic.BusinessLogic;
 using Siemens.Welrator.Rse.Interfaces.Logic.Services;
 using Siemens.Welrator.Rse.Logic.Adapter;
 using Siemens.Welrator.Rse.Logic.BusinessLogic;

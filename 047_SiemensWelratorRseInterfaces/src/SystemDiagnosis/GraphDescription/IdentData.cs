@@ -9,5 +9,11 @@ namespace Siemens.Welrator.SystemDiagnosis.GraphDescription
 
         /// <summary>The number of channels the node reports diagnosis for.</summary>
         public byte MaxChannelDiagnostics { get; set; }
+
+        /// <summary>The node's software revision (version in the third byte, then sub-version and revision).</summary>
+        public uint SoftwareRevision { get; set; }
+
+        /// <summary>Which parts of the software revision are valid.</summary>
+        public uint SoftwareRevisionMask { get; set; }
     }
 }

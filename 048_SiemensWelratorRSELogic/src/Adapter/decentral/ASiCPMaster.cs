@@ -1,5 +1,6 @@
 using Siemens.Automation.RSE.AwlCodeGen;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
+using Subtype = Siemens.Welrator.RSE.Logic.Services.Subtype;
 using Siemens.Welrator.Rse.Interfaces.Adapter;
 using Siemens.Welrator.Rse.Interfaces.Logic.BusinessLogic;
 using Siemens.Welrator.Rse.Interfaces.Logic.Hardware;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities;
+using Subtype = Siemens.Welrator.RSE.Logic.Services.Subtype;
 using Siemens.Welrator.Rse.Interfaces.Adapter;
 using Siemens.Welrator.Rse.Interfaces.StlStructures;
 using Siemens.Welrator.Rse.Interfaces.Logic.BusinessLogic;
