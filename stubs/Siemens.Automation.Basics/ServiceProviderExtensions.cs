@@ -11,5 +11,12 @@ namespace Siemens.Automation.Basics
         {
             return serviceProvider.GetService(typeof(T)) as T;
         }
+
+        /// <summary>The provider's service of the type; false (and null) if none.</summary>
+        public static bool TryGetService<T>(this IServiceProvider serviceProvider, out T service) where T : class
+        {
+            service = serviceProvider?.GetService(typeof(T)) as T;
+            return service != null;
+        }
     }
 }
