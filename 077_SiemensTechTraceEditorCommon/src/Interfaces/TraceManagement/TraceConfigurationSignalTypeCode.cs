@@ -43,6 +43,16 @@ namespace Siemens.TechTrace.Editor.Interfaces.TraceManagement
         Uint = Word,
         Udint = Dword,
         Ulint = Lword,
-        NoType = Undefined
+        NoType = Undefined,
+        // The spellings of the S7-1500 device side (076).
+        NOT_DEFINED = Undefined,
+        BOOL = Bool,
+        SINT = Char,
+        USINT = Byte,
+        INT = Int16,
+        UINT = Word,
+        DINT = Int32,
+        UDINT = Dword,
+        LINT = Int64
     }
 }
