@@ -58,5 +58,7 @@ namespace Siemens.Automation.Basics.DataBinding
         Empty = 51,
         InputAccepted = 52,
         eError = 53,
+        // Members the S7-1500 trace (076) names (values after the highest):
+        EditorError = 54,
     }
 }

@@ -101,5 +101,7 @@ namespace Siemens.Automation.CommonServices
         InternalError = 93,
         Executed_WithWarnings = 94,
         UnHandled = 95,
+        // As the S7-1500 trace (076) names the plain success.
+        CommonOk = Ok,
     }
 }

@@ -29,6 +29,8 @@ namespace Siemens.Automation.DomainServices
         bool IsOnlineController(Siemens.Automation.ObjectFrame.ICoreObject instance);
         bool IsOnlineObject(Siemens.Automation.ObjectFrame.ICoreObject instance);
         bool IsOnlineTarget(Siemens.Automation.ObjectFrame.ICoreObject instance);
+        /// <summary>The online partner of the offline object; created where it is missing and the caller asks for it.</summary>
+        Siemens.Automation.ObjectFrame.ICoreObject GetOnlineObject(Siemens.Automation.ObjectFrame.ICoreObject offlineObject, bool createIfNotExist = false);
         /// <summary>Raised when a target goes online or offline.</summary>
         event System.EventHandler<OnlineStateChangedEventArgs> OnlineStateChanged;
     }

@@ -19,5 +19,7 @@ namespace Siemens.Automation.UI.Controls
         One = 6,
         SingleLineEllipsis = 7,
         Two = 8,
+        // As the S7-1500 trace (076) names the automatic layout of single lines.
+        LayoutAutoLinesSingle = 9,
     }
 }

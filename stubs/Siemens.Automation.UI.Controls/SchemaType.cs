@@ -5,5 +5,8 @@ namespace Siemens.Automation.UI.Controls
     {
         None,
         Normal,
+        // Members the S7-1500 trace (076) names.
+        Automatic,
+        LabelSchemaTypeSubSubheading,
     }
 }
