@@ -5,6 +5,7 @@ using Siemens.Welrator.AlarmServices.Interfaces.AlarmClasses;
 using Siemens.Welrator.Rse.Interfaces.Logic;
 using Siemens.Welrator.Rse.Interfaces.Logic.BusinessLogic;
 using Siemens.Welrator.Rse.Interfaces.Logic.Services;
+using Siemens.Welrator.Rse.Logic.Services;
 using Siemens.Welrator.Rse.Logic.DataBinding.TypeConverters;
 using System;
 using System.ComponentModel;
