@@ -9,6 +9,7 @@ using Siemens.TechTrace.Device.Plc.Model;
 using Siemens.TechTrace.Editor.Common;
 using Siemens.TechTrace.Editor.Common.DataBinding;
 using Siemens.TechTrace.Editor.DistributedTrace.Interfaces.Strategy;
+using PropertyAdapterIds = Siemens.TechTrace.Editor.DistributedTrace.Interfaces.Strategy.PropertyAdapterIds;
 using Siemens.TechTrace.Editor.Interfaces.Strategy;
 using Siemens.TechTrace.Editor.Interfaces.TraceManagement;
 using Siemens.TechTrace.Device.Plc.S71500.Configuration;

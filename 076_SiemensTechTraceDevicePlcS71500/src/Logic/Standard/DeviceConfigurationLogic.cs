@@ -13,6 +13,7 @@ using Siemens.TechTrace.Editor.Common;
 using Siemens.TechTrace.Editor.Common.DataBinding;
 using Siemens.TechTrace.Editor.Common.ViewModel;
 using Siemens.TechTrace.Editor.DistributedTrace.Interfaces.Strategy;
+using PropertyAdapterIds = Siemens.TechTrace.Editor.DistributedTrace.Interfaces.Strategy.PropertyAdapterIds;
 using Siemens.TechTrace.Editor.DistributedTrace.Interfaces.Strategy.Enums;
 using Siemens.TechTrace.Editor.Interfaces.Strategy;
 using Siemens.TechTrace.Editor.Interfaces.Strategy.Events;
