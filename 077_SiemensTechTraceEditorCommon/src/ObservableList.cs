@@ -85,6 +85,14 @@ namespace Siemens.TechTrace.Editor.Common
         /// Setting a slot to the instance it already holds is a no-op and raises no Replace event;
         /// the comparison is by reference because TElement is constrained to class.
         /// </summary>
+        int IObservableList<TElement>.Count => ((ICollection<TElement>)this).Count;
+
+        TElement IObservableList<TElement>.this[int index]
+        {
+            get { return ((IList<TElement>)this)[index]; }
+            set { ((IList<TElement>)this)[index] = value; }
+        }
+
         TElement IList<TElement>.this[int index]
         {
             get { return m_Container[index]; }

@@ -71,6 +71,14 @@ namespace Siemens.TechTrace.Editor.Common
       ((IList<TSource>)this.Source).RemoveAt(index);
     }
 
+    int IObservableList<TElement>.Count => ((ICollection<TElement>)this).Count;
+
+    TElement IObservableList<TElement>.this[int index]
+    {
+      get { return ((IList<TElement>)this)[index]; }
+      set { ((IList<TElement>)this)[index] = value; }
+    }
+
     TElement IList<TElement>.this[int index]
     {
       get

@@ -7,5 +7,8 @@ namespace Siemens.Automation.CommonServices.ClipboardService
         IFormatterCache ClipboardData { get; }
 
         void SetClipboardData(IFormatterCache data);
+
+        /// <summary>The target that takes drag, drop and paste where no other target does.</summary>
+        IClipboardTarget DefaultClipboardTarget { get; }
     }
 }

@@ -18,5 +18,11 @@ namespace Siemens.Automation.UI.Controls
             base.OnPaint(e);
             OnDraw(e);
         }
+
+        /// <summary>Whether the control shows tool tips.</summary>
+        public bool ToolTipRequired { get; set; }
+
+        /// <summary>What draws the control's scroll bars in the theme's manner; null for the plain ones.</summary>
+        public object ScrollBarCustomizer { get; set; }
     }
 }

@@ -10,5 +10,11 @@ namespace Siemens.TechTrace.Editor.Interfaces
     public interface IObservableList<T> : IList<T>, IList, INotifyCollectionChanged
     {
         bool Move(T item, int index);
+
+        /// <summary>The number of elements (one name for the generic and the plain list's count).</summary>
+        new int Count { get; }
+
+        /// <summary>The element at the index (one name for the generic and the plain list's indexer).</summary>
+        new T this[int index] { get; set; }
     }
 }

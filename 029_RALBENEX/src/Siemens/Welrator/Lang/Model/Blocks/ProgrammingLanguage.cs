@@ -96,5 +96,7 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         BRIVOBEXDriver = 42,
         ExternalSource = 43,
         UnifiedProgrammingLanguage = 44,
+        // The RSE's name (048) of the block language that STL, LAD and FBD sources share.
+        AWL_KOP_FUP = 45,
     }
 }
