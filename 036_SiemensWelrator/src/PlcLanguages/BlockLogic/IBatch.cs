@@ -11,6 +11,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>Where the batch reports its messages.</summary>
         Siemens.Automation.CommonServices.IFeedbackContext FeedbackContext { get; set; }
 
+        /// <summary>The folder the compiled blocks go to.</summary>
+        Siemens.Automation.ObjectFrame.ICoreObject TargetFolderBlocks { get; set; }
+
+        /// <summary>The folder the compiled data types go to.</summary>
+        Siemens.Automation.ObjectFrame.ICoreObject TargetFolderTypes { get; set; }
+
         /// <summary>Compiles the source file into blocks; false on errors.</summary>
         bool ParseFile(string file, out int lines, out int errors, out int warnings, out Siemens.Automation.ObjectFrame.ICoreObject[] blockList);
 
