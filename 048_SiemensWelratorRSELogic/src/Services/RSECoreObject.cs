@@ -43,6 +43,7 @@ using Siemens.Welrator.RSE.Logic.BusinessLogic;
 using Siemens.Welrator.RSE.Interfaces;
 using Siemens.Welrator.RSE.Logic.Services;
 using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
+using DeviceItemType = Siemens.Welrator.RSE.Logic.Services.DeviceItemType;
 
 namespace Siemens.Welrator.Rse.Logic.Services
 {

@@ -15,7 +15,7 @@ namespace Siemens.Welrator.SystemDiagnosis.GraphDescription
         public string Name { get; set; }
 
         /// <summary>The node's number in the graph (its diagnosis id).</summary>
-        public int DnnId { get; set; }
+        public ushort DnnId { get; set; }
 
         public GeoAddress GeoAddress { get; set; }
 
