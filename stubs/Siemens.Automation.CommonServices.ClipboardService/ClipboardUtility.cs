@@ -40,6 +40,9 @@ namespace Siemens.Automation.CommonServices.ClipboardService
             public IFormatterCache ClipboardData { get; private set; }
 
             public void SetClipboardData(IFormatterCache data) => ClipboardData = data;
+
+            /// <summary>The start's clipboard has no target of its own for drops and pastes no other target takes.</summary>
+            public IClipboardTarget DefaultClipboardTarget { get; }
         }
 
         /// <summary>The formatters of one copy, by the type they are asked for.</summary>
